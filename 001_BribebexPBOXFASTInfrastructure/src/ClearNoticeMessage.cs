@@ -1,0 +1,10 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    /// <summary>
+    /// Asks listeners to clear the notices of one menu.
+    /// </summary>
+    public class ClearNoticeMessage : MessageBase
+    {
+        public string MenuId { get; set; }
+    }
+}

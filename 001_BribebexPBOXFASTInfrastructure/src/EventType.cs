@@ -1,0 +1,20 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    /// <summary>
+    /// 事件类型
+    /// </summary>
+    public enum EventType
+    {
+        /// <summary>
+        /// These values are fixed explicitly, so reordering members does not change what a stored
+        /// or compared number means.
+        /// </summary>
+        Price = 0,
+        Amount = 1,
+        Click = 2,
+        DoubleClick = 3,
+        Add = 4,
+        Remove = 5,
+        Optional =6
+    }
+}

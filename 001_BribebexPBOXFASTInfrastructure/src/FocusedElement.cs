@@ -1,0 +1,161 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{/// <summary>
+/// 弹框唯一标识
+/// </summary>
+    public enum FocusedElement
+    {
+        /// <summary>
+        /// Zero is None, so an unset FocusedElement field means no element takes focus. Values are
+        /// fixed and unique across every dialog group, so a new entry must take the next free
+        /// number rather than reuse one.
+        /// </summary>
+        None = 0,
+        Default = 1,
+        OperatorNo = 2,
+        Password = 3,
+        Captcha = 4,
+        #region 修改密码
+        OldPassword = 5,
+        NewPassword = 6,
+        ReNewPassword = 7,
+        #endregion
+
+        #region 条件单窗口
+        /// <summary>
+        /// The amount, balance and percentage inputs here correspond to the entry modes in
+        /// EntrustAmountType.
+        /// </summary>
+        EntrustAmount = 8,
+        EntrustAmountInput = 9,
+        EntrustBalanceInput = 10,
+        EntrustBalancePer = 11,
+        EntrustAmountPer = 12,
+        EntrustPrice = 13,
+        StockCode = 14,
+        #endregion
+
+        #region 修改委托地址
+        StationName = 15,
+        StationAddress = 16,
+        StationPort = 17,
+        #endregion
+
+        #region 一键交易输入框
+        /// <summary>
+        /// The buy side and the sell side each get their own four targets, so one input per side
+        /// can be told apart when both panels are open.
+        /// </summary>
+        StockCodeBuy = 18,
+        EntrustPriceBuy = 19,
+        EntrustAmountBuy = 20,
+        EntrustBalanceBuy = 21,
+        StockCodeSell = 22,
+        EntrustPriceSell = 23,
+        EntrustAmountSell = 24,
+        EntrustBalanceSell = 25,
+        #endregion
+
+        #region 股权分红
+        DividendMethod = 26,
+        #endregion
+
+        #region 标准券压转
+        OutCode = 27,
+        InCode = 28,
+        #endregion
+
+        #region 利息入账
+        EntrustBalance = 29,
+        #endregion
+
+        #region 下单
+        Entrust = 30,
+        #endregion
+
+        #region 二次输入密码窗口
+        /// <summary>
+        /// Ok and Cancel are buttons, not input fields, so focus can land on a button.
+        /// </summary>
+        Ok = 31,
+        Cancel = 32, // 取消按钮
+        #endregion
+
+        #region 登录信息设置
+        QueryType = 33,
+        StockAccount = 34,
+        #endregion
+
+        #region 查询输入窗口
+        StartDate = 35,
+        EndDate = 36,
+        #endregion
+
+        #region 新股新债购买
+        SplitNumber = 37,
+        #endregion
+
+        #region 资金转账
+        BankNo = 38,
+        MoneyType = 39,
+        FundPassword = 40,
+        BankPassword = 41,
+        #endregion
+
+        #region 分红配股
+        OccurBalance = 42,
+        #endregion
+
+        #region 股份行权
+        CostPrice = 43,
+        #endregion
+
+        #region 融资融券合约变更
+        IncomeBalance = 44,  // 收益金额
+        CompactType = 45,  // 负债类型
+        ApplyQuota = 46,  // 申请额度
+        #endregion
+
+        #region 融资融券合约展期
+        Direction = 47,  // 方向
+        #endregion
+
+        #region 买卖默认股数
+        DefaultAmount = 48, // 默认股数
+        LeftAmount = 49, //留存股数
+        RightAmount = 50, //转出股数
+        #endregion
+
+        #region 计划任务-条件单默认值
+        WarningPriceTemp = 51,  // 预警价
+        #endregion
+
+        #region 证券业务拆单设置
+        BaseDeffier = 52,   // 基准差
+        ObjectUpDown = 53,  // 目标涨跌
+        PriceDeffierTrap = 54,  // 价格差异陷阱
+        #endregion
+
+        #region 期权签约
+        TransferCode = 55,  // 转让编码
+        TraderId = 56,  // 交易商代码
+        OppoTraderId = 57,  // 对手交易商代码
+        #endregion
+
+        #region OTC收益互换
+        CbpConferId = 58,  // 会议代码
+        Remark = 59,  // 备注
+        #endregion
+
+        #region 机构代码
+        AgencyNo = 60,  // 机构代码
+        OppoAgencyNo = 61,  // 对手方机构代码
+        #endregion
+
+        #region 条件单弹窗
+        /// <summary>
+        /// New targets go after the highest value, which is 62 here.
+        /// </summary>
+        TriggerPrice = 62,  // 触发价格
+        #endregion
+    }
+}

@@ -1,0 +1,58 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    /// <summary>
+    /// 节点类型
+    /// </summary>
+    public enum NodeType
+    {
+        /// <summary>
+        /// Values are implicit up to CYLENO, which is pinned at 20. Everything after it counts on
+        /// from 21. A member inserted before CYLENO must not push the implicit numbering past 20, or
+        /// two names would share a value.
+        /// </summary>
+        [System.ComponentModel.Description("未知")]
+        Unknown,
+        UF20,
+        UFT,
+        UST,
+        [System.ComponentModel.Description("O32")]
+        O32,
+        [System.ComponentModel.Description("金证快订")]
+        CALVORIA,
+        [System.ComponentModel.Description("顶点")]
+        HTS,
+        [System.ComponentModel.Description("安信JZ_UFX")]
+        JZ_UFX,
+        [System.ComponentModel.Description("申万集中KCXP")]
+        KCXP,
+        [System.ComponentModel.Description("LDPUST")]
+        LDPUST,
+        [System.ComponentModel.Description("国信中台")]
+        NORRAVEX,
+        [System.ComponentModel.Description("顶点集中")]
+        ABOSS,
+        [System.ComponentModel.Description("顶点A5集中")]
+        ABOSS5,
+        [System.ComponentModel.Description("HTSMINI")]
+        HTSMINI,
+        [System.ComponentModel.Description("XTP")]
+        XTP,
+        [System.ComponentModel.Description("KDMIDJZ")]
+        KDMIDJZ,
+        [System.ComponentModel.Description("KDMIDJS")]
+        KDMIDJS ,
+        [System.ComponentModel.Description("BRIRITOR")]
+        BRIRITOR,
+        [System.ComponentModel.Description("国泰君安")]
+        CYLENO=20,
+        [System.ComponentModel.Description("华创TradeX")]
+        BELRALOR,
+        [System.ComponentModel.Description("TFATP")]
+        TFATP,
+        [System.ComponentModel.Description("ATP")]
+        ATP,
+        [System.ComponentModel.Description("HTFTS")]
+        HTFTS
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    /// <summary>
+    /// RefreshSubMessage (刷新订阅)
+    /// </summary>
+    public class RefreshSubMessage : MessageBase
+    {
+
+    }
+}

@@ -1,0 +1,754 @@
+using Newtonsoft.Json;
+using Microsoft.Win32;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading.Tasks;
+using System.Linq;
+using TORREBEX;
+using Bribebex.Core;
+using TORREBEX.Com.Infrastructure.CrossCutting.Tools;
+using TORREBEX.Integration.Custom.Quant;
+using TORREBEX.Services;
+using TORREBEX.Services.Quant;
+using TORREBEX.Services.USER.Model;
+using TORREBEX.WPF.Core;
+using TORREBEX.WPF.Controls;
+using Bribebex.WPF.Core;
+using Bribebex.WPF.Controls;
+using TORREBEX.UFX;
+using Bribebex.PBOXFAST;
+using QUABERIX.Common.Models;
+using IntPtr = System.IntPtr;
+using TORREBEX.Acc;
+using TORREBEX.Communication;
+using TORREBEX.Services.User;
+using TORREBEX.Tools;
+using TORREBEX.Tools.Algorithm;
+using TORREBEX.Tools.Formula;
+using QUABERIX.Common.Config;
+using TORREBEX.Log;
+using TORREBEX.Tools.IIF;
+using Bribebex.TradeApi;
+
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    public partial class SecuTradeData:TradeData
+    {
+        #region 公共方法
+        /// <summary>
+        /// The one-second delay runs first so that login state can settle before the button is
+        /// synced. async void means callers cannot await this, and an exception here is not seen by
+        /// the caller.
+        /// </summary>
+        protected override async void RobinCheck()
+        {
+            await Task.Delay(1000);
+
+            if (!Login.IsStoked)
+                Login.RobinBtn.Reset();
+
+            // Either the login control is re-enabled, or the button's Enabled flag is set to match
+            // the login check. It is never both in one call.
+            bool isLogin = LoginValid();
+            if (!Login.IsEnabled && Login.RobinBtn.Enabled)
+                Login.IsEnabled = true;
+            else if (Login.RobinBtn.Enabled != isLogin)
+                Login.RobinBtn.Enabled = isLogin;
+        }
+
+        #region Init and PreWork
+
+        /// <summary>
+        /// All init steps run in order on one background task, off the UI thread. An exception in
+        /// one step skips the steps after it and surfaces at the await.
+        /// </summary>
+        public async Task InitIntendData()
+        {
+            var t = new Task(() =>
+            {
+                InitIntendProperty();
+                InitIntendStock();
+                InitIntendAccountProperty();
+                InitIntendCombPoints();
+                InitIntendAlgScript();
+                InitIntendGrid3Template3();
+                InitQuickOrderButtonCategory();
+                InitCheckCDRParm();
+            });
+            t.Start();
+
+            await t;
+        }
+        #endregion
+        #region Query
+        // 查询股东代码
+        public async Task<Reply> QueryStockAccount()
+        {
+            // The reply is returned whatever its error code, after the sequence ids have been
+            // updated from whatever StockholderInfos holds at that point.
+            var reply = await User.Api.QueryStockAccount();
+
+            // set previously entrust id
+            var config = Global.GetItem<UserConfig>();
+            // One PreviouslyEntrustId record is kept per fund account and is created on first use.
+            // SEID_HA is raised to the largest EntrustSeqId across all holder records, by ordinal
+            // string CompareTo. For example, "0099" against "0100" gives "0100". Values of
+            // different lengths compare by text, not by number.
+            var aids = config.FundAccount2EntrustIds.GetOrAdd(User.FundAccount, new UserConfig.PreviouslyEntrustId());
+            foreach (var si in User.StockholderInfos) {
+                aids.SEID_HA = (aids.SEID_HA.CompareTo(si.EntrustSeqId)>0) ? aids.SEID_HA : si.EntrustSeqId;
+            }
+
+            return reply;
+        }
+
+        /// <summary>
+        /// 查询账户资金信息。
+        /// </summary>
+        /// <returns></returns>
+        public async Task<Reply> QueryCapitalInfo()
+        {
+            return await User.Api.QueryCapitalInfo();
+        }
+
+        /// <summary>
+        /// 查询账户持仓信息。
+        /// </summary>
+        /// <returns></returns>
+        public async Task<Reply> QueryPositionInfo()
+        {
+            var reply = await User.Api.QueryPositionInfo();
+            return reply;
+        }
+
+        /// <summary>
+        /// 查询账户委托信息。
+        /// </summary>
+        /// <returns></returns>
+        public async Task<Reply> QueryEntrustInfo()
+        {
+            var reply = await User.Api.QueryEntrustInfo();
+
+            return reply;
+        }
+
+        /// <summary>
+        /// 查询账户成交信息。
+        /// </summary>
+        /// <returns></returns>
+        public async Task<Reply> QueryDealInfo()
+        {
+            var reply = await User.Api.QueryDealInfo();
+            return reply;
+        }
+        #endregion
+
+        #region Get Info
+        /// <summary>
+        /// This returns the holder code for the exchange, or null when there is no SecuUser, no
+        /// matching record, or on failure.
+        /// </summary>
+        public async Task<string> GetStockAccountInfo(string exchangeType)
+        {
+            StockholderInfo stockAccountInfo = null;
+
+            try
+            {
+                var user = SecuUser;
+                if (user == null)
+                {
+                    return null;
+                }
+                string strExchangeType = exchangeType;
+                // HA is looked up as SH and XE as SZ, because holder records are stored under
+                // SH/SZ. Any other code is matched as given.
+                if (strExchangeType == ExchangeType.HA.ToString())
+                {
+                    strExchangeType = ExchangeType.SH.ToString();
+                }
+                else if (strExchangeType == ExchangeType.XE.ToString())
+                {
+                    strExchangeType = ExchangeType.SZ.ToString();
+                }
+                // StockholderInfos is read under StockholderInfoLock because a stockholder query
+                // can refill it concurrently.
+                lock (StockholderInfoLock)
+                {
+                    stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
+                }
+                // On a miss the holder accounts are queried once and the lookup is retried. If the
+                // exchange is still absent, the result is null. A failed query shows a warning and
+                // returns null.
+                if (stockAccountInfo == null)
+                {
+                    Reply stockAccountreply = await user.QueryStockAccount();
+                    if (stockAccountreply.ErrCode == (int)ASPErrCode.SUCCESS)
+                    {
+                        lock (StockholderInfoLock)
+                        {
+                            stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
+                        }
+                    }
+                    else
+                    {
+                        Notification.Warning(stockAccountreply.Error.ErrorInfo);
+                        return null;
+                    }
+
+                }
+            }
+            catch (Exception e)
+            {
+                // Exceptions are logged and swallowed, so the caller gets null rather than an
+                // error.
+                UcfContext.LogException(e);
+            }
+            if (stockAccountInfo == null)
+                return null;
+            return stockAccountInfo.Holder;
+        }
+
+        /// <summary>
+        /// This is the same lookup as GetStockAccountInfo but returns the holder's ID card number.
+        /// </summary>
+        public async Task<string> GetStockAccountIdNo(string exchangeType)
+        {
+            StockholderInfo stockAccountInfo = null;
+
+            try
+            {
+                var user = SecuUser;
+                if (user == null)
+                {
+                    return null;
+                }
+                string strExchangeType = exchangeType;
+                if (strExchangeType == ExchangeType.HA.ToString())
+                {
+                    strExchangeType = ExchangeType.SH.ToString();
+                }
+                else if (strExchangeType == ExchangeType.XE.ToString())
+                {
+                    strExchangeType = ExchangeType.SZ.ToString();
+                }
+                lock (StockholderInfoLock)
+                {
+                    stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
+                }
+                if (stockAccountInfo == null)
+                {
+                    Reply stockAccountreply = await user.QueryStockAccount();
+                    if (stockAccountreply.ErrCode == (int)ASPErrCode.SUCCESS)
+                    {
+                        lock (StockholderInfoLock)
+                        {
+                            stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
+                        }
+                    }
+                    else
+                    {
+                        Notification.Warning(stockAccountreply.Error.ErrorInfo);
+                        return null;
+                    }
+
+                }
+            }
+            catch (Exception e)
+            {
+                UcfContext.LogException(e);
+            }
+            if (stockAccountInfo == null)
+                return null;
+            return stockAccountInfo.IdentifiedCardNo;
+        }
+
+        /// <summary>
+        /// This is the same lookup but returns the seat number.
+        /// </summary>
+        public async Task<string> GetStockAccountSeatNo(string exchangeType)
+        {
+            StockholderInfo stockAccountInfo = null;
+
+            try
+            {
+                var user = SecuUser;
+                if (user == null)
+                {
+                    return null;
+                }
+                string strExchangeType = exchangeType;
+                if (strExchangeType == ExchangeType.HA.ToString())
+                {
+                    strExchangeType = ExchangeType.SH.ToString();
+                }
+                else if (strExchangeType == ExchangeType.XE.ToString())
+                {
+                    strExchangeType = ExchangeType.SZ.ToString();
+                }
+                lock (StockholderInfoLock)
+                {
+                    stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
+                }
+                if (stockAccountInfo == null)
+                {
+                    Reply stockAccountreply = await user.QueryStockAccount();
+                    if (stockAccountreply.ErrCode == (int)ASPErrCode.SUCCESS)
+                    {
+                        lock (StockholderInfoLock)
+                        {
+                            stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
+                        }
+                    }
+                    else
+                    {
+                        // Unlike the two lookups above, a failed query here does not return early.
+                        // It falls through to the null check, with the same null result.
+                        Notification.Warning(stockAccountreply.Error.ErrorInfo);
+                    }
+
+                }
+            }
+            catch (Exception e)
+            {
+                UcfContext.LogException(e);
+            }
+            if (stockAccountInfo == null)
+                return null;
+            return stockAccountInfo.SeatNo;
+        }
+        
+        
+        // 上层调用形式：DealDictionary.Values 再筛选
+        public List<DealQryResponse> GetDealInfos(Predicate<DealQryResponse> filter)
+        {
+            // Results are newest first: by EntrustDate, then EntrustId, with the IntComparer
+            // ordering. HK fills are appended after all other fills, and each group is sorted
+            // separately, so the combined list is not sorted as a whole.
+            var datas = DealDictionary.Values.OrderByDescending(p => p.EntrustDate, new IntComparer()).ThenByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
+            var hkdata = HKDealDictionary.Values.OrderByDescending(p => p.EntrustDate, new IntComparer()).ThenByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
+            datas.AddRange(hkdata);
+            return datas;
+        }
+
+        
+        // 上层调用形式：EntrustDictionary.Values 再筛选
+        public List<EntrustQryResponse> GetEntrustInfos(Predicate<EntrustQryResponse> filter)
+        {
+            // Orders are sorted by EntrustId descending within each group, and the HK group is
+            // placed last.
+            var datas = EntrustDictionary.Values.OrderByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
+            var hkdata = HKEntrustDictionary.Values.OrderByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
+            datas.AddRange(hkdata);
+            return datas;
+        }
+
+        // 上层调用形式：PositionInfos 再筛选
+        public ObservableCollection<PositionQryResponse> GetPositionInfos(Predicate<PositionQryResponse> filter)
+        {
+            // A new collection is returned under PositionLocker, so callers can enumerate it while
+            // positions are updated. If PositionInfos has not been loaded yet, an empty collection
+            // is returned.
+            lock (PositionLocker)
+            {
+                if (PositionInfos == null)
+                    return new ObservableCollection<PositionQryResponse>();
+                else
+                    return new ObservableCollection<PositionQryResponse>(PositionInfos.ToList().FindAll(filter));
+            }
+        }
+
+
+        
+        #endregion
+        /// <summary>
+        /// Api初始化的时候配置。
+        /// </summary>
+        /// <returns></returns>
+        public async Task<Reply> InitTerminalConfigInfos()
+        {
+            return await User.Api.InitTerminalConfig();
+        }
+        #endregion
+        #region 推送相关
+        /// <summary>
+        /// 2016-10-28 订阅修改，要求用subBranchno过滤，而不是原先的高阶过滤
+        /// </summary>
+        protected virtual void Subscribe()
+        {
+            try
+            {
+                // The subscriber is shared per user from the pool. The handler is attached before
+                // any topic is subscribed, so no early push is missed.
+                MC2Subscriber sub = MC2SubscriberPool.Instance.GetMC2Subscriber((User)User);
+
+                sub.OnPublished += new OnReceivedPubMsgEventHandler(OnMessageHandler);
+
+                SubscribeEntrust(sub);
+
+                SubscribeDeal(sub);
+
+                SubscribeLogout(sub);
+                
+                if (IsSubScriptRisk)
+                    SubscribeRisk(sub);
+
+                // Holding, settlement, notice, risk-stock and quant-server topics are subscribed
+                // only while the global SecuUser is null. This keeps account-wide ("*") topics
+                // from being subscribed twice.
+                if (((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>(null)).SecuUser == null)
+                {
+                    SubscribeHoldingChange(sub);
+
+                    SubscribeAutoSett(sub);
+
+                    SubscribeNotic(sub);
+
+                    // The risk-stock notice is not subscribed in XC mode.
+                    if (!UfxCallback.IsXCMode)
+                        SubscribeRiskStockNotice(sub);
+
+                    SubscribeQuantServerChange(sub);
+                }
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("账号{0}初始化订阅失败，原因：{1}", User.FundAccount, ex.Message));
+            }
+            
+            
+        }
+
+        protected virtual void SubscribeEntrust(IMC2Subscriber subscriber)
+        {
+            // The topic name comes from settings, and OnMessageHandler compares against the same
+            // keys. Renaming a key must change both places.
+            string topic = SettingService.Read<string>("EntrustReturn");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                // Pushes are filtered by sub-branch and fund account. In cloud-unity mode they are
+                // also filtered by quant node, so only this node's returns arrive. The 10000
+                // passed to Subscribe is the timeout.
+                param.SetFilter("SubBranchID", User.BranchNo.ToString());
+                param.SetFilter("FundAccount", User.FundAccount);
+
+                if (UfxCallback.IsCloudUnityMode)
+                {
+                    param.SetFilter("QuantNodeId", User.SysnodeId.ToString());
+                }
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅委托回报失败：{0}", ex.Message));
+            }
+        }
+
+        protected virtual void SubscribeDeal(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("DealReturn");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                param.SetFilter("SubBranchID", User.BranchNo.ToString());
+                param.SetFilter("FundAccount", User.FundAccount);
+
+                if (UfxCallback.IsCloudUnityMode)
+                {
+                    param.SetFilter("QuantNodeId", User.SysnodeId.ToString());
+                }
+
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅成交回报失败：{0}", ex.Message));
+            }
+        }
+
+        protected virtual void SubscribeHoldingChange(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("HoldingChanged");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                param.SetFilter("FundAccount", User.FundAccount);
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅持仓变动失败：{0}", ex.Message));
+            }
+        }
+
+        protected virtual void SubscribeLogout(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("PubLogout");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                param.SetFilter("FundAccount", User.FundAccount);
+                param.SetFilter("AssetProp", User.AssetProp.ToString());
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅底层退出失败：{0}", ex.Message));
+            }
+        }
+
+        /// <summary>
+        /// 订阅交易终端自动清算
+        /// </summary>
+        /// <param name="subscriber"></param>
+        protected virtual void SubscribeAutoSett(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("OutAutoSett");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                // "*" subscribes for every fund account, not only this user.
+                param.SetFilter("FundAccount", "*");
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅交易终端自动清算回报失败：{0}", ex.Message));
+            }
+        }
+
+        /// <summary>
+        /// 订阅交易通知
+        /// </summary>
+        /// <param name="subscriber"></param>
+        protected virtual void SubscribeNotic(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("NoticPush");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                param.SetFilter("FundAccount", "*");
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅交易通知回报失败：{0}", ex.Message));
+            }
+        }
+
+        /// <summary>
+        /// 订阅风险预警信号订阅
+        /// </summary>
+        /// <param name="subscriber"></param>
+        protected virtual void SubscribeRisk(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("RiskWarnPush");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                param.SetFilter("FundAccount", User.FundAccount);
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅风险预警信号回报失败：{0}", ex.Message));
+            }
+        }
+
+        protected virtual void SubscribeRiskStockNotice(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("RISK_SERNOTFINOTICE");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                param.SetFilter("FundAccount", "*");
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅风控检测到系统异常后发送给单个账号通知失败：{0}", ex.Message));
+            }
+        }
+
+        /// <summary>
+        /// 此处添加订阅和之前订阅不同
+        /// </summary>
+        /// <param name="subscriber"></param>
+        protected virtual void SubscribeQuantServerChange(IMC2Subscriber subscriber)
+        {
+            string topic = SettingService.Read<string>("QuantServerChange");
+            try
+            {
+                MC2SubscribeParameter param = new MC2SubscribeParameter();
+                param.TopicName = topic;
+                param.SetFilter("FundAccount", User.FundAccount);
+                subscriber.Subscribe(param, 10000);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                Notification.Error(string.Format("订阅风控检测到系统异常后发送给单个账号通知失败：{0}", ex.Message));
+            }
+        }
+
+        /// <summary>
+        /// 取消订阅
+        /// </summary>
+        public virtual void UnSubscribe()
+        {
+            // A new delegate over the same method still unsubscribes, because delegate equality
+            // compares target and method. Topic subscriptions themselves are left in place.
+            MC2Subscriber subscriber = MC2SubscriberPool.Instance.GetMC2Subscriber((User)User);
+            if (subscriber != null)
+            {
+                subscriber.OnPublished -= new OnReceivedPubMsgEventHandler(OnMessageHandler);
+            }
+        }
+
+        /// <summary>
+        /// Routing is by topic name against settings. Topics with no branch here, such as
+        /// QuantServerChange, are ignored.
+        /// </summary>
+        protected virtual void OnMessageHandler(int subscribeID, byte[] data, SubscribeRecvData appendData)
+        {
+            var topicName = appendData.TopicName;
+            if (topicName == SettingService.Read<string>("EntrustReturn"))
+            {
+                HandleEntrustReturn(data);
+                return;
+            }
+            if (topicName == SettingService.Read<string>("DealReturn"))
+            {
+                HandleDealReturn(data);
+                return;
+            }
+            if (topicName == SettingService.Read<string>("HoldingChanged"))
+            {
+                HandleHoldingChangeReturn(data);
+                return;
+            }
+            if (topicName == SettingService.Read<string>("PubLogout"))
+            {
+                HandleClientLogoutReturn(data);
+                return;
+            }
+            if (topicName == SettingService.Read<string>("OutAutoSett"))
+            {
+                HandleAutoSettReturn(data);
+                return;
+            }
+            if (topicName == SettingService.Read<string>("NoticPush"))
+            {
+                HandleNoticPushReturn(data);
+                return;
+            }
+            if (topicName == SettingService.Read<string>("RiskWarnPush"))
+            {
+                HandleRiskWarnPush(data);
+                return;
+            }
+            if (topicName == SettingService.Read<string>("RISK_SERNOTFINOTICE"))
+            {
+                HandleRiskStockNoticePush(data);
+                return;
+            }
+        }
+
+        /// <summary>
+        /// 处理委托回报（本地订阅的时候，返回可能在委托查询返回之前）
+        /// </summary>
+        /// <param name="data"></param>
+        protected virtual void HandleEntrustReturn(byte[] data)
+        {
+            // Local-sub mode (isOnlySelfData): an order return can arrive before the order query
+            // has filled the order dictionary. Returns for an order not yet held are parked in
+            // UnknowSelfEntrustReturns under EntrustNo instead of being processed, so they are not
+            // applied to an order that does not exist yet. Outside that mode every parsed return
+            // is processed at once. A null parse result is dropped.
+            EntrustReturn response = User.Api.OnEntrustReturn(data);
+
+            if (response != null)
+            {
+                // regarded as local-sub mode
+                if (isOnlySelfData)
+                {
+                    // NQ and HA orders live in HKEntrustDictionary and all other exchanges in
+                    // EntrustDictionary; the lookup must use the same split the order query used,
+                    // or a known order would be treated as unknown and parked.
+                    var dict = (response.ExchangeType == ExchangeType.NQ.ToString() || response.ExchangeType == ExchangeType.HA.ToString()) ? HKEntrustDictionary : EntrustDictionary;
+                    // The parked-list path is not atomic: ContainsKey followed by TryAdd can race
+                    // with another handler for the same EntrustNo, and TryAdd then returns false
+                    // without adding this return. The List added to is not synchronised either.
+                    if (dict.ContainsKey(response.EntrustNo))
+                        ProcessEntrustReturn(response);
+                    else if (UnknowSelfEntrustReturns.ContainsKey(response.EntrustNo)) 
+                        UnknowSelfEntrustReturns[response.EntrustNo].Add(response);
+                    else {
+                        List<EntrustReturn> nu = new List<EntrustReturn>();
+                        nu.Add(response);
+                        UnknowSelfEntrustReturns.TryAdd(response.EntrustNo, nu);
+                    }
+                }
+                else
+                    ProcessEntrustReturn(response);
+            }
+        }
+
+        /// <summary>
+        /// 处理成交回报（本地订阅的时候，返回可能在委托查询返回之前）
+        /// </summary>
+        /// <param name="data"></param>
+        protected virtual void HandleDealReturn(byte[] data)
+        {
+            // A fill is held back the same way as an order return, keyed by the EntrustNo of its
+            // order. It is checked against the order dictionaries, not the fill dictionaries,
+            // because a fill can only be applied once its order is known.
+            DealReturn response = User.Api.OnDealReturn(data);
+
+            if (response != null)
+            {
+                if (isOnlySelfData)
+                {
+                    // The dictionary is chosen by the same NQ/HA split as for order returns, so
+                    // fills and orders agree on where an order is looked up.
+                    var dict = (response.ExchangeType == ExchangeType.NQ.ToString() || response.ExchangeType == ExchangeType.HA.ToString()) ? HKEntrustDictionary : EntrustDictionary;
+                    if (dict.ContainsKey(response.EntrustNo))
+                        ProcessDealReturn(response);
+                    else if (UnknowSelfDealReturns.ContainsKey(response.EntrustNo))
+                        UnknowSelfDealReturns[response.EntrustNo].Add(response);
+                    else
+                    {
+                        List<DealReturn> nu = new List<DealReturn>();
+                        nu.Add(response);
+                        UnknowSelfDealReturns.TryAdd(response.EntrustNo, nu);
+                    }
+                }
+                else
+                    ProcessDealReturn(response);
+            }
+        }
+        #endregion
+    }
+}

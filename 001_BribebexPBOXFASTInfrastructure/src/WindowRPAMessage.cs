@@ -1,0 +1,13 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    /// <summary>
+    /// 窗口RPA消息
+    /// </summary>
+    public class WindowRPAMessage : MessageBase
+    {
+        /// <summary>
+        /// 是否运行RPA
+        /// </summary>
+        public int IsRunRPA { get; set; }
+    }
+}

@@ -1,0 +1,50 @@
+using QUABERIX.Component.Alpha.Common.Enums;
+using QUABERIX.Component.Alpha.Common.Helper;
+using QUABERIX.Component.Alpha.Common.ViewModel;
+using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.BackModel;
+using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Plugin;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
+{
+    /// <summary>
+    /// SimpleDataGridUC.xaml 的交互逻辑
+    /// </summary>
+    public partial class SimpleDataGridUC : SimplePlugin
+    {
+        /// <summary>
+        /// This hides the base SimplePlugin.ChartPluginType. Reads through a SimplePlugin reference
+        /// get the base value, not this one.
+        /// </summary>
+        public new QUABERIX.Component.Alpha.Common.Enums.ChartPluginType ChartPluginType { get; set; }
+        public SimpleDataGridUC(QUABERIX.Component.Alpha.Common.Enums.ChartPluginType chartPluginType)
+        {
+            InitializeComponent();
+            this.ChartPluginType = chartPluginType;
+            Loaded += SimpleDataGridUC_Loaded;
+
+        }
+        void SimpleDataGridUC_Loaded(object sender, RoutedEventArgs e)
+        {
+            PART_TitleBtn.Content = QUABERIX.Component.Alpha.Common.Helper.EnumHelper.GetDescription(ChartPluginType);
+        }
+
+        private void Scroll_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            var scorll = sender as ScrollBar;
+            if (scorll == null) return;
+            // At 570 or wider the bar is hidden. Hidden keeps it in layout, so ActualWidth stays
+            // real and later SizeChanged checks still compare true widths.
+            if (scorll.ActualWidth >= 570)
+            {
+                scorll.Visibility = Visibility.Hidden;
+            }
+            else
+            {
+                scorll.Visibility = Visibility.Visible;
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using SELLAFEN.Property;
+
+namespace SELLAFEN.FutureSpotArbitrage
+{
+}

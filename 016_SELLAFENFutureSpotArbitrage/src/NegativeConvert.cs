@@ -1,0 +1,54 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+
+namespace SELLAFEN.FutureSpotArbitrage
+{
+    /// <summary>
+    /// 取反值转换器
+    /// </summary>
+    public class NegativeConvert : IValueConverter
+    {
+        /// <summary>
+        /// 转换
+        /// </summary>
+        /// <param name="value"></param>
+        /// <param name="targetType"></param>
+        /// <param name="parameter"></param>
+        /// <param name="culture"></param>
+        /// <returns></returns>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // A null binding source yields a bool, not a number, so the target receives false
+            // instead of zero.
+            if (value == null)
+                return false;
+
+            // The cast only succeeds for a boxed int; a long, double or string value throws
+            // InvalidCastException rather than converting.
+            var integer = (int)value;
+            return -integer;
+        }
+
+
+        /// <summary>
+        /// 回转
+        /// </summary>
+        /// <param name="value"></param>
+        /// <param name="targetType"></param>
+        /// <param name="parameter"></param>
+        /// <param name="culture"></param>
+        /// <returns></returns>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value == null)
+                return true;
+
+            // Unboxing only accepts int, and in an unchecked context int.MinValue negates to
+            // itself.
+            var integer = (int)value;
+            return -integer;
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel.Composition;
+using Bribebex.Core;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+
+namespace Bribebex.PTrade.SystemSetting.ViewModels
+{
+    /// <summary>
+    /// Exported by contract name as a config plugin; NonShared gives every import its own instance,
+    /// so edits on one open settings page never leak into another.
+    /// </summary>
+    [Export("StockClearViewModel", typeof(IConfigPlugin))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class StockClearViewModel : ConfigPlugin
+    {
+        /// <summary>
+        /// 行情显示价格枚举
+        /// </summary>
+        public ObservableCollection<dynamic> Handicaps
+        {
+            get { return GetValue(() => Handicaps); }
+            set { SetValue(() => Handicaps, value, null); }
+        }
+
+        /// <summary>
+        /// 清仓价的枚举类型
+        /// </summary>
+        public Handicap ClearPositionPrice
+        {
+            get { return GetValue(() => ClearPositionPrice); }
+            set { SetValue(() => ClearPositionPrice, value, null); }
+        }
+
+        /// <summary>
+        /// 一键清仓金额
+        /// </summary>
+        public double ClearPositionBalance
+        {
+            get { return GetValue(() => ClearPositionBalance); }
+            set { SetValue(() => ClearPositionBalance, value, null); }
+        }
+        /// <summary>
+        /// 一键清仓占余额
+        /// </summary>
+        public double ClearPositionPrecent
+        {
+            get { return GetValue(() => ClearPositionPrecent); }
+            set { SetValue(() => ClearPositionPrecent, value, null); }
+        }
+
+        /// <summary>
+        /// 默认数量索引
+        /// </summary>
+        public int DefaultAmountIndex
+        {
+            get { return GetValue(() => DefaultAmountIndex); }
+            set { SetValue(() => DefaultAmountIndex, value, null); }
+        }
+
+        public StockClearViewModel()
+        {
+            // Anonymous items bound by Id and Name; the Id is the Handicap value stored in
+            // ClearPositionPrice, so every selectable price level must appear here exactly once.
+            Handicaps = new ObservableCollection<dynamic>()
+            {
+                new 
+                {
+                    // Current uses a literal display name instead of its enum description.
+                    Id=Handicap.Current,
+                    Name="现"
+                },
+                new
+                {
+                  Id=Handicap.BidAskPrice,
+                  Name=EnumHelper.GetDescription(Handicap.BidAskPrice)
+                },
+                new
+                {
+                       Id=Handicap.BuyPriceFirst,
+                       Name=EnumHelper.GetDescription( Handicap.BuyPriceFirst)
+                },
+                {
+                    new
+                    {
+                        // The extra braces make this a collection-initializer element, which still
+                        // calls Add once; order and content match the other entries.
+                        Id= Handicap.BuyPriceSecond,
+                        Name=EnumHelper.GetDescription( Handicap.BuyPriceSecond)
+                    }
+                },
+                new
+                {
+                    Id=Handicap.BuyPriceThird,
+                Name=EnumHelper.GetDescription( Handicap.BuyPriceThird)
+                },
+                new
+                {
+                    Id=Handicap.BuyPriceFourth,
+                Name=EnumHelper.GetDescription( Handicap.BuyPriceFourth)
+                },
+                new
+                {
+                    Id=Handicap.BuyPriceFifth,
+                Name=EnumHelper.GetDescription( Handicap.BuyPriceFifth)
+                },
+                new
+                {
+                    Id=Handicap.SalePriceFirst,
+                Name=EnumHelper.GetDescription( Handicap.SalePriceFirst)
+                },
+                new
+                {
+                    Id=Handicap.SalePriceSecond,
+                Name=EnumHelper.GetDescription( Handicap.SalePriceSecond)
+                },
+                new
+                {
+                    Id=Handicap.SalePriceThird,
+                Name=EnumHelper.GetDescription( Handicap.SalePriceThird)
+                },
+                new
+                {
+                    Id=Handicap.SalePriceFourth,
+                Name=EnumHelper.GetDescription( Handicap.SalePriceFourth)
+                },
+                new
+                {
+                    Id=Handicap.SalePriceFifth,
+                Name=EnumHelper.GetDescription( Handicap.SalePriceFifth)
+                },
+                new
+                {
+                    Id=Handicap.UpperLimitPrice,
+                Name=EnumHelper.GetDescription( Handicap.UpperLimitPrice)
+                },
+                new
+                {
+                    Id=Handicap.LowerLimitPrice,
+                Name=EnumHelper.GetDescription( Handicap.LowerLimitPrice)
+                }
+            };
+
+        }
+
+        /// <summary>
+        /// Reloads every value from settings each time the page opens, discarding unsaved edits
+        /// from an earlier visit.
+        /// </summary>
+        public override void OnOpened()
+        {
+            // Reads use the same keys SaveConfig writes; renaming a key on one side only makes the
+            // value fall back to whatever Read returns for a missing key.
+            ClearPositionPrice = SettingService.Read<Handicap>("ClearPositionPrice");
+            ClearPositionPrecent = SettingService.Read<double>("ClearPositionPrecent");
+            ClearPositionBalance = SettingService.Read<double>("ClearPositionBalance");
+            DefaultAmountIndex = SettingService.Read<int>("DefaultAmountIndex");
+        }
+
+        /// <summary>
+        /// Values are stored as strings from ToString; the enum is saved by name, so renaming a
+        /// Handicap member breaks reading older saved settings.
+        /// </summary>
+        public override void SaveConfig()
+        {
+            SettingService.Save("ClearPositionPrice", ClearPositionPrice.ToString());
+            // double.ToString uses the current culture, so a locale with a comma decimal separator
+            // writes something like "0,5" for 0.5.
+            SettingService.Save("ClearPositionBalance", ClearPositionBalance.ToString());
+            SettingService.Save("ClearPositionPrecent", ClearPositionPrecent.ToString());
+            SettingService.Save("DefaultAmountIndex", DefaultAmountIndex.ToString());
+        }
+    }
+}

@@ -1,0 +1,677 @@
+namespace Bribebex.PTrade.Stock.Advance
+{
+    using System.Linq;
+    using TORREBEX.Log;
+    using Bribebex.TradeApi;
+    using Bribebex.WPF.Core;
+    using System;
+    using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
+    using System.Windows;
+    using TORREBEX.Plus;
+
+    public partial class AlgoDataCenter : BindableBase
+    {
+        /// <summary>
+        /// Fetches the account's strategy list and stores it in the per-account cache only when the
+        /// reply succeeded and carries a value; a null or failed reply is still returned so the
+        /// caller can inspect it.
+        /// </summary>
+        public async Task<Reply<QueryStrategyInfoResponse>> RefreshUserStrategyInfo(IUser user)
+        {
+            var response = await QueryStrategyInfo(user);
+            if (response != null)
+            {
+                if (response.Success && response.Value != null)
+                {
+                    UpdateStrategyInfo(user, response.Value);
+                }
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Async void: callers cannot await this or observe its exceptions. Accounts are refreshed
+        /// one after another, and entrusts and fills are fetched only for an account whose scheme
+        /// refresh succeeded.
+        /// </summary>
+        public async void RefreshSchemeInfos()
+        {
+            if (this.UserList != null)
+            {
+                foreach (var user in this.UserList)
+                {
+                    var rtn = await RefreshUserSchemeInfos(user, 0);
+                    if (rtn != null && rtn.Success)
+                    {
+                        // 查询所有委托信息
+                        var queryAlgoEntrustReply = QueryAlgoEntrusts(user, 0).Result;
+
+                        if (!queryAlgoEntrustReply.Success)
+                        {
+                            Trace.WriteWarning("查询委托信息失败",
+                                string.Format("[{0}] [{1}]", queryAlgoEntrustReply.Message, queryAlgoEntrustReply.ErrorCode));
+                        }
+
+                        // 查询所有成交信息
+                        var queryAlgoDealReply = QueryAlgoDealInfos(user, 0).Result;
+
+                        if (!queryAlgoDealReply.Success)
+                        {
+                            Trace.WriteWarning("查询委托信息失败",
+                                string.Format("[{0}] [{1}]", queryAlgoDealReply.Message, queryAlgoDealReply.ErrorCode));
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Replaces the cached schemes for the account: the map keyed by fund account and asset
+        /// property is emptied, then refilled later on the UI thread. A null reply is returned as
+        /// is and leaves the cache untouched.
+        /// </summary>
+        public async Task<Reply> RefreshUserSchemeInfos(IUser user, long schemeCode)
+        {
+            var response = await QuerySchemeInfos(user, schemeCode);
+            if (response != null)
+            {
+                if (response.Success)
+                {
+                    // The reply value is re-checked with "as", so a value of another type skips
+                    // both the cache clear and the replay.
+                    var querySchemeInfoResponse = response.Value as QuerySchemeInfoResponse;
+
+                    if (querySchemeInfoResponse != null)
+                    {
+                        // Locking the per-account scheme map while clearing it keeps the clear
+                        // from interleaving with other code that locks the same map; CreateIfNew
+                        // makes sure a map exists for the account so the indexer below cannot miss
+                        // the key.
+                        lock (this.sKMhbOirwM.CreateIfNew(
+                            new Tuple<string, char>(user.FundAccount, user.AssetProp),
+                            new ConcurrentDictionary<long, QuerySchemeInfoResponse>()))
+                        {
+                            this.sKMhbOirwM[new Tuple<string, char>(user.FundAccount, user.AssetProp)].Clear();
+                        }
+
+                        Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
+                            {
+                                // The two-second pause lets the cache clear above settle before
+                                // the reply is replayed through ReceiveSchemeStatusUpdateData on
+                                // the UI dispatcher; removing it changes the order in which the
+                                // refreshed schemes reach that handler relative to other updates.
+                                await Task.Delay(2000);
+
+                                this.ReceiveSchemeStatusUpdateData(querySchemeInfoResponse);
+                            }));
+                    }
+                }
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// 查询策略明细信息
+        /// </summary>
+        public async Task<Reply> RefreshSchemeDetailInfos(IUser user, long schemeCode)
+        {
+            var response = await QuerySchemeDetailInfos(user, schemeCode);
+            return response;
+        }
+
+        /// <summary>
+        /// clearData is accepted but not used in this method.
+        /// </summary>
+        public async Task<Reply> RefreshSchemeEntrustInfos(IUser user, long schemeCode, string entrustNo = "",
+            string stockCode = "", string marketNo = "", bool clearData = true)
+        {
+            var response = await QueryAlgoEntrusts(user, schemeCode, entrustNo, stockCode, marketNo);
+            return response;
+        }
+
+        public async Task<Reply> RefreshSchemeDealInfos(IUser user, long schemeCode, string entrustNo = "",
+            string dealNo = "", string stockCode = "", string marketNo = "", bool clearData = true)
+        {
+            var response = await QueryAlgoDealInfos(user, schemeCode, entrustNo, dealNo, stockCode, marketNo);
+
+            return response;
+        }
+
+        /// <summary>
+        ///     查询历史算法交易概要信息
+        /// </summary>
+        /// <param name="beginDate">开始日期</param>
+        /// <param name="endDate">结束日期</param>
+        /// <returns>策略列表</returns>
+        public async Task<Reply<QueryHisSchemeInfoResponse>> RefreshHisSchemeInfos(IUser user,
+            int beginDate, int endDate, string schemeCode)
+        {
+            return await QueryHisSchemeInfo(user, beginDate, endDate, schemeCode);
+        }
+
+        /// <summary>
+        ///     查询历史算法交易明细信息
+        /// </summary>
+        /// <param name="beginDate">开始日期</param>
+        /// <param name="endDate">结束日期</param>
+        /// <param name="schemeCode">策略编号</param>
+        /// <returns>策略明细列表</returns>
+        public async Task<Reply<QueryHisSchemeDetailInfoResponse>> RefreshHisSchemeDetailInfos(IUser user,
+            int beginDate, int endDate, string schemeCode, string schemeInsCode)
+        {
+            return await QueryHisSchemeDetailInfo(user, beginDate, endDate, schemeCode, schemeInsCode);
+        }
+
+        /// <summary>
+        ///     查询资金账户收益
+        /// </summary>
+        /// <param name="startDate">开始日期</param>
+        /// <param name="endDate">结束日期</param>
+        /// <param name="fundAccount">资金账户</param>
+        /// <param name="strategyId">策略ID</param>
+        /// <returns>策略明细列表</returns>
+        public async Task<Reply<QueryAccountProfitResponse>> RefreshQueryAccountProfit(IUser user,
+            int startDate, int endDate, string fundAccount, string strategyId)
+        {
+            return await QueryAccountProfitFromServer(user, startDate, endDate, fundAccount, strategyId);
+        }
+
+        /// <summary>
+        /// Loads strategies, entrusts and fills for one account in that order. A failure at one
+        /// step is only logged and the next step still runs, so partial data is possible.
+        /// </summary>
+        public async Task InitStrategyDictionary(IUser user)
+        {
+            // 查询指定用户账户的所有策略基本信息
+            var queryStrategyInfoReply =
+                await this.QueryStrategyInfo(user);
+
+            // QueryStrategyInfo returns null when it catches an exception, which makes this
+            // Success check throw.
+            if (!queryStrategyInfoReply.Success)
+            {
+                Trace.WriteWarning("查询所有策略信息失败", string.Format("[{0}] [{1}]", queryStrategyInfoReply.Message, queryStrategyInfoReply.ErrorCode));
+            }
+
+            // 查询所有订单基本信息
+            var queryAlgoEntrustReply = await this.QueryAlgoEntrusts(user, 0);
+            if (!queryAlgoEntrustReply.Success)
+            {
+                Trace.WriteWarning("查询所有委托信息失败", string.Format("[{0}] [{1}]", queryAlgoEntrustReply.Message, queryAlgoEntrustReply.ErrorCode));
+            }
+
+            // 查询所有成交信息
+            var queryAlgoDealReply = await this.QueryAlgoDealInfos(user, 0);
+            if (!queryAlgoDealReply.Success)
+            {
+                Trace.WriteWarning("查询所有成交信息失败", string.Format("[{0}] [{1}]", queryAlgoDealReply.Message, queryAlgoDealReply.ErrorCode));
+            }
+        }
+
+        /// <summary>
+        /// Every private query helper follows the same pattern: build the request with fresh system
+        /// info and the account's login credential, await the server call, and on any exception log
+        /// it and return null. Callers must handle a null reply.
+        /// </summary>
+        private async Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(IUser user, long schemecode = 0)
+        {
+            try
+            {
+                // schemecode is not passed to the request, so this always asks for all schemes of
+                // the account.
+                var tsrcRequest = new QuerySchemeInfoRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QuerySchemeInfo(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        private async Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeDetailInfos(IUser user, long schemeCode)
+        {
+            try
+            {
+                var tsrcRequest = new QuerySchemeInsInfoRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential,
+                    SchemeCode = schemeCode
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QuerySchemeInsInfo(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// A scheme code of 0 with empty filter strings is how the callers in this file request all
+        /// entrusts of the account.
+        /// </summary>
+        private async Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(IUser user, long schemeCode,
+            string entrustNo = "", string stockCode = "", string marketNo = "")
+        {
+            try
+            {
+                var tsrcRequest = new QueryAlgoEntrustRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential,
+                    SchemeCode = schemeCode,
+                    EntrustNo = entrustNo,
+                    StockCode = stockCode,
+                    MarketNo = marketNo
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QueryAlgoEntrust(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        private async Task<Reply<QueryAlgoDealResponse>> QueryAlgoDealInfos(IUser user,
+            long schemeCode, string entrustNo = "", string dealNo = "", string stockCode = "", string marketNo = "")
+        {
+            try
+            {
+                var tsrcRequest = new QueryAlgoDealRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential,
+                    SchemeCode = schemeCode,
+                    EntrustNo = entrustNo,
+                    DealNo = dealNo,
+                    StockCode = stockCode,
+                    MarketNo = marketNo
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QueryAlgoDeal(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        ///     查询历史算法交易概要信息
+        /// </summary>
+        /// <param name="beginDate">开始日期</param>
+        /// <param name="endDate">结束日期</param>
+        /// <returns>策略列表</returns>
+        private async Task<Reply<QueryHisSchemeInfoResponse>> QueryHisSchemeInfo(IUser user,
+            int beginDate, int endDate, string schemeCode)
+        {
+            try
+            {
+                var tsrcRequest = new QueryHisSchemeInfoRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential,
+                    BeginDate = beginDate,
+                    EndDate = endDate,
+                    SchemeCode = schemeCode
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QueryHisSchemeInfo(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        ///     查询历史算法交易明细信息
+        /// </summary>
+        /// <param name="beginDate">开始日期</param>
+        /// <param name="endDate">结束日期</param>
+        /// <param name="schemeCode">策略编号</param>
+        /// <returns>策略明细列表</returns>
+        private async Task<Reply<QueryHisSchemeDetailInfoResponse>> QueryHisSchemeDetailInfo(IUser user,
+            int beginDate, int endDate, string schemeCode, string schemeInsCode)
+        {
+            try
+            {
+                var tsrcRequest = new QueryHisSchemeDetailInfoRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential,
+                    BeginDate = beginDate,
+                    EndDate = endDate,
+                    SchemeCode = schemeCode,
+                    SchemeInsCode = schemeInsCode
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QueryHisSchemeDetailInfo(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        ///     查询资金账户收益
+        /// </summary>
+        /// <param name="startDate">开始日期</param>
+        /// <param name="endDate">结束日期</param>
+        /// <param name="fundAccount">资金账户</param>
+        /// <param name="strategyId">策略ID</param>
+        /// <returns>策略明细列表</returns>
+        private async Task<Reply<QueryAccountProfitResponse>> QueryAccountProfitFromServer(IUser user,
+            int startDate, int endDate, string fundAccount, string strategyId)
+        {
+            try
+            {
+                var tsrcRequest = new QueryAccountProfitRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential,
+                    StartDate = startDate,
+                    EndDate = endDate,
+                    FundAccount = fundAccount,
+                    StrategyId = strategyId
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QueryAccountProfit(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        private async Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfo(IUser user)
+        {
+            try
+            {
+                var tsrcRequest = new QueryStrategyInfoRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential
+                };
+
+                // Algo /策略/ 查询策略
+                return await user.TradeApi.Algo.QueryStrategyInfo(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        public async Task<Reply<QueryStrategyStockCodeResponse>> QueryStrategyStockCode(IUser user, int strategyProviderId, int strategyId)
+        {
+            try
+            {
+                var tsrcRequest = new QueryStrategyStockCodeRequest
+                {
+                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
+                    LoginCredential = user.LoginCredential,
+                    StrategyProviderId = strategyProviderId,
+                    StrategyId = strategyId
+                };
+
+                // Algo /策略/ 查询策略标的
+                return await user.TradeApi.Algo.QueryStrategyStockCode(tsrcRequest);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteException(ex);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Linear search for the account matching both fund account and asset property; returns
+        /// null when none matches. UserList must not be null here.
+        /// </summary>
+        public IUser GetUser(string fundAccount, char assetProp)
+        {
+            foreach (var udi in this.UserList)
+            {
+                if (udi.FundAccount == fundAccount && udi.AssetProp == assetProp)
+                    return udi;
+            }
+            return null;
+        }
+        /// <summary>
+        /// T0策略列表
+        /// </summary>
+        public List<int> GetT0StrategyInfo(IUser user)
+        {
+            if (UeOhqNRsZr.Count == 0) return new List<int>();
+            var key = new Tuple<string, char>(user.FundAccount,
+            user.AssetProp);
+            if (UeOhqNRsZr.TryGetValue(key, out var value))
+            {
+                return value;
+            }
+            return new List<int>();
+        }
+        /// <summary>
+        /// T0策略列表
+        /// </summary>
+        public void UpdateT0StrategyInfo(IUser user, List<int> t0StrategyList)
+        {
+            var key = new Tuple<string, char>(user.FundAccount,user.AssetProp);
+            if (UeOhqNRsZr.ContainsKey(key))
+            {
+                UeOhqNRsZr[key] = t0StrategyList;
+            }
+            else
+            {
+                UeOhqNRsZr.TryAdd(key, t0StrategyList);
+            }
+        }
+
+        /// <summary>
+        /// Returns null when the cache is missing or holds nothing for the account.
+        /// </summary>
+        public QueryStrategyInfoResponse GetStrategyInfo(IUser user)
+        {
+            if (zeyhX0wjMT == null) return null;
+            var key = new Tuple<string, char>(user.FundAccount,
+                user.AssetProp);
+            zeyhX0wjMT.TryGetValue(key, out var value);
+            return value;
+        }
+        /// <summary>
+        /// Last write wins: an existing entry for the account is replaced.
+        /// </summary>
+        public void UpdateStrategyInfo(IUser user, QueryStrategyInfoResponse info)
+        {
+            var key = new Tuple<string, char>(user.FundAccount,
+                user.AssetProp);
+            if (zeyhX0wjMT.ContainsKey(key))
+            {
+                zeyhX0wjMT[key] = info;
+            }
+            else
+            {
+                zeyhX0wjMT.TryAdd(key, info);
+            }
+        }
+
+        /// <summary>
+        /// Adds a scheme under its OriginNo in the account's map, creating the map on first use.
+        /// Returns false when that OriginNo is already cached, in which case the existing entry is
+        /// kept rather than replaced.
+        /// </summary>
+        private bool UpdateSchemeInfo(QuerySchemeInfoResponse info)
+        {
+            bool rtn = false;
+
+            var key = new Tuple<string, char>(info.FundAccount, info.AssetProp);
+
+            // The account is taken from the reply itself, not from a user object.
+            if (!this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+            {
+                schemeInfos = new ConcurrentDictionary<long, QuerySchemeInfoResponse>();
+                rtn = schemeInfos.TryAdd(info.OriginNo, info);
+
+                this.sKMhbOirwM.TryAdd(key, schemeInfos);
+            }
+            else
+            {
+                rtn = schemeInfos.TryAdd(info.OriginNo, info);
+            }
+
+            return rtn;
+        }
+
+        public QuerySchemeInfoResponse GetSchemeInfo(string strFundAccount, char assetProp, long OriginNo)
+        {
+            var key = new Tuple<string, char>(strFundAccount, assetProp);
+
+            if (this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+            {
+                QuerySchemeInfoResponse schemeInfo = null;
+
+                schemeInfos.TryGetValue(OriginNo, out schemeInfo);
+
+                return schemeInfo;
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Returns a snapshot copy of the account's schemes, or null when the account has never had
+        /// a map.
+        /// </summary>
+        public List<QuerySchemeInfoResponse> GetSchemeInfoList(string strFundAccount, char assetProp)
+        {
+            var key = new Tuple<string, char>(strFundAccount, assetProp);
+
+            if (this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+            {
+                return schemeInfos.Values.ToList();
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// A null user clears the schemes of every account; otherwise only the given account's
+        /// inner map is emptied and its entry stays.
+        /// </summary>
+        public void ClearSchemeInfo(IUser user)
+        {
+            if (System.Object.ReferenceEquals(user, null))
+            {
+                this.sKMhbOirwM.Clear();
+            }
+            else
+            {
+                var key = new Tuple<string, char>(user.FundAccount, user.AssetProp);
+
+                if (this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+                {
+                    schemeInfos.Clear();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Files a scheme detail under account, then scheme code, then instance code, creating
+        /// missing levels. A duplicate instance code keeps the first entry. The result is always
+        /// false, since rtn is never set.
+        /// </summary>
+        private bool UpdateSchemeDetail(QuerySchemeInsInfoResponse info)
+        {
+            bool rtn = false;
+
+            var key = new Tuple<string, char>(info.FundAccount, info.AssetProp);
+
+            if (this.DK8hI6JEdY.TryGetValue(key, out ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>> dicSchemeDetailInfos))
+            {
+                ConcurrentDictionary<string, QuerySchemeInsInfoResponse> schemeDetailInfoDictionary = null;
+                if (dicSchemeDetailInfos.TryGetValue(info.SchemeCode, out schemeDetailInfoDictionary))
+                {
+                    schemeDetailInfoDictionary.TryAdd(info.SchemeInsCode, info);
+                }
+                else
+                {
+                    schemeDetailInfoDictionary = new ConcurrentDictionary<string, QuerySchemeInsInfoResponse>();
+                    dicSchemeDetailInfos.TryAdd(info.SchemeCode, schemeDetailInfoDictionary);
+
+                    schemeDetailInfoDictionary.TryAdd(info.SchemeInsCode, info);
+                }
+            }
+            else
+            {
+                dicSchemeDetailInfos = new ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>>();
+                this.DK8hI6JEdY.TryAdd(key, dicSchemeDetailInfos);
+
+                var schemeDetailInfoDictionary = new ConcurrentDictionary<string, QuerySchemeInsInfoResponse>();
+                dicSchemeDetailInfos.TryAdd(info.SchemeCode, schemeDetailInfoDictionary);
+
+                schemeDetailInfoDictionary.TryAdd(info.SchemeInsCode, info);
+            }
+
+            return rtn;
+        }
+
+        /// <summary>
+        ///策略详情
+        /// </summary>
+        public QuerySchemeInsInfoResponse GetSchemeDetailInfo(QuerySchemeInsInfoResponse schemeInsInfo)
+        {
+            var key = new Tuple<string, char>(schemeInsInfo.FundAccount, schemeInsInfo.AssetProp);
+
+            if (this.DK8hI6JEdY.TryGetValue(key,
+                    out ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>>
+                        dicSchemeDetailInfos))
+            {
+                ConcurrentDictionary<string, QuerySchemeInsInfoResponse> schemeDetailInfoDictionary = null;
+                if (dicSchemeDetailInfos.TryGetValue(schemeInsInfo.SchemeCode, out schemeDetailInfoDictionary))
+                {
+                    QuerySchemeInsInfoResponse schemeDetailInfo = null;
+
+                    schemeDetailInfoDictionary.TryGetValue(schemeInsInfo.SchemeInsCode, out schemeDetailInfo);
+
+                    return schemeDetailInfo;
+                }
+            }
+            return null;
+        }
+    }
+}

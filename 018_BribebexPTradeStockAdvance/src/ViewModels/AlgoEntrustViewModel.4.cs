@@ -1,0 +1,242 @@
+using Bribebex.PTrade.Core.ViewModels;
+using Bribebex.WPF.Controls.Dialogs;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.Threading.Tasks;
+using Bribebex.PTrade.Stock.Advance.Models;
+using Bribebex.PTrade.UIAuthrity.Dic;
+using Bribebex.Core.DynamicQueryable;
+using Bribebex.Plus.Core.API.Authority;
+using Bribebex.Plus.Core.API.SystemFramework;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using Bribebex.WPF.Controls;
+using Bribebex.WPF.Controls.Services;
+using Bribebex.PTrade.Core.AppContext;
+using Bribebex.PTrade.Core;
+using Bribebex.WPF.Controls.Views;
+using TORREBEX.Communication.Protocol;
+using Bribebex.PTrade.Stock.Advance.Views;
+using Bribebex.Core;
+using TORREBEX.WPF.Controls;
+using QUABERIX.OMS.Manager.Client.Models;
+using TradeGos.ClientSide.Models;
+using Bribebex.PTrade.Stock.Advance.App;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    public partial class AlgoEntrustViewModel : Plugin
+    {
+        #region Binding Commands
+
+        public async Task ConfirmEntrust()
+        {
+            // Nothing happens without a selected strategy. The checks below run in order and the
+            // first failure stops the submission.
+            if (SelectedStrategyInfo != null)
+            {
+                List<AlgoStockInfo> stockInfos = this.StockInfos.Where(p => p.Selected).ToList();
+                if (stockInfos.Count == 0)
+                {
+                    MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123516), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                    return;
+                }
+                if (stockInfos.Count(p => string.IsNullOrEmpty(p.PriorityLevel)) > 0)
+                {
+                    MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123546), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                    return;
+                }
+                if (stockInfos.Count(p => p.Percent == 0d) > 0)
+                {
+                    MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123584), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                    return;
+                }
+
+                // Spot accounts only: codes below 600000 are parsed as decimals, so every selected
+                // code must be numeric or Convert.ToDecimal throws before any prompt is shown.
+                if (nmQrgc0T0y == OmsAccountType.JY_SPOT)
+                {
+                    // Any selected stock under 600000 asks for confirmation; declining aborts the
+                    // submission, while accepting continues to the remaining checks.
+                    if (stockInfos.Count(p => Convert.ToDecimal(p.StockCode) < 600000) > 0 && MessageBox.Confirm(
+                            dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(124044), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31310))
+                        != MessageBoxResult.Yes)
+                        return;
+                }
+                if (Lwprr4h1Yo)
+                {
+                    MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123624), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                    return;
+                }
+
+                // Awaited before the authorised-amount checks, which read OOurvPGAon and
+                // qsmrCVGTSy.
+                await F63B48VwW5();
+
+                var content = this.IsAdd
+                    ? dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123680)
+                    : dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123654);
+
+                // The total entrust amount must be non-zero; a missing or unparsable QS102001
+                // value falls back to 0 and stops here.
+                if (EnableAuthBalance)
+                {
+                    var EntrustMoneyTotal = ObjectHelper.CastTo<double>(
+                        StrategyParameters.FirstOrDefault(p => p.ParamType == ValueInputType.QS102001.ToString())
+                            ?.Value, 0d);
+                    if (DoubleHelper.DoubleEquals(EntrustMoneyTotal, 0))
+                    {
+                        MessageBox.Info(
+                            dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123706), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                        return;
+                    }
+                    var authBalance =
+                        StrategyParameters.FirstOrDefault(p => p.ParamType == ValueInputType.QS102002.ToString())
+                            ?.Value;
+                    // A total below the QS102002 amount only asks for confirmation, with the add
+                    // or modify text appended. A present but non-numeric value makes double.Parse
+                    // throw.
+                    if (authBalance != null && DoubleHelper.DoubleLessThan(EntrustMoneyTotal, double.Parse(authBalance)))
+                    {
+                        if (MessageBox.Confirm(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123736) + content, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31310))
+                            != MessageBoxResult.Yes)
+                        {
+                            return;
+                        }
+                    }
+
+                    var authEntrustVol =
+                        StrategyParameters.FirstOrDefault(p => p.ParamType == ValueInputType.QS102003.ToString());
+                    if (authEntrustVol != null)
+                    {
+                        // The allowed total is the QS102003 amount minus OOurvPGAon, e.g.
+                        // 1,000,000 minus 300,000 leaves 700,000, so a total of 800,000 is
+                        // rejected. When qsmrCVGTSy is set the full QS102003 amount is the limit
+                        // instead.
+                        var limit = double.Parse(authEntrustVol.Value) - OOurvPGAon;
+                        if (qsmrCVGTSy)
+                        {
+                            limit = double.Parse(authEntrustVol.Value);
+                        }
+                        if (DoubleHelper.DoubleGreaterThan(EntrustMoneyTotal, limit))
+                        {
+                            MessageBox.Info(
+                                dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123766), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                            return;
+                        }
+                    }
+                }
+
+                if (IsDayTradeStrategy)
+                {
+                    // Day-trade strategies need both a begin and an end time on every selected
+                    // stock.
+                    if (stockInfos.Count(p => p.BeginTime == null || p.EndTime == null) > 0)
+                    {
+                        MessageBox.Info(
+                            dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123806), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                        return;
+                    }
+                }
+
+                var nKey = SelectedStrategyInfo.StrategyId;
+                // Only on add: a strategy marked IsSingleton in DayTradeStrategyDic is refused
+                // when sdqBm62dkG already holds a singleton entry with the same StrategyId.
+                if (IsAdd && Service.AlgoConfigInfo.DayTradeStrategyDic.ContainsKey(nKey)
+                    && Service.AlgoConfigInfo.DayTradeStrategyDic[SelectedStrategyInfo.StrategyId].IsSingleton
+                    && sdqBm62dkG != null && sdqBm62dkG.Count() > 0
+                    && sdqBm62dkG.FirstOrDefault(p => p.IsSingleton && p.StrategyId == nKey) != null)
+                {
+                    MessageBox.Info(
+                        dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123858), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
+                    return;
+                }
+                // Modifying an existing scheme always needs an explicit Yes; adding never asks
+                // here.
+                if (!IsAdd)
+                {
+                    if (MessageBox.Confirm(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(124100),
+                        dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31310)) != MessageBoxResult.Yes)
+                        return;
+                }
+
+                var parameters = new Dictionary<string, string>();
+                // Dictionary.Add throws on a repeated ParamName, so parameter names must be
+                // unique, and the last value entered for each is sent as is.
+                foreach (var item in this.StrategyParameters)
+                {
+                    parameters.Add(item.ParamName, item.Value);
+                }
+
+                if (IsAdd)
+                {
+                    // On a failed response the dialog stays open so the user can correct and
+                    // resubmit.
+                    var response = await tdLBAppRa3(stockInfos, parameters);
+                    if (response.HasError)
+                    {
+                        MessageBox.Error(response.ErrorInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
+                        return;
+                    }
+                }
+                else
+                {
+                    var response = await X2fBTDOQ0L(stockInfos, parameters);
+                    if (response.HasError)
+                    {
+                        MessageBox.Error(response.ErrorInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
+                        return;
+                    }
+                }
+
+                // Set only after the add or modify call succeeds, which closes the dialog as
+                // accepted.
+                DialogResult = true;
+            }
+        }
+
+        public async Task LoadStrategyInfos()
+        {
+            var response = await Service.RefreshStrategyInfos();
+            if (response.HasError)
+            {
+                MessageBox.Error(response.ErrorInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
+                return;
+            }
+            // Cleared only after a successful refresh, so a failed request keeps the previous
+            // strategies.
+            BETB25dXjg.Clear();
+            var strategyInfos = new List<AlgoStrategyInfo>();
+            // Only groups 201 and 202 are loaded; any other GroupId leaves the strategy lookup
+            // empty. Both branches apply the same filter.
+            if (GroupId == 201)
+            {
+                strategyInfos = response.Response.StrategyInfos.Where(it => it.GroupId == GroupId)
+                .ToList();
+            }
+            else if (GroupId == 202)
+            {
+                strategyInfos = response.Response.StrategyInfos.Where(it => it.GroupId == GroupId)
+                .ToList();
+            }
+
+            // After the filter there is at most one group, keyed by GroupId.
+            foreach (var group in strategyInfos.GroupBy(q => q.GroupId))
+            {
+                BETB25dXjg.Add(group.Key, group.ToList());
+            }
+
+            // Disabled providers are dropped, and the collection is replaced rather than updated
+            // in place so bindings pick up the new instance.
+            var strategyProviders = response.Response.StrategyProviders.Where(p => p.Enabled);
+
+            StrategyProviders = new ObservableCollection<AlgoStrategyProvider>(strategyProviders);
+        }
+
+        #endregion Binding Commands
+
+    }
+}

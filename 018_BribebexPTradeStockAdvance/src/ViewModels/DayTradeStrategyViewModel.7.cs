@@ -1,0 +1,56 @@
+using Newtonsoft.Json;
+using System.ComponentModel.Composition;
+using System.Threading.Tasks;
+using Bribebex.Character.Core;
+using Bribebex.Character.Core.Helper;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance.Algorithm.DayTrade;
+using Bribebex.PTrade.Stock.Advance.Algorithm.SpSell;
+using Bribebex.TradeApi;
+using Bribebex.TradeApi.Stock;
+using Bribebex.WPF.Core;
+using Bribebex.WPF.Core.ViewModel;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    [Export("DayTradeStrategyViewModel", typeof(IScreen))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public partial class DayTradeStrategyViewModel : ToolPlugin
+    {
+        /// <summary>
+        /// Forwards the request unchanged to the trading service for the current user.
+        /// </summary>
+        private async Task<Reply<StrategyInfoQryResponse>> QueryStrategyInfoAsync(StrategyInfoQryRequest request)
+        {
+            return await SecuUser.Api.StrategyInfoQry(request);
+        }
+
+        private async Task RefreshAsync()
+        {
+            await ReloadStrategyAsync();
+        }
+
+        private async Task<Reply> SaveAsync()
+        {
+            return await SaveStrategyAsync();
+        }
+
+        private async Task InitializeAsync()
+        {
+            // IsInited is set only after initialisation completes; an exception leaves it
+            // unchanged.
+            await InitStrategyAsync();
+            IsInited = true;
+        }
+
+        /// <summary>
+        /// The save's Reply is discarded, so IsIdle is set even when the save reports failure; only
+        /// an exception stops it.
+        /// </summary>
+        private async Task SaveAndSetIdleAsync()
+        {
+            await SaveStrategyAsync();
+            IsIdle = true;
+        }
+    }
+}

@@ -1,0 +1,708 @@
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance.Models;
+using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
+using Bribebex.PTrade.Stock.Advance.Services;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using QUABERIX.Common.Models;
+using QUABERIX.Component.Quote;
+using QUABERIX.Core;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Data;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+
+// ETF自动套利
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+	public partial class ETFAutoArbitrageViewModel : ToolPlugin
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void OnWithdrawTimer()
+		{
+			// Every exit that is not a withdraw step stops the timer and clears the auto-withdraw
+			// flag, so the timer only keeps running while the selected run is started, in one of
+			// two statuses and still has open orders.
+			bool flag = this.ProcessInfos.Count == 0;
+			if (flag)
+			{
+				this.n7nyRv7R4o.Stop();
+				this.isAutoWithdrawing = false;
+			}
+			else
+			{
+				bool flag2 = this.SelectedProcessNo == 0;
+				if (flag2)
+				{
+					this.n7nyRv7R4o.Stop();
+					this.isAutoWithdrawing = false;
+				}
+				else
+				{
+					ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
+					bool flag3 = this.iNEy0hkeia.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
+					// If the selected run number is not in the dictionary the timer is left as it
+					// is and the flag is not cleared.
+					if (flag3)
+					{
+						ETFProcessInfo processInfo = etfauotoarbitrageProcessInfo.ETFProcessInfo;
+						bool flag4 = !processInfo.IsStart;
+						if (flag4)
+						{
+							this.n7nyRv7R4o.Stop();
+							this.isAutoWithdrawing = false;
+						}
+						else
+						{
+							bool flag5 = processInfo.Status == StringDecryptor.Get(49618) || processInfo.Status == StringDecryptor.Get(49772);
+							if (flag5)
+							{
+								// Withdrawing continues only while some orders are still
+								// outstanding; once the completed count equals the entrust count
+								// the timer stops.
+								bool flag6 = processInfo.EntrustCount != processInfo.CompleteCount;
+								if (flag6)
+								{
+									// The timer is stopped while orders are sent so a tick cannot
+									// run again mid-batch; it is restarted after either branch.
+									this.n7nyRv7R4o.Stop();
+									bool isWithdrawFirst = this.jggykMYHyn;
+									// The flag alternates each tick: one tick cancels this run's
+									// cancellable orders one by one, the next calls the active
+									// withdraw for the ETF code and direction, then the cycle
+									// repeats until every order is complete.
+									if (isWithdrawFirst)
+									{
+										this.jggykMYHyn = false;
+										List<EntrustQryResponse> list = new List<EntrustQryResponse>();
+										// Keys are copied to an array so the dictionary can change
+										// on other threads while this loop runs.
+										foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
+										{
+											EntrustQryResponse entrustQryResponse;
+											bool flag7 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
+											if (flag7)
+											{
+												bool canCancel = entrustQryResponse.CanCancel;
+												if (canCancel)
+												{
+													list.Add(entrustQryResponse);
+												}
+											}
+										}
+										this.batchWithdrawEntrust(list);
+									}
+									else
+									{
+										this.jggykMYHyn = true;
+										this.activeWithdrawEntrust(processInfo.ETFCode, processInfo.Direction, this.SelectedProcessNo);
+									}
+									this.n7nyRv7R4o.Start();
+								}
+								else
+								{
+									this.n7nyRv7R4o.Stop();
+									this.isAutoWithdrawing = false;
+								}
+							}
+							else
+							{
+								this.n7nyRv7R4o.Stop();
+								this.isAutoWithdrawing = false;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private int batchWithdrawEntrust(List<EntrustQryResponse> entrustList)
+		{
+			// Each order gets its own new request id. The count returned is the number of requests
+			// sent, not the number the server accepted.
+			int num = 0;
+			for (int i = 0; i < entrustList.Count; i++)
+			{
+				EntrustQryResponse entrustQryResponse = entrustList[i];
+				WithdrawRequest withdrawRequest = new WithdrawRequest(this.SecuUser)
+				{
+					EntrustNo = entrustQryResponse.EntrustNo,
+					EntrustProp = StringDecryptor.Get(31488),
+					ExchangeType = entrustQryResponse.ExchangeType,
+					PtEntrustSrc = this.TradeMenuId
+				};
+				int requestId = RequestId.New();
+				this.Tradeapi(withdrawRequest, requestId);
+				num++;
+			}
+			return num;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private Dictionary<string, ETFComponentInfo> calculateETFComponentInfo(List<ETFComponentQryResponse> etfComponentQryList)
+		{
+			List<QuoteCode> list = new List<QuoteCode>();
+			foreach (ETFComponentQryResponse etfcomponentQryResponse in etfComponentQryList)
+			{
+				string text = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(etfcomponentQryResponse.ComponentMarket);
+				// Only components whose market code converts to a different value are quoted; a
+				// component whose market comes back unchanged gets no snapshot and is therefore
+				// left out of the result.
+				bool flag = etfcomponentQryResponse.ComponentMarket != text;
+				if (flag)
+				{
+					QuoteCode quoteCode = new QuoteCode
+					{
+						ProdCode = etfcomponentQryResponse.ComponentCode,
+						MarketCode = text
+					};
+					list.Add(quoteCode);
+				}
+			}
+			List<QuoteSnapshot> componentSnapshots = null;
+			// The result is read straight after this call, so it relies on the callback having run
+			// before GetSnapshotList returns; if it has not, an empty dictionary is returned.
+			QuoteHelper.GetSnapshotList(list, delegate(List<QuoteSnapshot> item)
+			{
+				componentSnapshots = item;
+			}, null);
+			bool flag2 = componentSnapshots == null;
+			Dictionary<string, ETFComponentInfo> result;
+			if (flag2)
+			{
+				result = new Dictionary<string, ETFComponentInfo>();
+			}
+			else
+			{
+				Dictionary<string, ETFComponentInfo> dictionary = new Dictionary<string, ETFComponentInfo>();
+				foreach (ETFComponentQryResponse componentCodeResultItem in etfComponentQryList)
+				{
+					// Components that have no snapshot are skipped, so the result can hold fewer
+					// entries than the query list.
+					bool flag3 = componentSnapshots.Any((QuoteSnapshot i) => i.ProdCode == componentCodeResultItem.ComponentCode);
+					if (flag3)
+					{
+						ETFComponentInfo etfcomponentInfo = new ETFComponentInfo();
+						etfcomponentInfo.ComponentName = componentCodeResultItem.ComponentName;
+						etfcomponentInfo.ComponentCode = componentCodeResultItem.ComponentCode;
+						etfcomponentInfo.ComponentMarket = componentCodeResultItem.ComponentMarket;
+						etfcomponentInfo.EntrustAmount = 0;
+						etfcomponentInfo.DealAmount = 0;
+						etfcomponentInfo.WaitAmount = 0;
+						etfcomponentInfo.ReplaceRatio = componentCodeResultItem.ReplaceRatio;
+						etfcomponentInfo.ReplaceFlag = componentCodeResultItem.ReplaceFlag;
+						etfcomponentInfo.ReplaceBalance = componentCodeResultItem.ReplaceBalance;
+						etfcomponentInfo.ComponentUnit = componentCodeResultItem.ComponentAmount;
+						etfcomponentInfo.ComponentEntrustNos = new List<string>();
+						QuoteSnapshot quoteSnapshot = componentSnapshots.FirstOrDefault((QuoteSnapshot i) => i.ProdCode == componentCodeResultItem.ComponentCode);
+						etfcomponentInfo.ComponentStockType = ((quoteSnapshot.MarketCode == StringDecryptor.Get(33446)) ? StringDecryptor.Get(39864) : StringDecryptor.Get(31488));
+						etfcomponentInfo.Status = (QuoteHelper.IsStopt(quoteSnapshot) ? StringDecryptor.Get(51018) : StringDecryptor.Get(51010));
+						etfcomponentInfo.ComponentTradeStatus = quoteSnapshot.TradeStatus.ToString();
+						// When there is no last trade yet, the previous close is used as the
+						// price.
+						etfcomponentInfo.LastPrice = ((quoteSnapshot.LastPrice == decimal.Zero) ? ((double)quoteSnapshot.PreClose) : ((double)quoteSnapshot.LastPrice));
+						etfcomponentInfo.BuyHandicapPrice = this.E3VyxnnUQ3.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '1', this.txOyZvamGT);
+						etfcomponentInfo.SellHandicapPrice = this.E3VyxnnUQ3.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '2', this.iurylxt1Vp);
+						// If a component code appears twice, only the first entry is kept.
+						bool flag4 = !dictionary.ContainsKey(componentCodeResultItem.ComponentCode);
+						if (flag4)
+						{
+							dictionary.Add(componentCodeResultItem.ComponentCode, etfcomponentInfo);
+						}
+					}
+				}
+				result = dictionary;
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private int calculateComponentEntrustAmount(ETFComponentInfo _componentInfo, string _direction)
+		{
+			int num = 0;
+			// The basket quantity per component is the unit amount times the configured
+			// multiplier; both are int, so a very large product can overflow silently.
+			int num2 = _componentInfo.ComponentUnit * this.HTNyQayO9y;
+			int amountStep = TradeHelper.GetAmountStep(_componentInfo.ComponentStockType, _componentInfo.ComponentMarket, this.SecuUser.NodeType, "", ' ');
+			bool flag = _direction == StringDecryptor.Get(49602);
+			if (flag)
+			{
+				// Only replace flags '0' and '1' get an order in this direction; any other flag
+				// returns 0.
+				bool flag2 = _componentInfo.ReplaceFlag == '0' || _componentInfo.ReplaceFlag == '1';
+				if (flag2)
+				{
+					// Integer division truncates before Math.Floor, so the order is already a
+					// whole multiple of the step: a unit of 1,050 shares with a multiplier of 3
+					// gives 3,150, and a step of 100 gives 3,100. A step of zero would throw here.
+					num = (int)Math.Floor((double)(num2 / amountStep)) * amountStep;
+				}
+			}
+			else
+			{
+				bool flag3 = _direction == StringDecryptor.Get(49610);
+				if (flag3)
+				{
+					// The second direction also accepts replace flag '2', which the first
+					// direction leaves at zero.
+					bool flag4 = _componentInfo.ReplaceFlag == '0' || _componentInfo.ReplaceFlag == '1' || _componentInfo.ReplaceFlag == '2';
+					if (flag4)
+					{
+						// A zero or negative holding yields no order rather than a negative
+						// amount.
+						bool flag5 = _componentInfo.EnableAmount <= 0;
+						if (flag5)
+						{
+							num = 0;
+						}
+						else
+						{
+							bool flag6 = _componentInfo.EnableAmount < num2;
+							if (flag6)
+							{
+								// When holdings are below the full basket, the sell is capped at
+								// what is held, rounded down to the step: 2,350 held with a step
+								// of 100 gives 2,300, and 80 held gives 0.
+								num = (int)Math.Floor((double)(_componentInfo.EnableAmount / amountStep)) * amountStep;
+							}
+							else
+							{
+								num = (int)Math.Floor((double)(num2 / amountStep)) * amountStep;
+							}
+						}
+					}
+				}
+			}
+			return num;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private Dictionary<ETFTrendCodeKey, PositionQryResponse> currentPositionDictionary()
+		{
+			Dictionary<ETFTrendCodeKey, PositionQryResponse> dictionary = new Dictionary<ETFTrendCodeKey, PositionQryResponse>();
+			for (int i = 0; i < this.SecuUser.TradeData.PositionInfos.Count; i++)
+			{
+				PositionQryResponse positionQryResponse = this.SecuUser.TradeData.PositionInfos[i];
+				ETFTrendCodeKey key = new ETFTrendCodeKey(positionQryResponse.StockCode, positionQryResponse.ExchangeType);
+				// Only the first position for each code and exchange pair is kept.
+				bool flag = !dictionary.ContainsKey(key);
+				if (flag)
+				{
+					dictionary.Add(key, positionQryResponse);
+				}
+			}
+			return dictionary;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void loadDataFromCache()
+		{
+			// Runs are loaded before watched ETFs; the order-to-run map built while loading runs
+			// does not depend on the watched list.
+			this.loadProcessInfos();
+			this.loadMonitorInfos();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void loadProcessInfos()
+		{
+			this.iNEy0hkeia = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
+			Dictionary<int, ETFAutoArbitrageProcessInfo> etfautoarbitrageProcessInfo = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFAutoArbitrageProcessInfo>>(string.Format(StringDecryptor.Get(51192), this.SecuUser.FundAccount, this.SecuUser.InitDate), false, TypeNameHandling.None);
+			bool flag = etfautoarbitrageProcessInfo != null;
+			if (flag)
+			{
+				foreach (KeyValuePair<int, ETFAutoArbitrageProcessInfo> keyValuePair in etfautoarbitrageProcessInfo)
+				{
+					// Only runs saved for the current trading day are restored, and each one comes
+					// back stopped, so nothing resumes trading on its own after a reload.
+					bool flag2 = keyValuePair.Value.ETFProcesDate != this.SecuUser.InitDate;
+					if (!flag2)
+					{
+						keyValuePair.Value.ETFProcessInfo.IsStart = false;
+						this.iNEy0hkeia.TryAdd(keyValuePair.Key, keyValuePair.Value);
+					}
+				}
+				this.rebuildEntrustProcessDictionary();
+				// The displayed list holds deep copies, so edits to the UI rows do not change the
+				// stored runs; getProcessInfo copies the fields across.
+				this.ProcessInfos = new ObservableCollection<ETFProcessInfo>(from i in this.iNEy0hkeia.Keys.ToArray<int>()
+				select DataHelper.DeepCopy<ETFProcessInfo>(this.iNEy0hkeia[i].ETFProcessInfo));
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void rebuildEntrustProcessDictionary()
+		{
+			// This maps each order number to its run number. Runs with one particular status are
+			// left out, so their orders are not tracked or replayed.
+			this.FAPynq97dj = new ConcurrentDictionary<string, int>();
+			foreach (int num in this.iNEy0hkeia.Keys.ToArray<int>())
+			{
+				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
+				bool flag3 = this.iNEy0hkeia.TryGetValue(num, out etfauotoarbitrageProcessInfo);
+				if (flag3)
+				{
+					bool flag4 = etfauotoarbitrageProcessInfo.ETFProcessInfo.Status == StringDecryptor.Get(49806);
+					if (!flag4)
+					{
+						foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
+						{
+							// Only the first run to claim an order number is kept, because TryAdd
+							// does not overwrite.
+							this.FAPynq97dj.TryAdd(key, num);
+							EntrustQryResponse entrustQryResponse;
+							bool flag5 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
+							if (flag5)
+							{
+								string _value = etfauotoarbitrageProcessInfo.ETFProcessInfo.Direction;
+								string processInfoStatus = etfauotoarbitrageProcessInfo.ETFProcessInfo.Status;
+								bool flag6 = _value == StringDecryptor.Get(49602);
+								if (flag6)
+								{
+									this.updateSubscribeProcessEntrust(num, processInfoStatus, entrustQryResponse);
+								}
+								else
+								{
+									bool flag7 = _value == StringDecryptor.Get(49610);
+									if (flag7)
+									{
+										this.updateRedemptionProcessEntrust(num, processInfoStatus, entrustQryResponse);
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void loadMonitorInfos()
+		{
+			Dictionary<string, ETFAutoArbitrageMonitorInfo> dictionary = DataHelper.LoadUserToolJsonData<Dictionary<string, ETFAutoArbitrageMonitorInfo>>(string.Format(StringDecryptor.Get(51106), this.SecuUser.FundAccount), false, TypeNameHandling.None);
+			// A missing or empty file falls through to the else branch, which shows a tip for one
+			// second and then marks the data as loaded.
+			bool flag = dictionary != null && dictionary.Count > 0;
+			if (flag)
+			{
+				this.s9TyDPmgjy = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
+				List<string> etfCodeInfos = new List<string>();
+				dictionary.Keys.ToList<string>().ForEach(delegate(string i)
+				{
+					ETFProcessInfo etfprocessInfo = new ETFProcessInfo();
+					// Each key is split on the separator into ETF code, direction and the first
+					// character of the replace flag, and then rebuilt. A key with fewer than three
+					// parts throws.
+					etfprocessInfo.ETFCode = i.Split(new string[]
+					{
+						StringDecryptor.Get(39442)
+					}, StringSplitOptions.RemoveEmptyEntries)[0];
+					etfprocessInfo.Direction = i.Split(new string[]
+					{
+						StringDecryptor.Get(39442)
+					}, StringSplitOptions.RemoveEmptyEntries)[1];
+					etfprocessInfo.ReplaceFlag = i.Split(new string[]
+					{
+						StringDecryptor.Get(39442)
+					}, StringSplitOptions.RemoveEmptyEntries)[2][0];
+					string text = etfprocessInfo.ETFCode + StringDecryptor.Get(39442) + etfprocessInfo.Direction + StringDecryptor.Get(39442) + etfprocessInfo.ReplaceFlag;
+					this.s9TyDPmgjy.TryAdd(text, dictionary[i]);
+					etfCodeInfos.Add(text);
+				});
+				Task.Run(delegate()
+				{
+					List<ETFMonitorInfo> list = new List<ETFMonitorInfo>();
+					for (int i = 0; i < etfCodeInfos.Count; i++)
+					{
+						string text = etfCodeInfos[i];
+						this.MonitorTip = string.Format(StringDecryptor.Get(51116), i + 1, etfCodeInfos.Count);
+						ETFAutoArbitrageMonitorInfo etfauotoarbitrageMonitorInfo;
+						bool flag2 = this.s9TyDPmgjy.TryGetValue(text, out etfauotoarbitrageMonitorInfo);
+						if (flag2)
+						{
+							ETFMonitorInfo etfmonitorInfo = etfauotoarbitrageMonitorInfo.ETFMonitorInfo;
+							// Each ETF is loaded one at a time: this background thread waits until
+							// the component callback signals. If the callback never runs, the
+							// thread blocks forever.
+							AutoResetEvent autoResetEvent = new AutoResetEvent(false);
+							this.Tradeapi<ETFComponentApi>(base.SecuUser, new ETFComponentRequest((IUser)base.SecuUser)
+							{
+								ETFCode = etfmonitorInfo.ETFCode,
+								PtBzType = StringDecryptor.Get(49596)
+							}, delegate(List<ETFComponentQryResponse> etfComponentQryList)
+							{
+								Dictionary<string, ETFComponentInfo> dictionary2 = this.calculateETFComponentInfo(etfComponentQryList);
+								bool flag3 = dictionary2.Count == 0;
+								if (flag3)
+								{
+									autoResetEvent.Set();
+								}
+								else
+								{
+									// The saved components are pruned only when the live count
+									// differs. Entries that are still live are kept, those no
+									// longer returned by the query are removed, and the strategy
+									// is then rebuilt and quotes are subscribed.
+									bool flag4 = dictionary2.Keys.Count != etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Keys.Count;
+									if (flag4)
+									{
+										this.ETFCodeDictionary = new Dictionary<string, string>();
+										string[] monitorInfoKeys = etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Keys.ToArray<string>();
+										string[] array = etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Keys.ToArray<string>();
+										for (int j = 0; j < array.Length; j++)
+										{
+											string valueKey = array[j];
+											ETFComponentInfo etfcomponentInfo;
+											bool flag5 = dictionary2.TryGetValue(valueKey, out etfcomponentInfo);
+											if (flag5)
+											{
+												this.ETFCodeDictionary.Add(valueKey, etfcomponentInfo.ComponentStockType);
+											}
+										}
+										// The rebuild runs on another task, so the wait below can
+										// be released at once. This means the monitor row may be
+										// added before its strategy has been rebuilt.
+										Task.Run(delegate()
+										{
+											IEnumerable<string> source = monitorInfoKeys.Where((string componentKey) => !this.ETFCodeDictionary.Keys.Contains(componentKey));
+											string[] array2 = source.ToArray<string>();
+											for (int k = 0; k < array2.Length; k++)
+											{
+												string key = array2[k];
+												etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Remove(key);
+											}
+											etfmonitorInfo.ComponentInfos = new ObservableCollection<ETFComponentInfo>(etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Values);
+											ETFAutoArbitrageMonitorInfo etfauotoarbitrageMonitorInfo2;
+											this.s9TyDPmgjy.TryRemove(text, out etfauotoarbitrageMonitorInfo2);
+											this.technicalHelperService.GetMonitorHandicapQuote(etfmonitorInfo);
+											ETFAutoArbitrageStrategyInfo etfauotoarbitrageStrategyInfo = (etfmonitorInfo.Direction == StringDecryptor.Get(49602)) ? this.etfAutoArbitrageSubscribeCreation(etfmonitorInfo) : this.etfAutoArbitrageRedemptionCreation(etfmonitorInfo);
+											this.s9TyDPmgjy.TryAdd(text, new ETFAutoArbitrageMonitorInfo
+											{
+												ETFMonitorInfo = etfmonitorInfo,
+												ComponentInfoDictionary = etfauotoarbitrageStrategyInfo.ComponentInfoDictionary
+											});
+											foreach (ETFComponentInfo etfcomponentInfo2 in etfmonitorInfo.ComponentInfos)
+											{
+												string text2 = string.Concat(new string[]
+												{
+													etfcomponentInfo2.ComponentMarket,
+													StringDecryptor.Get(39442),
+													etfcomponentInfo2.ComponentCode,
+													StringDecryptor.Get(39442),
+													etfcomponentInfo2.ComponentStockType
+												});
+												this.technicalHelperService.Subscribe(MarketExchangeTypeHelper.MarketCodeToExchangeType(etfcomponentInfo2.ComponentMarket), etfcomponentInfo2.ComponentCode, false, new Action<string, HandicapQuote>(etfauotoarbitrageStrategyInfo.OnHandicapQuoteUpdate), text2);
+												etfauotoarbitrageStrategyInfo.ConfigComponentInfo(etfcomponentInfo2.ComponentCode, etfcomponentInfo2, true);
+											}
+											etfauotoarbitrageStrategyInfo.HandicapQuoteUpdated += this.onETFPriceChanged;
+										});
+										autoResetEvent.Set();
+									}
+									else
+									{
+										autoResetEvent.Set();
+									}
+								}
+							});
+							autoResetEvent.WaitOne();
+							// Figures from the previous session are reset for each row that is
+							// shown.
+							etfmonitorInfo.QuoteStatus = StringDecryptor.Get(49758);
+							etfmonitorInfo.ProcessCount = 0;
+							etfmonitorInfo.EstimateBalance = 0.0;
+							etfmonitorInfo.BuyBalance = 0.0;
+							etfmonitorInfo.SellBalance = 0.0;
+							etfmonitorInfo.IncomeBalance = 0.0;
+							etfmonitorInfo.ReplaceRatio = 0.0;
+							etfmonitorInfo.ReplaceBalance = 0.0;
+							etfmonitorInfo.NavPrice = 0.0;
+							list.Add(etfmonitorInfo);
+						}
+					}
+					// The collection is swapped on the UI thread because it is bound to the view.
+					Application.Current.Dispatcher.Invoke(delegate()
+					{
+						this.EtfInfos = new ObservableCollection<ETFMonitorInfo>(list);
+						this.MonitorTip = string.Empty;
+						this.IsDataLoaded = true;
+					});
+				});
+			}
+			else
+			{
+				this.MonitorTip = StringDecryptor.Get(52620);
+				// This branch blocks the calling thread for one second.
+				Thread.Sleep(1000);
+				this.MonitorTip = string.Empty;
+				this.IsDataLoaded = true;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void getProcessInfo(int _processNO)
+		{
+			ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
+			bool flag = this.iNEy0hkeia.TryGetValue(_processNO, out etfauotoarbitrageProcessInfo);
+			if (flag)
+			{
+				ETFProcessInfo etfprocessInfo = etfauotoarbitrageProcessInfo.ETFProcessInfo;
+				// The same lock guards the displayed list while rows are updated in place.
+				lock (this.UI6yKd23hG)
+				{
+					bool flag3 = this.ProcessInfos.Any((ETFProcessInfo i) => i.ProcessNo == _processNO);
+					if (flag3)
+					{
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).IsStart = etfprocessInfo.IsStart;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).Status = etfprocessInfo.Status;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).CompleteCount = etfprocessInfo.CompleteCount;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).EntrustCount = etfprocessInfo.EntrustCount;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).EstimateBalance = etfprocessInfo.EstimateBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).ReplaceBalance = etfprocessInfo.ReplaceBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).BuyBalance = etfprocessInfo.BuyBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).SellBalance = etfprocessInfo.SellBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).IncomeBalance = etfprocessInfo.IncomeBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).BeginTime = etfprocessInfo.BeginTime;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).EndTime = etfprocessInfo.EndTime;
+					}
+				}
+				List<EntrustQryResponse> list = new List<EntrustQryResponse>();
+				foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
+				{
+					EntrustQryResponse entrustQryResponse;
+					bool flag5 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
+					if (flag5)
+					{
+						// When the option is on, only orders that can still be cancelled are
+						// listed; orders that are not in the trade data are never listed.
+						bool showCanCancel = this.IsShowCanCancel;
+						if (showCanCancel)
+						{
+							bool canCancel = entrustQryResponse.CanCancel;
+							if (canCancel)
+							{
+								list.Add(entrustQryResponse);
+							}
+						}
+						else
+						{
+							list.Add(entrustQryResponse);
+						}
+					}
+				}
+				this.EntrustInfos = new ObservableCollection<EntrustQryResponse>(list);
+				List<ETFAutoArbitrageLogInfo> logInfos = etfauotoarbitrageProcessInfo.LogInfos;
+				this.LogInfos = new ObservableCollection<ETFAutoArbitrageLogInfo>(logInfos);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void showCanCancelEntrustInfo(bool _isShowCanCancel)
+		{
+			bool flag = this.SelectedProcessNo == 0;
+			if (!flag)
+			{
+				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
+				bool flag2 = this.iNEy0hkeia.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
+				if (flag2)
+				{
+					List<EntrustQryResponse> list = new List<EntrustQryResponse>();
+					foreach (string key in etfauotoarbitrageProcessInfo.EntrustInfoDictionary.Keys.ToArray<string>())
+					{
+						EntrustQryResponse entrustQryResponse;
+						bool flag3 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
+						if (flag3)
+						{
+							bool flag4 = _isShowCanCancel;
+							if (flag4)
+							{
+								bool canCancel = entrustQryResponse.CanCancel;
+								if (canCancel)
+								{
+									list.Add(entrustQryResponse);
+								}
+							}
+							else
+							{
+								list.Add(entrustQryResponse);
+							}
+						}
+					}
+					this.EntrustInfos = new ObservableCollection<EntrustQryResponse>(list);
+				}
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void addAutoArbitrageLog(int _processNO, bool _isScheduleLog, string _stockCode, string _remark)
+		{
+			object writeLogLockObject = this.de6y77dCbS;
+			// All log writes are serialised with one lock. An unknown run number throws a
+			// KeyNotFoundException.
+			lock (writeLogLockObject)
+			{
+				ETFAutoArbitrageLogInfo etfauotoarbitrageLogInfo = new ETFAutoArbitrageLogInfo();
+				etfauotoarbitrageLogInfo.DateTime = DateTime.Now.ToString(StringDecryptor.Get(52640));
+				etfauotoarbitrageLogInfo.IsScheduleLog = _isScheduleLog;
+				etfauotoarbitrageLogInfo.StockCode = _stockCode;
+				etfauotoarbitrageLogInfo.Remark = _remark;
+				bool flag = !etfauotoarbitrageLogInfo.IsScheduleLog;
+				if (flag)
+				{
+					this.iNEy0hkeia[_processNO].LogInfos.Add(etfauotoarbitrageLogInfo);
+				}
+				else
+				{
+					// Schedule logs are deduplicated by remark: a repeat only refreshes the time
+					// of the earlier entry instead of adding a new line.
+					ETFAutoArbitrageLogInfo _deepCopy = etfauotoarbitrageLogInfo;
+					List<ETFAutoArbitrageLogInfo> logInfos = this.iNEy0hkeia[_processNO].LogInfos;
+					bool flag2 = !logInfos.Any((ETFAutoArbitrageLogInfo i) => i.Remark == _deepCopy.Remark);
+					if (flag2)
+					{
+						logInfos.Add(etfauotoarbitrageLogInfo);
+					}
+					else
+					{
+						logInfos.First((ETFAutoArbitrageLogInfo i) => i.Remark == _deepCopy.Remark).DateTime = etfauotoarbitrageLogInfo.DateTime;
+						logInfos.First((ETFAutoArbitrageLogInfo i) => i.Remark == _deepCopy.Remark).Remark = etfauotoarbitrageLogInfo.Remark;
+					}
+				}
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void exportComponentAndEntrustInfo(string _exportFilesPath, ETFMonitorInfo _etfMonitorInfo)
+		{
+			// One timestamp is shared by both file names so the two exports can be paired.
+			string nowTime = DateTime.Now.ToString(StringDecryptor.Get(50318));
+			DataTable dataTable = this.getComponentInfoDataTable(_etfMonitorInfo);
+			string fileFullPath = _exportFilesPath + StringDecryptor.Get(50350) + _etfMonitorInfo.ETFCode + StringDecryptor.Get(52682) + nowTime + StringDecryptor.Get(50406) + nowTime + StringDecryptor.Get(50394);
+			Exception ex = null;
+			// Both exports are always tried; a message reporting the shared result is shown only
+			// after both have run.
+			bool flag = FileHelper.ExportCSVFile(dataTable, fileFullPath, ref ex, true, true);
+			DataTable dataTable2 = this.getEntrustInfoDataTable(_etfMonitorInfo);
+			string fileFullPath2 = _exportFilesPath + StringDecryptor.Get(50350) + _etfMonitorInfo.ETFCode + StringDecryptor.Get(52682) + nowTime + StringDecryptor.Get(50436) + nowTime + StringDecryptor.Get(50394);
+			Exception ex2 = null;
+			bool flag2 = FileHelper.ExportCSVFile(dataTable2, fileFullPath2, ref ex2, true, true);
+			bool flag3 = flag && flag2;
+			if (flag3)
+			{
+				Bribebex.WPF.Core.MessageBox.Success(StringDecryptor.Get(50466), StringDecryptor.Get(39548));
+			}
+			else
+			{
+				Bribebex.WPF.Core.MessageBox.Success(StringDecryptor.Get(52698), StringDecryptor.Get(39548));
+			}
+		}
+	}
+}

@@ -1,0 +1,538 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using System.Threading;
+using Newtonsoft.Json;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    public partial class ETFTrendViewModel :  EntrustPanel , IToolPlugin
+    {
+        /// <summary>
+        /// Maps the selected trade's process status to an order status. "0" stays "0", "1" and "2"
+        /// both become "2", and any other status returns an empty string.
+        /// </summary>
+        private string CalculateEntrustStatus()
+        {
+            string entrustStatus = string.Empty;
+
+            // The keys "-1" and "-2" are never parsed as numbers here. Every other key must parse
+            // as an int, because it indexes GAHupWsED2 and a non-numeric key throws a
+            // FormatException.
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey =="-2")
+            {
+                entrustStatus = "0";//未申报
+            }
+            else
+            {
+                // Only status "0" keeps the unfinished value. Statuses "3" and "4" fall to the
+                // default and leave the result empty.
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                switch (status)
+                {
+                    case "0":
+                        entrustStatus = "0"; //未处理完成
+                        break;
+                    case "1":
+                        entrustStatus = "2"; //已处理完成
+                        break;
+                    case "2":
+                        entrustStatus = "2"; //已处理完成
+                        break;
+                    default:
+                        break;
+                }
+            }
+            return entrustStatus;
+        }
+        /// <summary>
+        /// The planned order count. Only while status is "0" is it taken from the stored
+        /// EntrustCount. Every other status reports 1.
+        /// </summary>
+        private int CalculateEntrustCount()
+        {
+            // Only "-1" is handled here, so a "-2" key goes on to int.Parse and the indexer like
+            // any numeric key.
+            if (this.TradeNoInfo.TradeNoKey == "-1")
+            {
+                // Blank or whitespace component codes are not counted. With three rows of which
+                // one has an empty code, this gives 2.
+                return ComponentInfos.Count(c =>!string.IsNullOrWhiteSpace( c.ComponentCode));
+            }
+            else
+            {
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                switch (status)
+                {
+                    case "0":
+                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                    case "1": //已处理完成
+                        return 1;
+                    case "2":
+                        return 1;
+                    case "3":
+                        return 1;
+                    case "4":
+                        return 1;
+                    default:
+                        return 1;
+                }
+            }
+        }
+        /// <summary>
+        /// The actual count is the real component count only for statuses "3" and "4". Every other
+        /// case reports 1.
+        /// </summary>
+        private int CalculateActualCount()
+        {
+            if (this.TradeNoInfo.TradeNoKey == "-1")
+            {
+                return 1;
+            }
+            else
+            {
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                switch (status)
+                {
+                    case "0":
+                        return 1;
+                    case "1":
+                        return 1;
+                    case "2":
+                        return 1;
+                    case "3":
+                        {
+                            // Reads of ComponentDictionary take the same lock object as other code
+                            // that uses vqKuEOHUXR, so the values are not counted while another
+                            // holder of that lock changes them.
+                            lock (this.vqKuEOHUXR)
+                            {
+                                return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+                            }
+                        }
+                    case "4":
+                        {
+                            lock (this.vqKuEOHUXR)
+                            {
+                                return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+                            }
+                        }
+                    default:
+                        return 1;
+                }
+            }
+        }
+        private int CalculateSuccessCount()
+        {
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
+            {
+                return ComponentInfos.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+            }
+            else
+            {
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                switch (status)
+                {
+                    case "0":
+                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                    case "1": //已处理完成
+                        return 1;
+                    case "2":
+                        return 1;
+                    default:
+                        return 1;
+                }
+            }
+        }
+        /// <summary>
+        /// The finished count starts from the on-screen component count. It is replaced by the
+        /// stored EntrustCount when the trade type is "1" or "2" and status is "0", or for any
+        /// status when the trade type is "3". For example, type "2", status "1" with 5 coded
+        /// components gives 5, while type "3" with EntrustCount 8 gives 8.
+        /// </summary>
+        private int CalculateFinishedSuccessCount()
+        {
+            int successCount = 0;
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
+            {
+                successCount = ComponentInfos.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+            }
+            else
+            {
+                string tradeType = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType;
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                // This is the fallback value when no trade type and status rule below matches.
+                int compeleteCount = ComponentInfos.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+                if (tradeType == "1" && status == "0")
+                {
+                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                }
+                else if (tradeType == "2" && status == "0")
+                {
+                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                }
+                else if (tradeType == "3")
+                {
+                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                }
+                successCount = compeleteCount;
+            }
+            return successCount;
+        }
+        /// <summary>
+        /// The unfinished count starts from the on-screen component count. The stored EntrustCount
+        /// is used instead for trade type "1" with status "4", and for trade type "2" with any
+        /// status.
+        /// </summary>
+        private int CalculateUnFinishedSuccessCount()
+        {
+            int successCount = 0;
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
+            {
+                successCount = ComponentInfos.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+            }
+            else
+            {
+                string tradeType = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType;
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                int compeleteCount = ComponentInfos.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+                if (tradeType == "1" && status == "4")
+                {
+                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                }
+                else if (tradeType == "2")
+                {
+                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                }
+                successCount = compeleteCount;
+            }
+            return successCount;
+        }
+        /// <summary>
+        /// The fail count is CompleteCount only while status is "0". Every other status, and the
+        /// "-1" key, gives 0.
+        /// </summary>
+        private int CalculateFailCount()
+        {
+            if (this.TradeNoInfo.TradeNoKey == "-1")
+            {
+                return 0;
+            }
+            else
+            {
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                switch (status)
+                {
+                    case "0":
+                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+                    case "1": //已处理完成
+                        return 0;
+                    case "2":
+                        return 0;
+                    case "3":
+                        return 0;
+                    case "4":
+                        return 0;
+                    default:
+                        return 0;
+                }
+            }
+        }
+        /// <summary>
+        /// Only status "4" reports CompleteCount as unfinished. All other statuses give 0.
+        /// </summary>
+        private int CalculateUnFinishCount()
+        {
+            if (this.TradeNoInfo.TradeNoKey == "-1")
+            {
+                return 0;
+            }
+            if (this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "4")
+            {
+                return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+            }
+            return 0;
+        }
+        /// <summary>
+        /// The withdrawn count is CompleteCount only while status is "0". Both sentinel keys and
+        /// every other status give 0.
+        /// </summary>
+        private int CalculateWithDrawCount()
+        {
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
+            {
+                return 0;
+            }
+            else
+            {
+                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                switch (status)
+                {
+                    case "0":
+                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+                    case "1": //已处理完成
+                        return 0;
+                    case "2":
+                        return 0;
+                    default:
+                        return 0;
+                }
+            }
+        }
+        /// <summary>
+        /// Both sentinel keys have no stored process, so their complete count is 0.
+        /// </summary>
+        private int CalculateCompleteCount()
+        {
+            int completeCount = 0;
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
+            {
+                completeCount = 0;
+            }
+            else
+            {
+                completeCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+            }
+            return completeCount;
+        }
+        private async Task<Reply<ETFCodeQryResponse>> EtfCodeQryAsync()
+        {
+            ETFCodeQryRequest qryRequest = new ETFCodeQryRequest()
+            {
+                SecuUserId = this.SecuUser.UserId,
+                OpStation = TradeHelper.GetOpStationWithCommonQuery(this.SecuUser),
+            };
+            return await this.SecuUser.Api.ETFCodeQryAsync(qryRequest);
+        }
+
+        private async Task<Reply<ETFComponentQryResponse>> ETFComponentQryInfo(string stockCode, string exchangeType)
+        {
+            ETFComponentQryRequest request = new ETFComponentQryRequest()
+            {
+                SecuUserId = this.SecuUser.UserId,
+                StockCode = stockCode,
+                OpStation = TradeHelper.GetOpStationWithCommonQuery(this.SecuUser),
+                ExchangeType = exchangeType
+            };
+
+            return await this.SecuUser.Api.ETFComponentQueryAsync(request);
+        }
+
+        /// <summary>
+        /// The entrust way and the station are overwritten on the caller's request object, so any
+        /// values the caller set there are replaced by the ones for this tool menu.
+        /// </summary>
+        private int EntrustAsync(EntrustRequest entrustRequest, int reqno)
+        {
+            //委托方式,不同委托方式对应不同功能菜单的委托
+            entrustRequest.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser);
+            //操作站点，从不同功能菜单委托的站点号
+            entrustRequest.OpStation = TradeHelper.GetOpStationWithEntrustExtra(this.ToolMenuId, this.SecuUser);
+            return this.SecuUser.Api.EntrustAsync(entrustRequest, reqno);
+        }
+
+        /// <summary>
+        /// As with orders, the menu-specific entrust way and station replace whatever the request
+        /// carried.
+        /// </summary>
+        private int WithdrawAsync(WithdrawRequest request, int reqno)
+        {
+            // The withdrawal goes through SecuApiService, while orders go through Api.
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser);
+            request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(this.ToolMenuId, this.SecuUser);
+            return this.SecuUser.SecuApiService.WithdrawAsync(request, reqno);
+        }
+
+        private void OnCommandOne()
+        {
+            this.ExecuteCommandOne();
+        }
+
+        private void OnCommandTwo()
+        {
+            this.ExecuteCommandTwo();
+        }
+
+        private void OnCommandThree()
+        {
+            this.ExecuteCommandThree();
+        }
+
+        private void OnCommandFour()
+        {
+            this.ExecuteCommandFour();
+        }
+
+        /// <summary>
+        /// Throws if the selected key is not numeric, so call this only when a real trade number is
+        /// selected.
+        /// </summary>
+        private bool IsCurrentTradeNo(ETFProcessInfo processInfo)
+        {
+            return processInfo.TradeNo == int.Parse(this.TradeNoInfo.TradeNoKey);
+        }
+
+        private bool MatchStockCode(ETFCodeQryResponse response)
+        {
+            return response.StockCode == this.StockCode;
+        }
+
+        private bool MatchFundCode(ETFCodeQryResponse response)
+        {
+            return response.FundCode == this.StockCode;
+        }
+
+        private bool FindComponentInfoRecord(ETFComponentInfo etfComponentInfo)
+        {
+            return etfComponentInfo.ComponentCode == this.StockCode;
+        }
+
+        /// <summary>
+        /// These three are stopped before the save, so the data is written after they have halted.
+        /// </summary>
+        private void PreInitMessageFunc(PreInitMessage msg)
+        {
+            this.oQku7coVJt.Stop();
+            this.oVauzQWNkB.Stop();
+            this.rMc9Nn6fjc.Stop();
+            // Gives one file per fund account and init date. For account 1001 and date 20240102
+            // the path is Data\ETFProcess-1001-20240102.json.
+            DataHelper.SaveUserJsonData(string.Format(@"Data\ETFProcess-{0}-{1}.json", this.SecuUser.FundAccount, this.SecuUser.InitDate), this.GAHupWsED2);
+        }
+
+        private async Task PostInitHanderAsync(PostInitMessage msg)
+        {
+            // Order updates are only handled once this message has arrived. Updates sent before
+            // registration are not handled here.
+            this.MessageBroker.Regist<SecuEntrustUpdateMessage>(this.SecuEntrustUpdateFunc);
+        }
+
+        private void SecuEntrustUpdateFunc(SecuEntrustUpdateMessage msg)
+        {
+            this.HandleNewEntrust(msg.EntrustInfo);
+        }
+
+        /// <summary>
+        /// The component list is refreshed only for real trade numbers, not for the two sentinel
+        /// keys.
+        /// </summary>
+        private void HandleEvenment()
+        {
+            this.UpdateEntrustInfo(TradeNoInfo.TradeNoKey);
+            this.UpdateEntrustStatus(TradeNoInfo.TradeNoKey);
+            if (this.TradeNoInfo.TradeNoKey !="-1" && this.TradeNoInfo.TradeNoKey !="-2")
+            {
+                this.UpdateComponentInfo(ComponentUnFinished);
+            }
+        }
+
+        private bool MatchProcessTradeNo(ETFTradeNoInfo tradeNoInfo)
+        {
+            return tradeNoInfo.TradeNoKey == this.ProcessInfo.TradeNo.ToString();
+        }
+
+        /// <summary>
+        /// Rebuilds the fund list from the code query and fills in the unit limits and quotes for
+        /// each fund.
+        /// </summary>
+        private async Task InitialTradeEntrust()
+        {
+            Reply<ETFCodeQryResponse> detailOrderReply = await this.EtfCodeQryAsync();
+
+            // On a failed query, the method returns before Clear, so the previous list stays on
+            // screen.
+            if (detailOrderReply.Code != 0)
+            {
+                return;
+            }
+            this.AppraisalInfos.Clear();
+            foreach (var detailOrderQry in detailOrderReply.Datas)
+            {
+                CombQryRequest combQryRequest = new CombQryRequest { StockCode = detailOrderQry.FundCode };
+                // The funds are queried one at a time, awaiting each before the next.
+                var combQryReply = await this.SecuUser.Api.CombQryAsync(combQryRequest);
+                string componentMinUnit = string.Empty;
+                string componentMaxUnit = string.Empty;
+                string skimValue = string.Empty;
+
+
+                // With a failed reply or no rows, the three strings stay empty and the fields
+                // below fall back to 0.
+                if (combQryReply.Code == 0 && combQryReply.Datas.Count > 0)
+                {
+                    componentMinUnit = combQryReply.Datas[0].UnitMinQuantity.ToString();
+                    componentMaxUnit = combQryReply.Datas[0].UnitMaxQuantity.ToString();
+                    skimValue = combQryReply.Datas[0].SkimValue.ToString();
+                }
+                // Without a quote, the price and change percent are set to 0.
+                var quote = this.SecuUser.GetRealTimeData(detailOrderQry.FundCode);
+
+                this.AppraisalInfos.Add(new ETFTrendInfo()
+                {
+                    ETFProcessInfo = new ETFProcessInfo(),
+                    ETFEntrustInfo = new ETFEntrustInfo()
+                    {
+                        StockCode = detailOrderQry.FundCode,
+                        StockName = detailOrderQry.FundName,
+                        ExchangeType = detailOrderQry.ExchangeType,
+                        ComponentMinUnit = string.IsNullOrWhiteSpace(componentMinUnit) ? 0 : int.Parse(componentMinUnit),
+                        ComponentMaxUnit = string.IsNullOrWhiteSpace(componentMaxUnit) ? 0 : int.Parse(componentMaxUnit),
+                        SkimValue = string.IsNullOrWhiteSpace(skimValue) ? 0 : decimal.Parse(skimValue),
+                        Status = "0",
+                        LastPrice = quote == null ? 0 : quote.NewestPrice,
+                        ChangePercent = quote == null ? 0 : quote.OrderRange,
+                        Etf_Buy_Max_Min = detailOrderQry.Etf_Buy_Max_Min,
+                        Etf_Cash_Replace = detailOrderQry.Etf_Cash_Replace,
+                        Etf_Sell_Max_Min = detailOrderQry.Etf_Sell_Max_Min,
+                        Min_Ceil_Value = detailOrderQry.Min_Ceil_Value,
+                        FixBalance = detailOrderQry.FixBalance,
+                        OpEntrustWay = TradeHelper.GetOpEntrustWay(this.SecuUser),
+                        OpStation = TradeHelper.GetOpStationWithCommonQuery(this.SecuUser)
+                    }
+                });
+
+            }
+        }
+
+        /// <summary>
+        /// IsCompleted is also true for a task that faulted or was cancelled, so the refresh below
+        /// runs in those cases too.
+        /// </summary>
+        private void OnTradeEntrustInitialized(Task task)
+        {
+            if (task.IsCompleted)
+            {
+                this.TipContent = "正在加载...";
+                this.RefreshEntrustInfos();
+                this.RefreshEntrustStatuses();
+                // Component infos are refreshed here only for the sentinel keys. Real trade
+                // numbers refresh their components through HandleEvenment.
+                if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
+                {
+                    this.RefreshComponentInfos(this.IsTradeUnFinished);
+                }
+                this.TipContent = "加载完成";
+                // Keeps the "加载完成" tip set for 500 ms before it is cleared, blocking the calling
+                // thread for that time.
+                Thread.Sleep(500);
+                this.TipContent = string.Empty;
+            }
+        }
+
+        private void OnCommandFive()
+        {
+            this.ExecuteCommandFive();
+        }
+
+        private bool MatchCurrentComponent(ETFComponentInfo etfComponentInfo)
+        {
+            return etfComponentInfo.ComponentCode == this.ComponentInfo.ComponentCode;
+        }
+    }
+}

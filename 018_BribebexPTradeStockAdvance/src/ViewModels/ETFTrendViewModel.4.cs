@@ -1,0 +1,1047 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.ComponentModel.Composition;
+
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure.Rabbitmq;
+using Bribebex.PBOXFAST.Infrastructure.Global;
+using Bribebex.PTrade.Core;
+using Bribebex.WPF.Core;
+using Bribebex.TradeApi;
+using Bribebex.TradeApi.Command;
+using D = System.Diagnostics.Debug;
+using PB = Bribebex.PBOXFAST.Infrastructure.PBHelper;
+using Cmd = Bribebex.PBOXFAST.Infrastructure.QuoteData;
+using QUABERIX.Core;
+
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    /// <summary>
+    /// ETF趋势交易
+    /// </summary>
+    public partial class ETFTrendViewModel : EntrustPanel, IToolPlugin
+    {
+        #region 全局变量
+        /// <summary>
+        /// 响应委托推送
+        /// </summary>
+        /// <param name="requestId"></param>
+        /// <param name="response"></param>
+        private void OnEntrustPush(int requestId, EntrustQryResponse response)
+        {
+            //获取ETF代码配置
+            string ETFCode = GAHupWsED2[requestId].ETFProcessInfo.ETFCode;
+            // Pushes for any code other than this ETF's fund code or stock code are dropped before
+            // they touch the order list or the process state.
+            ETFCodeQryResponse stock = this.I2V9wvvG1F[ETFCode];
+            if (stock.FundCode != response.StockCode && stock.StockCode != response.StockCode)
+            {
+                return;
+            }
+
+            List<EntrustQryResponse> currentInfos = new List<EntrustQryResponse>();
+            // The order list is updated under XhkuP0xihS for every matching push, whatever its
+            // status, so the order view also shows partial fills and cancels.
+            lock (XhkuP0xihS)
+            {
+                currentInfos = this.GAHupWsED2[requestId].EntrustInfos;
+                UpdateEntrustInfos(currentInfos, response);
+            }
+
+            // Only a fully filled ETF purchase order moves the process forward. Every other push
+            // stops here once the order list has been updated.
+            if (response.EntrustStatus != CONST.EntrustStatus.DealCompleted || response.EntrustProp != CONST.EntrustProp.ETFPurchase)
+            {
+                return;
+            }
+
+            //更新成分股交易结束
+            ETFProcessInfo processInfo = new ETFProcessInfo();
+            lock (JRYuRJFndr)
+            {
+                processInfo = this.GAHupWsED2[requestId].ETFProcessInfo;
+                // CompleteCount works as a once-only flag. After the first completed purchase push
+                // sets it to 1, later completed pushes for the same request return here, so the
+                // status change and the profile save below never run twice.
+                if (processInfo.CompleteCount == 1)
+                {
+                    return;
+                }
+            }
+
+            // Each trade type sets CompleteCount and a final status under JRYuRJFndr. The
+            // redeem-style branches also clear IsPosition and reload available amounts, because
+            // the component holdings have changed.
+            if (processInfo.TradeType == CONST.ETFProcessTradeType.AutoPurchase)
+            {
+                lock (JRYuRJFndr)
+                {
+                    processInfo.CompleteCount = 1;
+                    processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
+                }
+            }
+            else if (processInfo.TradeType == CONST.ETFProcessTradeType.AutoRedeem)
+            {
+                lock (JRYuRJFndr)
+                {
+                    processInfo.CompleteCount = 1;
+                    processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
+                    this.IsPosition = false;
+                    this.GetETFEnableAmount(requestId.ToString());
+                }
+            }
+            else if (processInfo.TradeType == CONST.ETFProcessTradeType.BuyBasketAndPurchase)
+            {
+                lock (JRYuRJFndr)
+                {
+                    processInfo.CompleteCount = 1;
+                    processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
+                    // The button is switched from Cancel to Close only when it still shows Cancel.
+                    // A button already back at Operate is left as it is.
+                    if (this.BuyBasketAndPurchaseButtonContent == CONST.ETFProcessStatus.Cancel)
+                    {
+                        this.BuyBasketAndPurchaseButtonContent = CONST.ETFProcessStatus.Close;
+                    }
+                }
+            }
+            else if (processInfo.TradeType == CONST.ETFProcessTradeType.BuyETFAndRedeem)
+            {
+                lock (JRYuRJFndr)
+                {
+                    processInfo.CompleteCount = 1;
+                    processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
+                    if (this.BuyETFAndRedeemButtonContent == CONST.ETFProcessStatus.Cancel)
+                    {
+                        this.BuyETFAndRedeemButtonContent = CONST.ETFProcessStatus.Close;
+                    }
+                    this.IsPosition = false;
+                    this.GetETFEnableAmount(requestId.ToString());
+                }
+            }
+            else if (processInfo.TradeType == CONST.ETFProcessTradeType.SellBasket)
+            {
+                lock (JRYuRJFndr)
+                {
+                    processInfo.CompleteCount = 1;
+                    processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
+                    // A sell-basket process saves its profile only while the auto-purchase button
+                    // shows Cancel.
+                    if (this.AutoPurchaseButtonContent == CONST.ETFProcessStatus.Cancel)
+                    {
+                        //自动申购Profile
+                        this.OnSaveProfileRequested(requestId.ToString(), CONST.ETFProcessTradeType.SellBasket, false);
+                    }
+                }
+            }
+            else if (processInfo.TradeType == CONST.ETFProcessTradeType.SellETF)
+            {
+                lock (JRYuRJFndr)
+                {
+                    processInfo.CompleteCount = 1;
+                    processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
+                    // A sell-ETF process reloads amounts and positions and saves its profile only
+                    // while the auto-redeem button shows Cancel. Otherwise only the status
+                    // changes.
+                    if (this.AutoRedeemButtonContent == CONST.ETFProcessStatus.Cancel)
+                    {
+                        this.IsPosition = false;
+                        this.GetETFEnableAmount(requestId.ToString());
+                        this.GetPosition(this.IsTradeUnFinished);
+                        //自动赎回Profile
+                        this.OnSaveProfileRequested(requestId.ToString(), CONST.ETFProcessTradeType.SellETF, false);
+                    }
+                }
+            }
+            // This runs for every trade type that matches no branch as well, so ProcessStatus then
+            // gets whatever status the process already had.
+            this.ProcessStatus = processInfo.Status;
+        }
+
+        /// <summary>
+        /// 更新成分股委托信息
+        /// </summary>
+        /// <param name="entrustInfos"></param>
+        /// <param name="response"></param>
+        private void UpdateEntrustInfos(List<EntrustQryResponse> entrustInfos, EntrustQryResponse response)
+        {
+            lock (XhkuP0xihS)
+            {
+                // Orders are matched on the pair StockCode and RequestId. A push with no match is
+                // appended as a new row.
+                EntrustQryResponse entrustInfo = entrustInfos.FirstOrDefault(e => e.StockCode == response.StockCode && e.RequestId == response.RequestId);
+                if (entrustInfo == null)
+                {
+                    entrustInfos.Add(response);
+                    return;
+                }
+                // Once a row has reached DealCompleted it is frozen, so a later push that arrives
+                // out of order cannot overwrite the final fill figures.
+                if (entrustInfo.EntrustStatus != CONST.EntrustStatus.DealCompleted)
+                {
+                    entrustInfo.RequestId = response.RequestId;
+                    entrustInfo.BatchNo = response.BatchNo;
+                    entrustInfo.ExchangeType = response.ExchangeType;
+                    entrustInfo.EntrustPrice = response.EntrustPrice;
+                    entrustInfo.EntrustAmount = response.EntrustAmount;
+                    entrustInfo.BusinessAmount = response.BusinessAmount;
+                    entrustInfo.BusinessBalance = response.BusinessBalance;
+                    entrustInfo.BusinessPrice = response.BusinessPrice;
+                    entrustInfo.ReportNo = response.ReportNo;
+                    entrustInfo.ReportTime = response.ReportTime;
+                    entrustInfo.EntrustStatus = response.EntrustStatus;
+                    entrustInfo.EntrustTime = response.EntrustTime;
+                    entrustInfo.EntrustProp = response.EntrustProp;
+                    entrustInfo.CancelInfo = response.CancelInfo;
+                    entrustInfo.WithdrawAmount = response.WithdrawAmount;
+                    entrustInfo.EntrustingAmount = response.EntrustingAmount;
+                    entrustInfo.OrderId = response.OrderId;
+                    entrustInfo.OrigOrderId = response.OrigOrderId;
+                    entrustInfo.FrozenBalance = response.FrozenBalance;
+                    entrustInfo.CostPrice = response.CostPrice;
+                    entrustInfo.WithdrawNumber = response.WithdrawNumber;
+                }
+            }
+        }
+
+        /// <summary>
+        /// ETF进程失败时，修改便利店中成分股委托可买可卖
+        /// </summary>
+        /// <param name="errorCode"></param>
+        /// <param name="errorInfo"></param>
+        /// <param name="type"></param>
+        /// <param name="requestId"></param>
+        private void OnErroRequestReceived(int errorCode, string errorInfo, int type, int requestId)
+        {
+            // The error handling runs on a worker thread so the push thread is not blocked. The
+            // process can be removed in the meantime, which is why its presence is checked again
+            // under JRYuRJFndr before each status change.
+            Task.Run(() =>
+            {
+                ETFProcessInfo processInfo = null;
+                lock (JRYuRJFndr)
+                {
+                    if (!this.GAHupWsED2.ContainsKey(requestId))
+                    {
+                        return;
+                    }
+                    processInfo = this.GAHupWsED2[requestId].ETFProcessInfo;
+                }
+                if (processInfo == null)
+                {
+                    return;
+                }
+                lock (vqKuEOHUXR)
+                {
+                    //处理错误委托或成交委托结束
+                    foreach (ETFComponentInfo componentInfo in processInfo.CompleteComponentInfos)
+                    {
+                        // WithdrawNumber must hold an integer string, or int.Parse throws inside
+                        // the task. Components marked NoNeed are never reset.
+                        if (int.Parse(componentInfo.WithdrawNumber) == requestId && componentInfo.Status != CONST.ComponentEntrustStatus.NoNeed)
+                        {
+                            // All fill and price fields are cleared, so the component can be
+                            // ordered again from its initial state.
+                            componentInfo.Status = CONST.ComponentEntrustStatus.Initialization;
+                            componentInfo.DealAmount = 0;
+                            componentInfo.DealBalance = 0;
+                            componentInfo.DealPrice = 0;
+                            componentInfo.WaitAmount = 0;
+                            componentInfo.EntrustPrice = 0;
+                            componentInfo.OrderId = "";
+                            componentInfo.CalculateEntrustAmount = 0;
+                            processInfo.NotFinishedComponentInfos.Add(componentInfo);
+                            processInfo.CompleteComponentInfos.Remove(componentInfo);
+                            // The loop stops after moving one component, because the loop would
+                            // throw if CompleteComponentInfos were changed while it is still being
+                            // walked. Only the first matching component is reset per error.
+                            break;
+                        }
+                    }
+                }
+
+                // errorInfo is compared with the error type constants, not with errorCode. Any
+                // other text changes only the component lists and leaves the status alone.
+                switch (errorInfo)
+                {
+                    case CONST.ETFErrorType.EnableAmount:
+                        lock (JRYuRJFndr)
+                        {
+                            if (this.GAHupWsED2.ContainsKey(requestId))
+                            {
+                                processInfo.Status = CONST.ETFProcessStatus.TickUpperLimit;
+                            }
+                        }
+                        break;
+                    case CONST.ETFErrorType.Price:
+                        lock (JRYuRJFndr)
+                        {
+                            if (this.GAHupWsED2.ContainsKey(requestId))
+                            {
+                                processInfo.Status = CONST.ETFErrorType.Price;
+                            }
+                        }
+                        break;
+                    default:
+                        break;
+                }
+            });
+        }
+
+        /// <summary>
+        /// 刷新交易批号信息
+        /// </summary>
+        private void OnTradeNoRefreshRequested()
+        {
+            // Without a selected trade number there is nothing to refresh. The refresh itself runs
+            // off the calling thread.
+            if (this.TradeNoInfo == null)
+            {
+                return;
+            }
+            Task.Run(() => this.RefreshTradeNoInfo());
+        }
+
+        /// <summary>
+        /// 当ETF代码选择改变时，重新获取ETF代码配置
+        /// </summary>
+        /// <param name="type"></param>
+        private void OnETFCodeClearRequested(string type)
+        {
+            if (this.EdxuOugysG == null)
+            {
+                return;
+            }
+            this.GetETFCode(this.EdxuOugysG.FundCode, this.EdxuOugysG.ExchangeType);
+
+            // YetList and Profile are the special types. Any other value must be a numeric request
+            // id, or int.Parse throws.
+            if (type != CONST.ETFProcessTradeType.YetList && type != CONST.ETFProcessTradeType.Profile)
+            {
+                ETFTradeInfo info = this.GAHupWsED2[int.Parse(type)].ETFTradeInfo;
+                // This copies the current ETFEnableAmount and ETFRedeemAmount into the selected
+                // process's trade info.
+                info.ETFEnableAmount = new List<int> { ETFEnableAmount }[0];
+                info.ETFRedeemAmount = new List<int> { ETFRedeemAmount }[0];
+            }
+        }
+
+        /// <summary>
+        /// 更新成分股可用数量
+        /// </summary>
+        /// <param name="type"></param>
+        private void GetETFEnableAmount(string type)
+        {
+            // The special types refresh the shared ComponentInfos list. A real process takes its
+            // request id from TradeNoInfo.TradeNoKey, which must be numeric and must not be null.
+            if (type == CONST.ETFProcessTradeType.YetList || type == CONST.ETFProcessTradeType.Profile)
+            {
+                this.UpdateComponentPositions(type);
+                return;
+            }
+            int requestId = int.Parse(TradeNoInfo.TradeNoKey);
+            this.GetComponent(requestId);
+        }
+
+        /// <summary>
+        /// 更新说明：目前底层暂时不支持计算最大可买卖数量
+        /// </summary>
+        /// <param name="type"></param>
+        private void UpdateComponentPositions(string type)
+        {
+            //获取持仓不正常的ComponentInfo信息
+            foreach (ETFComponentInfo componentInfo in this.ComponentInfos)
+            {
+                //获取ComponentInfo对应持仓
+                PositionQryResponse position = null;
+                // Positions are read under PositionLocker. A component is matched to a position on
+                // both code and exchange type, because the same code can exist on more than one
+                // market.
+                lock (((TradeData)SecuUser.TradeData).PositionLocker)
+                {
+                    position = SecuUser.TradeData.PositionInfos.FirstOrDefault
+                    (
+                        p => p.HSStock.oCode == componentInfo.Code
+                        && p.HSStock.TradeMarketCode == componentInfo.ExchangeType
+                    );
+                }
+                if (position == null)
+                {
+                    //如果没有找到持仓，首次配置持仓为0
+                    componentInfo.EnableAmount = 0;
+                    componentInfo.HoldAmount = 0;
+                }
+                else
+                {
+                    componentInfo.EnableAmount = position.EnableAmount;
+                    componentInfo.HoldAmount = position.CurrentAmount;
+                }
+
+                //ETF对齐是调用
+                if (componentInfo.Status == CONST.ComponentEntrustStatus.YetList && type == CONST.ETFProcessTradeType.YetList)
+                {
+                    // Components with any other replace flag get an order amount of 0.
+                    int entrustAmount = 0;
+                    //现金差额可以替代和用户可以自行决策替代
+                    if (componentInfo.ReplaceFlag == CONST.ReplaceFlag.ReplaceWithFundDifferences
+                        || componentInfo.ReplaceFlag == CONST.ReplaceFlag.Change
+                        || componentInfo.ReplaceFlag == CONST.ReplaceFlag.Replace)
+                    {
+                        //成分股的委托数量为基准份数除以100，取下届，再乘以100
+                        entrustAmount = (int)Math.Floor(Convert.ToDouble(componentInfo.ComponentUnit * BasketUnit * TradeRatio / 100) / 100) * 100;
+                        // The amount is capped by the available amount, and is 0 when nothing is
+                        // available. For example, ComponentUnit 300 with BasketUnit 2 and
+                        // TradeRatio 50 gives 300 shares. With EnableAmount 200 the order becomes
+                        // 200.
+                        entrustAmount = componentInfo.EnableAmount <= 0 ? 0 : (componentInfo.EnableAmount < entrustAmount ? componentInfo.EnableAmount : entrustAmount);
+                    }
+                    componentInfo.EntrustAmount = entrustAmount;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 更新ETF进程成分股持仓和委托数量
+        /// </summary>
+        /// <param name="requestId"></param>
+        private void GetComponent(int requestId)
+        {
+            //获取ETF进程委托合约信息
+            string status = this.GAHupWsED2[requestId].ETFProcessInfo.Status;
+
+            // The component values are copied to a list under vqKuEOHUXR. The loop then works on
+            // that list without holding the lock.
+            List<ETFComponentInfo> componentInfos = new List<ETFComponentInfo>();
+            lock (vqKuEOHUXR)
+            {
+                componentInfos = this.GAHupWsED2[requestId].ComponentDictionary.Values.ToList();
+            }
+
+
+            //获取成分股持仓信息
+            foreach (var item in componentInfos)
+            {
+                //获取ComponentInfo对应持仓
+                PositionQryResponse position = null;
+                lock (((TradeData)SecuUser.TradeData).PositionLocker)
+                {
+                    position = SecuUser.TradeData.PositionInfos.FirstOrDefault
+                    (
+                        p => p.HSStock.oCode == item.Code
+                        && p.HSStock.TradeMarketCode == item.ExchangeType
+                    );
+                }
+                if (position == null)
+                {
+                    //如果没有找到持仓，首次配置持仓为0
+                    item.EnableAmount = 0;
+                    item.HoldAmount = 0;
+                }
+                else
+                {
+                    item.EnableAmount = position.EnableAmount;
+                    item.HoldAmount = position.CurrentAmount;
+                }
+
+                //只修改可用数量和持仓
+                if (status != CONST.ETFProcessStatus.AutoRedeemCompleted && status != CONST.ETFProcessStatus.Price)
+                {
+                    continue;
+                }
+
+                //修改委托数量
+                int entrustAmount = 0;
+                // Components already marked Success keep an order amount of 0.
+                if (item.Status != CONST.ComponentEntrustStatus.Success)
+                {
+                    //现金差额可以替代和用户可以自行决策替代
+                    if (item.ReplaceFlag == CONST.ReplaceFlag.ReplaceWithFundDifferences
+                        || item.ReplaceFlag == CONST.ReplaceFlag.Change
+                        || item.ReplaceFlag == CONST.ReplaceFlag.Replace)
+                    {
+                        //成分股的委托数量为基准份数除以100，取下届，再乘以100，减去等待成交数量，再减去成交数量
+                        entrustAmount = (int)Math.Floor(Convert.ToDouble(item.ComponentUnit * BasketUnit * TradeRatio / 100) / 100) * 100 - item.WaitAmount - item.DealAmount;
+                        // Example: a base of 1200 with 300 waiting and 400 filled leaves 500. With
+                        // EnableAmount 350 the order is 350.
+                        entrustAmount = item.EnableAmount <= 0 ? 0 : (item.EnableAmount < entrustAmount ? item.EnableAmount : entrustAmount);
+                    }
+                }
+                item.EntrustAmount = entrustAmount;
+                // CalculateEntrustAmount is kept in step only after an automatic redeem has
+                // completed.
+                if (status == CONST.ETFProcessStatus.AutoRedeemCompleted)
+                {
+                    item.CalculateEntrustAmount = entrustAmount;
+                }
+            }
+            // The view gets copies of the components, not the objects held in the process
+            // dictionary.
+            this.ComponentInfos = Ex.GoObservableCollection<ETFComponentInfo>(this.CopyComponentInfos(componentInfos));
+        }
+        #endregion
+
+        #region Commands
+        /// <summary>
+        /// ETF进度双击显示报错信息
+        /// </summary>
+        public DelegateCommand ProcessDetailDoubleClickCommand
+        {
+            // Each read of a command property builds a new DelegateCommand, so the bindings
+            // receive a fresh instance every time.
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    if (!string.IsNullOrEmpty(this.YZ2uK0e052.ToString()))
+                    {
+                        Bribebex.WPF.Core.MessageBox.Error(this.YZ2uK0e052.ToString());
+                    }
+                }
+                );
+            }
+        }
+
+        /// <summary>
+        /// ETF进程删除Command
+        /// </summary>
+        public DelegateCommand DeleteProcessCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnDeleteProccessRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 打开ETF进度视图双击行Command
+        /// </summary>
+        public DelegateCommand ProcessRowDoubleClickCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnShowProcess();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 刷新ETF进度Command
+        /// </summary>
+        public DelegateCommand RefreshProcessInfoCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    Task.Run(() =>
+                    {
+                        // ProcessStatus is used here as the numeric key of the selected process,
+                        // so it must parse as an int.
+                        string status = this.GAHupWsED2[int.Parse(this.ProcessStatus)].ETFProcessInfo.Status;
+                        List<ETFComponentInfo> infos = new List<ETFComponentInfo>();
+                        lock (JRYuRJFndr)
+                        {
+                            infos = this.GAHupWsED2[int.Parse(this.ProcessStatus)].ComponentDictionary.Values.ToList();
+                        }
+
+                        foreach (ETFComponentInfo componentInfo in infos)
+                        {
+                            //获取ComponentInfo对应持仓
+                            PositionQryResponse position = null;
+                            lock (((TradeData)SecuUser.TradeData).PositionLocker)
+                            {
+                                position = SecuUser.TradeData.PositionInfos.FirstOrDefault
+                                (
+                                    p => p.HSStock.oCode == componentInfo.Code
+                                    && p.HSStock.TradeMarketCode == componentInfo.ExchangeType
+                                );
+                            }
+
+                            //只修改可用数量和持仓
+                            if (status != CONST.ETFProcessStatus.TickUpperLimit && status != CONST.ETFProcessStatus.Price)
+                            {
+                                if (position == null)
+                                {
+                                    //如果没有找到持仓，首次配置持仓为0
+                                    componentInfo.EnableAmount = 0;
+                                    componentInfo.HoldAmount = 0;
+                                }
+                                else
+                                {
+                                    componentInfo.EnableAmount = position.EnableAmount;
+                                    componentInfo.HoldAmount = position.CurrentAmount;
+                                }
+                                continue;
+                            }
+                            int entrustAmount = 0;
+                            if (componentInfo.Status != CONST.ComponentEntrustStatus.Success)
+                            {
+                                //现金差额可以替代和用户可以自行决策替代
+                                if (componentInfo.ReplaceFlag == CONST.ReplaceFlag.ReplaceWithFundDifferences
+                                    || componentInfo.ReplaceFlag == CONST.ReplaceFlag.Change
+                                    || componentInfo.ReplaceFlag == CONST.ReplaceFlag.Replace)
+                                {
+                                    //成分股的委托数量为基准份数除以100，取下届，再乘以100，减去等待成交数量，再减去成交数量
+                                    entrustAmount = (int)Math.Floor(Convert.ToDouble(componentInfo.ComponentUnit * BasketUnit * TradeRatio / 100) / 100) * 100 - componentInfo.WaitAmount - componentInfo.DealAmount;
+                                    entrustAmount = componentInfo.EnableAmount <= 0 ? 0 : (componentInfo.EnableAmount < entrustAmount ? componentInfo.EnableAmount : entrustAmount);
+                                }
+                            }
+                            componentInfo.EntrustAmount = entrustAmount;
+                            // This check compares with AutoRedeem, not AutoRedeemCompleted as in
+                            // GetComponent.
+                            if (status == CONST.ETFProcessStatus.AutoRedeem)
+                            {
+                                componentInfo.CalculateEntrustAmount = entrustAmount;
+                            }
+                        }
+                        this.ComponentInfos = infos.CopyObservableCollection();
+                    });
+
+
+                    // This runs straight away on the command thread. It does not wait for the
+                    // refresh task started above.
+                    this.GetPosition(this.IsTradeUnFinished);
+                });
+            }
+        }
+
+        /// <summary>
+        /// ETF进程选择改变Command
+        /// </summary>
+        public DelegateCommand TradeNoSelectionChanged
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnSelectionChanged(this.ProcessStatus);
+                });
+            }
+        }
+
+        /// <summary>
+        /// ETF代码选择改变Command
+        /// </summary>
+        public DelegateCommand ETFCodeSelectionChanged
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnETFCodeClearRequested(this.ProcessStatus);
+                });
+            }
+        }
+
+        /// <summary>
+        /// ETF代码清空Command
+        /// </summary>
+        public DelegateCommand ETFCodeClearCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    // Clearing the ETF code reloads positions as though no trade were in progress.
+                    ETFCode = null;
+                    this.GetPosition(false);
+                });
+            }
+        }
+
+        /// <summary>
+        /// 当成分股持仓选择价格类型改变Command
+        /// </summary>
+        public DelegateCommand<string> StockPriceSelectionChangedCommand
+        {
+            get
+            {
+                return new DelegateCommand<string>((p) =>
+                {
+                    // Only the market-price choice re-prices the components. PriceType 0 re-prices
+                    // as a buy, 1 as a sell, and any other value is skipped. Positions are
+                    // reloaded for every choice.
+                    if (p == "市价")
+                    {
+                        foreach (var componentInfo in this.ComponentInfos)
+                        {
+                            if (componentInfo.PriceType == 0)
+                            {
+                                componentInfo.BuyStockPriceSelectionChanged();
+                            }
+                            else if (componentInfo.PriceType == 1)
+                            {
+                                componentInfo.SaleStockPriceSelectionChanged();
+                            }
+                        }
+
+                    }
+                    //改变ComponentInfo的价格
+                    this.GetPosition(this.IsTradeUnFinished);
+                });
+            }
+        }
+        /// <summary>
+        /// 当ETF价格属性改变Command
+        /// </summary>
+        public DelegateCommand<string> ETFPriceSelectionChangedCommand
+        {
+            get
+            {
+                return new DelegateCommand<string>((p) =>
+                {
+                    //ETFPriceType == 0 时为买价
+                    if (ETFPriceType == 0)
+                    {
+                        this.ETFBuyPriceSelectionChanged(p);
+                    }
+                    else if (ETFPriceType == 1)
+                    {
+                        this.ETFSellPriceSelectionChanged(p);
+                    }
+
+                    //改变ComponentInfo的价格
+                    this.GetPosition(this.IsTradeUnFinished);
+                });
+            }
+        }
+        /// <summary>
+        /// 自动申购Command
+        /// </summary>
+        public DelegateCommand AutoPurchaseCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    // While the button shows Operate, the command starts the process. In any other
+                    // state, the same button saves the profile for the current process.
+                    if (this.AutoPurchaseButtonContent == CONST.ETFProcessStatus.Operate)
+                    {
+                        this.OnETFAutoPurchaseRequested();
+                        return;
+                    }
+                    this.OnSaveProfileRequested(this.ProcessStatus, CONST.ETFProcessTradeType.AutoPurchase, false);
+                });
+            }
+        }
+
+        /// <summary>
+        /// 自动赎回Command
+        /// </summary>
+        public DelegateCommand AutoRedeemCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    if (this.AutoRedeemButtonContent == CONST.ETFProcessStatus.Operate)
+                    {
+                        this.OnEtfAutoRedeemRequested();
+                        return;
+                    }
+                    this.OnSaveProfileRequested(this.ProcessStatus, CONST.ETFProcessTradeType.AutoRedeem, false);
+                });
+            }
+        }
+
+        /// <summary>
+        /// 逐步买入成分股并申购Command
+        /// </summary>
+        public DelegateCommand BuyBasketAndPurchaseCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    if (this.BuyBasketAndPurchaseButtonContent == CONST.ETFProcessStatus.Operate)
+                    {
+                        this.OnBuyBasketAndPurchaseRequested();
+                        return;
+                    }
+                    // Unlike the auto commands, this one passes no third argument, so the method's
+                    // default value applies.
+                    this.OnSaveProfileRequested(this.ProcessStatus, CONST.ETFProcessTradeType.BuyBasketAndPurchase);
+                });
+            }
+        }
+        /// <summary>
+        /// 赎回并逐步卖出成分股Command
+        /// </summary>
+        public DelegateCommand SellETFCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    if (this.BuyETFAndRedeemButtonContent == CONST.ETFProcessStatus.Operate)
+                    {
+                        this.OnBuyETFAndRedeemRequested();
+                        return;
+                    }
+                    this.OnSaveProfileRequested(this.ProcessStatus, CONST.ETFProcessTradeType.BuyETFAndRedeem);
+                });
+            }
+        }
+
+        /// <summary>
+        /// 一篮子买入
+        /// </summary>
+        public DelegateCommand BuyBasketCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    //卖出一篮子全部置顶
+                    if (SellBasketIsTop)
+                    {
+                        this.OnBuyBasketRequested();
+                        return;
+                    }
+                    //卖出一篮子部分置顶
+                    this.OnSellBasketRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 申购ETF
+        /// </summary>
+        public DelegateCommand PurchaseCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnPurchaseRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 买入或卖出ETF
+        /// </summary>
+        public DelegateCommand BuyETFAndRedeemCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    //买入ETF全部置顶
+                    if (BuyETFAndRedeemIsTop)
+                    {
+                        this.OnSellEtfRequested();
+                        return;
+                    }
+                    //买入ETF部分置顶
+                    this.OnBuyEtfRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 卖出一篮子
+        /// </summary>
+        public DelegateCommand SellBasketCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnSellBasketRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 买入ETF
+        /// </summary>
+        public DelegateCommand BuyETFCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnBuyEtfRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 赎回ETF
+        /// </summary>
+        public DelegateCommand RedeemCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnRedeemRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 撤销并重新开始Command
+        /// </summary>
+        public DelegateCommand WithdrawAndRebuiltCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnWithdrawAndRebuiltRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 撤销Command
+        /// </summary>
+        public DelegateCommand WithdrawCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnEtfWithdrawRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 重建Command
+        /// </summary>
+        public DelegateCommand RebuiltEntrustCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnRedeltEntrustRequested();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 委托查看
+        /// </summary>
+        public DelegateCommand ShowSingleEntrustViewCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    SingleEntrustView view = new SingleEntrustView();
+                    SingleEntrustViewModel viewModel = new SingleEntrustViewModel();
+                    view.DataContext = viewModel;
+                    // The window receives the same EntrustInfos reference as this view model, not
+                    // a copy.
+                    viewModel.EntrustInfos = this.EntrustInfos;
+                    view.Show();
+                });
+            }
+        }
+
+        /// <summary>
+        /// 设置Command
+        /// </summary>
+        public DelegateCommand SettingCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnSetting(this.IsTradeUnFinished);
+                });
+            }
+        }
+
+        /// <summary>
+        /// 成分股列表复选框改变Command
+        /// </summary>
+        public DelegateCommand<bool> IsComponentCheckedCommand
+        {
+            get
+            {
+                return new DelegateCommand<bool>((p) =>
+                {
+                    // The checkbox sets or clears the selection on every component in the list,
+                    // with no filter.
+                    foreach (ETFComponentInfo componentInfo in this.ComponentInfos)
+                    {
+                        componentInfo.IsSelected = p;
+                    }
+                });
+            }
+        }
+
+        /// <summary>
+        /// 可替代复选框改变Command
+        /// </summary>
+        public DelegateCommand<bool> IsReplaceCommand
+        {
+            get
+            {
+                return new DelegateCommand<bool>((p) =>
+                {
+                    foreach (ETFComponentInfo componentInfo in this.ComponentInfos)
+                    {
+                        componentInfo.IsReplace = p;
+                    }
+                });
+            }
+        }
+
+        /// <summary>
+        /// 持仓复选框改变Command
+        /// </summary>
+        public DelegateCommand<bool> IsPositionCommand
+        {
+            get
+            {
+                return new DelegateCommand<bool>((p) =>
+                {
+                    this.OnCheckedPositionRequested(p);
+                });
+            }
+        }
+
+        /// <summary>
+        /// 单笔委托视图撤单命令
+        /// </summary>
+        public DelegateCommand SingleEntrustViewWithdrawCommand
+        {
+            get
+            {
+                return new DelegateCommand(() =>
+                {
+                    this.OnWithdrawEntrustRequested();
+                });
+            }
+        }
+
+
+        /// <summary>
+        /// 委托信息双击命令
+        /// </summary>
+        public DelegateCommand<EntrustQryResponse> EntrustInfoDoubleClickCommand
+        {
+            get
+            {
+                return new DelegateCommand<EntrustQryResponse>((p) =>
+                {
+                });
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,738 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Diagnostics;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Windows;
+using Bribebex.PTrade.Core;
+using QUABERIX.Common.Models;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.WPF.Core;
+using Newtonsoft.Json;
+using System.Windows.Media.Animation;
+using Bribebex.TradeApi;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+	public partial class GrabLimitUpEntrustPanelViewModel : Bribebex.PTrade.Core.ToolPlugin
+	{
+		private sealed class zc
+		{
+			public string filter;
+
+			/// <summary>
+			/// A config item matches when its key occurs as a substring anywhere in filter, not
+			/// only when it equals an entry.
+			/// </summary>
+			internal bool fkw(Bribebex.Core.ConfigItem i)
+			{
+				return filter.Contains(i.Key);
+			}
+		}
+
+		[Serializable]
+		private sealed class zd
+		{
+            public static readonly GrabLimitUpEntrustPanelViewModel.zd fkx = new GrabLimitUpEntrustPanelViewModel.zd();
+
+			public static Func<Bribebex.Core.ConfigItem, Bribebex.Core.ConfigItem> fky;
+
+			/// <summary>
+			/// This copies only Key and Name, and every other ConfigItem member keeps its default.
+			/// </summary>
+			internal Bribebex.Core.ConfigItem fkz(Bribebex.Core.ConfigItem c)
+			{
+				return new Bribebex.Core.ConfigItem
+				{
+					Key = c.Key,
+					Name = c.Name
+				};
+			}
+		}
+
+		private partial struct yy : IAsyncStateMachine
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = fkg;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fki;
+				try
+				{
+					TaskAwaiter awaiter;
+					// States 0 and 1 are the resumes from the buy-side and sell-side reloads. Both
+					// just finish the awaited task.
+					if (num == 0 || num == 1)
+					{
+						awaiter = fkj;
+						fkj = default(TaskAwaiter);
+						num = (fkg = -1);
+						awaiter.GetResult();
+					}
+					else if (grabLimitUpEntrustPanelViewModel.FocusedPanel == FocusedPanel.LeftPanel)
+					{
+						// When the left panel is focused, the buy stock is copied onto the sell
+						// side and the sell side is reloaded. Otherwise the sell stock is copied
+						// onto the buy side. In both cases the two sides end up on one code.
+						if (grabLimitUpEntrustPanelViewModel.HT1LNID3NB('1'))
+						{
+							// A new QuoteCode is built instead of sharing the buy instance, so
+							// later edits to one side do not alter the other.
+							grabLimitUpEntrustPanelViewModel.QuoteCodeSell = new QuoteCode
+							{
+								ProdCode = grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode,
+								MarketCode = grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.MarketCode
+							};
+							grabLimitUpEntrustPanelViewModel.StockCodeSell = grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode;
+							awaiter = grabLimitUpEntrustPanelViewModel.Ikb4fFa3dX('2').GetAwaiter();
+							if (!awaiter.IsCompleted)
+							{
+								num = (fkg = 0);
+								fkj = awaiter;
+								fkh.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+								return;
+							}
+							awaiter.GetResult();
+						}
+					}
+					else if (grabLimitUpEntrustPanelViewModel.HT1LNID3NB('2'))
+					{
+						grabLimitUpEntrustPanelViewModel.QuoteCodeBuy = new QuoteCode
+						{
+							ProdCode = grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode,
+							MarketCode = grabLimitUpEntrustPanelViewModel.QuoteCodeSell.MarketCode
+						};
+						grabLimitUpEntrustPanelViewModel.StockCodeBuy = grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode;
+						awaiter = grabLimitUpEntrustPanelViewModel.Ikb4fFa3dX('1').GetAwaiter();
+						if (!awaiter.IsCompleted)
+						{
+							num = (fkg = 1);
+							fkj = awaiter;
+							fkh.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							return;
+						}
+						awaiter.GetResult();
+					}
+				}
+				catch (Exception exception)
+				{
+					// State -2 marks the machine as finished, and the exception is handed to the
+					// builder instead of escaping MoveNext.
+					fkg = -2;
+					fkh.SetException(exception);
+					return;
+				}
+				fkg = -2;
+				fkh.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				fkh.SetStateMachine(stateMachine);
+			}
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		private struct yz : IAsyncStateMachine
+		{
+			public int fkk;
+
+			public AsyncVoidMethodBuilder fkl;
+
+			public char entrustBS;
+
+			public GrabLimitUpEntrustPanelViewModel fkm;
+
+			private TaskAwaiter fkn;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = fkk;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fkm;
+				try
+				{
+					TaskAwaiter awaiter;
+					if (num != 0)
+					{
+						if (entrustBS == '1')
+						{
+							// The price for the chosen side is set before pOV4KyBdmN runs, so that
+							// call sees the new price.
+							grabLimitUpEntrustPanelViewModel.EntrustPriceBuy = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+						}
+						else
+						{
+							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+						}
+						awaiter = grabLimitUpEntrustPanelViewModel.pOV4KyBdmN(entrustBS).GetAwaiter();
+						if (!awaiter.IsCompleted)
+						{
+							num = (fkk = 0);
+							fkn = awaiter;
+							fkl.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							return;
+						}
+					}
+					else
+					{
+						awaiter = fkn;
+						fkn = default(TaskAwaiter);
+						num = (fkk = -1);
+					}
+					awaiter.GetResult();
+				}
+				catch (Exception exception)
+				{
+					fkk = -2;
+					fkl.SetException(exception);
+					return;
+				}
+				fkk = -2;
+				fkl.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				fkl.SetStateMachine(stateMachine);
+			}
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		private struct za : IAsyncStateMachine
+		{
+			public int fko;
+
+			public AsyncVoidMethodBuilder fkp;
+
+			public GrabLimitUpEntrustPanelViewModel fkq;
+
+			private TaskAwaiter fkr;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = fko;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fkq;
+				try
+				{
+					TaskAwaiter awaiter;
+					if (num != 0)
+					{
+						double? priceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
+						// A null EntrustPriceBuy is replaced by qS35hwPBaJ() so the call always
+						// receives a price. The quantity below is only recomputed after this await
+						// finishes.
+						awaiter = grabLimitUpEntrustPanelViewModel.aCQLvjGnLZ(grabLimitUpEntrustPanelViewModel.StockCodeBuy, grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, priceBuy.HasValue ? priceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
+						if (!awaiter.IsCompleted)
+						{
+							num = (fko = 0);
+							fkr = awaiter;
+							fkp.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							return;
+						}
+					}
+					else
+					{
+						awaiter = fkr;
+						fkr = default(TaskAwaiter);
+						num = (fko = -1);
+					}
+					awaiter.GetResult();
+					// In Proportion mode the quantity comes from HJqLhX8GXE, and the balance-based
+					// formula below is skipped.
+					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeBuy == EntrustAmountType.Proportion)
+					{
+						grabLimitUpEntrustPanelViewModel.HJqLhX8GXE('1');
+					}
+					else
+					{
+						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeBuy, grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.vyELVxq2Rg().NodeType);
+						double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
+						double num2 = amountUnitStep;
+						double? num3;
+						if (!entrustPriceBuy.HasValue)
+						{
+							double? num4 = null;
+							num3 = num4;
+						}
+						else
+						{
+							num3 = entrustPriceBuy.GetValueOrDefault() * num2;
+						}
+						double? num5 = num3;
+						entrustPriceBuy = num5;
+						// When the price times the lot step is zero or there is no price, the
+						// quantity is 0 instead of dividing by zero. Otherwise the balance is
+						// divided by the cost of one lot step, truncated to int, then rounded to
+						// EntrustAmountBuyInterval. For example, balance 10000 at price 12.5 with
+						// step 100 gives 10000 / 1250 = 8 before rounding.
+						grabLimitUpEntrustPanelViewModel.EntrustAmountBuy = ((entrustPriceBuy.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceBuy / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountBuyInterval, RoundType.Midpoint)));
+					}
+				}
+				catch (Exception exception)
+				{
+					fko = -2;
+					fkp.SetException(exception);
+					return;
+				}
+				fko = -2;
+				fkp.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				fkp.SetStateMachine(stateMachine);
+			}
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		private struct zb : IAsyncStateMachine
+		{
+			public int fks;
+
+			public AsyncVoidMethodBuilder fkt;
+
+			public GrabLimitUpEntrustPanelViewModel fku;
+
+			private TaskAwaiter fkv;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = fks;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fku;
+				try
+				{
+					TaskAwaiter awaiter;
+					if (num != 0)
+					{
+						double? priceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
+						// The sell side passes the stored confirm response o5W5TuZs36, not a code
+						// and exchange pair, so it depends on that response having been set
+						// already.
+						awaiter = grabLimitUpEntrustPanelViewModel.u0hLtxavfB(grabLimitUpEntrustPanelViewModel.o5W5TuZs36, priceSell.HasValue ? priceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
+						if (!awaiter.IsCompleted)
+						{
+							num = (fks = 0);
+							fkv = awaiter;
+							fkt.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+							return;
+						}
+					}
+					else
+					{
+						awaiter = fkv;
+						fkv = default(TaskAwaiter);
+						num = (fks = -1);
+					}
+					awaiter.GetResult();
+					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeSell == EntrustAmountType.Proportion)
+					{
+						grabLimitUpEntrustPanelViewModel.HJqLhX8GXE('2');
+					}
+					else
+					{
+						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeSell, grabLimitUpEntrustPanelViewModel.ExchangeTypeSell, grabLimitUpEntrustPanelViewModel.vyELVxq2Rg().NodeType);
+						double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
+						double num2 = amountUnitStep;
+						double? num3;
+						if (!entrustPriceSell.HasValue)
+						{
+							double? num4 = null;
+							num3 = num4;
+						}
+						else
+						{
+							num3 = entrustPriceSell.GetValueOrDefault() * num2;
+						}
+						double? num5 = num3;
+						entrustPriceSell = num5;
+						// This mirrors the buy side: a missing or zero price with step gives 0,
+						// otherwise EntrustBalanceSell / (price * step) is truncated and rounded
+						// to EntrustAmountSellInterval. For example, balance 5000 at price 10 with
+						// step 100 gives 5.
+						grabLimitUpEntrustPanelViewModel.EntrustAmountSell = ((entrustPriceSell.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceSell / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountSellInterval, RoundType.Midpoint)));
+					}
+				}
+				catch (Exception exception)
+				{
+					fks = -2;
+					fkt.SetException(exception);
+					return;
+				}
+				fks = -2;
+				fkt.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				fkt.SetStateMachine(stateMachine);
+			}
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		private struct ze : IAsyncStateMachine
+		{
+			public int fla;
+
+			public AsyncTaskMethodBuilder flb;
+
+			public char entrustBS;
+
+			public GrabLimitUpEntrustPanelViewModel flc;
+
+			private TaskAwaiter<Reply<InputConfirmResponse>> fld;
+
+			private TaskAwaiter fle;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = fla;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = flc;
+				try
+				{
+					TaskAwaiter confirmAwaiter;
+					if (num != 2)
+					{
+						Reply<InputConfirmResponse> result;
+						TaskAwaiter<Reply<InputConfirmResponse>> awaiter;
+						if (num == 0 || num == 1)
+						{
+							awaiter = fld;
+							fld = default(TaskAwaiter<Reply<InputConfirmResponse>>);
+							num = (fla = -1);
+						}
+						else
+						{
+							// This placeholder is always overwritten by the awaited result before
+							// it is read.
+							result = new Reply<InputConfirmResponse>();
+							if (entrustBS == '1')
+							{
+								// The exchange type is derived from the quote's market code before
+								// the lookup, so GhQL5A7SEe receives the matching exchange.
+								grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy = MarketExchangeTypeHelper.MarketCodeToExchangeType(grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.MarketCode);
+								awaiter = grabLimitUpEntrustPanelViewModel.GhQL5A7SEe(grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode, grabLimitUpEntrustPanelViewModel.EntrustPropBuy, '1').GetAwaiter();
+								if (!awaiter.IsCompleted)
+								{
+									num = (fla = 0);
+									fld = awaiter;
+									flb.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									return;
+								}
+							}
+							else
+							{
+								grabLimitUpEntrustPanelViewModel.ExchangeTypeSell = MarketExchangeTypeHelper.MarketCodeToExchangeType(grabLimitUpEntrustPanelViewModel.QuoteCodeSell.MarketCode);
+								awaiter = grabLimitUpEntrustPanelViewModel.GhQL5A7SEe(grabLimitUpEntrustPanelViewModel.ExchangeTypeSell, grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode, grabLimitUpEntrustPanelViewModel.EntrustPropSell, '2').GetAwaiter();
+								if (!awaiter.IsCompleted)
+								{
+									num = (fla = 1);
+									fld = awaiter;
+									flb.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									return;
+								}
+							}
+						}
+						result = awaiter.GetResult();
+						if (result.HasError)
+						{
+							// On error 101015 HNpLAl298g runs for this side before the error box
+							// is shown. Every error, including this one, is reported to the user,
+							// and qIj42hpQbj is not called.
+							if (result.ErrorNo == 101015)
+							{
+								grabLimitUpEntrustPanelViewModel.HNpLAl298g(entrustBS);
+							}
+							Bribebex.WPF.Core.MessageBox.Error(result.ErrorInfo, "提示");
+						}
+						else
+						{
+							InputConfirmResponse response = result.Response;
+							confirmAwaiter = grabLimitUpEntrustPanelViewModel.qIj42hpQbj(entrustBS, response).GetAwaiter();
+							if (!confirmAwaiter.IsCompleted)
+							{
+								num = (fla = 2);
+								fle = confirmAwaiter;
+								flb.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
+								return;
+							}
+							confirmAwaiter.GetResult();
+						}
+					}
+					else
+					{
+						confirmAwaiter = fle;
+						fle = default(TaskAwaiter);
+						num = (fla = -1);
+						confirmAwaiter.GetResult();
+					}
+				}
+				catch (Exception exception)
+				{
+					fla = -2;
+					flb.SetException(exception);
+					return;
+				}
+				fla = -2;
+				flb.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				flb.SetStateMachine(stateMachine);
+			}
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		private struct zf : IAsyncStateMachine
+		{
+			public int flf;
+
+			public AsyncTaskMethodBuilder flg;
+
+			public char entrustBS;
+
+			public GrabLimitUpEntrustPanelViewModel flh;
+
+			public InputConfirmResponse inputConfirm;
+
+			private TaskAwaiter fli;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = flf;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = flh;
+				try
+				{
+					TaskAwaiter awaiter;
+					if (num == 0 || num == 1)
+					{
+						awaiter = fli;
+						fli = default(TaskAwaiter);
+						num = (flf = -1);
+					}
+					else
+					{
+						if (entrustBS == '1')
+						{
+							// The confirm response and its name, type and exchange are stored per
+							// side before the helpers below run, because those helpers and the
+							// later awaits read these fields.
+							grabLimitUpEntrustPanelViewModel.Fqr5AceJFl = inputConfirm;
+							grabLimitUpEntrustPanelViewModel.gSn53xm85A = inputConfirm.StockName;
+							grabLimitUpEntrustPanelViewModel.StockTypeBuy = inputConfirm.StockType;
+							grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy = inputConfirm.ExchangeType;
+						}
+						else
+						{
+							grabLimitUpEntrustPanelViewModel.o5W5TuZs36 = inputConfirm;
+							grabLimitUpEntrustPanelViewModel.BNX5yHY0sY = inputConfirm.StockName;
+							grabLimitUpEntrustPanelViewModel.StockTypeSell = inputConfirm.StockType;
+							grabLimitUpEntrustPanelViewModel.ExchangeTypeSell = inputConfirm.ExchangeType;
+						}
+						grabLimitUpEntrustPanelViewModel.yBI4zfEVKk(entrustBS);
+						grabLimitUpEntrustPanelViewModel.PFf4O0JYRk(entrustBS);
+						grabLimitUpEntrustPanelViewModel.UpdateEntrustAmountUnit(entrustBS);
+						grabLimitUpEntrustPanelViewModel.X93LM0mnZj(entrustBS);
+						if (entrustBS == '1')
+						{
+							grabLimitUpEntrustPanelViewModel.EntrustPriceBuy = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+							// Dispatcher.Invoke is synchronous, so this UI-thread action finishes
+							// before the price-dependent await starts.
+							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.zC8LW6gaXh));
+							GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel2 = grabLimitUpEntrustPanelViewModel;
+							string stockCodeBuy = grabLimitUpEntrustPanelViewModel.StockCodeBuy;
+							string exchangeTypeBuy = grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy;
+							double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
+							awaiter = grabLimitUpEntrustPanelViewModel2.aCQLvjGnLZ(stockCodeBuy, exchangeTypeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
+							if (!awaiter.IsCompleted)
+							{
+								num = (flf = 0);
+								fli = awaiter;
+								flg.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+								return;
+							}
+						}
+						else
+						{
+							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
+							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.owNL6cei01));
+							GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel3 = grabLimitUpEntrustPanelViewModel;
+							InputConfirmResponse response = grabLimitUpEntrustPanelViewModel.o5W5TuZs36;
+							double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
+							awaiter = grabLimitUpEntrustPanelViewModel3.u0hLtxavfB(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
+							if (!awaiter.IsCompleted)
+							{
+								num = (flf = 1);
+								fli = awaiter;
+								flg.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+								return;
+							}
+						}
+					}
+					awaiter.GetResult();
+					// Np447YCNpu runs only after the side's await has completed without throwing.
+					grabLimitUpEntrustPanelViewModel.Np447YCNpu(entrustBS);
+				}
+				catch (Exception exception)
+				{
+					flf = -2;
+					flg.SetException(exception);
+					return;
+				}
+				flf = -2;
+				flg.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				flg.SetStateMachine(stateMachine);
+			}
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		private struct zg : IAsyncStateMachine
+		{
+			public int flj;
+
+			public AsyncTaskMethodBuilder flk;
+
+			public GrabLimitUpEntrustPanelViewModel fll;
+
+			public char entrustBS;
+
+			private string flm;
+
+			private string fln;
+
+			private string flo;
+
+			private double flp;
+
+			private TaskAwaiter flq;
+
+			private TaskAwaiter<Reply<InputConfirmResponse>> flr;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = flj;
+				GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel = fll;
+				try
+				{
+					TaskAwaiter awaiter;
+					if (num == 0 || num == 2)
+					{
+						awaiter = flq;
+						flq = default(TaskAwaiter);
+						num = (flj = -1);
+						awaiter.GetResult();
+					}
+					else
+					{
+						TaskAwaiter<Reply<InputConfirmResponse>> confirmAwaiter = default(TaskAwaiter<Reply<InputConfirmResponse>>);
+						bool confirmPending = num == 1;
+						if (confirmPending)
+						{
+							confirmAwaiter = flr;
+							flr = default(TaskAwaiter<Reply<InputConfirmResponse>>);
+							num = (flj = -1);
+						}
+						else if (grabLimitUpEntrustPanelViewModel.HT1LNID3NB(entrustBS))
+						{
+							// The side's exchange, code, prop and price are captured into fields
+							// so they survive a suspension and the sell branch can reuse flp and
+							// flo after its lookup.
+							flm = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy : grabLimitUpEntrustPanelViewModel.ExchangeTypeSell);
+							fln = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.StockCodeBuy : grabLimitUpEntrustPanelViewModel.StockCodeSell);
+							flo = ((entrustBS == '1') ? grabLimitUpEntrustPanelViewModel.EntrustPropBuy : grabLimitUpEntrustPanelViewModel.EntrustPropSell);
+							double? price = (entrustBS != '1') ? grabLimitUpEntrustPanelViewModel.EntrustPriceSell : grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
+							flp = (price.HasValue ? price.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ());
+							if (entrustBS == '1')
+							{
+								awaiter = grabLimitUpEntrustPanelViewModel.aCQLvjGnLZ(fln, flm, flp, flo).GetAwaiter();
+								if (!awaiter.IsCompleted)
+								{
+									num = (flj = 0);
+									flq = awaiter;
+									flk.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									return;
+								}
+								awaiter.GetResult();
+							}
+							else
+							{
+								// The sell side first fetches a fresh confirm response and only
+								// continues if that reply has no error. Its errors are dropped
+								// here without a message.
+								confirmAwaiter = grabLimitUpEntrustPanelViewModel.GhQL5A7SEe(flm, fln, flo, entrustBS).GetAwaiter();
+								if (!confirmAwaiter.IsCompleted)
+								{
+									num = (flj = 1);
+									flr = confirmAwaiter;
+									flk.AwaitUnsafeOnCompleted(ref confirmAwaiter, ref this);
+									return;
+								}
+								// This marks a lookup that completed synchronously, so it is
+								// handled by the same path as one resumed in state 1.
+								confirmPending = true;
+							}
+						}
+						if (confirmPending)
+						{
+							Reply<InputConfirmResponse> result = confirmAwaiter.GetResult();
+							if (!result.HasError)
+							{
+								// o5W5TuZs36 is replaced before u0hLtxavfB is called, because that
+								// method is given this field.
+								grabLimitUpEntrustPanelViewModel.o5W5TuZs36 = result.Response;
+								awaiter = grabLimitUpEntrustPanelViewModel.u0hLtxavfB(grabLimitUpEntrustPanelViewModel.o5W5TuZs36, flp, flo).GetAwaiter();
+								if (!awaiter.IsCompleted)
+								{
+									num = (flj = 2);
+									flq = awaiter;
+									flk.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+									return;
+								}
+								awaiter.GetResult();
+							}
+						}
+					}
+				}
+				catch (Exception exception)
+				{
+					flj = -2;
+					flk.SetException(exception);
+					return;
+				}
+				flj = -2;
+				flk.SetResult();
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				flk.SetStateMachine(stateMachine);
+			}
+		}
+	}
+}

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using Bribebex.TradeApi.Extend;
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    public partial class GrabLimitUpEntrustPanelViewModel : ToolPlugin
+    {
+        #region 快捷键
+        /// <summary>
+        /// In the buy or sell panel, pressing this shortcut on the amount box fetches a suggested
+        /// entrust amount instead of moving focus; on any other input it moves focus to the next
+        /// element.
+        /// </summary>
+        private async void MoveFocusUp(IShortcut shortcut)
+        {
+            // When neither panel has focus, the shortcut does nothing.
+            if (FocusedPanel == FocusedPanel.Buy)
+            {
+                if (FocusedElement == FocusedElement.BuyEntrustAmount)
+                {
+                    // '1' asks for the buy-side suggestion and '2' below for the sell-side one,
+                    // matching the entrustBS codes used by BatchEntrust.
+                    await GetStockEntrustSuggest('1');
+                }
+                else
+                {
+                    MoveFocusHelper.MoveNextFocus(shortcut.Source);
+                }
+            }
+            else if (FocusedPanel == FocusedPanel.Sell)
+            {
+                if (FocusedElement == FocusedElement.SellEntrustAmount)
+                {
+                    await GetStockEntrustSuggest('2');
+                }
+                else
+                {
+                    MoveFocusHelper.MoveNextFocus(shortcut.Source);
+                }
+            }
+        }
+
+
+        #endregion
+
+        #region 快速一键委托
+
+        /// <summary>
+        /// 批量下单
+        /// </summary>
+        /// <param name="entrustBS"></param>
+        /// <param name="amountList"></param>
+        /// <returns></returns>
+        public async Task<Reply> BatchEntrust(char entrustBS, List<int> amountList)
+        {
+            #region 获取相关参数
+            // '1' selects the buy panel's fields and any other value the sell panel's, so a caller
+            // passing something other than '1' or '2' still gets the sell side.
+            string stockType = entrustBS == '1' ? StockTypeBuy : StockTypeSell;
+            string entrustProp = entrustBS == '1' ? EntrustPropBuy : EntrustPropSell;
+            var exchangeType = entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
+            var stockCode = entrustBS == '1' ? StockCodeBuy : StockCodeSell;
+
+            // The history entrust type and the limit-up price are resolved once and shared by
+            // every batch order, so all split orders go out with the same price and type.
+            char entrustType = GetHistoryEntrustType(stockCode, exchangeType, entrustBS);
+            double entrustPrice = GetEnableBuyData(entrustBS, stockType, entrustProp, exchangeType);
+            #endregion
+            #region 下单
+            if (UseCredit)
+            {
+                // One margin request is built per entry in amountList, in list order; an empty
+                // list sends an empty batch rather than returning early.
+                var request = amountList.Select(amount => new MarginEntrustRequest(CreUser)
+                {
+                    ExchangeType = exchangeType,
+                    StockCode = stockCode,
+                    EntrustPrice = entrustPrice,
+                    EntrustBs = entrustBS,
+                    Amount = amount,
+                    EntrustProp = entrustProp,
+                    DtgProp = '1',
+                    CashGroupProp = '1',
+                    EntrustType = entrustType,
+                    OrderType = entrustProp,
+                    AssetProp = CreUser.AssetProp,
+                    ExtraInfo = new Extra(asynProcCode: "7211"),
+                    OtherRzrqInfo = new
+                    {
+                        SHSTOCKACCOUNT = CreUser.StockAccountsDic.TryGetValue("!0", out var shHolder) ? shHolder : null,
+                        SZSTOCKACCOUNT = CreUser.StockAccountsDic.TryGetValue("!1", out var szHolder) ? szHolder : null,
+                        COMBILEVEL = "1",
+                    }
+                }).ToList();
+                return await CreUser.BatchEntrust(request);
+            }
+            else
+            {
+                // Cash-account path: same fields as the margin request minus the asset property
+                // and the extra margin info.
+                var request = amountList.Select(amount => new EntrustRequest(SecuUser)
+                {
+                    ExchangeType = exchangeType,
+                    StockCode = stockCode,
+                    EntrustPrice = entrustPrice,
+                    EntrustBs = entrustBS,
+                    Amount = amount,
+                    EntrustProp = entrustProp,
+                    DtgProp = '1',
+                    CashGroupProp = '1',
+                    EntrustType = entrustType,
+                    OrderType = entrustProp,
+                    ExtraInfo = new Extra(asynProcCode: "7211")
+                }).ToList();
+                return await SecuUser.BatchEntrust(request);
+            }
+            #endregion
+        }
+        /// <summary>
+        /// Margin accounts query through the margin stock-info call with their asset property and
+        /// cash group; cash accounts use the plain stock-info call.
+        /// </summary>
+        private async Task<Reply<InputConfirmResponse>> GetStockInfo(string entrustProp, string stockCode, char entrustBS, string exchangeType)
+        {
+            if (UseCredit)
+            {
+                var request = new SecuCodeEnterRequest(CreUser)
+                {
+                    EntrustProp = entrustProp,
+                    AssetProp = CreUser.AssetProp,
+                    StockCode = stockCode,
+                    EntrustBs = entrustBS,
+                    ExchangeType = exchangeType,
+                    CashGroupProp = '1',
+                    PtEntrustSrc = TradeMenuId,
+                };
+                return await CompanyService.Instance.GetCompany(CreUser).GetMarglorneVexInfo(request);
+            }
+            else
+            {
+                var request = new InputConfirmRequest(SecuUser)
+                {
+                    ExchangeType = exchangeType,
+                    StockCode = stockCode,
+                    EntrustProp = entrustProp,
+                    PtEntrustSrc = TradeMenuId
+                };
+                return await CompanyService.Instance.GetCompany(SecuUser).GetStockInfo(request);
+            }
+        }
+
+        /// <summary>
+        /// 可买数量
+        /// </summary>
+        /// <returns></returns>
+
+
+        private async Task<Reply<EnableBuyQryResponse>> GetEnableBuyQuery(string stockCode, string exchangeType, double price, string entrustProp)
+        {
+            // Always built for the cash account with EntrustBs fixed at '1', so it only answers
+            // for a buy, whatever panel calls it.
+            var request = new EnableBuyQryRequest(SecuUser)
+            {
+                StockCode = stockCode,
+                ExchangeType = exchangeType,
+                EntrustPrice = price,
+                EntrustProp = entrustProp,
+                EntrustBs = '1',
+                PtEntrustSrc = TradeMenuId
+            };
+            return await CompanyService.Instance.GetCompany(SecuUser).GetEnableBuyQuery(request);
+        }
+
+        /// <summary>
+        /// 获取最大可买数量
+        /// </summary>
+        /// <returns></returns>
+        private async Task<Reply<EnableBuyQryResponse>> GetSecuMaxBuyQry(string exchangeType, string stockCode, double price, char entrustBS, string entrustProp, char entrustType)
+        {
+            // Margin-account counterpart of the buyable-amount query; unlike the cash version it
+            // takes the direction and entrust type from the caller.
+            var request = new SecuMaxBuyQryRequest(CreUser)
+            {
+                ExchangeType = exchangeType,
+                StockCode = stockCode,
+                EntrustPrice = price,
+                EntrustBs = entrustBS,
+                EntrustProp = entrustProp,
+                AssetProp = CreUser.AssetProp,
+                 EntrustType = entrustType,
+                 CashGroupProp = '1',
+            };
+            return await CreUser.Api.QuerySecuMaxBuy(request);
+        }
+        #endregion
+        /// <summary>
+        /// 校验当前交易标的是否需要签署协议
+        /// </summary>
+        /// <param name="exchangeType"></param>
+        /// <param name="stockCode"></param>
+        /// <returns></returns>
+        private async Task<Reply<ExteilgOfAgreementModelQryResponse>> QryExteilgOfAgreementModel(string exchangeType,string stockCode)
+        {
+            // The account exchange type is the exchange type prefixed with "0", for example "1"
+            // becomes "01".
+            var request = new ExteilgOfAgreementModelQryRequest(SecuUser)
+            {
+                AcctExchType = string.Format($"0{exchangeType}"),
+                StockCode = stockCode,
+                OfAgreeType = $"RZ20",
+            };
+            return await SecuUser.Api.QryExteilgOfAgreementModel(request);
+        }
+
+        /// <summary>
+        /// 查询当前需要签署的协议模式
+        /// </summary>
+        /// <param name="exchangeType"></param>
+        /// <param name="stockCode"></param>
+        /// <returns></returns>
+        private async Task<Reply<ExteilgOfAgreementQryResponse>> QryExteilgOfAgreement(string exchangeType, string stockCode, string agreeModelNo)
+        {
+            // Takes the agreement model number from the model query above, so that query has to
+            // run first.
+            var request = new ExteilgOfAgreementQryRequest(SecuUser)
+            {
+                AcctExchType = string.Format($"0{exchangeType}"),
+                StockCode = stockCode,
+                OfAgreeType = $"RZ20",
+                AgreeModelNo = agreeModelNo
+            };
+            return await SecuUser.Api.QryExteilgOfAgreement(request);
+        }
+    }
+}

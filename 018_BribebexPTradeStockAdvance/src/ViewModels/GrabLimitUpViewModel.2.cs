@@ -1,0 +1,650 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance.Models;
+using Bribebex.WPF.Core;
+using QUABERIX.Common.Models;
+using System.Runtime.CompilerServices;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    /// <summary>
+    /// 抢板配置编辑视图
+    /// </summary>
+    public partial class GrabLimitUpViewModel : ToolPlugin
+    {
+        #region private方法
+
+        #region 基础方法
+
+        /// <summary>
+        /// 初始化配置模块
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] 
+protected override async Task InitData()
+        {
+            try
+            {
+                // The quote connection is made before the handlers are attached. If AutoConnect
+                // throws, the catch shows the message and no handlers are attached.
+                if (QuoteHelper.IsConnected == false)
+                {
+                    await QuoteHelper.AutoConnect();
+                }
+                //获取行情与交易回调
+                QuoteHelper.ConnectEvent += new QuoteHelper.ConnectEventHandle(QuoteHelper_ConnectEvent);
+                //是否是高速的登陆方式
+                if (QuoteHelper.QuoteLogin != null)
+                {
+                    // Snapshot callbacks are wired only when QuoteLogin exists. Without it, only
+                    // ConnectEvent feeds this view.
+                    QuoteHelper.QuoteLogin.SnapshotEvent += new SnapshotEventHandle(HisQuoteLogin_SnapshotEvent);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Error(ex.Message, "提示");
+            }
+        }
+
+        #endregion
+
+        #region 参数设置功能
+        /// <summary>
+        /// 启动配置模块
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] 
+protected override void SetParameter()
+        {
+            GrabLimitUpConfigViewModel viewModel = new GrabLimitUpConfigViewModel(m_parameter, false);
+            if (true == base.WindowManager.ShowDialog(viewModel))
+            {
+                //更新排序逻辑
+                bool isChangeSort = ((m_parameter.UpDownPercent != viewModel.UpDownPercent)
+                    || (m_parameter.GEMUpDownPercent != viewModel.GEMUpDownPercent));
+
+                //保存参数
+                m_parameter.UpDownPercent = viewModel.UpDownPercent;
+                m_parameter.GEMUpDownPercent = viewModel.GEMUpDownPercent;
+                m_parameter.EntrustBalance = viewModel.EntrustBalance;
+                m_parameter.EntrustHandicap = viewModel.EntrustHandicap;
+                // A blank offset in the dialog is saved as 0, so the parameter never holds null.
+                m_parameter.HandicapOffset = viewModel.HandicapOffset ?? 0;
+                m_parameter.SplitType = viewModel.SplitType;
+                m_parameter.EntrustConfirm = viewModel.EntrustConfirm;
+                m_parameter.ReEntrustConfirm = viewModel.ReEntrustConfirm;
+
+                //自动下单配置
+                m_parameter.IsAutoEntrust = viewModel.IsAutoEntrust;
+                m_parameter.BeginTime = viewModel.BeginTime;
+                m_parameter.EndTime = viewModel.EndTime;
+                m_parameter.AutoEntrustTriggerType = viewModel.AutoEntrustTriggerType;
+                m_parameter.BidOneBalance = viewModel.BidOneBalance;
+                m_parameter.BidOneAmount = viewModel.BidOneAmount;
+                m_parameter.AutoWithdrawWaitTime = viewModel.AutoWithdrawWaitTime;
+                m_parameter.ClosureValueType = viewModel.ClosureValueType;
+                m_parameter.ClosureAmount = viewModel.ClosureAmount;
+                m_parameter.ClosureBalance = viewModel.ClosureBalance;
+
+                // The credit buy and sell order types are copied alongside the rest. They are
+                // saved under their own keys in SaveParameter.
+                m_parameter.CrdtBuyEntrustType = viewModel.CrdtBuyEntrustType;
+                m_parameter.CrdtSellEntrustType = viewModel.CrdtSellEntrustType;
+
+                // The sort-change flag is worked out before the new values are copied in, because
+                // afterwards old and new would always match. Only a change to either up/down
+                // percent counts as a sort change.
+                UpdateCompare(isChangeSort);
+
+                //持久化数据
+                SaveParameter();
+            }
+        }
+        /// <summary>
+        /// 持久化数据
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] 
+protected override void SaveParameter()
+        {
+            // Only a GrabLimitUpParameter is saved. Any other parameter type saves nothing and
+            // raises no error.
+            if (Parameter is GrabLimitUpParameter parameter)
+            {
+                // Each key name must match the name used when the settings are loaded back.
+                // Renaming a key here leaves the old stored value unread.
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsUsed", parameter.IsUsed);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "UpDownPercent", parameter.UpDownPercent);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "GEMUpDownPercent", parameter.GEMUpDownPercent);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustBalance", parameter.EntrustBalance);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustHandicap", parameter.EntrustHandicap);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "HandicapOffset", parameter.HandicapOffset);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "SplitType", parameter.SplitType);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustConfirm", parameter.EntrustConfirm);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ReEntrustConfirm", parameter.ReEntrustConfirm);
+
+                //自动下单配置
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsAutoEntrust", parameter.IsAutoEntrust);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "BeginTime", parameter.BeginTime);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EndTime", parameter.EndTime);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "AutoEntrustTriggerType", parameter.AutoEntrustTriggerType);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "BidOneBalance", parameter.BidOneBalance);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "BidOneAmount", parameter.BidOneAmount);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "AutoWithdrawWaitTime", parameter.AutoWithdrawWaitTime);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ClosureValueType", parameter.ClosureValueType);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ClosureAmount", parameter.ClosureAmount);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ClosureBalance", parameter.ClosureBalance);
+
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "CrdtBuyEntrustType", parameter.CrdtBuyEntrustType);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "CrdtSellEntrustType", parameter.CrdtSellEntrustType);
+            }
+        }
+        #endregion
+
+        #region 数据持久化
+        /// <summary>
+        /// 数据持久化
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] 
+protected override void SaveData(bool isTimeSave = false)
+        {
+            // The watch list, the blocked list and the sound option are written before the base
+            // class saves its own data.
+            this.SaveCustomMonitorInfoList();//自选的股票
+            this.SaveForbidCode();           //禁买列表
+            this.SaveVoiceOption();          //声音启动
+
+            base.SaveData();
+
+        }
+        #endregion
+
+        #endregion
+
+        #region 命令绑定
+        /// <summary>
+        /// 开始监控
+        /// </summary>
+        public ICommand StartCommand
+        {
+            get
+            {
+                // Each read of the property builds a new command object. The binding holds
+                // whichever instance it read.
+                return new DelegateCommand(Start);
+            }
+        }
+        /// <summary>
+        /// 停止监控
+        /// </summary>
+        public ICommand StopCommand
+        {
+            get
+            {
+                return new DelegateCommand(Stop);
+            }
+        }
+        /// <summary>
+        /// 自定义监控行情命令
+        /// </summary>
+        public ICommand CustomStartCommand
+        {
+            get
+            {
+                return new DelegateCommand(CustomStart);
+            }
+        }
+        /// <summary>
+        /// 关闭自定义监控行情命令
+        /// </summary>
+        public ICommand CustomStopCommand
+        {
+            get
+            {
+                return new DelegateCommand(CustomStop);
+            }
+        }
+        /// <summary>
+        /// 输入股票代码
+        /// </summary>
+        public ICommand CodeInputCommand
+        {
+            get
+            {
+                return new DelegateCommand<GrabLimitUpMonitorInfo>(CodeInput);
+            }
+        }
+        /// <summary>
+        /// 下单
+        /// </summary>
+        public ICommand EntrustCommand
+        {
+            get
+            {
+                return new AsyncCommand<GrabLimitUpMonitorInfo>(Entrust);
+            }
+        }
+        /// <summary>
+        /// 导入文档响应命令
+        /// </summary>
+        public ICommand ImportCommand
+        {
+            get
+            {
+                return new DelegateCommand(Import);
+            }
+        }
+        /// <summary>
+        /// 导出文档响应命令
+        /// </summary>
+        public ICommand ExportCommand
+        {
+            get
+            {
+                return new DelegateCommand(Export);
+            }
+        }
+        /// <summary>
+        /// 添加自选命令
+        /// </summary>
+        public ICommand AddCustomCommand
+        {
+            get
+            {
+                return new DelegateCommand(AddCustom);
+            }
+        }
+        /// <summary>
+        /// 批量删除自选命令
+        /// </summary>
+        public ICommand BatchDeleteCustomCommand
+        {
+            get
+            {
+                return new DelegateCommand(BatchDeleteCustom);
+            }
+        }
+        /// <summary>
+        /// 修改自选命令
+        /// </summary>
+        public ICommand ModifyCustomCommand
+        {
+            get
+            {
+                return new DelegateCommand<GrabLimitUpMonitorInfo>(ModifyCustom);
+            }
+        }
+        /// <summary>
+        /// 删除自选命令
+        /// </summary>
+        public ICommand DeleteCustomCommand
+        {
+            get
+            {
+                return new DelegateCommand<GrabLimitUpMonitorInfo>(DeleteCustom);
+            }
+        }
+        /// <summary>
+        /// 加入禁买导入命令
+        /// </summary>
+        public ICommand ForbidImportCommand
+        {
+            get
+            {
+                return new DelegateCommand(ForbidImport);
+            }
+        }
+        /// <summary>
+        /// 加入禁买导出命令
+        /// </summary>
+        public ICommand ForbidExportCommand
+        {
+            get
+            {
+                return new DelegateCommand(ForbidExport);
+            }
+        }
+        /// <summary>
+        /// 加入禁买添加命令
+        /// </summary>
+        public ICommand AddForbidCommand
+        {
+            get
+            {
+                return new DelegateCommand(AddForbid);
+            }
+        }
+        /// <summary>
+        /// 加入禁买删除命令
+        /// </summary>
+        public ICommand DeleteForbidCommand
+        {
+            get
+            {
+                return new DelegateCommand(DeleteForbid);
+            }
+        }
+        /// <summary>
+        /// 禁买恢复加入自选
+        /// </summary>
+        public ICommand ReAddCustomCommand
+        {
+            get
+            {
+                return new DelegateCommand<GrabLimitUpForbidCodeInfo>(ReAddCustom);
+            }
+        }
+        #endregion
+
+        #region 命令执行方法
+        /// <summary>
+        /// 开始监控
+        /// </summary>
+        private void Start()
+        {
+            IsMonitoring = true;
+            BindingGrabLimitUp();
+        }
+        /// <summary>
+        /// 停止监控
+        /// </summary>
+        private void Stop()
+        {
+            IsMonitoring = false;
+            // The comparer state and the snapshot cache are dropped so that a later Start rebuilds
+            // from fresh quotes and does not reuse stale ones.
+            NewHisMarketCompare.Clear();
+            _quoteCodeSnapshotCache.Clear();
+            // MonitorInfos is cleared under _sortInfoLock, the same lock used around the sorted
+            // list, so the clear does not interleave with a sort that holds that lock.
+            lock (_sortInfoLock)
+            {
+                MonitorInfos.Clear();
+            }
+        }
+        /// <summary>
+        /// 自定义监控行情
+        /// </summary>
+        private void CustomStart()
+        {
+            for (int i = 0; i < CustomMonitorInfos.Count; i++)
+            {
+                var info = CustomMonitorInfos[i];
+                if (info.IsChecked)
+                {
+                    info.StartMonitor();
+                    // A code can be both in the list and in CustomSubDict, and the two can be
+                    // separate objects. Both are started so that each keeps the same monitoring
+                    // state.
+                    if (CustomSubDict.TryGetValue(info.StockCode, out var temp))
+                    {
+                        temp.StartMonitor();
+                    }
+                }
+            }
+            //刷新挂单状态
+            RefreshTipInfo();
+        }
+        /// <summary>
+        /// 关闭自定义监控行情
+        /// </summary>
+        private void CustomStop()
+        {
+            for (int i = 0; i < CustomMonitorInfos.Count; i++)
+            {
+                var info = CustomMonitorInfos[i];
+                if (info.IsChecked)
+                {
+                    // This mirrors CustomStart: only checked items are stopped, and the matching
+                    // subscription entry is stopped too.
+                    info.StopCustomMonitor();
+                    if (CustomSubDict.TryGetValue(info.StockCode, out var temp))
+                    {
+                        temp.StopCustomMonitor();
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// 输入股票代码
+        /// </summary>
+        /// <param name="info"></param>
+        private void CodeInput(GrabLimitUpMonitorInfo info)
+        {
+            if (info == null) return;
+            // Publishing the code that was already published is skipped, so clicking the same row
+            // twice raises no second PopularCode event.
+            if (info.StockCode == m_sPublishCode) return;         
+            m_sPublishCode = info.StockCode;
+
+            //发布股票码
+            StockMarketMessage marketMsg = new StockMarketMessage
+            {
+                QuoteCode = new QuoteCode(info.StockCode, info.MarketCode),
+                EventType = StockMarketEventType.PopularCode,
+                GroupId = this.GroupId
+            };
+            // The message carries GroupId, so only views in the same group react to the selected
+            // code.
+            base.EventAggregator.GetEvent<PubSubEvent<StockMarketMessage>>().Publish(marketMsg);
+        }
+        /// <summary>
+        /// 挂单
+        /// </summary>
+        /// <param name="info">涨停信息</param>
+        private async Task Entrust(GrabLimitUpMonitorInfo info)
+        {
+            if (info == null) return;
+            var message = new MessageViewModel
+            {
+                LimitUpPrice = info.LimitUpPrice,
+                MarketCode = info.MarketCode,
+                StockCode = info.StockCode,
+                StockName = info.StockName,
+                BidHand = info.PricedHand,
+                PointReceive = info.PointHand,
+                BidPrice = info.TradePrice,
+                HandicapPrice = info.PricedPrice,
+                Count = info.HighCount
+            };
+            try
+            {
+                // IsOnePageEntrust comes from the shared Parameter, not from m_parameter.
+                var result = await EntrustHelper.Entrust(message, Parameter.IsOnePageEntrust, false, false, IsAdvance: false);
+                if (result == OperationResult.Succcessful)
+                {
+                    // After a successful order the code is moved out of the monitor list by
+                    // MoveCode, and only then is the success message shown.
+                    this.MoveCode(info.StockCode);
+                    MessageBox.Show($"[{info.StockCode}]挂单成功");
+                }
+                else
+                {
+                    // The failure reason is looked up by code in MonitorInfos. If the row is no
+                    // longer there, the text after the full stop is empty.
+                    MessageBox.Show($"[{info.StockCode}]挂单未成功。{MonitorInfos.FirstOrDefault(m => m.StockCode == info.StockCode)?.EntrustFailReason}");
+                }
+            }
+            catch (Exception ex)
+            {
+                // Exceptions from the order call are only logged. The user sees no message in that
+                // case.
+                ex.DoLog();
+            }
+        }
+        /// <summary>
+        /// 导入
+        /// </summary>
+        private void Import()
+        {
+            try
+            {
+                Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
+                openFileDialog.Filter = "csv文件|*.csv";
+                if (openFileDialog.ShowDialog() == true)
+                {
+                    string fileName = openFileDialog.FileName;
+                    // The dialog result is already true here, so this guard only stops a null file
+                    // name from reaching the import.
+                    if (fileName is null) return;
+                    TipInfo = "正在导入自选中，请稍后...";
+                    // IsReady is set to false before the import starts on a worker thread. The
+                    // import is then responsible for restoring it and updating TipInfo. Exceptions
+                    // thrown inside Task.Run are not caught by the catch below.
+                    this.IsReady = false;
+                    Task.Run(() =>
+                    {
+                        this.ImportCustomMonitorInfoList(fileName);
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Error(ex.Message, "提示");
+            }
+        }
+        /// <summary>
+        /// 导出
+        /// </summary>
+        private void Export()
+        {
+            System.Data.DataTable tableHeader = new System.Data.DataTable();
+            tableHeader.Columns.Add("Data", System.Type.GetType("System.String"));
+            // These header rows spell out the codes that the template columns use: market,
+            // priority type, priority level and market value grade.
+            tableHeader.Rows.Add(new object[] { "市场代码:沪市=0,深市=1,北证=4"});
+            tableHeader.Rows.Add(new object[] { "优先级类型:1=代码，2=冷热度" });
+            tableHeader.Rows.Add(new object[] { "优先级高低:1=偏低，2=偏高" });
+            tableHeader.Rows.Add(new object[] { "市值等级:1=大值，2=中值，3=小值" });
+            // This path is relative, so the template is written under the process's current
+            // working directory.
+            string filePath = @".\Config\Advance\GrabLimitUpList.csv";
+            //导出模板  
+            FileHelper.ExportCSVFile(tableHeader, filePath);
+        }
+        /// <summary>
+        /// 添加自选
+        /// </summary>
+        private void AddCustom()
+        {
+            try
+            {
+                // A code is added only when the typed code matches the resolved QuoteCode.
+                // Otherwise the method returns without a message.
+                if (QuoteCode == null || this.StockCode != QuoteCode.ProdCode)
+                {
+                    return;
+                }
+                if (CustomSubDict.ContainsKey(QuoteCode.ProdCode))
+                {
+                    MessageBox.Info("已存在自选列表", "提示");
+                    return;
+                }
+                // A code in the blocked list cannot be added to the watch list.
+                if (ForbidInfoDict.ContainsKey(QuoteCode.ProdCode))
+                {
+                    MessageBox.Info("已在禁买列表中", "提示");
+                    return;
+                }
+                var snapshot = QuoteHelper.GetSnapshot(QuoteCode.ProdCode, QuoteCode.MarketCode);
+                if (snapshot == null)
+                {
+                    MessageBox.Info("输入有误或当前无行情", "提示");
+                    return;
+                }
+                // A name containing the delisted marker is rejected even though a snapshot exists.
+                if (snapshot.Name.Contains("退市"))
+                {
+                    MessageBox.Info("当前股票已退市", "提示");
+                    return;
+                }
+                // The watch list holds at most 100 codes. The check happens before the item is
+                // built, so the 101st add is refused.
+                int lLimitCount = 100;
+                if (CustomMonitorInfos.Count >= lLimitCount)
+                {
+                    MessageBox.Info($"自选监控超{lLimitCount}支，请优化配置", "提示");
+                    return;
+                }
+                var temp = new GrabLimitUpMonitorInfo(m_parameter, snapshot);
+                // The new item is processed before it becomes visible in the list and in the
+                // subscription dictionary.
+                this.CustomInfoDoWork(temp);
+                lock (_customInfoLock)
+                {
+                    // The list is changed under _customInfoLock. TryAdd on the dictionary follows
+                    // without the lock.
+                    CustomMonitorInfos.Add(temp);
+                }
+                //更新自选行情
+                CustomSubDict.TryAdd(temp.StockCode, temp);
+                //刷新挂单状态
+                RefreshTipInfo();
+                //保存自选信息
+                SaveCustomMonitorInfoList();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Error(ex.Message, "提示");
+            }
+        }
+        /// <summary>
+        /// 批量删除自选
+        /// </summary>
+        private void BatchDeleteCustom()
+        {
+            if (CustomMonitorInfos.Count == 0)
+            {
+                return;
+            }
+            // Nothing is removed unless at least one row is checked and the user confirms.
+            if (CustomMonitorInfos.Count(m => m.IsChecked) == 0)
+            {
+                MessageBox.Info("请至少选择一条数据", "提示");
+                return;
+            }
+            if (MessageBox.Confirm("批量删除自选列表中选定股票?", "提示") != MessageBoxResult.Yes)
+            {
+                return;
+            }
+            // Each removal takes the lock on its own, but the count and indexing happen outside
+            // it. Other code that changes this list without taking _customInfoLock can still run
+            // between steps.
+            for (int i = 0; i < CustomMonitorInfos.Count; i++)
+            {
+                var info = CustomMonitorInfos[i];
+                if (info.IsChecked)
+                {
+                    lock (_customInfoLock)
+                    {
+                        CustomMonitorInfos.Remove(info);
+                    }
+                    // Removing an item shifts the later items down by one, so the index steps back
+                    // to look at the item that now sits at this position. Without this, every
+                    // second item in a run of checked items would be skipped. For example, with
+                    // items [A✓, B✓, C], removing A at index 0 moves B to index 0, and i-- makes
+                    // the loop check index 0 again.
+                    i--;
+                }
+            }
+            //更新订阅
+            CustomSubDict.Clear();
+            // The subscription dictionary is rebuilt from the items left in the list, so it holds
+            // exactly the codes still on the watch list. If two entries share a code, TryAdd keeps
+            // the first one.
+            for (int i = 0; i < CustomMonitorInfos.Count; i++)
+            {
+                var info = CustomMonitorInfos[i];
+                CustomSubDict.TryAdd(info.StockCode, info);
+            }
+            //保存自选信息
+            SaveCustomMonitorInfoList();
+        }
+        #endregion
+    }
+}

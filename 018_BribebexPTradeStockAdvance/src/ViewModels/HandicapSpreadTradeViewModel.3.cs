@@ -1,0 +1,318 @@
+using DevExpress.Xpf.Grid;
+using TORREBEX.WPF.Core;
+using TORREBEX.WPF.Core.Model;
+using QUABERIX.Common.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance.Models;
+using Bribebex.TradeApi;
+using Itrade = Bribebex.TradeApi;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+
+    /// <summary>
+    /// 盘口价差交易
+    /// </summary>
+    public partial class HandicapSpreadTradeViewModel : ToolPlugin
+    {
+        /// <summary>
+        /// 个股交易通知处理
+        /// </summary>
+        /// <param name="notification"></param>
+        private void OnEntrustNotify(EntrustQryResponse notification)
+        {
+            // Orders not placed by this plugin for this account are ignored, so manual or
+            // other-tool orders never reach a monitor.
+            if (!DataService.IsPluginEntrust(notification.FundAccount, notification.AssetProp, notification.EntrustNo))
+                return;
+
+            HandicapSpreadTradeMonitorInfo monitorInfo;
+            // A notification for a security with no monitor entry leaves monitorInfo null and is
+            // dropped.
+            eynnrn3xbt.TryGetValue(notification.StockCode, out monitorInfo);
+            if (monitorInfo != null)
+            {
+                monitorInfo.HandleEntrustInfo(notification);
+            }
+        }
+
+        /// <summary>
+        /// 快照接收处理
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="snapshot"></param>
+        private void SubscribeHandler(object sender, QuoteSnapshot snapshot)
+        {
+            //放入处理队列
+            V3gnB41LMZ.Add(snapshot);
+        }
+
+
+        /// <summary>
+        /// 快照处理
+        /// </summary>
+        private void HandleSnapshot()
+        {
+            //阻塞等待
+            Task.Factory.StartNew(ConsumeSnapshots);
+        }
+
+        /// <summary>
+        /// 快照通知
+        /// </summary>
+        /// <param name="snapshot"></param>
+        private void OnSubscribeNotify(QuoteSnapshot snapshot)
+        {
+            HandicapSpreadTradeMonitorInfo monitorInfo;
+            eynnrn3xbt.TryGetValue(snapshot.ProdCode, out monitorInfo);
+            // A lookup by product code alone can miss, so fall back to matching code, type and
+            // market together. The scan over Values is done under KhNng0Gx1o, the same lock
+            // StopAllMonitor holds while it walks the collection.
+            if (monitorInfo == null)
+            {
+                lock (KhNng0Gx1o)
+                {
+                    monitorInfo = eynnrn3xbt.Values.FirstOrDefault(i => i.QuoteCode.ProdCode == snapshot.ProdCode && i.QuoteCode.PrdType == snapshot.PrdType && i.QuoteCode.PrdMarket == snapshot.PrdMarket);
+                }
+            }
+            if (monitorInfo != null)
+            {
+                monitorInfo.HandleQuoteSnapshot(snapshot);
+            }
+        }
+
+
+
+        #region 监控组等数据维护
+
+
+        /// <summary>
+        /// 初始化数据
+        /// </summary>
+        protected override async Task InitData()
+        {
+            // The user must be registered first, because later steps such as the plugin-order
+            // check and order notifications go through DataService for this user.
+            await DataService.RegisterUser(SecuUser);
+            InitMonitorGroups();
+            InitEvent();
+            //处理已委托交易(重置未全撤的已委托交易)
+            InitEntrustResponse();
+            //处理快照
+            HandleSnapshot();
+            HandleEntrustNotify();
+            this.FocusedElement = FocusedElement.FirstElement;
+            // The base initialisation runs last, after the plugin's own data and consumers are set
+            // up.
+            await base.InitData();
+        }
+        #endregion
+
+        #region 业务操作方法
+        /// <summary>
+        /// 订阅快照
+        /// </summary>
+        /// <param name="quoteCode"></param>
+        private void SubscribeSnapshot(QuoteCode quoteCode)
+        {
+            // Append adds this security to the existing subscriptions instead of replacing them.
+            QuoteHelper.SubscribeSnapshot(quoteCode, this, SubscribeType.Append, null);
+        }
+
+        /// <summary>
+        /// 取消快照订阅
+        /// </summary>
+        /// <param name="quoteCode"></param>
+        private void CancelSubscribeSnapshot(QuoteCode quoteCode)
+        {
+            QuoteHelper.CancelSubscribeSnapshot(quoteCode, this, null);
+        }
+
+        /// <summary>
+        /// 停止全部证券的监控
+        /// </summary>
+        private void StopAllMonitor()
+        {
+            lock (KhNng0Gx1o)
+            {
+                // IsReady stays false while every monitor is being stopped and is set back to true
+                // afterwards, all inside the lock.
+                IsReady = false;
+                foreach (var monitorInfo in eynnrn3xbt.Values)
+                {
+                    monitorInfo.StopMonitor();
+                }
+                IsReady = true;
+            }
+        }
+
+        #endregion
+
+        #region 交易实现方法
+        /// <summary>
+        /// 录入确认
+        /// </summary>
+        /// <param name="exchangeType">交易所类别,如上交所A股 26</param>
+        /// <param name="stockCode"></param>
+        private async Task<Reply<InputConfirmResponse>> InputConfirm(string exchangeType, string stockCode)
+        {
+            var request = new InputConfirmRequest(SecuUser);
+            request.ProdCode = stockCode;
+            request.ExchangeType = exchangeType;
+            return await SoaManager.Instance.InputConfirm(request);
+        }
+
+        /// <summary>
+        ///定价交易
+        /// </summary>
+        /// <param name="stockCode"></param>
+        /// <param name="exchangeType">交易所类别,如上交所A股 26</param>
+        /// <param name="entrustPrice"></param>
+        /// <param name="entrustAmount"></param>
+        /// <param name="entrustBS"></param>
+        private async Task<Reply<EntrustResponse>> Entrust(string stockCode, string exchangeType, double entrustPrice, int entrustAmount, char entrustBS)
+        {
+            var request = new EntrustRequest(SecuUser);
+            request.ProdCode = stockCode;
+            // The entrust way and the station come from the current menu and user, so orders can
+            // be traced back to this tool. The withdraw requests set them the same way.
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (PBOXFAST.Infrastructure.User)SecuUser);
+            request.EntrustAmount = entrustAmount;
+            request.EntrustPrice = entrustPrice;
+            request.EntrustBS = entrustBS;
+            request.ExchangeType = exchangeType;
+            request.PtEntrustSrc = this.TradeMenuId;
+            request.OpStation = GetOpStation((PBOXFAST.Infrastructure.User)SecuUser);
+            return await SoaManager.Instance.Entrust(request);
+        }
+
+        /// <summary>
+        /// 撤单
+        /// </summary>
+        /// <param name="entrustInfo"></param>
+        private async Task<Reply<WithdrawResponse>> Withdraw(EntrustQryResponse entrustInfo)
+        {
+            WithdrawRequest request = CreateWithdrawRequest(entrustInfo);
+            return await SoaManager.Instance.Withdraw(request);
+        }
+
+        /// <summary>
+        /// 批量撤单
+        /// </summary>
+        /// <param name="list"></param>
+        private async Task<Reply<BatchWithdrawResponse>> BatchWithdraw(List<EntrustQryResponse> list)
+        {
+            var request = new BatchWithdrawRequest(this.SecuUser);
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (PBOXFAST.Infrastructure.User)SecuUser);
+            // Only the first 30 orders of the list are put into one request; any beyond that are
+            // not withdrawn by this call. An empty list sends a request with no items.
+            request.WithDraws.AddRange(list.Take(30).Select(i => new BatchWithdrawItem()
+            {
+                EntrustNo = i.EntrustNo,
+                EntrustProp = i.EntrustProp,
+                ExchangeType = i.ExchangeType
+            }));
+            request.PtEntrustSrc = this.TradeMenuId;
+            request.OpStation = GetOpStation((PBOXFAST.Infrastructure.User)SecuUser);
+            return await SoaManager.Instance.BatchWithdraw(request);
+        }
+
+        /// <summary>
+        /// 生成撤单请求
+        /// </summary>
+        /// <param name="entrustInfo"></param>
+        private WithdrawRequest CreateWithdrawRequest(EntrustQryResponse entrustInfo)
+        {
+            WithdrawRequest request = new WithdrawRequest(this.SecuUser);
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (PBOXFAST.Infrastructure.User)SecuUser);
+            request.EntrustNo = entrustInfo.EntrustNo;
+            request.EntrustProp = entrustInfo.EntrustProp;
+            request.ExchangeType = entrustInfo.ExchangeType;
+            request.PtEntrustSrc = this.TradeMenuId;
+            request.OpStation = GetOpStation((PBOXFAST.Infrastructure.User)SecuUser);
+            return request;
+        }
+        #endregion
+
+        /// <summary>
+        /// 加载本地配置数据
+        /// </summary>
+        private async void LoadFileData()
+        {
+            // The short delay lets initialisation finish before the groups are written. Because
+            // the method is async void, exceptions are not seen by any caller.
+            await Task.Delay(500);
+            Reload();
+        }
+        private void Reload()
+        {
+            // Monitor groups are saved to a file per fund account, for example
+            // MonitorGroups{FundAccount}.json, so each account keeps its own groups. The account's
+            // InitDate is passed along with the data.
+            DataHelper.SaveUserToolJsonData<ObservableCollection<HandicapSpreadTradeGroupInfo>>(string.Format(@"MonitorGroups{0}.json", ((PBOXFAST.Infrastructure.User)SecuUser).FundAccount), MonitorGroups, TypeNameHandling.None, ((PBOXFAST.Infrastructure.User)SecuUser).InitDate);
+        }
+
+        #region 其他
+
+        private void DataService_EntrustUpdate(SecuEntrustUpdateMessage notification)
+        {
+            // The order info from the message does not carry the asset property itself, so it is
+            // copied in before queuing; OnEntrustNotify needs it for the plugin-order check.
+            notification.EntrustInfo.AssetProp = notification.AssetProp;
+            qZtnCPwcdb.Add(notification.EntrustInfo);
+        }
+
+        /// <summary>
+        /// 交易通知队列处理
+        /// </summary>
+        private void ConsumeEntrustNotifies()
+        {
+            // Blocks waiting for order notifications. Each one is handled under try/catch so a
+            // single bad notification is logged instead of ending the consuming loop.
+            foreach (EntrustQryResponse entrustInfo in qZtnCPwcdb.GetConsumingEnumerable())
+            {
+                try
+                {
+                    OnEntrustNotify(entrustInfo);
+                }
+                catch (Exception ex)
+                {
+                    UcfContext.LogException(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 快照队列处理
+        /// </summary>
+        private void ConsumeSnapshots()
+        {
+            // Runs on a background task started in HandleSnapshot and blocks while the queue is
+            // empty. Each snapshot is handled in its own try/catch, so one failing snapshot is
+            // logged and the loop goes on; an uncaught exception would end the task and stop all
+            // later quote handling.
+            foreach (QuoteSnapshot snapshot in V3gnB41LMZ.GetConsumingEnumerable())
+            {
+                try
+                {
+                    OnSubscribeNotify(snapshot);
+                }
+                catch (Exception ex)
+                {
+                    UcfContext.LogException(ex);
+                }
+            }
+        }
+
+        #endregion
+    }
+}

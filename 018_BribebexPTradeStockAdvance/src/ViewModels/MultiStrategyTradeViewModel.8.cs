@@ -1,0 +1,75 @@
+using PBOXFAST.Infrastructure.ComponentModel;
+using System;
+using System.ComponentModel.Composition;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Bribebex.PTrade.Core;
+using Bribebex.WPF.Core;
+using System.Windows;
+using System.Windows.Threading;
+using Bribebex.PTrade.Core.Common;
+using Bribebex.PTrade.Core.ViewModels;
+using TORREBEX.Plus;
+using Microsoft.Win32;
+using Bribebex.PBOXFAST.Infrastructure.Linq;
+using System.Collections.Concurrent;
+using System.Linq.Expressions;
+using System.ComponentModel.DataAnnotations;
+using DevExpress.Xpf.Grid;
+using System.Security.Cryptography;
+using TORREBEX.WPF.Core.Commands;
+using TORREBEX.WPF.Core;
+using TORREBEX.Log;
+using PTrade.Common;
+using Bribebex.PTrade.Advance.Models;
+using Bribebex.PTrade.Advance.Services;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    public partial class MultiStrategyTradeViewModel : ToolPlugin
+    {
+        /// <summary>
+        /// Asks the company service bound to SecuUser how much of stockCode can be bought at price;
+        /// entrustProp and entrustBs pass through unchanged to the request.
+        /// </summary>
+        private async Task<Reply<EnableBuyQryResponse>> GetEnableBuyQuery(string stockCode, string exchangeType, double price, string entrustProp, char entrustBs)
+        {
+            var request = new EnableBuyQryRequest(this.SecuUser)
+            {
+                StockCode = stockCode,
+                ExchangeType = exchangeType,
+                EntrustPrice = price,
+                EntrustProp = entrustProp,
+                EntrustBs = entrustBs
+            };
+            return await CompanyService.Instance.GetCompany(this.SecuUser).GetEnableBuyQuery(request);
+        }
+        /// <summary>
+        /// Thin async wrappers over the SecuUser trading interface that return the reply as
+        /// received.
+        /// </summary>
+        private async Task<Reply<MultiStrategyDataSetResponse>> MultiStrategyDataSet(MultiStrategyDataSetRequest request)
+        {
+            return await this.SecuUser.Api.MultiStrategyDataSet(request);
+        }
+        private async Task<Reply<MultiStrategyDataQryResponse>> MultiStrategyDataQry(MultiStrategyDataQryRequest request)
+        {
+            return await this.SecuUser.Api.MultiStrategyDataQry(request);
+        }
+        /// <summary>
+        /// Handler is async void, so an exception thrown by DataQry is not returned to the caller
+        /// and surfaces on the dispatcher instead of being observable here.
+        /// </summary>
+        private async void MultiStrategyTradeViewModel_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The filter is set before DataQry runs so the first listing already respects
+            // OnlyShowCanCancel; statuses "0" and "2" are the only ones kept as cancellable.
+            if (this.OnlyShowCanCancel)
+                this.Filter = item => ((StrategyOrderInfo)item).Status == "0" || ((StrategyOrderInfo)item).Status == "2";
+            else
+                this.Filter = item => true;
+            await this.DataQry();
+        }
+    }
+}

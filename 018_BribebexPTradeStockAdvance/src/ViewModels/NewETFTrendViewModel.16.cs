@@ -1,0 +1,314 @@
+using DevExpress.Xpf.Grid;
+using TORREBEX.WPF.Core.Commands;
+using QUABERIX.Adapter.Quote;
+using QUABERIX.Common.Models;
+using QUABERIX.Component.Quote;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance.Commands;
+using Bribebex.PTrade.Stock.Advance.Models;
+using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
+using Bribebex.PTrade.Stock.Advance.Views;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core.Commands;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+	public partial class NewETFTrendViewModel : NewETFTrendSingleEntrustModel
+	{
+		private async Task SelectTrendSingleEntrustInfoAsync(int tradeNo)
+		{
+			await SubTickByComponentCodeAsync(tradeNo);
+
+			// The displayed amount is updated only for the trade number currently selected; other
+			// processes update just their own stored info.
+			if (tradeNo == this.SelectProcessTradeNo)
+			{
+				this.ETFEntrustAmount = this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.ETFEntrustAmount;
+			}
+		}
+
+		/// <summary>
+		/// Clears the tip when asked to, and reverts the button only when it still shows the paused
+		/// caption for the selected process, so the text of a button that was changed meanwhile is
+		/// left as it is.
+		/// </summary>
+		private void OnPurchaseTaskCompleted(Task task, int tradeNo, bool isShowPurchaseRedeemTip, string processType)
+		{
+			// IsCompleted is true for faulted and cancelled tasks too, so the reset also runs
+			// after a failed purchase.
+			if (task.IsCompleted)
+			{
+				if (isShowPurchaseRedeemTip)
+				{
+					IsReady = true;
+					this.ETFTrendTipInfo = String.Empty;
+				}
+
+				if (processType == TrendETFProcessType.Purchase)
+				{
+					if (tradeNo == SelectProcessTradeNo && this.BuyBasketAndPurchaseButtonContent == "暂停中")
+					{
+						this.BuyBasketAndPurchaseButtonContent = "购买篮子";
+					}
+				}
+				else if (processType == TrendETFProcessType.AutoPurchase && tradeNo == SelectProcessTradeNo && this.AutoPurchaseButtonContent == "暂停中")
+				{
+					RefreshETFTrendButtonState(tradeNo.ToString(), TrendETFProcessType.AutoPurchase, false);
+				}
+			}
+		}
+
+		private async Task UpdateEntrustAffirmEtfPurchaseRedeemAsync(int tradeNo)
+		{
+			await UpdateETFTrendComponentCode(tradeNo);
+
+			// Only the selected process replaces the visible component dictionary, and it takes
+			// that process's dictionary by reference.
+			if (tradeNo == this.SelectProcessTradeNo)
+			{
+				this.ETFComponentCodesDictionary = this.NewETFTrendSwProcessInfoDictionary[tradeNo].ComponentCodesDictionary;
+			}
+		}
+
+		private void OnRedeemTaskCompleted(Task task, int tradeNo, bool isShowPurchaseRedeemTip, string processType)
+		{
+			// As with purchase, faulted and cancelled redeem tasks also count as completed here.
+			if (task.IsCompleted)
+			{
+				if (isShowPurchaseRedeemTip)
+				{
+					IsReady = true;
+					this.ETFTrendTipInfo = String.Empty;
+				}
+
+				if (processType == TrendETFProcessType.Redeem)
+				{
+					if (tradeNo == SelectProcessTradeNo && this.BuyETFAndRedeemButtonContent == "暂停中")
+					{
+						this.BuyETFAndRedeemButtonContent = "购买ETF";
+					}
+				}
+				else if (processType == TrendETFProcessType.AutoRedeem && tradeNo == SelectProcessTradeNo && this.AutoRedeemButtonContent == "暂停中")
+				{
+					RefreshETFTrendButtonState(tradeNo.ToString(), TrendETFProcessType.AutoRedeem, false);
+				}
+			}
+		}
+
+		private async Task CalculateETFEntrustAmountAsync(int tradeNo)
+		{
+			int etfEntrustAmount = 0;
+			string etfCode = this.NewETFTrendSwProcessInfoDictionary[tradeNo].ProcessInfo.ETFCode;
+			string exchangeType = this.NewETFTrendSwProcessInfoDictionary[tradeNo].ProcessInfo.ExchangeType;
+			var etfKey = new ETFTrendCodeKey(etfCode, exchangeType);
+
+			if (this.ETFCodeInfoDictionary.TryGetValue(etfKey, out ETFTrendETFCodeInfo etfCodeInfo))
+			{
+				// The 8-second wait happens only when the fund is in ETFCodeInfoDictionary;
+				// otherwise zero is written at once.
+				await Task.Delay(8000);
+				// Order size is ReportUnit times BasketUnit; the "* 100 / 100" uses integer
+				// arithmetic and leaves the product unchanged, e.g. 1000000 * 2 * 100 / 100 =
+				// 2000000. Large units can overflow int in the intermediate "* 100" before the
+				// division.
+				etfEntrustAmount = etfCodeInfo.ReportUnit * this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.BasketUnit * 100 / 100;
+			}
+
+			// Both the working amount and the calculated amount get the same value; an unknown
+			// fund yields 0 for both.
+			this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.ETFEntrustAmount = etfEntrustAmount;
+			this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.ETFCalculateEntrustAmount = etfEntrustAmount;
+		}
+
+		/// <summary>
+		/// async void: exceptions cannot reach the caller, so they are logged here, and the timer
+		/// is stopped on every path, including when nothing is fetched.
+		/// </summary>
+		private async void UpdateETFRedeemAmountAsync()
+		{
+			try
+			{
+				// SelectedETFCodeInfo is dereferenced before the check, so it must be non-null
+				// when this runs.
+				if (!string.IsNullOrEmpty(this.SelectedETFCodeInfo.FundCode))
+				{
+					var etfKey = new ETFTrendCodeKey(this.SelectedETFCodeInfo.FundCode, this.SelectedETFCodeInfo.ExchangeType);
+					if (this.ETFCodeInfoDictionary.TryGetValue(etfKey, out ETFTrendETFCodeInfo etfCodeInfo))
+					{
+						this.ETFRedeemAmount = await CompanyService.Instance.GetCompany((User)SecuUser)
+							.GetETFRedeemAmount(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				LogHelper.LogError(String.Format(@"获取ETF交易品种最大申购赎回份额集合错误：{0}", ex.Message), null);
+			}
+			finally
+			{
+				this.redeemAmountTimer.Stop();
+			}
+		}
+
+		private async void UpdateETFRedeemPurchaseAmountAsync(ETFTrendCodeKey etfCodeKey)
+		{
+			if (this.ETFTrendCodeSourceDictionary.TryGetValue(etfCodeKey, out ETFTrendCodeSourceInfo trendSourceInfo))
+			{
+				var etfPositionDictionary = this.GetETFPositionDictionary();
+				var componentCodesDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();
+				ETFTrendCodeKey[] componentCodeKeys = trendSourceInfo.ETFComponentCodesDictionary.Keys.ToArray();
+				List<ETFTrendCodeInfo> trendCodeInfoList = new List<ETFTrendCodeInfo>();
+				for (int i = 0; i < componentCodeKeys.Length; i++)
+				{
+					// Rows are deep-copied so that edits to check state, prices and amounts do not
+					// alter the shared source dictionary.
+					var componentCodeInfo =
+						DataHelper.DeepCopy(trendSourceInfo.ETFComponentCodesDictionary[componentCodeKeys[i]]);
+					componentCodesDictionary.Add(componentCodeKeys[i], componentCodeInfo);
+
+					var innerdirectoryCode = new ETFTrendCodeInfo
+					{
+						StockCode = componentCodeInfo.ComponentCode,
+						ExchangeType = componentCodeInfo.ComponentMarket
+					};
+
+					trendCodeInfoList.Add(innerdirectoryCode);
+				}
+
+				var snapshotDictionary = GetQuoteSnapshots(trendCodeInfoList);
+
+				ETFTrendCodeKey[] simpleCodeKeyArray = componentCodesDictionary.Keys.ToArray();
+				for (int i = 0; i < simpleCodeKeyArray.Length; i++)
+				{
+					var componentCodeInfo = componentCodesDictionary[simpleCodeKeyArray[i]];
+					componentCodeInfo.IsChecked = true;
+					// Components that have no position or no snapshot keep their copied values for
+					// the fields that are missing.
+					if (etfPositionDictionary.TryGetValue(simpleCodeKeyArray[i], out PositionQryResponse tradePosition))
+					{
+						componentCodeInfo.EnableAmount = tradePosition.EnableAmount;
+						componentCodeInfo.HoldAmount = tradePosition.CurrentAmount;
+					}
+					if (snapshotDictionary.TryGetValue(simpleCodeKeyArray[i], out QuoteSnapshot snapshot))
+					{
+						componentCodeInfo.Snapshot = snapshot;
+						componentCodeInfo.ComponentLastPrice = (double)snapshot.LastPrice;
+						componentCodeInfo.ChangePct = snapshot.ChangePct;
+						componentCodeInfo.ComponentBuyPrice = HandicapHelper(snapshot, BuyComponentPriceType).HandicapPrice;
+						componentCodeInfo.ComponentSellPrice = HandicapHelper(snapshot, SellComponentPriceType).HandicapPrice;
+						componentCodeInfo.BuyHandicapPrice = GetComponentCodeHandicapPrice(componentCodeInfo, '1', BuyComponentPriceType);
+						componentCodeInfo.SellHandicapPrice = GetComponentCodeHandicapPrice(componentCodeInfo, '2', SellComponentPriceType);
+						componentCodeInfo.PreClose = (double)snapshot.PreClose;
+						componentCodeInfo.ComponentTradeStatus = snapshot.TradeStatus.ToString();
+						componentCodeInfo.Status = GetStockStatus(snapshot);
+					}
+
+					// A suspended component keeps whatever EntrustAmount it had and gets no new
+					// order size.
+					if (componentCodeInfo.Status != IdConverter.VarietyStop)
+					{
+						componentCodeInfo.EntrustAmount = GetComponentCodeEntrustAmount(componentCodeInfo);
+					}
+
+					componentCodeInfo.IsScheduleVisibility = GetETFTrendComponentCodeControlVisibility(componentCodeInfo, "ScheduleColumn");
+					componentCodeInfo.IsReplaceVisibility = GetETFTrendComponentCodeControlVisibility(componentCodeInfo, "ReplaceColumn");
+					componentCodeInfo.IsPositionVisibility = GetETFTrendComponentCodeControlVisibility(componentCodeInfo, "PositionColumn");
+				}
+
+				// The redeem amount is fetched for every fund, but it and the built rows are
+				// applied only if that fund is still the selected one once the await returns.
+				int etfRedeemAmount = await CompanyService.Instance.GetCompany((User)SecuUser)
+					.GetETFRedeemAmount(trendSourceInfo.ETFCodeInfo.StockCode,
+						trendSourceInfo.ETFCodeInfo.ExchangeType);
+				// The selection may have changed during the await, so the selected fund is checked
+				// again here.
+				if (etfCodeKey.Code == this.SelectedETFCodeInfo.FundCode &&
+					etfCodeKey.ExchangeType == this.SelectedETFCodeInfo.ExchangeType)
+				{
+					this.TradeDate = trendSourceInfo.ETFCodeInfo.TradingDay;
+					this.ReportUnit = trendSourceInfo.ETFCodeInfo.ReportUnit;
+					this.ETFIOPV = trendSourceInfo.ETFCodeInfo.IOPV;
+					this.MaxCashRatio = trendSourceInfo.ETFCodeInfo.MaxCashRatio;
+
+					this.ETFEntrustAmount = trendSourceInfo.ETFCodeInfo.ReportUnit;
+					this.ETFWaitAmount = 0;
+					this.ETFDealAmount = 0;
+					this.ETFSchedule = 0.00;
+					this.IsETFComplete = false;
+
+					this.ETFBuyPrice = trendSourceInfo.ETFCodeInfo.ETFBuyPrice;
+					this.ETFSellPrice = trendSourceInfo.ETFCodeInfo.ETFSellPrice;
+
+					if (etfPositionDictionary.TryGetValue(etfCodeKey, out PositionQryResponse tradePosition))
+					{
+						this.ETFEnableAmount = tradePosition.EnableAmount;
+					}
+
+					this.ETFRedeemAmount = etfRedeemAmount;
+					this.IsComponentCheckedAll = true;
+					this.ETFComponentCodesDictionary = componentCodesDictionary;
+				}
+				etfPositionDictionary = null;
+				componentCodesDictionary = null;
+			}
+		}
+
+		private static void AddQuoteSnapshots(Dictionary<ETFTrendCodeKey, QuoteSnapshot> snapshotDictionary, List<QuoteSnapshot> snapshotList)
+		{
+			foreach (var snapshot in snapshotList)
+			{
+				var simpleCodeKey = new ETFTrendCodeKey(snapshot.ProdCode, MarketExchangeTypeHelper.MarketCodeToExchangeType(snapshot.MarketCode));
+				// The first snapshot for a code and exchange wins; later duplicates are ignored.
+				if (!snapshotDictionary.ContainsKey(simpleCodeKey))
+				{
+					snapshotDictionary.Add(simpleCodeKey, snapshot);
+				}
+			}
+		}
+
+		private async void UpdateETFTradeStatusAsync()
+		{
+			// Re-initialisation fires only when the day (yyMMdd) differs from CurrentTradeDate and
+			// the clock reads exactly 09:10:00; if no call lands in that second, the reset does
+			// not happen that day.
+			int currentTradeDate = int.Parse(DateTime.Now.ToString("yyMMdd"));
+			if (this.CurrentTradeDate != currentTradeDate)
+			{
+				if (int.Parse(DateTime.Now.ToString("HHmmss")) == 91000)
+				{
+					// IsReady stays false from the start of the clearing until InitData finishes,
+					// and is set back to true only after that.
+					this.IsReady = false;
+					this.ControlAndInit(false);
+					this.ClearData(this.SelectProcessTradeNo);
+					this.ClearTradeComponentCodes();
+
+					this.ETFTrendTipInfo = GetRemindTrend("P003");
+
+					this.ClearETFTrendTradeComponentCodes();
+					this.ClearSelfSelectETFTrendComponentCodes();
+					this.ClearActivationETFTrendComponentCodes();
+					this.ClearAwaitActivationETFTrendComponentCodes();
+					this.ClearCompletionETFTrendComponentCodes();
+					this.ClearCancellationETFTrendComponentCodes();
+					this.ClearAbnormalETFTrendComponentCodes();
+					this.ClearTradeComponentCodeRecord();
+					this.ClearETFTrendProcessLog();
+					this.ClearETFTrendTipRecord();
+
+					// CurrentTradeDate is set before InitData is awaited, so calls that arrive
+					// while initialisation runs see the same day and do not start a second reset.
+					this.CurrentTradeDate = currentTradeDate;
+					await InitData();
+					this.IsReady = true;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,438 @@
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading.Tasks;
+using System.ComponentModel.Composition;
+using Bribebex.TradeApi;
+using Bribebex.Core;
+using Bribebex.WPF.Core;
+using QUABERIX.Core;
+using QUABERIX.Common.Models;
+using TORREBEX.Plus;
+using System.Windows;
+using QUABERIX.Component.Quote;
+using System.Timers;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    /// <summary>
+    /// 快速委托面板
+    /// </summary>
+    public partial class QuickEntrustViewModel : ToolPlugin
+    {
+        #region 委托属性
+
+        /// <summary>
+        /// 根据交易所和证券类别取默认委托属性
+        /// </summary>
+        private string GetEntrustProp(string exchangeType, string stockType)
+        {
+            string entrustProp;
+            if (!TradeHelper.GetIsMarketEntrust(stockType, exchangeType, ((User)SecuUser).NodeType))
+            {
+                entrustProp = StringTable.Get(31488);
+            }
+            else
+            {
+                // IsRegistration is set as a side effect and is left unchanged when the first
+                // branch is taken.
+                IsRegistration = SpecialRightHelper.GetRightByIndex(4, StringTable.Get(32888));
+                entrustProp = IsRegistration ? StringTable.Get(60918) : StringTable.Get(60908);
+                // The exchange check runs before the stock type check, so on a match it wins even
+                // if the stock type would also match.
+                if (exchangeType == StringTable.Get(33356))
+                {
+                    entrustProp = StringTable.Get(60932);
+                }
+                else if (stockType == StringTable.Get(39864) || stockType == StringTable.Get(60030))
+                {
+                    entrustProp = StringTable.Get(60918);
+                }
+            }
+            return entrustProp;
+        }
+
+        /// <summary>
+        /// 加载买入委托属性
+        /// </summary>
+        private void LoadEntrustPropsBuy()
+        {
+            EntrustPropsBuy = GetEntrustProps(ExchangeTypeBuy, StockTypeBuy).GoObservableCollection();
+            // Assumes GetEntrustProps never returns an empty list; an empty one throws here.
+            EntrustPropBuy = EntrustPropsBuy[0];
+        }
+
+        /// <summary>
+        /// 加载卖出委托属性
+        /// </summary>
+        private void LoadEntrustPropsSell()
+        {
+            EntrustPropsSell = GetEntrustProps(ExchangeTypeSell, StockTypeSell).GoObservableCollection();
+            // Same rule as the buy side: the list must have at least one entry.
+            EntrustPropSell = EntrustPropsSell[0];
+        }
+
+        #endregion
+
+        #region 数据转换
+
+        /// <summary>
+        /// 信用委托信息转为普通委托信息
+        /// </summary>
+        private EntrustQryResponse ToEntrustQryResponse(MarginEntrustQryResponse entrust)
+        {
+            // A field-by-field copy; a field added to both types is dropped here unless it is
+            // listed.
+            return new EntrustQryResponse
+            {
+                RequestId = entrust.RequestId,
+                ExchangeType = entrust.ExchangeType,
+                FundAccount = entrust.FundAccount,
+                StockAccount = entrust.StockAccount,
+                StockCode = entrust.StockCode,
+                EntrustBS = entrust.EntrustBS,
+                BusinessPrice = entrust.BusinessPrice,
+                BusinessAmount = entrust.BusinessAmount,
+                EntrustNo = entrust.EntrustNo,
+                StockName = entrust.StockName,
+                ReportNo = entrust.ReportNo,
+                EntrustProp = entrust.EntrustProp,
+                OrderId = entrust.OrderId,
+                OrigOrderId = entrust.OrigOrderId,
+                BatchNo = entrust.BatchNo,
+                CancelInfo = entrust.CancelInfo,
+                EntrustAmount = entrust.EntrustAmount,
+                EntrustDate = entrust.EntrustDate,
+                EntrustPrice = entrust.EntrustPrice,
+                EntrustStatus = entrust.EntrustStatus,
+                EntrustTime = entrust.EntrustTime,
+                EntrustType = entrust.EntrustType,
+                InitDate = entrust.InitDate,
+                ReportTime = entrust.ReportTime,
+                WithdrawAmount = entrust.WithdrawAmount,
+                BusinessBalance = entrust.BusinessBalance,
+                StockType = entrust.StockType,
+                ClientName = entrust.ClientName,
+                CancelFlag = entrust.CancelFlag,
+                AccountCode = entrust.AccountCode,
+                AssetNo = entrust.AssetNo
+            };
+        }
+
+        /// <summary>
+        /// 读取选择模式设置
+        /// </summary>
+        private SelectMode GetSelectMode()
+        {
+            try
+            {
+                // A missing, non-numeric or out-of-range-for-int value throws and falls back to
+                // Single; a number that fits int but has no matching SelectMode name is cast
+                // through unchanged.
+                return (SelectMode)int.Parse(SettingService.Read<string>(StringTable.Get(93930)));
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, null);
+                return SelectMode.Single;
+            }
+        }
+
+        #endregion
+
+        #region 买卖变化
+
+        private void OnBuyCodeChanged()
+        {
+            UpdateBuyStock();
+        }
+
+        private void OnEntrustPropBuyChanged()
+        {
+            // A null or empty key means no order type is chosen yet, so there is nothing to query;
+            // '1' is the buy side.
+            if (EntrustPropBuy != null && !string.IsNullOrEmpty(EntrustPropBuy.Key))
+            {
+                QueryEnableAmount('1');
+            }
+        }
+
+        private void OnSellCodeChanged()
+        {
+            UpdateSellStock();
+        }
+
+        private void OnEntrustPropSellChanged()
+        {
+            // '2' is the sell side, matching the side code used by the shortcut and submit calls.
+            if (EntrustPropSell != null && !string.IsNullOrEmpty(EntrustPropSell.Key))
+            {
+                QueryEnableAmount('2');
+            }
+        }
+
+        #endregion
+
+        #region 消息处理
+
+        private void OnSecuEntrustUpdate(SecuEntrustUpdateMessage message)
+        {
+            // Only enqueues; the work happens in ProcessEntrustQueue, so the sender does not wait
+            // on push handling.
+            QxOfwOENGE.Add(message.EntrustInfo);
+        }
+
+        private void OnMarginEntrustUpdate(MarginEntrustUpdateMessage message)
+        {
+            // Credit pushes are turned into the ordinary type so both accounts share one queue and
+            // one handler.
+            EntrustQryResponse entrust = ToEntrustQryResponse(message.EntrustInfo);
+            QxOfwOENGE.Add(entrust);
+        }
+
+        private void OnConfigChanged(ConfigChangedMessage message)
+        {
+            ApplyConfig(message);
+        }
+
+        private void OnUserLogin(UserLoginMessage message)
+        {
+            // Only a credit login changes state here; other user types are ignored.
+            if (message.UserType == UserType.Credit)
+            {
+                IsCrdtLogined = true;
+                AGqfdPcOfv = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User)CreUser);
+                WiDfXU9RJn = GetOpStation((User)CreUser);
+                // Entry setup and the query group update touch bound state, so they run on the UI
+                // thread after the fields above are set.
+                Execute.OnUIThread(() =>
+                {
+                    InitCreditEntrust();
+                    DefaultQueryPlugins?.UpdateGroup(159);
+                });
+            }
+        }
+
+        /// <summary>
+        /// 处理委托推送队列
+        /// </summary>
+        private void ProcessEntrustQueue()
+        {
+            // Runs until the queue is marked complete, so this method blocks its thread and must
+            // be started on a dedicated worker, never on the UI thread.
+            foreach (EntrustQryResponse entrust in QxOfwOENGE.GetConsumingEnumerable())
+            {
+                try
+                {
+                    // The check on Enabled means iJifqEOkfN is started at most once per stretch of
+                    // being disabled, and only by a push whose code and exchange both match the
+                    // current buy or sell stock.
+                    if (!iJifqEOkfN.Enabled)
+                    {
+                        if (entrust.StockCode == StockCodeBuy && entrust.ExchangeType == ExchangeTypeBuy
+                            || entrust.StockCode == StockCodeSell && entrust.ExchangeType == ExchangeTypeSell)
+                        {
+                            iJifqEOkfN.Start();
+                        }
+                    }
+                    // Every push is handled, matching or not; the match above only decides whether
+                    // iJifqEOkfN starts.
+                    HandleEntrustPush(entrust);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.LogError(string.Format(StringTable.Get(95516), ex.Message), null);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 处理行情推送队列
+        /// </summary>
+        private void ProcessQuoteQueue()
+        {
+            // Snapshots are still taken off the queue when the setting is off; they are dropped
+            // rather than left to pile up.
+            foreach (QuoteSnapshot snapshot in igHfB1XHAY.GetConsumingEnumerable())
+            {
+                // The setting is read again for each snapshot, so switching it takes effect on the
+                // next push without a restart.
+                if (SettingService.Read<bool>(StringTable.Get(61466)))
+                {
+                    try
+                    {
+                        HandleQuotePush(snapshot);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogHelper.LogError(string.Format(StringTable.Get(95584), ex.Message), null);
+                    }
+                }
+            }
+        }
+
+        #endregion
+
+        #region 快捷键
+
+        /// <summary>
+        /// 处理快捷键
+        /// </summary>
+        public override async Task<bool> HandleShortcut(IShortcut shortcut)
+        {
+            bool handled = false;
+            string key = shortcut.Key;
+            if (key == StringTable.Get(94868))
+            {
+                if (SettingService.Read<bool>(StringTable.Get(94056)) && CanFillQuotePrice('1'))
+                {
+                    // The flag is cleared before the price is assigned, so the filled-in quote
+                    // counts as unedited.
+                    priceBuyModified = false;
+                    EntrustPriceBuy = GetQuotePrice('1');
+                }
+                // Focus only moves when switching from the other panel; pressing again on the same
+                // panel keeps the current field.
+                if (FocusedPanel != FocusedPanel.Buy)
+                {
+                    // Focus goes to the code box when there is no quote or no code, then to price
+                    // when the setting asks for it or no price is set, otherwise to amount.
+                    if (QuoteCodeBuy == null || string.IsNullOrEmpty(StockCodeBuy))
+                    {
+                        FocusedElement = FocusedElement.BuyStockCode;
+                    }
+                    else if (SettingService.Read<bool>(StringTable.Get(94746)))
+                    {
+                        FocusedElement = FocusedElement.BuyEntrustPrice;
+                    }
+                    else if (!EntrustPriceBuy.HasValue)
+                    {
+                        FocusedElement = FocusedElement.BuyEntrustPrice;
+                    }
+                    else
+                    {
+                        FocusedElement = FocusedElement.BuyEntrustAmount;
+                    }
+                    FocusedPanel = FocusedPanel.Buy;
+                }
+                handled = true;
+            }
+            else if (key == StringTable.Get(94944))
+            {
+                if (SettingService.Read<bool>(StringTable.Get(94056)) && CanFillQuotePrice('2'))
+                {
+                    priceSellModified = false;
+                    EntrustPriceSell = GetQuotePrice('2');
+                }
+                if (FocusedPanel != FocusedPanel.Sell)
+                {
+                    if (QuoteCodeSell == null || string.IsNullOrEmpty(StockCodeSell))
+                    {
+                        FocusedElement = FocusedElement.SellStockCode;
+                    }
+                    else if (SettingService.Read<bool>(StringTable.Get(94746)))
+                    {
+                        FocusedElement = FocusedElement.SellEntrustPrice;
+                    }
+                    else if (!EntrustPriceSell.HasValue)
+                    {
+                        FocusedElement = FocusedElement.SellEntrustPrice;
+                    }
+                    else
+                    {
+                        FocusedElement = FocusedElement.SellEntrustAmount;
+                    }
+                    FocusedPanel = FocusedPanel.Sell;
+                }
+                handled = true;
+            }
+            else if (key == StringTable.Get(58222))
+            {
+                await SubmitEntrustAsync('1');
+                handled = true;
+            }
+            else if (key == StringTable.Get(58246))
+            {
+                await SubmitEntrustAsync('2');
+                handled = true;
+            }
+            else if (key == StringTable.Get(94976) || key == StringTable.Get(95002) || key == StringTable.Get(95036)
+                || key == StringTable.Get(95062) || key == StringTable.Get(95090) || key == StringTable.Get(95118))
+            {
+                // These keys count as handled whenever the current query tab is an order query,
+                // but they are only forwarded when its title also matches.
+                if (DefaultQueryPlugins.Current is IQueryEntrustPlugin)
+                {
+                    if (((IPlugin)DefaultQueryPlugins.Current).Title == StringTable.Get(37316))
+                    {
+                        ShortcutPublish(shortcut);
+                    }
+                    handled = true;
+                }
+            }
+            else if (key == StringTable.Get(95146))
+            {
+                DefaultQueryPlugins.Select<IQueryEntrustPlugin>();
+                handled = true;
+            }
+            else if (key == StringTable.Get(95182))
+            {
+                DefaultQueryPlugins.Select<IQueryPositionPlugin>();
+                handled = true;
+            }
+            else if (key == StringTable.Get(95220))
+            {
+                DefaultQueryPlugins.Select<IQueryCapitalPlugin>();
+                handled = true;
+            }
+            else if (key == StringTable.Get(95256))
+            {
+                // Unlike the buy and sell keys, this fills both prices without the setting check
+                // and leaves the modified flags as they are.
+                if (CanFillQuotePrice('1'))
+                {
+                    EntrustPriceBuy = GetQuotePrice('1');
+                }
+                if (CanFillQuotePrice('2'))
+                {
+                    EntrustPriceSell = GetQuotePrice('2');
+                }
+                handled = true;
+            }
+            else if (key == StringTable.Get(95284))
+            {
+                ResetInput();
+                handled = true;
+            }
+            else if (key == StringTable.Get(90492))
+            {
+                MoveFocusHelper.MovePrevFocus(shortcut.Source);
+                handled = true;
+            }
+            else if (key == StringTable.Get(90514))
+            {
+                MoveFocusHelper.MoveNextFocus(shortcut.Source);
+                handled = true;
+            }
+            else
+            {
+                // Keys not matched above go to the base handler, whose result decides the fallback
+                // below.
+                handled = await base.HandleShortcut(shortcut);
+            }
+
+            // This fallback sees every unhandled key, including ones the base handler rejected,
+            // and then always marks them handled.
+            if (!handled && shortcut.Value == StringTable.Get(71270))
+            {
+                HandleQuickShortcut(shortcut);
+                handled = true;
+            }
+            return handled;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,67 @@
+using DevExpress.Xpf.Grid;
+using PBOXFAST.Infrastructure;
+using System.ComponentModel.Composition;
+
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.WPF.Core;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    #region 智能算法统计 SmartAlgoQuerySchemeDetailViewModel 方案明细查询
+
+    /// <summary>
+    /// 智能算法统计 SmartAlgoQuerySchemeDetailViewModel 方案明细查询
+    /// </summary>
+    [Export("SmartAlgoQuerySchemeDetailViewModel", typeof(IPlugin))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class SmartAlgoQuerySchemeDetailViewModel : QueryPlugin
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public SmartAlgoQuerySchemeDetailViewModel()
+        {
+
+        }
+
+        public override void OnOpened()
+        {
+            base.OnOpened();
+            // The service is assigned on open rather than in the constructor, so bindings to
+            // Service are updated each time the view opens.
+            Service = SmartAlgoService.Instance;
+        }
+
+        /// <summary>
+        /// 智能算法代理服务
+        /// </summary>
+        public SmartAlgoService Service
+        {
+            get { return GetValue(() => Service); }
+            set { SetValue(() => Service, value); }
+        }
+
+
+        #region 操作和业务
+
+        /// <summary>
+        /// 刷新
+        /// </summary>
+        protected override async System.Threading.Tasks.Task Refresh()
+        {
+            // The query result is only checked for an error here; the view reads the scheme
+            // details through Service.
+            var reply = await Service.StrategySchemeDetailQry();
+
+            // On error only a message box is shown, with its title taken from LanguagesManager.
+            if (reply.HasError)
+            {
+                MessageBox.Error(reply.ErrorInfo, LanguagesManager.Instance.GetError());
+            }
+        }
+
+        #endregion
+    }
+    #endregion 智能算法统计 SmartAlgoQuerySchemeDetailViewModel 方案明细查询
+}

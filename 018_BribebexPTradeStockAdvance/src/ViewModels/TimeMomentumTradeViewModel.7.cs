@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Threading.Tasks;
+
+using PTrade.Algorithm;
+
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance.Models;
+using Bribebex.TradeApi;
+
+namespace Bribebex.PTrade.Stock.Advance.ViewModels
+{
+    /// <summary>
+    /// 时间动量
+    /// </summary>
+    public partial class TimeMomentumTradeViewModel : ToolPlugin, System.ComponentModel.Composition.IPartImportsSatisfiedNotification
+    {
+
+      
+        #region 登录初始化
+
+
+        /// <summary>
+        /// The handler is async void, so callers cannot await it and exceptions from it are not
+        /// observed by the caller.
+        /// </summary>
+        public override async void OnRefresh()
+        {
+            AlgoDataOperation();
+
+            // Accounts are registered one at a time, and all of them before any plugin refreshes.
+            foreach (var item in SecuUsers)
+            {
+                await DataService.RegisterUser(item);
+            }
+
+            foreach (var item in Plugins)
+            {
+                await item.OnRefresh();
+            }
+        }
+
+        #endregion
+
+        #region 页面初始化
+
+        /// <summary>
+        /// 启动时间示警计时器
+        /// </summary>
+        private async void CheckStartTimeAsync()
+        {
+            // Positive once the start time has passed today; only the date-free time of day is
+            // compared.
+            double milliseconds = (DateTime.Now.TimeOfDay - StartTime.TimeOfDay).TotalMilliseconds;
+            // Fires only in the first three seconds after the start time, so a tick that comes
+            // later, or a start time already past, never starts the strategy.
+            if(milliseconds < 0 || milliseconds >= 3000)
+            {
+                return;
+            }
+            // The timer stops before the await, so a tick during the awaited call cannot start the
+            // strategy again.
+            StartTimeTimer.Stop();
+            await StopTimingAndClearDataAsync();
+            LogHelper.LogInfo("时间动量", "策略已发送启动指令。");
+        }
+
+        #endregion
+
+        #region 操作
+
+        /// <summary>
+        /// 追价委托达到最大委托量
+        /// </summary>
+        /// <param name="entrustInfo"></param>
+        /// <param name="creUser"></param>
+        /// <param name="amount"></param>
+        /// <returns></returns>
+        private async Task<int> EntrustMaxAmount(TimeMomentumEntrustInfo entrustInfo, CreUser creUser, int amount, char entrustType)
+        {
+            // Returns the amount still to place: the full amount on a query error or zero buyable,
+            // zero when all of it fits, otherwise the rest.
+            var enableBuyQryResponse = await QueryMaxEntrustAmount(entrustInfo, creUser, entrustType);
+            if(enableBuyQryResponse.HasError)
+            {
+                return amount;
+            }
+
+            if (enableBuyQryResponse.Response.EnableBuyAmount == 0)
+            {
+                return amount;
+            }
+            // Example: 1000 asked, 600 buyable gives an order for 600, and 400 is returned.
+            if (enableBuyQryResponse.Response.EnableBuyAmount >= amount)
+            {
+                int requestId = RequestId.New();
+                // The entry is stored under the request id before the order is sent, so a reply
+                // for that id can find it.
+                StockEntrustDictionary.TryAdd(requestId, entrustInfo);
+                OrderFollowEntrust(entrustInfo, creUser, amount, requestId, entrustType);
+                AppendMessage(entrustInfo, creUser.FundAccount, amount);
+                return 0;
+            }
+            else
+            {
+                int requestId = RequestId.New();
+                StockEntrustDictionary.TryAdd(requestId, entrustInfo);
+                OrderFollowEntrust(entrustInfo, creUser, enableBuyQryResponse.Response.EnableBuyAmount, requestId, entrustType);
+                AppendMessage(entrustInfo, creUser.FundAccount, enableBuyQryResponse.Response.EnableBuyAmount);
+                return amount - enableBuyQryResponse.Response.EnableBuyAmount;
+            }
+        }
+
+        /// <summary>
+        /// 查询最大委托量
+        /// </summary>
+        /// <param name="entrustInfo"></param>
+        /// <param name="creUser"></param>
+        /// <returns></returns>
+        private async Task<Reply<EnableBuyQryResponse>> QueryMaxEntrustAmount(TimeMomentumEntrustInfo entrustInfo, CreUser creUser, char entrustType)
+        {
+            // The order side is always sent as '1' and the cash group as '1', whatever the order
+            // itself is.
+            var request = new SecuMaxBuyQryRequest(creUser)
+            {              
+                ExchangeType = entrustInfo.ExchangeType,
+                StockCode = entrustInfo.StockCode,
+                EntrustPrice = entrustInfo.EntrustPrice,
+                EntrustBs = '1',
+                EntrustProp = EntrustProp.Sale,
+                EntrustType = entrustType,
+                AssetProp = creUser.AssetProp,
+                CashGroupProp = '1'
+            };
+
+            return await creUser.Api.QuerySecuMaxBuy(request);
+        }
+
+     
+        #endregion
+
+        #region 刷新成交信息
+
+        /// <summary>
+        /// 从输入确认接口获取当前最新价
+        /// </summary>
+        /// <param name="stockCode">证券代码</param>
+        /// <param name="exchangeType">交易所类型</param>
+        private async Task<Reply<InputConfirmResponse>> InputConfirm(string stockCode, string exchangeType)
+        {
+            var request = new InputConfirmRequest(SecuUser)
+            {
+                EntrustProp = EntrustProp.Sale,
+                StockCode = stockCode,
+                ExchangeType = exchangeType
+            };
+
+            return await SecuUser.Api.InputConfirm(request);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+namespace Bribebex.PTrade.Stock.Advance.Views
+{
+    /// <summary>
+    /// AlgoTCAWebPageView.xaml 的交互逻辑
+    /// </summary>
+    public partial class AlgoTCAWebPageView : UserControl
+    {
+        public AlgoTCAWebPageView()
+        {
+            // The markup holds an empty Grid, so the content must be added after this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Bribebex.WPF.Controls;
+namespace Bribebex.PTrade.Stock.Advance.Views
+{
+    /// <summary>
+    /// BuryBuyEntrustAddView.xaml 的交互逻辑
+    /// </summary>
+    public partial class BuryBuyEntrustAddView : CWindow
+    {
+        /// <summary>
+        /// The base class must stay CWindow to match the markup root, which also defines AddBtn and
+        /// CanBtn.
+        /// </summary>
+        public BuryBuyEntrustAddView()
+        {
+            InitializeComponent();
+        }
+    }
+}

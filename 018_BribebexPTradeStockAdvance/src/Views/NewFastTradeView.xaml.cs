@@ -1,0 +1,41 @@
+using System.Windows;
+using System.Windows.Controls;
+using QUABERIX.Component.Models;
+using PTrade.Core;
+using PTrade.Core.ViewModels;
+using PTrade.Core.Services;
+using DevExpress.Xpf.Grid;
+using Bribebex.PTrade.Stock.ViewModels;
+using Bribebex.WPF.Controls.Windows;
+using TORREBEX.WPF.Controls;
+using QUABERIX.Common.Models;
+using QUABERIX.Component.Quote;
+using Bribebex.WPF.Controls;
+using TORREBEX.WPF.Core.Mvvm;
+using System.Windows.Media.Animation;
+using TORREBEX.Core.Utils;
+using PTrade.Core.Models;
+using DevExpress.Xpf.Core;
+using Bribebex.Core.Utils;
+using PTrade.Stock.Advance;
+using TORREBEX.WPF.Controls.Windows;
+using System.Timers;
+using Bribebex.PTrade.Core.Views;
+using Bribebex.PTrade.Core;
+
+namespace Bribebex.PTrade.Stock.Advance.Views {
+    /// <summary>
+    /// NewFastTradeView.xaml 的交互逻辑
+    /// </summary>
+    public partial class NewFastTradeView : UserControl {
+        /// <summary>
+        /// The fast-trade screen keeps all behaviour out of code-behind; the constructor only
+        /// builds the visual tree from XAML, and nothing else is wired up here.
+        /// </summary>
+        public NewFastTradeView() {
+            // Must stay the first call: anything touching named elements or resources before it
+            // would fail, because they exist only once the markup is loaded.
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using DevExpress.Xpf.Grid;
+using TORREBEX.WPF.ViewModels;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using QUABERIX.Common.Models;
+using QUABERIX.Component.Models;
+using PTrade.Algorithm.Entity;
+using PTrade.Core.Models;
+using PTrade.Core.ViewModels;
+using Microsoft.Win32;
+using TORREBEX.Core.Mvvm;
+using TORREBEX.WPF.Core.Mvvm;
+
+namespace Bribebex.PTrade.Stock.Advance.Views {
+    /// <summary>
+    /// NightEntrustView.xaml 的交互逻辑
+    /// </summary>
+    public partial class NightEntrustView : UserControl {
+        /// <summary>
+        /// This view only builds its XAML tree; data and commands are expected to come through
+        /// bindings, not code here.
+        /// </summary>
+        public NightEntrustView() {
+            // Code placed before this call cannot reach controls declared in the markup.
+            this.InitializeComponent();
+        }
+    }
+}

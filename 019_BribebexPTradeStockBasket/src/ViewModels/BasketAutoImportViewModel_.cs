@@ -1,0 +1,489 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using CsvHelper;
+using Bribebex.Core;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Basket.Models;
+using Bribebex.TradeApi;
+
+namespace Bribebex.PTrade.Stock.Basket.ViewModels
+{
+    public partial class BasketAutoImportViewModel : ToolPlugin, IPartImportsSatisfiedNotification
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AssembleSmartStocks(BasketImportEntrustInfo info)
+        {
+            // The list is replaced on every call, so constituents never accumulate across repeated
+            // assembly of the same info.
+            info.SmartStocks = new List<DayTradeStrategySchemeCodeInfo>();
+
+            var rplChar = new[] { '|' };
+            var exchangeTypeTemp = info.ExchangeTypeStr.Split(rplChar, StringSplitOptions.RemoveEmptyEntries);
+            var stockCodeTemp = info.StockCodeStr.Split(rplChar, StringSplitOptions.RemoveEmptyEntries);
+            var entrustAmountTemp = info.EntrustAmountStr.Split(rplChar, StringSplitOptions.RemoveEmptyEntries);
+            var entrustBsTemp = info.EntrustBSStr.Split(rplChar, StringSplitOptions.RemoveEmptyEntries);
+
+            var count = new[]
+                {exchangeTypeTemp.Count(), entrustAmountTemp.Count(), stockCodeTemp.Count(), entrustBsTemp.Count()};
+            // All four '|'-separated columns must split into the same number of items, or the
+            // whole row is rejected; empty items are dropped before counting, so "a||b" counts as
+            // two.
+            if (count.Max() != count.Min())
+            {
+                throw new Exception("Strategy constituent portfolio data error, column length mismatch");
+            }
+
+            for (var i = 0; i < exchangeTypeTemp.Count(); i++)
+            {
+                // One strategy constituent per position; the i-th item of each column belongs
+                // together, so "SH|SZ" with "600000|000001" pairs SH with 600000.
+                info.SmartStocks.Add(new DayTradeStrategySchemeCodeInfo
+                {
+                    SchemeCode = stockCodeTemp[i],
+                    ExchangeType = exchangeTypeTemp[i],
+                    ReportAmount = int.TryParse(entrustAmountTemp[i], out var num) ? num : 0,
+                    EntrustBS = entrustBsTemp[i][0]
+                });
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AssembleTradeStock(BasketImportEntrustInfo info)
+        {
+            // entrustment code
+            info.ComponentCode = info.StockCodeStr;
+            // exchange type
+            info.ExchangeType = info.ExchangeTypeStr;
+
+            // entrust price
+            info.EntrustPrice = decimal.TryParse(info.EntrustPriceStr, out var emp) ? emp : 0;
+
+            // entustment amount
+            info.EntrustAmount = double.TryParse(info.EntrustAmountStr, out var ema) ? ema : 0;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        ///     EntrustProp Ext Assemble
+        /// </summary>
+        /// <param name="info"></param>
+        private void AssembleEntrustPropExt(BasketImportEntrustInfo info)
+        {
+            var entrustProp = info.EntrustProp;
+            // Each basket order type maps onto a base type (S or M) plus time and volume
+            // conditions; an unlisted type leaves all three fields untouched.
+            switch (entrustProp)
+            {
+                case "S":
+                    info.EntrustPropPT = "S";
+                    info.TimeCondition = 3;
+                    info.VolumeCondition = 3;
+                    break;
+                // K and R yield identical settings: S with time condition 1 and volume condition
+                // 3.
+                case "K":
+                    info.EntrustPropPT = "S";
+                    info.TimeCondition = 1;
+                    info.VolumeCondition = 3;
+                    break;
+                case "C":
+                    info.EntrustPropPT = "S";
+                    info.TimeCondition = 1;
+                    info.VolumeCondition = 1;
+                    break;
+                case "M":
+                    info.EntrustPropPT = "M";
+                    info.TimeCondition = 3;
+                    info.VolumeCondition = 3;
+                    break;
+                case "E":
+                    info.EntrustPropPT = "M";
+                    info.TimeCondition = 1;
+                    info.VolumeCondition = 3;
+                    break;
+                case "A":
+                    info.EntrustPropPT = "M";
+                    info.TimeCondition = 1;
+                    info.VolumeCondition = 1;
+                    break;
+                case "R":
+                    info.EntrustPropPT = "S";
+                    info.TimeCondition = 1;
+                    info.VolumeCondition = 3;
+                    break;
+                case "G":
+                    info.EntrustPropPT = "S";
+                    info.TimeCondition = 1;
+                    info.VolumeCondition = 4;
+                    break;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        /// Order Export Functions
+        /// </summary>
+        /// <param name="info"></param>
+        /// <returns></returns>
+        private async Task<Tuple<bool, string>> ExportStock(BasketImportEntrustInfo info, SwapUser swapUser)
+        {
+            var result = await swapUser.TradeProxyClient.AddEntrustBasketExportFromImport(info, TradingMode, TradingModeKey);
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string FillSecuAccId(int market, string input)
+        {
+            // An explicit account other than the empty string or "Default Account" is used as
+            // given; otherwise the account comes from the market number.
+            if (input != "" && input != "Default Account") return input;
+
+            // Data-center nodes never get a filled account.
+            if (((User)SecuUser).NodeType == NodeType.DataCenter) return "";
+
+            // Markets 1-3, 12-13, 30-39 and anything above 65 use the securities fund account.
+            if ((market >= 1 && market <= 3) || (market >= 30 && market <= 39) || (market > 11 && market < 14) ||
+                market > 65)
+                return ((User)SecuUser).FundAccount;
+            // Markets 4-11 use the option account, or empty when no option user is logged in.
+            if (market >= 4 && market <= 11)
+            {
+                if (OptionUser != null) return ((User)OptionUser).FundAccount;
+                return "";
+            }
+
+            // Markets 14-29 and 40 use the credit account, or empty when no credit user exists.
+            if ((market >= 14 && market <= 29) || market == 40)
+            {
+                if (CreUser != null) return ((User)CreUser).FundAccount;
+                return "";
+            }
+
+            // Markets 54-65 and 41 use the futures account; any market not matched above, such as
+            // 0 or 45, returns empty.
+            if ((market >= 54 && market <= 65) || market == 41)
+            {
+                if (FutuUser != null) return ((User)FutuUser).FundAccount;
+                return "";
+            }
+
+            return "";
+        }
+
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void QryOultRuleText(BasketImportEntrustInfo info)
+        {
+            // Option buy/sell values form a contiguous enum range, so option orders read text from
+            // the option dictionaries and everything else from the stock ones.
+            if ((int)info.EntrustBs >= (int)EntrustBS.OptionMENormalOpen &&
+                (int)info.EntrustBs <= (int)EntrustBS.OptionCEClose)
+            {
+                info.EntrustPropText =
+                    SystemDictionaryHelper.GetDictionaryItemName<string>(SysDicCategory.OptionEntrustProp,
+                        info.EntrustProp);
+                info.ExchangeTypeText =
+                    SystemDictionaryHelper.GetDictionaryItemName<string>(SysDicCategory.OptionTradeMarket,
+                        info.ExchangeTypeStr);
+                return;
+            }
+
+            info.EntrustPropText =
+                SystemDictionaryHelper.GetDictionaryItemName<string>(SysDicCategory.EntrustProp, info.EntrustProp);
+            info.ExchangeTypeText =
+                SystemDictionaryHelper.GetDictionaryItemName<string>(SysDicCategory.StockTradeMarket,
+                    info.ExchangeTypeStr);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        /// Process Input File Presence Files
+        /// </summary>
+        protected void DealExistFile()
+        {
+            try
+            {
+                var dictoryFiles = new DirectoryInfo(BasketFilePath);
+                var files = dictoryFiles.GetFiles("*.csv");
+                // Files are queued from the last to the first in the order GetFiles returns them;
+                // a missing or unreadable folder is only logged and nothing is queued.
+                for (var i = files.Length - 1; i >= 0; i--) VTxEXeIpR6.Add(files[i].FullName);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogInfo($"Read file exception{ex.Message}", "DealExistFile");
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void WriteLogData(string result)
+        {
+            var autoImportLog = new BasketAutoImportLog
+            {
+                Time = DateTime.Now.ToString("HH:mm:ss.ffff"),
+                Information = result
+            };
+            BasketAutoImportLogs.Add(autoImportLog);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitReflectDictionary()
+        {
+            var strategyRef = Config.Open("PortfoliolReportENtrustStrategyRef")["StrategyRef"];
+            foreach (var item in strategyRef.Items)
+            {
+                var tsEntrustBs = item.GetAttribute("TsEntrustBs");
+                var sbEntrustBs = item.GetAttribute("SbEntrustBs");
+
+                // A TS buy/sell code may appear on several config items; each adds another SB code
+                // to that key's list rather than replacing it.
+                if (nn0E6NJiIg.ContainsKey(tsEntrustBs))
+                    nn0E6NJiIg[tsEntrustBs].Add(sbEntrustBs);
+                else
+                    nn0E6NJiIg.Add(tsEntrustBs, new List<string> { sbEntrustBs });
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        ///     Inquire stock code information
+        /// </summary>
+        private void InitSwapCodeInfo()
+        {
+            // Codes are appended, so calling this twice duplicates entries in SwapCodeInfos.
+            if (SwapUser.TradeData.CodeInfos.Count != 0) SwapCodeInfos.AddRange(SwapUser.TradeData.CodeInfos);
+            LogHelper.LogInfo($"Stock securities code information count{SwapCodeInfos.Count}");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitStockVoucher()
+        {
+            var filePathResult = @"JsonConfig\VoucherType.csv";
+            try
+            {
+                using (var fs = new FileStream(filePathResult, FileMode.Open, FileAccess.Read))
+                using (var sr = new StreamReader(fs, Encoding.Default))
+                {
+                    // Missing fields and header mismatches are ignored, so short or loosely headed
+                    // rows still load.
+                    var csvConfig = new CsvHelper.Configuration.CsvConfiguration(System.Globalization.CultureInfo.InvariantCulture)
+                    {
+                        MissingFieldFound = null,
+                        HeaderValidated = null
+                    };
+                    using (var csv = new CsvReader(sr, csvConfig))
+                    {
+                        // The first Read positions the reader on the header row so ReadHeader can
+                        // consume it; data rows start with the following Read.
+                        csv.Read();
+                        csv.ReadHeader();
+
+                        while (csv.Read())
+                        {
+                            //The first column is the one we want with index 0
+                            V6HEUsCVBm.Add(csv.GetField(0));
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // A missing or unreadable voucher file leaves the voucher list as it was and only
+                // logs the exception.
+                LogHelper.LogException(ex);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        /// Initialize Export Data Header
+        /// </summary>
+        private void InitTitle()
+        {
+            // The column names and their order are both the export CSV header and the reference
+            // the existing file's header is checked against, so any change here makes an older
+            // export file fail the check and be recreated.
+            LJOERY9D0f = new DataTable();
+            LJOERY9D0f.Columns.Add("Serial number", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Strategy Code", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Strategy Names", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("File Name", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Vote Uniform Number", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Voucher Type", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Security Code", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Order Type", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Order Time", Type.GetType("System.DateTime"));
+            LJOERY9D0f.Columns.Add("Order Quantity", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Number of votes", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Order Price", Type.GetType("System.Double"));
+            LJOERY9D0f.Columns.Add("Market Code", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Time flag Priority 1", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Time flag Priority 2", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Transaction Type", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Stock refund interest rate", Type.GetType("System.Double"));
+            LJOERY9D0f.Columns.Add("Order Channels", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Stock redemption price", Type.GetType("System.Double"));
+            LJOERY9D0f.Columns.Add("Actual order quantity", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Virtual Entrustment Quantity", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Remaining order volume", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Actual execution volume", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Entrustment Number", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Target Order Embedding Quantity", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("BarskyMark", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Return Information", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Sub-order target order embedding quantity", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("Order Status", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Order flag", Type.GetType("System.String"));
+            LJOERY9D0f.Columns.Add("Order Execution Amount", Type.GetType("System.Int32"));
+            LJOERY9D0f.Columns.Add("PTrade Return Information", Type.GetType("System.String"));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected bool InitExportFile()
+        {
+            // Export only runs in auto mode, to an existing folder that differs from the import
+            // folder.
+            if (IsAutoRunMode == false) return false;
+
+            if (string.IsNullOrEmpty(FileExportPath)) return false;
+
+            if (FileExportPath == BasketFilePath) return false;
+
+            if (!Directory.Exists(FileExportPath)) return false;
+
+            // An existing export file that cannot be taken over is left alone and the import is
+            // refused.
+            if (File.Exists(RGSENuDCaE) == true && TryDeal(RGSENuDCaE) == false)
+            {
+                WriteLogData("OutPut File is being used");
+                return false;
+            }
+
+            var fileInfo = new FileInfo(RGSENuDCaE);
+            if (fileInfo.Exists == false)
+            {
+                var createSuccess = CreateExturtFile(fileInfo);
+                // A newly created file already has its header and open writer, so no header check
+                // is needed.
+                if (createSuccess) return true;
+
+                WriteLogData("An exception occurred while creating the export file, and the import operation failed");
+                return false;
+            }
+
+            // Any previous writer is closed first so the header check and a possible delete are
+            // not blocked by this process's own handle.
+            ExportStreamWriter?.Close();
+            ExportFileStream?.Close();
+
+            // File header content verification
+            var result = FileHelper.CheckCsvFileTitle(RGSENuDCaE, LJOERY9D0f);
+            if (result == false)
+            {
+                // An export file whose header does not match the current columns is deleted and
+                // rebuilt, losing its earlier rows.
+                fileInfo.Delete();
+                var createSuccess = CreateExturtFile(fileInfo);
+                if (createSuccess) return true;
+
+                WriteLogData("An exception occurred while creating the export file, and the import operation failed");
+                return false;
+            }
+            // The file is opened to append with ReadWrite sharing so others can read it while
+            // results are written; AutoFlush writes each row at once.
+            ExportFileStream = new FileStream(RGSENuDCaE, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            ExportStreamWriter = new StreamWriter(ExportFileStream, Encoding.Default) { AutoFlush = true };
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        /// Create record results file
+        /// </summary>
+        /// <param name="fileInfo"></param>
+        private bool CreateExturtFile(FileInfo fileInfo)
+        {
+            try
+            {
+                // Creates the export folder if needed; any failure leaves the method returning
+                // false without a header.
+                fileInfo.Directory.Create();
+                ExportFileStream = new FileStream(RGSENuDCaE, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                ExportStreamWriter = new StreamWriter(ExportFileStream, Encoding.Default)
+                { AutoFlush = true };
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, "CreateExturtFile");
+                return false;
+            }
+            var strHeader = "";
+            // The header joins the column names with commas and no quoting, so a name containing a
+            // comma would shift the columns.
+            for (var i = 0; i < LJOERY9D0f.Columns.Count; i++)
+            {
+                strHeader += LJOERY9D0f.Columns[i].ColumnName;
+                if (i < LJOERY9D0f.Columns.Count - 1) strHeader += ",";
+            }
+            ExportStreamWriter.WriteLine(strHeader);
+            ExportFileStream.Flush();
+
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private async void StockEntrustWarning(BasketImportEntrustInfo info)
+        {
+            var answer = MessageBox.Show(
+                "Target file name:" + info.FileName + "\n" +
+                "Order Time:" + DateTime.Now.ToString("HH:mm:ss") + "\n" +
+                "Security Code:" + info.ComponentCode + "\n" +
+                "Order Type:" + info.EntrustBsText + "\n" +
+                "Order Price:" + info.EntrustPrice + "\n" +
+                "Order Quantity:" + info.EntrustAmount,
+                "Order Warning");
+            // The order is sent only when the user confirms; any other answer sends and records
+            // nothing.
+            if (answer == DialogResult.OK)
+            {
+                var result = await ExportStock(info, SwapUser);
+
+                var rowResults = LJOERY9D0f.NewRow();
+
+                rowResults["Order Time"] = DateTime.Now;
+                rowResults["Security Code"] = info.ComponentCode;
+                rowResults["Order Type"] = info.EntrustBsText;
+                // The row records StockPrice, not the EntrustPrice shown in the dialog, and uses 0
+                // when StockPrice is null.
+                rowResults["Order Price"] = info.StockPrice ?? 0.0m;
+                // Quantities are truncated to int for the export columns, so 100.9 is written as
+                // 100.
+                rowResults["Order Quantity"] = (int)info.EntrustAmount;
+
+                // BarskyMark holds a check mark on success, otherwise the message returned by the
+                // export call.
+                rowResults["BarskyMark"] = result.Item1 ? "√" : result.Item2;
+
+                rowResults["Actual order quantity"] = (int)info.ResEntrustAmount;
+                rowResults["Entrustment Number"] = info.ResEntrustCode;
+                rowResults["Security Code"] = info.ComponentCode;
+                // The log says success after every confirmed export, whatever the call returned;
+                // the actual outcome is in the row's BarskyMark.
+                WriteLogData("Export Success");
+
+                LJOERY9D0f.Rows.Add(rowResults);
+
+                WriteResult(rowResults);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime;
+using System.Windows;
+
+namespace PTrade
+{
+    /// <summary>
+    /// App.xaml 的交互逻辑
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace Bribebex.PTrade.Option.Views
+{
+    /// <summary>
+    /// OptionCombEntrustPanelView.xaml 的交互逻辑
+    /// </summary>
+    public partial class OptionCombEntrustPanelView : UserControl
+    {
+        /// <summary>
+        /// Builds the visual tree from the matching XAML; the control's content is defined there.
+        /// </summary>
+        public OptionCombEntrustPanelView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

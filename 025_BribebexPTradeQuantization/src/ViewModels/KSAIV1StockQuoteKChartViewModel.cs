@@ -1,0 +1,31 @@
+using System.ComponentModel.Composition;
+using Bribebex.PTrade.Core;
+using Bribebex.WPF.Core;
+using Bribebex.WPF.Controls;
+using Bribebex.PTrade.Quantization.Models;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Quantization.UsrControl;
+using Bribebex.WPF.Controls.StockQuote;
+using Bribebex.PTrade.Quantization.HttpRequest;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Windows;
+using Newtonsoft.Json;
+using Bribebex.Core.RESTWrapper.HttpRequest;
+using System.Timers;
+using ICSharpCode.AvalonEdit.Search;
+using DevExpress.Xpf.Grid.Themes;
+
+namespace Bribebex.PTrade.Quantization.ViewModels
+{
+    [Export("KSAIV1StockQuoteKChartViewModel", typeof(IPlugin))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class KSAIV1StockQuoteKChartViewModel : Plugin
+    {
+        public KSAIV1StockQuoteKChartViewModel()
+        {
+
+        }
+
+    }
+}

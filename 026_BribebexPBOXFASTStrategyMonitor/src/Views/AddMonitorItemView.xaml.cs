@@ -1,0 +1,29 @@
+using System.Windows.Controls;
+using Bribebex.WPF.Controls;
+using DevExpress.Xpf.Editors;
+using PBOXFAST.Strategy;
+using PBOXFAST.Infrastructure;
+using DevExpress.Xpf.Editors.Settings;
+using Bribebex.WPF.Core.Extension;
+using System.Windows;
+using Newtonsoft.Json;
+using DevExpress.Xpf.Grid;
+using Bribebex.Core.Service;
+
+namespace Bribebex.PBOXFAST.StrategyMonitor.Views
+{
+    /// <summary>
+    /// AddMonitorItemView.xaml 的交互逻辑
+    /// </summary>
+    public partial class AddMonitorItemView : CWindow
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML tree; the strategy grid and OK button are looked up by
+        /// their x:Name values, so renaming them in XAML breaks those lookups.
+        /// </summary>
+        public AddMonitorItemView()
+        {
+            InitializeComponent();
+        }
+    }
+}

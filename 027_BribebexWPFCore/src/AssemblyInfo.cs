@@ -1,0 +1,32 @@
+using System.Reflection;
+using System.Windows;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Development")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Pos")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Save")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Services")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Services.Plugins")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Settings")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Statistic")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Tests")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Tools")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Core")]
+[assembly: InternalsVisibleTo("BribebexDBCognitiveRetailMS.Work")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.Develop")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.Services")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Core")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Foundation")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.POS")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Statistic")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Queue")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Solution")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Solution.Core")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Solution.Test")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Solution.Services")]
+[assembly: InternalsVisibleTo("Bribebex.Pos.V2.Solution.SPDToGZ")]
+[assembly: InternalsVisibleTo("Bribebex.WPF.Core")]
+
+[assembly: AssemblyVersion("1.0.0.0")]
+[assembly: AssemblyFileVersion("1.0.0.0")]

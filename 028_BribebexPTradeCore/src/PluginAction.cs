@@ -1,0 +1,22 @@
+using System.ComponentModel;
+
+namespace Bribebex.PTrade.Core
+{
+    /// <summary>
+    /// Actions that can be applied to a plugin tab.
+    /// </summary>
+    public enum PluginAction
+    {
+        [Description("激活")]
+        Active,
+
+        [Description("切换")]
+        Switch,
+
+        [Description("关闭")]
+        Close,
+
+        [Description("打开")]
+        Open
+    }
+}

@@ -1,0 +1,41 @@
+using System.ComponentModel;
+
+namespace Bribebex.PTrade.Core
+{
+    /// <summary>
+    /// Comparison applied as the market value against the target. The Description holds the symbol
+    /// shown to the user.
+    /// </summary>
+    public enum TriggerOperator
+    {
+        /// <summary>
+        /// 大于
+        /// </summary>
+        [Description(">")]
+        Great,
+
+        /// <summary>
+        /// 大于等于
+        /// </summary>
+        [Description(">=")]
+        GreatEqual,
+
+        /// <summary>
+        /// 小于
+        /// </summary>
+        [Description("<")]
+        Less,
+
+        /// <summary>
+        /// 小于等于
+        /// </summary>
+        [Description("<=")]
+        LessEqual,
+
+        /// <summary>
+        /// 等于
+        /// </summary>
+        [Description("=")]
+        Equal
+    }
+}

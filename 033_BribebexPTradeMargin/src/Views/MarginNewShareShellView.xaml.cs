@@ -1,0 +1,32 @@
+using Bribebex.Core.ClientModules.Core;
+using System.Collections.Concurrent;
+using System.ComponentModel.Composition;
+using System.Windows.Controls;
+
+using DevExpress.Xpf.Grid;
+using MessageBox=TorrebexWpfControls.Windows.MessageBox;
+using Bribebex.Core.Constant;
+using Bribebex.Core.Event;
+using Bribebex.Core.Services.QuoteServices;
+using Bribebex.Core.Services.ServicesCommand.CommandServices;
+using Bribebex.PTrade.Margin.ClientModules.Margin.Adapters;
+using Bribebex.PTrade.Margin.Commands;
+
+namespace Bribebex.PTrade.Margin.Views
+{
+    /// <summary>
+    /// MarginNewShareShellView.xaml 的交互逻辑
+    /// </summary>
+    public partial class MarginNewShareShellView : UserControl
+    {
+        /// <summary>
+        /// The shell's markup is an empty Grid, so this constructor only loads that root and
+        /// exposes no named child elements.
+        /// </summary>
+        public MarginNewShareShellView()
+        {
+            // This loads the shell's markup; it must come first in the constructor.
+            InitializeComponent();
+        }
+    }
+}

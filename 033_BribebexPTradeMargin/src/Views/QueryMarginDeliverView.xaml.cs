@@ -1,0 +1,43 @@
+using System.Windows.Controls;
+using System.Windows;
+using System.Windows.Media.Animation;
+using System.Windows.Controls.Primitives;
+using Bribebex.WPF.Core.ViewModels;
+using System.ComponentModel.Composition;
+using Bribebex.Core;
+using Bribebex.TradeApi;
+using QUABERIX.Common.Models;
+using Bribebex.WPF.Core.Infrastructure;
+using Bribebex.WPF.Controls;
+using PTrade.Core.Domain;
+using PTrade.Core.Service;
+using Bribebex.WPF.Core;
+using Bribebex.WPF.Controls.IndependentControls;
+using QUABERIX.Core.CoreInterface;
+using QUABERIX.Adapter.Quote;
+using DevExpress.Xpf.Grid;
+using Newtonsoft.Json;
+using Bribebex.WPF.Core.Controllers;
+using PBOXFAST.Infrastructure;
+
+
+namespace Bribebex.PTrade.Margin.Views
+{
+	/// <summary>
+	/// QueryMarginDeliverView.xaml 的交互逻辑
+	/// </summary>
+	[Export("PTrade.Stock.QueryMarginDeliverView", typeof(UserControl))]
+	public partial class QueryMarginDeliverView : UserControl
+	{
+		/// <summary>
+		/// Exported under a string contract name, so lookups must use that exact name.
+		/// </summary>
+		public QueryMarginDeliverView()
+		{
+			// The view model is assigned before InitializeComponent, so XAML bindings resolve
+			// against it when the elements are created. Each instance builds its own view model.
+			this.DataContext = new QueryMarginDeliverViewModel();
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using Bribebex.WPF.Core.Utility;
+
+namespace Bribebex.PTrade.Margin.Views
+{
+    /// <summary>
+    /// Interaction logic for QueryMarginEnSloSecuView.xaml
+    /// </summary>
+    public partial class QueryMarginEnSloSecuView : UserControl
+    {
+        public QueryMarginEnSloSecuView()
+        {
+            // The named grids and columns from the XAML stay null until this call creates them.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Grid;
+using PTrade.Common.Utility;
+using PTrade.Common.WPF.UI.Helper;
+using PTrade.Core;
+using PTrade.Core.DataPersist.Entities;
+using Bribebex.PTrade.Featrues.Common;
+using Bribebex.PTrade.Featrues.Common.ViewModel;
+
+namespace Bribebex.PTrade.Margin.Views
+{
+    /// <summary>
+    /// QueryMarginPositionView.xaml 的交互逻辑
+    /// </summary>
+    public partial class QueryMarginPositionView : UserControl
+    {
+        public QueryMarginPositionView()
+        {
+            // Builds every per-system grid. All containers share one cell, so each later one draws
+            // over earlier ones unless they are hidden.
+            InitializeComponent();
+        }
+    }
+}

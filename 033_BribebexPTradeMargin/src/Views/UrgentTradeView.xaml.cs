@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Bribebex.PTrade.Margin.Views
+{
+	public partial class UrgentTradeView : UserControl
+	{
+		/// <summary>
+		/// Builds the visual tree declared in the matching XAML; it holds no other logic.
+		/// </summary>
+		public UrgentTradeView() => InitializeComponent();
+	}
+}

@@ -1,0 +1,10 @@
+namespace Bribebex.PBOXFAST.Strategy
+{
+    public class LastPrice : Index
+    {
+        public override object ProvideValue()
+        {
+            return Snapshot.LastPrice;
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using Bribebex.PBOXFAST.Infrastructure;
+using System.ComponentModel;
+
+namespace Bribebex.PBOXFAST.Strategy
+{
+    /// <summary>
+    /// 策略类型
+    /// </summary>
+    public enum StrategyType
+    {
+        /// <summary>
+        /// Descriptions follow the attribute order, so each doc comment sits between the attribute
+        /// and its member; values 0 to 7 are explicit and should stay fixed, since other code may
+        /// store them.
+        /// </summary>
+        [Description("定时埋单")]
+        /// <summary>
+        /// 定时埋单策略
+        /// </summary>
+        TimeAdvancedStrategy = 0,
+
+        [Description("价格埋单")]
+        /// <summary>
+        /// 价格埋单策略
+        /// </summary>
+        PriceAdvancedStrategy = 1,
+
+        [Description("移动止盈止损策略")]
+        /// <summary>
+        /// 移动止盈止损策略
+        /// </summary>
+        MovingStopProfitStrategy = 2,
+
+        [Description("涨跌幅策略")]
+        /// <summary>
+        /// 涨跌幅策略
+        /// </summary>
+        ChangePctStrategy = 3,
+
+        [Description("日均价策略")]
+        /// <summary>
+        /// 均线价策略
+        /// </summary>
+        MAStrategy = 4,
+
+        [Description("量能策略")]
+        /// <summary>
+        /// 量能策略策略
+        /// </summary>
+        QuantityStrategy = 5,
+
+        [Description("涨停打开卖出策略")]
+        /// <summary>
+        /// 涨停打开卖出策略
+        /// </summary>
+        UpPriceSellStrategy = 6,
+
+        [Description("数量埋单")]
+        /// <summary>
+        /// 数量埋单
+        /// </summary>
+        AmountAdvancedStrategy = 7
+    }
+}

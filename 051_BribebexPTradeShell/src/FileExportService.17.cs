@@ -1,0 +1,339 @@
+using CsvHelper;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+
+namespace Bribebex.PTrade.Shell
+{
+    public partial class FileExportService
+    {
+        /// <summary>
+        /// 资金持仓文件
+        /// </summary>
+        public async void ExportCollectData()
+        {
+            // The timestamped name sits under the export path. It only becomes a real destination
+            // in the next line, where it is appended to the client root.
+            string text = (string.IsNullOrEmpty(ExportPath) ? DefaultExportPath : ExportPath) + "\\Holding" + GetTimeStamp() + ".csv";
+            // This is the final copy target, made of the client root, a backslash, then the
+            // export-path-based name. The file is only written there by the copy at the end.
+            string s = (string.IsNullOrEmpty(ClientPath) ? DefaultClientPath : ClientPath) + "\\" + text;
+            string fileName = "holding";
+            // The staging folder under the client root is created if missing, so the FileStream
+            // below does not fail on a missing directory.
+            string text2 = ((!string.IsNullOrEmpty(ClientPath)) ? ClientPath : DefaultClientPath) + "\\data\\downloads";
+            if (!Directory.Exists(text2))
+            {
+                Directory.CreateDirectory(text2);
+            }
+            string path = ((!string.IsNullOrEmpty(ClientPath)) ? ClientPath : DefaultClientPath) + string.Format("\\data\\downloads\\{0}.csv", fileName);
+            try
+            {
+                // Set by any failed query. Together with SwapUser, it decides whether the staging
+                // file is copied to the export target.
+                bool flag = false;
+                // FileMode.Create truncates the staging file on every run. The stream stays open
+                // across all the awaited queries below, until every group is written.
+                using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Write))
+                {
+                    using (StreamWriter streamWriter = new StreamWriter(fileStream, Encoding.Default))
+                    {
+                        using (CsvWriter csv = new CsvWriter(streamWriter, CultureInfo.InvariantCulture))
+                        {
+                            // The single header row comes from CapitalQryResponse and is written
+                            // only when CapitalMap is set. Later groups register their own maps
+                            // but write no header, so their rows follow under this one.
+                            if (CapitalMap != null)
+                            {
+                                csv.Configuration.RegisterClassMap<CapitalQryResponseMap>();
+                                csv.WriteHeader<CapitalQryResponse>();
+                                csv.NextRecord();
+                                List<SecuUser> secuUsers = MultiAccountService.Instance.MultiSecuUsers.ToList().ConvertAll((User p) => (SecuUser)p);
+                                foreach (SecuUser user in secuUsers)
+                                {
+                                    // A failed query is logged and flagged, but the account is
+                                    // still processed using whatever CapitalInfos already holds.
+                                    Reply reply = await user.TradeData.QueryCapitalInfo();
+                                    if (reply.HasError)
+                                    {
+                                        LogHelper.LogInfo(reply.ErrorInfo, "同步导出数据文件");
+                                        flag = true;
+                                    }
+                                    // Two-sided nodes get one row per capital entry, with
+                                    // CashAsset replaced by HkEnableBalance. They skip the credit
+                                    // asset query and the summing below.
+                                    if (user.NodeType == NodeType.证券双边)
+                                    {
+                                        if (user.TradeData.CapitalInfos.Count <= 0)
+                                        {
+                                            continue;
+                                        }
+                                        foreach (CapitalQryResponse item in user.TradeData.CapitalInfos)
+                                        {
+                                            item.AssetProp = user.AssetProp;
+                                            item.CashAsset = item.HkEnableBalance;
+                                            csv.WriteRecord(item);
+                                            csv.NextRecord();
+                                        }
+                                        continue;
+                                    }
+                                    // Extra query whose first EnableBalance becomes both cash
+                                    // figures of the summed row. Its failure is logged but does
+                                    // not set the flag.
+                                    Reply<CapitalQryResponse> reply2 = await QueryCrdtCapitalAssetInfo(user);
+                                    if (reply2.HasError)
+                                    {
+                                        LogHelper.LogInfo(reply2.ErrorInfo, "同步导出数据文件");
+                                    }
+                                    // Stays 0 when the query fails or returns no rows, so that row
+                                    // then shows zero cash.
+                                    double num = 0.0;
+                                    if (!reply2.HasError && reply2.Result.Count > 0)
+                                    {
+                                        num = reply2.Result.First().EnableBalance;
+                                    }
+                                    // An account with no capital entries writes no row at all.
+                                    if (user.TradeData.CapitalInfos.Count > 0)
+                                    {
+                                        // All entries of one account are summed into a single row.
+                                        // For example, two entries with EnableBalance 300 and 700
+                                        // give 1000.
+                                        CapitalQryResponse capitalQryResponse = new CapitalQryResponse();
+                                        capitalQryResponse.FundAccount = user.FundAccount;
+                                        foreach (CapitalQryResponse current2 in user.TradeData.CapitalInfos)
+                                        {
+                                            capitalQryResponse.CurrentBalance += current2.CurrentBalance;
+                                            capitalQryResponse.EnableBalance += current2.EnableBalance;
+                                            capitalQryResponse.FetchBalance += current2.FetchBalance;
+                                            capitalQryResponse.AssetBalance += current2.AssetBalance;
+                                            capitalQryResponse.FundBalance += current2.FundBalance;
+                                            capitalQryResponse.HkEnableBalance += current2.HkEnableBalance;
+                                            capitalQryResponse.ProdMarketValue += current2.ProdMarketValue;
+                                            capitalQryResponse.MarketValue += current2.MarketValue;
+                                            capitalQryResponse.NetAsset += current2.NetAsset;
+                                            capitalQryResponse.CashAsset += current2.CashAsset;
+                                            capitalQryResponse.FrozenBalance += current2.FrozenBalance;
+                                            capitalQryResponse.UncomeBalance += current2.UncomeBalance;
+                                            capitalQryResponse.UnFrozenBalance += current2.UnFrozenBalance;
+                                            capitalQryResponse.FrozenBailBalance += current2.FrozenBailBalance;
+                                            capitalQryResponse.EnableBailBalance += current2.EnableBailBalance;
+                                        }
+                                        // The repo balance is set after summing, so the
+                                        // subtraction below uses the final totals.
+                                        capitalQryResponse.RepoBalance = QueryRepo(user);
+                                        capitalQryResponse.AccountCode = user.AccountCode;
+                                        capitalQryResponse.AssetNo = user.AssetNo;
+                                        // These two assignments overwrite the summed
+                                        // HkEnableBalance and CashAsset with the credit query
+                                        // value.
+                                        capitalQryResponse.HkEnableBalance = num;
+                                        capitalQryResponse.CashAsset = num;
+                                        capitalQryResponse.AssetProp = user.AssetProp;
+                                        if (user.NodeType == NodeType.证券单边)
+                                        {
+                                            // For one-sided nodes the repo amount is taken out of
+                                            // the fund balance. For example, FundBalance 1000 with
+                                            // RepoBalance 200 is written as 800.
+                                            capitalQryResponse.FundBalance -= capitalQryResponse.RepoBalance;
+                                        }
+                                        csv.WriteRecord(capitalQryResponse);
+                                        csv.NextRecord();
+                                    }
+                                }
+                            }
+                            if (MultiAccountService.Instance.MultiCreUsers.Count > 0)
+                            {
+                                List<CreUser> creUsers = MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll((User p) => (CreUser)p);
+                                foreach (CreUser user2 in creUsers)
+                                {
+                                    // Unlike the securities loop, a failed query here skips the
+                                    // account, so it gets no row.
+                                    Reply reply3 = await user2.TradeData.QueryCapitalInfo();
+                                    if (reply3.HasError)
+                                    {
+                                        LogHelper.LogInfo(reply3.ErrorInfo, "同步导出数据文件");
+                                        flag = true;
+                                        continue;
+                                    }
+                                    if (user2.NodeType == NodeType.证券双边)
+                                    {
+                                        if (user2.TradeData.CapitalInfos.Count <= 0)
+                                        {
+                                            continue;
+                                        }
+                                        foreach (CapitalQryResponse item2 in user2.TradeData.CapitalInfos)
+                                        {
+                                            item2.AssetProp = user2.AssetProp;
+                                            csv.WriteRecord(item2);
+                                            csv.NextRecord();
+                                        }
+                                        continue;
+                                    }
+                                    // The JSON round trip builds a separate object, so the field
+                                    // changes below do not alter user2.TradeData.CapitalInfo.
+                                    CapitalQryResponse response = JsonConvert.DeserializeObject<CapitalQryResponse>(JsonConvert.SerializeObject(user2.TradeData.CapitalInfo));
+                                    if (user2.NodeType == NodeType.信德双边 || user2.NodeType == NodeType.信德单边)
+                                    {
+                                        // For these node types, the asset balance and market value
+                                        // come from a direct capital query instead of the cached
+                                        // info.
+                                        Reply<CapitalQryResponse> reply4 = await user2.Api.QueryCapital(new CapitalQryRequest(user2));
+                                        if (!reply4.HasError)
+                                        {
+                                            CapitalQryResponse capitalQryResponse2 = reply4.Result.FirstOrDefault();
+                                            response.AssetBalance = capitalQryResponse2.AssetBalance;
+                                            response.MarketValue = capitalQryResponse2.MarketValue;
+                                        }
+                                        else
+                                        {
+                                            LogHelper.LogInfo(reply4.ErrorInfo, "信德查资金错误");
+                                            flag = true;
+                                        }
+                                    }
+                                    // For this node type, the frozen column is filled from
+                                    // BusinessFrozenBalance.
+                                    if (user2.NodeType == NodeType.深圳期权)
+                                    {
+                                        response.FrozenBalance = response.BusinessFrozenBalance;
+                                    }
+                                    // A failure here is logged without setting the flag.
+                                    // FundBalance then keeps the value copied from CapitalInfo.
+                                    Reply<CreditAssetQryResponse> reply5 = await CompanyService.Instance.GetCompany(user2).GetCreditAssetInfos("");
+                                    if (reply5.HasError)
+                                    {
+                                        LogHelper.LogInfo(reply5.ErrorInfo, "现金");
+                                    }
+                                    else
+                                    {
+                                        response.FundBalance = reply5.Response.CashAsset;
+                                        // For cash-pledge accounts at the two named companies,
+                                        // FundBalance is taken from AssertBalance instead of
+                                        // CashAsset.
+                                        if (user2.NodeType == NodeType.信德现金质押账户 && (CompanyName == "金元期货" || CompanyName == "宏源期货"))
+                                        {
+                                            response.FundBalance = reply5.Response.AssertBalance;
+                                        }
+                                    }
+                                    // Assigned last, so CashAsset always equals the EnableBalance
+                                    // present after the adjustments above.
+                                    response.CashAsset = response.EnableBalance;
+                                    response.AssetProp = user2.AssetProp;
+                                    csv.WriteRecord(response);
+                                    csv.NextRecord();
+                                }
+                            }
+                            if (FutureUser != null)
+                            {
+                                // Registered before writing, so the futures rows use their own
+                                // map. They still appear under the capital header row.
+                                csv.Configuration.RegisterClassMap<FutuQryBalanceResponseMap>();
+                                Reply reply7 = await FutureUser.TradeData.QueryBalanceInfo();
+                                if (reply7.HasError)
+                                {
+                                    LogHelper.LogInfo(reply7.ErrorInfo, "导出场外数据");
+                                    flag = true;
+                                }
+                                // Rows are written even after a failed query, from whatever
+                                // BalanceInfos currently holds.
+                                foreach (FutuQryBalanceResponse balanceInfo in FutureUser.TradeData.BalanceInfos)
+                                {
+                                    balanceInfo.FundAccount = FutureUser.FundAccount;
+                                    balanceInfo.AssetProp = FutureUser.AssetProp;
+                                    csv.WriteRecord(balanceInfo);
+                                    csv.NextRecord();
+                                }
+                            }
+                            if (MultiAccountService.Instance.MultiOptionUsers.Count > 0)
+                            {
+                                csv.Configuration.RegisterClassMap<OptionQryAssetResponseMap>();
+                                List<OptionUser> optionUsers = MultiAccountService.Instance.MultiOptionUsers.ToList().ConvertAll((User p) => (OptionUser)p);
+                                foreach (OptionUser user3 in optionUsers)
+                                {
+                                    Reply reply8 = await user3.TradeData.QueryAsset();
+                                    if (reply8.HasError)
+                                    {
+                                        LogHelper.LogInfo(reply8.ErrorInfo, "信德期权数据");
+                                        flag = true;
+                                    }
+                                    // As with futures, option rows are written from the current
+                                    // Asset list even when the query failed.
+                                    foreach (OptionQryAssetResponse asset in user3.TradeData.Asset)
+                                    {
+                                        asset.AssetProp = user3.AssetProp;
+                                        csv.WriteRecord(asset);
+                                        csv.NextRecord();
+                                    }
+                                }
+                            }
+                            if (SwapUser != null)
+                            {
+                                csv.Configuration.RegisterClassMap<SwapCapitalQryResponseMap>();
+                                // One fund query is made per contract, using that contract's id
+                                // and money type.
+                                List<SwapContractQryResponse> swapContracts = GetSwapContracts(SwapUser, "同步导出数据文件");
+                                foreach (SwapContractQryResponse swapContract in swapContracts)
+                                {
+                                    SwapFundQryRequest swapFundQryRequest = new SwapFundQryRequest(SwapUser)
+                                    {
+                                        ContractId = swapContract.ContractId,
+                                        MoneyType = swapContract.MoneyType
+                                    };
+                                    Reply<SwapFundQryResponse> reply6 = await SwapUser.Api.SwapFundQry(swapFundQryRequest);
+                                    if (!reply6.HasError)
+                                    {
+                                        foreach (SwapFundQryResponse item3 in reply6.Result)
+                                        {
+                                            item3.AssetProp = SwapUser.AssetProp;
+                                            csv.WriteRecord(item3);
+                                            csv.NextRecord();
+                                        }
+                                    }
+                                    else
+                                    {
+                                        // Logged under its own category, and the failure sets the
+                                        // flag for that contract only. Other contracts are still
+                                        // queried.
+                                        LogHelper.LogInfo(string.Format("{0} 无数据：{1}", swapContract.ContractId, reply6.ErrorInfo), "中小彩上海测试");
+                                        flag = true;
+                                    }
+                                    if (SwapUser.SwapNodeType == SwapNodeType.中盈证券)
+                                    {
+                                        // The predicate is always false, so this blocks the thread
+                                        // for the full 600 ms after each contract for this node
+                                        // type, while the file stays open.
+                                        SpinWait.SpinUntil(() => false, 600);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                // The copy runs after the writers are disposed, so the file is flushed and closed.
+                // It happens only when no flagged failure occurred, or whenever a swap account
+                // exists, even with failures.
+                if (!flag || SwapUser != null)
+                {
+                    // overwrite: true replaces any file already at the target. If this copy fails,
+                    // the exception is only logged.
+                    File.Copy(path, s, overwrite: true);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, "导出持仓数据异常");
+            }
+            finally
+            {
+                isExporting = false;
+            }
+        }
+    }
+}

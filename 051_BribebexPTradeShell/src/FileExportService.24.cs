@@ -1,0 +1,350 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using CsvHelper;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+
+namespace Bribebex.PTrade.Shell
+{
+	public partial class FileExportService
+	{
+		/// <summary>
+		/// 互换证券代码清单
+		/// </summary>
+		private async void ExportSwapCodeCsv()
+		{
+			string date = GetSwapInitDate();
+			string fileName = (string.IsNullOrEmpty(_swapCodeFileName) ? _defaultSwapCodeFileName : _swapCodeFileName) + $"{date}.csv";
+			string exportPath = _swapCodeExportPath;
+			string text = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\";
+			if (!Directory.Exists(text))
+			{
+				Directory.CreateDirectory(text);
+			}
+			string initialFileName = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\t_SwapCode.csv";
+			string path = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\" + fileName;
+			try
+			{
+				FileStream fs = null;
+				try
+				{
+					// The rows go first to a fixed scratch file, which is copied to the dated name
+					// only after every writer has been disposed and flushed. If anything throws,
+					// the copy is skipped and an existing dated file stays as it was.
+					fs = new FileStream(initialFileName, FileMode.Create, FileAccess.Write, FileShare.Write);
+					StreamWriter sw = null;
+					try
+					{
+						// Encoding.Default is the machine's ANSI code page, so the bytes in the
+						// file depend on the system locale.
+						sw = new StreamWriter(fs, Encoding.Default);
+						CsvWriter csv = null;
+						try
+						{
+							csv = new CsvWriter(sw, System.Globalization.CultureInfo.InvariantCulture);
+							// With no swap user, the scratch file is created empty, without even a
+							// header, and is still copied to the dated name.
+							if (_swapUser != null)
+							{
+								csv.Configuration.RegisterClassMap<SwapCodeQryResponseMap>();
+								// The header is written before the query, so a failed or empty
+								// query still leaves a header-only file.
+								csv.WriteHeader<SwapCodeQryResponse>();
+								csv.NextRecord();
+								// Code info is fetched only when the cache is empty. A cache that
+								// is already filled is exported as it stands.
+								if (_swapUser.TradeData.CodeInfos.Count == 0)
+								{
+									await _swapUser.TradeData.QueryCodeInfo(_swapUser);
+								}
+								// ToList takes a snapshot, so changes to CodeInfos made during the
+								// awaits cannot break the enumeration.
+								foreach (SwapCodeQryResponse item in _swapUser.TradeData.CodeInfos.ToList())
+								{
+									// This changes the cached item itself as well as the exported
+									// value.
+									item.SecurityCode = FormatSecurityCode(item.SecurityCode, item.ExchangeType);
+									item.SwapNodeType = _swapUser.SwapNodeType.ToString();
+									csv.WriteRecord(item);
+									csv.NextRecord();
+								}
+							}
+						}
+						finally
+						{
+							if (csv != null)
+							{
+								((IDisposable)csv).Dispose();
+							}
+						}
+					}
+					finally
+					{
+						if (sw != null)
+						{
+							((IDisposable)sw).Dispose();
+						}
+					}
+				}
+				finally
+				{
+					if (fs != null)
+					{
+						((IDisposable)fs).Dispose();
+					}
+				}
+				File.Copy(initialFileName, path, overwrite: true);
+			}
+			catch (Exception ex)
+			{
+				LogHelper.LogException(ex, "ExportSwapCodeCSV");
+			}
+		}
+
+		/// <summary>
+		/// 两融目标证券清单
+		/// </summary>
+		private async void ExportMarginTargetStockCsv()
+		{
+			// Each account is queried in turn. An account that returns an error is logged and
+			// skipped, and the remaining accounts still run.
+			if (MultiAccountService.Instance.MultiCreUsers.Count > 0)
+			{
+				foreach (CreUser user in MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(u => (CreUser)u))
+				{
+					MarginTargetStockInfoQryRequest obj = new MarginTargetStockInfoQryRequest(user);
+					Reply<MarginTargetStockInfoQryResponse> reply = await user.Api.QueryMarginTargetStockInfo(obj);
+					if (reply.HasError)
+					{
+						LogHelper.LogError(reply.ErrorInfo, "ExportMarginTargetStockCSV");
+					}
+					else
+					{
+						reply.Result.ToList().ForEach(delegate(MarginTargetStockInfoQryResponse e)
+						{
+							// The fund account comes first, so rows from several accounts can
+							// share one table and still be told apart.
+							var array = new object[7]
+							{
+							user.FundAccount,
+							e.ExchangeType,
+							e.StockCode,
+							e.FinStatus,
+							e.SloStatus,
+							e.FinRatio,
+							e.SloRatio
+							};
+							_marginTargetStockTable.Rows.Add(array);
+						});
+					}
+				}
+			}
+			// The date in the file name always comes from _creUser, whichever accounts supplied
+			// the rows.
+			var text = $"{(string.IsNullOrEmpty(_marginTargetStockFileName) ? _defaultMarginTargetStockFileName : _marginTargetStockFileName)}目标证券{_creUser.InitDate}.csv";
+			var text4 = string.Concat((!string.IsNullOrEmpty(_marginTargetStockExportPath)) ? _marginTargetStockExportPath : _defaultExportPath, "\\", text);
+			// Failures here come back through ex instead of being thrown. They are logged, and the
+			// method goes on.
+			FileHelper.ExportCSVFile(_marginTargetStockTable, text4, out var ex, true, true);
+			if (ex != null)
+			{
+				LogHelper.LogException(ex, "ExportCSVFile");
+			}
+		}
+
+		/// <summary>
+		/// 两融客户利率清单
+		/// </summary>
+		private async void ExportMarginClientRateCsv()
+		{
+			if (MultiAccountService.Instance.MultiCreUsers.Count > 0)
+			{
+				foreach (CreUser user in MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(u => (CreUser)u))
+				{
+					// The column order must match the columns of _marginClientRateTable: fund
+					// account, financing rate, then short-selling rate.
+					Reply<MarginClientRateResponse> reply = await QueryMarginClientRateAsync(user);
+					if (reply.HasError)
+					{
+						LogHelper.LogError(reply.ErrorInfo, "ExportMarginSubjectSecurityCSV");
+					}
+					else
+					{
+						reply.Result.ToList().ForEach(delegate(MarginClientRateResponse e)
+						{
+							var array = new object[3]
+							{
+							user.FundAccount,
+							e.FinYearRate,
+							e.SolYearRate
+							};
+							_marginClientRateTable.Rows.Add(array);
+						});
+					}
+				}
+			}
+			var text = $"{(string.IsNullOrEmpty(_marginClientRateFileName) ? _defaultMarginClientRateFileName : _marginClientRateFileName)}标的证券{_creUser.InitDate}.csv";
+			var text4 = string.Concat((!string.IsNullOrEmpty(_marginClientRateExportPath)) ? _marginClientRateExportPath : _defaultExportPath, "\\", text);
+			FileHelper.ExportCSVFile(_marginClientRateTable, text4, out var ex, true, true);
+			if (ex != null)
+			{
+				LogHelper.LogException(ex, "ExportCSVFile");
+			}
+		}
+
+        /// <summary>
+        /// 互换合约关系清单
+        /// </summary>
+        private async void ExportSwapContractRelaCsv()
+        {
+            string date = GetSwapInitDate();
+            // The name has a backslash between the date and the node type. For example, date
+            // 20240105 and node type A give the file "<name>20240105\A.csv" inside a folder named
+            // by the date.
+            string fileName = (string.IsNullOrEmpty(_swapContractFileName)
+                ? _defaultSwapContractFileName
+                : _swapContractFileName) + $"{date}\\{_swapUser.SwapNodeType.ToString()}.csv";
+            string exportPath = _swapContractExportPath;
+            string text = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\";
+			if (!Directory.Exists(text))
+			{
+				Directory.CreateDirectory(text);
+			}
+            // The scratch file is named after the node type, so users with different node types do
+            // not share one scratch file.
+            string initialFileName = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + $"\\t_{_swapUser.SwapNodeType.ToString()}.csv";
+            string path = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\" + fileName;
+            try
+            {
+                FileStream fs = null;
+                try
+                {
+                    fs = new FileStream(initialFileName, FileMode.Create, FileAccess.Write, FileShare.Write);
+                    StreamWriter sw = null;
+                    try
+                    {
+                        sw = new StreamWriter(fs, Encoding.Default);
+                        CsvWriter csv = null;
+                        try
+                        {
+                            csv = new CsvWriter(sw, System.Globalization.CultureInfo.InvariantCulture);
+                            if (_swapUser != null)
+                            {
+                                csv.Configuration.RegisterClassMap<SwapContractRelaInfoResponseMap>();
+                                csv.WriteHeader<SwapContractRelaInfoResponse>();
+                                csv.NextRecord();
+                                if (_swapUser.TradeData.SwapContractRelas.Count == 0)
+                                {
+                                    // The result is discarded. The rows are read from
+                                    // SwapContractRelas after the call, not from its return value.
+                                    _ = await _swapUser.TradeData.InitContractIdRelation();
+                                }
+                                // This loop enumerates the live collection with no snapshot,
+                                // unlike the swap code export.
+                                foreach (SwapContractRelaInfoResponse item in _swapUser.TradeData.SwapContractRelas)
+                                {
+                                    csv.WriteRecord(item);
+                                    csv.NextRecord();
+                                }
+                            }
+                        }
+                        finally
+                        {
+                            if (csv != null)
+                            {
+                                ((IDisposable)csv).Dispose();
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        if (sw != null)
+                        {
+                            ((IDisposable)sw).Dispose();
+                        }
+                    }
+                }
+                finally
+                {
+                    if (fs != null)
+                    {
+                        ((IDisposable)fs).Dispose();
+                    }
+                }
+                File.Copy(initialFileName, path, overwrite: true);
+            }
+            catch (Exception ex2)
+            {
+                LogHelper.LogException(ex2, "ExportCSVFile");
+            }
+        }
+
+        /// <summary>
+        /// 两融可融券清单
+        /// </summary>
+        private async void ExportMarginEnSloSecuCsv(object parameter)
+        {
+            // The outer try guards the whole async void body, so any error from a query or from
+            // writing the file is logged and not lost.
+            try
+            {
+                if (MultiAccountService.Instance.MultiCreUsers.Count > 0)
+                {
+                    List<CreUser> list = MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(u => (CreUser)u);
+                    foreach (CreUser user in list)
+                    {
+						// The row layout below must follow the column order of
+						// _marginEnSloSecuTable: account, exchange, code, name, status, ratio,
+						// enable amount, cash group property.
+						var request = new MarginEnSloSecuQryRequest((IUser)user);
+						var result = await user.Api.QueryMarginEnSloSecu(request);
+                        if (result.HasError)
+                        {
+							LogHelper.LogError(result.ErrorInfo, "ExportMarginEnSloSecu");
+                            continue;
+                        }
+                        result.Result.ToList().ForEach(delegate(MarginEnSloSecuResponse e)
+                        {
+							var array = new object[8]
+							{
+							user.FundAccount,
+							e.ExchangeType,
+							e.StockCode,
+							e.StockName,
+							e.SloStatus,
+							e.SloRatio,
+							e.EnableAmount,
+							e.CashgroupProp
+							};
+							_marginEnSloSecuTable.Rows.Add(array);
+                        });
+                    }
+                }
+                string date = _creUser.InitDate;
+                string text = ((string.IsNullOrEmpty(_marginEnSloSecuExportPath)
+                    ? _defaultMarginEnSloSecuExportPath
+                    : _marginEnSloSecuExportPath) + "\\");
+				if (!Directory.Exists(text))
+				{
+					Directory.CreateDirectory(text);
+				}
+                // This file uses its own default folder, not _defaultExportPath, and it has no
+                // configurable name prefix.
+                string path = (string.IsNullOrEmpty(_marginEnSloSecuExportPath) ? _defaultMarginEnSloSecuExportPath : _marginEnSloSecuExportPath) + "\\" + date + "可融券.csv";
+				FileHelper.ExportCSVFile(_marginEnSloSecuTable, path, out var ex);
+				if (ex != null)
+				{
+					LogHelper.LogException(ex, "ExportMarginEnSloSecu");
+				}
+            }
+            catch (Exception ex2)
+            {
+				LogHelper.LogException(ex2, "ExportMarginEnSloSecu");
+            }
+        }
+	}
+}

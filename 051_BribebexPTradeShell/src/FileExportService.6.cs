@@ -1,0 +1,304 @@
+#pragma warning disable
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+
+using System.IO;
+using System.Data;
+
+using Bribebex.WPF.Core;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+
+using CsvHelper;
+using Bribebex.TradeApi;
+using System.Globalization;
+
+namespace Bribebex.PTrade.Shell
+{
+    public partial class FileExportService
+    {
+        private void InitExportDailyStk()
+        {
+            // When this flag is set no daily file is opened at all.
+            if (yZl6fSBYRu)
+            {
+                return;
+            }
+
+            // The configured name prefix and folder fall back to defaults when empty; EndReplace
+            // supplies the part that makes this a per-day file.
+            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? Cow6dOYBle : RZk6hMqrVG;
+            var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.DailyStkPosiFileExtension}";
+            var filePathAll2 = string.IsNullOrEmpty(CWm6VmUaG3) ? AL16NoSjOd : CWm6VmUaG3;
+            var filePath2 = $@"{filePathAll2}\{fileName2}";
+            FileInfo fileInfo2 = new FileInfo(filePath2);
+            //判断：是否存在今天的文件
+            if (!fileInfo2.Exists)
+            {
+                CreateFile(fileInfo2, filePath2);
+                return;
+            }
+            // An exclusive open probe: if another process holds the file, a message is shown and
+            // no writer is created, so later writes must cope with a null writer.
+            if (!CanOpenFile(filePath2))
+            {
+                MessageBox.Error($@"无法访问:{filePath2}", "导出模拟文件错误");
+                return;
+            }
+
+            // The existing header is compared with the current table columns; on mismatch the file
+            // is deleted and recreated so appended rows never sit under a stale header, which
+            // discards that day's earlier rows.
+            if (!FileHelper.CheckCsvFileTitle(filePath2, SYa6i6UE0q))
+            {
+                ////文件表头不符 删掉重建
+                fileInfo2.Delete();
+                CreateFile(fileInfo2, filePath2);
+            }
+            else
+            {
+                // FileShare.ReadWrite lets other programs read the file while it stays open for
+                // appending; AutoFlush pushes each line out at once.
+                RFl6L0q0Zc = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                yEn6sbiXs2 = new StreamWriter(RFl6L0q0Zc, Encoding.Default);
+                yEn6sbiXs2.AutoFlush = true;
+            }
+
+        }
+        private void CreateFile(FileInfo fileInfo2, string filePath2)
+        {
+            // Creating the directory first lets the FileStream succeed when the export folder does
+            // not exist yet.
+            fileInfo2.Directory.Create();
+            RFl6L0q0Zc = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            yEn6sbiXs2 = new StreamWriter(RFl6L0q0Zc, Encoding.Default);
+            yEn6sbiXs2.AutoFlush = true;
+            //生成标题
+            string line = "";
+            // Header columns are joined unquoted, so a column name containing a comma would shift
+            // the columns.
+            for (int i = 0; i < SYa6i6UE0q.Columns.Count; i++)
+            {
+                line += SYa6i6UE0q.Columns[i].ColumnName.ToString();
+                if (i < SYa6i6UE0q.Columns.Count - 1)
+                {
+                    line += ",";
+                }
+            }
+
+            yEn6sbiXs2.WriteLine(line);
+            RFl6L0q0Zc.Flush();
+        }
+        private void CreateFileHoldPosi(FileInfo fileInfo2, string filePath2)
+        {
+            fileInfo2.Directory.Create();
+            UbV6zIMecy = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            xn3BkACNbd = new StreamWriter(UbV6zIMecy, Encoding.Default);
+            xn3BkACNbd.AutoFlush = true;
+            //生成标题
+            string line = "";
+            for (int i = 0; i < zt56oVgGXR.Columns.Count; i++)
+            {
+                line += zt56oVgGXR.Columns[i].ColumnName.ToString();
+                if (i < zt56oVgGXR.Columns.Count - 1)
+                {
+                    line += ",";
+                }
+            }
+
+            xn3BkACNbd.WriteLine(line);
+            UbV6zIMecy.Flush();
+        }
+        private void InitExportHoldPosi()
+        {
+            if (yZl6fSBYRu)
+            {
+                return;
+            }
+
+            var dir = string.IsNullOrEmpty(Til6xoshZC) ? TbT63j0qBE : Til6xoshZC;
+            var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.HoldPosiFileExtension}";
+            var filePathAll2 = string.IsNullOrEmpty(Das6lgrTeN) ? AL16NoSjOd : Das6lgrTeN;
+            var filePath2 = $@"{filePathAll2}\{fileName2}";
+            var fileInfo2 = new FileInfo(filePath2);
+            //判断：是否存在今天的文件
+            if (!fileInfo2.Exists)
+            {
+                CreateFileHoldPosi(fileInfo2, filePath2);
+                return;
+            }
+            if (!CanOpenFile(filePath2))
+            {
+                MessageBox.Error($@"无法访问:{filePath2}", "导出模拟文件错误");
+                return;
+            }
+
+            if (!FileHelper.CheckCsvFileTitle(filePath2, zt56oVgGXR))
+            {
+                ////文件表头不符 删掉重建
+                fileInfo2.Delete();
+                CreateFileHoldPosi(fileInfo2, filePath2);
+            }
+            else
+            {
+                UbV6zIMecy = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                xn3BkACNbd = new StreamWriter(UbV6zIMecy, Encoding.Default);
+                xn3BkACNbd.AutoFlush = true;
+            }
+        }
+
+        private void CloseFileDailyStock()
+        {
+            // The writer is closed before its stream so its buffer is flushed first;
+            // null-conditional calls allow closing when the file was never opened.
+            yEn6sbiXs2?.Close();
+            RFl6L0q0Zc?.Close();
+        }
+        private void CloseFileHoldPosi()
+        {
+            xn3BkACNbd?.Close();
+            UbV6zIMecy?.Close();
+        }
+
+        private void GetSwapRelaData()
+        {
+            n7mtBVmDNX = hle6Ue2AmI.TradeData.SwapContractRelas.ToList();
+        }
+
+        /// <summary>
+        /// 文件是否未关闭
+        /// </summary>
+        /// <param name="file"></param>
+        /// <returns></returns>
+        private bool CanOpenFile(string file)
+        {
+            try
+            {
+                // Opening without a share mode fails while any other handle is open, which is how
+                // a locked file is detected; the probe handle is closed before the append stream
+                // is opened.
+                using (var fs = new FileStream(file, FileMode.Open))
+                {
+                    return true;
+                }
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 导出 下单后的过程 文件
+        /// </summary>
+        /// <param name="messageBase"></param>
+        private void ExportOrder(MessageBase messageBase)
+        {
+            GetValue(messageBase);
+            if (SYa6i6UE0q.Rows.Count == 0)
+            {
+                return;
+            }
+
+            StringBuilder lineStr = new StringBuilder("");
+            for (int i = 0; i < SYa6i6UE0q.Columns.Count; i++)
+            {
+                // Only row 0 is exported; any further rows added by GetValue are dropped by the
+                // Clear below.
+                string box = SYa6i6UE0q.Rows[0][i].ToString();
+                //不去掉换行的话 会乱列
+                box = box.Replace(System.Environment.NewLine, StringComm.Empty);
+                //若存在特殊符号 按约定处理 让文本识别时，自动处理 包括 ",\r\n
+                if (box.Contains(',') || box.Contains('\"') || box.Contains('\r') || box.Contains('\n'))
+                {
+                    box = box.Replace("\"", "\"\"");
+                    box = $@"""{box}""";
+                }
+                lineStr.Append(box);
+                if (i < SYa6i6UE0q.Columns.Count - 1)
+                {
+                    lineStr.Append(",");
+                }
+            }
+            SYa6i6UE0q.Rows.Clear();
+
+            // The row is written only after the table is cleared, so the table holds at most one
+            // pending row between calls; a row that is empty (no rows after GetValue) is skipped
+            // above, not written as a blank line.
+            yEn6sbiXs2.WriteLine(lineStr);
+            RFl6L0q0Zc.Flush();
+        }
+        /// <summary>
+        /// 导出成交
+        /// </summary>
+        /// <param name="messageBase"></param>
+        private void ExportHoldPosiCsv(MessageBase messageBase, bool isPara)
+        {
+            GetValue(messageBase);
+
+            // GetValue still runs when isPara is set, but nothing is written and the table is left
+            // as filled.
+            if (isPara)
+            {
+                return;
+            }
+            if (SYa6i6UE0q.Rows.Count == 0)
+            {
+                return;
+            }
+
+            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? Cow6dOYBle : RZk6hMqrVG;
+            // Time to the second plus an ever-increasing counter keeps names distinct, so
+            // FileMode.Create never overwrites an earlier snapshot within the same run.
+            var fileName2 = $@"{dir}_{Vt96JMnXxy.InitDate}_{DateTime.Now:HHmmss}_{ggL69F8hWe++}{ApplicationHelper.HoldPosiFileExtension}";
+            var filePathAll2 = string.IsNullOrEmpty(CWm6VmUaG3) ? AL16NoSjOd : CWm6VmUaG3;
+            var filePath2 = $@"{filePathAll2}\{fileName2}";
+
+            #region 表格重新写入
+
+            //控制表格按照列导出
+
+            try
+            {
+                // FileShare.None keeps other writers out until the snapshot is complete.
+                using (var fs = new System.IO.FileStream(filePath2, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                {
+                    using (var sw = new System.IO.StreamWriter(fs, Encoding.Default))
+                    {
+                        using (CsvWriter csv = new CsvWriter(sw, CultureInfo.InvariantCulture))
+                        {
+                            // 写入标题行
+                            foreach (System.Data.DataColumn col in SYa6i6UE0q.Columns)
+                            {
+                                csv.WriteField(col.ColumnName);
+                            }
+                            csv.NextRecord();
+
+
+                            // 写入数据行
+                            foreach (System.Data.DataRow row in SYa6i6UE0q.Rows)
+                            {
+                                for (int i = 0; i < SYa6i6UE0q.Columns.Count; i++)
+                                {
+                                    csv.WriteField(row[i]);
+                                }
+                                csv.NextRecord();
+                            }
+                        }
+                    }
+                }
+                // Rows are cleared only on success; after an exception they remain and are only
+                // logged.
+                SYa6i6UE0q.Rows.Clear();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex);
+            }
+            #endregion
+
+        }
+    }
+}

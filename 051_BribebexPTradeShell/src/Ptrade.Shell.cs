@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace Bribebex.PTrade.Shell
+{
+    public struct COPYDATASTRUCT
+    {
+        public long dwData;
+        public long cbData;
+        /// <summary>
+        /// Marshalled as a pointer to a null-terminated ANSI string.
+        /// </summary>
+        [MarshalAs(UnmanagedType.LPStr)]
+        public string lpData;
+    }
+}

@@ -1,0 +1,307 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using TORREBEX.WPF.WebBrowser;
+using TORREBEX.WPF.WebBrowser.Handler;
+using QUABERIX.Core;
+using QUABERIX.Core.Convert;
+using QUABERIX.Core.Windows.Command;
+using QUABERIX.TradeAdapter.Models.Response;
+using QUABERIX.TradeAdapter.Models.Request.Stock;
+using Newtonsoft.Json;
+using QUABERIX.Core.Cache;
+using QUABERIX.Core.Windows.Messages;
+using QUABERIX.Core.Windows.Window;
+using QUABERIX.TradeAdapter.Models.Response.Margin;
+using QUABERIX.Core.Extensions;
+using System.Management;
+using System.Web.Security;
+using Models;
+using HttpRequests;
+using HttpResults;
+using Enums;
+
+namespace QUABERIX.Community
+{
+    [TemplatePart(Name = PART_Browser, Type = typeof(CefWebBrowser))]
+    public class QuaberixCommunityPboxFly:ComponentBase
+    {
+        internal const string PART_Browser = "PART_Browser";
+        private CefWebBrowser CefWebBrowser;
+        private string seedString;
+        private SessionData cookieModel;
+        private bool isFinishSetCookie;
+
+        public QuaberixCommunityPboxFly()
+        {
+            this.seedString = "<key-seed-placeholder-32-chars>";
+        }
+
+        static QuaberixCommunityPboxFly()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(QuaberixCommunityPboxFly),
+                new FrameworkPropertyMetadata(typeof(QuaberixCommunityPboxFly)));
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            CefWebBrowser = GetTemplateChild(PART_Browser) as CefWebBrowser;
+
+            if (CefWebBrowser == null)
+            {
+                throw new ArgumentNullException($"在{GetType().FullName}类库下{GetType().Name}类的OnApplyTemplate方法中template不存在{PART_Browser}控件!");
+            }
+
+            bindCookie();
+
+            CefWebBrowser.FrameLoadEnd += CefWebBrowser_FrameLoadEnd;
+
+            CefWebBrowser.BeforePopupEvent += CefWebBrowser_BeforePopupEvent;
+
+            CefWebBrowser.Load("https://client.portal-one.example/main/index");
+        }
+
+        private void CefWebBrowser_BeforePopupEvent(object sender, BeforePopupEventArgs e)
+        {
+            CefWebBrowser.Load(e.TargetUrl);
+            e.Handled = true;
+        }
+
+        private void CefWebBrowser_FrameLoadEnd(object sender, CefLoadEndEventArgs e)
+        {
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                href();
+            }));
+        }
+
+        private void bindCookie()
+        {
+            var userId= QuaberixContext.TradeAdapter.UserInfo.OperatorNo;
+            var password = QuaberixContext.TradeAdapter.UserInfo.Password;
+            var rand = KeyFromSeed();
+
+            var random = IvFromKey(rand);
+
+            var bs = EncryptText(password, rand, random);
+
+            var clientForm = new HttpRequestBuilder();
+            clientForm.SetReferer("https://client.portal-one.example/");
+            clientForm.SetUrl("https://client.portal-one.example/login");
+            clientForm.SetMethod(HttpMethod.Post);
+            clientForm.AddParameter("custid", userId);
+            clientForm.AddParameter("pswd", ByteToString(bs).Substring(0, 64));
+
+            var body = MacA() + "|" + CPU();
+
+            clientForm.AddParameter("security",body);
+
+            var loginResult = clientForm.Send();
+
+            this.cookieModel= GetWebCookies(loginResult);
+        }
+
+        private static SessionData GetWebCookies(HttpResult result)
+        {
+            SessionData model;
+            try
+            {
+                model = JsonConvert.DeserializeObject<SessionData>(result.Body());
+            }
+            catch
+            {
+                model = new SessionData();
+                model.SetErrorMessage("没有获得ticket。");
+            }
+
+            if (model == null)
+            {
+                model = new SessionData();
+                model.SetErrorMessage("没有获得ticket。");
+            }
+            else
+            {
+                model.Cookies = GetAllCookies(result.Cookies());
+
+                model.CookieContainer = result.Cookies();
+            }
+
+            return model;
+        }
+
+        private static List<Cookie> GetAllCookies(CookieContainer cookieContainer)
+
+        {
+            List<Cookie> lstCookies = new List<Cookie>();
+
+            Hashtable table = (Hashtable)cookieContainer.GetType().InvokeMember("m_domainTable",
+                    BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.Instance, null, cookieContainer, new object[] { });
+
+            foreach (object pathList in table.Values)
+            {
+                SortedList lstCookieCol = (SortedList)pathList.GetType().InvokeMember("m_list",
+                      BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.Instance, null, pathList, new object[] { });
+                foreach (CookieCollection colCookies in lstCookieCol.Values)
+                    foreach (Cookie c in colCookies) lstCookies.Add(c);
+            }
+
+            return lstCookies;
+        }
+
+        private string KeyFromSeed()
+        {
+            var ascEncoding = new ASCIIEncoding();
+
+            var chars1 = ascEncoding.GetBytes(seedString.Substring(0, 1));
+
+            var number = chars1[0];
+
+            var seedString1 = seedString.Substring(0, number % 32);
+
+            var guid1 = seedString + seedString1;
+
+            var md5_1 = FormsAuthentication.HashPasswordForStoringInConfigFile(guid1, "MD5")
+                .ToLower();
+
+            return md5_1;
+        }
+
+        private static string CPU()
+        {
+            string cpuInfo;
+            try
+            {
+                string cpuid = "";
+                ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementObjectCollection moc = mc.GetInstances();
+                foreach (ManagementObject mo in moc)
+                {
+                    if ((bool)mo["IPEnabled"] && mo["MacAddress"] != null)
+                    {
+                        cpuid = mo["ProcessorId"].ToString();
+                        break;
+                    }
+                }
+                cpuInfo = cpuid;
+            }
+            catch
+            {
+                cpuInfo = "";
+            }
+
+            return cpuInfo;
+        }
+
+        private static string MacA()
+        {
+            string text;
+            try
+            {
+                string text2 = "";
+                ManagementClass managementClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementObjectCollection instances = managementClass.GetInstances();
+                foreach (ManagementObject managementObject in instances)
+                {
+                    if ((bool)managementObject["IPEnabled"] && managementObject["MacAddress"] != null)
+                    {
+                        text2 = ((string[])managementObject["MacAddress"])[0];
+                        break;
+                    }
+                }
+                text = text2;
+            }
+            catch
+            {
+                text = "";
+            }
+            return text;
+        }
+
+
+        private string IvFromKey(string text)
+        {
+            var text2 = "";
+
+            if (32 != text.Length)
+            {
+                text2 = "";
+            }
+            else
+            {
+                for (int i = 0; i < text.Length; i++)
+                {
+                    if (0 == i % 2)
+                    {
+                        text2 = string.Concat(text2, text[i].ToString());
+                    }
+                }
+            }
+
+            return text2;
+        }
+
+        private static byte[] EncryptText(string plainText, string key, string iv)
+        {
+            string s = plainText.PadRight(32, ' ');
+
+            byte[] bytes = Encoding.UTF8.GetBytes(key);
+            byte[] bytes2 = Encoding.UTF8.GetBytes(s);
+            RijndaelManaged rijndaelManaged = new RijndaelManaged();
+            rijndaelManaged.Key = bytes;
+            rijndaelManaged.Mode = CipherMode.CBC;
+            rijndaelManaged.IV = Encoding.UTF8.GetBytes(iv);
+            ICryptoTransform cryptoTransform = rijndaelManaged.CreateEncryptor();
+            return cryptoTransform.TransformFinalBlock(bytes2, 0, bytes2.Length);
+        }
+
+        private static string ByteToString(byte[] data)
+        {
+            string text = "";
+            for (int i = 0; i < data.Length; i++)
+            {
+                byte b = data[i];
+                text += $"{b:X2}";
+            }
+
+            return text.Replace("-", "").ToLower();
+        }
+
+        private void href()
+        {
+            if (CefWebBrowser.Address == "https://client.portal-one.example/main/index" && cookieModel != null && cookieModel.Cookies != null && !isFinishSetCookie)
+            {
+                CefWebBrowser.DeleteAllCookies();
+                isFinishSetCookie = true;
+
+
+                foreach (var cookie in cookieModel.Cookies)
+                {
+                    CefCookie cefCookie = new CefCookie();
+
+                    cefCookie.Creation=cookie.TimeStamp;
+
+                    cefCookie.Domain = cookie.Domain;
+                    cefCookie.Expires = cookie.Expires;
+                    cefCookie.HttpOnly = cookie.HttpOnly;
+                    cefCookie.Name = cookie.Name;
+                    cefCookie.Path = cookie.Path;
+                    cefCookie.Secure = cookie.Secure;
+                    cefCookie.Value = cookie.Value;
+
+
+                    CefWebBrowser.SetCookie(cefCookie);
+                }
+            }
+        }
+
+    }
+}

@@ -1,0 +1,25 @@
+using System.CodeDom.Compiler;
+using System.Configuration;
+using System.Runtime.CompilerServices;
+
+namespace Bribebex.WPF.Controls.Properties;
+
+[GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "15.7.0.0")]
+internal sealed class Settings : ApplicationSettingsBase
+{
+	private static Settings defaultInstance = (Settings)SettingsBase.Synchronized(new Settings());
+
+	public static Settings Default
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return defaultInstance;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public Settings()
+	{
+	}
+}

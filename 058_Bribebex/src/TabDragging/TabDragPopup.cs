@@ -1,0 +1,107 @@
+using System.Collections;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Input;
+using DragPreview;
+using Bribebex.WPF.Controls;
+
+namespace TabDragging;
+
+/// <summary>
+/// Drag preview for tab headers that follows the mouse horizontally only and swaps the dragged tab
+/// with a neighbour as it passes.
+/// </summary>
+internal class TabDragPopup : DragPreviewPopup
+{
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	internal override void UpdatePosition()
+	{
+		Point position = Mouse.GetPosition(PlacementTarget);
+		// Only the horizontal offset is updated, so the preview stays level with the tab strip;
+		// the base class also sets the vertical offset.
+		HorizontalOffset = position.X - GetDragStartPoint().X;
+		ReorderTabs();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	internal override void Show()
+	{
+		base.Show();
+		// The real tab stays in layout but is hidden, so the gap it leaves marks where the dragged
+		// tab will land.
+		CTabItem cTabItem = (PlacementTarget as CTab).ItemContainerGenerator.ContainerFromItem(Data) as CTabItem;
+		if (cTabItem != null)
+		{
+			cTabItem.Visibility = Visibility.Hidden;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	internal override void Close()
+	{
+		base.Close();
+		CTabItem cTabItem = (PlacementTarget as CTab).ItemContainerGenerator.ContainerFromItem(Data) as CTabItem;
+		if (cTabItem != null)
+		{
+			cTabItem.Visibility = Visibility.Visible;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	internal void ReorderTabs()
+	{
+		CTab cTab = PlacementTarget as CTab;
+		Point position = Mouse.GetPosition(cTab);
+		// A tab is swapped with its right neighbour once the drag covers more than half of that
+		// neighbour's width, and with its left neighbour once the mouse crosses half of that one's
+		// width.
+		int num = cTab.Items.IndexOf(Data);
+		if (num > -1 && num < cTab.Items.Count - 1)
+		{
+			CTabItem cTabItem = cTab.ItemContainerGenerator.ContainerFromIndex(num) as CTabItem;
+			CTabItem cTabItem2 = cTab.ItemContainerGenerator.ContainerFromIndex(num + 1) as CTabItem;
+			Point position2 = Mouse.GetPosition(cTabItem2);
+			if (cTabItem.ActualWidth - (GetDragStartPoint().X - position2.X) > cTabItem2.ActualWidth / 2.0)
+			{
+				// Without an ItemsSource the Items collection is edited directly; with a bound
+				// source it must be the source list, and a source that is not an IList is left
+				// unchanged.
+				if (cTab.ItemsSource == null)
+				{
+					object obj = cTab.Items[num + 1];
+					cTab.Items.Remove(obj);
+					cTab.Items.Insert(num, obj);
+				}
+				else if (cTab.ItemsSource is IList list)
+				{
+					object obj2 = list[num + 1];
+					list.Remove(obj2);
+					list.Insert(num, obj2);
+				}
+			}
+		}
+		// The first tab has no left neighbour to swap with.
+		if (num <= 0)
+		{
+			return;
+		}
+		CTabItem cTabItem3 = cTab.ItemContainerGenerator.ContainerFromIndex(num - 1) as CTabItem;
+		if (!(Mouse.GetPosition(cTabItem3).X - GetDragStartPoint().X < cTabItem3.ActualWidth / 2.0))
+		{
+			return;
+		}
+		object obj3;
+		if (cTab.ItemsSource == null)
+		{
+			obj3 = cTab.Items[num - 1];
+			cTab.Items.Remove(obj3);
+			cTab.Items.Insert(num, obj3);
+		}
+		else if (cTab.ItemsSource is IList list2)
+		{
+			obj3 = list2[num - 1];
+			list2.Remove(obj3);
+			list2.Insert(num, obj3);
+		}
+	}
+}

@@ -1,0 +1,332 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using SELLAFEN.AlgoTrade;
+using SELLAFEN.DataCenter;
+using SELLAFEN.DataCenter.Messages;
+using TORREBEX.Log;
+using TORREBEX.WPF.MVVM.Command;
+using QUABERIX.Adapter.Quote;
+using QUABERIX.Common.Enums;
+using QUABERIX.Common.Models;
+using QUABERIX.Component.Quote;
+using QUABERIX.Core;
+using ModulusFE.StockChartX;
+
+namespace SELLAFEN.AlphaTrade
+{
+    public partial class ATTransferringMonitor : ATTradeMonitor
+    {
+        #region domain property
+        /// <summary>
+        /// Setter runs a side effect before storing: live trading on the old basket is stopped
+        /// first, then the new value is stored, then OnTargetPortfolioChanged fires for every
+        /// assignment, including re-assigning the same basket.
+        /// </summary>
+        public ATPortfolioMonitorItem TargetPortfolio
+        {
+            get { return GetValue(() => TargetPortfolio); }
+            set
+            {
+                #region 切换监控篮子的时候， 如果交易状态为“交易中”， 那么个股必须要停止真实交易
+                // Stops only when a basket was already set, the new one differs, the sell list
+                // exists and the old basket's TradeStatus is Default. The status read is the old
+                // basket's, because the value is not stored yet.
+                if (TargetPortfolio != null && TargetPortfolio != value && SellMonitorItems != null && TargetPortfolio.TradeStatus == ATPortfolioTradeStatus.Default)
+                {
+                    foreach (var item in SellMonitorItems)
+                    {
+                        // Walks SellMonitorItems, not TargetMonitorItems, so only the stocks being
+                        // sold have their algorithms stopped.
+                        StopStockTradeAlg(item);
+                    }
+                }
+                #endregion
+
+                // Stored after the stop loop so the loop above still sees the old basket.
+                SetValue(() => TargetPortfolio, value);
+
+                //不管是交易还是实时监控状态，只要更改过篮子，需要触发和下单篮子联动
+                OnTargetPortfolioChanged(value);
+            }
+        }
+
+        public ATPortfolio SellPortfolio
+        {
+            get { return GetValue(() => SellPortfolio); }
+            set { SetValue(() => SellPortfolio, value); }
+        }
+        public ATPortfolio BuyPortfolio
+        {
+            get { return GetValue(() => BuyPortfolio); }
+            set { SetValue(() => BuyPortfolio, value); }
+        }
+
+
+        public AdjustPositionType AdjustPosition
+        {
+            get { return GetValue(() => AdjustPosition); }
+            set { SetValue(() => AdjustPosition, value); }
+        }
+        public DateTime TriggerBeginTime
+        {
+            get { return GetValue(() => TriggerBeginTime); }
+            set { SetValue(() => TriggerBeginTime, value); }
+        }
+        public DateTime TriggerEndTime
+        {
+            get { return GetValue(() => TriggerEndTime); }
+            set { SetValue(() => TriggerEndTime, value); }
+        }
+        public Double Ratio
+        {
+            get { return GetValue(() => Ratio); }
+            set { SetValue(() => Ratio, value); }
+        }
+        public Double TriggerSpread
+        {
+            get { return GetValue(() => TriggerSpread); }
+            set { SetValue(() => TriggerSpread, value); }
+        }
+        public Handicap TargetHandicap
+        {
+            get { return GetValue(() => TargetHandicap); }
+            set { SetValue(() => TargetHandicap, value); }
+        }
+        /// <summary>
+        /// Nullable: null means no grid offset has been chosen.
+        /// </summary>
+        public int? TargetOffset
+        {
+            get { return GetValue(() => TargetOffset); }
+            set { SetValue(() => TargetOffset, value); }
+        }
+
+        public ObservableCollection<ATTradeMonitorItem> TargetMonitorItems
+        {
+            get { return GetValue(() => TargetMonitorItems); }
+            set { SetValue(() => TargetMonitorItems, value); }
+        }
+
+        public ObservableCollection<ATTradeMonitorItem> SellMonitorItems
+        {
+            get { return GetValue(() => SellMonitorItems); }
+            set { SetValue(() => SellMonitorItems, value); }
+        }
+
+        public int TargetTradingCount
+        {
+            get { return GetValue(() => TargetTradingCount); }
+            set { SetValue(() => TargetTradingCount, value); }
+        }
+        public int TargetUnTradeCount
+        {
+            get { return GetValue(() => TargetUnTradeCount); }
+            set { SetValue(() => TargetUnTradeCount, value); }
+        }
+        public int TargetSuspendedCount
+        {
+            get { return GetValue(() => TargetSuspendedCount); }
+            set { SetValue(() => TargetSuspendedCount, value); }
+        }
+
+        public int CrossCount
+        {
+            get { return GetValue(() => CrossCount); }
+            set { SetValue(() => CrossCount, value); }
+        }
+
+        /// <summary>
+        /// Counts below split the transfer list by state. Traded, untraded and suspended are
+        /// tracked separately for the target list and for the transfer list.
+        /// </summary>
+        public int TransferDetailTotalNumber
+        {
+            get { return GetValue(() => TransferDetailTotalNumber); }
+            set { SetValue(() => TransferDetailTotalNumber, value); }
+        }
+
+        public int TransferTradingCount
+        {
+            get { return GetValue(() => TransferTradingCount); }
+            set { SetValue(() => TransferTradingCount, value); }
+        }
+        public int TransferUnTradeCount
+        {
+            get { return GetValue(() => TransferUnTradeCount); }
+            set { SetValue(() => TransferUnTradeCount, value); }
+        }
+        public int TransferSuspendedCount
+        {
+            get { return GetValue(() => TransferSuspendedCount); }
+            set { SetValue(() => TransferSuspendedCount, value); }
+        }
+
+        /// <summary>
+        /// Tri-state select-all for the target grid. true mirrors into TargetIsCheckAll and calls
+        /// ResetCloseAll; false mirrors and calls DoCloseAll; null only mirrors, leaving close
+        /// state untouched. The equality guard keeps a repeated assignment from running these
+        /// actions twice.
+        /// </summary>
+        public bool? TargetMonitorItemIsChecked
+        {
+            get { return GetValue(() => TargetMonitorItemIsChecked); }
+            set
+            {
+                if (TargetMonitorItemIsChecked != value)
+                {
+                    SetValue(() => TargetMonitorItemIsChecked, value);
+
+                    if (value == true)
+                    {
+                        TargetIsCheckAll = true;
+
+                        ResetCloseAll();
+                    }
+                    else if (value == false)
+                    {
+                        TargetIsCheckAll = false;
+
+                        DoCloseAll();
+                    }
+                    else
+                    {
+                        TargetIsCheckAll = null;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Select-all for the transfer list. Only true and false trigger OnCheckAll/OnUncheckAll;
+        /// null is stored with no action, so a partly checked list is not overwritten.
+        /// </summary>
+        public bool? TransferIsChecked
+        {
+            get { return GetValue(() => TransferIsChecked); }
+            set
+            {
+                if (TransferIsChecked != value)
+                {
+                    SetValue(() => TransferIsChecked, value);
+
+                    if (value == true)
+                    {
+                        OnCheckAll();
+                    }
+                    else if (value == false)
+                    {
+                        OnUncheckAll();
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// Reads and writes the IsCheckAll property key, not its own name, so this property and
+        /// IsCheckAll share one stored value.
+        /// </summary>
+        public bool? TargetIsCheckAll
+        {
+            get { return GetValue(() => IsCheckAll); }
+            set
+            {
+                SetValue(() => IsCheckAll, value);
+            }
+        }
+        public bool isSubscribe
+        {
+            get { return GetValue(() => isSubscribe); }
+            set { SetValue(() => isSubscribe, value); }
+        }
+
+        public bool TransferTimeIsShow
+        {
+            get { return GetValue(() => TransferTimeIsShow); }
+            set { SetValue(() => TransferTimeIsShow, value); }
+        }
+        public bool IsFirstStart
+        {
+            get { return GetValue(() => IsFirstStart); }
+            set { SetValue(() => IsFirstStart,value); }
+        }
+        public bool IsCloseFlag
+        {
+            get { return GetValue(() => IsCloseFlag); }
+            set { SetValue(() => IsCloseFlag,value); }
+        }
+        
+
+        /// <summary>
+        /// Private, but stored through GetValue/SetValue like the bound properties, so assignments
+        /// raise change notification too.
+        /// </summary>
+        private List<SpreadsInfo> InitChartData
+        {
+            get { return GetValue(() => InitChartData); }
+            set { SetValue(() => InitChartData, value); }
+        }
+        #endregion
+
+        #region internal property
+
+        private readonly object DataSyncSellPortfolio;
+        private readonly object DataSyncBuyPortfolio;
+        /// <summary>
+        /// Locks kept separate per basket so sell and buy updates do not block each other; LockObj
+        /// guards the rest.
+        /// </summary>
+        private readonly object LockObj;
+
+        /// <summary>
+        /// 强制平仓触发系数
+        /// </summary>
+        private double _closeParam = 0;
+        /// <summary>
+        /// 平仓牌面价差
+        /// </summary>
+        private double _closeSpread = 0;
+        /// <summary>
+        /// 平仓触发时间
+        /// </summary>
+        private double _closeTime = 0;
+
+        /// <summary>
+        /// 卖篮子上次的行情快照
+        /// </summary>
+        private Dictionary<String, QuoteSnapshot> SellQuoteSnapshotDic;
+        /// <summary>
+        /// 买篮子上次的行情快照
+        /// </summary>
+        private Dictionary<String, QuoteSnapshot> BuyQuoteSnapshotDic;
+        /// <summary>
+        /// 卖篮子网格定位值
+        /// </summary>
+        private Dictionary<String, int> SellOffsetDic;
+        /// <summary>
+        /// 买篮子网格定位值
+        /// </summary>
+        private Dictionary<String, int> BuyOffsetDic;
+        /// <summary>
+        /// K线数据
+        /// </summary>
+        private Dictionary<string, IList<KLineInfo>> SellKLine;
+        /// <summary>
+        /// 买篮子K线数据
+        /// </summary>
+        private Dictionary<string, IList<KLineInfo>> BuyKLine;
+        /// <summary>
+        /// 当前行情时间
+        /// </summary>
+        private DateTime CurQuoteTime;
+
+        /// <summary>
+        /// Complete item lists kept apart from the bound TargetMonitorItems and SellMonitorItems,
+        /// which may hold only the shown subset.
+        /// </summary>
+        private ObservableCollection<ATTradeMonitorItem> _allTargetMonitorItems;
+        private ObservableCollection<ATTradeMonitorItem> _allSellMonitorItems;
+
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+using SELLAFEN.AlgoTrade;
+using SELLAFEN.DataCenter.Core;
+namespace SELLAFEN.AlphaTrade
+{
+    /// <summary>
+    /// Futures imports carry long and short holdings as separate counts instead of one net amount.
+    /// </summary>
+    public class FutureATPortfolioPositionImportItem : ATPortfolioPositionImportItem
+    {
+        public int BuyHoldAmount { get { return GetValue(() => BuyHoldAmount); } set { SetValue(() => BuyHoldAmount, value); } }
+        public int SellHoldAmount { get { return GetValue(() => SellHoldAmount); } set { SetValue(() => SellHoldAmount, value); } }
+    }
+}

@@ -1,0 +1,155 @@
+using QUABERIX.Adapter.Quote;
+using QUABERIX.Common.Models;
+using QUABERIX.Core;
+using Bribebex.PBOXFAST.Login.Models;
+using Bribebex.PTrade.Core;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Bribebex.PBOXFAST.Login.ViewModels
+{
+    /// <summary>
+    /// Lists quote stations from system and user config, keeps the auto-switch flag, and tests a
+    /// station's connectivity in the background.
+    /// </summary>
+    public class QuoteStationConfigViewModel : StationConfigPlugin
+    {
+        #region UI Bindings
+
+        /// <summary>
+        /// 是否自动切换行情站点
+        /// </summary>
+        public bool IsAutoSwitchQuoteStation
+        {
+            get { return GetValue(() => IsAutoSwitchQuoteStation); }
+            set { SetValue(() => IsAutoSwitchQuoteStation, value); }
+        }
+
+        #endregion
+
+        #region Construction
+
+        public QuoteStationConfigViewModel()
+        {
+            Title = "行情站点配置";
+            IsAutoSwitchQuoteStation = ConfigHelper.Read("QuoteStation", "AutoSwitch", true);
+
+            // Initialises the quote adapter only while disconnected, so that ConnectTest has a
+            // usable adapter when this screen opens before login.
+            if (QuaberixContext.QuoteAdapter.Status == QUABERIX.Common.Models.ServerStatus.Disconnected)
+            {
+                var acfg = AdapterConfig.Load("Quote.xml");
+                QuaberixContext.QuoteAdapter.Init(acfg);
+            }
+        }
+
+        #endregion
+
+        #region Implements
+
+        protected override void LoadStations()
+        {
+            // System stations are added before the user's own entries, so they come first in
+            // Stations.
+            var group = Global.SystemConfig.GetItem("QuoteStationConfig");
+            AddStations(group, true);
+
+            group = Global.UserConfig.GetItem("QuoteStationConfig");
+            AddStations(group, false);
+        }
+
+        protected override Station LoadDefaultStation()
+        {
+            // Requires at least one station. With no saved choice, or a saved name that no longer
+            // matches any station, the first station becomes the default and is written back to
+            // user config.
+            var item = Global.UserConfig.GetItem("QuoteStation");
+            if (item == null)
+            {
+                Global.UserConfig.SetItem("QuoteStation", Stations[0].Name);
+                return Stations[0];
+            }
+
+            if (Stations.Any(s => s.Name == item.Value))
+                return Stations.First(s => s.Name == item.Value);
+
+            Global.UserConfig.SetItem("QuoteStation", Stations[0].Name);
+            return Stations[0];
+        }
+
+        protected override void SaveStations()
+        {
+            ConfigHelper.Save("QuoteStation", "AutoSwitch", IsAutoSwitchQuoteStation);
+
+            // User entries are rebuilt from scratch on each save. If no custom stations remain,
+            // the group is left empty.
+            if (Global.UserConfig.HasItem("QuoteStationConfig"))
+                Global.UserConfig["QuoteStationConfig"].Items.Clear();
+
+            // System stations come from system config, so only user-added entries are persisted
+            // here.
+            var items = Stations.Where(s => s.IsSystem == false);
+            if (items.Count() <= 0) return;
+
+            foreach (var item in items)
+            {
+                var cfg = new ConfigItem();
+                cfg.Key = item.Name;
+                cfg.Name = item.Name;
+                cfg.SetAttribute("IP", item.Address);
+                cfg.SetAttribute("Port", item.Port.ToString());
+
+                Global.UserConfig["QuoteStationConfig"].Items.Add(cfg);
+            }
+        }
+
+        protected override void SaveDefaultStation()
+        {
+            var station = Stations.FirstOrDefault(s => s.IsDefault);
+            if (station != null)
+                Global.UserConfig.SetItem("QuoteStation", station.Name);
+        }
+
+        protected override void ConnectTest(Station station)
+        {
+            // Runs off the calling thread. Station status and delay are set from the worker, and
+            // any exception just marks the station Failed.
+            Task.Run(() =>
+            {
+                try
+                {
+                    station.Status = StationStatus.Testing;
+                    var info = new ServerInfo
+                    {
+                        Name = station.Name,
+                        IP = station.Address,
+                        Port = (int)station.Port
+                    };
+
+                    QuaberixContext.QuoteAdapter.ServerTest(ref info);
+                    if (info.IsConnected)
+                    {
+                        station.Status = StationStatus.Success;
+                        // info.Delay is treated as microseconds and truncated to whole ms: 2500
+                        // gives "2ms", and 999 gives "<1ms".
+                        if (info.Delay < 1000)
+                            station.Delay = "<1ms";
+                        else
+                            station.Delay = string.Format("{0}ms", (int)info.Delay / 1000);
+                    }
+                    else
+                    {
+                        station.Status = StationStatus.Failed;
+                    }
+                }
+                catch
+                {
+                    station.Status = StationStatus.Failed;
+                }
+            });
+        }
+
+        #endregion
+    }
+}

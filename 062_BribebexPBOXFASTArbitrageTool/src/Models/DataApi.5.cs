@@ -1,0 +1,233 @@
+namespace Bribebex.PBOXFAST.ArbitrageTool.Models
+{
+    using SELLAFEN;
+    using System.Linq;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Bribebex.PBOXFAST.Infrastructure;
+    using Bribebex.TradeApi;
+
+    public partial class DataApi : IDataApi
+    {
+        private sealed partial class OptionEntrustQueryContext
+        {
+            internal async Task RunAsync()
+            {
+                var request = new OptionQryEntrustRequest(api.OptionUser);
+                var reply = await api.OptionUser.Api.QueryEntrust(request);
+                if (!reply.HasError)
+                {
+                    foreach (var entrust in reply.Result)
+                    {
+                        var item = new OptionEntrustItem();
+                        item.BatchNo = entrust.BatchNo;
+                        // The reply carries the order number as text. A value that is not an
+                        // integer throws here and ends the loop before the event is set.
+                        item.EntrustNo = int.Parse(entrust.EntrustNo);
+                        // Exchange codes are turned back into the screen's market codes, the
+                        // reverse of the mapping used when placing orders.
+                        item.ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(entrust.ExchangeType);
+                        item.OptionCode = entrust.OptionCode;
+                        item.ContractCode = entrust.ContractCode;
+                        item.StockCode = entrust.StockCode;
+                        item.EntrustBS = api.ParseEntrustBS(entrust.EntrustBS);
+                        item.EntrustOC = api.ParseEntrustOC(entrust.EntrustOC);
+                        item.CoveredFlag = api.ParseCoveredFlag(entrust.CoveredFlag);
+                        item.OptionName = entrust.OptionName;
+                        item.EntrustAmount = entrust.EntrustAmount;
+                        item.EntrustPrice = entrust.EntrustPrice;
+                        item.BusinessAmount = entrust.BusinessAmount;
+                        item.BusinessPrice = entrust.BusinessPrice;
+                        item.BusinessBalance = entrust.BusinessBalance;
+                        item.WithdrawAmount = entrust.WithdrawAmount;
+                        item.EntrustStatus = api.ParseEntrustStatus(entrust.EntrustStatus);
+                        item.CancelInfo = entrust.CancelInfo;
+                        item.EntrustTime = entrust.EntrustTime;
+                        // Every row is stamped with the logged-in option fund account, not a value
+                        // taken from the reply.
+                        item.AccountID = api.OptionUser.FundAccount;
+                        list.Add(item);
+                    }
+                }
+                // The event is set whether or not the query failed. On error the list is left as
+                // it was, so the waiter cannot tell a failed query from an empty day. An exception
+                // from the query or from int.Parse skips this line.
+                are.Set();
+            }
+        }
+
+        /// <summary>
+        /// Holds one order placement: the screen's request goes in, and the filled response plus
+        /// the event signal come out.
+        /// </summary>
+        private sealed class OptionEntrustContext
+        {
+            public DataApi api;
+            public StockOptionEntrustRequest entrust;
+            public StockOptionEntrustResponse response;
+            public AutoResetEvent are;
+
+            internal async Task RunAsync()
+            {
+                var request = new OptionEntrustRequest(api.OptionUser);
+                request.OptionCode = entrust.OptionCode;
+                request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(entrust.ExchangeType);
+                request.EntrustBS = api.ToApiEntrustBS(entrust.EntrustBS);
+                request.EntrustOC = api.ToApiEntrustOC(entrust.EntrustOC);
+                request.EntrustPrice = entrust.EntrustPrice;
+                request.EntrustAmount = entrust.EntrustAmount;
+                request.EntrustProp = entrust.EntrustProp;
+                request.FundAccount = api.OptionUser.FundAccount;
+                request.CoveredFlag = api.ToApiCoveredFlag(entrust.CoveredFlag);
+                // Orders go through OptionApiService, while cancels, covered locks and queries go
+                // through Api.
+                var reply = await api.OptionUser.OptionApiService.Entrust(request);
+                if (reply.HasError)
+                {
+                    response.HasError = true;
+                    response.ErrorInfo = reply.ErrorInfo;
+                }
+                else
+                {
+                    response.InitDate = reply.Response.InitDate;
+                    response.EntrustTime = reply.Response.EntrustTime;
+                    // Only a successful reply is parsed. An exception from the call or from this
+                    // parse skips the Set below and leaves the waiter blocked.
+                    response.EntrustNo = int.Parse(reply.Response.EntrustNo);
+                    response.BatchNo = reply.Response.BatchNo;
+                    response.ReportNo = reply.Response.ReportNo;
+                }
+                are.Set();
+            }
+        }
+
+        /// <summary>
+        /// Holds one cancel request and its response for the waiting screen.
+        /// </summary>
+        private sealed class OptionWithdrawContext
+        {
+            public DataApi api;
+            public StockOptionWithdrawRequest withdraw;
+            public StockOptionWithDrawResponse response;
+            public AutoResetEvent are;
+
+            internal async Task RunAsync()
+            {
+                var request = new OptionWithdrawRequest(api.OptionUser);
+                // The API takes the order number as text, and the reply returns it as text too.
+                request.EntrustNo = withdraw.EntrustNo.ToString();
+                request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(withdraw.ExchangeType);
+                var reply = await api.OptionUser.Api.Withdraw(request);
+                if (reply.HasError)
+                {
+                    response.HasError = true;
+                    response.ErrorInfo = reply.ErrorInfo;
+                }
+                else
+                {
+                    response.InitDate = reply.Response.InitDate;
+                    response.EntrustNo = int.Parse(reply.Response.EntrustNo);
+                    // The number of the cancelled order is kept beside the new number the cancel
+                    // returns, so the screen can match the two.
+                    response.EntrustNoOld = withdraw.EntrustNo;
+                }
+                are.Set();
+            }
+        }
+
+        /// <summary>
+        /// Holds one request to lock or unlock stock for covered positions, in the direction given
+        /// by LockDirection.
+        /// </summary>
+        private sealed class CoveredTransContext
+        {
+            public DataApi api;
+            public StockCoveredLockRequest cover;
+            public StockCoveredLockResponse response;
+            public AutoResetEvent are;
+
+            internal async Task RunAsync()
+            {
+                var request = new OptionCoveredTransRequest(api.OptionUser);
+                request.FundAccountOpt = api.OptionUser.FundAccount;
+                request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(cover.ExchangeType);
+                request.StockCode = cover.StockCode;
+                request.EntrustAmount = cover.EntrustAmount;
+                request.LockDirection = cover.LockDirection;
+                // The fund account is set only when a matching entry is found. Otherwise the
+                // request keeps its default, and a null account list is treated as no match.
+                var fundAccount = api.OptionUser.TradeData.OptionFundAccountInfos?.FirstOrDefault(SelectCoveredTransFundAccount);
+                if (fundAccount != null)
+                {
+                    request.FundAccount = fundAccount.FundAccount;
+                }
+                var reply = await api.OptionUser.Api.OptionCoveredTrans(request);
+                if (reply.HasError)
+                {
+                    response.HasError = true;
+                    response.ErrorInfo = reply.ErrorInfo;
+                }
+                else
+                {
+                    response.InitDate = reply.Response.InitDate;
+                    response.EntrustNo = int.Parse(reply.Response.EntrustNo);
+                    response.EntrustTime = reply.Response.EntrustTime;
+                }
+                are.Set();
+            }
+        }
+
+        private sealed class CoveredQueryContext
+        {
+            public DataApi api;
+            public StockCoveredAvalibleAmountQueryRequest query;
+            public StockCoveredAvalibleAmountQueryResponse response;
+            public AutoResetEvent are;
+
+            internal async Task RunAsync()
+            {
+                var request = new OptionQryCoveredRequest(api.OptionUser);
+                request.FundAccountOpt = api.OptionUser.FundAccount;
+                request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(query.ExchangeType);
+                request.StockCode = query.StockCode;
+                request.LockDirection = query.LockDirection;
+                // Same fund account rule as the covered lock: no match leaves the request's
+                // default.
+                var fundAccount = api.OptionUser.TradeData.OptionFundAccountInfos?.FirstOrDefault(SelectCoveredQueryFundAccount);
+                if (fundAccount != null)
+                {
+                    request.FundAccount = fundAccount.FundAccount;
+                }
+                // This must come after ExchangeType is set above, because the stock account is
+                // matched on the converted exchange type, not the screen's market code.
+                var stockAccount = api.OptionUser.TradeData.OptionStockAccountInfos?.FirstOrDefault(x => x.ExchangeType == request.ExchangeType);
+                if (stockAccount != null)
+                {
+                    request.OptionAccount = stockAccount.StockAccount;
+                }
+                var reply = await api.OptionUser.Api.QueryCovered(request);
+                // On error the response is not flagged. HasError and ErrorInfo stay unset and the
+                // fields stay at their defaults, yet the event is still set.
+                if (!reply.HasError)
+                {
+                    // The screen's own market code is echoed back instead of converting the
+                    // reply's exchange type.
+                    response.ExchangeType = query.ExchangeType;
+                    response.StockType = reply.Response.StockType.ToString();
+                    response.StockCode = reply.Response.StockCode;
+                    response.StockName = reply.Response.StockName;
+                    response.EnableAmount = reply.Response.EnableAmount;
+                }
+                are.Set();
+            }
+        }
+
+        private sealed partial class EnableAmountQueryContext
+        {
+            public DataApi api;
+            public OptionEnableAmountRequest query;
+            public OptionEnableAmountResponse response;
+            public AutoResetEvent are;
+        }
+    }
+}

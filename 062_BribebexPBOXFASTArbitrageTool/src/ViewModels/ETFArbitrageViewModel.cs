@@ -1,0 +1,37 @@
+using Bribebex.PBOXFAST.ArbitrageTool.Contract.ETF;
+using Bribebex.PBOXFAST.ArbitrageTool.Models;
+using Bribebex.PBOXFAST.ArbitrageTool.Models.Entity;
+using Bribebex.PBOXFAST.ArbitrageTool.Models.Internal;
+using Bribebex.PBOXFAST.ArbitrageTool.Utility;
+using Bribebex.PBOXFAST.ArbitrageTool.ViewModels.Entity;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure.Utility;
+using SELLAFEN;
+using SELLAFEN.DataCenter.ServiceModel;
+using SELLAFEN.GridTrade.ViewModels.PositionModel.Redemption;
+using SELLAFEN.GridTrade.ViewModels.PositionModel.Subscription;
+using SELLAFEN.GridTrade.ViewModels.TradeController.Contract.Enum;
+using System.ComponentModel.Composition;
+using System.Runtime.ExceptionServices;
+using System.Security.Cryptography;
+using System.Windows.Threading;
+
+
+namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
+{
+    /// <summary>
+    /// MEF IPlugin export under this contract name. NonShared means every request creates a fresh
+    /// view model, so separate ETF arbitrage screens keep separate state.
+    /// </summary>
+    [Export("ETFArbitrageViewModel", typeof(IPlugin))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class ETFArbitrageViewModel : ArbitrageTool
+    {
+        /// <summary>
+        /// Adds nothing to ArbitrageTool; the export attributes are what distinguish this class.
+        /// </summary>
+        public  ETFArbitrageViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using SELLAFEN;
+using Bribebex.PBOXFAST.ArbitrageTool.CalendarStat.Contract;
+using Bribebex.PBOXFAST.ArbitrageTool.CalendarStat.ViewModels;
+using System.Runtime.ExceptionServices;
+using Bribebex.PBOXFAST.ArbitrageTool.ViewModels;
+using Bribebex.PBOXFAST.ArbitrageTool.Models;
+using SELLAFEN.DataCenter.ServiceModel;
+using Bribebex.PBOXFAST.Infrastructure;
+namespace Bribebex.PBOXFAST.ArbitrageTool.Views
+{
+    /// <summary>
+    /// ETFArbitrageView.xaml 的交互逻辑
+    /// </summary>
+    public partial class ETFArbitrageView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only; the layout and bindings come from the XAML.
+        /// </summary>
+        public ETFArbitrageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Fund merge reply; every field comes from EntrustResponse.
+    /// </summary>
+    public class AHFundMergeResponse : EntrustResponse
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using TORREBEX.WPF.Core;
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Helpers for turning placeholder marks in date patterns into bracket pairs and for filling in
+    /// the current time.
+    /// </summary>
+    public class AlgoUtil
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string ConvertDateTimeMask(string source, bool flag = false)
+        {
+            // '#' opens and '%' closes; flag picks square brackets, otherwise braces.
+            if (flag)
+                return source.Replace("#", "[").Replace("%", "]");
+            return source.Replace("#", "{").Replace("%", "}");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string ConvertDateTime(string source, string mask)
+        {
+            // Any source containing "now" is replaced wholesale by the current local time; other
+            // text passes through unchanged.
+            if (source.Contains("now"))
+                return DateTime.Now.ToString(mask);
+            return source;
+        }
+    }
+}

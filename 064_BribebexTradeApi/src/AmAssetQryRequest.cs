@@ -1,0 +1,19 @@
+using Bribebex.Debug;
+using Bribebex.CashClient.Domain;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 意向客户资产查询
+    /// </summary>
+    public class AmAssetQryRequest : Request
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public AmAssetQryRequest(IUser user)
+            : base(user)
+        {
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using Bribebex.WPF.Core;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Each setter goes through BindableBase so a bound display updates when the value changes.
+    /// </summary>
+    public class AmAssetQryResponse : BindableBase,IResponse
+    {
+        /// <summary>
+        /// IsDefault is bindable like the rest, so toggling it updates any view showing the
+        /// selection.
+        /// </summary>
+        public bool IsDefault
+        {
+            get { return GetValue(() => IsDefault); }
+            set { SetValue(() => IsDefault, value); }
+        }
+
+        /// <summary>
+        /// 资金账户
+        /// </summary>
+        public string CapitalAccount
+        {
+            get { return GetValue(() => CapitalAccount); }
+            set { SetValue(() => CapitalAccount, value); }
+        }
+
+        /// <summary>
+        /// 期货资金账户
+        /// </summary>
+        public string CapitalAccountQh
+        {
+            get { return GetValue(() => CapitalAccountQh); }
+            set { SetValue(() => CapitalAccountQh, value); }
+        }
+
+        /// <summary>
+        /// 股东代码
+        /// </summary>
+        public string AccountCode
+        {
+            get { return GetValue(() => AccountCode); }
+            set { SetValue(() => AccountCode, value); }
+        }
+
+        /// <summary>
+        /// 资产编号
+        /// </summary>
+        public string AssetNo
+        {
+            get { return GetValue(() => AssetNo); }
+            set { SetValue(() => AssetNo, value); }
+        }
+
+        /// <summary>
+        /// 资产名称
+        /// </summary>
+        public string AssetName
+        {
+            get { return GetValue(() => AssetName); }
+            set { SetValue(() => AssetName, value); }
+        }
+
+        /// <summary>
+        /// CustodionBank is held as an int, not a string like the other identifiers.
+        /// </summary>
+        public int CustodionBank
+        {
+            get { return GetValue(() => CustodionBank); }
+            set { SetValue(() => CustodionBank, value); }
+        }
+
+        /// <summary>
+        /// AssetProp is a single char; an unset value is '\0', not null.
+        /// </summary>
+        public char AssetProp
+        {
+            get { return GetValue(() => AssetProp); }
+            set { SetValue(() => AssetProp, value); }
+        }
+
+
+        /// <summary>
+        /// CombiNo and CombiName are notifying too, so they update in place on the bound view.
+        /// </summary>
+        public string CombiNo
+        {
+            get { return GetValue(() => CombiNo); }
+            set { SetValue(() => CombiNo, value); }
+        }
+
+
+        public string CombiName
+        {
+            get { return GetValue(() => CombiName); }
+            set { SetValue(() => CombiName, value); }
+        }
+    }
+
+}

@@ -1,0 +1,29 @@
+using Bribebex.Core.Extensions;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Paged cash-flow query; PositionStr marks where the page starts and RequestNum caps the rows
+    /// returned.
+    /// </summary>
+    public class CapitalFlowQryRequest : Request
+    {
+        /// <summary>
+        /// The query runs under the given user's account.
+        /// </summary>
+        public CapitalFlowQryRequest(IUser user)
+            : base(user)
+        {
+        }
+
+        /// <summary>
+        /// 定位串
+        /// </summary>
+        public string PositionStr { get; set; }
+
+        /// <summary>
+        /// 请求行数
+        /// </summary>
+        public int RequestNum { get; set; }
+    }
+}

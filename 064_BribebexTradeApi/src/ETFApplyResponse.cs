@@ -1,0 +1,9 @@
+namespace Bribebex.TradeApi
+{
+	/// <summary>
+	/// ETF申赎响应
+	/// </summary>
+	public class ETFApplyResponse : EntrustResponse
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace FSeJoAXSiRxbo4o9cMC
+{
+	/// <summary>
+	/// This callback is cdecl. pDepthMarketData must be copied before returning because native code
+	/// owns the memory.
+	/// </summary>
+	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+	internal delegate void DepthMarketDataResponseHandler(IntPtr pDepthMarketData, IntPtr pRspInfo, int nRequestID, [MarshalAs(UnmanagedType.I1)] bool bIsLast);
+}

@@ -1,0 +1,373 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using TORREBEX.Communication;
+using TORREBEX.WPF.Core;
+using Bribebex.Core;
+using Bribebex.Debug.Log;
+using TORREBEX.Log;
+
+
+namespace Bribebex.TradeApi
+
+{
+    public partial class FutuPTradeApi : IFutuApi, ITradeApi
+    {
+        private FutuEntrustReturnEventHandler entrustReturnHandler;
+        private FutuDealReturnEventHandler dealReturnHandler;
+        private CTPEntrustErrorReturnEventHandler entrustErrorReturnHandler;
+
+        /// <summary>
+        /// 初始化api
+        /// </summary>
+        public FutuPTradeApi()
+        {
+            // The parameterless constructor binds to the shared UcfContext.T2 handler, so
+            // instances built this way share one messaging connection. Connecting and
+            // disconnecting belong to the UI, not to this class.
+            T2 = UcfContext.T2;
+        }
+
+        /// <summary>
+        /// 初始化api
+        /// </summary>
+        /// <param name="t2">湛泸handler</param>
+        public FutuPTradeApi(IT2DataHandler t2)
+        {
+            // Lets the caller supply its own handler instead of the shared context one. T2 cannot
+            // be reassigned after construction because its setter is private.
+            T2 = t2;
+        }
+
+        /// <summary>
+        /// 湛泸对象，用户可能会涉及的操作（连接，链接，断开， 均放在界面操作）
+        /// </summary>
+        public IT2DataHandler T2 { get; private set; }
+
+        public ApiType ApiType
+        {
+            // A fixed value that identifies this implementation. Callers that switch on ApiType
+            // rely on it never changing per instance.
+            get { return ApiType.FUTUPTrade; }
+        }
+
+        /// <summary>
+        /// Not initialised here, so this stays null until a caller assigns it.
+        /// </summary>
+        public List<StockAccountQryResponse> StockAccountInfos { get; set; }  //股东账户存留
+        public string ClientName { get; set; } //客户端名称
+        /// <summary>
+        /// Read each time a UfxFunction is built, so it must be set before EntrustAsync or
+        /// WithdrawAsync is called. A later change affects only later calls.
+        /// </summary>
+        public int SysNodeId { get; set; } //nodeId
+
+        /// <summary>
+        /// 创建订阅对象
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        public MC2Subscriber GetSubscriber(string name)
+        {
+            // Every subscriber is created on the same T2 handler with the same fixed arguments,
+            // whatever the name.
+            return T2.GetSubscriber(name, 30000, 256, 512);
+        }
+
+        #region 阻塞类接口
+
+        /// <summary>
+        /// 登录
+        /// </summary>
+        public async Task<Reply<FutuLoginResponse>> Login(FutuLoginRequest request)
+        {
+            var result = new Reply<FutuLoginResponse>();
+            return result;
+        }
+
+        /// <summary>
+        /// 委托
+        /// </summary>
+        public async Task<Reply<FutuEntrustResponse>> Entrust(FutuEntrustRequest request)
+        {
+            var result = new Reply<FutuEntrustResponse>();
+
+        
+            return result;
+        }
+
+    /// <summary>
+    /// 结算单确认
+    /// </summary>
+    public async Task<Reply<FutuSettlementConfirmResponse>> ConfirmSettlement(FutuSettlementConfirmRequest request)
+    {
+        var result = new Reply<FutuSettlementConfirmResponse>();
+        return result;
+    }
+    #region main
+    /// <summary>
+    /// 查询资金
+    /// </summary>
+    public async Task<Reply<FutuQryBalanceResponse>> QueryBalance(FutuQryBalanceRequest request)
+        {
+            var result = new Reply<FutuQryBalanceResponse>();
+            return result;
+        }
+
+        /// <summary>
+        /// 查询合约代码
+        /// </summary>
+        public async Task<Reply<FutuQryContractCodeResponse>> QueryContractCode(FutuQryContractCodeRequest request)
+        {
+            var result = new Reply<FutuQryContractCodeResponse>();
+            return result;
+        }
+
+        /// <summary>
+        /// 查询成交
+        /// </summary>
+        public async Task<Reply<FutuQryDealResponse>> QueryDeal(FutuQryDealRequest request)
+        {
+            var result = new Reply<FutuQryDealResponse>();
+            return result;
+        }
+
+    /// <summary>
+    /// 查询委托
+    /// </summary>
+    public async Task<Reply<FutuQryEntrustResponse>> QueryEntrust(FutuQryEntrustRequest request)
+    {
+        var result = new Reply<FutuQryEntrustResponse>();                                      
+        return result;
+    }
+
+    /// <summary>
+    /// 查询历史委托
+    /// </summary>
+    public async Task<Reply<FutuQryHisEntrustResponse>> QueryHisEntrust(FutuQryHisEntrustRequest request)
+    {
+        var result = new Reply<FutuQryHisEntrustResponse>();
+       
+        return result;
+    }
+
+    /// <summary>
+    /// 查询历史成交
+    /// </summary>
+    public async Task<Reply<FutuQryHisDealResponse>> QueryHisDeal(FutuQryHisDealRequest request)
+    {
+        var result = new Reply<FutuQryHisDealResponse>();
+
+        return result;
+    }
+
+    /// <summary>
+    /// 查询持仓
+    /// </summary>
+    public async Task<Reply<FutuQryHoldResponse>> QueryHold(FutuQryHoldRequest request)
+    {
+        var result = new Reply<FutuQryHoldResponse>();
+     
+        return result;
+    }
+
+        /// <summary>
+        /// 查询保证金率
+        /// </summary>
+        public async Task<Reply<FutuQryMarginRateResponse>> QueryMarginRate(FutuQryMarginRateRequest request)
+        {
+            var result = new Reply<FutuQryMarginRateResponse>();
+            return result;
+        }
+    #endregion
+
+    #region old
+        /// <summary>
+        /// 查询保证金率
+        /// </summary>
+        public async Task<Reply<FutuQryMarginRateResponse>> QueryO32MarginRate(FutuQryMarginRateRequest request)
+        {
+            var result = new Reply<FutuQryMarginRateResponse>();
+            return result;
+        }
+
+        /// <summary>
+        /// 查询佣金率
+        /// </summary>
+        public async Task<Reply<FutuQryCommissionRateResponse>> QueryCommissionRate(FutuQryCommissionRateRequest request)
+        {
+            var result = new Reply<FutuQryCommissionRateResponse>();
+           
+            return result;
+        }
+
+        /// <summary>
+        /// 最大可开数量查询
+        /// </summary>
+        public async Task<Reply<FutuQryMaxOrderAmountResponse>> QueryMaxOrderAmount(FutuQryMaxOrderAmountRequest request)
+        {
+            var result = new Reply<FutuQryMaxOrderAmountResponse>();
+            
+            return result;
+        }
+
+        /// <summary>
+        /// 查询结算单
+        /// </summary>
+        public async Task<Reply<FutuQrySettlementResponse>> QuerySettlement(FutuQrySettlementRequest request)
+        {
+            var result = new Reply<FutuQrySettlementResponse>();
+          
+            return result;
+        }
+
+        /// <summary>
+        /// 出入金
+        /// </summary>
+        public async Task<Reply<FutuWithdrawResponse>> Withdraw(FutuWithdrawRequest request)
+        {
+            var result = new Reply<FutuWithdrawResponse>();
+
+       
+            return result;
+      }
+
+        #endregion
+
+    /// <summary>
+    /// 订阅
+    /// </summary>
+    public async Task<Reply> Subscribe(FutuSubscribeRequest request)
+        {
+            var result = new Reply();
+       
+            return result;
+        }
+
+        /// <summary>
+        /// 查询银行信息
+        /// </summary>
+        public async Task<Reply<BankInfoQryResponse>> BankInfoQuery(BankInfoQryRequest request)
+        {
+            var result = new Reply<BankInfoQryResponse>();
+          
+            return result;
+        }
+
+        /// <summary>
+        /// 查询流水号
+        /// </summary>
+        public async Task<Reply<SerialNoQryResponse>> SerialNoQuery(SerialNoQryRequest request)
+        {
+            var result = new Reply<SerialNoQryResponse>();
+        
+            return result;
+        }
+
+        /// <summary>
+        /// 查询银期转账
+        /// </summary>
+        public async Task<Reply<BankTransferQryResponse>> BankTransferQuery(BankTransferQryRequest request)
+        {
+            var result = new Reply<BankTransferQryResponse>();
+
+            return result;
+        }
+
+    /// <summary>
+    /// 银期转账
+    /// </summary>
+    public async Task<Reply<BankSecuTransferResponse>> BankSecuTransfer(BankSecuTransferRequest request)
+    {
+        var result = new Reply<BankSecuTransferResponse>();
+
+   
+        return result;
+    }
+
+
+    /// <summary>
+    /// 修改密码
+    /// </summary>
+    public async Task<Reply<ModifyPwdResponse>> ModifyPwd(ModifyPwdRequest request)
+        {
+            var result = new Reply<ModifyPwdResponse>();
+            return result;
+        }
+
+    #endregion
+
+
+    #region 非阻塞类接口
+
+        /// <summary>
+        /// Returns the value from CallAsync unchanged. Any reply arrives later through the handler
+        /// rather than from this call.
+        /// </summary>
+        public int EntrustAsync(FutuEntrustRequest request, int requestId)
+        {
+            // SysNodeId is captured when the function object is built, not when the call goes out.
+            var func = new UfxFunction(T2, SysNodeId)
+            {
+                FunctionNo = 362450,
+                PackerHandler = packer =>   
+                {
+                 
+                }
+            };
+
+            return func.CallAsync(requestId);
+        }
+
+        /// <summary>
+        /// Returns the value from CallAsync unchanged, the same way EntrustAsync does.
+        /// </summary>
+        public int WithdrawAsync(FutuWithdrawRequest request, int requestId)
+        {
+            var result = new Reply<FutuWithdrawResponse>();
+            var func = new UfxFunction(T2, SysNodeId)
+            {
+                FunctionNo = 362451, 
+                PackerHandler = packer =>
+                {
+                 
+                }
+            };
+
+            return func.CallAsync(requestId);
+        }
+        #endregion
+
+        #region 内部接口
+        #region main
+        /// <summary>
+        /// 获取会话令牌
+        /// </summary>
+        public async Task<Reply<FutuGetSessionResponse>> GetSession(FutuGetSessionRequest request)
+        {
+            var result = new Reply<FutuGetSessionResponse>();
+            return result;
+        }
+
+        /// <summary>
+        /// 会话认证
+        /// </summary>
+        public async Task<Reply<FutuClientAuthResponse>> ClientAuth(FutuClientAuthRequest request)
+        {
+            var result = new Reply<FutuClientAuthResponse>();
+            return result;
+        }
+
+        /// <summary>
+        /// 提交系统信息
+        /// </summary>
+        public async Task<Reply<FutuSubmitSystemInfoResponse>> SubmitSystemInfo(FutuSubmitSystemInfoRequest request)
+        {
+            var result = new Reply<FutuSubmitSystemInfoResponse>();
+            return result;
+        }
+
+        #endregion
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Carries no fields beyond the base Response; only the outcome matters.
+    /// </summary>
+    public class FutuSettlementConfirmResponse : Response
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Bribebex.TradeApi {
+	using TORREBEX.Communication;
+	using Bribebex.TradeApi.Responses;
+	/// <summary>
+	/// Withdrawal reply shape; EntrustNo identifies the order the withdrawal applies to.
+	/// </summary>
+	public interface IWithdrawResponse : IResponse {
+		 string EntrustNo { set ; get ; }
+	}
+}

@@ -1,0 +1,16 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 意向借入可借数量查询请求
+    /// </summary>
+    public class IntentionConferQryRequest : Request
+    {
+        /// <summary>
+        /// This type adds no fields. Its content comes only from the user passed to the base
+        /// Request.
+        /// </summary>
+        public IntentionConferQryRequest(IUser user) : base(user)
+        {
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using Bribebex.Debug;
+using Bribebex.CashClient.Domain;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 融资融券意向合约查询请求
+    /// </summary>
+    public class IntentionContractQryRequest : Request
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public IntentionContractQryRequest(IUser user)
+            : base(user)
+        {
+        }
+        /// <summary>
+        /// 股东账户
+        /// </summary>
+        public string StockAccount
+        {
+            // Auto-properties hold whatever the caller sets; nothing here checks or trims them,
+            // and unset strings stay null.
+            get;
+            set;
+        }
+        /// <summary>
+        /// 委托编号
+        /// </summary>
+        public string OrderId
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// 头寸
+        /// </summary>
+        public string PositionStr
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// 请求记录数
+        /// </summary>
+        public int RequestNum
+        {
+            // Unset, this stays 0, since nothing here gives it another default.
+            get;
+            set;
+        }
+        /// <summary>
+        /// 业务类型
+        /// </summary>
+        public string TradeType
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// 交易所类型
+        /// </summary>
+        public string ExchangeType
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// 委托期限 
+        /// </summary>
+        public int EntrustTerm
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// 证券编码
+        /// </summary>
+        public string StockCode
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// 起始日期
+        /// </summary>
+        public int BeginDate
+        {
+            // Dates are ints rather than DateTime, so their format is whatever the caller encodes;
+            // 0 means unset.
+            get;
+            set;
+        }
+        /// <summary>
+        /// 截止日期
+        /// </summary>
+        public int EndDate
+        {
+            // Nothing here checks that this is on or after BeginDate.
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 查询意向借入成交请求
+    /// </summary>
+    public class IntentionOfferConfirmQryRequest : Request
+    {
+        /// <summary>
+        /// This type adds no fields. Its content comes only from the user passed to the base
+        /// Request.
+        /// </summary>
+        public IntentionOfferConfirmQryRequest(IUser user) : base(user)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Adds no members; any result data comes only from the Response base class.
+    /// </summary>
+    public class OTCOperatorFreezeResponse: Response
+    {
+        public OTCOperatorFreezeResponse(){}
+    }
+}

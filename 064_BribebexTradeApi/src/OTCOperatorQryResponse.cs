@@ -1,0 +1,30 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Status and kind are single char codes, so they default to '\0' when unset.
+    /// </summary>
+    public class OTCOperatorQryResponse:Response
+    {
+
+        //操作员编码
+
+        public string OperatorNo { get; set;}
+
+        //操作员姓名
+
+        public string OperatorName { get; set;}
+
+        //操作员类型
+
+        public char OperatorKind { get; set;}
+
+        //操作员状态
+
+        public char OperStatus { get; set;}
+
+    
+        public OTCOperatorQryResponse()
+        {
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using Bribebex.Core;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Places a two-leg combination order for EntrustAmount units; the leg and strategy fields
+    /// match the code-enter request.
+    /// </summary>
+    public class OptionCombEntrustRequest : Request
+    {
+        /// <summary>
+        /// 交易所代码
+        /// </summary>
+        public string ExchangeType{get;set;}
+        /// <summary>
+        /// 期权组合策略代码
+        /// </summary>
+        public string OptCombCode{get;set;}
+        /// <summary>
+        /// 期权组合策略编码
+        /// </summary>
+        public string OptCombId{get;set;}
+        /// <summary>
+        /// 第一腿期权代码
+        /// </summary>
+        public string FirstOptionCode{get;set;}
+        /// <summary>
+        /// 第一腿期权代码备兑类型
+        /// </summary>
+        public char FirstOptHoldType{get;set;}
+        /// <summary>
+        /// 第二腿期权代码
+        /// </summary>
+        public string SecondOptionCode{get;set;}
+        /// <summary>
+        /// 第二腿期权代码备兑类型
+        /// </summary>
+        public char SecondOptHoldType{get;set;}
+        /// <summary>
+        /// 委托数量
+        /// </summary>
+        public int EntrustAmount{get;set;}
+        /// <summary>
+        /// Direction of the combination order, as in the code-enter request.
+        /// </summary>
+        public char CombBS{get;set;}
+        public OptionCombEntrustRequest(IUser user):base(user)
+        {
+            // Every option request here sets AssetProp to 'B' in its constructor; changing it in
+            // one place would split them apart.
+            this.AssetProp = 'B';
+        }
+    }
+}

@@ -1,0 +1,433 @@
+namespace Bribebex.TradeApi
+{
+    using System;
+    using System.Runtime.CompilerServices;
+    using TORREBEX.Communication;
+    using System.Threading.Tasks;
+    using FieldNameTable;
+
+    /// <summary>
+    /// 组合交易类的API
+    /// </summary>
+    public partial class OptionPTradeApi : IOptionApi, ITradeApi
+    {
+        /// <summary>
+        /// 组合委托
+        /// </summary>
+        /// <param name="request">请求</param>
+        /// <returns>回复</returns>
+        public async Task<Reply<OptionCombEntrustResponse>> OptionCombEntrust(OptionCombEntrustRequest request)
+        {
+            var reply = new Reply<OptionCombEntrustResponse>();
+
+            // Resolved once from the exchange type and sent as the shareholder account field.
+            var stockAccount = this.GetMalorneVexAccount(request.ExchangeType);
+
+            // The reply is created first so that the unpacker and the exception handler can write
+            // into it. A call failure is recorded through SetError and returned, not thrown.
+            await new UfxFunction(this.t2DataHandler, this.SysNodeId)
+            {
+                FunctionNo = 362403,
+
+                PackerHandler = packer =>
+                {
+                    this.packSender(packer);
+
+                    // Field declarations. Each AddValue below must follow the same order and count
+                    // as these AddField calls, because values are matched to fields by position.
+                    // Adding a field means adding its value at the matching place.
+                    packer.AddField(FieldNames.Get(15346), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNames.Get(5508), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(5540), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1690), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNames.Get(3628), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1032), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(94), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(8010), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(142), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(2732), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1002), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(15640), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(16576), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(16604), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(15704), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(16628), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(3536), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(6116), T2PackerFieldType.INT, 16000000, 4);
+
+                    // Called between the field declarations and the values, so whatever it packs
+                    // comes before the positional values below.
+                    this.packRequestSender(packer, request);
+
+                    // The first value matches the first declared field. BranchNo is sent twice
+                    // because it fills two separate declared fields.
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    // The password type is fixed here rather than taken from the request.
+                    packer.AddValue('2'); // 交易密码类型 密码类别 0 资金密码 1 交易密码 2 通讯密码（卖断必须要输入卖断密码）除系统登录登出功能外，其他功能都不支持通讯密码
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.AssetProp); // 资产属性  0: 期货账户 1: 证券账户
+                    packer.AddValue(request.ExchangeType); // 交易所代码
+                    packer.AddValue(stockAccount); // 股东账户
+                    packer.AddValue(request.OptCombCode); // 组合策略代码 策略代码
+                    packer.AddValue(request.OptCombId); // 组合代码 最大长度=16
+                    packer.AddValue(request.FirstOptionCode); // 第一腿合约代码
+                    packer.AddValue(request.FirstOptholdType); // 第一腿投机套保标志  0 投机 1 套保
+                    packer.AddValue(request.FirstOptionType); // 第一腿持仓多空方向 0 Long 1 Short
+                    packer.AddValue(request.FirstEntrustBS); // 第一腿买卖方向
+                    packer.AddValue(request.FirstEntrustOC); // 第一腿开平方向
+                    packer.AddValue(request.FirstCoveredFlag); // 第一腿备兑标志 0 备兑是 1 否 2 备兑转普通通知
+                    packer.AddValue(request.FirstBeforeCompositionMode); // 第一腿头寸合成方式 1 先开仓 2 先平仓
+                    packer.AddValue(request.FirstReservedArea); // 第一腿保留域
+                    packer.AddValue(request.SecondOptionCode); // 第二腿合约代码
+                    packer.AddValue(request.SecondOptholdType); // 第二腿投机套保标志 0投机  1 套保
+                    packer.AddValue(request.SecondOptionType); // 第二腿持仓多空方向 0 Long 1 Short
+                    packer.AddValue(request.SecondEntrustBS); // 第二腿买卖方向
+                    packer.AddValue(request.SecondEntrustOC); // 第二腿开平方向
+                    packer.AddValue(request.SecondCoveredFlag); // 第二腿备兑标志 0 备兑是 1 否 2 备兑转普通通知
+                    packer.AddValue(request.SecondBeforeCompositionMode); // 第二腿头寸合成方式 1 先开仓 2 先平仓
+                    packer.AddValue(request.SecondReservedArea); // 第二腿保留域
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.EntrustPriceType); // 委托价格类型 0 限价(默认) 1 对手方 3 最优五档即时成交剩余撤销 4 排队价（期权支持）5 围标
+                    packer.AddValue(request.EntrustPriceLowerLimit); // 委托限价下限 最大长度=30
+                    packer.AddValue(request.EntrustPriceUpperLimit); // 委托限价上限 最大长度=30
+                    packer.AddValue(request.StopProfitPrice); // 止盈价格 最大长度=30
+                    packer.AddValue(request.StopLossPrice); // 止损价格 最大长度=30
+                    packer.AddValue(request.StopPriceType); // 止盈止损价格类型 1 最新价 2 买一卖一 3 卖一买一
+                    packer.AddValue(request.CombTradeCode); // 组合成交属性 0 自动撮合 1 优先撮合 2 部分优先撮合 3 自主报价
+                    packer.AddValue(request.EntrustDir); // 委托方向 1 买入 2 卖出
+                    packer.AddValue(request.MakeDealType); // 成交类型 0 时间有效期内有成交即可 1 全部成交 2 部分成交 3 即时全部成交否则全部撤销 4 即时成交剩余撤销
+                    packer.AddValue(request.StopProfitType); // 止盈模式 0 止盈委托 1 监控指针 2 止盈止损
+                    packer.AddValue(request.StopLossType); // 止损模式 0 止损委托 1 监控指针 2 止盈止损
+                    packer.AddValue(request.UserForceClose); // 用户强平标志 0 非 1 是
+                    packer.AddValue(request.ForceClosePriceType); // 强平价格类型 0 默认 2 保本 3 双边价差
+                    packer.AddValue(request.Remark); // 备注
+                    packer.AddValue(request.EntrustArea); // 委托终端信息
+                    packer.AddValue(request.ReservedArea); // 委托保留域
+                },
+                UnPackerHandler = unpacker =>
+                {
+                    // The unpacker writes into the reply's Response object, which the caller reads
+                    // after Call completes.
+                    var data = reply.Response;
+
+                    data.InitDate = unpacker.GetInt(FieldNames.Get(1356), 0);
+                    data.EntrustNo = this.ReadErrorMessage(unpacker);
+                    data.ReportNo = unpacker.GetInt(FieldNames.Get(1426), 0);
+                    data.BatchNo = unpacker.GetInt(FieldNames.Get(982), 0);
+                    data.EntrustTime = unpacker.GetInt(FieldNames.Get(584), 0);
+                },
+                ExceptionHandler = ex => reply.SetError(ex.Message),
+            }.Call();
+
+            // Returned whether or not the call failed. Callers check the reply's error state
+            // rather than catching an exception.
+            return reply;
+        }
+
+        /// <summary>
+        /// 查询组合委托流水
+        /// </summary>
+        /// <param name="request">请求</param>
+        /// <returns>回复</returns>
+        public async Task<Reply<OptionQryCombEntrustFlowResponse>> OptionQryCombEntrustFlow(OptionQryCombEntrustFlowRequest request)
+        {
+            var reply = new Reply<OptionQryCombEntrustFlowResponse>();
+
+            // Looked up once, before paging starts, so every page is sent with the same account.
+            var stockAccount = this.GetMalorneVexAccount(request.ExchangeType);
+
+            // Seeding count with QueryRequestNum makes the loop condition true, so the first page
+            // is always requested.
+            int count = request.QueryRequestNum;
+            string positionStr = "";
+
+            // Paging loop. It keeps asking for more pages while the last page was full and no
+            // error has been recorded. For example, with QueryRequestNum = 50 and the back end
+            // holding 112 records, the pages hold 50, 50 and 12 rows, so there are three calls and
+            // 112 results. A page of exactly 50 with nothing after it costs one extra call that
+            // returns zero rows.
+            while (!reply.HasError && count >= request.QueryRequestNum)
+            {
+                // Reset before each call so that count holds only this page's row count, which is
+                // what the loop condition compares against.
+                count = 0;
+
+                await new UfxFunction(this.t2DataHandler, this.SysNodeId)
+                {
+                    FunctionNo = 362876,
+
+                    PackerHandler = packer =>
+                    {
+                        this.packSender(packer);
+
+                        // The declared field list and the AddValue sequence below are matched by
+                        // position. Keep both in the same order.
+                        packer.AddField(FieldNames.Get(15346), T2PackerFieldType.INT, 16000000, 4);
+                        packer.AddField(FieldNames.Get(5508), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(5540), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(1690), T2PackerFieldType.INT, 16000000, 4);
+                        packer.AddField(FieldNames.Get(3628), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(1032), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(94), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(8010), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(142), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(2732), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(1002), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(15640), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(16576), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(16604), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(15704), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(16628), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(3536), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(6116), T2PackerFieldType.INT, 16000000, 4);
+
+                        this.packRequestSender(packer, request);
+
+                        // BranchNo appears twice to fill two declared fields. Removing either one
+                        // shifts every value that follows.
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.OpEntrustWay);
+                        packer.AddValue(request.OpStation);
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.ClientId);
+                        packer.AddValue(request.FundAccount);
+                        packer.AddValue(request.Password);
+                        // The password type is fixed, the same as in the order call.
+                        packer.AddValue('2'); // 交易密码类型 密码类别 0 资金密码 1 交易密码 2 通讯密码（卖断必须要输入卖断密码）除系统登录登出功能外，其他功能都不支持通讯密码
+                        packer.AddValue(request.UserToken);
+                        packer.AddValue(request.AssetProp); // 资产属性  0: 期货账户 1: 证券账户
+                        packer.AddValue(request.ExchangeType); // 交易所代码
+                        packer.AddValue(stockAccount); // 股东账户
+                        packer.AddValue(request.OptCombCode); // 组合策略代码 策略代码
+                        packer.AddValue(request.OptCombId); // 组合代码 最大长度=16
+                        packer.AddValue(request.SortDirection); // 排序方向 “0”代表倒排，“1”代表顺排
+                        packer.AddValue(request.CombBS); // 组合买卖方向
+                        // Empty on the first page. On later pages it is the marker from the last
+                        // row of the previous page, assigned in the unpacker below.
+                        packer.AddValue(positionStr); // 明细定位串
+                        // The same page size is sent on every call and also serves as the "full
+                        // page" threshold in the loop condition.
+                        packer.AddValue(request.QueryRequestNum); // 查询请求个数 最大长度=10
+                    },
+
+                    UnPackerHandler = unpacker =>
+                    {
+                        // Reads every row of the page. Rows are appended to reply.Result, which
+                        // spans all pages, so earlier pages' rows stay in the reply even if a
+                        // later call fails.
+                        while (!unpacker.IsEOF)
+                        {
+                            var array = new OptionQryCombEntrustFlowResponse();
+
+                            array.InitDate = unpacker.GetInt(FieldNames.Get(1356), 0);
+                            array.EntrustNo = unpacker.GetStr(FieldNames.Get(346), "");
+                            array.EntrustTime = unpacker.GetInt(FieldNames.Get(584), 0);
+                            array.EntrustStatus = unpacker.GetChar(FieldNames.Get(518), '0');
+                            array.EntrustProp = unpacker.GetStr(FieldNames.Get(1328), "");
+                            array.OptCombId = unpacker.GetStr(FieldNames.Get(16604), "");
+                            array.FirstOptionCode = unpacker.GetStr(FieldNames.Get(16646), "");
+                            array.FirstOptionName = unpacker.GetStr(FieldNames.Get(16806), "");
+                            array.FirstOptholdType = unpacker.GetChar(FieldNames.Get(16684), '0');
+                            array.FirstOptionType = unpacker.GetChar(FieldNames.Get(16884), '0');
+                            array.FirstOptAmount = unpacker.GetInt(FieldNames.Get(16922), 0);
+                            array.SecondOptionCode = unpacker.GetStr(FieldNames.Get(16724), "");
+                            array.SecondOptionName = unpacker.GetStr(FieldNames.Get(16844), "");
+                            array.SecondOptholdType = unpacker.GetChar(FieldNames.Get(16764), '0');
+                            array.SecondOptionType = unpacker.GetChar(FieldNames.Get(16956), '0');
+                            array.SecondOptAmount = unpacker.GetInt(FieldNames.Get(16996), 0);
+                            array.CombBS = unpacker.GetChar(FieldNames.Get(16628), '0');
+                            array.OptCombCode = unpacker.GetStr(FieldNames.Get(16576), "");
+                            array.EntrustAmount = unpacker.GetInt(FieldNames.Get(456), 0);
+                            array.BusinessAmount = unpacker.GetInt(FieldNames.Get(550), 0);
+                            array.ExchangeType = unpacker.GetStr(FieldNames.Get(1002), "");
+                            array.CancelInfo = unpacker.GetStr(FieldNames.Get(1466), "");
+                            array.PreUsedBailBalance = unpacker.GetDouble(FieldNames.Get(20408), 0);
+                            array.UsedBailBalance = unpacker.GetDouble(FieldNames.Get(15864), 0);
+                            array.MarginPreUfz = unpacker.GetDouble(FieldNames.Get(20454), 0);
+                            array.MarginUfz = unpacker.GetDouble(FieldNames.Get(20486), 0);
+                            array.EntrustBS = unpacker.GetChar(FieldNames.Get(394), '0');
+                            array.EntrustOC = unpacker.GetChar(FieldNames.Get(1086), '0');
+                            array.CoveredFlag = unpacker.GetChar(FieldNames.Get(1110), '0');
+                            array.EntrustPrice = unpacker.GetDouble(FieldNames.Get(1138), 0);
+                            array.BusinessPrice = unpacker.GetDouble(FieldNames.Get(1240), 0);
+                            array.BusinessBalance = unpacker.GetDouble(FieldNames.Get(1204), 0);
+                            array.WithdrawAmount = unpacker.GetInt(FieldNames.Get(2756), 0);
+                            array.EntrustType = unpacker.GetChar(FieldNames.Get(1176), '0');
+                            // The row's position marker is kept in the captured local, so after
+                            // the page is read it holds the last row's marker. The next request's
+                            // packer reads that value and the back end continues after this row.
+                            // On an empty page it is left unchanged.
+                            positionStr = unpacker.GetStr(FieldNames.Get(3536), "");
+
+                            // Append, not replace: Result collects all pages in the order they
+                            // were received.
+                            reply.Result.Add(array);
+
+                            unpacker.Next();
+                            // Counted per row, so count ends equal to the page size and feeds the
+                            // loop condition.
+                            count++;
+                        }
+                    },
+
+                    ExceptionHandler = ex => reply.SetError(ex.Message),
+                }.Call();
+            }
+
+            // Holds every row from every page that was fetched, plus any error from the last call
+            // attempted.
+            return reply;
+        }
+
+        /// <summary>
+        /// 查询组合持仓
+        /// </summary>
+        /// <param name="request">请求</param>
+        /// <returns>回复</returns>
+        public async Task<Reply<OptionQryCombHoldResponse>> OptionQryCombHold(OptionQryCombHoldRequest request)
+        {
+            var reply = new Reply<OptionQryCombHoldResponse>();
+
+            // Looked up once and reused unchanged for every page request.
+            var stockAccount = this.GetMalorneVexAccount(request.ExchangeType);
+
+            // Seeded so that the first page is always requested.
+            int count = request.QueryRequestNum;
+            string positionStr = "";
+
+            // Same paging scheme as the entrust flow query: stop on error or on the first page
+            // shorter than QueryRequestNum.
+            while (!reply.HasError && count >= request.QueryRequestNum)
+            {
+                // Holds only the current page's row count.
+                count = 0;
+
+                await new UfxFunction(this.t2DataHandler, this.SysNodeId)
+                {
+                    FunctionNo = 362890,
+
+                    PackerHandler = packer =>
+                    {
+                        this.packSender(packer);
+
+                        // This query declares 19 fields. The AddValue calls below must match this
+                        // order one for one.
+                        packer.AddField(FieldNames.Get(15346), T2PackerFieldType.INT, 16000000, 4);
+                        packer.AddField(FieldNames.Get(5508), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(5540), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(1690), T2PackerFieldType.INT, 16000000, 4);
+                        packer.AddField(FieldNames.Get(3628), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(1032), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(94), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(8010), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(142), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(2732), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(1002), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(15640), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(16576), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(16604), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(16646), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(16724), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(13312), T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(FieldNames.Get(3536), T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField(FieldNames.Get(6116), T2PackerFieldType.INT, 16000000, 4);
+
+                        this.packRequestSender(packer, request);
+
+                        // The duplicated BranchNo fills two declared fields. Keep both so that the
+                        // later values stay aligned.
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.OpEntrustWay);
+                        packer.AddValue(request.OpStation);
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.ClientId);
+                        packer.AddValue(request.FundAccount);
+                        packer.AddValue(request.Password);
+                        // The password type is a fixed constant, the same as in the other calls of
+                        // this class.
+                        packer.AddValue('2'); // 交易密码类型 密码类别 0 资金密码 1 交易密码 2 通讯密码（卖断必须要输入卖断密码）除系统登录登出功能外，其他功能都不支持通讯密码
+                        packer.AddValue(request.UserToken);
+                        packer.AddValue(request.AssetProp); // 资产属性  0: 期货账户 1: 证券账户
+                        packer.AddValue(request.ExchangeType); // 交易所代码
+                        packer.AddValue(stockAccount); // 股东账户
+                        packer.AddValue(request.OptCombCode); // 组合策略代码 策略代码
+                        packer.AddValue(request.OptCombId); // 组合代码
+                        packer.AddValue(request.FirstOptionCode); // 第一腿合约代码
+                        packer.AddValue(request.SecondOptionCode); // 第二腿合约代码
+                        packer.AddValue(request.QueryMode); // 查询模式 0 所有记录 1 可用的头寸 2 不可用的头寸
+                        // Empty for the first page. After that it is the last row's marker from
+                        // the previous page.
+                        packer.AddValue(positionStr); // 定位串
+                        // The page size sent here must be the same value the loop compares count
+                        // against. Otherwise paging stops early or requests extra pages.
+                        packer.AddValue(request.QueryRequestNum); // 查询请求个数 最大长度=10
+                    },
+
+                    UnPackerHandler = unpacker =>
+                    {
+                        // Rows from every page go into one Result list. A failure on a later page
+                        // keeps the rows already added.
+                        while (!unpacker.IsEOF)
+                        {
+                            var item = new OptionQryCombHoldResponse();
+
+                            item.InitDate = unpacker.GetInt(FieldNames.Get(1356), 0);
+                            item.AssetProp = unpacker.GetChar(FieldNames.Get(1042), '0');
+                            item.ExchangeType = unpacker.GetStr(FieldNames.Get(1002), "");
+                            item.StockAccount = unpacker.GetStr(FieldNames.Get(1032), "");
+                            item.OptCombId = unpacker.GetStr(FieldNames.Get(16604), "");
+                            item.OptCombCode = unpacker.GetStr(FieldNames.Get(16576), "");
+                            item.FirstOptionCode = unpacker.GetStr(FieldNames.Get(16646), "");
+                            item.FirstOptionName = unpacker.GetStr(FieldNames.Get(16806), "");
+                            item.FirstOptholdType = unpacker.GetChar(FieldNames.Get(16684), '0');
+                            item.FirstOptionType = unpacker.GetChar(FieldNames.Get(16884), '0');
+                            item.SecondOptionCode = unpacker.GetStr(FieldNames.Get(16724), "");
+                            item.SecondOptionName = unpacker.GetStr(FieldNames.Get(16844), "");
+                            item.SecondOptholdType = unpacker.GetChar(FieldNames.Get(16764), '0');
+                            item.SecondOptionType = unpacker.GetChar(FieldNames.Get(16956), '0');
+                            item.YdPosiQty = unpacker.GetInt(FieldNames.Get(1094), 0);
+                            item.TdPosiQty = unpacker.GetInt(FieldNames.Get(766), 0);
+                            item.FrzQty = unpacker.GetInt(FieldNames.Get(576), 0);
+                            item.RealOpenQty = unpacker.GetInt(FieldNames.Get(1476), 0);
+                            item.PreClosePrice = unpacker.GetDouble(FieldNames.Get(2490), 0);
+                            item.RealOpenCost = unpacker.GetDouble(FieldNames.Get(1464), 0);
+                            item.SumRealCloseProfit = unpacker.GetDouble(FieldNames.Get(2026), 0);
+                            item.PositionProfit = unpacker.GetDouble(FieldNames.Get(1562), 0);
+                            item.HoldMargin = unpacker.GetDouble(FieldNames.Get(7150), 0);
+                            item.PreOptPrem = unpacker.GetDouble(FieldNames.Get(1540), 0);
+                            item.ContactUnit = unpacker.GetInt(FieldNames.Get(706), 0);
+                            item.PreTotalPrice = unpacker.GetDouble(FieldNames.Get(638), 0);
+                            item.CoveredFlag = unpacker.GetChar(FieldNames.Get(706), '0');
+                            item.SurCoveredQty = unpacker.GetInt(FieldNames.Get(998), 0);
+                            // The last row's marker on a page becomes the starting point for the
+                            // next request, through the captured local read in the packer.
+                            positionStr = unpacker.GetStr(FieldNames.Get(3536), "");
+
+                            reply.Result.Add(item);
+
+                            unpacker.Next();
+                            // The per-page row count that decides whether another page is fetched.
+                            count++;
+                        }
+
+                        // Runs once per page, after all rows are read, so the request object ends
+                        // up carrying the marker of the last row received.
+                        request.PositionStr = positionStr;
+                    },
+
+                    ExceptionHandler = ex => reply.SetError(ex.Message),
+                }.Call();
+            }
+
+            // Holds all rows gathered across the pages and any error recorded by the exception
+            // handler.
+            return reply;
+        }
+    }
+}

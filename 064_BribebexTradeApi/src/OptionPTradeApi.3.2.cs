@@ -1,0 +1,71 @@
+using System;
+using System.Threading.Tasks;
+using TORREBEX.Communication;
+using Bribebex.Debug.FeiLong;
+
+namespace Bribebex.TradeApi
+{
+    public partial class OptionPTradeApi : IOptionApi
+    {
+        /// <summary>
+        /// Cancels an order through function 362014, identified by EntrustNo. Success carries no
+        /// data, so only the reply's error state is meaningful.
+        /// </summary>
+        public async Task<Reply<OptionWithdrawResponse>> WithdrawAsync(OptionWithdrawRequest request)
+        {
+            Reply<OptionWithdrawResponse> reply = new Reply<OptionWithdrawResponse>();
+            await new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 362014,
+                PackerHandler = (IT2Packer packer) =>
+                {
+                    packSender(packer);
+                    // Declared columns and the AddValue sequence below are matched by position.
+                    // Keep the two lists aligned when changing either one.
+                    packer.AddField("2184", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("1032", T2PackerFieldType.String, 16000000, 4);
+
+                    packer.AddField("1282", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("94", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("8010", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("142", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("2732", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("8686", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("8712", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("8418", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("8440", T2PackerFieldType.String, 16000000, 4);
+
+                    packRequestSender(packer, request);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    // Fixed Char value, sent the same way as in the query and order requests.
+                    packer.AddValue('2');
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.AssetProp);
+                    // EntrustNo identifies the order to cancel.
+                    packer.AddValue(request.EntrustNo);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.ClientGuid);
+                    packer.AddValue(request.ClientInfo);
+                    packer.AddValue(request.ClientIP);
+                    packer.AddValue(request.ClientMAC);
+                },
+                UnPackerHandler = (IT2UnPacker unpacker) =>
+                {
+                },
+                ExceptionHandler = (Exception ex) =>
+                {
+                    // Any failure is recorded on the reply rather than thrown. A reply without an
+                    // error is the only sign that the cancel succeeded.
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using Newtonsoft.Json;
+using System;
+using System.Runtime.CompilerServices;
+using FieldNameTable;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Request for the option account's funds. The money type is the only field and is filled at
+    /// construction.
+    /// </summary>
+    public class OptionQryAssetRequest : Request
+    {
+        public  String MoneyType { [MethodImpl(MethodImplOptions.NoInlining)] get { return moneyType; } [MethodImpl(MethodImplOptions.NoInlining)] set { moneyType = value; } }  private String moneyType;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+        public OptionQryAssetRequest( IUser user ) : base ( user )
+        {
+            // Default comes from the shared field-name table. Callers may replace it after
+            // construction.
+            this.MoneyType = FieldNames.Get( 1784 );
+        }
+
+        
+    }
+}

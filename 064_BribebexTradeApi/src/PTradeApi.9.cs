@@ -1,0 +1,111 @@
+using Newtonsoft.Json;
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Security.Policy;
+using TORREBEX.Communication;
+using Bribebex.Core;
+using Bribebex.Core.Shared;
+using Bribebex.TradeApi.FixRequest.Stock;
+
+namespace Bribebex.TradeApi
+{
+    public partial class PTradeApi : ISecuApi, ITradeApi
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string GetStockAccount(string i)
+        {
+            var exchangeType = i;
+            
+            // An unloaded account list yields an empty string rather than an exception, the same
+            // as no match.
+            if (StockAccountInfos == null)
+            {
+                var empty = string.Empty;
+                return empty;
+            }
+
+            var accounts = StockAccountInfos.Where(s => s.ExchangeType == exchangeType);
+
+            if (!(accounts.Count() != 0))
+            {
+                var none = string.Empty;
+                return none;
+            }
+
+            if (!(accounts.Count() != 1))
+            {
+                var single = accounts.First();
+                return single.StockAccount;
+            }
+
+            // With several accounts and none flagged main, the first in StockAccountInfos order is
+            // used.
+            if (!accounts.Any(s => s.MainFlag == '1'))
+            {
+                var first = accounts.First();
+                return first.StockAccount;
+            }
+
+            // Reached only with two or more matches and at least one MainFlag '1', so First never
+            // throws; the first main account wins if several are flagged.
+            var main = accounts.First(s => s.MainFlag == '1');
+
+            return main.StockAccount;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string FormatMessage(string i, string o)
+        {
+            var format = @"SchemeCode:{0},RemoteParams{1}";
+            var message = string.Format(format, i, o);
+            return message;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string GetFirstSegment(string i)
+        {
+            var text = i;
+            // A null input yields null; text without '&' comes back whole.
+            return text?.Split('&')[0];
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string ExtractEntrustNo(IT2UnPacker i)
+        {
+            var unpacker = i;
+            var entrustNo = UfxCallback.GetEntrustNo(unpacker);
+            return entrustNo;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string ExtractWithdrawNo(IT2UnPacker i)
+        {
+            var unpacker = i;
+            var withdrawNo = UfxCallback.GetWithdrawNo(unpacker);
+            return withdrawNo;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ReplyWithError(Reply i)
+        {
+            var reply = i;
+            reply.SetError("批量报单超过最大限制，请拆分批量报单");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DetectReloginRequired(string i)
+        {
+            // The flag is only ever set here, never cleared, so once a matching text is seen later
+            // messages are not checked again.
+            if (!W98GtreUsA)
+            {
+                // Any one of these colour words anywhere in the text is enough to set the flag.
+                if (i.Contains("蓝色") || i.Contains("黄色") || i.Contains("红色") || i.Contains("黑色"))
+                {
+                    W98GtreUsA = true;
+                }
+            }
+        }
+    }
+}

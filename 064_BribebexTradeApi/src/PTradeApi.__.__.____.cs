@@ -1,0 +1,9 @@
+using TORREBEX.Communication;
+
+namespace Bribebex.TradeApi
+{
+    public partial class PTradeApi
+    {
+        
+    }
+}

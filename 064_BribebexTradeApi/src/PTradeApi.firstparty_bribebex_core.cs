@@ -1,0 +1,491 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading.Tasks;
+using TORREBEX.Communication;
+using TORREBEX.WPF.Core;
+using Bribebex.Core;
+
+namespace Bribebex.TradeApi
+{
+	public partial class PTradeApi : ISecuApi, ITradeApi
+	{
+		/// <summary>
+		/// Turns one scheme fill notification into a SchemeDealReturn. Missing fields fall back to
+		/// the defaults given, such as "", 0 or '0'.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SchemeDealReturn OnSchemeDealReturn(byte[] data)
+		{
+			// Stays null for an empty message, so callers must handle a null result.
+			SchemeDealReturn schemeDealReturn = null;
+			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(data);
+			bool isEmpty = t2UnPacker.IsEmpty;
+			if (!isEmpty)
+			{
+				schemeDealReturn = new SchemeDealReturn();
+				schemeDealReturn.SchemeNo = t2UnPacker.GetStr(ParaName.scheme_no, "");
+				schemeDealReturn.SchemeDetailNo = t2UnPacker.GetStr(ParaName.scheme_details_no, "");
+				schemeDealReturn.StrategyNo = t2UnPacker.GetInt(ParaName.strategy_no, 0);
+				schemeDealReturn.InitDate = t2UnPacker.GetInt(ParaName.init_date, 0);
+				schemeDealReturn.BatchNo = t2UnPacker.GetInt(ParaName.report_batch_no, 0);
+				schemeDealReturn.BranchNo = t2UnPacker.GetInt(ParaName.branch_no, 0);
+				schemeDealReturn.FundAccount = t2UnPacker.GetStr(ParaName.fund_account, "");
+				schemeDealReturn.ExchangeType = t2UnPacker.GetStr(ParaName.exchange_type, "");
+				schemeDealReturn.StockCode = t2UnPacker.GetStr(ParaName.stock_code, "");
+				schemeDealReturn.StockName = t2UnPacker.GetStr(ParaName.stock_name, "");
+				schemeDealReturn.StockType = t2UnPacker.GetStr(ParaName.stock_type, ParaName.s_null);
+				schemeDealReturn.EntrustBS = t2UnPacker.GetChar(ParaName.entrust_bs, '0');
+				schemeDealReturn.EntrustAmount = t2UnPacker.GetInt(ParaName.entrust_amount, 0);
+				schemeDealReturn.EntrustPrice = t2UnPacker.GetDouble(ParaName.entrust_price, 0.0);
+				schemeDealReturn.EntrustType = t2UnPacker.GetChar(ParaName.entrust_type, '0');
+				schemeDealReturn.EntrustProp = t2UnPacker.GetStr(ParaName.entrust_prop, ParaName.s_null);
+				schemeDealReturn.EntrustStatus = t2UnPacker.GetChar(ParaName.entrust_status, '0');
+				schemeDealReturn.BusinessAmount = t2UnPacker.GetInt(ParaName.business_amount, 0);
+				schemeDealReturn.BusinessPrice = t2UnPacker.GetDouble(ParaName.business_price, 0.0);
+				schemeDealReturn.BusinessBalance = t2UnPacker.GetDouble(ParaName.business_balance, 0.0);
+				schemeDealReturn.BusinessId = t2UnPacker.GetStr(ParaName.business_id, "");
+				schemeDealReturn.BusinessTime = t2UnPacker.GetInt(ParaName.business_time, 0);
+				schemeDealReturn.RealType = t2UnPacker.GetChar(ParaName.real_type, '0');
+				schemeDealReturn.RealStatus = t2UnPacker.GetChar(ParaName.real_status, '0');
+				schemeDealReturn.OrderId = t2UnPacker.GetStr(ParaName.order_id, "");
+				schemeDealReturn.OrigOrderId = t2UnPacker.GetStr(ParaName.orig_order_id, "");
+				schemeDealReturn.CancelInfo = t2UnPacker.GetStr(ParaName.cancel_info, "");
+				schemeDealReturn.AccountCode = t2UnPacker.GetStr(ParaName.account_code, "");
+				schemeDealReturn.WithdrawNo = this.ExtractWithdrawNo(t2UnPacker);
+				schemeDealReturn.EntrustNo = this.ExtractEntrustNo(t2UnPacker);
+				// This must run after ExchangeType is read, because the extracted entrust number
+				// is reformatted using the exchange type.
+				schemeDealReturn.EntrustNo = this.FormatMessage(schemeDealReturn.EntrustNo, schemeDealReturn.ExchangeType);
+			}
+			// The unpacker is released on both paths, including when the message is empty and null
+			// is returned, so the release must stay outside the if block.
+			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
+			return schemeDealReturn;
+		}
+
+		/// <summary>
+		/// The following methods all start the state machine named in the attribute. State -1 marks
+		/// it as not yet started. Start runs the body on the caller's thread until its first await,
+		/// and the returned task completes when the body finishes.
+		/// </summary>
+		[AsyncStateMachine(typeof(PTradeApi.StrategyStockCheckStateMachine))]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Task<Reply<StrategyStockCheckResponse>> StrategyStockCheck(StrategyStockCheckRequest request)
+		{
+			PTradeApi.StrategyStockCheckStateMachine stateMachine = default(PTradeApi.StrategyStockCheckStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<StrategyStockCheckResponse>>.Create();
+			// The machine must be set to -1 before Start. Start takes the machine by ref, and the
+			// returned Task is read from the builder field afterwards.
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<StrategyStockCheckResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.StrategyStockCheckStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.QueryAlgoEntrustStateMachine))]
+		public Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(QueryAlgoEntrustRequest request)
+		{
+			PTradeApi.QueryAlgoEntrustStateMachine stateMachine = default(PTradeApi.QueryAlgoEntrustStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QueryAlgoEntrustResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QueryAlgoEntrustResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QueryAlgoEntrustStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.QueryAlgoEntrustPagingStateMachine))]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Task<Reply<QueryAlgoEntrustResponse>> QueryH5AlgoEntrusts(QueryAlgoEntrustRequest request)
+		{
+			PTradeApi.QueryAlgoEntrustPagingStateMachine stateMachine = default(PTradeApi.QueryAlgoEntrustPagingStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QueryAlgoEntrustResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QueryAlgoEntrustResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QueryAlgoEntrustPagingStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.QueryAlgoDealStateMachine))]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeals(QueryAlgoDealRequest request)
+		{
+			PTradeApi.QueryAlgoDealStateMachine stateMachine = default(PTradeApi.QueryAlgoDealStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QueryAlgoDealResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QueryAlgoDealResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QueryAlgoDealStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.PagedDealStateMachine))]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Task<Reply<QueryAlgoDealResponse>> QueryH5AlgoDeals(QueryAlgoDealRequest request)
+		{
+			PTradeApi.PagedDealStateMachine stateMachine = default(PTradeApi.PagedDealStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QueryAlgoDealResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QueryAlgoDealResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.PagedDealStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.QuerySchemeInfosStateMachine))]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(QuerySchemeInfoRequest request)
+		{
+			PTradeApi.QuerySchemeInfosStateMachine stateMachine = default(PTradeApi.QuerySchemeInfosStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QuerySchemeInfoResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QuerySchemeInfoResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QuerySchemeInfosStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.QueryH5SchemeInfosStateMachine))]
+		public Task<Reply<QuerySchemeInfoResponse>> QueryH5SchemeInfos(QuerySchemeInfoRequest request)
+		{
+			PTradeApi.QueryH5SchemeInfosStateMachine stateMachine = default(PTradeApi.QueryH5SchemeInfosStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QuerySchemeInfoResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QuerySchemeInfoResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QueryH5SchemeInfosStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.QuerySchemeInsInfoMachine))]
+		public Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeInsInfos(QuerySchemeInsInfoRequest request)
+		{
+			PTradeApi.QuerySchemeInsInfoMachine stateMachine = default(PTradeApi.QuerySchemeInsInfoMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QuerySchemeInsInfoResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QuerySchemeInsInfoResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QuerySchemeInsInfoMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.QueryH5SchemeInsInfosStateMachine))]
+		public Task<Reply<QuerySchemeInsInfoResponse>> QueryH5SchemeInsInfos(QuerySchemeInsInfoRequest request)
+		{
+			PTradeApi.QueryH5SchemeInsInfosStateMachine stateMachine = default(PTradeApi.QueryH5SchemeInsInfosStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QuerySchemeInsInfoResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QuerySchemeInsInfoResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QueryH5SchemeInsInfosStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.QueryStrategyInfosStateMachine))]
+		public Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfos(QueryStrategyInfoRequest request)
+		{
+			PTradeApi.QueryStrategyInfosStateMachine stateMachine = default(PTradeApi.QueryStrategyInfosStateMachine);
+			// This machine holds its owner in Api rather than Owner; the field name must match the
+			// machine's own declaration.
+			stateMachine.Api = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QueryStrategyInfoResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QueryStrategyInfoResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QueryStrategyInfosStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.H5StrategyInfoStateMachine))]
+		public Task<Reply<QueryH5StrategyInfoResponse>> QueryH5StrategyInfos(QueryH5StrategyInfoRequest request)
+		{
+			PTradeApi.H5StrategyInfoStateMachine stateMachine = default(PTradeApi.H5StrategyInfoStateMachine);
+			stateMachine.Api = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QueryH5StrategyInfoResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QueryH5StrategyInfoResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.H5StrategyInfoStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.QueryStrategyParameterStateMachine))]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Task<Reply<QueryStrategyParameterResponse>> QueryStrategyParameters(QueryStrategyParameterRequest request)
+		{
+			PTradeApi.QueryStrategyParameterStateMachine stateMachine = default(PTradeApi.QueryStrategyParameterStateMachine);
+			stateMachine.Api = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<QueryStrategyParameterResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<QueryStrategyParameterResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.QueryStrategyParameterStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.PagedQueryAlgoStockGradeStateMachine))]
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Task<Reply<QueryAlgoStockGradeResponse>> QueryAlgoStockGrade(QueryAlgoStockGradeRequest request)
+		{
+			PTradeApi.PagedQueryAlgoStockGradeStateMachine stateMachine = default(PTradeApi.PagedQueryAlgoStockGradeStateMachine);
+			// This machine and the scheme order and force-cancel ones use lowercase owner, builder
+			// and state fields.
+			stateMachine.owner = this;
+			stateMachine.request = request;
+			stateMachine.builder = AsyncTaskMethodBuilder<Reply<QueryAlgoStockGradeResponse>>.Create();
+			stateMachine.state = -1;
+			AsyncTaskMethodBuilder<Reply<QueryAlgoStockGradeResponse>> builder = stateMachine.builder;
+			builder.Start<PTradeApi.PagedQueryAlgoStockGradeStateMachine>(ref stateMachine);
+			return stateMachine.builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private Dictionary<string, List<AlgoParamSelect>> LoadAlgoParamSelects(byte[] data)
+		{
+			Dictionary<string, List<AlgoParamSelect>> dictionary = new Dictionary<string, List<AlgoParamSelect>>();
+			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(data);
+			// Next() at the end of the body is the only thing that advances the cursor; removing
+			// or skipping it makes this loop spin forever.
+			while (!t2UnPacker.IsEOF)
+			{
+				// The same algoid can appear on many rows, and each row appends to the list
+				// already stored for that key.
+				string str = t2UnPacker.GetStr(ParaName.algoid);
+				List<AlgoParamSelect> list2;
+				List<AlgoParamSelect> list = (dictionary.TryGetValue(str, out list2) ? list2 : null);
+				bool flag = list == null;
+				// The key is added before the isselect check, so an algoid with no selectable rows
+				// still gets an entry with an empty list.
+				if (flag)
+				{
+					list = new List<AlgoParamSelect>();
+					dictionary.Add(str, list);
+				}
+				// Only rows flagged '1' become options; any other value, or a missing field that
+				// falls back to ' ', is skipped.
+				bool flag2 = t2UnPacker.GetChar(ParaName.isselect, ' ') == '1';
+				if (flag2)
+				{
+					list.Add(new AlgoParamSelect
+					{
+						SelectId = t2UnPacker.GetInt(ParaName.AlgoSelectId, 0),
+						SelectLabel = t2UnPacker.GetStr(ParaName.SelectLabel, ""),
+						SelectValue = t2UnPacker.GetStr(ParaName.SelectValue, "")
+					});
+				}
+				t2UnPacker.Next();
+			}
+			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
+			return dictionary;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private Dictionary<string, List<AlgoParamLogic>> LoadAlgoParamLogics(byte[] data)
+		{
+			Dictionary<string, List<AlgoParamLogic>> dictionary = new Dictionary<string, List<AlgoParamLogic>>();
+			IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(data);
+			// Next() at the end of the body is the only thing that advances the cursor here as
+			// well.
+			while (!t2UnPacker.IsEOF)
+			{
+				string str = t2UnPacker.GetStr(ParaName.algoid);
+				List<AlgoParamLogic> list2;
+				List<AlgoParamLogic> list = (dictionary.TryGetValue(str, out list2) ? list2 : null);
+				bool flag = list == null;
+				if (flag)
+				{
+					list = new List<AlgoParamLogic>();
+					dictionary.Add(str, list);
+				}
+				// Unlike the select loader, every row is kept here. The two flags are true only
+				// for the character '1'.
+				list.Add(new AlgoParamLogic
+				{
+					SelectId = t2UnPacker.GetInt(ParaName.AlgoSelectId),
+					ParamName = t2UnPacker.GetStr(ParaName.ParamName),
+					VisibleFlag = t2UnPacker.GetChar(ParaName.isselect) == '1',
+					EditorFlag = t2UnPacker.GetChar(ParaName.iEditor) == '1'
+				});
+				t2UnPacker.Next();
+			}
+			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
+			return dictionary;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.SchemeOrderStateMachine))]
+		public Task<Reply<SchemeOrderResponse>> SchemeOrder(SchemeOrderRequest request)
+		{
+			PTradeApi.SchemeOrderStateMachine stateMachine = default(PTradeApi.SchemeOrderStateMachine);
+			stateMachine.owner = this;
+			stateMachine.request = request;
+			stateMachine.builder = AsyncTaskMethodBuilder<Reply<SchemeOrderResponse>>.Create();
+			stateMachine.state = -1;
+			AsyncTaskMethodBuilder<Reply<SchemeOrderResponse>> builder = stateMachine.builder;
+			builder.Start<PTradeApi.SchemeOrderStateMachine>(ref stateMachine);
+			return stateMachine.builder.Task;
+		}
+
+		/// <summary>
+		/// Builds one "&lt;key&gt;value&lt;/key&gt;" line per entry, in the dictionary's
+		/// enumeration order. For example, {"Rate":"0.5"} gives "&lt;Rate&gt;0.5&lt;/Rate&gt;"
+		/// followed by a line break. Keys and values are written as they are.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private string BuildParamString(Dictionary<string, string> paramDict)
+		{
+			bool flag = paramDict == null;
+			string result;
+			// A null dictionary yields an empty string, never null. An empty dictionary also
+			// yields an empty string.
+			if (flag)
+			{
+				result = string.Empty;
+			}
+			else
+			{
+				StringBuilder stringBuilder = new StringBuilder();
+				foreach (KeyValuePair<string, string> keyValuePair in paramDict)
+				{
+					stringBuilder.Append("<");
+					stringBuilder.Append(keyValuePair.Key);
+					stringBuilder.Append(">");
+					stringBuilder.Append(keyValuePair.Value);
+					stringBuilder.Append("</");
+					stringBuilder.Append(keyValuePair.Key);
+					stringBuilder.AppendLine(">");
+				}
+				result = stringBuilder.ToString();
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Packs one row per stock for the scheme order. A null list returns null rather than an
+		/// empty buffer. An empty list packs the field header with no rows.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private byte[] PackSchemeStocks(List<AlgoSchemeStock> paramStockList)
+		{
+			bool flag = paramStockList == null;
+			byte[] result;
+			if (flag)
+			{
+				result = null;
+			}
+			else
+			{
+				IT2Packer t2Packer = UcfContext.T2.GetT2Packer(2);
+				t2Packer.BeginPack();
+				// These fields are declared in a fixed order, and the AddValue calls below must
+				// follow the same order. Adding, removing or reordering a field on only one side
+				// shifts every later value into the wrong column.
+				t2Packer.AddField(ParaName.report_code, T2PackerFieldType.String, 16000000, 4);
+				t2Packer.AddField(ParaName.market_no, T2PackerFieldType.String, 16000000, 4);
+				t2Packer.AddField(ParaName.entrust_direction, T2PackerFieldType.String, 16000000, 4);
+				t2Packer.AddField(ParaName.target_type, T2PackerFieldType.Char, 16000000, 4);
+				t2Packer.AddField(ParaName.price_type, T2PackerFieldType.Char, 16000000, 4);
+				t2Packer.AddField(ParaName.entrust_price, T2PackerFieldType.Double, 16000000, 4);
+				t2Packer.AddField(ParaName.entrust_amount, T2PackerFieldType.Double, 16000000, 4);
+				t2Packer.AddField(ParaName.entrust_balance, T2PackerFieldType.Double, 16000000, 4);
+				t2Packer.AddField(ParaName.business_class, T2PackerFieldType.Char, 16000000, 4);
+				foreach (AlgoSchemeStock algoSchemeStock in paramStockList)
+				{
+					// This is one value per declared field, in declaration order, nine in all.
+					t2Packer.AddValue(algoSchemeStock.ReportCode);
+					t2Packer.AddValue(algoSchemeStock.MarketNo);
+					t2Packer.AddValue(algoSchemeStock.EntrustDirection);
+					t2Packer.AddValue(algoSchemeStock.StockTargetType);
+					t2Packer.AddValue(algoSchemeStock.EntrustPriceType);
+					t2Packer.AddValue(algoSchemeStock.InsPrice);
+					t2Packer.AddValue(algoSchemeStock.InsAmount);
+					t2Packer.AddValue(algoSchemeStock.InsBalance);
+					t2Packer.AddValue(algoSchemeStock.BusinClass);
+				}
+				t2Packer.EndPack();
+				// The buffer is taken before the packer is released and returned.
+				byte[] packerBuffer = t2Packer.PackerBuffer;
+				UcfContext.T2.ReleaseT2Packer(t2Packer);
+				result = packerBuffer;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Reads scheme_details_no from every row. A null buffer returns an empty list, and
+		/// iRowCount is left untouched.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private List<string> UnpackStringList(byte[] data, ref long iRowCount)
+		{
+			List<string> list = new List<string>();
+			bool flag = data != null;
+			if (flag)
+			{
+				IT2UnPacker t2UnPacker = UcfContext.T2.GetT2UnPacker(data);
+				while (!t2UnPacker.IsEOF)
+				{
+					// This is overwritten on each row, so after the loop iRowCount holds the value
+					// from the last row only. When there are no rows it keeps the caller's value.
+					iRowCount = t2UnPacker.GetInt64(ParaName.n_scheme_no, 0L);
+					// Each row adds one entry, duplicates included, in row order.
+					string str = t2UnPacker.GetStr(ParaName.scheme_details_no);
+					list.Add(str);
+					t2UnPacker.Next();
+				}
+				// The unpacker is released only when one was taken, which means only for non-null
+				// data.
+				UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
+			}
+			return list;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.SchemeForceCancelStateMachine))]
+		public Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request)
+		{
+			PTradeApi.SchemeForceCancelStateMachine stateMachine = default(PTradeApi.SchemeForceCancelStateMachine);
+			stateMachine.owner = this;
+			stateMachine.request = request;
+			stateMachine.builder = AsyncTaskMethodBuilder<Reply<SchemeForceCancelResponse>>.Create();
+			stateMachine.state = -1;
+			AsyncTaskMethodBuilder<Reply<SchemeForceCancelResponse>> builder = stateMachine.builder;
+			builder.Start<PTradeApi.SchemeForceCancelStateMachine>(ref stateMachine);
+			return stateMachine.builder.Task;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[AsyncStateMachine(typeof(PTradeApi.SchemeTerminateStateMachine))]
+		public Task<Reply<SchemeTerminateResponse>> SchemeTerminate(SchemeTerminateRequest request)
+		{
+			PTradeApi.SchemeTerminateStateMachine stateMachine = default(PTradeApi.SchemeTerminateStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<SchemeTerminateResponse>>.Create();
+			stateMachine.State = -1;
+			AsyncTaskMethodBuilder<Reply<SchemeTerminateResponse>> builder = stateMachine.Builder;
+			builder.Start<PTradeApi.SchemeTerminateStateMachine>(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+	}
+}

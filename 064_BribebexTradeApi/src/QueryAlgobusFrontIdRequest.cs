@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace Bribebex.TradeApi
+{
+    public class QueryAlgobusFrontIdRequest : Request
+    {
+        /// <summary>
+        /// Carries only the base request data taken from the user.
+        /// </summary>
+        public QueryAlgobusFrontIdRequest(IUser user) : base(user)
+        {
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using Bribebex.Upm.Fx.ServiceContracts.Capital;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 根据策略代码查询委托子单信息请求体
+    /// </summary>
+    public class QueryHisSchemeDetailInfoRequest : Request
+    {
+        public QueryHisSchemeDetailInfoRequest(IUser user) : base(user)
+        {
+        }
+
+        public string ExchangeType { get; set; }
+
+        /// <summary>
+        /// Dates are plain ints; if left unset, both bounds stay 0.
+        /// </summary>
+        public int BeginDate { get; set; }
+
+        public int EndDate { get; set; }
+
+        /// <summary>
+        /// Scheme codes are strings here, unlike the long used by the current-day scheme requests.
+        /// </summary>
+        public string SchemeCode { get; set; }
+
+        public string SchemeInsCode { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Bribebex.TradeApi
+{
+    public class QueryParttionIdRequest : Request
+    {
+        /// <summary>
+        /// No user here; AssetProp is fixed to '0' for every such request.
+        /// </summary>
+        public QueryParttionIdRequest()
+          : base((IUser)null)
+        {
+            this.AssetProp = '0';
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 查询分区编号
+    /// </summary>
+    public class QueryParttionIdResponse : Response
+    {
+        /// <summary>
+        /// 分区号
+        /// </summary>
+        public int ParttionId { get; set; }
+    }
+}

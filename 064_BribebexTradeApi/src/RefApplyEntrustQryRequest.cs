@@ -1,0 +1,17 @@
+using Bribebex.Core;
+using Bribebex.Core.Usr;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 归还申请撤销查询请求类
+    /// </summary>
+    public class RefApplyEntrustQryRequest : Request
+    {
+        /// <summary>
+        /// 构造方法
+        /// </summary>
+        /// <param name="user">用户</param>
+        public RefApplyEntrustQryRequest(IUser user):base(user){}
+    }
+}

@@ -1,0 +1,23 @@
+using Bribebex.Core;
+using Bribebex.Core.Usr;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 归还申请上报请求类
+    /// </summary>
+    public class RefApplyExtRequest : Request
+    {
+        /// <summary>
+        /// 构造方法
+        /// </summary>
+        /// <param name="user">用户</param>
+        public RefApplyExtRequest(IUser user):base(user){}
+        /// <summary>
+        /// 合约Id
+        /// </summary>
+        /// <remarks>字段长度（10）<br/>必填</remarks>
+        public string CashcompactId {get;set;}
+
+    }
+}

@@ -1,0 +1,25 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 融资融券预处理合同状态
+    /// </summary>    
+    public class RefApplyReturnResponse : EntrustResponse
+    {
+        #region " 属性 "
+
+        /// <summary>
+        /// 融资融券预处理合同编号
+        /// </summary>		
+        public string RefpreapplyId { get; set; }
+
+
+        #endregion
+        /// <summary>
+        /// RefApplyReturnResponse
+        /// </summary>
+        public RefApplyReturnResponse()
+        {
+        }
+
+    }
+}

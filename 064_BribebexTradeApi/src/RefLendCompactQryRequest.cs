@@ -1,0 +1,26 @@
+namespace Bribebex.TradeApi;
+
+/// <summary>
+/// Compact query whose only filter is the exchange type, tied to the given user through the base.
+/// </summary>
+public class RefLendCompactQryRequest : Request
+{
+	private string _exchangeType;
+
+	public string ExchangeType
+	{
+		get
+		{
+			return _exchangeType;
+		}
+		set
+		{
+			_exchangeType = value;
+		}
+	}
+
+	public RefLendCompactQryRequest(IUser user)
+		: base(user)
+	{
+	}
+}

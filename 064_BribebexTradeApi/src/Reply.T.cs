@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 请求回应
+    /// </summary>
+    public class Reply<TResponse> : Reply where TResponse : IResponse, new()
+    {
+        /// <summary>
+        /// 默认构造函数
+        /// </summary>
+        public Reply() : base()
+        {
+            // Both members start non-null, so callers can read Response or iterate Result without
+            // a null check unless a setter later assigns null.
+            this.Response = new TResponse();
+            this.Result = new List<TResponse>();
+        }
+
+        /// <summary>
+        /// 应答
+        /// </summary>
+        public TResponse Response { get; set; }
+        /// <summary>
+        /// 结果
+        /// </summary>
+        public List<TResponse> Result { get; set; }
+    }
+}

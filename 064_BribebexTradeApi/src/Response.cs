@@ -1,0 +1,11 @@
+using Bribebex.WPF.Core;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Base for responses that need change notification through BindableBase.
+    /// </summary>
+    public abstract class Response : BindableBase, IResponse
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 证券认购响应
+    /// </summary>
+    public class SecumSubcribeResponse: SecumEntrustResponse
+    {
+    }
+}

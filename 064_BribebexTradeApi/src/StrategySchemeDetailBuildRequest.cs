@@ -1,0 +1,46 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using System.Runtime.CompilerServices;
+using Bribebex.WPF.Core;
+
+namespace Bribebex.TradeApi {
+    /// <summary>
+    /// Request that builds one detail entry under a scheme. It names SchemeNo, SchemeDetailNo and
+    /// StrategyNo.
+    /// </summary>
+    public class StrategySchemeDetailBuildRequest : Request {
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public StrategySchemeDetailBuildRequest(IUser user): base(user) {
+            // The ContainsKey guard lets this constructor run many times per user. Only one
+            // null-valued entry per ClientID results.
+            if (!allDisableControls.ContainsKey(user.ClientID))
+                allDisableControls.Add(user.ClientID, null);
+        }
+
+        public string SchemeNo { 
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get; 
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set; 
+        }
+        
+        /// <summary>
+        /// A string, and null when not assigned.
+        /// </summary>
+        public string SchemeDetailNo { 
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get; 
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set; 
+        }
+        
+        public int StrategyNo { 
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get; 
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set; 
+        }
+
+    }
+}

@@ -1,0 +1,56 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization.Json;
+namespace Bribebex.TradeApi
+{
+	/// <summary>
+	/// Query for the details of a strategy scheme, scoped by strategy number and scheme number.
+	/// </summary>
+	public class StrategySchemeDetailQryRequest : Request
+	{
+		/// <summary>
+		/// Defaults to zero when not assigned, which is sent as is.
+		/// </summary>
+		int strategyNo;
+		string schemeNo;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public StrategySchemeDetailQryRequest(IUser user)
+			: base(user)
+		{
+		}
+
+		
+		
+		public int StrategyNo
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return this.strategyNo;
+
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				this.strategyNo = value;
+			}
+		}
+
+		
+		
+		public string SchemeNo
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return this.schemeNo;
+
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				this.schemeNo = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,294 @@
+using TORREBEX.Communication;
+using TORREBEX.WPF.Core;
+using System;
+using System.Threading.Tasks;
+
+namespace Bribebex.TradeApi
+{
+
+    public partial class UFTApi : ISecuApi, ITradeApi
+    {
+        /// <summary>
+        /// 融资融券委托
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<EntrustResponse>> MarginEntrust(MarginEntrustRequest request)
+        {
+            // All the state for this call lives in a handler object, whose methods are used as the
+            // pack, unpack and error callbacks. Request and reply have to be assigned before Call
+            // runs, because those callbacks read them.
+            var handler = new EntrustReplyHandler();
+            handler.request = request;
+            handler.reply = new Reply<EntrustResponse>();
+            // The reply is returned only after the task from Call completes. Any entrust number or
+            // error message set by a callback is therefore already on the reply that the caller
+            // receives.
+            await new UfxFunction()
+            {
+                FunctionNo = 335002,
+                PackerHandler = handler.PackRequest,
+                UnPackerHandler = handler.OnUnpackEntrustNo,
+                ExceptionHandler = handler.OnEntrustError
+            }.Call();
+            // On failure the same reply object is returned carrying the error set by
+            // OnEntrustError, so callers have to check it for an error rather than expect an
+            // exception.
+            return handler.reply;
+        }
+
+        /// <summary>
+        /// 融资融券撤单
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<WithdrawResponse>> MarginWithdraw(MarginWithdrawRequest request)
+        {
+            // A new reply is created for each call, and the error callback writes into it, so
+            // callers see errors through the reply and not through a thrown exception.
+            var reply = new Reply<WithdrawResponse>();
+            await new UfxFunction()
+            {
+                FunctionNo = 335004,
+                PackerHandler = (packer) =>
+                {
+                    // Fields are declared first and values are added after, in the same order.
+                    // Each value fills the declared field at its position, so a reorder or
+                    // insertion on one side alone shifts every later value into the wrong field.
+                    packer.AddField(Const.OpEntrustWay, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.OpStation, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(Const.ClientId, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.FundAccount, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.Password, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.EntrustNo, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(Const.AssetProp, T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(Const.EntrustProp, T2PackerFieldType.String, 16000000, 4);
+                    // These values are matched to the field list above by position, not by name.
+                    // BranchNo and EntrustNo are declared Int and AssetProp Char, so the request
+                    // members supplied here have to fit those declared types.
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.EntrustNo);
+                    packer.AddValue(request.AssetProp);
+                    packer.AddValue(request.EntrustProp);
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    // Only the exception message is kept on the reply. The exception type and
+                    // stack trace are not.
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// 融资融券担保品提交
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<EntrustResponse>> MarginAssureCommit(MarginAssureCommitRequest request)
+        {
+            // This reply is filled by the callbacks below: the entrust number on success, or the
+            // exception message on failure.
+            var reply = new Reply<EntrustResponse>();
+            await new UfxFunction()
+            {
+                FunctionNo = 332502,
+                PackerHandler = (packer) =>
+                {
+                    // This is the same positional layout as the other margin calls, but with the
+                    // user token, stock fields and the credit-side fund and stock accounts added.
+                    // Adding or removing a field here needs a matching value below, at the same
+                    // position.
+                    packer.AddField(Const.OpEntrustWay, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.OpStation, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(Const.ClientId, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.FundAccount, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.Password, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.UserToken, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.StockAccount, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.ExchangeType, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.StockCode, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.EntrustAmount, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(Const.FundAccountCrdt, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.StockAccountCrdt, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.EntrustProp, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.EntrustBs, T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(Const.CostPrice, T2PackerFieldType.String, 16000000, 4);
+                    // The value order here repeats the sixteen field declarations above one for
+                    // one. EntrustAmount is declared Int and EntrustBs Char, while CostPrice is
+                    // declared String even though it holds a price.
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.StockAccount);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.FundAccountCrdt);
+                    packer.AddValue(request.StockAccountCrdt);
+                    packer.AddValue(request.EntrustProp);
+                    packer.AddValue(request.EntrustBs);
+                    packer.AddValue(request.CostPrice);
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    // The entrust number is read as a string, even though EntrustNo is declared
+                    // Int when the withdraw call packs it.
+                    reply.Response.EntrustNo = unpacker.GetStr(Const.EntrustNo);
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// 融资融券还券
+        /// </summary>
+        /// <returns></returns>
+        public async Task<Reply<EntrustResponse>> MarginSecuReturn(MarginSecuReturnRequest request)
+        {
+            var reply = new Reply<EntrustResponse>();
+            await new UfxFunction()
+            {
+                FunctionNo = 335511,
+                PackerHandler = (packer) =>
+                {
+                    // Here ExchangeType is declared before StockAccount, which is the reverse of
+                    // the collateral commit. The value list below follows this order, so the two
+                    // must not be copied between methods without checking the sequence.
+                    packer.AddField(Const.OpEntrustWay, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.OpStation, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(Const.ClientId, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.FundAccount, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.Password, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.UserToken, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.ExchangeType, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.StockAccount, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.StockCode, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.EntrustAmount, T2PackerFieldType.Int, 16000000, 4);
+                    // CompactId and WithdrawFlag are declared String, so they are added as string
+                    // values below.
+                    packer.AddField(Const.CompactId, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.WithdrawFlag, T2PackerFieldType.String, 16000000, 4);
+                    // The values are added in the same sequence as the thirteen declarations
+                    // above, so this list must keep ExchangeType before StockAccount as well.
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.StockAccount);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.CompactId);
+                    packer.AddValue(request.WithdrawFlag);
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    // The entrust number is read back as a string, the same way as in the
+                    // collateral commit.
+                    reply.Response.EntrustNo = unpacker.GetStr(Const.EntrustNo);
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// 融资现金还款
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<EntrustResponse>> MarginCashReturn(MarginCashReturnRequest request)
+        {
+            // The reply is created before the call starts, because both the unpack callback and
+            // the error callback write into it.
+            var reply = new Reply<EntrustResponse>();
+            await new UfxFunction()
+            {
+                FunctionNo = 335510,
+                PackerHandler = (packer) =>
+                {
+                    packer.AddField(Const.OpEntrustWay, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.OpStation, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(Const.ClientId, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.FundAccount, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.Password, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.UserToken, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(Const.MoneyType, T2PackerFieldType.String, 16000000, 4);
+                    // OccurBalance is the only field in this file declared Double. The value added
+                    // for it below therefore has to be a floating-point amount and not a string.
+                    packer.AddField(Const.OccurBalance, T2PackerFieldType.Double, 16000000, 4);
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.MoneyType);
+                    packer.AddValue(request.OccurBalance);
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    var response = reply.Response;
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+
+        private sealed partial class EntrustReplyHandler
+        {
+            /// <summary>
+            /// This stores the gateway's entrust number from the unpacked result, read as a string,
+            /// on the shared reply.
+            /// </summary>
+            internal void OnUnpackEntrustNo(IT2UnPacker unpacker)
+            {
+                reply.Response.EntrustNo = unpacker.GetStr(Const.EntrustNo);
+            }
+
+            /// <summary>
+            /// This records only the exception message, on the same reply that MarginEntrust
+            /// returns.
+            /// </summary>
+            internal void OnEntrustError(Exception ex)
+            {
+                reply.SetError(ex.Message);
+            }
+        }
+
+        private sealed partial class PositionQryCallState
+        {
+            public PositionQryRequest request;
+            public Reply<PositionQryResponse> reply;
+        }
+    }
+}

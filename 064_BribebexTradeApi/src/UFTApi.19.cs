@@ -1,0 +1,399 @@
+using TORREBEX.Communication;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 恒生UFT API
+    /// 
+    /// 编译此工程需引用：
+    /// TORREBEX.Communication.dll
+    /// </summary>
+    public partial class UFTApi : ISecuApi, ITradeApi
+    {
+        #region IEntrustApi
+
+        /// <summary>
+        /// 入金确认
+        /// </summary>
+        /// <param name="request">入金确认请求</param>
+        /// <returns>入金确认结果</returns>
+        public async Task<Reply<InputConfirmResponse>> InputConfirmAsync(InputConfirmRequest request)
+        {
+            // The reply is created before the call so that the pack, unpack and exception handlers
+            // can all capture it. It is returned whether the call succeeded or failed.
+            Reply<InputConfirmResponse> reply = new Reply<InputConfirmResponse>();
+            // 332710 入金确认 
+            await new UfxFunction()
+            {
+                FunctionNo = 332710,
+                PackerHandler = (packer) =>
+                {
+                    // This AddField list and the AddValue list below have to be kept in step, with
+                    // the same names and the same order.
+                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("entrust_prop", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+
+                    // Values are matched to fields by position, not by name, so this order must
+                    // stay exactly the same as the AddField calls above. Inserting or moving a
+                    // field in one list without the other shifts every later value into the wrong
+                    // field.
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.EntrustProp);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.ClientGuid);
+                    packer.AddValue(request.ClientInfo);
+                    packer.AddValue(request.ClientIP);
+                    packer.AddValue(request.ClientMAC);
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    InputConfirmResponse response = reply.Response;
+                    response.ExchangeType = unpacker.GetStr("exchange_type");
+                    response.StockCode = unpacker.GetStr("stock_code");
+                    response.StockName = unpacker.GetStr("stock_name");
+                    response.StockType = unpacker.GetStr("stock_type");
+                    response.MoneyType = unpacker.GetStr("money_type");
+                    // These price and quantity fields fall back to 0 when the counter leaves them
+                    // out. A 0 here can therefore mean either an absent value or a true zero.
+                    response.LastPrice = unpacker.GetDouble("last_price", 0d);
+                    response.UpPrice = unpacker.GetDouble("up_price", 0d);
+                    response.DownPrice = unpacker.GetDouble("down_price", 0d);
+                    // Unlike the amount fields below, buy_unit and sell_unit are read without an
+                    // explicit default.
+                    response.BuyUnit = unpacker.GetInt("buy_unit");
+                    response.SellUnit = unpacker.GetInt("sell_unit");
+                    response.HighAmount = unpacker.GetInt("high_amount", 0);
+                    response.LowAmount = unpacker.GetInt("low_amount", 0);
+                    response.EnableAmount = unpacker.GetInt("enable_amount", 0);
+                    response.DelistFlag = unpacker.GetChar("delist_flag");
+                    response.DelistDate = unpacker.GetInt("delist_date", 0);
+                    response.ParValue = unpacker.GetDouble("par_value", 0d);
+                    response.UnderlyFlag = unpacker.GetChar("underly_flag");
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    // A failure is recorded on the reply instead of being thrown. Callers must
+                    // check the reply for an error before trusting Response, which may be partly
+                    // filled or left at its defaults.
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            // The reply is returned only after the awaited Call has completed, so anything the
+            // handlers wrote into it is already in place here.
+            return reply;
+        }
+
+        /// <summary>
+        /// 购买力查询
+        /// </summary>
+        /// <param name="request">购买力查询请求</param>
+        /// <returns>购买力查询结果</returns>
+        public async Task<Reply<EnableBuyQryResponse>> EnableBuyQryAsync(EnableBuyQryRequest request)
+        {
+            // Same pattern as the other calls: errors end up on the reply through the exception
+            // handler and are not thrown.
+            Reply<EnableBuyQryResponse> reply = new Reply<EnableBuyQryResponse>();
+            // 332711 购买力查询
+            await new UfxFunction()
+            {
+                FunctionNo = 332711,
+                PackerHandler = (packer) =>
+                {
+                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
+                    // The buying-power figure depends on this price, so different prices can give
+                    // different enable_amount results for the same stock.
+                    packer.AddField("entrust_price", T2PackerFieldType.Float, 16000000, 4);
+                    packer.AddField("entrust_prop", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.EntrustPrice);
+                    packer.AddValue(request.EntrustProp);
+                    packer.AddValue(request.ClientGuid);
+                    packer.AddValue(request.ClientInfo);
+                    packer.AddValue(request.ClientIP);
+                    packer.AddValue(request.ClientMAC);
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    // This is the only output read from the reply. It holds the quantity the
+                    // account can buy at the requested entrust_price.
+                    reply.Response.EnableAmount = unpacker.GetInt("enable_amount");
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// 股票下单
+        /// </summary>
+        /// <param name="request">股票下单请求</param>
+        /// <returns>股票下单结果</returns>
+        public async Task<Reply<EntrustResponse>> EntrustAsync(EntrustRequest request)
+        {
+            // Placing an order goes through the same pack, call and unpack sequence. A reply that
+            // comes back without an error means only that the counter answered. The order's state
+            // is in EntrustStates, RealStatus and ExecuteType.
+            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
+            // 332712 股票下单
+            await new UfxFunction()
+            {
+                FunctionNo = 332712,
+                PackerHandler = (packer) =>
+                {
+                    // 以下表格列定义来自《序列V8.0 全平台UFT插件介绍 V1.0.doc》
+                    // 入参编号	入参名称	含义	字段数据类型	字段长度
+                    // 0x0011	entrust_bs           			买卖方向          		char		1
+                    // 0x0004	op_entrust_way       			委托方式          		char		1
+                    // 0x1B5A	op_station           			站点地址          		string		255
+                    // 0x0010	branch_no            			营业部代码        		int			4
+                    // 0x0001	client_id            			客户代码          		string		255
+                    // 0x0002	fund_account         			资金账户          		string		255
+                    // 0x0003	password             			明文密码          		string		255
+                    // 0x2F04	user_token           			用户 token        		string		255
+                    // 0x0118	entrust_prop         			委托属性          		string		255
+                    // 0x01FA	exchange_type        			交易市场          		string		255
+                    // 0x0195	stock_code           			股票代码          		string		255
+                    // 0x0910	entrust_amount       			委托数量          		int			4
+                    // 0x0011	entrust_price        			委托价格          		float		数据类型受限于字符串总长度255
+                    // 0x1766	price_type           			报价方式          		string		255
+                    // 0x1890	batch_no             			批次号            		int			4
+                    // 0x7004	client_guid          			请求批号          		string		255
+                    // 0x7005	client_info          			终端信息          		string		255
+                    // 0x7006	client_ip            			终端 IP           		string		255
+                    // 0x0176	client_mac           			终端 MAC          		string		255
+
+                    packer.AddField("entrust_bs", T2PackerFieldType.Char, 16000000, 4);
+                    // The field list follows the input table above, except that entrust_bs comes
+                    // first here as the buy/sell direction.
+                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("entrust_prop", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("entrust_amount", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("entrust_price", T2PackerFieldType.Float, 16000000, 4);
+                    packer.AddField("price_type", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("batch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+
+                    // This sequence mirrors the AddField list one for one, starting with
+                    // entrust_bs. A new order parameter needs both an AddField and an AddValue at
+                    // the same index.
+                    packer.AddValue(request.EntrustBuyOrSell);
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.EntrustProp);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.EntrustPrice);
+                    packer.AddValue(request.PriceType);
+                    packer.AddValue(request.BatchNo);
+                    packer.AddValue(request.ClientGuid);
+                    packer.AddValue(request.ClientInfo);
+                    packer.AddValue(request.ClientIP);
+                    packer.AddValue(request.ClientMAC);
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    // Only a single result row is read, because one order produces one
+                    // confirmation.
+                    EntrustResponse response = reply.Response;
+
+                    // 返回字段定义如下：
+
+                    // 出参编号	出参名称	含义	字段数据类型 字段长度
+                    // 0x4898	entrust_no				  委托编号			string		255
+                    // 0x17A8	batch_no				  批次号			  int			4
+                    // 0x202C	entrust_states			委托状态			 string		255
+                    // 0x202B	exchange_confirm_flag	交易所确认标志	string		255
+                    // 0x207D	business_price			成交价格			float		4
+                    // 0x222F	real_status				 实时委托状态		string			255
+                    // 0x2A2E	execute_type				执行类型				 char				1
+                    // 0x2130	trader_message			执行信息				 string			255
+                    // 0x202D	confirm_id				 确认编号			string			255
+
+                    response.EntrustNo = unpacker.GetStr("entrust_no");
+                    // The counter echoes the batch number back, so orders sent with the same
+                    // request.BatchNo can be grouped by this value.
+                    response.BatchNo = unpacker.GetInt("batch_no");
+                    response.EntrustStates = unpacker.GetStr("entrust_states");
+                    response.ExchangeConfirmFlag = unpacker.GetStr("exchange_confirm_flag");
+                    // Read as a double, while the field table lists it as a 4-byte float.
+                    response.BusinessPrice = unpacker.GetDouble("business_price");
+                    response.RealStatus = unpacker.GetStr("real_status");
+                    response.ExecuteType = unpacker.GetChar("execute_type");
+                    response.TraderMessage = unpacker.GetStr("trader_message");
+                    // Here entrust_no and confirm_id are kept as strings, following the string
+                    // type listed for them in the output table above.
+                    response.ConfirmId = unpacker.GetStr("confirm_id");
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+
+        #endregion
+
+        #region IQueryApi
+
+        /// <summary>
+        /// 两融账户资金账户流水查询
+        /// </summary>
+        /// <param name="request">两融账户资金账户流水查询请求</param>
+        /// <returns>两融账户资金账户流水查询结果</returns>
+        public async Task<Reply<MarginCompactFlowQryResponse>> MarginCompactFlowQryAsync(MarginCompactFlowQryRequest request)
+        {
+            Reply<MarginCompactFlowQryResponse> reply = new Reply<MarginCompactFlowQryResponse>();
+            // 335506 两融账户资金账户流水查询
+            await new UfxFunction()
+            {
+                FunctionNo = 335506,
+                PackerHandler = (packer) =>
+                {
+                    // The fields registered here have to match, in name and order, the AddValue
+                    // calls below. This query packs fewer fields than the trading calls and has no
+                    // token or terminal information.
+                    packer.AddField("op_entrust_way", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
+                    // This field, together with request_num, drives paging. The caller passes the
+                    // PositionStr of the last record from the previous page to continue after it.
+                    // Each returned record carries its own position_str for this purpose.
+                    packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
+                    // This is the page size the caller asks for. The number of rows that actually
+                    // come back is whatever the counter returns, and the loop below reads them
+                    // all.
+                    packer.AddField("request_num", T2PackerFieldType.Int, 16000000, 4);
+
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.PositionStr);
+                    packer.AddValue(request.RequestNum);
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    // Records are appended to reply.Result rather than reply.Response, because
+                    // this function returns a list of flow entries instead of a single object.
+                    List<MarginCompactFlowQryResponse> list = reply.Result;
+                    // The reply may hold several rows, and each pass reads the current row into
+                    // one record. If the unpacker is already at EOF, the loop does not run and the
+                    // result list stays empty without any error being set.
+                    while (!unpacker.IsEOF)
+                    {
+                        MarginCompactFlowQryResponse resp = new MarginCompactFlowQryResponse()
+                        {
+                            InitDate = unpacker.GetInt("init_date"),
+                            CompactId = unpacker.GetStr("compact_id"),
+                            ClientId = unpacker.GetStr("client_id"),
+                            MoneyType = unpacker.GetStr("money_type"),
+                            ExchangeType = unpacker.GetStr("exchange_type"),
+                            StockAccount = unpacker.GetStr("stock_account"),
+                            StockCode = unpacker.GetStr("stock_code"),
+                            StockName = unpacker.GetStr("stock_name"),
+                            EntrustNo = unpacker.GetStr("entrust_no"),
+                            CompactType = unpacker.GetChar("compact_type"),
+                            BusinessFlag = unpacker.GetInt("business_flag"),
+                            OccurBalance = unpacker.GetDouble("occur_balance"),
+                            PostBalance = unpacker.GetDouble("post_balance"),
+                            OccurAmount = unpacker.GetInt("occur_amount"),
+                            PostAmount = unpacker.GetInt("post_amount"),
+                            OccurFare = unpacker.GetDouble("occur_fare"),
+                            PostFare = unpacker.GetDouble("post_fare"),
+                            OccurInterest = unpacker.GetDouble("occur_interest"),
+                            PostInterest = unpacker.GetDouble("post_interest"),
+                            PositionStr = unpacker.GetStr("position_str"),
+                            Remark = unpacker.GetStr("remark"),
+                        };
+                        list.Add(resp);
+                        // Advancing is what ends the loop. Without this call the same row would be
+                        // added over and over and IsEOF would never turn true.
+                        unpacker.Next();
+                    }
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    // If the call fails partway through, any records already added stay in the
+                    // list alongside the error.
+                    reply.SetError(ex.Message);
+                }
+            }.Call();
+            return reply;
+        }
+
+
+        #endregion
+    }
+
+}

@@ -1,0 +1,374 @@
+using TORREBEX.Communication;
+using TORREBEX.Log;
+using Newtonsoft.Json;
+using System;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using Bribebex.Core.ApiServer;
+using Bribebex.Debug;
+using Bribebex.WPF.Core.Mvvm;
+using Bribebex.WPF.Core.Util;
+
+namespace Bribebex.TradeApi
+{
+    public partial class UFTApi : ISecuApi, ITradeApi
+    {
+        /// <summary>
+        /// ETF代码查询
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<ETFCodeQryResponse>> ETFCodeQry(ETFCodeQryRequest request)
+        {
+            Reply<ETFCodeQryResponse> reply = new Reply<ETFCodeQryResponse>();
+            // Each call is one counter function. The packer handler writes the request and the
+            // unpacker handler fills the reply, both while Call runs, so the reply is only
+            // complete after the await below.
+            UfxFunction ufx = new UfxFunction()
+            {
+                FunctionNo = 330400,
+                PackerHandler = (packer) => {
+                    packer.AddField("506", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("2091", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("2127", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("1712", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("3536", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("1012", T2PackerFieldType.Int, 16000000, 4);
+
+                    // Values are added in the same order as the fields declared above. AddValue
+                    // takes no field name, so the packer pairs values with fields by position.
+                    // Reordering either list without the other shifts every value into the wrong
+                    // field.
+                    packer.AddValue(request.BranchNo);//营业部代码
+                    packer.AddValue(request.OpEntrustWay);//委托方式
+                    packer.AddValue(request.OpStation);//站点地址
+                    packer.AddValue(request.StockCode);//证券代码
+                    // Paging works like this: the first call sends an empty PositionStr. The next
+                    // call sends the PositionStr of the last row received, so the counter
+                    // continues after it.
+                    packer.AddValue(request.PositionStr);//第一次查询为空，后续为上次请求的 PositionStr
+                    // RequestNum caps the rows returned per call. A reply with fewer rows than
+                    // this means there is nothing further to fetch from this position.
+                    packer.AddValue(request.RequestNum);//请求行数 2000
+                },
+                UnPackerHandler = (unpacker) => {
+                    // Rows are appended to the reply's Result list. When the counter returns no
+                    // rows, the loop never runs and the list stays as the reply created it.
+                    var rspContent = reply.Result;
+
+                    // Each pass reads one answer row, and Next moves to the following row. Next
+                    // must stay last in the loop body, otherwise the loop never reaches EOF.
+                    while (!unpacker.IsEOF)
+                    {
+                        // Fields are read by their numeric tag, so their order here does not
+                        // matter. Each row carries its own PositionStr, which the caller feeds
+                        // back for the next page.
+                        ETFCodeQryResponse etfCode = new ETFCodeQryResponse()
+                        {
+                            ETFCode = unpacker.GetStr("1712"),// ETF代码
+                            Profit = unpacker.GetDouble("2850"),// 盈利
+                            UnitFund = unpacker.GetDouble("30668"),// 单位资金
+                            PublishInday = unpacker.GetChar("30674"),// 当日发布
+                            IndexCode = unpacker.GetStr("30676"),// 指数代码
+                            CreationDate = unpacker.GetStr("30678"),// 申购日期
+                            RedemptionDate = unpacker.GetStr("30680"),// 赎回日期
+                            MinCreation = unpacker.GetStr("30682"),// 最小申购份数
+                            MinRedemption = unpacker.GetStr("30684"),// 最小赎回份数
+                            CashRatio = unpacker.GetChar("30686"),// 现金替代比例上限
+                            InstallmentRatio = unpacker.GetChar("30688"),// 申购溢价比例
+                            RedemptionDiscount = unpacker.GetChar("30690"),// 赎回折价比例
+                            PositionStr = unpacker.GetStr("3536"),// 定位串
+                            Content = unpacker.GetStr("21"),// 返回信息
+                            ErrorNo = unpacker.GetChar("9001"),// 返回码
+                        };
+
+                        rspContent.Add(etfCode);
+                        unpacker.Next();
+                    }
+                },
+                ExceptionHandler = (ex) => {
+                    // Failures are not rethrown. The message is stored on the reply, and the
+                    // method still returns that reply, so callers must check it for an error.
+                    reply.SetError(ex.Message);
+                }
+            };
+
+            await ufx.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// ETF成分查询
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<ETFComponentQryResponse>> ETFComponentQry(ETFComponentQryRequest request)
+        {
+            Reply<ETFComponentQryResponse> reply = new Reply<ETFComponentQryResponse>();
+            UfxFunction ufx = new UfxFunction()
+            {
+                FunctionNo = 330401,
+                PackerHandler = (packer) => {
+                    // The field tags and the field order match the ETF code query above. Only the
+                    // function number and the row layout of the answer differ.
+                    packer.AddField("506", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("2091", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("2127", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1712", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("3536", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1012", T2PackerFieldType.Int, 16000000, 4);
+
+                    // Values must follow the field order declared above, pairing by position.
+                    packer.AddValue(request.BranchNo);//营业部代码
+                    packer.AddValue(request.OpEntrustWay);//委托方式
+                    packer.AddValue(request.OpStation);//站点地址
+                    packer.AddValue(request.StockCode);//证券代码
+                    packer.AddValue(request.PositionStr);//第一次查询为空，后续为上次请求的 PositionStr
+                    packer.AddValue(request.RequestNum);//请求行数 2000
+                },
+                UnPackerHandler = (unpacker) => {
+                    // One response object is added per row until EOF. An empty answer yields an
+                    // empty Result.
+                    var rspContent = reply.Result;
+
+                    while (!unpacker.IsEOF)
+                    {
+                        ETFComponentQryResponse etfComponent = new ETFComponentQryResponse()
+                        {
+                            ComponentCode = unpacker.GetStr("30588"),// 成分代码
+                            ComponentName = unpacker.GetStr("30620"),// 成分名称
+                            ReplaceFlag = unpacker.GetChar("30652"),// 替代标志
+                            ReplaceRatio = unpacker.GetDouble("30680"),// 溢价比例
+                            ReplaceBalance = unpacker.GetDouble("30710"),// 溢价金额
+                            ComponentAmount = unpacker.GetInt("30744"),// 份额
+                            ComponentMarket = unpacker.GetStr("30780"),// 所属市场
+                            PositionStr = unpacker.GetStr("3536"),// 定位串
+                        };
+
+                        rspContent.Add(etfComponent);
+                        unpacker.Next();
+                    }
+                },
+                ExceptionHandler = (ex) => {
+                    reply.SetError(ex.Message);
+                }
+            };
+
+            await ufx.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// ETF合并分拆查询
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<ETFSubcribeQryResponse>> ETFSubcribeQry(ETFSubcribeQryRequest request)
+        {
+            Reply<ETFSubcribeQryResponse> reply = new Reply<ETFSubcribeQryResponse>();
+            UfxFunction ufx = new UfxFunction()
+            {
+                FunctionNo = 333113,
+                PackerHandler = (packer) => {
+                    // This function expects the op-way, station and branch fields first, which is
+                    // a different order from the two ETF queries. The values below must follow
+                    // this same order.
+                    packer.AddField("2091", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("2127", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("506", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("3628", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1032", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("94", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("142", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("3536", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1012", T2PackerFieldType.Int, 16000000, 4);
+
+                    // Values pair with the declared fields by position, so this list mirrors the
+                    // order of the AddField calls above.
+                    packer.AddValue(request.OpEntrustWay);//委托方式
+                    packer.AddValue(request.OpStation);//站点地址
+                    packer.AddValue(request.BranchNo);//营业部代码
+                    packer.AddValue(request.ClientId);//客户号
+                    packer.AddValue(request.FundAccount);//资金账户
+                    packer.AddValue(request.Password);//密码
+                    packer.AddValue(request.UserToken);//登录令牌
+                    // Pass an empty PositionStr on the first page and the last row's PositionStr
+                    // afterwards.
+                    packer.AddValue(request.PositionStr);//第一次查询为空，后续为上次请求的 PositionStr
+                    packer.AddValue(request.RequestNum);//请求行数 2000
+                },
+                UnPackerHandler = (unpacker) => {
+                    var rspContent = reply.Result;
+
+                    // Every answer row becomes one entry, in the order the counter returns them.
+                    while (!unpacker.IsEOF)
+                    {
+                        ETFSubcribeQryResponse etfSubcribe = new ETFSubcribeQryResponse()
+                        {
+                            FundAccount = unpacker.GetStr("1032"),// 资金账户
+                            BranchNo = unpacker.GetInt("1690"),// 营业部代码
+                            ExchangeType = unpacker.GetStr("1002"),// 交易市场
+                            StockAccount = unpacker.GetStr("4210"),// 股东代码
+                            StockCode = unpacker.GetStr("1712"),// 证券代码
+                            StockName = unpacker.GetStr("1736"),// 证券名称
+                            EntrustAmount = unpacker.GetInt("456"),// 委托数量
+                            EntrustDate = unpacker.GetInt("3222"),// 委托日期
+                            EntrustStatus = unpacker.GetChar("518"),// 委托状态
+                            EntrustWay = unpacker.GetChar("30816"),// 委托方式
+                            ComponentCode = unpacker.GetStr("30588"),// 成分代码
+                            PositionStr = unpacker.GetStr("3536"),// 定位串
+                        };
+
+                        rspContent.Add(etfSubcribe);
+                        unpacker.Next();
+                    }
+                },
+                ExceptionHandler = (ex) => {
+                    reply.SetError(ex.Message);
+                }
+            };
+
+            await ufx.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// 撤单
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<AHFundWithdrawResponse>> FundWithdraw(AHFundWithdrawRequest request)
+        {
+            Reply<AHFundWithdrawResponse> reply = new Reply<AHFundWithdrawResponse>();
+            UfxFunction ufx = new UfxFunction()
+            {
+                FunctionNo = 333037,
+                PackerHandler = (packer) => {
+                    // The cancel order is identified by the entry number together with the client,
+                    // fund account and branch fields sent here.
+                    packer.AddField("2091", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("2127", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("506", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("3628", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1032", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("94", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("346", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("1328", T2PackerFieldType.String, 16000000, 4);
+
+                    // Values follow the declared field order by position. The entry number goes to
+                    // the Int field and the entry property goes to the string field after it.
+                    packer.AddValue(request.OpEntrustWay);//委托方式
+                    packer.AddValue(request.OpStation);//站点地址
+                    packer.AddValue(request.BranchNo);//营业部代码
+                    packer.AddValue(request.ClientId);//客户号
+                    packer.AddValue(request.FundAccount);//资金账户
+                    packer.AddValue(request.Password);//密码
+                    packer.AddValue(request.EntrustNo);//委托序号
+                    packer.AddValue(request.EntrustProp);//委托属性
+                },
+                ExceptionHandler = (ex) => {
+                    reply.SetError(ex.Message);
+                }
+            };
+
+            await ufx.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// 一揽子股票合并
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<EntrustResponse>> FundMerge(AHFundMergeRequest request)
+        {
+            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
+            UfxFunction ufx = new UfxFunction()
+            {
+                FunctionNo = 333034,
+                PackerHandler = (packer) => {
+                    // The merge request sends market, stock code and amount after the account
+                    // fields. These must stay in step with the AddValue list below.
+                    packer.AddField("2091", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("2127", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("506", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("3628", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1032", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("94", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1002", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("1712", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("456", T2PackerFieldType.Int, 16000000, 4);
+
+                    // Values pair with the fields above by position.
+                    packer.AddValue(request.OpEntrustWay);//委托方式
+                    packer.AddValue(request.OpStation);//站点地址
+                    packer.AddValue(request.BranchNo);//营业部代码
+                    packer.AddValue(request.ClientId);//客户号
+                    packer.AddValue(request.FundAccount);//资金账户
+                    packer.AddValue(request.Password);//密码
+                    packer.AddValue(request.ExchangeType);//交易市场
+                    packer.AddValue(request.StockCode);//证券代码
+                    packer.AddValue(request.EntrustAmount);//委托数量
+                },
+                UnPackerHandler = (unpacker) => {
+                    // Only the contract number is read, from the current row. Any further rows in
+                    // the answer are not looked at.
+                    reply.Response.EntrustNo = unpacker.GetStr("346");//合同号
+                },
+                ExceptionHandler = (ex) => {
+                    reply.SetError(ex.Message);
+                }
+            };
+
+            await ufx.Call();
+            return reply;
+        }
+
+        /// <summary>
+        /// 一揽子股票拆分
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        public async Task<Reply<EntrustResponse>> FundSplit(AHFundSplitRequest request) 
+        {
+            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
+            UfxFunction ufx = new UfxFunction()
+            {
+                FunctionNo = 333113,
+                PackerHandler = (packer) => {
+                    // The fields and their order repeat the ETF merge/split query. The values
+                    // below must keep the same order.
+                    packer.AddField("2091", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("2127", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("506", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("3628", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("1032", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("94", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("142", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("3536", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("1012", T2PackerFieldType.Int, 16000000, 4);
+
+                    // Values pair with the declared fields by position, so their order must match
+                    // the AddField list.
+                    packer.AddValue(request.OpEntrustWay);//委托方式
+                    packer.AddValue(request.OpStation);//站点地址
+                    packer.AddValue(request.BranchNo);//营业部代码
+                    packer.AddValue(request.ClientId);//客户号
+                    packer.AddValue(request.FundAccount);//资金账户
+                    packer.AddValue(request.Password);//密码
+                    packer.AddValue(request.UserToken);//登录令牌
+                    packer.AddValue(request.PositionStr);//第一次查询为空，后续为上次请求的 PositionStr
+                    packer.AddValue(request.RequestNum);//请求行数 2000
+                },
+                ExceptionHandler = (ex) => {
+                    // As elsewhere, a failure is stored on the reply instead of being thrown.
+                    reply.SetError(ex.Message);
+                }
+            };
+
+            await ufx.Call();
+            return reply;
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.WPF.Core;
+
+namespace Bribebex.PTrade.Stock.ViewModels
+{
+    /// <summary>
+    /// NonShared gives each import its own instance, so every opened screen has its own panels and
+    /// query tabs.
+    /// </summary>
+    [Export("ETFEntrustViewModel", typeof(IPlugin))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class ETFEntrustViewModel : TradePlugin
+    {
+
+        public ETFEntrustViewModel()
+        {
+            UpdateGroup(0x8e);
+        }
+
+        /// <summary>
+        /// A configured setting menu supplies both panels. Otherwise the default entry panel is
+        /// used, with two query tabs: creation/redemption orders and their fills.
+        /// </summary>
+        protected override void InitialPanels()
+        {
+            SettingMenuPlugin settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("stock_etfEntrust", ((User) base.SecuUser).NodeType, this.CreateMonitoringPluginDictionary());
+            if (settingMenuPlugin.HasSetting)
+            {
+                base.EntrustPanel = settingMenuPlugin.EntrustPanel;
+                base.QueryGroupPanel = settingMenuPlugin.QueryGroupPanel;
+            }
+            else
+            {
+                base.EntrustPanel = new ETFEntrustPanelViewModel();
+                base.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("blotter_group");
+                IQueryPlugin view = (IQueryPlugin)IoC.Get<IPlugin>("stock_query_etfRedemp_entrust");
+                view.Title = "申赎委托";
+                view.ShowRefresh = false;
+                // The filter comes from the company the current user belongs to. The same filters
+                // are passed to the setting menu, so both paths show the same rows.
+                view.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
+                base.QueryGroupPanel.Panels.Add(view);
+                IQueryPlugin plugin2 = (IQueryPlugin)IoC.Get<IPlugin>("stock_query_etfRedemp_deal");
+                plugin2.Title = "申赎成交";
+                plugin2.ShowRefresh = false;
+                plugin2.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
+                base.QueryGroupPanel.Panels.Add(plugin2);
+            }
+        }
+
+        protected override async Task<bool> HandleShortcut(IShortcut shortcut)
+        {
+            switch (shortcut.Key)
+            {
+                case "entrust_panel_query_refresh":
+                    // Refresh applies only to the selected tab. The tabs have their own refresh
+                    // button hidden, so this shortcut is the way to reload them.
+                    await base.QueryGroupPanel.Current.OnRefresh();
+                    return true;
+                case "stock_new":
+                    // Only the order tab acts on this key. Returning false on the fill tab lets
+                    // other handlers take it.
+                    if (base.QueryGroupPanel.Current is IQueryEntrustPlugin)
+                    {
+                        base.ShortcutPublish(shortcut);
+                        return true;
+                    }
+                    return false;
+                case "stock_etfEntrust":
+                    base.ShortcutPublish(shortcut);
+                    return true;
+                case "blotter_entrustTab":
+                    // Switches to the first tab that implements IQueryEntrustPlugin.
+                    base.QueryGroupPanel.Select<IQueryEntrustPlugin>();
+                    return true;
+                default:
+                    return await base.HandleShortcut(shortcut);
+            }
+        }
+
+        /// <summary>
+        /// Keys are the query plugin names used in InitialPanels. Each maps to the row filter for
+        /// that tab.
+        /// </summary>
+        private Dictionary<string, Predicate<object>> CreateMonitoringPluginDictionary()
+        {
+            Dictionary<string, Predicate<object>> dictionary = new Dictionary<string, Predicate<object>>();
+            Predicate<object> key = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
+            dictionary.Add("stock_query_etfRedemp_entrust", key);
+            Predicate<object> predicate2 = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();
+            dictionary.Add("stock_query_etfRedemp_deal", predicate2);
+            return dictionary;
+        }
+
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using Bribebex.WPF.Core.Common;
+using Bribebex.WPF.Core.Models;
+using Bribebex.WPF.Core.Models.Command;
+using Bribebex.WPF.Core.Models.DataCenter;
+using Bribebex.WPF.Core.UI;
+using Bribebex.WPF.Core.Views.KeyActions;
+
+namespace Bribebex.PTrade.Stock.Views
+{
+    /// <summary>
+    /// BondConsultEntrustPanelView.xaml 的交互逻辑
+    /// </summary>
+    public partial class BondConsultEntrustPanelView : UserControl
+    {
+
+        /// <summary>
+        /// Builds the panel only from its declared layout; named elements in the layout are null
+        /// until InitializeComponent has run, so code added here must follow that call.
+        /// </summary>
+        public BondConsultEntrustPanelView()
+        {
+            // Loads the compiled layout for this panel and wires up its named elements and event
+            // handlers.
+            InitializeComponent();
+        }
+    }
+}

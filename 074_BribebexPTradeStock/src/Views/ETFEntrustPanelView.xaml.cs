@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using Bribebex.WPF.Core.Common;
+using Bribebex.WPF.Core.Models;
+using Bribebex.WPF.Core.Models.Command;
+using Bribebex.WPF.Core.Models.DataCenter;
+using Bribebex.WPF.Core.UI;
+using Bribebex.WPF.Core.Views.KeyActions;
+
+namespace Bribebex.PTrade.Stock.Views
+{
+	/// <summary>
+	/// ETFEntrustPanelView.xaml 的交互逻辑
+	/// </summary>
+	public partial class ETFEntrustPanelView : UserControl
+	{
+
+        /// <summary>
+        /// Builds the panel only from its declared layout; named elements are null until
+        /// InitializeComponent has run, so code added here must follow that call.
+        /// </summary>
+        public ETFEntrustPanelView()
+        {
+            InitializeComponent();
+        }
+    }
+}

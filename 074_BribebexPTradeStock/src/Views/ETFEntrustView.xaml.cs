@@ -1,0 +1,33 @@
+using System.Windows;
+using Bribebex.WPF.Core.Common;
+using Bribebex.WPF.Core.UI;
+using Bribebex.WPF.Core.Models;
+using Bribebex.WPF.Core.Models.Command;
+using Bribebex.WPF.Core.Models.DataCenter;
+using Bribebex.WPF.Core.Models.Message;
+using Bribebex.WPF.Core.Services.Interface;
+using Bribebex.WPF.Controls;
+using System.Windows.Controls;
+using Bribebex.WPF.Core.Views.KeyActions;
+using TORREBEX.WPF.Common;
+
+namespace Bribebex.PTrade.Stock.Views
+{
+    /// <summary>
+    /// ETF成分股报价交易界面
+    /// </summary>
+    public partial class ETFEntrustView : UserControl
+    {
+        #region Ctor
+
+        /// <summary>
+        /// Only loads the declared layout; code that reaches named elements of this screen must run
+        /// after InitializeComponent, since those fields are null before it.
+        /// </summary>
+        public ETFEntrustView()
+        {
+            InitializeComponent();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using Bribebex.PTrade.Stock.ViewModels;
+using Bribebex.PTrade.Stock.AppObject;
+
+namespace Bribebex.PTrade.Stock.Views
+{
+    /// <summary>
+    /// Interaction logic for QueryPreSecuprtEntrustView.xaml
+    /// </summary>
+    public partial class QueryPreSecuprtEntrustView
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public QueryPreSecuprtEntrustView()
+        {
+            // Builds the grid; any FieldName with no matching row property leaves that column
+            // blank without raising an error.
+            InitializeComponent();
+        }
+    }
+}

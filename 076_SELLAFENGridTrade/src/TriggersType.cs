@@ -1,0 +1,12 @@
+namespace SELLAFEN.GridTrade
+{
+    /// <summary>
+    /// Init is zero, so a new or uninitialized trigger starts as Init.
+    /// </summary>
+    public enum TriggersType
+    {
+        Init = 0,
+        Low = 1,
+        High = 2
+    }
+}
