@@ -3,9 +3,7 @@ using QUABERIX.Component.Quote;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
 using System.Resources;
-using TORREBEX.Communication.WPF.Model;
 using Bribebex.TradeApi;
-using TORREBEX.Communication.WPF.Frame;
 using Bribebex.WPF.Controls;
 using QUABERIX.Common.Config;
 

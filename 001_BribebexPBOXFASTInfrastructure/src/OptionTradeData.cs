@@ -16,7 +16,6 @@ using QUABERIX.Core.BaseDAO;
 using TORREBEX.Log;
 using QUABERIX.Adapter.Information.WDAPI;
 using QUABERIX.Core;
-using TORREBEX.Tools;
 using QUABERIX.Common.Models.F10;
 using QUABERIX.Common.Config;
 using System.Collections.ObjectModel;

@@ -2,7 +2,6 @@ using DevExpress.Data;
 using DevExpress.Xpf.Grid;
 using TORREBEX.Communication;
 using TORREBEX.Log;
-using TORREBEX.Tools;
 using TORREBEX.UI.Data.Settings;
 using TORREBEX.WPF.Controls;
 using TORREBEX.WPF.Core;

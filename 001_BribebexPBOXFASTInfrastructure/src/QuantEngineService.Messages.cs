@@ -1,6 +1,5 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
-using TORREBEX.Communication.Event;
 
 namespace Bribebex.PBOXFAST.Infrastructure
 {

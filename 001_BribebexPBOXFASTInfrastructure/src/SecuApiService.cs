@@ -1,5 +1,4 @@
 using TORREBEX.Communication;
-using TORREBEX.Tools;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common;
 using QUABERIX.Common.Models;

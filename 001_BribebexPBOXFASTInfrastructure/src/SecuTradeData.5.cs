@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Bribebex.Core;
 using TORREBEX.Log;
 using Bribebex.WPF.Core;
-using TORREBEX.Tools;
 using DevExpress.Xpf.Grid;
 using System.Windows;
 

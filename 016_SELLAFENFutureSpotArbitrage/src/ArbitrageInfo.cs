@@ -19,7 +19,6 @@ using SELLAFEN;
 using System.Diagnostics;
 using SELLAFEN.Themes;
 using SELLAFEN.FutureSpotArbitrage.Themes;
-using TORREBEX.WPF.Control;
 
 namespace SELLAFEN.FutureSpotArbitrage
 {

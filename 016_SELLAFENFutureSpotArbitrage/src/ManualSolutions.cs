@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using System.Windows;
 using SELLAFEN.Common;
-using TORREBEX.Controls;
 
 namespace SELLAFEN.FutureSpotArbitrage {
     /// <summary>

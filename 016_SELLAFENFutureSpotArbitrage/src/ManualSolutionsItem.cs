@@ -5,7 +5,6 @@ using QUABERIX.Common.FEP.Adapters;
 using QUABERIX.Common.Models;
 using System.Linq.Expressions;
 using System.Windows;
-using TORREBEX.Controls;
 
 namespace SELLAFEN.FutureSpotArbitrage {
     /// <summary>

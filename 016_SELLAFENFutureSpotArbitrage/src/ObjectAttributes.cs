@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using System.Windows;
-using TORREBEX.Controls;
 using SELLAFEN.Common;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using SELLAFEN.Common;
-using TORREBEX.WPF.MVVM;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using SELLAFEN.Common;
-using TORREBEX.WPF.MVVM;
 using System.ComponentModel;
 using System.Diagnostics;
 

@@ -1,5 +1,4 @@
 using SELLAFEN.Common;
-using TORREBEX.Common;
 using QUABERIX.Common.Models;
 using QUABERIX.Common.Models.Future;
 using QUABERIX.Common.Models.Security;

@@ -1,4 +1,3 @@
-using TORREBEX.Tools;
 using QUABERIX.Common.Models;
 using System;
 using System.Collections.Generic;

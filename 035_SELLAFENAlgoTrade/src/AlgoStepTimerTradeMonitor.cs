@@ -1,6 +1,5 @@
 namespace SELLAFEN.AlgoTrade
 {
-    using TORREBEX.Log.Interface;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;

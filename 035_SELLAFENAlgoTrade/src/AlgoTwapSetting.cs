@@ -2,7 +2,6 @@ namespace SELLAFEN.AlgoTrade
 {
     using SELLAFEN.Framework.Base;
     using SELLAFEN.QuantitativeControll.Container;
-    using TORREBEX.Log.Interface;
     using TORREBEX.WPF.Core;
     using System;
     using System.Collections.Generic;

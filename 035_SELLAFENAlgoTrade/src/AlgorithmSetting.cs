@@ -1,6 +1,5 @@
 namespace SELLAFEN.AlgoTrade
 {
-    using TORREBEX.Log.Interface;
     using TORREBEX.WPF.Core;
     using System;
     public class AlgorithmSetting : ViewModelBase

@@ -10,7 +10,6 @@ using Bribebex.PTrade.Domain;
 using DevExpress.Xpf.Core;
 using Bribebex.WPF.Core;
 using System;
-using TORREBEX.Native;
 using Microsoft.Win32;
 using Bribebex.Core;
 using ExpandoObject = System.Dynamic.ExpandoObject;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using QuoteCounter.Core.Data;
 using SyralorHSC.Services;
-using TORREBEX.WPF.Forms;
 using QUABERIX.Common.Models;
 using QuoteCounter.RAM.Adapters;
 namespace SELLAFEN.CorrelationAnalysis

@@ -2,7 +2,6 @@ using SELLAFEN.CorrelationAnalysis.Properties;
 using SELLAFEN.CorrelationAnalysis.Themes;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.Effects;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common;
 using QUABERIX.Common.Components.QuotePanel;

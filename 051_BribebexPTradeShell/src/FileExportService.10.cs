@@ -1,10 +1,8 @@
 using System;
 using System.Data;
 using DevExpress.Xpf.Grid;
-using TORREBEX.Community;
 using TORREBEX.Community.Events;
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.Framework;
 using QUABERIX.Tool.SimulateTradeTool.Views;
 using Bribebex.Debug;
 

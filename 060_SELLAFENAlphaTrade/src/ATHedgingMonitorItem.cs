@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using TORREBEX.WPF.Controls;
-using TORREBEX.WPF.MVVM;
 using TORREBEX.Log;
 using DCC = SELLAFEN.DataCenter.SELLAFENContext;
 using SELLAFEN.DataCenter;

@@ -5,7 +5,6 @@ using System.Windows;
 using DevExpress.Xpf.Core;
 using SELLAFEN.ApplicationBase.Tools;
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.ViewModels;
 using Newtonsoft.Json;
 
 namespace SELLAFEN.AlphaTrade

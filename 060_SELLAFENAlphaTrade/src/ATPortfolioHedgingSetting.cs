@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using SELLAFEN.DataCenter.Quote;
-using TORREBEX.WPF.ViewModels;
 using QUABERIX.Adapter.Quote.Business.Sugar;
 using Constants = SELLAFEN.ApplicationBase.Tools.Constants;
 

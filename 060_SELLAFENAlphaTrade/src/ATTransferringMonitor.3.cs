@@ -17,8 +17,6 @@ namespace SELLAFEN.AlphaTrade
     using SELLAFEN.Logs;
     using SELLAFEN.Windows.Controls;
     using SELLAFEN.Windows.Controls.QuoteControls;
-    using TORREBEX.Common;
-    using TORREBEX.DataCenter;
     using QUABERIX.Common.Commons;
     using QUABERIX.Common.Messages;
     using QUABERIX.Common.Models;

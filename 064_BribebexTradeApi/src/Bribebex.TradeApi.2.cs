@@ -2,7 +2,6 @@ namespace Bribebex.TradeApi
 {
     using TORREBEX;
     using TORREBEX.Communication;
-    using TORREBEX.Communication.Packers;
     using TORREBEX.Log;
     using Newtonsoft.Json;
     using System;

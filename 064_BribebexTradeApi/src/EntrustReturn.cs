@@ -1,5 +1,4 @@
 using TORREBEX.Communication;
-using TORREBEX.Communication.TPack;
 
 namespace Bribebex.TradeApi
 {

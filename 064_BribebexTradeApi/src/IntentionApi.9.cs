@@ -1,5 +1,4 @@
 using TORREBEX.Communication;
-using TORREBEX.WPF.MVVM;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using TORREBEX.Communication;
 using Bribebex.TradeApi.BankEntitys;
 using System.Threading.Tasks;
-using TORREBEX.WPF.Framework;
 using Bribebex.Framework.Entitys;
 using TORREBEX.WPF.Framework.Storage;
 

@@ -1,4 +1,3 @@
-using TORREBEX.Core;
 using TORREBEX.Communication;
 using Bribebex.Core;
 

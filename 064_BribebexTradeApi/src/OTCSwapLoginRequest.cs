@@ -1,8 +1,4 @@
 using TORREBEX.Communication;
-using TORREBEX.Communication.Exchange;
-using TORREBEX.Communication.Formatters;
-using TORREBEX.Communication.MessageService;
-using TORREBEX.Communication.Server;
 using Bribebex.Core;
 using Bribebex.Debug;
 using Bribebex.Core.Model;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 
 using TORREBEX.Log;
 using TORREBEX.Communication;
-using TORREBEX.Communication.ErrorInfo;
 using TORREBEX.WPF.Core;
 
 using Newtonsoft.Json;

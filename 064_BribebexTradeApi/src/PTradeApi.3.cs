@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 
 using TORREBEX.Communication;
 using LogHelper = TORREBEX.Log.Log;
-using LogLevel = TORREBEX.Log.LogLevel;
 using Bribebex.Core;
 using Bribebex.Debug;
 

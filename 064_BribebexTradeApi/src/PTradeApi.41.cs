@@ -13,7 +13,6 @@ using Bribebex.TradeApi.Exceptions;
 using Bribebex.Core.Entities.Options;
 using Bribebex.Core.Entities;
 using Bribebex.Core.TypeDefine;
-using TORREBEX.Communication.Log;
 
 namespace Bribebex.TradeApi
 {

@@ -1,6 +1,5 @@
 using System;
 using TORREBEX.Communication;
-using TORREBEX.WPF.Core.BaseProgram;
 using Newtonsoft.Json.Linq;
 using Bribebex.Core;
 using System.Threading.Tasks;

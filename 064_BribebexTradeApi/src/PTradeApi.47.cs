@@ -5,7 +5,6 @@ using TORREBEX.Communication;
 using CPETrade;
 using TORREBEX.Log;
 using static Bribebex.TradeApi.trader_api;
-using TORREBEX.WPF.MVVM;
 using Bribebex.Debug;
 using Bribebex.WPF.Util;
 

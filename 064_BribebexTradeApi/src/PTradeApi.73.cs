@@ -4,10 +4,6 @@ using System.Threading.Tasks;
 using System.IO;
 
 using TORREBEX.Communication;
-using TORREBEX.Communication.Rpc;
-using TORREBEX.Communication.T2;
-using TORREBEX.Communication.T2.Ufx;
-using TORREBEX.Communication.T2.Ufx.Rpc;
 using TORREBEX.WPF.Core;
 using TORREBEX.Log;
 

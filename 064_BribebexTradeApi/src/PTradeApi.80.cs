@@ -1,6 +1,5 @@
 using TORREBEX.Communication;
 
-using TORREBEX.Common;
 using TORREBEX.WPF.Core;
 using System;
 using System.Collections.Concurrent;

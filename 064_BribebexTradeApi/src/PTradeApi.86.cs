@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
-using TORREBEX.Model;
 using TORREBEX.Windows.Communication;
 using Bribebex.Core;
 using Bribebex.Core.Network;

@@ -10,8 +10,6 @@ using TORREBEX.Communication;
 
 using TORREBEX.Log;
 
-using TORREBEX.WPF.Control;
-using TORREBEX.WPF.Extension;
 
 namespace Bribebex.TradeApi
 {

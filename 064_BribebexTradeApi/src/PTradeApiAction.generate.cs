@@ -1,5 +1,4 @@
 using TORREBEX.Communication;
-using TORREBEX.Communication.Communicator;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using System;

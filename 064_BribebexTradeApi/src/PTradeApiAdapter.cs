@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using TORREBEX.Log;
-using TORREBEX.WPF.Core.Extension;
 using Newtonsoft.Json;
 
 

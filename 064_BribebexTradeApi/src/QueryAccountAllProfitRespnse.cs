@@ -1,4 +1,3 @@
-using TORREBEX.Communication.UDP.Service;
 
 namespace Bribebex.TradeApi
 {

@@ -1,4 +1,3 @@
-using TORREBEX.Communication.UDP.Service;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.TradeApi

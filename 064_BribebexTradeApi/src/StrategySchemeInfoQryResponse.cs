@@ -1,6 +1,5 @@
 namespace Bribebex.TradeApi
 {
-	using TORREBEX.Communication.Core;
 	using Newtonsoft.Json;
 	using System;
 	using Bribebex.Core;

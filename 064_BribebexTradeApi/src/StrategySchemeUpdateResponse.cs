@@ -1,6 +1,5 @@
 namespace Bribebex.TradeApi
 {
-	using TORREBEX.Communication.Core;
 	using Newtonsoft.Json;
 	using System.Collections.Generic;
 	using Bribebex.Core;

@@ -1,6 +1,5 @@
 namespace Bribebex.TradeApi
 {
-	using TORREBEX.Communication.Core;
 	using Newtonsoft.Json;
 	using Bribebex.Core;
 	using Bribebex.WPF.Core;

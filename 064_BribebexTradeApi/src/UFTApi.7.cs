@@ -1,5 +1,4 @@
 using TORREBEX.Communication;
-using TORREBEX.WPF.Trade;
 using System;
 using System.Dynamic;
 using System.Threading.Tasks;

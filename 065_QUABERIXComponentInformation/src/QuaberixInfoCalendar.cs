@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.Notification;
 using QUABERIX.Core;
 using System;
 using System.Collections.ObjectModel;

@@ -1,8 +1,6 @@
 using SELLAFEN;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.Controls;
-using TORREBEX.WPF.Core.Expression;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;

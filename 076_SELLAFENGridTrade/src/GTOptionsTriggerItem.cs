@@ -1,6 +1,5 @@
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using TORREBEX.Utils;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
 using System;

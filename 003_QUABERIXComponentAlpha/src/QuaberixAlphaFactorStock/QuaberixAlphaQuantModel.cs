@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Extended;
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Alpha.Common;

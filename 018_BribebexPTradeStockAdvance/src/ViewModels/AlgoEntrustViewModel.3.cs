@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.UControls;
 using QUABERIX.Common.Models;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;

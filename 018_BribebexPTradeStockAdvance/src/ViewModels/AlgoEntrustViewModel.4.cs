@@ -18,7 +18,6 @@ using Bribebex.WPF.Controls.Services;
 using Bribebex.PTrade.Core.AppContext;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Controls.Views;
-using TORREBEX.Communication.Protocol;
 using Bribebex.PTrade.Stock.Advance.Views;
 using Bribebex.Core;
 using TORREBEX.WPF.Controls;

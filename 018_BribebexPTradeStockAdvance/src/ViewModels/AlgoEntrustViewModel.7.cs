@@ -2,7 +2,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     using Controls;
 
-    using TORREBEX.Communication.Lib.Transfer;
 
     using QUABERIX.Core;
 

@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.MVVM;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;

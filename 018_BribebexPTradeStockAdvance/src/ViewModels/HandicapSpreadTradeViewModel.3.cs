@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Grid;
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.Model;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
 using System;

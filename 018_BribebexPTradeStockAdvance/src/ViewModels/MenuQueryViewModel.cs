@@ -1,4 +1,3 @@
-using TORREBEX.WPF.Core.MVVM;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Models;

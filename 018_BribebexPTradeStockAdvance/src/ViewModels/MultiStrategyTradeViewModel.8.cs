@@ -18,7 +18,6 @@ using System.Linq.Expressions;
 using System.ComponentModel.DataAnnotations;
 using DevExpress.Xpf.Grid;
 using System.Security.Cryptography;
-using TORREBEX.WPF.Core.Commands;
 using TORREBEX.WPF.Core;
 using TORREBEX.Log;
 using PTrade.Common;

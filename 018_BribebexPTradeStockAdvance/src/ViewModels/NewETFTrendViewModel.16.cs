@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Grid;
-using TORREBEX.WPF.Core.Commands;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;

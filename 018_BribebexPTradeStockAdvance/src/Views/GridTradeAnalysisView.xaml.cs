@@ -1,4 +1,3 @@
-using TORREBEX.WPF.Controls.Calendar;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;

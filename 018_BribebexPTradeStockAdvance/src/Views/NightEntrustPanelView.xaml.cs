@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using DevExpress.Xpf.Grid;
 using TORREBEX.Core.Mvvm;
-using TORREBEX.WPF.ViewModels;
 using QUABERIX.Common;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Models;

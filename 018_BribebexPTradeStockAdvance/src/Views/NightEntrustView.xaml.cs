@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Grid;
-using TORREBEX.WPF.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -10,7 +9,6 @@ using PTrade.Core.Models;
 using PTrade.Core.ViewModels;
 using Microsoft.Win32;
 using TORREBEX.Core.Mvvm;
-using TORREBEX.WPF.Core.Mvvm;
 
 namespace Bribebex.PTrade.Stock.Advance.Views {
     /// <summary>

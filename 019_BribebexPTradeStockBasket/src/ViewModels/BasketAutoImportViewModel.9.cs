@@ -4,7 +4,6 @@ using DevExpress.Xpf.Core;
 using TORREBEX.Log;
 using TORREBEX.WPF.Controls;
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.UI;
 using QUABERIX.Adapter.Quote;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

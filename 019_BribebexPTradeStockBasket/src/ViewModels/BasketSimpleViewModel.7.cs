@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic.FileIO;
 using TORREBEX.WPF.Core;
-using TORREBEX.Communication.Tcp;
 using TORREBEX.Log;
 using TORREBEX.Plus;
 using Bribebex.WPF.Core;

@@ -1,6 +1,3 @@
-using TORREBEX.ConvertUtils;
-using TORREBEX.Jsons;
-using TORREBEX.WebUtils;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

@@ -20,7 +20,6 @@ namespace Bribebex.PTrade.Margin.ViewModels
     using Bribebex.WPF.Core.Interfaces;
     using DevExpress.Xpf.Core.Commands;
     using Bribebex.PTrade.Margin.Models;
-    using TORREBEX.WPF.MVVM;
     using Bribebex.PTrade.Margin.Views;
     using CALVIRIX.PTrade.Quotation.UF20.Models;
     using Bribebex.PTrade.Core.Models;

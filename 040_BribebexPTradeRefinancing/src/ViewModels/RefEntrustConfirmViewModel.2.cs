@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using TORREBEX.Helper;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;

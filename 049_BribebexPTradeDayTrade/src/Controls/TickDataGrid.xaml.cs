@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Bribebex.PTrade.DayTrade.Models;
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
-using TORREBEX.WPF.Core.Models;
 using DevExpress.Xpf.Grid;
 using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;

@@ -9,7 +9,6 @@ using Bribebex.WPF.Core.Services.Interface;
 using Bribebex.WPF.Controls;
 using System.Windows.Controls;
 using Bribebex.WPF.Core.Views.KeyActions;
-using TORREBEX.WPF.Common;
 
 namespace Bribebex.PTrade.Stock.Views
 {

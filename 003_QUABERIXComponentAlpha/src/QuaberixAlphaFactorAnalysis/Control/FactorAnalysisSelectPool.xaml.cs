@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using TORREBEX.WPF.Controls;
-using TORREBEX.WPF.Controls.AlertMessage;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Control;
 using QUABERIX.Component.Alpha.Common.Helper;

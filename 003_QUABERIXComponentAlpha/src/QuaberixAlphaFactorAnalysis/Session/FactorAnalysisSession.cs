@@ -1,4 +1,3 @@
-using TORREBEX.Cache;
 using TORREBEX.Log;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Config;

@@ -1,4 +1,3 @@
-using TORREBEX.Log.Infrastructure;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.Common.QuaberixAlphaFactorStock.Entity;

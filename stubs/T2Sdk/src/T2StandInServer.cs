@@ -1,0 +1,185 @@
+// Stand-in for the servers behind the T2 SDK (trading counter, MC2 push): listens on this machine and
+// answers each request from the request itself; it holds no business data.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace T2Sdk
+{
+    public sealed class T2StandInServer : IDisposable
+    {
+        public const int ErrorNoFunction = 1001;
+        public const int ErrorBadBody = 1002;
+        public const int ErrorBadTopic = 1003;
+        private static readonly string[] OrderFields = { "entrust_amount", "entrust_price" };
+
+        private readonly TcpListener listener;
+        private readonly ConcurrentDictionary<int, Subscription> subscriptions = new ConcurrentDictionary<int, Subscription>();
+        private readonly ConcurrentDictionary<TcpClient, bool> clients = new ConcurrentDictionary<TcpClient, bool>();
+        private int lastEntrustNo;
+        private int lastSubscribeId;
+
+        private sealed class Subscription
+        {
+            public NetworkStream Stream;
+            public string Topic;
+            public Dictionary<string, string> Filter;
+        }
+
+        /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
+        public T2StandInServer(int port = 0)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+        }
+
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+
+        /// <summary>The value for a connection's server list.</summary>
+        public string Address => "127.0.0.1:" + Port;
+
+        public T2StandInServer Start()
+        {
+            listener.Start();
+            new Thread(AcceptLoop) { IsBackground = true, Name = "T2 stand-in server" }.Start();
+            return this;
+        }
+
+        private void AcceptLoop()
+        {
+            try
+            {
+                while (true)
+                {
+                    var client = listener.AcceptTcpClient();
+                    clients[client] = true;
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            var stream = client.GetStream();
+            try
+            {
+                T2Message request;
+                while ((request = T2Message.ReadFrame(stream)) != null)
+                {
+                    T2Message.WriteFrame(stream, Answer(request, stream));
+                }
+            }
+            catch (Exception)
+            {
+            }
+            foreach (var pair in subscriptions.Where(p => p.Value.Stream == stream).ToList()) subscriptions.TryRemove(pair.Key, out _);
+            clients.TryRemove(client, out _);
+            client.Close();
+        }
+
+        private T2Message Answer(T2Message request, NetworkStream stream)
+        {
+            var answer = request.CreateAnswer();
+            answer.Body = null;
+            switch (request.Kind)
+            {
+                case T2MessageKind.Subscribe:
+                    var topic = request.GetString(T2Message.TagTopic, 0);
+                    if (topic.Length == 0) return Error(answer, ErrorBadTopic, "The subscription names no topic.");
+                    int id = Interlocked.Increment(ref lastSubscribeId);
+                    subscriptions[id] = new Subscription { Stream = stream, Topic = topic, Filter = ParseFilter(request.GetString(T2Message.TagFilter, 0)) };
+                    answer.SetInt(T2Message.TagSubscribeId, id);
+                    return answer;
+                case T2MessageKind.Unsubscribe:
+                    subscriptions.TryRemove(request.GetInt(T2Message.TagSubscribeId, 0), out _);
+                    return answer;
+            }
+            if (request.FunctionId <= 0) return Error(answer, ErrorNoFunction, "The request has no function number.");
+            T2UnPacker fields;
+            try
+            {
+                fields = new T2UnPacker(request.Body);
+            }
+            catch (Exception)
+            {
+                return Error(answer, ErrorBadBody, $"The body of function {request.FunctionId} is not a packet.");
+            }
+            var packer = new T2Packer(2);
+            packer.BeginPack();
+            if (OrderFields.Any(f => fields.FindColIndex(f) >= 0))
+            {
+                packer.AddField("entrust_no", 'I', 10, 0);
+                packer.AddInt(Interlocked.Increment(ref lastEntrustNo));
+            }
+            else
+            {
+                for (int i = 0; i < fields.ColCount; i++) packer.AddField(fields.GetColName(i), fields.GetColType(i), fields.GetColWidth(i), fields.GetColScale(i));
+            }
+            packer.EndPack();
+            answer.Body = packer.GetPackBuf();
+            return answer;
+        }
+
+        private static T2Message Error(T2Message answer, int errorNo, string errorInfo)
+        {
+            answer.ReturnCode = -1;
+            answer.ErrorNo = errorNo;
+            answer.ErrorInfo = errorInfo;
+            var packer = new T2Packer(2);
+            packer.BeginPack();
+            packer.AddField("F_RETURN_CODE", 'I', 10, 0);
+            packer.AddField("F_RETURN_MSG", 'S', 255, 0);
+            packer.AddInt(errorNo);
+            packer.AddStr(errorInfo);
+            packer.EndPack();
+            answer.Body = packer.GetPackBuf();
+            return answer;
+        }
+
+        /// <summary>Reads "key=value;key=value".</summary>
+        public static Dictionary<string, string> ParseFilter(string filter)
+        {
+            return (filter ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(p => p.Split(new[] { '=' }, 2))
+                .GroupBy(p => p[0])
+                .ToDictionary(g => g.Key, g => g.Last().Length > 1 ? g.Last()[1] : "");
+        }
+
+        /// <summary>Pushes a message to every subscription of the topic whose filter the fields match; returns how many got it.</summary>
+        public int Publish(string topic, IDictionary<string, string> fields, byte[] body)
+        {
+            int sent = 0;
+            foreach (var pair in subscriptions.ToArray())
+            {
+                var sub = pair.Value;
+                if (sub.Topic != topic || sub.Filter.Any(f => !fields.TryGetValue(f.Key, out var v) || v != f.Value)) continue;
+                var push = new T2Message { Kind = T2MessageKind.Push, Body = body };
+                push.SetString(T2Message.TagTopic, topic);
+                push.SetString(T2Message.TagFilter, string.Join(";", fields.Select(f => f.Key + "=" + f.Value)));
+                push.SetInt(T2Message.TagSubscribeId, pair.Key);
+                try
+                {
+                    T2Message.WriteFrame(sub.Stream, push);
+                    sent++;
+                }
+                catch (IOException)
+                {
+                }
+            }
+            return sent;
+        }
+
+        public void Dispose()
+        {
+            listener.Stop();
+            foreach (var client in clients.Keys) client.Close();
+        }
+    }
+}
