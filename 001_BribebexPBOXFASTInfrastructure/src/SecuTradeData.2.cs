@@ -24,11 +24,8 @@ using QUABERIX.Common.Models;
 using IntPtr = System.IntPtr;
 using TORREBEX.Communication;
 using TORREBEX.Services.User;
-using TORREBEX.Tools.Algorithm;
-using TORREBEX.Tools.Formula;
 using QUABERIX.Common.Config;
 using TORREBEX.Log;
-using TORREBEX.Tools.IIF;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PBOXFAST.Infrastructure

@@ -57,11 +57,10 @@ namespace Bribebex.Core {
         public string Url {
             get {
                 try {
-                    // Trims slashes so the boundary has exactly one on neither side. For example,
-                    // Domain "a/" and Resource "\b" become "a" and "b" before joining. If Domain
-                    // or Resource has been set to null, this throws, and the catch returns an
-                    // empty string.
-                    return string.Join(":", Domain.TrimEnd('/'), Resource.Replace('\\', '/').TrimStart('/'));
+                    // Trims slashes so exactly one stands at the boundary. For example, Domain
+                    // "a/" and Resource "\b" give "a/b". If Domain or Resource has been set to
+                    // null, this throws, and the catch returns an empty string.
+                    return string.Join("/", Domain.TrimEnd('/'), Resource.Replace('\\', '/').TrimStart('/'));
                 }
                 catch {
                     return "";

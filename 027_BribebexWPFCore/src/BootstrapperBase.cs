@@ -4,9 +4,7 @@ using System.Reflection;
 using System.Windows;
 using Bribebex.Core;
 using Bribebex.WPF.Core;
-using Bribebex.Core.Common;
 using System;
-using Bribebex.WPF.CSUILib.Application.Window;
 using System.Runtime.CompilerServices;
 
 namespace Bribebex.WPF.Core

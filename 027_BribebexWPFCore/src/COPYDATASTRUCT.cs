@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interactivity;
-using TORREBEX.WPF.Core;
 using Bribebex.Core;
 
 namespace Bribebex.WPF.Core {

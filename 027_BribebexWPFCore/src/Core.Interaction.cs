@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interactivity;
-using TORREBEX.WPF.Core;
 
 namespace Bribebex.WPF.Core {
     /// <summary>

@@ -8,7 +8,7 @@ namespace Bribebex.WPF.Core
     /// and return another property's key. Changing the text on either side of the "+" changes the
     /// key for every alias that shares it.
     /// </summary>
-    public class FontAwesome
+    public partial class FontAwesome
     {
         /// <summary>
         /// Example of the key rule: the symbol name "Fa500px" plus "-24" gives "Fa500px-24".

@@ -1,7 +1,6 @@
 using System.IO.Pipes;
 using System.Windows;
 using Bribebex.Core;
-using TORREBEX.WPF.Core;
 
 namespace Bribebex.WPF.Core {
     /// <summary>

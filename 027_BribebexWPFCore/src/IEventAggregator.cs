@@ -1,5 +1,4 @@
 using System.Windows.Threading;
-using TORREBEX.WPF.Core;
 
 namespace Bribebex.WPF.Core {
     public interface IEventAggregator {

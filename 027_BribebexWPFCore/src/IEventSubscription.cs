@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Threading;
-using TORREBEX.WPF.Core;
 
 namespace Bribebex.WPF.Core {
     public interface IEventSubscription {

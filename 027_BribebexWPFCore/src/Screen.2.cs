@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Linq.Expressions;
-using TORREBEX.WPF.Core;
 
 namespace Bribebex.WPF.Core {
     /// <summary>

@@ -3,7 +3,6 @@ using Bribebex.Core.Data;
 using Bribebex.TradeApi;
 using Newtonsoft.Json;
 using Bribebex.Core;
-using TORREBEX.Tools.Common;
 using CsvHelper.Configuration;
 
 namespace Bribebex.PTrade.Core

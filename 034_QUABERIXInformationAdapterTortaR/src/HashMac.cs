@@ -1,4 +1,3 @@
-using QUABERIX.Adapter.Quote.Models;
 using Newtonsoft.Json;
 
 namespace QUABERIX.InformationAdapter.TortaRel

@@ -10,7 +10,7 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Core.Service;
 using Bribebex.WPF.Core.ExecuteContainer;
-using TORREBEX.Core;
+using TORREBEX.WPF.Core;
 
 namespace Bribebex.PBOXFAST.Strategy
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using TORREBEX.Core;
+using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;

@@ -7,10 +7,8 @@ using TORREBEX.WPF.Core;
 using TORREBEX.WPF.Controls;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
-using YTL = TORREBEX.WPF.Core.Language.LanguagePack;
 using System.Windows;
 using Bribebex.PTrade.UF20;
-using TORREBEX.WPF.Core.Other;
 
 namespace Bribebex.PTrade.Shell
 {

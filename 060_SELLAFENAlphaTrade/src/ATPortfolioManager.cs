@@ -10,7 +10,6 @@ using System.Windows.Input;
 using SELLAFEN.AlphaTrade.Properties;
 using SELLAFEN.AlphaTrade.Themes;
 using SELLAFEN.DataCenter;
-using TORREBEX.Common.Utility;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 

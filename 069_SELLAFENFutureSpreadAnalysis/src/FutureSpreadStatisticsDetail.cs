@@ -1,6 +1,5 @@
 using SELLAFEN.FutureSpreadAnalysis.Themes;
 using TORREBEX.WPF.Core;
-using QUABERIX.Component.Quote;
 
 namespace SELLAFEN.FutureSpreadAnalysis
 {

@@ -11,7 +11,6 @@ using Bribebex.TradeApi;
 using PTrade.Stock.Advance;
 using Bribebex.PBOXFAST.Infrastructure;
 using TORREBEX.Communication;
-using TORREBEX.Common.Constants;
 using QUABERIX.App.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;

@@ -1,7 +1,6 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using System.ComponentModel.Composition;
-using QUABERIX.Engine.QFormula;
 using System.Windows.Input;
 using Bribebex.WPF.Core;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using QUABERIX.Common.Core;
 using QUABERIX.Component.Alpha.Common.Helper;
 using OxyPlot;
 using OxyPlot.Axes;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using QUABERIX.Component.Alpha.Common;
 using System.Xml.Serialization;
-using QUABERIX.Component.Alpha.ViewModel;
 
 namespace QUABERIX.Component.Alpha.Common.Enums
 {

@@ -1,4 +1,3 @@
-using QUABERIX.Component.Alpha.Common.Resources;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,4 @@
 using QUABERIX.Component.Alpha.Common.Enums;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.BackModel;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;

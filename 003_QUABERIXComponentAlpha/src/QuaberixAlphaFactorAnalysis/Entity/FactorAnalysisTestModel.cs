@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using TORREBEX.WPF.Core;
-using QUABERIX.Component.Alpha.Common.Entity;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity
 {

@@ -8,7 +8,6 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
-using QUABERIX.Common.Models.Component.Alpha;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.EventHandler;
 using QUABERIX.Component.Alpha.Common.Helper;

@@ -1,6 +1,5 @@
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.IService;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session;
 using System.Collections.Generic;
 using System.Reflection;

@@ -2,7 +2,6 @@ using TORREBEX.Log;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
-using QUABERIX.QuoteAdapter.QuoteCommon;
 using System.Collections.Generic;
 using System.Linq;
 using QUABERIX.Core;

@@ -1,5 +1,4 @@
 using QUABERIX.Component.Alpha.Common;
-using QUABERIX.Component.Alpha.Common.Cache;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
 using System;

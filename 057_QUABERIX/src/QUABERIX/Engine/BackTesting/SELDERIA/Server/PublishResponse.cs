@@ -1,4 +1,3 @@
-using QUABERIX.Adapter.Communication;
 using Newtonsoft.Json;
 
 namespace QUABERIX.Engine.BackTesting.SELDERIA.Server

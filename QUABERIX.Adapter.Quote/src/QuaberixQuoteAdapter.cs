@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using QUABERIX.Common.Models;
+using AdapterState = QUABERIX.Common.Models.ServerStatus;
+
+namespace QUABERIX.Adapter.Quote
+{
+    /// <summary>
+    /// 行情适配器：记下各订阅者订阅的代码，缓存收到的快照，并把快照推送给订阅者。
+    /// </summary>
+    public class QuaberixQuoteAdapter : IQuoteBase
+    {
+        private readonly ConcurrentDictionary<object, ConcurrentDictionary<string, SubscribeType>> _subscriptions
+            = new ConcurrentDictionary<object, ConcurrentDictionary<string, SubscribeType>>();
+        private readonly ConcurrentDictionary<object, Func<QuoteSnapshot, Task>> _callbacks
+            = new ConcurrentDictionary<object, Func<QuoteSnapshot, Task>>();
+        private readonly QuoteDataCache _cache = new QuoteDataCache();
+        private AdapterConfig _config;
+        private Adapter _adapter;
+
+        public QuaberixQuoteAdapter()
+        {
+            ConnectedServers = new List<ServerInfo>();
+        }
+
+        public event Action<object, QuoteSnapshot> OnPublished;
+        public event Action<object, ServerInfo, SessionStatus> OnConnected;
+        public event Action<object, ServerInfo, SessionStatus> OnServerStatusChanged;
+        public event Action<object, ServerInfo, MarketInfo> OnMarketInitialized;
+        public event Action<object, ServerInfo, MarketInfo, SessionStatus> OnSessionStatusChanged;
+        public event Action<object, Adapter, SessionStatus> OnQuoteInitialized;
+        public event Action<object, IList<string>> OnQuoteDataInitialized;
+        public event Action<object, string> OnUserAuthChanged;
+        public event Action<object, ServerInfo, L2LoginOutType, string> OnL2LoginOut;
+
+        public AdapterState Status { get; private set; }
+        public SessionStatus ServerStatus { get { return CurrentServer == null ? SessionStatus.Disconnected : CurrentServer.Status; } }
+        public ServerInfo CurrentServer { get; private set; }
+        public List<ServerInfo> ConnectedServers { get; private set; }
+        public QuoteDataCache CachedData { get { return _cache; } }
+
+        public void Init(AdapterConfig config)
+        {
+            _config = config;
+            _adapter = config == null ? null : config.GetCurrentAdapter();
+            Status = AdapterState.Disconnected;
+        }
+
+        public void Connect(int timeoutSeconds)
+        {
+            if (_adapter == null)
+            {
+                throw new InvalidOperationException("行情适配器未初始化");
+            }
+            Status = AdapterState.Connecting;
+            ConnectedServers.Clear();
+            foreach (var server in _adapter.Servers)
+            {
+                var info = new ServerInfo
+                {
+                    Name = server.Name,
+                    IP = server.Ip,
+                    Port = server.Port,
+                    QuoteLevel = server.QuoteLevel,
+                    Status = SessionStatus.Connecting
+                };
+                ServerTest(ref info);
+                server.ServerStatus = info.Status;
+                if (info.IsConnected)
+                {
+                    ConnectedServers.Add(info);
+                    if (CurrentServer == null || info.QuoteLevel == QuoteLevel.Level1)
+                    {
+                        CurrentServer = info;
+                    }
+                }
+                OnServerStatusChanged?.Invoke(this, info, info.Status);
+            }
+            Status = ConnectedServers.Count > 0 ? AdapterState.Connected : AdapterState.Disconnected;
+            if (CurrentServer != null)
+            {
+                OnConnected?.Invoke(this, CurrentServer, CurrentServer.Status);
+            }
+            OnQuoteInitialized?.Invoke(this, _adapter, Status == AdapterState.Connected ? SessionStatus.Connected : SessionStatus.Disconnected);
+        }
+
+        /// <summary>
+        /// 测试服务器：连上时记下耗时与实际地址。
+        /// </summary>
+        public void ServerTest(ref ServerInfo server, Action<ServerInfo> callback = null)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            try
+            {
+                using (var client = new System.Net.Sockets.TcpClient())
+                {
+                    var task = client.ConnectAsync(server.IP, server.Port);
+                    server.IsConnected = task.Wait(3000) && client.Connected;
+                }
+            }
+            catch (Exception)
+            {
+                server.IsConnected = false;
+            }
+            server.Delay = watch.Elapsed.TotalMilliseconds;
+            server.Status = server.IsConnected ? SessionStatus.Connected : SessionStatus.Disconnected;
+            if (server.IsConnected)
+            {
+                server.PeerIP = server.IP;
+                server.PeerPort = server.Port;
+            }
+            callback?.Invoke(server);
+        }
+
+        public void InitData(IList<string> marketCodes, int exchangeType)
+        {
+            var codes = marketCodes ?? new List<string>();
+            foreach (var marketCode in codes)
+            {
+                var market = _cache.GetMarket(marketCode);
+                if (market == null)
+                {
+                    market = new MarketSnap { Market = new MarketInfo { MarketCode = marketCode, Mic = marketCode, Name = marketCode } };
+                    _cache.SetMarket(market);
+                }
+                OnMarketInitialized?.Invoke(this, CurrentServer, market.Market);
+            }
+            OnQuoteDataInitialized?.Invoke(this, codes);
+        }
+
+        public int GetQuoteLevel(string market)
+        {
+            return ConnectedServers.Any(s => s.QuoteLevel == QuoteLevel.Level2) ? 2 : 1;
+        }
+
+        #region 订阅
+
+        public void Subscribe(QuoteCode code, object subscriber, SubscribeType type = SubscribeType.Subscribe)
+        {
+            Subscribe(new[] { code }, subscriber, type);
+        }
+
+        public void Subscribe(string prodCode, string marketCode, object subscriber, SubscribeType type = SubscribeType.Subscribe)
+        {
+            Subscribe(new[] { new QuoteCode(prodCode, marketCode) }, subscriber, type);
+        }
+
+        public void Subscribe(string prodCode, string marketCode, SubscribeType type, SubscribeType category)
+        {
+            Subscribe(new[] { new QuoteCode(prodCode, marketCode) }, category, type);
+        }
+
+        public void Subscribe(IEnumerable<QuoteCode> codes, object subscriber, bool keep, Func<QuoteSnapshot, Task> callback)
+        {
+            if (callback != null)
+            {
+                _callbacks[subscriber] = callback;
+            }
+            Subscribe(codes, subscriber, keep ? SubscribeType.Subscribe : SubscribeType.Once);
+        }
+
+        public void Subscribe(IEnumerable<QuoteCode> codes, object subscriber, SubscribeType type = SubscribeType.Subscribe)
+        {
+            if (subscriber == null) return;
+            var keys = (codes ?? Enumerable.Empty<QuoteCode>()).Where(c => c != null).Select(c => Key(c.ProdCode, c.MarketCode)).ToList();
+            switch (type)
+            {
+                case SubscribeType.CanncelAll:
+                    CancelSubscribe(subscriber);
+                    return;
+                case SubscribeType.Unsubscribe:
+                    ConcurrentDictionary<string, SubscribeType> own;
+                    if (_subscriptions.TryGetValue(subscriber, out own))
+                    {
+                        SubscribeType removed;
+                        keys.ForEach(k => own.TryRemove(k, out removed));
+                    }
+                    return;
+                default:
+                    var set = _subscriptions.GetOrAdd(subscriber, _ => new ConcurrentDictionary<string, SubscribeType>());
+                    keys.ForEach(k => set[k] = type);
+                    // 已有缓存的快照先推一次，订阅者不必等下一笔推送
+                    foreach (var code in codes.Where(c => c != null))
+                    {
+                        var cached = _cache.GetSnapshot(code.ProdCode, code.MarketCode);
+                        if (cached != null)
+                        {
+                            Deliver(subscriber, cached);
+                        }
+                    }
+                    return;
+            }
+        }
+
+        public Task SubscribeAsync(IEnumerable<Subscription> subscriptions)
+        {
+            return Task.Run(() => Subscribe(subscriptions.Select(s => new QuoteCode(s.Code, s.ExchangeType)).ToList(), this, SubscribeType.Subscribe));
+        }
+
+        public Task SubscribeAsync(Subscription subscription)
+        {
+            return SubscribeAsync(new[] { subscription });
+        }
+
+        public void CancelSubscribe(object subscriber)
+        {
+            ConcurrentDictionary<string, SubscribeType> removed;
+            Func<QuoteSnapshot, Task> callback;
+            if (subscriber == null) return;
+            _subscriptions.TryRemove(subscriber, out removed);
+            _callbacks.TryRemove(subscriber, out callback);
+        }
+
+        public void CancelSubscribe(IEnumerable<QuoteCode> codes, object subscriber)
+        {
+            Subscribe(codes, subscriber, SubscribeType.Unsubscribe);
+        }
+
+        /// <summary>
+        /// 收到一笔快照：写入缓存，有订阅者时推送出去。
+        /// </summary>
+        public void Publish(QuoteSnapshot snapshot)
+        {
+            if (snapshot == null) return;
+            _cache.SetSnapshot(snapshot);
+            var key = Key(snapshot.ProdCode, snapshot.MarketCode);
+            bool subscribed = false;
+            foreach (var pair in _subscriptions)
+            {
+                SubscribeType type;
+                if (!pair.Value.TryGetValue(key, out type)) continue;
+                subscribed = true;
+                Func<QuoteSnapshot, Task> callback;
+                if (_callbacks.TryGetValue(pair.Key, out callback))
+                {
+                    callback(snapshot);
+                }
+                if (type == SubscribeType.Once)
+                {
+                    pair.Value.TryRemove(key, out type);
+                }
+            }
+            if (subscribed)
+            {
+                OnPublished?.Invoke(this, snapshot);
+            }
+        }
+
+        private void Deliver(object subscriber, QuoteSnapshot snapshot)
+        {
+            Func<QuoteSnapshot, Task> callback;
+            if (_callbacks.TryGetValue(subscriber, out callback))
+            {
+                callback(snapshot);
+            }
+        }
+
+        #endregion
+
+        #region 查询
+
+        public QuoteSnapshot GetSnapshot(string prodCode, string marketCode, IList<string> fields = null, Action<Exception> errorHandler = null)
+        {
+            return _cache.GetSnapshot(prodCode, marketCode);
+        }
+
+        public IList<QuoteSnapshot> GetSnapshot(IEnumerable<QuoteCode> codes, IList<string> fields = null, Action<Exception> errorHandler = null)
+        {
+            return (codes ?? Enumerable.Empty<QuoteCode>())
+                .Select(c => _cache.GetSnapshot(c.ProdCode, c.MarketCode))
+                .Where(s => s != null).ToList();
+        }
+
+        public QuoteSnapshot GetSnapshotByCache(string prodCode, string marketCode)
+        {
+            return _cache.GetSnapshot(prodCode, marketCode);
+        }
+
+        public StaticSnapshot GetStaticSnapshot(string prodCode, string marketCode)
+        {
+            var snapshot = _cache.GetSnapshot(prodCode, marketCode);
+            return snapshot == null ? null : new StaticSnapshot { ProdCode = snapshot.ProdCode, MarketCode = snapshot.MarketCode };
+        }
+
+        /// <summary>
+        /// 键盘精灵：按代码前缀或名称查代码表，可限定市场。
+        /// </summary>
+        public List<QuoteSnapshot> GetKeyboradWizard(string code, int count, IList<string> marketCodes = null, IList<string> securityTypes = null)
+        {
+            if (string.IsNullOrEmpty(code)) return new List<QuoteSnapshot>();
+            return _cache.GetAllMaketSnaps()
+                .Where(m => marketCodes == null || marketCodes.Count == 0 || marketCodes.Contains(m.Market.MarketCode) || marketCodes.Contains(m.Market.Mic))
+                .SelectMany(m => m.ProductGrp)
+                .Where(p => (p.ProdCode != null && p.ProdCode.StartsWith(code, StringComparison.OrdinalIgnoreCase))
+                    || (p.Name != null && p.Name.Contains(code)))
+                .OrderBy(p => p.ProdCode != null && p.ProdCode.Equals(code, StringComparison.OrdinalIgnoreCase) ? 0 : 1)
+                .Take(count)
+                .ToList();
+        }
+
+        public IList<KLineInfo> GetKLineByOffset(string prodCode, string marketCode, KLinePeriod period, int date, int time, int count = 0,
+            SearchDirection direction = SearchDirection.Backward, RightRecoveryMode mode = RightRecoveryMode.None, IList<string> fields = null)
+        {
+            return new List<KLineInfo>();
+        }
+
+        public IList<KLineInfo> GetKLineByRange(string prodCode, string marketCode, long begin, long end, KLinePeriod period,
+            RightRecoveryMode mode = RightRecoveryMode.None, IList<string> fields = null)
+        {
+            return new List<KLineInfo>();
+        }
+
+        public IList<TrendInfo> GetTrend(string prodCode, string marketCode, int date = 0, int startIndex = 0, int minTime = 0)
+        {
+            return new List<TrendInfo>();
+        }
+
+        public IList<TickInfo> GetTick(string prodCode, string marketCode, int date, int startIndex, SearchDirection direction, int count)
+        {
+            return new List<TickInfo>();
+        }
+
+        public IList<MarketInfo> GetMarketList(string marketCode)
+        {
+            return _cache.GetAllMaketSnaps().Select(m => m.Market)
+                .Where(m => string.IsNullOrEmpty(marketCode) || m.MarketCode == marketCode).ToList();
+        }
+
+        public IList<QuoteSnapshot> GetProductList(IEnumerable<QuoteCode> markets)
+        {
+            var result = new List<QuoteSnapshot>();
+            foreach (var market in markets ?? Enumerable.Empty<QuoteCode>())
+            {
+                result.AddRange(GetProductList(market));
+            }
+            return result;
+        }
+
+        public IList<QuoteSnapshot> GetProductList(QuoteCode market)
+        {
+            var snap = market == null ? null : _cache.GetMarket(market.MarketCode);
+            return snap == null ? new List<QuoteSnapshot>() : snap.ProductGrp.ToList();
+        }
+
+        public IList<QuoteSnapshot> GetUnderlyingList(IList<string> marketCodes)
+        {
+            return (marketCodes ?? new List<string>())
+                .SelectMany(m => GetProductList(new QuoteCode(null, m)))
+                .Select(p => p.Underlying).Where(u => !string.IsNullOrEmpty(u)).Distinct()
+                .Select(u => _cache.GetAllMaketSnaps().SelectMany(m => m.ProductGrp).FirstOrDefault(p => p.ProdCode == u))
+                .Where(p => p != null).ToList();
+        }
+
+        public IList<UnderlyingCodeGroup> GetUnderlyingCode(IEnumerable<QuoteCode> codes)
+        {
+            var products = _cache.GetAllMaketSnaps().SelectMany(m => m.ProductGrp).ToList();
+            return (codes ?? Enumerable.Empty<QuoteCode>())
+                .Select(c => new UnderlyingCodeGroup
+                {
+                    Underlying = c,
+                    Codes = products.Where(p => p.Underlying == c.ProdCode).Cast<QuoteCode>().ToList()
+                }).ToList();
+        }
+
+        public IList<CodeProperty> GetCodeProperty(IEnumerable<QuoteCode> codes)
+        {
+            return (codes ?? Enumerable.Empty<QuoteCode>())
+                .Select(c => _cache.GetSnapshot(c.ProdCode, c.MarketCode))
+                .Where(s => s != null)
+                .Select(s => new CodeProperty
+                {
+                    ProdCode = s.ProdCode,
+                    MarketCode = s.MarketCode,
+                    MinMove = (double)s.TickSize,
+                    PriceScaleUnit = "1",
+                    SharesPerHand = s.SharesPerHand,
+                    ExpireDate = s.ExpireDate
+                }).ToList();
+        }
+
+        public IList<OptionContractVariety> GetOptionContractVarietyList()
+        {
+            return _cache.GetAllMaketSnaps()
+                .Where(m => m.ProductGrp.Any(p => !string.IsNullOrEmpty(p.CallPut)))
+                .Select(m => new OptionContractVariety { OptionMarketCode = m.Market.Mic, Name = m.Market.Name })
+                .ToList();
+        }
+
+        public IList<QuoteSnapshot> Sort(string prodCode, string marketCode, string sortFieldName, int start, int count)
+        {
+            return SortSnapshots(GetProductList(new QuoteCode(prodCode, marketCode)), sortFieldName, SortType.Desc, start, count);
+        }
+
+        public IList<QuoteSnapshot> GetSortGroup(IList<QuoteCode> prodGrp, IList<string> typeGrp, string sortFieldName, IList<string> returnFieldNames,
+            int start, int count, SortType sortType)
+        {
+            return GetSortGroup(prodGrp, typeGrp, null, sortFieldName, returnFieldNames, start, count, sortType);
+        }
+
+        public IList<QuoteSnapshot> GetSortGroup(IList<QuoteCode> prodGrp, IList<string> typeGrp, string specialMarker, string sortFieldName,
+            IList<string> returnFieldNames, int start, int count, SortType sortType)
+        {
+            IEnumerable<QuoteSnapshot> products = prodGrp != null && prodGrp.Count > 0
+                ? GetSnapshot(prodGrp)
+                : (typeGrp ?? new List<string>()).SelectMany(m => GetProductList(new QuoteCode(null, m)))
+                    .Select(p => _cache.GetSnapshot(p.ProdCode, p.MarketCode) ?? p);
+            if (!string.IsNullOrEmpty(specialMarker))
+            {
+                products = products.Where(p => p.SpecialMarker == specialMarker);
+            }
+            return SortSnapshots(products, sortFieldName, sortType, start, count);
+        }
+
+        /// <summary>
+        /// 按快照的一个数值字段排序后取一段。
+        /// </summary>
+        private static IList<QuoteSnapshot> SortSnapshots(IEnumerable<QuoteSnapshot> snapshots, string fieldName, SortType sortType, int start, int count)
+        {
+            var property = string.IsNullOrEmpty(fieldName) ? null : typeof(QuoteSnapshot).GetProperty(fieldName);
+            Func<QuoteSnapshot, decimal> value = s => property == null ? 0M : Convert.ToDecimal(property.GetValue(s) ?? 0M);
+            var sorted = sortType == SortType.ASC ? snapshots.OrderBy(value) : snapshots.OrderByDescending(value);
+            return sorted.Skip(Math.Max(start, 0)).Take(count > 0 ? count : int.MaxValue).ToList();
+        }
+
+        #endregion
+
+        private static string Key(string prodCode, string marketCode)
+        {
+            return (prodCode ?? string.Empty).ToUpperInvariant() + "." + (marketCode ?? string.Empty).ToUpperInvariant();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace QUABERIX.Common.Models
+{
+    /// <summary>
+    /// 成分数据：板块信息。
+    /// </summary>
+    public class ComponentBlockInfo
+    {
+    }
+}

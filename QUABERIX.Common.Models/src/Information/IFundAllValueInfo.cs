@@ -1,0 +1,6 @@
+namespace QUABERIX.Common.Models
+{
+    public interface IFundAllValueInfo
+    {
+    }
+}

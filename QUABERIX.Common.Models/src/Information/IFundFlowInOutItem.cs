@@ -1,0 +1,8 @@
+namespace QUABERIX.Common.Models
+{
+    public interface IFundFlowInOutItem
+    {
+        long TurnoverIn { get; set; }
+        long TurnoverOut { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace QUABERIX.Common.Models
+{
+    public interface IFundFlowSnapshot
+    {
+        IFundFlowSnapshotModel Data { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace QUABERIX.Common.Models
+{
+    public interface IMarqueeItem
+    {
+        string PublishDate { get; set; }
+        string Title { get; set; }
+        string Url { get; set; }
+    }
+}

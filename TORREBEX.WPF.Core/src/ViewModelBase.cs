@@ -1,0 +1,12 @@
+using Bribebex.WPF.Core;
+
+namespace TORREBEX.WPF.Core
+{
+    /// <summary>
+    /// View model base: the GetValue(() => X) / SetValue(() => X, value) store and its change
+    /// notifications come from BindableBase.
+    /// </summary>
+    public abstract class ViewModelBase : BindableBase
+    {
+    }
+}

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using QUABERIX.Adapter.Quote;
+using QUABERIX.Common.Models;
+using QUABERIX.Core;
+using Xunit;
+
+namespace PTrade.Tests.Quote
+{
+    // The quote adapter keeps each subscriber's codes and hands pushed snapshots to them.
+    public class QuoteAdapterTests
+    {
+        private static QuoteSnapshot Snapshot(string code, string market, decimal last)
+        {
+            var snapshot = new QuoteSnapshot { ProdCode = code, MarketCode = market, LastPrice = last };
+            snapshot.BidInfos.Add(new BidOfferInfo { No = 0, Price = last - 0.01M, Amount = 10 });
+            return snapshot;
+        }
+
+        [Fact]
+        public void SubscribedSnapshotsArePublishedUntilUnsubscribed()
+        {
+            var adapter = (QuaberixQuoteAdapter)QuaberixContext.QuoteAdapter;
+            var received = new List<QuoteSnapshot>();
+            var subscriber = new object();
+            adapter.OnPublished += (s, q) => received.Add(q);
+
+            adapter.Subscribe("600000", "SH", subscriber, SubscribeType.Quote);
+            adapter.Publish(Snapshot("600000", "sh", 10.5M));
+            adapter.Publish(Snapshot("000001", "SZ", 12M));
+            adapter.Subscribe(new QuoteCode("600000", "SH"), subscriber, SubscribeType.UnSubscribe);
+            adapter.Publish(Snapshot("600000", "SH", 10.6M));
+
+            Assert.Single(received);
+            Assert.Equal(10.5M, received[0].LastPrice);
+            Assert.Equal(10.49M, received[0].BuyPrice1);
+            Assert.Equal(10.6M, adapter.GetSnapshotByCache("600000", "SH").LastPrice);
+        }
+
+        [Fact]
+        public void CallbackSubscriptionGetsCachedSnapshotAndOnceEndsAfterOnePush()
+        {
+            var adapter = new QuaberixQuoteAdapter();
+            adapter.Publish(Snapshot("510300", "SH", 4M));
+            var received = new List<decimal>();
+            var subscriber = new object();
+
+            adapter.Subscribe(new[] { new QuoteCode("510300", "SH") }, subscriber, false, q => { received.Add(q.LastPrice); return Task.CompletedTask; });
+            adapter.Publish(Snapshot("510300", "SH", 4.1M));
+            adapter.Publish(Snapshot("510300", "SH", 4.2M));
+
+            Assert.Equal(new[] { 4M, 4.1M }, received);
+        }
+
+        [Fact]
+        public void CloneCopiesTheOrderBook()
+        {
+            var snapshot = Snapshot("600000", "SH", 10M);
+            var copy = QuoteSnapshot.Clone(snapshot);
+            snapshot.BidInfos[0].Price = 1M;
+
+            Assert.Equal(9.99M, copy.BidInfos[0].Price);
+            Assert.Equal("600000", ((QuoteCode)copy).ProdCode);
+        }
+    }
+}
