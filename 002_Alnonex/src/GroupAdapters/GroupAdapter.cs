@@ -1,7 +1,7 @@
 using System;
 using Alnonex.H5.SDK;
 using h5sdkCSharp;
-using Hvb7xKegNUGyV3ywU7;
+using RecordAdapters;
 
 namespace GroupAdapters
 {
@@ -52,7 +52,7 @@ namespace GroupAdapters
 		{
 			CH5IRecord pRecord = fgroup.GetRecord(iIndex);
 			if (pRecord != null)
-				return new RecordWrapper(pRecord, msg);
+				return new RecordAdapter(pRecord, msg);
 			return null;
 		}
 
@@ -60,7 +60,7 @@ namespace GroupAdapters
 		{
 			CH5IRecord pRecord = fgroup.AddRecord();
 			if (pRecord != null)
-				return new RecordWrapper(pRecord, msg);
+				return new RecordAdapter(pRecord, msg);
 			return null;
 		}
 

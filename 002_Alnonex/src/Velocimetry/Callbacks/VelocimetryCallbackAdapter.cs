@@ -140,7 +140,7 @@ namespace Velocimetry.Callbacks
 			if (flag)
 			{
 				Alnonex.H5.SDK.Endpoint endpoint = new Alnonex.H5.SDK.Endpoint(rawEndpoint);
-				result = failHandler(endpoint, errorNo);
+				result = failHandler(endpoint, (Alnonex.H5.SDK.VelocimetryErrorNo)errorNo);
 			}
 			else
 			{
