@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading;
 using Bribebex.Core;
@@ -59,6 +60,19 @@ namespace PTrade.Tests.Core
 
             Assert.True(ran.Wait(5000));
             Assert.False(cancelledRan);
+        }
+
+        [Fact]
+        public void HashRemoveByConditionAndFullExceptionText()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", "abc".GetMd5Hash());
+            Assert.True(" ".IsEmpty());
+            var codes = new ObservableCollection<string> { "600570", "000001", "600000" };
+            Assert.Equal(2, codes.Remove(c => c.StartsWith("600")));
+            Assert.Equal(new[] { "000001" }, codes);
+            var text = new InvalidOperationException("outer", new TimeoutException("inner")).ToFullString();
+            Assert.Contains("outer", text);
+            Assert.Contains("inner", text);
         }
     }
 }
