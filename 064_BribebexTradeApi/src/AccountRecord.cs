@@ -1,11 +1,6 @@
-	using Bribebex.Debug.Exceptions;
 	using System.Security.Cryptography;
 	using Newtonsoft.Json;
-	using Bribebex.Core.Helpers;
-	using Bribebex.TradeApi.Responses;
-	using Bribebex.TradeApi.Messages;
 	using System.Runtime.InteropServices;
-	using Bribebex.Core.Exceptions;
 /// <summary>
 /// Fixed-layout record; field order and each SizeConst must match the native side, or every later
 /// field is read from the wrong offset.

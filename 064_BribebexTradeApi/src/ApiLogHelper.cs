@@ -14,6 +14,11 @@ namespace Bribebex.TradeApi
 {
     public static class ApiLogHelper
     {
+        /// <summary>
+        /// The log that T2 requests and their errors are written to.
+        /// </summary>
+        public const string T2LogName = "T2";
+
         private static readonly HashSet<int> _vRcvApis;
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => ExchangeType); }
             // The third argument is null in every setter of this class, so each change goes
             // through the change-notifying base in the same way.
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
  
         /// <summary>
@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
         public int OrderNo
         {
             get { return GetValue(() => OrderNo); }
-            set { SetValue(() => OrderNo, value, null); }
+            set { SetValue(() => OrderNo, value); }
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Bribebex.TradeApi
         public string ChannelNo
         {
             get { return GetValue(() => ChannelNo); }
-            set { SetValue(() => ChannelNo, value, null); }
+            set { SetValue(() => ChannelNo, value); }
         }
        
         /// <summary>
@@ -43,7 +43,7 @@ namespace Bribebex.TradeApi
         public string EntrustHqType
         {
             get { return GetValue(() => EntrustHqType); }
-            set { SetValue(() => EntrustHqType, value, null); }
+            set { SetValue(() => EntrustHqType, value); }
         }
        
         /// <summary>
@@ -52,7 +52,7 @@ namespace Bribebex.TradeApi
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Bribebex.TradeApi
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value); }
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Bribebex.TradeApi
             // EntrustPrice is a double, while UpPrice and DownPrice are decimal, so checking an
             // order price against that range needs an explicit conversion between the two types.
             get { return GetValue(() => EntrustPrice); }
-            set { SetValue(() => EntrustPrice, value, null); }
+            set { SetValue(() => EntrustPrice, value); }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Bribebex.TradeApi
             // Order amounts are int, so any total built by adding many of them can overflow in
             // unchecked code.
             get { return GetValue(() => EntrustAmount); }
-            set { SetValue(() => EntrustAmount, value, null); }
+            set { SetValue(() => EntrustAmount, value); }
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Bribebex.TradeApi
             // A char property takes only one character, so the buy/sell flag cannot be widened to
             // a multi-character code without changing its type.
             get { return GetValue(() => EntrustBS); }
-            set { SetValue(() => EntrustBS, value, null); }
+            set { SetValue(() => EntrustBS, value); }
         }
       
         /// <summary>
@@ -105,7 +105,7 @@ namespace Bribebex.TradeApi
             // The order time is kept as an int, not a DateTime, so any ordering or display must
             // read it as a number.
             get { return GetValue(() => ReportTime); }
-            set { SetValue(() => ReportTime, value, null); }
+            set { SetValue(() => ReportTime, value); }
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace Bribebex.TradeApi
         public string Remark
         {
             get { return GetValue(() => Remark); }
-            set { SetValue(() => Remark, value, null); }
+            set { SetValue(() => Remark, value); }
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Bribebex.TradeApi
         public string SettleType
         {
             get { return GetValue(() => SettleType); }
-            set { SetValue(() => SettleType, value, null); }
+            set { SetValue(() => SettleType, value); }
         }
    
         /// <summary>
@@ -132,7 +132,7 @@ namespace Bribebex.TradeApi
         public string SettlePeriod
         {
             get { return GetValue(() => SettlePeriod); }
-            set { SetValue(() => SettlePeriod, value, null); }
+            set { SetValue(() => SettlePeriod, value); }
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Bribebex.TradeApi
         public string AgencyNo
         {
             get { return GetValue(() => AgencyNo); }
-            set { SetValue(() => AgencyNo, value, null); }
+            set { SetValue(() => AgencyNo, value); }
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace Bribebex.TradeApi
         public string BondInvestorType
         {
             get { return GetValue(() => BondInvestorType); }
-            set { SetValue(() => BondInvestorType, value, null); }
+            set { SetValue(() => BondInvestorType, value); }
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace Bribebex.TradeApi
         public string BondInvestorId
         {
             get { return GetValue(() => BondInvestorId); }
-            set { SetValue(() => BondInvestorId, value, null); }
+            set { SetValue(() => BondInvestorId, value); }
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace Bribebex.TradeApi
         public string BondInvestorName
         {
             get { return GetValue(() => BondInvestorName); }
-            set { SetValue(() => BondInvestorName, value, null); }
+            set { SetValue(() => BondInvestorName, value); }
         }
 
 
@@ -178,7 +178,7 @@ namespace Bribebex.TradeApi
         public string BrpInvestorName
         {
             get { return GetValue(() => BrpInvestorName); }
-            set { SetValue(() => BrpInvestorName, value, null); }
+            set { SetValue(() => BrpInvestorName, value); }
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Bribebex.TradeApi
         public string TraderId
         {
             get { return GetValue(() => TraderId); }
-            set { SetValue(() => TraderId, value, null); }
+            set { SetValue(() => TraderId, value); }
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
        
         /// <summary>
@@ -206,7 +206,7 @@ namespace Bribebex.TradeApi
         public string BidId
         {
             get { return GetValue(() => BidId); }
-            set { SetValue(() => BidId, value, null); }
+            set { SetValue(() => BidId, value); }
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Bribebex.TradeApi
         public string BidTransType
         {
             get { return GetValue(() => BidTransType); }
-            set { SetValue(() => BidTransType, value, null); }
+            set { SetValue(() => BidTransType, value); }
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace Bribebex.TradeApi
         public string BidDealWay
         {
             get { return GetValue(() => BidDealWay); }
-            set { SetValue(() => BidDealWay, value, null); }
+            set { SetValue(() => BidDealWay, value); }
         }
     
         /// <summary>
@@ -235,7 +235,7 @@ namespace Bribebex.TradeApi
             // The highest and lowest prices span all of the counterparty's price levels, so a
             // valid click price should lie between DownPrice and UpPrice.
             get { return GetValue(() => UpPrice); }
-            set { SetValue(() => UpPrice, value, null); }
+            set { SetValue(() => UpPrice, value); }
         }
     
         /// <summary>
@@ -244,7 +244,7 @@ namespace Bribebex.TradeApi
         public decimal DownPrice
         {
             get { return GetValue(() => DownPrice); }
-            set { SetValue(() => DownPrice, value, null); }
+            set { SetValue(() => DownPrice, value); }
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace Bribebex.TradeApi
             // A click whose amount is below MinDealAmount would fall short of the counterparty's
             // minimum deal size.
             get { return GetValue(() => MinDealAmount); }
-            set { SetValue(() => MinDealAmount, value, null); }
+            set { SetValue(() => MinDealAmount, value); }
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace Bribebex.TradeApi
             // Status and execution type are single chars, like EntrustBS, so their codes cannot
             // grow past one character.
             get { return GetValue(() => BidHqStatus); }
-            set { SetValue(() => BidHqStatus, value, null); }
+            set { SetValue(() => BidHqStatus, value); }
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Bribebex.TradeApi
         public char ExecType
         {
             get { return GetValue(() => ExecType); }
-            set { SetValue(() => ExecType, value, null); }
+            set { SetValue(() => ExecType, value); }
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace Bribebex.TradeApi
             // UpPrice or DownPrice needs a conversion, and the double value may differ slightly
             // from the decimal one.
             get { return GetValue(() => BusinessPrice); }
-            set { SetValue(() => BusinessPrice, value, null); }
+            set { SetValue(() => BusinessPrice, value); }
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace Bribebex.TradeApi
         public int BusinessAmount
         {
             get { return GetValue(() => BusinessAmount); }
-            set { SetValue(() => BusinessAmount, value, null); }
+            set { SetValue(() => BusinessAmount, value); }
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace Bribebex.TradeApi
             // The per-deal margin price is also a double, so it needs the same care when it is
             // combined with the decimal prices.
             get { return GetValue(() => MarginPrice); }
-            set { SetValue(() => MarginPrice, value, null); }
+            set { SetValue(() => MarginPrice, value); }
         }
 
     }

@@ -405,10 +405,10 @@ namespace Bribebex.TradeApi
         {
             get
             {
-                // A status found in ModelConst.CancelFailStatus means the order can no longer be
+                // A status found in EntrustStatusConfig.CannotCancelStatus means the order can no longer be
                 // cancelled. The char is compared as a one-character string, so the list entries
                 // must be single-character strings for a match.
-                var canCancel = !ModelConst.CancelFailStatus.Contains(EntrustStatus.ToString());
+                var canCancel = !EntrustStatusConfig.CannotCancelStatus.Contains(EntrustStatus.ToString());
                 if (!canCancel && IsChecked)
                 {
                     // A row that cannot be cancelled is unticked here, so a bulk cancel over

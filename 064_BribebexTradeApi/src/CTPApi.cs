@@ -20,12 +20,6 @@ using Bribebex.Models.TradeRecord;
 using Bribebex.Models.ClientRecord;
 using App.Records.CodePair;
 using K3DgKfBG5O1o8VS9rs;
-using oefQEgSq6V4F1hwXgR;
-using t84Tvx4NQ5ee2jIslY;
-using oskhbQd7owebUJmT9u;
-using fBAy9EQE3XxKYk8rmC;
-using gYV7BoPH938o4CLtMX;
-using bhvUKTCGqm9XAkSOCRd;
 
 namespace Bribebex.TradeApi
 {

@@ -1,4 +1,3 @@
-using Bribebex.Core.Extensions;
 
 namespace Bribebex.TradeApi
 {
@@ -25,5 +24,10 @@ namespace Bribebex.TradeApi
         /// 请求行数
         /// </summary>
         public int RequestNum { get; set; }
+
+        /// <summary> 开始日期(Z) </summary>
+        public int StartDate { get; set; }
+        /// <summary> 结束日期(Z) </summary>
+        public int EndDate { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
             // notifying property below repeats that pattern, so copying one for a new field means
             // changing both lambdas.
             get { return GetValue(() => SerialNo); }
-            set { SetValue(() => SerialNo, value, null); }
+            set { SetValue(() => SerialNo, value); }
         }
         
         /// <summary>
@@ -26,7 +26,7 @@ namespace Bribebex.TradeApi
         public string BusinessName
         {
             get { return GetValue(() => BusinessName); }
-            set { SetValue(() => BusinessName, value, null); }
+            set { SetValue(() => BusinessName, value); }
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace Bribebex.TradeApi
         public string BusinessFlag
         {
             get { return GetValue(() => BusinessFlag); }
-            set { SetValue(() => BusinessFlag, value, null); }
+            set { SetValue(() => BusinessFlag, value); }
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Bribebex.TradeApi
             // Held as a YYYYMMDD int. Comparing two such values as numbers gives the same order as
             // comparing the calendar dates.
             get { return GetValue(() => BusinessDate); }
-            set { SetValue(() => BusinessDate, value, null); }
+            set { SetValue(() => BusinessDate, value); }
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Bribebex.TradeApi
             // Stored as an int, so a leading zero is lost: 09:30:05 is held as 93005, not 093005.
             // Pad to six digits before splitting it into hours, minutes and seconds.
             get { return GetValue(() => BusinessTime); }
-            set { SetValue(() => BusinessTime, value, null); }
+            set { SetValue(() => BusinessTime, value); }
         }
 
 
@@ -67,7 +67,7 @@ namespace Bribebex.TradeApi
         public string MoneyType
         {
             get { return GetValue(() => MoneyType); }
-            set { SetValue(() => MoneyType, value, null); }
+            set { SetValue(() => MoneyType, value); }
         }
                 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Bribebex.TradeApi
             // This is a double, so sums of many flow amounts may not land exactly on whole cents.
             // Round before comparing or displaying totals.
             get { return GetValue(() => OccurBalance); }
-            set { SetValue(() => OccurBalance, value, null); }
+            set { SetValue(() => OccurBalance, value); }
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Bribebex.TradeApi
             // This is the balance of the currency account after this line's amount was applied, so
             // it should not be added to OccurBalance again.
             get { return GetValue(() => PostBalance); }
-            set { SetValue(() => PostBalance, value, null); }
+            set { SetValue(() => PostBalance, value); }
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace Bribebex.TradeApi
         public string Remark
         {
             get { return GetValue(() => Remark); }
-            set { SetValue(() => Remark, value, null); }
+            set { SetValue(() => Remark, value); }
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Bribebex.TradeApi
         {
             // Start of the queried date range, in the same YYYYMMDD form as BusinessDate.
             get { return GetValue(() => InitDate); }
-            set { SetValue(() => InitDate, value, null); }
+            set { SetValue(() => InitDate, value); }
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace Bribebex.TradeApi
             // End of the queried date range. It uses the same int date form as InitDate, so the
             // two compare directly as numbers.
             get { return GetValue(() => DateBack); }
-            set { SetValue(() => DateBack, value, null); }
+            set { SetValue(() => DateBack, value); }
         }
 
 
@@ -143,7 +143,7 @@ namespace Bribebex.TradeApi
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
 
@@ -155,7 +155,7 @@ namespace Bribebex.TradeApi
             // Its description matches OccurAmount's, but the two are separate stored values and
             // may differ between lines.
             get { return GetValue(() => PostAmount); }
-            set { SetValue(() => PostAmount, value, null); }
+            set { SetValue(() => PostAmount, value); }
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Bribebex.TradeApi
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace Bribebex.TradeApi
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value); }
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace Bribebex.TradeApi
         {
             // Held as a single char code for the buy or sell direction, not as a word.
             get { return GetValue(() => EntrustBS); }
-            set { SetValue(() => EntrustBS, value, null); }
+            set { SetValue(() => EntrustBS, value); }
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace Bribebex.TradeApi
         public double BusinessPrice
         {
             get { return GetValue(() => BusinessPrice); }
-            set { SetValue(() => BusinessPrice, value, null); }
+            set { SetValue(() => BusinessPrice, value); }
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace Bribebex.TradeApi
         public int BusinessAmount
         {
             get { return GetValue(() => BusinessAmount); }
-            set { SetValue(() => BusinessAmount, value, null); }
+            set { SetValue(() => BusinessAmount, value); }
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Bribebex.TradeApi
         public int OccurAmount
         {
             get { return GetValue(() => OccurAmount); }
-            set { SetValue(() => OccurAmount, value, null); }
+            set { SetValue(() => OccurAmount, value); }
         }
 
 
@@ -222,7 +222,7 @@ namespace Bribebex.TradeApi
             // Its description matches OccurBalance's, but the two are separate stored values and
             // are not kept in step by this class.
             get { return GetValue(() => BusinessBalance); }
-            set { SetValue(() => BusinessBalance, value, null); }
+            set { SetValue(() => BusinessBalance, value); }
         }
 
 
@@ -238,7 +238,7 @@ namespace Bribebex.TradeApi
         {
             // Its description gives 1 as the default contract number.
             get { return GetValue(() => ContractId); }
-            set { SetValue(() => ContractId, value, null); }
+            set { SetValue(() => ContractId, value); }
         }
 
 
@@ -248,7 +248,7 @@ namespace Bribebex.TradeApi
         public string BankNo
         {
             get { return GetValue(() => BankNo); }
-            set { SetValue(() => BankNo, value, null); }
+            set { SetValue(() => BankNo, value); }
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Bribebex.TradeApi
         public string CancelInfo
         {
             get { return GetValue(() => CancelInfo); }
-            set { SetValue(() => CancelInfo, value, null); }
+            set { SetValue(() => CancelInfo, value); }
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace Bribebex.TradeApi
             // This is a char, so compare it with '0', '1' or '2' rather than the integers 0, 1 or
             // 2. The digit '1' has the code 49, not 1.
             get { return GetValue(() => RealAction); }
-            set { SetValue(() => RealAction, value, null); }
+            set { SetValue(() => RealAction, value); }
         }
         
         /// <summary>
@@ -283,7 +283,7 @@ namespace Bribebex.TradeApi
         {
             // Same HHMMSS int form as BusinessTime, with the same loss of a leading zero.
             get { return GetValue(() => CurrTime); }
-            set { SetValue(() => CurrTime, value, null); }
+            set { SetValue(() => CurrTime, value); }
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Bribebex.TradeApi
         public string BankName
         {
             get { return GetValue(() => BankName); }
-            set { SetValue(() => BankName, value, null); }
+            set { SetValue(() => BankName, value); }
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace Bribebex.TradeApi
         public double BankBalance
         {
             get { return GetValue(() => BankBalance); }
-            set { SetValue(() => BankBalance, value, null); }
+            set { SetValue(() => BankBalance, value); }
         }
 
 

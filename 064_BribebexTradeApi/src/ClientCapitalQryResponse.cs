@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             get { return GetValue<double>(() => CurrentBalance); }
             // The lambda names the property for the store and for change notice, so it must point
             // at this same property. The setters below follow the same pattern.
-            set { SetValue<double>(() => CurrentBalance, value, null); }
+            set { SetValue<double>(() => CurrentBalance, value); }
         }
         /// <summary>
         /// 可用资金(EnableBalance)
@@ -32,7 +32,7 @@ namespace Bribebex.TradeApi
         public double EnableBalance
         {
             get { return GetValue<double>(() => EnableBalance); }
-            set { SetValue<double>(() => EnableBalance, value, null); }
+            set { SetValue<double>(() => EnableBalance, value); }
         }
         /// <summary>
         /// 可取资金(FetchBalance)
@@ -44,7 +44,7 @@ namespace Bribebex.TradeApi
         public double FetchBalance
         {
             get { return GetValue<double>(() => FetchBalance); }
-            set { SetValue<double>(() => FetchBalance, value, null); }
+            set { SetValue<double>(() => FetchBalance, value); }
         }
         /// <summary>
         /// 币种(MoneyType)
@@ -55,7 +55,7 @@ namespace Bribebex.TradeApi
         {
             // This is the currency in which the three balances on this row are expressed.
             get { return GetValue<string>(() => MoneyType); }
-            set { SetValue<string>(() => MoneyType, value, null); }
+            set { SetValue<string>(() => MoneyType, value); }
         }
         /// <summary>
         /// 股东账号(StockAccount)
@@ -65,7 +65,7 @@ namespace Bribebex.TradeApi
         public string StockAccount
         {
             get { return GetValue<string>(() => StockAccount); }
-            set { SetValue<string>(() => StockAccount, value, null); }
+            set { SetValue<string>(() => StockAccount, value); }
         }
     }
 }

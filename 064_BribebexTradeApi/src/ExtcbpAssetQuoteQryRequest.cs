@@ -25,6 +25,8 @@ namespace Bribebex.TradeApi
         /// 请求行数
         /// </summary>
         public int RequestNum { get; set; }
+        /// <summary> 账户类型(Z) </summary>
+        public char AccountType { get; set; }
 
     } 
 }

@@ -124,5 +124,10 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => PositionStr); }
             set { SetValue(() => PositionStr, value); }
         }
+
+        /// <summary> 特殊主体标识 </summary>
+        public string SpecialUserFlag { get; set; }
+        /// <summary> 研究端本地版本谱系 </summary>
+        public string ResVersion { get; set; }
     }
 }

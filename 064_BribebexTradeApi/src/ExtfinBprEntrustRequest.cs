@@ -1,4 +1,3 @@
-using Bribebex.TradeApi.Core;
 
 namespace Bribebex.TradeApi
 {

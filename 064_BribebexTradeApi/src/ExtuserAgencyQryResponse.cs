@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => AgencyNo); }
             // Every setter passes null as the third argument to SetValue, so no extra value is
             // handed over on any change in this class.
-            set { SetValue(() => AgencyNo, value, null); }
+            set { SetValue(() => AgencyNo, value); }
         }
         /// <summary>
         ///  机构名称 
@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
         public string AgencyName
         {
             get { return GetValue(() => AgencyName); }
-            set { SetValue(() => AgencyName, value, null); }
+            set { SetValue(() => AgencyName, value); }
         }
         /// <summary>
         ///  机构简称
@@ -31,7 +31,7 @@ namespace Bribebex.TradeApi
         public string ShortName
         {
             get { return GetValue(() => ShortName); }
-            set { SetValue(() => ShortName, value, null); }
+            set { SetValue(() => ShortName, value); }
         }
         /// <summary>
         ///  交易所：SZ,SH,GH
@@ -39,7 +39,7 @@ namespace Bribebex.TradeApi
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
         /// <summary>
         ///  托管单元
@@ -47,7 +47,7 @@ namespace Bribebex.TradeApi
         public string WorkCompany
         {
             get { return GetValue(() => WorkCompany); }
-            set { SetValue(() => WorkCompany, value, null); }
+            set { SetValue(() => WorkCompany, value); }
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         public string BondInvestorId
         {
             get { return GetValue(() => BondInvestorId); }
-            set { SetValue(() => BondInvestorId, value, null); }
+            set { SetValue(() => BondInvestorId, value); }
         }
 
         /// <summary>
@@ -23,49 +23,49 @@ namespace Bribebex.TradeApi
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
         public string BondInvestorType
         {
             get { return GetValue(() => BondInvestorType); }
-            set { SetValue(() => BondInvestorType, value, null); }
+            set { SetValue(() => BondInvestorType, value); }
         }
 
         public string BondInvestorName
         {
             get { return GetValue(() => BondInvestorName); }
-            set { SetValue(() => BondInvestorName, value, null); }
+            set { SetValue(() => BondInvestorName, value); }
         }
 
         public string BondInvestorShowInfo
         {
             get { return GetValue(() => BondInvestorShowInfo); }
-            set { SetValue(() => BondInvestorShowInfo, value, null); }
+            set { SetValue(() => BondInvestorShowInfo, value); }
         }
 
         public string AgencyNo
         {
             get { return GetValue(() => AgencyNo); }
-            set { SetValue(() => AgencyNo, value, null); }
+            set { SetValue(() => AgencyNo, value); }
         }
 
         public string AgencyName
         {
             get { return GetValue(() => AgencyName); }
-            set { SetValue(() => AgencyName, value, null); }
+            set { SetValue(() => AgencyName, value); }
         }
 
         public string WorkCompany
         {
             get { return GetValue(() => WorkCompany); }
-            set { SetValue(() => WorkCompany, value, null); }
+            set { SetValue(() => WorkCompany, value); }
         }
 
         public string BondInvestorNameShort
         {
             get { return GetValue(() => BondInvestorNameShort); }
-            set { SetValue(() => BondInvestorNameShort, value, null); }
+            set { SetValue(() => BondInvestorNameShort, value); }
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
     }
 }

@@ -10,37 +10,37 @@ namespace Bribebex.TradeApi
         public string AgencyNo
         {
             get { return GetValue(() => AgencyNo); }
-            set { SetValue(() => AgencyNo, value, null); }
+            set { SetValue(() => AgencyNo, value); }
         }
 
         public string TraderId
         {
             get { return GetValue(() => TraderId); }
-            set { SetValue(() => TraderId, value, null); }
+            set { SetValue(() => TraderId, value); }
         }
 
         public string TraderName
         {
             get { return GetValue(() => TraderName); }
-            set { SetValue(() => TraderName, value, null); }
+            set { SetValue(() => TraderName, value); }
         }
 
         public string AgencyName
         {
             get { return GetValue(() => AgencyName); }
-            set { SetValue(() => AgencyName, value, null); }
+            set { SetValue(() => AgencyName, value); }
         }
 
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
         public string WorkCompany
         {
             get { return GetValue(() => WorkCompany); }
-            set { SetValue(() => WorkCompany, value, null); }
+            set { SetValue(() => WorkCompany, value); }
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Bribebex.TradeApi
         public Char DefaultTraderFlag
         {
             get { return GetValue(() => DefaultTraderFlag); }
-            set { SetValue(() => DefaultTraderFlag, value, null); }
+            set { SetValue(() => DefaultTraderFlag, value); }
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Bribebex.TradeApi
         public String PositionStr
         {
             get { return GetValue(() => PositionStr); }
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
     }
 }

@@ -1,6 +1,6 @@
+using FieldNameTable;
 namespace Bribebex.TradeApi
 {
-    using FieldNameTable;
     using TORREBEX.Communication;
     using TORREBEX.WPF.Core;
     using System;

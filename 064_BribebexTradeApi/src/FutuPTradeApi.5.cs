@@ -4,14 +4,7 @@ using System.Threading.Tasks;
 using TORREBEX.Communication;
 using Newtonsoft.Json;
 using Bribebex.Core;
-using Bribebex.Core.Ufx;
-using Bribebex.Core.XF38;
-using Bribebex.Core.Futu;
-using Bribebex.Decimals;
-using Bribebex.FileOpera;
-using Bribebex.Trade.Front;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Helper;
 
 namespace Bribebex.TradeApi
 {

@@ -3,11 +3,8 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TORREBEX.Log;
-using WpfAppCom.Futu;
 using TORREBEX.Communication;
 using Bribebex.Core;
-using Bribebex.Futu;
-using Bribebex.Var;
 using System.Threading.Tasks;
 
 namespace Bribebex.TradeApi

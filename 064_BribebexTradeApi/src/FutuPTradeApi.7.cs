@@ -5,7 +5,6 @@ using TORREBEX.Communication;
 using TORREBEX.Log;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Bribebex.Core.Models;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.TradeApi

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Bribebex.Core;
-using Bribebex.Debug.Log;
 using TORREBEX.Log;
 
 

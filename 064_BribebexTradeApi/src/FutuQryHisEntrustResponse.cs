@@ -19,49 +19,49 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => InitDate); }
             // The third argument is passed as null for every property in this class; keep it
             // consistent when adding fields.
-            set { SetValue(() => InitDate, value, null); }
+            set { SetValue(() => InitDate, value); }
         }
 
         public string EntrustNo
         {
             get { return GetValue(() => EntrustNo); }
-            set { SetValue(() => EntrustNo, value, null); }
+            set { SetValue(() => EntrustNo, value); }
         }
 
         public string FundAccount
         {
             get { return GetValue(() => FundAccount); }
-            set { SetValue(() => FundAccount, value, null); }
+            set { SetValue(() => FundAccount, value); }
         }
 
         public string ClientName
         {
             get { return GetValue(() => ClientName); }
-            set { SetValue(() => ClientName, value, null); }
+            set { SetValue(() => ClientName, value); }
         }
 
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
         public string FuturesAccount
         {
             get { return GetValue(() => FuturesAccount); }
-            set { SetValue(() => FuturesAccount, value, null); }
+            set { SetValue(() => FuturesAccount, value); }
         }
 
         public string FutuCode
         {
             get { return GetValue(() => FutuCode); }
-            set { SetValue(() => FutuCode, value, null); }
+            set { SetValue(() => FutuCode, value); }
         }
 
         public string MoneyType
         {
             get { return GetValue(() => MoneyType); }
-            set { SetValue(() => MoneyType, value, null); }
+            set { SetValue(() => MoneyType, value); }
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Bribebex.TradeApi
         public double EntrustPrice
         {
             get { return GetValue(() => EntrustPrice); }
-            set { SetValue(() => EntrustPrice, value, null); }
+            set { SetValue(() => EntrustPrice, value); }
         }
 
         /// <summary>
@@ -81,25 +81,25 @@ namespace Bribebex.TradeApi
         public char FuturesDirection
         {
             get { return GetValue(() => FuturesDirection); }
-            set { SetValue(() => FuturesDirection, value, null); }
+            set { SetValue(() => FuturesDirection, value); }
         }
 
         public char EntrustBS
         {
             get { return GetValue(() => EntrustBS); }
-            set { SetValue(() => EntrustBS, value, null); }
+            set { SetValue(() => EntrustBS, value); }
         }
 
         public char HedgeType
         {
             get { return GetValue(() => HedgeType); }
-            set { SetValue(() => HedgeType, value, null); }
+            set { SetValue(() => HedgeType, value); }
         }
 
         public char EntrustStatus
         {
             get { return GetValue(() => EntrustStatus); }
-            set { SetValue(() => EntrustStatus, value, null); }
+            set { SetValue(() => EntrustStatus, value); }
         }
 
         /// <summary>
@@ -109,25 +109,25 @@ namespace Bribebex.TradeApi
         public int EntrustTime
         {
             get { return GetValue(() => EntrustTime); }
-            set { SetValue(() => EntrustTime, value, null); }
+            set { SetValue(() => EntrustTime, value); }
         }
 
         public int ReportTime
         {
             get { return GetValue(() => ReportTime); }
-            set { SetValue(() => ReportTime, value, null); }
+            set { SetValue(() => ReportTime, value); }
         }
 
         public int AmountPerHand
         {
             get { return GetValue(() => AmountPerHand); }
-            set { SetValue(() => AmountPerHand, value, null); }
+            set { SetValue(() => AmountPerHand, value); }
         }
 
         public int EntrustPerHand
         {
             get { return GetValue(() => EntrustPerHand); }
-            set { SetValue(() => EntrustPerHand, value, null); }
+            set { SetValue(() => EntrustPerHand, value); }
         }
 
         /// <summary>
@@ -137,103 +137,103 @@ namespace Bribebex.TradeApi
         public int BusinessAmount
         {
             get { return GetValue(() => BusinessAmount); }
-            set { SetValue(() => BusinessAmount, value, null); }
+            set { SetValue(() => BusinessAmount, value); }
         }
 
         public int EntrustAmount
         {
             get { return GetValue(() => EntrustAmount); }
-            set { SetValue(() => EntrustAmount, value, null); }
+            set { SetValue(() => EntrustAmount, value); }
         }
 
         public int WithdrawAmount
         {
             get { return GetValue(() => WithdrawAmount); }
-            set { SetValue(() => WithdrawAmount, value, null); }
+            set { SetValue(() => WithdrawAmount, value); }
         }
 
         public double CurrEntrustMargin
         {
             get { return GetValue(() => CurrEntrustMargin); }
-            set { SetValue(() => CurrEntrustMargin, value, null); }
+            set { SetValue(() => CurrEntrustMargin, value); }
         }
 
         public char EntrustType
         {
             get { return GetValue(() => EntrustType); }
-            set { SetValue(() => EntrustType, value, null); }
+            set { SetValue(() => EntrustType, value); }
         }
 
         public string ConfirmId
         {
             get { return GetValue(() => ConfirmId); }
-            set { SetValue(() => ConfirmId, value, null); }
+            set { SetValue(() => ConfirmId, value); }
         }
 
         public char ForcedropReason
         {
             get { return GetValue(() => ForcedropReason); }
-            set { SetValue(() => ForcedropReason, value, null); }
+            set { SetValue(() => ForcedropReason, value); }
         }
 
         public int BatchNo
         {
             get { return GetValue(() => BatchNo); }
-            set { SetValue(() => BatchNo, value, null); }
+            set { SetValue(() => BatchNo, value); }
         }
 
         public string ErrorMessage
         {
             get { return GetValue(() => ErrorMessage); }
-            set { SetValue(() => ErrorMessage, value, null); }
+            set { SetValue(() => ErrorMessage, value); }
         }
 
         public double BusinessBalance
         {
             get { return GetValue(() => BusinessBalance); }
-            set { SetValue(() => BusinessBalance, value, null); }
+            set { SetValue(() => BusinessBalance, value); }
         }
 
         public string EntrustProp
         {
             get { return GetValue(() => EntrustProp); }
-            set { SetValue(() => EntrustProp, value, null); }
+            set { SetValue(() => EntrustProp, value); }
         }
 
         public string ArbitCode
         {
             get { return GetValue(() => ArbitCode); }
-            set { SetValue(() => ArbitCode, value, null); }
+            set { SetValue(() => ArbitCode, value); }
         }
 
         public string SecondCode
         {
             get { return GetValue(() => SecondCode); }
-            set { SetValue(() => SecondCode, value, null); }
+            set { SetValue(() => SecondCode, value); }
         }
 
         public char WeaveType
         {
             get { return GetValue(() => WeaveType); }
-            set { SetValue(() => WeaveType, value, null); }
+            set { SetValue(() => WeaveType, value); }
         }
 
         public double SpringPrice
         {
             get { return GetValue(() => SpringPrice); }
-            set { SetValue(() => SpringPrice, value, null); }
+            set { SetValue(() => SpringPrice, value); }
         }
 
         public int ValidDate
         {
             get { return GetValue(() => ValidDate); }
-            set { SetValue(() => ValidDate, value, null); }
+            set { SetValue(() => ValidDate, value); }
         }
 
         public int FexMinVolume
         {
             get { return GetValue(() => FexMinVolume); }
-            set { SetValue(() => FexMinVolume, value, null); }
+            set { SetValue(() => FexMinVolume, value); }
         }
 
         /// <summary>
@@ -243,19 +243,19 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
 
         public double PreBuyFrozenBalance
         {
             get { return GetValue(() => PreBuyFrozenBalance); }
-            set { SetValue(() => PreBuyFrozenBalance, value, null); }
+            set { SetValue(() => PreBuyFrozenBalance, value); }
         }
 
         public double PreSellBalance
         {
             get { return GetValue(() => PreSellBalance); }
-            set { SetValue(() => PreSellBalance, value, null); }
+            set { SetValue(() => PreSellBalance, value); }
         }
 
         /// <summary>
@@ -265,13 +265,13 @@ namespace Bribebex.TradeApi
         public string CancleInfo
         {
             get { return GetValue(() => CancleInfo); }
-            set { SetValue(() => CancleInfo, value, null); }
+            set { SetValue(() => CancleInfo, value); }
         }
 
         public string AccountCode
         {
             get { return GetValue(() => AccountCode); }
-            set { SetValue(() => AccountCode, value, null); }
+            set { SetValue(() => AccountCode, value); }
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
             // The lambda names the property, so renaming a property also renames its store key and
             // its notification. A lambda pointing at a different property would read or raise the
             // wrong one.
-            set { SetValue(() => HoldAmount, value, null); }
+            set { SetValue(() => HoldAmount, value); }
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => EnableAmount); }
             // EnableAmount is kept apart from HoldAmount, so the two can differ. Bind to this one,
             // not HoldAmount, when a view needs the amount that can be sold now.
-            set { SetValue(() => EnableAmount, value, null); }
+            set { SetValue(() => EnableAmount, value); }
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => TodayHoldAmount); }
             // A nonzero TodayHoldAmount can come with zero available for the same security. This
             // is the case described by the doc comment above.
-            set { SetValue(() => TodayHoldAmount, value, null); }
+            set { SetValue(() => TodayHoldAmount, value); }
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Bribebex.TradeApi
         public int TodayEnableAmount
         {
             get { return GetValue(() => TodayEnableAmount); }
-            set { SetValue(() => TodayEnableAmount, value, null); }
+            set { SetValue(() => TodayEnableAmount, value); }
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Bribebex.TradeApi
         public int OldHoldAmount
         {
             get { return GetValue(() => OldHoldAmount); }
-            set { SetValue(() => OldHoldAmount, value, null); }
+            set { SetValue(() => OldHoldAmount, value); }
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Bribebex.TradeApi
         public int OldEnableAmount
         {
             get { return GetValue(() => OldEnableAmount); }
-            set { SetValue(() => OldEnableAmount, value, null); }
+            set { SetValue(() => OldEnableAmount, value); }
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => HedgeType); }
             // HedgeType is a char code, '1', '2' or '3', not an integer 1 to 3. Comparing it to a
             // number would test the character's code value instead.
-            set { SetValue(() => HedgeType, value, null); }
+            set { SetValue(() => HedgeType, value); }
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Bribebex.TradeApi
         public double OpenPrice
         {
             get { return GetValue(() => OpenPrice); }
-            set { SetValue(() => OpenPrice, value, null); }
+            set { SetValue(() => OpenPrice, value); }
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Bribebex.TradeApi
         public double PositionPrice
         {
             get { return GetValue(() => PositionPrice); }
-            set { SetValue(() => PositionPrice, value, null); }
+            set { SetValue(() => PositionPrice, value); }
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace Bribebex.TradeApi
         public double Margin
         {
             get { return GetValue(() => Margin); }
-            set { SetValue(() => Margin, value, null); }
+            set { SetValue(() => Margin, value); }
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace Bribebex.TradeApi
         public double HoldProfit
         {
             get { return GetValue(() => HoldProfit); }
-            set { SetValue(() => HoldProfit, value, null); }
+            set { SetValue(() => HoldProfit, value); }
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace Bribebex.TradeApi
             // CurrentAmount is an int, while BeginCost and the other balances below are double.
             // Keep the types as they are when mapping fields so that reply values are not
             // truncated.
-            set { SetValue(() => CurrentAmount, value, null); }
+            set { SetValue(() => CurrentAmount, value); }
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => BeginCost); }
             // BeginCost is described as a quantity but stored as a double. It is kept as it stands
             // because views bind to this name and type.
-            set { SetValue(() => BeginCost, value, null); }
+            set { SetValue(() => BeginCost, value); }
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace Bribebex.TradeApi
         public double CurrentCost
         {
             get { return GetValue(() => CurrentCost); }
-            set { SetValue(() => CurrentCost, value, null); }
+            set { SetValue(() => CurrentCost, value); }
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => UncomeBuyAmount); }
             // UncomeBuyAmount and UncomeSellAmount are running totals for the day of frozen volume
             // still waiting to fill. They are not per-order figures.
-            set { SetValue(() => UncomeBuyAmount, value, null); }
+            set { SetValue(() => UncomeBuyAmount, value); }
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Bribebex.TradeApi
         public int UncomeSellAmount
         {
             get { return GetValue(() => UncomeSellAmount); }
-            set { SetValue(() => UncomeSellAmount, value, null); }
+            set { SetValue(() => UncomeSellAmount, value); }
         }
         
         /// <summary>
@@ -194,7 +194,7 @@ namespace Bribebex.TradeApi
         public double PreBuyBalance
         {
             get { return GetValue(() => PreBuyBalance); }
-            set { SetValue(() => PreBuyBalance, value, null); }
+            set { SetValue(() => PreBuyBalance, value); }
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace Bribebex.TradeApi
         public double PreSellBalance
         {
             get { return GetValue(() => PreSellBalance); }
-            set { SetValue(() => PreSellBalance, value, null); }
+            set { SetValue(() => PreSellBalance, value); }
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Bribebex.TradeApi
             // RealBuyAmount and RealSellAmount are the day's accumulated volumes that are actually
             // available. Update them together with the uncome pair above so a view does not show
             // mixed states.
-            set { SetValue(() => RealBuyAmount, value, null); }
+            set { SetValue(() => RealBuyAmount, value); }
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace Bribebex.TradeApi
         public int RealSellAmount
         {
             get { return GetValue(() => RealSellAmount); }
-            set { SetValue(() => RealSellAmount, value, null); }
+            set { SetValue(() => RealSellAmount, value); }
         }
         
         /// <summary>
@@ -233,7 +233,7 @@ namespace Bribebex.TradeApi
         public double RealOpenBalance
         {
             get { return GetValue(() => RealOpenBalance); }
-            set { SetValue(() => RealOpenBalance, value, null); }
+            set { SetValue(() => RealOpenBalance, value); }
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace Bribebex.TradeApi
         public double RealSellBalance
         {
             get { return GetValue(() => RealSellBalance); }
-            set { SetValue(() => RealSellBalance, value, null); }
+            set { SetValue(() => RealSellBalance, value); }
         }
 
 
@@ -254,7 +254,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => TodayBuyFee); }
             // TodayBuyFee holds fees paid and TodaySellFee holds fees received, as their doc
             // comments state. Their names alone do not say which is which.
-            set { SetValue(() => TodayBuyFee, value, null); }
+            set { SetValue(() => TodayBuyFee, value); }
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace Bribebex.TradeApi
         public double TodaySellFee
         {
             get { return GetValue(() => TodaySellFee); }
-            set { SetValue(() => TodaySellFee, value, null); }
+            set { SetValue(() => TodaySellFee, value); }
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Bribebex.TradeApi
         public string AccountCode
         {
             get { return GetValue(() => AccountCode); }
-            set { SetValue(() => AccountCode, value, null); }
+            set { SetValue(() => AccountCode, value); }
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace Bribebex.TradeApi
         public string AssetNo
         {
             get { return GetValue(() => AssetNo); }
-            set { SetValue(() => AssetNo, value, null); }
+            set { SetValue(() => AssetNo, value); }
         }
 
         /// <summary>

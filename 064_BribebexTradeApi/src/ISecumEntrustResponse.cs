@@ -1,6 +1,5 @@
 namespace Bribebex.TradeApi {
 	using TORREBEX.Communication;
-	using Bribebex.TradeApi.Responses;
 	/// <summary>
 	/// Entrust reply shape that also exposes the date, serial number and allot number returned for
 	/// an order.

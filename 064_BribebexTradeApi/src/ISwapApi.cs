@@ -1,12 +1,7 @@
 namespace Bribebex.TradeApi {
-	using Bribebex.Debug.Exceptions;
 	using System.Threading.Tasks;
 	using TORREBEX.Communication;
 	using Newtonsoft.Json;
-	using Bribebex.Core.Helpers;
-	using Bribebex.TradeApi.Responses;
-	using Bribebex.TradeApi.Messages;
-	using Bribebex.Core.Exceptions;
 	/// <summary>
 	/// Swap-trading operations layered on the base trading contract; each request method returns a
 	/// task that completes with the matching reply.

@@ -1,13 +1,8 @@
 namespace Bribebex.TradeApi {
-	using Bribebex.Debug.Exceptions;
 	using System.Threading.Tasks;
 	using TORREBEX.Communication;
 	using Newtonsoft.Json;
-	using Bribebex.Core.Helpers;
 	using System.Collections.Generic;
-	using Bribebex.TradeApi.Responses;
-	using Bribebex.TradeApi.Messages;
-	using Bribebex.Core.Exceptions;
 	/// <summary>
 	/// Members shared by every trading API; ApiType is read-only, while the account list, client
 	/// name and node id are settable.

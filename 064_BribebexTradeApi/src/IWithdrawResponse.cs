@@ -1,6 +1,5 @@
 namespace Bribebex.TradeApi {
 	using TORREBEX.Communication;
-	using Bribebex.TradeApi.Responses;
 	/// <summary>
 	/// Withdrawal reply shape; EntrustNo identifies the order the withdrawal applies to.
 	/// </summary>

@@ -1,5 +1,3 @@
-using Bribebex.Core.Extensions;
-using Bribebex.Core.Extensions.Json;
 
 namespace Bribebex.TradeApi
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
-using Bribebex.DebugLog;
-using Bribebex.TradeApi.Helper;
 
 namespace Bribebex.TradeApi
 {

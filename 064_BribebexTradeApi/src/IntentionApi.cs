@@ -7,14 +7,13 @@ namespace Bribebex.TradeApi
     using TORREBEX.Communication;
     using TORREBEX.WPF.Core;
     using TORREBEX.Log;
-    using Bribebex.Core.Trade;
 
     /// <summary>
     /// Each operation here packs one request into a counter message under a fixed service code,
     /// sends it synchronously through the shared data handler and returns a Reply. Counter errors
     /// reach the caller through the Reply, not as exceptions.
     /// </summary>
-    public class IntentionApi : IIntentionApi, ITradeApi
+    public partial class IntentionApi : IIntentionApi, ITradeApi
     {
         #region 接口变量
 

@@ -1,4 +1,3 @@
-using BribebexWPFCore.WPF;
 
 namespace Bribebex.TradeApi
 {

@@ -1,5 +1,4 @@
 using Bribebex.Debug;
-using Bribebex.CashClient.Domain;
 
 namespace Bribebex.TradeApi
 {

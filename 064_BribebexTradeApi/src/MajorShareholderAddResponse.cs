@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return base.GetValue<string>(() => this.PositionStr); }
-            set { base.SetValue<string>(() => this.PositionStr, value, null); }
+            set { base.SetValue<string>(() => this.PositionStr, value); }
         }
     }
 }

@@ -12,25 +12,25 @@ namespace Bribebex.TradeApi
         public string FundAccount
         {
             get { return base.GetValue<string>(() => this.FundAccount); }
-            set { base.SetValue<string>(() => this.FundAccount, value, null); }
+            set { base.SetValue<string>(() => this.FundAccount, value); }
         }
 
         public string StockCode
         {
             get { return base.GetValue<string>(() => this.StockCode); }
-            set { base.SetValue<string>(() => this.StockCode, value, null); }
+            set { base.SetValue<string>(() => this.StockCode, value); }
         }
 
         public string ExchangeType
         {
             get { return base.GetValue<string>(() => this.ExchangeType); }
-            set { base.SetValue<string>(() => this.ExchangeType, value, null); }
+            set { base.SetValue<string>(() => this.ExchangeType, value); }
         }
 
         public char EntrustBS
         {
             get { return base.GetValue<char>(() => this.EntrustBS); }
-            set { base.SetValue<char>(() => this.EntrustBS, value, null); }
+            set { base.SetValue<char>(() => this.EntrustBS, value); }
         }
 
         /// <summary>
@@ -40,19 +40,19 @@ namespace Bribebex.TradeApi
         public int PlanAmount
         {
             get { return base.GetValue<int>(() => this.PlanAmount); }
-            set { base.SetValue<int>(() => this.PlanAmount, value, null); }
+            set { base.SetValue<int>(() => this.PlanAmount, value); }
         }
 
         public int OrderAmount
         {
             get { return base.GetValue<int>(() => this.OrderAmount); }
-            set { base.SetValue<int>(() => this.OrderAmount, value, null); }
+            set { base.SetValue<int>(() => this.OrderAmount, value); }
         }
 
         public int BusinessAmount
         {
             get { return base.GetValue<int>(() => this.BusinessAmount); }
-            set { base.SetValue<int>(() => this.BusinessAmount, value, null); }
+            set { base.SetValue<int>(() => this.BusinessAmount, value); }
         }
 
         /// <summary>
@@ -62,13 +62,13 @@ namespace Bribebex.TradeApi
         public int BeginDate
         {
             get { return base.GetValue<int>(() => this.BeginDate); }
-            set { base.SetValue<int>(() => this.BeginDate, value, null); }
+            set { base.SetValue<int>(() => this.BeginDate, value); }
         }
 
         public int EndDate
         {
             get { return base.GetValue<int>(() => this.EndDate); }
-            set { base.SetValue<int>(() => this.EndDate, value, null); }
+            set { base.SetValue<int>(() => this.EndDate, value); }
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return base.GetValue<string>(() => this.PositionStr); }
-            set { base.SetValue<string>(() => this.PositionStr, value, null); }
+            set { base.SetValue<string>(() => this.PositionStr, value); }
         }
     }
 }

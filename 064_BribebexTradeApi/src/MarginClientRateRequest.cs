@@ -1,4 +1,3 @@
-using Bribebex.Core.Extensions;
 
 namespace Bribebex.TradeApi
 {

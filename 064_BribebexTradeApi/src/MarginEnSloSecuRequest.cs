@@ -31,7 +31,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.stockCode;
             set => 
-                (this.stockCode = value);
+                this.stockCode = value;
         }
 
         public string PositionStr
@@ -39,7 +39,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.positionStr;
             set => 
-                (this.positionStr = value);
+                this.positionStr = value;
         }
 
         public char CashGroupProp
@@ -47,7 +47,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.cashGroupProp;
             set => 
-                (this.cashGroupProp = value);
+                this.cashGroupProp = value;
         }
 
         public int RequestNum
@@ -55,7 +55,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.requestNum;
             set => 
-                (this.requestNum = value);
+                this.requestNum = value;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.adjustType;
             set => 
-                (this.adjustType = value);
+                this.adjustType = value;
         }
 
         public double FinApplyQuota
@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.finApplyQuota;
             set => 
-                (this.finApplyQuota = value);
+                this.finApplyQuota = value;
         }
 
         public double SloApplyQuota
@@ -45,7 +45,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.sloApplyQuota;
             set => 
-                (this.sloApplyQuota = value);
+                this.sloApplyQuota = value;
         }
 
         public double TotalApplyQuota
@@ -53,7 +53,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.totalApplyQuota;
             set => 
-                (this.totalApplyQuota = value);
+                this.totalApplyQuota = value;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.serialNo;
             set => 
-                (this.serialNo = value);
+                this.serialNo = value;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
             get { return GetValue<string>(() => ExchangeType); }
             // The last argument is passed as null on every setter in this file; the change notice
             // raised by the base class is what lets a bound display refresh.
-            set { SetValue<string>(() => ExchangeType, value, null); }
+            set { SetValue<string>(() => ExchangeType, value); }
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
         public string StockCode
         {
             get { return GetValue<string>(() => StockCode); }
-            set { SetValue<string>(() => StockCode, value, null); }
+            set { SetValue<string>(() => StockCode, value); }
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Bribebex.TradeApi
         public string StockType
         {
             get { return GetValue<string>(() => StockType); }
-            set { SetValue<string>(() => StockType, value, null); }
+            set { SetValue<string>(() => StockType, value); }
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Bribebex.TradeApi
         public string StockName
         {
             get { return GetValue<string>(() => StockName); }
-            set { SetValue<string>(() => StockName, value, null); }
+            set { SetValue<string>(() => StockName, value); }
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Bribebex.TradeApi
             // The ratios are plain doubles with no range check; whatever the interface returns is
             // stored as is.
             get { return GetValue<double>(() => FinRatio); }
-            set { SetValue<double>(() => FinRatio, value, null); }
+            set { SetValue<double>(() => FinRatio, value); }
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Bribebex.TradeApi
         public double FinFloatRatio
         {
             get { return GetValue<double>(() => FinFloatRatio); }
-            set { SetValue<double>(() => FinFloatRatio, value, null); }
+            set { SetValue<double>(() => FinFloatRatio, value); }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Bribebex.TradeApi
             // Status is a single character code, so an unset value is the default char rather than
             // null.
             get { return GetValue<char>(() => FinStatus); }
-            set { SetValue<char>(() => FinStatus, value, null); }
+            set { SetValue<char>(() => FinStatus, value); }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Bribebex.TradeApi
         public double SloRatio
         {
             get { return GetValue<double>(() => SloRatio); }
-            set { SetValue<double>(() => SloRatio, value, null); }
+            set { SetValue<double>(() => SloRatio, value); }
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Bribebex.TradeApi
         public double SloFloatRatio
         {
             get { return GetValue<double>(() => SloFloatRatio); }
-            set { SetValue<double>(() => SloFloatRatio, value, null); }
+            set { SetValue<double>(() => SloFloatRatio, value); }
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Bribebex.TradeApi
         public char SloStatus
         {
             get { return GetValue<char>(() => SloStatus); }
-            set { SetValue<char>(() => SloStatus, value, null); }
+            set { SetValue<char>(() => SloStatus, value); }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
         public double AssetPrice
         {
             get { return GetValue<double>(() => AssetPrice); }
-            set { SetValue<double>(() => AssetPrice, value, null); }
+            set { SetValue<double>(() => AssetPrice, value); }
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Bribebex.TradeApi
         public string PositionStr
         {
             get { return GetValue<string>(() => PositionStr); }
-            set { SetValue<string>(() => PositionStr, value, null); }
+            set { SetValue<string>(() => PositionStr, value); }
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace Bribebex.TradeApi
         public string MoneyType
         {
             get { return GetValue<string>(() => MoneyType); }
-            set { SetValue<string>(() => MoneyType, value, null); }
+            set { SetValue<string>(() => MoneyType, value); }
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Bribebex.TradeApi
         {
             // Quantities are int, so a count above int.MaxValue cannot be held.
             get { return GetValue<int>(() => EnableAmount); }
-            set { SetValue<int>(() => EnableAmount, value, null); }
+            set { SetValue<int>(() => EnableAmount, value); }
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Bribebex.TradeApi
             // End dates are stored as int, not DateTime, so any formatting or comparison is left
             // to the caller.
             get { return GetValue<int>(() => MarginBuyEndDate); }
-            set { SetValue<int>(() => MarginBuyEndDate, value, null); }
+            set { SetValue<int>(() => MarginBuyEndDate, value); }
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Bribebex.TradeApi
         public int ShortSellEndDate
         {
             get { return GetValue<int>(() => ShortSellEndDate); }
-            set { SetValue<int>(() => ShortSellEndDate, value, null); }
+            set { SetValue<int>(() => ShortSellEndDate, value); }
         }
     }
 }

@@ -17,31 +17,31 @@ namespace Bribebex.TradeApi
             // The lambda names the property, so renaming it also renames its storage key; getter
             // and setter must name the same property.
             get { return base.GetValue<string>(() => this.ExchangeType); }
-            set { base.SetValue<string>(() => this.ExchangeType, value, null); }
+            set { base.SetValue<string>(() => this.ExchangeType, value); }
         }
 
         public string StockCode
         {
             get { return base.GetValue<string>(() => this.StockCode); }
-            set { base.SetValue<string>(() => this.StockCode, value, null); }
+            set { base.SetValue<string>(() => this.StockCode, value); }
         }
 
         public string StockName
         {
             get { return base.GetValue<string>(() => this.StockName); }
-            set { base.SetValue<string>(() => this.StockName, value, null); }
+            set { base.SetValue<string>(() => this.StockName, value); }
         }
 
         public double AssureRatio
         {
             get { return base.GetValue<double>(() => this.AssureRatio); }
-            set { base.SetValue<double>(() => this.AssureRatio, value, null); }
+            set { base.SetValue<double>(() => this.AssureRatio, value); }
         }
 
         public double FloatRatio
         {
             get { return base.GetValue<double>(() => this.FloatRatio); }
-            set { base.SetValue<double>(() => this.FloatRatio, value, null); }
+            set { base.SetValue<double>(() => this.FloatRatio, value); }
         }
 
         /// <summary>
@@ -51,31 +51,31 @@ namespace Bribebex.TradeApi
         public char AssureStatus
         {
             get { return base.GetValue<char>(() => this.AssureStatus); }
-            set { base.SetValue<char>(() => this.AssureStatus, value, null); }
+            set { base.SetValue<char>(() => this.AssureStatus, value); }
         }
 
         public double AssetPrice
         {
             get { return base.GetValue<double>(() => this.AssetPrice); }
-            set { base.SetValue<double>(() => this.AssetPrice, value, null); }
+            set { base.SetValue<double>(() => this.AssetPrice, value); }
         }
 
         public string PositionStr
         {
             get { return base.GetValue<string>(() => this.PositionStr); }
-            set { base.SetValue<string>(() => this.PositionStr, value, null); }
+            set { base.SetValue<string>(() => this.PositionStr, value); }
         }
 
         public char SellBuyStatus
         {
             get { return base.GetValue<char>(() => this.SellBuyStatus); }
-            set { base.SetValue<char>(() => this.SellBuyStatus, value, null); }
+            set { base.SetValue<char>(() => this.SellBuyStatus, value); }
         }
 
         public double FairPrice
         {
             get { return base.GetValue<double>(() => this.FairPrice); }
-            set { base.SetValue<double>(() => this.FairPrice, value, null); }
+            set { base.SetValue<double>(() => this.FairPrice, value); }
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Bribebex.TradeApi
         public char FairPriceFalg
         {
             get { return base.GetValue<char>(() => this.FairPriceFalg); }
-            set { base.SetValue<char>(() => this.FairPriceFalg, value, null); }
+            set { base.SetValue<char>(() => this.FairPriceFalg, value); }
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Bribebex.TradeApi
         public int CollateralEndDate
         {
             get { return base.GetValue<int>(() => this.CollateralEndDate); }
-            set { base.SetValue<int>(() => this.CollateralEndDate, value, null); }
+            set { base.SetValue<int>(() => this.CollateralEndDate, value); }
         }
 
         /// <summary>

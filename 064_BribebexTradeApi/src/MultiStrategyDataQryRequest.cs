@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.multiStrategyDataType;
             set => 
-                (this.multiStrategyDataType = value);
+                this.multiStrategyDataType = value;
         }
     }
 }

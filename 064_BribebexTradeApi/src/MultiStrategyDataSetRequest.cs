@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.multiStrategyDataType;
             set => 
-                (this.multiStrategyDataType = value);
+                this.multiStrategyDataType = value;
         }
 
         public string MultiStrategyData
@@ -32,7 +32,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.multiStrategyData;
             set => 
-                (this.multiStrategyData = value);
+                this.multiStrategyData = value;
         }
     }
 }

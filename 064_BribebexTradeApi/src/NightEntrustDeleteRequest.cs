@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.positionStr;
             set => 
-                (this.positionStr = value);
+                this.positionStr = value;
         }
     }
 }

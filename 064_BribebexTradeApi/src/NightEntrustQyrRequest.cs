@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.queryFlag;
             set => 
-                (this.queryFlag = value);
+                this.queryFlag = value;
         }
     }
 }

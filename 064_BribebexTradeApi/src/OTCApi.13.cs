@@ -2,7 +2,6 @@ using TORREBEX.Communication;
 using System;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using Bribebex.AllModels;
 
 namespace Bribebex.TradeApi
 {

@@ -1,10 +1,6 @@
-using Bribebex.Core.Api;
-using Bribebex.Core.Blocking;
-using Bribebex.Core.SocketEx;
 using TORREBEX.Communication;
 using System;
 using System.Threading.Tasks;
-using System.Tool.Extends.Blocking;
 
 namespace Bribebex.TradeApi
 {

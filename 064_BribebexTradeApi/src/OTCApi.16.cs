@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Timers;
 using Bribebex.Core;
-using Bribebex.Core.LedgerApi;
 using Bribebex.Debug;
 
 

@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using Newtonsoft.Json;
 using TORREBEX.Communication;
-using Bribebex.TradeApi.BankEntitys;
 using System.Threading.Tasks;
-using Bribebex.Framework.Entitys;
-using TORREBEX.WPF.Framework.Storage;
 
 
 namespace Bribebex.TradeApi

@@ -1,7 +1,6 @@
 using TORREBEX.Communication;
 using Bribebex.Core;
 using Bribebex.Debug;
-using Bribebex.Core.Model;
 
 namespace Bribebex.TradeApi
 {

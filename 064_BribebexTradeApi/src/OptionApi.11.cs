@@ -7,7 +7,6 @@ using TORREBEX.Log;
 using Newtonsoft.Json;
 using Bribebex.Core;
 using Bribebex.Debug;
-using Bribebex.Debug.ViewModel;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.TradeApi

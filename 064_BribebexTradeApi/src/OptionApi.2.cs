@@ -2,7 +2,6 @@ using TORREBEX.Communication;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Bribebex.Debug.Debuggers;
 
 namespace Bribebex.TradeApi
 {

@@ -2,7 +2,6 @@ using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using System;
 using System.Threading.Tasks;
-using Bribebex.Core.Logger;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.TradeApi

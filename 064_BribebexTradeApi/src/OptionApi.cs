@@ -7,10 +7,8 @@ using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 
 using Bribebex.Core;
-using Bribebex.Core.Windows;
 using System.Threading.Tasks;
 using Bribebex.Debug;
-using Bribebex.Serializer;
 
 namespace Bribebex.TradeApi
 {

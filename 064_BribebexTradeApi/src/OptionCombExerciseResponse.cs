@@ -1,10 +1,4 @@
-using Bribebex.Communication;
-using Bribebex.Communication.Events;
-using Bribebex.Extension;
 using Bribebex.Debug;
-using Bribebex.Configure;
-using Bribebex.CommuSvr;
-using Bribebex.Architecture;
 using Newtonsoft.Json;
 
 namespace Bribebex.TradeApi

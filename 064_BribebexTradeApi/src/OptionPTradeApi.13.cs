@@ -1,8 +1,6 @@
 using TORREBEX.Communication;
-using Bribebex.Function;
 using System;
 using System.Threading.Tasks;
-using Bribebex.Core.Function;
 
 namespace Bribebex.TradeApi
 {

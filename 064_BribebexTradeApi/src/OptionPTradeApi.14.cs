@@ -1,10 +1,10 @@
+using FieldNameTable;
 namespace Bribebex.TradeApi
 {
     using System;
     using System.Runtime.CompilerServices;
     using TORREBEX.Communication;
     using System.Threading.Tasks;
-    using FieldNameTable;
 
     /// <summary>
     /// 组合交易类的API

@@ -1,6 +1,5 @@
 using TORREBEX.Communication;
 using TORREBEX.Log;
-using Bribebex.Utils.Json;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;

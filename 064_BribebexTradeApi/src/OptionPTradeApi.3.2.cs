@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
-using Bribebex.Debug.FeiLong;
 
 namespace Bribebex.TradeApi
 {

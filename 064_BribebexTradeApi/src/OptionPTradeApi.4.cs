@@ -2,8 +2,6 @@ using TORREBEX.Communication;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using Bribebex.WPF.Interface;
-using Bribebex.Core.AppObject;
 using Bribebex.Debug;
 
 namespace Bribebex.TradeApi

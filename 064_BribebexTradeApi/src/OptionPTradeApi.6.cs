@@ -1,7 +1,6 @@
 using TORREBEX.Communication;
 using System;
 using System.Threading.Tasks;
-using Bribebex.CabinetEnter;
 
 namespace Bribebex.TradeApi
 {

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
-using System.Runtime.CompilerServices;
 using FieldNameTable;
+using System.Runtime.CompilerServices;
 
 namespace Bribebex.TradeApi
 {

@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => ExchangeType); }
             // The third argument is passed as null for every property in this class; keep it
             // consistent when adding fields.
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
         public string OptCombId
         {
             get { return GetValue(() => OptCombId); }
-            set { SetValue(() => OptCombId, value, null); }
+            set { SetValue(() => OptCombId, value); }
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Bribebex.TradeApi
         public string FirstOptionCode
         {
             get { return GetValue(() => FirstOptionCode); }
-            set { SetValue(() => FirstOptionCode, value, null); }
+            set { SetValue(() => FirstOptionCode, value); }
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Bribebex.TradeApi
         public string FirstOptionName
         {
             get { return GetValue(() => FirstOptionName); }
-            set { SetValue(() => FirstOptionName, value, null); }
+            set { SetValue(() => FirstOptionName, value); }
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Bribebex.TradeApi
             // Amounts are stored as int in the shared store, so the getter returns whatever the
             // store yields for an unset int key rather than a backing-field default.
             get { return GetValue(() => FirstOptAmount); }
-            set { SetValue(() => FirstOptAmount, value, null); }
+            set { SetValue(() => FirstOptAmount, value); }
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Bribebex.TradeApi
             // Type and direction codes are single chars; the store holds them under this
             // property's name like any other value.
             get { return GetValue(() => FirstOptionType); }
-            set { SetValue(() => FirstOptionType, value, null); }
+            set { SetValue(() => FirstOptionType, value); }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Bribebex.TradeApi
         public char FirstOptholdType
         {
             get { return GetValue(() => FirstOptholdType); }
-            set { SetValue(() => FirstOptholdType, value, null); }
+            set { SetValue(() => FirstOptholdType, value); }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Bribebex.TradeApi
         public string SecondOptionCode
         {
             get { return GetValue(() => SecondOptionCode); }
-            set { SetValue(() => SecondOptionCode, value, null); }
+            set { SetValue(() => SecondOptionCode, value); }
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Bribebex.TradeApi
         public string SecondOptionName
         {
             get { return GetValue(() => SecondOptionName); }
-            set { SetValue(() => SecondOptionName, value, null); }
+            set { SetValue(() => SecondOptionName, value); }
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Bribebex.TradeApi
         public int SecondOptAmount
         {
             get { return GetValue(() => SecondOptAmount); }
-            set { SetValue(() => SecondOptAmount, value, null); }
+            set { SetValue(() => SecondOptAmount, value); }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
         public char SecondOptionType
         {
             get { return GetValue(() => SecondOptionType); }
-            set { SetValue(() => SecondOptionType, value, null); }
+            set { SetValue(() => SecondOptionType, value); }
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Bribebex.TradeApi
         public char SecondOptholdType
         {
             get { return GetValue(() => SecondOptholdType); }
-            set { SetValue(() => SecondOptholdType, value, null); }
+            set { SetValue(() => SecondOptholdType, value); }
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace Bribebex.TradeApi
         public string OptCombCode
         {
             get { return GetValue(() => OptCombCode); }
-            set { SetValue(() => OptCombCode, value, null); }
+            set { SetValue(() => OptCombCode, value); }
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace Bribebex.TradeApi
         public string OptCombName
         {
             get { return GetValue(() => OptCombName); }
-            set { SetValue(() => OptCombName, value, null); }
+            set { SetValue(() => OptCombName, value); }
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Bribebex.TradeApi
             // Maximum splittable quantity is reported separately from held and already-split
             // quantities; nothing here enforces any relation among them.
             get { return GetValue(() => EnableAmount); }
-            set { SetValue(() => EnableAmount, value, null); }
+            set { SetValue(() => EnableAmount, value); }
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Bribebex.TradeApi
         public int RealCombAmount
         {
             get { return GetValue(() => RealCombAmount); }
-            set { SetValue(() => RealCombAmount, value, null); }
+            set { SetValue(() => RealCombAmount, value); }
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace Bribebex.TradeApi
         public int RealSplitAmount
         {
             get { return GetValue(() => RealSplitAmount); }
-            set { SetValue(() => RealSplitAmount, value, null); }
+            set { SetValue(() => RealSplitAmount, value); }
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace Bribebex.TradeApi
         public int EntrustSplitAmount
         {
             get { return GetValue(() => EntrustSplitAmount); }
-            set { SetValue(() => EntrustSplitAmount, value, null); }
+            set { SetValue(() => EntrustSplitAmount, value); }
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Bribebex.TradeApi
             // Margin is a double, so comparisons should tolerate floating-point rounding rather
             // than test exact equality.
             get { return GetValue(() => CombBailBalance); }
-            set { SetValue(() => CombBailBalance, value, null); }
+            set { SetValue(() => CombBailBalance, value); }
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Bribebex.TradeApi
             // Component count is held as a double although it counts combination units; converting
             // it to an integer needs explicit rounding.
             get { return GetValue(() => ComponentCount); }
-            set { SetValue(() => ComponentCount, value, null); }
+            set { SetValue(() => ComponentCount, value); }
         }
     }
 }

@@ -1,4 +1,3 @@
-using Bribebex.TradeApi.Base;
 
 namespace Bribebex.TradeApi
 {

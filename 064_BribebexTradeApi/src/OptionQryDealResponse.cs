@@ -81,7 +81,7 @@ namespace Bribebex.TradeApi
 			// Unlike the auto-properties, this value is read from and written through the Response
 			// base store, keyed by this property's lambda expression.
 			get { return base.GetValue(() => OptionName); }
-			set { base.SetValue(() => OptionName, value, null); }
+			set { base.SetValue(() => OptionName, value); }
 		}
 
 		/// <summary>
@@ -92,7 +92,7 @@ namespace Bribebex.TradeApi
 			// Each property that routes through GetValue and SetValue must pass a lambda naming
 			// itself; pointing it at another property would share that property's stored value.
 			get { return base.GetValue(() => EntrustAmount); }
-			set { base.SetValue(() => EntrustAmount, value, null); }
+			set { base.SetValue(() => EntrustAmount, value); }
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
 			// The price is held as a Double, so arithmetic on it can pick up binary rounding
 			// error.
 			get { return base.GetValue(() => EntrustPrice); }
-			set { base.SetValue(() => EntrustPrice, value, null); }
+			set { base.SetValue(() => EntrustPrice, value); }
 		}
 
 		/// <summary>
@@ -119,7 +119,7 @@ namespace Bribebex.TradeApi
 			// The traded quantity is stored separately from the order quantity; a partly filled
 			// order holds a smaller number here than in EntrustAmount.
 			get { return base.GetValue(() => BusinessAmount); }
-			set { base.SetValue(() => BusinessAmount, value, null); }
+			set { base.SetValue(() => BusinessAmount, value); }
 		}
 
 		/// <summary>
@@ -130,7 +130,7 @@ namespace Bribebex.TradeApi
 			// The trade price is also a Double; compare it with a tolerance rather than exact
 			// equality.
 			get { return base.GetValue(() => BusinessPrice); }
-			set { base.SetValue(() => BusinessPrice, value, null); }
+			set { base.SetValue(() => BusinessPrice, value); }
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace Bribebex.TradeApi
 			// The amount already traded is set from the response as given and is never computed
 			// here from price and quantity.
 			get { return base.GetValue(() => BusinessBalance); }
-			set { base.SetValue(() => BusinessBalance, value, null); }
+			set { base.SetValue(() => BusinessBalance, value); }
 		}
 
 		/// <summary>
@@ -152,7 +152,7 @@ namespace Bribebex.TradeApi
 			// The trade time is an integer, not a DateTime, so any time formatting is up to the
 			// caller.
 			get { return base.GetValue(() => BusinessTime); }
-			set { base.SetValue(() => BusinessTime, value, null); }
+			set { base.SetValue(() => BusinessTime, value); }
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace Bribebex.TradeApi
 			// The order property is kept as a String, while EntrustType and the other flags are
 			// single Chars.
 			get { return base.GetValue(() => EntrustProp); }
-			set { base.SetValue(() => EntrustProp, value, null); }
+			set { base.SetValue(() => EntrustProp, value); }
 		}
 
 		/// <summary>
@@ -193,7 +193,7 @@ namespace Bribebex.TradeApi
 		{
 			// The report time is an integer in the same style as BusinessTime.
 			get { return base.GetValue(() => ReportTime); }
-			set { base.SetValue(() => ReportTime, value, null); }
+			set { base.SetValue(() => ReportTime, value); }
 		}
 
 		/// <summary>
@@ -202,7 +202,7 @@ namespace Bribebex.TradeApi
 		public String CancelInfo
 		{
 			get { return base.GetValue(() => CancelInfo); }
-			set { base.SetValue(() => CancelInfo, value, null); }
+			set { base.SetValue(() => CancelInfo, value); }
 		}
 
 		/// <summary>
@@ -211,7 +211,7 @@ namespace Bribebex.TradeApi
 		public String AccountCode
 		{
 			get { return base.GetValue(() => AccountCode); }
-			set { base.SetValue(() => AccountCode, value, null); }
+			set { base.SetValue(() => AccountCode, value); }
 		}
 
 		/// <summary>
@@ -220,7 +220,7 @@ namespace Bribebex.TradeApi
 		public String AssetNo
 		{
 			get { return base.GetValue(() => AssetNo); }
-			set { base.SetValue(() => AssetNo, value, null); }
+			set { base.SetValue(() => AssetNo, value); }
 		}
 
 		/// <summary>
@@ -231,7 +231,7 @@ namespace Bribebex.TradeApi
 			// The fee is a Double through the base store; NoticeInfo on OptionQryEnAmountResponse
 			// carries the fee notice as text only.
 			get { return base.GetValue(() => TotalFee); }
-			set { base.SetValue(() => TotalFee, value, null); }
+			set { base.SetValue(() => TotalFee, value); }
 		}
 
 		/// <summary>

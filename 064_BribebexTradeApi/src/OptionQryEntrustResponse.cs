@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Linq.Expressions;
-using Bribebex.Controls;
 using Bribebex.Core;
 using Bribebex.Debug;
-using Bribebex.Dictionary;
 using Bribebex.WPF.Core;
 using TORREBEX.WPF.Core;
 
@@ -156,7 +154,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 是否可选
         /// </summary>
-        public bool CanCancel => !Declare.FullEntrustStatus.Contains(EntrustStatus.ToString());
+        public bool CanCancel => !EntrustStatusConfig.CannotCancelStatus.Contains(EntrustStatus.ToString());
 
         /// <summary>
         /// 是否选中

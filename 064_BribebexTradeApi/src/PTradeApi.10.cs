@@ -9,11 +9,6 @@ using System.Threading.Tasks;
 using TORREBEX.Communication;
 
 using Bribebex.Core;
-using Bribebex.Core.Model;
-using Bribebex.Core.Model.Qry;
-using Bribebex.Core.Model.Rps;
-using Bribebex.Core.Model.Svr;
-using Bribebex.Core.Model.Api;
 using Bribebex.Debug;
 
 using Newtonsoft.Json;

@@ -3,14 +3,6 @@ using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using System;
 using Bribebex.Core;
-using Bribebex.Core.KqR9IZ9M7;
-using Bribebex.Core.WeOPxfNa;
-using Bribebex.Protocols;
-using Bribebex.Protocols.LhMqZnh0Q;
-using Bribebex.Protocols.oDquwnehs;
-using Bribebex.Protocols.PBnLBhyMO;
-using Bribebex.Protocols.w8ugVQ1gP;
-using Bribebex.Protocols.Wv66hKiY5;
 
 namespace Bribebex.TradeApi
 {

@@ -1,8 +1,6 @@
 using TORREBEX.Communication;
 using System;
 using Bribebex.Core;
-using Bribebex.Core.orders;
-using Bribebex.TradeApi.Bean;
 
 namespace Bribebex.TradeApi
 {

@@ -8,8 +8,6 @@ using TORREBEX.WPF.Core;
 
 using Newtonsoft.Json;
 
-using Bribebex.TradeSyncApi.DataModel;
-using Bribebex.TradeSyncApi.Global;
 using System.Runtime.CompilerServices;
 
 namespace Bribebex.TradeApi

@@ -1,10 +1,10 @@
 #pragma warning disable 1591
 
-using FieldNameTable;
 using TORREBEX.Communication;
 using TORREBEX.Log;
 using Newtonsoft.Json;
 using System;
+using FieldNameTable;
 using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.Debug;

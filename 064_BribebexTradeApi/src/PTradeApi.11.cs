@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Bribebex.TradeApi;
-using Bribebex.Core.Entities;
 using TORREBEX.Communication;
 using System.Text;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System;
 using TORREBEX.Communication;
-using Bribebex.Commonn;
 using TORREBEX.Log;
 using System.Threading.Tasks;
 using Bribebex.WPF.Core;

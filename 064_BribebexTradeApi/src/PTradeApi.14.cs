@@ -1,15 +1,9 @@
-using HSNetClient.Send;
 using TORREBEX.Communication;
 using TORREBEX.Log;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using YJLib.TradeEngine;
 using Bribebex.Core;
-using Bribebex.Core.Net;
-using Bribebex.Core.Util;
-using Bribebex.TradeApi.Models;
-using Bribebex.TradeApi.Models.Tencent;
 
 namespace Bribebex.TradeApi
 {

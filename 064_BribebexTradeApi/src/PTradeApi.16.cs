@@ -2,7 +2,6 @@ using TORREBEX.Communication;
 using System;
 using System.Threading.Tasks;
 using Bribebex.Core;
-using Bribebex.Core.Extensions;
 using Bribebex.Debug;
 
 namespace Bribebex.TradeApi

@@ -2,16 +2,10 @@ using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using TORREBEX.Log;
-using TORREBEX.WPF.Core.Utils;
 using Newtonsoft.Json;
-using Bribebex.Application;
-using Bribebex.CodeSecu;
 using Bribebex.Core;
-using Bribebex.Core.Securities;
 using Bribebex.Debug;
-using Formatter = TORREBEX.WPF.Core.Utils.Formatter;
 using System.Security.Cryptography;
-using Bribebex.Core.TradeApi;
 
 namespace Bribebex.TradeApi
 {

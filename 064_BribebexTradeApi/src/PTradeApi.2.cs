@@ -2,9 +2,6 @@ using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using Bribebex.Core;
-using Bribebex.Core.Entities;
-using Bribebex.Core.Entities.Enums.Cmd;
-using Bribebex.Core.Entities.Enums.Const;
 using Bribebex.Debug;
 
 namespace Bribebex.TradeApi

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using TORREBEX.Communication;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using Bribebex.WPF.Core.DataBinding;
 using Bribebex.Debug;
 using Bribebex.Core;
 using TORREBEX.Log;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using TORREBEX.Communication;
 using Bribebex.Core;
-using Bribebex.SecuApi;
 
 namespace Bribebex.TradeApi
 {

@@ -1,29 +1,15 @@
-using HSU.Ctp.Model.Enum;
-using HSU.Ctp.ZHTraderAPI.TradeAPI.Request;
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Bribebex.Core;
-using Bribebex.Core.Config;
-using Bribebex.Core.Entity;
-using Bribebex.Core.Model;
 using Bribebex.Debug;
 using TORREBEX.WPF.Core;
 using TORREBEX.Log;
 using TORREBEX.Communication;
-using Bribebex.Core.Constant;
-using Bribebex.TradeApi.Response;
-using Bribebex.TradeApi.Bribebex;
-using Bribebex.TradeApi.ZhxApi.Request;
-using Bribebex.TradeApi.Auxiliary;
-using Bribebex.TradeApi.DataBase;
-using Bribebex.TradeApi.UniMiddleware;
 using Newtonsoft.Json.Linq;
-using Bribebex.TradeApi.Influx.Bribebex;
 using Bribebex.WPF.Core;
 using Newtonsoft.Json;
-using Bribebex.TradeApi.ZhxApi;
 
 namespace Bribebex.TradeApi
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using HSIntfs;
 using TORREBEX.Communication;
 
 namespace Bribebex.TradeApi

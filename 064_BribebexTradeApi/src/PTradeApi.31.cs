@@ -4,10 +4,6 @@ using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using TORREBEX.Log;
 using Bribebex.Core;
-using AsxFunctionNo;
-using Bribebex.TradeApi.CashFunctionNo;
-using Bribebex.TradeApi.PTradeFunctionNo;
-using Bribebex.TradeApi.PublicFunctionNo;
 using Bribebex.Debug;
 using Newtonsoft.Json;
 

@@ -1,11 +1,9 @@
 using TORREBEX.Communication;
-using TORREBEX.Module.TradeApi;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
 using Bribebex.Core;
-using Bribebex.Core.Tools;
 using Bribebex.Debug;
 using Bribebex.WPF.Core;
 

@@ -2,13 +2,6 @@ using TORREBEX.Communication;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using Bribebex.Core.Config;
-using Bribebex.Core.Constant;
-using Bribebex.Core.Http;
-using Bribebex.Core.Plugin;
-using Bribebex.Core.SecuApi;
-using Bribebex.Core.StockApi;
-using Bribebex.Core.TradeApi;
 
 namespace Bribebex.TradeApi
 {

@@ -8,14 +8,7 @@ using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Bribebex.Core;
-using Bribebex.Core.Enumerations;
-using Bribebex.Core.Helpers;
-using Bribebex.Core.Json;
-using Bribebex.Core.Net;
-using Bribebex.Core.Net.Entities;
-using Bribebex.Core.Net.Protocol;
 using Bribebex.Debug;
-using Bribebex.TradeApi.Entities;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.TradeApi

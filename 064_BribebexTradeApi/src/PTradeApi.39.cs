@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using Bribebex.Debug;
-using Bribebex.Common;
-using Bribebex.TradeApi.Base;
 
 namespace Bribebex.TradeApi
 {

@@ -2,7 +2,6 @@ using TORREBEX.Communication;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using Bribebex.Model;
 
 namespace Bribebex.TradeApi
 {

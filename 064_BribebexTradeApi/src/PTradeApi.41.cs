@@ -5,14 +5,6 @@ using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.Debug;
 using Newtonsoft.Json;
-using Bribebex.Core.Function;
-using Bribebex.Core.Converter;
-using Bribebex.Core.Entities.Stock;
-using Bribebex.Core.Entities.Fund;
-using Bribebex.TradeApi.Exceptions;
-using Bribebex.Core.Entities.Options;
-using Bribebex.Core.Entities;
-using Bribebex.Core.TypeDefine;
 
 namespace Bribebex.TradeApi
 {

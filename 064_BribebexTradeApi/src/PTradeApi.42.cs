@@ -3,7 +3,6 @@ using TORREBEX.Communication;
 using Newtonsoft.Json.Linq;
 using Bribebex.Core;
 using System.Threading.Tasks;
-using TORREBEX.Com.Component;
 using TORREBEX.Log;
 
 namespace Bribebex.TradeApi

@@ -2,7 +2,6 @@ using Bribebex.WPF.Core;
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
-using System.Queue.Models;
 using Bribebex.Debug;
 
 namespace Bribebex.TradeApi

@@ -1,7 +1,7 @@
 using System;
+using FieldNameTable;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
-using FieldNameTable;
 
 namespace Bribebex.TradeApi
 {

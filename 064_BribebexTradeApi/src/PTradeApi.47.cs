@@ -2,11 +2,9 @@ using System;
 using System.Threading.Tasks;
 using Bribebex.Core;
 using TORREBEX.Communication;
-using CPETrade;
 using TORREBEX.Log;
 using static Bribebex.TradeApi.trader_api;
 using Bribebex.Debug;
-using Bribebex.WPF.Util;
 
 namespace Bribebex.TradeApi
 {

@@ -1,6 +1,6 @@
-using FieldNameTable;
 using TORREBEX.Communication;
 using System;
+using FieldNameTable;
 using System.Threading.Tasks;
 using Bribebex.TradeApi;
 

@@ -1,19 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Bribebex.Communication;
 using Bribebex.Core;
-using Bribebex.Log;
-using Bribebex.TradeApi.DataType;
-using Bribebex.TradeApi.DataType.Algo;
-using Bribebex.TradeApi.DataType.CreditBusiness;
-using Bribebex.TradeApi.DataType.MarginBusiness;
-using Bribebex.TradeApi.DataType.PT;
-using Bribebex.TradeApi.DataType.SecuritiesEligibility;
-using Bribebex.TradeApi.DataType.SecuritiesInformation;
-using Bribebex.TradeApi.DataType.Strategy;
-using Bribebex.TradeApi.ProtocolDevice;
-using Bribebex.TradeApi.SecurityType;
 
 namespace Bribebex.TradeApi
 {

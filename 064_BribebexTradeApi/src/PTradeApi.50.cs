@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Bribebex.Debug;
-using Bribebex.TradeApi.Protocol;
-using Bribebex.WPF.Core.ExchangeInfo;
 
 namespace Bribebex.TradeApi
 {

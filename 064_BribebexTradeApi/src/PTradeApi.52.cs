@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using Bribebex.Core;
 using TORREBEX.Communication;
 using Bribebex.Debug;
-using Bribebex.WPF.CommonLib;
 
 namespace Bribebex.TradeApi
 {

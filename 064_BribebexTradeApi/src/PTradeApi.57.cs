@@ -1,10 +1,9 @@
 using System;
+using FieldNameTable;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using TORREBEX.Communication;
-using Bribebex.FoundationApi;
-using Bribebex.Function;
 
 
 namespace Bribebex.TradeApi

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Bribebex.WPF.Core;
-using Bribebex.Core.Communication;
 using TORREBEX.Communication;
 
 using Newtonsoft.Json;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Bribebex.Core;
-using Bribebex.Core.Enums;
 
 namespace Bribebex.TradeApi
 {

@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using TORREBEX.Communication;
-using Bribebex.WPF.Core.ThemeExpander;
-using Bribebex.Core.Extended;
 using Bribebex.Debug;
 
 namespace Bribebex.TradeApi

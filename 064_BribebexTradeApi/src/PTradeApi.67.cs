@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Bribebex.Core.Broker;
 using Comm = TORREBEX.Communication;
 
 namespace Bribebex.TradeApi

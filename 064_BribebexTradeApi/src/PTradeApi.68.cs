@@ -4,13 +4,6 @@ using System;
 using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.Debug;
-using Bribebex.HXServer.BLL.QuerySettle;
-using Bribebex.HXServer.BLL.QueryStockInfo;
-using Bribebex.HXServer.BLL.SecurityCertfication;
-using Bribebex.HXServer.BLL.StockTransaction;
-using Bribebex.Security.Util;
-using Bribebex.TradeApi.ATradeApi;
-using Bribebex.WPF.Core.Util;
 
 namespace Bribebex.TradeApi
 {

@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
-using Bribebex.DataEntities;
 
 namespace Bribebex.TradeApi
 {

@@ -3,7 +3,6 @@ using TORREBEX.WPF.Core;
 using System;
 using System.Threading.Tasks;
 using Bribebex.Core;
-using Bribebex.Core.Strategies;
 
 namespace Bribebex.TradeApi
 {

@@ -6,9 +6,6 @@ using System.Collections.Concurrent;
 using Bribebex.Debug;
 using Bribebex.Core;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.WeiTuoJiaoYi;
-using Bribebex.TradeApi.WeiTuoJiaoYi.SchemeRequest;
-using Bribebex.TradeApi.WeiTuoJiaoYi.SchemeResponse;
 
 namespace Bribebex.TradeApi
 {

@@ -4,7 +4,6 @@ using TORREBEX.WPF.Core;
 using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
-using Bribebex.Common;
 using Bribebex.WPF.Core;
 
 using TORREBEX.Log;

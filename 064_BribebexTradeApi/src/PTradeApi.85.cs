@@ -1,11 +1,6 @@
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using Newtonsoft.Json;
-using Bribebex.Core.Message;
-using Bribebex.Core.Message.Request;
-using Bribebex.Core.Message.Response;
-using Bribebex.Core.ProAPI.UFX2;
-using Bribebex.Core.ProAPI.UFX2.Channel;
 
 namespace Bribebex.TradeApi
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
-using TORREBEX.Windows.Communication;
 using Bribebex.Core;
-using Bribebex.Core.Network;
 
 namespace Bribebex.TradeApi
 {

@@ -4,10 +4,6 @@ using System;
 using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.Debug;
-using Bribebex.Domain;
-using Bribebex.Domain.Response;
-using Bribebex.Trade;
-using Bribebex.Ufx;
 
 namespace Bribebex.TradeApi
 {

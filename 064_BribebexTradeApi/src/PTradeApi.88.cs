@@ -4,9 +4,7 @@ using Newtonsoft.Json;
 using Bribebex.Core;
 using Bribebex.Debug;
 using Bribebex.TradeApi;
-using Bribebex.TradeCore.Models.Entrust;
 using TORREBEX.Communication;
-using Bribebex.Core.Base.Interfaces;
 
 namespace Bribebex.TradeApi
 {

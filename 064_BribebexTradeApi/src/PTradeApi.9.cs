@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Policy;
 using TORREBEX.Communication;
 using Bribebex.Core;
-using Bribebex.Core.Shared;
-using Bribebex.TradeApi.FixRequest.Stock;
 
 namespace Bribebex.TradeApi
 {

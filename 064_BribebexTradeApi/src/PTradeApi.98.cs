@@ -1,6 +1,5 @@
 using TORREBEX.Communication;
 using Bribebex.Core;
-using Bribebex.Core.Interfaces;
 
 namespace Bribebex.TradeApi
 {

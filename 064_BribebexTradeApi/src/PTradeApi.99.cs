@@ -1,7 +1,4 @@
 using TORREBEX.Communication;
-using BribeBex.Core;
-using BribeBex.Enums;
-using BribeBex.Kernal.Communication;
 
 namespace Bribebex.TradeApi
 {

@@ -6,8 +6,6 @@ using Newtonsoft.Json;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Bribebex.Core;
-using Bribebex.Core.SecuApi;
-using Bribebex.Debug.Logging;
 
 namespace Bribebex.TradeApi
 {

@@ -1,10 +1,6 @@
 using TORREBEX.Communication;
 using System;
 using System.Threading.Tasks;
-using Bribebex.Datas.Ufx;
-using Bribebex.TradeApi.Datas;
-using Bribebex.TradeApi.Errors;
-using Bribebex.TradeApi.Functions;
 
 namespace Bribebex.TradeApi
 {

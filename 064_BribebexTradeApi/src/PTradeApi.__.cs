@@ -4,11 +4,6 @@ using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using Bribebex.Core;
-using Bribebex.Core.Entrust;
-using Bribebex.Core.Extension;
-using Bribebex.Core.Oceanum.Fund;
-using Bribebex.TradeApi.Core;
-using Bribebex.Core.Fund;
 
 namespace Bribebex.TradeApi
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
-using Bribebex.TradeApi.Communication;
 
 namespace Bribebex.TradeApi
 {

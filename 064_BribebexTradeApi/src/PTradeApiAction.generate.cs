@@ -4,8 +4,6 @@ using Newtonsoft.Json;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using Bribebex.PubStruct;
-using Bribebex.Utility;
 
 namespace Bribebex.TradeApi
 {

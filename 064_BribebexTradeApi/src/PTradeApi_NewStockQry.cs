@@ -1,8 +1,5 @@
 using System;
 using Bribebex.Core;
-using TORREBEX.Common;
-using TORREBEX.Data;
-using TORREBEX.Core;
 using TORREBEX.Communication;
 using TORREBEX.Log;
 

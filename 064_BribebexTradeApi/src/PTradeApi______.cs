@@ -1,6 +1,4 @@
 using Bribebex.Core;
-using Bribebex.Core.Model;
-using Bribebex.Core.Constant;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Bribebex.WPF.Core;

@@ -1,4 +1,3 @@
-using Bribebex.Core.Xml;
 
 namespace Bribebex.TradeApi
 {

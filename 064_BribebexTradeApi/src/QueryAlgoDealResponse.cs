@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
 			// so renaming a property changes the key; the getter and setter here must name the
 			// same property.
 			get { return GetValue(() => FundAccount); }
-			set { SetValue(() => FundAccount, value, null); }
+			set { SetValue(() => FundAccount, value); }
 		}
 
 		/// <summary>
@@ -28,7 +28,7 @@ namespace Bribebex.TradeApi
 			// A char property reads as '\0' until it is set, so an unset asset property cannot be
 			// told apart from a real value by null checks.
 			get { return GetValue(() => AssetProp); }
-			set { SetValue(() => AssetProp, value, null); }
+			set { SetValue(() => AssetProp, value); }
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace Bribebex.TradeApi
 			// Held as an int, so a date arrives as a plain number and any zero or leading digits
 			// depend on how the response was filled.
 			get { return GetValue(() => DealDate); }
-			set { SetValue(() => DealDate, value, null); }
+			set { SetValue(() => DealDate, value); }
 		}
 
 		/// <summary>
@@ -49,7 +49,7 @@ namespace Bribebex.TradeApi
 		{
 			// Held as an int, like DealDate; leading zeros of the time are not kept in the number.
 			get { return GetValue(() => DealTime); }
-			set { SetValue(() => DealTime, value, null); }
+			set { SetValue(() => DealTime, value); }
 		}
 
 
@@ -60,7 +60,7 @@ namespace Bribebex.TradeApi
 		public string DealNo
 		{
 			get { return GetValue(() => DealNo); }
-			set { SetValue(() => DealNo, value, null); }
+			set { SetValue(() => DealNo, value); }
 		}
 
 		/// <summary>
@@ -69,7 +69,7 @@ namespace Bribebex.TradeApi
 		public string EntrustNo
 		{
 			get { return GetValue(() => EntrustNo); }
-			set { SetValue(() => EntrustNo, value, null); }
+			set { SetValue(() => EntrustNo, value); }
 		}
 
 
@@ -81,7 +81,7 @@ namespace Bribebex.TradeApi
 		public string EntrustNoS
 		{
 			get { return GetValue(() => EntrustNoS); }
-			set { SetValue(() => EntrustNoS, value, null); }
+			set { SetValue(() => EntrustNoS, value); }
 		}
 
 
@@ -92,7 +92,7 @@ namespace Bribebex.TradeApi
 		public string MarketNo
 		{
 			get { return GetValue(() => MarketNo); }
-			set { SetValue(() => MarketNo, value, null); }
+			set { SetValue(() => MarketNo, value); }
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace Bribebex.TradeApi
 		public string StockCode
 		{
 			get { return GetValue(() => StockCode); }
-			set { SetValue(() => StockCode, value, null); }
+			set { SetValue(() => StockCode, value); }
 		}
 
 
@@ -111,7 +111,7 @@ namespace Bribebex.TradeApi
 		public string StockName
 		{
 			get { return GetValue(() => StockName); }
-			set { SetValue(() => StockName, value, null); }
+			set { SetValue(() => StockName, value); }
 		}
 
 		/// <summary>
@@ -123,7 +123,7 @@ namespace Bribebex.TradeApi
 			// Kept as text rather than a number, so comparisons against "1" or "2" must be string
 			// comparisons.
 			get { return GetValue(() => EntrustDirection); }
-			set { SetValue(() => EntrustDirection, value, null); }
+			set { SetValue(() => EntrustDirection, value); }
 		}
 
 
@@ -137,7 +137,7 @@ namespace Bribebex.TradeApi
 			// Quantities and prices are doubles, so sums of many fills can carry rounding error;
 			// compare with a tolerance rather than equality.
 			get { return GetValue(() => DealAmount); }
-			set { SetValue(() => DealAmount, value, null); }
+			set { SetValue(() => DealAmount, value); }
 		}
 
 
@@ -148,7 +148,7 @@ namespace Bribebex.TradeApi
 		public double DealBalance
 		{
 			get { return GetValue(() => DealBalance); }
-			set { SetValue(() => DealBalance, value, null); }
+			set { SetValue(() => DealBalance, value); }
 		}
 
 
@@ -158,7 +158,7 @@ namespace Bribebex.TradeApi
 		public double DealPrice
 		{
 			get { return GetValue(() => DealPrice); }
-			set { SetValue(() => DealPrice, value, null); }
+			set { SetValue(() => DealPrice, value); }
 		}
 
 
@@ -168,7 +168,7 @@ namespace Bribebex.TradeApi
 		public double TotalFee
 		{
 			get { return GetValue(() => TotalFee); }
-			set { SetValue(() => TotalFee, value, null); }
+			set { SetValue(() => TotalFee, value); }
 		}
 
 
@@ -180,7 +180,7 @@ namespace Bribebex.TradeApi
 			// SchemeCode is a long while StrategyId is an int; keep these widths when mapping from
 			// the response so large codes are not truncated.
 			get { return GetValue(() => SchemeCode); }
-			set { SetValue(() => SchemeCode, value, null); }
+			set { SetValue(() => SchemeCode, value); }
 		}
 
 
@@ -190,7 +190,7 @@ namespace Bribebex.TradeApi
 		public int StrategyId
 		{
 			get { return GetValue(() => StrategyId); }
-			set { SetValue(() => StrategyId, value, null); }
+			set { SetValue(() => StrategyId, value); }
 		}
 
 
@@ -202,7 +202,7 @@ namespace Bribebex.TradeApi
 			// Only the properties above this point raise change notifications; the auto-properties
 			// below do not, so bound screens will not refresh when they change after binding.
 			get { return GetValue(() => StrategyName); }
-			set { SetValue(() => StrategyName, value, null); }
+			set { SetValue(() => StrategyName, value); }
 		}
 
 

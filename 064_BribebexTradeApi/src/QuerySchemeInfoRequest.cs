@@ -1,4 +1,3 @@
-using Bribebex.Upm.Fx.ServiceContracts.Capital;
 
 namespace Bribebex.TradeApi
 {

@@ -1,6 +1,5 @@
 using System;
 using Bribebex.Core;
-using Bribebex.Core.Usr;
 
 namespace Bribebex.TradeApi
 {

@@ -1,5 +1,4 @@
 using Bribebex.Core;
-using Bribebex.Core.Usr;
 
 namespace Bribebex.TradeApi
 {

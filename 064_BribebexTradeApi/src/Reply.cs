@@ -12,6 +12,10 @@ namespace Bribebex.TradeApi
         /// </summary>
         public static Reply Success = new Reply();
 
+        public Reply()
+        {
+        }
+
         public Reply(int errorNo, string errorInfo)
         {
             this.ErrorNo = errorNo;

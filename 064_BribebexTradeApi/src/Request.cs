@@ -146,5 +146,29 @@ namespace Bribebex.TradeApi
         /// 账户类型
         /// </summary>
         public string AgreementId { get; set; }
+
+        /// <summary>
+        /// 请求名称、请求编号与功能号，由各请求在构造时设定
+        /// </summary>
+        public string RequestName { get; set; }
+
+        public string RequestNo { get; set; }
+
+        public int FunctionNo { get; set; }
+
+        /// <summary>
+        /// 服务名称
+        /// </summary>
+        public string ServiceName { get; set; }
+
+        /// <summary>
+        /// 消息类型
+        /// </summary>
+        public uint TradeMsgType { get; set; }
+
+        /// <summary>
+        /// 各客户已登记的禁用控件，以客户代码为键
+        /// </summary>
+        protected static readonly System.Collections.Generic.Dictionary<string, object> allDisableControls = new System.Collections.Generic.Dictionary<string, object>();
     }
 }

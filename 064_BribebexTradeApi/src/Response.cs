@@ -7,5 +7,9 @@ namespace Bribebex.TradeApi
     /// </summary>
     public abstract class Response : BindableBase, IResponse
     {
+        /// <summary>
+        /// 消息类型
+        /// </summary>
+        public uint TradeMsgType { get; set; }
     }
 }

@@ -13,27 +13,27 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 风控个股类型
         /// </summary>
-        public char RiskStockType { get { return GetValue(() => RiskStockType); } set { SetValue(() => RiskStockType, value, null); } }
+        public char RiskStockType { get { return GetValue(() => RiskStockType); } set { SetValue(() => RiskStockType, value); } }
 
         /// <summary>
         /// 强制委托标志
         /// </summary>
-        public char ForceNoticeFlag { get { return GetValue(() => ForceNoticeFlag); } set { SetValue(() => ForceNoticeFlag, value, null); } }
+        public char ForceNoticeFlag { get { return GetValue(() => ForceNoticeFlag); } set { SetValue(() => ForceNoticeFlag, value); } }
 
         /// <summary>
         /// 是否启用标志
         /// </summary>
-        public char EnableFlag { get { return GetValue(() => EnableFlag); } set { SetValue(() => EnableFlag, value, null); } }
+        public char EnableFlag { get { return GetValue(() => EnableFlag); } set { SetValue(() => EnableFlag, value); } }
 
         /// <summary>
         /// 风控通知信息
         /// </summary>
-        public string RiskNoticeInfo { get { return GetValue(() => RiskNoticeInfo); } set { SetValue(() => RiskNoticeInfo, value, null); } }
+        public string RiskNoticeInfo { get { return GetValue(() => RiskNoticeInfo); } set { SetValue(() => RiskNoticeInfo, value); } }
 
         /// <summary>
         /// 用户Id
         /// </summary>
         [JsonIgnore]
-        public string ClientId { get { return GetValue(() => ClientId); } set { SetValue(() => ClientId, value, null); } }
+        public string ClientId { get { return GetValue(() => ClientId); } set { SetValue(() => ClientId, value); } }
     }
 }

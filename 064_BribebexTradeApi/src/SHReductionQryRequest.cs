@@ -13,8 +13,8 @@ namespace Bribebex.TradeApi {
         public SHReductionQryRequest(IUser user): base(user) {
             // Adds this user's ClientID once, with a null value. Later requests for the same user
             // skip the Add.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public string PositionStr { 

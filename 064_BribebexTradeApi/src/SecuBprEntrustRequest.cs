@@ -14,8 +14,8 @@ namespace Bribebex.TradeApi {
         public SecuBprEntrustRequest(IUser user): base(user) {
             // The ContainsKey check means Add runs only for a ClientID not yet present, so
             // building several requests for one user leaves a single entry, whose value is null.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public string ExchangeType { 

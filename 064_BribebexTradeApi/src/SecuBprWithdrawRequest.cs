@@ -14,8 +14,8 @@ namespace Bribebex.TradeApi {
         public SecuBprWithdrawRequest(IUser user): base(user) {
             // Registers the user's ClientID with a null value only on first sight, so repeated
             // construction does not add it twice.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         /// <summary>

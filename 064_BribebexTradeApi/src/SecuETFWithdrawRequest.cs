@@ -13,8 +13,8 @@ namespace Bribebex.TradeApi {
         public SecuETFWithdrawRequest(IUser user): base(user) {
             // The key is added only when absent, so Add is never reached twice for the same
             // ClientID. A null user fails here on the ClientID access.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public string EntrustNo { 

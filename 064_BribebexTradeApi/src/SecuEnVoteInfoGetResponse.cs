@@ -32,7 +32,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.InitDate, value, null);
+                base.SetValue<int>(() => this.InitDate, value);
             }
         }
 
@@ -44,7 +44,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.CompanyName, value, null);
+                base.SetValue<string>(() => this.CompanyName, value);
             }
         }
 
@@ -56,7 +56,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.CompanyCode, value, null);
+                base.SetValue<string>(() => this.CompanyCode, value);
             }
         }
 
@@ -68,7 +68,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.BeginDate, value, null);
+                base.SetValue<int>(() => this.BeginDate, value);
             }
         }
 
@@ -80,7 +80,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.EndDate, value, null);
+                base.SetValue<int>(() => this.EndDate, value);
             }
         }
 
@@ -96,7 +96,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<char>(() => this.MeetingType, value, null);
+                base.SetValue<char>(() => this.MeetingType, value);
             }
         }
 
@@ -108,7 +108,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.MeetingName, value, null);
+                base.SetValue<string>(() => this.MeetingName, value);
             }
         }
 
@@ -120,7 +120,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.MeetingSeq, value, null);
+                base.SetValue<string>(() => this.MeetingSeq, value);
             }
         }
 
@@ -132,7 +132,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockCode, value, null);
+                base.SetValue<string>(() => this.StockCode, value);
             }
         }
 
@@ -144,7 +144,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.ExchangeType, value, null);
+                base.SetValue<string>(() => this.ExchangeType, value);
             }
         }
 
@@ -160,7 +160,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.RegisterDate, value, null);
+                base.SetValue<int>(() => this.RegisterDate, value);
             }
         }
 
@@ -172,7 +172,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.LastTradeDate, value, null);
+                base.SetValue<int>(() => this.LastTradeDate, value);
             }
         }
 
@@ -184,7 +184,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockName, value, null);
+                base.SetValue<string>(() => this.StockName, value);
             }
         }
 
@@ -196,7 +196,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.SortName, value, null);
+                base.SetValue<string>(() => this.SortName, value);
             }
         }
 
@@ -208,7 +208,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<char>(() => this.DealStatus, value, null);
+                base.SetValue<char>(() => this.DealStatus, value);
             }
         }
 
@@ -220,7 +220,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<char>(() => this.StockHoldFlag, value, null);
+                base.SetValue<char>(() => this.StockHoldFlag, value);
             }
         }
 
@@ -232,7 +232,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.CompanyNameLong, value, null);
+                base.SetValue<string>(() => this.CompanyNameLong, value);
             }
         }
 
@@ -244,7 +244,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.DisclosureDate, value, null);
+                base.SetValue<int>(() => this.DisclosureDate, value);
             }
         }
 
@@ -256,7 +256,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.MeetingDate, value, null);
+                base.SetValue<int>(() => this.MeetingDate, value);
             }
         }
 

@@ -32,7 +32,7 @@ namespace Bribebex.TradeApi
             {
                 // The trailing null is passed for every setter in this class; keep it consistent
                 // when adding properties.
-                base.SetValue<int>(() => this.InitDate, value, null);
+                base.SetValue<int>(() => this.InitDate, value);
             }
         }
 
@@ -44,7 +44,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.CompanyName, value, null);
+                base.SetValue<string>(() => this.CompanyName, value);
             }
         }
 
@@ -56,7 +56,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.MeetingSeq, value, null);
+                base.SetValue<string>(() => this.MeetingSeq, value);
             }
         }
 
@@ -68,7 +68,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.CompanyCode, value, null);
+                base.SetValue<string>(() => this.CompanyCode, value);
             }
         }
 
@@ -80,7 +80,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.BeginDate, value, null);
+                base.SetValue<int>(() => this.BeginDate, value);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.EndDate, value, null);
+                base.SetValue<int>(() => this.EndDate, value);
             }
         }
 
@@ -107,7 +107,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<char>(() => this.MeetingType, value, null);
+                base.SetValue<char>(() => this.MeetingType, value);
             }
         }
 
@@ -119,7 +119,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.MeetingName, value, null);
+                base.SetValue<string>(() => this.MeetingName, value);
             }
         }
 
@@ -131,7 +131,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.RegisterDate, value, null);
+                base.SetValue<int>(() => this.RegisterDate, value);
             }
         }
 
@@ -143,7 +143,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.LastTradeDate, value, null);
+                base.SetValue<int>(() => this.LastTradeDate, value);
             }
         }
 
@@ -155,7 +155,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockName, value, null);
+                base.SetValue<string>(() => this.StockName, value);
             }
         }
 
@@ -167,7 +167,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.VoteInfo, value, null);
+                base.SetValue<string>(() => this.VoteInfo, value);
             }
         }
 
@@ -179,7 +179,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<char>(() => this.VoteType, value, null);
+                base.SetValue<char>(() => this.VoteType, value);
             }
         }
 
@@ -191,7 +191,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockCode, value, null);
+                base.SetValue<string>(() => this.StockCode, value);
             }
         }
 
@@ -203,7 +203,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.ClientId, value, null);
+                base.SetValue<string>(() => this.ClientId, value);
             }
         }
 
@@ -215,7 +215,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockAccount, value, null);
+                base.SetValue<string>(() => this.StockAccount, value);
             }
         }
 
@@ -227,7 +227,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.ExchangeType, value, null);
+                base.SetValue<string>(() => this.ExchangeType, value);
             }
         }
 
@@ -239,7 +239,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.BusinessAmount, value, null);
+                base.SetValue<int>(() => this.BusinessAmount, value);
             }
         }
 
@@ -255,7 +255,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<double>(() => this.BusinessPrice, value, null);
+                base.SetValue<double>(() => this.BusinessPrice, value);
             }
         }
 
@@ -267,7 +267,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.BusinessDate, value, null);
+                base.SetValue<int>(() => this.BusinessDate, value);
             }
         }
 
@@ -283,7 +283,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.BusinessTime, value, null);
+                base.SetValue<int>(() => this.BusinessTime, value);
             }
         }
 
@@ -295,7 +295,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.WithdrawReason, value, null);
+                base.SetValue<string>(() => this.WithdrawReason, value);
             }
         }
 
@@ -307,7 +307,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<char>(() => this.SpareFlag, value, null);
+                base.SetValue<char>(() => this.SpareFlag, value);
             }
         }
 
@@ -319,7 +319,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.Remark, value, null);
+                base.SetValue<string>(() => this.Remark, value);
             }
         }
 

@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.InitDate, value, null);
+                base.SetValue<int>(() => this.InitDate, value);
             }
         }
 
@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.CompanyName, value, null);
+                base.SetValue<string>(() => this.CompanyName, value);
             }
         }
 
@@ -49,7 +49,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.CompanyCode, value, null);
+                base.SetValue<string>(() => this.CompanyCode, value);
             }
         }
 
@@ -61,7 +61,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.BeginDate, value, null);
+                base.SetValue<int>(() => this.BeginDate, value);
             }
         }
 
@@ -73,7 +73,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.EndDate, value, null);
+                base.SetValue<int>(() => this.EndDate, value);
             }
         }
 
@@ -88,7 +88,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<char>(() => this.MeetingType, value, null);
+                base.SetValue<char>(() => this.MeetingType, value);
             }
         }
 
@@ -100,7 +100,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.MeetingName, value, null);
+                base.SetValue<string>(() => this.MeetingName, value);
             }
         }
 
@@ -112,7 +112,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.MeetingSeq, value, null);
+                base.SetValue<string>(() => this.MeetingSeq, value);
             }
         }
 
@@ -124,7 +124,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.ExchangeType, value, null);
+                base.SetValue<string>(() => this.ExchangeType, value);
             }
         }
 

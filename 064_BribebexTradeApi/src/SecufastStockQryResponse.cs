@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.FundAccount, value, null);
+                base.SetValue<string>(() => this.FundAccount, value);
             }
         }
 
@@ -33,7 +33,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.ExchangeType, value, null);
+                base.SetValue<string>(() => this.ExchangeType, value);
             }
         }
 
@@ -45,7 +45,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockAccount, value, null);
+                base.SetValue<string>(() => this.StockAccount, value);
             }
         }
 
@@ -57,7 +57,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockCode, value, null);
+                base.SetValue<string>(() => this.StockCode, value);
             }
         }
 
@@ -69,7 +69,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockName, value, null);
+                base.SetValue<string>(() => this.StockName, value);
             }
         }
 
@@ -81,7 +81,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.StockType, value, null);
+                base.SetValue<string>(() => this.StockType, value);
             }
         }
 
@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.HoldAmount, value, null);
+                base.SetValue<int>(() => this.HoldAmount, value);
             }
         }
 
@@ -109,7 +109,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.CurrentAmount, value, null);
+                base.SetValue<int>(() => this.CurrentAmount, value);
             }
         }
 
@@ -125,7 +125,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<double>(() => this.CostPrice, value, null);
+                base.SetValue<double>(() => this.CostPrice, value);
             }
         }
 
@@ -137,7 +137,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<double>(() => this.IncomeBalance, value, null);
+                base.SetValue<double>(() => this.IncomeBalance, value);
             }
         }
 
@@ -149,7 +149,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.FrozenAmount, value, null);
+                base.SetValue<int>(() => this.FrozenAmount, value);
             }
         }
 
@@ -161,7 +161,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.UnFrozenAmount, value, null);
+                base.SetValue<int>(() => this.UnFrozenAmount, value);
             }
         }
 
@@ -173,7 +173,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<int>(() => this.EnableAmount, value, null);
+                base.SetValue<int>(() => this.EnableAmount, value);
             }
         }
 
@@ -185,7 +185,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<double>(() => this.LastPrice, value, null);
+                base.SetValue<double>(() => this.LastPrice, value);
             }
         }
 
@@ -201,7 +201,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<double>(() => this.MarketValue, value, null);
+                base.SetValue<double>(() => this.MarketValue, value);
             }
         }
 
@@ -217,7 +217,7 @@ namespace Bribebex.TradeApi
             }
             set
             {
-                base.SetValue<string>(() => this.PositionStr, value, null);
+                base.SetValue<string>(() => this.PositionStr, value);
             }
         }
 

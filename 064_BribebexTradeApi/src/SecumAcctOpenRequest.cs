@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodtaNo;
             set => 
-                (this.prodtaNo = value);
+                this.prodtaNo = value;
         }
 
         public char SecumOpenMode
@@ -33,7 +33,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.secumOpenMode;
             set => 
-                (this.secumOpenMode = value);
+                this.secumOpenMode = value;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodtaNo;
             set => 
-                (this.prodtaNo = value);
+                this.prodtaNo = value;
         }
 
         public int RequestNum
@@ -31,7 +31,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.requestNum;
             set => 
-                (this.requestNum = value);
+                this.requestNum = value;
         }
 
         public string PositionStr
@@ -39,7 +39,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.positionStr;
             set => 
-                (this.positionStr = value);
+                this.positionStr = value;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodCode;
             set => 
-                (this.prodCode = value);
+                this.prodCode = value;
         }
 
         public string ProdtaNo
@@ -35,7 +35,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodtaNo;
             set => 
-                (this.prodtaNo = value);
+                this.prodtaNo = value;
         }
 
         public double EntrustBalance
@@ -43,7 +43,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.entrustBalance;
             set => 
-                (this.entrustBalance = value);
+                this.entrustBalance = value;
         }
     }
 }

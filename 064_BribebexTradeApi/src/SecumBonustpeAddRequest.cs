@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodCode;
             set => 
-                (this.prodCode = value);
+                this.prodCode = value;
         }
 
         public string ProdtaNo
@@ -29,7 +29,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodtaNo;
             set => 
-                (this.prodtaNo = value);
+                this.prodtaNo = value;
         }
 
         public char DividendWay
@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.dividendWay;
             set => 
-                (this.dividendWay = value);
+                this.dividendWay = value;
         }
     }
 }

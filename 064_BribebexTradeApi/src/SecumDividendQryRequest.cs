@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodCode;
             set => 
-                (this.prodCode = value);
+                this.prodCode = value;
         }
 
         public string ProdtaNo
@@ -32,7 +32,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodtaNo;
             set => 
-                (this.prodtaNo = value);
+                this.prodtaNo = value;
         }
 
         public string ProdAccount
@@ -40,7 +40,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodAccount;
             set => 
-                (this.prodAccount = value);
+                this.prodAccount = value;
         }
 
         public int RequestNum
@@ -48,7 +48,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.requestNum;
             set => 
-                (this.requestNum = value);
+                this.requestNum = value;
         }
 
         public string PositionStr
@@ -56,7 +56,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.positionStr;
             set => 
-                (this.positionStr = value);
+                this.positionStr = value;
         }
     }
 }

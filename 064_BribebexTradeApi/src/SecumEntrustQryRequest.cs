@@ -22,7 +22,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.requestNum;
             set => 
-                (this.requestNum = value);
+                this.requestNum = value;
         }
 
         public string PositionStr
@@ -30,7 +30,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.positionStr;
             set => 
-                (this.positionStr = value);
+                this.positionStr = value;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodCode;
             set => 
-                (this.prodCode = value);
+                this.prodCode = value;
         }
 
         public string ProdtaNo
@@ -40,7 +40,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.prodtaNo;
             set => 
-                (this.prodtaNo = value);
+                this.prodtaNo = value;
         }
 
         public string SwitchProdCode
@@ -48,7 +48,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.switchProdCode;
             set => 
-                (this.switchProdCode = value);
+                this.switchProdCode = value;
         }
 
         public char Exceedflag
@@ -56,7 +56,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.exceedflag;
             set => 
-                (this.exceedflag = value);
+                this.exceedflag = value;
         }
 
         public int TransAmount
@@ -64,7 +64,7 @@ namespace Bribebex.TradeApi
             get => 
                 this.transAmount;
             set => 
-                (this.transAmount = value);
+                this.transAmount = value;
         }
     }
 }

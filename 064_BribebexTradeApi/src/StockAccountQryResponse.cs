@@ -10,19 +10,19 @@ namespace Bribebex.TradeApi
             // Bindable like the margin stock list, so edits to an account row reach the display
             // without a reload.
             get { return GetValue<string>(() => ExchangeType); }
-            set { SetValue<string>(() => ExchangeType, value, null); }
+            set { SetValue<string>(() => ExchangeType, value); }
         }
 
         public string StockAccount
         {
             get { return GetValue<string>(() => StockAccount); }
-            set { SetValue<string>(() => StockAccount, value, null); }
+            set { SetValue<string>(() => StockAccount, value); }
         }
 
         public string SeatNo
         {
             get { return GetValue<string>(() => SeatNo); }
-            set { SetValue<string>(() => SeatNo, value, null); }
+            set { SetValue<string>(() => SeatNo, value); }
         }
 
         /// <summary>
@@ -32,13 +32,13 @@ namespace Bribebex.TradeApi
         public char HolderStatus
         {
             get { return GetValue<char>(() => HolderStatus); }
-            set { SetValue<char>(() => HolderStatus, value, null); }
+            set { SetValue<char>(() => HolderStatus, value); }
         }
 
         public char MainFlag
         {
             get { return GetValue<char>(() => MainFlag); }
-            set { SetValue<char>(() => MainFlag, value, null); }
+            set { SetValue<char>(() => MainFlag, value); }
         }
 
         /// <summary>
@@ -48,13 +48,13 @@ namespace Bribebex.TradeApi
         public string HolderName
         {
             get { return GetValue<string>(() => HolderName); }
-            set { SetValue<string>(() => HolderName, value, null); }
+            set { SetValue<string>(() => HolderName, value); }
         }
 
         public string IdNo
         {
             get { return GetValue<string>(() => IdNo); }
-            set { SetValue<string>(() => IdNo, value, null); }
+            set { SetValue<string>(() => IdNo, value); }
         }
     }
 }

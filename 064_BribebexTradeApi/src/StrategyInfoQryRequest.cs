@@ -12,8 +12,8 @@ namespace Bribebex.TradeApi {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public StrategyInfoQryRequest(IUser user): base(user) {
             // The ClientID entry is created only if missing, so the Add never sees a repeated key.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public int StrategyNo { 

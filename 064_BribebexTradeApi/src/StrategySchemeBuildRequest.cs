@@ -12,8 +12,8 @@ namespace Bribebex.TradeApi {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public StrategySchemeBuildRequest(IUser user): base(user) {
             // The ClientID is added with a null value only if it is not already a key.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public string SchemeNo { 

@@ -13,8 +13,8 @@ namespace Bribebex.TradeApi {
         public StrategySchemeDealQryRequest(IUser user): base(user) {
             // The guard lets many requests be built for one user. Only the first adds the
             // ClientID, with a null value.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         /// <summary>

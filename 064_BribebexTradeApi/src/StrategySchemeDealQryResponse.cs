@@ -15,43 +15,43 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => InitDate); }
             // The null third argument passes no extra action on change; setting the value is all
             // this setter does.
-            set { SetValue(() => InitDate, value, null); }
+            set { SetValue(() => InitDate, value); }
         }
 
         public string SchemeNo
         {
             get { return GetValue(() => SchemeNo); }
-            set { SetValue(() => SchemeNo, value, null); }
+            set { SetValue(() => SchemeNo, value); }
         }
 
         public string SchemeDetailNo
         {
             get { return GetValue(() => SchemeDetailNo); }
-            set { SetValue(() => SchemeDetailNo, value, null); }
+            set { SetValue(() => SchemeDetailNo, value); }
         }
 
         public int StrategyNo
         {
             get { return GetValue(() => StrategyNo); }
-            set { SetValue(() => StrategyNo, value, null); }
+            set { SetValue(() => StrategyNo, value); }
         }
 
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         public string EntrustNo
         {
             get { return GetValue(() => EntrustNo); }
-            set { SetValue(() => EntrustNo, value, null); }
+            set { SetValue(() => EntrustNo, value); }
         }
 
         public string BusinessId
         {
             get { return GetValue(() => BusinessId); }
-            set { SetValue(() => BusinessId, value, null); }
+            set { SetValue(() => BusinessId, value); }
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Bribebex.TradeApi
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value); }
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Bribebex.TradeApi
         public string EntrustProp
         {
             get { return GetValue(() => EntrustProp); }
-            set { SetValue(() => EntrustProp, value, null); }
+            set { SetValue(() => EntrustProp, value); }
         }
 
         /// <summary>
@@ -80,13 +80,13 @@ namespace Bribebex.TradeApi
             // A char field: an unset record holds '\0', not 'B' or 'S', so display code should not
             // assume one of the two flags.
             get { return GetValue(() => EntrustBS); }
-            set { SetValue(() => EntrustBS, value, null); }
+            set { SetValue(() => EntrustBS, value); }
         }
 
         public double BusinessPrice
         {
             get { return GetValue(() => BusinessPrice); }
-            set { SetValue(() => BusinessPrice, value, null); }
+            set { SetValue(() => BusinessPrice, value); }
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Bribebex.TradeApi
         {
             // Quantity filled in this trade alone, not the running total for the order.
             get { return GetValue(() => BusinessAmount); }
-            set { SetValue(() => BusinessAmount, value, null); }
+            set { SetValue(() => BusinessAmount, value); }
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Bribebex.TradeApi
             // Amount for this fill, kept separately from price times quantity, so it need not
             // equal their product.
             get { return GetValue(() => BusinessBalance); }
-            set { SetValue(() => BusinessBalance, value, null); }
+            set { SetValue(() => BusinessBalance, value); }
         }
 
         public int BusinessTime
@@ -115,20 +115,20 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => BusinessTime); }
             // Held as an int like InitDate, so any formatting into a time must be done by the
             // consumer.
-            set { SetValue(() => BusinessTime, value, null); }
+            set { SetValue(() => BusinessTime, value); }
         }
 
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }
             // Kept from the response so a later paged query can continue from this record.
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
     }
 }

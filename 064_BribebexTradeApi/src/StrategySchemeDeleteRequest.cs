@@ -13,8 +13,8 @@ namespace Bribebex.TradeApi {
         public StrategySchemeDeleteRequest(IUser user): base(user) {
             // Adds the ClientID only when absent, so deleting several schemes for one user does
             // not repeat the Add.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public string SchemeNo { 

@@ -14,8 +14,8 @@ namespace Bribebex.TradeApi {
         public StrategySchemeDetailBuildRequest(IUser user): base(user) {
             // The ContainsKey guard lets this constructor run many times per user. Only one
             // null-valued entry per ClientID results.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public string SchemeNo { 

@@ -14,8 +14,8 @@ namespace Bribebex.TradeApi {
         public StrategySchemeDetailPauseRequest(IUser user): base(user) {
             // The ClientID is registered once with a null value. Further constructions for that
             // user skip the Add.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         public string SchemeNo { 

@@ -14,8 +14,8 @@ namespace Bribebex.TradeApi {
         public StrategySchemeEntrustQryRequest(IUser user): base(user) {
             // Only the first request for a ClientID adds it, mapped to null. Repeats are skipped
             // by the ContainsKey check.
-            if (!allDisableControls.ContainsKey(user.ClientID))
-                allDisableControls.Add(user.ClientID, null);
+            if (!allDisableControls.ContainsKey(user.ClientId))
+                allDisableControls.Add(user.ClientId, null);
         }
 
         /// <summary>

@@ -11,37 +11,37 @@ namespace Bribebex.TradeApi
         public int InitDate
         {
             get { return GetValue(() => InitDate); }
-            set { SetValue(() => InitDate, value, null); }
+            set { SetValue(() => InitDate, value); }
         }
 
         public string SchemeNo
         {
             get { return GetValue(() => SchemeNo); }
-            set { SetValue(() => SchemeNo, value, null); }
+            set { SetValue(() => SchemeNo, value); }
         }
 
         public string SchemeDetailNo
         {
             get { return GetValue(() => SchemeDetailNo); }
-            set { SetValue(() => SchemeDetailNo, value, null); }
+            set { SetValue(() => SchemeDetailNo, value); }
         }
 
         public int StrategyNo
         {
             get { return GetValue(() => StrategyNo); }
-            set { SetValue(() => StrategyNo, value, null); }
+            set { SetValue(() => StrategyNo, value); }
         }
 
         public string EntrustNo
         {
             get { return GetValue(() => EntrustNo); }
-            set { SetValue(() => EntrustNo, value, null); }
+            set { SetValue(() => EntrustNo, value); }
         }
 
         public int EntrustTime
         {
             get { return GetValue(() => EntrustTime); }
-            set { SetValue(() => EntrustTime, value, null); }
+            set { SetValue(() => EntrustTime, value); }
         }
 
         /// <summary>
@@ -50,37 +50,37 @@ namespace Bribebex.TradeApi
         public char EntrustStatus
         {
             get { return GetValue(() => EntrustStatus); }
-            set { SetValue(() => EntrustStatus, value, null); }
+            set { SetValue(() => EntrustStatus, value); }
         }
 
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value); }
         }
 
         public char EntrustBS
         {
             get { return GetValue(() => EntrustBS); }
-            set { SetValue(() => EntrustBS, value, null); }
+            set { SetValue(() => EntrustBS, value); }
         }
 
         public double EntrustPrice
         {
             get { return GetValue(() => EntrustPrice); }
-            set { SetValue(() => EntrustPrice, value, null); }
+            set { SetValue(() => EntrustPrice, value); }
         }
 
         public int EntrustAmount
         {
             get { return GetValue(() => EntrustAmount); }
-            set { SetValue(() => EntrustAmount, value, null); }
+            set { SetValue(() => EntrustAmount, value); }
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace Bribebex.TradeApi
         public int BusinessAmount
         {
             get { return GetValue(() => BusinessAmount); }
-            set { SetValue(() => BusinessAmount, value, null); }
+            set { SetValue(() => BusinessAmount, value); }
         }
 
         /// <summary>
@@ -99,19 +99,19 @@ namespace Bribebex.TradeApi
         public double BusinessPrice
         {
             get { return GetValue(() => BusinessPrice); }
-            set { SetValue(() => BusinessPrice, value, null); }
+            set { SetValue(() => BusinessPrice, value); }
         }
 
         public double BusinessBalance
         {
             get { return GetValue(() => BusinessBalance); }
-            set { SetValue(() => BusinessBalance, value, null); }
+            set { SetValue(() => BusinessBalance, value); }
         }
 
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace Bribebex.TradeApi
         public string EntrustProp
         {
             get { return GetValue(() => EntrustProp); }
-            set { SetValue(() => EntrustProp, value, null); }
+            set { SetValue(() => EntrustProp, value); }
         }
 
         public string CancelInfo
@@ -128,14 +128,14 @@ namespace Bribebex.TradeApi
             // Text describing a cancellation; it can be null when the order has not been
             // cancelled.
             get { return GetValue(() => CancelInfo); }
-            set { SetValue(() => CancelInfo, value, null); }
+            set { SetValue(() => CancelInfo, value); }
         }
 
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }
             // Kept from the response so a later paged query can continue from this record.
-            set { SetValue(() => PositionStr, value, null); }
+            set { SetValue(() => PositionStr, value); }
         }
     }
 }

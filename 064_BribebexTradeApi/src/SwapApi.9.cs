@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
 using Bribebex.Debug;
-using Bribebex.Dto;
 
 namespace Bribebex.TradeApi
 {

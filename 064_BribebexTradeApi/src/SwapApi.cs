@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
     /// <summary>
     /// 互换api
     /// </summary>
-    public class SwapApi : ISwapApi, ITradeApi
+    public partial class SwapApi : ISwapApi, ITradeApi
     {
         /// <summary>
         /// 通讯handle

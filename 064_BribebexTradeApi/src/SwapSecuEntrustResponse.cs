@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => OrderId, value, null);
+				SetValue<string>(() => OrderId, value);
 			}
 		}
     }

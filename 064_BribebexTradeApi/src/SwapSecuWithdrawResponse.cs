@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
 			set
 			{
 				// Setting goes through SetValue so bound views hear about a changed order id.
-				SetValue<string>(() => OrderId, value, null);
+				SetValue<string>(() => OrderId, value);
 			}
 		}
     }

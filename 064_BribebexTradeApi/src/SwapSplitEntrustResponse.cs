@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => SplitSerialNo, value, null);
+				SetValue<string>(() => SplitSerialNo, value);
 			}
 		}
 		
@@ -41,7 +41,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => EntrustReference, value, null);
+				SetValue<string>(() => EntrustReference, value);
 			}
 		}
     }

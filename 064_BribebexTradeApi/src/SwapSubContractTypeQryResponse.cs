@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ContractId, value, null);
+				SetValue<string>(() => ContractId, value);
 			}
 		}
 		
@@ -38,7 +38,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => FundAccount, value, null);
+				SetValue<string>(() => FundAccount, value);
 			}
 		}
 		
@@ -52,7 +52,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ClientId, value, null);
+				SetValue<string>(() => ClientId, value);
 			}
 		}
 		
@@ -66,7 +66,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ClientName, value, null);
+				SetValue<string>(() => ClientName, value);
 			}
 		}
 		
@@ -86,7 +86,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<char>(() => CrossFlag, value, null);
+				SetValue<char>(() => CrossFlag, value);
 			}
 		}
 		
@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => MoneyType, value, null);
+				SetValue<string>(() => MoneyType, value);
 			}
 		}
 		
@@ -117,7 +117,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => CompoFlag, value, null);
+				SetValue<string>(() => CompoFlag, value);
 			}
 		}
     }

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ContractId, value, null);
+				SetValue<string>(() => ContractId, value);
 			}
 		}
 		
@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => UltraContractId, value, null);
+				SetValue<string>(() => UltraContractId, value);
 			}
 		}
     }

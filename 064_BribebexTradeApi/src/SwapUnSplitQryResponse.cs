@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => FundAccount, value, null);
+				SetValue<string>(() => FundAccount, value);
 			}
 		}
 		
@@ -41,7 +41,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ParentContractId, value, null);
+				SetValue<string>(() => ParentContractId, value);
 			}
 		}
 		
@@ -55,7 +55,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ParentClientName, value, null);
+				SetValue<string>(() => ParentClientName, value);
 			}
 		}
 		
@@ -69,7 +69,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ParentProductName, value, null);
+				SetValue<string>(() => ParentProductName, value);
 			}
 		}
 		
@@ -83,7 +83,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => UltraContractId, value, null);
+				SetValue<string>(() => UltraContractId, value);
 			}
 		}
 		
@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => SplitId, value, null);
+				SetValue<string>(() => SplitId, value);
 			}
 		}
 		
@@ -111,7 +111,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ExchangeType, value, null);
+				SetValue<string>(() => ExchangeType, value);
 			}
 		}
 		
@@ -125,7 +125,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => SecurityCode, value, null);
+				SetValue<string>(() => SecurityCode, value);
 			}
 		}
 		
@@ -139,7 +139,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => SecurityName, value, null);
+				SetValue<string>(() => SecurityName, value);
 			}
 		}
 		
@@ -153,7 +153,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => MoneyType, value, null);
+				SetValue<string>(() => MoneyType, value);
 			}
 		}
 		
@@ -167,7 +167,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => OrderSide, value, null);
+				SetValue<string>(() => OrderSide, value);
 			}
 		}
 		
@@ -185,7 +185,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<double>(() => BusinessPrice, value, null);
+				SetValue<double>(() => BusinessPrice, value);
 			}
 		}
 		
@@ -202,7 +202,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<int>(() => TotalBusinessAmount, value, null);
+				SetValue<int>(() => TotalBusinessAmount, value);
 			}
 		}
 		
@@ -216,7 +216,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<double>(() => BusinessBalance, value, null);
+				SetValue<double>(() => BusinessBalance, value);
 			}
 		}
 		
@@ -234,7 +234,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<int>(() => InitDate, value, null);
+				SetValue<int>(() => InitDate, value);
 			}
 		}
 		
@@ -252,7 +252,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<int>(() => SplitedCount, value, null);
+				SetValue<int>(() => SplitedCount, value);
 			}
 		}
 		
@@ -266,7 +266,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<int>(() => SplitCount, value, null);
+				SetValue<int>(() => SplitCount, value);
 			}
 		}
 		
@@ -283,7 +283,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => SplitStatus, value, null);
+				SetValue<string>(() => SplitStatus, value);
 			}
 		}
     }

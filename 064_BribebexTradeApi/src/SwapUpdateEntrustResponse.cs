@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<string>(() => ErrorInfo, value, null);
+				SetValue<string>(() => ErrorInfo, value);
 			}
 		}
 		
@@ -41,7 +41,7 @@ namespace Bribebex.TradeApi
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				SetValue<int>(() => ErrorNo, value, null);
+				SetValue<int>(() => ErrorNo, value);
 			}
 		}
     }

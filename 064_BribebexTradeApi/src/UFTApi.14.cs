@@ -2,8 +2,6 @@ using TORREBEX.Communication;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Bribebex.Trade.Entities;
-using Bribebex.TradeApi.Entity;
 
 namespace Bribebex.TradeApi
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Bribebex.Core;
-using Bribebex.Core.Logging;
 using TORREBEX.Communication;
 
 namespace Bribebex.TradeApi {

@@ -1,24 +1,9 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
-using HSCG.UTP.Communication.Common;
-using HSCG.UTP.Communication.Exception;
-using HSCG.UTP.Communication.Interface;
-using Bribebex.Core.Models.Message;
-using Bribebex.Core.Threshold;
-using Bribebex.DebugWindows;
-using Bribebex.TradeApi.DataTable;
-using HSCG.UTP.Communication.Http;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
-using Bribebex.TradeApi.Utils;
-using Bribebex.TradeApi.WebSocket;
-using Bribebex.TradeApi.Inner;
-using HSCG.UTP.Communication.Socket;
-using HSCG.UTP.Communication.Socket.Convey;
-using Bribebex.ClientCore.Model.StartModel;
-using Bribebex.TradeApi.Abstract;
 
 #pragma warning disable 4014
 

@@ -9,7 +9,7 @@ namespace Bribebex.TradeApi {
     /// Failures are recorded on the Reply rather than thrown, so a caller must check the Reply for
     /// an error as well as read Result.
     /// </summary>
-    public class UFTApi : ISecuApi, ITradeApi {
+    public partial class UFTApi : ISecuApi, ITradeApi {
         /// <summary>
         /// Response field names are looked up by numeric id through the table instead of being
         /// written out. The same id gives the same name in every query, for example 1002 for

@@ -5,7 +5,6 @@ namespace Bribebex.TradeApi
     using System.Threading.Tasks;
     using TORREBEX.Communication;
     using Bribebex.Core;
-    using Bribebex.MVVM;
 
 
     /// <summary>

@@ -5,10 +5,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using Bribebex.Core.ApiServer;
 using Bribebex.Debug;
-using Bribebex.WPF.Core.Mvvm;
-using Bribebex.WPF.Core.Util;
 
 namespace Bribebex.TradeApi
 {

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using Bribebex.Core;
-using Bribebex.Core.Model;
 using Bribebex.Debug;
 
 namespace Bribebex.TradeApi

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
-using Bribebex.Core.Appliation;
-using Bribebex.Core.Service;
 
 namespace Bribebex.TradeApi
 {

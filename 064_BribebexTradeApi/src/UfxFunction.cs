@@ -35,7 +35,7 @@ namespace Bribebex.TradeApi
                     // queued with nothing to read them.
                     try
                     {
-                        UfxCallback.OnWritePack(info.Buffer, info.FunctionNo, info.RequestId);
+                        UfxCallback.HandleReply(info.Buffer, info.FunctionNo, info.RequestId);
                     }
                     catch (Exception ex)
                     {
@@ -235,7 +235,7 @@ namespace Bribebex.TradeApi
             {
                 UcfContext.LogException(ex);
                 T2.ReleaseT2Packer(pack);
-                UfxCallback.OnError(-101, ex.Message, FunctionNo, requestId);
+                UfxCallback.HandleErrorResponse(-101, ex.Message, FunctionNo, requestId);
                 return requestId;
             }
 
@@ -262,7 +262,7 @@ namespace Bribebex.TradeApi
             catch (T2CommunicationException ex)
             {
                 UcfContext.LogException(ex, "日志");
-                UfxCallback.OnError(-100, ex.Message, FunctionNo, requestId);
+                UfxCallback.HandleErrorResponse(-100, ex.Message, FunctionNo, requestId);
             }
             finally
             {
@@ -289,7 +289,7 @@ namespace Bribebex.TradeApi
             if (esbmsg.MsgBody == null || esbmsg.MsgBody.Length < 20)
             {
                 UcfContext.LogError($"{requestId}-{FunctionNo}-{esbmsg.ErrorNo}-{esbmsg.ErrorInfo}", ApiLogHelper.T2LogName);
-                UfxCallback.OnError(esbmsg.ErrorNo, esbmsg.ErrorInfo, FunctionNo, requestId);
+                UfxCallback.HandleErrorResponse(esbmsg.ErrorNo, esbmsg.ErrorInfo, FunctionNo, requestId);
                 return;
             }
 
@@ -310,7 +310,7 @@ namespace Bribebex.TradeApi
                     msg = "WPF0001";
                 }
 
-                UfxCallback.OnError(code, msg, FunctionNo, requestId);
+                UfxCallback.HandleErrorResponse(code, msg, FunctionNo, requestId);
                 t2.ReleaseT2UnPacker(unpack);
                 return;
             }

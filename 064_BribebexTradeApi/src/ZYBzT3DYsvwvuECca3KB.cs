@@ -1,5 +1,4 @@
 namespace Bribebex.TradeApi {
-	using Bribebex.TradeApi.Responses;
 	/// <summary>
 	/// Most callbacks carry functionNo and requestId, so a handler can match a reply to the call
 	/// that produced it.

@@ -8,6 +8,7 @@ namespace TORREBEX.Communication
         int DatasetCount { get; }
         bool SetCurrentDataset(int index);
         int RowCount { get; }
+        int RowNo { get; }
         int ColumnCount { get; }
         bool IsEOF { get; }
         bool IsEmpty { get; }
@@ -75,6 +76,7 @@ namespace TORREBEX.Communication
         public int DatasetCount => unpacker.DatasetCount;
         public bool SetCurrentDataset(int index) => unpacker.SetCurrentDataset(index);
         public int RowCount => unpacker.RowCount;
+        public int RowNo => unpacker.Row;
         public int ColumnCount => unpacker.ColCount;
         public bool IsEOF => unpacker.IsEOF;
         public bool IsEmpty => unpacker.IsEmpty;

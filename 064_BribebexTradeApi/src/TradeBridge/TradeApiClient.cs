@@ -1,4 +1,5 @@
 using System;
+using FieldNameTable;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
@@ -19,10 +20,6 @@ using Trading.Records.Quote;
 using Trading.Records.Account;
 using Trading.Records.Rate;
 using App.Records.ShortCodeRecord;
-using FieldNameTable;
-using fBAy9EQE3XxKYk8rmC;
-using l2AGw0FtEC877YN507;
-using moOnKlgpEiSM55lDgo;
 
 namespace TradeBridge
 {

@@ -47,6 +47,7 @@ namespace T2Sdk
         public void Next() { if (row < RowCount) row++; }
         public void Go(int index) => row = Math.Max(0, Math.Min(index, RowCount));
         public bool IsEOF => row >= RowCount;
+        public int Row => row;
         public bool IsEmpty => RowCount == 0;
 
         /// <summary>The value at a column of the current row, or null past the last row.</summary>

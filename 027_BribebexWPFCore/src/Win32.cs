@@ -1,0 +1,69 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Bribebex.WPF.Core {
+    /// <summary>
+    /// The Windows API calls the program makes (user32, kernel32); Windows only.
+    /// </summary>
+    public static class Win32 {
+        public const int GWL_STYLE = -16;
+        public const int WM_GETMINMAXINFO = 0x0024;
+        public const int MONITOR_DEFAULTTONEAREST = 2;
+
+        [Flags]
+        public enum EXECUTION_STATE : uint {
+            ES_SYSTEM_REQUIRED = 0x00000001,
+            ES_DISPLAY_REQUIRED = 0x00000002,
+            ES_CONTINUOUS = 0x80000000
+        }
+
+        [DllImport("user32.dll")]
+        public static extern void SwitchToThisWindow(IntPtr hWnd, bool fAltTab);
+
+        [DllImport("user32.dll")]
+        public static extern bool MoveWindow(IntPtr hWnd, int x, int y, int width, int height, bool repaint);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
+
+        [DllImport("user32.dll")]
+        public static extern bool GetCursorPos(ref POINT point);
+
+        [DllImport("user32.dll")]
+        public static extern int GetWindowLong(IntPtr hWnd, int index);
+
+        [DllImport("user32.dll")]
+        public static extern int SetWindowLong(IntPtr hWnd, int index, int newLong);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr MonitorFromWindow(IntPtr hWnd, int flags);
+
+        [DllImport("user32.dll")]
+        public static extern bool GetMonitorInfo(IntPtr hMonitor, MONITORINFO info);
+
+        [DllImport("user32.dll", EntryPoint = "keybd_event")]
+        public static extern void KeybdEvent(byte key, byte scan, int flags, int extraInfo);
+
+        [DllImport("kernel32.dll")]
+        public static extern uint WaitForSingleObject(IntPtr handle, int milliseconds);
+
+        [DllImport("kernel32.dll")]
+        public static extern EXECUTION_STATE SetThreadExecutionState(EXECUTION_STATE flags);
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct RECT {
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public class MONITORINFO {
+        public int Size = Marshal.SizeOf(typeof(MONITORINFO));
+        public RECT Monitor;
+        public RECT Work;
+        public int Flags;
+    }
+}

@@ -1,0 +1,49 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// Codes of the trade dictionaries that requests start from: exchange, direction and the flags
+    /// of the queries. An empty exchange or a '0' flag asks for every kind.
+    /// </summary>
+    public static class ExchangeType
+    {
+        public const string All = "";
+        public const string Sse = "1";
+        public const string Szse = "2";
+    }
+
+    public static class EntrustBs
+    {
+        public const char Buy = '1';
+        public const char Sell = '2';
+    }
+
+    public static class EntrustType
+    {
+        public const char Cannot = '0';
+    }
+
+    public static class QueryType
+    {
+        public const char Today = '0';
+    }
+
+    public static class DeliverType
+    {
+        public const char All = '0';
+    }
+
+    public static class OrganFlag
+    {
+        public const char Person = '0';
+    }
+
+    public static class ReductionType
+    {
+        public const char NotReduce = '0';
+    }
+
+    public static class CashGroupProp
+    {
+        public const char Common = '1';
+    }
+}

@@ -1,0 +1,9 @@
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// 意向合约确认应答，不带数据
+    /// </summary>
+    public class IntentionContractConfirmResponse : Response
+    {
+    }
+}
