@@ -21,7 +21,9 @@ namespace TORREBEX.WPF.WebBrowser
         IE8 = 8000,
         IE9 = 9000,
         IE10 = 10000,
-        IE11 = 11000
+        IE11 = 11000,
+        // No emulation set: the control renders as IE7.
+        Default = IE7
     }
 
     public interface IWebBrowserManager

@@ -14,8 +14,15 @@ namespace TORREBEX.WPF.WebBrowser
             this.Source = source;
         }
 
+        public CefConsoleMessageEventArgs(string message, string source, int line, LogSeverity level)
+            : this(message, source, line)
+        {
+            this.Level = level;
+        }
+
         public int Line { get; set; }
         public string Message { get; set; }
         public string Source { get; set; }
+        public LogSeverity Level { get; set; }
     }
 }

@@ -96,9 +96,9 @@ namespace LoadHandling
         {
             TORREBEX.WPF.WebBrowser.CefSharp75.LoadErrorEventArgs loadErrorEventArgs = new TORREBEX.WPF.WebBrowser.CefSharp75.LoadErrorEventArgs();
             loadErrorEventArgs.Url = args.FailedUrl;
-            // The CEF error enum becomes its int value, so listeners do not need to reference
-            // CefSharp types.
-            loadErrorEventArgs.ErrorCode = (int)args.ErrorCode;
+            // The CEF error enum becomes the program's code of the same number, so listeners do
+            // not need to reference CefSharp types.
+            loadErrorEventArgs.ErrorCode = (TORREBEX.WPF.WebBrowser.CefErrorCode)args.ErrorCode;
             loadErrorEventArgs.ErrorText = args.ErrorText;
             if (this.LoadErrorEvent != null)
             {

@@ -13,10 +13,13 @@ namespace CefSharp
 {
     public interface IWebBrowser : IDisposable
     {
+        string Address { get; }
     }
 
     public interface IBrowser : IDisposable
     {
+        int Identifier { get; }
+        IFrame FocusedFrame { get; }
         bool IsPopup { get; }
         bool IsDisposed { get; }
         bool HasDocument { get; }
@@ -24,6 +27,8 @@ namespace CefSharp
         void CloseBrowser(bool forceClose);
         void Reload(bool ignoreCache = false);
         void StopLoad();
+        void GoBack();
+        void GoForward();
     }
 
     public interface IBrowserHost : IDisposable
@@ -43,6 +48,15 @@ namespace CefSharp
     public interface IFrame : IDisposable
     {
         string Url { get; }
+        void Undo();
+        void Redo();
+        void Cut();
+        void Copy();
+        void Paste();
+        void Delete();
+        void SelectAll();
+        void ViewSource();
+        Task<JavascriptResponse> EvaluateScriptAsync(string script, string scriptUrl = "about:blank", int startLine = 1, TimeSpan? timeout = null);
     }
 
     public interface IPostData : IDisposable
@@ -92,6 +106,7 @@ namespace CefSharp
 
     public interface ISelectClientCertificateCallback : IDisposable
     {
+        void Select(X509Certificate2 selectedCert);
     }
 
     public interface IJsDialogCallback : IDisposable
@@ -231,6 +246,40 @@ namespace CefSharp
         public static BindingOptions DefaultBinder { get; } = new BindingOptions();
     }
 
+    public class JavascriptBindingSettings
+    {
+        public bool LegacyBindingEnabled { get; set; }
+    }
+
+    public interface IJavascriptObjectRepository
+    {
+        JavascriptBindingSettings Settings { get; }
+        void Register(string name, object objectToBind, bool isAsync = false, BindingOptions options = null);
+    }
+
+    /// <summary>Keeps the objects a browser binds to page script, by name; no page reads them here.</summary>
+    public class JavascriptObjectRepository : IJavascriptObjectRepository
+    {
+        private readonly Dictionary<string, object> objects = new Dictionary<string, object>();
+
+        public JavascriptBindingSettings Settings { get; } = new JavascriptBindingSettings();
+
+        public void Register(string name, object objectToBind, bool isAsync = false, BindingOptions options = null)
+        {
+            if (objectToBind == null)
+                throw new ArgumentNullException(nameof(objectToBind));
+            if (objects.ContainsKey(name))
+                throw new ArgumentException($"An object named {name} is already bound.", nameof(name));
+            objects.Add(name, objectToBind);
+        }
+    }
+
+    public class CefCustomScheme
+    {
+        public string SchemeName { get; set; }
+        public ISchemeHandlerFactory SchemeHandlerFactory { get; set; }
+    }
+
     public static class WebBrowserExtensions
     {
         public static void Find(this IWebBrowser browser, int identifier, string searchText, bool forward, bool matchCase, bool findNext)
@@ -238,6 +287,10 @@ namespace CefSharp
         }
 
         public static void StopFinding(this IWebBrowser browser, bool clearSelection)
+        {
+        }
+
+        public static void StopLoad(this IWebBrowser browser)
         {
         }
     }
@@ -318,6 +371,9 @@ namespace CefSharp
         public int RemoteDebuggingPort { get; set; }
         public int UncaughtExceptionStackSize { get; set; }
         public bool IgnoreCertificateErrors { get; set; }
+        public IList<CefCustomScheme> CefCustomSchemes { get; } = new List<CefCustomScheme>();
+
+        public void RegisterScheme(CefCustomScheme scheme) => CefCustomSchemes.Add(scheme);
 
         public void Dispose()
         {
@@ -403,6 +459,22 @@ namespace CefSharp
     public enum CefMenuCommand
     {
         NotFound = -1,
+        Back,
+        Forward,
+        Reload,
+        ReloadNoCache,
+        StopLoad,
+        Undo,
+        Redo,
+        Cut,
+        Copy,
+        Paste,
+        Delete,
+        SelectAll,
+        Find,
+        Print,
+        ViewSource,
+        AddToDictionary,
         UserFirst = 26500,
         UserLast = 28500,
     }

@@ -131,7 +131,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             if (_consoleMessage != null)
             {
-                _consoleMessage(sender, new CefConsoleMessageEventArgs(e.Message, e.Source, e.Line, e.Level));
+                _consoleMessage(sender, new CefConsoleMessageEventArgs(e.Message, e.Source, e.Line, (LogSeverity)e.Level));
             }
         }
 
@@ -168,7 +168,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             if (_loadError != null)
             {
-                _loadError(sender, new CefLoadErrorEventArgs(this, e.ErrorCode, e.ErrorText, e.FailedUrl));
+                _loadError(sender, new CefLoadErrorEventArgs(this, (CefErrorCode)e.ErrorCode, e.ErrorText, e.FailedUrl));
             }
         }
 

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using TORREBEX.WPF.WebBrowser;
+using Commands;
 
 namespace TORREBEX.WPF.WebBrowser.CefSharp100
 {
@@ -165,7 +166,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                         {
                             Header = item.Item1.Replace("&", "_"),
                             IsEnabled = item.Item3,
-                            Command = new DelegateCommand(() =>
+                            Command = new RelayCommand(() =>
                             {
                                 //Handle all the ID your want to process:                              
                                 switch (item.Item2)

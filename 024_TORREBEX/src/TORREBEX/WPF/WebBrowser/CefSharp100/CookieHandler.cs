@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using CookieExtensions;
 
 namespace TORREBEX.WPF.WebBrowser.CefSharp100
 {
@@ -66,7 +67,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 //wait until return
                 task.Wait();
                 //assign return value to what we need
-                list = task.Result.ToCefCookieList();
+                list = task.Result.ToCefCookies();
             }
             return list;
         }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using DownloadExtensions;
-using TORREBEX.WPF.WebBrowser.Interface;
 
 namespace TORREBEX.WPF.WebBrowser.CefSharp100
 {

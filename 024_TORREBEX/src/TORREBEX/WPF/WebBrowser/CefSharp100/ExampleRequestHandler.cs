@@ -1,6 +1,7 @@
 using CefSharp;
 using CefSharp.Handler;
 using TORREBEX.WPF.WebBrowser.CefSharp100.Extension;
+using SslExtensions;
 using System;
 using System.Windows;
 
@@ -85,7 +86,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             // the static-resource allow list below is skipped entirely.
             if (this.BeforeBrowser != null)
             {
-                var req = new WebRequest(request);
+                var req = new WebRequestWrapper(request);
                 var args = new BeforeBrowserEventArgs(req, isRedirect);
                 this.BeforeBrowser(this, args);
 
@@ -245,7 +246,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         /// <param name="sslInfo">sslInfo</param>
         /// <param name="callback">回调</param>
         /// <returns></returns>
-        protected override bool OnCertificateError(IWebBrowser chromiumWebBrowser, IBrowser browser, CefErrorCode errorCode, string requestUrl, ISslInfo sslInfo, IRequestCallback callback)
+        protected override bool OnCertificateError(IWebBrowser chromiumWebBrowser, IBrowser browser, CefSharp.CefErrorCode errorCode, string requestUrl, ISslInfo sslInfo, IRequestCallback callback)
         {
             if (!callback.IsDisposed)
             {
@@ -255,7 +256,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                     {
                         // The event fires with the browser control replaced by this handler as
                         // sender, unlike the certificate-selection event.
-                        var args = new CefCertificateErrorEventArgs(errorCode, requestUrl, sslInfo.ToX509Certificate2());
+                        var args = new CefCertificateErrorEventArgs((CefErrorCode)errorCode, requestUrl, sslInfo.ToCefSslInfo());
                         this.CertificateError(this, args);
 
                         // Only an explicit Continue from a subscriber accepts the bad certificate.

@@ -211,7 +211,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         /// <returns>能处理这个请求返回true,否则返回false</returns>
         protected override bool OnResourceResponse(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IRequest request, IResponse response)
         {
-            var args = new ResponseEventArgs(response.StatusText, response.StatusCode, response.ErrorCode);
+            var args = new ResponseEventArgs(response.StatusText, response.StatusCode, (CefErrorCode)response.ErrorCode);
             // This handler only reports the response. Returning false lets the request continue
             // unchanged, with no restart or redirect.
             _onResourceResponse?.Invoke(chromiumWebBrowser, args);

@@ -38,9 +38,9 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                         string str = messageText.Substring(8);
                         Application.Current.Dispatcher.Invoke(delegate
                         {
-                            // The preview event is raised only in Custom mode; in any other mode
+                            // The preview event is raised only in User mode; in any other mode
                             // the marked alert is dropped silently.
-                            if (WebBrowserManager.PrintPreviewMode == PrintPreviewMode.Custom) // 专用打印预览窗口
+                            if (TORREBEX.WPF.WebBrowser.WebBrowserManager.PrintPreviewMode == PrintPreviewMode.User) // 专用打印预览窗口
                             {
                                 RaiseUserPrintPreview(chromium, str);
                             }

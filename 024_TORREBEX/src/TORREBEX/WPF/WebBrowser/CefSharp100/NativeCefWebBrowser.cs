@@ -25,7 +25,6 @@ using Key = System.Windows.Input.Key;
 using Point = System.Windows.Point;
 using System.Reflection;
 using Color = System.Windows.Media.Color;
-using TsfSharp;
 
 namespace TORREBEX.WPF.WebBrowser.CefSharp100
 {
@@ -515,7 +514,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             if (null == _browser.GetFocusedFrame())
             {
-                return _browser.EvaluateScriptAsync(script);
+                return await _browser.EvaluateScriptAsync(script);
             }
             else
             {
@@ -687,7 +686,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             {
                 // The sender passed on is the inner browser, while the wrapped arguments carry the
                 // event data.
-                ConsoleMessage(sender, new CefConsoleMessageEventArgs(e.Message, e.Source, e.Line, e.Level));
+                ConsoleMessage(sender, new CefConsoleMessageEventArgs(e.Message, e.Source, e.Line, (LogSeverity)e.Level));
             }
         }
         private void OnFrameLoadEnd(object sender, FrameLoadEndEventArgs e)
@@ -722,7 +721,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         {
             if (this.LoadError != null)
             {
-                this.LoadError(sender, new CefLoadErrorEventArgs(this, e.ErrorCode, e.ErrorText, e.FailedUrl));
+                this.LoadError(sender, new CefLoadErrorEventArgs(this, (CefErrorCode)e.ErrorCode, e.ErrorText, e.Url));
             }
         }
 

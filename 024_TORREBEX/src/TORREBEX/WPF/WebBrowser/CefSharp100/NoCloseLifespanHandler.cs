@@ -4,7 +4,7 @@ using TORREBEX.WPF.WebBrowser;
 
 namespace TORREBEX.WPF.WebBrowser.CefSharp100
 {
-    public class NoCloseLifespanHandler : LifeSpanHandler
+    public class NoCloseLifespanHandler : CefSharp.Handler.LifeSpanHandler
     {
         /// <summary>
         /// Popups close normally; any other browser is kept open by returning true, which reports

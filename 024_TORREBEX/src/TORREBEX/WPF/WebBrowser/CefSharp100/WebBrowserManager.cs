@@ -14,9 +14,9 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
     using CefSharp;
     using CefSharp.Structs;
 
+    using CacheIndexHelper;
+    using CookieExtensions;
     using TORREBEX.WPF.Core;
-    using TORREBEX.WPF.Core.Models;
-    using TORREBEX.WPF.Core.Utils;
     using TORREBEX.WPF.WebBrowser.CefSharp100.Models;
 
     public class WebBrowserManager : IWebBrowserManager
@@ -36,7 +36,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
 
         private string _locale = Values.DefaultLocale;
 
-        private LogSeverity _severity = LogSeverity.Default;
+        private TORREBEX.WPF.WebBrowser.LogSeverity _severity = TORREBEX.WPF.WebBrowser.LogSeverity.Default;
 
         private bool _enableDirectWrite = true;
 
@@ -91,6 +91,21 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             _logPath = Path.Combine(assemblyDirectory, Values.LogFolderName, string.Format(Values.LogFileNameFormat, unixSeconds));
         }
 
+        /// <summary>
+        /// The manager that the program loaded through TORREBEX.WPF.WebBrowser.WebBrowserManager.
+        /// </summary>
+        public static WebBrowserManager Manager => TORREBEX.WPF.WebBrowser.WebBrowserManager.Manager as WebBrowserManager;
+
+        /// <summary>
+        /// The static resource names that navigation to a static domain may load; empty lets every navigation go.
+        /// </summary>
+        public static string StaticDomains { get; set; }
+
+        /// <summary>
+        /// While the native open dialog is on, a single-file upload is left to the engine's own dialog.
+        /// </summary>
+        public static bool IsUploadFileFromLocalDisabled => _nativeOpenFileDialog;
+
         #region IWebBrowserManager Implementations
         public event EventHandler<CacheIndexCheckEventArgs> CacheIndexCheckFailed;
 
@@ -114,7 +129,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
 
         public string CookiesPath { get { return this._cookiesPath; } }
 
-        public LogSeverity LogSeverity { get { return _severity; } }
+        public TORREBEX.WPF.WebBrowser.LogSeverity LogSeverity { get { return _severity; } }
 
         public string Locale { get { return _locale; } set { _locale = value; } }
 
@@ -248,7 +263,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 if (this._cookieManager == null) this._cookieManager = Cef.GetGlobalCookieManager();
                 if (this._cookieManager == null) return;
 
-                this._cookieManager.SetCookie(uri, CookieConverter.ToCefSharpCookie(cefCookie));
+                this._cookieManager.SetCookie(uri, CookieConversionExtensions.ToCefSharpCookie(cefCookie));
             } catch (Exception) { }
             
             return;
@@ -315,7 +330,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         /// <summary>
         /// The severity is always applied, but the log path changes only for a non-empty path.
         /// </summary>
-        public void SetLogParam(LogSeverity severity, string path)
+        public void SetLogParam(TORREBEX.WPF.WebBrowser.LogSeverity severity, string path)
         {
             _severity = severity;
             if (!string.IsNullOrEmpty(path))
@@ -346,9 +361,9 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
 
             // The cache is checked before the engine starts, so that subscribers can back up or
             // clear the files while nothing holds them open.
-            CacheManager cacheCheck = new CacheManager(this.CachePath);
+            CacheIndexValidator cacheCheck = new CacheIndexValidator(this.CachePath);
             string failMessage;
-            bool checkResult = cacheCheck.Check(out failMessage);
+            bool checkResult = cacheCheck.Validata(out failMessage);
             if (!checkResult)
             {
                 this.OnCacheIndexCheckFailed(failMessage);
@@ -360,7 +375,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 MultiThreadedMessageLoop = multiThreadedMessageLoop,
                 ExternalMessagePump = !multiThreadedMessageLoop,
                 LogFile = LogPath,
-                LogSeverity = LogSeverity,
+                LogSeverity = (CefSharp.LogSeverity)LogSeverity,
                 IgnoreCertificateErrors = IgnoreCertificateErrors,
                 BrowserSubprocessPath = string.IsNullOrEmpty(HostApplicationPath) ? AppDomain.CurrentDomain.BaseDirectory + ConfigurationManager.AppSettings[Values.ClientAppName] + @".exe" : HostApplicationPath,
                 Locale = Locale

@@ -634,7 +634,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
 
         private void OnLoadError(object a, LoadErrorEventArgs b)
         {
-            LoadError?.Invoke(a, new CefLoadErrorEventArgs(this, b.ErrorCode, b.ErrorText, b.FailedUrl));
+            LoadError?.Invoke(a, new CefLoadErrorEventArgs(this, b.ErrorCode, b.ErrorText, b.Url));
         }
 
         /// <summary>

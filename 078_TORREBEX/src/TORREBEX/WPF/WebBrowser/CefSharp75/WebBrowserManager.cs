@@ -3,8 +3,6 @@
 namespace TORREBEX.WPF.WebBrowser.CefSharp75
 {
     using CefSharp;
-    using CefSharp.Internals;
-    using CalvirixWpfCefCookieEntity;
     using TORREBEX.WPF.WebBrowser.CefSharp75.Handlers;
     using CacheIndexHelper;
     using CookieInterop;
@@ -20,7 +18,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
         private string _cookiesPath;
         private string _logPath;
         private string _locale;
-        private LogSeverity _logSeverity;
+        private TORREBEX.WPF.WebBrowser.LogSeverity _logSeverity;
         private bool _isEnableDirectWrite;
         private ICookieManager _mCookieManager;
 
@@ -35,7 +33,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
             _cookiesPath = "COOKIES_PATH";
             _logPath = "LOG_PATH";
             _locale = "LOCALE";
-            _logSeverity = LogSeverity.Disable;
+            _logSeverity = TORREBEX.WPF.WebBrowser.LogSeverity.Disable;
             _isEnableDirectWrite = true;
         }
 
@@ -120,7 +118,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
         /// <summary>
         /// 浏览器请求日志详细级别
         /// </summary>
-        public LogSeverity LogSeverity
+        public TORREBEX.WPF.WebBrowser.LogSeverity LogSeverity
         {
             get
             {
@@ -342,7 +340,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
         /// </summary>
         /// <param name="severity"></param>
         /// <param name="path"></param>
-        public void SetLogParam(LogSeverity severity, String path)
+        public void SetLogParam(TORREBEX.WPF.WebBrowser.LogSeverity severity, String path)
         {
             _logSeverity = severity;
             if (!String.IsNullOrEmpty(path))
@@ -391,7 +389,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
                 MultiThreadedMessageLoop = isMultiThreadedMessageLoop,
                 ExternalMessagePump = !isMultiThreadedMessageLoop,
                 LogFile = LogPath,
-                LogSeverity = _logSeverity,
+                LogSeverity = (CefSharp.LogSeverity)_logSeverity,
                 IgnoreCertificateErrors = this.IgnoreCertificateErrors,
                 BrowserSubprocessPath = String.IsNullOrEmpty(HostApplicationPath) ? AppDomain.CurrentDomain.BaseDirectory + ConfigurationManager.AppSettings["SecondProcessFileName"] + @".exe" : HostApplicationPath,
                 Locale = this.Locale,
