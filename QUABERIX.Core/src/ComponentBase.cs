@@ -1,11 +1,71 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QUABERIX.Core
 {
     /// <summary>
-    /// 组件的基类：一个可放进视图的 WPF 控件。
+    /// 组件的基类：一个可放进视图的 WPF 控件。模板应用后内容就绪（ComponentContentInitialized），
+    /// 可见时激活、隐藏或卸载时停用，派生组件在这些时刻加载或停止数据。
     /// </summary>
     public class ComponentBase : Control
     {
+        public const string LoggerName = "QUABERIX.Component";
+
+        public static readonly RoutedEvent ComponentContentInitializedEvent =
+            EventManager.RegisterRoutedEvent("ComponentContentInitialized", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ComponentBase));
+
+        public ComponentBase()
+        {
+            IsVisibleChanged += (s, e) => UpdateActived();
+            Unloaded += (s, e) => UpdateActived();
+            Loaded += (s, e) => UpdateActived();
+        }
+
+        public event RoutedEventHandler ComponentContentInitialized
+        {
+            add { AddHandler(ComponentContentInitializedEvent, value); }
+            remove { RemoveHandler(ComponentContentInitializedEvent, value); }
+        }
+
+        /// <summary>模板已应用，组件内容已就绪</summary>
+        public bool IsComponentContentInitialized { get; private set; }
+
+        /// <summary>组件已加载且可见</summary>
+        public bool IsActived { get; private set; }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            IsComponentContentInitialized = true;
+            OnComponentContentInitialized(new RoutedEventArgs(ComponentContentInitializedEvent, this));
+        }
+
+        protected virtual void OnComponentContentInitialized(RoutedEventArgs e)
+        {
+            RaiseEvent(e);
+        }
+
+        protected virtual void OnComponentActived(RoutedEventArgs e)
+        {
+        }
+
+        protected virtual void OnComponentDeactived(RoutedEventArgs e)
+        {
+        }
+
+        private void UpdateActived()
+        {
+            bool actived = IsLoaded && IsVisible;
+            if (actived == IsActived) return;
+            IsActived = actived;
+            if (actived)
+            {
+                OnComponentActived(new RoutedEventArgs());
+            }
+            else
+            {
+                OnComponentDeactived(new RoutedEventArgs());
+            }
+        }
     }
 }

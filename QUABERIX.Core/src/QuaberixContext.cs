@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
+using QUABERIX.Adapter.Communication.http;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Config;
 using QUABERIX.Core.Common;
@@ -7,7 +8,7 @@ using QUABERIX.Core.Common;
 namespace QUABERIX.Core
 {
     /// <summary>
-    /// 组件宿主的全局服务：行情适配器、主窗口、配置、消息框与操作记录。
+    /// 组件宿主的全局服务：行情适配器、主窗口、配置、开放接口配置、消息框与操作记录。
     /// </summary>
     public static class QuaberixContext
     {
@@ -30,6 +31,9 @@ namespace QUABERIX.Core
             get { return (Window)_mainWindow; }
             set { _mainWindow = value; }
         }
+
+        /// <summary>开放接口的配置，登录后读入</summary>
+        public static OpenApiConfig OpenApiConfigInfo { get; set; }
 
         public static ConfigurationManager ConfigurationManager { get; private set; }
 

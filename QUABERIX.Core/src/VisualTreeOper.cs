@@ -11,7 +11,7 @@ namespace QUABERIX.Core
         /// <summary>
         /// 深度优先找第一个类型为 T 的子元素；给了名称时还要求名称相同。
         /// </summary>
-        public static T FindFirstVisualChild<T>(DependencyObject parent, string name = null) where T : DependencyObject
+        public static T FindFirstVisualChild<T>(this DependencyObject parent, string name = null) where T : DependencyObject
         {
             if (parent == null) return null;
             int count = VisualTreeHelper.GetChildrenCount(parent);

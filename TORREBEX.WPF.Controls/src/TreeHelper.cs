@@ -9,7 +9,7 @@ namespace TORREBEX.WPF.Controls
         /// The nearest ancestor of the given type in the visual tree (the logical tree where an
         /// element has no visual parent), or null.
         /// </summary>
-        public static T TryFindParent<T>(DependencyObject child) where T : DependencyObject
+        public static T TryFindParent<T>(this DependencyObject child) where T : DependencyObject
         {
             var parent = GetParent(child);
             while (parent != null)
