@@ -1890,5 +1890,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		/// Status characters to highlight: '2' and '7'.
 		/// </summary>
 		public const string NEED_HIGHLIGHT_ENTRUST_STATUS = "27";
+		public const string RECONNECT_TIME = "SystemSetting/ReconnectTime";
+		public const string CAOCANG = "caocang";
+		public const string DUIJUE = "duijue";
+		/// <summary>
+		/// Order statuses that a later query result must not roll back (the same set the securities trade data keeps).
+		/// </summary>
+		public const string WITHDRAW_ESTATUS = "25967";
 	}
 }

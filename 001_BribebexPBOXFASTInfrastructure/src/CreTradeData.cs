@@ -9,7 +9,6 @@ using TORREBEX.Communication;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Config;
-using QUABERIX.Common.Models.Global;
 using Newtonsoft.Json;
 using Bribebex.Core;
 using Bribebex.TradeApi;

@@ -177,7 +177,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 ClientGuid = request.ClientGuid;
                 //重新登录获取userToken
-                if (reply.Response.NodeType == NodeType.JZ_UFX || reply.Response.NodeType == NodeType.KCXP)
+                if (reply.Response.NodeType == (int)NodeType.JZ_UFX || reply.Response.NodeType == (int)NodeType.KCXP)
                 {
                     this.UserToken = reply.Response.UserToken;
                 }

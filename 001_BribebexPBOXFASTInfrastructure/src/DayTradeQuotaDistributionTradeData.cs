@@ -1,4 +1,3 @@
-using Bribebex.Core.ModelBase;
 using QUABERIX.Common.Models;
 
 namespace Bribebex.PBOXFAST.Infrastructure

@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using Bribebex.Core.ModelBase;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PBOXFAST.Infrastructure

@@ -1,4 +1,3 @@
-using Bribebex.Core.ModelBase;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PBOXFAST.Infrastructure

@@ -1,4 +1,3 @@
-using Bribebex.Core.ModelBase;
 
 namespace Bribebex.PBOXFAST.Infrastructure
 {

@@ -107,16 +107,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
     }
 
     /// <summary>
-    /// Enum values follow declaration order, so CNBusiness is 0 and AUBusiness is 1; reordering the
-    /// members changes any stored or compared numeric value.
-    /// </summary>
-    public enum UserType
-    {
-        CNBusiness,
-        AUBusiness
-    }
-
-    /// <summary>
     /// 需要交易员的情况（如：交易接口路线選擇后，账户登录失败/账户登录成功
     /// </summary>
     public class NeedUserMessage : MessageBase

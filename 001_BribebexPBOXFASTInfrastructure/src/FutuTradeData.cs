@@ -505,7 +505,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
             EventAggregator.GetEvent<PubSubEvent<FutuEntrustErrorMessage>>().Publish(new FutuEntrustErrorMessage() { ErrorInfo = error });
 
-            MessageBox.Error(error, "报单警告");
+            Bribebex.WPF.Core.MessageBox.Error(error, "报单警告");
         }
 
         /// <summary>
@@ -572,8 +572,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // including after a query error.
             if (!isConfirmed)
             {
-                var plugin = IoC.Get<IPlugin>(Plugin.PH_CONFIRMBOX);
-                IoC.Get<WindowManager>().ShowDialog(plugin, null, true, false);
+                var plugin = IoC.Get<IPlugin>("SettlementConfirmViewModel");
+                IoC.Get<WindowManager>().ShowDialog(plugin);
             }
         }
         #endregion

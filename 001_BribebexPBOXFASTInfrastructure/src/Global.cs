@@ -2,6 +2,7 @@ using TORREBEX.WPF.Controls;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
+using QUABERIX.QuoteDataProcess;
 using System;
 using Bribebex.Core;
 using System.Collections.Concurrent;
@@ -465,7 +466,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // Any mode other than Normal counts as offline, and so does Normal when query mode or
             // swap mode is on.
             var flag = true;
-            if ((RunMode == RunMode.Normal) && !IsQryMode && !IsSwapMode)
+            if ((RunMode == RunMode.Default) && !IsQryMode && !IsSwapMode)
             {
                 flag = false;
             }

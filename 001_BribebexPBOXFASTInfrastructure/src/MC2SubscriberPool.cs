@@ -68,7 +68,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     {
                         tryTimes++; //重试加1次
                         //30秒等待
-                        sub = UcfContext.GetSubscriber(string.Format("{0}_{1}", key, DateTime.Now.ToString("yyyyMMddHHmmssffff")), 30000);
+                        sub = (MC2Subscriber)UcfContext.GetSubscriber(string.Format("{0}_{1}", key, DateTime.Now.ToString("yyyyMMddHHmmssffff")), 30000);
                         // Add runs only after the subscriber is obtained, so a failed attempt
                         // leaves no entry behind for the key.
                         mc2SubscriberDi.Add(key, sub);

@@ -10,7 +10,6 @@ using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Adapter.Information;
-using QUABERIX.Adapter.Information.Entities;
 
 namespace Bribebex.PBOXFAST.Infrastructure
 {

@@ -1,7 +1,6 @@
 #region
 
 using System.Xml.Serialization;
-using Bribebex.Core.Model;
 
 #endregion
 

@@ -1,4 +1,3 @@
-using Bribebex.Core.Model;
 using QUABERIX.Component.Quote;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;

@@ -62,7 +62,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         private char GetOptionType(string optionCode)
         {
-            OptionQryOptionCodeResponse purCodeReponse;
+            OptionQryOptionCodeResponse purCodeReponse = null;
             bool flag = !string.IsNullOrEmpty(optionCode) && this.User.TradeData.AllOptionCodeDic.TryGetValue(optionCode, out purCodeReponse);
             char result;
             if (flag)

@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Grid;
-using QUABERIX.Component.Quote.IUVF;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -9,14 +8,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Subscribe;
 using TORREBEX.WPF.Core;
 using TORREBEX.Communication;
-using QUABERIX.Core.BaseDAO;
 using TORREBEX.Log;
-using QUABERIX.Adapter.Information.WDAPI;
 using QUABERIX.Core;
-using QUABERIX.Common.Models.F10;
 using QUABERIX.Common.Config;
 using System.Collections.ObjectModel;
 using Bribebex.License;
@@ -838,7 +833,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 oMC2SubscribeParameter.SetFilter(Topic.TOPIC_ENTRUST_KEY_FUND_ACCOUNT, User.FundAccount);
                 // Each subscription is filtered to this fund account and waits up to 10000 ms. A
                 // failure is reported to the user without stopping the other subscriptions.
-                subscriber.Subscribe(oMC2SubscribeParameter, 10000u);
+                subscriber.Subscribe(oMC2SubscribeParameter, 10000);
             }
             catch (Exception ex)
             {
@@ -856,7 +851,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 MC2SubscribeParameter oMC2SubscribeParameter = new MC2SubscribeParameter();
                 oMC2SubscribeParameter.TopicName = topicName;
                 oMC2SubscribeParameter.SetFilter(Topic.TOPIC_DEAL_KEY_FUND_ACCOUNT, User.FundAccount);
-                subscriber.Subscribe(oMC2SubscribeParameter, 10000u);
+                subscriber.Subscribe(oMC2SubscribeParameter, 10000);
             }
             catch (Exception ex)
             {
@@ -879,7 +874,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 oMC2SubscribeParameter.TopicName = LOGOUT_PUSH_RECV_TOPIC_NAME;
                 oMC2SubscribeParameter.SetFilter(Topic.TOPIC_LOGOUT_KEY_FUND_ACCOUNT, User.FundAccount);
                 oMC2SubscribeParameter.SetFilter(Topic.TOPIC_LOGOUT_KEY_ASSET, User.AssetProp.ToString());
-                subscriber.Subscribe(oMC2SubscribeParameter, 10000u);
+                subscriber.Subscribe(oMC2SubscribeParameter, 10000);
 
             }
             catch (Exception ex)
@@ -1324,7 +1319,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private void SubscribeF10Topic()
         {
             EventAggregator.GetEvent<PubSubEvent<InitDataMessage>>()
-                .Subscribe(InitOptionAndActiveCharge, null, ThreadOption.WorkerThread);
+                .Subscribe(InitOptionAndActiveCharge, null, ThreadOption.BackgroundThread);
         }
 
         #region Private Methods

@@ -7,7 +7,6 @@ using System.Timers;
 using TORREBEX.WPF.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.PBOXFAST.Infrastructure.Event;
 using Bribebex.WPF.Controls;
 using Timer = System.Timers.Timer;
 

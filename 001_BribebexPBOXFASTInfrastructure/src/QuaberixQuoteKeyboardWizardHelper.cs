@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Core.MVVM.Controls;
 using QUABERIX.Component.Quote;
 using System;
 using System.Linq;

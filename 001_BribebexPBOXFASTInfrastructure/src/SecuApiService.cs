@@ -1,6 +1,5 @@
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
-using QUABERIX.Common;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
@@ -9,7 +8,6 @@ using System.Windows.Threading;
 using Bribebex.License;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.ViewModels;
 
 
 namespace Bribebex.PBOXFAST.Infrastructure

@@ -11,19 +11,13 @@ using System.Threading.Tasks;
 using System.Linq;
 using TORREBEX;
 using Bribebex.Core;
-using TORREBEX.Com.Infrastructure.CrossCutting.Tools;
-using TORREBEX.Integration.Custom.Quant;
-using TORREBEX.Services.Quant;
-using TORREBEX.Services.USER.Model;
 using TORREBEX.WPF.Core;
 using TORREBEX.WPF.Controls;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
-using Bribebex.PBOXFAST;
 using QUABERIX.Common.Models;
 using IntPtr = System.IntPtr;
 using TORREBEX.Communication;
-using TORREBEX.Services.User;
 using QUABERIX.Common.Config;
 using TORREBEX.Log;
 using Bribebex.TradeApi;
@@ -33,297 +27,22 @@ namespace Bribebex.PBOXFAST.Infrastructure
     public partial class SecuTradeData:TradeData
     {
         #region 公共方法
-        /// <summary>
-        /// The one-second delay runs first so that login state can settle before the button is
-        /// synced. async void means callers cannot await this, and an exception here is not seen by
-        /// the caller.
-        /// </summary>
-        protected override async void RobinCheck()
-        {
-            await Task.Delay(1000);
-
-            if (!Login.IsStoked)
-                Login.RobinBtn.Reset();
-
-            // Either the login control is re-enabled, or the button's Enabled flag is set to match
-            // the login check. It is never both in one call.
-            bool isLogin = LoginValid();
-            if (!Login.IsEnabled && Login.RobinBtn.Enabled)
-                Login.IsEnabled = true;
-            else if (Login.RobinBtn.Enabled != isLogin)
-                Login.RobinBtn.Enabled = isLogin;
-        }
 
         #region Init and PreWork
 
-        /// <summary>
-        /// All init steps run in order on one background task, off the UI thread. An exception in
-        /// one step skips the steps after it and surfaces at the await.
-        /// </summary>
-        public async Task InitIntendData()
-        {
-            var t = new Task(() =>
-            {
-                InitIntendProperty();
-                InitIntendStock();
-                InitIntendAccountProperty();
-                InitIntendCombPoints();
-                InitIntendAlgScript();
-                InitIntendGrid3Template3();
-                InitQuickOrderButtonCategory();
-                InitCheckCDRParm();
-            });
-            t.Start();
-
-            await t;
-        }
         #endregion
         #region Query
-        // 查询股东代码
-        public async Task<Reply> QueryStockAccount()
-        {
-            // The reply is returned whatever its error code, after the sequence ids have been
-            // updated from whatever StockholderInfos holds at that point.
-            var reply = await User.Api.QueryStockAccount();
-
-            // set previously entrust id
-            var config = Global.GetItem<UserConfig>();
-            // One PreviouslyEntrustId record is kept per fund account and is created on first use.
-            // SEID_HA is raised to the largest EntrustSeqId across all holder records, by ordinal
-            // string CompareTo. For example, "0099" against "0100" gives "0100". Values of
-            // different lengths compare by text, not by number.
-            var aids = config.FundAccount2EntrustIds.GetOrAdd(User.FundAccount, new UserConfig.PreviouslyEntrustId());
-            foreach (var si in User.StockholderInfos) {
-                aids.SEID_HA = (aids.SEID_HA.CompareTo(si.EntrustSeqId)>0) ? aids.SEID_HA : si.EntrustSeqId;
-            }
-
-            return reply;
-        }
-
-        /// <summary>
-        /// 查询账户资金信息。
-        /// </summary>
-        /// <returns></returns>
-        public async Task<Reply> QueryCapitalInfo()
-        {
-            return await User.Api.QueryCapitalInfo();
-        }
-
-        /// <summary>
-        /// 查询账户持仓信息。
-        /// </summary>
-        /// <returns></returns>
-        public async Task<Reply> QueryPositionInfo()
-        {
-            var reply = await User.Api.QueryPositionInfo();
-            return reply;
-        }
-
-        /// <summary>
-        /// 查询账户委托信息。
-        /// </summary>
-        /// <returns></returns>
-        public async Task<Reply> QueryEntrustInfo()
-        {
-            var reply = await User.Api.QueryEntrustInfo();
-
-            return reply;
-        }
-
-        /// <summary>
-        /// 查询账户成交信息。
-        /// </summary>
-        /// <returns></returns>
-        public async Task<Reply> QueryDealInfo()
-        {
-            var reply = await User.Api.QueryDealInfo();
-            return reply;
-        }
         #endregion
 
         #region Get Info
-        /// <summary>
-        /// This returns the holder code for the exchange, or null when there is no SecuUser, no
-        /// matching record, or on failure.
-        /// </summary>
-        public async Task<string> GetStockAccountInfo(string exchangeType)
-        {
-            StockholderInfo stockAccountInfo = null;
-
-            try
-            {
-                var user = SecuUser;
-                if (user == null)
-                {
-                    return null;
-                }
-                string strExchangeType = exchangeType;
-                // HA is looked up as SH and XE as SZ, because holder records are stored under
-                // SH/SZ. Any other code is matched as given.
-                if (strExchangeType == ExchangeType.HA.ToString())
-                {
-                    strExchangeType = ExchangeType.SH.ToString();
-                }
-                else if (strExchangeType == ExchangeType.XE.ToString())
-                {
-                    strExchangeType = ExchangeType.SZ.ToString();
-                }
-                // StockholderInfos is read under StockholderInfoLock because a stockholder query
-                // can refill it concurrently.
-                lock (StockholderInfoLock)
-                {
-                    stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
-                }
-                // On a miss the holder accounts are queried once and the lookup is retried. If the
-                // exchange is still absent, the result is null. A failed query shows a warning and
-                // returns null.
-                if (stockAccountInfo == null)
-                {
-                    Reply stockAccountreply = await user.QueryStockAccount();
-                    if (stockAccountreply.ErrCode == (int)ASPErrCode.SUCCESS)
-                    {
-                        lock (StockholderInfoLock)
-                        {
-                            stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
-                        }
-                    }
-                    else
-                    {
-                        Notification.Warning(stockAccountreply.Error.ErrorInfo);
-                        return null;
-                    }
-
-                }
-            }
-            catch (Exception e)
-            {
-                // Exceptions are logged and swallowed, so the caller gets null rather than an
-                // error.
-                UcfContext.LogException(e);
-            }
-            if (stockAccountInfo == null)
-                return null;
-            return stockAccountInfo.Holder;
-        }
-
-        /// <summary>
-        /// This is the same lookup as GetStockAccountInfo but returns the holder's ID card number.
-        /// </summary>
-        public async Task<string> GetStockAccountIdNo(string exchangeType)
-        {
-            StockholderInfo stockAccountInfo = null;
-
-            try
-            {
-                var user = SecuUser;
-                if (user == null)
-                {
-                    return null;
-                }
-                string strExchangeType = exchangeType;
-                if (strExchangeType == ExchangeType.HA.ToString())
-                {
-                    strExchangeType = ExchangeType.SH.ToString();
-                }
-                else if (strExchangeType == ExchangeType.XE.ToString())
-                {
-                    strExchangeType = ExchangeType.SZ.ToString();
-                }
-                lock (StockholderInfoLock)
-                {
-                    stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
-                }
-                if (stockAccountInfo == null)
-                {
-                    Reply stockAccountreply = await user.QueryStockAccount();
-                    if (stockAccountreply.ErrCode == (int)ASPErrCode.SUCCESS)
-                    {
-                        lock (StockholderInfoLock)
-                        {
-                            stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
-                        }
-                    }
-                    else
-                    {
-                        Notification.Warning(stockAccountreply.Error.ErrorInfo);
-                        return null;
-                    }
-
-                }
-            }
-            catch (Exception e)
-            {
-                UcfContext.LogException(e);
-            }
-            if (stockAccountInfo == null)
-                return null;
-            return stockAccountInfo.IdentifiedCardNo;
-        }
-
-        /// <summary>
-        /// This is the same lookup but returns the seat number.
-        /// </summary>
-        public async Task<string> GetStockAccountSeatNo(string exchangeType)
-        {
-            StockholderInfo stockAccountInfo = null;
-
-            try
-            {
-                var user = SecuUser;
-                if (user == null)
-                {
-                    return null;
-                }
-                string strExchangeType = exchangeType;
-                if (strExchangeType == ExchangeType.HA.ToString())
-                {
-                    strExchangeType = ExchangeType.SH.ToString();
-                }
-                else if (strExchangeType == ExchangeType.XE.ToString())
-                {
-                    strExchangeType = ExchangeType.SZ.ToString();
-                }
-                lock (StockholderInfoLock)
-                {
-                    stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
-                }
-                if (stockAccountInfo == null)
-                {
-                    Reply stockAccountreply = await user.QueryStockAccount();
-                    if (stockAccountreply.ErrCode == (int)ASPErrCode.SUCCESS)
-                    {
-                        lock (StockholderInfoLock)
-                        {
-                            stockAccountInfo = user.StockholderInfos.Find(p => p.ExchangeType == strExchangeType);
-                        }
-                    }
-                    else
-                    {
-                        // Unlike the two lookups above, a failed query here does not return early.
-                        // It falls through to the null check, with the same null result.
-                        Notification.Warning(stockAccountreply.Error.ErrorInfo);
-                    }
-
-                }
-            }
-            catch (Exception e)
-            {
-                UcfContext.LogException(e);
-            }
-            if (stockAccountInfo == null)
-                return null;
-            return stockAccountInfo.SeatNo;
-        }
-        
-        
         // 上层调用形式：DealDictionary.Values 再筛选
         public List<DealQryResponse> GetDealInfos(Predicate<DealQryResponse> filter)
         {
             // Results are newest first: by EntrustDate, then EntrustId, with the IntComparer
             // ordering. HK fills are appended after all other fills, and each group is sorted
             // separately, so the combined list is not sorted as a whole.
-            var datas = DealDictionary.Values.OrderByDescending(p => p.EntrustDate, new IntComparer()).ThenByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
-            var hkdata = HKDealDictionary.Values.OrderByDescending(p => p.EntrustDate, new IntComparer()).ThenByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
+            var datas = DealDictionary.Values.OrderByDescending(p => p.EntrustNo, new IntComparer()).ThenByDescending(p => p.BusinessId, new IntComparer()).ToList().FindAll(filter);
+            var hkdata = HKDealDictionary.Values.OrderByDescending(p => p.EntrustNo, new IntComparer()).ThenByDescending(p => p.BusinessId, new IntComparer()).ToList().FindAll(filter);
             datas.AddRange(hkdata);
             return datas;
         }
@@ -334,8 +53,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             // Orders are sorted by EntrustId descending within each group, and the HK group is
             // placed last.
-            var datas = EntrustDictionary.Values.OrderByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
-            var hkdata = HKEntrustDictionary.Values.OrderByDescending(p => p.EntrustId, new IntComparer()).ToList().FindAll(filter);
+            var datas = EntrustDictionary.Values.OrderByDescending(p => p.EntrustNo, new IntComparer()).ToList().FindAll(filter);
+            var hkdata = HKEntrustDictionary.Values.OrderByDescending(p => p.EntrustNo, new IntComparer()).ToList().FindAll(filter);
             datas.AddRange(hkdata);
             return datas;
         }
@@ -364,7 +83,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <returns></returns>
         public async Task<Reply> InitTerminalConfigInfos()
         {
-            return await User.Api.InitTerminalConfig();
+            return await QueryTerminalConfig();
         }
         #endregion
         #region 推送相关
@@ -690,7 +409,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     // NQ and HA orders live in HKEntrustDictionary and all other exchanges in
                     // EntrustDictionary; the lookup must use the same split the order query used,
                     // or a known order would be treated as unknown and parked.
-                    var dict = (response.ExchangeType == ExchangeType.NQ.ToString() || response.ExchangeType == ExchangeType.HA.ToString()) ? HKEntrustDictionary : EntrustDictionary;
+                    var dict = (response.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || response.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
                     // The parked-list path is not atomic: ContainsKey followed by TryAdd can race
                     // with another handler for the same EntrustNo, and TryAdd then returns false
                     // without adding this return. The List added to is not synchronised either.
@@ -726,7 +445,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 {
                     // The dictionary is chosen by the same NQ/HA split as for order returns, so
                     // fills and orders agree on where an order is looked up.
-                    var dict = (response.ExchangeType == ExchangeType.NQ.ToString() || response.ExchangeType == ExchangeType.HA.ToString()) ? HKEntrustDictionary : EntrustDictionary;
+                    var dict = (response.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || response.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
                     if (dict.ContainsKey(response.EntrustNo))
                         ProcessDealReturn(response);
                     else if (UnknowSelfDealReturns.ContainsKey(response.EntrustNo))

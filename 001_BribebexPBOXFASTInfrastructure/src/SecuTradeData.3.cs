@@ -507,13 +507,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
             });
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void StartTask()
-        {
-            Task.Run(() => CompletedCheckTask());
-            Task.Run(() => SecuASynCheckTask());
-        }
-
         /// <summary>
         /// 风险标的提示推送
         /// </summary>
@@ -568,12 +561,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
         [MethodImpl(MethodImplOptions.NoInlining)]
         void InitAmAssetInfos()
         {
-            ObservableCollection<AmAssetQryResponse> infos = LoadUserJsonData<AmAssetQryResponse>(string.Format("{0}\\AmAssetInfos.json", User.FundAccount), false, TypeNameHandling.None);
+            ObservableCollection<AmAssetQryResponse> infos = LoadUserJsonData(string.Format("{0}\\AmAssetInfos.json", User.FundAccount), false, TypeNameHandling.None);
             if (infos != null)
             {
                 // Only saved quota entries dated the next trading day or today are restored. A
                 // missing file starts an empty list.
-                var temp = infos.Where(x => x.Date == TradeHelper.GetNextOrToday());
+                var temp = infos.Where(x => x.Date == TradeHelperBase.GetNextOrToday());
                 AmAssetInfos = new ObservableCollection<AmAssetQryResponse>(temp);
             }
             else
@@ -588,7 +581,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <param name="deal"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool HashDealInfo(DealReturn deal)
+        private bool BeforeDealQueue(DealReturn deal)
         {
             bool result = true;
             // Reversals are always reported as new, so they are never filtered as duplicates.
@@ -611,7 +604,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ProcessEntrustListDict(EntrustQryResponse entrust)
+        private void ProcessEntrust(EntrustQryResponse entrust)
         {
             bool isHKEntrust = entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS;
             bool isExist = false;
@@ -683,12 +676,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     }
                 }
             }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RunBackgroundTask()
-        {
-            Task.Run(() => BackgroundTaskAsync());
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 证券账户定时查询
         /// </summary>
-        private async Task ExecuteTimedTask()
+        protected override async Task Update()
         {
             // Funds are queried before positions, and the update message is published only after
             // both finish, so listeners read both fresh.
@@ -33,7 +33,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 转发通知
         /// </summary>
-        protected override async void ForwardNotification()
+        protected override async void RobinCheck()
         {
             // The counter counts every notification; every 10th one retries the stock account
             // query only while no stock accounts are loaded.
@@ -69,7 +69,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     serializer.Formatting = Formatting.Indented;
                     using (JsonReader reader = new JsonTextReader(file))
                     {
-                        var obj = serializer.Deserialize<JsonResponse<ObservableCollection<AmAssetQryResponse>>>(reader);
+                        var obj = serializer.Deserialize<JsonDataWrapper<ObservableCollection<AmAssetQryResponse>>>(reader);
                         // A file that parses but lacks Data also yields null.
                         return obj.Data;
                     }
@@ -88,13 +88,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 处理委托回报
         /// </summary>
-        private void HandleEntrustQueue(EntrustReturn entrustData)
+        private void ProcessEntrustReturn(EntrustReturn entrustData)
         {
             if (this.User.NodeType == NodeType.BELRALOR)
             {
                 // BELRALOR pushes are kept only when the account matches a loaded asset entry with
                 // asset property "0"; with no such entry every push is dropped.
-                var amAssetInfo = AmAssetInfos.FirstOrDefault(x => x.Account == entrustData.AccountCode && x.AssetProp == "0");
+                var amAssetInfo = AmAssetInfos.FirstOrDefault(x => x.AccountCode == entrustData.AccountCode && x.AssetProp == '0');
                 if (amAssetInfo == null)
                 {
                     return;
@@ -109,9 +109,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // The combination filter applies only when an asset entry with property "0"
                 // exists; otherwise O32 pushes pass on account alone, and not even that is
                 // checked.
-                if (AmAssetInfos.Any(x => x.AssetProp == "0"))
+                if (AmAssetInfos.Any(x => x.AssetProp == '0'))
                 {
-                    var combiNo = AmAssetInfos.First(x => x.AssetProp == "0").CombiNo;
+                    var combiNo = AmAssetInfos.First(x => x.AssetProp == '0').CombiNo;
                     // The first property-"0" entry sets the combination number that both account
                     // and combination must match.
                     if (entrustData.AccountCode != this.User.AccountCode || entrustData.CombiNo != combiNo)
@@ -146,7 +146,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             if (entrustData.EntrustType == ' ')
             {
                 //添加合并回报;
-                KtPM5bfdwP.Add(entrustData);
+                entrustReturnBag.Add(entrustData);
                 return;
             }
             if (this.User.NodeType == NodeType.CYLENO) //国君状态筛选
@@ -193,17 +193,17 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     return;
                 }
             }
-            h0IMSf2CYQ.Add(entrustData);
+            entrustReturnQueue.Add(entrustData);
         }
 
         /// <summary>
         /// 收到成交回报
         /// </summary>
-        private void HandleDealQueue(DealReturn dealData)
+        private void ProcessDealReturn(DealReturn dealData)
         {
             if (this.User.NodeType == NodeType.BELRALOR)
             {
-                var amAssetInfo = AmAssetInfos.FirstOrDefault(x => x.Account == dealData.AccountCode && x.AssetProp == "0");
+                var amAssetInfo = AmAssetInfos.FirstOrDefault(x => x.AccountCode == dealData.AccountCode && x.AssetProp == '0');
                 if (amAssetInfo == null)
                 {
                     return;
@@ -215,9 +215,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 {
                     return;
                 }
-                if (AmAssetInfos.Any(x => x.AssetProp == "0"))
+                if (AmAssetInfos.Any(x => x.AssetProp == '0'))
                 {
-                    var combiNo = AmAssetInfos.First(x => x.AssetProp == "0").CombiNo;
+                    var combiNo = AmAssetInfos.First(x => x.AssetProp == '0').CombiNo;
                     if (dealData.AccountCode != this.User.AccountCode || dealData.CombiNo != combiNo)
                     {
                         return;
@@ -272,7 +272,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             }
             // The fill is queued and published together; the consumer applies it later, so
             // subscribers can see the message before positions change.
-            Ki0MxefnfG.Add(dealData);
+            dealReturnQueue.Add(dealData);
 
             EventAggregator.GetEvent<PubSubEvent<DealReturnMessage>>().Publish(new DealReturnMessage { DealReturn = dealData, AssetProp = '0' });
 
@@ -290,7 +290,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 用查询结果更新委托数据
         /// </summary>
-        private void UpdateEntrustReturn(EntrustQryResponse entrustData, EntrustQryResponse value)
+        private void SetEntrustProperties(EntrustQryResponse entrustData, EntrustQryResponse value)
         {
             entrustData.EntrustTime = value.EntrustTime;
             entrustData.BusinessPrice = value.BusinessPrice;
@@ -335,7 +335,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             // GetConsumingEnumerable blocks until the collection is marked complete, so this
             // method occupies its thread for the whole session.
-            foreach (DealReturn dealData in Ki0MxefnfG.GetConsumingEnumerable())
+            foreach (DealReturn dealData in dealReturnQueue.GetConsumingEnumerable())
             {
                 try
                 {
@@ -358,7 +358,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         private void ConsumeEntrustReturnQueue()
         {
-            foreach (EntrustReturn entrustData in h0IMSf2CYQ.GetConsumingEnumerable())
+            foreach (EntrustReturn entrustData in entrustReturnQueue.GetConsumingEnumerable())
             {
                 try
                 {
@@ -402,7 +402,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             }
         }
 
-        internal class JsonResponse<T>
+        internal class JsonDataWrapper<T>
         {
             public string Message { get; set; }
 

@@ -14,43 +14,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
 {
     public partial class SecuTradeData : TradeData
     {
-        /// <summary>
-        /// 页面初始化操作
-        /// </summary>
-        /// <returns></returns>
-        public override async Task DoInitPage()
-        {
-            // Pages in DataService mode skip all account loading.
-            if ((Bribebex.WPF.Core.IoC.Get<IGlobal>() as Global).RunMode == RunMode.DataService)
-                return;
-
-            await this.InitTerminalConfigInfos();
-
-            await this.QueryStockAccount();
-
-            //查询权限信息
-            if (this.User.NodeType != NodeType.HTSMINI && this.User.NodeType != NodeType.KCXP && this.User.NodeType != NodeType.HTS && this.User.NodeType != NodeType.ATP && this.User.NodeType != NodeType.HTFTS && this.User.NodeType != NodeType.KDMIDJZ && this.User.NodeType != NodeType.BRIRITOR)
-                await this.QueryAssetRights();
-
-            // Runs after the stock account query and before capital queries that read AmAssetInfos
-            // for O32.
-            await this.QueryAmAssetInfo();
-
-            // Client info sync is skipped without a database or when the setting disables it.
-            if (!this.User.IsWithoutDataBase && !SettingService.Read<bool>(Public.NO_NEED_SYNC_STOCKHOLDERDATA))
-                await this.UpdateClientInfo();
-
-            if (!UfxCallback.IsXCMode)
-                await this.QueryContractStatusServer();
-        }
 
         /// <summary>
         /// 资金信息查询
         /// </summary>
         /// <returns></returns>
-        protected async Task<Reply> QueryCapitalInfo()
+        public async Task<Reply> QueryCapitalInfo()
         {
-            Reply reply = await base.CapitalService.Query(true);
+            Reply reply = await this.CapitalService.Query(true);
             if (!reply.HasError && reply is Reply<CapitalQryResponse>)
             {
                 List<CapitalQryResponse> infos = (reply as Reply<CapitalQryResponse>).Result;
@@ -110,7 +81,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 持仓信息查询
         /// </summary>
         /// <returns></returns>
-        protected async Task<Reply> QueryPositionInfo()
+        public async Task<Reply> QueryPositionInfo()
         {
             Reply reply = await this.PositionService.Query(true);
             if (reply.HasError==false && (reply is Reply<PositionQryResponse>))
@@ -150,7 +121,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 股东账户查询
         /// </summary>
         /// <returns></returns>
-        protected async Task<Reply> QueryStockAccount()
+        public async Task<Reply> QueryStockAccount()
         {
             //股东查询
             StockAccountQryRequest request = new StockAccountQryRequest(this.User);

@@ -21,7 +21,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 委托查询响应Dictionary
         /// </summary>
-        public async Task<Reply> QueryEntrust()
+        public async Task<Reply> QueryEntrustInfo()
         {
             // QueryEntrust refreshes the order caches. Orders are merged into the existing entries
             // and never removed one by one: both caches are cleared only when the server returns
@@ -143,7 +143,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 成交查询响应Dictionary
         /// </summary>
-        public async Task<Reply> QueryDeal()
+        public async Task<Reply> QueryDealInfo()
         {
             // QueryDeal rebuilds the fill caches from scratch on every successful reply. TryAdd
             // keeps the first fill for each order number, business id and stock code, and drops
@@ -224,7 +224,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         /// <param name="exchangeType">交易所类型</param>
         /// <returns>股东卡</returns>
-        public async Task<string> GetStockAccount(string exchangeType)
+        public async Task<string> GetStockAccountInfo(string exchangeType)
         {
             string stockAccount = string.Empty;
             // Account data is loaded on first use only. If the query leaves StockAccountInfos
@@ -248,7 +248,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         /// <param name="exchangeType">交易所类型</param>
         /// <returns>股东代码</returns>
-        public async Task<string> GetStockCode(string exchangeType)
+        public async Task<string> GetStockAccountIdNo(string exchangeType)
         {
             string stockCode = string.Empty;
             if (StockAccountInfos == null)
@@ -269,7 +269,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         /// <param name="exchangeType">交易所类型</param>
         /// <returns>席位</returns>
-        public async Task<string> GetSeatNo(string exchangeType)
+        public async Task<string> GetStockAccountSeatNo(string exchangeType)
         {
             string seatNo = string.Empty;
             if (StockAccountInfos == null)
@@ -324,49 +324,5 @@ namespace Bribebex.PBOXFAST.Infrastructure
             return rsp;
         }
 
-        /// <summary>
-        /// 融资融券账户资产信息
-        /// </summary>
-        public async void QueryEntrustBalance()
-        {
-            Reply<AmAssetQryResponse> rsp = await User.Api.AmAssetQuery(new AmAssetQryRequest(User));
-
-            if (!rsp.HasError)
-            {
-                foreach (AmAssetQryResponse info in rsp.Result)
-                {
-                    // Rows whose five filler and reserved fields are all empty are skipped and
-                    // never reach the cache.
-                    if (string.IsNullOrEmpty(info.Fillers)
-                       && string.IsNullOrEmpty(info.Fillers2)
-                       && string.IsNullOrEmpty(info.Reserved)
-                       && string.IsNullOrEmpty(info.Reserved2)
-                       && string.IsNullOrEmpty(info.Reserved3))
-                    {
-                        continue;
-                    }
-
-                    int findIndex = -1;
-                    // Rows are matched on account code plus asset number. A match is replaced in
-                    // place, which keeps its list position, and a new row is appended.
-                    findIndex = EntrustBalanceInfos.FindIndex(r => r.AccountCode == info.AccountCode && r.AssetNo == info.AssetNo);
-                    if (findIndex >= 0)
-                    {
-                        EntrustBalanceInfos[findIndex] = info;
-                    }
-                    else
-                    {
-                        EntrustBalanceInfos.Add(info);
-                    }
-                }
-
-                EventAggregator.GetEvent<PubSubEvent<EntrustBalanceInfoUpdateMessage>>()
-                               .Publish(new EntrustBalanceInfoUpdateMessage
-                               {
-                                   UpdateType = "Full",
-                                   FundAccount = User.FundAccount
-                               });
-            }
-        }
     }
 }

@@ -63,7 +63,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			}
 		}
 
-		public override async Task<Reply> QueryExchangeDateInfo()
+		public async Task<Reply> QueryExchangeDateInfo()
 		{
 			LogHelper.LogInfo("TipStartQueryExchangeDate", "TipExchangeDate");
 			ExchangeDateQryRequest exchangeDateQryRequest = new ExchangeDateQryRequest(this.User);
@@ -82,7 +82,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			return results;
 		}
 
-		public override async Task QueryETFCodeInfo()
+		public async Task QueryETFCodeInfo()
 		{
 			// Both tables are rebuilt before the query, so a failed reply leaves them empty.
 			this.ETFFundCodeDictionary = new Dictionary<string, ETFCodeQryResponse>();
@@ -111,7 +111,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			}
 		}
 
-		public override async Task QueryRiskStockPromptInfo()
+		public async Task QueryRiskStockPromptInfo()
 		{
 			// The notice table is rebuilt on each call, keyed by risk type, and the first entry
 			// per type is kept.

@@ -42,6 +42,17 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
 		protected HashSet<DealDictionaryKey> HKDealReturnHashSet;
 
+		private const string InitDateFormat = "yyyyMMdd";
+
+		private const string EntrustTimeFormat = "HHmmss";
+
+		private const string SubScriptRiskSettingKey = "SystemSetting/SubScriptRisk";
+
+		/// <summary>
+		/// Its presence beside the program keeps only this account's own returns (local subscription).
+		/// </summary>
+		private const string OnlySelfDataFlagFile = "OnlySelfData.flag";
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SecuTradeData(SecuUser user)
 		{
@@ -108,35 +119,35 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public Dictionary<string, ETFCodeQryResponse> ETFStockCodeDictionary { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
 
 		public ObservableCollection<StockAccountQryResponse> StockAccountInfos { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<ObservableCollection<StockAccountQryResponse>>(() => StockAccountInfos);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<StockAccountQryResponse>>(() => StockAccountInfos, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<StockAccountQryResponse>>(() => StockAccountInfos, value);
 		}
 
 		public ObservableCollection<PositionQryResponse> PositionInfos { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<ObservableCollection<PositionQryResponse>>(() => PositionInfos);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<PositionQryResponse>>(() => PositionInfos, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<PositionQryResponse>>(() => PositionInfos, value);
 		}
 
 		public ObservableCollection<CapitalQryResponse> CapitalInfos { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<ObservableCollection<CapitalQryResponse>>(() => CapitalInfos);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<CapitalQryResponse>>(() => CapitalInfos, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<CapitalQryResponse>>(() => CapitalInfos, value);
 		}
 
 		public CapitalQryResponse CapitalInfo { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<CapitalQryResponse>(() => CapitalInfo);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<CapitalQryResponse>(() => CapitalInfo, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<CapitalQryResponse>(() => CapitalInfo, value);
 		}
 
 		public List<ExchangeDateQryResponse> ExchangeDateInfos { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<List<ExchangeDateQryResponse>>(() => ExchangeDateInfos);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<List<ExchangeDateQryResponse>>(() => ExchangeDateInfos, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<List<ExchangeDateQryResponse>>(() => ExchangeDateInfos, value);
 		}
 
 		public Dictionary<int, TerminalConfigQryResponse> TerminalConfigInfos { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<Dictionary<int, TerminalConfigQryResponse>>(() => TerminalConfigInfos);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<Dictionary<int, TerminalConfigQryResponse>>(() => TerminalConfigInfos, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<Dictionary<int, TerminalConfigQryResponse>>(() => TerminalConfigInfos, value);
 		}
 
 		public ObservableCollection<AmAssetQryResponse> AmAssetInfos { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<ObservableCollection<AmAssetQryResponse>>(() => AmAssetInfos);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<AmAssetQryResponse>>(() => AmAssetInfos, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<ObservableCollection<AmAssetQryResponse>>(() => AmAssetInfos, value);
 		}
 
 		public bool IsSubScriptRisk { [MethodImpl(MethodImplOptions.NoInlining)] get => this.GetValue<bool>(() => IsSubScriptRisk);
-			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<bool>(() => IsSubScriptRisk, value, null);
+			[MethodImpl(MethodImplOptions.NoInlining)] set => this.SetValue<bool>(() => IsSubScriptRisk, value);
 		}
 
 		public Dictionary<string, ExtuserBondTraderQryResponse> BondTraderDictionary { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
@@ -280,7 +291,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		{
 			// Loading runs on a thread-pool task so InitData returns without waiting for the
 			// queries; callers must not assume the collections are filled when it returns.
-			Task.Run(new Action(this.LoadTradeData));
+			Task.Run(new Action(this.InitializeTradeData));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -296,12 +307,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			// other node types skip straight to the shared steps.
 			if (this.User.NodeType == NodeType.O32)
 			{
-				this.InitO32Data();
-				this.InitO32Accounts();
+				this.InitAmAssetInfos();
+				this.QueryAmAssetInfo();
 			}
 			if (this.User.NodeType == NodeType.BELRALOR)
 			{
-				this.InitBelralorData();
+				this.InitAmAssetInfos();
 			}
 			// Handlers are attached to static callback events with += and are not removed here, so
 			// calling InitData twice for one account would handle every reply twice.
@@ -313,6 +324,44 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			this.Subscribe();
 			this.InitTradeData();
 			this.StartRefreshTimer();
+		}
+
+		/// <summary>
+		/// 启动委托成交回报处理线程：each queue is drained by its own thread, one return at a time.
+		/// </summary>
+		private void InitReturnHandlers()
+		{
+			Task.Factory.StartNew(this.ConsumeEntrustReturnQueue, TaskCreationOptions.LongRunning);
+			Task.Factory.StartNew(this.ConsumeDealReturnQueue, TaskCreationOptions.LongRunning);
+		}
+
+		/// <summary>
+		/// Stock accounts and asset units first, since the capital of an O32 account follows its default asset unit.
+		/// </summary>
+		private async Task InitialQuery1Async()
+		{
+			await this.QueryTerminalConfig();
+			await this.QueryStockAccount();
+			await this.RefreshCapitalInfo();
+		}
+
+		private async Task InitialQuery2Async()
+		{
+			await this.RefreshPositionInfo();
+		}
+
+		private async Task InitialQuery3Async()
+		{
+			await this.QueryActualOrderInfo();
+			await this.QueryActualDealInfo();
+		}
+
+		private async Task InitialQuery4Async()
+		{
+			await this.QueryExchangeDateInfo();
+			await this.QueryETFCodeInfo();
+			await this.QueryRiskStockPromptInfo();
+			await this.QueryOFCodeInfo();
 		}
 	}
 }

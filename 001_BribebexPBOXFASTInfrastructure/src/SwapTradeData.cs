@@ -9,7 +9,6 @@ using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using Bribebex.Core;
-using Bribebex.PBOXFAST.Model;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

@@ -6,15 +6,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using DevExpress.Xpf.Grid;
 using TORREBEX.Tools;
-using TORREBEX.WPF.Controls.Extensions;
 using TORREBEX.WPF.Core;
 using QUABERIX.Adapter.Quote;
-using Bribebex.PBOXFAST.Helpers;
-using Bribebex.PBOXFAST.Login;
-using Bribebex.PBOXFAST.Themes;
-using Bribebex.PBOXFAST.Views;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.DataTypes;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
 

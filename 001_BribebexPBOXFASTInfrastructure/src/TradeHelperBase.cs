@@ -10,6 +10,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private static readonly IGlobal Global;
 
         /// <summary>
+        /// 回购业务的证券类型
+        /// </summary>
+        public const string STOCKBUSITYPE_REPOSITORY = "4";
+
+        /// <summary>
         /// 获得下单步长
         /// </summary>
         /// <param name="stockType">股票类型</param>
@@ -138,6 +143,19 @@ namespace Bribebex.PBOXFAST.Infrastructure
         static TradeHelperBase()
         {
             Global = IoC.Get<IGlobal>();
+        }
+
+        /// <summary>
+        /// 当前交易日（yyyyMMdd）：today, or the next weekday when today is Saturday or Sunday.
+        /// </summary>
+        public static int GetNextOrToday()
+        {
+            var day = DateTime.Today;
+            while (day.DayOfWeek == DayOfWeek.Saturday || day.DayOfWeek == DayOfWeek.Sunday)
+            {
+                day = day.AddDays(1);
+            }
+            return int.Parse(day.ToString("yyyyMMdd"));
         }
     }
 }

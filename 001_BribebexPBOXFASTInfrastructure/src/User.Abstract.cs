@@ -11,8 +11,6 @@ using System.Windows.Threading;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Controls;
-using Bribebex.WPF.Core.Helper;
 
 namespace Bribebex.PBOXFAST.Infrastructure
 {

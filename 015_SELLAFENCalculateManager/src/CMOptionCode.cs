@@ -1,11 +1,8 @@
-using SELLAFEN.CalculateManager.Classic.GreeksCalculation;
 using QUABERIX.Adapter.Quote;
-using QUABERIX.Adapter.Quote.Objects;
 using QUABERIX.Common.Models;
 using System;
 using System.Globalization;
 using System.Linq;
-using static SELLAFEN.CalculateManager.Classic.GreeksCalculation.OptionItemCalc;
 
 namespace SELLAFEN.CalculateManager
 {

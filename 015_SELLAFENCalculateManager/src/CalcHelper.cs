@@ -1,5 +1,4 @@
 using System;
-using CalcService.EFQ.CommonBargains.Greek;
 
 namespace SELLAFEN.CalculateManager
 {

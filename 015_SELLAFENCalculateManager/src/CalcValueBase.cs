@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using CalcService.EFQ.CommonBargains.Greek;
 using QUABERIX.Common.Models;
-using QUABERIX.Common.Models.BargainEnums;
-using QUABERIX.Common.Models.BargainModels;
 
 namespace SELLAFEN.CalculateManager
 {

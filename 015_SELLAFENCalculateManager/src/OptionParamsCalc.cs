@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using CalcService.EFQ.CommonBargains.Greek;
-using SELLAFEN.CommonModels.Model;
 using System.Diagnostics;
-using QUABERIX.Core.Threadings;
-using QUABERIX.CalculateManager.Models;
 
 namespace SELLAFEN.CalculateManager
 {

@@ -1,4 +1,3 @@
-using SELLAFEN.Property;
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
 using System.Windows;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using SELLAFEN.Common;
-using SELLAFENAgentTrade;
 using System.Windows;
 using System.Windows.Markup;
 using QUABERIX.Adapter.Egde.Models;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using SELLAFEN.Logging;
 using System.Windows;
 using System.Windows.Controls;
 using QUABERIX.Core;

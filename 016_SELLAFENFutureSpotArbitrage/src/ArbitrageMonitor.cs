@@ -1,4 +1,3 @@
-using SELLAFEN.Logging;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;

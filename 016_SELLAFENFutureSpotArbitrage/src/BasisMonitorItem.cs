@@ -6,8 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using SELLAFEN.DataCenter.SDK;
-using SELLAFEN.DataCenter.SDK.Model;
 using TORREBEX.Core.Utils;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;

@@ -1,4 +1,3 @@
-using SELLAFEN.FutureSpotArbitrage.Core;
 using TORREBEX.WPF.Core;
 using System;
 using System.Collections.Generic;

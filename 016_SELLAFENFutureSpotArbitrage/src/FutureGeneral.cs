@@ -1,4 +1,3 @@
-using SELLAFEN.Property;
 using System.Windows.Controls;
 using System.Windows;
 using QUABERIX.Core.Adapter;
@@ -7,10 +6,8 @@ using SELLAFEN.DataCenter;
 using System.Runtime.CompilerServices;
 using System.Windows.Media.Animation;
 using System.Linq.Expressions;
-using SELLAFEN.SmsManagement;
 using QUABERIX.Business.Entity;
 using TORREBEX.WPF.Core;
-using SELLAFEN.EMailManagement;
 
 namespace SELLAFEN.FutureSpotArbitrage
 {

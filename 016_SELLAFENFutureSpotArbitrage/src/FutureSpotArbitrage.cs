@@ -11,8 +11,6 @@ using QUABERIX.Common.Models;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Core;
 using System.Windows.Threading;
-using SELLAFEN.FutureSpotArbitrage.Models;
-using SELLAFEN.FutureSpotArbitrage.Messages;
 using SELLAFEN.DataCenter;
 using QUABERIX.Component.Quote;
 using DevExpress.Xpf.Grid;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SELLAFEN.Property;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using System.Windows.Input;
@@ -15,7 +14,6 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Linq.Expressions;
 using System.Windows.Media;
-using SELLAFEN.Property.Conversation;
 
 namespace SELLAFEN.FutureSpotArbitrage
 {

@@ -1,4 +1,3 @@
-using SELLAFEN.Property;
 
 namespace SELLAFEN.FutureSpotArbitrage
 {

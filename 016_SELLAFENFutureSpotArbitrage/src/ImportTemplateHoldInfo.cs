@@ -6,8 +6,6 @@ using System.Diagnostics;
 using System.Collections.ObjectModel;
 
 using TORREBEX.WPF.Core;
-using SELLAFEN.Logic.TradeLogic;
-using SELLAFEN.Logic.Trade;
 using SELLAFEN.Common;
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;

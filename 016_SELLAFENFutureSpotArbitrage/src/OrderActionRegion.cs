@@ -11,7 +11,6 @@ using SELLAFEN.DataCenter;
 using QUABERIX.Common.Models.QuoteData;
 using SELLAFEN.Common;
 using Newtonsoft.Json;
-using SELLAFEN.WPF.Core;
 
 namespace SELLAFEN.FutureSpotArbitrage
 {

@@ -1,4 +1,3 @@
-using SELLAFEN.DataCenter.BasisStrategy;
 using System;
 
 namespace SELLAFEN.FutureSpotArbitrage

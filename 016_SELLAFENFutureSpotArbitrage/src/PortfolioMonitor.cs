@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using SELLAFEN.DataCenter.Common;
 using System.ComponentModel;
 using System.Windows.Input;
 using TORREBEX.WPF.Core;
@@ -9,9 +8,6 @@ using TORREBEX.Log;
 using SELLAFEN.Common;
 using SELLAFEN.DataCenter;
 using System.Windows;
-using SELLAFEN.ArbitrageStrategy;
-using SELLAFEN.ArbitrageStrategy.Instance;
-using SELLAFEN.FutureSpotArbitrage.Instance;
 using DataCenter = SELLAFEN.DataCenter.DataCenter;
 
 namespace SELLAFEN.FutureSpotArbitrage

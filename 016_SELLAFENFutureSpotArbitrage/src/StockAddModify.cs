@@ -1,6 +1,5 @@
 using SELLAFEN.Common;
 using SELLAFEN.DataCenter;
-using SELLAFEN.DataCenter.Model;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;

@@ -1,11 +1,5 @@
-using SELLAFEN.BasicData.BLL;
-using SELLAFEN.BasicData.Models;
 using SELLAFEN.Common;
 using SELLAFEN.DataCenter;
-using SELLAFEN.DataServices.Positions;
-using SELLAFEN.DataServices.Quote;
-using SELLAFEN.DataServices.Settings;
-using SELLAFEN.FutureSpotArbitrage.Entity;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using QUABERIX.Core;

@@ -1,9 +1,7 @@
 using DevExpress.Xpf.Core;
-using SELLAFEN.Client;
 using SELLAFEN.Common;
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using SELLAFEN.WPF;
 using QUABERIX.Common.Models;
 using System;
 using System.Collections.Generic;

@@ -1,19 +1,15 @@
 using DevExpress.Xpf.Core;
 using System.Windows;
 using SELLAFEN.FutureSpotArbitrage.Themes;
-using SELLAFEN.Theme;
 using TORREBEX.Log;
 using System.Windows.Baskets.Models;
 using System.Windows.Services;
 using System.ComponentModel;
-using SELLAFEN.Closing;
 using QUABERIX;
 using QUABERIX.Adapter;
 using SELLAFEN.DataCenter;
 using SELLAFEN;
-using SELLAFEN.QuoteModel;
 using Xtgg;
-using SELLAFEN.DataManage; 
 using System.Data;
 namespace SELLAFEN.FutureSpotArbitrage
 {

@@ -109,7 +109,7 @@ namespace Bribebex.PTrade.Core
         ///  初始化报警风讯的设置信息
         /// </summary>
         /// <returns></returns>
-        public static async Task InitSettingInfos(PBOXFAST.Infrastructure.SecuUser secuUser)
+        public static async Task InitSettingInfos(Bribebex.PBOXFAST.Infrastructure.SecuUser secuUser)
         {
             // The flag is cleared first so that a failed or empty settings query leaves monitoring
             // off; only a non-empty reply turns it on.

@@ -12,7 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using Rightnow.Is.CompanyAdapter;
 using TORREBEX.WPF.Core;
 using Bribebex.Core;

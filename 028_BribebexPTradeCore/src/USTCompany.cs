@@ -1,7 +1,7 @@
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

@@ -1,5 +1,3 @@
-using SELLAFEN.Calculators;
-using SELLAFEN.ViewModels.Trade;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote.ts.interfaces;
 using QUABERIX.Component.Quote.vo;

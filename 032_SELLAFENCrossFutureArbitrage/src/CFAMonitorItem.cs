@@ -1,9 +1,5 @@
 using SELLAFEN;
-using SELLAFEN.CrossFutureStrategy;
 using SELLAFEN.DataCenter;
-using SELLAFEN.Entrust;
-using SELLAFEN.MarketData;
-using SELLAFEN.UserContext;
 using TORREBEX.Log;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Dynamic;
 using System.Linq;
 using System.Windows.Input;
-using SELLAFEN.CrossFutureArbitrage.Models;
 using SELLAFEN.CrossFutureArbitrage.Themes;
 using Newtonsoft.Json;
 using System.Windows;

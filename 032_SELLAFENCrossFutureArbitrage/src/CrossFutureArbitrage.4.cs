@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using QUABERIX.Core.Common;
 using QUABERIX.Core.Entity;
-using SELLAFEN.CrossFutureArbitrage.Domain_MarketQuatation;
 using TORREBEX.Log;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;

@@ -9,7 +9,6 @@ using QUABERIX.Core.Entity;
 using QUABERIX.Component.Base;
 
 
-using SELLAFEN.CrossFutureArbitrage.Domain_MarketQuatation;
 using SELLAFEN.CrossFutureArbitrage.Themes;
 
 using SELLAFEN.DataCenter;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Linq;
 using System.Windows;
 using SELLAFEN;
-using SELLAFEN.Arbitrage;
 using TORREBEX.WPF.Core;
 using System.Windows.Input;
 using Newtonsoft.Json;

@@ -1,18 +1,12 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using SELLAFEN.QuoteConstant;
-using SELLAFEN.TransactionConstant;
-using SELLAFEN.DataCenter.DataService;
 using StockChartX.ADCharting;
 using StockChartX.ADCharting.Charting;
-using SELLAFEN.DataCenter.CollectionHunter;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using SELLAFEN.TradeConstant;
 using Newtonsoft.Json;
-using SELLAFEN.DataCenter.ServiceContext;
 using TORREBEX.WPF.Core;
 
 namespace SELLAFEN.CrossFutureArbitrage

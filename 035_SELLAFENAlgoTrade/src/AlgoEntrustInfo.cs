@@ -1,4 +1,3 @@
-using SELLAFENStandard.Util;
 using SELLAFEN;
 using SELLAFEN.DataCenter;
 using TORREBEX.WPF.Core;

@@ -1,5 +1,4 @@
 using SELLAFEN.DataCenter;
-using SELLAFEN.MVVM.Views;
 using TORREBEX.Log;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;

@@ -1,7 +1,5 @@
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
-using SELLAFEN.DataStation;
-using SELLAFEN.FTAlgoAdmin;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Common.Models.Orders;

@@ -1,10 +1,6 @@
 using DevExpress.Xpf.Grid;
 using SELLAFEN;
-using SELLAFEN.Algo;
-using SELLAFEN.CommonContract;
 using SELLAFEN.DataCenter;
-using SELLAFEN.DataCenter.Contract;
-using SELLAFEN.Strategy;
 using QUABERIX.Core.Commission;
 using System;
 using System.Collections.Generic;

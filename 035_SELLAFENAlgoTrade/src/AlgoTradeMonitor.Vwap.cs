@@ -5,8 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using SELLAFEN.DataCenter;
-using SELLAFEN.Wpf.Helpers;
-using SELLAFENMarketDataEntity;
 using Amib.Threading;
 using Newtonsoft.Json;
 using System.Xml.Serialization;

@@ -1,7 +1,5 @@
 namespace SELLAFEN.AlgoTrade
 {
-    using SELLAFEN.Framework.Base;
-    using SELLAFEN.QuantitativeControll.Container;
     using TORREBEX.WPF.Core;
     using System;
     using System.Collections.Generic;

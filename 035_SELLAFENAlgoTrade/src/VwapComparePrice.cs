@@ -1,4 +1,3 @@
-using SELLAFENStandard.Util;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
 using System;

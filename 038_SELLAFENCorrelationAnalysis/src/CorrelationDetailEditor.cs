@@ -6,10 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Collections.Generic;
 using System.ComponentModel;
-using QuoteCounter.Core.Data;
-using SyralorHSC.Services;
 using QUABERIX.Common.Models;
-using QuoteCounter.RAM.Adapters;
 namespace SELLAFEN.CorrelationAnalysis
 {
     public partial class CorrelationDetailEditor : Editor

@@ -1,4 +1,3 @@
-using SELLAFEN.CorrelationAnalysis.Dao;
 using SELLAFEN.CorrelationAnalysis.Themes;
 using TORREBEX.Log;
 using TORREBEX.WPF.Controls;

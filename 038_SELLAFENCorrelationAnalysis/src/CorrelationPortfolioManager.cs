@@ -2,7 +2,6 @@ using SELLAFEN.CorrelationAnalysis.Themes;
 using TORREBEX.WPF.Controls;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
-using News.Presentation.Controls;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

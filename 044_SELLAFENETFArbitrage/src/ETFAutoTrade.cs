@@ -1,5 +1,4 @@
 using SELLAFEN.Common;
-using SELLAFEN.ETFArbitrage.Position;
 using SELLAFEN.ETFArbitrage;
 using TORREBEX.WPF.Core;
 using System.Collections.ObjectModel;

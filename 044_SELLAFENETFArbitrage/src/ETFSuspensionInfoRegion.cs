@@ -7,7 +7,6 @@ using TORREBEX.WPF.Extensions.Region;
 using SELLAFEN;
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
-using SELLAFEN.DataCenter.ApiData;
 using QUABERIX.Adapter.Quote;
 using System.Windows.Input;
 using TORREBEX.Log;

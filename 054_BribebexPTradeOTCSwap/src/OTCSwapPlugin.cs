@@ -1,4 +1,4 @@
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Core.Trade;

@@ -1,8 +1,5 @@
 using SELLAFEN.AlgoTrade;
-using SELLAFEN.Controller;
 using SELLAFEN.DataCenter;
-using SELLAFEN.Quote;
-using SELLAFEN.UCF.Utilities.Log;
 using System;
 
 namespace SELLAFEN.AlphaTrade

@@ -1,4 +1,3 @@
-using SELLAFEN.Data;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -9,9 +8,7 @@ using TORREBEX.WPF.Controls;
 using TORREBEX.Log;
 using DCC = SELLAFEN.DataCenter.SELLAFENContext;
 using SELLAFEN.DataCenter;
-using SELLAFEN.Data.Schema;
 using SELLAFEN.AlgoTrade;
-using SELLAFEN.Services;
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Adapter.Quote;

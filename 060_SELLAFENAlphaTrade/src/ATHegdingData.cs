@@ -1,4 +1,3 @@
-using SELLAFEN.CoreFramework;
 using TORREBEX.WPF.Core;
 using System;
 using System.Linq.Expressions;

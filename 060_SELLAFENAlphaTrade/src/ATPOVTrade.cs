@@ -1,5 +1,4 @@
 using SELLAFEN.AlgoTrade;
-using SELLAFEN.Global;
 
 using Newtonsoft.Json;
 

@@ -1,4 +1,3 @@
-using SELLAFEN.AlphaTrade.Base;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using System;

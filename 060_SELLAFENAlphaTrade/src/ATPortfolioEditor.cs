@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using DevExpress.Xpf.Core;
-using SELLAFEN.ApplicationBase.Tools;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 

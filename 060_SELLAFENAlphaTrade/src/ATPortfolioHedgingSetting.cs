@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using SELLAFEN.DataCenter.Quote;
 using QUABERIX.Adapter.Quote.Business.Sugar;
 using Constants = SELLAFEN.ApplicationBase.Tools.Constants;
 

@@ -1,6 +1,4 @@
 using SELLAFEN.AlgoTrade;
-using SELLAFEN.DataCenter.Committee;
-using SELLAFEN.DataCenter.Committee.EventArgs;
 using TORREBEX.Log;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;

@@ -2,21 +2,8 @@ namespace SELLAFEN.AlphaTrade
 {
     using DevExpress.Xpf.Core;
     using SELLAFEN;
-    using SELLAFEN.AlphaTrade.Datas;
     using SELLAFEN.AlgoTrade;
-    using SELLAFEN.AlgoTrade.Instructions.Monitors;
-    using SELLAFEN.AlgoTrade.Requests;
-    using SELLAFEN.AlgoTrade.TradeHandles;
-    using SELLAFEN.AlgoTrade.TradeHandles.Internals;
-    using SELLAFEN.AlgoTrade.TradeHandles.Requests;
-    using SELLAFEN.AlphaTrade.Controls;
-    using SELLAFEN.AlphaTrade.Interface;
-    using SELLAFEN.AlphaTrade.Shells;
-    using SELLAFEN.AlphaTrade.Trade;
     using SELLAFEN.DataCenter;
-    using SELLAFEN.Logs;
-    using SELLAFEN.Windows.Controls;
-    using SELLAFEN.Windows.Controls.QuoteControls;
     using QUABERIX.Common.Commons;
     using QUABERIX.Common.Messages;
     using QUABERIX.Common.Models;

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using SELLAFEN.AlgoTrade.Service;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using QUABERIX.Adapter.Quote;

@@ -1,8 +1,5 @@
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
-using SELLAFEN.QuoteService;
-using SELLAFEN.QuoteService.Quote;
-using SELLAFEN.QuoteService.HQContext;
 using TORREBEX.Log;
 using QUABERIX.Component.Quote.DataAccess;
 using System;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
-using SELLAFEN.DataCenter.Messages;
 using TORREBEX.Log;
 using TORREBEX.WPF.MVVM.Command;
 using QUABERIX.Adapter.Quote;

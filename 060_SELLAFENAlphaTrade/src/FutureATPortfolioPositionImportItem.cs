@@ -1,5 +1,4 @@
 using SELLAFEN.AlgoTrade;
-using SELLAFEN.DataCenter.Core;
 namespace SELLAFEN.AlphaTrade
 {
     /// <summary>

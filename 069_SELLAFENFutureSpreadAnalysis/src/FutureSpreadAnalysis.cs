@@ -3,7 +3,6 @@ using TORREBEX.Log;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
 using ModulusFE;
-using ModulusFE.StockChartX;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using QUABERIX.Common.Models;
 using SELLAFEN.DataCenter;
 using System.Threading;
-using SELLAFEN.GridTrade.Themes;
 using TORREBEX.Log;
 using DevExpress.Xpf.Core;
 

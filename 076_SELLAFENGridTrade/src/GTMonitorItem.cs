@@ -1,8 +1,6 @@
 namespace SELLAFEN.GridTrade
 {
     using SELLAFEN.DataCenter;
-    using SELLAFEN.Trade;
-    using SELLAFEN.Trade.Windows;
     using TORREBEX.Log;
     using TORREBEX.WPF.Core;
     using QUABERIX.Adapter.Common;

@@ -1,8 +1,6 @@
 using Amib.Threading;
 using SELLAFEN;
 using SELLAFEN.DataCenter;
-using SELLAFEN.GridTrade.Properties;
-using SELLAFEN.GridTrade.Themes;
 using TORREBEX.WPF.Core;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Component.Quote.Utilities;

@@ -4,7 +4,6 @@ using QUABERIX.Component.Quote.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SELLAFEN.QC;
 using QUABERIX.View.Controls;
 using System.Windows.Forms;
 

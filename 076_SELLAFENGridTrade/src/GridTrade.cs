@@ -1,7 +1,5 @@
 using DevExpress.Xpf.LayoutControl;
-using SELLAFEN.DataAccessObject;
 using SELLAFEN.DataCenter;
-using SELLAFEN.QuoteChart;
 using TORREBEX.Log;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Linq;
 using DevExpress.Xpf.Grid;
 using TORREBEX.WPF.Core;
-using Bribebex.WPF.Core.Configuration;
 using System.Runtime.CompilerServices;
 
 namespace Bribebex.PBOXFAST.Infrastructure.Behaviors

@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Controls;
-using QUABERIX.Component.Alpha.Adapter;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Enums;
 using QUABERIX.Component.Alpha.Common.EventAggregatorService.Event;
@@ -9,8 +8,6 @@ using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Common.Controls;
 using QUABERIX.Core;
-using QUABERIX.Core.Enums;
-using QUABERIX.Core.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,6 @@ using TORREBEX.WPF.Controls;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Controls;
 using QUABERIX.Component.Alpha.Common;
-using QUABERIX.Component.Alpha.Common.Message;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Core;

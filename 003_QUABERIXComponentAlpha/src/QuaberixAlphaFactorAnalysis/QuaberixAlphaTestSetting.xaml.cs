@@ -1,4 +1,3 @@
-using QUABERIX.Adapter.Quote.Common.Models;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Enums;
 using QUABERIX.Component.Alpha.Common.EventAggregatorService.Event;

@@ -6,7 +6,6 @@ using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.EventHandler;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service;
 using QUABERIX.Core;
-using QUABERIX.QuoteAdapter.Server.QuaberixQuoteAdapter.Entity;
 using ModulusFE;
 using System;
 using System.Collections.Generic;

@@ -18,7 +18,6 @@ using System.Windows.Threading;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control;
 using QUABERIX.Common.Controls;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Common;
 using System.Collections.ObjectModel;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock

@@ -6,7 +6,7 @@ namespace Bribebex.PTrade.Futures.Models
 {
     public class FutuEntrustPanel : EntrustPanel
     {
-        protected override PBOXFAST.Infrastructure.User CurrentUser
+        protected override Bribebex.PBOXFAST.Infrastructure.User CurrentUser
         {
             get
             {

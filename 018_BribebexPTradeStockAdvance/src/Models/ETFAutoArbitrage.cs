@@ -166,7 +166,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             this.ETFMonitorInfo = new Bribebex.PBOXFAST.Infrastructure.ETFMonitorInfo();
             // Keyed by string with the default ordinal comparer, so keys differing only in case or
             // padding are separate entries.
-            this.ComponentInfoDictionary = new System.Collections.Generic.Dictionary<string, PBOXFAST.Infrastructure.ETFComponentInfo>();
+            this.ComponentInfoDictionary = new System.Collections.Generic.Dictionary<string, Bribebex.PBOXFAST.Infrastructure.ETFComponentInfo>();
         }
         /// <summary>
         /// 基础信息
@@ -175,10 +175,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <summary>
         /// 申赎监控信息
         /// </summary>
-        public PBOXFAST.Infrastructure.ETFMonitorInfo ETFMonitorInfo { get; set; }
+        public Bribebex.PBOXFAST.Infrastructure.ETFMonitorInfo ETFMonitorInfo { get; set; }
         /// <summary>
         /// 一揽子信息
         /// </summary>
-        public System.Collections.Generic.Dictionary<string, PBOXFAST.Infrastructure.ETFComponentInfo> ComponentInfoDictionary { get; set; }
+        public System.Collections.Generic.Dictionary<string, Bribebex.PBOXFAST.Infrastructure.ETFComponentInfo> ComponentInfoDictionary { get; set; }
     }
 }

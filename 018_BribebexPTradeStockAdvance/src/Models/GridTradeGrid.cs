@@ -1,5 +1,5 @@
 using Bribebex.WPF.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 

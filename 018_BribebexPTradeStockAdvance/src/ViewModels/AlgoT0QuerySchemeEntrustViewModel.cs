@@ -12,7 +12,7 @@ using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
-    [Export("AlgoT0QuerySchemeEntrustViewModel", typeof(PBOXFAST.Infrastructure.IPlugin))]
+    [Export("AlgoT0QuerySchemeEntrustViewModel", typeof(Bribebex.PBOXFAST.Infrastructure.IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class AlgoT0QuerySchemeEntrustViewModel : QueryPlugin
     {

@@ -1,6 +1,6 @@
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
-    using PBOXFAST.Infrastructure;
+    using Bribebex.PBOXFAST.Infrastructure;
     using PTrade.Core;
     using System;
     using System.Collections.Generic;

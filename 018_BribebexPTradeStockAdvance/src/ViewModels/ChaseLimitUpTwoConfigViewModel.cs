@@ -67,7 +67,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The cast to the concrete Global type throws if IoC returns another
                 // implementation of IGlobal. Credit buy types are offered only when the account
                 // has credit rights.
-                if (((PBOXFAST.Infrastructure.Global)IoC.Get<TradeApi.IGlobal>()).HasCreditRight)
+                if (((Bribebex.PBOXFAST.Infrastructure.Global)IoC.Get<TradeApi.IGlobal>()).HasCreditRight)
                 {
                     return new List<object>
                     {

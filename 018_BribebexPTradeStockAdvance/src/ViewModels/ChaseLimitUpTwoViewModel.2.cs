@@ -6,7 +6,7 @@ using QUABERIX.Core;
 using QUABERIX.Core.Extensions;
 using QUABERIX.TaskSpace.Tasks;
 using Newtonsoft.Json;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using PBOXFAST.WebApiClient;
 using System;
 using System.Collections.Generic;

@@ -493,7 +493,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else
                 {
                     // An unmatched mix leaves WorkState unchanged and only logs a warning.
-                    PBOXFAST.Infrastructure.LogHelper.LogWarn($"{"委托集合状态异常"}");
+                    Bribebex.PBOXFAST.Infrastructure.LogHelper.LogWarn($"{"委托集合状态异常"}");
                 }
             }
         }
@@ -553,7 +553,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var result = await this.SecuUser.TradeData.QueryEntrustInfo();
                 if (result.HasError == true)
                 {
-                    PBOXFAST.Infrastructure.LogHelper.LogError(result.ErrorInfo);
+                    Bribebex.PBOXFAST.Infrastructure.LogHelper.LogError(result.ErrorInfo);
                     return;
                 }
 

@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 dataTable.Columns.Add(item);
             }
 
-            PBOXFAST.Infrastructure.Converters.DictionaryConverter dicConverter = new PBOXFAST.Infrastructure.Converters.DictionaryConverter();
+            Bribebex.PBOXFAST.Infrastructure.Converters.DictionaryConverter dicConverter = new Bribebex.PBOXFAST.Infrastructure.Converters.DictionaryConverter();
             SchemeDetailStatusConverter statusConverter = new SchemeDetailStatusConverter();
 
             // Each day's detail rows are added before the day's own summary row, so in the CSV a
@@ -553,7 +553,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (userCode != SecuUser.FundAccount || ret == null)
                 return;
 
-            PBOXFAST.Infrastructure.LogHelper.LogInfo(JsonConvert.SerializeObject(ret), "新策略方案-全部委托回报");
+            Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo(JsonConvert.SerializeObject(ret), "新策略方案-全部委托回报");
 
             var schemeDetailInfo = SchemeDetailInfos.FirstOrDefault(a => a.SchemeDetailNo == ret.SchemeDetailNo);
             if (schemeDetailInfo != null)
@@ -606,7 +606,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (userCode != SecuUser.FundAccount || ret == null)
                 return;
 
-            PBOXFAST.Infrastructure.LogHelper.LogInfo(JsonConvert.SerializeObject(ret), "新策略方案-全部成交回报");
+            Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo(JsonConvert.SerializeObject(ret), "新策略方案-全部成交回报");
             // Income is recalculated off the calling thread; the available amount below is
             // adjusted without waiting for it.
             Task.Run(() => TodayDayTradeStrategySchemeCurrentIncome(ret));

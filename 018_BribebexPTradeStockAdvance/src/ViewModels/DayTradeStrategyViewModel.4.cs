@@ -5,7 +5,7 @@ using System.ComponentModel.Composition;
 using System.Data;
 using System.Linq;
 using System.Text;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;

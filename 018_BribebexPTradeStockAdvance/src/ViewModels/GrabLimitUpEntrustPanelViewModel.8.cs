@@ -35,8 +35,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Users on the HS and GuoTai node types skip every pre-order confirmation, as do all
             // sell orders.
             if (entrustBS == InputConfirm.ENTRUST_BS_BUY
-                && this.User.NodeType != PBOXFAST.Infrastructure.NodeType.HS
-                && this.User.NodeType != PBOXFAST.Infrastructure.NodeType.GuoTai)
+                && this.User.NodeType != Bribebex.PBOXFAST.Infrastructure.NodeType.HS
+                && this.User.NodeType != Bribebex.PBOXFAST.Infrastructure.NodeType.GuoTai)
             {
                 // Reached only for buy orders, so this always picks the buy-side input; the sell
                 // branch of the ternary never applies here.

@@ -184,13 +184,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             request.ProdCode = stockCode;
             // The entrust way and the station come from the current menu and user, so orders can
             // be traced back to this tool. The withdraw requests set them the same way.
-            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
             request.EntrustAmount = entrustAmount;
             request.EntrustPrice = entrustPrice;
             request.EntrustBS = entrustBS;
             request.ExchangeType = exchangeType;
             request.PtEntrustSrc = this.TradeMenuId;
-            request.OpStation = GetOpStation((PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpStation = GetOpStation((Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
             return await SoaManager.Instance.Entrust(request);
         }
 
@@ -211,7 +211,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task<Reply<BatchWithdrawResponse>> BatchWithdraw(List<EntrustQryResponse> list)
         {
             var request = new BatchWithdrawRequest(this.SecuUser);
-            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
             // Only the first 30 orders of the list are put into one request; any beyond that are
             // not withdrawn by this call. An empty list sends a request with no items.
             request.WithDraws.AddRange(list.Take(30).Select(i => new BatchWithdrawItem()
@@ -221,7 +221,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ExchangeType = i.ExchangeType
             }));
             request.PtEntrustSrc = this.TradeMenuId;
-            request.OpStation = GetOpStation((PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpStation = GetOpStation((Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
             return await SoaManager.Instance.BatchWithdraw(request);
         }
 
@@ -232,12 +232,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private WithdrawRequest CreateWithdrawRequest(EntrustQryResponse entrustInfo)
         {
             WithdrawRequest request = new WithdrawRequest(this.SecuUser);
-            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
             request.EntrustNo = entrustInfo.EntrustNo;
             request.EntrustProp = entrustInfo.EntrustProp;
             request.ExchangeType = entrustInfo.ExchangeType;
             request.PtEntrustSrc = this.TradeMenuId;
-            request.OpStation = GetOpStation((PBOXFAST.Infrastructure.User)SecuUser);
+            request.OpStation = GetOpStation((Bribebex.PBOXFAST.Infrastructure.User)SecuUser);
             return request;
         }
         #endregion
@@ -257,7 +257,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Monitor groups are saved to a file per fund account, for example
             // MonitorGroups{FundAccount}.json, so each account keeps its own groups. The account's
             // InitDate is passed along with the data.
-            DataHelper.SaveUserToolJsonData<ObservableCollection<HandicapSpreadTradeGroupInfo>>(string.Format(@"MonitorGroups{0}.json", ((PBOXFAST.Infrastructure.User)SecuUser).FundAccount), MonitorGroups, TypeNameHandling.None, ((PBOXFAST.Infrastructure.User)SecuUser).InitDate);
+            DataHelper.SaveUserToolJsonData<ObservableCollection<HandicapSpreadTradeGroupInfo>>(string.Format(@"MonitorGroups{0}.json", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount), MonitorGroups, TypeNameHandling.None, ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).InitDate);
         }
 
         #region 其他

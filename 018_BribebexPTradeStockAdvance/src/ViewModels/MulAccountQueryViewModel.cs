@@ -1,7 +1,7 @@
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     using Models;
-    using PBOXFAST.Infrastructure;
+    using Bribebex.PBOXFAST.Infrastructure;
     using PTrade.Core;
     using System;
     using System.Collections.Generic;

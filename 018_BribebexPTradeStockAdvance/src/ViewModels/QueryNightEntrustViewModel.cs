@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             foreach (var item in reply.Result)
             {
-                item.StockName = PBOXFAST.Infrastructure.MarketExchangeTypeHelper.GetStockName(item.StockCode, item.ExchangeType);
+                item.StockName = Bribebex.PBOXFAST.Infrastructure.MarketExchangeTypeHelper.GetStockName(item.StockCode, item.ExchangeType);
             }
 
             // Replacing the whole collection resets every IsChecked flag, because the rows are new
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var items = filteredEntrustInfos.Select(e => new NightEntrustDeleteRequest(this.SecuUser) { PositionStr = e.PositionStr }).ToList();
             // Every cancel request is tagged with the night-entrust tool source, parsed from a
             // constant that must hold an integer.
-            items.ForEach(r => r.PtEntrustSrc = int.Parse(PBOXFAST.Infrastructure.Constant.TOOL_NIGHT_ENTRUST));
+            items.ForEach(r => r.PtEntrustSrc = int.Parse(Bribebex.PBOXFAST.Infrastructure.Constant.TOOL_NIGHT_ENTRUST));
             string info = "全部撤单结果:\r\n";
             foreach (var item in items)
             {

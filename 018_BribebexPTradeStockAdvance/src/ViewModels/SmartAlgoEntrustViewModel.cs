@@ -16,7 +16,7 @@ using Bribebex.WPF.Core;
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("SmartAlgoEntrustViewModel", typeof(PBOXFAST.Infrastructure.IPlugin))]
+    [Export("SmartAlgoEntrustViewModel", typeof(Bribebex.PBOXFAST.Infrastructure.IPlugin))]
     public partial class SmartAlgoEntrustViewModel : Plugin, IQuoteSubcriber
     {
         /// <summary>

@@ -1,5 +1,5 @@
 using DevExpress.Xpf.Grid;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows.Input;

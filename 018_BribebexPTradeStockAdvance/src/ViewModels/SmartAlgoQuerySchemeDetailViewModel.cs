@@ -1,5 +1,5 @@
 using DevExpress.Xpf.Grid;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.ComponentModel.Composition;
 
 using Bribebex.PBOXFAST.Infrastructure;

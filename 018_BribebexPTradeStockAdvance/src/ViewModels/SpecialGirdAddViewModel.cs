@@ -27,19 +27,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private static Dictionary<string, StockClass> SupportedMarket = new Dictionary<string, StockClass>()
         {
             {
-                PBOXFAST.Infrastructure.MarketExchangeType.ShangHai,
+                Bribebex.PBOXFAST.Infrastructure.MarketExchangeType.ShangHai,
                 StockClass.Stock
             },
             {
-                PBOXFAST.Infrastructure.MarketExchangeType.ShangHai_B,
+                Bribebex.PBOXFAST.Infrastructure.MarketExchangeType.ShangHai_B,
                 StockClass.Stock
             },
             {
-                PBOXFAST.Infrastructure.MarketExchangeType.ShenZhen,
+                Bribebex.PBOXFAST.Infrastructure.MarketExchangeType.ShenZhen,
                 StockClass.StockHK
             },
             {
-                PBOXFAST.Infrastructure.MarketExchangeType.ShenZhen_B,
+                Bribebex.PBOXFAST.Infrastructure.MarketExchangeType.ShenZhen_B,
                 StockClass.StockHK
             },
         };
@@ -390,8 +390,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async void OnQuoteCodeSelected()
         {
             TradeCode = QuoteCode.ProdCode;
-            ExchangeType = PBOXFAST.Infrastructure.MarketExchangeTypeHelper.MarketCodeToExchangeType(QuoteCode.MarketCode);
-            TradeName = PBOXFAST.Infrastructure.MarketExchangeTypeHelper.GetStockName(QuoteCode);
+            ExchangeType = Bribebex.PBOXFAST.Infrastructure.MarketExchangeTypeHelper.MarketCodeToExchangeType(QuoteCode.MarketCode);
+            TradeName = Bribebex.PBOXFAST.Infrastructure.MarketExchangeTypeHelper.GetStockName(QuoteCode);
             // Both modes go back to Auto on every new code, because any credit mode approved for
             // the previous code is not known to hold for this one.
             GridInfo.BuyMode = BuyModeType.Auto;      // 设置为默认委托

@@ -11,7 +11,7 @@ using Bribebex.PTrade.Adhesion.Ctp;
 using Bribebex.PTrade.Core.TradeApi;
 using Bribebex.Core.TradeData;
 using Bribebex.TradeApi.Model;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.Core;
 using PBOXFAST.Core;
 using Bribebex.TradeApi.Contract;

@@ -667,9 +667,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 await OutputLogs(string.Format("{0}接收:{1}", logHead, e.EventTag), LoggerLevel.Warn);
 
                 // TWAP算法信息
-                if (e.Argument is PBOXFAST.Infrastructure.AlgoReport)
+                if (e.Argument is Bribebex.PBOXFAST.Infrastructure.AlgoReport)
                 {
-                    PBOXFAST.Infrastructure.AlgoReport TWAPInfo = e.Argument as PBOXFAST.Infrastructure.AlgoReport;
+                    Bribebex.PBOXFAST.Infrastructure.AlgoReport TWAPInfo = e.Argument as Bribebex.PBOXFAST.Infrastructure.AlgoReport;
 
                     // 广播状态 0-初始化，1-业务完成，2-业务终止
                     algoId = Convert.ToString(TWAPInfo.AlgoID);

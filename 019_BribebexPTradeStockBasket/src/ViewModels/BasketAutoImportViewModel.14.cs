@@ -22,7 +22,7 @@ using Bribebex.PTrade.Stock.Basket.Models;
 using System.ComponentModel.Composition.Hosting;
 
 using Bribebex.WPF.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using CsvHelper;
 using Bribebex.TradeApi;
 using Bribebex.TradeApi.Enum;

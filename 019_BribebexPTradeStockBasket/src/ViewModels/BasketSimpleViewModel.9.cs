@@ -191,7 +191,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// For a stock user the body does nothing, so the line is never added to _entrustResults;
         /// only a non-stock user produces a failure record.
         /// </summary>
-        private async void EntrustOptionSecuprt(BasketImportEntrustInfo basketComponent, PBOXFAST.Infrastructure.User user)
+        private async void EntrustOptionSecuprt(BasketImportEntrustInfo basketComponent, Bribebex.PBOXFAST.Infrastructure.User user)
         {
             if (user is SecuUser)
             {
@@ -208,7 +208,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>
         /// 期权备兑
         /// </summary>
-        private async void EntrustOptionCoveredTrans(BasketImportEntrustInfo basketComponent, PBOXFAST.Infrastructure.User user)
+        private async void EntrustOptionCoveredTrans(BasketImportEntrustInfo basketComponent, Bribebex.PBOXFAST.Infrastructure.User user)
         {
             // The lock is sent from the option account linked to this stock account by ClientId,
             // not from the selected user itself.

@@ -245,14 +245,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void OpenComponentSetting()
         {
             IScreen screen = IoC.Get<IScreen>("SettingShellViewModel");
-            PBOXFAST.Infrastructure.SettingMenuSelectMessage message = new SettingMenuSelectMessage()
+            Bribebex.PBOXFAST.Infrastructure.SettingMenuSelectMessage message = new SettingMenuSelectMessage()
             {
                 IsParentMenu = true,
                 SelectMeunName = "成份股设置"
             };
             // The menu message is published before the dialog opens so the settings shell can pick
             // the component page.
-            EventAggregator.GetEvent<PubSubEvent<PBOXFAST.Infrastructure.SettingMenuSelectMessage>>().Publish(message);
+            EventAggregator.GetEvent<PubSubEvent<Bribebex.PBOXFAST.Infrastructure.SettingMenuSelectMessage>>().Publish(message);
             WindowManager.ShowDialog(screen);
         }
         /// <summary>

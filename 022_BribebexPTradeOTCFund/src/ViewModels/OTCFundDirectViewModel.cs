@@ -5,7 +5,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
     using Bribebex.WPF.Core;
     using System.Windows;
 
-    using PBOXFAST.Infrastructure;
+    using Bribebex.PBOXFAST.Infrastructure;
 
     using Bribebex.PTrade.Core;
     using Bribebex.TradeApi;

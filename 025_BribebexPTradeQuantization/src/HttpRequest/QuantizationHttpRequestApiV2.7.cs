@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
     using System.Web;
     using System.Windows;
     using QUABERIX.Tool.CodeEditor.Views;
-    using PBOXFAST.Infrastructure;
+    using Bribebex.PBOXFAST.Infrastructure;
     using System.Security.Cryptography;
     using Microsoft.Win32;
     using System.Runtime.CompilerServices;

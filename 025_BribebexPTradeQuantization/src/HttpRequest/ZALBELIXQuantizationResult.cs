@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using System.Timers;
 
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 
 namespace Bribebex.PTrade.Quantization.HttpRequest
 {

@@ -7,7 +7,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     /// <summary>
     /// 历史策略回测查询
     /// </summary>
-    [Export("ZALBELIXHistoryQueryViewModel", typeof(PBOXFAST.Infrastructure.IPlugin))]
+    [Export("ZALBELIXHistoryQueryViewModel", typeof(Bribebex.PBOXFAST.Infrastructure.IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class ZALBELIXHistoryQueryViewModel : PTrade.Core.Plugin
     {
@@ -17,20 +17,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             LCrt8BD0K9XB90DJ36.vZePcngeBOFrSE4cl8.xIpDekLzXcMuN();
             // Both pool panels resolve the same plugin key and are told apart only by the
             // parameter passed to UpdateParam on the next line.
-            HisStockPoolPlugin = IoC.Get<PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31334));
+            HisStockPoolPlugin = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31334));
             HisStockPoolPlugin.UpdateParam(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31038));
             // All four panels are put in group 168; the constructor calls UpdateGroup with this
             // same value for each of them.
             HisStockPoolPlugin.UpdateGroup(168);
 
-            TrendStockPoolPlugin = IoC.Get<PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31334));
+            TrendStockPoolPlugin = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31334));
             TrendStockPoolPlugin.UpdateParam(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31388));
             TrendStockPoolPlugin.UpdateGroup(168);
 
-            CustomStockPoolPlugin = IoC.Get<PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31430));
+            CustomStockPoolPlugin = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31430));
             CustomStockPoolPlugin.UpdateGroup(168);
 
-            HisBackTestRecordPlugin = IoC.Get<PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31478));
+            HisBackTestRecordPlugin = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp.a8rfpDLGCW(31478));
             HisBackTestRecordPlugin.UpdateGroup(168);
         }
 
@@ -110,12 +110,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <summary>
         /// 历史选股池
         /// </summary>
-        public PBOXFAST.Infrastructure.IPlugin HisStockPoolPlugin
+        public Bribebex.PBOXFAST.Infrastructure.IPlugin HisStockPoolPlugin
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return GetValue<PBOXFAST.Infrastructure.IPlugin>(() => HisStockPoolPlugin);
+                return GetValue<Bribebex.PBOXFAST.Infrastructure.IPlugin>(() => HisStockPoolPlugin);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -127,12 +127,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <summary>
         /// 历史趋势策略
         /// </summary>
-        public PBOXFAST.Infrastructure.IPlugin TrendStockPoolPlugin
+        public Bribebex.PBOXFAST.Infrastructure.IPlugin TrendStockPoolPlugin
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return GetValue<PBOXFAST.Infrastructure.IPlugin>(() => TrendStockPoolPlugin);
+                return GetValue<Bribebex.PBOXFAST.Infrastructure.IPlugin>(() => TrendStockPoolPlugin);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -144,12 +144,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <summary>
         /// 自定义的股票池
         /// </summary>
-        public PBOXFAST.Infrastructure.IPlugin CustomStockPoolPlugin
+        public Bribebex.PBOXFAST.Infrastructure.IPlugin CustomStockPoolPlugin
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return GetValue<PBOXFAST.Infrastructure.IPlugin>(() => CustomStockPoolPlugin);
+                return GetValue<Bribebex.PBOXFAST.Infrastructure.IPlugin>(() => CustomStockPoolPlugin);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -161,12 +161,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <summary>
         /// 计算结果显示
         /// </summary>
-        public PBOXFAST.Infrastructure.IPlugin HisBackTestRecordPlugin
+        public Bribebex.PBOXFAST.Infrastructure.IPlugin HisBackTestRecordPlugin
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return GetValue<PBOXFAST.Infrastructure.IPlugin>(() => HisBackTestRecordPlugin);
+                return GetValue<Bribebex.PBOXFAST.Infrastructure.IPlugin>(() => HisBackTestRecordPlugin);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set

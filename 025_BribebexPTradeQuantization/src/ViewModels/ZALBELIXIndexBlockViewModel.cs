@@ -13,7 +13,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     /// 市场选择
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("ZALBELIXIndexBlockViewModel", typeof(PBOXFAST.Infrastructure.IPlugin))]
+    [Export("ZALBELIXIndexBlockViewModel", typeof(Bribebex.PBOXFAST.Infrastructure.IPlugin))]
     public class ZALBELIXIndexBlockViewModel : PTrade.Core.Plugin
     {
         /// <summary>

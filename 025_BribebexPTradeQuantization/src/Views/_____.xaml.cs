@@ -6,7 +6,7 @@ using QUABERIX.Tool.CodeEditor.Controls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using PTrade.Core;
 using QRCoder;
 using System.Web;

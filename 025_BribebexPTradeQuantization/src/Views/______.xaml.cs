@@ -1,6 +1,6 @@
 using System.Windows;
 using PTrade.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;
 using QUABERIX.Tool.CodeEditor.Controls;
 using Bribebex.WPF.Controls;

@@ -1,5 +1,5 @@
 using PTrade.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;
 using Bribebex.WPF.Controls;
 using Bribebex.PTrade.Quantization.ViewModels;

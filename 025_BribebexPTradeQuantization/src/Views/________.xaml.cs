@@ -4,7 +4,7 @@ using PTrade.Core;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Controls.SuperWindow;
 using Bribebex.WPF.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;
 using QUABERIX.Tool.CodeEditor.Controls;
 using System.Windows.Controls.Primitives;

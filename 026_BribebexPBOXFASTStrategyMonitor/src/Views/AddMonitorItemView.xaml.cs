@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using Bribebex.WPF.Controls;
 using DevExpress.Xpf.Editors;
 using PBOXFAST.Strategy;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using DevExpress.Xpf.Editors.Settings;
 using Bribebex.WPF.Core.Extension;
 using System.Windows;

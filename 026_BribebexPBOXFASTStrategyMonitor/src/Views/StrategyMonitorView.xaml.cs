@@ -4,7 +4,7 @@ using DevExpress.Xpf.Grid;
 using PBOXFAST.Strategy;
 using Bribebex.PBOXFAST.StrategyMonitor.ViewModels;
 using Bribebex.WPF.Core.Extension;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Controls;
 using DevExpress.Xpf.Editors;
 using Bribebex.Core;

@@ -5,7 +5,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
     using System.ComponentModel.Composition;
     using System.Threading.Tasks;
     using System.Windows.Input;
-    using PBOXFAST.Infrastructure;
+    using Bribebex.PBOXFAST.Infrastructure;
     using TradeApi;
     using WPF.Core;
     using Bribebex.PTrade.Core;

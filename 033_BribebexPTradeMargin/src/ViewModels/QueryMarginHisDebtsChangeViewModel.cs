@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
     /// 历史负债变动查询
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("QueryMarginHisDebtsChangeViewModel", typeof(PBOXFAST.Infrastructure.IPlugin))] 
+    [Export("QueryMarginHisDebtsChangeViewModel", typeof(Bribebex.PBOXFAST.Infrastructure.IPlugin))] 
     public class QueryMarginHisDebtsChangeViewModel : QueryPlugin
     {
         /// <summary>

@@ -18,7 +18,7 @@ using QUABERIX.Adapter.Quote;
 using DevExpress.Xpf.Grid;
 using Newtonsoft.Json;
 using Bribebex.WPF.Core.Controllers;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 
 
 namespace Bribebex.PTrade.Margin.Views

@@ -133,7 +133,7 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
                     if (OptUnderlyCode == null)
                     {
                         Bribebex.WPF.Core.MessageBox.Info("标的证券代码输入有误！", "请检查");
-                        FocusedElement = PBOXFAST.Infrastructure.FocusedElement.StockCode;
+                        FocusedElement = Bribebex.PBOXFAST.Infrastructure.FocusedElement.StockCode;
                         return;
                     }
                     // Only an exact zero is rejected here. Any other value, including a negative
@@ -205,7 +205,7 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
                     if (!OTCSwapService.Instance.UnderlyCodeDictionary.ContainsKey(OptUnderlyCode.ProdCode))
                     {
                         WPF.Core.MessageBox.Error("未找到该支持的标的证券！", "提示");
-                        FocusedElement = PBOXFAST.Infrastructure.FocusedElement.StockCode;
+                        FocusedElement = Bribebex.PBOXFAST.Infrastructure.FocusedElement.StockCode;
                         return;
                     }
                 });

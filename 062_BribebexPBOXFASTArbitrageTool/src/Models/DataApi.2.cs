@@ -1,5 +1,4 @@
 using SELLAFEN;
-using SELLAFEN.GridTrade.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enum;
 using SELLAFEN;
 using SELLAFEN.DataCenter.ServiceModel;
-using SELLAFEN.GridTrade.ViewModels.TradeController.Contract.Enum;
 using System.ComponentModel.Composition;
 using System.Runtime.ExceptionServices;
 

@@ -1,10 +1,8 @@
 using SELLAFEN;
-using SELLAFEN.BasicElement;
 using SELLAFEN.DataCenter;
 using SELLAFEN.GridTrade;
-using SELLAFEN.GridTrade.ViewModels;
 using TORREBEX.WPF.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,12 +1,10 @@
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.ArbitrageTool.Models;
 using Bribebex.WPF.Core.Collections;
 using Bribebex.PTrade.Core;
 using SELLAFEN;
-using SELLAFEN.GridTrade.ViewModels;
 using SELLAFEN.DataCenter;
-using SELLAFEN.BasicElement;
 
 namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
 {

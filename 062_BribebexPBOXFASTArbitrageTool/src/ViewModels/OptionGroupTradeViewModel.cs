@@ -1,7 +1,5 @@
 using SELLAFEN;
-using SELLAFEN.GridTrade.ViewModels;
-using SELLAFEN.GridTrade.Views;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.ComponentModel.Composition;
 
 namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels

@@ -1,4 +1,4 @@
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System.ComponentModel.Composition;
 
 namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels

@@ -7,7 +7,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
     using System.Threading.Tasks;
 
     using Core;
-    using PBOXFAST.Infrastructure;
+    using Bribebex.PBOXFAST.Infrastructure;
     using Models;
 
     using Bribebex.TradeApi;

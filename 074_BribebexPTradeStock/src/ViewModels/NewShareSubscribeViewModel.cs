@@ -1,6 +1,6 @@
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
-using PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

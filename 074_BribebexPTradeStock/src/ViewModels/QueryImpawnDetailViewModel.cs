@@ -23,12 +23,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
     {
         #region 构造函数&私有变量
 
-        private PBOXFAST.Infrastructure.Global _global;
+        private Bribebex.PBOXFAST.Infrastructure.Global _global;
         public QueryImpawnDetailViewModel()
         {
             // Requires the registered IGlobal to be this concrete Global type, otherwise the cast
             // throws during construction.
-            _global = (PBOXFAST.Infrastructure.Global)IoC.Get<IGlobal>();
+            _global = (Bribebex.PBOXFAST.Infrastructure.Global)IoC.Get<IGlobal>();
         }
 
         #endregion

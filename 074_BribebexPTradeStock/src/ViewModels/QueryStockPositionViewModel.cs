@@ -471,7 +471,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // to the message shown to the user.
                     if (response.HasError)
                     {
-                        PBOXFAST.Infrastructure.LogHelper.LogInfo(response.ErrorInfo, "批量下单检查股票代码");
+                        Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo(response.ErrorInfo, "批量下单检查股票代码");
                         continue;
                     }
 

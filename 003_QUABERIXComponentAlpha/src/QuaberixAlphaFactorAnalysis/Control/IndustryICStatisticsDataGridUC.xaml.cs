@@ -3,7 +3,6 @@ using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.EventAggregatorService.Event;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Interface;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

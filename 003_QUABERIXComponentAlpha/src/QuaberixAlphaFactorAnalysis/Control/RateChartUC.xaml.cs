@@ -1,7 +1,6 @@
 using TORREBEX.Log;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Helper;
-using QUABERIX.Component.Alpha.Common.Indicator;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Core;
 using ModulusFE;

@@ -1,5 +1,4 @@
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.BackModel;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,6 @@
 using QUABERIX.Component.Alpha.Common.Enums;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.Common.ViewModel;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.BackModel;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Plugin;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

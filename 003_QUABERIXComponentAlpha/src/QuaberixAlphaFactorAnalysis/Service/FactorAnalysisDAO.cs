@@ -1,4 +1,3 @@
-using TORREBEX.Cache.Common;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Control;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
 using QUABERIX.Core;
-using QUABERIX.QuoteAdapter.QuoteCommon;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

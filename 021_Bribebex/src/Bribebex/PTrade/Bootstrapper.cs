@@ -10,7 +10,7 @@ namespace Bribebex.PTrade
     using System.Reflection;
     using System.Windows;
     using TORREBEX.Infrastructure;
-    using PBOXFAST.Infrastructure;
+    using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.Infrastructure;
     using Bribebex.WPF.Core;
     using System.Threading.Tasks;
@@ -153,7 +153,7 @@ namespace Bribebex.PTrade
             // One file per day in the UE subfolder of the common log folder, e.g. UE_20240105.txt;
             // each entry is prefixed with the local time stamp and the full exception text.
             // AppendAllText creates the file if absent.
-            File.AppendAllText(PBOXFAST.Infrastructure.Runtime.RuntimeInstance.PlatformConfig.GetRuntimeCommonLogFolder("").PushDirectory("UE").CheckIfOrCreateDirectoryExist() + "UE_" + DateTime.Now.ToString("yyyyMMdd") + ".txt", DateTime.Now.ToString("yyyyMMdd HH:mm:ss ") + e.ToString().AppendLine("\r\n"));
+            File.AppendAllText(Bribebex.PBOXFAST.Infrastructure.Runtime.RuntimeInstance.PlatformConfig.GetRuntimeCommonLogFolder("").PushDirectory("UE").CheckIfOrCreateDirectoryExist() + "UE_" + DateTime.Now.ToString("yyyyMMdd") + ".txt", DateTime.Now.ToString("yyyyMMdd HH:mm:ss ") + e.ToString().AppendLine("\r\n"));
             // Always returns true; a failure to write the log propagates as an exception instead.
             return true;
         }
