@@ -249,7 +249,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             if (NotifyHandle == IntPtr.Zero)
             {
                 _notifyScreen = IoC.Get<IScreen>("PBOXFAST");
-                IoC.Get<WindowManager>().ShowWindow(_notifyScreen, null, false, true, false, false);
+                IoC.Get<WindowManager>().ShowWindow(_notifyScreen, null, false, true);
             }
         }
 
