@@ -15,7 +15,7 @@ namespace CopySettings
             }
             set
             {
-                base.SetValue<bool>(() => this.EnableCopy, value, null);
+                base.SetValue<bool>(() => this.EnableCopy, value);
             }
         }
     }

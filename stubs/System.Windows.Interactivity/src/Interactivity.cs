@@ -118,6 +118,7 @@ namespace System.Windows.Interactivity
     }
 
     /// <summary>Holds actions, attaches them with itself and runs them when it fires.</summary>
+    [ContentProperty("Actions")]
     public abstract class TriggerBase : AttachedObjectBase
     {
         internal TriggerBase(Type associatedType) : base(associatedType)

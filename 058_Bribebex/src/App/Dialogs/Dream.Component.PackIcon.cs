@@ -16,13 +16,13 @@ namespace App.Dialogs
             get { return GetValue<bool>(() => EnableCopy); }
             // The expression must name this same property, or the getter and setter address
             // different stored values.
-            set { SetValue<bool>(() => EnableCopy, value, null); }
+            set { SetValue<bool>(() => EnableCopy, value); }
         }
 
         public bool EnableClose
         {
             get { return GetValue<bool>(() => EnableClose); }
-            set { SetValue<bool>(() => EnableClose, value, null); }
+            set { SetValue<bool>(() => EnableClose, value); }
         }
 
     }

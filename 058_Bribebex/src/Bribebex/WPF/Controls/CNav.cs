@@ -1,5 +1,3 @@
-using TORREBEX.WPF.Core.Extension;
-
 using System.Collections;
 using System.Reflection;
 using System.Windows;

@@ -522,7 +522,7 @@ namespace Bribebex.WPF.Controls
             // While the tree itself is changing selection it would set IsSelected here again;
             // reporting back during that time would re-enter SetSelectedNavItem, so the report is
             // made only for changes that start from this item.
-            if (!GetParentNavTree().IsSelectionChanging())
+            if (!GetParentNavTree().IsSelectionChanging)
             {
                 object parentItemObject = GetParentItemObject();
                 // The item object, this container and the new state go to the tree together, so

@@ -39,6 +39,7 @@ namespace Bribebex.WPF.Controls
             _bd = Template.FindName("bd", this) as System.Windows.Controls.Border;
 
             _bd.MouseLeftButtonDown += _bd_MouseLeftButtonDown;
+            _bd.MouseMove += _bd_MouseMove;
             _bd.MouseLeftButtonUp += _bd_MouseLeftButtonUp;
             _bd.MouseLeave += _bd_MouseLeave;
             _btn = Template.FindName("CloseButton", this) as System.Windows.Controls.Button;

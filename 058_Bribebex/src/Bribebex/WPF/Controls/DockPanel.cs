@@ -57,11 +57,11 @@ namespace Bribebex.WPF.Controls
 
             SetValue(ItemsControl.ItemsSourceProperty, GetDockItems());
             // Tabs can only be removed while the manager is not docking content, because the
-            // binding passes IsContentDocking through a BooleanInverseConverter.
+            // binding passes the manager's IsDocking through a BooleanInverseConverter.
             SetBinding(CTab.CanRemoveItemProperty, new Binding()
             {
                 Source = manager,
-                Path = new PropertyPath("IsContentDocking"),
+                Path = new PropertyPath("IsDocking"),
                 Converter = new BooleanInverseConverter()
             });
         }
@@ -204,9 +204,9 @@ namespace Bribebex.WPF.Controls
             var image = sender as System.Windows.Controls.Image;
             if (image != null)
             {
-                // The drag payload must be a DockItem under the "DataFormatDockItem" format. Any
-                // other data is ignored and the layout stays as it is.
-                var item = e.Data.GetData("DataFormatDockItem") as DockItem;
+                // The drag payload must be a DockItem under the "DOCKITEM" format, as DockManager
+                // reads it. Any other data is ignored and the layout stays as it is.
+                var item = e.Data.GetData("DOCKITEM") as DockItem;
                 if (item == null)
                 {
                     return;
@@ -217,7 +217,7 @@ namespace Bribebex.WPF.Controls
                 // is added.
                 if (image.Name == "PART_TopLeft")
                 {
-                    GetManager().GetChildren().Add(item.Id, item);
+                    GetManager().Cache.Add(item.Id, item);
                     GetDockItems().Add(item);
                 }
                 else
@@ -752,7 +752,7 @@ namespace Bribebex.WPF.Controls
                 for (int i = 0; i < e.OldItems.Count; i++)
                 {
                     var item = e.OldItems[i] as DockItem;
-                    GetManager().GetChildren().Remove(item.Id);
+                    GetManager().Cache.Remove(item.Id);
                 }
             }
         }
