@@ -38,9 +38,11 @@ namespace QUABERIX.Component.Alpha
        /// </summary>
         private static List<ILoginPlugin> loginPlugins = new List<ILoginPlugin>();
 
-        static System.Windows.Window _window = null;
+        // Kept as object, not Window, so the non-WPF services load where WPF does not.
+        static object _window = null;
         internal static Type MessageBox = typeof(AlphaMessageBox);
-        internal static Type WindowType = typeof(AlphaWindows);
+        // Looked up by name rather than typeof, so this class also loads where WPF does not (null there).
+        internal static Type WindowType = Type.GetType("QUABERIX.Component.Alpha.Common.Control.AlphaWindows", false);
 
         /// <summary>
         /// Both config paths are resolved against the application base directory;
@@ -96,7 +98,7 @@ namespace QUABERIX.Component.Alpha
         /// </summary>
         public static System.Windows.Window MainWindow
         {
-            get { return _window; }
+            get { return (System.Windows.Window)_window; }
         }
 
         /// <summary>

@@ -5,6 +5,8 @@ using QUABERIX.Component.Alpha.Common.EventAggregatorService;
 using QUABERIX.Component.Alpha.Common.MessageBox;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service;
+using ConfigService = QUABERIX.Component.Alpha.Common.Config.ConfigService;
+using IConfigService = QUABERIX.Component.Alpha.Common.Config.IConfigService;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
 {

@@ -659,7 +659,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
 
         public QuaberixAlphaQuantBackTesting()
         {
-            if (Content == null)
+            if (Context == null)
                 Context = new AlphaContext();
 
             BackTestModelSource = new ObservableCollection<BackTestStockModel>();
@@ -740,7 +740,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                         // The list is cleared before the query runs, so if the query fails the
                         // list stays empty.
                         this.StockPoolCollection.Clear();
-                        var resultStockAsync = await Context.ApiService.QueryAsync(new ApiStockPool(), new List<ApiStockPool>(),
+                        var resultStockAsync = await Context.ApiService.QueryAsync<ApiStockPool>(new ApiStockPool(), new List<ApiStockPool>(),
                             out Result<string> messageStock);
                         if (resultStockAsync.Item1)
                         {
@@ -776,7 +776,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                         if (this.SelectedModelItem != null)
                             modelId = this.SelectedModelItem.ModelId;
                         ModelInfoCollection.Clear();
-                        var resultStrategyAsync = await Context.ApiService.QueryAsync(new ApiStrategyModel(),
+                        var resultStrategyAsync = await Context.ApiService.QueryAsync<ApiStrategyModel>(new ApiStrategyModel(),
                             new List<ApiStrategyModel>(),
                             out Result<string> messageStrategy);
                         if (resultStrategyAsync.Item1)
@@ -969,7 +969,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         /// </summary>
         private async void InitData()
         {
-            var resultStrategyAsync = await Context.ApiService.QueryAsync(new ApiStrategyModel(),
+            var resultStrategyAsync = await Context.ApiService.QueryAsync<ApiStrategyModel>(new ApiStrategyModel(),
                 new List<ApiStrategyModel>(),
                 out Result<string> message);
             if (resultStrategyAsync.Item1)
@@ -989,7 +989,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                 }));
             }
 
-            var resultStockAsync = await Context.ApiService.QueryAsync(new ApiStockPool(), new List<ApiStockPool>(),
+            var resultStockAsync = await Context.ApiService.QueryAsync<ApiStockPool>(new ApiStockPool(), new List<ApiStockPool>(),
                 out Result<string> messageStock);
             if (resultStockAsync.Item1)
             {

@@ -8,22 +8,17 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using QUABERIX.Component.Alpha.Common.Callback;
-using QUABERIX.Component.Alpha.Common.Entity.ResultModel;
-using QUABERIX.Component.Alpha.Common.Extensions;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.EventHandler;
 using QUABERIX.Core;
 using TORREBEX.WPF.Core;
-using QUABERIX.Common.Controls.Controls;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
 using OxyPlot;
 using OxyPlot.Axes;
-using ModulusFE.StockChartX;
+using ModulusFE;
 using OxyPlot.Wpf;
-using ST = ModulusFE.Application;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Enums;
 using QUABERIX.Component.Alpha.Common.Enums;
+using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Enums;
 using TORREBEX.Log;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
@@ -232,7 +227,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
 
             if (backtestDetails == null) return point;
 
-            var lsTrend = Context.CalculateService.AnalysisTrend(backTestResult, analysisMethod: null,backtests:backtestDetails);
+            var lsTrend = Context.CalculateService.AnalysisTrend(backTestResult, null, backtestDetails);
 
             if (lsTrend == null || lsTrend.Count <= 0) return point;
             // Where on a List never yields null, so riseTrends is never null here and the null
@@ -399,7 +394,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             fallModel.Q5 = point.Fall.DoubleToDouble();
             riseModel.Q1ANDQ5 = (riseModel.Q1 - riseModel.Q5).DoubleToDouble();
             fallModel.Q1ANDQ5 = (fallModel.Q1 - fallModel.Q5).DoubleToDouble();
-             var molecule= period.GetMoleculeByPeriod();
+             var molecule= DateTimeHelper.GetMoleculeByPeriod(period);
 
             // detailsCounts comes from group Q1 only (position 0). If Q1 returned no details the
             // rate is shown as "0", whatever the other groups hold.

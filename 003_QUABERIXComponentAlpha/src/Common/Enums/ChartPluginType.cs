@@ -38,6 +38,21 @@ namespace QUABERIX.Component.Alpha.Common.Enums
         /// 行业因子收益率
         /// </summary>
         [Description("行业因子收益率")]
-        IndusRate
+        IndusRate,
+        /// <summary>
+        /// 分析面板
+        /// </summary>
+        [Description("分析面板")]
+        Panel,
+        [Description("类别分布")]
+        类别分布,
+        [Description("相关性分析热力图")]
+        相关性分析热力图,
+        [Description("T检验热力图")]
+        T检验热力图,
+        [Description("单因子分析热图")]
+        单因子分析热图,
+        [Description("单因子检验")]
+        单因子检验
     }
 }

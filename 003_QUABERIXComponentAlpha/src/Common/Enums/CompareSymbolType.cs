@@ -22,6 +22,12 @@ namespace QUABERIX.Component.Alpha.Common.Enums
         [Description("排名区间")]
         RankInterval=6,
         [Description("空")]
-        Empty=100
+        Empty=100,
+        [Description("不选")]
+        Noselect=101,
+        [Description("介于")]
+        Between=102,
+        [Description("自定义")]
+        Custom=103
     }
 }

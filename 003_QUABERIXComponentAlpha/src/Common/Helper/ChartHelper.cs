@@ -199,6 +199,12 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             return Math.Round(data, Decimals + 2, MidpointRounding.AwayFromZero).ToString("F2");
         }
 
+        /// <summary>NaN and infinities, which the server sends for undefined ratios, count as 0.</summary>
+        public static double ToReal(this double data)
+        {
+            return double.IsNaN(data) || double.IsInfinity(data) ? 0 : data;
+        }
+
         public static double DoubleToDouble(this double data)
         {
             // Midpoints go away from zero: with Decimals at 2, 0.125 becomes 0.13 rather than

@@ -4,6 +4,7 @@ using QUABERIX.Component.Alpha.Common.Enums;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using OxyPlot;
 using OxyPlot.Axes;
+using OxyPlot.Legends;
 using OxyPlot.Series;
 using static OxyPlot.Wpf.ConverterExtensions;
 using System;
@@ -25,6 +26,14 @@ namespace QUABERIX.Component.Alpha.Common.Helper
     /// </summary>
     public class OxyPlotHelper
     {
+        /// <summary>The model's legend, added on first use (OxyPlot 2.2 keeps legend settings on a Legend).</summary>
+        public static Legend GetLegend(PlotModel model)
+        {
+            if (model.Legends.Count == 0)
+                model.Legends.Add(new Legend());
+            return (Legend)model.Legends[0];
+        }
+
         private static volatile OxyPlotHelper instance;
         private static readonly object obj = new object();
         /// <summary>
@@ -125,7 +134,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             SetPlotModelStyle(plotModel, background, foreground, gridlineBrush);
             if (source.Count <= 0) return plotModel;
-            plotModel.LegendPosition = LegendPosition.TopRight;
+            GetLegend(plotModel).LegendPosition = LegendPosition.TopRight;
             // These sentinels stay in place when every value is NaN, and they then become the axis
             // limits.
             DateTime minDate = DateTime.MaxValue;
@@ -156,7 +165,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                 // throw is not caught here.
                 GetMinMaxValue(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null), ref minDate, ref maxDate);
                 GetMinMaxValue(v.ICValue, ref minValue, ref maxValue);
-                DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null)), v.ICValue, "");
+                DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null)), v.ICValue);
                 series.Points.Add(point);
             }
             plotModel.Series.Add(series);
@@ -179,7 +188,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                 if (float.IsNaN(v.MovingAvg)) continue;
                 GetMinMaxValue(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null), ref minDate, ref maxDate);
                 GetMinMaxValue(v.MovingAvg, ref minValue, ref maxValue);
-                DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null)), v.MovingAvg, "");
+                DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null)), v.MovingAvg);
                 series.Points.Add(point);
             }
             plotModel.Series.Add(series);
@@ -266,12 +275,12 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             plotModel.Background = background.ToOxyColor();
             plotModel.TextColor = foreground.ToOxyColor();
-            plotModel.LegendTextColor = foreground.ToOxyColor();
+            GetLegend(plotModel).LegendTextColor = foreground.ToOxyColor();
             plotModel.PlotAreaBorderColor = OxyColors.Transparent;
-            plotModel.LegendBorderThickness = 0;
-            plotModel.LegendOrientation = LegendOrientation.Horizontal;
-            plotModel.LegendPlacement = LegendPlacement.Outside;
-            plotModel.LegendPosition = LegendPosition.BottomCenter;
+            GetLegend(plotModel).LegendBorderThickness = 0;
+            GetLegend(plotModel).LegendOrientation = LegendOrientation.Horizontal;
+            GetLegend(plotModel).LegendPlacement = LegendPlacement.Outside;
+            GetLegend(plotModel).LegendPosition = LegendPosition.BottomCenter;
             if (source.Count <= 0) return plotModel;
             CategoryAxis categoryaxisX = new CategoryAxis();
             categoryaxisX.TextColor = foreground.ToOxyColor();
@@ -318,7 +327,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             linearAxisY.MinimumPadding = min == 0 ? 0 : padding;
             plotModel.Axes.Add(linearAxisY);
 
-            ColumnSeries columnSeries = new ColumnSeries();
+            BarSeries columnSeries = new BarSeries();
             columnSeries.StrokeThickness = 0;
             if (isNaN)
             {
@@ -330,21 +339,21 @@ namespace QUABERIX.Component.Alpha.Common.Helper
 
             LineSeries lineSeries = new LineSeries();
             lineSeries.Color = lineBrush.ToOxyColor();
-            lineSeries.Smooth = true;
+            lineSeries.InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline;
             lineSeries.StrokeThickness = StrokeThickness;
 
             for (int i = 0; i < Dates.Count; i++)
             {
                 if (float.IsNaN(Dates[i].DistributeY))
                 {
-                    columnSeries.Items.Add(new ColumnItem(columnSeries.BaseValue, -1));
+                    columnSeries.Items.Add(new BarItem(columnSeries.BaseValue, -1));
                 }
                 else
                 {
-                    columnSeries.Items.Add(new ColumnItem(Dates[i].DistributeY, -1));
+                    columnSeries.Items.Add(new BarItem(Dates[i].DistributeY, -1));
                     // Line X positions are the sorted bucket indexes, the same slots the category
                     // axis uses, so the curve sits on the bars.
-                    lineSeries.Points.Add(new DataPoint(i, Dates[i].DistributeY, Dates[0].DistributeX.ToString()));
+                    lineSeries.Points.Add(new DataPoint(i, Dates[i].DistributeY));
                 }
             }
 
@@ -370,12 +379,12 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             plotModel.Background = background.ToOxyColor();
             plotModel.TextColor = foreground.ToOxyColor();
-            plotModel.LegendTextColor = foreground.ToOxyColor();
+            GetLegend(plotModel).LegendTextColor = foreground.ToOxyColor();
             plotModel.PlotAreaBorderColor = OxyColors.Transparent;
-            plotModel.LegendBorderThickness = 0;
-            plotModel.LegendOrientation = LegendOrientation.Horizontal;
-            plotModel.LegendPlacement = LegendPlacement.Outside;
-            plotModel.LegendPosition = LegendPosition.BottomCenter;
+            GetLegend(plotModel).LegendBorderThickness = 0;
+            GetLegend(plotModel).LegendOrientation = LegendOrientation.Horizontal;
+            GetLegend(plotModel).LegendPlacement = LegendPlacement.Outside;
+            GetLegend(plotModel).LegendPosition = LegendPosition.BottomCenter;
             if (source.Count <= 0) return plotModel;
             CategoryAxis categoryaxisX = new CategoryAxis();
             categoryaxisX.TextColor = foreground.ToOxyColor();
@@ -426,7 +435,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             linearAxisY.IntervalLength = 20;
             plotModel.Axes.Add(linearAxisY);
 
-            ColumnSeries columnSeries = new ColumnSeries();
+            BarSeries columnSeries = new BarSeries();
             columnSeries.StrokeThickness = 0;
             // Bars start 10 % below the minimum so the smallest bar still shows. Example: values
             // 0.02 to 0.05 on the same side of zero give cord = 0.05 and a base of 0.02 - 0.005 =
@@ -446,13 +455,13 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             {
                 if (!float.IsNaN(Dates[i].DistributeY))
                 {
-                    columnSeries.Items.Add(new ColumnItem(Dates[i].DistributeY, -1));
+                    columnSeries.Items.Add(new BarItem(Dates[i].DistributeY, -1));
                 }
                 else
                 {
                     // NaN entries become zero-height bars at the base value, so every category
                     // keeps one bar.
-                    columnSeries.Items.Add(new ColumnItem(columnSeries.BaseValue, -1));
+                    columnSeries.Items.Add(new BarItem(columnSeries.BaseValue, -1));
                 }
             }
             plotModel.Series.Add(columnSeries);
@@ -496,7 +505,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                 if (float.IsNaN(v.CorrelationValue)) continue;
                 GetMinMaxValue(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null), ref minDate, ref maxDate);
                 GetMinMaxValue(v.CorrelationValue, ref minValue, ref maxValue);
-                DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null)), v.CorrelationValue, "");
+                DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.DateTime, this.DateTimeFormat, null)), v.CorrelationValue);
                 series.Points.Add(point);
             }
             plotModel.Series.Add(series);
@@ -664,7 +673,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                     // Values are scaled by 100 so the Y axis reads in percent points. Example:
                     // 0.0123 plots as 1.23.
                     GetMinMaxValue(v.Value * 100, ref minValue, ref maxValue);
-                    DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.Key, this.DateTimeFormat, null)), v.Value * 100, "");
+                    DataPoint point = new DataPoint(DateTimeAxis.ToDouble(DateTime.ParseExact(v.Key, this.DateTimeFormat, null)), v.Value * 100);
                     series.Points.Add(point);
                 }
                 plotModel.Series.Add(series);
@@ -1767,9 +1776,9 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             plotModel.Background = background.ToOxyColor();
             plotModel.TextColor = foreground.ToOxyColor();
-            plotModel.LegendTextColor = foreground.ToOxyColor();
+            GetLegend(plotModel).LegendTextColor = foreground.ToOxyColor();
             plotModel.PlotAreaBorderColor = OxyColors.Transparent;
-            plotModel.LegendPosition = LegendPosition.TopRight;
+            GetLegend(plotModel).LegendPosition = LegendPosition.TopRight;
 
             MyLinearAxis dateTimeAxisKey1 = new MyLinearAxis();
             this.SetAxisXStyle(dateTimeAxisKey1, background, foreground, gridlineBrush);
@@ -1844,7 +1853,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                         lineSeries.XAxisKey = "AxisX";
                         lineSeries.Color = (new SolidColorBrush((Color)ColorConverter.ConvertFromString(MonthRate))).ToOxyColor();
                     }
-                    lineSeries.Smooth = false;
+                    lineSeries.InterpolationAlgorithm = null;
                     lineSeries.StrokeThickness = StrokeThickness;
 
                     var lindex = 0;
@@ -1857,7 +1866,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                             var value = (float)data.Value;
                             if (string.IsNullOrEmpty(key)) continue;
                             GetMinMaxValue(value, ref lineMin, ref lineMax);
-                            lineSeries.Points.Add(new DataPoint(lindex, Convert.ToDouble(value), ""));
+                            lineSeries.Points.Add(new DataPoint(lindex, Convert.ToDouble(value)));
                             // A duplicate index cannot occur here, because lindex is unique per
                             // entry. A date parse failure, however, drops the date after the point
                             // has already been added.
@@ -1913,7 +1922,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                             var value1 = (float)value.Value;
                             GetMinMaxValue(value1, ref colMin, ref colMax);
                             if (string.IsNullOrEmpty(key)) continue;
-                            columnSeries.Points.Add(new DataPoint(data.Key, value1, ""));
+                            columnSeries.Points.Add(new DataPoint(data.Key, value1));
                         }
                         dateTimeAxisKey2.DataPoints = dataPoints;
                         columnSeries.Tag = dataPoints;
@@ -1931,7 +1940,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                                 GetMinMaxValue(value, ref colMin, ref colMax);
                                 if (string.IsNullOrEmpty(key)) continue;
                                 secondDataPoints.Add(sindex, DateTime.ParseExact(key, DateTimeFormat, null));
-                                columnSeries.Points.Add(new DataPoint(sindex, Convert.ToDouble(value), ""));
+                                columnSeries.Points.Add(new DataPoint(sindex, Convert.ToDouble(value)));
                             }
                             catch (Exception)
                             {
@@ -2028,7 +2037,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
         {
             model.Background = background.ToOxyColor();
             model.TextColor = foreground.ToOxyColor();
-            model.LegendTextColor = foreground.ToOxyColor();
+            GetLegend(model).LegendTextColor = foreground.ToOxyColor();
             model.PlotAreaBorderColor = OxyColors.Transparent;
         }
 

@@ -25,7 +25,7 @@ namespace QUABERIX.Component.Alpha.Common.MessageBox
         bool? Show(AlphaMessageType type, string caption, string message);
         bool? Show(AlphaMessageType type, string caption, string message, Window owner);
 
-        bool? Show(AlphaMessageType type, string caption, string message, Window owner,
-                   MessageBoxButton messageBoxButton);
+        bool? Show(AlphaMessageType type, string caption, string message, Window MainWindow,
+                   MessageBoxButton MessageBoxButton);
     }
 }

@@ -12,13 +12,11 @@ using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Control;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.ViewModel;
-using QUABERIX.Component.Alpha.QuaberixAlphaMain.ViewModel;
 using QUABERIX.Core;
 using MenuItem = System.Windows.Controls.MenuItem;
 using TreeViewItem = System.Windows.Controls.TreeViewItem;
 using UserControl = System.Windows.Controls.UserControl;
-using QUABERIX.Component.Alpha.QuaberixAlphaStrategyAnalysisResult.ViewModel;
+using MessageBox = QUABERIX.Component.Alpha.Common.MessageBox;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 {

@@ -15,11 +15,11 @@ using QUABERIX.Component.Alpha.Common.Control;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
-using QUABERIX.Component.Alpha.QuaberixAlphaMain.ViewModel;
 using QUABERIX.Core;
 using MenuItem = System.Windows.Controls.MenuItem;
 using TreeViewItem = System.Windows.Controls.TreeViewItem;
 using UserControl = System.Windows.Controls.UserControl;
+using MessageBox = QUABERIX.Component.Alpha.Common.MessageBox;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 {

@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using QUABERIX.Component.Alpha.Common.Helper;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
+using QUABERIX.Core;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 {
@@ -310,7 +311,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             if (textBox == null) return;
             var grd = textBox.TryFindParent<Grid>();
             if (grd == null) return;
-            var grd2 = grd.FindChild<Grid>("editGrd");
+            var grd2 = grd.FindFirstVisualChild<Grid>("editGrd");
             if (grd2 == null) return;
             // Leaving the box ends edit mode before the user is asked, so the row is read-only
             // again whatever the answer.

@@ -1,4 +1,4 @@
-using QUABERIX.Component.Alpha.Common.Helper.OxyPlotHelper;
+using static QUABERIX.Component.Alpha.Common.Helper.OxyPlotHelper;
 using OxyPlot;
 using OxyPlot.Axes;
 using System.Windows;

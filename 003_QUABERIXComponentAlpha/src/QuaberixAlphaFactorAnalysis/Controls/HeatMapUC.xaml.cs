@@ -1,5 +1,5 @@
 using QUABERIX.Component.Alpha.Common.Helper;
-using QUABERIX.Component.Alpha.Common.Helper.OxyPlotHelper;
+using static QUABERIX.Component.Alpha.Common.Helper.OxyPlotHelper;
 using QUABERIX.Core;
 using OxyPlot;
 using OxyPlot.Axes;
@@ -211,7 +211,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
             if (model == null)
                 return;
             model.PlotMargins = new OxyThickness(0, 0, 0, 0);
-            model.LegendMargin = 0;
+            GetLegend(model).LegendMargin = 0;
             model.PlotAreaBorderThickness = new OxyThickness(0, 0, 0, 0);
             model.Padding = new OxyThickness(0, 0, 0, 0);
             model.TitlePadding = 0;

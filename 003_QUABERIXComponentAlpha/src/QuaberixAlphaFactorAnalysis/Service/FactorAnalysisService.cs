@@ -30,7 +30,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
         public event BackTestProgressEvent StockProgressUpdateEventHandler;
         public event BackTestProgressEvent IndustryProgressUpdateEventHandler;
         public event FactorAnalysisStartEvent FactorAnalysisStartEventHandler;
-        QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.AlphaContext _alphaContext = new AlphaContext();
+        QUABERIX.Component.Alpha.AlphaContext _alphaContext = new AlphaContext();
         public event FactorAnalysisErrorEvent FactorAnalysisErrorEventHandler;
         public FactorAnalysisService(HsLogger log, IConfigService config, FactorAnalysisContext context)
         {
@@ -1399,5 +1399,19 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
 
             });
         }
+
+        #region 纯因子图表（单因子分析无此数据：返回无图表的模型）
+        public Task<SimpleFactorModel> GetSimpleRateInfo(string batchId) => Task.FromResult(new SimpleFactorModel { PluginType = Common.Enums.ChartPluginType.SimRateLine });
+
+        public Task<SimpleFactorModel> GetSimpleRateCountInfo(string batchId) => Task.FromResult(new SimpleFactorModel { PluginType = Common.Enums.ChartPluginType.Statistics });
+
+        public Task<SimpleFactorModel> GetSimpleStyleExposure(string batchId) => Task.FromResult(new SimpleFactorModel { PluginType = Common.Enums.ChartPluginType.StyleExpose });
+
+        public Task<SimpleFactorModel> GetSimpleIndusExposure(string batchId) => Task.FromResult(new SimpleFactorModel { PluginType = Common.Enums.ChartPluginType.IndusExpose });
+
+        public Task<SimpleFactorModel> GetSimpleStyleRate(string batchId) => Task.FromResult(new SimpleFactorModel { PluginType = Common.Enums.ChartPluginType.StyleRate });
+
+        public Task<SimpleFactorModel> GetSimpleIndusRate(string batchId) => Task.FromResult(new SimpleFactorModel { PluginType = Common.Enums.ChartPluginType.IndusRate });
+        #endregion
     }
 }

@@ -1080,5 +1080,35 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
             });
         }
         #endregion
+
+        #region 单因子图表（纯因子分析无此数据）
+        private const string NotProvided = "纯因子分析不提供此数据";
+
+        public Task<Result<ChartICInfoModel>> GetICInfos(string batchId) => Task.FromResult(Result<ChartICInfoModel>.GetErrorResult(NotProvided));
+
+        public Task GetICInfos(string batchId, Action<Result<ChartICInfoModel>> Callback) => Task.Run(() => Callback(Result<ChartICInfoModel>.GetErrorResult(NotProvided)));
+
+        public Task<Result<ChartICCountModel>> GetICCountInfo(string batchId) => Task.FromResult(Result<ChartICCountModel>.GetErrorResult(NotProvided));
+
+        public Task GetICCountInfo(string batchId, Action<Result<ChartICCountModel>> Callback) => Task.Run(() => Callback(Result<ChartICCountModel>.GetErrorResult(NotProvided)));
+
+        public Task<Result<ChartFactorModel>> GetFactorInfo(string batchId) => Task.FromResult(Result<ChartFactorModel>.GetErrorResult(NotProvided));
+
+        public Task GetFactorInfo(string batchId, Action<Result<ChartFactorModel>> Callback) => Task.Run(() => Callback(Result<ChartFactorModel>.GetErrorResult(NotProvided)));
+
+        public Task<Result<ChartOverModel>> GetTurnOverInfo(string batchId) => Task.FromResult(Result<ChartOverModel>.GetErrorResult(NotProvided));
+
+        public Task GetTurnOverInfo(string batchId, Action<Result<ChartOverModel>> Callback) => Task.Run(() => Callback(Result<ChartOverModel>.GetErrorResult(NotProvided)));
+
+        public Task<Result<ChartGroupRateModel>> GetGroupRateInfo(string batchId) => Task.FromResult(Result<ChartGroupRateModel>.GetErrorResult(NotProvided));
+
+        public Task GetGroupRateInfo(string batchId, Action<Result<ChartGroupRateModel>> Callback) => Task.Run(() => Callback(Result<ChartGroupRateModel>.GetErrorResult(NotProvided)));
+
+        public Task<Result<BackTestProgress>> GetIndustrySpeed(FactorAnalysisTestModel model) => Task.FromResult(Result<BackTestProgress>.GetErrorResult(NotProvided));
+
+        public Task<Result<List<TestResultModel>>> GetGroupTestResult(FactorAnalysisTestModel model) => Task.FromResult(Result<List<TestResultModel>>.GetErrorResult(NotProvided));
+
+        public Task<Result<List<TestResultModel>>> GetIndustryTestResult(FactorAnalysisTestModel model) => Task.FromResult(Result<List<TestResultModel>>.GetErrorResult(NotProvided));
+        #endregion
     }
 }

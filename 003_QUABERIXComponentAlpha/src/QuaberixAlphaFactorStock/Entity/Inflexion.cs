@@ -28,5 +28,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity
         /// 元素下标
         /// </summary>
         public int Index { get; set; }
+
+        public Inflexion Clone()
+        {
+            return (Inflexion)MemberwiseClone();
+        }
     }
 }

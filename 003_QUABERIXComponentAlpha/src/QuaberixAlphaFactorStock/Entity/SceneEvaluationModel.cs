@@ -35,7 +35,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity
         /// Field initialisers run before the constructor body, so NullStr is already formatted when
         /// the constructor reads it. It is computed once for each instance.
         /// </summary>
-        private string NullStr = DoubleToString(0);
+        private string NullStr = Common.Helper.CommonEx.DoubleToString(0);
 
         public int ID
         {

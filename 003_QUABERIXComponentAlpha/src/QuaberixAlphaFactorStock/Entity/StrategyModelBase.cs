@@ -114,7 +114,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity
             }
         }
 
-        public event EventHandler WeightChanged;
+        public event System.EventHandler WeightChanged;
 
         /// <summary>
         /// RealWeight is separate from Weight and is not updated when Weight changes.

@@ -1,4 +1,4 @@
-using TORREBEX.Cache;
+using LiteDB;
 using TORREBEX.Log;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.Common.Helper;
@@ -47,7 +47,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             {
                 Action = (db) =>
                 {
-                    LiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
+                    ILiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
                     // Keys are taken once from the current maximum and then counted up in memory.
                     // For example, with stored IDs 3 and 7 and three new entities without IDs,
                     // they receive 8, 9 and 10. Entities that already have an ID keep it, so such
@@ -79,7 +79,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             {
                 Action = (db) =>
                 {
-                    LiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
+                    ILiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
 
                     if (entity.ID <= 0)
                     {
@@ -107,8 +107,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             {
                 Action = (db) =>
                 {
-                    LiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
-                    result = col.Delete(predicate);
+                    ILiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
+                    result = col.DeleteMany(predicate);
                 }
             };
 
@@ -126,8 +126,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             {
                 Action = (db) =>
                 {
-                    LiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
-                    result = col.Delete(x => x.ID == entity.ID);
+                    ILiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
+                    result = col.DeleteMany(x => x.ID == entity.ID);
                 }
             };
 
@@ -143,7 +143,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             {
                 Action = (db) =>
                 {
-                    LiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
+                    ILiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
                     // If the collection or its result is null, this returns null instead of the
                     // empty list made above.
                     result = col?.FindAll()?.ToList();
@@ -160,7 +160,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             {
                 Action = (db) =>
                 {
-                    LiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
+                    ILiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
                     result = col.Find(predicate)?.ToList();
                 }
             };
@@ -266,7 +266,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             {
                 Action = (db) =>
                 {
-                    LiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
+                    ILiteCollection<T> col = db.GetCollection<T>(typeof(T).Name);
                     // Returns 0 when a matching document was updated and -1 when none was, which
                     // differs from Add, where a positive count means success.
                     result = col.Update(entity) ? 0 : -1;

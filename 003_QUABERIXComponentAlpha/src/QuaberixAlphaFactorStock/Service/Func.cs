@@ -1,4 +1,4 @@
-using TORREBEX.Cache;
+using LiteDB;
 using TORREBEX.Log;
 using System;
 using System.IO;

@@ -1,0 +1,9 @@
+namespace QUABERIX.Component.Alpha.Common.EventAggregatorService
+{
+    /// <summary>
+    /// Identifies one subscription to an event.
+    /// </summary>
+    public class SubscriptionToken
+    {
+    }
+}
