@@ -1,9 +1,9 @@
 using System;
-using QUABERIX.Common.Models;
+using ImpliedVolatility;
 
 namespace SELLAFEN.CalculateManager
 {
-    public class BisectionIVEstimator : IImpliedVol
+    public class BisectionIVEstimator : IImpliedVolatilitySolver
     {
         /// <summary>
         /// Finds sigma in [0.01, 3] by bracketing, interpolating between the two bound prices and

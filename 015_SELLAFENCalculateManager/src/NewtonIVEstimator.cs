@@ -1,7 +1,8 @@
 using System;
+using ImpliedVolatility;
 namespace SELLAFEN.CalculateManager {
 
-    public class NewtonIVEstimator : IIVSolver {
+    public class NewtonIVEstimator : IImpliedVolatilitySolver {
 
         /// <summary>
         /// 计算隐含波动率通用的初等函数

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ImpliedVolatility;
 
 namespace SELLAFEN.CalculateManager {
 
@@ -7,7 +8,7 @@ namespace SELLAFEN.CalculateManager {
 
         private IOptionPricing pricer;
 
-        private IIVSolver solver;
+        private IImpliedVolatilitySolver solver;
 
         /// <summary>
         /// 期权定价模型

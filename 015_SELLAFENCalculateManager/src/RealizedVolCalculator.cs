@@ -252,7 +252,7 @@ namespace SELLAFEN.CalculateManager
                 case LFHVEstimator.ROGERS_SATCHELL:
                     est = new RogersSatchellHVEstimator(); break;
                 case LFHVEstimator.GK_YANG_ZHANG:
-                    est = new GarmanKlassYangZhangHVEstimator(); break;
+                    est = new VolatilityEstimators.GarmanKlassOvernightHVEstimator(); break;
                 case LFHVEstimator.YANG_ZHANG:
                     est = new YangZhangHVEstimator(); break;
                 default:

@@ -1,7 +1,8 @@
 using System;
+using ImpliedVolatility;
 
 namespace SELLAFEN.CalculateManager {
-    public class SimpleBisectionIVEstimator : IIVSolver {
+    public class SimpleBisectionIVEstimator : IImpliedVolatilitySolver {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public double CalcIV(IOptionPricing pricingModel, double optionPrice, double S, double K, double r,double d, double t, OptionType type, double epsilon, int maxIteration = 200) {
             double Low = 0;

@@ -8,7 +8,6 @@ using TORREBEX.Log;
 using SELLAFEN.Common;
 using SELLAFEN.DataCenter;
 using System.Windows;
-using DataCenter = SELLAFEN.DataCenter.DataCenter;
 
 namespace SELLAFEN.FutureSpotArbitrage
 {

@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using QUABERIX.Common.Models;
+using SELLAFEN.Common;
+
+namespace SELLAFEN
+{
+    /// <summary>
+    /// Order and quote rules shared by the arbitrage modules: order keys, the conversion of order
+    /// answers into order reports, whether an order still works, and prices and amounts read from
+    /// the order book.
+    /// </summary>
+    public static class ArbitrageHelper
+    {
+        /// <summary>Key of a futures order, known from its answer before the exchange numbers it.</summary>
+        public static string GetFutureKey(FutureEntrustResponse response)
+        {
+            return FutureKey(response.FrontId, response.SessionId, response.OrderRef);
+        }
+
+        public static string GetFutureKey(FutureEntrustQueryResponse response)
+        {
+            return response.GetEntrustKey();
+        }
+
+        internal static string FutureKey(int frontId, int sessionId, string orderRef)
+        {
+            return frontId + "_" + sessionId + "_" + orderRef;
+        }
+
+        public static void AddOrPeplace<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            dictionary[key] = value;
+        }
+
+        /// <summary>A deep copy made through JSON.</summary>
+        public static T Clone<T>(T value)
+        {
+            var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value, typeof(T), settings), settings);
+        }
+
+        /// <summary>Copies the values of the source report into the target report.</summary>
+        public static void CloneStockResponse(QueryResponse target, QueryResponse source)
+        {
+            foreach (PropertyInfo property in source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0 && property.DeclaringType.IsInstanceOfType(target))
+                {
+                    property.SetValue(target, property.GetValue(source));
+                }
+            }
+        }
+
+        /// <summary>The first report of a stock order, made from the order's answer.</summary>
+        public static StockEntrustQueryResponse ConvertStockResponse(StockEntrustResponse response)
+        {
+            return new StockEntrustQueryResponse
+            {
+                AccountID = response.AccountID,
+                EntrustNo = response.EntrustNo,
+                StockCode = response.StockCode,
+                EntrustBS = response.EntrustBS,
+                EntrustAmount = response.EntrustAmount,
+                BatchNo = response.BatchNo,
+                EntrustTime = response.EntrustTime,
+                EntrustDate = response.EntrustDate,
+                HasError = response.HasError,
+                ErrorInfo = response.ErrorInfo,
+                EntrustStatus = response.HasError ? EntrustStatus.EntrustState_nt_invalid : EntrustStatus.EntrustState_nt_waitreport,
+            };
+        }
+
+        /// <summary>The first report of a futures order, made from the order and its answer.</summary>
+        public static FutureEntrustQueryResponse ConvertFutureResponse(FutureEntrustResponse response, FutureEntrustRequest request)
+        {
+            return new FutureEntrustQueryResponse
+            {
+                AccountID = response.AccountID ?? request.Account,
+                FrontId = response.FrontId,
+                SessionId = response.SessionId,
+                OrderRef = response.OrderRef,
+                EntrustNo = response.EntrustNo,
+                ContractCode = request.ContractCode,
+                ExchangeType = request.ExchangeType,
+                EntrustBS = request.EntrustBS,
+                FuturesDirection = request.FuturesDirection,
+                EntrustAmount = request.EntrustAmount,
+                EntrustPrice = request.EntrustPrice,
+                HasError = response.HasError,
+                ErrorInfo = response.ErrorInfo,
+                EntrustStatus = response.HasError ? EntrustStatus.EntrustState_nt_invalid : EntrustStatus.EntrustState_nt_waitreport,
+            };
+        }
+
+        /// <summary>The first report of an option order, made from the order and its answer.</summary>
+        public static OptionEntrustItem ConvertStockOptionResponse(StockOptionEntrustResponse response, StockOptionEntrustRequest request)
+        {
+            return new OptionEntrustItem
+            {
+                AccountID = response.AccountID ?? request.AccountID,
+                EntrustNo = response.EntrustNo,
+                BatchNo = response.BatchNo,
+                OptionCode = request.OptionCode,
+                ContractCode = request.ContractCode,
+                ExchangeType = request.ExchangeType,
+                EntrustBS = request.EntrustBS,
+                EntrustOC = request.EntrustOC,
+                CoveredFlag = request.CoveredFlag,
+                EntrustAmount = request.EntrustAmount,
+                EntrustPrice = request.EntrustPrice,
+                HasError = response.HasError,
+                ErrorInfo = response.ErrorInfo,
+                EntrustStatus = response.HasError ? EntrustStatus.EntrustState_nt_invalid : EntrustStatus.EntrustState_nt_waitreport,
+            };
+        }
+
+        /// <summary>Whether an order in this state can still be dealt or withdrawn.</summary>
+        public static bool IsStockOnTrading(EntrustStatus status)
+        {
+            switch (status)
+            {
+                case EntrustStatus.EntrustState_nt_cancel:
+                case EntrustStatus.EntrustState_nt_part_cancel:
+                case EntrustStatus.EntrustState_nt_success:
+                case EntrustStatus.EntrustState_nt_invalid:
+                    return false;
+                default:
+                    return true;
+            }
+        }
+
+        public static bool IsStockOnTrading(QueryResponse response)
+        {
+            return IsStockOnTrading(response.EntrustStatus);
+        }
+
+        public static bool IsFutuEntrustFinished(QueryResponse response)
+        {
+            return !IsStockOnTrading(response.EntrustStatus);
+        }
+
+        /// <summary>Whether a later report may replace an earlier one: never with fewer deals, nor a working state after a final one.</summary>
+        public static bool CanResponseReplace(QueryResponse before, QueryResponse after)
+        {
+            if (before == null)
+            {
+                return true;
+            }
+            if (after == null || after.BusinessAmount < before.BusinessAmount)
+            {
+                return false;
+            }
+            return !(IsFutuEntrustFinished(before) && !IsFutuEntrustFinished(after));
+        }
+
+        /// <summary>
+        /// Whether an order may be placed: with BeyondLimitNoEntrust no buy at the upper limit and
+        /// no sell at the lower limit; never without a quote.
+        /// </summary>
+        public static bool CanEntrust(LimitHandleMode mode, EntrustBS bs, QuoteSnapshot snapshot)
+        {
+            if (snapshot == null)
+            {
+                return false;
+            }
+            if (mode != LimitHandleMode.BeyondLimitNoEntrust)
+            {
+                return true;
+            }
+            if (bs == EntrustBS.Buy)
+            {
+                return !(snapshot.UpPrice > 0 && snapshot.LastPrice >= snapshot.UpPrice);
+            }
+            return !(snapshot.DownPrice > 0 && snapshot.LastPrice > 0 && snapshot.LastPrice <= snapshot.DownPrice);
+        }
+
+        /// <summary>The trading state of a security: suspended, at its upper or lower limit, or normal.</summary>
+        public static SecurityStatusEnum SnapshotState(QuoteSnapshot snapshot)
+        {
+            switch (QuoteHelper.GetStockStatus(snapshot))
+            {
+                case StockStatus.Halt:
+                case StockStatus.NonTradeability:
+                    return SecurityStatusEnum.Suspended;
+                case StockStatus.YetBuy:
+                    return SecurityStatusEnum.涨停;
+                case StockStatus.YetSold:
+                    return SecurityStatusEnum.跌停;
+                default:
+                    return SecurityStatusEnum.Normal;
+            }
+        }
+
+        /// <summary>The price step of the security.</summary>
+        public static double GetMinOffset(QuoteSnapshot snapshot)
+        {
+            if (snapshot == null)
+            {
+                return 0.01;
+            }
+            return snapshot.TickSize > 0 ? (double)snapshot.TickSize : QuoteHelper.GetPriceTick(snapshot.MarketCode);
+        }
+
+        /// <summary>Whether the market closes today's positions before earlier ones (Shanghai futures and energy exchanges).</summary>
+        public static bool GetMarketIsCloseTodayFirst(string market)
+        {
+            return market == "SHFE" || market == "INE";
+        }
+
+        /// <summary>Milliseconds to wait before an order may be placed: up to the morning open or the end of the midday break, else none.</summary>
+        public static double EntrustSleepTime(DateTime now)
+        {
+            TimeSpan time = now.TimeOfDay;
+            TimeSpan open = new TimeSpan(9, 30, 0), breakStart = new TimeSpan(11, 30, 0), breakEnd = new TimeSpan(13, 0, 0);
+            if (time < open && time >= new TimeSpan(9, 25, 0))
+            {
+                return (open - time).TotalMilliseconds;
+            }
+            if (time >= breakStart && time < breakEnd)
+            {
+                return (breakEnd - time).TotalMilliseconds;
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Money needed to buy (or got by selling) the amount through the order book, level after
+        /// level; what the book does not hold is valued at the last level reached.
+        /// </summary>
+        public static double GetBalanceByHandicap(EntrustBS bs, int amount, QuoteSnapshot snapshot)
+        {
+            if (snapshot == null)
+            {
+                return 0;
+            }
+            double balance = 0;
+            int left = amount;
+            double price = (double)(snapshot.LastPrice != 0 ? snapshot.LastPrice : snapshot.PreClose);
+            foreach (var level in Book(bs, snapshot))
+            {
+                if (left <= 0)
+                {
+                    break;
+                }
+                int take = (int)Math.Min(left, level.Amount);
+                price = (double)level.Price;
+                balance += take * price;
+                left -= take;
+            }
+            return balance + left * price;
+        }
+
+        /// <summary>The price of the deepest order-book level that the amount reaches.</summary>
+        public static double GetHandicapPrice(EntrustBS bs, int amount, QuoteSnapshot snapshot, object ignored)
+        {
+            if (snapshot == null)
+            {
+                return 0;
+            }
+            double price = (double)(snapshot.LastPrice != 0 ? snapshot.LastPrice : snapshot.PreClose);
+            long left = amount;
+            foreach (var level in Book(bs, snapshot))
+            {
+                price = (double)level.Price;
+                left -= level.Amount;
+                if (left <= 0)
+                {
+                    break;
+                }
+            }
+            return price;
+        }
+
+        /// <summary>The levels an order of the side trades against: the offers for a buy, the bids for a sell.</summary>
+        private static IEnumerable<BidOfferInfo> Book(EntrustBS bs, QuoteSnapshot snapshot)
+        {
+            var levels = bs == EntrustBS.Buy ? snapshot.OfferInfos : snapshot.BidInfos;
+            return (levels ?? new List<BidOfferInfo>()).Where(l => l.Price > 0 && l.Amount > 0).OrderBy(l => l.No);
+        }
+    }
+}

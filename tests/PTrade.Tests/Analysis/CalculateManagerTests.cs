@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SELLAFEN.CalculateManager;
+using Xunit;
+
+namespace PTrade.Tests.Analysis
+{
+    // Option pricing, implied volatility, Greeks and realized volatility of SELLAFEN.CalculateManager.
+    public class CalculateManagerTests
+    {
+        private static IOptionCalc Calculator(PricingModel model)
+        {
+            var calc = GetOptionCalc.GetOptionItemCalc();
+            calc.SetPricingModel(GetOptionCalc.GetOptionPricoing(model));
+            return calc;
+        }
+
+        [Theory]
+        [InlineData(PricingModel.BSM, OptionType.CALL)]
+        [InlineData(PricingModel.BAW, OptionType.PUT)]
+        public void ImpliedVolatilityRecoversTheSigmaThatPricedTheOption(PricingModel model, OptionType type)
+        {
+            var calc = Calculator(model);
+            double price = calc.GetTheroeticalPrice(100, 105, 0.03, 0, 0.25, 0.5, type);
+
+            double iv = calc.GetIV(price, 100, 105, 0.03, 0, 0.5, type, 1e-7);
+
+            Assert.Equal(ErrorType.NO_ERR, calc.Error);
+            Assert.True(price > 0);
+            Assert.Equal(0.25, iv, 3);
+        }
+
+        [Fact]
+        public void BadInputIsRefusedWithItsErrorType()
+        {
+            var calc = Calculator(PricingModel.BSM);
+
+            Assert.True(double.IsNaN(calc.GetIV(5, 100, 100, 0.03, 0, 0, OptionType.CALL, 1e-6)));
+            Assert.Equal(ErrorType.INVALID_MATURITY_TIME, calc.Error);
+            // A call quoted below its intrinsic value has no volatility.
+            Assert.True(double.IsNaN(calc.GetIV(5, 120, 100, 0.03, 0, 0.5, OptionType.CALL, 1e-6)));
+            Assert.Equal(ErrorType.INVALID_OPTION_PRICE, calc.Error);
+            Assert.Equal(0, calc.GetTheroeticalPrice(-1, 100, 0.03, 0, 0.2, 0.5, OptionType.CALL));
+            Assert.Equal(ErrorType.INVALID_OPTION_INFO, calc.Error);
+            Assert.Equal(-1, calc.UpdateGreeks(100, 100, 0.03, 0, 0.2, -1, OptionType.PUT));
+            Assert.Equal(ErrorType.INVALID_MATURITY_TIME, calc.Error);
+        }
+
+        [Fact]
+        public void GreeksAgreeWithThePricingModel()
+        {
+            var calc = Calculator(PricingModel.BSM);
+            double h = 1e-3;
+            Func<double, double, double> price = (s, sigma) => calc.GetTheroeticalPrice(s, 95, 0.02, 0, sigma, 0.75, OptionType.PUT);
+            double deltaByPrice = (price(100 + h, 0.3) - price(100 - h, 0.3)) / (2 * h);
+            double vegaByPrice = (price(100, 0.3 + h) - price(100, 0.3 - h)) / (2 * h);
+
+            Assert.Equal(0, calc.UpdateGreeks(100, 95, 0.02, 0, 0.3, 0.75, OptionType.PUT));
+            Assert.Equal(deltaByPrice, calc.Delta, 3);
+            Assert.Equal(vegaByPrice, calc.Vega, 2);
+            Assert.True(calc.Gamma > 0);
+        }
+
+        [Fact]
+        public void CloseToCloseVolatilityIsTheAnnualisedDeviationOfLogReturns()
+        {
+            var close = new List<double> { 100, 102, 101, 104, 103, 107 };
+            var returns = close.Skip(1).Select((c, i) => Math.Log(c / close[i])).ToList();
+            Func<List<double>, double> deviation = r => Math.Sqrt(r.Sum(x => (x - r.Average()) * (x - r.Average())) / (r.Count - 1));
+
+            var vols = RealizedVolCalculator.GetLowFreqHisVol(close, close, close, close, 3, LFHVEstimator.CC, 252);
+
+            Assert.Equal(3, vols.Count);
+            for (int i = 0; i < vols.Count; i++)
+                Assert.Equal(deviation(returns.GetRange(i, 3)) * Math.Sqrt(252), vols[i], 10);
+            // A window longer than the series gives no values.
+            Assert.Empty(RealizedVolCalculator.GetLowFreqHisVol(close, close, close, close, 10));
+        }
+    }
+}

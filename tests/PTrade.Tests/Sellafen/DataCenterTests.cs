@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Newtonsoft.Json;
+using QUABERIX.Common.Models;
+using SELLAFEN;
+using SELLAFEN.DataCenter;
+using Xunit;
+
+namespace PTrade.Tests.Sellafen
+{
+    public class DataCenterTests
+    {
+        private class Recorder : IUpdateResponse
+        {
+            public readonly List<QueryResponse> Received = new List<QueryResponse>();
+
+            public void UpdateResponse(QueryResponse response)
+            {
+                Received.Add(response);
+            }
+        }
+
+        private class Portfolio : Setting
+        {
+            public string Name
+            {
+                get { return GetValue(() => Name); }
+                set { SetValue(() => Name, value); }
+            }
+
+            public int Amount
+            {
+                get { return GetValue(() => Amount); }
+                set { SetValue(() => Amount, value); }
+            }
+        }
+
+        [Fact]
+        public void ReportsReachTheSubscribersOfTheirOrderAndAccountUntilCancelled()
+        {
+            var api = new FakeDataApi();
+            var data = new EntrustData();
+            data.SetDataApi(api);
+            var order = new Recorder();
+            var account = new Recorder();
+            var other = new Recorder();
+            data.AddSubscriber("600000" + "17", order);
+            data.AddSubscriber("A1", account, SubscriberLevel.Low);
+            data.AddSubscriber("600000" + "18", other);
+
+            api.RaiseSecu(new StockEntrustQueryResponse { AccountID = "A1", StockCode = "600000", EntrustNo = "17", BusinessAmount = 100 });
+            data.CancelSubscriber("", order);
+            api.RaiseSecu(new StockEntrustQueryResponse { AccountID = "A1", StockCode = "600000", EntrustNo = "17", BusinessAmount = 200 });
+
+            Assert.Single(order.Received);
+            Assert.Equal(2, account.Received.Count);
+            Assert.Empty(other.Received);
+            Assert.Equal(200, data.GetResponse("60000017", new Account { AccountID = "A1" }).BusinessAmount);
+        }
+
+        [Fact]
+        public void SettingsSavedThroughTheDataServiceLoadBackWithTheirValues()
+        {
+            var api = new FakeDataApi();
+            var data = new EntrustData();
+            data.SetDataApi(api);
+
+            data.Save("A1", "Grid", "portfolio", new Portfolio { Name = "IF", Amount = 3 });
+            var loaded = data.Load<Portfolio>("A1", "Grid", "portfolio");
+
+            Assert.Equal("IF", loaded.Name);
+            Assert.Equal(3, loaded.Amount);
+            Assert.Null(data.Load<Portfolio>("A1", "Grid", "missing"));
+        }
+
+        [Fact]
+        public void RegionValuesRaisePropertyChangedOnlyWhenTheyChange()
+        {
+            var portfolio = new Portfolio();
+            var changed = new List<string>();
+            portfolio.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            portfolio.Amount = 5;
+            portfolio.Amount = 5;
+            portfolio.Name = "IC";
+
+            Assert.Equal(new[] { "Amount", "Name" }, changed);
+        }
+
+        [Fact]
+        public void AnOrderManagerCountsDealsAndDropsTheWithdrawnRest()
+        {
+            var manager = new ResponseManger();
+            manager.AddEntrsut(100);
+
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "000001", EntrustNo = "5", EntrustAmount = 100, BusinessAmount = 40, BusinessBalance = 400, EntrustStatus = EntrustStatus.EntrustState_nt_partsuccess });
+            Assert.Equal(60, manager.EntrustAmount);
+
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "000001", EntrustNo = "5", EntrustAmount = 100, BusinessAmount = 40, BusinessBalance = 400, EntrustStatus = EntrustStatus.PartDealedAndCanceled });
+            Assert.Equal(0, manager.EntrustAmount);
+            Assert.Equal(40, manager.BusinessAmount);
+            Assert.Equal(400, manager.BusinessBalance);
+        }
+
+        [Fact]
+        public void AWithdrawnOrderIsPlacedAgainAndAFilledOneFinishes()
+        {
+            var manager = new WithdrawManager(new EntrustData());
+            var replaced = new List<QueryResponse>();
+            WithdrawInfo finished = null;
+            var info = new WithdrawInfo(100) { NeedWithdraw = true, MaxWithDrawTimes = 3 };
+            info.ResponseAction = (i, r) => { replaced.Add(r); i.EntrustNos.TryAdd("60000021", false); };
+            info.FinishEvent = i => finished = i;
+            info.EntrustNos.TryAdd("60000020", false);
+            info.Response.AddEntrsut(100);
+            manager.AddWithdraw(info);
+
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = "20", EntrustAmount = 100, BusinessAmount = 30, EntrustStatus = EntrustStatus.EntrustState_nt_part_cancel });
+            Assert.Single(replaced);
+            Assert.False(info.IsFinish);
+
+            info.Response.AddEntrsut(70);
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = "21", EntrustAmount = 70, BusinessAmount = 70, EntrustStatus = EntrustStatus.EntrustState_nt_success });
+            Assert.Same(info, finished);
+            Assert.True(info.IsFinish);
+            Assert.Equal(100, info.Response.BusinessAmount);
+        }
+
+        [Fact]
+        public void ActionsAddedUnderAKeyStopTogether()
+        {
+            var timer = new ActionTimer();
+            int runs = 0;
+            timer.AddAction(DateTime.Now.AddMilliseconds(300), o => Interlocked.Increment(ref runs), "algo-1");
+            timer.AddAction(DateTime.Now.AddMilliseconds(300), o => Interlocked.Increment(ref runs), "algo-1");
+            var other = timer.AddOneTimeAction(TimeSpan.FromMilliseconds(50), o => Interlocked.Increment(ref runs));
+
+            Assert.Equal(2, timer.StopActions("algo-1"));
+            Thread.Sleep(600);
+
+            Assert.Equal(1, runs);
+            Assert.True(other.Done);
+        }
+
+        [Fact]
+        public void TheOrderBookGivesTheCostOfAnAmountAndBlocksBuyingAtTheUpperLimit()
+        {
+            var snapshot = new QuoteSnapshot
+            {
+                LastPrice = 10.2m,
+                UpPrice = 11m,
+                DownPrice = 9m,
+                OfferInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = 10.2m, Amount = 100 }, new BidOfferInfo { No = 1, Price = 10.3m, Amount = 200 } },
+            };
+
+            Assert.Equal(100 * 10.2 + 200 * 10.3 + 100 * 10.3, ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, 400, snapshot), 6);
+            Assert.Equal(10.3, ArbitrageHelper.GetHandicapPrice(EntrustBS.Buy, 150, snapshot, null));
+            Assert.True(ArbitrageHelper.CanEntrust(LimitHandleMode.BeyondLimitNoEntrust, EntrustBS.Buy, snapshot));
+
+            snapshot.LastPrice = 11m;
+            Assert.False(ArbitrageHelper.CanEntrust(LimitHandleMode.BeyondLimitNoEntrust, EntrustBS.Buy, snapshot));
+            Assert.True(ArbitrageHelper.CanEntrust(LimitHandleMode.BeyondLimitNoEntrust, EntrustBS.Sell, snapshot));
+        }
+    }
+}
