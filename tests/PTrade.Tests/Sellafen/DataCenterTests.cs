@@ -139,8 +139,8 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal(2, timer.StopActions("algo-1"));
             Thread.Sleep(600);
 
+            Assert.True(SpinWait.SpinUntil(() => other.Done, 5000));
             Assert.Equal(1, runs);
-            Assert.True(other.Done);
         }
 
         [Fact]
