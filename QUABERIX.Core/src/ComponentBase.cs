@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -7,8 +11,12 @@ namespace QUABERIX.Core
     /// 组件的基类：一个可放进视图的 WPF 控件。模板应用后内容就绪（ComponentContentInitialized），
     /// 可见时激活、隐藏或卸载时停用，派生组件在这些时刻加载或停止数据。
     /// </summary>
-    public class ComponentBase : Control
+    public class ComponentBase : Control, INotifyPropertyChanged
     {
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public const string LoggerName = "QUABERIX.Component";
 
         public static readonly RoutedEvent ComponentContentInitializedEvent =
@@ -51,6 +59,26 @@ namespace QUABERIX.Core
 
         protected virtual void OnComponentDeactived(RoutedEventArgs e)
         {
+        }
+
+        protected T GetValue<T>(Expression<Func<T>> property)
+        {
+            object value;
+            return values.TryGetValue(((MemberExpression)property.Body).Member.Name, out value) ? (T)value : default(T);
+        }
+
+        protected void SetValue<T>(Expression<Func<T>> property, T value)
+        {
+            string name = ((MemberExpression)property.Body).Member.Name;
+            object old;
+            if (values.TryGetValue(name, out old) && Equals(old, value)) return;
+            values[name] = value;
+            OnPropertyChanged(name);
+        }
+
+        protected virtual void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         private void UpdateActived()

@@ -42,6 +42,13 @@ namespace TORREBEX.WPF.Controls
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, null, CoerceSelectedDate));
         }
 
+        /// <summary>The chosen date (the picker's SelectedDate).</summary>
+        public DateTime? Value
+        {
+            get { return SelectedDate; }
+            set { SelectedDate = value; }
+        }
+
         public DateTime? MinValue
         {
             get { return (DateTime?)GetValue(MinValueProperty); }

@@ -101,6 +101,12 @@ namespace ModulusFE
         public YAxisDisplayMode LeftYAxisDisplayMode { get; set; }
 
         public YAxisDisplayMode RightYAxisDisplayMode { get; set; }
+
+        public int YAxisScalePrecision { get; set; } = 2;
+
+        public double? YAxisColorsBaseOnValue { get; set; }
+
+        public Series YAxisColorsBaseOnSeries { get; set; }
     }
 
     public class Series
@@ -376,6 +382,26 @@ namespace ModulusFE
         {
             if (objects.Remove(key))
                 Redraw();
+        }
+
+        /// <summary>Shows every record: from the first one on, with no limit on the count.</summary>
+        public bool DisplayAllRecords
+        {
+            get { return FirstVisibleRecord == 0 && MaxVisibleRecords == int.MaxValue; }
+            set
+            {
+                if (!value) return;
+                FirstVisibleRecord = 0;
+                MaxVisibleRecords = int.MaxValue;
+                Redraw();
+            }
+        }
+
+        /// <summary>Removes the values of the named series; its records stay.</summary>
+        public void ClearValues(string seriesName)
+        {
+            GetSeriesByName(seriesName)?.Values.Clear();
+            Redraw();
         }
 
         public void ClearAll()
