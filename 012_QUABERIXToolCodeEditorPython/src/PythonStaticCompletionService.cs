@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Serialization;
 
-using ICSharpCode.AvalonEdit.Snippets;
+using QUABERIX.Tool.CodeEditor.QFormula;
 using System.IO;
 using System.Reflection;
 using System.Windows.Documents;

@@ -22,7 +22,7 @@ namespace QUABERIX.Tool.CodeEditor.Controls
         public Lazy<IEnumerable<WatchObject>> Children { get; set; }
     }
 
-    /// <summary>编辑器的输出区：调试输出、调用栈、局部变量与监视列表。</summary>
+    /// <summary>编辑器的输出区：调试输出、调用栈、局部变量、监视列表与错误列表。</summary>
     public class OutputView : TabControl
     {
         private readonly TextBox _output = new TextBox { IsReadOnly = true, TextWrapping = System.Windows.TextWrapping.Wrap, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
@@ -32,15 +32,18 @@ namespace QUABERIX.Tool.CodeEditor.Controls
             CallStack = new ObservableCollection<string>();
             LocalVariables = new ObservableCollection<KeyValuePair<string, string>>();
             WatchList = new ObservableCollection<WatchObject>();
+            ErrorList = new ObservableCollection<ErrorListItem>();
             Items.Add(new TabItem { Header = "输出", Content = _output });
             Items.Add(new TabItem { Header = "调用栈", Content = new ListBox { ItemsSource = CallStack } });
             Items.Add(new TabItem { Header = "局部变量", Content = new ListBox { ItemsSource = LocalVariables } });
             Items.Add(new TabItem { Header = "监视", Content = new ListBox { ItemsSource = WatchList, DisplayMemberPath = "Key" } });
+            Items.Add(new TabItem { Header = "错误列表", Content = new ListBox { ItemsSource = ErrorList } });
         }
 
         public ObservableCollection<string> CallStack { get; private set; }
         public ObservableCollection<KeyValuePair<string, string>> LocalVariables { get; private set; }
         public ObservableCollection<WatchObject> WatchList { get; private set; }
+        public ObservableCollection<ErrorListItem> ErrorList { get; private set; }
         public int CurrentLine { get; set; } = -1;
 
         public void AppendOutput(string text)
@@ -53,16 +56,13 @@ namespace QUABERIX.Tool.CodeEditor.Controls
     /// <summary>
     /// 调试服务的基类：各语言的调试器接到编辑器上，附加、断点、单步与停止。
     /// </summary>
-    public abstract class IDebugService
+    public abstract class IDebugService : CodeEditorPlugin
     {
         public abstract event EventHandler DebugStatusChanged;
 
         public abstract bool Attached { get; set; }
         public abstract bool Breaked { get; set; }
 
-        public abstract bool Supportlanguage(string language);
-        public abstract void Initialize(CodeEditor owner);
-        public abstract void UnInitialize();
         public abstract void Attach(Dictionary<string, string> @params);
         public abstract void Attach(string filePath);
         public abstract void Detach();

@@ -99,6 +99,10 @@ namespace Microsoft.PythonTools.Debugger
 
     public class PythonThread
     {
+        public string Name { get; set; }
+
+        public long Id { get; set; }
+
         public IList<PythonStackFrame> Frames { get; } = new List<PythonStackFrame>();
 
         public void StepInto()

@@ -146,7 +146,7 @@ namespace QUABERIX.Tool.CodeEditor.Python
                         Thread.Sleep(100);
                         continue;
                     }
-                    var cmd = receiveBuffer.Copy(len);
+                    var cmd = receiveBuffer.SubArray(0, len);
                     Console.WriteLine("send: " + System.Text.Encoding.UTF8.GetString(cmd));
 
                     _serverSocket.Send(cmd);

@@ -1,5 +1,6 @@
 using System.Threading;
 using QUABERIX.Core;
+using QUABERIX.Tool.CodeEditor.QFormula;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RemoteServiceClient;

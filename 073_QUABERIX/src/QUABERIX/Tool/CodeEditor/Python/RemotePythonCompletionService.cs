@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using ICSharpCode.AvalonEdit.CodeCompletion;
 using QUABERIX.Core;
+using QUABERIX.Tool.CodeEditor.QFormula;
 using Newtonsoft.Json;
 using RemoteServiceClient;
 using ServiceRequests;
