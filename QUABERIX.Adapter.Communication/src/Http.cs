@@ -1,10 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
-using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
-using System.Threading.Tasks;
+using System.Web;
 
 namespace QUABERIX.Adapter.Communication.http
 {
@@ -19,12 +21,58 @@ namespace QUABERIX.Adapter.Communication.http
 
 namespace QUABERIX.Adapter.Communication
 {
-    public enum MethodType
+    /// <summary>量化服务的登录状态：登录的一方放入凭据（会话 Cookie 与机构代码）。</summary>
+    public class Authentication
+    {
+        public static Authentication Instance { get; } = new Authentication();
+
+        public Credential Credential { get; set; }
+
+        public bool IsAuthenticated
+        {
+            get { return Credential != null; }
+        }
+    }
+
+    public class Credential
+    {
+        public CookieContainer CookieContainer { get; set; }
+        public string OrgCode { get; set; }
+    }
+
+    public static class CookieContainerExtensions
+    {
+        /// <summary>容器中各域名下的全部 Cookie（读容器内部的域名表）。</summary>
+        public static List<Cookie> GetAllCookies(this CookieContainer container)
+        {
+            var cookies = new List<Cookie>();
+            var table = (Hashtable)container.GetType().InvokeMember("m_domainTable", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField, null, container, new object[0]);
+            foreach (var pathList in table.Values)
+            {
+                var list = (SortedList)pathList.GetType().InvokeMember("m_list", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField, null, pathList, new object[0]);
+                foreach (CookieCollection collection in list.Values)
+                {
+                    foreach (Cookie cookie in collection) cookies.Add(cookie);
+                }
+            }
+            return cookies;
+        }
+    }
+}
+
+namespace QUABERIX.Core
+{
+    /// <summary>HTTP 方法。调用方两种写法都有（GET 与 Get），发出时用其大写的名字。</summary>
+    public enum Method
     {
         GET,
         POST,
         PUT,
-        DELETE
+        DELETE,
+        Get = GET,
+        Post = POST,
+        Put = PUT,
+        Delete = DELETE
     }
 
     /// <summary>一次 HTTP 应答：状态码与正文。</summary>
@@ -35,112 +83,88 @@ namespace QUABERIX.Adapter.Communication
     }
 
     /// <summary>
-    /// 一次 HTTP 请求：Domain + Resource 为地址，参数在 GET 时拼进查询串，其余方法放进正文
-    /// （ContentType 为 application/json 时是 JSON 对象，否则是表单）。
+    /// 一次 HTTP 请求：Domain + Resource 为地址；参数在 GET 时拼进查询串，其余方法作表单正文发出；
+    /// IgnoreEmptyParameter 时不发名或值为空的参数。
     /// </summary>
     public class Request
     {
-        private readonly List<KeyValuePair<string, string>> _parameters = new List<KeyValuePair<string, string>>();
-
         public Request()
         {
-            Method = MethodType.GET;
-            Headers = new WebHeaderCollection();
+            Domain = string.Empty;
+            Resource = string.Empty;
+            Parameters = new NameValueCollection();
             IgnoreEmptyParameter = true;
-            Timeout = 30000;
+            TimeOut = 50000;
         }
 
         public string Domain { get; set; }
         public string Resource { get; set; }
-        public MethodType Method { get; set; }
-        public string ContentType { get; set; }
+        public Method Method { get; set; }
+        public NameValueCollection Parameters { get; private set; }
         public bool IgnoreEmptyParameter { get; set; }
-        public int Timeout { get; set; }
-        public WebHeaderCollection Headers { get; private set; }
+        /// <summary>毫秒</summary>
+        public int TimeOut { get; set; }
+        /// <summary>为空时发出请求前建一个，应答所设的 Cookie 留在其中</summary>
         public CookieContainer CookieContainer { get; set; }
 
-        /// <summary>已加入的参数，按加入的顺序</summary>
-        public List<KeyValuePair<string, string>> Parameters
+        public string Url
         {
-            get { return _parameters; }
-            set { _parameters.Clear(); if (value != null) _parameters.AddRange(value); }
+            get { return Domain.TrimEnd('/') + "/" + Resource.Replace('\\', '/').TrimStart('/'); }
         }
 
-        public void AddParameters(string name, object value)
+        public Request AddParameters(string name, string value)
         {
-            var text = value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-            if (IgnoreEmptyParameter && string.IsNullOrEmpty(text)) return;
-            _parameters.Add(new KeyValuePair<string, string>(name, text ?? string.Empty));
+            Parameters.Add(name, value);
+            return this;
         }
 
-        public void AddHeaders(string name, string value)
+        public Request AddParameters(NameValueCollection parameters)
         {
-            Headers[name] = value;
+            Parameters.Add(parameters);
+            return this;
         }
 
-        public string BuildUrl()
-        {
-            var url = (Domain ?? string.Empty).TrimEnd('/') + "/" + (Resource ?? string.Empty).TrimStart('/');
-            if (Method != MethodType.GET || _parameters.Count == 0) return url;
-            return url + (url.Contains("?") ? "&" : "?") + Encode();
-        }
-
-        public string BuildBody()
-        {
-            if (Method == MethodType.GET) return null;
-            if (ContentType != null && ContentType.Contains("json"))
-            {
-                return "{" + string.Join(",", _parameters.Select(p => "\"" + Escape(p.Key) + "\":\"" + Escape(p.Value) + "\"")) + "}";
-            }
-            return Encode();
-        }
-
-        /// <summary>发出请求并读回应答；服务器返回错误状态时应答里是该状态与错误正文。</summary>
+        /// <summary>发出请求并读回应答；服务器返回错误状态时是该状态与其正文，没有应答时为 BadRequest 与空正文。</summary>
         public Response GetResponse()
         {
-            var web = (HttpWebRequest)WebRequest.Create(BuildUrl());
-            web.Method = Method.ToString();
-            web.Timeout = Timeout;
-            web.Headers.Add(Headers);
-            if (CookieContainer != null) web.CookieContainer = CookieContainer;
-            var body = BuildBody();
-            if (body != null)
+            var query = new StringBuilder();
+            for (int i = 0; i < Parameters.Count; i++)
             {
-                web.ContentType = ContentType ?? "application/x-www-form-urlencoded";
-                var bytes = Encoding.UTF8.GetBytes(body);
-                using (var stream = web.GetRequestStream()) stream.Write(bytes, 0, bytes.Length);
+                if (IgnoreEmptyParameter && (string.IsNullOrEmpty(Parameters.GetKey(i)) || string.IsNullOrEmpty(Parameters.Get(i)))) continue;
+                if (query.Length > 0) query.Append('&');
+                query.Append(Parameters.GetKey(i)).Append('=').Append(HttpUtility.UrlEncode(Parameters.Get(i), Encoding.UTF8));
             }
+            var url = Url;
+            var verb = Method.ToString().ToUpperInvariant();
+            if (verb == "GET" && query.Length > 0) url += (url.Contains("?") ? "&" : "?") + query;
+
+            var web = (HttpWebRequest)WebRequest.Create(url);
+            web.Method = verb;
+            web.Proxy = null;
+            web.Timeout = TimeOut;
+            if (CookieContainer == null) CookieContainer = new CookieContainer();
+            web.CookieContainer = CookieContainer;
+            HttpWebResponse reply;
             try
             {
-                using (var reply = (HttpWebResponse)web.GetResponse()) return Read(reply);
+                if (verb != "GET")
+                {
+                    web.ContentType = "application/x-www-form-urlencoded";
+                    var bytes = Encoding.UTF8.GetBytes(query.ToString());
+                    using (var stream = web.GetRequestStream()) stream.Write(bytes, 0, bytes.Length);
+                }
+                reply = (HttpWebResponse)web.GetResponse();
             }
-            catch (WebException ex) when (ex.Response is HttpWebResponse)
+            catch (WebException ex)
             {
-                using (var reply = (HttpWebResponse)ex.Response) return Read(reply);
+                reply = ex.Response as HttpWebResponse;
             }
-        }
-
-        public Task<Response> GetResponseAsync()
-        {
-            return Task.Run(() => GetResponse());
-        }
-
-        private static Response Read(HttpWebResponse reply)
-        {
+            if (reply == null) return new Response { Status = HttpStatusCode.BadRequest, Content = string.Empty };
+            using (reply)
             using (var reader = new StreamReader(reply.GetResponseStream(), Encoding.UTF8))
             {
                 return new Response { Status = reply.StatusCode, Content = reader.ReadToEnd() };
             }
-        }
-
-        private string Encode()
-        {
-            return string.Join("&", _parameters.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
-        }
-
-        private static string Escape(string text)
-        {
-            return (text ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
     }
 }

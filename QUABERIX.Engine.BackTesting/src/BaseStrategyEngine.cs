@@ -19,6 +19,9 @@ namespace QUABERIX.Engine.BackTesting
 
         public bool IsRunning { get; set; }
 
+        /// <summary>引擎另外支持的功能</summary>
+        public StrategyEngineAbility ExtraAbility { get; set; }
+
         public abstract void Initialize();
 
         public abstract BaseStrategyEngine CreateInstance();
@@ -67,7 +70,7 @@ namespace QUABERIX.Engine.BackTesting
         public virtual bool SupportStrategyDirectory { get; set; }
 
         public abstract void Initialize();
-        public abstract StrategyInfo CreateDefaultStrategy(string businessType);
+        public abstract StrategyInfo CreateDefaultStrategy(string businessType = null);
         public abstract IEnumerable<StrategyInfo> GetStrategies();
         public abstract StrategyInfo GetStrategy(string strategyId);
         public abstract string Save(StrategyInfo strategy);

@@ -54,6 +54,48 @@ namespace QUABERIX.Engine.BackTesting
         public string StackTrace { get; private set; }
     }
 
+    /// <summary>性能分析的结果（引擎给出的原文）。</summary>
+    public class ProfilerMessage : MessageBase
+    {
+        public ProfilerMessage(DateTime time, string data) : base(time)
+        {
+            Data = data;
+        }
+
+        public string Data { get; private set; }
+    }
+
+    /// <summary>引擎发来的、类型不认识的消息（原文）。</summary>
+    public class UnknownMessage : MessageBase
+    {
+        public UnknownMessage(DateTime time, string message) : base(time)
+        {
+            Message = message;
+        }
+
+        public string Message { get; private set; }
+    }
+
+    /// <summary>回测中得到的一日明细。</summary>
+    public class DetailMessage : MessageBase
+    {
+        public DetailMessage(StrategyDetailInfo detail) : base(detail.DateTime)
+        {
+            Detail = detail;
+        }
+
+        public StrategyDetailInfo Detail { get; private set; }
+    }
+
+    /// <summary>引擎以 JSON 发来的消息的类型。</summary>
+    public enum MessageType
+    {
+        Progress,
+        Log,
+        Result,
+        Profiler
+    }
+
     public enum DebugStatus
     {
         Running,
@@ -77,7 +119,7 @@ namespace QUABERIX.Engine.BackTesting
         public Dictionary<string, string> Params { get; private set; }
     }
 
-    /// <summary>回测结果：所回测的策略、每日明细与耗时。</summary>
+    /// <summary>回测结果：所回测的策略、每日明细、每日记录与耗时。</summary>
     public class ResultMessage : MessageBase
     {
         public ResultMessage() : this(DateTime.Now)
@@ -87,10 +129,12 @@ namespace QUABERIX.Engine.BackTesting
         public ResultMessage(DateTime time) : base(time)
         {
             Details = new List<StrategyDetailInfo>();
+            DailyRecords = new List<DailyRecord>();
         }
 
         public StrategyInfo StrategyInfo { get; set; }
         public List<StrategyDetailInfo> Details { get; set; }
+        public List<DailyRecord> DailyRecords { get; set; }
         public double CostTime { get; set; }
     }
 }

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 
 namespace QUABERIX.Engine.BackTesting
 {
-    /// <summary>一个策略。</summary>
+    /// <summary>目录中的一个策略。</summary>
     public interface IStrategy
     {
-        string StrategyId { get; }
-        string StrategyName { get; }
+        StrategyInfo StrategyInfo { get; }
+        string DirectoryId { get; }
     }
 
     /// <summary>策略目录。</summary>
@@ -18,10 +18,33 @@ namespace QUABERIX.Engine.BackTesting
         string ParentDirectoryId { get; }
     }
 
-    /// <summary>回测的一日明细（各项指标）。</summary>
+    /// <summary>回测的一日明细：各项指标，当日的自定义记录、成交、持仓与委托。</summary>
     public class StrategyDetailInfo
     {
         public DateTime DateTime { get; set; }
+        public double AlgorithmPeriodReturn { get; set; }
+        public double BenchmarkPeriodReturn { get; set; }
+        public double Returns { get; set; }
+        public double Pnl { get; set; }
+        public double Alpha { get; set; }
+        public double Beta { get; set; }
+        public double Sharpe { get; set; }
+        public double Sortino { get; set; }
+        public double MaxDrawdown { get; set; }
+        public double AnnualReturn { get; set; }
+        public double BenchmarkAnnualReturn { get; set; }
+        public double ExcessReturn { get; set; }
+        public double ExcessAnnualReturn { get; set; }
+        public double DailyWinRatio { get; set; }
+        public double TradeWinRatio { get; set; }
+        public double ProfitLossRatio { get; set; }
+        public int WinTime { get; set; }
+        public int LostTime { get; set; }
+        public double Information { get; set; }
+        public RecordInfo[] Records { get; set; }
+        public TransactionInfo[] Transactions { get; set; }
+        public PositionInfo[] Positions { get; set; }
+        public OrderInfo[] Orders { get; set; }
     }
 
     /// <summary>策略取到的一根K线。</summary>
@@ -33,14 +56,20 @@ namespace QUABERIX.Engine.BackTesting
         public virtual decimal LowPrice { get; set; }
         public virtual decimal ClosePrice { get; set; }
         public virtual double Balance { get; set; }
+        public int PricePricesion { get; set; }
     }
 
     /// <summary>
-    /// 策略：标识、名称、所用引擎与代码，回测区间、初始资金、基准与频率，回测次数和最近一次的指标。
+    /// 策略：标识、名称、所用引擎与代码，回测区间、初始资金、基准与频率，回测次数、最近一次的指标与参数。
     /// 各引擎的策略类重写其中的属性。
     /// </summary>
-    public class StrategyInfo : IStrategy
+    public class StrategyInfo
     {
+        public StrategyInfo()
+        {
+            Params = new List<StrategyParam>();
+        }
+
         public virtual string StrategyId { get; set; }
         public virtual string StrategyName { get; set; }
         public virtual string StrategyEnglishName { get; set; }
@@ -60,6 +89,7 @@ namespace QUABERIX.Engine.BackTesting
         public bool EnableDebug { get; set; }
         public bool EnableProfiler { get; set; }
         public StrategyDetailInfo IndexInfo { get; set; }
+        public List<StrategyParam> Params { get; set; }
     }
 
     /// <summary>引擎运行一个策略所需的包装：策略文件路径、运行方式与交易处理。</summary>
@@ -69,6 +99,6 @@ namespace QUABERIX.Engine.BackTesting
 
         public string Path { get; set; }
         public string RunType { get; set; }
-        public object TradeHandler { get; set; }
+        public Common.BaseTradeHandler TradeHandler { get; set; }
     }
 }
