@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Net;
 using TORREBEX.Log;
 using QUABERIX.Core;
+using Response = QUABERIX.Component.Alpha.Common.Response;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock;
 using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;

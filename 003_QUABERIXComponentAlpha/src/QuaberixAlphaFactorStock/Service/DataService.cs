@@ -6,6 +6,7 @@ using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity.JsonObject;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session;
 using QUABERIX.Core;
+using Response = QUABERIX.Component.Alpha.Common.Response;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
