@@ -9,6 +9,7 @@ using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.EventHandler;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Session;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock;
 using QUABERIX.Core;
+using Response = QUABERIX.Component.Alpha.Common.Response;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
