@@ -292,7 +292,7 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
             var port = QuaberixContext.GetConfig("QUABERIX.Engine.BackTesting.UrlPort");
             // Only the literal values true and false are honoured. A missing or unparsable setting
             // turns IncludeSubop on by default.
-            if (bool.TryParse(QuaberixContext.GetConfig("QUABERIX.Engine.BackTesting.IncludeSubop").ToLower(), out var back))
+            if (bool.TryParse(QuaberixContext.GetConfig("QUABERIX.Engine.BackTesting.IncludeSubop")?.ToLower(), out var back))
             {
                 if (back)
                 {

@@ -1,4 +1,3 @@
-using QUABERIX.Core.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

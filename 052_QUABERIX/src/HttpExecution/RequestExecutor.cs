@@ -59,6 +59,7 @@ namespace HttpExecution
             if (httpWebRequest == null)
                 return new HttpResult(HttpStatusCode.NotFound, "", (CookieContainer) null);
             httpWebRequest.AllowAutoRedirect = o.AllowRedirect();
+            httpWebRequest.Referer = o.Referer();
             // With a null proxy, no proxy is used for this request.
             httpWebRequest.Proxy = (IWebProxy) null;
             httpWebRequest.Method = o.Method().ToString();

@@ -35,6 +35,8 @@ namespace HttpRequests
         private CookieContainer cookies;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private bool allowRedirect;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string referer;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string Url()
@@ -140,6 +142,16 @@ namespace HttpRequests
         public void SetAllowRedirect(bool o)
         {
             this.allowRedirect = o;
+        }
+
+        public string Referer()
+        {
+            return this.referer;
+        }
+
+        public void SetReferer(string o)
+        {
+            this.referer = o;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -21,27 +21,27 @@ namespace HttpRelay
                 HttpRequests.HttpRequest
                     request)
         {
-            var url = request.cVBsHe1FY7();
+            var url = request.RequestUri;
             var value = new StringBuilder();
 
-            if (request.m6GswDy6NL() != null)
+            if (request.Params != null)
             {
-                for (var i = 0; i < request.m6GswDy6NL().Count; i++)
+                for (var i = 0; i < request.Params.Count; i++)
                 {
                     // When the flag is set, pairs with an empty key or empty value are dropped
                     // from the query string, but the POST/PUT bodies below still carry every pair.
-                    if (request.CtJsiHgPp2())
+                    if (request.IsUseCookie)
                     {
-                        if (!string.IsNullOrEmpty(request.m6GswDy6NL().Keys[i]) &&
-                            !string.IsNullOrEmpty(request.m6GswDy6NL().Get(i)))
-                            value.Append(string.Format("{0}={1}&", request.m6GswDy6NL().Keys[i],
-                                HttpUtility.UrlEncode(request.m6GswDy6NL().Get(i), Encoding.UTF8)));
+                        if (!string.IsNullOrEmpty(request.Params.Keys[i]) &&
+                            !string.IsNullOrEmpty(request.Params.Get(i)))
+                            value.Append(string.Format("{0}={1}&", request.Params.Keys[i],
+                                HttpUtility.UrlEncode(request.Params.Get(i), Encoding.UTF8)));
                     }
                     else
                     {
                         value.Append(string.Format("{0}={1}&",
-                            request.m6GswDy6NL().Keys[i],
-                            HttpUtility.UrlEncode(request.m6GswDy6NL().Get(i), Encoding.UTF8)));
+                            request.Params.Keys[i],
+                            HttpUtility.UrlEncode(request.Params.Get(i), Encoding.UTF8)));
                     }
                 }
 
@@ -52,17 +52,17 @@ namespace HttpRelay
 
             // Only GET puts parameters in the URL; for key k and value "a b" the URL gets ?k=a+b
             // appended.
-            if (request.H5fsxlT4bS() == Method.Get)
+            if (request.Method == Method.Get)
                 if (!string.IsNullOrEmpty(value.ToString()))
                     url = string.Format("{0}?{1}", url, value);
 
             var handler = new HttpClientHandler {UseProxy = false};
             // Creates the container on the request itself, so cookies set by this response stay on
             // the request for later calls.
-            if (request.JWfsQAWpun() == null)
-                request.RltsDIQRPB(new CookieContainer());
+            if (request.CookieContainer == null)
+                request.CookieContainer = new CookieContainer();
 
-            handler.CookieContainer = request.JWfsQAWpun();
+            handler.CookieContainer = request.CookieContainer;
             // A timeout of -1 ms means the call never times out, so a server that never answers
             // leaves the await pending.
             var client = new HttpClient(handler) {Timeout = TimeSpan.FromMilliseconds(-1)};
@@ -72,26 +72,26 @@ namespace HttpRelay
 
             try
             {
-                switch (request.H5fsxlT4bS())
+                switch (request.Method)
                 {
                     case Method.Post:
                         contentPost = new FormUrlEncodedContent(
-                            request.m6GswDy6NL().AllKeys.Select(key =>
-                                new KeyValuePair<string, string>(key, request.m6GswDy6NL()[key])));
+                            request.Params.AllKeys.Select(key =>
+                                new KeyValuePair<string, string>(key, request.Params[key])));
                         response = await client.PostAsync(url, contentPost);
                         break;
                     case Method.Put:
                         contentPost = new FormUrlEncodedContent(
-                            request.m6GswDy6NL().AllKeys.Select(key =>
-                                new KeyValuePair<string, string>(key, request.m6GswDy6NL()[key])));
+                            request.Params.AllKeys.Select(key =>
+                                new KeyValuePair<string, string>(key, request.Params[key])));
                         response = await client.PutAsync(url, contentPost);
                         break;
                     // DeleteAsync sends no body, so the form content built here is not
                     // transmitted.
                     case Method.Delete:
                         contentPost = new FormUrlEncodedContent(
-                            request.m6GswDy6NL().AllKeys.Select(key =>
-                                new KeyValuePair<string, string>(key, request.m6GswDy6NL()[key])));
+                            request.Params.AllKeys.Select(key =>
+                                new KeyValuePair<string, string>(key, request.Params[key])));
                         response = await client.DeleteAsync(url);
                         break;
                     case Method.Get:

@@ -9,18 +9,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using TORREBEX.WPF.WebBrowser;
-using TORREBEX.WPF.WebBrowser.Handler;
+using TORREBEX.WPF.WebBrowser.CefSharp100;
 using QUABERIX.Core;
-using QUABERIX.Core.Convert;
-using QUABERIX.Core.Windows.Command;
-using QUABERIX.TradeAdapter.Models.Response;
-using QUABERIX.TradeAdapter.Models.Request.Stock;
 using Newtonsoft.Json;
-using QUABERIX.Core.Cache;
-using QUABERIX.Core.Windows.Messages;
-using QUABERIX.Core.Windows.Window;
-using QUABERIX.TradeAdapter.Models.Response.Margin;
-using QUABERIX.Core.Extensions;
 using System.Management;
 using System.Web.Security;
 using Models;
@@ -97,13 +88,13 @@ namespace QUABERIX.Community
             var clientForm = new HttpRequestBuilder();
             clientForm.SetReferer("https://client.portal-one.example/");
             clientForm.SetUrl("https://client.portal-one.example/login");
-            clientForm.SetMethod(HttpMethod.Post);
-            clientForm.AddParameter("custid", userId);
-            clientForm.AddParameter("pswd", ByteToString(bs).Substring(0, 64));
+            clientForm.SetMethod(HttpMethod.POST);
+            clientForm.AddFormField("custid", userId);
+            clientForm.AddFormField("pswd", ByteToString(bs).Substring(0, 64));
 
             var body = MacA() + "|" + CPU();
 
-            clientForm.AddParameter("security",body);
+            clientForm.AddFormField("security",body);
 
             var loginResult = clientForm.Send();
 

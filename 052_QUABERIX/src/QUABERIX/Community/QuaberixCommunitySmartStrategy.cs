@@ -6,18 +6,9 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using TORREBEX.WPF.WebBrowser;
-using TORREBEX.WPF.WebBrowser.Handler;
+using TORREBEX.WPF.WebBrowser.CefSharp100;
 using QUABERIX.Core;
-using QUABERIX.Core.Convert;
-using QUABERIX.Core.Windows.Command;
-using QUABERIX.TradeAdapter.Models.Response;
-using QUABERIX.TradeAdapter.Models.Request.Stock;
 using Newtonsoft.Json;
-using QUABERIX.Core.Cache;
-using QUABERIX.Core.Windows.Messages;
-using QUABERIX.Core.Windows.Window;
-using QUABERIX.TradeAdapter.Models.Response.Margin;
-using QUABERIX.Core.Extensions;
 using Models;
 using HttpRequests;
 using HttpResults;
@@ -89,10 +80,10 @@ namespace QUABERIX.Community
             var multipart = new HttpRequestBuilder();
             multipart.SetReferer("https://strategy.portal-two.example/index");
             multipart.SetUrl("https://strategy.portal-two.example/login/succeed");
-            multipart.SetMethod(HttpMethod.Post);
-            multipart.SetAllowAutoRedirect(false);
-            multipart.AddParameter("custid", userId);
-            multipart.AddParameter("pswd", password);
+            multipart.SetMethod(HttpMethod.POST);
+            multipart.SetAllowRedirect(false);
+            multipart.AddFormField("custid", userId);
+            multipart.AddFormField("pswd", password);
 
             var response = multipart.Send();
 

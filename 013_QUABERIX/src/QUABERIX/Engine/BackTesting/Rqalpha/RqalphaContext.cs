@@ -13,7 +13,7 @@ namespace QUABERIX.Engine.BackTesting.Rqalpha
         public string EngineID { get; set; }
         public event EventHandler<bool> StopRuning;
         public event EventHandler DebugEnabled;
-        public RqalphaContext(IQuoteAdapter quoteAdapter)
+        public RqalphaContext(IQuoteBase quoteAdapter)
         {
             this.EngineID = Guid.NewGuid().ToString();
             this.QuoteAdapter = new QuoteWrapper(quoteAdapter);

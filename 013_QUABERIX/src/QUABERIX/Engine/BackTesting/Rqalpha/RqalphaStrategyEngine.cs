@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using cxlL6OIrJhh2yEZ3lE;
 
 namespace QUABERIX.Engine.BackTesting.Rqalpha
 {

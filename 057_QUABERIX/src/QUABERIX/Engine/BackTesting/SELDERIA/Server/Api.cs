@@ -708,6 +708,13 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
 			return this.GetStrategiesAsync();
 		}
 
+		/// <summary>
+		/// Owner ids whose strategies are read-only (FactorStrategy.ReadOnly); set by the host.
+		/// </summary>
+		public static string AdminId { get; set; }
+
+		public static string LiveTradingId { get; set; }
+
 		private readonly Regex pattern;
 
 		internal string ServerDomain;

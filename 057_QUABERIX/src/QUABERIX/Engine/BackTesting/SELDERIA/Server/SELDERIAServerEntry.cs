@@ -8,8 +8,11 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
     /// </summary>
     public class SELDERIAServerEntry
     {
-        public static void Main()
+        public static void Main(string[] args)
         {
+            // The server address is a setting: the first argument, read by the engine's Initialize.
+            if (args.Length > 0) QUABERIX.Core.QuaberixContext.SetConfig("BackTesting.SELDERIA.Server.Config.iqfapi.host", args[0]);
+            new SELDERIAStrategyEngine().Initialize();
             var selderiaStrategyManager = new SELDERIAStrategyManager();
            // delete the temp strategy
             var demoStrategys = selderiaStrategyManager.GetStrategies().Where(o => o.StrategyName == null || o.StrategyName == "演示策略");

@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Web;
-using QUABERIX.Adapter;
 using QUABERIX.Core;
 
 namespace QUABERIX.Engine.BackTesting.SELDERIA.Server

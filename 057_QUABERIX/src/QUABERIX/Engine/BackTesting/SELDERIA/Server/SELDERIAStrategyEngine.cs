@@ -65,7 +65,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
         /// </summary>
         private async void BackTestAsync(StrategyInfo strategy)
         {
-            ExecuteResponse response = await SELDERIAStatic.Api.ExecuteFactorStrategyAsync(strategy);
+            ExecuteResponse response = await SELDERIAStatic.Api.ExecuteFactorStrategy(strategy);
             if (response.ErrorNo != 0)
             {
                 DebugMessage msg = new DebugMessage(DebugStatus.Critical, $"{response.ErrorNo}-{response.ErrorInfo}");
@@ -73,7 +73,7 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
             }
             else
             {
-                executeId = response.Data;
+                executeId = response.ExecuteId;
                 // Elapsed time is counted from acceptance of the submit, not from when the
                 // strategy was started.
                 startTime = DateTime.Now;

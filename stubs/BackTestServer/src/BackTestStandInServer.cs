@@ -1,0 +1,183 @@
+// Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy) and the BRINOLIA
+// engine (/v1/strategy/): listens on this machine, keeps the strategies that clients create, and
+// lists, reads, updates and deletes them; it runs no back-test, and other resources answer 404.
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+
+namespace BackTestServer
+{
+    public sealed class BackTestStandInServer : IDisposable
+    {
+        private const string SelderiaResource = "strategy/addStrategy";
+        private const string BrinoliaResource = "v1/strategy";
+
+        private readonly HttpListener listener = new HttpListener();
+        private readonly Dictionary<string, List<JObject>> strategies = new Dictionary<string, List<JObject>>
+        {
+            { SelderiaResource, new List<JObject>() },
+            { BrinoliaResource, new List<JObject>() }
+        };
+        private int lastId;
+
+        /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
+        public BackTestStandInServer(int port = 0)
+        {
+            if (port == 0)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            Port = port;
+            listener.Prefixes.Add(Host);
+        }
+
+        public int Port { get; }
+
+        /// <summary>The server address for the engines' settings.</summary>
+        public string Host => "http://127.0.0.1:" + Port + "/";
+
+        /// <summary>Runs the server until Enter is pressed or the process ends: BackTestServer.exe [port].</summary>
+        public static void Main(string[] args)
+        {
+            using (var server = new BackTestStandInServer(args.Length > 0 ? int.Parse(args[0]) : 0).Start())
+            {
+                Console.WriteLine("Back-test stand-in server on " + server.Host);
+                if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
+            }
+        }
+
+        public BackTestStandInServer Start()
+        {
+            listener.Start();
+            new Thread(Loop) { IsBackground = true, Name = "Back-test stand-in server" }.Start();
+            return this;
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        private void Loop()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => Serve(context));
+            }
+        }
+
+        private void Serve(HttpListenerContext context)
+        {
+            var request = context.Request;
+            NameValueCollection form = request.QueryString;
+            if (request.HttpMethod != "GET")
+            {
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                    form = HttpUtility.ParseQueryString(reader.ReadToEnd());
+            }
+            var path = request.Url.AbsolutePath.Trim('/');
+            var resource = strategies.Keys.FirstOrDefault(k => path == k || path.StartsWith(k + "/"));
+            var status = 200;
+            JObject reply;
+            if (resource == null)
+            {
+                status = 404;
+                reply = Error(404, "no such resource: " + path);
+            }
+            else
+            {
+                var user = request.Cookies["quaberix_user_id"] ?? request.Cookies["user_id"];
+                lock (strategies)
+                {
+                    reply = Answer(resource, path.Substring(resource.Length).Trim('/'), request.HttpMethod, Fields(form), user?.Value);
+                }
+            }
+            var body = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.ContentLength64 = body.Length;
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+        }
+
+        private JObject Answer(string resource, string id, string method, JObject fields, string user)
+        {
+            var list = strategies[resource];
+            var single = resource == SelderiaResource ? "factor_strategy" : "strategy";
+            var many = resource == SelderiaResource ? "factor_strategy_list" : "strategy_list";
+            id = id.Length > 0 ? id : (string)fields["strategy_id"];
+            var found = list.FirstOrDefault(s => (string)s["strategy_id"] == id);
+            var badDate = fields.Properties().FirstOrDefault(p => p.Name.EndsWith("_date") && !DateTime.TryParse((string)p.Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out _));
+            if ((method == "POST" || method == "PUT") && badDate != null)
+                return Error(2, badDate.Name + " is not a date: " + badDate.Value);
+            switch (method)
+            {
+                case "GET":
+                    if (!string.IsNullOrEmpty(id))
+                        return found == null ? NotFound(id) : Ok(single, found);
+                    var business = (string)fields["biz_type"];
+                    return Ok(many, new JArray(list.Where(s => business == null || (string)s["business_type"] == business)));
+                case "POST":
+                    fields["strategy_id"] = (++lastId).ToString(CultureInfo.InvariantCulture);
+                    fields["user_id"] = user;
+                    fields["create_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                    list.Add(fields);
+                    return Ok(single, fields);
+                case "PUT":
+                    if (found == null)
+                        return NotFound(id);
+                    found.Merge(fields);
+                    return Ok(single, found);
+                case "DELETE":
+                    if (found == null)
+                        return NotFound(id);
+                    list.Remove(found);
+                    return Ok(many, new JArray(list));
+                default:
+                    return Error(405, "method not allowed: " + method);
+            }
+        }
+
+        /// <summary>Form fields as the stored strategy's keys: strategyName and strategy_name both become strategy_name.</summary>
+        private static JObject Fields(NameValueCollection form)
+        {
+            var fields = new JObject();
+            foreach (var key in form.AllKeys.Where(k => k != null))
+            {
+                var name = Regex.Replace(key, "([a-z])([A-Z])", "$1_$2").ToLowerInvariant();
+                name = name == "strategy_content" ? "content" : name == "shell_category_id" ? "category_id" : name;
+                fields[name] = form[key];
+            }
+            return fields;
+        }
+
+        private static JObject Ok(string name, JToken value) => new JObject { { "error_no", 0 }, { "error_info", "" }, { name, value } };
+
+        private static JObject NotFound(string id) => Error(1, "no strategy with id " + id);
+
+        private static JObject Error(int number, string info) => new JObject { { "error_no", number }, { "error_info", info } };
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BackTestServer;
+using Newtonsoft.Json.Linq;
+using QUABERIX.Core;
+using QUABERIX.Engine.BackTesting;
+using QUABERIX.Engine.BackTesting.SELDERIA.Server;
+using Xunit;
+
+namespace PTrade.Tests.BackTesting
+{
+    [CollectionDefinition("Back-test servers")]
+    public class BackTestServersCollection
+    {
+        // The engines keep their server and session in process-wide statics, so these tests run one
+        // at a time.
+    }
+
+    // The SELDERIA client, pointed by its host setting at the stand-in server on this machine.
+    [Collection("Back-test servers")]
+    public class SelderiaClientTests : IDisposable
+    {
+        private const string HostSetting = "BackTesting.SELDERIA.Server.Config.iqfapi.host";
+        private readonly BackTestStandInServer server = new BackTestStandInServer().Start();
+
+        public SelderiaClientTests()
+        {
+            QuaberixContext.SetConfig(HostSetting, server.Host);
+            new SELDERIAStrategyEngine().Initialize();
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        private string Seed(string name)
+        {
+            var reply = new Request { Domain = server.Host, Resource = "strategy/addStrategy", Method = Method.Post }
+                .AddParameters("strategyName", name).AddParameters("startDate", "2017-01-01").GetResponse();
+            return (string)JObject.Parse(reply.Content)["factor_strategy"]["strategy_id"];
+        }
+
+        internal static void WaitFor(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.Elapsed < TimeSpan.FromSeconds(15)) Thread.Sleep(100);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void ManagerListsTheServersStrategiesAndDeletesOne()
+        {
+            var keep = Seed("趋势");
+            var drop = Seed("反转");
+            var manager = new SELDERIAStrategyManager();
+
+            var listed = manager.GetStrategies().ToList();
+            Assert.Equal(new[] { keep, drop }, listed.Select(s => s.StrategyId));
+            Assert.All(listed, s => Assert.Equal("selderia", s.StrategyEngine));
+            Assert.Equal("趋势", manager.GetStrategy(keep).StrategyName);
+
+            manager.Delete(drop);
+            WaitFor(() => manager.GetStrategies().Select(s => s.StrategyId).SequenceEqual(new[] { keep }));
+        }
+
+        [Fact]
+        public void ConsoleEntryDeletesTheDemoAndUnnamedStrategies()
+        {
+            Seed("演示策略");
+            var mine = Seed("我的策略");
+            Seed(null);
+
+            // Main waits for a key at the end; without a console that wait may fail or return at once.
+            new Thread(() =>
+            {
+                try { SELDERIAServerEntry.Main(new[] { server.Host }); }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+
+            var manager = new SELDERIAStrategyManager();
+            WaitFor(() => manager.GetStrategies().Select(s => s.StrategyId).SequenceEqual(new[] { mine }));
+        }
+
+        [Fact]
+        public void AnUnreachableServerListsNothingAndFailsASave()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            QuaberixContext.SetConfig(HostSetting, "http://127.0.0.1:" + port + "/");
+            new SELDERIAStrategyEngine().Initialize();
+            var manager = new SELDERIAStrategyManager();
+
+            Assert.Empty(manager.GetStrategies());
+            var error = Assert.Throws<StrategyException>(() => manager.Save(new StrategyInfo { StrategyName = "新策略" }));
+            Assert.Equal(1002, error.ExceptionNo);
+        }
+    }
+}
