@@ -9,6 +9,12 @@ namespace Bribebex.TradeApi
     public static class EntrustStatusConfig
     {
         public static readonly List<string> CannotCancelStatus = new List<string> { "5", "6", "8", "9" };
+
+        /// <summary>
+        /// The statuses '0' to '9' that CannotCancelStatus leaves, for counters that list the
+        /// cancellable statuses of a component order instead.
+        /// </summary>
+        public static readonly List<string> CanCancelComponentStatus = new List<string> { "0", "1", "2", "3", "4", "7" };
     }
 
     /// <summary>

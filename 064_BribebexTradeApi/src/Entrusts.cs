@@ -222,6 +222,16 @@ namespace Bribebex.TradeApi
         /// 定位串
         /// </summary>
         public string PositionStr { get; set; }
+        public string PageRequest { get; set; }
+        public string QueryRows { get; set; }
+        public char Status { get; set; }
+        public char OrderType { get; set; }
+        public char PlaceType { get; set; }
+        public char OrderWay { get; set; }
+        public string CsfcBeginDate { get; set; }
+        public string CsfcEndDate { get; set; }
+        public string ProdCode { get; set; }
+        public string OrderNo { get; set; }
     }
 
     /// <summary>
@@ -236,5 +246,7 @@ namespace Bribebex.TradeApi
         public OTCOperatorQryRequest(IUser user) : base(user)
         {
         }
+        public string AgencyNo { get; set; }
+        public string RealTraderCode { get; set; }
     }
 }

@@ -23,6 +23,19 @@ namespace Bribebex.TradeApi
         PTrade,
 
         Swap,
+
+        // Function numbers of the OTC direct-sale calls that OTCApi names through ApiType.
+        OTC_DIRECT_QRY = 362632,
+
+        OTC_HIS_DIRECT_QRY = 362636,
+
+        OTC_DIRECT_EXCUTE = 362637,
+
+        OTC_OPT_RESET_PWD = 362638,
+
+        OTC_OPT_FREEZE = 362639,
+
+        OTC_OPT_UNFREEZE = 362640,
     }
 
     /// <summary>

@@ -275,11 +275,11 @@ namespace Bribebex.TradeApi
                             result.BusinessPrice = unpacker.GetDouble("vBusinessPrice", 0); //成交价格
                             result.BusinessAmount = unpacker.GetInt("vBusinessAmount", 0); //成交数量
                             result.BusinessBalance = unpacker.GetDouble("vBusinessBalance", 0); //成交金额
-                            result.EntrustProp = unpacker.GetChar("chEntrustProp", '0'); //委托属性
+                            result.EntrustProp = unpacker.GetStr("chEntrustProp", "0"); //委托属性
                             result.BusinessFlag = unpacker.GetChar("chBusinessFlag", '0'); //成交标志
                             result.ReportTime = unpacker.GetStr("chReportTime", ""); //成交时间
                             result.EntrustStatus = unpacker.GetChar("chEntrustStatus", '0'); //委托状态
-                            result.InitDate = unpacker.GetStr("vInitDate", ""); //委托日期
+                            result.InitDate = unpacker.GetInt("vInitDate", 0); //委托日期
                             result.TransactionType = unpacker.GetChar("chTransactionType", '0'); //成交类型
                             result.OptionsType = unpacker.GetChar("chOptionsType", '0'); //看涨看跌标志
                             result.StrikePrice = unpacker.GetDouble("vStrikePrice", 0); //行权价格

@@ -12,6 +12,52 @@ namespace Bribebex.TradeApi
     {
         private sealed partial class DealQueryContext
         {
+            public FutuQryDealRequest request;
+            public string positionStr;
+            public Reply<FutuQryDealResponse> reply;
+            public int count;
+            public Action<IT2Packer> packerHandler;
+            public Action<IT2UnPacker> unpackerHandler;
+            public Action<Exception> exceptionHandler;
+
+            /// <summary>
+            /// Packs one page of the deal query: the fields of QryDeal, with the position of the
+            /// previous page's last row.
+            /// </summary>
+            internal void PackDealRequest(IT2Packer packer)
+            {
+                packer.AddField("chOpEntrustWay", T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField("chOpStation", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vBranchNo", T2PackerFieldType.Int, 16000000, 4);
+                packer.AddField("chClientId", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vFundAccount", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("chPassword", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vUserToken", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("chAssetProp", T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField("chExchangeType", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vContractCode", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vEntrustNo", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vQueryRequestNum", T2PackerFieldType.Int, 16000000, 4);
+                packer.AddField("vPositionStr", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vAccountCode", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("vAssetNo", T2PackerFieldType.String, 16000000, 4);
+                packer.AddValue(request.OpEntrustWay);
+                packer.AddValue(request.OpStation);
+                packer.AddValue(request.BranchNo);
+                packer.AddValue(request.ClientId);
+                packer.AddValue(request.FundAccount);
+                packer.AddValue(request.Password);
+                packer.AddValue(request.UserToken);
+                packer.AddValue(request.AssetProp);
+                packer.AddValue(request.ExchangeType);
+                packer.AddValue(request.ContractCode);
+                packer.AddValue(request.EntrustNo);
+                packer.AddValue(request.QueryRequestNum);
+                packer.AddValue(positionStr);
+                packer.AddValue(request.AccountCode);
+                packer.AddValue(request.AssetNo);
+            }
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal void OnDealRecords(IT2UnPacker unpacker)
             {

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
          /// <summary>
         /// 查询持仓
         /// </summary>
-        async Task<Reply<FutuQryHoldResponse>> IFutuApi.qryHold(FutuQryHoldRequest request)
+        public async Task<Reply<FutuQryHoldResponse>> QueryHold(FutuQryHoldRequest request)
         {
             Reply<FutuQryHoldResponse> reply = new Reply<FutuQryHoldResponse>();
             // The page counter starts at the page size only so the loop reads as a page-sized
@@ -136,7 +136,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询历史委托
         /// </summary>
-        async Task<Reply<FutuQryHisEntrustResponse>> IFutuApi.qryHisEntrust(FutuQryHisEntrustRequest request)
+        public async Task<Reply<FutuQryHisEntrustResponse>> QueryHisEntrust(FutuQryHisEntrustRequest request)
         {
             Reply<FutuQryHisEntrustResponse> reply = new Reply<FutuQryHisEntrustResponse>();
             // Only the assignment at the top of each pass matters. This initial value is never
@@ -260,7 +260,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询历史成交
         /// </summary>
-        async Task<Reply<FutuQryHisDealResponse>> IFutuApi.qryHisDeal(FutuQryHisDealRequest request)
+        public async Task<Reply<FutuQryHisDealResponse>> QueryHisDeal(FutuQryHisDealRequest request)
         {
             Reply<FutuQryHisDealResponse> reply = new Reply<FutuQryHisDealResponse>();
             // Each pass resets this before it is compared, so the starting value has no effect.

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// Fetches all open positions page by page through function 362862 and returns every row in
         /// one reply, or stops at the first error.
         /// </summary>
-        public override async Task<Reply<FutuQryHoldResponse>> QryHoldSpecialAsync(FutuQryHoldRequest request)
+        public async Task<Reply<FutuQryHoldResponse>> QryHoldSpecialAsync(FutuQryHoldRequest request)
         {
             var reply = new Reply<FutuQryHoldResponse>();
 
@@ -142,7 +142,7 @@ namespace Bribebex.TradeApi
         /// Fetches one margin-rate row per contract through function 362867, with the long and
         /// short ratios both read from the same row.
         /// </summary>
-        public override async Task<Reply<FutuQryMarginRateResponse>> QueryContractMarginRateAsync(FutuQryMarginRateRequest request)
+        public async Task<Reply<FutuQryMarginRateResponse>> QueryContractMarginRateAsync(FutuQryMarginRateRequest request)
         {
             var reply = new Reply<FutuQryMarginRateResponse>();
 
@@ -219,7 +219,7 @@ namespace Bribebex.TradeApi
         /// merges the long and short rows into one result per contract and hedge flag, paging with
         /// a position string.
         /// </summary>
-        public override async Task<Reply<FutuQryMarginRateResponse>> QueryContractMarginRateMoreAsync(FutuQryMarginRateRequest request)
+        public async Task<Reply<FutuQryMarginRateResponse>> QueryContractMarginRateMoreAsync(FutuQryMarginRateRequest request)
         {
             var reply = new Reply<FutuQryMarginRateResponse>();
             int count = request.QueryRequestNum;

@@ -11,53 +11,6 @@ namespace Bribebex.TradeApi
     {
 
         /// <summary>
-        /// Sends a bank-to-securities transfer through gateway function 332200 and returns a reply
-        /// object created before the call.
-        /// </summary>
-        public async Task<Reply<BankSecuTransferResponse>> BankSecuTransfer(BankSecuTransferRequest request)
-        {
-            var res = new Reply<BankSecuTransferResponse>();
-
-            await new UfxFunction(Transport, SysNodeId)
-            {
-                FunctionNo = 332200,
-                PackerHandler = delegate (IT2Packer packer)
-                {
-                    // Field codes are resolved from property names on BankSecuTransferResponse, so
-                    // these strings must match its property names.
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("MoneyType"), T2PackerFieldType.Char);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("FuncId"), T2PackerFieldType.Int);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("CurrentCash"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("UfxBankNo"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("BankSerialNo"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("Reference"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("TransSerialNo"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("TransDirection"), T2PackerFieldType.Char);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("TransAmount"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(BankSecuTransferResponse).GetT2FieldCode("BankTransFee"), T2PackerFieldType.Str);
-
-                    // Every request member is converted to text with ToString before it is packed.
-                    packer.AddValue(request.BranchNo.ToString());
-                    packer.AddValue(request.OpEntrustWay.ToString());
-                    packer.AddValue(request.OpStation.ToString());
-                    packer.AddValue(request.ClientId.ToString());
-                    packer.AddValue(request.FundAccount.ToString());
-                    packer.AddValue(request.Password.ToString());
-                    packer.AddValue(request.UserToken.ToString());
-                    packer.AddValue(request.AssetProp.ToString());
-                },
-                UnPackerHandler = delegate (IT2UnPacker reader)
-                {
-                },
-                ExceptionHandler = delegate (Exception ex)
-                {
-                }
-            }.Call();
-
-            return res;
-        }
-
-        /// <summary>
         /// Sends a password change through gateway function 331101. The reply starts empty and
         /// carries an error only if the call throws.
         /// </summary>
@@ -181,52 +134,5 @@ namespace Bribebex.TradeApi
 
         }
 
-        /// <summary>
-        /// Cancels an earlier order through gateway function 301108, identified by EntrustNo
-        /// together with the account fields.
-        /// </summary>
-        public async Task<Reply<FutuWithdrawResponse>> Withdraw(FutuWithdrawRequest request)
-        {
-            var reply = new Reply<FutuWithdrawResponse>();
-            await new UfxFunction(Transport, SysNodeId)
-            {
-                FunctionNo = 301108,
-                PackerHandler = delegate (IT2Packer packer)
-                {
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("OpEntrustWay"), T2PackerFieldType.Char);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("OpStation"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("BranchNo"), T2PackerFieldType.Int);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("ClientId"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("FundAccount"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("Password"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("UserToken"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("AssetProp"), T2PackerFieldType.Char);
-                    // EntrustNo is declared as a string field, which is why its value is converted
-                    // with ToString below.
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("EntrustNo"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("AccountCode"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("AssetNo"), T2PackerFieldType.Str);
-                    packer.AddField(typeof(FutuWithdrawRequest).GetT2FieldCode("CombiNo"), T2PackerFieldType.Str);
-
-                    // The order is positional, matching the 12 fields declared above.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.AssetProp);
-                    // The conversion keeps the packed value consistent with the Str type declared
-                    // for this field.
-                    packer.AddValue(request.EntrustNo.ToString());
-                    packer.AddValue(request.AccountCode);
-                    packer.AddValue(request.AssetNo);
-                    packer.AddValue(request.CombiNo);
-
-                },
-            }.Call();
-            return reply;
-        }
     }
 }

@@ -43,6 +43,11 @@ namespace Bribebex.TradeApi
         /// </summary>
         public IT2DataHandler T2 { get; private set; }
 
+        /// <summary>
+        /// The handler that the calls are sent through (the pieces name T2 so).
+        /// </summary>
+        private IT2DataHandler Transport => T2;
+
         public ApiType ApiType
         {
             // A fixed value that identifies this implementation. Callers that switch on ApiType
@@ -73,6 +78,28 @@ namespace Bribebex.TradeApi
             return T2.GetSubscriber(name, 30000, 256, 512);
         }
 
+        // The settlement-confirm query, the contract-type query, the login log and the challenge
+        // are not offered by this API; like the other APIs' unsupported calls, they throw.
+        public Task<Reply<FutuQrySettlementConfirmResponse>> QuerySettlementConfirm(FutuQrySettlementConfirmRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public Task<Reply<FutuQryContractTypeResponse>> QueryContractType(FutuQryContractTypeRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public Task<Reply<FutuLoginLogInsertResponse>> FutuLoginLogInsert(FutuLoginLogInsertRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
         #region 阻塞类接口
 
         /// <summary>
@@ -84,33 +111,13 @@ namespace Bribebex.TradeApi
             return result;
         }
 
-        /// <summary>
-        /// 委托
-        /// </summary>
-        public async Task<Reply<FutuEntrustResponse>> Entrust(FutuEntrustRequest request)
-        {
-            var result = new Reply<FutuEntrustResponse>();
-
-        
-            return result;
-        }
-
-    /// <summary>
-    /// 结算单确认
-    /// </summary>
-    public async Task<Reply<FutuSettlementConfirmResponse>> ConfirmSettlement(FutuSettlementConfirmRequest request)
-    {
-        var result = new Reply<FutuSettlementConfirmResponse>();
-        return result;
-    }
     #region main
     /// <summary>
     /// 查询资金
     /// </summary>
     public async Task<Reply<FutuQryBalanceResponse>> QueryBalance(FutuQryBalanceRequest request)
         {
-            var result = new Reply<FutuQryBalanceResponse>();
-            return result;
+            return await QryBalance(request);
         }
 
         /// <summary>
@@ -118,8 +125,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuQryContractCodeResponse>> QueryContractCode(FutuQryContractCodeRequest request)
         {
-            var result = new Reply<FutuQryContractCodeResponse>();
-            return result;
+            return await QryContractCode(request);
         }
 
         /// <summary>
@@ -127,8 +133,16 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuQryDealResponse>> QueryDeal(FutuQryDealRequest request)
         {
-            var result = new Reply<FutuQryDealResponse>();
-            return result;
+            // Runs the paged query state machine.
+            var machine = new DealQueryStateMachine
+            {
+                Builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder<Reply<FutuQryDealResponse>>.Create(),
+                request = request,
+                Owner = this,
+                State = -1
+            };
+            machine.Builder.Start(ref machine);
+            return await machine.Builder.Task;
         }
 
     /// <summary>
@@ -136,38 +150,16 @@ namespace Bribebex.TradeApi
     /// </summary>
     public async Task<Reply<FutuQryEntrustResponse>> QueryEntrust(FutuQryEntrustRequest request)
     {
-        var result = new Reply<FutuQryEntrustResponse>();                                      
-        return result;
-    }
-
-    /// <summary>
-    /// 查询历史委托
-    /// </summary>
-    public async Task<Reply<FutuQryHisEntrustResponse>> QueryHisEntrust(FutuQryHisEntrustRequest request)
-    {
-        var result = new Reply<FutuQryHisEntrustResponse>();
-       
-        return result;
-    }
-
-    /// <summary>
-    /// 查询历史成交
-    /// </summary>
-    public async Task<Reply<FutuQryHisDealResponse>> QueryHisDeal(FutuQryHisDealRequest request)
-    {
-        var result = new Reply<FutuQryHisDealResponse>();
-
-        return result;
-    }
-
-    /// <summary>
-    /// 查询持仓
-    /// </summary>
-    public async Task<Reply<FutuQryHoldResponse>> QueryHold(FutuQryHoldRequest request)
-    {
-        var result = new Reply<FutuQryHoldResponse>();
-     
-        return result;
+        // Runs the paged query state machine.
+        var machine = new EntrustQueryStateMachine
+        {
+            Builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder<Reply<FutuQryEntrustResponse>>.Create(),
+            request = request,
+            Owner = this,
+            State = -1
+        };
+        machine.Builder.Start(ref machine);
+        return await machine.Builder.Task;
     }
 
         /// <summary>
@@ -175,8 +167,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuQryMarginRateResponse>> QueryMarginRate(FutuQryMarginRateRequest request)
         {
-            var result = new Reply<FutuQryMarginRateResponse>();
-            return result;
+            return await QryMarginRate(request);
         }
     #endregion
 
@@ -186,8 +177,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuQryMarginRateResponse>> QueryO32MarginRate(FutuQryMarginRateRequest request)
         {
-            var result = new Reply<FutuQryMarginRateResponse>();
-            return result;
+            return await QryMarginRate(request);
         }
 
         /// <summary>
@@ -195,9 +185,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuQryCommissionRateResponse>> QueryCommissionRate(FutuQryCommissionRateRequest request)
         {
-            var result = new Reply<FutuQryCommissionRateResponse>();
-           
-            return result;
+            return await QryCommissionRate(request);
         }
 
         /// <summary>
@@ -205,9 +193,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuQryMaxOrderAmountResponse>> QueryMaxOrderAmount(FutuQryMaxOrderAmountRequest request)
         {
-            var result = new Reply<FutuQryMaxOrderAmountResponse>();
-            
-            return result;
+            return await QryMaxOrderAmount(request);
         }
 
         /// <summary>
@@ -215,21 +201,8 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<FutuQrySettlementResponse>> QuerySettlement(FutuQrySettlementRequest request)
         {
-            var result = new Reply<FutuQrySettlementResponse>();
-          
-            return result;
+            return await QrySettlement(request);
         }
-
-        /// <summary>
-        /// 出入金
-        /// </summary>
-        public async Task<Reply<FutuWithdrawResponse>> Withdraw(FutuWithdrawRequest request)
-        {
-            var result = new Reply<FutuWithdrawResponse>();
-
-       
-            return result;
-      }
 
         #endregion
 
@@ -248,9 +221,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<BankInfoQryResponse>> BankInfoQuery(BankInfoQryRequest request)
         {
-            var result = new Reply<BankInfoQryResponse>();
-          
-            return result;
+            return await BankInfoQry(request);
         }
 
         /// <summary>
@@ -258,9 +229,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<SerialNoQryResponse>> SerialNoQuery(SerialNoQryRequest request)
         {
-            var result = new Reply<SerialNoQryResponse>();
-        
-            return result;
+            return await SerialNoQry(request);
         }
 
         /// <summary>
@@ -268,31 +237,9 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<BankTransferQryResponse>> BankTransferQuery(BankTransferQryRequest request)
         {
-            var result = new Reply<BankTransferQryResponse>();
-
-            return result;
+            return await BankTransferQry(request);
         }
 
-    /// <summary>
-    /// 银期转账
-    /// </summary>
-    public async Task<Reply<BankSecuTransferResponse>> BankSecuTransfer(BankSecuTransferRequest request)
-    {
-        var result = new Reply<BankSecuTransferResponse>();
-
-   
-        return result;
-    }
-
-
-    /// <summary>
-    /// 修改密码
-    /// </summary>
-    public async Task<Reply<ModifyPwdResponse>> ModifyPwd(ModifyPwdRequest request)
-        {
-            var result = new Reply<ModifyPwdResponse>();
-            return result;
-        }
 
     #endregion
 

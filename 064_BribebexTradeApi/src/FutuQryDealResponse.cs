@@ -326,5 +326,18 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public char EntrustBs { get; set; }
+        public char EntrustOc { get; set; }
+        public string MoneyType { get; set; }
+        public string ContractCodeName { get; set; }
+        public char ProductClass { get; set; }
+        public string ContractClassCode { get; set; }
+        public int EntrustAmount { get; set; }
+        public char BusinessFlag { get; set; }
+        public string ReportTime { get; set; }
+        public char TransactionType { get; set; }
+        public char OptionsType { get; set; }
+        public double StrikePrice { get; set; }
+        public string UnderlyingContractCode { get; set; }
     }
 }

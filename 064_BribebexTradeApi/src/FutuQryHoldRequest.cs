@@ -16,5 +16,6 @@ namespace Bribebex.TradeApi
         /// 合约代码
         /// </summary>
         public string ContractCode { get; set; }
+        public string ExchangeType { get; set; }
     }
 }

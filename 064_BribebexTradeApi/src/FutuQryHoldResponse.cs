@@ -359,5 +359,19 @@ namespace Bribebex.TradeApi
         /// 币种类型
         /// </summary>
         public string MoneyType { get; set; }
+        public double KeepMargin { get; set; }
+        public double ForcedropPrice { get; set; }
+        public double PaidIncome { get; set; }
+        public string ErrorMessage { get; set; }
+        public char FuturesDirection { get; set; }
+        public int InitDate { get; set; }
+        public string ClientName { get; set; }
+        public string FuturesAccount { get; set; }
+        public string FutuCode { get; set; }
+        public string PositionStr { get; set; }
+        public double MarketPrice { get; set; }
+        public double FutuMargin { get; set; }
+        public int AmountPerHand { get; set; }
+        public double FloatIncome { get; set; }
     }
 }

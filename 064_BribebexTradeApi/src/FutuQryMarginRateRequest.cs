@@ -27,5 +27,7 @@ namespace Bribebex.TradeApi
         /// 交易所类型: shfe-期货交易所 cffex-中金交易所 dce-大商交易所 czce-郑商交易所 cde-能源交易所 other-其它
         /// </summary>
         public string ExchangeType { get; set; }
+        public string FutureKind { get; set; }
+        public string ContractType { get; set; }
     }
 }

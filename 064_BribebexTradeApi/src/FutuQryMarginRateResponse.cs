@@ -58,5 +58,7 @@ namespace Bribebex.TradeApi
         /// 资产账号
         /// </summary>
         public string AssetNo { get; set; }
+        public double MarginRatio { get; set; }
+        public double MaxContract { get; set; }
     }
 }

@@ -32,5 +32,11 @@ namespace Bribebex.TradeApi
         /// 借入天数
         /// </summary>
         public int EntrustTerm { get; set; }
+        public string StockAccount { get; set; }
+        public string SeatNo { get; set; }
+        public int RequestNum { get; set; }
+        public string PositionStr { get; set; }
+        public int ModifyDate { get; set; }
+        public string IntentionCode { get; set; }
     }
 }

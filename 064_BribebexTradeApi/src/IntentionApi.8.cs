@@ -89,7 +89,7 @@ namespace Bribebex.TradeApi
                             ExpectedListDate = unpacker.GetInt("expected_list_date"),
                             RefcQuotDtlId = unpacker.GetInt("refc_quot_dtl_id"),
                             PublishOrgName = unpacker.GetStr("publish_org_name"),
-                            UnMatchAmount = unpacker.GetDouble("un_match_amount"),
+                            UnMatchAmount = unpacker.GetInt("un_match_amount"),
                             ValidFlag = unpacker.GetStr("valid_flag"),
                             IptsQuoteType = unpacker.GetInt("ipts_quote_type"),
 

@@ -124,7 +124,7 @@ namespace Bribebex.TradeApi
                 packer.AddField(OPSProperty.CLIENT_ID, T2PackerFieldType.String, 16000000, 4);
                 packer.AddField(OPSProperty.FUND_ACCOUNT, T2PackerFieldType.String, 16000000, 4);
                 packer.AddField(OPSProperty.PASSWORD, T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(OPSProperty.PASSWORD_TYPE, T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(OPSProperty.USER_TOKEN, T2PackerFieldType.String, 16000000, 4);
                 packer.AddField(OPSProperty.ASSET_PROP, T2PackerFieldType.Char, 16000000, 4);
                 packer.AddField(OPSProperty.CLIENT_GUID, T2PackerFieldType.String, 16000000, 4);
                 packer.AddField(OPSProperty.CLIENT_INFO, T2PackerFieldType.String, 16000000, 4);
@@ -151,7 +151,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.ClientId);
                 packer.AddValue(request.FundAccount);
                 packer.AddValue(request.Password);
-                // This is the seventh value, so it fills the PASSWORD_TYPE field declared seventh
+                // This is the seventh value, so it fills the USER_TOKEN field declared seventh
                 // above. Every operation that sends credentials uses the same pairing.
                 packer.AddValue(request.UserToken);
                 packer.AddValue(request.AssetProp);
@@ -204,7 +204,7 @@ namespace Bribebex.TradeApi
                 packer.AddField(OPSProperty.CLIENT_ID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.FUND_ACCOUNT, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.PASSWORD, T2PackerFieldType.String);
-                packer.AddField(OPSProperty.PASSWORD_TYPE, T2PackerFieldType.String);
+                packer.AddField(OPSProperty.USER_TOKEN, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.ASSET_PROP, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_GUID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_INFO, T2PackerFieldType.String);
@@ -268,7 +268,7 @@ namespace Bribebex.TradeApi
                 packer.AddField(OPSProperty.CLIENT_ID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.FUND_ACCOUNT, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.PASSWORD, T2PackerFieldType.String);
-                packer.AddField(OPSProperty.PASSWORD_TYPE, T2PackerFieldType.String);
+                packer.AddField(OPSProperty.USER_TOKEN, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.ASSET_PROP, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_GUID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_INFO, T2PackerFieldType.String);
@@ -332,7 +332,7 @@ namespace Bribebex.TradeApi
                 packer.AddField(OPSProperty.CLIENT_ID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.FUND_ACCOUNT, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.PASSWORD, T2PackerFieldType.String);
-                packer.AddField(OPSProperty.PASSWORD_TYPE, T2PackerFieldType.String);
+                packer.AddField(OPSProperty.USER_TOKEN, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.ASSET_PROP, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_GUID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_INFO, T2PackerFieldType.String);
@@ -399,7 +399,7 @@ namespace Bribebex.TradeApi
                 packer.AddField(OPSProperty.CLIENT_ID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.FUND_ACCOUNT, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.PASSWORD, T2PackerFieldType.String);
-                packer.AddField(OPSProperty.PASSWORD_TYPE, T2PackerFieldType.String);
+                packer.AddField(OPSProperty.USER_TOKEN, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.ASSET_PROP, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_GUID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_INFO, T2PackerFieldType.String);
@@ -455,7 +455,7 @@ namespace Bribebex.TradeApi
                 packer.AddField(OPSProperty.CLIENT_ID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.FUND_ACCOUNT, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.PASSWORD, T2PackerFieldType.String);
-                packer.AddField(OPSProperty.PASSWORD_TYPE, T2PackerFieldType.String);
+                packer.AddField(OPSProperty.USER_TOKEN, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.ASSET_PROP, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_GUID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_INFO, T2PackerFieldType.String);
@@ -826,7 +826,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.BusinessCode);
                 // ExchangeType is tenth here, between BusinessCode and IntentionCode, so it must
                 // be declared in that position as well.
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.IntentionEntrustCode);
                 packer.AddValue(request.HistoryFlag);
@@ -863,7 +863,7 @@ namespace Bribebex.TradeApi
                 packer.AddField(OPSProperty.CLIENT_ID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.FUND_ACCOUNT, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.PASSWORD, T2PackerFieldType.String);
-                packer.AddField(OPSProperty.PASSWORD_TYPE, T2PackerFieldType.String);
+                packer.AddField(OPSProperty.USER_TOKEN, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.ASSET_PROP, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_GUID, T2PackerFieldType.String);
                 packer.AddField(OPSProperty.CLIENT_INFO, T2PackerFieldType.String);
@@ -1132,7 +1132,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.ModifyDate);
                 packer.AddValue(request.IntentionCode);
                 packer.AddValue(request.StockCode);
-                packer.AddValue((int)request.ExchangeType);
+                packer.AddValue(request.ExchangeType);
             },
             (IT2UnPacker unpacker) =>
             {

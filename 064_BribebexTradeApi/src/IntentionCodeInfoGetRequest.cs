@@ -24,5 +24,6 @@ namespace Bribebex.TradeApi
 		}
 
 
+        public string IntentionCode { get; set; }
     }
 }

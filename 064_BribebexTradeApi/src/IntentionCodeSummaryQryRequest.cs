@@ -27,5 +27,10 @@ namespace Bribebex.TradeApi
 		}
 
 
+        public string StockAccount { get; set; }
+        public string SeatNo { get; set; }
+        public string IntentionCode { get; set; }
+        public string TradeType { get; set; }
+        public int ExchangeType { get; set; }
     }
 }

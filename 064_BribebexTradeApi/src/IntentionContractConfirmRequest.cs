@@ -25,5 +25,10 @@ namespace Bribebex.TradeApi
 		}
 
 
+        public string BusinessCode { get; set; }
+        public int ExchangeType { get; set; }
+        public string IntentionStockAccount { get; set; }
+        public string IntentionCode { get; set; }
+        public string IntentionBalance { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace Bribebex.TradeApi
     /// </summary>
     public class IntentionContractConfirmResponse : Response
     {
+        public int ErrorNo { get; set; }
+        public string ErrorInfo { get; set; }
     }
 }

@@ -100,5 +100,19 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string SeatNo { get; set; }
+        public string CustCode { get; set; }
+        public string BusinessCode { get; set; }
+        public string IntentionCode { get; set; }
+        public string IntentionEntrustCode { get; set; }
+        public string HistoryFlag { get; set; }
+        public string BusinessStatus { get; set; }
+        public string CurrencyNo { get; set; }
+        public string QueryStartDate { get; set; }
+        public string QueryEndDate { get; set; }
+        public string IncrementFlag { get; set; }
+        public string QueryBeginDate { get; set; }
+        public string QueryBeginTime { get; set; }
+        public string QueryMode { get; set; }
     }
 }

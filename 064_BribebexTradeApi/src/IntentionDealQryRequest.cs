@@ -32,5 +32,7 @@ namespace Bribebex.TradeApi
 		}
 
 
+        public string IntentionCode { get; set; }
+        public int ExchangeType { get; set; }
     }
 }

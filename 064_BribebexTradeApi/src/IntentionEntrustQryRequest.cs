@@ -33,5 +33,13 @@ namespace Bribebex.TradeApi
 		}
 
 
+        public string SeatNo { get; set; }
+        public string IntentionCode { get; set; }
+        public string StockCode { get; set; }
+        public string IncrementFlag { get; set; }
+        public string QueryMode { get; set; }
+        public string ModifyDate { get; set; }
+        public string HistoryFlag { get; set; }
+        public int ExchangeType { get; set; }
     }
 }

@@ -141,5 +141,6 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string OrderId { get; set; }
     }
 }

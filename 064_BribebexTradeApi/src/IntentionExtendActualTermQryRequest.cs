@@ -22,5 +22,13 @@ namespace Bribebex.TradeApi
         /// 续借天数
         /// </summary>
         public int EntrustTerm { get; set; }
+        public string StockAccount { get; set; }
+        public string SeatNo { get; set; }
+        public int RequestNum { get; set; }
+        public string PositionStr { get; set; }
+        public int ModifyDate { get; set; }
+        public string IntentionCode { get; set; }
+        public string StockCode { get; set; }
+        public int ExchangeType { get; set; }
     }
 }

@@ -32,5 +32,11 @@ namespace Bribebex.TradeApi
 		}
 
 
+        public string SeatNo { get; set; }
+        public string LogNo { get; set; }
+        public string IntentionCode { get; set; }
+        public string StockCode { get; set; }
+        public string HistoryFlag { get; set; }
+        public int ExchangeType { get; set; }
     }
 }

@@ -83,5 +83,12 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string StockCode { get; set; }
+        public int ExchangeType { get; set; }
+        public string LogNo { get; set; }
+        public string TradeType { get; set; }
+        public string ExtendAmount { get; set; }
+        public string ExtendTerm { get; set; }
+        public string ExtendRate { get; set; }
     }
 }

@@ -32,5 +32,10 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string SeatNo { get; set; }
+        public int BatchNo { get; set; }
+        public string StockCode { get; set; }
+        public int ExchangeType { get; set; }
+        public string OriginalBusinessCode { get; set; }
     }
 }

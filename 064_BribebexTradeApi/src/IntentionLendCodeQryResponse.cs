@@ -91,5 +91,7 @@ namespace Bribebex.TradeApi
         /// 发布类型
         /// </summary>
         public int IptsQuoteType { get;set;}
+        public double TotalAmount { get; set; }
+        public double FcstMatchAmount { get; set; }
     }
 }

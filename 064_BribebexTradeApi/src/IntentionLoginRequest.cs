@@ -16,5 +16,8 @@ namespace Bribebex.TradeApi
         /// 账户类型 1:专户 2:集中交易通账户
         /// </summary>
         public int AccessAccountType { get; set; }
+        public string StockAccount { get; set; }
+        public string SeatNo { get; set; }
+        public int ExchangeType { get; set; }
     }
 }

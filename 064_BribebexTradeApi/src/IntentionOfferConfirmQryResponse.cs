@@ -45,5 +45,27 @@ namespace Bribebex.TradeApi
         /// The quote confirm result.
         /// </value>
         public int QuoteConfirmResult { get; set; }
+        public string CompactId { get; set; }
+        public string StockCode { get; set; }
+        public string StockName { get; set; }
+        public string ExchangeType { get; set; }
+        public string RivalOrgName { get; set; }
+        public double InqyRsltAmount { get; set; }
+        public int InqyRsltTerm { get; set; }
+        public double InqyRsltRate { get; set; }
+        public int DsgnTradeDate { get; set; }
+        public int AhedFinsDate { get; set; }
+        public string CbpconferId { get; set; }
+        public int BusinessOperateClass { get; set; }
+        public string OrderId { get; set; }
+        public string Remark { get; set; }
+        public string ExtSystemMemo { get; set; }
+        public string RivalContact { get; set; }
+        public string RivalPhone { get; set; }
+        public int InqyRsltDate { get; set; }
+        public int InqyRsltTime { get; set; }
+        public int ApptNoCrtDate { get; set; }
+        public int ApptNoCrtTime { get; set; }
+        public int InqyBusinessType { get; set; }
     }
 }

@@ -57,5 +57,10 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string RequestNum { get; set; }
+        public int ExchangeType { get; set; }
+        public string StockCode { get; set; }
+        public string TradeType { get; set; }
+        public string OrderSide { get; set; }
     }
 }

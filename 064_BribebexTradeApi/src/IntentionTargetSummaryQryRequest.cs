@@ -22,5 +22,14 @@ namespace Bribebex.TradeApi
 		}
 
 
+        public string StockNo { get; set; }
+        public string StockMarket { get; set; }
+        public int OrderSide { get; set; }
+        public string StockAccount { get; set; }
+        public string SeatNo { get; set; }
+        public int ExchangeType { get; set; }
+        public string IntentionCode { get; set; }
+        public string StockCode { get; set; }
+        public string TradeType { get; set; }
     }
 }

@@ -12,5 +12,12 @@ namespace Bribebex.TradeApi
         public IntentionUnconfirmedCodeQryRequest(IUser user) : base(user)
         {
         }
+        public string StockAccount { get; set; }
+        public string SeatNo { get; set; }
+        public int RequestNum { get; set; }
+        public string PositionStr { get; set; }
+        public string IntentionCode { get; set; }
+        public string StockCode { get; set; }
+        public int ExchangeType { get; set; }
     }
 }

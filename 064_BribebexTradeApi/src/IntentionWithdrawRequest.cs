@@ -34,5 +34,9 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string SeatNo { get; set; }
+        public string OriginalOrderId { get; set; }
+        public int ExchangeType { get; set; }
+        public string ValidityTerm { get; set; }
     }
 }

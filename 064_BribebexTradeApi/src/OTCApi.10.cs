@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// This makes a single call with no paging. The answer rows are returned as a list, and
         /// failures are reported through the reply's error rather than thrown.
         /// </summary>
-        public async Task<Reply<OfEcontractSignResponse>> EcontractSign(OfEcontractSignRequest request)
+        public async Task<Reply<OfEcontractSignResponse>> SignOfEcontract(OfEcontractSignRequest request)
         {
             Reply<OfEcontractSignResponse> reply = new Reply<OfEcontractSignResponse>();
 
@@ -123,7 +123,7 @@ namespace Bribebex.TradeApi
         /// This is a single call with no paging. Its result rows have the same layout as those of
         /// EcontractSign.
         /// </summary>
-        public async Task<Reply<OfEcontractQryResponse>> EcontractQry(OfEcontractQryRequest request)
+        public async Task<Reply<OfEcontractQryResponse>> QryOfEcontract(OfEcontractQryRequest request)
         {
             Reply<OfEcontractQryResponse> reply = new Reply<OfEcontractQryResponse>();
 
@@ -229,7 +229,7 @@ namespace Bribebex.TradeApi
         /// This repeats the call, page by page, until a short page or an error, and gathers all
         /// rows into one reply.
         /// </summary>
-        public async Task<Reply<ExtProdProdArgQryResponse>> ExtProdProdArgQry(ExtProdProdArgQryRequest request)
+        public async Task<Reply<ExtProdProdArgQryResponse>> QueryExtProdProdArg(ExtProdProdArgQryRequest request)
         {
             Reply<ExtProdProdArgQryResponse> reply = new Reply<ExtProdProdArgQryResponse>();
 
@@ -349,7 +349,7 @@ namespace Bribebex.TradeApi
         /// This is a single call with no paging. The operator rows are returned as a list, or the
         /// error message is set instead.
         /// </summary>
-        public async Task<Reply<OTCOperatorQryResponse>> OTCOperatorQry(OTCOperatorQryRequest request)
+        public async Task<Reply<OTCOperatorQryResponse>> QueryOTCOperator(OTCOperatorQryRequest request)
         {
             Reply<OTCOperatorQryResponse> reply = new Reply<OTCOperatorQryResponse>();
 

@@ -92,7 +92,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request">请求参数:OTCOperatorAddRequest</param>
 		/// <returns>返回响应结果:OTCOperatorAddResponse</returns>
-		public async Task<Reply<OTCOperatorAddResponse>> OperatorAddAsync(OTCOperatorAddRequest request)
+		public async Task<Reply<OTCOperatorAddResponse>> AddOTCOperator(OTCOperatorAddRequest request)
 		{
 			Reply<OTCOperatorAddResponse> reply = new Reply<OTCOperatorAddResponse>();
 
@@ -159,7 +159,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request">请求参数:OTCOperatorModRequest</param>
 		/// <returns>返回响应结果:OTCOperatorModResponse</returns>
-		public async Task<Reply<OTCOperatorModResponse>> OperatorModAsync(OTCOperatorModRequest request)
+		public async Task<Reply<OTCOperatorModResponse>> ModOTCOperator(OTCOperatorModRequest request)
 		{
 			Reply<OTCOperatorModResponse> reply = new Reply<OTCOperatorModResponse>();
 
@@ -222,7 +222,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request">请求参数:OTCOperatorDelRequest</param>
 		/// <returns>返回响应结果:OTCOperatorDelResponse</returns>
-		public async Task<Reply<OTCOperatorDelResponse>> OperatorDelAsync(OTCOperatorDelRequest request)
+		public async Task<Reply<OTCOperatorDelResponse>> DelOTCOperator(OTCOperatorDelRequest request)
 		{
 			Reply<OTCOperatorDelResponse> reply = new Reply<OTCOperatorDelResponse>();
 

@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// Logs the operator in through function 362630 and returns the operator's kind and name
         /// together with the fund account and password that come back.
         /// </summary>
-        public async Task<Reply<OTCOperatorLoginResponse>> OperatorLogin(OTCOperatorLoginRequest request)
+        public async Task<Reply<OTCOperatorLoginResponse>> OTCOperatorLogin(OTCOperatorLoginRequest request)
         {
             var reply = new Reply<OTCOperatorLoginResponse>();
             await new UfxFunction(SysNodeId)
@@ -75,7 +75,7 @@ namespace Bribebex.TradeApi
         /// Lists the workstations bound to an operator through function 362628, one entry per row
         /// returned.
         /// </summary>
-        public async Task<Reply<OTCOperatorStationQryResponse>> OperatorStationQry(OTCOperatorStationQryRequest request)
+        public async Task<Reply<OTCOperatorStationQryResponse>> QueryOTCOperatorStation(OTCOperatorStationQryRequest request)
         {
             var reply = new Reply<OTCOperatorStationQryResponse>();
             await new UfxFunction(SysNodeId)
@@ -147,7 +147,7 @@ namespace Bribebex.TradeApi
         /// request.StationInfos. No reply fields are read, so success is shown only by the absence
         /// of an error on the reply.
         /// </summary>
-        public async Task<Reply<OTCOperatorStationSetResponse>> OperatorStationSet(OTCOperatorStationSetRequest request)
+        public async Task<Reply<OTCOperatorStationSetResponse>> SetOTCOperatorStation(OTCOperatorStationSetRequest request)
         {
             var reply = new Reply<OTCOperatorStationSetResponse>();
 

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SecumProCodeQryResponse>> SecumProCodeQry(SecumProCodeQryRequest request, OTCProdCodeQueryParam queryParam)
+        public async Task<Reply<SecumProCodeQryResponse>> QuerySecumProCode(SecumProCodeQryRequest request, OTCProdCodeQueryParam queryParam)
         {
             // The reply is always returned, whether it holds the product list, an error message,
             // or both when a later page failed.
@@ -147,7 +147,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SecumEntrustResponse>> SecumSubcribeProcess(SecumSubcribeRequest request)
+        public async Task<Reply<SecumEntrustResponse>> SecumSubcribe(SecumSubcribeRequest request)
         {
             // The reply carries either the entrust result or the error message set by the
             // exception handler.

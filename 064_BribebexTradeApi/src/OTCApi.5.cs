@@ -144,7 +144,7 @@ namespace Bribebex.TradeApi
         /// 	查询股东产品份额信息
         /// </summary>
         /// <returns></returns>
-        public async Task<Reply<SecumShareQryResponse>> SecumShareQuery(SecumShareQryRequest request)
+        public async Task<Reply<SecumShareQryResponse>> QuerySecumShare(SecumShareQryRequest request)
         {
             // One reply gathers every page of share holdings across calls.
             Reply<SecumShareQryResponse> reply = new Reply<SecumShareQryResponse>();

@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		public async Task<Reply<SecumEntrustQryResponse>> SecumEntrustQry(SecumEntrustQryRequest request)
+		public async Task<Reply<SecumEntrustQryResponse>> QuerySecumEntrust(SecumEntrustQryRequest request)
 		{
 			// One reply collects the rows of every page, so the caller gets the whole result set
 			// and not just the last page.
@@ -49,12 +49,10 @@ namespace Bribebex.TradeApi
 
 					PackerHandler = packer =>
 					{
-						packer.AddField("client_gate", T2PackerFieldType.Char, 16000000, 4);
-						packer.AddField("prodta_no", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("client_id", T2PackerFieldType.LongInt, 16000000, 4);
-						packer.AddField("op_branch_no", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("op_entrust_way", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
 						packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("op_branch_no", T2PackerFieldType.LongInt, 16000000, 4);
+						packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
 						packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
 						packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
 						packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
@@ -171,7 +169,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		public async Task<Reply<SecumHisEntrustQryResponse>> SecumHisEntrustQry(SecumHisEntrustQryRequest request)
+		public async Task<Reply<SecumHisEntrustQryResponse>> QuerySecumHisEntrust(SecumHisEntrustQryRequest request)
 		{
 			var reply = new Reply<SecumHisEntrustQryResponse>();
 
@@ -289,80 +287,6 @@ namespace Bribebex.TradeApi
 		#endregion
 
 		#region 份额历史成交查询	
-		/// <summary>
-		/// 份额历史成交查询
-		/// </summary>
-		/// <param name="request"></param>
-		/// <returns></returns>
-		public async Task<Reply<SecumHisDealInfoQryResponse>> SecumHisDealInfoQry(SecumHisDealInfoQryRequest request)
-		{
-			var reply = new Reply<SecumHisDealInfoQryResponse>();
-
-			// The counter starts at the page size so that the first call is made.
-			int iQueryRequestNum = request.QueryRequestNum;
-
-			string positionStr = "";
-
-			// The loop continues only while the counter stays at or above the page size. In this
-			// method, no handler here increments the counter or changes positionStr.
-			while (!reply.HasError && iQueryRequestNum >= request.QueryRequestNum)
-			{
-				// The counter is reset to zero before the call.
-				iQueryRequestNum = 0;
-
-				await new UfxFunction(this.SysNodeId)
-				{
-					FunctionNo = 362951,
-
-					PackerHandler = packer =>
-					{
-						packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
-						packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("op_branch_no", T2PackerFieldType.LongInt, 16000000, 4);
-						packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("account_code", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("asset_no", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("begindate", T2PackerFieldType.LongInt, 16000000, 4);
-						packer.AddField("enddate", T2PackerFieldType.LongInt, 16000000, 4);
-						packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
-						packer.AddField("query_request_num", T2PackerFieldType.LongInt, 16000000, 4);
-						packer.AddValue(request.OpEntrustWay);
-						packer.AddValue(request.OpStation);
-						packer.AddValue(request.BranchNo);
-						packer.AddValue(request.ClientId);
-						packer.AddValue(request.FundAccount);
-						packer.AddValue(request.Password);
-						packer.AddValue(request.UserToken);
-						packer.AddValue(request.ClientGuid);
-						packer.AddValue(request.ClientInfo);
-						packer.AddValue(request.ClientIP);
-						packer.AddValue(request.ClientMAC);
-						packer.AddValue(request.AccountCode);
-						packer.AddValue(request.AssetNo);
-						packer.AddValue(request.BeginDate);
-						packer.AddValue(request.EndDate);
-						// The position string stays empty here, because no handler in this method
-						// assigns it.
-						packer.AddValue(positionStr);
-						packer.AddValue(request.QueryRequestNum);
-					},
-					ExceptionHandler = ex =>
-					{
-						// Setting the error also ends the loop.
-						reply.SetError(ex.Message);
-					},
-				}.Call();
-			}
-
-			return reply;
-		}
 		#endregion
 	}
 }

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		public async Task<Reply<SecumHisDealInfoQryResponse>> SecumHisDealInfoQry(SecumHisDealInfoQryRequest request)
+		public async Task<Reply<SecumHisDealInfoQryResponse>> QuerySecumHisDealInfo(SecumHisDealInfoQryRequest request)
 		{
 			var reply = new Reply<SecumHisDealInfoQryResponse>();
 
@@ -34,6 +34,42 @@ namespace Bribebex.TradeApi
 					FunctionNo = 362951,
 					PackerHandler = (packer) =>
 					{
+						packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+						packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("op_branch_no", T2PackerFieldType.LongInt, 16000000, 4);
+						packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("account_code", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("asset_no", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("begindate", T2PackerFieldType.LongInt, 16000000, 4);
+						packer.AddField("enddate", T2PackerFieldType.LongInt, 16000000, 4);
+						packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
+						packer.AddField("query_request_num", T2PackerFieldType.LongInt, 16000000, 4);
+						packer.AddValue(request.OpEntrustWay);
+						packer.AddValue(request.OpStation);
+						packer.AddValue(request.BranchNo);
+						packer.AddValue(request.ClientId);
+						packer.AddValue(request.FundAccount);
+						packer.AddValue(request.Password);
+						packer.AddValue(request.UserToken);
+						packer.AddValue(request.ClientGuid);
+						packer.AddValue(request.ClientInfo);
+						packer.AddValue(request.ClientIP);
+						packer.AddValue(request.ClientMAC);
+						packer.AddValue(request.AccountCode);
+						packer.AddValue(request.AssetNo);
+						packer.AddValue(request.BeginDate);
+						packer.AddValue(request.EndDate);
+						// The position string of the previous page's last row; empty on the first
+						// call.
+						packer.AddValue(positionStr);
+						packer.AddValue(request.QueryRequestNum);
 					},
 					UnPackerHandler = (unpacker) =>
 					{
@@ -104,7 +140,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		public async Task<Reply<ExtProdEligInfoGetResponse>> ExtProdEligInfoGet(ExtProdEligInfoGetRequest request)
+		public async Task<Reply<ExtProdEligInfoGetResponse>> GetExtProdEligInfo(ExtProdEligInfoGetRequest request)
 		{
 			var reply = new Reply<ExtProdEligInfoGetResponse>();
 
@@ -185,7 +221,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		public async Task<Reply<ExtProdSuperTransRelaQryResponse>> ExtProdSuperTransRelaQry(ExtProdSuperTransRelaQryRequest request)
+		public async Task<Reply<ExtProdSuperTransRelaQryResponse>> QueryExtProdSuperTransRela(ExtProdSuperTransRelaQryRequest request)
 		{
 			var reply = new Reply<ExtProdSuperTransRelaQryResponse>();
 
@@ -271,19 +307,5 @@ namespace Bribebex.TradeApi
 			return reply;
 		}
 
-		/// <summary>
-		/// OTC证券基金超级转换协议
-		/// </summary>
-		/// <returns></returns>
-		public async Task<Reply<SecumEntrustResponse>> SecumSuperTransfer(SecumSuperTransferRequest request)
-		{
-			var reply = new Reply<SecumEntrustResponse>();
-
-			// The order is sent through the shared entrust path with the super-conversion op code,
-			// and that call fills the reply passed in.
-			await new OptionEntrustApi().Entrust(OpCodes.SecumSuperTransfer, request, reply);
-
-			return reply;
-		}
     }
 }

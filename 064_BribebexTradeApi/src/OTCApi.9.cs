@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">协议信息查询请求</param>
         /// <returns>协议信息查询响应</returns>
-        public async Task<Reply<ExteilgAgreementQryResponse>> ExteilgAgreementQry(ExteilgAgreementQryRequest request)
+        public async Task<Reply<ExteilgAgreementQryResponse>> QueryExteilgAgreement(ExteilgAgreementQryRequest request)
         {
 
             var reply = new Reply<ExteilgAgreementQryResponse>();
@@ -148,7 +148,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">基金产品关系查询请求</param>
         /// <returns>基金产品关系查询响应</returns>
-        public async Task<Reply<ExtProdTransRelaQryResponse>> ExtProdTransRelaQry(ExtProdTransRelaQryRequest request)
+        public async Task<Reply<ExtProdTransRelaQryResponse>> QueryExtProdTransRela(ExtProdTransRelaQryRequest request)
         {
 
             var reply = new Reply<ExtProdTransRelaQryResponse>();

@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SecumDividendQryResponse>> GetSecumDividend(SecumDividendQryRequest request)
+        public async Task<Reply<SecumDividendQryResponse>> QuerySecumDividend(SecumDividendQryRequest request)
         {
             Reply<SecumDividendQryResponse> reply = new Reply<SecumDividendQryResponse>();
             int count = request.QueryRequestNum;//分页查询，直到返回条数小于请求条数
@@ -196,7 +196,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SecumAcctOpenResponse>> SecumAcctOpen(SecumAcctOpenRequest request)
+        public async Task<Reply<SecumAcctOpenResponse>> OpenSecumAcct(SecumAcctOpenRequest request)
         {
             // A single request that returns one record with the account numbers assigned by the
             // counter.
@@ -262,7 +262,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SecumAcctQryResponse>> SecumAcctQry(SecumAcctQryRequest request)
+        public async Task<Reply<SecumAcctQryResponse>> QuerySecumAcct(SecumAcctQryRequest request)
         {
             Reply<SecumAcctQryResponse> reply = new Reply<SecumAcctQryResponse>();
             // Same paging rule as the dividend query: keep calling while a full page comes back,

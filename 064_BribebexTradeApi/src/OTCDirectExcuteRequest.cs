@@ -25,5 +25,20 @@ namespace Bribebex.TradeApi
         /// 委托编号
         /// </summary>
         public int DirectNo { get; set; }
+        public int OrderNo { get; set; }
+        public string AcctExchType { get; set; }
+        public char AcctDirectFlag { get; set; }
+        public char OrderType { get; set; }
+        public char PlaceType { get; set; }
+        public string TransCode { get; set; }
+        public char OrderWay { get; set; }
+        public string EntrustTotalValue { get; set; }
+        public string EntrustTotalAmt { get; set; }
+        public string ProdCode { get; set; }
+        public string TransPrice { get; set; }
+        public string OtcTxacc { get; set; }
+        public string OtcOrgcode { get; set; }
+        public string TAAcc { get; set; }
+        public string OpRemark { get; set; }
     }
 }

@@ -18,5 +18,8 @@ namespace Bribebex.TradeApi
         /// 配号明细编号
         /// </summary>
         public string AllotNo { get; set; }
+        public string BkAcctSealNo { get; set; }
+        public string OtcTxaccSerialNo { get; set; }
+        public string Msg { get; set; }
     }
 }

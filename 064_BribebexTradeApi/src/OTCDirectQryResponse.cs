@@ -137,5 +137,10 @@ namespace Bribebex.TradeApi
         /// 可否执行
         /// </summary>
         public bool CanExcute { get; set; }
+        public char Actions { get; set; }
+        public string PageResponse { get; set; }
+        public string PgnsInfo { get; set; }
+        public string BkAcctSealNo { get; set; }
+        public string OTCDirect { get; set; }
     }
 }

@@ -29,5 +29,15 @@ namespace Bribebex.TradeApi
         /// 定位串
         /// </summary>
         public string PositionStr { get; set; }
+        public string PageRequest { get; set; }
+        public string QueryRows { get; set; }
+        public char OrderType { get; set; }
+        public char PlaceType { get; set; }
+        public char OrderWay { get; set; }
+        public char Status { get; set; }
+        public string CsfcBeginDate { get; set; }
+        public string CsfcEndDate { get; set; }
+        public string ProdCode { get; set; }
+        public string OrderNo { get; set; }
     }
 }

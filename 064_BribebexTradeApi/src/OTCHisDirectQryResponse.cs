@@ -117,5 +117,10 @@ namespace Bribebex.TradeApi
         /// 头寸组字串
         /// </summary>
         public string PositionStr { get; set; }
+        public char Actions { get; set; }
+        public string PageResponse { get; set; }
+        public string PgnsInfo { get; set; }
+        public string BkAcctSealNo { get; set; }
+        public string OTCHisDirect { get; set; }
     }
 }

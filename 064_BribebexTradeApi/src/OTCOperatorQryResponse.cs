@@ -26,5 +26,17 @@ namespace Bribebex.TradeApi
         public OTCOperatorQryResponse()
         {
         }
+        public int InitDate { get; set; }
+        public string AccountCode { get; set; }
+        public string AssetNo { get; set; }
+        public string AgencyNo { get; set; }
+        public char OtcOpType { get; set; }
+        public string OperatorPermission { get; set; }
+        public string OperatorCode { get; set; }
+        public char OperatorStatus { get; set; }
+        public char HaveReadRly { get; set; }
+        public string EmployeeCode { get; set; }
+        public string RealTraderCode { get; set; }
+        public string Remark { get; set; }
     }
 }

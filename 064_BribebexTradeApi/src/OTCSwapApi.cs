@@ -47,6 +47,12 @@ namespace Bribebex.TradeApi
         }
         #endregion
 
+        public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request)
+        {
+            // Challenge is not offered by this API and always throws, as in the other non-stock APIs.
+            throw new NotSupportedException();
+        }
+
 
 
         #region 场外互换登录

@@ -238,5 +238,14 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => YearDays); }
             set { SetValue(() => YearDays, value); }
         }
+        public double WarningMarginRatio { get; set; }
+        public double ApplyRate { get; set; }
+        public string OptclientDirection { get; set; }
+        public string SettleOrgan { get; set; }
+        public string ExchangeMarket { get; set; }
+        public char OptSettleType { get; set; }
+        public double SettlementBalance { get; set; }
+        public double HoldIncomeFloat { get; set; }
+        public string PositionStr { get; set; }
     }
 }

@@ -23,5 +23,6 @@ namespace Bribebex.TradeApi
         public char SubRiskFlag { get; set; }
 
 
+        public char ProdType { get; set; }
     }
 }

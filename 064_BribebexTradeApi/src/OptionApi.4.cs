@@ -258,55 +258,5 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        /// <summary>
-        /// 资金查询
-        /// </summary>
-        /// <param name="request">查询请求</param>
-        /// <returns>查询结果</returns>
-        public async Task<Reply<OptionQryAssetResponse>> QryAssetAsync(OptionQryAssetRequest request)
-        {
-            // Single call with no paging loop.
-            var reply = new Reply<OptionQryAssetResponse>();
-
-            UfxFunction fun = new UfxFunction(dataHandler, SysNodeId);
-            fun.FunctionNo = 338002;
-            fun.PackerHandler = packer =>
-            {
-                // Field declarations and AddValue calls below are matched by position. Change both
-                // lists together.
-                packer.AddField(TSysFieldId.SF_OP_BRANCH_NO, T2PackerFieldType.hspftInt, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_OP_ENTRUST_WAY, T2PackerFieldType.hspftChar, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_OP_STATION, T2PackerFieldType.hspftString, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_BRANCH_NO, T2PackerFieldType.hspftInt, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_CLIENT_ID, T2PackerFieldType.hspftString, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_FUND_ACCOUNT, T2PackerFieldType.hspftString, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_PASSWORD, T2PackerFieldType.hspftString, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_PASSWORD_TYPE, T2PackerFieldType.hspftChar, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_USER_TOKEN, T2PackerFieldType.hspftString, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_ASSET_PROP, T2PackerFieldType.hspftChar, 16000000, 4);
-                packer.AddField(TSysFieldId.SF_MONETARY_TYPE, T2PackerFieldType.hspftString, 16000000, 4);
-
-                // BranchNo fills both SF_OP_BRANCH_NO and SF_BRANCH_NO.
-                packer.AddValue(request.BranchNo);
-                packer.AddValue(request.OpEntrustWay);
-                packer.AddValue(request.OpStation);
-                packer.AddValue(request.BranchNo);
-                packer.AddValue(request.ClientId);
-                packer.AddValue(request.FundAccount);
-                packer.AddValue(request.Password);
-                packer.AddValue('2');//密码类型：交易密码
-                packer.AddValue(request.UserToken);
-                packer.AddValue(request.AssetProp);
-                // MoneyType is sent as SF_MONETARY_TYPE, the last declared field.
-                packer.AddValue(request.MoneyType);
-            };
-            fun.ExceptionHandler = ex =>
-            {
-                reply.SetError(ex.Message);
-            };
-            await fun.Call();
-
-            return reply;
-        }
     }
 }

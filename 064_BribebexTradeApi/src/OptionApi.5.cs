@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Bribebex.TradeApi;
-using OE = Bribebex.Core.OrderEnums;
 
 namespace Bribebex.TradeApi
 {
@@ -32,11 +31,10 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.BranchNo);
                 packer.AddValue(request.OpEntrustWay);
                 packer.AddValue(request.OpStation);
-                packer.AddValue(request.BranchNo);
                 packer.AddValue(request.ClientId);
                 packer.AddValue(request.FundAccount);
                 packer.AddValue(request.Password);
-                packer.AddValue(OE.PasswordType.PLAIN);
+                packer.AddValue('2');//密码类型：交易密码
                 packer.AddValue(request.UserToken);
                 packer.AddValue(request.AssetProp);
             };

@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
         /// Sends a covered-position lock or unlock request as function 362402 and collects every
         /// returned row; failures end up in the reply rather than being thrown.
         /// </summary>
-        async Task<Reply<OptionCoveredTransResponse>> IOptionApi.OptionCoveredTransReq(OptionCoveredTransRequest request)
+        public async Task<Reply<OptionCoveredTransResponse>> OptionCoveredTransReq(OptionCoveredTransRequest request)
         {
             var reply = new Reply<OptionCoveredTransResponse>();
             var stockAccount = GetMalorneVexAccount(request.ExchangeType);
@@ -99,7 +99,7 @@ namespace Bribebex.TradeApi
         /// Looks up stockholder accounts through function 362817; returns one entry per row the
         /// back office sends back.
         /// </summary>
-        async Task<Reply<StockAccountQryResponse>> IOptionApi.StockAccountQryReq(StockAccountQryRequest request)
+        public async Task<Reply<StockAccountQryResponse>> StockAccountQryReq(StockAccountQryRequest request)
         {
             var reply = new Reply<StockAccountQryResponse>();
 
@@ -168,7 +168,7 @@ namespace Bribebex.TradeApi
         /// Looks up fund accounts through function 362857; the request carries a position string
         /// and a request count, which lets a caller page through results.
         /// </summary>
-        async Task<Reply<AccountQryResponse>> IOptionApi.AccountQryReq(AccountQryRequest request)
+        public async Task<Reply<AccountQryResponse>> AccountQryReq(AccountQryRequest request)
         {
             var reply = new Reply<AccountQryResponse>();
 
@@ -244,7 +244,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// Looks up the bank accounts linked to a fund account through function 362901.
         /// </summary>
-        async Task<Reply<BankInfoQryResponse>> IOptionApi.BankInfoQryReq(BankInfoQryRequest request)
+        public async Task<Reply<BankInfoQryResponse>> BankInfoQryReq(BankInfoQryRequest request)
         {
             var reply = new Reply<BankInfoQryResponse>();
 
@@ -314,7 +314,7 @@ namespace Bribebex.TradeApi
         /// Looks up request serial numbers through function 362818 using the apply number of an
         /// earlier request.
         /// </summary>
-        async Task<Reply<SerialNoQryResponse>> IOptionApi.SerialNoQryReq(SerialNoQryRequest request)
+        public async Task<Reply<SerialNoQryResponse>> SerialNoQryReq(SerialNoQryRequest request)
         {
             var reply = new Reply<SerialNoQryResponse>();
 

@@ -19,6 +19,14 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
+        /// Starts with the given response object, which the handlers of the call then fill.
+        /// </summary>
+        public Reply(TResponse response) : this()
+        {
+            this.Response = response;
+        }
+
+        /// <summary>
         /// 应答
         /// </summary>
         public TResponse Response { get; set; }

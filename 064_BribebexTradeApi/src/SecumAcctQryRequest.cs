@@ -41,5 +41,6 @@ namespace Bribebex.TradeApi
             set => 
                 this.positionStr = value;
         }
+        public string BusinessNo4 { get; set; }
     }
 }

@@ -45,5 +45,7 @@ namespace Bribebex.TradeApi
             set => 
                 this.entrustBalance = value;
         }
+        public string Amount { get; set; }
+        public char Exceedflag { get; set; }
     }
 }

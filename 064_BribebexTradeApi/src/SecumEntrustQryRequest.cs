@@ -32,5 +32,7 @@ namespace Bribebex.TradeApi
             set => 
                 this.positionStr = value;
         }
+        public string BeginDate { get; set; }
+        public string EndDate { get; set; }
     }
 }

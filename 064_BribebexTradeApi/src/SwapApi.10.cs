@@ -1,15 +1,38 @@
+using System.Threading.Tasks;
+
 namespace Bribebex.TradeApi
 {
     public partial class SwapApi : ISwapApi, ITradeApi
     {
-        private partial struct SwapBatchWithdrawStateMachine : System.Runtime.CompilerServices.IAsyncStateMachine
+        /// <summary>
+        /// 超级合约编号查询: runs the paged query state machine below.
+        /// </summary>
+        public Task<Reply<SwapUltraContractIdQryResponse>> QuerySwapUltraContractId(SwapUltraContractIdQryRequest request)
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            [System.Diagnostics.DebuggerHidden]
-            void System.Runtime.CompilerServices.IAsyncStateMachine.SetStateMachine(System.Runtime.CompilerServices.IAsyncStateMachine stateMachine)
+            var machine = new QuerySwapUltraContractIdStateMachine
             {
-                Builder.SetStateMachine(stateMachine);
-            }
+                Builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder<Reply<SwapUltraContractIdQryResponse>>.Create(),
+                request = request,
+                Owner = this,
+                State = -1
+            };
+            machine.Builder.Start(ref machine);
+            return machine.Builder.Task;
+        }
+        /// <summary>
+        /// 未拆分查询: runs the paged query state machine below.
+        /// </summary>
+        public Task<Reply<SwapUnSplitQryResponse>> QuerySwapUnSplit(SwapUnSplitQryRequest request)
+        {
+            var machine = new QuerySwapUnSplitStateMachine
+            {
+                Builder = System.Runtime.CompilerServices.AsyncTaskMethodBuilder<Reply<SwapUnSplitQryResponse>>.Create(),
+                request = request,
+                Owner = this,
+                State = -1
+            };
+            machine.Builder.Start(ref machine);
+            return machine.Builder.Task;
         }
         /// <summary>
         /// Per-call state for the paged ultra contract id query. The state machine keeps one

@@ -12,40 +12,11 @@ namespace Bribebex.TradeApi
     public partial class SwapApi : ISwapApi, ITradeApi
     {
         /// <summary>
-        /// 互换登录
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<SwapLoginResponse>> Login(SwapLoginRequest request)
-        {
-            // The reply is created before the call and returned whatever happens, so callers check
-            // it for an error instead of catching exceptions.
-            var reply = new Reply<SwapLoginResponse>();
-            await new UfxFunction(dataHandler)
-            {
-                FunctionNo = 363001,
-                PackerHandler = packer =>
-                {
-                    // Login packs only the token and sets no UnPackerHandler, so a successful
-                    // reply carries no response data; its only use is the error recorded by the
-                    // ExceptionHandler.
-                    packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddValue(request.UserToken);
-                },
-                ExceptionHandler = ex =>
-                {
-                    reply.SetError(ex.Message);
-                }
-            }.Call();
-            return reply;
-        }
-
-        /// <summary>
         /// 互换登出
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SwapLogoutResponse>> Logout(SwapLogoutRequest request)
+        public async Task<Reply<SwapLogoutResponse>> SwapLogout(SwapLogoutRequest request)
         {
             var reply = new Reply<SwapLogoutResponse>();
             await new UfxFunction(dataHandler)
@@ -73,7 +44,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SwapPwdModResponse>> SwapPasswordModify(SwapPwdModRequest request)
+        public async Task<Reply<SwapPwdModResponse>> SwapPwdMod(SwapPwdModRequest request)
         {
             var reply = new Reply<SwapPwdModResponse>();
             await new UfxFunction(dataHandler)
@@ -109,7 +80,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SwapContractQryResponse>> SwapContractQry(SwapContractQryRequest request)
+        public async Task<Reply<SwapContractQryResponse>> QuerySwapContract(SwapContractQryRequest request)
         {
             var reply = new Reply<SwapContractQryResponse>();
             await new UfxFunction(dataHandler)
@@ -156,7 +127,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SwapSubContractTypeQryResponse>> SwapSubContractTypeQry(SwapSubContractTypeQryRequest request)
+        public async Task<Reply<SwapSubContractTypeQryResponse>> QuerySwapSubContractType(SwapSubContractTypeQryRequest request)
         {
             var reply = new Reply<SwapSubContractTypeQryResponse>();
             await new UfxFunction(dataHandler)
@@ -203,7 +174,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SwapContractRelaInfoResponse>> SwapContractRelaInfo(SwapContractRelaInfoRequest request)
+        public async Task<Reply<SwapContractRelaInfoResponse>> QuerySwapContractRelaInfo(SwapContractRelaInfoRequest request)
         {
             var reply = new Reply<SwapContractRelaInfoResponse>();
             await new UfxFunction(dataHandler)

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 持仓查询
         /// </summary>
-        public async Task<Reply<SwapPositionQryResponse>> PositionQry(SwapPositionQryRequest request)
+        public async Task<Reply<SwapPositionQryResponse>> QuerySwapPosition(SwapPositionQryRequest request)
         {
             // One reply gathers the rows of every page; the caller gets partial rows plus an error
             // if a later page fails.
@@ -161,7 +161,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 互换合约委托查询
         /// </summary>
-        public async Task<Reply<SwapEntrustQryResponse>> EntrustQry(SwapEntrustQryRequest request)
+        public async Task<Reply<SwapEntrustQryResponse>> QuerySwapEntrust(SwapEntrustQryRequest request)
         {
             Reply<SwapEntrustQryResponse> reply = new Reply<SwapEntrustQryResponse>();
             int count = request.QueryRequestNum;

@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 互换委托查询
         /// </summary>
-        public async Task<Reply<SwapEntrustQryResponse>> SwapEntrustQueryAsync(SwapEntrustQryRequest request)
+        public async Task<Reply<SwapEntrustQryResponse>> QueryPTradeSwapEntrust(SwapEntrustQryRequest request)
         {
             var reply = new Reply<SwapEntrustQryResponse>();
             var queryNum = request.QueryRequestNum;
@@ -116,7 +116,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 互换成交查询
         /// </summary>
-        public async Task<Reply<SwapDealQryResponse>> SwapDealQueryAsync(SwapDealQryRequest request)
+        public async Task<Reply<SwapDealQryResponse>> QuerySwapDeal(SwapDealQryRequest request)
         {
             var reply = new Reply<SwapDealQryResponse>();
             var queryNum = request.QueryRequestNum;

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// 注意：一个请求过来，如果有存在多个分单记录，且某次请求返回行数低于限制行数，则只返回当次请求结果；当次请求行数高于限制行数（则内部循环迭代取出所有记录），返回的结果包含本次及下次请求记录，即返回多个请求结果的合集
         /// </summary>
         /// <param name="request">请求参数</param>
-        public async Task<Reply<SwapDealQryResponse>> SwapDealQry(SwapDealQryRequest request)
+        public async Task<Reply<SwapDealQryResponse>> QueryPTradeSwapDeal(SwapDealQryRequest request)
         {
             Reply<SwapDealQryResponse> reply = new Reply<SwapDealQryResponse>();
 
@@ -143,7 +143,7 @@ namespace Bribebex.TradeApi
                     packer.AddField("3758", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("56000", T2PackerFieldType.String, 16000000, 4);
 
-                    // Nineteen values for nineteen declared fields, in declaration order.
+                    // Eighteen values for the eighteen declared fields, in declaration order.
                     packer.AddValue(request.UserToken);             //交易密钥
                     packer.AddValue(request.ContractId);            //合约编号
                     packer.AddValue(request.SecurityCode);          //证券代码
@@ -168,11 +168,11 @@ namespace Bribebex.TradeApi
                 {
                     var response = reply.Response;
                     response.OrderId = unpacker.GetStr("1790", "");    //委托序号
-                    // The new order is cached locally as an open order right after the counter
-                    // returns its number, with the whole requested amount still outstanding
-                    // (EntrustingAmount equals EntrustAmount), and with fields taken from the
-                    // request rather than the reply.
-                    UfxCallback.AddCache(new EntrustQryResponse
+                    // The new order is handed to the entrust-reply listeners as an open order right
+                    // after the counter returns its number, with the whole requested amount still
+                    // outstanding (EntrustingAmount equals EntrustAmount), and with fields taken
+                    // from the request rather than the reply.
+                    UfxCallback.HandleEntrustReply(new EntrustQryResponse
                     {
                         EntrustNo = response.OrderId,
                         ExchangeType = request.ExchangeType,

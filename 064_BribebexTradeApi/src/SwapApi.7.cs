@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询合约信息
         /// </summary>
-        public async Task<Reply<SwapCodeQryResponse>> QuerySwapCodeAsync(SwapCodeQryRequest request)
+        public async Task<Reply<SwapCodeQryResponse>> SwapCodeQry(SwapCodeQryRequest request)
         {
             Reply<SwapCodeQryResponse> reply = new Reply<SwapCodeQryResponse>();
             int count = request.QueryRequestNum;
@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 期权普通撤单
         /// </summary>
-        public async Task<Reply<SwapSecuWithdrawResponse>> SwapOrderWithdrawAsync(SwapSecuWithdrawRequest request)
+        public async Task<Reply<SwapSecuWithdrawResponse>> SwapSecuWithdraw(SwapSecuWithdrawRequest request)
         {
             // Cancels one option order; the reply carries only the order id echoed back by the
             // gateway.
@@ -153,7 +153,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 期权资金查询
         /// </summary>
-        public async Task<Reply<SwapFundQryResponse>> QuerySwapFundAsync(SwapFundQryRequest request)
+        public async Task<Reply<SwapFundQryResponse>> SwapFundQry(SwapFundQryRequest request)
         {
             // Returns one entry per fund row; an empty result with no error means the gateway sent
             // no rows.

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns>响应</returns>
-        public async Task<Reply<SwapOptiValueTableQryResponse>> SwapOptiValueTableQryAsync(SwapOptiValueTableQryRequest request)
+        public async Task<Reply<SwapOptiValueTableQryResponse>> SwapOptiValueTableQry(SwapOptiValueTableQryRequest request)
         {
             Reply<SwapOptiValueTableQryResponse> reply = new Reply<SwapOptiValueTableQryResponse>();
             await new UfxFunction(dataHandler)
@@ -24,11 +24,10 @@ namespace Bribebex.TradeApi
                 PackerHandler = p =>
                 {
                     // Every field is declared with the same width and scale arguments; only the
-                    // type differs. The INT fields must receive values the packer accepts as
-                    // integers.
-                    p.AddField("version", T2PackerFieldType.STRING, 16000000, 4);
-                    p.AddField("operator_no", T2PackerFieldType.STRING, 16000000, 4);
-                    p.AddField("op_branch_no", T2PackerFieldType.INT, 16000000, 4);
+                    // type differs. The fields are those whose values follow: token, contract,
+                    // value date (INT) and trade unit.
+                    p.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
+                    p.AddField("contract_id", T2PackerFieldType.STRING, 16000000, 4);
                     p.AddField("value_date", T2PackerFieldType.INT, 16000000, 4);
                     p.AddField("trade_unit", T2PackerFieldType.STRING, 16000000, 4);
 
@@ -93,7 +92,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns>响应</returns>
-        public async Task<Reply<SwapDealDetailQryResponse>> SwapDealDetailQryAsync(SwapDealDetailQryRequest request)
+        public async Task<Reply<SwapDealDetailQryResponse>> SwapDealDetailQry(SwapDealDetailQryRequest request)
         {
             Reply<SwapDealDetailQryResponse> reply = new Reply<SwapDealDetailQryResponse>();
             await new UfxFunction(dataHandler)
@@ -164,7 +163,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns>响应</returns>
-        public async Task<Reply<SwapOptiPrePayQryResponse>> SwapOptiPrePayQryAsync(SwapOptiPrePayQryRequest request)
+        public async Task<Reply<SwapOptiPrePayQryResponse>> SwapOptiPrePayQry(SwapOptiPrePayQryRequest request)
         {
             Reply<SwapOptiPrePayQryResponse> reply = new Reply<SwapOptiPrePayQryResponse>();
             await new UfxFunction(dataHandler)
@@ -215,7 +214,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns>响应</returns>
-        public async Task<Reply<SwapOptiPrepayFlowQryResponse>> SwapOptiPrepayFlowQryAsync(SwapOptiPrepayFlowQryRequest request)
+        public async Task<Reply<SwapOptiPrepayFlowQryResponse>> SwapOptiPrepayFlowQry(SwapOptiPrepayFlowQryRequest request)
         {
             Reply<SwapOptiPrepayFlowQryResponse> reply = new Reply<SwapOptiPrepayFlowQryResponse>();
             await new UfxFunction(dataHandler)

@@ -208,7 +208,7 @@ namespace Bribebex.TradeApi
         /// <returns>
         /// <see cref="SwapGetSplitFinishResponse"/>
         /// </returns>
-        public async Task<Reply<SwapGetSplitFinishResponse>> SwapGetSplitFinish(SwapGetSplitFinishRequest request)
+        public async Task<Reply<SwapGetSplitFinishResponse>> SwapGetSplitFinishQry(SwapGetSplitFinishRequest request)
         {
             Reply<SwapGetSplitFinishResponse> reply = new Reply<SwapGetSplitFinishResponse>();
             UfxFunction function = new UfxFunction(dataHandler)

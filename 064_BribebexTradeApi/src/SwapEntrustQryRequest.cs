@@ -16,6 +16,8 @@ namespace Bribebex.TradeApi
 
         public string ExchangeType { get; set; }
 
+        public string SecurityCode { get; set; }
+
         public string OrderId { get; set; }
 
         /// <summary>

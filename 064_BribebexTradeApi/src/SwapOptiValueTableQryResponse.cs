@@ -54,5 +54,25 @@ namespace Bribebex.TradeApi
         //between -999999999999999999 and 999999999999999999 [Optional]
         //人民币市值 
         public double ValuePriceCny { get; set; }
+        // Valuation figures read by the single-record value table query.
+        public float VolatilityH { get; set; }
+        public float VolatilityL { get; set; }
+        public float Delta { get; set; }
+        public float Vega { get; set; }
+        public float Gamma { get; set; }
+        public float Theta { get; set; }
+        public float Rhon { get; set; }
+        public float Rhoq { get; set; }
+        public float TheoreticalPrice { get; set; }
+        public float NetKnockoutSeat { get; set; }
+        public float DeltaChange { get; set; }
+        public float VegaChange { get; set; }
+        public float GammaChange { get; set; }
+        public float ThetaChange { get; set; }
+        public float RhonChange { get; set; }
+        public float RhoqChange { get; set; }
+        public float BreakEvenPoint { get; set; }
+        public float ExpectedValue { get; set; }
+        public float CurrentValue { get; set; }
     }
 }

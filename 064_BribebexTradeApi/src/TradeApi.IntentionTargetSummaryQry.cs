@@ -36,5 +36,9 @@ namespace Bribebex.TradeApi
         /// 持仓串
         /// </summary>
 		public string PositionStr{get;set;}
+        public string FundAccount { get; set; }
+        public string AssetProp { get; set; }
+        public int BorrowEnableAmount { get; set; }
+        public int LendEnableAmount { get; set; }
     }
 }

@@ -83,4 +83,12 @@ namespace TORREBEX.Communication
             }
         }
     }
+
+    public static class T2PackerExtensions
+    {
+        /// <summary>
+        /// Adds a value whose type the caller names; packed as AddValue packs it.
+        /// </summary>
+        public static void AddValue<T>(this IT2Packer packer, T value) => packer.AddValue((object)value);
+    }
 }
