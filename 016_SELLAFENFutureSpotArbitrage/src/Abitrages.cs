@@ -1,7 +1,6 @@
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
 using System.Windows;
-using QUABERIX.Core.Adapter;
 using Newtonsoft.Json;
 using QUABERIX.Common;
 using System.Runtime.CompilerServices;

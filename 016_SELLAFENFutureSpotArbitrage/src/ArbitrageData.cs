@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using SELLAFEN.Common;
 using System.Windows;
 using System.Windows.Markup;
-using QUABERIX.Adapter.Egde.Models;
 
 namespace SELLAFEN.FutureSpotArbitrage
 {

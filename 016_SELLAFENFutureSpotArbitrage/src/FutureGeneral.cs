@@ -1,12 +1,10 @@
 using System.Windows.Controls;
 using System.Windows;
-using QUABERIX.Core.Adapter;
 using QUABERIX.Common.Models;
 using SELLAFEN.DataCenter;
 using System.Runtime.CompilerServices;
 using System.Windows.Media.Animation;
 using System.Linq.Expressions;
-using QUABERIX.Business.Entity;
 using TORREBEX.WPF.Core;
 
 namespace SELLAFEN.FutureSpotArbitrage

@@ -1,7 +1,5 @@
 using System.Windows.Input;
 using SELLAFEN.Common;
-using QUABERIX.Common.FEP;
-using QUABERIX.Common.FEP.Adapters;
 using QUABERIX.Common.Models;
 using System.Linq.Expressions;
 using System.Windows;

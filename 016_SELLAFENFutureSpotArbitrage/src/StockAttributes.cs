@@ -1,7 +1,5 @@
 using SELLAFEN.Common;
 using QUABERIX.Common.Models;
-using QUABERIX.Common.Models.Future;
-using QUABERIX.Common.Models.Security;
 using System;
 
 namespace SELLAFEN.FutureSpotArbitrage

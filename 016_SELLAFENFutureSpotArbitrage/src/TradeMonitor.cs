@@ -2,14 +2,11 @@ using DevExpress.Xpf.Core;
 using System.Windows;
 using SELLAFEN.FutureSpotArbitrage.Themes;
 using TORREBEX.Log;
-using System.Windows.Baskets.Models;
-using System.Windows.Services;
 using System.ComponentModel;
 using QUABERIX;
 using QUABERIX.Adapter;
 using SELLAFEN.DataCenter;
 using SELLAFEN;
-using Xtgg;
 using System.Data;
 namespace SELLAFEN.FutureSpotArbitrage
 {

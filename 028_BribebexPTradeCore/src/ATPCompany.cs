@@ -6,7 +6,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using Bribebex.TradeApi.UCF;
 
 namespace Bribebex.PTrade.Core
 {

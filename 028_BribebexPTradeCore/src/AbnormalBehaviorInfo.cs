@@ -1,5 +1,4 @@
 using QUABERIX.Common.Models;
-using Bribebex.Core.Utils;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

@@ -24,19 +24,19 @@ namespace Bribebex.PTrade.Core
             Map(m => m.EntrustStatus).Name("委托状态（类型）").Default("");
             // The label column is computed from EntrustStatus, so the raw code column and its
             // label come from the same field.
-            Map(m => m.EntrustStatusTrans).Name("委托状态").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(Enum_SystemType.EntrustStatus, m.EntrustStatus));
+            Map(m => m.EntrustStatusTrans).Name("委托状态").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1203, m.EntrustStatus));
             Map(m => m.EntrustProp).Name("委托属性（类型）").Default("");
-            Map(m => m.EntrustPropTrans).Name("委托属性").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(Enum_SystemType.AlgoEntrustProp, m.EntrustProp));
+            Map(m => m.EntrustPropTrans).Name("委托属性").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(100005, m.EntrustProp));
             // Constant('0') writes 0 for every row, while the label on the next line is still
             // looked up from the record's own EntrustType.
             Map(m => m.EntrustType).Name("委托类型（类型）").Constant('0');
-            Map(m => m.EntrustTypeTrans).Name("委托类型").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(Enum_SystemType.EntrustType, m.EntrustType));
+            Map(m => m.EntrustTypeTrans).Name("委托类型").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1202, m.EntrustType));
             Map(m => m.EntrustPrice).Name("委托价格");
             Map(m => m.EntrustAmount).Name("委托数量");
             Map(m => m.MarketNo).Name("交易类别（类型）");
-            Map(m => m.ExchangeTypeTrans).Name("交易类别").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(Enum_SystemType.ExchangeType, m.MarketNo));
+            Map(m => m.ExchangeTypeTrans).Name("交易类别").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1301, m.MarketNo));
             Map(m => m.EntrustDirection).Name("买卖方向（类型）");
-            Map(m => m.EntrustBSTrans).Name("买卖方向").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(Enum_SystemType.Entrust_Bs, m.EntrustDirection));
+            Map(m => m.EntrustBSTrans).Name("买卖方向").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1204, m.EntrustDirection));
             // These open/close, covered and offer columns are always written blank, so the headers
             // stay in the layout with no data.
             Map(m => m.EntrustOC).Name("开平仓方向（类型）").Constant("");

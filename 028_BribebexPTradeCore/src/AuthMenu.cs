@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 
 namespace Bribebex.PTrade.Core
@@ -13,7 +14,7 @@ namespace Bribebex.PTrade.Core
             get
             { return base.GetValue(() => this.MenuId); }
             set
-            { base.SetValue(() => this.MenuId, value, null); }
+            { base.SetValue(() => this.MenuId, value, (Action)null); }
         }
 
 
@@ -22,7 +23,7 @@ namespace Bribebex.PTrade.Core
             get
             { return base.GetValue(() => this.Accounts); }
             set
-            { base.SetValue(() => this.Accounts, value, null); }
+            { base.SetValue(() => this.Accounts, value, (Action)null); }
         }
 
 
@@ -31,7 +32,7 @@ namespace Bribebex.PTrade.Core
             get
             { return base.GetValue(() => this.ValidDate); }
             set
-            { base.SetValue(() => this.ValidDate, value, null); }
+            { base.SetValue(() => this.ValidDate, value, (Action)null); }
         }
 
 
@@ -40,7 +41,7 @@ namespace Bribebex.PTrade.Core
             get
             { return base.GetValue(() => this.AuthLevel); }
             set
-            { base.SetValue(() => this.AuthLevel, value, null); }
+            { base.SetValue(() => this.AuthLevel, value, (Action)null); }
         }
 
     }

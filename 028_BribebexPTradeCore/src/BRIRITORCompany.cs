@@ -1,7 +1,6 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.UIContacts;
 using QUABERIX.Common.Models;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,11 +1,8 @@
-using QUABERIX.Common.CodeTable;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
-using QUABERIX.Component.Quote.Proxy;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Bribebex.PBOXFAST.Invest.Trade.MobileService;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
@@ -206,8 +203,8 @@ namespace Bribebex.PTrade.Core
             Reply<SecuprtEntrustQryResponse> reply = new Reply<SecuprtEntrustQryResponse>();
             // Entrust data is refreshed first so the filtered list reflects the latest query
             // rather than stale cached rows.
-            await ((user as SecuUser).TradeData as SecuUserTradeData).QueryEntrustInfo();
-            var entrustInfos = ((user as SecuUser).TradeData as SecuUserTradeData).GetEntrustInfos(filter);
+            await ((user as SecuUser).TradeData as SecuTradeData).QueryEntrustInfo();
+            var entrustInfos = ((user as SecuUser).TradeData as SecuTradeData).GetEntrustInfos(filter);
             // An empty filtered list yields a reply with an empty Result; no error is set.
             for (int i = 0; i < entrustInfos.Count; i++)
             {
@@ -249,8 +246,8 @@ namespace Bribebex.PTrade.Core
         {
             Reply<SecuprtDealQryResponse> reply = new Reply<SecuprtDealQryResponse>();
             // Deal data is refreshed before filtering, as in QuerySecuprtEntrust.
-            await ((user as SecuUser).TradeData as SecuUserTradeData).QueryDealInfo();
-            var entrustInfos = ((user as SecuUser).TradeData as SecuUserTradeData).GetDealInfos(filter);
+            await ((user as SecuUser).TradeData as SecuTradeData).QueryDealInfo();
+            var entrustInfos = ((user as SecuUser).TradeData as SecuTradeData).GetDealInfos(filter);
             for (int i = 0; i < entrustInfos.Count; i++)
             {
                 SecuprtDealQryResponse response = new SecuprtDealQryResponse()
@@ -288,8 +285,8 @@ namespace Bribebex.PTrade.Core
         {
             var dealInfos = new List<SecuprtDealQryResponse>();
             // Uses the credit user's trade data, so user must be a CreUser here.
-            await ((user as CreUser).TradeData as CreUserTradeData).QueryDealInfo();
-            ((user as CreUser).TradeData as CreUserTradeData).GetDealInfos(filter).ForEach(t =>
+            await ((user as CreUser).TradeData as CreTradeData).QueryDealInfo();
+            ((user as CreUser).TradeData as CreTradeData).GetDealInfos(filter).ForEach(t =>
             {
                 dealInfos.Add(
                     new SecuprtDealQryResponse()
@@ -570,14 +567,14 @@ namespace Bribebex.PTrade.Core
             // No refresh is made here, so the list reflects whatever entrust data was last
             // queried.
             await Task.Delay(1);
-            return ((this.user as SecuUser).TradeData as SecuUserTradeData).GetEntrustInfos(entrustFilter);
+            return ((this.user as SecuUser).TradeData as SecuTradeData).GetEntrustInfos(entrustFilter);
         }
 
         public async override Task<List<DealQryResponse>> QuerySecuSecuprtCombDeal(Predicate<DealQryResponse> dealFilter, SecuprtDealQryRequest secuprtDealRequest)
         {
             // Returns cached deal data without a fresh query.
             await Task.Delay(1);
-            return ((this.user as SecuUser).TradeData as SecuUserTradeData).GetDealInfos(dealFilter);
+            return ((this.user as SecuUser).TradeData as SecuTradeData).GetDealInfos(dealFilter);
         }
         #endregion
     }

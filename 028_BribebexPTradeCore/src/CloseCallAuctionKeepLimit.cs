@@ -79,7 +79,7 @@ namespace Bribebex.PTrade.Core
                     var bidInfo = snapshot.BidInfos[0];
                     this.LimitStatus = true;
                     this.LimitBS = '1';
-                    this.LimitPrice = bidInfo.Price;
+                    this.LimitPrice = (double)bidInfo.Price;
                     // Hands are scaled to shares. For example, 800 hands at 100 shares per hand is
                     // 80000 shares, which at a limit price of 12.5 is a balance of 1000000.
                     this.BeginMarketLimitEntrustingAmount = bidInfo.Amount * snapshot.SharesPerHand;
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Core
                     var offerInfo = snapshot.OfferInfos[0];
                     this.LimitStatus = true;
                     this.LimitBS = '2';
-                    this.LimitPrice = offerInfo.Price;
+                    this.LimitPrice = (double)offerInfo.Price;
                     this.BeginMarketLimitEntrustingAmount = offerInfo.Amount * snapshot.SharesPerHand;
                     this.BeginMarketLimitEntrustingBalance = this.BeginMarketLimitEntrustingAmount * LimitPrice;
                     LogHelper.LogInfo($"异常风控日志，CloseCallAuctionKeepLimit-UpdateContinuousEndSnapshot方法，snapshot.IsLimitDown()：{true}，LimitStatus：{this.LimitStatus}，LimitBS：{this.LimitBS}，LimitPrice：{this.LimitPrice}，BeginMarketLimitEntrustingAmount：{this.BeginMarketLimitEntrustingAmount}，BeginMarketLimitEntrustingBalance：{this.BeginMarketLimitEntrustingBalance}");
@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Core
                 // hands at 100 shares per hand gives 50000 shares, and at a last price of 10 that
                 // is a balance of 500000.
                 this.EndMarketLimitEntrustingAmount = (bidInfos[0].Amount + bidInfos[1].Amount) * snapshot.SharesPerHand;
-                this.EndMarketLimitEntrustingBalance = this.EndMarketLimitEntrustingAmount * snapshot.LastPrice;
+                this.EndMarketLimitEntrustingBalance = this.EndMarketLimitEntrustingAmount * (double)snapshot.LastPrice;
                 LogHelper.LogInfo($"异常风控日志，CloseCallAuctionKeepLimit-UpdateSnapshot方法，EndMarketLimitEntrustingAmount：{this.EndMarketLimitEntrustingAmount}，EndMarketLimitEntrustingBalance：{this.EndMarketLimitEntrustingBalance}");
             }
         }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Infrastructure;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Core

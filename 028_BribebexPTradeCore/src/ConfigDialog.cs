@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Core {
         public override void OnOpened() {
             base.OnOpened();
             // Setting this on every open moves focus back to the first input.
-            FocusedElement = FocusedElement.FirstElement;
+            FocusedElement = FocusedElement.Default;
         }
 
         #endregion

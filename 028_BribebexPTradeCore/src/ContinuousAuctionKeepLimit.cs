@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Core
         #region Func
         public override void InitParamDict()
         {
-            RiskIndexType = EnumRiskIndexType.C;
+            RiskIndexType = 'C';
             RiskIndexId = "Ca";
             ParamDict = new Dictionary<string, RiskSettingQryResponse>();
             // The enable flag and warn model come from every setting whose key starts with "Ca".
@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Core
             {
                 if (item.StartsWith(RiskIndexId))
                 {
-                    IsEnable = AbnormalBehaviorRiskService.AbnormalBehaviorRiskSettingDictionary[item].EnableFlag == EnumEnableFlag.Y ;
+                    IsEnable = AbnormalBehaviorRiskService.AbnormalBehaviorRiskSettingDictionary[item].EnableFlag == '1' ;
                     RiskTriggerWarnModel = AbnormalBehaviorRiskService.AbnormalBehaviorRiskSettingDictionary[item].RiskTriggerWarnModel;
                     ParamDict.Add(item, AbnormalBehaviorRiskService.AbnormalBehaviorRiskSettingDictionary[item]);
                 }
@@ -82,7 +82,7 @@ namespace Bribebex.PTrade.Core
                     // The queue at the best level is given in hands; multiplying by SharesPerHand
                     // gives shares, the unit our own order amounts are compared in.
                     MarketLimitEntrustingAmount = buy1.Amount * snapshot.SharesPerHand;
-                    LimitPrice = buy1.Price;
+                    LimitPrice = (double)buy1.Price;
                     // '1' marks the buy side, which holds the queue at limit up. The same code is
                     // matched against EntrustBS.
                     LimitBS = '1';
@@ -93,7 +93,7 @@ namespace Bribebex.PTrade.Core
                     BidOfferInfo sell1 = snapshot.OfferInfos[0];
                     LimitStatus = true;
                     MarketLimitEntrustingAmount = sell1.Amount * snapshot.SharesPerHand;
-                    LimitPrice = sell1.Price;
+                    LimitPrice = (double)sell1.Price;
                     // '2' marks the sell side, which holds the queue at limit down.
                     LimitBS = '2';
                     LogHelper.LogInfo(string.Format("异常风控日志，ContinuousAuctionKeepLimit-UpdateSnapshot方法，snapshot.IsLimitDown()：{0}，LimitStatus：{1}，MarketLimitEntrustingAmount：{2}，LimitPrice：{3}，LimitBS：{4}", "True", LimitStatus, MarketLimitEntrustingAmount, LimitPrice, LimitBS), null);

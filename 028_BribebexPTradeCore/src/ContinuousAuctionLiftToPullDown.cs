@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Api;
 using QUABERIX.Common.Models;
 using Bribebex.TradeApi;
 using Bribebex.Core;

@@ -475,7 +475,7 @@ namespace Bribebex.PTrade.Core
             // 批量拆分下单
             if (LimitAutoSplit)
             {
-                var splitAmountList = TradeHelper.GetSplitAmountList(SplitTypeEnum.自动拆单, SplitModeEnum.数量拆单, stockType, exchangeType, "0", entrustAmount, true, NodeType);
+                var splitAmountList = TradeHelper.GetSplitAmountList(SplitTypeEnum.NoSplit, SplitModeEnum.SecuSplit, stockType, exchangeType, "0", entrustAmount, true, NodeType);
                 if (splitAmountList.Count > 1)
                 {
                     var splitTopLimit = SettingService.Read<int>("SystemSetting/SplitTopLimit");

@@ -187,17 +187,17 @@ namespace Bribebex.PTrade.Core
             if (factor == 1)
             {
                 message.Message = new DealReturn() { StockCode = "600000", StockName = "示例科技", BusinessId = "111", BusinessTime = 1720000, BusinessAmount = 100, BusinessPrice = 100, EntrustBS = '1', EntrustProp = "0", RealType = '0', RealStatus = '8' };
-                message.NotificationType = NotificationType.DealReturn;
+                message.NotificationType = NotificationType.Secu;
             }
             else if (factor == 2)
             {
                 message.Message = new FutuQryDealResponse() { ContractCode = "111", BusinessId = "111", BusinessTime = 1720000, BusinessPrice = 100, BusinessAmount = 100, EntrustBS = '1', FuturesDirection = '1'/*开多头平空头*/, EntrustStatus = '8' };
-                message.NotificationType = NotificationType.FuturesDealReturn;
+                message.NotificationType = NotificationType.Futu;
             }
             else if (factor == 3)
             {
                 message.Message = new OptionQryDealResponse() { OptionCode = "111", BusinessId = "111", BusinessTime = 1720000, BusinessPrice = 100, BusinessAmount = 100, EntrustBS = '1', EntrustOC = '1'/*开仓平仓*/, CoveredFlag = '0'/*备兑*/, RealType = '0', RealStatus = '8' };
-                message.NotificationType = NotificationType.OptionDealReturn;
+                message.NotificationType = NotificationType.Option;
             }
             else
             {
@@ -460,7 +460,7 @@ namespace Bribebex.PTrade.Core
                 //模拟盘或者不是担保债券自动拆单账户
                 if (RunMode.Simulative == Global.RunMode || !IsEnableBalanceSplit)
                 {
-                    splitTypeConf = SplitTypeEnum.Automatic;
+                    splitTypeConf = SplitTypeEnum.NoSplit;
                 }
             }
             this.SplitType = splitTypeConf;
@@ -555,7 +555,7 @@ namespace Bribebex.PTrade.Core
             else
                 defaultPrice = EntrustBS == '1' ? SettingService.Read<Handicap>("SystemSetting/DefaultBuyPrice") : SettingService.Read<Handicap>("SystemSetting/DefaultSellPrice");
 
-            if (defaultPrice != Handicap.None && IsValidCode())
+            if (defaultPrice != Handicap.FixedPrice && IsValidCode())
             {
                 var snapshot = QuoteHelper.GetSnapshot(StockCode, QuoteCode.MarketCode);
                 if (snapshot != null)
@@ -1051,7 +1051,7 @@ namespace Bribebex.PTrade.Core
             EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>().Publish(new OptionalStockMessage
             {
                 QuoteCode = QuoteCode,
-                EventType = EventType.AddOptionalStock
+                EventType = EventType.Add
             });
         }
 
@@ -1109,7 +1109,7 @@ namespace Bribebex.PTrade.Core
                     FocusedElement = FocusedElement.EntrustAmount;
                 }
             }
-            else if (message.EventType == StockMarketEventType.Query)
+            else if (message.EventType == StockMarketEventType.Code)
             {
                 if (message.EntrustBS.HasValue)
                 {

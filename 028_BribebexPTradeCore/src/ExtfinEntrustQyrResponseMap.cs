@@ -30,22 +30,22 @@ namespace Bribebex.PTrade.Core
             // The readable name is looked up from the code column; the code itself is still
             // written in the preceding column.
             Map(m => m.EntrustStatusTrans).Name("委托状态").ConvertUsing(m =>
-                SystemDictionaryHelper.GetDictionaryItemName(SysDictionaryType.EntrustStatus, m.EntrustStatus));
+                SystemDictionaryHelper.GetDictionaryItemName(1203, m.EntrustStatus));
             Map(m => m.EntrustProp).Name("委托属性（类型）");
             Map(m => m.EntrustPropTrans).Name("委托属性").ConvertUsing(m =>
-                SystemDictionaryHelper.GetDictionaryItemName(SysDictionaryType.EntrustProp, m.EntrustProp));
+                SystemDictionaryHelper.GetDictionaryItemName(1200, m.EntrustProp));
             Map(m => m.EntrustType).Name("委托类型（类型）");
             Map(m => m.EntrustTypeTrans).Name("委托类型").ConvertUsing(m =>
-                SystemDictionaryHelper.GetDictionaryItemName(SysDictionaryType.EntrustType, m.EntrustType));
+                SystemDictionaryHelper.GetDictionaryItemName(1202, m.EntrustType));
             // The price column is filled from ExpireYearRate, not from a price field.
             Map(m => m.ExpireYearRate).Name("委托价格");
             Map(m => m.EntrustAmount).Name("委托数量");
             Map(m => m.ExchangeType).Name("交易类别（类型）");
             Map(m => m.ExchangeTypeTrans).Name("交易类别").ConvertUsing(m =>
-                SystemDictionaryHelper.GetDictionaryItemName(SysDictionaryType.ExchangeType, m.ExchangeType));
+                SystemDictionaryHelper.GetDictionaryItemName(1301, m.ExchangeType));
             Map(m => m.EntrustBS).Name("买卖方向（类型）");
             Map(m => m.EntrustBSTrans).Name("买卖方向").ConvertUsing(m =>
-                SystemDictionaryHelper.GetDictionaryItemName(SysDictionaryType.EntrustBS, m.EntrustBS));
+                SystemDictionaryHelper.GetDictionaryItemName(1204, m.EntrustBS));
             Map(m => m.EntrustOC).Name("开平仓方向（类型）").Constant("");
             Map(m => m.EntrustOCTrans).Name("开平仓方向").Constant("");
             Map(m => m.StockCode).Name("证券代码");

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
+using QUABERIX.Common.Models;
 
 namespace Bribebex.PTrade.Core {
     /// <summary>

@@ -2,24 +2,14 @@ using System;
 using System.Collections.Generic;
 using Bribebex.TradeApi;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.TransferEngine;
-using Bribebex.PBOXFAST.PluginFramework;
-using Bribebex.PBOXFAST.FastInfoBar;
 using System.Threading.Tasks;
 using System.Windows;
-using QuoteLibrary;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Quote.Bribebex.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Adapter.Quote;
-using Bribebex.PBOXFAST.MulLoginPlugins;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
-using Bribebex.PBOXFAST.Infrastructure.Controls;
-using Bribebex.PBOXFAST.SectOptAggregator;
 using System.Windows.Controls;
-using Bribebex.PBOXFAST.OptImmutLoginPlugins;
-using QuoteEngine;
 using QUABERIX.QuoteDataProcess;
 
 namespace Bribebex.PTrade.Core

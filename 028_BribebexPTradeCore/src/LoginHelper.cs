@@ -62,19 +62,19 @@ namespace Bribebex.PTrade.Core
 			{
 				return UserType.None;
 			}
-			if (userType.HasFlag(UserType.FutureUser) && Global.FutuUser != null)
+			if (userType.HasFlag(UserType.Futu) && Global.FutuUser != null)
 			{
 				return UserType.None;
 			}
-			if (userType.HasFlag(UserType.OptionUser) && Global.OptionUser != null)
+			if (userType.HasFlag(UserType.Option) && Global.OptionUser != null)
 			{
 				return UserType.None;
 			}
-			if (userType.HasFlag(UserType.CreUser) && Global.CreUser != null)
+			if (userType.HasFlag(UserType.Credit) && Global.CreUser != null)
 			{
 				return UserType.None;
 			}
-			if (userType.HasFlag(UserType.SwapUser) && Global.SwapUser != null)
+			if (userType.HasFlag(UserType.Swap) && Global.SwapUser != null)
 			{
 				return UserType.None;
 			}
@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.Core
 				password = code;
 			}
 			var opStationFormat = await StationHelper.GetOpStationFormat(fundAccount, '0').ConfigureAwait(false);
-			var opStation = StationHelper.GetOpStation(opStationFormat, UserType.SecuUser, null, EntrustExtra);
+			var opStation = StationHelper.GetOpStation(opStationFormat, UserType.Secu, null, EntrustExtra);
 			var request = new LoginRequest
 			{
 				OpEntrustWay = opEntrustWaySecu,
@@ -233,18 +233,18 @@ namespace Bribebex.PTrade.Core
 				{
 					reply.Response.AgreementInfos = multResp.Result;
 				}
-				MultiAccountService.AddUser(UserType.SecuUser, user);
+				MultiAccountService.AddUser(UserType.Secu, user);
 				if (!isMulti)
 				{
 					Global.SecuUser = user;
 					Global.SecuUsers.Add(user);
 					SaveSecuUser(user);
-					NotifyUserLogin(UserType.SecuUser);
+					NotifyUserLogin(UserType.Secu);
 				}
 				if (user.IsWeakPwdCheck && !Global.PasswordForceUpdateInfo.IsValidAlphanumeric(user.Password))
 				{
 					//强制密码链接
-					PasswordForceUpdate(UserType.SecuUser, user.FundAccount);
+					PasswordForceUpdate(UserType.Secu, user.FundAccount);
 					reply.SetError("密码校验不通过，无法登录！");
 				}
 			}
@@ -293,7 +293,7 @@ namespace Bribebex.PTrade.Core
 				password = Convert.ToBase64String(bytes);
 			}
 			var reply = new Bribebex.TradeApi.Reply<LoginResponse>();
-			var user = (CreUser)MultiAccountService.GetUser(UserType.CreUser, fundAccount);
+			var user = (CreUser)MultiAccountService.GetUser(UserType.Credit, fundAccount);
 			if (!isMulti && user != null)
 			{
 				if (user.Password != password)
@@ -308,7 +308,7 @@ namespace Bribebex.PTrade.Core
 			else
 			{
 				var opStationFormat = await StationHelper.GetOpStationFormat(fundAccount, '7').ConfigureAwait(false);
-				var opStation = StationHelper.GetOpStation(opStationFormat, UserType.CreUser, null, EntrustExtra);
+				var opStation = StationHelper.GetOpStation(opStationFormat, UserType.Credit, null, EntrustExtra);
 				var request = new LoginRequest
 				{
 					OpEntrustWay = opEntrustWayCredit,
@@ -343,7 +343,7 @@ namespace Bribebex.PTrade.Core
 				{
 					IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<NotifyMessage>>().Publish(new NotifyMessage
 					{
-						NotificationType = NotificationType.ToastNotification,
+						NotificationType = NotificationType.LoginNotice,
 						Icon = MessageBoxImage.Warning,
 						Message = response.ErrorInfo
 					});
@@ -416,18 +416,18 @@ namespace Bribebex.PTrade.Core
 				{
 					reply.Response.AgreementInfos = multResp.Result;
 				}
-				MultiAccountService.AddUser(UserType.CreUser, user);
+				MultiAccountService.AddUser(UserType.Credit, user);
 			}
 			if (!isMulti)
 			{
 				Global.CreUser = user;
 				SaveCreditUser(user);
-				NotifyUserLogin(UserType.CreUser);
+				NotifyUserLogin(UserType.Credit);
 			}
 			if (user.IsWeakPwdCheck && !Global.PasswordForceUpdateInfo.IsValidAlphanumeric(user.Password))
 			{
 				//强制密码链接
-				PasswordForceUpdate(UserType.CreUser, user.FundAccount);
+				PasswordForceUpdate(UserType.Credit, user.FundAccount);
 				reply.SetError("密码校验不通过，无法登录！");
 			}
 			return reply;
@@ -449,7 +449,7 @@ namespace Bribebex.PTrade.Core
 				password = Convert.ToBase64String(bytes);
 			}
 			var reply = new Bribebex.TradeApi.Reply<LoginResponse>();
-			var user = (OptionUser)MultiAccountService.GetUser(UserType.OptionUser, fundAccount);
+			var user = (OptionUser)MultiAccountService.GetUser(UserType.Option, fundAccount);
 			if (!isMulti && user != null)
 			{
 				if (user.Password != password)
@@ -468,7 +468,7 @@ namespace Bribebex.PTrade.Core
 					var isIndependentOption = SettingService.Read<bool>("System/OptionIndependent");
 					TORREBEX.Communication.IT2DataHandler t2 = isIndependentOption ? CreateOptionConnect() : UcfContext.T2;
 					var opStationFormat = await StationHelper.GetOpStationFormat(fundAccount, 'B').ConfigureAwait(false);
-					var opStation = StationHelper.GetOpStation(opStationFormat, UserType.OptionUser, t2, null);
+					var opStation = StationHelper.GetOpStation(opStationFormat, UserType.Option, t2, null);
 					var request = new LoginRequest
 					{
 						OpEntrustWay = SettingService.Read<char>("System/OpEntrustWay/Option"),
@@ -509,7 +509,7 @@ namespace Bribebex.PTrade.Core
 					{
 						IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<NotifyMessage>>().Publish(new NotifyMessage
 						{
-							NotificationType = NotificationType.ToastNotification,
+							NotificationType = NotificationType.LoginNotice,
 							Icon = MessageBoxImage.Warning,
 							Message = response.ErrorInfo
 						});
@@ -574,7 +574,7 @@ namespace Bribebex.PTrade.Core
 							reply.Response.AgreementInfos = multResp.Result;
 						}
 					}
-					MultiAccountService.AddUser(UserType.OptionUser, user);
+					MultiAccountService.AddUser(UserType.Option, user);
 				}
 				catch (Exception ex)
 				{
@@ -587,7 +587,7 @@ namespace Bribebex.PTrade.Core
 			{
 				Global.OptionUser = user;
 				SaveOptionUser(user);
-				NotifyUserLogin(UserType.OptionUser);
+				NotifyUserLogin(UserType.Option);
 			}
 			return reply;
 		}
@@ -702,7 +702,7 @@ namespace Bribebex.PTrade.Core
                 await swapUser.TradeData.QueryCodeInfo(swapUser);
                 Global.SwapUser = swapUser;
                 SaveSwapUser(swapUser, token);
-                NotifyUserLogin(UserType.SwapUser);
+                NotifyUserLogin(UserType.Swap);
                 return reply;
             }
             catch(System.Exception ex)
@@ -764,9 +764,9 @@ namespace Bribebex.PTrade.Core
 				Api = api
 			};
 			Global.OTCSwapUser = oTCSwapUser;
-			MultiAccountService.AddUser(UserType.OTCSwapUser, oTCSwapUser);
+			MultiAccountService.AddUser(UserType.OTCSwap, oTCSwapUser);
 			SaveOTCSwapUser(oTCSwapUser);
-			NotifyUserLogin(UserType.OTCSwapUser);
+			NotifyUserLogin(UserType.OTCSwap);
 			return reply;
 		}
 		public static async Task<Reply> OTCOperatorLogin(string operatorNo, string opPassword)
@@ -776,7 +776,7 @@ namespace Bribebex.PTrade.Core
 				SysNodeId = 0
 			};
 			var opStationFormat = await StationHelper.GetOpStationFormat(operatorNo, '0').ConfigureAwait(false);
-			var opStation = StationHelper.GetOpStation(opStationFormat, UserType.SecuUser, null, null);
+			var opStation = StationHelper.GetOpStation(opStationFormat, UserType.Secu, null, null);
 			var request = new OTCOperatorLoginRequest(null)
 			{
 				OpEntrustWay = opEntrustWaySecu,
@@ -820,7 +820,7 @@ namespace Bribebex.PTrade.Core
 				return new Reply(999, "请先配置期货交易站点。");
 			}
 			var apiType = (ApiType)(Enum.Parse(typeof(ApiType), station.GetAttribute("api_type")));
-			if (apiType == ApiType.UFX)
+			if (apiType == ApiType.FUTUUFT)
 			{
 				reply = await FUTUUFTLogin(station, fundAccount, password, isAutoLogin).ConfigureAwait(false);
 			}
@@ -830,7 +830,7 @@ namespace Bribebex.PTrade.Core
 			}
 			if (!reply.HasError)
 			{
-				NotifyUserLogin(UserType.FutureUser);
+				NotifyUserLogin(UserType.Futu);
 				IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<FutureLoginMessage>>().Publish(new FutureLoginMessage());
 			}
 			return reply;
@@ -927,7 +927,7 @@ namespace Bribebex.PTrade.Core
 				{
 					format = await StationHelper.GetOpStationFormat(string.Empty, '\0');
 				}
-				var opStation = StationHelper.GetOpStation(format, UserType.FutureUser, t2, null);
+				var opStation = StationHelper.GetOpStation(format, UserType.Futu, t2, null);
 				var request = new FutuLoginRequest
 				{
 					OpEntrustWay = entrustWay[0],
@@ -947,7 +947,7 @@ namespace Bribebex.PTrade.Core
 				{
 					IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<NotifyMessage>>().Publish(new NotifyMessage
 					{
-						NotificationType = NotificationType.ToastNotification,
+						NotificationType = NotificationType.LoginNotice,
 						Icon = MessageBoxImage.Warning,
 						Message = response.ErrorInfo
 					});
@@ -1270,13 +1270,13 @@ namespace Bribebex.PTrade.Core
 		}
 		private static UserType HandleAutoLoginResult(UserType userType, Bribebex.TradeApi.Reply autoLoginReply)
 		{
-			if (userType == UserType.CreUser || userType == UserType.OptionUser)
+			if (userType == UserType.Credit || userType == UserType.Option)
 			{
 				if (autoLoginReply.HasError)
 				{
 					if (!string.IsNullOrEmpty(autoLoginReply.ErrorInfo.Trim()))
 					{
-						Notification.Error($"{(userType == UserType.CreUser ? "信用" : "期权")}用户自动登录失败：\r\n{autoLoginReply.ErrorInfo}");
+						Notification.Error($"{(userType == UserType.Credit ? "信用" : "期权")}用户自动登录失败：\r\n{autoLoginReply.ErrorInfo}");
 					}
 				}
 				else if (autoLoginReply is Bribebex.TradeApi.Reply<LoginResponse> reply)
@@ -1288,7 +1288,7 @@ namespace Bribebex.PTrade.Core
 						var dlgResult = IoC.Get<WindowManager>().ShowDialog(p);
 						if (dlgResult != true)
 						{
-							if (userType == UserType.CreUser)
+							if (userType == UserType.Credit)
 							{
 								MultiAccountService.DeleteUser(userType, Global.CreUser.FundAccount);
 								Global.CreUser = null;
@@ -1306,19 +1306,19 @@ namespace Bribebex.PTrade.Core
 							{
 								Task.Run(async () =>
 								{
-									var result = await ((SecuUser)Global.SecuUser).Api.SignAgreementInfo(new AgreementInfoSignRequest(userType == UserType.CreUser ? Global.CreUser : Global.OptionUser)
+									var result = await ((SecuUser)Global.SecuUser).Api.SignAgreementInfo(new AgreementInfoSignRequest(userType == UserType.Credit ? Global.CreUser : Global.OptionUser)
 									{
 										TerminalVersion = AppEnvironment.AppVersion,
 										AgreementInfos = reply.Response.AgreementInfos
 									});
 									if (result.HasError)
 									{
-										MultiAccountService.DeleteUser(userType, userType == UserType.CreUser ? Global.CreUser.FundAccount : Global.OptionUser.FundAccount);
-										Notification.Error($"{(userType == UserType.CreUser ? "信用" : "期权")}用户自动登录失败：\r\n{result.ErrorInfo}");
+										MultiAccountService.DeleteUser(userType, userType == UserType.Credit ? Global.CreUser.FundAccount : Global.OptionUser.FundAccount);
+										Notification.Error($"{(userType == UserType.Credit ? "信用" : "期权")}用户自动登录失败：\r\n{result.ErrorInfo}");
 									}
 									else
 									{
-										Notification.Success($"{(userType == UserType.CreUser ? "信用" : "期权")}用户自动登录成功！");
+										Notification.Success($"{(userType == UserType.Credit ? "信用" : "期权")}用户自动登录成功！");
 										userType = UserType.None;
 									}
 									evt.Set();
@@ -1329,12 +1329,12 @@ namespace Bribebex.PTrade.Core
 					}
 					else
 					{
-						Notification.Success($"{(userType == UserType.CreUser ? "信用" : "期权")}用户自动登录成功！");
+						Notification.Success($"{(userType == UserType.Credit ? "信用" : "期权")}用户自动登录成功！");
 						userType = UserType.None;
 					}
 				}
 			}
-			if (userType == UserType.FutureUser)
+			if (userType == UserType.Futu)
 			{
 				if (autoLoginReply.HasError)
 				{
@@ -1350,7 +1350,7 @@ namespace Bribebex.PTrade.Core
 					ConfirmSettlement((FutuUser)Global.FutuUser);
 				}
 			}
-			if (userType == UserType.SwapUser)
+			if (userType == UserType.Swap)
 			{
 				if (autoLoginReply.HasError)
 				{
@@ -1402,7 +1402,7 @@ namespace Bribebex.PTrade.Core
 			Global.SecuUser = user;
 			Global.SecuUsers.Add(user);
 			SaveSecuUser(user);
-			NotifyUserLogin(UserType.SecuUser);
+			NotifyUserLogin(UserType.Secu);
 			await Task.Delay(1);
 			return new Reply();
 		}
@@ -1437,7 +1437,7 @@ namespace Bribebex.PTrade.Core
 						Global.UserConfig.SetItem("Default/CurrentCloudNode", user.SysnodeId);
 					}
 					Global.UserConfig.SetItem($"{"Default/AccountGroup"}/{user.FundAccount}", user.FundAccount);
-					SaveLoginUser(user.FundAccount, UserType.SecuUser, user.NodeType);
+					SaveLoginUser(user.FundAccount, UserType.Secu, user.NodeType);
 					item.SetAttribute("nodetype", user.NodeType.ToString());
 				}
 			}
@@ -1474,7 +1474,7 @@ namespace Bribebex.PTrade.Core
 			{
 				Global.UserConfig.SetItem("Default/CurrentCrdtCloudNode", user.SysnodeId);
 			}
-			SaveLoginUser(user.FundAccount, UserType.CreUser, user.NodeType);
+			SaveLoginUser(user.FundAccount, UserType.Credit, user.NodeType);
 		}
 		private static void SaveFutuUser(FutuUser user)
 		{
@@ -1485,7 +1485,7 @@ namespace Bribebex.PTrade.Core
 			{
 				item.SetAttribute("futu_password", Bribebex.License.LicenseHelper.Encrypt(user.Password));
 			}
-			SaveLoginUser(user.FundAccount, UserType.FutureUser, user.NodeType);
+			SaveLoginUser(user.FundAccount, UserType.Futu, user.NodeType);
 		}
 		private static void SaveOptionUser(OptionUser user)
 		{
@@ -1502,7 +1502,7 @@ namespace Bribebex.PTrade.Core
 				}
 				item.SetAttribute("option_password", Bribebex.License.LicenseHelper.Encrypt(psw));
 			}
-			SaveLoginUser(user.FundAccount, UserType.OptionUser, user.NodeType);
+			SaveLoginUser(user.FundAccount, UserType.Option, user.NodeType);
 		}
 		private static void SaveSwapUser(SwapUser user, string token = "")
 		{
@@ -1517,7 +1517,7 @@ namespace Bribebex.PTrade.Core
 					item.SetAttribute("token", token);
 				}
 				Global.UserConfig.SetItem($"{"Default/AccountGroup"}/{user.FundAccount}", user.FundAccount);
-				SaveLoginSwapUser(user.FundAccount, UserType.SwapUser, user.SwapNodeType, token);
+				SaveLoginSwapUser(user.FundAccount, UserType.Swap, user.SwapNodeType, token);
 			}
 			else
 			{
@@ -1532,7 +1532,7 @@ namespace Bribebex.PTrade.Core
 				{
 					item.SetAttribute("swap_token", token);
 				}
-				SaveLoginUser(user.FundAccount, UserType.SwapUser, user.NodeType);
+				SaveLoginUser(user.FundAccount, UserType.Swap, user.NodeType);
 			}
 		}
 		private static void SaveOTCSwapUser(OTCSwapUser user)
@@ -1540,7 +1540,7 @@ namespace Bribebex.PTrade.Core
 			Global.UserConfig.SetItem("Default/CurrentUser", user.FundAccount);
 			var item = Global.UserConfig.SetItem("Default/CurrentOTCSwapUser", user.FundAccount);
 			Global.UserConfig.SetItem($"{"Default/AccountGroup"}/{user.FundAccount}", user.FundAccount);
-			SaveLoginUser(user.FundAccount, UserType.OTCSwapUser, user.NodeType);
+			SaveLoginUser(user.FundAccount, UserType.OTCSwap, user.NodeType);
 			item.SetAttribute("nodetype", user.NodeType.ToString());
 		}
 		private static void SaveLoginUser(string fundAccount, UserType userType, NodeType nodeType)
@@ -1616,8 +1616,8 @@ namespace Bribebex.PTrade.Core
 			user.LoadData();
 			Global.CreUser = user;
 			SaveCreditUser(user);
-			NotifyUserLogin(UserType.CreUser);
-			MultiAccountService.AddUser(UserType.CreUser, user);
+			NotifyUserLogin(UserType.Credit);
+			MultiAccountService.AddUser(UserType.Credit, user);
 			Notification.Success($"信用用户自动登录成功！");
 			return new Bribebex.TradeApi.Reply<LoginResponse>();
 		}
@@ -1649,7 +1649,7 @@ namespace Bribebex.PTrade.Core
 			Global.FutuUsers.Add(user);
 			user.LoadData();
 			SaveFutuUser(user);
-			NotifyUserLogin(UserType.FutureUser);
+			NotifyUserLogin(UserType.Futu);
 			IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<FutureLoginMessage>>().Publish(new FutureLoginMessage());
 			Notification.Success($"期货用户自动登录成功！");
 			return new Bribebex.TradeApi.Reply<LoginResponse>();
@@ -1691,8 +1691,8 @@ namespace Bribebex.PTrade.Core
 			user.Challenge(false);
 			Global.OptionUser = user;
 			SaveOptionUser(user);
-			NotifyUserLogin(UserType.OptionUser);
-			MultiAccountService.AddUser(UserType.OptionUser, user);
+			NotifyUserLogin(UserType.Option);
+			MultiAccountService.AddUser(UserType.Option, user);
 			Notification.Success($"期权用户自动登录成功！");
 			return new Bribebex.TradeApi.Reply<LoginResponse>();
 		}
@@ -1733,23 +1733,23 @@ namespace Bribebex.PTrade.Core
 			user.Challenge(false);
 			Global.CreUser = user;
 			SaveCreditUser(user);
-			NotifyUserLogin(UserType.CreUser);
-			MultiAccountService.AddUser(UserType.CreUser, user);
+			NotifyUserLogin(UserType.Credit);
+			MultiAccountService.AddUser(UserType.Credit, user);
 			return new Bribebex.TradeApi.Reply<LoginResponse>();
 		}
 		private static async Task<Bribebex.TradeApi.Reply> HandleAutoLogin(UserType userType)
 		{
 			if (((SecuUser)Global.SecuUser).NodeType == NodeType.StockHolderAgent)
 			{
-				if (userType.HasFlag(UserType.CreUser))
+				if (userType.HasFlag(UserType.Credit))
 				{
 					return CreditO32Login();
 				}
-				else if (userType.HasFlag(UserType.FutureUser))
+				else if (userType.HasFlag(UserType.Futu))
 				{
 					return FUTUO32Login();
 				}
-				else if (userType.HasFlag(UserType.OptionUser))
+				else if (userType.HasFlag(UserType.Option))
 				{
 					return await OptionO32Login().ConfigureAwait(false);
 				}
@@ -1757,7 +1757,7 @@ namespace Bribebex.PTrade.Core
 			var conf = Global.UserConfig.GetItem($"{"Default/AccountGroup"}/{Global.SecuUser.FundAccount}");
 			if (conf != null && SettingService.Read<bool>("System/LoginSetting/IsAutoLogin"))
 			{
-				if (userType.HasFlag(UserType.FutureUser))
+				if (userType.HasFlag(UserType.Futu))
 				{
 					var fundAccount = conf.GetAttribute("futu_fund_account");
 					var password = conf.GetAttribute("futu_password");
@@ -1771,7 +1771,7 @@ namespace Bribebex.PTrade.Core
 						return new Reply(999, "");
 					}
 				}
-				else if (userType.HasFlag(UserType.OptionUser))
+				else if (userType.HasFlag(UserType.Option))
 				{
 					var fundAccount = conf.GetAttribute("option_fund_account");
 					var password = conf.GetAttribute("option_password");
@@ -1785,7 +1785,7 @@ namespace Bribebex.PTrade.Core
 						return new Reply(999, "");
 					}
 				}
-				else if (userType.HasFlag(UserType.CreUser))
+				else if (userType.HasFlag(UserType.Credit))
 				{
 					var fundAccount = conf.GetAttribute("credit_fund_account");
 					var password = conf.GetAttribute("credit_password");
@@ -1809,7 +1809,7 @@ namespace Bribebex.PTrade.Core
 						return new Reply(999, "");
 					}
 				}
-				else if (userType.HasFlag(UserType.SwapUser))
+				else if (userType.HasFlag(UserType.Swap))
 				{
 					var fundAccount = conf.GetAttribute("swap_fund_account");
 					var password = conf.GetAttribute("swap_password");

@@ -1,4 +1,3 @@
-using Com.Bribebex.PTrade.Core;
 using CsvHelper.Configuration;
 using Bribebex.TradeApi;
 
@@ -23,17 +22,17 @@ namespace Bribebex.PTrade.Core
             Map(m => m.EntrustStatus, true).Name("委托状态（类型）");
             // Each "Trans" column shows the dictionary name for the raw code written in the
             // preceding "（类型）" column, so both stay paired.
-            Map(m => m.EntrustStatusTrans, true).Name("委托状态").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(DictType.MARGIN_ENTRUST_STATUS, m.EntrustStatus));
+            Map(m => m.EntrustStatusTrans, true).Name("委托状态").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1203, m.EntrustStatus));
             Map(m => m.EntrustProp, true).Name("委托属性（类型）");
-            Map(m => m.EntrustPropTrans, true).Name("委托属性").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(DictType.ENTRUST_PROP, m.EntrustProp));
+            Map(m => m.EntrustPropTrans, true).Name("委托属性").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1200, m.EntrustProp));
             Map(m => m.EntrustType, true).Name("委托类型（类型）");
-            Map(m => m.EntrustTypeTrans, true).Name("委托类型").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(DictType.ENTRUST_TYPE, m.EntrustType));
+            Map(m => m.EntrustTypeTrans, true).Name("委托类型").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1202, m.EntrustType));
             Map(m => m.EntrustPrice, true).Name("委托价格");
             Map(m => m.EntrustAmount, true).Name("委托数量");
             Map(m => m.ExchangeType, true).Name("交易类别（类型）");
-            Map(m => m.ExchangeTypeTrans, true).Name("交易类别").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(DictType.EXCHANGE_TYPE, m.ExchangeType));
+            Map(m => m.ExchangeTypeTrans, true).Name("交易类别").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1301, m.ExchangeType));
             Map(m => m.EntrustBS, true).Name("买卖方向（类型）");
-            Map(m => m.EntrustBSTrans, true).Name("买卖方向").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(DictType.MARGIN_ENTRUST_BS, m.EntrustBS));
+            Map(m => m.EntrustBSTrans, true).Name("买卖方向").ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName(1204, m.EntrustBS));
             // Open/close, covered, offer, hedge and Compo columns do not apply to margin orders
             // and are always written as empty strings.
             Map(m => m.EntrustOC, true).Name("开平仓方向（类型）").Constant(string.Empty);

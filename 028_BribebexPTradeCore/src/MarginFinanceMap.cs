@@ -1,4 +1,3 @@
-using Com.Bribebex.PTrade.Core;
 using CsvHelper.Configuration;
 using Bribebex.TradeApi;
 

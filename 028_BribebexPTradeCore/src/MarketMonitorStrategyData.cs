@@ -384,40 +384,40 @@ namespace Bribebex.PTrade.Core
                 case EntrustPriceType.LastPrice:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.LastPrice, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.LimitUpPrice:
+                case EntrustPriceType.UpPrice:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.UpPrice, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.LimitDownPrice:
+                case EntrustPriceType.DownPrice:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.DownPrice, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.BuyPrice1:
+                case EntrustPriceType.BidPrice1:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.BuyPrice2:
+                case EntrustPriceType.BidPrice2:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice2, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.BuyPrice3:
+                case EntrustPriceType.BidPrice3:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice3, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.BuyPrice4:
+                case EntrustPriceType.BidPrice4:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice4, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.BuyPrice5:
+                case EntrustPriceType.BidPrice5:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice5, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.SellPrice1:
+                case EntrustPriceType.AskPrice1:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice1, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.SellPrice2:
+                case EntrustPriceType.AskPrice2:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice2, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.SellPrice3:
+                case EntrustPriceType.AskPrice3:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice3, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.SellPrice4:
+                case EntrustPriceType.AskPrice4:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice4, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.SellPrice5:
+                case EntrustPriceType.AskPrice5:
                     entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice5, bs, OffsetType.Value, item.TriggerAction.EntrustPriceOffset, priceStep);
                     break;
             }
@@ -460,7 +460,7 @@ namespace Bribebex.PTrade.Core
                     EntrustPriceType = entrustPriceType,
                     EntrustPrice = entrustPrice,
                     EntrustPriceOffset = entrustPriceOffset,
-                    EntrustAmountType = EntrustAmountType.FixedNumber,
+                    EntrustAmountType = EntrustAmountType.FixedAmount,
                     EntrustAmount = entrustAmount
                 }
 
@@ -496,7 +496,7 @@ namespace Bribebex.PTrade.Core
                new NotifyMessage()
                {
                    Message = info,
-                   NotificationType = NotificationType.StrategyNotificationInfo
+                   NotificationType = NotificationType.StrategyMonitor
                });
         }
         /// <summary>

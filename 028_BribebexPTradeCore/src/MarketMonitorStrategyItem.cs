@@ -208,7 +208,7 @@ namespace Bribebex.PTrade.Core
         public int GetEntrustAmount()
         {
             // Only FixedNumber gives an amount; every other type yields 0.
-            if (this.TriggerAction.EntrustAmountType == EntrustAmountType.FixedNumber)
+            if (this.TriggerAction.EntrustAmountType == EntrustAmountType.FixedAmount)
                 return this.TriggerAction.EntrustAmount;
             return 0;
         }

@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Core
                 sb.Append(this.MonitorType.Description);
             sb.Append(this.EntrustAmountType.GetDescription());
             // Only a fixed amount shows a share count, for example "(500股)".
-            if (this.EntrustAmountType == EntrustAmountType.FixedNumber)
+            if (this.EntrustAmountType == EntrustAmountType.FixedAmount)
                 sb.Append($"({this.EntrustAmount}股)");
             return sb.ToString();
         }

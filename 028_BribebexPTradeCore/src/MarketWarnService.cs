@@ -241,7 +241,7 @@ namespace Bribebex.PTrade.Core
             eventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Publish(new NotifyMessage
             {
                 Message = warnNotifyInfo,
-                NotificationType = NotificationType.StockWarn
+                NotificationType = NotificationType.MarketWarn
             });
         }
 

@@ -93,11 +93,11 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         public static User GetUser(string fundAccount)
         {
-            var user = GetUser(UserType.SecuUser, fundAccount);
+            var user = GetUser(UserType.Secu, fundAccount);
             if (user != null) return user;
-            user = GetUser(UserType.CreUser, fundAccount);
+            user = GetUser(UserType.Credit, fundAccount);
             if (user != null) return user;
-            user = GetUser(UserType.OptionUser, fundAccount);
+            user = GetUser(UserType.Option, fundAccount);
             return user;
         }
 
@@ -130,19 +130,19 @@ namespace Bribebex.PTrade.Core
                         // is logged out; this assumes each list holds the matching concrete type,
                         // since a failed cast gives null.
                         userlist.Remove(userdel);
-                        if (userType == UserType.SecuUser)
+                        if (userType == UserType.Secu)
                         {
                             var secuUser = userdel as SecuUser;
                             secuUser.TradeData.UnSubscribe();
                             secuUser.Logout();
                         }
-                        else if (userType == UserType.CreUser)
+                        else if (userType == UserType.Credit)
                         {
                             var creUser = userdel as CreUser;
                             creUser.TradeData.UnSubscribe();
                             creUser.Logout();
                         }
-                        else if (userType == UserType.OptionUser)
+                        else if (userType == UserType.Option)
                         {
                             var optionUser = userdel as OptionUser;
                             optionUser.TradeData.UnSubscribe();
@@ -252,7 +252,7 @@ namespace Bribebex.PTrade.Core
             }
 
             // Futures users are logged out only when their Api is of type Futu.
-            if (Global.FutuUser != null && ((FutuUser)Global.FutuUser).Api.ApiType == ApiType.Futu)
+            if (Global.FutuUser != null && ((FutuUser)Global.FutuUser).Api.ApiType == ApiType.FUTUUFT)
             {
                 ((FutuUser)Global.FutuUser).Logout();
             }
@@ -264,13 +264,13 @@ namespace Bribebex.PTrade.Core
         {
             switch (userType)
             {
-                case UserType.SecuUser:
+                case UserType.Secu:
                     return Instance.MultiSecuUsers;
-                case UserType.OptionUser:
+                case UserType.Option:
                     return Instance.MultiOptionUsers;
-                case UserType.CreUser:
+                case UserType.Credit:
                     return Instance.MultiCreUsers;
-                case UserType.SwapUser:
+                case UserType.Swap:
                     return Instance.MultiOTCSwapUsers;
                 default:
                     return null;

@@ -13,11 +13,10 @@ using System.Windows.Input;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Rightnow.Is.CompanyAdapter;
 using TORREBEX.WPF.Core;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.Quote.Adapter;
+using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using ObjectHelper = Bribebex.Core.ObjectHelper;
@@ -74,9 +73,9 @@ namespace Bribebex.PTrade.Core
 
         protected virtual bool NeedClearCode => SettingService.Read<bool>("SystemSetting/IsClearStockCode");
 
-        protected FocusedElement BuyCodeValidFocusedElement => FocusedElement.买入价格;
+        protected FocusedElement BuyCodeValidFocusedElement => FocusedElement.EntrustPriceBuy;
 
-        protected FocusedElement SellCodeValidFocusedElement => FocusedElement.卖出价格;
+        protected FocusedElement SellCodeValidFocusedElement => FocusedElement.EntrustPriceSell;
 
         public bool IsSupportSplit
         {
@@ -437,8 +436,8 @@ namespace Bribebex.PTrade.Core
 
             IsStockCodeRelation = true;
 
-            FocusedPanel = FocusedPanel.Buy;
-            FocusedElement = FocusedElement.买入代码;
+            FocusedPanel = FocusedPanel.BuyPanel;
+            FocusedElement = FocusedElement.StockCodeBuy;
 
             HandleEntrustCocurrent();
 
@@ -513,10 +512,10 @@ namespace Bribebex.PTrade.Core
                 {
                     QuoteCodeSell = message.QuoteCode;
                     StockCodeSell = message.QuoteCode.ProdCode;
-                    FocusedPanel = FocusedPanel.Sell;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     OnQuoteCodeSelected('2').Wait();
                 }
-                else if (FocusedPanel == FocusedPanel.Buy)
+                else if (FocusedPanel == FocusedPanel.BuyPanel)
                 {
                     QuoteCodeBuy = message.QuoteCode;
                     StockCodeBuy = message.QuoteCode.ProdCode;
@@ -544,15 +543,15 @@ namespace Bribebex.PTrade.Core
             // 行情回填
             if (message.EventType == StockMarketEventType.Price)
             {
-                if (FocusedPanel == FocusedPanel.Buy)
+                if (FocusedPanel == FocusedPanel.BuyPanel)
                 {
                     EntrustPriceBuy = message.Price;
-                    FocusedElement = FocusedElement.买入价格;
+                    FocusedElement = FocusedElement.EntrustPriceBuy;
                 }
                 else
                 {
                     EntrustPriceSell = message.Price;
-                    FocusedElement = FocusedElement.卖出价格;
+                    FocusedElement = FocusedElement.EntrustPriceSell;
                 }
             }
             // 盘口数量回填
@@ -564,13 +563,13 @@ namespace Bribebex.PTrade.Core
                 {
                     EntrustPriceSell = message.Price;
                     EntrustAmountSell = message.Amount;
-                    FocusedElement = FocusedElement.卖出数量;
+                    FocusedElement = FocusedElement.EntrustAmountSell;
                 }
                 else if (message.StockMarktType == StockMarktType.Sell)
                 {
                     EntrustPriceBuy = message.Price;
                     EntrustAmountBuy = message.Amount;
-                    FocusedElement = FocusedElement.买入数量;
+                    FocusedElement = FocusedElement.EntrustAmountBuy;
                 }
             }
                 // 双击添加代码
@@ -580,7 +579,7 @@ namespace Bribebex.PTrade.Core
                 {
                     Monitor.Enter(QuoteCodeLocker);
 
-                    FocusedPanel = FocusedPanel.Buy;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     QuoteCodeBuy = message.QuoteCode;
                     StockCodeBuy = message.QuoteCode.ProdCode;
                     OnQuoteCodeSelected('1').Wait();
@@ -692,9 +691,9 @@ namespace Bribebex.PTrade.Core
             
             // Focus stays on the code field when no stock-info response is held.
             if (entrustBS == '1')
-                FocusedElement = InputConfirmResultBuy == null ? FocusedElement.买入代码 : BuyCodeValidFocusedElement;
+                FocusedElement = InputConfirmResultBuy == null ? FocusedElement.StockCodeBuy : BuyCodeValidFocusedElement;
             else
-                FocusedElement = InputConfirmResultSell == null ? FocusedElement.卖出代码 : SellCodeValidFocusedElement;
+                FocusedElement = InputConfirmResultSell == null ? FocusedElement.StockCodeSell : SellCodeValidFocusedElement;
         }
 
         private void OnStockCodeChanged(char entrustBS)
@@ -755,7 +754,7 @@ namespace Bribebex.PTrade.Core
                 case "EntrustAmountBuy":
                 case "EntrustAmountTypeBuy":
                 case "SplitTypeBuy":
-                    FocusedPanel = FocusedPanel.Buy;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 case "StockCodeSell":
                 case "EntrustTypeSell":
@@ -765,7 +764,7 @@ namespace Bribebex.PTrade.Core
                 case "EntrustAmountSell":
                 case "EntrustAmountTypeSell":
                 case "SplitTypeSell":
-                    FocusedPanel = FocusedPanel.Sell;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
             }
         }
@@ -785,7 +784,7 @@ namespace Bribebex.PTrade.Core
         private async void OnIsStockCodeRelationChanged()
         {
             //联动输入股票代码
-            if (this.FocusedPanel == FocusedPanel.Buy)
+            if (this.FocusedPanel == FocusedPanel.BuyPanel)
             {
                 if (!IsValidCode('1')) return;
 
@@ -821,7 +820,7 @@ namespace Bribebex.PTrade.Core
                 return;
             }
 
-            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.金额)
+            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.FixedBalance)
             {
                 double? price = entrustBS == '1' ? EntrustPriceBuy : EntrustPriceSell;
                 double? balance = entrustBS == '1' ? EntrustBalanceBuy : EntrustBalanceSell;
@@ -873,7 +872,7 @@ namespace Bribebex.PTrade.Core
             // The enable query is given 1 when the price is null, though UpdateEnableBuyAmount
             // skips the query unless the price is above 0.
             await UpdateEnableBuyAmount(StockCodeBuy, ExchangeTypeBuy, EntrustPriceBuy ?? DefaultEntrustPrice, EntrustPropBuy);
-            if (EntrustAmountTypeBuy == EntrustAmountType.数量)
+            if (EntrustAmountTypeBuy == EntrustAmountType.FixedAmount)
             {
                 UpdateEntrustBalance('1');
             }
@@ -914,7 +913,7 @@ namespace Bribebex.PTrade.Core
             }
 
             await UpdateEnableSellAmount(InputConfirmResultSell, EntrustPriceSell ?? DefaultEntrustPrice, EntrustPropSell);
-            if (EntrustAmountTypeSell == EntrustAmountType.数量)
+            if (EntrustAmountTypeSell == EntrustAmountType.FixedAmount)
             {
                 UpdateEntrustBalance('2');
             }
@@ -1108,7 +1107,7 @@ namespace Bribebex.PTrade.Core
             EntrustTypeInfo entrustType = entrustBS == '1' ? EntrustTypeBuy : EntrustTypeSell;
             // A single order is sent only when no split type is chosen and no automatic split was
             // confirmed.
-            if (splitType == SplitTypeEnum.None && !isAutoSplit)
+            if (splitType == SplitTypeEnum.NoSplit && !isAutoSplit)
             {
                 var request = new EntrustRequest(SecuUser)
                 {
@@ -1124,7 +1123,7 @@ namespace Bribebex.PTrade.Core
             }
 
             // 拆单
-            var splitAmounts = TradeHelper.GetSplitAmountList(splitType, SplitModeEnum.Auto, stockType, exchangeType,
+            var splitAmounts = TradeHelper.GetSplitAmountList(splitType, SplitModeEnum.SecuSplit, stockType, exchangeType,
                 entrustProp, entrustAmount, true, CurrentUser.NodeType);
             //获取配置的拆单数量上限
             var maxEntrustCoult = SettingService.Read<int>("SystemSetting/SplitTopLimit");
@@ -1211,7 +1210,7 @@ namespace Bribebex.PTrade.Core
 
         protected void UpdateEntrustBalance(char entrustBS)
         {
-            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.金额)
+            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.FixedBalance)
             {
                 if (entrustBS == '1')
                 {
@@ -1299,7 +1298,7 @@ namespace Bribebex.PTrade.Core
 
         private List<EntrustAmountType> InitEntrustAmountTypes()
         {
-            return new List<EntrustAmountType> { EntrustAmountType.数量, EntrustAmountType.金额 };
+            return new List<EntrustAmountType> { EntrustAmountType.FixedAmount, EntrustAmountType.FixedBalance };
         }
 
         private List<ConfigItem> InitialEntrustProps(string exchangeType,string stockType)
@@ -1452,8 +1451,8 @@ namespace Bribebex.PTrade.Core
                 SettingService.Read<Handicap>(tradeRelation
                     ? "SystemSetting/DefaultPrice"
                     : (entrustBS == '1' ? "SystemSetting/DefaultBuyPrice" : "SystemSetting/DefaultSellPrice"));
-            // Handicap.空 means no default price, so null is returned.
-            if (priceDefaultType != Handicap.空)
+            // Handicap.FixedPrice means no default price, so null is returned.
+            if (priceDefaultType != Handicap.FixedPrice)
             {
                 var code = entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell;
                 if (code != null)
@@ -1513,7 +1512,7 @@ namespace Bribebex.PTrade.Core
                     : (entrustBS == '1' ? "SystemSetting/DefaultBuyAmountType" : "SystemSetting/DefaultSellAmountType"));
             // In money mode with default type 3, only the balance is set. The balance setter then
             // derives the amount, so the quantity path below is skipped.
-            if (entrustAmountType == EntrustAmountType.金额 && numberDefaultType == 3)
+            if (entrustAmountType == EntrustAmountType.FixedBalance && numberDefaultType == 3)
             {
                 var balance =
                     SettingService.Read<double>(tradeRelation ? "SystemSetting/DefaultFixedMoney"
@@ -1645,7 +1644,7 @@ namespace Bribebex.PTrade.Core
             if (!IsValidCode(entrustBS))
             {
                 MessageBox.Info("请输入正确的股票代码！", "提示");
-                FocusedElement = entrustBS == '1' ? FocusedElement.买入代码 : FocusedElement.卖出代码;
+                FocusedElement = entrustBS == '1' ? FocusedElement.StockCodeBuy : FocusedElement.StockCodeSell;
                 return false;
             }
 
@@ -1686,7 +1685,7 @@ namespace Bribebex.PTrade.Core
                                 return true;
                             }
 
-                            FocusedElement = entrustBS == '1' ? FocusedElement.买入价格 : FocusedElement.卖出价格;
+                            FocusedElement = entrustBS == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
                             return false;
                         }
                     }
@@ -1696,7 +1695,7 @@ namespace Bribebex.PTrade.Core
             if (entrustPrice == null || Bribebex.Core.DoubleHelper.DoubleEquals(entrustPrice.Value, 0))
             {
                 MessageBox.Info("请输入委托价格！", "提示");
-                FocusedElement = entrustBS == '1' ? FocusedElement.买入价格 : FocusedElement.卖出价格;
+                FocusedElement = entrustBS == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
                 return false;
             }
 
@@ -1709,20 +1708,20 @@ namespace Bribebex.PTrade.Core
             var entrustAmount = entrustBS == '1' ? EntrustAmountBuy : EntrustAmountSell;
             var entrustBalance = entrustBS == '1' ? EntrustBalanceBuy : EntrustBalanceSell;
 
-            if (entrustAmountType == EntrustAmountType.金额)
+            if (entrustAmountType == EntrustAmountType.FixedBalance)
             {
                 // In money mode the balance is checked first. A balance that floors to amount 0
                 // gets its own message.
                 if (entrustBalance == null || entrustBalance == 0)
                 {
                     MessageBox.Info("请输入委托金额！", "提示");
-                    FocusedElement = entrustBS == '1' ? FocusedElement.买入金额 : FocusedElement.卖出金额;
+                    FocusedElement = entrustBS == '1' ? FocusedElement.EntrustBalanceBuy : FocusedElement.EntrustBalanceSell;
                     return false;
                 }
                 if (entrustAmount == null || entrustAmount == 0)
                 {
                     MessageBox.Info("委托金额有误，请重新输入！", "提示");
-                    FocusedElement = entrustBS == '1' ? FocusedElement.买入金额 : FocusedElement.卖出金额;
+                    FocusedElement = entrustBS == '1' ? FocusedElement.EntrustBalanceBuy : FocusedElement.EntrustBalanceSell;
                     return false;
                 }
             }
@@ -1730,7 +1729,7 @@ namespace Bribebex.PTrade.Core
             if (entrustAmount == null || entrustAmount == 0)
             {
                 MessageBox.Info("请输入委托数量！", "提示");
-                FocusedElement = entrustBS == '1' ? FocusedElement.买入数量 : FocusedElement.卖出数量;
+                FocusedElement = entrustBS == '1' ? FocusedElement.EntrustAmountBuy : FocusedElement.EntrustAmountSell;
                 return false;
             }
 
@@ -1752,7 +1751,7 @@ namespace Bribebex.PTrade.Core
                     return true;
                 }
 
-                FocusedElement = entrustBS == '1' ? FocusedElement.买入价格 : FocusedElement.卖出价格;
+                FocusedElement = entrustBS == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
                 return false;
             }
 
@@ -1776,7 +1775,7 @@ namespace Bribebex.PTrade.Core
             if (beyondPriceLimit)
             {
                 MessageBox.Error("委托价格超过价格限制，请重新输入！", "错误");
-                FocusedElement = entrustBS == '1' ? FocusedElement.买入价格 : FocusedElement.卖出价格;
+                FocusedElement = entrustBS == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
                 return false;
             }
 
@@ -1791,7 +1790,7 @@ namespace Bribebex.PTrade.Core
             if (amount > limitAmount)
             {
                 MessageBox.Error("委托数量超过数量限制，请重新输入！", "错误");
-                FocusedElement = entrustBS == '1' ? FocusedElement.买入数量 : FocusedElement.卖出数量;
+                FocusedElement = entrustBS == '1' ? FocusedElement.EntrustAmountBuy : FocusedElement.EntrustAmountSell;
                 return false;
             }
 
@@ -1823,7 +1822,7 @@ namespace Bribebex.PTrade.Core
         private bool ConfirmAutoSplit(char entrustBS)
         {
             var splitType = entrustBS == '1' ? SplitTypeBuy : SplitTypeSell;
-            var splitMode = SplitModeEnum.Auto;
+            var splitMode = SplitModeEnum.SecuSplit;
             var stockType = entrustBS == '1' ? StockTypeBuy : StockTypeSell;
             var exchangeType = entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
             var entrustProp = entrustBS == '1' ? EntrustPropBuy : EntrustPropSell;
@@ -2124,7 +2123,7 @@ namespace Bribebex.PTrade.Core
             EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>().Publish(new OptionalStockMessage
             {
                 QuoteCode = entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell,
-                EventType = EventType.新增股票
+                EventType = EventType.Add
             });
         }
 
@@ -2162,11 +2161,11 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         private async void HandleEnter(IShortcut shortcut)
         {
-            if (FocusedPanel == FocusedPanel.Buy)
+            if (FocusedPanel == FocusedPanel.BuyPanel)
             {
                 // Enter on the amount field submits that side; on any other field it moves focus
                 // on.
-                if (FocusedElement == FocusedElement.买入数量)
+                if (FocusedElement == FocusedElement.EntrustAmountBuy)
                 {
                     await HandleEntrust('1');
                 }
@@ -2175,9 +2174,9 @@ namespace Bribebex.PTrade.Core
                     MoveFocusHelper.MoveNextFocus(shortcut.Source);
                 }
             }
-            else if (FocusedPanel == FocusedPanel.Sell)
+            else if (FocusedPanel == FocusedPanel.SellPanel)
             {
-                if (FocusedElement == FocusedElement.卖出数量)
+                if (FocusedElement == FocusedElement.EntrustAmountSell)
                 {
                     await HandleEntrust('2');
                 }

@@ -1,5 +1,4 @@
 using System;
-using Bribebex.Core.Data;
 using Bribebex.TradeApi;
 using Newtonsoft.Json;
 using Bribebex.Core;

@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Core
             Map(m => m.ExchangeType).Name("交易类别（类型）");
             // The raw code column above stays in the file; this column adds its readable label
             // from the exchange-type dictionary.
-            Map(m => m.ExchangeTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(SystemDictionaryTypeEnum.交易类别, m.ExchangeType)).Name("交易类别");
+            Map(m => m.ExchangeTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(1301, m.ExchangeType)).Name("交易类别");
             Map(m => m.OptionCode).Name("证券代码");
             Map(m => m.OptionName).Name("证券名称");
             Map(m => m.HoldAmount).Name("持有数量");
@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Core
             Map(m => m.IncomeBalance).Name("盈亏金额");
             Map(m => m.HoldType).Name("持仓类型（类型）");
             // HoldType is looked up as a char key, unlike the string key used for exchange type.
-            Map(m => m.HoldTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<char>(SystemDictionaryTypeEnum.持仓类型, m.HoldType)).Name("持仓类型");
+            Map(m => m.HoldTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<char>(36002, m.HoldType)).Name("持仓类型");
             // Constant columns keep the header in the file but always write an empty value.
             Map(m => m.HedgeType).Constant("").Name("投资类型");
             Map(m => m.AssetProp).Name("资产属性");

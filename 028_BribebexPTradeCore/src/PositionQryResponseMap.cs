@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Core
             Map(m => m.FundAccount).Name("资金账号");
             Map(m => m.AccountCode).ConvertUsing(m => ClassMapHelper.GetAccountCode(m.AccountCode, m.AssetNo)).Name("账户资产编号");
             Map(m => m.ExchangeType).Name("交易类别（类型）");
-            Map(m => m.ExchangeTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(SystemDictionaryTypeEnum.交易类别, m.ExchangeType)).Name("交易类别");
+            Map(m => m.ExchangeTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(1301, m.ExchangeType)).Name("交易类别");
             Map(m => m.StockCode).Name("证券代码");
             Map(m => m.StockName).Name("证券名称");
             // The held-quantity column may be recomputed rather than taken from CurrentAmount; see

@@ -16,7 +16,6 @@ using Bribebex.TradeApi;
 
 
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.WPF.Core.Config;
 using Bribebex.PTrade.Core.Models.QuantizationData;
 using QUABERIX.Common.Models;
 

@@ -21,6 +21,8 @@ using System.IO;
 using System.Security.AccessControl;
 using System.Threading.Tasks;
 using TORREBEX.WPF.Core;
+using Request = Bribebex.Core.Request;
+using Response = Bribebex.Core.Response;
 
 namespace Bribebex.PTrade.Core
 {
@@ -580,7 +582,7 @@ namespace Bribebex.PTrade.Core
             string stationValue = null;
             if (opStationFormat == "ixvirel")//定制格式
             {
-                stationValue = StationHelper.GetOpStation("", UserType.信用账户, null, null);
+                stationValue = StationHelper.GetOpStation("", UserType.Credit, null, null);
             }
             else
             {

@@ -1,3 +1,4 @@
+using System;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 
@@ -34,7 +35,7 @@ namespace Bribebex.PTrade.Core
             // Unlike the other setters here, this one passes null as the third argument to
             // SetValue.
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value, (Action)null); }
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using TORREBEX.WPF.Core;
 using QUABERIX.Adapter.Quote;
-using QUABERIX.Common.Base;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
@@ -81,7 +80,7 @@ namespace Bribebex.PTrade.Core
 		/// <param name="snapshot"></param>
 		/// <param name="handicap"></param>
 		/// <returns></returns>
-		public static double GetHandicapPrice(QuoteSnapshot snapshot, Handicap handicap)
+		public static double GetHandicapPrice(this QuoteSnapshot snapshot, Handicap handicap)
 		{
 			double price = 0;
 			switch (handicap)
@@ -366,7 +365,7 @@ namespace Bribebex.PTrade.Core
 		public static void OffsetPrice(ref double price, EntrustBS bs, OffsetType type, double offset, double tick = 0.01)
 		{
 			var offSetPrice = 0.0000;
-			if (type == OffsetType.Tick)
+			if (type == OffsetType.Value)
 			{
 				// The offset is truncated to whole ticks before scaling, so 2.7 ticks with tick
 				// 0.01 gives 0.02. Any OffsetType other than Tick leaves the offset at zero, and
@@ -1224,7 +1223,7 @@ namespace Bribebex.PTrade.Core
 		/// </summary>
 		/// <param name="snapshot"></param>
 		/// <returns></returns>
-		public static bool IsCallAuction(QuoteSnapshot snapshot)
+		public static bool IsCallAuction(this QuoteSnapshot snapshot)
 		{
 			// Equal best bid and best offer prices are taken as a call auction. Two best levels
 			// that both have price 0 also match.
@@ -1264,7 +1263,7 @@ namespace Bribebex.PTrade.Core
 		/// <param name="snapshot"></param>
 		/// <param name="count">除当前时间外的K线根数</param>
 		/// <returns></returns>
-		public static double GetMAAvgPrice(QuoteSnapshot snapshot, int count)
+		public static double GetMAAvgPrice(this QuoteSnapshot snapshot, int count)
 		{
 			var period = KLinePeriod.Day1;//日线
 			var direction = SearchDirection.Backward;
@@ -1316,7 +1315,7 @@ namespace Bribebex.PTrade.Core
 		/// <param name="count">除当前时间外的K线根数</param>
 		/// <param name="date">查询日期,为0表示当前日期</param>
 		/// <returns></returns>
-		public static double GetPreMAAvgPrice(QuoteSnapshot snapshot, int count, int date = 0)
+		public static double GetPreMAAvgPrice(this QuoteSnapshot snapshot, int count, int date = 0)
 		{
 			// A date of 0 means the snapshot's own MarketDate.
 			if (date == 0)
@@ -1368,7 +1367,7 @@ namespace Bribebex.PTrade.Core
 		/// <param name="count">除当前时间外的K线根数</param>
 		/// <param name="date">查询日期,为0表示当前日期</param>
 		/// <returns></returns>
-		public static double GetPreAvgPrice(QuoteSnapshot snapshot, int count, int date = 0)
+		public static double GetPreAvgPrice(this QuoteSnapshot snapshot, int count, int date = 0)
 		{
 			if (date == 0)
 			{

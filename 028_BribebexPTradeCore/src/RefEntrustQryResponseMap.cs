@@ -24,11 +24,11 @@ namespace Bribebex.PTrade.Core
             Map(m => m.RefEntrustStatus).Name("委托状态（类型）");
             // The status label comes from the quote-entrust status dictionary, not the ordinary
             // entrust one.
-            Map(m => m.EntrustStatusTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(SystemDictionaryTypeEnum.委托报价状态, m.RefEntrustStatus)).Name("委托状态");
+            Map(m => m.EntrustStatusTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(21010, m.RefEntrustStatus)).Name("委托状态");
             Map(m => m.RefbusiCode).Name("委托属性（类型）");
             // The property label is looked up by RefbusiCode in the quote-entrust property
             // dictionary.
-            Map(m => m.EntrustPropTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(SystemDictionaryTypeEnum.委托报价属性, m.RefbusiCode)).Name("委托属性");
+            Map(m => m.EntrustPropTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(21009, m.RefbusiCode)).Name("委托属性");
             Map(m => m.EntrustType).Name("委托类型（类型）");
             // Unlike the other labels, this one is written straight from the record with no
             // dictionary lookup.
@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Core
             Map(m => m.EntrustPrice).Name("委托价格");
             Map(m => m.EntrustAmount).Name("委托数量");
             Map(m => m.ExchangeType).Name("交易类别（类型）");
-            Map(m => m.ExchangeTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(SystemDictionaryTypeEnum.交易类别, m.ExchangeType)).Name("交易类别");
+            Map(m => m.ExchangeTypeTrans).ConvertUsing(m => SystemDictionaryHelper.GetDictionaryItemName<string>(1301, m.ExchangeType)).Name("交易类别");
             Map(m => m.EntrustBS).Name("买卖方向（类型）");
             Map(m => m.EntrustBSTrans).Name("买卖方向");
             Map(m => m.EntrustOC).Constant("").Name("开平仓方向（类型）");

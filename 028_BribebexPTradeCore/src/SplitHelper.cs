@@ -23,11 +23,11 @@ namespace Bribebex.PTrade.Core
         {
             switch (type)
             {
-                case SplitTypeEnum.Decrease: 
+                case SplitTypeEnum.AmountDecSplit: 
                     return DecreaseSplit(total, min, max, unit); 
-                case SplitTypeEnum.Random: 
+                case SplitTypeEnum.RandomSplit: 
                     return RandomSplit(total, min, max, unit, splitTopLimit, isSplitCountLimt); 
-                case SplitTypeEnum.Fixed: 
+                case SplitTypeEnum.FixedAmountSplit: 
                     return FixedAmountSplit(total, min, max, unit); 
                 default: 
                     // An unknown type returns the whole quantity as one order.
@@ -55,11 +55,11 @@ namespace Bribebex.PTrade.Core
         {
             switch (type)
             {
-                case SplitTypeEnum.DecreaseBalance:
+                case SplitTypeEnum.BalanceDecSplit:
                     return BalanceDecreaseSplit(total, max, step, price, maxAmount, minAmount, unitAmount); 
-                case SplitTypeEnum.RandomBalance:
+                case SplitTypeEnum.BalanceRandomSplit:
                      return BalanceRandomSplit(total, min, max, price, maxAmount, minAmount, unitAmount, splitTopLimit, isSplitCountLimt);
-                case SplitTypeEnum.FixedBalance:
+                case SplitTypeEnum.FixedBalanceSplit:
                     return FixedBalanceSplit(total, max, price, maxAmount, minAmount, unitAmount);  
                 default: 
                     // Unlike the quantity overload, an unknown type here returns an empty list.

@@ -13,17 +13,17 @@ namespace Bribebex.PTrade.Core
         public DateTime TriggerTime
         {
             get { return GetValue(() => TriggerTime); }
-            set { SetValue(() => TriggerTime, value, null); }
+            set { SetValue(() => TriggerTime, value, (Action)null); }
         }
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value, (Action)null); }
         }
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value, (Action)null); }
         }
         /// <summary>
         /// Buy/sell direction is a single char code, the same type used by the entrust request and
@@ -32,37 +32,37 @@ namespace Bribebex.PTrade.Core
         public char EntrustBS
         {
             get { return GetValue(() => EntrustBS); }
-            set { SetValue(() => EntrustBS, value, null); }
+            set { SetValue(() => EntrustBS, value, (Action)null); }
         }
         public EntrustAmountType EntrustAmountType
         {
             get { return GetValue(() => EntrustAmountType); }
-            set { SetValue(() => EntrustAmountType, value, null); }
+            set { SetValue(() => EntrustAmountType, value, (Action)null); }
         }
         public int EntrustAmount
         {
             get { return GetValue(() => EntrustAmount); }
-            set { SetValue(() => EntrustAmount, value, null); }
+            set { SetValue(() => EntrustAmount, value, (Action)null); }
         }
         public EntrustPriceType EntrustPriceType
         {
             get { return GetValue(() => EntrustPriceType); }
-            set { SetValue(() => EntrustPriceType, value, null); }
+            set { SetValue(() => EntrustPriceType, value, (Action)null); }
         }
         public double EntrustPrice
         {
             get { return GetValue(() => EntrustPrice); }
-            set { SetValue(() => EntrustPrice, value, null); }
+            set { SetValue(() => EntrustPrice, value, (Action)null); }
         }
         public char EntrustType
         {
             get { return GetValue(() => EntrustType); }
-            set { SetValue(() => EntrustType, value, null); }
+            set { SetValue(() => EntrustType, value, (Action)null); }
         }
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value, (Action)null); }
         }
     }
 }

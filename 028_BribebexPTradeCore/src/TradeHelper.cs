@@ -234,16 +234,16 @@ namespace Bribebex.PTrade.Core
             int entrustAmountMax = entrustAmount;
             // In option mode the minimum and the tick are both 1, and the exchange parameters are
             // not read.
-            int random_min = splitMode == SplitModeEnum.Option ? 1 : TradeHelper.GetAmountMin(stockType, exchangeType, nodeType);
+            int random_min = splitMode == SplitModeEnum.OptionSplit ? 1 : TradeHelper.GetAmountMin(stockType, exchangeType, nodeType);
             int random_max = 0;
-            int amount_tick = splitMode == SplitModeEnum.Option ? 1 : TradeHelper.GetAmountStep(stockType, exchangeType, nodeType);
+            int amount_tick = splitMode == SplitModeEnum.OptionSplit ? 1 : TradeHelper.GetAmountStep(stockType, exchangeType, nodeType);
             //拆单上限
             int splitTopLimit = SettingService.Read<int>("SystemSetting/SplitTopLimit");
 
-            if (splitType == SplitTypeEnum.QuantityDecline) // 数量递减
+            if (splitType == SplitTypeEnum.AmountDecSplit) // 数量递减
             {
-                int declineMaxAmount = splitMode == SplitModeEnum.Option ? SettingService.Read<int>("SystemSetting/OptionQuantityDeclineMaxAmount") : SettingService.Read<int>("SystemSetting/QuantityDeclineMaxAmount");
-                int declineAmount = splitMode == SplitModeEnum.Option ? SettingService.Read<int>("SystemSetting/OptionQuantityDeclineStep") : SettingService.Read<int>("SystemSetting/QuantityDeclineStep");
+                int declineMaxAmount = splitMode == SplitModeEnum.OptionSplit ? SettingService.Read<int>("SystemSetting/OptionQuantityDeclineMaxAmount") : SettingService.Read<int>("SystemSetting/QuantityDeclineMaxAmount");
+                int declineAmount = splitMode == SplitModeEnum.OptionSplit ? SettingService.Read<int>("SystemSetting/OptionQuantityDeclineStep") : SettingService.Read<int>("SystemSetting/QuantityDeclineStep");
                 // The decline step is raised to at least one amount tick and otherwise floored to
                 // a multiple of the tick. For example, a step of 250 with a tick of 100 becomes
                 // 200. The result replaces amount_tick, so SplitHelper steps by this decline size.
@@ -251,10 +251,10 @@ namespace Bribebex.PTrade.Core
                 random_max = declineMaxAmount < accountAmountMax ? declineMaxAmount : accountAmountMax;
                 amount_tick = declineAmount;
             }
-            else if (splitType == SplitTypeEnum.Random) //随机数量
+            else if (splitType == SplitTypeEnum.RandomSplit) //随机数量
             {
-                int randomMaxAmount = splitMode == SplitModeEnum.Option ? SettingService.Read<int>("SystemSetting/OptionRandomMaxAmount") : SettingService.Read<int>("SystemSetting/RandomMaxAmount");
-                int randomMinAmount = splitMode == SplitModeEnum.Option ? SettingService.Read<int>("SystemSetting/OptionRandomMinAmount") : SettingService.Read<int>("SystemSetting/RandomMinAmount");
+                int randomMaxAmount = splitMode == SplitModeEnum.OptionSplit ? SettingService.Read<int>("SystemSetting/OptionRandomMaxAmount") : SettingService.Read<int>("SystemSetting/RandomMaxAmount");
+                int randomMinAmount = splitMode == SplitModeEnum.OptionSplit ? SettingService.Read<int>("SystemSetting/OptionRandomMinAmount") : SettingService.Read<int>("SystemSetting/RandomMinAmount");
                 random_max = randomMaxAmount < accountAmountMax ? randomMaxAmount : accountAmountMax;
                 // The lower bound is the larger of the exchange minimum and the configured
                 // minimum, and it is then capped at the account maximum. This way random_min never
@@ -262,17 +262,17 @@ namespace Bribebex.PTrade.Core
                 random_min = random_min > randomMinAmount ? random_min : randomMinAmount;
                 random_min = random_min < accountAmountMax ? random_min : accountAmountMax;
             }
-            else if (splitType == SplitTypeEnum.ConstantQuantity) //固定数量 
+            else if (splitType == SplitTypeEnum.FixedAmountSplit) //固定数量 
             {
-                int fixedMaxAmount = splitMode == SplitModeEnum.Option ? SettingService.Read<int>("SystemSetting/OptionFixedQuantityMaxAmount") : SettingService.Read<int>("SystemSetting/FixedQuantityMaxAmount");
+                int fixedMaxAmount = splitMode == SplitModeEnum.OptionSplit ? SettingService.Read<int>("SystemSetting/OptionFixedQuantityMaxAmount") : SettingService.Read<int>("SystemSetting/FixedQuantityMaxAmount");
                 random_max = fixedMaxAmount < accountAmountMax ? fixedMaxAmount : accountAmountMax;
             }
-            else if (splitType == SplitTypeEnum.Auto) //根据最大委托量适应拆单,自动拆分只会用到这种数量递减的方式
+            else if (splitType == SplitTypeEnum.NoSplit) //根据最大委托量适应拆单,自动拆分只会用到这种数量递减的方式
             {
                 // Auto is passed on to SplitHelper as QuantityDecline. The cap is the account's
                 // maximum amount, not a configured decline maximum. The step setting is always the
                 // non-option key, even in option mode.
-                splitType = SplitTypeEnum.QuantityDecline;
+                splitType = SplitTypeEnum.AmountDecSplit;
                 int declineMaxAmount = TradeHelper.GetAmountMax(stockType, exchangeType, entrustProp, nodeType);
                 int declineAmount = SettingService.Read<int>("SystemSetting/QuantityDeclineStep");
                 declineAmount = declineAmount < amount_tick ? amount_tick : Utility.Round(declineAmount, amount_tick);
@@ -295,12 +295,12 @@ namespace Bribebex.PTrade.Core
         public static bool IsAutoSplit(SplitTypeEnum splitType, SplitModeEnum splitMode, string stockType, string exchangeType, string entrustProp, int entrustAmount, NodeType nodeType)
         {
             //不是下单默认拆单方式
-            if (splitType != SplitTypeEnum.Auto)
+            if (splitType != SplitTypeEnum.NoSplit)
             {
                 return false;
             }
             //下单参数设置 是否不拆单
-            bool isAutoSplit = splitMode == SplitModeEnum.Secu ? SettingService.Read<bool>("DefaultConfig/IsSecuEntrustAutoSplit") : SettingService.Read<bool>("DefaultConfig/IsMarginEntrustAutoSplit");
+            bool isAutoSplit = splitMode == SplitModeEnum.SecuSplit ? SettingService.Read<bool>("DefaultConfig/IsSecuEntrustAutoSplit") : SettingService.Read<bool>("DefaultConfig/IsMarginEntrustAutoSplit");
             if (!isAutoSplit)
             {
                 return false;
@@ -477,10 +477,10 @@ namespace Bribebex.PTrade.Core
 
             // SecuMargin is the default user type for any account that is not a credit, futures or
             // option user.
-            UserType type = UserType.SecuMargin;
+            UserType type = UserType.Secu;
             if (user is CreUser)
             {
-                type = UserType.CreMargin;
+                type = UserType.Credit;
             }
             else if (user is FutuUser)
             {
@@ -531,7 +531,7 @@ namespace Bribebex.PTrade.Core
         public static bool IsEnableBalanceSplit()
         {
             // Balance splitting is always turned off in swap mode.
-            if (_global.RunMode == RunMode.Swap)
+            if (_global.IsSwapMode)
             {
                 return false;
             }
@@ -540,7 +540,7 @@ namespace Bribebex.PTrade.Core
 
         public static bool IsBalanceSplit(SplitTypeEnum splitType)
         {
-            if (splitType == SplitTypeEnum.BalanceQuantityDecline || splitType == SplitTypeEnum.BalanceRandom || splitType == SplitTypeEnum.BalanceConstantQuantity)
+            if (splitType == SplitTypeEnum.BalanceDecSplit || splitType == SplitTypeEnum.BalanceRandomSplit || splitType == SplitTypeEnum.FixedBalanceSplit)
             {
                 return true;
             }
@@ -684,17 +684,17 @@ namespace Bribebex.PTrade.Core
             int splitTopLimit = SettingService.Read<int>("SystemSetting/SplitTopLimit");
             // Only the setting keys for the chosen balance split type are read. Bounds that do not
             // apply to that type stay at 0.
-            if (splitType == SplitTypeEnum.BalanceQuantityDecline)
+            if (splitType == SplitTypeEnum.BalanceDecSplit)
             {
                 maxBalance = SettingService.Read<int>("SystemSetting/QuantityDeclineMaxBalance");
                 balanceStep = SettingService.Read<int>("SystemSetting/QuantityDeclineBalanceStep");
             }
-            else if (splitType == SplitTypeEnum.BalanceRandom)
+            else if (splitType == SplitTypeEnum.BalanceRandomSplit)
             {
                 maxBalance = SettingService.Read<int>("SystemSetting/RandomMaxBalance");
                 minBalance = SettingService.Read<int>("SystemSetting/RandomMinBalance");
             }
-            else if (splitType == SplitTypeEnum.BalanceConstantQuantity)
+            else if (splitType == SplitTypeEnum.FixedBalanceSplit)
             {
                 maxBalance = SettingService.Read<int>("SystemSetting/FixedQuantityMaxBalance");
             }

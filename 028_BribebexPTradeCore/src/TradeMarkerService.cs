@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Core
             if (quoteCode == null) return new List<QUABERIX.Component.Quote.TradeMarker>();
             string stockCode = quoteCode.ProdCode;
             string exchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(quoteCode.MarketCode);
-            if (tradeMarkerTypeEnum == TradeMarkerTypeEnum.TrendTradeMarker)
+            if (tradeMarkerTypeEnum == TradeMarkerTypeEnum.Trend)
             {
                 return GetTrendTradeMarkerData(stockCode, exchangeType);
             }

@@ -5,7 +5,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Caching;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

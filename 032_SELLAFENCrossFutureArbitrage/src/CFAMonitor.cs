@@ -1,6 +1,4 @@
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Quote.ts.interfaces;
-using QUABERIX.Component.Quote.vo;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

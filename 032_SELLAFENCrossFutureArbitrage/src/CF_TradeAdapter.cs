@@ -5,7 +5,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
-using QUABERIX.IContainerDef;
 using Newtonsoft.Json;
 using System.ComponentModel;
 

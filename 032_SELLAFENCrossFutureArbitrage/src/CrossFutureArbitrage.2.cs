@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using QUABERIX.Core.Entity;
-using QUABERIX.Component.Base;
 using QUABERIX.Core.Common;
 using SELLAFEN.DataCenter;
 

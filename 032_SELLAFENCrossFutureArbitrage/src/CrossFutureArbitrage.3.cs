@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SELLAFEN.DataCenter;
-using QUABERIX.Component.Base;
 using System.Windows;
-using QUABERIX.Core.Entity;
 using QUABERIX.Core.Common;
 using SELLAFEN.CrossFutureArbitrage.Themes;
 

@@ -2,7 +2,6 @@ using SELLAFEN.DataCenter;
 using System.Collections.Generic;
 
 using QUABERIX.Core.Common;
-using QUABERIX.Core.Entity;
 using TORREBEX.Log;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;

@@ -1,12 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using SELLAFEN.DataCenter;
-using QUABERIX.Component.Base;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core.Common;
-using QUABERIX.Core.Entity;
 using TORREBEX.Log;
 namespace SELLAFEN.CrossFutureArbitrage
 {

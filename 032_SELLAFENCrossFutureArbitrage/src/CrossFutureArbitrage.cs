@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using QUABERIX.Core.Common;
-using QUABERIX.Core.Entity;
-using QUABERIX.Component.Base;
 
 
 using SELLAFEN.CrossFutureArbitrage.Themes;
@@ -17,7 +15,6 @@ using TORREBEX.Log;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
-using QUABERIX.Adapter.Trade;
 
 
 namespace SELLAFEN.CrossFutureArbitrage

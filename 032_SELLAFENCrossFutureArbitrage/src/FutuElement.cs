@@ -1,9 +1,6 @@
 using SELLAFEN.DataCenter;
 using QUABERIX.Common.Models;
 using System.Windows;
-using QUABERIX.Core.Domain;
-using QUABERIX.Core.IOC;
-using QUABERIX.Interface.Quote;
 
 namespace SELLAFEN.CrossFutureArbitrage
 {

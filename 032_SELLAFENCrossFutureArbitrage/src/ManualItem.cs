@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using StockChartX.ADCharting;
-using StockChartX.ADCharting.Charting;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -2,9 +2,6 @@ using SELLAFEN.DataCenter;
 using QUABERIX.Common.Models;
 using System.Collections.Generic;
 using System.Windows;
-using QUABERIX.Core.Domain;
-using QUABERIX.Core.IOC;
-using QUABERIX.Interface.Quote;
 
 namespace SELLAFEN.CrossFutureArbitrage
 {

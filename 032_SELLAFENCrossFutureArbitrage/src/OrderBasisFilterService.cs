@@ -1,6 +1,5 @@
 using System.Net.Sockets;
 using System.Security.Policy;
-using QUABERIX.Common.FastProtocol.Serialization;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using TORREBEX.WPF.Core;
-using QUABERIX.IContainerDef;
 using Newtonsoft.Json;
 using System;
 using System.Windows;

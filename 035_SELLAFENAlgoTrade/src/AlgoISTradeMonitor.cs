@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Amib.Threading;
 
-using QUABERIX.Quote;
 using QUABERIX.Core;
 
 using TORREBEX.Log;

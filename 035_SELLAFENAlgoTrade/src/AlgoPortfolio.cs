@@ -2,9 +2,7 @@ using SELLAFEN.DataCenter;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
-using QUABERIX.Core.Comm;
 using QUABERIX.Core.Common;
-using QUABERIX.Core.Utility;
 using Newtonsoft.Json;
 using Thread = System.Threading.Thread;
 

@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Grid;
 using SELLAFEN;
 using SELLAFEN.DataCenter;
-using QUABERIX.Core.Commission;
 using System;
 using System.Collections.Generic;
 using System.Linq;

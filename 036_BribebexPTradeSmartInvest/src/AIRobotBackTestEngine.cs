@@ -4,9 +4,6 @@ using System.Threading;
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PTrade;
-using PTrade.Common;
-using PBOXStock;
 using Bribebex.Core;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using TORREBEX.Core.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections;

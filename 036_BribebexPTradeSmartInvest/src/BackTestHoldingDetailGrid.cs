@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using Bribebex.PTrade.Domain;
 using DevExpress.Xpf.Core;
 using Bribebex.WPF.Core;
 using System;

@@ -3,19 +3,14 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using QUABERIX.Core;
 using TORREBEX.WPF.Core;
-using Bribebex.PTrade.Common.Enums;
-using QUABERIX.Common.Models.Quote;
 using System.Dynamic;
 using System.Collections.Generic;
-using Bribebex.PTrade.Domain;
 using System.Collections.ObjectModel;
-using Bribebex.PTrade.DataManager;
 using ExpandoObject = System.Dynamic.ExpandoObject;
 using ExpandoDictionary = System.Collections.Generic.IDictionary<string, object>;
 using TORREBEX.WPF.Controls;
 using System.ComponentModel;
 using Bribebex.WPF.Controls;
-using DevExpress.Xpf.Core.Serialization;
 
 
 namespace Bribebex.PTrade.SmartInvest

@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;
-using QUABERIX.Common.Utility;
-using QUABERIX.Common.Models.Application;
 using System.Web;
 
 

@@ -8,8 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Bribebex.PTrade.SmartInvest;
-using QUABERIX.Common.Utility;
-using QUABERIX.Common.Models.Application;
 using System.Web;
 using System.ComponentModel;
 

@@ -1,9 +1,6 @@
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PTrade;
-using PTrade.Common;
-using PBOXStock;
 
 namespace Bribebex.PTrade.SmartInvest
 {

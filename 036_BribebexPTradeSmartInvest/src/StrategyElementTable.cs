@@ -5,7 +5,6 @@ using TORREBEX.WPF.Core;
 using QUABERIX.Core;
 using System;
 using Bribebex.Core;
-using Bribebex.TradeApi.Model;
 using Bribebex.WPF.Controls;
 
 namespace Bribebex.PTrade.SmartInvest

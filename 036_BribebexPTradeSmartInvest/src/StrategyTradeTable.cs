@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Grid;
 
 namespace Bribebex.PTrade.SmartInvest
 {

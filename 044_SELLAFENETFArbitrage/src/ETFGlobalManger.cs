@@ -1,7 +1,3 @@
-using QUABERIX.Adapter.Quote.Common;
-using QUABERIX.Core.Quote;
-using QUABERIX.Core.Security;
-using QUABERIX.Core.Trader;
 using QUABERIX.Common.Models;
 using TORREBEX.Log;
 using SELLAFEN.DataCenter;

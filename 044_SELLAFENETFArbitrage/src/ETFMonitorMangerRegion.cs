@@ -1,7 +1,6 @@
 using SELLAFEN.DataCenter;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
-using QUABERIX.Common.Utilities;
 using QUABERIX.Core;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;

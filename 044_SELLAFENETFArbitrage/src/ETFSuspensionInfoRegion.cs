@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using TORREBEX.WPF.Core;
-using TORREBEX.WPF.Extensions.Region;
 using SELLAFEN;
 using QUABERIX.Core;
 using QUABERIX.Common.Models;
@@ -11,7 +10,6 @@ using QUABERIX.Adapter.Quote;
 using System.Windows.Input;
 using TORREBEX.Log;
 using SELLAFEN.DataCenter;
-using QUABERIX.Common.Command;
 using System.Collections.ObjectModel;
 using System.Collections.Concurrent;
 

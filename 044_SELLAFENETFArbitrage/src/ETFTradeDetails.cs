@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using QUABERIX.Common.Common;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 

@@ -2,7 +2,6 @@ using SELLAFEN.Common;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
-using LocalizationHost;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
 using Trading;

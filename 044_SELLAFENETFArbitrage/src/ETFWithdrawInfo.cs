@@ -2,8 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using QUABERIX.Common.Models;
-using QUABERIX.Core.Quote;
-using QUABERIX.Core.Trader;
 namespace SELLAFEN.ETFArbitrage
 {
   /// <summary>

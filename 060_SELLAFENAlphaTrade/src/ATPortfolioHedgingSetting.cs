@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using QUABERIX.Adapter.Quote.Business.Sugar;
-using Constants = SELLAFEN.ApplicationBase.Tools.Constants;
 
 namespace SELLAFEN.AlphaTrade
 {

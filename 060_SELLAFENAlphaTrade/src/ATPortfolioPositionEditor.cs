@@ -12,7 +12,6 @@ using SELLAFEN.DataCenter;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using SELLAFEN.AlgoTrade;
-using QUABERIX.Component.Quote.Model;
 using Newtonsoft.Json;
 using Timer = System.Timers.Timer;
 using Timeout = System.Threading.Timeout;

@@ -1,7 +1,6 @@
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using QUABERIX.Component.Quote.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,13 +5,10 @@ using System.Windows;
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using TORREBEX.WPF.MVVM.Command;
 using QUABERIX.Adapter.Quote;
-using QUABERIX.Common.Enums;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
-using ModulusFE.StockChartX;
 
 namespace SELLAFEN.AlphaTrade
 {

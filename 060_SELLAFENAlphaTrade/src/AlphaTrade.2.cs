@@ -3,7 +3,6 @@ using DevExpress.Xpf.Core;
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
 using QUABERIX.Component.Quote;
-using ModulusFE.Controls;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

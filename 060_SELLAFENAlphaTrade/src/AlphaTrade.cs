@@ -7,9 +7,6 @@ using System.Windows.Threading;
 using System.Windows.Media;
 using QUABERIX.Component.Quote;
 using ModulusFE;
-using QUABERIX.Common.Models.Code;
-using QUABERIX.Common.Models.Quote;
-using ModulusFE.StockChartX;
 using System.Threading;
 
 

@@ -1,12 +1,10 @@
 using TORREBEX.Log;
 using TORREBEX.WPF.Charts;
 using TORREBEX.WPF.Charts.Defaults;
-using TORREBEX.WPF.Converter;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Common.ThemesManager;
 using QUABERIX.Core;
-using QUABERIX.Core.Converter;
 using System;
 using System.Linq;
 using System.Windows;

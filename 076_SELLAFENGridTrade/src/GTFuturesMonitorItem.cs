@@ -1,7 +1,5 @@
 using SELLAFEN.DataCenter;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Quote.Models;
-using QUABERIX.View.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

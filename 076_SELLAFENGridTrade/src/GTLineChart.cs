@@ -7,8 +7,6 @@ using QUABERIX.Component.Quote;
 using QUABERIX.Core;
 using ModulusFE;
 using ModulusFE.LineStudies;
-using ModulusFE.PanelObjects;
-using ModulusFE.PriceStudies;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

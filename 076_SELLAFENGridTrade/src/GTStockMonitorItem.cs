@@ -1,10 +1,8 @@
 using SELLAFEN.DataCenter;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Quote.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QUABERIX.View.Controls;
 using System.Windows.Forms;
 
 namespace SELLAFEN.GridTrade

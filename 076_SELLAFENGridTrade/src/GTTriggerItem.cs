@@ -1,5 +1,4 @@
 using SELLAFEN;
-using MEmbaMUpROGQMCK8gl;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

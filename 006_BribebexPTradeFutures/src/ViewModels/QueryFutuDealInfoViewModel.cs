@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
     [NeedUser(UserType = UserType.FutuQuantUser)]
     [Export("QueryFutuDealInfoViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class QueryFutuDealInfoViewModel : PTrade.Core.QueryPlugin
+    public class QueryFutuDealInfoViewModel : Bribebex.PTrade.Core.QueryPlugin
     {
         #region OnOpened - Refresh
 

@@ -11,7 +11,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 {
     [Export("CapitalRatioSettingViewModel", typeof(IConfigPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class CapitalRatioSettingViewModel : PTrade.Core.ConfigPlugin
+    public class CapitalRatioSettingViewModel : Bribebex.PTrade.Core.ConfigPlugin
     {
         /// <summary>
         /// 避免联动重复赋值时产生循环行为

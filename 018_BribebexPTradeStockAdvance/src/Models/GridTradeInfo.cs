@@ -9,7 +9,7 @@ using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote.Model;
 using Newtonsoft.Json;
 using PTrade.Algorithm;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using PTrade.Core.Models;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;

@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     string selectCodeExchangeType = GetExchangeType(SelectedStock);
 
                     // 判断是否有权工具
-                    if (!PTrade.Core.CompanyService.Instance.GetCompany(this.SecuUser).IsVaildToolCode(selectCodeExchangeType))
+                    if (!Bribebex.PTrade.Core.CompanyService.Instance.GetCompany(this.SecuUser).IsVaildToolCode(selectCodeExchangeType))
                     {
                         MessageBox.Error("没有该工具权限", "添加失败");
                         return;

@@ -17,7 +17,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// <summary>
     /// 算法委托界面ViewModel
     /// </summary>
-    public partial class AlgoEntrustViewModel : PTrade.Core.Plugin
+    public partial class AlgoEntrustViewModel : Bribebex.PTrade.Core.Plugin
     {
         #region 命令
         /// <summary>
@@ -395,7 +395,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // This saves the dialog's baskets, not the rebuilt list, so the self-selected
                 // basket is not written.
-                PTrade.Core.DataHelper.SaveUserToolJsonData(path, algoBasketSettingViewModel.BasketDictionary, TypeNameHandling.None, 0);
+                Bribebex.PTrade.Core.DataHelper.SaveUserToolJsonData(path, algoBasketSettingViewModel.BasketDictionary, TypeNameHandling.None, 0);
                 BasketInfos = QUABERIX.Core.Ex.GoObservableCollection(basketInfoDatas.Select(w => re(w)));
 
                 // Setting BasketInfo to the first entry (the self-selected basket when editing)

@@ -1,7 +1,7 @@
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     using Bribebex.PBOXFAST.Infrastructure;
-    using PTrade.Core;
+    using Bribebex.PTrade.Core;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;

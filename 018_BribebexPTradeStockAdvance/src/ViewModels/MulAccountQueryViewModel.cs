@@ -2,7 +2,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     using Models;
     using Bribebex.PBOXFAST.Infrastructure;
-    using PTrade.Core;
+    using Bribebex.PTrade.Core;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // The quantity still to place is rounded down to the component's
                         // AmountInterval, so a later order never goes over the lot size. With an
                         // interval of 100, 450 becomes 400.
-                        componentCodeInfo.EntrustAmount = PTrade.Core.Utility.Round(waitAmount, componentCodeInfo.AmountInterval, RoundType.RoundDown);
+                        componentCodeInfo.EntrustAmount = Bribebex.PTrade.Core.Utility.Round(waitAmount, componentCodeInfo.AmountInterval, RoundType.RoundDown);
 
                         // 计算成交进度
                         schedule = dealAmount / (double)componentCodeInfo.CalculateEntrustAmount;
@@ -254,7 +254,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     tradePramInfo.ETFWaitAmount = tradePramInfo.ETFCalculateEntrustAmount - invalidAmount - percentCancelAmount;
                     // ETF quantities are rounded down to multiples of 100, for example 250 becomes
                     // 200, whatever the component AmountInterval is.
-                    tradePramInfo.ETFEntrustAmount = PTrade.Core.Utility.Round(invalidAmount, 100, RoundType.RoundDown);
+                    tradePramInfo.ETFEntrustAmount = Bribebex.PTrade.Core.Utility.Round(invalidAmount, 100, RoundType.RoundDown);
                 }
                 // Computed outside the lock, so it uses percentCancelAmount and not a later
                 // ETFDealAmount written by another thread.

@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// TradeCodeChecker, TradeSizeChecker and CreateAction to plug in duplicate checks, size limits
     /// and the create step.
     /// </summary>
-    public class SpecialGirdAddViewModel : PTrade.Core.Plugin
+    public class SpecialGirdAddViewModel : Bribebex.PTrade.Core.Plugin
     {
         #region Fields
         /// <summary>

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using QUABERIX.Component.Models;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using PTrade.Core.ViewModels;
 using DevExpress.Xpf.Grid;
 using Bribebex.PTrade.ETF.ViewModels;

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using PTrade.Core.ViewModels;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using QUABERIX.Component.Models;
 
 namespace Bribebex.PTrade.Stock.Advance.Views

@@ -9,7 +9,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     /// </summary>
     [Export("ZALBELIXHistoryQueryViewModel", typeof(Bribebex.PBOXFAST.Infrastructure.IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class ZALBELIXHistoryQueryViewModel : PTrade.Core.Plugin
+    public class ZALBELIXHistoryQueryViewModel : Bribebex.PTrade.Core.Plugin
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ZALBELIXHistoryQueryViewModel()

@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("ZALBELIXIndexBlockViewModel", typeof(Bribebex.PBOXFAST.Infrastructure.IPlugin))]
-    public class ZALBELIXIndexBlockViewModel : PTrade.Core.Plugin
+    public class ZALBELIXIndexBlockViewModel : Bribebex.PTrade.Core.Plugin
     {
         /// <summary>
         /// 参数标识

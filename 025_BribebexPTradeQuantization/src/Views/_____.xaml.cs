@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using Bribebex.PBOXFAST.Infrastructure;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using QRCoder;
 using System.Web;
 using System.Windows;

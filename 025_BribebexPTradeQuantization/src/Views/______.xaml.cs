@@ -1,5 +1,5 @@
 using System.Windows;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;
 using QUABERIX.Tool.CodeEditor.Controls;

@@ -1,5 +1,5 @@
 using System.Windows;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Controls.SuperWindow;
 using Bribebex.WPF.Core;

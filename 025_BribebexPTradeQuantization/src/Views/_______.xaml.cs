@@ -1,4 +1,4 @@
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;
 using Bribebex.WPF.Controls;

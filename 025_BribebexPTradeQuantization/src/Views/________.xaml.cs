@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Controls.SuperWindow;
 using Bribebex.WPF.Core;

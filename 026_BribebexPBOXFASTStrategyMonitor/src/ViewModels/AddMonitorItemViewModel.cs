@@ -1153,7 +1153,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             double priceStep = TradeHelper.GetPriceStep(StockType, ExchangeType, nodeType);
             // The side goes to the quote helper along with the offset, counted in price steps,
             // that is added to the chosen level.
-            var entrustBs = MonitorType.EntrustBS == '1' ? PTrade.Core.EntrustBS.Buy : PTrade.Core.EntrustBS.Sell;
+            var entrustBs = MonitorType.EntrustBS == '1' ? Bribebex.PTrade.Core.EntrustBS.Buy : Bribebex.PTrade.Core.EntrustBS.Sell;
             var snapshot = QuoteHelper.GetSnapshot(this.QuoteCode.ProdCode, this.QuoteCode.MarketCode);
             // 定价 and any rule not listed here return 0.
             switch (EntrustPriceType)

@@ -4,7 +4,7 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
 using PTrade.Common.Utility;
 using PTrade.Common.WPF.UI.Helper;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using PTrade.Core.DataPersist.Entities;
 using Bribebex.PTrade.Featrues.Common;
 using Bribebex.PTrade.Featrues.Common.ViewModel;

@@ -759,15 +759,15 @@ namespace Bribebex.PTrade.Shell.ViewModels
             {
                 return false;
             }
-            if (PTrade.Core.ConfigHelper.Read<bool>("APPGG", "isClosed", false, true))
+            if (Bribebex.PTrade.Core.ConfigHelper.Read<bool>("APPGG", "isClosed", false, true))
             {
                 return false;
             }
-            if (PTrade.Core.ConfigHelper.Read<int>("APPGG", "InitDate", 0, true) != SecuUser.InitDate)
+            if (Bribebex.PTrade.Core.ConfigHelper.Read<int>("APPGG", "InitDate", 0, true) != SecuUser.InitDate)
             {
                 return true;
             }
-            if (PTrade.Core.ConfigHelper.Read<bool>("APPGG", "WillOpenToday", false, true))
+            if (Bribebex.PTrade.Core.ConfigHelper.Read<bool>("APPGG", "WillOpenToday", false, true))
             {
                 return false;
             }

@@ -16,7 +16,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
     /// before login continues.
     /// </summary>
     [Export("SettlementConfirmViewModel", typeof(IPlugin))]
-    public class SettlementConfirmViewModel : PTrade.Core.Plugin
+    public class SettlementConfirmViewModel : Bribebex.PTrade.Core.Plugin
     {
         #region UI Binding
 

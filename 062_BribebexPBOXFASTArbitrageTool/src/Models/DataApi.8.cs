@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using SELLAFEN;
 using TORREBEX.WPF;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 

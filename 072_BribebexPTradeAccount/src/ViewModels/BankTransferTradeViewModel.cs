@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Account.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("BankTransferTradeViewModel", typeof(IPlugin))]
-    public class BankTransferTradeViewModel : PTrade.Core.Plugin, IPartImportsSatisfiedNotification
+    public class BankTransferTradeViewModel : Bribebex.PTrade.Core.Plugin, IPartImportsSatisfiedNotification
     {
         Global _global = (Global)IoC.Get<IGlobal>();
         List<MoneyType> _moneyTypeList;
@@ -124,7 +124,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         public BankTransferTradeViewModel()
             : base()
         {
-            AccountInfos = new ObservableCollection<PTrade.Core.AccountInfo>();
+            AccountInfos = new ObservableCollection<Bribebex.PTrade.Core.AccountInfo>();
             // Setting the direction here also runs OnTransferDirectionChanged. Because '1' is not
             // '2', no balance is loaded at construction.
             TransferDirection = '1';

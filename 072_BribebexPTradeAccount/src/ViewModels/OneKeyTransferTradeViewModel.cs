@@ -17,7 +17,7 @@ namespace Bribebex.PTrade.Account.ViewModels
     /// 一键式转账交易
     /// </summary>
     [Export("OneKeyTransferTradeViewModel", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
-    public class OneKeyTransferTradeViewModel : PTrade.Core.Plugin
+    public class OneKeyTransferTradeViewModel : Bribebex.PTrade.Core.Plugin
     {
         private Global global;
         private List<MoneyType> virtualmoney;

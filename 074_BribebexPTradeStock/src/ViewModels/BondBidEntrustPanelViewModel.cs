@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         // an interval of 100 becomes 2300.
                         if (scs.Amount != null && scs.Amount > 0)
                         {
-                            this.EntrustAmount = scs.Amount.Value.Round(this.EntrustAmountInterval, PTrade.Core.RoundType.Floor);
+                            this.EntrustAmount = scs.Amount.Value.Round(this.EntrustAmountInterval, Bribebex.PTrade.Core.RoundType.Floor);
                         }
                     });
                     return true;
@@ -320,7 +320,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     // A null enable amount makes the product null, and the cast falls back to 0.
                     var amount = (this.EnableAmount * s.PositionRate).CastTo<int>(0);
-                    this.EntrustAmount = amount.Round(this.EntrustAmountInterval, PTrade.Core.RoundType.Floor);
+                    this.EntrustAmount = amount.Round(this.EntrustAmountInterval, Bribebex.PTrade.Core.RoundType.Floor);
                 }
             }
         }

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using PTrade.Stock.ViewModel;
 using PTrade.Core.Adapter;
-using PTrade.Core;
+using Bribebex.PTrade.Core;
 using PTrade.Stock.Class;
 using PTrade.Core.Models;
 using QUABERIX.Common.Models.Enums;

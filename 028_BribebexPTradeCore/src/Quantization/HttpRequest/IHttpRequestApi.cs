@@ -1,4 +1,3 @@
-using PBOXFAST.Quantization.Models;
 using System;
 using System.Collections;
 using System.Collections.Generic;

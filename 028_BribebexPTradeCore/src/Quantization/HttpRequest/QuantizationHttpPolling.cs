@@ -4,7 +4,6 @@ using System.Threading;
 using System.Security.Cryptography;
 using System.IO;
 using Bribebex.PTrade.Core.Quantization.Models;
-using KSQuantization.Port;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 using Bribebex.Core;

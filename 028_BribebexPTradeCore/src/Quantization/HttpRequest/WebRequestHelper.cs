@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
 
             // Only GET carries the parameters in the URL. POST sends the same encoded string as a
             // form body further down, unless a JSON body or files are given.
-            if (request.Method == Method.Get && !string.IsNullOrEmpty(stringBuilder.ToString()))
+            if (request.Method == Method.GET && !string.IsNullOrEmpty(stringBuilder.ToString()))
             {
                 uri = $"{uri}?{stringBuilder.ToString()}";
             }

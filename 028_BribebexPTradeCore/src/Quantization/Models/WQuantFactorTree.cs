@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Bribebex.WPF.Core;
-using Bribebex.PTrade.Core.Quantization.Strategy.TradeSelect;
 
 namespace Bribebex.PTrade.Core.Quantization.Models
 {

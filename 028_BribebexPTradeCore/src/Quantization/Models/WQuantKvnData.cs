@@ -1,5 +1,4 @@
 using Bribebex.WPF.Core;
-using Bribebex.PTrade.Core.Quantization.Strategy.TradeSelect;
 
 namespace Bribebex.PTrade.Core.Quantization.Models
 {

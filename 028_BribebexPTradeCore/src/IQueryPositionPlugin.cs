@@ -1,0 +1,9 @@
+namespace Bribebex.PTrade.Core
+{
+    /// <summary>
+    /// Query panel that lists positions.
+    /// </summary>
+    public interface IQueryPositionPlugin : IQueryPlugin
+    {
+    }
+}
