@@ -53,7 +53,9 @@ namespace T2Sdk
                 var tcp = new TcpClient();
                 try
                 {
-                    if (!tcp.ConnectAsync(host, port).Wait(timeoutMs)) throw new TimeoutException($"Connecting to {host}:{port} timed out.");
+                    var pending = tcp.BeginConnect(host, port, null, null);
+                    if (!pending.AsyncWaitHandle.WaitOne(timeoutMs)) throw new TimeoutException($"Connecting to {host}:{port} timed out.");
+                    tcp.EndConnect(pending);
                     client = tcp;
                     stream = tcp.GetStream();
                     PeerAddress = host;

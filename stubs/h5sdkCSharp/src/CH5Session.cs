@@ -268,7 +268,9 @@ namespace h5sdkCSharp
             var client = new TcpClient();
             try
             {
-                if (disposed || !client.ConnectAsync(host, port).Wait(ConnectTimeout)) throw new TimeoutException();
+                var pending = disposed ? null : client.BeginConnect(host, port, null, null);
+                if (pending == null || !pending.AsyncWaitHandle.WaitOne(ConnectTimeout)) throw new TimeoutException();
+                client.EndConnect(pending);
             }
             catch (Exception)
             {
