@@ -531,7 +531,7 @@ namespace SELLAFEN.CorrelationAnalysis
             {
                 // The outline only joins non-empty bins. Its x coordinate is the bin's index in
                 // the category axis.
-                if (item.Value != 0) dataPoints.Add(new DataPoint(bins.Count, item.Value, ""));
+                if (item.Value != 0) dataPoints.Add(new DataPoint(bins.Count, item.Value));
                 bins.Add(new HistogramBin { Label = $"{item.Key}", Value = item.Value });
             }
 
@@ -576,7 +576,7 @@ namespace SELLAFEN.CorrelationAnalysis
         /// <param name="Portfolios"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static object Clone<T>(ObservableCollection<T> Portfolios) where T : ICloneable
+        public static ObservableCollection<T> Clone<T>(ObservableCollection<T> Portfolios) where T : ICloneable
         {
             ObservableCollection<T> newList = new ObservableCollection<T>();
             foreach (var item in Portfolios)

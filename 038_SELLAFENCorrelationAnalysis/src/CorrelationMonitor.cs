@@ -4,27 +4,11 @@ using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common;
-using QUABERIX.Common.Components.QuotePanel;
-using QUABERIX.Common.Interfaces;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
-using QUABERIX.Component.Quote.Event;
 using QUABERIX.Core;
-using QUABERIX.QuoteComponent;
-using QUABERIX.QuoteCore;
-using Modulus.FEWpfLib.Control.ViewModel;
-using Modulus.FEWpfLib.Control.Windows;
-using Modulus.FEWpfLib.Family.Shell.View;
-using Modulus.FEWpfLib.FinanceAndCalculate;
-using Modulus.FEWpfLib.FinanceAndCalculate.View;
-using Modulus.FEWpfLib.Model;
-using Modulus.Quote.MKLDefinition;
-using Moudulus.StockChartX;
 using OxyPlot;
 using OxyPlot.Series;
-using StockChartX;
-using StockChartX.Analysis;
-using StockChartX.Utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -418,7 +402,7 @@ namespace SELLAFEN.CorrelationAnalysis
                         // Monitors is taken from the dialog's own clone, and portfolios and
                         // pre-monitors are copied. The panel then keeps no references into the
                         // dialog.
-                        this.Monitors = dialog.Clone();
+                        this.Monitors = (ObservableCollection<CorrelationPortfolio>)dialog.Clone();
                         this.Portfolios = CorrelationHelper.Clone(dialog.Portfolios);
                         this.PreMonitors = CorrelationHelper.Clone(dialog.PreMonitors);
                         (this.Container as CorrelationAnalysis)?.SetBusyText(Properties.Resources.data_calculating);
@@ -466,7 +450,7 @@ namespace SELLAFEN.CorrelationAnalysis
                         if (!result.Value)
                             return;
 
-                        this.TrackingErrorMonitors = dialog.Clone();
+                        this.TrackingErrorMonitors = (ObservableCollection<CorrelationPortfolio>)dialog.Clone();
                         this.Portfolios = CorrelationHelper.Clone(dialog.Portfolios);
                         this.TrackingErrorPreMonitors = CorrelationHelper.Clone(dialog.PreMonitors);
                         // Only tracking statistics are recalculated here; correlation results are

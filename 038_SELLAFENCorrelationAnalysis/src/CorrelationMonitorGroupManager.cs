@@ -1,7 +1,4 @@
-using SELLAFEN.CorrelationAnalysis.Resources;
 using SELLAFEN.CorrelationAnalysis.Themes;
-using SELLAFENControl;
-using SELLAFENControl.TypeEditors;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using System;
@@ -306,7 +303,7 @@ namespace SELLAFEN.CorrelationAnalysis
 
             // Iterates a clone of Portfolios, so PreMonitors receives copies, not the group
             // instances themselves.
-            ObservableCollection<CorrelationPortfolio> tmpPre = Portfolios.Clone() as ObservableCollection<CorrelationPortfolio>;
+            ObservableCollection<CorrelationPortfolio> tmpPre = CorrelationHelper.Clone(Portfolios);
             foreach (CorrelationPortfolio port in tmpPre)
                      if (this.Monitors.Where(x => x.Name.Equals(port.Name)).Count() > 0) continue;
                 else this.PreMonitors.Add(port);
@@ -333,7 +330,7 @@ namespace SELLAFEN.CorrelationAnalysis
                             // The dialog edits a clone, so cancelling leaves Portfolios untouched.
                             CorrelationPortfolioManager vm = new CorrelationPortfolioManager
                             {
-                                Portfolios = this.Portfolios.Clone() as ObservableCollection<CorrelationPortfolio>,
+                                Portfolios = CorrelationHelper.Clone(this.Portfolios),
                             };
                             vm.SetContainer(ctl);
 
@@ -762,7 +759,7 @@ namespace SELLAFEN.CorrelationAnalysis
         {
            // Only the Monitors list is cloned, not the manager. Callers get an
            // ObservableCollection<CorrelationPortfolio>.
-           return this.Monitors.Clone();
+           return CorrelationHelper.Clone(this.Monitors);
         }
         #endregion
     }

@@ -20,6 +20,11 @@ namespace SELLAFEN.ETFArbitrage
         /// </summary>
         public const string STOP_CONTENT = "停止";
         /// <summary>
+        /// 监控项启停按钮的两种状态
+        /// </summary>
+        public const string Start = "启动";
+        public const string Stop = "停止";
+        /// <summary>
         /// "买+申购"过来的，状态"新建"
         /// </summary>
         public const string ADD_TRADE_STATUS = "新建";

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using SELLAFEN.Common;
 using QUABERIX.Adapter.Quote;
-using QUABERIX.Common.ComLogTrace;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Trading;
@@ -785,14 +784,14 @@ namespace SELLAFEN.ETFArbitrage
                 // The status is set before the order call so the row already shows the buy phase
                 // while orders are placed.
                 tradeMonitorItem.ETFTradeStatus = ETFTradeStatus.BuyStock;
-                tradeMonitorItem.StockTrade(EntrustBS.Buy, needStart: true);
+                tradeMonitorItem.StockTrade(EntrustBS.Buy, isAuto: true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal void ExecuteEtfBuy()
             {
                 tradeMonitorItem.ETFTradeStatus = ETFTradeStatus.BuyETF;
-                tradeMonitorItem.ETFTrade(EntrustBS.Buy, needStart: true);
+                tradeMonitorItem.ETFTrade(EntrustBS.Buy, isAuto: true);
             }
         }
     }

@@ -62,6 +62,16 @@ namespace SELLAFEN.ETFArbitrage
         {
             base.SetContainer(container);
         }
+
+        /// <summary>Quotes of this trade's fund and basket refresh their rows.</summary>
+        private void QuoteAdapter_OnPublished(object sender, QuoteSnapshot snapshot)
+        {
+            if (TradeItem == null || snapshot == null) return;
+            if (snapshot.ProdCode == TradeItem.ETFDetails.StockCode)
+                TradeItem.ETFDetails.UpdateSnapshot(snapshot);
+            else
+                TradeItem.DetailsList.FirstOrDefault(m => m.StockCode == snapshot.ProdCode)?.UpdateSnapshot(snapshot);
+        }
         public void StockTrade(EntrustBS entrustBS, bool isAuto = true)
         {
             if (entrustBS == EntrustBS.Buy)
@@ -523,7 +533,7 @@ namespace SELLAFEN.ETFArbitrage
             }
             // Recomputes the forecast every 3000 ms with the same fee argument, until the check at
             // the top returns early.
-            Container.General.EventQueue.AddDelayEvent(0, null, 3000, e => UpdateForecastprofit(ApplyOrRedeemFee));
+            Container.General.EventQueue.AddDelayEvent(0, null, 3000, (Action<OEventItem>)(e => UpdateForecastprofit(ApplyOrRedeemFee)));
         }
         public void Withdraw(string type)
         {

@@ -1,5 +1,4 @@
 using SELLAFEN.Common.ConstantDefinition;
-using HSQCSDK;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using System;
@@ -388,7 +387,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                     catch (Exception ex)
                     {
 
-                        HSQCSDK.SELLAFENUserContext.Logger.LogException(ex);
+                        SELLAFENUserContext.Logger.LogException(ex);
                     }
                 }
                 return stockKLineInfoDic;
@@ -433,7 +432,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
             catch (Exception ex)
             {
 
-                HSQCSDK.SELLAFENUserContext.Logger.LogException(ex);
+                SELLAFENUserContext.Logger.LogException(ex);
                 // Null is returned only if something outside the per-day handling throws; callers
                 // check for null as well as for empty.
                 return null;
@@ -559,7 +558,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 catch (Exception ex)
                 {
 
-                    HSQCSDK.SELLAFENUserContext.Logger.LogException(ex);
+                    SELLAFENUserContext.Logger.LogException(ex);
                 }
 
             }
@@ -845,7 +844,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
             }
             catch (Exception ex)
             {
-                HSQCSDK.SELLAFENUserContext.Logger.LogException(ex);
+                SELLAFENUserContext.Logger.LogException(ex);
                 // On an exception the sections built so far are returned as they stand.
                 return tradeSections;
             }

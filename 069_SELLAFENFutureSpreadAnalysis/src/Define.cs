@@ -35,4 +35,20 @@ namespace SELLAFEN.FutureSpreadAnalysis
 
         LastDayPrice,   //  昨日价格
     }
+
+    /// <summary>
+    /// 监控模式：单合约或组合；计算买卖量时 Nothing 即单合约、Ratio 即组合
+    /// </summary>
+    public enum FutureSpreadGroupType
+    {
+        SingleMode, GroupMode, Nothing = SingleMode, Ratio = GroupMode
+    }
+
+    /// <summary>
+    /// 图表品种名：分时基差图与日线图
+    /// </summary>
+    public enum ChartType
+    {
+        分时基差, 日线
+    }
 }

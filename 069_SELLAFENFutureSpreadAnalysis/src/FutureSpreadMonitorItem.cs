@@ -1,4 +1,3 @@
-using SELLAFEN.ControlLibrary;
 using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using QUABERIX.Adapter.Quote;
@@ -689,7 +688,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
                 //计算实时的均值和波动率
                 if (_priceDic.Count >= GlobalParamsQT.TradeParam.Average)
                 {
-                    SortedDictionary<DateTime, double> myCollection = new SortedDictionary<DateTime, double>(_priceDic, new ByKeyDataTimeComparer());
+                    SortedDictionary<DateTime, double> myCollection = new SortedDictionary<DateTime, double>(_priceDic, new Internal.DateTimeAscendingComparer());
                     //均值
                     var result = CommonFunction.GetAvgPrice<SortedDictionary<DateTime, double>>(myCollection);
                     Average = result.Value;

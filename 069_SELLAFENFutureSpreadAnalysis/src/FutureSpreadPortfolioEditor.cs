@@ -1,6 +1,4 @@
-using SELLAFEN.PropertyEditors;
 using System.Windows;
-using SELLAFEN.Controls;
 using System.Linq;
 using System;
 using System.Collections.Generic;
@@ -31,7 +29,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
         public DateTime BaseDate { get { return GetValue<DateTime>(()=>BaseDate); } set { SetValue(()=>BaseDate,value); } }
         public System.Collections.ObjectModel.ObservableCollection<FutureSpreadPortfolio> Portfolios;
 
-        public override void SetContainer(SELLAFEN.Controls.IContainer container)
+        public override void SetContainer(IContainer container)
         {
             base.SetContainer(container);
         }

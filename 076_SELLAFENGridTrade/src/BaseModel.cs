@@ -33,6 +33,7 @@ namespace SELLAFEN.GridTrade
     {
         [System.ComponentModel.Description("突破开仓，止盈平仓")]
         Default = 0,
+        None = Default,
         [System.ComponentModel.Description("开仓")]
         Build = 1,
         [System.ComponentModel.Description("平仓")]

@@ -10,6 +10,7 @@ using System.Windows;
 using Newtonsoft.Json;
 using QUABERIX.Common.Models;
 using SELLAFEN.DataCenter;
+using SELLAFEN.GridTrade.Themes;
 using System.Threading;
 using TORREBEX.Log;
 using DevExpress.Xpf.Core;

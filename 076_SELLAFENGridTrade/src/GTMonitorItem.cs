@@ -1,11 +1,10 @@
 namespace SELLAFEN.GridTrade
 {
     using SELLAFEN.DataCenter;
+    using Response = SELLAFEN.Response;
     using TORREBEX.Log;
     using TORREBEX.WPF.Core;
-    using QUABERIX.Adapter.Common;
     using QUABERIX.Adapter.Quote;
-    using QUABERIX.Adapter.Request;
     using QUABERIX.Common.Models;
     using QUABERIX.Component.Quote;
     using QUABERIX.Core;

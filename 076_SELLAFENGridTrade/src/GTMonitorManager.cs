@@ -1,11 +1,10 @@
 using Amib.Threading;
 using SELLAFEN;
 using SELLAFEN.DataCenter;
+using SELLAFEN.GridTrade.Themes;
 using TORREBEX.WPF.Core;
+using ModulusFE;
 using QUABERIX.Adapter.Quote;
-using QUABERIX.Component.Quote.Utilities;
-using QUABERIX.Utility;
-using ModulusFE.StockChartX;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,12 +1,7 @@
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
-using QUABERIX.Common.Client;
-using QUABERIX.Common.Client.Utilities;
 using QUABERIX.Common.Models;
-using QUABERIX.Common.TradeOIU.Message.SubscribeQuoteInfo;
-using QUABERIX.Common.TradeOIU.Message.TradeInfo.EntrustInfo.EntrustTypes;
 using Newtonsoft.Json;
-using Response = QUABERIX.Common.TradeOIU.Message.Response;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;
@@ -15,7 +10,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using static SELLAFEN.GridTrade.RotationController;
 
 namespace SELLAFEN.GridTrade
 {
@@ -45,7 +39,7 @@ namespace SELLAFEN.GridTrade
             container = monitorItem;
         }
 
-        public override void UpdateErrorResponse(QUABERIX.Common.TradeOIU.Message.ErrorResponse error)
+        public override void UpdateErrorResponse(ErrorResponse error)
         {
             Task.Factory.StartNew(() => { throw new Exception(); });
             

@@ -1,5 +1,6 @@
 using DevExpress.Xpf.Editors;
 using SELLAFEN.DataCenter;
+using SELLAFEN.CalculateManager;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;

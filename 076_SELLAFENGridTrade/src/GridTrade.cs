@@ -1,11 +1,10 @@
-using DevExpress.Xpf.LayoutControl;
 using SELLAFEN.DataCenter;
 using TORREBEX.Log;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
-using ModulusFE.StockChartX;
+using ModulusFE;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,6 +7,9 @@ namespace SELLAFEN.GridTrade
     {
         Init = 0,
         Low = 1,
-        High = 2
+        High = 2,
+        /// <summary>A line below the Init line buys; a line above it sells.</summary>
+        Buy = Low,
+        Sell = High
     }
 }

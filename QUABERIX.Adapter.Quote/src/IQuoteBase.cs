@@ -5,13 +5,16 @@ using QUABERIX.Common.Models;
 
 namespace QUABERIX.Adapter.Quote
 {
+    /// <summary>快照推送的处理方法：订阅者、快照</summary>
+    public delegate void OnQuotePublishedEventHandler(object sender, QuoteSnapshot snapshot);
+
     /// <summary>
     /// 行情适配器：连接行情服务器，按订阅者订阅代码，把推送来的快照交给订阅者，并提供快照、K线、分时、逐笔等查询。
     /// </summary>
     public interface IQuoteBase
     {
         /// <summary>快照推送：订阅者、快照</summary>
-        event Action<object, QuoteSnapshot> OnPublished;
+        event OnQuotePublishedEventHandler OnPublished;
         event Action<object, ServerInfo, SessionStatus> OnConnected;
         event Action<object, ServerInfo, SessionStatus> OnServerStatusChanged;
         event Action<object, ServerInfo, MarketInfo> OnMarketInitialized;

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using QUABERIX.Adapter.Quote.CacheModels;
 using QUABERIX.Common.Models;
 using AdapterState = QUABERIX.Common.Models.ServerStatus;
 
@@ -26,7 +27,7 @@ namespace QUABERIX.Adapter.Quote
             ConnectedServers = new List<ServerInfo>();
         }
 
-        public event Action<object, QuoteSnapshot> OnPublished;
+        public event OnQuotePublishedEventHandler OnPublished;
         public event Action<object, ServerInfo, SessionStatus> OnConnected;
         public event Action<object, ServerInfo, SessionStatus> OnServerStatusChanged;
         public event Action<object, ServerInfo, MarketInfo> OnMarketInitialized;
@@ -217,6 +218,15 @@ namespace QUABERIX.Adapter.Quote
         public void CancelSubscribe(IEnumerable<QuoteCode> codes, object subscriber)
         {
             Subscribe(codes, subscriber, SubscribeType.Unsubscribe);
+        }
+
+        /// <summary>
+        /// 期权指标计算后写回：按代码存入缓存，替换同一合约的旧指标。
+        /// </summary>
+        public void RefreshOptionIndexSnapshot(IQuoteBase adapter, OptionIndexSnapshot snapshot)
+        {
+            if (snapshot == null) return;
+            adapter.CachedData.SetOptionIndexSnapshot(snapshot);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using QUABERIX.Adapter.Quote.CacheModels;
 using QUABERIX.Common.Models;
 
 namespace QUABERIX.Adapter.Quote
@@ -12,6 +13,7 @@ namespace QUABERIX.Adapter.Quote
     {
         private readonly ConcurrentDictionary<string, MarketSnap> _markets = new ConcurrentDictionary<string, MarketSnap>();
         private readonly ConcurrentDictionary<string, QuoteSnapshot> _snapshots = new ConcurrentDictionary<string, QuoteSnapshot>();
+        private readonly ConcurrentDictionary<string, OptionIndexSnapshot> _optionIndexes = new ConcurrentDictionary<string, OptionIndexSnapshot>();
 
         public IList<MarketSnap> GetAllMaketSnaps()
         {
@@ -40,10 +42,22 @@ namespace QUABERIX.Adapter.Quote
             _snapshots[Key(snapshot.ProdCode, snapshot.MarketCode)] = snapshot;
         }
 
+        public OptionIndexSnapshot GetOptionIndexSnapshot(string prodCode, string marketCode)
+        {
+            OptionIndexSnapshot snapshot;
+            return _optionIndexes.TryGetValue(Key(prodCode, marketCode), out snapshot) ? snapshot : null;
+        }
+
+        public void SetOptionIndexSnapshot(OptionIndexSnapshot snapshot)
+        {
+            _optionIndexes[Key(snapshot.ProdCode, snapshot.MarketCode)] = snapshot;
+        }
+
         public void Clear()
         {
             _markets.Clear();
             _snapshots.Clear();
+            _optionIndexes.Clear();
         }
 
         private static string Key(string prodCode, string marketCode)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
+using ModulusFE;
 
 namespace QUABERIX.Component.Quote
 {
@@ -62,7 +63,17 @@ namespace QUABERIX.Component.Quote
     {
         public string Name { get; set; }
         public DateTime DateTime { get; set; }
-        public double Value { get; set; }
+        public double? Value { get; set; }
+    }
+
+    /// <summary>图上的一条价位水平线。</summary>
+    public class LineInfo
+    {
+        public string Key { get; set; }
+        public double Price { get; set; }
+        public Brush Brush { get; set; }
+        public LinePattern LinePattern { get; set; }
+        public bool Selectable { get; set; }
     }
 
     /// <summary>价差图的一条序列。</summary>

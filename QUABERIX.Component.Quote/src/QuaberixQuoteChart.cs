@@ -34,6 +34,9 @@ namespace QUABERIX.Component.Quote
 
         public event EventHandler<InfoPanelUpdatedEventArgs> InfoPanelUpdated;
 
+        /// <summary>图上的线被拖动完成：转发 StockChartX 的同名事件。</summary>
+        public event EventHandler<LineStudyMovingCompleteEventArgs> LineStudyMovingComplete;
+
         public StockChartX Chart { get; private set; }
 
         public QuoteCode StockCodeKey
@@ -65,11 +68,13 @@ namespace QUABERIX.Component.Quote
             if (Chart != null)
             {
                 Chart.InfoPanelUpdated -= OnChartInfoPanelUpdated;
+                Chart.LineStudyMovingComplete -= OnChartLineStudyMovingComplete;
             }
             Chart = GetTemplateChild("PART_Chart") as StockChartX;
             if (Chart != null)
             {
                 Chart.InfoPanelUpdated += OnChartInfoPanelUpdated;
+                Chart.LineStudyMovingComplete += OnChartLineStudyMovingComplete;
                 ApplyInfoPanel();
                 var width = StockChartProperties.GetYAxisWidth(this);
                 if (width > 0) Chart.YAxisWidth = width;
@@ -136,6 +141,11 @@ namespace QUABERIX.Component.Quote
             {
                 Chart.ShowInfoPanelAndCrossHairs = ShowInfoPanel;
             }
+        }
+
+        private void OnChartLineStudyMovingComplete(object sender, LineStudyMovingCompleteEventArgs e)
+        {
+            LineStudyMovingComplete?.Invoke(this, e);
         }
 
         private void OnChartInfoPanelUpdated(object sender, InfoPanelUpdatedEventArgs e)
@@ -269,16 +279,21 @@ namespace QUABERIX.Component.Quote
             if (Chart == null || points == null) return;
             int panelIndex;
             _panelBySymbol.TryGetValue(symbol ?? string.Empty, out panelIndex);
-            foreach (var point in points.Where(p => p != null).OrderBy(p => p.DateTime))
+            foreach (var point in points.Where(p => p != null && p.Value.HasValue).OrderBy(p => p.DateTime))
             {
                 var name = string.IsNullOrEmpty(point.Name) ? symbol : point.Name;
                 if (Chart.GetSeriesByName(name) == null)
                 {
                     AddPercentLineSeries(panelIndex, name, Colors.Red);
                 }
-                Chart.AppendValue(name, point.DateTime, point.Value);
+                Chart.AppendValue(name, point.DateTime, point.Value.Value);
             }
             Chart.Update();
+        }
+
+        public void AddPoint(SpreadsInfo point, string symbol)
+        {
+            AddPoint(new[] { point }, symbol);
         }
 
         public void AddPointList(IEnumerable<IEnumerable<SpreadsInfo>> pointLists, string symbol)
@@ -302,6 +317,19 @@ namespace QUABERIX.Component.Quote
                 {
                     AddPercentLineSeries(panelIndex, item.Name, item.LineColor);
                 }
+            }
+            Chart.Update();
+        }
+
+        /// <summary>在主面板上按价位画水平线，同一 Key 的线被替换。</summary>
+        public void AddHorizontalLineList(IEnumerable<LineInfo> lines)
+        {
+            if (Chart == null || lines == null) return;
+            foreach (var line in lines.Where(l => l != null))
+            {
+                Chart.RemoveObject(line.Key);
+                var level = Chart.CreateHorizontalLine(line.Key, 0, line.Price, line.Brush, line.LinePattern);
+                level.Selectable = line.Selectable;
             }
             Chart.Update();
         }

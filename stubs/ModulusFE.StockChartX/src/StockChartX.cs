@@ -62,11 +62,19 @@ namespace ModulusFE
 
         public DateTime Start { get; }
 
+        public DateTime StartTime => Start;
+
         public DateTime End { get; }
     }
 
     public class TradePeriods : List<TradePeriod>
     {
+    }
+
+    public enum LinePattern
+    {
+        Dash,
+        Dot,
     }
 
     public class ChartScrollerProperties
@@ -378,6 +386,16 @@ namespace ModulusFE
             return symbol;
         }
 
+        /// <summary>A level line across the panel at the value.</summary>
+        public LineStudy CreateHorizontalLine(string key, int panelIndex, double value, Brush brush, LinePattern pattern)
+        {
+            var line = new HorizontalLine(key, panelIndex, brush, pattern);
+            line.SetXYValues(0, value, 0, value);
+            objects[key] = line;
+            Redraw();
+            return line;
+        }
+
         public void RemoveObject(string key)
         {
             if (objects.Remove(key))
@@ -482,8 +500,9 @@ namespace ModulusFE
                     dc.DrawRectangle(panel.Background, null, area);
                 List<Series> inPanel = series.Where(s => s.Visible && (s.PanelIndex == p || (p == 0 && s.PanelIndex >= panelCount))).ToList();
                 List<ImageObject> symbols = objects.Values.OfType<ImageObject>().Where(o => o.PanelIndex == p).ToList();
+                List<HorizontalLine> levels = objects.Values.OfType<HorizontalLine>().Where(o => o.PanelIndex == p).ToList();
                 List<double> values = inPanel.SelectMany(s => Enumerable.Range(first, count).Where(i => s.Values.ContainsKey(timeStamps[i])).Select(i => s.Values[timeStamps[i]]))
-                    .Concat(symbols.Select(o => o.Y1)).Where(v => !double.IsNaN(v) && !double.IsInfinity(v)).ToList();
+                    .Concat(symbols.Select(o => o.Y1)).Concat(levels.Select(o => o.Y1)).Where(v => !double.IsNaN(v) && !double.IsInfinity(v)).ToList();
                 if (values.Count == 0)
                     continue;
                 double min = values.Min(), max = values.Max();
@@ -514,6 +533,11 @@ namespace ModulusFE
                             dc.DrawLine(stroke, last.Value, point);
                         last = point;
                     }
+                }
+                foreach (HorizontalLine level in levels)
+                {
+                    var pen = new Pen(level.Brush ?? Brushes.Gray, 1) { DashStyle = level.Pattern == LinePattern.Dot ? DashStyles.Dot : DashStyles.Dash };
+                    dc.DrawLine(pen, new Point(0, y(level.Y1)), new Point(width, y(level.Y1)));
                 }
                 foreach (ImageObject symbol in symbols)
                 {
@@ -602,5 +626,19 @@ namespace ModulusFE.LineStudies
 
         /// <summary>Shift of the drawn symbol from its point, in pixels.</summary>
         public Point Offset { get; set; }
+    }
+
+    /// <summary>A level line across its panel at Y1.</summary>
+    public class HorizontalLine : LineStudy
+    {
+        internal HorizontalLine(string key, int panelIndex, Brush brush, LinePattern pattern) : base(key, panelIndex)
+        {
+            Brush = brush;
+            Pattern = pattern;
+        }
+
+        public Brush Brush { get; }
+
+        public LinePattern Pattern { get; }
     }
 }

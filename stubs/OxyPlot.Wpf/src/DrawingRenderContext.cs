@@ -10,7 +10,7 @@ namespace OxyPlot.Wpf
     internal class DrawingRenderContext : RenderContextBase
     {
         private readonly DrawingContext dc;
-        private int clipCount;
+        private bool clipped;
 
         public DrawingRenderContext(DrawingContext dc)
         {
@@ -18,16 +18,14 @@ namespace OxyPlot.Wpf
             RendersToScreen = true;
         }
 
-        public override int ClipCount => clipCount;
-
-        public override void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness, EdgeRenderingMode edgeRenderingMode, double[] dashArray, LineJoin lineJoin)
+        public override void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness, double[] dashArray, LineJoin lineJoin, bool aliased)
         {
             if (points.Count < 2 || !stroke.IsVisible() || thickness <= 0)
                 return;
             dc.DrawGeometry(null, Pen(stroke, thickness, dashArray, lineJoin), Geometry(points, false));
         }
 
-        public override void DrawPolygon(IList<ScreenPoint> points, OxyColor fill, OxyColor stroke, double thickness, EdgeRenderingMode edgeRenderingMode, double[] dashArray, LineJoin lineJoin)
+        public override void DrawPolygon(IList<ScreenPoint> points, OxyColor fill, OxyColor stroke, double thickness, double[] dashArray, LineJoin lineJoin, bool aliased)
         {
             if (points.Count < 2)
                 return;
@@ -65,16 +63,20 @@ namespace OxyPlot.Wpf
             return new OxySize(formatted.Width, formatted.Height);
         }
 
-        public override void PushClip(OxyRect clippingRectangle)
+        public override bool SetClip(OxyRect clippingRectangle)
         {
+            ResetClip();
             dc.PushClip(new RectangleGeometry(new Rect(clippingRectangle.Left, clippingRectangle.Top, clippingRectangle.Width, clippingRectangle.Height)));
-            clipCount++;
+            clipped = true;
+            return true;
         }
 
-        public override void PopClip()
+        public override void ResetClip()
         {
+            if (!clipped)
+                return;
             dc.Pop();
-            clipCount--;
+            clipped = false;
         }
 
         private static FormattedText Format(string text, string fontFamily, double fontSize, double fontWeight, Brush brush)

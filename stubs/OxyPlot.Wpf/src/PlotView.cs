@@ -91,16 +91,16 @@ namespace OxyPlot.Wpf
             OxyRect area = ClientArea;
             lock (model.SyncRoot)
             {
-                rc.DrawRectangle(area, ((IPlotModel)model).Background, OxyColors.Undefined, 0, EdgeRenderingMode.Automatic);
-                ((IPlotModel)model).Render(rc, area);
+                rc.DrawRectangle(area, ((IPlotModel)model).Background, OxyColors.Undefined, 0);
+                ((IPlotModel)model).Render(rc, area.Width, area.Height);
             }
             if (zoomRectangle.HasValue)
-                rc.DrawRectangle(zoomRectangle.Value, OxyColor.FromAColor(40, OxyColors.Gray), OxyColors.Gray, 1, EdgeRenderingMode.Automatic);
+                rc.DrawRectangle(zoomRectangle.Value, OxyColor.FromAColor(40, OxyColors.Gray), OxyColors.Gray, 1);
             if (tracker != null && !string.IsNullOrEmpty(tracker.Text))
             {
                 OxySize size = rc.MeasureText(tracker.Text, null, 12, 400);
                 var box = new OxyRect(tracker.Position.X + 8, tracker.Position.Y + 8, size.Width + 8, size.Height + 6);
-                rc.DrawRectangle(box, OxyColor.FromAColor(230, OxyColors.White), OxyColors.Black, 1, EdgeRenderingMode.Automatic);
+                rc.DrawRectangle(box, OxyColor.FromAColor(230, OxyColors.White), OxyColors.Black, 1);
                 rc.DrawText(new ScreenPoint(box.Left + 4, box.Top + 3), tracker.Text, OxyColors.Black, null, 12, 400, 0,
                     OxyPlot.HorizontalAlignment.Left, OxyPlot.VerticalAlignment.Top, null);
             }

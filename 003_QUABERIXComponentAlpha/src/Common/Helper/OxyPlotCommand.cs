@@ -536,8 +536,8 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             var dw = dh;
             // Both marks are 15 wide and 1 high at mid height; the negative one is drawn second,
             // one mark width to the left.
-            rc.DrawRectangle(new OxyRect(xmiddle - 0.5 * dw, ymiddle, 15, 1), FillColor, StrokeColor, StrokeThickness, EdgeRenderingMode.Automatic);
-            rc.DrawRectangle(new OxyRect(xmiddle - 0.5 * dw - dw, ymiddle, 15, 1), NegativeFillColor, NegativeStrokeColor, StrokeThickness, EdgeRenderingMode.Automatic);
+            rc.DrawRectangleAsPolygon(new OxyRect(xmiddle - 0.5 * dw, ymiddle, 15, 1), FillColor, StrokeColor, StrokeThickness);
+            rc.DrawRectangleAsPolygon(new OxyRect(xmiddle - 0.5 * dw - dw, ymiddle, 15, 1), NegativeFillColor, NegativeStrokeColor, StrokeThickness);
         }
     }
 

@@ -4,7 +4,6 @@ using QUABERIX.Component.Alpha.Common.Enums;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using OxyPlot;
 using OxyPlot.Axes;
-using OxyPlot.Legends;
 using OxyPlot.Series;
 using static OxyPlot.Wpf.ConverterExtensions;
 using System;
@@ -26,14 +25,6 @@ namespace QUABERIX.Component.Alpha.Common.Helper
     /// </summary>
     public class OxyPlotHelper
     {
-        /// <summary>The model's legend, added on first use (OxyPlot 2.2 keeps legend settings on a Legend).</summary>
-        public static Legend GetLegend(PlotModel model)
-        {
-            if (model.Legends.Count == 0)
-                model.Legends.Add(new Legend());
-            return (Legend)model.Legends[0];
-        }
-
         private static volatile OxyPlotHelper instance;
         private static readonly object obj = new object();
         /// <summary>
@@ -134,7 +125,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             SetPlotModelStyle(plotModel, background, foreground, gridlineBrush);
             if (source.Count <= 0) return plotModel;
-            GetLegend(plotModel).LegendPosition = LegendPosition.TopRight;
+            plotModel.LegendPosition = LegendPosition.TopRight;
             // These sentinels stay in place when every value is NaN, and they then become the axis
             // limits.
             DateTime minDate = DateTime.MaxValue;
@@ -275,12 +266,12 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             plotModel.Background = background.ToOxyColor();
             plotModel.TextColor = foreground.ToOxyColor();
-            GetLegend(plotModel).LegendTextColor = foreground.ToOxyColor();
+            plotModel.LegendTextColor = foreground.ToOxyColor();
             plotModel.PlotAreaBorderColor = OxyColors.Transparent;
-            GetLegend(plotModel).LegendBorderThickness = 0;
-            GetLegend(plotModel).LegendOrientation = LegendOrientation.Horizontal;
-            GetLegend(plotModel).LegendPlacement = LegendPlacement.Outside;
-            GetLegend(plotModel).LegendPosition = LegendPosition.BottomCenter;
+            plotModel.LegendBorderThickness = 0;
+            plotModel.LegendOrientation = LegendOrientation.Horizontal;
+            plotModel.LegendPlacement = LegendPlacement.Outside;
+            plotModel.LegendPosition = LegendPosition.BottomCenter;
             if (source.Count <= 0) return plotModel;
             CategoryAxis categoryaxisX = new CategoryAxis();
             categoryaxisX.TextColor = foreground.ToOxyColor();
@@ -327,7 +318,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             linearAxisY.MinimumPadding = min == 0 ? 0 : padding;
             plotModel.Axes.Add(linearAxisY);
 
-            BarSeries columnSeries = new BarSeries();
+            ColumnSeries columnSeries = new ColumnSeries();
             columnSeries.StrokeThickness = 0;
             if (isNaN)
             {
@@ -346,11 +337,11 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             {
                 if (float.IsNaN(Dates[i].DistributeY))
                 {
-                    columnSeries.Items.Add(new BarItem(columnSeries.BaseValue, -1));
+                    columnSeries.Items.Add(new ColumnItem(columnSeries.BaseValue, -1));
                 }
                 else
                 {
-                    columnSeries.Items.Add(new BarItem(Dates[i].DistributeY, -1));
+                    columnSeries.Items.Add(new ColumnItem(Dates[i].DistributeY, -1));
                     // Line X positions are the sorted bucket indexes, the same slots the category
                     // axis uses, so the curve sits on the bars.
                     lineSeries.Points.Add(new DataPoint(i, Dates[i].DistributeY));
@@ -379,12 +370,12 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             plotModel.Background = background.ToOxyColor();
             plotModel.TextColor = foreground.ToOxyColor();
-            GetLegend(plotModel).LegendTextColor = foreground.ToOxyColor();
+            plotModel.LegendTextColor = foreground.ToOxyColor();
             plotModel.PlotAreaBorderColor = OxyColors.Transparent;
-            GetLegend(plotModel).LegendBorderThickness = 0;
-            GetLegend(plotModel).LegendOrientation = LegendOrientation.Horizontal;
-            GetLegend(plotModel).LegendPlacement = LegendPlacement.Outside;
-            GetLegend(plotModel).LegendPosition = LegendPosition.BottomCenter;
+            plotModel.LegendBorderThickness = 0;
+            plotModel.LegendOrientation = LegendOrientation.Horizontal;
+            plotModel.LegendPlacement = LegendPlacement.Outside;
+            plotModel.LegendPosition = LegendPosition.BottomCenter;
             if (source.Count <= 0) return plotModel;
             CategoryAxis categoryaxisX = new CategoryAxis();
             categoryaxisX.TextColor = foreground.ToOxyColor();
@@ -435,7 +426,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             linearAxisY.IntervalLength = 20;
             plotModel.Axes.Add(linearAxisY);
 
-            BarSeries columnSeries = new BarSeries();
+            ColumnSeries columnSeries = new ColumnSeries();
             columnSeries.StrokeThickness = 0;
             // Bars start 10 % below the minimum so the smallest bar still shows. Example: values
             // 0.02 to 0.05 on the same side of zero give cord = 0.05 and a base of 0.02 - 0.005 =
@@ -455,13 +446,13 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             {
                 if (!float.IsNaN(Dates[i].DistributeY))
                 {
-                    columnSeries.Items.Add(new BarItem(Dates[i].DistributeY, -1));
+                    columnSeries.Items.Add(new ColumnItem(Dates[i].DistributeY, -1));
                 }
                 else
                 {
                     // NaN entries become zero-height bars at the base value, so every category
                     // keeps one bar.
-                    columnSeries.Items.Add(new BarItem(columnSeries.BaseValue, -1));
+                    columnSeries.Items.Add(new ColumnItem(columnSeries.BaseValue, -1));
                 }
             }
             plotModel.Series.Add(columnSeries);
@@ -1776,9 +1767,9 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             PlotModel plotModel = new PlotModel();
             plotModel.Background = background.ToOxyColor();
             plotModel.TextColor = foreground.ToOxyColor();
-            GetLegend(plotModel).LegendTextColor = foreground.ToOxyColor();
+            plotModel.LegendTextColor = foreground.ToOxyColor();
             plotModel.PlotAreaBorderColor = OxyColors.Transparent;
-            GetLegend(plotModel).LegendPosition = LegendPosition.TopRight;
+            plotModel.LegendPosition = LegendPosition.TopRight;
 
             MyLinearAxis dateTimeAxisKey1 = new MyLinearAxis();
             this.SetAxisXStyle(dateTimeAxisKey1, background, foreground, gridlineBrush);
@@ -2037,7 +2028,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
         {
             model.Background = background.ToOxyColor();
             model.TextColor = foreground.ToOxyColor();
-            GetLegend(model).LegendTextColor = foreground.ToOxyColor();
+            model.LegendTextColor = foreground.ToOxyColor();
             model.PlotAreaBorderColor = OxyColors.Transparent;
         }
 

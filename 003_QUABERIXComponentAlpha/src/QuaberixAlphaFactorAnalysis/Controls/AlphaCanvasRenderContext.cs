@@ -16,7 +16,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
     /// <summary>
     /// OxyPlot render context that adds WPF shapes and text blocks to a Canvas.
     /// </summary>
-    public class AlphaCanvasRenderContext : ClippingRenderContext
+    public class AlphaCanvasRenderContext : RenderContextBase
     {
         public readonly Canvas canvas;
 
@@ -26,7 +26,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
             RendersToScreen = true;
         }
 
-        public override void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness, EdgeRenderingMode edgeRenderingMode, double[] dashArray, LineJoin lineJoin)
+        public override void DrawLine(IList<ScreenPoint> points, OxyColor stroke, double thickness, double[] dashArray, LineJoin lineJoin, bool aliased)
         {
             if (points.Count < 2 || !stroke.IsVisible() || thickness <= 0)
                 return;
@@ -36,7 +36,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
             canvas.Children.Add(line);
         }
 
-        public override void DrawPolygon(IList<ScreenPoint> points, OxyColor fill, OxyColor stroke, double thickness, EdgeRenderingMode edgeRenderingMode, double[] dashArray, LineJoin lineJoin)
+        public override void DrawPolygon(IList<ScreenPoint> points, OxyColor fill, OxyColor stroke, double thickness, double[] dashArray, LineJoin lineJoin, bool aliased)
         {
             if (points.Count < 2)
                 return;
@@ -79,14 +79,6 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
                 FontWeight.FromOpenTypeWeight((int)Math.Max(1, Math.Min(999, fontWeight))), FontStretches.Normal);
             var formatted = new FormattedText(text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeface, fontSize > 0 ? fontSize : 12, Brushes.Black);
             return new OxySize(formatted.Width, formatted.Height);
-        }
-
-        protected override void SetClip(OxyRect clippingRect)
-        {
-        }
-
-        protected override void ResetClip()
-        {
         }
 
         private static PointCollection ToPoints(IList<ScreenPoint> points)

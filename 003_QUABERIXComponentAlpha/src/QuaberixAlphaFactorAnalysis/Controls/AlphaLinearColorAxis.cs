@@ -24,17 +24,18 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
             axisBottom = margin.Bottom;
         }
 
-        /// <summary>Draws the axis alone into rect: a model holding only this axis is laid out there.</summary>
+        /// <summary>Draws the axis alone into rect: a model holding only this axis is laid out there (its padding places it at rect's corner).</summary>
         public void RenderAxis(OxyRect rect, IRenderContext rc)
         {
             if (_model == null)
             {
-                _model = new PlotModel { Padding = new OxyThickness(0), PlotAreaBorderThickness = new OxyThickness(0) };
+                _model = new PlotModel { PlotAreaBorderThickness = new OxyThickness(0) };
                 _model.Axes.Add(this);
             }
+            _model.Padding = new OxyThickness(rect.Left, rect.Top, 0, 0);
             IPlotModel model = _model;
             model.Update(true);
-            model.Render(rc, rect);
+            model.Render(rc, rect.Right, rect.Bottom);
         }
     }
 }

@@ -211,7 +211,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
             if (model == null)
                 return;
             model.PlotMargins = new OxyThickness(0, 0, 0, 0);
-            GetLegend(model).LegendMargin = 0;
+            model.LegendMargin = 0;
             model.PlotAreaBorderThickness = new OxyThickness(0, 0, 0, 0);
             model.Padding = new OxyThickness(0, 0, 0, 0);
             model.TitlePadding = 0;

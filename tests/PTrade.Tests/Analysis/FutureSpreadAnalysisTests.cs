@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using QUABERIX.Common.Models;
+using SELLAFEN.FutureSpreadAnalysis;
+using Xunit;
+
+namespace PTrade.Tests.Analysis
+{
+    // The two-leg spread series of SELLAFEN.FutureSpreadAnalysis, priced through the user formula.
+    public class FutureSpreadAnalysisTests
+    {
+        private static FutureSpreadMonitorItem Pair(string formula, string twoLegOperator)
+        {
+            return new FutureSpreadMonitorItem
+            {
+                Params = new Params { Formula = formula, TwoLegOperator = twoLegOperator },
+                StrategyDetailList = new List<FutureSpreadItemDetail>
+                {
+                    new FutureSpreadItemDetail { StockCode = "IF2401", Leg = "1", Number = 1, Multiple = 1 },
+                    new FutureSpreadItemDetail { StockCode = "IH2401", Leg = "2", Number = 2, Multiple = 1 },
+                }
+            };
+        }
+
+        private static Dictionary<DateTime, KLineInfo> Bars(DateTime start, params decimal[] closes)
+        {
+            var bars = new Dictionary<DateTime, KLineInfo>();
+            for (int i = 0; i < closes.Length; i++)
+                bars[start.AddMinutes(i)] = new KLineInfo { ClosePrice = closes[i] };
+            return bars;
+        }
+
+        [Fact]
+        public void SpreadSeriesFollowsTheFormulaOverTheLegsMinuteCloses()
+        {
+            var start = new DateTime(2024, 1, 2, 9, 30, 0);
+            var item = Pair("A-B", "1");
+            var kLines = new Dictionary<string, Dictionary<DateTime, KLineInfo>>
+            {
+                ["IF2401"] = Bars(start, 3500m, 3510m, 3490m),
+                ["IH2401"] = Bars(start, 1200m, 1201m),
+            };
+
+            var series = new List<double>();
+            for (int i = 0; i < 3; i++)
+            {
+                CommonFunction.CalculateValueByTime(kLines, start.AddMinutes(i), item, out bool show, out FutureSpreadChartData data);
+                if (show) series.Add(data.LatestPrice);
+            }
+
+            // The second leg has two lots, and its third minute is missing, so that point is left out.
+            Assert.Equal(new[] { 3500.0 - 2400.0, 3510.0 - 2402.0 }, series);
+        }
+
+        [Fact]
+        public void ARatioWithAZeroSecondLegIsNotEvaluated()
+        {
+            var start = new DateTime(2024, 1, 2, 9, 30, 0);
+            var item = Pair("A/B", "2");
+            var kLines = new Dictionary<string, Dictionary<DateTime, KLineInfo>>
+            {
+                ["IF2401"] = Bars(start, 3500m),
+                ["IH2401"] = Bars(start, 0m),
+            };
+
+            CommonFunction.CalculateValueByTime(kLines, start, item, out bool show, out FutureSpreadChartData data);
+            Assert.False(show);
+
+            // Priced directly, the division operator with a zero second leg gives 0 instead of a division error.
+            item.StrategyDetailList[0].LatestPrice = 3500m;
+            item.StrategyDetailList[1].LatestPrice = 0m;
+            Assert.Equal(0m, CommonFunction.CalculatePrice(item.Params, item.StrategyDetailList));
+            item.StrategyDetailList[1].LatestPrice = 1000m;
+            Assert.Equal(1.75m, CommonFunction.CalculatePrice(item.Params, item.StrategyDetailList));
+        }
+    }
+}
