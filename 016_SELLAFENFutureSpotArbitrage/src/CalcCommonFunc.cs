@@ -1,6 +1,5 @@
 using SELLAFEN.Common;
 using TORREBEX.Log;
-using QUABERIX.Adapter.Quote.Common;
 using QUABERIX.Common.Models;
 using System;
 
@@ -65,12 +64,12 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 // A buy never goes above the upper limit: limit 10.50 and wanted 10.55 gives
                 // 10.50.
-                realDealPrice = closerecord.UpPrice > dealPrice ? dealPrice : closerecord.UpPrice;
+                realDealPrice = (double)closerecord.UpPrice > dealPrice ? dealPrice : (double)closerecord.UpPrice;
             }
             else
             {
                 // A sell never goes below the lower limit: limit 9.50 and wanted 9.45 gives 9.50.
-                realDealPrice = dealPrice > closerecord.DownPrice ? dealPrice : closerecord.DownPrice;
+                realDealPrice = dealPrice > (double)closerecord.DownPrice ? dealPrice : (double)closerecord.DownPrice;
             }
             return realDealPrice;
         }
@@ -106,7 +105,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     // The build futures leg takes its tick from the build spot index, while the
                     // close leg takes it from the close spot index.
                     priceTick = CalcResult.calcBuildCloseSetting.BuildSpotCode.Index.PriceTick;
-                    directions = (CalcResult.buildFutureValue[stockFullCode] as FutureDealTaskInfo).FutureDirection;
+                    directions = (CalcResult.buildFutureValue[stockFullCode] as FutureAttributes).FutureDirection;
 
                     FutureHandicap buySellHandicapSetting;
                     #region 变换手动自动参数
@@ -119,8 +118,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.buildFutureValue[stockFullCode] as FutureDealTaskInfo).BuySellHandicap;
-                        handicapOffset = (CalcResult.buildFutureValue[stockFullCode] as FutureDealTaskInfo).HandicapOffset;
+                        buySellHandicapSetting = (CalcResult.buildFutureValue[stockFullCode] as FutureAttributes).BuySellHandicap;
+                        handicapOffset = (CalcResult.buildFutureValue[stockFullCode] as FutureAttributes).HandicapOffset;
                     }
                     #endregion
 
@@ -134,7 +133,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     snap = CalcResult.buildStockValue[stockFullCode].LastQuote;
                     // Stocks take their tick from the task's Hops value, not the index.
                     priceTick = CalcResult.buildStockValue[stockFullCode].Hops;
-                    Directions = (CalcResult.buildStockValue[stockFullCode] as SpotDealTaskInfo).BsDirection;
+                    Directions = (CalcResult.buildStockValue[stockFullCode] as StockAttributes).BsDirection;
 
                     Handicap buySellHandicapSetting;
                     #region 变换手动自动参数
@@ -145,8 +144,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.buildStockValue[stockFullCode] as SpotDealTaskInfo).BuySellHandicap;
-                        handicapOffset = (CalcResult.buildStockValue[stockFullCode] as SpotDealTaskInfo).HandicapOffset;
+                        buySellHandicapSetting = (CalcResult.buildStockValue[stockFullCode] as StockAttributes).BuySellHandicap;
+                        handicapOffset = (CalcResult.buildStockValue[stockFullCode] as StockAttributes).HandicapOffset;
                     }
                     #endregion
 
@@ -168,7 +167,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 if (stockFullCode == CalcResult.closeFutureCode)
                 {
                     snap = CalcResult.closeFutureValue[stockFullCode].LastQuote;
-                    directions = (CalcResult.closeFutureValue[stockFullCode] as FutureDealTaskInfo).FutureDirection;
+                    directions = (CalcResult.closeFutureValue[stockFullCode] as FutureAttributes).FutureDirection;
                     priceTick = CalcResult.calcBuildCloseSetting.CloseSpot.Index.PriceTick;
 
                     FutureHandicap buySellHandicapSetting;
@@ -181,8 +180,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.closeFutureValue[stockFullCode] as FutureDealTaskInfo).BuySellHandicap;
-                        handicapOffset = (CalcResult.closeFutureValue[stockFullCode] as FutureDealTaskInfo).HandicapOffset;
+                        buySellHandicapSetting = (CalcResult.closeFutureValue[stockFullCode] as FutureAttributes).BuySellHandicap;
+                        handicapOffset = (CalcResult.closeFutureValue[stockFullCode] as FutureAttributes).HandicapOffset;
 
                     }
                     #endregion
@@ -196,7 +195,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 {
                     snap = CalcResult.closeStockValue[stockFullCode].LastQuote;
                     priceTick = CalcResult.closeStockValue[stockFullCode].Hops;
-                    Directions = (CalcResult.closeStockValue[stockFullCode] as SpotDealTaskInfo).BsDirection;
+                    Directions = (CalcResult.closeStockValue[stockFullCode] as StockAttributes).BsDirection;
 
                     Handicap buySellHandicapSetting;
                     #region 变换手动自动参数
@@ -207,8 +206,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                     else
                     {
-                        buySellHandicapSetting = (CalcResult.closeStockValue[stockFullCode] as SpotDealTaskInfo).BuySellHandicap;
-                        handicapOffset = (CalcResult.closeStockValue[stockFullCode] as SpotDealTaskInfo).HandicapOffset;
+                        buySellHandicapSetting = (CalcResult.closeStockValue[stockFullCode] as StockAttributes).BuySellHandicap;
+                        handicapOffset = (CalcResult.closeStockValue[stockFullCode] as StockAttributes).HandicapOffset;
                     }
                     #endregion
 
@@ -311,14 +310,14 @@ namespace SELLAFEN.FutureSpotArbitrage
             switch (buySellHandicap)
             {
                 case FutureHandicap.LastPrice:
-                    newPrice = GetRealDealPrice(snapshot, snapshot.LastPrice + offset, offset);
+                    newPrice = GetRealDealPrice(snapshot, (double)snapshot.LastPrice + offset, offset);
                     break;
                 case FutureHandicap.BuyPrice:
                     // Index 0 is the best bid; an empty book array throws here.
-                    newPrice = GetRealDealPrice(snapshot, snapshot.BidInfos[0].Price + offset, offset);
+                    newPrice = GetRealDealPrice(snapshot, (double)snapshot.BidInfos[0].Price + offset, offset);
                     break;
                 case FutureHandicap.SellPrice:
-                    newPrice = GetRealDealPrice(snapshot, snapshot.OfferInfos[0].Price + offset, offset);
+                    newPrice = GetRealDealPrice(snapshot, (double)snapshot.OfferInfos[0].Price + offset, offset);
                     break;
             }
 

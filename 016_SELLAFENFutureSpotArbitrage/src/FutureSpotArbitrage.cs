@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.IO;
 using System.Dynamic;
-using QUABERIX.Client.Controls;
 using System.Threading;
 using QUABERIX.Common.Models;
 using QUABERIX.Adapter.Quote;
@@ -37,6 +36,9 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// 交易通道
         /// </summary>
         public TradeAdapter TradeAdapter { get; set; }
+
+        /// <summary>Model ID that the module's basket orders carry; the suspension orders write it with "_2" after it.</summary>
+        public readonly string strategyId = "2016031615064515";
 
         private System.Threading.AutoResetEvent WaitCacheLostConnectEventHandler = new System.Threading.AutoResetEvent(false);
 

@@ -31,7 +31,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             // The lists are created up front so that the locks in GetETFCodes and InitEtf always
             // have a non-null object, and InitContracts can add to ContractCodes straight away.
             ETFCodes = new List<FullCode>();
-            this.Indexes = new List<SELLAFEN.Property.Index>();
+            this.Indexes = new List<Index>();
             this.ContractCodes = new List<FullCode>();
             OtherSetting = new OtherSetting();
             PortfolioSetting = new PortfolioSetting();

@@ -276,7 +276,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                         EntrustPrice = 1,
                         BatchNo = batchno,
                         ModelID = "2",
-                    }, new SELLAFEN.DataCenter.TriggerInfos(((FutureSpotArbitrage)Container).GetAccount(SELLAFEN.DataCenter.Domains.OptionGroupAccountType.RMPS)) { ModelId = "2", TriggerId = "302", StrategyID = _nSolutionsParam.template.templateSetting.TemplateID, TriggerInfo = "手动赎回ETF" });
+                    }, new SELLAFEN.DataCenter.TriggerInfos(((FutureSpotArbitrage)Container).GetAccount(OptionGroupAccountType.RMPS)) { ModelId = "2", TriggerId = "302", StrategyID = _nSolutionsParam.template.templateSetting.TemplateID, TriggerInfo = "手动赎回ETF" });
                     if (order.IsError)
                     {
                         Application.Current.Dispatcher.Invoke(() =>

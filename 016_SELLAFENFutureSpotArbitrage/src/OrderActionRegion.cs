@@ -5,10 +5,8 @@ using System.Threading.Tasks;
 using QUABERIX.Adapter.Quote;
 using System.Threading;
 using System.Windows;
-using QUABERIX.Client.CS.Core;
 using QUABERIX.Common.Models;
 using SELLAFEN.DataCenter;
-using QUABERIX.Common.Models.QuoteData;
 using SELLAFEN.Common;
 using Newtonsoft.Json;
 
@@ -479,7 +477,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 				Market = action.futureOrder.Market,
 				NeedWithdraw = needplanish,
 				Offset = (double)action.futureOrder.Offset,
-				OffsetType = QUABERIX.Common.Models.OffsetType.PERCENT,
+				OffsetType = OffsetType.PERCENT,
 				UnderlyingType = UnderlyingTypeEnum.FUTURE,
 				WithdrawTimespan = new TimeSpan(0, 0, 0, 0, (int)action.FutureWithdrawRemedyTime)
 			};
@@ -524,7 +522,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 				Market = request.ExchangeType,
 				NeedWithdraw = needplanish,
 				Offset = (double)orderinfo.Offset,
-				OffsetType = QUABERIX.Common.Models.OffsetType.PERCENT,
+				OffsetType = OffsetType.PERCENT,
 				UnderlyingType = UnderlyingTypeEnum.STOCK,
 				WithdrawTimespan = new TimeSpan(0, 0, 0, 0, (int)actionInfo.SpotWithdrawRemedyTime)
 			};

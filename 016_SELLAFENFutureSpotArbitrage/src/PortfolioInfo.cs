@@ -137,7 +137,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 
             // Holdings are read for the UFT_DEEPOPTION group account before ResetTemplate, which
             // rebuilds the baskets from the template's current calculation result.
-            var holdinfo = SELLAFENContext.EntrustData.GetStockHoldInfos(_container.GetAccount(group: OptionGroupAccountType.UFT_DEEPOPTION), null);
+            var holdinfo = SELLAFENContext.EntrustData.GetStockHoldInfos(_container.GetAccount(OptionGroupAccountType.UFT_DEEPOPTION), null);
             ResetTemplate(template);
 
             if (oldInfo != null)

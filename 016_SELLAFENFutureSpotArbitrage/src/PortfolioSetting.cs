@@ -140,7 +140,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// <param name="portfolio"></param>
         private void AddNAlterPortfolio(DetailComInfo portfolio = null)
         {
-            AddNAlterPortfolioWindow window = new AddNAlterPortfolioWindow();
+            TradeTemplateDetail window = new TradeTemplateDetail();
             window.SetContainer(Container);
             // Baskets cannot be created or edited before the index list has been loaded.
             if ((Container.Container as FutureSpotArbitrage).FutureSpotSetting.Indexes == null)
@@ -148,7 +148,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 (Container.Container as FutureSpotArbitrage).MessageBox.Show(Think.DataLocalizer.FutureSpotCenter.QueryIndex);
                 return;
             }
-            window.SetParentWindow(portfolio);
+            window.Init(portfolio);
             dynamic buildOption = new System.Dynamic.ExpandoObject();
             buildOption.ResizeMode = ResizeMode.NoResize;
             buildOption.WindowStartupLocation = WindowStartupLocation.CenterScreen;
@@ -299,12 +299,12 @@ namespace SELLAFEN.FutureSpotArbitrage
                                 if (snapshot.TradeStatus != TradeStatus.HALT && snapshot.TradeStatus != TradeStatus.SUSPENDED)
                                 {
                                     componment.status = SecurityStatusEnum.Normal;
-                                    componment.LastPrice = snapshot.LastPrice;
+                                    componment.LastPrice = (double)snapshot.LastPrice;
                                 }
                                 else
                                 {
                                     componment.status = SecurityStatusEnum.Suspended;
-                                    componment.LastPrice = snapshot.PreClose;
+                                    componment.LastPrice = (double)snapshot.PreClose;
                                 }
                                 // Only stocks that received a snapshot add to the total, using the
                                 // price just set.

@@ -66,7 +66,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 editingItem.Code = snapshot.ProdCode;
                 editingItem.Market = snapshot.MarketCode;
                 editingItem.Name = snapshot.Name;
-                editingItem.LastPrice = snapshot.LastPrice;
+                editingItem.LastPrice = (double)snapshot.LastPrice;
                 // Not yet open and suspended both mark the stock closed; any other status leaves
                 // the earlier value untouched.
                 if (snapshot.TradeStatus == TradeStatus.未开盘 || snapshot.TradeStatus == TradeStatus.停牌)
@@ -193,21 +193,21 @@ namespace SELLAFEN.FutureSpotArbitrage
                 // A snapshot with no name means the code was not found in the quote source.
                 if (SelectedSnapshot == null || string.IsNullOrWhiteSpace(SelectedSnapshot.Name))
                 {
-                    (parentInfo.Container as FutureSpot.FutureSpotSetting).Container.MessageBox.Show("代码不存在", "提示", MessageBoxButton.OK, MessageBoxImage.Error);
+                    (parentInfo.Container as FutureSpotSetting).Container.MessageBox.Show("代码不存在", "提示", MessageBoxButton.OK, MessageBoxImage.Error);
                     return false;
                 }
                 // Only Shanghai and Shenzhen A shares and ETFs pass; other market codes are
                 // refused.
                 if (!SELLAFEN.QuoteHelper.AStockFilter.Contains(SelectedSnapshot.MarketCode) && !SELLAFEN.QuoteHelper.ETFFilter.Contains(SelectedSnapshot.MarketCode))
                 {
-                    (parentInfo.Container as FutureSpot.FutureSpotSetting).Container.MessageBox.Show("股票数量仅支持沪深股票和沪深ETF", "提示", MessageBoxButton.OK, MessageBoxImage.Error);
+                    (parentInfo.Container as FutureSpotSetting).Container.MessageBox.Show("股票数量仅支持沪深股票和沪深ETF", "提示", MessageBoxButton.OK, MessageBoxImage.Error);
                     return false;
                 }
                 // Zero counts as unchanged, so a new row must get a share count before it can be
                 // saved.
                 if (WeightAmount == null || WeightAmount == 0)
                 {
-                    (parentInfo.Container as FutureSpot.FutureSpotSetting).Container.MessageBox.Show("成份股手数必须修改", "提示", MessageBoxButton.OK, MessageBoxImage.Error);
+                    (parentInfo.Container as FutureSpotSetting).Container.MessageBox.Show("成份股手数必须修改", "提示", MessageBoxButton.OK, MessageBoxImage.Error);
                     return false;
                 }
                 // Rounds the share count to a whole lot of 100: a remainder above 50 rounds up,

@@ -384,7 +384,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                             // If the snapshot call fails, GetSnapshot returns a default snapshot,
                             // so LastPrice takes its default value.
                             QUABERIX.Common.Models.QuoteSnapshot QS = GetSnapshot(sus.StockCode, quote.MarketCode);
-                            sus.LastPrice = QS.LastPrice;
+                            sus.LastPrice = (double)QS.LastPrice;
                         }
                     }
                     //买卖记录持久化到本地----查询后刷新一次数据
@@ -428,7 +428,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                                 continue;
                             }
                             QUABERIX.Common.Models.QuoteSnapshot QS = GetSnapshot(sus.StockCode, quote.MarketCode);
-                            sus.LastPrice = QS.LastPrice;
+                            sus.LastPrice = (double)QS.LastPrice;
                         }
                     }
                     //买卖记录持久化到本地----查询后刷新一次数据

@@ -114,11 +114,11 @@ namespace SELLAFEN.FutureSpotArbitrage
 
         void ShowAddTemplateSetting(DetailTemplateSetting item = null)
         {
-            TemplateWindow window = new TemplateWindow();
+            DetailTemplateSettingWindow window = new DetailTemplateSettingWindow();
             // The dialog is given the container's own container, so this setting's container must
             // be a FutureSpotSetting.
             window.SetContainer(((FutureSpotSetting)this.Container).Container);
-            if (item != null) window.SetTemplateSetting(item);
+            if (item != null) window.SetSetting(item);
             dynamic dynamicWindow = new System.Dynamic.ExpandoObject();
             dynamicWindow.ResizeMode = ResizeMode.NoResize;
             dynamicWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;

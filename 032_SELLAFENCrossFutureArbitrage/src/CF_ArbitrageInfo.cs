@@ -755,7 +755,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                 }
             }
             //加载成功时
-            var allentrusts = SELLAFEN.DataCenter.SELLAFENContext.EntrustData.GetFutuEntrusts(((QCControl)container).GetAccount(DataCenter.OptionGroupAccountType.FutuSub));
+            var allentrusts = SELLAFEN.DataCenter.SELLAFENContext.EntrustData.GetFutuEntrusts(((QCControl)container).GetAccount(OptionGroupAccountType.FutuSub));
             // Replays the futures entrusts already known for the sub account, so legs catch up on
             // responses that arrived before this object was loaded.
             allentrusts?.ForEach(e => UpdateResponse(e));
@@ -914,8 +914,8 @@ namespace SELLAFEN.CrossFutureArbitrage
             }
 
             // The price is clamped into the daily limit range, between DownPrice and UpPrice.
-            price = Math.Min(PriceResult.UpPrice, price);
-            price = Math.Max(PriceResult.DownPrice, price);
+            price = Math.Min((double)PriceResult.UpPrice, price);
+            price = Math.Max((double)PriceResult.DownPrice, price);
 
             // Only the unfilled remainder is re-ordered. For example, an entrust of 5 with 3
             // filled sends 2. Nothing is sent when the order is fully filled.

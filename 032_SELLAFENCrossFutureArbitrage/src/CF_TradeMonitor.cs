@@ -1,5 +1,4 @@
 using SELLAFEN.DataCenter;
-using QUABERIX.IContainerDef;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 
@@ -37,7 +36,7 @@ namespace SELLAFEN.CrossFutureArbitrage
             PortfolioDetailRegion.SetContainer(container);
             FutuEntrustMonitorRegion.SetContainer(container);
             // The container must be a QCControl. The monitor is bound to the futures account.
-            FutuEntrustMonitorRegion.SetAccount(((QCControl)Container).GetAccount(QUABERIX.QCAdapterDef.OptionGroupAccountType.FutureAccout));
+            FutuEntrustMonitorRegion.SetAccount(((QCControl)Container).GetAccount(OptionGroupAccountType.FutureAccout));
         }
     }
 }

@@ -80,7 +80,7 @@ namespace SELLAFEN.CrossFutureArbitrage
                 // submission, so the request itself carries the account used.
                 item.ModelID = "Entend";
                 item.Account = Container.futuAccount.AccountID;
-                FutureEntrustResponse res = SELLAFENContext.EntrustData.FutuEntrust(item, new TriggerInfos((Container as CrossFutureArbitrage).GetAccount(Common.OptionGroupAccountType.Future)) { ModelId = "Entend", StrategyID = strategy.StrategyID, TriggerId = "", TriggerInfo = "套利期货委托" }
+                FutureEntrustResponse res = SELLAFENContext.EntrustData.FutuEntrust(item, new TriggerInfos((Container as CrossFutureArbitrage).GetAccount(OptionGroupAccountType.Future)) { ModelId = "Entend", StrategyID = strategy.StrategyID, TriggerId = "", TriggerInfo = "套利期货委托" }
                 , true);
 
                 // A failed leg stops the whole strategy and returns at once; legs already placed
@@ -112,7 +112,7 @@ namespace SELLAFEN.CrossFutureArbitrage
             {
                 item.ModelID = "Entend";
                 item.Account = Container.futuAccount.AccountID;
-                FutureEntrustResponse res = SELLAFENContext.EntrustData.FutuEntrust(item, new TriggerInfos((Container as CrossFutureArbitrage).GetAccount(Common.OptionGroupAccountType.Future)) { ModelId = "Entend", StrategyID = strategy.StrategyID, TriggerId = "", TriggerInfo = "套利期货委托" }
+                FutureEntrustResponse res = SELLAFENContext.EntrustData.FutuEntrust(item, new TriggerInfos((Container as CrossFutureArbitrage).GetAccount(OptionGroupAccountType.Future)) { ModelId = "Entend", StrategyID = strategy.StrategyID, TriggerId = "", TriggerInfo = "套利期货委托" }
                 , true);
 
                 // Same failure rule as the buy side: the first bad sell leg stops the strategy and
@@ -150,7 +150,7 @@ namespace SELLAFEN.CrossFutureArbitrage
             request.Account = Container.futuAccount.AccountID;
             // Unlike Entrust, the trigger info here carries an empty strategy id, while the error
             // log and the stop use the strategyID argument.
-            FutureEntrustResponse res = SELLAFENContext.EntrustData.FutuEntrust(request, new TriggerInfos((Container as CrossFutureArbitrage).GetAccount(Common.OptionGroupAccountType.Future)) { ModelId = "Entend", StrategyID = "", TriggerId = "", TriggerInfo = "套利期货委托" }
+            FutureEntrustResponse res = SELLAFENContext.EntrustData.FutuEntrust(request, new TriggerInfos((Container as CrossFutureArbitrage).GetAccount(OptionGroupAccountType.Future)) { ModelId = "Entend", StrategyID = "", TriggerId = "", TriggerInfo = "套利期货委托" }
                 , true);
 
             bool isErr = isErrorEntrust(res, strategyID, request.ContractCode);
@@ -198,7 +198,7 @@ namespace SELLAFEN.CrossFutureArbitrage
             }
             // An order counts as failed on an error status or a submit status of '5', even when
             // HasError is false.
-            if (response.EntrustStatus == Common.EntrustStatus.Error || response.EntrustSubmitStatus == '5')
+            if (response.EntrustStatus == EntrustStatus.Error || response.EntrustSubmitStatus == '5')
             {
 
                 AddLogInfoAsync(strategyName + "套利委托合约：" + code + "委托结果:" + response.CancleInfo + ",策略停止运行！", HSLogLevel.Error);

@@ -456,7 +456,7 @@ namespace SELLAFEN.CrossFutureArbitrage
             base.SetContainer(container);
             // The handler is attached on every SetContainer call, so calling it twice would reload
             // twice per change.
-            Container.SchemesRegion.DetialShowChanged += SchemesRegion_DetialShowChanged;
+            Container.SchemesRegion.DetialShowChanged += new Schemes.DetailShowChanged(SchemesRegion_DetialShowChanged);
         }
 
         public PortfolioDetail()

@@ -128,11 +128,11 @@ namespace SELLAFEN.AlgoTrade
 
             // The counter price is clamped to the day's limit-up and limit-down range before it is
             // compared with the limit.
-            if (result > shot.UpPrice)
+            if (result > (double)shot.UpPrice)
             {
                 result = (double)shot.UpPrice;
             }
-            else if (result < shot.DownPrice)
+            else if (result < (double)shot.DownPrice)
             {
                 result = (double)shot.DownPrice;
             }
@@ -195,19 +195,19 @@ namespace SELLAFEN.AlgoTrade
                 // A reference price of 0, for example before the open, falls back to the limit-up
                 // price for a buy. The matching sell branch falls back to the limit-down price.
                 price1 = price1 == 0 ? 0 : price1 + offset;
-                price1 = (price1 == 0 || price1 > shot.UpPrice) ? (double)shot.UpPrice : price1;
+                price1 = (price1 == 0 || price1 > (double)shot.UpPrice) ? (double)shot.UpPrice : price1;
             }
             else
             {
                 price1 = price1 == 0 ? 0 : price1 - offset;
-                price1 = (price1 == 0 || price1 < shot.DownPrice) ? (double)shot.DownPrice : price1;
+                price1 = (price1 == 0 || price1 < (double)shot.DownPrice) ? (double)shot.DownPrice : price1;
             }
 
-            if (price1 > shot.UpPrice)
+            if (price1 > (double)shot.UpPrice)
             {
                 return (double)shot.UpPrice;
             }
-            else if (price1 < shot.DownPrice)
+            else if (price1 < (double)shot.DownPrice)
             {
                 return (double)shot.DownPrice;
             }
@@ -841,11 +841,11 @@ namespace SELLAFEN.AlgoTrade
                 }
             }
             //限价
-            if (purposePriceRefValue > shot.UpPrice)
+            if (purposePriceRefValue > (double)shot.UpPrice)
             {
                 return (double)shot.UpPrice;
             }
-            else if (purposePriceRefValue < shot.DownPrice)
+            else if (purposePriceRefValue < (double)shot.DownPrice)
             {
                 return (double)shot.DownPrice;
             }

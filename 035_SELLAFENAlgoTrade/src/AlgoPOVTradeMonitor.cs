@@ -6,12 +6,9 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using Amib.Threading;
 using SELLAFEN.DataCenter;
-using QUABERIX.Common.Hq;
 using QUABERIX.Common.Models;
 using TORREBEX.Log;
 using QUABERIX.Core;
-using QUABERIX.Core.Torrebex;
-using QUABERIX.Core.Logger;
 
 namespace SELLAFEN.AlgoTrade
 {
@@ -77,7 +74,7 @@ namespace SELLAFEN.AlgoTrade
 							SELLAFENContext.Timer.AddAction(TrigerTimes[TradeSetings.SliceIndex], ProcessSingle, ID + "_单步", (string)null);
 							foreach (KeyValuePair<string, AlgoPortfolioMonitorItem> monitorItem2 in MonitorItems)
 							{
-								monitorItem2.Value.CompareObject.StartOrEndTimeSpan(flag: true);
+								monitorItem2.Value.CompareObject.StartOrEndTimeSpan(true);
 							}
 						}
 						else
@@ -138,7 +135,7 @@ namespace SELLAFEN.AlgoTrade
 				}
 				foreach (KeyValuePair<string, AlgoPortfolioMonitorItem> monitorItem in MonitorItems)
 				{
-					monitorItem.Value.CompareObject.StartOrEndTimeSpan(flag: true);
+					monitorItem.Value.CompareObject.StartOrEndTimeSpan(true);
 				}
 				DateTime? nextTriggerTime = GetNextTriggerTime();
 				// The step amount is calculated before AutoOrder, which places orders from

@@ -708,7 +708,7 @@ namespace SELLAFEN.AlgoTrade
                         // The local lookup supplies the market code and name. A code it does not
                         // know keeps an empty MarketCode and is dropped further down, so an
                         // unknown code leaves the list without an error message.
-                        var snapshotold = SELLAFEN.DataCenter.QuoteHelper.GetQuoteCode(detail.StockCode, new List<string> { "MA_BKKL", "MA_YSP", "MA_STOCK_TYPE", "MA_STOCK_TYPE_ORIG", "MA_MRKT", "MA_FL" }, true);//本地取类型 
+                        var snapshotold = QuoteHelper.GetQuoteCode(detail.StockCode, new List<string> { "MA_BKKL", "MA_YSP", "MA_STOCK_TYPE", "MA_STOCK_TYPE_ORIG", "MA_MRKT", "MA_FL" }, true);//本地取类型 
                         if (snapshotold == null)
                         {
                             continue;
@@ -716,7 +716,7 @@ namespace SELLAFEN.AlgoTrade
                         detail.MarketCode = snapshotold.MarketCode;
                         detail.StockName = snapshotold.Name;
                         //get real time stock and name from quote
-                        QuoteSnapshot snapshot = SELLAFEN.DataCenter.QuoteHelper.GetSnapshot(detail.StockCode, detail.MarketCode);
+                        QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(detail.StockCode, detail.MarketCode);
                         // A security counts as tradable when quotes report it trading or when its
                         // stock status is one of the three listed values. Everything else is
                         // marked NoTrade and is removed later by Validate, not here.

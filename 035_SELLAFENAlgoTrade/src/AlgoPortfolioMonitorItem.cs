@@ -2,7 +2,6 @@ using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
-using QUABERIX.Common.Models.Orders;
 using QUABERIX.Core;
 using Newtonsoft.Json;
 using System;
@@ -201,7 +200,7 @@ namespace SELLAFEN.AlgoTrade
             this.CompareObject.UpdateSnapShot(shot);
             if(this.TradeStatus==AlgoTradeStatus.执行中 || this.TradeStatus==AlgoTradeStatus.暂停)
             {
-                Boolean? isTradeTime = QUABERIX.Core.Utility.IsTradeTime();
+                Boolean? isTradeTime = Utility.IsTradeTime();
                     // Run time only grows during trading time; a null result from IsTradeTime
                     // counts as outside it.
                     if (isTradeTime.HasValue && isTradeTime.Value==true)
@@ -214,7 +213,7 @@ namespace SELLAFEN.AlgoTrade
                             // backwards.
                             if(shot.DataTime>this.LastSnapShot.DataTime)
                             {
-                                Int32 seconds= QUABERIX.Core.Utility.GetSeconds(this.LastSnapShot.DataTime, shot.DataTime);
+                                Int32 seconds= Utility.GetSeconds(this.LastSnapShot.DataTime, shot.DataTime);
                                 _RunTimeSpane = _RunTimeSpane.Add(TimeSpan.FromSeconds(seconds));
                                 // Truncated to whole minutes; the exact sum is kept in
                                 // _RunTimeSpane so seconds are not lost between updates. For

@@ -206,7 +206,7 @@ namespace SELLAFEN.AlgoTrade
                     CalculateStepAmount();
                     AutoOrder(nextTime);
                     if (nextTime != null)
-                        SELLAFENContext.Timer.AddAction(nextTime.Value, new Action(ProcessSingle), ID + "_");
+                        SELLAFENContext.Timer.AddAction(nextTime.Value, new Amib.Threading.Action(ProcessSingle), ID + "_");
                     else
                         foreach (var item in MonitorItems)
                         {

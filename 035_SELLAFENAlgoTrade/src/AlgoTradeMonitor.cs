@@ -9,11 +9,8 @@ using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using SELLAFEN;
 using SELLAFEN.Common;
-using com.SELLAFENTraderPlatform.ArbitrageEngine;
-using com.seltetec.Algo;
 using System.Threading;
 using TORREBEX.Log;
-using QUABERIX.Core.DataCenter;
 using System.Windows;
 
 namespace SELLAFEN.AlgoTrade
@@ -343,7 +340,7 @@ namespace SELLAFEN.AlgoTrade
                         {
                             SELLAFENUserContext.Logger.LogInfo(string.Format("报单修改数量 数量:{0}，剩余数量:{1},批次:{2},标的:{3},算法号:{4}", orderAmount, info.OrderManger.EntrustAmount, info.SliceIndex, info.StockCode, this.ID));
                             SELLAFENContext.Timer.AddAction(Utility.AddTradeSeconds(DateTime.Now, TradeSetings.ContineOrderStep),
-                                delegate
+                                delegate (object o)
                                 {
                                     StockOrder(info);
                                 });
@@ -397,7 +394,7 @@ namespace SELLAFEN.AlgoTrade
                 }
                 // The slice keeps rescheduling itself every ContineOrderStep until its plan is
                 // covered by working and filled quantity.
-                if (info.PlanAmount > info.OrderManger.EntrustAmount + info.OrderManger.BusinessAmount) SELLAFENContext.Timer.AddAction(Utility.AddTradeSeconds(DateTime.Now, TradeSetings.ContineOrderStep), delegate { StockOrder(info); });
+                if (info.PlanAmount > info.OrderManger.EntrustAmount + info.OrderManger.BusinessAmount) SELLAFENContext.Timer.AddAction(Utility.AddTradeSeconds(DateTime.Now, TradeSetings.ContineOrderStep), delegate (object o) { StockOrder(info); });
             }
             catch (Exception ex)
             {
@@ -780,6 +777,13 @@ namespace SELLAFEN.AlgoTrade
         #endregion
 
         #region 获取委托价格和委托数量
+        /// <summary>The order price of the item, its limit price left aside.</summary>
+        protected virtual double? GetEntrustPrice(AlgoPortfolioMonitorItem item)
+        {
+            double? limitPrice;
+            return GetEntrustPrice(item, out limitPrice);
+        }
+
         /// <summary>
         /// 获取委托价格
         /// </summary>

@@ -68,5 +68,8 @@ namespace SELLAFEN.AlgoTrade
         public int ContineOrderStep { get; set; }
 
         public int WithdrawSpan { get; set; }
+
+        /// <summary>Key that the monitor's delayed follow-up orders are added under.</summary>
+        public string TriggerKey { get; set; }
     }
 }

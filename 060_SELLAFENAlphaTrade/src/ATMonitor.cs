@@ -2,18 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using DevExpress.Xpf.Grid;
-using PrinoMex.Common.ComponentModel;
-using PrinoMex.Common.MVVM.Commands;
-using PrinoMex.Common.Models;
-using PrinoMex.Workbench.Quote;
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
 using TORREBEX;
 using TORREBEX.Log;
-using PrinoMex.Component.TradeTool;
-using PrinoMex.Common.Helper;
-using PrinoMex.Workbench.Monitor;
-using PrinoMex.Common.Config;
 using Newtonsoft.Json;
 
 namespace SELLAFEN.AlphaTrade
@@ -67,7 +59,7 @@ namespace SELLAFEN.AlphaTrade
         /// </summary>
         public bool IsSetChanged { get; set; }
 
-        public EVNODOR.EntrustBS EntrustBS
+        public EntrustBS EntrustBS
         {
             get { return GetValue(() => this.EntrustBS); }
             set { SetValue(() => this.EntrustBS, value); }
@@ -79,7 +71,7 @@ namespace SELLAFEN.AlphaTrade
             {
                 // A suspended stock can never be switched on. Any value is forced to false before
                 // it is stored, and the linked algorithm is left untouched.
-                if (this.StockStatus == EVNODOR.StockStatus.Suspended)
+                if (this.StockStatus == StockStatus.Suspended)
                 {
                     value = false;
                 }
@@ -225,7 +217,7 @@ namespace SELLAFEN.AlphaTrade
         /// <summary>
         /// 股票状态
         /// </summary>
-        public EVNODOR.StockStatus StockStatus
+        public StockStatus StockStatus
         {
             get { return GetValue(() => StockStatus); }
             set { SetValue(() => StockStatus, value); }
@@ -238,7 +230,7 @@ namespace SELLAFEN.AlphaTrade
             get { return GetValue(() => RoundType); }
             set { SetValue(() => RoundType, value); }
         }
-        public EVNODOR.TransferStockStatus StockTradeStatus
+        public TransferStockStatus StockTradeStatus
         {
             get { return GetValue(() => StockTradeStatus); }
             set { SetValue(() => StockTradeStatus, value); }

@@ -14,7 +14,6 @@ using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
-using QUABERIX.Service.Communication;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 
@@ -1552,6 +1551,12 @@ namespace SELLAFEN.AlphaTrade
         /// <summary>
         /// 初始化策略的参数，与DataGrid上的相绑定
         /// </summary>
+        /// <summary>The price offset that a one-click order of the item is moved by; none here.</summary>
+        protected virtual double GetSpreadPrice(ATTradeMonitorItem item, QuoteSnapshot snapshot)
+        {
+            return 0;
+        }
+
         protected virtual void InitParams()
         {
             if (AlphaTrade.PortfolioManager.Portfolios == null)

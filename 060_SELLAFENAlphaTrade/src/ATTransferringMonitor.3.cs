@@ -4,15 +4,9 @@ namespace SELLAFEN.AlphaTrade
     using SELLAFEN;
     using SELLAFEN.AlgoTrade;
     using SELLAFEN.DataCenter;
-    using QUABERIX.Common.Commons;
-    using QUABERIX.Common.Messages;
     using QUABERIX.Common.Models;
-    using QUABERIX.Common.Quote;
-    using QUABERIX.Common.Trade;
     using QUABERIX.Component.Quote;
-    using ModulusFE.StockChartX;
     using Newtonsoft.Json;
-    using Smart.Threading;
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
@@ -796,32 +790,6 @@ namespace SELLAFEN.AlphaTrade
         }
 
         #endregion
-        /// <summary>
-        /// 更新买入组合调仓后的敞口
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateBuyExposure()
-        {
-            var TargetPM = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.PortfolioInfo.ID == BuyPortfolio.ID).First();
-
-            // Both divisors are checked before use.
-            if (TargetPM.IndexBasePrice != 0 && TargetPM.Index.Multiplier != 0)
-            {
-                // Base value / index base price / multiplier gives an equivalent contract count,
-                // and the hedging amount is added to it. For example, 12,000,000 / 4000 / 300 =
-                // 10, and with −8 hedged the result is 2.
-                TargetPM.BaseExposure = TargetPM.BaseMarketValue / TargetPM.IndexBasePrice / TargetPM.Index.Multiplier + TargetPM.HedgingAmount;
-                // The inner division needs a non-zero market value.
-                if (TargetPM.BaseMarketValue != 0)
-                {
-                    // The ratio is (1 + hedge / contract count) × 100. With 10 contracts and −8
-                    // hedged it is 20.
-                    TargetPM.BaseExposureRatio = (1 + (TargetPM.HedgingAmount / (TargetPM.BaseMarketValue / TargetPM.IndexBasePrice / TargetPM.Index.Multiplier))) * 100;
-                }
-            }
-        }
-
-
         /// <summary>
         /// 更新卖出组合调仓后的敞口
         /// </summary>

@@ -15,7 +15,6 @@ using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
-using QUABERIX.Common.Models.Quote;
 #endregion
 
 namespace SELLAFEN.AlphaTrade
@@ -387,7 +386,7 @@ namespace SELLAFEN.AlphaTrade
         {
             // All per-item plan, fill and progress counters on the buy and sell lists are zeroed
             // before new plan amounts are computed.
-            InitParams();
+            ResetParams();
 
             ParentMonitor.LastTradeStatus = ParentMonitor.TabItemStatus;
             // A target value of -1 with IsNeedCalculate set forces the buy and sell monitors to
@@ -607,7 +606,7 @@ namespace SELLAFEN.AlphaTrade
         /// <summary>
         /// 初始化参数 初始货Entrust和ATTradingItmes
         /// </summary>
-        private void InitParams()
+        private void ResetParams()
         {
             SetParams(ParentMonitor.BuyingMonitor.MonitorItems);
             SetParams(ParentMonitor.SellingMonitor.MonitorItems);
@@ -629,7 +628,7 @@ namespace SELLAFEN.AlphaTrade
             }
         }
 
-        private void InitParams(ATTradeMonitorItem monitorItem)
+        private void ResetParams(ATTradeMonitorItem monitorItem)
         {
             monitorItem.PlanAmount = 0;
             monitorItem.OrderAmount = 0;

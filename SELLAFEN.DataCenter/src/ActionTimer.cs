@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 
 namespace SELLAFEN.DataCenter
@@ -37,17 +38,21 @@ namespace SELLAFEN.DataCenter
             return new IntervalTask(interval, action);
         }
 
-        /// <summary>Cancels the pending actions added under the key; returns how many were cancelled.</summary>
+        /// <summary>Cancels the pending actions added under the key or a key that starts with it; returns how many were cancelled.</summary>
         public int StopActions(string key)
         {
-            List<Timeout> list;
+            var list = new List<Timeout>();
             lock (keyed)
             {
-                if (key == null || !keyed.TryGetValue(key, out list))
+                if (key == null)
                 {
                     return 0;
                 }
-                keyed.Remove(key);
+                foreach (var name in keyed.Keys.Where(k => k.StartsWith(key, StringComparison.Ordinal)).ToList())
+                {
+                    list.AddRange(keyed[name]);
+                    keyed.Remove(name);
+                }
             }
             int count = 0;
             foreach (var timeout in list)

@@ -245,9 +245,18 @@ namespace SELLAFEN.DataCenter
             });
         }
 
-        public ComStockEntrustResponse ComStockEntrust(List<StockEntrustRequest> requests, int batchNo, TriggerInfos infos = null)
+        /// <summary>Places a batch of stock orders; with subscribe set, each accepted order is kept as a report at once.</summary>
+        public ComStockEntrustResponse ComStockEntrust(List<StockEntrustRequest> requests, int batchNo, TriggerInfos infos = null, bool subscribe = false)
         {
-            return Api.ComStockBatchEntrust(requests, batchNo);
+            var response = Api.ComStockBatchEntrust(requests, batchNo);
+            if (subscribe && response != null && response.stockEntrustResponses != null)
+            {
+                foreach (var item in response.stockEntrustResponses.Where(r => r != null && !r.HasError))
+                {
+                    Keep(ArbitrageHelper.ConvertStockResponse(item), infos?.Account);
+                }
+            }
+            return response;
         }
 
         public StockWithdrawResponse StockWithdraw(StockWithdrawEntrustRequest request, TriggerInfos infos = null)

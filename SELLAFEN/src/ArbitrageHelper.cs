@@ -21,7 +21,7 @@ namespace SELLAFEN
             return FutureKey(response.FrontId, response.SessionId, response.OrderRef);
         }
 
-        public static string GetFutureKey(FutureEntrustQueryResponse response)
+        public static string GetFutureKey(this FutureEntrustQueryResponse response)
         {
             return response.GetEntrustKey();
         }
@@ -273,6 +273,165 @@ namespace SELLAFEN
                 }
             }
             return price;
+        }
+
+        /// <summary>
+        /// Money needed to buy (or got by selling) the amount through the five order-book levels,
+        /// each level counting only its ratio (ratios[i]) of its amount, rounded down to the lot;
+        /// what the levels do not hold is valued at the last level reached moved by otherOffset
+        /// percent against the order (up for a buy, down for a sell).
+        /// </summary>
+        public static double GetBalanceByHandicap(EntrustBS bs, int amount, QuoteSnapshot snapshot, IList<double> ratios, double otherOffset, int lot)
+        {
+            if (snapshot == null)
+            {
+                return 0;
+            }
+            double balance = 0;
+            int left = amount;
+            double price = (double)(snapshot.LastPrice != 0 ? snapshot.LastPrice : snapshot.PreClose);
+            int i = 0;
+            foreach (var level in Book(bs, snapshot).Take(5))
+            {
+                if (left <= 0)
+                {
+                    break;
+                }
+                double ratio = ratios != null && i < ratios.Count ? ratios[i] : 1;
+                long usable = (long)(level.Amount * ratio);
+                if (lot > 0)
+                {
+                    usable = usable / lot * lot;
+                }
+                int take = (int)Math.Min(left, usable);
+                price = (double)level.Price;
+                balance += take * price;
+                left -= take;
+                i++;
+            }
+            double restPrice = price * (1 + (bs == EntrustBS.Buy ? otherOffset : -otherOffset) / 100);
+            return balance + left * restPrice;
+        }
+
+        /// <summary>The stock order-book level that a futures level stands for.</summary>
+        public static Handicap ConvertFutureHandicap(FutureHandicap handicap)
+        {
+            switch (handicap)
+            {
+                case FutureHandicap.BuyPrice:
+                case FutureHandicap.PassiveBuy:
+                    return Handicap.Buy1;
+                case FutureHandicap.SellPrice:
+                case FutureHandicap.ActiveBuy:
+                    return Handicap.Sell1;
+                case FutureHandicap.SingFivePlus:
+                    return Handicap.Handicap1;
+                case FutureHandicap.Manual:
+                    return Handicap.Manual;
+                default:
+                    return Handicap.LastPrice;
+            }
+        }
+
+        /// <summary>The price of a futures contract at the level: the first offer for ActiveBuy, the first bid for PassiveBuy, else the last price.</summary>
+        public static double Futu_GetPrice(QuoteSnapshot snapshot, FutureHandicap handicap)
+        {
+            if (snapshot == null)
+            {
+                return 0;
+            }
+            double price = 0;
+            switch (handicap)
+            {
+                case FutureHandicap.BuyPrice:
+                case FutureHandicap.PassiveBuy:
+                    price = LevelPrice(snapshot.BidInfos, 0);
+                    break;
+                case FutureHandicap.SellPrice:
+                case FutureHandicap.ActiveBuy:
+                    price = LevelPrice(snapshot.OfferInfos, 0);
+                    break;
+            }
+            return price > 0 ? price : (double)(snapshot.LastPrice != 0 ? snapshot.LastPrice : snapshot.PreClose);
+        }
+
+        /// <summary>
+        /// The price of an order at the level, moved by offset price ticks against the order (up
+        /// for a buy, down for a sell) and kept inside the day's limits; 0 without a quote.
+        /// </summary>
+        public static double GetEntrustPrice(QuoteSnapshot snapshot, EntrustBS bs, Handicap handicap, int offset)
+        {
+            return GetEntrustPrice(snapshot, bs, handicap, offset, OffsetType.Value);
+        }
+
+        /// <summary>The price of an order at the level, moved by the offset as ticks (Value) or whole percent (Percent, 5 is 5%).</summary>
+        public static double GetEntrustPrice(QuoteSnapshot snapshot, EntrustBS bs, Handicap handicap, double offset, OffsetType offsetType)
+        {
+            if (snapshot == null)
+            {
+                return 0;
+            }
+            double price = QuoteHelper.GetHandicapPrice(snapshot, handicap, bs);
+            if (price <= 0)
+            {
+                price = (double)(snapshot.LastPrice != 0 ? snapshot.LastPrice : snapshot.PreClose);
+            }
+            QuoteHelper.OffsetPrice(ref price, bs, offsetType, offsetType == OffsetType.Percent ? offset / 100 : offset, GetMinOffset(snapshot));
+            QuoteHelper.CorrectPrice(snapshot, ref price);
+            return price;
+        }
+
+        /// <summary>
+        /// The price of an algorithm's order by its placement style: the other side's best price
+        /// for CounterPrice, Counterparty and AheadTheNumber, the own side's for SelfOwned and
+        /// PrioritySide, the other side's third level for Down3, else the last price; moved by
+        /// offset ticks against the order and kept inside the day's limits.
+        /// </summary>
+        public static double GetEntrustPrice(QuoteSnapshot snapshot, EntrustBS bs, CommissionType type, int offset = 0)
+        {
+            return GetEntrustPrice(snapshot, bs, GetHandicpByEntrustBs(type, bs), offset);
+        }
+
+        /// <summary>The order-book level that a placement style gives an order of the side.</summary>
+        public static Handicap GetHandicpByEntrustBs(CommissionType type, EntrustBS bs)
+        {
+            bool buy = bs == EntrustBS.Buy;
+            switch (type)
+            {
+                case CommissionType.CounterPrice:
+                case CommissionType.Counterparty:
+                case CommissionType.AheadTheNumber:
+                    return buy ? Handicap.Sell1 : Handicap.Buy1;
+                case CommissionType.SelfOwned:
+                case CommissionType.PrioritySide:
+                    return buy ? Handicap.Buy1 : Handicap.Sell1;
+                case CommissionType.Down3:
+                    return buy ? Handicap.Sell3 : Handicap.Buy3;
+                default:
+                    return Handicap.LastPrice;
+            }
+        }
+
+        /// <summary>The amount waiting at the order-book level that the placement style gives an order of the side.</summary>
+        public static double GetTotalHandicapAmout(CommissionType type, QuoteSnapshot snapshot, EntrustBS bs)
+        {
+            if (snapshot == null)
+            {
+                return 0;
+            }
+            Handicap handicap = GetHandicpByEntrustBs(type, bs);
+            if (handicap == Handicap.LastPrice)
+            {
+                return Book(bs, snapshot).Select(l => (double)l.Amount).FirstOrDefault();
+            }
+            var levels = handicap >= Handicap.Sell1 ? snapshot.OfferInfos : snapshot.BidInfos;
+            int index = handicap >= Handicap.Sell1 ? handicap - Handicap.Sell1 : handicap - Handicap.Buy1;
+            return levels != null && index < levels.Count ? levels[index].Amount : 0;
+        }
+
+        private static double LevelPrice(List<BidOfferInfo> levels, int index)
+        {
+            return levels != null && index < levels.Count ? (double)levels[index].Price : 0;
         }
 
         /// <summary>The levels an order of the side trades against: the offers for a buy, the bids for a sell.</summary>

@@ -3,7 +3,7 @@ namespace SELLAFEN
     /// <summary>Kind of an account that a module asks its container for. The stock, futures and option accounts answer to several names each.</summary>
     public enum OptionGroupAccountType
     {
-        Secu, Stock = Secu, Securities = Secu, Ashare = Secu, STOCK = Secu, SEU = Secu, Spot = Secu, ComStock = Secu, 股票账户 = Secu, 经济账户 = Secu, StockAccount = Secu, StockCollective = Secu, StockDirAccount = Secu, ETF = Secu, Hedging = Secu, Trade = Secu, Secondary = Secu, Normal = Secu, Foreign = Secu, Algorithm = Secu, B = Secu, CounterPartyAccount = Secu, ArrangementAccount = Secu,
+        Secu, Stock = Secu, Securities = Secu, Ashare = Secu, STOCK = Secu, SEU = Secu, Spot = Secu, ComStock = Secu, 股票账户 = Secu, 经济账户 = Secu, StockAccount = Secu, StockCollective = Secu, StockDirAccount = Secu, ETF = Secu, RMPS = Secu, Hedging = Secu, Trade = Secu, Secondary = Secu, Normal = Secu, Foreign = Secu, Algorithm = Secu, B = Secu, CounterPartyAccount = Secu, ArrangementAccount = Secu,
         Futu, Futures = Futu, Future = Futu, FUTURE = Futu, FUTU = Futu, 期货资金账户 = Futu, 期货账户 = Futu, FuturesGroup = Futu, FutureAccout = Futu, FutuSub = Futu, FuturesHedgeAccount = Futu, cross_future = Futu, ArbiTypeA = Futu, Entrust = Futu, SP = Futu, Cash = Futu, Margin = Futu, S = Futu, CtpAccount = Futu, Quote = Futu, SettingWindow = Futu,
         Option, OPTION = Option, StockOption = Option, StockOptionGroup = Option, 期权保证金账户 = Option, OptionOpenAccount = Option, OptionDirAccount = Option, UFT_DEEPOPTION = Option,
     }

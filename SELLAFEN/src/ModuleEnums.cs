@@ -334,4 +334,10 @@ namespace SELLAFEN
         BothWay,
     }
 
+    /// <summary>Which group of a cross-futures portfolio is ordered first.</summary>
+    public enum PortfolioEntrustOrder
+    {
+        AFirst,
+        BFirst,
+    }
 }

@@ -18,6 +18,7 @@ namespace SELLAFEN
         public static readonly DependencyProperty MessageBoxProperty = DependencyProperty.Register("MessageBox", typeof(IMessageBoxAdapter), typeof(QCControl));
         public static readonly DependencyProperty LogRegionProperty = DependencyProperty.Register("LogRegion", typeof(Log), typeof(QCControl));
         public static readonly DependencyProperty BusyTextProperty = DependencyProperty.Register("BusyText", typeof(string), typeof(QCControl));
+        public static readonly DependencyProperty IsBusyProperty = DependencyProperty.Register("IsBusy", typeof(bool), typeof(QCControl));
 
         /// <summary>Raised when the module needs an account that it has not been given.</summary>
         public event EventHandler<AccountNeedEventArgs> AccountNeedEvent;
@@ -58,6 +59,13 @@ namespace SELLAFEN
             set { SetValue(BusyTextProperty, value); }
         }
 
+        /// <summary>Whether the module is busy and shows BusyText over its content.</summary>
+        public bool IsBusy
+        {
+            get { return (bool)GetValue(IsBusyProperty); }
+            set { SetValue(IsBusyProperty, value); }
+        }
+
         /// <summary>The window class that the module's dialogs are opened in.</summary>
         public Type WindowType { get; set; }
 
@@ -70,7 +78,7 @@ namespace SELLAFEN
             get { return null; }
         }
 
-        public virtual Account GetAccount(OptionGroupAccountType accountType)
+        public virtual Account GetAccount(OptionGroupAccountType group)
         {
             return null;
         }

@@ -183,6 +183,68 @@ namespace SELLAFEN
             return StockStatus.Normal;
         }
 
+        /// <summary>
+        /// The price at the order-book level; Handicap1 to Handicap5 read the side that an order of
+        /// bs trades against (the offers for a buy). 0 when the level is empty or there is no quote.
+        /// </summary>
+        public static double GetHandicapPrice(QuoteSnapshot snapshot, Handicap handicap, EntrustBS bs = EntrustBS.Buy)
+        {
+            if (snapshot == null)
+            {
+                return 0;
+            }
+            switch (handicap)
+            {
+                case Handicap.LastPrice:
+                case Handicap.Manual:
+                    return (double)snapshot.LastPrice;
+                case Handicap.UpPrice:
+                    return (double)snapshot.UpPrice;
+                case Handicap.DownPrice:
+                    return (double)snapshot.DownPrice;
+            }
+            List<BidOfferInfo> levels;
+            int index;
+            if (handicap >= Handicap.Handicap1)
+            {
+                levels = bs == EntrustBS.Buy ? snapshot.OfferInfos : snapshot.BidInfos;
+                index = handicap - Handicap.Handicap1;
+            }
+            else if (handicap >= Handicap.Sell1)
+            {
+                levels = snapshot.OfferInfos;
+                index = handicap - Handicap.Sell1;
+            }
+            else
+            {
+                levels = snapshot.BidInfos;
+                index = handicap - Handicap.Buy1;
+            }
+            return levels != null && index < levels.Count ? (double)levels[index].Price : 0;
+        }
+
+        /// <summary>
+        /// Moves the price against the order (up for a buy, down for a sell): by offset price ticks
+        /// for Value, by the fraction offset of the price for Percent (0.05 is 5%), not at all otherwise.
+        /// </summary>
+        public static void OffsetPrice(ref double price, EntrustBS bs, OffsetType type, double offset, double priceTick)
+        {
+            double sign = bs == EntrustBS.Buy ? 1 : -1;
+            switch (type)
+            {
+                case OffsetType.Value:
+                    price += sign * offset * priceTick;
+                    break;
+                case OffsetType.Percent:
+                    price += sign * price * offset;
+                    if (priceTick > 0)
+                    {
+                        price = Math.Round(Math.Round(price / priceTick) * priceTick, 4);
+                    }
+                    break;
+            }
+        }
+
         private static void Hook()
         {
             IQuoteBase adapter = Adapter;

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Linq;
+using QUABERIX.Adapter.Quote;
+using QUABERIX.Core;
 using Newtonsoft.Json;
 using QUABERIX.Common.Models;
 using SELLAFEN;
@@ -104,36 +107,77 @@ namespace PTrade.Tests.Sellafen
         }
 
         [Fact]
-        public void AWithdrawnOrderIsPlacedAgainAndAFilledOneFinishes()
+        public void AWithdrawnRestIsPlacedAgainAtItsLevelAndTheOrderFinishesWhenDealt()
         {
-            var manager = new WithdrawManager(new EntrustData());
-            var replaced = new List<QueryResponse>();
+            ((QuaberixQuoteAdapter)QuaberixContext.QuoteAdapter).Publish(new QuoteSnapshot
+            {
+                ProdCode = "600701", MarketCode = "SH", LastPrice = 10.00m, TickSize = 0.01m, UpPrice = 11m, DownPrice = 9m,
+                OfferInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = 10.02m, Amount = 500 } },
+                BidInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = 9.99m, Amount = 500 } },
+            });
+            var api = new FakeDataApi();
+            var data = new EntrustData();
+            data.SetDataApi(api);
+            var manager = new WithdrawManager(data);
+            var placed = new List<SELLAFEN.Request>();
             WithdrawInfo finished = null;
-            var info = new WithdrawInfo(100) { NeedWithdraw = true, MaxWithDrawTimes = 3 };
-            info.ResponseAction = (i, r) => { replaced.Add(r); i.EntrustNos.TryAdd("60000021", false); };
-            info.FinishEvent = i => finished = i;
-            info.EntrustNos.TryAdd("60000020", false);
-            info.Response.AddEntrsut(100);
+            var info = new WithdrawInfo(100)
+            {
+                Code = "600701", Market = "SH", EntrustBS = EntrustBS.Buy, Handicap = Handicap.Sell1, Offset = 2, OffsetType = OffsetType.Value,
+                NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = "20", AccountID = "A1", EntrustAmount = 100 },
+                RequestAction = (i, r) => placed.Add(r), FinishEvent = i => finished = i,
+            };
+            info.EntrustNos.TryAdd("60070120", false);
             manager.AddWithdraw(info);
 
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = "20", EntrustAmount = 100, BusinessAmount = 30, EntrustStatus = EntrustStatus.EntrustState_nt_part_cancel });
-            Assert.Single(replaced);
+            manager.ManualWithdrawRedeem(info);
+            Assert.Equal("20", api.StockWithdrawals.Single().EntrustNo);
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = "20", EntrustAmount = 100, BusinessAmount = 30, EntrustStatus = EntrustStatus.EntrustState_nt_part_cancel });
+
+            var again = api.StockOrders.Single();
+            Assert.Equal(70, again.EntrustAmount);
+            Assert.Equal(10.04, again.EntrustPrice, 6);
+            Assert.Same(again, placed.Single());
+            Assert.Equal(70, info.EntrustAmount);
             Assert.False(info.IsFinish);
 
-            info.Response.AddEntrsut(70);
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = "21", EntrustAmount = 70, BusinessAmount = 70, EntrustStatus = EntrustStatus.EntrustState_nt_success });
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = "9", EntrustAmount = 70, BusinessAmount = 70, EntrustStatus = EntrustStatus.EntrustState_nt_success });
             Assert.Same(info, finished);
-            Assert.True(info.IsFinish);
+            Assert.Equal(0, info.EntrustAmount);
             Assert.Equal(100, info.Response.BusinessAmount);
         }
 
         [Fact]
-        public void ActionsAddedUnderAKeyStopTogether()
+        public void ARefusedReplacementIsReportedAndEndsTheOrderAndAManualWithdrawPlacesNothing()
+        {
+            var api = new FakeDataApi { StockAnswer = r => new StockEntrustResponse { HasError = true, ErrorInfo = "refused" } };
+            var data = new EntrustData();
+            data.SetDataApi(api);
+            var manager = new WithdrawManager(data);
+            string error = null;
+            var info = new WithdrawInfo(100) { Code = "600702", Market = "SH", EntrustBS = EntrustBS.Sell, NeedWithdraw = true, MaxWithDrawTimes = 1, ErrorAction = (i, r) => error = r.ErrorInfo };
+            info.EntrustNos.TryAdd("60070231", false);
+            manager.AddWithdraw(info);
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = "31", EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
+            Assert.Equal("refused", error);
+            Assert.True(info.IsFinish);
+
+            var other = new WithdrawInfo(100) { Code = "600702", Market = "SH", NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = "32", EntrustAmount = 100 } };
+            other.EntrustNos.TryAdd("60070232", false);
+            manager.AddWithdraw(other);
+            manager.ManualWithdraw(other);
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = "32", EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
+            Assert.Single(api.StockOrders);
+            Assert.True(other.IsFinish);
+        }
+
+        [Fact]
+        public void ActionsAddedUnderAKeyOrItsExtensionsStopTogether()
         {
             var timer = new ActionTimer();
             int runs = 0;
             timer.AddAction(DateTime.Now.AddMilliseconds(300), o => Interlocked.Increment(ref runs), "algo-1");
-            timer.AddAction(DateTime.Now.AddMilliseconds(300), o => Interlocked.Increment(ref runs), "algo-1");
+            timer.AddAction(DateTime.Now.AddMilliseconds(300), o => Interlocked.Increment(ref runs), "algo-1_Work");
             var other = timer.AddOneTimeAction(TimeSpan.FromMilliseconds(50), o => Interlocked.Increment(ref runs));
 
             Assert.Equal(2, timer.StopActions("algo-1"));

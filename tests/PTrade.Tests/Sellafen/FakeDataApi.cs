@@ -5,7 +5,7 @@ using SELLAFEN;
 
 namespace PTrade.Tests.Sellafen
 {
-    /// <summary>A data service for the tests: it keeps saved settings in memory and raises the reports the test hands it.</summary>
+    /// <summary>A data service for the tests: it keeps saved settings in memory, raises the reports the test hands it and records the stock orders and withdrawals it is sent, answering orders with StockAnswer.</summary>
     internal class FakeDataApi : IDataApi
     {
         private readonly Dictionary<string, string> store = new Dictionary<string, string>();
@@ -17,6 +17,10 @@ namespace PTrade.Tests.Sellafen
         public event OptionEntrustReturnEventHandler OptionEntrustReturn;
 
         public void RaiseSecu(StockEntrustQueryResponse response) => SecuEntrustReturn?.Invoke(response);
+
+        public readonly List<StockEntrustRequest> StockOrders = new List<StockEntrustRequest>();
+        public readonly List<StockWithdrawEntrustRequest> StockWithdrawals = new List<StockWithdrawEntrustRequest>();
+        public Func<StockEntrustRequest, StockEntrustResponse> StockAnswer = r => new StockEntrustResponse { StockCode = r.StockCode, EntrustNo = "9", EntrustAmount = r.EntrustAmount, EntrustBS = r.EntrustBS };
 
         public void Save(string AccountID, string ModelName, string Name, string objectJson) => store[AccountID + "/" + ModelName + "/" + Name] = objectJson;
 
@@ -61,9 +65,17 @@ namespace PTrade.Tests.Sellafen
         public List<StockHistEntrustQueryResponse> QueryHistStockEntrust(int start, int end, string account) => throw new NotSupportedException();
         public List<StockEntrustQueryResponse> QueryStockEntrustByBatchNo(int? batchNo = null, string entrustNo = null) => throw new NotSupportedException();
         public List<StockHoldInfoQueryResponse> QueryStockHold(string account) => throw new NotSupportedException();
-        public StockEntrustResponse StockEntrust(StockEntrustRequest entrust) => throw new NotSupportedException();
+        public StockEntrustResponse StockEntrust(StockEntrustRequest entrust)
+        {
+            StockOrders.Add(entrust);
+            return StockAnswer(entrust);
+        }
         public ComStockEntrustResponse ComStockBatchEntrust(List<StockEntrustRequest> entrusts, int batchNo) => throw new NotSupportedException();
-        public StockWithdrawResponse StockWithdrawEntrust(StockWithdrawEntrustRequest withdraw) => throw new NotSupportedException();
+        public StockWithdrawResponse StockWithdrawEntrust(StockWithdrawEntrustRequest withdraw)
+        {
+            StockWithdrawals.Add(withdraw);
+            return new StockWithdrawResponse { EntrustNo = withdraw.EntrustNo };
+        }
         public ComStockWithdrawResponse ComStockWithdrawEntrust(List<StockWithdrawEntrustRequest> withdraws) => throw new NotSupportedException();
         public StockQryBalanceResponse QueryStockBalance(string account) => throw new NotSupportedException();
         public List<StockEntrustQueryResponse> QueryStockDeal(string entrustNo) => throw new NotSupportedException();

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using QUABERIX.Common.Models;
+using SELLAFEN;
+using SELLAFEN.AlgoTrade;
+using SELLAFEN.Common;
+using SELLAFEN.FutureSpotArbitrage;
+using Xunit;
+
+namespace PTrade.Tests.Sellafen
+{
+    public class FutureSpotTests
+    {
+        private static QuoteSnapshot Book(decimal bid, decimal offer, decimal down, decimal up)
+        {
+            return new QuoteSnapshot
+            {
+                LastPrice = (bid + offer) / 2, UpPrice = up, DownPrice = down,
+                BidInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = bid, Amount = 100 } },
+                OfferInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = offer, Amount = 100 } },
+            };
+        }
+
+        [Fact]
+        public void TheLegsOfABasisArePricedAtTheirLevelsMovedByTheirTicks()
+        {
+            var calc = new CalcCommonFunc();
+            var spot = Book(10.00m, 10.01m, 9m, 11m);
+            var future = Book(3999.8m, 4000.0m, 3600m, 4400m);
+
+            double spotBuy = calc.GetStockLastPriceByBuySellHandicap(spot, Handicap.Sell1, calc.GetStockOffsetPrice(SecurityBsDirectionEnum.Buy, 3, 0.01));
+            double futureSell = calc.GetFutureLastPriceByBuySellHandicap(future, FutureHandicap.BuyPrice, calc.GetFutureOffsetPrice(FutureDirections.PDK, 2, 0.2));
+
+            Assert.Equal(10.04, spotBuy, 6);
+            Assert.Equal(3999.4, futureSell, 6);
+        }
+
+        [Fact]
+        public void ALegIsKeptInsideTheDayLimitsAndAnEmptyLevelGivesNoPrice()
+        {
+            var calc = new CalcCommonFunc();
+            var spot = Book(10.98m, 10.99m, 9m, 11m);
+
+            Assert.Equal(11.0, calc.GetStockLastPriceByBuySellHandicap(spot, Handicap.Sell1, calc.GetStockOffsetPrice(SecurityBsDirectionEnum.Buy, 5, 0.01)), 6);
+            Assert.Equal(9.0, calc.GetFutureLastPriceByBuySellHandicap(Book(9.01m, 9.02m, 9m, 11m), FutureHandicap.BuyPrice, calc.GetFutureOffsetPrice(FutureDirections.kd, 3, 0.01)), 6);
+            Assert.Equal(0, calc.GetStockLastPriceByBuySellHandicap(spot, Handicap.Sell2, 0.03));
+        }
+    }
+
+    public class AlgoTradeTests
+    {
+        private class Twap : AlgoTWAPTradeMonitor
+        {
+            public Twap(AlgoTwapSetting setting, int fromHour, int fromMinute, int toHour, int toMinute)
+            {
+                TradeSetting = setting;
+                TradeSetings = new AlgorithmSetting
+                {
+                    TriggerBeginTime = DateTime.Today.AddHours(fromHour).AddMinutes(fromMinute),
+                    TriggerEndTime = DateTime.Today.AddHours(toHour).AddMinutes(toMinute),
+                    Step = Utility.GetSliceSetp(setting.TimeStep),
+                };
+                InitTriggerTime();
+            }
+        }
+
+        private static AlgoTwapSetting Setting(AlgorithmicStepTpye step)
+        {
+            return new AlgoTwapSetting { TimeStep = step, CommissionTimeRandomOffset = RandomOffsetType.None };
+        }
+
+        [Fact]
+        public void ATwapPlacesOneSliceEveryStepOfItsWindow()
+        {
+            var twap = new Twap(Setting(AlgorithmicStepTpye.M5), 13, 0, 14, 0);
+
+            Assert.Equal(12, twap.TradeSetings.SliceCount);
+            Assert.Equal(DateTime.Today.AddHours(13).AddMinutes(5), twap.TrigerTimes.First());
+            Assert.Equal(DateTime.Today.AddHours(14), twap.TrigerTimes.Last());
+        }
+
+        [Fact]
+        public void ATwapWindowOverTheMiddayBreakSkipsIt()
+        {
+            var twap = new Twap(Setting(AlgorithmicStepTpye.M30), 11, 0, 13, 30);
+
+            Assert.Equal(new[] { DateTime.Today.AddHours(11).AddMinutes(30), DateTime.Today.AddHours(13).AddMinutes(30) }, twap.TrigerTimes);
+            Assert.Equal(3600, Utility.GetSeconds(DateTime.Today.AddHours(11), DateTime.Today.AddHours(13).AddMinutes(30)));
+        }
+    }
+}
