@@ -8,5 +8,7 @@ namespace TORREBEX.WPF.Core
     /// </summary>
     public abstract class ViewModelBase : BindableBase
     {
+        /// <summary>Whether the view model's subscriptions end with its view; copied with the settings that carry it.</summary>
+        public bool UnsubscribeWhenViewClosed { get; set; }
     }
 }
