@@ -32,5 +32,11 @@ namespace Bribebex.TradeApi
         /// 请求数量
         /// </summary>
         public int RequestNum { get; set; }
+        public string Direction { get; set; }
+        public char EntrustBS { get; set; }
+        public string ExchangeType { get; set; }
+        public char QueryDirection { get; set; }
+        public string StockAccount { get; set; }
+        public string StockCode { get; set; }
     }
 }

@@ -223,5 +223,7 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => PositionStr); }
             set { SetValue(() => PositionStr, value); } 
         }
+        public int AvailableRows { get { return GetValue(() => AvailableRows); } set { SetValue(() => AvailableRows, value); } }
+        public string Position { get { return GetValue(() => Position); } set { SetValue(() => Position, value); } }
     }
 }

@@ -16,5 +16,6 @@ namespace Bribebex.TradeApi
     public string EntrustProp { get; set; }
     public char RegisteSureFlag { get; set; }
 
+    public string EntrustNo { get; set; }
   }
 }

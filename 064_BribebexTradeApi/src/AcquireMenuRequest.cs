@@ -22,5 +22,7 @@ public  char TerminalType { [MethodImpl(MethodImplOptions.NoInlining)] get { ret
             // Default terminal type, matching the one preset in ExchangeDateQryRequest.
             TerminalType = '1';
         }
+        public int BeginExchDate { get; set; }
+        public string ExchangeType { get; set; }
     }
 }

@@ -39,5 +39,6 @@ namespace Bribebex.TradeApi
         /// 一级菜单标识
         /// </summary>
         public char CustomFlag { get; set; }
+        public string CompanyName { get; set; }
     }
 }

@@ -12,5 +12,9 @@ namespace Bribebex.TradeApi
             : base(user)
         {
         }
+        public string BrokerNo { get; set; }
+        public string BusiPassword { get; set; }
+        public string StockAccount { get; set; }
+        public string TradePassword { get; set; }
     }
 }

@@ -5,5 +5,6 @@ namespace Bribebex.TradeApi
     /// </summary>
     public class AlgoBusSyncPasswordResponse : Response
     {
+        public string RetMessage { get; set; }
     }
 }

@@ -22,5 +22,17 @@ namespace Bribebex.TradeApi
         /// 批量撤单
         /// </summary>
         public List<AlgoEntrustWithdrawInfo> AlgoEntrustWithdrawInfos { get; set; }
+        public string AlgoEntrustWithdrawOBJ { get; set; }
+        public string BackType { get; set; }
+        public string BusType { get; set; }
+        public int BusinessDate { get; set; }
+        public string ClassCode { get; set; }
+        public string EntrustNo { get; set; }
+        public string FundCode { get; set; }
+        public string LogId { get; set; }
+        public string MarketNo { get; set; }
+        public string OperatorNo { get; set; }
+        public int StrategyId { get; set; }
+        public string SubjectCode { get; set; }
     }
 }

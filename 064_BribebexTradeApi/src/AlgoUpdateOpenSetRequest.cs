@@ -12,5 +12,10 @@ namespace Bribebex.TradeApi
         }
 
         public List<QueryAlgoOpenSetResponse> AlgoOpenSets { get; set; }
+        public string BackType { get; set; }
+        public string BrokerNo { get; set; }
+        public string SetsText { get; set; }
+        public string StockAccount { get; set; }
+        public int StrategyId { get; set; }
     }
 }

@@ -96,6 +96,20 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => CombiName); }
             set { SetValue(() => CombiName, value); }
         }
+        public double BondBuyValue { get { return GetValue(() => BondBuyValue); } set { SetValue(() => BondBuyValue, value); } }
+        public double BuyCost { get { return GetValue(() => BuyCost); } set { SetValue(() => BuyCost, value); } }
+        public double CreditBuyBalance { get { return GetValue(() => CreditBuyBalance); } set { SetValue(() => CreditBuyBalance, value); } }
+        public double CreditFetchBalance { get { return GetValue(() => CreditFetchBalance); } set { SetValue(() => CreditFetchBalance, value); } }
+        public double CreditLimitBalance { get { return GetValue(() => CreditLimitBalance); } set { SetValue(() => CreditLimitBalance, value); } }
+        public double EnableBail { get { return GetValue(() => EnableBail); } set { SetValue(() => EnableBail, value); } }
+        public double FetchBalance { get { return GetValue(() => FetchBalance); } set { SetValue(() => FetchBalance, value); } }
+        public double FundBalance { get { return GetValue(() => FundBalance); } set { SetValue(() => FundBalance, value); } }
+        public double InvestBalance { get { return GetValue(() => InvestBalance); } set { SetValue(() => InvestBalance, value); } }
+        public double MarginExposure { get { return GetValue(() => MarginExposure); } set { SetValue(() => MarginExposure, value); } }
+        public double SellCost { get { return GetValue(() => SellCost); } set { SetValue(() => SellCost, value); } }
+        public double StockBail { get { return GetValue(() => StockBail); } set { SetValue(() => StockBail, value); } }
+        public double StockBalance { get { return GetValue(() => StockBalance); } set { SetValue(() => StockBalance, value); } }
+        public double TotalAssetBalance { get { return GetValue(() => TotalAssetBalance); } set { SetValue(() => TotalAssetBalance, value); } }
     }
 
 }

@@ -205,5 +205,7 @@ namespace Bribebex.TradeApi
             get { return this.GetValue(()=>BankBalance); }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { this.SetValue(() => BankBalance, value); }}
+        public int AvailableRows { get { return GetValue(() => AvailableRows); } set { SetValue(() => AvailableRows, value); } }
+        public string Position { get { return GetValue(() => Position); } set { SetValue(() => Position, value); } }
     }
 }

@@ -80,5 +80,10 @@ namespace Bribebex.TradeApi
             : base(user)
         {
         }
+        public string ExecInfo { get; set; }
+        public string OppoAgency { get; set; }
+        public string OppoBondInvestorId { get; set; }
+        public string OppoBondInvestorType { get; set; }
+        public string OppoTraderId { get; set; }
     }
 }

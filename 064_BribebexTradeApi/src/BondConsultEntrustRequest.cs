@@ -185,5 +185,11 @@ namespace Bribebex.TradeApi
             // the exchange does not accept goes out unchanged.
             get; set;
         }
+        public char AccountType { get; set; }
+        public string EntrustProp { get; set; }
+        public string ExtensionFlag { get; set; }
+        public string NegotiationFlag { get; set; }
+        public string Remark2 { get; set; }
+        public string RenewalFlag { get; set; }
     }
 }

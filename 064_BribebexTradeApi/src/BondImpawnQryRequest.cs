@@ -24,5 +24,6 @@ namespace Bribebex.TradeApi
         /// 请求行数
         /// </summary>
         public int RequestNum { get; set; }
+        public string EnStbtransStatus { get; set; }
     }
 }

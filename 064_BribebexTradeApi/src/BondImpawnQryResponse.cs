@@ -195,5 +195,7 @@ namespace Bribebex.TradeApi
             [MethodImpl(MethodImplOptions.NoInlining)]
             set;
         }
+        public int HighAmount { get { return GetValue(() => HighAmount); } set { SetValue(() => HighAmount, value); } }
+        public int PossibleImpawnAmount { get { return GetValue(() => PossibleImpawnAmount); } set { SetValue(() => PossibleImpawnAmount, value); } }
     }
 }

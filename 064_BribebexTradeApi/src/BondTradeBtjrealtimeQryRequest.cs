@@ -48,5 +48,7 @@ namespace Bribebex.TradeApi
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { _requestNum = value; }
         }
+        public string ExchangeType { get; set; }
+        public string StockAccount { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// 策略商城菜单查询
         /// 362621
         /// </summary>
-        public async Task<Reply<StratetgyMallMenuResponse>> StratetegyMallMenuAsync(StratetgyMallMenuRequest request)
+        public async Task<Reply<StratetgyMallMenuResponse>> QueryStrategyMallMenu(StratetgyMallMenuRequest request)
         {
             // The reply is created before the call, and the handlers fill it in. Whether the call
             // succeeds or fails, the same object is returned, with the error set on it when there
@@ -82,7 +82,7 @@ namespace Bribebex.TradeApi
         /// 用户信息查询
         /// 362647
         /// </summary>
-        public async Task<Reply<UserInfoQryResponse>> UserInfoQryAsync(UserInfoQryRequest request)
+        public async Task<Reply<UserInfoQryResponse>> QueryUserInfo(UserInfoQryRequest request)
         {
             Reply<UserInfoQryResponse> reply = new Reply<UserInfoQryResponse>();
             var f = new UfxFunction(SysNodeId);
@@ -167,7 +167,7 @@ namespace Bribebex.TradeApi
         /// 策略订阅
         /// 362653
         /// </summary>
-        public async Task<Reply<StratetgySubscribeResponse>> StratetgySubscribeAsync(StratetgySubscribeRequest request)
+        public async Task<Reply<StratetgySubscribeResponse>> StratetgySubscribe(StratetgySubscribeRequest request)
         {
             Reply<StratetgySubscribeResponse> reply = new Reply<StratetgySubscribeResponse>();
             await new UfxFunction(SysNodeId)
@@ -211,7 +211,7 @@ namespace Bribebex.TradeApi
         /// 策略关注更新
         /// 362654
         /// </summary>
-        public async Task<Reply<StratetgyFavoriteResponse>> StratetgyFavoriteAsync(StratetgyFavoriteRequest request)
+        public async Task<Reply<StratetgyFavoriteResponse>> StratetgyFavorite(StratetgyFavoriteRequest request)
         {
             Reply<StratetgyFavoriteResponse> reply = new Reply<StratetgyFavoriteResponse>();
             await new UfxFunction(SysNodeId)

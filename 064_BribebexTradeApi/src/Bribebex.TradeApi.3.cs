@@ -8,7 +8,7 @@ namespace Bribebex.TradeApi {
         /// Lists strategies for the account. Failures are recorded in the reply through SetError
         /// rather than thrown, so callers must check the reply for an error.
         /// </summary>
-        public async Task<Reply<StrategyInfoQryResponse>> StrategyInfoQryAsync(StrategyInfoQryRequest request) {
+        public async Task<Reply<StrategyInfoQryResponse>> StrategyInfoQry(StrategyInfoQryRequest request) {
             var reply = new Reply<StrategyInfoQryResponse>();
             await new UfxFunction(SysNodeId) {
                 FunctionNo = 362500,
@@ -74,7 +74,7 @@ namespace Bribebex.TradeApi {
         /// QueryRequestNum as the page size, and stops once a page comes back shorter than that
         /// size or an error is recorded.
         /// </summary>
-        public async Task<Reply<StrategySignalmngQryResponse>> StrategySignalmngQryAsync(StrategySignalmngQryRequest request) {
+        public async Task<Reply<StrategySignalmngQryResponse>> StrategySignalMngQry(StrategySignalmngQryRequest request) {
             var reply = new Reply<StrategySignalmngQryResponse>();
             // Starting count at the page size makes the loop condition true on entry, so the first
             // request is always sent.
@@ -153,7 +153,7 @@ namespace Bribebex.TradeApi {
         /// Lists the stocks behind a strategy signal with their income ratio, in one call with no
         /// paging.
         /// </summary>
-        public async Task<Reply<StrategySignalStockQryResponse>> StrategySignalStockQryAsync(StrategySignalStockQryRequest request) {
+        public async Task<Reply<StrategySignalStockQryResponse>> StrategySignalStockQry(StrategySignalStockQryRequest request) {
             var reply = new Reply<StrategySignalStockQryResponse>();
             await new UfxFunction(SysNodeId) {
                 FunctionNo = 362534,

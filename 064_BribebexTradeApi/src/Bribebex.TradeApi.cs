@@ -126,7 +126,7 @@ namespace Bribebex.TradeApi
         /// Sends the same function 362825 as CreditAssetQry but packs the request itself and reads
         /// a different set of fields, including frozen, fetchable, debt and interest amounts.
         /// </summary>
-        public async Task<Reply<CreditAssetQryResponse>> GetCreditAccountBalance(CreditAssetQryRequest request)
+        public async Task<Reply<CreditAssetQryResponse>> QueryCYLENOCreditAsset(CreditAssetQryRequest request)
         {
             Reply<CreditAssetQryResponse> reply = new Reply<CreditAssetQryResponse>();
             if (this.W98GtreUsA)

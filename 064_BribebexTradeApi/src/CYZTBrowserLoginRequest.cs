@@ -10,5 +10,6 @@ namespace Bribebex.TradeApi
         public CYZTBrowserLoginRequest(IUser user) : base(user)
         {
         }
+        public string UfxParam { get; set; }
     }
 }

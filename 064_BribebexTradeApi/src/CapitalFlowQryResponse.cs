@@ -305,5 +305,18 @@ namespace Bribebex.TradeApi
         }
 
 
+        public int BranchNo { get { return GetValue(() => BranchNo); } set { SetValue(() => BranchNo, value); } }
+        public int FareCode { get { return GetValue(() => FareCode); } set { SetValue(() => FareCode, value); } }
+        public char FareType { get { return GetValue(() => FareType); } set { SetValue(() => FareType, value); } }
+        public double MarginRate { get { return GetValue(() => MarginRate); } set { SetValue(() => MarginRate, value); } }
+        public int OccurTime { get { return GetValue(() => OccurTime); } set { SetValue(() => OccurTime, value); } }
+        public int Occurdate { get { return GetValue(() => Occurdate); } set { SetValue(() => Occurdate, value); } }
+        public int OpBranchNo { get { return GetValue(() => OpBranchNo); } set { SetValue(() => OpBranchNo, value); } }
+        public char OpEntrustWay { get { return GetValue(() => OpEntrustWay); } set { SetValue(() => OpEntrustWay, value); } }
+        public string OpStation { get { return GetValue(() => OpStation); } set { SetValue(() => OpStation, value); } }
+        public string OperatorNo { get { return GetValue(() => OperatorNo); } set { SetValue(() => OperatorNo, value); } }
+        public int OtherSerialNo { get { return GetValue(() => OtherSerialNo); } set { SetValue(() => OtherSerialNo, value); } }
+        public double PostEnableBalance { get { return GetValue(() => PostEnableBalance); } set { SetValue(() => PostEnableBalance, value); } }
+        public double PostFrozeBalance { get { return GetValue(() => PostFrozeBalance); } set { SetValue(() => PostFrozeBalance, value); } }
     }
 }

@@ -13,5 +13,10 @@ namespace Bribebex.TradeApi
             : base(user)
         {
         }
+        public string MoneyType { get; set; }
+        public string OrgaFlag { get; set; }
+        public string PositionStr { get; set; }
+        public string ReqNum { get; set; }
+        public string SubSystemNo { get; set; }
     }
 }

@@ -949,5 +949,8 @@ namespace Bribebex.TradeApi
     /// AssetProp.
     /// </summary>
     public CapitalQryResponse() { }
+    public int CanOutBalance { get; set; }
+    public double DigitalCurrencyFareBalance { get; set; }
+    public string MoneyTypes { get; set; }
   }
 }

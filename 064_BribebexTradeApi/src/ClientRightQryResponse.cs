@@ -9,6 +9,8 @@ namespace Bribebex.TradeApi
         /// 权限内容串
         /// </summary>
         public string ClientRights { get; set; }
+        public int RightCode { get; set; }
+        public string RightTitle { get; set; }
     }
 
 }

@@ -55,6 +55,19 @@ namespace Bribebex.TradeApi
         ///持仓串
         /// </summary>
         public string PositionStr { get => GetValue(() => PositionStr); set => SetValue(() => PositionStr, value); }
+        public double Balance { get { return GetValue(() => Balance); } set { SetValue(() => Balance, value); } }
+        public double BusinessBalance { get { return GetValue(() => BusinessBalance); } set { SetValue(() => BusinessBalance, value); } }
+        public int ClasstypeCnt { get { return GetValue(() => ClasstypeCnt); } set { SetValue(() => ClasstypeCnt, value); } }
+        public string ExchangeType { get { return GetValue(() => ExchangeType); } set { SetValue(() => ExchangeType, value); } }
+        public string FundAccount { get { return GetValue(() => FundAccount); } set { SetValue(() => FundAccount, value); } }
+        public string MarketCode { get { return GetValue(() => MarketCode); } set { SetValue(() => MarketCode, value); } }
+        public string OfundCode { get { return GetValue(() => OfundCode); } set { SetValue(() => OfundCode, value); } }
+        public int PtradePromptType { get { return GetValue(() => PtradePromptType); } set { SetValue(() => PtradePromptType, value); } }
+        public string RealrateFlag { get { return GetValue(() => RealrateFlag); } set { SetValue(() => RealrateFlag, value); } }
+        public string StockCode { get { return GetValue(() => StockCode); } set { SetValue(() => StockCode, value); } }
+        public string StockName { get { return GetValue(() => StockName); } set { SetValue(() => StockName, value); } }
+        public string StockType { get { return GetValue(() => StockType); } set { SetValue(() => StockType, value); } }
+        public double SumBalance { get { return GetValue(() => SumBalance); } set { SetValue(() => SumBalance, value); } }
     }
 
     /// <summary>
@@ -76,6 +89,8 @@ namespace Bribebex.TradeApi
         /// 可使用份额
         /// </summary>
         public int EnableAmount { get; set; }
+        public string EntrustNo { get; set; }
+        public string MaxQty { get; set; }
     }
 
     /// <summary>

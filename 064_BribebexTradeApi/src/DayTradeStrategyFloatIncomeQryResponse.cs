@@ -178,5 +178,12 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => EntrustBS); }
             set { SetValue(() => EntrustBS, value); }
         }
+        public double CostBalance { get { return GetValue(() => CostBalance); } set { SetValue(() => CostBalance, value); } }
+        public int CurrentDate { get { return GetValue(() => CurrentDate); } set { SetValue(() => CurrentDate, value); } }
+        public double DynamicIncomeBalance { get { return GetValue(() => DynamicIncomeBalance); } set { SetValue(() => DynamicIncomeBalance, value); } }
+        public int EnableAmount { get { return GetValue(() => EnableAmount); } set { SetValue(() => EnableAmount, value); } }
+        public int StockAmount { get { return GetValue(() => StockAmount); } set { SetValue(() => StockAmount, value); } }
+        public double StockBalance { get { return GetValue(() => StockBalance); } set { SetValue(() => StockBalance, value); } }
+        public string StockCode { get { return GetValue(() => StockCode); } set { SetValue(() => StockCode, value); } }
     }
 }

@@ -40,5 +40,12 @@ namespace Bribebex.TradeApi
             get { return sExchangeType; }
             set { sExchangeType = value; }
         }		
+        public string Direction { get; set; }
+        public string EntrustNo { get; set; }
+        public char QueryMode { get; set; }
+        public string ReqDate { get; set; }
+        public string SecuAccount { get; set; }
+        public int SerialNo { get; set; }
+        public string Token { get; set; }
     }
 }

@@ -380,5 +380,38 @@ namespace Bribebex.TradeApi
 				get { return GetValue<double>(() => Commision); }
 				set { SetValue(() => Commision, value); }
 			}
+			public string Address { get; set; }
+			public string AssetProp { get; set; }
+			public string CertProvenance { get; set; }
+			public string ChannelId { get; set; }
+			public string ClientGuid { get; set; }
+			public string ClientIP { get; set; }
+			public string ClientInfo { get; set; }
+			public string ClientMAC { get; set; }
+			public double CostPrice { get; set; }
+			public int CurTime { get; set; }
+			public int CustEnterDate { get; set; }
+			public string CustId { get; set; }
+			public string CustIdKind { get; set; }
+			public string CustIoprop { get; set; }
+			public string CustName { get; set; }
+			public string CustProvenance { get; set; }
+			public int DealDate { get; set; }
+			public int DelDate { get; set; }
+			public string DelFlag { get; set; }
+			public string DelName { get; set; }
+			public string DistributeInfo { get; set; }
+			public char EntrustBs { get; set; }
+			public string FunctionChoose { get; set; }
+			public string MacId { get; set; }
+			public string MacType { get; set; }
+			public int OpBranchNo { get; set; }
+			public string OpEntrustWay { get; set; }
+			public string OpSite { get; set; }
+			public string OpStation { get; set; }
+			public string Phone { get; set; }
+			public int PostDate { get; set; }
+			public int StkId { get; set; }
+			public string Uid { get; set; }
 	}
 }

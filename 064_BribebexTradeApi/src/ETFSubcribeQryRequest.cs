@@ -13,5 +13,15 @@ namespace Bribebex.TradeApi
 
     public int RequestNum { get; set; }
 
+    public string DirectionFlag { get; set; }
+    public int EndDate { get; set; }
+    public string ExchangeType { get; set; }
+    public string MoneyType { get; set; }
+    public string ReserveNo { get; set; }
+    public char SortDirection { get; set; }
+    public int StartDate { get; set; }
+    public char Status { get; set; }
+    public string StockCode { get; set; }
+    public string StockHolder { get; set; }
   }
 }

@@ -107,5 +107,19 @@ namespace Bribebex.TradeApi
 		/// Unlike the rest, a plain auto-property that raises no change notice.
 		/// </summary>
 		public string PositionStr { get; set; }
+		public int Actionflag { get { return GetValue(() => Actionflag); } set { SetValue(() => Actionflag, value); } }
+		public double CashValue { get { return GetValue(() => CashValue); } set { SetValue(() => CashValue, value); } }
+		public int CreationMethod { get { return GetValue(() => CreationMethod); } set { SetValue(() => CreationMethod, value); } }
+		public int DirectionFlag { get { return GetValue(() => DirectionFlag); } set { SetValue(() => DirectionFlag, value); } }
+		public string EntrustNo { get { return GetValue(() => EntrustNo); } set { SetValue(() => EntrustNo, value); } }
+		public string ErrorInfo { get { return GetValue(() => ErrorInfo); } set { SetValue(() => ErrorInfo, value); } }
+		public int InitDate { get { return GetValue(() => InitDate); } set { SetValue(() => InitDate, value); } }
+		public string MissMethod { get { return GetValue(() => MissMethod); } set { SetValue(() => MissMethod, value); } }
+		public double MmValue { get { return GetValue(() => MmValue); } set { SetValue(() => MmValue, value); } }
+		public string MoneyType { get { return GetValue(() => MoneyType); } set { SetValue(() => MoneyType, value); } }
+		public double PreCashValue { get { return GetValue(() => PreCashValue); } set { SetValue(() => PreCashValue, value); } }
+		public string ReportInfo { get { return GetValue(() => ReportInfo); } set { SetValue(() => ReportInfo, value); } }
+		public int Rows { get { return GetValue(() => Rows); } set { SetValue(() => Rows, value); } }
+		public string StockHolder { get { return GetValue(() => StockHolder); } set { SetValue(() => StockHolder, value); } }
 	}
 }

@@ -85,5 +85,20 @@ namespace Bribebex.TradeApi
             get { return cReductionType; }
             set { cReductionType = value; }
         }	
+        public string BankAccount { get; set; }
+        public string BankNo { get; set; }
+        public char EligInvestkindFlag { get; set; }
+        public char EligRiskFlag { get; set; }
+        public int EnableAmount { get; set; }
+        public string Funcid { get; set; }
+        public string FundPrice { get; set; }
+        public int HighAmount { get; set; }
+        public string OfundCode { get; set; }
+        public string OpBranchNo { get; set; }
+        public string PositionStr { get; set; }
+        public string PtradeFlag { get; set; }
+        public int PtradePromptType { get; set; }
+        public int RequestNum { get; set; }
+        public string SharesType { get; set; }
     }
 }

@@ -40,5 +40,32 @@ namespace Bribebex.TradeApi
             get { return GetValue<double>(() => EnableBalance); }
             set { SetValue(() => EnableBalance, value); }
         }
+        public char EligInvestkindFlag { get; set; }
+        public char EligRiskFlag { get; set; }
+        public double EntrustPrice { get; set; }
+        public string ErrorInfo { get; set; }
+        public int ErrorNo { get; set; }
+        public string ExchangeType { get; set; }
+        public string ExhangeName { get; set; }
+        public int FreezeAssetType { get; set; }
+        public string Funcid { get; set; }
+        public string FundAccount { get; set; }
+        public double FundBalance { get; set; }
+        public char GtInFlag { get; set; }
+        public int HighAmount { get; set; }
+        public string OfundCode { get; set; }
+        public double PosiPrice { get; set; }
+        public int PtradePromptType { get; set; }
+        public double SecuMarketvalue { get; set; }
+        public char SellStandingFlg { get; set; }
+        public string SharesType { get; set; }
+        public string StockAccount { get; set; }
+        public string StockCode { get; set; }
+        public int StockError { get; set; }
+        public string StockName { get; set; }
+        public string StockOwner { get; set; }
+        public string StockType { get; set; }
+        public int TradeAmount { get; set; }
+        public char TradeStandingFlag { get; set; }
     }
 }

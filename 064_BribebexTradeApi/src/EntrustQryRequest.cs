@@ -93,5 +93,14 @@ namespace Bribebex.TradeApi
             get { return sEntrustProp; }
             set { sEntrustProp = value; }
         }	
+        public int BatchNo { get; set; }
+        public char EntrustBS { get; set; }
+        public int EntrustDate { get; set; }
+        public string EntrustNo { get; set; }
+        public char EntrustType { get; set; }
+        public string Flag { get; set; }
+        public string OrigOrderId { get; set; }
+        public string ReqNum { get; set; }
+        public string StockAccount { get; set; }
     }
 }

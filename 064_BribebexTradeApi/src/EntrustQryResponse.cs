@@ -1419,5 +1419,22 @@ namespace Bribebex.TradeApi
                 compoFlag = value;
             }
         }
+        public string BusinessId { get; set; }
+        public int BusinessNo { get; set; }
+        public int BusinessTime { get; set; }
+        public int BusinessTimes { get; set; }
+        public double CjAmount { get; set; }
+        public double CjBalance { get; set; }
+        public double CoveredAmount { get; set; }
+        public int Date { get; set; }
+        public double DealAveragePrice { get; set; }
+        public string FrontOrderId { get; set; }
+        public int PtEntrustSrc { get; set; }
+        public char RealStatus { get; set; }
+        public char RealType { get; set; }
+        public int RepurchaseDate { get; set; }
+        public string SecuAccount { get; set; }
+        public int SerialNo { get; set; }
+        public string SerialNoGp { get; set; }
     }
 }

@@ -331,5 +331,10 @@ namespace Bribebex.TradeApi
         private string riskSignNo;
 
         private char voteType;
+        public string AlgothrimKind { get; set; }
+        public char EntrustBS { get; set; }
+        public string EntrustNo { get; set; }
+        public char EntrustType { get; set; }
+        public string SeatNo { get; set; }
     }
 }

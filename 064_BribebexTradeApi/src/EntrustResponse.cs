@@ -132,5 +132,9 @@ namespace Bribebex.TradeApi
         public string EntrustNoPrefix { get; set; }
 
 
+        public int BranchNo { get; set; }
+        public int EntrustDate { get; set; }
+        public char EntrustStatus { get; set; }
+        public string HashValue { get; set; }
     }
 }

@@ -205,5 +205,7 @@ namespace Bribebex.TradeApi
         private string quoteNo;
 
         private string riskSignNo;
+        public int BatchNo { get; set; }
+        public string SeatNo { get; set; }
     }
 }

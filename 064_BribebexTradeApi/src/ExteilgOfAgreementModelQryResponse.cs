@@ -86,5 +86,21 @@ namespace Bribebex.TradeApi
         /// 链接
         /// </summary>
         public string HomePageUrl { get; set; }
+        public double AgreeMarginScale { get; set; }
+        public int AssetNo { get; set; }
+        public int BusinessFlag { get; set; }
+        public string ContractDocNo { get; set; }
+        public char EntrustType { get; set; }
+        public int ExterdTimes { get; set; }
+        public double GetMarginScale { get; set; }
+        public int InitDate { get; set; }
+        public double InterestRate { get; set; }
+        public int MecId { get; set; }
+        public int OverdueDate { get; set; }
+        public int SerialNo { get; set; }
+        public int StockId { get; set; }
+        public double TotalAuditNum { get; set; }
+        public double TotalAuditValue { get; set; }
+        public double TotalNum { get; set; }
     }
 }

@@ -34,5 +34,8 @@ namespace Bribebex.TradeApi
         /// 协议签署状态
         /// </summary>
         public char SignStatus { get; set; }
+        public string ErrorInfo { get; set; }
+        public int ErrorNo { get; set; }
+        public int SignAgreementCode { get; set; }
     }
 }

@@ -23,5 +23,8 @@ namespace Bribebex.TradeApi
         public string ProdCode { get; set; }
 
 
+        public string AgreementType { get; set; }
+        public string BsMainType { get; set; }
+        public string ExchType { get; set; }
     }
 }

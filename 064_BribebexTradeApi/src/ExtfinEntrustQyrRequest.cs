@@ -64,5 +64,12 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set { _entrustType = value; }
         }
+        public int BeginDate { get; set; }
+        public string DatePosFlag { get; set; }
+        public int EndDate { get; set; }
+        public char EntrustBS { get; set; }
+        public char EntrustStatus { get; set; }
+        public string QueryCount { get; set; }
+        public string QueryOption { get; set; }
     }
 }

@@ -131,5 +131,6 @@ namespace Bribebex.TradeApi
         public ExtfinEntrustQyrResponse()
         {
         }
+        public string Entrusts { get { return GetValue(() => Entrusts); } set { SetValue(() => Entrusts, value); } }
     }
 }

@@ -45,5 +45,11 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set { _enTprtransstatus = value; }
         }
+        public string ExchangeType { get; set; }
+        public string OppoAgency { get; set; }
+        public string OppoBondInvestorId { get; set; }
+        public string OppoBondInvestorType { get; set; }
+        public string StockAccount { get; set; }
+        public string StockCode { get; set; }
     }
 }

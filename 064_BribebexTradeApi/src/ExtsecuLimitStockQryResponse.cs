@@ -175,5 +175,25 @@ namespace Bribebex.TradeApi
                 SetValue(() => SecuStockType, value);
             }
         }
+        public int BanlAmountC { get { return GetValue(() => BanlAmountC); } set { SetValue(() => BanlAmountC, value); } }
+        public int BanlInstanInfo { get { return GetValue(() => BanlInstanInfo); } set { SetValue(() => BanlInstanInfo, value); } }
+        public string BusinessEndTime { get { return GetValue(() => BusinessEndTime); } set { SetValue(() => BusinessEndTime, value); } }
+        public int BusinessOpDate { get { return GetValue(() => BusinessOpDate); } set { SetValue(() => BusinessOpDate, value); } }
+        public string BusinessStartTime { get { return GetValue(() => BusinessStartTime); } set { SetValue(() => BusinessStartTime, value); } }
+        public char CheckFlag { get { return GetValue(() => CheckFlag); } set { SetValue(() => CheckFlag, value); } }
+        public char CheckFlagNorm { get { return GetValue(() => CheckFlagNorm); } set { SetValue(() => CheckFlagNorm, value); } }
+        public int EstInterest { get { return GetValue(() => EstInterest); } set { SetValue(() => EstInterest, value); } }
+        public string ExistDebts { get { return GetValue(() => ExistDebts); } set { SetValue(() => ExistDebts, value); } }
+        public string Ext1 { get { return GetValue(() => Ext1); } set { SetValue(() => Ext1, value); } }
+        public string Ext2 { get { return GetValue(() => Ext2); } set { SetValue(() => Ext2, value); } }
+        public string IncomeInterest { get { return GetValue(() => IncomeInterest); } set { SetValue(() => IncomeInterest, value); } }
+        public string IncomePurBalAmt { get { return GetValue(() => IncomePurBalAmt); } set { SetValue(() => IncomePurBalAmt, value); } }
+        public string Interest { get { return GetValue(() => Interest); } set { SetValue(() => Interest, value); } }
+        public int IssueOfferPricedisc { get { return GetValue(() => IssueOfferPricedisc); } set { SetValue(() => IssueOfferPricedisc, value); } }
+        public char ProcessFlag { get { return GetValue(() => ProcessFlag); } set { SetValue(() => ProcessFlag, value); } }
+        public string PurBalAmt { get { return GetValue(() => PurBalAmt); } set { SetValue(() => PurBalAmt, value); } }
+        public char SecuBizScopeFlag { get { return GetValue(() => SecuBizScopeFlag); } set { SetValue(() => SecuBizScopeFlag, value); } }
+        public string SecuId { get { return GetValue(() => SecuId); } set { SetValue(() => SecuId, value); } }
+        public char TestpaperMatchFlag { get { return GetValue(() => TestpaperMatchFlag); } set { SetValue(() => TestpaperMatchFlag, value); } }
     }
 }

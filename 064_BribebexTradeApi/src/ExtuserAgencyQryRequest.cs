@@ -45,5 +45,7 @@ namespace Bribebex.TradeApi
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set { _requestNum = value; }
         }
+        public char DefaultTraderFlag { get; set; }
+        public string TraderId { get; set; }
     }
 }

@@ -59,5 +59,8 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => PositionStr); }
             set { SetValue(() => PositionStr, value); }
         }
+        public char DefaultTraderFlag { get; set; }
+        public string TraderId { get; set; }
+        public string TraderName { get; set; }
     }
 }

@@ -93,5 +93,7 @@ namespace Bribebex.TradeApi
 				this.requestNum = value;
 			}
 		}
+		public char DeliverType { get; set; }
+		public int StartDate { get; set; }
 	}
 }

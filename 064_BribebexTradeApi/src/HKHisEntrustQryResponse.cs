@@ -36,5 +36,28 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => TradeTimeType); }
             set { SetValue(() => TradeTimeType, value); } 
         }
+        public double AssetPrice { get; set; }
+        public int CancelAmount { get; set; }
+        public string CompactId { get; set; }
+        public char CompactType { get; set; }
+        public string Confirm { get; set; }
+        public double EntrustBalance { get; set; }
+        public string EntrustDirection { get; set; }
+        public int EntrustNo2 { get; set; }
+        public int ExecType { get; set; }
+        public int FrozenCode { get; set; }
+        public string ISIN { get; set; }
+        public string IpAddress { get; set; }
+        public string MacAddress { get; set; }
+        public int MatchAmount { get; set; }
+        public double MatchBalance { get; set; }
+        public double MatchPrice { get; set; }
+        public int MatchTime { get; set; }
+        public string MoneyType { get; set; }
+        public string OpOperator { get; set; }
+        public string OpStation { get; set; }
+        public string ReportResult { get; set; }
+        public int RevokedNo { get; set; }
+        public string SecuType { get; set; }
     }
 }

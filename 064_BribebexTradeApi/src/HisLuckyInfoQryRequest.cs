@@ -70,4 +70,5 @@ public class HisLuckyInfoQryRequest : Request {
             stockCode = value;
         }
     }
+    public string SubStockType { get; set; }
 }

@@ -182,5 +182,16 @@ namespace Bribebex.TradeApi
         /// 分红单号
         /// </summary>
         public string AssignNo { get => GetValue(() => AssignNo); set => SetValue(() => AssignNo, value); }
+        public int BusiMarkAmount { get { return GetValue(() => BusiMarkAmount); } set { SetValue(() => BusiMarkAmount, value); } }
+        public int BusinessTime { get { return GetValue(() => BusinessTime); } set { SetValue(() => BusinessTime, value); } }
+        public string ClientId { get { return GetValue(() => ClientId); } set { SetValue(() => ClientId, value); } }
+        public string ClientName { get { return GetValue(() => ClientName); } set { SetValue(() => ClientName, value); } }
+        public string CompactId { get { return GetValue(() => CompactId); } set { SetValue(() => CompactId, value); } }
+        public double DeliveryBalance { get { return GetValue(() => DeliveryBalance); } set { SetValue(() => DeliveryBalance, value); } }
+        public int EntrustTime { get { return GetValue(() => EntrustTime); } set { SetValue(() => EntrustTime, value); } }
+        public int IpoMatchAmount { get { return GetValue(() => IpoMatchAmount); } set { SetValue(() => IpoMatchAmount, value); } }
+        public double KamatchChangeBalance { get { return GetValue(() => KamatchChangeBalance); } set { SetValue(() => KamatchChangeBalance, value); } }
+        public double MatchaccBalance { get { return GetValue(() => MatchaccBalance); } set { SetValue(() => MatchaccBalance, value); } }
+        public double RateCount { get { return GetValue(() => RateCount); } set { SetValue(() => RateCount, value); } }
     }
 }

@@ -410,5 +410,9 @@ namespace Bribebex.TradeApi
         public InputConfirmResponse()
         {
         }
+        public string CreditID { get; set; }
+        public string MarketNo { get; set; }
+        public int RetCode { get; set; }
+        public string RetMsg { get; set; }
     }
 }

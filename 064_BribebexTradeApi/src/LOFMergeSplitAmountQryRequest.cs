@@ -14,5 +14,6 @@ namespace Bribebex.TradeApi
     public string StockCode { get; set; }
 
     public char EntrustBS { get; set; }
+    public string StockAccount { get; set; }
   }
 }

@@ -157,4 +157,8 @@ public class LoginRequest : Request {
             clientRemark = value;
         }
     }
+    public char AccountType { get; set; }
+    public char LoginType { get; set; }
+    public string RmtAppInfo { get; set; }
+    public string YybNo { get; set; }
 }

@@ -168,5 +168,6 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string EntrustNo { get; set; }
     }
 }

@@ -49,5 +49,8 @@ namespace Bribebex.TradeApi
         /// 定位串
         /// </summary>
         public string PositionStr { get; set; }
+        public string Need_count { get; set; }
+        public string Page_flag { get; set; }
+        public string Position_str { get; set; }
     }
 }

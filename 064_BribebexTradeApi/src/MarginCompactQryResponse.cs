@@ -1106,5 +1106,37 @@ namespace Bribebex.TradeApi
         /// 账户代码
         /// </summary>
         public String AccountCode { get; set; }
+        public int BusinessFlag { get; set; }
+        public string BusinessName { get; set; }
+        public string ClientId { get; set; }
+        public double CompactAmount { get; set; }
+        public double CompactBusiness { get; set; }
+        public double CompactBusinessAmount { get; set; }
+        public double CompactBusinessBalance { get; set; }
+        public double CompactBusinessFare { get; set; }
+        public double CompactCharge { get; set; }
+        public double CompactCompensate { get; set; }
+        public double CompactDayPremium { get; set; }
+        public char CompactDirection { get; set; }
+        public char CompactFlag { get; set; }
+        public double CompactInterstRate { get; set; }
+        public double CompactRealPremium { get; set; }
+        public double CompactSellBail { get; set; }
+        public int CurrDate { get; set; }
+        public int CurrTime { get; set; }
+        public int Date { get; set; }
+        public double EntrustFrozenBalance { get; set; }
+        public char EntrustType { get; set; }
+        public string ErrorMessage { get; set; }
+        public int OccurAmount { get; set; }
+        public double OccurBalance { get; set; }
+        public double OccurDefaultInterest { get; set; }
+        public double OccurFare { get; set; }
+        public double OccurInterest { get; set; }
+        public int PostAmount { get; set; }
+        public double PostBalance { get; set; }
+        public double PostDefaultInterest { get; set; }
+        public double PostFare { get; set; }
+        public double PostInterest { get; set; }
     }
 }

@@ -84,5 +84,10 @@ namespace Bribebex.TradeApi
         /// 股票代码
         /// </summary>
         public string StockCode { get; set; }
+        public char CashGroupProp { get; set; }
+        public char EntrustBs { get; set; }
+        public string EntrustReference { get; set; }
+        public string Exchange { get; set; }
+        public string SessionNo { get; set; }
     }
 }

@@ -113,5 +113,42 @@ namespace Bribebex.TradeApi
         public string TradeReportType { get; set; }
         public string MeetingSeq { get; set; }
         public string CompoFlag { get; set; }
+        public double BuyPrice { get { return GetValue(() => BuyPrice); } set { SetValue(() => BuyPrice, value); } }
+        public double BuySum { get { return GetValue(() => BuySum); } set { SetValue(() => BuySum, value); } }
+        public int CollatNewAmount { get { return GetValue(() => CollatNewAmount); } set { SetValue(() => CollatNewAmount, value); } }
+        public int EnableRedemptionQty { get { return GetValue(() => EnableRedemptionQty); } set { SetValue(() => EnableRedemptionQty, value); } }
+        public int EnableSaleAmount { get { return GetValue(() => EnableSaleAmount); } set { SetValue(() => EnableSaleAmount, value); } }
+        public int EntrustSale { get { return GetValue(() => EntrustSale); } set { SetValue(() => EntrustSale, value); } }
+        public int EntrustSaleReal { get { return GetValue(() => EntrustSaleReal); } set { SetValue(() => EntrustSaleReal, value); } }
+        public int HistoryAmount { get { return GetValue(() => HistoryAmount); } set { SetValue(() => HistoryAmount, value); } }
+        public int HistoryReal { get { return GetValue(() => HistoryReal); } set { SetValue(() => HistoryReal, value); } }
+        public double IncomeBalance { get { return GetValue(() => IncomeBalance); } set { SetValue(() => IncomeBalance, value); } }
+        public double IncompenseChargeSum { get { return GetValue(() => IncompenseChargeSum); } set { SetValue(() => IncompenseChargeSum, value); } }
+        public double IncompenseCompSum { get { return GetValue(() => IncompenseCompSum); } set { SetValue(() => IncompenseCompSum, value); } }
+        public double KeepCost { get { return GetValue(() => KeepCost); } set { SetValue(() => KeepCost, value); } }
+        public double LastSellPrice { get { return GetValue(() => LastSellPrice); } set { SetValue(() => LastSellPrice, value); } }
+        public double MaintenanceRet { get { return GetValue(() => MaintenanceRet); } set { SetValue(() => MaintenanceRet, value); } }
+        public double MarketIncome { get { return GetValue(() => MarketIncome); } set { SetValue(() => MarketIncome, value); } }
+        public string MarketNo { get { return GetValue(() => MarketNo); } set { SetValue(() => MarketNo, value); } }
+        public double MarketValue { get { return GetValue(() => MarketValue); } set { SetValue(() => MarketValue, value); } }
+        public double PledgeAssureRatio { get { return GetValue(() => PledgeAssureRatio); } set { SetValue(() => PledgeAssureRatio, value); } }
+        public int PledgeInQty { get { return GetValue(() => PledgeInQty); } set { SetValue(() => PledgeInQty, value); } }
+        public int PledgeOutQty { get { return GetValue(() => PledgeOutQty); } set { SetValue(() => PledgeOutQty, value); } }
+        public double PledgeOutRatio { get { return GetValue(() => PledgeOutRatio); } set { SetValue(() => PledgeOutRatio, value); } }
+        public double PmtHoldCost { get { return GetValue(() => PmtHoldCost); } set { SetValue(() => PmtHoldCost, value); } }
+        public int PmtHoldExeAmount { get { return GetValue(() => PmtHoldExeAmount); } set { SetValue(() => PmtHoldExeAmount, value); } }
+        public double PmtHoldExeCost { get { return GetValue(() => PmtHoldExeCost); } set { SetValue(() => PmtHoldExeCost, value); } }
+        public int RealBuyAmount { get { return GetValue(() => RealBuyAmount); } set { SetValue(() => RealBuyAmount, value); } }
+        public int RealSellAmount { get { return GetValue(() => RealSellAmount); } set { SetValue(() => RealSellAmount, value); } }
+        public double SellPrice { get { return GetValue(() => SellPrice); } set { SetValue(() => SellPrice, value); } }
+        public double SellSum { get { return GetValue(() => SellSum); } set { SetValue(() => SellSum, value); } }
+        public int TodayAmount { get { return GetValue(() => TodayAmount); } set { SetValue(() => TodayAmount, value); } }
+        public int TodayBuyAmount { get { return GetValue(() => TodayBuyAmount); } set { SetValue(() => TodayBuyAmount, value); } }
+        public double TodayCost { get { return GetValue(() => TodayCost); } set { SetValue(() => TodayCost, value); } }
+        public int TodayReal { get { return GetValue(() => TodayReal); } set { SetValue(() => TodayReal, value); } }
+        public int TodaySellAmount { get { return GetValue(() => TodaySellAmount); } set { SetValue(() => TodaySellAmount, value); } }
+        public double TotalCost { get { return GetValue(() => TotalCost); } set { SetValue(() => TotalCost, value); } }
+        public double TotalIncome { get { return GetValue(() => TotalIncome); } set { SetValue(() => TotalIncome, value); } }
+        public double TotalMarketIncome { get { return GetValue(() => TotalMarketIncome); } set { SetValue(() => TotalMarketIncome, value); } }
     }
 }

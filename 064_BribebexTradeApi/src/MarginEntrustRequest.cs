@@ -451,5 +451,8 @@ namespace Bribebex.TradeApi
                 m_RiskSignNo = value;
             }
         }
+        public char EntrustBS { get; set; }
+        public string PositionStr { get; set; }
+        public string SeatNo { get; set; }
     }
 }

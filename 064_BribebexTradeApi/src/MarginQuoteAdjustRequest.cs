@@ -55,5 +55,6 @@ namespace Bribebex.TradeApi
             set => 
                 this.totalApplyQuota = value;
         }
+        public int SerialNo { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace Bribebex.TradeApi
         /// 业务流水
         /// </summary>
         public string SerialNo { get; set; }
+        public string ErrorInfo { get; set; }
+        public int ErrorNo { get; set; }
     }
 }

@@ -18,5 +18,6 @@ namespace Bribebex.TradeApi
     public string EntrustProp { get; set; }
 
     public string QuoteNo { get; set; }
+    public string StockCode { get; set; }
   }
 }

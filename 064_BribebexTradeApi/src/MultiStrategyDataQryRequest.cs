@@ -21,5 +21,10 @@ namespace Bribebex.TradeApi
             set => 
                 this.multiStrategyDataType = value;
         }
+        public string AnalysisDate { get; set; }
+        public string CashWarnFlag { get; set; }
+        public string DataProp { get; set; }
+        public string ScaleWarnFlag { get; set; }
+        public string StrategyAccount { get; set; }
     }
 }

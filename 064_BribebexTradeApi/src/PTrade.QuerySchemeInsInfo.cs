@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeInsInfos(QuerySchemeInsInfoRequest request)
         {
             var reply = new Reply<QuerySchemeInsInfoResponse>();
-            if(W98GtreUsA)
+            if(ReloginRequired)
             {
                 ReplyWithError(reply);
             }
@@ -181,7 +181,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<QuerySchemeInsInfoResponse>> QueryH5SchemeInsInfos(QuerySchemeInsInfoRequest request)
         {
             var reply = new Reply<QuerySchemeInsInfoResponse>();
-            if(W98GtreUsA)
+            if(ReloginRequired)
             {
                 ReplyWithError(reply);
             }

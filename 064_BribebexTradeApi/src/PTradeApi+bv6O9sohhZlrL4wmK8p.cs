@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<ExtsecuLimitStockQryResponse>> ExtsecuLimitStockQryAsync(ExtsecuLimitStockQryRequest request)
+        public async Task<Reply<ExtsecuLimitStockQryResponse>> QueryExtsecuLimitStock(ExtsecuLimitStockQryRequest request)
         {
             var reply = new Reply<ExtsecuLimitStockQryResponse>();
             // This is the paging cursor. It is empty for the first page, then holds the
@@ -132,7 +132,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<InputConfirmResponse>> InputConfirmAsync(SecuCodeEnterRequest request)
+        public async Task<Reply<InputConfirmResponse>> SecuCodeEnter(SecuCodeEnterRequest request)
         {
             var reply = new Reply<InputConfirmResponse>();
             await new UfxFunction(SysNodeId)
@@ -245,7 +245,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EnableBuyQryResponse>> SecuMaxBuyQryAsync(SecuMaxBuyQryRequest request)
+        public async Task<Reply<EnableBuyQryResponse>> QuerySecuMaxBuy(SecuMaxBuyQryRequest request)
         {
             var reply = new Reply<EnableBuyQryResponse>();
             var stockAccount = request.StockAccount;

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
         /// enterprise message bus, and any other model uses the binary packer. The same unpacker
         /// and error handlers apply to both.
         /// </summary>
-        public async Task<Reply<AcquireMenuResponse>> ApiAcquireMenu(AcquireMenuRequest request)
+        public async Task<Reply<AcquireMenuResponse>> QueryAcquireMenu(AcquireMenuRequest request)
         {
             Reply<AcquireMenuResponse> reply = new Reply<AcquireMenuResponse>();
 
@@ -135,7 +135,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<ExchangeDateQryResponse>> ApiExchangeDateQry(ExchangeDateQryRequest request)
+        public async Task<Reply<ExchangeDateQryResponse>> QueryExchangeDate(ExchangeDateQryRequest request)
         {
             Reply<ExchangeDateQryResponse> reply = new Reply<ExchangeDateQryResponse>();
 
@@ -242,7 +242,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// This method sends its request only through the packer, whatever MSApiModel is set to.
         /// </summary>
-        public async Task<Reply<StockAccountQryResponse>> ApiStockAccountQry(StockAccountQryRequest request)
+        public async Task<Reply<StockAccountQryResponse>> QueryStockAccount(StockAccountQryRequest request)
         {
             Reply<StockAccountQryResponse> reply = new Reply<StockAccountQryResponse>();
 
@@ -318,7 +318,7 @@ namespace Bribebex.TradeApi
         /// This fetches fund accounts page by page with one reusable function object. All pages are
         /// gathered into one reply, and an error on any page is recorded in that same reply.
         /// </summary>
-        public async Task<Reply<FundAccountQryResponse>> ApiFundAccountQry(FundAccountQryRequest request)
+        public async Task<Reply<FundAccountQryResponse>> QueryFundAccount(FundAccountQryRequest request)
         {			            
             Reply<FundAccountQryResponse> reply = new Reply<FundAccountQryResponse>();
 

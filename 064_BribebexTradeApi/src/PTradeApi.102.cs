@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
     /// </summary>
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
-        public async Task<Reply<DealQryResponse>> DealQry(DealQryRequest request)
+        public async Task<Reply<DealQryResponse>> QueryHKDeal(DealQryRequest request)
         {
             var reply = new Reply<DealQryResponse>();
             // Seeding count with the page size lets the first pass through the loop run; after

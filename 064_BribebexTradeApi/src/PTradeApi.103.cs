@@ -68,7 +68,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询策略信号
         /// </summary>
-        public async Task<Reply<StratetgySignalResponse>> QueryStrategySignalAsync(StratetgySignalRequest request)
+        public async Task<Reply<StratetgySignalResponse>> QueryStrategySignal(StratetgySignalRequest request)
         {
             var reply = new Reply<StratetgySignalResponse>();
             int count = request.QueryRequestNum;
@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 风险揭示书检查
         /// </summary>
-        public async Task<Reply<RiskAgreementCheckResponse>> RiskAgreementCheckAsync(RiskAgreementCheckRequest request)
+        public async Task<Reply<RiskAgreementCheckResponse>> RiskAgreementCheck(RiskAgreementCheckRequest request)
         {
             ApplyExchangeType(request.ExchangeType);
 

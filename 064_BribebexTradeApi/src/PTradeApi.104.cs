@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<RiskAgreementFileGetResponse>> RiskAgreementFileGetAsync(RiskAgreementFileGetRequest request)
+        public async Task<Reply<RiskAgreementFileGetResponse>> FundAgreementFileGet(RiskAgreementFileGetRequest request)
         {
             // The exchange type is checked before the request is built, so this check runs before
             // anything is sent.
@@ -114,7 +114,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<TransferCapitalQryResponse>> TransferCapitalQryAsync(TransferCapitalQryRequest request)
+        public async Task<Reply<TransferCapitalQryResponse>> QueryTransferCapital(TransferCapitalQryRequest request)
         {
             Reply<TransferCapitalQryResponse> reply = new Reply<TransferCapitalQryResponse>();
             await new UfxFunction(this.SysNodeId)
@@ -192,7 +192,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<TransferCapitalUpdateResponse>> TransferCapitalUpdateAsync(TransferCapitalUpdateRequest request)
+        public async Task<Reply<TransferCapitalUpdateResponse>> UpdateTransferCapital(TransferCapitalUpdateRequest request)
         {
             Reply<TransferCapitalUpdateResponse> reply = new Reply<TransferCapitalUpdateResponse>();
             await new UfxFunction(this.SysNodeId)

@@ -22,7 +22,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<LogoutResponse>> LogoutAsync(LogoutRequest request)
+        public async Task<Reply<LogoutResponse>> Logout(LogoutRequest request)
         {
             var reply = new Reply<LogoutResponse>();
             var ufx = new UfxFunction(SysNodeId);
@@ -258,7 +258,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EnableBuyQryResponse>> EnableBuyQryAsync(EnableBuyQryRequest request)
+        public async Task<Reply<EnableBuyQryResponse>> QueryEnableBuy(EnableBuyQryRequest request)
         {
             Logs.BeginTrace(this);
             var reply = new Reply<EnableBuyQryResponse>();
@@ -352,13 +352,13 @@ namespace Bribebex.TradeApi
 
         #region 1.2.1 委托确认查询
 
-        public async Task<Reply<InputConfirmResponse>> InputConfirmAsync(InputConfirmRequest request)
+        public async Task<Reply<InputConfirmResponse>> InputConfirm(InputConfirmRequest request)
         {
             // A missing stock account is filled from the exchange type and written back into the
             // caller's request before it is sent.
             if (string.IsNullOrEmpty(request.StockAccount))
             {
-                request.StockAccount = GetStockAccountByExchangeType(request.ExchangeType);
+                request.StockAccount = GetStockAccount(request.ExchangeType);
             }
 
             // Only the entrust property "o" is passed through; every other value, including null,

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             string stockAccount;
             if (string.IsNullOrEmpty(request.StockAccount))
             {
-                stockAccount = GetAccount(request.ExchangeType);
+                stockAccount = GetStockAccount(request.ExchangeType);
             }
             else
             {
@@ -109,7 +109,7 @@ namespace Bribebex.TradeApi
 
             // Unlike EntrustAsync, the account always comes from GetAccount for the exchange type;
             // no caller-supplied account is consulted.
-            string stockAccount = GetAccount(request.ExchangeType);
+            string stockAccount = GetStockAccount(request.ExchangeType);
             await new UfxFunction(SysNodeId)
             {
                 FunctionNo = ENTRUST_STOCK_DELETE,
@@ -193,7 +193,7 @@ namespace Bribebex.TradeApi
 
         const int ENTRUST_OP_HAND = 362615;
 
-        public async Task<Reply<EntrustResponse>> OPHandAsync(EntrustRequest request)
+        public async Task<Reply<EntrustResponse>> NightEntrust(EntrustRequest request)
         {
             Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
             await new UfxFunction(SysNodeId)
@@ -295,7 +295,7 @@ namespace Bribebex.TradeApi
         /// type.
         /// </summary>
         const int NIGHT_ENTRUST_DELETE = 362617;//夜间委托双向删除
-        public async Task<Reply<NightEntrustDeleteResponse>> NightEntrustDeleteAsync(NightEntrustDeleteRequest request)
+        public async Task<Reply<NightEntrustDeleteResponse>> NightEntrustDelete(NightEntrustDeleteRequest request)
         {
             Reply<NightEntrustDeleteResponse> reply = new Reply<NightEntrustDeleteResponse>();
 
@@ -357,7 +357,7 @@ namespace Bribebex.TradeApi
         }
 
 
-        const int SecuBatchEntrust = 362426;//批量委托
+        const int SECU_BATCH_ENTRUST = 362426;//批量委托
         public async Task<Reply<SecuBatchEntrustResponse>> SecuBatchEntrustAsync(SecuBatchEntrustRequest request)
         {
             Reply<SecuBatchEntrustResponse> reply = new Reply<SecuBatchEntrustResponse>();
@@ -375,7 +375,7 @@ namespace Bribebex.TradeApi
           
             await new UfxFunction(SysNodeId)
             {
-                FunctionNo = SecuBatchEntrust,
+                FunctionNo = SECU_BATCH_ENTRUST,
                 PackerHandler = packer =>
                 {
                     AddPTHead(packer);

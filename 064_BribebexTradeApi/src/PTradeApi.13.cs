@@ -7,7 +7,7 @@ namespace Bribebex.TradeApi
 {
     public partial class PTradeApi : ISecuApi, ITradeApi
     {        
-        public async Task<Reply<SecuBatchEntrustResponse>> SecuBatchEntrustAsync(SecuBatchEntrustRequest request)
+        public async Task<Reply<SecuBatchEntrustResponse>> SecuBatchEntrust(SecuBatchEntrustRequest request)
         {
             var api = this;
             var stockAccountStr = "";
@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
             for (var i = 0; i < request.EntrustNum; i++)
             {
                 var exchangeType = request.ExchangeTypeStr.Substring(i, 1);
-                stockAccountStr += api.GetStockHolderCode(exchangeType) + "|";
+                stockAccountStr += api.GetStockAccount(exchangeType) + "|";
             }
 
             var reply = new Reply<SecuBatchEntrustResponse>();
@@ -164,154 +164,6 @@ namespace Bribebex.TradeApi
             await function.Call();
             return reply;
 
-        }
-
-        public Task<Reply<EntrustQryResponse>> EntrustQryAsync(EntrustQryRequest request)
-        {
-            var reply = new Reply<EntrustQryResponse>();
-            var positionStr = "";
-            var pageFlag = '1';
-            var count = 0;
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                // The header fields go first, and RequestPacker runs after all AddField calls and
-                // before the values. This matches the order the packer is built in here.
-                HeaderPacker(packer);
-
-                packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField("op_station", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
-                packer.AddField("client_id", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("fund_account", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("password", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("user_token", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("asset_prop", T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField("stock_code", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("action_in", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("locate_entrust_no", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("position_str", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("query_request_num", T2PackerFieldType.Int, 16000000, 4);
-                packer.AddField("client_guid", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("client_info", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("client_ip", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("client_mac", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("account_code", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("asset_no", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("en_entrust_prop", T2PackerFieldType.Str, 16000000, 4);
-                packer.AddField("entrust_prop", T2PackerFieldType.Str, 16000000, 4);
-
-                RequestPacker(packer, request);
-
-                packer.AddValue(request.OpEntrustWay);
-                packer.AddValue(request.OpStation);
-                packer.AddValue(request.BranchNo);
-                packer.AddValue(request.ClientId);
-                packer.AddValue(request.FundAccount);
-                packer.AddValue(request.Password);
-                packer.AddValue(request.UserToken);
-                packer.AddValue(request.AssetProp);
-                packer.AddValue(request.StockCode);
-                packer.AddValue(request.ActionIn);
-                packer.AddValue(request.LocateEntrustNo);
-                // positionStr starts empty, which asks for the first page.
-                packer.AddValue(positionStr);
-                packer.AddValue(request.QueryRequestNum);
-                packer.AddValue(request.ClientGuid);
-                packer.AddValue(request.ClientInfo);
-                packer.AddValue(request.ClientIP);
-                packer.AddValue(request.ClientMAC);
-                packer.AddValue(request.AccountCode);
-                packer.AddValue(request.AssetNo);
-                packer.AddValue(request.EnEntrustProp);
-                packer.AddValue(request.EntrustProp);
-
-            };
-
-            Action<IT2UnPacker> unpackerHandler = unpacker =>
-            {
-                while (!unpacker.IsEOF)
-                {
-                    pageFlag = unpacker.GetChar("page_flag", '1');
-                    var entrust = new EntrustQryResponse()
-                    {
-                        IsChecked = false,
-                        ExchangeType = unpacker.GetStr("exchange_type", ""),
-                        FundAccount = unpacker.GetStr("fund_account", request.FundAccount),
-                        AssetProp = request.AssetProp,
-                        StockAccount = unpacker.GetStr("stock_account", ""),
-                        StockCode = unpacker.GetStr("stock_code", ""),
-                        EntrustBS = unpacker.GetChar("entrust_bs", '0'),
-                        BusinessPrice = unpacker.GetDouble("business_price", 0),
-                        BusinessAmount = unpacker.GetInt("business_amount", 0),
-                        EntrustNo = unpacker.GetStr("entrust_no", ""),
-                        StockName = unpacker.GetStr("stock_name", ""),
-                        ReportNo = unpacker.GetInt("report_no", 0),
-                        EntrustProp = unpacker.GetStr("entrust_prop", ""),
-                        OrderId = unpacker.GetStr("order_id", ""),
-                        OrigOrderId = unpacker.GetStr("orig_order_id", ""),
-                        BatchNo = unpacker.GetInt("batch_no", 0),
-                        CancelInfo = unpacker.GetStr("cancel_info", ""),
-                        EntrustAmount = unpacker.GetInt("entrust_amount", 0),
-                        EntrustDate = unpacker.GetInt("entrust_date", 0),
-                        EntrustPrice = unpacker.GetDouble("entrust_price", 0),
-                        EntrustStatus = unpacker.GetChar("entrust_status", '0'),
-                        EntrustTime = unpacker.GetInt("entrust_time", 0),
-                        EntrustType = unpacker.GetChar("entrust_type", '0'),
-                        InitDate = unpacker.GetInt("init_date", 0),
-                        PositionStr = unpacker.GetStr("position_str", ""),
-                        ReportTime = unpacker.GetInt("report_time", 0),
-                        WithdrawAmount = unpacker.GetInt("withdraw_amount", 0),
-                        BusinessBalance = unpacker.GetDouble("business_balance", 0),
-                        StockType = unpacker.GetStr("stock_type", ""),
-                        ClientName = ClientName,
-                        MeetingSeq = unpacker.GetStr("meeting_seq", ""),
-                        CancelFlag = unpacker.GetInt("cancel_flag", 0),
-                        AccountCode = unpacker.GetStr("account_code", ""),
-                        AssetNo = unpacker.GetStr("asset_no", ""),
-                        MaxPriceLevels = unpacker.GetInt("max_price_levels", 0),
-                        EntrustNoPrefix = unpacker.GetStr("entrust_no_prefix", ""),
-                        EntrustReference = unpacker.GetStr("entrust_reference", "").TrimEnd(),
-                    };
-
-                    entrust.EntrustNo = this.FormatMessage(entrust.EntrustNo, entrust.ExchangeType);
-                    // The position string of the last row read is kept as the locate point for a
-                    // following page. Rows dropped further down still move it forward.
-                    positionStr = entrust.PositionStr;
-                    // When the backend reports no fill price but some filled quantity, the average
-                    // fill price is derived from the filled value. For example, a balance of 1000
-                    // over 100 shares gives 10. The amount check also prevents a division by zero.
-                    if (entrust.BusinessPrice == 0 && entrust.BusinessAmount > 0)
-                    {
-                        entrust.BusinessPrice = entrust.BusinessBalance / entrust.BusinessAmount;
-                    }
-                    // Rows with status '9' keep the default open quantity. Otherwise the open
-                    // quantity is ordered minus filled minus withdrawn: 1000 - 300 - 200 = 500.
-                    if (entrust.EntrustStatus != '9')
-                    {
-                        //撤单报错,剩余可撤数会维持原来的值不变,撤单失败的委托的剩余可撤数需要另行处理 
-                        entrust.EntrustingAmount = entrust.EntrustAmount - entrust.BusinessAmount -
-                                               entrust.WithdrawAmount;
-                    }
-                    // Type '2' rows are still counted and still advance the position string, but
-                    // they are not returned.
-                    if (entrust.EntrustType != '2') //去掉预约委托
-                    {
-                        reply.Result.Add(entrust);
-                    }
-
-                    unpacker.Next();
-                    count++;
-                }
-            };
-
-            Action<Exception> exceptionHandler = error =>
-            {
-                reply.SetError("委托查询出错:" + error.Message);
-            };
-            // The continuation returns the reply whether the call succeeded or not, so errors show
-            // up only through SetError in the exception handler.
-            return UfxFunction.Call(SysNodeId, 362238, packerHandler, unpackerHandler, exceptionHandler, null)
-                .ContinueWith(task => reply);
         }
     }
 }

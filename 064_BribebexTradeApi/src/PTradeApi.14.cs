@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 委托查询 
         /// </summary>
-        public override async Task<Reply<EntrustQryResponse>> EntrustQryAsync(EntrustQryRequest request)
+        public async Task<Reply<EntrustQryResponse>> EntrustQryAsync(EntrustQryRequest request)
         {
             var pageFlag = '1';
             var reply = new Reply<EntrustQryResponse>();
@@ -182,7 +182,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 成交查询
         /// </summary>
-        public override async Task<Reply<DealQryResponse>> DealQryAsync(DealQryRequest request)
+        public async Task<Reply<DealQryResponse>> DealQryAsync(DealQryRequest request)
         {
             var pageFlag = '1';
             var reply = new Reply<DealQryResponse>();
@@ -342,7 +342,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 持仓查询
         /// </summary>
-        public override async Task<Reply<PositionQryResponse>> PositionQryAsync(PositionQryRequest request)
+        public async Task<Reply<PositionQryResponse>> PositionQryAsync(PositionQryRequest request)
         {
             var pageFlag = '1';
             var reply = new Reply<PositionQryResponse>();

@@ -153,7 +153,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<CapitalFlowQryResponse>> CapitalFlowQry(CapitalFlowQryRequest request)
+        public async Task<Reply<CapitalFlowQryResponse>> QueryCapitalFlow(CapitalFlowQryRequest request)
         {
             var reply = new Reply<CapitalFlowQryResponse>();
             if (IsOffLine)

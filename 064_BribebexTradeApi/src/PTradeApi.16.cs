@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<HisCapitalFlowQryResponse>> QueryHisCapitalFlowAsync(HisCapitalFlowQryRequest request)
+        public async Task<Reply<HisCapitalFlowQryResponse>> QueryHisCapitalFlow(HisCapitalFlowQryRequest request)
         {
             //***请使用(YjReal)实盘交易接口****
             var reply = new Reply<HisCapitalFlowQryResponse>();
@@ -152,7 +152,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<HisEntrustQryResponse>> QueryHisEntrustAsync(HisEntrustQryRequest request)
+        public async Task<Reply<HisEntrustQryResponse>> QueryHisEntrust(HisEntrustQryRequest request)
         {
             //*****请使用(YjReal)实盘接口****
             var reply = new Reply<HisEntrustQryResponse>();

@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// page are appended to one reply, so a failure part way keeps the rows already read
         /// alongside the error.
         /// </summary>
-        public async Task<Reply<HisDealQryResponse>> QryHisDealEx(HisDealQryRequest request)
+        public async Task<Reply<HisDealQryResponse>> QueryHisDeal(HisDealQryRequest request)
         {
             // In local mode no gateway call is made; the caller gets an empty reply marked with an
             // error instead.

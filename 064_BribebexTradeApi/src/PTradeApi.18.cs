@@ -17,13 +17,13 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		public async Task<Reply<DeliveryOrderQryResponse>> DeliveryOrderQry(DeliveryOrderQryRequest request)
+		public async Task<Reply<DeliveryOrderQryResponse>> QueryDeliveryOrder(DeliveryOrderQryRequest request)
 		{
 			// One reply collects the rows of every page, in the order the counter returned them.
 			var reply = new Reply<DeliveryOrderQryResponse>();
-			// When W98GtreUsA is set, no request is sent and the reply carries only the error set
+			// When ReloginRequired is set, no request is sent and the reply carries only the error set
 			// by ReplyWithError.
-			if (W98GtreUsA)
+			if (ReloginRequired)
 			{
 				ReplyWithError(reply);
 				return reply;
@@ -190,7 +190,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<NightEntrustQryResponse>> NightEntrustQry(NightEntrustQyrRequest request)
+        public async Task<Reply<NightEntrustQryResponse>> QueryNightEntrust(NightEntrustQyrRequest request)
         {
             // Single call with no paging: every row the counter returns in one answer ends up in
             // reply.Result.
@@ -279,14 +279,14 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<CapitalFlowQryResponse>> CapitalFlowQry(CapitalFlowQryRequest request)
+        public async Task<Reply<CapitalFlowQryResponse>> QueryCapitalFlowUF20(CapitalFlowQryRequest request)
         {
             // The reply is always returned, never thrown; failures surface only through HasError
             // and the error message.
             var reply = new Reply<CapitalFlowQryResponse>();
-            // When W98GtreUsA is set, no request is sent and the reply carries only the error set
+            // When ReloginRequired is set, no request is sent and the reply carries only the error set
             // by ReplyWithError.
-            if (W98GtreUsA)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// <summary> 
         /// 证券账户持仓信息查询
         /// </summary>
-        public async Task<Reply<HisDataStockQryResponse>> HisDataStockQry(HisDataStockQryRequest request)
+        public async Task<Reply<HisDataStockQryResponse>> QueryHisDataStock(HisDataStockQryRequest request)
         {
             // The reply is built before the blacklist check so that a blocked caller still gets a
             // Reply object carrying the error, never an exception or null.
@@ -268,7 +268,7 @@ namespace Bribebex.TradeApi
         /// <summary> 
         /// 场外基金代码表查询
         /// </summary>
-        public async Task<Reply<OFCodeTableQryResponse>> OFCodeTableQry(OFCodeTableQryRequest request)
+        public async Task<Reply<OFCodeTableQryResponse>> QueryOFCodeTable(OFCodeTableQryRequest request)
         {
             var reply = new Reply<OFCodeTableQryResponse>();
 

@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
         /// reply. Errors from any page stop paging and are returned on the reply with rows already
         /// read.
         /// </summary>
-        public async Task<Reply<ExtcbpAssetQuoteQryResponse>> ExtcbpAssetQuoteQry(ExtcbpAssetQuoteQryRequest request)
+        public async Task<Reply<ExtcbpAssetQuoteQryResponse>> QueryExtcbpAssetQuote(ExtcbpAssetQuoteQryRequest request)
         {
             var reply = new Reply<ExtcbpAssetQuoteQryResponse>();
             // Simulation mode never reaches the server; the reply carries an error instead of

@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
 			}
 			else
 			{
-				stockAccount = FooGBiRKyB(request.ExchangeType);
+				stockAccount = GetStockAccount(request.ExchangeType);
 			}
 			var reply = new Reply<EnableBuyQryResponse>();
 			var ufx = new UfxFunction(SysNodeId);
@@ -102,7 +102,7 @@ namespace Bribebex.TradeApi
 		public async Task<Reply<IncomeEnableBuyResponse>> IncomeEnableBuyAsync(IncomeEnableBuyRequest request)
 		{
 			// Unlike the other two calls, the account here always comes from the exchange type.
-			string stockAccount = FooGBiRKyB(request.ExchangeType);
+			string stockAccount = GetStockAccount(request.ExchangeType);
 			var reply = new Reply<IncomeEnableBuyResponse>();
 			var ufx = new UfxFunction(SysNodeId);
 			ufx.FunctionNo = 362885;
@@ -173,7 +173,7 @@ namespace Bribebex.TradeApi
 		/// it can be tracked before any query returns it. Errors come back in the reply rather than
 		/// as exceptions.
 		/// </summary>
-		public async Task<Reply<EntrustResponse>> EntrustAsync(EntrustRequest request)
+		public async Task<Reply<EntrustResponse>> Entrust(EntrustRequest request)
 		{
 			// Same account choice as the buy/sell query: the request value if non-empty, otherwise
 			// the one looked up from the exchange type.
@@ -184,7 +184,7 @@ namespace Bribebex.TradeApi
 			}
 			else
 			{
-				stockAccount = FooGBiRKyB(request.ExchangeType);
+				stockAccount = GetStockAccount(request.ExchangeType);
 			}
 
 			var reply = new Reply<EntrustResponse>();

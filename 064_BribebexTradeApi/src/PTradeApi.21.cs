@@ -126,7 +126,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// ETF代码表
         /// </summary>
-        public async Task<Reply<ETFCodeQryResponse>> ETFCodeQueryAsync(ETFCodeQryRequest request)
+        public async Task<Reply<ETFCodeQryResponse>> QueryETFCode(ETFCodeQryRequest request)
         {
             Reply<ETFCodeQryResponse> reply = new Reply<ETFCodeQryResponse>();
             // The loop below pages through the code table. pageFlag starts at '1' so the first
@@ -256,7 +256,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// ETF成份股
         /// </summary>
-        public async Task<Reply<ETFComponentQryResponse>> ETFComponentQueryAsync(ETFComponentQryRequest request)
+        public async Task<Reply<ETFComponentQryResponse>> QueryETFComponent(ETFComponentQryRequest request)
         {
             Reply<ETFComponentQryResponse> reply = new Reply<ETFComponentQryResponse>();
             // This follows the same paging scheme as the code table query: an initial '1' flag, a
@@ -354,7 +354,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// ETF申购赎回查询
         /// </summary>
-        public async Task<Reply<ETFSubcribeQryResponse>> ETFSubscribeQueryAsync(ETFSubcribeQryRequest request)
+        public async Task<Reply<ETFSubcribeQryResponse>> QueryETFSubcribe(ETFSubcribeQryRequest request)
         {
             Reply<ETFSubcribeQryResponse> reply = new Reply<ETFSubcribeQryResponse>();
             // The cursor starts empty, so the first request reads from the beginning.

@@ -111,7 +111,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<SecuETFWithdrawResponse>> SecuETFWithdrawAsync(SecuETFWithdrawRequest request)
+        public async Task<Reply<SecuETFWithdrawResponse>> SecuETFWithdraw(SecuETFWithdrawRequest request)
         {
             // Transport or reply errors end up on this reply through SetError instead of
             // propagating.
@@ -190,7 +190,7 @@ namespace Bribebex.TradeApi
             }.Call();
             return reply;
         }
-        public async Task<Reply<AHFundWithdrawResponse>> SecuETFWithdrawForAHStockAsync(AHFundWithdrawRequest request)
+        public async Task<Reply<AHFundWithdrawResponse>> AHFundWithdraw(AHFundWithdrawRequest request)
         {
             var reply = new Reply<AHFundWithdrawResponse>();
             // The entrust number is formatted here, so it is the formatted value that goes out as

@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
 
             // stockAccount is computed here from the exchange type but is never passed to the
             // packer.
-            string stockAccount = GetStockAccountByType(request.ExchangeType);
+            string stockAccount = GetStockAccount(request.ExchangeType);
             UfxFunction function = new UfxFunction(this.SysNodeId)
             {
                 FunctionNo = 362814,
@@ -86,7 +86,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 获取批单(分离债券)
         /// </summary>
-        public async Task<Reply<AHFundEntrustQryResponse>> AHFundEntrustQryAsync(AHFundEntrustQryRequest request)
+        public async Task<Reply<AHFundEntrustQryResponse>> QueryAHFundEntrust(AHFundEntrustQryRequest request)
         {
             // The flag starts at '1' so that the first request is always attempted when the count
             // allows it.

@@ -4,7 +4,7 @@ namespace Bribebex.TradeApi
 {
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
-        private async global::System.Threading.Tasks.Task<Reply<AHFundHisEntrustQryResponse>> AHFundHisEntrustQryAsync(AHFundHisEntrustQryRequest request)
+        public async global::System.Threading.Tasks.Task<Reply<AHFundHisEntrustQryResponse>> QueryAHFundHisEntrust(AHFundHisEntrustQryRequest request)
         {
             // The reply is created before any checks so that every exit path, including the
             // maintenance refusal, hands back the same object type.
@@ -99,7 +99,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        private async global::System.Threading.Tasks.Task<Reply<FundMergeSplitAmountQryResponse>> FundMergeSplitAmountQryAsync(FundMergeSplitAmountQryRequest request)
+        public async global::System.Threading.Tasks.Task<Reply<FundMergeSplitAmountQryResponse>> QueryFundMergeSplitAmount(FundMergeSplitAmountQryRequest request)
         {
             var reply = new Reply<FundMergeSplitAmountQryResponse>();
             // The stock account is looked up from the exchange type instead of being taken from
@@ -170,7 +170,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        private async global::System.Threading.Tasks.Task<Reply<BankInfoQryResponse>> BankInfoQryAsync(BankInfoQryRequest request)
+        public async global::System.Threading.Tasks.Task<Reply<BankInfoQryResponse>> QueryBankInfo(BankInfoQryRequest request)
         {
             var reply = new Reply<BankInfoQryResponse>();
             // Function 362901 returns one row per bank account linked to the fund account.
@@ -242,7 +242,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        private async global::System.Threading.Tasks.Task<Reply<SerialNoQryResponse>> SerialNoQryAsync(SerialNoQryRequest request)
+        public async global::System.Threading.Tasks.Task<Reply<SerialNoQryResponse>> QuerySerialNo(SerialNoQryRequest request)
         {
             var reply = new Reply<SerialNoQryResponse>();
             // Function 362902 asks the back office for a transfer serial number for one bank and

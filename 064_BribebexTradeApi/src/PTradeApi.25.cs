@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
   {
     #region 接口
 
-    public async System.Threading.Tasks.Task<Reply<BankTransferQryResponse>> BankTransferQryAsync(BankTransferQryRequest request)
+    public async System.Threading.Tasks.Task<Reply<BankTransferQryResponse>> QueryBankTransfer(BankTransferQryRequest request)
     {
       Reply<BankTransferQryResponse> reply = new Reply<BankTransferQryResponse>();
 
@@ -258,7 +258,7 @@ namespace Bribebex.TradeApi
     /// Function 362905 sends no bank account. On an error, only the message is kept and no entrust
     /// number is recovered.
     /// </summary>
-    public async Task<Reply<BankSecuTransferResponse>> BankSecuTransferAsync(BankSecuTransferRequest request)
+    public async Task<Reply<BankSecuTransferResponse>> OneKeyTransfer(BankSecuTransferRequest request)
     {
       var reply = new Reply<BankSecuTransferResponse>();
 

@@ -78,7 +78,7 @@ namespace Bribebex.TradeApi
         /// Queries capital balances as function 362917 and returns one record per row of the
         /// answer, for example one per currency and stock account.
         /// </summary>
-        public async Task<Reply<ClientCapitalQryResponse>> ClientCapitalQry(ClientCapitalQryRequest request)
+        public async Task<Reply<ClientCapitalQryResponse>> QueryClientCapital(ClientCapitalQryRequest request)
         {
             var reply = new Reply<ClientCapitalQryResponse>();
             var function = new UfxFunction(SysNodeId)
@@ -228,7 +228,7 @@ namespace Bribebex.TradeApi
         /// Same layout, values and result handling as CapitalTransfer, but sent as function 362842.
         /// A field change made to one of these two methods should normally be made to both.
         /// </summary>
-        public async Task<Reply<CapitalTransferResponse>> CapitalTransferCX(CapitalTransferRequest request)
+        public async Task<Reply<CapitalTransferResponse>> USTExchangeTransfer(CapitalTransferRequest request)
         {
             var reply = new Reply<CapitalTransferResponse>();
             var function = new UfxFunction(SysNodeId)

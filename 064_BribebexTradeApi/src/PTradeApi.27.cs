@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -453,5 +454,34 @@ namespace Bribebex.TradeApi
 
 			public Action<Exception> ExceptionHandler;
 		}
+
+		/// <summary>
+		/// Starts the state machine named in the attribute, as the scheme calls in the first-party
+		/// piece do: state -1 before Start, and the task is read from the builder afterwards.
+		/// </summary>
+		[AsyncStateMachine(typeof(PTradeApi.SecuTransferStateMachine))]
+		public Task<Reply<SecuTransferResponse>> SecuTransfer(SecuTransferRequest request)
+		{
+			PTradeApi.SecuTransferStateMachine stateMachine = default(PTradeApi.SecuTransferStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<SecuTransferResponse>>.Create();
+			stateMachine.State = -1;
+			stateMachine.Builder.Start(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.StockQryStateMachine))]
+		public Task<Reply<SecufastStockQryResponse>> QuerySecufastStock(SecufastStockQryRequest request)
+		{
+			PTradeApi.StockQryStateMachine stateMachine = default(PTradeApi.StockQryStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<SecufastStockQryResponse>>.Create();
+			stateMachine.State = -1;
+			stateMachine.Builder.Start(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
 	}
 }

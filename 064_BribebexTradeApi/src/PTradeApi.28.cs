@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// reply. Rows from earlier pages stay in Result even when a later page fails, so callers
         /// should check HasError before trusting the list as complete.
         /// </summary>
-        public async System.Threading.Tasks.Task<Reply<HisLuckyInfoQryResponse>> HisLuckyInfoQry(HisLuckyInfoQryRequest request)
+        public async System.Threading.Tasks.Task<Reply<HisLuckyInfoQryResponse>> QueryHisLuckyInfo(HisLuckyInfoQryRequest request)
         {
             // Starts empty so the first request begins from the start. After each page it holds
             // the last row's position_str, which the next request sends so the server continues

@@ -188,7 +188,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<PurchaseQuotaQryResponse>> PurchaseQuotaQryAsync(
+        public async Task<Reply<PurchaseQuotaQryResponse>> QueryPurchaseQuota(
             PurchaseQuotaQryRequest request)
         {
             Reply<PurchaseQuotaQryResponse> reply = new Reply<PurchaseQuotaQryResponse>();
@@ -287,7 +287,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SecuprtEnableBalanceResponse>> SecuprtEnableBalanceAsync(
+        public async Task<Reply<SecuprtEnableBalanceResponse>> QuerySecuprtEnableBalance(
             SecuprtEnableBalanceRequest request)
         {
             Reply<SecuprtEnableBalanceResponse> reply = new Reply<SecuprtEnableBalanceResponse>();

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns>应答</returns>
-        public async Task<Reply<SecuprtWithdrawResponse>> SecuprtWithdrawAsync(SecuprtWithdrawRequest request)
+        public async Task<Reply<SecuprtWithdrawResponse>> SecuprtWithdraw(SecuprtWithdrawRequest request)
         {
             var reply = new Reply<SecuprtWithdrawResponse> { };
             // The stock account is chosen by exchange type before the call, not taken from the
@@ -94,7 +94,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns>应答</returns>
-        public async Task<Reply<EntrustResponse>> SecuprtEntrustAsync(SecuprtEntrustRequest request)
+        public async Task<Reply<EntrustResponse>> SecuprtEntrust(SecuprtEntrustRequest request)
         {
             var reply = new Reply<EntrustResponse> { };
             var stockAccount = GetStockAccount(request.ExchangeType);

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// Queries the day's orders page by page, following position_str until the gateway says
         /// there is no more. A gateway error stops the loop and is left on the reply.
         /// </summary>
-        public async Task<Reply<SecuprtEntrustQryResponse>> GetSecuprtEntrustQry(SecuprtEntrustQryRequest request)
+        public async Task<Reply<SecuprtEntrustQryResponse>> QuerySecuprtEntrust(SecuprtEntrustQryRequest request)
         {
             var reply = new Reply<SecuprtEntrustQryResponse>();
             if (this.HasPermission)
@@ -163,7 +163,7 @@ namespace Bribebex.TradeApi
         /// Queries the day's deals page by page. Rows whose real_type or real_status is '2' are
         /// left out of the result, and any gateway error stops paging and is recorded on the reply.
         /// </summary>
-        public async Task<Reply<SecuprtDealQryResponse>> GetSecuprtDealQry(SecuprtDealQryRequest request)
+        public async Task<Reply<SecuprtDealQryResponse>> QuerySecuprtDeal(SecuprtDealQryRequest request)
         {
             var reply = new Reply<SecuprtDealQryResponse>();
             if (this.HasPermission)

@@ -14,14 +14,14 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<SecuprtHisEntrustQryResponse>> HisEntrustQueryAsync(SecuprtHisEntrustQryRequest request)
+        public async Task<Reply<SecuprtHisEntrustQryResponse>> QuerySecuprtHisEntrust(SecuprtHisEntrustQryRequest request)
         {
             // The reply collects rows from every page, so one instance spans the whole paging
             // loop.
             var reply = new Reply<SecuprtHisEntrustQryResponse>();
             // While a fresh login is pending, the gateway is never called and the reply comes back
             // holding only the error.
-            if (NeedRelogin)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -162,7 +162,7 @@ namespace Bribebex.TradeApi
         ///  查询投票信息
         /// </summary>
         /// <param name="request"></param>
-        public async Task<Reply<SecuVoteInfoResponse>> VoteQueryAsync(SecuVoteInfoRequest request)
+        public async Task<Reply<SecuVoteInfoResponse>> QueryOnlineVoteInfo(SecuVoteInfoRequest request)
         {
             // Unlike the order lookup, this query makes no check for a pending login before
             // calling the gateway.

@@ -161,7 +161,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求参数</param>
         /// <returns>返回结果</returns>
-        public async Task<Reply<SecuVoteResultResponse>> QuerySecuVoteResult(
+        public async Task<Reply<SecuVoteResultResponse>> QueryOnlineVoteResult(
             SecuVoteResultRequest request)
         {
             // Same paging scheme as QuerySecuVoteList; '1' lets the first request through.
@@ -304,7 +304,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求参数</param>
         /// <returns>返回结果</returns>
-        public async Task<Reply<SecuVoteResultResponse>> QuerySecuHistryVoteResult(
+        public async Task<Reply<SecuVoteResultResponse>> QueryHisOnlineVoteResult(
             SecuHisVoteResultRequest request)
         {
             // Same paging scheme as the two queries above.

@@ -160,7 +160,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 增强版新三板配股配售信息查询
         /// </summary>
-        public async Task<Reply<SecuEnVoteInfoGetResponse>> SecuEnVoteInfoGet(SecuEnVoteInfoGetRequest request)
+        public async Task<Reply<SecuEnVoteInfoGetResponse>> QuerySecuEnVoteInfoGet(SecuEnVoteInfoGetRequest request)
         {
             //功能号:362701
             var pageFlag = '1';//分页标志

@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// UFX080 委托报盘，功能号 362200。
         /// </summary>
-        public async Task<Reply<EntrustResponse>> TradeEntrust_80_362200(EntrustRequest request)
+        public async Task<Reply<EntrustResponse>> SecuEntrustPriceStr(EntrustRequest request)
         {
             var reply = new Reply<EntrustResponse>();
             // This starts empty and is always replaced by one of the two branches below before
@@ -192,7 +192,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// UFX080 委托报盘，功能号 362209。
         /// </summary>
-        public async Task<Reply<EntrustResponse>> TradeEntrust_80_362209(SecuprtEntrustRequest request)
+        public async Task<Reply<EntrustResponse>> SecuprtEntrustPriceStr(SecuprtEntrustRequest request)
         {
             var reply = new Reply<EntrustResponse>();
             // This call always sends the account looked up by exchange type. Any account set on

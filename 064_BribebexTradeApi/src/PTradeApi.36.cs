@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> MarginEntrust(MarginEntrustRequest request)
+        public async Task<Reply<EntrustResponse>> MarginEntrustPriceStr(MarginEntrustRequest request)
         {
             // The stock account is looked up from the exchange type once, before packing, and the
             // packer lambda captures it, so the StockAccount field always matches
@@ -277,61 +277,6 @@ namespace Bribebex.TradeApi
                 ExceptionHandler = (ex) =>
                 {
                     reply.SetError(ex.Message);
-                }
-            };
-            await future.Call();
-            return reply;
-        }
-        /// <summary>
-        /// 转入转出委托撤销
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<IncomeWithdrawResponse>> IncomeWithdraw(IncomeWithdrawRequest request)
-        {
-            // The account is resolved from the exchange type and sent as StockAccount with the
-            // withdrawal.
-            var stockAccount = GetStockAccount(request.ExchangeType);
-            var reply = new Reply<IncomeWithdrawResponse>();
-            var future = new UfxFunction(SysNodeId)
-            {
-                FunctionNo = UfxFunction.Income_Withdraw,
-                PackerHandler = packer =>
-                {
-                    // Field declarations and values must stay in the same order, with
-                    // RequestPacker between them.
-                    HeaderPacker(packer);
-                    packer.AddField(UfxField.OpEntrustWay, T2PackerFieldType.Char);
-                    packer.AddField(UfxField.OpStation, T2PackerFieldType.String);
-                    packer.AddField(UfxField.BranchNo, T2PackerFieldType.Int);
-                    packer.AddField(UfxField.ClientId, T2PackerFieldType.String);
-                    packer.AddField(UfxField.StockAccount, T2PackerFieldType.String);
-                    packer.AddField(UfxField.FundAccount, T2PackerFieldType.String);
-                    packer.AddField(UfxField.Password, T2PackerFieldType.String);
-                    packer.AddField(UfxField.UserToken, T2PackerFieldType.String);
-                    packer.AddField(UfxField.EntrustNo, T2PackerFieldType.String);
-                    packer.AddField(UfxField.ClientGuid, T2PackerFieldType.String);
-                    packer.AddField(UfxField.ClientInfo, T2PackerFieldType.String);
-                    packer.AddField(UfxField.ClientIP, T2PackerFieldType.String);
-                    packer.AddField(UfxField.ClientMAC, T2PackerFieldType.String);
-                    packer.AddField(UfxField.PtEntrustSrc, T2PackerFieldType.Int);
-                    RequestPacker(packer, request);
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(stockAccount);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    // This is the order number of the entry being withdrawn, passed through
-                    // exactly as the request holds it.
-                    packer.AddValue(request.EntrustNo);
-                    packer.AddValue(request.ClientGuid);
-                    packer.AddValue(request.ClientInfo);
-                    packer.AddValue(request.ClientIP);
-                    packer.AddValue(request.ClientMAC);
-                    packer.AddValue(request.PtEntrustSrc);
                 }
             };
             await future.Call();

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
@@ -502,5 +503,46 @@ namespace Bribebex.TradeApi
 			public Reply<ExtfinCbsBprBpuEntrustResponse> reply;
 			public PTradeApi Owner;
 		}
+
+		/// <summary>
+		/// Starts the state machine named in the attribute, as the scheme calls in the first-party
+		/// piece do: state -1 before Start, and the task is read from the builder afterwards.
+		/// </summary>
+		[AsyncStateMachine(typeof(PTradeApi.EntrustStateMachine5))]
+		public Task<Reply<ExtfinCbsEntrustResponse>> ExtfinCbsEntrust(ExtfinCbsEntrustRequest request)
+		{
+			PTradeApi.EntrustStateMachine5 stateMachine = default(PTradeApi.EntrustStateMachine5);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<ExtfinCbsEntrustResponse>>.Create();
+			stateMachine.State = -1;
+			stateMachine.Builder.Start(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.ConfirmStateMachine))]
+		public Task<Reply<ExtfinCbsConfirmResponse>> ExtfinCbsConfirm(ExtfinCbsConfirmRequest request)
+		{
+			PTradeApi.ConfirmStateMachine stateMachine = default(PTradeApi.ConfirmStateMachine);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<ExtfinCbsConfirmResponse>>.Create();
+			stateMachine.State = -1;
+			stateMachine.Builder.Start(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.WithdrawStateMachine3))]
+		public Task<Reply<ExtfinWithdrawResponse>> ExtfinWithdraw(ExtfinWithdrawRequest request)
+		{
+			PTradeApi.WithdrawStateMachine3 stateMachine = default(PTradeApi.WithdrawStateMachine3);
+			stateMachine.Owner = this;
+			stateMachine.request = request;
+			stateMachine.Builder = AsyncTaskMethodBuilder<Reply<ExtfinWithdrawResponse>>.Create();
+			stateMachine.State = -1;
+			stateMachine.Builder.Start(ref stateMachine);
+			return stateMachine.Builder.Task;
+		}
+
 	}
 }

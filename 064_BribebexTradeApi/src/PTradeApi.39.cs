@@ -88,7 +88,7 @@ namespace Bribebex.TradeApi
 
         #region 交易所债券委托服务
 
-        public async Task<Reply<EntrustResponse>> SecuBprEntrust(SecuBprEntrustRequest request)
+        public async Task<Reply<EntrustResponse>> SecuBprBpnEntrust(SecuBprEntrustRequest request)
         {
             Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
 

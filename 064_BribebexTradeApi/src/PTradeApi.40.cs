@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 委托查询
         /// </summary>
-        public async Task<Reply<ExtfinEntrustQyrResponse>> ExtfinEntrustQyr(ExtfinEntrustQyrRequest request)
+        public async Task<Reply<ExtfinEntrustQyrResponse>> QueryExtfinEntrust(ExtfinEntrustQyrRequest request)
         {
             Reply<ExtfinEntrustQyrResponse> reply = new Reply<ExtfinEntrustQyrResponse>();
             //关闭交易

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// error, on a page with no rows, or when the last row of a page has an empty position
         /// string.
         /// </summary>
-        public async Task<Reply<ExtfinContractQyrResponse>> PositionContractQuery(ExtfinContractQyrRequest request)
+        public async Task<Reply<ExtfinContractQyrResponse>> QueryExtfinContract(ExtfinContractQyrRequest request)
         {
             Reply<ExtfinContractQyrResponse> reply = new Reply<ExtfinContractQyrResponse>();
             if (IsDisposed)

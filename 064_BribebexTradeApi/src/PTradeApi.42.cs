@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<BondImpawnQryResponse>> BondImpawnQry(BondImpawnQryRequest request)
+        public async Task<Reply<BondImpawnQryResponse>> QueryBondImpawn(BondImpawnQryRequest request)
         {
             char pageFlag = '1';
             var reply = new Reply<BondImpawnQryResponse>();
@@ -114,7 +114,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<ThirdBoardNewShareInfoResponse>> ThirdBoardNewShareInfo(ThirdBoardNewShareInfoRequest request)
+        public async Task<Reply<ThirdBoardNewShareInfoResponse>> QueryThirdBoardNewShareInfo(ThirdBoardNewShareInfoRequest request)
         {
             var reply = new Reply<ThirdBoardNewShareInfoResponse>();
             // Returns at once with an error when ResponseIsUsed is set, and makes no back-office
@@ -199,7 +199,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">下单请求</param>
         /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> Entrust(EntrustRequest request)
+        public async Task<Reply<EntrustResponse>> ThirdBoardEntrust(EntrustRequest request)
         {
             var reply = new Reply<EntrustResponse>();
 
@@ -208,7 +208,7 @@ namespace Bribebex.TradeApi
             // The value chosen here is packed last, matching the field 4210 declared last.
             if (string.IsNullOrEmpty(request.StockAccount))
             {
-                stockAccount = GetStockAccountByExchangeType(request.ExchangeType);
+                stockAccount = GetStockAccount(request.ExchangeType);
             }
             await new UfxFunction(SysNodeId)
             {
@@ -302,96 +302,6 @@ namespace Bribebex.TradeApi
                         EntrustTime = response.EntrustTime,
                         EntrustProp = request.EntrustProp
                     }, needAnwser);
-                },
-                ExceptionHandler = ex =>
-                {
-                    reply.SetError(ex.Message);
-                }
-            }.Call();
-            return reply;
-        }
-
-        /// <summary>
-        ///     收益凭证业务下单
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<IncomeBondEntrustResponse>> IncomeBondEntrust(IncomeBondEntrustRequest request)
-        {
-            var reply = new Reply<IncomeBondEntrustResponse>();
-
-            // Uses the same function number as an ordinary order but sends a shorter field set. It
-            // has no exchange type, side, price or stock account, so the two packers cannot share
-            // a field list.
-            await new UfxFunction(SysNodeId)
-            {
-                FunctionNo = 362213,
-                PackerHandler = packer =>
-                {
-                    HeaderPacker(packer);
-                    packer.AddField("5508", T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField("5540", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("1690", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("3628", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("1032", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("94", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("142", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("2732", T2PackerFieldType.CHAR, 16000000, 4);
-                    // The field and value lists must stay in step. Here 16 fields are declared and
-                    // 16 values follow RequestPacker.
-                    packer.AddField("1712", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("1328", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("456", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("8686", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("8712", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("8418", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("8440", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("8936", T2PackerFieldType.INT, 16000000, 4);
-                    RequestPacker(packer, request);
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.EntrustProp);
-                    packer.AddValue(request.EntrustAmount);
-                    packer.AddValue(request.ClientGuid);
-                    packer.AddValue(request.ClientInfo);
-                    packer.AddValue(request.ClientIP);
-                    packer.AddValue(request.ClientMAC);
-                    packer.AddValue(request.PtEntrustSrc);
-                },
-                UnPackerHandler = unpacker =>
-                {
-                    var response = reply.Response;
-                    // Takes the entrust number from field 1548 and uses field 346 only when 1548
-                    // is empty. There is no risk-reply check and no exchange formatting here,
-                    // unlike the ordinary order.
-                    response.EntrustNo = unpacker.GetStr("1548", "");
-                    if (string.IsNullOrEmpty(response.EntrustNo))
-                    {
-                        response.EntrustNo = unpacker.GetStr("346");
-                    }
-                    response.InitDate = unpacker.GetInt("1356", 0);
-                    // This tracking record starts with status '2' and no answer required, unlike
-                    // ordinary orders. It also carries the quote number, which is never packed
-                    // into the request.
-                    UfxCallback.StartReplyProcesssianByEntrust(new EntrustQryResponse()
-                    {
-                        EntrustNo = response.EntrustNo,
-                        InitDate = response.InitDate,
-                        StockCode = request.StockCode,
-                        FundAccount = request.FundAccount,
-                        EntrustAmount = request.EntrustAmount,
-                        EntrustingAmount = request.EntrustAmount,
-                        EntrustStatus = '2',
-                        EntrustProp = request.EntrustProp,
-                        QuoteNo = request.QuoteNo
-                    }, false);
                 },
                 ExceptionHandler = ex =>
                 {

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace Bribebex.TradeApi
 {
     using TORREBEX.Communication;
@@ -514,5 +515,34 @@ namespace Bribebex.TradeApi
             public Reply<EntrustResponse> reply;
             public PTradeApi Api;
         }
+
+        /// <summary>
+        /// Starts the state machine named in the attribute, as the scheme calls in the first-party
+        /// piece do: state -1 before Start, and the task is read from the builder afterwards.
+        /// </summary>
+        [AsyncStateMachine(typeof(PTradeApi.CashReturnStateMachine))]
+        public Task<Reply<EntrustResponse>> MarginCashReturn(MarginCashReturnRequest request)
+        {
+            PTradeApi.CashReturnStateMachine stateMachine = default(PTradeApi.CashReturnStateMachine);
+            stateMachine.Api = this;
+            stateMachine.request = request;
+            stateMachine.Builder = AsyncTaskMethodBuilder<Reply<EntrustResponse>>.Create();
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
+        [AsyncStateMachine(typeof(PTradeApi.SecuReturnStateMachine))]
+        public Task<Reply<EntrustResponse>> MarginSecuReturn(MarginSecuReturnRequest request)
+        {
+            PTradeApi.SecuReturnStateMachine stateMachine = default(PTradeApi.SecuReturnStateMachine);
+            stateMachine.Api = this;
+            stateMachine.request = request;
+            stateMachine.Builder = AsyncTaskMethodBuilder<Reply<EntrustResponse>>.Create();
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
     }
 }

@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// Submits a margin collateral transfer order and returns the new entrust number; on
         /// success it also pushes the order to listeners as already reported, status '2'.
         /// </summary>
-        public async Task<Reply<EntrustResponse>> MarginAssureCommitAsync(MarginAssureCommitRequest request)
+        public async Task<Reply<EntrustResponse>> MarginAssureCommit(MarginAssureCommitRequest request)
         {
             Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
             await new UfxFunction(SysNodeId)
@@ -142,7 +142,7 @@ namespace Bribebex.TradeApi
         /// Queries the capital balances of a fund account, one response item per row returned by
         /// the server.
         /// </summary>
-        public async Task<Reply<CapitalQryResponse>> CapitalQryAsync(CapitalQryRequest request)
+        public async Task<Reply<CapitalQryResponse>> QueryMarginCapital(CapitalQryRequest request)
         {
             Reply<CapitalQryResponse> reply = new Reply<CapitalQryResponse>();
 

@@ -3,8 +3,6 @@ using Bribebex.Debug;
 using Bribebex.Core;
 using TORREBEX.Log;
 using TORREBEX.Communication;
-using static Bribebex.Core.Common;
-using static Bribebex.TradeApi.Common;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 
@@ -17,7 +15,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 持仓查询
         /// </summary>
-        public async Task<Reply<PositionQryResponse>> QueryPosition(PositionQryRequest request)
+        public async Task<Reply<PositionQryResponse>> QueryMarginPosition(PositionQryRequest request)
         {
             Reply<PositionQryResponse> reply = new Reply<PositionQryResponse>();
             if (EnableLocalCalc)

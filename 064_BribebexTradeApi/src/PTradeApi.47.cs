@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Bribebex.Core;
 using TORREBEX.Communication;
 using TORREBEX.Log;
-using static Bribebex.TradeApi.trader_api;
 using Bribebex.Debug;
 
 namespace Bribebex.TradeApi
@@ -14,7 +13,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资融券委托查询
         /// </summary>
-        public async Task<Reply<MarginEntrustQryResponse>> MarginEntrustQry(MarginEntrustQryRequest request)
+        public async Task<Reply<MarginEntrustQryResponse>> QueryMarginEntrust(MarginEntrustQryRequest request)
         {
             String positionStr = "";
             char pageFlag = '1';
@@ -216,7 +215,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资融券成交查询
         /// </summary>
-        public async Task<Reply<MarginDealQryResponse>> MarginDealQry(MarginDealQryRequest request)
+        public async Task<Reply<MarginDealQryResponse>> QueryMarginDeal(MarginDealQryRequest request)
         {
             String positionStr = "";
             char pageFlag = '1';

@@ -8,10 +8,10 @@ namespace Bribebex.TradeApi
 {
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
-public async Task<Reply<MarginHisEntrustQryResponse>> GetMarginHisEntrust(MarginHisEntrustQryRequest request)
+public async Task<Reply<MarginHisEntrustQryResponse>> QueryMarginHisEntrust(MarginHisEntrustQryRequest request)
 {
-    // When W98GtreUsA is set, an error reply is returned without contacting the gateway.
-    if (W98GtreUsA) 
+    // When ReloginRequired is set, an error reply is returned without contacting the gateway.
+    if (ReloginRequired) 
     {
         Reply<MarginHisEntrustQryResponse> errorReply = new Reply<MarginHisEntrustQryResponse>();
         ReplyWithError(errorReply);
@@ -171,7 +171,7 @@ public async Task<Reply<MarginHisEntrustQryResponse>> GetMarginHisEntrust(Margin
         /// <summary>
         /// Single request with no paging loop, unlike the margin history query.
         /// </summary>
-        public async Task<Reply<CreditAssetQryResponse>> GetCreditAssetQry(CreditAssetQryRequest request)
+        public async Task<Reply<CreditAssetQryResponse>> QueryCALVORIACreditAsset(CreditAssetQryRequest request)
         {
             Reply<CreditAssetQryResponse> reply = new Reply<CreditAssetQryResponse>();
             await new UfxFunction(SysNodeId)

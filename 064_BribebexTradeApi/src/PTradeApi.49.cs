@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资融券资产查询
         /// </summary>
-        public async Task<Reply<CreditAssetQryResponse>> CreditAssetQry(CreditAssetQryRequest request)
+        public async Task<Reply<CreditAssetQryResponse>> QueryCreditAsset(CreditAssetQryRequest request)
         {
             Reply<CreditAssetQryResponse> reply = new Reply<CreditAssetQryResponse>();
             // While the connection is closing no request is sent; the reply comes back carrying an

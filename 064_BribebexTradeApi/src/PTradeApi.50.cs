@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// Queries available funds plus real-time buy and sell amounts for one fund account. The
         /// results and any error come back in the reply instead of being thrown.
         /// </summary>
-        public async Task<Reply<CapitalQryResponse>> QryCapital(CapitalQryRequest request)
+        public async Task<Reply<CapitalQryResponse>> QueryMarginEnFinCapital(CapitalQryRequest request)
         {
             var reply = new Reply<CapitalQryResponse>();
             // When the server connection is down the method returns at once with an error reply
@@ -100,7 +100,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// Queries subscription quotas; the answer may hold one row per exchange and stock account.
         /// </summary>
-        public async Task<Reply<PurchaseQuotaQryResponse>> QryPurchaseQuota(PurchaseQuotaQryRequest request)
+        public async Task<Reply<PurchaseQuotaQryResponse>> QueryMarginPurchaseQuota(PurchaseQuotaQryRequest request)
         {
             var reply = new Reply<PurchaseQuotaQryResponse>();
             if (IsConnServerFail)
@@ -178,7 +178,7 @@ namespace Bribebex.TradeApi
         /// 查询担保证券
         /// </summary>
         /// <param name="request"></param>
-        public async Task<Reply<MarglorneVexInfoQryResponse>> QryMarglorneVexInfo(MarglorneVexInfoQryRequest request)
+        public async Task<Reply<MarglorneVexInfoQryResponse>> QueryMarglorneVexInfo(MarglorneVexInfoQryRequest request)
         {
             var reply = new Reply<MarglorneVexInfoQryResponse>();
             if (IsConnServerFail)

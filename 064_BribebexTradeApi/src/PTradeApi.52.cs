@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
         /// reply.Result. In a test environment it returns at once with the error set by
         /// ReplyWithError and never contacts the gateway.
         /// </summary>
-        public async Task<Reply<MarginCompactQryResponse>> MarginCompactQry(MarginCompactQryRequest request)
+        public async Task<Reply<MarginCompactQryResponse>> QueryMarginCompact(MarginCompactQryRequest request)
         {
             var reply = new Reply<MarginCompactQryResponse>();
             if (IsTestEnv)
@@ -200,7 +200,7 @@ namespace Bribebex.TradeApi
         /// accumulate in reply.Result, and the loop stops on a short page, an error, a pageFlag
         /// other than '1', or an empty position string.
         /// </summary>
-        public async Task<Reply<MarginCompactFlowQryResponse>> MarginCompactFlowQry(MarginCompactFlowQryRequest request)
+        public async Task<Reply<MarginCompactFlowQryResponse>> QueryMarginCompactFlow(MarginCompactFlowQryRequest request)
         {
             var reply = new Reply<MarginCompactFlowQryResponse>();
             if (IsTestEnv)
@@ -355,7 +355,7 @@ namespace Bribebex.TradeApi
         /// Sends one request to freeze collateral securities with function 362831. There is no
         /// paging, and the reply holds a single response.
         /// </summary>
-        public async Task<Reply<MarginCollateralFrozeResponse>> MarginCollateralFrozeFun(MarginCollateralFrozeRequest request)
+        public async Task<Reply<MarginCollateralFrozeResponse>> MarginCollateralFroze(MarginCollateralFrozeRequest request)
         {
             var reply = new Reply<MarginCollateralFrozeResponse>();
             // In a test environment nothing is sent and the reply carries the ReplyWithError

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace Bribebex.TradeApi
 {
     using TORREBEX.Communication;
@@ -551,5 +552,46 @@ namespace Bribebex.TradeApi
                 this.Builder.SetStateMachine(stateMachine);
             }
         }
+
+        /// <summary>
+        /// Starts the state machine named in the attribute, as the scheme calls in the first-party
+        /// piece do: state -1 before Start, and the task is read from the builder afterwards.
+        /// </summary>
+        [AsyncStateMachine(typeof(PTradeApi.MarginCollateralUnfrozeStateMachine))]
+        public Task<Reply<MarginCollateralUnfrozeResponse>> MarginCollateralUnfroze(MarginCollateralUnfrozeRequest request)
+        {
+            PTradeApi.MarginCollateralUnfrozeStateMachine stateMachine = default(PTradeApi.MarginCollateralUnfrozeStateMachine);
+            stateMachine.Owner = this;
+            stateMachine.request = request;
+            stateMachine.Builder = AsyncTaskMethodBuilder<Reply<MarginCollateralUnfrozeResponse>>.Create();
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
+        [AsyncStateMachine(typeof(PTradeApi.CompactApplyStateMachine))]
+        public Task<Reply<MarginCompactApplyResponse>> MarginCompactApply(MarginCompactApplyRequest request)
+        {
+            PTradeApi.CompactApplyStateMachine stateMachine = default(PTradeApi.CompactApplyStateMachine);
+            stateMachine.Owner = this;
+            stateMachine.request = request;
+            stateMachine.Builder = AsyncTaskMethodBuilder<Reply<MarginCompactApplyResponse>>.Create();
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
+        [AsyncStateMachine(typeof(PTradeApi.CrdtAssureEnableStateMachine))]
+        public Task<Reply<CrdtAssureEnableResponse>> QueryCrdtAssureEnable(CrdtAssureEnableRequest request)
+        {
+            PTradeApi.CrdtAssureEnableStateMachine stateMachine = default(PTradeApi.CrdtAssureEnableStateMachine);
+            stateMachine.Owner = this;
+            stateMachine.request = request;
+            stateMachine.Builder = AsyncTaskMethodBuilder<Reply<CrdtAssureEnableResponse>>.Create();
+            stateMachine.State = -1;
+            stateMachine.Builder.Start(ref stateMachine);
+            return stateMachine.Builder.Task;
+        }
+
     }
 }

@@ -5,7 +5,7 @@ namespace Bribebex.TradeApi
 {
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
-        public async Task<Reply<MarginCompactApplyQryResponse>> MarginCompactApplyQry(MarginCompactApplyQryRequest request)
+        public async Task<Reply<MarginCompactApplyQryResponse>> QueryMarginCompactApply(MarginCompactApplyQryRequest request)
         {
             // Holds the position string of the last row read, and is kept across pages.
             string positionStr;
@@ -91,7 +91,7 @@ namespace Bribebex.TradeApi
             return reply;
 
         }
-        public async Task<Reply<MarginCompactRuleQryResponse>> MarginCompactRuleQry(MarginCompactRuleQryRequest request)
+        public async Task<Reply<MarginCompactRuleQryResponse>> QueryMarginCompactRule(MarginCompactRuleQryRequest request)
         {
             var reply = new Reply<MarginCompactRuleQryResponse>();
 
@@ -180,7 +180,7 @@ namespace Bribebex.TradeApi
 
             return reply;
         }
-        public async Task<Reply<MarginDebtsChangeQryResponse>> MarginDebtsChangeQry(MarginDebtsChangeQryRequest request)
+        public async Task<Reply<MarginDebtsChangeQryResponse>> QueryMarginDebtsChange(MarginDebtsChangeQryRequest request)
         {
             var reply = new Reply<MarginDebtsChangeQryResponse>();
             await new UfxFunction(SysNodeId)

@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询股份限制信息
         /// </summary>
-        public async Task<Reply<LimitInfoQryResponse>> LimitInfoQry(LimitInfoQryRequest request)
+        public async Task<Reply<LimitInfoQryResponse>> QueryLimitInfo(LimitInfoQryRequest request)
         {
             var reply = new Reply<LimitInfoQryResponse>();
             if (this.DummyModeEnabled)
@@ -135,7 +135,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 授信额度查询
         /// </summary>
-        public async Task<Reply<MarginQuoteAdjustQryResponse>> MarginQuoteAdjustQry(MarginQuoteAdjustQryRequest request)
+        public async Task<Reply<MarginQuoteAdjustQryResponse>> QueryMarginQuoteAdjust(MarginQuoteAdjustQryRequest request)
         {
             var reply = new Reply<MarginQuoteAdjustQryResponse>();
             if (this.DummyModeEnabled)
@@ -243,103 +243,6 @@ namespace Bribebex.TradeApi
                     break;
                 }
             }
-
-            return reply;
-        }
-
-        /// <summary>
-        /// 授信额度申请
-        /// </summary>
-        public async Task<Reply<MarginQuoteAdjustResponse>> MarginQuoteAdjust(MarginQuoteAdjustRequest request)
-        {
-            var reply = new Reply<MarginQuoteAdjustResponse>();
-            if (this.DummyModeEnabled)
-            {
-                this.ReplyWithError(reply);
-                return reply;
-            }
-
-            await new UfxFunction(this.SysNodeId)
-            {
-                FunctionNo = 362914,
-                PackerHandler = (packer) =>
-                {
-                    HeaderPacker.Invoke(packer);
-                    // There is no Handle field here, unlike the two queries, so the values start
-                    // at OpEntrustWay for region.
-                    packer.AddField(UfxConst.region, T2PackerFieldType.Char, 16000000, 4)
-                    .AddField(UfxConst.stackid, T2PackerFieldType.String, 16000000, 4)
-                    .AddField("branch_no", T2PackerFieldType.Int, 16000000, 4)
-                    .AddField("client_id", T2PackerFieldType.String, 16000000, 4)
-                    .AddField("fund_account", T2PackerFieldType.String, 16000000, 4)
-                    .AddField(UfxConst.password, T2PackerFieldType.String, 16000000, 4)
-                    .AddField(UfxConst.usertoken, T2PackerFieldType.String, 16000000, 4)
-                    .AddField(UfxConst.subflag, T2PackerFieldType.Char, 16000000, 4);
-
-                    // Only the quota field matching AdjustType is declared. An AdjustType outside
-                    // the three cases adds neither a field here nor a value below, so declarations
-                    // and values stay aligned.
-                    switch (request.AdjustType)
-                    {
-                        case (int)CreditQuotaAdjustType.Fin:
-                            // The quota is declared as a String field although the request holds
-                            // it as its own property type. AddValue below writes that property
-                            // into this slot.
-                            packer.AddField("fin_apply_quota", T2PackerFieldType.String, 16000000, 4);
-                            break;
-                        case (int)CreditQuotaAdjustType.Slo:
-                            packer.AddField("slo_apply_quota", T2PackerFieldType.String, 16000000, 4);
-                            break;
-                        case (int)CreditQuotaAdjustType.Total:
-                            packer.AddField("total_apply_quota", T2PackerFieldType.String, 16000000, 4);
-                            break;
-                    }
-
-                    // Value order must mirror the declarations above: region, stackid, branch_no,
-                    // client_id, fund_account, password, usertoken, subflag, then the optional
-                    // quota.
-                    RequestPacker.Invoke(packer, request);
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.AssetProp);
-
-                    // This switch must stay in step with the one above. A case added in one place
-                    // only leaves a field without a value or a value without a field.
-                    switch (request.AdjustType)
-                    {
-                        case (int)CreditQuotaAdjustType.Fin:
-                            packer.AddValue(request.FinApplyQuota);
-                            break;
-                        case (int)CreditQuotaAdjustType.Slo:
-                            packer.AddValue(request.SloApplyQuota);
-                            break;
-                        case (int)CreditQuotaAdjustType.Total:
-                            packer.AddValue(request.TotalApplyQuota);
-                            break;
-                    }
-                },
-                UnPackerHandler = (unpacker) =>
-                {
-                    // Only the current row is read. An answer with several rows yields just the
-                    // serial_no the unpacker is positioned on.
-                    if (!reply.HasError)
-                    {
-                        var response = reply.Response;
-                        // serial_no is the only value taken from the answer. The other response
-                        // fields keep whatever reply.Response was created with.
-                        response.SerialNo = unpacker.GetStr("serial_no");
-                    }
-                },
-                ExceptionHandler = (ex) =>
-                {
-                    reply.SetError(ex.Message);
-                }
-            }.Call();
 
             return reply;
         }

@@ -233,7 +233,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<CashFlowQryResponse>> CashFlowQry(CashFlowQryRequest request)
+        public async Task<Reply<CashFlowQryResponse>> QueryCashFlow(CashFlowQryRequest request)
         {
             Reply<CashFlowQryResponse> reply = new Reply<CashFlowQryResponse>();
             if (ReloginRequired) 

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using FieldNameTable;
 using System.Diagnostics;
@@ -475,5 +476,34 @@ namespace Bribebex.TradeApi
 				packer.AddValue(this.request.PtEntrustSrc);
 			}
 		}
+
+		/// <summary>
+		/// Starts the state machine named in the attribute, as the scheme calls in the first-party
+		/// piece do: state -1 before Start, and the task is read from the builder afterwards.
+		/// </summary>
+		[AsyncStateMachine(typeof(PTradeApi.HKInputConfirmStateMachine))]
+		public Task<Reply<InputConfirmResponse>> HKInputConfirm(InputConfirmRequest request)
+		{
+			PTradeApi.HKInputConfirmStateMachine stateMachine = default(PTradeApi.HKInputConfirmStateMachine);
+			stateMachine.api = this;
+			stateMachine.request = request;
+			stateMachine.builder = AsyncTaskMethodBuilder<Reply<InputConfirmResponse>>.Create();
+			stateMachine.state = -1;
+			stateMachine.builder.Start(ref stateMachine);
+			return stateMachine.builder.Task;
+		}
+
+		[AsyncStateMachine(typeof(PTradeApi.EnableBuyQryStateMachine))]
+		public Task<Reply<EnableBuyQryResponse>> QueryHKEnableBuy(EnableBuyQryRequest request)
+		{
+			PTradeApi.EnableBuyQryStateMachine stateMachine = default(PTradeApi.EnableBuyQryStateMachine);
+			stateMachine.api = this;
+			stateMachine.request = request;
+			stateMachine.builder = AsyncTaskMethodBuilder<Reply<EnableBuyQryResponse>>.Create();
+			stateMachine.state = -1;
+			stateMachine.builder.Start(ref stateMachine);
+			return stateMachine.builder.Task;
+		}
+
 	}
 }

@@ -17,13 +17,13 @@ namespace Bribebex.TradeApi
 		/// call. For example, 120 positions with a page size of 50 take three calls returning 50,
 		/// 50 and 20 rows, if the server clears page_flag on the last page.
 		/// </summary>
-		public async Task<Reply<PositionQryResponse>> PositionQuery(PositionQryRequest request)
+		public async Task<Reply<PositionQryResponse>> QueryHKPosition(PositionQryRequest request)
 		{
 			Reply<PositionQryResponse> reply = new Reply<PositionQryResponse>();
 
 			// Once the session is marked as needing relogin, no request is sent and the reply
 			// carries the error at once.
-			if (IsReloginRequired)
+			if (ReloginRequired)
 			{
 				ReplyWithError(reply);
 				return reply;
@@ -159,7 +159,7 @@ namespace Bribebex.TradeApi
 		/// Pages through the Hong Kong price tick bands in the same way as PositionQuery. It does
 		/// not check whether a relogin is required, and a failure here does not set that flag.
 		/// </summary>
-		public async Task<Reply<HKPriceQryResponse>> GetHKStockPrice(HKPriceQryRequest request)
+		public async Task<Reply<HKPriceQryResponse>> QueryHKPrice(HKPriceQryRequest request)
 		{
 			Reply<HKPriceQryResponse> reply = new Reply<HKPriceQryResponse>();
 

@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">查询港股隔日成交请求</param>
         /// <returns>港股隔日成交响应</returns>
-        public async Task<Reply<HKHisDealQryResponse>> HKHisDealQryAsync(HKHisDealQryRequest request)
+        public async Task<Reply<HKHisDealQryResponse>> QueryHKHisDeal(HKHisDealQryRequest request)
         {
             var reply = new Reply<HKHisDealQryResponse>();
             char flag = '1';
@@ -171,7 +171,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">查询港股历史委托请求</param>
         /// <returns>港股历史委托响应</returns>
-        public async Task<Reply<HKHisEntrustQryResponse>> HKHisEntrustQryAsync(HKHisEntrustQryRequest request)
+        public async Task<Reply<HKHisEntrustQryResponse>> QueryHKHisEntrust(HKHisEntrustQryRequest request)
         {
             char pageFlag = '1';
             Reply<HKHisEntrustQryResponse> reply = new Reply<HKHisEntrustQryResponse>();
@@ -315,7 +315,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">资金查询请求</param>
         /// <returns>资金查询响应</returns>
-        public async Task<Reply<CapitalQryResponse>> CapitalQryAsync(CapitalQryRequest request)
+        public async Task<Reply<CapitalQryResponse>> QueryHKCapital(CapitalQryRequest request)
         {
             var reply = new Reply<CapitalQryResponse>();
 

@@ -59,7 +59,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求对象</param>
         /// <returns>响应对对象</returns>
-        public async Task<Reply<CapitalQryResponse>> CapitalQry(CapitalQryRequest request)
+        public async Task<Reply<CapitalQryResponse>> QueryCapital(CapitalQryRequest request)
         {
             // A new handler per call keeps request and reply separate for concurrent queries on
             // the same PTradeApi.
@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求对象</param>
         /// <returns>请求响应</returns>
-        public async Task<Reply<EligQuestionQryResponse>> EligQuestionQry(EligQuestionQryRequest request)
+        public async Task<Reply<EligQuestionQryResponse>> QueryEligQuestion(EligQuestionQryRequest request)
         {
             var reply = new Reply<EligQuestionQryResponse>();
 
@@ -177,7 +177,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求对象</param>
         /// <returns>响应对象</returns>
-        public async Task<Reply<EligAnswerQryResponse>> EligAnswerQry(EligAnswerQryRequest request)
+        public async Task<Reply<EligAnswerQryResponse>> QueryEligAnswer(EligAnswerQryRequest request)
         {
             var reply = new Reply<EligAnswerQryResponse>();
 
@@ -247,7 +247,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求对象</param>
         /// <returns>响应对象</returns>
-        public async Task<Reply<EligSurveySetResponse>> EligSurveySet(EligSurveySetRequest request)
+        public async Task<Reply<EligSurveySetResponse>> SetEligSurvey(EligSurveySetRequest request)
         {
             var reply = new Reply<EligSurveySetResponse>();
 

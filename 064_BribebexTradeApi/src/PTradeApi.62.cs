@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
         /// never null. On failure it holds the exception message set by ExceptionHandler, and the
         /// Response fields stay as they were.
         /// </summary>
-        public async Task<Reply<AppropriateEnjoyQryResponse>> AppropriateEnjoyQry(AppropriateEnjoyQryRequest request)
+        public async Task<Reply<AppropriateEnjoyQryResponse>> QueryAppropriateEnjoy(AppropriateEnjoyQryRequest request)
         {
             var reply = new Reply<AppropriateEnjoyQryResponse>();
             // Call is awaited before the reply is returned, so both handlers have already written
@@ -93,7 +93,7 @@ namespace Bribebex.TradeApi
         /// The batch number it returns appears under the same field name, instr_batch_no, that
         /// AppropriateImformationRecord sends.
         /// </summary>
-        public async Task<Reply<AppropriateSecutradeJourResponse>> AppropriateSecutradeJour(AppropriateSecutradeJourRequest request)
+        public async Task<Reply<AppropriateSecutradeJourResponse>> JourAppropriateSecutrade(AppropriateSecutradeJourRequest request)
         {
             var reply = new Reply<AppropriateSecutradeJourResponse>();
             await new UfxFunction(SysNodeId)
@@ -172,7 +172,7 @@ namespace Bribebex.TradeApi
         /// Records an information notice through function 362927, keyed by the instr_batch_no
         /// passed in the request.
         /// </summary>
-        public async Task<Reply<AppropriateImformationRecordResponse>> AppropriateImformationRecord(AppropriateImformationRecordRequest request)
+        public async Task<Reply<AppropriateImformationRecordResponse>> RecordAppropriateImformation(AppropriateImformationRecordRequest request)
         {
             var reply = new Reply<AppropriateImformationRecordResponse>();
             await new UfxFunction(SysNodeId)

@@ -9,7 +9,7 @@ namespace Bribebex.TradeApi
 		/// <summary>
 		/// 查询客户与模型协议关系
 		/// </summary>
-		public async Task<Reply<ExteilgOfAgreementModelQryResponse>> ExteilgOfAgreementModelQry(ExteilgOfAgreementModelQryRequest request = null)
+		public async Task<Reply<ExteilgOfAgreementModelQryResponse>> QryExteilgOfAgreementModel(ExteilgOfAgreementModelQryRequest request = null)
 		{
 			var reply = new Reply<ExteilgOfAgreementModelQryResponse>();
 			await new UfxFunction(SysNodeId)
@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
 		/// <summary>
 		/// 投资者与模型协议签署
 		/// </summary>
-		public async Task<Reply<ExteilgOfAgreementSignResponse>> ExteilgOfAgreementSign(ExteilgOfAgreementSignRequest request = null)
+		public async Task<Reply<ExteilgOfAgreementSignResponse>> SignExteilgOfAgreement(ExteilgOfAgreementSignRequest request = null)
 		{
 			var reply = new Reply<ExteilgOfAgreementSignResponse>();
 			await new UfxFunction(SysNodeId)
@@ -186,7 +186,7 @@ namespace Bribebex.TradeApi
 		/// <summary>
 		/// 查询模型客户签署状态
 		/// </summary>
-		public async Task<Reply<ExteilgOfAgreementQryResponse>> ExteilgOfAgreementQry(ExteilgOfAgreementQryRequest request = null)
+		public async Task<Reply<ExteilgOfAgreementQryResponse>> QryExteilgOfAgreement(ExteilgOfAgreementQryRequest request = null)
 		{
 			var reply = new Reply<ExteilgOfAgreementQryResponse>();
 			await new UfxFunction(SysNodeId)

@@ -131,7 +131,7 @@ namespace Bribebex.TradeApi
         /// 香港-港股通投资者协议查询
         /// </summary>
         /// <param name="request"></param>
-        public async Task<Reply<AgreementInfoQryResponse>> AgreementInfoQryAsync(AgreementInfoQryRequest request)
+        public async Task<Reply<AgreementInfoQryResponse>> QueryAgreementInfo(AgreementInfoQryRequest request)
         {
             var reply = new Reply<AgreementInfoQryResponse>();
             // The function is built step by step because whether it gets an ESBHandler or a
@@ -256,7 +256,7 @@ namespace Bribebex.TradeApi
         /// 香港-港股通投资者协议电子签署
         /// </summary>
         /// <param name="request"></param>
-        public async Task<Reply<AgreementInfoSignResponse>> AgreementInfoSignAsync(AgreementInfoSignRequest request)
+        public async Task<Reply<AgreementInfoSignResponse>> SignAgreementInfo(AgreementInfoSignRequest request)
         {
             var reply = new Reply<AgreementInfoSignResponse>();
             var function = new Bribebex.TradeApi.UfxFunction(SysNodeId);

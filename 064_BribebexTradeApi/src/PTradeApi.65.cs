@@ -45,7 +45,7 @@ namespace Bribebex.TradeApi
 			return reply;
 		}
 
-		public async Task<Reply<AlgoBusIpAddressQryResponse>> GetAlgoBusIpAddressQryResponse(AlgoBusIpAddressQryRequest request)
+		public async Task<Reply<AlgoBusIpAddressQryResponse>> AlgoBusIpAddressQry(AlgoBusIpAddressQryRequest request)
 		{
 			UfxFunction ufxFunction;
 			Reply<AlgoBusIpAddressQryResponse> reply = new Reply<AlgoBusIpAddressQryResponse>();
@@ -130,7 +130,7 @@ namespace Bribebex.TradeApi
 			return reply;
 		}
 
-		public async Task<Reply<MultiStrategyDataSetResponse>> SetMultiStrategyDataAsync(MultiStrategyDataSetRequest request)
+		public async Task<Reply<MultiStrategyDataSetResponse>> MultiStrategyDataSet(MultiStrategyDataSetRequest request)
 		{
 			UfxFunction ufxFunction = new UfxFunction(SysNodeId)
 			{

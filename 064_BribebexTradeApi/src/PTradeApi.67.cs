@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">申请</param>
         /// <returns>仅 Error 表示有无错误</returns>
-        public async Task<Reply<MajorShareholderAddResponse>> ExecuteAsync(MajorShareholderAddRequest request)
+        public async Task<Reply<MajorShareholderAddResponse>> AddMajorShareholder(MajorShareholderAddRequest request)
         {
             var reply = new Reply<MajorShareholderAddResponse>();
             await new UfxFunction(SysNodeId)
@@ -48,7 +48,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">申请</param>
         /// <returns>查询结果，Error 表示有无错误</returns>
-        public async Task<Reply<MajorShareholderQryResponse>> ExecuteAsync(MajorShareholderQryRequest request)
+        public async Task<Reply<MajorShareholderQryResponse>> QueryMajorShareholder(MajorShareholderQryRequest request)
         {
             var reply = new Reply<MajorShareholderQryResponse>();
             await new UfxFunction(SysNodeId)
@@ -137,7 +137,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">申请</param>
         /// <returns>仅 Error 表示有无错误</returns>
-        public async Task<Reply<MajorShareholderDeleteResponse>> ExecuteAsync(MajorShareholderDeleteRequest request)
+        public async Task<Reply<MajorShareholderDeleteResponse>> DeleteMajorShareholder(MajorShareholderDeleteRequest request)
         {
             var reply = new Reply<MajorShareholderDeleteResponse>();
             await new UfxFunction(SysNodeId)

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// request. Rows from every page accumulate in one reply; the first failure stops the loop
         /// and the rows gathered so far are still returned.
         /// </summary>
-        public async Task<Reply<SHReductionQryResponse>> QueryShReductionPercent(SHReductionQryRequest request)
+        public async Task<Reply<SHReductionQryResponse>> QuerySHReduction(SHReductionQryRequest request)
         {
             Reply<SHReductionQryResponse> reply = new Reply<SHReductionQryResponse>();
             // Seeding count with the page size lets the first pass run; if QueryRequestNum is zero
@@ -147,7 +147,7 @@ namespace Bribebex.TradeApi
         /// Shenzhen counterpart of the Shanghai query, function 362973, with the same paging and
         /// error rules; only the response fields differ.
         /// </summary>
-        public async Task<Reply<SZReductionQryResponse>> QuerySzReductionPercent(SZReductionQryRequest request)
+        public async Task<Reply<SZReductionQryResponse>> QuerySZReduction(SZReductionQryRequest request)
         {
             Reply<SZReductionQryResponse> reply = new Reply<SZReductionQryResponse>();
             // A QueryRequestNum of zero or less skips the loop and returns an empty reply.

@@ -82,7 +82,7 @@ namespace Bribebex.TradeApi
     /// Returns one entry per row of the answer, each holding the daily net value with the assets
     /// and cash flows for that date.
     /// </summary>
-    public async Task<Reply<NetValueQryResponse>> NetValueQuery(NetValueQryRequest request)
+    public async Task<Reply<NetValueQryResponse>> QueryNetValue(NetValueQryRequest request)
     {
       var res = new Reply<NetValueQryResponse>();
 
@@ -152,7 +152,7 @@ namespace Bribebex.TradeApi
       return res;
     }
 
-    public async Task<Reply<TerminalConfigQryResponse>> TerminalConfigQuery(TerminalConfigQryRequest request)
+    public async Task<Reply<TerminalConfigQryResponse>> QueryTerminalConfig(TerminalConfigQryRequest request)
     {
       var res = new Reply<TerminalConfigQryResponse>();
       var ufx = new UfxFunction(this.SysNodeId);

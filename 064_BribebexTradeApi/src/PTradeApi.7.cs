@@ -9,11 +9,6 @@ namespace Bribebex.TradeApi
 {
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
-        /// <summary>
-        /// Node id handed to every UfxFunction built in this class. Set it before any call; each
-        /// request reads it when the function object is created.
-        /// </summary>
-        public int SysNodeId { get; set; }
 
         #region 方案撤单
 
@@ -1551,64 +1546,6 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// 融资融券下单接口-直接还券功能
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<RefApplyWithdrawResponse>> RefApplyWithdraw(RefApplyWithdrawRequest request)
-        {
-            var fun = new UfxFunction(SysNodeId)
-            {
-                FunctionNo = 5200070,
-                PackerHandler = delegate (IT2Packer packer)
-                {
-                    packer.AddField(Signature.queryParam, UfxField.String, 16000000, 1);
-                    packer.AddField("StockAccount", UfxField.String, 16000000, 1);
-                    packer.AddField("BrokerNo", UfxField.String, 16000000, 1);
-                    packer.AddField("CreditId", UfxField.String, 16000000, 1);
-                    packer.AddField("BusinessCount", UfxField.Integer, 16000000, 1);
-                    packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.StockAccount);
-                    packer.AddValue(request.BrokerNo);
-                    packer.AddValue(request.CreditId);
-                    packer.AddValue(request.BusinessCount);
-                }
-            };
-
-            var result = await fun.CallAsyncAwait();
-            var reply = Reply<RefApplyWithdrawResponse>.New(result);
-            RefApplyWithdrawResponse response = new RefApplyWithdrawResponse();
-
-            if (result.ErrorCode == 0)
-            {
-                if (result.ResponseData == null || result.ResponseData.ResultSets == null)
-                {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
-                }
-                else
-                {
-                    int rows = result.ResponseData.GetResultSet(0).RecordCount;
-                    if (rows > 0)
-                    {
-                        var datasets = result.ResponseData.GetResultSet(0);
-                        while (datasets.MoveNext())
-                        {
-                            response = new RefApplyWithdrawResponse()
-                            {
-                                RetMessage = datasets.GetString("RetMessage")
-                            };
-                        }
-                    }
-                }
-
-                reply.Result = response;
-            }
-
-            return reply;
-        }
-
-        /// <summary>
         /// 融资融券委托查询接口
         /// </summary>
         /// <param name="request"></param>
@@ -1955,92 +1892,6 @@ namespace Bribebex.TradeApi
                                 RetCode = datasets.GetInt("RetCode"),
                                 RetMsg = datasets.GetString("RetMsg"),
                             };
-                        }
-                    }
-                }
-
-                reply.Result = response;
-            }
-
-            return reply;
-        }
-
-        /// <summary>
-        /// 融资融券融券合约查询接口
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<RefLendCompactQryResponse>> QueryRefLendCompact(RefLendCompactQryRequest request)
-        {
-            var fun = new UfxFunction(SysNodeId)
-            {
-                FunctionNo = 5200075,
-                PackerHandler = delegate (IT2Packer packer)
-                {
-                    packer.AddField(Signature.queryParam, UfxField.String, 16000000, 1);
-                    packer.AddField("BrokerNo", UfxField.String, 16000000, 1);
-                    packer.AddField("StockAccount", UfxField.String, 16000000, 1);
-                    packer.AddField("Date_start", UfxField.Integer, 16000000, 1);
-                    packer.AddField("Date_end", UfxField.Integer, 16000000, 1);
-                    packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.BrokerNo);
-                    packer.AddValue(request.StockAccount);
-                    packer.AddValue(request.DateStart);
-                    packer.AddValue(request.DateEnd);
-                }
-            };
-
-            var result = await fun.CallAsyncAwait();
-            var reply = Reply<RefLendCompactQryResponse>.New(result);
-            // EntrustItem stays null when no rows come back.
-            RefLendCompactQryResponse response = new RefLendCompactQryResponse() { EntrustItem = null };
-
-            if (result.ErrorCode == 0)
-            {
-                if (result.ResponseData == null || result.ResponseData.ResultSets == null)
-                {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
-                }
-                else
-                {
-                    int rows = result.ResponseData.GetResultSet(0).RecordCount;
-                    if (rows > 0)
-                    {
-                        response.EntrustItem = new List<RefLendCompactRecord>();
-                        var datasets = result.ResponseData.GetResultSet(0);
-                        while (datasets.MoveNext())
-                        {
-                            // Each property is read from the column of the same name, in the order
-                            // listed.
-                            var item = new RefLendCompactRecord()
-                            {
-                                EntrustNo = datasets.GetInt("EntrustNo"),
-                                BrokerNo=datasets.GetString("BrokerNo"),
-                                StockAccount=datasets.GetString("StockAccount"),
-                                CreditId = datasets.GetString("CreditId"),
-                                AssetNo = datasets.GetInt("AssetNo"),
-                                MarketNo= datasets.GetString("MarketNo"),
-                                StockCode= datasets.GetString("StockCode"),
-                                StockBsFlag= datasets.GetString("StockBsFlag"),
-                                BusinessAmount= datasets.GetInt("BusinessAmount"),
-                                BusinessPrice= datasets.GetDouble("BusinessPrice"),
-                                BusinessBalance= datasets.GetDouble("BusinessBalance"),
-                                PayEndDate= datasets.GetInt("PayEndDate"),
-                                PayCompactSum=datasets.GetDouble("PayCompactSum"),
-                                RepayAmount= datasets.GetInt("RepayAmount"),
-                                CashRepayFlag= datasets.GetString("CashRepayFlag"),
-                                CashRepayBalance= datasets.GetDouble("CashRepayBalance"),
-                                CashRepayFee= datasets.GetDouble("CashRepayFee"),
-                                RepayStockAmount= datasets.GetInt("RepayStockAmount"),
-                                RepayDate= datasets.GetInt("RepayDate"),
-                                RepayTime= datasets.GetInt("RepayTime"),
-                                BusinessDate= datasets.GetInt("BusinessDate"),
-                                BusinessTime= datasets.GetInt("BusinessTime"),
-                                BusinessErrorCode= datasets.GetInt("BusinessErrorCode"),
-                                BusinessErrorMessage= datasets.GetString("BusinessErrorMessage"),
-                            };
-                            response.EntrustItem.Add(item);
                         }
                     }
                 }

@@ -112,7 +112,7 @@ namespace Bribebex.TradeApi
         /// <remarks>
         /// 编辑自定义调用代码。
         /// </remarks>
-        public async Task<Reply<TerminalNoticeQryResponse>> TerminalNoticeQryAsync(TerminalNoticeQryRequest request)
+        public async Task<Reply<TerminalNoticeQryResponse>> QueryTerminalNotice(TerminalNoticeQryRequest request)
         {
             var reply = new Reply<TerminalNoticeQryResponse>();
             var func = new UfxFunction(SysNodeId);

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using TORREBEX.Communication;
 using System.Collections.Concurrent;
 using TORREBEX.WPF.Core;
-using static Bribebex.Core.YjDebug;
 namespace Bribebex.TradeApi
 {
     public partial class PTradeApi : ISecuApi, ITradeApi

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// 策略方案详细
         /// </summary>
         public async Task<Reply<StrategySchemeDetailQryResponse>>
-            StrategySchemeDetailQryAsync(StrategySchemeDetailQryRequest request)
+            QueryStrategySchemeDetail(StrategySchemeDetailQryRequest request)
         {
             // One reply collects every page. An error from any call is recorded here and stops
             // further paging.
@@ -164,7 +164,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 策略方案撤单
         /// </summary>
-        public async Task<Reply<StrategySchemeDetailWithdrawResponse>> StrategySchemeDetailWithdrawAsync(
+        public async Task<Reply<StrategySchemeDetailWithdrawResponse>> StrategySchemeDetailWithdraw(
             StrategySchemeDetailWithdrawRequest request)
         {
             Reply<StrategySchemeDetailWithdrawResponse> reply = new Reply<StrategySchemeDetailWithdrawResponse>();
@@ -230,7 +230,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 策略方案日收益查询
         /// </summary>
-        public async Task<Reply<DayTradeStrategySchemeIncomeQryResponse>> DayTradeStrategySchemeIncomeQryAsync(
+        public async Task<Reply<DayTradeStrategySchemeIncomeQryResponse>> QueryDayTradeStrategySchemeIncome(
             DayTradeStrategySchemeIncomeQryRequest request)
         {
             Reply<DayTradeStrategySchemeIncomeQryResponse> reply = new Reply<DayTradeStrategySchemeIncomeQryResponse>();

@@ -22,7 +22,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 日内T+0交易策略浮动盈亏查询
         /// </summary>
-		public async Task<Reply<DayTradeStrategyFloatIncomeQryResponse>> DayTradeStrategyFloatIncomeQry(DayTradeStrategyFloatIncomeQryRequest request)
+		public async Task<Reply<DayTradeStrategyFloatIncomeQryResponse>> QueryDayTradeStrategyFloatIncome(DayTradeStrategyFloatIncomeQryRequest request)
 		{
             var reply = new Reply<DayTradeStrategyFloatIncomeQryResponse>();
             int count = request.QueryRequestNum;
@@ -180,7 +180,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 日内T+0交易策略风控信息查询
         /// </summary>
-		public async Task<Reply<DayTradeStrategyRiskInfoQryResponse>> DayTradeStrategyRiskInfoQry(DayTradeStrategyRiskInfoQryRequest request)
+		public async Task<Reply<DayTradeStrategyRiskInfoQryResponse>> QueryDayTradeStrategyRiskInfo(DayTradeStrategyRiskInfoQryRequest request)
 		{
             var reply = new Reply<DayTradeStrategyRiskInfoQryResponse>();
             await new UfxFunction(SysNodeId)

@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<StrategySchemeDealQryResponse>> StrategySchemeDealQry(StrategySchemeDealQryRequest request)
+        public async Task<Reply<StrategySchemeDealQryResponse>> QueryStrategySchemeDeal(StrategySchemeDealQryRequest request)
         {
             Reply<StrategySchemeDealQryResponse> reply = new Reply<StrategySchemeDealQryResponse>();
             // Starting the counter at the page size makes the loop body run at least once. After

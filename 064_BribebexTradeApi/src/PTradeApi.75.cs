@@ -96,7 +96,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
     
-        public async Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrustPosition(QueryAlgoEntrustRequest request)
+        public async Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(QueryAlgoEntrustRequest request)
         {
             var reply = new Reply<QueryAlgoEntrustResponse>();
             // In test mode no server call is made and the reply comes back carrying an error.
@@ -248,7 +248,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrustHistoryAsync(QueryAlgoEntrustRequest request)
+        public async Task<Reply<QueryAlgoEntrustResponse>> QueryH5AlgoEntrusts(QueryAlgoEntrustRequest request)
         {
             var reply = new Reply<QueryAlgoEntrustResponse>();
             // In test mode no server call is made and the reply comes back carrying an error.

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfo(QuerySchemeInfoRequest request)
+        public async Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(QuerySchemeInfoRequest request)
         {
             Reply<QuerySchemeInfoResponse> reply = new Reply<QuerySchemeInfoResponse>();
             // In test mode no call is made and the reply carries an error instead.
@@ -240,7 +240,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfoEx(QuerySchemeInfoRequest request)
+        public async Task<Reply<QuerySchemeInfoResponse>> QueryH5SchemeInfos(QuerySchemeInfoRequest request)
         {
             Reply<QuerySchemeInfoResponse> reply = new Reply<QuerySchemeInfoResponse>();
             if (TestMode)

@@ -34,35 +34,6 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<ExtAssetAgreementSignResponse>();
 		}
 		/// <summary>
-		/// Uploads a menu action. Nothing is read from the result; SysDatetime is the local clock
-		/// time when the answer is parsed, not a server time.
-		/// </summary>
-		public async Task<Reply<UploadMenuOperationResponse>> UploadMenuOperation(UploadMenuOperationRequest request)
-		{
-			return (await new PSyncCaller<UploadMenuOperationResponse>(this.SysNodeId, 600226, delegate(IT2Packer p)
-			{
-				p.AddInt(request.MenuId);
-				p.AddStr(request.OpStation);
-				p.AddStr(request.OpShopNo);
-				p.AddInt(request.OpTime);
-				p.AddChar(request.OpType);
-				p.AddStr(request.OpComment);
-				p.AddStr(request.PcName);
-				p.AddStr(request.IdCard);
-				p.AddStr(request.MacAddress);
-				p.AddStr(request.MachineInfo);
-				p.AddStr(request.InterfaceInfo);
-				p.AddStr(request.HashValue);
-				p.AddStr(request.CertNo);
-				p.AddStr(request.HsTag);
-			}, delegate(IT2ResultSet r)
-			{
-				UploadMenuOperationResponse uploadMenuOperationResponse = new UploadMenuOperationResponse();
-				uploadMenuOperationResponse.SysDatetime = DateTime.Now.ToLongTimeString();
-				return uploadMenuOperationResponse;
-			}).Async().ConfigureAwait(false)).UfxReply<UploadMenuOperationResponse>();
-		}
-		/// <summary>
 		/// Sends an order without waiting for the answer and returns the request id from CallAsync.
 		/// An explicit stock account in the request wins; only a null or empty one is looked up by
 		/// exchange type.
@@ -639,27 +610,6 @@ namespace Bribebex.TradeApi
 				}
 				return preSecuprtEntrustQryResponse;
 			}).Async().ConfigureAwait(false)).UfxReply<PreSecuprtEntrustQryResponse>()).Check<PreSecuprtEntrustQryResponse>();
-		}
-		/// <summary>
-		/// The leading 0 fills the first packed field; the return code comes from result column 1,
-		/// defaulting to "0", and the error text from column 3.
-		/// </summary>
-		public async Task<Reply<HeartBeatResponse>> HeartBeat(HeartBeatRequest request)
-		{
-			return (await new PSyncCaller<HeartBeatResponse>(this.SysNodeId, 910102, delegate(IT2Packer p)
-			{
-				p.AddInt(0);
-				p.AddStr(request.DistributeType);
-				p.AddStr(request.DistributeCode);
-				p.AddInt(request.DistributeTime);
-				p.AddChar(request.QueryMode);
-			}, delegate(IT2ResultSet r)
-			{
-				HeartBeatResponse heartBeatResponse = new HeartBeatResponse();
-				heartBeatResponse.ReturnCode = int.Parse(r.Result(1, "0"));
-				heartBeatResponse.ErrorInfo = r.Result(3, "");
-				return heartBeatResponse;
-			}).Async().ConfigureAwait(false)).UfxReply<HeartBeatResponse>();
 		}
 		/// <summary>
 		/// The returned position is copied into Position so the caller can ask for the next page;

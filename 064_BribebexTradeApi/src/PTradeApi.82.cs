@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
             // An empty or null stock account falls back to the account held for the request's
             // exchange, so callers may leave it blank.
             var stockAccount = string.IsNullOrEmpty(request.StockAccount)
-                ? GetShareAccountByMarket(request.ExchangeType)
+                ? GetStockAccount(request.ExchangeType)
                 : request.StockAccount;                
 
             var fun = new UfxFunction(this.SysNodeId)

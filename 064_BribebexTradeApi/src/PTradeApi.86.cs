@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
 		public async Task<Reply<RefLendAmountResponse>> QueryRefLendAmount(RefLendAmountQryRequest request)
 		{
 			var reply = (new Reply<RefLendAmountResponse>());
-			var stockAccount = GetAccountByMarket(request.ExchangeType);
+			var stockAccount = GetStockAccount(request.ExchangeType);
 			await new UfxFunction(SysNodeId)
 			{
 				FunctionNo = 362982,
@@ -93,7 +93,7 @@ namespace Bribebex.TradeApi
 		    // Overwritten with 0 at the top of every pass before it is read, so this starting
 		    // value never reaches the loop condition.
 		    var count = request.QueryRequestNum;
-		    var stockAccount = GetAccountByMarket(request.ExchangeType);
+		    var stockAccount = GetStockAccount(request.ExchangeType);
 		    var positionStr = "";
 		    do
 		    {
@@ -204,7 +204,7 @@ namespace Bribebex.TradeApi
 		public async Task<Reply<RefExtConfirmResponse>> ExtendRefLendCompact(RefExtConfirmRequest request)
 		{
             var reply = new Reply<RefExtConfirmResponse>();
-            var stockAccount = GetAccountByMarket(request.ExchangeType);
+            var stockAccount = GetStockAccount(request.ExchangeType);
 			await new UfxFunction(SysNodeId)
 			{
 				FunctionNo = 362984,

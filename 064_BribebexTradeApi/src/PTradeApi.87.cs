@@ -9,7 +9,7 @@ namespace Bribebex.TradeApi
 {
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
-        public async Task<Reply<RefExtConfirmResponse>> co_RefExtConfirm(RefExtConfirmRequest request)
+        public async Task<Reply<RefExtConfirmResponse>> RefExtConfirm(RefExtConfirmRequest request)
         {
             var reply = new Reply<RefExtConfirmResponse>();
 
@@ -91,7 +91,7 @@ namespace Bribebex.TradeApi
         /// fields with other types (op_entrust_way as Char, branch_no and PreendDate as Int), so
         /// the two calls cannot share one packer body.
         /// </summary>
-        public async Task<Reply<RefAdvanceReportResponse>> co_RefAdvanceReport(RefAdvanceReportRequest request)
+        public async Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request)
         {
             var reply = new Reply<RefAdvanceReportResponse>();
             string stockaccount = GetStockAccount(request.ExchangeType);
@@ -163,7 +163,7 @@ namespace Bribebex.TradeApi
         /// Asks the back office for a challenge code for the login flow and returns the code, the
         /// algorithm index and the challenge count.
         /// </summary>
-        public async Task<Reply<ChallengeResponse>> co_Challenge(ChallengeRequest request)
+        public async Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request)
         {
             var reply = new Reply<ChallengeResponse>();
 
@@ -234,7 +234,7 @@ namespace Bribebex.TradeApi
         /// Looks up data-dictionary entries by dict_entry and subentry and returns every row the
         /// back office sends, possibly none.
         /// </summary>
-        public async Task<Reply<DictQryResponse>> co_DictQry(DictQryRequest request)
+        public async Task<Reply<DictQryResponse>> QueryDict(DictQryRequest request)
         {
             var reply = new Reply<DictQryResponse>();
 

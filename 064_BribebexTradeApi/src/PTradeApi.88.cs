@@ -29,7 +29,7 @@ namespace Bribebex.TradeApi
 
             // The stock account is looked up once, from the request's exchange type, before
             // packing starts. It is then sent in place of any account carried on the request.
-            var stockAccount = GetStockAccountByExchangeType(request.ExchangeType);
+            var stockAccount = GetStockAccount(request.ExchangeType);
 
             // The call is awaited, so the reply is only returned after the unpacker or the
             // exception handler has run.
@@ -144,7 +144,7 @@ namespace Bribebex.TradeApi
             // The reply is shared with the handlers below and is always returned, whether the call
             // succeeded or failed.
             var reply = new Reply<BondBidBookEntrustResponse>();
-            var stockAccount = GetStockAccountByExchangeType(request.ExchangeType);
+            var stockAccount = GetStockAccount(request.ExchangeType);
           
             await new UfxFunction(SysNodeId)
             {

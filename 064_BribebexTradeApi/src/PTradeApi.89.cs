@@ -155,7 +155,7 @@ namespace Bribebex.TradeApi
         /// negotiated order. Its column list is ordered differently, so the values below follow
         /// this method's own list and must not be copied from BondConsultEntrust.
         /// </summary>
-        public async Task<Reply<BondConsultComfirmEntrustResponse>> BondConsultConfirmEntrust(BondConsultComfirmEntrustRequest request)
+        public async Task<Reply<BondConsultComfirmEntrustResponse>> BondConsultComfirmEntrust(BondConsultComfirmEntrustRequest request)
         {
             var reply = new Reply<BondConsultComfirmEntrustResponse>();
 

@@ -96,12 +96,12 @@ namespace Bribebex.TradeApi
         {
             // The flag is only ever set here, never cleared, so once a matching text is seen later
             // messages are not checked again.
-            if (!W98GtreUsA)
+            if (!ReloginRequired)
             {
                 // Any one of these colour words anywhere in the text is enough to set the flag.
                 if (i.Contains("蓝色") || i.Contains("黄色") || i.Contains("红色") || i.Contains("黑色"))
                 {
-                    W98GtreUsA = true;
+                    ReloginRequired = true;
                 }
             }
         }

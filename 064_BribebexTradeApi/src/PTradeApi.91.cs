@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        async Task<Reply<BondTradeBtTransInfoQryResponse>> ISecuApi.QueryBondTradeBtTransInfoAsync(BondTradeBtTransInfoQryRequest request)
+        async Task<Reply<BondTradeBtTransInfoQryResponse>> ISecuApi.BondTradeBtTransInfoQry(BondTradeBtTransInfoQryRequest request)
         {
             // The reply collects rows from every page. On error it keeps the rows gathered before
             // the failure.
@@ -186,7 +186,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        async Task<Reply<ExtuserAgencyQryResponse>> ISecuApi.QueryExtuserAgencyAsync(ExtuserAgencyQryRequest request)
+        async Task<Reply<ExtuserAgencyQryResponse>> ISecuApi.ExtuserAgencyQry(ExtuserAgencyQryRequest request)
         {
             // The reply accumulates agencies across all pages. Rows fetched before an error stay
             // in it.

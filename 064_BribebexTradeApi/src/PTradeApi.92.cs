@@ -130,7 +130,7 @@ namespace Bribebex.TradeApi
         /// Collects bond trader rows page by page using function 362967, with the same stop rules
         /// as QueryBrokerAccount. Rows read before an error are kept.
         /// </summary>
-        public async Task<Reply<ExtuserBondTraderQryResponse>> QueryTrader(ExtuserBondTraderQryRequest request)
+        public async Task<Reply<ExtuserBondTraderQryResponse>> ExtuserBondTraderQry(ExtuserBondTraderQryRequest request)
         {
 
             char pageFlag = '1';
@@ -249,7 +249,7 @@ namespace Bribebex.TradeApi
         /// Collects bond investor rows page by page using function 362968. The fields differ from
         /// the trader query: bond_investor_id replaces trader_id and default_trader_flag.
         /// </summary>
-        public async Task<Reply<ExtuserBondInvestorInfoQryResponse>> QueryInverstor(ExtuserBondInvestorInfoQryRequest request)
+        public async Task<Reply<ExtuserBondInvestorInfoQryResponse>> ExtuserBondInvestorInfoQry(ExtuserBondInvestorInfoQryRequest request)
         {
 
             char pageFlag = '1';

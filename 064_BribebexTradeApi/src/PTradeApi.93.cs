@@ -1,4 +1,5 @@
 using System;
+using JetBrains.Annotations;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using TORREBEX.Communication;

@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// Gathers every page of bond bidding price quotes into one reply. Rows from all pages are
         /// appended to the same Result list in the order received.
         /// </summary>
-        public async Task<Reply<BondBidCbpPriceQryResponse>> BondBidCbpPriceQryAsync(BondBidCbpPriceQryRequest request)
+        public async Task<Reply<BondBidCbpPriceQryResponse>> BondBidCbpPriceHqQry(BondBidCbpPriceQryRequest request)
         {
             var reply = new Reply<BondBidCbpPriceQryResponse>();
             var count = request.QueryRequestNum;
@@ -167,7 +167,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// Single call with no paging. Every row the back end returns becomes one record in Result.
         /// </summary>
-        public async Task<Reply<RiskSettingQryResponse>> RiskSettingQryAsync(RiskSettingQryRequest request)
+        public async Task<Reply<RiskSettingQryResponse>> QueryRiskSetting(RiskSettingQryRequest request)
         {
             // An empty Result with no error means the back end returned no rows.
             var reply = new Reply<RiskSettingQryResponse>();

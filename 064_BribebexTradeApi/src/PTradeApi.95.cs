@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 风险监测股票查询
         /// </summary>
-        public async Task<Reply<RiskMonitorStockQryResponse>> RiskMonitorStockQry(RiskMonitorStockQryRequest request)
+        public async Task<Reply<RiskMonitorStockQryResponse>> QueryRiskMonitorStock(RiskMonitorStockQryRequest request)
         {
             Reply<RiskMonitorStockQryResponse> reply = new Reply<RiskMonitorStockQryResponse>();
             var response = new UfxFunction(SysNodeId)
@@ -86,7 +86,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 异常证券风控监测
         /// </summary>
-        public async Task<Reply<RiskTriggerInfoSaveResponse>> RiskTriggerInfoSave(RiskTriggerInfoSaveRequest request)
+        public async Task<Reply<RiskTriggerInfoSaveResponse>> SaveRiskTriggerInfo(RiskTriggerInfoSaveRequest request)
         {
             Reply<RiskTriggerInfoSaveResponse> reply = new Reply<RiskTriggerInfoSaveResponse>();
 

@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi {
         /// <summary>
         /// 查询投资风险预警关系
         /// </summary>
-        public async Task<Reply<RiskTriggerInfoQryResponse>> RiskTriggerInfoQry(RiskTriggerInfoQryRequest request) {
+        public async Task<Reply<RiskTriggerInfoQryResponse>> QueryRiskTriggerInfo(RiskTriggerInfoQryRequest request) {
             // pageFlag, count and positionStr are captured by the handlers below. The unpacker
             // writes them during the awaited Call, and the loop condition then reads them to
             // decide whether another page is needed.
@@ -133,7 +133,7 @@ namespace Bribebex.TradeApi {
         /// <summary>
         /// 查询历史投资风险预警关系
         /// </summary>
-        public async Task<Reply<RiskTriggerInfoQryResponse>> HisRiskTriggerInfoQry(RiskTriggerInfoQryRequest request) {
+        public async Task<Reply<RiskTriggerInfoQryResponse>> QueryHisRiskTriggerInfo(RiskTriggerInfoQryRequest request) {
             // The paging rules match the current-record query: the loop stops on an error, a
             // last-row flag other than '1', an empty page, or an empty cursor.
             char pageFlag = '1';
@@ -232,7 +232,7 @@ namespace Bribebex.TradeApi {
         }
 
         // 代理协议查询（查询对账单）
-        public async Task<Reply<ExteilgAgreementQryResponse>> ExteilgAgreementQry(ExteilgAgreementQryRequest request) {
+        public async Task<Reply<ExteilgAgreementQryResponse>> QueryExteilgAgreement(ExteilgAgreementQryRequest request) {
             // This query pages by page fullness rather than by a flag. No header is packed for it.
             var reply = new Reply<ExteilgAgreementQryResponse>();
             int count = request.QueryRequestNum;

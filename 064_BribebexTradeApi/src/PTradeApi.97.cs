@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
         }
 
         //协议模板查询
-        public async Task<Reply<ExteilgTemplateQryResponse>> ExteilRelyQry(ExteilgTemplateQryRequest request)
+        public async Task<Reply<ExteilgTemplateQryResponse>> QueryExteilgTemplate(ExteilgTemplateQryRequest request)
         {
             var reply = new Reply<ExteilgTemplateQryResponse>();
             await new UfxFunction(SysNodeId)

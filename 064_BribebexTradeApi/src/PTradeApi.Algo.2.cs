@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询策略详细信息
         /// </summary>
-        public async Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfo(QueryStrategyInfoRequest request)
+        public async Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfos(QueryStrategyInfoRequest request)
         {
             var reply = new Reply<QueryStrategyInfoResponse>();
             // Virtual trading accounts get an error reply straight away and never reach the
@@ -123,7 +123,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询H5策略下详细信息
         /// </summary>
-        public async Task<Reply<QueryH5StrategyInfoResponse>> QueryH5StrategyInfo(QueryH5StrategyInfoRequest request)
+        public async Task<Reply<QueryH5StrategyInfoResponse>> QueryH5StrategyInfos(QueryH5StrategyInfoRequest request)
         {
             var reply = new Reply<QueryH5StrategyInfoResponse>();
             if (IsVirtualTrad)
@@ -187,7 +187,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查询策略参数详细信息以及逻辑详细信息
         /// </summary>
-        public async Task<Reply<QueryStrategyParameterResponse>> QueryStrategyParameter(QueryStrategyParameterRequest request)
+        public async Task<Reply<QueryStrategyParameterResponse>> QueryStrategyParameters(QueryStrategyParameterRequest request)
         {
             // 参数列表
             var reply = new Reply<QueryStrategyParameterResponse>();

@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// Collects algorithmic fills batch by batch with a position cursor and appends every row
         /// to a single reply. Rows already added stay in the reply if a later batch fails.
         /// </summary>
-        public async Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeal(QueryAlgoDealRequest request)
+        public async Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeals(QueryAlgoDealRequest request)
         {
             var reply = new Reply<QueryAlgoDealResponse>();
 
@@ -145,7 +145,7 @@ namespace Bribebex.TradeApi
         /// Collects algorithmic fills page by page starting from request.PageIndex. The first reply
         /// gives the total, and paging continues until that many rows have been fetched.
         /// </summary>
-        public async Task<Reply<QueryAlgoDealResponse>> QueryAlgoDealByPage(QueryAlgoDealRequest request)
+        public async Task<Reply<QueryAlgoDealResponse>> QueryH5AlgoDeals(QueryAlgoDealRequest request)
         {
             var reply = new Reply<QueryAlgoDealResponse>();
 

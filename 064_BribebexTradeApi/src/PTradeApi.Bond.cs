@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        public async Task<Reply<ExtfinTransinfoQyrResponse>> BondTransQueryAsync(ExtfinTransinfoQyrRequest request)
+        public async Task<Reply<ExtfinTransinfoQyrResponse>> QueryExtfinTransinfo(ExtfinTransinfoQyrRequest request)
         {
             Reply<ExtfinTransinfoQyrResponse> reply = new Reply<ExtfinTransinfoQyrResponse>();
             char pageFlag = '1';
@@ -318,7 +318,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求</param>
         /// <returns></returns>
-        public async Task<Reply<InsideFundSubcribeResponse>> InsideFundSubcribeAsync(InsideFundSubcribeRequest request)
+        public async Task<Reply<InsideFundSubcribeResponse>> InsideFundSubcribe(InsideFundSubcribeRequest request)
         {
             Reply<InsideFundSubcribeResponse> reply = new Reply<InsideFundSubcribeResponse>();
             // The stock account sent with the request is looked up from the exchange type. No

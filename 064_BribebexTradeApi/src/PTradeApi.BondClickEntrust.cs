@@ -129,7 +129,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求参数</param>
         /// <returns>请求结果。</returns>
-        public async Task<Reply<BondClickRspEntrustResponse>> RequestBondClickRspEntrust(BondClickRspEntrustRequest request)
+        public async Task<Reply<BondClickRspEntrustResponse>> BondClickComfirmEntrust(BondClickRspEntrustRequest request)
         {
             // Sends a response to a counterparty quote under function 362218. It carries the
             // request's own trading fields plus the counterparty's trader, agency, investor and

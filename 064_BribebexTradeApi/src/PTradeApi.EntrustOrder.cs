@@ -9,13 +9,13 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 股票委托
         /// </summary>
-        public async Task<Reply<EntrustResponse>> AsyncEntrust(EntrustRequest request)
+        public async Task<Reply<EntrustResponse>> HKEntrust(EntrustRequest request)
         {
             var reply = new Reply<EntrustResponse>();
 
             // The account is resolved before the call, so the packer closure captures a fixed
             // value for this exchange.
-            string stockAccount = GetStockAcount(request.ExchangeType);
+            string stockAccount = GetStockAccount(request.ExchangeType);
 
             await new UfxFunction(SysNodeId)
             {
@@ -172,7 +172,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 股票撤单
         /// </summary>
-        public async Task<Reply<WithdrawResponse>> AsyncWithdraw(WithdrawRequest request)
+        public async Task<Reply<WithdrawResponse>> HKWithdraw(WithdrawRequest request)
         {
             var reply = new Reply<WithdrawResponse>();
 
@@ -180,7 +180,7 @@ namespace Bribebex.TradeApi
             // packed below, and the caller sees the converted value afterwards.
             request.EntrustNo = GetWithDrawEntrustNo(request.EntrustNo);
 
-            string stockAccount = GetStockAcount(request.ExchangeType);
+            string stockAccount = GetStockAccount(request.ExchangeType);
 
             await new UfxFunction(SysNodeId)
             {
@@ -265,7 +265,7 @@ namespace Bribebex.TradeApi
         /// 获取当天委托
         /// </summary>
         /// <returns></returns>
-        public async Task<Reply<EntrustQryResponse>> AsyncEntrustQry(EntrustQryRequest request)
+        public async Task<Reply<EntrustQryResponse>> QueryHKEntrust(EntrustQryRequest request)
         {
             // Rows from every page collect in this one reply. If a later page fails, the rows
             // already gathered stay in the reply next to the error.

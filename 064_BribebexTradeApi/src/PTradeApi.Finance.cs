@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资融券/融资融券直还金额
         /// </summary>
-        public async Task<Reply<MarginEntransAmountQryResponse>> GetEnableEntransAmountAsync(
+        public async Task<Reply<MarginEntransAmountQryResponse>> QueryMarginEntransAmount(
             MarginEntransAmountQryRequest request)
         {
             // The reply is always returned, so callers must check it for an error instead of
@@ -99,7 +99,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资标的证券查询
         /// </summary>
-        public async Task<Reply<MarginTargetStockInfoQryResponse>> QueryMarginTargetStockAsync(
+        public async Task<Reply<MarginTargetStockInfoQryResponse>> QueryMarginTargetStockInfo(
             MarginTargetStockInfoQryRequest request)
         {
             // The page flag starts at '1' so that the first page is always requested.
@@ -107,7 +107,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<MarginTargetStockInfoQryResponse>();
             // While a relogin is pending, the reply is filled with an error and returned before
             // any service call.
-            if (IsReloginRequired)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -214,7 +214,7 @@ namespace Bribebex.TradeApi
                     {
                         reply.SetError(ex.Message);
                         // The error text is checked for a relogin condition. Once that is set,
-                        // later queries return at the IsReloginRequired check without calling the
+                        // later queries return at the ReloginRequired check without calling the
                         // service.
                         DetectReloginRequired(ex.Message);
                     }
@@ -238,7 +238,7 @@ namespace Bribebex.TradeApi
             MarginCompactQryRequest request)
         {
             var reply = new Reply<MarginCompactQryResponse>();
-            if (IsReloginRequired)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -359,7 +359,7 @@ namespace Bribebex.TradeApi
                         // by the cursor, page flag and row count.
                         reply.SetError(ex.Message);
                         // A relogin condition detected here makes later queries return early at
-                        // the IsReloginRequired check.
+                        // the ReloginRequired check.
                         DetectReloginRequired(ex.Message);
                     }
                 }.Call();

@@ -71,7 +71,7 @@ namespace Bribebex.TradeApi
         /// Lists the agreements signed under a fund account. In T3 mode it sends a JSON service-bus
         /// message; otherwise it sends a binary packet.
         /// </summary>
-        public async Task<Reply<AgreementSignRecordQryResponse>> AgreementSignRecordQry(AgreementSignRecordQryRequest request)
+        public async Task<Reply<AgreementSignRecordQryResponse>> QueryAgreementSignRecord(AgreementSignRecordQryRequest request)
         {
             var reply = new Reply<AgreementSignRecordQryResponse>();
 
@@ -206,7 +206,7 @@ namespace Bribebex.TradeApi
         /// Withdraws the agreements listed in request.AgreementInfos. The gateway sends back no
         /// rows, so the reply only reports errors.
         /// </summary>
-        public async Task<Reply<AgreementInfoWithdrawResponse>> AgreementInfoWithdraw(AgreementInfoWithdrawRequest request)
+        public async Task<Reply<AgreementInfoWithdrawResponse>> WithdrawAgreementInfo(AgreementInfoWithdrawRequest request)
         {
             var reply = new Reply<AgreementInfoWithdrawResponse>();
 

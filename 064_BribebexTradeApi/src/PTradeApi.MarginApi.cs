@@ -9,13 +9,13 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资客户利率查询
         /// </summary>
-        public async Task<Reply<MarginClientRateResponse>> MarginClientRateQryAPI(MarginClientRateRequest request)
+        public async Task<Reply<MarginClientRateResponse>> QueryMarginClientRate(MarginClientRateRequest request)
         {
             var reply = new Reply<MarginClientRateResponse>();
 
             // Once a relogin is required, the call is refused before anything is sent, and the
             // reply comes back carrying the error.
-            if (NeedRelogin)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -86,7 +86,7 @@ namespace Bribebex.TradeApi
                     reply.SetError(ex.Message);
 
                     // Marks the session for relogin when the message calls for it, so that later
-                    // calls stop at the NeedRelogin check.
+                    // calls stop at the ReloginRequired check.
                     DetectReloginRequired(ex.Message);
                 }
             }.Call();
@@ -97,11 +97,11 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资融券标的证券查询
         /// </summary>
-        public async Task<Reply<MarginEnSloSecuResponse>> MarginEnSloSecuQryAPI(MarginEnSloSecuRequest request)
+        public async Task<Reply<MarginEnSloSecuResponse>> QueryMarginEnSloSecu(MarginEnSloSecuRequest request)
         {
             var reply = new Reply<MarginEnSloSecuResponse>();
 
-            if (NeedRelogin)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -241,7 +241,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<MarginCompactApplyQryResponse>();
 
-            if (NeedRelogin)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -13,11 +13,11 @@ namespace Bribebex.TradeApi
         /// Places a merge order under function 362205. The reply always comes back; on failure it
         /// carries the exception message instead of an order number.
         /// </summary>
-        public async Task<Reply<EntrustResponse>> HandleAHFundMerge(AHFundMergeRequest request)
+        public async Task<Reply<EntrustResponse>> AHFundMerge(AHFundMergeRequest request)
         {
             // Resolved before the call so the same account is sent in the stock_account slot
             // below. The caller does not choose it; it depends only on the exchange type.
-            string stockAccount = FooGBiRKyB(request.ExchangeType);
+            string stockAccount = GetStockAccount(request.ExchangeType);
 
             var reply = new Reply<EntrustResponse>();
             await new UfxFunction(this.SysNodeId)
@@ -91,9 +91,9 @@ namespace Bribebex.TradeApi
         /// Places a split order under function 362206. It carries the same fields as a merge except
         /// registe_sure_flag, and it handles errors the same way.
         /// </summary>
-        public async Task<Reply<EntrustResponse>> HandleAHFundSplit(AHFundSplitRequest request)
+        public async Task<Reply<EntrustResponse>> AHFundSplit(AHFundSplitRequest request)
         {
-            string stockAccount = FooGBiRKyB(request.ExchangeType);
+            string stockAccount = GetStockAccount(request.ExchangeType);
 
             var reply = new Reply<EntrustResponse>();
             await new UfxFunction(this.SysNodeId)
@@ -155,9 +155,9 @@ namespace Bribebex.TradeApi
         /// Places a conversion order under function 362207. Its layout is the merge layout without
         /// registe_sure_flag, plus trans_code.
         /// </summary>
-        public async Task<Reply<EntrustResponse>> HandleAHFundTrans(AHFundTransRequest request)
+        public async Task<Reply<EntrustResponse>> AHFundTrans(AHFundTransRequest request)
         {
-            string stockAccount = FooGBiRKyB(request.ExchangeType);
+            string stockAccount = GetStockAccount(request.ExchangeType);
 
             var reply = new Reply<EntrustResponse>();
             await new UfxFunction(this.SysNodeId)
@@ -223,7 +223,7 @@ namespace Bribebex.TradeApi
         /// Queries how much of a listed fund can be merged or split, under function 362230. Unlike
         /// the order methods, it takes the stock account from the request as given.
         /// </summary>
-        public async Task<Reply<LOFMergeSplitAmountQryResponse>> HandleLOFMergeSplitAmountQry(LOFMergeSplitAmountQryRequest request)
+        public async Task<Reply<LOFMergeSplitAmountQryResponse>> QueryLOFMergeSplitAmount(LOFMergeSplitAmountQryRequest request)
         {
             string stockAccount = request.StockAccount;
 

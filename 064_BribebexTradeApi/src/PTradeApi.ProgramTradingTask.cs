@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        async Task<Reply<StrategySchemeInfoQryResponse>> ITradeApi.StrategySchemeInfoQry(StrategySchemeInfoQryRequest request)
+        async Task<Reply<StrategySchemeInfoQryResponse>> ISecuApi.QueryStrategySchemeInfo(StrategySchemeInfoQryRequest request)
         {
             var reply = new Reply<StrategySchemeInfoQryResponse>();
             int count = request.QueryRequestNum;
@@ -162,7 +162,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        async Task<Reply<StrategySchemePauseResponse>> ITradeApi.StrategySchemePause(StrategySchemePauseRequest request)
+        async Task<Reply<StrategySchemePauseResponse>> ISecuApi.StrategySchemePause(StrategySchemePauseRequest request)
         {
             var reply = new Reply<StrategySchemePauseResponse>();
 
@@ -224,7 +224,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        async Task<Reply<StrategySchemeBuildResponse>> ITradeApi.StrategySchemeBuild(StrategySchemeBuildRequest request)
+        async Task<Reply<StrategySchemeBuildResponse>> ISecuApi.StrategySchemeBuild(StrategySchemeBuildRequest request)
         {
             var reply = new Reply<StrategySchemeBuildResponse>();
 
@@ -278,19 +278,6 @@ namespace Bribebex.TradeApi
                 },
                 ExceptionHandler = ex => { reply.SetError(ex.Message); }
             }.Call();
-            return reply;
-        }
-
-        /// <summary>
-        /// 策略组合删除
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        async Task<Reply<StrategySchemeDeleteResponse>> ITradeApi.StrategySchemeDelete(StrategySchemeDeleteRequest request)
-        {
-            var reply = new Reply<StrategySchemeDeleteResponse>(); 
-
-            
             return reply;
         }
     }

@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        async Task<Reply<ExtfinCbsBprBptQyrResponse>> ISecuApi.ExtfinCbsBprBptQyr(ExtfinCbsBprBptQyrRequest request)
+        public async Task<Reply<ExtfinCbsBprBptQyrResponse>> QueryExtfinCbsBprBpt(ExtfinCbsBprBptQyrRequest request)
         {
             // Same paging scheme as the repurchase settlement query: marker starts empty and rows
             // accumulate in one reply.

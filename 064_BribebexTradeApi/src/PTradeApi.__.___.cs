@@ -219,7 +219,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        async Task<Reply<SecuBprEntrustQyrResponse>> ISecuApi.SecuBprEntrustQyr(SecuBprEntrustQyrRequest request)
+        public async Task<Reply<SecuBprEntrustQyrResponse>> QuerySecuBprEntrust(SecuBprEntrustQyrRequest request)
         {
             // One context serves every page of this call, carrying the marker and the reply from
             // page to page.

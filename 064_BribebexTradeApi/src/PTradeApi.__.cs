@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// Adds trading rights for a client through function 362971. Errors from the call come back
         /// inside the reply and are never thrown to the caller.
         /// </summary>
-        public async Task<Reply<ClientRightAddResponse>> ClientRightAddAsync(ClientRightAddRequest request)
+        public async Task<Reply<ClientRightAddResponse>> AddClientRight(ClientRightAddRequest request)
         {
             var reply = new Reply<ClientRightAddResponse>();
             await new UfxFunction(SysNodeId) { FunctionNo = 362971,
@@ -76,7 +76,7 @@ namespace Bribebex.TradeApi
         /// handling are done by a context object that holds the request and the reply across the
         /// callbacks.
         /// </summary>
-        public async Task<Reply<ClientRightQryResponse>> ClientRightQryAsync(ClientRightQryRequest request)
+        public async Task<Reply<ClientRightQryResponse>> QueryClientRight(ClientRightQryRequest request)
         {
             var context = new ClientRightQryContext();
             context.request = request;
@@ -108,7 +108,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// Sends a bond bidding reply through function 362238 and returns the entrust number.
         /// </summary>
-        public async Task<Reply<BondBidAnsEntrustResponse>> BondBidAnsEntrustAsync(BondBidAnsEntrustRequest request)
+        public async Task<Reply<BondBidAnsEntrustResponse>> BondBidAnsEntrust(BondBidAnsEntrustRequest request)
         {
             var reply = new Reply<BondBidAnsEntrustResponse>();
             // The shareholder account is looked up from the exchange type once, before packing,
@@ -211,7 +211,7 @@ namespace Bribebex.TradeApi
         /// Sends a bond bid ask through function 362237. It packs the same way as the bidding
         /// reply, but with a different set of fields.
         /// </summary>
-        public async Task<Reply<BondBidAskEntrustResponse>> BondBidAskEntrustAsync(BondBidAskEntrustRequest request)
+        public async Task<Reply<BondBidAskEntrustResponse>> BondBidAskEntrust(BondBidAskEntrustRequest request)
         {
             var reply = new Reply<BondBidAskEntrustResponse>();
             // The shareholder account is resolved from ExchangeType. ExchangeType is also packed

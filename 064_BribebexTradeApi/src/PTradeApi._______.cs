@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// not thrown to the caller. They come back as an error on the returned reply, so callers
         /// must check HasError before they read Response.
         /// </summary>
-        async public Task<Reply<BondInquiryQuoteEntrustResponse>> BondInquiryQuote(BondInquiryQuoteEntrustRequest request)
+        async public Task<Reply<BondInquiryQuoteEntrustResponse>> BondInquiryQuoteEntrust(BondInquiryQuoteEntrustRequest request)
         {
             // The stock account is resolved from the exchange type before the packer callback
             // runs, so the value is fixed by the time the request is built.

@@ -34,6 +34,12 @@ namespace Bribebex.TradeApi
         private int sysNodeIdStore;
 
         /// <summary>
+        /// Set once a server message asks for a new login (DetectReloginRequired); while set, the
+        /// queries return an error reply without calling the server.
+        /// </summary>
+        private bool ReloginRequired;
+
+        /// <summary>
         /// The setter stores the caller's list reference as given, with no copy and no null check.
         /// </summary>
         public List<StockAccountQryResponse> StockAccountInfos { get => accountInfoStore; set => accountInfoStore = value; }

@@ -88,7 +88,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<DayTradeStrategyHisFloatIncomeQryResponse>> DayTradeStrategyHisFloatIncomeQry(DayTradeStrategyHisFloatIncomeQryRequest request)
+        public async Task<Reply<DayTradeStrategyHisFloatIncomeQryResponse>> QueryDayTradeStrategyHisFloatIncome(DayTradeStrategyHisFloatIncomeQryRequest request)
         {
             var reply = new Reply<DayTradeStrategyHisFloatIncomeQryResponse>();
             var count = request.QueryRequestNum;
@@ -237,7 +237,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<StrategySchemeEntrustQryResponse>> StrategySchemeEntrustQry(StrategySchemeEntrustQryRequest request)
+        public async Task<Reply<StrategySchemeEntrustQryResponse>> QueryStrategySchemeEntrust(StrategySchemeEntrustQryRequest request)
         {
             var reply = new Reply<StrategySchemeEntrustQryResponse>();
             // Same paging scheme as the day-trade income query: pages are requested until one

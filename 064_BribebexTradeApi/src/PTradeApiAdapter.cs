@@ -158,7 +158,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		public async Task<Reply<ModifyPwdResponse>> ModifyClientPwd(ModifyPwdRequest request) {
+		public async Task<Reply<ModifyPwdResponse>> ModifyPwd(ModifyPwdRequest request) {
 			var reply0 = new Reply<ModifyPwdResponse>();
 			// The node comes from the last Login. It is 0 before any login and in XC mode.
 			var response0 = new UfxFunction(SysNodeId) {

@@ -13,7 +13,7 @@ public partial class PTradeApi
     /// <summary>
     /// 362506：策略投顾-方案细项暂停
     /// </summary>
-    public async Task<Reply<StrategySchemeDetailPauseResponse>> StrategySchemeDetailPauseAsync(StrategySchemeDetailPauseRequest request)
+    public async Task<Reply<StrategySchemeDetailPauseResponse>> StrategySchemeDetailPause(StrategySchemeDetailPauseRequest request)
     {
         // The reply is created before the call so that both the unpack handler and the exception
         // handler can fill it. Callers always get this object back, carrying either a serial

@@ -13,7 +13,7 @@ public partial class PTradeApi
     /// <summary>
     /// 362537：策略投顾-方案删除
     /// </summary>
-    public async Task<Reply<StrategySchemeDeleteResponse>> StrategySchemeDeleteAsync(StrategySchemeDeleteRequest request)
+    public async Task<Reply<StrategySchemeDeleteResponse>> StrategySchemeDelete(StrategySchemeDeleteRequest request)
     {
         // Delete works on a whole scheme. Unlike the detail-item calls, it sends no
         // SchemeDetailNo, leaving fourteen fields with StrategyNo last.

@@ -13,7 +13,7 @@ public partial class PTradeApi
     /// <summary>
     /// 362546：策略投顾-方案取消
     /// </summary>
-    public async Task<Reply<StrategySchemeWithdrawResponse>> StrategySchemeWithdrawAsync(StrategySchemeWithdrawRequest request)
+    public async Task<Reply<StrategySchemeWithdrawResponse>> StrategySchemeWithdraw(StrategySchemeWithdrawRequest request)
     {
         // Withdraw sends neither SchemeDetailNo nor StrategyNo. Its layout ends at SchemeNo, with
         // thirteen fields.

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// collecting all pages into one reply. Unlike the other two queries it uses a do-while
         /// loop, so the first request is always sent.
         /// </summary>
-        public async System.Threading.Tasks.Task<Reply<HisPurchaseMatchQryResponse>> HisPurchaseMatchQry(HisPurchaseMatchQryRequest request)
+        public async System.Threading.Tasks.Task<Reply<HisPurchaseMatchQryResponse>> QueryHisPurchaseMatch(HisPurchaseMatchQryRequest request)
         {
             string positionStr = "";
             // Seeded from F_True so that the exit test compares against the same constant. Rows

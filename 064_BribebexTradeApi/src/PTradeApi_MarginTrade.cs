@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 融资融券负债变动历史查询
         /// </summary>
-        public async Task<Reply<MarginDebtsChangeHisQryResponse>> MarginDebtsChange_his_Qry(MarginDebtsChangeHisQryRequest request)
+        public async Task<Reply<MarginDebtsChangeHisQryResponse>> QueryMarginHisDebtsChange(MarginDebtsChangeHisQryRequest request)
         {
             // Starts as '1' so the first page is always requested. Each row may overwrite it, and
             // the loop continues only while the last row read left it at '1'.
@@ -155,7 +155,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 限售股东额度查询
         /// </summary>
-        public async Task<Reply<LimitShareHolderQuoteQryResponse>> LimitShareHolderQuote_Qry(LimitShareHolderQuoteQryRequest request)
+        public async Task<Reply<LimitShareHolderQuoteQryResponse>> QueryLimitShareHolderQuote(LimitShareHolderQuoteQryRequest request)
         {
             // This query fetches a single page. No cursor is sent, so only the rows in the first
             // reply are returned.

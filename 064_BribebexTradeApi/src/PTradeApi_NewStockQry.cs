@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// same paging rules as the lottery-win query: stop on error, on a flag other than '1', on
         /// an empty page, or on an empty position string.
         /// </summary>
-        public async System.Threading.Tasks.Task<Reply<NewStockQryResponse>> NewStockQry(NewStockQryRequest request)
+        public async System.Threading.Tasks.Task<Reply<NewStockQryResponse>> QueryNewStock(NewStockQryRequest request)
         {
             // Empty for the first page. Afterwards it holds the last row's position_str so that
             // the server resumes after it.

@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 获取风险书信息
         /// </summary>
-        public async Task<Reply<RiskAgreementFileGetResponse>> RiskAgreementFileGetAsync(RiskAgreementFileGetRequest request)
+        public async Task<Reply<RiskAgreementFileGetResponse>> RiskAgreementFileGet(RiskAgreementFileGetRequest request)
         {
             // The exchange type is applied before the request is packed, so the call is made in
             // the context of the request's market.
@@ -96,7 +96,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 生成电子签名风险书编号
         /// </summary>
-        public async Task<Reply<RecordRiskAgreementSignFlowResponse>> RecordRiskAgreementSignFlowAsync(RecordRiskAgreementSignFlowRequest request)
+        public async Task<Reply<RecordRiskAgreementSignFlowResponse>> RecordRiskAgreementSignFlow(RecordRiskAgreementSignFlowRequest request)
         {
             ApplyExchangeType(request.ExchangeType);
             Reply<RecordRiskAgreementSignFlowResponse> reply = new Reply<RecordRiskAgreementSignFlowResponse>();
@@ -183,7 +183,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 风险书确认(ufx进行数据库存入风险书编号)
         /// </summary>
-        public async Task<Reply<RecordRiskAgreementSignBySignNoResponse>> RecordRiskAgreementSignBySignNoAsync(RecordRiskAgreementSignBySignNoRequest request)
+        public async Task<Reply<RecordRiskAgreementSignBySignNoResponse>> RecordRiskAgreementSignBySignNo(RecordRiskAgreementSignBySignNoRequest request)
         {
             ApplyExchangeType(request.ExchangeType);
             Reply<RecordRiskAgreementSignBySignNoResponse> reply = new Reply<RecordRiskAgreementSignBySignNoResponse>();

@@ -126,5 +126,7 @@ namespace Bribebex.TradeApi
                 m_ExchangeType = value;
             }
         }
+        public char SpreadType { get; set; }
+        public string StockAccount { get; set; }
     }
 }

@@ -1571,5 +1571,9 @@ namespace Bribebex.TradeApi
 				moneyType = value;
 			}
 		}
+		public double BusinessPrice { get; set; }
+		public int FreezeAmount { get; set; }
+		public char RealStatus { get; set; }
+		public char RealType { get; set; }
 	}
 }

@@ -35,6 +35,7 @@ namespace Bribebex.TradeApi
         /// 证券代码
         /// </summary>
         public string StockCode { get; set; }
+        public string FileSignFlag { get; set; }
     }
 
     /// <summary>

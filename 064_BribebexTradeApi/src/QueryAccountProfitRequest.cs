@@ -35,5 +35,20 @@ namespace Bribebex.TradeApi
         public QueryAccountProfitRequest(IUser user) : base(user)
         {
         }
+        public string AlgoAmount { get; set; }
+        public string AlgoselfFailRatio { get; set; }
+        public string Algoself_amount { get; set; }
+        public string BrokerNo { get; set; }
+        public int BusinessAmount { get; set; }
+        public string BusinessSelfAmount { get; set; }
+        public string Department { get; set; }
+        public int EntrustAmount { get; set; }
+        public string EntrustSelfAmount { get; set; }
+        public string SelfTradeSelfProportion { get; set; }
+        public string StockAccount { get; set; }
+        public string TotalCancelRatio { get; set; }
+        public string W5DayAvgBwsinessAmount { get; set; }
+        public string W5DayBusinessAmount { get; set; }
+        public string W5DaySelfBusinessAmount { get; set; }
     }
 }

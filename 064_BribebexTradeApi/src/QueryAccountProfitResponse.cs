@@ -164,5 +164,9 @@ namespace Bribebex.TradeApi
             }
         }
         #endregion
+        public int AlgoselfFailRatio { get; set; }
+        public string RetMessage { get; set; }
+        public int SelfTradeSelfProportion { get; set; }
+        public int TotalCancelRatio { get; set; }
     }
 }

@@ -12,5 +12,9 @@ namespace Bribebex.TradeApi
         public QueryAlgoOpenSetRequest(IUser user) : base(user)
         {
         }
+        public string BackType { get; set; }
+        public string BrokerNo { get; set; }
+        public string StockAccount { get; set; }
+        public int StrategyId { get; set; }
     }
 }

@@ -64,5 +64,8 @@ namespace Bribebex.TradeApi
             get => GetValue(() => AccumulatedDailyOpen);
             set => SetValue(() => AccumulatedDailyOpen, value);
         }
+        public string SetsText { get; set; }
+        public string StrategyName { get; set; }
+        public int StrategyNo { get; set; }
     }
 }

@@ -10,5 +10,8 @@ namespace Bribebex.TradeApi
         public QueryAlgobusFrontIdRequest(IUser user) : base(user)
         {
         }
+        public string BrokerNo { get; set; }
+        public string StockAccount { get; set; }
+        public string TransType { get; set; }
     }
 }

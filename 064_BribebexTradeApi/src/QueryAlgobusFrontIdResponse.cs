@@ -34,5 +34,8 @@ namespace Bribebex.TradeApi
             }
         }
         #endregion
+        public int DealCount { get; set; }
+        public int FrontEntrustNo { get; set; }
+        public string RetMessage { get; set; }
     }
 }

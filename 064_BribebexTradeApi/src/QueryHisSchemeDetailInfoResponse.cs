@@ -451,5 +451,21 @@ namespace Bribebex.TradeApi
 			buyDetailInfo.CanceledTimes += sellDetailInfo.CanceledTimes;
 			return buyDetailInfo;
 		}
+		public int AlgoQuantity { get; set; }
+		public string AlgostrategyParams { get; set; }
+		public double BuyScale { get; set; }
+		public double CommissionRate { get; set; }
+		public string CreateCause { get; set; }
+		public int CreateTime { get; set; }
+		public string ExchangeType { get; set; }
+		public int InstanceId { get; set; }
+		public int PendingOrderCount { get; set; }
+		public string RevokeCause { get; set; }
+		public string SchemeBusinessItem { get; set; }
+		public string SchemeEndTime { get; set; }
+		public string SchemeName { get; set; }
+		public string SchemeStartTime { get; set; }
+		public char SchemeStatus { get; set; }
+		public double TransactionFee { get; set; }
 	}
 }

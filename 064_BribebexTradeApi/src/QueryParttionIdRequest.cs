@@ -10,5 +10,6 @@ namespace Bribebex.TradeApi
         {
             this.AssetProp = '0';
         }
+        public string UftCode { get; set; }
     }
 }

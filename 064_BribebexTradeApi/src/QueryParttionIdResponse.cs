@@ -9,5 +9,9 @@ namespace Bribebex.TradeApi
         /// 分区号
         /// </summary>
         public int ParttionId { get; set; }
+        public string ClientId { get; set; }
+        public string PartitionId { get; set; }
+        public string UftCode { get; set; }
+        public string UftKeyCode { get; set; }
     }
 }

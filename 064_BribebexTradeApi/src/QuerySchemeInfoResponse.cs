@@ -340,5 +340,14 @@ namespace Bribebex.TradeApi
             Schedule = info.Schedule;
             UpdateItemId = info.UpdateItemId;
         }
+        public int AlgoId { get { return GetValue(() => AlgoId); } set { SetValue(() => AlgoId, value); } }
+        public string AlgoName { get { return GetValue(() => AlgoName); } set { SetValue(() => AlgoName, value); } }
+        public string AlgoType { get { return GetValue(() => AlgoType); } set { SetValue(() => AlgoType, value); } }
+        public string ClientEntrustNo { get { return GetValue(() => ClientEntrustNo); } set { SetValue(() => ClientEntrustNo, value); } }
+        public string EntrustNo { get { return GetValue(() => EntrustNo); } set { SetValue(() => EntrustNo, value); } }
+        public string SchemeCodeVc { get { return GetValue(() => SchemeCodeVc); } set { SetValue(() => SchemeCodeVc, value); } }
+        public int SchemeDate { get { return GetValue(() => SchemeDate); } set { SetValue(() => SchemeDate, value); } }
+        public string SchemeStatusExtend { get { return GetValue(() => SchemeStatusExtend); } set { SetValue(() => SchemeStatusExtend, value); } }
+        public int SchemeTime { get { return GetValue(() => SchemeTime); } set { SetValue(() => SchemeTime, value); } }
     }
 }

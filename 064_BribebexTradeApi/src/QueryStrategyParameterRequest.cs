@@ -20,5 +20,9 @@ namespace Bribebex.TradeApi
         public int StrategyProviderId { get; set; }
 
         public int StrategyId { get; set; }
+        public string DcuFlag { get; set; }
+        public int GradeType { get; set; }
+        public string StockCode { get; set; }
+        public string StockName { get; set; }
     }
 }

@@ -49,5 +49,8 @@ namespace Bribebex.TradeApi
             // The null-conditional call means a change with no subscribers is simply ignored.
             ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
+        public string MarketNo { get; set; }
+        public int StrategyController { get; set; }
+        public string StrategyParams { get; set; }
     }
 }

@@ -29,5 +29,6 @@ namespace Bribebex.TradeApi
         /// </summary>
         public char  ValidFlag { get; set; }
 
+        public string ProdCode { get; set; }
     }
 }

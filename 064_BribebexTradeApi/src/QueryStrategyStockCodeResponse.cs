@@ -24,6 +24,8 @@ namespace Bribebex.TradeApi
             get { return GetValue<bool>(() => IsChecked); }
             set { SetValue(() => IsChecked, value); }
         }
+        public string ProdCode { get; set; }
+        public string StockCodeList { get; set; }
     }
 
 }

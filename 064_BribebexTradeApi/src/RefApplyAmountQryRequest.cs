@@ -30,5 +30,9 @@ namespace Bribebex.TradeApi
         /// <remarks>字段长度（6）<br/>必填</remarks>
         public string StockCode {get;set;}
 
+        public string ApplyType { get; set; }
+        public string BrokerNo { get; set; }
+        public string CreditId { get; set; }
+        public string StockAccount { get; set; }
     }
 }

@@ -317,5 +317,30 @@ namespace Bribebex.TradeApi
         {
         }
 
+        public int Amount { get { return GetValue(() => Amount); } set { SetValue(() => Amount, value); } }
+        public char ApplyInterestType { get { return GetValue(() => ApplyInterestType); } set { SetValue(() => ApplyInterestType, value); } }
+        public char ApplyType { get { return GetValue(() => ApplyType); } set { SetValue(() => ApplyType, value); } }
+        public string ApplyTypeName { get { return GetValue(() => ApplyTypeName); } set { SetValue(() => ApplyTypeName, value); } }
+        public double Balance { get { return GetValue(() => Balance); } set { SetValue(() => Balance, value); } }
+        public string BranceName { get { return GetValue(() => BranceName); } set { SetValue(() => BranceName, value); } }
+        public int BranceNo { get { return GetValue(() => BranceNo); } set { SetValue(() => BranceNo, value); } }
+        public string CapitalAccount { get { return GetValue(() => CapitalAccount); } set { SetValue(() => CapitalAccount, value); } }
+        public string ClientId { get { return GetValue(() => ClientId); } set { SetValue(() => ClientId, value); } }
+        public string ClientName { get { return GetValue(() => ClientName); } set { SetValue(() => ClientName, value); } }
+        public int ConfirmTime { get { return GetValue(() => ConfirmTime); } set { SetValue(() => ConfirmTime, value); } }
+        public int CreditAmount { get { return GetValue(() => CreditAmount); } set { SetValue(() => CreditAmount, value); } }
+        public int CurDate { get { return GetValue(() => CurDate); } set { SetValue(() => CurDate, value); } }
+        public int CurTime { get { return GetValue(() => CurTime); } set { SetValue(() => CurTime, value); } }
+        public string CurUid { get { return GetValue(() => CurUid); } set { SetValue(() => CurUid, value); } }
+        public string EntrustItem { get { return GetValue(() => EntrustItem); } set { SetValue(() => EntrustItem, value); } }
+        public string EntrustNo { get { return GetValue(() => EntrustNo); } set { SetValue(() => EntrustNo, value); } }
+        public string Errormsg { get { return GetValue(() => Errormsg); } set { SetValue(() => Errormsg, value); } }
+        public int ExecuteType { get { return GetValue(() => ExecuteType); } set { SetValue(() => ExecuteType, value); } }
+        public string ExecuteTypeName { get { return GetValue(() => ExecuteTypeName); } set { SetValue(() => ExecuteTypeName, value); } }
+        public string ExecuteTypeName2 { get { return GetValue(() => ExecuteTypeName2); } set { SetValue(() => ExecuteTypeName2, value); } }
+        public int FetchType { get { return GetValue(() => FetchType); } set { SetValue(() => FetchType, value); } }
+        public string FetchTypeName { get { return GetValue(() => FetchTypeName); } set { SetValue(() => FetchTypeName, value); } }
+        public int FreezeAmt { get { return GetValue(() => FreezeAmt); } set { SetValue(() => FreezeAmt, value); } }
+        public int FrzNo { get { return GetValue(() => FrzNo); } set { SetValue(() => FrzNo, value); } }
     }
 }

@@ -12,5 +12,9 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="user">用户</param>
         public RefApplyEntrustQryRequest(IUser user):base(user){}
+        public string BrokerNo { get; set; }
+        public string DateEnd { get; set; }
+        public string DateStart { get; set; }
+        public string StockAccount { get; set; }
     }
 }

@@ -264,5 +264,6 @@ namespace Bribebex.TradeApi
         {
         }
 
+        public string RefApplyEntrustRecordObj { get { return GetValue(() => RefApplyEntrustRecordObj); } set { SetValue(() => RefApplyEntrustRecordObj, value); } }
     }
 }

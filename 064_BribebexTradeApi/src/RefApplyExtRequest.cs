@@ -18,5 +18,9 @@ namespace Bribebex.TradeApi
         /// <remarks>字段长度（10）<br/>必填</remarks>
         public string CashcompactId {get;set;}
 
+        public string BrokerNo { get; set; }
+        public int BusinessCount { get; set; }
+        public string CreditId { get; set; }
+        public string StockAccount { get; set; }
     }
 }

@@ -22,5 +22,6 @@ namespace Bribebex.TradeApi
         {
         }
 
+        public string RetMessage { get; set; }
     }
 }

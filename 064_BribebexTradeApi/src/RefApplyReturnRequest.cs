@@ -18,5 +18,9 @@ namespace Bribebex.TradeApi
         /// <remarks>本地文件返回</remarks>
         public string CashcompactId {get;set;}
 
+        public string BrokerNo { get; set; }
+        public int BusinessCount { get; set; }
+        public string CreditId { get; set; }
+        public string StockAccount { get; set; }
     }
 }

@@ -21,5 +21,6 @@ namespace Bribebex.TradeApi
         {
         }
 
+        public string RetMessage { get; set; }
     }
 }

@@ -59,5 +59,15 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <remarks>字段长度（10）<br/>必填</remarks>
         public string QuoteNo {get;set;}
+        public string BrokerNo { get; set; }
+        public int BusinessAmount { get; set; }
+        public string CloseType { get; set; }
+        public string CreditId { get; set; }
+        public string EntrustLbound { get; set; }
+        public double EntrustPrice { get; set; }
+        public string EntrustUbound { get; set; }
+        public string MarketNo { get; set; }
+        public string StockAccount { get; set; }
+        public string StockBsFlag { get; set; }
     }
 }

@@ -97,4 +97,8 @@ public class RefEntrustQryRequest : Request
 		: base(user)
 	{
 	}
+	public string BrokerNo { get; set; }
+	public string DateEnd { get; set; }
+	public string DateStart { get; set; }
+	public string StockAccount { get; set; }
 }

@@ -114,4 +114,6 @@ public class RefExtConfirmRequest : Request
 		: base(user)
 	{
 	}
+	public int CompactAmount { get; set; }
+	public int PreendDate { get; set; }
 }

@@ -23,4 +23,8 @@ public class RefLendCompactQryRequest : Request
 		: base(user)
 	{
 	}
+	public string DateFlag { get; set; }
+	public char QueryDirection { get; set; }
+	public char RefcompactStatus { get; set; }
+	public string StockCode { get; set; }
 }

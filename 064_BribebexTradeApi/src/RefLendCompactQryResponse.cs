@@ -316,5 +316,12 @@ namespace Bribebex.TradeApi
 			get { return GetValue(() => OpenDate); }
             set { SetValue(() => OpenDate, value); }
 		}
+		public double CompactInterest { get { return GetValue(() => CompactInterest); } set { SetValue(() => CompactInterest, value); } }
+		public int PostponeTimes { get { return GetValue(() => PostponeTimes); } set { SetValue(() => PostponeTimes, value); } }
+		public char RefcompactType { get { return GetValue(() => RefcompactType); } set { SetValue(() => RefcompactType, value); } }
+		public string RefpreapplyId { get { return GetValue(() => RefpreapplyId); } set { SetValue(() => RefpreapplyId, value); } }
+		public double RefusedRate { get { return GetValue(() => RefusedRate); } set { SetValue(() => RefusedRate, value); } }
+		public int UsedAmount { get { return GetValue(() => UsedAmount); } set { SetValue(() => UsedAmount, value); } }
+		public double UsedBalance { get { return GetValue(() => UsedBalance); } set { SetValue(() => UsedBalance, value); } }
 	}
 }

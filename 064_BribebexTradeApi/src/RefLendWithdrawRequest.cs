@@ -37,4 +37,8 @@ public class RefLendWithdrawRequest : Request
 		: base(user)
 	{
 	}
+	public string BrokerNo { get; set; }
+	public string CreditId { get; set; }
+	public string RefWithdrawObj { get; set; }
+	public string StockAccount { get; set; }
 }

@@ -9,5 +9,6 @@ namespace Bribebex.TradeApi
         ///委托编号
         /// </summary>
 		public string EntrustNo { get; set; }
+		public string RetMessage { get; set; }
 	}
 }

@@ -128,4 +128,13 @@ public class RefStkLendRequest : Request
 		: base(user)
 	{
 	}
+	public string BrokerNo { get; set; }
+	public int BusinessAmount { get; set; }
+	public string CloseType { get; set; }
+	public string CreditId { get; set; }
+	public string EntrustLbound { get; set; }
+	public double EntrustPrice { get; set; }
+	public string EntrustUbound { get; set; }
+	public string MarketNo { get; set; }
+	public string StockBsFlag { get; set; }
 }

@@ -14,5 +14,6 @@ namespace Bribebex.TradeApi
         ///基准利率
         /// </summary>
 		public double RefbaseRate { get; set; }
+		public string RetMessage { get; set; }
 	}
 }

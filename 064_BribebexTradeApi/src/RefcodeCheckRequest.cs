@@ -24,5 +24,7 @@ namespace Bribebex.TradeApi
         /// <remarks>字段长度（6）<br/>必填</remarks>
         public string StockCode {get;set;}
 
+        public string CreditID { get; set; }
+        public string MarketNo { get; set; }
     }
 }

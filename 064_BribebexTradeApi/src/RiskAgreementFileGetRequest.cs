@@ -51,4 +51,12 @@ public class RiskAgreementFileGetRequest : Request
 		: base(user)
 	{
 	}
+	public string ContactWay { get; set; }
+	public string DeviceID { get; set; }
+	public char EntrustBs { get; set; }
+	public string EntrustProp { get; set; }
+	public char EntrustType { get; set; }
+	public string Lseq { get; set; }
+	public string SignType { get; set; }
+	public string Version { get; set; }
 }

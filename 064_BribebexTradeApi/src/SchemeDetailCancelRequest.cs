@@ -34,6 +34,15 @@ namespace Bribebex.TradeApi
         /// 撤单明细列表
         /// </summary>
         public List<SchemeDetailCancelObj> SchemeDetailCancelObjs { get; set; }
+        public string AlgoOrdId { get; set; }
+        public string BrokerNo { get; set; }
+        public string BsFlag { get; set; }
+        public string MarketNo { get; set; }
+        public string MarketNoItem { get; set; }
+        public string SchemeDetailCancelObj { get; set; }
+        public string SchemeId { get; set; }
+        public string StockAccount { get; set; }
+        public string SubmittedNumber { get; set; }
     }
     /// <summary>
     /// One detail of a cancel: StockCode and MarketNo are required when cancelling a whole

@@ -67,5 +67,6 @@ namespace Bribebex.TradeApi
             get { return _schemeInsCodes; }
             set { _schemeInsCodes = value; }
         }
+        public string OperationErrorInfoOBJ { get; set; }
     }
 }

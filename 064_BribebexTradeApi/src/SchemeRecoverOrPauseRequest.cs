@@ -30,5 +30,8 @@ namespace Bribebex.TradeApi
         ///              '1': 算法启动或恢复交易请求
         /// </summary>
         public char SchemeOperateType { get; set; }
+        public string AlgoOrdid { get; set; }
+        public string SchemeId { get; set; }
+        public char Status { get; set; }
     }
 }

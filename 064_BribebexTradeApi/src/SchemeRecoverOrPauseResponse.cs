@@ -46,5 +46,6 @@ namespace Bribebex.TradeApi
             get { return _schemeCode; }
             set { _schemeCode = value; }
         }
+        public string PauseReCntOBJ { get; set; }
     }
 }

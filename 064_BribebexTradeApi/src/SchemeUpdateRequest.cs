@@ -40,5 +40,8 @@ namespace Bribebex.TradeApi
         /// 策略Id
         /// </summary>
         public int StrategyId { get; set; }
+        public string AlgoOrdid { get; set; }
+        public string OperateType { get; set; }
+        public string SchemeId { get; set; }
     }
 }

@@ -132,5 +132,8 @@ namespace Bribebex.TradeApi {
                 this.registeSureFlag = value;
             }
         }
+        public string ExchangeType { get; set; }
+        public string MoneyType { get; set; }
+        public string SysNodeId { get; set; }
     }
 }

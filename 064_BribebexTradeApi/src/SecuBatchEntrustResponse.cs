@@ -62,5 +62,9 @@ namespace Bribebex.TradeApi
         public SecuBatchEntrustResponse() : base()
         {
         }
+        public string EntrustFailList { get; set; }
+        public string FailCount { get; set; }
+        public string SuccessCount { get; set; }
+        public string TotalEntrustCount { get; set; }
     }
 }

@@ -188,5 +188,15 @@ namespace Bribebex.TradeApi
                 m_CashGroupProp = value;
             }
         }
+        public string BailAmount { get; set; }
+        public double EnableBalance { get; set; }
+        public string EtfTransFundamt { get; set; }
+        public string Ext1 { get; set; }
+        public string FundOrderId { get; set; }
+        public string NeedAutoQueryStktInfo { get; set; }
+        public string NetDeltaOpenQty { get; set; }
+        public string ShBondOrderqty { get; set; }
+        public string TradeAmount { get; set; }
+        public string TrdQuaUi { get; set; }
     }
 }

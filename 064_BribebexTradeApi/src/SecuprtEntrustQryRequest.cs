@@ -82,5 +82,8 @@ namespace Bribebex.TradeApi
 		private char queryType;
 
 		private string entrustProp;
+		public string ClientGroupID { get; set; }
+		public string PositionType { get; set; }
+		public string quantityType { get; set; }
 	}
 }

@@ -257,4 +257,5 @@ public class SecuprtEntrustRequest : Request {
             reitsExpandType = value;
         }
     }
+    public int BatchNo { get; set; }
 }

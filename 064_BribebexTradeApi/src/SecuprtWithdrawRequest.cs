@@ -26,5 +26,7 @@ namespace Bribebex.TradeApi
         public string ExchangeType { get; set; }
 
 
+        public string ContactInfo { get; set; }
+        public string IdentityType { get; set; }
     }
 }

@@ -15,5 +15,8 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public int EnableAmount { get; set; }
+        public string StockAccount { get; set; }
+        public string StockCode { get; set; }
     }
 }

@@ -42,5 +42,13 @@ namespace Bribebex.TradeApi {
             set; 
         }
 
+        public string BegELTime { get; set; }
+        public string CashOrderCount { get; set; }
+        public string CashValue { get; set; }
+        public string EndELTime { get; set; }
+        public string NeedAuth { get; set; }
+        public string StockCode { get; set; }
+        public string StockOrderCount { get; set; }
+        public string TurnoverCheck { get; set; }
     }
 }

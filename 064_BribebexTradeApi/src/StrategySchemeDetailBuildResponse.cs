@@ -8,5 +8,7 @@ namespace Bribebex.TradeApi
     public class StrategySchemeDetailBuildResponse : BindableBase, IResponse
     {
         public int SerialNo { get; set; }
+        public string ErrorInfo { get; set; }
+        public string FundAccount { get; set; }
     }
 }

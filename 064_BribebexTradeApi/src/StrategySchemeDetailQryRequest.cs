@@ -52,5 +52,13 @@ namespace Bribebex.TradeApi
 				this.schemeNo = value;
 			}
 		}
+		public string BeginNum { get; set; }
+		public string CustCompany { get; set; }
+		public string ExchangeType { get; set; }
+		public string IpAddress { get; set; }
+		public int ReportNo { get; set; }
+		public string SchemeDetailNo { get; set; }
+		public char SchemeDetailStatus { get; set; }
+		public string StockCode { get; set; }
 	}
 }

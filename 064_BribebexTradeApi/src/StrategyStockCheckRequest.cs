@@ -13,5 +13,13 @@ namespace Bribebex.TradeApi
         {
         }
 
+        public string AultpFlag { get; set; }
+        public string BsFlag { get; set; }
+        public int EntrustAmount { get; set; }
+        public double EntrustPrice { get; set; }
+        public string ExchangeType { get; set; }
+        public string MarketNo { get; set; }
+        public string SchemeCode { get; set; }
+        public string StockCode { get; set; }
     }
 }

@@ -36,5 +36,6 @@ namespace Bribebex.TradeApi
 			get { return GetValue(() => StrategyName); }
 			set { SetValue(() => StrategyName, value); }
 		}
+		public string FundAccount { get { return GetValue(() => FundAccount); } set { SetValue(() => FundAccount, value); } }
 	}
 }

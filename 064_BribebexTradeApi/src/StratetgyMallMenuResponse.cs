@@ -72,5 +72,6 @@ namespace Bribebex.TradeApi
         public int BeginDate { get; set; }
         public int EndDate { get; set; }
         public string LinkType { get; set; }
+        public string StrConfig { get; set; }
 	}
 }

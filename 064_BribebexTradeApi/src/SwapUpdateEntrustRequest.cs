@@ -105,6 +105,7 @@ namespace Bribebex.TradeApi
             }
         }
         #endregion
+        public string AlgoEntrustWithdrawObj { get; set; }
     }
 
     /// <summary>
@@ -115,6 +116,7 @@ namespace Bribebex.TradeApi
         public AlgoUpdateOpenSetResponse()
         {
         }
+        public string RetMessage { get; set; }
     }
 
     /// <summary>
@@ -225,5 +227,6 @@ namespace Bribebex.TradeApi
             }
         }
         #endregion
+        public string RetMessage { get; set; }
     }
 }

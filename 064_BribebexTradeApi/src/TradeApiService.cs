@@ -315,6 +315,7 @@ namespace Bribebex.TradeApi
         /// 报价
         /// </summary>
         public string QuoteNo { get; set; }
+        public string EntrustNo { get; set; }
     }
 
     //9742	全天候委托理财业务回购申报

@@ -178,6 +178,8 @@ namespace Bribebex.TradeApi
         /// and the base Request receives that user before any field is set.
         /// </summary>
         public WithdrawRequest(IUser user) : base(user) { }
+        public int BatchNo { get; set; }
+        public string StockCode { get; set; }
     }
     #endregion
 

@@ -33,9 +33,16 @@ namespace TORREBEX.Communication
     }
 
     /// <summary>
+    /// The unpacker seen as the result set of a reply; the trade API casts to it before reading rows.
+    /// </summary>
+    public interface IT2ResultSet : IT2UnPacker
+    {
+    }
+
+    /// <summary>
     /// Reads a packet row by row. A field that the packet lacks gives the default value.
     /// </summary>
-    public class T2UnPacker : IT2UnPacker
+    public class T2UnPacker : IT2ResultSet
     {
         private T2Sdk.T2UnPacker unpacker;
 
