@@ -4,6 +4,8 @@ using QUABERIX.Adapter.Communication.http;
 using QUABERIX.Adapter.Information;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
+using QUABERIX.Core;
+using MethodType = QUABERIX.Core.Method;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

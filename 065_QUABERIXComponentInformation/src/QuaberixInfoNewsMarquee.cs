@@ -302,7 +302,7 @@ namespace QUABERIX.Component.Information
         /// 主题变更
         /// </summary>
         /// <param name="value"></param>
-        public void MsgHandle(ThemeChangedMessage value, string srcHandleID = null)
+        public void MsgHandle(QUABERIX.Common.Models.ThemeChangedMessage value, string srcHandleID = null)
         {
             // Before the first successful fetch there is nothing to restyle.
             if (this.FMarqueeList == null)

@@ -93,6 +93,7 @@ namespace QUABERIX.Core
             Domain = string.Empty;
             Resource = string.Empty;
             Parameters = new NameValueCollection();
+            Headers = new NameValueCollection();
             IgnoreEmptyParameter = true;
             TimeOut = 50000;
         }
@@ -101,6 +102,8 @@ namespace QUABERIX.Core
         public string Resource { get; set; }
         public Method Method { get; set; }
         public NameValueCollection Parameters { get; private set; }
+        public NameValueCollection Headers { get; private set; }
+        public string ContentType { get; set; }
         public bool IgnoreEmptyParameter { get; set; }
         /// <summary>毫秒</summary>
         public int TimeOut { get; set; }
@@ -118,6 +121,12 @@ namespace QUABERIX.Core
             return this;
         }
 
+        public Request AddHeaders(string name, string value)
+        {
+            Headers.Add(name, value);
+            return this;
+        }
+
         public Request AddParameters(NameValueCollection parameters)
         {
             Parameters.Add(parameters);
@@ -128,8 +137,10 @@ namespace QUABERIX.Core
         public Response GetResponse()
         {
             var query = new StringBuilder();
+            string body = null;
             for (int i = 0; i < Parameters.Count; i++)
             {
+                if (!IgnoreEmptyParameter && string.IsNullOrEmpty(Parameters.GetKey(i))) { body = Parameters.Get(i); continue; }
                 if (IgnoreEmptyParameter && (string.IsNullOrEmpty(Parameters.GetKey(i)) || string.IsNullOrEmpty(Parameters.Get(i)))) continue;
                 if (query.Length > 0) query.Append('&');
                 query.Append(Parameters.GetKey(i)).Append('=').Append(HttpUtility.UrlEncode(Parameters.Get(i), Encoding.UTF8));
@@ -142,6 +153,7 @@ namespace QUABERIX.Core
             web.Method = verb;
             web.Proxy = null;
             web.Timeout = TimeOut;
+            web.Headers.Add(Headers);
             if (CookieContainer == null) CookieContainer = new CookieContainer();
             web.CookieContainer = CookieContainer;
             HttpWebResponse reply;
@@ -149,8 +161,8 @@ namespace QUABERIX.Core
             {
                 if (verb != "GET")
                 {
-                    web.ContentType = "application/x-www-form-urlencoded";
-                    var bytes = Encoding.UTF8.GetBytes(query.ToString());
+                    web.ContentType = ContentType ?? "application/x-www-form-urlencoded";
+                    var bytes = Encoding.UTF8.GetBytes(body ?? query.ToString());
                     using (var stream = web.GetRequestStream()) stream.Write(bytes, 0, bytes.Length);
                 }
                 reply = (HttpWebResponse)web.GetResponse();

@@ -16,6 +16,8 @@ namespace QUABERIX.Common.Models
         public string Mic { get; set; }
         public string Name { get; set; }
         public int PricePrecision { get; set; }
+        /// <summary>市场初始化日期（yyyyMMdd）</summary>
+        public int InitDate { get; set; }
         public QuoteLevel QuoteLevel { get; set; }
         public List<TradeSection> TradeSections { get; set; }
     }

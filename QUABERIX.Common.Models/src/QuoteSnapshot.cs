@@ -132,5 +132,22 @@ namespace QUABERIX.Common.Models
             copy.OfferInfos = snapshot.OfferInfos?.Select(i => i.Clone()).ToList();
             return copy;
         }
+
+        /// <summary>
+        /// 把快照的值复制到已有的快照上（盘口档位另行复制），绑定在目标上的界面随之更新。
+        /// </summary>
+        public static void CopyTo(QuoteSnapshot target, QuoteSnapshot source)
+        {
+            if (target == null || source == null) return;
+            foreach (var property in typeof(QuoteSnapshot).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(target, property.GetValue(source));
+                }
+            }
+            target.BidInfos = source.BidInfos?.Select(i => i.Clone()).ToList();
+            target.OfferInfos = source.OfferInfos?.Select(i => i.Clone()).ToList();
+        }
     }
 }

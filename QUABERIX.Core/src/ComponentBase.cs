@@ -4,11 +4,12 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Threading;
 
 namespace QUABERIX.Core
 {
     /// <summary>
-    /// 组件的基类：一个可放进视图的 WPF 控件。模板应用后内容就绪（ComponentContentInitialized），
+    /// 组件的基类：一个可放进视图的 WPF 控件。模板应用并布局后内容就绪（ComponentContentInitialized），
     /// 可见时激活、隐藏或卸载时停用，派生组件在这些时刻加载或停止数据。
     /// </summary>
     public class ComponentBase : Control, INotifyPropertyChanged
@@ -44,8 +45,12 @@ namespace QUABERIX.Core
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            IsComponentContentInitialized = true;
-            OnComponentContentInitialized(new RoutedEventArgs(ComponentContentInitializedEvent, this));
+            // 等本次布局完成、模板内各控件的模板也已应用后再通知，组件才能在可视树里找到其中的部件
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+            {
+                IsComponentContentInitialized = true;
+                OnComponentContentInitialized(new RoutedEventArgs(ComponentContentInitializedEvent, this));
+            }));
         }
 
         protected virtual void OnComponentContentInitialized(RoutedEventArgs e)

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows;
 using QUABERIX.Adapter.Communication.http;
+using QUABERIX.Adapter.Information;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Config;
 using QUABERIX.Core.Common;
@@ -8,7 +11,7 @@ using QUABERIX.Core.Common;
 namespace QUABERIX.Core
 {
     /// <summary>
-    /// 组件宿主的全局服务：行情适配器、主窗口、配置、开放接口配置、消息框与操作记录。
+    /// 组件宿主的全局服务：行情与资讯适配器、主窗口、配置、开放接口配置、消息框与操作记录。
     /// </summary>
     public static class QuaberixContext
     {
@@ -22,6 +25,26 @@ namespace QUABERIX.Core
         }
 
         public static IQuoteBase QuoteAdapter { get; set; }
+
+        /// <summary>资讯适配器，由 InitInformationAdapter 按配置创建；未配置时为 null</summary>
+        public static IInformationAdapter InformationAdapter { get; private set; }
+
+        /// <summary>
+        /// 按配置中的程序集与类名创建资讯适配器，并以其自定义数据初始化；配置为空时不设适配器。
+        /// </summary>
+        public static void InitInformationAdapter(InfoAdapterConfig config)
+        {
+            var adapter = config == null ? null : config.InformationAdapter;
+            if (adapter == null || string.IsNullOrEmpty(adapter.Assembly) || string.IsNullOrEmpty(adapter.ClassName))
+            {
+                InformationAdapter = null;
+                return;
+            }
+            var type = Assembly.Load(adapter.Assembly).GetType(adapter.ClassName, true);
+            var informationAdapter = (IInformationAdapter)Activator.CreateInstance(type);
+            informationAdapter.Initialize(adapter.CustomData ?? new List<InformationAdapterConfig>());
+            InformationAdapter = informationAdapter;
+        }
 
         // 字段不取 Window 类型，没有 WPF 的环境里也能使用其余服务
         private static object _mainWindow;

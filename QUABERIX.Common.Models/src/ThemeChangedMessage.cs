@@ -1,0 +1,7 @@
+namespace QUABERIX.Common.Models
+{
+    public class ThemeChangedMessage
+    {
+        public string ThemeName { get; set; }
+    }
+}
