@@ -8,6 +8,7 @@ using Bribebex.Core;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using Bribebex.TradeApi;
@@ -18,6 +19,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 	/// <summary>
 	/// 应用程序全局对象。
 	/// </summary>
+	[Export(typeof(IGlobal))]
 	public class Global : BindableBase, IGlobal
     {
     	private bool isInited;
@@ -298,6 +300,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 RunMode = RunMode.NoQuote;
             }
             SystemConfig = Config.Open("server.registry");
+            MenuConfig = Config.Open("menu.registry");
             StockInfoConfig = Config.Open(@"config\BowXF_StockInfo.config");
             // This check runs after the command-line checks, so the IsDataService setting
             // overrides Lite or NoQuote.

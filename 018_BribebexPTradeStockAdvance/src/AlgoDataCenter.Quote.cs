@@ -13,23 +13,6 @@ namespace Bribebex.PTrade.Stock.Advance
 
     public partial class AlgoDataCenter : BindableBase
     {
-        /// <summary>
-        /// Fetches the account's strategy list and stores it in the per-account cache only when the
-        /// reply succeeded and carries a value; a null or failed reply is still returned so the
-        /// caller can inspect it.
-        /// </summary>
-        public async Task<Reply<QueryStrategyInfoResponse>> RefreshUserStrategyInfo(IUser user)
-        {
-            var response = await QueryStrategyInfo(user);
-            if (response != null)
-            {
-                if (response.Success && response.Value != null)
-                {
-                    UpdateStrategyInfo(user, response.Value);
-                }
-            }
-            return response;
-        }
 
         /// <summary>
         /// Async void: callers cannot await this or observe its exceptions. Accounts are refreshed
@@ -67,50 +50,6 @@ namespace Bribebex.PTrade.Stock.Advance
             }
         }
 
-        /// <summary>
-        /// Replaces the cached schemes for the account: the map keyed by fund account and asset
-        /// property is emptied, then refilled later on the UI thread. A null reply is returned as
-        /// is and leaves the cache untouched.
-        /// </summary>
-        public async Task<Reply> RefreshUserSchemeInfos(IUser user, long schemeCode)
-        {
-            var response = await QuerySchemeInfos(user, schemeCode);
-            if (response != null)
-            {
-                if (response.Success)
-                {
-                    // The reply value is re-checked with "as", so a value of another type skips
-                    // both the cache clear and the replay.
-                    var querySchemeInfoResponse = response.Value as QuerySchemeInfoResponse;
-
-                    if (querySchemeInfoResponse != null)
-                    {
-                        // Locking the per-account scheme map while clearing it keeps the clear
-                        // from interleaving with other code that locks the same map; CreateIfNew
-                        // makes sure a map exists for the account so the indexer below cannot miss
-                        // the key.
-                        lock (this.sKMhbOirwM.CreateIfNew(
-                            new Tuple<string, char>(user.FundAccount, user.AssetProp),
-                            new ConcurrentDictionary<long, QuerySchemeInfoResponse>()))
-                        {
-                            this.sKMhbOirwM[new Tuple<string, char>(user.FundAccount, user.AssetProp)].Clear();
-                        }
-
-                        Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
-                            {
-                                // The two-second pause lets the cache clear above settle before
-                                // the reply is replayed through ReceiveSchemeStatusUpdateData on
-                                // the UI dispatcher; removing it changes the order in which the
-                                // refreshed schemes reach that handler relative to other updates.
-                                await Task.Delay(2000);
-
-                                this.ReceiveSchemeStatusUpdateData(querySchemeInfoResponse);
-                            }));
-                    }
-                }
-            }
-            return response;
-        }
 
         /// <summary>
         /// 查询策略明细信息

@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => EntrustInfos, value, null);
+				SetValue(() => EntrustInfos, value);
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => DealInfos, value, null);
+				SetValue(() => DealInfos, value);
 			}
 		}
 
@@ -78,7 +78,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => OldSchemeInfo, value, null);
+				SetValue(() => OldSchemeInfo, value);
 			}
 		}
 
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => StrategySchemeInfos, value, null);
+				SetValue(() => StrategySchemeInfos, value);
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => StrategySchemeDetailInfos, value, null);
+				SetValue(() => StrategySchemeDetailInfos, value);
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => StrategyInfo, value, null);
+				SetValue(() => StrategyInfo, value);
 			}
 		}
 
@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => HisStrategySchemeInfos, value, null);
+				SetValue(() => HisStrategySchemeInfos, value);
 			}
 		}
 
@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			}
 			set
 			{
-				SetValue(() => HisStrategySchemeDetailInfos, value, null);
+				SetValue(() => HisStrategySchemeDetailInfos, value);
 			}
 		}
 

@@ -3,14 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 using QUABERIX.Common.Config;
-using QUABERIX.Common.IntentionManager;
-using QUABERIX.Common.Keys;
-using Bribebex.PBOXFAST.Infrastructure.Apis;
-using Bribebex.PBOXFAST.Infrastructure.Data;
 using Bribebex.PBOXFAST.Infrastructure.Models;
-using Bribebex.PBOXFAST.Infrastructure.Publics;
 using Bribebex.PBOXFAST.Infrastructure.Quotes;
-using Bribebex.PBOXFAST.Infrastructure.Service;
 using Bribebex.WPF.Controls;
 
 

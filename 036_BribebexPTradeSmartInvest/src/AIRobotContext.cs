@@ -11,6 +11,15 @@ namespace Bribebex.PTrade.SmartInvest
 {
     public class AIRobotContext
     {
+        /// <summary>
+        /// 行情模型可见性：舍弃时显示模型参数而非功能按钮；默认值(隐藏)时不能打开参数
+        /// </summary>
+        public enum VisibleType
+        {
+            隐藏 = 0,
+            舍弃 = 1
+        }
+
         public class AIRobotRouteMessage
         {
             public string Menu { get; set; }
@@ -60,7 +69,7 @@ namespace Bribebex.PTrade.SmartInvest
         /// 最多弹出窗口数
         /// </summary>
         static int _popWindow = 0;
-        public static int IsVisibleStrategyModel = 0;//行情模型可见性
+        public static VisibleType IsVisibleStrategyModel = 0;//行情模型可见性
 
         /// <summary>
         /// 是否开启按用户配置
@@ -117,24 +126,24 @@ namespace Bribebex.PTrade.SmartInvest
             _stockQuoteKChart = null;
             _popWindow = 0;
             _isbyuser = false;
-            ConfigItem item = AIRobotStatic.Config.AIRobotConfig.GetItem(AIRobotStatic.Config.C_POP_WINDOW_COUNT);
+            ConfigItem item = AIRobotStatic.Config.AIRobotConfig.GetItem(AIRobotConfigHelper.C_POP_WINDOW_COUNT);
             if (item != null)
             {
                 // Zero, the default when the item is absent, means no cap on backtest detail
                 // pop-ups (see IsCanAddPopWindow).
                 _popWindow = Convert.ToInt32(item.Value);                
             }
-            item = AIRobotStatic.Config.AIRobotConfig.GetItem(AIRobotStatic.Config.C_VISIBLE_STRATEGY_MODEL);
+            item = AIRobotStatic.Config.AIRobotConfig.GetItem(AIRobotConfigHelper.C_VISIBLE_STRATEGY_MODEL);
             if (item != null)
             {
-                IsVisibleStrategyModel = int.Parse(item.Value);
+                IsVisibleStrategyModel = (VisibleType)int.Parse(item.Value);
             }
-            item = AIRobotStatic.Config.AIRobotConfig.GetItem(AIRobotStatic.Config.C_USEDBYUSER);
+            item = AIRobotStatic.Config.AIRobotConfig.GetItem(AIRobotConfigHelper.C_USEDBYUSER);
             if (item != null)
             {
                 // Per-user lookup is switched on only when the value matches the open-by-user
                 // constant exactly; any other value leaves the shared configuration in use.
-                if (item.Value == AIRobotStatic.Config.C_CONFIGVALUE_OPENBYUSER)
+                if (item.Value == AIRobotConfigHelper.C_CONFIGVALUE_OPENBYUSER)
                     _isbyuser = true;
             }
         }
@@ -188,46 +197,46 @@ namespace Bribebex.PTrade.SmartInvest
                 {
                     switch (item.ElementKey)
                     {
-                        case AIRobotStatic.Config.C_PB_TIMES_LOW:
+                        case AIRobotConfigHelper.C_PB_TIMES_LOW:
                             StrategyDetailInfo.strategy.pb_times_low = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_PB_TIMES_HIGH:
+                        case AIRobotConfigHelper.C_PB_TIMES_HIGH:
                             StrategyDetailInfo.strategy.pb_times_high = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_PE_TIMES_LOW:
+                        case AIRobotConfigHelper.C_PE_TIMES_LOW:
                             StrategyDetailInfo.strategy.pe_times_low = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_PE_TIMES_HIGH:
+                        case AIRobotConfigHelper.C_PE_TIMES_HIGH:
                             StrategyDetailInfo.strategy.pe_times_high = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_TOTAL_VALUE_LOW:
+                        case AIRobotConfigHelper.C_TOTAL_VALUE_LOW:
                             StrategyDetailInfo.strategy.total_value_low = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_TOTAL_VALUE_HIGH:
+                        case AIRobotConfigHelper.C_TOTAL_VALUE_HIGH:
                             StrategyDetailInfo.strategy.total_value_high = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_DIVIDENT_RATIO:
+                        case AIRobotConfigHelper.C_DIVIDENT_RATIO:
                             StrategyDetailInfo.strategy.dividend_ratio = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_TRANSFER_RATIO:
+                        case AIRobotConfigHelper.C_TRANSFER_RATIO:
                             StrategyDetailInfo.strategy.transfer_ratio = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_GROWING_FORECAST:
+                        case AIRobotConfigHelper.C_GROWING_FORECAST:
                             StrategyDetailInfo.strategy.growing_forecast = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_FLOAT_VALUE:
+                        case AIRobotConfigHelper.C_FLOAT_VALUE:
                             StrategyDetailInfo.strategy.float_value = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_NAPS:
+                        case AIRobotConfigHelper.C_NAPS:
                             StrategyDetailInfo.strategy.naps = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_ROE:
+                        case AIRobotConfigHelper.C_ROE:
                             StrategyDetailInfo.strategy.roe = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_CIRCULATION:
+                        case AIRobotConfigHelper.C_CIRCULATION:
                             StrategyDetailInfo.strategy.circulation = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_CIRCULATION_LOW:
+                        case AIRobotConfigHelper.C_CIRCULATION_LOW:
                             StrategyDetailInfo.strategy.circulation_low = item.IsChecked ? Convert.ToDecimal(item.ElementValue) : AIRobotStatic.default_value_decimal;
                             break;
                     }
@@ -241,23 +250,23 @@ namespace Bribebex.PTrade.SmartInvest
                 {
                     switch (item.ElementKey)
                     {
-                        case AIRobotStatic.Config.C_INDUS_MA5_UP:
+                        case AIRobotConfigHelper.C_INDUS_MA5_UP:
                             // Risk filters are stored as 1/0 flags, not booleans.
                             StrategyDetailInfo.risk.indus_ma5_up = item.IsChecked ? 1 : 0;
                             break;
-                        case AIRobotStatic.Config.C_INDUS_MA10_UP:
+                        case AIRobotConfigHelper.C_INDUS_MA10_UP:
                             StrategyDetailInfo.risk.indus_ma10_up = item.IsChecked ? 1 : 0;
                             break;
-                        case AIRobotStatic.Config.C_INDUS_MA20_UP:
+                        case AIRobotConfigHelper.C_INDUS_MA20_UP:
                             StrategyDetailInfo.risk.indus_ma20_up = item.IsChecked ? 1 : 0;
                             break;
-                        case AIRobotStatic.Config.C_INDUS_MA30_UP:
+                        case AIRobotConfigHelper.C_INDUS_MA30_UP:
                             StrategyDetailInfo.risk.indus_ma30_up = item.IsChecked ? 1 : 0;
                             break;
-                        case AIRobotStatic.Config.C_INDUS_MA60_UP:
+                        case AIRobotConfigHelper.C_INDUS_MA60_UP:
                             StrategyDetailInfo.risk.indus_ma60_up = item.IsChecked ? 1 : 0;
                             break;
-                        case AIRobotStatic.Config.C_INDUS_MA120_UP:
+                        case AIRobotConfigHelper.C_INDUS_MA120_UP:
                             StrategyDetailInfo.risk.indus_ma120_up = item.IsChecked ? 1 : 0;
                             break;
                         default:
@@ -273,30 +282,30 @@ namespace Bribebex.PTrade.SmartInvest
                 {
                     switch (item.AllotKey)
                     {
-                        case AIRobotStatic.Config.C_BUY_REFER_RATIO_KEY:
+                        case AIRobotConfigHelper.C_BUY_REFER_RATIO_KEY:
                             // Same rule as the factors: checked items take the value and unchecked
                             // ones take the default decimal.
                             StrategyDetailInfo.entrust.buy_refer_ratio = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_CAPITAL_USE_RATIO_KEY:
+                        case AIRobotConfigHelper.C_CAPITAL_USE_RATIO_KEY:
                             StrategyDetailInfo.entrust.capital_use_ratio = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_PROFIT_REFER_RATIO_KEY:
+                        case AIRobotConfigHelper.C_PROFIT_REFER_RATIO_KEY:
                             StrategyDetailInfo.entrust.profit_refer_ratio = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_LOSS_REFER_RATIO_KEY:
+                        case AIRobotConfigHelper.C_LOSS_REFER_RATIO_KEY:
                             StrategyDetailInfo.entrust.loss_refer_ratio = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_CAPITAL_OF_PER_SHARE:
+                        case AIRobotConfigHelper.C_CAPITAL_OF_PER_SHARE:
                             StrategyDetailInfo.entrust.capital_of_per_share = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_MAX_POSITION:
+                        case AIRobotConfigHelper.C_MAX_POSITION:
                             StrategyDetailInfo.entrust.max_position = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_CAPITAL_OF_TRANSACTION:
+                        case AIRobotConfigHelper.C_CAPITAL_OF_TRANSACTION:
                             StrategyDetailInfo.entrust.capital_of_transaction = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
-                        case AIRobotStatic.Config.C_HOLD_DAYS:
+                        case AIRobotConfigHelper.C_HOLD_DAYS:
                             StrategyDetailInfo.entrust.hold_days = item.IsChecked ? Convert.ToDecimal(item.AllotValue) : AIRobotStatic.default_value_decimal;
                             break;
                         default:
@@ -312,7 +321,7 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         public static void ReadUserConfig()
         {
-            ConfigItem tempItem = GetUserConfig(AIRobotStatic.Config.C_LAST_SELECT_MODEL, true);
+            ConfigItem tempItem = GetUserConfig(AIRobotConfigHelper.C_LAST_SELECT_MODEL, true);
             if (tempItem.Value != null)
             {
                 int id= Convert.ToInt32(tempItem.Value);
@@ -328,7 +337,7 @@ namespace Bribebex.PTrade.SmartInvest
             {
                 // A custom model is read only when no last-selected model value exists, so the two
                 // never load together from here.
-                tempItem = GetUserConfig(AIRobotStatic.Config.C_CUSTOM_MODEL_ID, true);
+                tempItem = GetUserConfig(AIRobotConfigHelper.C_CUSTOM_MODEL_ID, true);
                 if (tempItem.Value != null)
                 {
                     StrategyDetailInfo.custom_strategy_id = tempItem.Value;
@@ -336,7 +345,7 @@ namespace Bribebex.PTrade.SmartInvest
                 }
             }
             //策略因子
-            tempItem = GetUserConfig(AIRobotStatic.Config.C_STRATEGY_GROUP, true);
+            tempItem = GetUserConfig(AIRobotConfigHelper.C_STRATEGY_GROUP, true);
             // Only checked items overwrite a field. Unchecked ones keep whatever value
             // StrategyDetailInfo already held, unlike ReadVMData, which resets unchecked fields to
             // the default.
@@ -346,20 +355,20 @@ namespace Bribebex.PTrade.SmartInvest
                 {
                     // Convert.ToBoolean accepts only "True"/"False" strings (any case); other text
                     // throws a FormatException.
-                    if (Convert.ToBoolean(item.GetAttribute(AIRobotStatic.Config.C_IS_CHECKED)))
+                    if (Convert.ToBoolean(item.GetAttribute(AIRobotConfigHelper.C_IS_CHECKED)))
                     {
                         switch (item.Key)
                         {
-                            case AIRobotStatic.Config.C_PB_TIMES_LOW:
+                            case AIRobotConfigHelper.C_PB_TIMES_LOW:
                                 StrategyDetailInfo.strategy.pb_times_low = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_PB_TIMES_HIGH:
+                            case AIRobotConfigHelper.C_PB_TIMES_HIGH:
                                 StrategyDetailInfo.strategy.pb_times_high = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_PE_TIMES_LOW:
+                            case AIRobotConfigHelper.C_PE_TIMES_LOW:
                                 StrategyDetailInfo.strategy.pe_times_low = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_PE_TIMES_HIGH:
+                            case AIRobotConfigHelper.C_PE_TIMES_HIGH:
                                 StrategyDetailInfo.strategy.pe_times_high = Convert.ToDecimal(item.Value);
                                 break;
 
@@ -370,25 +379,25 @@ namespace Bribebex.PTrade.SmartInvest
             }
             // This group carries only the total-value and circulation bounds. Other keys found
             // here are ignored.
-            tempItem = GetUserConfig(AIRobotStatic.Config.C_STRATEGY_GROUP_ARGS1, true);
+            tempItem = GetUserConfig(AIRobotConfigHelper.C_STRATEGY_GROUP_ARGS1, true);
             if (tempItem.Items.Count > 0)
             {
                 foreach (ConfigItem item in tempItem.Items)
                 {
-                    if (Convert.ToBoolean(item.GetAttribute(AIRobotStatic.Config.C_IS_CHECKED)))
+                    if (Convert.ToBoolean(item.GetAttribute(AIRobotConfigHelper.C_IS_CHECKED)))
                     {
                         switch (item.Key)
                         {
-                            case AIRobotStatic.Config.C_TOTAL_VALUE_LOW:
+                            case AIRobotConfigHelper.C_TOTAL_VALUE_LOW:
                                 StrategyDetailInfo.strategy.total_value_low = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_TOTAL_VALUE_HIGH:
+                            case AIRobotConfigHelper.C_TOTAL_VALUE_HIGH:
                                 StrategyDetailInfo.strategy.total_value_high = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_CIRCULATION:
+                            case AIRobotConfigHelper.C_CIRCULATION:
                                 StrategyDetailInfo.strategy.circulation = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_CIRCULATION_LOW:
+                            case AIRobotConfigHelper.C_CIRCULATION_LOW:
                                 StrategyDetailInfo.strategy.circulation_low = Convert.ToDecimal(item.Value);
                                 break;
                         }
@@ -397,19 +406,19 @@ namespace Bribebex.PTrade.SmartInvest
 
             }
             // This group carries only the dividend ratio and ROE.
-            tempItem = GetUserConfig(AIRobotStatic.Config.C_STRATEGY_GROUP_ARGS2, true);
+            tempItem = GetUserConfig(AIRobotConfigHelper.C_STRATEGY_GROUP_ARGS2, true);
             if (tempItem.Items.Count > 0)
             {
                 foreach (ConfigItem item in tempItem.Items)
                 {
-                    if (Convert.ToBoolean(item.GetAttribute(AIRobotStatic.Config.C_IS_CHECKED)))
+                    if (Convert.ToBoolean(item.GetAttribute(AIRobotConfigHelper.C_IS_CHECKED)))
                     {
                         switch (item.Key)
                         {
-                            case AIRobotStatic.Config.C_DIVIDENT_RATIO:
+                            case AIRobotConfigHelper.C_DIVIDENT_RATIO:
                                StrategyDetailInfo.strategy.dividend_ratio = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_ROE:
+                            case AIRobotConfigHelper.C_ROE:
                                 StrategyDetailInfo.strategy.roe = Convert.ToDecimal(item.Value);
                                 break;
 
@@ -419,33 +428,33 @@ namespace Bribebex.PTrade.SmartInvest
 
             }
             //风险过滤指标
-            tempItem = GetUserConfig(AIRobotStatic.Config.C_FILTER_RISK, true);
+            tempItem = GetUserConfig(AIRobotConfigHelper.C_FILTER_RISK, true);
             // Risk flags are only ever set to 1 here; a flag already at 1 stays 1 even if
             // unchecked in the config.
             if (tempItem.Items.Count > 0)
             {
                 foreach (ConfigItem item in tempItem.Items)
                 {
-                    if (Convert.ToBoolean(item.GetAttribute(AIRobotStatic.Config.C_IS_CHECKED)))
+                    if (Convert.ToBoolean(item.GetAttribute(AIRobotConfigHelper.C_IS_CHECKED)))
                     {
                         switch (item.Key)
                         {
-                            case AIRobotStatic.Config.C_INDUS_MA5_UP:
+                            case AIRobotConfigHelper.C_INDUS_MA5_UP:
                                 StrategyDetailInfo.risk.indus_ma5_up = 1;
                                 break;
-                            case AIRobotStatic.Config.C_INDUS_MA10_UP:
+                            case AIRobotConfigHelper.C_INDUS_MA10_UP:
                                 StrategyDetailInfo.risk.indus_ma10_up = 1;
                                 break;
-                            case AIRobotStatic.Config.C_INDUS_MA20_UP:
+                            case AIRobotConfigHelper.C_INDUS_MA20_UP:
                                 StrategyDetailInfo.risk.indus_ma20_up = 1;
                                 break;
-                            case AIRobotStatic.Config.C_INDUS_MA30_UP:
+                            case AIRobotConfigHelper.C_INDUS_MA30_UP:
                                 StrategyDetailInfo.risk.indus_ma30_up = 1;
                                 break;
-                            case AIRobotStatic.Config.C_INDUS_MA60_UP:
+                            case AIRobotConfigHelper.C_INDUS_MA60_UP:
                                 StrategyDetailInfo.risk.indus_ma60_up = 1;
                                 break;
-                            case AIRobotStatic.Config.C_INDUS_MA120_UP:
+                            case AIRobotConfigHelper.C_INDUS_MA120_UP:
                                 StrategyDetailInfo.risk.indus_ma120_up = 1;
                                 break;
                             default:
@@ -457,37 +466,37 @@ namespace Bribebex.PTrade.SmartInvest
             }
 
             //策略配比
-            tempItem = GetUserConfig(AIRobotStatic.Config.C_STRATEGY_TOGETHER, true);
+            tempItem = GetUserConfig(AIRobotConfigHelper.C_STRATEGY_TOGETHER, true);
             if (tempItem.Items.Count > 0)
             {
                 foreach (ConfigItem item in tempItem.Items)
                 {
-                    if (Convert.ToBoolean(item.GetAttribute(AIRobotStatic.Config.C_IS_CHECKED)))
+                    if (Convert.ToBoolean(item.GetAttribute(AIRobotConfigHelper.C_IS_CHECKED)))
                     {
                         switch (item.Key)
                         {
-                            case AIRobotStatic.Config.C_BUY_REFER_RATIO_KEY:
+                            case AIRobotConfigHelper.C_BUY_REFER_RATIO_KEY:
                                 StrategyDetailInfo.entrust.buy_refer_ratio =Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_CAPITAL_USE_RATIO_KEY:
+                            case AIRobotConfigHelper.C_CAPITAL_USE_RATIO_KEY:
                                 StrategyDetailInfo.entrust.capital_use_ratio = Convert.ToDecimal(item.Value) ;
                                 break;
-                            case AIRobotStatic.Config.C_PROFIT_REFER_RATIO_KEY:
+                            case AIRobotConfigHelper.C_PROFIT_REFER_RATIO_KEY:
                                 StrategyDetailInfo.entrust.profit_refer_ratio = Convert.ToDecimal(item.Value) ;
                                 break;
-                            case AIRobotStatic.Config.C_LOSS_REFER_RATIO_KEY:
+                            case AIRobotConfigHelper.C_LOSS_REFER_RATIO_KEY:
                                 StrategyDetailInfo.entrust.loss_refer_ratio = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_CAPITAL_OF_PER_SHARE:
+                            case AIRobotConfigHelper.C_CAPITAL_OF_PER_SHARE:
                                 StrategyDetailInfo.entrust.capital_of_per_share= Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_MAX_POSITION:
+                            case AIRobotConfigHelper.C_MAX_POSITION:
                                 StrategyDetailInfo.entrust.max_position = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_CAPITAL_OF_TRANSACTION:
+                            case AIRobotConfigHelper.C_CAPITAL_OF_TRANSACTION:
                                 StrategyDetailInfo.entrust.capital_of_transaction = Convert.ToDecimal(item.Value);
                                 break;
-                            case AIRobotStatic.Config.C_HOLD_DAYS:
+                            case AIRobotConfigHelper.C_HOLD_DAYS:
                                 StrategyDetailInfo.entrust.hold_days = Convert.ToDecimal(item.Value);
                                 break;
                             default:
@@ -702,7 +711,7 @@ namespace Bribebex.PTrade.SmartInvest
         /// <param name="stockCode"></param>
         /// <param name="dict"></param>
         /// <param name="centerDate"></param>
-        public static void OpenStockQuoteKChart(string stockCode,Dictionary<string,EntrustDirection> dict,string centerDate)
+        public static void OpenStockQuoteKChart(string stockCode,Dictionary<string,EntrustDirection> dict = null,string centerDate = null)
         {
 
             if (_stockQuoteKChart == null)

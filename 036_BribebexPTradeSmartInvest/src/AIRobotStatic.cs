@@ -1149,6 +1149,73 @@ namespace Bribebex.PTrade.SmartInvest
             set { m_BacktestEntrustQryResource = value; }
         }
 
+        #region 配置键与提示文字
+
+        /// <summary>资金分配(收益目标)配置节点，其下每项的 Key 为下列分配键</summary>
+        public const string cfg_StrategyFundAllot = "StrategyFundAllot";
+        /// <summary>分配项的序号属性</summary>
+        public const string AllotSort = "AllotSort";
+        /// <summary>分配项的选中属性</summary>
+        public const string IsChecked = "IsChecked";
+
+        // 分配键：与委托参数(entrust)的字段同名
+        public const string buy_refer_ratio = "buy_refer_ratio";
+        public const string capital_use_ratio = "capital_use_ratio";
+        public const string profit_refer_ratio = "profit_refer_ratio";
+        public const string loss_refer_ratio = "loss_refer_ratio";
+        public const string capital_of_per_share = "capital_of_per_share";
+        public const string max_position = "max_position";
+        public const string capital_of_transaction = "capital_of_transaction";
+        public const string hold_days = "hold_days";
+
+        // 分配维度的显示文字
+        public const string buy_refer_ratio_condition = "买入参考比例";
+        public const string capital_use_ratio_condition = "资金使用比例";
+        public const string profit_refer_ratio_condition = "止盈比例";
+        public const string loss_refer_ratio_condition = "止损比例";
+        public const string capital_of_per_share_condition = "单只个股资金";
+        public const string max_position_condition = "最大持仓数";
+        public const string capital_of_transaction_condition = "单批交易资金";
+        public const string hold_days_condition = "持有天数";
+
+        /// <summary>选股要素配置节点，其下每项的 Key 为下列要素键</summary>
+        public const string Strategy_Stock_Second_Element = "StrategyStockSecondElement";
+        /// <summary>要素项的序号属性</summary>
+        public const string default_element_key = "ElementSort";
+        /// <summary>要素项的选中属性</summary>
+        public const string default_element_key_ischoosed = "IsChoosed";
+
+        // 要素键：与策略参数(strategy)的字段同名
+        public const string Element_stock_pb_times_low = "pb_times_low";
+        public const string Element_stock_pb_times_high = "pb_times_high";
+        public const string Element_stock_pe_times_low = "pe_times_low";
+        public const string Element_stock_pe_times_high = "pe_times_high";
+
+        /// <summary>用户所选策略模型的配置节点</summary>
+        public const string ConfigKeyStrategyModelId = "StrategyModelId";
+
+        /// <summary>交易因子类型：组合策略模型</summary>
+        public const string COMPOSE_STRATEGY_MODEL = "1";
+        /// <summary>交易因子类型：多因子模型</summary>
+        public const string MULTI_FACTOR_MODEL = "2";
+
+        /// <summary>交易频率：单次</summary>
+        public const string frequency_one = "1";
+        /// <summary>交易频率：连续</summary>
+        public const string frequency_zero = "0";
+        /// <summary>未指定自定义策略时启动交易所用的策略号</summary>
+        public const string default_strategy_id = "";
+
+        /// <summary>日期格式，如 20200131</summary>
+        public const string DateFormat = "yyyyMMdd";
+
+        public const string Tip = "提示";
+        public const string Success = "成功";
+        public const string mb_title_info = "提示";
+        public const string mb_AllotAllocation = "已选择的策略自带资金分配，不能再修改。";
+
+        #endregion
+
         /// <summary>
         /// 终端账户类型
         /// </summary>
@@ -1161,6 +1228,7 @@ namespace Bribebex.PTrade.SmartInvest
             AccountType_UFX = 0,
             AccountType_PT = 1,
             AccountType_PTrade = 2,
+            AccountType_Simulation = 3,
         }
     }
 }

@@ -453,7 +453,14 @@ namespace Bribebex.PTrade.SmartInvest
             {
                 ExecuteBackTest(parameter);
             });
+
+            ComponentOpened?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// 模板已应用、各部件已就绪时发出，打开者此时再装入回测数据
+        /// </summary>
+        public event EventHandler ComponentOpened;
 
         /// <summary>
         /// 错误日志

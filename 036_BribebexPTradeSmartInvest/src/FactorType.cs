@@ -1,8 +1,4 @@
 using DevExpress.Xpf.Core;
-using QUABERIX.Foundation.ComponentModel;
-using PTrade.SmartInvest.BusinessService.FundServ.DataObj.EntrustStrategy;
-using Bribebex.Foundation.Controls;
-using Bribebex.Foundation.Wpf;
 namespace Bribebex.PTrade.SmartInvest
 {
     /// <summary>
@@ -34,6 +30,10 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         Buy,
         Sell,
-        Both
+        Both,
+        /// <summary>成交明细里的买入，同 Buy</summary>
+        Marker = Buy,
+        /// <summary>成交明细里的卖出，同 Sell</summary>
+        Restore = Sell
     }
 }

@@ -213,9 +213,9 @@ namespace Bribebex.PTrade.SmartInvest
             // Subscriptions happen on each template application; applying the template twice
             // registers every handler again.
             AIRobotContext.RegisterPublish(AIRobotPanel.StrategyElement);
-            AIRobotContext.AddObserver(AIRobotPanel.Combin, new QUABERIX.Core.NotifyEventHandler(this.OnCombinNotify));
-            AIRobotContext.AddObserver(AIRobotPanel.StrategyGrid, new QUABERIX.Core.NotifyEventHandler(this.OnStrategyGridNotify));
-            AIRobotContext.AddObserver(AIRobotPanel.AIRobotMain, new QUABERIX.Core.NotifyEventHandler(this.OnMainNotify));
+            AIRobotContext.AddObserver(AIRobotPanel.Combin, new NotifyEventHandler(this.OnCombinNotify));
+            AIRobotContext.AddObserver(AIRobotPanel.StrategyGrid, new NotifyEventHandler(this.OnStrategyGridNotify));
+            AIRobotContext.AddObserver(AIRobotPanel.AIRobotMain, new NotifyEventHandler(this.OnMainNotify));
             this.DataSource.Clear();
             // The shared context points at this panel's list; the quality panel sets the same
             // property, so whichever applies its template last wins.

@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.SmartInvest
             {
                 // Reads a copy of the user's own settings so edits in this dialog are not applied
                 // until OK saves them.
-                var v = AIRobotContext.GetUserConfig("NewStockReTest", isCreateCopy: true);
+                var v = AIRobotContext.GetUserConfig("NewStockReTest", true);
 
                 // An empty user entry falls back to the shared defaults under the same key.
                 if (v.Items.Count == 0)
@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.SmartInvest
         {
             // Takes the live user entry rather than a copy, so these assignments change what Save
             // writes.
-            var ret = AIRobotContext.GetUserConfig("NewStockReTest", isCreateCopy: false);
+            var ret = AIRobotContext.GetUserConfig("NewStockReTest", false);
             if (ret != null)
             {
                 ret["Enable"].Value = this.NewStockCheckBox.IsChecked.ToString();

@@ -168,9 +168,9 @@ namespace Bribebex.PTrade.SmartInvest
             base.OnApplyTemplate();
             // Handlers are added on every template application, so a re-template duplicates them.
             AIRobotContext.RegisterPublish(AIRobotPanel.StrategyElement);
-            AIRobotContext.AddObserver(AIRobotPanel.Combin, new QUABERIX.Core.NotifyEventHandler(this.OnCombinNotify));
-            AIRobotContext.AddObserver(AIRobotPanel.StrategyGrid, new QUABERIX.Core.NotifyEventHandler(this.OnStrategyGridNotify));
-            AIRobotContext.AddObserver(AIRobotPanel.AIRobotMain, new QUABERIX.Core.NotifyEventHandler(this.OnMainNotify));
+            AIRobotContext.AddObserver(AIRobotPanel.Combin, new NotifyEventHandler(this.OnCombinNotify));
+            AIRobotContext.AddObserver(AIRobotPanel.StrategyGrid, new NotifyEventHandler(this.OnStrategyGridNotify));
+            AIRobotContext.AddObserver(AIRobotPanel.AIRobotMain, new NotifyEventHandler(this.OnMainNotify));
             this.DataSource.Clear();
             // Overwrites the shared collection reference the market-value panel may also have set.
             AIRobotContext.StrategyElementCollection = this.DataSource;

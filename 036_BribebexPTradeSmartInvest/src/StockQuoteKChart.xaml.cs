@@ -211,5 +211,24 @@ namespace Bribebex.PTrade.SmartInvest
             // 设置K线图股票代码
             this.ResetChartStockCode();
         }
+        /// <summary>在第 index 根 K 线处标出买点。</summary>
+        private void AddBuyPoint(int index)
+        {
+            this.AddTradePoint(ModulusFE.LineStudies.SymbolType.Buy, "Buy" + index, index, System.Windows.Media.Brushes.Red);
+        }
+
+        /// <summary>在第 index 根 K 线处标出卖点。</summary>
+        private void AddSellPoint(int index)
+        {
+            this.AddTradePoint(ModulusFE.LineStudies.SymbolType.Sell, "Sell" + index, index, System.Windows.Media.Brushes.Green);
+        }
+
+        private void AddTradePoint(ModulusFE.LineStudies.SymbolType type, string key, int index, System.Windows.Media.Brush brush)
+        {
+            var chart = this.QuaberixQuoteStockChart.Chart;
+            chart.RemoveObject(key);
+            chart.CreateSymbolObject(type, key, 0, new Size(10, 10), brush).SetXYValues(index, 0, index, 0);
+            chart.Update();
+        }
     }
 }

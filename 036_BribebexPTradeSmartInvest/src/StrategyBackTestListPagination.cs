@@ -134,11 +134,11 @@ namespace Bribebex.PTrade.SmartInvest
         private HsDataGrid _dataGrid;
 
         /// <summary>
-        /// Registered under the owner type StrategyBackTestList. The default collection is a single
-        /// instance shared by every control that doesn't set DataSource.
+        /// The default collection is a single instance shared by every control that doesn't set
+        /// DataSource.
         /// </summary>
         public static readonly DependencyProperty DataSourceProperty = DependencyProperty.Register(
-         Strings.data, typeof(ObservableCollection<HisBackTestViewModel>), typeof(StrategyBackTestList),
+         Strings.data, typeof(ObservableCollection<HisBackTestViewModel>), typeof(StrategyBackTestListPagination),
          new PropertyMetadata(new ObservableCollection<HisBackTestViewModel>()));
         [System.ComponentModel.Description("DataSource"), System.ComponentModel.Browsable(true)]
         public ObservableCollection<HisBackTestViewModel> DataSource

@@ -69,6 +69,15 @@ namespace Bribebex.PTrade.Algorithm
 
         public event AlgorithmProgressChangedEventHandler AlgorithmProgressChanged;
 
+        protected Algorithm()
+        {
+            // Each instance gets its own id, which the order and progress events carry.
+            AlgorithmId = Guid.NewGuid();
+            entrusts = new BlockingCollection<EntrustInfo>();
+            AlgorithmEntrusts = new Dictionary<string, EntrustInfo>();
+            EntrustInfos = new ObservableCollection<EntrustInfo>();
+        }
+
         /// <summary>
         /// 生成算法交易订单
         /// </summary>

@@ -9,6 +9,10 @@ namespace Bribebex.PTrade.Algorithm
         /// Zero, so an unset status field defaults to Initial.
         /// </summary>
         Initial = 0,
+        /// <summary>
+        /// A new algorithm is ready to start: the same value as Initial.
+        /// </summary>
+        Ready = Initial,
         Running = 1,
         Paused = 2,
         Cancelled = 3,

@@ -6,7 +6,7 @@ namespace Bribebex.PTrade.Algorithm
     /// <summary>
     /// Algorithm进度跟踪事件参数
     /// </summary>
-    public class AlgorithmProgressChangedEventArgs : EventArgs
+    public partial class AlgorithmProgressChangedEventArgs : EventArgs
     {
         /// <summary>
         /// The algorithm whose progress changed; read its Progress and status from here.
@@ -17,7 +17,7 @@ namespace Bribebex.PTrade.Algorithm
     /// <summary>
     /// 新算法委托事件参数
     /// </summary>
-    public class AlgorithmOrderCreatedEventArgs : EventArgs
+    public partial class AlgorithmOrderCreatedEventArgs : EventArgs
     {
         /// <summary>
         /// The newly placed child order raised through AlgorithmOrderCreated.

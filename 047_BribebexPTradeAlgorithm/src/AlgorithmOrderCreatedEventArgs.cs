@@ -6,7 +6,7 @@ namespace Bribebex.PTrade.Algorithm
     /// 表示水止运行产生委托单的事件参数。
     /// </summary>
     /// <remarks>[说明]记录水止标识以供参考。</remarks>
-    public class AlgorithmOrderCreatedEventArgs : EventArgs
+    public partial class AlgorithmOrderCreatedEventArgs : EventArgs
     {
         /// <summary>
         /// 初始化类实例。

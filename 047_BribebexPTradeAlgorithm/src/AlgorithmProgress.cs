@@ -47,7 +47,7 @@ namespace Bribebex.PTrade.Algorithm
     /// Carries a progress snapshot together with the identifier of the instance that reported it,
     /// so listeners can route updates per instance.
     /// </summary>
-    public class AlgorithmProgressChangedEventArgs : EventArgs
+    public partial class AlgorithmProgressChangedEventArgs : EventArgs
     {
         public AlgorithmProgressChangedEventArgs(Guid id, AlgorithmProgress progress)
         {

@@ -141,12 +141,12 @@ namespace Bribebex.PTrade.QuoteMonitor
                                 var marketName = subrecord.GetItem(20023).GetString(0);
                                 var blockCode = subrecord.GetItem(167).GetString(0);
 
-                                var priecScale = subrecord.GetItem(20024).GetInt32(0);
-                                var pricePrecision = subrecord.GetItem(71).GetInt32(0);
+                                var priecScale = (int)subrecord.GetItem(20024).GetInt32(0);
+                                var pricePrecision = (int)subrecord.GetItem(71).GetInt32(0);
                                 H5SdkMarketInfo info = new H5SdkMarketInfo
                                 {
                                     Mic = mic,
-                                    MarketDate = record.GetItem(230).GetInt32(0),
+                                    MarketDate = (int)record.GetItem(230).GetInt32(0),
                                     Name = marketName,
                                     MarketCode = string.Format("{0}@{1}", mic, blockCode),//市场代码=mic + "@" + blockCode(版块代码)
                                     BlockCode = blockCode,
@@ -419,13 +419,13 @@ namespace Bribebex.PTrade.QuoteMonitor
                         {
                             ProdCode = prodCode,
                             MarketCode = marketCode,
-                            Date = record.GetItem(20041).GetInt32(0),
+                            Date = (int)record.GetItem(20041).GetInt32(0),
                             OpenPrice = Math.Round(record.GetItem(10018).GetDouble(0) / marketInfo.PriceScale, marketInfo.PricePrecision),
                             ClosePrice = Math.Round(record.GetItem(10204).GetDouble(0) / marketInfo.PriceScale, marketInfo.PricePrecision),
                             HighPrice = Math.Round(record.GetItem(332).GetDouble(0) / marketInfo.PriceScale, marketInfo.PricePrecision),
                             LowPrice = Math.Round(record.GetItem(333).GetDouble(0) / marketInfo.PriceScale, marketInfo.PricePrecision),
                             SettlementPrice = Math.Round(record.GetItem(27).GetDouble(0) / marketInfo.PriceScale, marketInfo.PricePrecision),
-                            Position = record.GetItem(95).GetInt64(0),
+                            Position = (long)record.GetItem(95).GetInt64(0),
                             TotalBalance = record.GetItem(8504).GetDouble(0),
                             TotalAmount = record.GetItem(387).GetDouble(0) / 100,
                             PreClose = Math.Round(record.GetItem(140).GetDouble(0) / marketInfo.PriceScale, marketInfo.PricePrecision),

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Alnonex.H5.SDK;
 using System.Runtime.CompilerServices;
-using Bribebex.PTrade.Core.Broker.H5Api;
 
 namespace Bribebex.PTrade.QuoteMonitor
 {

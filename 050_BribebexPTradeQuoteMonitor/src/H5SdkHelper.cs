@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Alnonex.H5.SDK;
 using Bribebex.Core;
-using Bribebex.TradeApi.Common;
 using System.Runtime.CompilerServices;
-using Bribebex.PTrade.Core.Broker.H5Api;
 
 namespace Bribebex.PTrade.QuoteMonitor
 {
@@ -29,7 +27,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.CreateMessageError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.CreateMessageError);
                     return reply;
                 }
 
@@ -39,7 +37,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.SyncCallError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.SyncCallError);
                     return reply;
                 }
 
@@ -47,7 +45,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = (int)response.ErrorNo;
-                    reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), response.ErrorNo, response.ErrorInfo);
+                    reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), response.ErrorNo, response.ErrorInfo);
                     return reply;
                 }
                 else
@@ -64,7 +62,7 @@ namespace Bribebex.PTrade.QuoteMonitor
             {
                 reply.HasError = true;
                 reply.ErrorNo = ex.ErrorNo;
-                reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), ex.ErrorNo, ex.ErrorInfo);
+                reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), ex.ErrorNo, ex.ErrorInfo);
                 return reply;
             }
             finally
@@ -90,7 +88,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.CreateMessageError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.CreateMessageError);
                     return reply;
                 }
 
@@ -106,7 +104,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.SyncCallError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.SyncCallError);
                     return reply;
                 }
 
@@ -114,7 +112,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = (int)response.ErrorNo;
-                    reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), response.ErrorNo, response.ErrorInfo);
+                    reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), response.ErrorNo, response.ErrorInfo);
                     return reply;
                 }
                 else
@@ -131,7 +129,7 @@ namespace Bribebex.PTrade.QuoteMonitor
             {
                 reply.HasError = true;
                 reply.ErrorNo = ex.ErrorNo;
-                reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), ex.ErrorNo, ex.ErrorInfo);
+                reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), ex.ErrorNo, ex.ErrorInfo);
                 return reply;
             }
             finally
@@ -156,7 +154,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.CreateMessageError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.CreateMessageError);
                     return reply;
                 }
 
@@ -175,7 +173,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.SyncCallError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.SyncCallError);
                     return reply;
                 }
 
@@ -183,7 +181,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = (int)response.ErrorNo;
-                    reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), response.ErrorNo, response.ErrorInfo);
+                    reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), response.ErrorNo, response.ErrorInfo);
                     return reply;
                 }
                 else
@@ -200,7 +198,7 @@ namespace Bribebex.PTrade.QuoteMonitor
             {
                 reply.HasError = true;
                 reply.ErrorNo = ex.ErrorNo;
-                reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), ex.ErrorNo, ex.ErrorInfo);
+                reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), ex.ErrorNo, ex.ErrorInfo);
                 return reply;
             }
             finally
@@ -226,7 +224,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.CreateMessageError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.CreateMessageError);
                     return reply;
                 }
 
@@ -247,7 +245,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.SyncCallError), subType==1?"指数":"代码");
+                    reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.SyncCallError), subType==1?"指数":"代码");
                     return reply;
                 }
 
@@ -255,7 +253,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = (int)response.ErrorNo;
-                    reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), subType == 1 ? "指数" : "代码", response.ErrorNo, response.ErrorInfo);
+                    reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), subType == 1 ? "指数" : "代码", response.ErrorNo, response.ErrorInfo);
                     return reply;
                 }
                 else
@@ -272,7 +270,7 @@ namespace Bribebex.PTrade.QuoteMonitor
             {
                 reply.HasError = true;
                 reply.ErrorNo = ex.ErrorNo;
-                reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), subType == 1 ? "指数" : "代码", ex.ErrorNo, ex.ErrorInfo);
+                reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), subType == 1 ? "指数" : "代码", ex.ErrorNo, ex.ErrorInfo);
                 return reply;
             }
             finally
@@ -297,7 +295,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = EnumHelper.GetEnumDescription(OperateResult.CreateMessageError);
+                    reply.ErrorInfo = EnumHelper.GetDescription(OperateResult.CreateMessageError);
                     return reply;
                 }
 
@@ -309,7 +307,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = -1;
-                    reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.SyncCallError), market);
+                    reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.SyncCallError), market);
                     return reply;
                 }
 
@@ -317,7 +315,7 @@ namespace Bribebex.PTrade.QuoteMonitor
                 {
                     reply.HasError = true;
                     reply.ErrorNo = (int)response.ErrorNo;
-                    reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), market, response.ErrorNo, response.ErrorInfo);
+                    reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), market, response.ErrorNo, response.ErrorInfo);
                     return reply;
                 }
                 else
@@ -334,7 +332,7 @@ namespace Bribebex.PTrade.QuoteMonitor
             {
                 reply.HasError = true;
                 reply.ErrorNo = ex.ErrorNo;
-                reply.ErrorInfo = string.Format(EnumHelper.GetEnumDescription(OperateResult.ResponseError), market, ex.ErrorNo, ex.ErrorInfo);
+                reply.ErrorInfo = string.Format(EnumHelper.GetDescription(OperateResult.ResponseError), market, ex.ErrorNo, ex.ErrorInfo);
                 return reply;
             }
             finally

@@ -20,4 +20,14 @@ namespace Bribebex.PTrade.QuoteMonitor
 
         public string body { get; set; }
     }
+
+    /// <summary>
+    /// 请求响应模式收到的请求，prams为function_id对应的请求列表
+    /// </summary>
+    public class QuoteMonitorRequest
+    {
+        public string function_id { get; set; }
+
+        public object prams { get; set; }
+    }
 }

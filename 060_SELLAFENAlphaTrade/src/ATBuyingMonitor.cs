@@ -106,15 +106,15 @@ namespace SELLAFEN.AlphaTrade
                 {
                     // Only the first level of each side is read, so both OfferInfos and BidInfos
                     // must hold at least one entry or indexing throws.
-                    double yiSellPrice = snapshot.OfferInfos[0].Price;  //卖一价
-                    double yiBuyPrice = snapshot.BidInfos[0].Price;     //买一价
-                    double lastPrice = snapshot.LastPrice;       //最新价
+                    double yiSellPrice = (double)snapshot.OfferInfos[0].Price;  //卖一价
+                    double yiBuyPrice = (double)snapshot.BidInfos[0].Price;     //买一价
+                    double lastPrice = (double)snapshot.LastPrice;       //最新价
                     // An empty first ask level reads as 0, so the up price stands in for it, and
                     // the down price stands in for an empty first bid. With one side empty, the
                     // spread therefore spans the whole price band and the threshold is almost
                     // always reached.
-                    if (yiSellPrice == 0) yiSellPrice = snapshot.UpPrice;
-                    if (yiBuyPrice == 0) yiBuyPrice = snapshot.DownPrice;
+                    if (yiSellPrice == 0) yiSellPrice = (double)snapshot.UpPrice;
+                    if (yiBuyPrice == 0) yiBuyPrice = (double)snapshot.DownPrice;
                     // Spread is the ask-bid gap as a fraction of the last price: ask 10.05, bid
                     // 10.00, last 10.02 gives about 0.005. A zero last price makes this division
                     // infinite or NaN, so the comparison below behaves unpredictably.

@@ -919,12 +919,12 @@ namespace SELLAFEN.AlphaTrade
             // Value is lots times last price times multiplier, and it is negated when lots are
             // negative, so the stored value is never negative here. For example, -2 lots at 4000
             // with a multiplier of 300 gives 2,400,000.
-            sellPosition.MarketValue = sellAmount * Logics.QuoteHelper.GetLastPrice(sellPosition.ContractCode, sellPosition.MarketCode) * MonitorItem.Index.Multiplier;
+            sellPosition.MarketValue = sellAmount * QuoteHelper.GetLastPrice(sellPosition.ContractCode, sellPosition.MarketCode) * MonitorItem.Index.Multiplier;
             if(sellAmount < 0)
             {
                 sellPosition.MarketValue = -sellPosition.MarketValue;
             }
-            targetPostion.MarketValue = targetAmount * Logics.QuoteHelper.GetLastPrice(targetPostion.ContractCode, targetPostion.MarketCode) * MonitorItem.Index.Multiplier;
+            targetPostion.MarketValue = targetAmount * QuoteHelper.GetLastPrice(targetPostion.ContractCode, targetPostion.MarketCode) * MonitorItem.Index.Multiplier;
             if (targetAmount < 0)
             {
                 targetPostion.MarketValue = -targetPostion.MarketValue;
@@ -1121,17 +1121,17 @@ namespace SELLAFEN.AlphaTrade
             request.EntrustBS = entrustBS;
             // The price comes from the current snapshot, the configured handicap and the
             // configured offset.
-            var handicap = Helpers.ArbitrageHelper.ConvertFutureHandicap(data.OrderPara.futureOrder.handicap);
-            var stock = Logics.QuoteHelper.GetSnapshot(request.ContractCode, Constants.FUTURE_EXCHANGE_TYPE);
+            var handicap = ArbitrageHelper.ConvertFutureHandicap(data.OrderPara.futureOrder.handicap);
+            var stock = QuoteHelper.GetSnapshot(request.ContractCode, Constants.FUTURE_EXCHANGE_TYPE);
 
             if (request.EntrustBS == EntrustBS.卖出)
             {
-                request.EntrustPrice = Helpers.ArbitrageHelper.GetEntrustPrice(stock, EntrustBS.卖出, handicap, data.OrderPara.futureOrder.Offset);
+                request.EntrustPrice = ArbitrageHelper.GetEntrustPrice(stock, EntrustBS.卖出, handicap, data.OrderPara.futureOrder.Offset);
 
             }
             else
             {
-                request.EntrustPrice = Helpers.ArbitrageHelper.GetEntrustPrice(stock, EntrustBS.买入, handicap, data.OrderPara.futureOrder.Offset);
+                request.EntrustPrice = ArbitrageHelper.GetEntrustPrice(stock, EntrustBS.买入, handicap, data.OrderPara.futureOrder.Offset);
             }
             // The order is sent on a thread-pool task, so this method returns before the response
             // arrives. InsertOrder and the subscription run on that task, which is why the add to

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
+using SELLAFEN.AlphaTrade.Properties;
 using SELLAFEN.AlphaTrade.Themes;
 using SELLAFEN.DataCenter;
 using TORREBEX.WPF.Core;

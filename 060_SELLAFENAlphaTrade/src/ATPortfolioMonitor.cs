@@ -17,6 +17,7 @@ using SELLAFEN.DataCenter;
 using SELLAFEN.AlgoTrade;
 using Newtonsoft.Json;
 using SELLAFEN.AlphaTrade.Themes;
+using TORREBEX.Log;
 
 namespace SELLAFEN.AlphaTrade
 {
@@ -25,6 +26,9 @@ namespace SELLAFEN.AlphaTrade
     /// </summary>
     public class ATPortfolioMonitor : Region
     {
+        /// <summary>Module name under which the alpha-trade manager, monitor and status are saved.</summary>
+        public const string _fileName = "AlphaTrade";
+
         public ATPortfolioMonitor()
         {
             MonitorItems = new ObservableCollection<ATPortfolioMonitorItem>();

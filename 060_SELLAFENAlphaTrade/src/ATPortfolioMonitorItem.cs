@@ -199,7 +199,7 @@ namespace SELLAFEN.AlphaTrade
                 // Each status change marks the matching portfolio in the manager as trading for
                 // every status except Default, so the portfolio list shows which portfolios are
                 // being traded.
-                if (this.Container.IsNotNull())
+                if (((object)this.Container).IsNotNull())
                 {
                     // 修改组合、买入、卖出监控页的交易状态
                     var portfolio = ((AlphaTrade)this.Container).PortfolioManager.Portfolios.FirstOrDefault(p => p.Id == this.Id);
@@ -1575,7 +1575,7 @@ namespace SELLAFEN.AlphaTrade
             string market = snapshot.MarketCode.Split('.')[0];
             string key = snapshot.ProdCode + "." + market;
 
-            if (Utility.IsTradeTime() != true || snapshot.TradeStatus == TradeStatus.Pause) return;
+            if (Utility.IsTradeTime() != true || snapshot.TradeStatus == QUABERIX.Common.Models.TradeStatus.Pause) return;
 
 
             if (snapshot.ProdCode == this.Index.IndexCode && snapshot.MarketCode == this.Index.MarketCode)

@@ -6,6 +6,7 @@ using TORREBEX.Log;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
@@ -393,7 +394,7 @@ namespace SELLAFEN.AlphaTrade
         //保证卖出不超，卖出的不能超过可用股票数量
         private void SellStockCheck()
         {
-            var stocksHold = SELLAFENContext.EntrustData.GetStockHoldInfos(Container.GetAccount(OptionGroupAccountType.Option), null);
+            List<StockHoldInfoQueryResponse> stocksHold = SELLAFENContext.EntrustData.GetStockHoldInfos(Container.GetAccount(OptionGroupAccountType.Option), null);
 
             string stocksvalue = "";
             foreach (var item in MonitorItems)

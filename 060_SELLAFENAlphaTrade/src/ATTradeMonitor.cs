@@ -1452,11 +1452,11 @@ namespace SELLAFEN.AlphaTrade
                 && snapshot.TradeStatus != TradeStatus.EndTrade)
                 || Utility.NoSnapShotPeriod()) //如果停牌了不能取snapshot.LastPrice, 会变为0。
             {
-                item.LastPrice = snapshot.PreClose;
+                item.LastPrice = (double)snapshot.PreClose;
             }
             else
             {
-                item.LastPrice = snapshot.LastPrice;
+                item.LastPrice = (double)snapshot.LastPrice;
             }
 
             // ChangePct arrives as a percentage and is stored as a fraction. Example: 2.5 gives

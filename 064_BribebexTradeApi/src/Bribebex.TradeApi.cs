@@ -12,6 +12,38 @@ namespace Bribebex.TradeApi
     {
         private sealed partial class CreditAssetQryContext
         {
+            public CreditAssetQryRequest request;
+            public Reply<CreditAssetQryResponse> reply;
+            public PTradeApi Api;
+
+            /// <summary>
+            /// Packs function 362825 with the thirteen fields that QueryCYLENOCreditAsset sends,
+            /// values in the same order as the fields.
+            /// </summary>
+            internal void PackRequest(IT2Packer packer)
+            {
+                HeaderPacker.Invoke(packer);
+                foreach (var field in new[] { 5508, 5540, 1690, 3628, 1032, 94, 142, 2732, 3650, 8686, 8712, 8418, 8440 })
+                {
+                    var type = field == 5508 || field == 2732 ? T2PackerFieldType.Char : field == 1690 ? T2PackerFieldType.Int : T2PackerFieldType.String;
+                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(field), type, 16000000, 4);
+                }
+                RequestPacker.Invoke(packer, request);
+                packer.AddValue(request.OpEntrustWay);
+                packer.AddValue(request.OpStation);
+                packer.AddValue(request.BranchNo);
+                packer.AddValue(request.ClientId);
+                packer.AddValue(request.FundAccount);
+                packer.AddValue(request.Password);
+                packer.AddValue(request.UserToken);
+                packer.AddValue(request.AssetProp);
+                packer.AddValue(request.MoneyType);
+                packer.AddValue(request.ClientGuid);
+                packer.AddValue(request.ClientInfo);
+                packer.AddValue(request.ClientIP);
+                packer.AddValue(request.ClientMAC);
+            }
+
             /// <summary>
             /// Copies the reply fields onto the response that the caller gets back; the response
             /// object comes from the reply, so nothing is returned here.
@@ -106,7 +138,7 @@ namespace Bribebex.TradeApi
             context.reply = new Reply<CreditAssetQryResponse>();
             // When this flag is set the request is refused before anything is sent and the reply
             // carries the error.
-            if (this.W98GtreUsA)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(context.reply);
                 return context.reply;
@@ -129,7 +161,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<CreditAssetQryResponse>> QueryCYLENOCreditAsset(CreditAssetQryRequest request)
         {
             Reply<CreditAssetQryResponse> reply = new Reply<CreditAssetQryResponse>();
-            if (this.W98GtreUsA)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;

@@ -272,9 +272,9 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.AssetProp);
                 packer.AddValue(request.StockCode);
                 packer.AddValue(request.ActionIn);
-                // The locate order number is passed through FormatEntrustNo before it is packed,
+                // The locate order number is passed through GetFirstSegment before it is packed,
                 // so the string sent is whatever that method returns, not the raw request value.
-                packer.AddValue(Api.FormatEntrustNo(request.LocateEntrustNo));
+                packer.AddValue(Api.GetFirstSegment(request.LocateEntrustNo));
                 packer.AddValue(request.QueryRequestNum);
                 packer.AddValue(request.ClientGuid);
                 packer.AddValue(request.ClientInfo);

@@ -31,6 +31,36 @@ namespace Bribebex.TradeApi
 
         private sealed partial class AmAssetQryState
         {
+            public AmAssetQryRequest request;
+            public Reply<AmAssetQryResponse> reply;
+
+            /// <summary>
+            /// Packs function 362870: the account fields, values in the order of the fields.
+            /// </summary>
+            internal void PackRequest(IT2Packer packer)
+            {
+                HeaderPacker(packer);
+                packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("account_code", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("asset_no", T2PackerFieldType.String, 16000000, 4);
+                RequestPacker(packer, request);
+                packer.AddValue(request.OpEntrustWay);
+                packer.AddValue(request.OpStation);
+                packer.AddValue(request.BranchNo);
+                packer.AddValue(request.ClientId);
+                packer.AddValue(request.FundAccount);
+                packer.AddValue(request.Password);
+                packer.AddValue(request.UserToken);
+                packer.AddValue(request.AccountCode);
+                packer.AddValue(request.AssetNo);
+            }
+
             /// <summary>
             /// Adds one response per remaining row until the unpacker is exhausted, so an empty
             /// result set leaves Result empty without an error.

@@ -105,7 +105,7 @@ namespace Bribebex.TradeApi
             Reply<WithdrawResponse> reply = new Reply<WithdrawResponse>();
             // The entrust number is normalised before packing, and this normalised value is also
             // the fallback returned when the reply carries no entrust number.
-            request.EntrustNo = ConvertToIntEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
 
             // Unlike EntrustAsync, the account always comes from GetAccount for the exchange type;
             // no caller-supplied account is consulted.

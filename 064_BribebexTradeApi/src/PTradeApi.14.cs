@@ -32,7 +32,7 @@ namespace Bribebex.TradeApi
             }
             // The caller's locate order number is translated before it is sent, and the translated
             // value is also what the single-page check below tests.
-            request.LocateEntrustNo = InputOrderIdToOrderId(request.LocateEntrustNo);
+            request.LocateEntrustNo = GetFirstSegment(request.LocateEntrustNo);
             var count = request.QueryRequestNum;
 
             string positionStr = "";

@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<CapitalQryResponse>();
             // An offline session sends nothing to the server. The error is put on the reply
             // instead of being thrown.
-            if (IsOffLine)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<CapitalFlowQryResponse>> QueryCapitalFlow(CapitalFlowQryRequest request)
         {
             var reply = new Reply<CapitalFlowQryResponse>();
-            if (IsOffLine)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<HisCapitalFlowQryResponse>();
             // Refuse on the live-trading channel before any request is sent, so the reply carries
             // only the error set by ReplyWithError and an empty result.
-            if (IsYjRealApi)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi
         {
             //*****请使用(YjReal)实盘接口****
             var reply = new Reply<HisEntrustQryResponse>();
-            if (IsYjRealApi)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

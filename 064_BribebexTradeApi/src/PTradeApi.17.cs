@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
         {
             // In local mode no gateway call is made; the caller gets an empty reply marked with an
             // error instead.
-            if (isLocalMode)
+            if (ReloginRequired)
             {
                 var replyLocal = new Reply<HisDealQryResponse>();
                 ReplyWithError(replyLocal);

@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<ExtcbpAssetQuoteQryResponse>();
             // Simulation mode never reaches the server; the reply carries an error instead of
             // data.
-            if (IsSimulation)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -118,7 +118,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<SecuETFWithdrawResponse>();
             // The entrust number is normalised before packing, so both the request and the
             // fallback reply value use the formatted form.
-            request.EntrustNo = FormatEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
             // The shareholder account is looked up from the exchange type instead of being taken
             // from the request.
             string stockAccount = GetStockAccount(request.ExchangeType);
@@ -195,7 +195,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<AHFundWithdrawResponse>();
             // The entrust number is formatted here, so it is the formatted value that goes out as
             // TENTRUSTNO.
-            request.EntrustNo = FormatEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
             // The shareholder account is resolved from the exchange type, the same way as in the
             // ETF withdraw.
             string stockAccount = GetStockAccount(request.ExchangeType);
@@ -262,7 +262,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<EntrustResponse>();
             // The entrust number is formatted before packing, in the same way as the withdraw
             // calls.
-            request.EntrustNo = FormatEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
             string stockAccount = GetStockAccount(request.ExchangeType);
 
             await new UfxFunction(SysNodeId)

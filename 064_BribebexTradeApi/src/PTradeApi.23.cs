@@ -94,7 +94,7 @@ namespace Bribebex.TradeApi
             Reply<AHFundEntrustQryResponse> reply = new Reply<AHFundEntrustQryResponse>();
             // In mock trade mode no request is sent, and the reply comes back carrying whatever
             // error ReplyWithError sets.
-            if (this.IsMockTrade)
+            if (ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;

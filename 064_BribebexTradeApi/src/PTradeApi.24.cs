@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<AHFundHisEntrustQryResponse>();
             // During the maintenance window the request is refused here and the back office is
             // never called; the reply carries the error set by ReplyWithError.
-            if (IsMaintenancePeriod)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

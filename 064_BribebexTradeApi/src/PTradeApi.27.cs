@@ -105,6 +105,10 @@ namespace Bribebex.TradeApi
 
 		private sealed partial class SecuTransferCall
 		{
+			public SecuTransferRequest request;
+			public Reply<SecuTransferResponse> reply;
+			public string stockAccount;
+
 			/// <summary>
 			/// Values are positional. The AddValue sequence after RequestPacker must follow the
 			/// AddField order exactly, 17 fields and 17 values. Adding, removing or reordering one

@@ -24,7 +24,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<HisLuckyInfoQryResponse>();
             // In this mode the query is refused before anything is sent, and the reply carries
             // only the error.
-            if (isExRzrqMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
             Reply<HisPurchaseMatchQryResponse> reply = new Reply<HisPurchaseMatchQryResponse>();
             // When offline, no request is made. The reply carries the error set by ReplyWithError
             // and an empty result.
-            if (_isOffline)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -194,7 +194,7 @@ namespace Bribebex.TradeApi
             Reply<PurchaseQuotaQryResponse> reply = new Reply<PurchaseQuotaQryResponse>();
             // Same offline short-circuit as the history query: no call is made and the reply
             // carries an error.
-            if (_isOffline)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             var stockAccount = GetStockAccount(request.ExchangeType);
             // The order number is normalised before packing, so the value sent and the fallback
             // used in the reply are both the converted form.
-            request.EntrustNo = ConvertAsUint(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
             await new UfxFunction(SysNodeId)
             {
                 FunctionNo = 362210,
@@ -32,24 +32,24 @@ namespace Bribebex.TradeApi
                     // The AddValue calls that follow must line up one-to-one, in order, with these
                     // eighteen field declarations. Inserting or moving a field without moving its
                     // value shifts every later value into the wrong field.
-                    packer.AddField(UfxField(F5508), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F5540), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F1690), T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField(UfxField(F3628), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F4210), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F1032), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F94), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F142), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F2732), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F346), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F1328), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F1002), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8686), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8712), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8418), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8440), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8936), T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField(UfxField(F612), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(3628), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4210), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1032), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(94), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(142), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(346), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1328), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1002), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8686), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8936), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(612), T2PackerFieldType.String, 16000000, 4);
                     RequestPacker(packer, request);
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
@@ -77,7 +77,7 @@ namespace Bribebex.TradeApi
                     // is returned, so the reply always holds some order number.
                     response.EntrustNo = ExtractEntrustNo(unpacker);
                     if (string.IsNullOrEmpty(response.EntrustNo)) {
-                        response.EntrustNo = unpacker.GetStr(UfxField(F346), request.EntrustNo);
+                        response.EntrustNo = unpacker.GetStr(FieldNameTable.FieldNames.Get(346), request.EntrustNo);
                     }
                 },
                 ExceptionHandler = ex => reply.SetError(ex.Message),
@@ -106,40 +106,40 @@ namespace Bribebex.TradeApi
                     // The thirty-four declared fields must match the thirty-four AddValue calls
                     // below in order and count. For example, stockAccount belongs to the F1032
                     // position and StockCode to the F1712 position.
-                    packer.AddField(UfxField(F5508), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F5540), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F1690), T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField(UfxField(F3628), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F142), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F1032), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F94), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F2732), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F1002), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F4210), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F1712), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F488), T2PackerFieldType.Double, 16000000, 4);
-                    packer.AddField(UfxField(F456), T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField(UfxField(F1328), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F394), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F9556), T2PackerFieldType.Double, 16000000, 4);
-                    packer.AddField(UfxField(F1176), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F31564), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F31592), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8686), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8712), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8418), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F8440), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F25404), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F8936), T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField(UfxField(F31620), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F11486), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F31650), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F25294), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F14300), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F612), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F25468), T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(UfxField(F25496), T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(UfxField(F25246), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(3628), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(142), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1032), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(94), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1002), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4210), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1712), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(488), T2PackerFieldType.Double, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(456), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1328), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(394), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(9556), T2PackerFieldType.Double, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1176), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31564), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31592), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8686), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(25404), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8936), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31620), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(11486), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31650), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(25294), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(14300), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(612), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(25468), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(25496), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(25246), T2PackerFieldType.String, 16000000, 4);
                     RequestPacker(packer, request);
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
@@ -183,7 +183,7 @@ namespace Bribebex.TradeApi
                     response.EntrustNo = ExtractEntrustNo(unpacker);
                     // InitDate defaults to 0 when the reply lacks the field, and that 0 is passed
                     // on to the listener callbacks.
-                    response.InitDate = unpacker.GetInt(UfxField(F1356), 0);
+                    response.InitDate = unpacker.GetInt(FieldNameTable.FieldNames.Get(1356), 0);
                     // Formatting is applied after the raw order number is read, so the reply and
                     // both callbacks carry the formatted number combined with the exchange type.
                     response.EntrustNo = FormatMessage(response.EntrustNo, request.ExchangeType);
@@ -284,9 +284,9 @@ namespace Bribebex.TradeApi
                         // next page request, because Packer reads the captured positionStr on
                         // every call. When it equals POSITION_FALSE, pageFlag is set so the loop
                         // ends.
-                        positionStr = unpacker.GetStr(UfxField(F5707));
+                        positionStr = unpacker.GetStr(FieldNameTable.FieldNames.Get(5707));
                         pageFlag = positionStr == POSITION_FALSE ? PAGEFLAG_TRUE : PAGEFLAG_FALSE;
-                        var status = unpacker.GetStr(UfxField(F15798));
+                        var status = unpacker.GetStr(FieldNameTable.FieldNames.Get(15798));
                         // Read the first character only when the status string is non-empty; a
                         // null or empty value here throws. Only credit-return queries that are not
                         // of the QUERYTYPE_UNNERPASS type are filtered, and they keep just the
@@ -315,23 +315,23 @@ namespace Bribebex.TradeApi
             // declarations above. Values are matched to fields by position, not by name.
             void Packer(IT2Packer packer) {
                 HeaderPacker(packer);
-                packer.AddField(UfxField(F5508), T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField(UfxField(F5540), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F1690), T2PackerFieldType.Int, 16000000, 4);
-                packer.AddField(UfxField(F2732), T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField(UfxField(F3628), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F1032), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F94), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F142), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F3536), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F6116), T2PackerFieldType.Int, 16000000, 4);
-                packer.AddField(UfxField(F26116), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F1328), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F15798), T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField(UfxField(F8686), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F8712), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F8418), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(UfxField(F8440), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(3628), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(1032), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(94), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(142), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(3536), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(6116), T2PackerFieldType.Int, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(26116), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(1328), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(15798), T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(8686), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.String, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.String, 16000000, 4);
                 RequestPacker(packer, request);
                 packer.AddValue(request.OpEntrustWay);
                 packer.AddValue(request.OpStation);

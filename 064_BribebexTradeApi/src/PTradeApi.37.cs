@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
             // The entrust number is rewritten before packing, so the value sent and the fallback
             // used when reading the reply are both the transformed form, not the caller's
             // original.
-            request.EntrustNo = TransformEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
             // The stock account is chosen from the exchange type on the client side rather than
             // taken from the request, so a request with an exchange type that has no account still
             // sends whatever GetStockAccount returns.

@@ -18,6 +18,10 @@ namespace Bribebex.TradeApi
 	{
 		private sealed partial class EntrustState
 		{
+			public ExtfinCbsEntrustRequest request;
+			public Reply<ExtfinCbsEntrustResponse> reply;
+			public PTradeApi Owner;
+
 			/// <summary>
 			/// Builds one request for function 362227. The field list is declared first and the
 			/// values follow. Each AddValue must stay in the same position as its AddField, because
@@ -448,7 +452,7 @@ namespace Bribebex.TradeApi
 						this.Context.reply = new Reply<ExtfinWithdrawResponse>();
 						// Writes back into the caller's request object, so the caller sees the
 						// normalized order number afterwards.
-						this.Context.request.EntrustNo = @this.NormalizeEntrustNo(this.Context.request.EntrustNo);
+						this.Context.request.EntrustNo = @this.GetFirstSegment(this.Context.request.EntrustNo);
 						this.Context.stockAccount = @this.GetStockAccount(this.Context.request.ExchangeType);
 						awaiter = new UfxFunction(@this.SysNodeId)
 						{

@@ -229,7 +229,7 @@ namespace Bribebex.TradeApi
             UfxFunction function = new UfxFunction(SysNodeId) { FunctionNo = 362226 };
             // The formatted entrust number is turned back into the back-office number before
             // packing. This overwrites the caller's request object.
-            request.EntrustNo = UnPackTradeEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
             string stockAccount = GetStockAccount(request.ExchangeType);
             function.PackerHandler = (packer) =>
             {

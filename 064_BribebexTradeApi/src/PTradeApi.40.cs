@@ -17,7 +17,7 @@ namespace Bribebex.TradeApi
         {
             Reply<ExtfinEntrustQyrResponse> reply = new Reply<ExtfinEntrustQyrResponse>();
             //关闭交易
-            if (IsTradeClosed)
+            if (ReloginRequired)
             {
                 // When trading is closed, no request is made, and the reply carries only the
                 // error.

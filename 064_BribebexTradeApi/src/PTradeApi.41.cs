@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<ExtfinContractQyrResponse>> QueryExtfinContract(ExtfinContractQyrRequest request)
         {
             Reply<ExtfinContractQyrResponse> reply = new Reply<ExtfinContractQyrResponse>();
-            if (IsDisposed)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

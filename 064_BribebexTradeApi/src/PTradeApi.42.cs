@@ -119,7 +119,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<ThirdBoardNewShareInfoResponse>();
             // Returns at once with an error when ResponseIsUsed is set, and makes no back-office
             // call.
-            if (ResponseIsUsed)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -11,6 +11,13 @@ namespace Bribebex.TradeApi
     {
         private sealed partial class MarginWithdrawContext
         {
+            public MarginWithdrawRequest request;
+            public Reply<WithdrawResponse> reply;
+            public PTradeApi Api;
+            public string stockAccount;
+
+            internal void PackMarginWithdrawRequest(IT2Packer packer) => new MarginWithdrawPayload { request = request, stockAccount = stockAccount }.PackMarginWithdraw(packer);
+
             /// <summary>
             /// Reads the reply of function 362301. A failed risk check records its message as the
             /// reply error. Otherwise the entrust number comes from the gateway reply.
@@ -32,7 +39,7 @@ namespace Bribebex.TradeApi
                     // when the risk check passes.
                     if (string.IsNullOrEmpty(response.EntrustNo))
                     {
-                        // This is the value already passed through NormalizeEntrustNo before the
+                        // This is the value already passed through GetFirstSegment before the
                         // call. It is the normalised form, not what the caller supplied.
                         response.EntrustNo = this.request.EntrustNo;
                     }
@@ -85,7 +92,7 @@ namespace Bribebex.TradeApi
                         // The request's own EntrustNo is overwritten with the normalised value.
                         // The caller's request object is mutated, and the fallback in
                         // ReadWithdrawReply sees this form.
-                        this.context.request.EntrustNo = api.NormalizeEntrustNo(this.context.request.EntrustNo);
+                        this.context.request.EntrustNo = api.GetFirstSegment(this.context.request.EntrustNo);
                         // Created before Call so the unpacker and exception handlers always have a
                         // reply to write into, whichever one the gateway invokes.
                         this.context.reply = new Reply<WithdrawResponse>();

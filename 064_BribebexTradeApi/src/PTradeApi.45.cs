@@ -148,7 +148,7 @@ namespace Bribebex.TradeApi
 
             // In simulation mode no server call is made and the reply is returned already marked
             // as an error.
-            if (IsSimulate)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

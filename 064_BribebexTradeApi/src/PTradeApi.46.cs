@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<PositionQryResponse>> QueryMarginPosition(PositionQryRequest request)
         {
             Reply<PositionQryResponse> reply = new Reply<PositionQryResponse>();
-            if (EnableLocalCalc)
+            if (ReloginRequired)
             {
                 // In local mode no request is sent to the counter; the reply is returned straight
                 // away.

@@ -21,10 +21,10 @@ namespace Bribebex.TradeApi
             Reply<MarginEntrustQryResponse> reply = new Reply<MarginEntrustQryResponse>();
             // The locate number is converted before the debug check, so the request object is
             // already changed even in debug mode.
-            request.LocateEntrustNo = ConvLocateEntrustNo(request.LocateEntrustNo);
+            request.LocateEntrustNo = GetFirstSegment(request.LocateEntrustNo);
             // In debug mode the method returns without calling the server. The reply is filled
             // only by ReplyWithError.
-            if (IsDebug)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -221,7 +221,7 @@ namespace Bribebex.TradeApi
             char pageFlag = '1';
 
             Reply<MarginDealQryResponse> reply = new Reply<MarginDealQryResponse>();
-            if (IsDebug)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

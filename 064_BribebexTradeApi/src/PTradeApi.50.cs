@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<CapitalQryResponse>();
             // When the server connection is down the method returns at once with an error reply
             // and sends nothing.
-            if (IsConnServerFail)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<PurchaseQuotaQryResponse>> QueryMarginPurchaseQuota(PurchaseQuotaQryRequest request)
         {
             var reply = new Reply<PurchaseQuotaQryResponse>();
-            if (IsConnServerFail)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -181,7 +181,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<MarglorneVexInfoQryResponse>> QueryMarglorneVexInfo(MarglorneVexInfoQryRequest request)
         {
             var reply = new Reply<MarglorneVexInfoQryResponse>();
-            if (IsConnServerFail)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

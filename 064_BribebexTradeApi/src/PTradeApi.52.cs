@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<MarginCompactQryResponse>> QueryMarginCompact(MarginCompactQryRequest request)
         {
             var reply = new Reply<MarginCompactQryResponse>();
-            if (IsTestEnv)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -203,7 +203,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<MarginCompactFlowQryResponse>> QueryMarginCompactFlow(MarginCompactFlowQryRequest request)
         {
             var reply = new Reply<MarginCompactFlowQryResponse>();
-            if (IsTestEnv)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -360,7 +360,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<MarginCollateralFrozeResponse>();
             // In a test environment nothing is sent and the reply carries the ReplyWithError
             // result.
-            if (IsTestEnv)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

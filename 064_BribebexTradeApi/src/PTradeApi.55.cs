@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<LimitInfoQryResponse>> QueryLimitInfo(LimitInfoQryRequest request)
         {
             var reply = new Reply<LimitInfoQryResponse>();
-            if (this.DummyModeEnabled)
+            if (ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;
@@ -138,7 +138,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<MarginQuoteAdjustQryResponse>> QueryMarginQuoteAdjust(MarginQuoteAdjustQryRequest request)
         {
             var reply = new Reply<MarginQuoteAdjustQryResponse>();
-            if (this.DummyModeEnabled)
+            if (ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;

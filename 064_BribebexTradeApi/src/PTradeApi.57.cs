@@ -13,6 +13,9 @@ namespace Bribebex.TradeApi
 	{
 		private sealed partial class InputConfirmContext
 		{
+			public InputConfirmRequest request;
+			public Reply<InputConfirmResponse> reply;
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void PackInputConfirm(IT2Packer packer)
 			{

@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
 
             // In test mode no gateway call is made, and the reply carries only the error set by
             // ReplyWithError.
-            if (IsTest)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -177,7 +177,7 @@ namespace Bribebex.TradeApi
             Reply<HKHisEntrustQryResponse> reply = new Reply<HKHisEntrustQryResponse>();
 
             // Test mode returns an error reply without contacting the gateway.
-            if (IsTest)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply ;

@@ -10,6 +10,46 @@ namespace Bribebex.TradeApi
     {
         private sealed partial class CapitalQryHandler
         {
+            public CapitalQryRequest request;
+            public Reply<CapitalQryResponse> reply;
+            public PTradeApi Owner;
+
+            /// <summary>
+            /// Packs function 362840: the account fields, then the money type; values follow the
+            /// fields one for one.
+            /// </summary>
+            internal void PackCapitalRequest(IT2Packer packer)
+            {
+                HeaderPacker(packer);
+                packer.AddField("OpEntrustWay".TranslateCode(), T2PackerFieldType.CHAR, 16000000, 4);
+                packer.AddField("OpStation".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("BranchNo".TranslateCode(), T2PackerFieldType.INT, 16000000, 4);
+                packer.AddField("ClientId".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("FundAccount".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("Password".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("UserToken".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("AssetProp".TranslateCode(), T2PackerFieldType.CHAR, 16000000, 4);
+                packer.AddField("MoneyType".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("ClientGuid".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("ClientInfo".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("ClientIP".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                packer.AddField("ClientMAC".TranslateCode(), T2PackerFieldType.STR, 16000000, 4);
+                RequestPacker(packer, request);
+                packer.AddValue(request.OpEntrustWay);
+                packer.AddValue(request.OpStation);
+                packer.AddValue(request.BranchNo);
+                packer.AddValue(request.ClientId);
+                packer.AddValue(request.FundAccount);
+                packer.AddValue(request.Password);
+                packer.AddValue(request.UserToken);
+                packer.AddValue(request.AssetProp);
+                packer.AddValue(request.MoneyType);
+                packer.AddValue(request.ClientGuid);
+                packer.AddValue(request.ClientInfo);
+                packer.AddValue(request.ClientIP);
+                packer.AddValue(request.ClientMAC);
+            }
+
             /// <summary>
             /// Reads one CapitalQryResponse for each row until EOF, giving one available-funds row
             /// per exchange type. An empty dataset leaves reply.Result empty but not in error.
@@ -71,7 +111,7 @@ namespace Bribebex.TradeApi
 
             // In debug mode no service call is made and the reply carries an error instead of
             // data.
-            if (IsDebug)
+            if (ReloginRequired)
             {
                 this.ReplyWithError(reply);
 

@@ -100,7 +100,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<QueryAlgoEntrustResponse>();
             // In test mode no server call is made and the reply comes back carrying an error.
-            if (IsTest)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -252,7 +252,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<QueryAlgoEntrustResponse>();
             // In test mode no server call is made and the reply comes back carrying an error.
-            if (IsTest)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
         {
             Reply<QuerySchemeInfoResponse> reply = new Reply<QuerySchemeInfoResponse>();
             // In test mode no call is made and the reply carries an error instead.
-            if (TestMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -243,7 +243,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<QuerySchemeInfoResponse>> QueryH5SchemeInfos(QuerySchemeInfoRequest request)
         {
             Reply<QuerySchemeInfoResponse> reply = new Reply<QuerySchemeInfoResponse>();
-            if (TestMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

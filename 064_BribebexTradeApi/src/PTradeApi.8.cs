@@ -94,12 +94,12 @@ namespace Bribebex.TradeApi
 		}
 		/// <summary>
 		/// Cancels an order. EntrustNo on the caller's request object is rewritten in place by
-		/// RempveEntrustNo before packing, so the caller sees the changed value afterwards and a
+		/// GetFirstSegment before packing, so the caller sees the changed value afterwards and a
 		/// second call runs it through again.
 		/// </summary>
 		public int WithdrawAsync(WithdrawRequest request, int requestId)
 		{
-			request.EntrustNo = this.RempveEntrustNo(request.EntrustNo);
+			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
 			return new UfxFunction(this.SysNodeId)
 			{
@@ -142,7 +142,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		public int MarginWithdrawAsync(MarginWithdrawRequest request, int requestId)
 		{
-			request.EntrustNo = this.RempveEntrustNo(request.EntrustNo);
+			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
 			return new UfxFunction(this.SysNodeId)
 			{
@@ -194,7 +194,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		public int HKWithdrawAsync(WithdrawRequest request, int requestId)
 		{
-			request.EntrustNo = this.RempveEntrustNo(request.EntrustNo);
+			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
 			return new UfxFunction(this.SysNodeId)
 			{
@@ -214,7 +214,7 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		public int ThirdBoardWithdrawAsync(WithdrawRequest request, int requestId)
 		{
-			request.EntrustNo = this.RempveEntrustNo(request.EntrustNo);
+			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
 			return new UfxFunction(this.SysNodeId)
 			{

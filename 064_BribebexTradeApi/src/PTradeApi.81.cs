@@ -140,7 +140,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<QueryAlgoOpenSetResponse>> QueryAlgoOpenSetAsync(QueryAlgoOpenSetRequest request)
         {
             var reply = new Reply<QueryAlgoOpenSetResponse>();
-            if (this.IsMock)
+            if (ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;

@@ -153,7 +153,7 @@ namespace Bribebex.TradeApi
             var stockAccount = this.GetStockAccount(request.ExchangeType);
             // Written back into the request so the value sent below is the normalized one.
             // EntrustNo is declared as an Int field in this packet.
-            request.EntrustNo = this.NormalizeEntrustNo(request.EntrustNo);
+            request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
 
             await new UfxFunction(SysNodeId)
             {

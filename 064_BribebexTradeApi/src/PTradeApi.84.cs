@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
             // or, on error, the rows gathered before it.
             var reply = new Reply<RefEntrustQryResponse>();
             // When offline, the reply carries the error and no UFX call is made.
-            if (IsOffline)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -156,7 +156,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<RefApplyEntrustQryResponse>> RefApplyEntrustQry(RefApplyEntrustQryRequest request)
         {
             var reply = new Reply<RefApplyEntrustQryResponse>();
-            if (IsOffline)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -277,7 +277,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<RefApplyCompactQryResponse>> RefApplyCompactQry(RefApplyCompactQryRequest request)
         {
             var reply = new Reply<RefApplyCompactQryResponse>();
-            if (IsOffline)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

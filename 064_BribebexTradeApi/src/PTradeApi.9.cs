@@ -55,7 +55,7 @@ namespace Bribebex.TradeApi
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string FormatMessage(string i, string o)
         {
-            var format = @"SchemeCode:{0},RemoteParams{1}";
+            var format = @"{0}&{1}";
             var message = string.Format(format, i, o);
             return message;
         }

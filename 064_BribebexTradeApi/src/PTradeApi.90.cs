@@ -23,9 +23,9 @@ namespace Bribebex.TradeApi
             // The stock account is derived from the exchange type, as in the order query, rather
             // than read from the request.
             string stockAccount = GetStockAccount(request.ExchangeType);
-            // The request's EntrustNo is replaced in place with GetEntrustNo's result before
+            // The request's EntrustNo is replaced in place with GetFirstSegment's result before
             // packing, so the caller's request object is changed by this call.
-            request.EntrustNo = GetEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
 
             await new UfxFunction(SysNodeId)
             {
@@ -129,21 +129,24 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
-                    // These declarations use MaxFieldLength, not the 16000000 length used by the
-                    // other functions in this class.
-                    packer.AddField((int)CommonKeyId.CurrentIndex,
-                     T2PackerFieldType.Int, MaxFieldLength, 4);
-                    packer.AddField((int)CommonKeyId.ClientGuid,
-                        T2PackerFieldType.String, MaxFieldLength, 4);
-                    packer.AddField((int)CommonKeyId.UfxEntrustType,
-                        T2PackerFieldType.String, MaxFieldLength, 4);
-                    packer.AddField((int)CommonKeyId.DecentType,
-                        T2PackerFieldType.Char, MaxFieldLength, 4);
-                    packer.AddField((int)CommonKeyId.SmsType,
-                     T2PackerFieldType.Char, MaxFieldLength, 4);
+                    packer.AddField((int)CommonKeyId.OpEntrustWay, T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.OpStation, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.ClientId, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.FundAccount, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.Password, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.UserToken, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.AssetProp, T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.ExchangeType, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.EntrustNo, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.ClientGuid, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.ClientInfo, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.ClientIP, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.ClientMAC, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.AccountCode, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField((int)CommonKeyId.AssetNo, T2PackerFieldType.String, 16000000, 4);
 
-                    // The values below are added in their own order after RequestPacker. Each one
-                    // is paired with a field by position.
+                    // Each value below is paired with the field at the same position.
                     RequestPacker(packer, request);
 
                     packer.AddValue(request.OpEntrustWay);

@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<QueryStrategyInfoResponse>();
             // Virtual trading accounts get an error reply straight away and never reach the
             // back-end.
-            if (IsVirtualTrad)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -126,7 +126,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<QueryH5StrategyInfoResponse>> QueryH5StrategyInfos(QueryH5StrategyInfoRequest request)
         {
             var reply = new Reply<QueryH5StrategyInfoResponse>();
-            if (IsVirtualTrad)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -191,7 +191,7 @@ namespace Bribebex.TradeApi
         {
             // 参数列表
             var reply = new Reply<QueryStrategyParameterResponse>();
-            if (IsVirtualTrad)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

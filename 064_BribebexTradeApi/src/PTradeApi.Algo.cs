@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<QueryAlgoDealResponse>();
 
-            if (DebugMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -149,7 +149,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<QueryAlgoDealResponse>();
 
-            if (DebugMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -268,7 +268,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<QuerySchemeInfoResponse>();
 
-            if (DebugMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -26,7 +26,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<BondTradeEntrustQryResponse>();
             // Returns before any server call when the session is offline; ReplyWithError fills in
             // the reply's error.
-            if (IsOffline)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -211,7 +211,7 @@ namespace Bribebex.TradeApi
             char pageFlag = '1';
             int count = request.QueryRequestNum;
             string positionStr = "";
-            if (IsOffline)
+            if (ReloginRequired)
             {
                 // Returns before any server call when the session is offline.
                 ReplyWithError(reply);

@@ -178,7 +178,7 @@ namespace Bribebex.TradeApi
 
             // The caller's request object is modified in place. The converted number is what gets
             // packed below, and the caller sees the converted value afterwards.
-            request.EntrustNo = GetWithDrawEntrustNo(request.EntrustNo);
+            request.EntrustNo = GetFirstSegment(request.EntrustNo);
 
             string stockAccount = GetStockAccount(request.ExchangeType);
 

@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<DeliveryOrderQryResponse>> QryDeliveryOrderEx(DeliveryOrderQryRequest request)
         {
             // In local mode no call is made; an empty reply carrying an error is returned.
-            if (isLocalMode)
+            if (ReloginRequired)
             {
                 var replyLocal = new Reply<DeliveryOrderQryResponse>();
                 ReplyWithError(replyLocal);

@@ -54,10 +54,10 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.Password);
                     packer.AddValue(request.UserToken);
                     packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.ClientGuid);
-                    packer.AddValue(request.ClientInfo);
-                    packer.AddValue(request.ClientIP);
                     packer.AddValue(request.ClientMAC);
+                    packer.AddValue(request.ClientIP);
+                    packer.AddValue(request.ClientInfo);
+                    packer.AddValue(request.ClientGuid);
                     packer.AddValue(request.ClientRights);
                 },
                 UnPackerHandler = unpacker =>
@@ -94,6 +94,42 @@ namespace Bribebex.TradeApi
         }
         private sealed partial class ClientRightQryContext
         {
+            public ClientRightQryRequest request;
+            public Reply<ClientRightQryResponse> reply;
+
+            /// <summary>
+            /// Packs function 362970 with AddClientRight's account fields, without the rights.
+            /// </summary>
+            internal void PackRequest(IT2Packer packer)
+            {
+                HeaderPacker(packer);
+                packer.AddField("oper_way", T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                packer.AddField("khh", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("zjzh", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("pwd", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("usergsyzpj", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("zclx", T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField("macaddr", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("ip", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("hdinfo", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("YybMac", T2PackerFieldType.String, 16000000, 4);
+                RequestPacker(packer, request);
+                packer.AddValue(request.OpEntrustWay);
+                packer.AddValue(request.OpStation);
+                packer.AddValue(request.BranchNo);
+                packer.AddValue(request.ClientId);
+                packer.AddValue(request.FundAccount);
+                packer.AddValue(request.Password);
+                packer.AddValue(request.UserToken);
+                packer.AddValue(request.AssetProp);
+                packer.AddValue(request.ClientMAC);
+                packer.AddValue(request.ClientIP);
+                packer.AddValue(request.ClientInfo);
+                packer.AddValue(request.ClientGuid);
+            }
+
             internal void ReadClientRights(IT2UnPacker unpacker)
             {
                 // The rights come back as the string field khqx. This is the same name used when

@@ -21,7 +21,7 @@ namespace Bribebex.TradeApi
             char pageFlag = F_True;
             var reply = new Reply<HisPurchaseMatchQryResponse>();
             // In this mode the query is refused before any request is sent.
-            if (isExRzrqMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

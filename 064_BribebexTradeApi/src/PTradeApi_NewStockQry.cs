@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             char pageFlag = '1';
             Reply<NewStockQryResponse> reply = new Reply<NewStockQryResponse>();
             // In this mode the query is refused without contacting the server.
-            if (isExRzrqMode)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
             char pageFlag = '1';
             Reply<PositionQryResponse> reply = new Reply<PositionQryResponse>();
             // A disabled instance answers with an error at once and never reaches the server.
-            if (DisableInstance)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

@@ -22,7 +22,15 @@ namespace SELLAFEN.GridTrade
         [System.ComponentModel.Description("反向")]
         TOver = 6,
         [System.ComponentModel.Description("止损")]
-        OverEndProfit = 7
+        OverEndProfit = 7,
+        [System.ComponentModel.Description("限价")]
+        LimitOrder = 8,
+        [System.ComponentModel.Description("市价")]
+        MarketOrder = 9,
+        [System.ComponentModel.Description("止损限价")]
+        StopLossOrder = 10,
+        [System.ComponentModel.Description("止损市价")]
+        StopLossMarket = 11
     }
 
 

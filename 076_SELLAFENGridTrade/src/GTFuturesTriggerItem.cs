@@ -7,6 +7,7 @@ using SELLAFEN.DataCenter;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
+using TriggerValueStatus = SELLAFEN.ValueStatusMode;
 
 namespace SELLAFEN.GridTrade
 {
@@ -160,7 +161,7 @@ namespace SELLAFEN.GridTrade
 				// Computed for marking only; the order itself goes through Order, which picks open
 				// or close from the direction settings.
 				FuturesDirection futuresDirection = this.container.TradePrepareSetting.IsLockedPosition ? FuturesDirection.Open : FuturesDirection.Close;
-				if (this.container.RunStatus == OptModelBase.RunOpertor.Start)
+				if (this.container.RunStatus == RunOpertor.Start)
 				{
 					List<QueryResponse> orders = this.Order(value, businessamount, entrustBS, GridTradeOrderType.EndProfit, false, true);
 					foreach (QueryResponse current in orders)
@@ -1132,7 +1133,7 @@ namespace SELLAFEN.GridTrade
 		/// </summary>
 		public override void EndProfitOrder()
 		{
-			if (this.container.RunStatus != OptModelBase.RunOpertor.Start)
+			if (this.container.RunStatus != RunOpertor.Start)
 			{
 				return;
 			}

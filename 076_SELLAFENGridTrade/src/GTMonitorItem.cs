@@ -894,7 +894,7 @@ namespace SELLAFEN.GridTrade
         /// 增加委托
         /// </summary>
         /// <param name="EntrustAmount"></param>
-        public virtual void AddEntrustAmount(int EntrustAmount, EntrustBS entrustBS, FuturesDirection? futuresDirection)
+        public virtual void AddEntrustAmount(int EntrustAmount, EntrustBS entrustBS, FuturesDirection? futuresDirection = null)
         {
             if (entrustBS == EntrustBS.Buy)
             {

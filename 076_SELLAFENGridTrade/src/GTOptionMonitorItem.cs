@@ -272,7 +272,7 @@ namespace SELLAFEN.GridTrade
                 // A remainder is only chased when the order is partly cancelled or fully filled
                 // and no timed withdrawal is configured, so the two paths never both act on one
                 // order.
-                if (entrust.EntrustStatus == QUABERIX.Common.Models.EntrustStatus.部撤 || entrust.EntrustStatus == QUABERIX.Common.Models.EntrustStatus.全部成交)
+                if (entrust.EntrustStatus == EntrustStatus.部撤 || entrust.EntrustStatus == EntrustStatus.全部成交)
                 {
                      if (TradePrepareSetting.WithdrawAction == WithdrawMode.None)
                      {
@@ -300,7 +300,7 @@ namespace SELLAFEN.GridTrade
                                     CoveredFlag = CoveredFlag.Cash,
                                     OptionCode = OrderCode,
                                 };
-                                StockOptionEntrustResponse response = SELLAFENContext.EntrustData.StockOptionEntrust(request,
+                                StockOptionEntrustResponse entrustResponse = SELLAFENContext.EntrustData.StockOptionEntrust(request,
                                     new TriggerInfos(Container.GetAccount(OptionGroupAccountType.OPTION))
                                     {
                                         ModelId = Consts.ClientID,
@@ -309,7 +309,7 @@ namespace SELLAFEN.GridTrade
                                         TriggerInfo = "期权撤单后的追单挂单"
                                     }, true);
 
-                                OptionEntrustItem newEntrust = ArbitrageHelper.ConvertStockOptionResponse(response, request);
+                                OptionEntrustItem newEntrust = ArbitrageHelper.ConvertStockOptionResponse(entrustResponse, request);
                                 // The new order is subscribed to this item, so its own updates
                                 // come back through this method and its remainder can be chased
                                 // again.

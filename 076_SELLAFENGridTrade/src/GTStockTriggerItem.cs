@@ -2,6 +2,7 @@ using SELLAFEN.DataCenter;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
+using TriggerValueStatus = SELLAFEN.ValueStatusMode;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;
@@ -297,7 +298,7 @@ namespace SELLAFEN.GridTrade
 
                 // In limit mode, the order is placed only if the trigger price is not above the
                 // daily up limit, otherwise nothing is sent.
-                if (TriggerValue <= snapshot.UpPrice)
+                if (TriggerValue <= (double)snapshot.UpPrice)
                 {
                     //立即下单
                     var response = this.SendEntructRequest(TriggerValue, c, EntrustBS.Sell, gridTradeOrderType, false, true, true);
@@ -355,7 +356,7 @@ namespace SELLAFEN.GridTrade
             {
                 var snapshot = QuoteHelper.GetSnapshot(container.UnderlyingCode, container.Market);
 
-                if (TriggerValue >=snapshot.DownPrice )
+                if (TriggerValue >=(double)snapshot.DownPrice )
                 {
                     //立即下单
                     var response = this.SendEntructRequest(TriggerValue, c, EntrustBS.Buy, gridTradeOrderType, false, true, true);

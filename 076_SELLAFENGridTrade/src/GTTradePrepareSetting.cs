@@ -847,18 +847,18 @@ namespace SELLAFEN.GridTrade
                 {
                     case InitPrice.TodayOpenPrice:
 
-                        result = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).OpenPrice;
+                        result = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).OpenPrice;
                         // Before the open the open price is 0, so the previous close is used
                         // instead.
                         if (result == 0)
                         {
-                            result = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreClose;
+                            result = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreClose;
                         }
                         InitCalcValue = result;
                         return result;
                     case InitPrice.TodayClosePrice:
 
-                        result = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreClose;
+                        result = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreClose;
                         InitCalcValue = result;
                         return result;
                     case InitPrice.TodaySettlementPrice:
@@ -866,11 +866,11 @@ namespace SELLAFEN.GridTrade
                         // previous close.
                         if (UnderlyingCodeType == UnderlyingTypeEnum.Futures)
                         {
-                            result = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreSettlementPrice;
+                            result = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreSettlementPrice;
                         }
                         else
                         {
-                            result = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreClose;
+                            result = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).PreClose;
                         }
 
                         InitCalcValue = result;
@@ -888,7 +888,7 @@ namespace SELLAFEN.GridTrade
                         InitCalcValue = GetAveragePrice(KLinePeriod.Minute, 10, field[0]);
                         return InitCalcValue;
                     case InitPrice.LastPrice:
-                        var price1 = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).LastPrice;
+                        var price1 = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]).LastPrice;
                         InitCalcValue = price1;
                         return InitCalcValue;
                     // NoDefault and any other value keep the manually entered PriceOffset.
@@ -913,7 +913,7 @@ namespace SELLAFEN.GridTrade
             IList<KLineInfo> list = QuaberixContext.QuoteAdapter.GetKLineByOffset(MonitorCode, market, period, 0, -1, count);
             foreach (KLineInfo info in list)
             {
-                sum += info.ClosePrice;
+                sum += (double)info.ClosePrice;
             }
             // A zero sum, which includes an empty bar list, returns 0 without dividing by
             // list.Count.
@@ -963,37 +963,37 @@ namespace SELLAFEN.GridTrade
                     // field therefore works as a multiplier on the spread of the closes, not as a
                     // price.
                     valueEstimator = new TVREstimatorValue<double>(5);
-                    list.ForEach(e => valueEstimator.Add(e.ClosePrice));
+                    list.ForEach(e => valueEstimator.Add((double)e.ClosePrice));
                     return Math.Sqrt(Convert.ToDouble(valueEstimator.LastValue)) * value;
                 case LimitMode.TodayTwelveMinutePriceStanderError:
                     list = QuaberixContext.QuoteAdapter.GetKLineByOffset(MonitorCode, field[0],
                         KLinePeriod.Day, 0, -1, 11).ToList();
                     valueEstimator = new TVREstimatorValue<double>(11);
-                    list.ForEach(e => valueEstimator.Add(e.ClosePrice));
+                    list.ForEach(e => valueEstimator.Add((double)e.ClosePrice));
                     return Math.Sqrt(Convert.ToDouble(valueEstimator.LastValue)) * value;
                 case LimitMode.TodayTwentyTwoMinutePriceStanderError:
                     list = QuaberixContext.QuoteAdapter.GetKLineByOffset(MonitorCode, field[0],
                         KLinePeriod.Day, 0, -1, 21).ToList();
                     valueEstimator = new TVREstimatorValue<double>(21);
-                    list.ForEach(e => valueEstimator.Add(e.ClosePrice));
+                    list.ForEach(e => valueEstimator.Add((double)e.ClosePrice));
                     return Math.Sqrt(Convert.ToDouble(valueEstimator.LastValue)) * value;
                 case LimitMode.HistoricalDayPriceStanderError:
                     list = QuaberixContext.QuoteAdapter.GetKLineByOffset(MonitorCode, field[0],
                         KLinePeriod.Minute, 0, -1, 6).ToList();
                     valueEstimator = new TVREstimatorValue<double>(6);
-                    list.ForEach(e => valueEstimator.Add(e.ClosePrice));
+                    list.ForEach(e => valueEstimator.Add((double)e.ClosePrice));
                     return Math.Sqrt(Convert.ToDouble(valueEstimator.LastValue)) * value;
                 case LimitMode.HistoricalWeekPriceStanderError:
                     list = QuaberixContext.QuoteAdapter.GetKLineByOffset(MonitorCode, field[0],
                         KLinePeriod.Minute, 0, -1, 11).ToList();
                     valueEstimator = new TVREstimatorValue<double>(11);
-                    list.ForEach(e => valueEstimator.Add(e.ClosePrice));
+                    list.ForEach(e => valueEstimator.Add((double)e.ClosePrice));
                     return Math.Sqrt(Convert.ToDouble(valueEstimator.LastValue)) * value;
                 case LimitMode.HistoricalMonthPriceStanderError:
                     list = QuaberixContext.QuoteAdapter.GetKLineByOffset(MonitorCode, field[0],
                         KLinePeriod.Minute, 0, -1, 21).ToList();
                     valueEstimator = new TVREstimatorValue<double>(21);
-                    list.ForEach(e => valueEstimator.Add(e.ClosePrice));
+                    list.ForEach(e => valueEstimator.Add((double)e.ClosePrice));
                     return Math.Sqrt(Convert.ToDouble(valueEstimator.LastValue)) * value;
                 // The range spans both the previous close (list[0]) and the latest bar's high and
                 // low (list[1]). With close 10.0, high 10.4 and low 9.9 this gives 10.4 - 9.9 =
@@ -1052,7 +1052,7 @@ namespace SELLAFEN.GridTrade
             switch (StopLossStyle)
             {
                 case StopLossMode.LastPrice:
-                    return shot.LastPrice;
+                    return (double)shot.LastPrice;
                 case StopLossMode.HandicapMidPrice:
                     var a = shot;
                     var pre1 = (double)a.BidInfos[0].Price;
@@ -1126,10 +1126,10 @@ namespace SELLAFEN.GridTrade
             // With no trade yet LastPrice is 0, so the previous close is used instead.
             string[] field = MarketCode.Split('.');
             QuoteSnapshot snapshot = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, field[0]);
-            LastPrice = snapshot.LastPrice;
+            LastPrice = (double)snapshot.LastPrice;
             if (LastPrice == 0.0)
             {
-                LastPrice = snapshot.PreClose;
+                LastPrice = (double)snapshot.PreClose;
             }
         }
 
@@ -1353,8 +1353,8 @@ namespace SELLAFEN.GridTrade
             if (Init() == false) return false;
             /// 判断定价网格位置是否正确
             string[] Str = MarketCode.Split('.');
-            double dUp = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, Str[0]).UpPrice;
-            double dDown = QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, Str[0]).DownPrice;
+            double dUp = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, Str[0]).UpPrice;
+            double dDown = (double)QuaberixContext.QuoteAdapter.GetSnapshot(MonitorCode, Str[0]).DownPrice;
 
             if (InitPrice == InitPrice.NoDefault)
             {
@@ -1657,8 +1657,8 @@ namespace SELLAFEN.GridTrade
                 {
                     // Any contract class other than futures is treated as a stock option.
                     UnderlyingCodeType = obj.ProductClass == ProductClassType.Futures ?
-                        DataCenter.UnderlyingTypeEnum.Futures :
-                        DataCenter.UnderlyingTypeEnum.StockOption;
+                        UnderlyingTypeEnum.Futures :
+                        UnderlyingTypeEnum.StockOption;
                     OrderCode = obj.ContractCode;
                     OrderMarket = obj.ExchangeType;
                 }
@@ -1695,7 +1695,7 @@ namespace SELLAFEN.GridTrade
                 var obj = (Container as GridTrade).General.StockOptionCodes?.FirstOrDefault(e => e.OptionCode.ToUpper() == comparecode);
                 if (obj != null)
                 {
-                    UnderlyingCodeType = DataCenter.UnderlyingTypeEnum.StockOption;
+                    UnderlyingCodeType = UnderlyingTypeEnum.StockOption;
                     OrderCode = obj.OptionCode;
                     OrderMarket = obj.ExchangeType;
                 }

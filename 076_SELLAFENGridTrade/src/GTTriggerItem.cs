@@ -410,7 +410,7 @@ namespace SELLAFEN.GridTrade
                     {
                         if (this != this.container.TriggerList.First() && this != this.container.TriggerList.Last())
                         {
-                            (container.Container as Interface.QCControl).LogRegion.AddLog("收盘价记录数据错误!!!!!!!!!" + key);
+                            (container.Container as QCControl).LogRegion.AddLog("收盘价记录数据错误!!!!!!!!!" + key);
                         }                      
                         return;
                     }

@@ -69,5 +69,7 @@ namespace QUABERIX.Adapter.Quote
             int start, int count, SortType sortType);
         IList<QuoteSnapshot> GetSortGroup(IList<QuoteCode> prodGrp, IList<string> typeGrp, string specialMarker, string sortFieldName,
             IList<string> returnFieldNames, int start, int count, SortType sortType);
+        IList<QuoteSnapshot> GetSortGroup(IList<QuoteCode> prodGrp, IList<string> typeGrp, SpecialMarker specialMarker, string sortFieldName,
+            IList<string> returnFieldNames, int start, int count, SortType sortType, Action<Exception> errorHandler = null);
     }
 }

@@ -424,6 +424,26 @@ namespace QUABERIX.Adapter.Quote
             return SortSnapshots(products, sortFieldName, sortType, start, count);
         }
 
+        public IList<QuoteSnapshot> GetSortGroup(IList<QuoteCode> prodGrp, IList<string> typeGrp, SpecialMarker specialMarker, string sortFieldName,
+            IList<string> returnFieldNames, int start, int count, SortType sortType, Action<Exception> errorHandler = null)
+        {
+            try
+            {
+                var products = GetSortGroup(prodGrp, typeGrp, null, sortFieldName, returnFieldNames, 0, 0, sortType).AsEnumerable();
+                if (specialMarker != SpecialMarker.None)
+                {
+                    products = products.Where(p => long.TryParse(p.SpecialMarker, out var marker) && (marker & (long)specialMarker) != 0);
+                }
+                return products.Skip(Math.Max(start, 0)).Take(count > 0 ? count : int.MaxValue).ToList();
+            }
+            catch (Exception ex)
+            {
+                if (errorHandler == null) throw;
+                errorHandler(ex);
+                return new List<QuoteSnapshot>();
+            }
+        }
+
         /// <summary>
         /// 按快照的一个数值字段排序后取一段。
         /// </summary>

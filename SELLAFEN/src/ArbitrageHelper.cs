@@ -392,6 +392,11 @@ namespace SELLAFEN
             return GetEntrustPrice(snapshot, bs, GetHandicpByEntrustBs(type, bs), offset);
         }
 
+        public static double GetEntrustPrice(QuoteSnapshot snapshot, EntrustBS bs, CommissionType type, double offset, OffsetType offsetType)
+        {
+            return GetEntrustPrice(snapshot, bs, GetHandicpByEntrustBs(type, bs), offset, offsetType);
+        }
+
         /// <summary>The order-book level that a placement style gives an order of the side.</summary>
         public static Handicap GetHandicpByEntrustBs(CommissionType type, EntrustBS bs)
         {

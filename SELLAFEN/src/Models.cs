@@ -131,7 +131,7 @@ namespace SELLAFEN
 
         public FuturesDirection FuturesDirection { get; set; }
 
-        public int EntrustTime { get; set; }
+        public string EntrustTime { get; set; }
 
         public string ExchangeType { get; set; }
 
@@ -1028,7 +1028,7 @@ namespace SELLAFEN
     /// <summary>Withdrawal of an option order.</summary>
     public class StockOptionWithdrawRequest
     {
-        public string EntrustNo { get; set; }
+        public int EntrustNo { get; set; }
 
         public string ExchangeType { get; set; }
 
@@ -1046,7 +1046,7 @@ namespace SELLAFEN
 
         public int EntrustNo { get; set; }
 
-        public string EntrustNoOld { get; set; }
+        public int EntrustNoOld { get; set; }
 
         public string AccountID { get; set; }
     }

@@ -302,13 +302,11 @@ namespace SELLAFEN
         Filled,
     }
 
-    /// <summary>State of a grid level's value.</summary>
+    /// <summary>State of a grid level's value: a level that may trigger (0, under all its names) or one that was made invalid.</summary>
     public enum ValueStatusMode
     {
+        Valid, Normal = Valid, Triggering = Valid, NotTrigger = Valid, NoPurchase = Valid,
         Invalid,
-        Valid,
-        NotTrigger,
-        NoPurchase,
     }
 
     /// <summary>Open or close side of a spread leg.</summary>

@@ -91,6 +91,14 @@ namespace SELLAFEN
             return path;
         }
 
+        /// <summary>A folder below the module's settings folder (for example one per account pair), created on first use.</summary>
+        public virtual string GetRootPath(string subPath)
+        {
+            string path = Path.Combine(GetRootPath(), subPath ?? string.Empty);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
         /// <summary>Asks the host for an account of the given kind.</summary>
         public void AccountNeeded(OptionGroupAccountType accountType)
         {

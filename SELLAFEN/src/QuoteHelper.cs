@@ -121,10 +121,10 @@ namespace SELLAFEN
         }
 
         /// <summary>Today's dealt amount of the security.</summary>
-        public static double GetBusinessAmount(string code, string market)
+        public static int GetBusinessAmount(string code, string market)
         {
             QuoteSnapshot snapshot = GetSnapshot(code, market);
-            return snapshot == null ? 0 : (double)snapshot.TotalAmount;
+            return snapshot == null ? 0 : (int)snapshot.TotalAmount;
         }
 
         public static IList<TickInfo> GetTick(string code, string market, int date, int startIndex, SearchDirection direction)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Newtonsoft.Json;
 
@@ -33,10 +34,15 @@ namespace SELLAFEN
 
         public T GetValue<T>(Expression<Func<T>> property)
         {
+            return GetValue<T>(GetName(property));
+        }
+
+        public T GetValue<T>([CallerMemberName] string propertyName = null)
+        {
             object value;
             lock (values)
             {
-                if (values.TryGetValue(GetName(property), out value))
+                if (values.TryGetValue(propertyName, out value))
                 {
                     return (T)value;
                 }
@@ -46,7 +52,18 @@ namespace SELLAFEN
 
         public void SetValue<T>(Expression<Func<T>> property, T value)
         {
-            string name = GetName(property);
+            SetValue(value, GetName(property));
+        }
+
+        /// <summary>Settles the choice between the two forms above for a string value.</summary>
+        public void SetValue(Expression<Func<string>> property, string value)
+        {
+            SetValue<string>(value, GetName(property));
+        }
+
+        public void SetValue<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            string name = propertyName;
             lock (values)
             {
                 object old;
@@ -121,6 +138,13 @@ namespace SELLAFEN
     /// <summary>A module's settings; they keep their values and their container as a region does.</summary>
     public class Setting : Region
     {
+        /// <summary>Key of the template of the settings page shown now.</summary>
+        [JsonIgnore]
+        public object SelectedKey
+        {
+            get { return GetValue(() => SelectedKey); }
+            set { SetValue(() => SelectedKey, value); }
+        }
     }
 
     /// <summary>

@@ -39,6 +39,50 @@ namespace SELLAFEN
             return false;
         }
 
+        /// <summary>Whether the clock stands in one of the market's sections (minutes from midnight; a section may run past midnight): true inside, null in the 15 minutes before the first section, false otherwise; no sections gives false.</summary>
+        public static bool? IsTradeTime(List<TradeSection> sections)
+        {
+            return IsTradeTime(sections, DateTime.Now);
+        }
+
+        public static bool? IsTradeTime(List<TradeSection> sections, DateTime now)
+        {
+            if (sections == null || sections.Count == 0)
+            {
+                return false;
+            }
+            int minute = (int)now.TimeOfDay.TotalMinutes;
+            foreach (var section in sections)
+            {
+                int open = section.OpenMinutes % 1440, close = section.CloseMinutes % 1440;
+                bool inside = open <= close ? minute >= open && minute < close : minute >= open || minute < close;
+                if (inside)
+                {
+                    return true;
+                }
+            }
+            int first = sections[0].OpenMinutes % 1440;
+            if (minute >= first - (int)(Sessions[0][0] - AuctionStart).TotalMinutes && minute < first)
+            {
+                return null;
+            }
+            return false;
+        }
+
+        /// <summary>Whether an instrument trades now: stocks and funds by the stock sessions, other kinds by the sections of their market in the cached quote (the stock sessions when it has none).</summary>
+        public static bool? IsTradeTime(UnderlyingTypeEnum type, string code, string market)
+        {
+            if (type != UnderlyingTypeEnum.Stock && type != UnderlyingTypeEnum.Fund && type != UnderlyingTypeEnum.ETF)
+            {
+                var sections = QuaberixContext.QuoteAdapter?.GetSnapshotByCache(code, market)?.MarketInfo?.TradeSections;
+                if (sections != null && sections.Count > 0)
+                {
+                    return IsTradeTime(sections);
+                }
+            }
+            return IsTradeTime(DateTime.Now);
+        }
+
         /// <summary>The phase of the day for valuations: false before the call auction (previous close), null during it (last price), true once the market opened.</summary>
         public static bool? IsInitTime()
         {

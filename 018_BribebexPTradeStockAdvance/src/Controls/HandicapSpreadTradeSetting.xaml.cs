@@ -1,4 +1,4 @@
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.ViewModels;
 using Bribebex.PTrade.Stock.Advance.Common;

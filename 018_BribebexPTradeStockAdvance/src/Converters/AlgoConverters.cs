@@ -452,7 +452,7 @@ namespace Bribebex.PTrade.Stock.Advance.Converters
             // StrategyType must be present and must match an enum member name or numeric value, or
             // Enum.Parse throws and reading fails. A missing property fails on the null token.
             string type = jsonObject["StrategyType"].ToString();
-            return MultiStrategyTrade.MultiStrategyTradeService.GetStrategy((Models.MultiStrategyTrade.StrategyType)Enum.Parse(typeof(Models.MultiStrategyTrade.StrategyType), type));
+            return MultiStrategyTradeService.GetStrategy((Models.MultiStrategyTrade.StrategyType)Enum.Parse(typeof(Models.MultiStrategyTrade.StrategyType), type));
         }
     }
 

@@ -3,7 +3,6 @@ using Bribebex.WPF.Core.MarkupExtensions;
 using System.Windows.Data;
 using System.Globalization;
 using System.Windows;
-using Bribebex.QUABERIX.Common.Models.MarketData;
 
 namespace Bribebex.PTrade.Stock.Advance.Converters
 {

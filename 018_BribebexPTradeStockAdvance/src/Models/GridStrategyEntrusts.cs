@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Messages;
 using Bribebex.PTrade.Core.Models;
-using Bribebex.PTrade.Manager;
 
 namespace Bribebex.PTrade.Stock.Advance.Models
 {

@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // Fill fields are backed by BindableBase so that changes made by UpdateBy notify the
             // screen; plain auto-properties such as EntrustAmount raise no notification.
             get { return GetValue(() => EntrustTime); }
-            set { SetValue(() => EntrustTime, value, null); }
+            set { SetValue(() => EntrustTime, value); }
         }
         /// <summary>
         /// 委托状态
@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public char EntrustStatus
         {
             get { return GetValue(() => EntrustStatus); }
-            set { SetValue(() => EntrustStatus, value, null); }
+            set { SetValue(() => EntrustStatus, value); }
         }
         /// <summary>
         /// 未成交数量
@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public int OrderAmount
         {
             get { return GetValue(() => OrderAmount); }
-            set { SetValue(() => OrderAmount, value, null); }
+            set { SetValue(() => OrderAmount, value); }
         }
         /// <summary>
         /// 成交数量
@@ -96,7 +96,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public int BusinessAmount
         {
             get { return GetValue(() => BusinessAmount); }
-            set { SetValue(() => BusinessAmount, value, null); }
+            set { SetValue(() => BusinessAmount, value); }
         }
         /// <summary>
         /// 成交金额
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public double BusinessBalance
         {
             get { return GetValue(() => BusinessBalance); }
-            set { SetValue(() => BusinessBalance, value, null); }
+            set { SetValue(() => BusinessBalance, value); }
         }
         /// <summary>
         /// 成交价格
@@ -112,7 +112,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public double BusinessPrice
         {
             get { return GetValue(() => BusinessPrice); }
-            set { SetValue(() => BusinessPrice, value, null); }
+            set { SetValue(() => BusinessPrice, value); }
         }
         #endregion
         #region 构造方法

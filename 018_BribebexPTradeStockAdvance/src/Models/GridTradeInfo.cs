@@ -8,7 +8,7 @@ using TORREBEX.Log;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote.Model;
 using Newtonsoft.Json;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using Bribebex.PTrade.Core;
 using PTrade.Core.Models;
 using Bribebex.Core;

@@ -7,7 +7,7 @@ using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using Newtonsoft.Json;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

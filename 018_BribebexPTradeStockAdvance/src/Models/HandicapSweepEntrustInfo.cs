@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // Each property is stored through BindableBase, and a set raises change notification
             // so bound WPF views refresh without extra calls.
             get { return GetValue<int>(() => TriggerNo); }
-            set { SetValue<int>(() => TriggerNo, value, null); }
+            set { SetValue<int>(() => TriggerNo, value); }
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public string StockCode
         {
             get { return GetValue<string>(() => StockCode); }
-            set { SetValue<string>(() => StockCode, value, null); }
+            set { SetValue<string>(() => StockCode, value); }
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public string StockName
         {
             get { return GetValue<string>(() => StockName); }
-            set { SetValue<string>(() => StockName, value, null); }
+            set { SetValue<string>(() => StockName, value); }
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public char EntrustStatus
         {
             get { return GetValue<char>(() => EntrustStatus); }
-            set { SetValue<char>(() => EntrustStatus, value, null); }
+            set { SetValue<char>(() => EntrustStatus, value); }
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public double EntrustPrice
         {
             get { return GetValue<double>(() => EntrustPrice); }
-            set { SetValue<double>(() => EntrustPrice, value, null); }
+            set { SetValue<double>(() => EntrustPrice, value); }
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public int EntrustAmount
         {
             get { return GetValue<int>(() => EntrustAmount); }
-            set { SetValue<int>(() => EntrustAmount, value, null); }
+            set { SetValue<int>(() => EntrustAmount, value); }
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public int BusinessAmount
         {
             get { return GetValue<int>(() => BusinessAmount); }
-            set { SetValue<int>(() => BusinessAmount, value, null); }
+            set { SetValue<int>(() => BusinessAmount, value); }
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public int WithdrawAmount
         {
             get { return GetValue<int>(() => WithdrawAmount); }
-            set { SetValue<int>(() => WithdrawAmount, value, null); }
+            set { SetValue<int>(() => WithdrawAmount, value); }
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public string EntrustNo
         {
             get { return GetValue<string>(() => EntrustNo); }
-            set { SetValue<string>(() => EntrustNo, value, null); }
+            set { SetValue<string>(() => EntrustNo, value); }
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public int EntrustTime
         {
             get { return GetValue<int>(() => EntrustTime); }
-            set { SetValue<int>(() => EntrustTime, value, null); }
+            set { SetValue<int>(() => EntrustTime, value); }
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public char EntrustBS
         {
             get { return GetValue<char>(() => EntrustBS); }
-            set { SetValue<char>(() => EntrustBS, value, null); }
+            set { SetValue<char>(() => EntrustBS, value); }
         }
 
         /// <summary>

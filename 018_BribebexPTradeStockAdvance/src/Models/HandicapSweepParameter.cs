@@ -130,10 +130,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             TargetAmount = 1000;
             EntrustBS = '1';
             EntrustType = '0';
-            SweepHandicap = Handicap.FiveScale;
+            SweepHandicap = Handicap.OfferPrice5;
             SweepRate = 100;
             SweepTimeInterval = 3;
-            SplitType = SplitTypeEnum.None;
+            SplitType = SplitTypeEnum.NoSplit;
         }
 
         /// <summary>

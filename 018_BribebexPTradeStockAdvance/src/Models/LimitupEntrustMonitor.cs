@@ -4,7 +4,6 @@ namespace Bribebex.PTrade.Stock.Advance.Models
     using QUABERIX.Common.Models;
     using Bribebex.WPF.Core;
     using Bribebex.TradeApi;
-    using Bribebex.License.Core;
     using Bribebex.Core;
     using Bribebex.PBOXFAST.Infrastructure;
 

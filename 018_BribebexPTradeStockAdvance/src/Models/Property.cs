@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-namespace Bribebex.PTrade.Stock.Advance.Models
+namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 {
     using System;
     using System.ComponentModel;

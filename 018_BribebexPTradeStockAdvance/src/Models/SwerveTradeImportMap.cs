@@ -23,7 +23,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             Map<int>(m => m.PriceOffset).Name("偏离档位").Default(0);
             // EntrustAmount is nullable, but an empty cell still becomes 0 rather than null.
             Map<int?>(m => m.EntrustAmount).Name("委托数量").Default(0);
-            Map<SplitTypeEnum>(m => m.SplitType).Name("拆单类型").Default(SplitTypeEnum.无);
+            Map<SplitTypeEnum>(m => m.SplitType).Name("拆单类型").Default(SplitTypeEnum.NoSplit);
             Map<bool>(m => m.IsIgnorePriceOne).Name("忽略1档价").Default(false);
         }
     }

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Bribebex.PTrade.Stock.Advance.Models;
+using MultiStrategyTrade = Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade;
 
 namespace Bribebex.PTrade.Stock.Advance.Selectors
 {

@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Stock.Advance.Selectors
             {
                 // Unknown control kinds fall back to the text box template, which may also be
                 // missing, giving null.
-                template = FindTempalte(view, nameof(AlgoControlDefine.TextBox));
+                template = FindTempalte(view, nameof(AlgoControlDefine.Input));
             }
 
             return template;

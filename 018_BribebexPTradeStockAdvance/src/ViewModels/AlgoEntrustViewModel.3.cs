@@ -146,19 +146,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var reply = await Service.AllSchemeParameter(paramsObj);
             return reply;
         }
-        private async Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeInsInfo()
-        {
-            var reply = await Service.QuerySchemeInsInfo();
-            return reply;
-        }
-        private async Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfo()
-        {
-            var requestObj = new QuerySchemeInfoRequest();
-            requestObj.StrategyProviderId = GroupId;
-            requestObj.StrategyId = StrategyId;
-            Reply<QuerySchemeInfoResponse> reply = await Service.QuerySchemeInfo(requestObj);
-            return reply;
-        }
 
         #region 初始化界面数据
 

@@ -29,8 +29,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// <summary>
     /// 算法交易
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("AlgoEntrustViewModel", typeof(IScreen))]
     public partial class AlgoEntrustViewModel : Plugin
     {
         /// <summary>

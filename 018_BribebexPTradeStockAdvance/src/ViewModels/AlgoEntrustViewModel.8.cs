@@ -7,8 +7,6 @@ using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("AlgoEntrustViewModel", typeof(IScreen))]
     public partial class AlgoEntrustViewModel : Bribebex.PTrade.Core.Plugin
     {
         #region

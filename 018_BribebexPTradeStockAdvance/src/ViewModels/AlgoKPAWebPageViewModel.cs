@@ -10,8 +10,8 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-
 using static dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC;
+
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

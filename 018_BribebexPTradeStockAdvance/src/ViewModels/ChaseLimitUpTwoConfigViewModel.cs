@@ -371,7 +371,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // Only the amount that matches the selected BalanceType must be nonzero. The other two
             // may stay at 0. Negative values are not checked here.
-            if (BalanceType == BalanceType.EntrustBalance && EntrustBalance == 0)
+            if (BalanceType == BalanceType.Balance && EntrustBalance == 0)
             {
                 MessageBox.Warn("委托金额不能为0", "参数设置");
                 return false;

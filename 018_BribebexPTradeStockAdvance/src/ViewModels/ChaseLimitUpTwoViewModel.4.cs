@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
+using Bribebex.TradeApi.Models;
+using QUABERIX.Component.Quote.Models;
 
 using System.Threading.Tasks;
 using System.Windows.Threading;
@@ -15,8 +17,6 @@ using Bribebex.WPF.Controls.Windows;
 using System.Windows;
 using QUABERIX.Common.Models;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Models;
-using QUABERIX.Component.Quote.Models;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
@@ -537,18 +537,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return ts.TotalSeconds;
         }
 
-        /// <summary>
-        /// 委托
-        /// </summary>
-        private async Task<Reply<EntrustResponse>> Entrust(string stockCode, string exchangeType, double entrustPrice, int entrustAmount, char entrustBS, char entrustType)
-        {
-            return new Reply<EntrustResponse>
-            {
-                RequestNo = "",
-                ErrorNo = 1,
-                ErrorInfo = "失败"
-            };
-        }
         
         #endregion
     }

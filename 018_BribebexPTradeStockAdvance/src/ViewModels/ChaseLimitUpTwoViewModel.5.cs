@@ -12,8 +12,6 @@ using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
-    [Export("ChaseLimitUpTwoViewModel", typeof(IScreen))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     {
         #region Event handler

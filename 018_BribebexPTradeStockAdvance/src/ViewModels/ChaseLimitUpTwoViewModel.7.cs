@@ -46,10 +46,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             //仓位与证券类型对应
             double entrustBalance = monitorInfo.LastPrice;
             // Despite the names, targetPrice holds the money budget and entrustBalance holds the
-            // order price. With BalanceType.Fix the configured amount is used as is, and no
+            // order price. With BalanceType.Balance the configured amount is used as is, and no
             // capital query is made.
             var targetPrice = (double)para.EntrustBalance;
-            if (para.BalanceType != BalanceType.Fix)
+            if (para.BalanceType != BalanceType.Balance)
             {
                 // EntrustType '0' sizes from the cash account. Any other value sizes from the
                 // margin account, and the order helper splits on the same character.

@@ -16,11 +16,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         /// <summary>
         /// A new list is built on each read, so every binding gets its own instance. The bond and
-        /// stock lists share only Handicap.栏位1.
+        /// stock lists share only Handicap.LastPrice.
         /// </summary>
-        public List<Handicap> BondHandicaps => new List<Handicap> { Handicap.栏位1, Handicap.栏位11, Handicap.栏位10, Handicap.栏位9, Handicap.栏位8, Handicap.栏位7, Handicap.栏位22 };
+        public List<Handicap> BondHandicaps => new List<Handicap> { Handicap.LastPrice, Handicap.OfferPrice1, Handicap.OfferPrice2, Handicap.OfferPrice3, Handicap.OfferPrice4, Handicap.OfferPrice5, Handicap.UpPrice };
 
-        public List<Handicap> StockHandicaps => new List<Handicap> { Handicap.栏位1, Handicap.栏位12, Handicap.栏位13, Handicap.栏位14, Handicap.栏位15, Handicap.栏位16, Handicap.栏位23 };
+        public List<Handicap> StockHandicaps => new List<Handicap> { Handicap.LastPrice, Handicap.BidPrice1, Handicap.BidPrice2, Handicap.BidPrice3, Handicap.BidPrice4, Handicap.BidPrice5, Handicap.DownPrice };
 
         public List<object> BondCloseTypes => new List<object>
                                                     {

@@ -14,8 +14,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// <summary>
     /// 日内交易策略视图模型
     /// </summary>
-    [Export("DayTradeStrategyViewModel", typeof(IScreen))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class DayTradeStrategyViewModel : ToolPlugin
     {
         /// <summary>

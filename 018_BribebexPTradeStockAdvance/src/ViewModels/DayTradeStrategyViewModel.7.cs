@@ -13,8 +13,6 @@ using Bribebex.WPF.Core.ViewModel;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
-    [Export("DayTradeStrategyViewModel", typeof(IScreen))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class DayTradeStrategyViewModel : ToolPlugin
     {
         /// <summary>

@@ -21,8 +21,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// <summary>
     /// ETF自动套利 ViewModel
     /// </summary>
-    [Export("ETFAutoArbitrageViewModel", typeof(IPlugin))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class ETFAutoArbitrageViewModel : ToolPlugin
     {      
         #region 导出

@@ -23,8 +23,8 @@ using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Interop;
 using Bribebex.WPF.Controls.Views;
-using PTrade.Algorithm.CommonModel.Entrust;
-using PTrade.Algorithm.CommonModel.Market;
+using Bribebex.PTrade.Algorithm.CommonModel.Entrust;
+using Bribebex.PTrade.Algorithm.CommonModel.Market;
 using Bribebex.PBOXFAST.Common;
 using Bribebex.WPF.Controls.UserControls;
 

@@ -22,8 +22,6 @@ using Newtonsoft.Json;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
-    [Export("ETFTrendViewModel", typeof(IPlugin))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class ETFTrendViewModel : EntrustPanel, IToolPlugin
     {
         /// <summary>

@@ -5,8 +5,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels {
     using Bribebex.PBOXFAST.Infrastructure;
     
     
-    [Export("ETFTrendViewModel", typeof(IPlugin))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class ETFTrendViewModel : EntrustPanel, IToolPlugin {
         
         /// <summary>

@@ -27,11 +27,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     public partial class FastTradePanelViewModel : ToolPlugin
     {
         private BlockingCollection<QuoteSnapshot> _quotes = new BlockingCollection<QuoteSnapshot>();
-        [Import("MultiEvnetManage", typeof(IQuotationPanel))]
-        public new IQuotationPanel QuotationPanel { get; set; }
 
-        [Import("StockMarketInfoViewModel5")]
-        public IQueryPlugin QueryPlugins;
 
         private object _displayErrorLock = new object();
         private object _msgAction = new object();
@@ -172,33 +168,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.OnClosed();
         }
 
-        /// <summary>
-        /// 处理相应快捷键
-        /// </summary>
-        /// <param name="shortcut"></param>
-        /// <returns></returns>
-        protected override async Task<bool> HandleShortcut(IShortcut shortcut)
-        {
-            // Returning true marks the shortcut as handled even when the order fails; focus moves
-            // to the panel only on success.
-            switch (shortcut.Key)
-            {
-                case "TradeMsg_BuyEntrustShortcutValue":
-                    if (await Buy())
-                    {
-                        this.FocusedPanel = FocusedPanel.买入Panel;
-                    }
-                    return true;
-                case "TradeMsg_SellEntrustShortcutValue":
-                    if (await Sell())
-                    {
-                        this.FocusedPanel = FocusedPanel.卖出Panel;
-                    }
-                    return true;
-                default:
-                    return false;
-            }
-        }
         #endregion
 
         #region 快速交易

@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         /// <param name="shortcut"></param>
         /// <returns></returns>
-        private async Task<bool> HandleShortcut(IShortcut shortcut)
+        protected override async Task<bool> HandleShortcut(IShortcut shortcut)
         {
             var result = false;
             switch (shortcut.Key)

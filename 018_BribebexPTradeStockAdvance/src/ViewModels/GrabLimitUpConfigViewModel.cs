@@ -43,8 +43,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new List<Handicap>
                 {
-                    Handicap.LastPrice,Handicap.BuyOne,Handicap.BuyTwo,Handicap.BuyThree,Handicap.BuyFour,Handicap.BuyFive,Handicap.BuyLimitDown,Handicap.SellLimitUpOne,Handicap.SellLimitUpTwo,
-                    Handicap.SellLimitUpThree, Handicap.SellLimitUpFour, Handicap.SellLimitUpFive,Handicap.PlankPrice
+                    Handicap.LastPrice,Handicap.BidPrice1,Handicap.BidPrice2,Handicap.BidPrice3,Handicap.BidPrice4,Handicap.BidPrice5,Handicap.DownPrice,Handicap.OfferPrice1,Handicap.OfferPrice2,
+                    Handicap.OfferPrice3, Handicap.OfferPrice4, Handicap.OfferPrice5,Handicap.UpPrice
                 };
             }
         }

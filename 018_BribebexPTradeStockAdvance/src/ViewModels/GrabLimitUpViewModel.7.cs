@@ -1,6 +1,6 @@
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

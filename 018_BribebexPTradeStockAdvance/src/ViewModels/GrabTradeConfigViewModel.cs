@@ -53,11 +53,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public List<Handicap> Handicaps => new List<Handicap>
         {
-            Handicap.SalePrice1, Handicap.SalePrice2, Handicap.SalePrice3,
-            Handicap.SalePrice4, Handicap.SalePrice5, Handicap.AheadBuyPrice,
-            Handicap.BuyPrice1, Handicap.BuyPrice2, Handicap.BuyPrice3,
-            Handicap.BuyPrice4, Handicap.BuyPrice5,
-            Handicap.FiveDepth, Handicap.AheadSalePrice
+            Handicap.OfferPrice1, Handicap.OfferPrice2, Handicap.OfferPrice3,
+            Handicap.OfferPrice4, Handicap.OfferPrice5, Handicap.UpPrice,
+            Handicap.BidPrice1, Handicap.BidPrice2, Handicap.BidPrice3,
+            Handicap.BidPrice4, Handicap.BidPrice5,
+            Handicap.DownPrice, Handicap.LastPrice
         };
 
         public bool UseTemplate

@@ -8,8 +8,6 @@ using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
-    [Export("GrabTradeEntrustPanelViewModel", typeof(IPlugin))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class GrabTradeEntrustPanelViewModel : ToolPlugin
     {
         /// <summary>
@@ -17,7 +15,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// exception from EntrustAsync surfaces on the synchronization context rather than to the
         /// caller.
         /// </summary>
-        private async void OnEntrust(char entrustBS)
+        private async Task OnEntrust(char entrustBS)
         {
             await EntrustAsync(entrustBS);
         }

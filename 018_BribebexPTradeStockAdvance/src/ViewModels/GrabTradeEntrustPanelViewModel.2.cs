@@ -547,17 +547,5 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        private async Task OnEntrust(char entrustBS)
-        {
-            if (FocusedPanel == FocusedPanel.买入面板)
-            {
-                // The focused panel, not entrustBS, decides buy or sell here.
-                await StockHelper.BuyFund(this);
-            }
-            else
-            {
-                await StockHelper.SellFund(this);
-            }
-        }
     }
 }

@@ -29,8 +29,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// <summary>
     /// 抢单面板
     /// </summary>
-    [Export("GrabTradeEntrustPanelViewModel", typeof(IPlugin))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class GrabTradeEntrustPanelViewModel : ToolPlugin
     {
         private async Task<bool> ConstractSignResult(char entrustBS)

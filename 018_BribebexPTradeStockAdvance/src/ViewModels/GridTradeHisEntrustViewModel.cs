@@ -127,19 +127,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public int BeginDate
         {
             get { return GetValue(() => BeginDate); }
-            set { SetValue(() => BeginDate, value, null); }
+            set { SetValue(() => BeginDate, value); }
         }
 
         public int EndDate
         {
             get { return GetValue(() => EndDate); }
-            set { SetValue(() => EndDate, value, null); }
+            set { SetValue(() => EndDate, value); }
         }
 
         public ObservableCollection<GridTradeEntrust> Entrusts
         {
             get { return GetValue(() => Entrusts); }
-            set { SetValue(() => Entrusts, value, null); }
+            set { SetValue(() => Entrusts, value); }
         }
 
         #endregion

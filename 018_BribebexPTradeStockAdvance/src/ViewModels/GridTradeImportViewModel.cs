@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public bool IsImported
         {
             get { return GetValue(() => IsImported); }
-            set { SetValue(() => IsImported, value, null); }
+            set { SetValue(() => IsImported, value); }
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public List<GridTradeInfoProxy> ImportData
         {
             get { return GetValue(() => ImportData); }
-            set { SetValue(() => ImportData, value, null); }
+            set { SetValue(() => ImportData, value); }
         }
         
         /// <summary>
@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public int SuccessCount
         {
             get { return GetValue(() => SuccessCount); }
-            set { SetValue(() => SuccessCount, value, null); }
+            set { SetValue(() => SuccessCount, value); }
         }
         
         /// <summary>
@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public int FailedCount
         {
             get { return GetValue(() => FailedCount); }
-            set { SetValue(() => FailedCount, value, null); }
+            set { SetValue(() => FailedCount, value); }
         }
 
         #region 按钮操作

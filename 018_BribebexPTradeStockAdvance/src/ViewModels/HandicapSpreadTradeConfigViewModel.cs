@@ -11,11 +11,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Only the five buy levels are offered for ClearanceHandicap.
             Handicaps = new ObservableCollection<Handicap>
             {
-                Handicap.BuyOne,
-                Handicap.BuyTwo,
-                Handicap.BuyThree,
-                Handicap.BuyFour,
-                Handicap.BuyFive
+                Handicap.BidPrice1,
+                Handicap.BidPrice2,
+                Handicap.BidPrice3,
+                Handicap.BidPrice4,
+                Handicap.BidPrice5
             };
         }
 

@@ -11,7 +11,7 @@ using Bribebex.PTrade.Stock.Advance.Common;
 using Bribebex.PTrade.Stock.Advance.Controls;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;

@@ -15,7 +15,7 @@ using TORREBEX.Plus.Runtime;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #region Propertys
         public ObservableCollection<IQueryPlugin> Plugins
         {
-            get => GetValue(() => Plugins); set => SetValue(() => Plugins, value, null);
+            get => GetValue(() => Plugins); set => SetValue(() => Plugins, value);
         }
 
         public IQueryPlugin Plugin
@@ -37,12 +37,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public IQueryPlugin QueryEntrust
         {
-            get => GetValue(() => QueryEntrust); set => SetValue(() => QueryEntrust, value, null);
+            get => GetValue(() => QueryEntrust); set => SetValue(() => QueryEntrust, value);
         }
 
         public IQueryPlugin QueryCompact
         {
-            get => GetValue(() => QueryCompact); set => SetValue(() => QueryCompact, value, null);
+            get => GetValue(() => QueryCompact); set => SetValue(() => QueryCompact, value);
         }
 
         protected InputConfirmResponse InputConfirmResult { get; set; }
@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ObservableCollection<ConfigItem> RefpreapplyModes
         {
-            get => GetValue(() => RefpreapplyModes); set => SetValue(() => RefpreapplyModes, value, null);
+            get => GetValue(() => RefpreapplyModes); set => SetValue(() => RefpreapplyModes, value);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public int RefTerm
         {
-            get => GetValue(() => RefTerm); set => SetValue(() => RefTerm, value, null);
+            get => GetValue(() => RefTerm); set => SetValue(() => RefTerm, value);
         }
         #endregion
         #endregion
@@ -78,7 +78,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #region 账户属性
         public ObservableCollection<MulAccountInfo> AccountInfos
         {
-            get => GetValue(() => AccountInfos); set => SetValue(() => AccountInfos, value, null);
+            get => GetValue(() => AccountInfos); set => SetValue(() => AccountInfos, value);
         }
 
         public MulAccountInfo CurrAccountInfo
@@ -100,7 +100,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public QUABERIX.Common.Models.QuoteCode SelectedStock
         {
-            get => GetValue(() => SelectedStock); set => SetValue(() => SelectedStock, value, null);
+            get => GetValue(() => SelectedStock); set => SetValue(() => SelectedStock, value);
         }
         #endregion
 
@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public int EntrustAmountInterval
         {
-            get => GetValue(() => EntrustAmountInterval); set => SetValue(() => EntrustAmountInterval, value, null);
+            get => GetValue(() => EntrustAmountInterval); set => SetValue(() => EntrustAmountInterval, value);
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public string ExchangeType
         {
-            get => GetValue(() => ExchangeType); set => SetValue(() => ExchangeType, value, null);
+            get => GetValue(() => ExchangeType); set => SetValue(() => ExchangeType, value);
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public int? EntrustAmount
         {
-            get => GetValue(() => EntrustAmount); set => SetValue(() => EntrustAmount, value, null);
+            get => GetValue(() => EntrustAmount); set => SetValue(() => EntrustAmount, value);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public string StockType
         {
-            get => GetValue(() => StockType); set => SetValue(() => StockType, value, null);
+            get => GetValue(() => StockType); set => SetValue(() => StockType, value);
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public string StockName
         {
-            get => GetValue(() => StockName); set => SetValue(() => StockName, value, null);
+            get => GetValue(() => StockName); set => SetValue(() => StockName, value);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public int? EnableAmount
         {
-            get => GetValue(() => EnableAmount); set => SetValue(() => EnableAmount, value, null);
+            get => GetValue(() => EnableAmount); set => SetValue(() => EnableAmount, value);
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public string EntrustAmountUnit
         {
-            get => GetValue(() => EntrustAmountUnit); set => SetValue(() => EntrustAmountUnit, value, null);
+            get => GetValue(() => EntrustAmountUnit); set => SetValue(() => EntrustAmountUnit, value);
         }
         #endregion
         #endregion

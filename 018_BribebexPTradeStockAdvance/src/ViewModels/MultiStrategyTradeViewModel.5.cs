@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
+using Bribebex.TerminalAPI;
 
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Common;
@@ -21,15 +22,12 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
 using Bribebex.Core;
-using Bribebex.TerminalAPI;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     /// <summary>
     /// 多策略交易-ViewModel
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("MultiStrategyTradeViewModel", typeof(IScreen))]
     public partial class MultiStrategyTradeViewModel : ToolPlugin
     {
 

@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // at the limit-up handicap; every other case parses the strategy's handicap by name
             // into Handicap, so its name must match a Handicap member or Enum.Parse throws.
             double entrustPrice = strategy.StrategyType == StrategyType.SellAtBreakEvenCallAution && snapshot.TradeStatus == TradeStatus.OpenAuctionPeriodCancellationPeriod
-                ? QuoteHelper.GetHandicapPrice(snapshot, Handicap.LimitUp)
+                ? QuoteHelper.GetHandicapPrice(snapshot, Handicap.UpPrice)
                 : QuoteHelper.GetHandicapPrice(snapshot, (Handicap)Enum.Parse(typeof(Handicap), strategy.EntrustHandicap.ToString()));
             // A zero or negative quote price means no usable level; the trigger stops here before
             // any sizing query is sent.

@@ -1,4 +1,4 @@
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

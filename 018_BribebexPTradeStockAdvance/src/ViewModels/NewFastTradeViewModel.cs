@@ -1,4 +1,4 @@
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using System;
 using System.ComponentModel.Composition;
 using System.Data;

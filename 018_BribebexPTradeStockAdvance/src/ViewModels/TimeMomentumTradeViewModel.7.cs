@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;

@@ -6,7 +6,7 @@ using QUABERIX.Common.Constants;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;

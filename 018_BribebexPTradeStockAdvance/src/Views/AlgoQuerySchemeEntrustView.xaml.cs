@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.ComponentModel.Composition;
-using Bribebex.PTrade.Stock.Advance.Events;
-using Bribebex.Core.EventBus;
 
 namespace Bribebex.PTrade.Stock.Advance.Views
 {

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Data;
-using Bribebex.Infrastructure;
 
 namespace Bribebex.PTrade.Stock.Advance.Views
 {

@@ -2,10 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using Bribebex.WPF.Controls;
 using System.Windows.Controls.Primitives;
-using Bribebex.Infrastructure;
-using Bribebex.PTrade.Core.CacheExtension;
 using System.Runtime.CompilerServices;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 
 namespace Bribebex.PTrade.Stock.Advance.Views
 {

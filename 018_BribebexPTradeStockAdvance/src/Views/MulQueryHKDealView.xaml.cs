@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Data;
 
 namespace Bribebex.PTrade.Stock.Advance.Views
 {

@@ -1,11 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using QUABERIX.Component.Models;
 using Bribebex.PTrade.Core;
-using PTrade.Core.ViewModels;
 using DevExpress.Xpf.Grid;
-using Bribebex.PTrade.ETF.ViewModels;
-using Bribebex.PTrade.ETF;
 using TORREBEX.WPF.Controls;
 using DevExpress.Xpf.Core;
 

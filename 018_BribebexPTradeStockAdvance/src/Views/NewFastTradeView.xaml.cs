@@ -1,24 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
-using QUABERIX.Component.Models;
 using Bribebex.PTrade.Core;
-using PTrade.Core.ViewModels;
-using PTrade.Core.Services;
 using DevExpress.Xpf.Grid;
-using Bribebex.PTrade.Stock.ViewModels;
-using Bribebex.WPF.Controls.Windows;
 using TORREBEX.WPF.Controls;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using Bribebex.WPF.Controls;
 using System.Windows.Media.Animation;
-using TORREBEX.Core.Utils;
-using PTrade.Core.Models;
 using DevExpress.Xpf.Core;
-using Bribebex.Core.Utils;
-using PTrade.Stock.Advance;
 using System.Timers;
-using Bribebex.PTrade.Core.Views;
 using Bribebex.PTrade.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.Views {

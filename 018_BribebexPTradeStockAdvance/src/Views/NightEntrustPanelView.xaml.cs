@@ -2,17 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using DevExpress.Xpf.Grid;
-using TORREBEX.Core.Mvvm;
 using QUABERIX.Common;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Models;
 using Microsoft.Win32;
-using PTrade.Algorithm.Entity;
-using PTrade.Core.Models;
-using PTrade.Core.ViewModels;
-using PTrade.Stock.Advance.Views;
 using Bribebex.Core;
-using Bribebex.Core.Utils;
 
 namespace Bribebex.PTrade.Stock.Advance.Views {
     /// <summary>

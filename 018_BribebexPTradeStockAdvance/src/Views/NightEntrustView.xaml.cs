@@ -3,12 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Models;
-using PTrade.Algorithm.Entity;
-using PTrade.Core.Models;
-using PTrade.Core.ViewModels;
 using Microsoft.Win32;
-using TORREBEX.Core.Mvvm;
 
 namespace Bribebex.PTrade.Stock.Advance.Views {
     /// <summary>

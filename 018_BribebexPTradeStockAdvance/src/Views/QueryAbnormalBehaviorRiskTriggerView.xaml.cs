@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using PTrade.Core.ViewModels;
 using Bribebex.PTrade.Core;
-using QUABERIX.Component.Models;
 
 namespace Bribebex.PTrade.Stock.Advance.Views
 {

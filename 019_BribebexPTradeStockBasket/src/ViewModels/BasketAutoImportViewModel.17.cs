@@ -6,7 +6,7 @@ using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

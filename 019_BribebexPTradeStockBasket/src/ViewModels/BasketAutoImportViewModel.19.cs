@@ -15,7 +15,7 @@ using Bribebex.Core;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using Bribebex.Debug;
 using CsvHelper;
 using Newtonsoft.Json;

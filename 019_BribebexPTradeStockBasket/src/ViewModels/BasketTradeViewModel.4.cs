@@ -17,7 +17,7 @@ using QUABERIX.Component.Quote;
 using QUABERIX.Core.Modular;
 using Newtonsoft.Json;
 using Bribebex.Core;
-using PTrade.Algorithm;
+using Bribebex.PTrade.Algorithm;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;

@@ -8,5 +8,9 @@ namespace PTrade
     /// </summary>
     public partial class App : Application
     {
+        public App()
+        {
+            new Bribebex.PTrade.Bootstrapper();
+        }
     }
 }

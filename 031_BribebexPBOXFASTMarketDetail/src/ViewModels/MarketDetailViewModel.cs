@@ -395,8 +395,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                         SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == MarketMenuType.Trend);
                     }
                     MarketChart.SetTabControlSelectedIndex("0");
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     curContextUc.Focus();
                     break;
 
@@ -406,8 +406,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                         SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == MarketMenuType.Trend);
                     }
                     MarketChart.SetTabControlSelectedIndex("1");
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     curContextUc.Focus();
                     break;
 
@@ -419,8 +419,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     {
                         MarketChart.SetTabControlSelectedIndex("0");
                     }
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     EventAggregator.GetEvent<PubSubEvent<MarketChartMessage>>().Publish(new MarketChartMessage()
                     {
                         QuoteCode = new QuoteCode(hqt_idx_codes.HSI, hq_types_codes.abnormal_hk),
@@ -438,8 +438,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     {
                         MarketChart.SetTabControlSelectedIndex("0");
                     }
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     EventAggregator.GetEvent<PubSubEvent<MarketChartMessage>>().Publish(new MarketChartMessage()
                     {
                         QuoteCode = new QuoteCode(hq_types_codes.LIMITORDER_HK, "5001"),
@@ -464,22 +464,22 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                         SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == MarketMenuType.Tech);
                         MarketChart.IsShowTrend = false;
                     }
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     curContextUc.Focus();
                     break;
 
                 case "F6":
                     SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == MarketMenuType.Optional);
                     curContextUc.Focus();
-                    OptionalStock.IsQuotationBoard = true;
-                    OptionalStock.SetQuotationBoard();
+                    OptionalStock.isQuotationBoard = true;
+                    OptionalStock.OnIndividualStockSelected(true);
                     break;
 
                 case "F10":
                     OpenF10();
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     IsOpenOption = true;
                     break;
 
@@ -515,8 +515,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                         SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == MarketMenuType.Tech);
                         MarketChart.IsShowTrend = false;
                     }
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     curContextUc.Focus();
                     break;
 
@@ -586,11 +586,11 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
             // While the quote board shows tab 0 of the option menu, Back and the watchlist menu
             // only refresh the board. They do not switch menus and do not record history.
-            if ((OptionalStock.IsQuotationBoard) && (OptionalStock.QuoteTabIndex == 0) && OptionalStock.IsOptionMenu)
+            if ((OptionalStock.isQuotationBoard) && (OptionalStock.QuoteTabIndex == 0) && OptionalStock.isOptionMenu)
             {
                 if ((type.MenuType == MarketMenuType.Back) || (type.MenuType == MarketMenuType.Optional))
                 {
-                    OptionalStock.RefreshQuotationBoard(true);
+                    OptionalStock.FocusQuoteBoard(true);
                     return;
                 }
             }
@@ -713,8 +713,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             }
 
             MarketChart.IsFocused = true;
-            OptionalStock.IsQuotationBoard = false;
-            OptionalStock.SetQuotationBoard(false);
+            OptionalStock.isQuotationBoard = false;
+            OptionalStock.OnIndividualStockSelected(false);
             var menuType = MarketChart.IsShowTrend ? MarketMenuType.Trend : MarketMenuType.Tech;
             SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == menuType);
             // The sender's menu type is stored so that Back can return to the ranking when the
@@ -824,7 +824,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         {
             // The board is refreshed with false on every call, including a null menu, before the
             // switch runs.
-            OptionalStock.RefreshQuotationBoard(false);
+            OptionalStock.FocusQuoteBoard(false);
             if (type == null) return;
             switch (type.MenuType)
             {
@@ -843,8 +843,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
                 case MarketMenuType.F10:
                     OpenF10();
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     IsOpenOption = true;
                     break;
 
@@ -867,15 +867,15 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     {
                         MarketChart.StockCodeKey = null;
                     }
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     break;
 
                 case MarketMenuType.Optional:
 
                     // Choosing the watchlist again while it is already showing the option menu
                     // does nothing, which keeps the board's current state.
-                    if ((SelectedMenu.MenuType == MarketMenuType.Optional) && OptionalStock.IsOptionMenu)
+                    if ((SelectedMenu.MenuType == MarketMenuType.Optional) && OptionalStock.isOptionMenu)
                     {
                         return;
                     }
@@ -887,21 +887,21 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     if (type.MenuName == "自选股")
                     {
                         //只有在点自选的时候，才重置为初始指定值
-                        OptionalStock.SetQuotationBoard(true, false);
+                        OptionalStock.OnIndividualStockSelected(true, false);
                     }
                     else
                     {
-                        OptionalStock.SetQuotationBoard(true, !string.IsNullOrEmpty(type.MenuName));
+                        OptionalStock.OnIndividualStockSelected(true, !string.IsNullOrEmpty(type.MenuName));
                     }
-                    OptionalStock.IsQuotationBoard = true;
-                    OptionalStock.RefreshQuotationBoard(true);
+                    OptionalStock.isQuotationBoard = true;
+                    OptionalStock.FocusQuoteBoard(true);
                     break;
 
                 case MarketMenuType.TBoard:
                     // OptionTBoard is created lazily, just below. This check reads its
                     // IsOptionMenu before that creation, so it needs the TBoard menu to be
                     // selected already, which means the board already exists.
-                    if ((SelectedMenu.MenuType == MarketMenuType.TBoard) && OptionTBoard.IsOptionMenu)
+                    if ((SelectedMenu.MenuType == MarketMenuType.TBoard) && OptionTBoard.isOptionMenu)
                     {
                         return;
                     }
@@ -910,9 +910,9 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                         OptionTBoard = new TBoardViewModel();
                     }
                     SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == MarketMenuType.TBoard);
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
-                    OptionTBoard.InitSetOptionTBoard();
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
+                    OptionTBoard.PostLoaded();
                     // Opening the option board uses the same flag as trading, so Back from the
                     // board returns to the watchlist.
                     IsOpenConvertBond = true;
@@ -924,8 +924,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                         return;
                     }
                     SelectedMenu = MarketMenus.FirstOrDefault(m => m.MenuType == MarketMenuType.ComprehensiveRank);
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     break;
 
                 case MarketMenuType.Tech:
@@ -947,8 +947,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     {
                         MarketChart.StockCodeKey = null;
                     }
-                    OptionalStock.IsQuotationBoard = false;
-                    OptionalStock.SetQuotationBoard(false);
+                    OptionalStock.isQuotationBoard = false;
+                    OptionalStock.OnIndividualStockSelected(false);
                     break;
 
                 case MarketMenuType.ConcernMarketManage:
@@ -979,11 +979,11 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         /// <param name="b">传递的信息</param>
         private void GotoPreviousPage(Intention b)
         {
-            if (OptionalStock.IsQuotationBoard)
+            if (OptionalStock.isQuotationBoard)
             {
                 if (OptionalStock.QuoteTabIndex == 1)
                 {
-                    OptionalStock.SetTabChange(0);
+                    OptionalStock.SetQuoteTabIndex(0);
                     return;
                 }
 
@@ -1003,7 +1003,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             //判断交易打开，退回需要返回行情页面
             if (IsOpenConvertBond)
             {
-                OptionalStock.SetTabChange(OptionalStock.QuoteTabIndex);
+                OptionalStock.SetQuoteTabIndex(OptionalStock.QuoteTabIndex);
                 this.MenuSelectionChanged(new MarketMenu { MenuType = MarketMenuType.Optional });
                 IsOpenConvertBond = false;
                 return;
@@ -1031,7 +1031,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
             //其他情况退回都需要返回行情界面
             IsOpenOption = false;
-            OptionalStock.SetTabChange(OptionalStock.QuoteTabIndex);
+            OptionalStock.SetQuoteTabIndex(OptionalStock.QuoteTabIndex);
             this.MenuSelectionChanged(new MarketMenu { MenuType = MarketMenuType.Optional, MenuName = "返回" });
         }
 

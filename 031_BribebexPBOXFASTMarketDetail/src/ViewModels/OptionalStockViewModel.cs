@@ -892,7 +892,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                 {
                     if (this.allQuoteBoard != null)
                     {
-                        QuaberixQuoteBoardLayout quaberixQuoteBoardLayout = ComponentFieldsConfigOper.Instance.GetQuoteBoardLayout(market.CategoryType);
+                        QuaberixQuoteBoardLayout quaberixQuoteBoardLayout = ComponentFieldsConfigOper.Instance.GetQuoteBoardLayout((MarketCategoryType)market._marketCategory);
                         QuaberixQuoteBoardHelper.LoadQuoteBoardLayout(this.allQuoteBoard, quaberixQuoteBoardLayout);
                         this.Reload = !this.Reload;
                     }

@@ -11,6 +11,7 @@ using QUABERIX.Component.Quote;
 using TORREBEX.WPF.Controls;
 using System.Windows.Controls;
 using QUABERIX.Core;
+using QUABERIX.QuoteDataProcess;
 
 namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 {

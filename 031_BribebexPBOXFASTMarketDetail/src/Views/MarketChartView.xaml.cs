@@ -102,7 +102,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
             {
                 switch (msg.MenuId)
                 {
-                    case Constant.PC_SECU_TRADE://pc证券交易界面
+                    case var _ when msg.MenuId == Constant.PC_SECU_TRADE://pc证券交易界面
                         {
                             _menuId = msg.MenuId;
                             // Only the visible chart gets markers; the other tab is loaded when
@@ -117,9 +117,9 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
                             }
                             break;
                         }
-                    case Constant.PC_FUTU_TRADE:
-                    case Constant.PC_OPTION_TRADE:
-                    case Constant.PC_MARGIN_TRADE:
+                    case var _ when msg.MenuId == Constant.PC_FUTU_TRADE:
+                    case var _ when msg.MenuId == Constant.PC_OPTION_TRADE:
+                    case var _ when msg.MenuId == Constant.PC_MARGIN_TRADE:
                         {
                             // The menu id is stored before clearing so ShowTradeMarker returns
                             // false for these menus on later loads while the trade-menu setting is

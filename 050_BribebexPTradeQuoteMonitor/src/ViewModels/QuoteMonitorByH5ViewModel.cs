@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.QuoteMonitor.Models;
 using Bribebex.WPF.Core;
 using System;
 using System.Collections.Concurrent;
@@ -359,7 +358,9 @@ namespace Bribebex.PTrade.QuoteMonitor.ViewModels
             // The SDK paths are relative paths joined to the current directory, so they follow the
             // process's working directory, not where the plugin lives.
             string currentDir = Directory.GetCurrentDirectory() + "\\";
-            h5SdkAdapter = H5SDK.CreateH5SdkAdapter(appKey, appSecret);
+            // Pushed messages are queued and released by the queue readers (ResponseDispose), so the
+            // session must not release them when OnReceivedEvent returns.
+            h5SdkAdapter = H5SDK.CreateH5SdkAdapter(appKey, appSecret, null, null, false);
             h5SdkAdapter.SetH5DataPath(currentDir + h5DataPath);
             h5SdkAdapter.SetH5LogPath(currentDir + h5LogPath);
             h5SdkAdapter.SetH5SdkParamPath(currentDir + h5SdkParamPath);

@@ -1,14 +1,11 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.WPF.Core.Globalization;
 using System.Windows.Threading;
 using Bribebex.Core;
-using Bribebex.Core.AssemblyAware;
 using Alnonex.H5.SDK;
 using Bribebex.WPF.Core;
-using Bribebex.PTrade.Common;
-using Bribebex.Core.UICommunicate;
+using Bribebex.PBOXFAST.Infrastructure;
 using Newtonsoft.Json.Linq;
 
 namespace Bribebex.PTrade.QuoteMonitor.Views

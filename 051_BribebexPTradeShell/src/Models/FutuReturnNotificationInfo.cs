@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Shell.Models
         public string ContractCode
         {
             get { return base.GetValue(() => ContractCode); }
-            set { base.SetValue(() => ContractCode, value, null); }
+            set { base.SetValue(() => ContractCode, value); }
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Shell.Models
         public string BusinessId
         {
             get { return base.GetValue(() => BusinessId); }
-            set { base.SetValue(() => BusinessId, value, null); }
+            set { base.SetValue(() => BusinessId, value); }
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Shell.Models
         public int BusinessTime
         {
             get { return base.GetValue(() => BusinessTime); }
-            set { base.SetValue(() => BusinessTime, value, null); }
+            set { base.SetValue(() => BusinessTime, value); }
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Shell.Models
         public int BusinessAmount
         {
             get { return base.GetValue(() => BusinessAmount); }
-            set { base.SetValue(() => BusinessAmount, value, null); }
+            set { base.SetValue(() => BusinessAmount, value); }
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Shell.Models
         public double BusinessPrice
         {
             get { return base.GetValue(() => BusinessPrice); }
-            set { base.SetValue(() => BusinessPrice, value, null); }
+            set { base.SetValue(() => BusinessPrice, value); }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Shell.Models
             // Unlike the securities model, this direction uses 'B' and 'S', so code shared between
             // the two models must not assume one encoding.
             get { return base.GetValue(() => EntrustBS); }
-            set { base.SetValue(() => EntrustBS, value, null); }
+            set { base.SetValue(() => EntrustBS, value); }
         }
 
         /// <summary>
@@ -71,13 +71,13 @@ namespace Bribebex.PTrade.Shell.Models
         public char FuturesDirection
         {
             get { return base.GetValue(() => FuturesDirection); }
-            set { base.SetValue(() => FuturesDirection, value, null); }
+            set { base.SetValue(() => FuturesDirection, value); }
         }
 
         public string BusinessNote
         {
             get { return base.GetValue(() => BusinessNote); }
-            set { base.SetValue(() => BusinessNote, value, null); }
+            set { base.SetValue(() => BusinessNote, value); }
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Shell.Models
             }
             set
             {
-                base.SetValue(() => EntrustStatus, value, null);
+                base.SetValue(() => EntrustStatus, value);
             }
         }
     }

@@ -13,7 +13,7 @@ namespace Bribebex.PTrade.Shell.Models {
         public string SectionNo {
             // A string code, e.g. "150" for options, so compare it as text and not as a number.
             get { return base.GetValue(() => SectionNo); }
-            set { base.SetValue(() => SectionNo, value, null); }
+            set { base.SetValue(() => SectionNo, value); }
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Shell.Models {
         /// </summary>
         public string SectionName {
             get { return base.GetValue(() => SectionName); }
-            set { base.SetValue(() => SectionName, value, null); }
+            set { base.SetValue(() => SectionName, value); }
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Shell.Models
         public string StockCode 
         {
             get { return base.GetValue(() => StockCode); }
-            set { base.SetValue(() => StockCode, value,null); }
+            set { base.SetValue(() => StockCode, value); }
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace Bribebex.PTrade.Shell.Models
         public string StockName 
         {
             get { return base.GetValue(() => StockName); }
-            set { base.SetValue(() => StockName, value, null); }
+            set { base.SetValue(() => StockName, value); }
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Shell.Models
         public string BusinessId
         {
             get { return base.GetValue(() => BusinessId); }
-            set { base.SetValue(() => BusinessId, value, null); }
+            set { base.SetValue(() => BusinessId, value); }
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Shell.Models
             // Kept as an int rather than a time type, so any formatting for display happens
             // outside this model.
             get { return base.GetValue(() => BusinessTime); }
-            set { base.SetValue(() => BusinessTime, value, null); }
+            set { base.SetValue(() => BusinessTime, value); }
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Bribebex.PTrade.Shell.Models
         public int BusinessAmount
         {
             get { return base.GetValue(() => BusinessAmount); }
-            set { base.SetValue(() => BusinessAmount, value, null); }
+            set { base.SetValue(() => BusinessAmount, value); }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Shell.Models
         {
             // A double price can carry binary rounding, so format it before display or comparison.
             get { return base.GetValue(() => BusinessPrice); }
-            set { base.SetValue(() => BusinessPrice, value, null); }
+            set { base.SetValue(() => BusinessPrice, value); }
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.Shell.Models
             // The comment lists '1' and '2', but the type is char, so the values are the
             // characters '1' and '2', not the integers 1 and 2.
             get { return base.GetValue(() => EntrustBS); }
-            set { base.SetValue(() => EntrustBS, value, null); }
+            set { base.SetValue(() => EntrustBS, value); }
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Bribebex.PTrade.Shell.Models
         public string Remark
         {
             get { return base.GetValue(() => Remark); }
-            set { base.SetValue(() => Remark, value, null); }
+            set { base.SetValue(() => Remark, value); }
         }
     }
 }

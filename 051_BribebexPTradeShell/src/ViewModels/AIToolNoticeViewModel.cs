@@ -96,13 +96,13 @@ namespace Bribebex.PTrade.Shell.ViewModels
         public string MessageInfo
         {
             get { return GetValue<string>(() => MessageInfo); }
-            set { SetValue<string>(() => MessageInfo, value, null); }
+            set { SetValue<string>(() => MessageInfo, value); }
         }
 
         public bool IsTodayDontNotice
         {
             get { return GetValue<bool>(() => IsTodayDontNotice); }
-            set { SetValue<bool>(() => IsTodayDontNotice, value, null); }
+            set { SetValue<bool>(() => IsTodayDontNotice, value); }
         }
 
         public ICommand DontNoticeCommnad => new DelegateCommand(() =>

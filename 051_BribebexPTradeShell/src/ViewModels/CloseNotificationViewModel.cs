@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => DialogResult, value, null);
+				base.SetValue(() => DialogResult, value);
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => MessageInfo, value, null);
+				base.SetValue(() => MessageInfo, value);
 			}
 		}
 

@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => IsLocked, value, null);
+				base.SetValue(() => IsLocked, value);
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => OperatorNo, value, null);
+				base.SetValue(() => OperatorNo, value);
 			}
 		}
 
@@ -65,7 +65,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => Password, value, null);
+				base.SetValue(() => Password, value);
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => Message, value, null);
+				base.SetValue(() => Message, value);
 			}
 		}
 
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => IsPasswordLengthLimit, value, null);
+				base.SetValue(() => IsPasswordLengthLimit, value);
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 			}
 			set
 			{
-				base.SetValue(() => PasswordMaxLength, value, null);
+				base.SetValue(() => PasswordMaxLength, value);
 			}
 		}
 

@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         public ObservableCollection<FutuReturnNotificationInfo> NotificationInfos
         {
             get { return GetValue(() => NotificationInfos); }
-            set { SetValue(() => NotificationInfos, value, null); }
+            set { SetValue(() => NotificationInfos, value); }
         }
 
         protected override void HandlePromptMessage(PromptMessage promptMessage)

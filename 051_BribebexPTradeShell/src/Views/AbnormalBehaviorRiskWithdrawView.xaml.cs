@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Grid;
 using Bribebex.Core;
-using Bribebex.Core.Util;
 using Bribebex.WPF.Controls;
 using System.Windows;
 

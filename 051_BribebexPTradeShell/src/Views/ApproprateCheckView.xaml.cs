@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Bribebex.Core;
-using Bribebex.Core.Util;
 using Bribebex.WPF.Controls;
 
 namespace Bribebex.PTrade.Shell.Views

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Bribebex.Core;
-using Bribebex.Core.Util;
 using DevExpress.Xpf.Grid;
 using TORREBEX.WPF.Controls;
 

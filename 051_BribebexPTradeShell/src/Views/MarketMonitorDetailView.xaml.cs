@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using Bribebex.Core.Util;
 using Bribebex.WPF.Controls;
 
 namespace Bribebex.PTrade.Shell.Views

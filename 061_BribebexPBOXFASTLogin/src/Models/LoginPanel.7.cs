@@ -12,14 +12,10 @@ using QUABERIX.Adapter.Quote;
 using TORREBEX.Tools;
 using TORREBEX.WPF.Core;
 using Bribebex.Core;
-using WPF.Naked.Core;
 using Bribebex.License;
 using QUABERIX.Core;
-using QUABERIX.Component.Quote.Resources;
-using PBOXFAST.Infrastructure.Login;
 using QUABERIX.Common.Models;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.LayoutControl;
 using TORREBEX.WPF.Controls;
 using Bribebex.WPF.Controls;
 
@@ -193,22 +189,6 @@ namespace Bribebex.PBOXFAST.Login.Models
                 
         }
 
-        private async void AutoUpdateService()
-        {
-            var rr = await QueryUpdateInfo();
-
-            if (rr.HasError)
-            {
-                MessageBox.Error(rr.ErrorInfo, EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(3006));
-            }
-            else
-            {
-                var exn = IoC.Get<IScreen>(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(10682));
-
-                // The update dialog opens only when the query reports no error.
-                this.WindowManager.ShowDialog(exn);
-            }
-        }
         #endregion
 
         #region 私有方法

@@ -9,6 +9,7 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Login.ViewModels;
 using Bribebex.PBOXFAST.Login.Views;
 using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Shell.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls.Models;

@@ -5,8 +5,6 @@ using Bribebex.PBOXFAST.Login.Models;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
-using PBOXFAST.Resources.Language;
-using Bribebex.WPF.Controls.Message;
 using System.Windows.Input;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;

@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using System.Windows.Media;
 using System.Windows.Markup;
 using Bribebex.WPF.Controls;
-using PBOXFAST.Resources.Language;
 namespace Bribebex.PBOXFAST.Login.ViewModels
 {
     /// <summary>

@@ -9,6 +9,8 @@ namespace FieldNameTable
     {
         public static string Get(int id) => "#" + id.ToString("X4");
 
+        public static string Get(long id) => "#" + id.ToString("X4");
+
         public static string GetName(int id) => Get(id);
 
         public static string GetString(int id) => Get(id);

@@ -1,33 +1,30 @@
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// T2 field names that PTradeApi.90.cs names through CommonKeyId, spelled from the constant names.
+    /// Numbers in the hidden field-name table of the fields that PTradeApi.90.cs declares through
+    /// CommonKeyId, each the number that the other pieces pack the same value under.
     /// </summary>
-    internal static class CommonKeyId
+    internal enum CommonKeyId
     {
-        public const string AccountCode = "account_code";
-        public const string AssetNo = "asset_no";
-        public const string AssetProp = "asset_prop";
-        public const string BranchNo = "branch_no";
-        public const string ClientGuid = "client_guid";
-        public const string ClientIP = "client_ip";
-        public const string ClientId = "client_id";
-        public const string ClientInfo = "client_info";
-        public const string ClientMAC = "client_mac";
-        public const string CurrentIndex = "current_index";
-        public const string DecentType = "decent_type";
-        public const string EntrustNo = "entrust_no";
-        public const string ExchangeType = "exchange_type";
-        public const string ExecId = "exec_id";
-        public const string FundAccount = "fund_account";
-        public const string OpEntrustWay = "op_entrust_way";
-        public const string OpStation = "op_station";
-        public const string Password = "password";
-        public const string PtEntrustSrc = "pt_entrust_src";
-        public const string SmsType = "sms_type";
-        public const string StockAccount = "stock_account";
-        public const string TradereportType = "tradereport_type";
-        public const string UfxEntrustType = "ufx_entrust_type";
-        public const string UserToken = "user_token";
+        AccountCode = 612,
+        AssetNo = 4240,
+        AssetProp = 2732,
+        BranchNo = 1690,
+        ClientGuid = 8686,
+        ClientIP = 8418,
+        ClientId = 3628,
+        ClientInfo = 8712,
+        ClientMAC = 8440,
+        EntrustNo = 346,
+        ExchangeType = 1002,
+        ExecId = 32978,
+        FundAccount = 1032,
+        OpEntrustWay = 5508,
+        OpStation = 5540,
+        Password = 94,
+        PtEntrustSrc = 8936,
+        StockAccount = 4210,
+        TradereportType = 53220,
+        UserToken = 142,
     }
 }

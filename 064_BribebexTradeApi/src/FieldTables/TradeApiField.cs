@@ -71,13 +71,13 @@ namespace Bribebex.TradeApi
     {
         public static void AddField(this IT2Packer packer, int field, T2PackerFieldType type = T2PackerFieldType.String, uint maxLength = 255, uint decLen = 4) => packer.AddField(FieldNameTable.FieldNames.Get(field), type, maxLength, decLen);
 
-        public static string GetStr(this IT2UnPacker unpacker, int field, string defaultValue = "") => unpacker.GetStr(FieldNameTable.FieldNames.Get(field), defaultValue);
+        public static string GetStr(this IT2UnPacker unpacker, long field, string defaultValue = "") => unpacker.GetStr(FieldNameTable.FieldNames.Get(field), defaultValue);
 
-        public static int GetInt(this IT2UnPacker unpacker, int field) => unpacker.GetInt(FieldNameTable.FieldNames.Get(field));
+        public static int GetInt(this IT2UnPacker unpacker, long field, int defaultValue = 0) => unpacker.GetInt(FieldNameTable.FieldNames.Get(field), defaultValue);
 
-        public static double GetDouble(this IT2UnPacker unpacker, int field) => unpacker.GetDouble(FieldNameTable.FieldNames.Get(field));
+        public static double GetDouble(this IT2UnPacker unpacker, long field, double defaultValue = 0) => unpacker.GetDouble(FieldNameTable.FieldNames.Get(field), defaultValue);
 
-        public static char GetChar(this IT2UnPacker unpacker, int field, char defaultValue = '\0') => unpacker.GetChar(FieldNameTable.FieldNames.Get(field), defaultValue);
+        public static char GetChar(this IT2UnPacker unpacker, long field, char defaultValue = '\0') => unpacker.GetChar(FieldNameTable.FieldNames.Get(field), defaultValue);
     }
 
     /// <summary>
@@ -88,7 +88,10 @@ namespace Bribebex.TradeApi
         public static string GetT2FieldCode(this System.Type requestType, string propertyName)
         {
             if (requestType.GetProperty(propertyName) == null) throw new System.ArgumentException(propertyName + " is no property of " + requestType.Name);
-            return System.Text.RegularExpressions.Regex.Replace(propertyName, "(?<=[a-z0-9])([A-Z])", "_$1").ToLowerInvariant();
+            return propertyName.TranslateCode();
         }
+
+        /// <summary>A property name's T2 field name (OpEntrustWay: op_entrust_way); a field name stays as it is.</summary>
+        public static string TranslateCode(this string propertyName) => System.Text.RegularExpressions.Regex.Replace(propertyName, "(?<=[a-z0-9])([A-Z])", "_$1").ToLowerInvariant();
     }
 }

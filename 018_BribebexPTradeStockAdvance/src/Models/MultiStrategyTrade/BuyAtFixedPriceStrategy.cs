@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             this.EndTime = DateTime.Today.AddHours(15);
             this.FixedPrice = 0;
             this.SwerveFloatingPercent = 0.5;
-            EntrustHandicap = TriggerHandicap.Sell1;
+            EntrustHandicap = TriggerHandicap.OfferPrice1;
         }
 
         /// <summary>

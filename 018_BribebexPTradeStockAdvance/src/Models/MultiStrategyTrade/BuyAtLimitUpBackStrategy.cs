@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EntrustBS = '1';
             BeginTime = DateTime.Today.AddHours(9);
             EndTime = DateTime.Today.AddHours(15);
-            EntrustHandicap = TriggerHandicap.卖二;
+            EntrustHandicap = TriggerHandicap.OfferPrice2;
             FirstLimitUpDuration = 60;
             BusinessBalance = 500;
         }

@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             // The default window runs from 09:00 to 15:00 today.
             BeginTime = DateTime.Today.AddHours(9);
             EndTime = DateTime.Today.AddHours(15);
-            EntrustHandicap = TriggerHandicap.FiveOrDefaultPrice;
+            EntrustHandicap = TriggerHandicap.OfferPrice5;
             EnableStrategy1 = true;
             UpPricePercent = 99;
             BusinessBalance = 500;

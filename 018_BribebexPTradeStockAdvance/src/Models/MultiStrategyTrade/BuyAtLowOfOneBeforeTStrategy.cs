@@ -127,7 +127,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             //默认结束时间
             this.EndTime = DateTime.Today.AddHours(15.0);
             //默认委托报价
-            this.EntrustHandicap = TriggerHandicap.ThisPrice;
+            this.EntrustHandicap = TriggerHandicap.LastPrice;
 
             //默认昨日最低价上浮比例
             PreLowPriceFloatingPercent = 0.02;

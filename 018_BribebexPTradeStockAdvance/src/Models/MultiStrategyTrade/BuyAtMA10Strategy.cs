@@ -299,7 +299,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             this.EntrustBS = '1';
             this.BeginTime = DateTime.Today.AddHours(9);
             this.EndTime = DateTime.Today.AddHours(15);
-            this.EntrustHandicap = TriggerHandicap.五档价;
+            this.EntrustHandicap = TriggerHandicap.OfferPrice5;
             this.MA10PreCount = MA10PreCount.Ten;
             this.KLineCount = MA10PreCount.Ten;
             this.MACount = MA10PreCount.Ten;

@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             BeginTime = DateTime.Today.AddHours(9);
             EndTime = DateTime.Today.AddHours(15);
 
-            EntrustHandicap = TriggerHandicap.Five;
+            EntrustHandicap = TriggerHandicap.OfferPrice5;
 
             MA5PreCount = MA5PreCount.Five;
             KLineCount = MA5PreCount.Five;

@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EndTime = DateTime.Today.AddHours(15);
             NegativePercentage = -7;
             SwerveFloatingPercent = 0.5;
-            EntrustHandicap = TriggerHandicap.BuyTop1;
+            EntrustHandicap = TriggerHandicap.BidPrice1;
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EndTime = DateTime.Today.AddHours(15);
             IgnoreLimitUpOpen = false;
             IgnoreMinutes = 1;
-            EntrustHandicap = TriggerHandicap.涨停5档;
+            EntrustHandicap = TriggerHandicap.UpPrice;
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EntrustBS = '1';
             BeginTime = DateTime.Today.AddHours(9);
             EndTime = DateTime.Today.AddHours(15);
-            EntrustHandicap = TriggerHandicap.BuyPrice1;
+            EntrustHandicap = TriggerHandicap.BidPrice1;
             LimitUpDuration = 60;
             // Percent values are stored as whole percents, e.g. 99.5 means 99.5% and is divided by
             // 100 when used.

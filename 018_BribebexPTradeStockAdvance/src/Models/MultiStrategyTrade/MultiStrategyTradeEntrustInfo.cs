@@ -1,6 +1,5 @@
 using Bribebex.TradeApi;
 using Newtonsoft.Json;
-using Bribebex.PTrade.Stock.Advance.ViewModels.StockTrade;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade

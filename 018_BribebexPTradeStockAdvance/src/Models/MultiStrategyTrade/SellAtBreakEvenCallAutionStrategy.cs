@@ -66,7 +66,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EntrustBS = '2';
             BeginTime = DateTime.Today.AddHours(9.0);
             EndTime = DateTime.Today.AddHours(15.0);
-            EntrustHandicap = TriggerHandicap.Lowest;
+            EntrustHandicap = TriggerHandicap.DownPrice;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -143,7 +143,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 
             EndTime = System.DateTime.Today.AddHours(15);
 
-            EntrustHandicap = TriggerHandicap.BuyOne;
+            EntrustHandicap = TriggerHandicap.BidPrice1;
 
             // The value is in percent units, so 0.05 means 0.05%, not 5%.
             DecliningPercent = 0.05;

@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EndTime = DateTime.Today.AddHours(15);
             FixedPrice = 0;
             SwerveDecliningPercent = 0.5;
-            EntrustHandicap = TriggerHandicap.BuyTop1;
+            EntrustHandicap = TriggerHandicap.BidPrice1;
         }
 
         /// <summary>

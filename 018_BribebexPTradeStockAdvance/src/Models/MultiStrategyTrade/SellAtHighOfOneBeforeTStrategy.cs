@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             this.EntrustBS = '2';
             this.BeginTime = DateTime.Today.AddHours(9);
             this.EndTime = DateTime.Today.AddHours(15);
-            this.EntrustHandicap = TriggerHandicap.Bid1;
+            this.EntrustHandicap = TriggerHandicap.BidPrice1;
             // Stored in percent units and divided by 100 in Verify, so 0.02 means 0.02%, not 2%.
             this.PreHighPriceFloatingPercent = 0.02;
             this.DecliningValue = 0.03;

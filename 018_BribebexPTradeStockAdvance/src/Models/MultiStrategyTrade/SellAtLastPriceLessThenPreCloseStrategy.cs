@@ -92,7 +92,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             BeginTime = DateTime.Today.AddHours(9.0);
             EndTime = DateTime.Today.AddHours(15.0);
             CheckPreCloseLimitUp = false;
-            EntrustHandicap = TriggerHandicap.Lowest;
+            EntrustHandicap = TriggerHandicap.DownPrice;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

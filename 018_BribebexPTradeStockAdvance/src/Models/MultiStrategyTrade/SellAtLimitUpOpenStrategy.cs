@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             NeedCallAution = true;
             BeginTime = DateTime.Today.AddHours(9);
             EndTime = DateTime.Today.AddHours(15);
-            EntrustHandicap = TriggerHandicap.跌停5档;
+            EntrustHandicap = TriggerHandicap.DownPrice;
             UpPricePercentToLastPrice = 99.9;
             ClosureBalance = 500;
         }

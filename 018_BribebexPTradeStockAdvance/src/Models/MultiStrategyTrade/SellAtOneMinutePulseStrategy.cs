@@ -127,7 +127,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 
             EndTime = System.DateTime.Today.AddHours(15);
 
-            EntrustHandicap = TriggerHandicap.BuyOne;
+            EntrustHandicap = TriggerHandicap.BidPrice1;
 
             DecliningPercent = 0.05;
         }

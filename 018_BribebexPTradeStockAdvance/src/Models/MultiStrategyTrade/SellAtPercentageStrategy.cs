@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EndTime = DateTime.Today.AddHours(15);
             Percentage = 7;
             SwerveDecliningPercent = 0.5;
-            EntrustHandicap = TriggerHandicap.Second;
+            EntrustHandicap = TriggerHandicap.BidPrice2;
         }
 
         public override bool Verify(QUABERIX.Common.Models.QuoteSnapshot snapshot)

@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             EntrustBS = '2';
             BeginTime = DateTime.Today.AddHours(9);
             EndTime = DateTime.Today.AddHours(15);
-            EntrustHandicap = TriggerHandicap.买五;
+            EntrustHandicap = TriggerHandicap.BidPrice5;
         }
 
         /// <summary>

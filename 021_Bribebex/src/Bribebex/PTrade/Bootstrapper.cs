@@ -9,10 +9,9 @@ namespace Bribebex.PTrade
     using System.Linq;
     using System.Reflection;
     using System.Windows;
-    using TORREBEX.Infrastructure;
     using Bribebex.PBOXFAST.Infrastructure;
-    using Bribebex.Infrastructure;
     using Bribebex.WPF.Core;
+    using Bribebex.TradeApi;
     using System.Threading.Tasks;
 
     public class Bootstrapper : BootstrapperBase
@@ -65,6 +64,11 @@ namespace Bribebex.PTrade
         protected override object GetInstance(Type service, string key)
         {
             object result;
+            if (string.IsNullOrEmpty(key) && service == typeof(IBoot))
+            {
+                // The login view is the IBoot export that the "Boot" setting names, as when the shell adds a user.
+                key = SettingService.Read<string>("Boot");
+            }
             if (string.IsNullOrEmpty(key))
             {
                 // With no key, the first export whose contract name matches the service type wins;
@@ -76,9 +80,9 @@ namespace Bribebex.PTrade
             }
             else
             {
-                // Keyed lookups bypass the container entirely and go straight to the base
-                // implementation.
-                result = base.GetInstance(service, key);
+                // A key is the contract name of an export, such as a plug-in's.
+                object obj = this.container.GetExportedValues<object>(key).FirstOrDefault();
+                result = ((obj != null) ? obj : base.GetInstance(service, key));
             }
             return result;
         }
@@ -108,6 +112,10 @@ namespace Bribebex.PTrade
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void OnStartup(object sender, StartupEventArgs e)
         {
+            // Made here, on the UI thread with its dispatcher running, so that events published
+            // for the UI thread reach it.
+            this.container.ComposeExportedValue<IEventAggregator>(new EventAggregator());
+            IoC.Get<IGlobal>().Load();
             base.OnStartup(sender, e);
         }
 
@@ -160,13 +168,17 @@ namespace Bribebex.PTrade
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Bootstrapper()
-            : base(PTForm.Current)
         {
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static Bootstrapper()
         {
+            // The plug-in parts are loaded before Configure, which composes only loaded assemblies.
+            foreach (string part in new[] { "Bribebex.PBOXFAST.Infrastructure", "Bribebex.PTrade.Futures", "Bribebex.PTrade.BorrowSecuChannel", "Bribebex.PTrade.Menu.Trade", "Bribebex.PTrade.SystemSetting", "Bribebex.PTrade.Stock.Advance", "Bribebex.PTrade.Stock.Basket", "Bribebex.PTrade.OTCFund", "Bribebex.PTrade.Option", "Bribebex.PTrade.Quantization", "Bribebex.PBOXFAST.StrategyMonitor", "Bribebex.PBOXFAST.MessageBox", "Bribebex.PBOXFAST.MarketDetail", "Bribebex.PTrade.Margin", "Bribebex.PTrade.SmartInvest", "Bribebex.PTrade.Refinancing", "Bribebex.PTrade.CommonPlugin", "Bribebex.PTrade.DayTrade", "Bribebex.PTrade.QuoteMonitor", "Bribebex.PTrade.Shell", "Bribebex.PTrade.OTCSwap", "Bribebex.PBOXFAST.StockMarket", "Bribebex.PBOXFAST.Login", "Bribebex.PBOXFAST.ArbitrageTool", "Bribebex.PTrade.ProgrammaticT0", "Bribebex.PTrade.Swap", "Bribebex.PTrade.Account", "Bribebex.PTrade.Stock" })
+            {
+                Assembly.Load(part);
+            }
             // The Windows, Common Program Files and Common Program Files (x86) paths, captured
             // once when the type is first used.
             systemFolders = new List<string>

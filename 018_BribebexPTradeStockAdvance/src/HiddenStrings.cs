@@ -1,0 +1,29 @@
+namespace dYbRdGlvEJfuD2uOgG
+{
+    /// <summary>
+    /// Stand-in for the hidden string table: nothing is decoded; Y8ltIpb4hCU gives an opaque token
+    /// made from the key, the same one each time.
+    /// </summary>
+    internal static class TDSIYJX1a216IwJMwC
+    {
+        internal static string Y8ltIpb4hCU(int key)
+        {
+            return "{TDSIYJX1a216IwJMwC:" + key + "}";
+        }
+    }
+}
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    /// <summary>
+    /// Stand-in for the hidden string table: nothing is decoded; Get gives an opaque token made
+    /// from the index, the same one each time.
+    /// </summary>
+    internal static class StringResources
+    {
+        internal static string Get(int index)
+        {
+            return "{StringResources:" + index + "}";
+        }
+    }
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Alnonex.H5.SDK;
+using Bribebex.PTrade.QuoteMonitor;
+using h5sdkCSharp;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace PTrade.Tests.QuoteMonitor
+{
+    // The quote monitor's requests (050's DataHandleHelper over H5SdkHelper) against the stand-in H5 quote server,
+    // which answers each request with the fields it was sent.
+    public class QuoteMonitorH5Tests
+    {
+        private static readonly List<H5SdkQuoteCode> Codes = new List<H5SdkQuoteCode>
+        {
+            new H5SdkQuoteCode("600570", "XSHG.ESA.M"),
+            new H5SdkQuoteCode("000001", "XSHE.ESA.M"),
+        };
+
+        private static void WithSession(ushort port, Action<IH5SdkAdapter, ISession> body)
+        {
+            var adapter = H5SDK.CreateH5SdkAdapter("app-key", "app-secret");
+            var options = adapter.CreateSessionOptions();
+            options.SetServerIp(IPAddress.Loopback.ToString());
+            options.SetServerPort(port);
+            var session = adapter.CreateSession(options);
+            try
+            {
+                body(adapter, session);
+            }
+            finally
+            {
+                adapter.StopAllSessions();
+            }
+        }
+
+        [Fact]
+        public void SnapshotQueryReturnsASnapshotForEachCodeAsked()
+        {
+            using (var server = new H5StandInServer().Start())
+            {
+                WithSession(server.Port, (adapter, session) =>
+                {
+                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    // The server lists no markets, so the market map is left empty and prices keep scale 1.
+                    Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
+
+                    var response = DataHandleHelper.QueryCodeSnapshotHandle(session, Codes);
+
+                    Assert.Equal(0, response.error_no);
+                    var snapshots = JsonConvert.DeserializeObject<List<H5SdkSnapshot>>(response.body);
+                    Assert.Equal(new[] { "600570", "000001" }, snapshots.Select(s => s.ProdCode));
+                    Assert.Equal("XSHE.ESA.M", snapshots[1].MarketCode);
+                    Assert.Equal(0d, snapshots[0].LastPrice);
+                    Assert.Empty(snapshots[0].BidInfos);
+                });
+            }
+        }
+
+        [Fact]
+        public void CodeSubscriptionIsAnsweredWithTheCountSent()
+        {
+            using (var server = new H5StandInServer().Start())
+            {
+                WithSession(server.Port, (adapter, session) =>
+                {
+                    Assert.Equal(1, adapter.StartAllSessions(false));
+
+                    var response = DataHandleHelper.SubCodesHandle(session, Codes, 1);
+
+                    Assert.Equal(0, response.error_no);
+                    Assert.Contains("2", response.reply_info);
+                });
+            }
+        }
+
+        [Fact]
+        public void MarketWithoutCodesGetsAnErrorReply()
+        {
+            using (var server = new H5StandInServer().Start())
+            {
+                WithSession(server.Port, (adapter, session) =>
+                {
+                    Assert.Equal(1, adapter.StartAllSessions(false));
+
+                    var response = DataHandleHelper.SubMarketHandle(session, "XSHG.ESA.M", 1);
+
+                    Assert.Equal(-1, response.error_no);
+                    Assert.Contains("XSHG.ESA.M", response.reply_info);
+                });
+            }
+        }
+
+        [Fact]
+        public void EmptyCodeListsAreRefusedBeforeAnyRequest()
+        {
+            var subscribe = DataHandleHelper.SubCodesHandle(null, new List<H5SdkQuoteCode>(), 2);
+            var snapshot = DataHandleHelper.QueryCodeSnapshotHandle(null, new List<H5SdkQuoteCode>());
+
+            Assert.Equal(-1, subscribe.error_no);
+            Assert.StartsWith("取消", subscribe.reply_info);
+            Assert.Equal(-1, snapshot.error_no);
+        }
+
+        [Fact]
+        public void RequestOnALostConnectionReportsTheSessionError()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            WithSession(port, (adapter, session) =>
+            {
+                var closed = new ManualResetEventSlim();
+                session.OnCloseEvent += (sender, code) => closed.Set();
+                adapter.StartAllSessions(false);
+                Assert.True(closed.Wait(5000));
+
+                var reply = H5SdkHelper.QuerySnapshot(session, Codes);
+
+                Assert.True(reply.HasError);
+                Assert.Equal(-1, reply.ErrorNo);
+                Assert.Contains("-1", reply.ErrorInfo);
+                Assert.Null(reply.HsCommMessage);
+            });
+        }
+
+        [Fact]
+        public void MarketCodesAreSentInBatchesOfTheSplitSize()
+        {
+            var codes = Enumerable.Range(0, 450).Select(i => new H5SdkQuoteCode(i.ToString("D6"), "XSHG.ESA.M")).ToList();
+
+            var batches = DataHelper.GetCodesSplitDic(codes, 200);
+
+            Assert.Equal(new[] { 1, 2, 3 }, batches.Keys);
+            Assert.Equal(new[] { 200, 200, 50 }, batches.Values.Select(b => b.Count));
+            Assert.Equal("000449", batches[3].Last().quoteCode);
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System.Linq;
+using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade;
+using QUABERIX.Common.Models;
+using Xunit;
+
+namespace PTrade.Tests.StockAdvance
+{
+    /// <summary>
+    /// The multi-strategy screen feeds each quote of a monitored stock to its strategy's Verify and
+    /// places the order when it returns true.
+    /// </summary>
+    public class MultiStrategyTradeStrategyTests
+    {
+        private static QuoteSnapshot Quote(decimal last, decimal changePct = 0)
+        {
+            return new QuoteSnapshot { ProdCode = "600000", MarketCode = "SH", LastPrice = last, ChangePct = changePct };
+        }
+
+        private static bool[] Feed(IStrategy strategy, params QuoteSnapshot[] quotes)
+        {
+            return quotes.Select(strategy.Verify).ToArray();
+        }
+
+        [Fact]
+        public void SellAtFixedPriceFiresWhenThePriceTurnsDownAfterReachingTheFixedPrice()
+        {
+            var strategy = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };
+
+            // Below the fixed price it waits; above it, it follows the high until the price falls 1%
+            // from it (10.6 * 0.99 = 10.494).
+            Assert.Equal(new[] { false, false, false, true }, Feed(strategy, Quote(9.5m), Quote(10.5m), Quote(10.6m), Quote(10.49m)));
+        }
+
+        [Fact]
+        public void SellAtFixedPriceOpeningAboveTheFixedPriceOnlyWaitsForTheTurn()
+        {
+            var strategy = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };
+
+            Assert.Equal(new[] { false, false, true }, Feed(strategy, Quote(11m), Quote(11.2m), Quote(11.08m)));
+        }
+
+        [Fact]
+        public void BuyAtFixedPriceFiresWhenThePriceTurnsUpFromItsLow()
+        {
+            var strategy = new BuyAtFixedPriceStrategy { FixedPrice = 10, SwerveFloatingPercent = 1 };
+
+            // Opening under the fixed price it follows the low (9.7) until the price rises 1% above it.
+            Assert.Equal(new[] { false, false, true }, Feed(strategy, Quote(9.8m), Quote(9.7m), Quote(9.8m)));
+        }
+
+        [Fact]
+        public void BuyAtFixedPriceWaitsWhileThePriceStaysAboveTheFixedPrice()
+        {
+            var strategy = new BuyAtFixedPriceStrategy { FixedPrice = 10, SwerveFloatingPercent = 1 };
+
+            Assert.Equal(new[] { false, false }, Feed(strategy, Quote(10.5m), Quote(10.2m)));
+        }
+
+        [Fact]
+        public void SellAtPercentageFiresOnTheTurnAfterTheRiseReachesThePercentage()
+        {
+            var strategy = new SellAtPercentageStrategy { Percentage = 7, SwerveDecliningPercent = 1 };
+
+            // A 5% rise is not enough; from 8% it follows the high (11) until a 1% fall (10.89).
+            Assert.Equal(new[] { false, false, false, true },
+                Feed(strategy, Quote(10.5m, 5), Quote(10.8m, 8), Quote(11m, 10), Quote(10.89m, 8.9m)));
+        }
+
+        [Fact]
+        public void BuyAtNegativePercentageFiresOnTheTurnAfterTheFallReachesThePercentage()
+        {
+            var strategy = new BuyAtNegativePercentageStrategy { NegativePercentage = -7, SwerveFloatingPercent = 1 };
+
+            // A 3% fall is not enough; from -8% it follows the low (9) until a 1% rise (9.09).
+            Assert.Equal(new[] { false, false, false, true },
+                Feed(strategy, Quote(9.7m, -3), Quote(9.2m, -8), Quote(9m, -10), Quote(9.09m, -9.1m)));
+        }
+
+        [Fact]
+        public void BuyAtLimitUpFiresNearTheLimitUpPrice()
+        {
+            var strategy = new BuyAtLimitUpStrategy { UpPricePercent = 99 };
+            var quote = Quote(10.8m);
+            quote.UpPrice = 11m;
+
+            // 99% of 11 is 10.89.
+            Assert.False(strategy.Verify(quote));
+            quote.LastPrice = 10.9m;
+            Assert.True(strategy.Verify(quote));
+        }
+
+        [Fact]
+        public void ResetStartsTheWatchAgain()
+        {
+            var strategy = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };
+            Feed(strategy, Quote(11m), Quote(11.2m));
+
+            strategy.Reset();
+
+            // After the reset 10.1 is the new opening, so 11.08 is no longer a turn from 11.2.
+            Assert.Equal(new[] { false, false }, Feed(strategy, Quote(10.1m), Quote(11.08m)));
+        }
+    }
+}
