@@ -1278,6 +1278,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public static string MENU_INVEST;
 		public static string MENU_QUOTE_MONITOR;
 		public const string MENU_QUERY = "59998";
+		/// <summary>菜单配置中列出系统设置各页的模块</summary>
+		public const string MENU_SYSTEM_SETTING = "systemsetting";
+		/// <summary>补足 10 位的整数时间（月日时分秒）的格式</summary>
+		public const string DateTimeFormatter = "MMddHHmmss";
 		public static string MENU_SPECIAL_TOOL;
 		public const string MENU_ALGO_TRADE = "50008";
 		public static string PC_SECU_TRADE;

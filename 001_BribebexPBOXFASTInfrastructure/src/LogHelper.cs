@@ -11,7 +11,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
     /// Queues log entries and writes them on one background task, so callers, including the UI
     /// thread, never wait on file output.
     /// </summary>
-    public class LogHelper
+    public static class LogHelper
     {
         /// <summary>
         /// 异步队列，日志4级打入后台线程异步打印到文件，避免阻塞前台UI线程。
@@ -76,7 +76,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)] // 防止 net pdb 代理，从而无法获取正确的方法名
-        public static void LogException(Exception ex, string location = null)
+        public static void LogException(this Exception ex, string location = null)
         {
             // Type, message and stack are flattened into one Error-level line.
             WriteLog(string.Format("exception type: [{0}], exception message:[{1}], exception stack:[{2}]",

@@ -26,5 +26,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 无行情版
         /// </summary>
         NoQuote,
+        Trade,
+        YTrader,
+        Simulative,
     }
 }

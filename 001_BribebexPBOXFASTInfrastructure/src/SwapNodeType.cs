@@ -39,6 +39,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 华泰
         /// </summary>
         [System.ComponentModel.Description("华泰")]
-        HT
+        HT,
+        ZYUST,
+        Right
     }
 }

@@ -11,10 +11,7 @@ using Bribebex.PBOXFAST.Infrastructure;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Bribebex.PTrade.Core;
-using Bribebex.PTradeLogin;
-using System.Threading;
 using static Bribebex.TradeApi.PTradeApi;
-using System.Runtime.Remoting.Messaging;
 
 namespace Bribebex.PTrade.Stock.Advance
 {

@@ -6,13 +6,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Bribebex.Core;
-using Bribebex.DK;
 using Bribebex.TradeApi;
-using Bribebex.WPF.Adorners;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Charts;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Formatters;
 using TORREBEX.WPF.Core;
 // ReSharper disable InconsistentNaming
 

@@ -6,13 +6,9 @@ using TORREBEX.Communication;
 using Bribebex.PTrade.Core;
 using System.Windows.Controls;
 using DevExpress.Xpf.Core;
-using Bribebex.PTrade.Stock.Core;
 using Bribebex.Core;
-using HSU.PB4H.Infrastructure.Client;
 using System.Runtime.CompilerServices;
-using System.Text.RegularExpressions;
 using System.Runtime.Remoting.Contexts;
-using DevExpress.Mvvm.Native;
 
 namespace Bribebex.PTrade.Stock.Advance
 {

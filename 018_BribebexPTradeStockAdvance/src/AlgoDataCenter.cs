@@ -14,7 +14,6 @@ using Bribebex.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using TORREBEX.WPF.Core;
 using TORREBEX.Communication;
-using Bribebex.PTrade.Stock.Advance.Models.CommonModel;
 
 namespace Bribebex.PTrade.Stock.Advance
 {

@@ -26,4 +26,16 @@ namespace Bribebex.PTrade.Stock.Advance
             return "{StringResources:" + index + "}";
         }
     }
+
+    /// <summary>
+    /// Stand-in for the hidden string table: nothing is decoded; Get gives an opaque token made
+    /// from the key, the same one each time.
+    /// </summary>
+    internal static class StringDecryptor
+    {
+        internal static string Get(int key)
+        {
+            return "{StringDecryptor:" + key + "}";
+        }
+    }
 }

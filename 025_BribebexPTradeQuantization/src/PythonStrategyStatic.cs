@@ -1,4 +1,3 @@
-using Bribebex.PTrade.Quantization.Models.BackTesting;
 using Bribebex.WPF.Controls;
 
 namespace Bribebex.PTrade.Quantization

@@ -8,7 +8,6 @@ using System.Net;
 using System.Windows;
 
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Quantization.Models.BackTesting;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
@@ -18,7 +17,6 @@ using Bribebex.PTrade.Quantization.Models;
 using Bribebex.Core;
 using TORREBEX.WPF.Core;
 using Bribebex.PTrade.Quantization.Views;
-using HsLanguage;
 
 namespace Bribebex.PTrade.Quantization
 {

@@ -41,12 +41,12 @@ namespace Bribebex.WPF.Core
             return window;
         }
 
-        public bool? ShowDialog(object model, IDictionary<string, object> settings = null)
+        public bool? ShowDialog(object model, IDictionary<string, object> settings = null, bool persist = true, bool acive = true)
         {
             bool? result = null;
             Execute.OnUIThread(() =>
             {
-                var window = CreateWindow(model, settings, true);
+                var window = CreateWindow(model, settings, persist);
                 result = window.ShowDialog();
             });
             return result;

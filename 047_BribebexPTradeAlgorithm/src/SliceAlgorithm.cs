@@ -153,7 +153,7 @@ namespace Bribebex.PTrade.Algorithm
             var step = TradeHelper.GetAmountStep(StockType, ExchangeType, NodeType, "", ' ');
             // Rounds down to the lot step, e.g. 250 with step 100 becomes 200, so the order never
             // exceeds the capped amount.
-            amount = Utility.Round(amount, step, RoundType.Off);
+            amount = Utility.Round(amount, step, RoundType.Floor);
 
             //[整理说明]调整小于交易单位的数量。
             var min = TradeHelper.GetAmountMin(StockType, ExchangeType, NodeType);

@@ -15,7 +15,7 @@ namespace SELLAFEN.AlphaTrade
     {
         private void SetHoldMonitorItems(ObservableCollection<ATTradeMonitorItem> value)
         {
-            XqXdtVVwAg = value;
+            _allSellMonitorItems = value;
         }
 
         /// <summary>
@@ -544,7 +544,7 @@ namespace SELLAFEN.AlphaTrade
                     foreach (ATTradeMonitorItem tms in item.BuyingMonitor.MonitorItems)
                     {
                         ATTradeMonitorItem temItem = ((ATTradeMonitorItem)tms.Clone());
-                        X9wDfeyRPt(temItem);
+                        ResetParams(temItem);
                         TargetMonitorItems.Add(temItem);
                     }
                 }

@@ -45,12 +45,12 @@ namespace SELLAFEN.AlphaTrade
 
                 // First throws if the buy portfolio or the stock position is missing. The catch
                 // below then ends the update silently.
-                ATPortfolioMonitorItem targetMonitorItem = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.PortfolioInfo.ID == BuyPortfolio.ID).First();
+                ATPortfolioMonitorItem targetMonitorItem = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.Id == BuyPortfolio.Id).First();
 
-                position = targetMonitorItem.PortfolioPositions.Where(p => p.StockID == item.StockID).First();
+                position = targetMonitorItem.PortfolioPositions.Where(p => p.StockCode == item.StockCode).First();
 
                 // The lock serialises changes to the position's market value.
-                lock (Yd3vOHUqXY)
+                lock (DataSyncBuyPortfolio)
                 {
                     //市值按照当前价格计算
                     var change = 0d;
@@ -89,11 +89,11 @@ namespace SELLAFEN.AlphaTrade
             try
             {
                 // The key uses only the part of the market code before the first dot. It must
-                // match the keys already held in preSnapshotsForBuy and preSnapshotsForSell.
+                // match the keys already held in BuyQuoteSnapshotDic and SellQuoteSnapshotDic.
                 var market = snapshot.MarketCode.Split('.')[0];
                 var key = snapshot.ProdCode + "_" + market;
 
-                if (preSnapshotsForBuy != null && preSnapshotsForBuy.ContainsKey(key))
+                if (BuyQuoteSnapshotDic != null && BuyQuoteSnapshotDic.ContainsKey(key))
                 {
                     //复制当前快照行情数据
                     var preSnapshot = QuoteSnapshot.Clone(snapshot);
@@ -121,13 +121,13 @@ namespace SELLAFEN.AlphaTrade
                         // Buy-side value moves by the plan amount times the change in best offer
                         // since the last kept snapshot. For example, a plan of 1000 with the offer
                         // going from 10.00 to 10.05 adds 50.
-                        BuyPotifolioMarketValue += monitorItem.PlanAmount * (double)(preSnapshot.OfferInfos[0].Price - preSnapshotsForBuy[key].OfferInfos[0].Price);
+                        BuyPotifolioMarketValue += monitorItem.PlanAmount * (double)(preSnapshot.OfferInfos[0].Price - BuyQuoteSnapshotDic[key].OfferInfos[0].Price);
                         //更新上一个状态的Snapshot
-                        preSnapshotsForBuy[key] = preSnapshot;
+                        BuyQuoteSnapshotDic[key] = preSnapshot;
                     }
                 }
 
-                if (preSnapshotsForSell != null && preSnapshotsForSell.ContainsKey(key))
+                if (SellQuoteSnapshotDic != null && SellQuoteSnapshotDic.ContainsKey(key))
                 {
                     //复制当前快照行情数据
                     var preSnapshot = QuoteSnapshot.Clone(snapshot);
@@ -151,9 +151,9 @@ namespace SELLAFEN.AlphaTrade
                         // Sell-side value moves by the plan amount times the change in best bid.
                         // For example, a plan of 500 with the bid going from 8.20 to 8.10
                         // subtracts 50.
-                        SellPotifolioMarketValue += monitorItem.PlanAmount * (double)(preSnapshot.BidInfos[0].Price - preSnapshotsForSell[key].BidInfos[0].Price);
+                        SellPotifolioMarketValue += monitorItem.PlanAmount * (double)(preSnapshot.BidInfos[0].Price - SellQuoteSnapshotDic[key].BidInfos[0].Price);
                         //更新上一个状态的Snapshot
-                        preSnapshotsForSell[key] = preSnapshot;
+                        SellQuoteSnapshotDic[key] = preSnapshot;
                     }
                 }
 
@@ -347,9 +347,9 @@ namespace SELLAFEN.AlphaTrade
             }
 
             //获取买入组合
-            var buyPortfolio = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.PortfolioInfo.ID == BuyPortfolio.ID).FirstOrDefault();
+            var buyPortfolio = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.Id == BuyPortfolio.Id).FirstOrDefault();
             //获取卖出组合
-            var sellPortfolio = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.PortfolioInfo.ID == SellPortfolio.ID).FirstOrDefault();
+            var sellPortfolio = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.Id == SellPortfolio.Id).FirstOrDefault();
 
             //相同证券在买入组合和卖出组合取交集，按照买入数量-卖出数量，得出实际买卖数量
 
@@ -546,7 +546,7 @@ namespace SELLAFEN.AlphaTrade
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CalculateBuyPlanNumber(ATPortfolio aTPortfolio)
         {
-            var item = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.PortfolioInfo.ID == SellPortfolio.ID).FirstOrDefault();
+            var item = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.Id == SellPortfolio.Id).FirstOrDefault();
             if (item != null)
             {
                 //卖出组合持仓总市值
@@ -586,7 +586,7 @@ namespace SELLAFEN.AlphaTrade
         public void CalculateBuyPlanAmount(ATPortfolio aTPortfolio, double targetvalue, double positionsum)
         {
             //获取买入组合
-            var buyItem = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.PortfolioInfo.ID == BuyPortfolio.ID).FirstOrDefault();
+            var buyItem = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.Id == BuyPortfolio.Id).FirstOrDefault();
 
             //计算已持仓总市值
             var thisportfoliosum = 0.0;
@@ -796,7 +796,7 @@ namespace SELLAFEN.AlphaTrade
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateSellExposure()
         {
-            ATPortfolioMonitorItem SellPM = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.PortfolioInfo.ID == SellPortfolio.ID).First();
+            ATPortfolioMonitorItem SellPM = this.AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(p => p.Id == SellPortfolio.Id).First();
 
             if (SellPM.IndexBasePrice != 0 && SellPM.Index.Multiplier != 0)
             {

@@ -121,7 +121,7 @@ namespace SELLAFEN.AlphaTrade
         {
             get
             {
-                return new RelayCommand(this.OnTransferLostFocus);
+                return new RelayCommand(this.TransferLostFocus);
             }
         }
 

@@ -256,7 +256,7 @@ namespace SELLAFEN.AlphaTrade
         public void PortfolioMatchingSpreadChart(QuoteSnapshot snapshot)
         {
             if (TargetPortfolio == null || Utility.IsTradeTime() != true) return;
-            UpdateTargetValue(snapshot);
+            OnQuoteSnapshotUpdated(snapshot);
             // Live points are added only on ticks of the parent index, so the chart advances at
             // that contract's quote rate, not on every stock tick.
             if (snapshot.ProdCode == ParentMonitor.Index.IndexCode && Utility.IsTradeTime(DateTime.Now) == true)
@@ -459,7 +459,7 @@ namespace SELLAFEN.AlphaTrade
             {
                 // The snapshot path runs under a lock because quote callbacks can update the same
                 // positions at the same time.
-                lock (Yd3vOHUqXY)
+                lock (DataSyncBuyPortfolio)
                 {
                     //行情快照更改目标标的最新价后需 需要更改调入组合的市场价值 市值
                     if (BuyPortfolio != null && TargetMonitorItems != null)
@@ -534,7 +534,7 @@ namespace SELLAFEN.AlphaTrade
             }
             else
             {
-                lock (O3Mv5kJdCR)
+                lock (DataSyncSellPortfolio)
                 {
                     //找对冲的对冲成分股
                     ATPortfolioHedgingPosition position = item.HedgingPositions.FirstOrDefault(m => m.ContractCode == snapshot.ProdCode);

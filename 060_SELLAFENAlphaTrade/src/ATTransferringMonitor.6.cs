@@ -265,9 +265,9 @@ namespace SELLAFEN.AlphaTrade
 
         public ATTransferringMonitor()
         {
-            Yd3vOHUqXY = new object();
-            O3Mv5kJdCR = new object();
-            xkyvg7qdch = new object();
+            DataSyncBuyPortfolio = new object();
+            DataSyncSellPortfolio = new object();
+            LockObj = new object();
             // The default trigger window runs from 9:30 to 15:00 of the day the monitor is
             // created.
             this.TriggerBeginTime = DateTime.Now.Date.AddHours(9).AddMinutes(30);

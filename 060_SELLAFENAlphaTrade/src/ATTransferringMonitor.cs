@@ -17,7 +17,7 @@ namespace SELLAFEN.AlphaTrade
         #region domain property
         /// <summary>
         /// Setter runs a side effect before storing: live trading on the old basket is stopped
-        /// first, then the new value is stored, then OnTargetPortfolioChanged fires for every
+        /// first, then the new value is stored, then RefreshTargetPortfolio fires for every
         /// assignment, including re-assigning the same basket.
         /// </summary>
         public ATPortfolioMonitorItem TargetPortfolio
@@ -44,7 +44,7 @@ namespace SELLAFEN.AlphaTrade
                 SetValue(() => TargetPortfolio, value);
 
                 //不管是交易还是实时监控状态，只要更改过篮子，需要触发和下单篮子联动
-                OnTargetPortfolioChanged(value);
+                RefreshTargetPortfolio(value);
             }
         }
 
@@ -161,7 +161,7 @@ namespace SELLAFEN.AlphaTrade
 
         /// <summary>
         /// Tri-state select-all for the target grid. true mirrors into TargetIsCheckAll and calls
-        /// ResetCloseAll; false mirrors and calls DoCloseAll; null only mirrors, leaving close
+        /// SelectAllTargetItems; false mirrors and calls ClearAllTargetItems; null only mirrors, leaving close
         /// state untouched. The equality guard keeps a repeated assignment from running these
         /// actions twice.
         /// </summary>
@@ -178,13 +178,13 @@ namespace SELLAFEN.AlphaTrade
                     {
                         TargetIsCheckAll = true;
 
-                        ResetCloseAll();
+                        SelectAllTargetItems();
                     }
                     else if (value == false)
                     {
                         TargetIsCheckAll = false;
 
-                        DoCloseAll();
+                        ClearAllTargetItems();
                     }
                     else
                     {

@@ -22,7 +22,6 @@ namespace Bribebex.TradeApi
         /// 批量撤单
         /// </summary>
         public List<AlgoEntrustWithdrawInfo> AlgoEntrustWithdrawInfos { get; set; }
-        public string AlgoEntrustWithdrawOBJ { get; set; }
         public string BackType { get; set; }
         public string BusType { get; set; }
         public int BusinessDate { get; set; }

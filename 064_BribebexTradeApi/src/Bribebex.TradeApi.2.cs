@@ -201,7 +201,7 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.Status);
                     packer.AddValue(request.MarkStrategyId);
                 },
-                UnPackerHandler = HandleUnpackError,
+                UnPackerHandler = CachedHandlers.Instance.SkipResponseF,
                 ExceptionHandler = ex =>  reply.SetError(ex.Message)
             }.Call();
             return reply;
@@ -240,7 +240,7 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.Status);
                     packer.AddValue(request.MarkStrategyId);
                 },
-                UnPackerHandler = HandleUnpackError,
+                UnPackerHandler = CachedHandlers.Instance.SkipResponseF,
                 ExceptionHandler = ex =>  reply.SetError(ex.Message)
             }.Call();
             return reply;

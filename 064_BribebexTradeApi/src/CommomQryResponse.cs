@@ -89,8 +89,8 @@ namespace Bribebex.TradeApi
         /// 可使用份额
         /// </summary>
         public int EnableAmount { get; set; }
-        public string EntrustNo { get; set; }
-        public string MaxQty { get; set; }
+        public int EntrustNo { get; set; }
+        public int MaxQty { get; set; }
     }
 
     /// <summary>

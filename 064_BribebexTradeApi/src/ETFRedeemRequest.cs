@@ -32,10 +32,10 @@ namespace Bribebex.TradeApi
     public string RiskSignNo { get; set; }
 
     public int BatchNo { get; set; }
-    public string CreationMethod { get; set; }
+    public int CreationMethod { get; set; }
     public string MissMethod { get; set; }
     public string OverType { get; set; }
     public string SeatNo { get; set; }
-    public string Share { get; set; }
+    public int Share { get; set; }
   }
 }

@@ -99,35 +99,6 @@ namespace Bribebex.TradeApi
         #endregion
 
         #region 外部方法
-        /// <summary>
-        /// 修改密码
-        /// </summary>
-        /// <param name="request">请求实体</param>
-        /// <returns>修改密码响应实体</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<ModifyPwdResponse>> ModifyPwd(ModifyPwdRequest request)
-        {
-            #region 组包
-            // Fields added with a name only carry no value from the request.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("trade_password");
-                packer.AddField("trade_password_new");
-            };
-            #endregion
-
-            // Every query below follows the same pattern: a packer callback lists the fields,
-            // UfxFunction binds it to a function number on SysNodeId, and the awaited Call returns
-            // the reply.
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 363116,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
-        }
 
         /// <summary>
         /// 查询指派信息
@@ -250,46 +221,6 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        /// <summary>
-        /// 期权组合备案报单
-        /// </summary>
-        /// <param name="request">委托请求实体</param>
-        /// <returns>委托响应实体</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionCombEntrustResponse>> OptionCombEntrust(OptionCombEntrustRequest request)
-        {
-            #region 组包
-            // The leg fields come in numbered pairs, 1 and 2. This layout carries at most two
-            // legs, and legscount is packed alongside them.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("reason_desc");
-                packer.AddField("exchange_type");
-                packer.AddField("combination_code");
-                packer.AddField("trans_code");
-                packer.AddField("m_date");
-                packer.AddField("legscount");
-                packer.AddField("stock_code_1");
-                packer.AddField("dir_1");
-                packer.AddField("oc_1");
-                packer.AddField("unit_no_1");
-                packer.AddField("stock_code_2");
-                packer.AddField("dir_2");
-                packer.AddField("oc_2");
-                packer.AddField("unit_no_2");
-                packer.AddField("mobile_id");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361127,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
-        }
 
         /// <summary>
         /// 查询期权组合备案委托信息
@@ -353,73 +284,7 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        /// <summary>
-        /// 期权组合备案弃权
-        /// </summary>
-        /// <param name="request">弃权请求实体</param>
-        /// <returns>委托响应实体</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionCombExerciseResponse>> OptionCombExercise(OptionCombExerciseRequest request)
-        {
-            #region 组包
-            // As in OptionCombEntrust, the legs use numbered fields and at most two are carried;
-            // exe_amount takes the place of oc and unit_no.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("exchange_type");
-                packer.AddField("m_date");
-                packer.AddField("combination_code");
-                packer.AddField("trans_code");
-                packer.AddField("legscount");
-                packer.AddField("stock_code_1");
-                packer.AddField("dir_1");
-                packer.AddField("exe_amount_1");
-                packer.AddField("stock_code_2");
-                packer.AddField("dir_2");
-                packer.AddField("exe_amount_2");
-                packer.AddField("reason_desc");
-                packer.AddField("mobile_id");
-            };
-            #endregion
 
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361130,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
-        }
-
-        /// <summary>
-        /// 期权组合证券备案弃权--报单
-        /// </summary>
-        /// <param name="request">委托请求实体</param>
-        /// <returns>委托响应实体</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionCombExerciseCodeEnterResponse>> OptionCombExerciseCodeEnter(OptionCombExerciseCodeEnterRequest request)
-        {
-            #region 组包
-            // None of these fields take a value from request.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("exchange_type");
-                packer.AddField("stock_code");
-                packer.AddField("combination_code");
-                packer.AddField("reason_desc");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361132,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
-        }
 
         /// <summary>
         /// 查询期权组合弃权记录
@@ -479,38 +344,6 @@ namespace Bribebex.TradeApi
             return success;
         }
 
-        /// <summary>
-        /// 场外前端资金划拨委托
-        /// </summary>
-        /// <param name="request">请求实体</param>
-        /// <returns>资金划拨响应实体</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<CapitalTransferResponse>> CapitalTransfer(CapitalTransferRequest request)
-        {
-            #region 组包
-            // client_id is packed without a value, while the business numbers, amount and
-            // descriptions come from request.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("business_no", request.BusinessNo);
-                packer.AddField("client_id");
-                packer.AddField("translevel1ser_id", request.TranslevelserId);
-                packer.AddField("business_no1", request.BusinessNo1);
-                packer.AddField("business_amount", request.BusinessAmount);
-                packer.AddField("desc1", request.Desc1);
-                packer.AddField("desc2", request.Desc2);
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361136,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
-        }
 
         /// <summary>
         /// 委托下单

@@ -178,17 +178,6 @@ namespace Bribebex.TradeApi
             });
         }
         
-        /// <summary>
-        /// 撤单查询
-        /// </summary>
-        /// <param name="request">撤单查询请求</param>
-        /// <returns>撤单查询应答任务，使用await</returns>
-        public Task<Reply<OptionWithdrawResponse>> Withdraw(OptionWithdrawRequest request)
-        {
-            // Withdraw passes 50 as the extra argument to Request and uses the default packing
-            // otherwise.
-            return t2DataHandler.Request(request, packSender, packRequestSender, 50);
-        }
         
         /// <summary>
         /// 委托查询
@@ -390,6 +379,12 @@ namespace Bribebex.TradeApi
                     BankAccount = item.GetStr("bank_account"),
                 };
             }, 10600);
+        }
+
+        public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request)
+        {
+            // Challenge is not offered by this API and always throws, as in the other option API.
+            throw new NotSupportedException();
         }
     }
 }

@@ -67,7 +67,7 @@ namespace Bribebex.TradeApi
                             // which repeats scheme_code when a positive scheme code is requested.
                             for (int i = 2; i <= 15; i++)
                             {
-                                packer.NewDataset(i.ToString(), 0);
+                                packer.NewDataset(i.ToString());
 
                                 if (i == 7 && request.SchemeCode > 0)
                                 {
@@ -223,7 +223,7 @@ namespace Bribebex.TradeApi
 
                             for (int i = 2; i <= 15; i++)
                             {
-                                packer.NewDataset(i.ToString(), 0);
+                                packer.NewDataset(i.ToString());
 
                                 if (i == 7 && request.SchemeCode > 0)
                                 {
@@ -237,7 +237,7 @@ namespace Bribebex.TradeApi
                             var queryArray = new List<QuerySchemeInsInfoResponse>();
                             // A null message_str means no nested rows. The count then stays 0 and
                             // the loop ends.
-                            var count_ = unpacker.GetRaw("message_str", null);
+                            var count_ = unpacker.GetRaw("message_str");
                             if(count_ != null)
                             {
                                 // The raw bytes are unpacked as their own T2 packet, which is why

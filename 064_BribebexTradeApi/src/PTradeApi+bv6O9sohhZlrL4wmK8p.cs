@@ -269,7 +269,7 @@ namespace Bribebex.TradeApi
                     CashGroupProp = request.CashGroupProp,
                 });
                 // A failed lookup leaves the account empty, which skips the request below.
-                if (ExtstkInfoQryReply.IsSuccess)
+                if (!ExtstkInfoQryReply.HasError)
                 {
                     var ExtstkInfoQryResponseList = ExtstkInfoQryReply.Result;
                     // Each row that passes the check overwrites the account, so the last

@@ -90,7 +90,7 @@ namespace Bribebex.TradeApi
                     // The UFX request header goes in after the field declarations and before the
                     // business values. The other methods use RequestPacker for this step and call
                     // HeaderPacker first.
-                    packer.AddRequestUfxHead();
+                    RequestPacker(packer, request);
                     //业务数据
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);

@@ -188,7 +188,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<RiskAgreementCheckResponse>> RiskAgreementCheck(RiskAgreementCheckRequest request)
         {
-            ApplyExchangeType(request.ExchangeType);
+            GetStockAccount(request.ExchangeType);
 
             var svc = new UfxFunction(this.SysNodeId);
             var reply = new Reply<RiskAgreementCheckResponse>();

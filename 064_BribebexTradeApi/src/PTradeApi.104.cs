@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
         {
             // The exchange type is checked before the request is built, so this check runs before
             // anything is sent.
-            CheckType(request.ExchangeType);
+            GetStockAccount(request.ExchangeType);
             RiskAgreementFileGetResponse response;
             Reply<RiskAgreementFileGetResponse> reply = new Reply<RiskAgreementFileGetResponse>();
 

@@ -137,117 +137,6 @@ namespace Bribebex.TradeApi
 
         #region 1.3.1 账户可申购、买入基金查询
 
-        /// <summary>
-        /// 1.3.1 账户可申购、买入基金查询 - 异步表示接口。
-        /// <para><list type="bullet">
-        /// <item>•	在投资账户的资金可用余额中，扣除赎回基金或者证 券卖出得到的金额，即 T0 可用资金后，可用于购买的金额。</item>
-        /// </list></para>
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<FundAccountQryResponse>> FundAccountQryAsync(FundAccountQryRequest request)
-        {
-            var reply = new Reply<FundAccountQryResponse>();
-            var count = request.QueryRequestNum;
-            var positionStr = "";
-            // Pages until a page comes back shorter than QueryRequestNum or an error is set. If
-            // QueryRequestNum is 0 or less, count (0) still satisfies the test, so the loop keeps
-            // going until an error stops it.
-            while (!reply.HasError && count >= request.QueryRequestNum)
-            {
-                Logs.BeginTrace(this);
-                count = 0;
-
-                var ufx = new UfxFunction(SysNodeId);
-                ufx.FunctionNo = 362639;
-                ufx.PackerHandler = packer =>
-                {
-                    #region 区分字段类型
-
-                    // 浮点类型
-                    packer.AddField(@"user_token", T2PackerFieldType.D);
-                    packer.AddField(@"fund_account", T2PackerFieldType.D);
-                    packer.AddField(@"stock_account", T2PackerFieldType.D);
-                    packer.AddField(@"asset_prop", T2PackerFieldType.C);
-                    packer.AddField(@"stock_code", T2PackerFieldType.D);
-                    packer.AddField(@"query_request_num", T2PackerFieldType.I);
-                    packer.AddField(@"last_query_pos_str", T2PackerFieldType.D);
-                    packer.AddField(@"query_flag", T2PackerFieldType.D);
-                    packer.AddField(@"query_direction", T2PackerFieldType.S);
-                    // 字符串类型
-                    packer.AddField(@"password", T2PackerFieldType.D);
-                    packer.AddField(@"op_branch_no", T2PackerFieldType.D);
-                    packer.AddField(@"op_station", T2PackerFieldType.D);
-                    packer.AddField(@"branch_no", T2PackerFieldType.D);
-                    packer.AddField(@"ofund_code", T2PackerFieldType.D);
-                    packer.AddField(@"otrans_type", T2PackerFieldType.D);
-                    packer.AddField(@"oentrust_prop", T2PackerFieldType.D);
-                    #endregion
-
-                    // 参数赋值
-                    RequestPacker.Invoke(packer, request);
-                    packer.AddValue(request.UserToken);
-                    // When no fund or stock account is given, the first active one is used;
-                    // First() throws if there are none.
-                    packer.AddValue(string.IsNullOrEmpty(request.FundAccount) ? GetFundAccountsActive().First() : request.FundAccount);
-                    packer.AddValue(string.IsNullOrEmpty(request.StockAccount) ? GetStockAccountsActive().First() : request.StockAccount);
-                    packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.QueryRequestNum);
-                    packer.AddValue(request.LastQueryPosStr);
-                    packer.AddValue(request.QueryFlag);
-                    packer.AddValue(request.QueryDirection);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.OpBranchNo);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.OfundCode);
-                    packer.AddValue(request.OtransType);
-                    packer.AddValue(request.OentrustProp);
-                };
-                ufx.UnPackerHandler = unpacker =>
-                {
-                    // count is capped at QueryRequestNum, so with a page size of 50, a full page
-                    // of 50 rows asks for another page and a page of 12 rows ends the loop.
-                    count = unpacker.RowCount < request.QueryRequestNum ? (int)unpacker.RowCount : request.QueryRequestNum;
-
-                    var response = reply.Response;
-                    // An empty page leaves count at 0, which ends the loop, and leaves the
-                    // response as it was after the previous page.
-                    if (unpacker.RowCount <= 0)
-                        return;
-
-                    // Response赋值
-                    response.FundAccount = unpacker.GetStr(@"fund_account", request.FundAccount);
-                    response.StockAccount = unpacker.GetStr(@"stock_account", request.StockAccount);
-                    response.ExchangeType = unpacker.GetStr(@"exchange_type", request.ExchangeType);
-                    response.StockCode = unpacker.GetStr(@"stock_code", request.StockCode);
-                    response.StockName = unpacker.GetStr(@"stock_name", request.StockName);
-                    response.StockType = unpacker.GetStr(@"stock_type", request.StockType);
-                    response.OfundCode = unpacker.GetStr(@"ofund_code", request.OfundCode);
-                    response.Balance = unpacker.GetDouble(@"balance", request.Balance);
-                    response.SumBalance = unpacker.GetDouble(@"sum_balance", request.SumBalance);
-                    response.BusinessBalance = unpacker.GetDouble(@"business_balance", request.BusinessBalance);
-                    response.ClasstypeCnt = unpacker.GetInt(@"classtype_cnt", request.ClasstypeCnt);
-                    response.MarketCode = unpacker.GetStr(@"market_code", request.MarketCode);
-                    response.RealrateFlag = unpacker.GetStr(@"realrate_flag", request.RealrateFlag);
-                    response.PtradePromptType = unpacker.GetInt(@"ptrade_prompt_type", request.PtradePromptType);
-                    // The last row's position_str becomes the cursor for the next page; when the
-                    // unpacker is at Eof the cursor is empty.
-                    positionStr = (unpacker.Eof ? "" : unpacker.GetStr(@"position_str")).Trim();
-                    reply.Response = response;
-                };
-                ufx.ExceptionHandler = ex =>
-                {
-                    reply.SetError(ex.Message);
-                };
-                await ufx.Call();
-                // The cursor is written back into the request so that the next pass through the
-                // packer sends it as last_query_pos_str. This changes the caller's request object.
-                request.LastQueryPosStr = positionStr;
-            }
-            return reply;
-        }
 
         #endregion
 
@@ -260,24 +149,15 @@ namespace Bribebex.TradeApi
         /// <returns></returns>
         public async Task<Reply<EnableBuyQryResponse>> QueryEnableBuy(EnableBuyQryRequest request)
         {
-            Logs.BeginTrace(this);
             var reply = new Reply<EnableBuyQryResponse>();
             var stockAccount = "";
             var ufx = new UfxFunction(SysNodeId);
-            // The stock account is chosen from the exchange type instead of the request; B-share
-            // markets send an empty account, and only exchange types not listed here use
-            // request.StockAccount.
-            switch (request.ExchangeType)
+            // The stock account is the user's account for the exchange type; only when the user
+            // holds none there is request.StockAccount used.
+            stockAccount = GetStockAccount(request.ExchangeType);
+            if (string.IsNullOrEmpty(stockAccount))
             {
-                case ExchangeType.SZ_A: stockAccount = StockAccounts.SzStockO32; break;
-                case ExchangeType.SH_A: stockAccount = StockAccounts.ShStockA32; break;
-                case ExchangeType.SH_B: stockAccount = ""; break;
-                case ExchangeType.SZ_B: stockAccount = ""; break;
-                case ExchangeType.SH_OF: stockAccount = StockAccounts.ShFund11; break;
-                case ExchangeType.SZ_OF: stockAccount = StockAccounts.SzFund11; break;
-                case ExchangeType.BJSTOCK: stockAccount = StockAccounts.BjStock1; break;
-                case ExchangeType.BJFUND: stockAccount = StockAccounts.BjFund1; break;
-                default: stockAccount = request.StockAccount; break;
+                stockAccount = request.StockAccount;
             }
             ufx.FunctionNo = 362638;
             ufx.PackerHandler = packer =>

@@ -34,7 +34,7 @@ namespace Bribebex.TradeApi
                 FunctionNo = PT_STOCK_ENTRUST,
                 PackerHandler = packer =>
                 {
-                    AddPTHead(packer);//添加表头字段
+                    HeaderPacker(packer);//添加表头字段
                     packer.AddField("maccount", T2PackerFieldType.Char, maxLength: Consts.CLIENT_ID_LENGTH, decLen: 0);
                     packer.AddField("mclient_pass", T2PackerFieldType.Char, maxLength: Consts.PASSWORD_MAX_LENGTH, decLen: 0);
                     packer.AddField("asset_prop", T2PackerFieldType.Float, maxLength: 16, decLen: 4);
@@ -366,7 +366,7 @@ namespace Bribebex.TradeApi
             string stockAccountStr;
             if(string.IsNullOrEmpty(request.StockAccountStr))
             {
-                stockAccountStr = TradeHelper.GetAccount(request.ExchangeType);
+                stockAccountStr = GetStockAccount(request.ExchangeType);
             }
             else
             {
@@ -378,7 +378,7 @@ namespace Bribebex.TradeApi
                 FunctionNo = SECU_BATCH_ENTRUST,
                 PackerHandler = packer =>
                 {
-                    AddPTHead(packer);
+                    HeaderPacker(packer);
 
                     packer.AddField("maccount",T2PackerFieldType.Char, maxLength: Consts.CLIENT_ID_LENGTH, decLen: 0);
                     packer.AddField("mclient_pass",T2PackerFieldType.Char, maxLength: Consts.PASSWORD_MAX_LENGTH, decLen: 0);
@@ -443,15 +443,15 @@ namespace Bribebex.TradeApi
                     SecuBatchEntrustResponse response = reply.Response;
                     // The three counts are read in order (total, success, fail) before the
                     // per-order rows, which then run until the reader has no more data.
-                    response.TotalEntrustCount = unpacker.UnpackInt();
-                    response.SuccessCount = unpacker.UnpackInt();
-                    response.FailCount = unpacker.UnpackInt();
+                    response.TotalEntrustCount = unpacker.GetIntByIndex(0);
+                    response.SuccessCount = unpacker.GetIntByIndex(1);
+                    response.FailCount = unpacker.GetIntByIndex(2);
 
                     // idx is 1-based and counts every reply row, successful or not, so a failure
                     // entry's number is its position in the batch. For example, the third row
                     // failing with code 5 gives "3(5):" followed by the trimmed message.
                     int idx = 1;
-                    while (unpacker.HaveMore)
+                    while (!unpacker.IsEOF)
                     {
                         var entrustno = ExtractEntrustNo(unpacker);
                         // The same reader fills entrustno, retcode and retmsg in turn, so the
@@ -470,6 +470,7 @@ namespace Bribebex.TradeApi
                             );
                         }
                         idx++;
+                        unpacker.Next();
                     }
                 },
                 ExceptionHandler = exp =>

@@ -148,7 +148,7 @@ namespace Bribebex.TradeApi
                                 };
                                 // Each accepted order is pushed as soon as it is parsed, before
                                 // the call returns.
-                                UfxCallback.PushEntrustData(entrust, true);
+                                UfxCallback.HandleEntrustReply(entrust, true);
                             }
                         }
                     }

@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<EntrustQryResponse>();
             // When the API already holds an error, no request is sent and that error is copied
             // onto the reply.
-            if (HasError)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -186,7 +186,7 @@ namespace Bribebex.TradeApi
         {
             var pageFlag = '1';
             var reply = new Reply<DealQryResponse>();
-            if (HasError)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -346,7 +346,7 @@ namespace Bribebex.TradeApi
         {
             var pageFlag = '1';
             var reply = new Reply<PositionQryResponse>();
-            if (HasError)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -422,7 +422,7 @@ namespace Bribebex.TradeApi
                                 StockCode = unpacker.GetStr(UfxConst.RetHeader.StockCode, ""),
                                 CurrentAmount = unpacker.GetInt(UfxConst.RetHeader.CurrentAmount, 0),
                                 EnableAmount = unpacker.GetInt(UfxConst.RetHeader.EnableAmount, 0),
-                                StockType = unpacker.GetChar(UfxConst.RetHeader.StockType, '0'),
+                                StockType = unpacker.GetStr(UfxConst.RetHeader.StockType, "0"),
                                 StockName = unpacker.GetStr(UfxConst.RetHeader.StockName, ""),
                                 RealType = unpacker.GetChar(UfxConst.RetHeader.RealType, '0'),
                                 RealStatus = unpacker.GetChar(UfxConst.RetHeader.RealStatus, '0'),

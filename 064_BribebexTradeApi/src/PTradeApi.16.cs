@@ -1,3 +1,4 @@
+using TORREBEX.WPF.Core;
 using TORREBEX.Communication;
 using System;
 using System.Threading.Tasks;
@@ -133,7 +134,7 @@ namespace Bribebex.TradeApi
                         // Setting the error makes HasError true and ends the loop. Rows merged
                         // from earlier pages stay in the reply beside the error.
                         reply.SetError(ex.Message);
-                        Debuger.Error(ex.Message);
+                        UcfContext.LogError(ex.Message);
                     }
                 }.Call().ConfigureAwait(false);
 
@@ -282,7 +283,7 @@ namespace Bribebex.TradeApi
                     {
                         // Ends paging. Rows already added are kept in the reply with the error.
                         reply.SetError(ex.Message);
-                        Debuger.Error(ex.Message);
+                        UcfContext.LogError(ex.Message);
                     }
                 }.Call().ConfigureAwait(false);
 

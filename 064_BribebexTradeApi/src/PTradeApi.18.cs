@@ -356,7 +356,7 @@ namespace Bribebex.TradeApi
                             reply.Result.Add(new CapitalFlowQryResponse()
                             {
                                 InitDate = unpacker.GetInt(T2SRVDEF.INIT_DATE),
-                                SerialNo = unpacker.GetInt(T2SRVDEF.SERIAL_NO),
+                                SerialNo = unpacker.GetStr(T2SRVDEF.SERIAL_NO),
                                 BusinessName = unpacker.GetStr(T2SRVDEF.BUSINESS_NAME),
                                 Occurdate = unpacker.GetInt(T2SRVDEF.OCCUR_DATE),
                                 OccurBalance = unpacker.GetDouble(T2SRVDEF.OCCUR_BALANCE),
@@ -398,7 +398,7 @@ namespace Bribebex.TradeApi
                         DetectReloginRequired(ex.Message);
                     }
                 }.Call();
-            } while (!reply.HasError && (pageFlag == (char)(T2FieldValue.MORE) && count >= 1 && positionStr.Length > 0));
+            } while (!reply.HasError && (pageFlag == '1' && count >= 1 && positionStr.Length > 0));
             return reply;
         }
     }

@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
 
             // A blacklisted session returns at once without sending anything to the back office,
             // so the result list stays empty.
-            if (this.IsInBlacklist)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;
@@ -162,7 +162,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<CapitalFlowQryResponse>();
 
-            if (this.IsInBlacklist)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;
@@ -272,7 +272,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<OFCodeTableQryResponse>();
 
-            if (this.IsInBlacklist)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;
@@ -386,7 +386,7 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<ExtcbpAssetQuoteQryResponse>();
 
-            if (this.IsInBlacklist)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;

@@ -69,7 +69,7 @@ namespace Bribebex.TradeApi
                         rsp.RefpreapplyId = unpacker.GetStr(SSFields.UFX_REFPREAPPLY_ID); // 预受理合同编号
                         // This notice has no InitDate or EntrustProp, so listeners get the default
                         // values of those members for pre-applications.
-                        UfxCallback.RtnOrder(new EntrustQryResponse
+                        UfxCallback.HandleEntrustReply(new EntrustQryResponse
                         {
                             EntrustNo = rsp.RefpreapplyId,
                             ExchangeType = request.ExchangeType,
@@ -103,7 +103,7 @@ namespace Bribebex.TradeApi
             Reply<RefApplyExtResponse> reply = new Reply<RefApplyExtResponse>();
             var fun = new UfxFunction(this.SysNodeId)
             {
-                FunctionNo = Msg.RefApplySlo,
+                FunctionNo = 362241,
                 PackerHandler = packer =>
                 {
                     // Like the pre-application, no header or request fields are packed ahead of

@@ -209,7 +209,7 @@ namespace Bribebex.TradeApi
                         // Listeners receive a synthetic pending order built from the request, with
                         // the full amount still outstanding and status and type '0', rather than
                         // data read back from the server.
-                        UfxCallback.OnResponse(new EntrustQryResponse
+                        UfxCallback.HandleEntrustReply(new EntrustQryResponse
                         {
                             FunctionNo = 362202,
                             EntrustNo = entrustResponse.EntrustNo,

@@ -314,7 +314,7 @@ namespace Bribebex.TradeApi
 				}
 				// The true argument is passed for every accepted order, and this call runs inside
 				// the unpack handler, before Call completes.
-				UfxCallback.fASGEHO6G0y(entrust, true);
+				UfxCallback.HandleEntrustReply(entrust, true);
 			};
 			
 			ufx.ExceptionHandler = ex =>

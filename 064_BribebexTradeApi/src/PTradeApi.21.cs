@@ -93,7 +93,7 @@ namespace Bribebex.TradeApi
                         result.EntrustNo = FormatMessage(result.EntrustNo, request.ExchangeType);
 
                         //缓存请求信息用于补全回报信息
-                        UfxCallback.RefreshQueryCache(new EntrustQryResponse
+                        UfxCallback.HandleEntrustReply(new EntrustQryResponse
                         {
                             FunctionNo = 362203,
                             EntrustNo = result.EntrustNo,
@@ -421,8 +421,8 @@ namespace Bribebex.TradeApi
                     {
                         // The record count reported by the server is copied onto every row as
                         // Rows. It is not the number of rows in this page.
-                        var rows = unpacker.GetData2RecordCount(); //服务器返回记录条数
-                        var response = unpacker.GetData2RecordCountAgg();
+                        var rows = unpacker.RowCount; //服务器返回记录条数
+                        var response = rows;
 
                         while (!unpacker.IsEOF)
                         {
@@ -439,7 +439,7 @@ namespace Bribebex.TradeApi
                                 EntrustAmount = unpacker.GetInt("entrust_amount"),
                                 DirectionFlag = unpacker.GetInt("pd_flag"),
                                 Actionflag = unpacker.GetInt("status"),
-                                ErrorInfo = pf_qry_api_ConvertErrorStr(unpacker.GetStr("error_info")),
+                                ErrorInfo = unpacker.GetStr("error_info"),
                                 CreationMethod = unpacker.GetInt("creation_method"),
                                 MissMethod = unpacker.GetStr("miss_method", ""),
                                 CashValue = unpacker.GetDouble("cash_value"),

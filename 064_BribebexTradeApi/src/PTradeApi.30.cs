@@ -215,7 +215,7 @@ namespace Bribebex.TradeApi
                         // The new order is announced to listeners right away from request data,
                         // before any query confirms it. The false argument is passed unchanged on
                         // both paths.
-                        UfxCallback.OnSecuWithdraw(callback, false);
+                        UfxCallback.HandleEntrustReply(callback, false);
                     } else {
                         // In this path EntrustType is always sent as '0' whatever the request
                         // asked for, unlike the margin path, which copies request.EntrustType.
@@ -244,7 +244,7 @@ namespace Bribebex.TradeApi
                         if (string.IsNullOrEmpty(callback.AccountCode)) {
                             callback.AccountCode = string.Empty;
                         }
-                        UfxCallback.OnSecuWithdraw(callback, false);
+                        UfxCallback.HandleEntrustReply(callback, false);
                     }
                 },
                 ExceptionHandler = ex => reply.SetError(ex.Message),
@@ -256,104 +256,6 @@ namespace Bribebex.TradeApi
         #endregion
 
         #region 委托查询
-        /// <summary>
-        /// 委托查询
-        /// </summary>
-        /// <param name="request">请求</param>
-        /// <returns>应答</returns>
-        public async Task<Reply<SecuprtEntrustQryResponse>> SecuprtEntrustQryAsync(SecuprtEntrustQryRequest request)
-        {
-            // Credit-account queries go through a separate path and never use the paged loop
-            // below.
-            if (request.AssetProp == ASSET_PROP_SECU_CREDIT) {
-                return await CreditEntrustQryAsync(request);
-            }
-            var reply = new Reply<SecuprtEntrustQryResponse> { };
-            var positionStr = "0";
-            char pageFlag = PAGEFLAG_FALSE;
-            // QueryRequestNum must hold a whole number, because int.Parse throws on null or
-            // non-numeric text. The same string is also sent unchanged as the page size.
-            var count = int.Parse(request.QueryRequestNum);
-            Func<Task> query = async () => {
-                await new UfxFunction(SysNodeId)
-                {
-                    FunctionNo = 362205,
-                    PackerHandler = Packer,
-                    UnPackerHandler = delegate (IT2UnPacker unpacker) {
-                        // The position string from the reply becomes the start position of the
-                        // next page request, because Packer reads the captured positionStr on
-                        // every call. When it equals POSITION_FALSE, pageFlag is set so the loop
-                        // ends.
-                        positionStr = unpacker.GetStr(FieldNameTable.FieldNames.Get(5707));
-                        pageFlag = positionStr == POSITION_FALSE ? PAGEFLAG_TRUE : PAGEFLAG_FALSE;
-                        var status = unpacker.GetStr(FieldNameTable.FieldNames.Get(15798));
-                        // Read the first character only when the status string is non-empty; a
-                        // null or empty value here throws. Only credit-return queries that are not
-                        // of the QUERYTYPE_UNNERPASS type are filtered, and they keep just the
-                        // rows whose status starts with '9'. All other queries add every row.
-                        if (request.EntrustProp == ENTRUSTPROP_CREDIT_RET && request.QueryType != QUERYTYPE_UNNERPASS && status[0] != '9') {
-                            return;
-                        }
-                        reply.AddResponse(unpacker, Convert);
-                    },
-                    ExceptionHandler = ex => reply.SetError(ex.Message),
-                }.Call();
-            };
-            // Pages are fetched in steps of 50, and the loop stops early once the gateway signals
-            // that there are no more pages. For example, a QueryRequestNum of "120" gives at most
-            // three calls, with count going 120, 70, 20 and then -30. A count of zero or less
-            // sends no request at all.
-            while (pageFlag == PAGEFLAG_FALSE && count > 0) {
-                await query();
-                count -= 50;
-            }
-            // Rows from every page fetched are gathered into this single reply. An error on any
-            // page is recorded through SetError, and the loop still continues while count remains
-            // above zero.
-            return reply;
-            // The AddValue calls below must follow the same order and count as the AddField
-            // declarations above. Values are matched to fields by position, not by name.
-            void Packer(IT2Packer packer) {
-                HeaderPacker(packer);
-                packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(3628), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(1032), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(94), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(142), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(3536), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(6116), T2PackerFieldType.Int, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(26116), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(1328), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(15798), T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(8686), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.String, 16000000, 4);
-                packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.String, 16000000, 4);
-                RequestPacker(packer, request);
-                packer.AddValue(request.OpEntrustWay);
-                packer.AddValue(request.OpStation);
-                packer.AddValue(request.BranchNo);
-                packer.AddValue(request.AssetProp);
-                packer.AddValue(request.ClientId);
-                packer.AddValue(request.FundAccount);
-                packer.AddValue(request.Password);
-                packer.AddValue(request.UserToken);
-                // The first call starts from position "0". Later calls resume from the position
-                // returned by the previous page.
-                packer.AddValue(positionStr);
-                packer.AddValue(request.QueryRequestNum);
-                packer.AddValue(request.EnEntrustProp);
-                packer.AddValue(request.EntrustProp);
-                packer.AddValue(request.QueryType);
-                packer.AddValue(request.ClientGuid);
-                packer.AddValue(request.ClientInfo);
-                packer.AddValue(request.ClientIP);
-                packer.AddValue(request.ClientMAC);
-            }
-        }
         #endregion
     }
 }

@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<SecuprtEntrustQryResponse>> QuerySecuprtEntrust(SecuprtEntrustQryRequest request)
         {
             var reply = new Reply<SecuprtEntrustQryResponse>();
-            if (this.HasPermission)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;
@@ -166,7 +166,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<SecuprtDealQryResponse>> QuerySecuprtDeal(SecuprtDealQryRequest request)
         {
             var reply = new Reply<SecuprtDealQryResponse>();
-            if (this.HasPermission)
+            if (this.ReloginRequired)
             {
                 this.ReplyWithError(reply);
                 return reply;

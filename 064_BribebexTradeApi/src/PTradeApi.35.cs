@@ -172,7 +172,7 @@ namespace Bribebex.TradeApi
                         dataItem.AccountCode = string.Empty;
                     }
                     // The notification is only reached after a successful reply has been parsed.
-                    UfxCallback.CallEntrustNotify(dataItem, false);
+                    UfxCallback.HandleEntrustReply(dataItem, false);
                 },
 
                 ExceptionHandler = (ex) =>
@@ -321,7 +321,7 @@ namespace Bribebex.TradeApi
                         dataItem.AccountCode = string.Empty;
                     }
 
-                    UfxCallback.CallEntrustNotify(dataItem, false);
+                    UfxCallback.HandleEntrustReply(dataItem, false);
                 },
 
                 ExceptionHandler = ex =>

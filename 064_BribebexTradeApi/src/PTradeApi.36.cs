@@ -143,7 +143,7 @@ namespace Bribebex.TradeApi
                     res.EntrustNo = query.EntrustNo;
                     // The cached entry is built from the request plus the server's number, date
                     // and time, so later queries can find the order before any server-side query.
-                    UfxCallback.SaveCache(query, true);
+                    UfxCallback.HandleEntrustReply(query, true);
                 },
                 ExceptionHandler = (ex) =>
                 {
@@ -272,7 +272,7 @@ namespace Bribebex.TradeApi
                         query.AccountCode = string.Empty;
                     }
                     // This call passes false, where MarginEntrust passes true.
-                    UfxCallback.SaveCache<EntrustQryResponse>(query, false);
+                    UfxCallback.HandleEntrustReply(query, false);
                 },
                 ExceptionHandler = (ex) =>
                 {

@@ -203,7 +203,7 @@ namespace Bribebex.TradeApi
                     i.EntrustNo = FormatMessage(i.EntrustNo, request.ExchangeType);
 
                     // 回调报单
-                    UfxCallback.Callback(new EntrustQryResponse()
+                    UfxCallback.HandleEntrustReply(new EntrustQryResponse()
                     {
                         InitDate = i.InitDate,
                         EntrustNo = i.EntrustNo,

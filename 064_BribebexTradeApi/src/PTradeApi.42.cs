@@ -286,7 +286,7 @@ namespace Bribebex.TradeApi
                     // Seeds order tracking with a record built from the request, since the reply
                     // carries only the number, date and time. The status and type start as '0',
                     // and the whole amount counts as still pending.
-                    UfxCallback.StartReplyProcesssianByEntrust(new EntrustQryResponse()
+                    UfxCallback.HandleEntrustReply(new EntrustQryResponse()
                     {
                         EntrustNo = response.EntrustNo,
                         InitDate = response.InitDate,

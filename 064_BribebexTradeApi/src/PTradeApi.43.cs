@@ -236,7 +236,7 @@ namespace Bribebex.TradeApi
 					// The order is recorded with status '0' and the caller's own request values,
 					// not values echoed by the counter. Only the entrust number, date and time
 					// come from the reply.
-					UfxCallback.AddMarginEntrust(mes, true);//添加辅助表
+					UfxCallback.HandleEntrustReply(mes, true);//添加辅助表
 				},
 				ExceptionHandler = ex => { reply.SetError(ex.Message); }
 			}.Call();

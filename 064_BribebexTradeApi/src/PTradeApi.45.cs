@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
                     // The push is raised only after a successful risk check and after EntrustNo,
                     // InitDate and EntrustTime are filled, so listeners see the same values
                     // returned in the reply.
-                    UfxCallback.IssueMarginEntrustQryPush(new MarginEntrustQryResponse
+                    UfxCallback.HandleEntrustReply(new MarginEntrustQryResponse
                     {
                         EntrustNo = item.EntrustNo, //新返回合同编号
                         InitDate = item.InitDate, //新返回委托日期

@@ -1,3 +1,4 @@
+using TORREBEX.WPF.Core;
 using System;
 using Bribebex.Debug;
 using Bribebex.Core;
@@ -173,7 +174,7 @@ namespace Bribebex.TradeApi
                         // loop after this call. Rows already added from earlier pages stay in the
                         // result.
                         reply.SetError(ex.Message);
-                        Logger.Error("PositionQuery error：" + ex.Message);
+                        UcfContext.LogError("PositionQuery error：" + ex.Message);
                     })
                 }.Call();
                 // Without a position string the next request could not resume after the last row,
@@ -199,7 +200,7 @@ namespace Bribebex.TradeApi
             Reply<MarginEntrustQryResponse> reply = new Reply<MarginEntrustQryResponse>();
             // Local mode cannot answer this query and returns an error without contacting the
             // counter.
-            if (EnableLocalCalc)
+            if (ReloginRequired)
             {
                 reply.SetError("本地模式不支持融资融券持仓查询，请联系售后。");
                 return reply;
@@ -325,9 +326,9 @@ namespace Bribebex.TradeApi
                         // The error sets HasError, which fails the loop condition, so no further
                         // page is requested.
                         reply.SetError(ex.Message);
-                        Logger.Error(ex.Message);
+                        UcfContext.LogError(ex.Message);
                     }
-                }.AsyncCall();
+                }.Call();
             } while (!reply.HasError && pageFlag == '1' && count >= 1 && !string.IsNullOrEmpty(positionStr));
             return reply;
         }

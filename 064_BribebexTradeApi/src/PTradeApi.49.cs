@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
             Reply<CreditAssetQryResponse> reply = new Reply<CreditAssetQryResponse>();
             // While the connection is closing no request is sent; the reply comes back carrying an
             // error without touching the server.
-            if (DisconnectedWhenClosing)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;

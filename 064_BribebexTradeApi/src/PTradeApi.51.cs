@@ -25,7 +25,7 @@ namespace Bribebex.TradeApi
             if (request == null)
             {
                 reply.SetError("请求参数未初始化");
-                this.PublicErrorLog("请求参数未初始化");
+                LogTool.LogError("请求参数未初始化");
                 return reply;
             }
             // Keys are the back end's numeric field ids, not names. The paging values are passed

@@ -41,21 +41,21 @@ namespace Bribebex.TradeApi
                         // Field declarations and the AddValue calls below are matched by position.
                         // Adding, removing or reordering one without the other shifts every later
                         // value into the wrong field.
-                        packer.AddField("Handle", T2PackerFieldType.Int, 16000000, 4)
-                        .AddField(UfxConst.region, T2PackerFieldType.Char, 16000000, 4)
-                        .AddField(UfxConst.stackid, T2PackerFieldType.String, 16000000, 4)
-                        .AddField("branch_no", T2PackerFieldType.Int, 16000000, 4)
-                        .AddField("client_id", T2PackerFieldType.String, 16000000, 4)
-                        .AddField("fund_account", T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.password, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.usertoken, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.subflag, T2PackerFieldType.Char, 16000000, 4)
-                        .AddField("position_str", T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.requestnum, T2PackerFieldType.Int, 16000000, 4)
-                        .AddField(UfxConst.clitid, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.termver, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.clientip, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.clientmac, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("Handle", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.region, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(UfxConst.stackid, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.password, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.usertoken, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.subflag, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.requestnum, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.clitid, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.termver, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.clientip, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.clientmac, T2PackerFieldType.String, 16000000, 4);
 
                         RequestPacker.Invoke(packer, request);
                         // These three values fill the Handle, region and stackid slots declared
@@ -160,21 +160,21 @@ namespace Bribebex.TradeApi
                         HeaderPacker.Invoke(packer);
                         // Values below must follow this field order exactly. The first three
                         // values fill Handle, region and stackid.
-                        packer.AddField("Handle", T2PackerFieldType.Int, 16000000, 4)
-                        .AddField(UfxConst.region, T2PackerFieldType.Char, 16000000, 4)
-                        .AddField(UfxConst.stackid, T2PackerFieldType.String, 16000000, 4)
-                        .AddField("branch_no", T2PackerFieldType.Int, 16000000, 4)
-                        .AddField("client_id", T2PackerFieldType.String, 16000000, 4)
-                        .AddField("fund_account", T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.password, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.usertoken, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.subflag, T2PackerFieldType.Char, 16000000, 4)
-                        .AddField("position_str", T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.requestnum, T2PackerFieldType.Int, 16000000, 4)
-                        .AddField(UfxConst.clitid, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.termver, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.clientip, T2PackerFieldType.String, 16000000, 4)
-                        .AddField(UfxConst.clientmac, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("Handle", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.region, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(UfxConst.stackid, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.password, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.usertoken, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.subflag, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.requestnum, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.clitid, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.termver, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.clientip, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.clientmac, T2PackerFieldType.String, 16000000, 4);
 
                         RequestPacker.Invoke(packer, request);
                         packer.AddValue(request.BranchNo);

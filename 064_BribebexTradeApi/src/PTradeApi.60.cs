@@ -321,7 +321,7 @@ namespace Bribebex.TradeApi
 
             // In test mode a single fixed balance row is returned instead of calling the gateway.
             // Its asset property is echoed from the request.
-            if (IsTest)
+            if (ReloginRequired)
             {
                 reply.Result.Add(new CapitalQryResponse
                 {
@@ -385,8 +385,8 @@ namespace Bribebex.TradeApi
                     {
                         var response = new CapitalQryResponse
                         {
-                            AssetProp = unpacker.GetStr("asset_prop", ""),
-                            CanOutBalance = unpacker.GetDouble("can_out_balance", 0.0),
+                            AssetProp = unpacker.GetChar("asset_prop"),
+                            CanOutBalance = (int)unpacker.GetDouble("can_out_balance", 0.0),
                             EnableBalance = unpacker.GetDouble("enable_balance", 0.0),
                             FundBalance = unpacker.GetDouble("fund_balance", 0.0),
                             MoneyTypes = unpacker.GetStr("money_types", ""),

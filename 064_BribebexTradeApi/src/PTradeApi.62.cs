@@ -263,7 +263,7 @@ namespace Bribebex.TradeApi
 									// Order.AddCommonPacker rather than HeaderPacker and
 									// RequestPacker, so a change to those two does not reach this
 									// request.
-									Order.AddCommonPacker(packer, request);
+									RequestPacker(packer, request);
 					
 					//私有
 					packer.AddField("init_date", T2PackerFieldType.Int);
@@ -306,7 +306,7 @@ namespace Bribebex.TradeApi
 					obj.AssetNo = unpacker.GetInt("asset_no");
 					obj.SerialNo = unpacker.GetInt("serial_no");
 					obj.BusinessFlag = unpacker.GetInt("business_flag");
-					obj.ContractDocNo = unpacker.GetString("contract_doc_no");
+					obj.ContractDocNo = unpacker.GetStr("contract_doc_no");
 						obj.EntrustType = unpacker.GetChar("entrust_type");
 					obj.StockId = unpacker.GetInt("stock_id");
 					obj.MecId = unpacker.GetInt("mec_id");

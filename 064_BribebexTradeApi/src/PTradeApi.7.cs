@@ -31,14 +31,9 @@ namespace Bribebex.TradeApi
                     packer.AddField("AlgoOrdid", UfxField.Integer, 16000000, 1);
                     packer.AddField("MarketNo", UfxField.Character, 16000000, 1);
                     packer.AddField("SubmittedNumber", UfxField.Integer, 16000000, 1);
-                    // The dataset field takes a single packed value, produced by PackLongCharKeys.
-                    // The fields declared after it are listed here with it, while the rows
-                    // themselves are carried inside that packed value.
+                    // The dataset field takes a single packed value, produced by PackLongCharKeys,
+                    // which declares the dataset's own columns and carries its rows.
                     packer.AddField("SchemeDetailCancelItem", UfxField.Dataset, 16000000, 1);
-                    packer.AddField("SchemeBatchNo", UfxField.Long, 16000000, 4);
-                    packer.AddField("StockCode", UfxField.String, 16000000, 4);
-                    packer.AddField("MarketNoItem", UfxField.Character, 16000000, 4);
-                    packer.AddField("BsFlag", UfxField.Character, 16000000, 4);
                     packer.AddValue(Signature.FunctionSignature);
                     packer.AddValue(request.SchemeId);
                     packer.AddValue(request.AlgoOrdId);
@@ -65,8 +60,7 @@ namespace Bribebex.TradeApi
                 // result sets at all is not caught by this check.
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -98,7 +92,7 @@ namespace Bribebex.TradeApi
 
                 // Assigned on every ErrorCode == 0 path, including the parse-failure branch, where
                 // IsSuccess is false but an empty response is still attached.
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -127,10 +121,6 @@ namespace Bribebex.TradeApi
                     packer.AddField("MarketNo", UfxField.Character, 16000000, 1);
                     packer.AddField("SubmittedNumber", UfxField.Integer, 16000000, 1);
                     packer.AddField("SchemeDetailCancelItem", UfxField.Dataset, 16000000, 1);
-                    packer.AddField("SchemeBatchNo", UfxField.Long, 16000000, 4);
-                    packer.AddField("StockCode", UfxField.String, 16000000, 4);
-                    packer.AddField("MarketNoItem", UfxField.Character, 16000000, 4);
-                    packer.AddField("BsFlag", UfxField.Character, 16000000, 4);
                     packer.AddValue(Signature.FunctionSignature);
                     packer.AddValue(request.AccountCode);
                     packer.AddValue(request.StockAccount);
@@ -151,8 +141,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -177,7 +166,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -380,8 +369,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -409,7 +397,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -469,8 +457,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -495,7 +482,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -541,8 +528,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -576,7 +562,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -616,8 +602,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -651,7 +636,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -722,8 +707,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -746,7 +730,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -788,8 +772,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -808,7 +791,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -844,8 +827,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -866,7 +848,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -891,17 +873,13 @@ namespace Bribebex.TradeApi
                     packer.AddField("BusType", UfxField.String);
                     packer.AddField("BackType", UfxField.String);
                     packer.AddField("SchemeInfoItem", UfxField.Dataset);
-                    packer.AddField("SchemeId", UfxField.Integer, 16000000,1);
-                    packer.AddField("SchemeInsSerialNo", UfxField.Integer, 16000000,1);
-                    packer.AddField("AlgoOrdid", UfxField.Integer, 16000000,1);
-                    packer.AddField("OriginAlgoOrdid", UfxField.Integer,16000000,1);
                     packer.AddValue(Signature.FunctionSignature);
                     packer.AddValue(request.ClassCode);
                     packer.AddValue(request.BusType);
                     packer.AddValue(request.BackType);
                     // The list must not be null. The packing helper iterates it without a null
                     // check.
-                    packer.AddValue(PackAlgoEntrustWithdrawInfos(request.AlgoEntrustWithdrawOBJ));
+                    packer.AddValue(PackAlgoEntrustWithdrawInfos(request.AlgoEntrustWithdrawInfos));
                 }
             };
 
@@ -914,8 +892,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -940,7 +917,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1004,8 +981,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1026,7 +1002,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1062,8 +1038,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1082,7 +1057,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1121,8 +1096,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1146,7 +1120,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1187,8 +1161,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1207,7 +1180,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1263,8 +1236,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1284,7 +1256,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1341,8 +1313,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1360,7 +1331,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1399,8 +1370,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1418,7 +1388,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1457,8 +1427,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1476,7 +1445,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1498,12 +1467,10 @@ namespace Bribebex.TradeApi
                     packer.AddField("StockAccount", UfxField.String, 16000000, 1);
                     packer.AddField("BrokerNo", UfxField.String, 16000000, 1);
                     packer.AddField("CreditId", UfxField.String, 16000000, 1);
-                    // The dataset value is request.RefWithdrawObj passed to AddValue as is. Unlike
-                    // the other dataset calls here, it does not go through a Pack helper.
+                    // The dataset value is request.RefWithdrawObj, an already packed dataset passed
+                    // to AddValue as is. Unlike the other dataset calls here, it does not go through
+                    // a Pack helper.
                     packer.AddField("StockReturnobj", UfxField.Dataset, 16000000, 1);
-                    packer.AddField("MarketNo", UfxField.String, 16000000, 4);
-                    packer.AddField("StockCode", UfxField.String, 16000000, 4);
-                    packer.AddField("BusinessCount", UfxField.Integer, 16000000, 4);
                     packer.AddValue(Signature.FunctionSignature);
                     packer.AddValue(request.StockAccount);
                     packer.AddValue(request.BrokerNo);
@@ -1520,8 +1487,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1539,7 +1505,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1579,8 +1545,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1621,7 +1586,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1660,8 +1625,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1694,7 +1658,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1733,8 +1697,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1768,7 +1731,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1807,8 +1770,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1833,7 +1795,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;
@@ -1871,8 +1833,7 @@ namespace Bribebex.TradeApi
             {
                 if (result.ResponseData == null || result.ResponseData.ResultSets == null)
                 {
-                    reply.IsSuccess = false;
-                    reply.ErrorMessage = "数据解析异常";
+                    reply.SetError("数据解析异常");
                 }
                 else
                 {
@@ -1896,7 +1857,7 @@ namespace Bribebex.TradeApi
                     }
                 }
 
-                reply.Result = response;
+                reply.Response = response;
             }
 
             return reply;

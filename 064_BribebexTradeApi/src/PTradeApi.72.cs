@@ -37,7 +37,7 @@ namespace Bribebex.TradeApi
                     PackerHandler = packer =>
                     {
                         //业务参数（必须）
-                        AddParam(packer, request);
+                        AddParam(packer);
 
                         packer.AddField("fund_account", T2PackerFieldType.Char, 16000000, 4);
                         packer.AddField("cust_company", T2PackerFieldType.String, 16000000, 4);
@@ -307,106 +307,6 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        /// <summary>
-        /// 策略方案浮动收益查询
-        /// </summary>
-        public async Task<Reply<DayTradeStrategyFloatIncomeQryResponse>> DayTradeStrategyFloatIncomeQryAsync(
-            DayTradeStrategyFloatIncomeQryRequest request)
-        {
-            Reply<DayTradeStrategyFloatIncomeQryResponse> reply = new Reply<DayTradeStrategyFloatIncomeQryResponse>();
-            // The count is overwritten before first use. The do-while below does not depend on
-            // this initial value.
-            int count = request.QueryRequestNum;
-
-            string positionStr = "";
-            // This do-while always sends at least one request, whatever QueryRequestNum holds,
-            // unlike the detail query, which checks the count before the first call.
-            do
-            {
-
-                count = 0;
-                await new UfxFunction(this.SysNodeId)
-                {
-                    FunctionNo = 362527,
-                    PackerHandler = packer =>
-                    {
-                        //业务参数（必须）
-                        AddParam(packer, request);
-
-                        // These business fields follow the fields added by AddParam, and each
-                        // needs a matching value in the same position below.
-                        packer.AddField("fund_account", T2PackerFieldType.Char, 16000000, 4);
-                        packer.AddField("cust_company", T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField("strategy_no", T2PackerFieldType.Int, 16000000, 4);
-                        packer.AddField("scheme_no", T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField("request_num", T2PackerFieldType.Char, 16000000, 4);
-                        packer.AddField("begin_date", T2PackerFieldType.Int, 16000000, 4);
-                        //业务参数（所有）
-                        packer.AddValue(request.OpEntrustWay);
-                        packer.AddValue(request.OpStation);
-                        packer.AddValue(request.BranchNo);
-                        packer.AddValue(request.ClientId);
-                        packer.AddValue(request.UserToken);
-                        packer.AddValue(request.AssetProp);
-                        packer.AddValue(request.FundAccount);
-                        packer.AddValue(request.Password);
-                        packer.AddValue(request.ClientGuid);
-                        packer.AddValue(request.ClientInfo);
-                        packer.AddValue(request.ClientIP);
-                        packer.AddValue(request.ClientMAC);
-                        packer.AddValue(request.SchemeNo);
-                        packer.AddValue(request.PositionStr);
-                        packer.AddValue(request.QueryRequestNum);
-                        packer.AddValue(request.BeginDate);
-
-
-                    },
-                    UnPackerHandler = unpacker =>
-                    {
-                        //列表数据
-                        while (!unpacker.IsEOF)
-                        {
-                            DayTradeStrategyFloatIncomeQryResponse response =
-                                new DayTradeStrategyFloatIncomeQryResponse
-                                {
-                                    FundAccount = unpacker.GetStr("fund_account"),
-                                    ExchangeType = unpacker.GetStr("exchange_type"),
-                                    StockCode = unpacker.GetStr("stock_code"),
-                                    StockBalance = unpacker.GetDouble("stock_balance"),
-                                    InitDate = unpacker.GetInt("init_date"),
-                                    CurrentDate = unpacker.GetInt("current_date"),
-                                    StockAmount = unpacker.GetInt("stock_amount"),
-                                    EnableAmount = unpacker.GetInt("enable_amount"),
-                                    PositionStr = unpacker.GetStr("position_str"),
-                                    DynamicIncomeBalance = unpacker.GetDouble("dynamic_income_balance"),
-                                    SchemeNo = unpacker.GetStr("scheme_no"),
-                                    CostBalance = unpacker.GetDouble("cost_balance"),
-
-
-                                };
-                            // The cursor tracks the last row's position string and decides,
-                            // together with the row count, whether another page is requested.
-                            positionStr = response.PositionStr;
-                            reply.Result.Add(response);
-                            unpacker.Next();
-                            // The rows in this page are counted so the loop condition can stop on
-                            // an empty page.
-                            count++;
-                        }
-
-                    },
-                    ExceptionHandler = ex => { reply.SetError(ex.Message); }
-                }.Call();
-
-
-            } while (!string.IsNullOrEmpty(positionStr)&&!reply.HasError&& count >= 1);//如果还有返回的数据则继续拉取
-
-
-            // The reply holds float income rows from every page fetched, along with any recorded
-            // error.
-            return reply;
-        }
     }
 
 

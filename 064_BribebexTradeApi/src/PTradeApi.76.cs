@@ -226,7 +226,7 @@ namespace Bribebex.TradeApi
                 // same request values; request.LastFlag is not updated from positionStr here.
                 await function.Call();
 
-                if (positionStr.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(positionStr))
                 {
                     break;
                 }
@@ -412,7 +412,7 @@ namespace Bribebex.TradeApi
                 count = 0;
                 await function.Call();
 
-                if (positionStr.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(positionStr))
                 {
                     break;
                 }

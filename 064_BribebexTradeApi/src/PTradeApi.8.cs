@@ -10,184 +10,61 @@ namespace Bribebex.TradeApi
 	public partial class PTradeApi : ISecuApi, ITradeApi
 	{
 		/// <summary>
-		/// Signs an account agreement and awaits the answer. The return code comes from result
-		/// column 0 through int.Parse, so a non-numeric value throws inside the result delegate.
+		/// Signs an account agreement; the T2 form of it is AssetAgreementSign.
 		/// </summary>
-		public async Task<Reply<ExtAssetAgreementSignResponse>> SignExtAssetAgreement(ExtAssetAgreementSignRequest request)
+		public Task<Reply<ExtAssetAgreementSignResponse>> SignExtAssetAgreement(ExtAssetAgreementSignRequest request)
 		{
-			return (await new PSyncCaller<ExtAssetAgreementSignResponse>(this.SysNodeId, 361207, delegate(IT2Packer p)
-			{
-				p.AddStr(request.MoneyAccount);
-				p.AddChar(request.BankId);
-				p.AddStr(request.BankAccount);
-				p.AddChar(request.Flag);
-			}, delegate(IT2ResultSet r)
-			{
-				ExtAssetAgreementSignResponse extAssetAgreementSignResponse = new ExtAssetAgreementSignResponse();
-				extAssetAgreementSignResponse.Reserve = r.GetStr("reserved", "");
-				extAssetAgreementSignResponse.BankId = r.GetChar("bank_id", '0');
-				extAssetAgreementSignResponse.BankAccount = r.GetStr("bank_account", "");
-				extAssetAgreementSignResponse.BankName = r.GetStr("bank_name", "");
-				extAssetAgreementSignResponse.ReturnCode = int.Parse(r.Result(0, ""));
-				extAssetAgreementSignResponse.ErrorInfo = r.Result(1, "");
-				return extAssetAgreementSignResponse;
-			}).Async().ConfigureAwait(false)).UfxReply<ExtAssetAgreementSignResponse>();
+			return this.AssetAgreementSign(request);
 		}
 		/// <summary>
-		/// Sends an order without waiting for the answer and returns the request id from CallAsync.
-		/// An explicit stock account in the request wins; only a null or empty one is looked up by
-		/// exchange type.
+		/// Sends an order without waiting for the answer and returns the request id; the answer
+		/// comes through UfxCallback. An explicit stock account in the request wins; only a null or
+		/// empty one is looked up by exchange type.
 		/// </summary>
 		public int EntrustAsync(EntrustRequest request, int requestId)
 		{
-			string text;
-			if (string.IsNullOrEmpty(request.StockAccount))
-			{
-				text = this.GetStockAccount(request.ExchangeType);
-			}
-			else
-			{
-				text = request.StockAccount;
-			}
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362200,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddChar(request.EntrustBS);
-					p.AddChar(request.EntrustType);
-					p.AddInt(request.EntrustAmount);
-					p.AddDouble(request.EntrustPrice);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddStr(request.SeatNo);
-					p.AddStr(text);
-					p.AddChar(request.AssetProp);
-					p.AddChar(request.AlgothrimKind);
-				},
-			}.CallAsync(requestId, null);
+			string text = string.IsNullOrEmpty(request.StockAccount) ? this.GetStockAccount(request.ExchangeType) : request.StockAccount;
+			var packing = new EntrustPacking { request = request, requestId = requestId, stockAccount = text };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362200, PackerHandler = packing.PackEntrust }.CallAsync(requestId, null);
 		}
 		/// <summary>
-		/// Sends with an account always looked up by exchange type; the request carries no account
-		/// of its own here.
+		/// Sends with an account always looked up by exchange type.
 		/// </summary>
 		public int SecuprtEntrustAsync(SecuprtEntrustRequest request, int requestId)
 		{
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			requestId = new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362209,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.BatchNo);
-					p.AddStr(stockAccount);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddInt(request.EntrustAmount);
-					p.AddDouble(request.EntrustPrice);
-					p.AddChar(request.EntrustBS);
-					p.AddChar(request.EntrustType);
-					p.AddChar(request.AssetProp);
-				},
-			}.CallAsync(requestId, null);
-			return requestId;
+			var capture = new SecuprtEntrustCapture { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362209, PackerHandler = capture.PackSecuprtEntrust }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Cancels an order. EntrustNo on the caller's request object is rewritten in place by
-		/// GetFirstSegment before packing, so the caller sees the changed value afterwards and a
-		/// second call runs it through again.
+		/// GetFirstSegment before packing.
 		/// </summary>
 		public int WithdrawAsync(WithdrawRequest request, int requestId)
 		{
 			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362201,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.BatchNo);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddInt(request.EntrustNo);
-					p.AddStr(stockAccount);
-				},
-			}.CallAsync(requestId, null);
+			var packing = new WithdrawPacking { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362201, PackerHandler = packing.PackWithdraw }.CallAsync(requestId, null);
 		}
 		public int MarginEntrustAsync(MarginEntrustRequest request, int requestId)
 		{
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362300,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddChar(request.EntrustBS);
-					p.AddChar(request.EntrustType);
-					p.AddInt(request.EntrustAmount);
-					p.AddDouble(request.EntrustPrice);
-					p.AddStr(request.PositionStr);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddStr(request.SeatNo);
-					p.AddStr(stockAccount);
-					p.AddChar(request.AssetProp);
-				},
-			}.CallAsync(requestId, null);
+			var capture = new MarginEntrustCapture { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362300, PackerHandler = capture.PackMarginEntrust }.CallAsync(requestId, null);
 		}
-		/// <summary>
-		/// Margin cancel; mutates request.EntrustNo in place as WithdrawAsync does. The field order
-		/// differs from the plain cancel, and the server reads fields by position, so the Add calls
-		/// must keep this order.
-		/// </summary>
 		public int MarginWithdrawAsync(MarginWithdrawRequest request, int requestId)
 		{
 			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362301,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddInt(request.EntrustNo);
-					p.AddStr(stockAccount);
-					p.AddChar(request.EntrustBS);
-				},
-			}.CallAsync(requestId, null);
+			var payload = new MarginWithdrawPayload { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362301, PackerHandler = payload.PackMarginWithdraw }.CallAsync(requestId, null);
 		}
 		public int MarginAssureCommitAsync(MarginAssureCommitRequest request, int requestId)
 		{
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362302,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.EntrustNo);
-				},
-			}.CallAsync(requestId, null);
+			var payload = new MarginAssureCommitPayload { request = request, requestId = requestId };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362302, PackerHandler = payload.PackMarginAssureCommit }.CallAsync(requestId, null);
 		}
 		public int HKEntrustAsync(EntrustRequest request, int requestId)
 		{
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362211,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddChar(request.EntrustBS);
-					p.AddChar(request.EntrustType);
-					p.AddInt(request.EntrustAmount);
-					p.AddDouble(request.EntrustPrice);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddStr(request.SeatNo);
-					p.AddStr(stockAccount);
-					p.AddChar(request.AssetProp);
-					p.AddChar(request.AlgothrimKind);
-				},
-			}.CallAsync(requestId, null);
+			var packing = new EntrustAltPacking { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362211, PackerHandler = packing.PackEntrustAlt }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Hong Kong cancel; same in-place change of EntrustNo as the other cancels.
@@ -195,19 +72,8 @@ namespace Bribebex.TradeApi
 		public int HKWithdrawAsync(WithdrawRequest request, int requestId)
 		{
 			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362212,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.BatchNo);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddInt(request.EntrustNo);
-					p.AddStr(stockAccount);
-				},
-			}.CallAsync(requestId, null);
+			var capture = new WithdrawCapture { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362212, PackerHandler = capture.PackWithdraw }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Third-board cancel; same in-place change of EntrustNo.
@@ -215,19 +81,8 @@ namespace Bribebex.TradeApi
 		public int ThirdBoardWithdrawAsync(WithdrawRequest request, int requestId)
 		{
 			request.EntrustNo = this.GetFirstSegment(request.EntrustNo);
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362214,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.BatchNo);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddInt(request.EntrustNo);
-					p.AddStr(stockAccount);
-				},
-			}.CallAsync(requestId, null);
+			var packing = new WithdrawBatchPacking { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362214, PackerHandler = packing.PackWithdrawBatch }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// The request's stock account is used when set; otherwise the account is looked up by
@@ -235,173 +90,35 @@ namespace Bribebex.TradeApi
 		/// </summary>
 		public int ThirdBoardEntrustAsync(EntrustRequest request, int requestId)
 		{
-			string stockAccount = request.StockAccount;
-			if (string.IsNullOrEmpty(request.StockAccount))
-			{
-				stockAccount = this.GetStockAccount(request.ExchangeType);
-			}
-			requestId = new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362213,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddChar(request.EntrustBS);
-					p.AddChar(request.EntrustType);
-					p.AddInt(request.EntrustAmount);
-					p.AddDouble(request.EntrustPrice);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddStr(request.SeatNo);
-					p.AddStr(stockAccount);
-					p.AddChar(request.AssetProp);
-					p.AddChar(request.AlgothrimKind);
-				},
-			}.CallAsync(requestId, null);
-			return requestId;
+			string stockAccount = string.IsNullOrEmpty(request.StockAccount) ? this.GetStockAccount(request.ExchangeType) : request.StockAccount;
+			var capture = new EntrustCapture { request = request, requestId = requestId, stockAccount = stockAccount };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362213, PackerHandler = capture.PackEntrust }.CallAsync(requestId, null);
 		}
 		public int QueryCapitalAsync(CapitalQryRequest request, int requestId)
 		{
-			requestId = new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362803,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.ReqNum);
-					p.AddInt(request.PositionStr);
-					p.AddStr(request.MoneyType);
-					p.AddStr(request.SubSystemNo);
-					p.AddChar(request.OrgaFlag);
-				},
-			}.CallAsync(requestId, null);
-			return requestId;
+			var call = new CapitalQueryCall { request = request, requestId = requestId };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362803, PackerHandler = call.PackCapitalQuery }.CallAsync(requestId, null);
 		}
 		/// <summary>
-		/// Fire-and-forget ETF creation. The reply built in the handlers is local and never
-		/// returned, so callers only get the request id.
+		/// Fire-and-forget ETF creation; callers only get the request id.
 		/// </summary>
 		public int ETFApplyAsync(ETFApplyRequest request, int requestId)
 		{
-			Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362202,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.BatchNo);
-					// The amount is packed as a char, unlike the int used by the order calls.
-					p.AddChar(request.EntrustAmount);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddStr(request.SeatNo);
-					p.AddStr(stockAccount);
-				},
-				UnPackerHandler = delegate(IT2UnPacker p)
-				{
-					if (!p.IsEmpty)
-					{
-						// The system node is read from column 0 of the first row before the named
-						// fields.
-						reply.SystemNode = (int)p.GetShort(0);
-						reply.RequestId = requestId;
-						reply.Function = 362202;
-						EntrustResponse value = new EntrustResponse
-						{
-							EntrustDate = p.GetInt(EncStrings.FromLabel("LzRrIShc"), 0),
-							EntrustTime = p.GetInt(EncStrings.FromLabel("LzRrITLQ"), 0),
-							BatchNo = p.GetInt(EncStrings.FromLabel("LzRqzy3R"), 0),
-							BranchNo = p.GetInt(EncStrings.FromLabel("LzRqiSD8"), 0),
-							FundAccount = p.GetStr(EncStrings.FromLabel("LzRqzzHx")),
-							EntrustStatus = p.GetChar(EncStrings.FromLabel("LzRrIxyI"), '0'),
-							ExchangeType = p.GetStr(EncStrings.FromLabel("LzRrfZbc")),
-							StockCode = p.GetStr(EncStrings.FromLabel("LzRVslBB")),
-							StockName = p.GetStr(EncStrings.FromLabel("LzVErClM"), ""),
-							EntrustNo = p.GetInt(EncStrings.FromLabel("LzRqb8jQ"), 0),
-							HashValue = p.GetStr(EncStrings.FromLabel("LzRyqH5d"))
-						};
-						reply.Response = value;
-					}
-				},
-				ExceptionHandler = delegate(Exception ex)
-				{
-					ATrace.Error(ex.ToString(), Array.Empty<object>());
-					reply.Exception = ex;
-					reply.Result = false;
-				}
-			}.CallAsync(requestId, null);
+			var call = new EtfApplyCall { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType), reply = new Reply<EntrustResponse>(), Api = this };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362202, PackerHandler = call.PackEtfApply, UnPackerHandler = call.UnpackEntrustNo, ExceptionHandler = call.HandleError }.CallAsync(requestId, null);
 		}
 		/// <summary>
-		/// Fire-and-forget ETF redemption. It shares the unpack layout of ETFApplyAsync but adds
-		/// OverType at the end of the packet.
+		/// Fire-and-forget ETF redemption.
 		/// </summary>
 		public int ETFRedeemAsync(ETFRedeemRequest request, int requestId)
 		{
-			Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-			string stockAccount = this.GetStockAccount(request.ExchangeType);
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362203,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.BatchNo);
-					p.AddChar(request.EntrustAmount);
-					p.AddStr(request.ExchangeType);
-					p.AddStr(request.StockCode);
-					p.AddStr(request.SeatNo);
-					p.AddStr(stockAccount);
-					p.AddChar(request.OverType);
-				},
-				UnPackerHandler = delegate(IT2UnPacker p)
-				{
-					if (!p.IsEmpty)
-					{
-						reply.SystemNode = (int)p.GetShort(0);
-						reply.RequestId = requestId;
-						reply.Function = 362203;
-						EntrustResponse value = new EntrustResponse
-						{
-							EntrustDate = p.GetInt(EncStrings.FromLabel("LzRrIShc"), 0),
-							EntrustTime = p.GetInt(EncStrings.FromLabel("LzRrITLQ"), 0),
-							BatchNo = p.GetInt(EncStrings.FromLabel("LzRqzy3R"), 0),
-							BranchNo = p.GetInt(EncStrings.FromLabel("LzRqiSD8"), 0),
-							FundAccount = p.GetStr(EncStrings.FromLabel("LzRqzzHx")),
-							EntrustStatus = p.GetChar(EncStrings.FromLabel("LzRrIxyI"), '0'),
-							ExchangeType = p.GetStr(EncStrings.FromLabel("LzRrfZbc")),
-							StockCode = p.GetStr(EncStrings.FromLabel("LzRVslBB")),
-							StockName = p.GetStr(EncStrings.FromLabel("LzVErClM"), ""),
-							EntrustNo = p.GetInt(EncStrings.FromLabel("LzRqb8jQ"), 0),
-							HashValue = p.GetStr(EncStrings.FromLabel("LzRyqH5d"))
-						};
-						reply.Response = value;
-					}
-				},
-				ExceptionHandler = delegate(Exception ex)
-				{
-					ATrace.Error(ex.ToString(), Array.Empty<object>());
-					reply.Exception = ex;
-					reply.Result = false;
-				}
-			}.CallAsync(requestId, null);
+			var call = new EtfRedeemCall { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType), reply = new Reply<EntrustResponse>(), Api = this };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362203, PackerHandler = call.PackEtfRedeem, UnPackerHandler = call.UnpackEntrustNo, ExceptionHandler = call.HandleError }.CallAsync(requestId, null);
 		}
 		public int QueryEntrustAsync(EntrustQryRequest request, int requestId)
 		{
-			return new UfxFunction(this.SysNodeId)
-			{
-				FunctionNo = 362800,
-				PackerHandler = delegate(IT2Packer p)
-				{
-					p.AddInt(request.BatchNo);
-					p.AddInt(request.EntrustNo);
-					p.AddChar(request.EntrustProp);
-					p.AddStr(request.ExchangeType);
-					p.AddInt(request.ReqNum);
-					p.AddInt(request.PositionStr);
-					p.AddInt(request.FundAccount);
-					p.AddStr(request.StockCode);
-					p.AddChar(request.EntrustBS);
-					p.AddChar(request.Flag);
-				},
-			}.CallAsync(requestId, null);
+			var call = new EntrustQueryCall { request = request, Api = this };
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362800, PackerHandler = call.PackEntrustQuery }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Parses a pushed order notice. Returns null when the packet holds no rows; the unpacker
@@ -549,94 +266,25 @@ namespace Bribebex.TradeApi
 			return result;
 		}
 		/// <summary>
-		/// Only the locate number, query flag and position are read back; position_str lets the
-		/// next call resume paging.
+		/// The deals of ETF components; the T2 form of it is QueryDeal.
 		/// </summary>
-		public async Task<Reply<DealQryResponse>> QueryETFComponentCodeDeal(DealQryRequest request)
+		public Task<Reply<DealQryResponse>> QueryETFComponentCodeDeal(DealQryRequest request)
 		{
-			return (await new PSyncCaller<DealQryResponse>(this.SysNodeId, 362802, delegate(IT2Packer p)
-			{
-				p.AddInt(request.StartDate);
-				p.AddInt(request.EndDate);
-				p.AddStr(request.ExchangeType);
-				p.AddStr(request.AccountCode);
-				p.AddStr(request.WithdrawCode);
-				p.AddRaw(request.ScdpData);
-				p.AddChar(request.QueryMode);
-				p.AddInt(request.LocateEntrustNo);
-				p.AddInt(request.RequestNum);
-				p.AddInt(request.PositionStr);
-				p.AddStr(request.BranchNo);
-				p.AddInt(request.FundAccount);
-				p.AddStr(request.StockCode);
-				p.AddChar(request.AssetProp);
-			}, delegate(IT2ResultSet r)
-			{
-				int @int = r.GetInt("action_in", 0);
-				char @char = r.GetChar("query_flag", '0');
-				int int2 = r.GetInt("position_str", 0);
-				DealQryResponse dealQryResponse = new DealQryResponse();
-				dealQryResponse.LocateEntrustNo = @int;
-				dealQryResponse.QueryFlag = @char;
-				dealQryResponse.PositionStr = int2;
-				return dealQryResponse;
-			}).Async().ConfigureAwait(false)).UfxReply<DealQryResponse>();
+			return this.QueryDeal(request);
 		}
 		/// <summary>
-		/// Rows with a null Response are skipped, so an empty result yields an empty list rather
-		/// than null. Check runs on the reply after it is built.
+		/// The T2 form of it is PreSecuPrtfEntrustQry.
 		/// </summary>
-		public async Task<Reply<PreSecuprtEntrustQryResponse>> QueryPreSecuprtEntrust(PreSecuprtEntrustQryRequest request)
+		public Task<Reply<PreSecuprtEntrustQryResponse>> QueryPreSecuprtEntrust(PreSecuprtEntrustQryRequest request)
 		{
-			return ((await new PSyncCaller<PreSecuprtEntrustQryResponse>(this.SysNodeId, 362600, delegate(IT2Packer p)
-			{
-				p.AddInt(request.LocateEntrustNo);
-				p.AddInt(request.RequestNum);
-				p.AddInt(request.PositionStr);
-				p.AddStr(request.BranchNo);
-				p.AddInt(request.FundAccount);
-				p.AddStr(request.ExchangeType);
-				p.AddStr(request.StockCode);
-				p.AddChar(request.AssetProp);
-			}, delegate(IT2ResultSet r)
-			{
-				PreSecuprtEntrustQryResponse preSecuprtEntrustQryResponse = new PreSecuprtEntrustQryResponse();
-				foreach (Reply<PreSecuprtEntrust> current in r.Reply<PreSecuprtEntrust>())
-				{
-					if (current.Response != null)
-					{
-						preSecuprtEntrustQryResponse.Append(current.Response);
-					}
-				}
-				return preSecuprtEntrustQryResponse;
-			}).Async().ConfigureAwait(false)).UfxReply<PreSecuprtEntrustQryResponse>()).Check<PreSecuprtEntrustQryResponse>();
+			return this.PreSecuPrtfEntrustQry(request);
 		}
 		/// <summary>
-		/// The returned position is copied into Position so the caller can ask for the next page;
-		/// rows with a null Response are dropped.
+		/// The T2 form of it is QueryAssetInfoAsync.
 		/// </summary>
-		public async Task<Reply<AmAssetQryResponse>> QueryAmAsset(AmAssetQryRequest request)
+		public Task<Reply<AmAssetQryResponse>> QueryAmAsset(AmAssetQryRequest request)
 		{
-			return (await new PSyncCaller<AmAssetQryResponse>(this.SysNodeId, 362807, delegate(IT2Packer p)
-			{
-				p.AddInt(request.ReqNum);
-				p.AddInt(request.PositionStr);
-				p.AddInt(0);
-				p.AddChar(request.QueryMode);
-			}, delegate(IT2ResultSet r)
-			{
-				int @int = r.GetInt("position_str", 0);
-				AmAssetQryResponse amAssetQryResponse = new AmAssetQryResponse();
-				foreach (Reply<AmAsset> current in r.Reply<AmAsset>())
-				{
-					if (current.Response != null)
-					{
-						amAssetQryResponse.Append(current.Response);
-					}
-				}
-				amAssetQryResponse.Position = @int;
-				return amAssetQryResponse;
-			}).Async().ConfigureAwait(false)).UfxReply<AmAssetQryResponse>();
+			return this.QueryAssetInfoAsync(request);
 		}
 	}
 }

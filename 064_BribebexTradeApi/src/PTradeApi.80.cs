@@ -334,7 +334,7 @@ namespace Bribebex.TradeApi
                     // answer rather than as an exception. Such a failure is only seen when this
                     // field is present.
                     var errorInfo = unpacker.GetRaw("corporationinfo");
-                    if (!errorInfo.IsNullof())
+                    if (errorInfo != null && errorInfo.Length > 0)
                     {
                         using (var innerUnpacker = UcfContext.T2.GetT2UnPacker(errorInfo))
                         {

@@ -86,7 +86,7 @@ namespace Bribebex.TradeApi
 
                         // The notice is assembled from the request's own values plus the entrust
                         // number and time in the reply, with price 0 and status "0".
-                        UfxCallback.RtnOrder(new EntrustQryResponse
+                        UfxCallback.HandleEntrustReply(new EntrustQryResponse
                         {
                             InitDate = rsp.InitDate,
                             EntrustNo = rsp.EntrustNo,

@@ -1,3 +1,4 @@
+using TORREBEX.WPF.Core;
 using System;
 using Bribebex.Core;
 using Bribebex.Debug;
@@ -377,7 +378,7 @@ namespace Bribebex.TradeApi
                         // Unlike the two queries above, the message is only logged here and is not
                         // checked for a needed login.
                         reply.SetError(ex.Message);
-                        DebugLogger.Log(ex.Message);
+                        UcfContext.LogError(ex.Message);
                     }
                 }.Call();
                 if (string.IsNullOrEmpty(positionStr))

@@ -139,7 +139,7 @@ namespace Bribebex.TradeApi
                         // number and times, without waiting for a query. Status and type are both
                         // '0', and the unfilled amount equals the full order amount, so the order
                         // is shown as accepted with nothing traded yet.
-                        UfxCallback.PublishEntrustResponse(cb_rsp, false);
+                        UfxCallback.HandleEntrustReply(cb_rsp, false);
                     }
                 },
                 ExceptionHandler = (ex) => { reply.SetError(ex.Message); },
@@ -288,7 +288,7 @@ namespace Bribebex.TradeApi
                         {
                             cb_rsp.EntrustProp = FieldNameTable.FieldNames.Get(53210);
                         }
-                        UfxCallback.PublishEntrustResponse(cb_rsp, false);
+                        UfxCallback.HandleEntrustReply(cb_rsp, false);
                     }
                 },
                 ExceptionHandler = (ex) => { reply.SetError(ex.Message); },
@@ -318,12 +318,12 @@ namespace Bribebex.TradeApi
                     // with size and scale. The ones given a third argument, 256 and 16, differ
                     // from the rest.
                     packer.AddField("110", UfxDefine.RESPONDER); // 下级机构应答方
-                    packer.AddField("1083", 'S', 256); // 交易子系统标志
+                    packer.AddField("1083", (T2PackerFieldType)'S', 256); // 交易子系统标志
                     packer.AddField("1030", UfxDefine.RESPONDER_FUNDSVR); // 响应方
-                    packer.AddField("126", '6', 16); // 接口标识
-                    packer.AddField("10", '1'); // 申请数量类型
-                    packer.AddField("11", '1'); // 申报类型
-                    packer.AddField("13", '2'); // 过户方向
+                    packer.AddField("126", (T2PackerFieldType)'6', 16); // 接口标识
+                    packer.AddField("10", (T2PackerFieldType)'1'); // 申请数量类型
+                    packer.AddField("11", (T2PackerFieldType)'1'); // 申报类型
+                    packer.AddField("13", (T2PackerFieldType)'2'); // 过户方向
                     packer.AddField("167", UfxDefine.IS_BLOCK); // 是否大宗交易申报标志
 
                     RequestPacker(packer, request);
@@ -393,7 +393,7 @@ namespace Bribebex.TradeApi
                         // The update omits the order property, the quote number and the
                         // counterparty details that the other two methods set. Listeners see those
                         // fields at their default values for click-to-trade orders.
-                        UfxCallback.PublishEntrustResponse(cb_rsp, false);
+                        UfxCallback.HandleEntrustReply(cb_rsp, false);
                     }
                 },
                 ExceptionHandler = (ex) => { reply.SetError(ex.Message); },

@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             Reply<BondTradeBtTransInfoQryResponse> reply = new Reply<BondTradeBtTransInfoQryResponse>();
 
             // While offline, the request is rejected before any back-end call.
-            if (State == ConnectState.Offline)
+            if (ReloginRequired)
             {
                 ReplyWithError(reply);
                 return reply;
@@ -48,7 +48,7 @@ namespace Bribebex.TradeApi
                     {
                         // Values below are positional. The AddValue sequence must follow this
                         // AddField order exactly, or values land in the wrong fields.
-                        packer.CandInfo();
+                        HeaderPacker(packer);
                         packer.AddField("5508", T2PackerFieldType.Char, 16000000, 4);
                         packer.AddField("5540", T2PackerFieldType.Str, 16000000, 4);
                         packer.AddField("1690", T2PackerFieldType.Int, 16000000, 4);
@@ -74,7 +74,7 @@ namespace Bribebex.TradeApi
                         packer.AddField("612", T2PackerFieldType.Str, 16000000, 4);
                         packer.AddField("4240", T2PackerFieldType.Str, 16000000, 4);
 
-                        Sender(packer, request);
+                        RequestPacker(packer, request);
 
                         packer.AddValue(request.OpEntrustWay);
                         packer.AddValue(request.OpStation);
@@ -209,7 +209,7 @@ namespace Bribebex.TradeApi
                     {
                         // Values below are positional against this field list, so AddValue calls
                         // must keep the same order.
-                        packer.CandInfo();
+                        HeaderPacker(packer);
                         packer.AddField("5508", T2PackerFieldType.Char, 16000000, 4);
                         packer.AddField("5540", T2PackerFieldType.Str, 16000000, 4);
                         packer.AddField("1690", T2PackerFieldType.Int, 16000000, 4);
@@ -228,7 +228,7 @@ namespace Bribebex.TradeApi
                         packer.AddField("612", T2PackerFieldType.Str, 16000000, 4);
                         packer.AddField("4240", T2PackerFieldType.Str, 16000000, 4);
 
-                        Sender(packer, request);
+                        RequestPacker(packer, request);
 
                         packer.AddValue(request.OpEntrustWay);
                         packer.AddValue(request.OpStation);

@@ -25,6 +25,10 @@ namespace Bribebex.TradeApi
         // 买入/卖出申报
         private sealed partial class EntrustCapture
         {
+            public EntrustRequest request;
+            public int requestId;
+            public string stockAccount;
+
             /// <summary>
             /// Builds a buy or sell order: the header, then 31 fields, then 31 values. The Nth
             /// value added fills the Nth field declared, so reordering either list without the

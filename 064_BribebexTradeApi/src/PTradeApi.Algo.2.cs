@@ -295,7 +295,7 @@ namespace Bribebex.TradeApi
                             // is assigned below, so assigning the default already applies the
                             // linked visibility and edit locks. This holds only if setting Value
                             // raises the change notification.
-                            param.AddValueChanged(delegate
+                            param.ValueChanged += delegate
                             {
                                 var logics = dictLogic[param.ParamName];
                                 foreach (var logic in logics)
@@ -318,7 +318,7 @@ namespace Bribebex.TradeApi
                                     triggered.VisibleFlag = logic.VisibleFlag;
                                     triggered.EditorFlag = logic.EditorFlag;
                                 }
-                            });
+                            };
                         }
                        
                         // 设置初始值

@@ -310,7 +310,7 @@ namespace Bribebex.TradeApi
                         // which holds the scheme code filter when one is given.
                         for(int i = 2; i <= 7; i++)
                         {
-                            packer.NewDataset(i.ToString(), 0);
+                            packer.NewDataset(i.ToString());
                             if (i == 3)
                             {
                                 if(request.SchemeCode > 0)
@@ -335,7 +335,7 @@ namespace Bribebex.TradeApi
                             response.AlgoId = unpacker.GetInt("算法ID");
                             response.AlgoName = unpacker.GetStr("算法名称");
                             response.AlgoType = unpacker.GetStr("算法");
-                            response.SchemeStatus = unpacker.GetStr("方案状态");
+                            response.SchemeStatus = unpacker.GetChar("方案状态");
                             response.SchemeStatusExtend = unpacker.GetStr("方案状态说明");
                             response.SchemeDate = unpacker.GetInt("方案日期");
                             response.SchemeTime = unpacker.GetInt("方案时间");

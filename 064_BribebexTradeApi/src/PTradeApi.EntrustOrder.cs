@@ -23,7 +23,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = (packer) =>
                 {
                     // The common header fields must be added before the request fields.
-                    UfxCallback.SetCommPacker(packer);
+                    HeaderPacker(packer);
 
                     packer.AddField("assetno", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("assembleno", T2PackerFieldType.CHAR, 16000000, 4);
@@ -155,7 +155,7 @@ namespace Bribebex.TradeApi
                     }
                     // The order is cached only after the risk check passes. A rejected or failed
                     // call leaves the local cache untouched.
-                    UfxCallback.AddEntrustToCustomer(rEntrustQry, true);
+                    UfxCallback.HandleEntrustReply(rEntrustQry, true);
                 },
                 ExceptionHandler = (ex) =>
                 {
@@ -409,7 +409,7 @@ namespace Bribebex.TradeApi
                 // The same sender is reused for every page. Its packer handler runs on each call,
                 // so it reads the positionStr left by the previous page rather than the empty
                 // start value.
-                await _secuTaskQueue.QueryOrderAwaiter(sender);
+                await sender.Call();
             } while (pageFlag == '0');
 
             return reply;

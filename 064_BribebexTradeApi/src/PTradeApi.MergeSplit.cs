@@ -284,10 +284,10 @@ namespace Bribebex.TradeApi
                     ParseCommonReply(reply, unpacker);
                     // The reply values are read in sequence, so the order number must be read
                     // before the maximum quantity. Swapping these two lines would swap the values.
-                    reply.Response.EntrustNo = unpacker.GetValue<int>();
-                    reply.Response.MaxQty = unpacker.GetValue<int>();
+                    reply.Response.EntrustNo = unpacker.GetIntByIndex(0);
+                    reply.Response.MaxQty = unpacker.GetIntByIndex(1);
                 },
-                ExceptionHandler = ex => { reply.SetError(ex); }
+                ExceptionHandler = ex => { reply.SetError(ex.Message); }
             }.Call();
 
             return reply;

@@ -231,7 +231,7 @@ namespace Bribebex.TradeApi
             };
 
             // 离线模式，直接返回错误信息
-            if (this.offline)
+            if (this.ReloginRequired)
             {
                 // Offline, no request is sent and the reply returns carrying only an error.
                 ReplyWithError(instance.reply);

@@ -149,7 +149,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<BondBidAnsEntrustResponse>();
             // The shareholder account is looked up from the exchange type once, before packing,
             // and is used as the gddm value.
-            var stockAccount = StockAccount(request.ExchangeType);
+            var stockAccount = GetStockAccount(request.ExchangeType);
             await new UfxFunction(SysNodeId) { FunctionNo = 362238,
                 PackerHandler = packer =>
                 {
@@ -252,7 +252,7 @@ namespace Bribebex.TradeApi
             var reply = new Reply<BondBidAskEntrustResponse>();
             // The shareholder account is resolved from ExchangeType. ExchangeType is also packed
             // on its own as jyjb, so the same value is used twice.
-            var stockAccount = StockAccount(request.ExchangeType);
+            var stockAccount = GetStockAccount(request.ExchangeType);
             await new UfxFunction(SysNodeId) { FunctionNo = 362237,
                 PackerHandler = packer =>
                 {

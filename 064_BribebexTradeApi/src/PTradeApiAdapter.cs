@@ -216,7 +216,7 @@ namespace Bribebex.TradeApi
 			var reply0 = new Reply<AcquireMenuResponse>();
 			var response0 = new UfxFunction() {
 				FunctionNo = 102285,
-				EsbMessageHandler = esbmsg => {
+				ESBHandler = esbmsg => {
 					StringBuilder stringBuilder = new StringBuilder();
 					// Disposing the writer flushes the JSON into stringBuilder, so the body is
 					// read only after the using block ends.

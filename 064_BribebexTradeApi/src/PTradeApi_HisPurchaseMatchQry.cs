@@ -16,9 +16,9 @@ namespace Bribebex.TradeApi
         public async System.Threading.Tasks.Task<Reply<HisPurchaseMatchQryResponse>> QueryHisPurchaseMatch(HisPurchaseMatchQryRequest request)
         {
             string positionStr = "";
-            // Seeded from F_True so that the exit test compares against the same constant. Rows
+            // Seeded from '1' so that the exit test compares against the same constant. Rows
             // overwrite it with the server's standby_flag_3.
-            char pageFlag = F_True;
+            char pageFlag = '1';
             var reply = new Reply<HisPurchaseMatchQryResponse>();
             // In this mode the query is refused before any request is sent.
             if (ReloginRequired)
@@ -83,7 +83,7 @@ namespace Bribebex.TradeApi
                         while (!unpacker.IsEOF)
                         {
                             // Defaults to '1' when the field is missing. Paging continues only
-                            // while this equals F_True.
+                            // while this equals '1'.
                             pageFlag = unpacker.GetChar("standby_flag_3", '1');
 
                             var i = new HisPurchaseMatchQryResponse()
@@ -128,7 +128,7 @@ namespace Bribebex.TradeApi
                         DetectReloginRequired(ex.Message);
                     }
                 }.Call();
-            } while ((!reply.HasError) && pageFlag == F_True && count >= 1 && !string.IsNullOrEmpty(positionStr));
+            } while ((!reply.HasError) && pageFlag == '1' && count >= 1 && !string.IsNullOrEmpty(positionStr));
             return reply;
         }
 

@@ -18,7 +18,7 @@ namespace Bribebex.TradeApi
         {
             // The exchange type is applied before the request is packed, so the call is made in
             // the context of the request's market.
-            ApplyExchangeType(request.ExchangeType);
+            GetStockAccount(request.ExchangeType);
             Reply<RiskAgreementFileGetResponse> reply = new Reply<RiskAgreementFileGetResponse>();
             // Function 362703 is the first step of the signing sequence. It fetches the
             // risk-disclosure document the client must accept. 362704 then records the signing
@@ -98,7 +98,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<RecordRiskAgreementSignFlowResponse>> RecordRiskAgreementSignFlow(RecordRiskAgreementSignFlowRequest request)
         {
-            ApplyExchangeType(request.ExchangeType);
+            GetStockAccount(request.ExchangeType);
             Reply<RecordRiskAgreementSignFlowResponse> reply = new Reply<RecordRiskAgreementSignFlowResponse>();
             // Function 362704 returns the signing number that the confirmation call 362705 needs.
             await new UfxFunction(this.SysNodeId)
@@ -185,7 +185,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         public async Task<Reply<RecordRiskAgreementSignBySignNoResponse>> RecordRiskAgreementSignBySignNo(RecordRiskAgreementSignBySignNoRequest request)
         {
-            ApplyExchangeType(request.ExchangeType);
+            GetStockAccount(request.ExchangeType);
             Reply<RecordRiskAgreementSignBySignNoResponse> reply = new Reply<RecordRiskAgreementSignBySignNoResponse>();
             // Function 362705 stores the signing number obtained from 362704, which finishes the
             // signature.

@@ -99,6 +99,6 @@ namespace Bribebex.TradeApi
         /// 业务日期
         /// </summary>
         public int BusinessDate { get; set; }
-        public string CompactItem { get; set; }
+        public System.Collections.Generic.List<HisSchemeCompactItem> CompactItem { get; set; }
     }
 }

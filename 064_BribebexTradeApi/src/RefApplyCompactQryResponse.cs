@@ -332,7 +332,7 @@ namespace Bribebex.TradeApi
         public int CurDate { get { return GetValue(() => CurDate); } set { SetValue(() => CurDate, value); } }
         public int CurTime { get { return GetValue(() => CurTime); } set { SetValue(() => CurTime, value); } }
         public string CurUid { get { return GetValue(() => CurUid); } set { SetValue(() => CurUid, value); } }
-        public string EntrustItem { get { return GetValue(() => EntrustItem); } set { SetValue(() => EntrustItem, value); } }
+        public System.Collections.Generic.List<RefApplyCompactRecord> EntrustItem { get { return GetValue(() => EntrustItem); } set { SetValue(() => EntrustItem, value); } }
         public string EntrustNo { get { return GetValue(() => EntrustNo); } set { SetValue(() => EntrustNo, value); } }
         public string Errormsg { get { return GetValue(() => Errormsg); } set { SetValue(() => Errormsg, value); } }
         public int ExecuteType { get { return GetValue(() => ExecuteType); } set { SetValue(() => ExecuteType, value); } }

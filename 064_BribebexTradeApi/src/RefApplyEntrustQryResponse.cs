@@ -264,6 +264,6 @@ namespace Bribebex.TradeApi
         {
         }
 
-        public string RefApplyEntrustRecordObj { get { return GetValue(() => RefApplyEntrustRecordObj); } set { SetValue(() => RefApplyEntrustRecordObj, value); } }
+        public System.Collections.Generic.List<RefApplyEntrustHistoryResponse> RefApplyEntrustRecordObj { get { return GetValue(() => RefApplyEntrustRecordObj); } set { SetValue(() => RefApplyEntrustRecordObj, value); } }
     }
 }

@@ -647,6 +647,6 @@ namespace Bribebex.TradeApi
 		///    构建委托状态为：0-部成，3-未成，7-已成
 		/// </summary>
 		public string CompoFlag { get; set; }
-		public string RefEntrustRecordObj { get { return GetValue(() => RefEntrustRecordObj); } set { SetValue(() => RefEntrustRecordObj, value); } }
+		public System.Collections.Generic.List<RefEntrustRecord> RefEntrustRecordObj { get { return GetValue(() => RefEntrustRecordObj); } set { SetValue(() => RefEntrustRecordObj, value); } }
 	}
 }

@@ -39,6 +39,6 @@ public class RefLendWithdrawRequest : Request
 	}
 	public string BrokerNo { get; set; }
 	public string CreditId { get; set; }
-	public string RefWithdrawObj { get; set; }
+	public byte[] RefWithdrawObj { get; set; }
 	public string StockAccount { get; set; }
 }

@@ -27,6 +27,19 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
+        /// A reply that carries the error of an awaited call, if it has one.
+        /// </summary>
+        public static Reply<TResponse> New(UfxResult result)
+        {
+            var reply = new Reply<TResponse>();
+            if (result.ErrorCode != S_OK)
+            {
+                reply.SetError(result.ErrorCode, result.ErrorMessage);
+            }
+            return reply;
+        }
+
+        /// <summary>
         /// 应答
         /// </summary>
         public TResponse Response { get; set; }

@@ -34,15 +34,15 @@ namespace Bribebex.TradeApi
         /// 撤单明细列表
         /// </summary>
         public List<SchemeDetailCancelObj> SchemeDetailCancelObjs { get; set; }
-        public string AlgoOrdId { get; set; }
+        public int AlgoOrdId { get; set; }
         public string BrokerNo { get; set; }
-        public string BsFlag { get; set; }
-        public string MarketNo { get; set; }
-        public string MarketNoItem { get; set; }
-        public string SchemeDetailCancelObj { get; set; }
-        public string SchemeId { get; set; }
+        public char BsFlag { get; set; }
+        public char MarketNo { get; set; }
+        public int MarketNoItem { get; set; }
+        public List<long> SchemeDetailCancelObj { get; set; }
+        public int SchemeId { get; set; }
         public string StockAccount { get; set; }
-        public string SubmittedNumber { get; set; }
+        public int SubmittedNumber { get; set; }
     }
     /// <summary>
     /// One detail of a cancel: StockCode and MarketNo are required when cancelling a whole
@@ -63,7 +63,7 @@ namespace Bribebex.TradeApi
         /// 市场标识强
         /// 算法批次撤单请求时必须有
         /// </summary>
-        public string MarketNo { get; set; }
+        public char MarketNo { get; set; }
         /// <summary>
         /// 是否撤单后自动丢弃"丢弃批次"标志位
         /// </summary>

@@ -16,6 +16,6 @@ namespace Bribebex.TradeApi
         /// 标的编号
         /// </summary>
         public string SchemeInsCode { get; set; }
-        public string SchemeDetailCancelStatusOBJ { get; set; }
+        public System.Collections.Generic.List<SchemeDetailCancelStatus> SchemeDetailCancelStatusOBJ { get; set; }
     }
 }

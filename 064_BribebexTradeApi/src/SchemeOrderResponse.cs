@@ -67,6 +67,6 @@ namespace Bribebex.TradeApi
             get { return _schemeInsCodes; }
             set { _schemeInsCodes = value; }
         }
-        public string OperationErrorInfoOBJ { get; set; }
+        public System.Collections.Generic.List<OperationErrorInfo> OperationErrorInfoOBJ { get; set; }
     }
 }

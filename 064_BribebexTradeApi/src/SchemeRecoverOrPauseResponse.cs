@@ -46,6 +46,6 @@ namespace Bribebex.TradeApi
             get { return _schemeCode; }
             set { _schemeCode = value; }
         }
-        public string PauseReCntOBJ { get; set; }
+        public System.Collections.Generic.List<PausedSchemeInfo> PauseReCntOBJ { get; set; }
     }
 }

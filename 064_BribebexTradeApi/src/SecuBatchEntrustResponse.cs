@@ -62,9 +62,9 @@ namespace Bribebex.TradeApi
         public SecuBatchEntrustResponse() : base()
         {
         }
-        public string EntrustFailList { get; set; }
-        public string FailCount { get; set; }
-        public string SuccessCount { get; set; }
-        public string TotalEntrustCount { get; set; }
+        public System.Collections.Generic.List<string> EntrustFailList { get; set; } = new System.Collections.Generic.List<string>();
+        public int FailCount { get; set; }
+        public int SuccessCount { get; set; }
+        public int TotalEntrustCount { get; set; }
     }
 }

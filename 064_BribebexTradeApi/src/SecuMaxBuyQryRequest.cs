@@ -193,7 +193,7 @@ namespace Bribebex.TradeApi
         public string EtfTransFundamt { get; set; }
         public string Ext1 { get; set; }
         public string FundOrderId { get; set; }
-        public string NeedAutoQueryStktInfo { get; set; }
+        public char NeedAutoQueryStktInfo { get; set; }
         public string NetDeltaOpenQty { get; set; }
         public string ShBondOrderqty { get; set; }
         public string TradeAmount { get; set; }

@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
         public double EntrustPrice { get; set; }
         public string ExchangeType { get; set; }
         public string MarketNo { get; set; }
-        public string SchemeCode { get; set; }
+        public long SchemeCode { get; set; }
         public string StockCode { get; set; }
     }
 }

@@ -105,7 +105,7 @@ namespace Bribebex.TradeApi
             }
         }
         #endregion
-        public string AlgoEntrustWithdrawObj { get; set; }
+        public System.Collections.Generic.List<AlgoEntrustWithdrawStatus> AlgoEntrustWithdrawObj { get; set; }
     }
 
     /// <summary>

@@ -216,6 +216,23 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
+        /// Calls the function and waits for it; the reply's result sets, or its error, come back
+        /// in the result instead of through the handlers.
+        /// </summary>
+        public async Task<UfxResult> CallAsyncAwait()
+        {
+            var result = new UfxResult();
+            UnPackerHandler = unpacker => result.ResponseData = new UfxResponseData(unpacker.PackerBuffer);
+            ExceptionHandler = ex =>
+            {
+                result.ErrorCode = ex is UfxException ufx ? ufx.ExceptionCode : ex is T2CommunicationException t2 ? t2.ErrorNo : Reply.S_ERROR;
+                result.ErrorMessage = ex.Message;
+            };
+            await Call();
+            return result;
+        }
+
+        /// <summary>
         /// 异步调用
         /// </summary>
         /// <param name="requestId"></param>

@@ -181,13 +181,12 @@ namespace Bribebex.PTrade.Stock
 
             SubscribeMessage<DealInfoUpdateMessage>(a =>
             {
-                // Only an update of type 3 rebuilds the list; other update types leave it as it
-                // is.
-                if (a.UpdateType == 3)
+                // Only a deal return rebuilds the list; other update types leave it as it is.
+                if (a.UpdateType == "DealReturn")
                 {
                     UpdateCollection();
                 }
-            }, a => a.FundAccount == SecuUser.FundAccount, ThreadOption.Background
+            }, a => a.FundAccount == SecuUser.FundAccount, ThreadOption.BackgroundThread
             );
 
             /// 初始换数据后更新成交列表数据
@@ -202,7 +201,7 @@ namespace Bribebex.PTrade.Stock
                 {
                     UpdateCollection();
                 }
-            }, null, ThreadOption.Background
+            }, null, ThreadOption.BackgroundThread
             );
 
             SubscribeMessage<TimingUpdateMessage>(a =>

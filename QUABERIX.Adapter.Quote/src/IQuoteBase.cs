@@ -45,6 +45,8 @@ namespace QUABERIX.Adapter.Quote
         Task SubscribeAsync(Subscription subscription);
         void CancelSubscribe(object subscriber);
         void CancelSubscribe(IEnumerable<QuoteCode> codes, object subscriber);
+        void CancelSubscribe(QuoteCode code, object subscriber);
+        void CancelSubscribe(string prodCode, string marketCode, object subscriber);
 
         QuoteSnapshot GetSnapshot(string prodCode, string marketCode, IList<string> fields = null, Action<Exception> errorHandler = null);
         IList<QuoteSnapshot> GetSnapshot(IEnumerable<QuoteCode> codes, IList<string> fields = null, Action<Exception> errorHandler = null);

@@ -220,6 +220,16 @@ namespace QUABERIX.Adapter.Quote
             Subscribe(codes, subscriber, SubscribeType.Unsubscribe);
         }
 
+        public void CancelSubscribe(QuoteCode code, object subscriber)
+        {
+            CancelSubscribe(new[] { code }, subscriber);
+        }
+
+        public void CancelSubscribe(string prodCode, string marketCode, object subscriber)
+        {
+            CancelSubscribe(new QuoteCode(prodCode, marketCode), subscriber);
+        }
+
         /// <summary>
         /// 期权指标计算后写回：按代码存入缓存，替换同一合约的旧指标。
         /// </summary>
@@ -371,7 +381,16 @@ namespace QUABERIX.Adapter.Quote
                 .Select(c => new UnderlyingCodeGroup
                 {
                     Underlying = c,
-                    Codes = products.Where(p => p.Underlying == c.ProdCode).Cast<QuoteCode>().ToList()
+                    Codes = products.Where(p => p.Underlying == c.ProdCode).Cast<QuoteCode>().ToList(),
+                    ProdCode = c.ProdCode,
+                    // 代码自身的标的：标的代码、标的类别，行情类别取代码的市场
+                    UnderlyingCodeArray = products.Where(p => p.ProdCode == c.ProdCode && p.MarketCode == c.MarketCode && !string.IsNullOrEmpty(p.Underlying))
+                        .Select(p => new UnderlyingCodeInfo
+                        {
+                            Underlying = p.Underlying,
+                            UnderlyingType = products.Where(u => u.ProdCode == p.Underlying).Select(u => u.PrdType).FirstOrDefault(),
+                            HqTypeCode = p.MarketCode
+                        }).ToList()
                 }).ToList();
         }
 

@@ -43,5 +43,15 @@ namespace QUABERIX.Adapter.Quote
     {
         public QuoteCode Underlying { get; set; }
         public List<QuoteCode> Codes { get; set; }
+        public string ProdCode { get; set; }
+        public List<UnderlyingCodeInfo> UnderlyingCodeArray { get; set; }
+    }
+
+    /// <summary>代码的一个标的。</summary>
+    public class UnderlyingCodeInfo
+    {
+        public string Underlying { get; set; }
+        public string UnderlyingType { get; set; }
+        public string HqTypeCode { get; set; }
     }
 }

@@ -175,9 +175,9 @@ namespace QUABERIX.Component.Quote
             int index = chart.Chart.GetTimeStampIndexNear(marker.DateTime);
             if (index < 0) return;
             bool buy = marker.TradeMarkerType.ToString().StartsWith("Buy");
-            var symbol = chart.Chart.CreateSymbolObject(buy ? SymbolType.Buy : SymbolType.Sell, marker.Id, 0, new Size(10, 10), buy ? Brushes.Red : Brushes.Green);
+            var symbol = chart.Chart.CreateSymbolObject(buy ? SymbolType.Buy : SymbolType.Sell, marker.Id.ToString(), 0, new Size(10, 10), buy ? Brushes.Red : Brushes.Green);
             symbol.SetXYValues(index, marker.Price, index, marker.Price);
-            _keys.GetOrCreateValue(chart).Add(marker.Id);
+            _keys.GetOrCreateValue(chart).Add(marker.Id.ToString());
             chart.Chart.Update();
         }
 

@@ -105,6 +105,12 @@ namespace QUABERIX.Component.Quote
     /// <summary>图上一个交易标记的右键菜单项。</summary>
     public class TradeMarkerContextMenu
     {
+        public TradeMarkerContextMenu(string header, Action<TradeMarker> action)
+        {
+            Header = header;
+            Action = action;
+        }
+
         public string Header { get; set; }
         public Action<TradeMarker> Action { get; set; }
     }
@@ -119,7 +125,7 @@ namespace QUABERIX.Component.Quote
 
         public TradeMarker(TradeMarkerType tradeMarkerType, DateTime dateTime, double price, Point offset, string detail)
         {
-            Id = Guid.NewGuid().ToString();
+            Id = Guid.NewGuid();
             TradeMarkerType = tradeMarkerType;
             DateTime = dateTime;
             Price = price;
@@ -128,7 +134,7 @@ namespace QUABERIX.Component.Quote
             ContextMenuList = new List<TradeMarkerContextMenu>();
         }
 
-        public string Id { get; private set; }
+        public Guid Id { get; private set; }
         public TradeMarkerType TradeMarkerType { get; private set; }
         public DateTime DateTime { get; private set; }
         public double Price { get; private set; }

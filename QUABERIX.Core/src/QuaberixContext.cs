@@ -26,6 +26,9 @@ namespace QUABERIX.Core
 
         public static IQuoteBase QuoteAdapter { get; set; }
 
+        /// <summary>交易适配器，登录后设入</summary>
+        public static TradeAdapter TradeAdapter { get; set; }
+
         /// <summary>资讯适配器，由 InitInformationAdapter 按配置创建；未配置时为 null</summary>
         public static IInformationAdapter InformationAdapter { get; private set; }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using QUABERIX.Adapter.Communication;
 
 namespace QUABERIX.Engine.BackTesting
 {
@@ -31,6 +33,20 @@ namespace QUABERIX.Engine.BackTesting
         public virtual IList<StrategyKLineInfo> GetKLineByRange(string prodCode, string marketCode, DateTime startDateTime, DateTime endDateTime)
         {
             return new List<StrategyKLineInfo>();
+        }
+
+        /// <summary>
+        /// 登录后交来量化服务的会话 Cookie：放入共享的登录凭据（保留机构代码），引擎再按当前配置重新初始化。
+        /// </summary>
+        public virtual void UpdateCookie(List<Cookie> cookies)
+        {
+            var container = new CookieContainer();
+            foreach (var cookie in cookies)
+            {
+                container.Add(cookie);
+            }
+            Authentication.Instance.Credential = new Credential { CookieContainer = container, OrgCode = Authentication.Instance.Credential?.OrgCode };
+            Initialize();
         }
 
         public string GetConfig(string key)

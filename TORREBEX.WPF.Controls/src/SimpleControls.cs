@@ -160,6 +160,16 @@ namespace TORREBEX.WPF.Controls
             CheckedItem = SelectedItem;
         }
 
+        /// <summary>
+        /// The text typed in the editable box.
+        /// </summary>
+        public string InnerText => Text ?? string.Empty;
+
+        /// <summary>
+        /// The length of a full code, at which a searcher stops.
+        /// </summary>
+        public int TextMaxLenth { get; set; } = 6;
+
         public event TextChangedEventHandler TextChanged
         {
             add { AddHandler(TextChangedEvent, value); }

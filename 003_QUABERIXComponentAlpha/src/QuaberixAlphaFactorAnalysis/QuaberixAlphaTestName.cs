@@ -20,6 +20,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using PinYin = QUABERIX.Common.Models.PinYin;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
 {

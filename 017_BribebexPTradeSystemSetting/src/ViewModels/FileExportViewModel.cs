@@ -10,7 +10,6 @@ using Bribebex.PTrade.SystemSetting.Models;
 using Bribebex.PTrade.Core;
 using System.Collections.ObjectModel;
 using System.Windows.Forms;
-using DevExpress.Xpf.Core.Serialization;
 using System.IO;
 using MessageBox = Bribebex.WPF.Core.MessageBox;
 

@@ -10,12 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Quote.Utility;
-using QUABERIX.Core.Foundation;
-using QUABERIX.Core.Message;
-using QUABERIX.Core.Model;
-using QUABERIX.Core.Server;
-using Bribebex.PTrade.Stock.Advance.Common;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 

@@ -4,7 +4,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using QUABERIX.Common.Models;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
-using Bribebex.Linker.Infrastructure.Enums;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.Core;
 

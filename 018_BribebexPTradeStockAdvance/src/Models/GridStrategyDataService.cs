@@ -409,7 +409,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         {
             var text = $"{user.FundAccount}_AlgoHis.json";
             var fileDate = 0;
-            var trades = DataHelper.LoadUserToolJsonData<Dictionary<string, GridStrategyEntrusts>>(text, ref fileDate, TypeNameHandling.None);
+            var trades = DataHelper.LoadUserToolJsonData<Dictionary<string, GridStrategyEntrusts>>(text, out fileDate, TypeNameHandling.None);
             // On the same day, orders saved earlier are matched against today's orders and
             // restored with their stage.
             if (user.InitDate == fileDate)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Threading;
 using System.Threading.Tasks;
+using TORREBEX.Log;
 
 using QUABERIX.Common.Models;
 
@@ -341,6 +342,13 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// 实例化 <see cref="GridStrategyInfo"/> 对象。
         /// </summary>
         /// <param name="tradeId">交易ID，用于标识交易者。</param>
+        /// <summary>
+        /// A new GridStrategyInfo created from the screen gets a fresh id; a saved one keeps its own.
+        /// </summary>
+        public GridStrategyInfo() : this(Guid.NewGuid().ToString("N"))
+        {
+        }
+
         [JsonConstructor]
         public GridStrategyInfo(string tradeId)
         {
@@ -350,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
         #region 交易逻辑
 
-        internal event ExecuteOrderEventHandler OnExecuteOrder;
+        internal event ExecuteOrderEventHandler GridTradeOrderRequired;
 
         private void Log(string msg, HSLogLevel level = HSLogLevel.Info)
         {
@@ -649,7 +657,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             order.EntrustBS = bs;
             order.EntrustAmount = amount;
             order.EntrustPrice = price;
-            OnExecuteOrder?.Invoke(this, new ExecuteOrderEventArgs(order));
+            GridTradeOrderRequired?.Invoke(this, new GridTradeOrderEventArgs(order));
             if (order.EntrustBS == '1')
             {
                 Log($"买入{order.EntrustAmount}@{order.EntrustPrice}", HSLogLevel.Info);
@@ -667,7 +675,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             order.EntrustType = '2';
             order.ExchangeType = entrust.ExchangeType;
             order.EntrustNo = entrust.EntrustNo;
-            OnExecuteOrder?.Invoke(this, new ExecuteOrderEventArgs(order));
+            GridTradeOrderRequired?.Invoke(this, new GridTradeOrderEventArgs(order));
             // Only the part before '&' is shown in the log.
             Log($"撤单{order.EntrustNo?.Split('&')[0]}", HSLogLevel.Info);
         }

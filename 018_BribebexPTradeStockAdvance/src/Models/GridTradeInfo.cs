@@ -6,15 +6,12 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Quote.Model;
 using Newtonsoft.Json;
 using Bribebex.PTrade.Algorithm;
 using Bribebex.PTrade.Core;
-using PTrade.Core.Models;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Commands;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
 using System.Linq.Expressions;
@@ -40,6 +37,13 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         private GridTradeParameter parameter;
 
         internal event EntrustCallback OnEntrust;
+
+        /// <summary>
+        /// A new GridTradeInfo created from the screen gets a fresh id; a saved one keeps its own.
+        /// </summary>
+        public GridTradeInfo() : this(Guid.NewGuid().ToString("N"))
+        {
+        }
 
         [JsonConstructor]
         public GridTradeInfo(string tradeId)
@@ -1461,7 +1465,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             }
 
             // 下单
-            this.OnEntrust?.Invoke(this, new OnEntrustArgs(order));
+            this.OnEntrust?.Invoke(this, new GridTradeOrderEventArgs(order));
 
             string msg = order.EntrustBS == EntrustBS.Buy ? "买单" : "卖单";
             WriteLog($"{msg}下单{order.EntrustAmount}@{order.EntrustPrice}成功", order.GridIndex);
@@ -1476,7 +1480,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             order.EntrustType = '2';
             order.ExchangeType = oldEntrust.ExchangeType;
             order.EntrustNo = oldEntrust.EntrustNo;
-            this.OnEntrust?.Invoke(this, new OnEntrustArgs(order));
+            this.OnEntrust?.Invoke(this, new GridTradeOrderEventArgs(order));
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             public override object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
             {
                 TEnum enumItem = default(TEnum);
-                if (EnumHelper.TryParse<TEnum>(text, ref enumItem))
+                if (EnumHelper.TryParse<TEnum>(text, out enumItem))
                 {
                     return enumItem;
                 }

@@ -380,7 +380,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 $"logs/fund/{user.FundAccount}/gridtradeplus/{user.AssetProp}OrderData.json";
             var orderDate = 0;
             var orders = DataHelper.LoadUserToolJsonData<Dictionary<GridId, List<string>>>(
-                path, ref orderDate, TypeNameHandling.None);
+                path, out orderDate, TypeNameHandling.None);
             // A file from the same trading day means a restart within that day. Saved entrust
             // numbers are matched against freshly queried entrusts.
             if (user.InitDate == orderDate)

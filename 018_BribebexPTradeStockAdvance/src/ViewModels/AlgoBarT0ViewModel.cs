@@ -1,7 +1,6 @@
 using Bribebex.WPF.Core;
 using System.ComponentModel.Composition;
 using Bribebex.TradeApi;
-using Stock.Advance.Models;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;

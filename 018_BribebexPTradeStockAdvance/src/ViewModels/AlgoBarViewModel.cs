@@ -2,12 +2,10 @@ using Bribebex.WPF.Core;
 using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System;
-using Stock.Advance.ViewModels;
 using Bribebex.TradeApi;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PBOXFAST.Infrastructure;
 using QUABERIX;
-using Stock.Advance;
 using Bribebex.PTrade.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

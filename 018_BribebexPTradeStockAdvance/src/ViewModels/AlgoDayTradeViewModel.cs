@@ -1,15 +1,8 @@
 using System.ComponentModel.Composition;
-using Bribebex.PTrade.Stock.Advance.API.Interface.Algo;
 using Bribebex.WPF.Controls;
-using PBOXFAST.Infrastructure.Mvp;
-using PTrade.Core.ViewModels;
-using Bribebex.Core.Extensions;
-using PBOXFAST.Infrastructure.Mvp.Presenter;
-using PBOXFAST.Infrastructure.Mvp.Disposables;
 using Bribebex.WPF.Core;
 using DevExpress.Xpf.Charts;
 using Bribebex.PTrade.Stock.Advance.Controls;
-using DevExpress.Xpf.CodeView;
 using Bribebex.Core;
 using Bribebex.PTrade.Core;
 using System.Windows;

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using QUABERIX.Common.Models;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Common;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

@@ -1,29 +1,16 @@
-using Bribebex.PTrade.Core.ViewModels;
-using Bribebex.WPF.Controls.Dialogs;
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
 using Bribebex.PTrade.Stock.Advance.Models;
-using Bribebex.PTrade.UIAuthrity.Dic;
-using Bribebex.Core.DynamicQueryable;
-using Bribebex.Plus.Core.API.Authority;
-using Bribebex.Plus.Core.API.SystemFramework;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Services;
-using Bribebex.PTrade.Core.AppContext;
 using Bribebex.PTrade.Core;
-using Bribebex.WPF.Controls.Views;
 using Bribebex.PTrade.Stock.Advance.Views;
 using Bribebex.Core;
 using TORREBEX.WPF.Controls;
-using QUABERIX.OMS.Manager.Client.Models;
-using TradeGos.ClientSide.Models;
-using Bribebex.PTrade.Stock.Advance.App;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -20,7 +20,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
     using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.PTrade.Core;
-    using Bribebex.PTrade.Core.Linq;
     using Bribebex.TradeApi;
 
     using Bribebex.WPF.Core;

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Algo;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

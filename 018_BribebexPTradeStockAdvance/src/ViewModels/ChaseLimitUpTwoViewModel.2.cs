@@ -1,13 +1,8 @@
 using TORREBEX.Log;
-using QUABERIX.Common.Components;
-using QUABERIX.Common.Extensions;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
-using QUABERIX.Core.Extensions;
-using QUABERIX.TaskSpace.Tasks;
 using Newtonsoft.Json;
 using Bribebex.PBOXFAST.Infrastructure;
-using PBOXFAST.WebApiClient;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -15,16 +10,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXPlus.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Messages.UserInfoMessages;
-using Bribebex.PTrade.Core.Utilities;
 using Bribebex.PTrade.Stock.Advance.Models;
-using Bribebex.PTrade.Stock.Algorithm;
-using Bribebex.PTrade.Stock.Algorithm.ChaseLimitUp;
 using Bribebex.TradeApi;
-using Bribebex.WPF.Controls.Trade;
-using Bribebex.WPF.Controls.Windows;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

@@ -14,7 +14,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Util;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Bribebex.TradeApi.Models;
-using QUABERIX.Component.Quote.Models;
 
 using System.Threading.Tasks;
 using System.Windows.Threading;
@@ -13,7 +11,6 @@ using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.WPF.Core;
 using Bribebex.Core;
 using TORREBEX.WPF.Core;
-using Bribebex.WPF.Controls.Windows;
 using System.Windows;
 using QUABERIX.Common.Models;
 using Bribebex.TradeApi;

@@ -1,7 +1,6 @@
 using TORREBEX.WPF.Core;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
-using QUABERIX.Component.Quote.WPF;
 using QUABERIX.Core;
 using Newtonsoft.Json;
 using System;

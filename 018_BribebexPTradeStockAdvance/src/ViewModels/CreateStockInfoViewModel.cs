@@ -11,7 +11,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
-using Bribebex.PTrade.Stock.Advance.Tools;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
 using System.Xml;

@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.TreeList;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Newtonsoft.Json;
@@ -13,9 +12,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Converters;
-using Bribebex.PBOXFAST.Infrastructure.Exceptions;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Component;
 using Bribebex.PTrade.Stock.Advance.Converters;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Stock.Advance.Properties;

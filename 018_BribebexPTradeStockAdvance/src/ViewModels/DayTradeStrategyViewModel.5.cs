@@ -1,5 +1,4 @@
 using Bribebex.PBOXFAST.Infrastructure.Converters;
-using Bribebex.PBOXFAST.Infrastructure.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

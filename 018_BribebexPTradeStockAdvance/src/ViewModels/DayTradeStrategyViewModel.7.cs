@@ -1,15 +1,9 @@
 using Newtonsoft.Json;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
-using Bribebex.Character.Core;
-using Bribebex.Character.Core.Helper;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Algorithm.DayTrade;
-using Bribebex.PTrade.Stock.Advance.Algorithm.SpSell;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Stock;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.ViewModel;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

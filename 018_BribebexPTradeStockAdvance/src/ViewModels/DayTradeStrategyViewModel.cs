@@ -12,7 +12,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using DevExpress.Xpf.Charts.Native;
 using DevExpress.Xpf.Grid;
 using NotificationWay = Bribebex.PBOXFAST.Infrastructure.NotificationWay;
 using MessageBox = Bribebex.WPF.Core.MessageBox;

@@ -2,7 +2,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
-using Bribebex.PTrade.Stock.Advance.Services;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using QUABERIX.Common.Models;

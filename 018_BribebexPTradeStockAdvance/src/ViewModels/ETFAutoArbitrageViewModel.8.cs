@@ -8,7 +8,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Common;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 

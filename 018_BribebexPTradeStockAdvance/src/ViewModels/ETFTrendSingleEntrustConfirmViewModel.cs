@@ -3,7 +3,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.Core;
-using Bribebex.PBOXFAST.Core;
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
 public class ETFTrendSingleEntrustConfirmViewModel : EntrustConfirmPlugin

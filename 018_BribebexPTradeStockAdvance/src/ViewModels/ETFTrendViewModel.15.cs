@@ -8,25 +8,12 @@ using DevExpress.Xpf.Grid;
 using Newtonsoft.Json;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using PTrade.Stock.Advance;
 using Bribebex.PBOXFAST.Infrastructure;
 using TORREBEX.Communication;
-using QUABERIX.App.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
-using Bribebex.WPF.Core.Command;
-using Bribebex.WPF.Core.Utils;
-using Bribebex.Core.Handler;
-using Bribebex.WPF.Controls.Controls;
 using System.Collections;
-using Microsoft.Win32;
 using System.Windows;
-using System.Windows.Interop;
-using Bribebex.WPF.Controls.Views;
-using Bribebex.PTrade.Algorithm.CommonModel.Entrust;
-using Bribebex.PTrade.Algorithm.CommonModel.Market;
-using Bribebex.PBOXFAST.Common;
-using Bribebex.WPF.Controls.UserControls;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -14,7 +14,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.MVVM;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

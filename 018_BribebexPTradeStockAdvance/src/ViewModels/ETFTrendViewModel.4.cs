@@ -5,12 +5,9 @@ using System.Threading.Tasks;
 using System.ComponentModel.Composition;
 
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Rabbitmq;
-using Bribebex.PBOXFAST.Infrastructure.Global;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Command;
 using D = System.Diagnostics.Debug;
 using PB = Bribebex.PBOXFAST.Infrastructure.PBHelper;
 using Cmd = Bribebex.PBOXFAST.Infrastructure.QuoteData;

@@ -13,12 +13,8 @@ using Bribebex.PTrade.Stock.Advance.Views;
 using System.Threading.Tasks;
 using System.ComponentModel.Composition;
 using Bribebex.Core;
-using Bribebex.WPF.Core.Controls;
-using System.Windows.Controls;
 using System.Windows.Interactivity;
-using Bribebex.Model.Core;
 using Newtonsoft.Json;
-using System.Windows.Threading;
 using TORREBEX.Plus;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

@@ -14,7 +14,6 @@ using Bribebex.WPF.Core;
 using Bribebex.Core;
 using System.Net.Http;
 using Newtonsoft.Json;
-using Bribebex.PBOXFAST.Infrastructure.Utils;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

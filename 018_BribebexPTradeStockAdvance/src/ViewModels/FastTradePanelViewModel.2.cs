@@ -17,7 +17,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.ViewModel;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

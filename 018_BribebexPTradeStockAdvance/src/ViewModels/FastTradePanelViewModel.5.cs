@@ -11,15 +11,12 @@ using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using System.Windows;
-using Bribebex.PBOXFAST.Infrastructure.UIAutomation;
-using Bribebex.PBOXFAST.Infrastructure.CollectionFilter;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Component.Quote;
 using Bribebex.TradeApi;
 using System.Windows.Input;
 using Bribebex.PTrade.Stock.Advance.Controls;
-using Bribebex.PTrade.Stock.Advance.Views.Dialogs;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

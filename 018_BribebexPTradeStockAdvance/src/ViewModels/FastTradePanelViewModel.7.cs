@@ -15,9 +15,6 @@ using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
 using System.ComponentModel.Composition;
-using Bribebex.PTrade.Algorithm.Common;
-using Bribebex.PTrade.Algorithm.Entity;
-using Bribebex.PTrade.Algorithm.Interface;
 using MessageBox = Bribebex.WPF.Core.MessageBox;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

@@ -7,7 +7,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Messages;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.Algorithm.FastTrade;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

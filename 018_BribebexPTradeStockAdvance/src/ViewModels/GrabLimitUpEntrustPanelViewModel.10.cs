@@ -7,7 +7,6 @@ using System.Windows;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.ViewModels;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

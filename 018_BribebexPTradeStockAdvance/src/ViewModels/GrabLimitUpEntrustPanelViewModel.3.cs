@@ -1,4 +1,3 @@
-using QUABERIX.Common.Models.Base.Order;
 using QUABERIX.Component.Quote;
 using System;
 using System.Collections.Generic;
@@ -11,15 +10,8 @@ using Bribebex.WPF.Core;
 using System.ComponentModel.Composition;
 using Bribebex.Core;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Message;
-using Bribebex.WPF.Controls.Handler;
 using QUABERIX.Common.Models;
-using Bribebex.PBOXFAST.Trade.TradeEvents;
-using Bribebex.WPF.Core.ScreenManager;
-using CsvHelper.Configuration;
-using Bribebex.Core.Services;
 using DevExpress.Xpf.Core;
-using System.Windows.Controls;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -10,7 +10,6 @@ using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Util;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;

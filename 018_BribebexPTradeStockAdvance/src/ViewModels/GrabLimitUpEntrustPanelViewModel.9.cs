@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Extend;
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     public partial class GrabLimitUpEntrustPanelViewModel : ToolPlugin

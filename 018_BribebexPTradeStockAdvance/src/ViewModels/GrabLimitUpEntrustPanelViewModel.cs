@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.POCO;
 using TORREBEX.Log;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
@@ -12,16 +11,9 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.WPF.Core.Commands;
-using Bribebex.WPF.Controls.Behaviours;
-using Microsoft.Win32;
 using System.Windows;
-using Bribebex.WPF.Core.IOperationResult;
 using System.Windows.Forms;
-using Bribebex.WPF.Core.WindowContext;
 using System.Timers;
-using Bribebex.WPF.Controls.Views;
-using Bribebex.WPF.Controls.ViewModels;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

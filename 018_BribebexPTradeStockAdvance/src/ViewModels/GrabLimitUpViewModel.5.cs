@@ -11,10 +11,8 @@ using System.Timers;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Command;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.CommModels;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

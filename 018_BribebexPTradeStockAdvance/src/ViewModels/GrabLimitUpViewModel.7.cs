@@ -11,7 +11,6 @@ using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Helper;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Entity;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
@@ -15,8 +14,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Data;
 using System.Windows.Input;
-using Bribebex.PBOXFAST.Infrastructure.Tool;
-using Bribebex.PBOXFAST.Infrastructure.Enum;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

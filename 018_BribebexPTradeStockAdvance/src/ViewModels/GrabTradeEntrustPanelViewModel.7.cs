@@ -4,8 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using QUABERIX.Common.Models;
-using QUABERIX.Common.ViewModels;
-using QUABERIX.Common.Views;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.License;

@@ -19,9 +19,7 @@ using System.IO;
 using System.Windows.Threading;
 using DevExpress.Xpf.Grid;
 using System.Windows.Forms;
-using Bribebex.PTrade.Stock.Advance.ViewModels.CommandViewModel;
 using Bribebex.PTrade.Stock.Advance.Views;
-using Bribebex.PTrade.Stock.Advance.CommandViewModel;
 
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (!System.IO.File.Exists(file)) { return null; }
 
             var errorCode = 0;
-            var localEntrusts = DataHelper.LoadUserJsonData<System.Collections.Generic.Dictionary<string, GridStrategyEntrusts>>(file, ref errorCode, TypeNameHandling.None);
+            var localEntrusts = DataHelper.LoadUserJsonData<System.Collections.Generic.Dictionary<string, GridStrategyEntrusts>>(file, out errorCode, TypeNameHandling.None);
             // A file that cannot be read, or that holds no entry for this TradeId, is handled the
             // same as a day with no local records.
             if (localEntrusts == null || !localEntrusts.ContainsKey(tradeId))

@@ -723,7 +723,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 info.TradeStatus = GridTradeStatus.Stopped;
             }
 
-            info.SubscribeMessage(CreateSnapshotHandler);
+            info.OnEntrust += CreateSnapshotHandler;
             info.UpdateTradeName();
             QuoteHelper.SubscribeSnapshot(info.TradeCode, info.MarketCode, this);
         }
@@ -870,7 +870,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Parameter has to be set before InitCurrentGrid runs, since the grid is initialised
             // from it.
             info.InitCurrentGrid();
-            info.SubscribeMessage(CreateSnapshotHandler);
+            info.OnEntrust += CreateSnapshotHandler;
             TradeInfos.Add(info);
             TradeDictionary.TryAdd(info.TradeId, info);
             CurrentTradeInfo = info;
@@ -1301,7 +1301,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void CreateSnapshotHandler(IGridTradeInfo info, GridTradeOrderEventArgs a)
         {
             var param = ((GridTradeInfo)info).Parameter;
-            var order = a.TryGetValue();
+            var order = a.Order;
             // Withdraw requests are not registered with DataService; only placed orders are
             // tracked by request id.
             if (order.EntrustType == '0')

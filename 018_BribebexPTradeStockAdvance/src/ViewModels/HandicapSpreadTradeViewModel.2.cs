@@ -13,14 +13,12 @@ using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
-using Bribebex.PTrade.Stock.Advance.Protocols;
 using Bribebex.PTrade.Stock.Advance.Views;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls.Models;
 using System.Timers;
 using Newtonsoft.Json.Linq;
-using Bribebex.PTrade.Stock.Advance.Commons;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

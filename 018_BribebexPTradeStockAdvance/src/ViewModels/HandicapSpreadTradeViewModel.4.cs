@@ -6,14 +6,10 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Event;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Event;
-using Bribebex.WPF.Core.Model;
-using Bribebex.WPF.Core.Service;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using TORREBEX.Log;
 using TORREBEX.Plus;
 using TORREBEX.WPF.Core;
-using QUABERIX.Infrastructure.Protocols.BDTS;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using User = Bribebex.PBOXFAST.Infrastructure.User;

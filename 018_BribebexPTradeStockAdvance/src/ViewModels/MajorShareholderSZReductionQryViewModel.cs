@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
+using System.IO;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -10,12 +11,9 @@ using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Grids;
-using System.IO;
 using System.Text;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Bribebex.PTrade.Core.Helpers;
 using TORREBEX.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.Native;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;

@@ -10,7 +10,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
     using System.Windows.Input;
-    using Bribebex.iCore.License.Services;
     using Bribebex.WPF.Core;
 
     /// <summary>

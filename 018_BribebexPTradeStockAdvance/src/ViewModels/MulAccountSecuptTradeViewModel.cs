@@ -11,7 +11,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using TORREBEX.Plus.Runtime;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;

@@ -11,7 +11,6 @@ using System.ComponentModel.Composition;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
-using Bribebex.PBOXFAST.Infrastructure.Localization;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 

@@ -1,5 +1,4 @@
 using QUABERIX.Common.Models;
-using PTrade.Stock.Advance;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,7 +1,4 @@
 using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade;
-using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade.IK5Y;
-using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade.QuotaStrategy;
-using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade.TuiGuanSeng;
 using Bribebex.WPF.Core;
 using Bribebex.PTrade.Core;
 using System;

@@ -11,7 +11,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Mvvm;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

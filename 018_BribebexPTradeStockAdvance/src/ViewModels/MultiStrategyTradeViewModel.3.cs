@@ -25,8 +25,6 @@ using Bribebex.TradeApi;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Charts;
 using TORREBEX.Plus;
-using Bribebex.PTrade.Algorithm.IV;
-using System.ComponentModel.DataAnnotations;
 
 
 //多策略条件交易页面model

@@ -6,17 +6,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using Bribebex.TerminalAPI;
 
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Common;
-using Bribebex.PTrade.Stock.Advance.Constants;
 using Bribebex.PTrade.Stock.Advance.Converters;
-using Bribebex.PTrade.Stock.Advance.Helper;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade;
 
-using Newtonsoft.Json;
 using TORREBEX.Log;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;

@@ -7,14 +7,10 @@ using System.ComponentModel.Composition;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using Bribebex.PTrade.Algorithm.PendingOrders;
-using Bribebex.PTrade.Algorithm.PendingOrders.Advance;
-using Bribebex.PTrade.Algorithm.PendingOrders.TradeStrategies;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Core;
 using Bribebex.WPF.Core;
 using Timer = System.Timers.Timer;
 using System.Linq;
@@ -22,7 +18,6 @@ using TORREBEX.WPF.Core;
 using Bribebex.WPF.Controls;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
-using Bribebex.TradeApi.Common;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -1,4 +1,3 @@
-using PBOXFAST.Infrastructure.ComponentModel;
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
@@ -8,21 +7,13 @@ using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using System.Windows;
 using System.Windows.Threading;
-using Bribebex.PTrade.Core.Common;
-using Bribebex.PTrade.Core.ViewModels;
 using TORREBEX.Plus;
-using Microsoft.Win32;
-using Bribebex.PBOXFAST.Infrastructure.Linq;
-using System.Collections.Concurrent;
 using System.Linq.Expressions;
 using System.ComponentModel.DataAnnotations;
 using DevExpress.Xpf.Grid;
 using System.Security.Cryptography;
 using TORREBEX.WPF.Core;
 using TORREBEX.Log;
-using PTrade.Common;
-using Bribebex.PTrade.Advance.Models;
-using Bribebex.PTrade.Advance.Services;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -12,7 +12,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Events;
 using MessageBox = Bribebex.WPF.Core.MessageBox;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

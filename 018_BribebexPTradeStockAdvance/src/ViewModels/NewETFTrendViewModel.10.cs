@@ -7,16 +7,13 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Bribebex.PBOXFAST.Infrastructure.ControLib.Windows;
 using Bribebex.PBOXFAST.Infrastructure.Helper;
 using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Controls;
 using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
-using Bribebex.PBOXFAST.Infrastructure.Models.SecuAPI;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

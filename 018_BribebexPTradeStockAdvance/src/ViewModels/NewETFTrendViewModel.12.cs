@@ -9,17 +9,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Bribebex.Core;
-using Bribebex.HsFast.Framework.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Core;
-using Bribebex.PTrade.Stock.Advance.Component;
 using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Commands;
-using Bribebex.WPF.Core.Messages;
-using Bribebex.WPF.Core.Mvvm;
 using static Bribebex.PTrade.Core.Utility;
 using static Bribebex.PTrade.Stock.Advance.Component.Defines;
 

@@ -1,6 +1,5 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Libs;
 using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

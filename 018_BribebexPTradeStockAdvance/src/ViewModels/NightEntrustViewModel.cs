@@ -6,12 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.ViewModels;
 using Bribebex.Core;
 using Bribebex.PTrade.Stock.Advance.Views;
 using TORREBEX.Communication;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Controls.Managers;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

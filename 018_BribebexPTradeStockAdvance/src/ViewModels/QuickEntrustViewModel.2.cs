@@ -14,7 +14,6 @@ using QUABERIX.Core;
 using System.Runtime.CompilerServices;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using QUABERIX.Core.Interface;
 using Bribebex.WPF.Core;
 using Bribebex.Core;
 using TORREBEX.WPF.Core;
@@ -22,8 +21,6 @@ using System.Reflection;
 using Bribebex.TradeApi;
 using Bribebex.PTrade.Algorithm;
 using static Bribebex.PTrade.Core.CalTool;
-using Bribebex.PTrade.Core.Model;
-using Bribebex.PTrade.Core.UI;
 using TORREBEX.Plus;
 using TORREBEX.Communication;
 

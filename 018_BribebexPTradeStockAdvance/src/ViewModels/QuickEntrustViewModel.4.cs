@@ -1,7 +1,5 @@
-using DevExpress.Mvvm.Native;
 using System;
 using System.ComponentModel.Composition;
-using DevExpress.Xpf.Data;
 using TORREBEX.Log;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -10,11 +8,8 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.Core.EntrustInputCheck;
-using System.Threading.Tasks;
 using Bribebex.Core;
 using QUABERIX.Common.Models;
-using Bribebex.PTrade.SmoothFlash.Properties;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

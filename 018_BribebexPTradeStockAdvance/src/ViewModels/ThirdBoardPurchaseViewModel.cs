@@ -11,7 +11,6 @@ using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
-using Bribebex.PTrade.Stock.Advance.Views.Dialogs;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

@@ -3,18 +3,8 @@ using System.Collections.ObjectModel;
 using Bribebex.PTrade.Core;
 using System.Windows.Input;
 using Bribebex.WPF.Core;
-using Bribebex.PTrade.Adhesion;
-using Bribebex.PTrade.Quote;
-using Bribebex.Quote;
-using Bribebex.Algorithm;
-using Bribebex.PTrade.Adhesion.Ctp;
-using Bribebex.PTrade.Core.TradeApi;
-using Bribebex.Core.TradeData;
-using Bribebex.TradeApi.Model;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.Core;
-using PBOXFAST.Core;
-using Bribebex.TradeApi.Contract;
 using Bribebex.PTrade.Stock.Advance.Models;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

@@ -11,11 +11,9 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Advance.Common;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Stock.Advance.Properties;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Commands;
 using Thread = System.Threading.Thread;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels

@@ -1,8 +1,5 @@
 using DevExpress.Mvvm;
 using QUABERIX.Adapter.Quote;
-using QUABERIX.Adapter.Quote.Arguments;
-using QUABERIX.Adapter.Quote.Models;
-using QUABERIX.Common.Constants;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
@@ -10,7 +7,6 @@ using Bribebex.PTrade.Algorithm;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
-using Bribebex.PTrade.Stock.Advance.Utils;
 using Bribebex.PTrade.Stock.Advance.Views;
 using Bribebex.TradeApi;
 using System;
@@ -107,17 +103,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #endregion
 
         #region 视图模型字段
-        public IQueryPlugin QueryStockEntrust { get; set; }
-
-        public IQueryPlugin QueryStockDeal { get; set; }
-
-        // 持仓
-        public TimeMomentPositionViewModel QueryPosition { get; set; }
-
-        public ObservableCollection<IQueryPlugin> Plugins { get; set; }
-
-        public IQueryPlugin Plugin { get; set; }
-
         //成交提示语音消息文件名
         protected string EntrustSuccessSoundFile
         {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using Bribebex.PBOXFAST.Infrastructure;
 
 namespace Bribebex.PTrade.Stock.Basket.Models
 {

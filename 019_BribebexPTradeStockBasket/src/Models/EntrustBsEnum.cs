@@ -11,21 +11,21 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <summary>
         /// 证券买入
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("证券买入")]
         SecuBuy = 1,
 
         /// <summary>
         /// 证券卖出
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("证券卖出")]
         SecuSell = 2,
 
         /// <summary>
         /// 证券撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("证券撤单")]
         SecuWith = 3,
 
@@ -214,70 +214,70 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <summary>
         /// 港股通买入增强限价
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("港股通买入增强限价")]
         HKBuyLimit = 30,
 
         /// <summary>
         /// 港股通卖出增强限价
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("港股通卖出增强限价")]
         HKSellLimit = 31,
 
         /// <summary>
         /// 港股通买入竞价限价
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("港股通买入竞价限价")]
         HKBuyPrice = 32,
 
         /// <summary>
         /// 港股通卖出竞价限价
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("港股通卖出竞价限价")]
         HKSellPrice = 33,
 
         /// <summary>
         /// 债券质押入库
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券质押入库")]
         ImpawnIn = 34,
 
         /// <summary>
         /// 债券质押出库
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券质押出库")]
         ImpawnOut = 35,
 
         /// <summary>
         /// 港股通撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("港股通撤单")]
         HKWithdraw = 36,
 
         /// <summary>
         /// 盘后买入
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("盘后买入")]
         AHEntrustBuy = 37,
 
         /// <summary>
         /// 盘后卖出
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("盘后卖出")]
         AHEntrustSell = 38,
 
         /// <summary>
         /// 盘后撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("盘后撤单")]
         AHWithdraw = 39,
 
@@ -291,7 +291,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <summary>
         /// 期货撤单
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货撤单")]
         FutuWithdraw = 41,
 
@@ -305,252 +305,252 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <summary>
         /// 算法撤销
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("算法撤销")]
         AlgoWithdraw = 51,
 
         /// <summary>
         /// 算法暂停
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("算法暂停")]
         AlgoStop = 52,
 
         /// <summary>
         /// 算法恢复
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("算法恢复")]
         AlgoStart = 53,
 
         /// <summary>
         /// 期货投机开多
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货投机开多")]
         FutuSpecKD = 54,
 
         /// <summary>
         /// 期货投机平多
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货投机平多")]
         FutuSpecPD = 55,
 
         /// <summary>
         /// 期货投机开空
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货投机开空")]
         FutuSpecKK = 56,
 
         /// <summary>
         /// 期货投机平空
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货投机平空")]
         FutuSpecPK = 57,
 
         /// <summary>
         /// 期货套保开多
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套保开多")]
         FutuHedgKD = 58,
 
         /// <summary>
         /// 期货套保平多
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套保平多")]
         FutuHedgPD = 59,
 
         /// <summary>
         /// 期货套保开空
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套保开空")]
         FutuHedgKK = 60,
 
         /// <summary>
         /// 期货套保平空
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套保平空")]
         FutuHedgPK = 61,
 
         /// <summary>
         /// 期货套利开多
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套利开多")]
         FutuInteKD = 62,
 
         /// <summary>
         /// 期货套利平多
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套利平多")]
         FutuIntePD = 63,
 
         /// <summary>
         /// 期货套利开空
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套利开空")]
         FutuInteKK = 64,
 
         /// <summary>
         /// 期货套利平空
         /// </summary>
-        [EnumAssetProp(UserType.Futures)]
+        [EnumAssetProp(UserType.Futu)]
         [Description("期货套利平空")]
         FutuIntePK = 65,
 
         /// <summary>
         /// 三板转让买入
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("三板转让买入")]
         ThirdBoardBuy = 66,
 
         /// <summary>
         /// 三板转让卖出
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("三板转让卖出")]
         ThirdBoardSell = 67,
 
         /// <summary>
         /// 三板转让撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("三板转让撤单")]
         ThirdBoardWithdraw = 68,
 
         /// <summary>
         /// 大宗买入
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("大宗买入")]
         AgreementBuy = 69,
 
         /// <summary>
         /// 大宗卖出
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("大宗卖出")]
         AgreementSell = 70,
 
         /// <summary>
         /// 大宗撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("大宗撤单")]
         AgreementWithdraw = 71,
 
         /// <summary>
         /// 固收买入
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("固收买入")]
         IncomeBuy = 72,
 
         /// <summary>
         /// 固收卖出
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("固收卖出")]
         IncomeSell = 73,
 
         /// <summary>
         /// 固收撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("固收撤单")]
         IncomeWithdraw = 74,
 
         /// <summary>
         /// 深圳协议回购初始交易正回购
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳协议回购初始交易正回购")]
         ExtfinBpnBuy = 75,
 
         /// <summary>
         /// 深圳协议回购初始交易逆回购
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳协议回购初始交易逆回购")]
         ExtfinBpnSell = 76,
 
         /// <summary>
         /// 深圳协议回购购回交易正购回
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳协议回购购回交易正购回")]
         ExtfinBprBuy = 77,
 
         /// <summary>
         /// 深圳协议回购购回交易逆购回
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳协议回购购回交易逆购回")]
         ExtfinBprSell = 78,
 
         /// <summary>
         /// 深圳协议回购到期续做正回购
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳协议回购到期续做正回购")]
         ExtfinCbsBprBuy = 79,
 
         /// <summary>
         /// 深圳协议回购到期续做逆回购
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳协议回购到期续做逆回购")]
         ExtfinCbsBprSell = 80,
 
         /// <summary>
         /// 深圳协议回购委托撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳协议回购委托撤单")]
         ExtfinWithdraw = 81,
 
         /// <summary>
         /// 上海协议回购委托正回购
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("上海协议回购委托正回购")]
         SecBprBuy = 82,
 
         /// <summary>
         /// 上海协议回购委托逆回购
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("上海协议回购委托逆回购")]
         SecBprSell = 83,
 
         /// <summary>
         /// 上海协议回购委托撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("上海协议回购委托撤单")]
         SecBprWithdraw = 84,
 
         /// <summary>
         /// 算法策略下单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("算法策略下单")]
         Algo = 85,
 
         /// <summary>
         /// 算法策略撤销
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("算法策略撤销")]
         AlgoForced = 86,
 
@@ -592,133 +592,133 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <summary>
         /// 转融券出借
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("转融券出借")]
         RefStkLend = 92,
 
         /// <summary>
         /// 转融券出借撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("转融券出借撤单")]
         RefStkWithdraw = 93,
 
         /// <summary>
         /// Smart算法下单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("Smart算法下单")]
         SmartAlgoEntrust = 94,
 
         /// <summary>
         /// Smart算法撤销
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("Smart算法撤销")]
         SmartAlgoForced = 95,
 
         /// <summary>
         /// 转融券出借展期
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("转融券出借展期")]
         RefStkApply = 96,
 
         /// <summary>
         /// 债券协商委托
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券协商委托")]
         BondConsultEntrust = 97,
 
         /// <summary>
         /// 债券协商确认
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券协商确认")]
         BondConsultComfirm = 98,
 
         /// <summary>
         /// 债券点击报价委托
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券点击报价委托")]
         BondClickEntrust = 99,
 
         /// <summary>
         /// 债券点击报价回复
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券点击报价回复")]
         BondClickComfirm = 100,
 
         /// <summary>
         /// 债券询价委托
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券询价委托")]
         BondInquiryEntrust = 101,
 
         /// <summary>
         /// 债券询价报价
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券询价报价")]
         BondInquiryQuote = 102,
 
         /// <summary>
         /// 债券询价报价回复
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券询价报价回复")]
         BondInquiryQuoteQresp = 103,
 
         /// <summary>
         /// 债券竞买预约
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券竞买预约")]
         BondBidBook = 104,
 
         /// <summary>
         /// 债券竞买发起
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券竞买发起")]
         BondBidAsk = 105,
 
         /// <summary>
         /// 债券竞买应价
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("债券竞买应价")]
         BondBidAns = 106,
 
         /// <summary>
         /// 深圳债券现券撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("深圳债券现券撤单")]
         BondWithdraw = 107,
 
         /// <summary>
         /// 固收转股申报
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("固收转股申报")]
         IncomeBond = 108,
 
         /// <summary>
         /// 固收转股撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("固收转股撤单")]
         IncomeBondWithdraw = 109,
 
         /// <summary>
         /// 固收回售申报
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("固收回售申报")]
         IncomeBondPutback = 110,
 
@@ -726,7 +726,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <summary>
         /// 固收回售撤单
         /// </summary>
-        [EnumAssetProp(UserType.Stock)]
+        [EnumAssetProp(UserType.Secu)]
         [Description("固收回售撤单")]
         IncomePutbackWithdraw = 111,
     }

@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
             {
                 return desc.EnumUsertype;
             }
-            return UserType.个人投资者;
+            return UserType.Secu;
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using TORREBEX.Log;
-using PBOXFAST.Infrastructure.DataAccess;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Basket.Models

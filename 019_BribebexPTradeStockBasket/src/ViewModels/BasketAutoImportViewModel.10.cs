@@ -3,16 +3,12 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.PTrade.Algorithm;
 using TORREBEX.Communication;
-using TORREBEX.Infrastructure.Extension;
-using TORREBEX.Infrastructure.Service;
 using TORREBEX.Log;
 using TORREBEX.Plus.Helper;
 using TORREBEX.WPF.Core;
 using TORREBEX.WPF.Controls;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Bribebex.PBOXFAST.BLL;
-using Bribebex.PBOXFAST.DataAccess.Entity;
 using Bribebex.PBOXFAST.Infrastructure;
 using System;
 using System.Collections.Generic;
@@ -24,7 +20,6 @@ using System.Threading;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Bribebex.PTrade.Stock.Basket.ViewModels;
-using Bribebex.PBOXFAST.BLL.Tables;
 using System.Windows;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels

@@ -14,7 +14,6 @@ using Bribebex.PTrade.Stock.Basket.Views;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Domain;
 using TORREBEX.WPF.Controls;
 using System.Threading.Tasks;
 using QUABERIX.Common.Models;

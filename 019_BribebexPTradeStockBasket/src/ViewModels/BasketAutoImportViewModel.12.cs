@@ -4,7 +4,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Algorithm;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
-using Bribebex.PTrade.Stock.Basket.Plus;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using System;

@@ -5,12 +5,10 @@ using System.Windows.Interop;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Core.Helper;
-using Bribebex.PTrade.Stock.Basket.Helpers;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.PTrade.Stock.Basket.Views;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Message;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {

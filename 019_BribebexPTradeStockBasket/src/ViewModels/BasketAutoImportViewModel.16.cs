@@ -12,12 +12,9 @@ using TORREBEX.Log;
 using Microsoft.Win32;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Data;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
-using MenuItem = Bribebex.TradeApi.MenuItem;
-using ServiceContext = Bribebex.TradeApi.ServiceContext;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {

@@ -1,7 +1,6 @@
 using CsvHelper;
 using DevExpress.Xpf.Grid;
 using TORREBEX.Plus;
-using TORREBEX.Plus.Configuration;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using Microsoft.Win32;
@@ -20,17 +19,13 @@ using System.ServiceProcess;
 using System.Windows;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Exchange.ViewModels;
 using Bribebex.PTrade.Stock.Basket.Models;
-using Bribebex.PTrade.Stock.QuoteApi;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
 using DelegateCommand = Bribebex.WPF.Core.DelegateCommand;
 using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
 using SaveFileDialog = Microsoft.Win32.SaveFileDialog;
-using Bribebex.PBOXFAST.Trade.Services;
-using Bribebex.PTrade.Exchange.ViewModels.TradeFouc.AdaptedEntity;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {

@@ -8,7 +8,6 @@ using DevExpress.Xpf.Grid;
 using Microsoft.Win32;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.Core.Utils;
 using System.Collections.Concurrent;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels

@@ -14,13 +14,9 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Algorithm;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
-using Bribebex.PTrade.Stock.Basket.PartInterface;
-using Bribebex.PTrade.Stock.Basket.Utils;
 using Bribebex.WPF.Core;
 using static Bribebex.PBOXFAST.Infrastructure.LogHelper;
 using static Bribebex.PTrade.Core.FileHelper;
-using Bribebex.PTrade.Stock.Basket.HsipcUcf.ViewModels;
-using Bribebex.WPF.Core.Common;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {

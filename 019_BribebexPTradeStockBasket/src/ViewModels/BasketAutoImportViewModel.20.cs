@@ -1,7 +1,6 @@
 using TORREBEX.Log;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Basket.Dialogs;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

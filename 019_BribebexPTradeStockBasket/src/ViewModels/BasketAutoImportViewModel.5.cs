@@ -8,9 +8,6 @@ using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using System.ComponentModel.Composition;
 using Bribebex.WPF.Core;
-using Bribebex.PTrade.Algorithm.WPF.ViewModels;
-using Bribebex.PTrade.Stock.Basket.BLL;
-using Bribebex.PTrade.Stock.Basket.Enum;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.PTrade.Stock.Basket.Views;
 namespace Bribebex.PTrade.Stock.Basket.ViewModels

@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
-using Bribebex.PTrade.WPF.Plus;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

@@ -18,7 +18,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Algorithm;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
-using Bribebex.PTrade.Stock.Basket.Utils;
 using Bribebex.PTrade.Stock.Basket.Views;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;

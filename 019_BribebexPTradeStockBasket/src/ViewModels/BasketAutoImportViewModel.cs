@@ -16,15 +16,12 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using Bribebex.PBOXFAST.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Core.Helper;
 using Bribebex.PTrade.Core.Models;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Interface;
-using Bribebex.WPF.Controls.Dialogs;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels

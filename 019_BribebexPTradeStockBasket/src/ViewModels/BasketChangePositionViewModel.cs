@@ -1,15 +1,11 @@
 using TORREBEX.WPF.Controls;
 using QUABERIX.Common.Models;
-using QUABERIX.Core.Enum;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Controls.Grid;
-using Bribebex.WPF.Controls.MultiBinding;
-using Bribebex.WPF.Controls.Validation;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using PTrade.Core.Constants;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -8,7 +7,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using System.ComponentModel.Composition;
 using System.Windows;
-using Bribebex.PBOXFAST.Models;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {

@@ -1,4 +1,3 @@
-using Bribebex.PTrade.Core.ViewModels;
 using System;
 using System.ComponentModel.Composition;
 using System.Windows;
@@ -6,7 +5,6 @@ using DevExpress.Xpf.Grid;
 using TORREBEX.Log;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.CustomView;
 using Bribebex.PTrade.Core.Models;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.PTrade.Stock.Basket.Views;
@@ -15,7 +13,6 @@ using Bribebex.PTrade.Stock.Models;
 
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Controls.MessageBoxs;
 using Microsoft.VisualBasic;
 using System.Security.Cryptography;
 using Bribebex.WPF.Controls;

@@ -16,19 +16,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Bribebex.Core;
-using Bribebex.Core.Document.Excel;
 using Bribebex.Debug;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Plus;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.PTrade.Stock.Basket.ViewModels;
-using Bribebex.TradeApi.Entrust;
-using Bribebex.TradeApi.Models;
-using Bribebex.TradeApi.Trade;
-using Bribebex.Utils;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Helpers;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using TORREBEX.Log;
 using Newtonsoft.Json;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Stock.Service;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
@@ -652,14 +651,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     }
                 }
             }
-        }
-        /// <summary>
-        /// 初始化超价数量
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void Init()
-        {
-            OverPriceValue = SettingService.Read<double>(SettingKeys.BasketOverPriceValue);
         }
         /// <summary>
         /// 保证一键超价上限超价数量非空

@@ -1,7 +1,6 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Adapter.Quote;
 using QUABERIX.Component.Quote;
 using Bribebex.Core;
 using Bribebex.PTrade.Algorithm;

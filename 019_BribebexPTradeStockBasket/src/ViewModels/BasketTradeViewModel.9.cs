@@ -8,8 +8,6 @@ using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("BasketTradeViewModel", typeof(IPlugin))]
     public partial class BasketTradeViewModel : ToolPlugin
     {
         /// <summary>

@@ -19,8 +19,6 @@ using System.Windows.Threading;
 
 
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Grid.TreeList;
-using Bribebex.TradeApi.Attention;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.TradeApi.Dto;
 using Bribebex.WPF.Controls;
 
 namespace Bribebex.PTrade.Stock.Basket.Views

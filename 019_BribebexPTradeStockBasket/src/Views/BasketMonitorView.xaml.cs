@@ -5,7 +5,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using TORREBEX;
 using QUABERIX.Common.Models;
 using System.Linq.Expressions;
-using Bribebex.TradeApi.Infrastructure;
 using Bribebex.TradeApi;
 using QUABERIX.Common;
 using System.Data.Common;

@@ -8,7 +8,6 @@ using TORREBEX;
 using QUABERIX.Common;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
-using QUABERIX.Common.Controls;
 
 namespace Bribebex.PTrade.Stock.Basket.Views
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Web;
+using Bribebex.Core;
 
 namespace Bribebex.PTrade.Quantization.HttpRequest
 {

@@ -1,16 +1,9 @@
 using Newtonsoft.Json;
-using QUABERIX.Engine.QFormula.CodelessStrategy;
 using TORREBEX.Log;
-using QUABERIX.Tool.BackTestResultParser;
-using PBOXFAST.Infrastructure.Helpers;
-using PBOXFAST.Infrastructure.Security;
-using QUABERIX.Component.BackTesting.TemplateStrategy;
 using System.Collections.Generic;
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.PTrade.Quantization.Controls.ViewModel;
 using Bribebex.PTrade.Quantization.HttpRequest;
 using System.Net.Sockets;
-using Bribebex.Common.Models;
 
 namespace Bribebex.PTrade.Quantization.HttpRequest
 {

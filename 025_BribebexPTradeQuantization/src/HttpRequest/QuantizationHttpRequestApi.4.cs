@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.PTrade.Quantization.Operation;
-using Bribebex.PTrade.Trade;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 

@@ -7,10 +7,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
     using System.Runtime.CompilerServices;
     using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.PTrade.Quantization.Models;
-    using Bribebex.PTrade.Quantization.Utils;
     using Bribebex.TradeApi;
     using Bribebex.WPF.Core;
-    using Bribebex.WPF.Core.Domain;
 
     public partial class QuantizationHttpRequestApi : IHttpRequestApi
     {

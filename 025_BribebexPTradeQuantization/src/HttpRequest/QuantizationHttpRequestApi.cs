@@ -1,5 +1,3 @@
-using TORREBEX.Net.HttpRequest;
-using TORREBEX.WPF.Core.MVVM;
 using QUABERIX.Engine.QFormula;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -12,10 +10,7 @@ using System.Reflection;
 using System.Windows.Threading;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.Quantization.Infrastructure;
-using Bribebex.TradeApi.HttpRequest;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Consts;
 
 namespace Bribebex.PTrade.Quantization.HttpRequest
 {

@@ -1,7 +1,6 @@
 using System;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Request;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Net;

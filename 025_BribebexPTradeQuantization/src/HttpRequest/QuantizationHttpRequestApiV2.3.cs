@@ -1,5 +1,3 @@
-using HSCF.Task;
-using TORREBEX.Commom;
 using TORREBEX.Log;
 using Newtonsoft.Json;
 using QRCoder;
@@ -10,7 +8,6 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows;
-using Bribebex.PTrade.Quantization.Components;
 using Bribebex.PTrade.Quantization.Models;
 
 namespace Bribebex.PTrade.Quantization.HttpRequest

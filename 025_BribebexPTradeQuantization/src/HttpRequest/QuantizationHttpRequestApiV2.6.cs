@@ -1,7 +1,3 @@
-using TORREBEX.Network;
-using TORREBEX.Network.Http;
-using TORREBEX.Network.Http.Request;
-using TORREBEX.Network.Http.Response;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -12,8 +8,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using Bribebex.PTrade.Quantization.Models;
-using Status = TORREBEX.Network.Http.Response.Status;
-using Bribebex.PTrade.Quantization.Log;
 
 namespace Bribebex.PTrade.Quantization.HttpRequest
 {

@@ -13,7 +13,6 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
     using Bribebex.WPF.Core.Converters;
     using System.Web;
     using System.Windows;
-    using QUABERIX.Tool.CodeEditor.Views;
     using Bribebex.PBOXFAST.Infrastructure;
     using System.Security.Cryptography;
     using Microsoft.Win32;

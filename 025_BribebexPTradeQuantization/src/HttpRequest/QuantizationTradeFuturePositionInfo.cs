@@ -1,5 +1,3 @@
-using Bribebex.PTrade.Core.Framework;
-using Bribebex.PTrade.Quantization.Trade;
 using Newtonsoft.Json;
 
 namespace Bribebex.PTrade.Quantization.HttpRequest

@@ -1,5 +1,3 @@
-using Bribebex.PTrade.Core.Framework;
-using Bribebex.PTrade.Quantization.Trade;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 

@@ -1,6 +1,4 @@
-using Bribebex.PTrade.Contracts.Models;
 using Bribebex.PTrade.Quantization;
-using Bribebex.PTrade.Quantization.AlgoSets;
 using Bribebex.PTrade.Quantization.HttpRequest;
 
 

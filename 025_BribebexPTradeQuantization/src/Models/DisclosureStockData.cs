@@ -1,7 +1,6 @@
 using System.Windows;
 
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Controls.Validation;
 
 namespace Bribebex.PTrade.Quantization.Models {
   /// <summary>

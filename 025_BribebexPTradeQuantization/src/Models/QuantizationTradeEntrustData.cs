@@ -1,5 +1,4 @@
 using Bribebex.Core;
-using Bribebex.TradeApi.Entitys;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Quantization.Models

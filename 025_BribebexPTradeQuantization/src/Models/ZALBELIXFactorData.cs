@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Bribebex.PTrade.Contracts.Models;
 using Bribebex.PTrade.Quantization;
-using Bribebex.PTrade.Quantization.AlgoSets;
 using Bribebex.PTrade.Quantization.HttpRequest;
 
 namespace Bribebex.PTrade.Quantization.Models

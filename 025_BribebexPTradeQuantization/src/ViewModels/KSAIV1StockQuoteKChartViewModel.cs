@@ -4,17 +4,12 @@ using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Quantization.UsrControl;
-using Bribebex.WPF.Controls.StockQuote;
 using Bribebex.PTrade.Quantization.HttpRequest;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Windows;
 using Newtonsoft.Json;
-using Bribebex.Core.RESTWrapper.HttpRequest;
 using System.Timers;
-using ICSharpCode.AvalonEdit.Search;
-using DevExpress.Xpf.Grid.Themes;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

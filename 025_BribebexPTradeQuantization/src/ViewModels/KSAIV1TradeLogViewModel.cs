@@ -15,12 +15,8 @@ using Bribebex.PTrade.Quantization.Models;
 using QUABERIX.Core;
 using Bribebex.WPF.Core;
 using System.Threading;
-using Bribebex.PTrade.Quantization.Tools;
-using Bribebex.PTrade.Quantization.Codes.WrapClient;
-using Bribebex.PTrade.Quantization.Codes.Helpers;
 using System.Linq.Expressions;
 using System.Xml;
-using HttpHelper = Bribebex.PTrade.Quantization.Codes.Helpers.HttpHelper;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

@@ -10,9 +10,6 @@ using QUABERIX.Core;
 using QUABERIX.Common.Models;
 using Bribebex.WPF.Core;
 using System.Collections.ObjectModel;
-using Bribebex.PTrade.Quantization.Tools;
-using Bribebex.PTrade.Quantization.Codes.WrapClient;
-using Bribebex.PTrade.Quantization.Codes.Helpers;
 using System.Linq.Expressions;
 using Bribebex.WPF.Controls;
 

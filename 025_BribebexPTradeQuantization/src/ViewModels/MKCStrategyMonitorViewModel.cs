@@ -15,7 +15,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF;
-using Bribebex.WPF.Controls.Core;
 using Bribebex.WPF.Core;
 using Execute = Bribebex.WPF.Core.Execute;
 using Task = System.Threading.Tasks.Task;

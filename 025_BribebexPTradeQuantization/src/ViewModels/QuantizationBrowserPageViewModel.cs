@@ -6,7 +6,6 @@ using System.Windows;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using System.Net;
-using Bribebex.PTrade.Core.Extensions;
 using Newtonsoft.Json;
 
 namespace Bribebex.PTrade.Quantization.ViewModels

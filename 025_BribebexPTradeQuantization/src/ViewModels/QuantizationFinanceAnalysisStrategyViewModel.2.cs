@@ -11,16 +11,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     using System.Windows;
     using System.Windows.Input;
     using Bribebex.PBOXFAST.Infrastructure;
-    using Bribebex.PBOXFAST.Infrastructure.Parts.Quote;
-    using Bribebex.PBOXFAST.Infrastructure.Parts.Trade;
     using Bribebex.PTrade.Core;
-    using Bribebex.PTrade.Quantization.Helper;
     using Bribebex.PTrade.Quantization.Models;
-    using Bribebex.PTrade.Quantization.Models.FinancialAnalysis;
-    using Bribebex.PTrade.Quantization.Models.FinancialAnalysis.StrategyScreen;
-    using Bribebex.PTrade.Quantization.Static;
     using Bribebex.WPF.Core;
-    using Bribebex.WPF.Core.Helper;
 
     public partial class QuantizationFinanceAnalysisStrategyViewModel : Plugin
     {

@@ -13,7 +13,6 @@ using Bribebex.WPF.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Quantization.HttpRequest;
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.PTrade.Quantization.YJ;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

@@ -12,15 +12,10 @@ using Bribebex.PTrade.Core;
 
 using Bribebex.PTrade.Quantization.HttpRequest;
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.PTrade.Quantization.Rest;
 using System.Timers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QUABERIX.Engine.QFormula;
-using Bribebex.WPF.Controls.Services;
-using Bribebex.PTrade.Quantization.Commands;
-using Bribebex.PTrade.Quantization.Rest.ApiResponse;
-using ChartSample = Bribebex.PTrade.Quantization.HttpRequest.ChartSample;
 using QuantizationStatic = Bribebex.PTrade.Quantization.QuantizationStatic;
 
 namespace Bribebex.PTrade.Quantization.ViewModels

@@ -8,10 +8,8 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Views;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.ViewModels;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

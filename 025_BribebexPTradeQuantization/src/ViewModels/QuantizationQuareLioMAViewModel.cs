@@ -3,7 +3,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using System.Runtime.CompilerServices;
 using System.Timers;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Config;
 using Bribebex.WPF.Core;
 using Bribebex.PTrade.Quantization.Models;
 namespace Bribebex.PTrade.Quantization.ViewModels

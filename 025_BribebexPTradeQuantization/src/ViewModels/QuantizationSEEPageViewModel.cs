@@ -3,7 +3,6 @@ using Bribebex.WPF.Core;
 using Bribebex.PTrade.Core;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Core.Extensions;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

@@ -13,6 +13,8 @@ using QUABERIX.Engine.BackTesting;
 using Bribebex.PTrade.Quantization;
 using Timer = System.Threading.Timer;
 
+using ResultModel = Bribebex.PTrade.SmartInvest.ResultModel;
+
 namespace Bribebex.PTrade.Quantization.ViewModels
 {
     /// <summary>

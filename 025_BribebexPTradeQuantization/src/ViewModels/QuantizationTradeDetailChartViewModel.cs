@@ -22,6 +22,8 @@ using QUABERIX.Core;
 using QUABERIX.Component.Quote;
 using System.Collections.ObjectModel;
 
+using ResultModel = Bribebex.PTrade.SmartInvest.ResultModel;
+
 namespace Bribebex.PTrade.Quantization.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]

@@ -1,6 +1,5 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.WPF.Controls.Messages;
 using Bribebex.WPF.Core;
 using System;
 

@@ -18,8 +18,6 @@ using Bribebex.PTrade.Quantization.HttpRequest;
 using System.ComponentModel.Composition;
 using TORREBEX.Log;
 using System.Windows.Threading;
-using Bribebex.PTrade.Quantization.Handle;
-using QUABERIX.Core.Models;
 
 namespace Bribebex.PTrade.Quantization.ViewModels {
   [PartCreationPolicy(CreationPolicy.NonShared)]

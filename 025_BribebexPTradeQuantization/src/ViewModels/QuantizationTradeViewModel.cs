@@ -6,7 +6,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.PTrade.Quantization.Handle;
 using Bribebex.PTrade.Core;
 
 namespace Bribebex.PTrade.Quantization.ViewModels {

@@ -12,7 +12,6 @@ using Bribebex.PTrade.Quantization.Models;
 using Bribebex.PTrade.Quantization.HttpRequest;
 
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.Trade.Api;
 
 using System.Reflection;
 using Bribebex.WPF.Core;

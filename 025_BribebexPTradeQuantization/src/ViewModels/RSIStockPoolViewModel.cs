@@ -1,6 +1,5 @@
 #region using
 using QUABERIX.Common.Models;
-using QUABERIX.Common.Tools;
 using QUABERIX.Core;
 using System;
 using System.Collections.Generic;
@@ -10,17 +9,10 @@ using System.Collections.ObjectModel;
 using System.Xml.Linq;
 using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Common;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.I18N;
-using Bribebex.PTrade.Quantization.Common;
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.PTrade.Quantization.Utils;
-using Bribebex.PTrade.Quantization.QuantCore.Core;
 using Bribebex.WPF.Core;
-using QUABERIX.Component.BackTesting.ViewModels;
 using Bribebex.PTrade.Quantization.Views;
-using Bribebex.TradeApi.Models;
 using System.ComponentModel.Composition;
 #endregion
 namespace Bribebex.PTrade.Quantization.ViewModels

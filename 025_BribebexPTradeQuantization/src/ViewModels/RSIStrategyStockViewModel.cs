@@ -10,8 +10,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Constant;
-using Bribebex.WPF.Core.ExtendedInterface;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using System.Linq.Expressions;

@@ -11,7 +11,6 @@ using Bribebex.TradeApi;
 using QUABERIX.Common.Models;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Implement.Service;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.PTrade.Quantization.HttpRequest;
 using Event = Bribebex.WPF.Core.PubSubEvent<Bribebex.PBOXFAST.Infrastructure.RSIStrategyMessage>;

@@ -17,7 +17,6 @@ using Bribebex.WPF.Core;
 using System.ComponentModel.Composition;
 using System.IO.Compression;
 using System.IO;
-using TORREBEX.Commonality;
 using System.Windows.Forms;
 using MessageBox = Bribebex.WPF.Core.MessageBox;
 

@@ -22,13 +22,11 @@ using System.Windows.Media;
 using System.Windows.Ink;
 using QUABERIX.Core;
 using ICSharpCode.AvalonEdit;
-using Bribebex.PBOXFAST.Infrastructure.Events;
 using QUABERIX.Component.BackTesting;
-using QUABERIX.Engine.Common.Domain;
 using Bribebex.PBOXFAST.Infrastructure.Models;
-using Bribebex.PTrade.ViewModels.Common;
-using Bribebex.PBOXFAST.Infrastructure.Service;
 
+
+using ResultModel = Bribebex.PTrade.SmartInvest.ResultModel;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

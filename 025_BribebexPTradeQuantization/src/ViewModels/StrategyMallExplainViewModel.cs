@@ -10,11 +10,7 @@ using Bribebex.PBOXFAST.Infrastructure;
 using ICSharpCode.AvalonEdit;
 using QUABERIX.Core;
 using Bribebex.WPF.Controls;
-using QUABERIX.Engine.BackTesting.AlgorithmCenter;
-using Bribebex.PTrade.Quantization.ViewModels.IDE;
 using QUABERIX.Engine.BackTesting;
-using QUABERIX.Common.Log;
-using QUABERIX.Common.Domain;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

@@ -1,11 +1,7 @@
-using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
-using QUABERIX.Component.Quote.UserContext;
-using QUABERIX.Contract.Quote.Data;
 using QUABERIX.Core;
-using QUABERIX.Engine.Quote;
 using QUABERIX.Engine.QFormula;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

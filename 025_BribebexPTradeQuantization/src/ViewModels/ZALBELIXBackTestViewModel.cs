@@ -10,8 +10,6 @@ using Bribebex.PTrade.Quantization.HttpRequest;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.PTrade.Quantization.Views;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Helpers;
-using Bribebex.WPF.Core.Mvvm;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

@@ -7,10 +7,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     using System.Windows.Input;
     using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.PTrade.Core;
-    using Bribebex.PTrade.Quantization.Apis;
-    using Bribebex.PTrade.Quantization.Common;
     using Bribebex.PTrade.Quantization.HttpRequest;
-    using Bribebex.PTrade.Quantization.Macros;
     using Bribebex.PTrade.Quantization.Models;
     using Bribebex.WPF.Core;
 

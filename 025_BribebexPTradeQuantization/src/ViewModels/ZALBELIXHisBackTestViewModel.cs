@@ -9,10 +9,8 @@ using System.Threading.Tasks;
 using System;
 using Bribebex.PTrade.Quantization.HttpRequest;
 using TORREBEX.Log;
-using Bribebex.WPF.Controls.Windows;
 using System.Linq.Expressions;
 using Bribebex.PTrade.Quantization.ViewModels;
-using Bribebex.PTrade.Helpers;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

@@ -4,7 +4,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.ShellHelpers;
 
 namespace Bribebex.PTrade.Quantization.ViewModels
 {

@@ -2,7 +2,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 {
     using QUABERIX.Adapter.Quote;
     using QUABERIX.Common.Models;
-    using QUABERIX.Component.Quote.ViewModel;
     using QUABERIX.Core;
     using System;
     using System.Collections.Generic;

@@ -14,7 +14,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Quantization.HttpRequest;
 using Bribebex.PTrade.Quantization.Models;
-using Bribebex.PTrade.Quantization.ModuleAPI;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Quantization.ViewModels

@@ -5,7 +5,6 @@ using Bribebex.Core;
 using Bribebex.WPF.Core;
 using Bribebex.PTrade.Quantization.Models;
 using Newtonsoft.Json.Linq;
-using Bribebex.PTrade.Quantization.Models.BackTesting;
 using Bribebex.PBOXFAST.Infrastructure;
 using TORREBEX.WPF.Core;
 using TORREBEX.Log;
@@ -13,9 +12,7 @@ using DevExpress.Xpf.Core;
 using Bribebex.PBOXFAST.Infrastructure.Models;
 using Bribebex.PTrade.Quantization;
 using Bribebex.PTrade.Quantization.HttpRequest;
-using Bribebex.PTrade.Quantization.Models.StrategyMall;
 using System.Web;
-using HsLanguage;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

@@ -11,18 +11,14 @@ using DevExpress.Xpf.Editors.Settings;
 using Bribebex.PTrade.Quantization.HttpRequest;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Models;
-using Bribebex.PTrade.Quantization.Models.StrategyMall;
 using static Bribebex.WPF.Controls.CWindow;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using Bribebex.PTrade.Quantization.Models.BackTesting;
 using System.Windows.Controls;
 using System.Windows.Media.Media3D;
-using Bribebex.PBOXFAST.Infrastructure.Models.LocalStorage;
 using System.Web;
 using Microsoft.Win32;
 using DevExpress.Xpf.Core;
-using HsLanguage;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

@@ -2,10 +2,7 @@ using Bribebex.PTrade;
 using Bribebex.WPF.Controls;
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.PTrade.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.WPF.Extensions;
-using Bribebex.Core.Entitys;
 using Bribebex.WPF;
 using Bribebex.Core;
 

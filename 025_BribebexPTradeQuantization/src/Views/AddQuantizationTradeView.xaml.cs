@@ -1,6 +1,4 @@
 using QUABERIX.Core;
-using QUABERIX.Core.Utility;
-using QUABERIX.Engine.BackTesting.Adapter;
 using Bribebex.WPF.Controls;
 using System.Windows;
 using System.Windows.Controls;

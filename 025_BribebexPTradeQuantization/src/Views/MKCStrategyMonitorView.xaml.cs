@@ -6,24 +6,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using QUABERIX.Common.Models;
-using Bribebex.Core.Config;
-using Bribebex.Core.Quote;
-using Bribebex.Core.Utils.Extensions;
-using Bribebex.Core.Utils.EventAggregation;
-using Bribebex.PTrade.Core.Events;
 using Bribebex.PTrade.Core.Models;
-using Bribebex.PTrade.Core.Service;
 using Bribebex.WPF.Core;
-using Bribebex.PTrade.Core.Config;
-using Bribebex.PTrade.Core.Status;
-using Bribebex.PTrade.Core.Utils;
-using Bribebex.Core.Trade;
 using Bribebex.PTrade.Quantization.ViewModels;
-using Bribebex.PTrade.Quantization.Strategies.Py;
 using System.Windows.Controls.Primitives;
-using Bribebex.Core.Enums;
 using System.Windows.Media.Animation;
-using DevExpress.Utils;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

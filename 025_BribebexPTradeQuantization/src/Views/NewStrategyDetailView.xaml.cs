@@ -1,15 +1,11 @@
 using Bribebex.PTrade;
 using Bribebex.WPF.Controls;
 using System.Windows;
-using Bribebex.PTrade.Infrastructure;
 using System;
 using Bribebex.PTrade.Core;
 using System.Collections.Generic;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Extensions;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Models;
-using Bribebex.Tool.CodeEditor;
 using System.Windows.Controls;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.PBOXFAST.Infrastructure;

@@ -4,14 +4,7 @@ using QUABERIX.Tool.CodeEditor;
 using Bribebex.WPF.Controls;
 using ICSharpCode.AvalonEdit;
 using Bribebex.WPF.Core;
-using Bribebex.Core.Enums;
-using Bribebex.Core.Quote;
-using Bribebex.Core.Trade;
-using Bribebex.Core.Config;
-using Bribebex.Core.Utils.EventAggregation;
-using Bribebex.PTrade.Core.Events;
 using TORREBEX.Log;
-using Bribebex.PTrade.Core.Config;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

@@ -2,18 +2,10 @@ using QUABERIX.Tool.CodeEditor;
 using ICSharpCode.AvalonEdit;
 using System.Windows.Controls;
 using TORREBEX.Log;
-using Bribebex.PTrade.Quantization.Strategies;
-using Bribebex.Core.Config;
 using Bribebex.PTrade.Quantization.Properties;
-using Bribebex.PTrade.Core.Config;
-using Bribebex.Core.Config.PTradeConfigCommon;
 using Bribebex.PTrade.Quantization.ViewModels;
 using DevExpress.Xpf.Core;
-using ModulusFE.StockChartX;
-using Bribebex.PTrade.Core.Bases;
-using Bribebex.PTrade.Core.Utils;
 using DevExpress.Xpf.Editors;
-using Bribebex.Core.Command;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

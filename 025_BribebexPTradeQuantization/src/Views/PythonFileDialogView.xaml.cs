@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Editors;
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.PTrade.Quantization.Strategies;
 using Bribebex.PTrade.Quantization.ViewModels;
 using Bribebex.WPF.Controls;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Bribebex.WPF;
 using Bribebex.WPF.Core;
-using Bribebex.Tool.Core;
 using Bribebex.Core;
 namespace Bribebex.PTrade.Quantization.Views
 {

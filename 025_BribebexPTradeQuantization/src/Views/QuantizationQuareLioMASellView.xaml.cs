@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using QUABERIX.Common.Models.Security;
-using QUABERIX.Common.Models.Form;
-using QUABERIX.Common.Models.FormDesign;
-using QUABERIX.Common.Models.Trade;
 using QUABERIX.Common.Models;
 using DevExpress.Xpf.Editors;
 

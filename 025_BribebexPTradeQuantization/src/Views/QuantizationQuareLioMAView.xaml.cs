@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using QUABERIX.Common.Models.Security;
-using QUABERIX.Common.Models.Form;
 
 using DevExpress.Xpf.Editors;
 

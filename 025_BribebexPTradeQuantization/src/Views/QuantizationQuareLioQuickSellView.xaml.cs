@@ -3,8 +3,6 @@ using System.Windows.Controls;
 
 using Bribebex.WPF.Controls;
 
-using QUABERIX.Common.Models.Form;
-using QUABERIX.Common.Models.FormDesign;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 

@@ -3,15 +3,12 @@ using System.Windows.Controls;
 using Bribebex.WPF;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.WPF.Extensions;
 using Bribebex.PTrade.Core;
 using QUABERIX.Common.Models;
 using Bribebex.Core;
-using Bribebex.Tool.Core;
 using DevExpress.Xpf.Core;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Models;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

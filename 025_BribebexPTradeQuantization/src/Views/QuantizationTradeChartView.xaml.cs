@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using QUABERIX.Engine.BackTesting.Adapter;
 using System.Net.NetworkInformation;
 using QUABERIX.Core;
 

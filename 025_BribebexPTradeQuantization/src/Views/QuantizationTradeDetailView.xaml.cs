@@ -4,7 +4,6 @@ using Bribebex.WPF.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using QUABERIX.Core.Utility;
 
 
 namespace Bribebex.PTrade.Quantization.Views

@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Bribebex.Core;
-using Bribebex.Core.Collections;
 using DevExpress.Xpf.Bars;
-using QUABERIX.Common.Models.Grid;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

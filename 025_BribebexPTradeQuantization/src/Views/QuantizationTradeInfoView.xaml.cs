@@ -1,9 +1,5 @@
 using QUABERIX.Core;
-using QUABERIX.Core.Utility;
-using QUABERIX.Core.Utility.Bus;
-using Bribebex.PTrade.Quantization.Events;
 using Bribebex.PTrade.Quantization.ViewModels;
-using QUABERIX.Engine.BackTesting.Adapter;
 using System.Windows;
 using System.Windows.Controls;
 

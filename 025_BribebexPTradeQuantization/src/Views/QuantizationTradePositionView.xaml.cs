@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using QUABERIX.Core.Utility;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

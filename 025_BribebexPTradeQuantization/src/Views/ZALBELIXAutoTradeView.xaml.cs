@@ -5,8 +5,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.WPF.Core.Controls;
-using Bribebex.WPF.Core.Common;
 using Bribebex.PTrade.Quantization.ViewModels;
 using DevExpress.Xpf.Grid;
 using Bribebex.WPF.Controls;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using Bribebex.WPF.Core.Common;
-using Bribebex.WPF.Core.Controls;
 using Bribebex.PTrade.Quantization.ViewModels;
 
 namespace Bribebex.PTrade.Quantization.Views

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.WPF.Core.Controls;
-using Bribebex.WPF.Core.Common;
 using Bribebex.PTrade.Quantization.ViewModels;
 
 namespace Bribebex.PTrade.Quantization.Views

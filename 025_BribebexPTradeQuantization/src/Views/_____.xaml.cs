@@ -16,11 +16,9 @@ using System.Windows.Controls.Primitives;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.PTrade.Quantization.ViewModels;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.SuperWindow;
 using Bribebex.WPF.Core;
 using Control = System.Windows.Controls.Control;
 using DataFormats = System.Windows.DataFormats;
-using MenuItem = Bribebex.WPF.Controls.MenuItem;
 
 namespace Bribebex.PTrade.Quantization.Views
 {

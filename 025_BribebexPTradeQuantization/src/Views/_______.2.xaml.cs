@@ -1,7 +1,6 @@
 using System.Windows;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.SuperWindow;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;

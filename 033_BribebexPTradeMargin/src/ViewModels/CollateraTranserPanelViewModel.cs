@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Newtonsoft.Json;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Utility;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 

@@ -5,9 +5,7 @@ using Bribebex.WPF.Controls;
 using Bribebex.Core;
 using Bribebex.TradeApi;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Reports;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.WPF.Controls.Helpers;
 using System.ComponentModel.Composition;
 
 namespace Bribebex.PTrade.Margin.ViewModels

@@ -1,29 +1,18 @@
 namespace Bribebex.PTrade.Margin.ViewModels
 {
     using DevExpress.Mvvm;
-    using Microsoft.Practices.ObjectBuilder2;
     using System;
     using System.Runtime.CompilerServices;
     using System.Threading.Tasks;
     using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.PBOXFAST.Infrastructure.Enums;
     using Bribebex.PTrade.Core;
-    using Bribebex.PTrade.Core.ViewModels;
-    using Bribebex.PTrade.Models;
-    using Bribebex.PTrade.Quote;
-    using Bribebex.PTrade.Services.NeedNotMigrateToPBOXFAST.Models;
-    using Bribebex.PTrade.Services.NeedNotMigrateToPBOXFAST.QuoteEvent;
     using Bribebex.TradeApi;
-    using Bribebex.TradeApi.Enums;
     using Bribebex.WPF.Core;
-    using Bribebex.WPF.Core.Entities;
-    using Bribebex.WPF.Core.Interfaces;
     using DevExpress.Xpf.Core.Commands;
     using Bribebex.PTrade.Margin.Models;
     using Bribebex.PTrade.Margin.Views;
-    using CALVIRIX.PTrade.Quotation.UF20.Models;
     using Bribebex.PTrade.Core.Models;
-    using CALVIRIX.Tools.Extensions.Observable;
 
     public class MarginEntrustPanel : EntrustPanel
     {

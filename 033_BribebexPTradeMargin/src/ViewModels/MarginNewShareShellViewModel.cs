@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Common;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;

@@ -5,8 +5,6 @@ using Bribebex.TradeApi;
 
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Services;
-using Bribebex.WPF.Core.Models;
 
 using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;

@@ -9,12 +9,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
     using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.PTrade.Core;
-    using Bribebex.PTrade.Core.Controls;
-    using Bribebex.PTrade.Core.ViewModels;
     using Bribebex.TradeApi;
     using Bribebex.WPF.Controls;
     using Bribebex.WPF.Core;
-    using Bribebex.WPF.Core.Commands;
     /// <summary>
     /// Non-shared, so each opened screen gets its own instance, with its own subscription and
     /// capital record.

@@ -11,7 +11,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Models;
 
 namespace Bribebex.PTrade.Margin.ViewModels
 {

@@ -5,17 +5,11 @@ using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Margin.PagedCollection;
-using Bribebex.PTrade.Margin.Interfaces;
-using Bribebex.PTrade.Margin.Common;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Common.Grid;
 using DevExpress.Xpf.Grid;
 using TORREBEX.WPF.Controls;
-using Bribebex.WPF.Controls.Common;
-using PTrade.Core.Common;
 
 namespace Bribebex.PTrade.Margin.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Margin.Helpers;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Margin.ViewModels

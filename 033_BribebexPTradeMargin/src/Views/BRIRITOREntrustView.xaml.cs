@@ -1,5 +1,3 @@
-using PTrade.Base;
-using PTrade.Base.UIBase;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,19 +1,9 @@
 using System.Collections.Concurrent;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
-using Bribebex.Core.ClientModules.Core;
 
 using DevExpress.Xpf.Grid;
-using MessageBox = TorrebexWpfControls.Windows.MessageBox;
-using PTrade.Core.Constant;
-using Bribebex.Core.Constant;
-using Bribebex.Core.Event;
-using Bribebex.Core.Services.QuoteServices;
-using Bribebex.Core.Services.ServicesCommand.CommandServices;
 using Bribebex.PTrade.Margin;
-using Bribebex.PTrade.Margin.ClientModules.Margin.Adapters;
-using Bribebex.PTrade.Margin.ClientModules.Margin.Models;
-using Bribebex.PTrade.Margin.Commands;
 
 namespace Bribebex.PTrade.Margin.Views
 {

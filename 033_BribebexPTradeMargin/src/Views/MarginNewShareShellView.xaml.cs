@@ -1,16 +1,8 @@
-using Bribebex.Core.ClientModules.Core;
 using System.Collections.Concurrent;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 
 using DevExpress.Xpf.Grid;
-using MessageBox=TorrebexWpfControls.Windows.MessageBox;
-using Bribebex.Core.Constant;
-using Bribebex.Core.Event;
-using Bribebex.Core.Services.QuoteServices;
-using Bribebex.Core.Services.ServicesCommand.CommandServices;
-using Bribebex.PTrade.Margin.ClientModules.Margin.Adapters;
-using Bribebex.PTrade.Margin.Commands;
 
 namespace Bribebex.PTrade.Margin.Views
 {

@@ -1,10 +1,6 @@
-using QUABERIX.QueryModules.Common;
 using Newtonsoft.Json.Linq;
 using System.Windows;
-using Bribebex.Core.Logger;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Controllers;
-using Bribebex.PTrade.Core.Messaging;
 
 namespace Bribebex.PTrade.Margin.Views
 {

@@ -2,22 +2,15 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using Bribebex.WPF.Core.ViewModels;
 using System.ComponentModel.Composition;
 using Bribebex.Core;
 using Bribebex.TradeApi;
 using QUABERIX.Common.Models;
-using Bribebex.WPF.Core.Infrastructure;
 using Bribebex.WPF.Controls;
-using PTrade.Core.Domain;
-using PTrade.Core.Service;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Controls.IndependentControls;
-using QUABERIX.Core.CoreInterface;
 using QUABERIX.Adapter.Quote;
 using DevExpress.Xpf.Grid;
 using Newtonsoft.Json;
-using Bribebex.WPF.Core.Controllers;
 using Bribebex.PBOXFAST.Infrastructure;
 
 

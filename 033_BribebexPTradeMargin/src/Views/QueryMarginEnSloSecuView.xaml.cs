@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Bribebex.WPF.Core.Utility;
 
 namespace Bribebex.PTrade.Margin.Views
 {

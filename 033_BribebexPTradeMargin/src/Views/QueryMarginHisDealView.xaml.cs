@@ -1,10 +1,5 @@
 using System.Windows.Controls;
-using AlnoNex.CF.Collections.Generic;
 using Bribebex.Core;
-using Bribebex.Core.Contract;
-using Bribebex.PTrade.Core.BLL;
-using Bribebex.PTrade.Core.CodeRule;
-using Bribebex.TradeApi.Models.TradeMsgHand;
 
 namespace Bribebex.PTrade.Margin.Views
 {

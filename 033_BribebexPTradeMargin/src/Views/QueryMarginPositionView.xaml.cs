@@ -2,12 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using PTrade.Common.Utility;
-using PTrade.Common.WPF.UI.Helper;
 using Bribebex.PTrade.Core;
-using PTrade.Core.DataPersist.Entities;
-using Bribebex.PTrade.Featrues.Common;
-using Bribebex.PTrade.Featrues.Common.ViewModel;
 
 namespace Bribebex.PTrade.Margin.Views
 {

@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Menu.Instrument.Models
 			}
 			set
 			{
-				SetValue(() => IsChecked, value, null);
+				SetValue(() => IsChecked, value);
 			}
 		}
 
@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Menu.Instrument.Models
 			}
 			set
 			{
-				SetValue(() => IsNew, value, null);
+				SetValue(() => IsNew, value);
 			}
 		}
 

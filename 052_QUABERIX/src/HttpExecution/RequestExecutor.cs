@@ -1,7 +1,7 @@
 using HttpResults;
 using Enums;
 using HttpRequests;
-using Strings;
+using QUABERIX.Community.Strings;
 using System;
 using System.IO;
 using System.Net;

@@ -1,7 +1,7 @@
 using HttpExecution;
 using HttpResults;
 using Enums;
-using Strings;
+using QUABERIX.Community.Strings;
 using System;
 using System.Collections.Specialized;
 using System.Diagnostics;

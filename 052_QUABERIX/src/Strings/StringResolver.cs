@@ -1,4 +1,4 @@
-namespace Strings
+namespace QUABERIX.Community.Strings
 {
     /// <summary>
     /// Stand-in for the hidden string table: nothing is decoded; each index gives an opaque token

@@ -9,9 +9,6 @@ using Bribebex.PBOXFAST.BaseUI;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.Quote.Models;
-using Bribebex.PBOXFAST.BaseUI.Util;
-using Bribebex.PBOXFAST.BaseUI.Views;
 
 namespace Bribebex.PTrade.Account.ViewModels
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-using Bribebex.PTrade.Stock.Resources;
 using Bribebex.WPF.Core.MarkupExtensions;
 
 namespace Bribebex.PTrade.Stock.Converters

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Media;
 using System.Windows.Data;
-using Bribebex.PTrade.Stock.Resources;
 using Bribebex.WPF.Core.MarkupExtensions;
 using System.Windows;
 

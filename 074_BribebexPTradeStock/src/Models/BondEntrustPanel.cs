@@ -1,7 +1,6 @@
 using QUABERIX.Core;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.PackData;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using System;

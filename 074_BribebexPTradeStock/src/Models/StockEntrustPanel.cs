@@ -3,7 +3,6 @@ using System;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using static Bribebex.PBOXFAST.Infrastructure.SettingService;

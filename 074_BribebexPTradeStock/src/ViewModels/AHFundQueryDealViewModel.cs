@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.TradeApi;
 using Bribebex.PTrade.Core;
-using Bribebex.TradeApi.Utils;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.ViewModels

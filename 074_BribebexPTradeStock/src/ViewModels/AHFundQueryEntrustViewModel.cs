@@ -165,7 +165,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Only timer signals for this user's fund account trigger a refresh, and the handler
             // runs on the UI thread because it rebuilds the bound collection.
-            EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe(async a => { await OnRefresh(); }, message => message.FundAccount == SecuUser.FundAccount, ThreadOption.UiThread);
+            EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe(async a => { await OnRefresh(); }, message => message.FundAccount == SecuUser.FundAccount, ThreadOption.UIThread);
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.SecurityModels;
 using Bribebex.TradeApi;
 using System.ComponentModel.Composition;
 

@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Ioc;
-using Bribebex.WPF.Core.MVVM;
 using Bribebex.WPF.Controls;
 using Bribebex.TradeApi;
 using Bribebex.Core;

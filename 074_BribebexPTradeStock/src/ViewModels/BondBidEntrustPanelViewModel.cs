@@ -7,7 +7,6 @@ namespace Bribebex.PTrade.Stock.ViewModels
     using Bribebex.WPF.Core;
     using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.Core;
-    using Bribebex.Core.Services;
     using Bribebex.PTrade.Core;
     using Bribebex.PTrade.Stock.Models;
     using Bribebex.TradeApi;
@@ -100,7 +99,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override async Task<bool> HandleShortcut(IShortcut shortcut)
         {
-            if (shortcut.Type == ShortcutType.StockCode)
+            if (shortcut.Type == Constant.SHORTCUT_TYPE_STOCK_CODE)
             {
                 if(shortcut is StockCodeShortcut scs)
                 {
@@ -123,7 +122,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
                 return false;
             }
-            else if(shortcut.Type == ShortcutType.FastEntrust)
+            else if(shortcut.Type == Constant.SHORTCUT_TYPE_FAST_ENTRUST)
             {
                 if(shortcut is FastEntrustShortcut s)
                 {
@@ -285,7 +284,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (string.IsNullOrEmpty(BondTraderInfo.TraderId))
             {
                 MessageBox.Info("交易员信息没有录入，请补全", "提示");
-                FocusedElement = FocusedElement.BondTraderInfo;
+                FocusedElement = FocusedElement.TraderId;
                 return false;
             }
 

@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (string.IsNullOrEmpty(this.BondTraderInfo.TraderId))
             {
                 MessageBox.Info("请先设置交易员.", "提示");
-                this.FocusedElement = FocusedElement.TraderName;
+                this.FocusedElement = FocusedElement.TraderId;
                 return;
             }
 

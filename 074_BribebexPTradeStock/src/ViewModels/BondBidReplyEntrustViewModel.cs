@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Only refresh messages whose GroupId matches this screen's GroupId trigger a reload,
             // so screens in other groups are not refreshed by them.
-            EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Subscribe(OnAHStockRefreshMessage, a => a.GroupId == GroupId);
+            EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Subscribe(a => OnAHStockRefreshMessage(a), a => a.GroupId == GroupId);
         }
 
         #endregion Overrides

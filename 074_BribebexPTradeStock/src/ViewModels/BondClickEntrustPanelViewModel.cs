@@ -52,14 +52,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// </summary>
         protected override async Task<bool> HandleShortcut(IShortcut shortcut)
         {
-            if (shortcut.Type == ShortCutType.CODE)
+            if (shortcut.Type == Constant.SHORTCUT_TYPE_STOCK_CODE)
             {
                 if (!(shortcut is StockCodeShortcut scs))
                     return false;
                 HandleCodeShortcut(scs);
                 return true;
             }
-            else if (shortcut.Type == ShortCutType.FASTENTRUST)
+            else if (shortcut.Type == Constant.SHORTCUT_TYPE_FAST_ENTRUST)
             {
                 if (!(shortcut is FastEntrustShortcut scs))
                     return false;
@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // code, price and amount are set.
             Task.Run(() =>
             {
-                FocusedElement = FocusedElement.OrderPrice;
+                FocusedElement = FocusedElement.EntrustPrice;
                 UpdateQuoteCode(cs.QuoteCode);
                 SetHandicapPrice(cs.Handicap);
                 // A null or non-positive amount keeps the current entrust amount. Rounding down to
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 if (cs.Amount > 0)
                 {
                     EntrustAmount =
-                        Utility.Round(cs.Amount.Value, EntrustAmountInterval, RoundType.Down);
+                        Utility.Round(cs.Amount.Value, EntrustAmountInterval, RoundType.Floor);
                 }
             });
         }
@@ -100,7 +100,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (shortcut.PositionRate != null && shortcut.PositionRate > 0 && EntrustAmountInterval > 0)
             {
                 int value = (EnableAmount * shortcut.PositionRate).CastTo(0);
-                EntrustAmount = Utility.Round(value, EntrustAmountInterval, RoundType.Down);
+                EntrustAmount = Utility.Round(value, EntrustAmountInterval, RoundType.Floor);
             }
         }
 
@@ -250,13 +250,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Fails when the market maker code is empty and puts focus on that field; the
             // counterparty is checked only after it.
             if (string.IsNullOrEmpty(BondTraderInfo.TraderId)) {
-                MessageBox.Info($"请输入做市商代码！", Constant.INFO);
-                FocusedElement = FocusedElement.MarketMakerCode;
+                MessageBox.Info($"请输入做市商代码！", "提示");
+                FocusedElement = FocusedElement.TraderId;
                 return false;
             }
             if (BondInvestorInfo == null)
             {
-                MessageBox.Info($"对手方账户代码错误！", Constant.INFO);
+                MessageBox.Info($"对手方账户代码错误！", "提示");
                 return false;
             }
             return true;

@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// </summary>
         private void Subscribe()
         {
-            EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Subscribe(OnRefreshMessage,
+            EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Subscribe(a => OnRefreshMessage(a),
                         Filter);
         }
 

@@ -199,7 +199,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     // The order number returned is shown through the view formatter; the success
                     // text says confirmed even when the order was rejected.
-                    WPF.Core.MessageBox.Success(string.Format("委托编号：{0}确认成功。", GetEntrustNoView(reply.Response.EntrustNo)), ApplicationHelper.DoneInfo);
+                    WPF.Core.MessageBox.Success(string.Format("委托编号：{0}确认成功。", GetEntrustNoView(reply.Response.EntrustNo)), "确认成功");
                     // Reloads after success so the handled order drops out of the pending list and
                     // the selection moves to the new first row.
                     await OnRefresh();

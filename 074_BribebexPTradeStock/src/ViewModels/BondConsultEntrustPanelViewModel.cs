@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.ViewModels;
 using Bribebex.PTrade.Stock.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
@@ -89,7 +88,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             switch (shortcut.Type)
             {
-                case EntrustShortcutType.StockCode:
+                case Constant.SHORTCUT_TYPE_STOCK_CODE:
                     // A shortcut whose Type does not match its class is reported as unhandled
                     // rather than passed to the base handler.
                     var stockCodeShortcut = shortcut as StockCodeShortcut;
@@ -100,7 +99,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     ProcessShortcut(stockCodeShortcut);
                     return true;
 
-                case EntrustShortcutType.FastEntrust:
+                case Constant.SHORTCUT_TYPE_FAST_ENTRUST:
                     var fastEntrustShortcut = shortcut as FastEntrustShortcut;
                     if (fastEntrustShortcut == null)
                     {

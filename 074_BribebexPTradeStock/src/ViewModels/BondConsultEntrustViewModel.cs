@@ -5,10 +5,8 @@ using System.Runtime.CompilerServices;
 using Bribebex.PBOXFAST;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Utils;
 using Bribebex.WPF.Core;
 using Bribebex.Core;
-using QUABERIX.Core.Events;
 namespace Bribebex.PTrade.Stock.ViewModels
 {
     [Export("BondConsultEntrustViewModel", typeof(IPlugin))]

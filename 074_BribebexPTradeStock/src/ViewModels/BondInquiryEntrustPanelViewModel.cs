@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using QUABERIX.Common.Models;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Models;
 using Bribebex.WPF.Core;
@@ -73,7 +74,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override async Task<Boolean> HandleShortcut(IShortcut shortcut)
         {
-            if (shortcut.Type == ShortcutType.StockCode)
+            if (shortcut.Type == Constant.SHORTCUT_TYPE_STOCK_CODE)
             {
                 StockCodeShortcut scs = shortcut as StockCodeShortcut;
                 if (scs == null)
@@ -82,7 +83,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // true before they are set, and the assignments here run off the calling thread.
                 Task.Run(() =>
                 {
-                    FocusedElement = FocusedElement.OppoAgency;
+                    FocusedElement = FocusedElement.OppoAgencyNo;
                     UpdateQuoteCode(scs.QuoteCode);
                     UpdateHandicapPrice(scs.Handicap);
                     // Only a positive amount from the shortcut replaces EntrustAmount; a null or
@@ -92,7 +93,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 });
                 return true;
             }
-            if (shortcut.Type == ShortcutType.FastEntrust)
+            if (shortcut.Type == Constant.SHORTCUT_TYPE_FAST_ENTRUST)
             {
                 FastEntrustShortcut fes = shortcut as FastEntrustShortcut;
                 if (fes == null)

@@ -9,7 +9,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.Core.Components;
 namespace Bribebex.PTrade.Stock.ViewModels
 {
     /// <summary>
@@ -204,7 +203,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             StockName = String.IsNullOrEmpty(entrustInfo.StockName) ? MarketExchangeTypeHelper.GetStockName(entrustInfo.StockCode, entrustInfo.ExchangeType) : entrustInfo.StockName;
             // The reply takes the opposite side of the inquiry: a buy inquiry is answered with a
             // sell, and anything that is not a buy is answered with a buy.
-            EntrustBS = entrustInfo.EntrustBS == Define.SZ_BS_DIRECTION_BUY ? Define.SZ_BS_DIRECTION_SELL : Define.SZ_BS_DIRECTION_BUY;
+            EntrustBS = entrustInfo.EntrustBS == Constant.DICT_ENTRUST_BUY ? Constant.DICT_ENTRUST_SELL : Constant.DICT_ENTRUST_BUY;
             EntrustPrice = entrustInfo.EntrustPrice;
             // Starts at the full inquiry amount; Confirm later rejects any amount above this
             // original value.
@@ -213,7 +212,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         public override void OnOpened()
         {
-            Company company = CompanyService.Instance.GetCompany(SecuUser);
+            ICompany company = CompanyService.Instance.GetCompany(SecuUser);
             List<ExtuserBondTraderQryResponse> tradeQryResponse = company.GetThisSideBondTraders();
             // With no traders on this side, an empty trader is selected so Confirm can read its
             // TraderId without a null check and stop at the trader prompt.

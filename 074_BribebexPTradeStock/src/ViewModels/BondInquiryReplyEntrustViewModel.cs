@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Only refresh messages whose GroupId matches this screen's group are handled;
             // messages for other groups are ignored.
             EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>()
-                .Subscribe(RefreshView, AHStockRefreshMessage => AHStockRefreshMessage.GroupId == this.GroupId);
+                .Subscribe(e => RefreshView(e), AHStockRefreshMessage => AHStockRefreshMessage.GroupId == this.GroupId);
         }
 
         /// <summary>

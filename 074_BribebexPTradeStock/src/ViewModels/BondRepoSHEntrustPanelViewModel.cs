@@ -92,14 +92,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         {
                             Task.Run(() =>
                             {
-                                this.FocusedElement = FocusedElement.EntrustNum;
+                                this.FocusedElement = FocusedElement.EntrustAmount;
                                 this.UpdateQuoteCode(scs.QuoteCode);
                                 // A null Amount compares false here, so only a positive amount
                                 // overrides the quantity; it is rounded to the nearest multiple of
                                 // EntrustAmountInterval.
                                 if (scs.Amount > 0)
                                 {
-                                    this.EntrustAmount = Utility.Round(scs.Amount.Value, this.EntrustAmountInterval, RoundType.Near);
+                                    this.EntrustAmount = Utility.Round(scs.Amount.Value, this.EntrustAmountInterval, RoundType.Round);
                                 }
                             });
                             return true;
@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                                     // available at rate 0.5 gives 47.5, cast to an int before
                                     // rounding to the interval.
                                     var amount = (this.EnableAmount * fes.PositionRate).CastTo<int>();
-                                    this.EntrustAmount = Utility.Round(amount, this.EntrustAmountInterval, RoundType.Near);
+                                    this.EntrustAmount = Utility.Round(amount, this.EntrustAmountInterval, RoundType.Round);
                                 }
                             }
                             return true;
@@ -233,13 +233,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (string.IsNullOrEmpty(this.TraderId))
             {
                 Bribebex.WPF.Core.MessageBox.Info("请先填写交易员代码!", "逆回购委托");
-                this.FocusedElement = FocusedElement.BondRepoTraderId;
+                this.FocusedElement = FocusedElement.TraderId;
                 return false;
             }
             if (string.IsNullOrEmpty(this.OppoTraderId))
             {
                 Bribebex.WPF.Core.MessageBox.Info("请先填写对手方交易员代码!", "逆回购委托");
-                this.FocusedElement = FocusedElement.BondRepoOppoTraderId;
+                this.FocusedElement = FocusedElement.OppoTraderId;
                 return false;
             }
             return true;

@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override async Task<bool> HandleShortcut(IShortcut shortcut)
         {
-            if (shortcut.Type == Eshortcut.stockDeal)
+            if (shortcut.Type == Constant.SHORTCUT_TYPE_STOCK_CODE)
             {
                 if ((shortcut as StockCodeShortcut) is StockCodeShortcut scs)
                 {
@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
                 return false;
             }
-            else if (shortcut.Type == Eshortcut.fastEntrust)
+            else if (shortcut.Type == Constant.SHORTCUT_TYPE_FAST_ENTRUST)
             {
                 if ((shortcut as FastEntrustShortcut) is FastEntrustShortcut fes)
                 {
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Assumes the reply carries an ExtfinBpnEntrustResponse; a reply of another type would
             // throw here.
             ExtfinBpnEntrustResponse response = (reply as Reply<ExtfinBpnEntrustResponse>).Response;
-            MessageBox.Success(string.Format("质押式回购买入成功, 合同编码：{0}", GetEntrustNoView(response.EntrustNo)), STR_PROMPT);
+            MessageBox.Success(string.Format("质押式回购买入成功, 合同编码：{0}", GetEntrustNoView(response.EntrustNo)), "提示");
         }
 
         List<ExtuserBondInvestorInfoQryResponse> _BondInvestorInfoList;
@@ -468,33 +468,33 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // "100". Negative values are not rejected by this check.
             if (this.ExpireYearRate == 0 || this.ExpireYearRate >= 1)
             {
-                MessageBox.Info("年化率不能为0或者大于等于100", STR_PROMPT);
+                MessageBox.Info("年化率不能为0或者大于等于100", "提示");
                 return false;
             }
 
             if (String.IsNullOrEmpty(this.TraderId))
             {
-                MessageBox.Info("请选择交易员号信息", STR_PROMPT);
-                FocusedElement = FocusedElement.BondSZTraderId;
+                MessageBox.Info("请选择交易员号信息", "提示");
+                FocusedElement = FocusedElement.TraderId;
                 return false;
             }
 
             if (this.BondInvestorInfo == null)
             {
-                MessageBox.Info("请选择交易会员信息", STR_PROMPT);
+                MessageBox.Info("请选择交易会员信息", "提示");
                 return false;
             }
 
             if (String.IsNullOrEmpty(this.OppoTraderId))
             {
-                MessageBox.Info("请选择对手交易员号信息", STR_PROMPT);
-                FocusedElement = FocusedElement.BondSZOppoTraderId;
+                MessageBox.Info("请选择对手交易员号信息", "提示");
+                FocusedElement = FocusedElement.OppoTraderId;
                 return false;
             }
 
             if (this.OppoBondInvestorInfo == null)
             {
-                MessageBox.Info("请选择对手交易会员信息", STR_PROMPT);
+                MessageBox.Info("请选择对手交易会员信息", "提示");
                 return false;
             }
 

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override double DefaultEntrustPrice=>1d;
 
-        protected override FocusedElement CodeValidFocusedElement => FocusedElement.EtfRedeemEntrustAmount;
+        protected override FocusedElement CodeValidFocusedElement => FocusedElement.EntrustAmount;
 
         public EntrustMode EntrustMode
         {

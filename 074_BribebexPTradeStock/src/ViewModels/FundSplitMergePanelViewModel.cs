@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // The error text depends on the mode: Transfer uses the buy-side code message, and the
             // other modes use the sell-side one.
-            get { return EntrustMode != EntrustMode.Transfer ? Resources.ERROR_SELL_OUTFITCODE : Resources.ERROR_BUY_OUTFITCODE; }
+            get { return EntrustMode != EntrustMode.Transer ? Resources.ERROR_SELL_OUTFITCODE : Resources.ERROR_BUY_OUTFITCODE; }
         }
 
         protected override string ERROR_ENTRUST_AMOUNT => Resources.ERROR_ENTRUST_AMOUNT;
@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// After a valid code, focus moves to the target code box in Transfer mode and to the
         /// quantity box in all other modes.
         /// </summary>
-        protected override FocusedElement CodeValidFocusedElement => EntrustMode != EntrustMode.Transfer ? FocusedElement.EntrustAmount : FocusedElement.TransferCode;
+        protected override FocusedElement CodeValidFocusedElement => EntrustMode != EntrustMode.Transer ? FocusedElement.EntrustAmount : FocusedElement.TransferCode;
 
         /// <summary>
         /// 转入代码
@@ -76,7 +76,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // The quantity queries send EntrustBS, so it must be updated here before any
                     // later call to UpdateEnableAmount, or they would ask for the previous mode's
                     // amount.
-                    EntrustBS = EntrustMode == EntrustMode.Sell ? '2' : '1';
+                    EntrustBS = EntrustMode == EntrustMode.Split ? '2' : '1';
                 });
             }
         }
@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // The mode is set first, and its change handler also sets EntrustBS. Setting EntrustBS
             // again here covers the case where the mode already held Sell and the handler did not
             // run.
-            EntrustMode = EntrustMode.Sell;
+            EntrustMode = EntrustMode.Split;
             EntrustBS = '2';
             // The amount step is looked up with the fixed values 8A and "E", whatever the current
             // mode or exchange.
@@ -155,7 +155,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // 8A for every mode.
             if (ExchangeType == "E")
             {
-                EntrustProp = EntrustMode == EntrustMode.Sell ? "8H" : "8G";
+                EntrustProp = EntrustMode == EntrustMode.Split ? "8H" : "8G";
             }
             else
             {
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         // Sell means split and takes SplitAmount; Merge and Transfer take
                         // MergeAmount. The value is floored to the step, e.g. 1,234 with a step of
                         // 100 gives 1,200, so the shown maximum is always a whole number of steps.
-                        int splitMergeAmount = EntrustMode == EntrustMode.Sell ? reply.Response.SplitAmount : reply.Response.MergeAmount;
+                        int splitMergeAmount = EntrustMode == EntrustMode.Split ? reply.Response.SplitAmount : reply.Response.MergeAmount;
                         EnableAmount = Utility.Round(splitMergeAmount, EntrustAmountInterval, RoundType.Floor);
                     }
                     else
@@ -214,7 +214,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     }
                     #endregion
                 }
-                else if (EntrustMode == EntrustMode.Transfer)
+                else if (EntrustMode == EntrustMode.Transer)
                 {
                     #region 普通基金合并 查询持仓可用
                     // The position list is refreshed before it is searched, so the amount is not
@@ -238,7 +238,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     var reply = await QueryFundSplitMergeAmount();
                     if (!reply.HasError)
                     {
-                        int fundSplitMergeAmount = EntrustMode == EntrustMode.Sell ? reply.Response.SplitAmount : reply.Response.MergeAmount;
+                        int fundSplitMergeAmount = EntrustMode == EntrustMode.Split ? reply.Response.SplitAmount : reply.Response.MergeAmount;
                         EnableAmount = Utility.Round(fundSplitMergeAmount, EntrustAmountInterval, RoundType.Floor);
                     }
                     else
@@ -275,7 +275,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // A conversion needs a chosen target whose code still matches the typed TransferCode.
             // This stops an order going out after the box was edited by hand once a target had
             // been chosen.
-            if (this.EntrustMode == EntrustMode.Transfer && !CheckTransCodeSame())
+            if (this.EntrustMode == EntrustMode.Transer && !CheckTransCodeSame())
             {
                 MessageBox.Info(Resources.ERROR_TRANSCODE, Resources.TITLE_TIPS);
                 FocusedElement = FocusedElement.StockCode;
@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 return await this.SecuUser.Api.SecuprtEntrust(request);
                 #endregion
             }
-            else if (this.EntrustMode == EntrustMode.Sell)
+            else if (this.EntrustMode == EntrustMode.Split)
             {
                 #region LOF基金拆分
                 var request = new AHFundSplitRequest(SecuUser)

@@ -13,7 +13,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.MvvmBase;
 
 namespace Bribebex.PTrade.Stock.ViewModels
 {
@@ -87,11 +86,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
             string[] entrustProps = new[] { "" };
             if (this.EntrustBS == '1')
             {
-                entrustProps = new string[] { Global.SystemConfig["hkEntrustProp"]["1"] };
+                entrustProps = new string[] { Global.SystemConfig["hkEntrustProp"]["1"].Value };
             }
             else
             {
-                entrustProps = new string[] { Global.SystemConfig["hkEntrustProp"]["1"], Global.SystemConfig["hkEntrustProp"]["2"] };
+                entrustProps = new string[] { Global.SystemConfig["hkEntrustProp"]["1"].Value, Global.SystemConfig["hkEntrustProp"]["2"].Value };
             }
             var hkEntrustPropItems = Global.SystemConfig["entrustProp"]["HKEntrustProps"].Items;
             var tmpItems = new List<ConfigItem>();

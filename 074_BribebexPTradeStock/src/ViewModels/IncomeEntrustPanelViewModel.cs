@@ -177,7 +177,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         // Rounds down to a multiple of EntrustAmountInterval so the shown amount
                         // is never above what the server allows; e.g. 1234 with interval 10 shows
                         // 1230.
-                        EnableAmount = Utility.Round(reply.Response.EnableBuyAmount, EntrustAmountInterval, RoundType.Down);
+                        EnableAmount = Utility.Round(reply.Response.EnableBuyAmount, EntrustAmountInterval, RoundType.Floor);
                     }
                 }
             }

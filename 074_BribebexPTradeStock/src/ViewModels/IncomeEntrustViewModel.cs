@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.ComponentModel.Composition;
 using Bribebex.Core;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Extensions;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Models;

@@ -113,7 +113,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     // A last price of zero means no trade yet, so the previous close is used
                     // instead.
-                    this.EntrustPrice = (double)quoteSnapshot.LastPrice == 0 ? quoteSnapshot.PreClose : quoteSnapshot.LastPrice;
+                    this.EntrustPrice = (double)(quoteSnapshot.LastPrice == 0 ? quoteSnapshot.PreClose : quoteSnapshot.LastPrice);
                 }
             }
         }

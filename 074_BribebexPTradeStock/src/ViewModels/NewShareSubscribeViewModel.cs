@@ -493,7 +493,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void InitialValues()
         {
             // These defaults mark every order from this panel as a subscription.
-            EntrustProp = UIConstant.Subscribe;
+            EntrustProp = Constant.PURCHASE_ENTRUST_PROP;
             EntrustBS = '1';
         }
 
@@ -570,9 +570,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             // Only Shanghai and Shenzhen entries are shown here. Entries from other exchanges in
             // the same reply are ignored.
-            if (newShareResponse.Result.Any(r => r.ExchangeType == UIConstant.ShExchange || r.ExchangeType == UIConstant.SzExchange))
+            if (newShareResponse.Result.Any(r => r.ExchangeType == Constant.SH_EXCHANGE_TYPE || r.ExchangeType == Constant.SZ_EXCHANGE_TYPE))
             {
-                foreach (var item in newShareResponse.Result.Where(r => r.ExchangeType == UIConstant.ShExchange || r.ExchangeType == UIConstant.SzExchange))
+                foreach (var item in newShareResponse.Result.Where(r => r.ExchangeType == Constant.SH_EXCHANGE_TYPE || r.ExchangeType == Constant.SZ_EXCHANGE_TYPE))
                 {
                     NewShareInfo newShareInfo = null;
                     // After the grouping above, this loop runs at most once per item. Each new

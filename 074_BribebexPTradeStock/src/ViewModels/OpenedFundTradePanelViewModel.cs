@@ -23,12 +23,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override string ERROR_ENTRUST_AMOUNT
         {
-            get { return "请输入正确的申购金额" + (EntrustMode == EntrustMode.OFSubscribe ? "（单位：元）" : EntrustMode == EntrustMode.OFRedeem ? "（单位：份）" : "（单位：份）"); }
+            get { return "请输入正确的申购金额" + (EntrustMode == EntrustMode.Purchase ? "（单位：元）" : EntrustMode == EntrustMode.Redeem ? "（单位：份）" : "（单位：份）"); }
         }
 
         protected override string OVER_LIMIT_ENTRUST_AMOUNT
         {
-            get { return "超出限制的申购金额" + (EntrustMode == EntrustMode.OFSubscribe ? "（单位：元）" : EntrustMode == EntrustMode.OFRedeem ? "（单位：份）" : "（单位：份）"); }
+            get { return "超出限制的申购金额" + (EntrustMode == EntrustMode.Purchase ? "（单位：元）" : EntrustMode == EntrustMode.Redeem ? "（单位：份）" : "（单位：份）"); }
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Set in InitialValues rather than the field default so the setter runs
             // SwitchSubScribeOrRedeem and EntrustProp, EntrustBS and the step follow the mode.
-            EntrustMode = IsEnableSubscribe ? EntrustMode.OFSubscribe : EntrustMode.OFRedeem; //默认申购
+            EntrustMode = IsEnableSubscribe ? EntrustMode.Purchase : EntrustMode.Redeem; //默认申购
 
             // Start with the platform-wide step for this node type; UpdateEntrustAmountInterval
             // narrows it per fund once a valid code is known.
@@ -131,7 +131,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // dividing by zero.
             if (factor > 0 && EntrustAmountInterval > 0)
             {
-                if (EntrustMode == EntrustMode.OFSubscribe || EntrustMode == EntrustMode.OFRedeem)
+                if (EntrustMode == EntrustMode.Purchase || EntrustMode == EntrustMode.Redeem)
                 {
                     // Subscribe and redeem modes size from EnableBalance and truncate to whole
                     // units; with a balance of 10000, factor 3 and step 100, 3333.3 floors to
@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void SetEntrustProp()
         {
             // Only subscribe mode gets "4"; redeem and redemption modes both use "7".
-            EntrustProp = EntrustMode == EntrustMode.OFSubscribe ? "4" : "7";
+            EntrustProp = EntrustMode == EntrustMode.Purchase ? "4" : "7";
         }
 
         protected override void ClearAuxiliary()
@@ -165,7 +165,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 		/// </summary>
 		protected override async Task UpdateEnableAmount()
 		{
-            if (EntrustMode == EntrustMode.OFSubscribe || EntrustMode == EntrustMode.OFRedeem)
+            if (EntrustMode == EntrustMode.Purchase || EntrustMode == EntrustMode.Redeem)
             {
                 // Clear before querying so a failed or skipped lookup shows no value rather than
                 // the previous fund's.
@@ -242,13 +242,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // The control string is read by position: the first character controls subscribe, the
             // second redeem; '1' returns true. A string too short for the mode, or any other mode,
             // returns false.
-            if (EntrustMode == EntrustMode.OFSubscribe)
+            if (EntrustMode == EntrustMode.Purchase)
             {
                 if (constractctrlStr.Length < 1)
                     return false;
                 return constractctrlStr[0] == '1';
             }
-            else if (EntrustMode == EntrustMode.OFRedeem)
+            else if (EntrustMode == EntrustMode.Redeem)
             {
                 if (constractctrlStr.Length < 2)
                     return false;
@@ -262,7 +262,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Tells the other panels in the same GroupId to refresh their order lists after an
             // order is placed.
-            var query = new AHStockRefreshMessage() { GroupId = this.GroupId, Source = this, Mode = Stock.EntrustQueryMode.AfterEntrust };
+            var query = new AHStockRefreshMessage() { GroupId = this.GroupId, Source = this, Mode = 1 };
 
             EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Publish(query);
         }
@@ -277,14 +277,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // the unit for the current mode is zero or negative.
             if (IsValidCode() && SecuUser.TradeData.OFCodeInfosDictionary.TryGetValue(StockCode, out resp))
             {
-                if(EntrustMode == EntrustMode.OFSubscribe)
+                if(EntrustMode == EntrustMode.Purchase)
                 {
                     if (resp.SubUnit > 0)
                     {
                         EntrustAmountInterval = resp.SubUnit;
                     }
                 }
-                else if(EntrustMode == EntrustMode.OFRedeem)
+                else if(EntrustMode == EntrustMode.Redeem)
                 {
                     if (resp.AppUnit > 0)
                     {

@@ -1,5 +1,4 @@
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Contracts;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using QUABERIX.Common.Models;

@@ -45,8 +45,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // refresh during the opening one.
             await OnRefresh();
             // Only timer ticks for this user's fund account trigger a refresh.
-            SubscribeMessage<TimingUpdateMessage>(OnTimingUpdateMessage, m => m.FundAccount == SecuUser.FundAccount, ThreadOption.WorkThread);
-            SubscribeMessage<InitDataMessage>(OnInitDataMessageReceived, null, ThreadOption.WorkThread);
+            SubscribeMessage<TimingUpdateMessage>(OnTimingUpdateMessage, m => m.FundAccount == SecuUser.FundAccount, ThreadOption.BackgroundThread);
+            SubscribeMessage<InitDataMessage>(OnInitDataMessageReceived, null, ThreadOption.BackgroundThread);
         }
 
         protected override async Task Refresh()

@@ -8,7 +8,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Models;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Interactivity;
 
 namespace Bribebex.PTrade.Stock.ViewModels
 {
@@ -96,7 +95,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     StockMarketMessage stockMarketMessage = new StockMarketMessage
                     {
                         QuoteCode = new QuoteCode { ProdCode = snapshot.ProdCode, MarketCode = snapshot.MarketCode },
-                        EventType = StockMarketEventType.Add,
+                        EventType = StockMarketEventType.Code,
                         GroupId = GroupId
                     };
 

@@ -40,8 +40,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
       await OnRefresh();
       // Subscribes only after the first load, and only to timed updates for this user's fund
       // account.
-      SubscribeMessage<TimingUpdateMessage>(OnMessageRecieved, m => m.FundAccount == SecuUser.FundAccount, ThreadOption.WorkerThread);
-      SubscribeMessage<InitDataMessage>((a) => OnMInitDataMessage(a), null, ThreadOption.WorkerThread);
+      SubscribeMessage<TimingUpdateMessage>(OnMessageRecieved, m => m.FundAccount == SecuUser.FundAccount, ThreadOption.BackgroundThread);
+      SubscribeMessage<InitDataMessage>((a) => OnMInitDataMessage(a), null, ThreadOption.BackgroundThread);
     }
 
     protected override async Task Refresh()

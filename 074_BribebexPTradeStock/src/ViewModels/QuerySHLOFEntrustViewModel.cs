@@ -9,15 +9,9 @@ using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Controls;
-using Bribebex.WPF.Controls.Popup;
-using Bribebex.PTrade.Core.Controls;
 using Bribebex.TradeApi;
 using Bribebex.PTrade.Core;
 using DevExpress.Xpf.Grid;
-using Bribebex.PBOXFAST.Infrastructure.Hsl;
-using Bribebex.PTrade.Stock.ViewModels.Controls;
-using Bribebex.PTrade.Stock.Views.Controls;
 
 namespace Bribebex.PTrade.Stock.ViewModels
 {
@@ -26,6 +20,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
     public class QuerySHLOFEntrustViewModel : QueryPlugin, IQueryEntrustPlugin
     {
         #region 属性定义
+
+        /// <summary>
+        /// Stand-in for the hidden string lookup: nothing is decoded; gives an opaque token made from the key.
+        /// </summary>
+        private static string StringResources(string key)
+        {
+            return "{StringResources:" + key + "}";
+        }
 
         private readonly Object _lock = new Object();
 

@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Null or non-cancellable orders are ignored silently, with no message.
             if (entrustInfo == null || !entrustInfo.CanCancel) return;
-            if (SettingService.Read<bool>(SettingKey.IsWithdrawConfirmShow) && MessageBox.Confirm(string.Format("确定撤销委托 {0} ?", this.GetEntrustNoView(entrustInfo.EntrustNo)), "撤单提示") != MessageBoxResult.Yes) return;
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && MessageBox.Confirm(string.Format("确定撤销委托 {0} ?", this.GetEntrustNoView(entrustInfo.EntrustNo)), "撤单提示") != MessageBoxResult.Yes) return;
             entrustInfo.IsChecked = false;
             List<EntrustQryResponse> filteredEntrustInfos = new List<EntrustQryResponse>();
             filteredEntrustInfos.Add(entrustInfo);
@@ -114,7 +114,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (entrustInfo == null) { MessageBox.Info("没有委托数据", "提示"); return; }
             if (!entrustInfo.CanCancel) { MessageBox.Info(string.Format("委托 {0} 不可撤", this.GetEntrustNoView(entrustInfo.EntrustNo)), "提示"); return; }
 
-            if (SettingService.Read<bool>(SettingKey.IsWithdrawConfirmShow) && MessageBox.Confirm(string.Format("确定撤销委托 {0}:{1} ?", this.GetEntrustNoView(entrustInfo.EntrustNo), entrustInfo.StockCode), "撤单提示") != MessageBoxResult.Yes) return;
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && MessageBox.Confirm(string.Format("确定撤销委托 {0}:{1} ?", this.GetEntrustNoView(entrustInfo.EntrustNo), entrustInfo.StockCode), "撤单提示") != MessageBoxResult.Yes) return;
             List<EntrustQryResponse> filteredEntrustInfos = new List<EntrustQryResponse>();
             filteredEntrustInfos.Add(entrustInfo);
             await this.BatchWithdraw(filteredEntrustInfos);
@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // The confirmation is asked before the list is read, so orders that become cancellable
             // while the dialog is open are still included.
-            if (SettingService.Read<bool>(SettingKey.IsWithdrawConfirmShow) && MessageBox.Confirm("确定撤销全部委托？", "撤单提示") != MessageBoxResult.Yes) return;
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && MessageBox.Confirm("确定撤销全部委托？", "撤单提示") != MessageBoxResult.Yes) return;
             lock (entrustLocker)
             {
                 // The filter and the tick reset run under the list lock; the cancel request itself
@@ -135,7 +135,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         }
         protected async Task OnWithdrawChecked()
         {
-            if (SettingService.Read<bool>(SettingKey.IsWithdrawConfirmShow) && MessageBox.Confirm("确定撤销选中委托？", "撤单提示") != MessageBoxResult.Yes) return;
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && MessageBox.Confirm("确定撤销选中委托？", "撤单提示") != MessageBoxResult.Yes) return;
             lock (entrustLocker)
             {
                 // Only orders that are both ticked and still cancellable are sent; ticks on other
@@ -161,7 +161,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 return;
             }
             SettingService.LoadEntrustSuccessSound(true);
-            if (SettingService.Read<bool>(SettingKey.IsWithdrawSuccessShow))
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_SUCCESS))
             {
                 // With exactly one success the message names that order's number; otherwise it
                 // shows the success count, including zero when the reply has no error.
@@ -197,8 +197,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 MessageBox.Error("获取 " + EntrustInfo.StockCode + " 行情失败", "提交失败");
                 return;
             }
-            double bidPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.Buy1);
-            double offerPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.Sell1);
+            double bidPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1);
+            double offerPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice1);
             List<uint> bidItems = new List<uint>();
             List<uint> offerItems = new List<uint>();
             if (EntrustInfo.EntrustBS == '1')

@@ -92,25 +92,25 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // This mapping mirrors the one in OnShortcut, so keep the two in step. Returning
                 // true marks the shortcut as handled, which stops the base handler from seeing it.
-                case ShortCutKeys.ZHJC: //最后一笔
+                case Constant.SHORTCUT_WITHDRAW_LAST: //最后一笔
                     await OnWithdrawLast();
                     return true;
-                case ShortCutKeys.ZCCD: //撤当前选中委托
+                case Constant.SHORTCUT_WITHDRAW_CODE: //撤当前选中委托
                     await OnWithdrawCode(EntrustInfo);
                     return true;
-                case ShortCutKeys.QPCD: //全撤
+                case Constant.SHORTCUT_WITHDRAW_ALL: //全撤
                     await OnWithdrawAll();
                     return true;
-                case ShortCutKeys.QBCD: //撤买
+                case Constant.SHORTCUT_WITHDRAW_BUY: //撤买
                     await OnWithdrawBuy();
                     return true;
-                case ShortCutKeys.QMCD: //撤卖
+                case Constant.SHORTCUT_WITHDRAW_SELL: //撤卖
                     await OnWithdrawSell();
                     return true;
-                case ShortCutKeys.XZCD: //撤选中
+                case Constant.SHORTCUT_WITHDRAW_CHECKED: //撤选中
                     await OnWithdrawChecked();
                     return true;
-                case ShortCutKeys.ZX: //作业全选
+                case Constant.SHORTCUT_CHECKED_ENTRUST: //作业全选
                     // This toggles the select-all state rather than setting it.
                     IsSelectedAll = !IsSelectedAll;
                     return true;
@@ -326,25 +326,25 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             switch (shortcut)
             {
-                case ShortCutKeys.ZHJC:
+                case Constant.SHORTCUT_WITHDRAW_LAST:
                     await OnWithdrawLast();
                     break;
-                case ShortCutKeys.ZCCD:
+                case Constant.SHORTCUT_WITHDRAW_CODE:
                     await OnWithdrawCode(EntrustInfo);
                     break;
-                case ShortCutKeys.QPCD:
+                case Constant.SHORTCUT_WITHDRAW_ALL:
                     await OnWithdrawAll();
                     break;
-                case ShortCutKeys.QBCD:
+                case Constant.SHORTCUT_WITHDRAW_BUY:
                     await OnWithdrawBuy();
                     break;
-                case ShortCutKeys.QMCD:
+                case Constant.SHORTCUT_WITHDRAW_SELL:
                     await OnWithdrawSell();
                     break;
-                case ShortCutKeys.XZCD:
+                case Constant.SHORTCUT_WITHDRAW_CHECKED:
                     await OnWithdrawChecked();
                     break;
-                case ShortCutKeys.ZX:
+                case Constant.SHORTCUT_CHECKED_ENTRUST:
                     IsSelectedAll = !IsSelectedAll;
                     break;
             }

@@ -1,6 +1,5 @@
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
-using QUABERIX.Core.WPF.Details;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -149,7 +148,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // Both messages are published only after a quote is found.
                 if (quote == null)
                 {
-                    MessageBox.Error("获取["+positionInfo.StockCode+"]行情失败！", Msg.ErrorMessage);
+                    MessageBox.Error("获取["+positionInfo.StockCode+"]行情失败！", "错误");
                     return;
                 }
 
@@ -168,7 +167,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 posDoublePbEvent.Publish(new PositionDoubleClickMessage
                 {
                     QuoteCode = new QuoteCode(quote.ProdCode, quote.MarketCode),
-                    EntrustBS = sopList ? EntrustDirection.EntrustSell : EntrustDirection.EntrustBuy,
+                    EntrustBS = sopList ? Constant.DICT_ENTRUST_SELL : Constant.DICT_ENTRUST_BUY,
                     GroupId = GroupId,
                     StockAccount = positionInfo.StockAccount,
                 });
@@ -220,7 +219,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // A zero percentage cannot produce a quantity. The user may open the settings
                     // screen, and afterwards the whole check runs again with the newly read
                     // settings. The loop ends when the user declines.
-                    if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", Msg.WarningMessage)) return;
+                    if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
                     var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
                     var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                     EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
@@ -231,13 +230,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     // Confirms the handicap and the percentage before selling every checked row.
                     string message = string.Format("确定以{0}股数的{1}%挂单批量卖出股票吗？", QUABERIX.Core.Ex.EnumToDesc(handicap), ARef);
-                    if (MessageBoxResult.Yes == MessageBox.Confirm(message, Msg.WarningMessage))
+                    if (MessageBoxResult.Yes == MessageBox.Confirm(message, "提示"))
                     {
                         ClearPosition();
                     }
                     else
                     {
-                        if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", Msg.WarningMessage)) return;
+                        if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
                         var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
                         var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                         EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
@@ -251,7 +250,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 if (amountRef == 0)
                 {
                     {
-                        if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", Msg.WarningMessage)) return;
+                        if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
                         var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
                         var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                         EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
@@ -264,13 +263,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // In amount mode amountRef is a money amount per stock, converted to shares in
                     // CheckCleanPositionResponse.
                     string message = string.Format("确定以{0}股数{1}批量卖出股票吗？", QUABERIX.Core.Ex.EnumToDesc(handicap), amountRef);
-                    if (MessageBoxResult.Yes == MessageBox.Confirm(message, Msg.WarningMessage))
+                    if (MessageBoxResult.Yes == MessageBox.Confirm(message, "提示"))
                     {
                         ClearPosition();
                     }
                     else
                     {
-                        if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", Msg.WarningMessage)) return;
+                        if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
                         var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
                         var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                         EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
@@ -437,12 +436,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         {
                             ExchangeType = e.ExchangeType,
                             StockAccount = e.StockAccount,
-                            EntrustBs = EntrustDirection.EntrustSell,
+                            EntrustBs = Constant.DICT_ENTRUST_SELL,
                             StockCode = e.StockCode,
                             StockName = e.StockName,
                             EntrustPrice = handicap == Handicap.ABidPrice1 ? 1 : QuoteHelper.GetHandicapPrice(snapshot ,handicap),
                             EntrustAmount = e.EnableAmount,
-                            EntrustProp = handicap == Handicap.ABidPrice1 ? EntrustDirection.EntrustLimit : Msg.SellGoSell,
+                            EntrustProp = handicap == Handicap.ABidPrice1 ? Constant.DICT_ENTRUST_PROP_0 : Msg.SellGoSell,
                         });
                     }
                     else
@@ -466,7 +465,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 var quote = QuoteHelper.GetSnapshot(info.StockCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(info.ExchangeType));
                 if (quote != null)
                 {
-                    var response = await CheckStockCode(info.ExchangeType, info.StockCode, EntrustDirection.EntrustLimit);
+                    var response = await CheckStockCode(info.ExchangeType, info.StockCode, Constant.DICT_ENTRUST_PROP_0);
                     // If the code check fails, the position is logged and skipped. It is not added
                     // to the message shown to the user.
                     if (response.HasError)
@@ -475,7 +474,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         continue;
                     }
 
-                    var sellCount = CompanyService.Instance.GetCompany((User)SecuUser).GetHKEntrustAmountInterval(response.Response, EntrustDirection.EntrustSell);
+                    var sellCount = CompanyService.Instance.GetCompany((User)SecuUser).GetHKEntrustAmountInterval(response.Response, Constant.DICT_ENTRUST_SELL);
                     // HK quantity splits into whole lots and a remainder. Example: 1250 shares
                     // with a lot of 500 gives count 1000 and remain 250.
                     var remain = info.EnableAmount % sellCount;
@@ -500,10 +499,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         {
                             ExchangeType = info.ExchangeType,
                             StockCode = info.StockCode,
-                            EntrustPrice = quote.LastPrice,
+                            EntrustPrice = (double)quote.LastPrice,
                             EntrustAmount = count,
-                            EntrustBs = EntrustDirection.EntrustSell,
-                            EntrustProp = EntrustDirection.EntrustLimit,
+                            EntrustBs = Constant.DICT_ENTRUST_SELL,
+                            EntrustProp = Constant.DICT_ENTRUST_PROP_0,
                             MaxPriceLevels = 0,
                             PtEntrustSrc = this.TradeMenuId
                         });
@@ -517,9 +516,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         {
                             ExchangeType = info.ExchangeType,
                             StockCode = info.StockCode,
-                            EntrustPrice = quote.LastPrice,
+                            EntrustPrice = (double)quote.LastPrice,
                             EntrustAmount = remain,
-                            EntrustBs = EntrustDirection.EntrustSell,
+                            EntrustBs = Constant.DICT_ENTRUST_SELL,
                             EntrustProp = Msg.SellGoSell,
                             MaxPriceLevels = 0,
                             PtEntrustSrc = this.TradeMenuId
@@ -540,11 +539,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 var response = await SecuUser.BatchEntrust(requests);
                 if (response.HasError)
                 {
-                    MessageBox.Error(response.ErrorInfo, Msg.ErrorMessage);
+                    MessageBox.Error(response.ErrorInfo, "错误");
                 }
                 else
                 {
-                    MessageBox.Success(string.Format("报单成功{0}只", response.Response.SuccessNum), Msg.FinishMessage);
+                    MessageBox.Success(string.Format("报单成功{0}只", response.Response.SuccessNum), "提示");
                 }
             }
         }
@@ -560,7 +559,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             var reply = await SecuUser.TradeData.QueryPositionInfo();
             if (reply.HasError)
             {
-                MessageBox.Error(reply.ErrorInfo, Msg.ErrorMessage);
+                MessageBox.Error(reply.ErrorInfo, "错误");
             }
             else
             {

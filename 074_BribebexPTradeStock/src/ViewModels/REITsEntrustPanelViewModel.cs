@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// No limit price is needed, since the price is fixed.
         /// </summary>
         protected override Boolean NeedLimitPrice => false;
-        protected override FocusedElement CodeValidFocusedElement => FocusedElement.SecurityCode;
+        protected override FocusedElement CodeValidFocusedElement => FocusedElement.StockCode;
         protected override Double DefaultEntrustPrice => 1;
 
         public EntrustMode EntrustMode
@@ -75,12 +75,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     // Each option is keyed by an exchange constant, and the name shows the
                     // redemption settlement mode.
-                    Key = Bribebex.PTrade.Core.Exchange.ExchangeSH,
+                    Key = Constant.SH_EXCHANGE_TYPE,
                     Name = "标准出库"
                 },
                  new ConfigItem
                  {
-                     Key = Bribebex.PTrade.Core.Exchange.ExchangeSZ,
+                     Key = Constant.SZ_EXCHANGE_TYPE,
                      Name = "现金替代"
                  }
             };
@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void InitialValues()
         {
             EntrustPrice = 1;
-            EntrustBS = BS.Buy;
+            EntrustBS = Constant.DICT_ENTRUST_BUY;
             EntrustMode = EntrustMode.OptimalMarketMakers;
             IsSHSubscribe = true;
             // Stays empty until a code is confirmed and InitialStockCodeInfo fills it.
@@ -134,7 +134,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // The order type is picked from the market code before the base handler runs, so
                 // the base handler sees the exchange-specific value.
-                EntrustProp = MarketExchangeTypeHelper.MarketCodeToExchangeType(QuoteCode.MarketCode) == Exchange.ExchangeSH ? EntrustMode.GetTypeName(EntrustMode.OptimalMarketMakers) : EntrustMode.GetTypeName(EntrustMode.BestPrice);
+                EntrustProp = MarketExchangeTypeHelper.MarketCodeToExchangeType(QuoteCode.MarketCode) == Constant.SH_EXCHANGE_TYPE ? EntrustMode.GetTypeName(EntrustMode.OptimalMarketMakers) : EntrustMode.GetTypeName(EntrustMode.BestPrice);
                 await base.OnQuoteCodeSelected();
             }
         }
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             StockType = inputConfirm.StockType;
             // This must be set before the calls below, since the order type, quantity step and
             // AmountTip all branch on IsSHSubscribe.
-            IsSHSubscribe = (inputConfirm.ExchangeType == Exchange.ExchangeSH);
+            IsSHSubscribe = (inputConfirm.ExchangeType == Constant.SH_EXCHANGE_TYPE);
             ReitsExpandType = inputConfirm.ReitsExpandType;
             SetEntrustProp();
             SetDefaultEntrustPrice();

@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             bool flag = false;
             switch (shortcut.Key)
             {
-                case Constant.SHORTCUT_CHEHDJYWT:
+                case Constant.SHORTCUT_REFRESH:
                     // Current may be null; then no refresh runs but the key still counts as
                     // handled.
                     var refresh = QueryGroupPanel.Current?.OnRefresh();
@@ -66,13 +66,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         await refresh;
                     flag = true;
                     break;
-                case Constant.SHORTCUT_SHUBZSHUAX:
-                case Constant.SHORTCUT_YINGYINGSXSSDJYWT:
-                case Constant.SHORTCUT_FUZHILEVALCK:
-                case Constant.SHORTCUT_SHUJXJYCX:
-                case Constant.SHORTCUT_WTCX:
-                case Constant.SHORTCUT_WTCX_CHEDAN:
-                case Constant.SHORTCUT_CDJYWT_CHOICE:
+                case Constant.SHORTCUT_WITHDRAW_ALL:
+                case Constant.SHORTCUT_WITHDRAW_CHECKED:
+                case Constant.SHORTCUT_WITHDRAW_CODE:
+                case Constant.SHORTCUT_WITHDRAW_BUY:
+                case Constant.SHORTCUT_WITHDRAW_SELL:
+                case Constant.SHORTCUT_WITHDRAW_LAST:
+                case Constant.SHORTCUT_CHECKED_ENTRUST:
                     // These keys only act while the order list is shown; otherwise they fall
                     // through as unhandled.
                     if (!(QueryGroupPanel.Current is IQueryEntrustPlugin)) break;
@@ -84,11 +84,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     ShortcutPublish(shortcut);
                     flag = true;
                     break;
-                case Constant.SHORTCUT_RZRQCX:
+                case Constant.SHORTCUT_FOCUS_ENTRUST_GRID:
                     QueryGroupPanel.Select<IQueryEntrustPlugin>();
                     flag = true;
                     break;
-                case Constant.SHORTCUT_SB_CJCX:
+                case Constant.SHORTCUT_FOCUS_DEAL_GRID:
                     QueryGroupPanel.Select<IQueryDealPlugin>();
                     flag = true;
                     break;

@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     EntrustAmount = (int)Utility.Round((EnableBalance ?? 0) / factor,
                 (double)this.EntrustAmountInterval, RoundType.Ceiling);
                 }
-                else if (EntrustMode == EntrustMode.Redemption || EntrustMode == EntrustMode.CashRedemption)
+                else if (EntrustMode == EntrustMode.Redeem || EntrustMode == EntrustMode.CashRedemption)
                 {
                     // Redemption modes split the available fund shares the same way. Rounding up
                     // means the result can be slightly more than the exact fraction.
@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 EntrustProp = TradeEntrustType.OPEN_FUND_SUBSCRIBE;
             }
-            else if (EntrustMode == EntrustMode.Redemption)
+            else if (EntrustMode == EntrustMode.Redeem)
             {
                 EntrustProp = TradeEntrustType.OPEN_FUND_REDEMPTION;
             }
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         enableBuyQryRequest);
                 }
             }
-            else if (EntrustMode == EntrustMode.Redemption || EntrustMode == EntrustMode.CashRedemption)
+            else if (EntrustMode == EntrustMode.Redeem || EntrustMode == EntrustMode.CashRedemption)
             {
                 EnableAmount = null;
                 // Redemption needs a confirmed code lookup. It checks InputConfirmResult, not
@@ -252,7 +252,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     if (ofCodeTable.AppUnit > 0)
                         amountInterval = (int)ofCodeTable.AppUnit;
                 }
-                else if (EntrustMode == EntrustMode.Redemption)
+                else if (EntrustMode == EntrustMode.Redeem)
                 {
                     if (ofCodeTable.RedemptionUnit > 0)
                         amountInterval = (int)ofCodeTable.RedemptionUnit;
@@ -361,7 +361,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 text = "申购份额";
             }
-            else if (EntrustMode == EntrustMode.Redemption)
+            else if (EntrustMode == EntrustMode.Redeem)
             {
                 text = "赎回份额";
             }

@@ -171,7 +171,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 GroupId = GroupId,
                 Source = this,
-                Mode = AHStockRefreshMessage.StockEntrustRefreshMode.EntrsutQuery
+                Mode = 1
             };
             EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Publish(message);
         }

@@ -117,7 +117,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             SetPricePrecision();
             EventAggregator.GetEvent<PubSubEvent<StockMarketMessage>>()
                 .Subscribe(arg => UpDateEntrustPrice(arg), null, ThreadOption.BackgroundThread);
-            FocusedElement = FocusedElement.Price;
+            FocusedElement = FocusedElement.EntrustPrice;
         }
 
         protected override void RegisterMessages()
@@ -236,11 +236,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // A click on a price in the quote panel fills in the new price only while no change is
             // running, so it cannot alter NewEntrustPrice during cancel and re-placing.
-            if (IsIdle && msg.EventType == StockMarketEventType.LButtonDown)
+            if (IsIdle && msg.EventType == StockMarketEventType.Price)
             {
                 NewEntrustPrice = msg.Price;
 
-                FocusedElement = FocusedElement.Price;
+                FocusedElement = FocusedElement.EntrustPrice;
             }
 
         }
@@ -515,7 +515,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     return true;
                 }
-                FocusedElement = FocusedElement.Price;
+                FocusedElement = FocusedElement.EntrustPrice;
                 return false;
             }
             bool limitPrice = false;
@@ -545,7 +545,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (limitPrice)
             {
                 MessageBox.Error("输入价格超出范围", "提示");
-                FocusedElement = FocusedElement.Price;
+                FocusedElement = FocusedElement.EntrustPrice;
                 return false;
             }
             return true;

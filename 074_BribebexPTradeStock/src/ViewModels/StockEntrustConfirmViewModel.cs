@@ -1,5 +1,4 @@
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.SecurityModels;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using QUABERIX.Common.Models;
-using Bribebex.PBOXFAST.BUC.Core.DataModel;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.PTrade.Core;
@@ -282,7 +281,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // Only buys depend on price for the buyable amount, so that amount is refreshed
                 // before the balance is recalculated.
-                if (EntrustBS == EntrustBSEnum.B)
+                if (EntrustBS == Constant.DICT_ENTRUST_BUY)
                 {
                     await UpdateEnableBuyAmount();
                 }
@@ -322,7 +321,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             isUpdatingEntrustBalance = true;
             // Each non-SK branch keys on EntrustAmountType. SK orders fall through to the base
             // class, and so does any type not listed here.
-            if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.Num)
+            if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.FixedAmount)
             {
                 // In quantity mode, balance = amount × unit step × price. For example, 300 × 1 ×
                 // 10.5 gives 3150.
@@ -342,7 +341,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 EntrustBalancePerOperate();
                 EntrustAmountPerOperate();
             }
-            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.Balance)
+            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.FixedBalance)
             {
 
                 int currentUnitStep = TradeHelperBase.GetAmountUnitStep(StockType, ExchangeType, CurrentUser.NodeType);
@@ -383,7 +382,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     }
                 }
             }
-            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.Ratio)
+            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.CapitalRatio)
             {
                 int currentUnitStep = TradeHelperBase.GetAmountUnitStep(StockType, ExchangeType, CurrentUser.NodeType);
                 var entrustBalanceTemp = EntrustPrice *currentUnitStep;
@@ -413,7 +412,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     EntrustAmountPerOperate();
                 }
             }
-            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.RatioAll)
+            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.PositionRatio)
             {
                 if (IsRatio)
                 {
@@ -544,17 +543,17 @@ namespace Bribebex.PTrade.Stock.ViewModels
             base.InitialOptions();
             EntrustAmountTypeList = new ObservableCollection<EntrustAmountType>
             {
-                EntrustAmountType.Num,
-                EntrustAmountType.Balance,
-                EntrustAmountType.Ratio,
-                EntrustAmountType.RatioAll
+                EntrustAmountType.FixedAmount,
+                EntrustAmountType.FixedBalance,
+                EntrustAmountType.CapitalRatio,
+                EntrustAmountType.PositionRatio
             };
         }
 
         protected override void InitialValues()
         {
             base.InitialValues();
-            EntrustAmountType = EntrustAmountType.Num;
+            EntrustAmountType = EntrustAmountType.FixedAmount;
             IsSupportBuyRepo = CompanyService.Instance.GetCompany(SecuUser).GetIsSupportBuyRepo();
             IsSupportSecuEntrustSplit = TradeHelper.GetTerminalConfig(TerminalConfig.StockEntrustSplitFlag);
             //是否拥有单标的市价委托权限
@@ -577,7 +576,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 if (!IsSupportBuyRepo)
                 {
-                    EntrustBS = EntrustBSEnum.S;
+                    EntrustBS = Constant.DICT_ENTRUST_SELL;
                 }
 
                 BondTerm = inputConfirm.BondTerm;
@@ -589,7 +588,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 if (StockType == RoutedStockType.JJ)
                 {
-                    EntrustAmountType = EntrustAmountType.Num;
+                    EntrustAmountType = EntrustAmountType.FixedAmount;
                 }
             }
 
@@ -634,7 +633,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
             }
 
-            if (EntrustAmountType == EntrustAmountType.Balance)
+            if (EntrustAmountType == EntrustAmountType.FixedBalance)
             {
                 if (EntrustBalance == null || EntrustBalance == 0)
                 {
@@ -651,7 +650,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
             }
 
-            if (EntrustAmountType == EntrustAmountType.RatioAll)
+            if (EntrustAmountType == EntrustAmountType.PositionRatio)
             {
                 if (EntrustAmount == null || EntrustAmount == 0)
                 {
@@ -661,7 +660,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
             }
 
-            if (EntrustAmountType == EntrustAmountType.Ratio)
+            if (EntrustAmountType == EntrustAmountType.CapitalRatio)
             {
                 if (EntrustAmount == null || EntrustAmount == 0)
                 {
@@ -737,7 +736,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override bool ConfirmAutoSplit()
         {
             // isAutoSplit is kept for Entrust, so this confirmation must run before Entrust.
-            isAutoSplit = TradeHelper.IsAutoSplit(SplitType, SplitModeEnum.Normal, StockType, ExchangeType, EntrustProp, EntrustAmount.Value, CurrentUser.NodeType) && IsSupportSecuEntrustSplit;
+            isAutoSplit = TradeHelper.IsAutoSplit(SplitType, SplitModeEnum.SecuSplit, StockType, ExchangeType, EntrustProp, EntrustAmount.Value, CurrentUser.NodeType) && IsSupportSecuEntrustSplit;
             if (isAutoSplit)
             {
                 if (MessageBox.Confirm("当前委托数量已超过交易允许的单笔最大委托数量限制，系统将会将此笔委托拆分为多笔，是否继续委托？", "下单提示") != MessageBoxResult.Yes)
@@ -753,11 +752,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Splitting by count needs both the split flag and the confirmed auto-split. Other
             // split types always go through SecuEntrust when the flag is on.
-            if (IsSupportSecuEntrustSplit && isAutoSplit && SplitType == SplitTypeEnum.EntrustNumber)//当前委托数量已超过交易允许的单笔最大委托数量限制系统会将此笔委托拆分为多笔
+            if (IsSupportSecuEntrustSplit && isAutoSplit && SplitType == SplitTypeEnum.NoSplit)//当前委托数量已超过交易允许的单笔最大委托数量限制系统会将此笔委托拆分为多笔
             {
                 return await SecuEntrust();
             }
-            else if (IsSupportSecuEntrustSplit && SplitType != SplitTypeEnum.EntrustNumber)
+            else if (IsSupportSecuEntrustSplit && SplitType != SplitTypeEnum.NoSplit)
             {
                 return await SecuEntrust();
             }
@@ -785,7 +784,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             SplitParameter splitParameter = new SplitParameter
             {
                 SplitType = SplitType,
-                SplitMode = SplitModeEnum.Normal,
+                SplitMode = SplitModeEnum.SecuSplit,
                 StockType = StockType,
                 ExchangeType = ExchangeType,
                 EntrustProp = EntrustProp,
@@ -797,7 +796,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // is used rather than the rounded one.
             if (TradeHelper.IsBalanceSplit(SplitType))
             {
-                splitParameter.EntrustBalance = EntrustAmountType == EntrustAmountType.Balance ? (EntrustBalanceInput ?? 0) : (EntrustBalance ?? 0);
+                splitParameter.EntrustBalance = EntrustAmountType == EntrustAmountType.FixedBalance ? (EntrustBalanceInput ?? 0) : (EntrustBalance ?? 0);
                 splitParameter.SplitPrice = TradeHelper.GetSplitPrice(StockCode, ExchangeType, EntrustPrice ?? DefaultEntrustPrice, EntrustProp, EntrustBS);
             }
 
@@ -923,7 +922,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Returning true stops further handling. A shortcut whose type matches but whose
             // object is of the wrong class returns false.
-            if (shortcut.Type == ShortcutType.StockCode)
+            if (shortcut.Type == Constant.SHORTCUT_TYPE_STOCK_CODE)
             {
                 if (shortcut is StockCodeShortcut scs)
                 {
@@ -933,7 +932,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
                 return false;
             }
-            else if (shortcut.Type == ShortcutType.Fill)
+            else if (shortcut.Type == Constant.SHORTCUT_TYPE_FAST_ENTRUST)
             {
                 if (shortcut is FastEntrustShortcut fes)
                 {
@@ -1020,7 +1019,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Runs off the UI thread. Rounding only applies when the shortcut supplies an amount.
             Task.Run(() =>
             {
-                FocusedElement = FocusedElement.EntrustPriceInput;
+                FocusedElement = FocusedElement.EntrustPrice;
                 UpdateQuoteCode(scs.QuoteCode);
 
                 HandicapEntrustPrice(scs.Handicap);
@@ -1109,7 +1108,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override void SetDefaultEntrustAmount()
         {
-            if (EntrustAmountType == EntrustAmountType.Balance)
+            if (EntrustAmountType == EntrustAmountType.FixedBalance)
             {
                 bool balanceMode = SettingService.Read<bool>(SimpleConfig.APP_SEC_HANDLERULE_DEFAULT_BOND);
 
@@ -1139,17 +1138,17 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 var defaultEntrustBalanceInput = UnitBalance * EntrustAmount;
                 EntrustBalanceInput = defaultEntrustBalanceInput;
             }
-            else if (EntrustAmountType == EntrustAmountType.Num)
+            else if (EntrustAmountType == EntrustAmountType.FixedAmount)
             {
                 base.SetDefaultEntrustAmount();
                 EntrustAmountInput = EntrustAmount;
             }
-            else if (EntrustAmountType == EntrustAmountType.Ratio)
+            else if (EntrustAmountType == EntrustAmountType.CapitalRatio)
             {
                 base.SetDefaultEntrustAmount();
                 EntrustBalancePerOperate();
             }
-            else if (EntrustAmountType == EntrustAmountType.RatioAll)
+            else if (EntrustAmountType == EntrustAmountType.PositionRatio)
             {
                 base.SetDefaultEntrustAmount();
                 EntrustAmountPerOperate();
@@ -1161,14 +1160,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Stock types "N" and SK_GZHG cannot be sold from this panel, so the side is forced to
             // buy.
-            if (StockType == "N" && EntrustBS == EntrustBSEnum.S)
+            if (StockType == "N" && EntrustBS == Constant.DICT_ENTRUST_SELL)
             {
-                EntrustBS = EntrustBSEnum.B;
+                EntrustBS = Constant.DICT_ENTRUST_BUY;
             }
 
-            if (StockType == RoutedStockType.SK_GZHG && EntrustBS == EntrustBSEnum.S)
+            if (StockType == RoutedStockType.SK_GZHG && EntrustBS == Constant.DICT_ENTRUST_SELL)
             {
-                EntrustBS = EntrustBSEnum.B;
+                EntrustBS = Constant.DICT_ENTRUST_BUY;
             }
         }
 
@@ -1182,7 +1181,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     (quoteSnapshot.DownPrice > 0.00M && Bribebex.Core.DoubleHelper.DoubleLessThan(EntrustPrice, (double)quoteSnapshot.DownPrice)))
                 {
                     MessageBox.Error("委托价格超出涨跌幅范围", "错误");
-                    FocusedElement = FocusedElement.EntrustPriceInput;
+                    FocusedElement = FocusedElement.EntrustPrice;
                     return false;
                 }
             }
@@ -1197,14 +1196,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override void HandleStockMarketMessage(StockMarketMessage message)
         {
-            if (message.EventType == StockMarketEventType.DoubleClick)
+            if (message.EventType == StockMarketEventType.Price)
             {
                 EntrustPrice = message.Price;
-                FocusedElement = FocusedElement.EntrustPriceInput;
+                FocusedElement = FocusedElement.EntrustPrice;
                 return;
             }
 
-            if (message.EventType == StockMarketEventType.SingleClick)
+            if (message.EventType == StockMarketEventType.Amount)
             {
                 EntrustPrice = message.Price;
                 // Auto-fill treats the clicked amount as external, so UpdateEntrustBalance is
@@ -1213,21 +1212,21 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     EntrustAmount = message.Amount;
                     UpdateEntrustBalance(true);
-                    if (EntrustAmountType == EntrustAmountType.Num)
+                    if (EntrustAmountType == EntrustAmountType.FixedAmount)
                     {
-                        FocusedElement = FocusedElement.EntrustAmountNumInput;
+                        FocusedElement = FocusedElement.EntrustAmountInput;
                     }
-                    else if (EntrustAmountType == EntrustAmountType.Balance)
+                    else if (EntrustAmountType == EntrustAmountType.FixedBalance)
                     {
-                        FocusedElement = FocusedElement.EntrustBalancePerInput;
+                        FocusedElement = FocusedElement.EntrustBalanceInput;
                     }
-                    else if (EntrustAmountType == EntrustAmountType.Ratio)
+                    else if (EntrustAmountType == EntrustAmountType.CapitalRatio)
                     {
-                        FocusedElement = FocusedElement.EntrustAmountPerInput;
+                        FocusedElement = FocusedElement.EntrustBalancePer;
                     }
-                    else if (EntrustAmountType == EntrustAmountType.RatioAll)
+                    else if (EntrustAmountType == EntrustAmountType.PositionRatio)
                     {
-                        FocusedElement = FocusedElement.EnableNumPerInput;
+                        FocusedElement = FocusedElement.EntrustAmountPer;
                     }
                 }
             }

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override string ERROR_ENTRUST_AMOUNT
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return "产品数量有误" + (EntrustMode == EntrustMode.申购 ? "（单位：份）" : "（单位：万份）"); }
+            get { return "产品数量有误" + (EntrustMode == EntrustMode.Purchase ? "（单位：份）" : "（单位：万份）"); }
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override string OVER_LIMIT_ENTRUST_AMOUNT
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return "超过最大可委托量，产品数量有误" + (EntrustMode == EntrustMode.申购 ? "（单位：份）" : "（单位：万份）"); }
+            get { return "超过最大可委托量，产品数量有误" + (EntrustMode == EntrustMode.Purchase ? "（单位：份）" : "（单位：万份）"); }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override FocusedElement CodeValidFocusedElement
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return FocusedElement.AMOUNT; }
+            get { return FocusedElement.EntrustAmount; }
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         public MoneyMarketFundEntrustPanelViewModel()
         {
             // Only two split modes are offered: no split, and fixed-quantity split.
-            SplitTypeList = new List<SplitTypeEnum> { SplitTypeEnum.不拆分, SplitTypeEnum.定量拆单 };
+            SplitTypeList = new List<SplitTypeEnum> { SplitTypeEnum.NoSplit, SplitTypeEnum.FixedAmountSplit };
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             // Setting the mode runs EntrustModeChanged, which sets EntrustProp and EntrustBS and
             // queries the available amount.
-            EntrustMode = EntrustMode.申购;
+            EntrustMode = EntrustMode.Purchase;
 
             //最小委托量
             EntrustAmountInterval = TradeHelper.GetAmountStep("511810", "1", CurrentUser.NodeType);
@@ -189,14 +189,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // it is. This also avoids dividing by zero.
             if (factor > 0 && EntrustAmountInterval > 0)
             {
-                if (EntrustMode == EntrustMode.申购)
+                if (EntrustMode == EntrustMode.Purchase)
                 {
                     // Subscription fills from EnableBalance, the amount available to buy, not from
                     // EnableAmount. For example, a balance of 10000, factor 3 and a step of 100
                     // floor to 3300.
                     EntrustAmount = (int)Utility.Round((EnableBalance ?? 0) / factor, (double)EntrustAmountInterval, RoundType.Floor);
                 }
-                else if (EntrustMode == EntrustMode.赎回)
+                else if (EntrustMode == EntrustMode.Redeem)
                 {
                     // Redemption fills from EnableAmount and floors to the current step. A null
                     // amount becomes 0, so the field is set to 0 rather than left unchanged.
@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void SetEntrustProp()
         {
             //设置委托属性
-            if (EntrustMode == EntrustMode.申购)
+            if (EntrustMode == EntrustMode.Purchase)
             {
                 // The property depends only on the mode, so it has to be set again whenever the
                 // mode changes.
@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override async Task UpdateEnableAmount()
         {
-            if (EntrustMode == EntrustMode.申购)
+            if (EntrustMode == EntrustMode.Purchase)
             {
                 // The old value is cleared first, so a failed query or an invalid code leaves it
                 // null instead of showing the last fund's figure.
@@ -270,7 +270,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     }
                 }
             }
-            else if (EntrustMode == EntrustMode.赎回)
+            else if (EntrustMode == EntrustMode.Redeem)
             {
                 // Redemption asks only that an input confirmation be present, not IsValidCode. It
                 // then presets the quantity from the newly fetched amount.
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 EntrustProp = EntrustProp,
                 EntrustPrice = DefaultEntrustPrice,
                 //份
-                EntrustAmount = EntrustMode == EntrustMode.申购 ? EntrustAmount.Value * 100 : EntrustAmount.Value,
+                EntrustAmount = EntrustMode == EntrustMode.Purchase ? EntrustAmount.Value * 100 : EntrustAmount.Value,
                 StockType = StockType,
                 IsStarMarketBond = IsStarMarketBond
             };
@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override async Task<Reply> Entrust()
         {
             var entrustAmountList = new List<int>();
-            if (SplitType == SplitTypeEnum.定量拆单)
+            if (SplitType == SplitTypeEnum.FixedAmountSplit)
             {
                 // Splitting into fixed-size lots works on the amount as entered, before any
                 // scaling. Subscription amounts are multiplied by 100 per lot further down, so
@@ -356,7 +356,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             Reply reply;
 
-            if (EntrustMode == EntrustMode.申购)
+            if (EntrustMode == EntrustMode.Purchase)
             {
                 var requests = entrustAmountList
                   .Select(t => new ETFApplyRequest(SecuUser)
@@ -432,7 +432,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Only subscriptions can pass this check, so a redemption always returns false. For a
             // subscription, the control string must be at least two characters long and its second
             // character must be '1'.
-            if (EntrustMode == EntrustMode.申购)
+            if (EntrustMode == EntrustMode.Purchase)
             {
                 // This guards the index read on the next check, so a string of zero or one
                 // character is rejected instead of throwing.
@@ -459,7 +459,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 GroupId = GroupId,
                 Source = this,
-                Mode = AHStockRefreshMessage.AHStockRefreshMode.委托查询
+                Mode = 1
             };
 
             EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Publish(message);
@@ -477,7 +477,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // dictionary. In each mode only a unit greater than zero replaces the step.
             if (IsValidCode() && SecuUser.TradeData.OFCodeInfosDictionary.TryGetValue(StockCode, out var qryResponse))
             {
-                if (EntrustMode == EntrustMode.申购)
+                if (EntrustMode == EntrustMode.Purchase)
                 {
                     var unit = qryResponse.AppUnit;
                     if (unit > 0)
@@ -486,7 +486,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         EntrustAmountInterval = (int)unit;
                     }
                 }
-                else if (EntrustMode == EntrustMode.赎回)
+                else if (EntrustMode == EntrustMode.Redeem)
                 {
                     var unit = qryResponse.RedemptionUnit;
                     if (unit > 0)
@@ -507,7 +507,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             // EntrustBS follows the mode: '2' for redemption and '1' for everything else. The
             // requests in Entrust send this value.
-            EntrustBS = EntrustMode == EntrustMode.赎回 ? '2' : '1';
+            EntrustBS = EntrustMode == EntrustMode.Redeem ? '2' : '1';
 
             // The available amount is queried again before the quantity is cleared and the step is
             // updated. UpdateEnableAmount reads EntrustProp, which SetEntrustProp has just set for
@@ -525,7 +525,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         private bool CheckSplitAmount()
         {
             //货币基金的委托拆单模式检验逻辑
-            if (SplitType == SplitTypeEnum.定量拆单 && (SplitAmount == null || SplitAmount == 0))
+            if (SplitType == SplitTypeEnum.FixedAmountSplit && (SplitAmount == null || SplitAmount == 0))
             {
                 MessageBox.Info("请输入每单固定数量", "提示");
                 FocusedElement = FocusedElement.SPLIT_AMOUNT;

@@ -83,16 +83,16 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             switch (shortcut.Key)
             {
-                case HotKeys.Refresh:
+                case Constant.SHORTCUT_REFRESH:
                     {
                         // When no tab is current, the null-conditional yields a null Task, and
                         // awaiting null throws a NullReferenceException.
                         await QueryGroupPanel.Current?.OnRefresh();
                         return true;
                     }
-                case HotKeys.QueryCancelAll:
+                case Constant.SHORTCUT_POSITION_TO_SELL:
                     {
-                        // Cancel-all is forwarded only while the position tab is active; otherwise
+                        // Position-to-sell is forwarded only while the position tab is active; otherwise
                         // the key falls through to the base handler.
                         if (QueryGroupPanel.Current is IQueryPositionPlugin)
                         {
@@ -101,13 +101,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         }
                         break;
                     }
-                case HotKeys.EntrustClearAll:
-                case HotKeys.QueryCancel:
-                case HotKeys.QueryCancelSingle:
-                case HotKeys.QueryTransfer:
-                case HotKeys.EntrustReleaseOrder:
-                case HotKeys.EntrustCancel:
-                case HotKeys.QueryCancelEntrust:
+                case Constant.SHORTCUT_WITHDRAW_ALL:
+                case Constant.SHORTCUT_WITHDRAW_CHECKED:
+                case Constant.SHORTCUT_WITHDRAW_CODE:
+                case Constant.SHORTCUT_WITHDRAW_BUY:
+                case Constant.SHORTCUT_WITHDRAW_SELL:
+                case Constant.SHORTCUT_WITHDRAW_LAST:
+                case Constant.SHORTCUT_CHECKED_ENTRUST:
                     {
                         // These order-related keys are forwarded only while the order tab is
                         // current; on other tabs the base class handles them.
@@ -123,22 +123,22 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         ShortcutPublish(shortcut);
                         return true;
                     }
-                case HotKeys.QueryShowEntrust:
+                case Constant.SHORTCUT_FOCUS_ENTRUST_GRID:
                     {
                         QueryGroupPanel.Select<IQueryEntrustPlugin>();
                         return true;
                     }
-                case HotKeys.QueryShowDeal:
+                case Constant.SHORTCUT_FOCUS_DEAL_GRID:
                     {
                         QueryGroupPanel.Select<IQueryDealPlugin>();
                         return true;
                     }
-                case HotKeys.QueryShowPosition:
+                case Constant.SHORTCUT_FOCUS_POSITION_GRID:
                     {
                         QueryGroupPanel.Select<IQueryPositionPlugin>();
                         return true;
                     }
-                case HotKeys.QueryShowCapital:
+                case Constant.SHORTCUT_FOCUS_CAPITAL_GRID:
                     {
                         QueryGroupPanel.Select<IQueryCapitalPlugin>();
                         return true;

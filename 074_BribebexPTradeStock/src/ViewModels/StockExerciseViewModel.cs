@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             bool flag = false;
             switch (shortcut.Key)
             {
-                case ShKeys.RESET:
+                case Constant.SHORTCUT_REFRESH:
                     // Current may be null when no list is selected, in which case nothing is
                     // awaited and the key still counts as handled.
                     var refreshTask = this.QueryGroupPanel.Current?.OnRefresh();
@@ -85,13 +85,13 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         await refreshTask;
                     flag = true;
                     break;
-                case ShKeys.WITHDRAW_ALL:
-                case ShKeys.WITHDRAW:
-                case ShKeys.WITHDRAW0:
-                case ShKeys.WITHDRAW1:
-                case ShKeys.WITHDRAW2:
-                case ShKeys.WITHDRAW3:
-                case ShKeys.WITHDRAW4:
+                case Constant.SHORTCUT_WITHDRAW_ALL:
+                case Constant.SHORTCUT_WITHDRAW_CHECKED:
+                case Constant.SHORTCUT_WITHDRAW_CODE:
+                case Constant.SHORTCUT_WITHDRAW_BUY:
+                case Constant.SHORTCUT_WITHDRAW_SELL:
+                case Constant.SHORTCUT_WITHDRAW_LAST:
+                case Constant.SHORTCUT_CHECKED_ENTRUST:
                     // Cancel shortcuts are only consumed while an entrust list is showing;
                     // otherwise they fall out with flag false and are not passed to the base
                     // handler.
@@ -105,15 +105,15 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     this.ShortcutPublish(shortcut);
                     flag = true;
                     break;
-                case ShKeys.QUERY_ENTRUST_TODAY:
+                case Constant.SHORTCUT_FOCUS_ENTRUST_GRID:
                     this.QueryGroupPanel.Select<IQueryEntrustPlugin>();
                     flag = true;
                     break;
-                case ShKeys.QUERY_DEAL_TODAY:
+                case Constant.SHORTCUT_FOCUS_DEAL_GRID:
                     this.QueryGroupPanel.Select<IQueryDealPlugin>();
                     flag = true;
                     break;
-                case ShKeys.SELL_ALL:
+                case Constant.SHORTCUT_POSITION_TO_SELL:
                     // Sell-all is only consumed while a position list is showing, mirroring the
                     // cancel keys.
                     if (this.QueryGroupPanel.Current is IQueryPositionPlugin)
@@ -122,11 +122,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
                         flag = true;
                     }
                     break;
-                case ShKeys.QUERY_POSITION:
+                case Constant.SHORTCUT_FOCUS_POSITION_GRID:
                     this.QueryGroupPanel.Select<IQueryPositionPlugin>();
                     flag = true;
                     break;
-                case ShKeys.QUERY_CAPITAL:
+                case Constant.SHORTCUT_FOCUS_CAPITAL_GRID:
                     this.QueryGroupPanel.Select<IQueryCapitalPlugin>();
                     flag = true;
                     break;

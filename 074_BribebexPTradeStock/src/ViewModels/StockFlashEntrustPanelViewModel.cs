@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.WPF.Core.Bindable;
 
 namespace Bribebex.PTrade.Stock.ViewModels
 {
@@ -50,8 +49,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // The flash screen offers entry by quantity or by amount only.
             this.EntrustAmountTypeList = new ObservableCollection<EntrustAmountType>()
             {
-                EntrustAmountType.Quantity,
-                EntrustAmountType.Amount
+                EntrustAmountType.FixedAmount,
+                EntrustAmountType.FixedBalance
             };
         }
 

@@ -1,25 +1,12 @@
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.Prism.Regions;
-using QUABERIX.Common.Events;
 using QUABERIX.Common;
-using QUABERIX.Infrastructure;
 using QUABERIX.Core;
-using QUABERIX.Infrastructure.Context;
-using QUABERIX.Infrastructure.Model;
-using QUABERIX.Infrastructure.Security;
-using QUABERIX.Common.Exceptions;
-using PBOXFAST.Infrastructure.Logging;
 using QUABERIX.Common.Models;
-using Bribebex.PTrade.Stock.Utils;
 using Bribebex.WPF.Controls;
-using PTrade.Core.Dictionaries.Stock;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
 using Microsoft.Win32;
-using Bribebex.PTrade.Stock.Utils.Excel;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using DevExpress.Xpf.Grid.Printing;
 using System.Runtime.CompilerServices;
 
 

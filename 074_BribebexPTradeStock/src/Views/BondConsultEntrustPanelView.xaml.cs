@@ -1,11 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.WPF.Core.Common;
-using Bribebex.WPF.Core.Models;
-using Bribebex.WPF.Core.Models.Command;
-using Bribebex.WPF.Core.Models.DataCenter;
-using Bribebex.WPF.Core.UI;
-using Bribebex.WPF.Core.Views.KeyActions;
 
 namespace Bribebex.PTrade.Stock.Views
 {

@@ -1,6 +1,4 @@
-using Bribebex.WPF.Core.Views;
 using Bribebex.WPF.Controls;
-using TORREBEX.Infrastructure.Prism.PubSubEvents;
 
 namespace Bribebex.PTrade.Stock.Views
 {

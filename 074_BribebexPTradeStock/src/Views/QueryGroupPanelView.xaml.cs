@@ -1,9 +1,6 @@
 using QUABERIX.Common.Models;
-using Bribebex.WPF.Core.Service;
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.WPF.Core.Model;
-using Bribebex.PTrade.Core.DataController;
 
 namespace Bribebex.PTrade.Stock.Views
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using Bribebex.PTrade.Stock.ViewModels;
-using Bribebex.PTrade.Stock.AppObject;
 
 namespace Bribebex.PTrade.Stock.Views
 {

@@ -1,14 +1,7 @@
 using System.Windows.Controls;
-using PTrade.Stock.ViewModel;
-using PTrade.Core.Adapter;
 using Bribebex.PTrade.Core;
-using PTrade.Stock.Class;
-using PTrade.Core.Models;
-using QUABERIX.Common.Models.Enums;
 using TORREBEX.WPF.Controls;
 using Bribebex.Core;
-using QUABERIX.Core.WordBook;
-using QUABERIX.Common.Models.Models;
 
 namespace Bribebex.PTrade.Stock.Views
 {

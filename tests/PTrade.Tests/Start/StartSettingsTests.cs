@@ -28,13 +28,19 @@ namespace PTrade.Tests.Start
         }
 
         [Fact]
-        public void EveryMenuItemOpensItsPlugInByContractName()
+        public void EveryMenuItemOpensItsPageOrPlugIn()
         {
-            var items = Loaded.Value.MenuConfig["BASE"].Items.Select(i => new { MenuId = i.Key, Contract = i.GetAttribute("Class") }).ToList();
-            Assert.NotEmpty(items);
-            Assert.All(items, i => Assert.False(string.IsNullOrEmpty(i.Contract), i.MenuId));
-            Assert.Equal(items.Count, items.Select(i => i.MenuId).Distinct().Count());
-            Assert.Contains(items, i => i.MenuId == "FutuEntrustViewModel" && i.Contract == "FutuEntrustViewModel");
+            // The shell makes each main menu's page from its assembly and class.
+            var pages = Loaded.Value.MenuConfig["BASE"].Items;
+            Assert.NotEmpty(pages);
+            Assert.All(pages, i => Assert.StartsWith(i.GetAttribute("Dll") + ".", i.GetAttribute("Class")));
+            Assert.Contains(pages, i => i.GetAttribute("Class") == "Bribebex.PTrade.Menu.Instrument.Views.InstrumentView");
+
+            // The instrument menu opens each tool by the contract that its plug-in exports.
+            var contracts = Loaded.Value.MenuConfig["instrument"].Items.Select(i => i.GetAttribute("contract")).ToList();
+            Assert.All(contracts, c => Assert.False(string.IsNullOrEmpty(c)));
+            Assert.Equal(contracts.Count, contracts.Distinct().Count());
+            Assert.Contains("AlgoBarViewModel", contracts);
         }
     }
 }

@@ -20,6 +20,7 @@ using MenuItem = System.Windows.Controls.MenuItem;
 using TreeViewItem = System.Windows.Controls.TreeViewItem;
 using UserControl = System.Windows.Controls.UserControl;
 using MessageBox = QUABERIX.Component.Alpha.Common.MessageBox;
+using PinYin = QUABERIX.Common.Models.PinYin;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 {

@@ -18,6 +18,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using PinYin = QUABERIX.Common.Models.PinYin;
 
 namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
 {

@@ -14,7 +14,6 @@ using System.Windows.Input;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
-using Bribebex.PBOXFAST.Infrastructure.Services.Quote;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

@@ -643,8 +643,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             else
             {
                 var t = DateTime.Now.ToString(TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(6460)).CastTo<int>();
-                PreMAPriceShow = Math.Round(quote.ProdCode.GetPreMAAvgPrice(quote.MarketCode, (int)MA5PreCount, t) ?? 0, 3);
-                PreAvgPriceShow = Math.Round(quote.ProdCode.GetPreAvgPrice(quote.MarketCode, (int)KLineCount, t) ?? 0, 3);
+                PreMAPriceShow = Math.Round(QuoteHelper.GetPreMAAvgPrice(quote.ProdCode, quote.MarketCode, (int)MA5PreCount, t) ?? 0, 3);
+                PreAvgPriceShow = Math.Round(QuoteHelper.GetPreAvgPrice(quote.ProdCode, quote.MarketCode, (int)KLineCount, t) ?? 0, 3);
             }
         }
 

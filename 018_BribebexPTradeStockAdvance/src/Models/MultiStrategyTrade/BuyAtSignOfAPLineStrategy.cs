@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using Bribebex.PTrade.BaseModel.Strategys;
 using Bribebex.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Attributes;

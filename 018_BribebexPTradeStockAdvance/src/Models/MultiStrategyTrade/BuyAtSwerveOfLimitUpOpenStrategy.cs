@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             }
             // The low is updated before the duration, high-price and limit checks, so it tracks
             // every tick after the open even while those checks fail.
-            var price = snapshot.LastPrice.CastTo(0);
+            var price = snapshot.LastPrice.CastTo(0.0);
             // SwervePrice 0 means no low yet, so the first price after the open becomes the low;
             // afterwards it only moves down. A LastPrice of 0 would reset it to unset on the next
             // tick.

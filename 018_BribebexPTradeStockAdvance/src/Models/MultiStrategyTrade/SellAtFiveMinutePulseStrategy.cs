@@ -6,8 +6,6 @@ using Newtonsoft.Json;
 using Bribebex.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Attributes;
-using Bribebex.PTrade.Stock.Advance.Helper;
-using Bribebex.PTrade.Stock.Advance.ViewModels.MultiStrategyTrade;
 
 namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 {

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using Bribebex.PTrade.BaseModel.Strategys;
 using Bribebex.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Attributes;

@@ -24,8 +24,24 @@ namespace Bribebex.PTrade
         {
             // The container's catalog is built from whatever assemblies are already loaded in the
             // AppDomain when Configure runs, so assemblies loaded later are not composed.
-            this.container = new CompositionContainer(new AggregateCatalog(this.SelectAssemblies().Select(x => new AssemblyCatalog(x))));
+            this.container = new CompositionContainer(new AggregateCatalog(this.SelectAssemblies().Select(x => new AssemblyCatalog(x)).Where(HasParts)));
             base.Configure();
+        }
+
+        /// <summary>
+        /// Only assemblies with parts are composed; one whose types fail to load is left out, so
+        /// one broken plug-in does not stop the start.
+        /// </summary>
+        static bool HasParts(AssemblyCatalog catalog)
+        {
+            try
+            {
+                return catalog.Parts.Any();
+            }
+            catch (ReflectionTypeLoadException)
+            {
+                return false;
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -174,10 +190,17 @@ namespace Bribebex.PTrade
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static Bootstrapper()
         {
-            // The plug-in parts are loaded before Configure, which composes only loaded assemblies.
-            foreach (string part in new[] { "Bribebex.PBOXFAST.Infrastructure", "Bribebex.PTrade.Futures", "Bribebex.PTrade.BorrowSecuChannel", "Bribebex.PTrade.Menu.Trade", "Bribebex.PTrade.SystemSetting", "Bribebex.PTrade.Stock.Advance", "Bribebex.PTrade.Stock.Basket", "Bribebex.PTrade.OTCFund", "Bribebex.PTrade.Option", "Bribebex.PTrade.Quantization", "Bribebex.PBOXFAST.StrategyMonitor", "Bribebex.PBOXFAST.MessageBox", "Bribebex.PBOXFAST.MarketDetail", "Bribebex.PTrade.Margin", "Bribebex.PTrade.SmartInvest", "Bribebex.PTrade.Refinancing", "Bribebex.PTrade.CommonPlugin", "Bribebex.PTrade.DayTrade", "Bribebex.PTrade.QuoteMonitor", "Bribebex.PTrade.Shell", "Bribebex.PTrade.OTCSwap", "Bribebex.PBOXFAST.StockMarket", "Bribebex.PBOXFAST.Login", "Bribebex.PBOXFAST.ArbitrageTool", "Bribebex.PTrade.ProgrammaticT0", "Bribebex.PTrade.Swap", "Bribebex.PTrade.Account", "Bribebex.PTrade.Stock" })
+            // The plug-in parts beside the program are loaded before Configure, which composes
+            // only loaded assemblies; one that fails to load is left out and the start goes on.
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
             {
-                Assembly.Load(part);
+                try
+                {
+                    Assembly.Load(AssemblyName.GetAssemblyName(file));
+                }
+                catch (Exception)
+                {
+                }
             }
             // The Windows, Common Program Files and Common Program Files (x86) paths, captured
             // once when the type is first used.

@@ -162,7 +162,7 @@ namespace Trading.Records.Snapshot
 
 		public rfDCWgpBed29ToVK2VP.OnQuoteAction StreamSlot;
 
-		public WE7rAIpYr2wOXbPyO9p.gsEtShpaD4JhfNoNtpA ChannelSlot;
+		public WE7rAIpYr2wOXbPyO9p.ForQuoteHandler ChannelSlot;
 
 		public Bribebex.Callbacks.AccountToken.AccountTokenHandler TopicSlot;
 
@@ -184,7 +184,7 @@ namespace Trading.Records.Snapshot
 
 		public jtPrE7pzgBkPCgWLykL.OnQueryCFMMCTradingAccountToken ReplySlot;
 
-		public wlmNI5UCwSYG2TLvxnd.zVibjUUExaES418PJEH RequestSlot;
+		public wlmNI5UCwSYG2TLvxnd.BankToFutureHandler RequestSlot;
 
 		public Bribebex.Callbacks.RspTransfer.RspTransferHandler ResponseSlot;
 

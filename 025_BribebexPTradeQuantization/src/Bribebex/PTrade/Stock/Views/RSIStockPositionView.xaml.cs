@@ -1,9 +1,7 @@
 using DevExpress.Xpf.Grid;
 using System.Windows;
 using System.Windows.Controls;
-using WIN32API;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Stock.Model;
 using Bribebex.PTrade.Stock.ViewModels;
 
 namespace Bribebex.PTrade.Stock.Views

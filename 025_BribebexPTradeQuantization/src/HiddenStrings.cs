@@ -1,0 +1,14 @@
+namespace xxDindL9yTj23qUEGo
+{
+    /// <summary>
+    /// Stand-in for the part's hidden string table: nothing is decoded; a8rfpDLGCW gives an opaque
+    /// token made from the key, the same one each time.
+    /// </summary>
+    internal static class AoZFqLXV6M1hlBHlcp
+    {
+        internal static string a8rfpDLGCW(int key)
+        {
+            return "{AoZFqLXV6M1hlBHlcp:" + key + "}";
+        }
+    }
+}

@@ -1,0 +1,27 @@
+/// <summary>
+/// Stand-in for the part's hidden string table: nothing is decoded; GDRWvhVx6y gives an opaque
+/// token made from the key, the same one each time.
+/// </summary>
+internal static class OQT7GZWcFRZ5vOGXLU
+{
+    internal static class yaBllfZE1BRrbKOYHM
+    {
+        internal static string GDRWvhVx6y(int key)
+        {
+            return "{OQT7GZWcFRZ5vOGXLU:" + key + "}";
+        }
+    }
+}
+
+/// <summary>
+/// Stand-in for the packer's start-up hook that the constructors call first; it does nothing.
+/// </summary>
+internal static class T7vU5H0NWo5tYqiUtG
+{
+    internal static class tk5spK9WDR57Q2IlXS
+    {
+        internal static void auMUHwyzL8fEP()
+        {
+        }
+    }
+}

@@ -1,0 +1,773 @@
+// Left out of the build: second copies of OptionPTradeApi members (moved out of their pieces); each
+// member stands, in fuller form, in another piece.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using TORREBEX.Communication;
+
+namespace Bribebex.TradeApi
+{
+    public partial class OptionPTradeApi
+    {
+        // from OptionPTradeApi.15.cs
+		// 分页查询组合持仓
+        public async Task<Reply<OptionQryCombHoldResponse>> OptionQryCombHold(OptionQryCombHoldRequest request)
+        {
+            var reply = new Reply<OptionQryCombHoldResponse>();
+            var stockAccount = this.GetMalorneVexAccount(request.ExchangeType);
+            var count = request.QueryRequestNum;
+            var positionStr = "";
+            // The loop keeps calling while the last reply filled a whole page (count equals
+            // QueryRequestNum) and no error was recorded. A short page or an error ends it. count
+            // starts at QueryRequestNum so the first call always runs. If QueryRequestNum is zero
+            // or less, the condition stays true after any reply, so the loop ends only on error.
+            while (!reply.HasError && count >= request.QueryRequestNum)
+            {
+                // 每次查询前，初始化查询数量
+                count = 0;
+                // Each pass builds a new UfxFunction and awaits it before the next pass. Rows from
+                // every page are appended to the same reply.Result, so the caller gets one
+                // combined list.
+                await new UfxFunction(this.t2DataHandler, this.SysNodeId)
+                {
+                    FunctionNo = 362875,
+                    PackerHandler = packer => {
+                        // Sender fields go first, then this method's field declarations, then
+                        // packRequestSender. The AddValue calls below must supply values in
+                        // exactly the order the fields were declared, because values are matched
+                        // to fields by position and not by name.
+                        this.packSender(packer);
+                        packer.AddField(ChannelParams.S_OP_BRANCH_NO, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(ChannelParams.S_OP_ENTRUST_WAY, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(ChannelParams.S_OP_STATION, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.N_BRANCH_NO, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(ChannelParams.S_CLIENT_ID, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.S_FUND_ACCOUNT, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.S_PASSWORD, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.C_PASSWORD_TYPE, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(ChannelParams.S_USER_TOKEN, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.C_ASSET_PROP, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(ChannelParams.S_STOCK_ACCOUNT, T2PackerFieldType.String, 16000000, 4);
+
+                        // The fields below are specific to this query. Adding or removing one here
+                        // needs a matching AddValue at the same position further down.
+                        packer.AddField(ChannelParams.S_EXCHANGE_TYPE, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.S_OPTION_COMBCODE, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.S_FIRST_OPTION_CODE, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.S_SECOND_OPTION_CODE, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(ChannelParams.N_OPTION_COMBINE_AMOUNT, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(ChannelParams.N_QUERY_REQUEST_NUM, T2PackerFieldType.Int, 16000000, 4);
+                        this.packRequestSender(packer, request);
+
+                        // BranchNo is sent twice, once as the operator branch and once as
+                        // N_BRANCH_NO, to fill both declared fields.
+                        packer.AddValue(request.BranchNo);           //[柜台内部使用]公司代码
+                        packer.AddValue(request.OpEntrustWay);       //委托方式
+                        packer.AddValue(request.OpStation);          //站点信息
+                        packer.AddValue(request.BranchNo);           //法人代码
+                        packer.AddValue(request.ClientId);           //客户号
+                        packer.AddValue(request.FundAccount);        //资金账号
+                        packer.AddValue(request.Password);           //密码
+                        // The password type is always sent as '2' here, whatever the request
+                        // holds.
+                        packer.AddValue('2');                        //交易密码类型
+                        packer.AddValue(request.UserToken);          //客户身份
+                        packer.AddValue(request.AssetProp);          //资产属性
+                        packer.AddValue(stockAccount);               //股东代码
+                        packer.AddValue(request.ExchangeType);       //交易所代码
+                        packer.AddValue(request.OptionCombCode);     //组合合约代码
+                        packer.AddValue(request.FirstOptionCode);    //前权利合约代码
+                        packer.AddValue(request.SecondOptionCode);   //后权利合约代码
+                        // Zero is sent for the combine amount on every call, never a value from
+                        // the request.
+                        packer.AddValue(0);                          //数量，输入为0即全部
+                        packer.AddValue(request.QueryRequestNum);    //查询行数
+                    },
+                    UnPackerHandler = unpacker => {
+                        // Reads rows until the unpacker reaches its end. An empty reply adds
+                        // nothing and leaves count at zero, which ends the outer loop.
+                        while (!unpacker.IsEOF)
+                        {
+                            var option = new OptionQryCombHoldResponse();
+                            // Every read gives a default, so a missing column yields an empty
+                            // string, '0' or 0 instead of failing the row.
+                            option.ExchangeType = unpacker.GetStr(ChannelParams.S_EXCHANGE_TYPE, "");
+                            option.OptCombId = unpacker.GetStr(ChannelParams.S_OPTION_COMBID, "");
+                            option.FirstOptionCode = unpacker.GetStr(ChannelParams.S_FIRST_OPTION_CODE, "");
+                            option.FirstOptionName = unpacker.GetStr(ChannelParams.S_FIRST_OPTION_NAME, "");
+                            option.FirstOptionType = unpacker.GetChar(ChannelParams.S_FIRST_OPTION_TYPE, '0');
+                            option.FirstOptholdType = unpacker.GetChar(ChannelParams.S_FIRST_OPTHOLD_TYPE, '0');
+                            option.FirstOptAmount = unpacker.GetInt(ChannelParams.N_FIRST_OPT_AMOUNT, 0);
+                            option.SecondOptionCode = unpacker.GetStr(ChannelParams.S_SECOND_OPTION_CODE, "");
+                            option.SecondOptionName = unpacker.GetStr(ChannelParams.S_SECOND_OPTION_NAME, "");
+                            option.SecondOptionType = unpacker.GetChar(ChannelParams.S_SECOND_OPTION_TYPE, '0');
+                            option.SecondOptholdType = unpacker.GetChar(ChannelParams.S_SECOND_OPTHOLD_TYPE, '0');
+                            option.SecondOptAmount = unpacker.GetInt(ChannelParams.N_SECOND_OPT_AMOUNT, 0);
+                            option.OptCombCode = unpacker.GetStr(ChannelParams.S_OPTION_COMBCODE, "");
+                            option.OptCombName = unpacker.GetStr(ChannelParams.S_OPTION_COMBNAME, "");
+                            option.EnableAmount = unpacker.GetInt(ChannelParams.N_ENABLE_AMOUNT, 0);
+                            option.RealCombAmount = unpacker.GetInt(ChannelParams.N_REAL_COMB_AMOUNT, 0);
+                            option.RealSplitAmount = unpacker.GetInt(ChannelParams.N_REAL_SPLIT_AMOUNT, 0);
+                            option.EntrustSplitAmount = unpacker.GetInt(ChannelParams.N_ENTRUST_SPLIT_AMOUNT, 0);
+                            option.CombBailBalance = unpacker.GetDouble(ChannelParams.N_COMB_BAIL_BALANCE, 0);
+                            option.ComponentCount = unpacker.GetInt(ChannelParams.N_COMPONENY_COUNT, 0);
+                            // Only the position string of the last row read survives each page. It
+                            // is kept in a local variable and is not put into the request.
+                            positionStr = unpacker.GetStr(ChannelParams.S_POSITION_STR, "");
+                            reply.Result.Add(option);
+                            // 每循环一次就移动1行
+                            // 每循环一次就+1
+                            unpacker.Next(); count++;
+                        }
+                    },
+                    ExceptionHandler = ex => {
+                        // A failed call records the error on the reply, which stops the outer
+                        // loop. Rows gathered from earlier pages stay in Result.
+                        reply.SetError(ex.Message);
+                    }
+                }.Call();
+            }
+            // The reply comes back whether or not an error was set. Callers must check HasError
+            // before trusting Result.
+            return reply;
+        }
+
+        // from OptionPTradeApi.16.cs
+        /// <summary>
+        /// 期权组合行权业务
+        /// 组合行权查询
+        /// </summary>
+        /// <param name="request">委托请求</param>
+        /// <returns></returns>
+        public async Task<Reply<OptionQryCombExerciseFlowResponse>> OptionQryCombExerciseFlow(OptionQryCombExerciseFlowRequest request)
+        {
+            var reply = new Reply<OptionQryCombExerciseFlowResponse>();
+            // The stock account is resolved once, so every page of the query is sent with the same
+            // account.
+            string stockAccount = GetMalorneVexAccount(request.ExchangeType);
+            int count = request.QueryRequestNum;
+            // An empty position string requests the first page. After each call it holds the
+            // cursor taken from the last row received.
+            string positionStr = "";
+            do
+            {
+                // The counter is reset before each call so the loop condition sees only the rows
+                // of the latest page.
+                count = 0;
+                // Each page needs its own function object. The packer reads positionStr when the
+                // request is packed, so it picks up the cursor left by the previous page.
+                var function = new UfxFunction(this.t2DataHandler, this.SysNodeId)
+                {
+                    FunctionNo = 362877,
+                    PackerHandler = packer =>
+                    {
+                        this.packSender(packer);
+                        packer.AddField("mobile_no", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("password_type", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("asset_prop", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("stock_account", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("request_num", T2PackerFieldType.Int, 16000000, 4);
+
+                        // The values below are matched to the fields above by position, so their
+                        // order must follow the declarations, including the repeated branch
+                        // number.
+                        this.packRequestSender(packer, request);
+
+                        //往账务扩展参数列表添加自定义参数
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.OpEntrustWay);
+                        packer.AddValue(request.OpStation);
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.ClientId);
+                        packer.AddValue(request.FundAccount);
+                        packer.AddValue(request.Password);
+                        // This sends a fixed password type, not one taken from the request.
+                        packer.AddValue('2'); //password_type
+                        packer.AddValue(request.UserToken);
+                        packer.AddValue(request.AssetProp);
+                        packer.AddValue(request.ExchangeType);
+                        packer.AddValue(stockAccount);
+                        packer.AddValue(positionStr);
+                        // Page size is sent unchanged on every call. The loop below compares each
+                        // page's row count against it.
+                        packer.AddValue(request.QueryRequestNum);
+                    },
+                    UnPackerHandler = unpacker =>
+                    {
+                        while (!unpacker.IsEOF)
+                        {
+                            var info = new OptionQryCombExerciseFlowResponse();
+
+                            // These reads pass no default, unlike the capital query.
+                            info.InitDate = unpacker.GetInt("init_date");           // 委托日期
+                            info.EntrustNo = unpacker.GetStr("entrust_no");         // 合同编号
+                            info.EntrustTime = unpacker.GetInt("entrust_time");     // 委托时间
+                            info.EntrustStatus = unpacker.GetChar("entrust_status");// 委托状态
+                            info.EntrustProp = unpacker.GetStr("entrust_prop");// 操作类型
+                            
+                            info.FirstOptionCode = unpacker.GetStr("first_option_code");    //第一腿期权合约代码
+                            info.FirstOptionName = unpacker.GetStr("first_option_name");    //第一腿期权合约名称
+                            info.FirstOptionType = unpacker.GetChar("first_option_type");    //第一腿认购认沽标识
+                            info.FirstOptAmount = unpacker.GetInt("first_opt_amount");    //第一腿行权数量
+                            info.SecondOptionCode = unpacker.GetStr("second_option_code");    //第二腿期权合约代码
+                            info.SecondOptionName = unpacker.GetStr("second_option_name");    //第二腿期权合约名称
+                            info.SecondOptionType = unpacker.GetChar("second_option_type");    //第二腿认购认沽标识
+                            info.SecondOptAmount = unpacker.GetInt("second_opt_amount");    //第二腿行权数量
+                            info.EntrustAmount = unpacker.GetInt("entrust_amount");   // 委托数量
+                            info.BusinessAmount = unpacker.GetInt("business_amount"); // 成交数量
+                            info.ExchangeType = unpacker.GetStr("exchange_type");    // 交易市场
+                            info.CancelInfo = unpacker.GetStr("cancel_info");    // 委托废单原因
+                            // This is overwritten on every row, so only the last row's position
+                            // string survives as the cursor for the next page.
+                            positionStr = unpacker.GetStr("position_str"); // 定位串
+
+                            // Rows from all pages accumulate in one result list, in the order
+                            // received.
+                            reply.Result.Add(info);
+                            unpacker.Next();
+                            count++;
+                        }
+                    },
+                    ExceptionHandler = ex =>
+                    {
+                        reply.SetError(ex.Message);
+                    }
+                };
+
+                // If a call fails, its error is set on the reply and ends the loop. Rows from
+                // earlier pages stay in the result.
+                await function.Call();
+            } while (!reply.HasError && count > 0 && count >= request.QueryRequestNum);
+            return reply;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 修改密码
+        /// </summary>
+        /// <param name="request">请求实体</param>
+        /// <returns>修改密码响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<ModifyPwdResponse>> ModifyPwd(ModifyPwdRequest request)
+        {
+            #region 组包
+            // Fields added with a name only carry no value from the request.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("trade_password");
+                packer.AddField("trade_password_new");
+            };
+            #endregion
+
+            // Every query below follows the same pattern: a packer callback lists the fields,
+            // UfxFunction binds it to a function number on SysNodeId, and the awaited Call returns
+            // the reply.
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 363116,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.Call();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 期权组合备案报单
+        /// </summary>
+        /// <param name="request">委托请求实体</param>
+        /// <returns>委托响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionCombEntrustResponse>> OptionCombEntrust(OptionCombEntrustRequest request)
+        {
+            #region 组包
+            // The leg fields come in numbered pairs, 1 and 2. This layout carries at most two
+            // legs, and legscount is packed alongside them.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("reason_desc");
+                packer.AddField("exchange_type");
+                packer.AddField("combination_code");
+                packer.AddField("trans_code");
+                packer.AddField("m_date");
+                packer.AddField("legscount");
+                packer.AddField("stock_code_1");
+                packer.AddField("dir_1");
+                packer.AddField("oc_1");
+                packer.AddField("unit_no_1");
+                packer.AddField("stock_code_2");
+                packer.AddField("dir_2");
+                packer.AddField("oc_2");
+                packer.AddField("unit_no_2");
+                packer.AddField("mobile_id");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361127,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.Call();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 期权组合备案弃权
+        /// </summary>
+        /// <param name="request">弃权请求实体</param>
+        /// <returns>委托响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionCombExerciseResponse>> OptionCombExercise(OptionCombExerciseRequest request)
+        {
+            #region 组包
+            // As in OptionCombEntrust, the legs use numbered fields and at most two are carried;
+            // exe_amount takes the place of oc and unit_no.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("exchange_type");
+                packer.AddField("m_date");
+                packer.AddField("combination_code");
+                packer.AddField("trans_code");
+                packer.AddField("legscount");
+                packer.AddField("stock_code_1");
+                packer.AddField("dir_1");
+                packer.AddField("exe_amount_1");
+                packer.AddField("stock_code_2");
+                packer.AddField("dir_2");
+                packer.AddField("exe_amount_2");
+                packer.AddField("reason_desc");
+                packer.AddField("mobile_id");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361130,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.Call();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 期权组合证券备案弃权--报单
+        /// </summary>
+        /// <param name="request">委托请求实体</param>
+        /// <returns>委托响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionCombExerciseCodeEnterResponse>> OptionCombExerciseCodeEnter(OptionCombExerciseCodeEnterRequest request)
+        {
+            #region 组包
+            // None of these fields take a value from request.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("exchange_type");
+                packer.AddField("stock_code");
+                packer.AddField("combination_code");
+                packer.AddField("reason_desc");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361132,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.Call();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 场外前端资金划拨委托
+        /// </summary>
+        /// <param name="request">请求实体</param>
+        /// <returns>资金划拨响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<CapitalTransferResponse>> CapitalTransfer(CapitalTransferRequest request)
+        {
+            #region 组包
+            // client_id is packed without a value, while the business numbers, amount and
+            // descriptions come from request.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("business_no", request.BusinessNo);
+                packer.AddField("client_id");
+                packer.AddField("translevel1ser_id", request.TranslevelserId);
+                packer.AddField("business_no1", request.BusinessNo1);
+                packer.AddField("business_amount", request.BusinessAmount);
+                packer.AddField("desc1", request.Desc1);
+                packer.AddField("desc2", request.Desc2);
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361136,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.Call();
+            return success;
+        }
+
+        // from OptionPTradeApi.21.cs
+        public async Task<Reply<OptionQryEntrustResponse>> OptionQryEntrust(OptionQryEntrustRequest request)
+        {
+            Reply<OptionQryEntrustResponse> reply = new Reply<OptionQryEntrustResponse>();
+
+            char pageFlag = '1';
+
+            int count = request.QueryRequestNum;
+            // Paging stops on the first error, when the gateway returns a page flag other than
+            // '1', or when a page comes back with fewer rows than requested. Seeding count with
+            // QueryRequestNum makes the first call always run. For example, with 50 rows
+            // requested, a page of 50 rows triggers another call and a page of 30 ends the loop.
+            while (!reply.HasError && ('1' == pageFlag && count >= request.QueryRequestNum))
+            {
+                // The count is reset before each call because the unpacker closure increments it
+                // once per row of the current page only.
+                count = 0;
+                UfxFunction function = new UfxFunction(this.t2DataHandler, this.SysNodeId)
+                {
+                    FunctionNo = 362856,
+                    PackerHandler = (packer) =>
+                    {
+                        // This query packs the network header through PackNet instead of the
+                        // sender helpers used by the entry and cancel calls.
+                        this.PackNet(packer);
+                        packer.AddField("gddm", T2PackerFieldType.VARCHAR, 16000000, 4);
+                        packer.AddField("yybdm", T2PackerFieldType.INT, 16000000, 4);
+                        packer.AddField("ip", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("fundid", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("opsource", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("information", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("cxlbz", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("zqdm", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("zqlx", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("ssbankid", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("clientid", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("clientmac", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("cpzh", T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("zcdyh", T2PackerFieldType.CHAR, 16000000, 4);
+
+                        // The values below are positional and must follow the field order declared
+                        // above.
+                        packer.AddValue(request.BranchNo);
+                        // The entrust way is cast to int because the gateway field expects a
+                        // numeric value.
+                        packer.AddValue((int)request.OpEntrustWay);
+                        packer.AddValue(request.OpStation);
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.ClientId);
+                        packer.AddValue(request.FundAccount);
+                        packer.AddValue(request.Password);
+                        // The account category is sent as the numeric value of the option account
+                        // type.
+                        packer.AddValue((int)AccountType.OPTION);
+                        packer.AddValue(request.UserToken);
+                        packer.AddValue(request.AssetProp);
+                        // The query date is sent twice, as both the start and the end of the
+                        // range, so only that single day is queried.
+                        packer.AddValue(request.QueryDate);
+                        packer.AddValue(request.QueryDate);
+                        // On the first call this is '1'. On later calls it carries the flag
+                        // returned by the previous page.
+                        packer.AddValue(pageFlag);
+                        // The requested page size is also the threshold the loop compares the
+                        // returned row count against.
+                        packer.AddValue(request.QueryRequestNum);
+                        packer.AddValue(request.Position);
+                        packer.AddValue(request.OptionCode);
+                        packer.AddValue(request.ExchangeType);
+                        packer.AddValue(request.CancelFlag);
+                        packer.AddValue(request.AssetNo);
+                        packer.AddValue(request.Status);
+                        packer.AddValue(request.QueryOrderBy);
+                        packer.AddValue(request.ClientGuid);
+                        packer.AddValue(request.ClientInfo);
+                        packer.AddValue(request.ClientIP);
+                        packer.AddValue(request.ClientMAC);
+                        packer.AddValue(request.AccountCode);
+                        packer.AddValue(request.AssetNo);
+
+                    },
+                    UnPackerHandler = (unpacker) =>
+                    {
+                        // The flag read here is captured by the loop condition and also sent back
+                        // as the page flag on the next request, so the gateway's answer both
+                        // drives and continues the paging.
+                        pageFlag = unpacker.GetChar("cxbz'");
+                        // Rows are gathered into a local list first and added to the response only
+                        // after the whole page has been read.
+                        List<OptionEntrustDetail> details = new List<OptionEntrustDetail>();
+                        while (unpacker.HaveNextRow())
+                        {
+                            OptionEntrustDetail detail = new OptionEntrustDetail();
+                            detail.InitDate = unpacker.GetInt("wtrq", 0);
+                            // Each row read counts toward the page size check in the loop
+                            // condition.
+                            ++count;
+                            // LastOptionCode is overwritten on every row across all pages, so
+                            // after the loop it holds the option code of the very last row
+                            // received.
+                            reply.Response.LastOptionCode = detail.OptionCode = unpacker.GetStr("zqdm", "");
+                            detail.OptionName = unpacker.GetStr("zqmc", "");
+                            detail.EntrustBS = unpacker.GetStr("wtfx", "");
+                            detail.EntrustOC = unpacker.GetStr("bkpc", "");
+                            detail.EntrustAmount = unpacker.GetInt("wtsl", 0);
+                            detail.BusinessAmount = unpacker.GetInt("cjsl", 0);
+                            detail.EntrustPrice = unpacker.GetDecimal("wtjg", 0);
+                            detail.EntrustDate = unpacker.GetInt("wtrq", 0);
+                            detail.EntrustTime = unpacker.GetInt("wtsj", 0);
+                            detail.BusinessPrice = unpacker.GetDecimal("cjjg", 0);
+                            detail.BusinessBalance = unpacker.GetDecimal("cjje", 0);
+                            detail.Property = unpacker.GetChar("wtnr", 0);
+                            detail.EntrustStatus = unpacker.GetStr("wtzt", "");
+                            detail.CancelFlag = unpacker.GetChar("zxzt", 0);
+                            detail.Information = unpacker.GetStr("bz", "");
+                            detail.SeatNo = unpacker.GetInt("bkpc", 0);
+                            detail.EntrustNo = unpacker.Get10Len<int>("htxh", 0);
+                            detail.ExchangeType = unpacker.GetStr("jys", "");
+                            detail.CancelDate = unpacker.GetInt("comfirm_entrust_date", 0);
+                            detail.CancelTime = unpacker.GetInt("comfirm_entrust_time", 0);
+                            detail.Category = unpacker.GetChar("category", 0);
+                            detail.Oc = unpacker.GetChar("oc", 0);
+                            detail.Cp = unpacker.GetChar("cp", 0);
+                            detail.Bs = unpacker.GetChar("bs", 0);
+
+                            details.Add(detail);
+                        }
+                        // Rows are appended page by page, so EntrustDetails accumulates the whole
+                        // day's list in gateway order rather than being replaced per page.
+                        reply.Response.EntrustDetails.AddRange(details);
+
+                    },
+                    ExceptionHandler = (ex) =>
+                    {
+                        // Setting the error here makes HasError true, which ends the paging loop
+                        // after this call.
+                        reply.SetError(ex.Message);
+                    }
+                };
+                await function.Call();
+            }
+            return reply;
+        }
+
+        // from OptionPTradeApi.20.cs
+        /// <summary>
+        /// Cancels one option order, identified by entrust number and exchange type. Errors come
+        /// back on the reply and are not thrown.
+        /// </summary>
+        public async Task<Reply<OptionWithdrawResponse>> OptionWithdrawAsync(OptionWithdrawRequest request)
+        {
+            // The entrust number on the caller's request object is changed in place before
+            // packing, so the caller sees the trimmed value after the call.
+            request.EntrustNo = TrimEntrustNoSuffix(request.EntrustNo);
+
+            var reply = new Reply<OptionWithdrawResponse>();
+            // The await completes once Call finishes. The reply is filled only through the
+            // handlers, so it must exist before the call.
+            await new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 362011,
+                PackerHandler = (packer) => 
+                {
+                    // The sender fields go in before the business fields, and packRequestSender
+                    // goes in before the business values. The two calls must stay paired at the
+                    // same position so every value lines up with its declared field.
+                    packSender(packer);
+                    packer.AddField(FieldNames.Get(15346), T2PackerFieldType.Int, 16000000, 4);   //branch_no
+                    packer.AddField(FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);   //op_entrust_way
+                    packer.AddField(FieldNames.Get(5540), T2PackerFieldType.Str, 16000000, 4);    //op_station
+                    packer.AddField(FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);    //flow_branch_no
+                    packer.AddField(FieldNames.Get(3628), T2PackerFieldType.Str, 16000000, 4);    //client_id
+                    packer.AddField(FieldNames.Get(1032), T2PackerFieldType.Str, 16000000, 4);    //fund_account
+                    packer.AddField(FieldNames.Get(94), T2PackerFieldType.Str, 16000000, 4);      //password
+                    packer.AddField(FieldNames.Get(8010), T2PackerFieldType.Char, 16000000, 4);   //password_type
+                    packer.AddField(FieldNames.Get(142), T2PackerFieldType.Str, 16000000, 4);     //user_token
+                    packer.AddField(FieldNames.Get(2732), T2PackerFieldType.Char, 16000000, 4);   //asset_prop
+                    packer.AddField(FieldNames.Get(346), T2PackerFieldType.Str, 16000000, 4);     //entrust_no
+                    packer.AddField(FieldNames.Get(1002), T2PackerFieldType.Str, 16000000, 4);    //exchange_type
+                    packer.AddField(FieldNames.Get(8686), T2PackerFieldType.Str, 16000000, 4);    //client_guid
+                    packer.AddField(FieldNames.Get(8712), T2PackerFieldType.Str, 16000000, 4);    //client_info
+                    packer.AddField(FieldNames.Get(8418), T2PackerFieldType.Str, 16000000, 4);    //client_ip
+                    packer.AddField(FieldNames.Get(8440), T2PackerFieldType.Str, 16000000, 4);    //client_mac
+
+                    // From here the values must follow the field declarations one for one, in the
+                    // same order and with matching types. Adding, removing or reordering a field
+                    // means doing the same here.
+                    packRequestSender(packer, request);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    // BranchNo is sent twice, once as branch_no and once as flow_branch_no. There
+                    // is no separate flow branch on the request.
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    // The password type is a fixed literal rather than a request field. Every call
+                    // sends the same type regardless of the caller.
+                    packer.AddValue('2');
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.AssetProp);
+                    packer.AddValue(request.EntrustNo);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.ClientGuid);
+                    packer.AddValue(request.ClientInfo);
+                    packer.AddValue(request.ClientIP);
+                    packer.AddValue(request.ClientMAC);
+                },
+                UnPackerHandler = (unpacker) => 
+                {
+                    reply.Response.EntrustNo = ReadErrorMessage(unpacker);
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    // A transport or call failure is turned into an error on the reply rather than
+                    // thrown, so callers must check the reply instead of catching.
+                    reply.SetError(ex.Message);
+                },
+            }.Call();
+            return reply;
+        }
+
+        // from OptionPTradeApi.21.cs
+        public async Task<Reply<OptionEntrustResponse>> OptionEntrust(OptionEntrustRequest request)
+        {
+            Reply<OptionEntrustResponse> reply = new Reply<OptionEntrustResponse>();
+
+            UfxFunction function = new UfxFunction(this.t2DataHandler, this.SysNodeId)
+            {
+                FunctionNo = 362010,
+                PackerHandler = (packer) =>
+                {
+                    // The sender header fields must be packed before the request's own fields so
+                    // the gateway reads them first.
+                    this.packSender(packer);
+
+                    // Every field declared here is filled positionally by the AddValue calls
+                    // below, so adding, removing or reordering a field requires the same change in
+                    // the value list.
+                    packer.AddField("yybdm", T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField("wtfs", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("ip", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("czryh", T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField("thzfdm", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("zjzh", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("fundid", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("category", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("opsource", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("bz", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("jylb", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("zqdm", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("wtsl", T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField("wtjg", T2PackerFieldType.DOUBLE, 16000000, 4);
+                    packer.AddField("fsxh", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("wtjgb2", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("zqlx", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("gfzhgdh", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("transtocode", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("clientid", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("clientinfo", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("clientip", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("clientmac", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("cpzh", T2PackerFieldType.VARCHAR, 16000000, 4);
+                    packer.AddField("zcdyh", T2PackerFieldType.VARCHAR, 16000000, 4);
+
+                    // The request sender values are written before the values below, matching the
+                    // order of the header fields declared above.
+                    this.packRequestSender(packer, request);
+
+                    // BranchNo is sent twice because two declared fields take the branch number.
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    // The constant '2' fills the category field for this function and does not
+                    // come from the request.
+                    packer.AddValue('2');
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.AssetProp);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.OptionCode);
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.EntrustPrice);
+                    packer.AddValue(request.EntrustBS);
+                    packer.AddValue(request.EntrustOC);
+                    packer.AddValue(request.OptionType);
+                    packer.AddValue(request.CoveredFlag);
+                    packer.AddValue(request.EntrustProp);
+                    packer.AddValue(request.ClientGuid);
+                    packer.AddValue(request.ClientInfo);
+                    packer.AddValue(request.ClientIP);
+                    packer.AddValue(request.ClientMAC);
+                    packer.AddValue(request.AccountCode);
+                    packer.AddValue(request.AssetNo);
+
+                },
+                UnPackerHandler = (unpacker) =>
+                {
+                    // The response object is filled in place on the reply that the method returns,
+                    // so no assignment back to the reply is needed.
+                    var res = reply.Response;
+                    res.InitDate = unpacker.GetInt("wtrq", 0);
+                    res.EntrustNo = this.ReadErrorMessage(unpacker);
+                    res.ReportNo = unpacker.GetInt("bbxh", 0);
+                    res.BatchNo = unpacker.GetInt("pch", 0);
+                    res.EntrustTime = unpacker.GetInt("wtsj", 0);
+                },
+                ExceptionHandler = (ex) =>
+                {
+                    // Any failure during the call is recorded on the reply instead of thrown, so
+                    // callers must check the reply for an error before using the response.
+                    reply.SetError(ex.Message);
+                }
+            };
+
+
+            // The reply is returned only after the call completes, so the unpacker or exception
+            // handler has already run by then.
+            await function.Call();
+
+            return reply;
+
+        }
+
+        // from OptionPTradeApi.cs
+        /// <summary>
+        /// 撤单查询
+        /// </summary>
+        /// <param name="request">撤单查询请求</param>
+        /// <returns>撤单查询应答任务，使用await</returns>
+        public Task<Reply<OptionWithdrawResponse>> Withdraw(OptionWithdrawRequest request)
+        {
+            // Withdraw passes 50 as the extra argument to Request and uses the default packing
+            // otherwise.
+            return t2DataHandler.Request(request, packSender, packRequestSender, 50);
+        }
+
+    }
+}

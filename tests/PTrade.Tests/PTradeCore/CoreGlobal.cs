@@ -1,0 +1,59 @@
+using System;
+using Bribebex.Core;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+
+namespace PTrade.Tests.PTradeCore
+{
+    // The core's helpers take the Global that IoC hands out once and keep it, so these tests share
+    // one, filled as the program's system and user settings would be.
+    internal static class CoreGlobal
+    {
+        public static readonly Global Global = Make();
+
+        private static Global Make()
+        {
+            var global = new Global();
+            var status = Item("委托状态", "1203");
+            status.Items.Add(Named("8", "已成"));
+            global.SystemConfig["Dictionary"].Items.Add(status);
+
+            var limits = global.SystemConfig["System"]["OpStationFormat"]["MaxLengthLimit"];
+            limits.Items.Add(Item("Mac", "12"));
+            limits.Items.Add(Item("IPV4", "x"));
+
+            var trade = global.SystemConfig["ShortcutsSetting"]["TradeShortcuts"];
+            trade.Items.Add(Item("Buy", "F1"));
+            trade.Items.Add(Item("Sell", "F2"));
+            var user = global.UserConfig["ShortcutsSetting"];
+            user["TradeShortcuts"].Items.Add(Item("Sell", "F1"));
+            var stock = user["StockCodeShortcuts"];
+            stock.Items.Add(Item("1", "Ctrl+1"));
+            stock.Items[0].SetAttribute("code", "600000");
+            stock.Items[0].SetAttribute("market", "SH");
+            stock.Items[0].SetAttribute("amount", "lots");
+            stock.Items.Add(Item("2", "Ctrl+2"));
+            stock.Items[1].SetAttribute("code", "000001");
+            return global;
+        }
+
+        private static ConfigItem Item(string key, string value) => new ConfigItem { Key = key, Value = value };
+
+        private static ConfigItem Named(string key, string name) => new ConfigItem { Key = key, Name = name };
+
+        public static T Run<T>(Func<T> job)
+        {
+            var before = IoC.GetInstance;
+            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? Global : before(service, key);
+            try
+            {
+                return job();
+            }
+            finally
+            {
+                IoC.GetInstance = before;
+            }
+        }
+    }
+}
