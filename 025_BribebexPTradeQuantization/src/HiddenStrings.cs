@@ -12,3 +12,26 @@ namespace xxDindL9yTj23qUEGo
         }
     }
 }
+
+namespace Bribebex.PTrade.Quantization
+{
+    /// <summary>
+    /// Stand-ins for the view models' hidden string tables: nothing is decoded; each gives an
+    /// opaque token made from the key, the same one each time.
+    /// </summary>
+    internal static class ProtectedStrings
+    {
+        internal static string Get(int key)
+        {
+            return "{ProtectedStrings:" + key + "}";
+        }
+    }
+
+    internal static class QuantizationStyleEffect
+    {
+        internal static string GetQuantStaticValue(int key)
+        {
+            return "{QuantizationStyleEffect:" + key + "}";
+        }
+    }
+}

@@ -8,8 +8,6 @@ using QUABERIX.Engine.QFormula;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Service;
-using Bribebex.WPF.Core.ExecuteContainer;
 using TORREBEX.WPF.Core;
 
 namespace Bribebex.PBOXFAST.Strategy
@@ -81,7 +79,7 @@ namespace Bribebex.PBOXFAST.Strategy
             // fires.
             switch (this.TriggerOperator)
             {
-                case TriggerOperator.Greater:
+                case TriggerOperator.Great:
                     {
                         // The threshold is scaled by 10000 to match the raw snapshot amount, e.g.
                         // a TriggerAmount of 1.5 is compared against 15000.
@@ -89,7 +87,7 @@ namespace Bribebex.PBOXFAST.Strategy
                         break;
                     }
 
-                case TriggerOperator.GreaterEqual:
+                case TriggerOperator.GreatEqual:
                     {
                         isSuccess = DoubleHelper.DoubleGreaterThanEquals(value, this.TriggerAmount * 10000);
                         break;

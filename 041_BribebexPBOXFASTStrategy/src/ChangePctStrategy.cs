@@ -175,10 +175,10 @@ namespace Bribebex.PBOXFAST.Strategy
             EndTime = DateTime.ParseExact("15:00:00", "HH:mm:ss", CultureInfo.CurrentCulture);
             IsChangePct = true;
             IsSingleValid = true;
-            // The PERCENTAGE setting picks which field of each pair is shown. When it is set, the
+            // The default-percent setting picks which field of each pair is shown. When it is set, the
             // fraction field is shown with P2 formatting. Otherwise the N2 percent field is shown.
             // Both fields hold the same value.
-            if (SettingService.Read<bool>(Constant.PERCENTAGE))
+            if (SettingService.Read<bool>(Constant.IS_ENABLE_DEFAULT_PERCENT))
             {
                 IsChangePctVisible = true;
                 IsChangePctPercentVisible = false;
@@ -327,19 +327,19 @@ namespace Bribebex.PBOXFAST.Strategy
             bool res = false;
             switch (type)
             {
-                case TriggerOperator.GreaterThan:
+                case TriggerOperator.Great:
                     res = DoubleHelper.DoubleGreaterThan((double) snapshot.ChangePct, value * 100);
                     break;
-                case TriggerOperator.GreaterThanEquals:
+                case TriggerOperator.GreatEqual:
                     res = DoubleHelper.DoubleGreaterThanEquals((double) snapshot.ChangePct, value * 100);
                     break;
-                case TriggerOperator.LessThan:
+                case TriggerOperator.Less:
                     res = DoubleHelper.DoubleLessThan((double) snapshot.ChangePct, value * 100);
                     break;
-                case TriggerOperator.LessThanEquals:
+                case TriggerOperator.LessEqual:
                     res = DoubleHelper.DoubleLessThanEquals((double) snapshot.ChangePct, value * 100);
                     break;
-                case TriggerOperator.Equals:
+                case TriggerOperator.Equal:
                     res = DoubleHelper.DoubleEquals((double) snapshot.ChangePct, value * 100);
                     break;
             }

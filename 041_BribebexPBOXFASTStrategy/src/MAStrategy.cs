@@ -10,8 +10,6 @@ using QUABERIX.Engine.QFormula;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Service;
-using Bribebex.WPF.Core.ExecuteContainer;
 
 namespace Bribebex.PBOXFAST.Strategy
 {
@@ -160,7 +158,7 @@ namespace Bribebex.PBOXFAST.Strategy
                 return false;
             }
 
-            if (this.OffsetDirection == OffsetDirection.Up)
+            if (this.OffsetDirection == OffsetDirection.Upward)
             {
                 // Up fires when the last price is at or above the average times (1 + rate), e.g.
                 // average 10 and rate 0.02 need 10.2 or more. Down uses (1 - rate) and at or

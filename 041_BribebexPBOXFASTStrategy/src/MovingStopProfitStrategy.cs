@@ -1,8 +1,5 @@
 using QUABERIX.Common.Models;
-using QUABERIX.Common.Trade;
-using QUABERIX.Common.Trade.Models;
 using QUABERIX.Core;
-using QUABERIX.Engine.QFormula.Functions;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -47,9 +44,9 @@ namespace Bribebex.PBOXFAST.Strategy
                         case DrawdownType.Percent:
                         default:
                             IsMaxDrawdownVisible = false;
-                            // The EnablePercent setting picks the ratio editor (P2) when true, and
+                            // The default-percent setting picks the ratio editor (P2) when true, and
                             // the percent editor (N2) otherwise.
-                            if (SettingService.Read<bool>(SettingService.EnablePercent))
+                            if (SettingService.Read<bool>(Constant.IS_ENABLE_DEFAULT_PERCENT))
                             {
                                 IsMaxDrawdownPctVisible = true;
                                 IsMaxDrawdownPctPercentVisible = false;
@@ -293,9 +290,9 @@ namespace Bribebex.PBOXFAST.Strategy
             IsMaxDrawdownPctVisible = false;
             IsMaxDrawdownPctPercentVisible = false;
 
-            // The cost-ratio editors follow the same EnablePercent choice as the drawdown percent
+            // The cost-ratio editors follow the same default-percent choice as the drawdown percent
             // editors.
-            if (SettingService.Read<bool>(SettingService.EnablePercent))
+            if (SettingService.Read<bool>(Constant.IS_ENABLE_DEFAULT_PERCENT))
             {
                 IsMaxLossRatioVisible = true;
                 IsMaxLossRatioPercentVisible = false;

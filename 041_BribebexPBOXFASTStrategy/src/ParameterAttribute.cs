@@ -22,18 +22,6 @@ namespace Bribebex.PBOXFAST.Strategy
         public double MinValue { get; set; }
     }
 
-    public enum InputType
-    {
-        /// <summary>
-        ///     数字
-        /// </summary>
-        Digit,
-
-        CheckBox,
-
-        Freq
-    }
-
     /// <summary>
     ///     参数特性
     /// </summary>

@@ -83,21 +83,21 @@ namespace Bribebex.PBOXFAST.Strategy
             //价格条件;价格类型；价格阈值
             switch (TriggerOperator)
             {
-                case TriggerOperator.Greater://大于
+                case TriggerOperator.Great://大于
                     // Comparisons go through DoubleHelper rather than raw operators, so float
                     // noise in a quote price does not flip the result.
                     isTrigger = DoubleHelper.DoubleGreaterThan(dbPrice, TriggerPrice);
                     break;
-                case TriggerOperator.GreaterEquals://大于等于
+                case TriggerOperator.GreatEqual://大于等于
                     isTrigger = DoubleHelper.DoubleGreaterThanEquals(dbPrice, TriggerPrice);
                     break;
                 case TriggerOperator.Less://小于
                     isTrigger = DoubleHelper.DoubleLessThan(dbPrice, TriggerPrice);
                     break;
-                case TriggerOperator.LessEquals://小于等于
+                case TriggerOperator.LessEqual://小于等于
                     isTrigger = DoubleHelper.DoubleLessThanEquals(dbPrice, TriggerPrice);
                     break;
-                case TriggerOperator.Equals://等于
+                case TriggerOperator.Equal://等于
                     isTrigger = DoubleHelper.DoubleEquals(dbPrice, TriggerPrice);
                     break;
                 // An operator not listed here leaves the rule never firing.

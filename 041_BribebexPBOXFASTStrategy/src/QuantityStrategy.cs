@@ -4,7 +4,6 @@ using QUABERIX.Common.Models;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.WPF.Validation.ValidLibrary;
 
 namespace Bribebex.PBOXFAST.Strategy
 {

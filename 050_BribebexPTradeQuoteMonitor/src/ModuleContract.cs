@@ -24,4 +24,12 @@ namespace Bribebex.PTrade.QuoteMonitor
     {
         public const string QuoteMonitorViewName = "行情监控";
     }
+
+    /// <summary>
+    /// 模块导出的菜单编号
+    /// </summary>
+    public static class MenuIds
+    {
+        public const string QuoteMonitorByH5 = "QuoteMonitorByH5";
+    }
 }

@@ -70,6 +70,7 @@ namespace Bribebex.TradeApi
             {
                 function.PackerHandler = packer =>
                 {
+                    HeaderPacker(packer);
                     //业务参数
                     packer.AddField(TSecuFieldName.CLIENT_ID, T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField(TSecuFieldName.ASSET_PROP, T2PackerFieldType.Char, 16000000, 4);
@@ -87,9 +88,8 @@ namespace Bribebex.TradeApi
                     packer.AddField(TSecuFieldName.FORCEWARN, T2PackerFieldType.Char, 16000000, 4);
                     packer.AddField(TSecuFieldName.ERRORWARN, T2PackerFieldType.Char, 16000000, 4);
 
-                    // The UFX request header goes in after the field declarations and before the
-                    // business values. The other methods use RequestPacker for this step and call
-                    // HeaderPacker first.
+                    // The request header goes in after the field declarations and before the
+                    // business values, as HeaderPacker declared it first.
                     RequestPacker(packer, request);
                     //业务数据
                     packer.AddValue(request.OpEntrustWay);

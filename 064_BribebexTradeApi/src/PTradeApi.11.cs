@@ -162,6 +162,7 @@ namespace Bribebex.TradeApi
             ufx.FunctionNo = 362638;
             ufx.PackerHandler = packer =>
             {
+                HeaderPacker(packer);
                 #region 区分字段类型
 
                 // 浮点类型

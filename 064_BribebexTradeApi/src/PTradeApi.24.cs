@@ -26,6 +26,7 @@ namespace Bribebex.TradeApi
                     // Fields are declared first and values added afterwards in the same order, so
                     // the Nth AddValue fills the Nth declared field. Adding, removing or
                     // reordering a field means changing the value list below to match.
+                    HeaderPacker(packer);
                     packer.AddField("operway", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("cpuid", T2PackerFieldType.Char, 16000000, 4);
                     packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);

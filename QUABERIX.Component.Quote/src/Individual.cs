@@ -14,10 +14,58 @@ namespace QUABERIX.Component.Quote
     {
         private static readonly IndividualManager _individualManager = new IndividualManager();
 
+        private static readonly QuoteListProvider _currentQuoteListProvider = new QuoteListProvider();
+
         public static IndividualManager IndividualManager
         {
             get { return _individualManager; }
         }
+
+        /// <summary>当前行情列表：按列表翻到上一只、下一只</summary>
+        public static QuoteListProvider CurrentQuoteListProvider
+        {
+            get { return _currentQuoteListProvider; }
+        }
+    }
+
+    /// <summary>
+    /// 行情列表的翻页：未给列表时用当前列表，到头后从另一端接着翻
+    /// </summary>
+    public class QuoteListProvider
+    {
+        public List<QuoteCode> CurrentList { get; set; }
+
+        public QuoteCode Next(QuoteCode code, List<QuoteCode> list)
+        {
+            return Step(code, list, 1);
+        }
+
+        public QuoteCode Previous(QuoteCode code, List<QuoteCode> list)
+        {
+            return Step(code, list, -1);
+        }
+
+        private QuoteCode Step(QuoteCode code, List<QuoteCode> list, int step)
+        {
+            list = list ?? CurrentList;
+            if (list == null || list.Count == 0)
+            {
+                return null;
+            }
+            int index = code == null ? -1 : list.FindIndex(c => IndividualManager.SameCode(c, code.ProdCode, code.MarketCode));
+            if (index < 0)
+            {
+                return list[0];
+            }
+            return list[(index + step + list.Count) % list.Count];
+        }
+    }
+
+    /// <summary>添加自选股的位置</summary>
+    public enum IndividualAddMode
+    {
+        AddToTopList,
+        AddToButtomList
     }
 
     /// <summary>
@@ -42,6 +90,18 @@ namespace QUABERIX.Component.Quote
     public class IndividualManager
     {
         private readonly List<KeyValuePair<string, List<QuoteCode>>> _groups = new List<KeyValuePair<string, List<QuoteCode>>>();
+        private XmlDocument _document;
+        private string _dataPath;
+        private IndividualAddMode _addMode = IndividualAddMode.AddToTopList;
+
+        /// <summary>组名、加入的代码</summary>
+        public event Action<string, List<QuoteCode>> OnAddIndividualStock;
+
+        /// <summary>组名、移除的代码</summary>
+        public event Action<string, List<QuoteCode>> OnRemoveIndividualStock;
+
+        /// <summary>组名、方向（0 为移到最前）、移动的代码</summary>
+        public event Action<string, int, List<QuoteCode>> OnMoveIndividualStock;
 
         public IndividualConfigurationProvider ConfigurationProvider { get; private set; }
 
@@ -67,6 +127,8 @@ namespace QUABERIX.Component.Quote
             doc.Load(path);
             lock (_groups)
             {
+                _document = doc;
+                _dataPath = path;
                 _groups.Clear();
                 foreach (XmlElement item in doc.DocumentElement.ChildNodes.OfType<XmlElement>().Where(e => e.HasAttribute("Title")))
                 {
@@ -94,6 +156,121 @@ namespace QUABERIX.Component.Quote
                 var group = string.IsNullOrEmpty(groupName) ? _groups.FirstOrDefault() : _groups.FirstOrDefault(g => g.Key == groupName);
                 return group.Value == null ? new List<QuoteCode>() : group.Value.ToList();
             }
+        }
+
+        public void SetIndividualAddMode(IndividualAddMode mode)
+        {
+            _addMode = mode;
+        }
+
+        public bool ExistIndividualStock(string prodCode, string marketCode, string groupName)
+        {
+            return GetIndividualStock(groupName).Any(c => SameCode(c, prodCode, marketCode));
+        }
+
+        public void AddIndividualStock(string prodCode, string marketCode, string groupName)
+        {
+            AddIndividualStock(new List<QuoteCode> { new QuoteCode(prodCode, marketCode) }, groupName);
+        }
+
+        /// <summary>加入组中还没有的代码，按添加方式放在最前或最后；组不存在时新建</summary>
+        public void AddIndividualStock(List<QuoteCode> codes, string groupName)
+        {
+            List<QuoteCode> added;
+            lock (_groups)
+            {
+                var group = Group(groupName, true);
+                added = codes.Where(c => c != null && !group.Any(g => SameCode(g, c.ProdCode, c.MarketCode)))
+                    .GroupBy(c => c.ProdCode + "." + c.MarketCode).Select(g => g.First()).ToList();
+                if (_addMode == IndividualAddMode.AddToButtomList)
+                {
+                    group.AddRange(added);
+                }
+                else
+                {
+                    group.InsertRange(0, added);
+                }
+                Save();
+            }
+            OnAddIndividualStock?.Invoke(groupName, added);
+        }
+
+        public void RemoveIndividualStock(string prodCode, string marketCode, string groupName)
+        {
+            RemoveIndividualStock(new List<QuoteCode> { new QuoteCode(prodCode, marketCode) }, groupName);
+        }
+
+        public void RemoveIndividualStock(List<QuoteCode> codes, string groupName)
+        {
+            List<QuoteCode> removed;
+            lock (_groups)
+            {
+                var group = Group(groupName, false) ?? new List<QuoteCode>();
+                removed = group.Where(g => codes.Any(c => c != null && SameCode(g, c.ProdCode, c.MarketCode))).ToList();
+                group.RemoveAll(removed.Contains);
+                Save();
+            }
+            OnRemoveIndividualStock?.Invoke(groupName, removed);
+        }
+
+        /// <summary>把代码移到组的最前（方向 0）或最后（其他方向）</summary>
+        public void MoveIndividualStock(List<QuoteCode> codes, int direction, string groupName)
+        {
+            List<QuoteCode> moved;
+            lock (_groups)
+            {
+                var group = Group(groupName, false) ?? new List<QuoteCode>();
+                moved = group.Where(g => codes.Any(c => c != null && SameCode(g, c.ProdCode, c.MarketCode))).ToList();
+                group.RemoveAll(moved.Contains);
+                if (direction == 0)
+                {
+                    group.InsertRange(0, moved);
+                }
+                else
+                {
+                    group.AddRange(moved);
+                }
+                Save();
+            }
+            OnMoveIndividualStock?.Invoke(groupName, direction, moved);
+        }
+
+        internal static bool SameCode(QuoteCode code, string prodCode, string marketCode)
+        {
+            return code.ProdCode == prodCode && string.Equals(code.MarketCode, marketCode, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private List<QuoteCode> Group(string groupName, bool create)
+        {
+            var group = string.IsNullOrEmpty(groupName) ? _groups.FirstOrDefault() : _groups.FirstOrDefault(g => g.Key == groupName);
+            if (group.Value == null && create)
+            {
+                group = new KeyValuePair<string, List<QuoteCode>>(string.IsNullOrEmpty(groupName) ? "自选股" : groupName, new List<QuoteCode>());
+                _groups.Add(group);
+            }
+            return group.Value;
+        }
+
+        /// <summary>各组写回读入的文件：更新同名组的 QuoteCodes，新组加在末尾</summary>
+        private void Save()
+        {
+            if (_document == null || _dataPath == null)
+            {
+                return;
+            }
+            foreach (var group in _groups)
+            {
+                var item = _document.DocumentElement.ChildNodes.OfType<XmlElement>().FirstOrDefault(e => e.GetAttribute("Title") == group.Key);
+                if (item == null)
+                {
+                    item = _document.CreateElement("Alias");
+                    item.SetAttribute("Title", group.Key);
+                    item.SetAttribute("DataType", "CODELIST");
+                    _document.DocumentElement.AppendChild(item);
+                }
+                item.SetAttribute("QuoteCodes", string.Join(",", group.Value.Select(c => c.ProdCode + "." + c.MarketCode)));
+            }
+            _document.Save(_dataPath);
         }
     }
 

@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
     /// Export is keyed by name with NonShared creation, so each import builds its own instance and
     /// its own event subscription.
     /// </summary>
-    [NeedUser(UserType = UserType.FutuQuantUser)]
+    [NeedUser(UserType = UserType.Futu)]
     [Export("QueryFutuDealInfoViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryFutuDealInfoViewModel : Bribebex.PTrade.Core.QueryPlugin

@@ -19,7 +19,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("QueryFutuEntrustViewModel", typeof(IPlugin))]
-    [NeedUserAttribute(UserType = UserType.FutuUser)]
+    [NeedUserAttribute(UserType = UserType.Futu)]
     public class QueryFutuEntrustViewModel : QueryPlugin
     {
         protected readonly object entrustLocker;

@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
     /// </summary>
     [Export("QueryFutuHisDealViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [NeedUser(UserType = Bribebex.PBOXFAST.Infrastructure.UserType.Futures)]
+    [NeedUser(UserType = Bribebex.PBOXFAST.Infrastructure.UserType.Futu)]
     public class QueryFutuHisDealViewModel : QueryPlugin
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
     /// </summary>
     [Export("QueryFutuHisEntrustViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [NeedUser(UserType = Bribebex.PBOXFAST.Infrastructure.UserType.Futures)]
+    [NeedUser(UserType = Bribebex.PBOXFAST.Infrastructure.UserType.Futu)]
     public class QueryFutuHisEntrustViewModel : QueryPlugin
     {
         /// <summary>

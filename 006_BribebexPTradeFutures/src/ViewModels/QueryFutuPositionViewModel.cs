@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
     /// Only loaded for futures API users; MEF creates a new instance per import, so each opened
     /// panel gets its own subscriptions.
     /// </summary>
-    [NeedUser(UserType = UserType.期货API用户)]
+    [NeedUser(UserType = UserType.Futu)]
     [Export("QueryFutuPositionViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryFutuPositionViewModel : QueryPlugin

@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
 {
     [Export("BorrowSecuChannelViewModel", typeof(global::Bribebex.PBOXFAST.Infrastructure.IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [NeedUser(UserType = UserType.Margin)]
+    [NeedUser(UserType = UserType.Credit)]
     public class BorrowSecuChannelViewModel : global::Bribebex.PTrade.Core.Plugin
     {
         private Timer timer;

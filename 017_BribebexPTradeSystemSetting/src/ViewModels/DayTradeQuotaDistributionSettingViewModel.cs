@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Shares the DefaultCustody key with the day-trade settings page, so saving either
             // page overwrites the quantity the other one shows.
-            DefaultAmount = SettingService.Read<int>(Vars.DefaultCustody);
+            DefaultAmount = SettingService.Read<int>(Constant.DAYTRADE_DEFAULT_AMOUNT);
         }
 
 
@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Writes whatever is in the field, including zero or a negative count, since no range
             // check is done here.
-            SettingService.Save(Vars.DefaultCustody, DefaultAmount);
+            SettingService.Save(Constant.DAYTRADE_DEFAULT_AMOUNT, DefaultAmount);
         }
 
         #endregion Private Methods

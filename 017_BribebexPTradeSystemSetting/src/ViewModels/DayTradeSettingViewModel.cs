@@ -229,20 +229,20 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Stored as a fraction and shown as a percentage, for example a stored 0.0003 appears
             // as 0.03.
-            TradeRate = SettingService.Read<double>(Vars.TRADE_RATE)*100.0;
-            DefaultAmount = SettingService.Read<int>(Vars.DefaultCustody);
-            IsFillWithPosition = SettingService.Read<bool>(Vars.IsFillWithPosition);
-            LimitAutoSplit = SettingService.Read<bool>(Vars.LimitAutoSplit);
-            OnlyQueryDayTrade = SettingService.Read<bool>(Vars.OnlyQueryDayTrade);
-            DisableNewBuyStock = SettingService.Read<bool>(Vars.DisableNewBuyStock);
-            CreditBuyType = SettingService.Read<CreditBuyType>(Vars.CreditBuyType);
-            CreditSellType = SettingService.Read<CreditSellType>(Vars.CreditSellType);
-            FinanceBuyFirst = SettingService.Read<bool>(Vars.FinanceBuyFirst);
+            TradeRate = SettingService.Read<double>(Constant.TRADE_FARE_RATE)*100.0;
+            DefaultAmount = SettingService.Read<int>(Constant.DAYTRADE_DEFAULT_AMOUNT);
+            IsFillWithPosition = SettingService.Read<bool>(Constant.IS_FILL_WITH_POSITION);
+            LimitAutoSplit = SettingService.Read<bool>(Constant.DAYTRADE_LIMIT_AUTO_SPLIT);
+            OnlyQueryDayTrade = SettingService.Read<bool>(Constant.DAYTRADE_ONLY_QUERY_DAYTRADE);
+            DisableNewBuyStock = SettingService.Read<bool>(Constant.DAYTRADE_DISABLE_NEW_BUY_STOCK);
+            CreditBuyType = SettingService.Read<CreditBuyType>(Constant.DAYTRADE_CREDIT_BUY_TYPE);
+            CreditSellType = SettingService.Read<CreditSellType>(Constant.DAYTRADE_CREDIT_SELL_TYPE);
+            FinanceBuyFirst = SettingService.Read<bool>(Constant.DAYTRADE_FINANCE_BUY_FIRST);
             // The whole collection is replaced instead of being cleared and refilled, which drops
             // items added before the page opened and raises a change on T0Stocks itself.
             T0Stocks = new ObservableCollection<QuoteSnapshot>(DayTradeT0StocksService.GetDayTradeT0Stocks());
-            DayTradeMarketRelation = SettingService.Read<bool>(Vars.DayTradeMarketRelation);
-            DayTradeDelayWithdraw = SettingService.Read<bool>(Vars.DayTradeDelayWithdraw);
+            DayTradeMarketRelation = SettingService.Read<bool>(Constant.DAYTRADE_MARKET_RELATION);
+            DayTradeDelayWithdraw = SettingService.Read<bool>(Constant.DAYTRADE_DELAY_WITHDRAW);
         }
 
 
@@ -250,22 +250,22 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Reverses the scaling done on load, so an entered 0.03 is saved as 0.0003; dividing
             // twice or skipping the division would change the rate a hundredfold.
-            SettingService.Save(Vars.TRADE_RATE, TradeRate/100.0);
+            SettingService.Save(Constant.TRADE_FARE_RATE, TradeRate/100.0);
             // The same key is written by the quota distribution page, and whichever page saves
             // last wins.
-            SettingService.Save(Vars.DefaultCustody, DefaultAmount);
-            SettingService.Save(Vars.IsFillWithPosition, IsFillWithPosition);
-            SettingService.Save(Vars.LimitAutoSplit, LimitAutoSplit);
-            SettingService.Save(Vars.OnlyQueryDayTrade, OnlyQueryDayTrade);
-            SettingService.Save(Vars.DisableNewBuyStock, DisableNewBuyStock);
-            SettingService.Save(Vars.CreditBuyType, CreditBuyType);
-            SettingService.Save(Vars.CreditSellType, CreditSellType);
-            SettingService.Save(Vars.FinanceBuyFirst, FinanceBuyFirst);
+            SettingService.Save(Constant.DAYTRADE_DEFAULT_AMOUNT, DefaultAmount);
+            SettingService.Save(Constant.IS_FILL_WITH_POSITION, IsFillWithPosition);
+            SettingService.Save(Constant.DAYTRADE_LIMIT_AUTO_SPLIT, LimitAutoSplit);
+            SettingService.Save(Constant.DAYTRADE_ONLY_QUERY_DAYTRADE, OnlyQueryDayTrade);
+            SettingService.Save(Constant.DAYTRADE_DISABLE_NEW_BUY_STOCK, DisableNewBuyStock);
+            SettingService.Save(Constant.DAYTRADE_CREDIT_BUY_TYPE, CreditBuyType);
+            SettingService.Save(Constant.DAYTRADE_CREDIT_SELL_TYPE, CreditSellType);
+            SettingService.Save(Constant.DAYTRADE_FINANCE_BUY_FIRST, FinanceBuyFirst);
             // A snapshot copy is passed, so later edits to the bound collection do not reach what
             // was saved.
             DayTradeT0StocksService.SaveDayTradeT0Stocks(T0Stocks.ToList());
-            SettingService.Save(Vars.DayTradeMarketRelation, DayTradeMarketRelation);
-            SettingService.Save(Vars.DayTradeDelayWithdraw, DayTradeDelayWithdraw);
+            SettingService.Save(Constant.DAYTRADE_MARKET_RELATION, DayTradeMarketRelation);
+            SettingService.Save(Constant.DAYTRADE_DELAY_WITHDRAW, DayTradeDelayWithdraw);
         }
 
         #endregion Private Methods

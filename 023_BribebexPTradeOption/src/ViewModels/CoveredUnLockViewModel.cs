@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Option.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("CoveredUnLockViewModel", typeof(IPlugin))]
-    [NeedUser(UserType = UserType.期权)]
+    [NeedUser(UserType = UserType.Option)]
     public class CoveredUnLockViewModel : TradePlugin
     {
         [MethodImpl(MethodImplOptions.NoInlining)]

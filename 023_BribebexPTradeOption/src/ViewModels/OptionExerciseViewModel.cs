@@ -11,7 +11,7 @@ namespace Bribebex.PTrade.Option.ViewModels
 {
     [Export("OptionExerciseViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [NeedUser(UserType = UserType.OptionUninvestor)]
+    [NeedUser(UserType = UserType.Option)]
     public class OptionExerciseViewModel : TradePlugin
     {
         public OptionExerciseViewModel()

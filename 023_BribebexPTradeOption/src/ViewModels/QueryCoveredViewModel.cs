@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.Option.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("QueryCoveredViewModel", typeof(IPlugin))]
-    [NeedUser(UserType = UserType.OPTION)]
+    [NeedUser(UserType = UserType.Option)]
     public class QueryCoveredViewModel : QueryPlugin
     {
         public ObservableCollection<OptionQryCoveredResponse> CoveredInfos

@@ -13,7 +13,7 @@ namespace Bribebex.PTrade.Option.ViewModels
     /// <summary>
     /// 期权组合行权流水查询模块视图模型
     /// </summary>
-    [NeedUser(UserType = UserType.SpecialUser)]
+    [NeedUser(UserType = UserType.Option)]
     [Export("QueryOptionCombExerciseFlowViewModel", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryOptionCombExerciseFlowViewModel : QueryPlugin
     {

@@ -17,7 +17,7 @@ namespace Bribebex.PTrade.Option.ViewModels
     /// </summary>
     [Export("QueryOptionCombSplitEntrustViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [NeedUser(UserType = UserType.OPTION)]
+    [NeedUser(UserType = UserType.Option)]
     public class QueryOptionCombSplitEntrustViewModel : QueryPlugin
     {
 

@@ -12,7 +12,7 @@ using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Option.ViewModels
 {
-    [NeedUser(UserType = UserType.OPTION_USER), Export("QueryOptionEntrustViewModel", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
+    [NeedUser(UserType = UserType.Option), Export("QueryOptionEntrustViewModel", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryOptionEntrustViewModel : QueryPlugin
     {
         #region 字段

@@ -19,7 +19,7 @@ namespace Bribebex.PTrade.Option.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("QueryUstOptionExerciseEntrustViewModel", typeof(IPlugin))]
-    [NeedUser(UserType = UserType.OptionUser)]
+    [NeedUser(UserType = UserType.Option)]
     public class QueryUstOptionExerciseEntrustViewModel : QueryPlugin
     {
         /// <summary>

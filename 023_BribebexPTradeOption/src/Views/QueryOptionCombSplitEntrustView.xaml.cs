@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Bribebex.PTrade.Models;
 using Bribebex.Core;
 using Bribebex.TradeApi;
 

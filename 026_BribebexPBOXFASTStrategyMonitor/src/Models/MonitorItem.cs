@@ -225,9 +225,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
         /// </summary>
         public int GetEntrustAmount()
         {
-            if (this.TriggerAction.EntrustAmountType == EntrustAmountType.AmountFixed)
+            if (this.TriggerAction.EntrustAmountType == EntrustAmountType.FixedAmount)
                 return this.TriggerAction.EntrustAmount;
-            else if (this.TriggerAction.EntrustAmountType == EntrustAmountType.BalanceFixed)
+            else if (this.TriggerAction.EntrustAmountType == EntrustAmountType.FixedBalance)
             {
                 // The quantity unit step scales the price so that the budget is divided by the
                 // cost of one unit step.
@@ -250,7 +250,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
         /// </summary>
         public double GetEntrustPrice()
         {
-            if (this.TriggerAction.EntrustPriceType == EntrustPriceType.Constant)
+            if (this.TriggerAction.EntrustPriceType == EntrustPriceType.FixedPrice)
                 return this .TriggerAction.EntrustPrice;
             else
             {
@@ -268,40 +268,40 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.Price1, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
                     case EntrustPriceType.UpPrice:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.UpLimit, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.UpPrice, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
                     case EntrustPriceType.DownPrice:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.DownLimit, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.DownPrice, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.BuyPrice1:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BuyPrice1, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.BidPrice1:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.BuyPrice2:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BuyPrice2, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.BidPrice2:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice2, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.BuyPrice3:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BuyPrice3, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.BidPrice3:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice3, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.BuyPrice4:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BuyPrice4, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.BidPrice4:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice4, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.BuyPrice5:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BuyPrice5, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.BidPrice5:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice5, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.SellPrice1:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.SellPrice1, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.AskPrice1:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice1, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.SellPrice2:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.SellPrice2, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.AskPrice2:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice2, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.SellPrice3:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.SellPrice3, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.AskPrice3:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice3, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.SellPrice4:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.SellPrice4, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.AskPrice4:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice4, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
-                    case EntrustPriceType.SellPrice5:
-                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.SellPrice5, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
+                    case EntrustPriceType.AskPrice5:
+                        result = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice5, entrustBS, OffsetType.None, this.TriggerAction.EntrustPriceOffset, priceStep);
                         break;
                 }
                 return result;

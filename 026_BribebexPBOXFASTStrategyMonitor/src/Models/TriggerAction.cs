@@ -60,7 +60,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
 
             // 报价方式
             str.Append(EnumHelper.GetDescription(this.EntrustPriceType));
-            if (this.EntrustPriceType == EntrustPriceType.Fixed)
+            if (this.EntrustPriceType == EntrustPriceType.FixedPrice)
             {
                 // A fixed price shows the price itself, e.g. "Fixed:12.5".
                 str.Append(string.Format(":{0}", this.EntrustPrice));
@@ -87,11 +87,11 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             str.Append(EnumHelper.GetDescription(this.EntrustAmountType));
 
             // 数量类型
-            if (this.EntrustAmountType == EntrustAmountType.Contract)
+            if (this.EntrustAmountType == EntrustAmountType.FixedAmount)
             {
                 str.Append(string.Format(":{0}手", this.EntrustAmount));
             }
-            else if (this.EntrustAmountType == EntrustAmountType.Balance)
+            else if (this.EntrustAmountType == EntrustAmountType.FixedBalance)
             {
                 // The balance is shown with the ten-thousand unit suffix, so 2.5 is displayed as
                 // 2.5 of that unit; the stored number is not scaled here.

@@ -9,7 +9,6 @@ using Bribebex.PBOXFAST.Strategy;
 using Bribebex.WPF.Core;
 using Bribebex.PBOXFAST.StrategyMonitor.Models;
 using System.Data.SqlClient;
-using QUABERIX.Common.Models.Menu;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Bribebex.TradeApi;

@@ -1,14 +1,12 @@
 using System.Windows.Controls;
 using Bribebex.WPF.Controls;
 using DevExpress.Xpf.Editors;
-using PBOXFAST.Strategy;
+using Bribebex.PBOXFAST.Strategy;
 using Bribebex.PBOXFAST.Infrastructure;
 using DevExpress.Xpf.Editors.Settings;
-using Bribebex.WPF.Core.Extension;
 using System.Windows;
 using Newtonsoft.Json;
 using DevExpress.Xpf.Grid;
-using Bribebex.Core.Service;
 
 namespace Bribebex.PBOXFAST.StrategyMonitor.Views
 {

@@ -1,8 +1,7 @@
 using System.Windows;
 using DevExpress.Xpf.Grid;
 using TORREBEX.WPF.Core;
-using PBOXFAST.Strategy;
-using TORREBEX.Core.Extension;
+using Bribebex.PBOXFAST.Strategy;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Editors;
 using Bribebex.WPF.Controls;

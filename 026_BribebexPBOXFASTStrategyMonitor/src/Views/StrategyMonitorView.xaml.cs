@@ -1,9 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using PBOXFAST.Strategy;
+using Bribebex.PBOXFAST.Strategy;
 using Bribebex.PBOXFAST.StrategyMonitor.ViewModels;
-using Bribebex.WPF.Core.Extension;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Controls;
 using DevExpress.Xpf.Editors;

@@ -92,13 +92,13 @@ namespace Bribebex.PTrade.Shell.ViewModels
             {
                 switch (arg.NotificationType)
                 {
-                    case NotificationType.SecuReturn:
+                    case NotificationType.Secu:
                         SecuReturnNotifyPlugin.Notify(arg);
                         break;
-                    case NotificationType.FutuReturn:
+                    case NotificationType.Futu:
                         FutuReturnNotifyPlugin.Notify(arg);
                         break;
-                    case NotificationType.OptionReturn:
+                    case NotificationType.Option:
                         OptionReturnNotifyPlugin.Notify(arg);
                         break;
                     case NotificationType.MarketWarn:
@@ -107,13 +107,13 @@ namespace Bribebex.PTrade.Shell.ViewModels
                     case NotificationType.RiskWarn:
                         RiskWarnPushPlugin.Notify(arg);
                         break;
-                    case NotificationType.SwapReturn:
+                    case NotificationType.Swap:
                         SwapReturnNotifyPlugin.Notify(arg);
                         break;
-                    case NotificationType.Strategy:
+                    case NotificationType.StrategyMonitor:
                         StrategyNotifyPlugin.Notify(arg);
                         break;
-                    case NotificationType.Login:
+                    case NotificationType.LoginNotice:
                         LoginNotifyPlugin.Notify(arg);
                         break;
                     // Submit messages are dropped and reach no panel, not even the general one.

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Shell.Common;
-using Bribebex.Common;
 using Bribebex.WPF.Core;
 using TORREBEX.WPF.Core;
 

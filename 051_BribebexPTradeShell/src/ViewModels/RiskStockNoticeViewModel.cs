@@ -3,8 +3,6 @@ using System.Windows.Input;
 using DevExpress.Mvvm;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Shell.Common;
-using Bribebex.PTrade.Shell.Common.Helper;
 using Bribebex.PTrade.Shell.ViewModels;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

@@ -10,7 +10,6 @@ using Bribebex.License;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Controls;
 
 namespace Bribebex.PTrade.Shell.ViewModels
 {

@@ -6,6 +6,9 @@ using SELLAFEN;
 using TORREBEX.WPF.Core;
 using Bribebex.TradeApi;
 using Bribebex.PBOXFAST.Infrastructure;
+using ETFApplyRequest = SELLAFEN.ETFApplyRequest;
+using ETFRedeemRequest = SELLAFEN.ETFRedeemRequest;
+using ETFRedeemResponse = SELLAFEN.ETFRedeemResponse;
 
 namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 {

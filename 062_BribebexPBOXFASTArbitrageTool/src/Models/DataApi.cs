@@ -15,6 +15,7 @@ using Bribebex.PBOXFAST.ArbitrageTool;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using EntrustBS = SELLAFEN.EntrustBS;
 
 namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 {
@@ -169,7 +170,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         /// <summary>
         /// 期货委托返回事件
         /// </summary>
-        public event FutuEntrustReturnEventHandler FutuEntrustReturn;
+        public event SELLAFEN.FutuEntrustReturnEventHandler FutuEntrustReturn;
 
         /// <summary>
         /// 合约查询所有合约

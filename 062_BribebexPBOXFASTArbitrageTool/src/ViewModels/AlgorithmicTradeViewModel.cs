@@ -1,9 +1,5 @@
-using Bribebex.PBOXFAST.ArbitrageTool.Contract.ETF;
 using Bribebex.PBOXFAST.ArbitrageTool.Models;
-using Bribebex.PBOXFAST.ArbitrageTool.Models.Internal;
-using Bribebex.PBOXFAST.ArbitrageTool.ViewModels.Entity;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Enum;
 using SELLAFEN;
 using SELLAFEN.DataCenter.ServiceModel;
 using System.ComponentModel.Composition;

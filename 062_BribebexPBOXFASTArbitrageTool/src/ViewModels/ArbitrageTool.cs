@@ -13,7 +13,6 @@ using Bribebex.PBOXFAST.ArbitrageTool.Models;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Collections;
 
 namespace Bribebex.PBOXFAST.ArbitrageTool.ViewModels
 {

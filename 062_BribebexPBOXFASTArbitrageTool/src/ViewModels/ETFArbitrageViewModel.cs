@@ -1,11 +1,5 @@
-using Bribebex.PBOXFAST.ArbitrageTool.Contract.ETF;
 using Bribebex.PBOXFAST.ArbitrageTool.Models;
-using Bribebex.PBOXFAST.ArbitrageTool.Models.Entity;
-using Bribebex.PBOXFAST.ArbitrageTool.Models.Internal;
-using Bribebex.PBOXFAST.ArbitrageTool.Utility;
-using Bribebex.PBOXFAST.ArbitrageTool.ViewModels.Entity;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Utility;
 using SELLAFEN;
 using SELLAFEN.DataCenter.ServiceModel;
 using System.ComponentModel.Composition;

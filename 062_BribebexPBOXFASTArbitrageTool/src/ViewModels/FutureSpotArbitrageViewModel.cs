@@ -1,7 +1,6 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.ArbitrageTool.Models;
-using Bribebex.WPF.Core.Collections;
 using Bribebex.PTrade.Core;
 using SELLAFEN;
 using SELLAFEN.DataCenter;

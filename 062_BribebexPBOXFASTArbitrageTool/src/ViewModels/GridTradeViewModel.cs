@@ -1,4 +1,3 @@
-using Bribebex.PBOXFAST.Infrastructure.Enum;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
 

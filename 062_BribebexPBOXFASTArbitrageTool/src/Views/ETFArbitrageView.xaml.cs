@@ -1,11 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using SELLAFEN;
-using Bribebex.PBOXFAST.ArbitrageTool.CalendarStat.Contract;
-using Bribebex.PBOXFAST.ArbitrageTool.CalendarStat.ViewModels;
 using System.Runtime.ExceptionServices;
-using Bribebex.PBOXFAST.ArbitrageTool.ViewModels;
-using Bribebex.PBOXFAST.ArbitrageTool.Models;
 using SELLAFEN.DataCenter.ServiceModel;
 using Bribebex.PBOXFAST.Infrastructure;
 namespace Bribebex.PBOXFAST.ArbitrageTool.Views

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using SELLAFEN;
-using Bribebex.PBOXFAST.ArbitrageTool.CalendarStat.ViewModels;
-using Bribebex.PBOXFAST.ArbitrageTool.CalendarStat.Contract;
 using Bribebex.PBOXFAST.ArbitrageTool.ViewModels;
 using Bribebex.PBOXFAST.ArbitrageTool.Models;
 

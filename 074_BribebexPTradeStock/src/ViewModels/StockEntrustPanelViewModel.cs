@@ -38,7 +38,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             get
             {
-                if (StockType != RoutedStockType.SK)
+                if (StockType != Constant.DICT_STOCK_TYPE_Z)
                 {
                     return base.ERROR_ENTRUST_PRICE;
                 }
@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             get
             {
-                if (StockType != RoutedStockType.SK)
+                if (StockType != Constant.DICT_STOCK_TYPE_Z)
                 {
                     return base.ERROR_ENTRUST_AMOUNT;
                 }
@@ -68,7 +68,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             get
             {
-                if (StockType != RoutedStockType.SK)
+                if (StockType != Constant.DICT_STOCK_TYPE_Z)
                 {
                     return base.OVER_LIMIT_ENTRUST_PRICE;
                 }
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             get
             {
-                if (StockType != RoutedStockType.SK)
+                if (StockType != Constant.DICT_STOCK_TYPE_Z)
                 {
                     return base.OVER_LIMIT_ENTRUST_AMOUNT;
                 }
@@ -259,7 +259,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override void OnEntrustBalanceChanged()
         {
-            if (StockType == RoutedStockType.SK)
+            if (StockType == Constant.DICT_STOCK_TYPE_Z)
             {
                 // For SK the amount comes from the balance: balance / 1000 ×
                 // EntrustAmountInterval. For example, 5000 with an interval of 10 gives 50.
@@ -277,7 +277,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// </summary>
         protected override async void OnEntrustPriceChanged()
         {
-            if (StockType != RoutedStockType.SK)
+            if (StockType != Constant.DICT_STOCK_TYPE_Z)
             {
                 // Only buys depend on price for the buyable amount, so that amount is refreshed
                 // before the balance is recalculated.
@@ -321,7 +321,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             isUpdatingEntrustBalance = true;
             // Each non-SK branch keys on EntrustAmountType. SK orders fall through to the base
             // class, and so does any type not listed here.
-            if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.FixedAmount)
+            if (StockType != Constant.DICT_STOCK_TYPE_Z && EntrustAmountType == EntrustAmountType.FixedAmount)
             {
                 // In quantity mode, balance = amount × unit step × price. For example, 300 × 1 ×
                 // 10.5 gives 3150.
@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 EntrustBalancePerOperate();
                 EntrustAmountPerOperate();
             }
-            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.FixedBalance)
+            else if (StockType != Constant.DICT_STOCK_TYPE_Z && EntrustAmountType == EntrustAmountType.FixedBalance)
             {
 
                 int currentUnitStep = TradeHelperBase.GetAmountUnitStep(StockType, ExchangeType, CurrentUser.NodeType);
@@ -382,7 +382,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     }
                 }
             }
-            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.CapitalRatio)
+            else if (StockType != Constant.DICT_STOCK_TYPE_Z && EntrustAmountType == EntrustAmountType.CapitalRatio)
             {
                 int currentUnitStep = TradeHelperBase.GetAmountUnitStep(StockType, ExchangeType, CurrentUser.NodeType);
                 var entrustBalanceTemp = EntrustPrice *currentUnitStep;
@@ -412,7 +412,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     EntrustAmountPerOperate();
                 }
             }
-            else if (StockType != RoutedStockType.SK && EntrustAmountType == EntrustAmountType.PositionRatio)
+            else if (StockType != Constant.DICT_STOCK_TYPE_Z && EntrustAmountType == EntrustAmountType.PositionRatio)
             {
                 if (IsRatio)
                 {
@@ -572,7 +572,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override async Task InitialStockCodeInfo(InputConfirmResponse inputConfirm)
         {
             await base.InitialStockCodeInfo(inputConfirm);
-            if (StockType == RoutedStockType.SK)
+            if (StockType == Constant.DICT_STOCK_TYPE_Z)
             {
                 if (!IsSupportBuyRepo)
                 {
@@ -600,7 +600,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void ClearAuxiliary()
         {
             base.ClearAuxiliary();
-            if (StockType == RoutedStockType.SK)
+            if (StockType == Constant.DICT_STOCK_TYPE_Z)
             {
                 BondTerm = null;
                 FundUsedDays = null;
@@ -614,7 +614,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// </summary>
         protected override bool CheckEntrustAmount()
         {
-            if (StockType == RoutedStockType.SK)
+            if (StockType == Constant.DICT_STOCK_TYPE_Z)
             {
                 if (EntrustBalance == null || EntrustBalance == 0)
                 {
@@ -626,8 +626,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // EntrustBalanceInterval and equal to EntrustBalance. Any mismatch is rejected.
                 if (Math.Floor(((EntrustAmount.Value * 1000d) / EntrustAmountInterval) / EntrustBalanceInterval) * EntrustBalanceInterval != EntrustBalance)
                 {
-                    int currentAmountStep = TradeHelper.GetBalanceStep(RoutedStockType.SK, TerminalConfigAndSysConfig.StockEntrustAmountSetPerTime, CurrentUser.NodeType);
-                    int currentBondStep = TradeHelper.GetBalanceStep(RoutedStockType.SK, TerminalConfigAndSysConfig.StockEntrustBalanceSetPerTime, CurrentUser.NodeType);
+                    int currentAmountStep = TradeHelper.GetBalanceStep(Constant.DICT_STOCK_TYPE_Z, TerminalConfigAndSysConfig.StockEntrustAmountSetPerTime, CurrentUser.NodeType);
+                    int currentBondStep = TradeHelper.GetBalanceStep(Constant.DICT_STOCK_TYPE_Z, TerminalConfigAndSysConfig.StockEntrustBalanceSetPerTime, CurrentUser.NodeType);
                     MessageBox.Info(string.Format("委托余额应为{0}的倍数，且须为{1}的整数倍，请修改委托余额或委托数量", currentAmountStep, currentBondStep), "下单提示");
                     return false;
                 }
@@ -676,7 +676,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (EntrustAmount == null || EntrustAmount == 0)
             {
                 MessageBox.Info(ERROR_ENTRUST_AMOUNT, "下单提示");
-                FocusedElement = StockType == RoutedStockType.SK ? FocusedElement.EntrustBalanceInput : FocusedElement.EntrustAmountInput;
+                FocusedElement = StockType == Constant.DICT_STOCK_TYPE_Z ? FocusedElement.EntrustBalanceInput : FocusedElement.EntrustAmountInput;
                 return false;
             }
 
@@ -690,7 +690,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 if (EntrustAmount > LimitAmount)
                 {
                     MessageBox.Error(OVER_LIMIT_ENTRUST_AMOUNT, "错误");
-                    FocusedElement = StockType == RoutedStockType.SK ? FocusedElement.EntrustBalanceInput : FocusedElement.EntrustAmountInput;
+                    FocusedElement = StockType == Constant.DICT_STOCK_TYPE_Z ? FocusedElement.EntrustBalanceInput : FocusedElement.EntrustAmountInput;
                     return false;
                 }
             }

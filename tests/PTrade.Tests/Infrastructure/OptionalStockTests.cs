@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
+using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using Xunit;
 
@@ -9,7 +12,7 @@ namespace PTrade.Tests.Infrastructure
     public class OptionalStockTests
     {
         [Fact]
-        public void TheWatchlistIsSeededThenLoadedAsItStands()
+        public void TheWatchlistIsSeededLoadedAndWrittenBack()
         {
             string old = Directory.GetCurrentDirectory();
             string dir = Path.Combine(Path.GetTempPath(), "optional-" + System.Guid.NewGuid().ToString("N"));
@@ -26,6 +29,17 @@ namespace PTrade.Tests.Infrastructure
                 var codes = UserContext.IndividualManager.GetIndividualStock("A");
                 Assert.Equal(new[] { "600570", "000001" }, codes.ConvertAll(c => c.ProdCode));
                 Assert.Equal("XSHG.ESA.M", codes[0].MarketCode);
+
+                // Changes to a group are written back to the same file and raised to listeners.
+                var moved = new List<string>();
+                UserContext.IndividualManager.OnMoveIndividualStock += (group, direction, list) => moved.Add(group + direction + list.Single().ProdCode);
+                UserContext.IndividualManager.SetIndividualAddMode(IndividualAddMode.AddToButtomList);
+                UserContext.IndividualManager.AddIndividualStock(new List<QuoteCode> { new QuoteCode("600570", "XSHG.ESA.M"), new QuoteCode("510300", "XSHG.ESA.M") }, "A");
+                UserContext.IndividualManager.MoveIndividualStock(new List<QuoteCode> { new QuoteCode("510300", "xshg.esa.m") }, 0, "A");
+                UserContext.IndividualManager.RemoveIndividualStock("000001", "XSHE.ESA.M", "A");
+                OptionalService.Instance.LoadOptionalStockData();
+                Assert.Equal(new[] { "510300", "600570" }, UserContext.IndividualManager.GetIndividualStock("A").ConvertAll(c => c.ProdCode));
+                Assert.Equal(new[] { "A0510300" }, moved);
             }
             finally
             {
