@@ -8,7 +8,7 @@ namespace dYbRdGlvEJfuD2uOgG
     {
         internal static string Y8ltIpb4hCU(int key)
         {
-            return "{TDSIYJX1a216IwJMwC:" + key + "}";
+            return "[TDSIYJX1a216IwJMwC:" + key + "]";
         }
     }
 }
@@ -23,7 +23,7 @@ namespace Bribebex.PTrade.Stock.Advance
     {
         internal static string Get(int index)
         {
-            return "{StringResources:" + index + "}";
+            return "[StringResources:" + index + "]";
         }
     }
 
@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.Advance
     {
         internal static string Get(int key)
         {
-            return "{StringDecryptor:" + key + "}";
+            return "[StringDecryptor:" + key + "]";
         }
     }
 }

@@ -358,6 +358,20 @@ namespace Bribebex.PTrade.Core
             return true;
         }
 
+        /// <summary>
+        /// Data saved on a day before lastDate is not loaded; otherwise lastDate becomes the day it was saved.
+        /// </summary>
+        public static T LoadUserToolJsonData<T>(string path, ref DateTime lastDate, TypeNameHandling typeNameHandling = TypeNameHandling.None)
+        {
+            var data = LoadUserToolJsonData<T>(path, out int date, typeNameHandling);
+            if (!DateTime.TryParseExact(date.ToString(), "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out DateTime saved) || saved < lastDate.Date)
+            {
+                return default(T);
+            }
+            lastDate = saved;
+            return data;
+        }
+
         public static T LoadUserToolJsonData<T>(string path, out int date, TypeNameHandling typeNameHandling = TypeNameHandling.None)
         {
             date = 0;

@@ -8,6 +8,10 @@ namespace Bribebex.PTrade.Core
     public enum Handicap
     {
         /// <summary>
+        /// 不取盘口价（价格留空）
+        /// </summary>
+        None = -1,
+        /// <summary>
         /// 指定价
         /// </summary>
         [Description("指定价")]

@@ -17,6 +17,10 @@ namespace Bribebex.PTrade.Core
         /// percent偏移
         /// </summary>
         [Description("百分比偏移")]
-        Percent
+        Percent,
+        /// <summary>
+        /// 不偏移
+        /// </summary>
+        None
     }
 }

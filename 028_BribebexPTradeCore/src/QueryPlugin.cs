@@ -52,6 +52,14 @@ namespace Bribebex.PTrade.Core
         }
 
         /// <summary>
+        /// 刷新后是否定位到最新一条
+        /// </summary>
+        public bool IsGoToLatest
+        {
+            get { return SettingService.Read<bool>(Constant.IS_GO_TO_LATEST); }
+        }
+
+        /// <summary>
         /// Runs Refresh with the panel marked busy.
         /// </summary>
         public async Task OnRefresh()

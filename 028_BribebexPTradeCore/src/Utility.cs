@@ -6,7 +6,7 @@ using TORREBEX.WPF.Core;
 
 namespace Bribebex.PTrade.Core
 {
-    public class Utility
+    public static class Utility
     {
         public static void PlaySound(string path)
         {
@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Core
             return str.Length - str.IndexOf('.') - 1;
         }
      
-        public static int Round(int value, int tick, RoundType roundType = RoundType.Floor)
+        public static int Round(this int value, int tick, RoundType roundType = RoundType.Floor)
         {
             int pos = 0;
             switch (roundType)
@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Core
 
             return tick * pos;
         }
-        public static double Round(double value, double tick, RoundType roundType = RoundType.Floor)
+        public static double Round(this double value, double tick, RoundType roundType = RoundType.Floor)
         {
             int pos = 0;
             switch (roundType)

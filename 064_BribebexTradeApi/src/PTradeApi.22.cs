@@ -289,7 +289,6 @@ namespace Bribebex.TradeApi
                     packer.AddField(UfxField.TERMINALIP, T2PackerFieldType.String, 1000);
                     packer.AddField(UfxField.TERMINALMAC, T2PackerFieldType.String, 1000);
                     packer.AddField(UfxField.ENTRANCENO, T2PackerFieldType.Long);
-                    packer.AddField(UfxField.PtEntrustSrc, T2PackerFieldType.String, 1000);
                     // Values are appended in sequence after RequestPacker. They must stay in step
                     // with the declared field list.
                     RequestPacker(packer, request);

@@ -38,5 +38,17 @@ namespace Bribebex.PTrade.Futures.Properties {
                 resourceCulture = value;
             }
         }
+
+        internal static string Caption {
+            get {
+                return ResourceManagerInstance.GetString("Caption", resourceCulture);
+            }
+        }
+
+        internal static string DataError {
+            get {
+                return ResourceManagerInstance.GetString("DataError", resourceCulture);
+            }
+        }
     }
 }

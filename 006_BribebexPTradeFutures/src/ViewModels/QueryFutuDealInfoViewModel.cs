@@ -3,10 +3,6 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Extensions;
-using Bribebex.PTrade.Core.Utils;
-using Bribebex.PTrade.Core.ViewModels;
-using Bribebex.PTrade.Core.Services;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Futures.ViewModels

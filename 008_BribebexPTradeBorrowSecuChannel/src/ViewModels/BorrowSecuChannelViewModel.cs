@@ -39,16 +39,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.Service;
-                });
+                return base.GetValue(() => this.Service);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.Service;
-                }, value, null);
+                base.SetValue(() => this.Service, value);
             }
         }
 
@@ -57,16 +53,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.IsReady;
-                });
+                return base.GetValue(() => this.IsReady);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.IsReady;
-                }, value, null);
+                base.SetValue(() => this.IsReady, value);
             }
         }
 
@@ -75,16 +67,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.TimerInterval;
-                });
+                return base.GetValue(() => this.TimerInterval);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.TimerInterval;
-                }, value, delegate {
+                base.SetValue(() => this.TimerInterval, value, () => {
                     if ((value > 0) && (this.timer != null))
                     {
                         // The value is in minutes and Timer.Interval is in milliseconds; for
@@ -100,16 +88,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.NoticeText;
-                });
+                return base.GetValue(() => this.NoticeText);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.NoticeText;
-                }, value, null);
+                base.SetValue(() => this.NoticeText, value);
             }
         }
         public bool ShowRetry
@@ -117,16 +101,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.ShowRetry;
-                });
+                return base.GetValue(() => this.ShowRetry);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.ShowRetry;
-                }, value, null);
+                base.SetValue(() => this.ShowRetry, value);
             }
         }
 
@@ -135,16 +115,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.SummaryQryPlugins;
-                });
+                return base.GetValue(() => this.SummaryQryPlugins);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.SummaryQryPlugins;
-                }, value, null);
+                base.SetValue(() => this.SummaryQryPlugins, value);
             }
         }
 
@@ -153,16 +129,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.EntrustQryPlugins;
-                });
+                return base.GetValue(() => this.EntrustQryPlugins);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.EntrustQryPlugins;
-                }, value, null);
+                base.SetValue(() => this.EntrustQryPlugins, value);
             }
         }
 
@@ -171,16 +143,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return base.GetValue(() => {
-                    return this.DealContractQryPlugins;
-                });
+                return base.GetValue(() => this.DealContractQryPlugins);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue(() => {
-                    return this.DealContractQryPlugins;
-                }, value, null);
+                base.SetValue(() => this.DealContractQryPlugins, value);
             }
         }
 

@@ -2,13 +2,11 @@ using System;
 using System.Threading.Tasks;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.PBOXFAST.Components;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using QUABERIX.Component.Quote;
 using QUABERIX.Common.Models;
 using Bribebex.PTrade.Option.ViewModels;
-using Bribebex.PTrade.Core.Views;
 
 namespace Bribebex.PTrade.Option.Models
 {

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Option.Models;
 using Bribebex.TradeApi;
-using Bribebex.WPF.Controls.Menu;
 using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Option.ViewModels

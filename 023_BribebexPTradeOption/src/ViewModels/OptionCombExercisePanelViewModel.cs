@@ -6,6 +6,7 @@ using Bribebex.WPF.Controls;
 using Bribebex.WPF.Core;
 using System;
 using System.Windows;
+using MessageBox = Bribebex.WPF.Core.MessageBox;
 using System.Windows.Input;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;

@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Option.ViewModels
         /// <summary>
         /// 计算委托金额
         /// </summary>
-        protected override void UpdateEntrustBalance()
+        protected void UpdateEntrustBalance()
         {
             // Reset first so the value reads zero whenever no contract is selected.
             this.EntrustBalance = 0.00;

@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Option.ViewModels
         public ObservableCollection<OptionQryAssignResponse> AssignInfos
         {
             get { return GetValue(() => AssignInfos); }
-            set { SetValue(() => AssignInfos, value, null); }
+            set { SetValue(() => AssignInfos, value); }
         }
 
         public QueryOpitonAssignViewModel()

@@ -6,21 +6,17 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using QUABERIX.Component.Quote.Payload;
-using QUABERIX.Component.Quote.ViewModels;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Newtonsoft.Json;
 using Bribebex.WPF.Core;
 using Bribebex.PTrade.Core.Models;
-using Bribebex.PTrade.Core.Events;
 using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Threading;
 using System.ComponentModel.Composition;
 using System.Reflection;
 using DevExpress.Xpf.Grid;
 using System.Windows.Controls.Primitives;
-using Bribebex.PTrade.Core.ViewModels;
 
 namespace Bribebex.PTrade.Option.ViewModels
 {
@@ -67,7 +63,7 @@ namespace Bribebex.PTrade.Option.ViewModels
             }
             set
             {
-                SetValue(() => OldSelectPositionInfo, value, null);
+                SetValue(() => OldSelectPositionInfo, value);
             }
         }
 
@@ -82,7 +78,7 @@ namespace Bribebex.PTrade.Option.ViewModels
             }
             set
             {
-                SetValue(() => OptionCombInfos, value, null);
+                SetValue(() => OptionCombInfos, value);
             }
         }
 
@@ -97,7 +93,7 @@ namespace Bribebex.PTrade.Option.ViewModels
             }
             set
             {
-                SetValue(() => OptionCombInfo, value, null);
+                SetValue(() => OptionCombInfo, value);
             }
         }
 
@@ -204,13 +200,13 @@ namespace Bribebex.PTrade.Option.ViewModels
             EventAggregator.GetEvent<PubSubEvent<InitDataMessage>>().Subscribe(async (InitDataMessage msg) =>
             {
                 await OnRefresh();
-            }, null, ThreadOption.Dispatcher);
+            }, null, ThreadOption.UIThread);
             EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe((TimingUpdateMessage msg) =>
             {
                 // A timer tick only refreshes quantities of pairs already listed; it never adds or
                 // removes pairs.
                 GetPositionCombInfos();
-            }, null, ThreadOption.Dispatcher);
+            }, null, ThreadOption.UIThread);
         }
 
         private void PositionInfoChanged()

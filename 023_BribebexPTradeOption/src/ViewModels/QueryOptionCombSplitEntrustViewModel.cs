@@ -10,7 +10,6 @@ namespace Bribebex.PTrade.Option.ViewModels
     using Bribebex.PTrade.Core;
     using Bribebex.TradeApi;
     using Bribebex.WPF.Core;
-    using Bribebex.WPF.Core.Extension;
 
     /// <summary>
     /// 期权组合查询界面 ViewModel

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
 using Bribebex.PBOXFAST.Strategy;
-using Bribebex.PBOXFAST.StrategyMonitor.ViewModels;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Controls;
 using DevExpress.Xpf.Editors;

@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
         {
             // The filter passes only messages whose GroupId equals this plugin's, so other groups'
             // refreshes do not reload this list.
-            this.EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Subscribe(RefreshAsync, f => f.GroupId == this.GroupId);
+            this.EventAggregator.GetEvent<PubSubEvent<AHStockRefreshMessage>>().Subscribe(f => RefreshAsync(f), f => f.GroupId == this.GroupId);
 
         }
         /// <summary>

@@ -10,39 +10,9 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
     /// </summary>
     [Export("RefEntrustConfirmViewModel", typeof (IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class RefEntrustConfirmViewModel : EntrustConfirmViewModel
+    public partial class RefEntrustConfirmViewModel
     {
         #region Properties
-
-        /// <summary>
-        /// 期限
-        /// </summary>
-        public int RefTerm
-        {
-            get { return GetValue(() => RefTerm); }
-            set { SetValue(() => RefTerm, value); }
-        }
-
-        /// <summary>
-        /// 业务代码
-        /// </summary>
-        public string RefbusiCode
-        {
-            // The panel sets this to its selected business code, so the dialog shows the same code
-            // that will be sent.
-            get { return GetValue(() => RefbusiCode); }
-            set { SetValue(() => RefbusiCode, value); }
-        }
-
-        /// <summary>
-        /// 融券前基准利率
-        /// </summary>
-        public double RefbaseRate
-        {
-            // This is non-nullable, so the panel passes 0 when no rate was entered.
-            get { return GetValue(() => RefbaseRate); }
-            set { SetValue(() => RefbaseRate, value); }
-        }
 
         /// <summary>
         /// 担保证券卖出对象

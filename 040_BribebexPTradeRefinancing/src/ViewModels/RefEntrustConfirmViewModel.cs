@@ -6,7 +6,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
     /// Confirmation model for a refinancing order, holding mode, term, business code and base rate
     /// alongside the base confirmation fields.
     /// </summary>
-    public class RefEntrustConfirmViewModel : EntrustConfirmPlugin
+    public partial class RefEntrustConfirmViewModel : EntrustConfirmPlugin
     {
         public string RefpreapplyMode
         {
