@@ -166,7 +166,7 @@ namespace Bribebex.TradeApi
                     authField.BankAccount = request.FundAccount;
                     authField.CurrencyId = request.UserProductInfo;
                     authField.BankName = request.AuthCode;
-                    authField.UserProductInfo = request.UserProductInfo;
+                    authField.BankBranch = request.UserProductInfo;
                     CtpNativeApi.ReqAuthenticate(_pFtApi, MarshalHelper.StructureToPtr(authField), authEvent.GetRequestId());
                     authEvent.WaitOne(_timeout);
                     _wrapper.RemoveRequest(authEvent.GetRequestId());
@@ -296,7 +296,7 @@ namespace Bribebex.TradeApi
             qryEvent.SetResponse(reply);
             await Task.Run(() =>
             {
-                iwU2iNwDbEbfYXQ9Ze.ContractRecord settlementInfoConfirmField = new iwU2iNwDbEbfYXQ9Ze.ContractRecord();
+                global::ContractRecord settlementInfoConfirmField = new global::ContractRecord();
                 settlementInfoConfirmField.BrokerId = request.BrokerId;
                 settlementInfoConfirmField.InvestorId = request.FundAccount;
 
@@ -395,7 +395,7 @@ namespace Bribebex.TradeApi
             re.SetResponse(reply);
             await Task.Run(() =>
             {
-                TradeRecord2 field = new TradeRecord2();
+                Bribebex.Models.TradeRecord.TradeRecord2 field = new Bribebex.Models.TradeRecord.TradeRecord2();
                 field.BrokerId = request.BrokerId;
                 field.InvestorId = request.FundAccount;
                 field.Direction = '0';
@@ -509,7 +509,7 @@ namespace Bribebex.TradeApi
             qryEvent.SetResponse(reply);
             await Task.Run(() =>
             {
-                BrokerAccountRecord qryField = new BrokerAccountRecord();
+                BrokerRecord qryField = new BrokerRecord();
                 qryField.BrokerId = request.BrokerId;
                 qryField.BrokerName = request.FundAccount;
 
@@ -710,7 +710,7 @@ namespace Bribebex.TradeApi
                     // The date and time are taken from the local clock in yyyyMMdd and HH:mm:ss
                     // form when the request is built.
                     field.ExchangeId = DateTime.Now.ToString("yyyyMMdd");
-                    field.TradeTime = DateTime.Now.ToString("HH:mm:ss");
+                    field.MarketCode = DateTime.Now.ToString("HH:mm:ss");
                     field.TradingSegment = request.MoneyType;
                     field.LastPrice = request.OccurBalance;
                     field.Remark = request.FundAccount;
@@ -734,7 +734,7 @@ namespace Bribebex.TradeApi
                     field.ExtendedCode = request.BankBranchID;
                     field.BrokerId = request.BrokerId;
                     field.ExchangeId = DateTime.Now.ToString("yyyyMMdd");
-                    field.TradeTime = DateTime.Now.ToString("HH:mm:ss");
+                    field.MarketCode = DateTime.Now.ToString("HH:mm:ss");
                     field.TradingSegment = request.MoneyType;
                     field.LastPrice = request.OccurBalance;
                     field.Remark = request.FundAccount;

@@ -3,7 +3,6 @@ using TORREBEX.WPF.Controls;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
-using PBOXFAST.Infrastructure.Patterns;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

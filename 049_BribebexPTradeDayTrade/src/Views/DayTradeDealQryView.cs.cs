@@ -3,14 +3,7 @@ using Bribebex.PTrade.DayTrade.Models;
 using System.Windows;
 using System.Windows.Controls;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.DayTrade.Service;
-using Bribebex.PTrade.DayTrade.Communication.Quotations;
-using Bribebex.WPF.Core.OrderMessageBox;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Orders;
-using Bribebex.PTrade.Core.Orders.FundManage;
-using Bribebex.PTrade.Core.Order;
-using Bribebex.PTrade.Core.Utils;
 using Bribebex.PTrade.DayTrade.ViewModels;
 
 namespace Bribebex.PTrade.DayTrade.Views

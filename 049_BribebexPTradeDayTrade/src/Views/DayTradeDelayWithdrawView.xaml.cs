@@ -2,14 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Bribebex.PTrade.DayTrade.Models;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Order;
-using Bribebex.PTrade.Core.Orders;
-using Bribebex.PTrade.Core.Utils;
-using Bribebex.PTrade.DayTrade.Communication.Quotations;
-using Bribebex.WPF.Core.OrderMessageBox;
-using Bribebex.PTrade.DayTrade.Service;
-using Bribebex.PTrade.Core.Orders.FundManage;
-using Bribebex.PTrade.DayTrade.Communication.TradeApi.Parser;
 using Bribebex.PTrade.DayTrade.ViewModels;
 
 namespace Bribebex.PTrade.DayTrade.Views

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Bribebex.PTrade.Core.Trade;
 
 namespace Bribebex.PTrade.DayTrade.Views
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Controls.Animations;
 
 namespace Bribebex.PTrade.DayTrade.Views
 {

@@ -86,7 +86,7 @@ namespace TradeBridge
 				FeeSlot = new aS1TOZXxgcjDugb2sA0.OnExchange(OnQryExchangeResponse),
 				MarginSlot = new rQpZCWXNGtKMoO0lBMg.OnProduct(OnQryContractTypeResponse),
 				InstrumentResponseSlot = new Trading.Callbacks.Instrument.InstrumentResponseHandler(OnQryContractCodeResponse),
-				TradeCostSlot = new FSeJoAXSiRxbo4o9cMC.DepthMarketDataHandler(OnQryDepthMarketDataResponse),
+				TradeCostSlot = new FSeJoAXSiRxbo4o9cMC.DepthMarketDataResponseHandler(OnQryDepthMarketDataResponse),
 				QuoteCostSlot = new Bribebex.Callbacks.SettlementInfo.SettlementInfoHandler(OnQrySettlementResponse),
 				DepthSlot = new gbOhVYX4aWKf8nbFLdX.OnTransferBank(OnQryBankInfoResponse),
 				ExchangeSlot = new Bribebex.Callbacks.InvestorPositionDetail.InvestorPositionDetailHandler(OnQryPositionDetailResponse),
@@ -611,7 +611,7 @@ namespace TradeBridge
 					request.Set();
 					return;
 				}
-				SettlementRecord tradeField = MarshalHelper.PtrToStructure<SettlementRecord>(pData);
+				Trading.Records.Settlement.SettlementRecord tradeField = MarshalHelper.PtrToStructure<Trading.Records.Settlement.SettlementRecord>(pData);
 				Reply<FutuQryDealResponse> reply = (Reply<FutuQryDealResponse>)(object)request.GetResponse();
 				FutuQryDealResponse item = new FutuQryDealResponse
 				{
@@ -866,7 +866,7 @@ namespace TradeBridge
 					request.Set();
 					return;
 				}
-				QuoteRecord productField = MarshalHelper.PtrToStructure<QuoteRecord>(pData);
+				Trading.Records.Quote.QuoteRecord productField = MarshalHelper.PtrToStructure<Trading.Records.Quote.QuoteRecord>(pData);
 				Reply<FutuQryContractTypeResponse> reply = (Reply<FutuQryContractTypeResponse>)(object)request.GetResponse();
 				FutuQryContractTypeResponse item = new FutuQryContractTypeResponse
 				{
@@ -874,7 +874,7 @@ namespace TradeBridge
 					ContractTypeName = productField.QuoteText2,
 					ExchangeType = productField.QuoteText3,
 					Multiplier = productField.QuoteVolume,
-					PriceTick = productField.QuoteTick,
+					PriceTick = productField.QuotePrice,
 					MoneyType = productField.QuoteCode
 				};
 				reply.Result.Add(item);
@@ -924,7 +924,7 @@ namespace TradeBridge
 					ExpireDate = instrumentField.StartDate,
 					OptionsType = instrumentField.IsPositionAllowed,
 					StrikePrice = instrumentField.ReferencePrice,
-					UnderlyingContractCode = instrumentField.UnderlyingInstrument,
+					UnderlyingContractCode = instrumentField.UnderlyingCode,
 					LongMarginRatio = instrumentField.BasePrice,
 					ShortMarginRatio = instrumentField.UnderlyingMultiple
 				};
@@ -1003,7 +1003,7 @@ namespace TradeBridge
 				BankInfoQryResponse item = new BankInfoQryResponse
 				{
 					BankName = bankField.Remark,
-					BankNo = bankField.ShortCode
+					BankNo = bankField.FirstCode
 				};
 				reply.Result.Add(item);
 				if (isLast)
@@ -1051,7 +1051,7 @@ namespace TradeBridge
 					request.Set();
 					return;
 				}
-				iwU2iNwDbEbfYXQ9Ze.ContractRecord confirmField = MarshalHelper.PtrToStructure<iwU2iNwDbEbfYXQ9Ze.ContractRecord>(pData);
+				ContractRecord confirmField = MarshalHelper.PtrToStructure<ContractRecord>(pData);
 				Reply<FutuQrySettlementConfirmResponse> reply = (Reply<FutuQrySettlementConfirmResponse>)(object)request.GetResponse();
 				reply.Response.ConfirmDate = confirmField.ExchangeId;
 				reply.Response.ConfirmTime = confirmField.MarketCode;
@@ -1166,7 +1166,7 @@ namespace TradeBridge
 					request.Set();
 					return;
 				}
-				AccountRecord transferField = MarshalHelper.PtrToStructure<AccountRecord>(pData);
+				Trading.Records.Account.AccountRecord transferField = MarshalHelper.PtrToStructure<Trading.Records.Account.AccountRecord>(pData);
 				Reply<BankTransferQryResponse> reply = (Reply<BankTransferQryResponse>)(object)request.GetResponse();
 				BankTransferQryResponse item = new BankTransferQryResponse
 				{
@@ -1266,7 +1266,7 @@ namespace TradeBridge
 		{
 			if (pData != IntPtr.Zero)
 			{
-				SettlementRecord tradeField = MarshalHelper.PtrToStructure<SettlementRecord>(pData);
+				Trading.Records.Settlement.SettlementRecord tradeField = MarshalHelper.PtrToStructure<Trading.Records.Settlement.SettlementRecord>(pData);
 				FutuQryDealResponse arg = new FutuQryDealResponse
 				{
 					ExchangeType = tradeField.InstrumentCode,
@@ -1589,7 +1589,7 @@ namespace TradeBridge
 					request.Set();
 					return;
 				}
-				MarshalHelper.PtrToStructure<bhvUKTCGqm9XAkSOCRd.MarketDataRecord>(pData);
+				MarshalHelper.PtrToStructure<MarketDataRecord>(pData);
 				Reply<BankSecuTransferResponse> reply = (Reply<BankSecuTransferResponse>)(object)request.GetResponse();
 				BankSecuTransferResponse item = new BankSecuTransferResponse();
 				reply.Result.Add(item);
@@ -1626,11 +1626,11 @@ namespace TradeBridge
 					request.Set();
 					return;
 				}
-				htPcrdC6EgflSY9NRJZ.PriceRangeRecord balanceField = MarshalHelper.PtrToStructure<htPcrdC6EgflSY9NRJZ.PriceRangeRecord>(pData);
+				PriceRangeRecord balanceField = MarshalHelper.PtrToStructure<PriceRangeRecord>(pData);
 				Reply<BankTransferQryResponse> reply = (Reply<BankTransferQryResponse>)(object)request.GetResponse();
 				BankTransferQryResponse item = new BankTransferQryResponse
 				{
-					OccurBalance = balanceField.Balance
+					OccurBalance = balanceField.MinPrice
 				};
 				reply.Result.Add(item);
 				if (isLast)

@@ -58,11 +58,6 @@ namespace rQpZCWXNGtKMoO0lBMg
     internal delegate void OnProduct(IntPtr pData, IntPtr pRspInfo, int requestId, [MarshalAs(UnmanagedType.I1)] bool isLast);
 }
 
-namespace FSeJoAXSiRxbo4o9cMC
-{
-    internal delegate void DepthMarketDataHandler(IntPtr pData, IntPtr pRspInfo, int requestId, [MarshalAs(UnmanagedType.I1)] bool isLast);
-}
-
 namespace gbOhVYX4aWKf8nbFLdX
 {
     internal delegate void OnTransferBank(IntPtr pData, IntPtr pRspInfo, int requestId, [MarshalAs(UnmanagedType.I1)] bool isLast);

@@ -7,7 +7,8 @@ using Bribebex.WPF.Core;
 namespace PTrade.Tests.PTradeCore
 {
     // The core's helpers take the Global that IoC hands out once and keep it, so these tests share
-    // one, filled as the program's system and user settings would be.
+    // one: loaded from the settings shipped beside the program, as at start, then filled as the
+    // program's system and user settings would be.
     internal static class CoreGlobal
     {
         public static readonly Global Global = Make();
@@ -15,6 +16,17 @@ namespace PTrade.Tests.PTradeCore
         private static Global Make()
         {
             var global = new Global();
+            var before = IoC.GetInstance;
+            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : before(service, key);
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            try
+            {
+                global.Load();
+            }
+            finally
+            {
+                IoC.GetInstance = before;
+            }
             var status = Item("委托状态", "1203");
             status.Items.Add(Named("8", "已成"));
             global.SystemConfig["Dictionary"].Items.Add(status);

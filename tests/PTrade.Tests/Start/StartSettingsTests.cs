@@ -11,20 +11,12 @@ namespace PTrade.Tests.Start
     // settings name the login view, and the menu configuration lists the shell's menu items.
     public class StartSettingsTests
     {
-        private static readonly Lazy<Global> Loaded = new Lazy<Global>(() =>
-        {
-            var global = new Global();
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : throw new InvalidOperationException(service.Name);
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            global.Load();
-            return global;
-        });
+        private static readonly Lazy<Global> Loaded = new Lazy<Global>(() => PTradeCore.CoreGlobal.Global);
 
         [Fact]
         public void TheShippedSettingsNameTheLoginView()
         {
-            Assert.Same(Loaded.Value, IoC.Get<IGlobal>());
-            Assert.Equal("LoginViewModel", SettingService.Read<string>("Boot"));
+            Assert.Equal("LoginViewModel", PTradeCore.CoreGlobal.Run(() => SettingService.Read<string>("Boot")));
         }
 
         [Fact]
