@@ -424,13 +424,13 @@ namespace SELLAFEN.CrossFutureArbitrage
                     // The lists are new collections over a snapshot of the dictionary values, so
                     // later legs added to the dictionary do not show until the next reset, but the
                     // PortInfo objects are shared.
-                    APortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].BuildDetail.APortDetail.Values.ToList());
-                    BPortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].BuildDetail.BPortDetail.Values.ToList());
+                    APortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].BuildDetail.APortDetail.Values);
+                    BPortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].BuildDetail.BPortDetail.Values);
                 }
                 else
                 {
-                    APortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].CloseDetail.APortDetail.Values.ToList());
-                    BPortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].CloseDetail.BPortDetail.Values.ToList());
+                    APortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].CloseDetail.APortDetail.Values);
+                    BPortDetail = new ObservableCollection<PortInfo>(Container.CFAMonitorRegion.MonitorItemsDict[StrategyID].CloseDetail.BPortDetail.Values);
                 }
 
 

@@ -110,6 +110,7 @@ namespace Bribebex.TradeApi
         public double StockBail { get { return GetValue(() => StockBail); } set { SetValue(() => StockBail, value); } }
         public double StockBalance { get { return GetValue(() => StockBalance); } set { SetValue(() => StockBalance, value); } }
         public double TotalAssetBalance { get { return GetValue(() => TotalAssetBalance); } set { SetValue(() => TotalAssetBalance, value); } }
+        public int Date { get { return GetValue(() => Date); } set { SetValue(() => Date, value); } }
     }
 
 }

@@ -67,6 +67,7 @@ namespace Bribebex.TradeApi {
 	}
 		 int InitDate {
 		get ;
+		set ;
 	}
 		 /// <summary>
 		 /// Declared as a string, not a bool, so callers compare its text value rather than test it

@@ -86,16 +86,14 @@ namespace SELLAFEN
     /// <summary>Kind of an instrument.</summary>
     public enum UnderlyingTypeEnum
     {
-        Stock, STOCK = Stock,
+        Stock, STOCK = Stock, SZ = Stock,
         Futures, Future = Futures, FUTURE = Futures,
         Option,
         StockOption,
-        Fund,
-        ETF,
+        Fund, ETF = Fund,
         IF,
         SZ_SH_A,
         Index,
-        SZ,
         Price,
         Spot,
         StockCode,

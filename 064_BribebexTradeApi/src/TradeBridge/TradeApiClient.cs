@@ -924,7 +924,7 @@ namespace TradeBridge
 					ExpireDate = instrumentField.StartDate,
 					OptionsType = instrumentField.IsPositionAllowed,
 					StrikePrice = instrumentField.ReferencePrice,
-					UnderlyingContractCode = instrumentField.UnderlyingCode,
+					UnderlyingContractCode = instrumentField.RelatedContractCode,
 					LongMarginRatio = instrumentField.BasePrice,
 					ShortMarginRatio = instrumentField.UnderlyingMultiple
 				};
