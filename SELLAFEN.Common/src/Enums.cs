@@ -121,8 +121,7 @@ namespace SELLAFEN.Common
     {
         ArbitrageIng,
         ArbitrageEnd,
-        None,
-        未开始,
+        None, 未开始 = None,
         进行中,
     }
 
