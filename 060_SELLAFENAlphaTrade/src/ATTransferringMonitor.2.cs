@@ -108,7 +108,7 @@ namespace SELLAFEN.AlphaTrade
 
         protected override void InitParams()
         {
-            SellPortfolio = AlphaTrade.PortfolioManager.Portfolios.First(t => t.Name == SellMonitorItems[0].PortfolioName);
+            SellPortfolio = AlphaTrade.PortfolioManager.Portfolios.First(t => t.Id == ParentMonitor.Id);
 
             TradeManager = new List<AlgoTradeMonitor>();
             foreach (ATTradeMonitorItem item in SellMonitorItems)
@@ -146,7 +146,7 @@ namespace SELLAFEN.AlphaTrade
             if (TargetPortfolio == null)
                 return;
             //买
-            BuyPortfolio = AlphaTrade.PortfolioManager.Portfolios.First(t => t.Id == TargetMonitorItems[0].PortfolioId);
+            BuyPortfolio = AlphaTrade.PortfolioManager.Portfolios.First(t => t.Id == TargetPortfolio.Id);
             // The buy items take the price, amount, trigger and TWAP settings of the sell basket,
             // so both sides share one configuration.
             foreach (ATTradeMonitorItem item in TargetMonitorItems)
@@ -251,7 +251,7 @@ namespace SELLAFEN.AlphaTrade
                         setting.RoundingMethod = item0.EntrustBS == EntrustBS.Buy ? item0.AlgorithmSetting.TWAPSetting.SellRoundType : item0.AlgorithmSetting.TWAPSetting.SellRoundType;
 
                         setting.TimeStep = item0.EntrustBS == EntrustBS.Buy
-                            ? (int)item0.AlgorithmSetting.TWAPSetting.SellStep : (int)item0.AlgorithmSetting.TWAPSetting.SellStep;
+                            ? item0.AlgorithmSetting.TWAPSetting.SellStep : item0.AlgorithmSetting.TWAPSetting.SellStep;
 
                         setting.OffsetAmount = (int)priceSet.PriceOffset;
                         setting.StartTime = TriggerBeginTime;
@@ -336,11 +336,11 @@ namespace SELLAFEN.AlphaTrade
             //如果买入
             if (item.EntrustBS == EntrustBS.Buy)
             {
-                return snapshot.UpPrice;
+                return (double)snapshot.UpPrice;
             }
             else
             {
-                return snapshot.DownPrice;
+                return (double)snapshot.DownPrice;
             }
         }
 
@@ -357,9 +357,9 @@ namespace SELLAFEN.AlphaTrade
             if (!checkBuy && !checkSell)
                 return false;
             //买入时超出目标价
-            double offerPrice = snapshot.OfferInfos[0].Price == 0 ? snapshot.UpPrice : snapshot.OfferInfos[0].Price;
-            double bidPrice = snapshot.BidInfos[0].Price == 0 ? snapshot.DownPrice : snapshot.BidInfos[0].Price;
-            double lastPrice = snapshot.LastPrice;
+            double offerPrice = (double)(snapshot.OfferInfos[0].Price == 0 ? snapshot.UpPrice : snapshot.OfferInfos[0].Price);
+            double bidPrice = (double)(snapshot.BidInfos[0].Price == 0 ? snapshot.DownPrice : snapshot.BidInfos[0].Price);
+            double lastPrice = (double)snapshot.LastPrice;
             double spread = (offerPrice - bidPrice) / lastPrice;
             if (checkBuy &&
                 spread >= item.PriceSetting.BuyPriceSet.PriceSpread)
@@ -548,7 +548,7 @@ namespace SELLAFEN.AlphaTrade
                         TargetMonitorItems.Add(temItem);
                     }
                 }
-                BuyPortfolio = AlphaTrade.PortfolioManager.Portfolios.First(i => i.Id == SellMonitorItems[0].BuyPortfolioId);
+                BuyPortfolio = AlphaTrade.PortfolioManager.Portfolios.First(i => i.Id == item.Id);
                 // When a basket would transfer into itself there is no target, and the transfer is
                 // not set up.
                 if (SellPortfolio.Id == BuyPortfolio.Id)
@@ -571,9 +571,9 @@ namespace SELLAFEN.AlphaTrade
         {
             {
                 ObservableCollection<ATPortfolioDetail> details = portfolio.Details;
-                QuotePriceDic = new Dictionary<string, QuoteSnapshot>();
+                SellQuoteSnapshotDic = new Dictionary<string, QuoteSnapshot>();
                 PortfolioAmount = new Dictionary<string, int>();
-                KLineHistoryDic = new Dictionary<string, IList<KLineInfo>>();
+                SellKLine = new Dictionary<string, IList<KLineInfo>>();
                 foreach (var item in details)
                 {
                     // Only the part of the market code before the first dot is used, and it also
@@ -591,10 +591,10 @@ namespace SELLAFEN.AlphaTrade
                         //历史数据为0，不是股票
                         if (histories.Count == 0) continue;
 
-                        KLineHistoryDic.Add(stockKey, histories);
+                        SellKLine.Add(stockKey, histories);
 
                         QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(item.StockCode, marketCode);
-                        QuotePriceDic.Add(stockKey, snapshot);
+                        SellQuoteSnapshotDic.Add(stockKey, snapshot);
                         PortfolioAmount.Add(stockKey, item.Amount);
                     }
                     catch
@@ -610,9 +610,9 @@ namespace SELLAFEN.AlphaTrade
             {
                 if (TargetPortfolio == null)
                 { return; }
-                JobsQuotePriceDic = new Dictionary<string, QuoteSnapshot>();
+                BuyQuoteSnapshotDic = new Dictionary<string, QuoteSnapshot>();
                 JobsPortfolioAmount = new Dictionary<string, int>();
-                JobsKLineHistoryDic = new Dictionary<string, IList<KLineInfo>>();
+                BuyKLine = new Dictionary<string, IList<KLineInfo>>();
                 foreach (var targetItem in TargetMonitorItems)
                 {
                     string marketCode = targetItem.MarketCode.Split('.')[0];
@@ -624,10 +624,10 @@ namespace SELLAFEN.AlphaTrade
 
                         //历史数据为0，不是股票
                         if (histories.Count == 0) continue;
-                        JobsKLineHistoryDic.Add(stockKey, histories);
+                        BuyKLine.Add(stockKey, histories);
 
                         QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(targetItem.StockCode, marketCode);
-                        JobsQuotePriceDic.Add(stockKey, snapshot);
+                        BuyQuoteSnapshotDic.Add(stockKey, snapshot);
 
                         // A stock missing from the target basket amounts gets 0, because
                         // FirstOrDefault returns the default pair.

@@ -68,7 +68,7 @@ namespace SELLAFEN.AlphaTrade
                 UpdateBuyExposure();
                 UpdateSellExposure();
                 //数据统计
-                UpdateTransferStatistics();
+                CalculateTransferDetails();
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace SELLAFEN.AlphaTrade
                 // The key uses only the part of the market code before the first dot. It must
                 // match the keys already held in BuyQuoteSnapshotDic and SellQuoteSnapshotDic.
                 var market = snapshot.MarketCode.Split('.')[0];
-                var key = snapshot.ProdCode + "_" + market;
+                var key = snapshot.ProdCode + "." + market;
 
                 if (BuyQuoteSnapshotDic != null && BuyQuoteSnapshotDic.ContainsKey(key))
                 {
@@ -555,7 +555,7 @@ namespace SELLAFEN.AlphaTrade
                 {
                     // Every sell detail needs a matching position, otherwise First throws. There
                     // is no catch in this method.
-                    var position = item.PortfolioPositions.First(p => p.ATPortfolioDetail.ID == p_item.ID);
+                    var position = item.PortfolioPositions.First(p => p.StockCode == p_item.StockCode);
                     // Holdings are valued at base price, not last price, so the result does not
                     // move with quotes.
                     holdamountsum += (p_item.BasePrice * position.HoldAmount);
@@ -593,7 +593,7 @@ namespace SELLAFEN.AlphaTrade
             foreach (var item in aTPortfolio.Details)
             {
                 //已持仓份额*基准价
-                var Posistion = buyItem.PortfolioPositions.First(p => p.ATPortfolioDetail.ID == item.ID);
+                var Posistion = buyItem.PortfolioPositions.First(p => p.StockCode == item.StockCode);
                 thisportfoliosum += Posistion.HoldAmount * (item.BasePrice);
             }
 
@@ -617,7 +617,7 @@ namespace SELLAFEN.AlphaTrade
                     //成分股基准价
                     var baseprice = portfoliodetail.BasePrice;
                     //使用取整方式计算整百的成交份额
-                    var posistion = buyItem.PortfolioPositions.First(p => p.ATPortfolioDetail.ID == item.ATPortfolioDetail.ID);
+                    var posistion = buyItem.PortfolioPositions.First(p => p.StockCode == item.StockCode);
                     var theoreticalShareCount = Utility.Round(sum, baseprice, item.RoundType, 100);
                     posistion.TargetAmount = theoreticalShareCount;
                     var holdAmount = posistion.HoldAmount;
@@ -656,7 +656,7 @@ namespace SELLAFEN.AlphaTrade
                     var baseprice = portfoliodetail.BasePrice;
                     //使用取整方式计算整百的成交份额
                     var theoreticalShareCount = Utility.Round(sum, baseprice, item.RoundType, 100);
-                    var posistion = buyItem.PortfolioPositions.First(p => p.ATPortfolioDetail.ID == item.ATPortfolioDetail.ID);
+                    var posistion = buyItem.PortfolioPositions.First(p => p.StockCode == item.StockCode);
                     posistion.TargetAmount = theoreticalShareCount;
                     var holdAmount = posistion.HoldAmount;
 
@@ -689,7 +689,7 @@ namespace SELLAFEN.AlphaTrade
             string message = "";
             foreach (ATTradeMonitorItem item in SellMonitorItems)
             {
-                StockHoldInfoQueryResponse Ehold = eallhold.Where(p => p.StockCode == item.StockCode && p.Market == item.Market).FirstOrDefault();
+                StockHoldInfoQueryResponse Ehold = eallhold.Where(p => p.StockCode == item.StockCode && p.ExchangeType == item.MarketCode).FirstOrDefault();
                 int EnabedCount = 0;
                 // A stock missing from the account holdings counts as zero sellable, so confirming
                 // caps its plan to 0.
@@ -712,7 +712,7 @@ namespace SELLAFEN.AlphaTrade
             {
                 foreach (ATTradeMonitorItem item in SellMonitorItems)
                 {
-                    StockHoldInfoQueryResponse Ehold = eallhold.Where(p => p.StockCode == item.StockCode && p.Market == item.Market).FirstOrDefault();
+                    StockHoldInfoQueryResponse Ehold = eallhold.Where(p => p.StockCode == item.StockCode && p.ExchangeType == item.MarketCode).FirstOrDefault();
                     int EnabedCount = 0;
                     if (Ehold != null)
                     {

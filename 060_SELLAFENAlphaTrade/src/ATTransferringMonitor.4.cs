@@ -380,6 +380,25 @@ namespace SELLAFEN.AlphaTrade
         }
 
         /// <summary>
+        /// 换仓全撤单，撤单结束后重新计算计划
+        /// </summary>
+        private bool TransferTotalWithdraw()
+        {
+            return ManualTaskEntrustEnd(false);
+        }
+
+        /// <summary>
+        /// 全撤结束后，计划可以满足对冲时继续下单
+        /// </summary>
+        private void CallBack(Task<bool> task)
+        {
+            if (task.Result)
+            {
+                ManualOrder();
+            }
+        }
+
+        /// <summary>
         /// 行情监控手动执行
         /// </summary>
         public override void ManualOrder()
@@ -409,19 +428,19 @@ namespace SELLAFEN.AlphaTrade
 
             if (IsFirstStart)
             {
-                ResetTransferMonitor();
+                ClearTransferMonitor();
                 IsFirstStart = false;
             }
 
             //计算买入和卖出组合的市值
             UpdateIndex();
 
-            UpdateTransferExposure();
-
-            CalculateSellPlanNumber();
+            CalculateExposure();
 
             //源头组合的交易参数
             var sellPortfolio = AlphaTrade.PortfolioManager.Portfolios.Where(item => item.Id == ParentMonitor.Id).FirstOrDefault();
+
+            CalculateSellPlanNumber(sellPortfolio);
             // Items with a zero plan keep their own settings and are not traded. Items that are
             // traded inherit price, algorithm, amount and other settings from the source
             // portfolio.
@@ -528,7 +547,7 @@ namespace SELLAFEN.AlphaTrade
             InitSellData();
 
             //更新源头投资组合计划交易数量
-            SetSellPlanAmount();
+            CalculateTransferAmount();
 
 
             //更新换仓投资组合计划交易数量

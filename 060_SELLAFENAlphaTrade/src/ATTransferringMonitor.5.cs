@@ -100,7 +100,7 @@ namespace SELLAFEN.AlphaTrade
                 foreach (ATTradeMonitorItem item in SellMonitorItems)
                 {
                     var monitorItem = AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(m => m.Id == SellPortfolio.Id).FirstOrDefault();
-                    var getItem = monitorItem.PortfolioPositions.Where(m => m.Index == item.Index).FirstOrDefault();
+                    var getItem = monitorItem.PortfolioPositions.Where(m => m.StockCode == item.StockCode).FirstOrDefault();
                     item.HoldAmount = getItem.HoldAmount;
                 }
             }
@@ -119,7 +119,7 @@ namespace SELLAFEN.AlphaTrade
                         try
                         {
                             var monitorItem = AlphaTrade.PortfolioMonitorRegion.MonitorItems.Where(m => m.Id == TargetPortfolio.Id).FirstOrDefault();
-                            var getItem = monitorItem.PortfolioPositions.Where(m => m.Index == item.Index).FirstOrDefault();
+                            var getItem = monitorItem.PortfolioPositions.Where(m => m.StockCode == item.StockCode).FirstOrDefault();
                             item.HoldAmount = getItem.HoldAmount;
                         }
                         catch { }
@@ -350,7 +350,7 @@ namespace SELLAFEN.AlphaTrade
             //获取调出组合数据
             GetSellPortfolioData(SellPortfolio);
             //获取调出调入标的可否交易的数量
-            CheckTransferableMonitorItems(SellMonitorItems);
+            RefreshTradeStatus(SellMonitorItems);
         }
         /// <summary>
         /// 目标标的状态情况
@@ -431,7 +431,7 @@ namespace SELLAFEN.AlphaTrade
                 if (TargetMonitorItems == null) return;
                 foreach (var position in TargetMonitorItems)
                 {
-                    ATPortfolioPosition portfolioPosition = item.PortfolioPositions.Where(m => m.ContractCode == position.StockCode).FirstOrDefault();
+                    ATPortfolioPosition portfolioPosition = item.PortfolioPositions.Where(m => m.StockCode == position.StockCode).FirstOrDefault();
                     if (portfolioPosition != null)
                     {
                         //更新持仓市值
@@ -471,7 +471,7 @@ namespace SELLAFEN.AlphaTrade
                             double totalIndexPrice = 0d;
                             foreach (var position in TargetMonitorItems)
                             {
-                                ATPortfolioPosition portfolioPosition = item.PortfolioPositions.Where(m => m.ContractCode == position.StockCode).FirstOrDefault();
+                                ATPortfolioPosition portfolioPosition = item.PortfolioPositions.Where(m => m.StockCode == position.StockCode).FirstOrDefault();
                                 if (portfolioPosition != null)
                                 {
                                     //更新持仓市值
@@ -584,7 +584,7 @@ namespace SELLAFEN.AlphaTrade
             item.BaseMarketValue = 0;
             foreach (ATPortfolioDetail detail in BuyPortfolio.Details)
             {
-                ATPortfolioPosition position = item.PortfolioPositions.Where(m => m.ContractCode == detail.StockCode).FirstOrDefault();
+                ATPortfolioPosition position = item.PortfolioPositions.Where(m => m.StockCode == detail.StockCode).FirstOrDefault();
                 if (position != null)
                 {
                     //调入 持有基础市值

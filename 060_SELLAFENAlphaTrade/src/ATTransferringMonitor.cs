@@ -312,6 +312,16 @@ namespace SELLAFEN.AlphaTrade
         /// </summary>
         private Dictionary<string, IList<KLineInfo>> BuyKLine;
         /// <summary>
+        /// 卖篮子、买篮子成分股数量
+        /// </summary>
+        private Dictionary<string, int> PortfolioAmount;
+        private Dictionary<string, int> JobsPortfolioAmount;
+        /// <summary>
+        /// 买篮子、卖篮子未成交市值变化
+        /// </summary>
+        private double BuyPotifolioMarketValue;
+        private double SellPotifolioMarketValue;
+        /// <summary>
         /// 当前行情时间
         /// </summary>
         private DateTime CurQuoteTime;

@@ -161,4 +161,6 @@ public class LoginRequest : Request {
     public char LoginType { get; set; }
     public string RmtAppInfo { get; set; }
     public string YybNo { get; set; }
+    public string SessionNo { get; set; }
+    public char CheckKeyFlag { get; set; }
 }

@@ -50,5 +50,35 @@ namespace Bribebex.TradeApi
             // one place would split them apart.
             this.AssetProp = 'B';
         }
+        public double StopLossPrice { get; set; }
+        public string StopPriceType { get; set; }
+        public string CombTradeCode { get; set; }
+        public string EntrustDir { get; set; }
+        public string MakeDealType { get; set; }
+        public string StopProfitType { get; set; }
+        public string StopLossType { get; set; }
+        public string UserForceClose { get; set; }
+        public string ForceClosePriceType { get; set; }
+        public string Remark { get; set; }
+        public string EntrustArea { get; set; }
+        public string ReservedArea { get; set; }
+        public char FirstOptholdType { get; set; }
+        public char FirstOptionType { get; set; }
+        public string FirstEntrustBS { get; set; }
+        public string FirstEntrustOC { get; set; }
+        public string FirstCoveredFlag { get; set; }
+        public string FirstBeforeCompositionMode { get; set; }
+        public string FirstReservedArea { get; set; }
+        public char SecondOptholdType { get; set; }
+        public char SecondOptionType { get; set; }
+        public string SecondEntrustBS { get; set; }
+        public string SecondEntrustOC { get; set; }
+        public string SecondCoveredFlag { get; set; }
+        public string SecondBeforeCompositionMode { get; set; }
+        public string SecondReservedArea { get; set; }
+        public char EntrustPriceType { get; set; }
+        public string EntrustPriceLowerLimit { get; set; }
+        public string EntrustPriceUpperLimit { get; set; }
+        public double StopProfitPrice { get; set; }
     }
 }

@@ -42,5 +42,11 @@ namespace Bribebex.TradeApi
             get { return _entrustTime; }
             set { _entrustTime = value; }
         }
+        public string CertifyType { get { return GetValue(() => CertifyType); } set { SetValue(() => CertifyType, value); } }
+        public string IdNo { get { return GetValue(() => IdNo); } set { SetValue(() => IdNo, value); } }
+        public int Pid { get { return GetValue(() => Pid); } set { SetValue(() => Pid, value); } }
+        public string FundAccount { get { return GetValue(() => FundAccount); } set { SetValue(() => FundAccount, value); } }
+        public string ExchangeType { get { return GetValue(() => ExchangeType); } set { SetValue(() => ExchangeType, value); } }
+        public string PositionStr { get { return GetValue(() => PositionStr); } set { SetValue(() => PositionStr, value); } }
     }
 }

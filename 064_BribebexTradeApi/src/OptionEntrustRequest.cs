@@ -190,5 +190,15 @@ namespace Bribebex.TradeApi
         }
 
         #endregion
+        public int InitDate { get; set; }
+        public string EntrustMethod { get; set; }
+        public char CompanyFlag { get; set; }
+        public string SubsidiarBurseFlag { get; set; }
+        public string EntrustNo { get; set; }
+        public char EntrustTransfer { get; set; }
+        public string StockAccount { get; set; }
+        public string StockAccountSortFlag { get; set; }
+        public char RealType { get; set; }
+        public string TestifyNo { get; set; }
     }
 }

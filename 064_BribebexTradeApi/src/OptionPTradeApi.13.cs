@@ -283,7 +283,7 @@ namespace Bribebex.TradeApi
                     response.EntrustPrice = unpacker.GetStr(UFXDictionary.entrust_price);
                     response.EntrustStatus = unpacker.GetChar(UFXDictionary.entrust_status);
                     response.CombBS = unpacker.GetChar(UFXDictionary.opt_comb_bs);
-                    response.EntrustNo = unpacker.GetInt(UFXDictionary.entrust_no);
+                    response.EntrustNo = unpacker.GetStr(UFXDictionary.entrust_no);
                 }),
                 ExceptionHandler = (ex =>
                 {

@@ -68,9 +68,9 @@ namespace Bribebex.TradeApi
 
                 // The report-time column is read only when the result set has it; without this
                 // check the value would be left at its default.
-                if (unpacker.FindColIndex(UfDict.ReportTime) >= 0)
+                if (unpacker.FindColIndex(UfxField.ReportTime) >= 0)
                 {
-                    dealResults.ReportTime = unpacker.GetInt(UfDict.ReportTime, 0);
+                    dealResults.ReportTime = unpacker.GetInt(UfxField.ReportTime, 0);
                 }
 
                 // A report time of zero, whether the column is missing or was sent as zero, is
@@ -239,7 +239,7 @@ namespace Bribebex.TradeApi
                 packer.AddField("m_date", request.StartDate);           //备案日期,48302后必填
                 // The fixed "0" is text, not the number zero.
                 packer.AddField("locate_entrust_no", "0");      //开始委托序号
-                packer.AddField("request_num", request.RequestNum); //请求行数
+                packer.AddField("request_num", request.QueryRequestNum); //请求行数
                 packer.AddField("position_str");            //定位串
             };
             #endregion
@@ -463,7 +463,7 @@ namespace Bribebex.TradeApi
                 packer.AddField("stock_code", request.StockCode);
                 packer.AddField("client_no");
                 packer.AddField("locate_entrust_no");
-                packer.AddField("request_num",request.RequestNum);
+                packer.AddField("request_num",request.QueryRequestNum);
                 packer.AddField("position_str");
             };
             #endregion
@@ -497,7 +497,7 @@ namespace Bribebex.TradeApi
                 packer.AddField("stock_code", request.StockCode);
                 packer.AddField("init_date");
                 packer.AddField("locate_deal_info");
-                packer.AddField("request_num", request.RequestNum);
+                packer.AddField("request_num", request.QueryRequestNum);
                 packer.AddField("position_str");
             };
             #endregion
@@ -554,7 +554,7 @@ namespace Bribebex.TradeApi
             Action<IT2Packer> packerHandler = packer =>
             {
                 packer.AddField("stock_account");
-                packer.AddField("fund_account", request.StockAccsount);
+                packer.AddField("fund_account", request.StockAccount);
                 packer.AddField("client_no");
                 packer.AddField("exchange_type", request.ExchangeType);
                 packer.AddField("stock_code", request.StockCode);
@@ -675,7 +675,7 @@ namespace Bribebex.TradeApi
                 packer.AddField("exchange_type", request.ExchangeType);
                 packer.AddField("stock_code",request.StockCode);
                 packer.AddField("locate_entrust_no");
-                packer.AddField("request_num",request.RequestNum);
+                packer.AddField("request_num",request.QueryRequestNum);
                 packer.AddField("position_str");
                 packer.AddField("real_type");
             };
@@ -710,7 +710,7 @@ namespace Bribebex.TradeApi
                 packer.AddField("exchange_type", request.ExchangeType);
                 packer.AddField("stock_code",request.StockCode);
                 packer.AddField("locate_entrust_no", request.LocateEntrustNo);
-                packer.AddField("request_num", request.RequestNum);
+                packer.AddField("request_num", request.QueryRequestNum);
                 packer.AddField("position_str", request.PositionStr);
             };
             #endregion

@@ -244,7 +244,7 @@ namespace Bribebex.TradeApi
                         // Tell the order listeners about the new order at once. The order number,
                         // batch, date and time come from the gateway reply, and everything else is
                         // copied from the request. Status and type start as '0'.
-                        UfxCallback.OriginalCallback(new OptionQryEntrustResponse
+                        UfxCallback.HandleEntrustReply(new OptionQryEntrustResponse
                         {
                             InitDate = param.InitDate,
                             BatchNo = param.BatchNo,

@@ -22,5 +22,16 @@ namespace Bribebex.TradeApi
         }
 
         
+        public string Reserve { get; set; }
+        public string OptionAccount { get; set; }
+        public string Market { get; set; }
+        public string UnderlyingSecuId { get; set; }
+        public string ContractId { get; set; }
+        public int ReportNo { get; set; }
+        public int EntrustAmount { get; set; }
+        public int BusinessFlag { get; set; }
+        public string RelatedNo { get; set; }
+        public string RelatedRowid { get; set; }
+        public string RelatedPosition { get; set; }
     }
 }

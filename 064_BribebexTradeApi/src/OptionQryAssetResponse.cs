@@ -224,5 +224,29 @@ namespace Bribebex.TradeApi
         /// well as the expected codes.
         /// </summary>
         public char AssetProp { [MethodImpl(MethodImplOptions.NoInlining)] get { return assetProp; } [MethodImpl(MethodImplOptions.NoInlining)] set { assetProp = value; } }
+        public int InitDate { get { return GetValue(() => InitDate); } set { SetValue(() => InitDate, value); } }
+        public int BranchNo { get { return GetValue(() => BranchNo); } set { SetValue(() => BranchNo, value); } }
+        public double PreBalance { get { return GetValue(() => PreBalance); } set { SetValue(() => PreBalance, value); } }
+        public double Balance { get { return GetValue(() => Balance); } set { SetValue(() => Balance, value); } }
+        public double OutBalance { get { return GetValue(() => OutBalance); } set { SetValue(() => OutBalance, value); } }
+        public double InBalance { get { return GetValue(() => InBalance); } set { SetValue(() => InBalance, value); } }
+        public double OtherEnableBalance { get { return GetValue(() => OtherEnableBalance); } set { SetValue(() => OtherEnableBalance, value); } }
+        public char PrimaryAssetProperty { get { return GetValue(() => PrimaryAssetProperty); } set { SetValue(() => PrimaryAssetProperty, value); } }
+        public string PrimaryShareholderQuota { get { return GetValue(() => PrimaryShareholderQuota); } set { SetValue(() => PrimaryShareholderQuota, value); } }
+        public string PremissionValue { get { return GetValue(() => PremissionValue); } set { SetValue(() => PremissionValue, value); } }
+        public string OpenRestrictedValue { get { return GetValue(() => OpenRestrictedValue); } set { SetValue(() => OpenRestrictedValue, value); } }
+        public string OpenedValue { get { return GetValue(() => OpenedValue); } set { SetValue(() => OpenedValue, value); } }
+        public string CoveredRestrictedValue { get { return GetValue(() => CoveredRestrictedValue); } set { SetValue(() => CoveredRestrictedValue, value); } }
+        public string CoveredValue { get { return GetValue(() => CoveredValue); } set { SetValue(() => CoveredValue, value); } }
+        public double GuaranteeCapital { get { return GetValue(() => GuaranteeCapital); } set { SetValue(() => GuaranteeCapital, value); } }
+        public double RealTimeMarginValue { get { return GetValue(() => RealTimeMarginValue); } set { SetValue(() => RealTimeMarginValue, value); } }
+        public double FareBalance { get { return GetValue(() => FareBalance); } set { SetValue(() => FareBalance, value); } }
+        public double MarginSale { get { return GetValue(() => MarginSale); } set { SetValue(() => MarginSale, value); } }
+        public double AllotAssetValue { get { return GetValue(() => AllotAssetValue); } set { SetValue(() => AllotAssetValue, value); } }
+        public string AccountName { get { return GetValue(() => AccountName); } set { SetValue(() => AccountName, value); } }
+        public char AccountType { get { return GetValue(() => AccountType); } set { SetValue(() => AccountType, value); } }
+        public string AggregateValue { get { return GetValue(() => AggregateValue); } set { SetValue(() => AggregateValue, value); } }
+        public string DayBoughtAmount { get { return GetValue(() => DayBoughtAmount); } set { SetValue(() => DayBoughtAmount, value); } }
+        public string DaySoldAmount { get { return GetValue(() => DaySoldAmount); } set { SetValue(() => DaySoldAmount, value); } }
     }
 }

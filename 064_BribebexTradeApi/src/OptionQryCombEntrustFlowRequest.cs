@@ -33,5 +33,6 @@ namespace Bribebex.TradeApi
             // Marks the flow query as option business.
             this.AssetProp = 'B';
         }
+        public int StartDate { get; set; }
     }
 }

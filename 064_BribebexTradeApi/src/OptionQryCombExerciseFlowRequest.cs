@@ -16,5 +16,11 @@ namespace Bribebex.TradeApi
             // Option asset type is set here too, as for the other option queries.
             this.AssetProp = 'B';
         }
+        public string OptionCombCode { get; set; }
+        public string FirstOptionCode { get; set; }
+        public string SecondOptionCode { get; set; }
+        public string PositionStr { get; set; }
+        public string ContractId { get; set; }
+        public int StartDate { get; set; }
     }
 }

@@ -188,5 +188,16 @@ namespace Bribebex.TradeApi
             get { return this.GetValue(() => CancelInfo); }
             set { this.SetValue(() => CancelInfo, value); }
         }
+        public string OptCombId { get { return GetValue(() => OptCombId); } set { SetValue(() => OptCombId, value); } }
+        public string CombCode { get { return GetValue(() => CombCode); } set { SetValue(() => CombCode, value); } }
+        public string CombName { get { return GetValue(() => CombName); } set { SetValue(() => CombName, value); } }
+        public double FirstExercisePrice { get { return GetValue(() => FirstExercisePrice); } set { SetValue(() => FirstExercisePrice, value); } }
+        public double SecondExercisePrice { get { return GetValue(() => SecondExercisePrice); } set { SetValue(() => SecondExercisePrice, value); } }
+        public string DateStr { get { return GetValue(() => DateStr); } set { SetValue(() => DateStr, value); } }
+        public string TimeStr { get { return GetValue(() => TimeStr); } set { SetValue(() => TimeStr, value); } }
+        public double ExerciseIncome { get { return GetValue(() => ExerciseIncome); } set { SetValue(() => ExerciseIncome, value); } }
+        public string EntrustPrompt { get { return GetValue(() => EntrustPrompt); } set { SetValue(() => EntrustPrompt, value); } }
+        public double CombBailBalance { get { return GetValue(() => CombBailBalance); } set { SetValue(() => CombBailBalance, value); } }
+        public char CompareType { get { return GetValue(() => CompareType); } set { SetValue(() => CompareType, value); } }
     }
 }

@@ -36,5 +36,7 @@ namespace Bribebex.TradeApi
             // Marks the holding query as option business.
             this.AssetProp = 'B';
         }
+        public string PositionStr { get; set; }
+        public string CombCode { get; set; }
     }
 }

@@ -199,5 +199,22 @@ namespace Bribebex.TradeApi
             get { return GetValue(() => ComponentCount); }
             set { SetValue(() => ComponentCount, value); }
         }
+        public int InitDate { get { return GetValue(() => InitDate); } set { SetValue(() => InitDate, value); } }
+        public char AssetProp { get { return GetValue(() => AssetProp); } set { SetValue(() => AssetProp, value); } }
+        public string StockAccount { get { return GetValue(() => StockAccount); } set { SetValue(() => StockAccount, value); } }
+        public int YdPosiQty { get { return GetValue(() => YdPosiQty); } set { SetValue(() => YdPosiQty, value); } }
+        public int TdPosiQty { get { return GetValue(() => TdPosiQty); } set { SetValue(() => TdPosiQty, value); } }
+        public int FrzQty { get { return GetValue(() => FrzQty); } set { SetValue(() => FrzQty, value); } }
+        public int RealOpenQty { get { return GetValue(() => RealOpenQty); } set { SetValue(() => RealOpenQty, value); } }
+        public double PreClosePrice { get { return GetValue(() => PreClosePrice); } set { SetValue(() => PreClosePrice, value); } }
+        public double RealOpenCost { get { return GetValue(() => RealOpenCost); } set { SetValue(() => RealOpenCost, value); } }
+        public double SumRealCloseProfit { get { return GetValue(() => SumRealCloseProfit); } set { SetValue(() => SumRealCloseProfit, value); } }
+        public double PositionProfit { get { return GetValue(() => PositionProfit); } set { SetValue(() => PositionProfit, value); } }
+        public double HoldMargin { get { return GetValue(() => HoldMargin); } set { SetValue(() => HoldMargin, value); } }
+        public double PreOptPrem { get { return GetValue(() => PreOptPrem); } set { SetValue(() => PreOptPrem, value); } }
+        public int ContactUnit { get { return GetValue(() => ContactUnit); } set { SetValue(() => ContactUnit, value); } }
+        public double PreTotalPrice { get { return GetValue(() => PreTotalPrice); } set { SetValue(() => PreTotalPrice, value); } }
+        public char CoveredFlag { get { return GetValue(() => CoveredFlag); } set { SetValue(() => CoveredFlag, value); } }
+        public int SurCoveredQty { get { return GetValue(() => SurCoveredQty); } set { SetValue(() => SurCoveredQty, value); } }
     }
 }

@@ -119,5 +119,7 @@ namespace Bribebex.TradeApi
             set { _QueryType = value; }
         }
         #endregion
+        public string StockAccount { get; set; }
+        public string StockAccountSortFlag { get; set; }
     }
 }

@@ -44,5 +44,9 @@ public  String EntrustNo { [MethodImpl(MethodImplOptions.NoInlining)] get { retu
         }
 
         
+        public int InitDate { get; set; }
+        public string ClientNo { get; set; }
+        public string LocateEntrustNo { get; set; }
+        public string PositionStr { get; set; }
     }
 }

@@ -30,5 +30,8 @@ public  String OptionCode { [MethodImpl(MethodImplOptions.NoInlining)] get { ret
         }
 
         
+        public string StockAccount { get; set; }
+        public string StockCode { get; set; }
+        public char CoveredFlag { get; set; }
     }
 }

@@ -14,5 +14,7 @@ namespace Bribebex.TradeApi
             get;
             set;
         }
+        public string FundAccount { get; set; }
+        public char AssetProp { get; set; }
     }
 }

@@ -91,6 +91,7 @@ namespace Bribebex.TradeApi
         /// them, and this type does no validation of its own.
         /// </summary>
         public SerialNoQryRequest(IUser user) : base(user) { }
+        public string ApplyNo { get; set; }
     }
 
     #endregion
