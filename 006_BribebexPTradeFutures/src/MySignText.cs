@@ -1,16 +1,18 @@
+using Bribebex.PBOXFAST.Infrastructure;
+
 namespace Bribebex.PTrade.Futures
 {
     /// <summary>
     /// Entrust status flags of the trading counter's dictionary that the futures panel tests
-    /// orders against (the same codes as Constant.DICT_ENTRUST_STATUS_0 to _7).
+    /// orders against (Constant.DICT_ENTRUST_STATUS_0 to _7).
     /// </summary>
     public static class MySignText
     {
-        public const char EntrustStatus_Init = '0';
-        public const char EntrustStatus_Repeated = '1';
-        public const char EntrustStatus_Accepted = '2';
-        public const char EntrustStatus_Cnceling = '3';
-        public const char EntrustStatus_Cncel_Part = '4';
-        public const char EntrustStatus_Part = '7';
+        public const char EntrustStatus_Init = Constant.DICT_ENTRUST_STATUS_0;
+        public const char EntrustStatus_Repeated = Constant.DICT_ENTRUST_STATUS_1;
+        public const char EntrustStatus_Accepted = Constant.DICT_ENTRUST_STATUS_2;
+        public const char EntrustStatus_Cnceling = Constant.DICT_ENTRUST_STATUS_3;
+        public const char EntrustStatus_Cncel_Part = Constant.DICT_ENTRUST_STATUS_4;
+        public const char EntrustStatus_Part = Constant.DICT_ENTRUST_STATUS_7;
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Bribebex.PBOXFAST.Infrastructure;
 
 namespace Bribebex.PTrade.Stock.Advance
 {
@@ -8,6 +9,6 @@ namespace Bribebex.PTrade.Stock.Advance
     /// </summary>
     public static class EntrustStatuses
     {
-        public static readonly HashSet<char> HandingPhaseStatuses = new HashSet<char> { '0', '1', '2', '3', '4', '7' };
+        public static readonly HashSet<char> HandingPhaseStatuses = new HashSet<char>(Constant.DAYTRADE_FROZEN_ENTRUST_STATUS);
     }
 }

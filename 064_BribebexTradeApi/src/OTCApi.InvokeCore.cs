@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 
@@ -37,19 +36,21 @@ namespace Bribebex.TradeApi
                         .Select(p => new { Property = p, Value = p.GetValue(request) })
                         .Where(v => v.Value != null)
                         .ToList();
-                    foreach (var v in values) packer.AddField(FieldName(v.Property), FieldType(v.Property.PropertyType).Value, 16000000, 4);
+                    foreach (var v in values) packer.AddField(v.Property.Name.TranslateCode(), FieldType(v.Property.PropertyType).Value, 16000000, 4);
                     foreach (var v in values) packer.AddValue(v.Value);
                 },
                 UnPackerHandler = unpacker =>
                 {
                     var properties = typeof(TResponse).GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                        .Where(p => p.CanWrite && p.GetIndexParameters().Length == 0 && FieldType(p.PropertyType) != null).ToList();
+                        .Where(p => p.CanWrite && p.GetIndexParameters().Length == 0 && FieldType(p.PropertyType) != null)
+                        .Select(p => new { Property = p, Name = p.Name.TranslateCode() }).ToList();
                     while (!unpacker.IsEOF)
                     {
                         var row = new TResponse();
-                        foreach (var p in properties.Where(p => unpacker.FindColIndex(FieldName(p)) >= 0))
+                        foreach (var column in properties.Where(c => unpacker.FindColIndex(c.Name) >= 0))
                         {
-                            var name = FieldName(p);
+                            var p = column.Property;
+                            var name = column.Name;
                             var type = p.PropertyType.IsEnum ? typeof(int) : p.PropertyType;
                             object value = type == typeof(string) ? unpacker.GetStr(name)
                                 : type == typeof(char) ? unpacker.GetChar(name)
@@ -66,8 +67,6 @@ namespace Bribebex.TradeApi
             }.Call().ConfigureAwait(false);
             return reply;
         }
-
-        private static string FieldName(PropertyInfo property) => Regex.Replace(property.Name, "(?<=[a-z0-9])([A-Z])", "_$1").ToLowerInvariant();
 
         private static T2PackerFieldType? FieldType(Type type)
         {

@@ -133,18 +133,20 @@ namespace QUABERIX.Common.Models
             return copy;
         }
 
+        // Looked up once: CopyTo runs on every quote pushed; the book levels are cloned apart.
+        private static readonly System.Reflection.PropertyInfo[] CopiedProperties = typeof(QuoteSnapshot).GetProperties()
+            .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && p.Name != nameof(BidInfos) && p.Name != nameof(OfferInfos))
+            .ToArray();
+
         /// <summary>
         /// 把快照的值复制到已有的快照上（盘口档位另行复制），绑定在目标上的界面随之更新。
         /// </summary>
         public static void CopyTo(QuoteSnapshot target, QuoteSnapshot source)
         {
             if (target == null || source == null) return;
-            foreach (var property in typeof(QuoteSnapshot).GetProperties())
+            foreach (var property in CopiedProperties)
             {
-                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
-                {
-                    property.SetValue(target, property.GetValue(source));
-                }
+                property.SetValue(target, property.GetValue(source));
             }
             target.BidInfos = source.BidInfos?.Select(i => i.Clone()).ToList();
             target.OfferInfos = source.OfferInfos?.Select(i => i.Clone()).ToList();

@@ -8,7 +8,7 @@ namespace SELLAFEN
     {
         public static int ToDateNumber(DateTime time)
         {
-            return time.Year * 10000 + time.Month * 100 + time.Day;
+            return (int)DateTimeHelper.DateTimeToLongDate(time);
         }
 
         /// <summary>The yyyyMMdd number of the day, the trading day that order keys are written under.</summary>

@@ -162,8 +162,7 @@ namespace SELLAFEN
         /// <summary>Seconds of trading time between two clock times written as HHmm.</summary>
         public static int GetSeconds(int startHHmm, int endHHmm)
         {
-            DateTime today = DateTime.Today;
-            return GetSeconds(today.AddHours(startHHmm / 100).AddMinutes(startHHmm % 100), today.AddHours(endHHmm / 100).AddMinutes(endHHmm % 100));
+            return GetSeconds(DateTimeHelper.IntToTime(startHHmm), DateTimeHelper.IntToTime(endHHmm));
         }
 
         /// <summary>Seconds of one algorithm slice.</summary>
@@ -320,7 +319,7 @@ namespace SELLAFEN
         /// <summary>The day of a yyyyMMdd number.</summary>
         public static DateTime IntToDate(this int date)
         {
-            return new DateTime(date / 10000, date / 100 % 100, date % 100);
+            return DateTimeHelper.IntToDate(date);
         }
 
         public static double ToDouble(this decimal value)

@@ -71,9 +71,13 @@ namespace TORREBEX.Tools
 
         public static event UpdateEventHandler OnUpdate;
 
+        // The running program's version does not change, so it is read once.
+        private static readonly Lazy<string> currentVersion =
+            new Lazy<string>(() => (Process.GetCurrentProcess().MainModule?.FileVersionInfo.FileVersion) ?? "0.0.0.0");
+
         public static string CurrentVersion
         {
-            get { return (Process.GetCurrentProcess().MainModule?.FileVersionInfo.FileVersion) ?? "0.0.0.0"; }
+            get { return currentVersion.Value; }
         }
 
         public static void Start(UpdaterStartInfo info, IT2DataHandler handler, int timeout)

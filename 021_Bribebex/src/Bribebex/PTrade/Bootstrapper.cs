@@ -85,21 +85,14 @@ namespace Bribebex.PTrade
                 // The login view is the IBoot export that the "Boot" setting names, as when the shell adds a user.
                 key = SettingService.Read<string>("Boot");
             }
-            if (string.IsNullOrEmpty(key))
-            {
-                // With no key, the first export whose contract name matches the service type wins;
-                // if several parts export it, which one comes first depends on catalog order.
-                object obj = this.container.GetExportedValues<object>(AttributedModelServices.GetContractName(service)).FirstOrDefault();
-                // Falls back to the base resolution only when the container yields nothing for the
-                // contract.
-                result = ((obj != null) ? obj : base.GetInstance(service, key));
-            }
-            else
-            {
-                // A key is the contract name of an export, such as a plug-in's.
-                object obj = this.container.GetExportedValues<object>(key).FirstOrDefault();
-                result = ((obj != null) ? obj : base.GetInstance(service, key));
-            }
+            // With no key, the first export whose contract name matches the service type wins;
+            // if several parts export it, which one comes first depends on catalog order. A key is
+            // the contract name of an export, such as a plug-in's.
+            string contract = string.IsNullOrEmpty(key) ? AttributedModelServices.GetContractName(service) : key;
+            object obj = this.container.GetExportedValues<object>(contract).FirstOrDefault();
+            // Falls back to the base resolution only when the container yields nothing for the
+            // contract.
+            result = ((obj != null) ? obj : base.GetInstance(service, key));
             return result;
         }
 

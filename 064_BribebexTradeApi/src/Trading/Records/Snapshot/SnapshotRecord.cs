@@ -14,7 +14,7 @@ namespace Trading.Records.Snapshot
 		/// </summary>
 		public App.Callbacks.Notification.SimpleNotificationHandler DepthMarketDataSlot;
 
-		public dPEttCCwa8EvR3HNPGR.OnFrontDisconnected ExecOrderSlot;
+		public global::OnFrontDisconnected ExecOrderSlot;
 
 		public Bribebex.Callbacks.TimeLapse.TimeLapseHandler ExecOrderActionSlot;
 
@@ -26,25 +26,25 @@ namespace Trading.Records.Snapshot
 
 		public Bribebex.Callbacks.UserPasswordUpdate.UserPasswordUpdateHandler BatchOrderSlot;
 
-		public pvuXHRCmOSH8yF6NGOh.OnTradingAccountPasswordUpdate CombinePositionSlot;
+		public global::OnTradingAccountPasswordUpdate CombinePositionSlot;
 
 		public Bribebex.Callbacks.InputOrder.InputOrderHandler TradeRecordSlot;
 
 		public App.Callbacks.ParkedOrder.ParkedOrderHandler InvestorSlot;
 
-		public qNBiJVCBlvD6URbxLXy.OnParkedOrderActionReturned MarketDataSlot;
+		public global::OnParkedOrderActionReturned MarketDataSlot;
 
-		public ccISGbCYWQvpvWpKTt0.OnInputOrderAction ParkedOrderSlot;
+		public global::OnInputOrderAction ParkedOrderSlot;
 
-		public hFGctrCcJCTTajygfON.OnQueryMaxOrderVolume OrderSlot;
+		public global::OnQueryMaxOrderVolume OrderSlot;
 
 		public Trading.Callbacks.SettlementInfo.SettlementInfoHandler SettlementConfirmSlot;
 
 		public Trading.Callbacks.RemoveParked.RemoveParkedHandler RemoveParkedSlot;
 
-		public bjHP42CAFQy2UDB0XwU.OnRemoveParkedOrderAction QueryAccountSlot;
+		public global::OnRemoveParkedOrderAction QueryAccountSlot;
 
-		public rhU0etCJc8PaaK7B5v1.OnInputExecOrderReply CombineDetailSlot;
+		public global::OnInputExecOrderReply CombineDetailSlot;
 
 		/// <summary>
 		/// Handlers for replies with a bIsLast flag must use the one-byte bool declaration. Slot
@@ -70,15 +70,15 @@ namespace Trading.Records.Snapshot
 
 		public Bribebex.Callbacks.InvestorResponse.InvestorResponseHandler PriceSlot;
 
-		public jpagkbXvbteV2AL7mqA.OnTradingCode NoticeSlot;
+		public global::OnTradingCode NoticeSlot;
 
 		public App.Callbacks.InstrumentMarginRate.InstrumentMarginRateHandler GatewaySlot;
 
-		public obcF2AX1PtrMOCbw2Ll.OnInstrumentCommissionRate DepositSlot;
+		public global::OnInstrumentCommissionRate DepositSlot;
 
-		public aS1TOZXxgcjDugb2sA0.OnExchange FeeSlot;
+		public global::OnExchange FeeSlot;
 
-		public rQpZCWXNGtKMoO0lBMg.OnProduct MarginSlot;
+		public global::OnProduct MarginSlot;
 
 		public Trading.Callbacks.Instrument.InstrumentResponseHandler InstrumentResponseSlot;
 
@@ -86,11 +86,11 @@ namespace Trading.Records.Snapshot
 
 		public Bribebex.Callbacks.SettlementInfo.SettlementInfoHandler QuoteCostSlot;
 
-		public gbOhVYX4aWKf8nbFLdX.OnTransferBank DepthSlot;
+		public global::OnTransferBank DepthSlot;
 
 		public Bribebex.Callbacks.InvestorPositionDetail.InvestorPositionDetailHandler ExchangeSlot;
 
-		public dqHDKKXdcD9hjXKiaPj.OnNotice ClearingSlot;
+		public global::OnNotice ClearingSlot;
 
 		public Trading.Callbacks.SettlementConfirm.SettlementConfirmHandler SettlementInfoSlot;
 
@@ -102,13 +102,13 @@ namespace Trading.Records.Snapshot
 
 		public Bribebex.Callbacks.InvestorProductGroupMargin.InvestorProductGroupMarginHandler LimitSlot;
 
-		public ciNfpaXcXRffs44qeBP.OnExchangeMarginRate LockSlot;
+		public global::OnExchangeMarginRate LockSlot;
 
 		public App.Callbacks.ExchangeMarginRateAdjust.ExchangeMarginRateAdjustHandler AccountSlot;
 
 		public Bribebex.Callbacks.ExchangeRate.ExchangeRateHandler TradeSlot;
 
-		public aF35PlXA5ZJfOjnaiLK.OnSecAgentAcIdMap ProfitSlot;
+		public global::OnSecAgentAcIdMap ProfitSlot;
 
 		public Bribebex.Callbacks.ProductGroup.ProductGroupHandler ProductGroupSlot;
 
@@ -116,31 +116,31 @@ namespace Trading.Records.Snapshot
 
 		public Trading.Callbacks.OptionCost.OptionCostResponseHandler CommissionSlot;
 
-		public f6x7JRXPMs9uXNNJvUQ.OnOptionInstrCommRate RateSlot;
+		public global::OnOptionInstrCommRate RateSlot;
 
 		public Bribebex.Callbacks.ExecOrderReply.ExecOrderReplyHandler DeliverySlot;
 
-		public tDyofuXzEkTJRl8iIF4.OnForQuote ExpiryDateSlot;
+		public global::OnForQuote ExpiryDateSlot;
 
-		public e0BNUKpCr0aYgrydu6h.OnQuote OrderCancelSlot;
+		public global::OnQuote OrderCancelSlot;
 
-		public kriNwAppSO37eD0cUv6.OnCombInstrumentGuard OrderInsertSlot;
+		public global::OnCombInstrumentGuard OrderInsertSlot;
 
-		public aGXFG0phpiwcLsqWYw3.OnCombAction OrderStatusSlot;
+		public global::OnCombAction OrderStatusSlot;
 
 		public Bribebex.Callbacks.TransferSerial.TransferSerialHandler OrderMatchSlot;
 
-		public aMfmDFpe8iSIoycssjQ.OnAccountRegister TradeNoticeSlot;
+		public global::OnAccountRegister TradeNoticeSlot;
 
-		public rha8Y1pvmdaP4m06p5r.OnGenericResponse ContractSlot;
+		public global::OnGenericResponse ContractSlot;
 
-		public qeYnQ6p6AgDiEX7olBh.OnOrderNotice UserSlot;
+		public global::OnOrderNotice UserSlot;
 
-		public ev9G3Kp1t8i61pom2vH.OnTrade LoginSlot;
+		public global::OnTrade LoginSlot;
 
-		public mRFWXepx5vSZ5mEMMiT.OnInputOrder LogoutSlot;
+		public global::OnInputOrder LogoutSlot;
 
-		public hiWuhWpNg0vZf7IASxi.OnOrderAction PasswordSlot;
+		public global::OnOrderAction PasswordSlot;
 
 		public Bribebex.Callbacks.InstrumentStatus.InstrumentStatusHandler CertificateSlot;
 
@@ -150,9 +150,9 @@ namespace Trading.Records.Snapshot
 
 		public Bribebex.Callbacks.ExecOrder.ExecOrderHandler SessionSlot;
 
-		public ihXfwIpbNeydtlOjxP3.OnInputExecOrder FrontSlot;
+		public global::OnInputExecOrder FrontSlot;
 
-		public aNPG0ZpdbNN1GUbGiGO.OnExecOrderAction ServerSlot;
+		public global::OnExecOrderAction ServerSlot;
 
 		public Bribebex.Callbacks.InputQuote.InputQuoteHandler QueueSlot;
 
@@ -160,29 +160,29 @@ namespace Trading.Records.Snapshot
 
 		public Trading.Callbacks.QuoteConfirm.QuoteConfirmHandler BufferSlot;
 
-		public rfDCWgpBed29ToVK2VP.OnQuoteAction StreamSlot;
+		public global::OnQuoteAction StreamSlot;
 
 		public WE7rAIpYr2wOXbPyO9p.ForQuoteHandler ChannelSlot;
 
 		public Bribebex.Callbacks.AccountToken.AccountTokenHandler TopicSlot;
 
-		public dbARjQpHooZl1wFmCM5.OnCombActionNotice RoutingSlot;
+		public global::OnCombActionNotice RoutingSlot;
 
 		public Bribebex.Callbacks.InputCombAction.InputCombActionHandler SubscribeSlot;
 
 		public App.Callbacks.ContractBank.ContractBankHandler UnsubscribeSlot;
 
-		public bfpiqHpJ1UbMsVIobtS.OnParkedOrder ResumeSlot;
+		public global::OnParkedOrder ResumeSlot;
 
-		public mg7a0CpLsJCh588hHNj.OnParkedOrderActionReceived PauseSlot;
+		public global::OnParkedOrderActionReceived PauseSlot;
 
-		public gvb86dpQ3iha35hiomj.OnTradingNotice ResetSlot;
+		public global::OnTradingNotice ResetSlot;
 
-		public lnGuFLpPCCDeM3tRD1D.OnBrokerTradingParams FlushSlot;
+		public global::OnBrokerTradingParams FlushSlot;
 
 		public Bribebex.Callbacks.BrokerTradingAlgos.BrokerTradingAlgosHandler SyncSlot;
 
-		public jtPrE7pzgBkPCgWLykL.OnQueryCFMMCTradingAccountToken ReplySlot;
+		public global::OnQueryCFMMCTradingAccountToken ReplySlot;
 
 		public wlmNI5UCwSYG2TLvxnd.BankToFutureHandler RequestSlot;
 
@@ -199,28 +199,28 @@ namespace Trading.Records.Snapshot
 
 		public Bribebex.Callbacks.TransferResponse.TransferResponseHandler ReportSlot;
 
-		public qXtS67U6wL8JGJbvHkO.OnRepealAcknowledge StatementSlot;
+		public global::OnRepealAcknowledge StatementSlot;
 
 		public App.Callbacks.RepealResponse.RepealResponseHandler ChargeSlot;
 
-		public phIBjvUx8dCG1eOdyrT.OnNotifyQueryAccount RiskSlot;
+		public global::OnNotifyQueryAccount RiskSlot;
 
 		public Bribebex.Callbacks.ReqTransferError.ReqTransferErrorHandler LedgerSlot;
 
-		public nCRwXWUwInnIQHK0dNt.OnTransferRequest VoucherSlot;
+		public global::OnTransferRequest VoucherSlot;
 
 		/// <summary>
 		/// This slot takes a two-argument handler with no request id or last flag.
 		/// </summary>
 		public Trading.Callbacks.ReqRepeal.RepealResponseHandler RepealSlot;
 
-		public c7DXUKUgDXs9c5k4anW.OnRepealRequest RepealRecordSlot;
+		public global::OnRepealRequest RepealRecordSlot;
 
 		public Bribebex.Callbacks.QueryAccount.QueryAccountHandler ReqRecordSlot;
 
-		public iLmYRNUb2NQ0R0JHrft.OnRepealNotice QueryRecordSlot;
+		public global::OnRepealNotice QueryRecordSlot;
 
-		public ssdZhOUdqNlDCi57gnu.OnRepealStatus ExtraSlot;
+		public global::OnRepealStatus ExtraSlot;
 
 		public Bribebex.Callbacks.ReqTransfer.ReqTransferHandler ExtraDetailSlot;
 
@@ -235,6 +235,6 @@ namespace Trading.Records.Snapshot
 		/// <summary>
 		/// This is the final slot. The struct size equals the slot count times the pointer size.
 		/// </summary>
-		public kObI6AUc3KSMef2NF2h.OnChangeAccount AccountDepositSlot;
+		public global::OnChangeAccount AccountDepositSlot;
 	}
 }
