@@ -157,5 +157,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         TriggerPrice = 62,  // 触发价格
         #endregion
+
+        OptionCode = 63,
+        EntrustAmountTextBox = 64,
+        EntrustBS = 65,
+        NumeredIit = 66,
     }
 }

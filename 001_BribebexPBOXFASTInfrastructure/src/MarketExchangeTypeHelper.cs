@@ -13,7 +13,7 @@ using QUABERIX.Adapter.Information;
 
 namespace Bribebex.PBOXFAST.Infrastructure
 {
-    public class MarketExchangeTypeHelper
+    public static class MarketExchangeTypeHelper
     {
         #region [Private Fileds]
 
@@ -50,7 +50,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 将MarketCode转换为ExchangeType
         /// </summary>
         /// <returns>上SH，深SZ，北bj</returns>
-        public static string MarketCodeToExchangeType(string marketCode)
+        public static string MarketCodeToExchangeType(this string marketCode)
         {
             string result = marketCode;
             // First prefix match in config order wins, so put longer or more specific keys first.
@@ -71,7 +71,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 将ExchangeType转换为MarketCodes
         /// </summary>
         /// <param name="exchangeType">上、深</param>
-        public static List<string> ExchangeTypeToMarketCodes(string exchangeType = null)
+        public static List<string> ExchangeTypeToMarketCodes(this string exchangeType)
         {
             List<string> results = new List<string>();
             foreach (var item in _marketCodeItems)
@@ -89,7 +89,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 将交易所类型转换为交易所代码,仅返回第一个匹配项
         /// </summary>
-        public static string ExchangeTypeToMarketCode(string exchangeType = null)
+        public static string ExchangeTypeToMarketCode(this string exchangeType)
         {
             var codes = ExchangeTypeToMarketCodes(exchangeType);
             // Falls back to the input when nothing matches; if the input is null too and the list

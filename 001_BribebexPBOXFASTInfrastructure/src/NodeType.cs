@@ -97,6 +97,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Enterprise,
         Branch2,
         Branch3,
-        B
+        B,
+        AccountCredit,
+        Quote,
+        INTL,
+        QUAN
     }
 }

@@ -67,5 +67,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         [System.ComponentModel.Description("登录消息推送")]
         LoginNotice = 10,
+        Submit = 11,
     }
 }

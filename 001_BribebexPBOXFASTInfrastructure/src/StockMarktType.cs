@@ -16,6 +16,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 交叉
         /// </summary>
-        UpDown
+        UpDown,
+        BuyFive = Buy,
+        SaleFive = Sell,
+        买盘 = Buy,
+        卖盘 = Sell,
+        Home
 	}
 }

@@ -364,7 +364,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				this.CurrApi = this.GetPtradeApiByUser(CurrUser);
 				BindPTradeApiCallback(CurrUser);
 			}
-			else if (userType == UserType.Cre)
+			else if (userType == UserType.Credit)
 			{
 				this.CurrUser = ((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>()).CreUser;
 				this.CurrApi = this.GetPtradeApiByUser(CurrUser);

@@ -6,5 +6,6 @@ namespace Bribebex.PTrade.Stock.Advance
     public static class FormatHelper
     {
         public const string EightDigitDateFormat = "yyyyMMdd";
+        public const string HourMinuteFormat = "HHmm";
     }
 }

@@ -101,8 +101,8 @@ namespace Bribebex.PTrade.Stock.Advance
             // If the span covers the whole break from 11:30 to 13:00, 5400 seconds (90 minutes)
             // are removed. For example, 11:00 to 13:30 is 9000 seconds total, giving 3600. A span
             // that starts or ends inside the break is not adjusted.
-            if (beginTime.ToString(Constant.TIME_REAL_MIN_FORMAT).CastTo<int>() <= 113000
-                && endTime.ToString(Constant.TIME_REAL_MIN_FORMAT).CastTo<int>() >= 130000)
+            if (beginTime.ToString(StringConstants.TimeFormat).CastTo<int>() <= 113000
+                && endTime.ToString(StringConstants.TimeFormat).CastTo<int>() >= 130000)
             {
                 return result.TotalSeconds - 5400;
             }
@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // A blank sign is placed in the cache the first time a product is seen, so the lock
             // below always has an object to lock on.
             var sign = SignDic.GetOrAdd(prodCode, new APSign());
-            var curTime = snapshot.DataTime.ToString(Constant.TIME_MIN_FORMAT).CastTo<int>();
+            var curTime = snapshot.DataTime.ToString(FormatHelper.HourMinuteFormat).CastTo<int>();
             if (param == null)
             {
                 param = sign.SignParam;
@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.Stock.Advance
                 {
                     return sign;
                 }
-                var date = snapshot.DataTime.ToString(Constant.DATE_FORMAT).CastTo<int>();
+                var date = snapshot.DataTime.ToString(FormatHelper.EightDigitDateFormat).CastTo<int>();
                 tempSign = APService.GetAPData(prodCode, snapshot.MarketCode, date, curTime, param).Sign;
                 SignDic[prodCode] = tempSign;
                 return tempSign;
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // The end time is one minute past the snapshot time, so the minute bar that is still
             // forming is included.
             var curTime = snapshot.DataTime.AddMinutes(1).ToString("HHmm").CastTo<int>();
-            var curSec = snapshot.DataTime.ToString(Constant.DATE_FORMAT).CastTo<int>();
+            var curSec = snapshot.DataTime.ToString(FormatHelper.EightDigitDateFormat).CastTo<int>();
             if (param == null)
             {
                 param = new APSign().SignParam;

@@ -35,3 +35,41 @@ namespace Bribebex.PTrade.Quantization
         }
     }
 }
+
+namespace Bribebex.PTrade.Quantization.Models
+{
+    /// <summary>
+    /// Stand-ins for the request pieces' hidden string tables: nothing is decoded; each gives an
+    /// opaque token made from the key, the same one each time.
+    /// </summary>
+    internal static class StringTable
+    {
+        internal static string Get(int key)
+        {
+            return "{StringTable:" + key + "}";
+        }
+    }
+
+    internal static class StringResource
+    {
+        internal static string GetResources(int key)
+        {
+            return "{StringResource:" + key + "}";
+        }
+    }
+}
+
+namespace Bribebex.PTrade.Quantization
+{
+    /// <summary>
+    /// Stand-in for the screens' hidden message table: nothing is decoded; GetContent gives an
+    /// opaque token made from the key, the same one each time.
+    /// </summary>
+    internal static class GlobalLanguage
+    {
+        internal static string GetContent(int key)
+        {
+            return "{GlobalLanguage:" + key + "}";
+        }
+    }
+}

@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Quantization
     /// Shared session state for the quantization client. The static constructor fills login fields
     /// and API clients once, on first access to any member.
     /// </summary>
-    public static class QuantizationStatic
+    public static partial class QuantizationStatic
     {
         #region 量化配置文件变量区
         public const string UserConfigPath = @"Users\Quantization\";
@@ -132,6 +132,22 @@ namespace Bribebex.PTrade.Quantization
         /// </summary>
 
         #region 辅助共通
+        /// <summary>
+        /// Takes the quant session (server, cookies, account) again from the logged-in context,
+        /// as the static constructor does; called after a re-login.
+        /// </summary>
+        public static void CheckQuantizationVisionValid()
+        {
+            var global = (Bribebex.PBOXFAST.Infrastructure.Global)IoC.Get<IGlobal>();
+            if (global != null)
+            {
+                Server = global.QuantizationContext.Server;
+                SvrContainer = global.QuantizationContext.CookieContainer;
+                UserName = global.SecuUser.FundAccount;
+                PassWord = global.SecuUser.Password;
+            }
+        }
+
         public static void ReadQuantizationUserConfig()
         {
             // Create the config folder first so a later Save into it can find the directory.

@@ -9,6 +9,10 @@ namespace Bribebex.PTrade.Core
     public enum DayTradePluginType
     {
         /// <summary>
+        /// 无
+        /// </summary>
+        None = -1,
+        /// <summary>
         /// 键盘交易
         /// </summary>
         [Description("键盘交易")]

@@ -135,6 +135,106 @@ namespace Bribebex.PTrade.Core
         /// 前收价
         /// </summary>     
         [Description("昨收价")]
-        PreClose = 24
+        PreClose = 24,
+        /// <summary>
+        /// BidPrice1 的别名
+        /// </summary>
+        [Description("买一价")]
+        Buy1 = BidPrice1,
+        /// <summary>
+        /// BidPrice2 的别名
+        /// </summary>
+        [Description("买二价")]
+        Buy2 = BidPrice2,
+        /// <summary>
+        /// BidPrice3 的别名
+        /// </summary>
+        [Description("买三价")]
+        Buy3 = BidPrice3,
+        /// <summary>
+        /// BidPrice4 的别名
+        /// </summary>
+        [Description("买四价")]
+        Buy4 = BidPrice4,
+        /// <summary>
+        /// BidPrice5 的别名
+        /// </summary>
+        [Description("买五价")]
+        Buy5 = BidPrice5,
+        /// <summary>
+        /// BidPrice6 的别名
+        /// </summary>
+        [Description("买六价")]
+        Buy6 = BidPrice6,
+        /// <summary>
+        /// BidPrice7 的别名
+        /// </summary>
+        [Description("买七价")]
+        Buy7 = BidPrice7,
+        /// <summary>
+        /// BidPrice8 的别名
+        /// </summary>
+        [Description("买八价")]
+        Buy8 = BidPrice8,
+        /// <summary>
+        /// BidPrice9 的别名
+        /// </summary>
+        [Description("买九价")]
+        Buy9 = BidPrice9,
+        /// <summary>
+        /// BidPrice10 的别名
+        /// </summary>
+        [Description("买十价")]
+        Buy10 = BidPrice10,
+        /// <summary>
+        /// OfferPrice1 的别名
+        /// </summary>
+        [Description("卖一价")]
+        Sell1 = OfferPrice1,
+        /// <summary>
+        /// OfferPrice2 的别名
+        /// </summary>
+        [Description("卖二价")]
+        Sell2 = OfferPrice2,
+        /// <summary>
+        /// OfferPrice3 的别名
+        /// </summary>
+        [Description("卖三价")]
+        Sell3 = OfferPrice3,
+        /// <summary>
+        /// OfferPrice4 的别名
+        /// </summary>
+        [Description("卖四价")]
+        Sell4 = OfferPrice4,
+        /// <summary>
+        /// OfferPrice5 的别名
+        /// </summary>
+        [Description("卖五价")]
+        Sell5 = OfferPrice5,
+        /// <summary>
+        /// OfferPrice6 的别名
+        /// </summary>
+        [Description("卖六价")]
+        Sell6 = OfferPrice6,
+        /// <summary>
+        /// OfferPrice7 的别名
+        /// </summary>
+        [Description("卖七价")]
+        Sell7 = OfferPrice7,
+        /// <summary>
+        /// OfferPrice8 的别名
+        /// </summary>
+        [Description("卖八价")]
+        Sell8 = OfferPrice8,
+        /// <summary>
+        /// OfferPrice9 的别名
+        /// </summary>
+        [Description("卖九价")]
+        Sell9 = OfferPrice9,
+        /// <summary>
+        /// OfferPrice10 的别名
+        /// </summary>
+        [Description("卖十价")]
+        Sell10 = OfferPrice10
     }
 }

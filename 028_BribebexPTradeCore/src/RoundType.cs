@@ -23,6 +23,11 @@ namespace Bribebex.PTrade.Core
         /// 向下圆整
         /// </summary>
         [Description("向下圆整")]
-        Floor
+        Floor,
+        /// <summary>
+        /// 向下圆整（Floor 的别名）
+        /// </summary>
+        [Description("向下圆整")]
+        Down = Floor
     }
 }

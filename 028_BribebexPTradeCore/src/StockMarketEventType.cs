@@ -24,5 +24,21 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         [Description("价格")]
         Price,
+        /// <summary>
+        /// 点选盘口价格
+        /// </summary>
+        SelectPrice,
+        /// <summary>
+        /// 点选盘口数量
+        /// </summary>
+        SelectVol,
+        /// <summary>
+        /// 点选卖盘
+        /// </summary>
+        Ask,
+        /// <summary>
+        /// 点选买盘
+        /// </summary>
+        Bid,
     }
 }

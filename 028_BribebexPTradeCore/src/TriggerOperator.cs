@@ -36,6 +36,21 @@ namespace Bribebex.PTrade.Core
         /// 等于
         /// </summary>
         [Description("=")]
-        Equal
+        Equal,
+        /// <summary>
+        /// 小于等于（LessEqual 的别名）
+        /// </summary>
+        [Description("<=")]
+        LessOrEqual = LessEqual,
+        /// <summary>
+        /// 大于（Great 的别名）
+        /// </summary>
+        [Description(">")]
+        More = Great,
+        /// <summary>
+        /// 大于等于（GreatEqual 的别名）
+        /// </summary>
+        [Description(">=")]
+        MoreOrEqual = GreatEqual
     }
 }

@@ -9,5 +9,10 @@ namespace Bribebex.PTrade.Shell
         /// The module last shown, as the bottom bar keeps it.
         /// </summary>
         public const string KEY_MODULE_LAST_OPEN_MODULE = "MenuID";
+
+        /// <summary>
+        /// The product name shown in the version dialog.
+        /// </summary>
+        public const string S_APP_NAME = "AppName";
     }
 }

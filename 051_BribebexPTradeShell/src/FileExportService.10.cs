@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 using DevExpress.Xpf.Grid;
-using TORREBEX.Community.Events;
 using TORREBEX.WPF.Core;
-using QUABERIX.Tool.SimulateTradeTool.Views;
 using Bribebex.Debug;
 
 namespace Bribebex.PTrade.Shell

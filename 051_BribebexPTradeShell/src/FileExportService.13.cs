@@ -5,8 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Config;
-using Bribebex.PBOXFAST.Infrastructure.Replys;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 
@@ -25,12 +23,10 @@ namespace Bribebex.PTrade.Shell
         private string _securuDate = "";
         private string _entrustDate = "";
         private string _endDate = "";
-        private readonly BlockingCollection<MessageBase> _messageQueue = new BlockingCollection<MessageBase>();
         private bool _creditExport = false;
         private string _creditDate = "";
         private string _endNotifyDate = "";
         private string _endEntrustDate = "";
-        private readonly BlockingCollection<NotifyMessage> _notifyQueue = new BlockingCollection<NotifyMessage>();
         private bool _stockIsExport = false;
         private bool _stockCIsExport = false;
         private bool _stockBonusIsExport = false;

@@ -9,7 +9,6 @@ using CsvHelper;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.TradeApi.Language;
 
 namespace Bribebex.PTrade.Shell
 {

@@ -6,19 +6,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Text;
 using Bribebex.Debug;
-using Bribebex.FeeCalculator;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Model;
-using Bribebex.PTrade.Common;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.TradeData;
-using Bribebex.PTrade.Events;
-using Bribebex.PTrade.TradeData;
 using Bribebex.TradeApi;
 using CsvHelper.TypeConversion;
 using System.Collections.Generic;
-using Bribebex.PBOXFAST.Infrastructure.Exceptions;
-using Bribebex.Debug.Infrastructure;
 namespace Bribebex.PTrade.Shell
 {
     #region 数据导出

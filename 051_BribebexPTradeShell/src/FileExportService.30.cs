@@ -8,7 +8,6 @@ using TORREBEX.WPF.Controls;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using System.Windows;
-using Bribebex.PTrade.UF20;
 
 namespace Bribebex.PTrade.Shell
 {

@@ -1,10 +1,7 @@
 using CsvHelper;
 using CsvHelper.Configuration;
-using QUABERIX.Component.Community.GroupComponents;
-using QUABERIX.Component.Community.Indexes;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
-using QUABERIX.Quote;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -13,10 +10,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Communication;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.WPF.Controls.Flyouts;
 
 namespace Bribebex.PTrade.Shell
 {

@@ -222,6 +222,16 @@ namespace SELLAFEN.AlphaTrade
             set { SetValue(() => TempBMonitorItems, value); }
         }
 
+        /// <summary>调仓走势图的买卖序列（切换组合时清空）</summary>
+        [JsonIgnore]
+        public List<SpreadsInfo> BuySeries { get; set; }
+        [JsonIgnore]
+        public List<SpreadsInfo> SellSeries { get; set; }
+        [JsonIgnore]
+        public List<SpreadsInfo> BuySeriesLast { get; set; }
+        [JsonIgnore]
+        public List<SpreadsInfo> SellSeriesLast { get; set; }
+
         public List<AlgoTradeMonitor> TradeManager { get; set; }
 
         public HashSet<WithdrawInfo> ManualEntrustNos { get; set; }

@@ -244,7 +244,7 @@ namespace SELLAFEN.AlphaTrade
                 InitChartData.Add(info);
                 ((AlphaTrade)Container).PortfolioMatchingSpreadChart.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    AlphaTrade.ChartQuoteRegion.AddQuote(info, AlphaTrade.ChartQuoteRegion.DataSource);
+                    AlphaTrade.PortfolioMatchingSpreadChart.AddPoint(info, ParentMonitor.Id.ToString());
                 }));
             }
         }
@@ -266,7 +266,7 @@ namespace SELLAFEN.AlphaTrade
                 InitChartData.Add(info);
                 ((AlphaTrade)Container).PortfolioMatchingSpreadChart.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    AlphaTrade.ChartQuoteRegion.AddQuote(info, AlphaTrade.ChartQuoteRegion.DataSource);
+                    AlphaTrade.PortfolioMatchingSpreadChart.AddPoint(info, ParentMonitor.Id.ToString());
                 }));
             }
         }
@@ -663,7 +663,7 @@ namespace SELLAFEN.AlphaTrade
                 //设置调出成分股为成交过户状态
                 InitSellData();
                 //调出标的成为标的价格
-                SelecSTellToTarget();
+                CalculateTransferDetails();
                 //计算对冲手数=总对冲手数-对冲概念手数；
                 ParentMonitor.HedgingMonitorItem.CalculateTranferPlanAmount(this);
                 //设置对冲单市值和手数

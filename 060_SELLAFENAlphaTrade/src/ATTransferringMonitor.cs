@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using SELLAFEN.AlgoTrade;
 using SELLAFEN.DataCenter;
@@ -333,6 +334,172 @@ namespace SELLAFEN.AlphaTrade
         private ObservableCollection<ATTradeMonitorItem> _allTargetMonitorItems;
         private ObservableCollection<ATTradeMonitorItem> _allSellMonitorItems;
 
+        #endregion
+
+        #region transfer steps
+        private double _targetPriceValue;
+        private double _sellPriceValue;
+        private double _spreadValue;
+
+        private double GetTargetPriceValue() { return _targetPriceValue; }
+        private void SetTargetPriceValue(double value) { _targetPriceValue = value; }
+        private double GetSellPriceValue() { return _sellPriceValue; }
+        private void SetSellPriceValue(double value) { _sellPriceValue = value; }
+        private double GetSpreadValue() { return _spreadValue; }
+        private void SetSpreadValue(double value) { _spreadValue = value; }
+
+        /// <summary>
+        /// 买卖组合价格变化：行情推动的卖篮子/买篮子市值比成为当前价差
+        /// </summary>
+        private void UpdatePrice_Ratio(double ratio)
+        {
+            SetSpreadValue(ratio);
+        }
+
+        /// <summary>
+        /// 当前价差（非棘轮调仓时低于触发价差才下单）
+        /// </summary>
+        private double GetCurrentSpread()
+        {
+            return GetSpreadValue();
+        }
+
+        /// <summary>
+        /// 调出篮子各成分股的K线，按证券代码
+        /// </summary>
+        private Dictionary<string, IList<KLineInfo>> GetSellMonitorDic()
+        {
+            return GetMonitorDic(SellMonitorItems, SellKLine);
+        }
+
+        /// <summary>
+        /// 目标篮子各成分股的K线，按证券代码
+        /// </summary>
+        private Dictionary<string, IList<KLineInfo>> GetTargetMonitorDic()
+        {
+            return GetMonitorDic(TargetMonitorItems, BuyKLine);
+        }
+
+        private static Dictionary<string, IList<KLineInfo>> GetMonitorDic(ObservableCollection<ATTradeMonitorItem> items, Dictionary<string, IList<KLineInfo>> kLines)
+        {
+            if (items == null) return null;
+            var result = new Dictionary<string, IList<KLineInfo>>();
+            if (kLines == null) return result;
+            foreach (var item in items)
+            {
+                IList<KLineInfo> histories;
+                // K线按“代码.市场”保存，与GetSellPortfolioData、GetBuyPortfolioData一致
+                if (kLines.TryGetValue(item.StockCode + "." + item.MarketCode.Split('.')[0], out histories) && !result.ContainsKey(item.StockCode))
+                {
+                    result.Add(item.StockCode, histories);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 停止个股的真实交易
+        /// </summary>
+        private void StopStockTradeAlg(ATTradeMonitorItem item)
+        {
+            item.StockNeedStop = true;
+            if (item.TradeMonitor != null)
+            {
+                item.TradeMonitor.TradeStatus = AlgoTradeStatus.Stopped;
+            }
+        }
+
+        /// <summary>
+        /// 成交后更新调入组合结构：持仓市值按最新价重算
+        /// </summary>
+        private void UpdatePortfolioStructure()
+        {
+            UpdateIndex();
+            CalculateExposure();
+        }
+
+        /// <summary>
+        /// 开始调仓交易（后台）
+        /// </summary>
+        private void StartTransferring()
+        {
+            if (!CheckTransferring())
+            {
+                OnShowStatus(false);
+                return;
+            }
+            // 卖出计划不能超过持仓与可卖数量
+            CheckSellPlanAgainstHold();
+            CheckSellPlanAgainstEnable();
+            // 交叉部分只在首次启动时直接过户，停止后再启动不重复记账
+            bool firstStart = ParentMonitor.TradeStatus == ATPortfolioTradeStatus.Default;
+            try
+            {
+                InitStatus();
+                InitParams();
+                if (firstStart)
+                {
+                    DoCalculation();
+                }
+                ParentMonitor.HedgingMonitorItem.StartHedgingMonitor();
+                ParentMonitor.HedgingMonitorItem.tradeStatus = ATPortfolioTradeStatus.Transferring;
+                IsUpdateSnapshot = true;
+                foreach (var tradeManager in TradeManager)
+                {
+                    tradeManager.OnStart();
+                }
+                AlphaTrade.LogRegion.AddLog(ParentMonitor.Name + ":开始换仓", HSLogLevel.Info);
+            }
+            catch (Exception ex)
+            {
+                AlphaTrade.LogRegion.AddLog(ParentMonitor.Name + ":" + ex.Message, HSLogLevel.Error);
+            }
+        }
+
+        /// <summary>
+        /// 撤销后退订目标篮子的行情（本组合自身的成分股保持订阅）
+        /// </summary>
+        private void UnsubcribeSnapshot()
+        {
+            if (TargetMonitorItems == null || ParentMonitor == null) return;
+            var codes = TargetMonitorItems
+                .Where(t => SellMonitorItems == null || !SellMonitorItems.Any(s => s.StockCode == t.StockCode && s.MarketCode == t.MarketCode))
+                .Select(t => new QuoteCode(t.StockCode, t.MarketCode)).ToList();
+            if (codes.Count > 0)
+            {
+                QuaberixContext.QuoteAdapter.Subscribe(codes, ParentMonitor, SubscribeType.Unsubscribe);
+            }
+            isSubscribe = false;
+        }
+
+        /// <summary>
+        /// 调仓计算：调出计划、调仓明细与交叉、对冲手数
+        /// </summary>
+        private void Transferring(Action complete)
+        {
+            try
+            {
+                var sellPortfolio = AlphaTrade.PortfolioManager.Portfolios.First(m => m.Id == ParentMonitor.Id);
+                CalculateSellPlanNumber(sellPortfolio);
+                InitSellData();
+                CalculateTransferDetails();
+                ParentMonitor.HedgingMonitorItem.CalculateTranferPlanAmount(this);
+            }
+            catch (Exception ex)
+            {
+                AlphaTrade.LogRegion.AddLog(ParentMonitor.Name + ":" + ex.Message, HSLogLevel.Error);
+            }
+            complete();
+        }
+
+        /// <summary>
+        /// 调仓计算结束：刷新对冲数据，恢复面板
+        /// </summary>
+        private void TransferringComplete()
+        {
+            ParentMonitor.HedgingMonitorItem.SetHedgingData(ATPortfolioTradeStatus.Transferring);
+            OnShowStatus(false);
+        }
         #endregion
     }
 }

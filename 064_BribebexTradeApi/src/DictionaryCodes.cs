@@ -9,6 +9,8 @@ namespace Bribebex.TradeApi
         public const string All = "";
         public const string Sse = "1";
         public const string Szse = "2";
+        /// <summary>Hong Kong Stock Connect, the code the trade data tests for HK orders and holdings.</summary>
+        public const string HKEx = "G";
     }
 
     public static class EntrustBs

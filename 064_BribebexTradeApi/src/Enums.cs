@@ -24,6 +24,14 @@ namespace Bribebex.TradeApi
 
         Swap,
 
+        /// <summary>The CTP API under the name the futures position query tests.</summary>
+        CTPAPI = CTP,
+
+        /// <summary>CTP through the SimNow and live front ends, which send the other code set.</summary>
+        CTPSimNow,
+
+        CTPLive,
+
         // Function numbers of the OTC direct-sale calls that OTCApi names through ApiType.
         OTC_DIRECT_QRY = 362632,
 

@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
 		/// Maps a key to the CFG_DESC attribute of the matching entry under FutuDictionary. Returns
 		/// default(T) when no item matches or the attribute is empty. A null key throws.
 		/// </summary>
-		public static T ReadConfigAttribute<T>(string entry, T key)  //CTP_2_HS
+		public static T CTP2HS<T>(string entry, T key)  //CTP_2_HS
 		{
 			T matchItem = default(T);
 			var str = IoC.Get<IGlobal>().SystemConfig["FutuDictionary"][entry].Items.Find(x => x.Key == key.ToString())?.GetAttribute("CFG_DESC");   //"CFG_DESC"
@@ -22,7 +22,7 @@ namespace Bribebex.TradeApi
 			}
 			return matchItem;
 		}
-		public static T FindConfigKey<T>(string entry, T key)  //HS_2_CTP
+		public static T HS2CTP<T>(string entry, T key)  //HS_2_CTP
 		{
 			T matchItem = default(T);
 			// This is the reverse lookup: it matches on CFG_DESC and returns the item Key. When

@@ -98,7 +98,7 @@ namespace Bribebex.TradeApi
             response.EntrustTime = fields[23];
             response.OrderRef = fields[29];
             response.CancleInfo = fields[30];
-            i99d4IncU?.Invoke(response);
+            EntrustReturn?.Invoke(response);
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace Bribebex.TradeApi
                 entrust.OrderRef = request.OrderRef;
                 // Uses the owner's order-status event, the same one the push path fires, so
                 // handlers get both kinds of update through one subscription.
-                Owner.i99d4IncU?.Invoke(entrust);
+                Owner.EntrustReturn?.Invoke(entrust);
             }
 
             internal void OnEntrustError(Exception ex)

@@ -3,6 +3,8 @@ namespace Bribebex.TradeApi
     using TORREBEX.Communication;
     using System;
     using System.Threading.Tasks;
+    // The field table that this piece names as Resources.UfxField is this namespace's UfxField.
+    using Resources = Bribebex.TradeApi;
 
     public partial class FutuUFTApi : IFutuApi, ITradeApi
     {
@@ -269,118 +271,6 @@ namespace Bribebex.TradeApi
                 }.Call();
             }
             // The returned list may be partial if a later page failed.
-            return reply;
-        }
-
-        /// <summary>
-        /// 委托查询
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<FutuQryEntrustResponse>> QryEntrust(FutuQryEntrustRequest request)
-        {
-            var reply = new Reply<FutuQryEntrustResponse>();
-            // Ensures the first page is requested before any row has been counted.
-            var count = request.QueryRequestNum;
-            // The resume position starts empty and is carried between pages through this captured
-            // variable.
-            var positionStr = "";
-            // Same paging rule as the other queries: continue only after a full page and while no
-            // error is recorded.
-            while (!reply.HasError && count >= request.QueryRequestNum)
-            {
-                // Reset so that the test after the call sees this page alone.
-                count = 0;
-                await new UfxFunction(this.DataHandler)
-                {
-                    FunctionNo = 338300,
-                    PackerHandler = packer =>
-                    {
-                        packer.AddField(Resources.UfxField.OpEntrustWay, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.OpStation, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.BranchNo, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_INT), 16000000, 4);
-                        packer.AddField(Resources.UfxField.ClientId, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.FundAccount, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.Password, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.UserToken, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.AssetProp, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.ExchangeType, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.VContractCode, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.EntrustNo, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        // Declared as a string field, while the value added for it below is
-                        // request.QueryRequestNum.
-                        packer.AddField(Resources.UfxField.QueryRequestNum, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        packer.AddField(Resources.UfxField.PositionStr, (T2PackerFieldType.T2_PACKER_FIELD_TYPE_STRING), 16000000, 4);
-                        //value
-                        packer.AddValue(request.OpEntrustWay);
-                        packer.AddValue(request.OpStation);
-                        packer.AddValue(request.BranchNo);
-                        packer.AddValue(request.ClientId);
-                        packer.AddValue(request.FundAccount);
-                        packer.AddValue(request.Password);
-                        packer.AddValue(request.UserToken);
-                        packer.AddValue(request.AssetProp);
-                        packer.AddValue(request.ExchangeType);
-                        packer.AddValue(request.ContractCode);
-                        packer.AddValue(request.EntrustNo);
-                        packer.AddValue(request.QueryRequestNum);
-                        // Resumes from the position taken from the previous page's last row.
-                        packer.AddValue(positionStr);
-                    },
-                    UnPackerHandler = unpacker =>
-                    {
-                        while (!unpacker.IsEOF)
-                        {
-                            var item = new FutuQryEntrustResponse();
-                            item.HSFlag = true;
-                            item.MoneyType = unpacker.GetStr(Resources.UfxField.VMoneyType);
-                            item.BusinessType = unpacker.GetStr(Resources.UfxField.BusinessType);
-                            item.ExchangeType = unpacker.GetStr(Resources.UfxField.ExchangeType);
-                            item.ClientId = unpacker.GetStr(Resources.UfxField.ClientId);
-                            item.ContractCode = unpacker.GetStr(Resources.UfxField.VContractCode);
-                            item.ContractType = unpacker.GetStr(Resources.UfxField.ContractType);
-                            item.EntrustNo = unpacker.GetStr(Resources.UfxField.EntrustNo);
-                            item.HedgeType = unpacker.GetChar(Resources.UfxField.HedgeType);
-                            item.EntrustBalance = unpacker.GetInt(Resources.UfxField.EntrustBalance);
-                            item.EntrustStatus = unpacker.GetChar(Resources.UfxField.EntrustStatus);
-                            item.EntrustTime = unpacker.GetInt(Resources.UfxField.EntrustTime);
-                            item.PriceType = unpacker.GetChar(Resources.UfxField.PriceType);
-                            item.VolumeOriginal = unpacker.GetInt(Resources.UfxField.VolumeOriginal);
-                            item.WithdrawalCount = unpacker.GetInt(Resources.UfxField.WithdrawalCount);
-                            item.DealedCount = unpacker.GetInt(Resources.UfxField.DealedCount);
-                            item.EntrustSource = unpacker.GetInt(Resources.UfxField.EntrustSource);
-                            item.EntrustPrice = unpacker.GetDouble(Resources.UfxField.EntrustPrice);
-                            item.BusinessPrice = unpacker.GetDouble(Resources.UfxField.BusinessPrice);
-                            item.Remark = unpacker.GetStr(Resources.UfxField.Remark);
-                            item.EntrustSourceString = unpacker.GetStr(Resources.UfxField.EntrustSourceString);
-                            item.EntrustBS = unpacker.GetChar(Resources.UfxField.EntrustBS);
-                            item.FuturesDirection = unpacker.GetChar(Resources.UfxField.FuturesDirection);
-                            item.Currency = unpacker.GetStr(Resources.UfxField.Currency);
-                            item.InvestorCode = unpacker.GetStr(Resources.UfxField.InvestorCode);
-                            item.InvestorCodeName = unpacker.GetStr(Resources.UfxField.InvestorCodeName);
-                            item.OpenCloseFlag = unpacker.GetChar(Resources.UfxField.OpenCloseFlag);
-                            item.OpStation = unpacker.GetStr(Resources.UfxField.OpStation);
-                            item.OpEntrustWay = unpacker.GetStr(Resources.UfxField.OpEntrustWay);
-                            // The position is read before ClientIdType, but only the value from
-                            // the last row survives to the next request.
-                            positionStr = unpacker.GetStr(Resources.UfxField.PositionStr);
-                            item.ClientIdType = unpacker.GetInt(Resources.UfxField.ClientIdType);
-                            reply.Result.Add(item);
-                            // All fields of a row are read before moving on, because the getters
-                            // read from the current row.
-                            unpacker.Next();
-                            count++;
-                        }
-                    },
-                    ExceptionHandler = ex =>
-                    {
-                        // Ends the paging loop and leaves earlier pages in the result.
-                        reply.SetError(ex.Message);
-                    }
-                }.Call();
-            }
-            // Callers should check the error state, since the result may hold only part of the
-            // orders.
             return reply;
         }
     }

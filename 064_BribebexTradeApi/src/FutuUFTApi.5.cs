@@ -228,6 +228,8 @@ namespace Bribebex.TradeApi
                         packer.AddField("password", T2PackerFieldType.String);
                         packer.AddField("user_token", T2PackerFieldType.String);
                         packer.AddField("asset_prop", T2PackerFieldType.Char);
+                        packer.AddField("begin_date", T2PackerFieldType.Int);
+                        packer.AddField("end_date", T2PackerFieldType.Int);
                         packer.AddField("request_num", T2PackerFieldType.Int);
                         packer.AddField("position_str", T2PackerFieldType.String);
                         packer.AddValue(request.OpEntrustWay);
@@ -238,6 +240,8 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.Password);
                         packer.AddValue(request.UserToken);
                         packer.AddValue(request.AssetProp);
+                        packer.AddValue(request.BeginDate);
+                        packer.AddValue(request.EndDate);
                         packer.AddValue(request.QueryRequestNum);
                         packer.AddValue(positionStr);
                     },

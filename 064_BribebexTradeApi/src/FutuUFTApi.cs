@@ -43,10 +43,27 @@ namespace Bribebex.TradeApi
 
         private CTPEntrustErrorReturnEventHandler entrustErrorReturnHandler;
 
+        // Field names of the login-side calls (login log, session, client authentication, system info).
+        private const string fldFundAccount = UfxField.FundAccount;
+        private const string fldAccountCode = UfxField.AccountCode;
+        private const string fldAssetProp = UfxField.AssetProp;
+        private const string fldAccountPassword = "account_password";
+        private const string fldAppId = "app_id";
+        private const string fldStdTermId = "std_term_id";
+        private const string fldEncryptedSessionId = "encrypted_session_id";
+        private const string fldAppSysInfo = "app_sys_info";
+        private const string fldAppSysInfoIntegrity = "app_sys_info_integrity";
+        private const string fldAppAbnormalType = "app_abnormal_type";
+
         /// <summary>
         /// 通讯处理器
         /// </summary>
         public IT2DataHandler DataHandler { get { return t2Handler; } private set { t2Handler = value; } }
+
+        /// <summary>
+        /// The same handler under the name the pieces and callers use.
+        /// </summary>
+        public IT2DataHandler T2 => t2Handler;
 
         /// <summary>
         /// 上次心跳时间
@@ -122,7 +139,7 @@ namespace Bribebex.TradeApi
             // The handler is attached once, for the life of this object, and is never detached
             // here. Passing a null channel fails on this line with a NullReferenceException, after
             // DataHandler has already been set.
-            DataHandler.OnReceived += new OnReceivedEventHandler(OnReceive);
+            DataHandler.OnReceived += new OnReceivedEventHandler(OnReceivedBizMessage);
         }
 
         #endregion 构造函数
@@ -147,20 +164,14 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求</param>
         public async Task<Reply<FutuSettlementConfirmResponse>> ConfirmSettlement(FutuSettlementConfirmRequest request)
         {
-            // Every request method builds its packet the same way; only the fourth argument
-            // changes, and it is the one value that tells these calls apart. Each method has its
-            // own value, so copying a method without changing it sends the wrong request. The
-            // values do not follow the order of the methods in this file. For example,
-            // QueryEntrust uses 08 and QueryHisEntrust uses 07, so check the number itself rather
-            // than its position.
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 00, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            // The `as` cast yields null, not an exception, when UnPack returns something that is
-            // not this exact Reply type. Callers must check for null before reading the result.
-            // Any exception from CallAsync reaches the caller unchanged, because nothing here
-            // catches it.
-            return new FutuSettlementConfirmResponse().UnPack(futureply.GetData()) as Reply<FutuSettlementConfirmResponse>;
+            var context = new SettlementConfirmContext { request = request, reply = new Reply<FutuSettlementConfirmResponse>() };
+            await new UfxFunction(DataHandler, SysNodeId)
+            {
+                FunctionNo = FutuFunctionKey.FUNC_SETTLEMENT_INFO_CONFIRM,
+                PackerHandler = context.PackSettlementConfirm,
+                ExceptionHandler = context.OnSettlementConfirmError
+            }.Call();
+            return context.reply;
         }
 
         /// <summary>
@@ -169,12 +180,17 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求</param>
         public async Task<Reply<FutuEntrustResponse>> Entrust(FutuEntrustRequest request)
         {
-            // Order placement uses the same request/reply pattern as the queries. A null reply
-            // cast means the order status is unknown, not that the order was rejected.
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 01, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuEntrustResponse().UnPack(futureply.GetData()) as Reply<FutuEntrustResponse>;
+            // A reply with an error does not prove the order was rejected: the status may be
+            // unknown until the order pushes arrive.
+            var context = new EntrustContext { request = request, reply = new Reply<FutuEntrustResponse>(), Owner = this };
+            await new UfxFunction(DataHandler, SysNodeId)
+            {
+                FunctionNo = FutuFunctionKey.FUNC_ORDERINSERT,
+                PackerHandler = context.PackEntrust,
+                UnPackerHandler = context.UnpackEntrust,
+                ExceptionHandler = context.OnEntrustError
+            }.Call();
+            return context.reply;
         }
 
         /// <summary>
@@ -183,266 +199,115 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求</param>
         public async Task<Reply<FutuLoginResponse>> Login(FutuLoginRequest request)
         {
-            // Login is just another call on the shared channel. Nothing here stores session state
-            // from the reply, so the caller must keep whatever the response returns.
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 02, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuLoginResponse().UnPack(futureply.GetData()) as Reply<FutuLoginResponse>;
+            // Nothing here stores session state from the reply, so the caller must keep whatever
+            // the response returns.
+            var context = new LoginContext { request = request, reply = new Reply<FutuLoginResponse>() };
+            await new UfxFunction(DataHandler, SysNodeId)
+            {
+                FunctionNo = FutuFunctionKey.FUNC_CLIENT_LOGIN,
+                PackerHandler = context.PackLogin,
+                UnPackerHandler = context.UnpackLogin,
+                ExceptionHandler = context.OnLoginError
+            }.Call();
+            return context.reply;
         }
 
         /// <summary>
         /// 查询资金余额
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryBalanceResponse>> QueryBalance(FutuQryBalanceRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 03, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryBalanceResponse().UnPack(futureply.GetData()) as Reply<FutuQryBalanceResponse>;
-        }
-
-
+        public Task<Reply<FutuQryBalanceResponse>> QueryBalance(FutuQryBalanceRequest request) => QryBalance(request);
 
         /// <summary>
         /// 查询合约
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryContractCodeResponse>> QueryContractCode(FutuQryContractCodeRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 05, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryContractCodeResponse().UnPack(futureply.GetData()) as Reply<FutuQryContractCodeResponse>;
-        }
+        public Task<Reply<FutuQryContractCodeResponse>> QueryContractCode(FutuQryContractCodeRequest request) => QryContractCode(request);
 
         /// <summary>
         /// 查询账户成交
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryDealResponse>> QueryDeal(FutuQryDealRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 06, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryDealResponse().UnPack(futureply.GetData()) as Reply<FutuQryDealResponse>;
-        }
+        public Task<Reply<FutuQryDealResponse>> QueryDeal(FutuQryDealRequest request) => QryDeal(request);
 
         /// <summary>
         /// 查询账户报单
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryEntrustResponse>> QueryEntrust(FutuQryEntrustRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 08, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryEntrustResponse().UnPack(futureply.GetData()) as Reply<FutuQryEntrustResponse>;
-        }
+        public Task<Reply<FutuQryEntrustResponse>> QueryEntrust(FutuQryEntrustRequest request) => QryEntrust(request);
 
         /// <summary>
         /// 查询账户历史报单
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryHisEntrustResponse>> QueryHisEntrust(FutuQryHisEntrustRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 07, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryHisEntrustResponse().UnPack(futureply.GetData()) as Reply<FutuQryHisEntrustResponse>;
-        }
+        public Task<Reply<FutuQryHisEntrustResponse>> QueryHisEntrust(FutuQryHisEntrustRequest request) => QryHisEntrust(request);
 
         /// <summary>
         /// 查询账户历史成交
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryHisDealResponse>> QueryHisDeal(FutuQryHisDealRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 10, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryHisDealResponse().UnPack(futureply.GetData()) as Reply<FutuQryHisDealResponse>;
-        }
+        public Task<Reply<FutuQryHisDealResponse>> QueryHisDeal(FutuQryHisDealRequest request) => QryHisDeal(request);
 
         /// <summary>
         /// 查询账户持仓
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryHoldResponse>> QueryHold(FutuQryHoldRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 09, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryHoldResponse().UnPack(futureply.GetData()) as Reply<FutuQryHoldResponse>;
-        }
+        public Task<Reply<FutuQryHoldResponse>> QueryHold(FutuQryHoldRequest request) => QryHold(request);
 
         /// <summary>
         /// 查询证券实际保证金比例
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQryMarginRateResponse>> QueryMarginRate(FutuQryMarginRateRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 11, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQryMarginRateResponse().UnPack(futureply.GetData()) as Reply<FutuQryMarginRateResponse>;
-        }
+        public Task<Reply<FutuQryMarginRateResponse>> QueryMarginRate(FutuQryMarginRateRequest request) => QryMarginRate(request);
+
+        /// <summary>
+        /// 查询保证金比例（O32 口径与此接口相同）
+        /// </summary>
+        public Task<Reply<FutuQryMarginRateResponse>> QueryO32MarginRate(FutuQryMarginRateRequest request) => QryMarginRate(request);
 
         /// <summary>
         /// 查询结算单请求
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuQrySettlementResponse>> QuerySettlement(FutuQrySettlementRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 12, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuQrySettlementResponse().UnPack(futureply.GetData()) as Reply<FutuQrySettlementResponse>;
-        }
+        public Task<Reply<FutuQrySettlementResponse>> QuerySettlement(FutuQrySettlementRequest request) => FutuQrySettlement(request);
 
         /// <summary>
         /// 撤单请求
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuWithdrawResponse>> Withdraw(FutuWithdrawRequest request)
-        {
-            // Cancelling an order goes through the same cast as placing one. A null result does
-            // not mean the cancel failed at the broker.
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 13, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuWithdrawResponse().UnPack(futureply.GetData()) as Reply<FutuWithdrawResponse>;
-        }
+        public Task<Reply<FutuWithdrawResponse>> Withdraw(FutuWithdrawRequest request) => FutuWithdraw(request);
 
         /// <summary>
         /// 订阅请求
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply> Subscribe(FutuSubscribeRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 14, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            // Unlike the other calls, this reply is not unpacked into a typed response. The raw
-            // bytes are decoded as UTF-8 text and passed to the untyped Reply. If the packet data
-            // is not valid UTF-8, the text will contain replacement characters instead of failing.
-            return new Reply(Encoding.UTF8.GetString(futureply.GetData()));
-        }
+        public Task<Reply> Subscribe(FutuSubscribeRequest request) => FutuSubscribe2(request);
 
         /// <summary>
         /// 银期转换-查询银行账户
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<BankInfoQryResponse>> BankInfoQuery(BankInfoQryRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 15, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new BankInfoQryResponse().UnPack(futureply.GetData()) as Reply<BankInfoQryResponse>;
-        }
+        public Task<Reply<BankInfoQryResponse>> BankInfoQuery(BankInfoQryRequest request) => FutuBankInfoQry(request);
 
         /// <summary>
         /// 银期转换-查询流水号
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<SerialNoQryResponse>> SerialNoQuery(SerialNoQryRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 16, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new SerialNoQryResponse().UnPack(futureply.GetData()) as Reply<SerialNoQryResponse>;
-        }
+        public Task<Reply<SerialNoQryResponse>> SerialNoQuery(SerialNoQryRequest request) => SerialNoQry(request);
 
         /// <summary>
         /// 银期转换-查询客户端流水
         /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<BankTransferQryResponse>> BankTransferQuery(BankTransferQryRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 17, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new BankTransferQryResponse().UnPack(futureply.GetData()) as Reply<BankTransferQryResponse>;
-        }
+        public Task<Reply<BankTransferQryResponse>> BankTransferQuery(BankTransferQryRequest request) => BankTransferQry(request);
 
-        /// <summary>
-        /// 银期转换
-        /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<BankSecuTransferResponse>> BankSecuTransfer(BankSecuTransferRequest request)
-        {
-            // The transfer reply uses the same `as` cast. A null result leaves the transfer
-            // outcome unknown, so check it before retrying, to avoid sending a second transfer.
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 18, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new BankSecuTransferResponse().UnPack(futureply.GetData()) as Reply<BankSecuTransferResponse>;
-        }
+        // The settlement-confirm query, contract-type, commission-rate and max-order queries, the
+        // challenge, the byte-array decoders and the async order calls are not offered by this
+        // API (pushes arrive through OnReceivedBizMessage); like the other APIs' unsupported
+        // calls, they throw.
+        public Task<Reply<FutuQrySettlementConfirmResponse>> QuerySettlementConfirm(FutuQrySettlementConfirmRequest request) => throw new NotSupportedException();
 
-        /// <summary>
-        /// 资金密码与登录密码修改
-        /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<ModifyPwdResponse>> ModifyPwd(ModifyPwdRequest request)
-        {
-            // The request object carries the password fields as given, and this method does no
-            // validation or checking before sending.
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 19, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new ModifyPwdResponse().UnPack(futureply.GetData()) as Reply<ModifyPwdResponse>;
-        }
+        public Task<Reply<FutuQryContractTypeResponse>> QueryContractType(FutuQryContractTypeRequest request) => throw new NotSupportedException();
 
-        /// <summary>
-        /// 登录日志写入
-        /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuLoginLogInsertResponse>> FutuLoginLogInsert(FutuLoginLogInsertRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 22, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuLoginLogInsertResponse().UnPack(futureply.GetData()) as Reply<FutuLoginLogInsertResponse>;
-        }
+        public Task<Reply<FutuQryCommissionRateResponse>> QueryCommissionRate(FutuQryCommissionRateRequest request) => throw new NotSupportedException();
 
+        public Task<Reply<FutuQryMaxOrderAmountResponse>> QueryMaxOrderAmount(FutuQryMaxOrderAmountRequest request) => throw new NotSupportedException();
 
-        /// <summary>
-        /// 获取登录SessionId
-        /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuGetSessionResponse>> GetSession(FutuGetSessionRequest request)
-        {
-            // The session id comes back inside the typed reply and is not kept by this class.
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 23, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuGetSessionResponse().UnPack(futureply.GetData()) as Reply<FutuGetSessionResponse>;
-        }
+        public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request) => throw new NotSupportedException();
 
-        /// <summary>
-        /// 获取客户端认证
-        /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuClientAuthResponse>> ClientAuth(FutuClientAuthRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 24, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuClientAuthResponse().UnPack(futureply.GetData()) as Reply<FutuClientAuthResponse>;
-        }
+        public FutuQryEntrustResponse OnEntrustReturn(byte[] data) => throw new NotSupportedException();
 
-        /// <summary>
-        /// 提交系统信息
-        /// </summary>
-        /// <param name="request">请求</param>
-        public async Task<Reply<FutuSubmitSystemInfoResponse>> SubmitSystemInfo(FutuSubmitSystemInfoRequest request)
-        {
-            var futuequest = new T2DataPacket(00000000, 000000000, 2000, 25, 2000, 1, 1);
-            futuequest.SetData(request.Pack());
-            var futureply = await DataHandler.CallAsync(futuequest);
-            return new FutuSubmitSystemInfoResponse().UnPack(futureply.GetData()) as Reply<FutuSubmitSystemInfoResponse>;
-        }
+        public FutuQryDealResponse OnDealReturn(byte[] data) => throw new NotSupportedException();
+
+        public int EntrustAsync(FutuEntrustRequest request, int requestId) => throw new NotSupportedException();
+
+        public int WithdrawAsync(FutuWithdrawRequest request, int requestId) => throw new NotSupportedException();
 
         #endregion 操作方法
     }

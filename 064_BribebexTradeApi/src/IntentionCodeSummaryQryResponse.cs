@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+
 namespace Bribebex.TradeApi
 {
     /// <summary>
@@ -27,6 +29,15 @@ namespace Bribebex.TradeApi
         {
             get { return GetValue(() => StockCode); }
             set { SetValue(() => StockCode, value); }
+        }
+
+        /// <summary>
+        /// The target summaries of this code, which the borrowing channel attaches after both queries.
+        /// </summary>
+        public ObservableCollection<IntentionTargetSummaryQryResponse> IntentionTargetSummaryInfos
+        {
+            get { return GetValue(() => IntentionTargetSummaryInfos); }
+            set { SetValue(() => IntentionTargetSummaryInfos, value); }
         }
     }
 }

@@ -47,6 +47,14 @@ namespace Bribebex.TradeApi
             set { SetValue(() => OrderStatus, value); }
         }
 
+        /// <summary>
+        /// 是否可撤: the order statuses that IntentionEntrustQryResponse lets cancel.
+        /// </summary>
+        public bool CanCancel
+        {
+            get { return FieldNameTable.FieldNames.Get(4102).Contains(OrderStatus.ToString()); }
+        }
+
         public string PositionStr
         {
             get { return GetValue(() => PositionStr); }

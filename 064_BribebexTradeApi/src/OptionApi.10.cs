@@ -96,7 +96,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求参数</param>
         /// <returns></returns>
-        public async Task<Reply<OptionCombExerciseCodeEnterResponse>> QryOptionCombExerciseCodeEnter(OptionCombExerciseCodeEnterRequest request)
+        public async Task<Reply<OptionCombExerciseCodeEnterResponse>> OptionCombExerciseCodeEnter(OptionCombExerciseCodeEnterRequest request)
         {
             var reply = new Reply<OptionCombExerciseCodeEnterResponse>();
 
@@ -171,7 +171,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">请求参数</param>
         /// <returns></returns>
-        public async Task<Reply<OptionQryCombExerciseFlowResponse>> OptionQryCombExerciseFlow(OptionQryCombExerciseFlowRequest request)
+        public async Task<Reply<OptionQryCombExerciseFlowResponse>> QueryOpitonCombExerciseFlow(OptionQryCombExerciseFlowRequest request)
         {
             var reply = new Reply<OptionQryCombExerciseFlowResponse>();
 

@@ -12,7 +12,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">查询请求</param>
         /// <returns>查询结果</returns>
-        public async Task<Reply<OptionQryEntrustResponse>> QryEntrustAsync(OptionQryEntrustRequest request)
+        public async Task<Reply<OptionQryEntrustResponse>> QueryEntrust(OptionQryEntrustRequest request)
         {
             var reply = new Reply<OptionQryEntrustResponse>();
             int queryedCount = request.QueryRequestNum;
@@ -73,7 +73,7 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.OptionCode);
                     packer.AddValue(request.StockCode);
                     packer.AddValue(request.SortDirection);
-                    packer.AddValue(request.QueryMode);
+                    packer.AddValue(request.QueryKind);
                     // Reads the captured positionStr at call time, so each pass sends the value
                     // left by the previous page.
                     packer.AddValue(positionStr);
@@ -146,13 +146,13 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">查询请求</param>
         /// <returns>查询结果</returns>
-        public async Task<Reply<OptionQryDealResponse>> QryDealListAsync(OptionQryDealRequest request)
+        public async Task<Reply<OptionQryDealResponse>> QueryDeal(OptionQryDealRequest request)
         {
             var reply = new Reply<OptionQryDealResponse>();
             // Starts at the page size so the first request is always sent.
             int queryedCount = request.QueryRequestNum;
             string positionStr = "";
-            // Same paging rule as QryEntrustAsync. Continue while no error is set and the last
+            // Same paging rule as QueryEntrust. Continue while no error is set and the last
             // page held at least QueryRequestNum rows.
             while (!reply.HasError && queryedCount >= request.QueryRequestNum)
             {

@@ -9,7 +9,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查期权资金
         /// </summary>
-        public async Task<Reply<OptionQryAssetResponse>> QryAssetAsync(OptionQryAssetRequest request)
+        public async Task<Reply<OptionQryAssetResponse>> QueryAsset(OptionQryAssetRequest request)
         {
             var reply = new Reply<OptionQryAssetResponse>();
 
@@ -77,7 +77,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查期权持仓
         /// </summary>
-        public async Task<Reply<OptionQryPositionResponse>> QryPositionAsync(OptionQryPositionRequest request)
+        public async Task<Reply<OptionQryPositionResponse>> QueryPosition(OptionQryPositionRequest request)
         {
             var reply = new Reply<OptionQryPositionResponse>();
             var count = request.QueryRequestNum;
@@ -188,7 +188,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 查期权可委托数量
         /// </summary>
-        public async Task<Reply<OptionQryEnAmountResponse>> QryEnAmountAsync(OptionQryEnAmountRequest request)
+        public async Task<Reply<OptionQryEnAmountResponse>> QueryEnAmount(OptionQryEnAmountRequest request)
         {
             var reply = new Reply<OptionQryEnAmountResponse>();
             // The option account sent to the gateway is looked up by exchange type, not taken from

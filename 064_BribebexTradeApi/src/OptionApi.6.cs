@@ -14,7 +14,7 @@ namespace Bribebex.TradeApi
         /// 查询指定证券可用于备兑锁定或解锁的数量
         /// </summary>
         /// <param name="request">期权备兑查询请求数据</param>
-        public async Task<Reply<OptionQryCoveredResponse>> QryCovered(OptionQryCoveredRequest request)
+        public async Task<Reply<OptionQryCoveredResponse>> QueryCovered(OptionQryCoveredRequest request)
         {
             Reply<OptionQryCoveredResponse> reply = new Reply<OptionQryCoveredResponse>();
 
@@ -121,10 +121,10 @@ namespace Bribebex.TradeApi
         /// 按请求的数量委托备兑证券锁定或解锁
         /// </summary>
         /// <param name="request">期权备兑锁定解锁请求数据</param>
-        public async Task<Reply<OptionCoveredTransResponse>> CoveredTrans(OptionCoveredTransRequest request)
+        public async Task<Reply<OptionCoveredTransResponse>> OptionCoveredTrans(OptionCoveredTransRequest request)
         {
             Reply<OptionCoveredTransResponse> reply = new Reply<OptionCoveredTransResponse>();
-            // As in QryCovered, the stock account comes from the exchange type rather than from
+            // As in QueryCovered, the stock account comes from the exchange type rather than from
             // the request itself.
             var stockAccount = FindStockAccount(request.ExchangeType);
             #region 消息打包
@@ -198,7 +198,7 @@ namespace Bribebex.TradeApi
         /// 期权股东账户查询
         /// </summary>
         /// <param name="request">期权股东账户查询请求数据</param>
-        public async Task<Reply<StockAccountQryResponse>> StockAccountQry(StockAccountQryRequest request)
+        public async Task<Reply<StockAccountQryResponse>> QueryStockAccount(StockAccountQryRequest request)
         {
             Reply<StockAccountQryResponse> reply = new Reply<StockAccountQryResponse>();
 
@@ -269,7 +269,7 @@ namespace Bribebex.TradeApi
         /// 客户开通期权权限业务查询
         /// </summary>
         /// <param name="request">期权客户开通查询请求数据</param>
-        public async Task<Reply<AccountQryResponse>> AccountQry(AccountQryRequest request)
+        public async Task<Reply<AccountQryResponse>> QueryAccount(AccountQryRequest request)
         {
             Reply<AccountQryResponse> reply = new Reply<AccountQryResponse>();
 

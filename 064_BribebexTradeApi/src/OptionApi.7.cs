@@ -8,7 +8,7 @@ namespace Bribebex.TradeApi
 {
     public partial class OptionApi : IOptionApi, ITradeApi
     {
-        public async Task<Reply<BankInfoQryResponse>> BankInfoQry(BankInfoQryRequest request)
+        public async Task<Reply<BankInfoQryResponse>> BankInfoQuery(BankInfoQryRequest request)
         {
             var reply = new Reply<BankInfoQryResponse>();
             var func = new UfxFunction(dataHandler, SysNodeId);
@@ -62,7 +62,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<SerialNoQryResponse>> SerialNoQry(SerialNoQryRequest request)
+        public async Task<Reply<SerialNoQryResponse>> SerialNoQuery(SerialNoQryRequest request)
         {
             var reply = new Reply<SerialNoQryResponse>();
             var func = new UfxFunction(dataHandler, SysNodeId);
@@ -107,7 +107,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        public async Task<Reply<BankTransferQryResponse>> BankTransferQry(BankTransferQryRequest request)
+        public async Task<Reply<BankTransferQryResponse>> BankTransferQuery(BankTransferQryRequest request)
         {
             // One reply gathers the records of every page. An error on a later page still leaves
             // the earlier records in Result.

@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
 {
     public partial class OptionApi :IOptionApi,ITradeApi
     {
-        public async Task<Reply<CapitalFlowQryResponse>> CapitalFlowQry(CapitalFlowQryRequest request)
+        public async Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlowUF20(CapitalFlowQryRequest request)
         {
             Reply<CapitalFlowQryResponse> reply = new Reply<CapitalFlowQryResponse>();
             int count = request.QueryRequestNum;

@@ -2,6 +2,7 @@ using TORREBEX.Communication;
 using System;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
+using DataType = TORREBEX.Communication.T2PackerFieldType;
 //期权业务
 namespace Bribebex.TradeApi
 {
@@ -11,7 +12,7 @@ namespace Bribebex.TradeApi
         /// Pages through the combination-order flow until a short page comes back, gathering every
         /// row into one reply.
         /// </summary>
-        public async Task<Reply<OptionQryCombEntrustFlowResponse>> OptionQryCombEntrustFlow(OptionQryCombEntrustFlowRequest request)
+        public async Task<Reply<OptionQryCombEntrustFlowResponse>> QueryOpitonCombEntrustFlow(OptionQryCombEntrustFlowRequest request)
         {
             // One reply collects all pages. If a later page fails, the rows from earlier pages
             // stay in Result beside the error.
@@ -128,7 +129,7 @@ namespace Bribebex.TradeApi
         /// Pages through combination positions the same way as the flow query: the cursor comes
         /// from the last row and paging stops on a short page.
         /// </summary>
-        public async Task<Reply<OptionQryCombHoldResponse>> OptionQryCombHold(OptionQryCombHoldRequest request)
+        public async Task<Reply<OptionQryCombHoldResponse>> QueryOpitonCombHold(OptionQryCombHoldRequest request)
         {
             var reply = new Reply<OptionQryCombHoldResponse>();
             var stockAccount = FindStockAccount(request.ExchangeType);
@@ -235,65 +236,5 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        /// <summary>
-        /// Sends one combination exercise request. There is no paging, so one call is made.
-        /// </summary>
-        public async Task<Reply<OptionCombExerciseResponse>> OptionCombExercise(OptionCombExerciseRequest request)
-        {
-            var reply = new Reply<OptionCombExerciseResponse>();
-            var stockAccount = FindStockAccount(request.ExchangeType);
-
-            // Unlike the queries, this call is awaited only once.
-            await new UfxFunction(this.dataHandler, this.SysNodeId)
-            {
-                FunctionNo = 338062,
-                PackerHandler = packer =>
-                {
-                    // Fields and values are paired by position, so the two lists must stay in the
-                    // same order and have the same length.
-                    packer.AddField("branch_no", DataType.String, 16000000, 4);
-                    packer.AddField("oee", DataType.String, 16000000, 4);
-                    packer.AddField("op_station", DataType.String, 16000000, 4);
-                    packer.AddField("branch_no", DataType.String, 16000000, 4);
-                    packer.AddField("client_id", DataType.String, 16000000, 4);
-                    packer.AddField("fund_account", DataType.String, 16000000, 4);
-                    packer.AddField("password", DataType.String, 16000000, 4);
-                    packer.AddField("money_type", DataType.Char, 16000000, 4);
-                    packer.AddField("user_token", DataType.String, 16000000, 4);
-                    packer.AddField("asset_prop", DataType.String, 16000000, 4);
-                    packer.AddField("exchange_type", DataType.String, 16000000, 4);
-                    packer.AddField("stock_account", DataType.String, 16000000, 4);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    // Same fixed money_type literal as the query calls.
-                    packer.AddValue('2');
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(stockAccount);
-                },
-                UnPackerHandler = unpacker =>
-                {
-                    // The response carries no fields. Result is set only when the unpacker runs,
-                    // so on an error it keeps whatever Reply holds by default.
-                    reply.Result = new OptionCombExerciseResponse
-                    {
-                    };
-
-                },
-                ExceptionHandler = ex =>
-                {
-                    // The error message is the only failure signal the caller receives.
-                    reply.SetError(ex.Message);
-                }
-            }.Call();
-
-            return reply;
-        }
     }
 }

@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
         /// Queries the capital flow page by page and collects every record from all pages into one
         /// reply; the first gateway error stops the loop and is returned in the reply.
         /// </summary>
-        public async Task<Reply<CapitalFlowQryResponse>> QryCapitalFlow(CapitalFlowQryRequest request)
+        public async Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlow(CapitalFlowQryRequest request)
         {
 
             // 实例化返回值

@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">接口请求参数</param>
         /// <returns>期权持仓查询结果集合</returns>
-        public async Task<Reply<OptionQryAssignResponse>> QryOptionPosition(OptionQryAssignRequest request)
+        public async Task<Reply<OptionQryAssignResponse>> QueryOpitonAssign(OptionQryAssignRequest request)
         {
 
             // 实例化返回值

@@ -200,5 +200,12 @@ namespace Bribebex.TradeApi
         public string StockAccountSortFlag { get; set; }
         public char RealType { get; set; }
         public string TestifyNo { get; set; }
+        public int Closetype { get; set; }
+        public string Direction { get; set; }
+        public string OptPriceType { get; set; }
+        public string OpenTips { get; set; }
+        public char BatchFlag { get; set; }
+        public string StockHolderId { get; set; }
+        public string Reserve1 { get; set; }
     }
 }

@@ -106,25 +106,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求实体</param>
         /// <returns>查询指派响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionQryAssignResponse>> QueryOpitonAssign(OptionQryAssignRequest request)
+        public Task<Reply<OptionQryAssignResponse>> QueryOpitonAssign(OptionQryAssignRequest request)
         {
-            #region 组包
-            // The date and time fields are packed with names only; request is not read.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("m_date");         //主机日期
-                packer.AddField("m_time");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 362413,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return OptionQryAssign(request);
         }
 
         /// <summary>
@@ -133,30 +117,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">资金流水请求实体</param>
         /// <returns>资金流水响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlow(CapitalFlowQryRequest request)
+        public Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlow(CapitalFlowQryRequest request)
         {
-            #region 组包
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("init_date");
-                packer.AddField("fund_account");
-                // money_type is fixed to "C" for every call, whatever the request holds.
-                packer.AddField("money_type", "C");
-                packer.AddField("deal_flag");
-                packer.AddField("balance_flag");
-                packer.AddField("position_str");
-                packer.AddField("request_num");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 337321,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return CapitalFlowQry(request);
         }
 
         /// <summary>
@@ -165,31 +128,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">资金流水请求实体</param>
         /// <returns>资金流水响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlowUF20(CapitalFlowQryRequest request)
+        public Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlowUF20(CapitalFlowQryRequest request)
         {
-            #region 组包
-            // This builds the same kind of reply as QueryOptionCapitalFlow, but it uses a
-            // different function number and takes a date range instead of a single init_date.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("start_date");
-                packer.AddField("end_date");
-                packer.AddField("business_flag");
-                packer.AddField("position_str");
-                // request_num is fixed at "999" rows per call, so callers cannot ask for a larger
-                // page through this method.
-                packer.AddField("request_num", "999");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 333322,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return GetCapitalFlowAsync(request);
         }
 
         /// <summary>
@@ -198,27 +139,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">委托请求实体</param>
         /// <returns>委托响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionCombEntrustCodeEnterResponse>> OptionCombEntrustCodeEnter(OptionCombEntrustCodeEnterRequest request)
+        public Task<Reply<OptionCombEntrustCodeEnterResponse>> OptionCombEntrustCodeEnter(OptionCombEntrustCodeEnterRequest request)
         {
-            #region 组包
-            // All three fields are packed by name only, so nothing from request reaches the
-            // packet.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("reason_desc");
-                packer.AddField("stock_code");
-                packer.AddField("combination_code");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361126,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return OptCombEntrustCodeEnterAsync(request);
         }
 
 
@@ -228,30 +151,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求实体</param>
         /// <returns>查询组合备案委托响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionQryCombEntrustFlowResponse>> QueryOpitonCombEntrustFlow(OptionQryCombEntrustFlowRequest request)
+        public Task<Reply<OptionQryCombEntrustFlowResponse>> QueryOpitonCombEntrustFlow(OptionQryCombEntrustFlowRequest request)
         {
-            #region 组包
-            // The starting entrust number is always "0", so each call begins from the first
-            // record; paging can only move on through position_str.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("exchange_type", request.ExchangeType);            //交易市场
-                packer.AddField("m_date", request.StartDate);           //备案日期,48302后必填
-                // The fixed "0" is text, not the number zero.
-                packer.AddField("locate_entrust_no", "0");      //开始委托序号
-                packer.AddField("request_num", request.QueryRequestNum); //请求行数
-                packer.AddField("position_str");            //定位串
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361128,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return OptionQryCombEntrustFlow(request);
         }
 
         /// <summary>
@@ -260,28 +162,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求实体</param>
         /// <returns>查询组合持仓响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionQryCombHoldResponse>> QueryOpitonCombHold(OptionQryCombHoldRequest request)
+        public Task<Reply<OptionQryCombHoldResponse>> QueryOpitonCombHold(OptionQryCombHoldRequest request)
         {
-            #region 组包
-            // mobile_id and position_str are both fixed at "0", so every call asks from the
-            // beginning.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("exchange_type", request.ExchangeType);            //交易市场
-                packer.AddField("trans_code", request.CombCode);
-                packer.AddField("mobile_id", "0");
-                packer.AddField("position_str", "0");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361129,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return OptionQryCombHold(request);
         }
 
 
@@ -292,29 +175,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求实体</param>
         /// <returns>查询组合弃权响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<OptionQryCombExerciseFlowResponse>> QueryOpitonCombExerciseFlow(OptionQryCombExerciseFlowRequest request)
+        public Task<Reply<OptionQryCombExerciseFlowResponse>> QueryOpitonCombExerciseFlow(OptionQryCombExerciseFlowRequest request)
         {
-            #region 组包
-            // request_num and position_str are sent without values, so the page size and starting
-            // point are left to the counter.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("exchange_type", request.ExchangeType);            //交易市场
-                packer.AddField("trans_code", request.ContractId);
-                packer.AddField("m_date", request.StartDate);
-                packer.AddField("request_num"); //请求行数
-                packer.AddField("position_str"); //定位串
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361131,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return OptionQryCombExerciseFlow(request);
         }
 
         /// <summary>
@@ -323,25 +186,9 @@ namespace Bribebex.TradeApi
         /// <param name="request">请求实体</param>
         /// <returns>查询客户资金响应实体</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<Reply<ClientCapitalQryResponse>> QueryClientCapital(ClientCapitalQryRequest request)
+        public Task<Reply<ClientCapitalQryResponse>> QueryClientCapital(ClientCapitalQryRequest request)
         {
-            #region 组包
-            // The client and date fields are packed by name only.
-            Action<IT2Packer> packerHandler = packer =>
-            {
-                packer.AddField("client_id");
-                packer.AddField("m_date");
-            };
-            #endregion
-
-            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
-            {
-                FunctionNo = 361133,
-                PackerHandler = packerHandler
-            };
-
-            var success = await ufxFunc.Call();
-            return success;
+            return ClientCapitalQry(request);
         }
 
 
@@ -474,7 +321,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -508,7 +355,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -537,7 +384,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -571,7 +418,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -617,7 +464,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -652,7 +499,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -687,7 +534,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -721,7 +568,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler,
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -764,7 +611,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -798,7 +645,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -842,7 +689,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 
@@ -877,7 +724,7 @@ namespace Bribebex.TradeApi
                 PackerHandler = packerHandler
             };
 
-            var success = await ufxFunc.Call();
+            var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
 

@@ -1,5 +1,7 @@
 // Left out of the build: second copies of OptionPTradeApi members (moved out of their pieces); each
-// member stands, in fuller form, in another piece.
+// member stands, in fuller form, in another piece. The bodies "from OptionPTradeApi.cs", ".2.cs" and
+// ".8.cs" went through a Request or OptionQryEnAmountUfx form that no file holds, or packed another
+// function number by name only; those members now call their T2 forms (LoginAsync, OptionEntrust, ...).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -769,5 +771,403 @@ namespace Bribebex.TradeApi
             return t2DataHandler.Request(request, packSender, packRequestSender, 50);
         }
 
+        // from OptionPTradeApi.cs
+        /// <summary>
+        /// 委托
+        /// </summary>
+        /// <param name="request">委托请求</param>
+        /// <returns>委托应答任务，使用await</returns>
+        public Task<Reply<OptionEntrustResponse>> Entrust(OptionEntrustRequest request)
+        {
+            OptionEntrustResponse response = null;
+            // The response variable is assigned inside the callback, so it holds the last row
+            // parsed; the numeric arguments and the 1 | 2 flag are passed through to Request as
+            // they stand.
+            return t2DataHandler.Request(request, packSender, packRequestSender, 0, 1 | 2, 1, 1, (item) => {
+                response = new OptionEntrustResponse() {
+                    InitDate = item.GetInt("init_date"),
+                    BatchNo = item.GetInt("batch_no"),
+                    ExchangeType = item.GetStr("exchange_type"),
+                    FundAccount = item.GetStr("fund_account"),
+                    OptionCode = item.GetStr("option_code"),
+                    EntrustBS = item.GetChar("entrust_bs"),
+                    EntrustOC = item.GetChar("entrust_oc"),
+                    CoveredFlag = item.GetChar("covered_flag"),
+                    EntrustAmount = item.GetInt("entrust_amount"),
+                    EntrustStatus = item.GetChar("entrust_status"),
+                    EntrustType = item.GetChar("entrust_type"),
+                    BusinessAmount = item.GetInt("business_amount"),
+                    BusinessBalance = item.GetDouble("business_balance"),
+                    CancelInfo = item.GetStr("cancel_info"),
+                    HashValue = item.GetStr("hash_value"),
+                };
+                // EntrustNo is first taken from ReadErrorMessage and then overwritten by
+                // FormatEntrustNo, which also gets the exchange type; keep the two steps in this
+                // order because the second takes the first one's result as input.
+                response.EntrustNo = ReadErrorMessage(item);
+                response.EntrustNo = FormatEntrustNo(response.EntrustNo, response.ExchangeType);
+                // report_time and entrust_prop are read only when the column exists, since not
+                // every reply carries them; other fields are read unconditionally.
+                if (item.FindColIndex("report_time") >= 0)
+                {
+                    response.ReportTime = item.GetInt("report_time");
+                }
+                // A missing or zero report_time falls back to the local clock as HHmmss, e.g.
+                // 14:05:09 gives 140509, so the field is never left at zero.
+                if (response.ReportTime == 0)
+                {
+                    response.ReportTime = int.Parse(DateTime.Now.ToString("HHmmss"));
+                }
+
+                if (item.FindColIndex("entrust_prop") >= 0)
+                {
+                    response.EntrustProp = item.GetStr("entrust_prop");
+                }
+                // The price columns differ by mode: with IsXCMode set, the reply carries price and
+                // trade_price instead of entrust_price and business_price, so both names must stay
+                // in step with the server mode.
+                response.EntrustPrice = UfxCallback.IsXCMode ? item.GetDouble("price") : item.GetDouble("entrust_price");
+                response.BusinessPrice = UfxCallback.IsXCMode ? item.GetDouble("trade_price") : item.GetDouble("business_price");
+            });
+        }
+        // from OptionPTradeApi.cs
+        /// <summary>
+        /// 银证转账
+        /// </summary>
+        /// <param name="request">银证转账请求</param>
+        /// <returns>银证转账任务，使用await</returns>
+        public Task<Reply<BankSecuTransferResponse>> BankSecuTransfer(BankSecuTransferRequest request)
+        {
+            BankSecuTransferResponse response = null;
+            // Same call shape as Entrust, with a callback that builds the transfer response; the
+            // trailing 10600 is passed through to Request as it stands.
+            return t2DataHandler.Request(request, packSender, packRequestSender, 0, 1 | 2, 1, 1, (item) => {
+                response = new BankSecuTransferResponse() {
+                    BankNo = item.GetStr("bank_no"),
+                    Amount = item.GetDouble("amount"),
+                    BankSerialNo = item.GetStr("bank_serial_no"),
+                    SecuSerialNo = item.GetStr("secu_serial_no"),
+                    BankAccount = item.GetStr("bank_account"),
+                };
+            }, 10600);
+        }
+
+        // from OptionPTradeApi.8.cs
+        /// <summary>
+        /// Asks the gateway for the amount that can be traded at the given price and side. The
+        /// reply always holds exactly one result entry.
+        /// </summary>
+        public async Task<Reply<OptionQryEnAmountResponse>> OptionQryEnAmount(OptionQryEnAmountRequest request)
+        {
+            var reply = new Reply<OptionQryEnAmountResponse>();
+            // The entry is created before the call so that the unpacker can fill Result[0] in
+            // place. If no data is unpacked, the caller still gets this entry with its default
+            // values.
+            reply.Result.Add(new OptionQryEnAmountResponse());
+            var ufx = new OptionQryEnAmountUfx(this.t2DataHandler, SysNodeId, new OptionQryEnAmountUfxRequest
+            {
+                FundAccount = request.FundAccount,
+                StockCode = request.StockCode,
+                MarketNo = request.MarketNo,
+                OptionCode = request.OptionCode,
+                OptionAccount = request.OptionAccount,
+                HoldType = request.HoldType,
+                InitDate = request.InitDate,
+                StockAccount = request.StockAccount,
+                EntrustPrice = request.EntrustPrice,
+                EntrustBs = request.EntrustBs,
+                UseUpAmount = request.UseUpAmount,
+                PriceFloat = request.PriceFloat
+            })
+            {
+                // Nothing is packed here. The request fields are handed to OptionQryEnAmountUfx
+                // through its constructor.
+                PackerHandler = packer =>
+                {
+
+                },
+                UnPackerHandler = unpacker =>
+                {
+                    // Only the current row is read and there is no loop over the rest, so at most
+                    // one row fills the single result.
+                    var resp = reply.Result[0];
+                    resp.FundAccount = unpacker.GetStr("fund_account");
+                    resp.StockCode = unpacker.GetStr("stock_code");
+                    resp.OptionCode = unpacker.GetStr("option_code");
+                    resp.OptionAccount = unpacker.GetStr("option_account");
+                    resp.HoldTypeName = unpacker.GetStr("hold_type_name");
+                    resp.HoldType = unpacker.GetStr("hold_type");
+                    resp.CoveredFlag = unpacker.GetStr("covered_flag");
+                    resp.EnableBalance = unpacker.GetDouble("enable_balance");
+                    resp.PreviewBalance = unpacker.GetDouble("preview_balance");
+                    resp.PreviewFee = unpacker.GetDouble("preview_fee");
+                    resp.EntrustAmount = unpacker.GetInt("entrust_amount");
+                    resp.EntrustPrice = unpacker.GetDouble("entrust_price");
+                    resp.HoldAmount = unpacker.GetInt("hold_amount");
+                    resp.MarketValue = unpacker.GetDouble("market_value");
+                    resp.PreviewAmount = unpacker.GetInt("preview_amount");
+                    resp.CanOpenAmount = unpacker.GetInt("can_open_amount");
+                    resp.PriceFloat = unpacker.GetInt("price_float");
+                    resp.StockAccount = unpacker.GetStr("stock_account");
+                },
+                ExceptionHandler = e =>
+                {
+                    // The error is recorded on the reply and is not rethrown. Callers must check
+                    // HasError, because Result[0] is still present when the call fails.
+                    reply.SetError(e.Message);
+                }
+            };
+            await ufx.Call();
+            return reply;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 查询指派信息
+        /// </summary>
+        /// <param name="request">请求实体</param>
+        /// <returns>查询指派响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionQryAssignResponse>> QueryOpitonAssign(OptionQryAssignRequest request)
+        {
+            #region 组包
+            // The date and time fields are packed with names only; request is not read.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("m_date");         //主机日期
+                packer.AddField("m_time");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 362413,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 查询资金流水
+        /// </summary>
+        /// <param name="request">资金流水请求实体</param>
+        /// <returns>资金流水响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlow(CapitalFlowQryRequest request)
+        {
+            #region 组包
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("init_date");
+                packer.AddField("fund_account");
+                // money_type is fixed to "C" for every call, whatever the request holds.
+                packer.AddField("money_type", "C");
+                packer.AddField("deal_flag");
+                packer.AddField("balance_flag");
+                packer.AddField("position_str");
+                packer.AddField("request_num");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 337321,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 查询资金流水
+        /// </summary>
+        /// <param name="request">资金流水请求实体</param>
+        /// <returns>资金流水响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<CapitalFlowQryResponse>> QueryOptionCapitalFlowUF20(CapitalFlowQryRequest request)
+        {
+            #region 组包
+            // This builds the same kind of reply as QueryOptionCapitalFlow, but it uses a
+            // different function number and takes a date range instead of a single init_date.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("start_date");
+                packer.AddField("end_date");
+                packer.AddField("business_flag");
+                packer.AddField("position_str");
+                // request_num is fixed at "999" rows per call, so callers cannot ask for a larger
+                // page through this method.
+                packer.AddField("request_num", "999");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 333322,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 期权组合证券备案委托服务--报单
+        /// </summary>
+        /// <param name="request">委托请求实体</param>
+        /// <returns>委托响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionCombEntrustCodeEnterResponse>> OptionCombEntrustCodeEnter(OptionCombEntrustCodeEnterRequest request)
+        {
+            #region 组包
+            // All three fields are packed by name only, so nothing from request reaches the
+            // packet.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("reason_desc");
+                packer.AddField("stock_code");
+                packer.AddField("combination_code");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361126,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 查询期权组合备案委托信息
+        /// </summary>
+        /// <param name="request">请求实体</param>
+        /// <returns>查询组合备案委托响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionQryCombEntrustFlowResponse>> QueryOpitonCombEntrustFlow(OptionQryCombEntrustFlowRequest request)
+        {
+            #region 组包
+            // The starting entrust number is always "0", so each call begins from the first
+            // record; paging can only move on through position_str.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("exchange_type", request.ExchangeType);            //交易市场
+                packer.AddField("m_date", request.StartDate);           //备案日期,48302后必填
+                // The fixed "0" is text, not the number zero.
+                packer.AddField("locate_entrust_no", "0");      //开始委托序号
+                packer.AddField("request_num", request.QueryRequestNum); //请求行数
+                packer.AddField("position_str");            //定位串
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361128,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 查询期权组合持仓
+        /// </summary>
+        /// <param name="request">请求实体</param>
+        /// <returns>查询组合持仓响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionQryCombHoldResponse>> QueryOpitonCombHold(OptionQryCombHoldRequest request)
+        {
+            #region 组包
+            // mobile_id and position_str are both fixed at "0", so every call asks from the
+            // beginning.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("exchange_type", request.ExchangeType);            //交易市场
+                packer.AddField("trans_code", request.CombCode);
+                packer.AddField("mobile_id", "0");
+                packer.AddField("position_str", "0");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361129,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 查询期权组合弃权记录
+        /// </summary>
+        /// <param name="request">请求实体</param>
+        /// <returns>查询组合弃权响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<OptionQryCombExerciseFlowResponse>> QueryOpitonCombExerciseFlow(OptionQryCombExerciseFlowRequest request)
+        {
+            #region 组包
+            // request_num and position_str are sent without values, so the page size and starting
+            // point are left to the counter.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("exchange_type", request.ExchangeType);            //交易市场
+                packer.AddField("trans_code", request.ContractId);
+                packer.AddField("m_date", request.StartDate);
+                packer.AddField("request_num"); //请求行数
+                packer.AddField("position_str"); //定位串
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361131,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
+
+        // from OptionPTradeApi.2.cs
+        /// <summary>
+        /// 场外前端查询客户资金
+        /// </summary>
+        /// <param name="request">请求实体</param>
+        /// <returns>查询客户资金响应实体</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<Reply<ClientCapitalQryResponse>> QueryClientCapital(ClientCapitalQryRequest request)
+        {
+            #region 组包
+            // The client and date fields are packed by name only.
+            Action<IT2Packer> packerHandler = packer =>
+            {
+                packer.AddField("client_id");
+                packer.AddField("m_date");
+            };
+            #endregion
+
+            var ufxFunc = new UfxFunction(t2DataHandler, SysNodeId)
+            {
+                FunctionNo = 361133,
+                PackerHandler = packerHandler
+            };
+
+            var success = await ufxFunc.CallAsyncAwait();
+            return success;
+        }
     }
 }

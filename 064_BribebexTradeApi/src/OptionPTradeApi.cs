@@ -94,9 +94,7 @@ namespace Bribebex.TradeApi
         /// <returns>登陆应答实体任务，使用await</returns>
         public Task<Reply<LoginResponse>> Login(LoginRequest request)
         {
-            // Login and Logout send only the header packing; the trading calls also pass the
-            // request packer.
-            return t2DataHandler.Request(request, packSender);
+            return LoginAsync(request);
         }
 
         /// <summary>
@@ -106,7 +104,7 @@ namespace Bribebex.TradeApi
         /// <returns>登出应答实体任务，使用await</returns>
         public Task<Reply<LogoutResponse>> Logout(LogoutRequest request)
         {
-            return t2DataHandler.Request(request, packSender);
+            return LogoutAsync(request);
         }
 
         /// <summary>
@@ -116,7 +114,7 @@ namespace Bribebex.TradeApi
         /// <returns>查询可买标的券合约应答任务，使用await</returns>
         public Task<Reply<OptionQryOptionCodeResponse>> QueryOptionCode(OptionQryOptionCodeRequest request)
         {
-            return t2DataHandler.Request(request, packSender);
+            return OptionQryOptionCode(request);
         }
 
         /// <summary>
@@ -126,56 +124,7 @@ namespace Bribebex.TradeApi
         /// <returns>委托应答任务，使用await</returns>
         public Task<Reply<OptionEntrustResponse>> Entrust(OptionEntrustRequest request)
         {
-            OptionEntrustResponse response = null;
-            // The response variable is assigned inside the callback, so it holds the last row
-            // parsed; the numeric arguments and the 1 | 2 flag are passed through to Request as
-            // they stand.
-            return t2DataHandler.Request(request, packSender, packRequestSender, 0, 1 | 2, 1, 1, (item) => {
-                response = new OptionEntrustResponse() {
-                    InitDate = item.GetInt("init_date"),
-                    BatchNo = item.GetInt("batch_no"),
-                    ExchangeType = item.GetStr("exchange_type"),
-                    FundAccount = item.GetStr("fund_account"),
-                    OptionCode = item.GetStr("option_code"),
-                    EntrustBS = item.GetChar("entrust_bs"),
-                    EntrustOC = item.GetChar("entrust_oc"),
-                    CoveredFlag = item.GetChar("covered_flag"),
-                    EntrustAmount = item.GetInt("entrust_amount"),
-                    EntrustStatus = item.GetChar("entrust_status"),
-                    EntrustType = item.GetChar("entrust_type"),
-                    BusinessAmount = item.GetInt("business_amount"),
-                    BusinessBalance = item.GetDouble("business_balance"),
-                    CancelInfo = item.GetStr("cancel_info"),
-                    HashValue = item.GetStr("hash_value"),
-                };
-                // EntrustNo is first taken from ReadErrorMessage and then overwritten by
-                // FormatEntrustNo, which also gets the exchange type; keep the two steps in this
-                // order because the second takes the first one's result as input.
-                response.EntrustNo = ReadErrorMessage(item);
-                response.EntrustNo = FormatEntrustNo(response.EntrustNo, response.ExchangeType);
-                // report_time and entrust_prop are read only when the column exists, since not
-                // every reply carries them; other fields are read unconditionally.
-                if (item.FindColIndex("report_time") >= 0)
-                {
-                    response.ReportTime = item.GetInt("report_time");
-                }
-                // A missing or zero report_time falls back to the local clock as HHmmss, e.g.
-                // 14:05:09 gives 140509, so the field is never left at zero.
-                if (response.ReportTime == 0)
-                {
-                    response.ReportTime = int.Parse(DateTime.Now.ToString("HHmmss"));
-                }
-
-                if (item.FindColIndex("entrust_prop") >= 0)
-                {
-                    response.EntrustProp = item.GetStr("entrust_prop");
-                }
-                // The price columns differ by mode: with IsXCMode set, the reply carries price and
-                // trade_price instead of entrust_price and business_price, so both names must stay
-                // in step with the server mode.
-                response.EntrustPrice = UfxCallback.IsXCMode ? item.GetDouble("price") : item.GetDouble("entrust_price");
-                response.BusinessPrice = UfxCallback.IsXCMode ? item.GetDouble("trade_price") : item.GetDouble("business_price");
-            });
+            return OptionEntrust(request);
         }
         
         
@@ -186,7 +135,7 @@ namespace Bribebex.TradeApi
         /// <returns>委托查询应答任务，使用await</returns>
         public Task<Reply<OptionQryEntrustResponse>> QueryEntrust(OptionQryEntrustRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender, 0, 1, 1, 1, OnEntrustReturn);
+            return OptionQryEntrust(request);
         }
 
         /// <summary>
@@ -257,7 +206,7 @@ namespace Bribebex.TradeApi
         /// <returns>成交查询应答任务，使用await</returns>
         public Task<Reply<OptionQryDealResponse>> QueryDeal(OptionQryDealRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return ReqOptionQryDeal(request);
         }
 
         /// <summary>
@@ -267,7 +216,7 @@ namespace Bribebex.TradeApi
         /// <returns>资产查询应答任务，使用await</returns>
         public Task<Reply<OptionQryAssetResponse>> QueryAsset(OptionQryAssetRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return ReqOptionQryAsset(request);
         }
 
         /// <summary>
@@ -277,7 +226,7 @@ namespace Bribebex.TradeApi
         /// <returns>持仓查询应答任务，使用await</returns>
         public Task<Reply<OptionQryPositionResponse>> QueryPosition(OptionQryPositionRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return QryPositionAsync(request);
         }
         
         /// <summary>
@@ -287,7 +236,7 @@ namespace Bribebex.TradeApi
         /// <returns>行权分配查询应答任务，使用await</returns>
         public Task<Reply<OptionQryEnAmountResponse>> QueryEnAmount(OptionQryEnAmountRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return QryEnAmount(request);
         }
         
         /// <summary>
@@ -297,7 +246,7 @@ namespace Bribebex.TradeApi
         /// <returns>担保证券查询应答任务，使用await</returns>
         public Task<Reply<OptionQryCoveredResponse>> QueryCovered(OptionQryCoveredRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return QryCovered(request);
         }
         
         /// <summary>
@@ -307,7 +256,7 @@ namespace Bribebex.TradeApi
         /// <returns>备兑证券划转应答任务，使用await</returns>
         public Task<Reply<OptionCoveredTransResponse>> OptionCoveredTrans(OptionCoveredTransRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return OptionCoveredTransReq(request);
         }
         
         /// <summary>
@@ -317,7 +266,7 @@ namespace Bribebex.TradeApi
         /// <returns>查询资金账号任务，使用await</returns>
         public Task<Reply<StockAccountQryResponse>> QueryStockAccount(StockAccountQryRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return StockAccountQryReq(request);
         }
 
         /// <summary>
@@ -327,7 +276,7 @@ namespace Bribebex.TradeApi
         /// <returns>查询账户任务，使用await</returns>
         public Task<Reply<AccountQryResponse>> QueryAccount(AccountQryRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return AccountQryReq(request);
         }
 
         /// <summary>
@@ -337,7 +286,7 @@ namespace Bribebex.TradeApi
         /// <returns>查询银行信息任务，使用await</returns>
         public Task<Reply<BankInfoQryResponse>> BankInfoQuery(BankInfoQryRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return BankInfoQryReq(request);
         }
 
         /// <summary>
@@ -347,7 +296,7 @@ namespace Bribebex.TradeApi
         /// <returns>查询流水号信息任务，使用await</returns>
         public Task<Reply<SerialNoQryResponse>> SerialNoQuery(SerialNoQryRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return QrySerialNoAsync(request);
         }
 
         /// <summary>
@@ -357,7 +306,7 @@ namespace Bribebex.TradeApi
         /// <returns>查询银证转账流水信息任务，使用await</returns>
         public Task<Reply<BankTransferQryResponse>> BankTransferQuery(BankTransferQryRequest request)
         {
-            return t2DataHandler.Request(request, packSender, packRequestSender);
+            return QryBankTransferAsync(request);
         }
 
         /// <summary>
@@ -367,18 +316,7 @@ namespace Bribebex.TradeApi
         /// <returns>银证转账任务，使用await</returns>
         public Task<Reply<BankSecuTransferResponse>> BankSecuTransfer(BankSecuTransferRequest request)
         {
-            BankSecuTransferResponse response = null;
-            // Same call shape as Entrust, with a callback that builds the transfer response; the
-            // trailing 10600 is passed through to Request as it stands.
-            return t2DataHandler.Request(request, packSender, packRequestSender, 0, 1 | 2, 1, 1, (item) => {
-                response = new BankSecuTransferResponse() {
-                    BankNo = item.GetStr("bank_no"),
-                    Amount = item.GetDouble("amount"),
-                    BankSerialNo = item.GetStr("bank_serial_no"),
-                    SecuSerialNo = item.GetStr("secu_serial_no"),
-                    BankAccount = item.GetStr("bank_account"),
-                };
-            }, 10600);
+            return BankSecuTransferAsync(request);
         }
 
         public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request)

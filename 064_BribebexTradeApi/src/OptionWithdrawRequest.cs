@@ -29,5 +29,6 @@ public  char EntrustOC { [MethodImpl(MethodImplOptions.NoInlining)] get { return
         public string EntrustMethod { get; set; }
         public string StockAccount { get; set; }
         public string StockAccountSortFlag { get; set; }
+        public string Reserve1 { get; set; }
     }
 }

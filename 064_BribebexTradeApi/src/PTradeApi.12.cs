@@ -100,6 +100,14 @@ namespace Bribebex.TradeApi
 
         const int ENTRUST_STOCK_DELETE = 362201;//股票委托删除
 
+        /// <summary>
+        /// 撤单 (awaited); sent as WithdrawAsync(request).
+        /// </summary>
+        public Task<Reply<WithdrawResponse>> Withdraw(WithdrawRequest request)
+        {
+            return WithdrawAsync(request);
+        }
+
         public async Task<Reply<WithdrawResponse>> WithdrawAsync(WithdrawRequest request)
         {
             Reply<WithdrawResponse> reply = new Reply<WithdrawResponse>();

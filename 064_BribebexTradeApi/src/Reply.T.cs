@@ -40,6 +40,11 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
+        /// An awaited call's result read as a reply (Reply&lt;T&gt;.New), as the option API's queries return it.
+        /// </summary>
+        public static implicit operator Reply<TResponse>(UfxResult result) => New(result);
+
+        /// <summary>
         /// 应答
         /// </summary>
         public TResponse Response { get; set; }

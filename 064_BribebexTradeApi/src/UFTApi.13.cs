@@ -19,7 +19,7 @@ namespace Bribebex.TradeApi
         /// request.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        async Task<Reply<SecuprtDealQryResponse>> ISecuApi.GetDealQueryAsync(SecuprtDealQryRequest request)
+        async Task<Reply<SecuprtDealQryResponse>> ISecuApi.QuerySecuprtDeal(SecuprtDealQryRequest request)
         {
             // The reply is created before the call so that both handlers can fill the same
             // instance.
@@ -112,7 +112,7 @@ namespace Bribebex.TradeApi
         /// Historical orders over a date range, through function 339650.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        async Task<Reply<SecuprtHisEntrustQryResponse>> ISecuApi.GetSecuprtHisEntrustQryAsync(SecuprtHisEntrustQryRequest request)
+        async Task<Reply<SecuprtHisEntrustQryResponse>> ISecuApi.QuerySecuprtHisEntrust(SecuprtHisEntrustQryRequest request)
         {
             // The reply is shared by the unpack handler and the exception handler.
             var reply = new Reply<SecuprtHisEntrustQryResponse>();
@@ -196,7 +196,7 @@ namespace Bribebex.TradeApi
         /// to the order.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        async Task<Reply<InsideFundSubcribeResponse>> ISecuApi.InsideFundSubcribeAsync(InsideFundSubcribeRequest request)
+        async Task<Reply<InsideFundSubcribeResponse>> ISecuApi.InsideFundSubcribe(InsideFundSubcribeRequest request)
         {
             // The reply is shared by the unpack handler and the exception handler.
             var reply = new Reply<InsideFundSubcribeResponse>();
@@ -249,85 +249,5 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        /// <summary>
-        /// Bond pledge records, through function 302255, filtered by market, shareholder account
-        /// and security code.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async Task<Reply<BondImpawnQryResponse>> ISecuApi.GetBondImpawnQryAsync(BondImpawnQryRequest request)
-        {
-            // The reply is shared by the unpack handler and the exception handler.
-            var reply = new Reply<BondImpawnQryResponse>();
-
-            await new UfxFunction()
-            {
-                FunctionNo = 302255,
-                PackerHandler = packer =>
-                {
-                    // As in the fund subscription call, op_entrust_way is packed as Char, not
-                    // String.
-                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, PackerValueType.Param);
-                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, PackerValueType.Param);
-                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    packer.AddField("password", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    // Paging fields come before the filter fields in this call. Positions matter,
-                    // so keep this order.
-                    packer.AddField("position_str", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    packer.AddField("request_num", T2PackerFieldType.Int, 16000000, PackerValueType.Param);
-                    packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    packer.AddField("stock_account", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, PackerValueType.Param);
-
-                    // The value order here is position_str, request_num and then exchange_type,
-                    // stock_account, stock_code, the same order the fields were declared in. Keep
-                    // the two lists in step if either one changes.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.PositionStr);
-                    packer.AddValue(request.RequestNum);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.StockAccount);
-                    packer.AddValue(request.StockCode);
-                },
-                UnPackerHandler = unpacker =>
-                {
-                    var respone = reply.Result;
-                    // The loop reads rows until the unpacker reports EOF, with one
-                    // BondImpawnQryResponse per row.
-                    while (!unpacker.IsEOF)
-                    {
-                        var rsp = new BondImpawnQryResponse()
-                        {
-                            FundAccount = unpacker.GetStr("fund_account"),
-                            ExchangeType = unpacker.GetStr("exchange_type"),
-                            StockAccount = unpacker.GetStr("stock_account"),
-                            StockCode = unpacker.GetStr("stock_code"),
-                            StockName = unpacker.GetStr("stock_name"),
-                            InitDate = unpacker.GetInt("init_date"),
-                            EntrustNo = unpacker.GetStr("entrust_no"),
-                            EntrustAmount = unpacker.GetInt("entrust_amount"),
-                            BusinessAmount = unpacker.GetInt("business_amount"),
-                            PositionStr = unpacker.GetStr("position_str")
-                        };
-                        respone.Add(rsp);
-#pragma warning disable CS0618 // 类型或成员已过时
-                        unpacker.Next();
-#pragma warning restore CS0618 // 类型或成员已过时
-                    }
-                },
-                ExceptionHandler = ex => reply.SetError(ex.Message)
-            }.Call();
-
-            // On failure the reply holds the exception message instead of the exception itself.
-            return reply;
-        }
     }
 }

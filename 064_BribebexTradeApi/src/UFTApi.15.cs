@@ -8,34 +8,6 @@ namespace Bribebex.TradeApi
 
     public partial class UFTApi : ISecuApi, ITradeApi
     {
-        /// <summary>
-        /// 融资融券委托
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> MarginEntrust(MarginEntrustRequest request)
-        {
-            // All the state for this call lives in a handler object, whose methods are used as the
-            // pack, unpack and error callbacks. Request and reply have to be assigned before Call
-            // runs, because those callbacks read them.
-            var handler = new EntrustReplyHandler();
-            handler.request = request;
-            handler.reply = new Reply<EntrustResponse>();
-            // The reply is returned only after the task from Call completes. Any entrust number or
-            // error message set by a callback is therefore already on the reply that the caller
-            // receives.
-            await new UfxFunction()
-            {
-                FunctionNo = 335002,
-                PackerHandler = handler.PackRequest,
-                UnPackerHandler = handler.OnUnpackEntrustNo,
-                ExceptionHandler = handler.OnEntrustError
-            }.Call();
-            // On failure the same reply object is returned carrying the error set by
-            // OnEntrustError, so callers have to check it for an error rather than expect an
-            // exception.
-            return handler.reply;
-        }
 
         /// <summary>
         /// 融资融券撤单
@@ -262,27 +234,6 @@ namespace Bribebex.TradeApi
                 }
             }.Call();
             return reply;
-        }
-
-        private sealed partial class EntrustReplyHandler
-        {
-            /// <summary>
-            /// This stores the gateway's entrust number from the unpacked result, read as a string,
-            /// on the shared reply.
-            /// </summary>
-            internal void OnUnpackEntrustNo(IT2UnPacker unpacker)
-            {
-                reply.Response.EntrustNo = unpacker.GetStr(Const.EntrustNo);
-            }
-
-            /// <summary>
-            /// This records only the exception message, on the same reply that MarginEntrust
-            /// returns.
-            /// </summary>
-            internal void OnEntrustError(Exception ex)
-            {
-                reply.SetError(ex.Message);
-            }
         }
 
         private sealed partial class PositionQryCallState

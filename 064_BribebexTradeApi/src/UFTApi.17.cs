@@ -52,7 +52,7 @@ namespace Bribebex.TradeApi {
 				ExceptionHandler = (ex) => {
 					// Here the exception is logged before its message goes into the reply;
 					// CreditAssetQry does the same two steps in the other order.
-					MyLog.Error(ex);
+					TORREBEX.WPF.Core.UcfContext.LogException(ex);
 					reply.SetError(ex.Message);
 				}
 			}.Call();
@@ -113,7 +113,7 @@ namespace Bribebex.TradeApi {
 				},
 				ExceptionHandler = (ex) => {
 					reply.SetError(ex.Message);
-					MyLog.Error(ex);
+					TORREBEX.WPF.Core.UcfContext.LogException(ex);
 				}
 			}.Call();
 			return reply;

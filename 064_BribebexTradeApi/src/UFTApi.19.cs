@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">入金确认请求</param>
         /// <returns>入金确认结果</returns>
-        public async Task<Reply<InputConfirmResponse>> InputConfirmAsync(InputConfirmRequest request)
+        public async Task<Reply<InputConfirmResponse>> HKInputConfirm(InputConfirmRequest request)
         {
             // The reply is created before the call so that the pack, unpack and exception handlers
             // can all capture it. It is returned whether the call succeeded or failed.
@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request">购买力查询请求</param>
         /// <returns>购买力查询结果</returns>
-        public async Task<Reply<EnableBuyQryResponse>> EnableBuyQryAsync(EnableBuyQryRequest request)
+        public async Task<Reply<EnableBuyQryResponse>> QueryHKEnableBuy(EnableBuyQryRequest request)
         {
             // Same pattern as the other calls: errors end up on the reply through the exception
             // handler and are not thrown.
@@ -160,132 +160,6 @@ namespace Bribebex.TradeApi
                     // This is the only output read from the reply. It holds the quantity the
                     // account can buy at the requested entrust_price.
                     reply.Response.EnableAmount = unpacker.GetInt("enable_amount");
-                },
-                ExceptionHandler = (ex) =>
-                {
-                    reply.SetError(ex.Message);
-                }
-            }.Call();
-            return reply;
-        }
-
-        /// <summary>
-        /// 股票下单
-        /// </summary>
-        /// <param name="request">股票下单请求</param>
-        /// <returns>股票下单结果</returns>
-        public async Task<Reply<EntrustResponse>> EntrustAsync(EntrustRequest request)
-        {
-            // Placing an order goes through the same pack, call and unpack sequence. A reply that
-            // comes back without an error means only that the counter answered. The order's state
-            // is in EntrustStates, RealStatus and ExecuteType.
-            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-            // 332712 股票下单
-            await new UfxFunction()
-            {
-                FunctionNo = 332712,
-                PackerHandler = (packer) =>
-                {
-                    // 以下表格列定义来自《序列V8.0 全平台UFT插件介绍 V1.0.doc》
-                    // 入参编号	入参名称	含义	字段数据类型	字段长度
-                    // 0x0011	entrust_bs           			买卖方向          		char		1
-                    // 0x0004	op_entrust_way       			委托方式          		char		1
-                    // 0x1B5A	op_station           			站点地址          		string		255
-                    // 0x0010	branch_no            			营业部代码        		int			4
-                    // 0x0001	client_id            			客户代码          		string		255
-                    // 0x0002	fund_account         			资金账户          		string		255
-                    // 0x0003	password             			明文密码          		string		255
-                    // 0x2F04	user_token           			用户 token        		string		255
-                    // 0x0118	entrust_prop         			委托属性          		string		255
-                    // 0x01FA	exchange_type        			交易市场          		string		255
-                    // 0x0195	stock_code           			股票代码          		string		255
-                    // 0x0910	entrust_amount       			委托数量          		int			4
-                    // 0x0011	entrust_price        			委托价格          		float		数据类型受限于字符串总长度255
-                    // 0x1766	price_type           			报价方式          		string		255
-                    // 0x1890	batch_no             			批次号            		int			4
-                    // 0x7004	client_guid          			请求批号          		string		255
-                    // 0x7005	client_info          			终端信息          		string		255
-                    // 0x7006	client_ip            			终端 IP           		string		255
-                    // 0x0176	client_mac           			终端 MAC          		string		255
-
-                    packer.AddField("entrust_bs", T2PackerFieldType.Char, 16000000, 4);
-                    // The field list follows the input table above, except that entrust_bs comes
-                    // first here as the buy/sell direction.
-                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("entrust_prop", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("entrust_amount", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("entrust_price", T2PackerFieldType.Float, 16000000, 4);
-                    packer.AddField("price_type", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("batch_no", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
-
-                    // This sequence mirrors the AddField list one for one, starting with
-                    // entrust_bs. A new order parameter needs both an AddField and an AddValue at
-                    // the same index.
-                    packer.AddValue(request.EntrustBuyOrSell);
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.EntrustProp);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.EntrustAmount);
-                    packer.AddValue(request.EntrustPrice);
-                    packer.AddValue(request.PriceType);
-                    packer.AddValue(request.BatchNo);
-                    packer.AddValue(request.ClientGuid);
-                    packer.AddValue(request.ClientInfo);
-                    packer.AddValue(request.ClientIP);
-                    packer.AddValue(request.ClientMAC);
-                },
-                UnPackerHandler = (unpacker) =>
-                {
-                    // Only a single result row is read, because one order produces one
-                    // confirmation.
-                    EntrustResponse response = reply.Response;
-
-                    // 返回字段定义如下：
-
-                    // 出参编号	出参名称	含义	字段数据类型 字段长度
-                    // 0x4898	entrust_no				  委托编号			string		255
-                    // 0x17A8	batch_no				  批次号			  int			4
-                    // 0x202C	entrust_states			委托状态			 string		255
-                    // 0x202B	exchange_confirm_flag	交易所确认标志	string		255
-                    // 0x207D	business_price			成交价格			float		4
-                    // 0x222F	real_status				 实时委托状态		string			255
-                    // 0x2A2E	execute_type				执行类型				 char				1
-                    // 0x2130	trader_message			执行信息				 string			255
-                    // 0x202D	confirm_id				 确认编号			string			255
-
-                    response.EntrustNo = unpacker.GetStr("entrust_no");
-                    // The counter echoes the batch number back, so orders sent with the same
-                    // request.BatchNo can be grouped by this value.
-                    response.BatchNo = unpacker.GetInt("batch_no");
-                    response.EntrustStates = unpacker.GetStr("entrust_states");
-                    response.ExchangeConfirmFlag = unpacker.GetStr("exchange_confirm_flag");
-                    // Read as a double, while the field table lists it as a 4-byte float.
-                    response.BusinessPrice = unpacker.GetDouble("business_price");
-                    response.RealStatus = unpacker.GetStr("real_status");
-                    response.ExecuteType = unpacker.GetChar("execute_type");
-                    response.TraderMessage = unpacker.GetStr("trader_message");
-                    // Here entrust_no and confirm_id are kept as strings, following the string
-                    // type listed for them in the output table above.
-                    response.ConfirmId = unpacker.GetStr("confirm_id");
                 },
                 ExceptionHandler = (ex) =>
                 {

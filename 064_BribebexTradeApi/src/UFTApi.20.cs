@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 新委托
         /// </summary>
-        public async Task<Reply<EntrustResponse>> EntrustAsync(EntrustRequest request)
+        public async Task<Reply<EntrustResponse>> HKEntrust(EntrustRequest request)
         {
             // The reply is created before the call so the packer, unpacker and exception callbacks
             // can all write into the same instance.
@@ -90,7 +90,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 撤单
         /// </summary>
-        public async Task<Reply<WithdrawResponse>> WithdrawAsync(WithdrawRequest request)
+        public async Task<Reply<WithdrawResponse>> HKWithdraw(WithdrawRequest request)
         {
             // The reply is shared with the callbacks below, which fill it in during the call.
             var reply = new Reply<WithdrawResponse>();
@@ -149,7 +149,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// 委托查询
         /// </summary>
-        public async Task<Reply<EntrustQryResponse>> EntrustQryAsync(EntrustQryRequest request)
+        public async Task<Reply<EntrustQryResponse>> QueryHKEntrust(EntrustQryRequest request)
         {
             // Each row returned by the gateway becomes one item in the reply's result list.
             var reply = new Reply<EntrustQryResponse>();
@@ -236,95 +236,5 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        /// <summary>
-        /// 成交查询
-        /// </summary>
-        public async Task<Reply<DealQryResponse>> DealQryAsync(DealQryRequest request)
-        {
-            // Trade rows are collected into the reply's result list, one per gateway row.
-            var reply = new Reply<DealQryResponse>();
-            await new UfxFunction
-            {
-                FunctionNo = 332764, // 融资融券8.8成交查询 332764 
-                PackerHandler = packer =>
-                {
-                    // The declared fields and the added values are matched by position, so both
-                    // lists must change together.
-                    packer.AddField("OP_STATION", T2PackerFieldType.CHAR_TYPE, 16000000, 4);
-                    packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("FUND_ACCOUNT", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("PASSWORD", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("USER_TOKEN", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    // The position string and request count are sent the same way as in the order
-                    // query.
-                    packer.AddField("POSITION_STR", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("REQUEST_NUM", T2PackerFieldType.INT_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_GUID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_INFO", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_IP", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_MAC", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-
-                    // One value per declared field, in declaration order.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.PositionStr);
-                    packer.AddValue(request.RequestNum);
-                    packer.AddValue(request.ClientGuid);
-                    packer.AddValue(request.ClientInfo);
-                    packer.AddValue(request.ClientIP);
-                    packer.AddValue(request.ClientMAC);
-                },
-                UnPackerHandler = unpacker =>
-                {
-                    // Rows are read until end of data; no rows means an empty list and no error.
-                    while (!unpacker.IsEOF)
-                    {
-                        // Each trade starts unchecked; stock name and position string default to
-                        // empty when absent.
-                        var data = new DealQryResponse
-                        {
-                            IsChecked = false,
-                            InitDate = unpacker.GetInt("INIT_DATE"),
-                            EntrustNo = unpacker.GetStr("ENTRUST_NO"),
-                            CurrNo = unpacker.GetInt("CURR_NO"),
-                            BatchNo = unpacker.GetInt("BATCH_NO"),
-                            FundAccount = unpacker.GetStr("FUND_ACCOUNT"),
-                            ExchangeType = unpacker.GetStr("EXCHANGE_TYPE"),
-                            StockAccount = unpacker.GetStr("STOCK_ACCOUNT"),
-                            StockCode = unpacker.GetStr("STOCK_CODE"),
-                            StockName = unpacker.GetStr("STOCK_NAME", ""),
-                            EntrustBS = unpacker.GetChar("ENTRUST_BS"),
-                            EntrustPrice = unpacker.GetDouble("ENTRUST_PRICE"),
-                            EntrustAmount = unpacker.GetInt("ENTRUST_AMOUNT"),
-                            OccurPrice = unpacker.GetDouble("OCCUR_PRICE"),
-                            OccurAmount = unpacker.GetInt("OCCUR_AMOUNT"),
-                            OccurBalance = unpacker.GetDouble("OCCUR_BALANCE"),
-                            FareRate = unpacker.GetStr("FARE_RATE")[0],
-                            TotalFare = unpacker.GetDouble("TOTAL_FARE"),
-                            OccurDate = unpacker.GetInt("OCCUR_DATE"),
-                            OccurTime = unpacker.GetInt("OCCUR_TIME"),
-                            ExchangeRate = unpacker.GetDouble("EXCHANGE_RATE"),
-                            TradeTimeType = unpacker.GetChar("TRADE_TIME_TYPE"),
-                            PositionStr = unpacker.GetStr("POSITION_STR", ""),
-                        };
-
-                        reply.Result.Add(data);
-                        // Advancing here is what ends the loop once the last row has been read.
-                        unpacker.Next();
-                    }
-                },
-                ExceptionHandler = ex => reply.SetError(ex.Message)
-            }.Call();
-
-            // The reply holds the collected trades and any error message recorded during the call.
-            return reply;
-        }
     }
 }

@@ -6,26 +6,6 @@ namespace Bribebex.TradeApi
 {
     public partial class UFTApi : ISecuApi, ITradeApi
     {
-        public async Task<Reply<HKPriceQryResponse>> TradePriceQry(HKPriceQryRequest request)
-        {
-            // The callbacks object holds both the request and the reply, so the pack, unpack and
-            // error handlers all share the same state. The reply returned is the one they fill.
-            HKPriceQryCallbacks callbacks = new HKPriceQryCallbacks
-            {
-                request = request,
-                reply = new Reply<HKPriceQryResponse>()
-            };
-            await new UfxFunction
-            {
-                FunctionNo = 330351,
-                PackerHandler = callbacks.PackHKPriceQryRequest,
-                UnPackerHandler = callbacks.UnpackHKPriceQryResponse,
-                ExceptionHandler = callbacks.HandleHKPriceQryError
-            }.Call();
-            // Returned only after Call completes. Each handler has had its chance to fill the
-            // reply or set an error by then.
-            return callbacks.reply;
-        }
 
         public async Task<Reply<HKHisEntrustQryResponse>> TradeHisEntrustQry(HKHisEntrustQryRequest request)
         {

@@ -31,17 +31,19 @@ namespace Bribebex.TradeApi {
             var function = new UfxFunction {
                 FunctionNo = 333101,
                 PackerHandler = packer => {
-                    packer.AddField("user_token", T2PackerFieldType.String, UFXConst.MaxStringLength, 4);
-                    packer.AddField("branch_no", T2PackerFieldType.String, UFXConst.MaxStringLength, 4);
-                    packer.AddField("client_id", T2PackerFieldType.String, UFXConst.MaxStringLength, 4);
-                    packer.AddField("query_direction", T2PackerFieldType.Int32, UFXConst.MaxStringLength, 4);
-                    packer.AddField("fund_account", T2PackerFieldType.String, UFXConst.MaxStringLength, 4);
-                    packer.AddField("exchange_type", T2PackerFieldType.String,  UFXConst.MaxStringLength, 4);
-                    packer.AddField("password", T2PackerFieldType.String,  UFXConst.MaxStringLength, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.String,  UFXConst.MaxStringLength, 4);
-                    packer.AddField("report_no", T2PackerFieldType.Int32, UFXConst.MaxStringLength, 4);
-                    packer.AddField("position_str", T2PackerFieldType.String, UFXConst.MaxStringLength, 4);
-                    packer.AddField("request_num", T2PackerFieldType.Int32, UFXConst.MaxStringLength, 4);
+                    packer.AddField("user_token", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
+                    packer.AddField("client_id", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
+                    packer.AddField("query_direction", T2PackerFieldType.Int32, UfxConst.MaxStringLength, 4);
+                    packer.AddField("fund_account", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
+                    packer.AddField("exchange_type", T2PackerFieldType.String,  UfxConst.MaxStringLength, 4);
+                    packer.AddField("password", T2PackerFieldType.String,  UfxConst.MaxStringLength, 4);
+                    packer.AddField("stock_code", T2PackerFieldType.String,  UfxConst.MaxStringLength, 4);
+                    packer.AddField("report_no", T2PackerFieldType.Int32, UfxConst.MaxStringLength, 4);
+                    packer.AddField("position_str", T2PackerFieldType.String, UfxConst.MaxStringLength, 4);
+                    packer.AddField("request_num", T2PackerFieldType.Int32, UfxConst.MaxStringLength, 4);
 
                     packer.AddValue(request.UserToken);
                     packer.AddValue("0");
@@ -117,7 +119,7 @@ namespace Bribebex.TradeApi {
             var reply = new Reply<DealQryResponse>();
 
             // This query sends a fixed length of 16000000 for every field, where the day's order
-            // query uses UFXConst.MaxStringLength.
+            // query uses UfxConst.MaxStringLength.
             var function = new UfxFunction {
                 FunctionNo = 333102,
                 PackerHandler = packer => {
@@ -192,62 +194,5 @@ namespace Bribebex.TradeApi {
             return reply;
         }
 
-        /// <summary>
-        /// 持仓查询
-        /// </summary>
-        public async Task<Reply<PositionQryResponse>> PositionQryAsync(PositionQryRequest request) {
-            var reply = new Reply<PositionQryResponse>();
-
-            // The declared order differs from the deal query, because user_token is placed after
-            // password. The AddValue calls below mirror that order and must be kept in step with
-            // it.
-            var function = new UfxFunction {
-                FunctionNo = 333103,
-                PackerHandler = packer => {
-                    packer.AddField("opentrust_wt_way", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("branch_no", T2PackerFieldType.Int32, 16000000, 4);
-                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("request_num", T2PackerFieldType.Int32, 16000000, 4);
-
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.PositionStr);
-                    packer.AddValue(request.RequestNum);
-
-                },
-                UnPackerHandler = unpacker => {
-                    // Unlike the other two queries, this unpacker reads fields by literal name
-                    // with GetString rather than through FieldName ids.
-                    while (!unpacker.IsEOF) {
-                        var item = new PositionQryResponse {
-                            StockCode = unpacker.GetString("stock_code"),
-                            StockName = unpacker.GetString("stock_name"),
-                            StockBalance = unpacker.GetInt("real_type"),                            
-                            PositionStr = unpacker.GetString("position_str")
-                        };
-                        reply.Result.Add(item);
-                        unpacker.Next();
-                    }
-                },
-                ExceptionHandler = ex => {
-                    reply.SetError(ex.Message);
-                }
-            };
-            await function.Call();
-
-            return reply;
-        }
     }
 }

@@ -279,6 +279,43 @@ namespace Bribebex.TradeApi
         /// </summary>
         private sealed partial class PositionQueryContext
         {
+            public PositionQryRequest request;
+            public Reply<PositionQryResponse> reply;
+
+            /// <summary>
+            /// 持仓查询打包: the request's filters after the login fields, one value per field.
+            /// </summary>
+            /// <param name="packer">打包器.</param>
+            internal void PackPositionQuery(IT2Packer packer)
+            {
+                packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("stock_account", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("query_direction", T2PackerFieldType.Char, 16000000, 4);
+                packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
+                packer.AddField("request_num", T2PackerFieldType.Int, 16000000, 4);
+                packer.AddValue(request.OpEntrustWay);
+                packer.AddValue(request.OpStation);
+                packer.AddValue(request.BranchNo);
+                packer.AddValue(request.ClientId);
+                packer.AddValue(request.FundAccount);
+                packer.AddValue(request.Password);
+                packer.AddValue(request.UserToken);
+                packer.AddValue(request.ExchangeType);
+                packer.AddValue(request.StockAccount);
+                packer.AddValue(request.StockCode);
+                packer.AddValue(request.QueryDirection);
+                packer.AddValue(request.PositionStr);
+                packer.AddValue(request.RequestNum);
+            }
+
             /// <summary>
             /// 持仓结果解析.
             /// </summary>

@@ -15,7 +15,7 @@ namespace Bribebex.TradeApi
         /// Queries past cash movements for one account and date range, one page at a time. Each
         /// returned row becomes one HisCapitalFlowQryResponse.
         /// </summary>
-        async Task<Reply<HisCapitalFlowQryResponse>> ISecuApi.HisCapitalFlowQry(HisCapitalFlowQryRequest request)
+        async Task<Reply<HisCapitalFlowQryResponse>> ISecuApi.QueryHisCapitalFlow(HisCapitalFlowQryRequest request)
         {
 
 
@@ -111,7 +111,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// Queries past orders for one account and date range, one page at a time.
         /// </summary>
-        async Task<Reply<HisEntrustQryResponse>> ISecuApi.HisEntrustQry(HisEntrustQryRequest request)
+        async Task<Reply<HisEntrustQryResponse>> ISecuApi.QueryHisEntrust(HisEntrustQryRequest request)
         {
 
 
@@ -214,7 +214,7 @@ namespace Bribebex.TradeApi
         /// Queries past trades for one account and date range. StockCode is also sent, so a page
         /// can be narrowed to one security.
         /// </summary>
-        async Task<Reply<HisDealQryResponse>> ISecuApi.HisDealQry(HisDealQryRequest request)
+        async Task<Reply<HisDealQryResponse>> ISecuApi.QueryHisDeal(HisDealQryRequest request)
         {
 
 
@@ -269,7 +269,7 @@ namespace Bribebex.TradeApi
                         var response = new HisDealQryResponse
                         {
                             BusinessAmount = unpacker.GetInt("business_amount"),
-                            BusinessNo = unpacker.GetInt("business_no"),
+                            SerialNo = unpacker.GetInt("business_no"),
                             BusinessPrice = unpacker.GetDouble("business_price"),
                             BusinessTime = unpacker.GetInt("business_time"),
                             BusinessBalance = unpacker.GetDouble("business_balance"),

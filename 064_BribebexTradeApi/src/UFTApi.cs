@@ -62,312 +62,113 @@ namespace Bribebex.TradeApi
         /// <param name="request"></param>
         /// <returns></returns>
 
-        public async Task<Reply<LoginResponse>> Login(LoginRequest request)
-        {
-            // Login completes with a null reply rather than a Reply object, so a caller that
-            // awaits it must check for null before it reads Response or any other member.
-            return null;
-        }
-        /// <summary>
-        /// 交易密码修改
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<ModifyPwdResponse>> ModifyPwd(ModifyPwdRequest request)
-        {
-            Reply<ModifyPwdResponse> reply = new Reply<ModifyPwdResponse>();
-
-            // ModifyPwd also completes with null. The Reply built above is never handed back, so
-            // callers must null-check here as well.
-            return null;
-        }
-
         /// <summary>
         /// 股东信息查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<StockAccountQryResponse>> QueryStockAccount(StockAccountQryRequest request)
-        {
-            // The request is not read. The same reply comes back whatever is passed, including
-            // null.
-            Reply<StockAccountQryResponse> reply = new Reply<StockAccountQryResponse>();
-
-            return reply;
-        }
-
+        public Task<Reply<StockAccountQryResponse>> QueryStockAccount(StockAccountQryRequest request) => StockAccountQry(request);
         /// <summary>
         /// 资金账户查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<FundAccountQryResponse>> QueryFundAccount(FundAccountQryRequest request)
-        {
-            Reply<FundAccountQryResponse> reply = new Reply<FundAccountQryResponse>();
-
-            return reply;
-        }
+        public Task<Reply<FundAccountQryResponse>> QueryFundAccount(FundAccountQryRequest request) => FundAccountQry(request);
 
         /// <summary>
         /// 极速开户验证
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<InputConfirmResponse>> InputConfirm(InputConfirmRequest request)
-        {
-            Reply<InputConfirmResponse> reply = new Reply<InputConfirmResponse>();
-
-            return reply;
-        }
+        public Task<Reply<InputConfirmResponse>> InputConfirm(InputConfirmRequest request) => InputConfirmAsync(request);
         /// <summary>
         /// 查询可买数量
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EnableBuyQryResponse>> QueryEnableBuy(EnableBuyQryRequest request)
-        {
-            Reply<EnableBuyQryResponse> reply = new Reply<EnableBuyQryResponse>();
-            // Only this query fills Response with a new, empty EnableBuyQryResponse. The other
-            // methods hand back the Reply exactly as its constructor left it, so their Response
-            // holds whatever Reply sets by default.
-            reply.Response = new EnableBuyQryResponse();
-
-            return reply;
-        }
+        public Task<Reply<EnableBuyQryResponse>> QueryEnableBuy(EnableBuyQryRequest request) => EnableBuyQryAsync(request);
         /// <summary>
         /// 委托
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> Entrust(EntrustRequest request)
-        {
-            // Placing an order never contacts a counter here. The returned reply carries no order
-            // number or status beyond what Reply sets by default.
-            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-
-            return reply;
-        }
+        public Task<Reply<EntrustResponse>> Entrust(EntrustRequest request) => EntrustAsync(request);
         /// <summary>
         /// 撤单接口
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<WithdrawResponse>> Withdraw(WithdrawRequest request)
-        {
-            // Cancelling does not touch any order state. The reply is only the freshly constructed
-            // object.
-            Reply<WithdrawResponse> reply = new Reply<WithdrawResponse>();
-
-            return reply;
-        }
+        public Task<Reply<WithdrawResponse>> Withdraw(WithdrawRequest request) => WithdrawAsync(request);
 
         /// <summary>
         /// 委托查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EntrustQryResponse>> QueryEntrust(EntrustQryRequest request)
-        {
-            Reply<EntrustQryResponse> reply = new Reply<EntrustQryResponse>();
-
-            return reply;
-        }
-
+        public Task<Reply<EntrustQryResponse>> QueryEntrust(EntrustQryRequest request) => EntrustQryAsync(request);
         /// <summary>
         /// 成交查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<DealQryResponse>> QueryDeal(DealQryRequest request)
-        {
-            Reply<DealQryResponse> reply = new Reply<DealQryResponse>();
-
-            return reply;
-        }
-
+        public Task<Reply<DealQryResponse>> QueryDeal(DealQryRequest request) => DealQryAsync(request);
 
         /// <summary>
         /// 持仓查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<PositionQryResponse>> QueryPosition(PositionQryRequest request)
-        {
-            Reply<PositionQryResponse> reply = new Reply<PositionQryResponse>();
-
-            return reply;
-        }
-
+        public Task<Reply<PositionQryResponse>> QueryPosition(PositionQryRequest request) => FundPositionQry(request);
         /// <summary>
         /// 资金查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<CapitalQryResponse>> QueryCapital(CapitalQryRequest request)
-        {
-            Reply<CapitalQryResponse> reply = new Reply<CapitalQryResponse>();
-
-            return reply;
-        }
+        public Task<Reply<CapitalQryResponse>> QueryCapital(CapitalQryRequest request) => FundAvailablQry(request);
         /// <summary>
         /// 资金流水查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<CapitalFlowQryResponse>> QueryCapitalFlow(CapitalFlowQryRequest request)
-        {
-            Reply<CapitalFlowQryResponse> reply = new Reply<CapitalFlowQryResponse>();
-
-            return reply;
-        }
+        public Task<Reply<CapitalFlowQryResponse>> QueryCapitalFlow(CapitalFlowQryRequest request) => DelLogIqry(request);
         /// <summary>
         /// 资金流水查询超过20条
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<CapitalFlowQryResponse>> QueryCapitalFlowUF20(CapitalFlowQryRequest request)
-        {
-            // This shares request and response types with QueryCapitalFlow, and its body behaves
-            // the same: a new reply with nothing filled in.
-            Reply<CapitalFlowQryResponse> reply = new Reply<CapitalFlowQryResponse>();
-
-            return reply;
-        }
-
-        /// <summary>
-        /// 历史资金流水查询
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<HisCapitalFlowQryResponse>> QueryHisCapitalFlow(HisCapitalFlowQryRequest request)
-        {
-            Reply<HisCapitalFlowQryResponse> reply = new Reply<HisCapitalFlowQryResponse>();
-
-            return reply;
-        }
-
-        /// <summary>
-        /// 历史委托查询
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<HisEntrustQryResponse>> QueryHisEntrust(HisEntrustQryRequest request)
-        {
-            Reply<HisEntrustQryResponse> reply = new Reply<HisEntrustQryResponse>();
-
-            return reply;
-        }
+        public Task<Reply<CapitalFlowQryResponse>> QueryCapitalFlowUF20(CapitalFlowQryRequest request) => DaysDelEntrust(request);
 
         /// <summary>
         /// 历史成交查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<HisDealQryResponse>> QueryHisDeal(HisDealQryRequest request)
-        {
-            Reply<HisDealQryResponse> reply = new Reply<HisDealQryResponse>();
-
-            return reply;
-        }
-
         /// <summary>
         /// 交割单查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<DeliveryOrderQryResponse>> QueryDeliveryOrder(DeliveryOrderQryRequest request)
-        {
-            Reply<DeliveryOrderQryResponse> reply = new Reply<DeliveryOrderQryResponse>();
-
-            return reply;
-        }
-
-        /// <summary>
-        /// ETF申购
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<ETFCashSubcribeResponse>> ETFCashSubcribe(ETFCashSubcribeRequest request)
-        {
-            Reply<ETFCashSubcribeResponse> reply = new Reply<ETFCashSubcribeResponse>();
-
-            return reply;
-        }
-
-        /// <summary>
-        /// ETF申赎
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<ETFStockSubcribeResponse>> ETFStockSubcribe(ETFStockSubcribeRequest request)
-        {
-            Reply<ETFStockSubcribeResponse> reply = new Reply<ETFStockSubcribeResponse>();
-
-            return reply;
-        }
-
-        /// <summary>
-        /// ETF申购申报
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> ETFApply(ETFApplyRequest request)
-        {
-            // ETF creation, ETF redemption and the listed-fund merge, split and transfer calls all
-            // return Reply<EntrustResponse>, so callers can treat them like ordinary order
-            // placement.
-            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-
-            return reply;
-        }
-
-        /// <summary>
-        /// ETF赎回申报
-        /// </summary>
-        /// <param name="request"></param>
-        /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> ETFRedeem(ETFRedeemRequest request)
-        {
-            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-
-            return reply;
-        }
+        public Task<Reply<DeliveryOrderQryResponse>> QueryDeliveryOrder(DeliveryOrderQryRequest request) => DeliveryOrderQry(request);
 
         /// <summary>
         /// ETF代码查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<ETFCodeQryResponse>> QueryETFCode(ETFCodeQryRequest request)
-        {
-            Reply<ETFCodeQryResponse> reply = new Reply<ETFCodeQryResponse>();
-
-            return reply;
-        }
-
+        public Task<Reply<ETFCodeQryResponse>> QueryETFCode(ETFCodeQryRequest request) => ETFCodeQry(request);
         /// <summary>
         /// 是否成份股查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<ETFComponentQryResponse>> QueryETFComponent(ETFComponentQryRequest request)
-        {
-            Reply<ETFComponentQryResponse> reply = new Reply<ETFComponentQryResponse>();
-
-            return reply;
-        }
+        public Task<Reply<ETFComponentQryResponse>> QueryETFComponent(ETFComponentQryRequest request) => ETFComponentQry(request);
 
         /// <summary>
         /// ETF申赎权限查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<ETFSubcribeQryResponse>> QueryETFSubcribe(ETFSubcribeQryRequest request)
-        {
-            Reply<ETFSubcribeQryResponse> reply = new Reply<ETFSubcribeQryResponse>();
-
-            return reply;
-        }
+        public Task<Reply<ETFSubcribeQryResponse>> QueryETFSubcribe(ETFSubcribeQryRequest request) => ETFSubcribeQry(request);
 
         #endregion
 
@@ -377,70 +178,37 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<AHFundWithdrawResponse>> AHFundWithdraw(AHFundWithdrawRequest request)
-        {
-            // This is the only listed-fund operation with its own response type instead of
-            // EntrustResponse.
-            Reply<AHFundWithdrawResponse> reply = new Reply<AHFundWithdrawResponse>();
-
-            return reply;
-        }
+        public Task<Reply<AHFundWithdrawResponse>> AHFundWithdraw(AHFundWithdrawRequest request) => FundWithdraw(request);
         /// <summary>
         /// 内/外盘基金合并
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> AHFundMerge(AHFundMergeRequest request)
-        {
-            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-
-            return reply;
-        }
+        public Task<Reply<EntrustResponse>> AHFundMerge(AHFundMergeRequest request) => FundMerge(request);
         /// <summary>
         /// 内/外盘基金拆分
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> AHFundSplit(AHFundSplitRequest request)
-        {
-            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-
-            return reply;
-        }
+        public Task<Reply<EntrustResponse>> AHFundSplit(AHFundSplitRequest request) => FundSplit(request);
         /// <summary>
         /// 内/外盘基金股份转托管
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<EntrustResponse>> AHFundTrans(AHFundTransRequest request)
-        {
-            Reply<EntrustResponse> reply = new Reply<EntrustResponse>();
-
-            return reply;
-        }
+        public Task<Reply<EntrustResponse>> AHFundTrans(AHFundTransRequest request) => FundTrans(request);
         /// <summary>
         /// 内/外盘母基金合并拆分金额查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<LOFMergeSplitAmountQryResponse>> QueryLOFMergeSplitAmount(LOFMergeSplitAmountQryRequest request)
-        {
-            Reply<LOFMergeSplitAmountQryResponse> reply = new Reply<LOFMergeSplitAmountQryResponse>();
-
-            return reply;
-        }
+        public Task<Reply<LOFMergeSplitAmountQryResponse>> QueryLOFMergeSplitAmount(LOFMergeSplitAmountQryRequest request) => LOFMergeSplitAmountQry(request);
         /// <summary>
         /// 内外盘基金委托查询
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<AHFundEntrustQryResponse>> QueryAHFundEntrust(AHFundEntrustQryRequest request)
-        {
-            Reply<AHFundEntrustQryResponse> reply = new Reply<AHFundEntrustQryResponse>();
-
-            return reply;
-        }
-
+        public Task<Reply<AHFundEntrustQryResponse>> QueryAHFundEntrust(AHFundEntrustQryRequest request) => AHFundEntrustQry(request);
 
         #endregion
 

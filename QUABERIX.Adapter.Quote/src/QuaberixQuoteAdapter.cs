@@ -54,7 +54,7 @@ namespace QUABERIX.Adapter.Quote
         {
             if (_adapter == null)
             {
-                throw new InvalidOperationException("行情适配器未初始化");
+                throw new QuoteAdapterException("行情适配器未初始化");
             }
             Status = AdapterState.Connecting;
             ConnectedServers.Clear();

@@ -20,6 +20,19 @@ namespace QUABERIX.Core
         }
 
         /// <summary>
+        /// 按键去重，保留每个键的第一个元素
+        /// </summary>
+        public static IEnumerable<T> DistinctBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            var seen = new HashSet<TKey>();
+            foreach (var item in source)
+            {
+                if (seen.Add(keySelector(item)))
+                    yield return item;
+            }
+        }
+
+        /// <summary>
         /// 枚举的描述文本，无描述时为其名称
         /// </summary>
         public static string EnumToDesc(this Enum value)

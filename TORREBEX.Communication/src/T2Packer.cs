@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace TORREBEX.Communication
 {
@@ -10,6 +11,7 @@ namespace TORREBEX.Communication
         void NewDataset(string name = "");
         void AddField(string name, T2PackerFieldType type = T2PackerFieldType.String, uint maxLength = 255, uint decLen = 4);
         void AddField(string name, char type, uint maxLength, uint decLen);
+        void AddField(string name, object value);
         void AddValue(object value);
         void AddStr(string value);
         void AddChar(char value);
@@ -21,10 +23,14 @@ namespace TORREBEX.Communication
     /// <summary>
     /// Packs a request: fields first, then values by position (the n-th value fills the n-th
     /// field of the current row). Errors of the packing order come out as T2PackerException.
+    /// A field may also be added with its value (name, value): such a dataset is sent as one row,
+    /// written when the dataset ends, and its fields added by name alone stay empty in it.
     /// </summary>
     public class T2Packer : IT2Packer
     {
         private readonly T2Sdk.T2Packer packer;
+        private readonly List<object> row = new List<object>();
+        private bool keyed;
 
         public T2Packer(int version = 2)
         {
@@ -33,13 +39,50 @@ namespace TORREBEX.Communication
 
         public byte[] PackerBuffer => packer.GetPackBuf();
 
-        public void BeginPack() => Run(packer.BeginPack);
-        public void EndPack() => Run(packer.EndPack);
-        public void NewDataset(string name = "") => Run(() => packer.NewDataset(name));
+        public void BeginPack()
+        {
+            row.Clear();
+            keyed = false;
+            Run(packer.BeginPack);
+        }
+
+        public void EndPack()
+        {
+            WriteKeyedRow();
+            Run(packer.EndPack);
+        }
+
+        public void NewDataset(string name = "")
+        {
+            WriteKeyedRow();
+            Run(() => packer.NewDataset(name));
+        }
 
         public void AddField(string name, T2PackerFieldType type = T2PackerFieldType.String, uint maxLength = 255, uint decLen = 4)
         {
             Run(() => packer.AddField(name, (char)type, (int)Math.Min(maxLength, int.MaxValue), (int)decLen));
+            row.Add(null);
+        }
+
+        public void AddField(string name, object value)
+        {
+            var type = value is char ? T2PackerFieldType.Char
+                : value is double || value is float || value is decimal ? T2PackerFieldType.Double
+                : value is IConvertible && !(value is string) && !(value is Enum) && !(value is DateTime) ? T2PackerFieldType.Int
+                : T2PackerFieldType.String;
+            AddField(name, type);
+            row[row.Count - 1] = value;
+            keyed = true;
+        }
+
+        private void WriteKeyedRow()
+        {
+            if (keyed)
+            {
+                keyed = false;
+                foreach (var value in row) AddValue(value);
+            }
+            row.Clear();
         }
 
         public void AddField(string name, char type, uint maxLength, uint decLen) => AddField(name, (T2PackerFieldType)type, maxLength, decLen);

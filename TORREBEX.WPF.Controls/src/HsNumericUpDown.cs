@@ -50,6 +50,9 @@ namespace TORREBEX.WPF.Controls
         public static readonly DependencyProperty ValueCharProperty =
             DependencyProperty.Register("ValueChar", typeof(string), typeof(HsNumericUpDown), new FrameworkPropertyMetadata(string.Empty, (d, e) => ((HsNumericUpDown)d).InternalSetText(((HsNumericUpDown)d).Value)));
 
+        public static readonly DependencyProperty IsReadOnlyProperty =
+            TextBoxBase.IsReadOnlyProperty.AddOwner(typeof(HsNumericUpDown));
+
         public static readonly DependencyProperty CornerRadiusProperty =
             HsTextBox.CornerRadiusProperty.AddOwner(typeof(HsNumericUpDown));
 
@@ -61,6 +64,15 @@ namespace TORREBEX.WPF.Controls
         static HsNumericUpDown()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(HsNumericUpDown), new FrameworkPropertyMetadata(typeof(HsNumericUpDown)));
+        }
+
+        public static readonly RoutedEvent ValueChangedEvent =
+            EventManager.RegisterRoutedEvent("ValueChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<decimal?>), typeof(HsNumericUpDown));
+
+        public event RoutedPropertyChangedEventHandler<decimal?> ValueChanged
+        {
+            add { AddHandler(ValueChangedEvent, value); }
+            remove { RemoveHandler(ValueChangedEvent, value); }
         }
 
         public event EventHandler<NumericUpDownChangedRoutedEventArgs> ValueIncremented;
@@ -103,6 +115,12 @@ namespace TORREBEX.WPF.Controls
             set { SetValue(ValueCharProperty, value); }
         }
 
+        public bool IsReadOnly
+        {
+            get { return (bool)GetValue(IsReadOnlyProperty); }
+            set { SetValue(IsReadOnlyProperty, value); }
+        }
+
         public CornerRadius CornerRadius
         {
             get { return (CornerRadius)GetValue(CornerRadiusProperty); }
@@ -124,7 +142,10 @@ namespace TORREBEX.WPF.Controls
             _downButton = GetTemplateChild("PART_DOWN_BTN") as RepeatButton;
 
             if (_textBox != null)
+            {
                 _textBox.LostFocus += TextBox_LostFocus;
+                _textBox.SetBinding(TextBoxBase.IsReadOnlyProperty, new System.Windows.Data.Binding("IsReadOnly") { Source = this });
+            }
             if (_upButton != null)
                 _upButton.Click += UpButton_Click;
             if (_downButton != null)
@@ -243,6 +264,7 @@ namespace TORREBEX.WPF.Controls
             var control = (HsNumericUpDown)d;
             if (control._textBox != null && !control._textBox.IsKeyboardFocusWithin)
                 control.InternalSetText((decimal?)e.NewValue);
+            control.RaiseEvent(new RoutedPropertyChangedEventArgs<decimal?>((decimal?)e.OldValue, (decimal?)e.NewValue, ValueChangedEvent));
         }
     }
 }

@@ -13,6 +13,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Enums
         [System.ComponentModel.Description("两融业务模式")]
         MarginSplit,
         [System.ComponentModel.Description("期权业务模式")]
-        OptionSplit
+        OptionSplit,
+        [System.ComponentModel.Description("期权业务模式")]
+        BatchSplit = OptionSplit
     }
 }

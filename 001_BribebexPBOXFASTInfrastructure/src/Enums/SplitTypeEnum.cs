@@ -20,5 +20,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Enums
         BalanceRandomSplit,
         [System.ComponentModel.Description("固定金额")]
         FixedBalanceSplit,
+        [System.ComponentModel.Description("不拆单")]
+        None = NoSplit,
     }
 }

@@ -11,6 +11,6 @@ namespace GridTradeHandlers
         /// <summary>
         /// Callback signature; handlers get the strategy info and event arguments together.
         /// </summary>
-        public delegate void GridTradeUpdateHandler(Bribebex.PTrade.Stock.Advance.Models.IGridTradeInfo info, GridTradeArgs args);
+        public delegate void GridTradeUpdateHandler(Bribebex.PTrade.Stock.Advance.Models.IGridTradeInfo info, Bribebex.PTrade.Stock.Advance.Models.GridTradeOrderEventArgs args);
     }
 }

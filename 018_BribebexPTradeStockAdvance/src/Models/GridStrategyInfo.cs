@@ -390,7 +390,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 // (10150 + 0) / (1000 + 0) = 10.15, which is then rounded to the nearest
                 // PriceStep.
                 var price = (BuildBalance + HisBuildBalance) / (BuildAmount + HisBuildAmount);
-                BenchmarkPrice = Utility.Round(price, Parameter.PriceStep, RoundType.Near);
+                BenchmarkPrice = Utility.Round(price, Parameter.PriceStep, RoundType.Round);
                 Trade();
                 return;
             }
@@ -581,7 +581,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             {
                 // In percent mode the width scales with the benchmark. For example, 10.00 * 0.01 =
                 // 0.10 after rounding to the tick, giving a buy at 9.90 and a sell at 10.10.
-                gridPrice = Utility.Round(BenchmarkPrice * Parameter.GridPercent, Parameter.PriceStep, RoundType.Near);
+                gridPrice = Utility.Round(BenchmarkPrice * Parameter.GridPercent, Parameter.PriceStep, RoundType.Round);
             }
             double price = BenchmarkPrice;
             if (bs == '1')
@@ -608,7 +608,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     //根据预留比例减去预留量
                     amount = (int)(amount * (1 - Parameter.ReserveRatio));
                 }
-                amount = Utility.Round(amount, Parameter.AmountStep, RoundType.Near);
+                amount = Utility.Round(amount, Parameter.AmountStep, RoundType.Round);
             }
             else
             {
@@ -621,7 +621,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 // In balance mode the money is turned into shares at the order price. For example,
                 // 10000 / 9.90 = 1010, which rounds to the nearest step of 100, giving 1000. The
                 // result can be 0, and Entrust then skips the order.
-                amount = Utility.Round((int)(blance / price), Parameter.AmountStep, RoundType.Near);
+                amount = Utility.Round((int)(blance / price), Parameter.AmountStep, RoundType.Round);
             }
             return amount;
         }
@@ -729,7 +729,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         {
             if (TradeStatus != GridTradeStatus.Running)
             {
-                if (TradeProgress == GridTradeProgress.None)
+                if (TradeProgress == GridTradeProgress.Ready)
                 {
                     if (Parameter.AutoBuildPosition)
                     {
@@ -907,7 +907,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             ReSellAmount = 0;
             NeedMove = true;
             // The fill price becomes the new grid centre, rounded to the tick.
-            BenchmarkPrice = Utility.Round(businessPrice, Parameter.PriceStep, RoundType.Near);
+            BenchmarkPrice = Utility.Round(businessPrice, Parameter.PriceStep, RoundType.Round);
             if (bs == '1')
             {
                 GridCount++;

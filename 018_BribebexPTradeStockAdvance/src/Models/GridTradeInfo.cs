@@ -16,6 +16,7 @@ using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
 using System.Linq.Expressions;
 using QUABERIX.Adapter.Quote;
+using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.Models
 {
@@ -301,14 +302,14 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
             // Dates and times are compared as integers in the configured format, so BeginTime and
             // EndTime must use the same format.
-            int nowDate = int.Parse(DateTime.Now.ToString(ConstDataFormat.LocalDate));
+            int nowDate = int.Parse(DateTime.Now.ToString(FormatHelper.EightDigitDateFormat));
             // Only logs; trading carries on past EndDate.
             if (nowDate > this.Parameter.EndDate)
             {
                 this.WriteLog("当前交易日期大于结束日期 -> 停止交易!", HSLogLevel.Debug);
             }
 
-            int nowTime = int.Parse(DateTime.Now.ToString(ConstDataFormat.LocalTime));
+            int nowTime = int.Parse(DateTime.Now.ToString(StringConstants.TimeFormat));
             if (nowTime < this.Parameter.BeginTime)
             {
                 return;
@@ -342,7 +343,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 return;
             }
 
-            int today = int.Parse(DateTime.Now.ToString(ConstDataFormat.LocalDate));
+            int today = int.Parse(DateTime.Now.ToString(FormatHelper.EightDigitDateFormat));
             if (today < this.Parameter.BeginDate || today > this.Parameter.EndDate)
             {
                 this.WriteLog("当前交易日期不在交易期间 -> 交易失败!", HSLogLevel.Warning);
@@ -356,7 +357,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 QuoteHelper.GetSnapshot(this.TradeCode, this.MarketCode, eh_Snapshot);
             }
 
-            if (this.Parameter.StartMode == StartMode.DynamicStart)
+            if (this.Parameter.StartMode == StartMode.ATLastPrice)
             {
                 if (this.NeverStarted || this.Parameter.ContinousTrade == false)
                 {
@@ -386,7 +387,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             this.WriteLog("开启算法交易 -> 交易成功");
             if (this.Parameter.OrderMode == OrderMode.TriggerOrder)
             {
-                int now = int.Parse(DateTime.Now.ToString(ConstDataFormat.LocalTime));
+                int now = int.Parse(DateTime.Now.ToString(StringConstants.TimeFormat));
                 if (now < this.Parameter.BeginTime)
                 {
                     this.WriteLog("当前交易时间不在交易时间段 -> 延迟下单!", HSLogLevel.Warning);
@@ -463,7 +464,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // The index counts from 1. The amount reserved at send time is rolled back on one side
             // only.
             GridTradeGrid grid = this.TradeGrids[index - 1];
-            if (bs == EntrustBS.Buy)
+            if (bs == EntrustBs.Buy)
             {
                 grid.BuyOrderAmount -= amount;
                 BuyOrderAmount -= amount;
@@ -573,7 +574,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
                     if (flag)
                     {
-                        if (newEntrust.EntrustBS == EntrustBS.Buy)
+                        if (newEntrust.EntrustBS == EntrustBs.Buy)
                         {
                             MoveUp(index);
                         }
@@ -597,12 +598,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     {
                         // Only a sell on the current grid or a buy on the grid just above it moves
                         // the virtual grid. Fills on other grids change only the totals.
-                        if (index == this.CurrentGrid && newEntrust.EntrustBS == EntrustBS.Sell)
+                        if (index == this.CurrentGrid && newEntrust.EntrustBS == EntrustBs.Sell)
                         {
                             // 当前网格卖单成交 -> 下移
                             MoveDownVirtual(index);
                         }
-                        else if (index == this.CurrentGrid + 1 && newEntrust.EntrustBS == EntrustBS.Buy)
+                        else if (index == this.CurrentGrid + 1 && newEntrust.EntrustBS == EntrustBs.Buy)
                         {
                             // 当前网格上方格子买单成交 -> 上移
                             MoveUpVirtual(index);
@@ -789,7 +790,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         private void OnEntrustBSCyclic()
         {
             // 启动网格时 -> 发送初始委托单
-            if (this.Parameter.StartMode == StartMode.DynamicStart && !this.Parameter.ContinousTrade)
+            if (this.Parameter.StartMode == StartMode.ATLastPrice && !this.Parameter.ContinousTrade)
             {
                 // The starting grid is kept in PrevGrid before the recalculation. When the price
                 // has moved grids since the strategy last ran, the loops below withdraw the orders
@@ -805,8 +806,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                         // When moving down the ladder, each step drops the oldest sell at the top
                         // of the window and the buy just below the old grid. Out-of-range indices
                         // are ignored by WithdrawOne.
-                        WithdrawOne(this.PrevGrid + 1 - this.Parameter.OrderGridCount + i, EntrustBS.Sell);
-                        WithdrawOne(this.PrevGrid + 1 + i, EntrustBS.Buy);
+                        WithdrawOne(this.PrevGrid + 1 - this.Parameter.OrderGridCount + i, EntrustBs.Sell);
+                        WithdrawOne(this.PrevGrid + 1 + i, EntrustBs.Buy);
                     }
                 }
                 else if (this.CurrentGrid < this.PrevGrid)
@@ -815,8 +816,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     int diff = this.PrevGrid - this.CurrentGrid;
                     for (int i = 0; i < diff; i++)
                     {
-                        WithdrawOne(this.PrevGrid + this.Parameter.OrderGridCount - i, EntrustBS.Buy);
-                        WithdrawOne(this.PrevGrid - i, EntrustBS.Sell);
+                        WithdrawOne(this.PrevGrid + this.Parameter.OrderGridCount - i, EntrustBs.Buy);
+                        WithdrawOne(this.PrevGrid - i, EntrustBs.Sell);
                     }
                 }
             }
@@ -828,12 +829,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // CurrentGrid + 1 + i.
             for (int i = 0; i < this.Parameter.OrderGridCount; i++)
             {
-                GridTradeOrder upOrder = CalcPendingEntrust(this.CurrentGrid - i, EntrustBS.Sell);
+                GridTradeOrder upOrder = CalcPendingEntrust(this.CurrentGrid - i, EntrustBs.Sell);
                 if (upOrder != null)
                 {
                     checkOrders.Add(upOrder);
                 }
-                GridTradeOrder downOrder = CalcPendingEntrust(this.CurrentGrid + 1 + i, EntrustBS.Buy);
+                GridTradeOrder downOrder = CalcPendingEntrust(this.CurrentGrid + 1 + i, EntrustBs.Buy);
                 if (downOrder != null)
                 {
                     checkOrders.Add(downOrder);
@@ -864,7 +865,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             double? sellPrice = null; // 卖出价
             foreach (var order in oders)
             {
-                if (order.EntrustBS == EntrustBS.Buy)
+                if (order.EntrustBS == EntrustBs.Buy)
                 {
                     // Collects the highest buy and the lowest sell. A null starting value is
                     // handled by DoubleHelper, and the first order decides the value.
@@ -916,7 +917,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             if (upGrid != null)
             {
                 // 上行挡位价格
-                double upPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.BuyOne);
+                double upPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.BidPrice1);
                 // Bid one at or below the upper grid's DownPrice means price has fallen through
                 // that grid. If the ask check below also passes, the ask price wins.
                 if (DoubleHelper.DoubleLessThanEquals(upPrice, upGrid.DownPrice))
@@ -929,7 +930,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             if (downGrid != null)
             {
                 // 下行挡位价格
-                double downPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.SellOne);
+                double downPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.OfferPrice1);
                 if (DoubleHelper.DoubleGreaterThanEquals(downPrice, downGrid.UpPrice))
                 {
                     flag = true;
@@ -976,8 +977,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             }
             // Withdraws the orders tied to PrevGrid as it was before this call, not the crtGrid
             // just recorded.
-            WithdrawOne(prevGrid, EntrustBS.Sell);
-            WithdrawOne(prevGrid + 1, EntrustBS.Buy);
+            WithdrawOne(prevGrid, EntrustBs.Sell);
+            WithdrawOne(prevGrid + 1, EntrustBs.Buy);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1000,11 +1001,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // grids above leaves the window, and a new buy at the far end and a sell on the filled
             // grid are placed in its place.
             this.CurrentGrid += 1;
-            WithdrawOne(index - this.Parameter.OrderGridCount, EntrustBS.Sell);
+            WithdrawOne(index - this.Parameter.OrderGridCount, EntrustBs.Sell);
 
             // The grid moves and the withdraw happens even outside trading hours. Only new orders
             // are held back.
-            int nowTime = int.Parse(DateTime.Now.ToString(ConstDataFormat.LocalTime));
+            int nowTime = int.Parse(DateTime.Now.ToString(StringConstants.TimeFormat));
             if (nowTime < this.Parameter.BeginTime || nowTime > this.Parameter.EndTime)
             {
                 WriteLog("当前交易时间不在交易时间段 -> 不能下单!", index, HSLogLevel.Warning);
@@ -1013,12 +1014,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
             // 校验网格
             List<GridTradeOrder> checkOrders = new List<GridTradeOrder>();
-            GridTradeOrder upOrder = CalcPendingEntrust(index + this.Parameter.OrderGridCount, EntrustBS.Buy);
+            GridTradeOrder upOrder = CalcPendingEntrust(index + this.Parameter.OrderGridCount, EntrustBs.Buy);
             if (upOrder != null)
             {
                 checkOrders.Add(upOrder);
             }
-            GridTradeOrder downOrder = CalcPendingEntrust(index, EntrustBS.Sell);
+            GridTradeOrder downOrder = CalcPendingEntrust(index, EntrustBs.Sell);
             if (downOrder != null)
             {
                 checkOrders.Add(downOrder);
@@ -1041,9 +1042,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         {
             WriteLog($"做空回移，当前网格{this.CurrentGrid}", index);
             this.CurrentGrid -= 1;
-            WithdrawOne(index + this.Parameter.OrderGridCount, EntrustBS.Buy);
+            WithdrawOne(index + this.Parameter.OrderGridCount, EntrustBs.Buy);
 
-            int nowTime = int.Parse(DateTime.Now.ToString(ConstDataFormat.LocalTime));
+            int nowTime = int.Parse(DateTime.Now.ToString(StringConstants.TimeFormat));
             if (nowTime < this.Parameter.BeginTime || nowTime > this.Parameter.EndTime)
             {
                 WriteLog("当前交易时间不在交易时间段 -> 不能下单!", index, HSLogLevel.Warning);
@@ -1052,12 +1053,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
             // 校验网格
             List<GridTradeOrder> checkOrders = new List<GridTradeOrder>();
-            GridTradeOrder upOrder = CalcPendingEntrust(index - this.Parameter.OrderGridCount, EntrustBS.Sell);
+            GridTradeOrder upOrder = CalcPendingEntrust(index - this.Parameter.OrderGridCount, EntrustBs.Sell);
             if (upOrder != null)
             {
                 checkOrders.Add(upOrder);
             }
-            GridTradeOrder downOrder = CalcPendingEntrust(index, EntrustBS.Buy);
+            GridTradeOrder downOrder = CalcPendingEntrust(index, EntrustBs.Buy);
             if (downOrder != null)
             {
                 checkOrders.Add(downOrder);
@@ -1162,7 +1163,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 }
                 else
                 {
-                    int r = CheckGrid(grid, EntrustBS.Buy, out reason);
+                    int r = CheckGrid(grid, EntrustBs.Buy, out reason);
                     if (r <= 0)
                     {
                         this.WriteLog(reason, cnt, HSLogLevel.Warning);
@@ -1192,7 +1193,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             order.EntrustType = '0';
             order.ExchangeType = this.ExchangeType;
             order.StockCode = this.TradeCode;
-            order.EntrustBS = EntrustBS.Buy;
+            order.EntrustBS = EntrustBs.Buy;
             order.EntrustAmount = amount;
             order.EntrustPrice = entrustPrice;
             this.CheckOrderPriceLimit(order);
@@ -1253,7 +1254,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 }
                 else
                 {
-                    int r = CheckGrid(grid, EntrustBS.Sell, out reason);
+                    int r = CheckGrid(grid, EntrustBs.Sell, out reason);
                     if (r <= 0)
                     {
                         this.WriteLog(reason, cnt, HSLogLevel.Warning);
@@ -1281,7 +1282,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             order.EntrustType = '0';
             order.ExchangeType = this.ExchangeType;
             order.StockCode = this.TradeCode;
-            order.EntrustBS = EntrustBS.Sell;
+            order.EntrustBS = EntrustBs.Sell;
             order.EntrustAmount = amount;
             order.EntrustPrice = entrustPrice;
             this.CheckOrderPriceLimit(order);
@@ -1310,12 +1311,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 return null;
             }
 
-            if (flag == EntrustBS.Buy && grid.BuyOrderAmount > 0)
+            if (flag == EntrustBs.Buy && grid.BuyOrderAmount > 0)
             {
                 WriteLog($"接上下一个网格数{grid.BuyOrderAmount}", index, HSLogLevel.Debug);
                 return null;
             }
-            else if (flag == EntrustBS.Sell && grid.SellOrderAmount > 0)
+            else if (flag == EntrustBs.Sell && grid.SellOrderAmount > 0)
             {
                 WriteLog($"接上下一个网格数{grid.SellOrderAmount}", index, HSLogLevel.Debug);
                 return null;
@@ -1339,16 +1340,16 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             order.EntrustBS = flag;
             order.EntrustAmount = volume;
             // A resting order uses the grid's own edge: buy at DownPrice, sell at UpPrice.
-            order.EntrustPrice = flag == EntrustBS.Buy ? grid.DownPrice : grid.UpPrice;
+            order.EntrustPrice = flag == EntrustBs.Buy ? grid.DownPrice : grid.UpPrice;
             this.CheckOrderPriceLimit(order);
 
             // 载入时网格错误：检查是否已经穿越挡位
-            if (flag == EntrustBS.Buy && DoubleHelper.DoubleGreaterThan(order.EntrustPrice, grid.DownPrice))
+            if (flag == EntrustBs.Buy && DoubleHelper.DoubleGreaterThan(order.EntrustPrice, grid.DownPrice))
             {
                 this.WriteLog($"滑点跳过 ->委托价格{order.EntrustPrice} > 交易价格{grid.DownPrice}", index, HSLogLevel.Debug);
                 return null;
             }
-            else if (flag == EntrustBS.Sell && DoubleHelper.DoubleLessThan(order.EntrustPrice, grid.UpPrice))
+            else if (flag == EntrustBs.Sell && DoubleHelper.DoubleLessThan(order.EntrustPrice, grid.UpPrice))
             {
                 this.WriteLog($"滑点跳过 ->委托价格{order.EntrustPrice} < 交易价格{grid.UpPrice}", index, HSLogLevel.Debug);
                 return null;
@@ -1390,7 +1391,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // The price comes from the order book plus an offset, with the same slippage cap as
             // CalcUpOrder and CalcDownOrder, so the order can trade at once.
             double price = 0.0;
-            if (flag == EntrustBS.Buy)
+            if (flag == EntrustBs.Buy)
             {
                 // 交易价格 -> 买盘价格
                 price = QuoteHelper.GetHandicapPrice(this.Snapshot, this.Parameter.BuyHandicap);
@@ -1451,7 +1452,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             grid.WithdrawFlag = false;
 
             // 更新 - 网格总委托量
-            if (order.EntrustBS == EntrustBS.Buy)
+            if (order.EntrustBS == EntrustBs.Buy)
             {
                 // The amounts are reserved before the order event, so a failure must be rolled
                 // back through UpdateOrderAmountWhenFailed.
@@ -1467,7 +1468,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // 下单
             this.OnEntrust?.Invoke(this, new GridTradeOrderEventArgs(order));
 
-            string msg = order.EntrustBS == EntrustBS.Buy ? "买单" : "卖单";
+            string msg = order.EntrustBS == EntrustBs.Buy ? "买单" : "卖单";
             WriteLog($"{msg}下单{order.EntrustAmount}@{order.EntrustPrice}成功", order.GridIndex);
         }
 
@@ -1532,9 +1533,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             {
                 if (onlyBuy == false)
                 {
-                    WithdrawOne(i, EntrustBS.Sell);
+                    WithdrawOne(i, EntrustBs.Sell);
                 }
-                WithdrawOne(i, EntrustBS.Buy);
+                WithdrawOne(i, EntrustBs.Buy);
             }
         }
 
@@ -1605,7 +1606,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // stack orders.
             if (upGrid != null && upGrid.BuyOrderAmount == 0)
             {
-                double buyPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.BuyOne);
+                double buyPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.BidPrice1);
                 if (DoubleHelper.DoubleLessThanEquals(buyPrice, upGrid.DownPrice))
                 {
                     // When a rebound limit is set, a buy waits until price has bounced at least
@@ -1621,8 +1622,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                         , this.CurrentGrid + 1);
                     // The sell on the current grid is withdrawn before the buy is sent, so the two
                     // do not rest at the same time.
-                    this.WithdrawOne(this.CurrentGrid, EntrustBS.Sell);
-                    GridTradeOrder order = this.CalcMarketableLimitEntrust(this.CurrentGrid + 1, EntrustBS.Buy);
+                    this.WithdrawOne(this.CurrentGrid, EntrustBs.Sell);
+                    GridTradeOrder order = this.CalcMarketableLimitEntrust(this.CurrentGrid + 1, EntrustBs.Buy);
                     if (order != null)
                     {
                         // 报单成功
@@ -1641,7 +1642,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
             if (downGrid != null && downGrid.SellOrderAmount == 0)
             {
-                double sellPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.SellOne);
+                double sellPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, Handicap.OfferPrice1);
                 if (DoubleHelper.DoubleGreaterThanEquals(sellPrice, downGrid.UpPrice))
                 {
                     if (this.Parameter.SellTurn > decimal.Zero && this.Parameter.SellTurn > this.FallWaveInRise)
@@ -1652,8 +1653,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                         return;
                     }
                     this.WriteLog($"触发挂单买一档={sellPrice} 最新价={this.LastPrice}", this.CurrentGrid);
-                    this.WithdrawOne(CurrentGrid + 1, EntrustBS.Buy);
-                    GridTradeOrder order = this.CalcMarketableLimitEntrust(this.CurrentGrid, EntrustBS.Sell);
+                    this.WithdrawOne(CurrentGrid + 1, EntrustBs.Buy);
+                    GridTradeOrder order = this.CalcMarketableLimitEntrust(this.CurrentGrid, EntrustBs.Sell);
                     if (order != null)
                     {
                         // 报单成功
@@ -1692,7 +1693,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                         // PriceCage is a fraction of the last price. Example: last 10.00, cage
                         // 0.02, step 0.01 gives a band of [9.80, 10.20], rounded outward to the
                         // step.
-                        double maxPrice = Utility.Round((double)this.Snapshot.LastPrice * (1 + this.Parameter.PriceCage.Value), this.Parameter.PriceStep, RoundType.Up);
+                        double maxPrice = Utility.Round((double)this.Snapshot.LastPrice * (1 + this.Parameter.PriceCage.Value), this.Parameter.PriceStep, RoundType.Ceiling);
                         double minPrice = Utility.Round((double)this.Snapshot.LastPrice * (1 - this.Parameter.PriceCage.Value), this.Parameter.PriceStep, RoundType.Down);
                         if (DoubleHelper.DoubleGreaterThan(order.EntrustPrice, maxPrice))
                         {
@@ -1791,7 +1792,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         private void CalcSubOrderAmount(int index, char bs, int orderAmount, int businessAmount, double businessBalance)
         {
             GridTradeGrid s = this.TradeGrids[index - 1];
-            if (bs == EntrustBS.Buy)
+            if (bs == EntrustBs.Buy)
             {
                 s.BuyOrderAmount += orderAmount;
                 s.BuyBusinessAmount += businessAmount;
@@ -1844,14 +1845,14 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             msg = string.Empty;
             // The plan amount is rounded up to the lot step. Example: plan 250 with step 100 gives
             // 300.
-            int volume = Utility.Round(grid.PlanAmount, this.Parameter.AmountStep, RoundType.Up);
+            int volume = Utility.Round(grid.PlanAmount, this.Parameter.AmountStep, RoundType.Ceiling);
             if (volume < this.Parameter.MinAmount)
             {
                 msg = $"签到失败{volume} < 最小数{this.Parameter.MinAmount}";
                 return 0;
             }
 
-            if (bs == EntrustBS.Buy)
+            if (bs == EntrustBs.Buy)
             {
                 // Buy limits count resting buys as if they were already held, so a batch of orders
                 // cannot exceed MaxHoldAmount.
@@ -1871,7 +1872,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     return 0;
                 }
             }
-            else if (bs == EntrustBS.Sell)
+            else if (bs == EntrustBs.Sell)
             {
                 if (this.LongHoldAmount - volume - this.SellOrderAmount < this.Parameter.MinHoldAmount)
                 {

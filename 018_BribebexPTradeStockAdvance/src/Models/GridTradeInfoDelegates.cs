@@ -5,6 +5,6 @@ namespace Bribebex.PTrade.Stock.Advance.Models
     /// </summary>
     internal class GridTradeInfoDelegates
     {
-        public delegate void GridTradeInfoHandler(Bribebex.PTrade.Stock.Advance.Models.IGridTradeInfo info, GridTradeInfoArgs args);
+        public delegate void GridTradeInfoHandler(Bribebex.PTrade.Stock.Advance.Models.IGridTradeInfo info, GridTradeOrderEventArgs args);
     }
 }

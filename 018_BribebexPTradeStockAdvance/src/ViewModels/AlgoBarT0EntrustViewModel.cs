@@ -256,7 +256,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (AccountChecked == 0)
                     AlgoBarServiceHelper.HandleAccountChanged(UserType.Secu);
                 else if (AccountChecked == 1)
-                    AlgoBarServiceHelper.HandleAccountChanged(UserType.SecuCredit);
+                    AlgoBarServiceHelper.HandleAccountChanged(UserType.Credit);
 
                 await this.LoadStrategyInfosAsync();
 
@@ -370,7 +370,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             IsAlgoT0HideCredit = SettingService.Read<bool>("IsThsAlgoT0HideCredit");
             if (!IsAlgoT0HideCredit)
             {
-                var needCheckUserType = UserType.SecuCredit;
+                var needCheckUserType = UserType.Credit;
 
                 //优先判断是否需要检查信用账户登录
                 var result = LoginHelper.CheckUser(needCheckUserType);
@@ -1212,7 +1212,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private bool CheckCreditLogin()
         {
-            var needCheckUserType = UserType.SecuCredit;
+            var needCheckUserType = UserType.Credit;
 
             //优先判断是否需要检查信用账户登录
             var result = LoginHelper.CheckUser(needCheckUserType);

@@ -667,7 +667,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             dataTable.Rows.Add(new object[]{ "600570", "nornelia", "SH", 1, 0 });
 
             Exception exception = null;
-            if (FileHelper.ExportCSVFile(dataTable, "篮子模板", ref exception,false,true))
+            if (FileHelper.ExportCSVFile(dataTable, "篮子模板", out exception,false,true))
             {
                 Bribebex.PBOXFAST.Infrastructure.Notification.Success("导出成功");
             }
@@ -705,7 +705,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Any row whose BasketEntrustBsInfo is null makes this line throw.
                 dataTable.Rows.Add(new object[] { item.StockCode, item.StockName, item.ExchangeType,item.BasketEntrustBsInfo.EntrustBS, item.EntrustAmount });
             }
-            if (FileHelper.ExportCSVFile(dataTable, BasketInfo.BasketName, ref exception, false, true))
+            if (FileHelper.ExportCSVFile(dataTable, BasketInfo.BasketName, out exception, false, true))
             {
                 Bribebex.PBOXFAST.Infrastructure.Notification.Success("导出成功");
 

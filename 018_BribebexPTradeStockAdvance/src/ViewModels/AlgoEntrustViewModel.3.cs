@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         #region 初始化界面数据
 
-        protected override async void OnOpened()
+        public override async void OnOpened()
         {
             base.OnOpened();
             IsIdle = false;

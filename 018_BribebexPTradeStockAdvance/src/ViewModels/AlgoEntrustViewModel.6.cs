@@ -53,17 +53,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
                 stocks.Add(reverseStock);
                 var enableAmount = Info.FirstOrDefault(i => i.StockCode == reverseStock.ReportCode).EnableAmount.ToString();
-                if (enableAmount != null && strategyParams.ContainsKey(Resources.Y8ltIpb4hCU(123978)))
+                if (enableAmount != null && strategyParams.ContainsKey(Properties.Resources.Y8ltIpb4hCU(123978)))
                 {
                     // This writes into the caller's shared dictionary, so each stock overwrites
                     // the value left by the previous one before the copy below is taken.
-                    strategyParams[Resources.Y8ltIpb4hCU(123978)] = enableAmount;
+                    strategyParams[Properties.Resources.Y8ltIpb4hCU(123978)] = enableAmount;
                 }
                 // Each request gets its own copy taken after the enable amount is written, so
                 // per-stock split values do not carry over into later stocks' requests.
                 var newStrategyParams = new Dictionary<string, string>(strategyParams);
                 if (EnableAuthBalance)
-                    if (newStrategyParams.TryGetValue(Resources.Y8ltIpb4hCU(123400), out var adviceSchemeAuthBalance))
+                    if (newStrategyParams.TryGetValue(Properties.Resources.Y8ltIpb4hCU(123400), out var adviceSchemeAuthBalance))
                     {
                         // Only the first pair that passes the filter is split. If none passes, the
                         // value is sent unchanged.
@@ -158,9 +158,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The stock count is added only when the key is absent, so a value already supplied is
             // kept. The key is added to the caller's dictionary.
-            if (IsDayTradeJinNaStrategy && !strategyParams.ContainsKey(Resources.Y8ltIpb4hCU(123952)))
+            if (IsDayTradeJinNaStrategy && !strategyParams.ContainsKey(Properties.Resources.Y8ltIpb4hCU(123952)))
             {
-                strategyParams.Add(Resources.Y8ltIpb4hCU(123952), stockInfos.Count.ToString());
+                strategyParams.Add(Properties.Resources.Y8ltIpb4hCU(123952), stockInfos.Count.ToString());
             }
 
             var request = new SchemeOrderRequest(SecuUser)
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (response.HasError)
             {
                 // On error the cached history and count are left unchanged.
-                MessageBox.Error(response.ErrorInfo, Resources.Y8ltIpb4hCU(32376));
+                MessageBox.Error(response.ErrorInfo, Properties.Resources.Y8ltIpb4hCU(32376));
                 return;
             }
 

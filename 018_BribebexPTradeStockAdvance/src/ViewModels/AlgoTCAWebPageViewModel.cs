@@ -12,6 +12,7 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using TORREBEX.Log;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -611,7 +611,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only a None monitor inside its begin/end time window can start. Otherwise the call
             // does nothing.
-            if (DateTime.Now < monitor.ParaTemplate.BeginTime || DateTime.Now > monitor.ParaTemplate.EndTime || monitor.State != MonitorState.None)
+            if (DateTime.Now < monitor.ParaTemplate.BeginTime || DateTime.Now > monitor.ParaTemplate.EndTime || monitor.State != MonitorState.Stop)
             {
                 return;
             }

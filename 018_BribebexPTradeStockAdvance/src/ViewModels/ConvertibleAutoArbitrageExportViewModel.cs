@@ -96,7 +96,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             string fileName = "转债K线分析.csv";
             Exception exception = null;
             // When the export fails without an exception, no message is shown.
-            if (FileHelper.ExportCSVFile(dalaTable, fileName, ref exception, false, true))
+            if (FileHelper.ExportCSVFile(dalaTable, fileName, out exception, false, true))
             {
                 MessageBox.Success("导出成功！");
             }

@@ -179,12 +179,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.SubscribeMessage<EntrustInfoUpdateMessage>(msg =>
             {
                 this.RefreshEntrustInfos();
-            }, msg => msg.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.UserInterface);
+            }, msg => msg.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.UIThread);
 
             base.SubscribeMessage<DealInfoUpdateMessage>(msg =>
             {
                 this.RefreshDealInfos();
-            }, msg => msg.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.UserInterface);
+            }, msg => msg.FundAccount == ((User)this.SecuUser).FundAccount, ThreadOption.UIThread);
         }
 
         private void ToggleMonitoring()

@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             OutputMsg(StockAdvanceStrings.ETFTREND_STARTREADCSV);
             // On failure the helper hands back the exception through exce, whose message is logged
             // before stopping.
-            if (!FileHelper.ImportCSVFile(dt, FileImportPath, ref exce))
+            if (!FileHelper.ImportCSVFile(dt, FileImportPath, out exce))
             {
                 OutputMsg(string.Format(StockAdvanceStrings.ETFTREND_IMPORTCSVERROR, exce.Message));
                 return;

@@ -688,11 +688,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			Exception ex = null;
 			// Both exports are always tried; a message reporting the shared result is shown only
 			// after both have run.
-			bool flag = FileHelper.ExportCSVFile(dataTable, fileFullPath, ref ex, true, true);
+			bool flag = FileHelper.ExportCSVFile(dataTable, fileFullPath, out ex, true, true);
 			DataTable dataTable2 = this.getEntrustInfoDataTable(_etfMonitorInfo);
 			string fileFullPath2 = _exportFilesPath + StringDecryptor.Get(50350) + _etfMonitorInfo.ETFCode + StringDecryptor.Get(52682) + nowTime + StringDecryptor.Get(50436) + nowTime + StringDecryptor.Get(50394);
 			Exception ex2 = null;
-			bool flag2 = FileHelper.ExportCSVFile(dataTable2, fileFullPath2, ref ex2, true, true);
+			bool flag2 = FileHelper.ExportCSVFile(dataTable2, fileFullPath2, out ex2, true, true);
 			bool flag3 = flag && flag2;
 			if (flag3)
 			{

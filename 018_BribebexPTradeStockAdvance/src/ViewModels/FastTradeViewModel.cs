@@ -700,7 +700,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var isCashGroupProp = entrustBS == '1' ? this.IsCashGroupPropBuy : this.IsCashGroupPropSell;
 
             // 普通交易
-            if (splitType == SplitTypeEnum.不拆单 && !isAutoSplit)
+            if (splitType == SplitTypeEnum.NoSplit && !isAutoSplit)
             {
                 if (entrustType.EntrustType == '0')
                 {

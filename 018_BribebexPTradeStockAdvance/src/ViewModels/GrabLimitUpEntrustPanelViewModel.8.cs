@@ -225,7 +225,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // A single order is sent only when splitting is off and no basket is initialized. An
             // initialized basket forces the split path even with NotSplit.
-            if (splitType == SplitTypeEnum.NotSplit && !this.IsBasketInitialized)
+            if (splitType == SplitTypeEnum.NoSplit && !this.IsBasketInitialized)
             {
                 return await this.DoEntrust(entrustBS);
             }

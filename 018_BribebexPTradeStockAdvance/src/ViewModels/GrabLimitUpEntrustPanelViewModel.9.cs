@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // When neither panel has focus, the shortcut does nothing.
             if (FocusedPanel == FocusedPanel.Buy)
             {
-                if (FocusedElement == FocusedElement.BuyEntrustAmount)
+                if (FocusedElement == FocusedElement.EntrustAmountBuy)
                 {
                     // '1' asks for the buy-side suggestion and '2' below for the sell-side one,
                     // matching the entrustBS codes used by BatchEntrust.
@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (FocusedPanel == FocusedPanel.Sell)
             {
-                if (FocusedElement == FocusedElement.SellEntrustAmount)
+                if (FocusedElement == FocusedElement.EntrustAmountSell)
                 {
                     await GetStockEntrustSuggest('2');
                 }

@@ -379,7 +379,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool IsSplit(char entrustBS)
         {
             var splitType = entrustBS == '1' ? SplitTypeBuy : SplitTypeSell;
-            var mode = this.UseCredit ? SplitModeEnum.Margin : SplitModeEnum.Normal;
+            var mode = this.UseCredit ? SplitModeEnum.MarginSplit : SplitModeEnum.SecuSplit;
             var stockType = entrustBS == '1' ? StockTypeBuy : StockTypeSell;
             var exchangeType = entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
             var entrustProp = entrustBS == '1' ? EntrustPropBuy : EntrustPropSell;

@@ -19,17 +19,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private static Dictionary<Handicap, string> secuHandicaps = new Dictionary<Handicap, string>
         {
-            { Handicap.Diy1, "买一价" },
-            { Handicap.Diy7, "卖一价" },
-            { Handicap.Diy8, "卖二价" },
-            { Handicap.Diy9, "卖三价" },
-            { Handicap.Diy10, "卖四价" },
-            { Handicap.Diy11, "卖五价" },
-            { Handicap.Diy12, "卖六价" },
-            { Handicap.Diy13, "卖七价" },
-            { Handicap.Diy14, "卖八价" },
-            { Handicap.Diy15, "卖九价" },
-            { Handicap.Diy16, "卖十价" }
+            { Handicap.BidPrice1, "买一价" },
+            { Handicap.OfferPrice1, "卖一价" },
+            { Handicap.OfferPrice2, "卖二价" },
+            { Handicap.OfferPrice3, "卖三价" },
+            { Handicap.OfferPrice4, "卖四价" },
+            { Handicap.OfferPrice5, "卖五价" },
+            { Handicap.OfferPrice6, "卖六价" },
+            { Handicap.OfferPrice7, "卖七价" },
+            { Handicap.OfferPrice8, "卖八价" },
+            { Handicap.OfferPrice9, "卖九价" },
+            { Handicap.OfferPrice10, "卖十价" }
         };
 
         public static Dictionary<Handicap, string> SecuHandicaps
@@ -612,8 +612,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 OrderAmountFactor = 1;
                 OrderGridCount = 1;
 
-                BuyHandicap = Handicap.Diy11;
-                SellHandicap = Handicap.Diy12;
+                BuyHandicap = Handicap.OfferPrice5;
+                SellHandicap = Handicap.OfferPrice6;
 
                 IsCredit = false;
                 CreditTradeDirection = CreditTradeDirection.Collateral;
@@ -781,7 +781,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitData()
         {
             // If no limit is saved, at most 100 securities can be added at a time.
-            addLimit = ConfigHelper.Read(SystemGridKey, GridTradeWindowViewModel.GridAddLimitKey, 100, false);
+            addLimit = ConfigHelper.Read(SystemGridKey, GridAddLimitKey, 100, false);
             IsMultiplex = ConfigHelper.Read(SystemGridKey, JsonKey, true);
             InitPriceType = ConfigHelper.Read<InitPriceType>(SystemGridKey, InitPriceTypeKey);
             InitPrice = ConfigHelper.Read<double>(SystemGridKey, InitPriceKey);
@@ -803,9 +803,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             OrderGridCount = ConfigHelper.Read(SystemGridKey, OrderGridCountKey, 1);
             StartMode = ConfigHelper.Read<StartMode>(SystemGridKey, StartModeKey);
             SlippageLimit = ConfigHelper.Read<int?>(SystemGridKey, SlippageLimitKey);
-            BuyHandicap = ConfigHelper.Read(SystemGridKey, BuyHandicapKey, Handicap.Diy11);
+            BuyHandicap = ConfigHelper.Read(SystemGridKey, BuyHandicapKey, Handicap.OfferPrice5);
             BuyHandicapOffset = ConfigHelper.Read<int>(SystemGridKey, BuyHandicapOffsetKey);
-            SellHandicap = ConfigHelper.Read(SystemGridKey, SellHandicapKey, Handicap.Diy12);
+            SellHandicap = ConfigHelper.Read(SystemGridKey, SellHandicapKey, Handicap.OfferPrice6);
             SellHandicapOffset = ConfigHelper.Read<int>(SystemGridKey, SellHandicapOffsetKey);
 
             BuyTurn = ConfigHelper.Read<decimal>(SystemGridKey, BuyTurnKey);
@@ -1120,7 +1120,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return false;
             }
             // Cycle mode needs at least one grid per cycle.
-            if (OrderMode == OrderMode.Cycle && OrderGridCount <= 0)
+            if (OrderMode == OrderMode.TriggerOrder && OrderGridCount <= 0)
             {
                 msg = "递增或递减幅度最少也要循环1次";
                 return false;
@@ -1247,7 +1247,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // By shares the default is the minimum order size. By balance the default is 10000 in
             // money.
-            if (OrderAmountMode == OrderAmountMode.Stock)
+            if (OrderAmountMode == OrderAmountMode.Amount)
             {
                 OrderAmountValue = MinAmount;
             }
@@ -1538,7 +1538,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // value 100 and factor 100 give 100, 200, 300 for grids 1 to 3. In Balance mode
                 // the sum is an amount of money, which is divided by the grid's lower price.
                 var addAmount = OrderAmountFactor * (index - 1);
-                if (OrderAmountMode == OrderAmountMode.Stock)
+                if (OrderAmountMode == OrderAmountMode.Amount)
                 {
                     result = (int)Math.Round(this.OrderAmountValue + addAmount);
                 }
@@ -1553,7 +1553,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // with factor 2 and value 100 gives 100, 200, 400. InvertedPyramid with factor 0.5
                 // gives 100, 50, 25.
                 double pow = Math.Pow(OrderAmountFactor, index - 1);
-                if (OrderAmountMode == OrderAmountMode.Stock)
+                if (OrderAmountMode == OrderAmountMode.Amount)
                 {
                     result = (int)Math.Round(OrderAmountValue * pow);
                 }

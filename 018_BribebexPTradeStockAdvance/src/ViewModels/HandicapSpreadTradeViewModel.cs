@@ -206,11 +206,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.Parameter = parameter;
         }
 
-        protected override async Task InitData()
-        {
-            await base.InitData();
-        }
-
         protected override void SetParameter()
         {
             var viewModel = new HandicapSpreadTradeConfigViewModel(_parameter);

@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             //信用端 && ETF:已确认所有融资融券券商都不支持
             if (!this.IsSupportCrdtEntrustSplit
-                && this.Parameter.SplitType != SplitTypeEnum.NotSplit
+                && this.Parameter.SplitType != SplitTypeEnum.NoSplit
                 && SweepType.EntrustType != '0')
             {
                 MessageBox.Warn("信用端 && ETF：已确认所有融资融券券商都不支持", "错误");

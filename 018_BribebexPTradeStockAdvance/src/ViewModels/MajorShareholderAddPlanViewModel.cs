@@ -145,7 +145,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (!IsValidCode)
             {
-                MessageBox.Warn(Resources.InvalidSecurityCode, Resources.Warmprompt);
+                MessageBox.Warn(Properties.Resources.InvalidSecurityCode, Properties.Resources.Warmprompt);
                 FocusedElement = FocusedElement.QuoteControl;
                 return false;
             }
@@ -156,14 +156,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (HoldingChangePlanInfo.PlanAmount == 0)
             {
-                MessageBox.Warn(Resources.InputPlanAmount, Resources.Warmprompt);
+                MessageBox.Warn(Properties.Resources.InputPlanAmount, Properties.Resources.Warmprompt);
                 FocusedElement = FocusedElement.PlanAmountInput;
                 return false;
             }
             // The period must be ordered, and neither end may be before today.
             if (BeginDate.Date > EndDate.Date || (BeginDate.Date < DateTime.Now.Date || EndDate.Date < DateTime.Now.Date))
             {
-                MessageBox.Warn(Resources.InputExecutionPeriod, Resources.Warmprompt);
+                MessageBox.Warn(Properties.Resources.InputExecutionPeriod, Properties.Resources.Warmprompt);
                 return false;
             }
 
@@ -178,7 +178,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         a.ExchangeType == HoldingChangePlanInfo.ExchangeType &&
                         a.StockCode == HoldingChangePlanInfo.StockCode).Count == 0)
             {
-                MessageBox.Warn(Resources.UnableToReduceHoldings,Resources.Warmprompt);
+                MessageBox.Warn(Properties.Resources.UnableToReduceHoldings,Properties.Resources.Warmprompt);
                 return false;
             }
             return true;

@@ -87,17 +87,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // its own warning.
                     if (StockCodeAddInfos.Any(s => s.StockCode == snapshot.ProdCode && s.StockName == snapshot.Name))
                     {
-                        MessageBox.Warn(Resources.ThisStockInTheList, Resources.Warmprompt);
+                        MessageBox.Warn(Properties.Resources.ThisStockInTheList, Properties.Resources.Warmprompt);
                         return;
                     }
                     if (_buyPoolInfos.Any(s => s.StockCode == snapshot.ProdCode && s.StockName == snapshot.Name))
                     {
-                        MessageBox.Warn(Resources.ListIncrease, Resources.Warmprompt);
+                        MessageBox.Warn(Properties.Resources.ListIncrease, Properties.Resources.Warmprompt);
                         return;
                     }
                     if (_sellPoolInfos.Any(s => s.StockCode == snapshot.ProdCode && s.StockName == snapshot.Name))
                     {
-                        MessageBox.Warn(Resources.ListReduce, Resources.Warmprompt);
+                        MessageBox.Warn(Properties.Resources.ListReduce, Properties.Resources.Warmprompt);
                         return;
                     }
                     

@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only a credit-user login with a known credit user re-reads the node type and
             // rebuilds the account list.
-            if (notify.UserType == UserType.Cre && CreUser != null)
+            if (notify.UserType == UserType.Credit && CreUser != null)
             {
                 this.CreNodeType = ((User)CreUser).NodeType;
 

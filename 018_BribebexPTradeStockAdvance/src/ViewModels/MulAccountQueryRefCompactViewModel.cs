@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // On error the existing list is kept and only the message is shown.
             if (retResult.HasError)
             {
-                MessageBox.Error(retResult.ErrorInfo, Resources.RefInfoQuery);
+                MessageBox.Error(retResult.ErrorInfo, Properties.Resources.RefInfoQuery);
                 return;
             }
 
@@ -125,11 +125,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (result.HasError)
             {
-                MessageBox.Error(result.ErrorInfo, Resources.RefInfoQuery);
+                MessageBox.Error(result.ErrorInfo, Properties.Resources.RefInfoQuery);
                 return;
             }
 
-            MessageBox.Success(string.Format(Resources.RefApplyExtResult, result.Response.RefpreapplyId), Resources.Prompt);
+            MessageBox.Success(string.Format(Properties.Resources.RefApplyExtResult, result.Response.RefpreapplyId), Properties.Resources.Prompt);
 
             // Reloads after a successful application so the contract list reflects it; it is not
             // reached on error.

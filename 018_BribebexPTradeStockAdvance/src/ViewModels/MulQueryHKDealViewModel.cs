@@ -119,8 +119,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             await OnRefresh();
             // Timer updates are handled only for the fund account selected at the time each
             // message arrives, and the handler runs on the UI thread.
-            SubscribeMessage<TimingUpdateMessage>(OnRestoreQueryTiming, m => m.FundAccount == CurrAccountInfo?.SecuUser.FundAccount, ThreadOption.UIThreadAsync);
-            SubscribeMessage<InitDataMessage>(OnTradeInit, null, ThreadOption.UIThreadAsync);
+            SubscribeMessage<TimingUpdateMessage>(OnRestoreQueryTiming, m => m.FundAccount == CurrAccountInfo?.SecuUser.FundAccount, ThreadOption.UIThread);
+            SubscribeMessage<InitDataMessage>(OnTradeInit, null, ThreadOption.UIThread);
         }
 
         /// <summary>

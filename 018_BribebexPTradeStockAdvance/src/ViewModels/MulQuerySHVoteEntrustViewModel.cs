@@ -152,8 +152,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.RegisterMessages();
             // Login data reloads without a pop-up, so an error from this automatic refresh stays
             // silent. An explicit query still shows errors.
-            this.SubscribeMessage<InitDataMessage>(OnInitDataMessage, null, ThreadOption.UiThread);
-            this.SubscribeMessage<VoteMessage>(OnVoteMessage, null, ThreadOption.UiThread);
+            this.SubscribeMessage<InitDataMessage>(OnInitDataMessage, null, ThreadOption.UIThread);
+            this.SubscribeMessage<VoteMessage>(OnVoteMessage, null, ThreadOption.UIThread);
         }
 
         /// <summary>

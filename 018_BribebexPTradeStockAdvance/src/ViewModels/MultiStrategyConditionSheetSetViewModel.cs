@@ -219,7 +219,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     else if (FocusedElement == FocusedElement.DeadLineTextBox)
                     {
-                        FocusedElement = FocusedElement.OK;
+                        FocusedElement = FocusedElement.Ok;
 
                         args.Handled = true;
                     }

@@ -269,7 +269,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		    EntrustPropsBuy=GetEntrustProps("ENTRUST_PROP_BUY","CASH_GROUP_PROP_BUY").GoObservableCollection();
 		    EntrustPropsSell=GetEntrustProps("ENTRUST_PROP_BUY","CASH_GROUP_PROP_BUY").GoObservableCollection();
 		    FocusedPanel=FocusedPanel.Buy;
-		    FocusedElement=FocusedElement.BuyStockCode;
+		    FocusedElement=FocusedElement.StockCodeBuy;
 		    IsStockCodeRelation=true;
 		    EntrustAmountBuyInterval=TradeHelper.GetAmountStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType,string.Empty);
 		    EntrustPriceBuyInterval=TradeHelper.GetPriceStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType);

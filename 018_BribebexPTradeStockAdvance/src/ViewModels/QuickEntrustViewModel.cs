@@ -588,7 +588,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private FocusedElement DefaultBuyFocus()
 		{
-			return FocusedElement.BuyStockCode;
+			return FocusedElement.StockCodeBuy;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -604,7 +604,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private FocusedElement DefaultSellFocus()
 		{
-			return FocusedElement.SellStockCode;
+			return FocusedElement.StockCodeSell;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var reply = await TradeHandle(entrustBs, count);
             if (reply.HasError)
             {
-                MessageBox.Error(reply.ErrorInfo, Resources.ErrorInformation);
+                MessageBox.Error(reply.ErrorInfo, Properties.Resources.ErrorInformation);
             }
             else
             {

@@ -590,7 +590,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // '2' sell) and quantity.
             dt.Rows.Add(new object[] { "000001", "平安银行", "1", "1", "100" });
             Exception ex = null;
-            if (FileHelper.ExportCSVFile(dt, "示例模版.csv", ref ex, false)) Notification.Success("导出CSV成功！");
+            if (FileHelper.ExportCSVFile(dt, "示例模版.csv", out ex, false)) Notification.Success("导出CSV成功！");
             else
             {
                 if (ex != null) Notification.Error(string.Format("导出CSV失败，错误信息：{0}", ex.Message));

@@ -555,7 +555,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // Credit modes are those ordered after SecuSell in the enum. Splitting them is
                     // blocked when the terminal config does not allow credit splits.
-                    if (!this.IsSupportCrdtEntrustSplit && this.SplitType != SplitTypeEnum.No && this.EntrustMode > SwerveEntrustMode.SecuSell)
+                    if (!this.IsSupportCrdtEntrustSplit && this.SplitType != SplitTypeEnum.NoSplit && this.EntrustMode > SwerveEntrustMode.SecuSell)
                     {
                         MessageBox.Info("信用账户不支持委托拆分", "友情提示");
                         return;
@@ -591,7 +591,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     if (modedel.ExchangeType == "1"
                         || modedel.ExchangeType == "3")
                     {
-                        modedel.SplitType = SplitTypeEnum.No;
+                        modedel.SplitType = SplitTypeEnum.NoSplit;
                     }
 
                     // PriceTwo starts at PriceOne, so the first tick beyond PriceOne counts as a
@@ -938,7 +938,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         var login = IoC.Get<IBoot>(SettingService.Read<string>("LoginView"));
                         login.IsFirst = false;
-                        login.SetOption(UserType.Creditor);
+                        login.SetOption(UserType.Credit);
                         this.WindowManager.ShowDialog(login);
                     }
                 });
@@ -964,7 +964,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             QueryStockEntrust = Bribebex.WPF.Core.IoC.Get<IQueryPlugin>("QueryStockEntrust");
             QueryStockDeal = Bribebex.WPF.Core.IoC.Get<IQueryPlugin>("QueryStockDeal");
 
-            this.SplitType = SplitTypeEnum.No;           
+            this.SplitType = SplitTypeEnum.NoSplit;           
             this.EnableSpit = true;
             this.EntrustMode = SwerveEntrustMode.SecuBuy;
             this.IsSupportSecuEntrustSplit = TradeHelper.GetTerminalConfig(1002);
@@ -1052,7 +1052,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     this.AddCreditPlugins();
                 });
-            }, msg => msg.UserType == UserType.Creditor);
+            }, msg => msg.UserType == UserType.Credit);
         }
         #endregion
 
@@ -1623,11 +1623,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 node = this.CreUser.NodeType;
             }
-            var autoSplit = TradeHelper.IsAutoSplit(_swerveTradeInfo.SplitType, SplitModeEnum.BatchEntrust, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, node);
+            var autoSplit = TradeHelper.IsAutoSplit(_swerveTradeInfo.SplitType, SplitModeEnum.BatchSplit, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, node);
 
             // A single order goes out only when no split is configured and the automatic split
             // check also says no. Otherwise the amount is divided into child orders.
-            if (_swerveTradeInfo.SplitType == SplitTypeEnum.No && autoSplit == false)
+            if (_swerveTradeInfo.SplitType == SplitTypeEnum.NoSplit && autoSplit == false)
             {
                 _swerveTradeInfo.EntrustPrice = entrustPrice;
                 _swerveTradeInfo.RequestId = RequestId.New();
@@ -1640,7 +1640,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var amountList = TradeHelper.GetSplitAmountList(_swerveTradeInfo.SplitType, SplitModeEnum.BatchEntrust, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, false, node);
+                var amountList = TradeHelper.GetSplitAmountList(_swerveTradeInfo.SplitType, SplitModeEnum.BatchSplit, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, false, node);
                 for (int i = 0; i < amountList.Count; i++)
                 {
                     // Each child order is a separate SwerveTradeInfo with its own request ID.

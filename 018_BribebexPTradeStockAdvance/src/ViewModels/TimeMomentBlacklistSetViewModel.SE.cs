@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         DataTable dtFromCSV = new DataTable();
                         Exception importException = null;
-                        if (!FileHelper.ImportCSVFile(dtFromCSV, dialog.FileName, ref importException))
+                        if (!FileHelper.ImportCSVFile(dtFromCSV, dialog.FileName, out importException))
                         {
                             this.IsIdle = true;
                             MessageBox.Error(importException.Message, "错误");

@@ -734,7 +734,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Exception ex = null;
             // The template is written next to the executable, replacing any existing file of that
             // name. A failure that sets no exception shows no message.
-            if (FileHelper.ExportCSVFile(dtTemp, AppDomain.CurrentDomain.BaseDirectory + "\\产品代码导入模版.csv", ref ex, false, true))
+            if (FileHelper.ExportCSVFile(dtTemp, AppDomain.CurrentDomain.BaseDirectory + "\\产品代码导入模版.csv", out ex, false, true))
             {
                 Bribebex.PBOXFAST.Infrastructure.Notification.Success("导出成功");
             }

@@ -489,15 +489,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return requestId;
         }
 
-        protected async Task<Reply<EnableBuyQryResponse>> QueryMaxEntrustAmount(
-            TimeMomentumEntrustInfo entrustInfo,
-            CreUser creUser,
-            char entrustType)
-        {
-            return await TradeHelper.QueryMarginMaxEntrustAmount(creUser, entrustInfo.ExchangeType, entrustInfo.StockCode,
-                entrustInfo.EntrustPrice, (char)PriceTypeRule.ActPrice, entrustType, '1');
-        }
-
         private void WithdrawEntrust(TimeMomentWithdrawInfo task)
         {
             if (task.User is SecuUser)

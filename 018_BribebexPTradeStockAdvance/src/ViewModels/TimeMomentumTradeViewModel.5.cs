@@ -240,27 +240,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// 加载完成
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        protected override async void OnOpened()
-        {
-            base.OnOpened();
-            // The query plugins and commands are set up before any user is registered, so that
-            // they already exist when data from a registration arrives.
-            Plugins.Add(QueryPosition);
-            Plugins.Add(QueryStockEntrust);
-            Plugins.Add(QueryStockDeal);
-            InitViewModelCommand();
-            foreach (var item in SecuUsers)
-            {
-                // Users are registered one after another. Because the method is async void, an
-                // exception here is not returned to the caller.
-                await DataService.RegisterUser(item);
-            }
-        }
-
-        /// <summary>
         /// 选择证券切换
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -494,7 +494,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         /// <param name="type"></param>
         /// <param name="tradeId"></param>
         /// <returns></returns>
-        QuantizationApiResult<TradeTemplateStatusInfo> TradeTemplateStatusQuery(string type, string tradeId);
+        QuantizationApiResult<TradeTemplateStatusInfo> TradeTemplateStatusQuery(string type, string tradeId = null);
 
         /// <summary>
         /// 模板化参数文件创建

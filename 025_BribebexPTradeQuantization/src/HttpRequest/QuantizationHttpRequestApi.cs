@@ -30,9 +30,9 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             m_domain = QuantizationStatic.Server;
             m_cookies = QuantizationStatic.SvrContainer;
             m_userId = QuantizationStatic.UserName;
-            // Relogin runs on every QuantizationReLoginMessage, so the service keeps receiving
+            // OnQuantizationReLogin runs on every QuantizationReLoginMessage, so the service keeps receiving
             // those messages for as long as the aggregator holds the subscription.
-            IoC.Get<IEventAggregator>(string.Empty).GetEvent<PubSubEvent<QuantizationReLoginMessage>>().Subscribe(Relogin);
+            IoC.Get<IEventAggregator>(string.Empty).GetEvent<PubSubEvent<QuantizationReLoginMessage>>().Subscribe(OnQuantizationReLogin);
         }
 
         List<Cookie> GetAllCookies(CookieContainer c)

@@ -8,6 +8,9 @@ namespace Bribebex.PTrade.Quantization.Models
     [Serializable]
     public class QuantizationApiResultEx
     {
+        public const string STATUS_OK = "success";
+        public const string STATUS_ERROR = "failed";
+
         public QuantizationApiResultEx() { }
 
         public QuantizationApiResultEx(string status, string message)

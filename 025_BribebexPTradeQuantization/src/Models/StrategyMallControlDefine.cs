@@ -12,6 +12,7 @@ namespace Bribebex.PTrade.Quantization.Models
         Checkbox,
         Input,
         MultiSelect,
-        Stock
+        Stock,
+        Default
     }
 }

@@ -46,5 +46,41 @@ namespace Bribebex.PTrade.Quantization.Properties {
         resourceCulture = value;
       }
     }
+    
+    internal static string KM_TestSettingSaveSuccessful {
+      get {
+        return ResourceManager.GetString("KM_TestSettingSaveSuccessful", resourceCulture);
+      }
+    }
+    
+    internal static string KM_WindowTitle {
+      get {
+        return ResourceManager.GetString("KM_WindowTitle", resourceCulture);
+      }
+    }
+    
+    internal static string QM_SaveQuantitativeOperationsFailed {
+      get {
+        return ResourceManager.GetString("QM_SaveQuantitativeOperationsFailed", resourceCulture);
+      }
+    }
+    
+    internal static string QM_WQuantFQTypeIsEmpty {
+      get {
+        return ResourceManager.GetString("QM_WQuantFQTypeIsEmpty", resourceCulture);
+      }
+    }
+    
+    internal static string UCFLogMedelNameSimple {
+      get {
+        return ResourceManager.GetString("UCFLogMedelNameSimple", resourceCulture);
+      }
+    }
+    
+    internal static string 刷新失败 {
+      get {
+        return ResourceManager.GetString("刷新失败", resourceCulture);
+      }
+    }
   }
 }

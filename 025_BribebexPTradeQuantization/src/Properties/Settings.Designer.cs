@@ -13,5 +13,14 @@ namespace Bribebex.PTrade.Quantization.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("System/Quantization/PythonZipCrcCode")]
+        public string PythonZipCrcCode {
+            get {
+                return ((string)(this["PythonZipCrcCode"]));
+            }
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Quantization.Services
         /// </summary>
         public static void QueryWQuantBackTestSettingInfos()
         {
-            QuantizationApiResult<string> result = QuantizationStatic.GetApi().WQuantQuery("basic.get", "basic.get", null);
+            Models.QuantizationApiResult<string> result = QuantizationStatic.GetApi().WQuantQuery("basic.get", "basic.get", null);
 
             // A non-zero ErrorNo leaves the list as it was before the call.
             if (result.ErrorNo == 0)
@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Quantization.Services
             string strPra = JsonConvert.SerializeObject(newPra);
 
             // 修改
-            QuantizationApiResult result = QuantizationStatic.GetApi().WQuantModify("basic.get", strPra);
+            Models.QuantizationApiResult result = QuantizationStatic.GetApi().WQuantModify("basic.get", strPra);
 
             if (result.ErrorNo != 0)
             {

@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			ConfigItem item = base.Global.SystemConfig.GetItem("经典回测周期");
 			if (item != null)
 			{
-				ConfigItem[] items = item.Items;
+				List<ConfigItem> items = item.Items;
 				foreach (ConfigItem configItem2 in items)
 				{
 					_frequencyNames.Add(configItem2.Key, configItem2.Name);
@@ -479,7 +479,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				{
 					if (businessTypeItem != null)
 					{
-						ConfigItem[] items = businessTypeItem.Items;
+						List<ConfigItem> items = businessTypeItem.Items;
 						foreach (ConfigItem configItem in items)
 						{
 							QuantizationKeyValue item2 = new QuantizationKeyValue

@@ -394,7 +394,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             try
             {
-                var list = QuoteHelper.GetKlineByRange(prodCode, marketCode, date, date, period: KLinePeriod.Period1Day, recoveryMode: RightRecoveryMode.ForwardAdjusted);
+                var list = QuoteHelper.GetKlineByRange(prodCode, marketCode, date, date, period: KLinePeriod.Period1Day, mode: RightRecoveryMode.ForwardAdjusted);
                 if (list != null && list.Count == 1)
                 {
                     // The value returned as the "open" is the day bar's LowPrice; any result other

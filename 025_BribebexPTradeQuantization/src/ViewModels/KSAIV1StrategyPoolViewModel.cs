@@ -10,6 +10,7 @@ using Bribebex.WPF.Core;
 using Bribebex.WPF.Controls;
 using Bribebex.PTrade.Quantization.Models;
 using Bribebex.PBOXFAST.Infrastructure;
+using LocalSystemConfig = Bribebex.Core.ConfigItem;
 using System.IO;
 using System.Collections.ObjectModel;
 using Bribebex.PTrade.Quantization.HttpRequest;

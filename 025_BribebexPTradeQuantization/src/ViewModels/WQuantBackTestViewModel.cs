@@ -662,7 +662,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         //定时下载回测详情
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnTimeBackTestTask(object o)
+        private void OnTimeBackTestTask(object state)
         {
             // Both the timer callback and LoadMoreFunction share IsIdle as a busy flag. If a poll
             // or a load is still running, this tick is not dropped; it is re-armed for 3 s later,

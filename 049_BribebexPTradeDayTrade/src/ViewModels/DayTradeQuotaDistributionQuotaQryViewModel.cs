@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
             {
                 Source = this,
                 GroupId = GroupId,
-                PluginType = DayTradePluginType.QuotaDistribution, //手动调整额度
+                PluginType = DayTradePluginType.QuotaDistributionTrade, //手动调整额度
                 PluginAction = PluginAction.ManualQuota,
                 Param = data
             };

@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         /// </summary>
         public AppVersionViewModel()
         {
-            AppName = SettingService.Read<string>(Bribebex.PTrade.Shell.S_APP_NAME);
+            AppName = SettingService.Read<string>(Bribebex.PTrade.Shell.ConstantLocal.S_APP_NAME);
             AppVersion = AppEnvironment.AppVersion;
             OSVersion = AppEnvironment.OSVersion;
             HostName = AppEnvironment.HostName;

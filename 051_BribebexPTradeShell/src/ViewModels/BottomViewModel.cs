@@ -690,7 +690,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             // The whole bar decides its level from code "000001" alone. Anything the adapter
             // reports other than Level2 is treated as Level1.
             var qLevel = QuaberixContext.QuoteAdapter.GetQuoteLevel("000001");
-            if (qLevel != QuoteLevel.Level2)
+            if (qLevel != (int)QuoteLevel.Level2)
             {
                 return true;
             }
@@ -760,7 +760,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
             Exception ex = null;
             DataTable dtCsv = new DataTable();
-            if (!FileHelper.ImportCSVFile(dtCsv, F3Path, ref ex))
+            if (!FileHelper.ImportCSVFile(dtCsv, F3Path, out ex))
             {
                 LogHelper.LogError($"数据读取失败,原因:{ex.Message}");
                 return;

@@ -9,7 +9,6 @@ using QUABERIX.Component.Community;
 using QUABERIX.Component.Quote;
 using QUABERIX.Core;
 using QUABERIX.Tool.SimulateTradeTool;
-using QUABERIX.Tool.SimulateTradeTool.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

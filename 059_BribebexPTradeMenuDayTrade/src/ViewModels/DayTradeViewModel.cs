@@ -177,7 +177,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
             // 打开窗口
             WindowManager.ShowWindow(plugin);
 
-            if (pluginType == DayTradePluginType.Entrust)
+            if (plugin.IsTradePlugin())
             {
                 // Opening an entrust window republishes the relation message so linked views learn
                 // about the group and current entrust plugin.

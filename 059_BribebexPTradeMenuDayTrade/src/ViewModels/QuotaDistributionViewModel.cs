@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
 
         private void QryOmissiveEntrust()
         {
-            var v = IoC.Get<IDayTradePlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.OmissiveEntrustQueryWindow));
+            var v = IoC.Get<IDayTradePlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.QuotaDistributionOmissiveEntrustQry));
             WindowManager.ShowDialog(v);
             // ShowDialog blocks until the dialog closes, so the refresh picks up whatever was done
             // in the dialog.
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
 
         private void ExportHisQuotaFile()
         {
-            var v = IoC.Get<IDayTradePlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.ExportHisQuotaQueryWindow));
+            var v = IoC.Get<IDayTradePlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.QuotaDistributionHisQuotaExport));
             WindowManager.ShowDialog(v);
         }
 
@@ -136,9 +136,9 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         /// </summary>
         protected override void InitPlugins()
         {
-            EntrustPlugin = IoC.Get<IDayTradeEntrustPlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.QuotaDistributionEntrustView));
-            QuotaQryPlugin =IoC.Get<IDayTradeQueryPlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.QuotaDistributionQueryView));
-            PositionQryPlugin = IoC.Get<IDayTradeQueryPlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.PositionView));
+            EntrustPlugin = IoC.Get<IDayTradeEntrustPlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.QuotaDistributionTrade));
+            QuotaQryPlugin =IoC.Get<IDayTradeQueryPlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.QuotaDistributionQuotaQry));
+            PositionQryPlugin = IoC.Get<IDayTradeQueryPlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.QuotaDistributionPositionQry));
             IDayTradeQueryPlugin minutePlugin = IoC.Get<IDayTradeQueryPlugin>("MiniTradeWindowViewModel");
             IDayTradeQueryPlugin priceCheckPlugin = IoC.Get<IDayTradeQueryPlugin>("PriceCheckWindowViewModel");
             Plugins.Add(minutePlugin);
@@ -156,7 +156,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
             // unhandled so they reach the focused control.
             if (pluginId != default(char))
             {
-                SwitchTradeView(DayTradePluginType.QuotaDistributionView, pluginId);
+                SwitchTradeView(DayTradePluginType.QuotaDistributionTrade, pluginId);
                 args.Handled = true;
             }
         }
@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
 
             if (msg.PluginAction == PluginAction.Active)  //切换子窗口
             {
-                SwitchTradeView(DayTradePluginType.QuotaDistributionView, msg.PluginId);
+                SwitchTradeView(DayTradePluginType.QuotaDistributionTrade, msg.PluginId);
             }
             //关闭子窗口
             else if (msg.PluginAction == PluginAction.Close)
@@ -195,7 +195,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
                 }
                 // With no id, SwitchTradeView activates the first remaining opened window. If none
                 // are left, nothing is activated.
-                SwitchTradeView(DayTradePluginType.QuotaDistributionView);
+                SwitchTradeView(DayTradePluginType.QuotaDistributionTrade);
             }
             //打开子窗口
             else if (msg.PluginAction == PluginAction.Open)
@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         /// </summary>
         /// <param name="pluginType">插件类型</param>
         /// <param name="pluginId">插件Id</param>
-        protected override void SwitchTradeView(DayTradePluginType pluginType = DayTradePluginType.QuotaDistributionView, int pluginId = -1)
+        protected override void SwitchTradeView(DayTradePluginType pluginType = DayTradePluginType.QuotaDistributionTrade, int pluginId = -1)
         {
             lock (PluginLocker)
             {

@@ -205,5 +205,29 @@ namespace Bribebex.TradeApi
         public const string WithdrawAmount = "withdraw_amount";
         public const string WithdrawNo = "withdraw_no";
         public const string WT_USER_TOKEN = "wt_user_token";
+        public const string ContractType = "contract_type";
+        public const string Contractcode = "contractcode";
+        public const string Contractcodename = "contractcodename";
+        public const string Contracttype = "contracttype";
+        public const string DropProfit = "drop_profit";
+        public const string EntrustBS = "entrust_bs";
+        public const string Exchangetype = "exchangetype";
+        public const string Expiredate = "expiredate";
+        public const string FundAsset = "fund_asset";
+        public const string FundBalance = "fund_balance";
+        public const string FundIn = "fund_in";
+        public const string FundOut = "fund_out";
+        public const string HoldBanlance = "hold_banlance";
+        public const string HoldProfit = "hold_profit";
+        public const string Multiplier = "multiplier";
+        public const string Opendate = "opendate";
+        public const string Optionstype = "optionstype";
+        public const string Pricetick = "pricetick";
+        public const string Productclass = "productclass";
+        public const string QueryRequestNum = "query_request_num";
+        public const string Strikeprice = "strikeprice";
+        public const string Underlyingcontractcode = "underlyingcontractcode";
+        public const string VContractCode = "v_contract_code";
+        public const string VMoneyType = "v_money_type";
     }
 }

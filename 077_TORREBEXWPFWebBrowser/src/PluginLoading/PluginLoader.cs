@@ -620,7 +620,7 @@ namespace TORREBEX.WPF.WebBrowser
         private Dictionary<string, string> portAndPath;
     }
 }
-namespace Resources.Strings
+namespace TORREBEX.WPF.WebBrowser.Resources.Strings
 {
 #pragma warning disable 1591
 
@@ -696,7 +696,7 @@ namespace Resources.Strings
     #pragma warning restore 1591
 }
 
-namespace Resources.Messages
+namespace TORREBEX.WPF.WebBrowser.Resources.Messages
 {
     #pragma warning disable 1591
 

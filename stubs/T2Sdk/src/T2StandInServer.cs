@@ -16,6 +16,7 @@ namespace T2Sdk
         public const int ErrorNoFunction = 1001;
         public const int ErrorBadBody = 1002;
         public const int ErrorBadTopic = 1003;
+        public const int ErrorBadAmount = 1004;
         private static readonly string[] OrderFields = { "entrust_amount", "entrust_price" };
 
         private readonly TcpListener listener;
@@ -110,6 +111,11 @@ namespace T2Sdk
             catch (Exception)
             {
                 return Error(answer, ErrorBadBody, $"The body of function {request.FunctionId} is not a packet.");
+            }
+            int amount = fields.FindColIndex(OrderFields[0]);
+            if (amount >= 0 && !fields.IsEmpty && fields.GetIntByIndex(amount) <= 0)
+            {
+                return Error(answer, ErrorBadAmount, "The order amount must be positive.");
             }
             var packer = new T2Packer(2);
             packer.BeginPack();

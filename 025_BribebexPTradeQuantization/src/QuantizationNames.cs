@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using Bribebex.TradeApi;
+
+namespace Bribebex.PTrade.Quantization
+{
+    /// <summary>Back-test frequencies offered by the KSAI back-test screen; the name is sent.</summary>
+    public enum BackTestFrequency
+    {
+        Day,
+        Minute
+    }
+
+    /// <summary>Exchange identifiers (MIC) of Shanghai and Shenzhen.</summary>
+    public static class ExternalMicConstants
+    {
+        public const string MIC_XSHG = "XSHG";
+        public const string MIC_XSHE = "XSHE";
+    }
+
+    /// <summary>Exchange identifiers (MIC) that the RSI screens keep in StockMic.</summary>
+    public static class TPlusMicEnum
+    {
+        public const string XSHG = ExternalMicConstants.MIC_XSHG;
+        public const string XSHE = ExternalMicConstants.MIC_XSHE;
+    }
+
+    /// <summary>Export contracts of the quant screens that other screens open by name.</summary>
+    public static class ExportKey
+    {
+        public const string PTradePlugins_PTradeQuickSellAll = "PTradeQuickSellViewModel";
+    }
+
+    public static class PluginNames
+    {
+        public const string StrategyMallTradeEntrustPluginName = "StrategyMallTradeEntrustViewModel";
+        public const string QueryStrategyMallLogPluginName = "QueryStrategyMallLogViewModel";
+    }
+
+    public static class Plugins
+    {
+        public const string QuantizationTradeDetailChartPluginPath = "QuantizationTradeDetailChartViewModel";
+    }
+
+    /// <summary>Exchange codes of the trade dictionaries and their short market names; the publish setting.</summary>
+    public static class GlobalValues
+    {
+        public const string EXCHANGETYPE_SHANGHAI = ExchangeType.Sse;
+        public const string EXCHANGETYPE_SHANGHAI_SHORT = "SH";
+        public const string EXCHANGETYPE_SHENZHEN_SHORT = "SZ";
+        public const string COMMON_PUBLISH_KEY = "System/Quantization/PublishIsSell";
+    }
+
+    /// <summary>Setting keys of the quant screens.</summary>
+    public static class QuantizationConsts
+    {
+        public const string QuantizationSeeUrlKey = "System/Quantization/SeeUrl";
+    }
+
+    /// <summary>The skeleton that a new Python strategy file starts from.</summary>
+    public static class CodeToTemplate
+    {
+        public static string InitStrategyTemplate()
+        {
+            return "def initialize(context):\n    pass\n";
+        }
+
+        public static string MainTemplate()
+        {
+            return "def handle_data(context, data):\n    pass\n";
+        }
+    }
+
+    /// <summary>The caret, scroll and folding state of a strategy's code editor, kept as JSON with the code.</summary>
+    public class TextAreStatus
+    {
+        public int SelectionStart { get; set; } = int.MinValue;
+        public int SelectionLength { get; set; } = int.MinValue;
+        public double HorizontalOffset { get; set; }
+        public double VerticalOffset { get; set; }
+        public object IsFoldedSource { get; set; }
+    }
+
+    /// <summary>Keeps the screens registered with it only as long as something else holds them.</summary>
+    public class ObjectLifeRecyclingManager
+    {
+        public static readonly ObjectLifeRecyclingManager Instance = new ObjectLifeRecyclingManager();
+
+        private readonly List<WeakReference> objects = new List<WeakReference>();
+
+        public void Register(object target)
+        {
+            lock (objects)
+            {
+                objects.RemoveAll(o => !o.IsAlive);
+                objects.Add(new WeakReference(target));
+            }
+        }
+    }
+}

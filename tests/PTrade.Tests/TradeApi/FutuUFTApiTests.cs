@@ -1,0 +1,69 @@
+using System.IO;
+using Bribebex.TradeApi;
+using T2Sdk;
+using TORREBEX.Communication;
+using Xunit;
+
+namespace PTrade.Tests.TradeApi
+{
+    // FutuUFTApi on its own T2 connection, as LoginHelper makes it, pointed at the T2 stand-in
+    // server: futures orders and queries go out packed by the API's own code.
+    public class FutuUFTApiTests
+    {
+        private static T2StandInServer server;
+
+        private static T2DataHandler Handler()
+        {
+            if (server == null)
+            {
+                server = new T2StandInServer().Start();
+            }
+            var handler = new T2DataHandler();
+            handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
+            handler.Configuration.Servers = server.Address;
+            return handler;
+        }
+
+        [Fact]
+        public void AFuturesOrderIsAcceptedAndRaisedToTheOrderSubscribersAtOnce()
+        {
+            var handler = Handler();
+            handler.Connect(5000);
+            var api = new FutuUFTApi(handler);
+            FutuQryEntrustResponse raised = null;
+            api.EntrustReturn += order => raised = order;
+            var request = new FutuEntrustRequest(null)
+            {
+                FundAccount = "800001", ExchangeType = "F4", ContractCode = "IF2512", EntrustBS = '1',
+                FuturesDirection = '1', HedgeType = '0', EntrustAmount = 2, EntrustPrice = 3800.2, OrderRef = "7"
+            };
+
+            var entrust = api.Entrust(request);
+
+            Assert.True(entrust.Wait(10000), "the order did not end");
+            Assert.False(entrust.Result.HasError, entrust.Result.ErrorInfo);
+            // The order-status subscribers see the new order from the request before any push.
+            Assert.NotNull(raised);
+            Assert.True(raised.HSFlag);
+            Assert.Equal("IF2512", raised.ContractCode);
+            Assert.Equal(2, raised.EntrustAmount);
+            Assert.Equal(3800.2, raised.EntrustPrice, 4);
+            Assert.Equal('1', raised.FuturesDirection);
+            Assert.Equal("7", raised.OrderRef);
+        }
+
+        [Fact]
+        public void AFuturesQueryThatCannotBeSentComesBackAsAReplyWithItsError()
+        {
+            // Never connected: the call fails in the transport, and the query reports it on the
+            // reply instead of throwing.
+            var api = new FutuUFTApi(Handler());
+
+            var balance = api.QueryBalance(new FutuQryBalanceRequest(null) { FundAccount = "800001" });
+
+            Assert.True(balance.Wait(10000), "the query did not end");
+            Assert.True(balance.Result.HasError);
+            Assert.Empty(balance.Result.Result);
+        }
+    }
+}

@@ -1,0 +1,146 @@
+using System.IO;
+using System.Threading;
+using Bribebex.TradeApi;
+using T2Sdk;
+using TORREBEX.Communication;
+using Xunit;
+
+namespace PTrade.Tests.TradeApi
+{
+    // OptionPTradeApi on its own T2 connection, as LoginHelper makes it, pointed at the T2 stand-in
+    // server: orders go out packed by the API's own code and their answers are read back.
+    public class OptionPTradeApiTests
+    {
+        private static T2StandInServer server;
+
+        private static OptionPTradeApi Connect()
+        {
+            if (server == null)
+            {
+                server = new T2StandInServer().Start();
+            }
+            var handler = new T2DataHandler();
+            handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
+            handler.Configuration.Servers = server.Address;
+            handler.Connect(5000);
+            return new OptionPTradeApi(handler);
+        }
+
+        private static OptionEntrustRequest Order(int amount) => new OptionEntrustRequest(null)
+        {
+            FundAccount = "300001", ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O',
+            CoveredFlag = '0', EntrustAmount = amount, EntrustPrice = 0.1234
+        };
+
+        [Fact]
+        public void AnOptionOrderSentWithoutWaitingIsAnsweredThroughTheEntrustCallback()
+        {
+            UfxCallback.IsXCMode = false;
+            var api = Connect();
+            EntrustResponse answer = null;
+            int function = 0;
+            using (var done = new ManualResetEventSlim())
+            {
+                OnEntrustResponse answered = (response, functionNo, requestId) =>
+                {
+                    if (requestId != 93001) return;
+                    answer = response;
+                    function = functionNo;
+                    done.Set();
+                };
+                OnErrorResponse failed = (code, info, functionNo, requestId) =>
+                {
+                    if (requestId == 93001) done.Set();
+                };
+                UfxCallback.OnEntrustResponse += answered;
+                UfxCallback.OnErrorResponse += failed;
+                try
+                {
+                    Assert.Equal(93001, api.EntrustAsync(Order(2), 93001));
+                    Assert.True(done.Wait(10000), "no answer to the order");
+                }
+                finally
+                {
+                    UfxCallback.OnEntrustResponse -= answered;
+                    UfxCallback.OnErrorResponse -= failed;
+                }
+            }
+            Assert.NotNull(answer);
+            Assert.Equal(362400, function);
+            // The order's own fields come back from the request that was sent, keyed by the
+            // counter's entrust number and the exchange.
+            Assert.Equal("10004001", answer.StockCode);
+            Assert.Equal(2, answer.EntrustAmount);
+            Assert.Equal(0.1234, answer.EntrustPrice, 4);
+            Assert.Equal('O', answer.EntrustOC);
+            Assert.Matches("^[0-9]+:1$", answer.EntrustNo);
+        }
+
+        [Fact]
+        public void AnOptionOrderRefusedByTheCounterReachesTheErrorCallbackWithItsCode()
+        {
+            var api = Connect();
+            int errorNo = 0, function = 0;
+            string errorInfo = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                OnErrorResponse failed = (code, info, functionNo, requestId) =>
+                {
+                    if (requestId != 93002) return;
+                    errorNo = code;
+                    errorInfo = info;
+                    function = functionNo;
+                    done.Set();
+                };
+                UfxCallback.OnErrorResponse += failed;
+                try
+                {
+                    api.EntrustAsync(Order(0), 93002);
+                    Assert.True(done.Wait(10000), "no answer to the order");
+                }
+                finally
+                {
+                    UfxCallback.OnErrorResponse -= failed;
+                }
+            }
+            Assert.Equal(T2StandInServer.ErrorBadAmount, errorNo);
+            Assert.Equal(362400, function);
+            Assert.Contains("amount", errorInfo);
+        }
+
+        [Fact]
+        public void AnAwaitedOptionOrderRaisesTheOrderWithItsOptionCode()
+        {
+            var api = Connect();
+            OptionQryEntrustResponse raised = null;
+            OnEntrustReply reply = (order, isSuccess) => raised = order as OptionQryEntrustResponse ?? raised;
+            UfxCallback.OnEntrustReply += reply;
+            try
+            {
+                var entrust = api.Entrust(Order(3));
+
+                Assert.True(entrust.Wait(10000), "the order did not end");
+                Assert.False(entrust.Result.HasError, entrust.Result.ErrorInfo);
+            }
+            finally
+            {
+                UfxCallback.OnEntrustReply -= reply;
+            }
+            Assert.NotNull(raised);
+            Assert.Equal("10004001", raised.OptionCode);
+            Assert.Equal(3, raised.EntrustAmount);
+        }
+
+        [Fact]
+        public void AnAwaitedExerciseRefusedByTheCounterComesBackAsAReplyWithItsCode()
+        {
+            var api = Connect();
+
+            var exercise = api.UstExercise(Order(0));
+
+            Assert.True(exercise.Wait(10000), "the exercise did not end");
+            Assert.True(exercise.Result.HasError);
+            Assert.Equal(T2StandInServer.ErrorBadAmount, exercise.Result.ErrorNo);
+        }
+    }
+}
