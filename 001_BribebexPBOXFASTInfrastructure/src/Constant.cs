@@ -443,6 +443,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		/// so keep the spelling as it is, including "Precent" and "Exoprt".
 		/// </summary>
 		public const string IS_LOCKING_TRADE = "SystemSetting/IsLockingTrade";
+		public const string IS_EXPIRED_CONFIRM_BEFORE_ALL_WITHDRAW = "SystemSetting/IsExpiredConfirmBeforeAllWithdraw";
 		public const string TIME_OUT = "SystemSetting/TimeOut";
 		public const string LOCKING_TRADE_TIME = "SystemSetting/LockingTradeTime";
 		public const string WINDOW_SCALE = "SystemSetting/WindowScale";

@@ -15,6 +15,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         DoubleClick = 3,
         Add = 4,
         Remove = 5,
-        Optional =6
+        Optional =6,
+        OnBtnClick = 7,
+        Delete = Remove
     }
 }

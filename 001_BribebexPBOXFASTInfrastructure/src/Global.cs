@@ -157,19 +157,23 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 当前证券账户。
         /// </summary>
-		public IUser SecuUser
+		public SecuUser SecuUser
         {
             get { return GetValue(() => SecuUser); }
             set { SetValue(() => SecuUser, value); }
         }
+
+        IUser IGlobal.SecuUser => SecuUser;
         /// <summary>
         /// 当前期货账户。
         /// </summary>
-		public IUser FutuUser
+		public FutuUser FutuUser
         {
             get { return GetValue(() => FutuUser); }
             set { SetValue(() => FutuUser, value); }
         }
+
+        IUser IGlobal.FutuUser => FutuUser;
         /// <summary>
         /// 当前期权账户。
         /// </summary>

@@ -101,6 +101,15 @@ namespace Bribebex.PBOXFAST.Infrastructure
         AccountCredit,
         Quote,
         INTL,
-        QUAN
+        QUAN,
+        QUANTIZATION,
+        RIGHTASSETS,
+        LEFTASSETS,
+        D,
+        Wde,
+        Wan,
+        Virtual,
+        职业经理人,
+        JY
     }
 }

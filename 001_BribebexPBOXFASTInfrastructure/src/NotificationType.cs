@@ -68,5 +68,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         [System.ComponentModel.Description("登录消息推送")]
         LoginNotice = 10,
         Submit = 11,
+        EntrustWarn = 12,
+        ImportMessage = 13,
+        ExportMessage = 14,
+        Notice = 15,
     }
 }

@@ -13,6 +13,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         [System.ComponentModel.Description("服务端模式")]
         Service,
         [System.ComponentModel.Description("本地化模式")]
-        Local
+        Local,
+        [System.ComponentModel.Description("服务端模式")]
+        CloudMode = Service,
+        [System.ComponentModel.Description("本地化模式")]
+        StandaloneMode = Local
     }
 }

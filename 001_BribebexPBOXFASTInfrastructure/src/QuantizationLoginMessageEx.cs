@@ -187,7 +187,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <param name="businessType">策略类型</param>
         /// <param name="tradeStartTime">交易开始时间</param>
         /// <param name="strategyProviderId">数据源ID</param>
-        public QuantizationTradeSelectedMessage(string tradeId, string tradeName, string strategyName, string businessType, string tradeStartTime, int strategyProviderId)
+        public QuantizationTradeSelectedMessage(string tradeId, string tradeName, string strategyName, string businessType, string tradeStartTime, int strategyProviderId = 0)
         {
             // The arguments are stored unchecked and in signature order. TradeStartTime stays a
             // string, so its date format is whatever the sender used. StrategyProviderId is a

@@ -29,5 +29,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Trade,
         YTrader,
         Simulative,
+        LongYuan,
+        THybrid,
+        Bomb1016,
+        PreCompetitionMode,
+        PRETEST,
+        PriceCompetitionMode,
     }
 }

@@ -54,6 +54,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 操作员编号
         /// </summary>
         [System.ComponentModel.Description("操作员编号")]
-        OTCOperator = 0x40
+        OTCOperator = 0x40,
+
+        GridTrade = 0x80
     }
 }

@@ -38,4 +38,28 @@ namespace Bribebex.PTrade.Stock.Advance
             return "[StringDecryptor:" + key + "]";
         }
     }
+
+    /// <summary>
+    /// Stand-in for the hidden string table: nothing is decoded; Get gives an opaque token made
+    /// from the key, the same one each time.
+    /// </summary>
+    internal static class EncodedStrings
+    {
+        internal static string Get(int key)
+        {
+            return "[EncodedStrings:" + key + "]";
+        }
+    }
+
+    /// <summary>
+    /// Stand-in for the hidden string table: nothing is decoded; Action1 gives an opaque token made
+    /// from the key, the same one each time.
+    /// </summary>
+    internal static class DependencyController
+    {
+        internal static string Action1(int key)
+        {
+            return "[DependencyController:" + key + "]";
+        }
+    }
 }

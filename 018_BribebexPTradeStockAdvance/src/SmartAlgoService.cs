@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_JS;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{
@@ -227,7 +227,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_JQ;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{
@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_WS;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{
@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_CD;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{
@@ -278,7 +278,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_CX;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{
@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_CC;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{
@@ -312,7 +312,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_WC;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{
@@ -329,7 +329,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				MC2SubscribeParameter mC2SubscribeParameter = new MC2SubscribeParameter();
 				mC2SubscribeParameter.TopicName = topicName_WT;
 				mC2SubscribeParameter.SetFilter("fund_account", SecuUser.FundAccount);
-				topicSub.Subscribe(mC2SubscribeParameter, 10000u);
+				topicSub.Subscribe(mC2SubscribeParameter, 10000);
 			}
 			catch (Exception ex)
 			{

@@ -73,3 +73,32 @@ namespace Bribebex.PTrade.Quantization
         }
     }
 }
+
+namespace Local_0x06fc
+{
+    /// <summary>
+    /// Stand-in for the RSI screens' hidden string table: nothing is decoded; ExtLocal_0xa40e gives
+    /// an opaque token made from the key, the same one each time.
+    /// </summary>
+    internal static class Extension
+    {
+        internal static string ExtLocal_0xa40e(string key)
+        {
+            return "{Local_0x06fc:" + key + "}";
+        }
+    }
+}
+
+namespace LCrt8BD0K9XB90DJ36
+{
+    /// <summary>
+    /// Stand-in for the start call that the hidden string table makes before its first lookup:
+    /// nothing is decoded, so there is nothing to start.
+    /// </summary>
+    internal static class vZePcngeBOFrSE4cl8
+    {
+        internal static void xIpDekLzXcMuN()
+        {
+        }
+    }
+}

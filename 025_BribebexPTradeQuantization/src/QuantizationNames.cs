@@ -98,3 +98,48 @@ namespace Bribebex.PTrade.Quantization
         }
     }
 }
+
+namespace Bribebex.PTrade.Quantization
+{
+    /// <summary>Names of the view elements that the view models look up.</summary>
+    internal static class SR
+    {
+        internal const string chartControl = "chartControl";
+        internal const string StrategyMallTBoxTextEditor = "StrategyMallTBoxTextEditor";
+    }
+
+    /// <summary>The index that strategy charts compare with.</summary>
+    public static class BaseConstants
+    {
+        public const string IndexChartCode = "000300";
+        public const string IndexChartMarketId = "SH";
+    }
+}
+
+namespace Bribebex.PTrade.Quantization
+{
+    /// <summary>States of the stock-picking strategy monitor, kept as text in MonitorState.</summary>
+    public static class EnmMonitorState
+    {
+        public const string Idle = "Idle";
+        public const string Running = "Running";
+        public const string Runed = "Runed";
+        public const string History = "History";
+    }
+
+    /// <summary>Market codes of the quote codes that the quant screens build.</summary>
+    public static class QuoteInfoEnum
+    {
+        public const string SH = "SH";
+        public const string SZ = "SZ";
+    }
+}
+
+namespace Bribebex.PTrade.Quantization
+{
+    /// <summary>Plug-in groups: the quant panels share group 168, as the ZALBELIX and RSI screens set it.</summary>
+    public enum XGroup
+    {
+        量化 = 168
+    }
+}

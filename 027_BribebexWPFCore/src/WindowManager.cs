@@ -41,6 +41,15 @@ namespace Bribebex.WPF.Core
             return window;
         }
 
+        /// <summary>
+        /// The six-argument form that 014, 051 and 074 call; nothing in the tree tells what its two
+        /// trailing flags meant, so the window opens as the four-argument form opens it.
+        /// </summary>
+        public Window ShowWindow(object model, IDictionary<string, object> settings, bool persist, bool acive, bool flag1, bool flag2)
+        {
+            return ShowWindow(model, settings, persist, acive);
+        }
+
         public bool? ShowDialog(object model, IDictionary<string, object> settings = null, bool persist = true, bool acive = true)
         {
             bool? result = null;

@@ -198,7 +198,6 @@ namespace Bribebex.PTrade.Core
 				user.Api.ClientName = user.ClientName;
 				user.Challenge(false);
 				user.LoadData();
-				await user.TradeData.InitIntendData().ConfigureAwait(false);
 				if (!UfxCallback.IsXCMode && !isMulti)
 				{
 					await AbnormalBehaviorRiskService.InitSettingInfos(user).ConfigureAwait(false);

@@ -17,6 +17,15 @@ namespace Bribebex.PTrade.Core
         Close,
 
         [Description("打开")]
-        Open
+        Open,
+
+        [Description("切换到指定窗口")]
+        SwitchToPlugin,
+
+        [Description("设置数据")]
+        SetData,
+
+        [Description("手动调整额度")]
+        ManualQuota
     }
 }

@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Shell
                 // returns nothing, the list stays empty and is fetched again on every call.
                 if (n7mtBVmDNX.Count == 0)
                 {
-                    n7mtBVmDNX = hle6Ue2AmI.TradeData.SwapContractRelas.ToList();
+                    n7mtBVmDNX = _swapUser.TradeData.SwapContractRelas.ToList();
                 }
                 if (n7mtBVmDNX.Count != 0)
                 {
@@ -229,7 +229,7 @@ namespace Bribebex.PTrade.Shell
         private string GetPositionStockCode(string stockCode, string exchangeType)
         {
             string _stockCode = stockCode;
-            if (FFh6S5yAng.IsSwapMode && hle6Ue2AmI.SwapNodeType == SwapNodeType.中泰母组合)
+            if (_global.IsSwapMode && _swapUser.SwapNodeType == SwapNodeType.中泰母组合)
             {
                 int index = _stockCode.LastIndexOf('.');
                 // index > 0 keeps codes with no dot, or with only a leading dot, unchanged, and
@@ -257,7 +257,7 @@ namespace Bribebex.PTrade.Shell
         private string GetAltExchangeType(string stockCode, string exchangeType)
         {
             Tuple<string, string> result;
-            if (hle6Ue2AmI != null && hle6Ue2AmI.SwapNodeType == SwapNodeType.子组合 && this.IsMarket(exchangeType) && hle6Ue2AmI.TradeData.ExchangeTypeDictionary.TryGetValue(stockCode, out result))
+            if (_swapUser != null && _swapUser.SwapNodeType == SwapNodeType.子组合 && this.IsMarket(exchangeType) && _swapUser.TradeData.ExchangeTypeDictionary.TryGetValue(stockCode, out result))
             {
                 // Item2 is used when the setting equals this value; any other setting, including
                 // null, takes Item1.
@@ -351,7 +351,7 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private void EditConfig()
         {
-            var folderPath = string.Format(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17068), smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17086), Vt96JMnXxy.FundAccount);   // 文件路径
+            var folderPath = string.Format(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17068), smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17086), _secuUser.FundAccount);   // 文件路径
             var ifd = Directory.Exists(folderPath);
             if (!ifd)
             {
@@ -363,12 +363,12 @@ namespace Bribebex.PTrade.Shell
             {
                 // The same formatted path is used to open and to save, so the target file is
                 // edited in place.
-                var configEdit = Config.Open(string.Format(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17130), folderPath, Vt96JMnXxy.FundAccount));  // 需要编辑的目标文件路径
+                var configEdit = Config.Open(string.Format(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17130), folderPath, _secuUser.FundAccount));  // 需要编辑的目标文件路径
                 var item = Config.Open(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(1228)).GetItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14214));   // 需要编辑的内容
                 configEdit.SetConfigItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17156), item);    // 进行编辑
                 if (configEdit != null)
                 {
-                    configEdit.Save(string.Format(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17130), folderPath, Vt96JMnXxy.FundAccount));  // 目标文件
+                    configEdit.Save(string.Format(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(17130), folderPath, _secuUser.FundAccount));  // 目标文件
                 }
             }
             catch (Exception ex)

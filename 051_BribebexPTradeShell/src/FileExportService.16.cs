@@ -127,21 +127,21 @@ namespace Bribebex.PTrade.Shell
                         }
                     }
                     // A single futures account; its rows are stamped with its own fund account.
-                    if (yS465x24xt != null)
+                    if (_futuUser != null)
                     {
                         csv.Configuration.RegisterClassMap<FutuQryHoldResponseMap>();
                         //更新持仓
-                        Reply result = await yS465x24xt.TradeData.QueryHoldInfo();
+                        Reply result = await _futuUser.TradeData.QueryHoldInfo();
                         if (result.HasError)
                         {
                             LogHelper.LogInfo(result.ErrorInfo, Bribebex.PTrade.Core.PTradeConst.FormOperateLogHeader + "导出账户持仓");
                             hasError = true;
                         }
 
-                        foreach (var item in yS465x24xt.TradeData.HoldInfos)
+                        foreach (var item in _futuUser.TradeData.HoldInfos)
                         {
-                            item.FundAccount = yS465x24xt.FundAccount;
-                            item.AssetProp = yS465x24xt.AssetProp;
+                            item.FundAccount = _futuUser.FundAccount;
+                            item.AssetProp = _futuUser.AssetProp;
                             csv.WriteRecord<FutuQryHoldResponse>(item);
                             csv.NextRecord();
                         }
@@ -169,26 +169,26 @@ namespace Bribebex.PTrade.Shell
                     }
                     // Swap contracts are queried one by one. A failed contract is logged and
                     // skipped, and the loop goes on with the next one.
-                    if (hle6Ue2AmI != null)
+                    if (_swapUser != null)
                     {
                         csv.Configuration.RegisterClassMap<SwapPositionQryResponseMap>();
-                        var exportContractList = RCRq8SsnPD(hle6Ue2AmI, Languages.Current.Client_Accoun_Position);
+                        var exportContractList = RCRq8SsnPD(_swapUser, Languages.Current.Client_Accoun_Position);
                         foreach (var contractItem in exportContractList)
                         {
-                            SwapPositionQryRequest request = new SwapPositionQryRequest(hle6Ue2AmI) { ContractId = contractItem.ContractId };
-                            Reply<SwapPositionQryResponse> result = await hle6Ue2AmI.Api.QuerySwapPosition(request);
+                            SwapPositionQryRequest request = new SwapPositionQryRequest(_swapUser) { ContractId = contractItem.ContractId };
+                            Reply<SwapPositionQryResponse> result = await _swapUser.Api.QuerySwapPosition(request);
                             if (!result.HasError)
                             {
                                 var swapPositionQryResponse = result.Result;
 
-                                if (hle6Ue2AmI.SwapNodeType == SwapNodeType.PAN_JIAO_WANG)
+                                if (_swapUser.SwapNodeType == SwapNodeType.PAN_JIAO_WANG)
                                 {
                                     swapPositionQryResponse = RemoveDuplicateSwapPositions(swapPositionQryResponse);
                                 }
 
                                 foreach (var item in swapPositionQryResponse)
                                 {
-                                    item.AssetProp = hle6Ue2AmI.AssetProp;
+                                    item.AssetProp = _swapUser.AssetProp;
                                     item.ContractId = contractItem.ContractId;
                                     // The code is converted before the exchange type, and the
                                     // exchange conversion reads the already converted code, so the
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Shell
                                 // Tests the raw reply count, not the deduplicated list, so the
                                 // placeholder row is written only when the node returned no rows
                                 // at all for this contract.
-                                if (hle6Ue2AmI.SwapNodeType == SwapNodeType.PAN_JIAO_WANG && result.Result.Count == 0)
+                                if (_swapUser.SwapNodeType == SwapNodeType.PAN_JIAO_WANG && result.Result.Count == 0)
                                 {
                                     // Placeholder row with all amounts zero, so every exported
                                     // contract appears in the file even without holdings.
@@ -214,7 +214,7 @@ namespace Bribebex.PTrade.Shell
                                         EnableAmount = 0,
                                         CostBalance = 0,
                                         IncomeBalance = 0,
-                                        AssetProp = hle6Ue2AmI.AssetProp,
+                                        AssetProp = _swapUser.AssetProp,
                                         CostPrice = 0,
                                         HoldType = '1',
                                         MarketValue = 0,
@@ -228,7 +228,7 @@ namespace Bribebex.PTrade.Shell
                             {
                                 LogHelper.LogInfo($"导出账户[{contractItem.ContractId}]持仓失败-->{result.ErrorInfo}", PTradeConst.FormOperateLogHeader + "导出账户互换持仓失败");
                             }
-                            if (hle6Ue2AmI.SwapNodeType == SwapNodeType.PAN_JIAO_WANG)
+                            if (_swapUser.SwapNodeType == SwapNodeType.PAN_JIAO_WANG)
                             {
                                 // Blocks the thread for 600 ms after every contract query on this
                                 // node type, whether the query failed or not. With 50 contracts
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.Shell
                 // The swap account forces the copy, so a file from a run with failed queries can
                 // still be published when a swap account is logged in. Swap query failures never
                 // set hasError; they are only logged.
-                if (!hasError || hle6Ue2AmI != null)
+                if (!hasError || _swapUser != null)
                 {
                     // Overwrites the published file. The working file is written first and copied
                     // only at the end, so readers of the export name never see a half-written
@@ -363,24 +363,24 @@ namespace Bribebex.PTrade.Shell
                             }
                         }
                     }
-                    if (hle6Ue2AmI != null)
+                    if (_swapUser != null)
                     {
                         csv.Configuration.RegisterClassMap<SwapFundQryResponseMap>();
                         //获取互换合约列表
-                        var exportContractList = RCRq8SsnPD(hle6Ue2AmI, Languages.Current.Client_Accoun_Capital);
+                        var exportContractList = RCRq8SsnPD(_swapUser, Languages.Current.Client_Accoun_Capital);
                         foreach (var contractItem in exportContractList)
                         {
                             //查询互换合约账户资金
-                            SwapFundQryRequest request = new SwapFundQryRequest(hle6Ue2AmI)
+                            SwapFundQryRequest request = new SwapFundQryRequest(_swapUser)
                             {
                                 ContractId = contractItem.ContractId
                             };
-                            Reply<SwapFundQryResponse> result = await hle6Ue2AmI.Api.QuerySwapFund(request);
+                            Reply<SwapFundQryResponse> result = await _swapUser.Api.QuerySwapFund(request);
 
                             if (!result.HasError)
                             {
-                                result.Result.FundAccount = hle6Ue2AmI.FundAccount;
-                                result.Result.AssetProp = hle6Ue2AmI.AssetProp;
+                                result.Result.FundAccount = _swapUser.FundAccount;
+                                result.Result.AssetProp = _swapUser.AssetProp;
                                 result.Result.ContractId = contractItem.ContractId;
                                 csv.WriteRecord<SwapFundQryResponse>(result.Result);
                                 csv.NextRecord();
@@ -421,7 +421,7 @@ namespace Bribebex.PTrade.Shell
         private List<SwapPositionQryResponse> RemoveDuplicateSwapPositions(List<SwapPositionQryResponse> swapPositionQryResponse)
         {
             //固定盘交易网会出现重复数据，需要自行剔除（存在委托股份及可交易股份不同的情况）
-            if (hle6Ue2AmI.SwapNodeType == SwapNodeType.PAN_JIAO_WANG)
+            if (_swapUser.SwapNodeType == SwapNodeType.PAN_JIAO_WANG)
             {
                 List<SwapPositionQryResponse> swapPositionQryResponse_new = new List<SwapPositionQryResponse>();
 

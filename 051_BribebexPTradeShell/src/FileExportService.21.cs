@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Shell
             {
                 text = this.mJFBf6GrVW + "合约流水_";
             }
-            string text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this.Vt96JMnXxy).InitDate + ".csv";
+            string text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
             string text3 = "期初合约流水";
             // The archive folder is created up front so the File.Copy below has a target
             // directory.
@@ -144,7 +144,7 @@ namespace Bribebex.PTrade.Shell
             {
                 text = this.fHRBpJ2Ldh + "合约流水_";
             }
-            string text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this.Vt96JMnXxy).InitDate + ".csv";
+            string text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
             string text3 = "融合约余额";
             string text4 = (string.IsNullOrEmpty(this.yPpB1aq3aV) ? this.AL16NoSjOd : this.yPpB1aq3aV) + "\\今日查询的期初合约";
             if (!Directory.Exists(text4))
@@ -240,7 +240,7 @@ namespace Bribebex.PTrade.Shell
                     text = this.mJFBf6GrVW + "合约流水_";
                 }
 
-                var text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this.Vt96JMnXxy).InitDate + ".csv";
+                var text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
                 string text3 = "昨融合约流水";
                 string text4 = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this.AL16NoSjOd : this.nXiB9Z7oxD) + "\\今日查询的融期初合约流水";
                 if (!Directory.Exists(text4))

@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Shell
             // The file name is the configured name, or the default when none is set, plus the
             // user's InitDate, so each trading date gets its own file.
             string fileName = (string.IsNullOrEmpty(mOfXthaPnt) ? sE9XADQ32R : mOfXthaPnt)
-                + Language.ProcessingTaskCompleted0076 + ((User)Vt96JMnXxy).InitDate + Language.SoItAvoidsFrequentCompilations0073;
+                + Language.ProcessingTaskCompleted0076 + ((User)_secuUser).InitDate + Language.SoItAvoidsFrequentCompilations0073;
 
             var exportDir = string.IsNullOrEmpty(WxOXjcZ050) ? AL16NoSjOd : WxOXjcZ050;
             var targetPath = exportDir + Language.ExportPathSeparator + fileName;
@@ -135,9 +135,9 @@ namespace Bribebex.PTrade.Shell
                 using (var writer = new StreamWriter(fileStream, Encoding.Default))
                 using (var csv = new CsvWriter(writer, CultureInfo.InvariantCulture))
                 {
-                    // When hle6Ue2AmI is null nothing is queried and an empty file is still copied
+                    // When _swapUser is null nothing is queried and an empty file is still copied
                     // to the target.
-                    if (hle6Ue2AmI != null)
+                    if (_swapUser != null)
                     {
                         csv.Configuration.RegisterClassMap<SwapDealDetailMap>();
                         csv.WriteHeader<SwapDealDetailQryResponse>();
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Shell
                         // Unlike the multi-account export, a query error here is only logged and
                         // the loop below still runs over reply.Result, so the header is written
                         // even when the query fails.
-                        Reply<SwapDealDetailQryResponse> reply = await SvtqlfttDZ(hle6Ue2AmI);
+                        Reply<SwapDealDetailQryResponse> reply = await SvtqlfttDZ(_swapUser);
                         if (reply.HasError)
                         {
                             LogHelper.LogInfo(reply.ErrorInfo, Language.SwapDealDetailQueryFailed);
@@ -199,7 +199,7 @@ namespace Bribebex.PTrade.Shell
                 using (var writer = new StreamWriter(fileStream, Encoding.Default))
                 using (var csv = new CsvWriter(writer, CultureInfo.InvariantCulture))
                 {
-                    if (hle6Ue2AmI != null)
+                    if (_swapUser != null)
                     {
                         csv.Configuration.RegisterClassMap<SwapOptiPrePayMap>();
                         csv.WriteHeader<SwapOptiPrePayQryResponse>();
@@ -207,7 +207,7 @@ namespace Bribebex.PTrade.Shell
 
                         // As with the swap deal export, the rows are written even when the reply
                         // reports an error.
-                        Reply<SwapOptiPrePayQryResponse> reply = await KoFqoGYrMo(hle6Ue2AmI);
+                        Reply<SwapOptiPrePayQryResponse> reply = await KoFqoGYrMo(_swapUser);
                         if (reply.HasError)
                         {
                             LogHelper.LogInfo(reply.ErrorInfo, Language.SwapOptiPrePayQueryFailed);
@@ -260,7 +260,7 @@ namespace Bribebex.PTrade.Shell
                 using (var writer = new StreamWriter(fileStream, Encoding.Default))
                 using (var csv = new CsvWriter(writer, CultureInfo.InvariantCulture))
                 {
-                    if (hle6Ue2AmI != null)
+                    if (_swapUser != null)
                     {
                         csv.Configuration.RegisterClassMap<SwapOptiValueTableMap>();
                         csv.WriteHeader<SwapOptiValueTableQryResponse>();
@@ -268,7 +268,7 @@ namespace Bribebex.PTrade.Shell
 
                         // The header is written before the query, so a failed or empty query
                         // leaves a header-only file.
-                        Reply<SwapOptiValueTableQryResponse> reply = await RNIqxQVcFx(hle6Ue2AmI);
+                        Reply<SwapOptiValueTableQryResponse> reply = await RNIqxQVcFx(_swapUser);
                         if (reply.HasError)
                         {
                             LogHelper.LogInfo(reply.ErrorInfo, Language.SwapOptiValueTableQueryFailed);

@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Shell
             // File name is the configured name, or the fallback when it is empty, followed by
             // InitDate; the folder is concatenated directly, so it must already end with a
             // separator.
-            var filename = (string.IsNullOrEmpty(this.MhQYcUCPtC) ? this.BxDYDHFlQ2 : this.MhQYcUCPtC) + "" + this.Vt96JMnXxy.InitDate + "";
+            var filename = (string.IsNullOrEmpty(this.MhQYcUCPtC) ? this.BxDYDHFlQ2 : this.MhQYcUCPtC) + "" + this._secuUser.InitDate + "";
             var folder = string.IsNullOrEmpty(this.XIwYCe2U5j) ? this.AL16NoSjOd : this.XIwYCe2U5j;
             var path = folder + "" + filename;
 
@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Shell
 
                     // The header is already written before the query runs, so a failed query
                     // leaves a file with only the header row.
-                    var rsp = await this.qCYqL8L4rk(yS465x24xt);
+                    var rsp = await this.qCYqL8L4rk(_futuUser);
                     rsp.Result.ToList().ForEach(item =>
                     {
                         csv.WriteRecord(item);

@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Shell
 
         private void GetSwapRelaData()
         {
-            n7mtBVmDNX = hle6Ue2AmI.TradeData.SwapContractRelas.ToList();
+            n7mtBVmDNX = _swapUser.TradeData.SwapContractRelas.ToList();
         }
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace Bribebex.PTrade.Shell
             var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? Cow6dOYBle : RZk6hMqrVG;
             // Time to the second plus an ever-increasing counter keeps names distinct, so
             // FileMode.Create never overwrites an earlier snapshot within the same run.
-            var fileName2 = $@"{dir}_{Vt96JMnXxy.InitDate}_{DateTime.Now:HHmmss}_{ggL69F8hWe++}{ApplicationHelper.HoldPosiFileExtension}";
+            var fileName2 = $@"{dir}_{_secuUser.InitDate}_{DateTime.Now:HHmmss}_{ggL69F8hWe++}{ApplicationHelper.HoldPosiFileExtension}";
             var filePathAll2 = string.IsNullOrEmpty(CWm6VmUaG3) ? AL16NoSjOd : CWm6VmUaG3;
             var filePath2 = $@"{filePathAll2}\{fileName2}";
 

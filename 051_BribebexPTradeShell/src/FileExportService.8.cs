@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Shell
             // second still get different names, e.g. "...-093015$(3).csv" then
             // "...-093015$(4).csv". The prefix falls back to the second field when the first is
             // null or empty.
-            string text = $"{((string.IsNullOrEmpty(Til6xoshZC) ? TbT63j0qBE : Til6xoshZC))}-TradeDetailsLog-{((User)Vt96JMnXxy).InitDate}-{DateTime.Now:HHmmss}$({pOy6aytKJG++}).csv";
+            string text = $"{((string.IsNullOrEmpty(Til6xoshZC) ? TbT63j0qBE : Til6xoshZC))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({pOy6aytKJG++}).csv";
             // The folder and name are joined with a backslash, which assumes Windows paths. The
             // folder falls back the same way the prefix does.
             string path = (string.IsNullOrEmpty(Das6lgrTeN) ? AL16NoSjOd : Das6lgrTeN) + "\\" + text;
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Shell
                 FutuQryDealResponse futuQryDealResponse = (FutuQryDealResponse)message.Message;
                 object[] values = new object[]
                 {
-                    ((User)yS465x24xt).FundAccount,
+                    ((User)_futuUser).FundAccount,
                     futuQryDealResponse.BusinessId,
                     futuQryDealResponse.EntrustNo,
                     futuQryDealResponse.ContractCode,
@@ -211,7 +211,7 @@ namespace Bribebex.PTrade.Shell
                     SystemDictionaryHelper.GetDictionaryItemName(Common_FexDealBuySellContants.SystemDictionaryClassify, futuQryDealResponse.EntrustBS, aYw6MPJpnY),
                     futuQryDealResponse.FuturesDirection,
                     SystemDictionaryHelper.GetDictionaryItemName(Common_FuturesDirectionContants.SystemDictionaryClassify, futuQryDealResponse.FuturesDirection, aYw6MPJpnY),
-                    ((User)yS465x24xt).InitDate,
+                    ((User)_futuUser).InitDate,
                     (futuQryDealResponse.BusinessTime > 1000000)? futuQryDealResponse.BusinessTime/1000: futuQryDealResponse.BusinessTime,
                     Math.Abs(futuQryDealResponse.BusinessAmount),
                     futuQryDealResponse.BusinessPrice,
@@ -386,16 +386,16 @@ namespace Bribebex.PTrade.Shell
         }
 
         /// <summary>
-        /// Returns an init date, not a path. When hle6Ue2AmI is set and its date differs, that date
-        /// wins over Vt96JMnXxy's.
+        /// Returns an init date, not a path. When _swapUser is set and its date differs, that date
+        /// wins over _secuUser's.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int CreateFilePath()
         {
-            int num = ((User)Vt96JMnXxy).InitDate;
-            if (hle6Ue2AmI != null && ((User)hle6Ue2AmI).InitDate != num)
+            int num = ((User)_secuUser).InitDate;
+            if (_swapUser != null && ((User)_swapUser).InitDate != num)
             {
-                num = ((User)hle6Ue2AmI).InitDate;
+                num = ((User)_swapUser).InitDate;
             }
             return num;
         }
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Shell
         {
             // Counts the files in path that match "*-{actualEntity}-{date}-*" for the current init
             // date. This is the same layout used by the export file name.
-            return Directory.GetFiles(path, $"*-{actualEntity}-{((User)Vt96JMnXxy).InitDate}-*").Length;
+            return Directory.GetFiles(path, $"*-{actualEntity}-{((User)_secuUser).InitDate}-*").Length;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -636,16 +636,16 @@ namespace Bribebex.PTrade.Shell
 			eventAggregator.GetEvent<PubSubEvent<UserLoginMessage>>().Subscribe(new Action<UserLoginMessage>(this.OnUserLogin));
 			// The filter delivers only FileExport notices. Other notice types never reach
 			// OnNotify.
-			eventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(new Action<NotifyMessage>(this.OnNotify), notify => notify.NotifyType == NotifyType.FileExport);
-			eventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(new Action<SecuEntrustUpdateMessage>(this.OnSecuEntrustUpdate));
-			eventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Subscribe(new Action<FutuEntrustUpdateMessage>(this.OnFutuEntrustUpdate));
-			eventAggregator.GetEvent<PubSubEvent<OptionEntrustUpdateMessage>>().Subscribe(new Action<OptionEntrustUpdateMessage>(this.OnOptionEntrustUpdate));
-			eventAggregator.GetEvent<PubSubEvent<MarginEntrustUpdateMessage>>().Subscribe(new Action<MarginEntrustUpdateMessage>(this.OnMarginEntrustUpdate));
-			eventAggregator.GetEvent<PubSubEvent<SwapEntrustUpdateMessage>>().Subscribe(new Action<SwapEntrustUpdateMessage>(this.OnSwapEntrustUpdate));
+			eventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(new Action<NotifyMessage>(this.OnNotifyMessageReceived), notify => notify.NotifyType == NotifyType.FileExport);
+			eventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(new Action<SecuEntrustUpdateMessage>(this.OnSecuEntrustCallBack));
+			eventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Subscribe(new Action<FutuEntrustUpdateMessage>(this.OnFutuEntrustCallBack));
+			eventAggregator.GetEvent<PubSubEvent<OptionEntrustUpdateMessage>>().Subscribe(new Action<OptionEntrustUpdateMessage>(this.OnOptionEntrustCallBack));
+			eventAggregator.GetEvent<PubSubEvent<MarginEntrustUpdateMessage>>().Subscribe(new Action<MarginEntrustUpdateMessage>(this.OnMarginEntrustCallBack));
+			eventAggregator.GetEvent<PubSubEvent<SwapEntrustUpdateMessage>>().Subscribe(new Action<SwapEntrustUpdateMessage>(this.OnSwapEntrustCallBack));
 			// Entrust replies and algo-bar returns are subscribed regardless of mode or timer
 			// state.
-			eventAggregator.GetEvent<PubSubEvent<EntrustReplyMessage>>().Subscribe(new Action<EntrustReplyMessage>(this.OnEntrustReply));
-			eventAggregator.GetEvent<PubSubEvent<AlgoBarEntrustReturnMessage>>().Subscribe(new Action<AlgoBarEntrustReturnMessage>(this.OnAlgoBarEntrustReturn));
+			eventAggregator.GetEvent<PubSubEvent<EntrustReplyMessage>>().Subscribe(new Action<EntrustReplyMessage>(this.OnEntrustReplyMessage));
+			eventAggregator.GetEvent<PubSubEvent<AlgoBarEntrustReturnMessage>>().Subscribe(new Action<AlgoBarEntrustReturnMessage>(this.OnAlgoBarEntrustReturnMessage));
 			// PostInit is subscribed last.
 			eventAggregator.GetEvent<PubSubEvent<PostInitMessage>>().Subscribe(new Action<PostInitMessage>(this.OnPostInit));
 		}

@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Shell
         {
             MyHandle = (nint)(new WindowInteropHelper(win)).Handle;
 
-            LogHelper.LogInfo($"QT软件窗口句柄{MyHandle.ToInt32()}", null);
+            LogHelper.LogInfo($"QT软件窗口句柄{((IntPtr)MyHandle).ToInt32()}", null);
 
             MyWindow = win;
 

@@ -1,8 +1,6 @@
 using Bribebex.PBOXFAST.Infrastructure;
 using System.Windows.Controls;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Trade;
-using Bribebex.PTrade.Core.Trade.Safe;
 
 namespace Bribebex.PTrade.OTCSwap
 {

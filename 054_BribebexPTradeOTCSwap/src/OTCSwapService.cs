@@ -1,6 +1,5 @@
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.OTCSwap.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

@@ -437,16 +437,16 @@ namespace SELLAFEN.AlphaTrade
             {
                 InitStatus();
                 InitParams();
-                if (firstStart)
-                {
-                    DoCalculation();
-                }
                 ParentMonitor.HedgingMonitorItem.StartHedgingMonitor();
                 ParentMonitor.HedgingMonitorItem.tradeStatus = ATPortfolioTradeStatus.Transferring;
                 IsUpdateSnapshot = true;
                 foreach (var tradeManager in TradeManager)
                 {
                     tradeManager.OnStart();
+                }
+                if (firstStart)
+                {
+                    DoCalculation();
                 }
                 AlphaTrade.LogRegion.AddLog(ParentMonitor.Name + ":开始换仓", HSLogLevel.Info);
             }

@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
         public T0TradeService T0TradeService
         {
             get { return GetValue(() => T0TradeService); }
-            private set { SetValue(() => T0TradeService, value, null); }
+            private set { SetValue(() => T0TradeService, value); }
         }
         /// <summary>
         /// 个股T+0 插件初始化

@@ -850,7 +850,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
                 // reading them here throws KeyNotFoundException.
                 schemeInfo.StrategySchemeDetailIncomeDic[schemeDetail.SchemeCode] = schemeDetail;
                 schemeInfo.StrategySchemeDetailIncomeDic[schemeDetail.SchemeCode]
-                    .UpdateIncome(quoteSnapshots[schemeDetail.SchemeCode].LastPrice);
+                    .UpdateIncome((double)quoteSnapshots[schemeDetail.SchemeCode].LastPrice);
 
                 var totalIncome = getTotalIncome(schemeInfo);
 
@@ -1304,7 +1304,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
                         if (quoteSnapshots.ContainsKey(i.SchemeCode))
                         {
                             schemeInfo.StrategySchemeDetailIncomeDic[i.SchemeCode]
-                                .UpdateIncome(quoteSnapshots[i.SchemeCode].LastPrice);
+                                .UpdateIncome((double)quoteSnapshots[i.SchemeCode].LastPrice);
                         }
                     }
                     

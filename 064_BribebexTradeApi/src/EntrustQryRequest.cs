@@ -102,5 +102,7 @@ namespace Bribebex.TradeApi
         public string OrigOrderId { get; set; }
         public string ReqNum { get; set; }
         public string StockAccount { get; set; }
+        public int QueryDirection { get; set; }
+        public int ReportNo { get; set; }
     }
 }

@@ -756,5 +756,24 @@ namespace Bribebex.TradeApi
 
         // 业务操作菜单上送_7.201
         Task<Reply<UploadMenuOperationResponse>> UploadMenuOperation(UploadMenuOperationRequest request);
+
+        // The stock, bond and refinancing orders and queries that the order panels call through the user's API
+        Task<Reply<EntrustResponse>> SecuBprBpnEntrust(SecuBprEntrustRequest request);
+        Task<Reply<EntrustResponse>> ThirdBoardEntrust(EntrustRequest request);
+        Task<Reply<ThirdBoardNewShareInfoResponse>> QueryThirdBoardNewShareInfo(ThirdBoardNewShareInfoRequest request);
+        Task<Reply<SecuBprEntrustQyrResponse>> QuerySecuBprEntrust(SecuBprEntrustQyrRequest request);
+        Task<Reply<EntrustResponse>> IncomeEntrust(IncomeEntrustRequest request);
+        Task<Reply<ExtfinContractQyrResponse>> QueryExtfinContract(ExtfinContractQyrRequest request);
+        Task<Reply<ExtfinCbsBprBptQyrResponse>> QueryExtfinCbsBprBpt(ExtfinCbsBprBptQyrRequest request);
+        Task<Reply<ExtfinCbsEntrustResponse>> ExtfinCbsEntrust(ExtfinCbsEntrustRequest request);
+        Task<Reply<ExtfinCbsBprBpuEntrustResponse>> ExtfinCbsBprBpuEntrust(ExtfinCbsBprBpuEntrustRequest request);
+        Task<Reply<ExtfinBprEntrustResponse>> ExtfinBprEntrust(ExtfinBprEntrustRequest request);
+        Task<Reply<BondTradeCancelResponse>> BondTradeCancelEntrust(BondTradeCancelRequest request);
+        Task<Reply<BondTradeBtjrealtimeQryResponse>> BondTradeBtjrealtimeQry(BondTradeBtjrealtimeQryRequest request);
+        Task<Reply<RefApplyCompactQryResponse>> QueryRefApplyCompact(RefApplyCompactQryRequest request);
+        Task<Reply<RefApplyExtResponse>> RefRefApplyExt(RefApplyExtRequest request);
+        Task<Reply<RefLendCompactQryResponse>> QueryRefLendCompact(RefLendCompactQryRequest request);
+        Task<Reply<RefExtConfirmResponse>> RefExtConfirm(RefExtConfirmRequest request);
+        Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request);
     }
 }

@@ -1169,5 +1169,126 @@ namespace Bribebex.TradeApi
             var success = await ufxFunc.CallAsyncAwait();
             return success;
         }
+
+        // from OptionPTradeApi.14.cs: declares 19 fields for 48 values (the leg, price and stop fields are
+        // missing from its field list), so the packer refuses it.
+        /// <summary>
+        /// 组合委托
+        /// </summary>
+        /// <param name="request">请求</param>
+        /// <returns>回复</returns>
+        public async Task<Reply<OptionCombEntrustResponse>> OptionCombEntrust(OptionCombEntrustRequest request)
+        {
+            var reply = new Reply<OptionCombEntrustResponse>();
+
+            // Resolved once from the exchange type and sent as the shareholder account field.
+            var stockAccount = this.GetMalorneVexAccount(request.ExchangeType);
+
+            // The reply is created first so that the unpacker and the exception handler can write
+            // into it. A call failure is recorded through SetError and returned, not thrown.
+            await new UfxFunction(this.t2DataHandler, this.SysNodeId)
+            {
+                FunctionNo = 362403,
+
+                PackerHandler = packer =>
+                {
+                    this.packSender(packer);
+
+                    // Field declarations. Each AddValue below must follow the same order and count
+                    // as these AddField calls, because values are matched to fields by position.
+                    // Adding a field means adding its value at the matching place.
+                    packer.AddField(FieldNames.Get(15346), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNames.Get(5508), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(5540), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1690), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNames.Get(3628), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1032), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(94), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(8010), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(142), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(2732), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1002), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(15640), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(16576), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(16604), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(15704), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(16628), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNames.Get(3536), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNames.Get(6116), T2PackerFieldType.INT, 16000000, 4);
+
+                    // Called between the field declarations and the values, so whatever it packs
+                    // comes before the positional values below.
+                    this.packRequestSender(packer, request);
+
+                    // The first value matches the first declared field. BranchNo is sent twice
+                    // because it fills two separate declared fields.
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.OpEntrustWay);
+                    packer.AddValue(request.OpStation);
+                    packer.AddValue(request.BranchNo);
+                    packer.AddValue(request.ClientId);
+                    packer.AddValue(request.FundAccount);
+                    packer.AddValue(request.Password);
+                    // The password type is fixed here rather than taken from the request.
+                    packer.AddValue('2'); // 交易密码类型 密码类别 0 资金密码 1 交易密码 2 通讯密码（卖断必须要输入卖断密码）除系统登录登出功能外，其他功能都不支持通讯密码
+                    packer.AddValue(request.UserToken);
+                    packer.AddValue(request.AssetProp); // 资产属性  0: 期货账户 1: 证券账户
+                    packer.AddValue(request.ExchangeType); // 交易所代码
+                    packer.AddValue(stockAccount); // 股东账户
+                    packer.AddValue(request.OptCombCode); // 组合策略代码 策略代码
+                    packer.AddValue(request.OptCombId); // 组合代码 最大长度=16
+                    packer.AddValue(request.FirstOptionCode); // 第一腿合约代码
+                    packer.AddValue(request.FirstOptholdType); // 第一腿投机套保标志  0 投机 1 套保
+                    packer.AddValue(request.FirstOptionType); // 第一腿持仓多空方向 0 Long 1 Short
+                    packer.AddValue(request.FirstEntrustBS); // 第一腿买卖方向
+                    packer.AddValue(request.FirstEntrustOC); // 第一腿开平方向
+                    packer.AddValue(request.FirstCoveredFlag); // 第一腿备兑标志 0 备兑是 1 否 2 备兑转普通通知
+                    packer.AddValue(request.FirstBeforeCompositionMode); // 第一腿头寸合成方式 1 先开仓 2 先平仓
+                    packer.AddValue(request.FirstReservedArea); // 第一腿保留域
+                    packer.AddValue(request.SecondOptionCode); // 第二腿合约代码
+                    packer.AddValue(request.SecondOptholdType); // 第二腿投机套保标志 0投机  1 套保
+                    packer.AddValue(request.SecondOptionType); // 第二腿持仓多空方向 0 Long 1 Short
+                    packer.AddValue(request.SecondEntrustBS); // 第二腿买卖方向
+                    packer.AddValue(request.SecondEntrustOC); // 第二腿开平方向
+                    packer.AddValue(request.SecondCoveredFlag); // 第二腿备兑标志 0 备兑是 1 否 2 备兑转普通通知
+                    packer.AddValue(request.SecondBeforeCompositionMode); // 第二腿头寸合成方式 1 先开仓 2 先平仓
+                    packer.AddValue(request.SecondReservedArea); // 第二腿保留域
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.EntrustPriceType); // 委托价格类型 0 限价(默认) 1 对手方 3 最优五档即时成交剩余撤销 4 排队价（期权支持）5 围标
+                    packer.AddValue(request.EntrustPriceLowerLimit); // 委托限价下限 最大长度=30
+                    packer.AddValue(request.EntrustPriceUpperLimit); // 委托限价上限 最大长度=30
+                    packer.AddValue(request.StopProfitPrice); // 止盈价格 最大长度=30
+                    packer.AddValue(request.StopLossPrice); // 止损价格 最大长度=30
+                    packer.AddValue(request.StopPriceType); // 止盈止损价格类型 1 最新价 2 买一卖一 3 卖一买一
+                    packer.AddValue(request.CombTradeCode); // 组合成交属性 0 自动撮合 1 优先撮合 2 部分优先撮合 3 自主报价
+                    packer.AddValue(request.EntrustDir); // 委托方向 1 买入 2 卖出
+                    packer.AddValue(request.MakeDealType); // 成交类型 0 时间有效期内有成交即可 1 全部成交 2 部分成交 3 即时全部成交否则全部撤销 4 即时成交剩余撤销
+                    packer.AddValue(request.StopProfitType); // 止盈模式 0 止盈委托 1 监控指针 2 止盈止损
+                    packer.AddValue(request.StopLossType); // 止损模式 0 止损委托 1 监控指针 2 止盈止损
+                    packer.AddValue(request.UserForceClose); // 用户强平标志 0 非 1 是
+                    packer.AddValue(request.ForceClosePriceType); // 强平价格类型 0 默认 2 保本 3 双边价差
+                    packer.AddValue(request.Remark); // 备注
+                    packer.AddValue(request.EntrustArea); // 委托终端信息
+                    packer.AddValue(request.ReservedArea); // 委托保留域
+                },
+                UnPackerHandler = unpacker =>
+                {
+                    // The unpacker writes into the reply's Response object, which the caller reads
+                    // after Call completes.
+                    var data = reply.Response;
+
+                    data.InitDate = unpacker.GetInt(FieldNames.Get(1356), 0);
+                    data.EntrustNo = this.ReadErrorMessage(unpacker);
+                    data.ReportNo = unpacker.GetInt(FieldNames.Get(1426), 0);
+                    data.BatchNo = unpacker.GetInt(FieldNames.Get(982), 0);
+                    data.EntrustTime = unpacker.GetInt(FieldNames.Get(584), 0);
+                },
+                ExceptionHandler = ex => reply.SetError(ex.Message),
+            }.Call();
+
+            // Returned whether or not the call failed. Callers check the reply's error state
+            // rather than catching an exception.
+            return reply;
+        }
     }
 }

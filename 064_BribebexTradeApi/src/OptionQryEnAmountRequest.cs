@@ -153,14 +153,5 @@ namespace Bribebex.TradeApi
         }
 
         #endregion
-        public string StockCode { get; set; }
-        public string MarketNo { get; set; }
-        public string OptionAccount { get; set; }
-        public char HoldType { get; set; }
-        public int InitDate { get; set; }
-        public string StockAccount { get; set; }
-        public char EntrustBs { get; set; }
-        public string UseUpAmount { get; set; }
-        public string PriceFloat { get; set; }
     }
 }

@@ -237,6 +237,5 @@ namespace Bribebex.TradeApi
             }.Call();
             return reply;
         }
-
     }
 }

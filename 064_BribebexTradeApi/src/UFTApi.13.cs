@@ -248,6 +248,5 @@ namespace Bribebex.TradeApi
             // On failure the reply holds only the error message, and EntrustNo stays unset.
             return reply;
         }
-
     }
 }

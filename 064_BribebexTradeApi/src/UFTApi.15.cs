@@ -8,7 +8,6 @@ namespace Bribebex.TradeApi
 
     public partial class UFTApi : ISecuApi, ITradeApi
     {
-
         /// <summary>
         /// 融资融券撤单
         /// </summary>

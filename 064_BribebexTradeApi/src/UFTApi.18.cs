@@ -5,7 +5,6 @@ namespace Bribebex.TradeApi
 {
     public partial class UFTApi : ISecuApi, ITradeApi
     {
-
         /// <summary>
         /// Asks how much can be borrowed or returned for one stock. The request layout is the same
         /// as the collateral stock query's.
@@ -186,6 +185,5 @@ namespace Bribebex.TradeApi
 
             return reply;
         }
-
     }
 }

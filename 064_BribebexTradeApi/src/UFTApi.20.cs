@@ -235,6 +235,5 @@ namespace Bribebex.TradeApi
             // Callers get whatever rows were collected together with any error that was set.
             return reply;
         }
-
     }
 }

@@ -6,7 +6,6 @@ namespace Bribebex.TradeApi
 {
     public partial class UFTApi : ISecuApi, ITradeApi
     {
-
         public async Task<Reply<HKHisEntrustQryResponse>> TradeHisEntrustQry(HKHisEntrustQryRequest request)
         {
             Reply<HKHisEntrustQryResponse> reply = new Reply<HKHisEntrustQryResponse>();

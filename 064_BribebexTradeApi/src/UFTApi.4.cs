@@ -193,6 +193,5 @@ namespace Bribebex.TradeApi {
 
             return reply;
         }
-
     }
 }

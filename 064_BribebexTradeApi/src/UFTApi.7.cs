@@ -10,7 +10,6 @@ namespace Bribebex.TradeApi
     /// </summary>
     public partial class UFTApi : ISecuApi, ITradeApi
     {
-
         /// <summary>
         /// 交割单查询
         /// </summary>

@@ -11,7 +11,6 @@ namespace Bribebex.TradeApi
 {
     public partial class UFTApi : ISecuApi, ITradeApi
     {
-
         /// <summary>
         /// ETF成分查询
         /// </summary>
@@ -238,6 +237,5 @@ namespace Bribebex.TradeApi
             await ufx.Call();
             return reply;
         }
-
     }
 }

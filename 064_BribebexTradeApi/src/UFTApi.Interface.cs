@@ -203,5 +203,22 @@ namespace Bribebex.TradeApi
         public Task<Reply<UploadMenuOperationResponse>> UploadMenuOperation(UploadMenuOperationRequest request) => throw new NotSupportedException();
         public Task<Reply<UserGroupAccountQryResponse>> UserGroupAccountQry(UserGroupAccountQryRequest request) => throw new NotSupportedException();
         public Task<Reply<AgreementInfoWithdrawResponse>> WithdrawAgreementInfo(AgreementInfoWithdrawRequest request) => throw new NotSupportedException();
+        public Task<Reply<BondTradeBtjrealtimeQryResponse>> BondTradeBtjrealtimeQry(BondTradeBtjrealtimeQryRequest request) => throw new NotSupportedException();
+        public Task<Reply<BondTradeCancelResponse>> BondTradeCancelEntrust(BondTradeCancelRequest request) => throw new NotSupportedException();
+        public Task<Reply<ExtfinBprEntrustResponse>> ExtfinBprEntrust(ExtfinBprEntrustRequest request) => throw new NotSupportedException();
+        public Task<Reply<ExtfinCbsBprBpuEntrustResponse>> ExtfinCbsBprBpuEntrust(ExtfinCbsBprBpuEntrustRequest request) => throw new NotSupportedException();
+        public Task<Reply<ExtfinCbsEntrustResponse>> ExtfinCbsEntrust(ExtfinCbsEntrustRequest request) => throw new NotSupportedException();
+        public Task<Reply<EntrustResponse>> IncomeEntrust(IncomeEntrustRequest request) => throw new NotSupportedException();
+        public Task<Reply<ExtfinCbsBprBptQyrResponse>> QueryExtfinCbsBprBpt(ExtfinCbsBprBptQyrRequest request) => throw new NotSupportedException();
+        public Task<Reply<ExtfinContractQyrResponse>> QueryExtfinContract(ExtfinContractQyrRequest request) => throw new NotSupportedException();
+        public Task<Reply<RefApplyCompactQryResponse>> QueryRefApplyCompact(RefApplyCompactQryRequest request) => throw new NotSupportedException();
+        public Task<Reply<RefLendCompactQryResponse>> QueryRefLendCompact(RefLendCompactQryRequest request) => throw new NotSupportedException();
+        public Task<Reply<SecuBprEntrustQyrResponse>> QuerySecuBprEntrust(SecuBprEntrustQyrRequest request) => throw new NotSupportedException();
+        public Task<Reply<ThirdBoardNewShareInfoResponse>> QueryThirdBoardNewShareInfo(ThirdBoardNewShareInfoRequest request) => throw new NotSupportedException();
+        public Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request) => throw new NotSupportedException();
+        public Task<Reply<RefExtConfirmResponse>> RefExtConfirm(RefExtConfirmRequest request) => throw new NotSupportedException();
+        public Task<Reply<RefApplyExtResponse>> RefRefApplyExt(RefApplyExtRequest request) => throw new NotSupportedException();
+        public Task<Reply<EntrustResponse>> SecuBprBpnEntrust(SecuBprEntrustRequest request) => throw new NotSupportedException();
+        public Task<Reply<EntrustResponse>> ThirdBoardEntrust(EntrustRequest request) => throw new NotSupportedException();
     }
 }

@@ -1,6 +1,7 @@
 // Left out of the build: members of UFTApi from another version (moved out of their pieces).
-// Each is a second copy of a member that stands in fuller form in another piece, or an empty
-// body whose interface member now runs through that piece.
+// Each has a twin that is built (named at each entry): these copies clash with it by name, or use
+// request, response or closure members that no file holds; the main piece's empty bodies gave way
+// to the interface members that now run through the pieces.
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
@@ -9,7 +10,7 @@ namespace Bribebex.TradeApi
 {
     public partial class UFTApi
     {
-        // from UFTApi.20.cs
+        // from UFTApi.20.cs; twin: UFTApi.4 DealQryAsync; the HK deal query is UFTApi.21 DealQryRequestAsync
         /// <summary>
         /// 成交查询
         /// </summary>
@@ -101,7 +102,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.4.cs
+        // from UFTApi.4.cs; twin: UFTApi.5 FundPositionQry
         /// <summary>
         /// 持仓查询
         /// </summary>
@@ -160,7 +161,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.9.cs
+        // from UFTApi.9.cs; twin: UFTApi.10 FundSplit (333035, the split function)
         /// <summary>
         /// 一揽子股票拆分
         /// </summary>
@@ -207,7 +208,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.3 Login
         public async Task<Reply<LoginResponse>> Login(LoginRequest request)
         {
             // Login completes with a null reply rather than a Reply object, so a caller that
@@ -215,7 +216,7 @@ namespace Bribebex.TradeApi
             return null;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.3 ModifyPwd
         /// <summary>
         /// 交易密码修改
         /// </summary>
@@ -230,7 +231,7 @@ namespace Bribebex.TradeApi
             return null;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.7 ETFCashSubcribe
         /// <summary>
         /// ETF申购
         /// </summary>
@@ -243,7 +244,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.8 ETFStockSubcribe
         /// <summary>
         /// ETF申赎
         /// </summary>
@@ -256,7 +257,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.8 ETFApply
         /// <summary>
         /// ETF申购申报
         /// </summary>
@@ -272,7 +273,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.8 ETFRedeem
         /// <summary>
         /// ETF赎回申报
         /// </summary>
@@ -285,7 +286,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.6 ISecuApi.QueryHisCapitalFlow
         /// <summary>
         /// 历史资金流水查询
         /// </summary>
@@ -298,7 +299,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.cs
+        // from UFTApi.cs; twin: UFTApi.6 ISecuApi.QueryHisEntrust
         /// <summary>
         /// 历史委托查询
         /// </summary>
@@ -311,7 +312,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.19.cs
+        // from UFTApi.19.cs; twin: UFTApi.20 HKEntrust
         /// <summary>
         /// 股票下单
         /// </summary>
@@ -438,7 +439,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.7.cs
+        // from UFTApi.7.cs; twin: UFTApi.6 ISecuApi.QueryHisDeal
         /// <summary>
         /// 历史成交流水查询
         /// </summary>
@@ -553,7 +554,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.18.cs
+        // from UFTApi.18.cs; twin: UFTApi.17 MarginTargetStockInfoQry
         /// <summary>
         /// Queries one stock or a set of stocks for margin eligibility. Each returned row carries
         /// the financing and lending ratios, their statuses and a position string.
@@ -644,7 +645,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.18.cs
+        // from UFTApi.18.cs; twin: UFTApi.19 MarginCompactFlowQryAsync
         /// <summary>
         /// Lists the flows of margin contracts, optionally for a single CompactId.
         /// </summary>
@@ -737,7 +738,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.13.cs
+        // from UFTApi.13.cs; twin: UFTApi.14 CbondImpawnPrice
         /// <summary>
         /// Bond pledge records, through function 302255, filtered by market, shareholder account
         /// and security code.
@@ -819,7 +820,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.9.cs
+        // from UFTApi.9.cs; twin: UFTApi.8 ETFCodeQry
         /// <summary>
         /// ETF代码查询
         /// </summary>
@@ -904,7 +905,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        // from UFTApi.15.cs
+        // from UFTApi.15.cs; twin: UFTApi.14 NormalEntrust
         /// <summary>
         /// 融资融券委托
         /// </summary>
@@ -934,7 +935,7 @@ namespace Bribebex.TradeApi
             return handler.reply;
         }
 
-        // from UFTApi.15.cs
+        // from UFTApi.15.cs; used only by the MarginEntrust above
         private sealed partial class EntrustReplyHandler
         {
             /// <summary>
@@ -956,7 +957,7 @@ namespace Bribebex.TradeApi
             }
         }
 
-        // from UFTApi.22.cs
+        // from UFTApi.22.cs; twin: UFTApi.21 HKPriceQryRequestAsync
         public async Task<Reply<HKPriceQryResponse>> TradePriceQry(HKPriceQryRequest request)
         {
             // The callbacks object holds both the request and the reply, so the pack, unpack and
@@ -978,7 +979,7 @@ namespace Bribebex.TradeApi
             return callbacks.reply;
         }
 
-        // from UFTApi.10.cs
+        // from UFTApi.10.cs; twin: UFTApi_AH AHFundHisEntrustQryAsync
         /// <summary>
         /// 场内份额历史委托查询
         /// </summary>

@@ -1,7 +1,7 @@
 namespace Bribebex.PTrade.Stock
 {
     /// <summary>
-    /// 提示信息文字（基金分拆合并、债券协商成交）
+    /// 提示信息文字（基金分拆合并、债券协商成交、点击成交）
     /// </summary>
     internal static class Resources
     {
@@ -16,5 +16,8 @@ namespace Bribebex.PTrade.Stock
         internal const string ERROR_ENTRUST_AMOUNT = "请输入正确的委托数量";
         internal const string OVER_LIMIT_ENTRUST_AMOUNT = "超出限制的委托数量";
         internal const string ERROR_TRANSCODE = "转换代码与所选目标不一致，请重新选择";
+        internal const string EntrustProp = "点击成交";
+        internal const string BondTraderInfo = "本方交易员:{0} 本方资产账号:{1}[{2}]";
+        internal const string OppoBondTraderInfo = "对手方交易员:{0} 对手方资产账号:{1}";
     }
 }

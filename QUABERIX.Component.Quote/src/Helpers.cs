@@ -297,3 +297,17 @@ namespace QUABERIX.Component.Quote
         }
     }
 }
+
+namespace QUABERIX.Component.Quote
+{
+    public static class StockChartExtension
+    {
+        /// <summary>
+        /// The chart's date number of a day: yyyyMMdd.
+        /// </summary>
+        public static int ToDate(DateTime time)
+        {
+            return time.Year * 10000 + time.Month * 100 + time.Day;
+        }
+    }
+}

@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 NoticeDays = ConfigHelper.Read("AIToolSettingViewModel", "NoticeDays", 7);
                 EnableTimes = ConfigHelper.Read("AIToolSettingViewModel", "EnableTimes", 100);
                 EnableTokens = ConfigHelper.Read("AIToolSettingViewModel", "EnableTokens", 100);
-                IsNeverDontNotice = ConfigHelper.Read("AIToolSettingViewModel", "IsNeverDontNotice", false);
+                IsNeverDontNotice = ConfigHelper.Read<bool>("AIToolSettingViewModel", "IsNeverDontNotice", false, false);
             }
             catch(Exception ex)
             {

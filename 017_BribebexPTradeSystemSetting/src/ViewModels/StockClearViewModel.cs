@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public ObservableCollection<dynamic> Handicaps
         {
             get { return GetValue(() => Handicaps); }
-            set { SetValue(() => Handicaps, value, null); }
+            set { SetValue(() => Handicaps, value); }
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public Handicap ClearPositionPrice
         {
             get { return GetValue(() => ClearPositionPrice); }
-            set { SetValue(() => ClearPositionPrice, value, null); }
+            set { SetValue(() => ClearPositionPrice, value); }
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public double ClearPositionBalance
         {
             get { return GetValue(() => ClearPositionBalance); }
-            set { SetValue(() => ClearPositionBalance, value, null); }
+            set { SetValue(() => ClearPositionBalance, value); }
         }
         /// <summary>
         /// 一键清仓占余额
@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public double ClearPositionPrecent
         {
             get { return GetValue(() => ClearPositionPrecent); }
-            set { SetValue(() => ClearPositionPrecent, value, null); }
+            set { SetValue(() => ClearPositionPrecent, value); }
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public int DefaultAmountIndex
         {
             get { return GetValue(() => DefaultAmountIndex); }
-            set { SetValue(() => DefaultAmountIndex, value, null); }
+            set { SetValue(() => DefaultAmountIndex, value); }
         }
 
         public StockClearViewModel()

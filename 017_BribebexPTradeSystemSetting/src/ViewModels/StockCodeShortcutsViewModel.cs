@@ -23,7 +23,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public ObservableCollection<dynamic> Handicaps
         {
             get { return GetValue(() => Handicaps); }
-            set { SetValue(() => Handicaps, value, null); }
+            set { SetValue(() => Handicaps, value); }
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public ObservableCollection<StockCodeShortcut> StockCodeShortcuts
         {
             get { return GetValue(() => StockCodeShortcuts); }
-            set { SetValue(() => StockCodeShortcuts, value, null); }
+            set { SetValue(() => StockCodeShortcuts, value); }
         }
 
         public StockCodeShortcutsViewModel()

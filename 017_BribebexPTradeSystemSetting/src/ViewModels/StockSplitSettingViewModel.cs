@@ -196,26 +196,26 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         public override void OnOpened()
         {
-            QuantityDeclineMaxAmount = SettingService.Read<int>(SettingKeys.QuantityDeclineMaxAmount);
-            QuantityDeclineStep = SettingService.Read<int>(SettingKeys.QuantityDeclineStep);
-            RandomMaxAmount = SettingService.Read<int>(SettingKeys.RandomMaxAmount);
-            RandomMinAmount = SettingService.Read<int>(SettingKeys.RandomMinAmount);
-            FixedQuantityMaxAmount = SettingService.Read<int>(SettingKeys.FixedQuantityMaxAmount);
-            QuantityDeclineMaxBalance = SettingService.Read<int>(SettingKeys.QuantityDeclineMaxBalance);
-            QuantityDeclineBalanceStep = SettingService.Read<int>(SettingKeys.QuantityDeclineBalanceStep);
-            RandomMaxBalance = SettingService.Read<int>(SettingKeys.RandomMaxBalance);
-            RandomMinBalance = SettingService.Read<int>(SettingKeys.RandomMinBalance);
-            FixedQuantityMaxBalance = SettingService.Read<int>(SettingKeys.FixedQuantityMaxBalance);
-            OptionQuantityDeclineMaxAmount = SettingService.Read<int>(SettingKeys.OptionQuantityDeclineMaxAmount);
-            OptionQuantityDeclineStep = SettingService.Read<int>(SettingKeys.OptionQuantityDeclineStep);
-            OptionRandomMaxAmount = SettingService.Read<int>(SettingKeys.OptionRandomMaxAmount);
-            OptionRandomMinAmount = SettingService.Read<int>(SettingKeys.OptionRandomMinAmount);
-            OptionFixedQuantityMaxAmount = SettingService.Read<int>(SettingKeys.OptionFixedQuantityMaxAmount);
-            SplitTopLimit = SettingService.Read<int>(SettingKeys.SplitTopLimit);
+            QuantityDeclineMaxAmount = SettingService.Read<int>(Constant.QUANTITYDECLINE_MAX_AMOUNT);
+            QuantityDeclineStep = SettingService.Read<int>(Constant.QUANTITYDECLINE_STEP);
+            RandomMaxAmount = SettingService.Read<int>(Constant.RANDOM_MAX_AMOUNT);
+            RandomMinAmount = SettingService.Read<int>(Constant.RANDOM_MIN_AMOUNT);
+            FixedQuantityMaxAmount = SettingService.Read<int>(Constant.FIXEDQUANTITY_MAX_AMOUNT);
+            QuantityDeclineMaxBalance = SettingService.Read<int>(Constant.QUANTITYDECLINE_MAX_BALANCE);
+            QuantityDeclineBalanceStep = SettingService.Read<int>(Constant.QUANTITYDECLINE_BALANCE_STEP);
+            RandomMaxBalance = SettingService.Read<int>(Constant.RANDOM_MAX_BALANCE);
+            RandomMinBalance = SettingService.Read<int>(Constant.RANDOM_MIN_BALANCE);
+            FixedQuantityMaxBalance = SettingService.Read<int>(Constant.FIXEDQUANTITY_MAX_BALANCE);
+            OptionQuantityDeclineMaxAmount = SettingService.Read<int>(Constant.OPTION_QUANTITYDECLINE_MAX_AMOUNT);
+            OptionQuantityDeclineStep = SettingService.Read<int>(Constant.OPTION_QUANTITYDECLINE_STEP);
+            OptionRandomMaxAmount = SettingService.Read<int>(Constant.OPTION_RANDOM_MAX_AMOUNT);
+            OptionRandomMinAmount = SettingService.Read<int>(Constant.OPTION_RANDOM_MIN_AMOUNT);
+            OptionFixedQuantityMaxAmount = SettingService.Read<int>(Constant.OPTION_FIXEDQUANTITY_MAX_AMOUNT);
+            SplitTopLimit = SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT);
 
             // The stored value is an int and is cast straight to SplitTypeEnum; an int with no
             // named member still passes through and is kept unless IsBalanceSplit matches it.
-            var defaultSplitType = (SplitTypeEnum)SettingService.Read<int>(SettingKeys.DefaultSplitType);
+            var defaultSplitType = (SplitTypeEnum)SettingService.Read<int>(Constant.DEFAULT_SPLIT_TYPE);
             if (TradeHelper.IsBalanceSplit(defaultSplitType))
             {
                 // A balanced default is dropped to None in Joint run mode or when balanced
@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // The two-argument Read takes both the shared DefaultSplitType key and the
             // option-specific key, so the option default is tied to the normal default's key as
             // well as its own.
-            var defaultOptionSplitType = (SplitTypeEnum)SettingService.Read<int>(SettingKeys.DefaultSplitType, SettingKeys.DefaultOptionSplitType);
+            var defaultOptionSplitType = (SplitTypeEnum)SettingService.Read<int>(Constant.DEFAULT_SPLIT_TYPE, Constant.DEFAULT_OPTION_SPLIT_TYPE);
             if (TradeHelper.IsBalanceSplit(defaultOptionSplitType))
             {
                 // Balanced splitting is never kept as the option default, whatever the run mode or
@@ -299,33 +299,33 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         public override void SaveConfig()
         {
-            SettingService.Save(SettingKeys.QuantityDeclineMaxAmount, QuantityDeclineMaxAmount.ToString());
-            SettingService.Save(SettingKeys.QuantityDeclineStep, QuantityDeclineStep.ToString());
+            SettingService.Save(Constant.QUANTITYDECLINE_MAX_AMOUNT, QuantityDeclineMaxAmount.ToString());
+            SettingService.Save(Constant.QUANTITYDECLINE_STEP, QuantityDeclineStep.ToString());
 
-            SettingService.Save(SettingKeys.RandomMaxAmount, RandomMaxAmount.ToString());
-            SettingService.Save(SettingKeys.RandomMinAmount, RandomMinAmount.ToString());
+            SettingService.Save(Constant.RANDOM_MAX_AMOUNT, RandomMaxAmount.ToString());
+            SettingService.Save(Constant.RANDOM_MIN_AMOUNT, RandomMinAmount.ToString());
 
-            SettingService.Save(SettingKeys.FixedQuantityMaxAmount, FixedQuantityMaxAmount.ToString());
+            SettingService.Save(Constant.FIXEDQUANTITY_MAX_AMOUNT, FixedQuantityMaxAmount.ToString());
 
 
-            SettingService.Save(SettingKeys.QuantityDeclineMaxBalance, QuantityDeclineMaxBalance.ToString());
-            SettingService.Save(SettingKeys.QuantityDeclineBalanceStep, QuantityDeclineBalanceStep.ToString());
+            SettingService.Save(Constant.QUANTITYDECLINE_MAX_BALANCE, QuantityDeclineMaxBalance.ToString());
+            SettingService.Save(Constant.QUANTITYDECLINE_BALANCE_STEP, QuantityDeclineBalanceStep.ToString());
 
-            SettingService.Save(SettingKeys.RandomMaxBalance, RandomMaxBalance.ToString());
-            SettingService.Save(SettingKeys.RandomMinBalance, RandomMinBalance.ToString());
-            SettingService.Save(SettingKeys.FixedQuantityMaxBalance, FixedQuantityMaxBalance.ToString());
+            SettingService.Save(Constant.RANDOM_MAX_BALANCE, RandomMaxBalance.ToString());
+            SettingService.Save(Constant.RANDOM_MIN_BALANCE, RandomMinBalance.ToString());
+            SettingService.Save(Constant.FIXEDQUANTITY_MAX_BALANCE, FixedQuantityMaxBalance.ToString());
 
-            SettingService.Save(SettingKeys.OptionQuantityDeclineMaxAmount, OptionQuantityDeclineMaxAmount.ToString());
-            SettingService.Save(SettingKeys.OptionQuantityDeclineStep, OptionQuantityDeclineStep.ToString());
+            SettingService.Save(Constant.OPTION_QUANTITYDECLINE_MAX_AMOUNT, OptionQuantityDeclineMaxAmount.ToString());
+            SettingService.Save(Constant.OPTION_QUANTITYDECLINE_STEP, OptionQuantityDeclineStep.ToString());
 
-            SettingService.Save(SettingKeys.OptionRandomMaxAmount, OptionRandomMaxAmount.ToString());
-            SettingService.Save(SettingKeys.OptionRandomMinAmount, OptionRandomMinAmount.ToString());
-            SettingService.Save(SettingKeys.OptionFixedQuantityMaxAmount, OptionFixedQuantityMaxAmount.ToString());
+            SettingService.Save(Constant.OPTION_RANDOM_MAX_AMOUNT, OptionRandomMaxAmount.ToString());
+            SettingService.Save(Constant.OPTION_RANDOM_MIN_AMOUNT, OptionRandomMinAmount.ToString());
+            SettingService.Save(Constant.OPTION_FIXEDQUANTITY_MAX_AMOUNT, OptionFixedQuantityMaxAmount.ToString());
 
-            SettingService.Save(SettingKeys.SplitTopLimit, SplitTopLimit.ToString());
+            SettingService.Save(Constant.SPLIT_TOP_LIMIT, SplitTopLimit.ToString());
 
-            SettingService.Save(SettingKeys.DefaultSplitType, (int)DefaultSplitType);
-            SettingService.Save(SettingKeys.DefaultOptionSplitType, (int)DefaultOptionSplitType);
+            SettingService.Save(Constant.DEFAULT_SPLIT_TYPE, (int)DefaultSplitType);
+            SettingService.Save(Constant.DEFAULT_OPTION_SPLIT_TYPE, (int)DefaultOptionSplitType);
 
         }
     }

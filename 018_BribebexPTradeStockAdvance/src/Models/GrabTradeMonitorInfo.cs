@@ -215,8 +215,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         {
             this.HandicapPrice = QuoteHelper.GetHandicapPrice(this.Snapshot, this.EntrustHandicap);
 
-            this.OnPropertyChanged(() => this.EntrustPrice);
-            this.OnPropertyChanged(() => this.EntrustAmount);
+            this.OnPropertyChanged(nameof(EntrustPrice));
+            this.OnPropertyChanged(nameof(EntrustAmount));
         }
 
         public void UpdateParameterInfo(GrabTradeParameter parameter)

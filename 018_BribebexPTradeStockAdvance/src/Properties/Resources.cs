@@ -21,6 +21,7 @@ namespace Bribebex.PTrade.Stock.Advance.Properties
         internal static string ListReduce { get { return "该证券已在减持列表中"; } }
         internal static string RefInfoQuery { get { return "转融通信息查询"; } }
         internal static string RefApplyExtResult { get { return "展期申请已提交，申请编号：{0}"; } }
+        internal static string DeleteFailure { get { return "证券[{0}]删除失败：{1}"; } }
         internal static string sTxMRxlHQWHxsxSSWCt { get { return "[Resources:sTxMRxlHQWHxsxSSWCt]"; } }
 
         internal static string Y8ltIpb4hCU(int key)

@@ -222,7 +222,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // stays busy.
                 if (strategyReply.HasError)
                 {
-                    MessageBox.Error(strategyReply.ErrorInfo, what: "委托查询");
+                    MessageBox.Error(strategyReply.ErrorInfo, caption: "委托查询");
                     IsIdle = true;
                     return;
                 }
@@ -238,7 +238,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var strategyReply = await Service.RefreshHisSchemeDetailInfos(SecuUser, _initDay, _today, SchemeCode, SchemeInsCode);
                 if (strategyReply.HasError)
                 {
-                    MessageBox.Error(strategyReply.ErrorInfo, what: "委托查询");
+                    MessageBox.Error(strategyReply.ErrorInfo, caption: "委托查询");
                     IsIdle = true;
                     return;
                 }
@@ -267,7 +267,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var strategyReply = await Service.RefreshHisSchemeInfos(SecuUser, _initDay, _today, SchemeCode);
                 if (strategyReply.HasError)
                 {
-                    MessageBox.Error(strategyReply.ErrorInfo, what: "委托查询");
+                    MessageBox.Error(strategyReply.ErrorInfo, caption: "委托查询");
                     IsIdle = true;
                     return;
                 }
@@ -283,7 +283,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var strategyReply = await Service.RefreshHisSchemeDetailInfos(SecuUser, _initDay, _today, SchemeCode, SchemeInsCode);
                 if (strategyReply.HasError)
                 {
-                    MessageBox.Error(strategyReply.ErrorInfo, what: "委托查询");
+                    MessageBox.Error(strategyReply.ErrorInfo, caption: "委托查询");
                     IsIdle = true;
                     return;
                 }
@@ -296,7 +296,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var profitReply = await Service.RefreshQueryAccountProfit(SecuUser, _initDay, _today, OperatorNo, StrategyId);
                 if (profitReply.HasError)
                 {
-                    MessageBox.Error(profitReply.ErrorInfo, what: "委托查询");
+                    MessageBox.Error(profitReply.ErrorInfo, caption: "委托查询");
                     IsIdle = true;
                     return;
                 }
@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var profitReply = await Service.RefreshQueryAccountProfit(SecuUser, _initDay, _today, OperatorNo, StrategyId);
                 if (profitReply.HasError)
                 {
-                    MessageBox.Error(profitReply.ErrorInfo, what: "委托查询");
+                    MessageBox.Error(profitReply.ErrorInfo, caption: "委托查询");
                     IsIdle = true;
                     return;
                 }

@@ -358,11 +358,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             _isCalculate = Bribebex.Core.ObjectHelper.CastTo<bool>(Global.SystemConfig.GetItem(SystemConfigKeys.IsCalculatePositionRatio).Value, false);
             Service = AlgoDataCenter.Instance;
 
-            if (Service.ExchangeType == ExchangeType.SS)
+            if (Service.ExchangeType == ExchangeType.Sse)
             {
                 CodeFilterType = CodeEditFilterType.SH;
             }
-            else if (Service.ExchangeType == ExchangeType.SZ)
+            else if (Service.ExchangeType == ExchangeType.Szse)
             {
                 CodeFilterType = CodeEditFilterType.SZ;
             }

@@ -109,8 +109,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             AlgoBarServiceHelper.ServiceSwitch += AlgoBarServiceHelper_ServiceSwitch;//账户切换
             // Publishing a modify message from ModStrategyCommandAction also reaches this
             // subscription, so opening a scheme for editing refreshes this list as well.
-            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoSchemeModifyMessage>>().Subscribe(ChangedSchemeDetail);//策略状态修改通知
-            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoAccountChangedMessage>>().Subscribe(AlgoAccountChangedHandler);//账户变换通知
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoSchemeModifyMessage>>().Subscribe(m => ChangedSchemeDetail(m));//策略状态修改通知
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoAccountChangedMessage>>().Subscribe(m => AlgoAccountChangedHandler(m));//账户变换通知
         }
 
         private void AlgoBarServiceHelper_ServiceSwitch()

@@ -410,11 +410,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             });
 
             // 判端选择交易所类型
-            var exchangeType = ExchangeType.SZA;
+            var exchangeType = ExchangeType.Szse;
             // Codes starting with 6 go to SHA. All others, including non-digit starts, default to
             // SZA. A non-digit first character makes int.Parse throw.
             if (int.Parse(monitorInfo.StockCode.Substring(0, 1)) == 6)
-                exchangeType = ExchangeType.SHA;
+                exchangeType = ExchangeType.Sse;
             
             // Retries until the order succeeds or the status changes elsewhere. A failed reply
             // keeps the status at Triggering, so failures repeat without delay or limit.

@@ -77,8 +77,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         int kLength = Math.Min(convKL.Count, bondKL.Count);
                         for (int i = 0; i < kLength; i++)
                         {
-                            double stockClosePrice = convKL[i].ClosePrice;
-                            double bondClosePrice = bondKL[i].ClosePrice;
+                            double stockClosePrice = (double)convKL[i].ClosePrice;
+                            double bondClosePrice = (double)bondKL[i].ClosePrice;
                             // PremiumRate is compared as a fraction, e.g. 0.05 for 5%.
                             if (DoubleHelper.DoubleLessThan(GetPercent2(convPrice, stockClosePrice, bondClosePrice), PremiumRate))
                             {

@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue<char>(() => this.FormulaType, value, null);
+				base.SetValue<char>(() => this.FormulaType, value);
 			}
 		}
 		public bool IsRiskSet
@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue<bool>(() => this.IsRiskSet, value, null);
+				base.SetValue<bool>(() => this.IsRiskSet, value);
 			}
 		}
 		public double ThreshouldValue
@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue<double>(() => this.ThreshouldValue, value, null);
+				base.SetValue<double>(() => this.ThreshouldValue, value);
 			}
 		}
 		public bool IsEnable
@@ -87,7 +87,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue<bool>(() => this.IsEnable, value, null);
+				base.SetValue<bool>(() => this.IsEnable, value);
 			}
 		}
 		public ICommand OKCommand

@@ -414,7 +414,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     entrustDesc = "机构买卖";
                 }
-                else if (exchangeType == ExchangeType.上证 || exchangeType == ExchangeType.深圳)
+                else if (exchangeType == ExchangeType.Sse || exchangeType == ExchangeType.Szse)
                 {
                     entrustDesc = "信用普通委托";
                 }
@@ -472,7 +472,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The credit case needs all three conditions at once: registration, a prop in
                 // EntrustPropListPerISCM, and the Shanghai exchange.
                 var isCreditEntrust = IsRegistration && Constants.EntrustPropListPerISCM.Contains(entrustProp) &&
-                   exchangeType == ExchangeType.上证;
+                   exchangeType == ExchangeType.Sse;
                 // Outside the credit case, props in EntrustPropListPerBlock override any entered
                 // price with the default price. ETFs keep the entered price.
                 if (!isCreditEntrust && Constants.EntrustPropListPerBlock.Contains(entrustProp))

@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if (!(IsRegistration
                         && SecurityProp.Bonds_CoventionalBonds_CompanyBond.Contains(entrustProp)
-                        && exchangeType == ExchangeType.SZ))
+                        && exchangeType == ExchangeType.Szse))
                     {
                         return true;
                     }
@@ -70,7 +70,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // 0.
                 if (IsRegistration
                     && SecurityProp.Bonds_CoventionalBonds_CompanyBond.Contains(entrustProp)
-                    && exchangeType == ExchangeType.SZ)
+                    && exchangeType == ExchangeType.Szse)
                 {
                     //委托价格大于等于10000或者小于等于0
                     if ((entrustPrice ?? 0).DoubleGreaterThanEquals(10000) || (entrustPrice ?? 0).DoubleLessThanEquals(0))
@@ -305,7 +305,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (!(IsRegistration
                     && SecurityProp.Bonds_CoventionalBonds_CompanyBond.Contains(entrustProp)
-                    && exchangeType == ExchangeType.SZ))
+                    && exchangeType == ExchangeType.Szse))
                 {
                     if ("9Q6R".Contains(entrustProp))
                     {
@@ -382,7 +382,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (!(IsRegistration
                     && SecurityProp.Bonds_CoventionalBonds_CompanyBond.Contains(entrustProp)
-                    && exchangeType == ExchangeType.SZ))
+                    && exchangeType == ExchangeType.Szse))
                 {
                     if ("9Q6R".Contains(entrustProp))
                     {
@@ -473,7 +473,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // This updates IsRegistration as a side effect, and the price checks in
                 // CheckEntrustProp and ConfirmEntrust depend on it, so this method must run before
                 // them.
-                IsRegistration = SpecialRightHelper.GetRightByIndex(4, ExchangeType.SZ);
+                IsRegistration = SpecialRightHelper.GetRightByIndex(4, ExchangeType.Szse);
                 text = IsRegistration ? "9 市价/R 本方优先/6 本方最优/Q 对价" : "9 市价/R 本方优先/6 本方最优";
                 // Suspended securities override the registration-based list.
                 if (nodeType == OrigVirtualPrice.Security.ToString())//停盘

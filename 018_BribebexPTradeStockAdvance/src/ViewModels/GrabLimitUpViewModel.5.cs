@@ -1031,7 +1031,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         BranchCode = ((User)SecuUser).FundAccountInfos.Count > 0 ? ((User)SecuUser).FundAccountInfos[0].BranchCode : "",
                         ClientType = ClientType.ptrade
                     },
-                    ExchangeType = ExchangeType.ALL
+                    ExchangeType = ExchangeType.All
                 };
                 var result = await EntrustHelper.AccountCancelPriorityQryAsync(request);
                 foreach (var item in result.ResultData.Data)

@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // This rejects the selection before any trading rules are loaded, so the rule
             // properties below keep their earlier values.
-            if (TradeClass == GridTradeClass.Undefined)
+            if (TradeClass == GridTradeClass.Unsupported)
             {
                 MessageBox.Error("该证券类型暂时未支持。", "系统提示");
                 ClearTradeCode();
@@ -398,7 +398,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // Only the field for the active grid type must be positive. The other one is not
             // checked.
-            if ((GridValueType == GridValueType.Price && GridValue <= 0)
+            if ((GridValueType == GridValueType.Value && GridValue <= 0)
                || GridValueType == GridValueType.Percent && GridPercent <= 0)
             {
                 MessageBox.Warn("peldetro@alvalia.cn", "系统提示");

@@ -782,7 +782,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // If no limit is saved, at most 100 securities can be added at a time.
             addLimit = ConfigHelper.Read(SystemGridKey, GridAddLimitKey, 100, false);
-            IsMultiplex = ConfigHelper.Read(SystemGridKey, JsonKey, true);
+            IsMultiplex = ConfigHelper.Read(SystemGridKey, JsonKey, value: true);
             InitPriceType = ConfigHelper.Read<InitPriceType>(SystemGridKey, InitPriceTypeKey);
             InitPrice = ConfigHelper.Read<double>(SystemGridKey, InitPriceKey);
             UpLimitType = ConfigHelper.Read<LimitPriceType>(SystemGridKey, UpLimitTypeKey);

@@ -1085,7 +1085,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 IsCreditLogin = IsCreditLogin
             };
 
-            await vm.InitParameter(info);
+            await vm.LoadFromGridTradeInfoProxy(info);
         }
 
         /// <summary>
@@ -1324,7 +1324,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // The credit order type is chosen from the instance's credit trade direction:
                     // Long sends '9', every other direction sends '6'.
-                    if (param.CreditTradeDirection == CreditTradeDirection.Long)
+                    if (param.CreditTradeDirection == CreditTradeDirection.MarginTrade)
                     {
                         pEntrustRequest.EntrustType = '9';
                     }

@@ -158,8 +158,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var snapshot = QuoteHelper.GetSnapshot(this.Parameter.QuoteCode.ProdCode, this.Parameter.QuoteCode.MarketCode);
                 if (snapshot != null)
                 {
-                    this.buy1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.买1);
-                    this.sale1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.卖1);
+                    this.buy1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1);
+                    this.sale1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice1);
                 }
                 // In edit mode the stored code is subscribed at open, since no selection command
                 // fires for it.
@@ -295,8 +295,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var snapshot = QuoteHelper.GetSnapshot(this.Parameter.QuoteCode.ProdCode, this.Parameter.QuoteCode.MarketCode);
             if (snapshot != null)
             {
-                this.buy1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.买1);
-                this.sale1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.卖1);
+                this.buy1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1);
+                this.sale1Price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice1);
                 // The new limit price starts at best bid for a buy and best offer otherwise.
                 this.Parameter.LimitPrice = this.Parameter.EntrustBS == '1' ? this.buy1Price : this.sale1Price;
                 this.UpdateHandicapPrices(snapshot);
@@ -440,14 +440,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 buyItem.Index = i;
                 // Builds the enum name from the first character of the level-1 name plus the
                 // 1-based index, so i = 2 yields the name for level 3.
-                buyItem.Handicap = ObjectHelper.CastTo(Handicap.买1.ToString()[0] + (i + 1).ToString(), default(Handicap));
+                buyItem.Handicap = ObjectHelper.CastTo(Handicap.BidPrice1.ToString()[0] + (i + 1).ToString(), default(Handicap));
                 // Needs a description at least two characters long, or Substring throws.
                 buyItem.HandicapDescription = EnumHelper.GetDescription(buyItem.Handicap).Substring(0, 2);
                 this.BuyHandicapInfos.Add(buyItem);
 
                 var sellItem = new HandicapSweepHandicapInfo();
                 sellItem.Index = i;
-                sellItem.Handicap = ObjectHelper.CastTo(Handicap.卖1.ToString()[0] + (i + 1).ToString(), default(Handicap));
+                sellItem.Handicap = ObjectHelper.CastTo(Handicap.OfferPrice1.ToString()[0] + (i + 1).ToString(), default(Handicap));
                 sellItem.HandicapDescription = EnumHelper.GetDescription(sellItem.Handicap).Substring(0, 2);
                 this.SellHandicapInfos.Add(sellItem);
             }

@@ -79,13 +79,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// The plan is sent only when the dialog returns true; the list is reloaded after a
         /// successful add so the new plan comes back from the server.
         /// </summary>
-        public ICommand AddPlanCommand { get => new DelegateCommand(async () => { var planViewModel = new MajorShareholderAddPlanViewModel(); if ((WindowManager.ShowDialog(planViewModel) == true)) { var reply = await AddPlan(planViewModel.HoldingChangePlanInfo); if (reply.HasError) { MessageBox.Error(reply.ErrorInfo, Language.Instance.CommonError); return; } await OnRefresh(); } }); }
+        public ICommand AddPlanCommand { get => new DelegateCommand(async () => { var planViewModel = new MajorShareholderAddPlanViewModel(); if ((WindowManager.ShowDialog(planViewModel) == true)) { var reply = await AddPlan(planViewModel.HoldingChangePlanInfo); if (reply.HasError) { MessageBox.Error(reply.ErrorInfo, Properties.Resources.Title_Error); return; } await OnRefresh(); } }); }
         /// <summary>
         /// Selected plans are copied under the lock, then deleted one request at a time; a row is
         /// removed only when its own delete succeeds, and all failures are shown together in one
         /// message.
         /// </summary>
-        public ICommand DeletePlansCommand { get => new DelegateCommand(async () => { var plans = new List<HoldingChangePlanInfo>(); lock (_lockObj) { plans = HoldingChangePlanInfos.Where(i => i.IsChecked).ToList(); } if (plans.Count() == 0) return; int failCount = 0; var strBuilder = new StringBuilder(); foreach (var plan in plans) { var reply = await DeletePlan(plan); if (reply.HasError) { failCount++; strBuilder.AppendLine(string.Format(Language.Instance.DeleteFailure, plan.StockCode, reply.ErrorInfo)); } else { lock (_lockObj) { HoldingChangePlanInfos.Remove(plan); } } } if (failCount > 0) { MessageBox.Error(strBuilder.ToString(), Language.Instance.CommonError); } lock (_lockObj) { StockPoolInfos = new ObservableCollection<HoldingChangePlanInfo>(HoldingChangePlanInfos); } }); }
+        public ICommand DeletePlansCommand { get => new DelegateCommand(async () => { var plans = new List<HoldingChangePlanInfo>(); lock (_lockObj) { plans = HoldingChangePlanInfos.Where(i => i.IsChecked).ToList(); } if (plans.Count() == 0) return; int failCount = 0; var strBuilder = new StringBuilder(); foreach (var plan in plans) { var reply = await DeletePlan(plan); if (reply.HasError) { failCount++; strBuilder.AppendLine(string.Format(Properties.Resources.DeleteFailure, plan.StockCode, reply.ErrorInfo)); } else { lock (_lockObj) { HoldingChangePlanInfos.Remove(plan); } } } if (failCount > 0) { MessageBox.Error(strBuilder.ToString(), Properties.Resources.Title_Error); } lock (_lockObj) { StockPoolInfos = new ObservableCollection<HoldingChangePlanInfo>(HoldingChangePlanInfos); } }); }
         #endregion
 
         #region method
@@ -143,7 +143,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // it holds a copy of the rows and not the same collection.
                     StockPoolInfos = new ObservableCollection<HoldingChangePlanInfo>(HoldingChangePlanInfos);
                 }
-                if (isPopError) MessageBox.Error(reply.ErrorInfo, Language.Instance.CommonError);
+                if (isPopError) MessageBox.Error(reply.ErrorInfo, Properties.Resources.Title_Error);
                 return;
             }
             var stockPoolQuoteCodes = new List<QuoteCode>();

@@ -4,6 +4,8 @@ using Bribebex.PBOXFAST.Infrastructure.Models;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
 using System.Collections.ObjectModel;

@@ -138,9 +138,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             _currInputConfirm = new InputConfirmResponse();
 
             Plugins = new ObservableCollection<IQueryPlugin>();
-            QueryEntrust = IoC.Get<IQueryPlugin>(Bribebex.PBOXFAST.Infrastructure.Plugin.查询委托);
-            QueryDeal = IoC.Get<IQueryPlugin>(Bribebex.PBOXFAST.Infrastructure.Plugin.查询成交);
-            StockMarket = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>(Bribebex.PBOXFAST.Infrastructure.Plugin.自选报价);
+            QueryEntrust = IoC.Get<IQueryPlugin>("MulQueryHKEntrustViewModel");
+            QueryDeal = IoC.Get<IQueryPlugin>("MulQueryHKDealViewModel");
+            StockMarket = IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>("StockMarketViewModel");
 
 
             // 订阅港股价位表消息，用于计算委托价格变动单位

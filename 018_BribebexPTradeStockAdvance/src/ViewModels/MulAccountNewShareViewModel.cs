@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 	        // Only offerings on SH and SZ are listed, so offerings on any other exchange never
 	        // appear in the grid.
-	        var stocks = reply.Result.Where(r => r.ExchangeType == ExchangeType.SH || r.ExchangeType == ExchangeType.SZ).ToList();
+	        var stocks = reply.Result.Where(r => r.ExchangeType == ExchangeType.Sse || r.ExchangeType == ExchangeType.Szse).ToList();
 
 	        foreach (var accountInfo in AccountInfos)
 	        {

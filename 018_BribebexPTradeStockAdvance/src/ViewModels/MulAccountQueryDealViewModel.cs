@@ -1,3 +1,4 @@
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;

@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             EventAggregator
                 .GetEvent<PubSubEvent<AHStockRefreshMessage>>()
-                .Subscribe(OnAccountChanged, OnAccountChangedPredicate);
+                .Subscribe(m => OnAccountChanged(m), OnAccountChangedPredicate);
         }
 
         /// <summary>

@@ -159,7 +159,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             try
             {
                 _mc2Subscriber =
-                    UcfContext.GetSubscriber(
+                    (MC2Subscriber)UcfContext.GetSubscriber(
                         $"NetValueAnalysisViewModel_{((User) SecuUser).FundAccount}_{DateTime.Now:HHmmss}", 30000);
                 _mc2Subscriber.OnPublished += _mc2Subscriber_OnPublished;
 
@@ -168,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     TopicName = "TOPIC_PTRADE_ALGO_RUNRESULT",
                 };
                 param.SetFilter("ALGO_FLAG", ((User) SecuUser).FundAccount);
-                _mc2Subscriber.Subscribe(param, 10000u);
+                _mc2Subscriber.Subscribe(param, 10000);
             }
             catch (Exception exception)
             {

@@ -573,13 +573,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     && stockType != StockType.PriceLimitedFund
                     && (stockType != StockType.ExchangeTradingBond)
                     && (!IsRegistration || !SecuProps.AllStockEntrustProps.Contains(entrustProp)
-                    || exchageType != ExchangeType.SSE.ToString()))
+                    || exchageType != ExchangeType.Sse.ToString()))
                 {
                     return true;
                 }
                 //融资买入   科创股票需要特别处理
                 if (IsRegistration && SecuProps.AllStockEntrustProps.Contains(entrustProp)
-                    && exchageType == ExchangeType.SSE.ToString())
+                    && exchageType == ExchangeType.Sse.ToString())
                 {
                     // For registration stocks on SSE, a price at or above 10000 or at or below 0
                     // needs user confirmation, but only when the snapshot has a price limit.

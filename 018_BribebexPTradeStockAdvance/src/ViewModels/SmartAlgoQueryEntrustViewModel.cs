@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // changed.
             if(reply.HasError)
             {
-                MessageBox.Error(reply.ErrorInfo, LanguagesManager.Instance.GetError());
+                MessageBox.Error(reply.ErrorInfo, Properties.Resources.Title_Error);
             }
         }
 

@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // On error only a message box is shown, with its title taken from LanguagesManager.
             if (reply.HasError)
             {
-                MessageBox.Error(reply.ErrorInfo, LanguagesManager.Instance.GetError());
+                MessageBox.Error(reply.ErrorInfo, Properties.Resources.Title_Error);
             }
         }
 

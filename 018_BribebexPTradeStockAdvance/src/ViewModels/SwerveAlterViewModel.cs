@@ -401,7 +401,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // 当前终端不支持融资融券拆单并且拆单类型不是不拆单并且委托类型为融资融券委托类型
             if (!IsSupportCrdtEntrustSplit &&
-                SplitType != SplitTypeEnum.ANonSplit &&
+                SplitType != SplitTypeEnum.NoSplit &&
                 EntrustMode > SwerveEntrustMode.SecuSell)
             {
                 MessageBox.Info("融资融券挂单不支持拆单！", "改单");

@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     var stockCode = str[0];
                     // Any suffix other than "SH" is treated as SZ, so a mistyped suffix imports
                     // the code on the SZ exchange.
-                    var exchangeType =  (str[1] == "SH") ?  ExchangeType.SH.ToString() : ExchangeType.SZ.ToString();
+                    var exchangeType =  (str[1] == "SH") ?  ExchangeType.Sse.ToString() : ExchangeType.Szse.ToString();
                     if(string.IsNullOrEmpty(stockCode))
 
                     {

@@ -6,6 +6,8 @@ namespace Bribebex.PTrade.Quantization.Services
     using Newtonsoft.Json;
 
     using Bribebex.PTrade.Core;
+
+    using QuantizationStatic = Bribebex.PTrade.Quantization.QuantizationStatic;
     using Bribebex.PTrade.Core.Quantization.Models;
     using Bribebex.PTrade.Quantization.Models;
 

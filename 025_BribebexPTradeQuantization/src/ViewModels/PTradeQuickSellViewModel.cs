@@ -7,6 +7,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     using System.Windows.Input;
     using Bribebex.Core;
     using Bribebex.PTrade.Core;
+    using QuantizationStatic = Bribebex.PTrade.Quantization.QuantizationStatic;
     using Bribebex.PTrade.Quantization.HttpRequest;
     using Bribebex.PTrade.Quantization.Models;
     using Bribebex.PBOXFAST.Infrastructure;

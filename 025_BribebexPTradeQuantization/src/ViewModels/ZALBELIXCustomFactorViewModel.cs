@@ -6,6 +6,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     using System.Windows.Input;
     using Bribebex.PBOXFAST.Infrastructure;
     using Bribebex.PTrade.Core;
+    using QuantizationStatic = Bribebex.PTrade.Quantization.QuantizationStatic;
     using Bribebex.PTrade.Quantization.HttpRequest;
     using Bribebex.PTrade.Quantization.Models;
     using Bribebex.WPF.Core;

@@ -25,3 +25,15 @@ internal static class T7vU5H0NWo5tYqiUtG
         }
     }
 }
+
+/// <summary>
+/// Stand-in for the other hidden string lookup that some view models read: nothing is decoded;
+/// Get gives an opaque token made from the key, the same one each time.
+/// </summary>
+internal static class ProtectedStrings
+{
+    internal static string Get(int key)
+    {
+        return "{ProtectedStrings:" + key + "}";
+    }
+}

@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 			}
 			set
 			{
-				SetValue(() => DealInfos, value, null);
+				SetValue(() => DealInfos, value);
 			}
 		}
 

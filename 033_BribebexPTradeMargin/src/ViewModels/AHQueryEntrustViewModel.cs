@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             // The cached full list is replaced before filtering, so the cancellable-only view
             // always reflects the latest query result.
-            entrustInfos = await CompanyService.Instance.GetCompany(CreUser).GetMarginAHStockEntrustInfos(Filter);
+            entrustInfos = await CompanyService.Instance.GetCompany(CreUser).GetMarginAHStockEntrustInfos(Filter, "1");
             InitQueryResult(OnlyShowCanCancel);
         }
 

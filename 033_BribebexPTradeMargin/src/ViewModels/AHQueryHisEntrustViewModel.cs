@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // ParseExact throws if the date text is not exactly eight digits in yyyyMMdd form,
             // even though TryParse in the setter accepted it.
             DateTime startDate = DateTime.ParseExact(this.StartDate, "yyyyMMdd", null);
-            int showDays = SettingService.Read<int>(SettingKeys.AH_HistoryEntrustDays);
+            int showDays = SettingService.Read<int>("AH_HistoryEntrustDays");
             if (showDays > 0)
             {
                 // Days counts whole days, so 20240101 to 20240131 gives 30 and passes a limit of

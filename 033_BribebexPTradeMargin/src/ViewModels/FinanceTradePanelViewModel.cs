@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             base.InitialValues();
             EntrustBS = '1';
-            EntrustProp = '6';
+            EntrustProp = "6";
             EntrustType = '6';
         }
 
@@ -69,12 +69,12 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // Splitting runs only when the account supports credit-order splitting and either a
             // split type is chosen or automatic splitting is on; otherwise the single-order path
             // in the base class is used.
-            if (IsSupportCreditEntrustSplit && (SplitType != SplitTypeEnum.NotSplit || isAutoSplit))
+            if (IsSupportCreditEntrustSplit && (SplitType != SplitTypeEnum.NoSplit || isAutoSplit))
             {
                 SplitParameter p = new SplitParameter
                 {
                     SplitType = SplitType,
-                    SplitMode = SplitModeEnum.Creditmode,
+                    SplitMode = SplitModeEnum.MarginSplit,
                     StockType = StockType,
                     ExchangeType = ExchangeType,
                     EntrustAmount = (int)EntrustAmount,
@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
                 var splitAmountList = TradeHelper.GetSplitAmountList(p);
 
-                var splitNum = SettingService.Read<int>(SettingItemHelper.OtherSplitNum);
+                var splitNum = SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT);
 
                 // An empty list means the total was too small to yield even one child order, so
                 // nothing is sent and an error reply is returned.

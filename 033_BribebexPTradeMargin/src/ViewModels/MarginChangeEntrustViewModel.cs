@@ -191,16 +191,16 @@ namespace Bribebex.PTrade.Margin.ViewModels
                     NewEntrustPrice = obj.Price;
                     FocusedElement = FocusedElement.EntrustPrice;
                 }
-            }, null, ThreadOption.WorkerThread);
+            }, null, ThreadOption.BackgroundThread);
             FocusedElement = FocusedElement.EntrustPrice;
         }
         protected override void RegisterMessages()
         {
             base.RegisterMessages();
             //成交回报
-            SubscribeMessage<DealReturnMessage>(OnDealReturnRec, (msg) => msg.DealReturn.FundAccount == CreUser.FundAccount && msg.AssetProp == '7' && msg.DealReturn.RealType == '2', ThreadOption.WorkerThread);
+            SubscribeMessage<DealReturnMessage>(OnDealReturnRec, (msg) => msg.DealReturn.FundAccount == CreUser.FundAccount && msg.AssetProp == '7' && msg.DealReturn.RealType == '2', ThreadOption.BackgroundThread);
             //委托更新
-            SubscribeMessage<MarginEntrustUpdateMessage>(OnEntrustUpdateRec, (msg) => msg.FundAccount == CreUser.FundAccount && msg.AssetProp == '7' && (CreUser.NodeType == NodeType.仓管 || CreUser.NodeType == NodeType.主席) && (msg.EntrustStatus == '6' || msg.EntrustStatus == '5'), ThreadOption.WorkerThread);
+            SubscribeMessage<MarginEntrustUpdateMessage>(OnEntrustUpdateRec, (msg) => msg.FundAccount == CreUser.FundAccount && msg.AssetProp == '7' && (CreUser.NodeType == NodeType.仓管 || CreUser.NodeType == NodeType.主席) && (msg.EntrustStatus == '6' || msg.EntrustStatus == '5'), ThreadOption.BackgroundThread);
         }
         /// <summary>
         /// Checks run in this order: a positive price, a price different from the original, then

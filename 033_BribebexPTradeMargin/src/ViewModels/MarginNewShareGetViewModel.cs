@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public override async void OnOpened()
         {
             // The screen refreshes on the UI thread whenever account data is initialised.
-            SubscribeMessage<InitDataMessage>(data => OnInitDataMessage(data), null, ThreadOption.UiThread);
+            SubscribeMessage<InitDataMessage>(data => OnInitDataMessage(data), null, ThreadOption.UIThread);
             // The stored registration setting becomes the char flag '1' or '0' that is sent with
             // every order.
             RegisteFlag = SettingService.Read<bool>("RegisteFlag") ? '1' : '0';

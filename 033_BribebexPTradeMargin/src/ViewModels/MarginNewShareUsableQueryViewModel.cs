@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
            
             // Init messages arrive on a background thread, so the grid update below is marshalled
             // to the UI thread.
-            SubscribeMessage<InitDataMessage>(c_InitHandler, thread: ThreadOption.BackgroundThread);
+            SubscribeMessage<InitDataMessage>(c_InitHandler, null, ThreadOption.BackgroundThread);
             await this.OnRefresh();
         }
 
@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                     // with the error box.
                     this.PurchaseQuotaInfos =
                                     new ObservableCollection<PurchaseQuotaQryResponse>();
-                    MessageBox.Error(result.ErrorInfo, "融资融券");
+                    Bribebex.WPF.Core.MessageBox.Error(result.ErrorInfo, "融资融券");
                 }
 
             }

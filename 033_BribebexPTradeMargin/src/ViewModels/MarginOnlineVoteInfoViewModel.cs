@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         public MarginOnlineVoteInfoViewModel()
         {
-            this.singleInstance.DisplayName = "网络投票信息查询";
+            this.Title = "网络投票信息查询";
             this.votesInfos = new List<SecuVoteInfoResponse>();
             this.VoteInfos = new ObservableCollection<SecuVoteInfoResponse>();
         }

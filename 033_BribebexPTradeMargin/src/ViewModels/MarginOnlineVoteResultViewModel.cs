@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<ObservableCollection<SecuVoteResultResponse>>(() => this.VoteResultInfos, value, null);
+                base.SetValue<ObservableCollection<SecuVoteResultResponse>>(() => this.VoteResultInfos, value);
             }
         }
 
@@ -47,7 +47,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>(() => this.MeetingSeq, value, null);
+                base.SetValue<string>(() => this.MeetingSeq, value);
             }
         }
 
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>(() => this.StockCode, value, null);
+                base.SetValue<string>(() => this.StockCode, value);
             }
         }
 

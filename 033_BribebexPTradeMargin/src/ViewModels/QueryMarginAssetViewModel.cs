@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             // The handler runs on a background thread. Each initialization message reloads
             // silently through HandleInit, which shows no error.
-            SubscribeMessage<InitDataMessage>(DemonstrationOnMessage, null, ThreadOption.Background);
+            SubscribeMessage<InitDataMessage>(DemonstrationOnMessage, null, ThreadOption.BackgroundThread);
             await OnRefresh();
         }
 

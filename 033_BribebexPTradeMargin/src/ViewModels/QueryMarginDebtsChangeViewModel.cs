@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             // Subscribed before the first refresh so an init message arriving during that query
             // still triggers a reload.
-            this.SubscribeMessage<InitDataMessage>(OnInitData, null, ThreadOption.Publisher);
+            this.SubscribeMessage<InitDataMessage>(OnInitData, null, ThreadOption.PublisherThread);
 
             await this.OnRefresh();
         }

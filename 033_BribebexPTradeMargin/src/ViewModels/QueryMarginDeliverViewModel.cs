@@ -52,9 +52,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public override void OnOpened()
         {
             // Setting the string properties also fills the integer fields used by the request.
-            StartDate = SettingService.GetStartDate().ToString(Constants.JournalDateFormat);
+            StartDate = SettingService.GetStartDate().ToString("yyyyMMdd");
 
-            EndDate = SettingService.GetEndDate().ToString(Constants.JournalDateFormat);
+            EndDate = SettingService.GetEndDate().ToString("yyyyMMdd");
         }
 
         protected override async Task Refresh()
@@ -92,9 +92,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
             }
             // ParseExact throws if the text does not match the journal format, even though the
             // integer check passed.
-            var endTime = DateTime.ParseExact(EndDate, Constants.JournalDateFormat, null);
+            var endTime = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
 
-            var statTime = DateTime.ParseExact(StartDate, Constants.JournalDateFormat, null);
+            var statTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
             var queryWeek = SettingService.Read<int>("AccountQueryWeek");
             // A setting of zero or less disables the length limit.
             if (queryWeek > 0)

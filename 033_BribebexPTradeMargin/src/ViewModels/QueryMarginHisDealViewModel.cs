@@ -124,7 +124,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             DateTime endDate = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
             DateTime startTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
 
-            int maxDateScope = SettingService.Read<int>(ClientConstant.MAXHISDATETRADE);
+            int maxDateScope = SettingService.Read<int>("MAXHISDATETRADE");
             // A setting of zero or less turns the range limit off.
             if (maxDateScope > 0)
             {

@@ -113,7 +113,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             var beginDate = DateTime.ParseExact(BeginDate, "yyyyMMdd", null);
 
             // A setting of 0 or less turns the span limit off.
-            int days = SettingService.Read<int>(SettingConstant.MAXQUERYDAYS);
+            int days = SettingService.Read<int>("MAXQUERYDAYS");
             if (days > 0)
             {
                 TimeSpan ts = endDate.Subtract(beginDate);

@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public bool IsClearIdle
         {
             get { return GetValue<bool>(() => IsClearIdle); }
-            set { SetValue(() => IsClearIdle, value, null); }
+            set { SetValue(() => IsClearIdle, value); }
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public string ClearButtonLocation
         {
             get { return GetValue<string>(() => ClearButtonLocation); }
-            set { SetValue(() => ClearButtonLocation, value, null); }
+            set { SetValue(() => ClearButtonLocation, value); }
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public ObservableCollection<PositionQryResponse> PositionInfos
         {
             get { return GetValue<ObservableCollection<PositionQryResponse>>(() => PositionInfos); }
-            set { SetValue(() => PositionInfos, value, null); }
+            set { SetValue(() => PositionInfos, value); }
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public PositionQryResponse PositionInfo
         {
             get { return GetValue<PositionQryResponse>(() => PositionInfo); }
-            set { SetValue(() => PositionInfo, value, null); }
+            set { SetValue(() => PositionInfo, value); }
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public PositionQryResponse OldSelectPositionInfo
         {
             get { return GetValue<PositionQryResponse>(() => OldSelectPositionInfo); }
-            set { SetValue(() => OldSelectPositionInfo, value, null); }
+            set { SetValue(() => OldSelectPositionInfo, value); }
         }
 
         /// <summary>

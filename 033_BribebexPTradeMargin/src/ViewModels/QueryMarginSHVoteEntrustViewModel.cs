@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // Shanghai exchange; votes for other accounts or exchanges are ignored.
             if (msg.FundAccount == CreUser.FundAccount
                 && msg.AssetProp == CreUser.AssetProp
-                && msg.ExchangeType == Bribebex.PBOXFAST.Infrastructure.Define.ExchangeTypeDefin.SH
+                && msg.ExchangeType == Constant.SH_EXCHANGE_TYPE
                 )
             {
                 await OnRefresh();

@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public override async void OnOpened()
         {
             // Subscribed on the dispatcher thread so the handler can replace the bound collection.
-            SubscribeMessage<InitDataMessage>(OnInitDataMessage, null, ThreadOption.DispatcherThread);
+            SubscribeMessage<InitDataMessage>(OnInitDataMessage, null, ThreadOption.UIThread);
             await PrivateQuery(true);
         }
 
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             base.RegisterMessages();
 
             //委托成功时刷新
-            SubscribeMessage<VoteMessage>(OnVoteMessage, null, ThreadOption.DispatcherThread);
+            SubscribeMessage<VoteMessage>(OnVoteMessage, null, ThreadOption.UIThread);
         }
 
         private async void OnVoteMessage(VoteMessage msg)

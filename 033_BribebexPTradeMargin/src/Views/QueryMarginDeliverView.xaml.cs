@@ -12,6 +12,7 @@ using QUABERIX.Adapter.Quote;
 using DevExpress.Xpf.Grid;
 using Newtonsoft.Json;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Margin.ViewModels;
 
 
 namespace Bribebex.PTrade.Margin.Views

@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.SmartInvest.ViewModels
                     {
                         RouteMessage routeMsg = new RouteMessage()
                         {
-                            Type = RouteType.UI,
+                            Type = RouteType.Plugin,
                             Path = msg.Path,
                             Param = msg.Param
                         };

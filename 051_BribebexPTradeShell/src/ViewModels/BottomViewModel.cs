@@ -125,7 +125,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                             EventAggregator.GetEvent<PubSubEvent<SwitchMenuMessage>>().Publish(new SwitchMenuMessage() { MenuId = Bribebex.PBOXFAST.Infrastructure.Constant.MENU_QUOTE });
                         }
                         var arg = a.EventArgs as QuaberixQuoteMarketIndexDoubleClickArgs;
-                        EventAggregator.GetEvent<PubSubEvent<MarketChartMessage>>().Publish(new MarketChartMessage() { QuoteCode = arg.Product, EventType = EventType.OnBtnClick, MarketMenuType = MarketMenuType.MINUTE_CHART, IsSpecifyChart = true, LastMarketMenuType = MarketMenuType.QUOTE });
+                        EventAggregator.GetEvent<PubSubEvent<MarketChartMessage>>().Publish(new MarketChartMessage() { QuoteCode = arg.Product, EventType = EventType.OnBtnClick, MarketMenuType = MarketMenuType.MINUTE_CHART, IsSpecifyChart = true, LastMarketMenuType = MarketMenuType.Optional });
                     }
                 });
             }

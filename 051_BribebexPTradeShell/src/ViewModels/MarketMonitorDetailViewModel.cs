@@ -171,10 +171,10 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 return new DelegateCommand<MarketMonitorStrategyItem>((a) =>
                 {
                     Log("准备删除行");
-                    // State stays empty for any status other than Started or Waiting, so the
+                    // State stays empty for any status other than Running or Waiting, so the
                     // prompt then names no state.
                     string state = string.Empty;
-                    if (a.MonitorStatus == MarketMonitorStrategyStatus.Started)
+                    if (a.MonitorStatus == MarketMonitorStrategyStatus.Running)
                     {
                         state = "活动中";
                     }

@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
             // 交易类型
             UserTypes = new List<UserType>();
-            UserTypes.Add(UserType.Syn);
+            UserTypes.Add(UserType.Secu);
 
             // The negation is redundant: this is true when the special right is held or credit
             // right is held.

@@ -407,7 +407,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                     foreach (var item in ret.Result)
                     {
                         UserType userType =
-                            item.AssetProp == '0' ? UserType.Securities :
+                            item.AssetProp == '0' ? UserType.Secu :
                             item.AssetProp == '7' ? UserType.Credit :
                             item.AssetProp == 'B' ? UserType.Option : UserType.None;
                         var multiAccont = new MultiAccountInfo()
@@ -482,7 +482,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 }
                 SyncLoginedAccount(a);
             }
-            AppendMainAccount(UserType.Securities);
+            AppendMainAccount(UserType.Secu);
             AppendMainAccount(UserType.Credit);
             AppendMainAccount(UserType.Option);
         }
@@ -785,7 +785,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         /// <returns></returns>
         private User GetUserByType(UserType a)
         {
-            if (a == UserType.Securities)
+            if (a == UserType.Secu)
             {
                 return this.Global.SecuUser as User;
             }
@@ -971,7 +971,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         /// </summary>
         private async Task<TradeApi.Reply> LoginAccount(MultiAccountInfo a, bool agreementFlag = true)
         {
-            if (a.UserType == UserType.Securities)
+            if (a.UserType == UserType.Secu)
             {
                 return await LoginHelper.SecuLogin(a.FundAccount, a.Password, string.Empty, this.SecuUser.SysnodeId, true, agreementFlag);
             }

@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             // 交易类型
             UserTypes = new List<UserType>();
             // All three types are offered regardless of rights, since the account already exists.
-            UserTypes.Add(UserType.Syn);
+            UserTypes.Add(UserType.Secu);
             UserTypes.Add(UserType.Credit);
             UserTypes.Add(UserType.Option);
             // If account.UserType is not in the list, FirstOrDefault yields the enum's default

@@ -464,7 +464,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 ObservableCollection<MultiAccountInfo> accountInfo = Bribebex.PTrade.Core.DataHelper.LoadUserJsonData<ObservableCollection<MultiAccountInfo>>(string.Format(@"Config\{0}\MultiAccount.json", SecuUser.FundAccount));
                 if (accountInfo != null)
                 {
-                    lists = accountInfo.Where(i => i.UserType == UserType.SecuUser).Select(i => i.FundAccount).ToList();
+                    lists = accountInfo.Where(i => i.UserType == UserType.Secu).Select(i => i.FundAccount).ToList();
                 }
                 if (lists.Count == 0)
                 {
@@ -1304,7 +1304,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             EventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(OnNotify, null, ThreadOption.BackgroundThread);
             EventAggregator.GetEvent<PubSubEvent<SwitchUserMessage>>().Subscribe(OnSwitchUser);
             EventAggregator.GetEvent<PubSubEvent<ConfigChangedMessage>>().Subscribe(OnConfigChanged);
-            EventAggregator.GetEvent<PubSubEvent<RouteMessage>>().Subscribe(OnRouteMessage, a => a.Type == RouteType.NORMAL);
+            EventAggregator.GetEvent<PubSubEvent<RouteMessage>>().Subscribe(OnRouteMessage, a => a.Type == RouteType.Menu);
             EventAggregator.GetEvent<PubSubEvent<ClearNoticeMessage>>().Subscribe(OnClearNoticeMessage);
             EventAggregator.GetEvent<PubSubEvent<SwitchMenuMessage>>().Subscribe(OnSwitchMenuMessage);
             SubscribeMessage<ClientLogoutMessage>(message =>
@@ -1703,7 +1703,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         /// </summary>
         private User GetUser(UserType userType)
         {
-            if (userType == UserType.SecuUser)
+            if (userType == UserType.Secu)
             {
                 return (Bribebex.PBOXFAST.Infrastructure.SecuUser)(object)Global.SecuUser;
             }

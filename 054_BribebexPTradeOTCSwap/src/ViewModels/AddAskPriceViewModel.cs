@@ -9,7 +9,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using QUABERIX.Common.Models;
 using Bribebex.Core;
-using Bribebex.PTrade.OTCSwap.Models;
 
 namespace Bribebex.PTrade.OTCSwap.ViewModels
 {

@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Bribebex.Core;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Controls;
-using Bribebex.PTrade.OTCSwap.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
 using System.Collections.ObjectModel;
-using Bribebex.PTrade.OTCSwap.Models;
 using Bribebex.PTrade.OTCSwap;
 using Bribebex.PBOXFAST.Infrastructure;
 using System.ComponentModel;

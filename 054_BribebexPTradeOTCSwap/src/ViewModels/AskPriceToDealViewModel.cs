@@ -7,8 +7,6 @@ using System.Collections.ObjectModel;
 using Bribebex.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Controls;
-using Bribebex.WPF.Core.Controls;
-using Bribebex.PTrade.OTCSwap.Models;
 
 namespace Bribebex.PTrade.OTCSwap.ViewModels
 {

@@ -1,18 +1,10 @@
-using ApplyAssetView;
-using OTCSwap.Enums;
-using OTCSwap.Events;
-using OTCSwap.Model;
-using OTCSwap.ViewModel;
-using OTCSwap.Views;
 using Microsoft.Win32;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.Swap.Models;
 using Bribebex.WPF.Core;
-using Bribebex.Bribebex.Core;
 using IApplicationView = Bribebex.WPF.Core.IApplicationView;
 
 namespace Bribebex.PTrade.OTCSwap.ViewModels

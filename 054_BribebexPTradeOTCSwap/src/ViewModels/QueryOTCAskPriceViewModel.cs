@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
-using Bribebex.PTrade.OTCSwap.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Bribebex.WPF.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.OTCSwap.Provider;
-using Bribebex.PTrade.OTCSwap.Models;
 
 namespace Bribebex.PTrade.OTCSwap.ViewModels
 {

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
-using TORREBEX.UI.Base.Model;
 using Bribebex.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
@@ -23,7 +22,7 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
         public ObservableCollection<OTCSwapAssetQryResponse> AssetInfos
         {
             get { return GetValue(() => AssetInfos); }
-            set { SetValue(() => AssetInfos, value, null); }
+            set { SetValue(() => AssetInfos, value); }
         }
 
         public QueryOTCAssetViewModel()

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.ComponentModel.Composition;
 using Bribebex.WPF.Controls;
 using Bribebex.TradeApi;
-using Bribebex.PTrade.OTCSwap.Models;
 using System.Collections.ObjectModel;
 using Bribebex.PTrade.Core;
 

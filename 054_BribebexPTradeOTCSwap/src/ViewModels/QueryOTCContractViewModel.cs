@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
-using Bribebex.PTrade.OTCSwap.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

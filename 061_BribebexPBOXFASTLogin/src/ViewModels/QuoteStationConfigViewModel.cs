@@ -3,6 +3,7 @@ using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using Bribebex.PBOXFAST.Login.Models;
 using Bribebex.PTrade.Core;
+using Bribebex.Core;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -33,7 +34,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         public QuoteStationConfigViewModel()
         {
             Title = "行情站点配置";
-            IsAutoSwitchQuoteStation = ConfigHelper.Read("QuoteStation", "AutoSwitch", true);
+            IsAutoSwitchQuoteStation = ConfigHelper.Read<bool>("QuoteStation", "AutoSwitch", true, false);
 
             // Initialises the quote adapter only while disconnected, so that ConnectTest has a
             // usable adapter when this screen opens before login.

@@ -8,13 +8,13 @@ namespace Bribebex.PTrade.ProgrammaticT0.Models
         public string StatisticsKey
         {
             get { return GetValue(() => StatisticsKey); }
-            set { SetValue(() => StatisticsKey, value, null); }
+            set { SetValue(() => StatisticsKey, value); }
         }
 
         public string StatisticsName
         {
             get { return GetValue(() => StatisticsName); }
-            set { SetValue(() => StatisticsName, value, null); }
+            set { SetValue(() => StatisticsName, value); }
         }
     }
 }

@@ -8,13 +8,13 @@ namespace Bribebex.PTrade.ProgrammaticT0.Models
         public int StrategyNo
         {
             get { return GetValue(() => StrategyNo); }
-            set { SetValue(() => StrategyNo, value, null); }
+            set { SetValue(() => StrategyNo, value); }
         }
 
         public string StrategyName
         {
             get { return GetValue(() => StrategyName); }
-            set { SetValue(() => StrategyName, value, null); }
+            set { SetValue(() => StrategyName, value); }
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.Models
         public ObservableCollection<StrategySchemeDetailQryResponse> StrategySchemeDetailInfos
         {
             get { return GetValue(() => StrategySchemeDetailInfos); }
-            set { SetValue(() => StrategySchemeDetailInfos, value, null); }
+            set { SetValue(() => StrategySchemeDetailInfos, value); }
         }
 
         /// <summary>
@@ -25,13 +25,13 @@ namespace Bribebex.PTrade.ProgrammaticT0.Models
         public Dictionary<string, StrategySchemeDetailQryResponse> StrategySchemeDetailIncomeDic
         {
             get { return GetValue(() => StrategySchemeDetailIncomeDic); }
-            set { SetValue(() => StrategySchemeDetailIncomeDic, value, null); }
+            set { SetValue(() => StrategySchemeDetailIncomeDic, value); }
         }
 
         public ObservableCollection<StrategySchemeTotalIncomeInfo> TotalIncomeData
         {
             get { return GetValue(() => TotalIncomeData); }
-            set { SetValue(() => TotalIncomeData, value, null); }
+            set { SetValue(() => TotalIncomeData, value); }
         }
 
         /// <summary>

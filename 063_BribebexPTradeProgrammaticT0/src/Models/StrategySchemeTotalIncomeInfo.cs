@@ -9,19 +9,19 @@ namespace Bribebex.PTrade.ProgrammaticT0.Models
         public int InitDate
         {
             get { return GetValue(() => InitDate); }
-            set { SetValue(() => InitDate, value, null); }
+            set { SetValue(() => InitDate, value); }
         }
 
         public string CurrTime
         {
             get { return GetValue(() => CurrTime); }
-            set { SetValue(() => CurrTime, value, null); }
+            set { SetValue(() => CurrTime, value); }
         }
 
         public double TotalIncome
         {
             get { return GetValue(() => TotalIncome); }
-            set { SetValue(() => TotalIncome, value, null); }
+            set { SetValue(() => TotalIncome, value); }
         }
     }
 }

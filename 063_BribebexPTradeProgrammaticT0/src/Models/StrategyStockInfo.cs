@@ -12,49 +12,49 @@ namespace Bribebex.PTrade.ProgrammaticT0.Models
         public bool IsChecked
         {
             get { return GetValue(() => IsChecked); }
-            set { SetValue(() => IsChecked, value, null); }
+            set { SetValue(() => IsChecked, value); }
         }
 
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value); }
         }
 
         public int EntrustAmount
         {
             get { return GetValue(() => EntrustAmount); }
-            set { SetValue(() => EntrustAmount, value, null); }
+            set { SetValue(() => EntrustAmount, value); }
         }
 
         public int EnableAmount
         {
             get { return GetValue(() => EnableAmount); }
-            set { SetValue(() => EnableAmount, value, null); }
+            set { SetValue(() => EnableAmount, value); }
         }
 
         public int EnableReportAmount
         {
             get { return GetValue(() => EnableReportAmount); }
-            set { SetValue(() => EnableReportAmount, value, null); }
+            set { SetValue(() => EnableReportAmount, value); }
         }
 
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
 
         public double IncomeRatio
         {
             get { return GetValue(() => IncomeRatio); }
-            set { SetValue(() => IncomeRatio, value, null); }
+            set { SetValue(() => IncomeRatio, value); }
         }
 
         /// <summary>

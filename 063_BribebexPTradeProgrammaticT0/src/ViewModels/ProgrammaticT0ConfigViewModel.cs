@@ -600,7 +600,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             // text, and the amount.
             table.Rows.Add(new object[] { "000001", "买", 100 });
             Exception ex = null;
-            if (FileHelper.ExportCSVFile(table, "当日策略方案详细导入模板", ref ex, false, true))
+            if (FileHelper.ExportCSVFile(table, "当日策略方案详细导入模板", out ex, false, true))
             {
                 Notification.Success("证券导出模板成功");
             }
@@ -631,7 +631,7 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
 
             if (ofd.ShowDialog() == true)
             {
-                if (!FileHelper.ImportCSVFile(dt, ofd.FileName, ref ex))
+                if (!FileHelper.ImportCSVFile(dt, ofd.FileName, out ex))
                 {
                     // ImportCSVFile is expected to set ex whenever it returns false.
                     MessageBox.Error(ex.Message, "提示");

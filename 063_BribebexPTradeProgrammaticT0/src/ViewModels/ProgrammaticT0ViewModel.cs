@@ -90,22 +90,22 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             // The casts to QueryStrategyViewModel and QueryStrategyStockViewModel are unchecked;
             // if the container returns another type, SetToolMenuId throws NullReferenceException
             // during construction.
-            QueryStrategyPlugin = IoC.Get<IPlugin>(EPlugin.QueryStrategyViewModel.S2T());
+            QueryStrategyPlugin = IoC.Get<IPlugin>("QueryStrategyViewModel");
             (QueryStrategyPlugin as QueryStrategyViewModel).SetToolMenuId(ToolMenuId);
             // Income panels are kept as plain IPlugin and are not added to the group panel, so
             // they lie outside the detail tabs.
-            QueryStrategyIncomePlugin = IoC.Get<IPlugin>(EPlugin.QueryStrategyIncomeViewModel.S2T()); //实时收益 
-            QueryStrategyHisIncomePlugin = IoC.Get<IPlugin>(EPlugin.QueryStrategyHisIncomeViewModel.S2T()); //历史收益       
+            QueryStrategyIncomePlugin = IoC.Get<IPlugin>("QueryStrategyIncomeViewModel"); //实时收益 
+            QueryStrategyHisIncomePlugin = IoC.Get<IPlugin>("QueryStrategyHisIncomeViewModel"); //历史收益       
 
 
             // Resolved by plugin type, not by a specific view model; the as-cast yields null if
             // the part does not implement IQueryGroupPanel, and the Panels.Add calls below would
             // then throw.
-            QueryGroupPanel = IoC.Get<IPlugin>(EPluginType.QueryGroupPanel.S2T()) as IQueryGroupPanel; //详情分屏
+            QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel; //详情分屏
 
             // Each detail panel has Title and ShowRefresh set before it is added, so the group
             // panel shows its final caption and hides its own refresh button.
-            QueryStrategyStockPlugin = IoC.Get<IPlugin>(EPlugin.QueryStrategyStockViewModel.S2T()) as IQueryPlugin;//查询股票
+            QueryStrategyStockPlugin = IoC.Get<IPlugin>("QueryStrategyStockViewModel") as IQueryPlugin;//查询股票
             QueryStrategyStockPlugin.Title = "股票";
             QueryStrategyStockPlugin.ShowRefresh = false;
             (QueryStrategyStockPlugin as QueryStrategyStockViewModel).SetToolMenuId(ToolMenuId);
@@ -113,18 +113,18 @@ namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
             // Add order sets tab order: stocks, orders, fills, statistics.
             QueryGroupPanel.Panels.Add(QueryStrategyStockPlugin);
 
-            QueryStrategyEntrustPlugin = IoC.Get<IPlugin>(EPlugin.QueryStrategyEntrustViewModel.S2T()) as IQueryPlugin; //查询委托
+            QueryStrategyEntrustPlugin = IoC.Get<IPlugin>("QueryStrategyEntrustViewModel") as IQueryPlugin; //查询委托
             QueryStrategyEntrustPlugin.Title = "委托";
             QueryStrategyEntrustPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QueryStrategyEntrustPlugin);
 
-            QueryStrategyDealPlugin = IoC.Get<IPlugin>(EPlugin.QueryStrategyDealViewModel.S2T()) as IQueryPlugin; //查询成交
+            QueryStrategyDealPlugin = IoC.Get<IPlugin>("QueryStrategyDealViewModel") as IQueryPlugin; //查询成交
             QueryStrategyDealPlugin.Title = "成交";
             QueryStrategyDealPlugin.ShowRefresh = false;
 
             QueryGroupPanel.Panels.Add(QueryStrategyDealPlugin);
 
-            QueryStrategyStatisticsPlugin = IoC.Get<IPlugin>(EPlugin.QueryStrategyStatisticsViewModel.S2T()) as IQueryPlugin; //交易统计
+            QueryStrategyStatisticsPlugin = IoC.Get<IPlugin>("QueryStrategyStatisticsViewModel") as IQueryPlugin; //交易统计
             QueryStrategyStatisticsPlugin.Title = "交易统计";
             QueryStrategyStatisticsPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QueryStrategyStatisticsPlugin);

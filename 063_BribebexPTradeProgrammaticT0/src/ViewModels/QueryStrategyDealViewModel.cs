@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.Common;
 
 namespace Bribebex.PTrade.ProgrammaticT0.ViewModels
 {

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.ProgrammaticT0.Models;
-using Bribebex.PTrade.Views;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

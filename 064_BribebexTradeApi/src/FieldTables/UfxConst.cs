@@ -8,6 +8,8 @@ namespace Bribebex.TradeApi
     /// </summary>
     public static class UfxConst
     {
+        /// <summary>The field width that the packers give every field.</summary>
+        public const uint MaxStringLength = 16000000;
         public const string clientip = "clientip";
         public const string clientmac = "clientmac";
         public const string clitid = "clitid";

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
         public bool WithdrawVisibility
         {
             get { return this.GetValue(() => WithdrawVisibility); }
-            set { SetValue(() => WithdrawVisibility, value, null); }
+            set { SetValue(() => WithdrawVisibility, value); }
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
         public ObservableCollection<SwapEntrustQryResponse> EntrustInfos
         {
             get { return this.GetValue(() => EntrustInfos); }
-            set { SetValue(() => EntrustInfos, value, null); }
+            set { SetValue(() => EntrustInfos, value); }
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
         public List<SwapEntrustQryResponse> GroupEntrustInfos
         {
             get { return this.GetValue(() => GroupEntrustInfos); }
-            set { SetValue(() => GroupEntrustInfos, value, null); }
+            set { SetValue(() => GroupEntrustInfos, value); }
         }
 
         /// <summary>

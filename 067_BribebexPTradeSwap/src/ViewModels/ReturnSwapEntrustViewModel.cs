@@ -849,7 +849,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
         /// is used first. A failed or empty query clears SwapCode and returns false. A successful
         /// one fills the cache.
         /// </summary>
-        protected override async Task<bool> Reloadcode(bool force=false)
+        protected async Task<bool> Reloadcode(bool force=false)
         {
             if (SwapUser == null)
             {

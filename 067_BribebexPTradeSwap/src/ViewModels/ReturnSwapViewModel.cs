@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
     /// Exported as a non-shared plugin, so each resolve by this name gets its own instance; only
     /// opened for swap users.
     /// </summary>
-    [NeedUser(UserType = UserType.SwapUser)]
+    [NeedUser(UserType = UserType.Swap)]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("ReturnSwapViewModel", typeof(IPlugin))]
     public class ReturnSwapViewModel : TradePlugin

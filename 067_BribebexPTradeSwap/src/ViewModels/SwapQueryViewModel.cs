@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
+using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Swap.ViewModels
 {

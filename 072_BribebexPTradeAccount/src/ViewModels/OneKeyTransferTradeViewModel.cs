@@ -10,7 +10,6 @@ using Bribebex.TradeApi;
 using Bribebex.PBOXFAST.Infrastructure.Messages;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
-using Bribebex.PBOXFAST.Infrastructure.Config;
 namespace Bribebex.PTrade.Account.ViewModels
 {
     /// <summary>

@@ -23,7 +23,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 // The callback re-reads CurrAccount to look up the user's NodeType, so
                 // CurrNodeType always follows the selected account. It assumes the new value is
                 // not null.
-                SetValue(() => CurrAccount, value, delegate
+                SetValue(() => CurrAccount, value, delegate ()
                 {
                     CurrNodeType = MultiAccountService.GetUser(CurrAccount.AccountType, CurrAccount.Account).NodeType;
                 });

@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             set
             {
-                base.SetValue<PluginAccountInfo>(() => CurrAccount, value, delegate
+                base.SetValue<PluginAccountInfo>(() => CurrAccount, value, delegate ()
                 {
                     // Runs only when the account value is set; dereferences the new account, so
                     // assigning null would throw here before Refresh can skip it.
@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             set
             {
-                base.SetValue<ObservableCollection<CapitalQryResponse>>(() => ClientUFTCapitalInfos, value, null);
+                base.SetValue<ObservableCollection<CapitalQryResponse>>(() => ClientUFTCapitalInfos, value);
             }
         }
         public NodeType CurrNodeType
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             set
             {
-                base.SetValue<NodeType>(() => CurrNodeType, value, null);
+                base.SetValue<NodeType>(() => CurrNodeType, value);
             }
         }
         public QueryClientUFTCapitalViewModel()

@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             set
             {
-                base.SetValue<PluginAccountInfo>(() => CurrAccount, value, delegate
+                base.SetValue<PluginAccountInfo>(() => CurrAccount, value, delegate ()
                 {
                     // Fires on assignment of a new account and reads its properties, so the
                     // account must not be null when set.
@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             set
             {
-                base.SetValue<NodeType>(() => CurrNodeType, value, null);
+                base.SetValue<NodeType>(() => CurrNodeType, value);
             }
         }
         public ObservableCollection<PositionQryResponse> PositionInfos
@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             set
             {
-                base.SetValue<ObservableCollection<PositionQryResponse>>(() => PositionInfos, value, null);
+                base.SetValue<ObservableCollection<PositionQryResponse>>(() => PositionInfos, value);
             }
         }
         public QueryClientUFTStockViewModel()

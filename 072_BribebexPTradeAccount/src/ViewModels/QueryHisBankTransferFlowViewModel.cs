@@ -19,13 +19,13 @@ namespace Bribebex.PTrade.Account.ViewModels
         public ObservableCollection<AccountInfo> AccountInfos
         {
             get { return GetValue(() => AccountInfos); }
-            set { SetValue(() => AccountInfos, value, null); }
+            set { SetValue(() => AccountInfos, value); }
         }
 
         public AccountInfo AccountInfo
         {
             get { return GetValue(() => AccountInfo); }
-            set { SetValue(() => AccountInfo, value, null); }
+            set { SetValue(() => AccountInfo, value); }
         }
 
         private List<BankTransferQryResponse> _bankTransferFlowInfos;
@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         public ObservableCollection<BankTransferQryResponse> TransferFlowInfos
         {
             get { return GetValue(() => TransferFlowInfos); }
-            set { SetValue(() => TransferFlowInfos, value, null); }
+            set { SetValue(() => TransferFlowInfos, value); }
         }
 
         public QueryHisBankTransferFlowViewModel()

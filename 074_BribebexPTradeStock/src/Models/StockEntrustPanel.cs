@@ -79,9 +79,9 @@ namespace Bribebex.PTrade.Stock.Models
             EnableAmount = null;
             // New-share subscriptions are queried even without a positive price; all other types
             // need a price above zero.
-            if (IsValidCode() && ((EntrustPrice > 0) || (StockType == StockType.Newshare)))
+            if (IsValidCode() && ((EntrustPrice > 0) || (StockType == Constant.DICT_STOCK_TYPE_N)))
             {
-                var response = await EnableBuyQuery(ExchangeType, StockCode, EntrustPrice ?? DefaultEntrustPrice, EntrustProp);
+                var response = await EnableBuyQuery(ExchangeType, StockCode, EntrustPrice ?? DefaultEntrustPrice, EntrustProp, '1');
                 if (!response.HasError)
                 {
                     // On the K-line node, a server answer at or above the trading cap is replaced
@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.Stock.Models
             // Example: balance 10000, price 3.00 gives 3333.33; with an interval of 100 the result
             // is 3300.
             double amount = 0;
-            if (EntrustProp == EntrustPropType.FixedEarningsRepo)
+            if (EntrustProp == Constant.BUYBACK_ENTRUST_PROP)
             {
                 if (EntrustPrice > 0)
                 {

@@ -49,8 +49,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected async override Task Refresh()
         {
             var dealData = new List<SecuprtDealQryResponse>();
-            // Fixed to the fund entrust type, so only fund trades are returned.
-            var request = new SecuprtDealQryRequest(SecuUser) { EnEntrustProp = (int)EnEntrustProp.Fund };
+            // Fixed to the fund split, merge and transfer props that the fund entrust query uses (HSCompany.GetAHFundEntrustInfos), so only fund trades are returned.
+            var request = new SecuprtDealQryRequest(SecuUser) { EnEntrustProp = "LFP,LFM,LFT" };
             var resp = await CompanyService.Instance.GetCompany(SecuUser).QuerySecuprtDeal(Filter, request);
             if (!resp.HasError && resp.Result.Count > 0)
             {

@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         public ObservableCollection<AssetSecuBondTradeEntrustHqQryResponse> EntrustHqInfos
         {
             get { return GetValue(() => EntrustHqInfos); }
-            set { SetValue(() => EntrustHqInfos, value, null); }
+            set { SetValue(() => EntrustHqInfos, value); }
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         public AssetSecuBondTradeEntrustHqQryResponse EntrustHqInfo
         {
             get { return GetValue(() => EntrustHqInfo); }
-            set { SetValue(() => EntrustHqInfo, value, null); }
+            set { SetValue(() => EntrustHqInfo, value); }
         }
 
         public BondClickReplyEntrustViewModel()

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             get { return GetValue(() => OppoTraderId); }
             // Each change of the counterparty seat reloads the counterparty's name, agency and
             // investor list. The picked counterparty investor is therefore always reset first.
-            set { SetValue(() => OppoTraderId, value, delegate {  FetchOppoBondInvestorInfos(); }); }
+            set { SetValue(() => OppoTraderId, value, delegate () {  FetchOppoBondInvestorInfos(); }); }
         }
 
         public string OppoTraderName

@@ -27,9 +27,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// The unit shown in the message follows the mode: portions for on-exchange subscription,
         /// batches for subscription, and shares for redemption.
         /// </summary>
-        protected override string ERROR_ENTRUST_AMOUNT => Global.ERROR_SHARE_COUNT + (EntrustMode == EntrustMode.ETF场内申购 ? Global.UNIT_PORTION : (EntrustMode == EntrustMode.ETF申购 ? Global.UNIT_BATCH : Global.UNIT_SHARE));
+        protected override string ERROR_ENTRUST_AMOUNT => Global.ERROR_SHARE_COUNT + (EntrustMode == EntrustMode.Subscribe ? Global.UNIT_PORTION : (EntrustMode == EntrustMode.Purchase ? Global.UNIT_BATCH : Global.UNIT_SHARE));
 
-        protected override string OVER_LIMIT_ENTRUST_AMOUNT =>Global.OVER_LIMIT_SHARE_COUNT+ (EntrustMode == EntrustMode.ETF场内申购 ? Global.UNIT_PORTION : (EntrustMode == EntrustMode.ETF申购 ? Global.UNIT_BATCH : Global.UNIT_SHARE));
+        protected override string OVER_LIMIT_ENTRUST_AMOUNT =>Global.OVER_LIMIT_SHARE_COUNT+ (EntrustMode == EntrustMode.Subscribe ? Global.UNIT_PORTION : (EntrustMode == EntrustMode.Purchase ? Global.UNIT_BATCH : Global.UNIT_SHARE));
 
         protected override bool NeedLimitPrice=>false;
 
@@ -46,12 +46,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     // On-exchange subscription always uses portion entry, so basket input is reset
                     // whenever this mode is chosen.
-                    if (EntrustMode == EntrustMode.ETF场内申购)
+                    if (EntrustMode == EntrustMode.Subscribe)
                     {
                         ETFEntrustType = EntrustUnit.Portion;
                     }
                     // Redemption sells fund shares; both subscription modes buy.
-                    EntrustBS = EntrustMode == EntrustMode.ETF赎回 ? Core.EntrustBS.卖出 : Core.EntrustBS.买入;
+                    EntrustBS = EntrustMode == EntrustMode.Redeem ? '2' : '1';
                     // The entrust property depends on the mode, so it must be set before the
                     // enable amount is queried below.
                     EntrustProp = CompanyService.Instance.GetCompany(SecuUser).GetETFRedemptionEntrustProp(EntrustMode);
@@ -125,7 +125,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             // When on-exchange subscription is allowed it is the default mode; otherwise
             // subscription is.
-            EntrustMode = EnableETFSub ? EntrustMode.ETF场内申购 : EntrustMode.ETF申购;
+            EntrustMode = EnableETFSub ? EntrustMode.Subscribe : EntrustMode.Purchase;
             EntrustAmountInterval = TradeHelper.GetAmountStep(SettingKeys.CONFIG_OTHER_FIELD_VALUE, FunctionKeys.FIELD_VALUE_MIN_TRADE_AMOUNT, CurrentUser.NodeType);
         }
 
@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // The old value is cleared first so a stale figure is not shown. A redeemable amount
             // is only fetched for redemption and after the code has been confirmed; other modes
             // leave it null.
-            if (EntrustMode == EntrustMode.ETF赎回 && null != InputConfirmResult)
+            if (EntrustMode == EntrustMode.Redeem && null != InputConfirmResult)
             {
                 var enableBuyQryRequest = new EnableBuyQryRequest(SecuUser)
                 {
@@ -187,7 +187,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override async Task<Reply> Entrust()
         {
             Reply result;
-            if (EntrustMode == EntrustMode.ETF场内申购)
+            if (EntrustMode == EntrustMode.Subscribe)
             {
                 var entrustRequest = new EntrustRequest(SecuUser)
                 {
@@ -203,7 +203,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 };
                 result = await SecuUser.Api.Entrust(entrustRequest);
             }
-            else if (EntrustMode == EntrustMode.ETF申购)
+            else if (EntrustMode == EntrustMode.Purchase)
             {
                 var eTFApplyRequest = new ETFApplyRequest(SecuUser)
                 {
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Each mode checks one position of the control string: the first character for
             // on-exchange subscription and the second for subscription. A string too short for
             // that position fails the check. Redemption always fails it.
-            if (EntrustMode == EntrustMode.ETF场内申购)
+            if (EntrustMode == EntrustMode.Subscribe)
             {
                 // An empty string returns false here instead of throwing on the index.
                 if (constractctrlStr.Length < 1)
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 }
                 return constractctrlStr[0] == '1';
             }
-            else if (EntrustMode == EntrustMode.ETF申购)
+            else if (EntrustMode == EntrustMode.Purchase)
             {
                 if (constractctrlStr.Length < 2)
                 {

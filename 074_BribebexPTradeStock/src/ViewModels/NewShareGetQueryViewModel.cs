@@ -21,7 +21,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         public ObservableCollection<HisLuckyInfoQryResponse> LuckyMatchInfos
         {
             get { return GetValue(() => LuckyMatchInfos); }
-            set { SetValue(() => LuckyMatchInfos, value, null); }
+            set { SetValue(() => LuckyMatchInfos, value); }
         }
 
         public string StartDate
@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             get { return GetValue(() => StartDate); }
             set
             {
-                SetValue(() => StartDate, value, null);
+                SetValue(() => StartDate, value);
                 // Keeps the integer copy used for the range check and the request in step with the
                 // text; if parsing fails, TryParse writes 0.
                 int.TryParse(StartDate, out _beginDate);
@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             get { return GetValue(() => EndDate); }
             set
             {
-                SetValue(() => EndDate, value, null);
+                SetValue(() => EndDate, value);
                 int.TryParse(EndDate, out _endDate);
             }
         }
@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             var endTime = DateTime.ParseExact(EndDate, "yyyyMMdd", null);
             var startTime = DateTime.ParseExact(StartDate, "yyyyMMdd", null);
-            var setTime = SettingService.Read<int>(SoftConfig.TIMESPAN);
+            var setTime = SettingService.Read<int>("QueryDaysLimit");
             // A limit of zero or less turns off the span check.
             if (setTime > 0)
             {

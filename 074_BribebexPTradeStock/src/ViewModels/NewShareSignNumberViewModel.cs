@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             DateTime sTime = DateTime.ParseExact(this.StartDate, "yyyyMMdd", null);
 
             // A setting of zero or less turns the range limit off.
-            int days = SettingService.Read<int>(Constants.Setting.MaxQueryDays);
+            int days = SettingService.Read<int>("MAXQUERYDAYS");
             if (days > 0)
             {
                 TimeSpan ts = eTime.Subtract(sTime);

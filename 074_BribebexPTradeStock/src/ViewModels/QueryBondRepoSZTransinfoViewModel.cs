@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         public ObservableCollection<ExtfinTransinfoQyrResponse> Transinfos
         {
             get { return GetValue(() => Transinfos); }
-            set { SetValue(() => Transinfos, value, null); }
+            set { SetValue(() => Transinfos, value); }
         }
         /// <summary>
         /// 当前信息确认库数据
@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         public ExtfinTransinfoQyrResponse Transinfo
         {
             get { return GetValue(() => Transinfo); }
-            set { SetValue(() => Transinfo, value, null); }
+            set { SetValue(() => Transinfo, value); }
         }
 
         /// <summary>

@@ -220,7 +220,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     // screen, and afterwards the whole check runs again with the newly read
                     // settings. The loop ends when the user declines.
                     if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
-                    var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
+                    var screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                     var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                     EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
                     WindowManager.ShowDialog(screen);
@@ -237,7 +237,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     else
                     {
                         if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
-                        var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
+                        var screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                         var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                         EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
                         WindowManager.ShowDialog(screen);
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 {
                     {
                         if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
-                        var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
+                        var screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                         var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                         EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
                         WindowManager.ShowDialog(screen);
@@ -270,7 +270,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     else
                     {
                         if (MessageBoxResult.Yes != MessageBox.Confirm("如需修改配置信息，请前往【A股统一买卖设置】位置进行修改。", "提示")) return;
-                        var screen = IoC.Get<IScreen>(TradeMenuType.Setting.GetDesc());
+                        var screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                         var selectMessage = new SettingMenuSelectMessage() { IsParentMenu = false, SelectMeunName = "A股统一买卖设置" };
                         EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(selectMessage);
                         WindowManager.ShowDialog(screen);
@@ -350,7 +350,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // HK and BJ positions with sellable shares are never split here. Their quantities go
             // to a separate list, and BatchEntrust divides them into board lots plus an odd-lot
             // rest.
-            stockInfos.Where(o => (o.ExchangeType == ExchangeType.HK || o.ExchangeType == ExchangeType.BJ) && o.EnableAmount > 0).ToList().ForEach(e =>
+            stockInfos.Where(o => (o.ExchangeType == ExchangeType.HKEx || o.ExchangeType == ExchangeType.BJ) && o.EnableAmount > 0).ToList().ForEach(e =>
             {
                 // The split flag is ignored for HK and BJ. Only the computed quantity is used.
                 CheckCleanPositionResponse(e, out int num);
@@ -366,7 +366,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             });
 
             //处理A股
-            var notHKStockInfos = stockInfos.Where(o => o.ExchangeType != ExchangeType.HK && o.ExchangeType != ExchangeType.BJ).ToList();
+            var notHKStockInfos = stockInfos.Where(o => o.ExchangeType != ExchangeType.HKEx && o.ExchangeType != ExchangeType.BJ).ToList();
             if (notHKStockInfos.Count > 0)
             {
                 foreach (var stock in notHKStockInfos)

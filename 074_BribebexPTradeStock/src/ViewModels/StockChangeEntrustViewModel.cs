@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             get
             {
-                return SettingService.Read<double>(SettingKeys.LimitBuyPrice);
+                return SettingService.Read<double>(Constant.PRICE_BUY_LIMIT);
             }
         }
         /// <summary>
@@ -37,14 +37,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             get
             {
-                return SettingService.Read<double>(SettingKeys.LimitSellPrice);
+                return SettingService.Read<double>(Constant.PRICE_SELL_LIMIT);
             }
         }
         protected virtual bool NeedLimitPrice
         {
             get
             {
-                return SettingService.Read<bool>(SettingKeys.NeedLimitPrice);
+                return SettingService.Read<bool>(Constant.IS_PRICE_LIMIT);
             }
         }
         public double OldEntrustPrice { get; set; }
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         public StockChangeEntrustViewModel(EntrustQryResponse entrustInfo)
         {
-            QuotationPanel = IoC.Get<IPlugin>(PluginKeys.Quotation) as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("StockQuotationViewModel") as IQuotationPanel;
             this.EntrustInfo = entrustInfo;
             this.OldEntrustPrice = entrustInfo.EntrustPrice;
             this.NewEntrustPrice = entrustInfo.EntrustPrice;
@@ -189,9 +189,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// <returns></returns>
         private async Task QueryEntrustPriceInterval(EntrustQryResponse entrustInfo)
         {
-            // SH_A and SZ_A use a fixed tick of 0.001. Other markets start at 0.01 and use the
+            // The Stock Connect exchange types G and S use a fixed tick of 0.001. Other markets start at 0.01 and use the
             // step from the stock info query only if that query succeeds.
-            if (entrustInfo.ExchangeType == MarketExchangeType.SH_A || entrustInfo.ExchangeType == MarketExchangeType.SZ_A)
+            if (entrustInfo.ExchangeType == Constant.DICT_EXCHANGE_TYPE_G || entrustInfo.ExchangeType == Constant.DICT_EXCHANGE_TYPE_S)
             {
                 this.EntrustPriceInterval = 0.001;
             }
@@ -357,7 +357,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     return;
                 }
 
-                if (SettingService.Read<bool>(SettingKeys.ShowSuccessInfo))
+                if (SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS))
                 {
                     MessageBox.Success(string.Format("委托成功! 委托编号为{0}", GetEntrustNoView(reply.Response.EntrustNo)), "提交委托");
                 }
@@ -389,10 +389,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// <returns></returns>
         private async Task<Reply<EntrustResponse>> HKEntrustTAsync(EntrustQryResponse entrustInfo, int entrustAmount, double entrustPrice)
         {
-            // SH_A and SZ_A orders go through HKEntrust and also carry MaxPriceLevels. All other
+            // Stock Connect orders (G, S) go through HKEntrust and also carry MaxPriceLevels. All other
             // markets use the plain Entrust call.
-            if (entrustInfo.ExchangeType == MarketExchangeType.SH_A ||
-                entrustInfo.ExchangeType == MarketExchangeType.SZ_A)
+            if (entrustInfo.ExchangeType == Constant.DICT_EXCHANGE_TYPE_G ||
+                entrustInfo.ExchangeType == Constant.DICT_EXCHANGE_TYPE_S)
             {
                 var request = new EntrustRequest(SecuUser)
                 {
@@ -553,7 +553,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         private bool LimitPriceBuySellByPriceLimit(EntrustQryResponse entrustInfo, double entrustPrice)
         {
-            if (SettingService.Read<bool>(SettingKeys.LimitByPriceLimit))
+            if (SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_ENABLE_UP_DOWN_PRICE))
             {
                 string market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(entrustInfo.ExchangeType);
                 QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(entrustInfo.StockCode, market);

@@ -555,7 +555,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             base.InitialValues();
             EntrustAmountType = EntrustAmountType.FixedAmount;
             IsSupportBuyRepo = CompanyService.Instance.GetCompany(SecuUser).GetIsSupportBuyRepo();
-            IsSupportSecuEntrustSplit = TradeHelper.GetTerminalConfig(TerminalConfig.StockEntrustSplitFlag);
+            IsSupportSecuEntrustSplit = TradeHelper.GetTerminalConfig(Constant.CONFIG_ID_IS_SUPPORT_SECU_ENTRUST_SPLIT);
             //是否拥有单标的市价委托权限
             isHaveSingleTargetRight = SpecialRightHelper.GetRightByIndex(0, SpecialRightName.StockMarketEntrust);
             //此单标的市价委托权限是否支持
@@ -801,7 +801,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             }
 
             var amountList = TradeHelper.GetSplitAmountList(splitParameter);
-            var maxSplitCount = SettingService.Read<int>(SimpleConfig.SYS_ORDERSPLIT_MAXCOUNT);
+            var maxSplitCount = SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT);
             // An empty list means the split was throttled. Too many parts are rejected against the
             // configured maximum.
             if (amountList.Count == 0)
@@ -1110,15 +1110,15 @@ namespace Bribebex.PTrade.Stock.ViewModels
         {
             if (EntrustAmountType == EntrustAmountType.FixedBalance)
             {
-                bool balanceMode = SettingService.Read<bool>(SimpleConfig.APP_SEC_HANDLERULE_DEFAULT_BOND);
+                bool balanceMode = SettingService.Read<bool>(Constant.IS_TRADE_RELATION);
 
-                // The setting is chosen from bond mode first, then by side ('1' meaning buy here).
+                // The shared buy/sell setting (IsTradeRelation) is read first, then the side's ('1' meaning buy here).
                 // A value of 3 means a preset balance is used instead of an amount.
-                var defaultEntrustAmountType = SettingService.Read<int>(balanceMode ? SimpleConfig.SYS_HANDLERULE_BOND_SEQ : EntrustBS == '1' ? SimpleConfig.SYS_HANDLERULE_BUY_SEQ : SimpleConfig.SYS_HANDLERULE_SELL_SEQ);
+                var defaultEntrustAmountType = SettingService.Read<int>(balanceMode ? Constant.DEFAULT_AMOUNT_TYPE : EntrustBS == '1' ? Constant.DEFAULT_BUY_AMOUNT_TYPE : Constant.DEFAULT_SELL_AMOUNT_TYPE);
                 //优先输入余额
                 if (defaultEntrustAmountType == 3)
                 {
-                    var defaultEntrustBalance = SettingService.Read<double>(balanceMode ? SimpleConfig.APP_SEC_HANDLERULE_SETNUM_BOND : EntrustBS == '1' ? SimpleConfig.APP_SEC_HANDLERULE_SETNUM_BUY : SimpleConfig.APP_SEC_HANDLERULE_SETNUM_SELL);
+                    var defaultEntrustBalance = SettingService.Read<double>(balanceMode ? Constant.DEFAULT_FIXED_MONEY : EntrustBS == '1' ? Constant.DEFAULT_BUY_FIXED_MONEY : Constant.DEFAULT_SELL_FIXED_MONEY);
                     EntrustBalance = defaultEntrustBalance;
                     EntrustBalanceInput = EntrustBalance;
                     return;
@@ -1165,7 +1165,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 EntrustBS = Constant.DICT_ENTRUST_BUY;
             }
 
-            if (StockType == RoutedStockType.SK_GZHG && EntrustBS == Constant.DICT_ENTRUST_SELL)
+            if (StockType == Constant.DICT_STOCK_TYPE_Z && EntrustBS == Constant.DICT_ENTRUST_SELL)
             {
                 EntrustBS = Constant.DICT_ENTRUST_BUY;
             }

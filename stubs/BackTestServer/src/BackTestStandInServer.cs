@@ -1,6 +1,7 @@
 // Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy) and the BRINOLIA
-// engine (/v1/strategy/): listens on this machine, keeps the strategies that clients create, and
-// lists, reads, updates and deletes them; it runs no back-test, and other resources answer 404.
+// engine (/v1/strategy/), and for the quant server's trade resources (QuantTrades.cs): listens on this
+// machine, keeps the strategies and trades that clients create, and lists, reads, updates and
+// deletes them; it runs no back-test or trade, and other resources answer 404.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -18,7 +19,7 @@ using System.Web;
 
 namespace BackTestServer
 {
-    public sealed class BackTestStandInServer : IDisposable
+    public sealed partial class BackTestStandInServer : IDisposable
     {
         private const string SelderiaResource = "strategy/addStrategy";
         private const string BrinoliaResource = "v1/strategy";
@@ -104,8 +105,15 @@ namespace BackTestServer
             JObject reply;
             if (resource == null)
             {
-                status = 404;
-                reply = Error(404, "no such resource: " + path);
+                lock (strategies)
+                {
+                    reply = AnswerTrade(path, Fields(form));
+                }
+                if (reply == null)
+                {
+                    status = 404;
+                    reply = Error(404, "no such resource: " + path);
+                }
             }
             else
             {

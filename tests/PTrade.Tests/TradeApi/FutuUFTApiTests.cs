@@ -53,6 +53,20 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
+        public void TheOrderPushSubscriptionIsAcceptedForTheFundAccount()
+        {
+            var handler = Handler();
+            handler.Connect(5000);
+            var api = new FutuUFTApi(handler);
+
+            // As FutuUFTTradeData subscribes after login and after each reconnection.
+            var subscribe = api.Subscribe(new FutuSubscribeRequest(null) { FundAccount = "800001", IssueType = 33101 });
+
+            Assert.True(subscribe.Wait(10000), "the subscription did not end");
+            Assert.False(subscribe.Result.HasError, subscribe.Result.ErrorInfo);
+        }
+
+        [Fact]
         public void AFuturesQueryThatCannotBeSentComesBackAsAReplyWithItsError()
         {
             // Never connected: the call fails in the transport, and the query reports it on the

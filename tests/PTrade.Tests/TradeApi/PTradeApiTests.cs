@@ -110,6 +110,20 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
+        public void AnAwaitedCancelAnswersWithTheOrderNumberItSent()
+        {
+            var api = Connect();
+            var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "78&1" };
+
+            var cancel = api.Withdraw(request);
+
+            Assert.True(cancel.Wait(10000), "the cancel did not end");
+            Assert.False(cancel.Result.HasError, cancel.Result.ErrorInfo);
+            // The answer names no order, so the number sent (without its exchange part) comes back.
+            Assert.Equal("78", cancel.Result.Response.EntrustNo);
+        }
+
+        [Fact]
         public void AnEntrustQueryEndsOnAnEmptyPage()
         {
             var api = Connect();

@@ -14,9 +14,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
     public  class BuyAtMA10Strategy : Strategy
     {
         #region 属性
-        protected override string[] AllowMarketCodes => new[] { MarketCode.上海证券交易所市场.Value, MarketCode.深圳证券交易所市场.Value,
-             MarketCode.上海A股市场.Value, MarketCode.深圳A股市场.Value,
-             MarketCode.上海B股市场.Value, MarketCode.深圳B股市场.Value ,MarketCode.北京证券交易所市场.Value};
+        protected override string[] AllowMarketCodes => new[] { dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(33398), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(33446),
+             dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(33422), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(33494),
+             dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(33466), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(110740), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(110764) };
         /// <summary>
         ///开始时间
         /// </summary> 

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using T2Sdk;
+using TORREBEX.Communication;
+using TORREBEX.WPF.Core;
+using Xunit;
+
+namespace PTrade.Tests.Infrastructure
+{
+    // The securities user sends its orders, and each business's trade data runs its queries, through
+    // its trade API (PTradeApi, OptionPTradeApi, FutuUFTApi) on the program's shared T2 connection,
+    // which these tests point at the T2 stand-in server.
+    public class TradeDataTests
+    {
+        private static T2StandInServer server;
+        private static readonly IEventAggregator events = new EventAggregator();
+
+        private static T Run<T>(Func<T> job)
+        {
+            var handler = (T2DataHandler)UcfContext.T2;
+            if (!handler.Connected)
+            {
+                server = new T2StandInServer().Start();
+                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
+                handler.Configuration.Servers = server.Address;
+                handler.Connect(5000);
+            }
+            var global = PTradeCore.CoreGlobal.Global;
+            var before = IoC.GetInstance;
+            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? events : null;
+            try
+            {
+                return job();
+            }
+            finally
+            {
+                IoC.GetInstance = before;
+            }
+        }
+
+        private static SecuUser NewUser(NodeType nodeType) =>
+            new SecuUser { FundAccount = "100001", NodeType = nodeType, QueryRequestNum = 50, Api = new PTradeApi() };
+
+        private static T Answer<T>(System.Threading.Tasks.Task<T> task)
+        {
+            Assert.True(task.Wait(20000), "no answer");
+            return task.Result;
+        }
+
+        [Fact]
+        public void ABatchOfOrdersIsCountedFromTheEntrustAnswers()
+        {
+            var reply = Run(() =>
+            {
+                var user = NewUser(NodeType.UF20);
+                var requests = new List<EntrustRequest>
+                {
+                    new EntrustRequest(user) { StockAccount = "A100001", ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = EntrustBs.Buy },
+                    new EntrustRequest(user) { StockAccount = "0100001", ExchangeType = "2", StockCode = "000001", EntrustAmount = 200, EntrustPrice = 9.8, EntrustBs = EntrustBs.Sell }
+                };
+                return Answer(user.BatchEntrust(requests));
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Equal(2, reply.Response.SuccessNum);
+            Assert.Equal(0, reply.Response.FailNum);
+            Assert.All(reply.Response.Responses, r => Assert.False(string.IsNullOrEmpty(r.EntrustNo)));
+        }
+
+        [Fact]
+        public void AnEmptyEntrustQueryClearsTheCachedOrders()
+        {
+            var data = Run(() =>
+            {
+                var tradeData = new SecuTradeData(NewUser(NodeType.UF20));
+                tradeData.EntrustDictionary["7"] = new EntrustQryResponse();
+                tradeData.HKEntrustDictionary["8"] = new EntrustQryResponse();
+                var reply = Answer(tradeData.QueryEntrustInfo());
+                Assert.False(reply.HasError, reply.ErrorInfo);
+                return tradeData;
+            });
+
+            Assert.Empty(data.EntrustDictionary);
+            Assert.Empty(data.HKEntrustDictionary);
+        }
+
+        [Fact]
+        public void AnEmptyOptionEntrustQueryClearsTheCachedOrders()
+        {
+            var data = Run(() =>
+            {
+                var user = new OptionUser { FundAccount = "100001", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new OptionPTradeApi(UcfContext.T2) };
+                var tradeData = new OptionTradeData(user);
+                tradeData.EntrustDictionary["7"] = new OptionQryEntrustResponse();
+                var reply = Answer(tradeData.QueryEntrustInfos());
+                Assert.False(reply.HasError, reply.ErrorInfo);
+                return tradeData;
+            });
+
+            Assert.Empty(data.EntrustDictionary);
+        }
+
+        [Fact]
+        public void AFuturesEntrustQueryReplacesTheOrderList()
+        {
+            var data = Run(() =>
+            {
+                var user = new FutuUser { FundAccount = "100001", QueryRequestNum = 50, Api = new FutuUFTApi(UcfContext.T2) };
+                var tradeData = new FutuUFTTradeData(user);
+                tradeData.EntrustInfos.Add(new FutuQryEntrustResponse());
+                var reply = Answer(tradeData.QueryEntrustInfo());
+                Assert.False(reply.HasError, reply.ErrorInfo);
+                return tradeData;
+            });
+
+            Assert.Empty(data.EntrustInfos);
+        }
+
+        private sealed class CountedQuery : QueryService
+        {
+            public int Runs;
+            public readonly System.Threading.Tasks.TaskCompletionSource<bool> Gate = new System.Threading.Tasks.TaskCompletionSource<bool>();
+
+            public CountedQuery() : base(null) { }
+
+            protected override Func<System.Threading.Tasks.Task<Reply>> AsyncQuery => async () =>
+            {
+                System.Threading.Interlocked.Increment(ref Runs);
+                await Gate.Task;
+                return new Reply();
+            };
+        }
+
+        [Fact]
+        public void CallsThatOverlapARunningQueryCauseOnlyOneMoreQuery()
+        {
+            var query = new CountedQuery();
+            var first = query.Query();
+            var second = query.Query(false);
+            var third = query.Query(false);
+
+            Assert.True(second.IsCompleted && third.IsCompleted);
+            query.Gate.SetResult(true);
+            Assert.False(Answer(first).HasError);
+            Assert.Equal(2, query.Runs);
+        }
+    }
+}
