@@ -35,5 +35,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         PreCompetitionMode,
         PRETEST,
         PriceCompetitionMode,
+        BackTest,
+        RapidTradingModule,
+        RapidTradingModuleFundsMaint,
+        RapidBuildingModule,
     }
 }

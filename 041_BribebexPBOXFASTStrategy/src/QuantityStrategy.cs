@@ -56,7 +56,7 @@ namespace Bribebex.PBOXFAST.Strategy
             bool isTrigger = false;
             // TotalBalance is entered in units of 10,000 yuan: a setting of 1.5 means 15,000 yuan
             // of turnover. A setting of 0 can never fire, as turnover cannot be below zero.
-            if (QuoteHelper.IsLimitUp(snapshot, false) && DoubleHelper.DoubleLessThan(snapshot.TotalBalance, TotalBalance * 10000))
+            if (QuoteHelper.IsLimitUp(snapshot, false) && DoubleHelper.DoubleLessThan((double)snapshot.TotalBalance, TotalBalance * 10000))
             {
                 isTrigger = true;
             }

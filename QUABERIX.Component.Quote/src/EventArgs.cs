@@ -43,12 +43,13 @@ namespace QUABERIX.Component.Quote
     /// <summary>点击涨停价、跌停价时的事件参数。</summary>
     public class QuaberixQuoteBidOfferUpDownPriceEventArgs : RoutedEventArgs
     {
-        public QuaberixQuoteBidOfferUpDownPriceEventArgs(RoutedEvent routedEvent, decimal price) : base(routedEvent)
+        public QuaberixQuoteBidOfferUpDownPriceEventArgs(RoutedEvent routedEvent, string price) : base(routedEvent)
         {
             Price = price;
         }
 
-        public decimal Price { get; private set; }
+        /// <summary>The price as shown (the null placeholder when there is none).</summary>
+        public string Price { get; private set; }
     }
 
     /// <summary>在T型报价中选中一行时的事件参数：认购与认沽合约代码。</summary>

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
         {
             get
             {
-                return new List<Handicap> { Handicap.None, Handicap.First, Handicap.Second, Handicap.Third, Handicap.Fourth, Handicap.Fifth };
+                return new List<Handicap> { Handicap.None, Handicap.UpPrice, Handicap.Buy5, Handicap.Buy1, Handicap.Sell1, Handicap.Sell5 };
             }
         }
 
@@ -549,11 +549,11 @@ namespace Bribebex.PTrade.Futures.ViewModels
                 {
                     ContractCode = Snapshot.ProdCode,
                     ContractName = Snapshot.Name,
-                    LastPrice = Snapshot.LastPrice,
-                    Change = Snapshot.Change,
-                    ChangePct = Snapshot.ChangePct,
-                    UpPrice = Snapshot.UpPrice,
-                    DownPrice = Snapshot.DownPrice,
+                    LastPrice = (double)Snapshot.LastPrice,
+                    Change = (double)Snapshot.Change,
+                    ChangePct = (double)Snapshot.ChangePct,
+                    UpPrice = (double)Snapshot.UpPrice,
+                    DownPrice = (double)Snapshot.DownPrice,
                     PriceTick = selectcontractCode.PriceTick
                 };
             }
@@ -561,23 +561,23 @@ namespace Bribebex.PTrade.Futures.ViewModels
             {
                 FutureQuote.ContractCode = Snapshot.ProdCode;
                 FutureQuote.ContractName = Snapshot.Name;
-                FutureQuote.LastPrice = Snapshot.LastPrice;
-                FutureQuote.Change = Snapshot.Change;
-                FutureQuote.ChangePct = Snapshot.ChangePct;
-                FutureQuote.UpPrice = Snapshot.UpPrice;
-                FutureQuote.DownPrice = Snapshot.DownPrice;
+                FutureQuote.LastPrice = (double)Snapshot.LastPrice;
+                FutureQuote.Change = (double)Snapshot.Change;
+                FutureQuote.ChangePct = (double)Snapshot.ChangePct;
+                FutureQuote.UpPrice = (double)Snapshot.UpPrice;
+                FutureQuote.DownPrice = (double)Snapshot.DownPrice;
                 FutureQuote.PriceTick = selectcontractCode.PriceTick;
             }
             // Bid and offer keep their last values when a snapshot has no depth.
             if (Snapshot.BidInfos.Count > 0)
             {
                 var bid = Snapshot.BidInfos[0];
-                FutureQuote.Bid = new FutureQuoteLevel { Price = bid.Price, Amount = bid.Amount };
+                FutureQuote.Bid = new FutureQuoteLevel { Price = (double)bid.Price, Amount = bid.Amount };
             }
             if (Snapshot.OfferInfos.Count > 0)
             {
                 var ask = Snapshot.OfferInfos[0];
-                FutureQuote.Offer = new FutureQuoteLevel { Price = ask.Price, Amount = ask.Amount };
+                FutureQuote.Offer = new FutureQuoteLevel { Price = (double)ask.Price, Amount = ask.Amount };
             }
         }
         #region 初始化数据相关
@@ -710,12 +710,12 @@ namespace Bribebex.PTrade.Futures.ViewModels
             if (Snapshot != null)
             {
                 EntrustPrice = null;
-                DownPrice = Snapshot.DownPrice;
-                UpPrice = Snapshot.UpPrice;
+                DownPrice = (double)Snapshot.DownPrice;
+                UpPrice = (double)Snapshot.UpPrice;
                 //盘口为最新价时不进一步修正价格
                 if (Handicap == Handicap.None)
                 {
-                    EntrustPrice = Snapshot.LastPrice;
+                    EntrustPrice = (double)Snapshot.LastPrice;
                 }
                 else
                 {

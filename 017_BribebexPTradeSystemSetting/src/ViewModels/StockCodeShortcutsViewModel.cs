@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             {
                  new 
                  {
-                    Id=Handicap.Current,
+                    Id=Handicap.LastPrice,
                     Name="现"
                 },
                 new
@@ -54,65 +54,65 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 },
                 new
                 {
-                       Id=Handicap.BuyPriceFirst,
-                       Name=EnumHelper.GetDescription( Handicap.BuyPriceFirst)
+                       Id=Handicap.BidPrice1,
+                       Name=EnumHelper.GetDescription( Handicap.BidPrice1)
                 },
                 {
                     new
                     {
-                        Id= Handicap.BuyPriceSecond,
-                        Name=EnumHelper.GetDescription( Handicap.BuyPriceSecond)
+                        Id= Handicap.BidPrice2,
+                        Name=EnumHelper.GetDescription( Handicap.BidPrice2)
                     }
                 },
                 new
                 {
-                    Id=Handicap.BuyPriceThird,
-                Name=EnumHelper.GetDescription( Handicap.BuyPriceThird)
+                    Id=Handicap.BidPrice3,
+                Name=EnumHelper.GetDescription( Handicap.BidPrice3)
                 },
                 new
                 {
-                    Id=Handicap.BuyPriceFourth,
-                Name=EnumHelper.GetDescription( Handicap.BuyPriceFourth)
+                    Id=Handicap.BidPrice4,
+                Name=EnumHelper.GetDescription( Handicap.BidPrice4)
                 },
                 new
                 {
-                    Id=Handicap.BuyPriceFifth,
-                Name=EnumHelper.GetDescription( Handicap.BuyPriceFifth)
+                    Id=Handicap.BidPrice5,
+                Name=EnumHelper.GetDescription( Handicap.BidPrice5)
                 },
                 new
                 {
-                    Id=Handicap.SalePriceFirst,
-                Name=EnumHelper.GetDescription( Handicap.SalePriceFirst)
+                    Id=Handicap.OfferPrice1,
+                Name=EnumHelper.GetDescription( Handicap.OfferPrice1)
                 },
                 new
                 {
-                    Id=Handicap.SalePriceSecond,
-                Name=EnumHelper.GetDescription( Handicap.SalePriceSecond)
+                    Id=Handicap.OfferPrice2,
+                Name=EnumHelper.GetDescription( Handicap.OfferPrice2)
                 },
                 new
                 {
-                    Id=Handicap.SalePriceThird,
-                Name=EnumHelper.GetDescription( Handicap.SalePriceThird)
+                    Id=Handicap.OfferPrice3,
+                Name=EnumHelper.GetDescription( Handicap.OfferPrice3)
                 },
                 new
                 {
-                    Id=Handicap.SalePriceFourth,
-                Name=EnumHelper.GetDescription( Handicap.SalePriceFourth)
+                    Id=Handicap.OfferPrice4,
+                Name=EnumHelper.GetDescription( Handicap.OfferPrice4)
                 },
                 new
                 {
-                    Id=Handicap.SalePriceFifth,
-                Name=EnumHelper.GetDescription( Handicap.SalePriceFifth)
+                    Id=Handicap.OfferPrice5,
+                Name=EnumHelper.GetDescription( Handicap.OfferPrice5)
                 },
                 new
                 {
-                    Id=Handicap.UpperLimitPrice,
-                Name=EnumHelper.GetDescription( Handicap.UpperLimitPrice)
+                    Id=Handicap.UpPrice,
+                Name=EnumHelper.GetDescription( Handicap.UpPrice)
                 },
                 new
                 {
-                    Id=Handicap.LowerLimitPrice,
-                Name=EnumHelper.GetDescription( Handicap.LowerLimitPrice)
+                    Id=Handicap.DownPrice,
+                Name=EnumHelper.GetDescription( Handicap.DownPrice)
                 }
             };
 

@@ -308,20 +308,20 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // label, and every other entry takes its text from the enum description.
             this.Handicaps = new ObservableCollection<object>
             {
-                    new { Type = Handicap.LimitPrice, Description = "限价" },//0
-                    new { Type = Handicap.LatestPrice, Description = EnumHelper.GetDescription(Handicap.LatestPrice) },
-                    new { Type = Handicap.SellPrice1, Description = EnumHelper.GetDescription(Handicap.SellPrice1) },
-                    new { Type = Handicap.SellPrice2, Description = EnumHelper.GetDescription(Handicap.SellPrice2) },
-                    new { Type = Handicap.SellPrice3, Description = EnumHelper.GetDescription(Handicap.SellPrice3) },
-                    new { Type = Handicap.SellPrice4, Description = EnumHelper.GetDescription(Handicap.SellPrice4) },
-                    new { Type = Handicap.SellPrice5, Description = EnumHelper.GetDescription(Handicap.SellPrice5) },
-                    new { Type = Handicap.BuyPrice1, Description = EnumHelper.GetDescription(Handicap.BuyPrice1) },
-                    new { Type = Handicap.BuyPrice2, Description = EnumHelper.GetDescription(Handicap.BuyPrice2) },
-                    new { Type = Handicap.BuyPrice3, Description = EnumHelper.GetDescription(Handicap.BuyPrice3) },
-                    new { Type = Handicap.BuyPrice4, Description = EnumHelper.GetDescription(Handicap.BuyPrice4) },
-                    new { Type = Handicap.BuyPrice5, Description = EnumHelper.GetDescription(Handicap.BuyPrice5) },
-                    new { Type = Handicap.UpLimitPrice, Description = EnumHelper.GetDescription(Handicap.UpLimitPrice) },
-                    new { Type = Handicap.DownLimitPrice, Description = EnumHelper.GetDescription(Handicap.DownLimitPrice) },
+                    new { Type = Handicap.FixedPrice, Description = "限价" },//0
+                    new { Type = Handicap.LastPrice, Description = EnumHelper.GetDescription(Handicap.LastPrice) },
+                    new { Type = Handicap.OfferPrice1, Description = EnumHelper.GetDescription(Handicap.OfferPrice1) },
+                    new { Type = Handicap.OfferPrice2, Description = EnumHelper.GetDescription(Handicap.OfferPrice2) },
+                    new { Type = Handicap.OfferPrice3, Description = EnumHelper.GetDescription(Handicap.OfferPrice3) },
+                    new { Type = Handicap.OfferPrice4, Description = EnumHelper.GetDescription(Handicap.OfferPrice4) },
+                    new { Type = Handicap.OfferPrice5, Description = EnumHelper.GetDescription(Handicap.OfferPrice5) },
+                    new { Type = Handicap.BidPrice1, Description = EnumHelper.GetDescription(Handicap.BidPrice1) },
+                    new { Type = Handicap.BidPrice2, Description = EnumHelper.GetDescription(Handicap.BidPrice2) },
+                    new { Type = Handicap.BidPrice3, Description = EnumHelper.GetDescription(Handicap.BidPrice3) },
+                    new { Type = Handicap.BidPrice4, Description = EnumHelper.GetDescription(Handicap.BidPrice4) },
+                    new { Type = Handicap.BidPrice5, Description = EnumHelper.GetDescription(Handicap.BidPrice5) },
+                    new { Type = Handicap.UpPrice, Description = EnumHelper.GetDescription(Handicap.UpPrice) },
+                    new { Type = Handicap.DownPrice, Description = EnumHelper.GetDescription(Handicap.DownPrice) },
             };
         }
 

@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
                 // Focus returns to the code box on any lookup error so the user can retype, and
                 // InputConfirmResponse keeps its previous value.
-                FocusedElement = FocusedElement.StockCodeTextBox;
+                FocusedElement = FocusedElement.StockCode;
                 return;
             }
 

@@ -24,8 +24,6 @@ using System.Windows;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {
-    [Export("BasketAutoImportViewModel", typeof(IScreen))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class BasketAutoImportViewModel : ToolPlugin, IPartImportsSatisfiedNotification
     {
 
@@ -39,21 +37,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
 
 
-        /// <summary>
-        /// 撤单回报文件
-        /// </summary>
-        protected FileStream ExportFileStream;
-        protected StreamWriter ExportStreamWriter;
 
         /// <summary>
         /// 通过输出路径动态生成导出文件名
         /// </summary>
         private string fileExportCurPath;
 
-        /// <summary>
-        /// 导入备份路径 动态生成
-        /// </summary>
-        protected string importBackPath;
 
         private bool dealFileFlag;
 
@@ -75,7 +64,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private long lastEntrustTime;
 
-        private BasketRecordService basketRecordService;
 
         private bool isShowDetail;
 
@@ -85,17 +73,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
 
 
-        /// <summary>
-        /// 通过交易菜单的ID 确定生成文件的路径  如果根路径 为空采default
-        /// </summary>
-        public string BasketFilePath { get; set; }
-
-        public string FileExportPath { get; set; }
-
-        public bool FastEntrust { get; set; }
         #endregion
 
-        protected override async void EnableAll()
+        protected async void EnableAll()
         {
             InitUIData();
             TradeMenuTradeData = new AlgoBarTradeData(TradeMenuId);
@@ -180,7 +160,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>
         /// 消费 文件队列 整理数据 标注状态
         /// </summary>
-        private void HandleImportFileCocurrent()
+        private void HandleBasketAutoImportFile()
         {
             // GetConsumingEnumerable blocks while the queue is empty, so this loop does not end
             // until CompleteAdding is called on fileImportQueue. An exception from one file is

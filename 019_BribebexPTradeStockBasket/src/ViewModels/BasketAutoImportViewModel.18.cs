@@ -15,8 +15,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
     /// <summary>
     /// 篮子的自动导入视图
     /// </summary>
-    [Export("BasketAutoImportViewModel", typeof(IScreen))]
-    [PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)]
     public partial class BasketAutoImportViewModel : ToolPlugin, IPartImportsSatisfiedNotification
     {
         #region 前台绑定对象

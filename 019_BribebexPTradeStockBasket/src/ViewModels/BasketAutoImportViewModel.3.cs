@@ -361,14 +361,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 using (var fileStream = new FileStream(csvPath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
                 using (var sdr = new StreamReader(fileStream, Encoding.Default))
                 {
-                    VwnE2DIAt1.InputStream(sdr, csvPath);
-                    VwnE2DIAt1.ReadHeader();
-                    VwnE2DIAt1.InitHeader();
+                    _reader.InputStream(sdr);
+                    _reader.ReadHeader();
+                    _reader.InitHeader();
 
-                    while (VwnE2DIAt1.Read())
+                    while (_reader.Read())
                     {
                         var componentInfo = new BasketImportEntrustInfo();
-                        VwnE2DIAt1.GetRecordFaster(componentInfo);
+                        _reader.GetRecordFaster(componentInfo);
 
                         // 批量属性赋值
                         componentInfo.DealFlag = "-1"; // 初始化为-1

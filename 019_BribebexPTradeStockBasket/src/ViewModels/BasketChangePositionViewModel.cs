@@ -485,7 +485,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 List<QuoteCode> quoteCodes = new List<QuoteCode>();
                 foreach (var key in componentDictionary.Keys.ToArray())
                 {
-                    var item = componentDictionary[key].DeepCopy<BasketComponentInfo>();
+                    var item = DataHelper.DeepCopy<BasketComponentInfo>(componentDictionary[key]);
                     basketComponentInfos.Add(item);
 
                     //行情请求代码
@@ -523,7 +523,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     {
                         positionInfo.MarketCode = quoteSnapshot.MarketCode;
                         positionInfo.SharesPerHand = quoteSnapshot.SharesPerHand;
-                        positionInfo.LastPrice = quoteSnapshot.LastPrice;
+                        positionInfo.LastPrice = (double)quoteSnapshot.LastPrice;
 
                         //下单份数/数量
                         int entrustAmount = 0;

@@ -21,7 +21,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return base.GetValue<BasketImportEntrustInfo>(() => BasketImportEntrustInfo); }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            set { base.SetValue<BasketImportEntrustInfo>(() => BasketImportEntrustInfo, value, null); }
+            set { base.SetValue<BasketImportEntrustInfo>(() => BasketImportEntrustInfo, value); }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

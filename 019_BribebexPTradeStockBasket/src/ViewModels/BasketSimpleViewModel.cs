@@ -315,14 +315,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             base.OnClosed();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public virtual void OnImportsSatisfied()
-        {
-            ((IPlugin)QueryStockEntrust).Title = "股票当日委托";
-            ((IPlugin)QueryCrdtEntrust).Title = "融资融券当日委托";
-            ((IPlugin)QueryOptiEntrust).Title = "ETF当日委托";
-        }
-
         #endregion Methods
         #region Psmethods
 

@@ -11,16 +11,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
         }
 
-        /// <summary>
-        /// Passing null as the last argument of SetValue applies no extra callback when the path
-        /// changes.
-        /// </summary>
         public string HtmlPath
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return base.GetValue<string>(() => HtmlPath); }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            set { base.SetValue<string>(() => HtmlPath, value, null); }
+            set { base.SetValue<string>(() => HtmlPath, value); }
         }
     }
 }

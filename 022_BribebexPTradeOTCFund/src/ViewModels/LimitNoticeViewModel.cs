@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Bribebex.WPF.Core;
-using Bribebex.Client.Core;
 using System.ComponentModel.Composition;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Core;

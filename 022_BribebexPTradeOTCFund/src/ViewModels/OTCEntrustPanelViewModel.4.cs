@@ -12,8 +12,6 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
     /// <summary>
     /// 场外基金交易
     /// </summary>
-    [Export("OTCEntrustPanelViewModel", typeof(IPlugin))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class OTCEntrustPanelViewModel : Plugin, IEntrustPanel
     {
         /// <summary>

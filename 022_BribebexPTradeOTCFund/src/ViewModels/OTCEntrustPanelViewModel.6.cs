@@ -4,11 +4,8 @@ using System.ComponentModel.Composition;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Support;
 using Bribebex.TradeApi;
 using System.Threading.Tasks;
-using Bribebex.WPF.Proxy.Core.Support;
-using Bribebex.WPF.Core.Collections;
 
 namespace Bribebex.PTrade.OTCFund.ViewModels
 {

@@ -40,13 +40,13 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         public OTCFundService Service
         {
             get { return GetValue(() => Service); }
-            set { SetValue(() => Service, value, null); }
+            set { SetValue(() => Service, value); }
         }
 
         public bool EnableFastTransfer
         {
             get { return GetValue(() => EnableFastTransfer); }
-            set { SetValue(() => EnableFastTransfer, value, null); }
+            set { SetValue(() => EnableFastTransfer, value); }
         }
 
         public string ProdCode
@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         public string ProdName
         {
             get { return GetValue(() => ProdName); }
-            set { SetValue(() => ProdName, value, null); }
+            set { SetValue(() => ProdName, value); }
         }
 
         public OTCCode OTCCode
@@ -76,13 +76,13 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         public string SwitchProdName
         {
             get { return GetValue(() => SwitchProdName); }
-            set { SetValue(() => SwitchProdName, value, null); }
+            set { SetValue(() => SwitchProdName, value); }
         }
 
         public OTCCode SwitchOTCCode
         {
             get { return GetValue(() => SwitchOTCCode); }
-            set { SetValue(() => SwitchOTCCode, value, null); }
+            set { SetValue(() => SwitchOTCCode, value); }
         }
 
         public EntrustMode EntrustMode
@@ -94,37 +94,37 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         public double EntrustBalance
         {
             get { return GetValue(() => EntrustBalance); }
-            set { SetValue(() => EntrustBalance, value, null); }
+            set { SetValue(() => EntrustBalance, value); }
         }
 
         public int EntrustAmount
         {
             get { return GetValue(() => EntrustAmount); }
-            set { SetValue(() => EntrustAmount, value, null); }
+            set { SetValue(() => EntrustAmount, value); }
         }
 
         public int EnableAmount
         {
             get { return GetValue(() => EnableAmount); }
-            set { SetValue(() => EnableAmount, value, null); }
+            set { SetValue(() => EnableAmount, value); }
         }
 
         public double Nav
         {
             get { return GetValue(() => Nav); }
-            set { SetValue(() => Nav, value, null); }
+            set { SetValue(() => Nav, value); }
         }
 
         public bool EnableCapitalRefresh
         {
             get { return GetValue(() => EnableCapitalRefresh); }
-            set { SetValue(() => EnableCapitalRefresh, value, null); }
+            set { SetValue(() => EnableCapitalRefresh, value); }
         }
 
         public ObservableCollection<OTCCode> TransCodes
         {
             get { return GetValue(() => TransCodes); }
-            set { SetValue(() => TransCodes, value, null); }
+            set { SetValue(() => TransCodes, value); }
         }
 
         public OTCEntrustPanelViewModel()

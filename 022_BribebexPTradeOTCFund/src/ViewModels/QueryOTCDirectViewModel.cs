@@ -9,7 +9,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using Bribebex.WPF.Core.Helpers;
 
 namespace Bribebex.PTrade.OTCFund.ViewModels
 {

@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 .Publish(new OTCCodeInputMessage()
                             {
                                 SwitchCode = new OTCCode() { ProdtaNo = response.ProdtaNo, ProdCode = response.ProdCode },
-                                EntrustMode = EntrustMode.Redemption,
+                                EntrustMode = EntrustMode.Redeem,
                                 GroupId = GroupId,
                                 Source = this
                             });

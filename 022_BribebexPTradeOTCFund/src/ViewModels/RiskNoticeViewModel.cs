@@ -1,5 +1,4 @@
 using Bribebex.WPF.Core;
-using Bribebex.Client.Core;
 using System.ComponentModel.Composition;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Core;

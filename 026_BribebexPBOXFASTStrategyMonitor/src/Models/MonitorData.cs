@@ -133,13 +133,13 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             ea.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(e =>
             {
                 ResponseHandler(e.EntrustInfo);
-            }, null, ThreadOption.Background);
+            }, null, ThreadOption.BackgroundThread);
 
             ea.GetEvent<PubSubEvent<MarginEntrustUpdateMessage>>()
                 .Subscribe(e =>
                 {
                     ResponseHandler(e.EntrustInfo);
-                }, null, ThreadOption.Background);
+                }, null, ThreadOption.BackgroundThread);
 
             UfxCallback.OnErrorResponse += UfxCallback_OnErrorResponse;
         }
@@ -769,7 +769,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             eventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Publish(new NotifyMessage
             {
                 Message = strategyNotificationInfo,
-                NotificationType = NotificationType.StrategyTrigger
+                NotificationType = NotificationType.StrategyMonitor
             });
         }
         #endregion
@@ -822,7 +822,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
             try
             {
                 var dt = new DataTable();
-                if (!FileHelper.ImportCSVFile(dt, filePath, ref msgex))
+                if (!FileHelper.ImportCSVFile(dt, filePath, out msgex))
                 {
                     ex = msgex;
                     // A file that cannot be read returns null rather than an empty list.
@@ -841,7 +841,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         continue;
 
                     //固定时间策略触发
-                    if (strategyType == StrategyType.TimeStrategy)
+                    if (strategyType == StrategyType.TimeAdvancedStrategy)
                     {
                         var monitorItem = new MonitorItem();
 
@@ -954,7 +954,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         }
                     }
                     //价格策略触发
-                    else if (strategyType == StrategyType.PriceStrategy)
+                    else if (strategyType == StrategyType.PriceAdvancedStrategy)
                     {
                         var monitorItem = new MonitorItem();
 
@@ -1086,7 +1086,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                                         movingStopProfitStrategy.DrawdownType = (DrawdownType)Enum.Parse(typeof(DrawdownType), dt.Rows[i][7].ToString());
                                         // Column 8 holds either an absolute drawdown or a
                                         // percentage, depending on DrawdownType.
-                                        if (movingStopProfitStrategy.DrawdownType == DrawdownType.FixedValue)
+                                        if (movingStopProfitStrategy.DrawdownType == DrawdownType.Number)
                                         {
                                             movingStopProfitStrategy.MaxDrawdown = double.Parse(dt.Rows[i][8].ToString());
                                         }
@@ -1542,7 +1542,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                                         // Column 7 goes to BidOneAmount or OfferOneAmount
                                         // depending on the amount type. The other field keeps its
                                         // default.
-                                        if (upPriceSellStrategy.AmountType == UpPriceSellAmountType.BidOneAmount)
+                                        if (upPriceSellStrategy.AmountType == UpPriceSellAmountType.BuyOneAmount)
                                         {
                                             upPriceSellStrategy.BidOneAmount = double.Parse(dt.Rows[i][7].ToString());
                                         }
@@ -1619,7 +1619,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     }
 
                     //金额模式策略触发
-                    else if (strategyType == StrategyType.AmountStrategy)
+                    else if (strategyType == StrategyType.AmountAdvancedStrategy)
                     {
                         var monitorItem = new MonitorItem();
 
@@ -1777,7 +1777,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         // item of this type is a Hong Kong item, the export reports "没有可导出" for
                         // the type instead of writing an empty file.
                         if (!item.IsHKCode)
-                            dtFixedTime.Rows.Add((int)StrategyType.TimeStrategy, item.StockCode, item.StockName, item.Strategy.ExchangeType, (int)item.SplitType, (int)item.MonitorStatus, fixedTime.TriggerTime.ToString("HH:mm:ss"), entrustType, (int)item.TriggerAction.EntrustPriceType, entrustPrice, (int)item.TriggerAction.EntrustAmountType, entrustAmount);
+                            dtFixedTime.Rows.Add((int)StrategyType.TimeAdvancedStrategy, item.StockCode, item.StockName, item.Strategy.ExchangeType, (int)item.SplitType, (int)item.MonitorStatus, fixedTime.TriggerTime.ToString("HH:mm:ss"), entrustType, (int)item.TriggerAction.EntrustPriceType, entrustPrice, (int)item.TriggerAction.EntrustAmountType, entrustAmount);
                     }
 
                     var priceAdvanced = item.Strategy as PriceAdvancedStrategy;
@@ -1794,7 +1794,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         }
 
                         if (!item.IsHKCode)
-                            dtPriceAdvanced.Rows.Add((int)StrategyType.PriceStrategy, item.StockCode, item.StockName, item.Strategy.ExchangeType, (int)item.SplitType, (int)item.MonitorStatus, (int)priceAdvanced.TriggerHandicap, (int)priceAdvanced.TriggerOperator, priceAdvanced.TriggerPrice, entrustType, (int)item.TriggerAction.EntrustPriceType, item.TriggerAction.EntrustPrice, (int)item.TriggerAction.EntrustAmountType, item.TriggerAction.EntrustAmount);
+                            dtPriceAdvanced.Rows.Add((int)StrategyType.PriceAdvancedStrategy, item.StockCode, item.StockName, item.Strategy.ExchangeType, (int)item.SplitType, (int)item.MonitorStatus, (int)priceAdvanced.TriggerHandicap, (int)priceAdvanced.TriggerOperator, priceAdvanced.TriggerPrice, entrustType, (int)item.TriggerAction.EntrustPriceType, item.TriggerAction.EntrustPrice, (int)item.TriggerAction.EntrustAmountType, item.TriggerAction.EntrustAmount);
                     }
 
                     var movingStopProfit = item.Strategy as MovingStopProfitStrategy;
@@ -1818,7 +1818,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                             // The single value column holds either the fixed drawdown or the
                             // percentage, depending on DrawdownType. This mirrors column 8 on
                             // import.
-                            var valueChangePct = movingStopProfit.DrawdownType == DrawdownType.FixedValue ? movingStopProfit.MaxDrawdown : movingStopProfit.MaxDrawdownPct;
+                            var valueChangePct = movingStopProfit.DrawdownType == DrawdownType.Number ? movingStopProfit.MaxDrawdown : movingStopProfit.MaxDrawdownPct;
 
                             // OpenTime is written with its date, and the period is written by enum
                             // name, so ImportFile's DateTime.Parse and Enum.Parse can read them
@@ -1919,7 +1919,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         {
                             // Only the amount that matches AmountType is exported, in the same
                             // column that import reads it from.
-                            var amount = upPriceStrategy.AmountType == UpPriceSellAmountType.BidOneAmount ? upPriceStrategy.BidOneAmount : upPriceStrategy.OfferOneAmount;
+                            var amount = upPriceStrategy.AmountType == UpPriceSellAmountType.BuyOneAmount ? upPriceStrategy.BidOneAmount : upPriceStrategy.OfferOneAmount;
                             dtUpPriceSellStrategy.Rows.Add((int)StrategyType.UpPriceSellStrategy, item.StockCode, item.StockName, item.Strategy.ExchangeType, (int)item.SplitType, (int)item.MonitorStatus, (int)upPriceStrategy.AmountType, amount, entrustType, (int)item.TriggerAction.EntrustPriceType, item.TriggerAction.EntrustPrice, (int)item.TriggerAction.EntrustAmountType, item.TriggerAction.EntrustAmount);
                         }
                     }
@@ -1939,7 +1939,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         }
 
                         if (!item.IsHKCode)
-                            dtAmountAdvancedStrategy.Rows.Add((int)StrategyType.AmountStrategy, item.StockCode, item.StockName, item.Strategy.ExchangeType, (int)item.SplitType, (int)item.MonitorStatus, (int)amStrategy.AmountHandicap, (int)amStrategy.TriggerOperator, amStrategy.TriggerAmount, entrustType, (int)item.TriggerAction.EntrustPriceType, item.TriggerAction.EntrustPrice, (int)item.TriggerAction.EntrustAmountType, item.TriggerAction.EntrustAmount);
+                            dtAmountAdvancedStrategy.Rows.Add((int)StrategyType.AmountAdvancedStrategy, item.StockCode, item.StockName, item.Strategy.ExchangeType, (int)item.SplitType, (int)item.MonitorStatus, (int)amStrategy.AmountHandicap, (int)amStrategy.TriggerOperator, amStrategy.TriggerAmount, entrustType, (int)item.TriggerAction.EntrustPriceType, item.TriggerAction.EntrustPrice, (int)item.TriggerAction.EntrustAmountType, item.TriggerAction.EntrustAmount);
                     }
                 }
 
@@ -1966,7 +1966,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                         Exception ex = null;
                         // A false result with a null exception adds no text, so that type is left
                         // out of the summary.
-                        if (FileHelper.ExportCSVFile(dtFixedTime, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtFixedTime, filePath, out ex, true, true))
                         {
                             message += string.Format("固定时间策略成功导出{0}条数据.\r\n", strategyCount);
                         }
@@ -1990,7 +1990,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     {
                         var filePath = path + "\\" + string.Format("strategy_价格_{0}.csv", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dtPriceAdvanced, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtPriceAdvanced, filePath, out ex, true, true))
                         {
                             message += string.Format("价格策略成功导出{0}条数据.\r\n", strategyCount);
                         }
@@ -2014,7 +2014,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     {
                         var filePath = path + "\\" + string.Format("strategy_动态止盈_{0}.csv", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dtMovingStopProfit, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtMovingStopProfit, filePath, out ex, true, true))
                         {
                             message += string.Format("动态止盈策略成功导出{0}条数据.\r\n", strategyCount);
                         }
@@ -2038,7 +2038,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     {
                         var filePath = path + "\\" + string.Format("strategy_限制涨跌幅_{0}.csv", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dtChangePct, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtChangePct, filePath, out ex, true, true))
                         {
                             message += string.Format("限制涨跌幅策略成功导出{0}条数据.\r\n", strategyCount);
                         }
@@ -2062,7 +2062,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     {
                         var filePath = path + "\\" + string.Format("strategy_均线_{0}.csv", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dtMAStrategy, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtMAStrategy, filePath, out ex, true, true))
                         {
                             message += string.Format("均线策略成功导出{0}条数据.\r\n", strategyCount);
                         }
@@ -2086,7 +2086,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     {
                         var filePath = path + "\\" + string.Format("strategy_分仓段_{0}.csv", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dtQuantityStrategy, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtQuantityStrategy, filePath, out ex, true, true))
                         {
                             message += string.Format("分仓段策略成功导出{0}条数据.\r\n", strategyCount);
                         }
@@ -2110,7 +2110,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     {
                         var filePath = path + "\\" + string.Format("strategy_卖一卖一破位卖出_{0}.csv", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dtUpPriceSellStrategy, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtUpPriceSellStrategy, filePath, out ex, true, true))
                         {
                             message += string.Format("卖一卖一破位卖出策略成功导出{0}条数据.\r\n", strategyCount);
                         }
@@ -2133,7 +2133,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.Models
                     {
                         var filePath = path + "\\" + string.Format("strategy_金额模式_{0}.csv", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dtAmountAdvancedStrategy, filePath, ref ex, true, true))
+                        if (FileHelper.ExportCSVFile(dtAmountAdvancedStrategy, filePath, out ex, true, true))
                         {
                             message += string.Format("金额模式程成功导出{0}条数据.\r\n", strategyCount);
                         }

@@ -112,7 +112,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         Exception ex = null;
                         // The return value decides success. A failure that comes back with ex
                         // still null shows no message at all.
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -143,7 +143,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -174,7 +174,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -203,7 +203,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -235,7 +235,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -269,7 +269,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -302,7 +302,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -336,7 +336,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -367,7 +367,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -400,7 +400,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -430,7 +430,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -460,7 +460,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }
@@ -494,7 +494,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                         });
 
                         Exception ex = null;
-                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", ref ex, false, true))
+                        if (FileHelper.ExportCSVFile(dt1, "策略资产模板", out ex, false, true))
                         {
                             MessageBox.Success("策略资产模板导出成功！", "温馨提示");
                         }

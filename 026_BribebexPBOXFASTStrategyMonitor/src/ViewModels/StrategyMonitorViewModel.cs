@@ -514,7 +514,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                     {
                         IBoot vm = IoC.Get<IBoot>(SettingService.Read<string>(Constant.PLUGIN_CON_SETTING_WINDOW));
                         vm.IsFirst = false;
-                        vm.SetOption(UserType.Cre);
+                        vm.SetOption(UserType.Credit);
                         WindowManager.ShowDialog(vm);
                     }
                 });
@@ -710,7 +710,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 {
                     Plugin_synchroInsertKCYD();
                 });
-            }, msg => msg.UserType == UserType.Cre);
+            }, msg => msg.UserType == UserType.Credit);
         }
 
         /// <summary>

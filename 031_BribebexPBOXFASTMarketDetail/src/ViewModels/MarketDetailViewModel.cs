@@ -95,43 +95,43 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public OptionalStockViewModel OptionalStock
         {
             get { return GetValue(() => OptionalStock); }
-            set { SetValue(() => OptionalStock, value, null); }
+            set { SetValue(() => OptionalStock, value); }
         }
 
         public MarketChartViewModel MarketChart
         {
             get { return GetValue(() => MarketChart); }
-            set { SetValue(() => MarketChart, value, null); }
+            set { SetValue(() => MarketChart, value); }
         }
 
         public TBoardViewModel OptionTBoard
         {
             get { return GetValue(() => OptionTBoard); }
-            set { SetValue(() => OptionTBoard, value, null); }
+            set { SetValue(() => OptionTBoard, value); }
         }
 
         public ComprehensiveRankViewModel ComprehensiveRank
         {
             get { return GetValue(() => ComprehensiveRank); }
-            set { SetValue(() => ComprehensiveRank, value, null); }
+            set { SetValue(() => ComprehensiveRank, value); }
         }
 
         public IPage F10Plugin
         {
             get { return GetValue(() => F10Plugin); }
-            set { SetValue(() => F10Plugin, value, null); }
+            set { SetValue(() => F10Plugin, value); }
         }
 
         public List<MarketMenu> MarketMenus
         {
             get { return GetValue(() => MarketMenus); }
-            set { SetValue(() => MarketMenus, value, null); }
+            set { SetValue(() => MarketMenus, value); }
         }
 
         public MarketMenu SelectedMenu
         {
             get { return GetValue(() => SelectedMenu); }
-            set { SetValue(() => SelectedMenu, value, null); }
+            set { SetValue(() => SelectedMenu, value); }
         }
 
         public ICommand OnLoadedCommand

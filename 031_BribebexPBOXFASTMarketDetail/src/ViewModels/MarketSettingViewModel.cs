@@ -19,31 +19,31 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool? DialogResult
         {
             get { return GetValue(() => DialogResult); }
-            set { SetValue(() => DialogResult, value, null); }
+            set { SetValue(() => DialogResult, value); }
         }
 
         public ObservableCollection<MarketSettingModel> EnableColumns
         {
             get { return GetValue(() => EnableColumns); }
-            set { SetValue(() => EnableColumns, value, null); }
+            set { SetValue(() => EnableColumns, value); }
         }
 
         public ObservableCollection<MarketSettingModel> CurrentColumns
         {
             get { return GetValue(() => CurrentColumns); }
-            set { SetValue(() => CurrentColumns, value, null); }
+            set { SetValue(() => CurrentColumns, value); }
         }
 
         public MarketSettingModel SelectedEnableColumn
         {
             get { return GetValue(() => SelectedEnableColumn); }
-            set { SetValue(() => SelectedEnableColumn, value, null); }
+            set { SetValue(() => SelectedEnableColumn, value); }
         }
 
         public MarketSettingModel SelectedCurrentColumn
         {
             get { return GetValue(() => SelectedCurrentColumn); }
-            set { SetValue(() => SelectedCurrentColumn, value, null); }
+            set { SetValue(() => SelectedCurrentColumn, value); }
         }
 
         public MarketSettingViewModel()

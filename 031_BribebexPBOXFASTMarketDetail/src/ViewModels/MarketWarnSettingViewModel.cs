@@ -44,7 +44,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsAddWarn
         {
             get { return GetValue(() => IsAddWarn); }
-            set { SetValue(() => IsAddWarn, value, null); }
+            set { SetValue(() => IsAddWarn, value); }
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public QuoteCode QuoteCode
         {
             get { return GetValue(() => QuoteCode); }
-            set { SetValue(() => QuoteCode, value, null); }
+            set { SetValue(() => QuoteCode, value); }
         }
         /// <summary>
         /// 证券代码
@@ -61,7 +61,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value); }
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public string ExchangeType
         {
             get { return GetValue(() => ExchangeType); }
-            set { SetValue(() => ExchangeType, value, null); }
+            set { SetValue(() => ExchangeType, value); }
         }
         
         #endregion
@@ -93,7 +93,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsEnableLastPriceWarnValue
         {
             get { return GetValue(() => IsEnableLastPriceWarnValue); }
-            set { SetValue(() => IsEnableLastPriceWarnValue, value, null); }
+            set { SetValue(() => IsEnableLastPriceWarnValue, value); }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsLastPriceWarnValueTriggered
         {
             get { return GetValue(() => IsLastPriceWarnValueTriggered); }
-            set { SetValue(() => IsLastPriceWarnValueTriggered, value, null); }
+            set { SetValue(() => IsLastPriceWarnValueTriggered, value); }
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsEnableLastPriceLessWarnValue
         {
             get { return GetValue(() => IsEnableLastPriceLessWarnValue); }
-            set { SetValue(() => IsEnableLastPriceLessWarnValue, value, null); }
+            set { SetValue(() => IsEnableLastPriceLessWarnValue, value); }
         }
         /// <summary>
         /// 最新价小于预警值
@@ -135,7 +135,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsLastPriceLessWarnValueTriggered
         {
             get { return GetValue(() => IsLastPriceLessWarnValueTriggered); }
-            set { SetValue(() => IsLastPriceLessWarnValueTriggered, value, null); }
+            set { SetValue(() => IsLastPriceLessWarnValueTriggered, value); }
         }
         /// <summary>
         /// 最新价
@@ -143,7 +143,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public decimal LastPrice
         {
             get { return GetValue(() => LastPrice); }
-            set { SetValue(() => LastPrice, value, null); }
+            set { SetValue(() => LastPrice, value); }
         }
         /// <summary>
         /// 昨收价
@@ -151,7 +151,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public decimal PreClose
         {
             get { return GetValue(() => PreClose); }
-            set { SetValue(() => PreClose, value, null); }
+            set { SetValue(() => PreClose, value); }
         }
         #endregion
 
@@ -163,7 +163,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsEnableWAvgPriceWarnValue
         {
             get { return GetValue(() => IsEnableWAvgPriceWarnValue); }
-            set { SetValue(() => IsEnableWAvgPriceWarnValue, value, null); }
+            set { SetValue(() => IsEnableWAvgPriceWarnValue, value); }
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public decimal WAvgPrice
         {
             get { return GetValue(() => WAvgPrice); }
-            set { SetValue(() => WAvgPrice, value, null); }
+            set { SetValue(() => WAvgPrice, value); }
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsWAvgPriceWarnValueTriggered
         {
             get { return GetValue(() => IsWAvgPriceWarnValueTriggered); }
-            set { SetValue(() => IsWAvgPriceWarnValueTriggered, value, null); }
+            set { SetValue(() => IsWAvgPriceWarnValueTriggered, value); }
         }
         #endregion
 
@@ -202,7 +202,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsEnableChangePctWarnValue
         {
             get { return GetValue(() => IsEnableChangePctWarnValue); }
-            set { SetValue(() => IsEnableChangePctWarnValue, value, null); }
+            set { SetValue(() => IsEnableChangePctWarnValue, value); }
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public decimal ChangePct
         {
             get { return GetValue(() => ChangePct); }
-            set { SetValue(() => ChangePct, value, null); }
+            set { SetValue(() => ChangePct, value); }
         }
         /// <summary>
         /// 涨跌幅预警值是否已经触发
@@ -228,7 +228,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsChangePctWarnValueTriggered
         {
             get { return GetValue(() => IsChangePctWarnValueTriggered); }
-            set { SetValue(() => IsChangePctWarnValueTriggered, value, null); }
+            set { SetValue(() => IsChangePctWarnValueTriggered, value); }
         }
         #endregion
 
@@ -240,7 +240,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsEnableTotalAmountWarnValue
         {
             get { return GetValue(() => IsEnableTotalAmountWarnValue); }
-            set { SetValue(() => IsEnableTotalAmountWarnValue, value, null); }
+            set { SetValue(() => IsEnableTotalAmountWarnValue, value); }
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsTotalAmountWarnValueTriggered
         {
             get { return GetValue(() => IsTotalAmountWarnValueTriggered); }
-            set { SetValue(() => IsTotalAmountWarnValueTriggered, value, null); }
+            set { SetValue(() => IsTotalAmountWarnValueTriggered, value); }
         }
         /// <summary>
         /// 总金额
@@ -266,7 +266,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public decimal TotalAmount
         {
             get { return GetValue(() => TotalAmount); }
-            set { SetValue(() => TotalAmount, value, null); }
+            set { SetValue(() => TotalAmount, value); }
         }
         #endregion
 
@@ -278,7 +278,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsEnableTotalBalanceWarnValue
         {
             get { return GetValue(() => IsEnableTotalBalanceWarnValue); }
-            set { SetValue(() => IsEnableTotalBalanceWarnValue, value, null); }
+            set { SetValue(() => IsEnableTotalBalanceWarnValue, value); }
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsTotalBalanceWarnValueTriggered
         {
             get { return GetValue(() => IsTotalBalanceWarnValueTriggered); }
-            set { SetValue(() => IsTotalBalanceWarnValueTriggered, value, null); }
+            set { SetValue(() => IsTotalBalanceWarnValueTriggered, value); }
         }
         /// <summary>
         /// 总股本
@@ -304,7 +304,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public decimal TotalBalance
         {
             get { return GetValue(() => TotalBalance); }
-            set { SetValue(() => TotalBalance, value, null); }
+            set { SetValue(() => TotalBalance, value); }
         }
         #endregion
 
@@ -316,7 +316,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsEnableTurnoverRatioWarnValue
         {
             get { return GetValue(() => IsEnableTurnoverRatioWarnValue); }
-            set { SetValue(() => IsEnableTurnoverRatioWarnValue, value, null); }
+            set { SetValue(() => IsEnableTurnoverRatioWarnValue, value); }
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsTurnoverRatioWarnValueTriggered
         {
             get { return GetValue(() => IsTurnoverRatioWarnValueTriggered); }
-            set { SetValue(() => IsTurnoverRatioWarnValueTriggered, value, null); }
+            set { SetValue(() => IsTurnoverRatioWarnValueTriggered, value); }
         }
         /// <summary>
         /// 换手率
@@ -342,7 +342,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public decimal TurnoverRatio
         {
             get { return GetValue(() => TurnoverRatio); }
-            set { SetValue(() => TurnoverRatio, value, null); }
+            set { SetValue(() => TurnoverRatio, value); }
         }
         #endregion
         #endregion
@@ -352,7 +352,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public double EntrustPriceInterval
         {
             get { return GetValue(() => EntrustPriceInterval); }
-            set { SetValue(() => EntrustPriceInterval, value, null); }
+            set { SetValue(() => EntrustPriceInterval, value); }
         }
         /// <summary>
         /// 价格精度
@@ -360,7 +360,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public int PricePrecision
         {
             get { return GetValue(() => PricePrecision); }
-            set { SetValue(() => PricePrecision, value, null); }
+            set { SetValue(() => PricePrecision, value); }
         }
 
         /// <summary>

@@ -121,7 +121,7 @@ namespace Bribebex.PTrade.Menu.Instrument.ViewModels
             // The node is created if absent, then its children are cleared. The saved list is
             // therefore rebuilt completely from SortedItems and FloatItems on each close, and the
             // docked tools are written before the floating ones.
-            Global.UserConfig.SetItem("Menu.Instrument.Items");
+            Global.UserConfig.SetItem("Menu.Instrument.Items", null);
             var parentItem = Global.UserConfig.GetItem("Menu.Instrument.Items");
             parentItem.Items.Clear();
             // SortedItems may be null while FloatItems is used without a check, so only the docked
@@ -355,7 +355,7 @@ namespace Bribebex.PTrade.Menu.Instrument.ViewModels
             var parentItem = Global.UserConfig.GetItem("Menu.Instrument.Items");
             if (parentItem == null)
             {
-                parentItem = Global.UserConfig.SetItem("Menu.Instrument.Items");
+                parentItem = Global.UserConfig.SetItem("Menu.Instrument.Items", null);
             }
             // The check is by contract, so adding an already saved tool does not create a
             // duplicate entry.

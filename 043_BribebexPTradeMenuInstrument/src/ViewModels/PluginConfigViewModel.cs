@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Menu.Instrument.ViewModels
 			}
 			set
 			{
-				SetValue(() => Items, value, null);
+				SetValue(() => Items, value);
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Menu.Instrument.ViewModels
 			}
 			set
 			{
-				SetValue(() => IsOpenPopup, value, null);
+				SetValue(() => IsOpenPopup, value);
 			}
 		}
 
@@ -54,7 +54,7 @@ namespace Bribebex.PTrade.Menu.Instrument.ViewModels
 			}
 			set
 			{
-				SetValue(() => ItemInstruction, value, null);
+				SetValue(() => ItemInstruction, value);
 			}
 		}
 

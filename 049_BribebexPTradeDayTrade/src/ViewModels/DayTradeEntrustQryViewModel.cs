@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.DayTrade.Comm;
 using Bribebex.PTrade.DayTrade.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;

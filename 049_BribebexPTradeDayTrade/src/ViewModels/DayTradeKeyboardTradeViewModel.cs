@@ -4,13 +4,10 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using TORREBEX.WPF.Core;
-using QUABERIX.Core.Entrust;
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.Core.KeyboardTrade;
 using Bribebex.PTrade.DayTrade.Models;
-using Bribebex.PTrade.DayTrade.Properties;
 
 namespace Bribebex.PTrade.DayTrade.ViewModels
 {

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
-using IApplicationView = Bribebex.WPF.Core.IApplicationView;
 
 namespace Bribebex.PTrade.OTCSwap.ViewModels
 {

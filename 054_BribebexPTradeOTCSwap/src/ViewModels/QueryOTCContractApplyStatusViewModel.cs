@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
         {
             // Every refresh message reaches this view, so the handler filters by plugin title and
             // date range before querying.
-            EventAggregator.GetEvent<PubSubEvent<RefreshInfoMessage>>().Subscribe(this.HandleOTCSwapResponse);
+            EventAggregator.GetEvent<PubSubEvent<RefreshInfoMessage>>().Subscribe(async msg => await this.HandleOTCSwapResponse(msg));
         }
   
         /// <summary>

@@ -28,7 +28,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
             get { return GetValue(() => StockCodeKey); }
             set
             {
-                SetValue(() => StockCodeKey, value, null);
+                SetValue(() => StockCodeKey, value);
             }
         }
 

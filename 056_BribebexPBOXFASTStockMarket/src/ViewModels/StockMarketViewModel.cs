@@ -35,7 +35,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
                 // a change notification.
                 if(this.StockCodeKey!=value)
                 {
-                    SetValue(() => StockCodeKey, value, null);
+                    SetValue(() => StockCodeKey, value);
                 }               
             }
         }
@@ -46,7 +46,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string StockCode
         {
             get { return GetValue(() => StockCode); }
-            set { SetValue(() => StockCode, value, null); }
+            set { SetValue(() => StockCode, value); }
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string StockName
         {
             get { return GetValue(() => StockName); }
-            set { SetValue(() => StockName, value, null); }
+            set { SetValue(() => StockName, value); }
         }
         
         /// <summary>
@@ -64,7 +64,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string StockType
         {
             get { return GetValue(() => StockType); }
-            set { SetValue(() => StockType, value, null); }
+            set { SetValue(() => StockType, value); }
         }
 
         /// <summary>
@@ -73,13 +73,13 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string MarketCode
         {
             get { return GetValue(() => MarketCode); }
-            set { SetValue(() => MarketCode, value, null); }
+            set { SetValue(() => MarketCode, value); }
         }
 
         public string NationDebetRatio
         {
             get { return GetValue(() => NationDebetRatio); }
-            set { SetValue(() => NationDebetRatio, value, null); }
+            set { SetValue(() => NationDebetRatio, value); }
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string CurrentPrice
         {
             get { return GetValue(() => CurrentPrice); }
-            set { SetValue(() => CurrentPrice, value, null); }
+            set { SetValue(() => CurrentPrice, value); }
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string ChangedPrice
         {
             get { return GetValue(() => ChangedPrice); }
-            set { SetValue(() => ChangedPrice, value, null); }
+            set { SetValue(() => ChangedPrice, value); }
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string ChangedPct
         {
             get { return GetValue(() => ChangedPct); }
-            set { SetValue(() => ChangedPct, value, null); }
+            set { SetValue(() => ChangedPct, value); }
         }        
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
             {
                 // An empty or null limit-up price is replaced with the placeholder, so the bound
                 // price never shows blank.
-                SetValue(() => UpPrice, value, null);
+                SetValue(() => UpPrice, value);
                 if (string.IsNullOrEmpty(UpPrice))
                 {
                     // This re-enters the setter once; it stops only because the placeholder is not
@@ -136,7 +136,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public string NullDisplayString
         {
             get { return GetValue(() => NullDisplayString); }
-            set { SetValue(() => NullDisplayString, value, null); }
+            set { SetValue(() => NullDisplayString, value); }
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
             {
                 // Same placeholder rule as UpPrice, with the same reliance on NullDisplayString
                 // being set beforehand.
-                SetValue(() => DownPrice, value, null);
+                SetValue(() => DownPrice, value);
                 if (string.IsNullOrEmpty(DownPrice))
                 {
                     DownPrice = NullDisplayString;
@@ -165,7 +165,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
             get { return GetValue(() => FullPrice); }
             set
             {
-                SetValue(() => FullPrice, value, null);
+                SetValue(() => FullPrice, value);
             }
         }
 
@@ -175,13 +175,13 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public bool IsRegistration
         {
             get { return GetValue(() => IsRegistration); }
-            set { SetValue(() => IsRegistration, value, null); }
+            set { SetValue(() => IsRegistration, value); }
         }
 
         public StaticSnapshot RegistrationSnapshot
         {
             get { return GetValue(() => RegistrationSnapshot); }
-            set { SetValue(() => RegistrationSnapshot, value, null); }
+            set { SetValue(() => RegistrationSnapshot, value); }
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
         public bool IsEnableStarMarketGrowth
         {
             get { return GetValue(() => IsEnableStarMarketGrowth); }
-            set { SetValue(() => IsEnableStarMarketGrowth, value, null); }
+            set { SetValue(() => IsEnableStarMarketGrowth, value); }
         }
         #endregion
 

@@ -253,7 +253,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         {
             switch (message.PluginAction)
             {
-                case PluginAction.Opened:
+                case PluginAction.Open:
                     // Only trade plugins become the current entrust plugin; other windows opening
                     // leave it unchanged.
                     var entrustPlugin = OpenedPlugins.FirstOrDefault(p => p.PluginType == message.PluginType && p.PluginId == message.PluginId && DayTradeHelper.IsTradePlugin(p));
@@ -265,7 +265,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
                 case PluginAction.BeforeClosed:
                     SwitchTradeView(message.PluginType, message.PluginId);
                     break;
-                case PluginAction.Closed:
+                case PluginAction.Close:
                     // Close notices for windows no longer tracked are ignored, so repeated notices
                     // do no harm.
                     var closedPlugin = OpenedPlugins.FirstOrDefault(p => p.PluginType == message.PluginType && p.PluginId == message.PluginId);
@@ -327,7 +327,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
 
         private bool CheckUser()
         {
-            var userType = UserType.CreditAccount;
+            var userType = UserType.Credit;
             userType = LoginHelper.CheckUser(userType);
             // None means the required user is already logged in. Otherwise a request is published
             // and its handler reports success through IsSuccess on the same message.

@@ -1,6 +1,5 @@
 using TORREBEX.WPF.Controls;
 using Bribebex.PTrade.Menu.DayTrade.ViewModels;
-using Bribebex.WPF.Core.EnumTypes;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 

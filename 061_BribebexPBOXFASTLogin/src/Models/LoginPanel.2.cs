@@ -12,6 +12,7 @@ using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Login.ViewModels;
 using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Shell.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 
@@ -76,81 +77,81 @@ namespace Bribebex.PBOXFAST.Login.Models
         public LoginPanel()
         {
             X88IBkRPBH = new AutoResetEvent(false);
-            gS6ItERwCn = new Bribebex.TradeApi.Reply();
+            BootReply = new Bribebex.TradeApi.Reply();
             dxpIoB8Swn = new AutoResetEvent(false);
             lKDI67El1D = new Dictionary<string, string>();
             v3OIec0p5d = new Dictionary<string, string>();
 
-            IsTopmost = SettingService.Read<bool>(SettingsKey.TopmostFlag);
+            IsTopmost = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_TOPMOST);
 
             // 量化盘离线登录设置
-            IsQuantizationOfflineLogin = SettingService.Read<bool>(SettingsKey.QuantificationOfflineLoginKey);
+            IsQuantizationOfflineLogin = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_QUANTIZATION_OFFLINE_LOGIN);
             IsEnableQuantizationOfflineLogin = false; // 默认不可点
 
             NliIL2e3Gk = ReadTermsContent();
 
             // 是否启用隐私协议勾选项
-            IsEnablePrivacyAgreement = SettingService.Read<bool>(SettingsKey.EnablePrivacyAgreementKey);
+            IsEnablePrivacyAgreement = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_ENABLE_PRIVACY_AGREEMENT);
 
             // 是否启用仿真标识
-            IsEnableSimulationLogo = SettingService.Read<bool>(SettingsKey.EnableSimulationLogo);
+            IsEnableSimulationLogo = SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_ENABLE_SIMULATION_LOGO);
 
             //资金归集状态
             qA9IRygS1D = SpecialRightHelper.GetRightByIndex(8, SettingsKey.QuickSet);
 
             // 是否需要密码长度限制
-            IsPasswordLengthLimit = string.IsNullOrEmpty(SettingService.Read<string>(SettingsKey.PasswordMaxLength)) ? false : true;
+            IsPasswordLengthLimit = string.IsNullOrEmpty(SettingService.Read<string>(Constant.SYSTEM_LOGINSETTING_PASSWORD_MAX_LENGTH)) ? false : true;
             if (IsPasswordLengthLimit)
             {
                 // Int32.Parse throws on a configured value that is not a whole number, which stops
                 // the constructor. An empty or null setting skips the limit entirely.
-                PasswordMaxLength = Int32.Parse(SettingService.Read<string>(SettingsKey.PasswordMaxLength));
+                PasswordMaxLength = Int32.Parse(SettingService.Read<string>(Constant.SYSTEM_LOGINSETTING_PASSWORD_MAX_LENGTH));
             }
 
             IsFirst = true;
             CaptchaVisible = false;
 
-            w3tIHXbRO3 = (Global)IoC.Get<IGlobal>();
+            _global = (Global)IoC.Get<IGlobal>();
             LoadHeader();
 
             // This first call fills UserTypes and UserType before the mode flags are read, so the
             // panel has a valid type even when no special mode applies.
             SetOption(UserType.框架);
 
-            TradeStyles = Global.SystemConfig.GetItem(SettingsKey.TradeStyle).Items;
+            TradeStyles = Global.SystemConfig.GetItem(Constant.MODULE_TRADE_STYLE).Items;
             CaptchaRefreshRequest = new InteractionRequest();
 
             SectionInfo = new ObservableCollection<SectionInfo>();
-            F2KIZk2wF7 = new List<SectionInfo>();
+            _allSectionInfos = new List<SectionInfo>();
 
             CloudNodeInfos = new ObservableCollection<CloudNodeInfo>();
             CloudNodeInfo = new CloudNodeInfo();
 
-            A9oIbNQ4U7 = SettingService.Read<bool>(SettingsKey.EnableCaptcha);
+            A9oIbNQ4U7 = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_ENABLE_CAPTCHA_CHECK);
 
-            NeedSectionNo = SettingService.Read<bool>(SettingsKey.NeedSectionNo);
+            NeedSectionNo = SettingService.Read<bool>(Constant.SYSTEM_CONFIG_LOGIN_NEED_SECTION_NO);
 
-            IsCheckLoginManager = SettingService.Read<bool>(SettingsKey.CheckLogin);
+            IsCheckLoginManager = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_ISCHECKLOGINMANAGER);
 
-            IsShowIPv6 = SettingService.Read<bool>(SettingsKey.ShowIPv6);
+            IsShowIPv6 = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_SHOW_IPV6);
 
-            IsShowQryMode = SettingService.Read<bool>(SettingsKey.IsShowQryLoginKey);
+            IsShowQryMode = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_SHOW_QRYMODE);
 
-            IsOTCSwapMode = SettingService.Read<bool>(SettingsKey.OTCSwapKey);      // 中台柜台
-            IsOTCDirectMode = SettingService.Read<bool>(SettingsKey.OTCDirectKey);  // 直连柜台
-            IsSwapMode = SettingService.Read<bool>(SettingsKey.SwapTradeType);      // 柜台框架
-            IsCloudUnityMode = SettingService.Read<bool>(SettingsKey.CloudUnityKey);    // 统一下单台
+            IsOTCSwapMode = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_OTC_SWAP_MODE);      // 中台柜台
+            IsOTCDirectMode = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_OTC_DIRECT_MODE);  // 直连柜台
+            IsSwapMode = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_SWAP_MODE);      // 柜台框架
+            IsCloudUnityMode = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_CLOUD_UNITY_MODE);    // 统一下单台
 
             ChildLoginOperatorText = Definetokens.LOGIN_DESC_DEFAULT_00;
-            if (!string.IsNullOrEmpty(SettingService.Read<string>(SettingsKey.ChildLoginOperatorTextKey)))
+            if (!string.IsNullOrEmpty(SettingService.Read<string>(Constant.SYSTEM_LOGINSETTING_CHILD_LOGIN_OPERATOR_TEXT)))
             {
-                ChildLoginOperatorText = SettingService.Read<string>(SettingsKey.ChildLoginOperatorTextKey);
+                ChildLoginOperatorText = SettingService.Read<string>(Constant.SYSTEM_LOGINSETTING_CHILD_LOGIN_OPERATOR_TEXT);
             }
 
             LoginOperatorText = Definetokens.LOGIN_DESC_DEFAULT_00;
-            if (!string.IsNullOrEmpty(SettingService.Read<string>(SettingsKey.LoginOperatorTextKey)))
+            if (!string.IsNullOrEmpty(SettingService.Read<string>(Constant.DEFAULT_CONFIG_LOGIN_OPERATOR_TEXT)))
             {
-                LoginOperatorText = SettingService.Read<string>(SettingsKey.LoginOperatorTextKey);
+                LoginOperatorText = SettingService.Read<string>(Constant.DEFAULT_CONFIG_LOGIN_OPERATOR_TEXT);
             }
 
             #region 单登录方式相关UI修正入口
@@ -174,7 +175,7 @@ namespace Bribebex.PBOXFAST.Login.Models
 
                 #region UI变更
                 LoginOperatorText = Definetokens.LOGIN_DESC_DEFAULT_01;
-                var SwapTradeType = Global.SystemConfig.GetItem(SettingsKey.SwapTradeType);
+                var SwapTradeType = Global.SystemConfig.GetItem(Constant.DEFAULT_CONFIG_IS_SWAP_MODE);
 
                 // 启用Token验证模式
                 if (SwapTradeType.GetAttribute(Definetokens.TOKEN_NEED) == Definetokens.ENABLE_VALUE)
@@ -301,7 +302,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             string link = string.Empty;
             string name = string.Empty;
 
-            var item = Global.SystemConfig.GetItem(SettingsKey.EnablePrivacyAgreementKey);
+            var item = Global.SystemConfig.GetItem(Constant.SYSTEM_LOGINSETTING_IS_ENABLE_PRIVACY_AGREEMENT);
             if (item != null)
             {
                 // When the config item is missing, link and name stay empty and the dialog still
@@ -444,11 +445,11 @@ namespace Bribebex.PBOXFAST.Login.Models
                 // separator, so Orgid "12" with BranchNo "3" and Orgid "1" with BranchNo "23" both
                 // give "123". Entries are appended to the existing list, so calling this twice
                 // without clearing it duplicates every section.
-                F2KIZk2wF7.Add(new SectionInfo { SectionNo = section.Orgid + section.BranchNo, SectionName = section.BranchName });
+                _allSectionInfos.Add(new SectionInfo { SectionNo = section.Orgid + section.BranchNo, SectionName = section.BranchName });
             }
             // SectionInfo is replaced with a new collection instead of being filled in place, so
             // the binding sees one property change rather than one notification per item.
-            SectionInfo = new ObservableCollection<SectionInfo>(F2KIZk2wF7);
+            SectionInfo = new ObservableCollection<SectionInfo>(_allSectionInfos);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// </summary>
         private void LoadCloudNodeInfos()
         {
-            ConfigItem cloudAddressItem = w3tIHXbRO3.SystemConfig["Section"];
+            ConfigItem cloudAddressItem = _global.SystemConfig["Section"];
             List<CloudNodeInfo> items = new List<CloudNodeInfo>();
             // On the first panel every node from the config section is listed and the remembered
             // node is matched by name; otherwise only the user's own node or its children are
@@ -285,7 +285,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnServerStatusChanged += QuoteAdapter_OnServerStatusChanged;
                 // dxpIoB8Swn is signaled on both branches so a waiting Level-2 path is never left
                 // blocked.
-                if (!gS6ItERwCn.HasError)
+                if (!BootReply.HasError)
                 {
                     Message = "正在启动行情……";
                     if (UserType == UserType.FutureStation)
@@ -332,7 +332,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 = adapterConfig.GlobalSettings.Routers.Find(r => r.RouterEnabled).AdapterId;
             Adapter adapter = adapterConfig.QuoteAdapters.Find(a => a.AdapterId == currentAdapterID);
             ConfigItem quoteServerConfigItem
-                           = this.w3tIHXbRO3.SystemConfig.GetItem(Constant.QuoteAddressPath);
+                           = this._global.SystemConfig.GetItem(Constant.QuoteAddressPath);
             // The primary server is the one still in Connecting state, and backupUrls[0] is its
             // address; the rest of the list become backup connections.
             Server server = adapter.Servers.First(s => s.ServerStatus == SessionStatus.Connecting);
@@ -414,7 +414,7 @@ namespace Bribebex.PBOXFAST.Login.Models
 
                 // A prior error skips data initialization but still signals X88IBkRPBH, so whoever
                 // waits on it is always released.
-                if (!gS6ItERwCn.HasError)
+                if (!BootReply.HasError)
                 {
                     Message = "正在启动行情……";
                     try
@@ -433,9 +433,9 @@ namespace Bribebex.PBOXFAST.Login.Models
                     catch (Exception ex)
                     {
                         UcfContext.LogException(ex);
-                        // A failure while loading market data is recorded in gS6ItERwCn instead of
+                        // A failure while loading market data is recorded in BootReply instead of
                         // thrown, because this runs on the adapter's callback thread.
-                        gS6ItERwCn = new Reply(-1, ex.Message);
+                        BootReply = new Reply(-1, ex.Message);
                         X88IBkRPBH.Set();
                     }
                 }
@@ -450,7 +450,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 // Any status other than Connected at initialization is treated as a failure and
                 // logged with the status value.
                 UcfContext.LogException(new Exception($"行情切换服务器：会话状态为：{status}"));
-                gS6ItERwCn = new Reply(-1, $"行情切换服务器：会话状态为：{status}");
+                BootReply = new Reply(-1, $"行情切换服务器：会话状态为：{status}");
                 X88IBkRPBH.Set();
             }
         }
@@ -466,7 +466,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 // and Level-2 reconnects each remember their own server.
                 string currentUrlKey = serverInfo.QuoteLevel == QuoteLevel.Level1
                                 ? Constant.LastQuoteAddress : Constant.LastQuoteAddress_Level2;
-                w3tIHXbRO3.UserConfig.SetItem(currentUrlKey
+                _global.UserConfig.SetItem(currentUrlKey
                                 , string.Format(this.AddressFormat, serverInfo.PeerIP, serverInfo.PeerPort));
                 (QUABERIX.Core.QuaberixContext.QuoteAdapter as IQuoteBase).ConnectedServers.Add(serverInfo);
             }
@@ -485,7 +485,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                         {
                             string msg = GetStatusInfo(status);
                             Message = msg;
-                            gS6ItERwCn = new Reply(-1, msg);
+                            BootReply = new Reply(-1, msg);
                         }
                         else
                         {
@@ -503,7 +503,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                     {
                         string msg = GetStatusInfo(status);
                         Message = msg;
-                        gS6ItERwCn = new Reply(-1, msg);
+                        BootReply = new Reply(-1, msg);
                     }
                 }
             }
@@ -523,14 +523,14 @@ namespace Bribebex.PBOXFAST.Login.Models
         {
             return await Task.Factory.StartNew(() =>
             {
-                ConfigItem level2StationSettingItem = this.w3tIHXbRO3.SystemConfig[Constant.Leve2QuoteServerConfigPath];
+                ConfigItem level2StationSettingItem = this._global.SystemConfig[Constant.Leve2QuoteServerConfigPath];
                 AdapterConfig adapterConfig = AdapterConfig.Deserilize(SystemHelper.AdapterSettingPath, true);
                 List<ConfigItem> backupUrls = SettingService.ReadBackupUrlsWith(level2StationSettingItem, SystemHelper.ExZoneType);
                 // With no backup entries for the zone, the client config item becomes the only
                 // address, so backupUrls[0] is never read from an empty list after this point.
                 if (backupUrls.Count() == 0)
                 {
-                    backupUrls.Add(w3tIHXbRO3.SystemConfig.GetItem(Constant.Leve2QuoteClientConfigPath));
+                    backupUrls.Add(_global.SystemConfig.GetItem(Constant.Leve2QuoteClientConfigPath));
                 }
                 if (SystemHelper.IsPipEnviron())
                 {
@@ -607,7 +607,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                         backupUrls = updatedConfigItemList;
                     }
                 }
-                SetQuoteServerConfig(adapterConfig, backupUrls, w3tIHXbRO3.SystemConfig.GetItem(Constant.Leve2QuoteClientConfigPath));
+                SetQuoteServerConfig(adapterConfig, backupUrls, _global.SystemConfig.GetItem(Constant.Leve2QuoteClientConfigPath));
                 // Set before waiting so status handlers treat later Level-1 failures as backup
                 // switching rather than a fatal error, and so the next SetQuoteServerConfig call
                 // appends backup connections.

@@ -167,7 +167,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             }
             else
             {
-                var defaultTransacitonStation = w3tIHXbRO3.SystemConfig.GetItem("DefaultTransactionStation");
+                var defaultTransacitonStation = _global.SystemConfig.GetItem("DefaultTransactionStation");
                 serverInfo = SettingService.ReadCurrentMarketStation(isEnableLevel2);
                 // Only blank credentials are filled in from the default transaction station, so
                 // values that are already configured take priority.
@@ -459,7 +459,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             {
                 // The operator is recorded in the CTPASSWORD list, or added to it if missing, and
                 // is then treated as accepted.
-                var config = w3tIHXbRO3.UserConfig.GetItem(CTEXCLUDE.CTPASSWORD);
+                var config = _global.UserConfig.GetItem(CTEXCLUDE.CTPASSWORD);
                 if (config == null)
                 {
                     Global.UserConfig.SetItem(CTEXCLUDE.CTPASSWORD, OperatorNo);
@@ -494,7 +494,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// <returns></returns>
         private bool IsPasswordClientConfigA()
         {
-            var config = w3tIHXbRO3.UserConfig.GetItem(CTEXCLUDE.CTPASSWORD);
+            var config = _global.UserConfig.GetItem(CTEXCLUDE.CTPASSWORD);
             // Matches entries by Value against the user number; the Key is ignored.
             if (config != null && config.Items.Any(p => p.Value == SecuUser.UserNo))
             {

@@ -1,4 +1,5 @@
 using Bribebex.PBOXFAST.Login.Models;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 using TORREBEX.Communication;
 using System;
@@ -91,8 +92,8 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             // System entries are added before user entries, so the Stations[0] fallback for the
             // default station picks a system entry when one exists.
-            AddStations(Global.SystemConfig.GetItem(Constants.StationsModuleName), true);
-            AddStations(Global.UserConfig.GetItem(Constants.StationsModuleName), false);
+            AddStations(Global.SystemConfig.GetItem(Constant.MODULE_FUTURE_STATION), true);
+            AddStations(Global.UserConfig.GetItem(Constant.MODULE_FUTURE_STATION), false);
         }
         /// <summary>
         /// 读取站点设置
@@ -180,11 +181,11 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         /// </summary>
         protected override void SaveStations()
         {
-            if (Global.UserConfig.HasItem(Constants.StationsModuleName))
+            if (Global.UserConfig.HasItem(Constant.MODULE_FUTURE_STATION))
             {
                 // The user section is emptied first so that deleted entries do not survive the
                 // rebuild below.
-                Global.UserConfig[Constants.StationsModuleName].Items.Clear();
+                Global.UserConfig[Constant.MODULE_FUTURE_STATION].Items.Clear();
             }
 
             // System entries come from system config and are never written to user config.
@@ -217,7 +218,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                             item.SetAttribute("CertPassword", LicenseHelper.Encrypt(station.CertPassword));
                         }
                     }
-                    Global.UserConfig[Constants.StationsModuleName].Items.Add(item);
+                    Global.UserConfig[Constant.MODULE_FUTURE_STATION].Items.Add(item);
                 }
             }
         }
@@ -274,7 +275,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                     {
                         // Error number -14 from a communication exception counts as reachable, but
                         // with no delay measurement, shown as "--".
-                        if (err is T2CommunicationException && ((T2Exception)err).ErrorNo == (-14))
+                        if (err is T2CommunicationException && ((T2CommunicationException)err).ErrorNo == (-14))
                         {
                             station.Status = StationStatus.Success;
                             station.Delay = "--";

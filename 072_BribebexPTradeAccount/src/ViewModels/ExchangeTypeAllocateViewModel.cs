@@ -195,7 +195,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                     {
                         list.Add(new AccountInfo 
                         {
-                            AccountType = UserType.SecuAccount,
+                            AccountType = UserType.Secu,
                             AccountTypeName = "港股账号",
 
                             Account = user.FundAccount,
@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         {
             // The user is found again from the account number, so the request is built from the
             // live user, not the list entry.
-            var user = MultiAccountService.GetUser(UserType.SecuAccount, this.AccountInfo.Account) as SecuUser;
+            var user = MultiAccountService.GetUser(UserType.Secu, this.AccountInfo.Account) as SecuUser;
             
             var req = new CapitalTransferRequest(user);
             // The zero fallback is not reached from the command, which has already rejected a null

@@ -219,7 +219,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 if (response.Result.Count > 0)
                 {
-                    var moneyTypeDic = global.SystemConfig.GetItem(ConfigType.MoneyType);
+                    var moneyTypeDic = global.SystemConfig.GetItem(Constant.MODULE_MONEY_TYPE);
                     var bankInfos = new List<BankInfo>();
                     response.Result.ForEach(r =>
                     {
@@ -372,7 +372,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 if (HasRight(menuItem, null, user))
                 {
-                    accountInfos.Add(new AccountInfo() { AccountType = UserType.Cre, AccountTypeName = "信用账户", Account = user.FundAccount, EnableClientCapital = true, AccountName = user.ClientName });
+                    accountInfos.Add(new AccountInfo() { AccountType = UserType.Credit, AccountTypeName = "信用账户", Account = user.FundAccount, EnableClientCapital = true, AccountName = user.ClientName });
                 }
             }
             // Securities accounts come before credit accounts in UserType order, then accounts are

@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Account.ViewModels
 
             // The alphanumeric rule applies only to securities and credit users whose
             // weak-password check is switched on.
-            if ((AccountInfo.AccountType == UserType.Secu || AccountInfo.AccountType == UserType.Cre))
+            if ((AccountInfo.AccountType == UserType.Secu || AccountInfo.AccountType == UserType.Credit))
             {
                 if (MultiAccountService.GetUser(AccountInfo.AccountType, AccountInfo.Account).IsWeakPwdCheck && !Global.PasswordForceUpdateInfo.IsValidAlphanumeric(this.NewPassword))
                 {
@@ -234,7 +234,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 case UserType.Option:
                     reply = await ModifyOptionPassword();
                     break;
-                case UserType.Cre:
+                case UserType.Credit:
                     reply = await ModifyOperationCreditPassword();
                     break;
                 case UserType.Secu:
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 case UserType.OTCSwap:
                     reply = await ModifySwapOTCPassword();
                     break;
-                case UserType.OTCDirect:
+                case UserType.OTCOperator:
                     reply = await ModifyOTCOperatorPassword();
                     break;
                 case UserType.Swap:
@@ -280,7 +280,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                     });
                     return;
                 }
-                if (AccountInfo.AccountType == UserType.OTCDirect)
+                if (AccountInfo.AccountType == UserType.OTCOperator)
                 {
                     // An OTC direct operator has no entry in the multi-account service, so the new
                     // password is kept only on the global operator.
@@ -395,7 +395,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         /// <returns></returns>
         private async Task<Reply<ModifyPwdResponse>> ModifyOperationCreditPassword()
         {
-            var user = MultiAccountService.GetUser(UserType.Cre, AccountInfo.Account) as CreUser;
+            var user = MultiAccountService.GetUser(UserType.Credit, AccountInfo.Account) as CreUser;
 
             var request = new ModifyPwdRequest(user)
             {
@@ -530,7 +530,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 AccountInfos.Add(new AccountInfo()
                 {
-                    AccountType = UserType.OTCDirect,
+                    AccountType = UserType.OTCOperator,
                     AccountTypeName = "OTC直连",
                     Account = Global.OTCOperator.OperatorNo
                 });
@@ -565,7 +565,7 @@ namespace Bribebex.PTrade.Account.ViewModels
 
                 //创信
                 var creUsers = MultiAccountService.Instance.MultiCreUsers.ToList();
-                creUsers.ForEach(u => { AccountInfos.Add(new AccountInfo() { AccountType = UserType.Cre, AccountTypeName = "创信", Account = u.FundAccount }); });
+                creUsers.ForEach(u => { AccountInfos.Add(new AccountInfo() { AccountType = UserType.Credit, AccountTypeName = "创信", Account = u.FundAccount }); });
 
                 var optionUsers = MultiAccountService.Instance.MultiOptionUsers.ToList();
                 optionUsers.ForEach(u => { AccountInfos.Add(new AccountInfo() { AccountType = UserType.Option, AccountTypeName = "期权", Account = u.FundAccount }); });
@@ -582,7 +582,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                             {
                                 _password = secuUsers.Find(A => A.FundAccount == AccountInfo.Account).Password;
                             }
-                            else if (Global.PasswordForceUpdateInfo.AccountType == UserType.Cre)
+                            else if (Global.PasswordForceUpdateInfo.AccountType == UserType.Credit)
                             {
                                 _password = creUsers.Find(A => A.FundAccount == AccountInfo.Account).Password;
                             }

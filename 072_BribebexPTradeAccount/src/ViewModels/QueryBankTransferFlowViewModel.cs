@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             Reply<BankTransferQryResponse> reply = null;
             // Futures go through the FutuUser member; the other types look up the user for
             // fundAccount. Any type not matched below is queried as a securities account.
-            if (userType == UserType.FUTU)
+            if (userType == UserType.Futu)
             {
                 var request = new BankTransferQryRequest(FutuUser)
                 {
@@ -83,9 +83,9 @@ namespace Bribebex.PTrade.Account.ViewModels
 
                 reply = await FutuUser.Api.BankTransferQuery(request);
             }
-            else if (userType == UserType.OPTION)
+            else if (userType == UserType.Option)
             {
-                var user = MultiAccountService.GetUser(UserType.OPTION, fundAccount) as OptionUser;
+                var user = MultiAccountService.GetUser(UserType.Option, fundAccount) as OptionUser;
                 var request = new BankTransferQryRequest(user)
                 {
                     ActionIn = 0,
@@ -93,9 +93,9 @@ namespace Bribebex.PTrade.Account.ViewModels
 
                 reply = await user.Api.BankTransferQuery(request);
             }
-            else if (userType == UserType.CRE)
+            else if (userType == UserType.Credit)
             {
-                var user = MultiAccountService.GetUser(UserType.CRE, fundAccount) as CreUser;
+                var user = MultiAccountService.GetUser(UserType.Credit, fundAccount) as CreUser;
                 var request = new BankTransferQryRequest(user)
                 {
                     ActionIn = 0,
@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             else
             {
-                var user = MultiAccountService.GetUser(UserType.SECURITY, fundAccount) as SecuUser;
+                var user = MultiAccountService.GetUser(UserType.Secu, fundAccount) as SecuUser;
                 var request = new BankTransferQryRequest(user)
                 {
                     ActionIn = 0,
@@ -133,7 +133,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             });
         }
 
-        private async Task OnEntrustNoMessage(EntrustNoMessage msg)
+        private async void OnEntrustNoMessage(EntrustNoMessage msg)
         {
             // Uses the account carried by the message, not the selected AccountInfo.
             await QueryTransferFlows(msg.AccountType, msg.FundAccount);

@@ -94,15 +94,15 @@ namespace Bribebex.PTrade.Account.ViewModels
         {
             switch (CurrAccount.AccountType)
             {
-                case UserType.Feature:
-                    var user = MultiAccountService.GetUser(UserType.Feature, this.CurrAccount.Account) as SecuUser;
+                case UserType.Secu:
+                    var user = MultiAccountService.GetUser(UserType.Secu, this.CurrAccount.Account) as SecuUser;
                     var request = new ClientCapitalQryRequest(user);
                     return await user.Api.QueryClientCapital(request);
-                case UserType.SP:
-                    var user_Sp = MultiAccountService.GetUser(UserType.SP, this.CurrAccount.Account) as CreUser;
+                case UserType.Credit:
+                    var user_Sp = MultiAccountService.GetUser(UserType.Credit, this.CurrAccount.Account) as CreUser;
                     return await user_Sp.Api.QueryClientCapital(new ClientCapitalQryRequest(user_Sp));
-                case UserType.OPTION:
-                    var user_option = MultiAccountService.GetUser(UserType.OPTION, this.CurrAccount.Account) as OptionUser;
+                case UserType.Option:
+                    var user_option = MultiAccountService.GetUser(UserType.Option, this.CurrAccount.Account) as OptionUser;
                     // The option user's Api is cast to OptionPTradeApi before the call, so
                     // QueryClientCapital here goes through the option-specific API type.
                     return await (user_option.Api as OptionPTradeApi).QueryClientCapital(new ClientCapitalQryRequest(user_option));

@@ -92,9 +92,9 @@ namespace Bribebex.PTrade.Account.ViewModels
 
         private async Task<Reply<SecufastStockQryResponse>> QuerySecufastStock()
         {
-            if (CurrAccount.AccountType == UserType.资金账户)
+            if (CurrAccount.AccountType == UserType.Secu)
             {
-                var user = MultiAccountService.GetUser(UserType.资金账户, CurrAccount.Account) as SecuUser;
+                var user = MultiAccountService.GetUser(UserType.Secu, CurrAccount.Account) as SecuUser;
                 var request = new SecufastStockQryRequest(user)
                 {
                     StockCode = QuoteCode.ProdCode,

@@ -69,11 +69,11 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             // Only these three account types are queried; any other type leaves the previous
             // results on screen.
-            if (CurrAccount.AccountType == UserType.普通股东)
+            if (CurrAccount.AccountType == UserType.Secu)
             {
                 // The cast yields null if the registered user is not a SecuUser, and the next line
                 // would then throw.
-                Bribebex.PBOXFAST.Infrastructure.SecuUser secuUser = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.普通股东, CurrAccount.Account) as Bribebex.PBOXFAST.Infrastructure.SecuUser;
+                Bribebex.PBOXFAST.Infrastructure.SecuUser secuUser = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.Secu, CurrAccount.Account) as Bribebex.PBOXFAST.Infrastructure.SecuUser;
                 var re = await secuUser.TradeData.QueryCapitalInfo();
                 if (re.HasError)
                 {
@@ -86,9 +86,9 @@ namespace Bribebex.PTrade.Account.ViewModels
                     this.ClientUFTCapitalInfos = secuUser.TradeData.CapitalInfos;                  
                 }
             }
-            else if (CurrAccount.AccountType == UserType.机构用户)
+            else if (CurrAccount.AccountType == UserType.Credit)
             {
-                Bribebex.PBOXFAST.Infrastructure.CreUser agentUser = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.机构用户, CurrAccount.Account) as Bribebex.PBOXFAST.Infrastructure.CreUser;
+                Bribebex.PBOXFAST.Infrastructure.CreUser agentUser = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.Credit, CurrAccount.Account) as Bribebex.PBOXFAST.Infrastructure.CreUser;
                 var re = await CompanyService.Instance.GetCompany(agentUser).QueryMarginUFTCapital();
                 if (re.HasError)
                 {
@@ -101,9 +101,9 @@ namespace Bribebex.PTrade.Account.ViewModels
                     this.ClientUFTCapitalInfos = new ObservableCollection<CapitalQryResponse>(re.Result);
                 }
             }
-            else if (CurrAccount.AccountType == UserType.期权合约交易)
+            else if (CurrAccount.AccountType == UserType.Option)
             {
-                Bribebex.PBOXFAST.Infrastructure.OptionUser user = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.期权合约交易, CurrAccount.Account) as Bribebex.PBOXFAST.Infrastructure.OptionUser;
+                Bribebex.PBOXFAST.Infrastructure.OptionUser user = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.Option, CurrAccount.Account) as Bribebex.PBOXFAST.Infrastructure.OptionUser;
                 var re = await user.Api.QueryAsset(new OptionQryAssetRequest(user));
                 if (re.HasError)
                 {

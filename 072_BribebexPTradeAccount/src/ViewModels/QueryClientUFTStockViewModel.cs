@@ -91,9 +91,9 @@ namespace Bribebex.PTrade.Account.ViewModels
             List<PositionQryResponse> pos = new List<PositionQryResponse>();
             // The two account checks are separate ifs but the types exclude each other, so at most
             // one query runs; other types give an empty list.
-            if (this.CurrAccount.AccountType == Bribebex.PBOXFAST.Infrastructure.UserType.普通股东)//普通交易                
+            if (this.CurrAccount.AccountType == Bribebex.PBOXFAST.Infrastructure.UserType.Secu)//普通交易                
             {
-                SecuUser user = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.普通股东, CurrAccount.Account) as SecuUser;
+                SecuUser user = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.Secu, CurrAccount.Account) as SecuUser;
                 var re = await user.Api.QueryPosition(new PositionQryRequest(user)
                 {
                     StockCode = this.StockCode
@@ -115,9 +115,9 @@ namespace Bribebex.PTrade.Account.ViewModels
                     }
                 }
             }
-            if (this.CurrAccount.AccountType == Bribebex.PBOXFAST.Infrastructure.UserType.机构用户)//信用交易
+            if (this.CurrAccount.AccountType == Bribebex.PBOXFAST.Infrastructure.UserType.Credit)//信用交易
             {
-                CreUser user = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.机构用户, CurrAccount.Account) as CreUser;
+                CreUser user = MultiAccountService.GetUser(Bribebex.PBOXFAST.Infrastructure.UserType.Credit, CurrAccount.Account) as CreUser;
                 var re = await user.Api.QueryMarginPosition(new PositionQryRequest(user)
                 {
                     StockCode = this.StockCode

@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 if (this.HasRight(item, null, user))
                 {
-                    AccountInfos.Add(new AccountInfo { AccountType = UserType.Sec, AccountTypeName = "PB账号", Account = user.FundAccount });
+                    AccountInfos.Add(new AccountInfo { AccountType = UserType.Secu, AccountTypeName = "PB账号", Account = user.FundAccount });
                 }
             }
             //添加公章账户
@@ -112,7 +112,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 if (this.HasRight(item, null, user))
                 {
-                    AccountInfos.Add(new AccountInfo { AccountType = UserType.Cre, AccountTypeName = "公章账号", Account = user.FundAccount });
+                    AccountInfos.Add(new AccountInfo { AccountType = UserType.Credit, AccountTypeName = "公章账号", Account = user.FundAccount });
                 }
             }
             //添加Option账户
@@ -152,12 +152,12 @@ namespace Bribebex.PTrade.Account.ViewModels
                     OptionUser u = MultiAccountService.GetUser(UserType.Option, AccountInfo.Account) as OptionUser;
                     BankTransferQryRequest iOptionRequest = new BankTransferQryRequest(u);
                     return await u.Api.BankTransferQuery(iOptionRequest);
-                case UserType.Cre:
-                    CreUser user = MultiAccountService.GetUser(UserType.Cre, AccountInfo.Account) as CreUser;
+                case UserType.Credit:
+                    CreUser user = MultiAccountService.GetUser(UserType.Credit, AccountInfo.Account) as CreUser;
                     BankTransferQryRequest creRequest = new BankTransferQryRequest(user);
                     return await user.Api.QueryBankTransfer(creRequest);
                 default:
-                    SecuUser secuUser = MultiAccountService.GetUser(UserType.Sec, AccountInfo.Account) as SecuUser;
+                    SecuUser secuUser = MultiAccountService.GetUser(UserType.Secu, AccountInfo.Account) as SecuUser;
                     BankTransferQryRequest secRequest = new BankTransferQryRequest(secuUser);
                     return await secuUser.Api.QueryBankTransfer(secRequest);
             }

@@ -17,6 +17,8 @@ namespace PTrade.Tests.Start
         public void TheShippedSettingsNameTheLoginView()
         {
             Assert.Equal("LoginViewModel", PTradeCore.CoreGlobal.Run(() => SettingService.Read<string>("Boot")));
+            // A logged-in user pages its trade queries by this size; at zero a paged query never ends.
+            Assert.True(PTradeCore.CoreGlobal.Run(() => SettingService.Read<int>("QueryRequestNum")) > 0);
         }
 
         [Fact]
