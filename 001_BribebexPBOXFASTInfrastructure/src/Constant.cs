@@ -1223,6 +1223,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string PLUGIN_ACCOUNT_SETTING = "AccountSettingViewModel";
 		public const string PLUGIN_MULTI_ACCOUNT_MANAGE = "MultiAccountManageViewModel";
 		public const string PLUGIN_APPROPRATE_CHECK = "ApproprateCheckViewModel";
+		public const string PLUGIN_STRATEGOR_MONITOR_ADD = "AddMonitorItemViewModel";
+		public const string PLUGIN_QUERY_STOCK_ENTRUST = "QueryStockEntrustViewModel";
+		public const string PLUGIN_QUERY_STOCK_DEAL = "QueryStockDealViewModel";
 		public const string WINDOW_FAST_TRADE_PANEL = "FastTradePanel";
 		public const string WINDOW_VOTEINFO_POPUP = "VoteInfoPopupViewModel";
 		public const string QUANT_SET_POPUP = "QuantizationSettingViewModel";

@@ -110,6 +110,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Wan,
         Virtual,
         职业经理人,
-        JY
+        JY,
+        Broker,
+        法人机构,
+        Site,
+        DTGHLOCALMM,
+        DTGHSERVERMM,
+        Yunying,
+        Customer,
+        TorrebexCustomer,
     }
 }

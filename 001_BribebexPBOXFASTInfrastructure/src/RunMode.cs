@@ -39,5 +39,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         RapidTradingModule,
         RapidTradingModuleFundsMaint,
         RapidBuildingModule,
+        Joint,
     }
 }

@@ -225,6 +225,11 @@ namespace Bribebex.Core
     public class ConfigItem
     {
         /// <summary>
+        /// Setting that turns on the manual auction-flag page of the settings window.
+        /// </summary>
+        public const string SettingAutoSelectMalowbuySellOrder = "AutoSelectMalowbuySellOrder";
+
+        /// <summary>
         /// Gets or sets the key.
         /// </summary>
         [XmlAttribute("key")]

@@ -51,6 +51,14 @@ namespace Bribebex.PTrade.Core
         /// 极速转换
         /// </summary>
         [Description("极速转换")]
-        FastTransfer = 8
+        FastTransfer = 8,
+        /// <summary>
+        /// 开放式基金赎回（074 OpenedFundTradePanelViewModel 以卖出方向委托）
+        /// </summary>
+        OFPurRed = 9,
+        /// <summary>
+        /// 现金赎回
+        /// </summary>
+        CashRedemption = 10
     }
 }

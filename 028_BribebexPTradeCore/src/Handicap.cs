@@ -235,6 +235,15 @@ namespace Bribebex.PTrade.Core
         /// OfferPrice10 的别名
         /// </summary>
         [Description("卖十价")]
-        Sell10 = OfferPrice10
+        Sell10 = OfferPrice10,
+        /// <summary>
+        /// 对手价
+        /// </summary>
+        [Description("对手价")]
+        BidAskPrice = 25,
+        /// <summary>
+        /// 批量卖出的另一种报价（074 QueryStockPositionViewModel 只比较此项）
+        /// </summary>
+        ABidPrice1 = 26
     }
 }

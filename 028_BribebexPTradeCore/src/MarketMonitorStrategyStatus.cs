@@ -21,6 +21,11 @@ namespace Bribebex.PTrade.Core
         /// 策略完成
         /// </summary>
         [Description("已触发")]
-        Completed
+        Completed,
+        /// <summary>
+        /// 策略等待中
+        /// </summary>
+        [Description("等待中")]
+        Waiting
     }
 }

@@ -26,6 +26,8 @@ namespace Bribebex.PTrade.Core
         SetData,
 
         [Description("手动调整额度")]
-        ManualQuota
+        ManualQuota,
+
+        BeforeClosed
     }
 }

@@ -40,5 +40,17 @@ namespace Bribebex.PTrade.Core
         /// 点选买盘
         /// </summary>
         Bid,
+        /// <summary>
+        /// 订阅代码行情
+        /// </summary>
+        Subscribe,
+        /// <summary>
+        /// 代码来源变化
+        /// </summary>
+        ResourceChanged,
+        /// <summary>
+        /// 收到代码行情
+        /// </summary>
+        ReceiveLevel,
     }
 }

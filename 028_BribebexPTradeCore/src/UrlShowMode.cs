@@ -12,6 +12,9 @@ namespace Bribebex.PTrade.Core
         [Description("仅名称")]
         Name,
         [Description("仅url")]
-        Url
+        Url,
+        [Description("仅url")]
+        URL = Url,
+        Temporary = 3
     }
 }

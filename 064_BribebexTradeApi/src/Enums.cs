@@ -27,10 +27,21 @@ namespace Bribebex.TradeApi
         /// <summary>The CTP API under the name the futures position query tests.</summary>
         CTPAPI = CTP,
 
-        /// <summary>CTP through the SimNow and live front ends, which send the other code set.</summary>
-        CTPSimNow,
+        /// <summary>CTP through the SimNow and live front ends, which send the other code set; numbered after Swap, since CTPAPI reset the count.</summary>
+        CTPSimNow = Swap + 1,
 
         CTPLive,
+
+        /// <summary>Futures counters that the station settings offer (061) and the shell's futures dictionary tests (051).</summary>
+        FutuApi,
+
+        Futu,
+
+        TF,
+
+        QSAPI,
+
+        HTAPI,
 
         // Function numbers of the OTC direct-sale calls that OTCApi names through ApiType.
         OTC_DIRECT_QRY = 362632,

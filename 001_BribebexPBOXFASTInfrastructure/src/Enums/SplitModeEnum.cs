@@ -15,6 +15,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Enums
         [System.ComponentModel.Description("期权业务模式")]
         OptionSplit,
         [System.ComponentModel.Description("期权业务模式")]
-        BatchSplit = OptionSplit
+        BatchSplit = OptionSplit,
+        Passive = 3,
     }
 }

@@ -35,6 +35,10 @@ namespace PTrade.Tests.Start
             Assert.All(contracts, c => Assert.False(string.IsNullOrEmpty(c)));
             Assert.Equal(contracts.Count, contracts.Distinct().Count());
             Assert.Contains("AlgoBarViewModel", contracts);
+
+            // The settings window opens its first menu's pages, each by the type its plug-in exports.
+            var settings = Loaded.Value.MenuConfig[Constant.MENU_SYSTEM_SETTING].Items[0].Items;
+            Assert.Contains(settings, i => i.GetAttribute("type") == "StockTradeSettingViewModel");
         }
     }
 }
