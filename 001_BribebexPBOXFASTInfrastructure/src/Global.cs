@@ -193,7 +193,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 当前互换账户。
         /// </summary>
-		public IUser SwapUser
+		public SwapUser SwapUser
         {
             get { return GetValue(() => SwapUser); }
             set { SetValue(() => SwapUser, value); }

@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
             if (SwapUser?.SwapNodeType != SwapNodeType.CounterpartNode)
             {
                 EventAggregator.GetEvent<PubSubEvent<SwapEntrustUpdateMessage>>().Subscribe(OnEntrustUpdated, OnEntrustUpdatedFilter, ThreadOption.BackgroundThread);
-                EventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(OnNotification, msg => msg.NotificationType == NotificationType.MatchCallback, ThreadOption.BackgroundThread);
+                EventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(OnNotification, msg => msg.NotificationType == NotificationType.Swap, ThreadOption.BackgroundThread);
             }
         }
 

@@ -227,7 +227,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
                 EventAggregator.GetEvent<PubSubEvent<SwapEntrustUpdateMessage>>().Subscribe(OnEntrustInfoUpdated, message => message.EntrustInfo.FundAccount == SwapUser.FundAccount && message.AssetProp == SwapUser.AssetProp);
                 EventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(
                     msg => { RefreshView(OnlyShowCanCancel); },
-                    msg => msg.NotificationType == NotificationType.Trading);
+                    msg => msg.NotificationType == NotificationType.Swap);
             }
         }
 
