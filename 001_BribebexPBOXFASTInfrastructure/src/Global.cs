@@ -107,6 +107,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         public bool IsShellReady { get; set; }
 
+        /// <summary>The folder, beside the program, of its own config files (as StockInfoConfig's).</summary>
+        public static string ConfigPath { get; } = "config";
+
         /// <summary>
         /// 子系统运行参数设置
         /// </summary>

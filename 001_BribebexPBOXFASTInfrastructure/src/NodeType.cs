@@ -119,5 +119,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Yunying,
         Customer,
         TorrebexCustomer,
+        Client,
+        ACCOUNT_NODE,
     }
 }

@@ -72,5 +72,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ImportMessage = 13,
         ExportMessage = 14,
         Notice = 15,
+        LiveOpen = 16,
     }
 }

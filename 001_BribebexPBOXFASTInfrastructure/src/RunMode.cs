@@ -40,5 +40,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         RapidTradingModuleFundsMaint,
         RapidBuildingModule,
         Joint,
+        ClientReal,
     }
 }

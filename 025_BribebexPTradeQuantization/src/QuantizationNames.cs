@@ -127,6 +127,13 @@ namespace Bribebex.PTrade.Quantization
         public const string History = "History";
     }
 
+    /// <summary>Markets of the KSAI stock pool; the name is the code's suffix and is kept as the stock's Mic.</summary>
+    public enum MarketCode
+    {
+        SH,
+        SZ
+    }
+
     /// <summary>Market codes of the quote codes that the quant screens build.</summary>
     public static class QuoteInfoEnum
     {

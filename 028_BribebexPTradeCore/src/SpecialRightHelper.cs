@@ -12,6 +12,9 @@ namespace Bribebex.PTrade.Core
         private static string mulText = SettingService.Read<string>("DefaultConfig/MulControlText");
         private static List<ConfigItem> items = ConfigHelper.Read("DefaultConfig", "MulControlText", false);
 
+        /// <summary>The value of a switched-on position (see GetRightByIndex).</summary>
+        public const string SignalGuid = "1";
+
         /// <summary>
         /// 0：不启用
         /// 1：启用

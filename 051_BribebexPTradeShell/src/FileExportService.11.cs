@@ -86,25 +86,25 @@ namespace Bribebex.PTrade.Shell
             {
                 // Loads the relation list lazily and keeps it for later calls. If the source
                 // returns nothing, the list stays empty and is fetched again on every call.
-                if (n7mtBVmDNX.Count == 0)
+                if (_swapContracts.Count == 0)
                 {
-                    n7mtBVmDNX = _swapUser.TradeData.SwapContractRelas.ToList();
+                    _swapContracts = _swapUser.TradeData.SwapContractRelas.ToList();
                 }
-                if (n7mtBVmDNX.Count != 0)
+                if (_swapContracts.Count != 0)
                 {
                     if (lFb64A7Hbf == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16648))
                     {
                         // With this mapping mode, every contract whose own SwapId appears in the
                         // relation list is dropped. One RemoveAll pass runs per relation item, so
                         // duplicate relations only repeat work.
-                        n7mtBVmDNX.ForEach(item => { contracts.RemoveAll(x => x.SwapId == item.SwapId); });
+                        _swapContracts.ForEach(item => { contracts.RemoveAll(x => x.SwapId == item.SwapId); });
                     }
                     else if (lFb64A7Hbf == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16668))
                     {
                         // With this mapping mode, contracts are matched by ParentSwapId, so the
                         // children of a related swap are dropped rather than the swap itself. In
                         // any other mode the list is kept whole.
-                        n7mtBVmDNX.ForEach(item => { contracts.RemoveAll(x => x.ParentSwapId == item.SwapId); });
+                        _swapContracts.ForEach(item => { contracts.RemoveAll(x => x.ParentSwapId == item.SwapId); });
                     }
                 }
                 else

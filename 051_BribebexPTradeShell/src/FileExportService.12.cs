@@ -26,29 +26,28 @@ namespace Bribebex.PTrade.Shell
                 return "";
             return Regex.Replace(text, @"\s", "");
         }
-        private Dictionary<char, char> charMap;
         /// <summary>
-        /// charMap must be created before this runs, and a second call throws on the duplicate
+        /// _charMap must be created before this runs, and a second call throws on the duplicate
         /// keys.
         /// </summary>
         private void InitCharMap()
         {
-            charMap.Add('0', '0');
-            charMap.Add('1', '0');
-            charMap.Add('2', '1');
-            charMap.Add('3', 'C');
-            charMap.Add('4', '2');
-            charMap.Add('5', '9');
-            charMap.Add('6', '7');
-            charMap.Add('7', '8');
-            charMap.Add('8', '5');
-            charMap.Add('9', '6');
+            _charMap.Add('0', '0');
+            _charMap.Add('1', '0');
+            _charMap.Add('2', '1');
+            _charMap.Add('3', 'C');
+            _charMap.Add('4', '2');
+            _charMap.Add('5', '9');
+            _charMap.Add('6', '7');
+            _charMap.Add('7', '8');
+            _charMap.Add('8', '5');
+            _charMap.Add('9', '6');
         }
         private char MapChar(char source)
         {
             char mapped;
             // Characters without an entry pass through unchanged.
-            if (charMap.TryGetValue(source, out mapped))
+            if (_charMap.TryGetValue(source, out mapped))
                 return mapped;
             else
                 return source;

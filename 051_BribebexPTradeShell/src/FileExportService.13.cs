@@ -127,10 +127,6 @@ namespace Bribebex.PTrade.Shell
             initConfigInfo(msg);
         }
 
-        private void OnUserLogin(UserLoginMessage msg)
-        {
-            LoginInitWork(msg);
-        }
         /// <summary>
         /// Both handlers below only forward their message; handling of each kind happens in the
         /// shared handler.

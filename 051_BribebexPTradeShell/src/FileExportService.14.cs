@@ -447,10 +447,10 @@ namespace Bribebex.PTrade.Shell
                             #endregion
                             #region 掉期委托
 
-                            if (swapUser != null)
+                            if (_swapUser != null)
                             {
                                 csvWriter.Configuration.RegisterClassMap<SwapEntrustQryResponseMap>();
-                                var reply = await OnQuerySwapEntrust(swapUser);
+                                var reply = await OnQuerySwapEntrust(_swapUser);
                                 if (reply.HasError)
                                 {
                                     LogHelper.LogInfo(reply.ErrorInfo, "委托查询");
@@ -462,7 +462,7 @@ namespace Bribebex.PTrade.Shell
                                     // converted code. Swapping these two lines would change the
                                     // result.
                                     n.SecurityCode = GetSwapSecurityCode(n.SecurityCode, n.ExchangeType);
-                                    n.AssetProp = swapUser.AssetProp;
+                                    n.AssetProp = _swapUser.AssetProp;
                                     n.ExchangeType = GetSwapExchangeType(n.SecurityCode, n.ExchangeType);
                                     n.ExportTime = exportTime;
                                     csvWriter.WriteRecord<SwapEntrustQryResponse>(n);

@@ -35,11 +35,11 @@ namespace Bribebex.PTrade.Shell {
                 using(CsvWriter excel = new CsvWriter(SteamWriter, CultureInfo.InvariantCulture)) {
                     // The header is written before the query, so an empty or failed query still
                     // yields a header-only file, which is then copied over the day's file.
-                    if(swapUser != null) {
+                    if(_swapUser != null) {
                         excel.Configuration.RegisterClassMap<SwapOptiPrepayFlowMap>();
                         excel.WriteHeader<SwapOptiPrepayFlowQryResponse>();
                         excel.NextRecord();
-                        Reply<SwapOptiPrepayFlowQryResponse> a2 = await QueryOptiPrepayFlow(swapUser);
+                        Reply<SwapOptiPrepayFlowQryResponse> a2 = await QueryOptiPrepayFlow(_swapUser);
                         // The error is only logged; the records in Result are still written.
                         if(a2.HasError) {
                             LogHelper.LogInfo(a2.ErrorInfo, "查询期权预付金流水失败");
@@ -80,11 +80,11 @@ namespace Bribebex.PTrade.Shell {
                 using(FileStream SaveFileStream = new FileStream(fileNameA, FileMode.Create, FileAccess.Write, FileShare.Write))
                 using(StreamWriter SteamWriter = new StreamWriter(SaveFileStream, Encoding.Default))
                 using(CsvWriter excel = new CsvWriter(SteamWriter, CultureInfo.InvariantCulture)) {
-                    if(swapUser != null) {
+                    if(_swapUser != null) {
                         excel.Configuration.RegisterClassMap<SwapOptiStruDetailMap>();
                         excel.WriteHeader<SwapOptiStruDetailQryResponse>();
                         excel.NextRecord();
-                        Reply<SwapOptiStruDetailQryResponse> a2 = await QueryOptiStruDetail(swapUser);
+                        Reply<SwapOptiStruDetailQryResponse> a2 = await QueryOptiStruDetail(_swapUser);
                         if(a2.HasError) {
                             LogHelper.LogInfo(a2.ErrorInfo, "查询结构明细失败");
                         }
@@ -121,11 +121,11 @@ namespace Bribebex.PTrade.Shell {
                 using(FileStream SaveFileStream = new FileStream(fileNameA, FileMode.Create, FileAccess.Write, FileShare.Write))
                 using(StreamWriter SteamWriter = new StreamWriter(SaveFileStream, Encoding.Default))
                 using(CsvWriter excel = new CsvWriter(SteamWriter, CultureInfo.InvariantCulture)) {
-                    if(swapUser != null) {
+                    if(_swapUser != null) {
                         excel.Configuration.RegisterClassMap<SwapDealQryResponseMap>();
                         excel.WriteHeader<SwapDealQryResponse>();
                         excel.NextRecord();
-                        Reply<SwapDealQryResponse> a2 = await QuerySwapDeal(swapUser);
+                        Reply<SwapDealQryResponse> a2 = await QuerySwapDeal(_swapUser);
                         if(a2.HasError) {
                             LogHelper.LogInfo(a2.ErrorInfo, "查询当日成交失败");
                         }
@@ -136,10 +136,10 @@ namespace Bribebex.PTrade.Shell {
                             c0 = Math.Min(c0, r.InitDate);
                             // The asset property comes from the swap user, not from the query
                             // reply.
-                            r.AssetProp = ((User)swapUser).AssetProp;
+                            r.AssetProp = ((User)_swapUser).AssetProp;
                             // Awaited per record so the flag is set before the row is written;
                             // records go out in query order.
-                            await UpdateCompoFlag(r, swapUser);
+                            await UpdateCompoFlag(r, _swapUser);
                             excel.WriteRecord(r);
                             excel.NextRecord();
                         }

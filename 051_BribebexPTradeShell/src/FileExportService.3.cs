@@ -18,23 +18,23 @@ namespace Bribebex.PTrade.Shell
             // unchanged.
             switch (message.UserType)
             {
-                case UserType.SECU:
-                    Vt96JMnXxy = (SecuUser)FFh6S5yAng.SecuUser;
+                case UserType.Secu:
+                    _secuUser = (SecuUser)_global.SecuUser;
                     break;
-                case UserType.FUTU:
-                    yS465x24xt = (FutuUser)FFh6S5yAng.FutuUser;
+                case UserType.Futu:
+                    _futuUser = (FutuUser)_global.FutuUser;
                     // Recomputed on each futures login, so the flag follows the API type of the
                     // most recent futures user.
-                    aYw6MPJpnY = yS465x24xt.Api.ApiType == ApiType.Junsheng;
+                    aYw6MPJpnY = _futuUser.Api.ApiType == ApiType.Junsheng;
                     break;
-                case UserType.OPTION:
-                    MWk6KvpRPc = (OptionUser)FFh6S5yAng.OptionUser;
+                case UserType.Option:
+                    _optionUser = (OptionUser)_global.OptionUser;
                     break;
-                case UserType.CREDIT:
-                    Kg46EfjAv9 = (CreUser)FFh6S5yAng.CreUser;
+                case UserType.Credit:
+                    _creUser = (CreUser)_global.CreUser;
                     break;
-                case UserType.SWAP:
-                    hle6Ue2AmI = (SwapUser)FFh6S5yAng.SwapUser;
+                case UserType.Swap:
+                    _swapUser = (SwapUser)_global.SwapUser;
                     break;
             }
         }
@@ -43,16 +43,16 @@ namespace Bribebex.PTrade.Shell
         void OnMessageReceived(MessageBase message)
         {
             // Messages arriving while this flag is off are dropped, not held for later export.
-            if (!ot26gDk4hr) return;
-            AxB6R4IXVi.Add(message);
+            if (!_flag05) return;
+            _messageQueue.Add(message);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void OnNotifyReceived(NotifyMessage message)
         {
             // Notices are gated by their own flag, separately from trade messages.
-            if (!aIe6PnfK66) return;
-            Nl0Bqu6fXb.Add(message);
+            if (!_flag07) return;
+            _notifyQueue.Add(message);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -61,9 +61,9 @@ namespace Bribebex.PTrade.Shell
             // Stays 60 only when the first config item is absent and the second is present; every
             // other combination gives 1.
             int num = 60;
-            if (FFh6S5yAng.UserConfig.GetItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14148)) != null)
+            if (_global.UserConfig.GetItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14148)) != null)
                 num = 1;
-            else if (FFh6S5yAng.UserConfig.GetItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14214)) == null)
+            else if (_global.UserConfig.GetItem(smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(14214)) == null)
                 num = 1;
             return num;
         }

@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Shell
                 var requestData = new SwapEntrustQryRequest(swaUser) { ContractId = contract.ContractId };
                 // The node type picks the endpoint for every contract, so a QB client node reads
                 // through the PTrade swap entrust query and all other nodes through the plain one.
-                if (this.swapUser.SwapNodeType == SwapNodeType.QBClient)
+                if (this._swapUser.SwapNodeType == SwapNodeType.QBClient)
                 {
                     var result = await swaUser.Api.QueryPTradeSwapEntrust(requestData);
                     // A failed reply for one contract is dropped without a trace, so the merged
@@ -56,12 +56,12 @@ namespace Bribebex.PTrade.Shell
         {
             var response = new Reply<SwapDealQryResponse>();
 
-            var contractList = this.swapUser.TradeData.GetContractInfos();
+            var contractList = this._swapUser.TradeData.GetContractInfos();
             foreach (var contract in contractList)
             {
-                var requestData = new SwapDealQryRequest(this.swapUser) { ContractId = contract.ContractId };
+                var requestData = new SwapDealQryRequest(this._swapUser) { ContractId = contract.ContractId };
                 // The same node-type split as for entrusts picks the deal endpoint here.
-                if (this.swapUser.SwapNodeType == SwapNodeType.QBClient)
+                if (this._swapUser.SwapNodeType == SwapNodeType.QBClient)
                 {
                     var result = await swaUser.Api.QueryPTradeSwapDeal(requestData);
                     if (!result.HasError)
@@ -123,19 +123,19 @@ namespace Bribebex.PTrade.Shell
 
             // Logging the contract count before the loop shows how many contracts were candidates,
             // before any are skipped by the split check.
-            var contractList = GetContractList(this.swapUser, "查询成交回报-合约");
+            var contractList = GetContractList(this._swapUser, "查询成交回报-合约");
             if (IsLogEnabled())
                 LogHelper.LogInfo("查询轧差成交回报请求-合约", $"合约{contractList.Count}");
 
             foreach (var contract in contractList)
             {
-                var split = await this.swapUser.Api.SwapGetSplitFinishQry(new SwapGetSplitFinishRequest(swaUser) { ContractId = contract.ContractId });
+                var split = await this._swapUser.Api.SwapGetSplitFinishQry(new SwapGetSplitFinishRequest(swaUser) { ContractId = contract.ContractId });
                 // A contract is skipped, with no entry in the reply, when the split-finish query
                 // fails or its status is anything but "0"; only then are its deals fetched.
                 if (split.HasError || split.Response.FinishedStatus != "0")
                     continue;
 
-                var request = new SwapDealQryRequest(this.swapUser) { ContractId = contract.ContractId };
+                var request = new SwapDealQryRequest(this._swapUser) { ContractId = contract.ContractId };
 
                 var result = await swaUser.Api.QuerySwapDeal(request);
                 if (!result.HasError)

@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Shell
 
             // The configured name prefix and folder fall back to defaults when empty; EndReplace
             // supplies the part that makes this a per-day file.
-            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? Cow6dOYBle : RZk6hMqrVG;
+            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? _text07 : RZk6hMqrVG;
             var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.DailyStkPosiFileExtension}";
             var filePathAll2 = string.IsNullOrEmpty(CWm6VmUaG3) ? AL16NoSjOd : CWm6VmUaG3;
             var filePath2 = $@"{filePathAll2}\{fileName2}";
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Shell
             // The existing header is compared with the current table columns; on mismatch the file
             // is deleted and recreated so appended rows never sit under a stale header, which
             // discards that day's earlier rows.
-            if (!FileHelper.CheckCsvFileTitle(filePath2, SYa6i6UE0q))
+            if (!FileHelper.CheckCsvFileTitle(filePath2, _table01))
             {
                 ////文件表头不符 删掉重建
                 fileInfo2.Delete();
@@ -61,9 +61,9 @@ namespace Bribebex.PTrade.Shell
             {
                 // FileShare.ReadWrite lets other programs read the file while it stays open for
                 // appending; AutoFlush pushes each line out at once.
-                RFl6L0q0Zc = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                yEn6sbiXs2 = new StreamWriter(RFl6L0q0Zc, Encoding.Default);
-                yEn6sbiXs2.AutoFlush = true;
+                _fileStream01 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                _writer01 = new StreamWriter(_fileStream01, Encoding.Default);
+                _writer01.AutoFlush = true;
             }
 
         }
@@ -72,44 +72,44 @@ namespace Bribebex.PTrade.Shell
             // Creating the directory first lets the FileStream succeed when the export folder does
             // not exist yet.
             fileInfo2.Directory.Create();
-            RFl6L0q0Zc = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-            yEn6sbiXs2 = new StreamWriter(RFl6L0q0Zc, Encoding.Default);
-            yEn6sbiXs2.AutoFlush = true;
+            _fileStream01 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            _writer01 = new StreamWriter(_fileStream01, Encoding.Default);
+            _writer01.AutoFlush = true;
             //生成标题
             string line = "";
             // Header columns are joined unquoted, so a column name containing a comma would shift
             // the columns.
-            for (int i = 0; i < SYa6i6UE0q.Columns.Count; i++)
+            for (int i = 0; i < _table01.Columns.Count; i++)
             {
-                line += SYa6i6UE0q.Columns[i].ColumnName.ToString();
-                if (i < SYa6i6UE0q.Columns.Count - 1)
+                line += _table01.Columns[i].ColumnName.ToString();
+                if (i < _table01.Columns.Count - 1)
                 {
                     line += ",";
                 }
             }
 
-            yEn6sbiXs2.WriteLine(line);
-            RFl6L0q0Zc.Flush();
+            _writer01.WriteLine(line);
+            _fileStream01.Flush();
         }
         private void CreateFileHoldPosi(FileInfo fileInfo2, string filePath2)
         {
             fileInfo2.Directory.Create();
-            UbV6zIMecy = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-            xn3BkACNbd = new StreamWriter(UbV6zIMecy, Encoding.Default);
-            xn3BkACNbd.AutoFlush = true;
+            _fileStream02 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            _writer02 = new StreamWriter(_fileStream02, Encoding.Default);
+            _writer02.AutoFlush = true;
             //生成标题
             string line = "";
-            for (int i = 0; i < zt56oVgGXR.Columns.Count; i++)
+            for (int i = 0; i < _table02.Columns.Count; i++)
             {
-                line += zt56oVgGXR.Columns[i].ColumnName.ToString();
-                if (i < zt56oVgGXR.Columns.Count - 1)
+                line += _table02.Columns[i].ColumnName.ToString();
+                if (i < _table02.Columns.Count - 1)
                 {
                     line += ",";
                 }
             }
 
-            xn3BkACNbd.WriteLine(line);
-            UbV6zIMecy.Flush();
+            _writer02.WriteLine(line);
+            _fileStream02.Flush();
         }
         private void InitExportHoldPosi()
         {
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Shell
                 return;
             }
 
-            var dir = string.IsNullOrEmpty(Til6xoshZC) ? TbT63j0qBE : Til6xoshZC;
+            var dir = string.IsNullOrEmpty(Til6xoshZC) ? _text10 : Til6xoshZC;
             var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.HoldPosiFileExtension}";
             var filePathAll2 = string.IsNullOrEmpty(Das6lgrTeN) ? AL16NoSjOd : Das6lgrTeN;
             var filePath2 = $@"{filePathAll2}\{fileName2}";
@@ -135,7 +135,7 @@ namespace Bribebex.PTrade.Shell
                 return;
             }
 
-            if (!FileHelper.CheckCsvFileTitle(filePath2, zt56oVgGXR))
+            if (!FileHelper.CheckCsvFileTitle(filePath2, _table02))
             {
                 ////文件表头不符 删掉重建
                 fileInfo2.Delete();
@@ -143,9 +143,9 @@ namespace Bribebex.PTrade.Shell
             }
             else
             {
-                UbV6zIMecy = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                xn3BkACNbd = new StreamWriter(UbV6zIMecy, Encoding.Default);
-                xn3BkACNbd.AutoFlush = true;
+                _fileStream02 = new FileStream(filePath2, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                _writer02 = new StreamWriter(_fileStream02, Encoding.Default);
+                _writer02.AutoFlush = true;
             }
         }
 
@@ -153,18 +153,18 @@ namespace Bribebex.PTrade.Shell
         {
             // The writer is closed before its stream so its buffer is flushed first;
             // null-conditional calls allow closing when the file was never opened.
-            yEn6sbiXs2?.Close();
-            RFl6L0q0Zc?.Close();
+            _writer01?.Close();
+            _fileStream01?.Close();
         }
         private void CloseFileHoldPosi()
         {
-            xn3BkACNbd?.Close();
-            UbV6zIMecy?.Close();
+            _writer02?.Close();
+            _fileStream02?.Close();
         }
 
         private void GetSwapRelaData()
         {
-            n7mtBVmDNX = _swapUser.TradeData.SwapContractRelas.ToList();
+            _swapContracts = _swapUser.TradeData.SwapContractRelas.ToList();
         }
 
         /// <summary>
@@ -197,17 +197,17 @@ namespace Bribebex.PTrade.Shell
         private void ExportOrder(MessageBase messageBase)
         {
             GetValue(messageBase);
-            if (SYa6i6UE0q.Rows.Count == 0)
+            if (_table01.Rows.Count == 0)
             {
                 return;
             }
 
             StringBuilder lineStr = new StringBuilder("");
-            for (int i = 0; i < SYa6i6UE0q.Columns.Count; i++)
+            for (int i = 0; i < _table01.Columns.Count; i++)
             {
                 // Only row 0 is exported; any further rows added by GetValue are dropped by the
                 // Clear below.
-                string box = SYa6i6UE0q.Rows[0][i].ToString();
+                string box = _table01.Rows[0][i].ToString();
                 //不去掉换行的话 会乱列
                 box = box.Replace(System.Environment.NewLine, StringComm.Empty);
                 //若存在特殊符号 按约定处理 让文本识别时，自动处理 包括 ",\r\n
@@ -217,18 +217,18 @@ namespace Bribebex.PTrade.Shell
                     box = $@"""{box}""";
                 }
                 lineStr.Append(box);
-                if (i < SYa6i6UE0q.Columns.Count - 1)
+                if (i < _table01.Columns.Count - 1)
                 {
                     lineStr.Append(",");
                 }
             }
-            SYa6i6UE0q.Rows.Clear();
+            _table01.Rows.Clear();
 
             // The row is written only after the table is cleared, so the table holds at most one
             // pending row between calls; a row that is empty (no rows after GetValue) is skipped
             // above, not written as a blank line.
-            yEn6sbiXs2.WriteLine(lineStr);
-            RFl6L0q0Zc.Flush();
+            _writer01.WriteLine(lineStr);
+            _fileStream01.Flush();
         }
         /// <summary>
         /// 导出成交
@@ -244,12 +244,12 @@ namespace Bribebex.PTrade.Shell
             {
                 return;
             }
-            if (SYa6i6UE0q.Rows.Count == 0)
+            if (_table01.Rows.Count == 0)
             {
                 return;
             }
 
-            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? Cow6dOYBle : RZk6hMqrVG;
+            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? _text07 : RZk6hMqrVG;
             // Time to the second plus an ever-increasing counter keeps names distinct, so
             // FileMode.Create never overwrites an earlier snapshot within the same run.
             var fileName2 = $@"{dir}_{_secuUser.InitDate}_{DateTime.Now:HHmmss}_{ggL69F8hWe++}{ApplicationHelper.HoldPosiFileExtension}";
@@ -270,7 +270,7 @@ namespace Bribebex.PTrade.Shell
                         using (CsvWriter csv = new CsvWriter(sw, CultureInfo.InvariantCulture))
                         {
                             // 写入标题行
-                            foreach (System.Data.DataColumn col in SYa6i6UE0q.Columns)
+                            foreach (System.Data.DataColumn col in _table01.Columns)
                             {
                                 csv.WriteField(col.ColumnName);
                             }
@@ -278,9 +278,9 @@ namespace Bribebex.PTrade.Shell
 
 
                             // 写入数据行
-                            foreach (System.Data.DataRow row in SYa6i6UE0q.Rows)
+                            foreach (System.Data.DataRow row in _table01.Rows)
                             {
-                                for (int i = 0; i < SYa6i6UE0q.Columns.Count; i++)
+                                for (int i = 0; i < _table01.Columns.Count; i++)
                                 {
                                     csv.WriteField(row[i]);
                                 }
@@ -291,7 +291,7 @@ namespace Bribebex.PTrade.Shell
                 }
                 // Rows are cleared only on success; after an exception they remain and are only
                 // logged.
-                SYa6i6UE0q.Rows.Clear();
+                _table01.Rows.Clear();
             }
             catch (Exception ex)
             {

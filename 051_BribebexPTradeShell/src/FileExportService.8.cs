@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Shell
             }
             // An empty table never produces a file, so calls that add no row (a skipped or
             // filtered trade) create nothing on disk.
-            if (zt56oVgGXR.Rows.Count == 0)
+            if (_table02.Rows.Count == 0)
             {
                 return;
             }
@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Shell
             // second still get different names, e.g. "...-093015$(3).csv" then
             // "...-093015$(4).csv". The prefix falls back to the second field when the first is
             // null or empty.
-            string text = $"{((string.IsNullOrEmpty(Til6xoshZC) ? TbT63j0qBE : Til6xoshZC))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({pOy6aytKJG++}).csv";
+            string text = $"{((string.IsNullOrEmpty(Til6xoshZC) ? _text10 : Til6xoshZC))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({pOy6aytKJG++}).csv";
             // The folder and name are joined with a backslash, which assumes Windows paths. The
             // folder falls back the same way the prefix does.
             string path = (string.IsNullOrEmpty(Das6lgrTeN) ? AL16NoSjOd : Das6lgrTeN) + "\\" + text;
@@ -53,14 +53,14 @@ namespace Bribebex.PTrade.Shell
                         {
                             // The header comes from the table's column names. Every values array
                             // added in ExceptRevoke must follow this column order and count.
-                            foreach (DataColumn column in zt56oVgGXR.Columns)
+                            foreach (DataColumn column in _table02.Columns)
                             {
                                 csvWriter.WriteField(column.ColumnName);
                             }
                             csvWriter.NextRecord();
-                            foreach (DataRow row in zt56oVgGXR.Rows)
+                            foreach (DataRow row in _table02.Rows)
                             {
-                                for (int i = 0; i < zt56oVgGXR.Columns.Count; i++)
+                                for (int i = 0; i < _table02.Columns.Count; i++)
                                 {
                                     // Cells are written by position and use CsvHelper's
                                     // invariant-culture formatting.
@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.Shell
                 }
                 // The table is cleared only after every writer has been disposed without error. On
                 // failure the rows stay and are written again with the next file.
-                zt56oVgGXR.Rows.Clear();
+                _table02.Rows.Clear();
             }
             catch (Exception exception)
             {
@@ -188,7 +188,7 @@ namespace Bribebex.PTrade.Shell
                         return;
                     }
                 }
-                zt56oVgGXR.Rows.Add(values);
+                _table02.Rows.Add(values);
             }
             else if (message.NotificationType == NotificationType.FuturesDeal)
             {
@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Shell
                     "",
                     ""
                 };
-                zt56oVgGXR.Rows.Add(values);
+                _table02.Rows.Add(values);
             }
             else if (message.NotificationType == NotificationType.OptionDeal)
             {
@@ -303,7 +303,7 @@ namespace Bribebex.PTrade.Shell
                         values[2] = optionQryDealResponse.EntrustNo;
                     }
                 }
-                zt56oVgGXR.Rows.Add(values);
+                _table02.Rows.Add(values);
             }
             else if (message.NotificationType == NotificationType.SwapDeal)
             {
@@ -369,7 +369,7 @@ namespace Bribebex.PTrade.Shell
                         values[2] = swapDealQryResponse.OrderId;
                     }
                 }
-                zt56oVgGXR.Rows.Add(values);
+                _table02.Rows.Add(values);
             }
         }
 

@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Shell
                 // Column names come from the key lookup and must be distinct, since DataTable
                 // rejects a second column with the same name; columns follow the order of the
                 // keys.
-                dataTable.Columns.Add(StringResources.Get(columnKey), Type.GetType(StringResources.Get(15104)));
+                dataTable.Columns.Add(StringResource.Get(columnKey), Type.GetType(StringResource.Get(15104)));
             }
             return dataTable;
         }

@@ -579,17 +579,17 @@ namespace Bribebex.PTrade.Shell
 			// files are never prepared, unless one of the loading calls above sets them.
 			if (_flag05)
 			{
-				PrepareFiles01();
+				InitExportDailyStk();
 			}
 			if (_flag07)
 			{
-				PrepareFiles02();
+				InitExportHoldPosi();
 			}
 			// The null check comes first because the swap user may be absent. Only a master node
 			// runs the swap setup; other node types skip it.
 			if (_swapUser != null && _swapUser.SwapNodeType == SwapNodeType.Master)
 			{
-				InitializeSwapNode();
+				GetSwapRelaData();
 			}
 			// The handler is attached before Start, so no tick fires without a handler.
 			// System.Timers.Timer raises Elapsed on a thread-pool thread, not the WPF dispatcher.
@@ -618,10 +618,10 @@ namespace Bribebex.PTrade.Shell
 					}
 				}
 			}
-			// Subscriptions come after the timer decision and before StartProcessing, so handlers
+			// Subscriptions come after the timer decision and before TaskList, so handlers
 			// are registered before any processing begins.
 			SubscribeEvents();
-			StartProcessing();
+			TaskList();
 		}
 
 		private void SubscribeEvents()

@@ -60,6 +60,13 @@ namespace SELLAFEN
         PUT, OptionType_nt_Put = PUT,
     }
 
+    /// <summary>Whether a cancel of the order failed (StockEntrustQueryResponse.ErrorFlag).</summary>
+    public enum ErrorFlagEnum
+    {
+        No,
+        Yes,
+    }
+
     /// <summary>Exercise style of an option.</summary>
     public enum OptionStyle
     {

@@ -101,7 +101,7 @@ namespace SELLAFEN
 
         public int BusinessTime { get; set; }
 
-        public string ErrorFlag { get; set; }
+        public ErrorFlagEnum ErrorFlag { get; set; }
 
         public int InitDate { get; set; }
     }
@@ -395,7 +395,7 @@ namespace SELLAFEN
 
         public double Nav { get; set; }
 
-        public string NavperCu { get; set; }
+        public double NavperCu { get; set; }
 
         public double MaxCashRatio { get; set; }
 
@@ -751,7 +751,7 @@ namespace SELLAFEN
 
         public int AmountPerHand { get; set; }
 
-        public char OptionMode { get; set; }
+        public OptionStyle OptionMode { get; set; }
 
         public double ExercisePrice { get; set; }
 
@@ -931,7 +931,7 @@ namespace SELLAFEN
 
         public double ExercisePrice { get; set; }
 
-        public int ExerciseAmount { get; set; }
+        public double ExerciseAmount { get; set; }
 
         public double ExefrozenBalance { get; set; }
 

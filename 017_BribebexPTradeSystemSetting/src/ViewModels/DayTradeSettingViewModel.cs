@@ -214,12 +214,12 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             CreditBuyTypes = new ObservableCollection<CreditBuyType>
             {
 
-                CreditBuyType.普通融资,
-                CreditBuyType.强制融资
+                CreditBuyType.CollateralBuy,
+                CreditBuyType.FinanceBuy
             };
             CreditSellTypes = new ObservableCollection<CreditSellType>
             {
-                CreditSellType.普通融券, CreditSellType.强制融券
+                CreditSellType.CollateralSell, CreditSellType.FinanceSell
             };
         }
 

@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             }
             // The whole QuickOrder list is passed in one call. Rows removed on this page are
             // simply absent from it.
-            ShortcutService.ShortcutsSave(ShortcutKey.QuickOrder, list);
+            ShortcutService.ShortcutsSave("FastEntrustShortcuts", list);
         }
 
         public DelegateCommand AddCommand
@@ -81,12 +81,12 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             int maxid = FastEntrustShortcuts.Count() > 0 ? FastEntrustShortcuts.Max(s => s.Id) + 1 : 1;
             var shortcut = new FastEntrustShortcut()
             {
-                Type = ShortcutKey.QuickOrder,
+                Type = "FastEntrustShortcuts",
                 Id = maxid,
                 Value = string.Empty,
                 EntrustBS = '1',
                 PositionRate = null,
-                Handicap = Handicap.Default,
+                Handicap = Handicap.None,
                 IsChecked = false,
             };
             FastEntrustShortcuts.Add(shortcut);
@@ -131,20 +131,20 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             this.Handicaps = new ObservableCollection<object>
             {
-                new { Value = Handicap.Default, Description = "完全跟随"},
+                new { Value = Handicap.None, Description = "完全跟随"},
                 new { Value = Handicap.Self, Description = EnumHelper.GetDescription(Handicap.Self)},
-                new { Value = Handicap.Bid6, Description = EnumHelper.GetDescription(Handicap.Bid6)},
-                new { Value = Handicap.Bid7, Description = EnumHelper.GetDescription(Handicap.Bid7)},
-                new { Value = Handicap.Bid8, Description = EnumHelper.GetDescription(Handicap.Bid8)},
-                new { Value = Handicap.Bid9, Description = EnumHelper.GetDescription(Handicap.Bid9)},
-                new { Value = Handicap.Bid10, Description = EnumHelper.GetDescription(Handicap.Bid10)},
+                new { Value = Handicap.BidPrice6, Description = EnumHelper.GetDescription(Handicap.BidPrice6)},
+                new { Value = Handicap.BidPrice7, Description = EnumHelper.GetDescription(Handicap.BidPrice7)},
+                new { Value = Handicap.BidPrice8, Description = EnumHelper.GetDescription(Handicap.BidPrice8)},
+                new { Value = Handicap.BidPrice9, Description = EnumHelper.GetDescription(Handicap.BidPrice9)},
+                new { Value = Handicap.BidPrice10, Description = EnumHelper.GetDescription(Handicap.BidPrice10)},
                 new { Value = Handicap.Af1, Description = EnumHelper.GetDescription(Handicap.Af1)},
                 new { Value = Handicap.Af2, Description = EnumHelper.GetDescription(Handicap.Af2)},
                 new { Value = Handicap.Af3, Description = EnumHelper.GetDescription(Handicap.Af3)},
                 new { Value = Handicap.Af4, Description = EnumHelper.GetDescription(Handicap.Af4)},
                 new { Value = Handicap.Af5, Description = EnumHelper.GetDescription(Handicap.Af5)},
-                new { Value = Handicap.LimitUp, Description = EnumHelper.GetDescription(Handicap.LimitUp)},
-                new { Value = Handicap.LimitDown, Description = EnumHelper.GetDescription(Handicap.LimitDown)},
+                new { Value = Handicap.UpPrice, Description = EnumHelper.GetDescription(Handicap.UpPrice)},
+                new { Value = Handicap.DownPrice, Description = EnumHelper.GetDescription(Handicap.DownPrice)},
             };
         }
 
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // duplicates.
             FastEntrustShortcuts.Clear();
             //获取此次登录中所登录账户相关的所有快捷方式
-            var shortcuts = ShortcutService.ShortcutListRead(ShortcutKey.QuickOrder);
+            var shortcuts = ShortcutService.ShortcutListRead("FastEntrustShortcuts");
             foreach (var shortcut in shortcuts)
             {
                 // The page works on copies, so edits don't touch the objects the service returned

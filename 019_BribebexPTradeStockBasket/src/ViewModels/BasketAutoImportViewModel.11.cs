@@ -21,8 +21,6 @@ using System.Text.RegularExpressions;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {
-    [Export("BasketAutoImportViewModel", typeof(IScreen))]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class BasketAutoImportViewModel : ToolPlugin, IPartImportsSatisfiedNotification
     {
         #region ""
@@ -69,74 +67,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// 柜台换码记录
         /// </summary>
         private List<SwapCodeQryResponse> swapCodeInfos;
-        public List<SwapCodeQryResponse> SwapCodeInfos
-        {
-            get
-            {
-                return this.swapCodeInfos;
-            }
-            set
-            {
-                this.swapCodeInfos = value;
-                NotifyOfPropertyChange("SwapCodeInfos");
-            }
-        }
 
         #region 配置参数
         private string basketFilePath;
-        public string BasketFilePath
-        {
-            get
-            {
-                return this.basketFilePath;
-            }
-            set
-            {
-                this.basketFilePath = value;
-                NotifyOfPropertyChange("BasketFilePath");
-            }
-        }
 
         private string fileExportPath;
-        public string FileExportPath
-        {
-            get
-            {
-                return this.fileExportPath;
-            }
-            set
-            {
-                this.fileExportPath = value;
-                NotifyOfPropertyChange("FileExportPath");
-            }
-        }
 
         private bool isAutoRun;
-        public bool IsAutoRun
-        {
-            get
-            {
-                return this.isAutoRun;
-            }
-            set
-            {
-                this.isAutoRun = value;
-                NotifyOfPropertyChange("IsAutoRun");
-
-                // Assigning false re-enters this setter; the inner pass sees value false, so the
-                // guard cannot recurse again. The outer pass then logs the corrected value, so the
-                // log line is written twice and both entries read false.
-                if ((string.IsNullOrEmpty(this.BasketFilePath) ||
-                    string.IsNullOrEmpty(this.FileExportPath)) && value)
-                {
-                    Bribebex.WPF.Core.MessageBox.Error("自动导入需要设置篮子文件路径和导入记录导出路径！", "设置错误");
-                    // A disabled auto-import is stored even when the paths are missing, because
-                    // the check only fires when turning the flag on.
-                    this.IsAutoRun = false;
-                }
-                LogHelper.LogInfo(string.Format("IsAutoRun = {0}", this.IsAutoRun));
-            }
-        }
 
         private bool isDirectionEntrust;
         /// <summary>
@@ -176,21 +113,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         #endregion
 
         private bool isTransSwapExchangeType = false;
-        /// <summary>
-        /// 是否转换柜台交易所类型
-        /// </summary>
-        public bool IsTransSwapExchangeType
-        {
-            get
-            {
-                return this.isTransSwapExchangeType;
-            }
-            set
-            {
-                this.isTransSwapExchangeType = value;
-                NotifyOfPropertyChange("IsTransSwapExchangeType");
-            }
-        }
 
         #endregion
 
@@ -238,29 +160,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // XSSC
             { "XSSC", new List<string>(){ "XSSC", "XMSC" } },
         };
-        #endregion
 
-        [ImportingConstructor]
-        public BasketAutoImportViewModel()
-        {
-            // The current user is captured once, when the plugin is created. Every later account,
-            // batch and algorithm request is sent through this user.
-            secuUser = UserManager.Instance.Current;
-            SwapCodeInfos = new List<SwapCodeQryResponse>();
-            EntrustInfos = new ObservableCollection<BasketImportEntrustInfo>();
-            InitConfiguration();
-            InitData();
-        }
-        /// <summary>
-        /// The refresh is deferred through TaskHelper.RunAfter. A null Plugin skips it.
-        /// </summary>
-        public void OnImportsSatisfied()
-        {
-            TaskHelper.RunAfter(async () =>
-            {
-                if (Plugin != null) await Plugin.OnRefresh();
-            });
-        }
+        #endregion
 
         #region ""
         protected override async Task<bool> OnShortcut(IShortcut shortcut)

@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void InitBasket()
         {
             // Saved baskets are stored per fund account.
-            var baskets = DataHelper.LoadUserJsonData<Dictionary<BasketInfo, List<BasketComponentInfo>>>(string.Format(Paths.BasketSettingFilePath, SecuUser.FundAccount));
+            var baskets = DataHelper.LoadUserJsonData<Dictionary<BasketInfo, List<BasketComponentInfo>>>(string.Format(@"BasketComponents_{0}", SecuUser.FundAccount));
             if (baskets != null)
             {
                 foreach (var item in baskets)

@@ -54,35 +54,4 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             LimitInfos = new ObservableCollection<LimitInfo>();
         }
     }
-
-    /// <summary>
-    /// 限额信息
-    /// </summary>
-    public class LimitInfo
-    {
-        /// <summary>
-        /// 基金名称
-        /// </summary>
-        public string ProdName { get; set; }
-
-        /// <summary>
-        /// 业务类型
-        /// </summary>
-        public string PrimLimit { get; set; }
-
-        /// <summary>
-        /// 累计额度
-        /// </summary>
-        public string SumLimit { get; set; }
-
-        /// <summary>
-        /// 业务名称
-        /// </summary>
-        public string BusinName { get; set; }
-
-        /// <summary>
-        /// 下次不再提醒
-        /// </summary>
-        public bool NoRemind { get; set; }
-    }
 }

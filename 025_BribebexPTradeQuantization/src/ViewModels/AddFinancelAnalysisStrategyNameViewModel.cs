@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<string>(() => this.OperateType, value, null);
+                base.SetValue<string>(() => this.OperateType, value);
             }
         }
         public string StrategyKey
@@ -100,7 +100,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<string>(() => this.StrategyKey, value, null);
+                base.SetValue<string>(() => this.StrategyKey, value);
             }
         }
         public string StrategyName
@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<string>(() => this.StrategyName, value, null);
+                base.SetValue<string>(() => this.StrategyName, value);
             }
         }
         public string StrategyMark
@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<string>(() => this.StrategyMark, value, null);
+                base.SetValue<string>(() => this.StrategyMark, value);
             }
         }
         public ObservableCollection<ScreenConditionData> ScreenConditionDataInfos
@@ -133,7 +133,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<ObservableCollection<ScreenConditionData>>(() => this.ScreenConditionDataInfos, value, null);
+                base.SetValue<ObservableCollection<ScreenConditionData>>(() => this.ScreenConditionDataInfos, value);
             }
         }
         public ComboxKeyValue CurScreenField
@@ -144,7 +144,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<ComboxKeyValue>(() => this.CurScreenField, value, null);
+                base.SetValue<ComboxKeyValue>(() => this.CurScreenField, value);
             }
         }
         public string CurScreenType
@@ -155,7 +155,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<string>(() => this.CurScreenType, value, null);
+                base.SetValue<string>(() => this.CurScreenType, value);
             }
         }
         public double? CurScreenValue
@@ -166,7 +166,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<double?>(() => this.CurScreenValue, value, null);
+                base.SetValue<double?>(() => this.CurScreenValue, value);
             }
         }
         public bool IsSelectedAll
@@ -177,7 +177,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             set
             {
-                base.SetValue<bool>(() => this.IsSelectedAll, value, null);
+                base.SetValue<bool>(() => this.IsSelectedAll, value);
             }
         }
 

@@ -215,7 +215,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			{
 				if ((string)_comboBusinessType.SelectedValue == "ex_stock")
 				{
-					UserType modeType = LoginHelper.CheckUser(UserType.FundExStock);
+					UserType modeType = LoginHelper.CheckUser(UserType.Credit);
 					if (modeType != UserType.None)
 					{
 						NeedUserMessage needUserMessage = new NeedUserMessage();
@@ -247,7 +247,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				}
 				else if ((string)_comboBusinessType.SelectedValue == "normal_exchange_stock")
 				{
-					UserType modeType2 = LoginHelper.CheckUser(UserType.FundExchange);
+					UserType modeType2 = LoginHelper.CheckUser(UserType.Futu);
 					if (modeType2 != UserType.None)
 					{
 						NeedUserMessage needUserMessage2 = new NeedUserMessage();
@@ -290,7 +290,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				}
 				else if ((string)_comboBusinessType.SelectedValue == "etf_opt")
 				{
-					UserType modeType3 = LoginHelper.CheckUser(UserType.FundEtfOption);
+					UserType modeType3 = LoginHelper.CheckUser(UserType.Option);
 					if (modeType3 != UserType.None)
 					{
 						NeedUserMessage needUserMessage3 = new NeedUserMessage();

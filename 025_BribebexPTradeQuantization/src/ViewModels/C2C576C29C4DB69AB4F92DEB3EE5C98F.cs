@@ -198,7 +198,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public string StrategyKey
 		{
 			get { return GetValue(() => StrategyKey); }
-			set { SetValue(() => StrategyKey, value, null); }
+			set { SetValue(() => StrategyKey, value); }
 		}
 
 		/// <summary>
@@ -207,7 +207,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public ObservableCollection<ChooseStockStrategyData> StrategyDataInfos
 		{
 			get { return GetValue(() => StrategyDataInfos); }
-			set { SetValue(() => StrategyDataInfos, value, null); }
+			set { SetValue(() => StrategyDataInfos, value); }
 		}
 	
 		private void InitStrategyData()
@@ -240,17 +240,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 		public string StrategyKey
 		{
 			get { return GetValue(() => StrategyKey); }
-			set { SetValue(() => StrategyKey, value, null); }
+			set { SetValue(() => StrategyKey, value); }
 		}
 		public string StrategyName
 		{
 			get { return GetValue(() => StrategyName); }
-			set { SetValue(() => StrategyName, value, null); }
+			set { SetValue(() => StrategyName, value); }
 		}
 		public string StrategyMark
 		{
 			get { return GetValue(() => StrategyMark); }
-			set { SetValue(() => StrategyMark, value, null); }
+			set { SetValue(() => StrategyMark, value); }
 		}
 	}
 }

@@ -785,7 +785,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 var bsFlag = bs == '1' ? EntrustBS.Buy : EntrustBS.Sell;
                 // The price is taken from the snapshot's B1 level, shifted by PriceOffset steps of
                 // the stock's price step.
-                var price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.B1, bsFlag, OffsetType.Price, StrategyParams.PriceOffset, priceStep);
+                var price = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1, bsFlag, OffsetType.Value, StrategyParams.PriceOffset, priceStep);
                 if (bs == '1')
                 {
                     // The buy quantity is the balance divided by the price, rounded down to whole

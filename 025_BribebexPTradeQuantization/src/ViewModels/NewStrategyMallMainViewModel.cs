@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => SelectKey), value, null);
+                base.SetValue<QuoteCode>((Expression<Func<QuoteCode>>)(() => SelectKey), value);
             }
         }
 
@@ -133,7 +133,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<ObservableCollection<StrategyMallData>>((Expression<Func<ObservableCollection<StrategyMallData>>>)(() => StrategyMallDataInfos), value, null);
+                base.SetValue<ObservableCollection<StrategyMallData>>((Expression<Func<ObservableCollection<StrategyMallData>>>)(() => StrategyMallDataInfos), value);
             }
         }
         /// <summary>
@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((Expression<Func<string>>)(() => InfoPrompt), value, null);
+                base.SetValue<string>((Expression<Func<string>>)(() => InfoPrompt), value);
             }
         }
 
@@ -166,7 +166,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((Expression<Func<string>>)(() => SearchText), value, null);
+                base.SetValue<string>((Expression<Func<string>>)(() => SearchText), value);
             }
         }
 
@@ -183,7 +183,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<string>((Expression<Func<string>>)(() => QueryFlag), value, null);
+                base.SetValue<string>((Expression<Func<string>>)(() => QueryFlag), value);
             }
         }
 
@@ -200,7 +200,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallTradePlugin), value, null);
+                base.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallTradePlugin), value);
             }
         }
 
@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => QueryGroupPanel), value, null);
+                base.SetValue<IQueryGroupPanel>((Expression<Func<IQueryGroupPanel>>)(() => QueryGroupPanel), value);
             }
         }
 
@@ -234,7 +234,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallDetailChartPlugin), value, null);
+                base.SetValue<IPlugin>((Expression<Func<IPlugin>>)(() => StrategyMallDetailChartPlugin), value);
             }
         }
 
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryAll), value, null);
+                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryAll), value);
             }
         }
 
@@ -268,7 +268,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QuerySubscribe), value, null);
+                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QuerySubscribe), value);
             }
         }
 
@@ -285,7 +285,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryCollect), value, null);
+                base.SetValue<IQueryPlugin>((Expression<Func<IQueryPlugin>>)(() => QueryCollect), value);
             }
         }
 
@@ -302,7 +302,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<ObservableCollection<IPlugin>>((Expression<Func<ObservableCollection<IPlugin>>>)(() => Plugins), value, null);
+                base.SetValue<ObservableCollection<IPlugin>>((Expression<Func<ObservableCollection<IPlugin>>>)(() => Plugins), value);
             }
         }
 

@@ -715,7 +715,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                             // when buy-one is below the 5-day average close. At or
                                             // above the average it is skipped, and it is also
                                             // skipped when fewer than 5 bars came back.
-                                            double nowHandicapPrice = QuoteHelper.GetHandicapPrice(snapshot, Core.Handicap.BuyOne);
+                                            double nowHandicapPrice = QuoteHelper.GetHandicapPrice(snapshot, Core.Handicap.BidPrice1);
                                             var dd = QuoteHelper.GetKLineByOffset(codeOrName, market, KLinePeriod.Daily, 0, -1, 5).ToList();
                                             if (dd.Count == 5)
                                             {

@@ -85,7 +85,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public ObservableCollection<CapitalData> StockCapital
         {
             get { return GetValue(() => StockCapital); }
-            set { SetValue(() => StockCapital, value, null); }
+            set { SetValue(() => StockCapital, value); }
         }
 
         #endregion

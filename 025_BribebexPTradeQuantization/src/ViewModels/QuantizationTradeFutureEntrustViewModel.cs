@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                SetValue(() => QuantizationTradeFutureEntrusts, value, null);
+                SetValue(() => QuantizationTradeFutureEntrusts, value);
             }
         }
 
@@ -76,7 +76,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                SetValue(() => QuantizationTradeOptionEntrusts, value, null);
+                SetValue(() => QuantizationTradeOptionEntrusts, value);
             }
         }
 
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                SetValue(() => IsFuture, value, null);
+                SetValue(() => IsFuture, value);
             }
         }
 
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                SetValue(() => IsSelectedAll, value, null);
+                SetValue(() => IsSelectedAll, value);
             }
         }
 

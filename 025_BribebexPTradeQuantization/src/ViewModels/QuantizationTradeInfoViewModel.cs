@@ -291,7 +291,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 myCurBusinessType = value;
                 if (myCurBusinessType == @"dev3")
                 {
-                    UserType userType = LoginHelper.CheckUser(UserType.Live);
+                    UserType userType = LoginHelper.CheckUser(UserType.Secu);
                     if (userType != 0)
                     {
                         NeedUserMessage message = new NeedUserMessage();
@@ -301,7 +301,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 }
                 else if (myCurBusinessType == @"realTrade")
                 {
-                    UserType userType = LoginHelper.CheckUser(UserType.Futures);
+                    UserType userType = LoginHelper.CheckUser(UserType.Futu);
                     if (userType != 0)
                     {
                         NeedUserMessage message = new NeedUserMessage();
@@ -566,7 +566,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             if (data.QuantizationTradeBusinessTypeValue == @"dev3")
             {
-                UserType userType = LoginHelper.CheckUser(UserType.Live);
+                UserType userType = LoginHelper.CheckUser(UserType.Secu);
                 if (userType != 0)
                 {
                     NeedUserMessage message = new NeedUserMessage();
@@ -592,7 +592,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             else if (data.QuantizationTradeBusinessTypeValue == @"realTrade")
             {
-                UserType userType = LoginHelper.CheckUser(UserType.Futures);
+                UserType userType = LoginHelper.CheckUser(UserType.Futu);
                 if (userType != 0)
                 {
                     NeedUserMessage message = new NeedUserMessage();

@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue<QuoteCode>(() => QuoteCode, value, null);
+				base.SetValue<QuoteCode>(() => QuoteCode, value);
 			}
 		}
 
@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue(() => StockCodeEx, value, null);
+				base.SetValue(() => StockCodeEx, value);
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue(() => StockCode, value, null);
+				base.SetValue(() => StockCode, value);
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue(() => InfoPrompt, value, null);
+				base.SetValue(() => InfoPrompt, value);
 			}
 		}
 
@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue(() => BlackStockSource, value, null);
+				base.SetValue(() => BlackStockSource, value);
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue(() => IsSelectedAll, value, null);
+				base.SetValue(() => IsSelectedAll, value);
 			}
 		}
 
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				base.SetValue(() => IsShowControl, value, null);
+				base.SetValue(() => IsShowControl, value);
 			}
 		}
 

@@ -106,25 +106,25 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public string InfoPrompt
         {
             get { return GetValue<string>(() => InfoPrompt); }
-            set { SetValue<string>(() => InfoPrompt, value, null); }
+            set { SetValue<string>(() => InfoPrompt, value); }
         }
 
         public ObservableCollection<MarketData> MarketSource
         {
             get { return GetValue<ObservableCollection<MarketData>>(() => MarketSource); }
-            set { SetValue<ObservableCollection<MarketData>>(() => MarketSource, value, null); }
+            set { SetValue<ObservableCollection<MarketData>>(() => MarketSource, value); }
         }
 
         public bool IsSelectedAll
         {
             get { return GetValue<bool>(() => IsSelectedAll); }
-            set { SetValue<bool>(() => IsSelectedAll, value, null); }
+            set { SetValue<bool>(() => IsSelectedAll, value); }
         }
 
         public bool IsShowButton
         {
             get { return GetValue<bool>(() => IsShowButton); }
-            set { SetValue<bool>(() => IsShowButton, value, null); }
+            set { SetValue<bool>(() => IsShowButton, value); }
         }
 
         public ICommand ResetCommand

@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // This runs before the child panels are fetched, presumably so they can take up this
             // workspace's group in their own UpdateGroup calls.
-            UpdateGroup();
+            UpdateGroup((int)XGroup.量化);
 
             this.MarketPlugin = IoC.Get<IPlugin>("Market");
             this.EntrustPanel = IoC.Get<IEntrustPanel>("Entrust");
@@ -28,19 +28,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // export lacking the expected interface throws InvalidCastException here.
             this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("Quotation");
 
-            this.MarketPlugin.UpdateGroup();
-            EntrustPanel.UpdateGroup();
-            QuotationPanel.UpdateGroup();
+            this.MarketPlugin.UpdateGroup((int)XGroup.量化);
+            EntrustPanel.UpdateGroup((int)XGroup.量化);
+            QuotationPanel.UpdateGroup((int)XGroup.量化);
 
             RealTimePlugin = IoC.Get<IPlugin>("RealTimeSign");
             this.AutoTradePlugin = IoC.Get<IPlugin>("AutoTrade");
             this.HistoryQueryPlugin = IoC.Get<IPlugin>("HistoryQuery");
 
             this.StrategyPoolPlugin = IoC.Get<IPlugin>("StrategyPool");
-            RealTimePlugin.UpdateGroup();
-            AutoTradePlugin.UpdateGroup();
-            HistoryQueryPlugin.UpdateGroup();
-            StrategyPoolPlugin.UpdateGroup();
+            RealTimePlugin.UpdateGroup((int)XGroup.量化);
+            AutoTradePlugin.UpdateGroup((int)XGroup.量化);
+            HistoryQueryPlugin.UpdateGroup((int)XGroup.量化);
+            StrategyPoolPlugin.UpdateGroup((int)XGroup.量化);
 
             InitQueryGroup();
         }
@@ -96,7 +96,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         protected override void RegisterMessages()
         {
-            EventAggregator.GetEvent<PubSubEvent<H5QuoteCodeMessage>>().Subscribe(callback: OnMessageChanged, filter: OnMessageFilter);
+            EventAggregator.GetEvent<PubSubEvent<H5QuoteCodeMessage>>().Subscribe(OnMessageChanged, filter: OnMessageFilter);
 
         }
 
@@ -185,25 +185,25 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void InitQueryGroup()
         {
             this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroup");
-            this.QueryGroupPanel.UpdateGroup();
+            this.QueryGroupPanel.UpdateGroup((int)XGroup.量化);
 
             var q = (IQueryPlugin)IoC.Get<IPlugin>("EntrustOrder");
             q.Title = "委托单";
             q.ShowRefresh = false;
-            q.UpdateGroup();
+            q.UpdateGroup((int)XGroup.量化);
             // Panels are added in this order, which is the order the query tabs are listed.
             QueryGroupPanel.Panels.Add(q);
 
             var dq = (IQueryPlugin)IoC.Get<IPlugin>("DelegationOrder");
             dq.Title = "条件单";
             dq.ShowRefresh = true;
-            dq.UpdateGroup();
+            dq.UpdateGroup((int)XGroup.量化);
             QueryGroupPanel.Panels.Add(dq);
 
             var daq = (IQueryPlugin)IoC.Get<IPlugin>("DealOrder");
             daq.Title = "成交单";
             daq.ShowRefresh = false;
-            daq.UpdateGroup();
+            daq.UpdateGroup((int)XGroup.量化);
             // These filters cast each row to the response type; a row of another type becomes null
             // and its ExchangeType access throws. Rows whose ExchangeType is "ISLIST" or "DTLIST"
             // are hidden.
@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var da = (IQueryPlugin)IoC.Get<IPlugin>("DealQry");
             da.Title = "历史成交";
             da.ShowRefresh = false;
-            da.UpdateGroup();
+            da.UpdateGroup((int)XGroup.量化);
             da.Filter = (s) => (s as DealQryResponse).ExchangeType != "ISLIST" && (s as DealQryResponse).ExchangeType != "DTLIST";
             QueryGroupPanel.Panels.Add(da);
 
@@ -222,20 +222,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var ca = (IQueryPlugin)IoC.Get<IPlugin>("PositionOrder");
             ca.Title = "持仓记录";
             ca.ShowRefresh = true;
-            ca.UpdateGroup();
+            ca.UpdateGroup((int)XGroup.量化);
             ca.Filter = (s) => (s as PositionQryResponse).ExchangeType != "ISLIST" && (s as PositionQryResponse).ExchangeType != "DTLIST";
             QueryGroupPanel.Panels.Add(ca);
 
             var sr = (IQueryPlugin)IoC.Get<IPlugin>("SimulateTradeRecord");
             sr.Title = "历史记录";
             sr.ShowRefresh = true;
-            sr.UpdateGroup();
+            sr.UpdateGroup((int)XGroup.量化);
             QueryGroupPanel.Panels.Add(sr);
 
             var p = (IQueryPlugin)IoC.Get<IPlugin>("PositionQuery");
             p.Title = "模拟持仓";
             p.ShowRefresh = true;
-            p.UpdateGroup();
+            p.UpdateGroup((int)XGroup.量化);
             QueryGroupPanel.Panels.Add(p);
         }
     }

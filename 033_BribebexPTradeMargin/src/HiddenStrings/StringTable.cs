@@ -37,3 +37,18 @@ internal static class ProtectedStrings
         return "{ProtectedStrings:" + key + "}";
     }
 }
+
+namespace Bribebex.PTrade.Margin
+{
+    /// <summary>
+    /// Stand-in for the hidden string table that the history queries read: nothing is decoded; Get
+    /// gives an opaque token made from the index, the same one each time.
+    /// </summary>
+    internal static class StringResources
+    {
+        internal static string Get(int index)
+        {
+            return "{StringResources:" + index + "}";
+        }
+    }
+}

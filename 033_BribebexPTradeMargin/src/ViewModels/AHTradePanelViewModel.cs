@@ -25,7 +25,7 @@ using Bribebex.PTrade.Core;
             // Defaults the panel to a buy order; UpdateEnableAmount reads this value to choose the
             // buy maximum.
             this.EntrustBS = '1';
-            this.EntrustProp = ClearPatten.margin;
+            this.EntrustProp = "0";
             this.EntrustType = '9';
 
             this.EntrustAmountInterval = TradeHelper.GetAmountStep(this.ExchangeType, this.StockCode, this.CurrentUser.NodeType);

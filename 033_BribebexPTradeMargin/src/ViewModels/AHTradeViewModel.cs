@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             //行情组
             QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelForA");
             //交易设置插件
-            var settingMenuPlugin = TradeHelper.GetSettingMenuPlugin(TradeCategory.TCAH, (CreUser as User).NodeType, GetTradePredicates());
+            var settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("AHTradeViewModel", (CreUser as User).NodeType, GetTradePredicates());
             // Without configured panels, the built-in order entry and query panels for A shares
             // are used.
             if (!settingMenuPlugin.HasSetting)

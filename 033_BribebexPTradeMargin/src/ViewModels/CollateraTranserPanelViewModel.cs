@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// </summary>
         protected override async void InitialValues()
         {
-            EntrustProp = EntrustPropConst.Ordinary;
+            EntrustProp = "0";
             //股票默认买入
             EntrustBS = '1';
             _entrustBs = EntrustBS;
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// </summary>
         protected override void SetEntrustProp()
         {
-            EntrustProp = EntrustPropConst.Ordinary;
+            EntrustProp = "0";
         }
         /// <summary>
         /// 委托价格发生变化事件

@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             get
             {
-                return SettingService.Read<double>(SettingConst.LimitBuyPrice);
+                return SettingService.Read<double>(Constant.PRICE_BUY_LIMIT);
             }
         }
 
@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             get
             {
-                return SettingService.Read<double>(SettingConst.LimitSellPrice);
+                return SettingService.Read<double>(Constant.PRICE_SELL_LIMIT);
             }
         }
 
@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             {
                 // Clicking a price in the quotation panel fills in the new price only while no
                 // change is in progress, so it cannot alter the price during a cancel and re-send.
-                if (IsIdle && obj.EventType == StockMarketEventType.StockMarket_PriceChange)
+                if (IsIdle && obj.EventType == StockMarketEventType.Price)
                 {
                     NewEntrustPrice = obj.Price;
                     FocusedElement = FocusedElement.EntrustPrice;
@@ -407,8 +407,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
         private bool CheckQuotationDownValid(MarginEntrustQryResponse entrustInfo, double entrustPrice)
         {
             // Applies only to A-share orders of EntrustType '9', and only when the
-            // CheckPriceDownValidate setting is on.
-            if (entrustInfo.EntrustProp == EntrustPropDefine.A股 && entrustInfo.EntrustType == '9' && SettingService.Read<bool>(SettingConst.CheckPriceDownValidate))
+            // up/down price limit setting is on.
+            if (entrustInfo.EntrustProp == Constant.DEAL_ENTRUST_PROP && entrustInfo.EntrustType == '9' && SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_ENABLE_UP_DOWN_PRICE))
             {
                 string marketCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(entrustInfo.ExchangeType);
                 QuoteSnapshot quoteSnapshot = QuoteHelper.GetSnapshot(entrustInfo.StockCode, marketCode);

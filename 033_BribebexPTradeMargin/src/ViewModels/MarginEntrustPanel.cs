@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             }
             else
             {
-                IsRegistration = SpecialRightHelper.GetRightByIndex((int)(EntrustPropEnum.注册), "0");
+                IsRegistration = SpecialRightHelper.GetRightByIndex(4, "0");
                 // With the registration right the "c" entry is kept, giving "1c3d4"; without it
                 // the list is "13d4".
                 entrustPropFilter = IsRegistration ? "1c3d4" : "13d4";
@@ -218,8 +218,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
         protected override bool ConfirmAutoSplit()
         {
             isAutoSplit = TradeHelper.IsAutoSplit(
-                splitType: SplitType, splitMode: SplitModeEnum.按量拆分, stockType: StockType, exchangeType: ExchangeType,
-                prop: EntrustProp, entrustAmount: EntrustAmount.Value, nodeType: CurrentUser.NodeType) && IsSupportCreditEntrustSplit;
+                splitType: SplitType, splitMode: SplitModeEnum.MarginSplit, stockType: StockType, exchangeType: ExchangeType,
+                entrustProp: EntrustProp, entrustAmount: EntrustAmount.Value, nodeType: CurrentUser.NodeType) && IsSupportCreditEntrustSplit;
             // A split is offered only when the helper says the amount needs splitting by quantity
             // and the terminal supports credit order splitting; declining the prompt cancels the
             // order, while no split needed or a confirmed split both let it proceed.
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             RegisteFlag = SettingService.Read<bool>("IsEntrustRegister") ? '1' : '0';
             // Read once at initialisation, so a changed terminal setting takes effect only for
             // panels created afterwards.
-            IsSupportCreditEntrustSplit = TradeHelper.GetTerminalConfig((int)TradeMenuIdEnum.信用交易_委托拆分量柜_双向拆分_支持后台业务线切组合);
+            IsSupportCreditEntrustSplit = TradeHelper.GetTerminalConfig(1003);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -268,7 +268,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 IsRegistration = this.IsRegistration
             };
             // A closed or cancelled dialog returns null or false; both count as not confirmed.
-            return WindowManager.ShowDialog(model, isCenter: true) == true;
+            return WindowManager.ShowDialog(model) == true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                     {
                         // The confirmation prompt appears only when the withdraw-confirm setting
                         // is on; otherwise the request is sent at once.
-                        if (SettingService.Read<bool>(Constant.PC_ENTRUST_WITHDRAW_CONFIRM))
+                        if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM))
                         {
                             var p = MessageBox.Confirm(string.Format("确认要撤销该额度调整记录吗？\r\n合同号：{0}", info.SerialNo), "额度调整");
                             if (p != MessageBoxResult.Yes) return;
@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                         }
                         else if (reply.Response.ErrorNo == 0)
                         {
-                            if (SettingService.Read<bool>(Constant.PC_ENTRUST_SUCCESS_ALERT))
+                            if (SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS))
                             {
                                 MessageBox.Success("委托成功！", "提示");
                             }

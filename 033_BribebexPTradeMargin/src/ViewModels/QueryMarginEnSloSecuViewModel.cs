@@ -84,6 +84,16 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         #region MessageHandle
 
+        /// <summary>
+        /// Credit orders (SecurityTradePanel) and the cash-group choice of the margin order panels
+        /// (MarginEntrustPanel) both refresh the list.
+        /// </summary>
+        private void Init()
+        {
+            SubscribeMessage<CrdtEntrustedMessage>(DoHandleStreamCrdtEntrustedMessage, null, ThreadOption.UIThread);
+            SubscribeMessage<MarginCashGroupMessage>(HandleCashGroupMsg, null, ThreadOption.UIThread);
+        }
+
         private async void DoHandleStreamCrdtEntrustedMessage(CrdtEntrustedMessage message)
         {
             await OnRefresh();

@@ -189,7 +189,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             // Every batch path uses the single-withdraw confirm setting, so turning that setting
             // off also skips the batch prompts.
-            if (SettingService.Read<bool>(SettingService.ConfirmWhenWithdrawOne) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤全部吗?", "确认") !=
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤全部吗?", "确认") !=
                 MessageBoxResult.Yes)
             {
                 return;
@@ -240,7 +240,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 Bribebex.WPF.Core.MessageBox.Info($"委托号{GetEntrustNoView(entrustInfo.EntrustNo)}不可撤", "成功");
                 return;
             }
-            if (SettingService.Read<bool>(SettingService.ConfirmWhenWithdrawOne) && Bribebex.WPF.Core.MessageBox.Confirm($"确认撤单委托号{GetEntrustNoView(entrustInfo.EntrustNo)}吗?", "确认撤单") !=
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && Bribebex.WPF.Core.MessageBox.Confirm($"确认撤单委托号{GetEntrustNoView(entrustInfo.EntrustNo)}吗?", "确认撤单") !=
                 MessageBoxResult.Yes)
             {
                 return;
@@ -255,7 +255,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// <returns></returns>
         protected async Task OnWithdrawChecked()
         {
-            if (SettingService.Read<bool>(SettingService.ConfirmWhenWithdrawOne) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤单么?", "确认") !=
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤单么?", "确认") !=
                 MessageBoxResult.Yes)
             {
                 return;
@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// <returns></returns>
         private async Task WithdrawBuy()
         {
-            if (SettingService.Read<bool>(SettingService.ConfirmWhenWithdrawOne) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤买么?", "确认") !=
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤买么?", "确认") !=
                 MessageBoxResult.Yes)
             {
                 return;
@@ -305,7 +305,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// <returns></returns>
         private async Task WithdrawSell()
         {
-            if (SettingService.Read<bool>(SettingService.ConfirmWhenWithdrawOne) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤卖么?", "确认") !=
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && Bribebex.WPF.Core.MessageBox.Confirm("确认撤卖么?", "确认") !=
                 MessageBoxResult.Yes)
             {
                 return;
@@ -357,7 +357,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             }
             // Only limit orders open the modify dialog; other order types stop here even if they
             // can be cancelled.
-            if (entrustInfo.EntrustProp != TradeApi.EntrustProp.LIMITORDER)
+            if (entrustInfo.EntrustProp != Constant.DEAL_ENTRUST_PROP)
             {
                 Bribebex.WPF.Core.MessageBox.Info($"委托号{GetEntrustNoView(entrustInfo.EntrustNo)}不是限价委托,不可改!", "成功");
                 return;
@@ -395,27 +395,27 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             switch (shortcut)
             {
-                case ShortcutKeysMessage.WithdrawLast:
+                case Constant.SHORTCUT_WITHDRAW_LAST:
                     await OnWithdrawLast();
                     break;
-                case ShortcutKeysMessage.WithdrawCode:
+                case Constant.SHORTCUT_WITHDRAW_CODE:
                     // This uses the current row; with nothing selected, WithdrawCode does nothing
                     // and shows no message.
                     await WithdrawCode(EntrustInfo);
                     break;
-                case ShortcutKeysMessage.WithdrawBuy:
+                case Constant.SHORTCUT_WITHDRAW_BUY:
                     await WithdrawBuy();
                     break;
-                case ShortcutKeysMessage.WithdrawSell:
+                case Constant.SHORTCUT_WITHDRAW_SELL:
                     await WithdrawSell();
                     break;
-                case ShortcutKeysMessage.WithdrawAll:
+                case Constant.SHORTCUT_WITHDRAW_ALL:
                     await OnWithdrawAll();
                     break;
-                case ShortcutKeysMessage.WithdrawChecked:
+                case Constant.SHORTCUT_WITHDRAW_CHECKED:
                     await OnWithdrawChecked();
                     break;
-                case ShortcutKeysMessage.SelectedAll:
+                case Constant.SHORTCUT_CHECKED_ENTRUST:
                     // This toggles select-all; the setter checks or unchecks only rows that can be
                     // cancelled.
                     IsSelectedAll = !IsSelectedAll;
@@ -502,7 +502,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // A null row or one that cannot be cancelled is ignored with no message.
             if (entrustInfo != null && entrustInfo.CanCancel)
             {
-                if (SettingService.Read<bool>(SettingService.ConfirmWhenWithdrawOne) && Bribebex.WPF.Core.MessageBox.Confirm($"确认撤单委托号{GetEntrustNoView(entrustInfo.EntrustNo)}吗?", "确认撤单") !=
+                if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && Bribebex.WPF.Core.MessageBox.Confirm($"确认撤单委托号{GetEntrustNoView(entrustInfo.EntrustNo)}吗?", "确认撤单") !=
                 MessageBoxResult.Yes)
                 {
                     return;
@@ -520,7 +520,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                     SettingService.LoadEntrustSuccessSound(true);
                     // The success popup depends on its own setting; the success sound always
                     // plays.
-                    if (SettingService.Read<bool>(SettingService.WithdrawWithdrawSuccessPromp))
+                    if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_SUCCESS))
                     {
                         Bribebex.WPF.Core.MessageBox.Success("撤销成功!", "成功");
                     }
@@ -544,7 +544,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 // Withdrawing by code cancels every cancellable row with the same StockCode, not
                 // only the selected order.
                 var code = entrustInfo.StockCode;
-                if (SettingService.Read<bool>(SettingService.ConfirmWhenWithdrawOne) && Bribebex.WPF.Core.MessageBox.Confirm($"确认撤单{code}吗?", "确认") !=
+                if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM) && Bribebex.WPF.Core.MessageBox.Confirm($"确认撤单{code}吗?", "确认") !=
                 MessageBoxResult.Yes)
                 {
                     return;

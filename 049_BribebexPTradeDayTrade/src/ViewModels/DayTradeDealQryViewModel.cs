@@ -16,6 +16,7 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
     /// 成交查询插件
     /// </summary>
     [Export("DayTradeDealQryViewModel",typeof(IPlugin))]
+    [Export("DayTradeDealQueryViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class DayTradeDealQryViewModel : DayTradeQueryPlugin
     {

@@ -18,6 +18,7 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
     /// 当日委托查询
     /// </summary>
     [Export("DayTradeEntrustQryViewModel", typeof(IPlugin))]
+    [Export("DayTradeEntrustQueryViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class DayTradeEntrustQryViewModel : DayTradeQueryPlugin
     {

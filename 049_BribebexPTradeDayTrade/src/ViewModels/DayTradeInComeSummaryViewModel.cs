@@ -18,6 +18,7 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("DayTradeInComeSummaryViewModel",typeof(IPlugin))]
+    [Export("DayTradeIncomeSummaryViewModel", typeof(IPlugin))]
     public class DayTradeInComeSummaryViewModel : DayTradeQueryPlugin
     {
         static readonly object syncObj = new object();

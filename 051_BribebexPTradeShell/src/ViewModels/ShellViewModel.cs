@@ -68,6 +68,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         private readonly object _abnormalBehaviorRiskLocker;
         private bool _canCheckDate;
         private QuantizationDataService _quantizationDataService;
+        private LocalQuantizationDataService _localQuantizationDataService;
         private QtDownloadService _qtDownloadService;
 
         #region -- Properties ---------------------------------
@@ -602,6 +603,8 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 _quantizationDataService.StoptZmqRequestMode();
                 _quantizationDataService.StopPublishModeService();
             }
+            _localQuantizationDataService?.StopRequestMode();
+            _localQuantizationDataService?.StopPublishMode();
             ((IViewAware)PromptPlugin)?.TryClose();
             MenuOperationService.Close();
             base.OnClosed();
@@ -1026,6 +1029,11 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 try
                 {
                     _quantizationDataService = new QuantizationDataService();
+                    // The local quant mode's login hands the server the port that only this service binds.
+                    if (ConfigHelper.Read<bool>("Default/Quantization", "IsQuantLocalService", false))
+                    {
+                        _localQuantizationDataService = new LocalQuantizationDataService();
+                    }
                 }
                 catch (Exception ex)
                 {

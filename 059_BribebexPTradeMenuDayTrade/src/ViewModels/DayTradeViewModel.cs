@@ -190,7 +190,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         protected virtual void InitPlugins()
         {
             // 初始化查询区域
-            var queryPlugin = IoC.Get<IDayTradeQueryPlugin>(nameof(DayTradeQueryViewModel));
+            var queryPlugin = IoC.Get<IDayTradeQueryPlugin>(DayTradeHelper.GetPluginViewModel(DayTradePluginType.EntrustQuery));
             Plugins.Add(queryPlugin);
         }
 

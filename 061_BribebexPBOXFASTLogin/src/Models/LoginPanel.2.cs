@@ -116,7 +116,7 @@ namespace Bribebex.PBOXFAST.Login.Models
 
             // This first call fills UserTypes and UserType before the mode flags are read, so the
             // panel has a valid type even when no special mode applies.
-            SetOption(UserType.框架);
+            SetOption(UserType.Secu);
 
             TradeStyles = Global.SystemConfig.GetItem(Constant.MODULE_TRADE_STYLE).Items;
             CaptchaRefreshRequest = new InteractionRequest();
@@ -161,7 +161,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 // These mode checks run one after another and each calls SetOption, which replaces
                 // the list. If both IsOTCDirectMode and IsSwapMode are set, the swap-mode options
                 // are the ones left in place.
-                SetOption(UserType.框架 | UserType.直连);
+                SetOption(UserType.Secu | UserType.OTCOperator);
 
                 #region UI变更
                 LoginOperatorText = Definetokens.LOGIN_DESC_DEFAULT_01;
@@ -171,7 +171,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             // 柜台框架
             if (IsSwapMode == true)
             {
-                SetOption(UserType.柜台);
+                SetOption(UserType.Swap);
 
                 #region UI变更
                 LoginOperatorText = Definetokens.LOGIN_DESC_DEFAULT_01;
@@ -188,7 +188,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 {
                     // This replaces the 柜台-only list set just above, so the special-verification
                     // attribute adds 框架 and makes it the default selection.
-                    SetOption(UserType.框架 | UserType.柜台);
+                    SetOption(UserType.Secu | UserType.Swap);
                 }
                 #endregion
             }
@@ -338,39 +338,18 @@ namespace Bribebex.PBOXFAST.Login.Models
             // A new list is assigned on every call rather than cleared, so views bound to
             // UserTypes receive the new instance through the setter.
             UserTypes = new List<UserType>();
-            if (userTypes.HasFlag(UserType.框架))
+            // Every account kind of UserType that the option holds, in the enum's order.
+            foreach (UserType type in Enum.GetValues(typeof(UserType)))
             {
-                UserTypes.Add(UserType.框架);
-            }
-
-            if (userTypes.HasFlag(UserType.专业))
-            {
-                UserTypes.Add(UserType.专业);
-            }
-
-            if (userTypes.HasFlag(UserType.终端))
-            {
-                UserTypes.Add(UserType.终端);
-            }
-
-            if (userTypes.HasFlag(UserType.验证))
-            {
-                UserTypes.Add(UserType.验证);
-            }
-
-            if (userTypes.HasFlag(UserType.柜台))
-            {
-                UserTypes.Add(UserType.柜台);
-            }
-
-            if (userTypes.HasFlag(UserType.直连))
-            {
-                UserTypes.Add(UserType.直连);
+                if (type != UserType.None && userTypes.HasFlag(type))
+                {
+                    UserTypes.Add(type);
+                }
             }
 
             // First() throws when no known flag is set, so option must include at least one of the
             // checked UserType values. The flags are tested in a fixed order, so the default
-            // selection is the earliest one present; 框架 | 柜台 selects 框架.
+            // selection is the earliest one present; Secu | Swap selects Secu.
             UserType = UserTypes.First();
 
             ApplyUserType(UserType);
@@ -386,9 +365,9 @@ namespace Bribebex.PBOXFAST.Login.Models
             {
                 UpdateLoginUsers();
 
-                if (!K8MIKwAIss)
+                if (!dataValid)
                 {
-                    // The market process is killed unless K8MIKwAIss is set.
+                    // The market process is killed unless the login passed.
                     MarketProcess.Instance.Kill();//结束行情（Bridge）
                 }
             }

@@ -47,17 +47,6 @@ namespace Bribebex.PBOXFAST.Login.Models
         }
         #endregion 
 
-        private bool IsNotSwapTrader(ConfigItem item)
-        {
-            // Both attributes are compared as strings, so the node number must match the enum's
-            // integer value written in decimal.
-            if (item.GetAttribute(AppConst.ATTR_NODE_TYPE) == UserType.ToString())
-            {
-                return item.GetAttribute(AppConst.ATTR_NODE_NO) == ((int)NodeType.Trader).ToString();
-            }
-            return false;
-        }
-
         private void InitailizeOperatorAndTokenInfo(string node)
         {
             // The key is the node string from index 8 onward and the value is its first 8
@@ -71,15 +60,6 @@ namespace Bribebex.PBOXFAST.Login.Models
 
 
         /* 判断当前配置项的节点是否是替代交易的交易员 */
-        private bool IsSwapTrader(ConfigItem item)
-        {
-            if (item.GetAttribute(AppConst.ATTR_NODE_TYPE) == UserType.ToString())
-            {
-                return item.GetAttribute(AppConst.ATTR_NODE_NO) == ((int)SwapNodeType.SwapTrader).ToString();
-            }
-            return false;
-        }
-
         /// <summary>
         /// 创建连接。如果T2未连接，则读取交易配置信息文件并创建连接。
         /// 如果已经连接，就什么也不做。
@@ -127,100 +107,5 @@ namespace Bribebex.PBOXFAST.Login.Models
             return item.Value == OperatorNo;
         }
 
-        private void InitializeUpdater()
-        {
-            try
-            {
-                /* 将updater.exe移动到distrib目录 */
-                var updater_dir = AppDomain.CurrentDomain.BaseDirectory;
-                var updater_src = System.IO.Path.Combine(updater_dir, "updater.exe");
-                if (File.Exists(updater_src))
-                {
-                    var updater_dir_des = System.IO.Path.Combine(updater_dir, "distrib");
-                    if (!Directory.Exists(updater_dir_des))
-                    {
-                        Directory.CreateDirectory(updater_dir_des);
-                    }
-
-                    var updater_des = System.IO.Path.Combine(updater_dir_des, "updater.exe");
-                    // Copy with overwrite then delete, rather than a move, so an updater.exe left
-                    // in distrib from an earlier run is replaced instead of raising an error.
-                    File.Copy(updater_src, updater_des, true);
-                    File.Delete(updater_src);
-                }
-            }
-            catch (Exception ex)
-            {
-                // A failed move is only logged, and the update check in StartHttpUpdate goes ahead
-                // anyway.
-                UcfContext.LogException(ex, "InitializeUpdater");
-            }
-        }
-
-        private void StartHttpUpdate()
-        {
-            InitializeUpdater();
-            var t2_addr = Global.SystemConfig.GetItem("T2Server").GetAttribute("Addr");
-
-            // The update check asks the configured T2 server address over HTTP; the final argument
-            // is 30000 milliseconds.
-            AutoUpdater.StartHttpUpdate(new UpdaterStartInfo()
-            {
-                HttpServer = t2_addr,
-                UpdateMode = UpdateMode.FullAndAll,
-                MainAppName = "PBOXFAST",
-                UpdaterAppName = "updater.exe",
-                LogDir = "Log",
-                WorkingPath = SettingService.BELBERIA_POS_Path,
-                DownLoadPath = SettingService.BELBERIA_POS_Path,
-                ThemeName = SettingService.ThemmName,
-                IsVersionNumberCompare = true
-
-            }, new HttpUpdateCallback(HttpUpdateCallback), 30000);
-        }
-
-        private void HttpUpdateCallback(UpdateCheckResult result)
-        {
-            /* 强制升级的情况 */
-            if (result != null
-                && result.Version.UpdateMode == FileUpdateMode.WholeDirMust)
-            {
-                /* 强制升级标识 */
-                var flag = new AutoResetEvent(false);
-                Execute.OnUIThread(() =>
-                {
-                    ShowUpdaterWindow(CloseMainWindowAndUpdate);
-                    flag.Set();
-                });
-                // Blocks the calling thread until the UI thread has shown the updater window, so a
-                // forced upgrade is on screen before this callback returns and nothing after it
-                // runs.
-                flag.WaitOne();
-                return;
-            }
-
-            var currentTradeGroup = Global.SystemConfig.GetItem("T2Server");
-            // The retry hint is shown only for this server address, and only when the error is a
-            // WebException whose inner IOException carries this exact protocol-violation text.
-            if (currentTradeGroup.GetAttribute("Addr").StartsWith("203.0.113.10") &&
-                result != null &&
-                result.ErrorInfo != null &&
-                result.ErrorInfo.GetType() == typeof(WebException) &&
-                result.ErrorInfo.InnerException != null &&
-                result.ErrorInfo.InnerException.GetType() == typeof(IOException) &&
-                result.ErrorInfo.InnerException.Message.Contains("请求已终止: 服务器 committed a protocol violation"))
-            {
-                Execute.OnUIThread(() =>
-                {
-                    MessageBox.Info(LoginPanel.GetStringFromResource("StartHttpUpdate.Retry.Text"),
-                                    LoginPanel.GetStringFromResource("StartHttpUpdate.Tip.Text"));
-                });
-            }
-        }
-
-        private void CheckUpdate()
-        {
-            StartHttpUpdate();
-        }
     }
 }

@@ -37,7 +37,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             // user input, and falls back to "" when the account has no entry.
             if (NeedSectionNo && !IShowSectionNo)
             {
-                if (operatorNoMapper.TryGetValue(OperatorNo, out var assetProp))
+                if (lKDI67El1D.TryGetValue(OperatorNo, out var assetProp))
                     SectionNo = assetProp;
                 else
                     SectionNo = "";
@@ -147,8 +147,8 @@ namespace Bribebex.PBOXFAST.Login.Models
                     // earlier attempt does not carry over when the server is reachable.
                     Global.IsQryMode = IsCheckQryMode;
                     //未勾选查询模式时，退回到交易模式
-                    if (Global.RunMode == RunMode.Sim)
-                        Global.SetRunMode(RunMode.Real);
+                    if (Global.RunMode == RunMode.Simulative)
+                        Global.SetRunMode(RunMode.Default);
                     //非离线模式，应尝试确认在线状态
                     if (Global.IsQuoteOfflineMode() == false)
                     {
@@ -164,7 +164,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                             {
                                 //用户选择允许离线模式
                                 if (MessageBox.Confirm("服务器已断开请求是否以离线状态登录?", "关于") == Bribebex.WPF.Core.MessageBoxResult.Yes)
-                                    Global.SetRunMode(RunMode.Sim);
+                                    Global.SetRunMode(RunMode.Simulative);
                                 else
                                 {
                                     Message = reply.ErrorInfo;
@@ -175,7 +175,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                             }
                             else
                             {
-                                Global.SetRunMode(RunMode.Sim);
+                                Global.SetRunMode(RunMode.Simulative);
                             }
                         }
                     }
@@ -197,7 +197,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 {
                     // After section selection, the account returned by the selection replaces the
                     // typed one for the later logins that take operatorNo.
-                    var branchReply = await SelectSection('0');
+                    var branchReply = await GetOrgAcctInfo('0');
                     if (!branchReply.Item1)
                     {
                         Message = branchReply.Item3;
@@ -230,7 +230,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 }
                 // This is not an else of the OTC swap branch, so after an OTC swap login one of
                 // the two branches below still runs.
-                if (UserType == UserType.Opfund && IsSwapMode)
+                if (UserType == UserType.Swap && IsSwapMode)
                 {
                     Global.IsSwapMode = true;
                     if (InputFullWidthHelper.IsContainsFullWidthChars(TokenStr))
@@ -252,7 +252,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 }
                 else
                 {
-                    if (IsOTCDirectMode && UserType == UserType.Operator)
+                    if (IsOTCDirectMode && UserType == UserType.OTCOperator)
                     {
                         reply = await LoginHelper.OTCOperatorLogin(operatorNo, Password);
                     }
@@ -316,7 +316,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                     Global.LoadAccountConfig();
                     // Organization info is queried only when the login service is the PTrade API,
                     // and a failure there aborts the login.
-                    if (localLoginService is PTradeApi)
+                    if (Api is PTradeApi)
                     {
                         Message = "查询机构信息...";
                         var reply_portfolio = await QueryOrganization();
@@ -346,9 +346,9 @@ namespace Bribebex.PBOXFAST.Login.Models
                 TryClose(null);
                 Execute.OnUIThread(() =>
                 {
-                    if (windowState?.OwnerWnd != null)
+                    if (windowState != null)
                     {
-                        windowState.OwnerWnd.WindowState = SettingService.Read<WindowState>("WindowState");
+                        windowState.WindowState = SettingService.Read<WindowState>("WindowState");
                     }
                 });
                 // Set last, after the shell is shown and the login panel closed.
@@ -411,7 +411,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                     if (NeedSectionNo)
                     {
                         // Credit uses section code '7', while the first login uses '0'.
-                        var branchReply = await SelectSection('7');
+                        var branchReply = await GetOrgAcctInfo('7');
                         if (!branchReply.Item1)
                         {
                             Message = branchReply.Item3;
@@ -436,7 +436,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                     TryClose(true);
                     return;
                 }
-                else if (UserType == UserType.Opfund)
+                else if (UserType == UserType.Swap)
                 {
                     Message = "根据对应交易模式获取账户信息...";
                     if (InputFullWidthHelper.IsContainsFullWidthChars(TokenStr))

@@ -51,13 +51,13 @@ namespace Bribebex.PBOXFAST.Login.Models
 
                 // The asset property char is compared as a string, so '1' matches a branch whose
                 // AssetProp is "1".
-                var branchList = result.Result.Where(bi => bi.AssetProp == (assetProp).ToString()).ToList();
+                var branchList = result.Result.Where(bi => bi.AssetProp == assetProp).ToList();
                 // More than one matching branch means the user must pick a section. The full query
                 // result is bound, not only the filtered matches. The section selector is shown
                 // and the call returns false so the login stops here.
                 if (branchList.Count > 1)
                 {
-                    BindNode(result.Result);
+                    LoadSectionInfo(result.Result);
 
                     IShowSectionNo = true;
 
@@ -142,7 +142,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                         {
                             // Enum.Parse throws if the stored attribute is not a NodeType member
                             // name.
-                            if ((NodeType)Enum.Parse(typeof(NodeType), lastUser.GetAttribute(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(9694))) == NodeType.ACCOUNT_NODE)
+                            if ((NodeType)Enum.Parse(typeof(NodeType), lastUser.GetAttribute(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(9694))) == NodeType.BrokerMoveUser)
                             {
                                 // A section number is restored only for account nodes. It is the
                                 // two stored attributes joined with no separator. Once set,
@@ -184,7 +184,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             {
                 // A re-login submits straight away. IsIdle is set first so the submit runs in the
                 // idle state.
-                await this.DoSubmit();
+                await this.Login();
             }
                 
         }
@@ -192,92 +192,6 @@ namespace Bribebex.PBOXFAST.Login.Models
         #endregion
 
         #region 私有方法
-
-        /// <summary>
-        /// 连接行情服务器
-        /// </summary>
-        /// <returns></returns>
-        private async Task<Reply> ConnectQuote()
-        {
-            this.quoteReply = new Reply();
-            this.Message = EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(11208);
-            this.quoteSettingEnabled = ConfigHelper.Read<bool>(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(4000), EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(4018), true, false);
-
-            var l1QuoteStations = this.GetL1QuoteStations();
-            // With no level-1 stations there is nothing to connect to, so the login fails. Level-2
-            // is optional.
-            if (l1QuoteStations == null)
-            {
-                this.quoteReply = new Reply(-1, EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(11232));
-                return this.quoteReply;
-            }
-
-            var l2QuoteStation = this.GetL2QuoteStation();
-            if (l2QuoteStation != null)
-            {
-                var serverInfo = new ServerInfo()
-                {
-                    Name = l2QuoteStation.Name,
-                    IP = l2QuoteStation.GetAttribute(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(3466)),
-                    Port = ushort.Parse(l2QuoteStation.GetAttribute(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(3484)))
-                };
-                QuaberixContext.QuoteAdapter.ServerTest(ref serverInfo, null);
-                if (!serverInfo.IsConnected)
-                {
-                    // An unreachable level-2 server lets the user either stop the login (No) or
-                    // continue with level-1 only.
-                    if (MessageBox.Confirm(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(11264), EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(4376)) == MessageBoxResult.No)
-                    {
-                        this.quoteReply = new Reply(-1, EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(7376));
-                        return this.quoteReply;
-                    }
-
-                    // A null station tells SetQuoteServers to skip level-2.
-                    l2QuoteStation = null;
-                }
-            }
-
-            // This runs on a worker thread because WaitOne blocks until quoteConnectedEvent is
-            // signalled. If the event is never set, the task never completes.
-            return await Task.Run(() =>
-            {
-                this.Message = EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(10876);
-                try
-                {
-                    var config = AdapterConfig.Load(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(3858));
-                    Console.WriteLine(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(10904), DateTime.Now);
-                    this.SetQuoteServers(config, l1QuoteStations, l2QuoteStation);
-                    Console.WriteLine(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(10988), DateTime.Now);
-                    QuaberixContext.QuoteAdapter.Init(config);
-                    Console.WriteLine(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(11050), DateTime.Now);
-                    QuaberixContext.QuoteAdapter.Connect(10);
-                    Console.WriteLine(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(11104), DateTime.Now);
-                    this.quoteConnectedEvent.WaitOne();
-                    Console.WriteLine(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(11154), DateTime.Now);
-                }
-                catch (Exception ex)
-                {
-                    UcfContext.LogException(ex, null);
-                    // Any exception from config load, init or connect is logged and turned into a
-                    // -1 reply. It does not propagate.
-                    this.quoteReply = new Reply(-1, EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(7338));
-                }
-
-                // The reply returned is whatever quoteReply holds once the wait ends, starting
-                // from the empty Reply set at the top.
-                return this.quoteReply;
-            });
-        }
-
-        /// <summary>
-        /// 在后台线程执行
-        /// </summary>
-        /// <returns></returns>
-        private async Task<Reply> RunWorkAsync()
-        {
-            // DoWork is moved off the calling thread so the UI stays responsive.
-            return await Task.Run(() => this.DoWork());
-        }
 
         #endregion
     }

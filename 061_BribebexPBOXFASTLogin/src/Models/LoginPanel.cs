@@ -42,7 +42,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         {
             // The back end is chosen once per process from this setting, before any instance
             // exists; changing the setting takes effect only on the next start.
-            if (SettingService.Read<bool>(StringConstants.Version_StaticVersions))
+            if (SettingService.Read<bool>("System/EnablePTrade"))
             {
                 // A true setting selects PTradeApi; false or an unset value selects UFTApi.
                 Api = new PTradeApi();
@@ -144,9 +144,9 @@ namespace Bribebex.PBOXFAST.Login.Models
         public string OperatorNo
         {
             get { return GetValue(() => OperatorNo); }
-            // Runs OperatorNoChanged after the new operator number is stored, so any state derived
-            // from the operator is refreshed on each edit.
-            set { SetValue(() => OperatorNo, value, () => OperatorNoChanged()); }
+            // Runs InitailizeTokenAndOperator after the new operator number is stored, so the token
+            // saved with the operator follows each edit.
+            set { SetValue(() => OperatorNo, value, () => InitailizeTokenAndOperator()); }
         }
 
         public string SectionNo

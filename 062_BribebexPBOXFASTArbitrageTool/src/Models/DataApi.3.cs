@@ -14,155 +14,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 {
     public partial class DataApi : IDataApi
     {
-        public ETFApplyResonse ETFApply(ETFApplyRequest apply)
-        {
-            ETFApplyResonse response = new ETFApplyResonse();
 
-            // The caller blocks on this event until the background task has finished. This turns
-            // the awaitable ETF call into a synchronous method, so the response is only read after
-            // the task has written to it.
-            AutoResetEvent are = new AutoResetEvent(false);
 
-            Task.Run(async () =>
-            {
-                var request = new FutuETFApplyRequest(FutuUser)
-                {
-                    ApplyCode = apply.ApplyCode,
-                    ApplyAmount = apply.ApplyAmount,
-                    ContractType = apply.ContractType,
-                    Domain = apply.Domain,
-                    Cash = apply.Cash,
-                };
 
-                var reply = await FutuUser.Api.ETFApply(request);
-                if (!reply.HasError)
-                {
-                    // Only the first result item's IOPV is copied, and the loop stops there. If
-                    // the reply has an error or no items, the caller gets a response with default
-                    // values.
-                    foreach (FutuETFApplyResponse p in reply.Result)
-                    {
-                        response.IOPV = p.IOPV;
-                        break;
-                    }
-                }
-
-                are.Set();
-            });
-
-            are.WaitOne();
-
-            return response;
-        }
-
-        public ETFRedeemResponse ETFRedeem(ETFRedeemRequest redeem)
-        {
-            ETFRedeemResponse response = new ETFRedeemResponse();
-
-            AutoResetEvent are = new AutoResetEvent(false);
-
-            Task.Run(async () =>
-            {
-                var request = new FutuETFRedeemRequest(FutuUser)
-                {
-                    RedeemCode = redeem.ApplyCode,
-                    RedeemAmount = redeem.ApplyAmount,
-                    ContractType = redeem.ContractType,
-                    Domain = redeem.Domain,
-                    Cash = redeem.Cash,
-                };
-
-                var reply = await FutuUser.Api.ETFRedeem(request);
-                if (!reply.HasError)
-                {
-                    // As with apply, only the first redeem result supplies IOPV. An error or an
-                    // empty result leaves the defaults in place.
-                    foreach (FutuETFRedeemResponse p in reply.Result)
-                    {
-                        response.IOPV = p.IOPV;
-                        break;
-                    }
-                }
-
-                are.Set();
-            });
-
-            are.WaitOne();
-
-            return response;
-        }
-
-        public StockQryBalanceResponse QueryStockBalance(string account)
-        {
-            StockQryBalanceResponse response = new StockQryBalanceResponse();
-
-            AutoResetEvent are = new AutoResetEvent(false);
-            Task.Run(async () =>
-            {
-                var req = new QryBalanceRequest(SecuUser)
-                {
-                    FundAccount = SecuUser.FundAccount,
-                    Password = SecuUser.Password
-                };
-                var reply = await SecuUser.Api.QueryBalance(req);
-                if (!reply.HasError)
-                {
-                    // Every returned record writes to the same response fields, so when there are
-                    // several records the last one's values are what the caller sees.
-                    foreach (var purchase in reply.Result)
-                    {
-                        response.TotalBalance = purchase.TotalAsset;
-                        response.HoldBanlance = purchase.HoldBanlance;
-                        response.TotalBalance = purchase.TotalBalance;
-                    }
-                }
-
-                are.Set();
-            });
-
-            are.WaitOne();
-            return response;
-        }
-
-        public List<StockEntrustQueryResponse> QueryStockDeal(string entrustNo)
-        {
-            AutoResetEvent are = new AutoResetEvent(false);
-            List<StockEntrustQueryResponse> list = new List<StockEntrustQueryResponse>();
-            Task.Run(async () =>
-            {
-                // The deal query is narrowed to this single entrust number.
-                var req = new QueryByEntrustNoRequest(SecuUser)
-                {
-                    EntrustNos = new string[] { entrustNo },
-                };
-                var reply = await SecuUser.Api.QueryDealList(req);
-                // On error the caller gets an empty list rather than an exception.
-                if (!reply.HasError)
-                {
-                    foreach (var p in reply.Result)
-                    {
-                        list.Add(new StockEntrustQueryResponse()
-                        {
-                            AccountID = SecuUser.FundAccount,
-                            DealNo = p.DealNo,
-                            EntrustNo = p.EntrustNo,
-                            StockName = p.StockName,
-                            StockCode = p.StockCode,
-                            DealBs = ResponseConvert.QryDealConvert(p.DealBs),
-                            BusinessPrice = p.DealPrice,
-                            BusinessAmount = p.DealVol,
-                            BusinessBalance = p.DealBalance,
-                            BusinessTime = p.DealTime
-                        });
-                    }
-                }
-
-                are.Set();
-            });
-
-            are.WaitOne();
-            return list;
-        }
 
         /// <summary>
         /// Fire-and-forget order placement. The returned request id is the only link to the
@@ -178,7 +32,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 StockName = entrust.StockName,
                 EntrustAmount = entrust.EntrustAmount,
                 EntrustPrice = entrust.EntrustPrice,
-                EntrustBs = ToTradeEntrustBs(entrust.EntrustBS),
+                EntrustBs = StructToEntrustBSTranslate(entrust.EntrustBS),
                 BatchNo = entrust.BatchNo,
                 PtEntrustSrc = 1,
             };
@@ -240,7 +94,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 EntrustNo = entrust.EntrustNo,
                 StockCode = entrust.StockCode,
                 StockName = entrust.StockName,
-                EntrustBS = ToQueryEntrustBs(entrust.EntrustBS),
+                EntrustBS = UfxEntrustBSTranslate(entrust.EntrustBS),
                 EntrustPrice = entrust.EntrustPrice,
                 EntrustAmount = entrust.EntrustAmount,
                 BusinessAmount = entrust.BusinessAmount,
@@ -248,7 +102,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 BusinessBalance = entrust.BusinessBalance,
                 ReportTime = entrust.ReportTime,
                 ErrorFlag = entrust.WithdrawErrorFlag ? SELLAFEN.ErrorFlagEnum.Yes : SELLAFEN.ErrorFlagEnum.No,
-                EntrustStatus = ToEntrustStatus(entrust.EntrustStatus),
+                EntrustStatus = GetEntrustState(entrust.EntrustStatus),
                 EntrustTime = entrust.EntrustTime,
                 EntrustDate = entrust.EntrustDate,
                 CancelInfo = entrust.CancelInfo,

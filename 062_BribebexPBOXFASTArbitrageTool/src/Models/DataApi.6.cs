@@ -22,9 +22,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(query.ExchangeType);
             request.OptionCode = query.OptionCode;
             request.EntrustPrice = query.EntrustPrice;
-            request.EntrustBS = MapOptionCodeToOrderSideType(query.EntrustBS);
-            request.EntrustOC = MapOptionCodeToPositionEffectType(query.EntrustOC);
-            request.CoveredFlag = query.CoveredFlag;
+            request.EntrustBS = StructToEntrustBSTranslate(query.EntrustBS);
+            request.EntrustOC = GetErlyDirection(query.EntrustOC);
+            request.CoveredFlag = GetCoveredFlag(query.CoveredFlag);
             var reply = await OptionUser.OptionApiService.QueryEnAmount(request);
             // On error, EnableAmount and MaxEntrustAmount keep the caller's values, so the caller
             // cannot tell a failed query from an untouched response.
@@ -53,11 +53,11 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 {
                     SELLAFEN.OptionExeassignResponse itm = new SELLAFEN.OptionExeassignResponse();
                     itm.ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(obj.ExchangeType);
-                    itm.OptionHoldType = MapOptionHoldTypeFromOptionApi(obj.HoldType);
+                    itm.OptionHoldType = GetOptionHoldDirection(obj.HoldType);
                     itm.OptionCode = obj.OptionCode;
                     itm.StockCode = obj.StockCode;
                     itm.OptionName = obj.OptionName;
-                    itm.OptionType = obj.OptionType;
+                    itm.OptionType = GetOptionType(obj.OptionType);
                     itm.StockType = obj.OptionType.ToString();
                     itm.ExercisePrice = obj.ExercisePrice;
                     // ExerciseAmount is cast to double for the response type.
@@ -98,10 +98,10 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 response.BusinessBalance = reply.Response.BusinessBalance;
                 response.BusinessPrice = reply.Response.BusinessPrice;
                 response.EntrustAmount = reply.Response.EntrustAmount;
-                response.EntrustBS = MapEntrustBS(reply.Response.EntrustBS);
+                response.EntrustBS = UfxEntrustBSTranslate(reply.Response.EntrustBS);
                 response.EntrustDate = reply.Response.EntrustDate;
                 response.EntrustPrice = reply.Response.EntrustPrice;
-                response.EntrustStatus = MapEntrustStatus(reply.Response.EntrustStatus);
+                response.EntrustStatus = GetEntrustState(reply.Response.EntrustStatus);
                 response.ReportTime = reply.Response.ReportTime;
                 response.StockCode = reply.Response.StockCode;
                 response.StockName = reply.Response.OptionName;
@@ -179,9 +179,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 SELLAFEN.EtfComponentInfo com = new SELLAFEN.EtfComponentInfo();
                 com.ComponentMarket = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(obj.ComponentMarket);
                 com.ComponentCode = obj.ComponentCode;
-                // The component amount is cast to long, so any fractional part is truncated toward
+                // The component amount is cast to int, so any fractional part is truncated toward
                 // zero.
-                com.ComponentAmount = (long)obj.ComponentAmount;
+                com.ComponentAmount = (int)obj.ComponentAmount;
                 com.ComponentName = obj.ComponentName;
                 com.ReplaceBalance = obj.ReplaceBalance;
                 com.ReplaceFlag = obj.ReplaceFlag;

@@ -30,7 +30,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 							EntrustNo = deal.EntrustNo,
 							StockCode = deal.StockCode,
 							StockName = deal.StockName,
-							EntrustBS = ef.rE0brPaJZ(deal.EntrustBS),
+							EntrustBS = ef.UfxEntrustBSTranslate(deal.EntrustBS),
 							BusinessAmount = deal.BusinessAmount,
 							BusinessPrice = deal.BusinessPrice,
 							BusinessBalance = deal.BusinessBalance
@@ -127,7 +127,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
 		{
-			return global::Bribebex.WPF.Core.MessageBox.Show(messageBoxText, caption, button, icon);
+			return (MessageBoxResult)global::Bribebex.WPF.Core.MessageBox.Show(messageBoxText, caption, (global::Bribebex.WPF.Core.MessageBoxButton)button, (global::Bribebex.WPF.Core.MessageBoxImage)icon);
 		}
 	}
 }

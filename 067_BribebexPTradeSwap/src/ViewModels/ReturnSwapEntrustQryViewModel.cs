@@ -238,7 +238,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
 
         private async Task CancelAll()
         {
-            if (SettingService.Read<bool>(SettingType.撤单二次确认))
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM))
             {
                 if (MessageBox.Confirm("确允撤全部的委托单吗?", "询问") !=
                     MessageBoxResult.Yes) return;
@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
 
         private async Task CancelChecked()
         {
-            if (SettingService.Read<bool>(SettingType.撤单二次确认))
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM))
             {
                 if (MessageBox.Confirm("确允撤全部的委托单吗?", "询问") !=
                     MessageBoxResult.Yes) return;
@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
             if (entrustInfo == null) return;
             if (!entrustInfo.CanCancel) return;
 
-            if (SettingService.Read<bool>(SettingType.撤单二次确认))
+            if (SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM))
             {
                 if (MessageBox.Confirm($"确认要撤单【{entrustInfo.OrderId}】吗？", "询问") !=
                     MessageBoxResult.Yes) return;
@@ -314,7 +314,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
             else
             {
                 SettingService.LoadEntrustSuccessSound(true);
-                if (SettingService.Read<bool>(SettingType.委托下单成功提示))
+                if (SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS))
                 {
                     // With exactly one success its order number is shown, which assumes Responses
                     // holds at least one entry. For any other count, including zero, only the

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
         /// </summary>
         protected virtual bool NeedClearInput
         {
-            get { return SettingService.Read<bool>(EntrustSetting.ClearInput); }
+            get { return SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_INFO); }
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
         /// </summary>
         protected virtual bool NeedClearCode
         {
-            get { return SettingService.Read<bool>(EntrustSetting.ClearCode); }
+            get { return SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_CODE); }
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
         /// <returns>bool.</returns>
         private bool IsShowSuccessMsg
         {
-            get { return SettingService.Read<bool>(EntrustSetting.FJSY_ShowSuccessMsg); }
+            get { return SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS); }
         }
         #endregion
 
@@ -477,7 +477,7 @@ namespace Bribebex.PTrade.Swap.ViewModels
                     this.IsIdle = true;
                     return;
                 }
-                if (SettingService.Read<bool>(EntrustSetting.FJSY_EnterConfirm))
+                if (SettingService.Read<bool>(Constant.IS_ENTRUST_CONFIRM))
                 {
                     if (!EntrustConfirm())
                     {
@@ -844,48 +844,6 @@ namespace Bribebex.PTrade.Swap.ViewModels
             SwapCode = message.Code;
         }
         
-        /// <summary>
-        /// Loads the security for the current view symbol. Unless force is set, the per-user cache
-        /// is used first. A failed or empty query clears SwapCode and returns false. A successful
-        /// one fills the cache.
-        /// </summary>
-        protected async Task<bool> Reloadcode(bool force=false)
-        {
-            if (SwapUser == null)
-            {
-                return false;
-            }
-
-            // 不强制刷新则使用缓存
-            if (!force)
-            {
-                var cache = SwapUser.Cache.GetSwapCode(this.ViewData.SwapMarketType, ViewData.Symbol);
-                if (cache != null)
-                {
-                    this.SwapCode = cache;
-                    return true;
-                }
-            }
-
-            var request = new SwapCodeQryRequest(SwapUser)
-            {
-                SecurityCode = this.ViewData.Symbol,
-                Exchange = this.ViewData.SwapMarketType.GetDescription(),
-            };
-            var reply = await this.SwapCodeQry(request);
-            if (reply.HasError || reply.Response == null)
-            {
-                this.SwapCode = null;
-                return false;
-            }
-            else
-            {
-                this.SwapCode = reply.Response;
-                SwapUser.Cache.AddOrUpdateSwapCode(this.SwapCode);
-                return true;
-            }
-        }
-
         #endregion
 
         #region 处理.

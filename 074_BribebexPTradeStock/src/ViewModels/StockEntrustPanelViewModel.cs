@@ -763,7 +763,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             else
             {
                 // New third board (XS) orders use their own path when not split.
-                if (ExchangeType == RoutedExchangeType.XS)
+                if (ExchangeType == "30")
                 {
                     return await ThirdBoardEntrust();
                 }
@@ -820,7 +820,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             // The batch request concatenates fields per order. Code, price and amount are
             // '|'-separated, while exchange, side and prop are appended without separators.
-            if (SettingService.Read<bool>(SimpleConfig.STOCK_ENTRUST_POLICY) && ExchangeType != RoutedExchangeType.XS)//统一委托
+            if (SettingService.Read<bool>("BuyScreenBatchTrade") && ExchangeType != "30")//统一委托
             {
                 SecuBatchEntrustRequest request = new SecuBatchEntrustRequest(SecuUser);
                 request.EntrustNum = amountList.Count;

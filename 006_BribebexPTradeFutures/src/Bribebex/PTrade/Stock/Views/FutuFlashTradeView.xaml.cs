@@ -4,15 +4,9 @@ using Bribebex.PTrade.Stock.Models;
 using System.Windows;
 using Bribebex.PTrade.Stock.ViewModels;
 using QUABERIX.Adapter.Quote;
-using QUABERIX.Common.Models.Quote;
-using Bribebex.PTrade.Stock.Utils;
 using DevExpress.Xpf.Grid;
-using Bribebex.Core.CoreData;
 using Bribebex.Core;
 using System.Windows.Threading;
-using QUABERIX.Common.Models.Order;
-using Bribebex.PTrade.Stock.SocketHandler;
-using QUABERIX.Common.Models.Entrust;
 using Bribebex.PTrade.Core;
 using System.Windows.Markup;
 

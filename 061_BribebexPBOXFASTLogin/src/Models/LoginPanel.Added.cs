@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading;
+using System.Threading.Tasks;
+using Bribebex.Core;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Login.ViewModels;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using TORREBEX.Communication;
+using TORREBEX.WPF.Core;
+
+namespace Bribebex.PBOXFAST.Login.Models
+{
+    /// <summary>
+    /// Members of the login panel that its pieces call and no file holds, written from their callers.
+    /// </summary>
+    public partial class LoginPanel
+    {
+        /// <summary>
+        /// Set when the quote data has been initialised.
+        /// </summary>
+        private AutoResetEvent X88IBkRPBH;
+        private AutoResetEvent dxpIoB8Swn;
+        /// <summary>
+        /// Account to section number, read when the section field is hidden.
+        /// </summary>
+        private Dictionary<string, string> lKDI67El1D;
+        /// <summary>
+        /// Account to the token saved with it, for the swap counter.
+        /// </summary>
+        private Dictionary<string, string> v3OIec0p5d;
+        private string NliIL2e3Gk;
+        private bool qA9IRygS1D;
+        private bool A9oIbNQ4U7;
+        private bool aCRIMgyVpi;
+        /// <summary>
+        /// The trade group of the last T2 connection.
+        /// </summary>
+        private ConfigItem fNuI9LC5nl;
+        private bool isNormalLoginAlarm;
+        private AutoResetEvent autoLoginEvent;
+        private bool isOfflineLogin;
+        /// <summary>
+        /// Set once every check of the first login passed, just before the shell opens.
+        /// </summary>
+        private bool dataValid;
+
+        /// <summary>
+        /// The account kind named by UserTypeStr becomes the selected one.
+        /// </summary>
+        private void UserTypeStrChanged()
+        {
+            UserType userType;
+            if (Enum.TryParse(UserTypeStr, out userType))
+            {
+                UserType = userType;
+            }
+        }
+
+        /// <summary>
+        /// The accounts that logged in before with the selected kind.
+        /// </summary>
+        private void UserTypeChanged()
+        {
+            UserList = new ObservableCollection<string>(LoginHelper.ReadLoginUsers(UserType));
+        }
+
+        /// <summary>
+        /// The settings pages that the selected kind logs in through, read afresh from the settings.
+        /// </summary>
+        private void ApplyUserType(UserType userType)
+        {
+            ConfigPlugin = new LoginConfigViewModel();
+            if (userType.HasFlag(UserType.Secu) || userType.HasFlag(UserType.Credit) || userType.HasFlag(UserType.Option))
+            {
+                ConfigPlugin.Plugins.Add(new TradeStationConfigViewModel());
+            }
+            if (userType.HasFlag(UserType.Futu))
+            {
+                ConfigPlugin.Plugins.Add(new FutureStationConfigViewModel());
+            }
+            if (userType.HasFlag(UserType.Swap))
+            {
+                ConfigPlugin.Plugins.Add(new SwapStationConfigViewModel());
+            }
+            if (IsFirst)
+            {
+                ConfigPlugin.Plugins.Add(new QuoteStationConfigViewModel());
+                if (SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_ENABLE_AGWCONFIG))
+                {
+                    ConfigPlugin.Plugins.Add(new AGWAccountConfigViewModel());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Keeps the auto-login choice.
+        /// </summary>
+        private void AutoLogin()
+        {
+            SettingService.Save(Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN, IsAutoLogin);
+        }
+
+        /// <summary>
+        /// The quant offline login can be ticked only where the settings allow it.
+        /// </summary>
+        private void EnableQuantizationOfflineLogin(bool isEnable)
+        {
+            if (isEnable && !IsQuantizationOfflineLogin)
+            {
+                IsEnableQuantizationOfflineLogin = false;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the user list that the logins wrote.
+        /// </summary>
+        private void UpdateLoginUsers()
+        {
+            _global.SaveUserConfig();
+        }
+
+        /// <summary>
+        /// The connection group changed since the last connection.
+        /// </summary>
+        private bool IsContained(IT2DataHandler t2)
+        {
+            return fNuI9LC5nl != SettingService.ReadCurrentTradeGroup();
+        }
+
+        /// <summary>
+        /// Whether the trade server answers: connects T2 to the current trade group.
+        /// </summary>
+        private async Task<Reply> PingRun()
+        {
+            return await Task.Run(() => CreateConnect());
+        }
+
+        /// <summary>
+        /// The quant offline login: the account is logged in without the counter's data, then the
+        /// shell opens.
+        /// </summary>
+        private async Task QuantOfflineLogin(string operatorNo)
+        {
+            Message = "量化离线登录...";
+            var reply = await LoginHelper.QuantizationOfflineLogin(operatorNo, Password);
+            if (reply.HasError)
+            {
+                Message = reply.ErrorInfo.Trim('\n');
+                IsIdle = true;
+                CaptchaRefreshRequest.Raise();
+                return;
+            }
+            dataValid = true;
+            var shell = IoC.Get<IShell>(TradeStyle.GetAttribute("shell"));
+            WindowManager.ShowWindow(shell);
+            TryClose(null);
+            Global.IsShellReady = true;
+        }
+        /// <summary>
+        /// The panel's start (channel, last user, update check) runs once its window is open.
+        /// </summary>
+        public override void OnOpened()
+        {
+            LoginTransaction();
+        }
+
+        /// <summary>
+        /// Nothing in the tree holds an authorisation for the first login beyond what SecuLogin
+        /// sends to the counter (the trade group's authorization attributes), which decides.
+        /// </summary>
+        private Reply CheckAuthorization()
+        {
+            return new Reply();
+        }
+
+        /// <summary>
+        /// The account is checked by the counter in the login itself; nothing else asks it before.
+        /// </summary>
+        private async Task<Reply> CheckTradeAccount()
+        {
+            return await Task.FromResult(new Reply());
+        }
+
+        /// <summary>
+        /// No user kind of this version marks a two-market supermarket account.
+        /// </summary>
+        private bool IsSuperMarketUser()
+        {
+            return false;
+        }
+
+        private bool CheckSuperMarket()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// The account's table and workspace settings are in its account config, which
+        /// Global.LoadAccountConfig reads next.
+        /// </summary>
+        private void LoadUserConfig(Reply reply)
+        {
+        }
+
+        /// <summary>
+        /// No trade API of the tree has an organisation query.
+        /// </summary>
+        private async Task<Reply> QueryOrganization()
+        {
+            return await Task.FromResult(new Reply());
+        }
+
+        /// <summary>
+        /// No view of the tree picks a cloud node; the node stays the one the panel holds.
+        /// </summary>
+        private void LoginCloudStation()
+        {
+        }
+
+        /// <summary>
+        /// The login's styles are the XAML's own; the settings pages take theirs from
+        /// LoginSettingThemeHelper.
+        /// </summary>
+        private void InitUIStyle()
+        {
+        }
+
+        /// <summary>
+        /// The agreement counts as ticked once it has been read.
+        /// </summary>
+        private bool StartOemAgreement()
+        {
+            return aCRIMgyVpi;
+        }
+
+        /// <summary>
+        /// No DPI settings window is in the tree, so there is none to offer.
+        /// </summary>
+        private bool IsShowDpiWarn()
+        {
+            return false;
+        }
+
+        private void ShowDpiSettingWindow(bool isShow)
+        {
+        }
+
+        /// <summary>
+        /// No terms file is in the tree.
+        /// </summary>
+        private string ReadTermsContent()
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// No system information window is in the tree.
+        /// </summary>
+        private void VersionMouseDown()
+        {
+        }
+
+        /// <summary>
+        /// No CEFT update server is in the tree; the choice is logged.
+        /// </summary>
+        private void CEFTAutoUpdate()
+        {
+            UcfContext.LogInfo("CEFT自动更新不可用", null);
+        }
+    }
+}

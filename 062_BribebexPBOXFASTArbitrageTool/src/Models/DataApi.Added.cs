@@ -1,0 +1,441 @@
+using SELLAFEN;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using EntrustBS = SELLAFEN.EntrustBS;
+using EntrustStatus = SELLAFEN.EntrustStatus;
+using FuturesDirection = SELLAFEN.FuturesDirection;
+
+namespace Bribebex.PBOXFAST.ArbitrageTool.Models
+{
+    /// <summary>
+    /// This version's bodies of the IDataApi members whose first-commit bodies belong to another
+    /// version's trade API (DataApi.OtherVersion.cs), over SecuUser.Api / FutuUser.Api.
+    /// </summary>
+    public partial class DataApi
+    {
+        private OptionUser nfeZ0Luqv;
+        private SecuUser bMWPIg6qU;
+        private OptionEntrustReturnEventHandler IEKE4TnhF;
+
+        private sealed partial class an
+        {
+            public DataApi ef;
+            public Func<DealQryResponse, bool> eg;
+            public List<StockEntrustQueryResponse> list;
+            public AutoResetEvent are;
+            public string entrustNo;
+        }
+
+        /// <summary>Runs one counter call on a pool thread and waits for its reply.</summary>
+        private static Reply<T> Wait<T>(Func<Task<Reply<T>>> call) where T : IResponse, new()
+        {
+            return Task.Run(call).Result;
+        }
+
+        public bool CheckAccount(OptionGroupAccountType type, bool needLogin = true)
+        {
+            var userType = UserType.None;
+            if (type == OptionGroupAccountType.Secu && SecuUser == null)
+            {
+                userType = UserType.Secu;
+            }
+            else if (type == OptionGroupAccountType.Futu && FutuUser == null)
+            {
+                userType = UserType.Futu;
+            }
+            else if (type == OptionGroupAccountType.Option && OptionUser == null)
+            {
+                userType = UserType.Option;
+            }
+            if (!needLogin)
+            {
+                return userType == UserType.None;
+            }
+            if (userType != UserType.None)
+            {
+                userType = LoginHelper.CheckUser(userType);
+                if (userType != UserType.None)
+                {
+                    var needUserMessage = new NeedUserMessage() { UserType = userType };
+                    IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<NeedUserMessage>>().Publish(needUserMessage);
+                    if (needUserMessage.IsSuccess)
+                    {
+                        UserUpdateAction?.Invoke(needUserMessage.UserType);
+                    }
+                    return needUserMessage.IsSuccess;
+                }
+                UserUpdateAction?.Invoke(userType);
+            }
+            return true;
+        }
+
+        #region 股票
+        private StockEntrustQueryResponse ToStockEntrustQuery(EntrustQryResponse entrust)
+        {
+            return new StockEntrustQueryResponse()
+            {
+                AccountID = SecuUser.FundAccount,
+                BatchNo = entrust.BatchNo,
+                EntrustNo = entrust.EntrustNo,
+                StockCode = entrust.StockCode,
+                StockName = entrust.StockName,
+                ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(entrust.ExchangeType),
+                EntrustBS = UfxEntrustBSTranslate(entrust.EntrustBS),
+                EntrustPrice = entrust.EntrustPrice,
+                EntrustAmount = entrust.EntrustAmount,
+                BusinessAmount = entrust.BusinessAmount,
+                BusinessPrice = entrust.BusinessPrice,
+                BusinessBalance = entrust.BusinessBalance,
+                WithdrawAmount = entrust.WithdrawAmount,
+                EntrustStatus = GetEntrustState(entrust.EntrustStatus),
+                EntrustTime = entrust.EntrustTime,
+                EntrustDate = entrust.EntrustDate,
+                ReportTime = entrust.ReportTime,
+                CancelInfo = entrust.CancelInfo,
+                CostPrice = entrust.CostPrice
+            };
+        }
+
+        public List<StockEntrustQueryResponse> QueryStockEntrust(string account)
+        {
+            var reply = Wait(() => SecuUser.Api.QueryEntrust(new EntrustQryRequest(SecuUser)));
+            return reply.HasError ? new List<StockEntrustQueryResponse>() : reply.Result.Select(ToStockEntrustQuery).ToList();
+        }
+
+        public List<StockEntrustQueryResponse> QueryStockEntrustByBatchNo(int? batchNo = null, string entrustNo = null)
+        {
+            return QueryStockEntrust(null).Where(e => (batchNo == null || e.BatchNo == batchNo) && (entrustNo == null || e.EntrustNo == entrustNo)).ToList();
+        }
+
+        public List<StockHistEntrustQueryResponse> QueryHistStockEntrust(int start, int end, string account)
+        {
+            var reply = Wait(() => SecuUser.Api.QueryHisEntrust(new HisEntrustQryRequest(SecuUser) { StartDate = start, EndDate = end }));
+            var list = new List<StockHistEntrustQueryResponse>();
+            if (!reply.HasError)
+            {
+                foreach (var e in reply.Result)
+                {
+                    list.Add(new StockHistEntrustQueryResponse()
+                    {
+                        AccountID = SecuUser.FundAccount,
+                        BatchNo = e.BatchNo,
+                        EntrustNo = e.EntrustNo,
+                        StockCode = e.StockCode,
+                        StockName = e.StockName,
+                        ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(e.ExchangeType),
+                        EntrustBS = UfxEntrustBSTranslate(e.EntrustBS),
+                        EntrustBs = UfxEntrustBSTranslate(e.EntrustBS),
+                        EntrustPrice = e.EntrustPrice,
+                        EntrustAmount = e.EntrustAmount,
+                        BusinessAmount = e.BusinessAmount,
+                        BusinessPrice = e.BusinessPrice,
+                        BusinessBalance = e.BusinessBalance,
+                        WithdrawAmount = e.WithdrawAmount,
+                        EntrustStatus = GetEntrustState(e.EntrustStatus),
+                        EntrustTime = e.EntrustTime,
+                        EntrustDate = e.EntrustDate,
+                        InitDate = e.InitDate,
+                        CancelInfo = e.CancelInfo
+                    });
+                }
+            }
+            return list;
+        }
+
+        public List<StockHoldInfoQueryResponse> QueryStockHold(string account)
+        {
+            var reply = Wait(() => SecuUser.Api.QueryPosition(new PositionQryRequest(SecuUser)));
+            if (reply.HasError)
+            {
+                return new List<StockHoldInfoQueryResponse>();
+            }
+            return reply.Result.Select(p => new StockHoldInfoQueryResponse()
+            {
+                StockCode = p.StockCode,
+                StockName = p.StockName,
+                StockType = p.StockType,
+                StockHolder = p.StockAccount,
+                ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(p.ExchangeType),
+                HoldAmount = p.HoldAmount,
+                CurrentAmount = p.CurrentAmount,
+                EnableAmount = p.EnableAmount,
+                CanUsableAmount = p.EnableAmount,
+                FrozenAmount = p.FrozenAmount,
+                CostPrice = p.CostPrice,
+                LastPrice = p.LastPrice,
+                IncomeBalance = p.IncomeBalance,
+                ProfitCost = p.ProfitCost,
+                AvBuyPrice = p.AvBuyPrice,
+                CostBalance = p.CostBalance,
+                MarketValue = p.MarketValue,
+                DelistFlag = p.DelistFlag,
+                DelistDate = p.DelistDate
+            }).ToList();
+        }
+
+        public StockQryBalanceResponse QueryStockBalance(string account)
+        {
+            var response = new StockQryBalanceResponse();
+            var reply = Wait(() => SecuUser.Api.QueryCapital(new CapitalQryRequest(SecuUser)));
+            if (reply.HasError)
+            {
+                response.HasError = true;
+                response.ErrorInfo = reply.ErrorInfo;
+            }
+            else if (reply.Response != null)
+            {
+                response.FundBalance = reply.Response.FundBalance;
+                response.EnableBalance = reply.Response.EnableBalance;
+                response.TotalBalance = reply.Response.AssetBalance;
+                response.HoldBanlance = reply.Response.MarketValue;
+            }
+            return response;
+        }
+
+        public List<StockEntrustQueryResponse> QueryStockDeal(string entrustNo)
+        {
+            var query = new an { ef = this, entrustNo = entrustNo, list = new List<StockEntrustQueryResponse>(), are = new AutoResetEvent(false) };
+            Task.Run(query.eh);
+            query.are.WaitOne();
+            return query.list;
+        }
+
+        public StockEntrustResponse StockEntrust(StockEntrustRequest entrust)
+        {
+            var request = new EntrustRequest(SecuUser)
+            {
+                ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(entrust.ExchangeType),
+                StockCode = entrust.StockCode,
+                StockName = entrust.StockName,
+                EntrustAmount = entrust.EntrustAmount,
+                EntrustPrice = entrust.EntrustPrice,
+                EntrustBs = StructToEntrustBSTranslate(entrust.EntrustBS),
+                BatchNo = entrust.BatchNo,
+            };
+            if (!string.IsNullOrEmpty(entrust.EntrustProp))
+            {
+                request.EntrustProp = entrust.EntrustProp;
+            }
+            var reply = Wait(() => SecuUser.Api.Entrust(request));
+            var response = new StockEntrustResponse()
+            {
+                AccountID = SecuUser.FundAccount,
+                StockCode = entrust.StockCode,
+                EntrustAmount = entrust.EntrustAmount,
+                EntrustBS = entrust.EntrustBS,
+                BatchNo = entrust.BatchNo
+            };
+            if (reply.HasError)
+            {
+                response.HasError = true;
+                response.ErrorInfo = reply.ErrorInfo;
+            }
+            else
+            {
+                response.EntrustNo = reply.Response.EntrustNo;
+                response.EntrustTime = reply.Response.EntrustTime;
+                response.EntrustDate = reply.Response.EntrustDate;
+            }
+            return response;
+        }
+
+        public ComStockEntrustResponse ComStockBatchEntrust(List<StockEntrustRequest> entrusts, int batchNo)
+        {
+            var response = new ComStockEntrustResponse() { stockEntrustResponses = new List<StockEntrustResponse>() };
+            foreach (var entrust in entrusts)
+            {
+                entrust.BatchNo = batchNo;
+                var one = StockEntrust(entrust);
+                response.stockEntrustResponses.Add(one);
+                if (one.HasError)
+                {
+                    response.FailNum++;
+                    response.HasError = true;
+                    response.ErrorInfo = one.ErrorInfo;
+                }
+                else
+                {
+                    response.SuccessNum++;
+                }
+            }
+            return response;
+        }
+
+        public StockWithdrawResponse StockWithdrawEntrust(StockWithdrawEntrustRequest withdraw)
+        {
+            var request = new WithdrawRequest(SecuUser)
+            {
+                EntrustNo = withdraw.EntrustNo,
+                ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(withdraw.ExchangeType),
+            };
+            var reply = Wait(() => SecuUser.SecuApiService.Withdraw(request));
+            return new StockWithdrawResponse()
+            {
+                AccountID = SecuUser.FundAccount,
+                BatchNo = withdraw.BatchNo,
+                EntrustNo = withdraw.EntrustNo,
+                HasError = reply.HasError,
+                ErrorInfo = reply.ErrorInfo
+            };
+        }
+
+        public ComStockWithdrawResponse ComStockWithdrawEntrust(List<StockWithdrawEntrustRequest> withdraws)
+        {
+            var response = new ComStockWithdrawResponse();
+            foreach (var one in withdraws.Select(StockWithdrawEntrust).Where(r => r.HasError))
+            {
+                response.HasError = true;
+                response.ErrorInfo = one.ErrorInfo;
+            }
+            return response;
+        }
+
+        public List<ETFCodeQueryResponse> QueryETFCode()
+        {
+            var list = new List<ETFCodeQueryResponse>();
+            var are = new AutoResetEvent(false);
+            Task.Run(() => GetETFCodeQueryListResponse(list, are));
+            are.WaitOne();
+            return list;
+        }
+
+        public List<ETFDetailInfoResponse> QueryEtfDetail(ETFDetailInfoRequest etf)
+        {
+            var list = new List<ETFDetailInfoResponse>();
+            var are = new AutoResetEvent(false);
+            var task = Task.Run(() => GetETFDetailsListResponse(etf, list, are));
+            // GetETFDetailsListResponse returns without setting the event when nothing matches.
+            WaitHandle.WaitAny(new[] { are, ((IAsyncResult)task).AsyncWaitHandle });
+            return list;
+        }
+
+        public ETFApplyResonse ETFApply(SELLAFEN.ETFApplyRequest apply)
+        {
+            var request = new Bribebex.TradeApi.ETFApplyRequest(SecuUser) { StockCode = apply.StockCode, ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(apply.Market), EntrustAmount = apply.EntrustAmount, EntrustPrice = apply.EntrustPrice, BatchNo = apply.BatchNo };
+            return ToETFResponse(Wait(() => SecuUser.SecuApiService.ETFApply(request)), new ETFApplyResonse() { ApplyCode = apply.StockCode, BatchNo = apply.BatchNo });
+        }
+
+        public SELLAFEN.ETFRedeemResponse ETFRedeem(SELLAFEN.ETFRedeemRequest redeem)
+        {
+            var request = new Bribebex.TradeApi.ETFRedeemRequest(SecuUser) { StockCode = redeem.StockCode, ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(redeem.Market), EntrustAmount = redeem.EntrustAmount, EntrustPrice = redeem.EntrustPrice, BatchNo = redeem.BatchNo };
+            return ToETFResponse(Wait(() => SecuUser.SecuApiService.ETFRedeem(request)), new SELLAFEN.ETFRedeemResponse() { RedeemCode = redeem.StockCode, BatchNo = redeem.BatchNo });
+        }
+
+        private static T ToETFResponse<T>(Reply<EntrustResponse> reply, T response) where T : ETFApplyResonse
+        {
+            response.IsError = response.HasError = reply.HasError;
+            response.ErrorInfo = reply.ErrorInfo;
+            if (!reply.HasError && reply.Response != null)
+            {
+                response.EntrustNo = int.Parse(reply.Response.EntrustNo);
+                response.EntrustTime = reply.Response.EntrustTime;
+            }
+            return response;
+        }
+        #endregion
+
+        #region 期货
+        /// <summary>
+        /// 更新期货委托(注：只处理状态、成交、成交均价信息)
+        /// </summary>
+        public void UpdateFutuEntrust(FutuQryEntrustResponse entrust)
+        {
+            if (FutuUser == null || entrust == null)
+            {
+                return;
+            }
+            FutureEntrustReturn(ToFutureEntrustQuery(entrust));
+        }
+
+        private void FutureEntrustReturn(FutureEntrustQueryResponse model)
+        {
+            FutuEntrustReturn?.Invoke(model);
+        }
+
+        private FutureEntrustQueryResponse ToFutureEntrustQuery(FutuQryEntrustResponse entrust)
+        {
+            return new FutureEntrustQueryResponse()
+            {
+                AccountID = FutuUser.FundAccount,
+                ExchangeType = GetMarketCode(entrust.ExchangeType),
+                EntrustStatus = GetEntrustState(entrust.EntrustStatus),
+                EntrustSubmitStatus = entrust.EntrustSubmitStatus,
+                FrontId = entrust.FrontId,
+                SessionId = entrust.SessionId,
+                OrderRef = entrust.OrderRef,
+                ContractCode = entrust.ContractCode,
+                EntrustNo = entrust.EntrustNo,
+                EntrustBS = UfxEntrustBSTranslate(entrust.EntrustBS),
+                // '1' opens and '2' closes (Constant.DICT_FUTURES_DIRECTION_1/_2).
+                FuturesDirection = entrust.FuturesDirection == Constant.DICT_FUTURES_DIRECTION_1 ? FuturesDirection.FuturesDirection_nt_opening
+                    : entrust.FuturesDirection == Constant.DICT_FUTURES_DIRECTION_2 ? FuturesDirection.FuturesDirection_nt_closing : FuturesDirection.FuturesDirection_nt_other,
+                EntrustAmount = entrust.EntrustAmount,
+                EntrustPrice = entrust.EntrustPrice,
+                BusinessAmount = entrust.BusinessAmount,
+                BusinessPrice = entrust.BusinessPrice,
+                BusinessBalance = entrust.BusinessBalance,
+                EntrustTime = entrust.EntrustTime,
+                EntrustDate = entrust.InitDate,
+                CancleInfo = entrust.CancleInfo
+            };
+        }
+
+        public List<FutureEntrustQueryResponse> QueryFutureEntrust(string account)
+        {
+            var reply = Wait(() => FutuUser.Api.QueryEntrust(new FutuQryEntrustRequest(FutuUser)));
+            return reply.HasError ? new List<FutureEntrustQueryResponse>() : reply.Result.Select(ToFutureEntrustQuery).ToList();
+        }
+
+        public FutureEntrustQueryResponse QueryFutureEntrustByEntrustNo(FutureQryEntrustRequest query)
+        {
+            return QueryFutureEntrust(null).FirstOrDefault(e => e.EntrustNo == query.EntrustNo) ?? new FutureEntrustQueryResponse();
+        }
+        #endregion
+
+        #region 此版本交易接口没有的调用
+        public List<ContractCodeQueryResponse> QueryAllContractCode() { throw new NotSupportedException(); }
+        public List<ContractCodeQueryResponse> QueryContractCode() { throw new NotSupportedException(); }
+        public List<ContractTypeQueryResponse> QueryIndexType() { throw new NotSupportedException(); }
+        public List<ContractCodeQueryResponse> QueryCommodityFuturesContract() { throw new NotSupportedException(); }
+        public FutureQryBalanceResponse QueryFutureBalance(string account) { throw new NotSupportedException(); }
+        public List<FutureHoldInfoQueryResponse> QueryFutureHold(string account) { throw new NotSupportedException(); }
+        public FutureEntrustResponse FutureEntrust(FutureEntrustRequest entrust) { throw new NotSupportedException(); }
+        public FutureWithdrawResponse FutureWithdrawEntrust(FutureWithdrawRequset withdraw) { throw new NotSupportedException(); }
+        public OptionAssetItem QueryOptionAsset(string account) { throw new NotSupportedException(); }
+        public List<OptionHoldItem> QueryOptionHolds(string account) { throw new NotSupportedException(); }
+        public List<OptionEntrustItem> QueryOptionEntrusts(string account) { throw new NotSupportedException(); }
+        public StockOptionEntrustResponse StockOptionEntrust(StockOptionEntrustRequest entrust) { throw new NotSupportedException(); }
+        public StockOptionWithDrawResponse StockOptionWithdrawEntrust(StockOptionWithdrawRequest withdraw) { throw new NotSupportedException(); }
+        public StockCoveredLockResponse StockCoveredLock(StockCoveredLockRequest cover) { throw new NotSupportedException(); }
+        public StockCoveredAvalibleAmountQueryResponse StockCoveredAvalibleAmountQuery(StockCoveredAvalibleAmountQueryRequest query) { throw new NotSupportedException(); }
+        public OptionEnableAmountResponse OptionEnableAmountQuery(OptionEnableAmountRequest query) { throw new NotSupportedException(); }
+        #endregion
+
+        #region 期权
+        public List<OptionExeassignResponse> QueryOptionExeassigns(string account)
+        {
+            var list = new List<OptionExeassignResponse>();
+            var are = new AutoResetEvent(false);
+            Task.Run(() => QueryOptionExeassignRequest(list, are));
+            are.WaitOne();
+            return list;
+        }
+
+        public StockOptionEntrustResponse QueryOptioneEntrustByEntrustNo(int entrustNo)
+        {
+            var response = new StockOptionEntrustResponse();
+            var are = new AutoResetEvent(false);
+            Task.Run(() => GetEntrustStatusResponse(entrustNo, response, are));
+            are.WaitOne();
+            return response;
+        }
+        #endregion
+    }
+}
