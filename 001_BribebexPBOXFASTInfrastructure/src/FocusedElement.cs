@@ -285,5 +285,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ProdCode = 187,
         Price = 188,
         LimitPrice = 189,
+        WarningPricePreview = 190,
     }
 }

@@ -120,6 +120,5 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Customer,
         TorrebexCustomer,
         Client,
-        ACCOUNT_NODE,
     }
 }

@@ -9,6 +9,7 @@ namespace Bribebex.Core {
     /// </summary>
     public static class StringHelper {
         private static readonly Regex IPv4Regex = new Regex(@"^((25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)\.){3}(25[0-5]|2[0-4]\d|1\d\d|[1-9]?\d)$");
+        private static readonly Regex MacRegex = new Regex(@"^[0-9A-Fa-f]{2}([-:])([0-9A-Fa-f]{2}\1){4}[0-9A-Fa-f]{2}$");
         private static readonly Regex DomainRegex = new Regex(@"^(?=.{1,253}$)([A-Za-z0-9]([A-Za-z0-9-]{0,61}[A-Za-z0-9])?\.)+[A-Za-z]{2,63}$");
 
         /// <summary>
@@ -16,6 +17,13 @@ namespace Bribebex.Core {
         /// </summary>
         public static bool IsIP(this string text) {
             return text != null && IPv4Regex.IsMatch(text);
+        }
+
+        /// <summary>
+        /// True for a MAC address of six hex pairs split by '-' or ':', such as "00-1A-2B-3C-4D-5E".
+        /// </summary>
+        public static bool IsMAC(this string text) {
+            return text != null && MacRegex.IsMatch(text);
         }
 
         public static bool IsIPv6(this string text) {

@@ -62,4 +62,16 @@ namespace Bribebex.PTrade.Stock.Advance
             return "[DependencyController:" + key + "]";
         }
     }
+
+    /// <summary>
+    /// Stand-in for the hidden string table: nothing is decoded; DESPplDecode gives an opaque
+    /// token made from the cipher text, the same one each time.
+    /// </summary>
+    internal static class DESHelper
+    {
+        internal static string DESPplDecode(string cipherText)
+        {
+            return "[DESHelper:" + cipherText + "]";
+        }
+    }
 }

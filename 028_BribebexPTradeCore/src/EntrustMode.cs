@@ -59,6 +59,12 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 现金赎回
         /// </summary>
-        CashRedemption = 10
+        CashRedemption = 10,
+        BankPCE,
+        SE,
+        SR,
+        ExReapalePurchase,
+        PurchaseOrder,
+        EntrustCancel
     }
 }

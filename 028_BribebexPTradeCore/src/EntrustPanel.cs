@@ -22,6 +22,8 @@ namespace Bribebex.PTrade.Core
 {
     public abstract class EntrustPanel : Plugin, IEntrustPanel
     {
+        /// <summary>The margin-trading category of the system config (as 033 reads it).</summary>
+        public const string SYS_SEC_MARGIN = "MarginTrading";
         protected Timer enableAmountUpdateTimer;
         protected readonly object QuoteCodeLocker = new object();
         protected string AgreementId = string.Empty;//协议ID

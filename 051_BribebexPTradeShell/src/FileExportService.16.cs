@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.Shell
                     if (_swapUser != null)
                     {
                         csv.Configuration.RegisterClassMap<SwapPositionQryResponseMap>();
-                        var exportContractList = RCRq8SsnPD(_swapUser, Languages.Current.Client_Accoun_Position);
+                        var exportContractList = GetContracts(_swapUser, Languages.Current.Client_Accoun_Position);
                         foreach (var contractItem in exportContractList)
                         {
                             SwapPositionQryRequest request = new SwapPositionQryRequest(_swapUser) { ContractId = contractItem.ContractId };
@@ -367,7 +367,7 @@ namespace Bribebex.PTrade.Shell
                     {
                         csv.Configuration.RegisterClassMap<SwapFundQryResponseMap>();
                         //获取互换合约列表
-                        var exportContractList = RCRq8SsnPD(_swapUser, Languages.Current.Client_Accoun_Capital);
+                        var exportContractList = GetContracts(_swapUser, Languages.Current.Client_Accoun_Capital);
                         foreach (var contractItem in exportContractList)
                         {
                             //查询互换合约账户资金

@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Shell
 
             // Logging the contract count before the loop shows how many contracts were candidates,
             // before any are skipped by the split check.
-            var contractList = GetContractList(this._swapUser, "查询成交回报-合约");
+            var contractList = GetContracts(this._swapUser, "查询成交回报-合约");
             if (IsLogEnabled())
                 LogHelper.LogInfo("查询轧差成交回报请求-合约", $"合约{contractList.Count}");
 

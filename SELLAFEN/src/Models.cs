@@ -1060,7 +1060,7 @@ namespace SELLAFEN
 
         public int EntrustAmount { get; set; }
 
-        public string LockDirection { get; set; }
+        public char LockDirection { get; set; }
 
         public string ContractCode { get; set; }
 
@@ -1090,7 +1090,7 @@ namespace SELLAFEN
 
         public string StockCode { get; set; }
 
-        public string LockDirection { get; set; }
+        public char LockDirection { get; set; }
 
         public string ContractCode { get; set; }
 

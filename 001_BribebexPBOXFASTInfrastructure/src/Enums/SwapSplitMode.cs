@@ -11,6 +11,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Enums
         [System.ComponentModel.Description("盘后拆单")]
         AfterTradeTime,
         [System.ComponentModel.Description("盘中拆单")]
-        InTradeTime
+        InTradeTime,
+        [System.ComponentModel.Description("按手拆单")]
+        Lot
     }
 }

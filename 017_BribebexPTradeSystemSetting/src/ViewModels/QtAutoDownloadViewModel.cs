@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             string downloadTime = "15:30:00";
 
             //读取自动下载参数
-            var autoDownloadPram = DataHelper.LoadUserJsonData<QuantizationAutoDownloadPram>($"{ConfigHelper.QuantzationConfigDir}{SecuUser.FundAccount}/AutoDownload.pram");
+            var autoDownloadPram = DataHelper.LoadUserJsonData<QuantizationAutoDownloadPram>($@"Data\{SecuUser.FundAccount}\QtDownload\AutoDownload/AutoDownloadPram.json");
             if (autoDownloadPram != null)
             {
                 isEnableDownload = autoDownloadPram.IsEnableDownload;
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 IsEnableDownload = IsEnableDownload,
                 AutoDownloadTime = DownloadTime.ToString("HH:mm:ss"),
             };
-            DataHelper.SaveUserJsonData<QuantizationAutoDownloadPram>($"{ConfigHelper.QuantzationConfigDir}{SecuUser.FundAccount}/AutoDownload.pram", uploadPram);
+            DataHelper.SaveUserJsonData<QuantizationAutoDownloadPram>($@"Data\{SecuUser.FundAccount}\QtDownload\AutoDownload/AutoDownloadPram.json", uploadPram);
 
             EventAggregator.GetEvent<PubSubEvent<ConfigChangedMessage>>().Publish(new ConfigChangedMessage
             {

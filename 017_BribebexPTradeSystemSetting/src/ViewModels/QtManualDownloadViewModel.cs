@@ -66,8 +66,8 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Only the idle, failed and succeeded steps count as finished; any other step means a
             // download is in progress and saving is refused.
-            if (DownloadService.QtDownloadStep == QtDownloadStep.NotStart || DownloadService.QtDownloadStep == QtDownloadStep.DownloadFail ||
-                        DownloadService.QtDownloadStep == QtDownloadStep.DownloadSucceed)
+            if (DownloadService.QtDownloadStep == QtDownloadStep.None || DownloadService.QtDownloadStep == QtDownloadStep.Cancel ||
+                        DownloadService.QtDownloadStep == QtDownloadStep.Complete)
             {
                 return true;
             }
@@ -81,8 +81,8 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Same finished-step rule as Validate, so the panel cannot close while a download is
             // running.
-            if (DownloadService.QtDownloadStep == QtDownloadStep.NotStart || DownloadService.QtDownloadStep == QtDownloadStep.DownloadFail ||
-                        DownloadService.QtDownloadStep == QtDownloadStep.DownloadSucceed)
+            if (DownloadService.QtDownloadStep == QtDownloadStep.None || DownloadService.QtDownloadStep == QtDownloadStep.Cancel ||
+                        DownloadService.QtDownloadStep == QtDownloadStep.Complete)
             {
                 return true;
             }
@@ -127,10 +127,10 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             {
                 return new DelegateCommand(() =>
                            {
-                               // Stopping is signalled only by setting the step to DownloadFail;
+                               // Stopping is signalled only by setting the step to Cancel;
                                // the running download reads this step between stages and returns
                                // early.
-                               DownloadService.QtDownloadStep = QtDownloadStep.DownloadFail;
+                               DownloadService.QtDownloadStep = QtDownloadStep.Cancel;
                            });
             }
 		}
@@ -186,9 +186,9 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 return;
 
             DownloadService.LogPlugin.Clear();          
-            // The step is set back to NotStart before the run so a DownloadFail left over from an
+            // The step is set back to None before the run so a Cancel left over from an
             // earlier stop does not end the new run at its first check.
-            DownloadService.QtDownloadStep = QtDownloadStep.NotStart;
+            DownloadService.QtDownloadStep = QtDownloadStep.None;
 
             // The download runs on a thread-pool task so the UI stays responsive while progress is
             // reported.
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 // OnQuoteDownload may have been stopped via EndDownloadCommand or failed; the
                 // later base and trend steps are skipped in that case so a stopped run does not
                 // continue.
-                if (DownloadService.QtDownloadStep == QtDownloadStep.DownloadFail)
+                if (DownloadService.QtDownloadStep == QtDownloadStep.Cancel)
                 {
                     return;
                 }
@@ -210,8 +210,8 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 await DownloadService.OnBaseDownload();
 
                 // Same check after the base data step, so the trend step only runs when both
-                // earlier steps have not ended in DownloadFail.
-                if (DownloadService.QtDownloadStep == QtDownloadStep.DownloadFail)
+                // earlier steps have not ended in Cancel.
+                if (DownloadService.QtDownloadStep == QtDownloadStep.Cancel)
                 {
                     return;
                 }
@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 // The service takes dates as yyyyMMdd integers, so 2023-01-01 becomes 20230101.
                 await DownloadService.OnTrendDownload(int.Parse(beginDate.ToString("yyyyMMdd")), int.Parse(endDate.ToString("yyyyMMdd")));
 
-                DownloadService.QtDownloadStep = QtDownloadStep.DownloadSucceed;
+                DownloadService.QtDownloadStep = QtDownloadStep.Complete;
 
             });
         }
@@ -245,13 +245,13 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 return;
             }
             DownloadService.LogPlugin.Clear();
-            DownloadService.QtDownloadStep = QtDownloadStep.NotStart;
+            DownloadService.QtDownloadStep = QtDownloadStep.None;
 
             await Task.Run(async () =>
             {
                 await DownloadService.OnFinanceDownload(int.Parse(BeginDate.ToString("yyyyMMdd")), int.Parse(EndDate.ToString("yyyyMMdd")));
 
-                DownloadService.QtDownloadStep = QtDownloadStep.DownloadSucceed;
+                DownloadService.QtDownloadStep = QtDownloadStep.Complete;
             });
         }
         /// <summary>
@@ -261,12 +261,12 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 		{
             // A reset is only done when no download is running, so switching the data type
             // mid-download keeps the current progress and log.
-            if (DownloadService.QtDownloadStep == QtDownloadStep.NotStart || DownloadService.QtDownloadStep == QtDownloadStep.DownloadFail ||
-                        DownloadService.QtDownloadStep == QtDownloadStep.DownloadSucceed)
+            if (DownloadService.QtDownloadStep == QtDownloadStep.None || DownloadService.QtDownloadStep == QtDownloadStep.Cancel ||
+                        DownloadService.QtDownloadStep == QtDownloadStep.Complete)
 			{
                 DownloadService.DownloadProgress = 0;
                 DownloadService.LogPlugin.Clear();    
-                DownloadService.QtDownloadStep = QtDownloadStep.NotStart;
+                DownloadService.QtDownloadStep = QtDownloadStep.None;
 			}
 		}
 

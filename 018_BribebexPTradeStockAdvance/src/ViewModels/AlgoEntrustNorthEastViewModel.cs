@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
         public AlgoEntrustNorthEastViewModel()
         {
-            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>(ViewPagePlugins.StockQuotation);
+            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("StockMarketViewModel");
         }
 
         #region 属性
@@ -555,7 +555,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void OnStockMarketMessage(StockMarketMessage message)
         {
-            if (message.EventType == StockMarketEventType.DoubleClick)
+            if (message.EventType == StockMarketEventType.SelectPrice)
             {
                 // Double-clicking a market row takes its price; a missing price becomes 0.
                 EntrustPrice = message.Price ?? 0;
@@ -652,7 +652,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         price = 1;
                 }
 
-                EnableBuyAmount = Utility.Round(balance / price);
+                EnableBuyAmount = Utility.Round(balance / price, 1);
             }
             catch { EnableBuyAmount = 0; }
         }
@@ -708,8 +708,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Credit accounts ('7') and ordinary accounts send the order through different API
             // objects.
             return user.AssetProp == '7'
-                ? await ((CreUser)user).Api.SchemeOrder(req)
-                : await ((SecuUser)user).Api.SchemeOrder(req);
+                ? await ((PTradeApi)((CreUser)user).Api).SchemeOrder(req)
+                : await ((PTradeApi)((SecuUser)user).Api).SchemeOrder(req);
         }
 
         private bool MatchCrePosition(PositionQryResponse posi) => posi.StockCode == StockCode && posi.ExchangeType == ExchangeType;

@@ -13,7 +13,6 @@ using Bribebex.PTrade.Stock.Advance.Models;
 using Bribebex.PTrade.Stock.Advance.Views;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using static Bribebex.TradeApi.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

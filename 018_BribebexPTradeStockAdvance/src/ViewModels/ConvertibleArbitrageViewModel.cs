@@ -311,7 +311,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     else
                     {
 
-                        if (SettingService.Read<bool>(Constant.CTL_TRADE_ENTRUST_CONFIRM))
+                        if (SettingService.Read<bool>(Constant.IS_ENTRUST_CONFIRM))
                         {
                             var entrustInfo = new TradeConfirmInfo()
                             {
@@ -386,7 +386,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void LoadPlugins()
         {
             QueryEntrustView = IoC.Get<IQueryPlugin>("PTrade.Stock.Advance.QueryEntrustView");
-            QuotationPanel = IoC.Get<IPlugin>(Constant.PLUGIN_KEY_QUOTATION_PANEL) as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("StockMarketViewModel") as IQuotationPanel;
         }
 
         private void LoadGridIndex()

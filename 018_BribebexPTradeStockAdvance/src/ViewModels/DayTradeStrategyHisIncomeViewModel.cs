@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var reply = await QuerySchemeHisTotalInfo(request);
             if (reply.HasError)
             {
-                Bribebex.WPF.Core.MessageBox.Error(reply.ErrorInfo, StockAdvanceStrings.PRINTER);
+                Bribebex.WPF.Core.MessageBox.Error(reply.ErrorInfo, Properties.Resources.Prompt);
             }
             else
             {

@@ -13,9 +13,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using DevExpress.Xpf.Grid;
-using NotificationWay = Bribebex.PBOXFAST.Infrastructure.NotificationWay;
 using MessageBox = Bribebex.WPF.Core.MessageBox;
-using IApplicationType = Bribebex.PBOXFAST.Infrastructure.IApplicationType;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

@@ -9,8 +9,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
 using D = System.Diagnostics.Debug;
-using PB = Bribebex.PBOXFAST.Infrastructure.PBHelper;
-using Cmd = Bribebex.PBOXFAST.Infrastructure.QuoteData;
 using QUABERIX.Core;
 
 

@@ -138,8 +138,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.updateLock = new object();
             this.updateSnapshots = new BlockingCollection<QuoteSnapshot>();
             // Read once per dialog; a terminal setting changed while open is not picked up.
-            this.IsSupportSecuEntrustSplit = TradeHelper.GetTerminalConfig((int)TerminalConfigEnum.SupportSecuEntrustSplit);
-            this.IsSupportCrdtEntrustSplit = TradeHelper.GetTerminalConfig((int)TerminalConfigEnum.SupportCreditEntrustSplit);
+            this.IsSupportSecuEntrustSplit = TradeHelper.GetTerminalConfig(1002);
+            this.IsSupportCrdtEntrustSplit = TradeHelper.GetTerminalConfig(1003);
             this.InitSweepTypeList();
             this.InitHandicapInfos();
         }

@@ -76,7 +76,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<List<MulAccountInfo>>(() => this.AccountInfos, value, null);
+                base.SetValue<List<MulAccountInfo>>(() => this.AccountInfos, value);
             }
         }
 
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IPlugin>(() => this.MulAccountQueryMarginAsset, value, null);
+                base.SetValue<IPlugin>(() => this.MulAccountQueryMarginAsset, value);
             }
         }
 
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>(() => this.QueryCapital, value, null);
+                base.SetValue<IQueryPlugin>(() => this.QueryCapital, value);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>(() => this.QueryCapitalFlow, value, null);
+                base.SetValue<IQueryPlugin>(() => this.QueryCapitalFlow, value);
             }
         }
 
@@ -132,7 +132,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<ObservableCollection<IPlugin>>(() => this.Plugins, value, null);
+                base.SetValue<ObservableCollection<IPlugin>>(() => this.Plugins, value);
             }
         }
 
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>(() => this.QueryPosition, value, null);
+                base.SetValue<IQueryPlugin>(() => this.QueryPosition, value);
             }
         }
 
@@ -163,7 +163,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                base.SetValue<IQueryPlugin>(() => this.Plugin, value, null);
+                base.SetValue<IQueryPlugin>(() => this.Plugin, value);
             }
         }
 

@@ -15,7 +15,6 @@ using Bribebex.PTrade.Stock.Advance.Models.ETFTrend;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using static Bribebex.PTrade.Core.Utility;
-using static Bribebex.PTrade.Stock.Advance.Component.Defines;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

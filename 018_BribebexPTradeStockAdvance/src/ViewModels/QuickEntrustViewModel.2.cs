@@ -20,7 +20,6 @@ using TORREBEX.WPF.Core;
 using System.Reflection;
 using Bribebex.TradeApi;
 using Bribebex.PTrade.Algorithm;
-using static Bribebex.PTrade.Core.CalTool;
 using TORREBEX.Plus;
 using TORREBEX.Communication;
 

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System;
 using System.ComponentModel.Composition;
 using TORREBEX.Log;

@@ -9,6 +9,7 @@ using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
+using Bribebex.PTrade.Stock.Advance.Properties;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {

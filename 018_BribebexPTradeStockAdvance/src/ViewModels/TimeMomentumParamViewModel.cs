@@ -197,19 +197,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Handicaps = new ObservableCollection<Object>()
             {
                 new { Handicap=default(Handicap) , HandicapDesc=""},
-        new { Handicap= Handicap.最新价,HandicapDesc=EnumHelper.GetDescription(Handicap.最新价) },
-        new { Handicap= Handicap.买价1,HandicapDesc=EnumHelper.GetDescription(Handicap.买价1) },
-        new { Handicap= Handicap.买价2,HandicapDesc=EnumHelper.GetDescription(Handicap.买价2) }, 
-        new { Handicap= Handicap.买价3,HandicapDesc=EnumHelper.GetDescription(Handicap.买价3) }, 
-        new { Handicap= Handicap.买价4,HandicapDesc=EnumHelper.GetDescription(Handicap.买价4) }, 
-        new { Handicap= Handicap.买价5,HandicapDesc=EnumHelper.GetDescription(Handicap.买价5) }, 
-        new { Handicap= Handicap.卖价1,HandicapDesc=EnumHelper.GetDescription(Handicap.卖价1) },
-        new { Handicap= Handicap.卖价2,HandicapDesc=EnumHelper.GetDescription(Handicap.卖价2) }, 
-        new { Handicap= Handicap.卖价3,HandicapDesc=EnumHelper.GetDescription(Handicap.卖价3) }, 
-        new { Handicap= Handicap.卖价4,HandicapDesc=EnumHelper.GetDescription(Handicap.卖价4) },
-        new { Handicap= Handicap.卖价5,HandicapDesc=EnumHelper.GetDescription(Handicap.卖价5) }, 
-        new { Handicap= Handicap.涨停价,HandicapDesc=EnumHelper.GetDescription(Handicap.涨停价) },
-        new { Handicap= Handicap.跌停价,HandicapDesc=EnumHelper.GetDescription(Handicap.跌停价) },
+        new { Handicap= Handicap.LastPrice,HandicapDesc=EnumHelper.GetDescription(Handicap.LastPrice) },
+        new { Handicap= Handicap.BidPrice1,HandicapDesc=EnumHelper.GetDescription(Handicap.BidPrice1) },
+        new { Handicap= Handicap.BidPrice2,HandicapDesc=EnumHelper.GetDescription(Handicap.BidPrice2) }, 
+        new { Handicap= Handicap.BidPrice3,HandicapDesc=EnumHelper.GetDescription(Handicap.BidPrice3) }, 
+        new { Handicap= Handicap.BidPrice4,HandicapDesc=EnumHelper.GetDescription(Handicap.BidPrice4) }, 
+        new { Handicap= Handicap.BidPrice5,HandicapDesc=EnumHelper.GetDescription(Handicap.BidPrice5) }, 
+        new { Handicap= Handicap.OfferPrice1,HandicapDesc=EnumHelper.GetDescription(Handicap.OfferPrice1) },
+        new { Handicap= Handicap.OfferPrice2,HandicapDesc=EnumHelper.GetDescription(Handicap.OfferPrice2) }, 
+        new { Handicap= Handicap.OfferPrice3,HandicapDesc=EnumHelper.GetDescription(Handicap.OfferPrice3) }, 
+        new { Handicap= Handicap.OfferPrice4,HandicapDesc=EnumHelper.GetDescription(Handicap.OfferPrice4) },
+        new { Handicap= Handicap.OfferPrice5,HandicapDesc=EnumHelper.GetDescription(Handicap.OfferPrice5) }, 
+        new { Handicap= Handicap.UpPrice,HandicapDesc=EnumHelper.GetDescription(Handicap.UpPrice) },
+        new { Handicap= Handicap.DownPrice,HandicapDesc=EnumHelper.GetDescription(Handicap.DownPrice) },
             };
         }
 

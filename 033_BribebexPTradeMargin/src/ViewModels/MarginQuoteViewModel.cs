@@ -29,8 +29,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
             this.EntrustPanel = new MarginQuoteAdjustViewModel();
             // The quota panel is added after the market query group so that it appears alongside
             // the market data.
-            this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>(ViewModels.MarginStandardMarketQuery);
-            var panel = (IQueryPlugin)IoC.Get<IPlugin>(ViewModels.MarginQuota);
+            this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
+            var panel = (IQueryPlugin)IoC.Get<IPlugin>("MarginQuoteAdjustQryViewModel");
             panel.Title = "额度";
             this.QueryGroupPanel.Panels.Add(panel);
         }

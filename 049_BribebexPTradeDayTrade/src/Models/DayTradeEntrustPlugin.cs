@@ -82,7 +82,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.NeedClearInput);
+                return SettingService.Read<bool>("SystemSetting/IsClearStockInfo");
             }
         }
 
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.NeedClearCode);
+                return SettingService.Read<bool>("SystemSetting/IsClearStockCode");
             }
         }
 
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.NeedAddOptional);
+                return SettingService.Read<bool>("SystemSetting/IsAddOptionalStock");
             }
         }
 
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.NeedConfirmEntrustNew);
+                return SettingService.Read<bool>("SystemSetting/IsEntrustConfirm");
             }
         }
 
@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.DayTrade.Models
             get
             {
                 // This reads the same setting key as NeedAddOptional.
-                return SettingService.Read<bool>(SettingKey.NeedAddOptional);
+                return SettingService.Read<bool>("SystemSetting/IsAddOptionalStock");
             }
         }
 
@@ -123,14 +123,14 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.NeedConfirmDayTradeWithdraw);
+                return SettingService.Read<bool>("NeedConfirmWithdraw");
             }
         }
         protected virtual bool NeedNotifyWithdrawSuccess
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.NeedNotifyWithdrawSuccess);
+                return SettingService.Read<bool>("NeedNotifyWithdrawSuccess");
             }
         }
 
@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>(SettingKey.EntrustSuccessSoundFile);
+                return SettingService.Read<string>("StockSoundSetting_EntrustSuccessPath");
             }
         }
 
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>(SettingKey.EntrustFailedSoundFile);
+                return SettingService.Read<string>("StockSoundSetting_EntrustFailPath");
             }
         }
 
@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>(SettingKey.WithdrawSuccessSoundFile);
+                return SettingService.Read<string>("StockSoundSetting_CancelOrderSuccessPath");
             }
         }
 
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>(SettingKey.WithdrawFailedSoundFile);
+                return SettingService.Read<string>("StockSoundSetting_CancelOrderFailPath");
             }
         }
 
@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<int>(SettingKey.DefaultAmount);
+                return SettingService.Read<int>(Constant.DAYTRADE_DEFAULT_AMOUNT);
             }
         }
 
@@ -178,7 +178,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.IsFillWithPosition);
+                return SettingService.Read<bool>(Constant.IS_FILL_WITH_POSITION);
             }
         }
 
@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.DayTradeMarketRelation);
+                return SettingService.Read<bool>(Constant.DAYTRADE_MARKET_RELATION);
             }
         }
 
@@ -194,7 +194,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>(SettingKey.DayTradeDelayWithdraw);
+                return SettingService.Read<bool>(Constant.DAYTRADE_DELAY_WITHDRAW);
             }
         }
 
@@ -820,13 +820,13 @@ namespace Bribebex.PTrade.DayTrade.Models
         protected virtual void OnWarningPricePreviewKeyDown(KeyEventArgs args)
         {
             string shortcut = ShortcutHelper.GetShortcut(args);
-            if (shortcut == ShortcutKey.RefreshShortcut)
+            if (shortcut == "Enter")
             {
                 IsShowWarning = false;
                 FocusedTo(FocusedElement.StockCode);
                 args.Handled = true;
             }
-            else if (shortcut == ShortcutKey.FocusToPrevShortcut || shortcut == ShortcutKey.FocusToNextShortcut)
+            else if (shortcut == ShortcutService.ShortcutRead("PrevInput")?.Value || shortcut == ShortcutService.ShortcutRead("NextInput")?.Value)
             {
                 args.Handled = true;
             }
@@ -910,7 +910,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             var result = false;
 
-            if (shortcut.Type == ShortcutType.StockCode)
+            if (shortcut.Type == "StockCodeShortcuts")
             {
                 if (shortcut is StockCodeShortcut scs)
                 {
@@ -918,7 +918,7 @@ namespace Bribebex.PTrade.DayTrade.Models
                     result = true;
                 }
             }
-            else if (shortcut.Type == ShortcutType.FastEntrust)
+            else if (shortcut.Type == "FastEntrustShortcuts")
             {
                 if (shortcut is FastEntrustShortcut scs)
                 {
@@ -932,49 +932,49 @@ namespace Bribebex.PTrade.DayTrade.Models
             {
                 switch (shortcut.Key)
                 {
-                    case ShortcutKey.BoxFocusPrev:
+                    case "PrevInput":
                         //聚焦上一个
                         MoveFocusHelper.MovePrevFocus(shortcut.Source);
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxFocusNext:
+                    case "NextInput":
                         //聚焦下一个
                         MoveFocusHelper.MoveNextFocus(shortcut.Source);
                         result = true;
                         break;
                     
-                    case ShortcutKey.BoxWithdraw:
+                    case "WithdrawChecked":
                         //撤销选中
                         OnWithdrawChecked();
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxWithdrawBuy:
+                    case "WithdrawBuy":
                         //撤买
                         OnWithdrawBuy();
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxWithdrawSell:
+                    case "WithdrawSell":
                         //撤卖
                         OnWithdrawSell();
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxWithdrawLast:
+                    case "WithdrawLast":
                         //撤上
                         OnWithdrawLast();
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxWithdrawAll:
+                    case "WithdrawAll":
                         //全撤
                         OnWithdrawAll();
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxFocusStockCode:
+                    case "FocusCode":
                         //聚焦代码
                         FocusedTo(FocusedElement.StockCode);
                         result = true;
@@ -992,18 +992,18 @@ namespace Bribebex.PTrade.DayTrade.Models
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxRefreshUsableAmount:
+                    case "Refresh":
                         //刷新可用
                         OnRefresh();
                         result = true;
                         break;
 
-                    case ShortcutKey.BoxExpand:
+                    case "ExpandShortcut":
                         //收放
                         IsExpanded = !IsExpanded;
                         result = true;
                         break;
-                    case ShortcutKey.BoxBuy:
+                    case "EntrustBuyShortcut":
 
                         // The buy and sell hotkeys act only in keyboard mode; otherwise they fall
                         // through unhandled.
@@ -1013,7 +1013,7 @@ namespace Bribebex.PTrade.DayTrade.Models
                         OnEntrust('1');
                         result = true;
                         break;
-                    case ShortcutKey.BoxSell:
+                    case "EntrustSellShortcut":
                         if (!IsKeyBoard)
                             break;
 
@@ -1030,7 +1030,7 @@ namespace Bribebex.PTrade.DayTrade.Models
 
             // A shortcut nothing handled whose value is the refresh key moves the focus on, so
             // Enter works as "next field".
-            if (!result && shortcut.Value == ShortcutKey.RefreshShortcut)
+            if (!result && shortcut.Value == "Enter")
             {
                 MoveFocusHelper.MoveNextFocus(shortcut.Source);
                 result = true;
@@ -1697,7 +1697,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         protected void AddOptional()
         {
             EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>()
-                .Publish(new OptionalStockMessage() { QuoteCode = QuoteCode, EventType = EventType.AddStock });
+                .Publish(new OptionalStockMessage() { QuoteCode = QuoteCode, EventType = EventType.Add });
         }
 
         /// <summary>

@@ -124,11 +124,12 @@ namespace Bribebex.PBOXFAST.Login.Models
         }
 
         /// <summary>
-        /// The connection group changed since the last connection.
+        /// The connection group changed since the last connection (groups are told apart by their
+        /// tag, as SettingService.ReadCurrentTradeGroup picks them).
         /// </summary>
         private bool IsContained(IT2DataHandler t2)
         {
-            return fNuI9LC5nl != SettingService.ReadCurrentTradeGroup();
+            return fNuI9LC5nl?.GetAttribute("标签") != SettingService.ReadCurrentTradeGroup().GetAttribute("标签");
         }
 
         /// <summary>
@@ -145,7 +146,6 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// </summary>
         private async Task QuantOfflineLogin(string operatorNo)
         {
-            Message = "量化离线登录...";
             var reply = await LoginHelper.QuantizationOfflineLogin(operatorNo, Password);
             if (reply.HasError)
             {
@@ -160,11 +160,13 @@ namespace Bribebex.PBOXFAST.Login.Models
             TryClose(null);
             Global.IsShellReady = true;
         }
+
         /// <summary>
         /// The panel's start (channel, last user, update check) runs once its window is open.
         /// </summary>
         public override void OnOpened()
         {
+            base.OnOpened();
             LoginTransaction();
         }
 

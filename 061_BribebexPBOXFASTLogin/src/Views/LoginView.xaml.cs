@@ -11,8 +11,16 @@ namespace Bribebex.PBOXFAST.Login.Views
         [MethodImpl(MethodImplOptions.NoInlining)]
         public LoginView()
         {
-            // The login window has no code-behind logic beyond building its XAML content.
             InitializeComponent();
+        }
+
+        // A PasswordBox does not bind its password, so the view hands it to the login model.
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (DataContext is Models.LoginPanel panel)
+            {
+                panel.Password = ((System.Windows.Controls.PasswordBox)sender).Password;
+            }
         }
     }
 }

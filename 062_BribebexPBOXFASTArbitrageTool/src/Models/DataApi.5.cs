@@ -30,9 +30,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                         item.OptionCode = entrust.OptionCode;
                         item.ContractCode = entrust.ContractCode;
                         item.StockCode = entrust.StockCode;
-                        item.EntrustBS = api.ParseEntrustBS(entrust.EntrustBS);
-                        item.EntrustOC = api.ParseEntrustOC(entrust.EntrustOC);
-                        item.CoveredFlag = api.ParseCoveredFlag(entrust.CoveredFlag);
+                        item.EntrustBS = api.UfxEntrustBSTranslate(entrust.EntrustBS);
+                        item.EntrustOC = api.GetFuturesDirection(entrust.EntrustOC);
+                        item.CoveredFlag = api.GetCoveredFlag(entrust.CoveredFlag);
                         item.OptionName = entrust.OptionName;
                         item.EntrustAmount = entrust.EntrustAmount;
                         item.EntrustPrice = entrust.EntrustPrice;
@@ -40,7 +40,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                         item.BusinessPrice = entrust.BusinessPrice;
                         item.BusinessBalance = entrust.BusinessBalance;
                         item.WithdrawAmount = entrust.WithdrawAmount;
-                        item.EntrustStatus = api.ParseEntrustStatus(entrust.EntrustStatus);
+                        item.EntrustStatus = api.GetEntrustState(entrust.EntrustStatus);
                         item.CancelInfo = entrust.CancelInfo;
                         item.EntrustTime = entrust.EntrustTime;
                         // Every row is stamped with the logged-in option fund account, not a value
@@ -72,13 +72,13 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 var request = new OptionEntrustRequest(api.OptionUser);
                 request.OptionCode = entrust.OptionCode;
                 request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(entrust.ExchangeType);
-                request.EntrustBS = api.ToApiEntrustBS(entrust.EntrustBS);
-                request.EntrustOC = api.ToApiEntrustOC(entrust.EntrustOC);
+                request.EntrustBS = api.StructToEntrustBSTranslate(entrust.EntrustBS);
+                request.EntrustOC = api.GetErlyDirection(entrust.EntrustOC);
                 request.EntrustPrice = entrust.EntrustPrice;
                 request.EntrustAmount = entrust.EntrustAmount;
                 request.EntrustProp = entrust.EntrustProp;
                 request.FundAccount = api.OptionUser.FundAccount;
-                request.CoveredFlag = api.ToApiCoveredFlag(entrust.CoveredFlag);
+                request.CoveredFlag = api.GetCoveredFlag(entrust.CoveredFlag);
                 // Orders go through OptionApiService, while cancels, covered locks and queries go
                 // through Api.
                 var reply = await api.OptionUser.OptionApiService.Entrust(request);
@@ -130,93 +130,6 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                     // The number of the cancelled order is kept beside the new number the cancel
                     // returns, so the screen can match the two.
                     response.EntrustNoOld = withdraw.EntrustNo;
-                }
-                are.Set();
-            }
-        }
-
-        /// <summary>
-        /// Holds one request to lock or unlock stock for covered positions, in the direction given
-        /// by LockDirection.
-        /// </summary>
-        private sealed class CoveredTransContext
-        {
-            public DataApi api;
-            public StockCoveredLockRequest cover;
-            public StockCoveredLockResponse response;
-            public AutoResetEvent are;
-
-            internal async Task RunAsync()
-            {
-                var request = new OptionCoveredTransRequest(api.OptionUser);
-                request.FundAccountOpt = api.OptionUser.FundAccount;
-                request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(cover.ExchangeType);
-                request.StockCode = cover.StockCode;
-                request.EntrustAmount = cover.EntrustAmount;
-                request.LockDirection = cover.LockDirection;
-                // The fund account is set only when a matching entry is found. Otherwise the
-                // request keeps its default, and a null account list is treated as no match.
-                var fundAccount = api.OptionUser.TradeData.OptionFundAccountInfos?.FirstOrDefault(SelectCoveredTransFundAccount);
-                if (fundAccount != null)
-                {
-                    request.FundAccount = fundAccount.FundAccount;
-                }
-                var reply = await api.OptionUser.Api.OptionCoveredTrans(request);
-                if (reply.HasError)
-                {
-                    response.HasError = true;
-                    response.ErrorInfo = reply.ErrorInfo;
-                }
-                else
-                {
-                    response.InitDate = reply.Response.InitDate;
-                    response.EntrustNo = int.Parse(reply.Response.EntrustNo);
-                    response.EntrustTime = reply.Response.EntrustTime;
-                }
-                are.Set();
-            }
-        }
-
-        private sealed class CoveredQueryContext
-        {
-            public DataApi api;
-            public StockCoveredAvalibleAmountQueryRequest query;
-            public StockCoveredAvalibleAmountQueryResponse response;
-            public AutoResetEvent are;
-
-            internal async Task RunAsync()
-            {
-                var request = new OptionQryCoveredRequest(api.OptionUser);
-                request.FundAccountOpt = api.OptionUser.FundAccount;
-                request.ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(query.ExchangeType);
-                request.StockCode = query.StockCode;
-                request.LockDirection = query.LockDirection;
-                // Same fund account rule as the covered lock: no match leaves the request's
-                // default.
-                var fundAccount = api.OptionUser.TradeData.OptionFundAccountInfos?.FirstOrDefault(SelectCoveredQueryFundAccount);
-                if (fundAccount != null)
-                {
-                    request.FundAccount = fundAccount.FundAccount;
-                }
-                // This must come after ExchangeType is set above, because the stock account is
-                // matched on the converted exchange type, not the screen's market code.
-                var stockAccount = api.OptionUser.TradeData.OptionStockAccountInfos?.FirstOrDefault(x => x.ExchangeType == request.ExchangeType);
-                if (stockAccount != null)
-                {
-                    request.OptionAccount = stockAccount.StockAccount;
-                }
-                var reply = await api.OptionUser.Api.QueryCovered(request);
-                // On error the response is not flagged. HasError and ErrorInfo stay unset and the
-                // fields stay at their defaults, yet the event is still set.
-                if (!reply.HasError)
-                {
-                    // The screen's own market code is echoed back instead of converting the
-                    // reply's exchange type.
-                    response.ExchangeType = query.ExchangeType;
-                    response.StockType = reply.Response.StockType.ToString();
-                    response.StockCode = reply.Response.StockCode;
-                    response.StockName = reply.Response.StockName;
-                    response.EnableAmount = reply.Response.EnableAmount;
                 }
                 are.Set();
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using SELLAFEN;
-using Bribebex.Core.Extensions;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 
@@ -31,14 +30,14 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                             CostPrice = iter.CostPrice,
                             StockCode = iter.StockCode,
                             StockName = iter.StockName,
-                            EntrustBS = owner.ChangeEntrustBs(iter.EntrustBS),
+                            EntrustBS = owner.UfxEntrustBSTranslate(iter.EntrustBS),
                             EntrustPrice = iter.EntrustPrice,
                             EntrustAmount = iter.EntrustAmount,
                             BusinessAmount = iter.BusinessAmount,
                             BusinessPrice = iter.BusinessPrice,
                             BusinessBalance = iter.BusinessBalance,
                             ReportTime = iter.ReportTime,
-                            EntrustStatus = owner.ChangeEntrustStatus(iter.EntrustStatus),
+                            EntrustStatus = owner.GetEntrustState(iter.EntrustStatus),
                             EntrustTime = iter.EntrustTime,
                             EntrustDate = iter.EntrustDate,
                             CancelInfo = iter.CancelInfo
@@ -79,7 +78,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                         list.Add(new StockHistEntrustQueryResponse()
                         {
                             InitDate = iter.InitDate,
-                            EntrustBS = owner.ChangeEntrustBs(iter.EntrustBS),
+                            EntrustBS = owner.UfxEntrustBSTranslate(iter.EntrustBS),
                             StockCode = iter.StockCode,
                             StockName = iter.StockName,
                             BusinessPrice = iter.BusinessPrice,
@@ -134,7 +133,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                             EntrustNo = iter.EntrustNo,
                             StockCode = iter.StockCode,
                             StockName = iter.StockName,
-                            EntrustBS = owner.ChangeEntrustBs(iter.EntrustBS),
+                            EntrustBS = owner.UfxEntrustBSTranslate(iter.EntrustBS),
                             EntrustPrice = iter.EntrustPrice,
                             EntrustAmount = iter.EntrustAmount,
                             BusinessAmount = iter.BusinessAmount,
@@ -142,7 +141,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                             BusinessBalance = iter.BusinessBalance,
                             ReportTime = iter.ReportTime,
                             AccountID = owner.SecuUser.FundAccount,
-                            EntrustStatus = owner.ChangeEntrustStatus(iter.EntrustStatus),
+                            EntrustStatus = owner.GetEntrustState(iter.EntrustStatus),
                             EntrustTime = iter.EntrustTime,
                             EntrustDate = iter.EntrustDate,
                             CancelInfo = iter.CancelInfo,
@@ -214,7 +213,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 {
                     StockCode = entrust.StockCode,
                     StockName = entrust.StockName,
-                    EntrustBs = owner.ChangeEntrustBs(entrust.EntrustBS),
+                    EntrustBs = owner.StructToEntrustBSTranslate(entrust.EntrustBS),
                     EntrustPrice = entrust.EntrustPrice,
                     EntrustAmount = entrust.EntrustAmount,
                     BatchNo = entrust.BatchNo,
@@ -245,61 +244,6 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                     response.BatchNo = entrust.BatchNo;
                     response.StockCode = entrust.StockCode;
                     response.EntrustBS = entrust.EntrustBS;
-                }
-
-                are.Set();
-            }
-        }
-
-        /// <summary>
-        /// Sends several orders in one market batch call and adds one response per order to the
-        /// shared response.
-        /// </summary>
-        private sealed class BatchEntrustClosure
-        {
-            public DataApi owner;
-            public List<EntrustRequest> requests;
-            public List<StockEntrustRequest> entrusts;
-            public int batchNo;
-            public ComStockEntrustResponse response;
-            public AutoResetEvent are;
-
-            internal async Task EntrustAsync()
-            {
-                // The batch number and item count are sent as strings; the count always equals the
-                // number of items in this request.
-                var request = new MarketBatchEntrustRequest(owner.SecuUser)
-                {
-                    Items = requests,
-                    MarketExpBatch = batchNo.ToString(),
-                    MarketExpCount = requests.Count.ToString()
-                };
-
-                var reply = await owner.SecuUser.Api.MarketBatchEntrust(request);
-                if (reply.HasError)
-                {
-                    response.HasError = true;
-                    response.ErrorInfo = reply.ErrorInfo;
-                }
-                else
-                {
-                    // Pairs broker reply i with requests[i] and entrusts[i] by position, so the
-                    // broker's Responses list must follow the request order and hold at least
-                    // requests.Count entries, or indexing throws before the event is set.
-                    for (int i = 0; i < requests.Count; i++)
-                    {
-                        response.Responses.Add(new StockEntrustResponse()
-                        {
-                            HasError = reply.Response.Responses[i].ErrorNo != 0,
-                            ErrorInfo = reply.Response.Responses[i].ErrorInfo,
-                            EntrustTime = reply.Response.Responses[i].EntrustTime,
-                            EntrustNo = reply.Response.Responses[i].EntrustNo,
-                            EntrustDate = int.Parse(DateTime.Now.ToString("yyyyMMdd")),
-                            BatchNo = entrusts?[i].BatchNo,
-                            StockCode = requests?[i].StockCode,
-                            EntrustBS = entrusts?[i].EntrustBS,
-                        });
-                    }
                 }
 
                 are.Set();

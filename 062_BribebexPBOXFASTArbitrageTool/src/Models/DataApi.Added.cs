@@ -24,6 +24,20 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         private SecuUser bMWPIg6qU;
         private OptionEntrustReturnEventHandler IEKE4TnhF;
 
+        private sealed partial class EntrustQueryClosure
+        {
+            public DataApi owner;
+            public List<StockEntrustQueryResponse> list;
+            public AutoResetEvent are;
+        }
+
+        private sealed partial class OptionEntrustQueryContext
+        {
+            public DataApi api;
+            public List<OptionEntrustItem> list;
+            public AutoResetEvent are;
+        }
+
         private sealed partial class an
         {
             public DataApi ef;
@@ -77,107 +91,36 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         }
 
         #region 股票
-        private StockEntrustQueryResponse ToStockEntrustQuery(EntrustQryResponse entrust)
-        {
-            return new StockEntrustQueryResponse()
-            {
-                AccountID = SecuUser.FundAccount,
-                BatchNo = entrust.BatchNo,
-                EntrustNo = entrust.EntrustNo,
-                StockCode = entrust.StockCode,
-                StockName = entrust.StockName,
-                ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(entrust.ExchangeType),
-                EntrustBS = UfxEntrustBSTranslate(entrust.EntrustBS),
-                EntrustPrice = entrust.EntrustPrice,
-                EntrustAmount = entrust.EntrustAmount,
-                BusinessAmount = entrust.BusinessAmount,
-                BusinessPrice = entrust.BusinessPrice,
-                BusinessBalance = entrust.BusinessBalance,
-                WithdrawAmount = entrust.WithdrawAmount,
-                EntrustStatus = GetEntrustState(entrust.EntrustStatus),
-                EntrustTime = entrust.EntrustTime,
-                EntrustDate = entrust.EntrustDate,
-                ReportTime = entrust.ReportTime,
-                CancelInfo = entrust.CancelInfo,
-                CostPrice = entrust.CostPrice
-            };
-        }
-
         public List<StockEntrustQueryResponse> QueryStockEntrust(string account)
         {
-            var reply = Wait(() => SecuUser.Api.QueryEntrust(new EntrustQryRequest(SecuUser)));
-            return reply.HasError ? new List<StockEntrustQueryResponse>() : reply.Result.Select(ToStockEntrustQuery).ToList();
+            var query = new EntrustQueryClosure { owner = this, list = new List<StockEntrustQueryResponse>(), are = new AutoResetEvent(false) };
+            Task.Run(query.QueryAsync);
+            query.are.WaitOne();
+            return query.list;
         }
 
         public List<StockEntrustQueryResponse> QueryStockEntrustByBatchNo(int? batchNo = null, string entrustNo = null)
         {
-            return QueryStockEntrust(null).Where(e => (batchNo == null || e.BatchNo == batchNo) && (entrustNo == null || e.EntrustNo == entrustNo)).ToList();
+            var query = new LocateEntrustQueryClosure { owner = this, batchNo = batchNo, entrustNo = entrustNo, list = new List<StockEntrustQueryResponse>(), are = new AutoResetEvent(false) };
+            Task.Run(query.QueryAsync);
+            query.are.WaitOne();
+            return query.list;
         }
 
         public List<StockHistEntrustQueryResponse> QueryHistStockEntrust(int start, int end, string account)
         {
-            var reply = Wait(() => SecuUser.Api.QueryHisEntrust(new HisEntrustQryRequest(SecuUser) { StartDate = start, EndDate = end }));
-            var list = new List<StockHistEntrustQueryResponse>();
-            if (!reply.HasError)
-            {
-                foreach (var e in reply.Result)
-                {
-                    list.Add(new StockHistEntrustQueryResponse()
-                    {
-                        AccountID = SecuUser.FundAccount,
-                        BatchNo = e.BatchNo,
-                        EntrustNo = e.EntrustNo,
-                        StockCode = e.StockCode,
-                        StockName = e.StockName,
-                        ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(e.ExchangeType),
-                        EntrustBS = UfxEntrustBSTranslate(e.EntrustBS),
-                        EntrustBs = UfxEntrustBSTranslate(e.EntrustBS),
-                        EntrustPrice = e.EntrustPrice,
-                        EntrustAmount = e.EntrustAmount,
-                        BusinessAmount = e.BusinessAmount,
-                        BusinessPrice = e.BusinessPrice,
-                        BusinessBalance = e.BusinessBalance,
-                        WithdrawAmount = e.WithdrawAmount,
-                        EntrustStatus = GetEntrustState(e.EntrustStatus),
-                        EntrustTime = e.EntrustTime,
-                        EntrustDate = e.EntrustDate,
-                        InitDate = e.InitDate,
-                        CancelInfo = e.CancelInfo
-                    });
-                }
-            }
-            return list;
+            var query = new HisDealQueryClosure { owner = this, start = start, end = end, list = new List<StockHistEntrustQueryResponse>(), are = new AutoResetEvent(false) };
+            Task.Run(query.QueryAsync);
+            query.are.WaitOne();
+            return query.list;
         }
 
         public List<StockHoldInfoQueryResponse> QueryStockHold(string account)
         {
-            var reply = Wait(() => SecuUser.Api.QueryPosition(new PositionQryRequest(SecuUser)));
-            if (reply.HasError)
-            {
-                return new List<StockHoldInfoQueryResponse>();
-            }
-            return reply.Result.Select(p => new StockHoldInfoQueryResponse()
-            {
-                StockCode = p.StockCode,
-                StockName = p.StockName,
-                StockType = p.StockType,
-                StockHolder = p.StockAccount,
-                ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(p.ExchangeType),
-                HoldAmount = p.HoldAmount,
-                CurrentAmount = p.CurrentAmount,
-                EnableAmount = p.EnableAmount,
-                CanUsableAmount = p.EnableAmount,
-                FrozenAmount = p.FrozenAmount,
-                CostPrice = p.CostPrice,
-                LastPrice = p.LastPrice,
-                IncomeBalance = p.IncomeBalance,
-                ProfitCost = p.ProfitCost,
-                AvBuyPrice = p.AvBuyPrice,
-                CostBalance = p.CostBalance,
-                MarketValue = p.MarketValue,
-                DelistFlag = p.DelistFlag,
-                DelistDate = p.DelistDate
-            }).ToList();
+            var query = new PositionQueryClosure { owner = this, list = new List<StockHoldInfoQueryResponse>(), are = new AutoResetEvent(false) };
+            Task.Run(query.QueryAsync);
+            query.are.WaitOne();
+            return query.list;
         }
 
         public StockQryBalanceResponse QueryStockBalance(string account)
@@ -209,41 +152,10 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 
         public StockEntrustResponse StockEntrust(StockEntrustRequest entrust)
         {
-            var request = new EntrustRequest(SecuUser)
-            {
-                ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(entrust.ExchangeType),
-                StockCode = entrust.StockCode,
-                StockName = entrust.StockName,
-                EntrustAmount = entrust.EntrustAmount,
-                EntrustPrice = entrust.EntrustPrice,
-                EntrustBs = StructToEntrustBSTranslate(entrust.EntrustBS),
-                BatchNo = entrust.BatchNo,
-            };
-            if (!string.IsNullOrEmpty(entrust.EntrustProp))
-            {
-                request.EntrustProp = entrust.EntrustProp;
-            }
-            var reply = Wait(() => SecuUser.Api.Entrust(request));
-            var response = new StockEntrustResponse()
-            {
-                AccountID = SecuUser.FundAccount,
-                StockCode = entrust.StockCode,
-                EntrustAmount = entrust.EntrustAmount,
-                EntrustBS = entrust.EntrustBS,
-                BatchNo = entrust.BatchNo
-            };
-            if (reply.HasError)
-            {
-                response.HasError = true;
-                response.ErrorInfo = reply.ErrorInfo;
-            }
-            else
-            {
-                response.EntrustNo = reply.Response.EntrustNo;
-                response.EntrustTime = reply.Response.EntrustTime;
-                response.EntrustDate = reply.Response.EntrustDate;
-            }
-            return response;
+            var order = new EntrustClosure { owner = this, entrust = entrust, response = new StockEntrustResponse { AccountID = SecuUser.FundAccount }, are = new AutoResetEvent(false) };
+            Task.Run(order.EntrustAsync);
+            order.are.WaitOne();
+            return order.response;
         }
 
         public ComStockEntrustResponse ComStockBatchEntrust(List<StockEntrustRequest> entrusts, int batchNo)
@@ -410,15 +322,36 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         public FutureWithdrawResponse FutureWithdrawEntrust(FutureWithdrawRequset withdraw) { throw new NotSupportedException(); }
         public OptionAssetItem QueryOptionAsset(string account) { throw new NotSupportedException(); }
         public List<OptionHoldItem> QueryOptionHolds(string account) { throw new NotSupportedException(); }
-        public List<OptionEntrustItem> QueryOptionEntrusts(string account) { throw new NotSupportedException(); }
-        public StockOptionEntrustResponse StockOptionEntrust(StockOptionEntrustRequest entrust) { throw new NotSupportedException(); }
-        public StockOptionWithDrawResponse StockOptionWithdrawEntrust(StockOptionWithdrawRequest withdraw) { throw new NotSupportedException(); }
         public StockCoveredLockResponse StockCoveredLock(StockCoveredLockRequest cover) { throw new NotSupportedException(); }
         public StockCoveredAvalibleAmountQueryResponse StockCoveredAvalibleAmountQuery(StockCoveredAvalibleAmountQueryRequest query) { throw new NotSupportedException(); }
         public OptionEnableAmountResponse OptionEnableAmountQuery(OptionEnableAmountRequest query) { throw new NotSupportedException(); }
         #endregion
 
         #region 期权
+        public List<OptionEntrustItem> QueryOptionEntrusts(string account)
+        {
+            var query = new OptionEntrustQueryContext { api = this, list = new List<OptionEntrustItem>(), are = new AutoResetEvent(false) };
+            Task.Run(query.RunAsync);
+            query.are.WaitOne();
+            return query.list;
+        }
+
+        public StockOptionEntrustResponse StockOptionEntrust(StockOptionEntrustRequest entrust)
+        {
+            var order = new OptionEntrustContext { api = this, entrust = entrust, response = new StockOptionEntrustResponse(), are = new AutoResetEvent(false) };
+            Task.Run(order.RunAsync);
+            order.are.WaitOne();
+            return order.response;
+        }
+
+        public StockOptionWithDrawResponse StockOptionWithdrawEntrust(StockOptionWithdrawRequest withdraw)
+        {
+            var order = new OptionWithdrawContext { api = this, withdraw = withdraw, response = new StockOptionWithDrawResponse(), are = new AutoResetEvent(false) };
+            Task.Run(order.RunAsync);
+            order.are.WaitOne();
+            return order.response;
+        }
+
         public List<OptionExeassignResponse> QueryOptionExeassigns(string account)
         {
             var list = new List<OptionExeassignResponse>();

@@ -1658,5 +1658,60 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             are.WaitOne();
             return list;
         }
+        // ---- from DataApi.7.cs: this order batch goes through ISecuApi.MarketBatchEntrust and ComStockEntrustResponse.Responses, which no file holds
+        /// <summary>
+        /// Sends several orders in one market batch call and adds one response per order to the
+        /// shared response.
+        /// </summary>
+        private sealed class BatchEntrustClosure
+        {
+            public DataApi owner;
+            public List<EntrustRequest> requests;
+            public List<StockEntrustRequest> entrusts;
+            public int batchNo;
+            public ComStockEntrustResponse response;
+            public AutoResetEvent are;
+
+            internal async Task EntrustAsync()
+            {
+                // The batch number and item count are sent as strings; the count always equals the
+                // number of items in this request.
+                var request = new MarketBatchEntrustRequest(owner.SecuUser)
+                {
+                    Items = requests,
+                    MarketExpBatch = batchNo.ToString(),
+                    MarketExpCount = requests.Count.ToString()
+                };
+
+                var reply = await owner.SecuUser.Api.MarketBatchEntrust(request);
+                if (reply.HasError)
+                {
+                    response.HasError = true;
+                    response.ErrorInfo = reply.ErrorInfo;
+                }
+                else
+                {
+                    // Pairs broker reply i with requests[i] and entrusts[i] by position, so the
+                    // broker's Responses list must follow the request order and hold at least
+                    // requests.Count entries, or indexing throws before the event is set.
+                    for (int i = 0; i < requests.Count; i++)
+                    {
+                        response.Responses.Add(new StockEntrustResponse()
+                        {
+                            HasError = reply.Response.Responses[i].ErrorNo != 0,
+                            ErrorInfo = reply.Response.Responses[i].ErrorInfo,
+                            EntrustTime = reply.Response.Responses[i].EntrustTime,
+                            EntrustNo = reply.Response.Responses[i].EntrustNo,
+                            EntrustDate = int.Parse(DateTime.Now.ToString("yyyyMMdd")),
+                            BatchNo = entrusts?[i].BatchNo,
+                            StockCode = requests?[i].StockCode,
+                            EntrustBS = entrusts?[i].EntrustBS,
+                        });
+                    }
+                }
+
+                are.Set();
+            }
+        }
     }
 }

@@ -1,0 +1,49 @@
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Login;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using T2Sdk;
+using TORREBEX.WPF.Core;
+using Xunit;
+
+namespace PTrade.Tests.Login
+{
+    // The login panel (061 LoginPanel) is a WPF view model: these follow what its Login runs, the
+    // input folding, the T2 connection to the trade group that the shipped settings name
+    // (LoginPanel.PingRun → CreateConnect) and the counter login that LoginHelper.SecuLogin sends.
+    public class LoginTests
+    {
+        private static T2StandInServer server;
+
+        [Fact]
+        public void FullWidthInputIsFoldedToHalfWidthBeforeTheLogin()
+        {
+            Assert.True(InputFullWidthHelper.IsContainsFullWidthChars("１０００１"));
+            Assert.Equal("10001 Ab", InputFullWidthHelper.ConvertToHalfWidth("１０００１\u3000Ａｂ"));
+            Assert.False(InputFullWidthHelper.IsContainsFullWidthChars("10001 口令"));
+        }
+
+        [Fact]
+        public void TheLoginConnectsToTheShippedTradeGroupAndTheCounterAnswersItsLogin()
+        {
+            var reply = PTradeCore.CoreGlobal.Run(() =>
+            {
+                // The first trade style is the login's default; a passed login opens the shell by its contract.
+                Assert.Equal("Shell", PTradeCore.CoreGlobal.Global.SystemConfig.GetItem(Constant.MODULE_TRADE_STYLE).Items[0].GetAttribute("shell"));
+                var group = SettingService.ReadCurrentTradeGroup();
+                var station = group.Items.Single();
+                Assert.Equal("127.0.0.1", station.GetAttribute("address"));
+                server = server ?? new T2StandInServer(int.Parse(station.GetAttribute("port"))).Start();
+
+                var t2 = UcfContext.T2;
+                LoginHelper.CreateConnect(group, t2, false);
+                Assert.True(t2.Connected);
+                Assert.Equal(server.Address, t2.ServerAddress);
+
+                return new UFTApi().Login(new LoginRequest { FundAccount = "10001", Password = "111111", OpEntrustWay = '7' }).Result;
+            });
+            Assert.False(reply.HasError, reply.ErrorInfo);
+        }
+    }
+}
