@@ -120,5 +120,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Customer,
         TorrebexCustomer,
         Client,
+        FundCompany,
+        SecuritiesCompany,
+        DMA,
+        Be,
+        Mlcj,
+        SecufastStandardDmaC,
     }
 }

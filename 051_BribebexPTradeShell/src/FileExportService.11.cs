@@ -97,14 +97,14 @@ namespace Bribebex.PTrade.Shell
                         // With this mapping mode, every contract whose own SwapId appears in the
                         // relation list is dropped. One RemoveAll pass runs per relation item, so
                         // duplicate relations only repeat work.
-                        _swapContracts.ForEach(item => { contracts.RemoveAll(x => x.SwapId == item.SwapId); });
+                        _swapContracts.ForEach(item => { contracts.RemoveAll(x => x.ContractId == item.ContractId); });
                     }
                     else if (lFb64A7Hbf == smZ7ID43bFWgxRxgVm.c4BnMBFG7qxEVkM4NH.N4em9PI9Pj(16668))
                     {
                         // With this mapping mode, contracts are matched by ParentSwapId, so the
                         // children of a related swap are dropped rather than the swap itself. In
                         // any other mode the list is kept whole.
-                        _swapContracts.ForEach(item => { contracts.RemoveAll(x => x.ParentSwapId == item.SwapId); });
+                        _swapContracts.ForEach(item => { contracts.RemoveAll(x => x.UltraContractId == item.ContractId); });
                     }
                 }
                 else

@@ -133,40 +133,40 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private void OnNotifyMessageReceived(NotifyMessage msg)
         {
-            HandleEntrustMessage(msg);
+            OnNotifyReceived(msg);
         }
         private void OnSecuEntrustCallBack(SecuEntrustUpdateMessage message)
         {
-            HandleNotifyMessage(message);
+            OnMessageReceived(message);
         }
 
         private void OnFutuEntrustCallBack(FutuEntrustUpdateMessage message)
         {
-            HandleNotifyMessage(message);
+            OnMessageReceived(message);
         }
 
         private void OnOptionEntrustCallBack(OptionEntrustUpdateMessage message)
         {
-            HandleNotifyMessage(message);
+            OnMessageReceived(message);
         }
 
         private void OnMarginEntrustCallBack(MarginEntrustUpdateMessage message)
         {
-            HandleNotifyMessage(message);
+            OnMessageReceived(message);
         }
 
         private void OnSwapEntrustCallBack(SwapEntrustUpdateMessage message)
         {
-            HandleNotifyMessage(message);
+            OnMessageReceived(message);
         }
 
         private void OnEntrustReplyMessage(EntrustReplyMessage message)
         {
-            HandleNotifyMessage(message);
+            OnMessageReceived(message);
         }
         private void OnAlgoBarEntrustReturnMessage(AlgoBarEntrustReturnMessage message)
         {
-            HandleNotifyMessage(message);
+            OnMessageReceived(message);
         }
 
         private void OnPostInit(PostInitMessage msg)

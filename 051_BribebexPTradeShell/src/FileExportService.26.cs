@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Shell
 
                     // The header is already written before the query runs, so a failed query
                     // leaves a file with only the header row.
-                    var rsp = await this.qCYqL8L4rk(_futuUser);
+                    var rsp = await this.QueryMarginRateAsync(_futuUser);
                     rsp.Result.ToList().ForEach(item =>
                     {
                         csv.WriteRecord(item);
@@ -69,7 +69,7 @@ namespace Bribebex.PTrade.Shell
             // Pledged bonds are only queried when at least one position is on exchange type 1 or 2
             // and the node type is one of the four listed; otherwise the copy is returned
             // unchanged.
-            if (positions.Any(e => e.ExchangeType == 1 || e.ExchangeType == 2) &&
+            if (positions.Any(e => e.ExchangeType == "1" || e.ExchangeType == "2") &&
                 (secu.NodeType == NodeType.DMA || secu.NodeType == NodeType.Be || secu.NodeType == NodeType.Mlcj || secu.NodeType == NodeType.SecufastStandardDmaC))
             {
 
@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Shell
                                                                     e.StockAccount == item.StockAccount);
                         if (posi != null)
                         {
-                            var amount = this.JwQqW89Rm3(secu.NodeType, item);
+                            var amount = this.GetBondAvailableAmount(secu.NodeType, item);
                             // CurrentAmount is increased by the pledged amount, while ImpawnAmount
                             // is overwritten rather than summed, so a second pledge record for the
                             // same code, exchange and account replaces the first one's
@@ -110,12 +110,12 @@ namespace Bribebex.PTrade.Shell
                                 FundAccount = secu.FundAccount,
                                 ExchangeType = item.ExchangeType,
                                 StockName = item.StockName,
-                                CurrentAmount = this.JwQqW89Rm3(secu.NodeType, item),
+                                CurrentAmount = this.GetBondAvailableAmount(secu.NodeType, item),
                                 EnableAmount = 0,
                                 CostBalance = -987654321d,
                                 CostPrice = -987654321d,
                                 StockAccount = item.StockAccount,
-                                ImpawnAmount = this.JwQqW89Rm3(secu.NodeType, item)
+                                ImpawnAmount = this.GetBondAvailableAmount(secu.NodeType, item)
                             };
 
                             positions.Add(posi);

@@ -15,134 +15,134 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private void LoadSettings()
         {
-            _baseSetting = Read<string>("cxcjjl_m_base");
-            _apple = Read<string>("cxcjjl_m_apple");
-            _quickSale = Read<string>("cxcjjl_m_quicksale");
-            // Only the TimeOfDay of _startTime and _endTime is used later, so the date part of the
+            _text02 = Read<string>("cxcjjl_m_base");
+            _text03 = Read<string>("cxcjjl_m_apple");
+            _text04 = Read<string>("cxcjjl_m_quicksale");
+            // Only the TimeOfDay of _time01 and _time02 is used later, so the date part of the
             // stored string has no effect. Convert.ToDateTime returns DateTime.MinValue (midnight)
             // for a null string and throws FormatException for text it cannot parse.
-            _startTime = Convert.ToDateTime(Read<string>("cxcjjl_m_date"));
-            _endTime = Convert.ToDateTime(Read<string>("cxcjjl_m_date2"));
-            _limitTimeRange = Read<bool>("cxcjjl_m_select");
-            _auto = Read<bool>("cxcjjl_m_auto");
-            _refreshScj = Read<bool>("cxcjjl_m_refresh");
-            _intervalScj = Read<int>("cxcjjl_m_intime");
-            _groupTitleScj = Read<string>("cxcjjl_m_g_title");
-            _titleScj = Read<string>("cxcjjl_m_title");
-            _refreshLs = Read<bool>("cxcjjl_m_refresh_qd");
-            _intervalLs = Read<int>("cxcjjl_m_intime_qd");
-            _groupTitleLs = Read<string>("cxcjjl_m_g_title_qd");
-            _titleLs = Read<string>("cxcjjl_m_title_qd");
-            _refreshJrcj = Read<bool>("cxcjjl_m_refresh_scj");
-            _intervalJrcj = Read<int>("cxcjjl_m_intime_out");
-            _groupTitleJrcj = Read<string>("cxcjjl_m_g_title_out");
-            _titleJrcj = Read<string>("cxcjjl_m_title_out");
-            _refreshScj2 = Read<bool>("cxcjjl_m_refresh_zrt");
-            _intervalScj2 = Read<int>("cxcjjl_m_intime_out2");
-            _groupTitleScj2 = Read<string>("cxcjjl_m_g_title_out2");
-            _titleScj2 = Read<string>("cxcjjl_m_title_out2");
-            _refreshLs2 = Read<bool>("cxcjjl_m_refresh_ht");
-            _dateLs2 = Read<string>("cxcjjl_m_date_ht");
-            _intervalLs2 = Read<int>("cxcjjl_m_intime_out3");
-            _groupTitleLs2 = Read<string>("cxcjjl_m_g_title_out3");
-            _resetZjj = Read<bool>("cxcjjl_m_reset_zjqr");
-            _groupTitleZjj = Read<string>("cxcjjl_m_g_title_zjqr");
+            _time01 = Convert.ToDateTime(Read<string>("cxcjjl_m_date"));
+            _time02 = Convert.ToDateTime(Read<string>("cxcjjl_m_date2"));
+            _flag01 = Read<bool>("cxcjjl_m_select");
+            _flag02 = Read<bool>("cxcjjl_m_auto");
+            _flag05 = Read<bool>("cxcjjl_m_refresh");
+            _count03 = Read<int>("cxcjjl_m_intime");
+            _text05 = Read<string>("cxcjjl_m_g_title");
+            _text06 = Read<string>("cxcjjl_m_title");
+            _flag07 = Read<bool>("cxcjjl_m_refresh_qd");
+            _count05 = Read<int>("cxcjjl_m_intime_qd");
+            _text08 = Read<string>("cxcjjl_m_g_title_qd");
+            _text09 = Read<string>("cxcjjl_m_title_qd");
+            _flag09 = Read<bool>("cxcjjl_m_refresh_scj");
+            _count07 = Read<int>("cxcjjl_m_intime_out");
+            _text11 = Read<string>("cxcjjl_m_g_title_out");
+            _text12 = Read<string>("cxcjjl_m_title_out");
+            _flag11 = Read<bool>("cxcjjl_m_refresh_zrt");
+            _count09 = Read<int>("cxcjjl_m_intime_out2");
+            _text14 = Read<string>("cxcjjl_m_g_title_out2");
+            _text15 = Read<string>("cxcjjl_m_title_out2");
+            _flag13 = Read<bool>("cxcjjl_m_refresh_ht");
+            _text17 = Read<string>("cxcjjl_m_date_ht");
+            _count11 = Read<int>("cxcjjl_m_intime_out3");
+            _text18 = Read<string>("cxcjjl_m_g_title_out3");
+            _flag15 = Read<bool>("cxcjjl_m_reset_zjqr");
+            _text20 = Read<string>("cxcjjl_m_g_title_zjqr");
             // Fixed-time reports keep only the time of day from this value. For example, a stored
             // 2000-01-01 14:30 fires after 14:30 on any day.
-            _timeZjj = Read<DateTime>("cxcjjl_m_date_zjqr");
-            _titleZjj = Read<string>("cxcjjl_m_gtitle_zjqr");
-            _refreshMAScj2 = Read<bool>("cxcjjl_m_refresh_sz");
-            _groupTitleMAScj2 = Read<string>("cxcjjl_m_g_title_sz");
-            _intervalMAScj2 = Read<int>("cxcjjl_m_intime_sz");
-            _titleMAScj2 = Read<string>("cxcjjl_m_g_title_sz2");
-            _refreshMALs = Read<bool>("cxcjjl_m_refresh_sh");
-            _groupTitleMALs = Read<string>("cxcjjl_m_g_title_sh");
-            _intervalMALs = Read<int>("cxcjjl_m_intime_sh");
-            _titleMALs = Read<string>("cxcjjl_m_g_title_sh2");
-            _resetMAZjj = Read<bool>("cxcjjl_m_reset_zjq_sh");
-            _groupTitleMAZjj = Read<string>("cxcjjl_m_g_title_zjq_sh");
-            _timeMAZjj = Read<DateTime>("cxcjjl_m_date_zjq_sh");
-            _titleMAZjj = Read<string>("cxcjjl_m_gtitle_zjq_sh");
-            _resetMAZrbZjj = Read<bool>("cxcjjl_m_reset_zjq_zrb_sh");
-            _groupTitleMAZrbZjj = Read<string>("cxcjjl_m_g_title_zjq_zrb_sh");
-            _timeMAZrbZjj = Read<DateTime>("cxcjjl_m_date_zjq_zrb_sh");
-            _titleMAZrbZjj = Read<string>("cxcjjl_m_gtitle_zjq_zrb_sh");
-            _resetMAZrbZjj2 = Read<bool>("cxcjjl_m_reset_zjq_zrb_sz");
-            _groupTitleMAZrbZjj2 = Read<string>("cxcjjl_m_g_title_zjq_zrb_sz");
-            _timeMAZrbZjj2 = Read<DateTime>("cxcjjl_m_date_zjq_zrb_sz");
-            _titleMAZrbZjj2 = Read<string>("cxcjjl_m_gtitle_zjq_zrb_sz");
-            _refreshNhgxRpt = Read<bool>("cxcjjl_m_refresh_zrb_sz");
-            _groupTitleNhgxRpt = Read<string>("cxcjjl_m_g_title_zrb_sz");
-            _intervalNhgxRpt = Read<int>("cxcjjl_m_intime_zrb_sz");
-            _titleNhgxRpt = Read<string>("cxcjjl_m_g_title_zrb_sz2");
-            _resetMAZrbZjj3 = Read<bool>("cxcjjl_m_reset_zjq_jhjjbj_sz");
-            _groupTitleMAZrbZjj3 = Read<string>("cxcjjl_m_g_title_zjq_jhjjbj_sz");
-            _timeMAZrbZjj3 = Read<DateTime>("cxcjjl_m_date_zjq_jhjjbj_sz");
-            _titleMAZrbZjj3 = Read<string>("cxcjjl_m_gtitle_zjq_jhjjbj_sz");
-            _resetJhjjZjj = Read<bool>("cxcjjl_m_reset_zjq_jhjjbj_sh");
-            _groupTitleJhjjZjj = Read<string>("cxcjjl_m_g_title_zjq_jhjjbj_sh");
-            _timeJhjjZjj = Read<DateTime>("cxcjjl_m_date_zjq_jhjjbj_sh");
-            _titleJhjjZjj = Read<string>("cxcjjl_m_gtitle_zjq_jhjjbj_sh");
-            _resetZjjCjj = Read<bool>("cxcjjl_m_reset_cjjl_xnt");
-            _groupTitleZjjCjj = Read<string>("cxcjjl_m_g_title_cjjl_xnt");
-            _timeZjjCjj = Read<DateTime>("cxcjjl_m_date_cjjl_xnt");
-            _titleZjjCjj = Read<string>("cxcjjl_m_gtitle_cjjl_xnt");
-            _resetMultiCjj = Read<bool>("cxcjjl_m_reset_cjjl_jht");
-            _groupTitleMultiCjj = Read<string>("cxcjjl_m_g_title_cjjl_jht");
-            _timeMultiCjj = Read<DateTime>("cxcjjl_m_date_cjjl_jht");
-            _titleMultiCjj = Read<string>("cxcjjl_m_gtitle_cjjl_jht");
-            _resetSzjhjjZjj = Read<bool>("cxcjjl_m_reset_cjjl_szjhjjbj");
-            _groupTitleSzjhjjZjj = Read<string>("cxcjjl_m_g_title_cjjl_szjhjjbj");
-            _timeSzjhjjZjj = Read<DateTime>("cxcjjl_m_date_cjjl_szjhjjbj");
-            _titleSzjhjjZjj = Read<string>("cxcjjl_m_gtitle_cjjl_szjhjjbj");
-            _resetShjhjjZjj = Read<bool>("cxcjjl_m_reset_cjjl_shjhjjbj");
-            _groupTitleShjhjjZjj = Read<string>("cxcjjl_m_g_title_cjjl_shjhjjbj");
-            _timeShjhjjZjj = Read<DateTime>("cxcjjl_m_date_cjjl_shjhjjbj");
-            _titleShjhjjZjj = Read<string>("cxcjjl_m_gtitle_cjjl_shjhjjbj");
-            _refreshSaleList = Read<bool>("cxcjjl_m_refresh_sl");
-            _intervalSaleList = Read<int>("cxcjjl_m_intime_sl");
-            _groupTitleSaleList = Read<string>("cxcjjl_m_g_title_sl");
-            _titleSaleList = Read<string>("cxcjjl_m_gtitle_sl");
-            _refreshScj3 = Read<bool>("cxcjjl_m_refresh_sz2");
-            _intervalScj3 = Read<int>("cxcjjl_m_intime_sz2");
-            _groupTitleScj3 = Read<string>("cxcjjl_m_g_title_sz3");
-            _titleScj3 = Read<string>("cxcjjl_m_gtitle_sz2");
-            _refreshMASaleList = Read<bool>("cxcjjl_m_refresh_sh2");
-            _intervalMASaleList = Read<int>("cxcjjl_m_intime_sh2");
-            _groupTitleMASaleList = Read<string>("cxcjjl_m_g_title_sh3");
-            _titleMASaleList = Read<string>("cxcjjl_m_gtitle_sh2");
-            _refreshHd = Read<bool>("cxcjjl_m_refresh_hd");
-            _intervalHd = Read<int>("cxcjjl_m_intime_hd");
-            _groupTitleHd = Read<string>("cxcjjl_m_g_title_hd");
-            _titleHd = Read<string>("cxcjjl_m_gtitle_hd");
-            _refreshHle6 = Read<bool>("cxcjjl_m_refresh_hle6");
-            _intervalHle6 = Read<int>("cxcjjl_m_intime_hle6");
-            _groupTitleHle6 = Read<string>("cxcjjl_m_g_title_hle6");
-            _titleHle6 = Read<string>("cxcjjl_m_gtitle_hle6");
-            _refreshHr = Read<bool>("cxcjjl_m_refresh_hr");
-            _intervalHr = Read<int>("cxcjjl_m_intime_hr");
-            _groupTitleHr = Read<string>("cxcjjl_m_g_title_hr");
-            _titleHr = Read<string>("cxcjjl_m_gtitle_hr");
-            _refreshDjs = Read<bool>("cxcjjl_m_refresh_djs");
-            _intervalDjs = Read<int>("cxcjjl_m_intime_djs");
-            _groupTitleDjs = Read<string>("cxcjjl_m_g_title_djs");
-            _titleDjs = Read<string>("cxcjjl_m_gtitle_djs");
-            _refreshQhd = Read<bool>("cxcjjl_m_refresh_qhd");
-            _intervalQhd = Read<int>("cxcjjl_m_intime_qhd");
-            _groupTitleQhd = Read<string>("cxcjjl_m_g_title_qhd");
-            _titleQhd = Read<string>("cxcjjl_m_gtitle_qhd");
-            _refreshZjjHd = Read<bool>("cxcjjl_m_refresh_zjj");
-            _intervalZjjHd = Read<int>("cxcjjl_m_intime_zjj");
-            _groupTitleZjjHd = Read<string>("cxcjjl_m_g_title_zjj");
-            _titleZjjHd = Read<string>("cxcjjl_m_gtitle_zjj");
-            _resetHatHd = Read<bool>("cxcjjl_m_reset_zjj_hat");
-            _groupTitleHatHd = Read<string>("cxcjjl_m_gTitle_zjj_hat");
-            _timeHatHd = Read<DateTime>("cxcjjl_m_date_zjj_hat");
-            _titleHatHd = Read<string>("cxcjjl_m_gtitle_zjj_hat");
-            _resetHadHd = Read<bool>("cxcjjl_m_reset_zjj_had");
-            _groupTitleHadHd = Read<string>("cxcjjl_m_gTitle_zjj_had");
-            _timeHadHd = Read<DateTime>("cxcjjl_m_date_zjj_had");
-            _titleHadHd = Read<string>("cxcjjl_m_gtitle_zjj_had");
+            _time03 = Read<DateTime>("cxcjjl_m_date_zjqr");
+            _text21 = Read<string>("cxcjjl_m_gtitle_zjqr");
+            _flag17 = Read<bool>("cxcjjl_m_refresh_sz");
+            _text23 = Read<string>("cxcjjl_m_g_title_sz");
+            _count13 = Read<int>("cxcjjl_m_intime_sz");
+            _text24 = Read<string>("cxcjjl_m_g_title_sz2");
+            _flag19 = Read<bool>("cxcjjl_m_refresh_sh");
+            _text26 = Read<string>("cxcjjl_m_g_title_sh");
+            _count15 = Read<int>("cxcjjl_m_intime_sh");
+            _text27 = Read<string>("cxcjjl_m_g_title_sh2");
+            _flag21 = Read<bool>("cxcjjl_m_reset_zjq_sh");
+            _text29 = Read<string>("cxcjjl_m_g_title_zjq_sh");
+            _time04 = Read<DateTime>("cxcjjl_m_date_zjq_sh");
+            _text30 = Read<string>("cxcjjl_m_gtitle_zjq_sh");
+            _flag23 = Read<bool>("cxcjjl_m_reset_zjq_zrb_sh");
+            _text32 = Read<string>("cxcjjl_m_g_title_zjq_zrb_sh");
+            _time05 = Read<DateTime>("cxcjjl_m_date_zjq_zrb_sh");
+            _text33 = Read<string>("cxcjjl_m_gtitle_zjq_zrb_sh");
+            _flag25 = Read<bool>("cxcjjl_m_reset_zjq_zrb_sz");
+            _text35 = Read<string>("cxcjjl_m_g_title_zjq_zrb_sz");
+            _time06 = Read<DateTime>("cxcjjl_m_date_zjq_zrb_sz");
+            _text36 = Read<string>("cxcjjl_m_gtitle_zjq_zrb_sz");
+            _flag27 = Read<bool>("cxcjjl_m_refresh_zrb_sz");
+            _text38 = Read<string>("cxcjjl_m_g_title_zrb_sz");
+            _count17 = Read<int>("cxcjjl_m_intime_zrb_sz");
+            _text39 = Read<string>("cxcjjl_m_g_title_zrb_sz2");
+            _flag29 = Read<bool>("cxcjjl_m_reset_zjq_jhjjbj_sz");
+            _text41 = Read<string>("cxcjjl_m_g_title_zjq_jhjjbj_sz");
+            _time07 = Read<DateTime>("cxcjjl_m_date_zjq_jhjjbj_sz");
+            _text42 = Read<string>("cxcjjl_m_gtitle_zjq_jhjjbj_sz");
+            _flag31 = Read<bool>("cxcjjl_m_reset_zjq_jhjjbj_sh");
+            _text44 = Read<string>("cxcjjl_m_g_title_zjq_jhjjbj_sh");
+            _time08 = Read<DateTime>("cxcjjl_m_date_zjq_jhjjbj_sh");
+            _text45 = Read<string>("cxcjjl_m_gtitle_zjq_jhjjbj_sh");
+            _flag33 = Read<bool>("cxcjjl_m_reset_cjjl_xnt");
+            _text47 = Read<string>("cxcjjl_m_g_title_cjjl_xnt");
+            _time09 = Read<DateTime>("cxcjjl_m_date_cjjl_xnt");
+            _text48 = Read<string>("cxcjjl_m_gtitle_cjjl_xnt");
+            _flag35 = Read<bool>("cxcjjl_m_reset_cjjl_jht");
+            _text50 = Read<string>("cxcjjl_m_g_title_cjjl_jht");
+            _time10 = Read<DateTime>("cxcjjl_m_date_cjjl_jht");
+            _text51 = Read<string>("cxcjjl_m_gtitle_cjjl_jht");
+            _flag37 = Read<bool>("cxcjjl_m_reset_cjjl_szjhjjbj");
+            _text53 = Read<string>("cxcjjl_m_g_title_cjjl_szjhjjbj");
+            _time11 = Read<DateTime>("cxcjjl_m_date_cjjl_szjhjjbj");
+            _text54 = Read<string>("cxcjjl_m_gtitle_cjjl_szjhjjbj");
+            _flag39 = Read<bool>("cxcjjl_m_reset_cjjl_shjhjjbj");
+            _text56 = Read<string>("cxcjjl_m_g_title_cjjl_shjhjjbj");
+            _time12 = Read<DateTime>("cxcjjl_m_date_cjjl_shjhjjbj");
+            _text57 = Read<string>("cxcjjl_m_gtitle_cjjl_shjhjjbj");
+            _flag41 = Read<bool>("cxcjjl_m_refresh_sl");
+            _count19 = Read<int>("cxcjjl_m_intime_sl");
+            _text59 = Read<string>("cxcjjl_m_g_title_sl");
+            _text60 = Read<string>("cxcjjl_m_gtitle_sl");
+            _flag43 = Read<bool>("cxcjjl_m_refresh_sz2");
+            _count21 = Read<int>("cxcjjl_m_intime_sz2");
+            _text62 = Read<string>("cxcjjl_m_g_title_sz3");
+            _text63 = Read<string>("cxcjjl_m_gtitle_sz2");
+            _flag45 = Read<bool>("cxcjjl_m_refresh_sh2");
+            _count23 = Read<int>("cxcjjl_m_intime_sh2");
+            _text65 = Read<string>("cxcjjl_m_g_title_sh3");
+            _text66 = Read<string>("cxcjjl_m_gtitle_sh2");
+            _flag47 = Read<bool>("cxcjjl_m_refresh_hd");
+            _count25 = Read<int>("cxcjjl_m_intime_hd");
+            _text68 = Read<string>("cxcjjl_m_g_title_hd");
+            _text69 = Read<string>("cxcjjl_m_gtitle_hd");
+            _flag49 = Read<bool>("cxcjjl_m_refresh_hle6");
+            _count27 = Read<int>("cxcjjl_m_intime_hle6");
+            _text71 = Read<string>("cxcjjl_m_g_title_hle6");
+            _text72 = Read<string>("cxcjjl_m_gtitle_hle6");
+            _flag51 = Read<bool>("cxcjjl_m_refresh_hr");
+            _count29 = Read<int>("cxcjjl_m_intime_hr");
+            _text74 = Read<string>("cxcjjl_m_g_title_hr");
+            _text75 = Read<string>("cxcjjl_m_gtitle_hr");
+            _flag53 = Read<bool>("cxcjjl_m_refresh_djs");
+            _count31 = Read<int>("cxcjjl_m_intime_djs");
+            _text77 = Read<string>("cxcjjl_m_g_title_djs");
+            _text78 = Read<string>("cxcjjl_m_gtitle_djs");
+            _flag55 = Read<bool>("cxcjjl_m_refresh_qhd");
+            _count33 = Read<int>("cxcjjl_m_intime_qhd");
+            _text80 = Read<string>("cxcjjl_m_g_title_qhd");
+            _text81 = Read<string>("cxcjjl_m_gtitle_qhd");
+            _flag57 = Read<bool>("cxcjjl_m_refresh_zjj");
+            _count35 = Read<int>("cxcjjl_m_intime_zjj");
+            _text83 = Read<string>("cxcjjl_m_g_title_zjj");
+            _text84 = Read<string>("cxcjjl_m_gtitle_zjj");
+            _flag59 = Read<bool>("cxcjjl_m_reset_zjj_hat");
+            _text86 = Read<string>("cxcjjl_m_gTitle_zjj_hat");
+            _time13 = Read<DateTime>("cxcjjl_m_date_zjj_hat");
+            _text87 = Read<string>("cxcjjl_m_gtitle_zjj_hat");
+            _flag61 = Read<bool>("cxcjjl_m_reset_zjj_had");
+            _text89 = Read<string>("cxcjjl_m_gTitle_zjj_had");
+            _time14 = Read<DateTime>("cxcjjl_m_date_zjj_had");
+            _text90 = Read<string>("cxcjjl_m_gtitle_zjj_had");
         }
 
         #region ----方法----
@@ -155,12 +155,12 @@ namespace Bribebex.PTrade.Shell
         private void OnTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             //判断状态
-            if (_limitTimeRange)
+            if (_flag01)
             {
                 //开始时间
-                double start = (DateTime.Now.TimeOfDay - _startTime.TimeOfDay).TotalMilliseconds;
+                double start = (DateTime.Now.TimeOfDay - _time01.TimeOfDay).TotalMilliseconds;
                 //结束时间
-                double end = (DateTime.Now.TimeOfDay - _endTime.TimeOfDay).TotalMilliseconds;
+                double end = (DateTime.Now.TimeOfDay - _time02.TimeOfDay).TotalMilliseconds;
 
                 // start is negative before the window opens, and end is positive after it closes.
                 // With 09:30 to 15:00, a tick at 09:00 gives start = -30 min and is skipped. A
@@ -186,139 +186,139 @@ namespace Bribebex.PTrade.Shell
             // window does not count toward any interval.
             if (_ResetState)
             {
-                if (_refreshScj)
+                if (_flag05)
                 {
                     // The counter is incremented before the comparison. With an interval of 5, the
                     // export starts on the 5th in-window tick. An interval of 0 or less fires on
                     // the first tick.
-                    _AutoRefreshScj++;
-                    if (_AutoRefreshScj >= _intervalScj)
+                    _count04++;
+                    if (_count04 >= _count03)
                     {
-                        // Once _IsRefreshScj is set, this branch is skipped. The counter then
+                        // Once _flag06 is set, this branch is skipped. The counter then
                         // keeps growing on every tick and is never reset here.
-                        if (!_IsRefreshScj)
+                        if (!_flag06)
                         {
-                            _IsRefreshScj = true;
+                            _flag06 = true;
                             CreateFile_Scj();
                             // The counter is reset only after CreateFile_Scj returns. If that call
                             // throws, both the counter and the flag stay as they are.
-                            _AutoRefreshScj = 0;
+                            _count04 = 0;
                         }
                     }
                 }
 
-                if (_refreshLs)
+                if (_flag07)
                 {
-                    _AutoRefreshLs++;
-                    if (_AutoRefreshLs >= _intervalLs)
+                    _count06++;
+                    if (_count06 >= _count05)
                     {
-                        if (!_IsRefreshLs)
+                        if (!_flag08)
                         {
-                            _IsRefreshLs = true;
+                            _flag08 = true;
                             CreateFile_Ls();
-                            _AutoRefreshLs = 0;
+                            _count06 = 0;
                         }
                     }
                 }
 
-                if (_refreshJrcj)
+                if (_flag09)
                 {
-                    _AutoRefreshJrcj++;
-                    if (_AutoRefreshJrcj >= _intervalJrcj)
+                    _count08++;
+                    if (_count08 >= _count07)
                     {
-                        if (!_IsRefreshJrcj)
+                        if (!_flag10)
                         {
-                            _IsRefreshJrcj = true;
+                            _flag10 = true;
                             CreateFile_Jrcj();
-                            _AutoRefreshJrcj = 0;
+                            _count08 = 0;
                         }
                     }
                 }
 
-                if (_refreshScj2)
+                if (_flag11)
                 {
-                    _AutoRefreshScj2++;
-                    if (_AutoRefreshScj2 >= _intervalScj2)
+                    _count10++;
+                    if (_count10 >= _count09)
                     {
-                        if (!_IsRefreshScj2)
+                        if (!_flag12)
                         {
-                            _IsRefreshScj2 = true;
+                            _flag12 = true;
                             CreateFile_Scj2();
-                            _AutoRefreshScj2 = 0;
+                            _count10 = 0;
                         }
                     }
                 }
 
-                if (_refreshLs2)
+                if (_flag13)
                 {
-                    _AutoRefreshLs2++;
-                    if (_AutoRefreshLs2 >= _intervalLs2)
+                    _count12++;
+                    if (_count12 >= _count11)
                     {
-                        if (!_IsRefreshLs2)
+                        if (!_flag14)
                         {
-                            _IsRefreshLs2 = true;
+                            _flag14 = true;
                             CreateFile_Ls2();
-                            _AutoRefreshLs2 = 0;
+                            _count12 = 0;
                         }
                     }
                 }
 
                 // Fixed-time reports have no counter. The first in-window tick strictly after
-                // _timeZjj's time of day triggers the export, and the flag stops any repeat. If
+                // _time03's time of day triggers the export, and the flag stops any repeat. If
                 // the window closes before that time arrives, this export does not start on that
                 // run.
-                if (_resetZjj)
+                if (_flag15)
                 {
-                    if (!_IsResetZjj)
+                    if (!_flag16)
                     {
                         // A strict comparison is used, so a tick landing exactly on the set time
                         // waits for the next tick.
-                        if (DateTime.Now.TimeOfDay > _timeZjj.TimeOfDay)
+                        if (DateTime.Now.TimeOfDay > _time03.TimeOfDay)
                         {
-                            _IsResetZjj = true;
+                            _flag16 = true;
                             CreateFile_Zjj();
                         }
                     }
                 }
 
-                if (_refreshSaleList)
+                if (_flag41)
                 {
-                    _AutoRefreshSaleList++;
-                    if (_AutoRefreshSaleList >= _intervalSaleList)
+                    _count20++;
+                    if (_count20 >= _count19)
                     {
-                        if (!_IsRefreshSaleList)
+                        if (!_flag42)
                         {
-                            _IsRefreshSaleList = true;
+                            _flag42 = true;
                             CreateFile_SaleList2();
-                            _AutoRefreshSaleList = 0;
+                            _count20 = 0;
                         }
                     }
                 }
 
-                if (_refreshScj3)
+                if (_flag43)
                 {
-                    _AutoRefreshScj3++;
-                    if (_AutoRefreshScj3 >= _intervalScj3)
+                    _count22++;
+                    if (_count22 >= _count21)
                     {
-                        if (!_IsRefreshScj3)
+                        if (!_flag44)
                         {
-                            _IsRefreshScj3 = true;
+                            _flag44 = true;
                             CreateFile_Scj3();
-                            _AutoRefreshScj3 = 0;
+                            _count22 = 0;
                         }
                     }
                 }
 
-                if (_refreshNhgxRpt)
+                if (_flag27)
                 {
-                    _AutoRefreshNhgxRpt++;
-                    if (_AutoRefreshNhgxRpt >= _intervalNhgxRpt)
+                    _count18++;
+                    if (_count18 >= _count17)
                     {
-                        if (!_IsRefreshNhgxRpt)
+                        if (!_flag28)
                         {
-                            _IsRefreshNhgxRpt = true;
+                            _flag28 = true;
                             CreateFile_NhgxRpt();
-                            _AutoRefreshNhgxRpt = 0;
+                            _count18 = 0;
                         }
                     }
                 }
@@ -328,92 +328,92 @@ namespace Bribebex.PTrade.Shell
                 // time do not count toward the interval.
                 if (MultiAccountService.Instance.MultiCreUsers.Count > 0)
                 {
-                    if (_refreshMAScj2)
+                    if (_flag17)
                     {
-                        _AutoRefreshMAScj2++;
-                        if (_AutoRefreshMAScj2 >= _intervalMAScj2)
+                        _count14++;
+                        if (_count14 >= _count13)
                         {
-                            if (!_IsRefreshMAScj2)
+                            if (!_flag18)
                             {
-                                _IsRefreshMAScj2 = true;
+                                _flag18 = true;
                                 MultiFile_Scj2();
-                                _AutoRefreshMAScj2 = 0;
+                                _count14 = 0;
                             }
                         }
                     }
 
-                    if (_refreshMALs)
+                    if (_flag19)
                     {
-                        _AutoRefreshMALs++;
-                        if (_AutoRefreshMALs >= _intervalMALs)
+                        _count16++;
+                        if (_count16 >= _count15)
                         {
-                            if (!_IsRefreshMALs)
+                            if (!_flag20)
                             {
-                                _IsRefreshMALs = true;
+                                _flag20 = true;
                                 MultiFile_Ls();
-                                _AutoRefreshMALs = 0;
+                                _count16 = 0;
                             }
                         }
                     }
 
-                    if (_resetMAZjj)
+                    if (_flag21)
                     {
-                        if (!_IsResetMAZjj)
+                        if (!_flag22)
                         {
-                            if (DateTime.Now.TimeOfDay > _timeMAZjj.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay > _time04.TimeOfDay)
                             {
-                                _IsResetMAZjj = true;
+                                _flag22 = true;
                                 MultiFile_Zjj();
                             }
                         }
                     }
 
-                    if (_resetMAZrbZjj)
+                    if (_flag23)
                     {
-                        if (!_IsResetMAZrbZjj)
+                        if (!_flag24)
                         {
-                            if (DateTime.Now.TimeOfDay > _timeMAZrbZjj.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay > _time05.TimeOfDay)
                             {
-                                _IsResetMAZrbZjj = true;
+                                _flag24 = true;
                                 MultiFile_ZrbZjj();
                             }
                         }
                     }
 
-                    if (_resetMAZrbZjj2)
+                    if (_flag25)
                     {
-                        if (!_IsResetMAZrbZjj2)
+                        if (!_flag26)
                         {
-                            if (DateTime.Now.TimeOfDay > _timeMAZrbZjj2.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay > _time06.TimeOfDay)
                             {
-                                _IsResetMAZrbZjj2 = true;
+                                _flag26 = true;
                                 MultiFile_ZrbZjj2();
                             }
                         }
                     }
 
-                    if (_resetMAZrbZjj3)
+                    if (_flag29)
                     {
-                        if (!_IsResetMAZrbZjj3)
+                        if (!_flag30)
                         {
-                            if (DateTime.Now.TimeOfDay > _timeMAZrbZjj3.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay > _time07.TimeOfDay)
                             {
-                                _IsResetMAZrbZjj3 = true;
+                                _flag30 = true;
                                 MultiFile_ZrbZjj3();
                             }
                         }
                     }
 
-                    if (_refreshMASaleList)
+                    if (_flag45)
                     {
-                        _AutoRefreshMASaleList++;
-                        if (_AutoRefreshMASaleList >= _intervalMASaleList)
+                        _count24++;
+                        if (_count24 >= _count23)
                         {
-                            if (!_IsRefreshMASaleList)
+                            if (!_flag46)
                             {
-                                _IsRefreshMASaleList = true;
+                                _flag46 = true;
                                 MultiFile_SaleList2();
-                                _AutoRefreshMASaleList = 0;
+                                _count24 = 0;
                             }
                         }
                     }
@@ -427,13 +427,13 @@ namespace Bribebex.PTrade.Shell
                 if ((object)_jhjjService != null)
                 {
 
-                    if (_resetJhjjZjj)
+                    if (_flag31)
                     {
-                        if (!_IsResetJhjjZjj)
+                        if (!_flag32)
                         {
-                            if (DateTime.Now.TimeOfDay > _timeJhjjZjj.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay > _time08.TimeOfDay)
                             {
-                                _IsResetJhjjZjj = true;
+                                _flag32 = true;
                                 CreateFile_JhjjZjj();
 
                             }
@@ -441,13 +441,13 @@ namespace Bribebex.PTrade.Shell
                     }
 
 
-                    if (_resetZjjCjj)
+                    if (_flag33)
                     {
-                        if (!_IsResetZjjCjj)
+                        if (!_flag34)
                         {
-                            if (DateTime.Now.TimeOfDay > _timeZjjCjj.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay > _time09.TimeOfDay)
                             {
-                                _IsResetZjjCjj = true;
+                                _flag34 = true;
                                 CreateFile_ZjjCjj();
 
                             }
@@ -459,116 +459,116 @@ namespace Bribebex.PTrade.Shell
                 // counters advance.
                 if ((object)_hdService != null)
                 {
-                    if (_refreshHd)
+                    if (_flag47)
                     {
-                        _AutoRefreshHd++;
-                        if (_AutoRefreshHd >= _intervalHd)
+                        _count26++;
+                        if (_count26 >= _count25)
                         {
-                            if (!_IsRefreshHd)
+                            if (!_flag48)
                             {
-                                _IsRefreshHd = true;
+                                _flag48 = true;
                                 CreateFile_Hd();
-                                _AutoRefreshHd = 0;
+                                _count26 = 0;
                             }
                         }
                     }
 
-                    if (_refreshHle6)
+                    if (_flag49)
                     {
-                        _AutoRefreshHle6++;
-                        if (_AutoRefreshHle6 >= _intervalHle6)
+                        _count28++;
+                        if (_count28 >= _count27)
                         {
-                            if (!_IsRefreshHle6)
+                            if (!_flag50)
                             {
-                                _IsRefreshHle6 = true;
+                                _flag50 = true;
                                 CreateFile_Hle6();
-                                _AutoRefreshHle6 = 0;
+                                _count28 = 0;
                             }
                         }
                     }
 
-                    if (_refreshHr)
+                    if (_flag51)
                     {
-                        _AutoRefreshHr++;
-                        if (_AutoRefreshHr >= _intervalHr)
+                        _count30++;
+                        if (_count30 >= _count29)
                         {
-                            if (!_IsRefreshHr)
+                            if (!_flag52)
                             {
-                                _IsRefreshHr = true;
+                                _flag52 = true;
                                 CreateFile_Hr();
-                                _AutoRefreshHr = 0;
+                                _count30 = 0;
                             }
                         }
                     }
 
-                    if (_refreshDjs)
+                    if (_flag53)
                     {
-                        _AutoRefreshDjs++;
-                        if (_AutoRefreshDjs >= _intervalDjs)
+                        _count32++;
+                        if (_count32 >= _count31)
                         {
-                            if (!_IsRefreshDjs)
+                            if (!_flag54)
                             {
-                                _IsRefreshDjs = true;
+                                _flag54 = true;
                                 CreateFile_Djs();
-                                _AutoRefreshDjs = 0;
+                                _count32 = 0;
                             }
                         }
                     }
 
-                    if (_refreshQhd)
+                    if (_flag55)
                     {
-                        _AutoRefreshQhd++;
-                        if (_AutoRefreshQhd >= _intervalQhd)
+                        _count34++;
+                        if (_count34 >= _count33)
                         {
-                            if (!_IsRefreshQhd)
+                            if (!_flag56)
                             {
-                                _IsRefreshQhd = true;
+                                _flag56 = true;
                                 CreateFile_Qhd();
-                                _AutoRefreshQhd = 0;
+                                _count34 = 0;
                             }
                         }
                     }
 
-                    if (_refreshZjjHd)
+                    if (_flag57)
                     {
-                        // This report uses _AutoRefreshZjj and _IsRefreshZjj, which pair with the
-                        // _refreshZjjHd and _intervalZjjHd settings.
-                        _AutoRefreshZjj++;
-                        if (_AutoRefreshZjj >= _intervalZjjHd)
+                        // This report uses _count36 and _flag58, which pair with the
+                        // _flag57 and _count35 settings.
+                        _count36++;
+                        if (_count36 >= _count35)
                         {
-                            if (!_IsRefreshZjj)
+                            if (!_flag58)
                             {
                                 // Logs the counter value at the moment it reached the interval,
                                 // before it is reset.
-                                Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo(_AutoRefreshZjj.ToString(), "LXcNPj4HHd");
-                                _IsRefreshZjj = true;
+                                Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo(_count36.ToString(), "LXcNPj4HHd");
+                                _flag58 = true;
                                 CreateFile_Zjj_Hd();
-                                _AutoRefreshZjj = 0;
+                                _count36 = 0;
                             }
                         }
                     }
 
-                    if (_resetHatHd)
+                    if (_flag59)
                     {
-                        if (!_IsResetHatHd)
+                        if (!_flag60)
                         {
                             // HatHd and HadHd use >=, so unlike the other fixed-time reports, a
                             // tick exactly on the set time triggers them.
-                            if (DateTime.Now.TimeOfDay >= _timeHatHd.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay >= _time13.TimeOfDay)
                             {
-                                _IsResetHatHd = true;
+                                _flag60 = true;
                                 CreateFile_HatHd();
                             }
                         }
                     }
 
-                    if (_resetHadHd)
+                    if (_flag61)
                     {
-                        if (!_IsResetHadHd)
+                        if (!_flag62)
                         {
-                            if (DateTime.Now.TimeOfDay >= _timeHadHd.TimeOfDay)
+                            if (DateTime.Now.TimeOfDay >= _time14.TimeOfDay)
                             {
-                                _IsResetHadHd = true;
+                                _flag62 = true;
                                 CreateFile_HadHd();
                             }
                         }
@@ -579,39 +579,39 @@ namespace Bribebex.PTrade.Shell
             // The three checks below sit outside the _ResetState block. They ignore the daily
             // window and fire on the first tick after their set time even when the window is
             // closed. They also run regardless of the multi-account list or either service.
-            if (_resetMultiCjj)
+            if (_flag35)
             {
-                if (!_IsResetMultiCjj)
+                if (!_flag36)
                 {
-                    // The date part of _timeMultiCjj plays no part; only the time of day is
+                    // The date part of _time10 plays no part; only the time of day is
                     // compared.
-                    if (DateTime.Now.TimeOfDay > _timeMultiCjj.TimeOfDay)
+                    if (DateTime.Now.TimeOfDay > _time10.TimeOfDay)
                     {
-                        _IsResetMultiCjj = true;
+                        _flag36 = true;
                         CreateFile_MultiCjj();
                     }
                 }
             }
 
-            if (_resetSzjhjjZjj)
+            if (_flag37)
             {
-                if (!_IsResetSzjhjjZjj)
+                if (!_flag38)
                 {
-                    if (DateTime.Now.TimeOfDay > _timeSzjhjjZjj.TimeOfDay)
+                    if (DateTime.Now.TimeOfDay > _time11.TimeOfDay)
                     {
-                        _IsResetSzjhjjZjj = true;
+                        _flag38 = true;
                         CreateFile_SzjhjjZjj();
                     }
                 }
             }
 
-            if (_resetShjhjjZjj)
+            if (_flag39)
             {
-                if (!_IsResetShjhjjZjj)
+                if (!_flag40)
                 {
-                    if (DateTime.Now.TimeOfDay > _timeShjhjjZjj.TimeOfDay)
+                    if (DateTime.Now.TimeOfDay > _time12.TimeOfDay)
                     {
-                        _IsResetShjhjjZjj = true;
+                        _flag40 = true;
                         CreateFile_ShjhjjZjj();
                     }
                 }

@@ -29,9 +29,9 @@ namespace Bribebex.PTrade.Shell
 
             // The configured name prefix and folder fall back to defaults when empty; EndReplace
             // supplies the part that makes this a per-day file.
-            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? _text07 : RZk6hMqrVG;
+            var dir = string.IsNullOrEmpty(_text05) ? _text07 : _text05;
             var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.DailyStkPosiFileExtension}";
-            var filePathAll2 = string.IsNullOrEmpty(CWm6VmUaG3) ? AL16NoSjOd : CWm6VmUaG3;
+            var filePathAll2 = string.IsNullOrEmpty(_text06) ? _text01 : _text06;
             var filePath2 = $@"{filePathAll2}\{fileName2}";
             FileInfo fileInfo2 = new FileInfo(filePath2);
             //判断：是否存在今天的文件
@@ -118,9 +118,9 @@ namespace Bribebex.PTrade.Shell
                 return;
             }
 
-            var dir = string.IsNullOrEmpty(Til6xoshZC) ? _text10 : Til6xoshZC;
+            var dir = string.IsNullOrEmpty(_text08) ? _text10 : _text08;
             var fileName2 = $@"{dir}{EndReplace()}{ApplicationHelper.HoldPosiFileExtension}";
-            var filePathAll2 = string.IsNullOrEmpty(Das6lgrTeN) ? AL16NoSjOd : Das6lgrTeN;
+            var filePathAll2 = string.IsNullOrEmpty(_text09) ? _text01 : _text09;
             var filePath2 = $@"{filePathAll2}\{fileName2}";
             var fileInfo2 = new FileInfo(filePath2);
             //判断：是否存在今天的文件
@@ -249,11 +249,11 @@ namespace Bribebex.PTrade.Shell
                 return;
             }
 
-            var dir = string.IsNullOrEmpty(RZk6hMqrVG) ? _text07 : RZk6hMqrVG;
+            var dir = string.IsNullOrEmpty(_text05) ? _text07 : _text05;
             // Time to the second plus an ever-increasing counter keeps names distinct, so
             // FileMode.Create never overwrites an earlier snapshot within the same run.
             var fileName2 = $@"{dir}_{_secuUser.InitDate}_{DateTime.Now:HHmmss}_{ggL69F8hWe++}{ApplicationHelper.HoldPosiFileExtension}";
-            var filePathAll2 = string.IsNullOrEmpty(CWm6VmUaG3) ? AL16NoSjOd : CWm6VmUaG3;
+            var filePathAll2 = string.IsNullOrEmpty(_text06) ? _text01 : _text06;
             var filePath2 = $@"{filePathAll2}\{fileName2}";
 
             #region 表格重新写入

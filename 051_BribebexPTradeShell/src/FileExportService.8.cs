@@ -35,10 +35,10 @@ namespace Bribebex.PTrade.Shell
             // second still get different names, e.g. "...-093015$(3).csv" then
             // "...-093015$(4).csv". The prefix falls back to the second field when the first is
             // null or empty.
-            string text = $"{((string.IsNullOrEmpty(Til6xoshZC) ? _text10 : Til6xoshZC))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({pOy6aytKJG++}).csv";
+            string text = $"{((string.IsNullOrEmpty(_text08) ? _text10 : _text08))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({pOy6aytKJG++}).csv";
             // The folder and name are joined with a backslash, which assumes Windows paths. The
             // folder falls back the same way the prefix does.
-            string path = (string.IsNullOrEmpty(Das6lgrTeN) ? AL16NoSjOd : Das6lgrTeN) + "\\" + text;
+            string path = (string.IsNullOrEmpty(_text09) ? _text01 : _text09) + "\\" + text;
             try
             {
                 // FileMode.Create overwrites any existing file with this name. FileShare.None
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ExceptRevoke(NotifyMessage message)
         {
-            if (message.NotificationType == NotificationType.OrdinaryDeal || message.NotificationType == NotificationType.MarginDeal)
+            if (message.NotificationType == NotificationType.Secu)
             {
                 // Deals whose EntrustReference starts with "CXT" are never exported.
                 if (!string.IsNullOrEmpty(message.EntrustReference) && message.EntrustReference.StartsWith("CXT"))
@@ -190,7 +190,7 @@ namespace Bribebex.PTrade.Shell
                 }
                 _table02.Rows.Add(values);
             }
-            else if (message.NotificationType == NotificationType.FuturesDeal)
+            else if (message.NotificationType == NotificationType.Futu)
             {
                 // The fund account and init date come from the user object, not from the futures
                 // response.
@@ -232,7 +232,7 @@ namespace Bribebex.PTrade.Shell
                 };
                 _table02.Rows.Add(values);
             }
-            else if (message.NotificationType == NotificationType.OptionDeal)
+            else if (message.NotificationType == NotificationType.Option)
             {
                 OptionQryDealResponse optionQryDealResponse = (OptionQryDealResponse)message.Message;
                 // Option deals with EntrustProp "KV" are never exported.
@@ -305,7 +305,7 @@ namespace Bribebex.PTrade.Shell
                 }
                 _table02.Rows.Add(values);
             }
-            else if (message.NotificationType == NotificationType.SwapDeal)
+            else if (message.NotificationType == NotificationType.Swap)
             {
                 SwapDealQryResponse swapDealQryResponse = (SwapDealQryResponse)message.Message;
                 if (T5r6WcT5qs == "模拟普通交易" || T5r6WcT5qs == "模拟两融交易")
@@ -411,7 +411,7 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Udc_SecurityTrade(DealQryResponse trade)
         {
-            // These converters do nothing under "模拟普通交易". They queue every deal through YVgXFqDpe,
+            // These converters do nothing under "模拟普通交易". They queue every deal through OnNotifyReceived,
             // which leads to ExceptRevoke.
             if (T5r6WcT5qs == "模拟普通交易")
             {
@@ -445,11 +445,11 @@ namespace Bribebex.PTrade.Shell
             {
                 AssetProp = trade.AssetProp,
                 Message = message,
-                NotificationType = NotificationType.OrdinaryDeal,
+                NotificationType = NotificationType.Secu,
                 EntrustReference = trade.EntrustReference,
                 AccountCode = trade.AccountCode
             };
-            YVgXFqDpe(notifyMessage);
+            OnNotifyReceived(notifyMessage);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -487,10 +487,10 @@ namespace Bribebex.PTrade.Shell
             {
                 AssetProp = trade.AssetProp,
                 Message = message,
-                NotificationType = NotificationType.OrdinaryDeal,
+                NotificationType = NotificationType.Secu,
                 AccountCode = trade.AccountCode
             };
-            YVgXFqDpe(notifyMessage);
+            OnNotifyReceived(notifyMessage);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -527,10 +527,10 @@ namespace Bribebex.PTrade.Shell
             {
                 AssetProp = trade.AssetProp,
                 Message = message,
-                NotificationType = NotificationType.OrdinaryDeal,
+                NotificationType = NotificationType.Secu,
                 AccountCode = trade.AccountCode
             };
-            YVgXFqDpe(notifyMessage);
+            OnNotifyReceived(notifyMessage);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -546,9 +546,9 @@ namespace Bribebex.PTrade.Shell
             {
                 AssetProp = optionQryDealResponse.AssetProp,
                 Message = optionQryDealResponse,
-                NotificationType = NotificationType.OptionDeal
+                NotificationType = NotificationType.Option
             };
-            YVgXFqDpe(notifyMessage);
+            OnNotifyReceived(notifyMessage);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -564,9 +564,9 @@ namespace Bribebex.PTrade.Shell
             {
                 AssetProp = swapDealQryResponse.AssetProp,
                 Message = swapDealQryResponse,
-                NotificationType = NotificationType.SwapDeal
+                NotificationType = NotificationType.Swap
             };
-            YVgXFqDpe(notifyMessage);
+            OnNotifyReceived(notifyMessage);
         }
     }
 }

@@ -554,15 +554,15 @@ namespace Bribebex.PTrade.Shell
 			// _flag03 starts true here, before any of the loading calls below run, so those calls
 			// see it set.
 			_flag03 = true;
-			// The two branches are exclusive. Settings mode never reads LoadConfig or
-			// LoadModuleConfig, and the config path never reads LoadSettingsConfig.
+			// The two branches are exclusive. Settings mode never reads LoadSettings or
+			// LoadModuleConfig, and the config path never reads InitExport.
 			if (_useSettings)
 			{
-				LoadSettingsConfig();
+				InitExport();
 			}
 			else
 			{
-				LoadConfig();
+				LoadSettings();
 				LoadModuleConfig();
 			}
 			PrepareExport();
@@ -612,7 +612,7 @@ namespace Bribebex.PTrade.Shell
 				// null in that case anyway.
 				if (config.Modules.Count > 0)
 				{
-					if (config.Modules.Find(item => item.ModCode == ResourceStrings.Get(136)) != null)
+					if (config.Modules.Find(item => item.Key == ResourceStrings.Get(136)) != null)
 					{
 						_timer.Start();
 					}

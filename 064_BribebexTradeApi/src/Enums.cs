@@ -43,6 +43,8 @@ namespace Bribebex.TradeApi
 
         HTAPI,
 
+        Junsheng,
+
         // Function numbers of the OTC direct-sale calls that OTCApi names through ApiType.
         OTC_DIRECT_QRY = 362632,
 

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
+using FieldNames = FieldNameTable.FieldNames;
 
 namespace Bribebex.TradeApi
 {
@@ -21,18 +22,22 @@ namespace Bribebex.TradeApi
                     packSender(packer);
                     // Declared columns and the AddValue sequence below are matched by position.
                     // Keep the two lists aligned when changing either one.
-                    packer.AddField("2184", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("1032", T2PackerFieldType.String, 16000000, 4);
-
-                    packer.AddField("1282", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("94", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("8010", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("142", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("2732", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("8686", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("8712", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("8418", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("8440", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNames.Get(15346), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNames.Get(5540), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNames.Get(3628), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1032), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(94), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(8010), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNames.Get(142), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(2732), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNames.Get(346), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(1002), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(8686), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(8712), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(8418), T2PackerFieldType.Str, 16000000, 4);
+                    packer.AddField(FieldNames.Get(8440), T2PackerFieldType.Str, 16000000, 4);
 
                     packRequestSender(packer, request);
                     packer.AddValue(request.BranchNo);

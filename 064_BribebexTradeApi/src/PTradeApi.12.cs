@@ -35,16 +35,25 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);//添加表头字段
-                    packer.AddField("maccount", T2PackerFieldType.Char, maxLength: Consts.CLIENT_ID_LENGTH, decLen: 0);
-                    packer.AddField("mclient_pass", T2PackerFieldType.Char, maxLength: Consts.PASSWORD_MAX_LENGTH, decLen: 0);
-                    packer.AddField("asset_prop", T2PackerFieldType.Float, maxLength: 16, decLen: 4);
-                    packer.AddField("android_inter_no", T2PackerFieldType.Int, maxLength: 16, decLen: 4);
-                    packer.AddField("market_type", T2PackerFieldType.Int, maxLength: 16, decLen: 4);
-                    packer.AddField("entrust_prop", T2PackerFieldType.Int, maxLength: 16, decLen: 4);
-                    packer.AddField("stockaccountstr", T2PackerFieldType.Char, maxLength: 1024, decLen: 0);
-                    packer.AddField("money_type", T2PackerFieldType.Int, maxLength: 16, decLen: 4);
-                    packer.AddField("hardinfo", T2PackerFieldType.Char, maxLength: 200, decLen: 0);
-                    packer.AddField("pt_entrust_src", T2PackerFieldType.Float, maxLength: 16, decLen: 4);
+                    packer.AddField("maccount", T2PackerFieldType.Char, maxLength: 16000000, decLen: 4);
+                    packer.AddField("mclient_pass", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("android_inter_no", T2PackerFieldType.Int, maxLength: 16000000, decLen: 4);
+                    packer.AddField("android_inter_name", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("stockaccountstr", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("android_mac_address", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("msecu_pass", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("msecu_name", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("asset_prop", T2PackerFieldType.Char, maxLength: 16000000, decLen: 4);
+                    packer.AddField("por_entrust_no", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("entrust_prop", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("market_type", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("opsite", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("hardinfo", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("mserver_ip", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("client_mac", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("mfund_account", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("asset_no", T2PackerFieldType.String, maxLength: 16000000, decLen: 4);
+                    packer.AddField("pt_entrust_src", T2PackerFieldType.Int, maxLength: 16000000, decLen: 4);
 
 
                     // AddValue fills fields by position, so this sequence must line up one-to-one

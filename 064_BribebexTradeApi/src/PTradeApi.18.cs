@@ -49,23 +49,21 @@ namespace Bribebex.TradeApi
                         // list.
                         HeaderPacker(packer);
                         packer.AddField(T2SRVDEF.OP_ENTRUST_WAY, T2PackerFieldType.Char, 16000000, 4);
-                        packer.AddField(T2SRVDEF.OP_STATION, T2PackerFieldType.String, 255, 4);
+                        packer.AddField(T2SRVDEF.OP_STATION, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(T2SRVDEF.BRANCH_NO, T2PackerFieldType.Int, 16000000, 4);
                         packer.AddField(T2SRVDEF.CLIENT_ID, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(T2SRVDEF.USER_TOKEN, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(T2SRVDEF.ASSET_PROP, T2PackerFieldType.Char, 16000000, 4);
                         packer.AddField(T2SRVDEF.FUND_ACCOUNT, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(T2SRVDEF.PASSWORD, T2PackerFieldType.String, 16000000, 4);
-
-                        packer.AddField(T2SRVDEF.BEGIN_DATE, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(T2SRVDEF.END_DATE, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(T2SRVDEF.ENTRUST_NO, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(T2SRVDEF.EXCHANGE_TYPE, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(T2SRVDEF.STOCK_CODE, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(T2SRVDEF.ORDER_TYPE, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(T2SRVDEF.QUERY_TYPE, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(T2SRVDEF.QUERY_DIRECTION, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(T2SRVDEF.QUERY_REQUEST_NUM, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(T2SRVDEF.CLIENT_GUID, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(T2SRVDEF.CLIENT_INFO, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(T2SRVDEF.CLIENT_IP, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(T2SRVDEF.CLIENT_MAC, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(T2SRVDEF.POSITION_STR, T2PackerFieldType.String, 16000000, 4);
 
+                        RequestPacker(packer, request);
                         // Values are matched to the declared fields by position, so their order
                         // must follow the AddField calls above.
                         packer.AddValue(request.OpEntrustWay);

@@ -271,24 +271,23 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
-                    packer.AddField(UfxField.FUNCTIONID, T2PackerFieldType.Int);
-                    // These string fields declare an explicit width. TINFIELD is given 12000 where
-                    // the rest take 1000.
-                    packer.AddField(UfxField.BRANCHNO, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.USERACCOUNTCODE, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.SHAREHOLDERCODE, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.PASSWORD, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.USERTOKEN, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.ASSETPROP, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.FUNDACCOUNT, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.EXCHANGETYPE, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.TENTRUSTNO, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.TENTRUSTPROP, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.TINFIELD, T2PackerFieldType.String, 12000);
-                    packer.AddField(UfxField.TERMINALNAME, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.TERMINALIP, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.TERMINALMAC, T2PackerFieldType.String, 1000);
-                    packer.AddField(UfxField.ENTRANCENO, T2PackerFieldType.Long);
+                    packer.AddField(UfxField.OPENTRUSTWAY, T2PackerFieldType.Char);
+                    packer.AddField(UfxField.OPSTATION, T2PackerFieldType.String);
+                    packer.AddField(UfxField.BRANCHNO, T2PackerFieldType.Int);
+                    packer.AddField(UfxField.CLIENTID, T2PackerFieldType.String);
+                    packer.AddField(UfxField.SHAREHOLDERCODE, T2PackerFieldType.String);
+                    packer.AddField(UfxField.USERTOKEN, T2PackerFieldType.String);
+                    packer.AddField(UfxField.ASSETPROP, T2PackerFieldType.Char);
+                    packer.AddField(UfxField.USERACCOUNTCODE, T2PackerFieldType.String);
+                    packer.AddField(UfxField.EXCHANGETYPE, T2PackerFieldType.String);
+                    packer.AddField(UfxField.PASSWORD, T2PackerFieldType.String);
+                    packer.AddField(UfxField.TENTRUSTNO, T2PackerFieldType.String);
+                    packer.AddField(UfxField.TENTRUSTPROP, T2PackerFieldType.String);
+                    packer.AddField(UfxField.TINFIELD, T2PackerFieldType.String);
+                    packer.AddField(UfxField.TERMINALNAME, T2PackerFieldType.String);
+                    packer.AddField(UfxField.TERMINALIP, T2PackerFieldType.String);
+                    packer.AddField(UfxField.TERMINALMAC, T2PackerFieldType.String);
+                    packer.AddField(UfxField.ENTRANCENO, T2PackerFieldType.Int);
                     // Values are appended in sequence after RequestPacker. They must stay in step
                     // with the declared field list.
                     RequestPacker(packer, request);

@@ -46,29 +46,22 @@ namespace Bribebex.TradeApi
                     FunctionNo = 362908,
                     PackerHandler = (packer) =>
                     {
-                        packer.AddField("op_branch_no", T2PF.CHAR);
-                        packer.AddField("op_entrust_way", T2PF.CHAR);
-                        packer.AddField("op_station", T2PF.CHAR);
-                        packer.AddField("branch_no", T2PF.CHAR);
-                        packer.AddField("client_id", T2PF.CHAR);
-                        packer.AddField("fund_account", T2PF.CHAR);
-                        packer.AddField("password", T2PF.CHAR);
-                        packer.AddField("user_token", T2PF.CHAR);
-                        packer.AddField("asset_prop", T2PF.CHAR);
-                        packer.AddField("stock_account", T2PF.CHAR);
-                        packer.AddField("stock_code", T2PF.CHAR);
-                        packer.AddField("max_date", T2PF.INT);
-                        packer.AddField("start_pos", T2PF.INT);
-                        packer.AddField("query_request_num", T2PF.INT);
-                        packer.AddField("query_direction", T2PF.CHAR);
-                        packer.AddField("client_gd", T2PF.CHAR);
-                        packer.AddField("ext_info", T2PF.CHAR);
-                        packer.AddField("client_info", T2PF.CHAR);
-                        packer.AddField("client_ip", T2PF.CHAR);
-                        packer.AddField("client_mac", T2PF.CHAR);
-                        packer.AddField("sub_stock_type", T2PF.CHAR);
-
                         HeaderPacker(packer);
+                        packer.AddField("op_entrust_way", T2PF.CHAR);
+                        packer.AddField("op_station", T2PF.STRING);
+                        packer.AddField("user_token", T2PF.STRING);
+                        packer.AddField("asset_prop", T2PF.CHAR);
+                        packer.AddField("client_id", T2PF.STRING);
+                        packer.AddField("fund_account", T2PF.STRING);
+                        packer.AddField("password", T2PF.STRING);
+                        packer.AddField("position_str", T2PF.STRING);
+                        packer.AddField("query_request_num", T2PF.INT);
+                        packer.AddField("client_gd", T2PF.STRING);
+                        packer.AddField("client_info", T2PF.STRING);
+                        packer.AddField("client_ip", T2PF.STRING);
+                        packer.AddField("client_mac", T2PF.STRING);
+                        packer.AddField("sub_stock_type", T2PF.STRING);
+
                         RequestPacker(packer, request);
                         packer.AddValue(request.OpEntrustWay); //委托方式
                         packer.AddValue(request.OpStation); //站点地址

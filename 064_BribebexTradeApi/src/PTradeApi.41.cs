@@ -42,23 +42,20 @@ namespace Bribebex.TradeApi
                     FunctionNo = 362881,
                     PackerHandler = packer =>
                     {
-                        packer.AddField("fundacc", T2PackerFieldType.CHAR, 16000000, 4);	// 交易账户
-                        packer.AddField("residual_date", T2PackerFieldType.INT4, 16000000, 4);	// 日期
-                        packer.AddField("stksharehldr", T2PackerFieldType.CHAR, 16000000, 4);	// 股东账户
-                        packer.AddField("stkbd", T2PackerFieldType.CHAR, 16000000, 4);	// 交易市场
-                        packer.AddField("stkcode", T2PackerFieldType.CHAR, 16000000, 4);	// 证券代码
-                        packer.AddField("entrust_no", T2PackerFieldType.CHAR, 16000000, 4);	// 委托序号
+                        packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4);	// 委托方式
+                        packer.AddField("op_station", T2PackerFieldType.STRING, 16000000, 4);	// 站点地址
+                        packer.AddField("branch_no", T2PackerFieldType.INT4, 16000000, 4);	// 分支机构
                         packer.AddField("assetprop", T2PackerFieldType.CHAR, 16000000, 4);	// 账户属性
-                        packer.AddField("brp_contract_status", T2PackerFieldType.CHAR, 16000000, 4);	// 合约处理状态－8 合同到期 Y 合同本金已经划到交易资金 N 未返本金
-                        packer.AddField("entrust_ywlx", T2PackerFieldType.CHAR, 16000000, 4);	// 业务类型填空格
-                        packer.AddField("op_entrust_way", T2PackerFieldType.CHAR, 16000000, 4); // 委托方式
-                        packer.AddField("op_station", T2PackerFieldType.CHAR, 16000000, 4); // 站点地址
-                        packer.AddField("branch_no", T2PackerFieldType.INT4, 16000000, 4); // 操作分支机构
-                        packer.AddField("entrust_way", T2PackerFieldType.CHAR, 16000000, 4); // 委托方式
-                        packer.AddField("client_id", T2PackerFieldType.CHAR, 16000000, 4); // 客户号
-                        packer.AddField("fund_account", T2PackerFieldType.CHAR, 16000000, 4); // 资金帐号
-                        packer.AddField("password", T2PackerFieldType.CHAR, 16000000, 4); // 委托密码 
-                        packer.AddField("user_token", T2PackerFieldType.CHAR, 16000000, 4); // 用户令牌
+                        packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);	// 客户号
+                        packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);	// 资金帐号
+                        packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);	// 委托密码
+                        packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);	// 用户令牌
+                        packer.AddField("position_str", T2PackerFieldType.STRING, 16000000, 4);	// 定位串
+                        packer.AddField("request_num", T2PackerFieldType.INT4, 16000000, 4);	// 请求记录数
+                        packer.AddField("client_guid", T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField("client_info", T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField("client_ip", T2PackerFieldType.STRING, 16000000, 4);
+                        packer.AddField("client_mac", T2PackerFieldType.STRING, 16000000, 4);
                         // Each AddValue fills the next declared field in order, so the order of
                         // these values decides which field each one lands in.
                         packer.AddValue(request.OpEntrustWay);

@@ -21,31 +21,25 @@ namespace Bribebex.TradeApi
                 FunctionNo = 362246, 
                 PackerHandler = (packer) =>
                 {
-                    // Fields are declared in one order and values are added in another; the packer
-                    // pairs them by position, so each value lands in whatever field sits at the
-                    // same index.
+                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("password", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("account_content", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("password_type", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("branch_no", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("op_entrust_way", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("asset_no", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ClientGuid", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("ClientInfo", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ClientIP", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ClientMAC", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ClientInfo", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("CompactId", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("OpenDate", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ExchangeType", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("StockAccount", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("PreendDate", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("CompactAmount", T2PackerFieldType.Double, 16000000, 4);
+                    packer.AddField("PreendDate", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("RefbaseRate", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("CbpconferId", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("ExchangeType", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("StockAccount", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CompactAmount", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("OpenDate", T2PackerFieldType.String, 16000000, 4);
 
                     // Adding, removing or moving a value here shifts every value after it into a
                     // different field, so the field list and this list must change together.

@@ -363,9 +363,8 @@ namespace Bribebex.TradeApi
                         packer.AddField("PositionStr", T2PackerFieldType.String, 16000000, 4);
                         packer.AddField("QueryRequestNum", T2PackerFieldType.Int, 16000000, 4);
 
-                        // Unlike the other calls in this file, RequestPacker is not called between
-                        // the field declarations and the values. The values here follow the
-                        // declared fields one for one.
+                        RequestPacker(packer, request);
+
                         packer.AddValue(request.OpEntrustWay);
                         packer.AddValue(request.OpStation);
                         packer.AddValue(request.BranchNo);

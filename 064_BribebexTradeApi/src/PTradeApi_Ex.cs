@@ -29,31 +29,18 @@ namespace Bribebex.TradeApi
                 {
                     HeaderPacker(packer);
                     packer.AddField("LIMIT", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("LOCATION", T2PackerFieldType.Long, 16000000, 4);
-                    packer.AddField("NODEID", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("LOCATION", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("NODEID", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("MOBILETEL", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("BRANCH_NO", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("CLIENT_ID", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("FUND_ACCOUNT", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_NO", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("INCOME_BUDGETED", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ENTRUST_AMOUNT", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("FUND_EFFICIENCY", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("RELATED_INFO", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ENTRUST_PHRASE", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_WAY", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("MAC_ADDRESS", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("MAC_ADDRESS", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("EXTSYSID", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Char, 16000000, 4);
-                    // 客户资源编码
-                    packer.AddField("ORG_CODE", T2PackerFieldType.String, 16000000, 4);
-
-                    packer.AddField("REMARK2", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("QUOTE_NO", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("BONDTSTFLAG", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("COMMBARGAIN_PRICE", T2PackerFieldType.Long, 16000000, 4);
-                    packer.AddField("INCOME_RATE", T2PackerFieldType.Long, 16000000, 4);
+                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Int, 16000000, 4);
 
                     // After RequestPacker, values are written positionally against the fields
                     // declared above. Reordering, adding or removing one of these lines shifts

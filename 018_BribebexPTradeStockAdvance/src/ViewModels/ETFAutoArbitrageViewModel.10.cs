@@ -67,7 +67,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 arbitrageMonitorInfo.ComponentInfoDictionary = componentInfoDictionary;
                 // TryAdd keeps the first entry for a fund code, so a duplicate code does not
                 // replace an existing entry.
-                etfMonitorInfoDictionary.TryAdd(etfCodeInfo.FundCode, arbitrageMonitorInfo);
+                monitorInfoDictionary.TryAdd(etfCodeInfo.FundCode, arbitrageMonitorInfo);
                 monitorInfoList.Add(etfCodeMonitorInfo);
                 MonitorTip = string.Format("Loading {0}/{1}", loadedCount, totalCount);
             }

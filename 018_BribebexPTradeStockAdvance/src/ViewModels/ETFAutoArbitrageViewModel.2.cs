@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             ETFAutoArbitrageProcessInfo arbitrageProcessInfo;
-            if (etfCodeDictionary.ContainsKey(entrust.StockCode) && iNEy0hkeia.TryGetValue(processNo, out arbitrageProcessInfo))
+            if (etfCodeDictionary.ContainsKey(entrust.StockCode) && processInfoDictionary.TryGetValue(processNo, out arbitrageProcessInfo))
             {
                 ETFCodeQryResponse etfCode = etfCodeDictionary[entrust.StockCode];
                 ETFProcessInfo processInfo = arbitrageProcessInfo.ETFProcessInfo;
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void UpdatePurchaseRedeemEntrust(int processNo, EntrustQryResponse entrust)
         {
             ETFAutoArbitrageProcessInfo arbitrageProcessInfo;
-            if (iNEy0hkeia.TryGetValue(processNo, out arbitrageProcessInfo))
+            if (processInfoDictionary.TryGetValue(processNo, out arbitrageProcessInfo))
             {
                 string etfCode = arbitrageProcessInfo.ETFProcessInfo.ETFCode;
                 ETFCodeQryResponse etfCodeInfo = etfCodeDictionary[etfCode];
@@ -116,10 +116,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     return;
                 }
 
-                AddEntrustInfo(iNEy0hkeia[processNo].EntrustInfoDictionary, entrust);
+                AddEntrustInfo(processInfoDictionary[processNo].EntrustInfoDictionary, entrust);
                 if (entrust.EntrustStatus == '8' && entrust.EntrustProp == "")
                 {
-                    ETFProcessInfo processInfo = iNEy0hkeia[processNo].ETFProcessInfo;
+                    ETFProcessInfo processInfo = processInfoDictionary[processNo].ETFProcessInfo;
                     // CompleteCount guards against repeated status pushes for the same entrust, so
                     // the reload below is launched at most once.
                     if (processInfo.CompleteCount == 1)
@@ -168,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             ETFAutoArbitrageEntrustInfo entrustInfo;
             ETFAutoArbitrageProcessInfo processInfo;
-            if (XbfyHOhiWs.TryGetValue(entrustNo, out entrustInfo) && iNEy0hkeia.TryGetValue(entrustInfo.ProcessNo, out processInfo))
+            if (entrustNoProcessDictionary.TryGetValue(entrustNo, out entrustInfo) && processInfoDictionary.TryGetValue(entrustInfo.ProcessNo, out processInfo))
             {
                 // Stops the auto-withdraw timer and clears the flag before recalculating, so the
                 // same entrust is not withdrawn again.
@@ -221,7 +221,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Sets this flag only after the component amounts and the detail view have been
                 // updated.
-                tyty4xtCui = true;
+                isProcessChange = true;
             }
         }
 
@@ -377,7 +377,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only the first row's IsMonitor is checked, because start and stop always set every
             // row the same way.
-            lock (k3ky2j2DbZ)
+            lock (monitorLocker)
             {
                 if (MonitorInfos.Count > 0
                     && MonitorInfos[0].IsMonitor)
@@ -398,9 +398,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The monitor state is replaced, not cleared, before loading begins. If loading
                 // later fails, the user is left with an empty list.
-                s9TyDPmgjy = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
+                monitorInfoDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
                 MonitorInfos = new List<ETFMonitorInfo>();
-                KC4yLTw0vu = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
+                monitorTriggerKeyDictionary = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
 
                 List<string> monitorETFCodeList = new List<string>();
                 // With nothing enabled, no subscription is made and the screen is marked loaded
@@ -536,7 +536,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                             // The concurrent dictionary and MonitorInfos are
                                             // filled together so that both hold the same ETF
                                             // codes. Start and stop walk both of them.
-                                            s9TyDPmgjy[monitorInfo.ETFCode] = arbitrageMonitorInfo;
+                                            monitorInfoDictionary[monitorInfo.ETFCode] = arbitrageMonitorInfo;
                                             MonitorInfos.Add(monitorInfo);
                                         }
                                     });
@@ -564,7 +564,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The lock keeps start, stop, reset and setting checks from interleaving on the
             // monitor list.
-            lock (k3ky2j2DbZ)
+            lock (monitorLocker)
             {
                 if (MonitorInfos.Count == 0)
                 {
@@ -592,14 +592,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 DePy9IQ2WV = string.Empty;
-                PoByu6fsVr = true;
+                isMonitorStart = true;
                 // Trigger history is reset on every start, and trigger counts are zeroed below.
-                KC4yLTw0vu = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
+                monitorTriggerKeyDictionary = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
 
-                string[] keys = s9TyDPmgjy.Keys.ToArray();
+                string[] keys = monitorInfoDictionary.Keys.ToArray();
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    ETFAutoArbitrageMonitorInfo monitorInfo = s9TyDPmgjy[keys[i]];
+                    ETFAutoArbitrageMonitorInfo monitorInfo = monitorInfoDictionary[keys[i]];
                     monitorInfo.ETFMonitorInfo.IsMonitor = true;
                     // Each monitor entry is flagged before its initial comparison runs.
                     CompareInPriceAndOptimalSpread(monitorInfo);
@@ -614,7 +614,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The timer starts only after every entry is flagged as monitoring.
                 hVgyPkgQD0.Start();
 
-                ImmyjdUS4h = true;
+                isETFMonitorChange = true;
             }
         }
 
@@ -623,7 +623,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void StopMonitorHandler()
         {
-            lock (k3ky2j2DbZ)
+            lock (monitorLocker)
             {
                 if (MonitorInfos.Count == 0)
                 {
@@ -645,14 +645,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The timer is stopped before the subscription is cancelled, so no tick works on
                 // quotes that are being torn down.
                 hVgyPkgQD0.Stop();
-                PoByu6fsVr = false;
+                isMonitorStart = false;
 
-                QuaberixContext.QuoteAdapter.CancelSubscribe(jgKTvKohXS, this);
+                QuaberixContext.QuoteAdapter.CancelSubscribe(subscribeQuoteList, this);
 
-                string[] keys = s9TyDPmgjy.Keys.ToArray();
+                string[] keys = monitorInfoDictionary.Keys.ToArray();
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    s9TyDPmgjy[keys[i]].ETFMonitorInfo.IsMonitor = false;
+                    monitorInfoDictionary[keys[i]].ETFMonitorInfo.IsMonitor = false;
                 }
 
                 for (int i = 0; i < MonitorInfos.Count; i++)
@@ -660,7 +660,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     MonitorInfos[i].IsMonitor = false;
                 }
 
-                ImmyjdUS4h = true;
+                isETFMonitorChange = true;
             }
         }
 
@@ -671,7 +671,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Settings cannot change while monitoring is on. After the dialog is confirmed, the
             // configuration is reloaded from its saved source.
-            lock (k3ky2j2DbZ)
+            lock (monitorLocker)
             {
                 if (MonitorInfos.Count > 0
                     && MonitorInfos[0].IsMonitor)

@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Exporting needs recorded trigger data, so only an ETF with at least one trigger
             // entry (buy or sell) under its code goes on to the folder dialog. Otherwise the user
             // gets a notice naming the code.
-            bool isMonitorDt = triggerInfoDictionary.Any(t => t.Key.ETFCode == etfMonitorInfo.ETFCode);
+            bool isMonitorDt = monitorTriggerKeyDictionary.Any(t => t.Key.ETFCode == etfMonitorInfo.ETFCode);
 
             if (isMonitorDt)
             {
@@ -55,16 +55,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // direction simply adds nothing to the export.
                             ETFAutoArbitrageMonitorTriggerKey buyKey = new ETFAutoArbitrageMonitorTriggerKey(etfMonitorInfo.ETFCode, ETFAutoArbitrageResource.Current.BuyTriggerType);
 
-                            if (triggerInfoDictionary.ContainsKey(buyKey))
+                            if (monitorTriggerKeyDictionary.ContainsKey(buyKey))
                             {
-                                buyInfos = triggerInfoDictionary[buyKey];
+                                buyInfos = monitorTriggerKeyDictionary[buyKey];
                             }
 
                             ETFAutoArbitrageMonitorTriggerKey sellKey = new ETFAutoArbitrageMonitorTriggerKey(etfMonitorInfo.ETFCode, ETFAutoArbitrageResource.Current.SellTriggerType);
 
-                            if (triggerInfoDictionary.ContainsKey(sellKey))
+                            if (monitorTriggerKeyDictionary.ContainsKey(sellKey))
                             {
-                                sellInfos = triggerInfoDictionary[sellKey];
+                                sellInfos = monitorTriggerKeyDictionary[sellKey];
                             }
 
                             List<ETFAutoArbitrageTriggerInfo> totalMonitorInfos = new List<ETFAutoArbitrageTriggerInfo>();
@@ -144,9 +144,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (monitorInfo == null) return;
 
-            // Only ETFs present in etfDictionary can show details. An unknown code returns
+            // Only ETFs present in monitorInfoDictionary can show details. An unknown code returns
             // silently without a dialog.
-            if (etfDictionary.TryGetValue(monitorInfo.ETFCode, out ETFAutoArbitrageMonitorInfo monitorInfoRecord))
+            if (monitorInfoDictionary.TryGetValue(monitorInfo.ETFCode, out ETFAutoArbitrageMonitorInfo monitorInfoRecord))
             {
                 List<ETFComponentInfo> components = new List<ETFComponentInfo>();
                 string[] codes = monitorInfoRecord.ComponentInfoDictionary.Keys.ToArray();
@@ -212,14 +212,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            // The run state lives both in the displayed ProcessInfos and in dicProcessInfo. Both
+            // The run state lives both in the displayed ProcessInfos and in processInfoDictionary. Both
             // are updated under _syncObj so the two views agree on IsStart and EndTime.
             lock (_syncObj)
             {
                 ProcessInfos.First(t => t.TradeNo == SelectedProcessNo).IsStart = false;
                 ProcessInfos.First(t => t.TradeNo == SelectedProcessNo).EndTime = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
-                dicProcessInfo[SelectedProcessNo].ETFProcessInfo.IsStart = false;
-                dicProcessInfo[SelectedProcessNo].ETFProcessInfo.EndTime = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
+                processInfoDictionary[SelectedProcessNo].ETFProcessInfo.IsStart = false;
+                processInfoDictionary[SelectedProcessNo].ETFProcessInfo.EndTime = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
 
                 _lastLogDateTime = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
             }
@@ -268,16 +268,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             lock (_syncObj)
             {
-                // ProcessInfos is rebuilt from what remains in dicProcessInfo instead of removing
+                // ProcessInfos is rebuilt from what remains in processInfoDictionary instead of removing
                 // one item. The selection falls back to the first remaining run, or to 0 when none
                 // are left.
-                dicProcessInfo.TryRemove(SelectedProcessNo, out _);
+                processInfoDictionary.TryRemove(SelectedProcessNo, out _);
 
-                int[] tradeKeys = dicProcessInfo.Keys.ToArray();
+                int[] tradeKeys = processInfoDictionary.Keys.ToArray();
 
                 for (int j = 0; j < tradeKeys.Length; j++)
                 {
-                    ETFProcessInfo processInfo = dicProcessInfo[tradeKeys[j]].ETFProcessInfo;
+                    ETFProcessInfo processInfo = processInfoDictionary[tradeKeys[j]].ETFProcessInfo;
 
                     etfProcessInfos.Add(processInfo);
                 }
@@ -333,7 +333,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // argument, whereas the detail view passes true with copies.
             if (etfProcessInfo == null) return;
 
-            if (dicProcessInfo.TryGetValue(etfProcessInfo.TradeNo, out ETFAutoArbitrageProcessInfo record))
+            if (processInfoDictionary.TryGetValue(etfProcessInfo.TradeNo, out ETFAutoArbitrageProcessInfo record))
             {
                 List<ETFComponentInfo> components = new List<ETFComponentInfo>();
 
@@ -360,18 +360,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             isMonitoring = false;
             QuaberixContext.QuoteAdapter.CancelSubscribe(subscribeQuoteCodes, this);
 
-            // Both the displayed MonitorInfos and the records in etfDictionary carry IsMonitor, so
+            // Both the displayed MonitorInfos and the records in monitorInfoDictionary carry IsMonitor, so
             // both are reset before the view is refreshed.
             for (int i = 0; i < MonitorInfos.Count; i++)
             {
                 MonitorInfos[i].IsMonitor = false;
             }
 
-            string[] etfCodes = etfDictionary.Keys.ToArray();
+            string[] etfCodes = monitorInfoDictionary.Keys.ToArray();
 
             for (int i = 0; i < etfCodes.Length; i++)
             {
-                etfDictionary[etfCodes[i]].ETFMonitorInfo.IsMonitor = false;
+                monitorInfoDictionary[etfCodes[i]].ETFMonitorInfo.IsMonitor = false;
             }
 
             UpdateMonitorView();
@@ -390,11 +390,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             isAutoWithdrawing = false;
 
-            int[] tradeKeys = dicProcessInfo.Keys.ToArray();
+            int[] tradeKeys = processInfoDictionary.Keys.ToArray();
 
             for (int j = 0; j < tradeKeys.Length; j++)
             {
-                ETFAutoArbitrageProcessInfo processInfo = dicProcessInfo[tradeKeys[j]];
+                ETFAutoArbitrageProcessInfo processInfo = processInfoDictionary[tradeKeys[j]];
 
                 // Only runs still started get an EndTime, so runs stopped earlier keep their
                 // original end time.
@@ -534,10 +534,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // trigger and order state.
             etfArbitrageService = new ETFArbitageService();
             etfCodeDictionary = new Dictionary<string, ETFCodeQryResponse>();
-            etfDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
-            dicProcessInfo = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
+            monitorInfoDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
+            processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
             fundBalanceDictionary = new Dictionary<string, double>();
-            triggerInfoDictionary = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
+            monitorTriggerKeyDictionary = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
             MonitorInfos = new List<ETFMonitorInfo>();
             MonitorTip = string.Empty;
             ProcessInfos = new ObservableCollection<ETFProcessInfo>();

@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitSubscribeCode(ETFAutoArbitrageMonitorInfo etfInfo)
         {
-            jgKTvKohXS = new List<QUABERIX.Common.Models.QuoteCode>();
+            subscribeQuoteList = new List<QUABERIX.Common.Models.QuoteCode>();
 
             var etfCode = etfInfo.ETFCodeInfo;
             QUABERIX.Common.Models.QuoteCode etfQuoteCode = new QUABERIX.Common.Models.QuoteCode()
@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The fund itself is subscribed first. Its members follow, and duplicates are skipped
             // through QuoteCode equality.
-            jgKTvKohXS.Add(etfQuoteCode);
+            subscribeQuoteList.Add(etfQuoteCode);
 
             foreach (var assetCode in etfInfo.ComponentInfoDictionary.Values)
             {
@@ -67,13 +67,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
 
 
-                if (!jgKTvKohXS.Contains(quoteCode))
+                if (!subscribeQuoteList.Contains(quoteCode))
                 {
-                    jgKTvKohXS.Add(quoteCode);
+                    subscribeQuoteList.Add(quoteCode);
                 }
             }
 
-            QuaberixContext.QuoteAdapter.Subscribe(jgKTvKohXS, this, SubscribeType.Subscribe);
+            QuaberixContext.QuoteAdapter.Subscribe(subscribeQuoteList, this, SubscribeType.Subscribe);
         }
 
 
@@ -108,7 +108,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MonUpdateETF(QUABERIX.Common.Models.QuoteSnapshot etfQuote)
         {
-            if (!PoByu6fsVr)
+            if (!isMonitorStart)
             {
                 return;
             }
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var fund = etfCodeDictionary[etfQuote.ProdCode];
 
             ETFAutoArbitrageMonitorInfo etfItem;
-            if (s9TyDPmgjy.TryGetValue(fund.FundCode, out etfItem))
+            if (monitorInfoDictionary.TryGetValue(fund.FundCode, out etfItem))
             {
                 var info = etfItem.ETFMonitorInfo;
 
@@ -146,18 +146,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The keys are copied to an array so the loop works on a snapshot of the dictionary
             // keys. One component quote can update several funds that share the member.
-            var arrKey = s9TyDPmgjy.Keys.ToArray<string>();
+            var arrKey = monitorInfoDictionary.Keys.ToArray<string>();
 
             for (int i = 0; i < arrKey.Length; i++)
             {
                 // The monitoring flag is checked on every iteration, so turning it off stops the
                 // update partway through the funds.
-                if (!PoByu6fsVr)
+                if (!isMonitorStart)
                 {
                     return;
                 }
 
-                var item = s9TyDPmgjy[arrKey[i]];
+                var item = monitorInfoDictionary[arrKey[i]];
 
                 if (item.ComponentInfoDictionary.ContainsKey(snapShot.ProdCode))
                 {
@@ -285,7 +285,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!PoByu6fsVr)
+            if (!isMonitorStart)
             {
                 return;
             }
@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            lock (k3ky2j2DbZ)
+            lock (monitorLocker)
             {
                 var filterPremiumInfos = MonitorInfos.Where(x => x.PremiumProfitRadio >= JoLye4kTuB);
                 var filterDiscountInfos = MonitorInfos.Where(x => x.DiscountProfitRadio >= aybycWWBBW);

@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // record is kept and no new one is added.
                 if (model.PremiumProfitRadio >= JoLye4kTuB)
                 {
-                    if (!KC4yLTw0vu.ContainsKey(monitorTriggerKey))
+                    if (!monitorTriggerKeyDictionary.ContainsKey(monitorTriggerKey))
                     {
                         ETFAutoArbitrageTriggerInfo autoArbitrageTriggerInfo = new ETFAutoArbitrageTriggerInfo()
                         {
@@ -62,19 +62,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         };
 
                         //校验触发次数字典中不存在对应Key时，进行种子数据初始化
-                        if (!KC4yLTw0vu.ContainsKey(monitorTriggerKey))
+                        if (!monitorTriggerKeyDictionary.ContainsKey(monitorTriggerKey))
                         {
                             // The inner ContainsKey check repeats the outer one. If it were
                             // dropped, Add would throw on a duplicate key only if another writer
                             // inserted the key between the two checks.
-                            KC4yLTw0vu.Add(monitorTriggerKey, new List<ETFAutoArbitrageTriggerInfo> { autoArbitrageTriggerInfo });
+                            monitorTriggerKeyDictionary.Add(monitorTriggerKey, new List<ETFAutoArbitrageTriggerInfo> { autoArbitrageTriggerInfo });
                         }
                     }
                     else
                     {
                         // An open record is one whose EndTime is empty. At most one open record
                         // exists per key, because a new record is only added when none is open.
-                        var monitorTriggerlist = KC4yLTw0vu[monitorTriggerKey];
+                        var monitorTriggerlist = monitorTriggerKeyDictionary[monitorTriggerKey];
 
                         //全部都是已结束的触发情况时，新增监控触发记录
                         if (!monitorTriggerlist.Any(item => string.IsNullOrEmpty(item.EndTime)))
@@ -93,7 +93,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             monitorTriggerlist.Add(autoArbitrageTriggerInfo);
                             // The list is changed in place, so this reassignment stores the same
                             // list reference back into the dictionary.
-                            KC4yLTw0vu[monitorTriggerKey] = monitorTriggerlist;
+                            monitorTriggerKeyDictionary[monitorTriggerKey] = monitorTriggerlist;
                         }
                     }
                 }
@@ -102,9 +102,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // When the ratio falls below the threshold, the open record is closed with the
                     // current time. A later crossing then starts a new record, so each crossing is
                     // counted once.
-                    if (KC4yLTw0vu.ContainsKey(monitorTriggerKey))
+                    if (monitorTriggerKeyDictionary.ContainsKey(monitorTriggerKey))
                     {
-                        var monitorTriggerlist = KC4yLTw0vu[monitorTriggerKey];
+                        var monitorTriggerlist = monitorTriggerKeyDictionary[monitorTriggerKey];
                         if (monitorTriggerlist.Any(item => string.IsNullOrEmpty(item.EndTime)))
                         {
                             // Only the first open record is stamped. The add logic above keeps the
@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // can be open at the same time for one ETF.
                 if (model.DiscountProfitRadio >= aybycWWBBW)
                 {
-                    if (!KC4yLTw0vu.ContainsKey(redeemMonitorTriggerKey))
+                    if (!monitorTriggerKeyDictionary.ContainsKey(redeemMonitorTriggerKey))
                     {
                         ETFAutoArbitrageTriggerInfo autoArbitrageTriggerInfo = new ETFAutoArbitrageTriggerInfo()
                         {
@@ -134,14 +134,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         };
 
                         //校验触发次数字典中不存在对应Key时，进行种子数据初始化
-                        if (!KC4yLTw0vu.ContainsKey(redeemMonitorTriggerKey))
+                        if (!monitorTriggerKeyDictionary.ContainsKey(redeemMonitorTriggerKey))
                         {
-                            KC4yLTw0vu.Add(redeemMonitorTriggerKey, new List<ETFAutoArbitrageTriggerInfo> { autoArbitrageTriggerInfo });
+                            monitorTriggerKeyDictionary.Add(redeemMonitorTriggerKey, new List<ETFAutoArbitrageTriggerInfo> { autoArbitrageTriggerInfo });
                         }
                     }
                     else
                     {
-                        var monitorTriggerlist = KC4yLTw0vu[redeemMonitorTriggerKey];
+                        var monitorTriggerlist = monitorTriggerKeyDictionary[redeemMonitorTriggerKey];
 
                         //全部都是已结束的触发情况时，新增监控触发记录
                         if (!monitorTriggerlist.Any(item => string.IsNullOrEmpty(item.EndTime)))
@@ -158,15 +158,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             };
 
                             monitorTriggerlist.Add(autoArbitrageTriggerInfo);
-                            KC4yLTw0vu[redeemMonitorTriggerKey] = monitorTriggerlist;
+                            monitorTriggerKeyDictionary[redeemMonitorTriggerKey] = monitorTriggerlist;
                         }
                     }
                 }
                 else
                 {
-                    if (KC4yLTw0vu.ContainsKey(redeemMonitorTriggerKey))
+                    if (monitorTriggerKeyDictionary.ContainsKey(redeemMonitorTriggerKey))
                     {
-                        var monitorTriggerlist = KC4yLTw0vu[redeemMonitorTriggerKey];
+                        var monitorTriggerlist = monitorTriggerKeyDictionary[redeemMonitorTriggerKey];
                         if (monitorTriggerlist.Any(item => string.IsNullOrEmpty(item.EndTime)))
                         {
                             monitorTriggerlist.First(item => string.IsNullOrEmpty(item.EndTime)).EndTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:ms");
@@ -178,20 +178,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // It does not count only the crossings that are currently active.
                 int etfTriggerCount = 0;
 
-                if (KC4yLTw0vu.ContainsKey(monitorTriggerKey))
+                if (monitorTriggerKeyDictionary.ContainsKey(monitorTriggerKey))
                 {
-                    etfTriggerCount += KC4yLTw0vu[monitorTriggerKey].Count;
+                    etfTriggerCount += monitorTriggerKeyDictionary[monitorTriggerKey].Count;
                 }
 
 
-                if(KC4yLTw0vu.ContainsKey(redeemMonitorTriggerKey))
+                if(monitorTriggerKeyDictionary.ContainsKey(redeemMonitorTriggerKey))
                 {
-                    etfTriggerCount += KC4yLTw0vu[redeemMonitorTriggerKey].Count;
+                    etfTriggerCount += monitorTriggerKeyDictionary[redeemMonitorTriggerKey].Count;
                 }
 
                 // If no monitor entry exists for the code, the count is still computed but is not
                 // stored anywhere.
-                if (s9TyDPmgjy.TryGetValue(model.ETFCode, out var etfAutoArbitrageMonitorInfo))
+                if (monitorInfoDictionary.TryGetValue(model.ETFCode, out var etfAutoArbitrageMonitorInfo))
                 {
                     etfAutoArbitrageMonitorInfo.ETFMonitorInfo.TriggerCount = etfTriggerCount;
                 }
@@ -212,15 +212,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Warn("请先选择交易账户！", "提示");
                 //启动失败,恢复按钮状态
                 hVgyPkgQD0.Stop();
-                PoByu6fsVr = false;
+                isMonitorStart = false;
 
                 //停止行情推送
-                QuaberixContext.QuoteAdapter.CancelSubscribe(jgKTvKohXS, this);
+                QuaberixContext.QuoteAdapter.CancelSubscribe(subscribeQuoteList, this);
 
-                var codes = s9TyDPmgjy.Keys.ToArray();
+                var codes = monitorInfoDictionary.Keys.ToArray();
                 for (int i = 0; i < codes.Length; i++)
                 {
-                    s9TyDPmgjy[codes[i]].ETFMonitorInfo.IsMonitor = false;
+                    monitorInfoDictionary[codes[i]].ETFMonitorInfo.IsMonitor = false;
                 }
 
                 for (int i = 0; i < MonitorInfos.Count; i++)
@@ -317,11 +317,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The flags are dirty markers set elsewhere. Each one causes at most one save per
                 // tick, and both are cleared even if a save throws.
-                if (ImmyjdUS4h)
+                if (isETFMonitorChange)
                 {
                     SaveMonitorData();
                 }
-                if (tyty4xtCui)
+                if (isProcessChange)
                 {
                     SaveProcessData();
                 }
@@ -334,8 +334,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Clearing the flags in finally means a failed save is not retried until the flag
                 // is set again. A flag set while the save is running is also cleared here.
-                ImmyjdUS4h = false;
-                tyty4xtCui = false;
+                isETFMonitorChange = false;
+                isProcessChange = false;
             }
         }
 
@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Monitor data is written to one file per fund account, and each save overwrites
                 // it.
-                DataHelper.SaveUserToolJsonData($"ETFMonitorData_User_{SecuUser.FundAccount}.json", s9TyDPmgjy, TypeNameHandling.None);
+                DataHelper.SaveUserToolJsonData($"ETFMonitorData_User_{SecuUser.FundAccount}.json", monitorInfoDictionary, TypeNameHandling.None);
             }
             catch(Exception ex)
             {
@@ -365,7 +365,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The process data file name includes the init date, so each trading date gets its
                 // own file for each account.
-                DataHelper.SaveUserToolJsonData($"ETFProcessData_User_{SecuUser.FundAccount}_{SecuUser.InitDate}.json", iNEy0hkeia, TypeNameHandling.None);
+                DataHelper.SaveUserToolJsonData($"ETFProcessData_User_{SecuUser.FundAccount}_{SecuUser.InitDate}.json", processInfoDictionary, TypeNameHandling.None);
             }
             catch (Exception ex)
             {
@@ -387,7 +387,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var newETFProcessInfo = CreateNewETFProcessInfo(etfCode, direction, processNo);
 
             //已有数据处理，此时为断开链接后重新执行，相关数据重置
-            if (iNEy0hkeia.TryGetValue(newETFProcessInfo.TradeNo, out var etfAutoArbitrageProcessInfo))
+            if (processInfoDictionary.TryGetValue(newETFProcessInfo.TradeNo, out var etfAutoArbitrageProcessInfo))
             {
                 etfAutoArbitrageProcessInfo.ETFProcessInfo = newETFProcessInfo;
                 // First throws if ProcessInfos has no entry whose trade number equals processNo.
@@ -403,7 +403,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 var trendETFRelatedPositions = GetTrendETFRelatedPositions();
 
-                if (s9TyDPmgjy.TryGetValue(etfCode, out var etfAutoArbitrageMonitorInfo))
+                if (monitorInfoDictionary.TryGetValue(etfCode, out var etfAutoArbitrageMonitorInfo))
                 {
                     var componentInfos = etfAutoArbitrageMonitorInfo.ComponentInfoDictionary.Keys.ToArray();
                     foreach( var componentInfoField in componentInfos)
@@ -457,7 +457,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 etfAutoArbitrageProcessInfo.EntrustInfoDictionary = new Dictionary<string, EntrustQryResponse>();
                 // TryAdd does nothing if the trade number is already present. That cannot happen
                 // here, because this branch only runs when the earlier lookup missed.
-                iNEy0hkeia.TryAdd(newETFProcessInfo.TradeNo, etfAutoArbitrageProcessInfo);
+                processInfoDictionary.TryAdd(newETFProcessInfo.TradeNo, etfAutoArbitrageProcessInfo);
 
 
                 WriteLog(newETFProcessInfo.TradeNo, false, etfCode, $"套利交易处理流程开始，当前处理方向{direction}操作");
@@ -479,7 +479,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             UpdateProcessInfo(newETFProcessInfo.TradeNo);
 
             //通知线程保存处理数据
-            tyty4xtCui = true;
+            isProcessChange = true;
         }
 
         /// <summary>
@@ -490,7 +490,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only one step runs per call, chosen by the current status. Any other status,
             // including finished states, does nothing here.
-            if (iNEy0hkeia.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
+            if (processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
             {
                 WriteDebugLog("当前申购处理流程" + processNo);
 
@@ -521,7 +521,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="processNo"></param>
         private void PreComponentEntrustHandle(int processNo)
         {
-            if (iNEy0hkeia.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
+            if (processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
             {
                 WriteDebugLog("当前赎回处理流程" + processNo);
 
@@ -556,7 +556,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             WriteDebugLog($"流程{processNo}开始，为{etfCode}进行批量委托,操作方向{direction}");
 
-            if (iNEy0hkeia.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
+            if (processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
             {
                 #region 批量委托
 
@@ -664,7 +664,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         // The request is registered under its id before TradeEntrust, so a
                         // response arriving early can still be matched to this process.
-                        XbfyHOhiWs.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
+                        entrustNoProcessDictionary.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
                         {
                             ProcessNo = processNo,
                             EntrustRequest = request
@@ -688,7 +688,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 //不处于自动撤单状态时，标记批量委托完成
-                if (!isAutoWithdrawing && iNEy0hkeia.TryGetValue(processNo, out var etfAutoArbitrageProcessInfoRef))
+                if (!isAutoWithdrawing && processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfoRef))
                 {
                     etfAutoArbitrageProcessInfoRef.ETFProcessInfo.IsBatchEntrustComplete = true;
                 }

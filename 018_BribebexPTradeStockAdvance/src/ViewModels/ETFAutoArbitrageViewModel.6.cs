@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void apply(int processNo, string fundCode, string direction)
         {
             // Nothing is sent when the process is unknown or the fund has no code info.
-            if (iNEy0hkeia.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
+            if (processInfoDictionary.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
             {
                 ETFCodeQryResponse etfCodeInfo = etfCodeDictionary[fundCode];
                 string exchangeCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(etfCodeInfo.ExchangeType).FirstOrDefault();
@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     };
                     // The request is recorded under its request id before it is sent, so a fast
                     // response can still be matched to this process number.
-                    XbfyHOhiWs.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
+                    entrustNoProcessDictionary.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
                     {
                         ProcessNo = processNo,
                         EntrustRequest = entrustRequest
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void applyAtFixedPrice(int processNo, string fundCode)
         {
-            if (iNEy0hkeia.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
+            if (processInfoDictionary.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
             {
                 ETFCodeQryResponse etfCodeInfo = etfCodeDictionary[fundCode];
 
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustProp = etfApplyRequest.EntrustProp
                 };
                 // Registered before sending, for the same reason as in the quote-priced path.
-                XbfyHOhiWs.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
+                entrustNoProcessDictionary.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
                 {
                     ProcessNo = processNo,
                     EntrustRequest = entrustRequest
@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void redeem(int processNo, string fundCode)
         {
-            if (iNEy0hkeia.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
+            if (processInfoDictionary.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
             {
                 ETFCodeQryResponse etfCodeInfo = etfCodeDictionary[fundCode];
 
@@ -171,7 +171,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
                 // Registered before sending, so the redemption response can be mapped back to its
                 // process.
-                XbfyHOhiWs.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
+                entrustNoProcessDictionary.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
                 {
                     ProcessNo = processNo,
                     EntrustRequest = entrustRequest
@@ -204,7 +204,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Process numbers are today's date as yyyyMMdd followed by a running index, so
                 // only keys whose first eight digits match today are scanned for the highest index
                 // used so far.
-                foreach (int processKey in iNEy0hkeia.Keys.Where(t => t.ToString().Substring(0, 8) == DateTime.Now.ToString("yyyyMMdd")))
+                foreach (int processKey in processInfoDictionary.Keys.Where(t => t.ToString().Substring(0, 8) == DateTime.Now.ToString("yyyyMMdd")))
                 {
                     // The index is everything after the eight date digits, so it can grow past one
                     // digit without changing the date prefix.
@@ -245,7 +245,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // This edits the stored process object itself, so the refreshed counts are visible
                 // through the dictionary entry as well as in the return value.
-                etfProcessInfo = iNEy0hkeia[processNo].ETFProcessInfo;
+                etfProcessInfo = processInfoDictionary[processNo].ETFProcessInfo;
 
                 etfProcessInfo.CompleteCount = getCompleteCount(direction, processNo);
                 etfProcessInfo.EntrustCount = getEntrustCount(direction, processNo);
@@ -325,7 +325,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             entrustRequest.PtEntrustSrc = TradeMenuId;
 
             int requestId = RequestId.New();
-            XbfyHOhiWs.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
+            entrustNoProcessDictionary.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
             {
                 ProcessNo = processNo,
                 EntrustRequest = entrustRequest
@@ -364,12 +364,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             int completeCount = 0;
 
-            string status = iNEy0hkeia[processNo].ETFProcessInfo.Status;
+            string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
             if (status == ETFAutoArbitrageStatus.ApplyProcessStep4)
             {
                 // 第4步申购状态等步骤
-                completeCount = iNEy0hkeia[processNo].ETFProcessInfo.CompleteCount;
+                completeCount = processInfoDictionary[processNo].ETFProcessInfo.CompleteCount;
             }
             else if (status == ETFAutoArbitrageStatus.ApplyProcessStep3_1)
             {
@@ -411,7 +411,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             int completeCount = 0;
 
-            string status = iNEy0hkeia[processNo].ETFProcessInfo.Status;
+            string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
             if (status == ETFAutoArbitrageStatus.RedeemProcessStep2)
             {
@@ -430,7 +430,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else if (status == ETFAutoArbitrageStatus.RedeemProcessStep2_1)
             {
                 // 第2步成功等状态
-                completeCount = iNEy0hkeia[processNo].ETFProcessInfo.CompleteCount;
+                completeCount = processInfoDictionary[processNo].ETFProcessInfo.CompleteCount;
             }
             else if (status == ETFAutoArbitrageStatus.RedeemProcessStep2_2)
             {
@@ -477,7 +477,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private string getApplyStatus(int processNo)
         {
-            string status = iNEy0hkeia[processNo].ETFProcessInfo.Status;
+            string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
             string result = string.Empty;
             if (status == ETFAutoArbitrageStatus.ApplyProcessStep4)
@@ -509,7 +509,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private string getRedeemStatus(int processNo)
         {
-            string status = iNEy0hkeia[processNo].ETFProcessInfo.Status;
+            string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
             string result = string.Empty;
 
@@ -560,12 +560,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private int getApplyEntrustCount(int processNo)
         {
-            string status = iNEy0hkeia[processNo].ETFProcessInfo.Status;
+            string status = processInfoDictionary[processNo].ETFProcessInfo.Status;
 
             int result = 1;
             if (status == ETFAutoArbitrageStatus.ApplyProcessStep4)
             {
-                result = iNEy0hkeia[processNo].ETFProcessInfo.EntrustCount;
+                result = processInfoDictionary[processNo].ETFProcessInfo.EntrustCount;
             }
             else if (status == ETFAutoArbitrageStatus.ApplyProcessStep3_1)
             {
@@ -594,7 +594,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private int getRedeemEntrustCount(int processNo)
         {
             ETFAutoArbitrageProcessInfo etfProcessInfo;
-            if (iNEy0hkeia.TryGetValue(processNo, out etfProcessInfo))
+            if (processInfoDictionary.TryGetValue(processNo, out etfProcessInfo))
             {
                 string status = etfProcessInfo.ETFProcessInfo.Status;
 
@@ -637,7 +637,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Each value is cast, so every stored value must be an ETFMonitorInfo or the cast
             // throws.
-            var tmpMonitorInfos = s9TyDPmgjy.Select(t => (ETFMonitorInfo)t.Value).ToList();
+            var tmpMonitorInfos = monitorInfoDictionary.Select(t => (ETFMonitorInfo)t.Value).ToList();
             return tmpMonitorInfos;
         }
 

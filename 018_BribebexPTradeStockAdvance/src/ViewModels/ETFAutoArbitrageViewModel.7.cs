@@ -47,7 +47,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				else
 				{
 					ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-					bool flag3 = this.iNEy0hkeia.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
+					bool flag3 = this.processInfoDictionary.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
 					// If the selected run number is not in the dictionary the timer is left as it
 					// is and the flag is not cleared.
 					if (flag3)
@@ -314,7 +314,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void loadProcessInfos()
 		{
-			this.iNEy0hkeia = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
+			this.processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
 			Dictionary<int, ETFAutoArbitrageProcessInfo> etfautoarbitrageProcessInfo = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFAutoArbitrageProcessInfo>>(string.Format(StringDecryptor.Get(51192), this.SecuUser.FundAccount, this.SecuUser.InitDate), false, TypeNameHandling.None);
 			bool flag = etfautoarbitrageProcessInfo != null;
 			if (flag)
@@ -327,14 +327,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					if (!flag2)
 					{
 						keyValuePair.Value.ETFProcessInfo.IsStart = false;
-						this.iNEy0hkeia.TryAdd(keyValuePair.Key, keyValuePair.Value);
+						this.processInfoDictionary.TryAdd(keyValuePair.Key, keyValuePair.Value);
 					}
 				}
 				this.rebuildEntrustProcessDictionary();
 				// The displayed list holds deep copies, so edits to the UI rows do not change the
 				// stored runs; getProcessInfo copies the fields across.
-				this.ProcessInfos = new ObservableCollection<ETFProcessInfo>(from i in this.iNEy0hkeia.Keys.ToArray<int>()
-				select DataHelper.DeepCopy<ETFProcessInfo>(this.iNEy0hkeia[i].ETFProcessInfo));
+				this.ProcessInfos = new ObservableCollection<ETFProcessInfo>(from i in this.processInfoDictionary.Keys.ToArray<int>()
+				select DataHelper.DeepCopy<ETFProcessInfo>(this.processInfoDictionary[i].ETFProcessInfo));
 			}
 		}
 
@@ -344,10 +344,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// This maps each order number to its run number. Runs with one particular status are
 			// left out, so their orders are not tracked or replayed.
 			this.FAPynq97dj = new ConcurrentDictionary<string, int>();
-			foreach (int num in this.iNEy0hkeia.Keys.ToArray<int>())
+			foreach (int num in this.processInfoDictionary.Keys.ToArray<int>())
 			{
 				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-				bool flag3 = this.iNEy0hkeia.TryGetValue(num, out etfauotoarbitrageProcessInfo);
+				bool flag3 = this.processInfoDictionary.TryGetValue(num, out etfauotoarbitrageProcessInfo);
 				if (flag3)
 				{
 					bool flag4 = etfauotoarbitrageProcessInfo.ETFProcessInfo.Status == StringDecryptor.Get(49806);
@@ -393,7 +393,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			bool flag = dictionary != null && dictionary.Count > 0;
 			if (flag)
 			{
-				this.s9TyDPmgjy = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
+				this.monitorInfoDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
 				List<string> etfCodeInfos = new List<string>();
 				dictionary.Keys.ToList<string>().ForEach(delegate(string i)
 				{
@@ -414,7 +414,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						StringDecryptor.Get(39442)
 					}, StringSplitOptions.RemoveEmptyEntries)[2][0];
 					string text = etfprocessInfo.ETFCode + StringDecryptor.Get(39442) + etfprocessInfo.Direction + StringDecryptor.Get(39442) + etfprocessInfo.ReplaceFlag;
-					this.s9TyDPmgjy.TryAdd(text, dictionary[i]);
+					this.monitorInfoDictionary.TryAdd(text, dictionary[i]);
 					etfCodeInfos.Add(text);
 				});
 				Task.Run(delegate()
@@ -425,7 +425,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						string text = etfCodeInfos[i];
 						this.MonitorTip = string.Format(StringDecryptor.Get(51116), i + 1, etfCodeInfos.Count);
 						ETFAutoArbitrageMonitorInfo etfauotoarbitrageMonitorInfo;
-						bool flag2 = this.s9TyDPmgjy.TryGetValue(text, out etfauotoarbitrageMonitorInfo);
+						bool flag2 = this.monitorInfoDictionary.TryGetValue(text, out etfauotoarbitrageMonitorInfo);
 						if (flag2)
 						{
 							ETFMonitorInfo etfmonitorInfo = etfauotoarbitrageMonitorInfo.ETFMonitorInfo;
@@ -481,10 +481,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 											}
 											etfmonitorInfo.ComponentInfos = new ObservableCollection<ETFComponentInfo>(etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Values);
 											ETFAutoArbitrageMonitorInfo etfauotoarbitrageMonitorInfo2;
-											this.s9TyDPmgjy.TryRemove(text, out etfauotoarbitrageMonitorInfo2);
+											this.monitorInfoDictionary.TryRemove(text, out etfauotoarbitrageMonitorInfo2);
 											this.technicalHelperService.GetMonitorHandicapQuote(etfmonitorInfo);
 											ETFAutoArbitrageStrategyInfo etfauotoarbitrageStrategyInfo = (etfmonitorInfo.Direction == StringDecryptor.Get(49602)) ? this.etfAutoArbitrageSubscribeCreation(etfmonitorInfo) : this.etfAutoArbitrageRedemptionCreation(etfmonitorInfo);
-											this.s9TyDPmgjy.TryAdd(text, new ETFAutoArbitrageMonitorInfo
+											this.monitorInfoDictionary.TryAdd(text, new ETFAutoArbitrageMonitorInfo
 											{
 												ETFMonitorInfo = etfmonitorInfo,
 												ComponentInfoDictionary = etfauotoarbitrageStrategyInfo.ComponentInfoDictionary
@@ -550,7 +550,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		private void getProcessInfo(int _processNO)
 		{
 			ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-			bool flag = this.iNEy0hkeia.TryGetValue(_processNO, out etfauotoarbitrageProcessInfo);
+			bool flag = this.processInfoDictionary.TryGetValue(_processNO, out etfauotoarbitrageProcessInfo);
 			if (flag)
 			{
 				ETFProcessInfo etfprocessInfo = etfauotoarbitrageProcessInfo.ETFProcessInfo;
@@ -610,7 +610,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			if (!flag)
 			{
 				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
-				bool flag2 = this.iNEy0hkeia.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
+				bool flag2 = this.processInfoDictionary.TryGetValue(this.SelectedProcessNo, out etfauotoarbitrageProcessInfo);
 				if (flag2)
 				{
 					List<EntrustQryResponse> list = new List<EntrustQryResponse>();
@@ -656,14 +656,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				bool flag = !etfauotoarbitrageLogInfo.IsScheduleLog;
 				if (flag)
 				{
-					this.iNEy0hkeia[_processNO].LogInfos.Add(etfauotoarbitrageLogInfo);
+					this.processInfoDictionary[_processNO].LogInfos.Add(etfauotoarbitrageLogInfo);
 				}
 				else
 				{
 					// Schedule logs are deduplicated by remark: a repeat only refreshes the time
 					// of the earlier entry instead of adding a new line.
 					ETFAutoArbitrageLogInfo _deepCopy = etfauotoarbitrageLogInfo;
-					List<ETFAutoArbitrageLogInfo> logInfos = this.iNEy0hkeia[_processNO].LogInfos;
+					List<ETFAutoArbitrageLogInfo> logInfos = this.processInfoDictionary[_processNO].LogInfos;
 					bool flag2 = !logInfos.Any((ETFAutoArbitrageLogInfo i) => i.Remark == _deepCopy.Remark);
 					if (flag2)
 					{

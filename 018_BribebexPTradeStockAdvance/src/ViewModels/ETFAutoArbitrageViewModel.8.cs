@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFAutoArbitrageMonitorInfo eTFAutoArbitrageMonitorInfo;
             if (this.etfCodeDictionary.TryGetValue(monitorInfo.ETFCode, out eTFCodeQryResponse))
             {
-                if (this.s9TyDPmgjy.TryGetValue(monitorInfo.ETFCode, out eTFAutoArbitrageMonitorInfo))
+                if (this.monitorInfoDictionary.TryGetValue(monitorInfo.ETFCode, out eTFAutoArbitrageMonitorInfo))
                 {
                     // Values are copied into an array first, so rows are built from a snapshot of
                     // the dictionary and later changes to it do not disturb the loop.
@@ -276,7 +276,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Snapshots are queued only while this flag is set. Anything that arrives while it is
             // off is lost and not buffered.
-            if (this.PoByu6fsVr)
+            if (this.isMonitorStart)
             {
                 this.b5ZTtVL9jm.Add(snapshot);
             }
@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Every collection is recreated here, so any process, entrust, log or monitor data
             // from an earlier session is discarded.
-            this.iNEy0hkeia = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
+            this.processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
             this.ProcessInfos = new ObservableCollection<ETFProcessInfo>();
             this.SelectedProcessNo = 0;
             this.EntrustInfos = new ObservableCollection<EntrustQryResponse>();

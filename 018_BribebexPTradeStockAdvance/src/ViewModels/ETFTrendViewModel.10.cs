@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // A new batch number is one above the highest number in use, or 1 when there are
                 // none. Numbers are not reused while higher ones remain, so gaps can appear. For
                 // example, keys {1, 2, 5} give 6.
-                currentTradeNo = GAHupWsED2.Count == 0 ? 1 : (GAHupWsED2.Keys.Max() + 1);
+                currentTradeNo = ETFTrendViewModels.Count == 0 ? 1 : (ETFTrendViewModels.Keys.Max() + 1);
                 // This must run before the basket orders are sent. BatchEntrustWhole only places
                 // orders for components whose CalculateEntrustAmount is above zero, and those
                 // values are set here.
@@ -36,13 +36,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // 当新申赎委托没有成功时，需要更新前台显示
                 currentTradeNo = int.Parse(tradeNo);
                 // An existing batch is updated in place, so the number must already be a key in
-                // GAHupWsED2. A value that is not numeric makes int.Parse throw, and an unknown
+                // ETFTrendViewModels. A value that is not numeric makes int.Parse throw, and an unknown
                 // number throws on the indexer.
-                GAHupWsED2[currentTradeNo].ETFProcessInfo.Direction = mrSxaDFeja(tradeType);
-                GAHupWsED2[currentTradeNo].ETFProcessInfo.CompleteCount = sGgxdCasWL(tradeType);
-                GAHupWsED2[currentTradeNo].ETFProcessInfo.EntrustCount = jVexSWLFQN(tradeType);
-                GAHupWsED2[currentTradeNo].ETFProcessInfo.Status = rkcxCQaZZa(tradeType);
-                GAHupWsED2[currentTradeNo].ETFProcessInfo.TradeType = tradeType;
+                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.Direction = mrSxaDFeja(tradeType);
+                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.CompleteCount = sGgxdCasWL(tradeType);
+                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.EntrustCount = jVexSWLFQN(tradeType);
+                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.Status = rkcxCQaZZa(tradeType);
+                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.TradeType = tradeType;
 
                 // The visible row for the batch must already be in ProcessInfos, or First throws.
                 // These five values are kept in step with the dictionary entry above.
@@ -56,17 +56,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The tip text, the StringBuilder and the error flags are cleared before dispatch.
             // Messages from the previous run then do not carry into this one.
             TipContent = string.Empty;
-            YZ2uK0e052 = new StringBuilder();
+            logBuilder = new StringBuilder();
 
-            GAHupWsED2[currentTradeNo].ETFProcessInfo.HasError = false;
-            GAHupWsED2[currentTradeNo].ETFProcessInfo.ProcessErrorInfo = string.Empty;
+            ETFTrendViewModels[currentTradeNo].ETFProcessInfo.HasError = false;
+            ETFTrendViewModels[currentTradeNo].ETFProcessInfo.ProcessErrorInfo = string.Empty;
 
             // The exclusion codes are copied into the batch when the run starts, so the batch
             // keeps the settings that were active when it ran.
-            GAHupWsED2[currentTradeNo].ETFTradeInfo.ExceptBuyUpCode = ExceptBuyUpCode;
-            GAHupWsED2[currentTradeNo].ETFTradeInfo.ExceptBuyDownCode = ExceptBuyDownCode;
-            GAHupWsED2[currentTradeNo].ETFTradeInfo.ExceptSellUpCode = ExceptSellUpCode;
-            GAHupWsED2[currentTradeNo].ETFTradeInfo.ExceptSellDownCode = ExceptSellDownCode;
+            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptBuyUpCode = ExceptBuyUpCode;
+            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptBuyDownCode = ExceptBuyDownCode;
+            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptSellUpCode = ExceptSellUpCode;
+            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptSellDownCode = ExceptSellDownCode;
 
             // A trade type that matches no case sends nothing. The batch row still exists and its
             // error state has still been reset.
@@ -86,12 +86,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                 case ApplicationConst.RestartPurchase:
                     {
-                        XGHx9aASde(currentTradeNo, tradeType);
+                        ETFSwap(currentTradeNo, tradeType);
                         break;
                     }
                 case ApplicationConst.RestartRedeem:
                     {
-                        BZxxjfuuc3(currentTradeNo, tradeType);
+                        ETFSwapRedemption(currentTradeNo, tradeType);
                         break;
                     }
                 case ApplicationConst.BuyWholeByPurchase:
@@ -126,14 +126,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The step is chosen from the batch named by TradeNoInfo.TradeNoKey, not from the
             // tradeNo argument. Both must refer to the same batch. A status that matches none of
             // the strings below does nothing.
-            var status = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+            var status = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
             if (status == "买篮子")
             {
                 BatchEntrustWhole(tradeNo, tradeType, '1', isUpdateEntrust);
             }
             else if (status == "申购")
             {
-                XGHx9aASde(tradeNo, tradeType);
+                ETFSwap(tradeNo, tradeType);
             }
         }
 
@@ -145,14 +145,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // As above, the status is read from TradeNoInfo.TradeNoKey. It must equal one of these
             // literal strings exactly, or no order is sent.
-            var status = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+            var status = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
             if (status == "买ETF")
             {
                 BatchEntrustETF(tradeNo, tradeType, '1', isUpdateEntrust);
             }
             else if (status == "赎回中")
             {
-                BZxxjfuuc3(tradeNo, tradeType);
+                ETFSwapRedemption(tradeNo, tradeType);
             }
         }
 
@@ -164,14 +164,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The three steps of this flow are told apart only by these status strings. They must
             // stay identical to the values written into ETFProcessInfo.Status.
-            var status = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+            var status = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
             if (status == "买篮子")
             {
                 BatchEntrustWhole(tradeNo, tradeType, '1', isUpdateEntrust);
             }
             else if (status == "申购")
             {
-                XGHx9aASde(tradeNo, tradeType);
+                ETFSwap(tradeNo, tradeType);
             }
             else if (status == "赎回")
             {
@@ -186,14 +186,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void AutoComposeRedemption(int tradeNo, string tradeType, bool isUpdateEntrust)
         {
             // A status that matches no branch leaves the flow where it is and places no order.
-            var status = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+            var status = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
             if (status == "买ETF")
             {
                 BatchEntrustETF(tradeNo, tradeType, '1', isUpdateEntrust);
             }
             else if (status == "赎回中")
             {
-                BZxxjfuuc3(tradeNo, tradeType);
+                ETFSwapRedemption(tradeNo, tradeType);
             }
             else if (status == "卖ETF")
             {
@@ -211,18 +211,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (!isUpdateEntrust)
             {
                 int num = 0;
-                lock (vqKuEOHUXR)
+                lock (keySyncAdd)
                 {
                     foreach (var item in ComponentInfos.Where(s => s.CalculateEntrustAmount > 0))
                     {
                         var itemLoop = item;
-                        // This query is deferred. It runs inside the XhkuP0xihS locks below, so it
+                        // This query is deferred. It runs inside the keySync locks below, so it
                         // sees the order records as they stand at that moment.
-                        var entrustPendings = GAHupWsED2[tradeNo].EntrustInfos.Where(s => s.StockCode == itemLoop.ComponentCode);
+                        var entrustPendings = ETFTrendViewModels[tradeNo].EntrustInfos.Where(s => s.StockCode == itemLoop.ComponentCode);
                         // 撤单之后再重新委托时，检查是否还有待撤委托没有撤
                         if (isAutoWithdrawing)
                         {
-                            lock (XhkuP0xihS)
+                            lock (keySync)
                             {
                                 // 如果还有待撤的委托，跳过此次一篮子委托
                                 var entrustTmp = entrustPendings.FirstOrDefault(s => s.EntrustType == "5");
@@ -236,7 +236,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             }
                         }
 
-                        ETFBatchEntrustExceptInfo exceptInfo = W9lxZN0umt(digit, item);
+                        ETFBatchEntrustExceptInfo exceptInfo = AddBatchEntrustExceptInfo(digit, item);
                         // An excluded component adds its reason to the summary and sends nothing.
                         // It is not counted in num.
                         if (exceptInfo.IsNeedExcept)
@@ -245,7 +245,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             continue;
                         }
 
-                        lock (XhkuP0xihS)
+                        lock (keySync)
                         {
                             // If the orders already recorded for this code cover the calculated
                             // amount, the component is skipped. Running the same batch again
@@ -262,7 +262,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 StockCode = item.ComponentCode,
                                 StockName = item.ComponentName,
                                 EntrustAmount = item.EntrustAmount,
-                                EntrustPrice = hyXxtIUcme(item, digit),
+                                EntrustPrice = GetOffsetPrice(item, digit),
                                 EntrustBs = digit,
                                 EntrustProp = this.StockPriceType == "限价" ? "0" : this.ProcessingTypeDefaultByExchangeType(item.ComponentMarket),
                                 PtEntrustSrc = TradeMenuId
@@ -272,9 +272,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         // The request is recorded against its batch before it is sent. This lets
                         // anything that looks up the request id find its trade number.
-                        if (!poBuf8otQ2.ContainsKey(requestId))
+                        if (!ETFBatchEntrustInfoDict.ContainsKey(requestId))
                         {
-                            poBuf8otQ2.Add(requestId, new ETFBatchEntrustInfo()
+                            ETFBatchEntrustInfoDict.Add(requestId, new ETFBatchEntrustInfo()
                                                 {
                                                     TradeNo = tradeNo,
                                                     EntrustRequestInfo = request
@@ -284,14 +284,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // The indexer throws if the code is not in the batch's
                         // ComponentDictionary. The null check only handles a key that is present
                         // with a null value.
-                        var componentInfo = GAHupWsED2[tradeNo].ComponentDictionary[item.ComponentCode];
+                        var componentInfo = ETFTrendViewModels[tradeNo].ComponentDictionary[item.ComponentCode];
                         if (componentInfo != null)
                         {
                             componentInfo.LastRequestId = requestId;
                         }
 
                         // 发送委托
-                        pA7uaQ06cQ(request, requestId);
+                        EntrustAsync(request, requestId);
                         num++;
                     }
                 }
@@ -310,14 +310,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 ETFComponentInfo componentInfo = new ETFComponentInfo();
-                lock (vqKuEOHUXR)
+                lock (keySyncAdd)
                 {
                     // The update path uses the panel's own fields. FirstOrDefault gives null when
                     // StockCode is not one of the components.
                     componentInfo = ComponentInfos.FirstOrDefault(s => s.ComponentCode == StockCode);
                 }
 
-                ETFBatchEntrustExceptInfo exceptInfo = W9lxZN0umt(EntrustBS, componentInfo);
+                ETFBatchEntrustExceptInfo exceptInfo = AddBatchEntrustExceptInfo(EntrustBS, componentInfo);
                 if (exceptInfo.IsNeedExcept)
                 {
                     MessageBox.Info(exceptInfo.ExceptInfo, LanguageHelper.Translate("提示"));
@@ -338,9 +338,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 int requestId = RequestId.New();
 
-                if (!poBuf8otQ2.ContainsKey(requestId))
+                if (!ETFBatchEntrustInfoDict.ContainsKey(requestId))
                 {
-                    poBuf8otQ2.Add(requestId, new ETFBatchEntrustInfo()
+                    ETFBatchEntrustInfoDict.Add(requestId, new ETFBatchEntrustInfo()
                                              {
                                                  TradeNo = tradeNo,
                                                  EntrustRequestInfo = request
@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 // 发送委托
-                pA7uaQ06cQ(request, requestId);
+                EntrustAsync(request, requestId);
                 MessageBox.Info("委托发送成功", LanguageHelper.Translate("提示"));
             }
         }
@@ -401,11 +401,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     };
 
                     int requestId = RequestId.New();
-                    pA7uaQ06cQ(request, requestId);
+                    EntrustAsync(request, requestId);
 
-                    if (!poBuf8otQ2.ContainsKey(requestId))
+                    if (!ETFBatchEntrustInfoDict.ContainsKey(requestId))
                     {
-                        poBuf8otQ2.Add(requestId, new ETFBatchEntrustInfo()
+                        ETFBatchEntrustInfoDict.Add(requestId, new ETFBatchEntrustInfo()
                                                 {
                                                     TradeNo = tradeNo,
                                                     EntrustRequestInfo = request
@@ -427,16 +427,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
 
                 int requestId = RequestId.New();
-                if (!poBuf8otQ2.ContainsKey(requestId))
+                if (!ETFBatchEntrustInfoDict.ContainsKey(requestId))
                 {
-                    poBuf8otQ2.Add(requestId, new ETFBatchEntrustInfo()
+                    ETFBatchEntrustInfoDict.Add(requestId, new ETFBatchEntrustInfo()
                                             {
                                                 TradeNo = tradeNo,
                                                 EntrustRequestInfo = request
                                             });
                 }
             
-                pA7uaQ06cQ(request, requestId);
+                EntrustAsync(request, requestId);
             }
 
             if (tradeType == ApplicationConst.BuyETF || tradeType == ApplicationConst.SaleETF)
@@ -452,7 +452,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CalcutateComponentEntrust()
         {
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 foreach (var item in this.ComponentInfos)
                 {
@@ -460,7 +460,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // A suspended component stays at 0, so the basket order leaves it out.
                     if (item.Status != "停牌")
                     {
-                        calculateEntrustAmount = ivqxNZ3qfV(item);
+                        calculateEntrustAmount = GetEntrustAmount(item);
                         // The per-unit amount is multiplied by BasketUnit and rounded down to a
                         // multiple of 100. For example, 150 × 3 = 450, which rounds down to 400.
                         calculateEntrustAmount = (int)Math.Floor(Convert.ToDouble(calculateEntrustAmount * BasketUnit) / 100) * 100;

@@ -36,15 +36,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // Held for the whole loop so the entrust list of this trade number is not changed
             // while it is being scanned.
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
                 int innerTradeNo = int.Parse(TradeNoInfo.TradeNoKey);
-                if (!GAHupWsED2.ContainsKey(innerTradeNo))
+                if (!ETFTrendViewModels.ContainsKey(innerTradeNo))
                 {
                     return count;
                 }
 
-                List<EntrustQryResponse> entrustInfos = GAHupWsED2[innerTradeNo].EntrustInfos;
+                List<EntrustQryResponse> entrustInfos = ETFTrendViewModels[innerTradeNo].EntrustInfos;
 
                 foreach (ETFComponentInfo withdrawCodeInfo in withdrawCodeInfos)
                 {
@@ -74,13 +74,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void NotExistedData(int tradeNo)
         {
-            if (GAHupWsED2.ContainsKey(tradeNo))
+            if (ETFTrendViewModels.ContainsKey(tradeNo))
             {
-                ETFProcessInfo processInfo = GAHupWsED2[tradeNo].ETFProcessInfo;
+                ETFProcessInfo processInfo = ETFTrendViewModels[tradeNo].ETFProcessInfo;
                 // Marks the process as failed so the process list shows the error; an unknown
                 // trade number is ignored.
                 processInfo.HasError = true;
-                processInfo.ProcessErrorInfo = YZ2uK0e052.ToString();
+                processInfo.ProcessErrorInfo = logBuilder.ToString();
             }
         }
 
@@ -137,7 +137,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 TradeNoInfo.TradeNoKey == DistrictValue.ConstSingleArrivalItem)
             {
                 isAutoWithdrawing = false;
-                oVauzQWNkB.Stop();
+                autoTradeTimer.Stop();
                 return;
             }
             // Auto-withdrawing stops as soon as none of the three runs shows the Executing label.
@@ -146,23 +146,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 AutoRedeemButtonContent != ETFActionName.Executing)
             {
                 isAutoWithdrawing = false;
-                oVauzQWNkB.Stop();
+                autoTradeTimer.Stop();
                 return;
             }
 
 
-            // GAHupWsED2 is indexed directly here, so the selected trade number must already have
+            // ETFTrendViewModels is indexed directly here, so the selected trade number must already have
             // an entry, or a KeyNotFoundException is thrown.
             int innerTradeNo = int.Parse(TradeNoInfo.TradeNoKey);
-            string tradeType = GAHupWsED2[innerTradeNo].ETFProcessInfo.TradeType;
+            string tradeType = ETFTrendViewModels[innerTradeNo].ETFProcessInfo.TradeType;
             // Other trade types fall through without stopping the timer or clearing
             // isAutoWithdrawing.
             if ((tradeType == ETFTradeType.Purchase) || (tradeType == ETFTradeType.Redeem) ||
                 (tradeType == ETFTradeType.BuyBasketAndPurchase))
             {
-                int entrustCount = GAHupWsED2[innerTradeNo].ETFProcessInfo.EntrustCount;
-                int completeCount = GAHupWsED2[innerTradeNo].ETFProcessInfo.CompleteCount;
-                string status = GAHupWsED2[innerTradeNo].ETFProcessInfo.Status;
+                int entrustCount = ETFTrendViewModels[innerTradeNo].ETFProcessInfo.EntrustCount;
+                int completeCount = ETFTrendViewModels[innerTradeNo].ETFProcessInfo.CompleteCount;
+                string status = ETFTrendViewModels[innerTradeNo].ETFProcessInfo.Status;
                 if ((status == ETFStatus.PartialSuccessful) || (status == ETFStatus.WithdrawPartialSucessful))
                 {
                     // Withdrawing continues only while some entrusts are still not complete; once
@@ -173,7 +173,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // The timer is stopped during the pass and restarted afterwards, so ticks
                         // that arrive while the query or withdraw requests are being issued do not
                         // start another pass.
-                        oVauzQWNkB.Stop();
+                        autoTradeTimer.Stop();
                         // Alternates between two passes on each period: one pass queries the
                         // entrusts for this channel and sets vvH9hEA2MX, the next withdraws using
                         // the component statuses that query refreshed and clears it. Withdrawing
@@ -182,9 +182,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             //撤掉所有未成交、已报未成交、正报未报、废单和未知的
                             List<ETFComponentInfo> componentInfos = new List<ETFComponentInfo>();
-                            lock (vqKuEOHUXR)
+                            lock (keySyncAdd)
                             {
-                                componentInfos = GAHupWsED2[innerTradeNo].ComponentDictionary.Values
+                                componentInfos = ETFTrendViewModels[innerTradeNo].ComponentDictionary.Values
                                 .Where(s => s.Status == ETFComponentStatus.NotTraded
                                 || s.Status == ETFComponentStatus.RedeemNotTraded
                                 || s.Status == ETFComponentStatus.NotReport
@@ -199,12 +199,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             QueryEntrustReq(innerTradeNo.ToString(), tradeType, false);
                             vvH9hEA2MX = true;
                         }
-                        oVauzQWNkB.Start();
+                        autoTradeTimer.Start();
                         return;
                     }
                 }
                 isAutoWithdrawing = false;
-                oVauzQWNkB.Stop();
+                autoTradeTimer.Stop();
                 return;
             }
         }
@@ -245,7 +245,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         && TradeNoInfo.TradeNoKey != DistrictValue.ConstSingleArrivalItem)
                     {
                         int innerTradeNo = int.Parse(TradeNoInfo.TradeNoKey);
-                        string tradeType = GAHupWsED2[innerTradeNo].ETFProcessInfo.TradeType;
+                        string tradeType = ETFTrendViewModels[innerTradeNo].ETFProcessInfo.TradeType;
                         QueryEntrustReq(TradeNoInfo.TradeNoKey, tradeType, false);
                     }
                 }
@@ -271,13 +271,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // With no process selected, all components are marked confirmed before a new
                     // purchase is queried.
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         ComponentInfos.ToList().ForEach(s => s.IsConfirmed = "是");
                     }
                     QueryEntrustReq(TradeNoInfo.TradeNoKey, ETFTradeTypeValue.Purchase, true);
                 }
-                else if (ProcessInfos.FirstOrDefault(AYrucvVgHK).TradeType == ETFTradeTypeValue.Purchase)
+                else if (ProcessInfos.FirstOrDefault(IsCurrentTradeNo).TradeType == ETFTradeTypeValue.Purchase)
                 {
                     QueryEntrustReq(TradeNoInfo.TradeNoKey, ETFTradeTypeValue.Purchase, true);
                 }
@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     MessageBox.Error("处理中查询项不包含赎回!", "提示");
                     return;
                 }
-                if (ProcessInfos.FirstOrDefault(dPMu1WlYLI).Status == ETFStatus.Complete)
+                if (ProcessInfos.FirstOrDefault(IsCurrentTradeNo).Status == ETFStatus.Complete)
                 {
                     QueryEntrustReq(TradeNoInfo.TradeNoKey, ETFTradeTypeValue.Redeem, true);
                 }
@@ -317,7 +317,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (TradeNoInfo.TradeNoKey == DistrictValue.ConstItemNull ||
                     TradeNoInfo.TradeNoKey == DistrictValue.ConstSingleArrivalItem)
                 {
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         // The amount may not exceed the component's remaining amount yet to be
                         // redeemed, checked under the component lock.
@@ -329,9 +329,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     QueryEntrustReq(TradeNoInfo.TradeNoKey, ETFTradeTypeValue.BuyAndRedeem, true);
                 }
-                else if (ProcessInfos.FirstOrDefault(PHHu8ZffDD).Status == ETFStatus.PartialSuccessful)
+                else if (ProcessInfos.FirstOrDefault(IsCurrentTradeNo).Status == ETFStatus.PartialSuccessful)
                 {
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         if (EntrustAmount > ComponentInfos.FirstOrDefault(s6JuouD5Ad).EntrustAmount)
                         {
@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 if (TradeNoInfo.TradeNoKey == DistrictValue.ConstSingleArrivalItem)
                 {
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         if (EntrustAmount > ComponentInfos.FirstOrDefault(T9UuGTHgxB).EntrustAmount)
                         {
@@ -368,9 +368,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     QueryEntrustReq(TradeNoInfo.TradeNoKey, ETFTradeTypeValue.Batch_Redeem, true);
                 }
-                else if (ProcessInfos.FirstOrDefault(lxvusC0f5t).TradeType == ETFTradeTypeValue.Batch_Redeem)
+                else if (ProcessInfos.FirstOrDefault(IsCurrentTradeNo).TradeType == ETFTradeTypeValue.Batch_Redeem)
                 {
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         if (EntrustAmount > ComponentInfos.FirstOrDefault(YXnuWkjh2y).EntrustAmount)
                         {
@@ -380,9 +380,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     QueryEntrustReq(TradeNoInfo.TradeNoKey, ETFTradeTypeValue.Batch_Redeem, true);
                 }
-                else if (ProcessInfos.FirstOrDefault(mIau62ntwZ).Status == ETFStatus.Successful)
+                else if (ProcessInfos.FirstOrDefault(IsCurrentTradeNo).Status == ETFStatus.Successful)
                 {
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         if (EntrustAmount > ComponentInfos.FirstOrDefault(XeouV9Z1xh).EntrustAmount)
                         {
@@ -419,25 +419,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             List<EntrustQryResponse> tempEntrustInfo = new List<EntrustQryResponse>();
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
                 // Entrust data is only looked up for a known trade number; for an unknown one, the
                 // grid is set to an empty list.
-                if (GAHupWsED2.ContainsKey(int.Parse(TradeNoInfo.TradeNoKey)))
+                if (ETFTrendViewModels.ContainsKey(int.Parse(TradeNoInfo.TradeNoKey)))
                 {
                     if (showAllMsg)
                     {
                         // showAllMsg keeps only EntrustQry records. With it off, the shared list
                         // is passed as it stands, while the lock is still held.
-                        tempEntrustInfo = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].EntrustInfos
+                        tempEntrustInfo = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].EntrustInfos
                             .Where(s => s.BusinessType == ETFBusinessType.EntrustQry).ToList();
                     }
                     else
                     {
-                        tempEntrustInfo = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].EntrustInfos;
+                        tempEntrustInfo = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].EntrustInfos;
                     }
                 }
-                EntrustInfos = hRMxps3xcn(tempEntrustInfo).GoObservableCollection();
+                EntrustInfos = ConvertList1(tempEntrustInfo).GoObservableCollection();
              }
         }
 
@@ -456,23 +456,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int innerTradeNo=int.Parse(TradeNoInfo.TradeNoKey);
 
             List<ETFComponentInfo> listETFComponents=new List<ETFComponentInfo>();
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 // showAllMsg shows only confirmed components ("是").
                 if (showAllMsg)
                 {
                     // Indexed without a key check, unlike TradeNoChanged, so the trade number must
                     // exist.
-                    listETFComponents = GAHupWsED2[innerTradeNo]
+                    listETFComponents = ETFTrendViewModels[innerTradeNo]
                     .ComponentDictionary.Values.Where(s => s.IsConfirmed == "是")
                     .ToList();
                 }
                 else
                 {
-                    listETFComponents = GAHupWsED2[innerTradeNo]
+                    listETFComponents = ETFTrendViewModels[innerTradeNo]
                     .ComponentDictionary.Values.ToList();
                 }
-                ComponentInfos = CRNxPNXqA7(listETFComponents).GoObservableCollection();
+                ComponentInfos = ConvertList(listETFComponents).GoObservableCollection();
              }
         }
 
@@ -485,7 +485,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // With no processes, ProcessInfos keeps its previous content rather than being
             // cleared.
-            if (GAHupWsED2.Count == 0)
+            if (ETFTrendViewModels.Count == 0)
             {
                 return;
             }
@@ -494,18 +494,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (showAllMsg)
             {
                 // showAllMsg leaves out processes that have no entrusts yet.
-                GAHupWsED2.Values
+                ETFTrendViewModels.Values
                     .Where(s => s.EntrustInfos.Count != 0)
                     .ToList()
                     .ForEach(s => listProcessInfos.Add(s.ETFProcessInfo));
             }
             else
             {
-                GAHupWsED2.Values
+                ETFTrendViewModels.Values
                     .ToList()
                     .ForEach(s => listProcessInfos.Add(s.ETFProcessInfo));
             }
-            ProcessInfos = X04xRqUmgM(listProcessInfos).GoObservableCollection();
+            ProcessInfos = ProcessList(listProcessInfos).GoObservableCollection();
         }
         #endregion
     }

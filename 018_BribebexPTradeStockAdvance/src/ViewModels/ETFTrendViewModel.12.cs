@@ -47,7 +47,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                this.ETFUnit = I2V9wvvG1F[EdxuOugysG.FundCode].ReportUnit;
+                this.ETFUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
             }
             foreach (var item in this.ComponentInfos)
             {
@@ -65,12 +65,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             var position = (double)this.BasketUnit / this.vUdumQKSXK;
-            var etfCodeInfo = I2V9wvvG1F[EdxuOugysG.FundCode];
+            var etfCodeInfo = etfCodeInfoDict[EdxuOugysG.FundCode];
             var reportUnit = etfCodeInfo.ReportUnit;
             this.ETFUnit = (int)Math.Floor(Convert.ToDouble(reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
             double estimateBalance = 0;
 
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 foreach (var item in this.ComponentInfos)
                 {
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             double estimateBalance = 0;
             if (TradeNoInfo.TradeNoKey == AlgorithmContext.PTGlobalInfo.SelectNew || TradeNoInfo.TradeNoKey == AlgorithmContext.PTGlobalInfo.SelectHistory)
             {
-                var reportUnit = I2V9wvvG1F[EdxuOugysG.FundCode].ReportUnit;
+                var reportUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
                 this.ETFUnit = (int)Math.Floor(Convert.ToDouble(reportUnit * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
                 foreach (var item in this.ComponentInfos)
                 {
@@ -121,14 +121,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 var intTradeNoKey = int.Parse(TradeNoInfo.TradeNoKey);
-                var reportUnit = I2V9wvvG1F[EdxuOugysG.FundCode].ReportUnit;
-                GAHupWsED2[intTradeNoKey].ETFTradeInfo.StockHandicap = StockPriceType;
-                lock (JRYuRJFndr)
+                var reportUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
+                ETFTrendViewModels[intTradeNoKey].ETFTradeInfo.StockHandicap = StockPriceType;
+                lock (keySync1)
                 {
-                    var tradeInfo = GAHupWsED2[intTradeNoKey].ETFTradeInfo;
+                    var tradeInfo = ETFTrendViewModels[intTradeNoKey].ETFTradeInfo;
                     this.ETFUnit = (int)Math.Floor(Convert.ToDouble((reportUnit - tradeInfo.ETFWaitAmount - tradeInfo.ETFDealAmount) * this.BasketUnit * this.TradeRatio / 100 / 100)) * 100;   //当前篮子ETF 份数
                 }
-                foreach (var item in GAHupWsED2[intTradeNoKey].ComponentDictionary.Values)
+                foreach (var item in ETFTrendViewModels[intTradeNoKey].ComponentDictionary.Values)
                 {
                     if (item.ReplaceFlag == '1' || item.ReplaceFlag == '0')
                     {
@@ -142,12 +142,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             entrustAmount -= item.HoldAmount;
                         }
                         entrustAmount = entrustAmount <= 0 ? 0 : entrustAmount;
-                        var tradeType = GAHupWsED2[intTradeNoKey].ETFProcessInfo.TradeType;
+                        var tradeType = ETFTrendViewModels[intTradeNoKey].ETFProcessInfo.TradeType;
                         item.EntrustAmount = tradeType == ETFArbitrageEnum.ETF_TO_COMPONENT.ToDescription() ? (item.EnableAmount < entrustAmount ? item.EnableAmount : entrustAmount) : entrustAmount;
                     }
                     estimateBalance += this.ItemEstimateBalance(item);  //卖出不足部分预估资金
                 }
-                var componentList = GAHupWsED2[intTradeNoKey].ComponentDictionary.Values.ToList();
+                var componentList = ETFTrendViewModels[intTradeNoKey].ComponentDictionary.Values.ToList();
                 this.ComponentInfos = this.ConvertList(componentList).GoObservableCollection();
             }
             this.EstimateBalance = estimateBalance;    //预估资金
@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 var intTradeNoKey = int.Parse(TradeNoInfo.TradeNoKey);
 
-                GAHupWsED2[intTradeNoKey].ETFTradeInfo.StockHandicap = StockPriceType;
+                ETFTrendViewModels[intTradeNoKey].ETFTradeInfo.StockHandicap = StockPriceType;
             }
         }
 
@@ -183,7 +183,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 int intTradeNoKey = int.Parse(this.TradeNoInfo.TradeNoKey);
-                this.GAHupWsED2[intTradeNoKey].ETFTradeInfo.StocksOffsetType = this.StocksOffsetType;
+                this.ETFTrendViewModels[intTradeNoKey].ETFTradeInfo.StocksOffsetType = this.StocksOffsetType;
             }
         }
 
@@ -198,7 +198,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 int intTradeNoKey = int.Parse(this.TradeNoInfo.TradeNoKey);
-                this.GAHupWsED2[intTradeNoKey].ETFTradeInfo.StocksOffsetAmount = this.StocksOffsetAmount;
+                this.ETFTrendViewModels[intTradeNoKey].ETFTradeInfo.StocksOffsetAmount = this.StocksOffsetAmount;
             }
         }
 
@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 var intTradeNoKey = int.Parse(this.TradeNoInfo.TradeNoKey);
-                this.GAHupWsED2[intTradeNoKey].ETFTradeInfo.ETFHandicap = this.ETFPriceType;
+                this.ETFTrendViewModels[intTradeNoKey].ETFTradeInfo.ETFHandicap = this.ETFPriceType;
             }
         }
 
@@ -229,7 +229,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var curTime = int.Parse(DateTime.Now.ToString("Hmmss"));
             if (curTime < 85959 || curTime > 155959)
             {
-                oQku7coVJt.Stop();
+                dispatcherTimer.Stop();
                 return;
             }
 #endif
@@ -250,13 +250,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return;
             }
-            oQku7coVJt.Stop();
+            dispatcherTimer.Stop();
             this.monitorInfo = new ETFMonitorInfo();
             double estimateBalance = 0;
             var reportUnit = 0;
-            if (EdxuOugysG != null && I2V9wvvG1F.ContainsKey(EdxuOugysG.FundCode))
+            if (EdxuOugysG != null && etfCodeInfoDict.ContainsKey(EdxuOugysG.FundCode))
             {
-                reportUnit = I2V9wvvG1F[EdxuOugysG.FundCode].ReportUnit;
+                reportUnit = etfCodeInfoDict[EdxuOugysG.FundCode].ReportUnit;
             }
 
             #region 篮子成分股
@@ -281,17 +281,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             });
 
             //获取组合成分股信息
-            this.RhRukLBZTP = new List<QuoteSnapshot>();
+            this.FastQuotes = new List<QuoteSnapshot>();
             QuoteHelper.GetSnapshotList(componentQuoteCodes, (qs) =>
             {
-                this.RhRukLBZTP = qs;
+                this.FastQuotes = qs;
             });
 
             foreach (var componentInfo in ComponentInfos)
             {
-                if (RhRukLBZTP.Any(n => n.Code == componentInfo.ComponentCode && n.ExchangeType == componentInfo.ComponentMarket))
+                if (FastQuotes.Any(n => n.Code == componentInfo.ComponentCode && n.ExchangeType == componentInfo.ComponentMarket))
                 {
-                    var quote = RhRukLBZTP.FirstOrDefault(n => n.Code == componentInfo.ComponentCode && n.ExchangeType == componentInfo.ComponentMarket);
+                    var quote = FastQuotes.FirstOrDefault(n => n.Code == componentInfo.ComponentCode && n.ExchangeType == componentInfo.ComponentMarket);
                     componentInfo.ComponentTradeStatus = quote == null ? "-" : quote.TradeStatus.ToString();
 
                     if (componentInfo.Status != "已执行")
@@ -318,11 +318,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             //页面数据由刷股数据+From页面初始化需要设置的数据（从后台设置取）组成
                             var responseTradeNo = int.Parse(TradeNoInfo.TradeNoKey);
-                            lock (vqKuEOHUXR)
+                            lock (keySyncAdd)
                             {
-                                if (this.GAHupWsED2[responseTradeNo].ComponentDictionary.ContainsKey(componentInfo.ComponentCode))
+                                if (this.ETFTrendViewModels[responseTradeNo].ComponentDictionary.ContainsKey(componentInfo.ComponentCode))
                                 {
-                                    var itemInfo = this.GAHupWsED2[responseTradeNo].ComponentDictionary[componentInfo.ComponentCode];
+                                    var itemInfo = this.ETFTrendViewModels[responseTradeNo].ComponentDictionary[componentInfo.ComponentCode];
 
                                     //全量股票数据
                                     itemInfo.Status = componentInfo.Status;
@@ -360,7 +360,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             #endregion 篮子信息
 
-            oQku7coVJt.Start();
+            dispatcherTimer.Start();
         }
 
 
@@ -390,7 +390,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private List<ETFComponentInfo> ConvertList(List<ETFComponentInfo> x)
         {
             List<ETFComponentInfo> list;
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 list = x.Select(x1 => new ETFComponentInfo
                 {
@@ -406,7 +406,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private List<EntrustQryResponse> ConvertList1(List<EntrustQryResponse> x)
         {
             var list = new List<EntrustQryResponse>();
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
                 list = x.Select(x1 => new EntrustQryResponse
                 {
@@ -445,15 +445,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (QueryHelper.EntrustAccountInfo != null)
                 {
-                    var sd = this.GAHupWsED2[responseTradeNo];
+                    var sd = this.ETFTrendViewModels[responseTradeNo];
 
                     var com = SecuUser.TradeData.QueryEntrust(SecuUser.BrokerKey, SecuUser.FundAccount);
-                    lock (XhkuP0xihS)
+                    lock (keySync)
                     {
-                        this.GAHupWsED2[responseTradeNo].EntrustInfos = com;
-                        SetEntrustAmount(this.GAHupWsED2[responseTradeNo].EntrustInfos.Where(x =>
+                        this.ETFTrendViewModels[responseTradeNo].EntrustInfos = com;
+                        SetEntrustAmount(this.ETFTrendViewModels[responseTradeNo].EntrustInfos.Where(x =>
                             x.SecurityCode == this.TradeNoInfo.ETFCode ||
-                            x.SecurityName == this.TradeNoInfo.ETFAbbrName).ToList(), this.GAHupWsED2[responseTradeNo]);
+                            x.SecurityName == this.TradeNoInfo.ETFAbbrName).ToList(), this.ETFTrendViewModels[responseTradeNo]);
                     }
                 }
             });
@@ -471,7 +471,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var status = this.GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                var status = this.ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 if (status == AlgorithmContext.PTGlobalInfo.ETFWaitExecute)
                 {
                     // 待执行
@@ -513,7 +513,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var status = this.GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                var status = this.ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 if (status == AlgorithmContext.PTGlobalInfo.MonitorWaitExecute)
                 {
                     // 待执行
@@ -554,7 +554,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var status = this.GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                var status = this.ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 if (status == AlgorithmContext.PTGlobalInfo.ETFWaitExecute)
                 {
                     // 待执行

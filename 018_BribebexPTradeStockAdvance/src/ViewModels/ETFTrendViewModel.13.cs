@@ -23,7 +23,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             string entrustStatus = string.Empty;
 
             // The keys "-1" and "-2" are never parsed as numbers here. Every other key must parse
-            // as an int, because it indexes GAHupWsED2 and a non-numeric key throws a
+            // as an int, because it indexes ETFTrendViewModels and a non-numeric key throws a
             // FormatException.
             if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey =="-2")
             {
@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Only status "0" keeps the unfinished value. Statuses "3" and "4" fall to the
                 // default and leave the result empty.
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 switch (status)
                 {
                     case "0":
@@ -67,11 +67,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 switch (status)
                 {
                     case "0":
-                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                        return this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
                     case "1": //已处理完成
                         return 1;
                     case "2":
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 switch (status)
                 {
                     case "0":
@@ -109,18 +109,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     case "3":
                         {
                             // Reads of ComponentDictionary take the same lock object as other code
-                            // that uses vqKuEOHUXR, so the values are not counted while another
+                            // that uses keySyncAdd, so the values are not counted while another
                             // holder of that lock changes them.
-                            lock (this.vqKuEOHUXR)
+                            lock (this.keySyncAdd)
                             {
-                                return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+                                return this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
                             }
                         }
                     case "4":
                         {
-                            lock (this.vqKuEOHUXR)
+                            lock (this.keySyncAdd)
                             {
-                                return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
+                                return this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
                             }
                         }
                     default:
@@ -136,11 +136,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 switch (status)
                 {
                     case "0":
-                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                        return this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
                     case "1": //已处理完成
                         return 1;
                     case "2":
@@ -165,21 +165,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                string tradeType = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType;
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string tradeType = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 // This is the fallback value when no trade type and status rule below matches.
                 int compeleteCount = ComponentInfos.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
                 if (tradeType == "1" && status == "0")
                 {
-                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                    compeleteCount = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
                 }
                 else if (tradeType == "2" && status == "0")
                 {
-                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                    compeleteCount = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
                 }
                 else if (tradeType == "3")
                 {
-                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                    compeleteCount = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
                 }
                 successCount = compeleteCount;
             }
@@ -199,16 +199,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                string tradeType = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType;
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string tradeType = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 int compeleteCount = ComponentInfos.Count(c => !string.IsNullOrWhiteSpace(c.ComponentCode));
                 if (tradeType == "1" && status == "4")
                 {
-                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                    compeleteCount = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
                 }
                 else if (tradeType == "2")
                 {
-                    compeleteCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
+                    compeleteCount = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.EntrustCount;
                 }
                 successCount = compeleteCount;
             }
@@ -226,11 +226,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 switch (status)
                 {
                     case "0":
-                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+                        return this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
                     case "1": //已处理完成
                         return 0;
                     case "2":
@@ -253,9 +253,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return 0;
             }
-            if (this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "4")
+            if (this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "4")
             {
-                return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+                return this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
             }
             return 0;
         }
@@ -271,11 +271,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                string status = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
+                string status = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status;
                 switch (status)
                 {
                     case "0":
-                        return this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+                        return this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
                     case "1": //已处理完成
                         return 0;
                     case "2":
@@ -297,7 +297,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                completeCount = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
+                completeCount = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)].ETFProcessInfo.CompleteCount;
             }
             return completeCount;
         }
@@ -398,12 +398,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void PreInitMessageFunc(PreInitMessage msg)
         {
-            this.oQku7coVJt.Stop();
-            this.oVauzQWNkB.Stop();
+            this.dispatcherTimer.Stop();
+            this.autoTradeTimer.Stop();
             this.rMc9Nn6fjc.Stop();
             // Gives one file per fund account and init date. For account 1001 and date 20240102
             // the path is Data\ETFProcess-1001-20240102.json.
-            DataHelper.SaveUserJsonData(string.Format(@"Data\ETFProcess-{0}-{1}.json", this.SecuUser.FundAccount, this.SecuUser.InitDate), this.GAHupWsED2);
+            DataHelper.SaveUserJsonData(string.Format(@"Data\ETFProcess-{0}-{1}.json", this.SecuUser.FundAccount, this.SecuUser.InitDate), this.ETFTrendViewModels);
         }
 
         private async Task PostInitHanderAsync(PostInitMessage msg)
@@ -443,7 +443,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private async Task InitialTradeEntrust()
         {
-            Reply<ETFCodeQryResponse> detailOrderReply = await this.EtfCodeQryAsync();
+            Reply<ETFCodeQryResponse> detailOrderReply = await this.QueryETFCode();
 
             // On a failed query, the method returns before Clear, so the previous list stays on
             // screen.

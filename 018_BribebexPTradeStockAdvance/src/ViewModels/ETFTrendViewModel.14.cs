@@ -54,11 +54,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The list is copied, so later adds or removes on the caller's list do not change the
             // stored snapshots. The QuoteSnapshot objects themselves are still shared.
-            RhRukLBZTP = new List<QuoteSnapshot>(item);
+            FastQuotes = new List<QuoteSnapshot>(item);
         }
         private void RefreshTransList(List<QuoteSnapshot> item)
         {
-            RhRukLBZTP = new List<QuoteSnapshot>(item);
+            FastQuotes = new List<QuoteSnapshot>(item);
         }
 
         private void ReCalculationEstimateBalance()
@@ -68,7 +68,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             foreach (var item in ComponentInfos)
             {
-                estimateBalance += ci9xwfaHPi(item);
+                estimateBalance += GetEstimateBalance(item);
             }
 
             EstimateBalance = estimateBalance;
@@ -85,13 +85,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             await WMvT0TfoYx();
             hVDTU0fBqj();
 
-            oQku7coVJt.Tick += G86xHMYTyx;
-            oQku7coVJt.Interval = new TimeSpan(0, 0, 0, 1);
+            dispatcherTimer.Tick += RefreshByTimer;
+            dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 1);
 
-            oVauzQWNkB.Tick += rrsxQQ0Nvk;
-            oVauzQWNkB.Interval = new TimeSpan(0, 0, 0, 1);
+            autoTradeTimer.Tick += autoWithdrawingTimer_Tick;
+            autoTradeTimer.Interval = new TimeSpan(0, 0, 0, 1);
 
-            rMc9Nn6fjc.Tick += Js8xeh559s;
+            rMc9Nn6fjc.Tick += etfTradeNoTimer_Tick;
             rMc9Nn6fjc.Interval = new TimeSpan(0, 0, 0, 1);
         }
 
@@ -192,9 +192,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             MarketValue = a.MarketValue,
             ReplaceBalance = a.ReplaceBalance,
             LastRequestId = a.LastRequestId,
-            IsScheduleVisibility = OJZTOwlhOr(a, "Schedule"),
-            IsReplaceVisibility = OJZTOwlhOr(a, "IsReplace"),
-            IsPositionVisibility = OJZTOwlhOr(a, "IsPosition")
+            IsScheduleVisibility = IsComponentEditable(a, "Schedule"),
+            IsReplaceVisibility = IsComponentEditable(a, "IsReplace"),
+            IsPositionVisibility = IsComponentEditable(a, "IsPosition")
         };
     }
 }

@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       // The stored setting is never allowed below lSF9vo3ePj; a stored 1 with a floor of 3 becomes
       // 3.
       this.tRR9tcL8bP = wait < this.lSF9vo3ePj ? this.lSF9vo3ePj : wait;
-      this.GAHupWsED2 = new Dictionary<int, ETFTrendInfo>();
+      this.ETFTrendViewModels = new Dictionary<int, ETFTrendInfo>();
       Dictionary<int, ETFTrendInfo> dictionary = DataHelper.LoadUserJsonData<Dictionary<int, ETFTrendInfo>>(string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(54344), ((User) this.SecuUser).FundAccount, ((User) this.SecuUser).InitDate), false, TypeNameHandling.None);
       // With no saved file, lXpTExJ6NR is skipped, and ProcessInfos ends up built from an empty
       // dictionary.
@@ -32,15 +32,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
           // Only trend entries processed on the account's current init date are kept, so data
           // saved on another day is dropped.
-          if (keyValuePair.Value.ETFProcesDate == ((User) this.SecuUser).InitDate && !this.GAHupWsED2.ContainsKey(keyValuePair.Key))
-            this.GAHupWsED2.Add(keyValuePair.Key, keyValuePair.Value);
+          if (keyValuePair.Value.ETFProcesDate == ((User) this.SecuUser).InitDate && !this.ETFTrendViewModels.ContainsKey(keyValuePair.Key))
+            this.ETFTrendViewModels.Add(keyValuePair.Key, keyValuePair.Value);
         }
         await this.lXpTExJ6NR();
       }
       this.Uj3TkWCWtU();
       List<ETFProcessInfo> baseProcessInfos = new List<ETFProcessInfo>();
-      this.GAHupWsED2.Values.ToList<ETFTrendInfo>().ForEach((Action<ETFTrendInfo>) (e => baseProcessInfos.AddRange(e.ProcessInfos.Select<ETFProcessInfo, ETFProcessInfo>((Func<ETFProcessInfo, ETFProcessInfo>) (p => this.YLO9cXBHnH(e, p))))));
-      var processInfos = this.X04xRqUmgM(baseProcessInfos);
+      this.ETFTrendViewModels.Values.ToList<ETFTrendInfo>().ForEach((Action<ETFTrendInfo>) (e => baseProcessInfos.AddRange(e.ProcessInfos.Select<ETFProcessInfo, ETFProcessInfo>((Func<ETFProcessInfo, ETFProcessInfo>) (p => this.YLO9cXBHnH(e, p))))));
+      var processInfos = this.ProcessList(baseProcessInfos);
       // The bound collection is replaced on the UI thread because this method may resume on a
       // worker thread.
       Execute.OnUIThread((Action) (() => this.ProcessInfos = new ObservableCollection<ETFProcessInfo>(processInfos)));
@@ -50,11 +50,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       // The timer stays stopped while components reload and is restarted even when the query
       // fails.
-      this.oQku7coVJt.Stop();
+      this.dispatcherTimer.Stop();
       this.monitorInfo = new ETFMonitorInfo();
       List<ETFComponentInfo> componentInfos = new List<ETFComponentInfo>();
-      this.RhRukLBZTP = new List<QuoteSnapshot>();
-      Reply<ETFComponentQryResponse> reply = await this.IISurLoxNr(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
+      this.FastQuotes = new List<QuoteSnapshot>();
+      Reply<ETFComponentQryResponse> reply = await this.QueryETFComponent(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
       if (!reply.HasError)
       {
         List<QuoteCode> componentQuoteCodes = new List<QuoteCode>();
@@ -67,11 +67,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         foreach (ETFComponentQryResponse componentResponse in reply.Result)
         {
           ETFComponentQryResponse e = componentResponse;
-          // A component with no matching snapshot in RhRukLBZTP is left out of the list and out of
+          // A component with no matching snapshot in FastQuotes is left out of the list and out of
           // EstimateBalance.
-          if (Enumerable.Any<QuoteSnapshot>((IEnumerable<QuoteSnapshot>) this.RhRukLBZTP, (Func<QuoteSnapshot, bool>) (s => s.ProdCode == e.ComponentCode)))
+          if (Enumerable.Any<QuoteSnapshot>((IEnumerable<QuoteSnapshot>) this.FastQuotes, (Func<QuoteSnapshot, bool>) (s => s.ProdCode == e.ComponentCode)))
           {
-            QuoteSnapshot snapShot = Enumerable.FirstOrDefault<QuoteSnapshot>((IEnumerable<QuoteSnapshot>) this.RhRukLBZTP, (Func<QuoteSnapshot, bool>) (s => s.ProdCode == e.ComponentCode));
+            QuoteSnapshot snapShot = Enumerable.FirstOrDefault<QuoteSnapshot>((IEnumerable<QuoteSnapshot>) this.FastQuotes, (Func<QuoteSnapshot, bool>) (s => s.ProdCode == e.ComponentCode));
             ETFComponentInfo componentInfo = this.hRfTKelUWj(e, snapShot);
             if (this.y72xvgu0Ni(snapShot) == TradeStatus.停牌)
             {
@@ -85,16 +85,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
               componentInfo.Status = this.XInxUZ3Bu8(snapShot);
-              componentInfo.EntrustAmount = this.ivqxNZ3qfV(componentInfo);
+              componentInfo.EntrustAmount = this.GetEntrustAmount(componentInfo);
               // Weight is the component's share of one fund unit's value, in percent. For example,
               // unit 1000, price 10, IOPV 2 and ETFUnit 100000 give 1000*10/(2*100000)*100 = 5.
               componentInfo.MarketValue = this.IOPV == 0.0 ? 0.0 : componentInfo.ComponentUnit * componentInfo.ComponentPrice / (this.IOPV * this.ETFUnit) * 100.0;
             }
-            componentInfo.IsScheduleVisibility = this.OJZTOwlhOr(componentInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57014));
-            componentInfo.IsReplaceVisibility = this.OJZTOwlhOr(componentInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57046));
-            componentInfo.IsPositionVisibility = this.OJZTOwlhOr(componentInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57076));
+            componentInfo.IsScheduleVisibility = this.IsComponentEditable(componentInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57014));
+            componentInfo.IsReplaceVisibility = this.IsComponentEditable(componentInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57046));
+            componentInfo.IsPositionVisibility = this.IsComponentEditable(componentInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57076));
             // EstimateBalance only grows here and is not reset in this method.
-            this.EstimateBalance += this.ci9xwfaHPi(componentInfo);
+            this.EstimateBalance += this.GetEstimateBalance(componentInfo);
             componentInfos.Add(componentInfo);
           }
         }
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       }
       // On a failed query this publishes an empty component list.
       this.ComponentInfos = new ObservableCollection<ETFComponentInfo>(componentInfos);
-      this.oQku7coVJt.Start();
+      this.dispatcherTimer.Start();
     }
 
     private async void TrendPost(string fundCode, string ETFExchangeType)
@@ -130,8 +130,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         if (lockTaken)
           Monitor.Exit(obj);
       }
-      // This indexer throws if fundCode has no entry in I2V9wvvG1F.
-      string stockCode = this.I2V9wvvG1F[fundCode].StockCode;
+      // This indexer throws if fundCode has no entry in etfCodeInfoDict.
+      string stockCode = this.etfCodeInfoDict[fundCode].StockCode;
       this.ETFRedeemAmount = await CompanyService.Instance.GetCompany((User) this.SecuUser).GetETFRedeemAmount(stockCode, ETFExchangeType);
     }
 
@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       // Without a selected fund, or when single entrust is hidden, the quote and stock code are
       // cleared.
-      if (!this.FPYxqjXIOm() || !this.IsShowSingleEntrust)
+      if (!this.CheckETFCode() || !this.IsShowSingleEntrust)
       {
         this.QuoteCode = (QuoteCode) null;
         this.StockCode = string.Empty;

@@ -28,12 +28,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The flag is set before the await so the trade reads as succeeded while the request
             // is in flight; only the error branch sets it back to false. The apply path uses this
             // same redemption flag.
-            GAHupWsED2[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = true;
+            ETFTrendViewModels[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = true;
             var request = new ETFApplyRequest(SecuUser)
             {
                 ExchangeType = EdxuOugysG.ExchangeType,
                 StockCode = EdxuOugysG.StockCode,
-                EntrustAmount = GAHupWsED2[tradeNo].ETFTradeInfo.ETFCalculateEntrustAmount,
+                EntrustAmount = ETFTrendViewModels[tradeNo].ETFTradeInfo.ETFCalculateEntrustAmount,
                 EntrustPrice = ETFPrice,
                 EntrustBs = '1',
                 EntrustProp = "0"
@@ -44,8 +44,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // This maps the returned entrust number back to its trade slot. If the number is
                 // already present, the existing mapping is kept.
-                if (!B2iu2df6GC.ContainsKey(response.Response.EntrustNo))
-                    B2iu2df6GC.TryAdd(response.Response.EntrustNo, tradeNo);
+                if (!ETFTradeNoDict.ContainsKey(response.Response.EntrustNo))
+                    ETFTradeNoDict.TryAdd(response.Response.EntrustNo, tradeNo);
                 // Only a plain "申购" shows a success box; the combined and looping types stay
                 // silent here.
                 if (tradeType == "申购")
@@ -55,9 +55,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                GAHupWsED2[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = false;
+                ETFTrendViewModels[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = false;
                 TipContent = "委托失败";
-                YZ2uK0e052.AppendLine(string.Format("合约代码：{0} 委托数量：{1} 委托失败：{2}", request.StockCode, request.EntrustAmount, response.ErrorInfo));
+                logBuilder.AppendLine(string.Format("合约代码：{0} 委托数量：{1} 委托失败：{2}", request.StockCode, request.EntrustAmount, response.ErrorInfo));
 
                 // "确定" is the label while an operation is pending, so the button text is restored
                 // only if it still shows that label.
@@ -70,19 +70,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     AutoPurchaseButtonContent = "循环申购";
                 }
                 // This runs only on failure, after the button labels are restored.
-                NIPxFj1kXS(tradeNo);
+                NotExistedData(tradeNo);
             };
         }
         private async void ETFSwapRedemption(int tradeNo, string tradeType)
         {
             // The flag is set before the await so the trade reads as succeeded while the request
             // is in flight; only the error branch sets it back to false.
-            GAHupWsED2[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = true;
+            ETFTrendViewModels[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = true;
             var request = new ETFRedeemRequest(SecuUser)
             {
                 ExchangeType = EdxuOugysG.ExchangeType,
                 StockCode = EdxuOugysG.StockCode,
-                EntrustAmount = GAHupWsED2[tradeNo].ETFTradeInfo.ETFCalculateEntrustAmount,
+                EntrustAmount = ETFTrendViewModels[tradeNo].ETFTradeInfo.ETFCalculateEntrustAmount,
                 EntrustPrice = ETFPrice,
                 EntrustBs = '2',
                 EntrustProp = "0"
@@ -93,8 +93,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // This maps the returned entrust number back to its trade slot. If the number is
                 // already present, the existing mapping is kept.
-                if (!B2iu2df6GC.ContainsKey(response.Response.EntrustNo))
-                    B2iu2df6GC.TryAdd(response.Response.EntrustNo, tradeNo);
+                if (!ETFTradeNoDict.ContainsKey(response.Response.EntrustNo))
+                    ETFTradeNoDict.TryAdd(response.Response.EntrustNo, tradeNo);
                 // Only a plain "赎回" shows a success box; the combined and looping types stay
                 // silent here.
                 if (tradeType == "赎回")
@@ -104,9 +104,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                GAHupWsED2[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = false;
+                ETFTrendViewModels[tradeNo].ETFProcessInfo.RedemptionEntrustIsSuccess = false;
                 TipContent = "委托失败";
-                YZ2uK0e052.AppendLine(string.Format("合约代码：{0} 委托数量：{1} 委托失败：{2}", request.StockCode, request.EntrustAmount, response.ErrorInfo));
+                logBuilder.AppendLine(string.Format("合约代码：{0} 委托数量：{1} 委托失败：{2}", request.StockCode, request.EntrustAmount, response.ErrorInfo));
 
                 // "确定" is the label while an operation is pending, so the button text is restored
                 // only if it still shows that label.
@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     AutoRedeemButtonContent = "循环赎回";
                 }
                 // This runs only on failure, after the button labels are restored.
-                NIPxFj1kXS(tradeNo);
+                NotExistedData(tradeNo);
             };
         }
         private async Task<Reply<ETFCodeQryResponse>> QueryETFCode()

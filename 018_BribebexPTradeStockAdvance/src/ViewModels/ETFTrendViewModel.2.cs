@@ -135,14 +135,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnClosed()
         {
             base.OnClosed();
-            // All three timers are stopped before saving so no refresh callback changes GAHupWsED2
+            // All three timers are stopped before saving so no refresh callback changes ETFTrendViewModels
             // while it is being serialized.
-            oQku7coVJt.Stop();
-            oVauzQWNkB.Stop();
+            dispatcherTimer.Stop();
+            autoTradeTimer.Stop();
             rMc9Nn6fjc.Stop();
             // State is saved under a key built from fund account and init date, so each account
             // and trading day keeps its own batch file and a new day starts empty.
-            DataHelper.SaveUserJsonData(string.Format("{0}-{1}-ETFTrend", ((User)SecuUser).FundAccount, ((User)SecuUser).InitDate), GAHupWsED2);
+            DataHelper.SaveUserJsonData(string.Format("{0}-{1}-ETFTrend", ((User)SecuUser).FundAccount, ((User)SecuUser).InitDate), ETFTrendViewModels);
         }
 
         protected override bool ConfirmEntrust()
@@ -205,20 +205,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // A response whose RequestId belongs to a batch request links its EntrustNo to that
             // batch's TradeNo. Later pushes for the same order carry only the EntrustNo and are
             // found through this map.
-            if (poBuf8otQ2.TryGetValue(entrustQryResponse.RequestId, out tradeNo))
+            if (ETFBatchEntrustInfoDict.TryGetValue(entrustQryResponse.RequestId, out tradeNo))
             {
-                if (!B2iu2df6GC.ContainsKey(entrustQryResponse.EntrustNo))
+                if (!ETFTradeNoDict.ContainsKey(entrustQryResponse.EntrustNo))
                 {
                     // The ContainsKey check keeps the first trade number for an entrust number;
                     // TryAdd would not overwrite it anyway.
-                    B2iu2df6GC.TryAdd(entrustQryResponse.EntrustNo, tradeNo.TradeNo);
+                    ETFTradeNoDict.TryAdd(entrustQryResponse.EntrustNo, tradeNo.TradeNo);
                 }
             }
 
             // Orders never linked to a batch stop here and leave batch progress unchanged.
-            if (B2iu2df6GC.ContainsKey(entrustQryResponse.EntrustNo))
+            if (ETFTradeNoDict.ContainsKey(entrustQryResponse.EntrustNo))
             {
-                var tradeNoKey = B2iu2df6GC[entrustQryResponse.EntrustNo];
+                var tradeNoKey = ETFTradeNoDict[entrustQryResponse.EntrustNo];
                 //运行订阅收到推送后，监听到轮巡开始字段
                 ////ETF处理服务响应变化 委托成功、部分委托成功 开始处理 或委托完成、委托失败、委托取消、部分成功的全失败 完成处理 以资金修改为完成标志
                 UpdateETFProcessInfoStatus(tradeNoKey, entrustQryResponse);
@@ -236,9 +236,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // A trade number without saved batch state is ignored, for example when the state file
             // for that account and day was not loaded.
-            if (!GAHupWsED2.ContainsKey(tradeNo))
+            if (!ETFTrendViewModels.ContainsKey(tradeNo))
                 return;
-            var processInfo = GAHupWsED2[tradeNo].ETFProcessInfo;
+            var processInfo = ETFTrendViewModels[tradeNo].ETFProcessInfo;
             if (processInfo.TradeType == Constant.TRADE_TYPE_SUB || processInfo.TradeType == Constant.TRADE_TYPE_PUR)
             {
                 UpdateETFProcessInfoSuscribeAndPurchaseStatus(tradeNo, entrustQryResponse);

@@ -20,9 +20,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             List<EntrustQryResponse> entrusts = new List<EntrustQryResponse>();
             ETFProcessInfo process = new ETFProcessInfo();
 
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
-                components = GAHupWsED2[processId].ComponentDictionary;
+                components = ETFTrendViewModels[processId].ComponentDictionary;
             }
             // An unknown stock code returns before the report is merged, so it never enters the
             // run's order list.
@@ -31,22 +31,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
-                entrusts = GAHupWsED2[processId].EntrustInfos;
+                entrusts = ETFTrendViewModels[processId].EntrustInfos;
             }
             // The merge runs outside any lock, while the filter below takes the order-list lock,
             // so the merge must tolerate concurrent readers of the same list.
             MergeEntrustInfo(entrusts, response);
 
             List<EntrustQryResponse> stockEntrusts = new List<EntrustQryResponse>();
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
                 stockEntrusts = entrusts.Where(x => IsSameEntrustStock(x, response)).ToList();
             }
 
             int completeCount = 0;
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 ETFComponentInfo component = components[response.StockCode];
                 // Net entrusted equals counted orders minus withdrawn quantity. For example,
@@ -67,9 +67,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 completeCount = components.Values.Count(x => IsComponentComplete(x));
             }
 
-            lock (JRYuRJFndr)
+            lock (keySync1)
             {
-                process = GAHupWsED2[processId].ETFProcessInfo;
+                process = ETFTrendViewModels[processId].ETFProcessInfo;
             }
 
             // Each branch matches one status and trade-type pair; when no pair matches, only
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     process.Status = EncodedStrings.Get(49722);
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.BuyBalance = entrusts.Where(x => IsBuyEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -96,7 +96,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     process.Status = EncodedStrings.Get(49806);
                     process.EndTime = DateTime.Now.ToString(EncodedStrings.Get(43876));
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.SellBalance = entrusts.Where(x => IsSellEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -109,7 +109,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     process.Status = EncodedStrings.Get(49722);
                     // Automatic withdrawal is stopped and its flag cleared before the next step
                     // runs, so the chained step starts without the timer active.
-                    oVauzQWNkB.Stop();
+                    autoTradeTimer.Stop();
                     isAutoWithdrawing = false;
                     // The next step is chained only while the button still shows the running
                     // label.
@@ -125,9 +125,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     tjf9MfRkg4 = 0;
                     vvH9hEA2MX = true;
                     isAutoWithdrawing = true;
-                    oVauzQWNkB.Start();
+                    autoTradeTimer.Start();
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.BuyBalance = entrusts.Where(x => IsBuyEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (completeCount == process.EntrustCount)
                 {
                     process.Status = EncodedStrings.Get(49722);
-                    oVauzQWNkB.Stop();
+                    autoTradeTimer.Stop();
                     isAutoWithdrawing = false;
                     if (AutoPurchaseButtonContent == EncodedStrings.Get(54636))
                     {
@@ -150,9 +150,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     tjf9MfRkg4 = 0;
                     vvH9hEA2MX = true;
                     isAutoWithdrawing = true;
-                    oVauzQWNkB.Start();
+                    autoTradeTimer.Start();
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.BuyBalance = entrusts.Where(x => IsBuyEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     process.Status = EncodedStrings.Get(49806);
                     process.EndTime = DateTime.Now.ToString(EncodedStrings.Get(43876));
-                    oVauzQWNkB.Stop();
+                    autoTradeTimer.Stop();
                     isAutoWithdrawing = false;
                     if (AutoRedeemButtonContent == EncodedStrings.Get(54636))
                     {
@@ -178,9 +178,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     tjf9MfRkg4 = 0;
                     vvH9hEA2MX = true;
                     isAutoWithdrawing = true;
-                    oVauzQWNkB.Start();
+                    autoTradeTimer.Start();
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.SellBalance = entrusts.Where(x => IsSellEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void UpdateETFProgress(int processId, EntrustQryResponse response)
         {
             // Reports whose stock code is not in the run's ETF set are dropped before merging.
-            if (!I2V9wvvG1F.ContainsKey(response.StockCode))
+            if (!etfCodeInfoDict.ContainsKey(response.StockCode))
             {
                 return;
             }
@@ -206,24 +206,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFProcessInfo process = new ETFProcessInfo();
             ETFTradeInfo trade = new ETFTradeInfo();
 
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
-                entrusts = GAHupWsED2[processId].EntrustInfos;
+                entrusts = ETFTrendViewModels[processId].EntrustInfos;
             }
             MergeEntrustInfo(entrusts, response);
 
             List<EntrustQryResponse> etfEntrusts = new List<EntrustQryResponse>();
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
                 etfEntrusts = entrusts.Where(x => IsSameEntrustStock(x, response)).ToList();
             }
 
             // Quantities are recomputed under the process lock so status and trade figures are
             // read together. The order list itself is read here without its own lock.
-            lock (JRYuRJFndr)
+            lock (keySync1)
             {
-                process = GAHupWsED2[processId].ETFProcessInfo;
-                trade = GAHupWsED2[processId].ETFTradeInfo;
+                process = ETFTrendViewModels[processId].ETFProcessInfo;
+                trade = ETFTrendViewModels[processId].ETFTradeInfo;
                 int entrusted = etfEntrusts.Where(x => IsCountedEntrust(x)).Sum(x => GetEntrustAmount(x)) - etfEntrusts.Sum(x => GetWithdrawAmount(x));
                 int dealt = etfEntrusts.Sum(x => GetDealAmount(x));
                 // This follows the same arithmetic as the component path. With 1000 calculated,
@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     process.CompleteCount = 1;
                     process.Status = EncodedStrings.Get(49868);
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.BuyBalance = entrusts.Where(x => IsBuyEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -257,7 +257,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     process.Status = EncodedStrings.Get(49806);
                     process.EndTime = DateTime.Now.ToString(EncodedStrings.Get(43876));
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.SellBalance = entrusts.Where(x => IsSellEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -275,7 +275,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         RunProcessStep(processId.ToString(), EncodedStrings.Get(54602), false);
                     }
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.BuyBalance = entrusts.Where(x => IsBuyEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -294,7 +294,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         AutoPurchaseButtonContent = EncodedStrings.Get(54656);
                     }
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.SellBalance = entrusts.Where(x => IsSellEntrust(x)).Sum(x => GetDealBalance(x));
                 }
@@ -310,7 +310,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         RunProcessStep(processId.ToString(), EncodedStrings.Get(49782), false);
                     }
                 }
-                lock (XhkuP0xihS)
+                lock (keySync)
                 {
                     process.BuyBalance = entrusts.Where(x => IsBuyEntrust(x)).Sum(x => GetDealBalance(x));
                 }

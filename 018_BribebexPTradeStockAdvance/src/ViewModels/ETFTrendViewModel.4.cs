@@ -28,21 +28,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void OnEntrustPush(int requestId, EntrustQryResponse response)
         {
             //获取ETF代码配置
-            string ETFCode = GAHupWsED2[requestId].ETFProcessInfo.ETFCode;
+            string ETFCode = ETFTrendViewModels[requestId].ETFProcessInfo.ETFCode;
             // Pushes for any code other than this ETF's fund code or stock code are dropped before
             // they touch the order list or the process state.
-            ETFCodeQryResponse stock = this.I2V9wvvG1F[ETFCode];
+            ETFCodeQryResponse stock = this.etfCodeInfoDict[ETFCode];
             if (stock.FundCode != response.StockCode && stock.StockCode != response.StockCode)
             {
                 return;
             }
 
             List<EntrustQryResponse> currentInfos = new List<EntrustQryResponse>();
-            // The order list is updated under XhkuP0xihS for every matching push, whatever its
+            // The order list is updated under keySync for every matching push, whatever its
             // status, so the order view also shows partial fills and cancels.
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
-                currentInfos = this.GAHupWsED2[requestId].EntrustInfos;
+                currentInfos = this.ETFTrendViewModels[requestId].EntrustInfos;
                 UpdateEntrustInfos(currentInfos, response);
             }
 
@@ -55,9 +55,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             //更新成分股交易结束
             ETFProcessInfo processInfo = new ETFProcessInfo();
-            lock (JRYuRJFndr)
+            lock (keySync1)
             {
-                processInfo = this.GAHupWsED2[requestId].ETFProcessInfo;
+                processInfo = this.ETFTrendViewModels[requestId].ETFProcessInfo;
                 // CompleteCount works as a once-only flag. After the first completed purchase push
                 // sets it to 1, later completed pushes for the same request return here, so the
                 // status change and the profile save below never run twice.
@@ -67,12 +67,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            // Each trade type sets CompleteCount and a final status under JRYuRJFndr. The
+            // Each trade type sets CompleteCount and a final status under keySync1. The
             // redeem-style branches also clear IsPosition and reload available amounts, because
             // the component holdings have changed.
             if (processInfo.TradeType == CONST.ETFProcessTradeType.AutoPurchase)
             {
-                lock (JRYuRJFndr)
+                lock (keySync1)
                 {
                     processInfo.CompleteCount = 1;
                     processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (processInfo.TradeType == CONST.ETFProcessTradeType.AutoRedeem)
             {
-                lock (JRYuRJFndr)
+                lock (keySync1)
                 {
                     processInfo.CompleteCount = 1;
                     processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (processInfo.TradeType == CONST.ETFProcessTradeType.BuyBasketAndPurchase)
             {
-                lock (JRYuRJFndr)
+                lock (keySync1)
                 {
                     processInfo.CompleteCount = 1;
                     processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (processInfo.TradeType == CONST.ETFProcessTradeType.BuyETFAndRedeem)
             {
-                lock (JRYuRJFndr)
+                lock (keySync1)
                 {
                     processInfo.CompleteCount = 1;
                     processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (processInfo.TradeType == CONST.ETFProcessTradeType.SellBasket)
             {
-                lock (JRYuRJFndr)
+                lock (keySync1)
                 {
                     processInfo.CompleteCount = 1;
                     processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
@@ -133,7 +133,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (processInfo.TradeType == CONST.ETFProcessTradeType.SellETF)
             {
-                lock (JRYuRJFndr)
+                lock (keySync1)
                 {
                     processInfo.CompleteCount = 1;
                     processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="response"></param>
         private void UpdateEntrustInfos(List<EntrustQryResponse> entrustInfos, EntrustQryResponse response)
         {
-            lock (XhkuP0xihS)
+            lock (keySync)
             {
                 // Orders are matched on the pair StockCode and RequestId. A push with no match is
                 // appended as a new row.
@@ -212,23 +212,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The error handling runs on a worker thread so the push thread is not blocked. The
             // process can be removed in the meantime, which is why its presence is checked again
-            // under JRYuRJFndr before each status change.
+            // under keySync1 before each status change.
             Task.Run(() =>
             {
                 ETFProcessInfo processInfo = null;
-                lock (JRYuRJFndr)
+                lock (keySync1)
                 {
-                    if (!this.GAHupWsED2.ContainsKey(requestId))
+                    if (!this.ETFTrendViewModels.ContainsKey(requestId))
                     {
                         return;
                     }
-                    processInfo = this.GAHupWsED2[requestId].ETFProcessInfo;
+                    processInfo = this.ETFTrendViewModels[requestId].ETFProcessInfo;
                 }
                 if (processInfo == null)
                 {
                     return;
                 }
-                lock (vqKuEOHUXR)
+                lock (keySyncAdd)
                 {
                     //处理错误委托或成交委托结束
                     foreach (ETFComponentInfo componentInfo in processInfo.CompleteComponentInfos)
@@ -262,18 +262,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 switch (errorInfo)
                 {
                     case CONST.ETFErrorType.EnableAmount:
-                        lock (JRYuRJFndr)
+                        lock (keySync1)
                         {
-                            if (this.GAHupWsED2.ContainsKey(requestId))
+                            if (this.ETFTrendViewModels.ContainsKey(requestId))
                             {
                                 processInfo.Status = CONST.ETFProcessStatus.TickUpperLimit;
                             }
                         }
                         break;
                     case CONST.ETFErrorType.Price:
-                        lock (JRYuRJFndr)
+                        lock (keySync1)
                         {
-                            if (this.GAHupWsED2.ContainsKey(requestId))
+                            if (this.ETFTrendViewModels.ContainsKey(requestId))
                             {
                                 processInfo.Status = CONST.ETFErrorType.Price;
                             }
@@ -315,7 +315,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // id, or int.Parse throws.
             if (type != CONST.ETFProcessTradeType.YetList && type != CONST.ETFProcessTradeType.Profile)
             {
-                ETFTradeInfo info = this.GAHupWsED2[int.Parse(type)].ETFTradeInfo;
+                ETFTradeInfo info = this.ETFTrendViewModels[int.Parse(type)].ETFTradeInfo;
                 // This copies the current ETFEnableAmount and ETFRedeemAmount into the selected
                 // process's trade info.
                 info.ETFEnableAmount = new List<int> { ETFEnableAmount }[0];
@@ -404,14 +404,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void GetComponent(int requestId)
         {
             //获取ETF进程委托合约信息
-            string status = this.GAHupWsED2[requestId].ETFProcessInfo.Status;
+            string status = this.ETFTrendViewModels[requestId].ETFProcessInfo.Status;
 
-            // The component values are copied to a list under vqKuEOHUXR. The loop then works on
+            // The component values are copied to a list under keySyncAdd. The loop then works on
             // that list without holding the lock.
             List<ETFComponentInfo> componentInfos = new List<ETFComponentInfo>();
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
-                componentInfos = this.GAHupWsED2[requestId].ComponentDictionary.Values.ToList();
+                componentInfos = this.ETFTrendViewModels[requestId].ComponentDictionary.Values.ToList();
             }
 
 
@@ -489,9 +489,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    if (!string.IsNullOrEmpty(this.YZ2uK0e052.ToString()))
+                    if (!string.IsNullOrEmpty(this.logBuilder.ToString()))
                     {
-                        Bribebex.WPF.Core.MessageBox.Error(this.YZ2uK0e052.ToString());
+                        Bribebex.WPF.Core.MessageBox.Error(this.logBuilder.ToString());
                     }
                 }
                 );
@@ -539,11 +539,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         // ProcessStatus is used here as the numeric key of the selected process,
                         // so it must parse as an int.
-                        string status = this.GAHupWsED2[int.Parse(this.ProcessStatus)].ETFProcessInfo.Status;
+                        string status = this.ETFTrendViewModels[int.Parse(this.ProcessStatus)].ETFProcessInfo.Status;
                         List<ETFComponentInfo> infos = new List<ETFComponentInfo>();
-                        lock (JRYuRJFndr)
+                        lock (keySync1)
                         {
-                            infos = this.GAHupWsED2[int.Parse(this.ProcessStatus)].ComponentDictionary.Values.ToList();
+                            infos = this.ETFTrendViewModels[int.Parse(this.ProcessStatus)].ComponentDictionary.Values.ToList();
                         }
 
                         foreach (ETFComponentInfo componentInfo in infos)

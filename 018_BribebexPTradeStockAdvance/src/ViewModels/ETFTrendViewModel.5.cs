@@ -52,7 +52,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ETFProcessInfo finishedProcessInfo = finishedProcessInfos[i];
                 ProcessInfos.Remove(finishedProcessInfo);
                 int tradeNo = finishedProcessInfo.TradeNo;
-                GAHupWsED2.Remove(tradeNo);
+                ETFTrendViewModels.Remove(tradeNo);
                 ETFTradeNoInfo tradeNoInfo = TradeNoInfos.FirstOrDefault(item => item.TradeNoKey == tradeNo.ToString());
                 // If the tab being removed is the selected one, move the selection to the "申购" tab
                 // before removing it, so TradeNoInfo never points at a tab that is gone.
@@ -114,7 +114,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Stop the timer before clearing the ETF fields so that no tick runs against the
             // cleared data.
-            oQku7coVJt.Stop();
+            dispatcherTimer.Stop();
             ETFQuoteCode = null;
             EdxuOugysG = null;
             ProcessStatus = TradeNoInfo.TradeNoKey;
@@ -140,7 +140,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             foreach (ETFComponentInfo componentInfo in ComponentInfos)
             {
-                QuoteSnapshot componentQuote = RhRukLBZTP.FirstOrDefault(item => item.Code == componentInfo.ComponentCode);
+                QuoteSnapshot componentQuote = FastQuotes.FirstOrDefault(item => item.Code == componentInfo.ComponentCode);
                 ETFComponentCodeHandicapInfo handicapInfo = FwD9gd7KGY.GetHandicapInfo(componentQuote, priceLevel, 0);
                 componentInfo.ComponentPrice = handicapInfo.HandicapPrice;
                 // HandicapAmount is scaled by 100, so 35 becomes 3500.
@@ -190,7 +190,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             BuyBasketAndPurchaseButtonContent = "买篮子申购";
             BuyETFAndRedeemButtonContent = "买ETF赎回";
             isAutoWithdrawing = false;
-            oVauzQWNkB.Stop();
+            autoTradeTimer.Stop();
             TipContent = String.Empty;
             if (TradeNoInfo.TradeNoKey == "申购" || TradeNoInfo.TradeNoKey == "赎回")
             {
@@ -250,9 +250,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 if (TradeNoInfo.TradeNoKey == "申购")
                 {
-                    // Component infos are changed under vqKuEOHUXR so the status update does not
+                    // Component infos are changed under keySyncAdd so the status update does not
                     // interleave with other access to the same components.
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         if (!ComponentInfos.Any(item => item.IsChecked))
                         {
@@ -271,13 +271,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // The current key here is a run number, because the "申购" tab was handled above.
                 // Each status below picks how the automated purchase continues for that run.
-                ETFProcessInfo processInfo = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo;
+                ETFProcessInfo processInfo = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo;
                 if (processInfo.Status == "STATUS_1")
                 {
                     AutoPurchaseButtonContent = "AUTO_STOP";
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
-                        List<ETFComponentInfo> componentInfos = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.ToList();
+                        List<ETFComponentInfo> componentInfos = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.ToList();
                         componentInfos.ForEach(item => item.Status = "申购");
                         ComponentInfos = QUABERIX.Core.Ex.GoObservableCollection(SortComponentInfos(componentInfos));
                     }
@@ -295,9 +295,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         tjf9MfRkg4 = 0;
                         vvH9hEA2MX = true;
                         isAutoWithdrawing = true;
-                        oVauzQWNkB.Start();
+                        autoTradeTimer.Start();
                     }
-                    GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "申购";
+                    ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "申购";
                     return;
                 }
                 if (processInfo.Status == "STATUS_2")
@@ -311,12 +311,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     AutoPurchaseButtonContent = "AUTO_STOP";
                     // Automated trading restarts only when the redemption entrust did not succeed.
                     // Otherwise only the trade type is recorded.
-                    if (!GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.RedemptionEntrustIsSuccess)
+                    if (!ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.RedemptionEntrustIsSuccess)
                     {
                         StartAutoTrade(TradeNoInfo.TradeNoKey, "申购", false);
                         return;
                     }
-                    GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "申购";
+                    ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "申购";
                     return;
                 }
                 if (processInfo.Status == "STATUS_4")
@@ -334,7 +334,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         StartAutoTrade(TradeNoInfo.TradeNoKey, "申购", false);
                         return;
                     }
-                    GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "申购";
+                    ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "申购";
                     return;
                 }
             }
@@ -346,7 +346,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 AutoPurchaseButtonContent = "申购自动化";
                 isAutoWithdrawing = false;
-                oVauzQWNkB.Stop();
+                autoTradeTimer.Stop();
             }
         }
 

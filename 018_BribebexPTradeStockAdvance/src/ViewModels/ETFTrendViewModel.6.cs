@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     // Entrust amounts, directions, precision, tag and open/close assumptions are
                     // cleared so the new process does not reuse state left by an earlier run.
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
 
                         ComponentInfos.ToList().ForEach(item =>
@@ -64,7 +64,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     Bribebex.WPF.Core.MessageBox.Error("买入交易ETF套利交易无法执行一键赎回", "提示");
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status== "申赎线程已打开")//申赎线程已打开
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status== "申赎线程已打开")//申赎线程已打开
                 {
                     AutoRedeemButtonContent = "一键赎回";
                     // With the process thread already open and no units, the trade is only
@@ -72,42 +72,42 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     if (ETFUnit > 0)
                         ProcessETFOrder(TradeNoInfo.TradeNoKey, "一键赎回", false);
                     else
-                        GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键赎回";
+                        ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键赎回";
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申赎线程已停止")//申赎线程已停止
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申赎线程已停止")//申赎线程已停止
                 {
                     AutoRedeemButtonContent = "一键赎回";
                     ProcessETFOrder(TradeNoInfo.TradeNoKey, "一键赎回", false);
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申购平空线程已结束")//申购平空线程已结束
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申购平空线程已结束")//申购平空线程已结束
                 {
                     AutoRedeemButtonContent = "一键赎回";
                     // If the earlier redemption entrust already succeeded, only TradeType is
                     // switched so a second redeem order is not sent; otherwise the redeem is
                     // started at once.
-                    if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.RedemptionEntrustIsSuccess)
-                        GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键赎回";
+                    if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.RedemptionEntrustIsSuccess)
+                        ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键赎回";
                     else
                         ProcessETFOrder(TradeNoInfo.TradeNoKey, "一键赎回", false);
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申购线程已结束")//申购线程已结束
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申购线程已结束")//申购线程已结束
                 {
                     AutoRedeemButtonContent = "一键赎回";
                     ProcessETFOrder(TradeNoInfo.TradeNoKey, "一键赎回", false);
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "折价卖出申赎线程线程已结束")//折价卖出申赎线程线程已结束
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "折价卖出申赎线程线程已结束")//折价卖出申赎线程线程已结束
                 {
                     AutoRedeemButtonContent = "一键赎回";
-                    // While vqKuEOHUXR is held, the components of the finished trade are reset and
+                    // While keySyncAdd is held, the components of the finished trade are reset and
                     // rebuilt into ComponentInfos, so no other holder of that lock sees a
                     // half-reset list.
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
-                        var componentList = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.ToList();
+                        var componentList = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.ToList();
                         componentList.ForEach(item =>
                         {
                             item.SellEntrustAmount = 0;
@@ -132,19 +132,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         ProcessETFOrder(TradeNoInfo.TradeNoKey, "一键赎回", false);
                     else
                     {
-                        // The isAutoWithdrawing guard keeps oVauzQWNkB from being started twice
+                        // The isAutoWithdrawing guard keeps autoTradeTimer from being started twice
                         // and keeps its counter from being reset while a withdraw loop is running.
                         if (!isAutoWithdrawing)
                         {
                             tjf9MfRkg4 = 0;
                             vvH9hEA2MX = true;
                             isAutoWithdrawing = true;
-                            oVauzQWNkB.Start();
+                            autoTradeTimer.Start();
                         }
 
                         // Setting TradeType alone starts no order here; the redeem is picked up by
                         // whatever reads TradeType on this trade's process.
-                        GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键赎回";
+                        ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键赎回";
                     }
                     return;
                 }
@@ -157,7 +157,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 AutoRedeemButtonContent = "一键申购";
                 isAutoWithdrawing = false;
-                oVauzQWNkB.Stop();
+                autoTradeTimer.Stop();
             }
             
         }
@@ -181,7 +181,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // a TradeNum above zero.
                 if (TradeNoInfo.TradeNoKey == "0" || TradeNoInfo.TradeNoKey == "1")//一键买入
                 {
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
                         // The check and the reset run under the same lock, so TradeNum cannot
                         // change between them.
@@ -210,12 +210,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     Bribebex.WPF.Core.MessageBox.Error("卖出交易ETF申购套利交易无法执行一键申购", "提示");
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申购线程已结束")//申购线程已结束
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申购线程已结束")//申购线程已结束
                 {
                     BuyBasketAndPurchaseButtonContent = "一键赎回";
-                    lock (vqKuEOHUXR)
+                    lock (keySyncAdd)
                     {
-                        var componentList = GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.ToList();
+                        var componentList = ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ComponentDictionary.Values.ToList();
                         componentList.ForEach(item =>
                         {
                             item.SellEntrustAmount = 0;
@@ -242,26 +242,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             tjf9MfRkg4 = 0;
                             vvH9hEA2MX = true;
                             isAutoWithdrawing = true;
-                            oVauzQWNkB.Start();
+                            autoTradeTimer.Start();
                         }
 
-                        GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键申购";
+                        ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键申购";
                     }
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申赎线程已停止")//申赎线程已停止
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "申赎线程已停止")//申赎线程已停止
                 {
                     BuyBasketAndPurchaseButtonContent = "一键赎回";
                     ProcessETFOrder(TradeNoInfo.TradeNoKey, "一键申购", false);
                     return;
                 }
-                else if (GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "赎回平空线程已结束")//赎回平空线程已结束
+                else if (ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.Status == "赎回平空线程已结束")//赎回平空线程已结束
                 {
                     BuyBasketAndPurchaseButtonContent = "一键赎回";
                     // The RedemptionEntrustIsSuccess flag is read here too; when it is set, only
                     // TradeType switches to purchase and no new order is sent.
-                    if(GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.RedemptionEntrustIsSuccess)
-                        GAHupWsED2[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键申购";
+                    if(ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.RedemptionEntrustIsSuccess)
+                        ETFTrendViewModels[int.Parse(TradeNoInfo.TradeNoKey)].ETFProcessInfo.TradeType = "一键申购";
                     else
                         ProcessETFOrder(TradeNoInfo.TradeNoKey, "一键申购", false);
                     return;
@@ -269,13 +269,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (BuyBasketAndPurchaseButtonContent == "一键赎回")
             {
-                // Stopping reverts the caption to "一键买入" and halts oVauzQWNkB; orders already
+                // Stopping reverts the caption to "一键买入" and halts autoTradeTimer; orders already
                 // placed are left as they are.
                 if (MessageBox.Confirm("是否停止一键买入本账户ETF仓位", "提示") != MessageBoxResult.Yes) return;
 
                 BuyBasketAndPurchaseButtonContent = "一键买入";
                 isAutoWithdrawing = false;
-                oVauzQWNkB.Stop();
+                autoTradeTimer.Stop();
             }
         }
 
@@ -303,7 +303,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("交易份数不能为0", "提示");
                 return;
             }
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 ComponentInfos.ToList().ForEach(item =>
                 {
@@ -334,7 +334,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (MessageBox.Confirm("是否一键买入本账户成份股篮子", "提示") != MessageBoxResult.Yes) return;
 
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 // An empty component list is rejected before the other checks, so no order is ever
                 // built from an empty basket.
@@ -359,7 +359,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The lock is taken again for the TradeNum check because the list may have been
             // replaced since the first check.
-            lock (vqKuEOHUXR)
+            lock (keySyncAdd)
             {
                 if (!ComponentInfos.Any(item => item.TradeNum > 0))
                 {

@@ -52,10 +52,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         MessageBox.Error("请输入正确的套数", "提示");
                         return;
                     }
-                    // Component rows are shared with other code under vqKuEOHUXR, so the whole
+                    // Component rows are shared with other code under keySyncAdd, so the whole
                     // basket is marked checked inside the lock; ToList copies the collection
                     // before ForEach mutates the items.
-                    lock (this.vqKuEOHUXR)
+                    lock (this.keySyncAdd)
                     {
                         this.ComponentInfos.ToList().ForEach(item => item.IsChecked = true);
                     }
@@ -70,9 +70,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else
                 {
                     // Only numeric trade numbers reach here; an unparsable key throws
-                    // FormatException and a number missing from GAHupWsED2 throws
+                    // FormatException and a number missing from ETFTrendViewModels throws
                     // KeyNotFoundException.
-                    ETFTrendInfo etfInfo = this.GAHupWsED2[int.Parse(this.TradeNoInfo.TradeNoKey)];
+                    ETFTrendInfo etfInfo = this.ETFTrendViewModels[int.Parse(this.TradeNoInfo.TradeNoKey)];
                     string status = etfInfo.ETFProcessInfo.Status;
                     // Status "买入" means the basket is being bought; with ETFUnit 0 no new order is
                     // placed and TradeType is only set to "申购" for the pending trade.
@@ -127,7 +127,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             if (MessageBox.Confirm("确定赎回？") != MessageBoxResult.Yes)
                 return;
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
                 // An empty component list is rejected before the auto-create check so the user
                 // sees the more basic error first.
@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("正在自动买入申购，请先撤消自动申购", "提示");
                 return;
             }
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
                 // Redemption needs at least one component with Available above zero; the lock
                 // keeps the list stable while it is scanned.
@@ -184,7 +184,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("请输入正确的套数", "提示");
                 return;
             }
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
                 this.ComponentInfos.ToList().ForEach(item => item.IsChecked = true);
             }
@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("正在买入申购中，请先撤消买入申购", "提示");
                 return;
             }
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
                 this.ComponentInfos.ToList().ForEach(item => item.IsChecked = true);
             }
@@ -240,7 +240,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             int eTFNo = int.Parse(this.TradeNoInfo.TradeNoKey);
-            string status = this.GAHupWsED2[eTFNo].ETFProcessInfo.Status;
+            string status = this.ETFTrendViewModels[eTFNo].ETFProcessInfo.Status;
             // Clearing is allowed only after a completed redemption or a completed buy, when the
             // components are held and free to sell.
             if (status != "赎回成功" && status != "买入成功")
@@ -256,11 +256,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             List<ETFComponentInfo> componentInfos = new List<ETFComponentInfo>();
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
                 // Only components with Available above zero are passed on, so a basket with partly
                 // sold stocks sends orders just for what remains.
-                componentInfos = this.GAHupWsED2[eTFNo].ComponentDictionary.Values
+                componentInfos = this.ETFTrendViewModels[eTFNo].ComponentDictionary.Values
                     .Where(item => item.Available > 0).ToList();
             }
             this.QcOriginalLiquidation(componentInfos);
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             int eTFNo = int.Parse(this.TradeNoInfo.TradeNoKey);
-            string status = this.GAHupWsED2[eTFNo].ETFProcessInfo.Status;
+            string status = this.ETFTrendViewModels[eTFNo].ETFProcessInfo.Status;
             if (status != "赎回成功" && status != "买入成功")
             {
                 MessageBox.Error($"当前状态为：{status},不允许平仓", "提示");
@@ -300,9 +300,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             List<ETFComponentInfo> componentInfos = new List<ETFComponentInfo>();
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
-                componentInfos = this.GAHupWsED2[eTFNo].ComponentDictionary.Values
+                componentInfos = this.ETFTrendViewModels[eTFNo].ComponentDictionary.Values
                     .Where(item => item.Available > 0).ToList();
             }
             // QcOriginalLiquidation returns the number of orders it placed; that count is shown to
@@ -330,13 +330,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             int i_ETFNo = int.Parse(this.TradeNoInfo.TradeNoKey);
-            string status = this.GAHupWsED2[i_ETFNo].ETFProcessInfo.Status;
+            string status = this.ETFTrendViewModels[i_ETFNo].ETFProcessInfo.Status;
             if (status != "赎回成功" && status != "买入成功")
             {
                 MessageBox.Error($"当前状态为：{status},不允许一键买入赎回", "提示");
                 return;
             }
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
                 // Only checked components take part in buy-and-redeem, so at least one must be
                 // checked.
@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // The stored TradeType of the trade number decides which operation runs, so this
             // follows whatever an earlier button set.
-            string tradeType = this.GAHupWsED2[i_ETFNo].ETFProcessInfo.TradeType;
+            string tradeType = this.ETFTrendViewModels[i_ETFNo].ETFProcessInfo.TradeType;
             this.OpETFTrade(this.TradeNoInfo.TradeNoKey, tradeType, false);
         }
 
@@ -369,12 +369,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
       		int i_ETFNo = int.Parse(this.TradeNoInfo.TradeNoKey);
             List<EntrustQryResponse> entrustInfos = new List<EntrustQryResponse>();
-            // Order lists are guarded by XhkuP0xihS, a different lock from the component lock
-            // vqKuEOHUXR.
-            lock (this.XhkuP0xihS)
+            // Order lists are guarded by keySync, a different lock from the component lock
+            // keySyncAdd.
+            lock (this.keySync)
 			{
                 List<EntrustQryResponse> allEntrusts 
-                    = this.GAHupWsED2[i_ETFNo].EntrustInfos;
+                    = this.ETFTrendViewModels[i_ETFNo].EntrustInfos;
                 // With OnlyShowCanCancel set, only buy or sell orders whose status is "1", "2" or
                 // "6" are kept; orders with any other side or status are left out.
                 entrustInfos = this.OnlyShowCanCancel
@@ -418,10 +418,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				this.ComponentInfo.IsChecked = check;
 			if (this.ComponentInfo == null || this.TradeNoInfo.TradeNoKey == "新建序号" || this.TradeNoInfo.TradeNoKey == "合并序号")
                 return;
-            lock (this.vqKuEOHUXR)
+            lock (this.keySyncAdd)
             {
                 int iKey = int.Parse(this.TradeNoInfo.TradeNoKey);
-                this.GAHupWsED2[iKey].ComponentDictionary[this.ComponentInfo.ComponentCode].IsChecked = check;
+                this.ETFTrendViewModels[iKey].ComponentDictionary[this.ComponentInfo.ComponentCode].IsChecked = check;
             }
         }
     }

@@ -175,8 +175,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void UpdateEntrustChartData()
         {
-            this.m_EntrustTradeNoDictionary = new ConcurrentDictionary<string, int>();
-            foreach (var EtfItem in this.ETFTrendDictionary)
+            this.ETFTradeNoDict = new ConcurrentDictionary<string, int>();
+            foreach (var EtfItem in this.ETFTrendViewModels)
             {
                 var tradeRequestNo = EtfItem.Key;
                 var EtfTrendInfo = EtfItem.Value;
@@ -187,9 +187,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (response != null)
                         {
                             /*----根据ENTRUSTNO构建图表数据相关的 委托编号--委托请求编号组字典-----*/
-                            if (!this.m_EntrustTradeNoDictionary.ContainsKey(response.EntrustNo))
+                            if (!this.ETFTradeNoDict.ContainsKey(response.EntrustNo))
                             {
-                                m_EntrustTradeNoDictionary.TryAdd(response.EntrustNo, tradeRequestNo);
+                                ETFTradeNoDict.TryAdd(response.EntrustNo, tradeRequestNo);
                             }
 
                             /*-----------------监控中部分委托结算 成交逻辑--------------------*/
@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="etfCodeInfo"></param>
         private void UpdateETFInfo(ETFCodeQryResponse etfCodeInfo)
         {
-            this.ETFUnit = this.ETFCodeDictionary[etfCodeInfo.FundCode].ReportUnit;
+            this.ETFUnit = this.etfCodeInfoDict[etfCodeInfo.FundCode].ReportUnit;
             QuoteSnapshot quoteSnapshot = this.GetQuoteSnapshot(etfCodeInfo.FundCode, etfCodeInfo.ExchangeType);
             this.ETFPrice = quoteSnapshot == null ? 0d : this.HandicapCalculator.GetHandicapInfo(quoteSnapshot, this.ETFPriceType, 0).HandicapPrice;
             this.IOPV = quoteSnapshot == null ? 0d : (double)quoteSnapshot.IOPV;
@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             value.ETFTradeInfo.ExceptSellDownCode = this.ExceptSellDownCode;
             value.EntrustInfos = new List<EntrustQryResponse>();
             //请求编号对应 整个ETFtrendInfo
-            this.ETFTrendDictionary.Add(tradeRequestNo, value);
+            this.ETFTrendViewModels.Add(tradeRequestNo, value);
         }
 
         /// <summary>
@@ -333,14 +333,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             this.RefreshTimer.Stop();
             this.IsTradeControlEnabled = false;
-            ETFProcessInfo processInfo = this.ETFTrendDictionary[tradeRequestNo].ETFProcessInfo;
+            ETFProcessInfo processInfo = this.ETFTrendViewModels[tradeRequestNo].ETFProcessInfo;
             this.ETFCode = processInfo.ETFCode;
             this.LoadETFCodeInfo();
             this.ProcessStatus = processInfo.Status;
 
             lock (this.m_TradeInfoLocker)
             {
-                ETFTradeInfo tradeInfo = this.ETFTrendDictionary[tradeRequestNo].ETFTradeInfo;
+                ETFTradeInfo tradeInfo = this.ETFTrendViewModels[tradeRequestNo].ETFTradeInfo;
                 this.ETFUnit = tradeInfo.ETFEntrustAmount;
                 this.ETFDealAmount = tradeInfo.ETFDealAmount;
                 this.ETFWaitAmount = tradeInfo.ETFWaitAmount;
@@ -360,17 +360,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.ExceptSellDownCode = tradeInfo.ExceptSellDownCode;
             }
 
-            List<ETFMonitorInfo> monitorInfos = this.ETFTrendDictionary[tradeRequestNo].ETFMonitorInfos;
+            List<ETFMonitorInfo> monitorInfos = this.ETFTrendViewModels[tradeRequestNo].ETFMonitorInfos;
             ETFMonitorInfo monitorInfo = this.GetLastMonitorInfo(monitorInfos);
             this.MonitorInfos = new ObservableCollection<ETFMonitorInfo>() { monitorInfo };
             this.UpdateTradeButtons(this.IsTradeUnFinished);
 
             lock (this.m_ComponentLocker)
             {
-                List<ETFComponentInfo> componentInfos = this.ETFTrendDictionary[tradeRequestNo].ComponentDictionary.Values.ToList();
+                List<ETFComponentInfo> componentInfos = this.ETFTrendViewModels[tradeRequestNo].ComponentDictionary.Values.ToList();
                 List<QuoteCode> componentQuoteCodes = new List<QuoteCode>();
                 componentInfos.ForEach(p => componentQuoteCodes.Add(new QuoteCode(p.ComponentCode, p.ComponentMarket)));
-                this.m_ComponentSnapshots = new List<QuoteSnapshot>();
+                this.FastQuotes = new List<QuoteSnapshot>();
                 QuoteHelper.GetSnapshotList(componentQuoteCodes, new Action<List<QuoteSnapshot>>(this.OnComponentSnapshotsReceived), null);
             }
 
@@ -380,7 +380,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             List<EntrustQryResponse> entrustInfos = new List<EntrustQryResponse>();
             lock (this.m_EntrustLocker)
             {
-                List<EntrustQryResponse> trendEntrustInfos = this.ETFTrendDictionary[tradeRequestNo].EntrustInfos;
+                List<EntrustQryResponse> trendEntrustInfos = this.ETFTrendViewModels[tradeRequestNo].EntrustInfos;
                 entrustInfos = this.OnlyShowCanCancel ? trendEntrustInfos.Where(p => p.CanCancel).ToList() : trendEntrustInfos.ToList();
                 this.EntrustInfos = Ex.GoObservableCollection<EntrustQryResponse>(this.SortEntrustInfos(entrustInfos));
             }
@@ -388,7 +388,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (processInfo.HasError)
             {
                 this.TipContent = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(56974);
-                this.m_ErrorInfoBuilder = new StringBuilder(processInfo.ProcessErrorInfo);
+                this.logBuilder = new StringBuilder(processInfo.ProcessErrorInfo);
             }
             this.RefreshTimer.Start();
         }

@@ -64,7 +64,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns>成分股偏离后的价格</returns>
         private double GetOffsetPrice(ETFComponentInfo componentInfo, char buyOrSell)
         {
-            QuoteSnapshot snapshot = this.RhRukLBZTP.FirstOrDefault(t => t.ProdCode == componentInfo.ComponentCode);
+            QuoteSnapshot snapshot = this.FastQuotes.FirstOrDefault(t => t.ProdCode == componentInfo.ComponentCode);
             double offsetPrice = 0d;
             if (buyOrSell == '1')
             {
@@ -132,7 +132,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Defaults to 100 shares when the code is not among the snapshots.
             int amouStep = 100;
-            var qt = this.RhRukLBZTP.FirstOrDefault(t => t.ProdCode == stockCode);
+            var qt = this.FastQuotes.FirstOrDefault(t => t.ProdCode == stockCode);
             if (qt != null)
             {
                 amouStep = TradeHelper.GetAmountStep((qt.MarketCode == "SH") ? "SSE" : "SZSE",
@@ -547,9 +547,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             bool result = false;
             // Both the code and the lookup must be non-null before ContainsKey is called.
-            if (this.ETFCode != null && this.I2V9wvvG1F != null)
+            if (this.ETFCode != null && this.etfCodeInfoDict != null)
             {
-                if (this.I2V9wvvG1F.ContainsKey(this.ETFCode))
+                if (this.etfCodeInfoDict.ContainsKey(this.ETFCode))
                 {
                     result = true;
                 }
@@ -564,9 +564,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void ChangeETFInfo()
         {
 
-            if (this.I2V9wvvG1F != null && this.I2V9wvvG1F.ContainsKey(this.ETFCode))
+            if (this.etfCodeInfoDict != null && this.etfCodeInfoDict.ContainsKey(this.ETFCode))
             {
-                this.EdxuOugysG = this.I2V9wvvG1F[this.ETFCode];
+                this.EdxuOugysG = this.etfCodeInfoDict[this.ETFCode];
                 //获取交易市场类型
                 var marketCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(this.EdxuOugysG.ExchangeType).FirstOrDefault();
                 this.ETFQuoteCode = new QuoteCode() { ProdCode = this.StockCode, MarketCode = marketCode };

@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// DispatcherTimer ticks run on the UI thread, so tick handlers can touch the bound
         /// collections directly.
         /// </summary>
-        DispatcherTimer dispatcherTimer;
+        DispatcherTimer dispatcherTimer = new DispatcherTimer();
         TradeApi.ETFCodeQryResponse cashBalance;
         DispatcherTimer queryCashBalanceTimer;
         private int _ETFPriceRatio;
@@ -52,7 +52,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// progress.
         /// </summary>
         public bool isAutoWithdrawing = false;
-        DispatcherTimer autoTradeTimer;
+        DispatcherTimer autoTradeTimer = new DispatcherTimer();
         private int retryCount;
         ETFArbitageService service;
         /// <summary>
@@ -60,6 +60,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// panels.
         /// </summary>
         Dictionary<string, TradeApi.ETFCodeQryResponse> cache = new Dictionary<string, TradeApi.ETFCodeQryResponse>();
+        Dictionary<string, TradeApi.ETFCodeQryResponse> etfCodeInfoDict = new Dictionary<string, TradeApi.ETFCodeQryResponse>();
+        int tRR9tcL8bP;
+        int tjf9MfRkg4;
+        int BV99U0lx3l;
+        bool vvH9hEA2MX;
+        TradeApi.ETFCodeQryResponse EdxuOugysG;
+        DispatcherTimer rMc9Nn6fjc = new DispatcherTimer();
         #endregion
 
         #region 属性

@@ -104,12 +104,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             NewShareInfos = new ObservableCollection<NewShareInfos>();
             Plugins = new ObservableCollection<IQueryPlugin>();
-            QueryUsableNum =  IoC.Get<IPlugin>(MenuIds.MulAccountShareAccountQuotaQueryId) as IQueryPlugin;
-            QueryNewShareGet = IoC.Get<IPlugin>(MenuIds.MulAccountShareGetQueryId) as IQueryPlugin;
-            QuerySignNumber = IoC.Get<IPlugin>(MenuIds.MulAccountSignNumberQueryId) as IQueryPlugin;
+            QueryUsableNum =  IoC.Get<IPlugin>(nameof(MulAccountPurchaseQuotaViewModel)) as IQueryPlugin;
+            QueryNewShareGet = IoC.Get<IPlugin>(nameof(MulAccountShareGetQueryViewModel)) as IQueryPlugin;
+            QuerySignNumber = IoC.Get<IPlugin>(nameof(MulAccountSignNumberViewModel)) as IQueryPlugin;
             // Read once at construction, so a change to this setting only shows up in a newly
             // created view.
-            IsEnableOneKeyNewStock = SettingService.Read<bool>(ConfigKeys.IsEnableNewStockBatchBuy);
+            IsEnableOneKeyNewStock = SettingService.Read<bool>(Constant.DEFAULT_CONFIG_IS_ENABLE_ONEKEY_NEWSTOCK);
         }
 
         public override void OnOpened()
@@ -433,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustAmount = NewStockItem.SubscribeAmount,
                     EntrustPrice = NewStockItem.PublishPrice,
                     EntrustBs = '1',
-                    EntrustProp = Constant.EntrustProp_Normal,
+                    EntrustProp = "0",
                     PtEntrustSrc = TradeMenuId,
                     OpStation = TradeHelper.GetOpStationWithEntrustExtra(_toolMenuId, user)
                 };

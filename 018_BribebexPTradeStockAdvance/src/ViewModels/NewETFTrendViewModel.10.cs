@@ -30,9 +30,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {//新建交易
                 // A new trade number is one above the largest existing key, or 1 when there are
                 // none. For example, keys {1, 2, 5} give 6. The lines after this branch index
-                // ibcYKpuREc[currentTradeNo] directly, so the entry must exist once
+                // TradeNoInfosDictionary[currentTradeNo] directly, so the entry must exist once
                 // ShowTradeWindow returns.
-                currentTradeNo = ibcYKpuREc.Count == 0 ? 1 : ibcYKpuREc.Keys.Max() + 1;
+                currentTradeNo = TradeNoInfosDictionary.Count == 0 ? 1 : TradeNoInfosDictionary.Keys.Max() + 1;
                 ShowTradeWindow(currentTradeNo, tradeType, isShowTips);
             }
             else
@@ -40,25 +40,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // An existing trade's tag must be its number as text. int.Parse throws on anything
                 // else, and an unknown number throws KeyNotFoundException on the next line.
                 currentTradeNo = int.Parse(tag);
-                ibcYKpuREc[currentTradeNo].ProcessInfo.Direction = GetDirection(tradeType);
+                TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Direction = GetDirection(tradeType);
                 // Counts and status are recomputed for the new tradeType, so the combined flows
                 // below branch on the state of this trade type rather than the previous one.
-                ibcYKpuREc[currentTradeNo].ProcessInfo.CompleteCount = GetHadCompleteCount(currentTradeNo,tradeType);
-                ibcYKpuREc[currentTradeNo].ProcessInfo.EntrustCount = GetHadEntrustCount(currentTradeNo,tradeType);
-                ibcYKpuREc[currentTradeNo].ProcessInfo.Status = GetTradeStatus(currentTradeNo,tradeType);
-                ibcYKpuREc[currentTradeNo].ProcessInfo.TradeType = tradeType;
+                TradeNoInfosDictionary[currentTradeNo].ProcessInfo.CompleteCount = GetHadCompleteCount(currentTradeNo,tradeType);
+                TradeNoInfosDictionary[currentTradeNo].ProcessInfo.EntrustCount = GetHadEntrustCount(currentTradeNo,tradeType);
+                TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Status = GetTradeStatus(currentTradeNo,tradeType);
+                TradeNoInfosDictionary[currentTradeNo].ProcessInfo.TradeType = tradeType;
             }
             IsNewTrade = false;
             SelectProcessTradeNo = currentTradeNo;
             //重置信息
             ProcessTipInfo = string.Empty;
-            ibcYKpuREc[currentTradeNo].ProcessInfo.HasError = false;
-            ibcYKpuREc[currentTradeNo].ProcessInfo.ProcessErrorInfos = new List<string>();
+            TradeNoInfosDictionary[currentTradeNo].ProcessInfo.HasError = false;
+            TradeNoInfosDictionary[currentTradeNo].ProcessInfo.ProcessErrorInfos = new List<string>();
 
-            ibcYKpuREc[currentTradeNo].TradePramInfo.ExceptBuyUpCode = ExceptBuyUpCode;
-            ibcYKpuREc[currentTradeNo].TradePramInfo.ExceptBuyDownCode = ExceptBuyDownCode;
-            ibcYKpuREc[currentTradeNo].TradePramInfo.ExceptSellUpCode = ExceptSellUpCode;
-            ibcYKpuREc[currentTradeNo].TradePramInfo.ExceptSellDownCode = ExceptSellDownCode;
+            TradeNoInfosDictionary[currentTradeNo].TradePramInfo.ExceptBuyUpCode = ExceptBuyUpCode;
+            TradeNoInfosDictionary[currentTradeNo].TradePramInfo.ExceptBuyDownCode = ExceptBuyDownCode;
+            TradeNoInfosDictionary[currentTradeNo].TradePramInfo.ExceptSellUpCode = ExceptSellUpCode;
+            TradeNoInfosDictionary[currentTradeNo].TradePramInfo.ExceptSellDownCode = ExceptSellDownCode;
 
             WiUY0XotVp = true;
 
@@ -103,7 +103,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         void ETFEntrustKJCommand(int currentTradeNo, string tradeType, bool isShowTips)
         {
-            var status = ibcYKpuREc[currentTradeNo].ProcessInfo.Status;
+            var status = TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Status;
             // Each call advances one step depending on status. INIT buys the components, and
             // BUY_MRE_OVER submits the apply. Any other status does nothing.
             if (status == ETFTradeUIStatus.INIT)
@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         void ETFRedeemKJCommand(int currentTradeNo, string tradeType, bool isShowTips)
         {
-            var status = ibcYKpuREc[currentTradeNo].ProcessInfo.Status;
+            var status = TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Status;
             // ETF_INIT buys the ETF, and SALE_RDM_OVER submits the redeem. Any other status does
             // nothing.
             if (status == ETFTradeUIStatus.ETF_INIT)
@@ -140,7 +140,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         void PremiumArbitrageKJCommand(int currentTradeNo, string tradeType, bool isShowTips)
         {
-            var status = ibcYKpuREc[currentTradeNo].ProcessInfo.Status;
+            var status = TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Status;
             // This is a three-step sequence: buy components, apply, then sell the ETF once the
             // status is APPLY_OVER. Other statuses do nothing.
             if (status == ETFTradeUIStatus.INIT)
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         void DiscountArbitrageKJCommand(int currentTradeNo, string tradeType, bool isShowTips)
         {
-            var status = ibcYKpuREc[currentTradeNo].ProcessInfo.Status;
+            var status = TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Status;
             // This is a three-step sequence: buy the ETF, redeem, then sell the components once
             // the status is RDM_OVER. Other statuses do nothing.
             if (status == ETFTradeUIStatus.ETF_INIT)
@@ -188,7 +188,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         void BuyRedemption(int currentTradeNo,string tradeType)
         {
             ETFTrendTradeInfo tradeInfo;
-            if (ibcYKpuREc.TryGetValue(currentTradeNo, out tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(currentTradeNo, out tradeInfo))
             {            
                 if (tradeInfo.ProcessInfo.RedemptionEntrustIsSuccess)
                 {
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 tradeInfo.ProcessInfo.RedemptionEntrustIsSuccess = true;
                 var key = new ETFTrendCodeKey(tradeInfo.ProcessInfo.ETFCode, tradeInfo.ProcessInfo.ExchangeType);
                 ETFTrendETFCodeInfo currentETFInfo;
-                if(UmYYfPCWRx.TryGetValue(key,out currentETFInfo))
+                if(ETF_OptionDictionary.TryGetValue(key,out currentETFInfo))
                 {
                     ETFApplyRequest request = new ETFApplyRequest(SecuUser);
                     request.OpEntrustWay = unaYs7n2q8;
@@ -233,7 +233,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // entry already exists whenever a reply for that id comes back. The
                     // EntrustRequest copy keeps the same fields in the shape the batch records
                     // use.
-                    Vfy8MFZKS6.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = currentTradeNo, EntrustRequestInfo = entrustRequest });
+                    BATCH_EntrustDictionary.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = currentTradeNo, EntrustRequestInfo = entrustRequest });
                      
                     SecuUser.SecuApiService.ETFApplyAsync(request, requestId);
                     // Only a direct apply shows a message. The combined flows call this silently.
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         void SellRedemption(int currentTradeNo,string tradeType)
         {
             ETFTrendTradeInfo tradeInfo;
-            if (ibcYKpuREc.TryGetValue(currentTradeNo, out tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(currentTradeNo, out tradeInfo))
             {
                 if (tradeInfo.ProcessInfo.RedemptionEntrustIsSuccess)
                 {
@@ -263,7 +263,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 tradeInfo.ProcessInfo.RedemptionEntrustIsSuccess = true;
                 var key = new ETFTrendCodeKey(tradeInfo.ProcessInfo.ETFCode, tradeInfo.ProcessInfo.ExchangeType);
                 ETFTrendETFCodeInfo currentETFInfo;
-                if (UmYYfPCWRx.TryGetValue(key, out currentETFInfo))
+                if (ETF_OptionDictionary.TryGetValue(key, out currentETFInfo))
                 {
                     ETFRedeemRequest request = new ETFRedeemRequest(SecuUser);
                     request.OpEntrustWay = unaYs7n2q8;
@@ -290,7 +290,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         EntrustBs = request.EntrustBs,
                         EntrustProp = request.EntrustProp
                     };
-                    Vfy8MFZKS6.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = currentTradeNo, EntrustRequestInfo = entrustRequest });
+                    BATCH_EntrustDictionary.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = currentTradeNo, EntrustRequestInfo = entrustRequest });
 
                     SecuUser.SecuApiService.ETFRedeemAsync(request, requestId);
                     // Only a direct redeem shows a message. The combined flows call this silently.
@@ -333,7 +333,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 //根据ETF交易号获取
                 ETFTrendTradeInfo tradeInfo;
-                if (ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+                if (TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
                 {
                     //枚举成分股字典
                     var componentKeys = tradeInfo.ComponentCodesDictionary.Keys.ToArray();
@@ -363,9 +363,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // larger than the remaining amount by up to one interval, and the
                             // remaining amount can drop below zero.
                             int availableAmountTemp = Utility.Round(tempEntrustAmount, component.AmountInterval, RoundType.Ceiling);
-                            // Remaining amounts are changed only under the D9xYph2frR lock, which
+                            // Remaining amounts are changed only under the _componentDictionary_LOCKER lock, which
                             // the single-order path and the ETF split loop below also use.
-                            lock (D9xYph2frR)
+                            lock (_componentDictionary_LOCKER)
                             {
 
                                 component.EntrustAmount -= availableAmountTemp; //更新成分股
@@ -390,7 +390,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             int requestId = RequestId.New();
                             // The request is recorded before sending so that a reply for this id
                             // can be matched to the trade number.
-                            Vfy8MFZKS6.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = tradeNo, EntrustRequestInfo = availableEntrustRequest });
+                            BATCH_EntrustDictionary.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = tradeNo, EntrustRequestInfo = availableEntrustRequest });
 
                             SecuUser.Api.EntrustAsync(availableEntrustRequest, requestId); //委托请求异步发送
 
@@ -420,7 +420,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {//成分股买申赎单独委托
                 ETFTrendTradeInfo tradeInfo;
-                if (ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+                if (TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
                 {
                     // The single order must be for a component of this trade. If the screen's code
                     // and market match none, nothing is sent and nothing is shown.
@@ -463,7 +463,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             PtEntrustSrc = TradeMenuId,
                         };
 
-                        lock (D9xYph2frR)
+                        lock (_componentDictionary_LOCKER)
                         {
                             // The manual amount is taken from the component's remaining amount as
                             // entered, without rounding.
@@ -471,7 +471,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
 
                         int requestId = RequestId.New();
-                        Vfy8MFZKS6.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = tradeNo, EntrustRequestInfo = request });
+                        BATCH_EntrustDictionary.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = tradeNo, EntrustRequestInfo = request });
                         SecuUser.Api.EntrustAsync(request, requestId);
                         // The tip is shown right after the async send, before any reply.
                         MessageBox.Info(SysStrings.ETFTREND_TRADE_ETF_BATCH_ENTRUST_WITH_COMPONENT_CODES_TO_ADD, SysStrings.SYSTEM_TIP);
@@ -487,7 +487,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         void EntrustETF(int tradeNo, string tradeType, char entrustBs, bool isShowTips)
         {
             ETFTrendTradeInfo tradeInfo;
-            if (ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
             {
                 string exchangeType;
                 string stockCode;
@@ -567,7 +567,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Each lot is rounded up to 100. For example, 250 becomes 300, so the sum sent
                     // can exceed the planned amount.
                     int splitAmount = Utility.Round(splitAmountList[i], 100, RoundType.Ceiling);
-                    lock (D9xYph2frR)
+                    lock (_componentDictionary_LOCKER)
                     {
                         // The screen total and the trade's own amount are reduced together under
                         // the shared lock. Each lot is subtracted before it is sent.
@@ -591,7 +591,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     int requestId = RequestId.New();
                     // Each lot gets its own requestId entry pointing to the same trade number, so
                     // replies can be matched lot by lot.
-                    Vfy8MFZKS6.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = tradeNo, EntrustRequestInfo = request });
+                    BATCH_EntrustDictionary.TryAdd(requestId, new ETFBatchEntrustInfo() { TradeNo = tradeNo, EntrustRequestInfo = request });
                     SecuUser.Api.EntrustAsync(request, requestId); //委托请求异步发送
                 }
 

@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (this.IsNewTrade)
             {
                 this.IsAutoWithdrawing = false;
-                this.VoKYzbCsW6.Stop();
+                this.WithdrawTimer.Stop();
                 return;
             }
 
@@ -72,14 +72,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (this.AutoPurchaseButtonContent != "--" && this.BuyBasketAndPurchaseButtonContent != "--" && this.AutoRedeemButtonContent != "--")
             {
                 this.IsAutoWithdrawing = false;
-                this.VoKYzbCsW6.Stop();
+                this.WithdrawTimer.Stop();
                 return;
             }
 
             //撤销下单的成分股委托
             int selectProcessTradeNo = this.SelectProcessTradeNo;
             ETFTrendTradeInfo selectTradeInfo;
-            if (this.ibcYKpuREc.TryGetValue(selectProcessTradeNo, out selectTradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(selectProcessTradeNo, out selectTradeInfo))
             {
                 var selectTradeType = selectTradeInfo.ProcessInfo.TradeType;
                 if (selectTradeType == "申购" || selectTradeType == "买一篮" || selectTradeType == "买一篮并申购")//申购、买一篮、买一篮并申购
@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             // The timer is paused while orders are sent or queried, and restarted
                             // before returning so the cycle continues.
-                            this.VoKYzbCsW6.Stop();
+                            this.WithdrawTimer.Stop();
                             // The flag alternates ticks. One pass cancels every cancellable
                             // component order still in the trade data; the next pass re-queries
                             // the process to refresh counts before cancelling again.
@@ -127,14 +127,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.RequestTrade(selectProcessTradeNo.ToString(), selectTradeType, false);//申购、买一篮、买一篮并申购
                             }
 
-                            this.VoKYzbCsW6.Start();
+                            this.WithdrawTimer.Start();
                             return;
                         }
                     }
 
                     //重置
                     this.IsAutoWithdrawing = false;
-                    this.VoKYzbCsW6.Stop();
+                    this.WithdrawTimer.Stop();
                 }
             }
         }
@@ -150,10 +150,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Times are compared as HHmmssfff integers; 09:30:00.000 becomes 93000000. Outside the
             // begin–end window the auto-cancel stops.
             int currentTime = int.Parse(DateTime.Now.ToString("HHmmssfff"));
-            if (currentTime < this.NSkYEiuKO4.BeginTime || currentTime > this.NSkYEiuKO4.EndTime)
+            if (currentTime < this.ETF_TradeSettingInfo.BeginTime || currentTime > this.ETF_TradeSettingInfo.EndTime)
             {
                 this.IsAutoWithdrawing = false;
-                this.VoKYzbCsW6.Stop();
+                this.WithdrawTimer.Stop();
                 return;
             }
 
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (this.IsAutoWithdrawing)
             {
                 this.kgb8B6s69w++;
-                if (this.kgb8B6s69w == this.NSkYEiuKO4.AutoWithdrawTime)//时间到
+                if (this.kgb8B6s69w == this.ETF_TradeSettingInfo.AutoWithdrawTime)//时间到
                 {
                     this.AutoWithdraw();
                     this.kgb8B6s69w = 0;
@@ -184,11 +184,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // This shares AutoWithdrawTime with auto-cancel but keeps its own counter. The
                 // timer stops first, so the query runs only once until restarted, and the counter
                 // is not reset here.
-                if (this.JtR8rcLxnq == this.NSkYEiuKO4.AutoWithdrawTime)
+                if (this.JtR8rcLxnq == this.ETF_TradeSettingInfo.AutoWithdrawTime)
                 {
                     this.m0K8vYHlpp.Stop();
                     ETFTrendTradeInfo selectTradeInfo;
-                    if (!this.IsNewTrade && this.ibcYKpuREc.TryGetValue(this.SelectProcessTradeNo, out selectTradeInfo))
+                    if (!this.IsNewTrade && this.TradeNoInfosDictionary.TryGetValue(this.SelectProcessTradeNo, out selectTradeInfo))
                     {
                         RequestTrade(this.SelectProcessTradeNo.ToString(), selectTradeInfo.ProcessInfo.TradeType,false);//申购、买一篮、买一篮并申购
                     }
@@ -229,7 +229,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     var selectProcessTradeNo = this.SelectProcessTradeNo;
                     // Indexing throws if the selected process number is not in the dictionary.
-                    var selectTradeType = this.ibcYKpuREc[selectProcessTradeNo].ProcessInfo.TradeType;
+                    var selectTradeType = this.TradeNoInfosDictionary[selectProcessTradeNo].ProcessInfo.TradeType;
                     //买一篮
                     if (selectTradeType == TradeType_BuyBasket)
                     {
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else//现有流水
                 {
                     var selectProcessTradeNo = this.SelectProcessTradeNo;
-                    var selectTradeStatus = this.ibcYKpuREc[selectProcessTradeNo].ProcessInfo.Status;
+                    var selectTradeStatus = this.TradeNoInfosDictionary[selectProcessTradeNo].ProcessInfo.Status;
                     // Selling a basket is allowed only on a process in the declared status.
                     if (selectTradeStatus == "已申报")
                     {
@@ -293,7 +293,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else//现有流水
                 {
                     var selectProcessTradeNo = this.SelectProcessTradeNo;
-                    var selectTradeStatus = this.ibcYKpuREc[selectProcessTradeNo].ProcessInfo.Status;
+                    var selectTradeStatus = this.TradeNoInfosDictionary[selectProcessTradeNo].ProcessInfo.Status;
                     if (selectTradeStatus == "已申报")
                     {
                         var componentKey = new ETFTrendCodeKey(this.StockCode, this.ExchangeType);
@@ -341,8 +341,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else//现有流水
                 {
                     var selectProcessTradeNo = this.SelectProcessTradeNo;
-                    var selectTradeType = this.ibcYKpuREc[selectProcessTradeNo].ProcessInfo.TradeType;
-                    var selectTradeStatus = this.ibcYKpuREc[selectProcessTradeNo].ProcessInfo.Status;
+                    var selectTradeType = this.TradeNoInfosDictionary[selectProcessTradeNo].ProcessInfo.TradeType;
+                    var selectTradeStatus = this.TradeNoInfosDictionary[selectProcessTradeNo].ProcessInfo.Status;
                     //交易类型：卖出
                     if (selectTradeType == TradeType_SellOut)
                     {

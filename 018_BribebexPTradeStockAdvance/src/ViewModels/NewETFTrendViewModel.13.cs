@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var result = 0;
 
-            if (ibcYKpuREc.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
             {
                 //交易类型
                 string tradeType = tradeInfo.ProcessInfo.TradeType;
@@ -122,14 +122,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private int GetPurchaseCompletedCount(int processID)
         {
-            if (ibcYKpuREc.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
             {
                 //进程状态
                 string status = tradeInfo.ProcessInfo.Status;
 
                 if (status == "部分成功")
                 {
-                    return ibcYKpuREc[processID].ProcessInfo.CompleteCount;
+                    return TradeNoInfosDictionary[processID].ProcessInfo.CompleteCount;
                 }
                 else if (status == "成功")
                 {
@@ -165,7 +165,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private int GetSubscribeCompletedCount(int processID)
         {
-            if (ibcYKpuREc.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
             {
                 // A subscription reports its completed count only while it is waiting for
                 // cancellation.
@@ -189,7 +189,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private int GetRedeemCompletedCount(int processID)
         {
-            if (ibcYKpuREc.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
             {
                 //进程状态
                 string status = tradeInfo.ProcessInfo.Status;
@@ -228,7 +228,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var result = 0;
 
-            if (ibcYKpuREc.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(processID, out ETFTrendTradeInfo tradeInfo))
             {
                 // The stored completed count is returned for any status; a missing process gives
                 // 0.
@@ -359,10 +359,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 xufYOtD8BF.Elapsed -= _resubscribeComponentTimer_Elapsed;
             }
 
-            if (VoKYzbCsW6 != null)
+            if (WithdrawTimer != null)
             {
-                VoKYzbCsW6.Stop();
-                VoKYzbCsW6.Elapsed -= _buildComponentSnapshotTimer_Elapsed;
+                WithdrawTimer.Stop();
+                WithdrawTimer.Elapsed -= _buildComponentSnapshotTimer_Elapsed;
             }
 
             if (m0K8vYHlpp != null)
@@ -386,7 +386,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             try
             {
-                if (ibcYKpuREc == null)
+                if (TradeNoInfosDictionary == null)
                 {
                     return;
                 }
@@ -401,9 +401,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // The dictionary is copied under the lock so the written snapshot does not
                     // change while it is serialized.
-                    lock (qvQYk4F920)
+                    lock (_tradeTypeInfos_LOCKER)
                     {
-                        var takeexcuteresult = ibcYKpuREc.ToDictionary(r => r.Key, r => r.Value);
+                        var takeexcuteresult = TradeNoInfosDictionary.ToDictionary(r => r.Key, r => r.Value);
 
                         //保存交易信息
                         DataHelper.SaveUserToolJsonData(filePath,
@@ -417,9 +417,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Without force, a save only happens when the flag is set.
                 if (WiUY0XotVp)
                 {
-                    lock (qvQYk4F920)
+                    lock (_tradeTypeInfos_LOCKER)
                     {
-                        var takeexcuteresult = ibcYKpuREc.ToDictionary(r => r.Key, r => r.Value);
+                        var takeexcuteresult = TradeNoInfosDictionary.ToDictionary(r => r.Key, r => r.Value);
 
                         #region 保存交易信息
 
@@ -503,7 +503,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void InitDataGrid()
         {
-            mQnYDNOmw8 = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)View, "dataGrid");
+            MinEntrustGrid = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)View, "dataGrid");
         }
 
         /// <summary>
@@ -512,7 +512,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="message"></param>
         private void EntrustQryResponseAdd(SecuEntrustUpdateMessage message)
         {
-            UJq8gtB7lm.Add(message.EntrustInfo);
+            EntrustStatusCollection.Add(message.EntrustInfo);
         }
 
         private void OnResumeCompleted(Task task)
@@ -540,7 +540,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void HandleTradeDataAsync()
         {
             // This loop blocks on the queue and ends only when the collection is marked complete.
-            foreach (var entrustQry in UJq8gtB7lm.GetConsumingEnumerable())
+            foreach (var entrustQry in EntrustStatusCollection.GetConsumingEnumerable())
             {
                 try
                 {
@@ -567,7 +567,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Blocks on the quote queue until it is marked complete; one failing snapshot is
             // logged and skipped.
-            foreach (var snapshot in aks8UDDJx9.GetConsumingEnumerable())
+            foreach (var snapshot in SnapshotCollection.GetConsumingEnumerable())
             {
                 try
                 {
@@ -582,15 +582,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void UpdateDataGridSortMode()
         {
-            if (mQnYDNOmw8 != null)
+            if (MinEntrustGrid != null)
             {
-                for (int i = 0; i < mQnYDNOmw8.Columns.Count; i++)
+                for (int i = 0; i < MinEntrustGrid.Columns.Count; i++)
                 {
                     // The grid is refreshed once if any column has a filter, then the scan stops.
-                    if (mQnYDNOmw8.Columns[i].IsFiltered)
+                    if (MinEntrustGrid.Columns[i].IsFiltered)
                     {
                         //当存在筛选的条件时，立即刷新数据
-                        mQnYDNOmw8.RefreshData();
+                        MinEntrustGrid.RefreshData();
 
                         break;
                     }

@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(etfcodeQryResponse.FundCode, etfcodeQryResponse.ExchangeType);
             // Only the first row for a fund key is kept; later duplicates and funds already in the
             // map are not refreshed.
-            if (!this.UmYYfPCWRx.ContainsKey(etfCodeKey))
+            if (!this.ETF_OptionDictionary.ContainsKey(etfCodeKey))
             {
               ETFTrendETFCodeInfo trendetfCodeInfo = new ETFTrendETFCodeInfo();
               trendetfCodeInfo.FundCode = etfcodeQryResponse.FundCode;
@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 trendetfCodeInfo.ETFBuyPrice = this.C2Z1GapyVW(quoteSnapshot, this.BuyETFPriceType).HandicapPrice;
                 trendetfCodeInfo.ETFSellPrice = this.C2Z1GapyVW(quoteSnapshot, this.SellETFPriceType).HandicapPrice;
               }
-              this.UmYYfPCWRx.Add(etfCodeKey, trendetfCodeInfo);
+              this.ETF_OptionDictionary.Add(etfCodeKey, trendetfCodeInfo);
             }
           }
         }
@@ -160,7 +160,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     private async Task LoadETFCodeSourceInfosAsync(List<ETFCodeQryResponse> etfOptionInfos)
     {
       // The map is replaced on every call, so source infos from an earlier load are dropped.
-      this.CmQY2Up0tG = new Dictionary<ETFTrendCodeKey, ETFTrendCodeSourceInfo>();
+      this.CodeSourceDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendCodeSourceInfo>();
       Dictionary<ETFTrendCodeKey, PositionQryResponse> positions = this.Q3M1oxAdhc();
       for (int index = 0; index < etfOptionInfos.Count; ++index)
       {
@@ -169,20 +169,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         // Progress text uses a one-based position, e.g. the third of ten funds shows 3 and 10.
         this.ETFTrendTipInfo = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(134088), (object) etfOptionInfo.FundCode, (object) (index + 1), (object) etfOptionInfos.Count);
         // Funds missing from the fund map are skipped entirely and get no source info.
-        if (this.UmYYfPCWRx.ContainsKey(etfCodeKey))
+        if (this.ETF_OptionDictionary.ContainsKey(etfCodeKey))
         {
           ETFTrendCodeSourceInfo sourceInfo = new ETFTrendCodeSourceInfo();
           // A deep copy is taken so changes made to this fund's info do not alter the shared entry
           // in the fund map.
-          sourceInfo.ETFCodeInfo = Bribebex.PTrade.Core.DataHelper.DeepCopy<ETFTrendETFCodeInfo>(this.UmYYfPCWRx[etfCodeKey]);
-          if (!this.cPO8hDxlCB.ContainsKey(etfCodeKey))
+          sourceInfo.ETFCodeInfo = Bribebex.PTrade.Core.DataHelper.DeepCopy<ETFTrendETFCodeInfo>(this.ETF_OptionDictionary[etfCodeKey]);
+          if (!this.ALL_TradeNoCodes_Dictionary.ContainsKey(etfCodeKey))
           {
             QuoteCode quoteCode = new QuoteCode()
             {
               ProdCode = etfOptionInfo.FundCode,
               MarketCode = Bribebex.PBOXFAST.Infrastructure.MarketExchangeTypeHelper.ExchangeTypeToMarketCode(etfOptionInfo.ExchangeType)
             };
-            this.cPO8hDxlCB.Add(etfCodeKey, quoteCode);
+            this.ALL_TradeNoCodes_Dictionary.Add(etfCodeKey, quoteCode);
           }
           sourceInfo.ETFComponentCodesDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();
           // Components are queried by the fund's StockCode, not by FundCode.
@@ -244,14 +244,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // prices set above.
                     componentCodeInfo.EntrustAmount = this.kHC103WCvi(componentCodeInfo);
                     componentCodeInfo.AmountInterval = this.N5v1RKi7dR(componentCodeInfo);
-                    if (!this.cPO8hDxlCB.ContainsKey(codeKey))
+                    if (!this.ALL_TradeNoCodes_Dictionary.ContainsKey(codeKey))
                     {
                       QuoteCode quoteCode = new QuoteCode()
                       {
                         ProdCode = ((QuoteCode) quoteSnapshot).ProdCode,
                         MarketCode = ((QuoteCode) quoteSnapshot).MarketCode
                       };
-                      this.cPO8hDxlCB.Add(codeKey, quoteCode);
+                      this.ALL_TradeNoCodes_Dictionary.Add(codeKey, quoteCode);
                     }
                   }
                 }
@@ -265,12 +265,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
           }
           this.HVr1DRs277(sourceInfo.ETFCodeInfo);
-          this.CmQY2Up0tG.Add(etfCodeKey, sourceInfo);
+          this.CodeSourceDictionary.Add(etfCodeKey, sourceInfo);
         }
       }
       // Runs once after all funds, with every quote code gathered for the ETFs and their
       // components.
-      this.YH8YqZeFVD(this.cPO8hDxlCB);
+      this.YH8YqZeFVD(this.ALL_TradeNoCodes_Dictionary);
     }
 
     private async Task LoadCollectedETFOptionsAsync()
@@ -285,7 +285,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
           ETFTrendETFCodeInfo trendetfCodeInfo;
           // Saved funds that are no longer in the current fund map are dropped.
-          if (this.UmYYfPCWRx.TryGetValue(item.Key, out trendetfCodeInfo))
+          if (this.ETF_OptionDictionary.TryGetValue(item.Key, out trendetfCodeInfo))
           {
             ETFCodeQryResponse etfCodeQryResponse = new ETFCodeQryResponse()
             {
@@ -306,8 +306,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       // Waits eight seconds, so the status read next is the one current at that moment, not at the
       // time of the call.
       await Task.Delay(8000);
-      string status = this.ibcYKpuREc[tradeNo].ProcessInfo.Status;
-      Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo> componentCodesDictionary = this.ibcYKpuREc[tradeNo].ComponentCodesDictionary;
+      string status = this.TradeNoInfosDictionary[tradeNo].ProcessInfo.Status;
+      Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo> componentCodesDictionary = this.TradeNoInfosDictionary[tradeNo].ComponentCodesDictionary;
       // Keys are copied to an array so the loop does not enumerate the dictionary itself while
       // entries are updated.
       ETFTrendCodeKey[] codeKeys = componentCodesDictionary.Keys.ToArray<ETFTrendCodeKey>();
@@ -320,10 +320,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
           // Only components whose status differs from the one looked up by 51018 and whose
           // ReplaceFlag is '0' or '1' get a nonzero amount; all others are reset to 0.
           if (componentCodeInfo.Status != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(51018) && (componentCodeInfo.ReplaceFlag == '0' || componentCodeInfo.ReplaceFlag == '1'))
-            entrustAmount = componentCodeInfo.ComponentUnit * this.ibcYKpuREc[tradeNo].TradePramInfo.BasketUnit * 100 / 100;
+            entrustAmount = componentCodeInfo.ComponentUnit * this.TradeNoInfosDictionary[tradeNo].TradePramInfo.BasketUnit * 100 / 100;
           // Both amounts are written under the same lock, so readers that take it see them as a
           // matching pair.
-          lock (this.D9xYph2frR)
+          lock (this._componentDictionary_LOCKER)
           {
             componentCodeInfo.EntrustAmount = entrustAmount;
             componentCodeInfo.CalculateEntrustAmount = entrustAmount;

@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// processes update just their own stored info.
 			if (tradeNo == this.SelectProcessTradeNo)
 			{
-				this.ETFEntrustAmount = this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.ETFEntrustAmount;
+				this.ETFEntrustAmount = this.TradeNoInfosDictionary[tradeNo].TradePramInfo.ETFEntrustAmount;
 			}
 		}
 
@@ -69,7 +69,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// that process's dictionary by reference.
 			if (tradeNo == this.SelectProcessTradeNo)
 			{
-				this.ETFComponentCodesDictionary = this.NewETFTrendSwProcessInfoDictionary[tradeNo].ComponentCodesDictionary;
+				this.ETFComponentCodesDictionary = this.TradeNoInfosDictionary[tradeNo].ComponentCodesDictionary;
 			}
 		}
 
@@ -101,26 +101,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		private async Task CalculateETFEntrustAmountAsync(int tradeNo)
 		{
 			int etfEntrustAmount = 0;
-			string etfCode = this.NewETFTrendSwProcessInfoDictionary[tradeNo].ProcessInfo.ETFCode;
-			string exchangeType = this.NewETFTrendSwProcessInfoDictionary[tradeNo].ProcessInfo.ExchangeType;
+			string etfCode = this.TradeNoInfosDictionary[tradeNo].ProcessInfo.ETFCode;
+			string exchangeType = this.TradeNoInfosDictionary[tradeNo].ProcessInfo.ExchangeType;
 			var etfKey = new ETFTrendCodeKey(etfCode, exchangeType);
 
-			if (this.ETFCodeInfoDictionary.TryGetValue(etfKey, out ETFTrendETFCodeInfo etfCodeInfo))
+			if (this.ETF_OptionDictionary.TryGetValue(etfKey, out ETFTrendETFCodeInfo etfCodeInfo))
 			{
-				// The 8-second wait happens only when the fund is in ETFCodeInfoDictionary;
+				// The 8-second wait happens only when the fund is in ETF_OptionDictionary;
 				// otherwise zero is written at once.
 				await Task.Delay(8000);
 				// Order size is ReportUnit times BasketUnit; the "* 100 / 100" uses integer
 				// arithmetic and leaves the product unchanged, e.g. 1000000 * 2 * 100 / 100 =
 				// 2000000. Large units can overflow int in the intermediate "* 100" before the
 				// division.
-				etfEntrustAmount = etfCodeInfo.ReportUnit * this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.BasketUnit * 100 / 100;
+				etfEntrustAmount = etfCodeInfo.ReportUnit * this.TradeNoInfosDictionary[tradeNo].TradePramInfo.BasketUnit * 100 / 100;
 			}
 
 			// Both the working amount and the calculated amount get the same value; an unknown
 			// fund yields 0 for both.
-			this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.ETFEntrustAmount = etfEntrustAmount;
-			this.NewETFTrendSwProcessInfoDictionary[tradeNo].TradePramInfo.ETFCalculateEntrustAmount = etfEntrustAmount;
+			this.TradeNoInfosDictionary[tradeNo].TradePramInfo.ETFEntrustAmount = etfEntrustAmount;
+			this.TradeNoInfosDictionary[tradeNo].TradePramInfo.ETFCalculateEntrustAmount = etfEntrustAmount;
 		}
 
 		/// <summary>
@@ -136,7 +136,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				if (!string.IsNullOrEmpty(this.SelectedETFCodeInfo.FundCode))
 				{
 					var etfKey = new ETFTrendCodeKey(this.SelectedETFCodeInfo.FundCode, this.SelectedETFCodeInfo.ExchangeType);
-					if (this.ETFCodeInfoDictionary.TryGetValue(etfKey, out ETFTrendETFCodeInfo etfCodeInfo))
+					if (this.ETF_OptionDictionary.TryGetValue(etfKey, out ETFTrendETFCodeInfo etfCodeInfo))
 					{
 						this.ETFRedeemAmount = await CompanyService.Instance.GetCompany((User)SecuUser)
 							.GetETFRedeemAmount(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
@@ -155,7 +155,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 		private async void UpdateETFRedeemPurchaseAmountAsync(ETFTrendCodeKey etfCodeKey)
 		{
-			if (this.ETFTrendCodeSourceDictionary.TryGetValue(etfCodeKey, out ETFTrendCodeSourceInfo trendSourceInfo))
+			if (this.CodeSourceDictionary.TryGetValue(etfCodeKey, out ETFTrendCodeSourceInfo trendSourceInfo))
 			{
 				var etfPositionDictionary = this.GetETFPositionDictionary();
 				var componentCodesDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();

@@ -96,14 +96,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Each lock object is created once per view model, so locking on it serializes only
             // work inside this screen and never crosses into other instances.
-            iBqYRWwDhu = new object();
-            vJiYP27SKE = new object();
-            D9xYph2frR = new object();
-            qvQYk4F920 = new object();
+            _etfOptionDictionary_LOCKER = new object();
+            _etfOptionSelectItem_LOCKER = new object();
+            _componentDictionary_LOCKER = new object();
+            _tradeTypeInfos_LOCKER = new object();
             // Quote snapshots are queued here rather than handled on the publishing thread, so the
             // adapter callback only enqueues and returns.
-            aks8UDDJx9 = new BlockingCollection<QuoteSnapshot>();
-            UJq8gtB7lm = new BlockingCollection<EntrustQryResponse>();
+            SnapshotCollection = new BlockingCollection<QuoteSnapshot>();
+            EntrustStatusCollection = new BlockingCollection<EntrustQryResponse>();
             SAh8wqRJbL = true;
             // The quotation panel is fetched from the IoC container by its plugin key when the
             // view model is built.
@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // This flag is set before quotes are unsubscribed and the handler is detached, so
             // anything reading it can stop while late snapshots are still in flight.
             iJZY6fi2Sv = true;
-            UnSubscribeQuote(cPO8hDxlCB);
+            UnSubscribeQuote(ALL_TradeNoCodes_Dictionary);
             // The handler was attached in SubscribeAll on every open; detaching it here keeps a
             // closed screen from still receiving and queuing snapshots.
             QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
@@ -158,13 +158,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override void SaveData(bool isTimeSave = false)
         {
             //保存配置
-            DataHelper.SaveUserToolJsonData($"ETFTrend_TradeSettingInfo_{SecuUser.FundAccount}", NSkYEiuKO4, TypeNameHandling.None);
+            DataHelper.SaveUserToolJsonData($"ETFTrend_TradeSettingInfo_{SecuUser.FundAccount}", ETF_TradeSettingInfo, TypeNameHandling.None);
             DataHelper.SaveUserToolJsonData($"ETFTrend_OptionDictionary_{SecuUser.FundAccount}", ETFOptionDictionary, TypeNameHandling.None);
             // Monitor data is saved only when the auto-refresh setting read in the constructor is
             // on; otherwise the last saved monitor file is left unchanged.
             if (pPsYHVS0RP)
             {
-                DataHelper.SaveUserToolJsonData($"ETFTrend_MonitorData_{SecuUser.FundAccount}", TBrYmaTTSL, TypeNameHandling.None);
+                DataHelper.SaveUserToolJsonData($"ETFTrend_MonitorData_{SecuUser.FundAccount}", TradeNoETFProcessInfosDictionary, TypeNameHandling.None);
             }
             SaveCatheterization(true);
         }
@@ -205,7 +205,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Add blocks only while the queue is at its bound; this collection was created without
             // a bound, so it never blocks, and if no one consumes it, it keeps growing.
-            aks8UDDJx9.Add(snapshot);
+            SnapshotCollection.Add(snapshot);
         }
     }
 

@@ -81,11 +81,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int tradeNo = SelectProcessTradeNo;
 
             List<string> errorInfos = new List<string>();
-            lock (iBqYRWwDhu)
+            lock (_etfOptionDictionary_LOCKER)
             {
-                // The indexer expects tradeNo to be in ibcYKpuREc and throws if it is not. The
-                // read is guarded by iBqYRWwDhu.
-                errorInfos = this.ibcYKpuREc[tradeNo].ProcessInfo.ProcessErrorInfos;
+                // The indexer expects tradeNo to be in TradeNoInfosDictionary and throws if it is not. The
+                // read is guarded by _etfOptionDictionary_LOCKER.
+                errorInfos = this.TradeNoInfosDictionary[tradeNo].ProcessInfo.ProcessErrorInfos;
             }
 
             StringBuilder builder = new StringBuilder();
@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendTradeInfo tradeInfo;
             // The key is the trade number of ETFProcessInfo. Nothing happens if that batch is no
             // longer tracked.
-            if (this.ibcYKpuREc.TryGetValue(ETFProcessInfo.TradeNo, out tradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(ETFProcessInfo.TradeNo, out tradeInfo))
             {
                 tradeInfo.ProcessInfo.IsChecked = isChecked;
             }
@@ -147,31 +147,31 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 int tradeNo = processInfo.TradeNo;
                 // Drops every entrust key mapped to this trade number, so later entrust lookups no
                 // longer lead to the deleted batch. Keys mapped to other batches are kept.
-                foreach (KeyValuePair<ETFTrendEntrustKey, int> item in Ar78N9dE4E)
+                foreach (KeyValuePair<ETFTrendEntrustKey, int> item in ETF_CodeEntrustDictionary)
                 {
                     int removedTradeNo = 0;
                     if (item.Value == tradeNo)
                     {
-                        Ar78N9dE4E.TryRemove(item.Key, out removedTradeNo);
+                        ETF_CodeEntrustDictionary.TryRemove(item.Key, out removedTradeNo);
                     }
                 }
 
                 // Removes every batch entrust entry whose TradeNo matches the deleted batch,
                 // whatever its int key is.
-                foreach (KeyValuePair<int, ETFBatchEntrustInfo> item in Vfy8MFZKS6)
+                foreach (KeyValuePair<int, ETFBatchEntrustInfo> item in BATCH_EntrustDictionary)
                 {
                     if (item.Value.TradeNo == tradeNo)
                     {
                         ETFBatchEntrustInfo removedInfo;
-                        Vfy8MFZKS6.TryRemove(item.Key, out removedInfo);
+                        BATCH_EntrustDictionary.TryRemove(item.Key, out removedInfo);
                     }
                 }
 
-                // The batch leaves ibcYKpuREc under the qvQYk4F920 lock. Removing a number that is
+                // The batch leaves TradeNoInfosDictionary under the _tradeTypeInfos_LOCKER lock. Removing a number that is
                 // absent does nothing.
-                lock (qvQYk4F920)
+                lock (_tradeTypeInfos_LOCKER)
                 {
-                    this.ibcYKpuREc.Remove(tradeNo);
+                    this.TradeNoInfosDictionary.Remove(tradeNo);
                 }
 
                 // Only when the deleted batch is the one on screen: stop xufYOtD8BF and reset the
@@ -220,36 +220,36 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             // 机构ETF配置
-            NewETFTrendSettingViewModel viewModel = new NewETFTrendSettingViewModel(this.NSkYEiuKO4, this.UmYYfPCWRx);
+            NewETFTrendSettingViewModel viewModel = new NewETFTrendSettingViewModel(this.ETF_TradeSettingInfo, this.ETF_OptionDictionary);
 
             WindowManager.ShowDialog(viewModel);
 
             // Settings are copied back only when the dialog is confirmed. Cancelling leaves
-            // NSkYEiuKO4 untouched.
+            // ETF_TradeSettingInfo untouched.
             if (viewModel.DialogResult == true)
             {
-                this.NSkYEiuKO4.IsCheckETFTradeDay = viewModel.IsCheckETFTradeDay;
-                this.NSkYEiuKO4.AutoWithdrawTime = viewModel.AutoWithdrawTime;
-                this.NSkYEiuKO4.BeginTime = viewModel.BeginTime;
-                this.NSkYEiuKO4.EndTime = viewModel.EndTime;
+                this.ETF_TradeSettingInfo.IsCheckETFTradeDay = viewModel.IsCheckETFTradeDay;
+                this.ETF_TradeSettingInfo.AutoWithdrawTime = viewModel.AutoWithdrawTime;
+                this.ETF_TradeSettingInfo.BeginTime = viewModel.BeginTime;
+                this.ETF_TradeSettingInfo.EndTime = viewModel.EndTime;
 
                 // The monitor fields are copied only when pPsYHVS0RP is true; otherwise their
                 // previous values stay.
                 if (this.pPsYHVS0RP)
                 {
-                    this.NSkYEiuKO4.IsMonitor = viewModel.IsMonitor;
-                    this.NSkYEiuKO4.MonitorETFCode = viewModel.SelectedETFCodeInfo.FundCode;
-                    this.NSkYEiuKO4.MonitorETFExchangeType = viewModel.SelectedETFCodeInfo.ExchangeType;
-                    this.NSkYEiuKO4.MonitorTypeKey = viewModel.SelectedMonitorType.Key;
-                    this.NSkYEiuKO4.MonitorTriggerOperator = viewModel.SelectedTriggerOperator;
-                    this.NSkYEiuKO4.MonitorValue = viewModel.MonitorValue;
+                    this.ETF_TradeSettingInfo.IsMonitor = viewModel.IsMonitor;
+                    this.ETF_TradeSettingInfo.MonitorETFCode = viewModel.SelectedETFCodeInfo.FundCode;
+                    this.ETF_TradeSettingInfo.MonitorETFExchangeType = viewModel.SelectedETFCodeInfo.ExchangeType;
+                    this.ETF_TradeSettingInfo.MonitorTypeKey = viewModel.SelectedMonitorType.Key;
+                    this.ETF_TradeSettingInfo.MonitorTriggerOperator = viewModel.SelectedTriggerOperator;
+                    this.ETF_TradeSettingInfo.MonitorValue = viewModel.MonitorValue;
                 }
             }
         }
 
         private void ManageETFCodes()
         {
-            NewETFTrendOptionManageViewModel viewModel = new NewETFTrendOptionManageViewModel(this.UmYYfPCWRx, this.ETFOptionDictionary);
+            NewETFTrendOptionManageViewModel viewModel = new NewETFTrendOptionManageViewModel(this.ETF_OptionDictionary, this.ETFOptionDictionary);
             bool? ret = WindowManager.ShowDialog(viewModel);
 
             if (ret == true)
@@ -370,7 +370,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int tradeNo = SelectProcessTradeNo;
 
             ETFTrendTradeInfo tradeInfo;
-            if (this.ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
             {
                 string status = tradeInfo.ProcessInfo.Status;
                 // Cancelling is allowed only for batches that are reported or partly filled. The
@@ -452,7 +452,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int tradeNo = SelectProcessTradeNo;
 
             ETFTrendTradeInfo tradeInfo;
-            if (this.ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
             {
                 string status = tradeInfo.ProcessInfo.Status;
                 if (status != TradeOperConst.ETFTrade.EntrustSuccess && status != TradeOperConst.ETFTrade.PartDeal)
@@ -522,7 +522,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int tradeNo = SelectProcessTradeNo;
 
             ETFTrendTradeInfo tradeInfo;
-            if (this.ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
             {
                 string status = tradeInfo.ProcessInfo.Status;
                 if (status != TradeOperConst.ETFTrade.EntrustSuccess && status != TradeOperConst.ETFTrade.PartDeal)
@@ -580,7 +580,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // 交易记录中ETF成分股参与交易处理
             ETFTrendTradeInfo tradeInfo;
-            if (!IsNewTrade && this.ibcYKpuREc.TryGetValue(this.SelectProcessTradeNo, out tradeInfo))
+            if (!IsNewTrade && this.TradeNoInfosDictionary.TryGetValue(this.SelectProcessTradeNo, out tradeInfo))
             {
                 // This assumes the selected batch holds the same component key. The indexer throws
                 // if it is absent, unlike the TryGetValue above.

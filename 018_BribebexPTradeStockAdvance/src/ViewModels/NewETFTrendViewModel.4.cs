@@ -140,7 +140,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // For an existing process, a redemption already reported successful means the
                 // sell-and-redeem cycle is finished, so it is not sent again.
                 ETFTrendTradeInfo etfTradeInfo;
-                if (this.ibcYKpuREc.TryGetValue(SelectProcessTradeNo, out etfTradeInfo))
+                if (this.TradeNoInfosDictionary.TryGetValue(SelectProcessTradeNo, out etfTradeInfo))
                 {
                     if (etfTradeInfo.ProcessInfo.Status == "赎回ETF中" && etfTradeInfo.ProcessInfo.RedemptionEntrustIsSuccess)
                     {
@@ -282,8 +282,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
 
                     // The indexer throws if SelectProcessTradeNo is absent; an existing trade is
-                    // expected to be in ibcYKpuREc here.
-                    var process = this.ibcYKpuREc[SelectProcessTradeNo].ProcessInfo;
+                    // expected to be in TradeNoInfosDictionary here.
+                    var process = this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo;
 
                     //买篮子中
                     if (process.Status == "买篮子中")
@@ -324,12 +324,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.kgb8B6s69w = 0;
                                 this.SAh8wqRJbL = true;
                                 this.IsAutoWithdrawing = true;
-                                this.VoKYzbCsW6.Start();
+                                this.WithdrawTimer.Start();
                             }
 
                             // The process is relabelled so that later steps run under the
                             // buy-and-subscribe mode without a new order.
-                            this.ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "买篮子并申赎";
+                            this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "买篮子并申赎";
                         }
 
 
@@ -350,7 +350,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // An unconfirmed redemption is resumed by a new order; a confirmed one
                         // only switches the process mode, so the same redemption is not sent
                         // twice.
-                        if(this.ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess==false)
+                        if(this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess==false)
                         {
                             //就申赎任务继续
                             //策略交易
@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                         else
                         {
-                            this.ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "买篮子并申赎";
+                            this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "买篮子并申赎";
                         }
                     }
                 }              
@@ -377,7 +377,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.BuyBasketAndPurchaseButtonContent = "买篮子并申赎";
 
                 this.IsAutoWithdrawing = false;
-                this.VoKYzbCsW6.Stop();
+                this.WithdrawTimer.Stop();
             }
         }
 
@@ -451,9 +451,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
                     }
 
-                    // As in the buy path, the process must exist in ibcYKpuREc or the indexer
+                    // As in the buy path, the process must exist in TradeNoInfosDictionary or the indexer
                     // throws.
-                    var process = this.ibcYKpuREc[SelectProcessTradeNo].ProcessInfo;
+                    var process = this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo;
 
                     //买篮子中
                     if (process.Status == "买篮子中")
@@ -488,10 +488,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.SAh8wqRJbL = true;
                                 this.IsAutoWithdrawing = true;
 
-                                this.VoKYzbCsW6.Start();
+                                this.WithdrawTimer.Start();
                             }
 
-                            this.ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "赎回ETF";
+                            this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "赎回ETF";
                         }
                     }
                     //卖篮子中
@@ -509,7 +509,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         // The redemption order is sent again only while it is not yet successful;
                         // otherwise only the mode changes.
-                        if(false==this.ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
+                        if(false==this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
                         {
                             //策略交易                                               
                             PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
@@ -555,7 +555,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 AutoPurchaseButtonContent = "自动申赎";
 
                 this.IsAutoWithdrawing = false;
-                this.VoKYzbCsW6.Stop();
+                this.WithdrawTimer.Stop();
             }
         }      
     }

@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // For an existing process whose redemption entrust has already succeeded, its
                 // components can no longer be contributed. If the process is not found, the
                 // entrust goes ahead.
-                if (ibcYKpuREc.TryGetValue(SelectProcessTradeNo, out tradeInfo))
+                if (TradeNoInfosDictionary.TryGetValue(SelectProcessTradeNo, out tradeInfo))
                 {
                     if (tradeInfo.ProcessInfo.Status == "赎回" && tradeInfo.ProcessInfo.RedemptionEntrustIsSuccess)
                     {
@@ -267,8 +267,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
 
                     // This indexer read assumes the selected process number is present in
-                    // ibcYKpuREc. A missing key throws here, after the user has already confirmed.
-                    var process = ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.Status;
+                    // TradeNoInfosDictionary. A missing key throws here, after the user has already confirmed.
+                    var process = TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.Status;
                     if (process == "申购待投入")
                     {
                         // The button text is switched to "关闭" before the entrust is placed. That
@@ -283,7 +283,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                         else
                         {
-                            ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "买ETF副赎回";
+                            TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "买ETF副赎回";
                         }
                     }
                     else if (process == "申购待分配")
@@ -298,13 +298,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         // Once the redemption entrust has succeeded it must not be sent again, so
                         // only the trade type is changed.
-                        if (!ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
+                        if (!TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
                         {
                             ProcessSingleEntrust(SelectProcessTradeNo.ToString(), "买ETF副赎回", false);
                         }
                         else
                         {
-                            ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "买ETF副赎回";
+                            TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "买ETF副赎回";
                         }
                     }
                 }
@@ -383,7 +383,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // The mode set depends on the stage stored for the selected process. A status
                     // not listed here leaves both the button and the process unchanged.
-                    var tradeProcessInfo = ibcYKpuREc[SelectProcessTradeNo].ProcessInfo;
+                    var tradeProcessInfo = TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo;
                     if (tradeProcessInfo.Status == "申购待投入")
                     {
                         AutoRedeemButtonContent = "关闭";
@@ -393,7 +393,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                         else
                         {
-                            ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "自动撤单";
+                            TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "自动撤单";
                         }
                     }
                     else if (tradeProcessInfo.Status == "申购待分配")
@@ -406,13 +406,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         AutoRedeemButtonContent = "关闭";
 
-                        if (!ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
+                        if (!TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
                         {
                             ProcessSingleEntrust(SelectProcessTradeNo.ToString(), "自动撤单", false);
                         }
                         else
                         {
-                            ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "自动撤单";
+                            TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "自动撤单";
                         }
                     }
                     else if (tradeProcessInfo.Status == "赎回待分配")
@@ -463,10 +463,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 SAh8wqRJbL = true;
 
                                 this.IsAutoWithdrawing = true;
-                                VoKYzbCsW6.Start();
+                                WithdrawTimer.Start();
                             }
 
-                            ibcYKpuREc[SelectProcessTradeNo].ProcessInfo.TradeType = "自动撤单";
+                            TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.TradeType = "自动撤单";
                         }
                     }
                 }
@@ -484,7 +484,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // withdrawal, which checks IsAutoWithdrawing, is allowed again.
                     AutoRedeemButtonContent = "启动自动撤单";
                     this.IsAutoWithdrawing = false;
-                    VoKYzbCsW6.Stop();
+                    WithdrawTimer.Stop();
                 }
             }
         }

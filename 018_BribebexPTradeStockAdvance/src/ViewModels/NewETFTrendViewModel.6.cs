@@ -177,10 +177,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             /// 进行中的也需要进行批量设定
-            var processKeys = this.tradeInfoDictionary[this.SelectProcessTradeNo].ComponentCodesDictionary.Keys.ToArray();
+            var processKeys = this.TradeNoInfosDictionary[this.SelectProcessTradeNo].ComponentCodesDictionary.Keys.ToArray();
             for (var i = 0; i < processKeys.Length; i++)
             {
-                this.tradeInfoDictionary[this.SelectProcessTradeNo].ComponentCodesDictionary[processKeys[i]].IsChecked = this.IsComponentCheckedAll;
+                this.TradeNoInfosDictionary[this.SelectProcessTradeNo].ComponentCodesDictionary[processKeys[i]].IsChecked = this.IsComponentCheckedAll;
             }
         }
 
@@ -235,7 +235,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ETFTrendTradeInfo tmpInfo;
                 // The process record is updated along with the row so the selection survives when
                 // the list is rebuilt.
-                if (this.tradeInfoDictionary.TryGetValue(this.ETFProcessInfos[i].TradeNo, out tmpInfo))
+                if (this.TradeNoInfosDictionary.TryGetValue(this.ETFProcessInfos[i].TradeNo, out tmpInfo))
                 {
                     tmpInfo.ProcessInfo.IsChecked = this.IsSelectedAllProcess;
                 }
@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             ETFTrendTradeInfo tmpSelectInfo;
-            if (this.tradeInfoDictionary.TryGetValue(this.SelectProcessTradeNo, out tmpSelectInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(this.SelectProcessTradeNo, out tmpSelectInfo))
             {
                 var selectEntrustRatio = this.EntrustRatio;
 
@@ -378,7 +378,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         var etfEnableAmount = 0;
                         var tmpComponent = new ETFTrendCodeKey(tmpSelectInfo.ProcessInfo.ETFCode, tmpSelectInfo.ProcessInfo.ExchangeType);
-                        if (this.etfCodeInfoDictionary.ContainsKey(tmpComponent))
+                        if (this.ETF_OptionDictionary.ContainsKey(tmpComponent))
                         {
                             PositionQryResponse tmpValue;
                             if (this.GetCanSalePositionInfoDictionary().TryGetValue(tmpComponent, out tmpValue))
@@ -484,16 +484,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.ETFOptionDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo>();
             this.ETFProcessInfo = new ETFTrendProcessInfo();
             this.ETFProcessInfos = new ObservableCollection<ETFTrendProcessInfo>();
-            this.monitorInfoDictionary = new Dictionary<int, ETFTrendMonitorInfo>();
-            this.entrustTradeNoDictionary = new ConcurrentDictionary<ETFTrendEntrustKey, int>();
-            this.batchEntrustInfoDictionary = new ConcurrentDictionary<int, ETFBatchEntrustInfo>();
-            this.quoteCodeDictionary = new Dictionary<ETFTrendCodeKey, QuoteCode>();
-            this.tradeInfoDictionary = new Dictionary<int, ETFTrendTradeInfo>();
-            this.codeSourceInfoDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendCodeSourceInfo>();
-            this.etfCodeInfoDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo>();
+            this.TradeNoETFProcessInfosDictionary = new Dictionary<int, ETFTrendMonitorInfo>();
+            this.ETF_CodeEntrustDictionary = new ConcurrentDictionary<ETFTrendEntrustKey, int>();
+            this.BATCH_EntrustDictionary = new ConcurrentDictionary<int, ETFBatchEntrustInfo>();
+            this.ALL_TradeNoCodes_Dictionary = new Dictionary<ETFTrendCodeKey, QuoteCode>();
+            this.TradeNoInfosDictionary = new Dictionary<int, ETFTrendTradeInfo>();
+            this.CodeSourceDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendCodeSourceInfo>();
+            this.ETF_OptionDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo>();
             // Default settings check the ETF trade day and use an auto cancel interval of 3
             // together with the default cancel time window.
-            this.tradeSettingInfo = new ETFTrendTradeSettingInfo()
+            this.ETF_TradeSettingInfo = new ETFTrendTradeSettingInfo()
             {
                 IsCheckETFTradeDay = true,
                 AutoWithdrawTime = 3,

@@ -34,8 +34,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.xufYOtD8BF.Elapsed += _timer_Elapsed;
             this.xufYOtD8BF.Start();
 
-            this.VoKYzbCsW6 = new Timer(1000);
-            this.VoKYzbCsW6.Elapsed += this.ETFRedemptionProcessTimer_Elapsed;
+            this.WithdrawTimer = new Timer(1000);
+            this.WithdrawTimer.Elapsed += this.ETFRedemptionProcessTimer_Elapsed;
 
             this.m0K8vYHlpp = new Timer(1000);
             this.m0K8vYHlpp.Elapsed += this.ETFPurchaseProcessTimer_Elapsed;
@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void UpdateETFOptionDictionary()
         {
             Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo> optionDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendETFCodeInfo>();
-            ETFTrendCodeKey[] etfCodeKyes = this.CmQY2Up0tG.Keys.ToArray();
+            ETFTrendCodeKey[] etfCodeKyes = this.CodeSourceDictionary.Keys.ToArray();
 
             for (int i = 0; i < etfCodeKyes.Length; i++)
             {
@@ -62,12 +62,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ETFTrendETFCodeInfo etfCodeInfo = DataHelper.DeepCopy(
                     new ETFTrendETFCodeInfo()
                     {
-                        FundCode = this.CmQY2Up0tG[etfCodeKyes[i]].ETFCodeInfo.FundCode,
-                        CodeName = this.CmQY2Up0tG[etfCodeKyes[i]].ETFCodeInfo.CodeName,
-                        ExchangeType = this.CmQY2Up0tG[etfCodeKyes[i]].ETFCodeInfo.ExchangeType,
-                        PremiumProfit = this.CmQY2Up0tG[etfCodeKyes[i]].ETFCodeInfo.PremiumProfit,
-                        DiscountProfit = this.CmQY2Up0tG[etfCodeKyes[i]].ETFCodeInfo.DiscountProfit,
-                        PdSecuFlag = this.CmQY2Up0tG[etfCodeKyes[i]].ETFCodeInfo.PdSecuFlag,
+                        FundCode = this.CodeSourceDictionary[etfCodeKyes[i]].ETFCodeInfo.FundCode,
+                        CodeName = this.CodeSourceDictionary[etfCodeKyes[i]].ETFCodeInfo.CodeName,
+                        ExchangeType = this.CodeSourceDictionary[etfCodeKyes[i]].ETFCodeInfo.ExchangeType,
+                        PremiumProfit = this.CodeSourceDictionary[etfCodeKyes[i]].ETFCodeInfo.PremiumProfit,
+                        DiscountProfit = this.CodeSourceDictionary[etfCodeKyes[i]].ETFCodeInfo.DiscountProfit,
+                        PdSecuFlag = this.CodeSourceDictionary[etfCodeKyes[i]].ETFCodeInfo.PdSecuFlag,
                     });
                 optionDictionary.Add(etfCodeKyes[i], etfCodeInfo);
             }
@@ -92,19 +92,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // Saved entries overwrite existing ones with the same key rather than failing
                     // on duplicates.
-                    this.TBrYmaTTSL[item.Key] = item.Value;
+                    this.TradeNoETFProcessInfosDictionary[item.Key] = item.Value;
                 }
             }
             //每次打开窗口重置监控状态为false
-            if (!this.TBrYmaTTSL.ContainsKey(this.ycPYVfoy6w))
+            if (!this.TradeNoETFProcessInfosDictionary.ContainsKey(this.ycPYVfoy6w))
             {
-                this.TBrYmaTTSL.Add(this.ycPYVfoy6w, new ETFTrendMonitorInfo()
+                this.TradeNoETFProcessInfosDictionary.Add(this.ycPYVfoy6w, new ETFTrendMonitorInfo()
                 {
                     IsTriggered = false,
                     TriggerInfo = String.Empty
                 });
             }
-            this.FQUYnajxSA = this.TBrYmaTTSL[this.ycPYVfoy6w].IsTriggered;
+            this.FQUYnajxSA = this.TradeNoETFProcessInfosDictionary[this.ycPYVfoy6w].IsTriggered;
         }
         /// <summary>
         /// 处理设置信息
@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     settingInfo.MonitorTriggerOperator = TriggerOperator.None;
                     settingInfo.MonitorValue = 0;
                 }
-                this.NSkYEiuKO4 = settingInfo;
+                this.ETF_TradeSettingInfo = settingInfo;
 
             }
         }
@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void LoadProcessInfo()
         {
-            this.ibcYKpuREc = new Dictionary<int, ETFTrendTradeInfo>();
+            this.TradeNoInfosDictionary = new Dictionary<int, ETFTrendTradeInfo>();
             //获取保存的已操作过的交易信息
             Dictionary<int, ETFTrendTradeInfo> dic = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFTrendTradeInfo>>($"NewTrenddoneinfo{((User)this.SecuUser).FundAccount}-{ycPYVfoy6w}", false, TypeNameHandling.None);
             if (dic != null)
@@ -160,11 +160,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // in the file are dropped.
                     if (item.Value.ETFProcesDate == ycPYVfoy6w)
                     {
-                        lock (this.qvQYk4F920)  //交易数据加锁加载
+                        lock (this._tradeTypeInfos_LOCKER)  //交易数据加锁加载
                         {
                             // The first record for a serial number wins, so a repeated key never
                             // overwrites one already loaded.
-                            if (!this.ibcYKpuREc.ContainsKey(item.Key))
+                            if (!this.TradeNoInfosDictionary.ContainsKey(item.Key))
                             {
                                 //计算批量交易进度
                                 if (item.Value.TradePramInfo.ETFDealAmount > 0)
@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                         etfCodeInfo.IsComplete = IsCompentCodeComplete(etfCodeInfo);
                                     }
                                 }
-                                this.ibcYKpuREc.Add(item.Key, item.Value);
+                                this.TradeNoInfosDictionary.Add(item.Key, item.Value);
                             }
                         }
                     }
@@ -196,12 +196,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             InitTradeAndEntrsut();
             //界面更新相关属性
             List<ETFTrendProcessInfo> processInfos = new List<ETFTrendProcessInfo>();
-            int[] serialNos = this.ibcYKpuREc.Keys.ToArray();
+            int[] serialNos = this.TradeNoInfosDictionary.Keys.ToArray();
             for (int i = 0; i < serialNos.Length; i++)
             {
                 // The progress list holds deep copies, so edits made through the view do not reach
                 // the stored trade info.
-                ETFTrendProcessInfo processInfo = DataHelper.DeepCopy(this.ibcYKpuREc[serialNos[i]].ProcessInfo);
+                ETFTrendProcessInfo processInfo = DataHelper.DeepCopy(this.TradeNoInfosDictionary[serialNos[i]].ProcessInfo);
                 processInfos.Add(processInfo);
             }
             ETFProcessInfos = new ObservableCollection<ETFTrendProcessInfo>(processInfos);
@@ -212,13 +212,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void InitTradeAndEntrsut()
         {
-            this.Ar78N9dE4E = new ConcurrentDictionary<ETFTrendEntrustKey, int>();
+            this.ETF_CodeEntrustDictionary = new ConcurrentDictionary<ETFTrendEntrustKey, int>();
             //处理委托信息
-            int[] serialNos = this.ibcYKpuREc.Keys.ToArray();
+            int[] serialNos = this.TradeNoInfosDictionary.Keys.ToArray();
             for (int i = 0; i < serialNos.Length; i++)
             {
                 ETFTrendTradeInfo tradeInfo;
-                if (this.ibcYKpuREc.TryGetValue(serialNos[i], out tradeInfo))
+                if (this.TradeNoInfosDictionary.TryGetValue(serialNos[i], out tradeInfo))
                 {
                     // Trades still in the PROCESS status are not linked here.
                     if (tradeInfo.ProcessInfo.Status != Constants.PROCESS)
@@ -228,7 +228,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             // TryAdd keeps the first trade mapped to an entrust key, so a key
                             // shared by two trades stays with the earlier one.
-                            this.Ar78N9dE4E.TryAdd(entrustKeys[j], serialNos[i]);
+                            this.ETF_CodeEntrustDictionary.TryAdd(entrustKeys[j], serialNos[i]);
                             EntrustQryResponse entrustInfo;
                             if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(entrustKeys[j].EntrustNo, out entrustInfo))
                             {
@@ -266,14 +266,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="requestId"></param>
         private void AutoEntrustManage_AutoWithdrawEvent(int code, string message, int cancelCount, int requestId)
         {
-            if (Vfy8MFZKS6.TryGetValue(requestId, out var etfBatchEntrustInfos))
+            if (BATCH_EntrustDictionary.TryGetValue(requestId, out var etfBatchEntrustInfos))
             {
                 //交易信息列表
-                if (ibcYKpuREc.TryGetValue(etfBatchEntrustInfos.TradeNo, out var tradeInfo))
+                if (TradeNoInfosDictionary.TryGetValue(etfBatchEntrustInfos.TradeNo, out var tradeInfo))
                 {
                     // A failed order stops the redemption process timer and clears the
                     // auto-withdrawing flag before any amounts are recalculated.
-                    VoKYzbCsW6.Stop();
+                    WithdrawTimer.Stop();
                     this.IsAutoWithdrawing = false;
                     if (etfBatchEntrustInfos.EntrustRequestInfo.EntrustProp == "转股回售")
                     {
@@ -283,7 +283,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     string infoLog = $"证券{etfBatchEntrustInfos.EntrustRequestInfo.StockCode}, 申报数量{etfBatchEntrustInfos.EntrustRequestInfo.EntrustAmount}下单失败:{message}";
                     // Error info is added under this lock because ProcessErrorInfos is a list
                     // shared with other handlers.
-                    lock (iBqYRWwDhu)
+                    lock (_etfOptionDictionary_LOCKER)
                     {
                         tradeInfo.ProcessInfo.HasError = true;
                         tradeInfo.ProcessInfo.ProcessErrorInfos.Add(infoLog);
@@ -296,7 +296,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // Codes found in this dictionary are recalculated at the ETF level from
                         // the trade's ETF entrust list; any other code is looked up among the
                         // trade's component codes.
-                        if (this.UmYYfPCWRx.ContainsKey(etfTrendCodeKey))
+                        if (this.ETF_OptionDictionary.ContainsKey(etfTrendCodeKey))
                         {
                             // The 转股回售 entrust gets no ETF amount recalculation; its failure only
                             // clears RedemptionEntrustIsSuccess above.
@@ -309,7 +309,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 for (int j = 0; j < tradeInfo.ProcessInfo.ETFCodeEntrustNos.Count; j++)
                                 {
                                     ETFTrendEntrustKey entrustKey = tradeInfo.ProcessInfo.ETFCodeEntrustNos[j];
-                                    lock (vJiYP27SKE)
+                                    lock (_etfOptionSelectItem_LOCKER)
                                     {
                                         EntrustQryResponse entrustInfo;
                                         if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(entrustKey.EntrustNo, out entrustInfo))
@@ -328,7 +328,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                         }
                                     }
                                 }
-                                lock (this.D9xYph2frR)
+                                lock (this._componentDictionary_LOCKER)
                                 {
                                     // The amount no longer live is the planned total minus what is
                                     // still open; with a planned 1000 and 600 open after
@@ -357,7 +357,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 for (int j = 0; j < eTFTrendComponentCodeInfo.ComponentEntrustNos.Count; j++)
                                 {
                                     ETFTrendEntrustKey entrustKey = eTFTrendComponentCodeInfo.ComponentEntrustNos[j];
-                                    lock (vJiYP27SKE)
+                                    lock (_etfOptionSelectItem_LOCKER)
                                     {
                                         EntrustQryResponse entrustInfo;
                                         if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(entrustKey.EntrustNo, out entrustInfo))
@@ -370,7 +370,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                         }
                                     }
                                 }
-                                lock (this.D9xYph2frR)
+                                lock (this._componentDictionary_LOCKER)
                                 {
                                     int totalWithdrawAmount = eTFTrendComponentCodeInfo.CalculateEntrustAmount - totalEntrsutAmount;
 
@@ -419,17 +419,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void UpdateEntrust(EntrustQryResponse newEntrust)
         {
             ETFTrendEntrustKey entrustKey = new ETFTrendEntrustKey(newEntrust.EntrustNo, newEntrust.ExchangeType);
-            if (this.Vfy8MFZKS6.TryGetValue(newEntrust.RequestId, out var batchEntrustInfos))
+            if (this.BATCH_EntrustDictionary.TryGetValue(newEntrust.RequestId, out var batchEntrustInfos))
             {
                 // A new entrust is tied to its trade through the batch request id, so later
                 // updates with the same key find the trade even if the request map no longer has
                 // it.
-                if (!this.Ar78N9dE4E.ContainsKey(entrustKey))
+                if (!this.ETF_CodeEntrustDictionary.ContainsKey(entrustKey))
                 {
-                    this.Ar78N9dE4E.TryAdd(entrustKey, batchEntrustInfos.TradeNo);
+                    this.ETF_CodeEntrustDictionary.TryAdd(entrustKey, batchEntrustInfos.TradeNo);
                 }
             }
-            if (this.Ar78N9dE4E.TryGetValue(entrustKey, out var serialNo))
+            if (this.ETF_CodeEntrustDictionary.TryGetValue(entrustKey, out var serialNo))
             {
                 //更新委托
                 UpdateEntrust(serialNo, newEntrust);
@@ -450,7 +450,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void UpdateEntrust(int tradeNo, EntrustQryResponse entrustInfo, bool inBatch = true)
         {
-            if (this.ibcYKpuREc.TryGetValue(tradeNo, out var tradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(tradeNo, out var tradeInfo))
             {
                 ETFTrendProcessInfo processInfo = tradeInfo.ProcessInfo;
                 // Routing depends on both trade type and current status, so one trade sends its

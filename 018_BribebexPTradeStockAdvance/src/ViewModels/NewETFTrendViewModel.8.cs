@@ -17,7 +17,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void ProcessEntrustStatusEvent(int tradeNo, EntrustQryResponse entrust)
         {
             ETFTrendTradeInfo tradeInfo;
-            if (this.ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
             {
                 Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo> dictionary = tradeInfo.ComponentCodesDictionary;
                 ETFTrendProcessInfo processInfo = tradeInfo.ProcessInfo;
@@ -39,10 +39,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     for (int i = 0; i < componentCodeInfo.ComponentEntrustNos.Count; i++)
                     {
                         ETFTrendEntrustKey tempETFEntrustKey = componentCodeInfo.ComponentEntrustNos[i];
-                        // The shared entrust dictionary is read under vJiYP27SKE, one key at a
+                        // The shared entrust dictionary is read under _etfOptionSelectItem_LOCKER, one key at a
                         // time. The lock is released between entrusts, so other updates may happen
                         // in the middle of this sum.
-                        lock (this.vJiYP27SKE)
+                        lock (this._etfOptionSelectItem_LOCKER)
                         {
                             EntrustQryResponse tempEntrust;
                             if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(tempETFEntrustKey.EntrustNo, out tempEntrust))
@@ -56,9 +56,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                     }
                     double schedule;
-                    // The amount fields are written together under D9xYph2frR, so readers never
+                    // The amount fields are written together under _componentDictionary_LOCKER, so readers never
                     // see DealAmount updated without the matching WaitAmount and EntrustAmount.
-                    lock (this.D9xYph2frR)
+                    lock (this._componentDictionary_LOCKER)
                     {
                         // Example: CalculateEntrustAmount 1000 and one live entrust of 600
                         // (nothing withdrawn) with 200 filled. invalidAmount is 600, so waitAmount
@@ -114,7 +114,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // an entrust set that is already complete.
                             if (tradeNo == this.SelectProcessTradeNo && this.BuyBasketAndPurchaseButtonContent == TPOption.AutoPurchase)
                             {
-                                this.VoKYzbCsW6.Stop();
+                                this.WithdrawTimer.Stop();
                                 this.IsAutoWithdrawing = false;
                                 // The trade number is passed as a string. The last argument is
                                 // false for every automatic continuation in this file.
@@ -133,7 +133,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.kgb8B6s69w = 0;
                                 this.SAh8wqRJbL = true;
                                 this.IsAutoWithdrawing = true;
-                                this.VoKYzbCsW6.Start();
+                                this.WithdrawTimer.Start();
                             }
                         }
                     }
@@ -145,7 +145,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             processInfo.Status = TPStatus.Success;
                             if (tradeNo == this.SelectProcessTradeNo && this.AutoPurchaseButtonContent == TPOption.AutoPurchase)
                             {
-                                this.VoKYzbCsW6.Stop();
+                                this.WithdrawTimer.Stop();
                                 this.IsAutoWithdrawing = false;
                                 this.StartETFPurchaseAndRedeemTrade(tradeNo.ToString(), TPType.一键申购, false);
                             }
@@ -157,7 +157,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.kgb8B6s69w = 0;
                                 this.SAh8wqRJbL = true;
                                 this.IsAutoWithdrawing = true;
-                                this.VoKYzbCsW6.Start();
+                                this.WithdrawTimer.Start();
                             }
                         }
                     }
@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             processInfo.EndTime = DateTime.Now.ToString(StringConstants.EndTimeFormat);
                             if (tradeNo == this.SelectProcessTradeNo && this.AutoRedeemButtonContent == TPOption.AutoPurchase)
                             {
-                                this.VoKYzbCsW6.Stop();
+                                this.WithdrawTimer.Stop();
                                 this.IsAutoWithdrawing = false;
                                 // After an automatic redemption finishes, the button moves out of
                                 // auto mode, so no further step is started.
@@ -184,7 +184,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.kgb8B6s69w = 0;
                                 this.SAh8wqRJbL = true;
                                 this.IsAutoWithdrawing = true;
-                                this.VoKYzbCsW6.Start();
+                                this.WithdrawTimer.Start();
                             }
                         }
                     }
@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendTradeInfo tradeInfo;
             // Runs only when the code is a known ETF and the trade number is registered.
             // Component-stock entrusts are handled by ProcessEntrustStatusEvent.
-            if (this.UmYYfPCWRx.ContainsKey(etfKey) && this.ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+            if (this.ETF_OptionDictionary.ContainsKey(etfKey) && this.TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
             {
                 ETFTrendProcessInfo processInfo = tradeInfo.ProcessInfo;
                 ETFTrendTradePramInfo tradePramInfo = tradeInfo.TradePramInfo;
@@ -234,7 +234,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 for (int i = 0; i < processInfo.ETFCodeEntrustNos.Count; i++)
                 {
                     ETFTrendEntrustKey entrustNo = processInfo.ETFCodeEntrustNos[i];
-                    lock (this.vJiYP27SKE)
+                    lock (this._etfOptionSelectItem_LOCKER)
                     {
                         EntrustQryResponse containEntrust;
                         if (this.SecuUser.TradeData.EntrustDictionary.TryGetValue(entrustNo.EntrustNo, out containEntrust))
@@ -247,7 +247,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                     }
                 }
-                lock (this.D9xYph2frR)
+                lock (this._componentDictionary_LOCKER)
                 {
                     var invalidAmount = tradePramInfo.ETFCalculateEntrustAmount - percentAmount;
                     tradePramInfo.ETFDealAmount = percentCancelAmount;
@@ -331,14 +331,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void ProcessETFWithdrawStatus(int tradeNo, EntrustQryResponse entrust, bool isDisplayTip)
         {
             ETFTrendTradeInfo tradeInfo;
-            if (this.ibcYKpuREc.TryGetValue(tradeNo, out tradeInfo))
+            if (this.TradeNoInfosDictionary.TryGetValue(tradeNo, out tradeInfo))
             {
                 ETFTrendCodeKey entrustKey = new ETFTrendCodeKey(tradeInfo.ProcessInfo.ETFCode, tradeInfo.ProcessInfo.ExchangeType);
-                if (!this.UmYYfPCWRx.ContainsKey(entrustKey))
+                if (!this.ETF_OptionDictionary.ContainsKey(entrustKey))
                 {
                     return;
                 }
-                ETFTrendETFCodeInfo etfCodeInfo = this.UmYYfPCWRx[entrustKey];
+                ETFTrendETFCodeInfo etfCodeInfo = this.ETF_OptionDictionary[entrustKey];
                 // The entrust must match either the fund code or the stock code of the trade's
                 // ETF. Otherwise it belongs to another product and is ignored.
                 if (etfCodeInfo.FundCode != entrust.StockCode && etfCodeInfo.StockCode != entrust.StockCode)
@@ -427,7 +427,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(quote.ProdCode, MarketExchangeTypeHelper.MarketCodeToExchangeType(quote.MarketCode));
             // Quotes for registered ETF codes update the ETF figures, and every other quote is
             // treated as a component quote.
-            if (this.UmYYfPCWRx.ContainsKey(etfCodeKey))
+            if (this.ETF_OptionDictionary.ContainsKey(etfCodeKey))
             {
                 this.UpdateETFSnapshot(quote);
             }
@@ -443,8 +443,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(quote.ProdCode, MarketExchangeTypeHelper.MarketCodeToExchangeType(quote.MarketCode));
 
             ETFTrendCodeSourceInfo tempSourceInfo;
-            // An ETF registered in UmYYfPCWRx but missing from CmQY2Up0tG gets no snapshot update.
-            if (!this.CmQY2Up0tG.TryGetValue(etfCodeKey, out tempSourceInfo))
+            // An ETF registered in ETF_OptionDictionary but missing from CodeSourceDictionary gets no snapshot update.
+            if (!this.CodeSourceDictionary.TryGetValue(etfCodeKey, out tempSourceInfo))
             {
                 return;
             }

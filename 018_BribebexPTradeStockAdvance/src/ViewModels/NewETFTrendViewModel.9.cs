@@ -47,7 +47,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (!IsNewTrade)
             {
                 var processTradeNo = this.SelectProcessTradeNo;
-                if (this.ProcessTradeNoDictionary.TryGetValue(processTradeNo, out var tradeInfo))
+                if (this.TradeNoInfosDictionary.TryGetValue(processTradeNo, out var tradeInfo))
                 {
                     if (tradeInfo.ComponentCodesDictionary.TryGetValue(ckey, out var componentInfo))
                     {
@@ -362,7 +362,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var processTradeNo = this.SelectProcessTradeNo;
             // If the selected process number is not in the dictionary, nothing is refreshed and
             // the screen keeps its previous values.
-            if (ProcessTradeNoDictionary.TryGetValue(processTradeNo, out var tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(processTradeNo, out var tradeInfo))
             {
                 var pracInfo = tradeInfo.ProcessInfo;
                 var pracComponentDict = tradeInfo.ComponentCodesDictionary;
@@ -553,12 +553,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitTradeProcessCollection()
         {
             var processs = new List<ETFTrendProcessInfo>();
-            var processTradeNos = this.ProcessTradeNoDictionary.Keys.ToArray();
+            var processTradeNos = this.TradeNoInfosDictionary.Keys.ToArray();
             for (int i = 0; i < processTradeNos.Length; i++)
             {
-                var processInfo = ProcessTradeNoDictionary[processTradeNos[i]].ProcessInfo;
+                var processInfo = TradeNoInfosDictionary[processTradeNos[i]].ProcessInfo;
                 double buy = 0, sell = 0;
-                var entrustNos = ProcessTradeNoDictionary[processTradeNos[i]].EntrustInfosDictionary.Keys.ToArray();
+                var entrustNos = TradeNoInfosDictionary[processTradeNos[i]].EntrustInfosDictionary.Keys.ToArray();
                 foreach (var entrustNo in entrustNos)
                 {
                     // Entrusts not yet in the trade data are left out of the totals until a later
@@ -609,7 +609,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RefreshEntrustNoCollection(int processTradeNo, bool IsSetSelectEntrustNo = true)
         {
-            if (ProcessTradeNoDictionary.TryGetValue(processTradeNo, out var tradeInfo))
+            if (TradeNoInfosDictionary.TryGetValue(processTradeNo, out var tradeInfo))
             {
                 List<EntrustQryResponse> entrustInfos = new List<EntrustQryResponse>();
                 var entrustNos = tradeInfo.EntrustInfosDictionary.Keys.ToArray();

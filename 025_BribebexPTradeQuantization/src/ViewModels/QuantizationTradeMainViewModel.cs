@@ -54,9 +54,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             _strlogDescInfo = string.Empty;
 
             //加载基本信息
-            this.QuantizationTradeFundPlugin = IoC.Get<IPlugin>("QuantizationTradeFundPlugin");
-            this.QuantizationTradeChartPlugin = IoC.Get<IPlugin>("QuantizationTradeChartPlugin");
-            this.QuantizationTradeInfoPlugin = IoC.Get<IPlugin>("QuantizationTradeInfoPlugin");
+            this.QuantizationTradeFundPlugin = IoC.Get<IPlugin>("QuantizationTradeFundViewModel");
+            this.QuantizationTradeChartPlugin = IoC.Get<IPlugin>("QuantizationTradeChartViewModel");
+            this.QuantizationTradeInfoPlugin = IoC.Get<IPlugin>("QuantizationTradeInfoViewModel");
 
             //主题切换事件
             UcfContext.EventAggregator.Subscribe(this, null);

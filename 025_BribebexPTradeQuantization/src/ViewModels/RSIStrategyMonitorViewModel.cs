@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public override void OnOpened()
         {
             //Init Child Plugin
-            TradeSettingPlugin = IoC.Get<RSITradeSettingViewModel>("RSITradeSetting");
+            TradeSettingPlugin = IoC.Get<RSITradeSettingViewModel>("RSITradeSettingViewModel");
             // Passes 168 to UpdateGroup on the settings plugin. It is applied each time the panel
             // opens.
             TradeSettingPlugin.UpdateGroup(168);

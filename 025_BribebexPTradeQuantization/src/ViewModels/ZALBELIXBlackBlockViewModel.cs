@@ -21,7 +21,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // Both child views are resolved by contract name when the panel is constructed.
             this.ZALBELIXBlackIndexMarketPlugin = IoC.Get<IPlugin>("ZALBELIXBlackIndexMarketView");
-            this.ZALBELIXBlackStockPoolPlugin = IoC.Get<IPlugin>("ZALBELIXBlackStockPoolView");
+            this.ZALBELIXBlackStockPoolPlugin = IoC.Get<IPlugin>("ZALBELIXBlackStockPoolViewModel");
         }
 
         public IPlugin ZALBELIXBlackIndexMarketPlugin

@@ -41,15 +41,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             /// <summary>
             /// 指数共振1
             /// </summary>
-            this.ZALBELIXIndexBlock1Plugin = IoC.Get<IPlugin>("ZALBELIXIndexBlockPlugin");
+            this.ZALBELIXIndexBlock1Plugin = IoC.Get<IPlugin>("ZALBELIXIndexBlockViewModel");
             /// <summary>
             /// 指数共振2
             /// </summary>
-            this.ZALBELIXIndexBlock2Plugin = IoC.Get<IPlugin>("ZALBELIXIndexBlockPlugin");
+            this.ZALBELIXIndexBlock2Plugin = IoC.Get<IPlugin>("ZALBELIXIndexBlockViewModel");
             /// <summary>
             /// 指数共振3
             /// </summary>
-            this.ZALBELIXIndexBlock3Plugin = IoC.Get<IPlugin>("ZALBELIXIndexBlockPlugin");
+            this.ZALBELIXIndexBlock3Plugin = IoC.Get<IPlugin>("ZALBELIXIndexBlockViewModel");
         }
 
         public override void OnOpened()

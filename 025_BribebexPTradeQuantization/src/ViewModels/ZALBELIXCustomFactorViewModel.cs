@@ -27,11 +27,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         public ZALBELIXCustomFactorViewModel()
         {
-            ZALBELIXMarketPlugin = IoC.Get<IPlugin>("ZALBELIXMarketPlugin");
+            ZALBELIXMarketPlugin = IoC.Get<IPlugin>("ZALBELIXMarketViewModel");
             StrategyBeforeWizardFactorPlugin = IoC.Get<IPlugin>("StrategyBeforeWizardFactorPlugin");
             StrategyHandleWizardFactorPlugin = IoC.Get<IPlugin>("StrategyBeforeWizardFactorPlugin");
             ZALBELIXBlackPlugin = IoC.Get<IPlugin>("ZALBELIXBlackPlugin");
-            ZALBELIXBlockPlugin = IoC.Get<IPlugin>("ZALBELIXBlockPlugin");
+            ZALBELIXBlockPlugin = IoC.Get<IPlugin>("ZALBELIXBlockViewModel");
         }
 
         /// <summary>

@@ -32,11 +32,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             EntrustPanel.UpdateGroup((int)XGroup.量化);
             QuotationPanel.UpdateGroup((int)XGroup.量化);
 
-            RealTimePlugin = IoC.Get<IPlugin>("RealTimeSign");
-            this.AutoTradePlugin = IoC.Get<IPlugin>("AutoTrade");
-            this.HistoryQueryPlugin = IoC.Get<IPlugin>("HistoryQuery");
+            RealTimePlugin = IoC.Get<IPlugin>("ZALBELIXRealTimeQueryViewModel");
+            this.AutoTradePlugin = IoC.Get<IPlugin>("ZALBELIXAutoTradeViewModel");
+            this.HistoryQueryPlugin = IoC.Get<IPlugin>("ZALBELIXHistoryQueryViewModel");
 
-            this.StrategyPoolPlugin = IoC.Get<IPlugin>("StrategyPool");
+            this.StrategyPoolPlugin = IoC.Get<IPlugin>("ZALBELIXStrategyPoolViewModel");
             RealTimePlugin.UpdateGroup((int)XGroup.量化);
             AutoTradePlugin.UpdateGroup((int)XGroup.量化);
             HistoryQueryPlugin.UpdateGroup((int)XGroup.量化);

@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         public override void OnOpened()
         {
-            ZALBELIXStockDealPlugin = IoC.Get<IPlugin>("ZALBELIXStockDealPlugin");
+            ZALBELIXStockDealPlugin = IoC.Get<IPlugin>("ZALBELIXStockDealViewModel");
             ZALBELIXStockDealPlugin.UpdateGroup((int)XGroup.量化);
 
             // Ticks every 1000 ms on a thread-pool thread, not the UI thread; AutoReset keeps it

@@ -14,8 +14,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     {
         public ZALBELIXTradeFactorViewModel()
         {
-            BuyWizardFactorPlugin = IoC.Get<IPlugin>("ZALBELIXFactorWizardViewModel");
-            SellWizardFactorPlugin = IoC.Get<IPlugin>("ZALBELIXFactorWizardViewModel");
+            BuyWizardFactorPlugin = IoC.Get<IPlugin>("ZALBELIXWizardFactorViewModel");
+            SellWizardFactorPlugin = IoC.Get<IPlugin>("ZALBELIXWizardFactorViewModel");
         }
 
         public override void OnOpened()

@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
             // direct casts make a missing or mismatched export fail here, at construction, rather
             // than later.
             ContractGroupPanel = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
-            QueryOTCContractPlugin = IoC.Get<IPlugin>("QueryOTCContractPlugin") as IQueryPlugin;
+            QueryOTCContractPlugin = IoC.Get<IPlugin>("QueryOTCContractViewModel") as IQueryPlugin;
             // Title and ShowRefresh are set before the plugin is added, so the group panel never
             // shows it with default settings.
             QueryOTCContractPlugin.Title = "合约明细";
@@ -119,29 +119,29 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
             // group.
             ContractGroupPanel.Panels.Add(QueryOTCContractPlugin);
 
-            QueryOTCContractApplyStatusPlugin = IoC.Get<IPlugin>("QueryOTCContractApplyStatusPlugin") as IQueryPlugin;
+            QueryOTCContractApplyStatusPlugin = IoC.Get<IPlugin>("QueryOTCContractApplyStatusViewModel") as IQueryPlugin;
             QueryOTCContractApplyStatusPlugin.Title = "合约申请信息";
             QueryOTCContractApplyStatusPlugin.ShowRefresh = false;
             ContractGroupPanel.Panels.Add(QueryOTCContractApplyStatusPlugin);
 
             // The add-enquiry form is kept as a plain IPlugin and stays outside the enquiry group
             // panel.
-            AddAskPricePlugin = IoC.Get<IPlugin>("AddAskPricePlugin");
+            AddAskPricePlugin = IoC.Get<IPlugin>("AddAskPriceViewModel");
             AskPriceGroupPanel = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
-            QueryAskPricePlugin = IoC.Get<IPlugin>("QueryAskPricePlugin") as IQueryPlugin;
+            QueryAskPricePlugin = IoC.Get<IPlugin>("QueryOTCAskPriceViewModel") as IQueryPlugin;
             QueryAskPricePlugin.Title = "询价列表";
             QueryAskPricePlugin.ShowRefresh = false;
             AskPriceGroupPanel.Panels.Add(QueryAskPricePlugin);
 
             // The asset application form also stays outside its group, which holds only the two
             // asset query panels.
-            ApplyAssetPlugin = IoC.Get<IPlugin>("ApplyAssetPlugin");
+            ApplyAssetPlugin = IoC.Get<IPlugin>("ApplyAssetViewModel");
             AssetGroupPlugin = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
-            QueryOTCAssetPlugin = IoC.Get<IPlugin>("QueryOTCAssetPlugin") as IQueryPlugin;
+            QueryOTCAssetPlugin = IoC.Get<IPlugin>("QueryOTCAssetViewModel") as IQueryPlugin;
             QueryOTCAssetPlugin.Title = "标的资产信息列表";
             QueryOTCAssetPlugin.ShowRefresh = false;
             AssetGroupPlugin.Panels.Add(QueryOTCAssetPlugin);
-            QueryOTCAssetApplyPlugin = IoC.Get<IPlugin>("QueryOTCAssetApplyPlugin") as IQueryPlugin;
+            QueryOTCAssetApplyPlugin = IoC.Get<IPlugin>("QueryOTCAssetApplyViewModel") as IQueryPlugin;
             QueryOTCAssetApplyPlugin.Title = "标的资产申请信息";
             QueryOTCAssetApplyPlugin.ShowRefresh = false;
             AssetGroupPlugin.Panels.Add(QueryOTCAssetApplyPlugin);

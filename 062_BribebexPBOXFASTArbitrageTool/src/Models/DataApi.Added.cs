@@ -305,29 +305,163 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             return reply.HasError ? new List<FutureEntrustQueryResponse>() : reply.Result.Select(ToFutureEntrustQuery).ToList();
         }
 
+        public FutureQryBalanceResponse QueryFutureBalance(string account)
+        {
+            var response = new FutureQryBalanceResponse();
+            var reply = Wait(() => FutuUser.Api.QueryBalance(new FutuQryBalanceRequest(FutuUser)));
+            if (reply.HasError)
+            {
+                response.HasError = true;
+                response.ErrorInfo = reply.ErrorInfo;
+            }
+            else if (reply.Response != null)
+            {
+                response.TotalBalance = reply.Response.TotalAsset;
+                response.EnableBalance = reply.Response.EnableBalance;
+                response.HoldBanlance = reply.Response.HoldBanlance;
+                response.FrozenBalance = reply.Response.FrozenBalance;
+            }
+            return response;
+        }
+
+        public List<FutureHoldInfoQueryResponse> QueryFutureHold(string account)
+        {
+            var reply = Wait(() => FutuUser.Api.QueryHold(new FutuQryHoldRequest(FutuUser)));
+            if (reply.HasError)
+            {
+                return new List<FutureHoldInfoQueryResponse>();
+            }
+            return reply.Result.Select(h => new FutureHoldInfoQueryResponse()
+            {
+                ContractCode = h.ContractCode,
+                ExchangeType = GetMarketCode(h.ExchangeType),
+                EntrustBS = UfxEntrustBSTranslate(h.EntrustBS),
+                HoldAmount = h.HoldAmount,
+                EnableAmount = h.EnableAmount,
+                TodayEnableAmount = h.TodayEnableAmount,
+                OldEnableAmount = h.OldEnableAmount,
+                OpenPrice = h.OpenPrice,
+                HoldMargin = h.Margin,
+                FloatProfit = h.HoldProfit
+            }).ToList();
+        }
+
+        public FutureEntrustResponse FutureEntrust(FutureEntrustRequest entrust)
+        {
+            var request = new FutuEntrustRequest(FutuUser)
+            {
+                ExchangeType = GetErlyExchangeType(entrust.ExchangeType),
+                ContractCode = entrust.ContractCode,
+                EntrustBS = StructToEntrustBSTranslate(entrust.EntrustBS),
+                FuturesDirection = entrust.FuturesDirection == FuturesDirection.FuturesDirection_nt_opening ? Constant.DICT_FUTURES_DIRECTION_1 : Constant.DICT_FUTURES_DIRECTION_2,
+                EntrustAmount = entrust.EntrustAmount,
+                EntrustPrice = entrust.EntrustPrice
+            };
+            var reply = Wait(() => FutuUser.Api.Entrust(request));
+            var response = new FutureEntrustResponse()
+            {
+                AccountID = FutuUser.FundAccount,
+                ExchangeType = entrust.ExchangeType,
+                ContractCode = entrust.ContractCode,
+                EntrustBS = entrust.EntrustBS,
+                FuturesDirection = entrust.FuturesDirection,
+                EntrustAmount = entrust.EntrustAmount,
+                EntrustPrice = entrust.EntrustPrice
+            };
+            if (reply.HasError)
+            {
+                response.HasError = true;
+                response.ErrorInfo = reply.ErrorInfo;
+            }
+            else
+            {
+                response.EntrustNo = reply.Response.EntrustNo;
+                response.OrderRef = reply.Response.OrderRef;
+                response.EntrustStatus = GetEntrustState(reply.Response.EntrustStatus);
+                response.EntrustSubmitStatus = reply.Response.EntrustSubmitStatus;
+                response.CancleInfo = reply.Response.CancleInfo;
+            }
+            return response;
+        }
+
+        public FutureWithdrawResponse FutureWithdrawEntrust(FutureWithdrawRequset withdraw)
+        {
+            var request = new FutuWithdrawRequest(FutuUser) { EntrustNo = withdraw.EntrustNo, ContractCode = withdraw.ContractCode, OrderRef = withdraw.OrderRef, SessionId = withdraw.SessionId, FrontId = withdraw.FrontId };
+            var reply = Wait(() => FutuUser.Api.Withdraw(request));
+            return new FutureWithdrawResponse() { HasError = reply.HasError, ErrorInfo = reply.ErrorInfo };
+        }
+
         public FutureEntrustQueryResponse QueryFutureEntrustByEntrustNo(FutureQryEntrustRequest query)
         {
             return QueryFutureEntrust(null).FirstOrDefault(e => e.EntrustNo == query.EntrustNo) ?? new FutureEntrustQueryResponse();
         }
         #endregion
 
-        #region 此版本交易接口没有的调用
+        #region 此版本尚无实现
+        // No body in this version yet: the contract tables (the other version's bodies read CTP
+        // contract fields that SELLAFEN's contract models do not fit), the covered-stock calls
+        // (DataApi.CoveredContexts.cs lacks its fund-account predicates) and the enable-amount query
+        // (EnableAmountQueryContext has no body).
         public List<ContractCodeQueryResponse> QueryAllContractCode() { throw new NotSupportedException(); }
         public List<ContractCodeQueryResponse> QueryContractCode() { throw new NotSupportedException(); }
         public List<ContractTypeQueryResponse> QueryIndexType() { throw new NotSupportedException(); }
         public List<ContractCodeQueryResponse> QueryCommodityFuturesContract() { throw new NotSupportedException(); }
-        public FutureQryBalanceResponse QueryFutureBalance(string account) { throw new NotSupportedException(); }
-        public List<FutureHoldInfoQueryResponse> QueryFutureHold(string account) { throw new NotSupportedException(); }
-        public FutureEntrustResponse FutureEntrust(FutureEntrustRequest entrust) { throw new NotSupportedException(); }
-        public FutureWithdrawResponse FutureWithdrawEntrust(FutureWithdrawRequset withdraw) { throw new NotSupportedException(); }
-        public OptionAssetItem QueryOptionAsset(string account) { throw new NotSupportedException(); }
-        public List<OptionHoldItem> QueryOptionHolds(string account) { throw new NotSupportedException(); }
         public StockCoveredLockResponse StockCoveredLock(StockCoveredLockRequest cover) { throw new NotSupportedException(); }
         public StockCoveredAvalibleAmountQueryResponse StockCoveredAvalibleAmountQuery(StockCoveredAvalibleAmountQueryRequest query) { throw new NotSupportedException(); }
         public OptionEnableAmountResponse OptionEnableAmountQuery(OptionEnableAmountRequest query) { throw new NotSupportedException(); }
         #endregion
 
         #region 期权
+        public OptionAssetItem QueryOptionAsset(string account)
+        {
+            var response = new OptionAssetItem();
+            var reply = Wait(() => OptionUser.Api.QueryAsset(new OptionQryAssetRequest(OptionUser)));
+            if (!reply.HasError && reply.Response != null)
+            {
+                var asset = reply.Response;
+                response.TotalAsset = asset.TotalAsset;
+                response.FundAsset = asset.FundAsset;
+                response.EnableBalance = asset.EnableBalance;
+                response.EnableBailBalance = asset.EnableBailBalance;
+                response.UsedBailBalance = asset.UsedBailBalance;
+                response.IncomeBalance = asset.IncomeBalance;
+                response.RiskDegree = asset.RiskDegree;
+                response.RealRiskDegree = asset.RealRiskDegree;
+                response.RealUsedBail = asset.RealUsedBail;
+                response.FetchBalance = asset.FetchBalance;
+            }
+            return response;
+        }
+
+        public List<OptionHoldItem> QueryOptionHolds(string account)
+        {
+            var reply = Wait(() => OptionUser.Api.QueryPosition(new OptionQryPositionRequest(OptionUser)));
+            if (reply.HasError)
+            {
+                return new List<OptionHoldItem>();
+            }
+            return reply.Result.Select(h => new OptionHoldItem()
+            {
+                AccountID = OptionUser.FundAccount,
+                ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(h.ExchangeType),
+                HoldType = GetOptionHoldDirection(h.HoldType),
+                OptionCode = h.OptionCode,
+                StockCode = h.StockCode,
+                ContractCode = h.ContractCode,
+                OptionName = h.OptionName,
+                OptionType = GetOptionType(h.OptionType),
+                CurrentAmount = h.CurrentAmount,
+                HoldAmount = h.HoldAmount,
+                EnableAmount = h.EnableAmount,
+                CostPrice = h.CostPrice,
+                MarketValue = h.MarketValue,
+                CostBalance = h.CostBalance,
+                IncomeBalance = h.IncomeBalance,
+                RealHoldMargin = h.RealHoldMargin,
+                StaticHoldMargin = h.StaticHoldMargin
+            }).ToList();
+        }
+
         public List<OptionEntrustItem> QueryOptionEntrusts(string account)
         {
             var query = new OptionEntrustQueryContext { api = this, list = new List<OptionEntrustItem>(), are = new AutoResetEvent(false) };

@@ -137,6 +137,20 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
+        public void ADeliveryOrderQuerySendsAValueForEveryFieldItDeclares()
+        {
+            var api = Connect();
+            var request = new DeliveryOrderQryRequest(null) { FundAccount = "100001", QueryRequestNum = 50 };
+
+            var query = api.QueryDeliveryOrder(request);
+
+            Assert.True(query.Wait(10000), "the paged query did not end");
+            // A packet whose last row is short of its fields never reaches the stand-in: the reply would carry that error.
+            Assert.False(query.Result.HasError, query.Result.ErrorInfo);
+            Assert.Empty(query.Result.Result);
+        }
+
+        [Fact]
         public void AnAwaitedSchemeCancelComesBackWithoutRows()
         {
             var api = Connect();
