@@ -13,20 +13,9 @@ namespace Bribebex.PTrade.Shell
     public partial class FileExportService
     {
         private SecuUser _creditSecuUser;
-        private string _path = "";
         private bool _secuExport = false;
-        private DateTime _morning;
-        private DateTime _morningend;
-        private DateTime _afternoon;
-        private DateTime _afternoonend;
         private bool _isTradeInit = false;
-        private string _securuDate = "";
-        private string _entrustDate = "";
-        private string _endDate = "";
         private bool _creditExport = false;
-        private string _creditDate = "";
-        private string _endNotifyDate = "";
-        private string _endEntrustDate = "";
         private bool _stockIsExport = false;
         private bool _stockCIsExport = false;
         private bool _stockBonusIsExport = false;
@@ -38,74 +27,6 @@ namespace Bribebex.PTrade.Shell
         private bool _creditIsExport = false;
         private bool _swapPosiIsExport = false;
 
-        private async Task<Reply<SwapDealDetailQryResponse>> SwapTradeMenuItem_SwapDealDetailQryResponse(SwapUser swaUser)
-        {
-            // OptionType 1 and SearchState 0 match the filter used by the export queries, so these
-            // results line up with what gets exported.
-            SwapDealDetailQryRequest request = new SwapDealDetailQryRequest
-            {
-                AccountCode = swaUser.AccountCode,
-                OptionType = 1,
-                SearchState = 0
-            };
-            // ConfigureAwait(false) keeps the continuation off the UI thread, since the caller
-            // does not need the WPF context.
-            return await RequestAsync<Bribebex.TradeApi.SwapDealDetailQryResponse, SwapDealDetailQryRequest>(request, swaUser).ConfigureAwait(false);
-
-        }
-
-        private async Task<Reply<SwapOptiPrePayQryResponse>> SwapMenuItem_SwapOptiPrePayQryResponse(SwapUser swaUser)
-        {
-
-
-            SwapOptiPrePayQryRequest request = new SwapOptiPrePayQryRequest
-            {
-                AccountCode = swaUser.AccountCode,
-                OptionType = 1,
-                SearchState = 0
-            };
-            return await RequestAsync<Bribebex.TradeApi.SwapOptiPrePayQryResponse, SwapOptiPrePayQryRequest>(request, swaUser).ConfigureAwait(false);
-        }
-
-        private async Task<Reply<SwapOptiPrepayFlowQryResponse>> SwapMenuItem_SwapOptiPrepayFlowQryResponse(SwapUser swaUser)
-        {
-
-            SwapOptiPrepayFlowQryRequest request = new SwapOptiPrepayFlowQryRequest
-            {
-                AccountCode = swaUser.AccountCode,
-                OptionType = 1,
-                SearchState = 0
-            };
-            return await RequestAsync<Bribebex.TradeApi.SwapOptiPrepayFlowQryResponse, SwapOptiPrepayFlowQryRequest>(request, swaUser).ConfigureAwait(false);
-        }
-
-        private async Task<Reply<SwapOptiStruDetailQryResponse>> SwapMenuItem_SwapOptiStruDetailQryResponse(SwapUser swaUser)
-        {
-            SwapOptiStruDetailQryRequest request = new SwapOptiStruDetailQryRequest
-            {
-                AccountCode = swaUser.AccountCode,
-                OptionType = 1,
-                SearchState = 0
-            };
-            return await RequestAsync<Bribebex.TradeApi.SwapOptiStruDetailQryResponse, SwapOptiStruDetailQryRequest>(request, swaUser).ConfigureAwait(false);
-        }
-
-        /// <summary>
-        /// Exports only when the exchange's current init date matches the user's init date, i.e.
-        /// the user's data belongs to the current trading day.
-        /// </summary>
-        private bool IsOptionEntrustExport(OptionUser optionUser)
-        {
-            // Passing null asks the cached trade data for the exchange date entry with no request
-            // filter; an absent entry means no export.
-            ExchangeDateQryResponse response = optionUser.TradeDataDic.Get<ExchangeDateQryRequest, ExchangeDateQryResponse>(null) as ExchangeDateQryResponse;
-            if (response == null)
-            {
-                return false;
-            }
-            return response.InitDate == optionUser.InitDate;
-        }
-
         /// <summary>
         /// True only while the current time falls inside the morning or the afternoon window;
         /// exports are written only then.
@@ -116,9 +37,9 @@ namespace Bribebex.PTrade.Shell
             // Both windows are open intervals compared on time of day only, so a moment exactly at
             // a start or end time does not count; the date parts of the four fields are ignored.
             DateTime now = DateTime.Now;
-            if (now.TimeOfDay > _morning.TimeOfDay && now.TimeOfDay < _morningend.TimeOfDay)
+            if (now.TimeOfDay > _settingTime1.TimeOfDay && now.TimeOfDay < _settingTime2.TimeOfDay)
                 result = true;
-            if (now.TimeOfDay > _afternoon.TimeOfDay && now.TimeOfDay < _afternoonend.TimeOfDay)
+            if (now.TimeOfDay > _settingTime3.TimeOfDay && now.TimeOfDay < _settingTime4.TimeOfDay)
                 result = true;
             return result;
         }
@@ -211,14 +132,14 @@ namespace Bribebex.PTrade.Shell
                         // Read before the item is written: false means this item was the last one
                         // queued at that moment, so the file can be treated as the end of a batch.
                         bool isContinue = _messageQueue.Count > 0;
-                        fileproessStock(item, isContinue);
+                        ExportHoldPosiCsv(item, isContinue);
                         if (!isContinue)
                         {
                             int count = 0;
                             // Falls back to the base path when the entrust date is empty, and to
                             // the end date when the securities date is empty.
-                            count = GetFileOrDirCount(string.IsNullOrEmpty(_entrustDate) ? _path : _endNotifyDate,
-                                string.IsNullOrEmpty(_securuDate) ? _endDate : _securuDate);
+                            count = loadFileCount(string.IsNullOrEmpty(_text06) ? _text01 : _text06,
+                                string.IsNullOrEmpty(_text05) ? _text07 : _text05);
 
                             // After a batch ends, if the target directory holds more than ten
                             // entries the loop pauses about 30 ms before taking the next message,
@@ -229,7 +150,7 @@ namespace Bribebex.PTrade.Shell
                     }
                     else
                     {
-                        handleStockChange(item);
+                        ExportOrder(item);
                     }
                 }
                 catch (Exception ex)
@@ -253,19 +174,19 @@ namespace Bribebex.PTrade.Shell
                         // Same end-of-batch test as the stock loop, taken on the notify queue
                         // before the item is written.
                         bool isContinue = _notifyQueue.Count > 0;
-                        fileproessCredit(item, isContinue);
+                        Trade_NotifyProcess(item, isContinue);
                         if (!isContinue)
                         {
                             int count = 0;
-                            count = GetFileOrDirCount(string.IsNullOrEmpty(_endNotifyDate) ? _path : _endNotifyDate,
-                                string.IsNullOrEmpty(_creditDate) ? _endEntrustDate : _creditDate);
+                            count = loadFileCount(string.IsNullOrEmpty(_text09) ? _text01 : _text09,
+                                string.IsNullOrEmpty(_text08) ? _text10 : _text08);
                             if (count > 10)
                                 SpinWait.SpinUntil(() => false, 30);
                         }
                     }
                     else
                     {
-                        handleCreditChange(item);
+                        Biz_NotifyToClearUpDataReturned(item);
                     }
                 }
                 catch (Exception ex)
@@ -275,53 +196,5 @@ namespace Bribebex.PTrade.Shell
             }
         }
 
-        private async Task SwapGoOnSave()
-        {
-            bool flag = false;
-            // Rechecked before every query, because the awaited requests can run long enough for
-            // the export window to close in between.
-            flag = this.IsSave() && this.IsOptionEntrustExport(this._creditSecuUser as OptionUser);
-            if (flag)
-            {
-                // The delegate fills in the request before sending, with OptionType 1 and
-                // SearchState 0, the same values the swap query requests use.
-                List<Bribebex.TradeApi.OptionPrePayQryResponse> result = await base.RequestAsync<Bribebex.TradeApi.OptionPrePayQryResponse>(delegate (Bribebex.TradeApi.OptionPrePayQryRequest m)
-                {
-                    m.OptionType = 1;
-                    m.SearchState = 0;
-                    return true;
-                }, this._creditSecuUser, "OptionPrePayQryResponse").ConfigureAwait(false);
-                // The same setting is read again as the last argument below, so this standalone
-                // call only repeats that lookup.
-                ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0");
-                // Results are added to or replace the export for the current session under this
-                // title.
-                GoOnAddOrCover(result, this._creditSecuUser, "垫资委托查询(委外版", SearchScope.CurrentSession, ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0"));
-            }
-            flag = this.IsSave() && this.IsOptionEntrustExport(this._creditSecuUser as OptionUser);
-            if (flag)
-            {
-                List<Bribebex.TradeApi.OptionPrepayFlowQryResponse> result2 = await base.RequestAsync<Bribebex.TradeApi.OptionPrepayFlowQryResponse>(delegate (Bribebex.TradeApi.OptionPrepayFlowQryRequest m)
-                {
-                    m.OptionType = 1;
-                    m.SearchState = 0;
-                    return true;
-                }, this._creditSecuUser, "OptionPrepayFlowQryResponse").ConfigureAwait(false);
-                ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0");
-                GoOnAddOrCover(result2, this._creditSecuUser, "垫资流水查询(委外版", SearchScope.CurrentSession, ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0"));
-            }
-            flag = this.IsSave() && this.IsOptionEntrustExport(this._creditSecuUser as OptionUser);
-            if (flag)
-            {
-                List<Bribebex.TradeApi.OptionStruDetailQryResponse> result3 = await base.RequestAsync<Bribebex.TradeApi.OptionStruDetailQryResponse>(delegate (Bribebex.TradeApi.OptionStruDetailQryRequest m)
-                {
-                    m.OptionType = 1;
-                    m.SearchState = 0;
-                    return true;
-                }, this._creditSecuUser, "OptionStruDetailQryResponse").ConfigureAwait(false);
-                ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0");
-                GoOnAddOrCover(result3, this._creditSecuUser, "垫资不计提成交查询(委外版", SearchScope.CurrentSession, ConfigManager.Setting("AccountDic", this._secuExport ? "1" : "0"));
-            }
-        }
     }
 }

@@ -34,16 +34,16 @@ namespace Bribebex.PTrade.Shell
             string time = string.IsNullOrEmpty(InvBjRPf2f) ? F7DBw5iOmg : InvBjRPf2f;
             string exportFileName = $"{time}_{znQNBAsLy()}{Languages.Current.Client_Accoun_Position}";
             string tempFileName = "";
-            string absoulutePath = string.IsNullOrEmpty(mM6BFGEp6p) ? AL16NoSjOd : mM6BFGEp6p;
+            string absoulutePath = string.IsNullOrEmpty(mM6BFGEp6p) ? _text01 : mM6BFGEp6p;
             if ((!Directory.Exists(absoulutePath + @"exportCsv")))
             {
                 Directory.CreateDirectory(absoulutePath + @"exportCsv");
             }
-            string absolutePath = string.IsNullOrEmpty(mM6BFGEp6p) ? AL16NoSjOd : mM6BFGEp6p;
+            string absolutePath = string.IsNullOrEmpty(mM6BFGEp6p) ? _text01 : mM6BFGEp6p;
             // tempFileName is empty, so the working file is always the same path,
             // "exportCsv\.csv", for every position export.
             string FilePath = absolutePath + string.Format(@"exportCsv\{0}.csv", tempFileName);
-            var absoluPath = string.IsNullOrEmpty(mM6BFGEp6p) ? AL16NoSjOd : mM6BFGEp6p;
+            var absoluPath = string.IsNullOrEmpty(mM6BFGEp6p) ? _text01 : mM6BFGEp6p;
             string ExportPath = absoluPath + @"exportCsv\" + exportFileName;
             try
             {
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Shell
             y4SBXYCs7i = true;
             string time = string.IsNullOrEmpty(InvBjRPf2f) ? F7DBw5iOmg : InvBjRPf2f;
             string fileName = $"{time}_{znQNBAsLy()}{Languages.Current.Client_Accoun_Capital}";
-            string absolutePath = string.IsNullOrEmpty(mM6BFGEp6p) ? AL16NoSjOd : mM6BFGEp6p;
+            string absolutePath = string.IsNullOrEmpty(mM6BFGEp6p) ? _text01 : mM6BFGEp6p;
             // The capital file has no ".csv" suffix, and it assumes the exportCsv folder was
             // already created by the position export.
             string FilePath = absolutePath + @"exportCsv\" + fileName;

@@ -30,9 +30,9 @@ namespace Bribebex.PTrade.Shell
             // "全账户资金流水(<date>-<timestamp>).csv"; the opening parenthesis is added on line 33 and
             // the closing one here.
             string fileName = (string.IsNullOrEmpty(_filterStartDate) ? CurrentDateTime : _filterStartDate) + "-" + GetExportTimeStamp() + ")" + ".csv";
-            // Uses the filter export folder when one is set, otherwise ExportFilePath. The folder
+            // Uses the filter export folder when one is set, otherwise _text01. The folder
             // is joined to the file name with a backslash, so it should not already end with one.
-            string path = (string.IsNullOrEmpty(_filterExportFilePath) ? ExportFilePath : _filterExportFilePath) + @"\" + "全账户资金流水" + "(" + fileName;
+            string path = (string.IsNullOrEmpty(_filterExportFilePath) ? _text01 : _filterExportFilePath) + @"\" + "全账户资金流水" + "(" + fileName;
 
             try
             {

@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Shell
             // The name is the configured or default base plus the main user's InitDate. Base Q
             // with InitDate 1234 gives Q_1234.csv.
             string filePath = (string.IsNullOrEmpty(this.PurchaseQuotaFileName) ? this.DefaultPurchaseQuotaFileName : this.PurchaseQuotaFileName) + "_" + ((User)MainUser).InitDate + ".csv";
-            string fileFullPath = (string.IsNullOrEmpty(this.PurchaseQuotaDirectory) ? this.DefaultExportDirectory : this.PurchaseQuotaDirectory) + "\\" + filePath;
+            string fileFullPath = (string.IsNullOrEmpty(this.PurchaseQuotaDirectory) ? this._text01 : this.PurchaseQuotaDirectory) + "\\" + filePath;
             Exception exception = null;
             // The file is written even when every query failed, so it may hold only what
             // PurchaseQuotaRecords already had.
@@ -103,7 +103,7 @@ namespace Bribebex.PTrade.Shell
             // The file name holds the account, the asset property and today's date. For example,
             // base D, account 88, prop 7 gives D_88(7)_<yyyyMMdd>.csv.
             string filePath = string.Format("{0}_{1}({2})_{3}.csv", string.IsNullOrEmpty(this.DeliveryOrderFileName) ? this.DefaultDeliveryOrderFileName : this.DeliveryOrderFileName, user.FundAccount, user.AssetProp, directory);
-            string fileFullPath = (string.IsNullOrEmpty(this.DeliveryOrderDirectory) ? this.DefaultExportDirectory : this.DeliveryOrderDirectory) + "\\" + filePath;
+            string fileFullPath = (string.IsNullOrEmpty(this.DeliveryOrderDirectory) ? this._text01 : this.DeliveryOrderDirectory) + "\\" + filePath;
 
             try
             {

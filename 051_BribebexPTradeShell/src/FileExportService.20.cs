@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Shell
         private async Task FileExporting(User user, int today)
         {
             // 导出-历史资金
-            var fileName = string.Format(CacheService.FileNameHis, string.IsNullOrEmpty(FileNameSaveHis) ? _defaultPath : FileNameSaveHis, user.FundAccount, user.AssetProp, DateTime.Now.ToString("yyyyMMdd"));
+            var fileName = string.Format(CacheService.FileNameHis, string.IsNullOrEmpty(FileNameSaveHis) ? _text01 : FileNameSaveHis, user.FundAccount, user.AssetProp, DateTime.Now.ToString("yyyyMMdd"));
             var filePath = (string.IsNullOrEmpty(DirectoryPath) ? CacheService.FilePath : DirectoryPath) + CacheService.Slash + fileName;
             try
             {
@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Shell
         {
             // The file name uses the first trading day's InitDate rather than the current date.
             // This differs from the fund-flow export, which uses DateTime.Now.
-            var fileName = (string.IsNullOrEmpty(FileNameSaveToday) ? _defaultPath : FileNameSaveToday) + CacheService.SlashLine + LastModel.TradeData.ExchangeDateInfos[0].InitDate + ViewModel.String_Lotto_AC;
+            var fileName = (string.IsNullOrEmpty(FileNameSaveToday) ? _text01 : FileNameSaveToday) + CacheService.SlashLine + LastModel.TradeData.ExchangeDateInfos[0].InitDate + ViewModel.String_Lotto_AC;
             var filePath = (string.IsNullOrEmpty(DirectoryPath) ? CacheService.FilePath : DirectoryPath) + CacheService.Slash + fileName;
 
             try
@@ -145,7 +145,7 @@ namespace Bribebex.PTrade.Shell
             // Today is an integer in yyyyMMdd form, for example 20240105, so it can be compared
             // directly with OpenDate.
             var today = Convert.ToInt32(DateTime.Now.ToString("yyyyMMdd"));
-            var fileName = (string.IsNullOrEmpty(FileNameSaveMarginCompact) ? _defaultPath : FileNameSaveMarginCompact) + CacheService.SlashLine + LastModel.TradeData.ExchangeDateInfos[0].InitDate + ViewModel.String_MarginCompact;
+            var fileName = (string.IsNullOrEmpty(FileNameSaveMarginCompact) ? _text01 : FileNameSaveMarginCompact) + CacheService.SlashLine + LastModel.TradeData.ExchangeDateInfos[0].InitDate + ViewModel.String_MarginCompact;
             var filePath = (string.IsNullOrEmpty(DirectoryPath) ? CacheService.FilePath : DirectoryPath) + CacheService.Slash + fileName;
             try
             {

@@ -39,14 +39,14 @@ namespace Bribebex.PTrade.Shell
             string text3 = "期初合约流水";
             // The archive folder is created up front so the File.Copy below has a target
             // directory.
-            string text4 = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this.AL16NoSjOd : this.nXiB9Z7oxD) + "\\今日查询的期初合约";
+            string text4 = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD) + "\\今日查询的期初合约";
             if (!Directory.Exists(text4))
             {
                 Directory.CreateDirectory(text4);
             }
-            string text5 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this.AL16NoSjOd : this.nXiB9Z7oxD;
+            string text5 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
             string text6 = text5 + string.Format("\\{0}.csv", text3);
-            string text7 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this.AL16NoSjOd : this.nXiB9Z7oxD;
+            string text7 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
             string text8 = text7 + "\\今日查询的期初合约" + text2;
             try
             {
@@ -146,16 +146,16 @@ namespace Bribebex.PTrade.Shell
             }
             string text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
             string text3 = "融合约余额";
-            string text4 = (string.IsNullOrEmpty(this.yPpB1aq3aV) ? this.AL16NoSjOd : this.yPpB1aq3aV) + "\\今日查询的期初合约";
+            string text4 = (string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV) + "\\今日查询的期初合约";
             if (!Directory.Exists(text4))
             {
                 Directory.CreateDirectory(text4);
             }
             // The working file and archive folder use the second folder field when set, otherwise
             // the shared fallback folder.
-            string text5 = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this.AL16NoSjOd : this.yPpB1aq3aV;
+            string text5 = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV;
             string text6 = text5 + string.Format("\\{0}.csv", text3);
-            string text7 = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this.AL16NoSjOd : this.yPpB1aq3aV;
+            string text7 = string.IsNullOrEmpty(this.yPpB1aq3aV) ? this._text01 : this.yPpB1aq3aV;
             string text8 = text7 + "\\今日查询的期初合约" + text2;
             try
             {
@@ -242,14 +242,14 @@ namespace Bribebex.PTrade.Shell
 
                 var text2 = text + ((Bribebex.PBOXFAST.Infrastructure.User)this._secuUser).InitDate + ".csv";
                 string text3 = "昨融合约流水";
-                string text4 = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this.AL16NoSjOd : this.nXiB9Z7oxD) + "\\今日查询的融期初合约流水";
+                string text4 = (string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD) + "\\今日查询的融期初合约流水";
                 if (!Directory.Exists(text4))
                 {
                     Directory.CreateDirectory(text4);
                 }
-                string text5 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this.AL16NoSjOd : this.nXiB9Z7oxD;
+                string text5 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
                 string text6 = text5 + string.Format("\\{0}.csv", text3);
-                string text7 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this.AL16NoSjOd : this.nXiB9Z7oxD;
+                string text7 = string.IsNullOrEmpty(this.nXiB9Z7oxD) ? this._text01 : this.nXiB9Z7oxD;
                 string text8 = text7 + "\\今日查询的融期初合约流水" + text2;
                 try
                 {

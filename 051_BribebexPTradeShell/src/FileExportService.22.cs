@@ -27,19 +27,19 @@ namespace Bribebex.PTrade.Shell
             string fileName = (string.IsNullOrEmpty(mOfXthaPnt) ? sE9XADQ32R : mOfXthaPnt)
                 + Language.ProcessingTaskCompleted0076 + ((User)_secuUser).InitDate + Language.SoItAvoidsFrequentCompilations0073;
 
-            var exportDir = string.IsNullOrEmpty(WxOXjcZ050) ? AL16NoSjOd : WxOXjcZ050;
+            var exportDir = string.IsNullOrEmpty(WxOXjcZ050) ? _text01 : WxOXjcZ050;
             var targetPath = exportDir + Language.ExportPathSeparator + fileName;
 
             string tempName = Language.Page116taskId0075;
 
             //没有指定路径创建目录
-            string tempDir = (string.IsNullOrEmpty(WxOXjcZ050) ? AL16NoSjOd : WxOXjcZ050) + Language.ProcessingCompleted0074;
+            string tempDir = (string.IsNullOrEmpty(WxOXjcZ050) ? _text01 : WxOXjcZ050) + Language.ProcessingCompleted0074;
             if (!Directory.Exists(tempDir))
             {
                 Directory.CreateDirectory(tempDir);
             }
 
-            string basePath = string.IsNullOrEmpty(WxOXjcZ050) ? AL16NoSjOd : WxOXjcZ050;
+            string basePath = string.IsNullOrEmpty(WxOXjcZ050) ? _text01 : WxOXjcZ050;
             var tempPath = basePath + string.Format(Language.ExportTempFileFormat, tempName);
 
             try
@@ -118,15 +118,15 @@ namespace Bribebex.PTrade.Shell
             string tempName = Language.Page116dgvFailure0152;
 
             //没有指定路径创建目录
-            string tempDir = (string.IsNullOrEmpty(gr9XEAKsX7) ? AL16NoSjOd : gr9XEAKsX7) + Language.ProcessingCompleted0153;
+            string tempDir = (string.IsNullOrEmpty(gr9XEAKsX7) ? _text01 : gr9XEAKsX7) + Language.ProcessingCompleted0153;
             if (!Directory.Exists(tempDir))
             {
                 Directory.CreateDirectory(tempDir);
             }
 
-            string basePath = string.IsNullOrEmpty(gr9XEAKsX7) ? AL16NoSjOd : gr9XEAKsX7;
+            string basePath = string.IsNullOrEmpty(gr9XEAKsX7) ? _text01 : gr9XEAKsX7;
             var tempPath = basePath + string.Format(Language.ExportTempFileFormat, tempName);
-            var exportDir = string.IsNullOrEmpty(gr9XEAKsX7) ? AL16NoSjOd : gr9XEAKsX7;
+            var exportDir = string.IsNullOrEmpty(gr9XEAKsX7) ? _text01 : gr9XEAKsX7;
             var targetPath = exportDir + Language.ExportPathSeparator + fileName;
 
             try
@@ -182,15 +182,15 @@ namespace Bribebex.PTrade.Shell
             string tempName = Language.Page116dgvPerNum0175;
 
             //没有指定路径创建目录
-            string tempDir = (string.IsNullOrEmpty(NfFXynw53a) ? AL16NoSjOd : NfFXynw53a) + Language.ProcessingCompleted0176;
+            string tempDir = (string.IsNullOrEmpty(NfFXynw53a) ? _text01 : NfFXynw53a) + Language.ProcessingCompleted0176;
             if (!Directory.Exists(tempDir))
             {
                 Directory.CreateDirectory(tempDir);
             }
 
-            string basePath = string.IsNullOrEmpty(NfFXynw53a) ? AL16NoSjOd : NfFXynw53a;
+            string basePath = string.IsNullOrEmpty(NfFXynw53a) ? _text01 : NfFXynw53a;
             var tempPath = basePath + string.Format(Language.ExportTempFileFormat, tempName);
-            var exportDir = string.IsNullOrEmpty(NfFXynw53a) ? AL16NoSjOd : NfFXynw53a;
+            var exportDir = string.IsNullOrEmpty(NfFXynw53a) ? _text01 : NfFXynw53a;
             var targetPath = exportDir + Language.ExportPathSeparator + fileName;
 
             try
@@ -243,15 +243,15 @@ namespace Bribebex.PTrade.Shell
             string tempName = Language.Page116dgvTabTitle0198;
 
             //没有指定路径创建目录
-            string tempDir = (string.IsNullOrEmpty(otLX7Iq8Qw) ? AL16NoSjOd : otLX7Iq8Qw) + Language.ProcessingCompleted0199;
+            string tempDir = (string.IsNullOrEmpty(otLX7Iq8Qw) ? _text01 : otLX7Iq8Qw) + Language.ProcessingCompleted0199;
             if (!Directory.Exists(tempDir))
             {
                 Directory.CreateDirectory(tempDir);
             }
 
-            string basePath = string.IsNullOrEmpty(otLX7Iq8Qw) ? AL16NoSjOd : otLX7Iq8Qw;
+            string basePath = string.IsNullOrEmpty(otLX7Iq8Qw) ? _text01 : otLX7Iq8Qw;
             var tempPath = basePath + string.Format(Language.ExportTempFileFormat, tempName);
-            var exportDir = string.IsNullOrEmpty(otLX7Iq8Qw) ? AL16NoSjOd : otLX7Iq8Qw;
+            var exportDir = string.IsNullOrEmpty(otLX7Iq8Qw) ? _text01 : otLX7Iq8Qw;
             var targetPath = exportDir + Language.ExportPathSeparator + fileName;
 
             try

@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Shell {
             string fileName = (string.IsNullOrEmpty(this.prepayFlowFileName) ? defaultPrepayFlowFileName : this.prepayFlowFileName) + "/" + GetTodayInt() + ".csv";
             string tempName = "PrepayFlow.csv";
             //路径
-            string path_dir = (string.IsNullOrEmpty(this.prepayFlowExportDirectory) ? defaultExportDirectory : this.prepayFlowExportDirectory) + "\\data";
+            string path_dir = (string.IsNullOrEmpty(this.prepayFlowExportDirectory) ? _text01 : this.prepayFlowExportDirectory) + "\\data";
 
             //不存在文件夹就创建一个
             if(!Directory.Exists(path_dir)) {
@@ -24,9 +24,9 @@ namespace Bribebex.PTrade.Shell {
                 Directory.CreateDirectory(path_dir);
             }
             //先在临时文件夹生成
-            string tempBy = string.IsNullOrEmpty(this.prepayFlowExportDirectory) ? defaultExportDirectory : this.prepayFlowExportDirectory;
+            string tempBy = string.IsNullOrEmpty(this.prepayFlowExportDirectory) ? _text01 : this.prepayFlowExportDirectory;
             string fileNameA = tempBy + string.Format("/tt_temp.A{0}", tempName);
-            string tempMI = string.IsNullOrEmpty(this.prepayFlowExportDirectory) ? defaultExportDirectory : this.prepayFlowExportDirectory;
+            string tempMI = string.IsNullOrEmpty(this.prepayFlowExportDirectory) ? _text01 : this.prepayFlowExportDirectory;
             string tempZV = tempMI + "/" + fileName;
 
             try {
@@ -64,16 +64,16 @@ namespace Bribebex.PTrade.Shell {
             string fileName = (string.IsNullOrEmpty(this.struDetailFileName) ? defaultStruDetailFileName : this.struDetailFileName) + "/" + GetTodayInt() + ".csv";
             string tempName = "StruDetail.csv";
             //路径
-            string path_dir = (string.IsNullOrEmpty(this.struDetailExportDirectory) ? defaultExportDirectory : this.struDetailExportDirectory) + "\\data";
+            string path_dir = (string.IsNullOrEmpty(this.struDetailExportDirectory) ? _text01 : this.struDetailExportDirectory) + "\\data";
 
             //不存在文件夹就创建一个
             if(!Directory.Exists(path_dir)) {
                 Directory.CreateDirectory(path_dir);
             }
             //先在临时文件夹生成
-            string tempBy = string.IsNullOrEmpty(this.struDetailExportDirectory) ? defaultExportDirectory : this.struDetailExportDirectory;
+            string tempBy = string.IsNullOrEmpty(this.struDetailExportDirectory) ? _text01 : this.struDetailExportDirectory;
             string fileNameA = tempBy + string.Format("/tt_temp.A{0}", tempName);
-            string tempMI = string.IsNullOrEmpty(this.struDetailExportDirectory) ? defaultExportDirectory : this.struDetailExportDirectory;
+            string tempMI = string.IsNullOrEmpty(this.struDetailExportDirectory) ? _text01 : this.struDetailExportDirectory;
             string tempZV = tempMI + "/" + fileName;
 
             try {
@@ -109,11 +109,11 @@ namespace Bribebex.PTrade.Shell {
 
             string tempName = "Deal.csv";
             bool hasData = false;
-            string path_dir = (string.IsNullOrEmpty(this.dealExportDirectory) ? defaultExportDirectory : this.dealExportDirectory) + "\\data";
+            string path_dir = (string.IsNullOrEmpty(this.dealExportDirectory) ? _text01 : this.dealExportDirectory) + "\\data";
             if(!Directory.Exists(path_dir)) {
                 Directory.CreateDirectory(path_dir);
             }
-            string tempVo = string.IsNullOrEmpty(this.dealExportDirectory) ? defaultExportDirectory : this.dealExportDirectory;
+            string tempVo = string.IsNullOrEmpty(this.dealExportDirectory) ? _text01 : this.dealExportDirectory;
             string fileNameA = tempVo + string.Format("/tt_temp.A{0}", tempName);
             try {
                 // FileMode.Create truncates the temp file left by the previous run; the temp name
@@ -148,7 +148,7 @@ namespace Bribebex.PTrade.Shell {
                 // The day is taken when the copy is made, as an eight-digit year-month-day number,
                 // so each day gets its own file and reruns on the same day overwrite it.
                 string fileName = (string.IsNullOrEmpty(this.dealFileName) ? defaultDealFileName : this.dealFileName) + "/" + int.Parse(DateTime.Now.ToString("yyyyMMdd")) + ".csv";
-                string tempZV = (string.IsNullOrEmpty(this.dealExportDirectory) ? defaultExportDirectory : this.dealExportDirectory) + "/" + fileName;
+                string tempZV = (string.IsNullOrEmpty(this.dealExportDirectory) ? _text01 : this.dealExportDirectory) + "/" + fileName;
                 // Only a non-empty result replaces the day's file, so an empty or failed query
                 // leaves an earlier export of the same day in place.
                 if(hasData) { File.Copy(fileNameA, tempZV, true); }

@@ -17,16 +17,16 @@ namespace Bribebex.PTrade.Shell
 		/// </summary>
 		private async void ExportSwapCodeCsv()
 		{
-			string date = GetSwapInitDate();
-			string fileName = (string.IsNullOrEmpty(_swapCodeFileName) ? _defaultSwapCodeFileName : _swapCodeFileName) + $"{date}.csv";
-			string exportPath = _swapCodeExportPath;
-			string text = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\";
+			string date = CreateFilePath().ToString();
+			string fileName = (string.IsNullOrEmpty(_text86) ? _text88 : _text86) + $"{date}.csv";
+			string exportPath = _text87;
+			string text = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\";
 			if (!Directory.Exists(text))
 			{
 				Directory.CreateDirectory(text);
 			}
-			string initialFileName = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\t_SwapCode.csv";
-			string path = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\" + fileName;
+			string initialFileName = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\t_SwapCode.csv";
+			string path = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\" + fileName;
 			try
 			{
 				FileStream fs = null;
@@ -67,7 +67,7 @@ namespace Bribebex.PTrade.Shell
 								{
 									// This changes the cached item itself as well as the exported
 									// value.
-									item.SecurityCode = FormatSecurityCode(item.SecurityCode, item.ExchangeType);
+									item.SecurityCode = GetPositionStockCode(item.SecurityCode, item.ExchangeType);
 									item.SwapNodeType = _swapUser.SwapNodeType.ToString();
 									csv.WriteRecord(item);
 									csv.NextRecord();
@@ -138,18 +138,18 @@ namespace Bribebex.PTrade.Shell
 							e.FinRatio,
 							e.SloRatio
 							};
-							_marginTargetStockTable.Rows.Add(array);
+							_table07.Rows.Add(array);
 						});
 					}
 				}
 			}
 			// The date in the file name always comes from _creUser, whichever accounts supplied
 			// the rows.
-			var text = $"{(string.IsNullOrEmpty(_marginTargetStockFileName) ? _defaultMarginTargetStockFileName : _marginTargetStockFileName)}目标证券{_creUser.InitDate}.csv";
-			var text4 = string.Concat((!string.IsNullOrEmpty(_marginTargetStockExportPath)) ? _marginTargetStockExportPath : _defaultExportPath, "\\", text);
+			var text = $"{(string.IsNullOrEmpty(_text32) ? _text34 : _text32)}目标证券{_creUser.InitDate}.csv";
+			var text4 = string.Concat((!string.IsNullOrEmpty(_text33)) ? _text33 : _text01, "\\", text);
 			// Failures here come back through ex instead of being thrown. They are logged, and the
 			// method goes on.
-			FileHelper.ExportCSVFile(_marginTargetStockTable, text4, out var ex, true, true);
+			FileHelper.ExportCSVFile(_table07, text4, out var ex, true, true);
 			if (ex != null)
 			{
 				LogHelper.LogException(ex, "ExportCSVFile");
@@ -165,7 +165,7 @@ namespace Bribebex.PTrade.Shell
 			{
 				foreach (CreUser user in MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(u => (CreUser)u))
 				{
-					// The column order must match the columns of _marginClientRateTable: fund
+					// The column order must match the columns of _table06: fund
 					// account, financing rate, then short-selling rate.
 					Reply<MarginClientRateResponse> reply = await QueryMarginClientRateAsync(user);
 					if (reply.HasError)
@@ -182,14 +182,14 @@ namespace Bribebex.PTrade.Shell
 							e.FinYearRate,
 							e.SolYearRate
 							};
-							_marginClientRateTable.Rows.Add(array);
+							_table06.Rows.Add(array);
 						});
 					}
 				}
 			}
-			var text = $"{(string.IsNullOrEmpty(_marginClientRateFileName) ? _defaultMarginClientRateFileName : _marginClientRateFileName)}标的证券{_creUser.InitDate}.csv";
-			var text4 = string.Concat((!string.IsNullOrEmpty(_marginClientRateExportPath)) ? _marginClientRateExportPath : _defaultExportPath, "\\", text);
-			FileHelper.ExportCSVFile(_marginClientRateTable, text4, out var ex, true, true);
+			var text = $"{(string.IsNullOrEmpty(_text29) ? _text31 : _text29)}标的证券{_creUser.InitDate}.csv";
+			var text4 = string.Concat((!string.IsNullOrEmpty(_text30)) ? _text30 : _text01, "\\", text);
+			FileHelper.ExportCSVFile(_table06, text4, out var ex, true, true);
 			if (ex != null)
 			{
 				LogHelper.LogException(ex, "ExportCSVFile");
@@ -201,23 +201,23 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private async void ExportSwapContractRelaCsv()
         {
-            string date = GetSwapInitDate();
+            string date = CreateFilePath().ToString();
             // The name has a backslash between the date and the node type. For example, date
             // 20240105 and node type A give the file "<name>20240105\A.csv" inside a folder named
             // by the date.
-            string fileName = (string.IsNullOrEmpty(_swapContractFileName)
-                ? _defaultSwapContractFileName
-                : _swapContractFileName) + $"{date}\\{_swapUser.SwapNodeType.ToString()}.csv";
-            string exportPath = _swapContractExportPath;
-            string text = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\";
+            string fileName = (string.IsNullOrEmpty(_text89)
+                ? _text91
+                : _text89) + $"{date}\\{_swapUser.SwapNodeType.ToString()}.csv";
+            string exportPath = _text90;
+            string text = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\";
 			if (!Directory.Exists(text))
 			{
 				Directory.CreateDirectory(text);
 			}
             // The scratch file is named after the node type, so users with different node types do
             // not share one scratch file.
-            string initialFileName = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + $"\\t_{_swapUser.SwapNodeType.ToString()}.csv";
-            string path = (string.IsNullOrEmpty(exportPath) ? _defaultExportPath : exportPath) + "\\" + fileName;
+            string initialFileName = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + $"\\t_{_swapUser.SwapNodeType.ToString()}.csv";
+            string path = (string.IsNullOrEmpty(exportPath) ? _text01 : exportPath) + "\\" + fileName;
             try
             {
                 FileStream fs = null;
@@ -298,9 +298,9 @@ namespace Bribebex.PTrade.Shell
                     foreach (CreUser user in list)
                     {
 						// The row layout below must follow the column order of
-						// _marginEnSloSecuTable: account, exchange, code, name, status, ratio,
+						// _table08: account, exchange, code, name, status, ratio,
 						// enable amount, cash group property.
-						var request = new MarginEnSloSecuQryRequest((IUser)user);
+						var request = new MarginEnSloSecuRequest((IUser)user);
 						var result = await user.Api.QueryMarginEnSloSecu(request);
                         if (result.HasError)
                         {
@@ -320,22 +320,22 @@ namespace Bribebex.PTrade.Shell
 							e.EnableAmount,
 							e.CashgroupProp
 							};
-							_marginEnSloSecuTable.Rows.Add(array);
+							_table08.Rows.Add(array);
                         });
                     }
                 }
-                string date = _creUser.InitDate;
-                string text = ((string.IsNullOrEmpty(_marginEnSloSecuExportPath)
-                    ? _defaultMarginEnSloSecuExportPath
-                    : _marginEnSloSecuExportPath) + "\\");
+                string date = _creUser.InitDate.ToString();
+                string text = ((string.IsNullOrEmpty(_text35)
+                    ? _text37
+                    : _text35) + "\\");
 				if (!Directory.Exists(text))
 				{
 					Directory.CreateDirectory(text);
 				}
-                // This file uses its own default folder, not _defaultExportPath, and it has no
+                // This file uses its own default folder, not _text01, and it has no
                 // configurable name prefix.
-                string path = (string.IsNullOrEmpty(_marginEnSloSecuExportPath) ? _defaultMarginEnSloSecuExportPath : _marginEnSloSecuExportPath) + "\\" + date + "可融券.csv";
-				FileHelper.ExportCSVFile(_marginEnSloSecuTable, path, out var ex);
+                string path = (string.IsNullOrEmpty(_text35) ? _text37 : _text35) + "\\" + date + "可融券.csv";
+				FileHelper.ExportCSVFile(_table08, path, out var ex);
 				if (ex != null)
 				{
 					LogHelper.LogException(ex, "ExportMarginEnSloSecu");

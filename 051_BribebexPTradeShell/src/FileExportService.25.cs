@@ -62,10 +62,10 @@ namespace Bribebex.PTrade.Shell
                 }
             }
             // A non-empty dated folder takes precedence over the fixed one. For example, with an
-            // empty dated value, a fixed folder "secu" and ExportFilePath "D:/out", the file is
+            // empty dated value, a fixed folder "secu" and _text01 "D:/out", the file is
             // "D:/out/secu/" + InitDate + ".csv".
-            string exportSecuContractStateFileName = (string.IsNullOrEmpty(this.InitSecuContractStateExportFilePathDate) ? this.InitSecuContractStateExportFilePath : this.InitSecuContractStateExportFilePathDate) + "/" + this._qsUser.InitDate + ".csv";
-            string exportSecuContractStateFilePathName = (string.IsNullOrEmpty(this.ExportSecuContractStateFilePathDate) ? this.ExportFilePath : this.ExportSecuContractStateFilePathDate) + "/" + exportSecuContractStateFileName;
+            string exportSecuContractStateFileName = (string.IsNullOrEmpty(this.InitSecuContractStateExportFilePathDate) ? this.InitSecuContractStateExportFilePath : this.InitSecuContractStateExportFilePathDate) + "/" + this._creUser.InitDate + ".csv";
+            string exportSecuContractStateFilePathName = (string.IsNullOrEmpty(this.ExportSecuContractStateFilePathDate) ? this._text01 : this.ExportSecuContractStateFilePathDate) + "/" + exportSecuContractStateFileName;
             Exception ex = null;
             // This runs even when there are no credit accounts, so the table is written with
             // whatever rows it already holds.
@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Shell
                         reply.Result.ToList().ForEach(e =>
                         {
                             // This array is positional and must follow the column order of
-                            // dtCreditAssetMQ. Two columns are chosen per record. Market value
+                            // _table04. Two columns are chosen per record. Market value
                             // uses UnderlyMarketValue when MarketValueFlag is -1 and MarketValue
                             // otherwise. The buying balance uses EnableBalance when
                             // AssureEnbuyBalance is 0.
@@ -138,28 +138,28 @@ namespace Bribebex.PTrade.Shell
                                                                                 e.SloCompactInterest,
                                                                                 e.AccountCode
                             };
-                            this.dtCreditAssetMQ.Rows.Add(row);
+                            this._table04.Rows.Add(row);
                         });
                     }
                 }
             }
-            string exportFundPosFileName = (string.IsNullOrEmpty(this.InitCreditAssetExportFilePathDate) ? this.InitCreditAssetExportFilePath : this.InitCreditAssetExportFilePathDate) + "/" + this._qsUser.InitDate + ".csv";
-            string exportFundPosFilePathName = (string.IsNullOrEmpty(this.ExportCreditAssetFilePathDate) ? this.ExportFilePath : this.ExportCreditAssetFilePathDate) + "/" + exportFundPosFileName;
+            string exportFundPosFileName = (string.IsNullOrEmpty(this._text23) ? this._text25 : this._text23) + "/" + this._creUser.InitDate + ".csv";
+            string exportFundPosFilePathName = (string.IsNullOrEmpty(this._text24) ? this._text01 : this._text24) + "/" + exportFundPosFileName;
             Exception ex = null;
-            FileHelper.ExportCSVFile(this.dtCreditAssetMQ, exportFundPosFilePathName, out ex, true, true);
+            FileHelper.ExportCSVFile(this._table04, exportFundPosFilePathName, out ex, true, true);
             if (ex != null)
             {
                 LogHelper.LogException(ex, "CTP导出负债信息出现异常");
             }
             // The flag is cleared only after the write attempt, whether or not that attempt raised
             // an exception.
-            this.ExportCreditAsset = false;
+            this._flag18 = false;
         }
 
         private async void ExportMarglorneVex()
         {
-            string exportMarglorneVexPositionFileName = (string.IsNullOrEmpty(this.InitMarglorneVexPositionExportFilePathDate) ? this.InitMarglorneVexPositionExportFilePath : this.InitMarglorneVexPositionExportFilePathDate) + "/" + this._qsUser.InitDate + ".csv";
-            string exportMarglorneVexPositionFilePathName = (string.IsNullOrEmpty(this.ExportMarglorneVexPositionFilePathDate) ? this.ExportFilePath : this.ExportMarglorneVexPositionFilePathDate) + "/" + exportMarglorneVexPositionFileName;
+            string exportMarglorneVexPositionFileName = (string.IsNullOrEmpty(this.InitMarglorneVexPositionExportFilePathDate) ? this.InitMarglorneVexPositionExportFilePath : this.InitMarglorneVexPositionExportFilePathDate) + "/" + this._creUser.InitDate + ".csv";
+            string exportMarglorneVexPositionFilePathName = (string.IsNullOrEmpty(this.ExportMarglorneVexPositionFilePathDate) ? this._text01 : this.ExportMarglorneVexPositionFilePathDate) + "/" + exportMarglorneVexPositionFileName;
             try
             {
                 // FileMode.Create truncates any existing file for the same date, so each run
@@ -224,8 +224,8 @@ namespace Bribebex.PTrade.Shell
         {
             // The path is built the same way as for the other exports: a dated folder wins over
             // the fixed one, and the file is named by InitDate.
-            string exportNLCommissionRateFileName = (string.IsNullOrEmpty(this.InitNLCommissionRateExportFilePathDate) ? this.InitNLCommissionRateExportFilePath : this.InitNLCommissionRateExportFilePathDate) + "/" + this._qsUser.InitDate + ".csv";
-            string exportNLCommissionRateFilePathName = (string.IsNullOrEmpty(this.ExportNLCommissionRateFilePathDate) ? this.ExportFilePath : this.ExportNLCommissionRateFilePathDate) + "/" + exportNLCommissionRateFileName;
+            string exportNLCommissionRateFileName = (string.IsNullOrEmpty(this.InitNLCommissionRateExportFilePathDate) ? this.InitNLCommissionRateExportFilePath : this.InitNLCommissionRateExportFilePathDate) + "/" + this._creUser.InitDate + ".csv";
+            string exportNLCommissionRateFilePathName = (string.IsNullOrEmpty(this.ExportNLCommissionRateFilePathDate) ? this._text01 : this.ExportNLCommissionRateFilePathDate) + "/" + exportNLCommissionRateFileName;
 
             try
             {
@@ -278,8 +278,8 @@ namespace Bribebex.PTrade.Shell
         {
             try
             {
-                string exportNLMarginRateFileName = (string.IsNullOrEmpty(this.InitNLMarginRateExportFilePathDate) ? this.InitNLMarginRateExportFilePath : this.InitNLMarginRateExportFilePathDate) + "/" + this._qsUser.InitDate + ".csv";
-                string exportNLMarginRateFilePathName = (string.IsNullOrEmpty(this.ExportNLMarginRateFilePathDate) ? this.ExportFilePath : this.ExportNLMarginRateFilePathDate) + "/" + exportNLMarginRateFileName;
+                string exportNLMarginRateFileName = (string.IsNullOrEmpty(this.InitNLMarginRateExportFilePathDate) ? this.InitNLMarginRateExportFilePath : this.InitNLMarginRateExportFilePathDate) + "/" + this._creUser.InitDate + ".csv";
+                string exportNLMarginRateFilePathName = (string.IsNullOrEmpty(this.ExportNLMarginRateFilePathDate) ? this._text01 : this.ExportNLMarginRateFilePathDate) + "/" + exportNLMarginRateFileName;
 
                 try
                 {

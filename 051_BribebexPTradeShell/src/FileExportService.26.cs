@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Shell
             // InitDate; the folder is concatenated directly, so it must already end with a
             // separator.
             var filename = (string.IsNullOrEmpty(this.MhQYcUCPtC) ? this.BxDYDHFlQ2 : this.MhQYcUCPtC) + "" + this._secuUser.InitDate + "";
-            var folder = string.IsNullOrEmpty(this.XIwYCe2U5j) ? this.AL16NoSjOd : this.XIwYCe2U5j;
+            var folder = string.IsNullOrEmpty(this.XIwYCe2U5j) ? this._text01 : this.XIwYCe2U5j;
             var path = folder + "" + filename;
 
             try

@@ -16,7 +16,7 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private async Task CheckEntrustInfo()
         {
-			if (this._entrustMessageQueue != null)
+			if (this._messageQueue2 != null)
 			{
 				// Task.Run moves the blocking consumption onto a pool thread so the awaiting
 				// caller's thread is not held while waiting for messages.
@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Shell
 					// GetConsumingEnumerable removes each item as it is taken and blocks while the
 					// queue is empty, so MoveNext returns false only after CompleteAdding and a
 					// drained queue.
-					using (IEnumerator<MessageBase> enumerator = this._entrustMessageQueue.GetConsumingEnumerable().GetEnumerator())
+					using (IEnumerator<MessageBase> enumerator = this._messageQueue2.GetConsumingEnumerable().GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Shell
 												// the export list, with the server's exchange,
 												// price, amount and property replacing the queued
 												// values.
-												this._exportMessages.Add(secuMessage);
+												this._messageQueue.Add(secuMessage);
 												LogHelper.LogInfo(string.Format("账户[{0}]的委托编号:[{1}]的委托信息查询完成", secuMessage.FundAccount, secuMessage.EntrustInfo.EntrustNo), "交易信息导出");
 											}
 										}
@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Shell
 													marginMessage.EntrustInfo.EntrustPrice = marginResponse.EntrustPrice;
 													marginMessage.EntrustInfo.EntrustAmount = marginResponse.EntrustAmount;
 													marginMessage.EntrustInfo.EntrustProp = marginResponse.EntrustProp;
-													this._exportMessages.Add(marginMessage);
+													this._messageQueue.Add(marginMessage);
 													LogHelper.LogInfo(string.Format("账户[{0}]的委托编号:[{1}]的委托信息查询完成", marginMessage.FundAccount, marginMessage.EntrustInfo.EntrustNo), "交易信息导出");
 												}
 											}
@@ -145,7 +145,7 @@ namespace Bribebex.PTrade.Shell
 				SwapOptiPrePayQryRequest request = new SwapOptiPrePayQryRequest(swaUser)
 				{
 					ContractId = item.ContractId,
-					ValueDate = this._currentUser.InitDate
+					ValueDate = this._swapUser.InitDate
 				};
 				Reply<SwapOptiPrePayQryResponse> reply2 = await swaUser.Api.SwapOptiPrePayQry(request);
 				// A failed contract is skipped silently, so the merged reply has no error flag and
@@ -171,7 +171,7 @@ namespace Bribebex.PTrade.Shell
 				SwapDealDetailQryRequest request = new SwapDealDetailQryRequest(swaUser)
 				{
 					ContractId = item.ContractId,
-					ValueDate = this._currentUser.InitDate
+					ValueDate = this._swapUser.InitDate
 				};
 				Reply<SwapDealDetailQryResponse> reply2 = await swaUser.Api.SwapDealDetailQry(request);
 				if (!reply2.HasError)
@@ -193,7 +193,7 @@ namespace Bribebex.PTrade.Shell
 				SwapOptiPrepayFlowQryRequest request = new SwapOptiPrepayFlowQryRequest(swaUser)
 				{
 					ContractId = item.ContractId,
-					ValueDate = this._currentUser.InitDate
+					ValueDate = this._swapUser.InitDate
 				};
 				Reply<SwapOptiPrepayFlowQryResponse> reply2 = await swaUser.Api.SwapOptiPrepayFlowQry(request);
 				if (!reply2.HasError)
@@ -215,7 +215,7 @@ namespace Bribebex.PTrade.Shell
 				SwapOptiStruDetailQryRequest request = new SwapOptiStruDetailQryRequest(swaUser)
 				{
 					ContractId = item.ContractId,
-					ValueDate = this._currentUser.InitDate
+					ValueDate = this._swapUser.InitDate
 				};
 				Reply<SwapOptiStruDetailQryResponse> reply2 = await swaUser.Api.SwapOptiStruDetailQry(request);
 				if (!reply2.HasError)

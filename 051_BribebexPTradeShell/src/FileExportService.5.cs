@@ -336,7 +336,7 @@ namespace Bribebex.PTrade.Shell
                             if (!_flag18)
                             {
                                 _flag18 = true;
-                                MultiFile_Scj2();
+                                ExportCreditAssetInfoFile();
                                 _count14 = 0;
                             }
                         }
@@ -363,7 +363,7 @@ namespace Bribebex.PTrade.Shell
                             if (DateTime.Now.TimeOfDay > _time04.TimeOfDay)
                             {
                                 _flag22 = true;
-                                MultiFile_Zjj();
+                                ExportMarginClientRateCsv();
                             }
                         }
                     }
@@ -375,7 +375,7 @@ namespace Bribebex.PTrade.Shell
                             if (DateTime.Now.TimeOfDay > _time05.TimeOfDay)
                             {
                                 _flag24 = true;
-                                MultiFile_ZrbZjj();
+                                ExportMarginTargetStockCsv();
                             }
                         }
                     }
@@ -387,7 +387,7 @@ namespace Bribebex.PTrade.Shell
                             if (DateTime.Now.TimeOfDay > _time06.TimeOfDay)
                             {
                                 _flag26 = true;
-                                MultiFile_ZrbZjj2();
+                                ExportMarginEnSloSecuCsv(null);
                             }
                         }
                     }
@@ -557,7 +557,7 @@ namespace Bribebex.PTrade.Shell
                             if (DateTime.Now.TimeOfDay >= _time13.TimeOfDay)
                             {
                                 _flag60 = true;
-                                CreateFile_HatHd();
+                                ExportSwapCodeCsv();
                             }
                         }
                     }
@@ -569,7 +569,7 @@ namespace Bribebex.PTrade.Shell
                             if (DateTime.Now.TimeOfDay >= _time14.TimeOfDay)
                             {
                                 _flag62 = true;
-                                CreateFile_HadHd();
+                                ExportSwapContractRelaCsv();
                             }
                         }
                     }

@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Shell
         private void InitExportDailyStk()
         {
             // When this flag is set no daily file is opened at all.
-            if (yZl6fSBYRu)
+            if (_secuExport)
             {
                 return;
             }
@@ -113,7 +113,7 @@ namespace Bribebex.PTrade.Shell
         }
         private void InitExportHoldPosi()
         {
-            if (yZl6fSBYRu)
+            if (_secuExport)
             {
                 return;
             }
@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Shell
         /// <param name="messageBase"></param>
         private void ExportOrder(MessageBase messageBase)
         {
-            GetValue(messageBase);
+            Biz_NotifyMesageReturned(messageBase);
             if (_table01.Rows.Count == 0)
             {
                 return;
@@ -209,7 +209,7 @@ namespace Bribebex.PTrade.Shell
                 // Clear below.
                 string box = _table01.Rows[0][i].ToString();
                 //不去掉换行的话 会乱列
-                box = box.Replace(System.Environment.NewLine, StringComm.Empty);
+                box = box.Replace(System.Environment.NewLine, string.Empty);
                 //若存在特殊符号 按约定处理 让文本识别时，自动处理 包括 ",\r\n
                 if (box.Contains(',') || box.Contains('\"') || box.Contains('\r') || box.Contains('\n'))
                 {
@@ -236,7 +236,7 @@ namespace Bribebex.PTrade.Shell
         /// <param name="messageBase"></param>
         private void ExportHoldPosiCsv(MessageBase messageBase, bool isPara)
         {
-            GetValue(messageBase);
+            Biz_NotifyMesageReturned(messageBase);
 
             // GetValue still runs when isPara is set, but nothing is written and the table is left
             // as filled.
@@ -252,7 +252,7 @@ namespace Bribebex.PTrade.Shell
             var dir = string.IsNullOrEmpty(_text05) ? _text07 : _text05;
             // Time to the second plus an ever-increasing counter keeps names distinct, so
             // FileMode.Create never overwrites an earlier snapshot within the same run.
-            var fileName2 = $@"{dir}_{_secuUser.InitDate}_{DateTime.Now:HHmmss}_{ggL69F8hWe++}{ApplicationHelper.HoldPosiFileExtension}";
+            var fileName2 = $@"{dir}_{_secuUser.InitDate}_{DateTime.Now:HHmmss}_{_count01++}{ApplicationHelper.HoldPosiFileExtension}";
             var filePathAll2 = string.IsNullOrEmpty(_text06) ? _text01 : _text06;
             var filePath2 = $@"{filePathAll2}\{fileName2}";
 

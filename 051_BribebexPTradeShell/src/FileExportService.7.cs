@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Shell
         {
             #region 成交推送
             // Each message type below gets its own filter and builds one positional row. Every row
-            // array must follow the column order of _exportDt, because DataRowCollection.Add maps
+            // array must follow the column order of _table01, because DataRowCollection.Add maps
             // values by index and not by name.
             if (newItem is SecuEntrustUpdateMessage)
             {
@@ -65,12 +65,12 @@ namespace Bribebex.PTrade.Shell
                     return;
                 }
                 // ExportChecked lets a message that already went through the price check skip it.
-                // A message that fails is logged, queued in _syncUpdateDoneOrderRequese and not
+                // A message that fails is logged, queued in _messageQueue2 and not
                 // exported in this call.
                 if (!q.ExportChecked && !CheckPriceAndAmount(entrust.EntrustProp, entrust.ExchangeType, entrust.EntrustPrice, entrust.EntrustAmount))
                 {
                     LogHelper.LogInfo($"委托价格数值不合法 1,账户：{entrust.FundAccount}，合同序号:{entrust.EntrustNo}，委托方式:{entrust.EntrustProp}，交易市场:{entrust.ExchangeType}，委托价格:{entrust.EntrustPrice}，委托数量:{entrust.EntrustAmount}", "FileExportService");
-                    this._syncUpdateDoneOrderRequese.Add(newItem);
+                    this._messageQueue2.Add(newItem);
                     return;
                 }
                 else
@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.Shell
                       };
                     // This stock row and the later option and margin rows fill the
                     // cancel-description column only when the status is Revoked.
-                    _exportDt.Rows.Add(d);
+                    _table01.Rows.Add(d);
 
                 }
             }
@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Shell
                        "",            //TTS订单类型
                         ""          //TTS订单内容
                       };
-                _exportDt.Rows.Add(d);
+                _table01.Rows.Add(d);
             }
             else if (newItem is OptionEntrustUpdateMessage)
             {
@@ -252,7 +252,7 @@ namespace Bribebex.PTrade.Shell
                           "",            //TTS订单类型
                           ""          //TTS订单内容
                       };
-                _exportDt.Rows.Add(d);
+                _table01.Rows.Add(d);
             }
             else if (newItem is MarginEntrustUpdateMessage)
             {
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Shell
                 if (!q.ExportChecked && !CheckPriceAndAmount(entrust.EntrustProp, entrust.ExchangeType, entrust.EntrustPrice, entrust.EntrustAmount))
                 {
                     LogHelper.LogInfo($"委托价格数值不合法 3,账户：{entrust.FundAccount}，合同序号:{entrust.EntrustNo}，委托方式:{entrust.EntrustProp}，交易市场:{entrust.ExchangeType}，委托价格:{entrust.EntrustPrice}，委托数量:{entrust.EntrustAmount}", "FileExportService");
-                    this._syncUpdateDoneOrderRequese.Add(newItem);
+                    this._messageQueue2.Add(newItem);
                     return;
                 }
                 var d = new object[]{ string.IsNullOrEmpty(q.EntrustReference)  || q.EntrustReference == "0"  ? entrust.QuoteNo : q.EntrustReference,  //委托编号
@@ -333,7 +333,7 @@ namespace Bribebex.PTrade.Shell
                     "",            //TTS订单类型
                     ""          //TTS订单内容
                       };
-                _exportDt.Rows.Add(d);
+                _table01.Rows.Add(d);
             }
             else if (newItem is EntrustReplyMessage)
             {
@@ -393,7 +393,7 @@ namespace Bribebex.PTrade.Shell
                           q.CbpconferID,
                           EmptyStr
                       };
-                _exportDt.Rows.Add(d);
+                _table01.Rows.Add(d);
             }
             else if (newItem is SwapEntrustUpdateMessage)
             {
@@ -428,7 +428,7 @@ namespace Bribebex.PTrade.Shell
                       order.BatchNo,EmptyStr,EmptyStr,EmptyStr,
                       EmptyStr,order.CompoFlag
                       };
-                _exportDt.Rows.Add(d);
+                _table01.Rows.Add(d);
             }
             else if (newItem is AlgoBarEntrustReturnMessage)
             {
@@ -487,7 +487,7 @@ namespace Bribebex.PTrade.Shell
                        "",      //比价结果信息
                        ""            //撮合成交数量
                       };
-                _exportDt.Rows.Add(d);
+                _table01.Rows.Add(d);
             }
             #endregion
         }
@@ -499,20 +499,20 @@ namespace Bribebex.PTrade.Shell
         private void Biz_NotifyToClearUpDataReturned(NotifyMessage reectified)
         {
             // UpdateValue runs first because the row count checked next is read from
-            // _exportDtTrans after that call.
-            UpdateValue(reectified);
-            if (_exportDtTrans.Rows.Count == 0)
+            // _table02 after that call.
+            ExceptRevoke(reectified);
+            if (_table02.Rows.Count == 0)
             {
                 return;
             }
             // Each cell is escaped for CSV. Embedded quotes are doubled, and a cell holding a
             // comma, quote, CR or LF is wrapped in quotes. For example, a"b,c becomes "a""b,c".
             StringBuilder str = new StringBuilder("");
-            for (int i = 0; i < _exportDtTrans.Columns.Count; i++)
+            for (int i = 0; i < _table02.Columns.Count; i++)
             {
                 // Only row 0 is formatted into the line. The clear that follows removes every row
                 // in the table.
-                string tempStr = _exportDtTrans.Rows[0][i].ToString();
+                string tempStr = _table02.Rows[0][i].ToString();
                 tempStr = tempStr.Replace("\"", "\"\"");
                 if (tempStr.Contains(",") || tempStr.Contains("\"") || tempStr.Contains("\r") ||
                     tempStr.Contains("\n"))
@@ -522,17 +522,17 @@ namespace Bribebex.PTrade.Shell
                 str.Append(tempStr);
                 // A comma goes between cells but not after the last one, so a table with 3 columns
                 // gives 2 commas.
-                if (i < _exportDtTrans.Columns.Count - 1)
+                if (i < _table02.Columns.Count - 1)
                 {
                     str.Append(",");
                 }
             }
             // The table is cleared before writing, so the next notification starts from an empty
             // set.
-            _exportDtTrans.Rows.Clear();
-            _sw.WriteLine(str);
+            _table02.Rows.Clear();
+            _writer02.WriteLine(str);
             // _fs is flushed after each line is written.
-            _fs.Flush();
+            _fileStream02.Flush();
         }
 
     }

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Shell
             // second still get different names, e.g. "...-093015$(3).csv" then
             // "...-093015$(4).csv". The prefix falls back to the second field when the first is
             // null or empty.
-            string text = $"{((string.IsNullOrEmpty(_text08) ? _text10 : _text08))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({pOy6aytKJG++}).csv";
+            string text = $"{((string.IsNullOrEmpty(_text08) ? _text10 : _text08))}-TradeDetailsLog-{((User)_secuUser).InitDate}-{DateTime.Now:HHmmss}$({_count02++}).csv";
             // The folder and name are joined with a backslash, which assumes Windows paths. The
             // folder falls back the same way the prefix does.
             string path = (string.IsNullOrEmpty(_text09) ? _text01 : _text09) + "\\" + text;
@@ -380,9 +380,9 @@ namespace Bribebex.PTrade.Shell
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void TaskList()
         {
-            Task.Run(new Action(nO26OANkwH));
-            Task.Run(new Action(RYA68neNtM));
-            Task.Run(new Func<Task>(N5C6mgZIkE));
+            Task.Run(new Action(processStockMessagesSave));
+            Task.Run(new Action(processCreditMessagesSave));
+            Task.Run(new Func<Task>(CheckEntrustInfo));
         }
 
         /// <summary>

@@ -566,14 +566,14 @@ namespace Bribebex.PTrade.Shell
 				LoadModuleConfig();
 			}
 			PrepareExport();
-			_table01 = CreateTable01();
+			_table01 = CreateDetailTable();
 			_table03 = CreateTable03();
-			_table02 = CreateTable02();
-			_table04 = CreateTable04();
+			_table02 = CreateExportTable1();
+			_table04 = CsvFile();
 			_table05 = CreateTable05();
-			_table06 = CreateTable06();
-			_table07 = CreateTable07();
-			_table08 = CreateTable08();
+			_table06 = CreateExportTable4();
+			_table07 = CreateExportTable5();
+			_table08 = CreateExportTable6();
 			_table09 = CreateTable09();
 			// The constructor never assigns _flag05 or _flag07 itself. They stay false, and their
 			// files are never prepared, unless one of the loading calls above sets them.
@@ -599,7 +599,7 @@ namespace Bribebex.PTrade.Shell
 			// The interval is in milliseconds, so this is one tick per second.
 			_timer.Interval = 1000d;
 			// In settings mode the timer always runs. On the config path it runs only when the
-			// opened config lists a module whose ModCode equals resource 136. With no modules, or
+			// opened config lists a module whose key equals resource 136. With no modules, or
 			// no match, no timed export happens, but the events below are still subscribed.
 			if (_useSettings)
 			{

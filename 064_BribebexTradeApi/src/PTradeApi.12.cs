@@ -57,7 +57,7 @@ namespace Bribebex.TradeApi
 
 
                     // AddValue fills fields by position, so this sequence must line up one-to-one
-                    // with the fields declared by AddPTHead, RequestPacker and the AddField calls
+                    // with the fields declared by HeaderPacker, RequestPacker and the AddField calls
                     // above. A mismatch shifts every later value into the wrong column.
                     RequestPacker(packer, request);
                     packer.AddValue(request.OpEntrustWay);

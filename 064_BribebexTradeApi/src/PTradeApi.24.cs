@@ -324,8 +324,7 @@ namespace Bribebex.TradeApi
                     FunctionNo = 362905,
                     PackerHandler = packer =>
                     {
-                        // This request does not call HeaderPacker; the field list begins directly
-                        // with branch_no.
+                        HeaderPacker(packer);
                         packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
                         packer.AddField("operway", T2PackerFieldType.String, 16000000, 4);
                         packer.AddField("cpuid", T2PackerFieldType.Char, 16000000, 4);

@@ -80,11 +80,6 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
-        /// <summary>
-        /// Builds the same nineteen values as the extension confirmation but declares several
-        /// fields with other types (op_entrust_way as Char, branch_no and PreendDate as Int), so
-        /// the two calls cannot share one packer body.
-        /// </summary>
         public async Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request)
         {
             var reply = new Reply<RefAdvanceReportResponse>();

@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Stops the auto-withdraw timer and clears the flag before recalculating, so the
                 // same entrust is not withdrawn again.
-                n7nyRv7R4o.Stop();
+                etfAutoWithdrawTimer.Stop();
                 isAutoWithdrawing = false;
 
                 string tip = string.Format("委托{0}，委托数量：{1}股，不符合撤单要求被交易所自动撤单了。", entrustInfo.EntrustRequest.EntrustAmount, errorInfo);

@@ -33,8 +33,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             aybycWWBBW = SettingService.Read<double>(RDIS.qrkIsRDIS("Y4wTj6FUoBa8kWCMRlihIQ69ohQ9K2hR2"));
             vnWy1sNL98 = SettingService.Read<int>(RDIS.qrkIsRDIS("auwtahzDG1h2t3ixsOvFt3R8YEbiNHAOQsix6"));
             vXwyYZhT9y = SettingService.Read<int>(RDIS.qrkIsRDIS("fkKZtjloXx2H85(olCbJbr5lddpdOIJ4R%ppx"));
-            uSMy8kVu3X = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("Ta02OHTxQrFB8s8Vh85qWHpuoQy2sOe)rAqj5")));
-            DgCyo41SaJ = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("sGgPQErxC3hwtRosDQPBnZOWF%iQLKHpiTDNK")));
+            etfTriggerStartTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("Ta02OHTxQrFB8s8Vh85qWHpuoQy2sOe)rAqj5")));
+            etfTriggerEndTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("sGgPQErxC3hwtRosDQPBnZOWF%iQLKHpiTDNK")));
             JydyGwFseL = SettingService.Read<double>(RDIS.qrkIsRDIS("w6qrGan3KsF17ujU0nBdkfE80rTN629UzOqqR"));
             xkTysx75N9 = SettingService.Read<double>(RDIS.qrkIsRDIS("o0UsOTfyCEo5VlFM1XqdEOBaM5qMWlzGDDA(U"));
             gJfyWSpiWP = SettingService.Read<double>(RDIS.qrkIsRDIS("ySW2EsxYWsAUu15R%AFAeeU3ftoXs5I(IZkxS"));

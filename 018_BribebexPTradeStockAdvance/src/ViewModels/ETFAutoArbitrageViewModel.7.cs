@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			bool flag = this.ProcessInfos.Count == 0;
 			if (flag)
 			{
-				this.n7nyRv7R4o.Stop();
+				this.etfAutoWithdrawTimer.Stop();
 				this.isAutoWithdrawing = false;
 			}
 			else
@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				bool flag2 = this.SelectedProcessNo == 0;
 				if (flag2)
 				{
-					this.n7nyRv7R4o.Stop();
+					this.etfAutoWithdrawTimer.Stop();
 					this.isAutoWithdrawing = false;
 				}
 				else
@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						bool flag4 = !processInfo.IsStart;
 						if (flag4)
 						{
-							this.n7nyRv7R4o.Stop();
+							this.etfAutoWithdrawTimer.Stop();
 							this.isAutoWithdrawing = false;
 						}
 						else
@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								{
 									// The timer is stopped while orders are sent so a tick cannot
 									// run again mid-batch; it is restarted after either branch.
-									this.n7nyRv7R4o.Stop();
+									this.etfAutoWithdrawTimer.Stop();
 									bool isWithdrawFirst = this.jggykMYHyn;
 									// The flag alternates each tick: one tick cancels this run's
 									// cancellable orders one by one, the next calls the active
@@ -104,17 +104,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 										this.jggykMYHyn = true;
 										this.activeWithdrawEntrust(processInfo.ETFCode, processInfo.Direction, this.SelectedProcessNo);
 									}
-									this.n7nyRv7R4o.Start();
+									this.etfAutoWithdrawTimer.Start();
 								}
 								else
 								{
-									this.n7nyRv7R4o.Stop();
+									this.etfAutoWithdrawTimer.Stop();
 									this.isAutoWithdrawing = false;
 								}
 							}
 							else
 							{
-								this.n7nyRv7R4o.Stop();
+								this.etfAutoWithdrawTimer.Stop();
 								this.isAutoWithdrawing = false;
 							}
 						}
@@ -343,7 +343,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			// This maps each order number to its run number. Runs with one particular status are
 			// left out, so their orders are not tracked or replayed.
-			this.FAPynq97dj = new ConcurrentDictionary<string, int>();
+			this.entrustNoProcessNoDictionary = new ConcurrentDictionary<string, int>();
 			foreach (int num in this.processInfoDictionary.Keys.ToArray<int>())
 			{
 				ETFAutoArbitrageProcessInfo etfauotoarbitrageProcessInfo;
@@ -357,7 +357,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						{
 							// Only the first run to claim an order number is kept, because TryAdd
 							// does not overwrite.
-							this.FAPynq97dj.TryAdd(key, num);
+							this.entrustNoProcessNoDictionary.TryAdd(key, num);
 							EntrustQryResponse entrustQryResponse;
 							bool flag5 = this.SecuUser.TradeData.EntrustDictionary.TryGetValue(key, out entrustQryResponse);
 							if (flag5)

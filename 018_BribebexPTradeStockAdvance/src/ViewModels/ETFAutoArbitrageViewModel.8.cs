@@ -278,7 +278,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // off is lost and not buffered.
             if (this.isMonitorStart)
             {
-                this.b5ZTtVL9jm.Add(snapshot);
+                this.subscribeQuoteBlockingCollection.Add(snapshot);
             }
         }
 
@@ -337,16 +337,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Blocks the calling thread until the snapshot queue is marked complete, so this must
             // run on its own worker. Only the latest snapshot per product code is kept, so bursts
             // for one code collapse into one entry.
-            foreach (QuoteSnapshot current in this.b5ZTtVL9jm.GetConsumingEnumerable())
+            foreach (QuoteSnapshot current in this.subscribeQuoteBlockingCollection.GetConsumingEnumerable())
             {
-                this.wUmThZK1qO[current.ProdCode] = current;
+                this.subscribeQuoteDictionary[current.ProdCode] = current;
                 // The code is queued only if it is not already pending. The Any call scans a live
                 // blocking collection, so it is a check at one moment, and a code being taken at
                 // the same time can still be queued twice. The processor reads the latest snapshot
                 // anyway, so a duplicate only causes a repeat calculation.
-                if (!this.VI1TMb91tZ.Any((string prodCode) => prodCode == current.ProdCode))
+                if (!this.subscribeQueue.Any((string prodCode) => prodCode == current.ProdCode))
                 {
-                    this.VI1TMb91tZ.Add(current.ProdCode);
+                    this.subscribeQueue.Add(current.ProdCode);
                 }
             }
         }
@@ -356,14 +356,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Blocks until the code queue completes. Each code pulled here is priced from whatever
             // snapshot is newest at that moment, not the one that queued it.
-            foreach (string current in this.VI1TMb91tZ.GetConsumingEnumerable())
+            foreach (string current in this.subscribeQueue.GetConsumingEnumerable())
             {
                 // Holding the lock around the lookup and calculation keeps processing of one
                 // product from overlapping any other work guarded by the same lock.
                 lock (this.pb0yzLiwTS)
                 {
                     QuoteSnapshot quoteSnapshot;
-                    this.wUmThZK1qO.TryGetValue(current, out quoteSnapshot);
+                    this.subscribeQuoteDictionary.TryGetValue(current, out quoteSnapshot);
                     // If a code was queued but no snapshot is stored for it, it is skipped
                     // silently.
                     if (!object.ReferenceEquals(quoteSnapshot, null))
@@ -372,7 +372,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // Both bounds are exclusive and only the time of day counts, so the dates
                         // on the two DateTime values are ignored. Snapshots received outside the
                         // window are dropped and never retried.
-                        if (now > this.uSMy8kVu3X.TimeOfDay && now < this.DgCyo41SaJ.TimeOfDay)
+                        if (now > this.etfTriggerStartTime.TimeOfDay && now < this.etfTriggerEndTime.TimeOfDay)
                         {
                             this.athAXmpOAN(quoteSnapshot);
                         }

@@ -518,7 +518,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     .Where(s => s.IsCashSubstitution).Sum(s => s.ReplaceBalance);
             }
 
-            DLJTmFH77l(tradeNo);
+            CollectMonitorData(tradeNo);
 
             // The captions change only for the combined and automatic flows. The single buy and
             // sell types fall through the switch with no change.

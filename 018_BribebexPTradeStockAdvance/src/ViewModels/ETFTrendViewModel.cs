@@ -28,12 +28,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         ETFMonitorInfo monitorInfo;
         Dictionary<int, ETFTrendInfo> ETFTrendViewModels;
         List<QuoteSnapshot> FastQuotes;
-        Dictionary<int, ETFBatchEntrustInfo> ETFBatchEntrustInfoDict;
+        Dictionary<int, ETFBatchEntrustInfo> ETFBatchEntrustInfoDict = new Dictionary<int, ETFBatchEntrustInfo>();
         /// <summary>
         /// Concurrent dictionary so it can be read and written from threads other than the UI
         /// thread without one of the locks above.
         /// </summary>
-        ConcurrentDictionary<string, int> ETFTradeNoDict;
+        ConcurrentDictionary<string, int> ETFTradeNoDict = new ConcurrentDictionary<string, int>();
         StringBuilder logBuilder;
         int localOrderID;
         /// <summary>

@@ -20,8 +20,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     public class MulAccountOpenedFundTradeViewModel : EntrustPanel, IPartImportsSatisfiedNotification
     {
         protected override string ERROR_STOCK_CODE { get { return "输入有误,请检查开放式基金代码是否正确！"; } }
-        protected override string ERROR_ENTRUST_AMOUNT { get { return "输入有误,请检查委托" + (EntrustMode == EntrustMode.Buy ? "金额" : EntrustMode == EntrustMode.Subscription ? "份额" : "份额") + "是否正确！"; } }// 取决于申购或者赎回
-        protected override string OVER_LIMIT_ENTRUST_AMOUNT { get { return "最大可" + (EntrustMode == EntrustMode.Buy ? "金额" : EntrustMode == EntrustMode.Subscription ? "份额" : "份额") + "为："; } }// 取决于申购或者赎回
+        protected override string ERROR_ENTRUST_AMOUNT { get { return "输入有误,请检查委托" + (EntrustMode == EntrustMode.Subscribe ? "金额" : EntrustMode == EntrustMode.Purchase ? "份额" : "份额") + "是否正确！"; } }// 取决于申购或者赎回
+        protected override string OVER_LIMIT_ENTRUST_AMOUNT { get { return "最大可" + (EntrustMode == EntrustMode.Subscribe ? "金额" : EntrustMode == EntrustMode.Purchase ? "份额" : "份额") + "为："; } }// 取决于申购或者赎回
         protected override bool NeedLimitPrice { get { return false; } } // 不需要限价
         protected override FocusedElement CodeValidFocusedElement { get { return FocusedElement.QueryData; } }
         protected override double DefaultEntrustPrice { get { return 1; } }
@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// Changing the mode resets EntrustProp, the buy/sell flag and the amount, then reloads the
         /// step. Redemption sends '2' and both other modes send '1'.
         /// </summary>
-        public EntrustMode EntrustMode { get { return GetValue(() => EntrustMode); } set { SetValue(() => EntrustMode, value, () => { SetEntrustProp(); EntrustBS = EntrustMode == EntrustMode.Redemption ?'2':'1'; EntrustAmount = 0; UpdateEntrustAmountInterval(); }); } }
+        public EntrustMode EntrustMode { get { return GetValue(() => EntrustMode); } set { SetValue(() => EntrustMode, value, () => { SetEntrustProp(); EntrustBS = EntrustMode == EntrustMode.Redeem ?'2':'1'; EntrustAmount = 0; UpdateEntrustAmountInterval(); }); } }
         public double? EnableBalance { get { return GetValue(() => EnableBalance); } set { SetValue(() => EnableBalance, value); } }
         public ObservableCollection<MulAccountInfo> AccountInfo { get { return GetValue(() => AccountInfo); } set { SetValue(() => AccountInfo, value); } }
         public MulAccountQueryOFEntrustViewModel QueryEntrust { get { return GetValue(() => QueryEntrust); } set { SetValue(() => QueryEntrust, value); } }
@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override void InitialValues()
         {
             //默认申购
-            EntrustMode = EntrustMode.Subscription;
+            EntrustMode = EntrustMode.Purchase;
             EntrustAmountInterval = TradeHelper.GetAmountStep("6", "H", SecuUser.NodeType, "");
         }
 
@@ -93,18 +93,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // amount is left unchanged.
             if (factor > 0 && EntrustAmountInterval > 0)
             {
-                if (EntrustMode == EntrustMode.Subscription)
+                if (EntrustMode == EntrustMode.Purchase)
                 {
                     // Subscription divides the pooled cash over all accounts and rounds down to
                     // the step. For example, cash 10,000, factor 3 and step 100 give 3333.3, which
                     // rounds down to 3300.
-                    EntrustAmount = (int)Utility.Round((EnableBalance ?? 0) / factor, EntrustAmountInterval, RoundType.ROUNDDOWN);
+                    EntrustAmount = (int)Utility.Round((EnableBalance ?? 0) / factor, EntrustAmountInterval, RoundType.Down);
                 }
-                else if (EntrustMode == EntrustMode.Redemption)
+                else if (EntrustMode == EntrustMode.Redeem)
                 {
                     // Redemption uses the pooled redeemable shares in the same way, but without
                     // the int cast.
-                    EntrustAmount = Utility.Round((EnableAmount ?? 0) / factor, EntrustAmountInterval, RoundType.ROUNDDOWN);
+                    EntrustAmount = Utility.Round((EnableAmount ?? 0) / factor, EntrustAmountInterval, RoundType.Down);
                 }
             }
         }
@@ -114,22 +114,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The four EntrustProp codes are sent to the trading API exactly as written here.
             if (StockType == "23" && ExchangeType == "H")
             {
-                if (EntrustMode == EntrustMode.Buy)
+                if (EntrustMode == EntrustMode.Subscribe)
                 {
                     EntrustProp = "8";
                 }
-                else if (EntrustMode == EntrustMode.Subscription)
+                else if (EntrustMode == EntrustMode.Purchase)
                 {
                     EntrustProp = "2";
                 }
-                else if (EntrustMode == EntrustMode.Redemption)
+                else if (EntrustMode == EntrustMode.Redeem)
                 {
                     EntrustProp = "3";
                 }
             }
             else
             {
-                EntrustProp = EntrustMode == EntrustMode.Buy ? "0" : "23";
+                EntrustProp = EntrustMode == EntrustMode.Subscribe ? "0" : "23";
             }
         }
 
@@ -309,7 +309,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
                 // In subscription mode the confirm dialog shows each account's cash, cut to an
                 // int, in the amount column. In other modes it shows the redeemable shares.
-                if (EntrustMode == Core.EntrustMode.Subscription)
+                if (EntrustMode == Core.EntrustMode.Purchase)
                 {
                     info.EnableAmount = (int)item.EnableBalance;
                 }
@@ -329,7 +329,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // In Buy mode, or with an invalid code, neither branch runs. EnableBalance and
                 // EnableAmount then keep their old values.
-                if (EntrustMode == Core.EntrustMode.Subscription && IsValidCode())
+                if (EntrustMode == Core.EntrustMode.Purchase && IsValidCode())
                 {
                     var request = new EnableBuyQryRequest(user.SecuUser)
                     {
@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // the queries run.
                     EnableBalance = totalEnableBalance;
                 }
-                else if (EntrustMode == Core.EntrustMode.Redemption && IsValidCode())
+                else if (EntrustMode == Core.EntrustMode.Redeem && IsValidCode())
                 {
                     // Redemption builds an EnableBuyQryRequest with flag '2' and sends it to the
                     // company-specific redeemable-amount lookup. A null result counts as zero.
@@ -385,19 +385,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // account's. Units of zero or less leave the base step in place.
             if (IsValidCode() && SecuUser.TradeData.OFCodeInfosDictionary.TryGetValue(StockCode, out var info))
             {
-                if (EntrustMode == EntrustMode.Buy)
+                if (EntrustMode == EntrustMode.Subscribe)
                 {
                     if (info.SubUnit > 0)
                         EntrustAmountInterval = info.SubUnit;
                 }
-                else if (EntrustMode == EntrustMode.Subscription)
+                else if (EntrustMode == EntrustMode.Purchase)
                 {
                     // For subscription and redemption the unit is cut to an int, so fractional
                     // units lose their fraction.
                     if (info.AppUnit > 0)
                         EntrustAmountInterval = (int)info.AppUnit;
                 }
-                else if (EntrustMode == EntrustMode.Redemption)
+                else if (EntrustMode == EntrustMode.Redeem)
                 {
                     if (info.RedemptionUnit > 0)
                         EntrustAmountInterval = (int)info.RedemptionUnit;

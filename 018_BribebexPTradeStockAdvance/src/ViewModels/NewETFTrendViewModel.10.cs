@@ -204,8 +204,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if(ETF_OptionDictionary.TryGetValue(key,out currentETFInfo))
                 {
                     ETFApplyRequest request = new ETFApplyRequest(SecuUser);
-                    request.OpEntrustWay = unaYs7n2q8;
-                    request.OpStation = GbgYWVQrdj;
+                    request.OpEntrustWay = menuEntrustWay;
+                    request.OpStation = opStationWithEntrustExtra;
                     request.ExchangeType = currentETFInfo.ExchangeType;
                     request.StockCode = currentETFInfo.StockCode;
                     // The amount is whole baskets. For example, ReportUnit 1,000,000 × BasketUnit
@@ -266,8 +266,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (ETF_OptionDictionary.TryGetValue(key, out currentETFInfo))
                 {
                     ETFRedeemRequest request = new ETFRedeemRequest(SecuUser);
-                    request.OpEntrustWay = unaYs7n2q8;
-                    request.OpStation = GbgYWVQrdj;
+                    request.OpEntrustWay = menuEntrustWay;
+                    request.OpStation = opStationWithEntrustExtra;
                     request.ExchangeType = currentETFInfo.ExchangeType;
                     request.StockCode = currentETFInfo.StockCode;
                     // The redeem amount is also ReportUnit × BasketUnit. For example, 1,000,000 ×
@@ -373,8 +373,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                             //构造委托请求，发送异步委托
                             EntrustRequest request = new EntrustRequest(SecuUser);
-                            request.OpEntrustWay = unaYs7n2q8;
-                            request.OpStation = GbgYWVQrdj;
+                            request.OpEntrustWay = menuEntrustWay;
+                            request.OpStation = opStationWithEntrustExtra;
                             request.ExchangeType = component.ComponentMarket;
                             request.StockCode = component.ComponentCode;
                             request.StockName = component.ComponentName;
@@ -577,8 +577,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     //构造委托请求，发送异步委托
                     EntrustRequest request = new EntrustRequest(SecuUser);
-                    request.OpEntrustWay = unaYs7n2q8;
-                    request.OpStation = GbgYWVQrdj;
+                    request.OpEntrustWay = menuEntrustWay;
+                    request.OpStation = opStationWithEntrustExtra;
                     request.ExchangeType = exchangeType;
                     request.StockCode = stockCode;
                     request.EntrustAmount = splitAmount;

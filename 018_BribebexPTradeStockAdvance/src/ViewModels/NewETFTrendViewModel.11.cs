@@ -41,8 +41,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustProp = TradeConstants.EntrustProp_OrdinaryWithdraw,
                     ExchangeType = entrustResp.ExchangeType,
                     PtEntrustSrc = this.TradeMenuId,
-                    OpStation = this.GbgYWVQrdj,
-                    OpEntrustWay = this.unaYs7n2q8
+                    OpStation = this.opStationWithEntrustExtra,
+                    OpEntrustWay = this.menuEntrustWay
                 };
 
                 int requestId = RequestId.New();

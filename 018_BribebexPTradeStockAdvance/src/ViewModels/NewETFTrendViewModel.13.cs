@@ -394,7 +394,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 //文件路径
                 string filePath = string.Format("{0}/{1}/ETFTradeInfo.info",
                                                 ((User)SecuUser).FundAccount,
-                                                ycPYVfoy6w);
+                                                initDate);
 
                 // A forced save writes regardless of the pending-change flag.
                 if (isForce)

@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
         // Quotes for all funds are fetched in one batch before the map is built, rather than one
         // call per fund.
-        Dictionary<ETFTrendCodeKey, QuoteSnapshot> quoteSnapshotByConvertibles = this.iUt18RQ9B0(etfKeyCodeInfos);
+        Dictionary<ETFTrendCodeKey, QuoteSnapshot> quoteSnapshotByConvertibles = this.GetETFComponentQuoteSnapshots(etfKeyCodeInfos);
         for (int index = 0; index < reply.Result.Count; ++index)
         {
           ETFCodeQryResponse etfcodeQryResponse = reply.Result[index];
@@ -141,14 +141,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
               // Quote fields are filled only when a snapshot exists and its status differs from
               // the one looked up by 51018; otherwise name, prices and IOPV stay at their
               // defaults.
-              if (quoteSnapshotByConvertibles.TryGetValue(etfCodeKey, out quoteSnapshot) && this.i4S1WCPIxF(quoteSnapshot) != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(51018))
+              if (quoteSnapshotByConvertibles.TryGetValue(etfCodeKey, out quoteSnapshot) && this.GetEntrustStatus(quoteSnapshot) != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(51018))
               {
                 trendetfCodeInfo.Snapshot = quoteSnapshot;
                 trendetfCodeInfo.CodeName = ((QuoteCode) quoteSnapshot).Name;
                 trendetfCodeInfo.LastPrice = (double) quoteSnapshot.LastPrice;
                 trendetfCodeInfo.IOPV = (double) quoteSnapshot.IOPV;
-                trendetfCodeInfo.ETFBuyPrice = this.C2Z1GapyVW(quoteSnapshot, this.BuyETFPriceType).HandicapPrice;
-                trendetfCodeInfo.ETFSellPrice = this.C2Z1GapyVW(quoteSnapshot, this.SellETFPriceType).HandicapPrice;
+                trendetfCodeInfo.ETFBuyPrice = this.GetCodeHandicap(quoteSnapshot, this.BuyETFPriceType).HandicapPrice;
+                trendetfCodeInfo.ETFSellPrice = this.GetCodeHandicap(quoteSnapshot, this.SellETFPriceType).HandicapPrice;
               }
               this.ETF_OptionDictionary.Add(etfCodeKey, trendetfCodeInfo);
             }
@@ -200,7 +200,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
               };
               etfKeyCodeInfos.Add(etfTrendCodeInfo);
             }
-            Dictionary<ETFTrendCodeKey, QuoteSnapshot> quoteSnapshotByConvertibles = this.iUt18RQ9B0(etfKeyCodeInfos);
+            Dictionary<ETFTrendCodeKey, QuoteSnapshot> quoteSnapshotByConvertibles = this.GetETFComponentQuoteSnapshots(etfKeyCodeInfos);
             foreach (ETFComponentQryResponse component in reply.Result)
             {
               ETFTrendCodeKey codeKey = new ETFTrendCodeKey(component.ComponentCode, component.ComponentMarket);
@@ -228,14 +228,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 QuoteSnapshot quoteSnapshot;
                 if (quoteSnapshotByConvertibles.TryGetValue(codeKey, out quoteSnapshot))
                 {
-                  componentCodeInfo.Status = this.i4S1WCPIxF(quoteSnapshot);
+                  componentCodeInfo.Status = this.GetEntrustStatus(quoteSnapshot);
                   if (componentCodeInfo.Status != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(51018))
                   {
                     componentCodeInfo.Snapshot = quoteSnapshot;
                     componentCodeInfo.ComponentLastPrice = (double) quoteSnapshot.LastPrice;
                     componentCodeInfo.ChangePct = quoteSnapshot.ChangePct;
-                    componentCodeInfo.ComponentBuyPrice = this.C2Z1GapyVW(quoteSnapshot, this.BuyComponentPriceType).HandicapPrice;
-                    componentCodeInfo.ComponentSellPrice = this.C2Z1GapyVW(quoteSnapshot, this.SellComponentPriceType).HandicapPrice;
+                    componentCodeInfo.ComponentBuyPrice = this.GetCodeHandicap(quoteSnapshot, this.BuyComponentPriceType).HandicapPrice;
+                    componentCodeInfo.ComponentSellPrice = this.GetCodeHandicap(quoteSnapshot, this.SellComponentPriceType).HandicapPrice;
                     componentCodeInfo.BuyHandicapPrice = this.GetComponentCodeHandicapPrice(componentCodeInfo, '1', this.BuyComponentPriceType);
                     componentCodeInfo.SellHandicapPrice = this.GetComponentCodeHandicapPrice(componentCodeInfo, '2', this.SellComponentPriceType);
                     componentCodeInfo.PreClose = (double) quoteSnapshot.PreClose;

@@ -96,15 +96,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
             //每次打开窗口重置监控状态为false
-            if (!this.TradeNoETFProcessInfosDictionary.ContainsKey(this.ycPYVfoy6w))
+            if (!this.TradeNoETFProcessInfosDictionary.ContainsKey(this.initDate))
             {
-                this.TradeNoETFProcessInfosDictionary.Add(this.ycPYVfoy6w, new ETFTrendMonitorInfo()
+                this.TradeNoETFProcessInfosDictionary.Add(this.initDate, new ETFTrendMonitorInfo()
                 {
                     IsTriggered = false,
                     TriggerInfo = String.Empty
                 });
             }
-            this.FQUYnajxSA = this.TradeNoETFProcessInfosDictionary[this.ycPYVfoy6w].IsTriggered;
+            this.FQUYnajxSA = this.TradeNoETFProcessInfosDictionary[this.initDate].IsTriggered;
         }
         /// <summary>
         /// 处理设置信息
@@ -151,14 +151,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             this.TradeNoInfosDictionary = new Dictionary<int, ETFTrendTradeInfo>();
             //获取保存的已操作过的交易信息
-            Dictionary<int, ETFTrendTradeInfo> dic = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFTrendTradeInfo>>($"NewTrenddoneinfo{((User)this.SecuUser).FundAccount}-{ycPYVfoy6w}", false, TypeNameHandling.None);
+            Dictionary<int, ETFTrendTradeInfo> dic = DataHelper.LoadUserToolJsonData<Dictionary<int, ETFTrendTradeInfo>>($"NewTrenddoneinfo{((User)this.SecuUser).FundAccount}-{initDate}", false, TypeNameHandling.None);
             if (dic != null)
             {
                 foreach (var item in dic)
                 {
                     // Only records whose ETFProcesDate equals today's key are loaded; older days
                     // in the file are dropped.
-                    if (item.Value.ETFProcesDate == ycPYVfoy6w)
+                    if (item.Value.ETFProcesDate == initDate)
                     {
                         lock (this._tradeTypeInfos_LOCKER)  //交易数据加锁加载
                         {

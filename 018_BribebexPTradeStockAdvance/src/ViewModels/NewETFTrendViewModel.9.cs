@@ -185,69 +185,69 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return;
             }
-            if (!ETFMonitorInfo.IsMonitor)
+            if (!ETF_TradeSettingInfo.IsMonitor)
             {
                 return;
             }
             // Only the single watched fund is checked, matched on both code and exchange.
-            if (etfInfo.FundCode != ETFMonitorInfo.MonitorETFCode ||
-                etfInfo.ExchangeType != ETFMonitorInfo.MonitorETFExchangeType)
+            if (etfInfo.FundCode != ETF_TradeSettingInfo.MonitorETFCode ||
+                etfInfo.ExchangeType != ETF_TradeSettingInfo.MonitorETFExchangeType)
             {
                 return;
             }
             bool isTrigger = false;
             // The comparisons use the Double* helpers instead of raw operators. A MonitorTypeKey
             // that matches neither key, or an unknown operator, leaves isTrigger false.
-            switch (ETFMonitorInfo.MonitorTriggerOperator)
+            switch (ETF_TradeSettingInfo.MonitorTriggerOperator)
             {
-                case TriggerOperator.GreaterThan:
-                    if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
+                case TriggerOperator.Great:
+                    if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
                     {
-                        isTrigger = etfInfo.PremiumProfit.DoubleGreaterThan(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.PremiumProfit.DoubleGreaterThan(ETF_TradeSettingInfo.MonitorValue);
                     }
-                    else if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
+                    else if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
                     {
-                        isTrigger = etfInfo.DiscountProfit.DoubleGreaterThan(ETFMonitorInfo.MonitorValue);
-                    }
-                    break;
-                case TriggerOperator.GreaterThanOrEqual:
-                    if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
-                    {
-                        isTrigger = etfInfo.PremiumProfit.DoubleGreaterThanEquals(ETFMonitorInfo.MonitorValue);
-                    }
-                    else if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
-                    {
-                        isTrigger = etfInfo.DiscountProfit.DoubleGreaterThanEquals(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.DiscountProfit.DoubleGreaterThan(ETF_TradeSettingInfo.MonitorValue);
                     }
                     break;
-                case TriggerOperator.LessThan:
-                    if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
+                case TriggerOperator.GreatEqual:
+                    if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
                     {
-                        isTrigger = etfInfo.PremiumProfit.DoubleLessThan(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.PremiumProfit.DoubleGreaterThanEquals(ETF_TradeSettingInfo.MonitorValue);
                     }
-                    else if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
+                    else if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
                     {
-                        isTrigger = etfInfo.DiscountProfit.DoubleLessThan(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.DiscountProfit.DoubleGreaterThanEquals(ETF_TradeSettingInfo.MonitorValue);
                     }
                     break;
-                case TriggerOperator.LessThanOrEqual:
-                    if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
+                case TriggerOperator.Less:
+                    if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
                     {
-                        isTrigger = etfInfo.PremiumProfit.DoubleLessThanEquals(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.PremiumProfit.DoubleLessThan(ETF_TradeSettingInfo.MonitorValue);
                     }
-                    else if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
+                    else if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
                     {
-                        isTrigger = etfInfo.DiscountProfit.DoubleLessThanEquals(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.DiscountProfit.DoubleLessThan(ETF_TradeSettingInfo.MonitorValue);
+                    }
+                    break;
+                case TriggerOperator.LessEqual:
+                    if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
+                    {
+                        isTrigger = etfInfo.PremiumProfit.DoubleLessThanEquals(ETF_TradeSettingInfo.MonitorValue);
+                    }
+                    else if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
+                    {
+                        isTrigger = etfInfo.DiscountProfit.DoubleLessThanEquals(ETF_TradeSettingInfo.MonitorValue);
                     }
                     break;
                 case TriggerOperator.Equal:
-                    if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
+                    if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722))
                     {
-                        isTrigger = etfInfo.PremiumProfit.DoubleEquals(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.PremiumProfit.DoubleEquals(ETF_TradeSettingInfo.MonitorValue);
                     }
-                    else if (ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
+                    else if (ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72740))
                     {
-                        isTrigger = etfInfo.DiscountProfit.DoubleEquals(ETFMonitorInfo.MonitorValue);
+                        isTrigger = etfInfo.DiscountProfit.DoubleEquals(ETF_TradeSettingInfo.MonitorValue);
                     }
                     break;
                 default:
@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The flag is set before the message box is shown. Further ticks therefore return
                 // early instead of stacking up alerts.
                 this.ETFMonitorTriggered = true;
-                var msg = String.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(73636), ETFMonitorInfo.MonitorETFCode, ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49602) : dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49610), ETFMonitorInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? etfInfo.PremiumProfit : etfInfo.DiscountProfit, ETFMonitorInfo.MonitorTriggerOperator.GetDescription(), ETFMonitorInfo.MonitorValue);
+                var msg = String.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(73636), ETF_TradeSettingInfo.MonitorETFCode, ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49602) : dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49610), ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? etfInfo.PremiumProfit : etfInfo.DiscountProfit, ETF_TradeSettingInfo.MonitorTriggerOperator.GetDescription(), ETF_TradeSettingInfo.MonitorValue);
                 // There is one entry per MonitorTriggerKey. A later trigger overwrites the earlier
                 // message and does not add a new entry.
                 if (!MonitorTriggerInfoDictionary.ContainsKey(MonitorTriggerKey))

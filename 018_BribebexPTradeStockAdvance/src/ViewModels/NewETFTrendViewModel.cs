@@ -61,6 +61,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         //下单交易设置信息.
         private ETFTrendTradeSettingInfo ETF_TradeSettingInfo;
+        private char menuEntrustWay;
+        private string opStationWithEntrustExtra;
+        private int initDate;
         /// <summary>
         /// Readonly so the lock object cannot be replaced while another thread holds it. Replacing
         /// it would let two threads enter the same section on different monitors.

@@ -317,11 +317,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task<Reply<InputConfirmResponse>> GetStockCodeConfirmResponse(
             string stockCode,string exchangeType = "")
         {
-            // The request uses the current account's entrust property; an empty exchange type is
+            // The request uses the ordinary entrust property "0"; an empty exchange type is
             // passed through unchanged.
             var requst = new InputConfirmRequest(SecuUser)
             {
-                EntrustProp = SecuUser.Account.EntrustProp,
+                EntrustProp = "0",
                 StockCode = stockCode,
                 ExchangeType = exchangeType
             };

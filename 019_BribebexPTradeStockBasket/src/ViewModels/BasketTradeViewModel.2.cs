@@ -82,16 +82,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // The order-to-run link is made once, on the first reply whose request id is known;
             // later replies for the same order find the run through this link even if their
             // request id is not registered.
-            if (acIwENCHVs.TryGetValue(response.RequestId, out basketBatchEntrustInfo) &&
-                !tXQwxuGkCX.ContainsKey(entrustKey))
+            if (basketEntrustinfoDic.TryGetValue(response.RequestId, out basketBatchEntrustInfo) &&
+                !basketbatchEntrustinfoDic.ContainsKey(entrustKey))
             {
-                tXQwxuGkCX.TryAdd(entrustKey, basketBatchEntrustInfo.TradeNo);
+                basketbatchEntrustinfoDic.TryAdd(entrustKey, basketBatchEntrustInfo.TradeNo);
             }
             //如果委托关系存在，就更新委托信息
             int tradeNo;
             // Replies for orders that belong to no basket run are ignored, but the timer is still
             // started below.
-            if (tXQwxuGkCX.TryGetValue(entrustKey, out tradeNo))
+            if (basketbatchEntrustinfoDic.TryGetValue(entrustKey, out tradeNo))
             {
                 //更新委托矩阵里的委托信息
                 UpdateEntrustInfoToMatrix(tradeNo, response);
@@ -100,14 +100,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 UpdateBasketHoldInfo(tradeNo, response);
 
                 // Marks that data changed.
-                Aem5lf0KZn = true;
+                autoData = true;
             }
 
             //开启定时器
-            if (!llG5zZ60qW.Enabled)
+            if (!bufferTimer.Enabled)
             {
                 // Any order reply restarts the refresh timer if it was stopped.
-                llG5zZ60qW.Start();
+                bufferTimer.Start();
             }
         }
 
@@ -118,9 +118,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <param name="response"></param>
         private void UpdateEntrustInfoToMatrix(int tradeNo, EntrustQryResponse response)
         {
-            // A trade number with no run in LRNwaQUuSA leaves the matrix unchanged.
+            // A trade number with no run in basketTradeInfoDic leaves the matrix unchanged.
             BasketTradeInfo basketTradeInfo;
-            if (LRNwaQUuSA.TryGetValue(tradeNo, out basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeNo, out basketTradeInfo))
             {
                 UpdateEntrustDictionaryInfo(basketTradeInfo.EntrustNoDictionary, response);
             }
@@ -134,7 +134,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void UpdateBasketHoldInfo(int tradeNo, EntrustQryResponse response)
         {
             BasketTradeInfo basketTradeInfo;
-            if (LRNwaQUuSA.TryGetValue(tradeNo, out basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeNo, out basketTradeInfo))
             {
                 var basketComponentDictionary = basketTradeInfo.BasketComponentDictionary;
                 var processInfo = basketTradeInfo.BasketProcessInfo;
@@ -178,7 +178,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         BasketEntrustKey componentEntrustNo = basketComponentInfo.ComponentEntrustNos[i];
                         // The order dictionary is read under the same lock on each step, since
                         // replies and refreshes can reach it from other threads.
-                        lock (jYC5Vgn2js)
+                        lock (lockBasketEntrustInfoQueue)
                         {
                             EntrustQryResponse tradeEntrustInfo;
                             if (basketEntrustInfo.TryGetValue(componentEntrustNo, out tradeEntrustInfo))
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     // The three amounts are written together under one lock so readers never see
                     // them out of step.
-                    lock (NQr5ouKdmX)
+                    lock (lockBasketEntrustQueue)
                     {
                         basketComponentInfo.EntrustAmount = entrustAmount;
                         basketComponentInfo.DealAmount = dealAmount;
@@ -283,14 +283,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             BasketBatchEntrustInfo basketBatchEntrustInfo;
             // Failures are looked up by batch number in the same map that order replies look up by
             // request id.
-            if (acIwENCHVs.TryGetValue(batchNo, out basketBatchEntrustInfo))
+            if (basketEntrustinfoDic.TryGetValue(batchNo, out basketBatchEntrustInfo))
             {
                 // A failure only affects the run currently selected on screen; failures for other
                 // runs are dropped here.
                 if (TradeNoInfo.TradeNoKey == basketBatchEntrustInfo.TradeNo.ToString())
                 {
                     BasketTradeInfo basketTradeInfo;
-                    if (LRNwaQUuSA.TryGetValue(basketBatchEntrustInfo.TradeNo, out basketTradeInfo))
+                    if (basketTradeInfoDic.TryGetValue(basketBatchEntrustInfo.TradeNo, out basketTradeInfo))
                     {
                         IsProcessError = true;
                         string processError =
@@ -298,7 +298,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 basketBatchEntrustInfo.EntrustRequestInfo.StockCode,
                                 basketBatchEntrustInfo.EntrustRequestInfo.EntrustAmount, error);
                         // The error list is shared with other threads, so adding to it is locked.
-                        lock (fEs5U6Qb4a)
+                        lock (lockBasketQueue)
                         {
                             basketTradeInfo.BasketProcessInfo.HasError = true;
                             basketTradeInfo.BasketProcessInfo.ProcessErrorInfos.Add(processError);
@@ -314,7 +314,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             BasketComponentInfo componentInfo;
                             if (basketTradeInfo.BasketComponentDictionary.TryGetValue(code, out componentInfo))
                             {
-                                lock (NQr5ouKdmX)
+                                lock (lockBasketEntrustQueue)
                                 {
                                     // After a failed order the full request amount counts as
                                     // remaining, and the waiting amount is cut by the same number.
@@ -324,14 +324,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 }
                             }
 
-                            if (!llG5zZ60qW.Enabled)
+                            if (!bufferTimer.Enabled)
                             {
-                                llG5zZ60qW.Start();
+                                bufferTimer.Start();
                             }
                         }
 
                         // Marks that data changed even when the failure was a clearing one.
-                        Aem5lf0KZn = true;
+                        autoData = true;
                     }
                 }
             }
@@ -362,7 +362,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
 
             BasketTradeInfo basketTradeInfo;
-            if (LRNwaQUuSA.TryGetValue(tradeNoKey, out basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeNoKey, out basketTradeInfo))
             {
                 var basketComponentDictionary = basketTradeInfo.BasketComponentDictionary;
                 ComponentCodeKey key = new ComponentCodeKey(b.ProdCode,
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The timer is stopped while a refresh runs so ticks never overlap, and restarted in
             // finally so an exception does not end the refreshing.
-            llG5zZ60qW.Stop();
+            bufferTimer.Stop();
             try
             {
                 if (TradeNoInfo != null)
@@ -436,9 +436,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             finally
             {
-                if (!llG5zZ60qW.Enabled)
+                if (!bufferTimer.Enabled)
                 {
-                    llG5zZ60qW.Start();
+                    bufferTimer.Start();
                 }
             }
         }
@@ -458,7 +458,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             BasketTradeInfo basketTradeInfo;
             // Slot -1 holds the basket being prepared, before any run number is assigned.
-            if (LRNwaQUuSA.TryGetValue(-1, out basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(-1, out basketTradeInfo))
             {
                 var basketComponentDictionary = basketTradeInfo.BasketComponentDictionary;
                 // Keys are copied first so the dictionary can change while it is walked.
@@ -540,7 +540,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // on.
             int tradeNo = int.Parse(TradeNoInfo.TradeNoKey);
             BasketTradeInfo basketTradeInfo;
-            if (LRNwaQUuSA.TryGetValue(tradeNo, out basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeNo, out basketTradeInfo))
             {
                 BasketProcessInfo processInfo = basketTradeInfo.BasketProcessInfo;
                 var basketComponentDictionary = basketTradeInfo.BasketComponentDictionary;
@@ -618,7 +618,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             get
             {
                 // Every read of a command property builds a new command object.
-                return new DelegateCommand(ShowProcessError);
+                return new DelegateCommand(ShowProcessErrorInfos);
             }
         }
 
@@ -640,7 +640,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand<bool>(SelectAllProcesses);
+                return new DelegateCommand<bool>(OnProcessInfoCheckStatusChanged);
             }
         }
 
@@ -651,7 +651,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(DeleteSelectedProcesses);
+                return new DelegateCommand(DeleteTradeNo);
             }
         }
 
@@ -673,7 +673,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OpenBasketSetting);
+                return new DelegateCommand(Setting);
             }
         }
 
@@ -695,7 +695,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(BatchWithdraw);
+                return new DelegateCommand(CancelAll);
             }
         }
 
@@ -717,7 +717,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(AutoWithdrawAndAdd);
+                return new DelegateCommand(AutoWithdrawAndResend);
             }
         }
 
@@ -728,7 +728,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand<bool>(CheckComponents);
+                return new DelegateCommand<bool>(OnTradeInfoGridSelectCellValueChange);
             }
         }
 
@@ -739,7 +739,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnComponentEntrustPriceTypeChanged);
+                return new DelegateCommand(OnTradeInfoGridSelectedPriceChanged);
             }
         }
 
@@ -750,7 +750,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnComponentEntrustPriceChanged);
+                return new DelegateCommand(OnTradeInfoGridSelectedEntrustPriceChanged);
             }
         }
 
@@ -761,7 +761,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnTradeNoSelectionChanged);
+                return new DelegateCommand(OnTradeNoInfoSelectChanged);
             }
         }
 
@@ -772,7 +772,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnTradeNoDropDownOpened);
+                return new DelegateCommand(UpdateRatio);
             }
         }
 
@@ -805,7 +805,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnOverPriceValueLostFocus);
+                return new DelegateCommand(CheckOverPriceValue);
             }
         }
 
@@ -838,7 +838,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnEntrust);
+                return new DelegateCommand(EntrustAll);
             }
         }
 

@@ -51,12 +51,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // it is not.
             int tradeNo = int.Parse(TradeNoInfo.TradeNoKey);
             BasketTradeInfo basketTradeInfo;
-            if (LRNwaQUuSA.TryGetValue(tradeNo, out basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeNo, out basketTradeInfo))
             {
                 List<string> processInfos = new List<string>();
                 // Only the reference to the error list is read under the lock; the list is then
                 // enumerated outside it.
-                lock (fEs5U6Qb4a)
+                lock (lockBasketQueue)
                 {
                     processInfos = basketTradeInfo.BasketProcessInfo.ProcessErrorInfos;
                 }
@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             BasketTradeInfo basketTradeInfo;
 
-            if (LRNwaQUuSA.TryGetValue(BasketProcessInfo.TradeNo, out basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(BasketProcessInfo.TradeNo, out basketTradeInfo))
             {
                 basketTradeInfo.BasketProcessInfo.IsChecked = isChecked;
             }
@@ -151,21 +151,21 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 int tradeNo = basketProcessInfo.TradeNo;
                 // Drop every entrust-key mapping that points at the deleted batch, so later
                 // responses for its orders no longer resolve to a batch.
-                foreach (KeyValuePair<BasketEntrustKey, int> keyValuePair in tXQwxuGkCX)
+                foreach (KeyValuePair<BasketEntrustKey, int> keyValuePair in basketbatchEntrustinfoDic)
                 {
                     int out1 = 0;
                     if (keyValuePair.Value == tradeNo)
                     {
                         // TryRemove on a ConcurrentDictionary tolerates removal during enumeration
                         // and a key already removed elsewhere.
-                        tXQwxuGkCX.TryRemove(keyValuePair.Key, out out1);
+                        basketbatchEntrustinfoDic.TryRemove(keyValuePair.Key, out out1);
                     }
                 }
                 // The batch map is changed under this lock so other users of the lock see the
                 // removal as one step.
-                lock (Nge5Z8HRCM)
+                lock (lockAddQueue)
                 {
-                    LRNwaQUuSA.Remove(tradeNo);
+                    basketTradeInfoDic.Remove(tradeNo);
                 }
                 BasketTradeNoInfo tradeNoInfo = TradeNoInfos.FirstOrDefault(r => r.TradeNo == tradeNo);
                 if (TradeNoInfo.TradeNoKey == tradeNoInfo.TradeNoKey)
@@ -177,7 +177,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 TradeNoInfos.Remove(tradeNoInfo);
             }
             // Set once after all removals, not per batch.
-            Aem5lf0KZn = true;
+            autoData = true;
         }
         /// <summary>
         /// 初始化并加载当前篮子 
@@ -208,7 +208,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // it unchanged.
             if (dialogResult.GetValueOrDefault() && dialogResult.HasValue)
             {
-                xWcwHP33Rh = new Dictionary<string, Dictionary<ComponentCodeKey, BasketComponentInfo>>();
+                basketComponentInfoSourceCache = new Dictionary<string, Dictionary<ComponentCodeKey, BasketComponentInfo>>();
                 foreach (KeyValuePair<BasketInfo, List<BasketComponentInfo>> keyValuePair in
                     basketSettingViewModel.BasketDictionary)
                 {
@@ -226,9 +226,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         
                     }
                     // Duplicate basket keys keep the first basket's components.
-                    if (!xWcwHP33Rh.ContainsKey(basketKey))
+                    if (!basketComponentInfoSourceCache.ContainsKey(basketKey))
                     {
-                        xWcwHP33Rh.Add(basketKey, componentInfoDictionary);
+                        basketComponentInfoSourceCache.Add(basketKey, componentInfoDictionary);
                     }
                 }
                 // Stored per fund account, so each account keeps its own basket components.
@@ -372,12 +372,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 AutoWithdrawAndAddContent = SettingKeys.ResumeAutoWithdraw;
                 // Set the counter one below the interval so that the first timer tick should act
                 // at once instead of after a full interval.
-                dZkwwGKmaN = BH7wWOnDpv - 1;
-                EbRw5oUiGh = true;
+                count = maxAutowitdrawandAddCount - 1;
+                isFirstSet = true;
                 isAutoWithdrawing = true;
                 // Order matters: mode text, counter and flags are all set before the timer starts,
                 // so its first tick already sees the running mode.
-                Vmbwcve6Nr.Start();
+                aoutowithdrawAndAddTimer.Start();
             }
             else
             {
@@ -387,10 +387,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
                 // Stop the timer before clearing the flag, so no further cycle starts while the
                 // mode is being left.
-                Vmbwcve6Nr.Stop();
+                aoutowithdrawAndAddTimer.Stop();
                 isAutoWithdrawing = false;
                 BasketTradeInfo basketTradeInfo;
-                if (LRNwaQUuSA.TryGetValue(tradeNo, out basketTradeInfo))
+                if (basketTradeInfoDic.TryGetValue(tradeNo, out basketTradeInfo))
                 {
                     // Status is "完成" only when every entrusted order of the batch has completed;
                     // otherwise it shows "未完成".
@@ -429,7 +429,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 BasketTradeInfo tradeInfo;
                 // The check state is mirrored into the stored batch so it survives switching
                 // batches.
-                if (LRNwaQUuSA.TryGetValue(int.Parse(TradeNoInfo.TradeNoKey), out tradeInfo))
+                if (basketTradeInfoDic.TryGetValue(int.Parse(TradeNoInfo.TradeNoKey), out tradeInfo))
                 {
                     ComponentCodeKey key = new ComponentCodeKey(BasketComponentInfo.ComponentCode,
                         BasketComponentInfo.ComponentMarket);
@@ -463,7 +463,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 tradeKey = int.Parse(TradeNoInfo.TradeNoKey);
             }
             BasketTradeInfo tradeInfo;
-            if (LRNwaQUuSA.TryGetValue(tradeKey, out tradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeKey, out tradeInfo))
             {
                 ComponentCodeKey key = new ComponentCodeKey(BasketComponentInfo.ComponentCode,
                     BasketComponentInfo.ComponentMarket);
@@ -500,7 +500,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 tradeKey = int.Parse(TradeNoInfo.TradeNoKey);
             }
             BasketTradeInfo tradeInfo;
-            if (LRNwaQUuSA.TryGetValue(tradeKey, out tradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeKey, out tradeInfo))
             {
                 ComponentCodeKey key = new ComponentCodeKey(BasketComponentInfo.ComponentCode,
                     BasketComponentInfo.ComponentMarket);
@@ -533,9 +533,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             // The refresh timer is stopped while the view switches, so it does not act on a
             // half-built dictionary.
-            llG5zZ60qW.Stop();
+            bufferTimer.Stop();
             // This flag is raised for the whole switch and cleared at the end.
-            Rei5Py2Cfq = true;
+            isTradeNoSwitching = true;
             // The previous batch's grid is saved before the dictionary is replaced.
             SaveTradeNo(BasketComponentDictionary);
             BasketComponentDictionary = new Dictionary<ComponentCodeKey, BasketComponentInfo>();
@@ -569,12 +569,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 ReaderTradeNoData(int.Parse(TradeNoInfo.TradeNoKey));
                 ListComponentInfo(BasketComponentDictionary); 
                 // The refresh timer runs only for numbered batches, never for the new-batch view.
-                if (!llG5zZ60qW.Enabled)
+                if (!bufferTimer.Enabled)
                 {
-                    llG5zZ60qW.Start();
+                    bufferTimer.Start();
                 }
             }
-            Rei5Py2Cfq = false;
+            isTradeNoSwitching = false;
         }
         /// <summary>
         /// 窗口加载完毕时，检查是否暂停自动撤单
@@ -599,7 +599,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             BasketTradeInfo temInfo;
             // Only the new-batch entry (-1) is updated by this method.
-            if (LRNwaQUuSA.TryGetValue(-1, out temInfo))
+            if (basketTradeInfoDic.TryGetValue(-1, out temInfo))
             {
                 Dictionary<ComponentCodeKey, BasketComponentInfo> dictionary = temInfo.BasketComponentDictionary;
                 ComponentCodeKey[] keys = dictionary.Keys.ToArray();
@@ -621,7 +621,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     else if (TradeNoInfo.TradeNoKey == SettingKeys.CurrentBasketTradeInit)
                     {
                         Dictionary<ComponentCodeKey, BasketComponentInfo> componentDict;
-                        if (BasketInfo != null && !string.IsNullOrEmpty(BasketInfo.BasketKey) && xWcwHP33Rh.TryGetValue(BasketInfo.BasketKey, out componentDict))
+                        if (BasketInfo != null && !string.IsNullOrEmpty(BasketInfo.BasketKey) && basketComponentInfoSourceCache.TryGetValue(BasketInfo.BasketKey, out componentDict))
                         {
                             ComponentCodeKey key = new ComponentCodeKey(component.ComponentCode,
                                 component.ComponentMarket);

@@ -40,9 +40,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // is in progress, so reopening a submitted batch keeps its saved components.
             if (!isTradeNoSwitching && TradeNoInfo.TradeNoKey == "1")
             {
-                // The task is stopped before the cache is cleared and the dictionary replaced, so
+                // The refresh timer is stopped before the cache is cleared and the dictionary replaced, so
                 // it does not run against the old component set while it is discarded.
-                task.Stop();
+                bufferTimer.Stop();
                 ClearCache(BasketComponentDictionary);
                 BasketComponentDictionary = new Dictionary<ComponentCodeKey, BasketComponentInfo>();
                 BasketConfigInit();
@@ -173,7 +173,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     BasketComponentDictionary = dict;
                     //保存功能
-                    if (BasketTradeInfoDictionary.TryGetValue(-1, out var btradeInfo))
+                    if (basketTradeInfoDic.TryGetValue(-1, out var btradeInfo))
                     {
                         btradeInfo.BasketComponentDictionary = result.ComponentSortDictionary;
                     }
@@ -181,9 +181,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     {
                         btradeInfo = new BasketTradeInfo() { BasketComponentDictionary = result.ComponentSortDictionary };
                         // Only the insert is locked; the lookup above reads without the lock.
-                        lock (lockObj)
+                        lock (lockAddQueue)
                         {
-                            BasketTradeInfoDictionary.Add(-1, btradeInfo);
+                            basketTradeInfoDic.Add(-1, btradeInfo);
                         }
                     }
                     ComponentChangeBind(result.ComponentSortDictionary);
@@ -395,7 +395,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             //防止多次调用
             isLoadBasketTradeInfo = true;
             // An unknown batch number leaves the screen unchanged.
-            if (BasketTradeInfoDictionary.TryGetValue(tradeNo, out var btradeInfo))
+            if (basketTradeInfoDic.TryGetValue(tradeNo, out var btradeInfo))
             {
                 var prcInfo = btradeInfo.BasketProcessInfo;
                 //刷新进度按钮
@@ -494,7 +494,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 BasketProcessInfo bpsinfo = new BasketProcessInfo();
 
                 var tradeNokeyList = new List<int>();
-                foreach (var key in BasketTradeInfoDictionary.Keys.ToArray())
+                foreach (var key in basketTradeInfoDic.Keys.ToArray())
                 {
                     if (key > 0)
                     {
@@ -547,8 +547,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 tradeNo = int.Parse(orderType);
                 // Resending requires the batch to exist; the indexer throws otherwise. Old errors
                 // are cleared so only this run's errors show.
-                BasketTradeInfoDictionary[tradeNo].BasketProcessInfo.HasError = false;
-                BasketTradeInfoDictionary[tradeNo].BasketProcessInfo.ProcessErrorInfos = new List<string>();
+                basketTradeInfoDic[tradeNo].BasketProcessInfo.HasError = false;
+                basketTradeInfoDic[tradeNo].BasketProcessInfo.ProcessErrorInfos = new List<string>();
             }
             this.IsProcessError = false;
             isEntrusting = true;
@@ -598,12 +598,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The entrust-to-batch map is rebuilt on every call, so entries from finished batches
             // disappear.
-            entrustTradeNoDictionary = new ConcurrentDictionary<BasketEntrustKey, int>();
-            foreach (var tradeNo in BasketTradeInfoDictionary.Keys.ToArray())
+            basketbatchEntrustinfoDic = new ConcurrentDictionary<BasketEntrustKey, int>();
+            foreach (var tradeNo in basketTradeInfoDic.Keys.ToArray())
             {
                 // Only submitted batches (positive numbers) that still have incomplete entrusts
                 // are matched.
-                if (tradeNo > 0 && BasketTradeInfoDictionary.TryGetValue(tradeNo, out var tempinfo)
+                if (tradeNo > 0 && basketTradeInfoDic.TryGetValue(tradeNo, out var tempinfo)
                     && tempinfo.BasketProcessInfo.CompleteCount != tempinfo.BasketProcessInfo.EntrustCount)
                 {
                     foreach (var key in tempinfo.EntrustNoDictionary.Keys.ToArray())
@@ -611,9 +611,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         var info = tempinfo.EntrustNoDictionary[key];
                         // If two batches share an entrust key, the first batch visited keeps the
                         // mapping.
-                        if (!entrustTradeNoDictionary.ContainsKey(key))
+                        if (!basketbatchEntrustinfoDic.ContainsKey(key))
                         {
-                            entrustTradeNoDictionary.TryAdd(key, tradeNo);
+                            basketbatchEntrustinfoDic.TryAdd(key, tradeNo);
                         }
                         // Entrust type '0' is looked up in the ordinary account; market codes 45
                         // and 46 use the separate HKEntrustDictionary.

@@ -49,9 +49,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             tradeInfo.EntrustNoDictionary = new Dictionary<BasketEntrustKey, EntrustQryResponse>();
             // Add throws if this trade number is already cached, so each trade number can be
             // registered only once.
-            lock (this.Nge5Z8HRCM)
+            lock (this.lockAddQueue)
             {
-                this.LRNwaQUuSA.Add(tradeNo, tradeInfo);
+                this.basketTradeInfoDic.Add(tradeNo, tradeInfo);
             }
         }
 
@@ -78,7 +78,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             int count = 0;
             BasketTradeInfo tradeInfo;
-            if (this.LRNwaQUuSA.TryGetValue(tradeNo, out tradeInfo))
+            if (this.basketTradeInfoDic.TryGetValue(tradeNo, out tradeInfo))
             {
                 // Iterates over a copied key array so the loop does not enumerate the live
                 // dictionary while it is being used elsewhere.
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     int entrustAmount;
                     // EntrustAmount is read and written under the same lock that the stock basket
                     // path uses for its amounts.
-                    lock (this.NQr5ouKdmX)
+                    lock (this.lockBasketEntrustQueue)
                     {
                         entrustAmount = component.EntrustAmount;
                     }
@@ -105,14 +105,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             StockCode = component.ComponentCode,
                             StockName = component.ComponentName,
                             EntrustAmount = component.EntrustAmount,
-                            EntrustPrice = this.evt5xoKPZi(component),
+                            EntrustPrice = this.ExceedPrice(component),
                             EntrustBs = component.BasketEntrustType.EntrustBS,
                             EntrustProp = qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\f\u0005\u0002\u0007\u0013\u0006")
                         };
                         request.PtEntrustSrc = base.TradeMenuId;
-                        request.OpEntrustWay = this.CW85F2q39k;
-                        request.OpStation = this.WrC51w4CAJ;
-                        lock (this.NQr5ouKdmX)
+                        request.OpEntrustWay = this.MenuEntrustWayInfo;
+                        request.OpStation = this.OpStationType;
+                        lock (this.lockBasketEntrustQueue)
                         {
                             // The amount is cleared before sending, so a later automatic round
                             // does not send the same quantity again. Only a recalculation restores
@@ -129,7 +129,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         int requstId = RequestId.New();
                         // The request is registered under its id before it is sent, so the
                         // response handler can map the reply back to this trade number.
-                        this.acIwENCHVs.TryAdd(requstId, new BasketBatchEntrustInfo()
+                        this.basketEntrustinfoDic.TryAdd(requstId, new BasketBatchEntrustInfo()
                         {
                             TradeNo = tradeNo,
                             EntrustRequestInfo = request
@@ -142,15 +142,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         // the margin path with its own entrust way and station.
                         if (component.BasketEntrustType.EntrustType == '0')
                         {
-                            this.eoJ5dYPXlY(request, requstId);
+                            this.PlaceEntrust(request, requstId);
                         }
                         else
                         {
                             // These replace the entrust way and station set above, for margin
                             // orders only.
-                            request.OpEntrustWay = this.lFl5CDkodR;
-                            request.OpStation = this.ddk5KUxqm7;
-                            this.aeL5yutf2v(request, component.BasketEntrustType.EntrustType, component.IsCashGroupProp, requstId);
+                            request.OpEntrustWay = this.creditEntrustWay;
+                            request.OpStation = this.creditOpStation;
+                            this.PlaceMarginEntrust(request, component.BasketEntrustType.EntrustType, component.IsCashGroupProp, requstId);
                         }
                         count++;
                     }
@@ -168,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // minimum lot are not counted.
             int count = 0;
             BasketTradeInfo tradeInfo;
-            if (this.LRNwaQUuSA.TryGetValue(tradeNo, out tradeInfo))
+            if (this.basketTradeInfoDic.TryGetValue(tradeNo, out tradeInfo))
             {
                 ComponentCodeKey[] keys = tradeInfo.BasketComponentDictionary.Keys.ToArray();
                 var components = tradeInfo.BasketComponentDictionary;
@@ -177,7 +177,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     var key = keys[index];
                     BasketComponentInfo component = components[key];
                     int totalAmount;
-                    lock (this.NQr5ouKdmX)
+                    lock (this.lockBasketEntrustQueue)
                     {
                         // The odd lot left over from earlier rounds is added back, so remainders
                         // build up until they reach a whole lot.
@@ -226,7 +226,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         // lot and kept for the next round.
                         if (totalAmount < amount_min)
                         {
-                            lock (this.NQr5ouKdmX)
+                            lock (this.lockBasketEntrustQueue)
                             {
                                 component.EntrustAmount = 0;
                                 component.OddLotAmount = totalAmount;
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             // 1200 and keeps 50. With the 500 fallback, it sends 1000 and keeps
                             // 250.
                             int amount = Utility.Round(totalAmount, amount_step, RoundType.Floor);
-                            lock (this.NQr5ouKdmX)
+                            lock (this.lockBasketEntrustQueue)
                             {
                                 component.EntrustAmount = 0;
                                 // EntrustAmount and OddLotAmount are updated together under the
@@ -252,13 +252,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 StockCode = component.ComponentCode,
                                 StockName = component.ComponentName,
                                 EntrustAmount = amount,
-                                EntrustPrice = this.evt5xoKPZi(component),
+                                EntrustPrice = this.ExceedPrice(component),
                                 EntrustBs = component.BasketEntrustType.EntrustBS,
                                 EntrustProp = qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\f\u0005\u0002\u0007\u0013\u0006")
                             };
                             request.PtEntrustSrc = base.TradeMenuId;
-                            request.OpEntrustWay = this.CW85F2q39k;
-                            request.OpStation = this.WrC51w4CAJ;
+                            request.OpEntrustWay = this.MenuEntrustWayInfo;
+                            request.OpStation = this.OpStationType;
                             EntrustRequest entrustRequest = request;
                             if (component.ComponentMarket == qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u0006\n\n\u000b\u0001") || component.ComponentMarket == qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u000b\u0002\u0006\u0007\u0006\f"))
                             {
@@ -267,7 +267,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 entrustRequest.MaxPriceLevels = int.Parse(pzDate);
                             }
                             int requstId = RequestId.New();
-                            this.acIwENCHVs.TryAdd(requstId, new BasketBatchEntrustInfo()
+                            this.basketEntrustinfoDic.TryAdd(requstId, new BasketBatchEntrustInfo()
                             {
                                 TradeNo = tradeNo,
                                 EntrustRequestInfo = entrustRequest
@@ -276,13 +276,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             component.LastEntrustNo = string.Empty;
                             if (component.BasketEntrustType.EntrustType == '0')
                             {
-                                this.eoJ5dYPXlY(entrustRequest, requstId);
+                                this.PlaceEntrust(entrustRequest, requstId);
                             }
                             else
                             {
-                                entrustRequest.OpEntrustWay = this.lFl5CDkodR;
-                                entrustRequest.OpStation = this.ddk5KUxqm7;
-                                this.aeL5yutf2v(entrustRequest, component.BasketEntrustType.EntrustType, component.IsCashGroupProp, requstId);
+                                entrustRequest.OpEntrustWay = this.creditEntrustWay;
+                                entrustRequest.OpStation = this.creditOpStation;
+                                this.PlaceMarginEntrust(entrustRequest, component.BasketEntrustType.EntrustType, component.IsCashGroupProp, requstId);
                             }
                             count++;
                         }
@@ -337,17 +337,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // while it is on.
             if (this.isAutoWithdrawing)
             {
-                this.dZkwwGKmaN++;
+                this.count++;
                 // The timer is stopped while one round runs so that ticks cannot overlap. It
                 // restarts only if the round left auto-withdraw on, because the round may end it.
-                if (this.dZkwwGKmaN == this.BH7wWOnDpv)
+                if (this.count == this.maxAutowitdrawandAddCount)
                 {
-                    this.Vmbwcve6Nr.Stop();
+                    this.aoutowithdrawAndAddTimer.Stop();
                     this.AutoWithdrawAndEntrust();
-                    this.dZkwwGKmaN = 0;
+                    this.count = 0;
                     if (this.isAutoWithdrawing)
                     {
-                        this.Vmbwcve6Nr.Start();
+                        this.aoutowithdrawAndAddTimer.Start();
                     }
                 }
             }
@@ -368,7 +368,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 this.ProcessStatus = countComplete == count ? qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u000b\u000b\u001b\u0019=\u0013\u001c\u0015\u0019\u001d\u0019") : qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u000b\u000b\u001b\u0019*\u0012\u0018\u001b\u001c\u0014\u0019");
                 this.AutoWithdrawAndAddContent = qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u0012\u0012\u0012\u0016\u001b\u0013\u001c\u0015\u0019 =\u0019\u0015\u0017\u001b\u001c\u0015");
-                this.Vmbwcve6Nr.Stop();
+                this.aoutowithdrawAndAddTimer.Stop();
                 this.isAutoWithdrawing = false;
                 return;
             }
@@ -376,20 +376,20 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 this.ProcessStatus = qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u000b\u000b\u001b\u0019=\u0013\u001c\u0015\u0019\u001d\u0019");
                 this.AutoWithdrawAndAddContent = qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u0012\u0012\u0012\u0016\u001b\u0013\u001c\u0015\u0019 =\u0019\u0015\u0017\u001b\u001c\u0015");
-                this.Vmbwcve6Nr.Stop();
+                this.aoutowithdrawAndAddTimer.Stop();
                 this.isAutoWithdrawing = false;
                 return;
             }
             // Rounds alternate. One round withdraws all open orders, and the next resends what
             // remains, so a full withdraw-and-resend cycle takes two countdowns.
-            if (this.EbRw5oUiGh)
+            if (this.isFirstSet)
             {
-                this.EbRw5oUiGh = false;
+                this.isFirstSet = false;
                 this.WithdrawAll();
             }
             else
             {
-                this.EbRw5oUiGh = true;
+                this.isFirstSet = true;
                 // The optional basket is never resent here.
                 if (this.TradeNoInfo.TradeNoKey != qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u0013\u0014\"")) //-1为自选股
                 {
@@ -411,7 +411,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             int tradeNo = int.Parse(this.TradeNoInfo.TradeNoKey);
             BasketTradeInfo tradeInfo;
-            if (this.LRNwaQUuSA.TryGetValue(tradeNo, out tradeInfo))
+            if (this.basketTradeInfoDic.TryGetValue(tradeNo, out tradeInfo))
             {
                 BasketEntrustKey[] keys = tradeInfo.EntrustNoDictionary.Keys.ToArray();
                 for (int index = 0; index < keys.Length; index++)
@@ -436,10 +436,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 ExchangeType = entrust.ExchangeType
                             };
                             request.PtEntrustSrc = base.TradeMenuId;
-                            request.OpStation = this.WrC51w4CAJ;
-                            request.OpEntrustWay = this.CW85F2q39k;
+                            request.OpStation = this.OpStationType;
+                            request.OpEntrustWay = this.MenuEntrustWayInfo;
                             WithdrawRequest withdrawRequest = request;
-                            this.g5K56gkCnr(withdrawRequest, requestId);
+                            this.WithdrawAsync(withdrawRequest, requestId);
                         }
                         else
                         {
@@ -453,10 +453,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 ExchangeType = entrust.ExchangeType
                             };
                             request.PtEntrustSrc = base.TradeMenuId;
-                            request.OpStation = this.ddk5KUxqm7;
-                            request.OpEntrustWay = this.lFl5CDkodR;
+                            request.OpStation = this.creditOpStation;
+                            request.OpEntrustWay = this.creditEntrustWay;
                             MarginWithdrawRequest marginWithdrawRequest = request;
-                            this.Cyp5NTLYSa(marginWithdrawRequest, requestId);
+                            this.MarginWithdrawAsync(marginWithdrawRequest, requestId);
                         }
                         count++;
                     }
@@ -472,7 +472,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void RefreshBasketProcessInfos(bool onlyUnfinished)
         {
             List<BasketProcessInfo> processInfos = new List<BasketProcessInfo>();
-            int[] tradeNos = this.LRNwaQUuSA.Keys.ToArray();
+            int[] tradeNos = this.basketTradeInfoDic.Keys.ToArray();
             foreach (int tradeNo in tradeNos)
             {
                 // Trade numbers at or below zero, including -1 for the optional basket, are left
@@ -481,7 +481,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     continue;
                 }
-                BasketTradeInfo tradeInfo = this.LRNwaQUuSA[tradeNo];
+                BasketTradeInfo tradeInfo = this.basketTradeInfoDic[tradeNo];
                 BasketProcessInfo processInfo = tradeInfo.BasketProcessInfo;
                 double buyBalance = 0;
                 double sellBalance = 0;
@@ -526,7 +526,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // The key "-1" maps to trade number -1, which is the cached optional basket.
             int tradeNo = this.TradeNoInfo.TradeNoKey == qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u0013\u0014\"") ? -1 : int.Parse(this.TradeNoInfo.TradeNoKey);
             BasketTradeInfo tradeInfo;
-            if (this.LRNwaQUuSA.TryGetValue(tradeNo, out tradeInfo))
+            if (this.basketTradeInfoDic.TryGetValue(tradeNo, out tradeInfo))
             {
                 this.VAf5aDLmZh(tradeInfo.BasketComponentDictionary);
             }
@@ -546,14 +546,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             BasketTradeInfo tradeInfo;
             if (this.TradeNoInfo.TradeNoKey == qCFpgTgpsKvKJDVEh3P.dcp7Izua8("\u0013\u0014\""))
             {
-                if (this.LRNwaQUuSA.TryGetValue(-1, out tradeInfo))
+                if (this.basketTradeInfoDic.TryGetValue(-1, out tradeInfo))
                 {
                     components = tradeInfo.BasketComponentDictionary;
                 }
             }
             else if (!this.mWr57ypn0F)
             {
-                if (this.LRNwaQUuSA.TryGetValue(int.Parse(this.TradeNoInfo.TradeNoKey), out tradeInfo))
+                if (this.basketTradeInfoDic.TryGetValue(int.Parse(this.TradeNoInfo.TradeNoKey), out tradeInfo))
                 {
                     // The new price type is saved into the cached trade parameters so that later
                     // rounds use it.
@@ -571,8 +571,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     continue;
                 }
-                component.EntrustPrice = this.evt5xoKPZi(component);
-                component.EntrustAmount = this.RFV5WNPUMh(component);
+                component.EntrustPrice = this.ExceedPrice(component);
+                component.EntrustAmount = this.ExceedAmount(component);
                 BasketComponentInfo current;
                 // The displayed copy is updated too, when one exists under the same key.
                 if (this.BasketComponentDictionary.TryGetValue(key, out current))
@@ -594,7 +594,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 return;
             }
             BasketTradeInfo tradeInfo;
-            if (!this.LRNwaQUuSA.TryGetValue(-1, out tradeInfo))
+            if (!this.basketTradeInfoDic.TryGetValue(-1, out tradeInfo))
             {
                 return;
             }
@@ -606,8 +606,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     continue;
                 }
-                component.EntrustPrice = this.evt5xoKPZi(component);
-                component.EntrustAmount = this.RFV5WNPUMh(component);
+                component.EntrustPrice = this.ExceedPrice(component);
+                component.EntrustAmount = this.ExceedAmount(component);
                 BasketComponentInfo current;
                 if (this.BasketComponentDictionary.TryGetValue(key, out current))
                 {
@@ -627,7 +627,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 return;
             }
             BasketTradeInfo tradeInfo;
-            if (!this.LRNwaQUuSA.TryGetValue(-1, out tradeInfo))
+            if (!this.basketTradeInfoDic.TryGetValue(-1, out tradeInfo))
             {
                 return;
             }
@@ -674,7 +674,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // target of 1000, a holding of 300 gives 700, and a holding of 1200 gives 0.
                     amount = component.HoldAmount > amount ? 0 : amount - component.HoldAmount;
                 }
-                component.EntrustAmount = this.WRN5EBFNhg(amount, component, accountType);
+                component.EntrustAmount = this.ConvertEntrustAmount(amount, component, accountType);
                 BasketComponentInfo current;
                 if (this.BasketComponentDictionary.TryGetValue(key, out current))
                 {

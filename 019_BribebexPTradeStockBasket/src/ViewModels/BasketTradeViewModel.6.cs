@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void GetComponentEntrustAmount(bool b)
         {
             // Key -1 is the basket not yet submitted; this method only changes that basket.
-            if (LRNwaQUuSA.TryGetValue(-1, out BasketTradeInfo basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(-1, out BasketTradeInfo basketTradeInfo))
             {
                 var componentDictionary = basketTradeInfo.BasketComponentDictionary;
                 var keys = componentDictionary.Keys.ToArray();
@@ -548,7 +548,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void EntrustQueryByTradeNo(int batchNo)
         {
-            if (LRNwaQUuSA.TryGetValue(batchNo, out BasketTradeInfo basketTradeInfo))
+            if (basketTradeInfoDic.TryGetValue(batchNo, out BasketTradeInfo basketTradeInfo))
             {
                 var res1 = new List<EntrustQryResponse>();
                 var entrustNoKeys = basketTradeInfo.EntrustNoDictionary.Keys.ToArray();
@@ -609,13 +609,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 // With no baskets loaded, the selection is cleared and the list emptied, so the
                 // view has no stale basket.
-                if (xWcwHP33Rh == null || xWcwHP33Rh.Count() == 0)
+                if (basketComponentInfoSourceCache == null || basketComponentInfoSourceCache.Count() == 0)
                 {
                     BasketInfo = null;
                     this.BasketInfos = new ObservableCollection<BasketInfo>();
                     return;
                 }
-                var basketInfos = xWcwHP33Rh.Keys.Select(key => new BasketInfo()
+                var basketInfos = basketComponentInfoSourceCache.Keys.Select(key => new BasketInfo()
                 {
                     BasketKey = key,
                     BasketName = key
@@ -629,7 +629,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // Every key other than "-1" is parsed as a batch number, so a key that is not a
                 // number throws here. An unknown batch leaves the current selection unchanged.
                 var batchNo = int.Parse(TradeNoInfo.TradeNoKey);
-                if (LRNwaQUuSA.TryGetValue(batchNo, out BasketTradeInfo basketTradeInfo))
+                if (basketTradeInfoDic.TryGetValue(batchNo, out BasketTradeInfo basketTradeInfo))
                 {
                     var basketTradePramInfo = basketTradeInfo.BasketTradePramInfo;
                     var basketInfos = new List<BasketInfo>()

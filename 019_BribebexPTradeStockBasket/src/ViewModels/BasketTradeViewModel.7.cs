@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             if (this.BasketInfo == null || string.IsNullOrEmpty(this.BasketInfo.BasketKey)) return;
             //当前组合成分
             Dictionary<ComponentCodeKey, BasketComponentInfo> dict;
-            if (xWcwHP33Rh.TryGetValue(this.BasketInfo.BasketKey, out dict))
+            if (basketComponentInfoSourceCache.TryGetValue(this.BasketInfo.BasketKey, out dict))
             {
                 NodeType nodeType = this.CreUser.NodeType;
                 //当前成分证券持有信息
@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int waitAmount;
             // Deal and wait amounts are read together under the lock, so the check below sees one
             // consistent pair rather than values from two different updates.
-            lock (NQr5ouKdmX)
+            lock (lockBasketEntrustQueue)
             {
                 dealAmount = basketComponentInfo.DealAmount;
                 waitAmount = basketComponentInfo.WaitAmount;
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             try
             {
-                if (LRNwaQUuSA == null)
+                if (basketTradeInfoDic == null)
                 {
                     return;
                 }
@@ -209,31 +209,31 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // the flag is cleared in finally either way, including after a failed save.
                 if (isInit)
                 {
-                    lock (Nge5Z8HRCM)
+                    lock (lockAddQueue)
                     {
                         Dictionary<int, BasketTradeInfo> dict = new Dictionary<int, BasketTradeInfo>();
-                        foreach (int tradeNo in LRNwaQUuSA.Keys.ToArray())
+                        foreach (int tradeNo in basketTradeInfoDic.Keys.ToArray())
                         {
                             // Only positive trade numbers are written out; entries with zero or
                             // negative keys stay in memory only.
                             if (tradeNo > 0)
                             {
-                                dict.Add(tradeNo, LRNwaQUuSA[tradeNo]);
+                                dict.Add(tradeNo, basketTradeInfoDic[tradeNo]);
                             }
                         }
                         DataHelper.SaveUserJsonData(key, dict);
                     }
                 }
-                else if (Aem5lf0KZn)
+                else if (autoData)
                 {
-                    lock (Nge5Z8HRCM)
+                    lock (lockAddQueue)
                     {
                         Dictionary<int, BasketTradeInfo> dict = new Dictionary<int, BasketTradeInfo>();
-                        foreach (int tradeNo in LRNwaQUuSA.Keys.ToArray())
+                        foreach (int tradeNo in basketTradeInfoDic.Keys.ToArray())
                         {
                             if (tradeNo > 0)
                             {
-                                dict.Add(tradeNo, LRNwaQUuSA[tradeNo]);
+                                dict.Add(tradeNo, basketTradeInfoDic[tradeNo]);
                             }
                         }
                         DataHelper.SaveUserJsonData(key, dict);
@@ -246,7 +246,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             finally
             {
-                Aem5lf0KZn = false;
+                autoData = false;
             }
         }
 
@@ -361,7 +361,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void GetGridControl()
         {
-            AbN53nNLti = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)this.View, Setting._GridControlName);
+            gridComponentBasket = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)this.View, Setting._GridControlName);
         }
 
         /// <summary>
@@ -391,13 +391,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Updates are queued here and handled on the UpdateEntrustLoop consumer, not on the
             // thread that sends the message.
-            TLtwSoUkuA.Add(obj.EntrustInfo);
+            basketEntrustQueue.Add(obj.EntrustInfo);
         }
 
         private void MarginEntrustUpdateCallBack(MarginEntrustUpdateMessage obj)
         {
             EntrustQryResponse entrust = ConvertEntrustInfo2StockOrder(obj.EntrustInfo);
-            TLtwSoUkuA.Add(entrust);
+            basketEntrustQueue.Add(entrust);
         }
 
         private void UserLoginCallBack(UserLoginMessage u)
@@ -419,7 +419,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // This blocks until the collection is completed; an exception on one update is logged
             // and the loop moves on to the next.
-            foreach (EntrustQryResponse entrustQryResponse in TLtwSoUkuA.GetConsumingEnumerable())
+            foreach (EntrustQryResponse entrustQryResponse in basketEntrustQueue.GetConsumingEnumerable())
             {
                 try
                 {
@@ -439,7 +439,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void UpdateQuoteLoop()
         {
-            foreach (QuoteSnapshot quoteSnapshot in mcjwTS50lt.GetConsumingEnumerable())
+            foreach (QuoteSnapshot quoteSnapshot in basketQueue.GetConsumingEnumerable())
             {
                 try
                 {
@@ -454,15 +454,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void _quoteTimer_Tick()
         {
-            if (AbN53nNLti != null)
+            if (gridComponentBasket != null)
             {
                 // A refresh happens only when at least one column is filtered, so that filtered
                 // views pick up new quote values; a single refresh is enough, hence the break.
-                for (int i = 0; i < AbN53nNLti.Columns.Count; i++)
+                for (int i = 0; i < gridComponentBasket.Columns.Count; i++)
                 {
-                    if (AbN53nNLti.Columns[i].IsFiltered)
+                    if (gridComponentBasket.Columns[i].IsFiltered)
                     {
-                        AbN53nNLti.RefreshData();
+                        gridComponentBasket.RefreshData();
                         break;
                     }
                 }
@@ -487,9 +487,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // The thread blocks for one second so the completion text stays visible before it
                 // is cleared.
                 Thread.Sleep(1000);
-                if (!llG5zZ60qW.Enabled)
+                if (!bufferTimer.Enabled)
                 {
-                    llG5zZ60qW.Start();
+                    bufferTimer.Start();
                 }
                 this.LoadContent = string.Empty;
                 this.IsLoaded = true;
@@ -510,9 +510,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 this.LoadContent = string.Empty;
                 this.IsLoaded = true;
-                if (!llG5zZ60qW.Enabled)
+                if (!bufferTimer.Enabled)
                 {
-                    llG5zZ60qW.Start();
+                    bufferTimer.Start();
                 }
             }
         }
@@ -528,17 +528,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void BasketTradeCompleteGridShow()
         {
-            if (AbN53nNLti != null)
+            if (gridComponentBasket != null)
             {
-                AbN53nNLti.RefreshData();
+                gridComponentBasket.RefreshData();
             }
         }
 
         private void ComponentGridShow()
         {
-            if (AbN53nNLti != null)
+            if (gridComponentBasket != null)
             {
-                AbN53nNLti.RefreshData();
+                gridComponentBasket.RefreshData();
             }
         }
         #endregion

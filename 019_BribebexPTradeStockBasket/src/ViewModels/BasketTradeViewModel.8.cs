@@ -98,11 +98,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             componentDictionary.Add(comCodeKey, item);
                         }
                     }
-                    // A basket key already in _basketComponentInfoDictionary keeps its existing
+                    // A basket key already in basketComponentInfoSourceCache keeps its existing
                     // components, and later duplicates are ignored.
-                    if (!_basketComponentInfoDictionary.ContainsKey(basketKey))
+                    if (!basketComponentInfoSourceCache.ContainsKey(basketKey))
                     {
-                        _basketComponentInfoDictionary.Add(basketKey, componentDictionary);
+                        basketComponentInfoSourceCache.Add(basketKey, componentDictionary);
                     }
                 }
                 // New BasketInfo objects holding only the key and the name are bound, not the
@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private async System.Threading.Tasks.Task LoadTradeInfo()
         {
             this.LoadContent = "开始-加载交易";
-            _traderDictionary = new Dictionary<int, BasketTradeInfo>();
+            basketTradeInfoDic = new Dictionary<int, BasketTradeInfo>();
             List<BasketProcessInfo> processInfos = new List<BasketProcessInfo>();
             var m_traderDictionary = DataHelper.LoadUserJsonData<Dictionary<int, BasketTradeInfo>>(string.Format(@"Config\{0}\{1}.txt", this.SecuUser.FundAccount, this.SecuUser.InitDate));
             if (m_traderDictionary != null && m_traderDictionary.Count > 0)
@@ -136,7 +136,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             // Only trades whose process date equals the account's InitDate are
                             // restored. The ContainsKey check keeps the first entry if a trade
                             // number repeats.
-                            if (basketTradeInfo.BasketProcesDate == this.SecuUser.InitDate && !_traderDictionary.ContainsKey(tradeNo))
+                            if (basketTradeInfo.BasketProcesDate == this.SecuUser.InitDate && !basketTradeInfoDic.ContainsKey(tradeNo))
                             {
                                 var entrustPriceType = basketTradeInfo.BasketTradePramInfo.EntrustPriceType;
                                 var componentCodeKeys = basketTradeInfo.BasketComponentDictionary.Keys.ToArray();
@@ -157,13 +157,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                     basketComponentInfo.Complete = System.Math.Round(complete, 3);
                                     basketComponentInfo.IsComplete = CheckIsComplete(basketComponentInfo);
                                 }
-                                // Additions to _traderDictionary are made under m_Object.
-                                lock (this.m_Object)
+                                // Additions to basketTradeInfoDic are made under lockAddQueue.
+                                lock (this.lockAddQueue)
                                 {
-                                    _traderDictionary.Add(tradeNo, basketTradeInfo);
+                                    basketTradeInfoDic.Add(tradeNo, basketTradeInfo);
                                 }
                                 // The process list gets a deep copy, so the rows bound to the grid
-                                // do not share objects with the trade kept in _traderDictionary.
+                                // do not share objects with the trade kept in basketTradeInfoDic.
                                 var processInfo = DataHelper.DeepCopy<BasketProcessInfo>(basketTradeInfo.BasketProcessInfo);
                                 processInfos.Add(processInfo);
                             }
@@ -173,7 +173,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 
             }
             // Entrust details are filled in only when at least one trade was restored.
-            if (this._traderDictionary.Count(e => e.Key > 0) > 0)
+            if (this.basketTradeInfoDic.Count(e => e.Key > 0) > 0)
             {
                 this.LoadContent = "开始-加载数据";
                 await FillEntrustInfoToComponentInfo();

@@ -327,14 +327,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             bufferTimer = new System.Timers.Timer(2000);
             // System.Timers.Timer raises Elapsed on a thread-pool thread, so the handler must not
             // touch UI objects directly.
-            bufferTimer.Elapsed += bufferTimer_Elapsed;
+            bufferTimer.Elapsed += RefreshTimer_Elapsed;
             // The buffer timer starts right away and checks the queues every 2000 ms.
             bufferTimer.Start();
 
             // The auto cancel-and-resubmit timer is only created here and is not started; it fires
             // every 1000 ms once something starts it.
             aoutowithdrawAndAddTimer = new System.Timers.Timer(1000);
-            aoutowithdrawAndAddTimer.Elapsed += aoutowithdrawAndAddTimer_Elapsed;
+            aoutowithdrawAndAddTimer.Elapsed += OnAutoWithdrawTimerElapsed;
         }
 
         public override void OnClosed()
@@ -351,12 +351,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 bufferTimer.Stop();
                 // Stopping alone does not stop an Elapsed call that is already queued; detaching
                 // the handler as well stops later ones from reaching this instance.
-                bufferTimer.Elapsed -= bufferTimer_Elapsed;
+                bufferTimer.Elapsed -= RefreshTimer_Elapsed;
             }
             if (aoutowithdrawAndAddTimer != null)
             {
                 aoutowithdrawAndAddTimer.Stop();
-                aoutowithdrawAndAddTimer.Elapsed -= aoutowithdrawAndAddTimer_Elapsed;
+                aoutowithdrawAndAddTimer.Elapsed -= OnAutoWithdrawTimerElapsed;
             }
             base.OnClosed();
         }
@@ -372,15 +372,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Config changes and user logins are handled on a background thread, so their handlers
             // must marshal any UI updates.
-            SubscribeMessage<ConfigChangedMessage>(s_ConfigChanged, null, ThreadOption.BackgroundThread);
-            SubscribeMessage<PreInitMessage>(s_PreInit);
-            SubscribeMessage<PostInitMessage>(s_PostInit);
-            SubscribeMessage<SecuEntrustUpdateMessage>(s_SecuEntrustUpdate);
-            SubscribeMessage<MarginEntrustUpdateMessage>(s_MarginEntrustUpdate);
+            SubscribeMessage<ConfigChangedMessage>(ConfigChangedCallBack, null, ThreadOption.BackgroundThread);
+            SubscribeMessage<PreInitMessage>(PreInitCallBack);
+            SubscribeMessage<PostInitMessage>(PostInitCallBack);
+            SubscribeMessage<SecuEntrustUpdateMessage>(SecuEntrustUpdateCallBack);
+            SubscribeMessage<MarginEntrustUpdateMessage>(MarginEntrustUpdateCallBack);
             // This is a plain event on a shared callback object, so it is not detached when the
             // panel closes.
             UfxCallback.OnErrorResponse += UfxCallback_OnErrorResponse;
-            SubscribeMessage<UserLoginMessage>(s_UserLogin, null, ThreadOption.BackgroundThread);
+            SubscribeMessage<UserLoginMessage>(UserLoginCallBack, null, ThreadOption.BackgroundThread);
             ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += basketDirect_OnPublished;
         }
         #region Basket
