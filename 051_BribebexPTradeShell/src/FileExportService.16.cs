@@ -193,8 +193,8 @@ namespace Bribebex.PTrade.Shell
                                     // The code is converted before the exchange type, and the
                                     // exchange conversion reads the already converted code, so the
                                     // two lines must stay in this order.
-                                    item.SecurityCode = lNdqTY9O5B(item.SecurityCode, item.ExchangeType);
-                                    item.ExchangeType = maeqbvfRKR(item.SecurityCode, item.ExchangeType);
+                                    item.SecurityCode = GetPositionStockCode(item.SecurityCode, item.ExchangeType);
+                                    item.ExchangeType = GetAltExchangeType(item.SecurityCode, item.ExchangeType);
                                     csv.WriteRecord<SwapPositionQryResponse>(item);
                                     csv.NextRecord();
                                 }

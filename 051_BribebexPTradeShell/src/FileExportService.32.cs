@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Shell
 										// As in the stock branch, checked is set before the lookup
 										// and stays set on any failure.
 										marginMessage.ExportChecked = true;
-										User user2 = MultiAccountService.GetUser(UserType.Margin, marginMessage.FundAccount);
+										User user2 = MultiAccountService.GetUser(UserType.Credit, marginMessage.FundAccount);
 										if (user2 != null)
 										{
 											CreUser creUser = user2 as CreUser;

@@ -455,9 +455,9 @@ namespace Bribebex.PTrade.Shell
                     }
                 }
 
-                // Everything in this block depends on _hdService. While it is null, none of these
+                // Everything in this block is for the swap user. While there is none, none of these
                 // counters advance.
-                if ((object)_hdService != null)
+                if (_swapUser != null)
                 {
                     if (_flag47)
                     {

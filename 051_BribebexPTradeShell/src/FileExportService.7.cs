@@ -129,17 +129,17 @@ namespace Bribebex.PTrade.Shell
             else if (newItem is FutuEntrustUpdateMessage)
             {
                 // No export-mode or status filter is applied to futures updates, so every futures
-                // push becomes a row. The account and date come from _user, not from the entrust.
+                // push becomes a row. The account and date come from the futures user, not from the entrust.
                 var q = newItem as FutuEntrustUpdateMessage;
                 var entrust = q.EntrustInfo;
                 var d = new object[]{
                         "", //委托编号
-                        _user.FundAccount,            //客户代码 资金账号 
+                        ((User)_futuUser).FundAccount,            //客户代码 资金账号 
                       entrust.EntrustNo,          //合同序号
-                        _user.InitDate,           //委托日期
+                        ((User)_futuUser).InitDate,           //委托日期
                         entrust.EntrustTime,        //委托时间
                         entrust.EntrustStatus,      //委托状态    
-                      SystemDictionaryHelper.GetDictionaryItemName<char>("37027", entrust.EntrustStatus, chineseBond),
+                      SystemDictionaryHelper.GetDictionaryItemName<char>("37027", entrust.EntrustStatus, aYw6MPJpnY),
                       GetFuturesProp(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume,entrust.ExchangeType), //新增委托方式-组合  
                       GetFuturesPropName(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume, entrust.ExchangeType),  //委托方式 
                         string.Empty,  //委托类型 
@@ -147,11 +147,11 @@ namespace Bribebex.PTrade.Shell
                         entrust.EntrustPrice,//委托价格
                         entrust.EntrustAmount,//委托数量  
                         entrust.ExchangeType, //交易市场 
-                      SystemDictionaryHelper.GetDictionaryItemName< string>("37028", entrust.ExchangeType,chineseBond),  //交易市场名称 
+                      SystemDictionaryHelper.GetDictionaryItemName< string>("37028", entrust.ExchangeType, aYw6MPJpnY),  //交易市场名称 
                       entrust.EntrustBS,        //买卖操作
-                      SystemDictionaryHelper.GetDictionaryItemName<char>("37029", entrust.EntrustBS, chineseBond),//买卖操作名称 
+                      SystemDictionaryHelper.GetDictionaryItemName<char>("37029", entrust.EntrustBS, aYw6MPJpnY),//买卖操作名称 
                       entrust.FuturesDirection,              //开平标志 
-                      SystemDictionaryHelper.GetDictionaryItemName< char>("37030", entrust.FuturesDirection,chineseBond),        //开平标志  名称
+                      SystemDictionaryHelper.GetDictionaryItemName< char>("37030", entrust.FuturesDirection, aYw6MPJpnY),        //开平标志  名称
                         entrust.ContractCode,            //证券代码
                         0,           //申报成功委托数量 
                         entrust.BusinessAmount, //成交数量
@@ -366,13 +366,13 @@ namespace Bribebex.PTrade.Shell
                          SystemDictionaryHelper.GetDictionaryItemName<char>(1202, q.EntrustType),  //委托类型名称
                           q.EntrustPrice,//委托价格
                          q.EntrustAmount,//委托数量  
-                        GetExchangeProp(q.StockCode, q.ExchangeType), //交易市场      
+                        GetAltExchangeType(q.StockCode, q.ExchangeType), //交易市场      
                           q.AssetProp == 'a' ? SystemDictionaryHelper.GetDictionaryItemName<string>(100008, q.ExchangeType) : SystemDictionaryHelper.GetDictionaryItemName<string>(1301, q.ExchangeType),  //交易市场名称 
                          q.EntrustBS,        //买卖操作 
                           q.AssetProp=='a'? SystemDictionaryHelper.GetDictionaryItemName<string>(100004, q.EntrustBS) : SystemDictionaryHelper.GetDictionaryItemName<string>(1204, q.EntrustBS),//买卖操作名称 
                            q.EntrustOC,        //开平标志
                            EmptyStr,  //开平标志  名称
-                           GetStockCode(q.StockCode, q.ExchangeType),            //证券代码 
+                           GetPositionStockCode(q.StockCode, q.ExchangeType),            //证券代码 
                            q.WithdrawAmount,           //撤单数量 
                            0, //成交数量
                           DateTime.Now.ToString("HH:mm:ss"),            //变更时间  
@@ -415,12 +415,12 @@ namespace Bribebex.PTrade.Shell
                   SystemDictionaryHelper.GetDictionaryItemName<int>(100005,  order.OrderType),  //委托类型 
                   EmptyStr,EmptyStr,    //委托类型 
                    order.EntrustPrice,order.EntrustAmount,
-                         GetExchangeProp(order.SecurityCode, order.ExchangeType), //交易市场
+                         GetAltExchangeType(order.SecurityCode, order.ExchangeType), //交易市场
                        SystemDictionaryHelper.GetDictionaryItemName<string>(100008,order.ExchangeType), 
                        order.OrderSide,
                        SystemDictionaryHelper.GetDictionaryItemName<int>(100004, order.OrderSide),//买卖操作 
                            order.EntrustOC,//开平标志
-                      EmptyStr,GetStockCode(order.SecurityCode, order.ExchangeType),order.WithdrawAmount,      order.BusinessAmount,
+                      EmptyStr,GetPositionStockCode(order.SecurityCode, order.ExchangeType),order.WithdrawAmount,      order.BusinessAmount,
                       DateTime.Now.ToString("HH:mm:ss"),EmptyStr,EmptyStr,EmptyStr, EmptyStr,
                       0,q.AssetProp,EmptyStr, 
                   order.OrderStatus==(char)EntrustStatus.Revoked? GetCancelInfo(order.CancelInfo):"",

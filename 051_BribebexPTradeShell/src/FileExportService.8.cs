@@ -159,7 +159,7 @@ namespace Bribebex.PTrade.Shell
                 message.HashValue,
                 DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"),
                 "",
-                DNAq4wlQos(dealReturn.CancelInfo)
+                GetCancelInfo(dealReturn.CancelInfo)
                 };
                 // This is a substring test, so it is broader than the exact check above. Under the
                 // two exact names, RealType '2' or RealStatus '2' has already returned, so these
@@ -201,8 +201,8 @@ namespace Bribebex.PTrade.Shell
                     futuQryDealResponse.BusinessId,
                     futuQryDealResponse.EntrustNo,
                     futuQryDealResponse.ContractCode,
-                    f3Eqmactms(futuQryDealResponse.EntrustProp,futuQryDealResponse.TimeCondition,futuQryDealResponse.VolumeCondition,futuQryDealResponse.FexMinVolume,futuQryDealResponse.ExchangeType),
-                    R0jq7rpL0n(futuQryDealResponse.EntrustProp,futuQryDealResponse.TimeCondition,futuQryDealResponse.VolumeCondition,futuQryDealResponse.FexMinVolume,futuQryDealResponse.ExchangeType),
+                    GetFuturesProp(futuQryDealResponse.EntrustProp,futuQryDealResponse.TimeCondition,futuQryDealResponse.VolumeCondition,futuQryDealResponse.FexMinVolume,futuQryDealResponse.ExchangeType),
+                    GetFuturesPropName(futuQryDealResponse.EntrustProp,futuQryDealResponse.TimeCondition,futuQryDealResponse.VolumeCondition,futuQryDealResponse.FexMinVolume,futuQryDealResponse.ExchangeType),
                     string.Empty,
                     string.Empty,
                     futuQryDealResponse.ExchangeType,
@@ -282,7 +282,7 @@ namespace Bribebex.PTrade.Shell
                     optionQryDealResponse.HashValue,
                     DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"),
                     "",
-                    DNAq4wlQos(optionQryDealResponse.CancelInfo)
+                    GetCancelInfo(optionQryDealResponse.CancelInfo)
                 };
                 // These rules match the stock branch, except that the replacement identifier is
                 // based on EntrustNo.
@@ -322,12 +322,12 @@ namespace Bribebex.PTrade.Shell
                     swapDealQryResponse.ContractId,
                     swapDealQryResponse.BusinessId,
                     swapDealQryResponse.OrderId,
-                    lNdqTY9O5B(swapDealQryResponse.SecurityCode,swapDealQryResponse.ExchangeType),
+                    GetPositionStockCode(swapDealQryResponse.SecurityCode,swapDealQryResponse.ExchangeType),
                     swapDealQryResponse.EntrustProp,
                     string.Empty,
                     swapDealQryResponse.EntrustType,
                     SystemDictionaryHelper.GetDictionaryItemName(1202, swapDealQryResponse.EntrustType),
-                    maeqbvfRKR(swapDealQryResponse.SecurityCode,swapDealQryResponse.ExchangeType),
+                    GetAltExchangeType(swapDealQryResponse.SecurityCode,swapDealQryResponse.ExchangeType),
                     SystemDictionaryHelper.GetDictionaryItemName(100008, swapDealQryResponse.ExchangeType),
                     swapDealQryResponse.OrderSide,
                     SystemDictionaryHelper.GetDictionaryItemName(100004, swapDealQryResponse.OrderSide),
@@ -350,7 +350,7 @@ namespace Bribebex.PTrade.Shell
                     "",
                     DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"),
                     swapDealQryResponse.CompoFlag,
-                    DNAq4wlQos(swapDealQryResponse.CancelInfo)
+                    GetCancelInfo(swapDealQryResponse.CancelInfo)
                 };
                 if (T5r6WcT5qs.Contains("模拟"))
                 {

@@ -567,14 +567,14 @@ namespace Bribebex.PTrade.Shell
 			}
 			PrepareExport();
 			_table01 = CreateDetailTable();
-			_table03 = CreateTable03();
+			_table03 = CreateExportTable2();
 			_table02 = CreateExportTable1();
 			_table04 = CsvFile();
-			_table05 = CreateTable05();
+			_table05 = CreateExportTable3();
 			_table06 = CreateExportTable4();
 			_table07 = CreateExportTable5();
 			_table08 = CreateExportTable6();
-			_table09 = CreateTable09();
+			_table09 = CreateSummaryTable();
 			// The constructor never assigns _flag05 or _flag07 itself. They stay false, and their
 			// files are never prepared, unless one of the loading calls above sets them.
 			if (_flag05)

@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
         /// Files or withdraws a lending pre-application; RefpreapplyMode chooses which one, 1 to
         /// file and 2 to withdraw.
         /// </summary>
-        private async Task<Reply<RefApplySloResponse>> RefApplySloAsync(RefApplySloRequest request)
+        public async Task<Reply<RefApplySloResponse>> RefApplySloAsync(RefApplySloRequest request)
         {
             Reply<RefApplySloResponse> reply = new Reply<RefApplySloResponse>();
             var fun = new UfxFunction(this.SysNodeId)

@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
         /// Places a securities-lending order and, when the call succeeds, reports it to listeners
         /// as a new order.
         /// </summary>
-        private async Task<Reply<RefStkLendResponse>> RefStkLendAsync(RefStkLendRequest request)
+        public async Task<Reply<RefStkLendResponse>> RefStkLendAsync(RefStkLendRequest request)
         {
             Reply<RefStkLendResponse> reply = new Reply<RefStkLendResponse>();
             // An empty or null stock account falls back to the account held for the request's

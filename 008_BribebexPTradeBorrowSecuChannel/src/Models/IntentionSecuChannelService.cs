@@ -362,7 +362,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         public async Task<Reply> Init()
         {
             Reply result = new Reply();
-            if (string.IsNullOrEmpty(LogText))
+            // The channel is made once: a service that already has its Api has nothing to do.
+            if (Api != null)
             {
                 LogText = string.Empty;
                 return result;

@@ -579,7 +579,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 RefpreapplyMode = RefpreapplyMode
             };
 
-            var reply = await ((PTradeApi)CurrAccountInfo.CreUser.Api).RefRefApplySlo(request);
+            var reply = await ((PTradeApi)CurrAccountInfo.CreUser.Api).RefApplySloAsync(request);
             return reply;
         }
 

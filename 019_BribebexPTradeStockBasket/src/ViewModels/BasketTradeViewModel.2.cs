@@ -215,7 +215,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // exception.
                     var complete = (double)dealAmount / (double)basketComponentInfo.CalculateEntrustAmount;
                     basketComponentInfo.Complete = Math.Round(complete, 3);
-                    basketComponentInfo.IsComplete = IsComponentComplete(basketComponentInfo);
+                    basketComponentInfo.IsComplete = IsComponentTradeComplete(basketComponentInfo);
 
                     //更新进度条完成度
                     processInfo.CompleteCount = basketComponentDictionary.Values.Count(t => t.Status == "完成");
@@ -376,10 +376,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     basketComponentInfo.Snapshot = b;
                     //更新委托状态
-                    basketComponentInfo.Status = GetStockEntrustStatus(b);
+                    basketComponentInfo.Status = MarketStatus(b);
                     basketComponentInfo.TradeStatus = (b == null) ? "Close" : b.TradeStatus.ToString();
                     basketComponentInfo.ChangePct = (double)b.ChangePct;
-                    basketComponentInfo.EntrustPrice = UpdateEntrustInfoForPriceType(basketComponentInfo);
+                    basketComponentInfo.EntrustPrice = ExceedPrice(basketComponentInfo);
 
                     BasketComponentInfo info;
                     // The on-screen component list holds separate objects, so the quote-driven
@@ -411,7 +411,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 if (TradeNoInfo != null)
                 {
                     //获取委托数据
-                    GetAllEntrustInfo(IsProcessUnFinished);
+                    RefreshBasketProcessInfos(IsProcessUnFinished);
 
                     // With no run selected the basket being prepared is refreshed from positions;
                     // otherwise the selected run's progress is refreshed.
@@ -453,7 +453,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             List<ComponentCodeKey> completeKeys = new List<ComponentCodeKey>();
             List<ComponentCodeKey> firstGroupKeys = new List<ComponentCodeKey>();
             List<ComponentCodeKey> secondGroupKeys = new List<ComponentCodeKey>();
-            Dictionary<ComponentCodeKey, PositionQryResponse> positions = GetPositionDictionary();
+            Dictionary<ComponentCodeKey, PositionQryResponse> positions = InitSecuUserPosition();
             Dictionary<ComponentCodeKey, PositionQryResponse> otherPositions = null;
 
             BasketTradeInfo basketTradeInfo;
@@ -483,7 +483,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     if (componentInfo.Status != "完成")
                     {
                         //更新持仓数量和可用数量
-                        ComponentPositionAmountInfo positionAmountInfo = GetComponentPositionAmount(componentInfo, positions, otherPositions);
+                        ComponentPositionAmountInfo positionAmountInfo = GetPositionInfo(componentInfo, positions, otherPositions);
                         componentInfo.HoldAmount = positionAmountInfo.HoldAmount;
                         componentInfo.EnableAmount = positionAmountInfo.EnableAmount;
 
@@ -498,7 +498,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 int amount = componentInfo.EntrustAmount > componentInfo.EnableAmount
                                     ? componentInfo.EnableAmount
                                     : componentInfo.EntrustAmount;
-                                componentInfo.EntrustAmount = AdjustEntrustAmount(amount, componentInfo, ((User)SecuUser).NodeType);
+                                componentInfo.EntrustAmount = ConvertEntrustAmount(amount, componentInfo, ((User)SecuUser).NodeType);
                             }
                         }
 
@@ -549,7 +549,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 EstimateBuyBalance = processInfo.BuyBalance;
                 EstimateSellBalance = processInfo.SellBalance;
 
-                Dictionary<ComponentCodeKey, PositionQryResponse> positions = GetPositionDictionary();
+                Dictionary<ComponentCodeKey, PositionQryResponse> positions = InitSecuUserPosition();
                 Dictionary<ComponentCodeKey, PositionQryResponse> otherPositions = null;
                 List<ComponentCodeKey> completeKeys = new List<ComponentCodeKey>();
                 List<ComponentCodeKey> firstGroupKeys = new List<ComponentCodeKey>();
@@ -573,7 +573,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     }
 
                     //更新持仓数量和可用数量
-                    ComponentPositionAmountInfo positionAmountInfo = GetComponentPositionAmount(pair.Value, positions, otherPositions);
+                    ComponentPositionAmountInfo positionAmountInfo = GetPositionInfo(pair.Value, positions, otherPositions);
                     pair.Value.HoldAmount = positionAmountInfo.HoldAmount;
                     pair.Value.EnableAmount = positionAmountInfo.EnableAmount;
 

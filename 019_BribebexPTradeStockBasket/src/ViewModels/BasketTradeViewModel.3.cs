@@ -27,7 +27,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         public DelegateCommand<KeyEventArgs> TradeGridPreviewKeyDownCommand
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return new DelegateCommand<KeyEventArgs>(GridPreviewKeyDown); }
+            get { return new DelegateCommand<KeyEventArgs>(OnShortKeyDown); }
         }
 
 
@@ -279,7 +279,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 MessageBox.Error("全撤无效，请先创建批次号", "错误");
                 return;
             }
-            int result = BasketCancelAll();
+            int result = WithdrawAll();
             MessageBox.Info(@"发送撤单量：" + result, @"提示");
         }
         /// <summary>
@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 return;
             }
             // Orders go to the batch currently selected.
-            EntrustBasketSecurity(TradeNoInfo.TradeNoKey);
+            ProcessExcute(TradeNoInfo.TradeNoKey);
         }
         /// <summary>
         /// 全撤补单操作
@@ -478,7 +478,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             // The shown price is recomputed from the new price type even when no stored entry
             // exists.
-            BasketComponentInfo.EntrustPrice = CalcPrice(BasketComponentInfo);
+            BasketComponentInfo.EntrustPrice = ExceedPrice(BasketComponentInfo);
         }
         /// <summary>
         /// 成分股表格委托价格改变
@@ -510,7 +510,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     info.EntrustPrice = BasketComponentInfo.EntrustPrice;
                     // A price change recomputes the amount, and the same amount goes to both the
                     // stored batch and the grid copy.
-                    int amount = CalcAmount(info);
+                    int amount = ExceedAmount(info);
                     info.EntrustAmount = amount;
                     BasketComponentInfo basketComponent;
                     if (BasketComponentDictionary.TryGetValue(key, out basketComponent))
@@ -566,7 +566,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             else
             {
-                ReaderTradeNoData(int.Parse(TradeNoInfo.TradeNoKey));
+                ReadBasketTradeInfo1(int.Parse(TradeNoInfo.TradeNoKey));
                 ListComponentInfo(BasketComponentDictionary); 
                 // The refresh timer runs only for numbered batches, never for the new-batch view.
                 if (!bufferTimer.Enabled)
@@ -640,8 +640,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // and copied to the grid.
                     if (component.Status != "未下单")
                     {
-                        component.EntrustPrice = CalcPrice(component);
-                        component.EntrustAmount = CalcAmount(component);
+                        component.EntrustPrice = ExceedPrice(component);
+                        component.EntrustAmount = ExceedAmount(component);
                         if (BasketComponentDictionary.TryGetValue(keys[i], out info))
                         {
                             info.BasketEntrustType.EntrustBS = component.BasketEntrustType.EntrustBS;

@@ -163,10 +163,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // A key missing from the basket configuration leaves an empty component list rather
             // than stale components from another basket.
-            if (BasketConfigDictionary.TryGetValue(key, out var temp))
+            if (basketComponentInfoSourceCache.TryGetValue(key, out var temp))
             {
                 var result = BasketComponentSort1(temp);
-                var dict = ReCreateData1(result.ComponentSortDictionary, result.HaltcomponentKeys, result.RisecomponentKeys, result.DowncomponentKeys);
+                var dict = FilterSearch(result.ComponentSortDictionary, result.HaltcomponentKeys, result.RisecomponentKeys, result.DowncomponentKeys);
                 // Pricing still runs for any key, but the result is applied only when it belongs
                 // to the basket currently selected.
                 if (BasketInfo != null && BasketInfo.BasketKey == key)
@@ -227,7 +227,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
             }
 
-            var posDict = PositionDictionaryByGroup();
+            var posDict = InitSecuUserPosition();
             Dictionary<ComponentCodeKey, PositionQryResponse> creditPosDict = null;
             Dictionary<ComponentCodeKey, BasketComponentInfo> compS = null;
             // If any component is checked, only the checked ones are priced and kept; if none is
@@ -333,9 +333,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     if (kvp.Value.Status != ComponentStatus.Halt)
                     {
                         kvp.Value.ChangePct = snap == null ? 0 : (double)snap.ChangePct;
-                        kvp.Value.EntrustPrice = SetEntrustTypePrice(kvp.Value);
+                        kvp.Value.EntrustPrice = ExceedPrice(kvp.Value);
                         //获取持仓和可买
-                        var result2 = GetPositionAmountInfos1(kvp.Value, posDict, creditPosDict);
+                        var result2 = GetPositionInfo(kvp.Value, posDict, creditPosDict);
 
                         kvp.Value.HoldAmount = result2.HoldAmount;
                         kvp.Value.EnableAmount = result2.EnableAmount;
@@ -369,7 +369,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                         // The raw quantity is passed through AdjustFraction with the same node
                         // type used for the price step.
-                        kvp.Value.EntrustAmount = AdjustFraction(amount, kvp.Value, nodeType);
+                        kvp.Value.EntrustAmount = ConvertEntrustAmount(amount, kvp.Value, nodeType);
                     }
                     //依据选项判断
                     if (kvp.Value.BasketEntrustType.EntrustBS == '1' && IsPosition)
@@ -446,7 +446,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             for (int i = 0; i < keys.Length; i++)
             {
                 var component = BasketComponentDictionary[keys[i]];
-                if (IsEntrustComponent(component))
+                if (CanEntrust(component))
                 {
                     checkedCount++;
                     if (component.BasketEntrustType.EntrustBS == '1')
@@ -513,7 +513,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // BasketInfo must be set here; it is dereferenced without a null check.
                 bpsinfo.BasketName = BasketInfo.BasketName;
                 bpsinfo.BasketKey = BasketInfo.BasketKey;
-                bpsinfo.EntrustBs = GetEntrustBSStatus();
+                bpsinfo.EntrustBs = GetEntrustBs();
                 bpsinfo.EntrustType = EntrustType;
                 bpsinfo.EntrustAmount = BasketAmount;
                 bpsinfo.CompleteCount = 0;
@@ -521,7 +521,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var keys = BasketComponentDictionary.Keys.ToArray();
                 for (int i = 0; i < keys.Length; i++)
                 {
-                    if (IsEntrustComponent(BasketComponentDictionary[keys[i]]))
+                    if (CanEntrust(BasketComponentDictionary[keys[i]]))
                     {
                         bpsinfo.EntrustCount++;
                     }
@@ -537,7 +537,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // find their batch.
                 this.BasketProcessInfos.Add(bpsinfo);
                 //初始信息保存
-                BasketTradeInfoSaved1(tradeNo, bpsinfo);
+                AddBasketTradeInfo(tradeNo, bpsinfo);
                 Execute.OnUIThread(() => checkCanUseTime());
             }
             else
@@ -642,7 +642,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             // converted first so the same matching and error handling apply.
                             if (CreUser != null && CreUser.TradeData.EntrustDictionary.TryGetValue(info.EntrustNo, out var result))
                             {
-                                var result1 = MarginEntrust2Entrust2(result);
+                                var result1 = ConvertAdd(result);
                                 MatchEntrustAndRefreshComponentState(tradeNo, result1);
                                 MatchError(tradeNo, result1);
                             }

@@ -359,12 +359,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private double ExceedPrice(BasketComponentInfo value)
         {
-            var quoteKey = value.EntrustPriceType.GetHandicapKey(value.BasketEntrustType.EntrustBS);
+            var quoteKey = QuoteHelper.GetHandicapKey(value.EntrustPriceType, value.BasketEntrustType.EntrustBS);
             double handicapPrice;
-            // For the "LS" price type, or with no snapshot, the component's own EntrustPrice is
-            // used instead of a book price, and for "LS" no offset or limit clamp is applied
+            // For the custom price type, or with no snapshot, the component's own EntrustPrice is
+            // used instead of a book price, and for it no offset or limit clamp is applied
             // later.
-            if (value.EntrustPriceType == BasketEntrustPriceEnum.LS.ToString() || value.Snapshot == null)
+            if (value.EntrustPriceType == BasketEntrustPriceEnum.CustomizePrice.ToString() || value.Snapshot == null)
                 handicapPrice = value.EntrustPrice;
             else
                 handicapPrice = value.Snapshot.GetHandicapPrice(quoteKey);
@@ -374,7 +374,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             if (DoubleHelper.DoubleEquals(handicapPrice, 0) && value.Snapshot != null)
                 handicapPrice = Convert.ToDouble(value.Snapshot.PreClose);
 
-            if (value.EntrustPriceType != BasketEntrustPriceEnum.LS.ToString())
+            if (value.EntrustPriceType != BasketEntrustPriceEnum.CustomizePrice.ToString())
             {
                 if (value.BasketEntrustType.EntrustBS == '1')
                 {
@@ -387,7 +387,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         handicapPrice += handicapPrice * (OverPriceValue ?? 0) / 100;
                     // The raised buy price is capped at the daily up limit, but only when the
                     // snapshot reports a positive UpPrice.
-                    if (value.EntrustPriceType != BasketEntrustPriceEnum.LS.ToString() && value.Snapshot != null && value.Snapshot.UpPrice > 0)
+                    if (value.EntrustPriceType != BasketEntrustPriceEnum.CustomizePrice.ToString() && value.Snapshot != null && value.Snapshot.UpPrice > 0)
                         handicapPrice = DoubleHelper.DoubleGreaterThan(handicapPrice, (double)value.Snapshot.UpPrice)
                                                 ? (double)value.Snapshot.UpPrice
                                                 : handicapPrice;
@@ -414,7 +414,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     // The lowered sell price is floored at the daily down limit, but only when the
                     // snapshot reports a positive DownPrice.
-                    if (value.EntrustPriceType != BasketEntrustPriceEnum.LS.ToString() && value.Snapshot != null && value.Snapshot.DownPrice > 0)
+                    if (value.EntrustPriceType != BasketEntrustPriceEnum.CustomizePrice.ToString() && value.Snapshot != null && value.Snapshot.DownPrice > 0)
                         handicapPrice = DoubleHelper.DoubleLessThan(handicapPrice, (double)value.Snapshot.DownPrice)
                                                 ? (double)value.Snapshot.DownPrice
                                                 : handicapPrice;

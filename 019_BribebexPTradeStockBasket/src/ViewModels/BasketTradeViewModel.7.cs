@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 NodeType nodeType = this.CreUser.NodeType;
                 //当前成分证券持有信息
-                Dictionary<ComponentCodeKey, PositionQryResponse> px = GetPositionQryResponses();
+                Dictionary<ComponentCodeKey, PositionQryResponse> px = InitSecuUserPosition();
                 // The keys are copied into an array, so the loop walks a fixed list even if the
                 // dictionary gains or loses keys while it runs.
                 foreach (ComponentCodeKey key in dict.Keys.ToArray())
@@ -70,7 +70,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 // the order cannot exceed what can be sold.
                                 count = count > componentInfo.EnableAmount ? componentInfo.EnableAmount : count;
                             }
-                            componentInfo.EntrustAmount = GetCalculateEntrustAmount(count, componentInfo, nodeType);
+                            componentInfo.EntrustAmount = ConvertEntrustAmount(count, componentInfo, nodeType);
                         }
                         // This runs after the sizing above and works on its result, so for buys
                         // ('1') with IsPosition set, the quantity already held is subtracted; e.g.
@@ -79,7 +79,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         {
                             int count = componentInfo.EntrustAmount;
                             count = count > componentInfo.HoldAmount ? count - componentInfo.HoldAmount : 0;
-                            componentInfo.EntrustAmount = GetCalculateEntrustAmount(count, componentInfo, nodeType);
+                            componentInfo.EntrustAmount = ConvertEntrustAmount(count, componentInfo, nodeType);
                         }
                     }
                 }
@@ -396,13 +396,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void MarginEntrustUpdateCallBack(MarginEntrustUpdateMessage obj)
         {
-            EntrustQryResponse entrust = ConvertEntrustInfo2StockOrder(obj.EntrustInfo);
+            EntrustQryResponse entrust = ConvertAdd(obj.EntrustInfo);
             basketEntrustQueue.Add(entrust);
         }
 
         private void UserLoginCallBack(UserLoginMessage u)
         {
-            if (u.UserType == Bribebex.PBOXFAST.Infrastructure.UserType.Margin)
+            if (u.UserType == Bribebex.PBOXFAST.Infrastructure.UserType.Credit)
             {
                 IsCrdtLogined = true;
                 //解决主界面切换账户到预设账户时信用信息还没有拿到变空的时候计算成分可用出错
@@ -427,7 +427,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // not applied.
                     if (!YPp52InWlm)
                     {
-                        UpdateBasketEntrust(entrustQryResponse);
+                        HandleBasketEntrustQryResponse(entrustQryResponse);
                     }
                 }
                 catch (Exception ex)
@@ -443,7 +443,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 try
                 {
-                    UpdateBasketQuote(quoteSnapshot);
+                    UpdateBasketComponentByQuote(quoteSnapshot);
                 }
                 catch (Exception ex)
                 {

@@ -155,7 +155,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                     // The ratio is kept to three decimals, so 2 of 3 becomes
                                     // 0.667.
                                     basketComponentInfo.Complete = System.Math.Round(complete, 3);
-                                    basketComponentInfo.IsComplete = CheckIsComplete(basketComponentInfo);
+                                    basketComponentInfo.IsComplete = IsComponentTradeComplete(basketComponentInfo);
                                 }
                                 // Additions to basketTradeInfoDic are made under lockAddQueue.
                                 lock (this.lockAddQueue)

@@ -1,3 +1,4 @@
+using Bribebex.PBOXFAST.Infrastructure;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {
@@ -17,5 +18,25 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private bool isLoadBasketTradeInfo;
         private bool YPp52InWlm;
         private bool mWr57ypn0F;
+
+        public bool IsEnabledOver
+        {
+            get { return GetValue(() => IsEnabledOver); }
+            set { SetValue(() => IsEnabledOver, value); }
+        }
+
+        private void OutputLog(string message)
+        {
+            LogHelper.LogInfo(message);
+        }
+
+        /// <summary>
+        /// An order refused by the counter: the reply's request id is the key its batch entry was
+        /// registered under before sending.
+        /// </summary>
+        private void UfxCallback_OnErrorResponse(int errorNo, string errorInfo, int functionNo, int requestId)
+        {
+            HandleComponentEntrustResponse(requestId, errorInfo, 0, requestId);
+        }
     }
 }

@@ -277,7 +277,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                 RefTerm = RefTerm,
                 RefpreapplyMode = RefpreapplyMode
             };
-            return await (CreUser.Api as PTradeApi).RefRefApplySlo(request);
+            return await (CreUser.Api as PTradeApi).RefApplySloAsync(request);
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
         /// <param name="reply">应答数据</param>
         protected override void NotifyEntrustSuccess(Reply reply)
         {
-            // Entrust returns the RefRefApplySlo reply, so the cast is expected to yield
+            // Entrust returns the RefApplySloAsync reply, so the cast is expected to yield
             // Reply<RefApplySloResponse>; a reply of any other type would make the cast return
             // null and the Response access throw.
             RefApplySloResponse response = (reply as Reply<RefApplySloResponse>).Response;

@@ -256,7 +256,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                 RefbaseRate =RefbaseRate??0 ,
             };
 
-            return await ((PTradeApi)SecuUser.Api).RefStkLend(request);
+            return await ((PTradeApi)SecuUser.Api).RefStkLendAsync(request);
         }
 
         protected override void UpdateEntrustQueryInfo()
