@@ -27,6 +27,14 @@ namespace SELLAFEN
         {
             LogRegion = new Log();
             WindowType = typeof(Window);
+            Loaded += OnFirstLoaded;
+        }
+
+        // The host shows the module when it opens it: the first Loaded is the module's opening.
+        private void OnFirstLoaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= OnFirstLoaded;
+            OnOpened();
         }
 
         public IHSQCComponentHelper Helper

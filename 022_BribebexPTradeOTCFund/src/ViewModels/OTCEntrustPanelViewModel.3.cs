@@ -22,40 +22,40 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             if (!IsIdle)
                 return;
             IsIdle = false;
-            if (!O7uUadZB0F())
+            if (!CheckEntrustInput())
             {
                 IsIdle = true;
                 return;
             }
-            if (!A0PUNi5MGB())
+            if (!GetEntrustConfirm())
             {
                 IsIdle = true;
                 return;
             }
             // Sell skips the product and switch-rule checks and goes straight to submission.
-            if (EntrustMode != EntrustMode.Sell)
+            if (EntrustMode != EntrustMode.Redeem)
             {
                 bool isValid;
-                if (EntrustMode == EntrustMode.Switch)
+                if (EntrustMode == EntrustMode.Transer)
                 {
                     // Switch checks the target fund's rules, using the control string and type
                     // stored by QuerySwitchProdCodeAsync, so that lookup must have run first.
-                    isValid = await jhoU2fiFWT(
-                        SwitchOTCCode.ProdtaNo, SwitchOTCCode.ProdCode, ULvASIuSTF, EvWAAFZju5);
+                    isValid = await CheckIsCanTrade(
+                        SwitchOTCCode.ProdtaNo, SwitchOTCCode.ProdCode, switchProdcodeCtrlstr, switchProdType);
                 }
-                else if (EntrustMode == EntrustMode.SuperSwitch || EntrustMode == EntrustMode.SuperMerge)
+                else if (EntrustMode == EntrustMode.SuperTransfer || EntrustMode == EntrustMode.SuperMerge)
                 {
                     // The && short-circuits, so the target-fund check runs only after the first
                     // check passes.
-                    isValid = await EdCU0IrWOR()
-                        && await jhoU2fiFWT(SwitchOTCCode.ProdtaNo, SwitchOTCCode.ProdCode, ULvASIuSTF, EvWAAFZju5);
+                    isValid = await UrlLogin()
+                        && await CheckIsCanTrade(SwitchOTCCode.ProdtaNo, SwitchOTCCode.ProdCode, switchProdcodeCtrlstr, switchProdType);
                 }
                 else
                 {
                     // Only ParticipationFund runs the extra product check; other modes go straight
                     // to the fund rule check with the source fund's control string and type.
-                    isValid = (EntrustMode != EntrustMode.ParticipationFund || await sECUe9aSRN(OTCCode.ProdtaNo, OTCCode.ProdCode))
-                        && await jhoU2fiFWT(OTCCode.ProdtaNo, OTCCode.ProdCode, JiUUzxpfuH, LhlAU8NKv6);
+                    isValid = (EntrustMode != EntrustMode.ParticipationFund || await ApplyAvi(OTCCode.ProdtaNo, OTCCode.ProdCode))
+                        && await CheckIsCanTrade(OTCCode.ProdtaNo, OTCCode.ProdCode, prodcodeCtrlstr, prodType);
                 }
                 if (!isValid)
                 {
@@ -70,10 +70,10 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 // the caller.
                 if (Global.IsOTCDirectMode)
                 {
-                    await n2GUZNgxUG();
+                    await DirectEntrust();
                 }
                 else
-                    await cTpU56JJib();
+                    await ApplyEntrust();
             }
             catch (Exception ex)
             {
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         #region Business
         private async Task QueryProdCodeAsync()
         {
-            var reply = await pqlU7uNLdV(string.Empty, ProdCode);
+            var reply = await QuerySecumProCode(string.Empty, ProdCode);
             if (reply.HasError)
             {
                 MessageBox.Error(string.Format(@"请输入正确的基金代码{0}", reply.ErrorInfo), @"信息");
@@ -104,8 +104,8 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             }
             var prodInfo = reply.Result[0];
             Nav = prodInfo.Nav;
-            JiUUzxpfuH = prodInfo.ProdcodeCtrlstr;
-            LhlAU8NKv6 = prodInfo.ProdType;
+            prodcodeCtrlstr = prodInfo.ProdcodeCtrlstr;
+            prodType = prodInfo.ProdType;
             OTCCode = new OTCCode
             {
                 ProdtaNo = prodInfo.ProdtaNo,
@@ -118,8 +118,8 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 ProdName = prodInfo.ProdName.Substring(0, 12) + @"...";
             else
                 ProdName = prodInfo.ProdName;
-            IS2UQ2HBFW();
-            var relaReply = await sWaUIUKAIO(OTCCode.ProdtaNo, ProdCode);
+            RefreshEnableAmount();
+            var relaReply = await QueryExtProdTransRelaAsync(OTCCode.ProdtaNo, ProdCode);
             // On a failed relation query the previous relation lists are left as they were.
             if (!relaReply.HasError)
             {
@@ -139,17 +139,17 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                             relaInfos.Add(codeInfo);
                     }
                 }
-                GtZA87KwN6 = relations;
+                currRelaInfos = relations;
                 Service.CurrRelaInfos = new ObservableCollection<SecumProCodeQryResponse>(relaInfos);
             }
-            var superReply = await zU6UcAT7O7(prodInfo.ProdtaNo, ProdCode, string.Empty, string.Empty);
+            var superReply = await QueryExtProdSuperTransRelaAsync(prodInfo.ProdtaNo, ProdCode, string.Empty, string.Empty);
             if (!superReply.HasError)
-                XGWAnxQ7dv = superReply.Result.Where(item => item.SwitchProdCode.Length == 6).ToList();
-            KNaU3dBrI3();
+                currSupRelaInfos = superReply.Result.Where(item => item.SwitchProdCode.Length == 6).ToList();
+            UpdateTransCodes();
         }
         private async Task QuerySwitchProdCodeAsync()
         {
-            var reply = await pqlU7uNLdV(string.Empty, SwitchProdCode);
+            var reply = await QuerySecumProCode(string.Empty, SwitchProdCode);
             if (reply.HasError)
             {
                 MessageBox.Error(string.Format(@"请输入正确的基金代码{0}", reply.ErrorInfo), @"信息");
@@ -163,8 +163,8 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 return;
             }
             var prodInfo = reply.Result[0];
-            ULvASIuSTF = prodInfo.ProdcodeCtrlstr;
-            EvWAAFZju5 = prodInfo.ProdType;
+            switchProdcodeCtrlstr = prodInfo.ProdcodeCtrlstr;
+            switchProdType = prodInfo.ProdType;
             SwitchOTCCode = new OTCCode
             {
                 ProdtaNo = prodInfo.ProdtaNo,

@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
 
             #region 查询签约协议
 
-            var reply = await GetOfEcontractInfo(prodtaNo, prodCode, prodType);
+            var reply = await QryOfEcontractAsync(prodCode, prodtaNo, prodType);
             if (reply.HasError)
             {
                 MessageBox.Error(string.Format("查询签约协议出现错误：[{0}]", reply.ErrorInfo), "错误");
@@ -127,7 +127,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             // returns true.
             if (urlNotices.Count > 0)
             {
-                var ultNotice = IoC.Get<IPlugin>("UltNotice");
+                var ultNotice = IoC.Get<IPlugin>("UrlNoticeViewModel");
                 var param = new UrlNoticeParam
                 {
                     Title = "场外基金交易",
@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 // dialog.
                 if (needNewProtocol)
                 {
-                    var qfReply = await SignOfEcontract(prodtaNo, prodCode);
+                    var qfReply = await SignOfEcontractAsync(prodCode, prodtaNo);
                     if (qfReply.HasError)
                     {
                         MessageBox.Error(string.Format("获取基金交易协议出现错误：[{0}]", qfReply.ErrorInfo), "错误");

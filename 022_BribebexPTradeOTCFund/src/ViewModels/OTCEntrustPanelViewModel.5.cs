@@ -18,8 +18,8 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         {
             // Super-conversion uses funcid=1 with the subscription confirmation; every other mode
             // gets the redemption confirmation.
-            var url = EntrustMode == EntrustMode.超级转换 ? "https://otc.example/UrlLogin?funcid=1" : "https://otc.example/UrlLogin?funcid=2";
-            var urlName = EntrustMode == EntrustMode.超级转换 ? "示例申购投资交易确认书" : "示例赎回投资交易确认书";
+            var url = EntrustMode == EntrustMode.SuperTransfer ? "https://otc.example/UrlLogin?funcid=1" : "https://otc.example/UrlLogin?funcid=2";
+            var urlName = EntrustMode == EntrustMode.SuperTransfer ? "示例申购投资交易确认书" : "示例赎回投资交易确认书";
             var urlInfo = new UrlNoticeInfo()
             {
                 Url = url,
@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 CheckRemark = "我已阅读并同意上述协议"
             };
 
-            var plugin = IoC.Get<IPlugin>("UrlNoticeInfoViewModel");
+            var plugin = IoC.Get<IPlugin>("UrlNoticeViewModel");
 
             var param = new UrlNoticeParam()
             {
@@ -66,13 +66,13 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         /// </summary>
         private async Task<bool> ApplyAvi(string prodtaNo, string prodCode)
         {
-            Reply<ClientAllQryResponse> clientReply = await this.GetClientAll();
+            Reply<ClientAllQryResponse> clientReply = await this.QueryClientAll();
             if (clientReply.HasError)
             {
                 MessageBox.Error(string.Format("查询投资者风险承受级别失败：{0}", clientReply.ErrorInfo), "申报失败");
                 return false;
             }
-            Reply<ExtProdEligInfoGetResponse> eligReply = await this.GetExtProdEligInfoGet(prodtaNo, prodCode);
+            Reply<ExtProdEligInfoGetResponse> eligReply = await this.GetExtProdEligInfo(prodtaNo, prodCode);
             if (eligReply.HasError)
             {
                 MessageBox.Error(string.Format("查询产品风险等级失败：{0}", eligReply.ErrorInfo), "申报失败");
@@ -156,7 +156,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 CheckRemark = "我已阅读并同意上述协议"
             };
 
-            var plugin = IoC.Get<IPlugin>("UrlNoticeInfoViewModel");
+            var plugin = IoC.Get<IPlugin>("UrlNoticeViewModel");
 
             var param = new UrlNoticeParam()
             {
@@ -195,25 +195,25 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             Reply<SecumEntrustResponse> response = new Reply<SecumEntrustResponse>();
             switch (this.EntrustMode)
             {
-                case EntrustMode.认购:
+                case EntrustMode.Subscribe:
                     // Subscription and purchase send EntrustBalance; the other modes send
                     // EntrustAmount.
-                    response = await this.Subscribe(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.EntrustBalance);
+                    response = await this.SecumSubcribe(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.EntrustBalance);
                     break;
-                case EntrustMode.申购:
-                    response = await this.Apply(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.EntrustBalance);
+                case EntrustMode.Purchase:
+                    response = await this.SecumApply(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.EntrustBalance);
                     break;
-                case EntrustMode.赎回:
-                    response = await this.Redeem(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.EntrustAmount);
+                case EntrustMode.Redeem:
+                    response = await this.SecumRedeem(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.EntrustAmount);
                     break;
-                case EntrustMode.转换:
-                    response = await this.Switch(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.SwitchOTCCode.ProdCode, this.EntrustAmount);
+                case EntrustMode.Transer:
+                    response = await this.SecumExchangeAsync(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.SwitchOTCCode.ProdCode, this.EntrustAmount);
                     break;
-                case EntrustMode.超级转换:
-                    response = await this.SuperTransfer(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.SwitchOTCCode.ProdtaNo, this.SwitchOTCCode.ProdCode, this.EntrustAmount);
+                case EntrustMode.SuperTransfer:
+                    response = await this.SecumSuperTransferAsync(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.SwitchOTCCode.ProdtaNo, this.SwitchOTCCode.ProdCode, this.EntrustAmount);
                     break;
-                case EntrustMode.定期定额:
-                    response = await this.TimingFixedFund(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.SwitchOTCCode.ProdtaNo, this.SwitchOTCCode.ProdCode, this.EntrustAmount);
+                case EntrustMode.FastTransfer:
+                    response = await this.SecumFastSuperTransferAsync(this.OTCCode.ProdtaNo, this.OTCCode.ProdCode, this.SwitchOTCCode.ProdtaNo, this.SwitchOTCCode.ProdCode, this.EntrustAmount);
                     break;
             }
             if (response.HasError)

@@ -37,7 +37,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                     request.DirectbusiType = "";
                     request.EntrustBalance = EntrustBalance;
                     break;
-                case EntrustMode.Apply:
+                case EntrustMode.Purchase:
                     request.DirectbusiType = "";
                     request.EntrustBalance = EntrustBalance;
                     break;
@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                     request.DirectbusiType = "";
                     request.EntrustAmount = EntrustAmount;
                     break;
-                case EntrustMode.Transfer:
+                case EntrustMode.Transer:
                     request.DirectbusiType = "";
                     request.EntrustAmount = EntrustAmount;
                     // Transfer sets only the target product code, so the target is assumed to
@@ -225,51 +225,6 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             request.Amount = amount;
 
             var response = await Service.Api.SecumRedeem(request);
-            return response;
-        }
-        #endregion
-
-        #region 场外基金转换
-        /// <summary>
-        /// 场外基金转换
-        /// </summary>
-        private async Task<Reply<SecumEntrustResponse>> SecumTransfer(string prodtaNo, string prodCode, string switchProdCode, int transAmount)
-        {
-            // Conversion passes the share amount as an int, so any fractional part is dropped by
-            // the caller before it gets here.
-            var request = new SecumTransferRequest(SecuUser);
-
-            request.ProdtaNo = prodtaNo;
-
-            request.ProdCode = prodCode;
-
-            request.SwitchProdCode = switchProdCode;
-
-            request.Amount = transAmount;
-
-            var response = await Service.Api.SecumTransfer(request);
-            return response;
-        }
-        #endregion
-
-        #region 场外基金转换-收益分配方式变更
-        /// <summary>
-        /// 场外基金转换-收益分配方式变更
-        /// </summary>
-        private async Task<Reply<SecumEntrustResponse>> SecumTransferShareBonus(string prodtaNo, string prodCode, string switchProdCode)
-        {
-            // Uses the same transfer request as a conversion but leaves Amount unset, so the back
-            // end receives the request type's default amount.
-            var request = new SecumTransferRequest(SecuUser);
-
-
-            request.ProdtaNo = prodtaNo;
-
-            request.ProdCode = prodCode;
-
-            request.SwitchProdCode = switchProdCode;
-
-            var response = await Service.Api.SecumTransfer(request);
             return response;
         }
         #endregion

@@ -64,7 +64,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         public OTCCode OTCCode
         {
             get { return GetValue(() => this.OTCCode); }
-            set { SetValue(() => this.OTCCode, value, null); }
+            set { SetValue(() => this.OTCCode, value, (Action)null); }
         }
 
         public string SwitchProdCode
@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         {
             base.OnOpened();
             // Opening always resets the mode to Buy.
-            EntrustMode = EntrustMode.Buy;
+            EntrustMode = EntrustMode.Purchase;
         }
 
         protected override void RegisterMessages()
@@ -147,16 +147,16 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             base.RegisterMessages();
             // Code input messages run on a worker thread, which is why ApplyOTCCode and
             // ApplySwitchOTCCode take OTCCodeLocker.
-            base.SubscribeMessage<OTCCodeInputMessage>(UpdateOTCCodeInput, FilterMessage, ThreadOption.WorkerThread);
-            base.SubscribeMessage<OTCShareRefreshMessage>(RefreshShare);
+            base.SubscribeMessage<OTCCodeInputMessage>(SwitchCodeOTCCodeChanged, FilterMessage, ThreadOption.BackgroundThread);
+            base.SubscribeMessage<OTCShareRefreshMessage>(OTCShareRefresh);
         }
 
         /// <summary>
         /// A new command object is created on every read of the property.
         /// </summary>
-        public ICommand CapitalRefreshCommand => new DelegateCommand(LoadCapitals);
+        public ICommand CapitalRefreshCommand => new DelegateCommand(RefreshCapitalAndShares);
 
-        public ICommand EntrustCommand => new DelegateCommand(Entrust);
+        public ICommand EntrustCommand => new DelegateCommand(SubmitEntrust);
 
         /// <summary>
         /// Six or more characters is taken as a complete code and triggers a holding lookup off the
@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         {
             if (ProdCode.Length >= 6)
             {
-                Task.Run(GetHoldingInfo);
+                Task.Run(QueryProdCodeAsync);
             }
             else
             {
@@ -199,7 +199,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         {
             if (SwitchProdCode.Length >= 6)
             {
-                Task.Run(GetSwitchProdName);
+                Task.Run(QuerySwitchProdCodeAsync);
             }
             else
             {
@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                     // Waiting inside the lock keeps the holding lookup tied to this code; a null
                     // code or a failed lookup is only logged and leaves whatever state was already
                     // set.
-                    GetHoldingInfo().Wait();
+                    QueryProdCodeAsync().Wait();
                 }
                 catch (Exception e)
                 {
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 {
                     SwitchOTCCode = code;
                     SwitchProdCode = code.ProdCode;
-                    GetSwitchProdName().Wait();
+                    QuerySwitchProdCodeAsync().Wait();
                 }
                 catch (Exception e)
                 {
@@ -272,7 +272,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         {
             // A missing share reads as zero available amount rather than keeping the previous
             // fund's value.
-            SecumShareQryResponse share = Service.ShareInfos.FirstOrDefault(IsCurrentShare);
+            SecumShareQryResponse share = Service.ShareInfos.FirstOrDefault(SecumShareQryRespFilter);
             EnableAmount = share?.EnableAmount ?? 0;
         }
 
@@ -291,7 +291,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
 
             // Buy and subscription are amount based and check EntrustBalance; redeem and the
             // switch modes are share based and check EntrustAmount.
-            if (EntrustMode == EntrustMode.Buy)
+            if (EntrustMode == EntrustMode.Purchase)
             {
                 // Only exactly zero is rejected here.
                 if (EntrustBalance == 0d)
@@ -301,7 +301,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                     return false;
                 }
             }
-            else if (EntrustMode == EntrustMode.SubscriptionResult)
+            else if (EntrustMode == EntrustMode.Subscribe)
             {
                 if (EntrustBalance == 0d)
                 {
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                     return false;
                 }
             }
-            else if (EntrustMode == EntrustMode.OTCSwitch || EntrustMode == EntrustMode.ETFSwitch || EntrustMode == EntrustMode.OTCSwitchRedeem)
+            else if (EntrustMode == EntrustMode.Transer || EntrustMode == EntrustMode.ETFSwitch || EntrustMode == EntrustMode.OTCSwitchRedeem)
             {
                 if (SwitchOTCCode == null || SwitchOTCCode.ProdCode != SwitchProdCode)
                 {
@@ -360,16 +360,16 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             // business.
             switch (EntrustMode)
             {
-                case EntrustMode.Buy:
+                case EntrustMode.Purchase:
                     comfirmText += string.Format("金额:{0:F2}\r\n", EntrustBalance);
                     break;
-                case EntrustMode.SubscriptionResult:
+                case EntrustMode.Subscribe:
                     comfirmText += string.Format("金额:{0:F2}\r\n", EntrustBalance);
                     break;
                 case EntrustMode.Redeem:
                     comfirmText += string.Format("份额:{0}\r\n", EntrustAmount);
                     break;
-                case EntrustMode.OTCSwitch:
+                case EntrustMode.Transer:
                 case EntrustMode.ETFSwitch:
                 case EntrustMode.OTCSwitchRedeem:
                     comfirmText += string.Format("转换目标产品:{0}-{1}\r\n份额:{2}\r\n", SwitchProdCode, SwitchProdName, EntrustAmount);

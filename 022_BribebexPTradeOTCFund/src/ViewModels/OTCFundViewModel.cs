@@ -87,7 +87,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         /// </summary>
         protected override void InitialPanels()
         {
-            this.EntrustPanel = (IEntrustPanel)IoC.Get<IPlugin>(@"OTCEntrustPanel");
+            this.EntrustPanel = (IEntrustPanel)IoC.Get<IPlugin>(@"OTCEntrustPanelViewModel");
 
             //申购减仓查询组成面板
             this.ProdCodeGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>(@"QueryGroupPanel");

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // The View must already be in the visual tree; otherwise no editor is found and the
             // code is not shown.
-            _codeEditor = VisualTreeOper.FindFirstVisualChild<QUABERIX.Tool.CodeEditor.CodeEditor>((DependencyObject)View, "CodeEditorControl");
+            _codeEditor = VisualTreeOper.FindFirstVisualChild<QUABERIX.Tool.CodeEditor.CodeEditor>((DependencyObject)View, "StrategyCodeEditor");
             if(_codeEditor!=null)
             {
                 try

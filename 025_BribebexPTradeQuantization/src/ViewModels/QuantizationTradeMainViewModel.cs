@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             _logView = VisualTreeOper.FindFirstVisualChild<QuaberixStrategyLog>((DependencyObject)this.View, "StrategyLog");
             IsShowName = false;
-            _codeEdit = VisualTreeOper.FindFirstVisualChild<CodeEditor>((DependencyObject)this.View, "CodeEditor");
+            _codeEdit = VisualTreeOper.FindFirstVisualChild<CodeEditor>((DependencyObject)this.View, "StrategyCodeEditor");
 
             if (_timer == null)
             {

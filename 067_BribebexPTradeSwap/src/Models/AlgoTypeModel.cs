@@ -19,7 +19,9 @@ namespace Bribebex.PTrade.Swap.Models
         [Description("POV")]
         POV = 2,
         [Description("ICEBERG")]
-        ICEBERG = 3
+        ICEBERG = 3,
+        [Description("SNIPER")]
+        SNIPER = 4
     }
 
     /// <summary>
@@ -50,7 +52,8 @@ namespace Bribebex.PTrade.Swap.Models
         [Description("交易")]
         Trade = 0,
         [Description("算法")]
-        Algo = 1
+        Algo = 1,
+        Quick = 2
 
     }
 }

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Bribebex.PTrade.BorrowSecuChannel.Models;
+using Bribebex.TradeApi;
+using T2Sdk;
+using TORREBEX.Communication;
+using TORREBEX.WPF.Core;
+using Xunit;
+
+namespace PTrade.Tests.BorrowSecuChannel
+{
+    // The borrowing channel's screens share IntentionSecuChannelService.Instance: its Init makes the
+    // channel's API and its Refresh* queries fill the lists they show. Without the "IsIPTS" setting
+    // the channel runs on the program's shared T2 connection, pointed here at the T2 stand-in.
+    public class IntentionSecuChannelServiceTests
+    {
+        private static T2StandInServer server;
+
+        private static T Run<T>(Func<T> job)
+        {
+            var handler = (T2DataHandler)UcfContext.T2;
+            if (!handler.Connected)
+            {
+                server = new T2StandInServer().Start();
+                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
+                handler.Configuration.Servers = server.Address;
+                handler.Connect(5000);
+            }
+            return PTradeCore.CoreGlobal.Run(job);
+        }
+
+        [Fact]
+        public void AfterInitAQueryTheScreensRunIsAnsweredAndReplacesItsList()
+        {
+            var service = IntentionSecuChannelService.Instance;
+            var reply = Run(() =>
+            {
+                service.Api = null;
+                var init = service.Init().Result;
+                Assert.False(init.HasError, init.ErrorInfo);
+                service.IntentionCodeInfos = new List<IntentionCodeInfoGetResponse> { new IntentionCodeInfoGetResponse() };
+                return service.RefreshIntentionCodeInfos().Result;
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Empty(service.IntentionCodeInfos);
+        }
+
+        [Fact]
+        public void AChannelThatCannotConnectMakesEachRefreshAnswerItsErrorWithoutSending()
+        {
+            var service = IntentionSecuChannelService.Instance;
+            var settings = PTradeCore.CoreGlobal.Global.UserConfig;
+            settings.SetItem("IsIPTS", true);
+            try
+            {
+                var (init, reply) = Run(() =>
+                {
+                    service.Api = null;
+                    // The first try builds the channel's own connection, which has no server to reach; its
+                    // error dialog cannot show under Mono, so that call ends in an exception instead.
+                    try { service.Init().Wait(); } catch (AggregateException) { }
+                    var failed = service.Init().Result;
+                    return (failed, service.RefreshIntentionCodeInfos().Result);
+                });
+
+                Assert.True(init.HasError);
+                Assert.Null(service.Api);
+                Assert.Equal(-1, reply.ErrorNo);
+                Assert.Equal(init.ErrorInfo, reply.ErrorInfo);
+            }
+            finally
+            {
+                settings.Modules.RemoveAll(m => m.Key == "IsIPTS");
+            }
+        }
+    }
+}
