@@ -65,6 +65,12 @@ namespace Bribebex.PTrade.Core
         SR,
         ExReapalePurchase,
         PurchaseOrder,
-        EntrustCancel
+        EntrustCancel,
+        ETFSwitch,
+        OTCSwitchRedeem,
+        SuperMerge,
+        ParticipationFund,
+        TransferIn,
+        TransferOut
     }
 }

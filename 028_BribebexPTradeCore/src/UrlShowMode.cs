@@ -15,6 +15,8 @@ namespace Bribebex.PTrade.Core
         Url,
         [Description("仅url")]
         URL = Url,
-        Temporary = 3
+        Temporary = 3,
+        [Description("超链接")]
+        超链接
     }
 }
