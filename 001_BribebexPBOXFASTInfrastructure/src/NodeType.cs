@@ -126,5 +126,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Be,
         Mlcj,
         SecufastStandardDmaC,
+        仓管,
+        主席,
     }
 }

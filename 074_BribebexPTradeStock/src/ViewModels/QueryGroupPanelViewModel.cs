@@ -12,6 +12,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
     /// shared between views.
     /// </summary>
     [Export("QueryGroupPanelViewModel", typeof(IPlugin))]
+    [Export("QueryGroupPanel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryGroupPanelViewModel : Core.Plugin, IQueryGroupPanel
     {
