@@ -1,4 +1,4 @@
-// Shared members of 018 that the quick/fast/grab/multi-account/handicap-spread/time-momentum screens read.
+// The caption of the multi-account new-share screen's result box, which no file of 018 holds.
 namespace Bribebex.PTrade.Stock.Advance
 {
     /// <summary>

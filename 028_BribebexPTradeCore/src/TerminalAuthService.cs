@@ -39,6 +39,15 @@ namespace Bribebex.PTrade.Core
             }
          }
         /// <summary>
+        /// Whether the licence lists the account under any menu still valid on the date; without
+        /// the licence file, never.
+        /// </summary>
+        public static bool HasAccount(string account, int date)
+        {
+            return AuthMenus.Any(m => m.ValidDate >= date && m.Accounts.Split(',').Contains(account));
+        }
+
+        /// <summary>
         /// Access requires a matching menu id, an account listed exactly as given, and a date no
         /// later than ValidDate; a Super request also needs a Super grant.
         /// </summary>

@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Shell
             _flag02 = SettingService.Read<bool>("useTimer2");
             // This log line runs after both window bounds are parsed, so it records the DateTime
             // values actually in use rather than the raw setting text.
-            LogHelper.LogInfo(String.Format("定时导出时间：_flag01={0}，timer2StartTime={1}，timer2EndTime={2}", _flag01, _time01, _time02), "系统");
+            LogHelper.LogInfo(String.Format("定时导出时间：cacheOneDay={0}，timer2StartTime={1}，timer2EndTime={2}", _flag01, _time01, _time02), "系统");
             _flag05 = SettingService.Read<bool>("marketDataExport");
             // Interval settings are stored as a count that is multiplied by the shared unit. For
             // example, a setting of 5 with a unit of 1000 gives 5000. Changing what

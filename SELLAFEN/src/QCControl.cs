@@ -31,10 +31,12 @@ namespace SELLAFEN
         }
 
         // The host shows the module when it opens it: the first Loaded is the module's opening.
+        // The modules' OnOpened waits for accounts and queries the counter, so it runs off the UI
+        // thread (as the modules that call it themselves from AccountChanged do).
         private void OnFirstLoaded(object sender, RoutedEventArgs e)
         {
             Loaded -= OnFirstLoaded;
-            OnOpened();
+            System.Threading.Tasks.Task.Run(() => OnOpened());
         }
 
         public IHSQCComponentHelper Helper

@@ -369,8 +369,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
                 return result;
             }
             LogText = "";
-            // Failure counts only when the connection fails and there is also no Api left from an
-            // earlier call; otherwise the existing Api is used.
+            // Init reaches here only while Api is null, so a failed connection is a failure.
             if (!ConnectToIntentionChannel() && Api == null)
             {
                 LogText = "连接行权通道失败";

@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 IsIdle = true;
                 return;
             }
-            // Sell skips the product and switch-rule checks and goes straight to submission.
+            // A redemption skips the product and switch-rule checks and goes straight to submission.
             if (EntrustMode != EntrustMode.Redeem)
             {
                 bool isValid;

@@ -27,11 +27,6 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
 
         private async void Apply()
         {
-            if (ApplyAmount <= 0)
-            {
-                MessageBox.Info("申请数量必须大于0!", "核对信息");
-                return;
-            }
             var reply = await OTCSwapContractStopApply(new OTCSwapContractStopApplyRequest(OTCSwapUser)
             { SwapcompactNo = SwapcompactNo, ConfirmArchiveNo = ConfirmArchiveNo, ApplyAmount = ApplyAmount });
             if (reply.HasError)

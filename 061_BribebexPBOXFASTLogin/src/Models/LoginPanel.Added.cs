@@ -171,12 +171,17 @@ namespace Bribebex.PBOXFAST.Login.Models
         }
 
         /// <summary>
-        /// Nothing in the tree holds an authorisation for the first login beyond what SecuLogin
-        /// sends to the counter (the trade group's authorization attributes), which decides.
+        /// The first login needs the licence (TerminalAuthService, loaded by LoginTransaction) to
+        /// list the account; without the licence file every account is refused.
         /// </summary>
         private Reply CheckAuthorization()
         {
-            return new Reply();
+            var reply = new Reply();
+            if (!TerminalAuthService.HasAccount(OperatorNo, int.Parse(DateTime.Now.ToString("yyyyMMdd"))))
+            {
+                reply.SetError("该账户未获授权");
+            }
+            return reply;
         }
 
         /// <summary>

@@ -397,12 +397,52 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         }
         #endregion
 
+        /// <summary>
+        /// The futures contracts the futures login loaded (FutuTradeData.ContractCodes), expired ones
+        /// left out; it waits until that login has loaded them. Codes of exchange, product and option
+        /// type go as the counter gives them (no translation table is in this version).
+        /// </summary>
+        public List<ContractCodeQueryResponse> QueryAllContractCode()
+        {
+            while (FutuTradeData.ContractCodes == null)
+            {
+                Thread.Sleep(50);
+            }
+            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            var result = new List<ContractCodeQueryResponse>();
+            foreach (var item in FutuTradeData.ContractCodes.ToList())
+            {
+                int expireDate;
+                if (!int.TryParse(item.ExpireDate, out expireDate) || expireDate < today)
+                    continue;
+                int openDate;
+                int.TryParse(item.OpenDate, out openDate);
+                result.Add(new ContractCodeQueryResponse
+                {
+                    ContractCode = item.ContractCode,
+                    ContractCodeName = item.ContractCodeName,
+                    OpenDate = openDate,
+                    ExpireDate = expireDate,
+                    Multiplier = item.Multiplier,
+                    PriceTick = item.PriceTick,
+                    DeliverYear = item.DeliverYear,
+                    DeliverMonth = item.DeliverMonth,
+                    StrikePrice = item.StrikePrice.ToString(),
+                    UnderlyingContractCode = item.UnderlyingContractCode,
+                    ProductClass = item.ProductClass,
+                    OptionsType = item.OptionsType.ToString(),
+                    ExchangeType = item.ExchangeType,
+                    ContractType = item.ContractType,
+                });
+            }
+            return result;
+        }
+
         #region 此版本尚无实现
-        // No body in this version yet: the contract tables (the other version's bodies read CTP
-        // contract fields that SELLAFEN's contract models do not fit), the covered-stock calls
+        // No body in this version yet: the option and index contract tables (the other version's
+        // bodies translate codes through tables no file holds), the covered-stock calls
         // (DataApi.CoveredContexts.cs lacks its fund-account predicates) and the enable-amount query
         // (EnableAmountQueryContext has no body).
-        public List<ContractCodeQueryResponse> QueryAllContractCode() { throw new NotSupportedException(); }
         public List<ContractCodeQueryResponse> QueryContractCode() { throw new NotSupportedException(); }
         public List<ContractTypeQueryResponse> QueryIndexType() { throw new NotSupportedException(); }
         public List<ContractCodeQueryResponse> QueryCommodityFuturesContract() { throw new NotSupportedException(); }
