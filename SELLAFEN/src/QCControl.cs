@@ -63,17 +63,19 @@ namespace SELLAFEN
             set { SetValue(LogRegionProperty, value); }
         }
 
+        /// <summary>Set from the modules' worker threads too (OnOpened runs off the UI thread), so
+        /// the value is read and written on the control's own thread.</summary>
         public string BusyText
         {
-            get { return (string)GetValue(BusyTextProperty); }
-            set { SetValue(BusyTextProperty, value); }
+            get { return Dispatcher.CheckAccess() ? (string)GetValue(BusyTextProperty) : Dispatcher.Invoke(() => (string)GetValue(BusyTextProperty)); }
+            set { if (Dispatcher.CheckAccess()) SetValue(BusyTextProperty, value); else Dispatcher.Invoke(() => SetValue(BusyTextProperty, value)); }
         }
 
-        /// <summary>Whether the module is busy and shows BusyText over its content.</summary>
+        /// <summary>Whether the module is busy and shows BusyText over its content (any thread, as BusyText).</summary>
         public bool IsBusy
         {
-            get { return (bool)GetValue(IsBusyProperty); }
-            set { SetValue(IsBusyProperty, value); }
+            get { return Dispatcher.CheckAccess() ? (bool)GetValue(IsBusyProperty) : Dispatcher.Invoke(() => (bool)GetValue(IsBusyProperty)); }
+            set { if (Dispatcher.CheckAccess()) SetValue(IsBusyProperty, value); else Dispatcher.Invoke(() => SetValue(IsBusyProperty, value)); }
         }
 
         /// <summary>The window class that the module's dialogs are opened in.</summary>
