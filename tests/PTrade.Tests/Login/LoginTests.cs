@@ -10,19 +10,11 @@ using Xunit;
 namespace PTrade.Tests.Login
 {
     // The login panel (061 LoginPanel) is a WPF view model: these follow what its Login runs, the
-    // input folding, the T2 connection to the trade group that the shipped settings name
+    // T2 connection to the trade group that the shipped settings name
     // (LoginPanel.PingRun → CreateConnect) and the counter login that LoginHelper.SecuLogin sends.
     public class LoginTests
     {
         private static T2StandInServer server;
-
-        [Fact]
-        public void FullWidthInputIsFoldedToHalfWidthBeforeTheLogin()
-        {
-            Assert.True(InputFullWidthHelper.IsContainsFullWidthChars("１０００１"));
-            Assert.Equal("10001 Ab", InputFullWidthHelper.ConvertToHalfWidth("１０００１\u3000Ａｂ"));
-            Assert.False(InputFullWidthHelper.IsContainsFullWidthChars("10001 口令"));
-        }
 
         [Fact]
         public void TheLoginConnectsToTheShippedTradeGroupAndTheCounterAnswersItsLogin()

@@ -26,9 +26,17 @@ namespace PTrade.Tests.Margin
             bool Split(SplitModeEnum mode, int amount) => CoreGlobal.Run(() =>
                 TradeHelper.IsAutoSplit(SplitTypeEnum.NoSplit, mode, "0", "2", "0", amount, default(NodeType)));
 
-            Assert.True(Split(SplitModeEnum.MarginSplit, 1000001));
-            Assert.False(Split(SplitModeEnum.MarginSplit, 1000000));
-            Assert.False(Split(SplitModeEnum.SecuSplit, 1000001));
+            try
+            {
+                Assert.True(Split(SplitModeEnum.MarginSplit, 1000001));
+                Assert.False(Split(SplitModeEnum.MarginSplit, 1000000));
+                Assert.False(Split(SplitModeEnum.SecuSplit, 1000001));
+            }
+            finally
+            {
+                CoreGlobal.Global.SystemConfig["TradeParams"].Items.Remove(item);
+                CoreGlobal.Global.UserConfig.SetItem("DefaultConfig/IsMarginEntrustAutoSplit", false);
+            }
         }
     }
 }
