@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         public static bool HasAccount(string account, int date)
         {
-            return AuthMenus.Any(m => m.ValidDate >= date && m.Accounts.Split(',').Contains(account));
+            return AuthMenus.Any(m => Auth(m.MenuId.ToString(), account, date, AuthLevel.Joint));
         }
 
         /// <summary>
