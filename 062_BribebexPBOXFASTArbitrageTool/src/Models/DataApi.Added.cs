@@ -408,7 +408,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             {
                 Thread.Sleep(50);
             }
-            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            long today = DateTimeHelper.DateTimeToLongDate(DateTime.Now);
             var result = new List<ContractCodeQueryResponse>();
             foreach (var item in FutuTradeData.ContractCodes.ToList())
             {
