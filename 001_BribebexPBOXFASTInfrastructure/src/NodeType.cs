@@ -128,5 +128,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
         SecufastStandardDmaC,
         仓管,
         主席,
+        AmClient,
+        AssetUst,
+        AssetManagement,
+        EMS,
+        CRM,
+        EMS1部,
+        NodeType_SalesDept,
+        NodeType_TraderManagerDept,
+        ZJZH,
     }
 }

@@ -85,7 +85,7 @@ namespace Bribebex.PTrade.SystemSetting
         {
             // The directory is formatted with the fund account, so each trading account keeps its
             // own choices.
-            var configPath = string.Format(_isManual ? LogUploadConstants.VarietyConfigDirectory : LogUploadConstants.AutoVarietyConfigDirectory,
+            var configPath = string.Format(_isManual ? Constant.QT_MANUAL_DOWNLOAD_PATH : Constant.QT_AUTO_DOWNLOAD_PATH,
                                  ((User)SecuUser).FundAccount);
 
             //市场
@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.SystemSetting
         /// </summary>
         public override void SaveConfig()
         {
-            var configPath = string.Format(_isManual ? LogUploadConstants.VarietyConfigDirectory : LogUploadConstants.AutoVarietyConfigDirectory,
+            var configPath = string.Format(_isManual ? Constant.QT_MANUAL_DOWNLOAD_PATH : Constant.QT_AUTO_DOWNLOAD_PATH,
                                   ((User)SecuUser).FundAccount);
             //市场
             SavingMarketInfos = GetCheckedMarkets();

@@ -51,6 +51,13 @@ namespace Bribebex.PTrade.Quantization
         public const string COMMON_PUBLISH_KEY = "System/Quantization/PublishIsSell";
     }
 
+    /// <summary>Model and template under which the RSI trade parameters are kept on the quant server (those the RSI monitor lists).</summary>
+    public static class ParamHelper
+    {
+        public const string QuantModelName = "lib_data";
+        public const string QuantTemplateNameRSI = "config_data";
+    }
+
     /// <summary>Setting keys of the quant screens.</summary>
     public static class QuantizationConsts
     {
@@ -148,5 +155,15 @@ namespace Bribebex.PTrade.Quantization
     public enum XGroup
     {
         量化 = 168
+    }
+}
+
+namespace Bribebex.PTrade.Quantization.ViewModels
+{
+    /// <summary>The Shanghai and Shenzhen exchange codes of the trade dictionaries.</summary>
+    public static class GlobalDataHelper
+    {
+        public const string ExchangeTypeSh = Bribebex.TradeApi.ExchangeType.Sse;
+        public const string ExchangeTypeSz = Bribebex.TradeApi.ExchangeType.Szse;
     }
 }

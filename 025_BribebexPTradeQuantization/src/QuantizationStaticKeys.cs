@@ -27,6 +27,9 @@ namespace Bribebex.PTrade.Quantization
     {
         public const string NumericFormatTwo = "0.00";
 
+        /// <summary>Prefix of the system-config item listing the trade business types of an account type (as QuantizationTradeInfoViewModel reads it).</summary>
+        public const string CONFIG_BUSINESS_TYPE = "ciTradeBusinessType";
+
         /// <summary>Config keys of the timed upload of research results, as QuantizationHttpPolling reads them.</summary>
         public const string WORKSTRATEGYUPLOAD = "基本设置";
         public const string ISWORK = "自动上传总开关";

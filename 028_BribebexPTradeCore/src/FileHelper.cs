@@ -112,6 +112,25 @@ namespace Bribebex.PTrade.Core
             }
         }
 
+        /// <summary>
+        /// True when the file's first line (read in the system's code page, as the export writes
+        /// it) is the table's column names joined by commas.
+        /// </summary>
+        public static bool CheckCsvFileTitle(string fileName, DataTable dataTable)
+        {
+            string title;
+            using (var reader = new StreamReader(fileName, Encoding.Default, true))
+            {
+                title = reader.ReadLine() ?? "";
+            }
+            var names = new string[dataTable.Columns.Count];
+            for (int i = 0; i < names.Length; i++)
+            {
+                names[i] = dataTable.Columns[i].ColumnName;
+            }
+            return title == string.Join(",", names);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string AskSavePath(string path)
         {

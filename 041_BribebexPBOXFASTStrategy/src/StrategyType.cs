@@ -59,6 +59,29 @@ namespace Bribebex.PBOXFAST.Strategy
         /// <summary>
         /// 数量埋单
         /// </summary>
-        AmountAdvancedStrategy = 7
+        AmountAdvancedStrategy = 7,
+
+        // The template types that 026 ExportTemplateViewModel parses by name from the system
+        // config's "Strategy" items and exports a template for.
+        [Description("结构型策略-SR10")]
+        SR10,
+        [Description("结构型策略-SR12")]
+        SR12,
+        [Description("约定式算法交易策略-LY2")]
+        LY2,
+        [Description("被动指数型管理策略-SP1")]
+        SP1,
+        [Description("主动指数型管理策略-SA1")]
+        SA1,
+        [Description("衍生品策略-DS1")]
+        DS1,
+        [Description("套利策略-AB1")]
+        AB1,
+        XT1,
+        XT2,
+        XT3,
+        XT4,
+        XT5,
+        KQ
     }
 }

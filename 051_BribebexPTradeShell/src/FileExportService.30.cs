@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Shell
             Bribebex.TradeApi.Reply<Bribebex.TradeApi.OptionQryEntrustResponse> reply;
             // Ust and AssetUst nodes use the separate Ust entrust query in a single call, with no
             // per-account merge.
-            if (optionUser.NodeType == Bribebex.PBOXFAST.Infrastructure.NodeType.Ust || optionUser.NodeType == Bribebex.PBOXFAST.Infrastructure.NodeType.AssetUst)
+            if (optionUser.NodeType == Bribebex.PBOXFAST.Infrastructure.NodeType.UST || optionUser.NodeType == Bribebex.PBOXFAST.Infrastructure.NodeType.AssetUst)
             {
                 var request = new OptionQryEntrustRequest(optionUser);
                 reply = await optionUser.Api.QueryUstEntrust(request);

@@ -92,7 +92,7 @@ namespace Bribebex.PTrade.Shell
             {
                 // Every contract is valued at the current user's init date, so all tables in one
                 // export share the same value date.
-                var requestData = new SwapOptiValueTableQryRequest(swaUser) { ContractId = contract.ContractId, ValueDate = this.currentUser.InitDate };
+                var requestData = new SwapOptiValueTableQryRequest(swaUser) { ContractId = contract.ContractId, ValueDate = swaUser.InitDate };
                 var result = await swaUser.Api.SwapOptiValueTableQry(requestData);
                 if (!result.HasError)
                     response.Result.AddRange(result.Result);

@@ -140,8 +140,8 @@ namespace Bribebex.PTrade.Shell
                         entrust.EntrustTime,        //委托时间
                         entrust.EntrustStatus,      //委托状态    
                       SystemDictionaryHelper.GetDictionaryItemName<char>("37027", entrust.EntrustStatus, aYw6MPJpnY),
-                      GetFuturesProp(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume,entrust.ExchangeType), //新增委托方式-组合  
-                      GetFuturesPropName(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume, entrust.ExchangeType),  //委托方式 
+                      _futuPropMap.TransEntrustProp(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume,entrust.ExchangeType), //新增委托方式-组合  
+                      _futuPropMap.GetEntrustName(entrust.EntrustProp, entrust.TimeCondition,entrust.VolumeCondition,entrust.FexMinVolume, entrust.ExchangeType),  //委托方式 
                         string.Empty,  //委托类型 
                         string.Empty,  //委托类型名称
                         entrust.EntrustPrice,//委托价格

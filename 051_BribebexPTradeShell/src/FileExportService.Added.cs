@@ -1,4 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using CsvHelper;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using TORREBEX.Log;
 
 namespace Bribebex.PTrade.Shell
 {
@@ -23,6 +34,300 @@ namespace Bribebex.PTrade.Shell
         private string lFb64A7Hbf;
 
         private string fqw6yikLNQ;
+
+        // The call-auction service the JhjjZjj/ZjjCjj exports wait for (OnTimerElapsed); no piece assigns it.
+        private object _jhjjService;
+
+        // Whether the second exchange type's algo schemes are queried too (.29); no setting sets it.
+        private bool EnableHugeTrade;
+
+        // File name, default name and folder of the margin-rate export (.26 ExportFIleToLocalAsync); no setting sets them.
+        private string _marginRateFileName;
+
+        private string _marginRateDefaultName;
+
+        private string _marginRateFolder;
+
+        // Export mode of the order rows (.7): the timed export writes the live order pushes.
+        private FileExportEnum exportType = FileExportEnum.RealTime;
+
+        // The futures order-property code and name, as the futures CSV maps give them.
+        private readonly FutuQryDealResponseMap _futuPropMap = new FutuQryDealResponseMap();
+
+        /// <summary>
+        /// Config path: hands the shared export module item on to the logged-in account's own copy.
+        /// </summary>
+        private void LoadModuleConfig()
+        {
+            EditConfig();
+        }
+
+        /// <summary>
+        /// Creates the base export folder that every file falls back to.
+        /// </summary>
+        private void PrepareExport()
+        {
+            try
+            {
+                Directory.CreateDirectory(_text01);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, "FileExportService");
+            }
+        }
+
+        /// <summary>
+        /// Settings mode: a changed setting reloads every export setting.
+        /// </summary>
+        private void initConfigInfo(ConfigChangedMessage msg)
+        {
+            InitExport();
+        }
+
+        private void SecuGoOnLogin()
+        {
+            _secuUser = (SecuUser)_global.SecuUser;
+        }
+
+        /// <summary>
+        /// Reopens the order stream file under the user's current trade date.
+        /// </summary>
+        private void SecuGoOnSave()
+        {
+            CloseFileDailyStock();
+            InitExportDailyStk();
+        }
+
+        private void CreGoOnLogin()
+        {
+            _creUser = (CreUser)_global.CreUser;
+        }
+
+        /// <summary>
+        /// Reopens the deal stream file under the current trade date.
+        /// </summary>
+        private void CreGoOnSave()
+        {
+            CloseFileHoldPosi();
+            InitExportHoldPosi();
+        }
+
+        /// <summary>
+        /// A pushed order is taken as it stands only with a price that is a number not below zero
+        /// and an amount above zero; others are queried again (CheckEntrustInfo).
+        /// </summary>
+        private bool CheckPriceAndAmount(string entrustProp, string exchangeType, double entrustPrice, double entrustAmount)
+        {
+            return !double.IsNaN(entrustPrice) && !double.IsInfinity(entrustPrice) && entrustPrice >= 0 && entrustAmount > 0;
+        }
+
+        private char EntrustStatusForExport(char entrustStatus)
+        {
+            return entrustStatus;
+        }
+
+        private bool IsLogEnabled()
+        {
+            return HsLogger.Instance.IoLogLevel <= HSLogLevel.Info;
+        }
+
+        #region 定时导出
+
+        // Interval groups that write a file clear their latch when done (as ExportCreditAssetInfoFile
+        // does), so they run again after the next interval; fixed-time groups run once.
+
+        private async void CreateFile_Scj()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryEntrust(new EntrustQryRequest(_secuUser))), _text05, _text06, _text07);
+            _flag06 = false;
+        }
+
+        /// <summary>
+        /// Once a day: today's deals so far of each logged-in user go through the deal converters
+        /// into the deal stream file, which the deal pushes then carry on.
+        /// </summary>
+        private async void CreateFile_Ls()
+        {
+            (await QueryAsync(_secuUser?.Api.QueryDeal(new DealQryRequest(_secuUser)))).ForEach(Udc_SecurityTrade);
+            (await QueryAsync(_creUser?.Api.QueryMarginDeal(new MarginDealQryRequest(_creUser)))).ForEach(Udc_MarginTrade);
+            (await QueryAsync(_optionUser?.Api.QueryDeal(new OptionQryDealRequest(_optionUser)))).ForEach(Udc_OptionTrade);
+            (await QueryAsync(_swapUser?.Api.QuerySwapDeal(new SwapDealQryRequest(_swapUser)))).ForEach(Udc_SwapTrade);
+        }
+
+        private async void CreateFile_Jrcj()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryEntrust(new EntrustQryRequest(_secuUser))), _text11, _text12, _text13);
+            _flag10 = false;
+        }
+
+        private async void CreateFile_Scj2()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapital(new CapitalQryRequest(_secuUser))), _text14, _text15, _text16);
+            _flag12 = false;
+        }
+
+        private async void CreateFile_Ls2()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text17, _text18, _text19);
+            _flag14 = false;
+        }
+
+        private async void CreateFile_Zjj()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text20, _text21, _text22);
+        }
+
+        private async void CreateFile_SaleList2()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapital(new CapitalQryRequest(_secuUser))), _text59, _text60, _text61);
+            _flag42 = false;
+        }
+
+        private async void CreateFile_Scj3()
+        {
+            await ExportRowsAsync(QueryAsync(_creUser?.Api.QueryMarginDeal(new MarginDealQryRequest(_creUser))), _text62, _text63, _text64);
+            _flag44 = false;
+        }
+
+        private async void CreateFile_NhgxRpt()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapitalFlow(new CapitalFlowQryRequest(_secuUser))), _text38, _text39, _text40);
+            _flag28 = false;
+        }
+
+        private async void CreateFile_JhjjZjj()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapital(new CapitalQryRequest(_secuUser))), _text44, _text45, _text46);
+        }
+
+        private async void CreateFile_ZjjCjj()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryDeal(new DealQryRequest(_secuUser))), _text47, _text48, _text49);
+        }
+
+        private async void CreateFile_SzjhjjZjj()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text53, _text54, _text55);
+        }
+
+        private async void CreateFile_ShjhjjZjj()
+        {
+            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text56, _text57, _text58);
+        }
+
+        private async void MultiFile_Ls()
+        {
+            await ExportRowsAsync(QueryMultiCreAsync(user => QueryCapitalFlowAsync(user, false)), _text26, _text27, _text28);
+            _flag20 = false;
+        }
+
+        private async void MultiFile_ZrbZjj3()
+        {
+            await ExportRowsAsync(QueryMultiCreAsync(user => user.Api.QueryMarginCapital(new CapitalQryRequest(user))), _text41, _text42, _text43);
+        }
+
+        private async void MultiFile_SaleList2()
+        {
+            await ExportRowsAsync(QueryMultiCreAsync(QueryMarginPurchaseQuotaAsync), _text65, _text66, _text67);
+            _flag46 = false;
+        }
+
+        private async void CreateFile_MultiCjj()
+        {
+            await ExportRowsAsync(QueryMultiCreAsync(user => user.Api.QueryMarginDeal(new MarginDealQryRequest(user))), _text50, _text51, _text52);
+        }
+
+        private async void CreateFile_Hd()
+        {
+            await ExportRowsAsync(QueryAsync(QuerySwapTradeEntrustAllDataAsync(_swapUser)), _text68, _text69, _text70);
+            _flag48 = false;
+        }
+
+        private async void CreateFile_Hle6()
+        {
+            var positions = await QueryAsync(_swapUser.Api.QuerySwapPosition(new SwapPositionQryRequest(_swapUser)));
+            await ExportRowsAsync(Task.FromResult(MergePositions(positions)), _text71, _text72, _text73);
+            _flag50 = false;
+        }
+
+        private async void CreateFile_Hr()
+        {
+            await ExportRowsAsync(QueryAsync(QuerySwapOptiValueTableQryAllDataAsync(_swapUser)), _text74, _text75, _text76);
+            _flag52 = false;
+        }
+
+        private async void CreateFile_Djs()
+        {
+            await ExportRowsAsync(QueryAsync(RequestSwapOptiPrepayData(_swapUser)), _text77, _text78, _text79);
+            _flag54 = false;
+        }
+
+        private async void CreateFile_Qhd()
+        {
+            await ExportRowsAsync(QueryAsync(QuerySwapTradeDealAllDataAsync(_swapUser)), _text80, _text81, _text82);
+            _flag56 = false;
+        }
+
+        private async void CreateFile_Zjj_Hd()
+        {
+            await ExportRowsAsync(QueryAsync(RequestSwapOptiPrepayFlow(_swapUser)), _text83, _text84, _text85);
+            _flag58 = false;
+        }
+
+        /// <summary>
+        /// The rows of a query, or none when the user is absent or the query fails (logged).
+        /// </summary>
+        private async Task<List<T>> QueryAsync<T>(Task<Reply<T>> query) where T : IResponse, new()
+        {
+            if (query == null)
+            {
+                return new List<T>();
+            }
+            Reply<T> reply = await query;
+            if (reply.HasError)
+            {
+                LogHelper.LogError(reply.ErrorInfo, "FileExportService");
+                return new List<T>();
+            }
+            return reply.Result.ToList();
+        }
+
+        private async Task<List<T>> QueryMultiCreAsync<T>(Func<CreUser, Task<Reply<T>>> query) where T : IResponse, new()
+        {
+            var rows = new List<T>();
+            foreach (CreUser user in MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(u => (CreUser)u))
+            {
+                rows.AddRange(await QueryAsync(query(user)));
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// Writes a group's rows to its dated CSV file: the group's file name (or its default name)
+        /// and the trade date, in the group's folder or the base export folder.
+        /// </summary>
+        private async Task ExportRowsAsync<T>(Task<List<T>> rows, string fileName, string folder, string defaultName)
+        {
+            try
+            {
+                List<T> list = await rows;
+                string dir = string.IsNullOrEmpty(folder) ? _text01 : folder;
+                Directory.CreateDirectory(dir);
+                string path = Path.Combine(dir, (string.IsNullOrEmpty(fileName) ? defaultName : fileName) + CreateFilePath() + ".csv");
+                using (var writer = new StreamWriter(path, false, Encoding.Default))
+                using (var csv = new CsvWriter(writer, CultureInfo.InvariantCulture))
+                {
+                    csv.WriteRecords(list);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, "FileExportService");
+            }
+        }
+
+        #endregion
 
         /// <summary>
         /// The per-day part of a stream file's name: the securities user's trade date, as the
@@ -68,5 +373,17 @@ namespace Bribebex.PTrade.Shell
         public const string DailyStkPosiFileExtension = ".csv";
 
         public const string HoldPosiFileExtension = ".csv";
+    }
+
+    /// <summary>
+    /// Export modes of the order rows: live pushes (all or only those answering an order), the
+    /// day's orders, or a past day's.
+    /// </summary>
+    internal enum FileExportEnum
+    {
+        RealTime,
+        RealTimeAll,
+        Today,
+        HistoricalDayData,
     }
 }

@@ -634,9 +634,9 @@ namespace Bribebex.PTrade.Shell
 				eventAggregator.GetEvent<PubSubEvent<ConfigChangedMessage>>().Subscribe(new Action<ConfigChangedMessage>(this.OnConfigChanged));
 			}
 			eventAggregator.GetEvent<PubSubEvent<UserLoginMessage>>().Subscribe(new Action<UserLoginMessage>(this.OnUserLogin));
-			// The filter delivers only FileExport notices. Other notice types never reach
-			// OnNotify.
-			eventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(new Action<NotifyMessage>(this.OnNotifyMessageReceived), notify => notify.NotifyType == NotifyType.FileExport);
+			// The filter delivers only the deal pushes that the deal export writes (ExceptRevoke).
+			// Other notice types never reach OnNotify.
+			eventAggregator.GetEvent<PubSubEvent<NotifyMessage>>().Subscribe(new Action<NotifyMessage>(this.OnNotifyMessageReceived), notify => notify.NotificationType == NotificationType.Secu || notify.NotificationType == NotificationType.Futu || notify.NotificationType == NotificationType.Option || notify.NotificationType == NotificationType.Swap);
 			eventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(new Action<SecuEntrustUpdateMessage>(this.OnSecuEntrustCallBack));
 			eventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Subscribe(new Action<FutuEntrustUpdateMessage>(this.OnFutuEntrustCallBack));
 			eventAggregator.GetEvent<PubSubEvent<OptionEntrustUpdateMessage>>().Subscribe(new Action<OptionEntrustUpdateMessage>(this.OnOptionEntrustCallBack));

@@ -775,5 +775,9 @@ namespace Bribebex.TradeApi
         Task<Reply<RefLendCompactQryResponse>> QueryRefLendCompact(RefLendCompactQryRequest request);
         Task<Reply<RefExtConfirmResponse>> RefExtConfirm(RefExtConfirmRequest request);
         Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request);
+        Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(QuerySchemeInfoRequest request);
+        Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(QueryAlgoEntrustRequest request);
+        Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeals(QueryAlgoDealRequest request);
+        Task<Reply<RefEntrustQryResponse>> QueryRefEntrust(RefEntrustQryRequest request);
     }
 }

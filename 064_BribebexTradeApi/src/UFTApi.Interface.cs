@@ -42,6 +42,10 @@ namespace Bribebex.TradeApi
 
         // What this API does not offer: like the other APIs' unsupported calls, these throw.
         public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request) => throw new NotSupportedException();
+        public Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(QuerySchemeInfoRequest request) => throw new NotSupportedException();
+        public Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(QueryAlgoEntrustRequest request) => throw new NotSupportedException();
+        public Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeals(QueryAlgoDealRequest request) => throw new NotSupportedException();
+        public Task<Reply<RefEntrustQryResponse>> QueryRefEntrust(RefEntrustQryRequest request) => throw new NotSupportedException();
         public Task<Reply<ClientRightAddResponse>> AddClientRight(ClientRightAddRequest request) => throw new NotSupportedException();
         public Task<Reply<MajorShareholderAddResponse>> AddMajorShareholder(MajorShareholderAddRequest request) => throw new NotSupportedException();
         public Task<Reply<AlgoBusIpAddressQryResponse>> AlgoBusIpAddressQry(AlgoBusIpAddressQryRequest request) => throw new NotSupportedException();

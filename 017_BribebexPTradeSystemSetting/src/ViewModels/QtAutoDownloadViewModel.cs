@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             IsEnableDownload = isEnableDownload;
             DownloadTime = Convert.ToDateTime(downloadTime);
 
-            EnableDownloadRange = SettingService.Read<string>($"{IntradayReadWrite}AutoDownloadTime");
+            EnableDownloadRange = SettingService.Read<string>($"{Constant.QT_DOWNLOAD_SETTING}/AutoDownload/EnableDownloadRange");
             // A stored range with no '-' cannot be split into start and end, so the default window
             // replaces it.
             if (string.IsNullOrEmpty(EnableDownloadRange)||!EnableDownloadRange.Contains('-'))
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 
             EventAggregator.GetEvent<PubSubEvent<ConfigChangedMessage>>().Publish(new ConfigChangedMessage
             {
-                ConfigName = $"{IntradayReadWrite}AutoDownloadTime",
+                ConfigName = $"{Constant.QT_DOWNLOAD_SETTING}/AutoDownload",
             });
         }
         //时间段判断

@@ -220,7 +220,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var request = new InputConfirmRequest(SecuUser)
             {
-                EntrustProp = Constant.EntrustProp.LIMIT,
+                EntrustProp = Constant.DEAL_ENTRUST_PROP,
                 StockCode = stockCode,
                 ExchangeType = exchangeType
             };

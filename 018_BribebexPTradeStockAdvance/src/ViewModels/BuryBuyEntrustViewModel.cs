@@ -750,7 +750,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustAmount = buyEntrustInfo.EntrustAmount.Value,
                 EntrustPrice = buyEntrustInfo.EntrustPrice,
                 EntrustBs = '1',
-                EntrustProp = Constant.ENTRUST_PROP_FIX,
+                EntrustProp = Constant.DEAL_ENTRUST_PROP,
                 PtEntrustSrc = this.TradeMenuId,
                 OpStation = GetOpStation(this.SecuUser)
             };
@@ -768,7 +768,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             InputConfirmRequest icRequest = new InputConfirmRequest(this.SecuUser)
             {
-                EntrustProp = Constant.ENTRUST_PROP_FIX,
+                EntrustProp = Constant.DEAL_ENTRUST_PROP,
                 StockCode = stockCode,
                 PtEntrustSrc = this.TradeMenuId,
             };
@@ -789,7 +789,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.BuryBuyEntrustInfos = collet;
                 // The level 2 quote feed gives ten price levels, so saved price levels are kept as
                 // they are.
-                if (QuaberixContext.QuoteAdapter.GetQuoteLevel(QuoteAdapterType.HQLD) == 2)
+                if (QuaberixContext.QuoteAdapter.GetQuoteLevel("HQLD") == 2)
                 {
                     foreach (BuryBuyEntrustInfo info in this.BuryBuyEntrustInfos)
                     {

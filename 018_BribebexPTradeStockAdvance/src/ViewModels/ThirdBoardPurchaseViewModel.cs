@@ -24,6 +24,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     public class ThirdBoardPurchaseViewModel : ToolPlugin
     {
         /// <summary>
+        /// Key of this screen's own plug-in data cache, which it alone writes and reads; the key is its own name.
+        /// </summary>
+        private const string PluginCacheKey = "PluginCacheKey";
+
+        /// <summary>
         /// 构造函数
         /// </summary>
         public ThirdBoardPurchaseViewModel()

@@ -609,8 +609,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Weekly bars come back newest-last, so Reverse puts the newest bar at index 0. Up to
             // 53 bars are read, and fewer than 2 means there is nothing left after the newest one
             // is dropped, so the code is skipped.
-            var kLines = QuoteHelper.GetKLineByOffset(quoteCode.ProdCode, quoteCode.MarketCode, KLinePeriod.Weekly, offsetStart: 0, offsetEnd: -1,
-                limit: 53, searchDirection: SearchDirection.Backward, rightRecoveryMode: RightRecoveryMode.Backward).Reverse().ToList();
+            var kLines = QuoteHelper.GetKLineByOffset(quoteCode.ProdCode, quoteCode.MarketCode, KLinePeriod.Weekly, date: 0, time: -1,
+                count: 53, direction: SearchDirection.Backward, mode: RightRecoveryMode.Backward).Reverse().ToList();
             if (kLines.Count < 2)
             {
                 return;
@@ -625,8 +625,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // Daily bars follow the same pattern: up to 251 are read, reversed so index 0 is
             // newest, and at least 2 are needed.
-            var kLines1 = QuoteHelper.GetKLineByOffset(quoteCode.ProdCode, quoteCode.MarketCode, KLinePeriod.Daily, offsetStart: 0, offsetEnd: -1,
-                limit: 251, searchDirection: SearchDirection.Backward, rightRecoveryMode: RightRecoveryMode.Backward).Reverse().ToList();
+            var kLines1 = QuoteHelper.GetKLineByOffset(quoteCode.ProdCode, quoteCode.MarketCode, KLinePeriod.Daily, date: 0, time: -1,
+                count: 251, direction: SearchDirection.Backward, mode: RightRecoveryMode.Backward).Reverse().ToList();
             if (kLines1.Count < 2)
             {
                 return;
@@ -1255,8 +1255,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         // This reads the newest weekly bar with no price adjustment, unlike the
                         // adjusted bars used in the scan.
-                        var kl = QuoteHelper.GetKLineByOffset(monitorInfo.QuoteCode.ProdCode, monitorInfo.QuoteCode.MarketCode, KLinePeriod.Weekly, offsetStart: 0, offsetEnd: -1,
-                            limit: 1, searchDirection: SearchDirection.Backward, rightRecoveryMode: RightRecoveryMode.None).FirstOrDefault();
+                        var kl = QuoteHelper.GetKLineByOffset(monitorInfo.QuoteCode.ProdCode, monitorInfo.QuoteCode.MarketCode, KLinePeriod.Weekly, date: 0, time: -1,
+                            count: 1, direction: SearchDirection.Backward, mode: RightRecoveryMode.None).FirstOrDefault();
                         if (kl != null)
                         {
                             var amount = monitorInfo.LastWeekKLineBusinessVolumn * _parameter.LastKLineBusinessVolumeRate.CastTo(0M);

@@ -729,6 +729,15 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         [EnumAssetProp(UserType.Secu)]
         [Description("固收回售撤单")]
         IncomePutbackWithdraw = 111,
+
+        /// <summary>
+        /// 收益互换: the auto-import query sends the rows from SwapAmOpen to SwapAmEscape through the swap account
+        /// </summary>
+        [EnumAssetProp(UserType.Swap)]
+        SwapAmOpen,
+
+        [EnumAssetProp(UserType.Swap)]
+        SwapAmEscape,
     }
 
     /// <summary>

@@ -583,7 +583,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             QuerySchemeInsInfoRequest request = new QuerySchemeInsInfoRequest(c)
             {
                 ExchangeType = b.ExchangeType,
-                SchemeCode = b.AlgorithmId
+                SchemeCode = Convert.ToInt64(b.AlgorithmId)
             };
             return c.Api.QuerySchemeInsInfos(request);
         }

@@ -485,7 +485,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             SubscribeMessage<SwapEntrustUpdateMessage>(OnSwapEntrustUpdate);
             // Only notification types 1 to 5 are queued.
             SubscribeMessage<NotifyMessage>(OnQueryInfoNotify, x => (int)x.NotificationType >= 1 && (int)x.NotificationType <= 5);
-            SubscribeMessage<PostInitMessage>(OnPostInit, threadOption: ThreadOption.UserInterface);
+            SubscribeMessage<PostInitMessage>(OnPostInit, null, ThreadOption.UIThread);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1050,7 +1050,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandlerNotifyMsg(NotifyMessage msg)
         {
-            if (msg.NotificationType == NotificationType.CommonPushNotify)
+            if (msg.NotificationType == NotificationType.Secu)
             {
                 var item = (DealReturn)msg.Message;
                 string key = item.FundAccount + "|" + item.EntrustNo;
@@ -1061,7 +1061,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     dealReturnBuffer.Add(item);
                 }
             }
-            else if (msg.NotificationType == NotificationType.SwapFillPushNotify)
+            else if (msg.NotificationType == NotificationType.Swap)
             {
                 var swapItem = msg.Message as SwapDealQryResponse;
                 DealReturn item = new DealReturn()
@@ -1188,7 +1188,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void ReadUserPara()
         {
-            var keyPrefix = string.Format("{0}/{1}/", ((User)SecuUser).ClientId, "AutoFileEntrust");
+            var keyPrefix = string.Format("{0}/{1}", ((User)SecuUser).ClientId, "AutoFileEntrust");
 
             // Without saved settings the folder is empty and auto-run is off; FastEntrust keeps
             // its default.
@@ -1202,9 +1202,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
                 else
                 {
-                    IsAutoRun = ConfigHelper.Read(keyPrefix, "IsAutoRun", false);
+                    IsAutoRun = ConfigHelper.Read<bool>(keyPrefix, "IsAutoRun", false);
                 }
-                FastEntrust = ConfigHelper.Read(keyPrefix, "FastEntrust", false);
+                FastEntrust = ConfigHelper.Read<bool>(keyPrefix, "FastEntrust", false);
             }
             else
             {

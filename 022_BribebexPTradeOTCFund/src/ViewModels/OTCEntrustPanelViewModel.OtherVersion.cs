@@ -396,6 +396,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         // relation response of this version does not hold:
         private void UpdateTransCodesAll()
         {
+            if (false) { }
             else if (EntrustMode == EntrustMode.FundsSuperConvertAll)
             {
                 // In the "all" mode the choices come from the ACTUAL_APORDER and ACTUAL_BROKERID

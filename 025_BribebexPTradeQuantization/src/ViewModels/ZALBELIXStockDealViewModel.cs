@@ -50,20 +50,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                      var exchangeType = "";
                      if (item.ExchangeType == GlobalDataHelper.ExchangeTypeSh)
                      {
-                         exchangeType = GlobalDataHelper.Market10;
+                         exchangeType = item.ExchangeType;
                      }
                      else if (item.ExchangeType == GlobalDataHelper.ExchangeTypeSz)
                      {
-                         exchangeType = GlobalDataHelper.Market11111;
+                         exchangeType = item.ExchangeType;
                      }
 
-                     var exchanges = new List<string>();
-                     exchanges.Add(exchangeType);
+                     var exchanges = exchangeType == "" ? new List<string> { exchangeType } : exchangeType.ExchangeTypeToMarketCodes();
                      // The wizard is asked for up to 20 matches, and only the first is used.
                      var snapshot = QuaberixContext.QuoteAdapter.GetKeyboradWizard(item.StockCode, 20, exchanges).FirstOrDefault();
                      if (snapshot == null)
                      {
-                         Bribebex.WPF.Core.MessageBox.Error("无法获取代码为“" + item.StockCode + "”证券行情，请检查！", Global.CommonLanguageConfig.LanguageInfo.Prompt_Info);
+                         Bribebex.WPF.Core.MessageBox.Error("无法获取代码为“" + item.StockCode + "”证券行情，请检查！", "提示");
                          return;
                      }
                      // IsOnlyRefreshMarket is set so that a single click only refreshes the quote
@@ -93,19 +92,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                      var exchangeType = "";
                      if (item.ExchangeType == GlobalDataHelper.ExchangeTypeSh)
                      {
-                         exchangeType = GlobalDataHelper.Market10;
+                         exchangeType = item.ExchangeType;
                      }
                      else if (item.ExchangeType == GlobalDataHelper.ExchangeTypeSz)
                      {
-                         exchangeType = GlobalDataHelper.Market11111;
+                         exchangeType = item.ExchangeType;
                      }
 
-                     var exchanges = new List<string>();
-                     exchanges.Add(exchangeType);
+                     var exchanges = exchangeType == "" ? new List<string> { exchangeType } : exchangeType.ExchangeTypeToMarketCodes();
                      var snapshot = QuaberixContext.QuoteAdapter.GetKeyboradWizard(item.StockCode, 20, exchanges).FirstOrDefault();
                      if (snapshot == null)
                      {
-                         Bribebex.WPF.Core.MessageBox.Error("无法获取代码为“" + item.StockCode + "”证券行情，请检查！", Global.CommonLanguageConfig.LanguageInfo.Prompt_Info);
+                         Bribebex.WPF.Core.MessageBox.Error("无法获取代码为“" + item.StockCode + "”证券行情，请检查！", "提示");
                          return;
                      }
                      // EntrustBS '1' opens the order panel on the buy side for this security.
@@ -147,7 +145,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var reply = await SecuUser.TradeData.QueryDealInfo();
             if (reply.HasError)
             {
-                Bribebex.WPF.Core.MessageBox.Error(reply.ErrorInfo, Global.CommonLanguageConfig.LanguageInfo.Prompt_Info);
+                Bribebex.WPF.Core.MessageBox.Error(reply.ErrorInfo, "提示");
             }
         }
 
@@ -161,11 +159,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // Only full updates trigger a rebuild; other update kinds are ignored by this
                 // panel.
-                if (a.UpdateType == DealInfoUpdateMessage.ALL)
+                if (a.UpdateType == "Full")
                 {
                     Update();
                 }
-            }, a => a.FundAccount == SecuUser.FundAccount, ThreadOption.Dispatcher);
+            }, a => a.FundAccount == SecuUser.FundAccount, ThreadOption.UIThread);
             EventAggregator.GetEvent<PubSubEvent<InitDataMessage>>().Subscribe(async a =>
             {
                 // Both deal and position data are fetched before Update, because Update joins the
@@ -176,7 +174,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 {
                     Update();
                 }
-            }, null, ThreadOption.Dispatcher);
+            }, null, ThreadOption.UIThread);
 
             // No thread option is given here, so Update may run off the UI thread, unlike the two
             // subscriptions above.

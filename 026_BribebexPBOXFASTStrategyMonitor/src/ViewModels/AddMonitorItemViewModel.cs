@@ -386,9 +386,9 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             // strategy filters this list.
             this.InitMonitorTypeList();
             this.InitTradeStrategyInfos();
-            this.EntrustPriceType = EntrustPriceType.定价;
-            this.EntrustAmountTypeList = new ObservableCollection<EntrustAmountType>() { EntrustAmountType.数量, EntrustAmountType.余额 };
-            this.EntrustAmountType = EntrustAmountType.数量;
+            this.EntrustPriceType = EntrustPriceType.FixedPrice;
+            this.EntrustAmountTypeList = new ObservableCollection<EntrustAmountType>() { EntrustAmountType.FixedAmount, EntrustAmountType.FixedBalance };
+            this.EntrustAmountType = EntrustAmountType.FixedAmount;
             this.SplitType = SplitTypeEnum.合并;
 
             // Terminal flags that say whether split entrust is supported for plain and for margin
@@ -417,7 +417,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             this.IsAdd = (this.AddMonitorWindowType == AddMonitorWindowType.Update) ? false : true;
             if (IsAdd)
             {
-                this.FocusedElement = FocusedElement.StockCodeTrade;
+                this.FocusedElement = FocusedElement.StockCode;
             }
 
             // Runs again here because the window type and quote code are only known once the
@@ -532,13 +532,13 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             }
             // A price has to be entered only under 定价. The other price rules take it from the live
             // quote.
-            if (EntrustPriceType == EntrustPriceType.定价 && EntrustPrice <= 0)
+            if (EntrustPriceType == EntrustPriceType.FixedPrice && EntrustPrice <= 0)
             {
                 MessageBox.Warn("请输入有效的价格。", "添加监控");
                 this.IsIdle = true;
                 return;
             }
-            if (EntrustAmountType == EntrustAmountType.数量 && EntrustAmount <= 0)
+            if (EntrustAmountType == EntrustAmountType.FixedAmount && EntrustAmount <= 0)
             {
                 MessageBox.Warn("请输入有效的委托数量。", "添加监控");
                 this.IsIdle = true;
@@ -600,7 +600,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 Assembly asm = typeof(IStrategy).Assembly;
                 this.Strategy = asm.CreateInstance(strategyType.Key) as Bribebex.PBOXFAST.Strategy.Strategy;
 
-                this.FocusedElement = FocusedElement.StockCodeTrade;
+                this.FocusedElement = FocusedElement.StockCode;
             }
             this.IsIdle = true;
         }
@@ -674,12 +674,12 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 // the amount as it was.
                 if (ratio > 0 && unitStep > 0)
                 {
-                    EntrustAmount = Utility.Round((EnableAmount ?? 0) / ratio, unitStep, RoundType.ROUND_DOWN);
+                    EntrustAmount = Utility.Round((EnableAmount ?? 0) / ratio, unitStep, RoundType.Floor);
                 }
             }
 
             // In 余额 mode the balance is rebuilt from the new quantity.
-            if (EntrustAmountType == EntrustAmountType.余额)
+            if (EntrustAmountType == EntrustAmountType.FixedBalance)
             {
                 UpdateEntrustBalance();
             }
@@ -709,7 +709,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 // account.
                 if (this.MonitorType.EntrustType == '0')
                 {
-                    double entrustPrice = EntrustPriceType == EntrustPriceType.定价 ? this.EntrustPrice : CalculateEntrustPrice(this.SecuUser.NodeType);
+                    double entrustPrice = EntrustPriceType == EntrustPriceType.FixedPrice ? this.EntrustPrice : CalculateEntrustPrice(this.SecuUser.NodeType);
                     if (MonitorType.EntrustBS == '1')
                     {
                         // The buy query is skipped when no positive price is found, for example
@@ -743,7 +743,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 {
                     if (this.CreUser != null)
                     {
-                        var entrustPrice = EntrustPriceType == EntrustPriceType.定价 ? this.EntrustPrice : CalculateEntrustPrice(this.CreUser.NodeType);
+                        var entrustPrice = EntrustPriceType == EntrustPriceType.FixedPrice ? this.EntrustPrice : CalculateEntrustPrice(this.CreUser.NodeType);
                         if (entrustPrice > 0)
                         {
                             var enableBuyQueryResponse = await this.QueryFinancingEnableBuyAmount(this.ExchangeType, this.StockCode, entrustPrice, "P", MonitorType.EntrustBS, MonitorType.EntrustType);
@@ -754,7 +754,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                                 var unitStep = TradeHelper.GetAmountStep(StockType, ExchangeType, CreUser.NodeType);
                                 if (MonitorType.EntrustBS == '1')
                                 {
-                                    EnableAmount = Utility.Round(enableBuyQueryResponse.Response.EnableBuyAmount, unitStep, RoundType.ROUND_DOWN);
+                                    EnableAmount = Utility.Round(enableBuyQueryResponse.Response.EnableBuyAmount, unitStep, RoundType.Floor);
                                 }
                                 else
                                 {
@@ -957,7 +957,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
                 nodeType = this.CreUser.NodeType;
             }
 
-            double entrustPrice = EntrustPriceType == EntrustPriceType.定价 ? this.EntrustPrice : CalculateEntrustPrice(nodeType);
+            double entrustPrice = EntrustPriceType == EntrustPriceType.FixedPrice ? this.EntrustPrice : CalculateEntrustPrice(nodeType);
             // A thousand-unit stock's balance does not depend on price.
             if (StockType == ThousandUnitStockType)
             {
@@ -1003,19 +1003,19 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             }
 
             int unitStep = TradeHelperBase.GetAmountUnitStep(StockType, ExchangeType, nodeType);
-            double unitBalance = (EntrustPriceType == EntrustPriceType.定价 ? this.EntrustPrice : CalculateEntrustPrice(nodeType)) * unitStep;
+            double unitBalance = (EntrustPriceType == EntrustPriceType.FixedPrice ? this.EntrustPrice : CalculateEntrustPrice(nodeType)) * unitStep;
             // The balance is divided by price times unit step, then rounded down to a multiple of
             // 100. Example: balance 12345 at price 10 and unit step 1 gives 1234, which becomes
             // 1200. When no price is found the quantity becomes 0, so there is no division by
             // zero.
-            EntrustAmount = unitBalance == 0 ? 0 : Utility.Round((int)(EntrustBalance / unitBalance), 100, RoundType.ROUND_DOWN);
+            EntrustAmount = unitBalance == 0 ? 0 : Utility.Round((int)(EntrustBalance / unitBalance), 100, RoundType.Floor);
         }
 
         private void ChangeEntrustAmountType()
         {
             // Switching modes rebuilds the value the new mode derives, using the one that was
             // being typed.
-            if (EntrustAmountType == EntrustAmountType.余额)
+            if (EntrustAmountType == EntrustAmountType.FixedBalance)
             {
                 UpdateEntrustBalance();
             }
@@ -1159,45 +1159,45 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             switch (EntrustPriceType)
             {
                 case EntrustPriceType.对手时价:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.C1, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidAskPrice, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
 
                 case EntrustPriceType.申卖:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.S10, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice10, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
                 case EntrustPriceType.申买:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.B10, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice10, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
 
-                case EntrustPriceType.卖五:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.S5, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.AskPrice5:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice5, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.卖四:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.S4, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.AskPrice4:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice4, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.卖三:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.S3, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.AskPrice3:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice3, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.卖二:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.S2, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.AskPrice2:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice2, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.卖一:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.S1, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.AskPrice1:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.OfferPrice1, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.买一:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.B1, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.BidPrice1:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.买二:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.B2, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.BidPrice2:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice2, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.买三:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.B3, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.BidPrice3:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice3, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.买四:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.B4, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.BidPrice4:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice4, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
-                case EntrustPriceType.买五:
-                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.B5, entrustBs, OffsetType.AddOffset, EntrustPriceOffset, priceStep);
+                case EntrustPriceType.BidPrice5:
+                    entrustPrice = QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice5, entrustBs, OffsetType.Value, EntrustPriceOffset, priceStep);
                     break;
             }
 

@@ -50,5 +50,16 @@ namespace Bribebex.PTrade.Margin
         {
             return "{StringResources:" + index + "}";
         }
+
+        // Named entries the margin contract list reads (its type choices are both set and
+        // switched on by these): opaque tokens made from the names, nothing decoded.
+        internal const string Contract = "{StringResources:Contract}";
+        internal const string ContractOpened = "{StringResources:ContractOpened}";
+        internal const string ContractHold = "{StringResources:ContractHold}";
+        internal const string ContractClosed = "{StringResources:ContractClosed}";
+        internal const string PositionsWeek = "{StringResources:PositionsWeek}";
+        internal const string Tips = "{StringResources:Tips}";
+        internal const string ApplyForSucceeded = "{StringResources:ApplyForSucceeded}";
+        internal const string ComparedPositionsLimit = "{StringResources:ComparedPositionsLimit}";
     }
 }

@@ -37,9 +37,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
         protected override void InitialValues()
         {
             base.InitialValues();
-            // The panel starts as a buy with EntrustType '9' and the ENTRUSTPROP_GREEMON_RONG
-            // property.
-            EntrustProp = Constant.ENTRUSTPROP_GREEMON_RONG;
+            // The panel starts as a buy with EntrustType '9' and the plain limit property "0".
+            EntrustProp = Constant.DICT_ENTRUST_PROP_0;
             EntrustType = '9';
             EntrustBS = '1';
         }
@@ -97,7 +96,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             {
                 return await base.Entrust();
             }
-            if (SplitType == SplitTypeEnum.Nocut && isAutoSplit == false)
+            if (SplitType == SplitTypeEnum.NoSplit && isAutoSplit == false)
             {
                 return await base.Entrust();
             }
@@ -105,7 +104,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             var parameter = new SplitParameter
             {
                 SplitType = SplitType,
-                SplitMode = SplitModeEnum.Sequential,
+                SplitMode = SplitModeEnum.MarginSplit,
                 StockType = StockType,
                 ExchangeType = ExchangeType,
                 EntrustProp = EntrustProp,
@@ -122,7 +121,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 parameter.SplitPrice = TradeHelper.GetSplitPrice(StockCode, ExchangeType, EntrustPrice ?? DefaultEntrustPrice, EntrustProp, EntrustBS);
             }
             var amountList = TradeHelper.GetSplitAmountList(parameter);     // 被拆分的数量列表
-            var maxCount = SettingService.Read<int>(Constant.SETTING_KEY_MAXSPLITCOUNT);
+            var maxCount = SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT);
             // An empty list means the amount cannot be split within the limit. A list longer than
             // the configured maximum is rejected, and no order is sent in either case.
             if (amountList.Count == 0)
@@ -243,7 +242,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 if ((snapshot.UpPrice > 0 && EntrustPrice.DoubleGreaterThan((double) snapshot.UpPrice))
                     || (snapshot.DownPrice > 0 && EntrustPrice.DoubleLessThan((double) snapshot.DownPrice)))
                 {
-                    MessageBox.Error(AppResource.TIP, "委托价格超出涨跌幅限制");
+                    Bribebex.WPF.Core.MessageBox.Error("委托价格超出涨跌幅限制", Strings.TipsTitle);
                     FocusedElement = FocusedElement.EntrustPrice;
                     return false;
                 }
@@ -290,7 +289,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         private int GetEnableAmount()
         {
             double amount = 0;
-            if (EntrustProp == Constant.ENTRUSTPROP_GREEMON_RONG)
+            if (EntrustProp == Constant.DICT_ENTRUST_PROP_0)
             {
                 if (EntrustPrice > 0)
                 {
@@ -334,7 +333,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 // chosen as the dialog opens.
                 return new DelegateCommand(() =>
                 {
-                    var viewModel = IoC.Get<IScreen>("SettingMenuSelectViewModel");
+                    var viewModel = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                     var msg = new SettingMenuSelectMessage { IsParentMenu = false, SelectMeunName = "拆分设置" };
                     EventAggregator.GetEvent<PubSubEvent<SettingMenuSelectMessage>>().Publish(msg);
                     WindowManager.ShowDialog(viewModel);

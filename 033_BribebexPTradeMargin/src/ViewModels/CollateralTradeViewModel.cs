@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         protected override void InitialPanels()
         {
-            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanel_TStation_Query");
+            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("StockMarketViewModel");
 
             // The predicates are keyed by query panel contract name so saved layouts get the same
             // EntrustProp filter that the default layout sets.
@@ -124,7 +124,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanel");
 
-            IQueryPlugin queryPanelEntrust = (IQueryPlugin)IoC.Get<IPlugin>("QueryPanel_Entrust");
+            IQueryPlugin queryPanelEntrust = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
             queryPanelEntrust.Title = "信用委托";
             queryPanelEntrust.ShowRefresh = false;
             // Rows whose EntrustProp is "F" are hidden. The cast is by 'as', so a row of another
@@ -132,18 +132,18 @@ namespace Bribebex.PTrade.Margin.ViewModels
             queryPanelEntrust.Filter = o => (o as MarginEntrustQryResponse).EntrustProp != "F";
             this.QueryGroupPanel.Panels.Add(queryPanelEntrust);
 
-            IQueryPlugin queryPanelDealEntrust = (IQueryPlugin)IoC.Get<IPlugin>("QueryPanel_DealEntrust");
+            IQueryPlugin queryPanelDealEntrust = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginDealViewModel");
             queryPanelDealEntrust.Title = "信用成交";
             queryPanelDealEntrust.ShowRefresh = false;
             queryPanelDealEntrust.Filter = o => (o as MarginDealQryResponse).EntrustProp != "F";
             this.QueryGroupPanel.Panels.Add(queryPanelDealEntrust);
 
-            IQueryPlugin queryPanelPosition = (IQueryPlugin)IoC.Get<IPlugin>("QueryPanel_Position");
+            IQueryPlugin queryPanelPosition = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginPositionViewModel");
             queryPanelPosition.Title = "信用持仓";
             queryPanelPosition.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(queryPanelPosition);
 
-            IQueryPlugin queryPanelCapital = (IQueryPlugin)IoC.Get<IPlugin>("QueryPanel_Capital");
+            IQueryPlugin queryPanelCapital = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginCapitalViewModel");
             queryPanelCapital.Title = "资金流水";
             // The funds-flow tab is the only one here showing a refresh button.
             queryPanelCapital.ShowRefresh = true;
@@ -159,9 +159,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             var predicates = new Dictionary<string, System.Predicate<object>>();
             System.Predicate<object> deaEntrust = o => (o as MarginEntrustQryResponse).EntrustProp != "F";
-            predicates.Add("QueryPanel_Entrust", deaEntrust);
+            predicates.Add("QueryMarginEntrustViewModel", deaEntrust);
             System.Predicate<object> deaDeal = o => (o as MarginDealQryResponse).EntrustProp != "F";
-            predicates.Add("QueryPanel_DealEntrust", deaDeal);
+            predicates.Add("QueryMarginDealViewModel", deaDeal);
             return predicates;
         }
     }

@@ -19,7 +19,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         protected override void InitialPanels()
         {
-            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanel_TStation_Query");
+            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("StockMarketViewModel");
 
             // Saved settings replace both the order-entry and query panels; the quote panel is
             // always the query-station one.
@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanel");
 
-            IQueryPlugin queryPanelEntrust = (IQueryPlugin)IoC.Get<IPlugin>("QueryPanel_Entrust");
+            IQueryPlugin queryPanelEntrust = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
             queryPanelEntrust.Title = "信用委托";
             queryPanelEntrust.ShowRefresh = false;
             queryPanelEntrust.Filter = o => (o as MarginEntrustQryResponse).EntrustProp != "F";
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             // Resolves the capital query panel under the title 信用合约, so it shows whatever that
             // plugin queries, with this screen's menu id.
-            IQueryPlugin queryPanelCompact = (IQueryPlugin)IoC.Get<IPlugin>("QueryPanel_Capital");
+            IQueryPlugin queryPanelCompact = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginCapitalViewModel");
             queryPanelCompact.Title = "信用合约";
             queryPanelCompact.ShowRefresh = false;
             queryPanelCompact.TradeMenuId = this.TradeMenuId;
@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             var predicates = new Dictionary<string, System.Predicate<object>>();
             System.Predicate<object> deaEntrust = o => (o as MarginEntrustQryResponse).EntrustProp != "F";
-            predicates.Add("QueryPanel_Entrust", deaEntrust);
+            predicates.Add("QueryMarginEntrustViewModel", deaEntrust);
             return predicates;
         }
     }

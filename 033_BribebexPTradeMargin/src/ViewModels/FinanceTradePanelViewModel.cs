@@ -178,7 +178,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 {
                     // The menu-select message is published before the settings dialog opens, so
                     // the dialog can land on the order-split page.
-                    IScreen viewModel = IoC.Get<IScreen>("SettingMenuDetailViewModel");
+                    IScreen viewModel = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                     var result = new SettingMenuSelectMessage
                     {
                         IsParentMenu = false,

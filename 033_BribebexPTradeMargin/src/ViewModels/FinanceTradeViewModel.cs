@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         /// </summary>
         protected override void InitialPanels()
         {
-            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotePanelViewModel");
+            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("StockMarketViewModel");
 
             // The comparison filters go along with the lookup so that panels rebuilt from a saved
             // layout get the same row filters as the default panels.
@@ -156,9 +156,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             EntrustPanel = new FinanceTradePanelViewModel();
 
-            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("FinanceTradeQueryGroup");
+            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
 
-            var entrust = (IQueryPlugin)IoC.Get<IPlugin>("TradeEntrustQueryViewModel");
+            var entrust = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
 
             entrust.Title = "委托";
             entrust.ShowRefresh = false;
@@ -168,19 +168,19 @@ namespace Bribebex.PTrade.Margin.ViewModels
             QueryGroupPanel.Panels.Add(entrust);
 
 
-            var deal = (IQueryPlugin)IoC.Get<IPlugin>("TradeDealQueryViewModel");
+            var deal = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginDealViewModel");
 
             deal.Title = "成交";
             deal.ShowRefresh = false;
             deal.Filter = o => (o as MarginDealQryResponse).EntrustProp != "XD";
             QueryGroupPanel.Panels.Add(deal);
 
-            var position = (IQueryPlugin)IoC.Get<IPlugin>("TradePositionQueryViewModel");
+            var position = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginPositionViewModel");
             position.Title = "持仓";
             position.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(position);
 
-            var capital = (IQueryPlugin)IoC.Get<IPlugin>("TradeCapitalQueryViewModel");
+            var capital = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginCapitalViewModel");
             capital.Title = "资金";
             capital.ShowRefresh = false;
             // This reads TradeMenuId, so the assignment at the top of this method must stay before
@@ -189,7 +189,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             QueryGroupPanel.Panels.Add(capital);
 
 
-            var cancel = (IQueryPlugin)IoC.Get<IPlugin>("TradeCancelQueryViewModel");
+            var cancel = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
             cancel.Title = "撤单";
             // Only the cancel tab shows its own refresh button; the other tabs are refreshed
             // through Enter.
@@ -204,12 +204,12 @@ namespace Bribebex.PTrade.Margin.ViewModels
         private Dictionary<string, Predicate<object>> GetComparisonFilter()
         {
             var filters = new Dictionary<string, Predicate<object>>();
-            filters.Add("TradeEntrustQueryViewModel", (o) =>
+            filters.Add("QueryMarginEntrustViewModel", (o) =>
             {
                 var item = o as MarginEntrustQryResponse;
                 return item.EntrustProp != "XD";
             });
-            filters.Add("TradeDealQueryViewModel", (o) =>
+            filters.Add("QueryMarginDealViewModel", (o) =>
             {
                 var item = o as MarginDealQryResponse;
                 return item.EntrustProp != "XD";

@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         public MarginChangeEntrustViewModel(MarginEntrustQryResponse  entrustInfo)
         {
             locker = new object();
-            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
+            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("StockMarketViewModel");
             EntrustInfo = entrustInfo;
             OldEntrustPrice = entrustInfo.EntrustPrice;
             NewEntrustPrice = entrustInfo.EntrustPrice;

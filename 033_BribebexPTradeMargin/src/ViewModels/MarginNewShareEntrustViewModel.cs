@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public MarginNewShareEntrustViewModel()
 		{
-			EntrustProp = EntrustProps.NewStockApply;
+			EntrustProp = Constant.PURCHASE_ENTRUST_PROP;
 			base.EntrustBS = '1';
 			base.EntrustType = '9';
 		}
@@ -66,7 +66,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 					// A last price of zero is treated as "no trade yet today", so the previous
 					// close is used instead; if both are zero the price stays zero and no buyable
 					// quantity is queried.
-					EntrustPrice = snp.LastPrice == 0 ? snp.PreClose : snp.LastPrice;
+					EntrustPrice = (double)(snp.LastPrice == 0 ? snp.PreClose : snp.LastPrice);
 				}
 			}
 		}

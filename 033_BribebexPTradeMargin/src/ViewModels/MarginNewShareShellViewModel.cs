@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         {
             this.EntrustPanel = new MarginNewShareGetViewModel();
 
-            this.QueryGroupPanel = IoC.Get<IPlugin>("MarginNewShareQueryGroupViewModel") as IQueryGroupPanel;
+            this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
             var dealQueryPanel = (IoC.Get<IPlugin>("CreditNumberTradeViewModel") as IQueryPlugin);
             ((IPlugin)dealQueryPanel).Title = "可用额度";

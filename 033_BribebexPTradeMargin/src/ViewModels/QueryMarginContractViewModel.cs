@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                         return;
                     // XTP investors first choose the number of deferral days in a dialog, and a
                     // request is only sent if they confirm.
-                    if (this.CreUser.NodeType == NodeType.XTP投资者)
+                    if (this.CreUser.NodeType == NodeType.XTP)
                     {
                         var applyWindow = new XTPCompactApplyViewModel()
                         {

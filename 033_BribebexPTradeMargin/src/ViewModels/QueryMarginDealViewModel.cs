@@ -186,9 +186,9 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
             SubscribeMessage<DealInfoUpdateMessage>(o =>
             {
-                // A clear reloads from the trade data, so whatever that now holds replaces the
-                // shown list.
-                if(o.UpdateType == DealInfoUpdateType.Clear) RefreshDealInfos();
+                // CreTradeData sends "fromtqxd" after it reloads its fills and after each pushed
+                // fill; either way whatever it now holds replaces the shown list.
+                if(o.UpdateType == "fromtqxd") RefreshDealInfos();
             }, o => o.FundAccount == CreUser?.FundAccount,threadOption:ThreadOption.UIThread);
 
             SubscribeMessage<InitDataMessage>(async o => {
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 DealInfos = new ObservableCollectionRange<MarginDealQryResponse>();
                 var rep = await CreUser.TradeData.QueryDealInfo();
                 if (!rep.HasError) RefreshDealInfos();
-            }, threadOption: ThreadOption.UIThread);
+            }, null, threadOption: ThreadOption.UIThread);
 
             SubscribeMessage<TimingUpdateMessage>( o => {
                 // Only the grouped view reloads on the timed update; the flat list relies on the

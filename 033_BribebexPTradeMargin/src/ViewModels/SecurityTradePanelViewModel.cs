@@ -80,9 +80,10 @@ namespace Bribebex.PTrade.Margin.ViewModels
         protected override void InitialValues()
         {
             base.InitialValues();
-            // New orders start as side '2', entrust type '7', and the default entrust property.
+            // New orders start as side '2', entrust type '7', and the plain property "0" (the base
+            // panel's default).
             EntrustBS = '2';
-            EntrustProp = DefaultEntrustProp;
+            EntrustProp = Constant.DICT_ENTRUST_PROP_0;
             EntrustType = '7';
         }
 
@@ -143,7 +144,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             var splitParameter = new SplitParameter
             {
                 SplitType = SplitType, //拆单类型
-                SplitMode = SplitModeEnum.NoSplit, //拆单方式(系统拆单/不拆单)
+                SplitMode = SplitModeEnum.MarginSplit, //拆单方式(系统拆单/不拆单)
                 StockType = StockType, //证券类型
                 ExchangeType = ExchangeType, //交易市场
                 EntrustProp = EntrustProp, //委托属性
@@ -214,7 +215,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // The filter keeps only basket messages meant for this tab, so other panels' baskets
             // do not open this window.
             EventAggregator.GetEvent<PubSubEvent<BasketEntrustRAPMeaasge>>().Subscribe(OnBasketEntrustRpaMessage,
-                msg => msg.SubTabName == StockBinding.SecurityTradePanelViewModel);
+                msg => msg.SubTabName == nameof(SecurityTradePanelViewModel));
             SubscribeMessage<WindowRPAMessage>(OnWindowRpaMessage);
         }
 
@@ -260,7 +261,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         private void OpenSplitSetting()
         {
-            var settingScreen = IoC.Get<IScreen>(nameof(SettingViewModel));
+            var settingScreen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
             var menuMessage = new SettingMenuSelectMessage
             {
                 IsParentMenu = false,

@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
     }
     protected override void InitialPanels()
     {
-      this.QuotationPanel = IoC.Get<IPlugin>("QuotationViewModel") as IQuotationPanel;
+      this.QuotationPanel = IoC.Get<IPlugin>("StockMarketViewModel") as IQuotationPanel;
       // When the configured menu has no setting, the built-in layout below is used and the
       // configured panels are ignored.
       var  settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("PTrade.Econtract", ((User)CreUser).NodeType, GetNodeTypeMapQueryPlugin());
@@ -45,29 +45,29 @@ namespace Bribebex.PTrade.Margin.ViewModels
       TradeMenuId = int.Parse(Constant.MENU_TRADE);
       this.EntrustPanel = new SecurityTradePanelViewModel();
       this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
-      var query = IoC.Get<IPlugin>("MarginEntrustQryViewModel") as IQueryPlugin;
+      var query = IoC.Get<IPlugin>("QueryMarginEntrustViewModel") as IQueryPlugin;
       query.Title = "$Query_Entrust";
       query.ShowRefresh = false;
       // Hides entrust rows whose EntrustProp is "a". The cast assumes every row is a
       // MarginEntrustQryResponse; any other row type throws here.
       query.Filter = (o) => (o as MarginEntrustQryResponse).EntrustProp != "a";
       this.QueryGroupPanel.Panels.Add(query);
-      query = IoC.Get<IPlugin>("MarginDealQryViewModel") as IQueryPlugin;
+      query = IoC.Get<IPlugin>("QueryMarginDealViewModel") as IQueryPlugin;
       query.Title = "$Query_Deal";
       query.ShowRefresh = false;
       query.Filter = (o) => (o as MarginDealQryResponse).EntrustProp != "a";
       this.QueryGroupPanel.Panels.Add(query);
-      query = IoC.Get<IPlugin>("MarginPositionQryViewModel") as IQueryPlugin;
+      query = IoC.Get<IPlugin>("QueryMarginPositionViewModel") as IQueryPlugin;
       query.Title = "$Query_Position";
       query.ShowRefresh = false;
       this.QueryGroupPanel.Panels.Add(query);
-      query = IoC.Get<IPlugin>("SecurityQueryViewModel") as IQueryPlugin;
+      query = IoC.Get<IPlugin>("QueryMarginEnSloSecuViewModel") as IQueryPlugin;
       query.Title = "$Query_Security";
       // Only the securities tab shows a refresh button and receives TradeMenuId.
       query.ShowRefresh = true;
       query.TradeMenuId = this.TradeMenuId;
       this.QueryGroupPanel.Panels.Add(query);
-      query = IoC.Get<IPlugin>("MarginCapitalQryViewModel") as IQueryPlugin;
+      query = IoC.Get<IPlugin>("QueryMarginCapitalViewModel") as IQueryPlugin;
       query.Title = "$Query_Capital";
       query.ShowRefresh = false;
       this.QueryGroupPanel.Panels.Add(query);
@@ -80,10 +80,10 @@ namespace Bribebex.PTrade.Margin.ViewModels
       // configured menus hide the same "a" rows as the built-in layout. Changing one set means
       // changing the other.
       Predicate<object> onlyMyEntrustFilter = (o) => (o as MarginEntrustQryResponse).EntrustProp != "a";
-      dict.Add("MarginEntrustQryViewModel", onlyMyEntrustFilter);
+      dict.Add("QueryMarginEntrustViewModel", onlyMyEntrustFilter);
 
       Predicate<object> onlyMyDealFilter = (o) => (o as MarginDealQryResponse).EntrustProp != "a";
-      dict.Add("MarginDealQryViewModel", onlyMyDealFilter);
+      dict.Add("QueryMarginDealViewModel", onlyMyDealFilter);
 
       return dict;
     }

@@ -440,14 +440,11 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 
         #region 此版本尚无实现
         // No body in this version yet: the option and index contract tables (the other version's
-        // bodies translate codes through tables no file holds), the covered-stock calls
-        // (DataApi.CoveredContexts.cs lacks its fund-account predicates) and the enable-amount query
+        // bodies translate codes through tables no file holds) and the enable-amount query
         // (EnableAmountQueryContext has no body).
         public List<ContractCodeQueryResponse> QueryContractCode() { throw new NotSupportedException(); }
         public List<ContractTypeQueryResponse> QueryIndexType() { throw new NotSupportedException(); }
         public List<ContractCodeQueryResponse> QueryCommodityFuturesContract() { throw new NotSupportedException(); }
-        public StockCoveredLockResponse StockCoveredLock(StockCoveredLockRequest cover) { throw new NotSupportedException(); }
-        public StockCoveredAvalibleAmountQueryResponse StockCoveredAvalibleAmountQuery(StockCoveredAvalibleAmountQueryRequest query) { throw new NotSupportedException(); }
         public OptionEnableAmountResponse OptionEnableAmountQuery(OptionEnableAmountRequest query) { throw new NotSupportedException(); }
         #endregion
 
@@ -516,6 +513,34 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             Task.Run(order.RunAsync);
             order.are.WaitOne();
             return order.response;
+        }
+
+        public StockCoveredLockResponse StockCoveredLock(StockCoveredLockRequest cover)
+        {
+            var order = new CoveredTransContext { api = this, cover = cover, response = new StockCoveredLockResponse(), are = new AutoResetEvent(false) };
+            Task.Run(order.RunAsync);
+            order.are.WaitOne();
+            return order.response;
+        }
+
+        public StockCoveredAvalibleAmountQueryResponse StockCoveredAvalibleAmountQuery(StockCoveredAvalibleAmountQueryRequest query)
+        {
+            var context = new CoveredQueryContext { api = this, query = query, response = new StockCoveredAvalibleAmountQueryResponse(), are = new AutoResetEvent(false) };
+            Task.Run(context.RunAsync);
+            context.are.WaitOne();
+            return context.response;
+        }
+
+        // The covered calls take the option user's fund account of asset property '0', as the
+        // option company's GetOptionFundAccount picks it (028 HSCompany).
+        private static bool SelectCoveredTransFundAccount(AccountQryResponse account)
+        {
+            return account.AssetProp == '0';
+        }
+
+        private static bool SelectCoveredQueryFundAccount(AccountQryResponse account)
+        {
+            return account.AssetProp == '0';
         }
 
         public StockOptionWithDrawResponse StockOptionWithdrawEntrust(StockOptionWithdrawRequest withdraw)

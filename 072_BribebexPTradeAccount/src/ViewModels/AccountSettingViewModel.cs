@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         {
             // Must run before the swap fields are read, because both ReadConfig and SaveConfig use
             // IsShowSwapAccount to decide whether the swap account is handled at all.
-            IsShowSwapAccount = RightHelper.HasMenuRight(Constant.SWAP_TRADE_MENU_NO, Constant.MENU_TRADE);
+            IsShowSwapAccount = RightHelper.HasMenuRight(Constant.PC_SWAP_TRADE, Constant.MENU_TRADE);
             // The config key is built from the main user's fund account, so each logged-in account
             // keeps its own set of linked accounts.
             string accountKey = string.Format(Constant.USERTYPE_ACCOUNT, Constant.LOCAL, ((User)SecuUser).FundAccount);

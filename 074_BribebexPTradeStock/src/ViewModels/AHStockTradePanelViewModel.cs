@@ -39,9 +39,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
             EntrustBS = '1';
             EntrustProp = "0";
 
-            // The steps depend on the exchange and the current user's customer and node type.
-            EntrustAmountInterval = TradeHelper.GetAmountStep(this.ExchangeType, CurrentUser.CustType, CurrentUser.NodeType);
-            EntrustPriceInterval = TradeHelper.GetPriceStep(this.ExchangeType, CurrentUser.CustType, CurrentUser.NodeType);
+            // The steps depend on the security type, the exchange and the current user's node type.
+            EntrustAmountInterval = TradeHelper.GetAmountStep(this.StockType, this.ExchangeType, CurrentUser.NodeType);
+            EntrustPriceInterval = TradeHelper.GetPriceStep(this.StockType, this.ExchangeType, CurrentUser.NodeType);
         }
 
         protected override async Task InitialStockCodeInfo(InputConfirmResponse inputConfirm)

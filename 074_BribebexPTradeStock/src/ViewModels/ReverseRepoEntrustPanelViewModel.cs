@@ -86,9 +86,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
             EntrustBS = '2';
             EntrustProp = "100";
             PricePrecision = 3;
-            EntrustAmountInterval = TradeHelper.GetAmountStep("204", CurrentUser.Account, CurrentUser.NodeType);
-            EntrustAmountUnit = TradeHelper.GetAmountUnit("204", CurrentUser.Account, CurrentUser.NodeType);
-            EntrustPriceInterval = TradeHelper.GetPriceStep("204", CurrentUser.Account, CurrentUser.NodeType);
+            EntrustAmountInterval = TradeHelper.GetAmountStep("204", ExchangeType, CurrentUser.NodeType);
+            EntrustAmountUnit = TradeHelper.GetAmountUnit("204", ExchangeType, CurrentUser.NodeType);
+            EntrustPriceInterval = TradeHelper.GetPriceStep("204", ExchangeType, CurrentUser.NodeType);
 
             IsSupportBuyRepo = CompanyService.Instance.GetCompany(SecuUser).GetIsSupportBuyRepo();
         }
@@ -178,8 +178,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 double calc = Math.Floor(EntrustAmount.Value * 1000.0 / EntrustAmountInterval / EntrustBalanceInterval) * EntrustBalanceInterval;
                 if (calc != EntrustBalance)
                 {
-                    var balanceStep1 = TradeHelper.GetBalanceStep("204", CurrentUser.Account, CurrentUser.NodeType);
-                    var balanceStep2 = TradeHelper.GetBalanceStep("204", CurrentUser.Account, CurrentUser.NodeType);
+                    var balanceStep1 = TradeHelper.GetBalanceStep("204", ExchangeType, CurrentUser.NodeType);
+                    var balanceStep2 = TradeHelper.GetBalanceStep("204", ExchangeType, CurrentUser.NodeType);
                     MessageBox.Info(string.Format("普通委托模式的委托数量必须为{0}的倍数,蓝鲸模式的委托数量必须为{1}的倍数!", balanceStep1, balanceStep2));
                     return false;
                 }

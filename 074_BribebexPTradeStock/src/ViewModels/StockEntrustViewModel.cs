@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
 
             //特殊定制
-            var settingPanel = TradeHelper.GetSettingMenuPlugin(SECU_TYPE, SecuUser.NodeType, GetCustomQueryPanels());
+            var settingPanel = TradeHelper.GetSettingMenuPlugin(Constant.PLUGIN_STOCK_ENTRUST, SecuUser.NodeType, GetCustomQueryPanels());
             // A configured setting menu replaces both the entry panel and the query group, and
             // InitExists is skipped, so TradeMenuId is not set on this path.
             if (settingPanel.HasSetting)
