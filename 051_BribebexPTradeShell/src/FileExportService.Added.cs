@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using CsvHelper;
+using CsvHelper.Configuration;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
@@ -42,11 +43,11 @@ namespace Bribebex.PTrade.Shell
         private bool EnableHugeTrade;
 
         // File name, default name and folder of the margin-rate export (.26 ExportFIleToLocalAsync); no setting sets them.
-        private string _marginRateFileName;
+        private string MhQYcUCPtC;
 
-        private string _marginRateDefaultName;
+        private string BxDYDHFlQ2;
 
-        private string _marginRateFolder;
+        private string XIwYCe2U5j;
 
         // Export mode of the order rows (.7): the timed export writes the live order pushes.
         private FileExportEnum exportType = FileExportEnum.RealTime;
@@ -55,11 +56,19 @@ namespace Bribebex.PTrade.Shell
         private readonly FutuQryDealResponseMap _futuPropMap = new FutuQryDealResponseMap();
 
         /// <summary>
-        /// Config path: hands the shared export module item on to the logged-in account's own copy.
+        /// Config path: hands the shared export module item on to the logged-in account's own copy
+        /// (failures are logged, as EditConfig logs its own).
         /// </summary>
         private void LoadModuleConfig()
         {
-            EditConfig();
+            try
+            {
+                EditConfig();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, "FileExportService");
+            }
         }
 
         /// <summary>
@@ -115,13 +124,17 @@ namespace Bribebex.PTrade.Shell
 
         /// <summary>
         /// A pushed order is taken as it stands only with a price that is a number not below zero
-        /// and an amount above zero; others are queried again (CheckEntrustInfo).
+        /// and an amount above zero; others are queried again (CheckEntrustInfo). The callers show
+        /// no rule that depends on the entrust property or the market.
         /// </summary>
         private bool CheckPriceAndAmount(string entrustProp, string exchangeType, double entrustPrice, double entrustAmount)
         {
             return !double.IsNaN(entrustPrice) && !double.IsInfinity(entrustPrice) && entrustPrice >= 0 && entrustAmount > 0;
         }
 
+        /// <summary>
+        /// The status as the algo order gives it: the callers show no conversion.
+        /// </summary>
         private char EntrustStatusForExport(char entrustStatus)
         {
             return entrustStatus;
@@ -134,13 +147,14 @@ namespace Bribebex.PTrade.Shell
 
         #region 定时导出
 
+        // Each target exports the data that its group's settings name (InitExport); a group whose
+        // settings don't say what it writes has no export in this version and says so once.
         // Interval groups that write a file clear their latch when done (as ExportCreditAssetInfoFile
         // does), so they run again after the next interval; fixed-time groups run once.
 
-        private async void CreateFile_Scj()
+        private void CreateFile_Scj()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryEntrust(new EntrustQryRequest(_secuUser))), _text05, _text06, _text07);
-            _flag06 = false;
+            NoExport("marketDataExport");
         }
 
         /// <summary>
@@ -149,142 +163,155 @@ namespace Bribebex.PTrade.Shell
         /// </summary>
         private async void CreateFile_Ls()
         {
-            (await QueryAsync(_secuUser?.Api.QueryDeal(new DealQryRequest(_secuUser)))).ForEach(Udc_SecurityTrade);
-            (await QueryAsync(_creUser?.Api.QueryMarginDeal(new MarginDealQryRequest(_creUser)))).ForEach(Udc_MarginTrade);
-            (await QueryAsync(_optionUser?.Api.QueryDeal(new OptionQryDealRequest(_optionUser)))).ForEach(Udc_OptionTrade);
-            (await QueryAsync(_swapUser?.Api.QuerySwapDeal(new SwapDealQryRequest(_swapUser)))).ForEach(Udc_SwapTrade);
+            try
+            {
+                (await QueryAsync(() => _secuUser?.Api.QueryDeal(new DealQryRequest(_secuUser)))).ForEach(Udc_SecurityTrade);
+                (await QueryAsync(() => _creUser?.Api.QueryMarginDeal(new MarginDealQryRequest(_creUser)))).ForEach(Udc_MarginTrade);
+                (await QueryAsync(() => _optionUser?.Api.QueryDeal(new OptionQryDealRequest(_optionUser)))).ForEach(Udc_OptionTrade);
+                (await QueryAsync(() => _swapUser?.Api.QuerySwapDeal(new SwapDealQryRequest(_swapUser)))).ForEach(Udc_SwapTrade);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, "FileExportService");
+            }
         }
 
         private async void CreateFile_Jrcj()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryEntrust(new EntrustQryRequest(_secuUser))), _text11, _text12, _text13);
+            await ExportRowsAsync<EntrustQryResponse, EntrustQryResponseMap>(() => QueryAsync(() => _secuUser?.Api.QueryEntrust(new EntrustQryRequest(_secuUser))), _text11, _text12, _text13);
             _flag10 = false;
         }
 
-        private async void CreateFile_Scj2()
+        private void CreateFile_Scj2()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapital(new CapitalQryRequest(_secuUser))), _text14, _text15, _text16);
-            _flag12 = false;
+            NoExport("gettcostDataExport");
         }
 
         private async void CreateFile_Ls2()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text17, _text18, _text19);
+            await ExportRowsAsync<PositionQryResponse, PositionQryResponseMap>(() => QueryAsync(() => _secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text17, _text18, _text19);
             _flag14 = false;
         }
 
         private async void CreateFile_Zjj()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text20, _text21, _text22);
+            await ExportRowsAsync<PositionQryResponse, PositionQryResponseMap>(() => QueryAsync(() => _secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text20, _text21, _text22);
         }
 
+        /// <summary>
+        /// The account's capital, one row per currency.
+        /// </summary>
         private async void CreateFile_SaleList2()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapital(new CapitalQryRequest(_secuUser))), _text59, _text60, _text61);
+            await ExportRowsAsync<CapitalQryResponse, CapitalQryResponseMap>(() => QueryAsync(() => _secuUser?.Api.QueryCapital(new CapitalQryRequest(_secuUser))), _text59, _text60, _text61);
             _flag42 = false;
         }
 
-        private async void CreateFile_Scj3()
+        private void CreateFile_Scj3()
         {
-            await ExportRowsAsync(QueryAsync(_creUser?.Api.QueryMarginDeal(new MarginDealQryRequest(_creUser))), _text62, _text63, _text64);
-            _flag44 = false;
+            NoExport("bdqxInfoExport");
         }
 
-        private async void CreateFile_NhgxRpt()
+        private void CreateFile_NhgxRpt()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapitalFlow(new CapitalFlowQryRequest(_secuUser))), _text38, _text39, _text40);
-            _flag28 = false;
+            NoExport("memDataExport");
         }
 
-        private async void CreateFile_JhjjZjj()
+        private void CreateFile_JhjjZjj()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryCapital(new CapitalQryRequest(_secuUser))), _text44, _text45, _text46);
+            NoExport("ccpitySafeExport");
         }
 
-        private async void CreateFile_ZjjCjj()
+        private void CreateFile_ZjjCjj()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryDeal(new DealQryRequest(_secuUser))), _text47, _text48, _text49);
+            NoExport("tradeRiskInfoExport");
         }
 
-        private async void CreateFile_SzjhjjZjj()
+        private void CreateFile_MultiCjj()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text53, _text54, _text55);
+            NoExport("accountTypeRiskExport");
         }
 
-        private async void CreateFile_ShjhjjZjj()
+        private void CreateFile_SzjhjjZjj()
         {
-            await ExportRowsAsync(QueryAsync(_secuUser?.Api.QueryPosition(new PositionQryRequest(_secuUser))), _text56, _text57, _text58);
+            NoExport("postionTypeRiskExport");
         }
 
-        private async void MultiFile_Ls()
+        private void CreateFile_ShjhjjZjj()
         {
-            await ExportRowsAsync(QueryMultiCreAsync(user => QueryCapitalFlowAsync(user, false)), _text26, _text27, _text28);
-            _flag20 = false;
+            NoExport("marketTypeRiskExport");
         }
 
+        private void MultiFile_Ls()
+        {
+            NoExport("bjDataExport");
+        }
+
+        /// <summary>
+        /// The capital of each linked credit account.
+        /// </summary>
         private async void MultiFile_ZrbZjj3()
         {
-            await ExportRowsAsync(QueryMultiCreAsync(user => user.Api.QueryMarginCapital(new CapitalQryRequest(user))), _text41, _text42, _text43);
+            await ExportRowsAsync<CapitalQryResponse, CapitalQryResponseMap>(() => QueryMultiCreAsync(user => user.Api.QueryMarginCapital(new CapitalQryRequest(user))), _text41, _text42, _text43);
         }
 
-        private async void MultiFile_SaleList2()
+        private void MultiFile_SaleList2()
         {
-            await ExportRowsAsync(QueryMultiCreAsync(QueryMarginPurchaseQuotaAsync), _text65, _text66, _text67);
-            _flag46 = false;
-        }
-
-        private async void CreateFile_MultiCjj()
-        {
-            await ExportRowsAsync(QueryMultiCreAsync(user => user.Api.QueryMarginDeal(new MarginDealQryRequest(user))), _text50, _text51, _text52);
+            NoExport("xwxsInfoExport");
         }
 
         private async void CreateFile_Hd()
         {
-            await ExportRowsAsync(QueryAsync(QuerySwapTradeEntrustAllDataAsync(_swapUser)), _text68, _text69, _text70);
+            await ExportRowsAsync<SwapEntrustQryResponse, SwapEntrustQryResponseMap>(() => QueryAsync(() => QuerySwapTradeEntrustAllDataAsync(_swapUser)), _text68, _text69, _text70);
             _flag48 = false;
         }
 
         private async void CreateFile_Hle6()
         {
-            var positions = await QueryAsync(_swapUser.Api.QuerySwapPosition(new SwapPositionQryRequest(_swapUser)));
-            await ExportRowsAsync(Task.FromResult(MergePositions(positions)), _text71, _text72, _text73);
+            await ExportRowsAsync<SwapPositionQryResponse, SwapPositionQryResponseMap>(async () => MergePositions(await QueryAsync(() => _swapUser?.Api.QuerySwapPosition(new SwapPositionQryRequest(_swapUser)))), _text71, _text72, _text73);
             _flag50 = false;
         }
 
         private async void CreateFile_Hr()
         {
-            await ExportRowsAsync(QueryAsync(QuerySwapOptiValueTableQryAllDataAsync(_swapUser)), _text74, _text75, _text76);
+            await ExportRowsAsync<SwapOptiValueTableQryResponse, SwapOptiValueTableMap>(() => QueryAsync(() => QuerySwapOptiValueTableQryAllDataAsync(_swapUser)), _text74, _text75, _text76);
             _flag52 = false;
         }
 
         private async void CreateFile_Djs()
         {
-            await ExportRowsAsync(QueryAsync(RequestSwapOptiPrepayData(_swapUser)), _text77, _text78, _text79);
+            await ExportRowsAsync<SwapOptiPrePayQryResponse, SwapOptiPrePayMap>(() => QueryAsync(() => RequestSwapOptiPrepayData(_swapUser)), _text77, _text78, _text79);
             _flag54 = false;
         }
 
         private async void CreateFile_Qhd()
         {
-            await ExportRowsAsync(QueryAsync(QuerySwapTradeDealAllDataAsync(_swapUser)), _text80, _text81, _text82);
+            await ExportRowsAsync<SwapDealQryResponse, SwapDealQryResponseMap>(() => QueryAsync(() => QuerySwapTradeDealAllDataAsync(_swapUser)), _text80, _text81, _text82);
             _flag56 = false;
         }
 
         private async void CreateFile_Zjj_Hd()
         {
-            await ExportRowsAsync(QueryAsync(RequestSwapOptiPrepayFlow(_swapUser)), _text83, _text84, _text85);
+            await ExportRowsAsync<SwapOptiPrepayFlowQryResponse, SwapOptiPrepayFlowMap>(() => QueryAsync(() => RequestSwapOptiPrepayFlow(_swapUser)), _text83, _text84, _text85);
             _flag58 = false;
+        }
+
+        private static void NoExport(string group)
+        {
+            LogHelper.LogWarn($"{group}: no export in this version", "FileExportService");
         }
 
         /// <summary>
         /// The rows of a query, or none when the user is absent or the query fails (logged).
         /// </summary>
-        private async Task<List<T>> QueryAsync<T>(Task<Reply<T>> query) where T : IResponse, new()
+        private async Task<List<T>> QueryAsync<T>(Func<Task<Reply<T>>> query) where T : IResponse, new()
         {
-            if (query == null)
+            Task<Reply<T>> pending = query();
+            if (pending == null)
             {
                 return new List<T>();
             }
-            Reply<T> reply = await query;
+            Reply<T> reply = await pending;
             if (reply.HasError)
             {
                 LogHelper.LogError(reply.ErrorInfo, "FileExportService");
@@ -298,26 +325,28 @@ namespace Bribebex.PTrade.Shell
             var rows = new List<T>();
             foreach (CreUser user in MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(u => (CreUser)u))
             {
-                rows.AddRange(await QueryAsync(query(user)));
+                rows.AddRange(await QueryAsync(() => query(user)));
             }
             return rows;
         }
 
         /// <summary>
-        /// Writes a group's rows to its dated CSV file: the group's file name (or its default name)
-        /// and the trade date, in the group's folder or the base export folder.
+        /// Writes a group's rows through the rows' CSV map to the group's dated file: the group's
+        /// file name (or its default name) and the trade date, in the group's folder or the base
+        /// export folder. The query runs inside the try, so a failing one is logged, not thrown.
         /// </summary>
-        private async Task ExportRowsAsync<T>(Task<List<T>> rows, string fileName, string folder, string defaultName)
+        private async Task ExportRowsAsync<T, TMap>(Func<Task<List<T>>> rows, string fileName, string folder, string defaultName) where TMap : ClassMap<T>
         {
             try
             {
-                List<T> list = await rows;
+                List<T> list = await rows();
                 string dir = string.IsNullOrEmpty(folder) ? _text01 : folder;
                 Directory.CreateDirectory(dir);
                 string path = Path.Combine(dir, (string.IsNullOrEmpty(fileName) ? defaultName : fileName) + CreateFilePath() + ".csv");
                 using (var writer = new StreamWriter(path, false, Encoding.Default))
                 using (var csv = new CsvWriter(writer, CultureInfo.InvariantCulture))
                 {
+                    csv.Configuration.RegisterClassMap<TMap>();
                     csv.WriteRecords(list);
                 }
             }
@@ -339,7 +368,8 @@ namespace Bribebex.PTrade.Shell
         }
 
         /// <summary>
-        /// The cancel description written to an export row: the counter's cancel text as given.
+        /// The cancel description written to an export row: the counter's cancel text as given (the
+        /// callers show no conversion).
         /// </summary>
         private string GetCancelInfo(string cancelInfo)
         {
@@ -385,5 +415,35 @@ namespace Bribebex.PTrade.Shell
         RealTimeAll,
         Today,
         HistoricalDayData,
+    }
+
+    /// <summary>
+    /// Order statuses the order rows compare against (char-cast): part-cancelled '5' and cancelled
+    /// '6' as 064 EntrustStatusConfig gives them. Compare-only: Pass, NotPass and RtnIng take
+    /// implicit values that match no status the counter sends.
+    /// </summary>
+    internal enum EntrustStatus
+    {
+        Pass,
+        NotPass,
+        RtnIng,
+        PartSuccWithRevock = '5',
+        Revoked = '6',
+    }
+
+    /// <summary>
+    /// Compare-only: nothing in the tree writes such an order reference, so the filter drops none.
+    /// </summary>
+    internal static class OrderGroupSource
+    {
+        public const string OmsRecordIdPrefix = "OmsRecordIdPrefix";
+    }
+
+    /// <summary>
+    /// Compare-only: the option order rows test the entrust property and option code against it.
+    /// </summary>
+    internal static class OptionEntrustType
+    {
+        public const string PendingForAllotment = "PendingForAllotment";
     }
 }

@@ -1,17 +1,38 @@
-// Stand-in: constants of tables that no file of the tree holds. Each value is an opaque token made
-// from the member's own name (nothing guessed), so a comparison with a counter or config value
-// never matches and the branch it guards stays inert, as with the hidden-string stand-ins.
+// Inert tokens (named in the README): compare-only constants of tables that no file of the tree
+// holds. Each value is an opaque token made from the member's own name (nothing guessed), so a
+// comparison with a counter, quote or shortcut value never matches and the branch stays inert.
 namespace Bribebex.PTrade.Stock
 {
-    /// <summary>Stock-type codes of the code lookup (stand-in tokens).</summary>
+    /// <summary>Stock-type codes of the code lookup (inert tokens).</summary>
     internal static class RoutedStockType
     {
         internal const string JJ = "{RoutedStockType:JJ}";
     }
 
-    /// <summary>Shortcut keys of the stock order screen (stand-in tokens).</summary>
+    /// <summary>Shortcut keys of the stock order screen (inert tokens).</summary>
     internal static class HotKeys
     {
         internal const string EntrustClear = "{HotKeys:EntrustClear}";
+    }
+}
+
+namespace Bribebex.PTrade.Stock
+{
+    /// <summary>Market-code suffix of the HK futures quotes (inert token).</summary>
+    internal static class MarketCode
+    {
+        internal const string HKFuture = "{MarketCode:HKFuture}";
+    }
+
+    /// <summary>Exchange type of the HK futures market (inert token).</summary>
+    internal static class MarketExchangeType
+    {
+        internal const string HKFuture = "{MarketExchangeType:HKFuture}";
+    }
+
+    /// <summary>Shortcut keys of the exercise screen (inert tokens).</summary>
+    internal static class ShKeys
+    {
+        internal const string EXPORT = "{ShKeys:EXPORT}";
     }
 }

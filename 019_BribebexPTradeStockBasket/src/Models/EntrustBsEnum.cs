@@ -731,13 +731,14 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         IncomePutbackWithdraw = 111,
 
         /// <summary>
-        /// 收益互换: the auto-import query sends the rows from SwapAmOpen to SwapAmEscape through the swap account
+        /// 收益互换: the auto-import query sends the rows from SwapAmOpen to SwapAmEscape through the swap account.
+        /// Negative, so no numeric direction code of an imported file falls in that range; a row reaches them by name only.
         /// </summary>
         [EnumAssetProp(UserType.Swap)]
-        SwapAmOpen,
+        SwapAmOpen = -2,
 
         [EnumAssetProp(UserType.Swap)]
-        SwapAmEscape,
+        SwapAmEscape = -1,
     }
 
     /// <summary>

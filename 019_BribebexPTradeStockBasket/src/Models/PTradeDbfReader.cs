@@ -424,9 +424,9 @@ namespace Bribebex.PTrade.Stock.Basket.Models
             foreach (var valuePairs in dict)
             {
                 Tuple<string, string> tuple = valuePairs.Key;
-                // Each dictionary value must be a property name of BasketImportEntrustInfo, or the
-                // lookup throws KeyNotFoundException.
-                PropertyInfo propertyInfo = _properties[valuePairs.Value];
+                // Item2 must be a property name of BasketImportEntrustInfo, or the lookup throws
+                // KeyNotFoundException.
+                PropertyInfo propertyInfo = _properties[tuple.Item2];
                 // Item1 must be a column of the row, or the indexer throws. A DBNull cell gives
                 // empty text, so it goes through the empty-value rules in SetValue.
                 string value = row[tuple.Item1].ToString();

@@ -396,7 +396,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         // relation response of this version does not hold:
         private void UpdateTransCodesAll()
         {
-            if (false) { }
+            if (false) { } // lets the moved branch below parse; it never runs on its own
             else if (EntrustMode == EntrustMode.FundsSuperConvertAll)
             {
                 // In the "all" mode the choices come from the ACTUAL_APORDER and ACTUAL_BROKERID

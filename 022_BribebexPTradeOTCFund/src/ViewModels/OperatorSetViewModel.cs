@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
 
         /// <summary>
         /// A new list is built on every get, so bindings should read it once. Each Value is the
-        /// enum's ToString() text, which the binding maps onto the char OperatorKind.
+        /// kind's char code as text, which the binding maps onto the char OperatorKind.
         /// </summary>
         public List<object> OperatorKindList => new List<object>
         {

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // These defaults match the collateral buy mode, so the panel is consistent before any
             // mode is picked.
             ExchangeType = Constants.ChinaMarket;
-            EntrustProp = Constants.OrderAttributeLimited;
+            EntrustProp = Constant.DICT_ENTRUST_PROP_0;
             EntrustType = '9';
             EntrustBS = '1';
         }
@@ -90,22 +90,22 @@ namespace Bribebex.PTrade.Margin.ViewModels
             switch (mode)
             {
                 case UegentEntrustMode.CollBuy:
-                    this.EntrustProp = Constants.OrderAttributeLimited;
+                    this.EntrustProp = Constant.DICT_ENTRUST_PROP_0;
                     this.EntrustType = '9';
                     this.EntrustBS = '1';
                     break;
                 case UegentEntrustMode.CollSell:
-                    this.EntrustProp = Constants.OrderAttributeLimited;
+                    this.EntrustProp = Constant.DICT_ENTRUST_PROP_0;
                     this.EntrustType = '9';
                     this.EntrustBS = '2';
                     break;
                 case UegentEntrustMode.FinanceBuy:
-                    this.EntrustProp = Constants.OrderAttributeLimited;
+                    this.EntrustProp = Constant.DICT_ENTRUST_PROP_0;
                     this.EntrustType = '6';
                     this.EntrustBS = '1';
                     break;
                 case UegentEntrustMode.SecuritySell:
-                    this.EntrustProp = Constants.OrderAttributeLimited;
+                    this.EntrustProp = Constant.DICT_ENTRUST_PROP_0;
                     this.EntrustType = '7';
                     this.EntrustBS = '2';
                     break;
@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             {
                 // Splitting is skipped only when it is disabled and automatic splitting is also
                 // off.
-                if (SplitType == SplitTypeEnum.Disable && !isAutoSplit)
+                if (SplitType == SplitTypeEnum.NoSplit && !isAutoSplit)
                 {
                     rsp = await base.Entrust();
                 }
@@ -175,15 +175,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 {
                     // Reads EntrustAmount.Value, so an empty amount fails here before any order is
                     // sent.
-                    var amountList = TradeHelper.GetSplitAmountList(SplitType, SplitModeEnum.Def, StockType, ExchangeType, EntrustProp, EntrustAmount.Value, true, CurrentUser.NodeType);
+                    var amountList = TradeHelper.GetSplitAmountList(SplitType, SplitModeEnum.MarginSplit, StockType, ExchangeType, EntrustProp, EntrustAmount.Value, true, CurrentUser.NodeType);
                     //增加判断防止出现分拆过多卡死的现象
-                    int maxSplitCount = SettingService.Read<int>(Constants.MaxSplitCount);
+                    int maxSplitCount = SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT);
                     // A list longer than the configured limit sends nothing at all, rather than a
                     // partial batch.
                     if (amountList.Count > maxSplitCount)
                     {
                         rsp = new Reply();
-                        rsp.SetError(Resources.SplitLength);
+                        rsp.SetError("拆分数量超出所设置最大拆单数，请调整");
                     }
                     else
                     {

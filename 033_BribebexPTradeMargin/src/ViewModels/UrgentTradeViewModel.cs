@@ -34,13 +34,13 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // access then throws a NullReferenceException.
             QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
             //默认持仓
-            var queryCapitalViewModel = IoC.Get<IPlugin>("QueryCapitalViewModel") as IQueryPlugin;
+            var queryCapitalViewModel = IoC.Get<IPlugin>("QueryMarginCapitalViewModel") as IQueryPlugin;
             queryCapitalViewModel.Title = "资金";
             queryCapitalViewModel.ShowRefresh = false;
             // Tabs appear in the order they are added: funds, positions, cash group, today's
             // orders, past orders.
             QueryGroupPanel.Panels.Add(queryCapitalViewModel);
-            var queryPositionViewModel = IoC.Get<IPlugin>("QueryPositionViewModel") as IQueryPlugin;
+            var queryPositionViewModel = IoC.Get<IPlugin>("QueryMarginPositionViewModel") as IQueryPlugin;
             queryPositionViewModel.Title = "持仓";
             queryPositionViewModel.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(queryPositionViewModel);
@@ -48,14 +48,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
             queryCashGroupViewModel.Title = "现金全组";
             queryCashGroupViewModel.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(queryCashGroupViewModel);
-            var queryEntrustViewModel = IoC.Get<IPlugin>("QueryEntrustViewModel") as IQueryPlugin;
+            var queryEntrustViewModel = IoC.Get<IPlugin>("QueryMarginEntrustViewModel") as IQueryPlugin;
             queryEntrustViewModel.Title = "当日委托";
             queryEntrustViewModel.ShowRefresh = false;
             // Only the today's-orders tab gets the trade menu id; the other tabs keep their own.
             queryEntrustViewModel.TradeMenuId = TradeMenuId;
             QueryGroupPanel.Panels.Add(queryEntrustViewModel);
 
-            var queryEntrustHisroyViewModel = IoC.Get<IPlugin>("QueryEntrustHistoryViewModel") as IQueryPlugin;
+            var queryEntrustHisroyViewModel = IoC.Get<IPlugin>("QueryMarginHisEntrustViewModel") as IQueryPlugin;
             queryEntrustHisroyViewModel.Title = "历史委托";
             // History is the only tab that shows its own refresh button; the others rely on F5.
             queryEntrustHisroyViewModel.ShowRefresh = true;

@@ -626,7 +626,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // EntrustBalanceInterval and equal to EntrustBalance. Any mismatch is rejected.
                 if (Math.Floor(((EntrustAmount.Value * 1000d) / EntrustAmountInterval) / EntrustBalanceInterval) * EntrustBalanceInterval != EntrustBalance)
                 {
-                    int currentAmountStep = TradeHelper.GetAmountStep(Constant.DICT_STOCK_TYPE_Z, ExchangeType, CurrentUser.NodeType);
+                    int currentAmountStep = TradeHelper.GetBalanceStep(Constant.DICT_STOCK_TYPE_Z, ExchangeType, CurrentUser.NodeType);
                     int currentBondStep = TradeHelper.GetBalanceStep(Constant.DICT_STOCK_TYPE_Z, ExchangeType, CurrentUser.NodeType);
                     MessageBox.Info(string.Format("委托余额应为{0}的倍数，且须为{1}的整数倍，请修改委托余额或委托数量", currentAmountStep, currentBondStep), "下单提示");
                     return false;
