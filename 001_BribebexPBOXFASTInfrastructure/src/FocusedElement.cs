@@ -286,5 +286,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Price = 188,
         LimitPrice = 189,
         WarningPricePreview = 190,
+        OpPassword = 191,
+        ReOpPassword = 192,
     }
 }

@@ -137,5 +137,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         NodeType_SalesDept,
         NodeType_TraderManagerDept,
         ZJZH,
+        ASSETCLIENT,
     }
 }

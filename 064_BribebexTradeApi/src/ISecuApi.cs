@@ -779,5 +779,6 @@ namespace Bribebex.TradeApi
         Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(QueryAlgoEntrustRequest request);
         Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeals(QueryAlgoDealRequest request);
         Task<Reply<RefEntrustQryResponse>> QueryRefEntrust(RefEntrustQryRequest request);
+        Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeInsInfos(QuerySchemeInsInfoRequest request);
     }
 }

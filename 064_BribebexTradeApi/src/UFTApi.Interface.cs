@@ -46,6 +46,7 @@ namespace Bribebex.TradeApi
         public Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(QueryAlgoEntrustRequest request) => throw new NotSupportedException();
         public Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeals(QueryAlgoDealRequest request) => throw new NotSupportedException();
         public Task<Reply<RefEntrustQryResponse>> QueryRefEntrust(RefEntrustQryRequest request) => throw new NotSupportedException();
+        public Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeInsInfos(QuerySchemeInsInfoRequest request) => throw new NotSupportedException();
         public Task<Reply<ClientRightAddResponse>> AddClientRight(ClientRightAddRequest request) => throw new NotSupportedException();
         public Task<Reply<MajorShareholderAddResponse>> AddMajorShareholder(MajorShareholderAddRequest request) => throw new NotSupportedException();
         public Task<Reply<AlgoBusIpAddressQryResponse>> AlgoBusIpAddressQry(AlgoBusIpAddressQryRequest request) => throw new NotSupportedException();

@@ -17,9 +17,9 @@ namespace PTrade.Tests.Infrastructure
     public class TradeDataTests
     {
         private static T2StandInServer server;
-        private static readonly IEventAggregator events = new EventAggregator();
+        internal static readonly IEventAggregator events = new EventAggregator();
 
-        private static T Run<T>(Func<T> job)
+        internal static T Run<T>(Func<T> job)
         {
             var handler = (T2DataHandler)UcfContext.T2;
             if (!handler.Connected)

@@ -1,12 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using T2Sdk;
-using TORREBEX.Communication;
-using TORREBEX.WPF.Core;
+using PTrade.Tests.Infrastructure;
 using Xunit;
 
 namespace PTrade.Tests.Margin
@@ -16,26 +12,12 @@ namespace PTrade.Tests.Margin
     // shared T2 connection, here pointed at the T2 stand-in server.
     public class MarginDealListTests
     {
-        private static T2StandInServer server;
-
         [Fact]
         public void AMarginDealQueryRebuildsTheFillsAndTellsTheDealList()
         {
-            var events = new EventAggregator();
-            var handler = (T2DataHandler)UcfContext.T2;
-            if (!handler.Connected)
-            {
-                server = new T2StandInServer().Start();
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
-            var global = PTradeCore.CoreGlobal.Global;
-            var before = IoC.GetInstance;
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? events : null;
             var updates = new List<DealInfoUpdateMessage>();
-            events.GetEvent<PubSubEvent<DealInfoUpdateMessage>>().Subscribe(updates.Add);
-            try
+            TradeDataTests.events.GetEvent<PubSubEvent<DealInfoUpdateMessage>>().Subscribe(m => { if (m.FundAccount == "200001") updates.Add(m); });
+            TradeDataTests.Run(() =>
             {
                 var user = new CreUser { FundAccount = "200001", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
                 var data = new CreTradeData(user);
@@ -45,14 +27,10 @@ namespace PTrade.Tests.Margin
 
                 Assert.False(query.Result.HasError, query.Result.ErrorInfo);
                 Assert.Empty(data.GetDealInfos(d => true));
-                var update = Assert.Single(updates);
-                Assert.Equal("fromtqxd", update.UpdateType);
-                Assert.Equal("200001", update.FundAccount);
-            }
-            finally
-            {
-                IoC.GetInstance = before;
-            }
+                return 0;
+            });
+            var update = Assert.Single(updates);
+            Assert.Equal("fromtqxd", update.UpdateType);
         }
     }
 }
