@@ -1923,5 +1923,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
 		/// <summary>The WindowSign of the main window (051's status bar finds it by "MainWindow").</summary>
 		public const string MENU_MAIN = "MainWindow";
+
+		/// <summary>The settings group of 018's third-board purchase screen, which saves and reads it.</summary>
+		public const string Key = "Key";
 	}
 }
