@@ -1926,5 +1926,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
 		/// <summary>The settings group of 018's third-board purchase screen, which saves and reads it.</summary>
 		public const string Key = "Key";
+
+		/// <summary>The scene-menu type of 074's exercise screen (a compare-only token: no shipped scene names it).</summary>
+		public const string MENU_EXERCISE = "MENU_EXERCISE";
 	}
 }

@@ -495,5 +495,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
 
+
+		/// <summary>
+		/// Order properties the order panels compare against; no file gives the counter's code of
+		/// the after-hours property, so it is a compare-only token of its own name.
+		/// </summary>
+		public static class EntrustProp
+		{
+			public const string AFTER = "AFTER";
+		}
 	}
 }
