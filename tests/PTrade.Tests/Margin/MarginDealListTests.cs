@@ -16,7 +16,8 @@ namespace PTrade.Tests.Margin
         public void AMarginDealQueryRebuildsTheFillsAndTellsTheDealList()
         {
             var updates = new List<DealInfoUpdateMessage>();
-            TradeDataTests.events.GetEvent<PubSubEvent<DealInfoUpdateMessage>>().Subscribe(m => { if (m.FundAccount == "200001") updates.Add(m); });
+            var dealEvent = TradeDataTests.events.GetEvent<PubSubEvent<DealInfoUpdateMessage>>();
+            var token = dealEvent.Subscribe(m => { if (m.FundAccount == "200001") updates.Add(m); });
             TradeDataTests.Run(() =>
             {
                 var user = new CreUser { FundAccount = "200001", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
@@ -29,6 +30,7 @@ namespace PTrade.Tests.Margin
                 Assert.Empty(data.GetDealInfos(d => true));
                 return 0;
             });
+            dealEvent.Unsubscribe(token);
             var update = Assert.Single(updates);
             Assert.Equal("fromtqxd", update.UpdateType);
         }
