@@ -540,7 +540,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 
         private static bool SelectCoveredQueryFundAccount(AccountQryResponse account)
         {
-            return account.AssetProp == '0';
+            return SelectCoveredTransFundAccount(account);
         }
 
         public StockOptionWithDrawResponse StockOptionWithdrawEntrust(StockOptionWithdrawRequest withdraw)
