@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using PTrade.Tests.Fakes;
 using Xunit;
 
 namespace PTrade.Tests.Option
@@ -14,20 +13,6 @@ namespace PTrade.Tests.Option
     // refused query leaves no positions.
     public class OptionPositionTests
     {
-        private class PositionCounter : RealProxy
-        {
-            private readonly Reply<OptionQryPositionResponse> answer;
-
-            public PositionCounter(Reply<OptionQryPositionResponse> answer) : base(typeof(IOptionApi)) { this.answer = answer; }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                object result = call.MethodName == "QueryPosition" ? Task.FromResult(answer) : null;
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private static OptionTradeData Query(Reply<OptionQryPositionResponse> answer)
         {
             var events = new EventAggregator();
@@ -35,7 +20,7 @@ namespace PTrade.Tests.Option
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? PTradeCore.CoreGlobal.Global : service == typeof(IEventAggregator) ? events : null;
             try
             {
-                var user = new OptionUser { FundAccount = "100001", NodeType = NodeType.UF20, Api = (IOptionApi)new PositionCounter(answer).GetTransparentProxy() };
+                var user = new OptionUser { FundAccount = "100001", NodeType = NodeType.UF20, Api = new FakeApi<IOptionApi>((method, args) => method == "QueryPosition" ? Task.FromResult(answer) : null).Api };
                 var data = new OptionTradeData(user);
                 data.AllOptionCodeDic["10004001"] = new OptionQryOptionCodeResponse { OptionType = 'C', AmountPerHand = 10000, ExeEndDate = 20261223 };
                 data.Positions.Add(new OptionQryPositionResponse { OptionCode = "10004009" });

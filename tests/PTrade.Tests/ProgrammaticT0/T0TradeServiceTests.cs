@@ -1,11 +1,10 @@
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.ProgrammaticT0;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using PTrade.Tests.Fakes;
 using Xunit;
 
 namespace PTrade.Tests.ProgrammaticT0
@@ -15,35 +14,30 @@ namespace PTrade.Tests.ProgrammaticT0
     // trade back against. Hidden details ('h') and finished ones hold nothing.
     public class T0TradeServiceTests
     {
-        private class SchemeCounter : RealProxy
+        // The counter answers the scheme and detail queries.
+        private static object SchemeCounter(string method, object[] args)
         {
-            public SchemeCounter() : base(typeof(ISecuApi)) { }
-
-            public override IMessage Invoke(IMessage msg)
+            object result = null;
+            if (method == "QueryStrategySchemeInfo")
             {
-                var call = (IMethodCallMessage)msg;
-                object result = null;
-                if (call.MethodName == "QueryStrategySchemeInfo")
+                result = Task.FromResult(new Reply<StrategySchemeInfoQryResponse>
                 {
-                    result = Task.FromResult(new Reply<StrategySchemeInfoQryResponse>
-                    {
-                        Result = new List<StrategySchemeInfoQryResponse> { new StrategySchemeInfoQryResponse { SchemeNo = "S1", StrategyNo = 7 } }
-                    });
-                }
-                else if (call.MethodName == "QueryStrategySchemeDetail")
-                {
-                    result = Task.FromResult(new Reply<StrategySchemeDetailQryResponse>
-                    {
-                        Result = new List<StrategySchemeDetailQryResponse>
-                        {
-                            new StrategySchemeDetailQryResponse { SchemeCode = "600000", SchemeDetailStatus = '1', ReportAmount = 1000, SellAmount = 400 },
-                            new StrategySchemeDetailQryResponse { SchemeCode = "000001", SchemeDetailStatus = '3', ReportAmount = 500 },
-                            new StrategySchemeDetailQryResponse { SchemeCode = "000002", SchemeDetailStatus = 'h', ReportAmount = 800 },
-                        }
-                    });
-                }
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+                    Result = new List<StrategySchemeInfoQryResponse> { new StrategySchemeInfoQryResponse { SchemeNo = "S1", StrategyNo = 7 } }
+                });
             }
+            else if (method == "QueryStrategySchemeDetail")
+            {
+                result = Task.FromResult(new Reply<StrategySchemeDetailQryResponse>
+                {
+                    Result = new List<StrategySchemeDetailQryResponse>
+                    {
+                        new StrategySchemeDetailQryResponse { SchemeCode = "600000", SchemeDetailStatus = '1', ReportAmount = 1000, SellAmount = 400 },
+                        new StrategySchemeDetailQryResponse { SchemeCode = "000001", SchemeDetailStatus = '3', ReportAmount = 500 },
+                        new StrategySchemeDetailQryResponse { SchemeCode = "000002", SchemeDetailStatus = 'h', ReportAmount = 800 },
+                    }
+                });
+            }
+            return result;
         }
 
         [Fact]
@@ -55,7 +49,7 @@ namespace PTrade.Tests.ProgrammaticT0
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? (object)events : null;
             try
             {
-                global.SecuUser = new SecuUser { FundAccount = "71001", Api = (ISecuApi)new SchemeCounter().GetTransparentProxy() };
+                global.SecuUser = new SecuUser { FundAccount = "71001", Api = new FakeApi<ISecuApi>(SchemeCounter).Api };
                 var t0 = new T0TradeService();
                 t0.QueryStrategyScheme().Wait();
 

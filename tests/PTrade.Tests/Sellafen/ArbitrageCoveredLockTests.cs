@@ -1,11 +1,10 @@
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.ArbitrageTool.Models;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using PTrade.Tests.Fakes;
 using SELLAFEN;
 using Xunit;
 
@@ -16,32 +15,29 @@ namespace PTrade.Tests.Sellafen
     // property '0', and hands the counter's answer or error back in the modules' terms.
     public class ArbitrageCoveredLockTests
     {
-        private class CoveredCounter : RealProxy
+        // The counter records the covered transfer it is sent and answers it, or refuses it with Error.
+        private class CoveredCounter
         {
             public OptionCoveredTransRequest Sent;
             public string Error;
 
-            public CoveredCounter() : base(typeof(IOptionApi)) { }
-
-            public override IMessage Invoke(IMessage msg)
+            public object Answer(string method, object[] args)
             {
-                var call = (IMethodCallMessage)msg;
-                object result = null;
-                if (call.MethodName == "OptionCoveredTrans")
+                if (method != "OptionCoveredTrans")
                 {
-                    Sent = (OptionCoveredTransRequest)call.InArgs[0];
-                    var reply = new Reply<OptionCoveredTransResponse>();
-                    if (Error != null)
-                    {
-                        reply.SetError(Error);
-                    }
-                    else
-                    {
-                        reply.Response = new OptionCoveredTransResponse { InitDate = 20261213, EntrustNo = "42", EntrustTime = 93000 };
-                    }
-                    result = Task.FromResult(reply);
+                    return null;
                 }
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+                Sent = (OptionCoveredTransRequest)args[0];
+                var reply = new Reply<OptionCoveredTransResponse>();
+                if (Error != null)
+                {
+                    reply.SetError(Error);
+                }
+                else
+                {
+                    reply.Response = new OptionCoveredTransResponse { InitDate = 20261213, EntrustNo = "42", EntrustTime = 93000 };
+                }
+                return Task.FromResult(reply);
             }
         }
 
@@ -52,7 +48,7 @@ namespace PTrade.Tests.Sellafen
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? new EventAggregator() : null;
             try
             {
-                var user = new OptionUser { FundAccount = "300001", Api = (IOptionApi)counter.GetTransparentProxy() };
+                var user = new OptionUser { FundAccount = "300001", Api = new FakeApi<IOptionApi>(counter.Answer).Api };
                 var tradeData = new OptionTradeData(user);
                 tradeData.OptionFundAccountInfos = new List<AccountQryResponse>
                 {
