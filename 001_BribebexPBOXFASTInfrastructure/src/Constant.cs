@@ -1929,5 +1929,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
 		/// <summary>The scene-menu type of 074's exercise screen (a compare-only token: no shipped scene names it).</summary>
 		public const string MENU_EXERCISE = "MENU_EXERCISE";
+
+		/// <summary>Two stock types for which 033's collateral panel turns a sell back into a buy (compare-only tokens: no file gives the counter's codes).</summary>
+		public const string STOCKTYPE_GREEMON_CREDIT = "STOCKTYPE_GREEMON_CREDIT";
+		public const string STOCKTYPE_GREEMON_OPPOSITERONG = "STOCKTYPE_GREEMON_OPPOSITERONG";
 	}
 }

@@ -20,15 +20,15 @@ namespace Bribebex.PTrade.Stock.Advance
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void StartTimer()
         {
-            this.UW3tLbFMZA = new System.Timers.Timer(this.Esxt5l8x13)
+            this.DataTableToCsvTimer = new System.Timers.Timer(this.DataTableToCsvInterval)
             {
                 AutoReset = true
             };
             // The handler is attached before Start, so no tick can fire without it. Because
             // AutoReset is true, the handler runs repeatedly on thread-pool threads, and ticks may
             // overlap if one runs longer than the interval.
-            this.UW3tLbFMZA.Elapsed += new System.Timers.ElapsedEventHandler(this.oKatvPHDbg);
-            this.UW3tLbFMZA.Start();
+            this.DataTableToCsvTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.OnRefreshTimerElapsed);
+            this.DataTableToCsvTimer.Start();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // H5 mode is turned on only when the flag is set and the group is 201. Otherwise
             // IsH5Mode is left at whatever value it already holds.
-            if (! AlgoBarService.NDhtbewkUh || Bribebex.PTradeLogin.MacConst.GroupId != 201)
+            if (! AlgoBarService.NDhtbewkUh || this.GroupId != 201)
             {
                 return;
             }
@@ -274,7 +274,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // The queue is drained on a thread-pool thread, so calling this more than once would
             // start more than one consumer.
-            Task.Run(() => { this.BwlttOiJ6k(); });
+            Task.Run(() => { this.HandlerDataPush(); });
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // instance when one exists.
             if (response.StrategyId < 1 && CurrSchemeInsInfo != null) response.StrategyId = CurrSchemeInsInfo.StrategyId;
 
-            lock (jw5t9P8bNO)
+            lock (lockAlgoDealInfos)
             {
                 // Duplicates are detected by the pair of deal number and market number, so the
                 // same report pushed twice is kept only once. The lookup and the insert happen
@@ -343,7 +343,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // This handler only enqueues the raw payload together with its topic name. Decoding
             // and dispatch happen on the queue worker, so the subscriber's callback thread is not
             // held up by parsing.
-            vettIRJJEZ.Add(Tuple.Create(sid, data, recvdata.TopicName));
+            DataTableToCSVQueue.Add(Tuple.Create(sid, data, recvdata.TopicName));
             LogHelper.LogInfo(recvdata.TopicName);
         }
 
@@ -357,12 +357,12 @@ namespace Bribebex.PTrade.Stock.Advance
                 if (CurrSchemeInfo == null)
                 {
                     SchemeDetailInfos = new ObservableCollection<QuerySchemeInsInfoResponse>();
-                    lock (NBKtujmeEi)
+                    lock (lockAlgoEntrustInfos)
                     {
                         SchemeEntrustInfos = new ObservableCollection<QueryAlgoEntrustResponse>();
                     }
 
-                    lock (jw5t9P8bNO)
+                    lock (lockAlgoDealInfos)
                     {
                         SchemeDealInfos = new ObservableCollection<QueryAlgoDealResponse>();
                     }
@@ -371,13 +371,13 @@ namespace Bribebex.PTrade.Stock.Advance
 
                 // Only for group 175 do the scheme's account and trading connection replace the
                 // current ones. For all other groups, CurrUser and CurrApi stay unchanged.
-                if (MacConst.GroupId == 175)
+                if (GroupId == 175)
                 {
                     // An asset property of '7' selects the business account type, and any other
                     // value selects the normal type. If no matching user is found, both the user
                     // and the API are cleared rather than left pointing at the previous scheme's
                     // account.
-                    User SchemeUser = MultiAccountService.GetUser((CurrSchemeInfo.AssetProp == '7') ? UserType.Business : UserType.Normal, CurrSchemeInfo.FundAccount);
+                    User SchemeUser = MultiAccountService.GetUser((CurrSchemeInfo.AssetProp == '7') ? UserType.Credit : UserType.Secu, CurrSchemeInfo.FundAccount);
                     if (SchemeUser != null)
                     {
                         this.CurrUser = SchemeUser;
@@ -494,7 +494,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     // Errors count toward completion the same way successes do. Without this
                     // decrement, a batch containing one failed order would never signal its
                     // waiting caller.
-                    if (Interlocked.Decrement(ref batchEvent.WaitCount) <= 0)
+                    if (System.Threading.Interlocked.Decrement(ref batchEvent.WaitCount) <= 0)
                     {
                         batchEvent.EventHandle.Set();
                     }

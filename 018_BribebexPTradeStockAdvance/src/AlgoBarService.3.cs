@@ -24,9 +24,9 @@ namespace Bribebex.PTrade.Stock.Advance
         static AlgoBarService()
         {
             // Shared lock object, created before any instance exists.
-            GwetXIJdwq = new object();
+            InstanceLock = new object();
             // A single static map for the whole type, keyed by int.
-            ahbtqkoTrK = new Dictionary<int, AlgoBarService>();
+            Instances = new Dictionary<int, AlgoBarService>();
             // Read once for the lifetime of the process, so a later change to this setting only
             // takes effect after a restart. The default is false.
             NDhtbewkUh = ConfigHelper.Read<bool>("IsTradeByGrid", "BarService.IsTradeByGrid", false);
@@ -106,14 +106,14 @@ namespace Bribebex.PTrade.Stock.Advance
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<Reply> RefreshSchemeInfos()
         {
-            var rep = await QuerySchemeInfo();
+            var rep = await QuerySchemeList();
             return rep;
         }
         //查询和刷新指定策略下的方案列表
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<Reply> RefreshSchemeInfos(long schemecode)
         {
-            var rep = await QuerySchemeInfo(schemecode);
+            var rep = await AlgoInfoQuery(schemecode);
             return rep;
         }
         /// <summary>
@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Stock.Advance
         public async Task<Reply> RefreshSchemeDetailInfos()
         {
             // 0 is the argument passed to QuerySchemeInsInfo.
-            var rep = await QuerySchemeInsInfo(0);
+            var rep = await AlgoDetailInfoQuery();
 
             return rep;
         }
@@ -134,7 +134,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <returns>true刷新成功</returns>
         public async Task<Reply> RefreshSchemeEntrustInfos()
         {
-            var rep = await QueryAlgoEntrustInfos();
+            var rep = await QueryEntrustReportQuery();
 
             return rep;
         }
@@ -145,7 +145,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <returns>true刷新成功</returns>
         public async Task<Reply> RefreshSchemeDealInfos()
         {
-            var rep = await QueryAlgoDealInfos();
+            var rep = await QueryDealReportQuery();
 
             return rep;
         }
@@ -156,7 +156,7 @@ namespace Bribebex.PTrade.Stock.Advance
         public async Task<Reply<BatchEntrustResponse>> BatchSchemeOrder(IList<SchemeOrderRequest> requests)
         {
             // Thin wrapper that returns the helper's reply unchanged.
-            var rep = await Bribebex.PTrade.Stock.Advance.Helper.SchemeHelper.BatchSchemeOrder(requests);
+            var rep = await BasketBatchEntrust(requests);
             return rep;
         }
         #endregion
@@ -168,14 +168,14 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         public async Task RefreshHisSchemeInfos(int beginDate, int endDate, string schemeCode)
         {
-            await QueryHisSchemeInfo(beginDate, endDate, schemeCode);
+            await LoadHisSchemeInfosAsync(beginDate, endDate, schemeCode);
         }
         /// <summary>
         /// 刷新历史策略方案详情信息
         /// </summary>
         public async Task RefreshHisStrategySchemeDetail(int beginDate, int endDate, string schemeCode, string schemeInsCode)
         {
-            await QueryHisSchemeDetailInfo(beginDate, endDate, schemeCode, schemeInsCode);
+            await LoadHisSchemeDetailInfosAsync(beginDate, endDate, schemeCode, schemeInsCode);
         }
         #endregion
 
@@ -191,7 +191,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <returns></returns>
         public async Task RefreshQueryAccountStockProfit(int startDate, int endDate, string fundAccount, string strategyId)
         {
-            await QueryAccountStockProfit(startDate, endDate, fundAccount, strategyId);
+            await LoadAccountStockProfitInfosAsync(startDate, endDate, fundAccount, strategyId);
 
         }
         /// <summary>
@@ -204,7 +204,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <returns></returns>
         public async Task RefreshQueryAccountProfit(int startDate, int endDate, string fundAccount, string strategyId)
         {
-            await QueryAccountProfit(startDate, endDate, fundAccount, strategyId);
+            await LoadAccountProfitInfosAsync(startDate, endDate, fundAccount, strategyId);
 
         }
         #endregion
@@ -217,14 +217,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <returns></returns>
         public async Task<Reply<QueryStrategyInfoResponse>> RefreshStrategyInfos()
         {
-            var res = await Bribebex.PTrade.Stock.Advance.Helper.StrategyHelper.QueryStrategies();
-            // The request is closed only on success. On an error reply it is left open, and the
-            // result is returned as is.
-            if (res != null && res.IsError == false)
-            {
-                var rep = res.Request;
-                rep.Close();
-            }
+            var res = await QueryStrategyInfosAsync();
             return res;
         }
         #endregion
@@ -236,7 +229,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <returns></returns>
         public async Task RefreshSchemeSchedule()
         {
-            await Bribebex.PTrade.Stock.Advance.Helper.SchemeHelper.QuerySchemeSchedule();
+            await CurrUserQueryAlgoScheduleOfTodayAsync();
 
         }
         #endregion
@@ -254,20 +247,20 @@ namespace Bribebex.PTrade.Stock.Advance
             var strDict = new Dictionary<string, string>();
             var response = await RefreshStrategyInfos();
             // On a null or error reply the method returns without building anything.
-            if (response == null || response.IsError)
+            if (response == null || response.HasError)
             {
                 return;
             }
 
-            foreach (var item in response.Value.StrategyInfos)
+            foreach (var item in response.Response.StrategyInfos)
             {
                 // The first name seen for a code is kept and later duplicates are ignored. Keys
                 // have the form "strategycode_" + code, for example "strategycode_12".
-                if (strDict.ContainsKey("strategycode_" + item.Code))
+                if (strDict.ContainsKey("strategycode_" + item.StrategyId))
                 {
                     continue;
                 }
-                strDict.Add("strategycode_" + item.Code, item.Name);
+                strDict.Add("strategycode_" + item.StrategyId, item.StrategyName);
             }
         }
         #endregion

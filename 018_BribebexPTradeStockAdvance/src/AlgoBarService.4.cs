@@ -17,7 +17,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // Runs until the collection is marked complete for adding; each item is a tuple whose
             // second element is the packed message and whose third is the function number.
-            foreach (var data in vettIRJJEZ.GetConsumingEnumerable())
+            foreach (var data in DataTableToCSVQueue.GetConsumingEnumerable())
             {
                 // The catch is inside the loop, so one bad notice is logged and skipped while the
                 // loop keeps consuming later ones.

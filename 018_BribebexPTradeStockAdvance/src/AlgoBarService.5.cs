@@ -21,7 +21,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         public async void QueryEntrustAlgoById(string entrustNo, long schemeCode, string stockCode, string marketNo)
         {
-            Reply<QueryAlgoEntrustResponse> response = await QueryEntrustAlgoInfo(schemeCode, entrustNo, stockCode, marketNo);
+            Reply<QueryAlgoEntrustResponse> response = await QueryAlgoEntrustsAsync(schemeCode, stockCode, marketNo, entrustNo);
             if (!response.HasError)
             {
                 if (IsH5Mode)
@@ -81,7 +81,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         public async void QueryDealAlgoById(long schemeCode, string entrustNo, string dealNo, string stockCode, string marketNo)
         {
-            Reply<QueryAlgoDealResponse> response = await QueryDealAlgoInfo(schemeCode, entrustNo, dealNo, stockCode, marketNo);
+            Reply<QueryAlgoDealResponse> response = await QueryAlgoDealsAsync(schemeCode, stockCode, marketNo, entrustNo, dealNo);
             if (!response.HasError)
             {
                 var info = response.Result.FirstOrDefault();
@@ -109,11 +109,11 @@ namespace Bribebex.PTrade.Stock.Advance
             Reply<QuerySchemeInfoResponse> response;
             if (GroupId == 175)
             {
-                response = await ReqQuerySchemeList_175();
+                response = await QueryUsersSchemeInfosAsync(0);
             }
             else
             {
-                response = await ReqQuerySchemeList();
+                response = await QuerySchemeInfosAsync(0);
             }
 
             if (!response.HasError || response.Result.Count > 0)
@@ -128,18 +128,18 @@ namespace Bribebex.PTrade.Stock.Advance
                 {
                     // Only schemes with Schedule 500 and AlgoStatus "240" together are dropped.
                     // Either condition alone keeps the scheme.
-                    datas = datas.Where(data => !(data.Schedule == 500 && data.AlgoStatus == "240")).ToList();
+                    datas = datas.Where(data => !(data.Schedule == 500 && data.FundAccount == "240")).ToList();
                 }
                 else if (GroupId == 202)
                 {
-                    datas = datas.Where(data => data.AlgoStatus != "O").ToList();
+                    datas = datas.Where(data => data.FundAccount != "O").ToList();
                     for (int i = 0; i < datas.Count; i++)
                     {
                         QuerySchemeInfoResponse info = datas[i];
                         double schedule;
                         // Cached progress from schedules overrides the server value, but only for
                         // schemes that have a cached entry.
-                        if (schedules.TryGetValue(info.SchemeCode, out schedule))
+                        if (schemeScheduleDictionary.TryGetValue(info.SchemeCode, out schedule))
                         {
                             info.Schedule = schedule;
                         }
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
                     // The selection is looked up by schemeCode. When nothing matches, the first
                     // listed scheme is taken, and an empty list leaves CurrSchemeInfo null.
-                    CurrSchemeInfo = response.Result.FirstOrDefault(scheme => scheme.SchemeCode == schemeCode);
+                    CurrSchemeInfo = response.Result.FirstOrDefault(scheme => scheme.SchemeCode == OldSchemeInfo?.SchemeCode);
                     if (CurrSchemeInfo == null)
                     {
                         CurrSchemeInfo = SchemeInfos.FirstOrDefault();

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -31,9 +32,9 @@ namespace Bribebex.PTrade.Stock.Advance
 
             Reply<QuerySchemeInfoResponse> reply;
             if (GroupId == (int)LeafGroup.SuperStyle)
-                reply = await QuerySchemeInfoByCodeForSuper(schemecode);
+                reply = await QueryUsersSchemeInfosAsync(schemecode);
             else
-                reply = await QuerySchemeInfoByCode(schemecode);
+                reply = await QuerySchemeInfosAsync(schemecode);
             // Note the OR: an error reply that still carries results is processed as well.
             if (!reply.HasError || reply.Result.Count > 0)
             {
@@ -56,7 +57,7 @@ namespace Bribebex.PTrade.Stock.Advance
                         double rate;
                         // A participation rate the user set locally takes precedence over the
                         // value from the server.
-                        if (mSchemeScheduleDict.TryGetValue(info.SchemeCode, out rate))//修改方案参与率
+                        if (schemeScheduleDictionary.TryGetValue(info.SchemeCode, out rate))//修改方案参与率
                         {
                             info.Schedule = rate;
                         }
@@ -103,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance
             OldSchemeInsInfo = CurrSchemeInsInfo;
 
             var schemeCode = info.SchemeCode;
-            var responses = await QuerySchemeInsInfo(schemeCode);
+            var responses = await QuerySchemeInsInfosAsync(schemeCode);
 
             if (!responses.HasError)
             {
@@ -120,16 +121,16 @@ namespace Bribebex.PTrade.Stock.Advance
                         var groupResult = responses.Result.GroupBy(p => p.ReportCode);
                         foreach (var dc in groupResult)
                         {
-                            var dc_ = dc.ToList().Where(r => (r.MatchType != 3 && r.MatchType != 8));
+                            var dc_ = dc.ToList().Where(r => (r.UpdateItemId != 3 && r.UpdateItemId != 8));
                             if (dc_.Any()) pi_.AddRange(dc_);
-                            var dcCancel = dc.Where(r => r.MatchType == 3 || r.MatchType == 8).ToList();
+                            var dcCancel = dc.Where(r => r.UpdateItemId == 3 || r.UpdateItemId == 8).ToList();
                             if (dcCancel.Any())
                             {
                                 // Rows of match type 3 and 8 are merged into one row, and only
                                 // when both are present; a group that has just one of them shows
                                 // neither.
-                                var first = dcCancel.FirstOrDefault(r => r.MatchType == 3);
-                                var second = dcCancel.FirstOrDefault(r => r.MatchType == 8);
+                                var first = dcCancel.FirstOrDefault(r => r.UpdateItemId == 3);
+                                var second = dcCancel.FirstOrDefault(r => r.UpdateItemId == 8);
                                 if (first != null && second != null) pi_.Add(first.UpdateDetailInfo(first, second));
                             }
                         }
@@ -166,13 +167,13 @@ namespace Bribebex.PTrade.Stock.Advance
                 reportCode = insInfo.ReportCode;
                 marketNo = insInfo.MarketNo;
             }
-            var responses = await QueryAlgoEntrust(schemeCode, "", reportCode, marketNo);
+            var responses = await QueryAlgoEntrustsAsync(schemeCode, reportCode, marketNo, "");
             if (!responses.HasError)
             {
                 //委托按委托时间排序
-                lock (entrustInfoLock)
+                lock (lockAlgoEntrustInfos)
                 {
-                    var Equalresult = responses.Result.OrderByDescending(r => r.DetectionTime);
+                    var Equalresult = responses.Result.OrderByDescending(r => r.EntrustTime);
                     // Data is applied only if plan, security and market are still the ones
                     // queried; otherwise a slow reply could mix in orders from the previous
                     // selection.
@@ -204,14 +205,14 @@ namespace Bribebex.PTrade.Stock.Advance
                 reportCode = insInfo.ReportCode;
                 marketNo = insInfo.MarketNo;
             }
-            var responses = await QueryAlgoDeal(schemeCode, "", "", reportCode, marketNo);
+            var responses = await QueryAlgoDealsAsync(schemeCode, reportCode, marketNo, "", "");
             if (!responses.HasError)
             {
                 //委托按委托时间排序，再按销售顺序排序
-                lock (dealtInfoLock)
+                lock (lockAlgoDealInfos)
                 {
                     // Fills with the same time are ordered by ApplyId, newest first.
-                    var result = responses.Result.OrderByDescending(r => r.DealTime).ThenByDescending(r => r.ApplyId);
+                    var result = responses.Result.OrderByDescending(r => r.DealTime).ThenByDescending(r => r.DealNo);
                     // Same staleness check as for orders, so fills from a previous selection are
                     // discarded.
                     if (schemeCode == CurrSchemeInfo?.SchemeCode
@@ -260,36 +261,50 @@ namespace Bribebex.PTrade.Stock.Advance
                 }
             });
 
-            BatchEntrustResponse entrustResults = new BatchEntrustResponse();
-            foreach (var item in list)
+            StringBuilder builder = new StringBuilder();
+            Reply<BatchEntrustResponse> re = new Reply<BatchEntrustResponse>();
+            for (int i = 0; i < list.Count; i++)
             {
-                BatchRequestModel<SchemeOrderResponse> value;
-                var reply = new Reply() { RequestId = item };
-                // Every id is removed here whether it succeeded or not, so the pending-request map
-                // does not keep entries from this batch.
-                if (BatchEntrustModels.TryRemove(item, out value))
+                // Only the first scheme stock of each request is used, and only to word the
+                // failure messages.
+                AlgoSchemeStock item = requests[i].SchemeStocks.FirstOrDefault<AlgoSchemeStock>();
+                try
                 {
-                    if (value != null && value.Response != null)
+                    Reply<SchemeOrderResponse> reply = this.BatchEntrustModels[list[i]].Reply;
+                    this.BatchEntrustModels.Remove(list[i]);
+                    // The response is recorded even for failed requests, so SchemeResponses always
+                    // has one entry per request that did not throw.
+                    re.Response.SchemeResponses.Add(reply.Response);
+                    if (reply.HasError)
                     {
-                        reply = value.Response.Reply;
-                        entrustResults.Success.Add(value.Request);
-                        entrustResults.Responses.Add(value.Response);
+                        re.Response.FailNum++;
+                        builder.AppendLine($"{item.ReportCode}下单{item.InsAmount}股拆单失败：{reply.ErrorInfo}");
+                    }
+                    else if (reply.Response.SchemeCode < 1L)
+                    {
+                        re.Response.FailNum++;
+                        builder.AppendLine($"{item.ReportCode}下单{item.InsAmount}股拆单失败");
                     }
                     else
                     {
-                        // A request whose entry holds no response counts as a failure with a
-                        // placeholder reply carrying its request id, so Responses keeps one entry
-                        // per removed request.
-                        entrustResults.Failure.Add(value.Request);
-                        entrustResults.Responses.Add(new SchemeOrderResponse() { Reply = new Reply() { Success = false, RequestId = item } });
+                        re.Response.SuccessNum++;
                     }
                 }
-                reply.RequestId = -1;
+                catch (Exception ex)
+                {
+                    TORREBEX.WPF.Core.UcfContext.LogException(ex, null);
+                    re.Response.FailNum++;
+                    builder.AppendLine($"{item.ReportCode}下单{item.InsAmount}股拆单失败");
+                }
             }
-            // The batch reports an error if even one order failed, while the successful ones are
-            // still returned.
-            bool isHasError = entrustResults.Failure.Count != 0;
-            return new Reply<BatchEntrustResponse>(entrustResults, isHasError);
+            // The summary and error are set only when at least one split failed. For example, 5
+            // requests with 2 failures put "总共5拆单，成功3拆单,失败2" above the two per-order lines.
+            if (re.Response.FailNum > 0)
+            {
+                builder.Insert(0, $"总共{re.Response.SuccessNum + re.Response.FailNum}拆单，成功{re.Response.SuccessNum}拆单,失败{re.Response.FailNum}");
+                re.SetError(builder.ToString());
+            }
+            return re;
         }
 
         #endregion 网络服务

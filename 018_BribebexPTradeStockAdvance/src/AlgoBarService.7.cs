@@ -38,9 +38,9 @@ namespace Bribebex.PTrade.Stock.Advance
                     while (enumerator.MoveNext())
                     {
                         IGrouping<long, QuerySchemeInsInfoResponse> group = enumerator.Current;
-                        double total = group.Sum(row => row.EntrustVol);
+                        double total = group.Sum(row => row.EntrustAmount);
                         // A zero total gives 0 instead of dividing by zero.
-                        double sumEntrustVol = total == 0 ? 0 : group.Sum(row => row.EntrustVol) / total * 100;
+                        double sumEntrustVol = total == 0 ? 0 : group.Sum(row => row.EntrustAmount) / total * 100;
                         // The percentage is kept to two decimal places.
                         sumEntrustVol = Math.Round(sumEntrustVol, 2);
                         double d;
@@ -126,7 +126,7 @@ namespace Bribebex.PTrade.Stock.Advance
 					}; 
 					// Each account is queried through its own trade API, and each request carries
 					// that account's op station.
-					Reply<QuerySchemeInfoResponse> r = await this.GetUserTradeApi(user).QuerySchemeInfos(request);
+					Reply<QuerySchemeInfoResponse> r = await this.GetTradeApi(user).QuerySchemeInfos(request);
                     if (r.HasError)
                     {
                         // A failing account adds one line to the error text; the other accounts

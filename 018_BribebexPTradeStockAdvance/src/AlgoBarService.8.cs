@@ -142,7 +142,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     // The indexer overwrites rather than adds, so a repeated security code keeps
                     // the last grade in the reply instead of throwing. Codes missing from the
                     // reply keep any grade they already had.
-                    StockGradeDict[item.stock_code] = item.stock_grade;
+                    StockGradeInfos[string.Format("{0}_{1}", item.StockCode, item.MarketNo)] = item;
                 });
             }
         }
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // This step is awaited to completion before the two synchronous steps run, so they see
             // its results.
-            await YxkGTSC70();
+            await LoadStockGradesAsync();
             AxjsH6GDU();
             KUnWKyXKk();
         }

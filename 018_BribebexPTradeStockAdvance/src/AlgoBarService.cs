@@ -305,7 +305,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			else
 			{
 				this.CurrUser = ((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>()).SecuUser;
-				this.CurrApi = this.GetPtradeApiByUser(CurrUser);
+				this.CurrApi = this.GetTradeApi(CurrUser);
 				BindPTradeApiCallback(CurrUser);
 			}
 
@@ -313,8 +313,8 @@ namespace Bribebex.PTrade.Stock.Advance
 
 			InitAlgoConfigInfo();
 
-			UfxCallback.OnSchemeEntrustResponse += UfxCallback_OnSchemeEntrustResponse;
-			UfxCallback.OnErrorResponse += UfxCallback_OnErrorResponse;
+			UfxCallback.OnSchemeEntrustResponse += OnSchemeOrderReply;
+			UfxCallback.OnErrorResponse += OnSchemeOrderError;
 
 			GetBondBestPrice(null);
 
@@ -361,13 +361,13 @@ namespace Bribebex.PTrade.Stock.Advance
 			if (userType == UserType.Secu)
 			{
 				this.CurrUser = ((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>()).SecuUser;
-				this.CurrApi = this.GetPtradeApiByUser(CurrUser);
+				this.CurrApi = this.GetTradeApi(CurrUser);
 				BindPTradeApiCallback(CurrUser);
 			}
 			else if (userType == UserType.Credit)
 			{
 				this.CurrUser = ((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>()).CreUser;
-				this.CurrApi = this.GetPtradeApiByUser(CurrUser);
+				this.CurrApi = this.GetTradeApi(CurrUser);
 				BindPTradeApiCallback(CurrUser);
 			}
 
@@ -375,8 +375,8 @@ namespace Bribebex.PTrade.Stock.Advance
 
 			InitAlgoConfigInfo();
 
-			UfxCallback.OnSchemeEntrustResponse += UfxCallback_OnSchemeEntrustResponse;
-			UfxCallback.OnErrorResponse += UfxCallback_OnErrorResponse;
+			UfxCallback.OnSchemeEntrustResponse += OnSchemeOrderReply;
+			UfxCallback.OnErrorResponse += OnSchemeOrderError;
 
 			GetBondBestPrice(null);
 			OutPutDictInterval();
@@ -417,7 +417,7 @@ namespace Bribebex.PTrade.Stock.Advance
 		/// </summary>
 		private void EventSubscribe()
 		{
-			IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<PostInitMessage>>().Subscribe(OnPostInitMessage);
+			IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<PostInitMessage>>().Subscribe(OnPostInit);
 		}
 
 

@@ -11,6 +11,12 @@ namespace Bribebex.PTrade.Core
     /// </summary>
     public class Shortcut : BindableBase, IShortcut
     {
+        /// <summary>
+        /// Keys of 049's tick order and cancel shortcuts, which its panel passes on to the linked
+        /// order panel (compare-only tokens of their own names: no shipped shortcut setting names them).
+        /// </summary>
+        public const string TickCentA = "TickCentA", TickCentD = "TickCentD", TickCancelA = "TickCancelA", TickCancelD = "TickCancelD";
+
         public object Source { get; set; }
 
         /// <summary>

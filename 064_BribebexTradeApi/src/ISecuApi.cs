@@ -780,5 +780,8 @@ namespace Bribebex.TradeApi
         Task<Reply<QueryAlgoDealResponse>> QueryAlgoDeals(QueryAlgoDealRequest request);
         Task<Reply<RefEntrustQryResponse>> QueryRefEntrust(RefEntrustQryRequest request);
         Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeInsInfos(QuerySchemeInsInfoRequest request);
+        Task<Reply<AlgoEntrustWithdrawResponse>> AlgoEntrustWithdraw(AlgoEntrustWithdrawRequest request);
+        Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request);
+        Task<Reply<SchemeRecoverOrPauseResponse>> SchemeRecoverOrPause(SchemeRecoverOrPauseRequest request);
     }
 }

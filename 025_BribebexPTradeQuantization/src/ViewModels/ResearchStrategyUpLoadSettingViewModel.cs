@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             ConfigItem vItem = QuantizationStatic.UserConfig?.GetItem(QuantizationStatic.WORKSTRATEGYUPLOAD);
             if (vItem==null)
             {
-                vItem = QuantizationStatic.UserConfig?.SetItem(QuantizationStatic.WORKSTRATEGYUPLOAD);
+                vItem = QuantizationStatic.UserConfig?.SetItem(QuantizationStatic.WORKSTRATEGYUPLOAD, null);
             }
             // Flags are stored as strings: "0" means on, and "3" or "1" mean off. InitData reads
             // only "0" as true, so any other value loads as off.

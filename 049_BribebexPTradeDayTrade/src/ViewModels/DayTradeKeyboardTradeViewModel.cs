@@ -45,6 +45,11 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
             }
         }
 
+        /// <summary>
+        /// Margin mode: the day-trade credit setting (SystemSetting/DayTradeEnableCredit).
+        /// </summary>
+        protected bool IsRzrqModel => ConfigBindableData.DayTradeEnbaleCredit;
+
         public double? EntrustPriceBuy
         {
             get
@@ -57,7 +62,7 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
                 {
                     // The enable-buy amount is refreshed unless this is margin mode on a Shanghai
                     // A share or fund; the buy total is refreshed either way.
-                    if (!IsRzrqModel || (StockType != StockType.A && StockType != StockType.Fund) || ExchangeType != ExchangeType.SH)
+                    if (!IsRzrqModel || (StockType != StockTypes.A && StockType != StockTypes.Fund) || ExchangeType != Bribebex.TradeApi.ExchangeType.Sse)
                     {
                         await UpdateEnableBuyAmount();
                     }

@@ -253,9 +253,9 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
         {
             switch (message.PluginAction)
             {
-                case PluginAction.Open:
-                    // Only trade plugins become the current entrust plugin; other windows opening
-                    // leave it unchanged.
+                case PluginAction.Active:
+                    // 028 DayTradePlugin announces an activated window as Active. Only trade
+                    // plugins become the current entrust plugin; other windows leave it unchanged.
                     var entrustPlugin = OpenedPlugins.FirstOrDefault(p => p.PluginType == message.PluginType && p.PluginId == message.PluginId && DayTradeHelper.IsTradePlugin(p));
                     if (entrustPlugin != null)
                     {

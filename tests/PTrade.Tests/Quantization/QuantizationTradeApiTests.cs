@@ -86,5 +86,31 @@ namespace PTrade.Tests.Quantization
                 });
             }
         }
+
+        [Fact]
+        public void TheQueryServerClientNamesAnHttpErrorFromItsMessages()
+        {
+            using (var server = new BackTestStandInServer().Start())
+            {
+                WithSession(server, api =>
+                {
+                    // The query-server client takes the session from QuantizationStatic, as the quant login leaves it.
+                    var before = Bribebex.PTrade.Quantization.QuantizationStatic.Server;
+                    Bribebex.PTrade.Quantization.QuantizationStatic.Server = server.Host;
+                    try
+                    {
+                        // The stand-in has no fund query: the reply is the HTTP error read from Languages.resx.
+                        var fund = new QuantizationHttpRequestApiV2().TemplateQueryAccountFund();
+                        Assert.Equal(-1, fund.ErrorNo);
+                        Assert.Equal("HTTP错误-404", fund.ErrorInfo);
+                    }
+                    finally
+                    {
+                        Bribebex.PTrade.Quantization.QuantizationStatic.Server = before;
+                    }
+                    return 0;
+                });
+            }
+        }
     }
 }

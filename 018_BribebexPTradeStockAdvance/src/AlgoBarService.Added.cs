@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using TORREBEX.Communication;
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    /// <summary>
+    /// Algo group ids that AlgoBarService compares its GroupId with; SuperStyle is the multi-account group 175 that the
+    /// constructor and QuerySchemeList name, the others are compared only and match no group this version opens.
+    /// </summary>
+    public enum LeafGroup
+    {
+        SuperStyle = 175,
+        Advance = -1,
+        Basktet = -2,
+        Repay = -3
+    }
+
+    public partial class AlgoBarService
+    {
+        private static bool NDhtbewkUh;
+
+        private readonly object lockAlgoEntrustInfos = new object();
+
+        private readonly object lockAlgoDealInfos = new object();
+
+        private readonly object lockTaskStatus = new object();
+
+        private readonly object mSchemeInfos = new object();
+
+        private List<int> qhitxHhP3N = new List<int>();
+
+        private ConcurrentDictionary<long, double> schemeScheduleDictionary = new ConcurrentDictionary<long, double>();
+
+        /// <summary>
+        /// Set when a push says the current scheme's instructions changed; the refresh timer reloads them.
+        /// </summary>
+        private bool a4Yt4gtObT;
+
+        /// <summary>
+        /// Set when a scheme row was updated; the refresh timer reloads the current scheme's lists.
+        /// </summary>
+        private bool TimerUpdatePlan;
+
+        private bool IsInitCurrSchemeInfo;
+
+        /// <summary>
+        /// Tab shown under the scheme list (0: the scheme's instructions).
+        /// </summary>
+        public int OptionMenuSelectedIndex
+        {
+            get { return GetValue(() => OptionMenuSelectedIndex); }
+            set { SetValue(() => OptionMenuSelectedIndex, value); }
+        }
+
+        private void AutoGetSecuOption()
+        {
+            InitH5Mode();
+        }
+
+        private void BindPTradeApiCallback(IUser user)
+        {
+            SubscribeSchemeNotifications(user);
+        }
+
+        /// <summary>
+        /// Nothing of this version keeps bond prices for the algo bar; the call only marks where the first commit starts it.
+        /// </summary>
+        private void GetBondBestPrice(object state)
+        {
+        }
+
+        private void OutPutDictInterval()
+        {
+            StartTimer();
+        }
+
+        private void PullOrderMsgAsync()
+        {
+            HandlerDataPush();
+        }
+
+        private void RefreshAccountInfo(long schemeCode)
+        {
+            TryRefreshSchemeInfos(schemeCode);
+        }
+
+        private async void LoadAlgoInfos(long schemeCode)
+        {
+            try
+            {
+                await CurrUserQueryAlgoEnityAsync();
+                await QuerySchemeList();
+                await CurrUserQueryAlgoScheduleOfTodayAsync();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex);
+            }
+        }
+
+        private async void TryRefreshSchemeInfos(long schemeCode)
+        {
+            try
+            {
+                if (schemeCode > 0)
+                {
+                    await AlgoInfoQuery(schemeCode);
+                }
+                else
+                {
+                    await QuerySchemeList();
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex);
+            }
+        }
+
+        private void DataGridSchemeListSelectionChanged()
+        {
+            LoadSchemeUser();
+        }
+
+        private void SchemeDetailInfosChanged()
+        {
+            RestoreSchemeInsInfo();
+        }
+
+        /// <summary>
+        /// Loads the selected scheme's instructions (when they belong to another scheme), then its orders and deals.
+        /// </summary>
+        private async Task VIothxMisC()
+        {
+            try
+            {
+                var scheme = CurrSchemeInfo;
+                if (scheme == null || CurrUser == null)
+                {
+                    return;
+                }
+                if (SchemeDetailInfos.FirstOrDefault()?.SchemeCode != scheme.SchemeCode)
+                {
+                    await AlgoDetailInfoQuery();
+                }
+                await QueryEntrustReportQuery();
+                await QueryDealReportQuery();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex);
+            }
+        }
+
+        private void AxjsH6GDU()
+        {
+            Task.Run(() => CurrUserQueryAlgoEnityAsync());
+        }
+
+        private void KUnWKyXKk()
+        {
+            Task.Run(() => CurrUserQueryAlgoScheduleOfTodayAsync());
+        }
+
+        private async void RefreshByTimer()
+        {
+            try
+            {
+                if (TimerUpdatePlan)
+                {
+                    TimerUpdatePlan = false;
+                    await CurrUserQueryAlgoScheduleOfTodayAsync();
+                }
+                if (a4Yt4gtObT)
+                {
+                    a4Yt4gtObT = false;
+                    await AlgoDetailInfoQuery();
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex);
+            }
+        }
+
+        /// <summary>
+        /// An instruction push for the selected scheme and stock: its instructions are reloaded on the next timer tick.
+        /// </summary>
+        private void FillStockData(long schemeCode, string stockCode, string reportCode, string marketNo)
+        {
+            if (IsH5Mode || schemeCode == CurrSchemeInfo?.SchemeCode)
+            {
+                a4Yt4gtObT = true;
+            }
+        }
+
+        /// <summary>
+        /// A fund-deal push: the order it names is reloaded into the order list, and the deals of the selected scheme with it.
+        /// </summary>
+        private void UpdateSchemes(IT2UnPacker unpack)
+        {
+            long schemeCode = unpack.GetInt64(Field.FIELD_SCHEME_CODE);
+            string entrustNo = unpack.GetStr(Field.FIELD_ENTRUST_NO);
+            string stockCode = unpack.GetStr(Field.FIELD_STOCK_CODE);
+            string marketNo = unpack.GetStr(Field.FIELD_MARKET_NO);
+            QueryEntrustAlgoById(entrustNo, schemeCode, stockCode, marketNo);
+            if (schemeCode == CurrSchemeInfo?.SchemeCode)
+            {
+                Task.Run(() => QueryDealReportQuery());
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+namespace Bribebex.PBOXFAST.StrategyMonitor
+{
+    /// <summary>
+    /// Attributes of the saved credit auto-login item (UserConfig).
+    /// </summary>
+    internal static class ConstantA
+    {
+        internal const string ATTR_CRE_ACCOUNT = "ATTR_CRE_ACCOUNT";
+        internal const string ATTR_CRE_PASSWORD = "ATTR_CRE_PASSWORD";
+    }
+}
