@@ -373,8 +373,8 @@ namespace Bribebex.PTrade.Stock.Advance
                 // current ones. For all other groups, CurrUser and CurrApi stay unchanged.
                 if (GroupId == 175)
                 {
-                    // An asset property of '7' selects the business account type, and any other
-                    // value selects the normal type. If no matching user is found, both the user
+                    // An asset property of '7' selects the credit account type, and any other
+                    // value selects the securities type. If no matching user is found, both the user
                     // and the API are cleared rather than left pointing at the previous scheme's
                     // account.
                     User SchemeUser = MultiAccountService.GetUser((CurrSchemeInfo.AssetProp == '7') ? UserType.Credit : UserType.Secu, CurrSchemeInfo.FundAccount);
@@ -405,8 +405,8 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             try
             {
-                this.AxjsH6GDU();//获取方案策略信息
-                this.KUnWKyXKk();//获取方案策略订阅接口，当前使用查询方式，后续升级由服务端发出广播
+                Task.Run(() => this.CurrUserQueryAlgoEnityAsync());//获取方案策略信息
+                Task.Run(() => this.CurrUserQueryAlgoScheduleOfTodayAsync());//获取方案策略订阅接口，当前使用查询方式，后续升级由服务端发出广播
             }
             catch (Exception exception)
             {

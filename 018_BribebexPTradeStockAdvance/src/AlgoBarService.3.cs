@@ -122,8 +122,8 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <returns>true刷新成功</returns>
         public async Task<Reply> RefreshSchemeDetailInfos()
         {
-            // 0 is the argument passed to QuerySchemeInsInfo.
-            var rep = await AlgoDetailInfoQuery();
+            // 0 is the scheme code passed to QuerySchemeInsInfosAsync.
+            var rep = await QuerySchemeInsInfosAsync(0);
 
             return rep;
         }

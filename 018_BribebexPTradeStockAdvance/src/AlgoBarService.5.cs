@@ -128,11 +128,11 @@ namespace Bribebex.PTrade.Stock.Advance
                 {
                     // Only schemes with Schedule 500 and AlgoStatus "240" together are dropped.
                     // Either condition alone keeps the scheme.
-                    datas = datas.Where(data => !(data.Schedule == 500 && data.FundAccount == "240")).ToList();
+                    datas = datas.Where(data => !(data.Schedule == 500 && data.AlgoStatus == "240")).ToList();
                 }
                 else if (GroupId == 202)
                 {
-                    datas = datas.Where(data => data.FundAccount != "O").ToList();
+                    datas = datas.Where(data => data.AlgoStatus != "O").ToList();
                     for (int i = 0; i < datas.Count; i++)
                     {
                         QuerySchemeInfoResponse info = datas[i];
@@ -156,7 +156,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     // readers never see a new list paired with an old selection.
                     SchemeInfos = new ObservableCollection<QuerySchemeInfoResponse>(datas);
 
-                    // The selection is looked up by schemeCode. When nothing matches, the first
+                    // The selection is looked up by the previous scheme (OldSchemeInfo). When nothing matches, the first
                     // listed scheme is taken, and an empty list leaves CurrSchemeInfo null.
                     CurrSchemeInfo = response.Result.FirstOrDefault(scheme => scheme.SchemeCode == OldSchemeInfo?.SchemeCode);
                     if (CurrSchemeInfo == null)

@@ -121,16 +121,16 @@ namespace Bribebex.PTrade.Stock.Advance
                         var groupResult = responses.Result.GroupBy(p => p.ReportCode);
                         foreach (var dc in groupResult)
                         {
-                            var dc_ = dc.ToList().Where(r => (r.UpdateItemId != 3 && r.UpdateItemId != 8));
+                            var dc_ = dc.ToList().Where(r => (r.MatchType != 3 && r.MatchType != 8));
                             if (dc_.Any()) pi_.AddRange(dc_);
-                            var dcCancel = dc.Where(r => r.UpdateItemId == 3 || r.UpdateItemId == 8).ToList();
+                            var dcCancel = dc.Where(r => r.MatchType == 3 || r.MatchType == 8).ToList();
                             if (dcCancel.Any())
                             {
                                 // Rows of match type 3 and 8 are merged into one row, and only
                                 // when both are present; a group that has just one of them shows
                                 // neither.
-                                var first = dcCancel.FirstOrDefault(r => r.UpdateItemId == 3);
-                                var second = dcCancel.FirstOrDefault(r => r.UpdateItemId == 8);
+                                var first = dcCancel.FirstOrDefault(r => r.MatchType == 3);
+                                var second = dcCancel.FirstOrDefault(r => r.MatchType == 8);
                                 if (first != null && second != null) pi_.Add(first.UpdateDetailInfo(first, second));
                             }
                         }

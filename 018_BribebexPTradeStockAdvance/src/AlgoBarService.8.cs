@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Advance
         }
 
         /// <summary>
-        /// Fills StockGradeDict from the server, keyed by security code.
+        /// Fills StockGradeInfos from the server, keyed "{code}_{market}" as AddStockGradeInfo keys them.
         /// </summary>
         private async Task LoadStockGradesAsync()
         {
@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.Stock.Advance
             {
                 reply.Result.ForEach(delegate(QueryAlgoStockGradeResponse item)
                 {
-                    // The indexer overwrites rather than adds, so a repeated security code keeps
+                    // The indexer overwrites rather than adds, so a repeated code and market keep
                     // the last grade in the reply instead of throwing. Codes missing from the
                     // reply keep any grade they already had.
                     StockGradeInfos[string.Format("{0}_{1}", item.StockCode, item.MarketNo)] = item;
@@ -152,8 +152,8 @@ namespace Bribebex.PTrade.Stock.Advance
             // This step is awaited to completion before the two synchronous steps run, so they see
             // its results.
             await LoadStockGradesAsync();
-            AxjsH6GDU();
-            KUnWKyXKk();
+            await CurrUserQueryAlgoEnityAsync();
+            await CurrUserQueryAlgoScheduleOfTodayAsync();
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Stock.Advance
         private bool a4Yt4gtObT;
 
         /// <summary>
-        /// Set when a scheme row was updated; the refresh timer reloads the current scheme's lists.
+        /// Set when a scheme row was updated; the refresh timer reloads today's scheme schedules.
         /// </summary>
         private bool TimerUpdatePlan;
 
@@ -59,44 +59,24 @@ namespace Bribebex.PTrade.Stock.Advance
             set { SetValue(() => OptionMenuSelectedIndex, value); }
         }
 
-        private void AutoGetSecuOption()
-        {
-            InitH5Mode();
-        }
 
-        private void BindPTradeApiCallback(IUser user)
-        {
-            SubscribeSchemeNotifications(user);
-        }
 
-        /// <summary>
-        /// Nothing of this version keeps bond prices for the algo bar; the call only marks where the first commit starts it.
-        /// </summary>
-        private void GetBondBestPrice(object state)
-        {
-        }
 
-        private void OutPutDictInterval()
-        {
-            StartTimer();
-        }
 
-        private void PullOrderMsgAsync()
-        {
-            HandlerDataPush();
-        }
-
-        private void RefreshAccountInfo(long schemeCode)
-        {
-            TryRefreshSchemeInfos(schemeCode);
-        }
 
         private async void LoadAlgoInfos(long schemeCode)
         {
             try
             {
                 await CurrUserQueryAlgoEnityAsync();
-                await QuerySchemeList();
+                if (schemeCode > 0)
+                {
+                    await AlgoInfoQuery(schemeCode);
+                }
+                else
+                {
+                    await QuerySchemeList();
+                }
                 await CurrUserQueryAlgoScheduleOfTodayAsync();
             }
             catch (Exception ex)
@@ -124,15 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance
             }
         }
 
-        private void DataGridSchemeListSelectionChanged()
-        {
-            LoadSchemeUser();
-        }
 
-        private void SchemeDetailInfosChanged()
-        {
-            RestoreSchemeInsInfo();
-        }
 
         /// <summary>
         /// Loads the selected scheme's instructions (when they belong to another scheme), then its orders and deals.
@@ -157,16 +129,6 @@ namespace Bribebex.PTrade.Stock.Advance
             {
                 LogHelper.LogException(ex);
             }
-        }
-
-        private void AxjsH6GDU()
-        {
-            Task.Run(() => CurrUserQueryAlgoEnityAsync());
-        }
-
-        private void KUnWKyXKk()
-        {
-            Task.Run(() => CurrUserQueryAlgoScheduleOfTodayAsync());
         }
 
         private async void RefreshByTimer()

@@ -190,5 +190,25 @@ namespace Bribebex.PTrade.Stock.Advance
             }
             return copyStrategyRe;
         }
+
+        // From AlgoBarService.bi.cs LoadAccountStockProfitInfosAsync and LoadAccountProfitInfosAsync: another
+        // version's grouping keys; this version's QueryAccountProfitResponse has no trade account and names
+        // Market, Kind and TradeDay MarketNo, AssetProp and BusinessDate.
+        private void AccountProfitKeys(Reply<List<QueryAccountProfitResponse>> accountProfit, List<QueryAccountProfitResponse> list)
+        {
+                list = (from x in accountProfit.Result.GroupBy(
+                                p => new
+                                    {
+                                        p.FundAccount, 
+                                        p.TradeAccount, 
+                                        p.Market, 
+                                        p.Kind, 
+                                        p.StockCode, 
+                                        p.StrategyId
+                                    }
+                            )
+                            select x.First()).OrderBy<QueryAccountProfitResponse, int>(x => x.TradeDay).ToList<QueryAccountProfitResponse>();
+                list = (from x in accountProfit.Result.GroupBy(p => new { p.FundAccount, p.TradeAccount, p.Market, p.Kind }) select x.First()).OrderBy<QueryAccountProfitResponse, int>(x => x.TradeDay).ToList<QueryAccountProfitResponse>();
+        }
     }
 }

@@ -64,14 +64,15 @@ namespace Bribebex.PTrade.Stock.Advance
             }
             else
             {
-                // Keeps only the first row that arrives for each account, market, kind, stock and
-                // strategy, so which day's figures survive depends on the order the server returns
-                // them. The kept rows are then sorted by TradeDay.
+                // Keeps only the first row that arrives for each account, market, kind (asset
+                // property), stock and strategy, so which day's figures survive depends on the order
+                // the server returns them. The kept rows are then sorted by BusinessDate.
                 list = (from x in accountProfit.Result.GroupBy(
                                 p => new
                                     {
                                         p.FundAccount, 
                                         p.MarketNo, 
+                                        p.AssetProp, 
                                         p.StockCode, 
                                         p.StrategyId
                                     }
@@ -93,7 +94,7 @@ namespace Bribebex.PTrade.Stock.Advance
             {
                 // The key leaves out stock and strategy, giving one row per account, market and
                 // kind. The first row returned wins, as in the per-stock load.
-                list = (from x in accountProfit.Result.GroupBy(p => new { p.FundAccount, p.MarketNo }) select x.First()).OrderBy<QueryAccountProfitResponse, int>(x => x.BusinessDate).ToList<QueryAccountProfitResponse>();
+                list = (from x in accountProfit.Result.GroupBy(p => new { p.FundAccount, p.MarketNo, p.AssetProp }) select x.First()).OrderBy<QueryAccountProfitResponse, int>(x => x.BusinessDate).ToList<QueryAccountProfitResponse>();
             }
             this.AccountProfitInfos = new ObservableCollection<QueryAccountProfitResponse>(list);
         }

@@ -30,8 +30,8 @@ namespace Bribebex.PTrade.Stock.Advance
 		protected Dictionary<int, BatchRequestModel<SchemeOrderResponse>> BatchEntrustModels;
 
 		/// <summary>
-		/// Queue of CSV export jobs (int key, bytes, string); a BlockingCollection so producers and
-		/// the timer-driven writer can share it across threads.
+		/// Queue of the subscribed pushes (subscriber id, T2 bytes, topic); OnSubscriberPublished adds
+		/// them on the subscriber's thread and HandlerDataPush takes them on its own.
 		/// </summary>
 		private BlockingCollection<Tuple<int, byte[], string>> DataTableToCSVQueue;
 
@@ -50,8 +50,7 @@ namespace Bribebex.PTrade.Stock.Advance
 		private bool IsDataTableToCsvRunning;
 
 		/// <summary>
-		/// Drives the CSV export every DataTableToCsvInterval milliseconds, 1000 by default;
-		/// IsDataTableToCsvRunning keeps one pass from overlapping the next.
+		/// Runs RefreshByTimer every DataTableToCsvInterval milliseconds, 1000 by default (StartTimer).
 		/// </summary>
 		private System.Timers.Timer DataTableToCsvTimer;
 
@@ -97,8 +96,8 @@ namespace Bribebex.PTrade.Stock.Advance
 		{
 			get { return GetValue(() => CurrSchemeInfo); }
 			// Changing the selected scheme reloads its dependent lists through
-			// DataGridSchemeListSelectionChanged.
-			set { SetValue(() => CurrSchemeInfo, value, () => DataGridSchemeListSelectionChanged()); }
+			// LoadSchemeUser.
+			set { SetValue(() => CurrSchemeInfo, value, () => LoadSchemeUser()); }
 		}
 
 		public QuerySchemeInfoResponse OldSchemeInfo
@@ -113,7 +112,7 @@ namespace Bribebex.PTrade.Stock.Advance
 		public QuerySchemeInsInfoResponse CurrSchemeInsInfo
 		{
 			get { return GetValue(() => CurrSchemeInsInfo); }
-			set { SetValue(() => CurrSchemeInsInfo, value, () => DataGridSchemeListSelectionChanged()); }
+			set { SetValue(() => CurrSchemeInsInfo, value, () => LoadSchemeUser()); }
 		}
 
 		public QuerySchemeInsInfoResponse OldSchemeInsInfo
@@ -139,7 +138,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			get { return GetValue(() => SchemeDetailInfos); }
 			// The detail-change handler runs only while the first option menu tab (index 0) is
 			// shown.
-			set { SetValue(() => SchemeDetailInfos, value, () => { if (OptionMenuSelectedIndex == 0) { SchemeDetailInfosChanged(); } }); }
+			set { SetValue(() => SchemeDetailInfos, value, () => { if (OptionMenuSelectedIndex == 0) { RestoreSchemeInsInfo(); } }); }
 		}
 
 		/// <summary>
@@ -289,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
 			this.GroupId = groupId;
 
-			AutoGetSecuOption();
+			InitH5Mode();
 
 			// Group 175 is the multi-account group: it binds callbacks for every logged-in
 			// securities and credit user and follows later logins through MultiAccountService,
@@ -306,7 +305,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			{
 				this.CurrUser = ((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>()).SecuUser;
 				this.CurrApi = this.GetTradeApi(CurrUser);
-				BindPTradeApiCallback(CurrUser);
+				SubscribeSchemeNotifications(CurrUser);
 			}
 
 			EventSubscribe();
@@ -320,7 +319,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
 			// The order-pull routine starts last, after callbacks, config and the entrust/error
 			// handlers are connected, so responses it triggers have somewhere to go.
-			OutPutDictInterval();
+			StartTimer();
 
 			SendPullOrderMsg();
 		}
@@ -356,19 +355,19 @@ namespace Bribebex.PTrade.Stock.Advance
 			AccountProfitInfos = new ObservableCollection<QueryAccountProfitResponse>();
 			AccountStockProfitInfos = new ObservableCollection<QueryAccountProfitResponse>();
 
-			AutoGetSecuOption();
+			InitH5Mode();
 
 			if (userType == UserType.Secu)
 			{
 				this.CurrUser = ((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>()).SecuUser;
 				this.CurrApi = this.GetTradeApi(CurrUser);
-				BindPTradeApiCallback(CurrUser);
+				SubscribeSchemeNotifications(CurrUser);
 			}
 			else if (userType == UserType.Credit)
 			{
 				this.CurrUser = ((Global)Bribebex.WPF.Core.IoC.Get<IGlobal>()).CreUser;
 				this.CurrApi = this.GetTradeApi(CurrUser);
-				BindPTradeApiCallback(CurrUser);
+				SubscribeSchemeNotifications(CurrUser);
 			}
 
 			EventSubscribe();
@@ -379,7 +378,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			UfxCallback.OnErrorResponse += OnSchemeOrderError;
 
 			GetBondBestPrice(null);
-			OutPutDictInterval();
+			StartTimer();
 
 			SendPullOrderMsg();
 		}
@@ -387,7 +386,7 @@ namespace Bribebex.PTrade.Stock.Advance
 		private void SendPullOrderMsg()
 		{
 			// Runs on the thread pool so the constructor returns without waiting on the pull loop.
-			Task.Run(() => PullOrderMsgAsync());
+			Task.Run(() => HandlerDataPush());
 		}
 
 		/// <summary>
@@ -403,7 +402,7 @@ namespace Bribebex.PTrade.Stock.Advance
 			{
 				if (!UserList.Contains(user))
 				{
-					BindPTradeApiCallback(user);
+					SubscribeSchemeNotifications(user);
 				}
 			}
 
@@ -427,7 +426,7 @@ namespace Bribebex.PTrade.Stock.Advance
 		private void AccountService_OnMultiAccountChange()
 		{
 			CheckUserList();
-			RefreshAccountInfo(0L);
+			TryRefreshSchemeInfos(0L);
 		}
 
 		#endregion

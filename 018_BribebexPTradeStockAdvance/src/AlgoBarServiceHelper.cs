@@ -6,7 +6,8 @@ namespace Bribebex.PTrade.Stock.Advance
 {
     /// <summary>
     /// The algo T0 screens' shared service: one AlgoBarService of the T0 group (197, AlgoBarT0ViewModel's group) per
-    /// account kind, the securities one first; choosing the other account switches every screen to its service.
+    /// account kind, the securities one (the group's own instance) first; choosing the other account switches every
+    /// screen to its service.
     /// </summary>
     public static class AlgoBarServiceHelper
     {
@@ -50,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance
                 AlgoBarService service;
                 if (!Services.TryGetValue(userType, out service))
                 {
-                    service = new AlgoBarService(userType, T0GroupId);
+                    service = userType == UserType.Secu ? AlgoBarService.GetAlgoBarServiceInstance(T0GroupId) : new AlgoBarService(userType, T0GroupId);
                     Services.Add(userType, service);
                 }
                 return service;

@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             Tuple<string, char> topKey = new Tuple<string, char>(user.FundAccount, user.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>> secondLevelInfo;
-            if (DK8hI6JEdY.TryGetValue(topKey, out secondLevelInfo))
+            if (API_SchemeInstruction.TryGetValue(topKey, out secondLevelInfo))
             {
                 // A schemeCode below 1, that is zero or negative, means every scheme under this
                 // account. Otherwise only the one scheme is returned.
@@ -96,12 +96,12 @@ namespace Bribebex.PTrade.Stock.Advance
             // A null user clears the detail store for every account, not just one scheme.
             if (user == null)
             {
-                DK8hI6JEdY.Clear();
+                API_SchemeInstruction.Clear();
                 return;
             }
             Tuple<string, char> topKey = new Tuple<string, char>(user.FundAccount, user.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>> secondLevelInfo;
-            if (DK8hI6JEdY.TryGetValue(topKey, out secondLevelInfo))
+            if (API_SchemeInstruction.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<string, QuerySchemeInsInfoResponse> detailData;
                 if (secondLevelInfo.TryGetValue(schemeCode, out detailData))
@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // be found.
             Tuple<string, char> topKey = new Tuple<string, char>(schemeEntrust.FundAccount, schemeEntrust.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>>> secondLevelInfo;
-            if (EZ5hiDLp9N.TryGetValue(topKey, out secondLevelInfo))
+            if (API_AlgoStrategyEntrust.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>> innerLevelInfo;
                 if (secondLevelInfo.TryGetValue(schemeEntrust.SchemeCode, out innerLevelInfo))
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // market and entrust number, using the order store.
             Tuple<string, char> topKey = new Tuple<string, char>(schemeDeal.FundAccount, schemeDeal.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>>> secondLevelInfo;
-            if (EZ5hiDLp9N.TryGetValue(topKey, out secondLevelInfo))
+            if (API_AlgoStrategyEntrust.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>> innerLevelInfo;
                 if (secondLevelInfo.TryGetValue(schemeDeal.SchemeCode, out innerLevelInfo))
@@ -187,7 +187,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             Tuple<string, char> topKey = new Tuple<string, char>(user.FundAccount, user.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>>> secondLevelInfo;
-            if (EZ5hiDLp9N.TryGetValue(topKey, out secondLevelInfo))
+            if (API_AlgoStrategyEntrust.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>> innerLevelInfo;
                 if (secondLevelInfo.TryGetValue(schemeCode, out innerLevelInfo))
@@ -218,12 +218,12 @@ namespace Bribebex.PTrade.Stock.Advance
             // one scheme, stock and market are emptied.
             if (user == null)
             {
-                EZ5hiDLp9N.Clear();
+                API_AlgoStrategyEntrust.Clear();
                 return;
             }
             Tuple<string, char> topKey = new Tuple<string, char>(user.FundAccount, user.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>>> secondLevelInfo;
-            if (EZ5hiDLp9N.TryGetValue(topKey, out secondLevelInfo))
+            if (API_AlgoStrategyEntrust.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>> innerLevelInfo;
                 if (secondLevelInfo.TryGetValue(schemeCode, out innerLevelInfo))
@@ -250,13 +250,13 @@ namespace Bribebex.PTrade.Stock.Advance
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>>> secondLevelInfo;
             // Each level that does not exist yet is created along with all the levels below it.
             // The new record is then stored and the method returns early.
-            if (!EZ5hiDLp9N.TryGetValue(topKey, out secondLevelInfo))
+            if (!API_AlgoStrategyEntrust.TryGetValue(topKey, out secondLevelInfo))
             {
                 secondLevelInfo = new ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>>>();
                 // TryAdd does not replace an existing key. If another thread added the same
                 // account first, this new map is left unattached and the record put into it is not
                 // kept.
-                EZ5hiDLp9N.TryAdd(topKey, secondLevelInfo);
+                API_AlgoStrategyEntrust.TryAdd(topKey, secondLevelInfo);
 
                 var innerLevelInfo = new ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoEntrustResponse>>();
                 secondLevelInfo.TryAdd(info.SchemeCode, innerLevelInfo);
@@ -311,7 +311,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             Tuple<string, char> topKey = new Tuple<string, char>(schemeDeal.FundAccount, schemeDeal.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>>> secondLevelInfo;
-            if (bdjh3KxZwY.TryGetValue(topKey, out secondLevelInfo))
+            if (API_AlgoStrategyDeal.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>> innerLevelInfo;
                 if (secondLevelInfo.TryGetValue(schemeDeal.SchemeCode, out innerLevelInfo))
@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             Tuple<string, char> topKey = new Tuple<string, char>(user.FundAccount, user.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>>> secondLevelInfo;
-            if (bdjh3KxZwY.TryGetValue(topKey, out secondLevelInfo))
+            if (API_AlgoStrategyDeal.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>> innerLevelInfo;
                 if (secondLevelInfo.TryGetValue(schemeCode, out innerLevelInfo))
@@ -370,12 +370,12 @@ namespace Bribebex.PTrade.Stock.Advance
             // scheme, stock and market are emptied.
             if(user == null)
             {
-                bdjh3KxZwY.Clear();
+                API_AlgoStrategyDeal.Clear();
                 return;
             }
             Tuple<string, char> topKey = new Tuple<string, char>(user.FundAccount, user.AssetProp);
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>>> secondLevelInfo;
-            if (bdjh3KxZwY.TryGetValue(topKey, out secondLevelInfo))
+            if (API_AlgoStrategyDeal.TryGetValue(topKey, out secondLevelInfo))
             {
                 ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>> innerLevelInfo;
                 if (secondLevelInfo.TryGetValue(schemeCode, out innerLevelInfo))
@@ -401,10 +401,10 @@ namespace Bribebex.PTrade.Stock.Advance
             ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>>> secondLevelInfo;
             // The same level-by-level creation is used as for orders, keyed by deal number at the
             // innermost level.
-            if (!bdjh3KxZwY.TryGetValue(topKey, out secondLevelInfo))
+            if (!API_AlgoStrategyDeal.TryGetValue(topKey, out secondLevelInfo))
             {
                 secondLevelInfo = new ConcurrentDictionary<long, ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>>>();
-                bdjh3KxZwY.TryAdd(topKey, secondLevelInfo);
+                API_AlgoStrategyDeal.TryAdd(topKey, secondLevelInfo);
 
                 var innerLevelInfo = new ConcurrentDictionary<Tuple<string, string>, ConcurrentDictionary<string, QueryAlgoDealResponse>>();
                 secondLevelInfo.TryAdd(info.SchemeCode, innerLevelInfo);
@@ -465,16 +465,16 @@ namespace Bribebex.PTrade.Stock.Advance
             // separate lock.
             if (!code.IsEmpty())
             {
-                var schemeDetailInfo = ReadPackBribeBexSchemeInsInfo(unpacker);                
+                var schemeDetailInfo = ParseSchemeInsInfo(unpacker);                
                 // The lookup and the add are done under one lock, so two pushes for the same
                 // detail cannot both see it as missing.
-                lock (VUghuCJHLg)
+                lock (syncObj2)
                 {
                     var current = GetSchemeDetailInfo(schemeDetailInfo);
                     if (current == null)
                     {
                         //当前查询所无此方案，则添加
-                        AddSchemeDetail(schemeDetailInfo);
+                        UpdateSchemeDetail(schemeDetailInfo);
                         // A newly added detail is always announced. An existing detail is
                         // announced only when its status actually changes.
                         IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeDetailDataChangedMessage>>().Publish(new SchemeDetailDataChangedMessage(schemeDetailInfo.SchemeCode));
@@ -492,8 +492,8 @@ namespace Bribebex.PTrade.Stock.Advance
             }
             else
             {
-                var schemeInfo = ReadPackBribeBexSchemeInfo(unpacker);
-                lock (p2ahxgf9GI)
+                var schemeInfo = ParseSchemeInfo(unpacker);
+                lock (syncObj1)
                 {
                     // An existing scheme is looked up by strategy id, market and origin number,
                     // not by scheme code. This lets a later scheme with a new code replace the
@@ -502,7 +502,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     if (current == null)
                     {
                         //当前查询所无此方案，则添加
-                        AddSchemeInfo(schemeInfo);
+                        UpdateSchemeInfo(schemeInfo);
                         IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeDataChangedMessage>>().Publish(new SchemeDataChangedMessage(schemeInfo.SchemeCode,schemeInfo.StrategyId));
                     }
                     else
@@ -530,15 +530,15 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         private void SchemeAmountDataPushEvent(IT2UnPacker unpacker)
         {   
-            var schemeDetailInfo = ReadPackBribeBexSchemeInsInfo(unpacker);
+            var schemeDetailInfo = ParseSchemeInsInfo(unpacker);
             bool isChange = false;
-            lock (VUghuCJHLg)
+            lock (syncObj2)
             {
                 var current = GetSchemeDetailInfo(schemeDetailInfo);
                 if (current == null)
                 {
                     //当前查询所无此方案，则添加
-                    AddSchemeDetail(schemeDetailInfo);
+                    UpdateSchemeDetail(schemeDetailInfo);
                     isChange = true;
                 }
                 else
@@ -558,7 +558,7 @@ namespace Bribebex.PTrade.Stock.Advance
                 IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeDetailDataChangedMessage>>().Publish(new SchemeDetailDataChangedMessage(schemeDetailInfo.SchemeCode));                
                 // JumpParentOrder runs only when the amounts actually changed, and it receives the
                 // raw unpacker as well as the parsed record.
-                JumpParentOrder(schemeDetailInfo, unpacker);
+                UpdateSchemeStatistics(schemeDetailInfo, unpacker);
             }            
         }
 
@@ -567,10 +567,10 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         private void SchemeEntrustDataPushEvent(IT2UnPacker unpacker)
         {
-            var entrustInfo = Read2PackBribeBexAlgoEntrustInfo(unpacker);
+            var entrustInfo = ParseAlgoEntrust(unpacker);
             bool isChange = false;
             // The order store has its own lock, separate from the detail, scheme and fill locks.
-            lock (ieZhyjwLnJ)
+            lock (syncObj3)
             {
                 var current = GetSchemeEntrust(entrustInfo);
                 if (current == null)
@@ -601,9 +601,9 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         private void SchemeDealDataPushEvent(IT2UnPacker unpacker)
         {
-            var dealInfo = Read2PackBribeBexAlgoDealInfo(unpacker);
+            var dealInfo = ParseAlgoDeal(unpacker);
             bool isChange = false;
-            lock (HVmhTtnWEF)
+            lock (syncObj4)
             {
                 var current = GetSchemeDeal(dealInfo);
                 if (current == null)

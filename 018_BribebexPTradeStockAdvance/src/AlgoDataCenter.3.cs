@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Core;
 using Bribebex.Core;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Runtime.Remoting.Contexts;
 
 namespace Bribebex.PTrade.Stock.Advance
@@ -217,7 +218,7 @@ namespace Bribebex.PTrade.Stock.Advance
             QuerySchemeInfoResponse queryScheme = this.GetSchemeInfo(infoAccount, assetProp, itemData.OriginNo);
             if (queryScheme == null)
             {
-                this.UpdateSchemeETF(itemData);
+                this.UpdateSchemeInfo(itemData);
                 IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeDataChangedMessage>>().Publish(new SchemeDataChangedMessage(itemData.SchemeCode, itemData.StrategyId));
                 flag = true;
             }
@@ -237,7 +238,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // The fields are updated under this lock so another thread using the same lock never
             // sees profit, fee and progress from different replies.
-            lock (this.p2ahxgf9GI)
+            lock (this.syncObj1)
             {
                 QuerySchemeInfoResponse queryScheme = this.GetSchemeInfo(queryResponse.FundAccount, queryResponse.AssetProp, queryResponse.OriginNo);
                 if (queryScheme != null)
@@ -269,7 +270,7 @@ namespace Bribebex.PTrade.Stock.Advance
             QuerySchemeInsInfoResponse queryScheme = this.GetSchemeDetailInfo(itemData);
             if (queryScheme == null)
             {
-                this.UpdateSchemeDetailInfo(itemData);
+                this.UpdateSchemeDetail(itemData);
                 flag = true;
             }
             else if (itemData.MessageId > queryScheme.MessageId)
@@ -290,7 +291,7 @@ namespace Bribebex.PTrade.Stock.Advance
             QueryAlgoEntrustResponse queryScheme = this.GetSchemeEntrust(itemData);
             if (queryScheme == null)
             {
-                this.UpdateSchemeEntrust(itemData);
+                this.AddSchemeEntrust(itemData);
                 flag = true;
             }
             else if (queryScheme.IsNeedUpdate(itemData))
@@ -311,7 +312,7 @@ namespace Bribebex.PTrade.Stock.Advance
             QueryAlgoDealResponse queryScheme = this.GetSchemeDeal(itemData);
             if (queryScheme == null)
             {
-                this.UpdateSchemeDeal(itemData);
+                this.AddSchemeDeal(itemData);
                 flag = true;
             }
             return flag;

@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // This loop blocks on the collection until it is marked complete, so it must run on a
             // dedicated thread and not on the UI thread.
-            foreach (var entry in srrhAlNeFb.GetConsumingEnumerable())
+            foreach (var entry in BlockingCollection.GetConsumingEnumerable())
             {
                 // The try sits inside the loop, so one bad message is logged and skipped and
                 // consumption keeps going.
@@ -111,7 +111,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
         public async Task<Reply<QueryStrategyInfoResponse>> RefreshUserStrategyInfo(IUser user)
         {
-            var reply = await Sw1tEBs626(user);
+            var reply = await QueryStrategyInfos(user);
 
             if (!reply.HasError)
             {
@@ -125,7 +125,7 @@ namespace Bribebex.PTrade.Stock.Advance
                 {
                     strategyIdList = new List<int>(reply.Response.StrategyInfos.Where(i => i.AlgoTcaStrategyClass == (int)TcaStrategyClass.DayTrade).Select(a => a.StrategyId));
 
-                    QrYhdEhZB8 = strategyIdList;
+                    daytradeStrategyList = strategyIdList;
 
                     AlgoConfigInfo.DayTradeStrategyList = strategyIdList;
                     foreach (var strategyId in strategyIdList)
@@ -159,7 +159,7 @@ namespace Bribebex.PTrade.Stock.Advance
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsKnownDayTradeStrategy(AlgoStrategyInfo a)
         {
-            return QrYhdEhZB8.Contains(a.StrategyId);
+            return daytradeStrategyList.Contains(a.StrategyId);
         }
 
         private async void RefreshAllUserSchemeInfos()
@@ -174,7 +174,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // A code below 1 means a full refresh. The user's schemes are cleared under the lock
             // before the query, so readers can see an empty set until the results arrive.
-            lock (p2ahxgf9GI)
+            lock (syncObj1)
             {
                 if (schemeCode < 1)
                 {
@@ -184,17 +184,17 @@ namespace Bribebex.PTrade.Stock.Advance
 
             bool isChanged = false;
 
-            var reply = await JYptW635Yg(user, schemeCode);
+            var reply = await QuerySchemeInfos(user, schemeCode);
             // An error or an empty result leaves the cleared state as it is.
             if (!reply.HasError && reply.Result.Count > 0)
             {
-                lock (p2ahxgf9GI)
+                lock (syncObj1)
                 {
                     foreach (var info in reply.Result)
                     {
                         // The call comes first, so every returned scheme is applied and the OR
                         // does not stop early.
-                        isChanged = V2dhh6toR9(user.FundAccount, user.AssetProp, info) || isChanged;
+                        isChanged = MergeSchemeInfo(user.FundAccount, user.AssetProp, info) || isChanged;
                     }
                 }
             }

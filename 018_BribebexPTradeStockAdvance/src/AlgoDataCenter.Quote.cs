@@ -26,24 +26,22 @@ namespace Bribebex.PTrade.Stock.Advance
                 foreach (var user in this.UserList)
                 {
                     var rtn = await RefreshUserSchemeInfos(user, 0);
-                    if (rtn != null && rtn.Success)
+                    if (rtn != null && !rtn.HasError)
                     {
                         // 查询所有委托信息
-                        var queryAlgoEntrustReply = QueryAlgoEntrusts(user, 0).Result;
+                        var queryAlgoEntrustReply = RefreshSchemeEntrustInfos(user, 0, "", "", "").Result;
 
-                        if (!queryAlgoEntrustReply.Success)
+                        if (queryAlgoEntrustReply.HasError)
                         {
-                            Trace.WriteWarning("查询委托信息失败",
-                                string.Format("[{0}] [{1}]", queryAlgoEntrustReply.Message, queryAlgoEntrustReply.ErrorCode));
+                            HsLogger.Instance.LogWarn(string.Format("[{0}] [{1}]", queryAlgoEntrustReply.ErrorInfo, queryAlgoEntrustReply.ErrorNo), "查询委托信息失败");
                         }
 
                         // 查询所有成交信息
-                        var queryAlgoDealReply = QueryAlgoDealInfos(user, 0).Result;
+                        var queryAlgoDealReply = RefreshSchemeEntrustInfos(user, 0, "", "", "", "").Result;
 
-                        if (!queryAlgoDealReply.Success)
+                        if (queryAlgoDealReply.HasError)
                         {
-                            Trace.WriteWarning("查询委托信息失败",
-                                string.Format("[{0}] [{1}]", queryAlgoDealReply.Message, queryAlgoDealReply.ErrorCode));
+                            HsLogger.Instance.LogWarn(string.Format("[{0}] [{1}]", queryAlgoDealReply.ErrorInfo, queryAlgoDealReply.ErrorNo), "查询委托信息失败");
                         }
                     }
                 }
@@ -56,7 +54,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         public async Task<Reply> RefreshSchemeDetailInfos(IUser user, long schemeCode)
         {
-            var response = await QuerySchemeDetailInfos(user, schemeCode);
+            var response = await RefreshSchemeEntrustInfos(user, schemeCode);
             return response;
         }
 
@@ -66,14 +64,14 @@ namespace Bribebex.PTrade.Stock.Advance
         public async Task<Reply> RefreshSchemeEntrustInfos(IUser user, long schemeCode, string entrustNo = "",
             string stockCode = "", string marketNo = "", bool clearData = true)
         {
-            var response = await QueryAlgoEntrusts(user, schemeCode, entrustNo, stockCode, marketNo);
+            var response = await RefreshSchemeEntrustInfos(user, schemeCode, entrustNo, stockCode, marketNo);
             return response;
         }
 
         public async Task<Reply> RefreshSchemeDealInfos(IUser user, long schemeCode, string entrustNo = "",
             string dealNo = "", string stockCode = "", string marketNo = "", bool clearData = true)
         {
-            var response = await QueryAlgoDealInfos(user, schemeCode, entrustNo, dealNo, stockCode, marketNo);
+            var response = await RefreshSchemeEntrustInfos(user, schemeCode, entrustNo, stockCode, marketNo, dealNo);
 
             return response;
         }
@@ -87,7 +85,7 @@ namespace Bribebex.PTrade.Stock.Advance
         public async Task<Reply<QueryHisSchemeInfoResponse>> RefreshHisSchemeInfos(IUser user,
             int beginDate, int endDate, string schemeCode)
         {
-            return await QueryHisSchemeInfo(user, beginDate, endDate, schemeCode);
+            return await QueryHisSchemeInfos(user, beginDate, endDate, schemeCode);
         }
 
         /// <summary>
@@ -100,7 +98,7 @@ namespace Bribebex.PTrade.Stock.Advance
         public async Task<Reply<QueryHisSchemeDetailInfoResponse>> RefreshHisSchemeDetailInfos(IUser user,
             int beginDate, int endDate, string schemeCode, string schemeInsCode)
         {
-            return await QueryHisSchemeDetailInfo(user, beginDate, endDate, schemeCode, schemeInsCode);
+            return await QueryHisSchemeDetailInfos(user, beginDate, endDate, schemeCode, schemeInsCode);
         }
 
         /// <summary>
@@ -114,7 +112,7 @@ namespace Bribebex.PTrade.Stock.Advance
         public async Task<Reply<QueryAccountProfitResponse>> RefreshQueryAccountProfit(IUser user,
             int startDate, int endDate, string fundAccount, string strategyId)
         {
-            return await QueryAccountProfitFromServer(user, startDate, endDate, fundAccount, strategyId);
+            return await QueryAccountProfit(user, startDate, endDate, fundAccount, strategyId);
         }
 
         /// <summary>
@@ -125,277 +123,28 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // 查询指定用户账户的所有策略基本信息
             var queryStrategyInfoReply =
-                await this.QueryStrategyInfo(user);
+                await this.QueryStrategyInfos(user);
 
             // QueryStrategyInfo returns null when it catches an exception, which makes this
             // Success check throw.
-            if (!queryStrategyInfoReply.Success)
+            if (queryStrategyInfoReply.HasError)
             {
-                Trace.WriteWarning("查询所有策略信息失败", string.Format("[{0}] [{1}]", queryStrategyInfoReply.Message, queryStrategyInfoReply.ErrorCode));
+                HsLogger.Instance.LogWarn(string.Format("[{0}] [{1}]", queryStrategyInfoReply.ErrorInfo, queryStrategyInfoReply.ErrorNo), "查询所有策略信息失败");
             }
 
             // 查询所有订单基本信息
-            var queryAlgoEntrustReply = await this.QueryAlgoEntrusts(user, 0);
-            if (!queryAlgoEntrustReply.Success)
+            var queryAlgoEntrustReply = await this.RefreshSchemeEntrustInfos(user, 0, "", "", "");
+            if (queryAlgoEntrustReply.HasError)
             {
-                Trace.WriteWarning("查询所有委托信息失败", string.Format("[{0}] [{1}]", queryAlgoEntrustReply.Message, queryAlgoEntrustReply.ErrorCode));
+                HsLogger.Instance.LogWarn(string.Format("[{0}] [{1}]", queryAlgoEntrustReply.ErrorInfo, queryAlgoEntrustReply.ErrorNo), "查询所有委托信息失败");
             }
 
             // 查询所有成交信息
-            var queryAlgoDealReply = await this.QueryAlgoDealInfos(user, 0);
-            if (!queryAlgoDealReply.Success)
+            var queryAlgoDealReply = await this.RefreshSchemeEntrustInfos(user, 0, "", "", "", "");
+            if (queryAlgoDealReply.HasError)
             {
-                Trace.WriteWarning("查询所有成交信息失败", string.Format("[{0}] [{1}]", queryAlgoDealReply.Message, queryAlgoDealReply.ErrorCode));
+                HsLogger.Instance.LogWarn(string.Format("[{0}] [{1}]", queryAlgoDealReply.ErrorInfo, queryAlgoDealReply.ErrorNo), "查询所有成交信息失败");
             }
-        }
-
-        /// <summary>
-        /// Every private query helper follows the same pattern: build the request with fresh system
-        /// info and the account's login credential, await the server call, and on any exception log
-        /// it and return null. Callers must handle a null reply.
-        /// </summary>
-        private async Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(IUser user, long schemecode = 0)
-        {
-            try
-            {
-                // schemecode is not passed to the request, so this always asks for all schemes of
-                // the account.
-                var tsrcRequest = new QuerySchemeInfoRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QuerySchemeInfo(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        private async Task<Reply<QuerySchemeInsInfoResponse>> QuerySchemeDetailInfos(IUser user, long schemeCode)
-        {
-            try
-            {
-                var tsrcRequest = new QuerySchemeInsInfoRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential,
-                    SchemeCode = schemeCode
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QuerySchemeInsInfo(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        /// <summary>
-        /// A scheme code of 0 with empty filter strings is how the callers in this file request all
-        /// entrusts of the account.
-        /// </summary>
-        private async Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(IUser user, long schemeCode,
-            string entrustNo = "", string stockCode = "", string marketNo = "")
-        {
-            try
-            {
-                var tsrcRequest = new QueryAlgoEntrustRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential,
-                    SchemeCode = schemeCode,
-                    EntrustNo = entrustNo,
-                    StockCode = stockCode,
-                    MarketNo = marketNo
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QueryAlgoEntrust(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        private async Task<Reply<QueryAlgoDealResponse>> QueryAlgoDealInfos(IUser user,
-            long schemeCode, string entrustNo = "", string dealNo = "", string stockCode = "", string marketNo = "")
-        {
-            try
-            {
-                var tsrcRequest = new QueryAlgoDealRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential,
-                    SchemeCode = schemeCode,
-                    EntrustNo = entrustNo,
-                    DealNo = dealNo,
-                    StockCode = stockCode,
-                    MarketNo = marketNo
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QueryAlgoDeal(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        /// <summary>
-        ///     查询历史算法交易概要信息
-        /// </summary>
-        /// <param name="beginDate">开始日期</param>
-        /// <param name="endDate">结束日期</param>
-        /// <returns>策略列表</returns>
-        private async Task<Reply<QueryHisSchemeInfoResponse>> QueryHisSchemeInfo(IUser user,
-            int beginDate, int endDate, string schemeCode)
-        {
-            try
-            {
-                var tsrcRequest = new QueryHisSchemeInfoRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential,
-                    BeginDate = beginDate,
-                    EndDate = endDate,
-                    SchemeCode = schemeCode
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QueryHisSchemeInfo(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        /// <summary>
-        ///     查询历史算法交易明细信息
-        /// </summary>
-        /// <param name="beginDate">开始日期</param>
-        /// <param name="endDate">结束日期</param>
-        /// <param name="schemeCode">策略编号</param>
-        /// <returns>策略明细列表</returns>
-        private async Task<Reply<QueryHisSchemeDetailInfoResponse>> QueryHisSchemeDetailInfo(IUser user,
-            int beginDate, int endDate, string schemeCode, string schemeInsCode)
-        {
-            try
-            {
-                var tsrcRequest = new QueryHisSchemeDetailInfoRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential,
-                    BeginDate = beginDate,
-                    EndDate = endDate,
-                    SchemeCode = schemeCode,
-                    SchemeInsCode = schemeInsCode
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QueryHisSchemeDetailInfo(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        /// <summary>
-        ///     查询资金账户收益
-        /// </summary>
-        /// <param name="startDate">开始日期</param>
-        /// <param name="endDate">结束日期</param>
-        /// <param name="fundAccount">资金账户</param>
-        /// <param name="strategyId">策略ID</param>
-        /// <returns>策略明细列表</returns>
-        private async Task<Reply<QueryAccountProfitResponse>> QueryAccountProfitFromServer(IUser user,
-            int startDate, int endDate, string fundAccount, string strategyId)
-        {
-            try
-            {
-                var tsrcRequest = new QueryAccountProfitRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential,
-                    StartDate = startDate,
-                    EndDate = endDate,
-                    FundAccount = fundAccount,
-                    StrategyId = strategyId
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QueryAccountProfit(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        private async Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfo(IUser user)
-        {
-            try
-            {
-                var tsrcRequest = new QueryStrategyInfoRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential
-                };
-
-                // Algo /策略/ 查询策略
-                return await user.TradeApi.Algo.QueryStrategyInfo(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
-        }
-
-        public async Task<Reply<QueryStrategyStockCodeResponse>> QueryStrategyStockCode(IUser user, int strategyProviderId, int strategyId)
-        {
-            try
-            {
-                var tsrcRequest = new QueryStrategyStockCodeRequest
-                {
-                    SysinfoReq = TSRCRequestHelper.NewSysinfo(user),
-                    LoginCredential = user.LoginCredential,
-                    StrategyProviderId = strategyProviderId,
-                    StrategyId = strategyId
-                };
-
-                // Algo /策略/ 查询策略标的
-                return await user.TradeApi.Algo.QueryStrategyStockCode(tsrcRequest);
-            }
-            catch (Exception ex)
-            {
-                Trace.WriteException(ex);
-            }
-
-            return null;
         }
 
         /// <summary>
@@ -416,10 +165,10 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         public List<int> GetT0StrategyInfo(IUser user)
         {
-            if (UeOhqNRsZr.Count == 0) return new List<int>();
+            if (API_Stop_AlogStrategyId.Count == 0) return new List<int>();
             var key = new Tuple<string, char>(user.FundAccount,
             user.AssetProp);
-            if (UeOhqNRsZr.TryGetValue(key, out var value))
+            if (API_Stop_AlogStrategyId.TryGetValue(key, out var value))
             {
                 return value;
             }
@@ -431,13 +180,13 @@ namespace Bribebex.PTrade.Stock.Advance
         public void UpdateT0StrategyInfo(IUser user, List<int> t0StrategyList)
         {
             var key = new Tuple<string, char>(user.FundAccount,user.AssetProp);
-            if (UeOhqNRsZr.ContainsKey(key))
+            if (API_Stop_AlogStrategyId.ContainsKey(key))
             {
-                UeOhqNRsZr[key] = t0StrategyList;
+                API_Stop_AlogStrategyId[key] = t0StrategyList;
             }
             else
             {
-                UeOhqNRsZr.TryAdd(key, t0StrategyList);
+                API_Stop_AlogStrategyId.TryAdd(key, t0StrategyList);
             }
         }
 
@@ -446,10 +195,10 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         public QueryStrategyInfoResponse GetStrategyInfo(IUser user)
         {
-            if (zeyhX0wjMT == null) return null;
+            if (API_AlogStrategyInfo == null) return null;
             var key = new Tuple<string, char>(user.FundAccount,
                 user.AssetProp);
-            zeyhX0wjMT.TryGetValue(key, out var value);
+            API_AlogStrategyInfo.TryGetValue(key, out var value);
             return value;
         }
         /// <summary>
@@ -459,13 +208,13 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             var key = new Tuple<string, char>(user.FundAccount,
                 user.AssetProp);
-            if (zeyhX0wjMT.ContainsKey(key))
+            if (API_AlogStrategyInfo.ContainsKey(key))
             {
-                zeyhX0wjMT[key] = info;
+                API_AlogStrategyInfo[key] = info;
             }
             else
             {
-                zeyhX0wjMT.TryAdd(key, info);
+                API_AlogStrategyInfo.TryAdd(key, info);
             }
         }
 
@@ -481,12 +230,12 @@ namespace Bribebex.PTrade.Stock.Advance
             var key = new Tuple<string, char>(info.FundAccount, info.AssetProp);
 
             // The account is taken from the reply itself, not from a user object.
-            if (!this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+            if (!this.API_Scheme.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
             {
                 schemeInfos = new ConcurrentDictionary<long, QuerySchemeInfoResponse>();
                 rtn = schemeInfos.TryAdd(info.OriginNo, info);
 
-                this.sKMhbOirwM.TryAdd(key, schemeInfos);
+                this.API_Scheme.TryAdd(key, schemeInfos);
             }
             else
             {
@@ -500,7 +249,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             var key = new Tuple<string, char>(strFundAccount, assetProp);
 
-            if (this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+            if (this.API_Scheme.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
             {
                 QuerySchemeInfoResponse schemeInfo = null;
 
@@ -520,7 +269,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             var key = new Tuple<string, char>(strFundAccount, assetProp);
 
-            if (this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+            if (this.API_Scheme.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
             {
                 return schemeInfos.Values.ToList();
             }
@@ -536,13 +285,13 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             if (System.Object.ReferenceEquals(user, null))
             {
-                this.sKMhbOirwM.Clear();
+                this.API_Scheme.Clear();
             }
             else
             {
                 var key = new Tuple<string, char>(user.FundAccount, user.AssetProp);
 
-                if (this.sKMhbOirwM.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
+                if (this.API_Scheme.TryGetValue(key, out ConcurrentDictionary<long, QuerySchemeInfoResponse> schemeInfos))
                 {
                     schemeInfos.Clear();
                 }
@@ -560,7 +309,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
             var key = new Tuple<string, char>(info.FundAccount, info.AssetProp);
 
-            if (this.DK8hI6JEdY.TryGetValue(key, out ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>> dicSchemeDetailInfos))
+            if (this.API_SchemeInstruction.TryGetValue(key, out ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>> dicSchemeDetailInfos))
             {
                 ConcurrentDictionary<string, QuerySchemeInsInfoResponse> schemeDetailInfoDictionary = null;
                 if (dicSchemeDetailInfos.TryGetValue(info.SchemeCode, out schemeDetailInfoDictionary))
@@ -578,7 +327,7 @@ namespace Bribebex.PTrade.Stock.Advance
             else
             {
                 dicSchemeDetailInfos = new ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>>();
-                this.DK8hI6JEdY.TryAdd(key, dicSchemeDetailInfos);
+                this.API_SchemeInstruction.TryAdd(key, dicSchemeDetailInfos);
 
                 var schemeDetailInfoDictionary = new ConcurrentDictionary<string, QuerySchemeInsInfoResponse>();
                 dicSchemeDetailInfos.TryAdd(info.SchemeCode, schemeDetailInfoDictionary);
@@ -596,7 +345,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             var key = new Tuple<string, char>(schemeInsInfo.FundAccount, schemeInsInfo.AssetProp);
 
-            if (this.DK8hI6JEdY.TryGetValue(key,
+            if (this.API_SchemeInstruction.TryGetValue(key,
                     out ConcurrentDictionary<long, ConcurrentDictionary<string, QuerySchemeInsInfoResponse>>
                         dicSchemeDetailInfos))
             {

@@ -222,7 +222,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
                 // This keeps every raw key in configuration order, including duplicates and keys
                 // that failed the int cast. It is not the same as the keys of DayTradeStrategyDic.
-                daytradeStrategyList = TradeRuleConfig.Items.Select(item => item.Key).ToList();
+                daytradeStrategyList = TradeRuleConfig.Items.Select(item => ObjectHelper.CastTo<int>(item.Key, 0)).ToList();
                 AlgoConfigInfo.DayTradeStrategyList = daytradeStrategyList;
                 AlgoConfigInfo.AuthBalancePercent = ObjectHelper.CastTo<double>(global.SystemConfig.GetItem("3129164").Value, 0);
             }
@@ -465,7 +465,7 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             // The consumer loop runs on a thread-pool thread. Anything it does that touches the UI
             // must be marshalled back to the dispatcher.
-            Task.Run(() => { DataQueryExecute(); });
+            Task.Run(() => { ConsumePushMessages(); });
         }
 
         private void MPM_OnPublished(int subId, byte[] message, SubscribeRecvData subscribeData)

@@ -9,7 +9,7 @@ namespace Bribebex.PTrade.Stock.Basket
     /// One basket component bound to the interface; properties stored through GetValue/SetValue
     /// raise change notifications, plain fields and auto-properties do not.
     /// </summary>
-    public class BasketComponentInfo:BindableBase
+    public partial class BasketComponentInfo:BindableBase
     {
         #region 构造函数
 

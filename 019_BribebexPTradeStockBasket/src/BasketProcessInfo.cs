@@ -7,7 +7,7 @@ namespace Bribebex.PTrade.Stock.Basket
     /// <summary>
     /// 一篮子交易进度
     /// </summary>
-    public class BasketProcessInfo : BindableBase
+    public partial class BasketProcessInfo : BindableBase
     {
         /// <summary>
         /// 是否选中

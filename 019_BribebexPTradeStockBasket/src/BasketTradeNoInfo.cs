@@ -6,7 +6,7 @@ namespace Bribebex.PTrade.Stock.Basket
     /// One selectable trade number: its index, display name and lookup key, each raising change
     /// notification for binding.
     /// </summary>
-    public class BasketTradeNoInfo : BindableBase
+    public partial class BasketTradeNoInfo : BindableBase
     {
         public int TradeNoIndex
         {

@@ -272,6 +272,10 @@ namespace Bribebex.TradeApi
         /// </summary>
         public int UpdateItemId { get; set; }
         /// <summary>
+        /// Algorithm status that 018's AlgoBarService filters schemes on; no reply of this version fills it.
+        /// </summary>
+        public string AlgoStatus { get; set; }
+        /// <summary>
         /// 更新方案状态相关数据
         /// </summary>
         public void UpdateStatusData(QuerySchemeInfoResponse info)

@@ -11,6 +11,11 @@ namespace Bribebex.TradeApi
     public class QuerySchemeInsInfoResponse : BindableBase, IResponse
     {
         /// <summary>
+        /// Match type by which 018's AlgoBarService pairs the basket group's cancel rows; no reply of this version fills it.
+        /// </summary>
+        public int MatchType { get; set; }
+
+        /// <summary>
         /// 出资帐户
         /// </summary>
         public string FundAccount

@@ -35,4 +35,16 @@ namespace Bribebex.PTrade.Stock
     {
         internal const string EXPORT = "{ShKeys:EXPORT}";
     }
+
+    /// <summary>Stock-type and exchange-type arguments of the ETF order panel's minimum-step
+    /// lookup in the trade parameters (inert tokens: no row matches them).</summary>
+    internal static partial class SettingKeys
+    {
+        internal const string CONFIG_OTHER_FIELD_VALUE = "{SettingKeys:CONFIG_OTHER_FIELD_VALUE}";
+    }
+
+    internal static class FunctionKeys
+    {
+        internal const string FIELD_VALUE_MIN_TRADE_AMOUNT = "{FunctionKeys:FIELD_VALUE_MIN_TRADE_AMOUNT}";
+    }
 }

@@ -260,8 +260,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             foreach (var stockInfo in stockInfos)
             {
                 if (stockInfo == null || Service == null) continue;
-                // Grades are keyed as code-exchangeType; stocks without a grade show "/".
-                if (Service.StockGradeInfos != null && Service.StockGradeInfos.TryGetValue($"{stockInfo.StockCode}-{stockInfo.ExchangeType}", out var queryStockGradeResponse))
+                // Grades are keyed as code_market, as AlgoBarService stores them; stocks without a grade show "/".
+                if (Service.StockGradeInfos != null && Service.StockGradeInfos.TryGetValue($"{stockInfo.StockCode}_{stockInfo.ExchangeType}", out var queryStockGradeResponse))
                 {
                     stockInfo.GradeType = queryStockGradeResponse.GradeType.ToString();
                 }

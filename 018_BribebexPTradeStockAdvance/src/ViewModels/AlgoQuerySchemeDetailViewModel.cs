@@ -249,7 +249,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 items.Add(new SchemeDetailCancelObj
                 {
-                    MarketNo = info.MarketNo,
+                    MarketNo = info.MarketNo.FirstOrDefault(),
                     SchemeBatchNo = Service.CurrSchemeInfo.SchemeCode,
                     StockCode = info.ReportCode                                        
                 });

@@ -1314,7 +1314,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            var res = await Service.QueryStrategyStockCode(SecuUser, SelectedStrategyInfo.StrategyProviderId, SelectedStrategyInfo.StrategyId);
+            var res = await Service.QueryStrategyStockCodes(SecuUser, SelectedStrategyInfo.StrategyProviderId, SelectedStrategyInfo.StrategyId);
             if (res.HasError)
             {
                 MessageBox.Error(res.ErrorInfo, "错误");

@@ -218,7 +218,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             await this.Service.InitStrategyDictionary(this.SecuUser);
             InitAlgoConfig();
-            await this.Service.InitAllSchemeData();
+            await this.Service.RefreshUserStrategyList();
             // A null T0 list leaves CurrDayStrategyList empty. Group 201 then shows nothing and
             // group 202 shows every scheme.
             List<int> t0StrategyInfo = this.Service.GetT0StrategyInfo(this.SecuUser);

@@ -6,7 +6,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
     /// Order statuses the file import groups: 5 part-cancelled, 6 cancelled, 8 filled, 9 rejected
     /// (the "5689" the trade data treats as final).
     /// </summary>
-    public static class EntrustStatus
+    public static partial class EntrustStatus
     {
         /// <summary>
         /// An order in one of these statuses takes no further update.

@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
+using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.WPF.Core;
 using Timer = System.Timers.Timer;
 

@@ -36,9 +36,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void OnTradeNoInfoCallback1()
         {
-            // Reloads only for the new-trade entry (key "1") and only when no trade-number switch
+            // Reloads only for the new-trade entry (the current-basket key) and only when no trade-number switch
             // is in progress, so reopening a submitted batch keeps its saved components.
-            if (!isTradeNoSwitching && TradeNoInfo.TradeNoKey == "1")
+            if (!isTradeNoSwitching && TradeNoInfo.TradeNoKey == SettingKeys.CurrentBasketTradeInit)
             {
                 // The refresh timer is stopped before the cache is cleared and the dictionary replaced, so
                 // it does not run against the old component set while it is discarded.
@@ -80,9 +80,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void QryOrderProcessInfo(string tradeNo)
         {
-            // Key "1" is the new-trade entry and has no submitted batch whose progress could be
+            // The current-basket key is the new-trade entry and has no submitted batch whose progress could be
             // queried.
-            if (TradeNoInfo.TradeNoKey == "1")
+            if (TradeNoInfo.TradeNoKey == SettingKeys.CurrentBasketTradeInit)
             {
                 return;
             }
@@ -152,7 +152,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void InitParamSettingVisibility()
         {
             var items = Global.MenuConfig.Modules.Find(m => m.Key == ModuleKeyConst.Stock).Items;
-            ParamSettingVisibility = items.Exists(m => m.Id == ToolMenuIdConst.TradeParameters);
+            ParamSettingVisibility = items.Exists(m => m.Key == ToolMenuIdConst.TradeParameters);
         }
 
         /// <summary>
@@ -478,7 +478,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 return;
             }
-            // The current trade key decides whether this creates a new batch ("1") or resends an
+            // The current trade key decides whether this creates a new batch (the current-basket key) or resends an
             // existing one.
             ProcessExcute(TradeNoInfo.TradeNoKey);
         }
@@ -487,7 +487,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             int tradeNo = 0;//本次交易号
             bool isNew = true;
-            if (orderType == "1")
+            if (orderType == SettingKeys.CurrentBasketTradeInit)
             {
                 //新建
                 isNew = true;

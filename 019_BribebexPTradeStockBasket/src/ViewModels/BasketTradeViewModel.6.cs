@@ -465,9 +465,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private int ExceedAmount(BasketComponentInfo value)
         {
             var value1 = value.EntrustAmount;
-            // Amounts are only recalculated for the basket not yet submitted (-1); for a submitted
+            // Amounts are only recalculated for the basket not yet submitted; for a submitted
             // batch the stored EntrustAmount is returned unchanged.
-            if (this.TradeNoInfo.TradeNoKey == "-1")
+            if (this.TradeNoInfo.TradeNoKey == SettingKeys.CurrentBasketTradeInit)
             {
                 if (EntrustType == "权重")
                 {
@@ -605,7 +605,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void GetBasketKey()
         {
-            if (TradeNoInfo.TradeNoKey == "-1")
+            if (TradeNoInfo.TradeNoKey == SettingKeys.CurrentBasketTradeInit)
             {
                 // With no baskets loaded, the selection is cleared and the list emptied, so the
                 // view has no stale basket.
@@ -626,7 +626,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             else
             {
-                // Every key other than "-1" is parsed as a batch number, so a key that is not a
+                // Every key other than the current basket's is parsed as a batch number, so a key that is not a
                 // number throws here. An unknown batch leaves the current selection unchanged.
                 var batchNo = int.Parse(TradeNoInfo.TradeNoKey);
                 if (basketTradeInfoDic.TryGetValue(batchNo, out BasketTradeInfo basketTradeInfo))

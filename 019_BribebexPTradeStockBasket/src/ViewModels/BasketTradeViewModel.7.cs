@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             // count, rounded down; e.g. 150 per basket × 3 baskets = 450, and
                             // 150.5 × 3 = 451.5 becomes 451.
                             int count = (int)Math.Floor(Convert.ToDouble(basketComponentInfo.EntrustAmount * this.BasketAmount));
-                            if (Setting.ComponentEntrustType.Contains(componentInfo.BasketEntrustType.EntrustType.ToString())
+                            if (Basket.Setting.ComponentEntrustType.Contains(componentInfo.BasketEntrustType.EntrustType.ToString())
                                 && componentInfo.BasketEntrustType.EntrustBS == '2')
                             {
                                 // For the configured component entrust types on the sell side
@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // With this setting off, every snapshot is subscribed and the market filter below is
             // skipped.
-            if (!SettingService.Read<bool>(Setting._IsPreExportTipsKey))
+            if (!SettingService.Read<bool>(Basket.Setting._IsPreExportTipsKey))
             {
                 return true;
             }
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 isSubscribe = true;
             }
             // 港股
-            else if (quoteSnapshot.MarketCode == Setting.HkMarketCode)
+            else if (quoteSnapshot.MarketCode == Basket.Setting.HkMarketCode)
             {
                 isSubscribe = true;
             }
@@ -280,7 +280,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 EntrustBs = request.EntrustBs,
                 EntrustType = entrustType,
                 EntrustProp = FundType.Normal,
-                RegisteSureFlag = SettingService.Read<bool>(Setting._RegisteSureFlagKey) ? '1' : '0',
+                RegisteSureFlag = SettingService.Read<bool>(Basket.Setting._RegisteSureFlagKey) ? '1' : '0',
                 CashGroupProp = isMarginEntrust ? '2' : '1',
                 PtEntrustSrc = this.TradeMenuId,
                 OpStation = request.OpStation,
@@ -361,7 +361,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void GetGridControl()
         {
-            gridComponentBasket = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)this.View, Setting._GridControlName);
+            gridComponentBasket = VisualTreeOper.FindFirstVisualChild<GridControl>((DependencyObject)this.View, Basket.Setting._GridControlName);
         }
 
         /// <summary>

@@ -231,7 +231,7 @@ namespace DevExpress.Xpf.Grid
         }
     }
 
-    public class GridColumn : FrameworkContentElement
+    public partial class GridColumn : FrameworkContentElement
     {
         public static readonly DependencyProperty HeaderStyleProperty = DependencyProperty.Register(nameof(HeaderStyle), typeof(Style), typeof(GridColumn), new PropertyMetadata(null, (d, e) => ((GridColumn)d).SyncHost()));
         public static readonly DependencyProperty SortOrderProperty = DependencyProperty.Register(nameof(SortOrder), typeof(ColumnSortOrder), typeof(GridColumn), new PropertyMetadata(ColumnSortOrder.None, (d, e) => ((GridColumn)d).Owner?.ApplySorting()));
@@ -318,7 +318,7 @@ namespace DevExpress.Xpf.Grid
     public class GridColumnCollection : ObservableCollection<GridColumn> { }
 
     /// <summary>Holds the rows and the selection; shows them through its View.</summary>
-    public abstract class DataControlBase : ContentControl
+    public abstract partial class DataControlBase : ContentControl
     {
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(DataControlBase), new PropertyMetadata(null, (d, e) => ((DataControlBase)d).OnItemsSourceChanged(e.NewValue)));
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(DataControlBase), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataControlBase)d).Inner.SelectedItem = e.NewValue));
