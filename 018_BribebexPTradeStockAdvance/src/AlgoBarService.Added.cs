@@ -59,24 +59,19 @@ namespace Bribebex.PTrade.Stock.Advance
             set { SetValue(() => OptionMenuSelectedIndex, value); }
         }
 
-
-
-
-
+        /// <summary>
+        /// Nothing in the tree keeps or reads a bond price, so the constructors' call has nothing to fetch or fill.
+        /// </summary>
+        private void GetBondBestPrice(object state)
+        {
+        }
 
         private async void LoadAlgoInfos(long schemeCode)
         {
             try
             {
                 await CurrUserQueryAlgoEnityAsync();
-                if (schemeCode > 0)
-                {
-                    await AlgoInfoQuery(schemeCode);
-                }
-                else
-                {
-                    await QuerySchemeList();
-                }
+                await (schemeCode > 0 ? RefreshSchemeInfos(schemeCode) : RefreshSchemeInfos());
                 await CurrUserQueryAlgoScheduleOfTodayAsync();
             }
             catch (Exception ex)
@@ -89,22 +84,13 @@ namespace Bribebex.PTrade.Stock.Advance
         {
             try
             {
-                if (schemeCode > 0)
-                {
-                    await AlgoInfoQuery(schemeCode);
-                }
-                else
-                {
-                    await QuerySchemeList();
-                }
+                await (schemeCode > 0 ? RefreshSchemeInfos(schemeCode) : RefreshSchemeInfos());
             }
             catch (Exception ex)
             {
                 LogHelper.LogException(ex);
             }
         }
-
-
 
         /// <summary>
         /// Loads the selected scheme's instructions (when they belong to another scheme), then its orders and deals.

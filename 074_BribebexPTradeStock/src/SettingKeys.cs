@@ -1,7 +1,9 @@
-// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it
+// (except ConfigCt's, shipped as "0").
 namespace Bribebex.PTrade.Stock
 {
-    /// <summary>Setting of the new-stock query: whether in-transit projects are shown.</summary>
+    /// <summary>Setting of the new-stock query: whether in-transit projects are shown (021
+    /// server.registry ships it as "0", off, so the query's constructor has a value to read).</summary>
     internal static class ConfigCt
     {
         internal const string ShowInTransitProject = "ConfigCt/ShowInTransitProject";

@@ -153,19 +153,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitialPanels()
         {
             //算法循环条
-            AlgoEntrustPlugin = IoC.Get<IPlugin>("AlgoEntrustPlugin");
+            AlgoEntrustPlugin = IoC.Get<IPlugin>("AlgoBarT0EntrustViewModel");
 
             //查询委托分组
-            QuerySchemePlugin = (IQueryPlugin)IoC.Get<IPlugin>("QueryEntrustT0Plugin");
+            QuerySchemePlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoT0QuerySchemeViewModel");
             // The cast throws InvalidCastException if the resolved plugin does not implement
             // IQueryGroupPanel.
-            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryEntrustT0GroupPanel");
+            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanel");
 
             //策略状态窗口
-            QuerySchemeDetailPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QueryEntrustT0DetailPlugin");
-            // The same contract name "QueryEntrustT0Plugin" is resolved for the strategy list and
-            // for several tabs. Each is configured separately, so each is treated as its own
-            // instance.
+            QuerySchemeDetailPlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoT0QuerySchemeDetailViewModel");
             QuerySchemeDetailPlugin.Title = "策略状态";
             QuerySchemeDetailPlugin.ShowRefresh = false;
             // Tabs are added in this order: status, entrusts, deals, statistics. QuerySchemePlugin
@@ -173,19 +170,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             QueryGroupPanel.Panels.Add(QuerySchemeDetailPlugin);
 
             //策略委托
-            QuerySchemeEntrustPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QueryEntrustT0Plugin");
+            QuerySchemeEntrustPlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoT0QuerySchemeEntrustViewModel");
             QuerySchemeEntrustPlugin.Title = "委托列表";
             QuerySchemeEntrustPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QuerySchemeEntrustPlugin);
 
             //策略成交
-            QuerySchemeDealPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QueryEntrustT0Plugin");
+            QuerySchemeDealPlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoT0QuerySchemeDealViewModel");
             QuerySchemeDealPlugin.Title = "成交列表";
             QuerySchemeDealPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QuerySchemeDealPlugin);
 
             //策略统计
-            QueryStrategyStatisticsPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QueryEntrustT0Plugin");
+            QueryStrategyStatisticsPlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoT0QueryStrategyStatisticsViewModel");
             QueryStrategyStatisticsPlugin.Title = "统计列表";
             QueryStrategyStatisticsPlugin.ShowRefresh = false;
             // Only the statistics tab also hides the refresh icon; the other tabs only turn off

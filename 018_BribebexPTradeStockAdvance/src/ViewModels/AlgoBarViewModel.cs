@@ -125,14 +125,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitialPanels()
         {
             //策略状态窗口
-            QuerySchemeDetailPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QuerySchemeDetailPlugin");
+            QuerySchemeDetailPlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoQuerySchemeDetailViewModel");
             QuerySchemeDetailPlugin.ShowRefresh = false;
 
             //查询委托分组
-            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryEntrustT0GroupPanel");
+            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanel");
 
             //查询算法单面板
-            QuerySchemePlugin = (IQueryPlugin)IoC.Get<IPlugin>("QuerySchemePlugin");
+            QuerySchemePlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoQuerySchemeViewModel");
             QuerySchemePlugin.Title = "策略列表";
             QuerySchemePlugin.ShowRefresh = false;
             QuerySchemePlugin.ShowRefreshIcon = false;
@@ -140,13 +140,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             QueryGroupPanel.Panels.Add(QuerySchemePlugin);
 
             //策略委托
-            QuerySchemeEntrustPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QuerySchemeEntrustPlugin");
+            QuerySchemeEntrustPlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoQuerySchemeEntrustViewModel");
             QuerySchemeEntrustPlugin.Title = "委托列表";
             QuerySchemeEntrustPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QuerySchemeEntrustPlugin);
 
             //策略成交
-            QuerySchemeDealPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QuerySchemeDealPlugin");
+            QuerySchemeDealPlugin = (IQueryPlugin)IoC.Get<IPlugin>("AlgoQuerySchemeDealViewModel");
             QuerySchemeDealPlugin.Title = "成交列表";
             QuerySchemeDealPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QuerySchemeDealPlugin);

@@ -1,6 +1,25 @@
 // Members of another version's DataApi (left out, see README): they call a trade API whose users
 // had their own order and query methods (SecuUser.StockEntrust, OptionUser.OptionQryAsset,
 // IFutuApi.QryEntrust, ApiType.FUTU_SGIT/LTS, ...). This version's bodies are in DataApi.Added.cs.
+using SELLAFEN;
+using TORREBEX.Common;
+using TORREBEX.WPF.Core;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Bribebex.Core;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.ArbitrageTool;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using EntrustBS = SELLAFEN.EntrustBS;
+
 namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 {
     public partial class DataApi
