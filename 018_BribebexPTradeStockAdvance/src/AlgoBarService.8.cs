@@ -149,8 +149,8 @@ namespace Bribebex.PTrade.Stock.Advance
 
         public async Task RefreshAsync()
         {
-            // This step is awaited to completion before the two synchronous steps run, so they see
-            // its results.
+            // This step is awaited to completion before the two queries run, so they see its
+            // results.
             await LoadStockGradesAsync();
             await CurrUserQueryAlgoEnityAsync();
             await CurrUserQueryAlgoScheduleOfTodayAsync();

@@ -556,8 +556,8 @@ namespace Bribebex.PTrade.Stock.Advance
             if(isChange)
             {
                 IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeDetailDataChangedMessage>>().Publish(new SchemeDetailDataChangedMessage(schemeDetailInfo.SchemeCode));                
-                // JumpParentOrder runs only when the amounts actually changed, and it receives the
-                // raw unpacker as well as the parsed record.
+                // UpdateSchemeStatistics runs only when the amounts actually changed, and it receives
+                // the raw unpacker as well as the parsed record.
                 UpdateSchemeStatistics(schemeDetailInfo, unpacker);
             }            
         }

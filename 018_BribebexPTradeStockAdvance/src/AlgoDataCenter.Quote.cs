@@ -125,8 +125,6 @@ namespace Bribebex.PTrade.Stock.Advance
             var queryStrategyInfoReply =
                 await this.QueryStrategyInfos(user);
 
-            // QueryStrategyInfo returns null when it catches an exception, which makes this
-            // Success check throw.
             if (queryStrategyInfoReply.HasError)
             {
                 HsLogger.Instance.LogWarn(string.Format("[{0}] [{1}]", queryStrategyInfoReply.ErrorInfo, queryStrategyInfoReply.ErrorNo), "查询所有策略信息失败");

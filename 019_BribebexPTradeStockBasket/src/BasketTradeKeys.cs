@@ -1,8 +1,7 @@
 // Tables of the basket order screen that no file of the tree holds. Keys into the program's own
-// settings, and a text the screen both writes and compares, take the key's own name as value (the
-// shipped settings hold no value under them);
-// texts and codes that another piece of the screen shows for the same rule take that value
-// (named in each line); compare-only codes that no file shows are inert tokens that match nothing.
+// settings take the key's own name as value (the shipped settings hold no value under them);
+// captions, texts and codes that another piece of the screen shows for the same rule take that
+// value (named in each line); compare-only codes that no file shows are inert tokens that match nothing.
 
 namespace Bribebex.PTrade.Stock.Basket
 {
@@ -10,12 +9,14 @@ namespace Bribebex.PTrade.Stock.Basket
     {
         /// <summary>The current-basket slot of the trade-number list ("" as .2 compares it, BasketProcessInfo.NoTrade).</summary>
         internal const string CurrentBasketTradeInit = BasketProcessInfo.NoTrade;
-        /// <summary>Button text while no automatic cancel-and-resend runs (the text BasketConfigInit starts with).</summary>
-        internal const string HangUpAutoWithdraw = "自动撤单补单";
-        /// <summary>Button text while the automatic cancel-and-resend runs (written and compared by the screen only; own name).</summary>
-        internal const string ResumeAutoWithdraw = "SettingKeys.ResumeAutoWithdraw";
         /// <summary>The default price-type setting, read under this name by MessageBus_OnConfigChanged.</summary>
         internal const string DefaultEntrustPriceType = "EntrustPriceType";
+
+        // Captions of the auto cancel-and-resend button (AutoWithdrawAndAddContent).
+        /// <summary>While no automatic cancel-and-resend runs (the text BasketConfigInit starts with).</summary>
+        internal const string HangUpAutoWithdraw = "自动撤单补单";
+        /// <summary>While the automatic cancel-and-resend runs (the caption InitAndLoad's warning tells the user to press).</summary>
+        internal const string ResumeAutoWithdraw = "恢复自动撤单补单";
     }
 
     /// <summary>The basket defaults, under the names MessageBus_OnConfigChanged reads them.</summary>

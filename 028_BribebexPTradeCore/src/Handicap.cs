@@ -244,6 +244,11 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 批量卖出的另一种报价（074 QueryStockPositionViewModel 只比较此项）
         /// </summary>
-        ABidPrice1 = 26
+        ABidPrice1 = 26,
+        /// <summary>
+        /// 018 快速委托设置的两种价格选项（只列出和保存，不参与定价）
+        /// </summary>
+        SELLPRICE1UP = 27,
+        SELLPRICE1DOWN = 28
     }
 }

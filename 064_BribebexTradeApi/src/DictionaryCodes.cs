@@ -11,6 +11,8 @@ namespace Bribebex.TradeApi
         public const string Szse = "2";
         /// <summary>Hong Kong Stock Connect, the code the trade data tests for HK orders and holdings.</summary>
         public const string HKEx = "G";
+        /// <summary>The A-share market that 074's income-certificate panel compares (a compare-only token: no file gives its code).</summary>
+        public const string Ashare = "Ashare";
     }
 
     public static class EntrustBs

@@ -667,19 +667,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // must appear once, and the list order is the order shown, not the enum order.
             this.Handicaps = new ObservableCollection<object>()
             {
-                 new { Key = Handicap.NONE,Name = "无"},
-                 new { Key = Handicap.BUYPRICE1,Name = Handicap.BUYPRICE1.GetDescription()},
-                 new { Key = Handicap.NEWPRICE,Name = Handicap.NEWPRICE.GetDescription()},
-                 new { Key = Handicap.UPPRICE,Name = Handicap.UPPRICE.GetDescription()},
-                 new { Key = Handicap.DOWNPRICE,Name = Handicap.DOWNPRICE.GetDescription()},
+                 new { Key = Handicap.None,Name = "无"},
+                 new { Key = Handicap.BidPrice1,Name = Handicap.BidPrice1.GetDescription()},
+                 new { Key = Handicap.LastPrice,Name = Handicap.LastPrice.GetDescription()},
+                 new { Key = Handicap.UpPrice,Name = Handicap.UpPrice.GetDescription()},
+                 new { Key = Handicap.DownPrice,Name = Handicap.DownPrice.GetDescription()},
 
-                 new { Key = Handicap.SELLPRICE1,Name =  Handicap.SELLPRICE1.GetDescription()},
-                 new { Key = Handicap.SELLPRICE2,Name =  Handicap.SELLPRICE2.GetDescription()},
-                 new { Key = Handicap.SELLPRICE3,Name =  Handicap.SELLPRICE3.GetDescription()},
-                 new { Key = Handicap.SELLPRICE4,Name =  Handicap.SELLPRICE4.GetDescription()},
-                 new { Key = Handicap.SELLPRICE5,Name =  Handicap.SELLPRICE5.GetDescription()},
-                 new { Key = Handicap.BUYPRICE2, Name =  Handicap.BUYPRICE2.GetDescription()},
-                 new { Key = Handicap.BUYPRICE3, Name =  Handicap.BUYPRICE3.GetDescription()},
+                 new { Key = Handicap.OfferPrice1,Name =  Handicap.OfferPrice1.GetDescription()},
+                 new { Key = Handicap.OfferPrice2,Name =  Handicap.OfferPrice2.GetDescription()},
+                 new { Key = Handicap.OfferPrice3,Name =  Handicap.OfferPrice3.GetDescription()},
+                 new { Key = Handicap.OfferPrice4,Name =  Handicap.OfferPrice4.GetDescription()},
+                 new { Key = Handicap.OfferPrice5,Name =  Handicap.OfferPrice5.GetDescription()},
+                 new { Key = Handicap.BidPrice2, Name =  Handicap.BidPrice2.GetDescription()},
+                 new { Key = Handicap.BidPrice3, Name =  Handicap.BidPrice3.GetDescription()},
                  new { Key = Handicap.SELLPRICE1UP, Name =  Handicap.SELLPRICE1UP.GetDescription()},
                  new { Key = Handicap.SELLPRICE1DOWN, Name = Handicap.SELLPRICE1DOWN.GetDescription()},
 

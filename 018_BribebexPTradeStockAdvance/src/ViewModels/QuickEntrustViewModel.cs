@@ -293,7 +293,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			{
 				SetValue<ConfigItem>((Expression<Func<ConfigItem>>)(() => this.EntrustPropBuy), value, (Action)delegate
 				{
-					OnEntrustPropBuy();
+					OnEntrustPropBuyChanged();
 				});
 			}
 		}

@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // the change handler is called directly to reapply the amounts.
                 if (EntrustType == SettingService.Read<string>("ControlTypeWithMoney"))
                 {
-                    OnEntrustTypeSelectionChanged();
+                    SetBasketAmount();
                 }
                 else
                 {
@@ -339,7 +339,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void StartRefreshDataTask()
         {
-            Task.Factory.StartNew(RunRefreshData);
+            Task.Factory.StartNew(() => RefreshTimer_Elapsed(this, null));
         }
 
         /// <summary>
@@ -526,7 +526,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 EstimateBuyBalance = buyBalance;
                 EstimateSellBalance = sellBalance;
-                UpdateComponentGroups(basketComponentDictionary, new List<ComponentCodeKey>(), completeKeys, firstGroupKeys, secondGroupKeys);
+                FilterSearchUnfinished(basketComponentDictionary, new List<ComponentCodeKey>(), completeKeys, firstGroupKeys, secondGroupKeys);
                 RefreshComponentViewAsync();
             }
         }
@@ -591,7 +591,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     }
                 }
 
-                UpdateComponentGroups(basketComponentDictionary, completeKeys, new List<ComponentCodeKey>(), firstGroupKeys, secondGroupKeys);
+                FilterSearchUnfinished(basketComponentDictionary, completeKeys, new List<ComponentCodeKey>(), firstGroupKeys, secondGroupKeys);
                 RefreshComponentViewAsync();
                 UpdateProcessInfo(tradeNo);
                 // The error flag follows the selected run, so it clears when a run without errors
@@ -629,7 +629,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnRowDoubleClick);
+                return new DelegateCommand(OnProcessedInfoSelectChanged);
             }
         }
 
@@ -684,7 +684,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OpenParamSetting);
+                return new DelegateCommand(OpenComponentSetting);
             }
         }
 
@@ -794,7 +794,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnOverPriceSelectionChanged);
+                return new DelegateCommand(CalculateShowPrice);
             }
         }
 
@@ -827,7 +827,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             get
             {
-                return new DelegateCommand(OnEntrustTypeSelectionChanged);
+                return new DelegateCommand(SetBasketAmount);
             }
         }
 

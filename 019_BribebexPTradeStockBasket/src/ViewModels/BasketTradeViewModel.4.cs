@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // The refresh timer is stopped before the cache is cleared and the dictionary replaced, so
                 // it does not run against the old component set while it is discarded.
                 bufferTimer.Stop();
-                ClearCache(BasketComponentDictionary);
+                CancelSubscribeSnapshot(BasketComponentDictionary);
                 BasketComponentDictionary = new Dictionary<ComponentCodeKey, BasketComponentInfo>();
                 BasketConfigInit();
                 // Estimates are reset here because the new basket has not been priced yet; the
@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // type applies, so the amount-change handling is started explicitly here.
             if (newBasketAmount == interestAmount)
             {
-                StartAmounTextChange();
+                CalculatePlanBalance();
             }
         }
 
@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             basketTradeInfoDic.Add(-1, btradeInfo);
                         }
                     }
-                    ComponentChangeBind(result.ComponentSortDictionary);
+                    SubscribeSnapshot(result.ComponentSortDictionary);
                 }
             }
             else
@@ -282,7 +282,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     kvp.Value.AmountWeight = kvp.Value.EntrustAmount;
                     kvp.Value.BalanceWeight = kvp.Value.AbsoluteWeight;
                     //交易状态判断
-                    kvp.Value.Status = GetStatus(snap);
+                    kvp.Value.Status = MarketStatus(snap);
                     //分组
                     if (kvp.Value.Status == ComponentStatus.Halt)
                     {
@@ -588,7 +588,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Progress refresh is marshalled to the UI thread because bound collections are
             // updated there.
-            Execute.OnUIThread(RefreshBasketProcess);
+            Execute.OnUIThread(() => RefreshBasketProcessInfos(IsProcessUnFinished));
         }
 
         /// <summary>

@@ -302,7 +302,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     BasketComponentDictionary.Remove(componentKeys[i]);
                 }
             }
-            Execute.OnUIThreadAsync(RefreshProvenComponentView);
+            Execute.OnUIThreadAsync(RefreshComponentView);
         }
 
         /// <summary>

@@ -326,37 +326,37 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 return;
             }
-            BasketGridShow();
+            ComponentGridShow();
         }
 
         private void OnBasketProcessInfoChangedCallBack()
         {
-            this.BasketGridShow();
+            this.ComponentGridShow();
         }
 
         private void OnBasketInfoChangedCallBack()
         {
-            this.BasketGridShow();
+            this.ComponentGridShow();
         }
 
         private void OnBasketComponentInfoChangedCallBack()
         {
-            this.BasketGridShow();
+            this.ComponentGridShow();
         }
 
         private void OnTradeStateChangedCallBack()
         {
-            this.UpdateTradeState();
+            this.CheckAutoRun();
         }
 
         private void OnEntrustTypeChangedCallBack()
         {
-            this.UpdateEntrustTypeShow();
+            this.SetBasketAmount();
         }
 
         private void OnBasketAmountChangedCallBack()
         {
-            this.UpdateBasketAmount();
+            this.CalculatePlanBalance();
         }
 
         private void GetGridControl()
@@ -369,7 +369,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void ConfigChangedCallBack(ConfigChangedMessage obj)
         {
-            this.SetTradeShowName(obj);
+            this.MessageBus_OnConfigChanged(obj);
         }
 
         /// <summary>
@@ -500,7 +500,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             try
             {
-                this.SetAccountInfoByBasketCode(this.BasketInfo.BasketKey);
+                this.LoadServerData(this.BasketInfo.BasketKey);
             }
             catch (Exception e)
             {

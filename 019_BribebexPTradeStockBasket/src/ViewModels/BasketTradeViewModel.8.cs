@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             if (this.basketTradeInfoDic.Count(e => e.Key > 0) > 0)
             {
                 this.LoadContent = "开始-加载数据";
-                await FillEntrustInfoToComponentInfo();
+                await System.Threading.Tasks.Task.Run(() => MatchUnfinishedEntrusts());
             }
             this.LoadContent = "开始-加载盘口";
             FillQuoteToBasketComponent();

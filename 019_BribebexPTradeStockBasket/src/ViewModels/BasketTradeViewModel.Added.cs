@@ -85,11 +85,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             });
         }
 
-        private void InitBasketControl()
-        {
-            BasketConfigInit();
-        }
-
         private void InitShowControl()
         {
             ButtonContentByIsProcessUnFinished(IsProcessUnFinished);
@@ -182,7 +177,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     TradeNoInfos.Add(new BasketTradeNoInfo { TradeNoKey = tradeNo.ToString(), TradeNoName = tradeNo.ToString() });
                 }
-                RefreshBasketProcess();
+                RefreshBasketProcessInfos(IsProcessUnFinished);
             });
         }
 
@@ -244,21 +239,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
         }
 
-        /// <summary>Subscribes the quotes of the shown components, so their prices follow the market.</summary>
-        private void ComponentChangeBind(Dictionary<ComponentCodeKey, BasketComponentInfo> components)
-        {
-            SubscribeSnapshot(components);
-        }
-
-        private void ClearCache(Dictionary<ComponentCodeKey, BasketComponentInfo> components)
-        {
-            CancelSubscribeSnapshot(components);
-        }
-
         /// <summary>The selected run's shown components are written back before another run is shown.</summary>
         private void SaveTradeNo(Dictionary<ComponentCodeKey, BasketComponentInfo> components)
         {
-            ClearCache(components);
+            CancelSubscribeSnapshot(components);
             autoData = true;
             WriteJson();
         }
@@ -302,11 +286,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
         }
 
-        private async Task FillEntrustInfoToComponentInfo()
-        {
-            await Task.Run(() => MatchUnfinishedEntrusts());
-        }
-
         /// <summary>Each shown component takes its latest snapshot (the prices and the halt and limit statuses follow it).</summary>
         private void FillQuoteToBasketComponent()
         {
@@ -324,25 +303,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }, null);
         }
 
-        /// <summary>A component halted or at its limit is marked so that the filters can leave it out.</summary>
-        private string GetStatus(QuoteSnapshot snapshot)
-        {
-            return MarketStatus(snapshot);
-        }
-
+        /// <summary>Whether the snapshot is of an HK Connect security (the exchange types MatchUnfinishedEntrusts routes to the HK orders).</summary>
         private bool IsTradeHK(QuoteSnapshot snapshot)
         {
-            return snapshot != null && IsQuoteSubscribe(snapshot);
+            return snapshot != null && (snapshot.MarketCode == MarketCode.HkConnectShStr || snapshot.MarketCode == MarketCode.HkConnectSzStr);
         }
 
         #endregion
 
         #region Views
-
-        private void UpdateComponentGroups(Dictionary<ComponentCodeKey, BasketComponentInfo> components, List<ComponentCodeKey> unfinishedKeys, List<ComponentCodeKey> haltKeys, List<ComponentCodeKey> riseKeys, List<ComponentCodeKey> downKeys)
-        {
-            FilterSearchUnfinished(components, unfinishedKeys, haltKeys, riseKeys, downKeys);
-        }
 
         /// <summary>The filters of the component list are applied again after one is switched.</summary>
         private void ResetExceptQueue()
@@ -375,33 +344,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void RefreshComponentView()
         {
             BasketComponentDictionary = new Dictionary<ComponentCodeKey, BasketComponentInfo>(BasketComponentDictionary);
-            BasketGridShow();
-        }
-
-        private void RefreshProvenComponentView()
-        {
-            RefreshComponentView();
-        }
-
-        private void BasketGridShow()
-        {
             ComponentGridShow();
         }
 
         private void UpdateGridData()
         {
             _quoteTimer_Tick();
-            BasketGridShow();
-        }
-
-        private void RefreshBasketProcess()
-        {
-            RefreshBasketProcessInfos(IsProcessUnFinished);
+            ComponentGridShow();
         }
 
         private void RefreshProcess()
         {
-            RefreshBasketProcess();
+            RefreshBasketProcessInfos(IsProcessUnFinished);
             if (TradeNoInfo != null && TradeNoInfo.TradeNoKey != SettingKeys.CurrentBasketTradeInit)
             {
                 UpdateProcessInfo(TradeNoInfo.TradeNo);
@@ -439,11 +393,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             IsProcessError = isRemind || (TradeNoInfo != null && basketTradeInfoDic.TryGetValue(TradeNoInfo.TradeNo, out tradeInfo) && tradeInfo.BasketProcessInfo.HasError);
         }
 
-        private void OnRowDoubleClick()
-        {
-            OnProcessedInfoSelectChanged();
-        }
-
         private void OnEntrustStatusChanged(string status)
         {
             SelectedEntrustStatus = status;
@@ -453,31 +402,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
         }
 
-        private void SetTradeShowName(ConfigChangedMessage message)
-        {
-            MessageBus_OnConfigChanged(message);
-        }
-
-        private void UpdateTradeState()
-        {
-            CheckAutoRun();
-        }
-
-        private void UpdateEntrustTypeShow()
-        {
-            OnEntrustTypeSelectionChanged();
-        }
-
-        private void UpdateBasketAmount()
-        {
-            CalculatePlanBalance();
-        }
-
-        private void SetAccountInfoByBasketCode(string basketKey)
-        {
-            LoadServerData(basketKey);
-        }
-
         #endregion
 
         #region Order parameters
@@ -485,22 +409,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void OnEntrustBsTypeSelectionChanged()
         {
             UpdateRatio();
-            CalculatePlanBalance();
-        }
-
-        private void OnOverPriceSelectionChanged()
-        {
-            CalculateShowPrice();
-        }
-
-        /// <summary>The basket amount takes the default of the new sizing, and the components are sized again.</summary>
-        private void OnEntrustTypeSelectionChanged()
-        {
-            SetBasketAmount();
-        }
-
-        private void StartAmounTextChange()
-        {
             CalculatePlanBalance();
         }
 
@@ -547,11 +455,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             return dictionary != null && dictionary.Items.Any(i => i.Key == value);
         }
 
-        private void OpenParamSetting()
-        {
-            OpenComponentSetting();
-        }
-
         private void checkCanUseTime()
         {
             CanUseTime = SecuUser != null && BasketComponentDictionary.Values.Any(c => TradeHelper.IsTradeTime(c.Snapshot == null ? string.Empty : MarketExchangeTypeHelper.MarketCodeToStockType(c.Snapshot.MarketCode), c.ComponentMarket, SecuUser.NodeType));
@@ -584,11 +487,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             autoData = isSave;
             WriteJson();
-        }
-
-        private void RunRefreshData()
-        {
-            RefreshTimer_Elapsed(this, null);
         }
 
         #endregion

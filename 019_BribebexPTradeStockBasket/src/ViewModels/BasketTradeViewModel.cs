@@ -316,7 +316,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             //等待交易服务器建立连接后再加载具体的篮子
             CheckConnectted();
             //初始化面板控件
-            InitBasketControl();
+            BasketConfigInit();
             //初始化绑定事件
             InitBindingEvent();
             //初始化显示控件

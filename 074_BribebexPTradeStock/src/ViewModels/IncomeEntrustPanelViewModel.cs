@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 EntrustPrice = price,
                 EntrustProp = entrustProp
             };
-            return await SecuUser.Api.QueryIncomeEnableBuy(req);
+            return await SecuUser.Api.IncomeEnableBuyAsync(req);
         }
     }
 }

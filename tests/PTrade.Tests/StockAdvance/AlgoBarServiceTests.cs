@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Bribebex.Core;
 using Bribebex.PTrade.Stock.Advance;
@@ -16,21 +17,30 @@ namespace PTrade.Tests.StockAdvance
         public void TheStrategyListGivesEachStrategyOnceWithTheFlagsOfItsFirstEntry()
         {
             var list = CoreGlobal.Global.SystemConfig[ConfigKey.Algo_StrategyList];
-            list.Items.Clear();
-            list.Items.Add(Strategy("101", "7", "true", "false"));
-            list.Items.Add(Strategy("101", "8", "false", "true"));
-            list.Items.Add(Strategy("102", "7", "false", "true"));
-            // The constructor binds the logged-in users first; the config read alone needs none.
-            var service = (AlgoBarService)FormatterServices.GetUninitializedObject(typeof(AlgoBarService));
+            var saved = new List<ConfigItem>(list.Items);
+            try
+            {
+                list.Items.Clear();
+                list.Items.Add(Strategy("101", "7", "true", "false"));
+                list.Items.Add(Strategy("101", "8", "false", "true"));
+                list.Items.Add(Strategy("102", "7", "false", "true"));
+                // The constructor binds the logged-in users first; the config read alone needs none.
+                var service = (AlgoBarService)FormatterServices.GetUninitializedObject(typeof(AlgoBarService));
 
-            CoreGlobal.Run(() => { service.InitAlgoConfigInfo(); return 0; });
+                CoreGlobal.Run(() => { service.InitAlgoConfigInfo(); return 0; });
 
-            var strategies = service.AlgoConfigInfo.DayTradeStrategyDic;
-            Assert.Equal(2, strategies.Count);
-            Assert.Equal("7", strategies[101].AlogType);
-            Assert.True(strategies[101].IsSingleton);
-            Assert.False(strategies[101].IsAutoDrop);
-            Assert.True(strategies[102].IsAutoDrop);
+                var strategies = service.AlgoConfigInfo.DayTradeStrategyDic;
+                Assert.Equal(2, strategies.Count);
+                Assert.Equal("7", strategies[101].AlogType);
+                Assert.True(strategies[101].IsSingleton);
+                Assert.False(strategies[101].IsAutoDrop);
+                Assert.True(strategies[102].IsAutoDrop);
+            }
+            finally
+            {
+                list.Items.Clear();
+                saved.ForEach(list.Items.Add);
+            }
         }
 
         private static ConfigItem Strategy(string id, string provider, string singleton, string autoDrop)
