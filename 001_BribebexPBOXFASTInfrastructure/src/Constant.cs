@@ -1933,5 +1933,17 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		/// <summary>Two stock types for which 033's collateral panel turns a sell back into a buy (compare-only tokens: no file gives the counter's codes).</summary>
 		public const string STOCKTYPE_GREEMON_CREDIT = "STOCKTYPE_GREEMON_CREDIT";
 		public const string STOCKTYPE_GREEMON_OPPOSITERONG = "STOCKTYPE_GREEMON_OPPOSITERONG";
+
+		/// <summary>Keys into the program's own settings read by 026's strategy monitor and 031's embedded market; each value is the key's own name, and the shipped settings hold no value under it.</summary>
+		public const string SECU_USER_TYPE = "SECU_USER_TYPE";
+		public const string COF_VALUE = "COF_VALUE";
+		public const string PLUGIN_CON_SETTING_WINDOW = "PLUGIN_CON_SETTING_WINDOW";
+		public const string CON_LOGIN_CREDIT_AUTO = "CON_LOGIN_CREDIT_AUTO";
+		public const string CON_LOGIN_CLOUD_CREDIT_STOCK_ACCOUNT_SELECT = "CON_LOGIN_CLOUD_CREDIT_STOCK_ACCOUNT_SELECT";
+		public const string ConfigFile = "ConfigFile";
+		public const string Node_Menu = "Node_Menu";
+		public const string Attr_RemoteWindowTag = "Attr_RemoteWindowTag";
+		public const string Attr_RemoteWindowTagID = "Attr_RemoteWindowTagID";
+		public const string MarketTag_Replace = "MarketTag_Replace";
 	}
 }

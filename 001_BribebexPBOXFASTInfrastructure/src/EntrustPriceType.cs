@@ -79,6 +79,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 跌停价
         /// </summary>
         [System.ComponentModel.Description("跌停价")]
-        DownPrice = 0xE
+        DownPrice = 0xE,
+        /// <summary>
+        /// 026 监控项比较的价格类型（本版本没有设置它的地方）
+        /// </summary>
+        BuySellPrice1 = 0xF
     }
 }

@@ -249,6 +249,10 @@ namespace Bribebex.PTrade.Core
         /// 018 快速委托设置的两种价格选项（只列出和保存，不参与定价）
         /// </summary>
         SELLPRICE1UP = 27,
-        SELLPRICE1DOWN = 28
+        SELLPRICE1DOWN = 28,
+        /// <summary>
+        /// 026 监控项按此档取价（本版本没有设置它的地方）
+        /// </summary>
+        Price1 = 29
     }
 }
