@@ -1934,7 +1934,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string STOCKTYPE_GREEMON_CREDIT = "STOCKTYPE_GREEMON_CREDIT";
 		public const string STOCKTYPE_GREEMON_OPPOSITERONG = "STOCKTYPE_GREEMON_OPPOSITERONG";
 
-		/// <summary>Keys into the program's own settings read by 026's strategy monitor and 031's embedded market; each value is the key's own name, and the shipped settings hold no value under it.</summary>
+		/// <summary>Names read by 026's strategy monitor (keys into the program's own settings) and 031's embedded market (its menu file, node, attributes and placeholder); each value is its own name, and nothing is shipped under them.</summary>
 		public const string SECU_USER_TYPE = "SECU_USER_TYPE";
 		public const string COF_VALUE = "COF_VALUE";
 		public const string PLUGIN_CON_SETTING_WINDOW = "PLUGIN_CON_SETTING_WINDOW";

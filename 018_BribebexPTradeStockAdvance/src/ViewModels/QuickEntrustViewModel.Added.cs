@@ -34,13 +34,5 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				HandleShortcut(shortcut).Wait();
 			}
 		}
-
-		/// <summary>
-		/// 声音提示项的筛选：保留委托确认名与委托模式所指的项（按项的 Key）。
-		/// </summary>
-		private Func<ConfigItem, bool> GetSoundFilter(string entrustConfirmName, string entrustMode)
-		{
-			return item => item.Key == entrustConfirmName || item.Key == entrustMode;
-		}
 	}
 }
