@@ -1224,6 +1224,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string PLUGIN_MULTI_ACCOUNT_MANAGE = "MultiAccountManageViewModel";
 		public const string PLUGIN_APPROPRATE_CHECK = "ApproprateCheckViewModel";
 		public const string PLUGIN_STRATEGOR_MONITOR_ADD = "AddMonitorItemViewModel";
+		// Contract names of the strategy monitor's two credit-login tabs; no part of the tree exports them.
+		public const string PLUGIN_STRATEGOR_MONITOR_ADD_KCYD = "PLUGIN_STRATEGOR_MONITOR_ADD_KCYD";
+		public const string PLUGIN_STRATEGOR_MONITOR_ADD_QUERY = "PLUGIN_STRATEGOR_MONITOR_ADD_QUERY";
 		public const string PLUGIN_QUERY_STOCK_ENTRUST = "QueryStockEntrustViewModel";
 		public const string PLUGIN_QUERY_STOCK_DEAL = "QueryStockDealViewModel";
 		public const string WINDOW_FAST_TRADE_PANEL = "FastTradePanel";

@@ -17,6 +17,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Remove = 5,
         Optional =6,
         OnBtnClick = 7,
+        SelectChanged = 8,
         Delete = Remove
     }
 }

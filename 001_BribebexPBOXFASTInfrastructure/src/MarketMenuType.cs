@@ -20,6 +20,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ComprehensiveRank,//综合排名
         AddMarketWarn,//添加行情预警MarketWarnViewModel
         MarketWarnManage,//行情预警管理MarketWarnManageViewModel
+        MarketChart,
         MINUTE_CHART = Trend,
 
     }

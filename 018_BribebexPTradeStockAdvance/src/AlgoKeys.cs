@@ -66,4 +66,20 @@ namespace Bribebex.PTrade.Stock.Advance
         public const string FIELD_STOCK_CODE = "stock_code";
         public const string FIELD_ENTRUST_NO = "entrust_no";
     }
+
+    /// <summary>
+    /// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+    /// </summary>
+    public static class EC
+    {
+        public const string SIGNALFlOAT = "EC/SIGNALFlOAT";
+    }
+
+    /// <summary>
+    /// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+    /// </summary>
+    public static class AK
+    {
+        public const string GROUP = "AK/GROUP";
+    }
 }

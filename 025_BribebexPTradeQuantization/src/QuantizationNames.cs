@@ -18,6 +18,13 @@ namespace Bribebex.PTrade.Quantization
         public const string MIC_XSHE = "XSHE";
     }
 
+    /// <summary>Quote market codes of Shanghai and Shenzhen A shares, as 036's StockQuoteKChart builds its QuoteCode.</summary>
+    public static class MarketType
+    {
+        public const string SHA = "SHA";
+        public const string SZA = "SZA";
+    }
+
     /// <summary>Exchange identifiers (MIC) that the RSI screens keep in StockMic.</summary>
     public static class TPlusMicEnum
     {

@@ -9,4 +9,19 @@ namespace Bribebex.PBOXFAST.StrategyMonitor
         internal const string ATTR_CRE_ACCOUNT = "ATTR_CRE_ACCOUNT";
         internal const string ATTR_CRE_PASSWORD = "ATTR_CRE_PASSWORD";
     }
+
+    /// <summary>
+    /// Category and items of the system settings that list the order types and the HK buy price
+    /// levels.
+    /// </summary>
+    internal static class SystemConfigNames
+    {
+        internal const string System = "SystemConfigNames/System";
+    }
+
+    internal static class SystemConfigKeys
+    {
+        internal const string Sys_EntrustProp = "SystemConfigKeys/Sys_EntrustProp";
+        internal const string Sys_HKBuyMaxGear = "SystemConfigKeys/Sys_HKBuyMaxGear";
+    }
 }

@@ -235,7 +235,7 @@ namespace Bribebex.PBOXFAST.MarketDetail
                     var item = QuoteHelper.GetSnapshot(this.ContractCodeSelectInfo.OptionCode, this.MarketCode);
                     this.SelectedStock = item;
                     this.SelectedContractCode = this.ContractCodeSelectInfo.OptionCode;
-                    this.EntrustPrice = item.LastPrice;
+                    this.EntrustPrice = (double)item.LastPrice;
                     this.OptionType = this.ContractCodeSelectInfo.OptionType;
                     // Switching contracts clears the covered flag, which also triggers a new
                     // maximum-size query.
@@ -314,7 +314,7 @@ namespace Bribebex.PBOXFAST.MarketDetail
             this.callContractCode = callCode;
             // The opening price is the snapshot's last price; the second constructor uses the
             // price it is given instead.
-            EntrustPrice = item.LastPrice;
+            EntrustPrice = (double)item.LastPrice;
             SelectedStock = item;
 
             PublishQuoteCodeMessage(item);
@@ -426,7 +426,7 @@ namespace Bribebex.PBOXFAST.MarketDetail
             string[] filterKeys = new string[] { };
             // Each exchange gets its own fixed list of order-type keys, shown in this order; the
             // first key, "0", becomes the default selection.
-            if (this.ExchangeType == Prop.ExchangeType.SSE)
+            if (this.ExchangeType == Bribebex.TradeApi.ExchangeType.Sse)
             {
                 filterKeys = new string[] { "0", "Y", "I", "G", "C", "E", "J" };
             }

@@ -9,3 +9,37 @@ namespace Bribebex.PTrade
         internal const string MarketDetailCategoryQuote = "MarketDetailCategoryQuote";
     }
 }
+
+namespace Bribebex.PBOXFAST.MarketDetail
+{
+    /// <summary>
+    /// Setting that names the login view the T-board opens when no options account is logged in.
+    /// </summary>
+    internal static class SettingKeys
+    {
+        internal const string App_Exp = "SettingKeys/App_Exp";
+    }
+
+    /// <summary>
+    /// Category and item of the system settings that list the order types.
+    /// </summary>
+    internal static class ConfigType
+    {
+        internal const string EntrustProp = "ConfigType/EntrustProp";
+    }
+
+    internal static class ConfigKey
+    {
+        internal const string EntrustProp = "ConfigKey/EntrustProp";
+    }
+
+    /// <summary>
+    /// Contract of the quote panel beside the options quick-trade dialog (the member's own name: no
+    /// part of this version exports it, as none exports the other quote-panel contracts that the
+    /// tree names).
+    /// </summary>
+    internal static class IPluginName
+    {
+        internal const string QuoteForOption = "QuoteForOption";
+    }
+}

@@ -14,4 +14,11 @@ namespace Bribebex.PTrade.Stock
     {
         internal const string REDEEMORSUBSCRIBE_SECU_NODES_NO = "SettingKeys/REDEEMORSUBSCRIBE_SECU_NODES_NO";
     }
+
+    /// <summary>Module and item of the system settings that list the bond order panels' settle types.</summary>
+    internal static class PConfigNodePath
+    {
+        internal const string BourseInfo = "PConfigNodePath/BourseInfo";
+        internal const string SettleType = "PConfigNodePath/SettleType";
+    }
 }

@@ -47,4 +47,14 @@ namespace Bribebex.PTrade.Stock
     {
         internal const string FIELD_VALUE_MIN_TRADE_AMOUNT = "{FunctionKeys:FIELD_VALUE_MIN_TRADE_AMOUNT}";
     }
+
+    /// <summary>Settle-type filters of the bond order panels (matched against the keys of the
+    /// settle types in the system settings) and the bond trade type looked for in the code
+    /// lookup's trade types (inert tokens).</summary>
+    internal static class PArgus
+    {
+        internal const string BondSettleTypes = "{PArgus:BondSettleTypes}";
+        internal const string BondBoundSettleTypes = "{PArgus:BondBoundSettleTypes}";
+        internal const string BondTrade = "{PArgus:BondTrade}";
+    }
 }

@@ -122,3 +122,63 @@ namespace QUABERIX.Common.Keys
         }
     }
 }
+
+namespace QUABERIX.Common.Models.Consts
+{
+    /// <summary>
+    /// Resource keys of the ranking's segment lists; each value is the key's own name. Nothing in
+    /// this version binds or reads the lists they fill, so no value reaches the quote server.
+    /// </summary>
+    public static class ResourceKeys
+    {
+        public const string QuoteCodeCYB = "QuoteCodeCYB";
+        public const string QuoteCodeHSFSFYZHY2 = "QuoteCodeHSFSFYZHY2";
+        public const string QuoteCodeHSJY = "QuoteCodeHSJY";
+        public const string QuoteCodeKCB = "QuoteCodeKCB";
+        public const string QuoteCodeRankCYB = "QuoteCodeRankCYB";
+        public const string QuoteCodeRankHSJY = "QuoteCodeRankHSJY";
+        public const string QuoteCodeRankKCB = "QuoteCodeRankKCB";
+        public const string QuoteCodeRankSHJY = "QuoteCodeRankSHJY";
+        public const string QuoteCodeRankSZJY = "QuoteCodeRankSZJY";
+        public const string QuoteCodeRankZXB1 = "QuoteCodeRankZXB1";
+        public const string QuoteCodeRankZXB2 = "QuoteCodeRankZXB2";
+        public const string QuoteCodeRankZxbfhfwz = "QuoteCodeRankZxbfhfwz";
+        public const string QuoteCodeSHJY = "QuoteCodeSHJY";
+        public const string QuoteCodeSHJYJR = "QuoteCodeSHJYJR";
+        public const string QuoteCodeSZJY = "QuoteCodeSZJY";
+        public const string QuoteCodeSZJYJR = "QuoteCodeSZJYJR";
+        public const string QuoteCodeSZJYSanWuGuiHua = "QuoteCodeSZJYSanWuGuiHua";
+        public const string QuoteCodeZXB1 = "QuoteCodeZXB1";
+        public const string QuoteCodeZXB2 = "QuoteCodeZXB2";
+        public const string QuoteCodeZXB3 = "QuoteCodeZXB3";
+        public const string QuoteCodeZXB5 = "QuoteCodeZXB5";
+        public const string QuoteCodeZXB6 = "QuoteCodeZXB6";
+        public const string QuoteCodeZXB7 = "QuoteCodeZXB7";
+        public const string QuoteCodeZXB8 = "QuoteCodeZXB8";
+        public const string QuoteCodeZXB9 = "QuoteCodeZXB9";
+        public const string QuoteCodeZhuanJingSha = "QuoteCodeZhuanJingSha";
+        public const string QuoteCodeZhuanJingTe = "QuoteCodeZhuanJingTe";
+        public const string QuoteKZZHuo = "QuoteKZZHuo";
+        public const string QuoteKZZHuoB = "QuoteKZZHuoB";
+        public const string QuoteKZZShen = "QuoteKZZShen";
+        public const string QuoteKZZShenB = "QuoteKZZShenB";
+    }
+
+    /// <summary>
+    /// Names of the quote components in a view (compare-only: matched against element names;
+    /// each value is the member's own name).
+    /// </summary>
+    public static class AssemblyResource
+    {
+        public const string QUABERIXQuoteRanking = "QUABERIXQuoteRanking";
+    }
+}
+
+namespace QUABERIX.Common.Models
+{
+    /// <summary>图表右键菜单中的选项</summary>
+    public enum MenuItemType
+    {
+        RightRecovery
+    }
+}

@@ -10,7 +10,7 @@ namespace QUABERIX.Component.Quote
     /// <summary>
     /// 用户级的行情上下文：自选股管理
     /// </summary>
-    public static class UserContext
+    public static partial class UserContext
     {
         private static readonly IndividualManager _individualManager = new IndividualManager();
 

@@ -157,7 +157,7 @@ namespace QUABERIX.Component.Quote
     /// <summary>
     /// K线图：按代码与周期取K线，画收盘价与成交量。
     /// </summary>
-    public class QuaberixQuoteKLineChart : QuaberixQuoteChart
+    public partial class QuaberixQuoteKLineChart : QuaberixQuoteChart
     {
         private DateTime _begin = DateTime.MinValue;
         private DateTime _end = DateTime.MaxValue;
@@ -199,7 +199,7 @@ namespace QUABERIX.Component.Quote
     /// <summary>
     /// 分时图：按代码取当日分时，画价格与均价。
     /// </summary>
-    public class QuaberixQuoteTrendChart : QuaberixQuoteChart
+    public partial class QuaberixQuoteTrendChart : QuaberixQuoteChart
     {
         static QuaberixQuoteTrendChart()
         {

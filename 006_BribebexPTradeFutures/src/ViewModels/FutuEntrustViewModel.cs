@@ -142,23 +142,23 @@ namespace Bribebex.PTrade.Futures.ViewModels
         private void OnMenuNotFound()
         {
             EntrustPanel = new FutuEntrustPanelViewModel();
-            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("FutuQueryGroup");
-            var p1 = (IQueryPlugin)IoC.Get<IPlugin>("FutuEntrust");
+            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanel");
+            var p1 = (IQueryPlugin)IoC.Get<IPlugin>("QueryFutuEntrustViewModel");
             p1.Title = "当日委托";
             p1.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(p1);
 
-            var p2 = (IQueryPlugin)IoC.Get<IPlugin>("FutuDeal");
+            var p2 = (IQueryPlugin)IoC.Get<IPlugin>("QueryFutuDealInfoViewModel");
             p2.Title = "当日成交";
             p2.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(p2);
 
-            var p3 = (IQueryPlugin)IoC.Get<IPlugin>("FutuPosition");
+            var p3 = (IQueryPlugin)IoC.Get<IPlugin>("QueryFutuPositionViewModel");
             p3.Title = "期货持仓";
             p3.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(p3);
 
-            var p4 = (IQueryPlugin)IoC.Get<IPlugin>("QueryFutuCapital");
+            var p4 = (IQueryPlugin)IoC.Get<IPlugin>("QueryFutuCapitalViewModel");
             p4.Title = "资金信息";
             p4.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(p4);

@@ -21,7 +21,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 在线用户登录或退出
         /// </summary>
         /// <param name="msg"></param>
-        protected override async void OnLogon(UserLoginMessage msg)
+        protected async void OnUserLogin(UserLoginMessage msg)
         {
             // Only a securities-type login re-registers the margin user with the data service, and
             // only when a margin user exists.

@@ -135,7 +135,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       this.ETFRedeemAmount = await CompanyService.Instance.GetCompany((User) this.SecuUser).GetETFRedeemAmount(stockCode, ETFExchangeType);
     }
 
-    protected override async void JHEphM3uFY()
+    protected async void Refresh()
     {
       // Without a selected fund, or when single entrust is hidden, the quote and stock code are
       // cleared.

@@ -303,10 +303,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }, null);
         }
 
-        /// <summary>Whether the snapshot is of an HK Connect security (the exchange types MatchUnfinishedEntrusts routes to the HK orders).</summary>
+        /// <summary>Whether HK Connect trades the snapshot's security now (its market's trade time, as checkCanUseTime reads it).</summary>
         private bool IsTradeHK(QuoteSnapshot snapshot)
         {
-            return snapshot != null && (snapshot.MarketCode == MarketCode.HkConnectShStr || snapshot.MarketCode == MarketCode.HkConnectSzStr);
+            return SecuUser != null && TradeHelper.IsTradeTime(MarketExchangeTypeHelper.MarketCodeToStockType(snapshot.MarketCode), snapshot.MarketCode.MarketCodeToExchangeType(), SecuUser.NodeType);
         }
 
         #endregion
@@ -457,7 +457,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void checkCanUseTime()
         {
-            CanUseTime = SecuUser != null && BasketComponentDictionary.Values.Any(c => TradeHelper.IsTradeTime(c.Snapshot == null ? string.Empty : MarketExchangeTypeHelper.MarketCodeToStockType(c.Snapshot.MarketCode), c.ComponentMarket, SecuUser.NodeType));
+            CanUseTime = SecuUser != null && BasketComponentDictionary.Values.Any(c => TradeHelper.IsTradeTime(c.Snapshot == null ? string.Empty : MarketExchangeTypeHelper.MarketCodeToStockType(c.Snapshot.MarketCode), c.ComponentMarket.MarketCodeToExchangeType(), SecuUser.NodeType));
         }
 
         /// <summary>Sends the selected components of a run: a new run sends the basket as sized, a later one what is left of it.</summary>

@@ -104,9 +104,9 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                     });
                 if (result.HasError)
                 {
-                    // "取消" is the cancel result from the signing flow, so it returns false with no
-                    // error box; any other error is shown to the user.
-                    if (result.ErrorInfo == "取消")
+                    // The client's refusal of the confirm dialog (CONFIRM_FUNC_REFUSE) returns false
+                    // with no error box; any other error is shown to the user.
+                    if (result.ErrorInfo == OTCFundService.CONFIRM_FUNC_REFUSE)
                     {
                         return false;
                     }
@@ -128,9 +128,9 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                             _ => content)) == true);
                 if (result.HasError)
                 {
-                    // Same rule as the mismatch path: a cancel ends quietly and other errors are
+                    // Same rule as the mismatch path: a refusal ends quietly and other errors are
                     // reported.
-                    if (result.ErrorInfo == "取消")
+                    if (result.ErrorInfo == OTCFundService.CONFIRM_FUNC_REFUSE)
                     {
                         return false;
                     }

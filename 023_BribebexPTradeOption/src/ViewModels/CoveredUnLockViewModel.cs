@@ -45,8 +45,8 @@ namespace Bribebex.PTrade.Option.ViewModels
             EntrustPanel = new CoveredUnLockPanelViewModel();
             // The position list is added to the group panel resolved here, so this must run before
             // the Add below.
-            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("CoveredQueryGroupPanel");
-            var queryCovered = (IQueryPlugin)IoC.Get<IPlugin>("queryCoveredViewModel");
+            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanel");
+            var queryCovered = (IQueryPlugin)IoC.Get<IPlugin>("QueryCoveredViewModel");
             queryCovered.Title = "持仓";
             // The refresh button is hidden on the position list; Ctrl+R refreshes the current
             // panel instead.

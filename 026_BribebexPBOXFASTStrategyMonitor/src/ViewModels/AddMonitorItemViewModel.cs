@@ -389,7 +389,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             this.EntrustPriceType = EntrustPriceType.FixedPrice;
             this.EntrustAmountTypeList = new ObservableCollection<EntrustAmountType>() { EntrustAmountType.FixedAmount, EntrustAmountType.FixedBalance };
             this.EntrustAmountType = EntrustAmountType.FixedAmount;
-            this.SplitType = SplitTypeEnum.合并;
+            this.SplitType = SplitTypeEnum.NoSplit;
 
             // Terminal flags that say whether split entrust is supported for plain and for margin
             // accounts. The OK checks use the margin flag.
@@ -546,8 +546,8 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             }
 
             // When margin split is not supported, entrust types '9' and '7' may only be placed
-            // with 合并.
-            if (!IsSupportCrdtEntrustSplit && SplitType != SplitTypeEnum.合并 && new[] { '9', '7' }.Contains(MonitorType.EntrustType))
+            // with NoSplit.
+            if (!IsSupportCrdtEntrustSplit && SplitType != SplitTypeEnum.NoSplit && new[] { '9', '7' }.Contains(MonitorType.EntrustType))
             {
                 MessageBox.Info("融资融券委托不能使用合并委托。", "添加监控");
                 this.IsIdle = true;
@@ -586,7 +586,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
             {
                 this.QuoteCode = null;
                 this.StockCode = null;
-                this.SplitType = SplitTypeEnum.合并;
+                this.SplitType = SplitTypeEnum.NoSplit;
                 this.EntrustPrice = 0;
                 this.EntrustPriceOffset = 0;
                 this.EntrustAmount = 0;
@@ -1105,7 +1105,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
 
             // 竞价盘 only offers the "P" price level entry. Other order types offer every configured
             // level.
-            if (this.HKEntrustProp == TradeConstants.EntrustProp.竞价盘)
+            if (this.HKEntrustProp == TradeDomain.EntrustProp.竞价盘)
             {
                 configItems = this.Global.SystemConfig[SystemConfigNames.System][SystemConfigKeys.Sys_HKBuyMaxGear]
                     .Items.Where(i => i.Key == "P").ToList();

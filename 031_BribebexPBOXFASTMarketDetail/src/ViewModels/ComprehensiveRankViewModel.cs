@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using TORREBEX.WPF.Core;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PBOXFAST.Infrastructure.Configuration;
 using Bribebex.PBOXFAST.Infrastructure.Quotes;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Controls;
@@ -162,7 +161,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         {
             // Runs before the event subscription so the quote layer is checked before any rank
             // message can arrive.
-            QuoteInit.CheckQUABERIX();
+            QuoteInitializer.Initialize();
             InitEvent();
         }
 
@@ -224,7 +223,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                             {
                                 QuoteCode = pp,
                                 EventType = EventType.SelectChanged,
-                                MarketMenuType = MarketMenuType.QuoteKLineChart,
+                                MarketMenuType = MarketMenuType.KLine,
                                 IsSpecifyChart = false,
                                 LastMarketMenuType = MarketMenuType.MarketChart
                             });

@@ -164,7 +164,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             {
                 var boot = IoC.Get<IBoot>(SettingService.Read<string>(SettingKeys.App_Exp));
                 boot.IsFirst = false;
-                boot.SetOption(Bribebex.PBOXFAST.Infrastructure.UserType.Opt);
+                boot.SetOption(Bribebex.PBOXFAST.Infrastructure.UserType.Option);
                 var result = this.WindowManager.ShowDialog(boot, null, true);
                 if (result!=true)
                 {
@@ -183,19 +183,17 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                     // '2' for put, marks which side the dialog opens on.
                     if (tEvent.Type == TOptionType.Call)
                     {
-                        this.SeletedCode = optionCode.COptionCode.ProdCode;
+                        this.SeletedCode = optionCode.COptionCode.Snapshot.ProdCode;
                         this.EntrustBs = '1';
-                        // Decimal.Parse throws on an empty or non-numeric price, and the catch
-                        // below reports it as an invalid contract.
-                        this.LastPrice = Decimal.Parse(optionCode.COptionCode.LastPrice);
-                        flashTradeView = new FlashTradeViewModel(optionCode.COptionCode.ProdCode, optionCode.POptionCode.ProdCode, EntrustBs, optionCode.COptionCode.MarketCode, '1');
+                        this.LastPrice = optionCode.COptionCode.Snapshot.LastPrice;
+                        flashTradeView = new FlashTradeViewModel(optionCode.COptionCode.Snapshot.ProdCode, optionCode.POptionCode.Snapshot.ProdCode, EntrustBs, optionCode.COptionCode.Snapshot.MarketCode, '1');
                     }
                     else if (tEvent.Type == TOptionType.Put)
                     {
-                        this.SeletedCode = optionCode.POptionCode.ProdCode;
+                        this.SeletedCode = optionCode.POptionCode.Snapshot.ProdCode;
                         this.EntrustBs = '1';
-                        this.LastPrice = Decimal.Parse(optionCode.POptionCode.LastPrice);
-                        flashTradeView = new FlashTradeViewModel(optionCode.COptionCode.ProdCode, optionCode.POptionCode.ProdCode, EntrustBs, optionCode.COptionCode.MarketCode, '2');
+                        this.LastPrice = optionCode.POptionCode.Snapshot.LastPrice;
+                        flashTradeView = new FlashTradeViewModel(optionCode.COptionCode.Snapshot.ProdCode, optionCode.POptionCode.Snapshot.ProdCode, EntrustBs, optionCode.COptionCode.Snapshot.MarketCode, '2');
                     }
                     else
                         return;
@@ -228,7 +226,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             {
                 var boot = IoC.Get<IBoot>(SettingService.Read<string>(SettingKeys.App_Exp));
                 boot.IsFirst = false;
-                boot.SetOption(Bribebex.PBOXFAST.Infrastructure.UserType.Opt);
+                boot.SetOption(Bribebex.PBOXFAST.Infrastructure.UserType.Option);
                 var result = this.WindowManager.ShowDialog(boot, null, true);
                 if (result != true)
                 {

@@ -319,7 +319,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
                     return;
                 }
 
-                var tradeMarkers = _tradeMarkerService.GetTradeMarkerInfos(TradeMarkerTypeEnum.TIME_CHART, this.quaberixQuoteTrendChart.StockCodeKey, StockChartType.TrendChart);
+                var tradeMarkers = _tradeMarkerService.GetTradeMarkerInfos(TradeMarkerTypeEnum.Trend, this.quaberixQuoteTrendChart.StockCodeKey, StockChartType.TrendChart);
                 foreach (TradeMarker marker in tradeMarkers)
                 {
                     QuoteChartTradeMarker.AddTradeMarker(this.quaberixQuoteTrendChart, marker);
@@ -339,7 +339,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
 
                 // Candlestick markers are fetched for the selected chart type so they line up with
                 // the current period.
-                var tradeMarkers = _tradeMarkerService.GetTradeMarkerInfos(TradeMarkerTypeEnum.KLINE_CHART, this.quaberixQuoteKLineChart.StockCodeKey, chartTypeSelector.ChartType);
+                var tradeMarkers = _tradeMarkerService.GetTradeMarkerInfos(TradeMarkerTypeEnum.KLine, this.quaberixQuoteKLineChart.StockCodeKey, chartTypeSelector.ChartType);
                 foreach (TradeMarker marker in tradeMarkers)
                 {
                     QuoteChartTradeMarker.AddTradeMarker(this.quaberixQuoteKLineChart, marker);
@@ -354,7 +354,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
         private bool ShowTradeMarker()
         {
             bool res = false;
-            string tradingMenu = ((Global)IoC.Get<IGlobal>()).UserConfig.GetItem(Constant.SETTING_DEFAULT_MENU).Value;
+            string tradingMenu = ((Global)IoC.Get<IGlobal>()).UserConfig.GetItem(Constant.DEFAULT_MENUID).Value;
             // In the quote menu markers always show; in the trade menu only while the securities
             // trading page is active.
             if (tradingMenu == Constant.MENU_QUOTE)
@@ -395,7 +395,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
                     return;
                 }
                 //用户没有配置默认复权，则根据全局配置来设置
-                var res = SettingService.Read<string>(Constant.SETTING_RIGHT_RECOVERY_MODE);
+                var res = SettingService.Read<string>(Constant.QUOTESETTING_DEFAULT_RECOVERY_MODE);
                 // Only "1", "2" and "3" are accepted; anything else, including a missing value,
                 // falls back to "2".
                 var validRights = new[] { "3", "2", "1" };

@@ -20,6 +20,8 @@ namespace PTrade.Tests.OTC
             public List<SecumShareQryResponse> Shares = new List<SecumShareQryResponse>();
             public SecumShareQryRequest AskedShares;
             public bool Opened;
+            public List<ExteilgAgreementQryResponse> Agreements = new List<ExteilgAgreementQryResponse>();
+            public ExtAssetAgreementSignRequest Signed;
 
             public object Answer(string method, object[] args)
             {
@@ -33,6 +35,13 @@ namespace PTrade.Tests.OTC
                     case "OpenSecumAcct":
                         Opened = true;
                         return Task.FromResult(new Reply<SecumAcctOpenResponse>());
+                    case "QueryExteilgTemplate":
+                        return Task.FromResult(new Reply<ExteilgTemplateQryResponse>(new ExteilgTemplateQryResponse { AgreeModelNo = "M1" }));
+                    case "QueryExteilgAgreement":
+                        return Task.FromResult(new Reply<ExteilgAgreementQryResponse> { Result = Agreements });
+                    case "SignExtAssetAgreement":
+                        Signed = (ExtAssetAgreementSignRequest)args[0];
+                        return Task.FromResult(new Reply<ExtAssetAgreementSignResponse>());
                     default:
                         return null;
                 }
@@ -93,6 +102,30 @@ namespace PTrade.Tests.OTC
             Assert.True(reply.HasError);
             Assert.Equal("个人账户，禁止销售此产品！", reply.ErrorInfo);
             Assert.False(counter.Opened);
+        }
+
+        // Before a subscription is sent the client confirms the product's risk agreement: one
+        // already signed for the product is not asked for again, a refusal signs nothing and is
+        // told apart from other errors, a confirmation signs it against the template.
+        [Fact]
+        public async Task ASubscriptionsRiskAgreementIsSignedOnceAndOnlyWhenConfirmed()
+        {
+            var counter = new FundCounter();
+            var service = Service(counter, new EventAggregator());
+            counter.Agreements.Add(new ExteilgAgreementQryResponse());
+            var asked = false;
+
+            Assert.False((await service.SignAgreement('B', "T", "C", "TA1", "P1", () => asked = true)).HasError);
+            Assert.False(asked);
+            Assert.Null(counter.Signed);
+
+            counter.Agreements.Clear();
+            var refused = await service.SignAgreement('B', "T", "C", "TA1", "P1", () => false);
+            Assert.Equal(OTCFundService.CONFIRM_FUNC_REFUSE, refused.ErrorInfo);
+            Assert.Null(counter.Signed);
+
+            Assert.False((await service.SignAgreement('B', "T", "C", "TA1", "P1", () => true)).HasError);
+            Assert.Equal(new object[] { "M1", 'B', "TA1", "P1" }, new object[] { counter.Signed.AgreeModelNo, counter.Signed.AgreeType, counter.Signed.ProdtaNo, counter.Signed.ProdCode });
         }
     }
 }

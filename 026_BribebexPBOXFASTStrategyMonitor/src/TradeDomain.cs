@@ -1,0 +1,40 @@
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+
+namespace Bribebex.PBOXFAST.StrategyMonitor
+{
+    /// <summary>
+    /// The HK order types of the monitor dialog, read from the settings where 074's HK order panel
+    /// reads them: item "1" is the one order type a buy offers, item "2" the other one a sell adds.
+    /// </summary>
+    internal static class TradeDomain
+    {
+        internal static class EntrustProp
+        {
+            internal static string 限价盘
+            {
+                get { return HKEntrustProp("1"); }
+            }
+
+            internal static string 竞价盘
+            {
+                get { return HKEntrustProp("2"); }
+            }
+
+            private static string HKEntrustProp(string key)
+            {
+                return ((Global)IoC.Get<IGlobal>()).SystemConfig["hkEntrustProp"][key].Value;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Contract of the order-split settings page, and the name of its entry in the settings menu
+    /// (the member's own name: no part of this version exports the page).
+    /// </summary>
+    internal static class TradeConstants
+    {
+        internal const string EntrustSplitSettingView = "EntrustSplitSettingView";
+    }
+}
