@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using PTrade.Tests.Fakes;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.Margin
+{
+    // The margin screens of 033 are plug-in view models; what they run without WPF is the credit
+    // account's: MarginEntrustPanel.Entrust sends every order kind through PTradeApi.MarginEntrust,
+    // the financing buy and short sell panels send split orders through CreUser.BatchEntrust,
+    // QueryMarginEntrustViewModel cancels through CreUser.BatchWithdraw and lists the rows that
+    // CreTradeData.QueryEntrustInfo keeps, showing a refused query's reason.
+    public class MarginTradeTests
+    {
+        private static T Answer<T>(Task<T> task)
+        {
+            Assert.True(task.Wait(20000), "no answer");
+            return task.Result;
+        }
+
+        [Fact]
+        public void AMarginOrderIsPackedWithAValueForEveryFieldAndRecordedAsSent()
+        {
+            MarginEntrustQryResponse recorded = null;
+            OnEntrustReply record = (reply, joined) => { if (reply is MarginEntrustQryResponse m && m.FundAccount == "200033") recorded = m; };
+            UfxCallback.OnEntrustReply += record;
+            Reply<EntrustResponse> answer;
+            try
+            {
+                answer = TradeDataTests.Run(() =>
+                {
+                    var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
+                    var order = new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = 200, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6', CashGroupProp = '1' };
+                    return Answer(user.Api.MarginEntrust(order));
+                });
+            }
+            finally
+            {
+                UfxCallback.OnEntrustReply -= record;
+            }
+
+            Assert.False(answer.HasError, answer.ErrorInfo);
+            Assert.NotNull(recorded);
+            Assert.Equal(answer.Response.EntrustNo, recorded.EntrustNo);
+            Assert.EndsWith("&1", recorded.EntrustNo);
+            Assert.Equal('0', recorded.EntrustStatus);
+            Assert.Equal('6', recorded.EntrustType);
+            Assert.Equal(200, recorded.EntrustAmount);
+        }
+
+        [Fact]
+        public void ASplitMarginOrderCountsEachChildAndNamesTheOneTheCounterRefused()
+        {
+            var reply = TradeDataTests.Run(() =>
+            {
+                var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
+                MarginEntrustRequest Child(int amount) => new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = amount, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6' };
+                return Answer(user.BatchEntrust(new List<MarginEntrustRequest> { Child(100), Child(0) }));
+            });
+
+            Assert.Equal(1, reply.Response.SuccessNum);
+            Assert.Equal(1, reply.Response.FailNum);
+            Assert.Contains("600570*0", reply.ErrorInfo);
+            Assert.Contains("The order amount must be positive.", reply.ErrorInfo);
+        }
+
+        [Fact]
+        public void AMarginCancelTakesThePropertyTypeAndSideOfTheHeldOrder()
+        {
+            MarginWithdrawRequest cancel = null;
+            var reply = TradeDataTests.Run(() =>
+            {
+                var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
+                var data = new CreTradeData(user);
+                typeof(CreUser).GetProperty(nameof(CreUser.TradeData)).SetValue(user, data);
+                data.EntrustDictionary["33&1"] = new MarginEntrustQryResponse { EntrustNo = "33&1", EntrustProp = "0", EntrustType = '6', EntrustBS = '2' };
+                cancel = new MarginWithdrawRequest(user) { EntrustNo = "33&1", ExchangeType = "1" };
+                return Answer(user.BatchWithdraw(new List<MarginWithdrawRequest> { cancel }));
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Equal(1, reply.Response.SuccessNum);
+            Assert.Equal("0", cancel.EntrustProp);
+            Assert.Equal('6', cancel.EntrustType);
+            Assert.Equal('2', cancel.EntrustBS);
+        }
+
+        private static CreTradeData QueryOrders(Reply<MarginEntrustQryResponse> answer, MarginEntrustQryResponse shown, out Reply reply)
+        {
+            Reply result = null;
+            var data = TradeDataTests.Run(() =>
+            {
+                var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new FakeApi<ISecuApi>((method, args) => method == "QueryMarginEntrust" ? Task.FromResult(answer) : null).Api };
+                var tradeData = new CreTradeData(user);
+                tradeData.EntrustDictionary[shown.EntrustNo] = shown;
+                result = Answer(tradeData.QueryEntrustInfo());
+                return tradeData;
+            });
+            reply = result;
+            return data;
+        }
+
+        [Fact]
+        public void ACreditOrderQueryUpdatesTheShownRowsInPlaceAndTheCancellableFilterFollowsTheStatus()
+        {
+            var shown = new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s", EntrustStatus = '0' };
+            var rows = new Reply<MarginEntrustQryResponse>
+            {
+                Result = new List<MarginEntrustQryResponse>
+                {
+                    new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s", EntrustStatus = '2' },
+                    new MarginEntrustQryResponse { EntrustNo = "6", StockName = "t", EntrustStatus = '0' },
+                }
+            };
+
+            var data = QueryOrders(rows, shown, out var reply);
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Same(shown, data.EntrustDictionary["5"]);
+            Assert.Equal('2', shown.EntrustStatus);
+            Assert.Equal("6", Assert.Single(data.GetEntrustInfos(e => e.CanCancel)).EntrustNo);
+        }
+
+        [Fact]
+        public void ARefusedCreditOrderQueryHandsBackTheCountersReasonAndKeepsTheRows()
+        {
+            var refused = new Reply<MarginEntrustQryResponse>();
+            refused.SetError(-1, "counter busy");
+
+            var data = QueryOrders(refused, new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s" }, out var reply);
+
+            Assert.Equal("counter busy", reply.ErrorInfo);
+            Assert.True(data.EntrustDictionary.ContainsKey("5"));
+        }
+    }
+}
