@@ -1227,6 +1227,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		// Contract names of the strategy monitor's two credit-login tabs; no part of the tree exports them.
 		public const string PLUGIN_STRATEGOR_MONITOR_ADD_KCYD = "PLUGIN_STRATEGOR_MONITOR_ADD_KCYD";
 		public const string PLUGIN_STRATEGOR_MONITOR_ADD_QUERY = "PLUGIN_STRATEGOR_MONITOR_ADD_QUERY";
+		// Contract name of the flash-trade window for quotes outside the stock and futures markets; no part exports it.
+		public const string FLASH_HANDLER = "FLASH_HANDLER";
+		// Settings key of the market chart's order markers (own name; no shipped setting holds it).
+		public const string SETTING_DEFAULT_MENU_TRADCATION = "SETTING_DEFAULT_MENU_TRADCATION";
 		public const string PLUGIN_QUERY_STOCK_ENTRUST = "QueryStockEntrustViewModel";
 		public const string PLUGIN_QUERY_STOCK_DEAL = "QueryStockDealViewModel";
 		public const string WINDOW_FAST_TRADE_PANEL = "FastTradePanel";

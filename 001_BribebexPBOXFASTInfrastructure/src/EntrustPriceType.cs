@@ -83,6 +83,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 026 监控项比较的价格类型（本版本没有设置它的地方）
         /// </summary>
-        BuySellPrice1 = 0xF
+        BuySellPrice1 = 0xF,
+        /// <summary>
+        /// 026 监控对话框比较的价格类型（本版本没有设置它们的地方）
+        /// </summary>
+        对手时价,
+        申卖,
+        申买
     }
 }

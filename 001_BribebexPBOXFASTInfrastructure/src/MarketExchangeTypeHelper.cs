@@ -15,6 +15,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
 {
     public static class MarketExchangeTypeHelper
     {
+        /// <summary>
+        /// The ETF stock type that 018's limit-up monitor compares with MarketCodeToStockType (a
+        /// compare-only token: no file gives the code, so every stock takes the 100 lot limit).
+        /// </summary>
+        public const string StockTypeETF = "{MarketExchangeTypeHelper:StockTypeETF}";
+
         #region [Private Fileds]
 
         /// <summary>

@@ -253,6 +253,10 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 026 监控项按此档取价（本版本没有设置它的地方）
         /// </summary>
-        Price1 = 29
+        Price1 = 29,
+        /// <summary>
+        /// 025 RSI 持仓界面比较的价格选项（本版本没有设置它的地方）
+        /// </summary>
+        AheadFive = 30
     }
 }

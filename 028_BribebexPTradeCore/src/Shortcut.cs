@@ -17,6 +17,15 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         public const string TickCentA = "TickCentA", TickCentD = "TickCentD", TickCancelA = "TickCancelA", TickCancelD = "TickCancelD";
 
+        /// <summary>
+        /// Shortcut of 031's flash-trade window, compared with the pressed gesture's text (a compare-only
+        /// token of its own name: no shipped shortcut setting names it).
+        /// </summary>
+        public static class Keys
+        {
+            public const string MarketDetailFocusToStockCodeInput = "MarketDetailFocusToStockCodeInput";
+        }
+
         public object Source { get; set; }
 
         /// <summary>

@@ -13,6 +13,8 @@ namespace Bribebex.TradeApi
         public const string HKEx = "G";
         /// <summary>The A-share market that 074's income-certificate panel compares (a compare-only token: no file gives its code).</summary>
         public const string Ashare = "Ashare";
+        /// <summary>The second-board and new-third-board exchanges that 018's night-order tabs drop (compare-only tokens: no file gives their codes).</summary>
+        public const string SecondBoard = "SecondBoard", NewThirdBoard = "NewThirdBoard";
     }
 
     public static class EntrustBs

@@ -24,12 +24,6 @@ namespace Bribebex.PTrade.Stock
         internal const string HKFuture = "{MarketCode:HKFuture}";
     }
 
-    /// <summary>Exchange type of the HK futures market (inert token).</summary>
-    internal static class MarketExchangeType
-    {
-        internal const string HKFuture = "{MarketExchangeType:HKFuture}";
-    }
-
     /// <summary>Shortcut keys of the exercise screen (inert tokens).</summary>
     internal static class ShKeys
     {

@@ -15,12 +15,6 @@ namespace QUABERIX.Component.Quote
 
     public delegate void StockBlockDoubleClickedHandler(object sender, BlockInfo blockInfo, QuoteCode quoteCode);
 
-    public static partial class UserContext
-    {
-        /// <summary>所属板块窗口中当前选中的板块</summary>
-        public static BlockInfo BlockInfo { get; set; }
-    }
-
     /// <summary>
     /// 所属板块窗口：双击其中一个板块时发出 DoubleClicked。本版本没有打开它的调用者，Close 无窗口可关。
     /// </summary>
@@ -55,6 +49,9 @@ namespace QUABERIX.Component.Quote
     public static partial class UserContext
     {
         private static readonly MenuManager _menuManager = new MenuManager();
+
+        /// <summary>所属板块窗口中当前选中的板块</summary>
+        public static BlockInfo BlockInfo { get; set; }
 
         /// <summary>图表右键菜单各组保存的选项</summary>
         public static MenuManager MenuManager

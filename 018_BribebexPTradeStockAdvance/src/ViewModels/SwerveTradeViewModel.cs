@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("SwerveTradeViewModel", typeof(IPlugin))]
-    public class SwerveTradeViewModel : ToolPlugin, IPartImportsSatisfiedNotification
+    public partial class SwerveTradeViewModel : ToolPlugin, IPartImportsSatisfiedNotification
     {
         private string _stockName;                                  //股票名称
 
@@ -1792,20 +1792,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The credit binding is looked up by the securities fund account. A missing entry,
             // user or password means no automatic login is possible.
-            var userConfig = Global.UserConfig.GetItem($"{ConfigKeyType.CreditBindType.ToDescription()}_{this.SecuUser.FundAccount}");
+            var userConfig = Global.UserConfig.GetItem($"{Constant.DEFAULT_ACCOUNT_GROUP}/{this.SecuUser.FundAccount}");
 
             if (userConfig == null)
             {
                 return false;
             }
 
-            user = userConfig.GetAttribute(Keywords.AssetProp);
+            user = userConfig.GetAttribute("credit_fund_account");
             if (string.IsNullOrEmpty(user))
             {
                 return false;
             }
 
-            var pwdEncrypt = userConfig.GetAttribute(Keywords.Password);
+            var pwdEncrypt = userConfig.GetAttribute("credit_password");
             if (string.IsNullOrEmpty(pwdEncrypt))
             {
                 return false;
@@ -1813,7 +1813,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 云端统一模式下，资金属性表示资金终端模式
             if (UfxCallback.IsCloudUnityMode)
             {
-                var item = Global.UserConfig.GetItem($"{ConfigKeyType.FundAttribute.ToDescription()}");
+                var item = Global.UserConfig.GetItem("Default/CurrentCrdtCloudNode");
                 if (!string.IsNullOrEmpty(item?.Value))
                 {
                     int.TryParse(item.Value, out fundTerminalMode);

@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Option.ViewModels
         /// <summary>
         /// 计算委托金额
         /// </summary>
-        protected void UpdateEntrustBalance()
+        protected override void UpdateEntrustBalance(bool IsRatio = false)
         {
             // Reset first so the value reads zero whenever no contract is selected.
             this.EntrustBalance = 0.00;

@@ -19,6 +19,8 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("StockMarketViewModel", typeof(IPlugin))]
+    // The quote panel that 018, 025 and 026 trade screens ask for under this name (the only IQuotationPanel).
+    [Export("QuotationPanelViewModel", typeof(IPlugin))]
     public class StockMarketViewModel : Plugin, IQuotationPanel
     {
         #region 属性

@@ -79,5 +79,22 @@ namespace PTrade.Tests.TradeApi
             Assert.True(balance.Result.HasError);
             Assert.Empty(balance.Result.Result);
         }
+
+        [Fact]
+        public void AFuturesOrderThatCannotBeSentComesBackAsAnErrorAndRaisesNoOrder()
+        {
+            // Never connected: the order panel shows the reply's error, and the order-status
+            // subscribers see no order that was never placed.
+            var api = new FutuUFTApi(Handler());
+            FutuQryEntrustResponse raised = null;
+            api.EntrustReturn += order => raised = order;
+
+            var entrust = api.Entrust(new FutuEntrustRequest(null) { FundAccount = "800001", ContractCode = "IF2512", EntrustAmount = 2, EntrustPrice = 3800.2 });
+
+            Assert.True(entrust.Wait(10000), "the order did not end");
+            Assert.True(entrust.Result.HasError);
+            Assert.False(string.IsNullOrEmpty(entrust.Result.ErrorInfo));
+            Assert.Null(raised);
+        }
     }
 }
