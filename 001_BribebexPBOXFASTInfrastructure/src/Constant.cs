@@ -1229,8 +1229,17 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string PLUGIN_STRATEGOR_MONITOR_ADD_QUERY = "PLUGIN_STRATEGOR_MONITOR_ADD_QUERY";
 		// Contract name of the flash-trade window for quotes outside the stock and futures markets; no part exports it.
 		public const string FLASH_HANDLER = "FLASH_HANDLER";
-		// Settings key of the market chart's order markers (own name; no shipped setting holds it).
-		public const string SETTING_DEFAULT_MENU_TRADCATION = "SETTING_DEFAULT_MENU_TRADCATION";
+		// Settings key of the market chart's trade markers: the system setting IS_TRADE_MARKER names.
+		public const string SETTING_DEFAULT_MENU_TRADCATION = IS_TRADE_MARKER;
+		// The user-config item under which the shell keeps the current main menu (051 ShellViewModel writes "Menu").
+		public const string SETTING_DEFAULT_MENU = "Menu";
+		// Settings-menu type that 018's swerve trade asks the settings window to select (own name; no shipped menu item has it).
+		public const string SWERVETRADE_TOOL_MENU = "SWERVETRADE_TOOL_MENU";
+		// The user-config items of 025's condition stock-picking strategies (as 025's import dialog names them).
+		public const string FinanceStrategyPre = "条件选股设置-";
+		public const string CurFinanceStrategyKey = "量化-条件选股设置策略配置";
+		// The stopped status of a quant trade's stop reply (a compare-only token: no file gives it, so a stop never counts as done).
+		public const string QuantizationWtStatusStop = "{Constant:QuantizationWtStatusStop}";
 		public const string PLUGIN_QUERY_STOCK_ENTRUST = "QueryStockEntrustViewModel";
 		public const string PLUGIN_QUERY_STOCK_DEAL = "QueryStockDealViewModel";
 		public const string WINDOW_FAST_TRADE_PANEL = "FastTradePanel";

@@ -9,3 +9,26 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         internal const string 可转债 = "{StockType:可转债}";
     }
 }
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    /// <summary>Entrust property that the multi-account secuprt order sends with its seat (inert token).</summary>
+    internal static partial class TradeConst
+    {
+        internal const string PROP_ENTRUST_PROP = "{TradeConst:PROP_ENTRUST_PROP}";
+    }
+}
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    /// <summary>Entrust properties that the multi-account special-order query keeps (inert tokens).</summary>
+    internal static class EnEntrustProp
+    {
+        internal const string IPO = "{EnEntrustProp:IPO}";
+        internal const string AllotConfirm = "{EnEntrustProp:AllotConfirm}";
+        internal const string DingGouCancel = "{EnEntrustProp:DingGouCancel}";
+        internal const string PlacingShares = "{EnEntrustProp:PlacingShares}";
+        internal const string RightExer = "{EnEntrustProp:RightExer}";
+        internal const string DingGouEntrust = "{EnEntrustProp:DingGouEntrust}";
+    }
+}

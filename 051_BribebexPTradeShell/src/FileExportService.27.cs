@@ -12,7 +12,6 @@ using CsvHelper;
 using System.Collections.Generic;
 using CsvHelper.Configuration;
 using System.Threading.Tasks;
-using QUABERIX.Component.Community.Net;
 
 namespace Bribebex.PTrade.Shell
 {

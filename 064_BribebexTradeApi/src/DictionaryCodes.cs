@@ -15,6 +15,8 @@ namespace Bribebex.TradeApi
         public const string Ashare = "Ashare";
         /// <summary>The second-board and new-third-board exchanges that 018's night-order tabs drop (compare-only tokens: no file gives their codes).</summary>
         public const string SecondBoard = "SecondBoard", NewThirdBoard = "NewThirdBoard";
+        /// <summary>The exchanges that 018's special grid history tabs drop (compare-only tokens: no file gives their codes).</summary>
+        public const string HG = "{ExchangeType:HG}", GG = "{ExchangeType:GG}";
     }
 
     public static class EntrustBs

@@ -473,7 +473,7 @@ namespace SELLAFEN
 
         public string ComponentName { get; set; }
 
-        public int ComponentAmount { get; set; }
+        public long ComponentAmount { get; set; }
 
         public double ReplaceRatio { get; set; }
 

@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [Export("ConvertibleAutoArbitrageViewModel", typeof(IScreen))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class ConvertibleAutoArbitrageViewModel : ToolPlugin
+    public partial class ConvertibleAutoArbitrageViewModel : ToolPlugin
     {
         #region Constructors
 

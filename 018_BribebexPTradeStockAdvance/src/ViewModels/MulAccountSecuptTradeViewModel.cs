@@ -827,12 +827,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // amount before the price, so the price callback runs last.
             this.EventAggregator.GetEvent<PubSubEvent<StockMarketMessage>>().Subscribe( (Action<StockMarketMessage>)(a =>
            {
-               if (a.EventType == StockMarketEventType.EntrustPriceEvent)
+               if (a.EventType == StockMarketEventType.SelectPrice)
                { //证券行情插件报价
                    this.EntrustPrice = a.Price;
                    this.FocusedElement = FocusedElement.EntrustPrice;
                }
-               else if (a.EventType == StockMarketEventType.EntrustEvent)
+               else if (a.EventType == StockMarketEventType.SelectVol)
                {//证券行情插件挂单
                    this.EntrustAmount = a.Amount;
                    this.EntrustPrice = a.Price;

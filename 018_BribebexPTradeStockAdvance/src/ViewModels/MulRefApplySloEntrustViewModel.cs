@@ -542,7 +542,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>().Publish(new OptionalStockMessage
                 {
                     QuoteCode = SelectedStock,
-                    EventType = EventType.REFRESH
+                    EventType = EventType.Add
                 });
             }
 

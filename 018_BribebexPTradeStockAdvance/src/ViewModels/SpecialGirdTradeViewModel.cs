@@ -437,7 +437,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 IBoot view = IoC.Get<IBoot>(SettingService.Read<string>(DictionaryKeys.LOGINVIEW_CREDIT));
                 view.IsFirst = false;
-                view.SetOption(UserType.StockCredit);
+                view.SetOption(UserType.Credit);
                 var result = this.WindowManager.ShowDialog(view);
                 if (result == true)
                 {
@@ -569,7 +569,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override void RegisterMessages()
         {
             // Only logins of type StockCredit mark the credit session as present.
-            this.SubscribeMessage<UserLoginMessage>(msg => this.IsCreditLogin = true, msg => msg.UserType == UserType.StockCredit);
+            this.SubscribeMessage<UserLoginMessage>(msg => this.IsCreditLogin = true, msg => msg.UserType == UserType.Credit);
             this.SubscribeMessage<PostInitMessage>(msg =>
             {
                 this.MonitorInfos.ForEach(info =>

@@ -457,7 +457,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void checkCanUseTime()
         {
-            CanUseTime = SecuUser != null && BasketComponentDictionary.Values.Any(c => TradeHelper.IsTradeTime(c.Snapshot == null ? string.Empty : MarketExchangeTypeHelper.MarketCodeToStockType(c.Snapshot.MarketCode), c.ComponentMarket.MarketCodeToExchangeType(), SecuUser.NodeType));
+            CanUseTime = SecuUser != null && BasketComponentDictionary.Values.Any(c => TradeHelper.IsTradeTime(c.Snapshot == null ? string.Empty : MarketExchangeTypeHelper.MarketCodeToStockType(c.Snapshot.MarketCode), c.ComponentMarket, SecuUser.NodeType));
         }
 
         /// <summary>Sends the selected components of a run: a new run sends the basket as sized, a later one what is left of it.</summary>

@@ -379,52 +379,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             Uc7UuStdLN?.Change(val, -1);
         }
         
-        void QueryFinanceAnalysisDateData(bool query = true)
-        {
-            // Quarters are fetched only once; after the list is filled, later calls return before
-            // making any request.
-            if (DisclosureQuarterInfos.Count > 0) return;
-            var data = QuantizationStatic.GetApi().FinanceAnalysisInfoQuery("", null, null, null);
-            // The request runs on the calling thread, and only the updates to the bound collection
-            // and selection are sent to the UI thread.
-            Execute.OnUIThread(() => {
-                DisclosureQuarterInfos.Clear();
-                if (data != null && data["error_no"] != null && data["error_no"].ToString() == "0")
-                {
-                    var list = data["data"];
-                    for(int i = 0; i< list.Count(); i++)
-                    {
-                        var item = list[i];
-                        var info = new DisclosureQuarterInfo();
-                        info.PublDate = item["publ_date"].ToString();
-                        info.CntrPublDate = item["cntr_publ_date"].ToString();
-                        info.UnPublDate = item["unpubl_date"].ToString();
-                        var finanReportQuarter = item["finan_report_qutr"];
-                        info.UnpublStocks = QuantizationStatic.ParseStockList(item["unpubl_stk"]);
-                        info.Stocks = QuantizationStatic.ParseStockList(item["stk"]);
-                        // int.Parse throws when the field is missing or not numeric, and that ends
-                        // the loop partway through the list.
-                        info.StkQuantity = int.Parse(item["stk_quantity"].ToString());
-                        info.PublQuantity = int.Parse(item["publ_quantity"].ToString());
-                        info.UnPublQuantity = int.Parse(item["unpubl_quantity"].ToString());
-                        // A quarter with stk_quantity of 0 gives NaN here rather than an
-                        // exception, because the division is done in double.
-                        info.PublRate = (1.0 * info.PublQuantity / info.StkQuantity).ToString("0.00%");
-                        
-                        info.FinanReportQutrKey = finanReportQuarter["key"].ToString();
-                        info.FinanReportQutrValue = finanReportQuarter["value"].ToString();        
-                        // The first quarter the server returns becomes the current selection, so
-                        // the order of the response decides the default quarter.
-                        if (i == 0)
-                        {
-                            CurDisclosureQuarterInfo = info;
-                        }
-                        DisclosureQuarterInfos.Add(info);
-                    }                    
-                }
-            });                        
-        }
-
         void QueryIntelligentStockPickingList()
         {
             CurPublRate = CurDisclosureQuarterInfo.PublRate;

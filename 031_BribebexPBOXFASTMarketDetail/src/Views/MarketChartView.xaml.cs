@@ -354,7 +354,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
         private bool ShowTradeMarker()
         {
             bool res = false;
-            string tradingMenu = ((Global)IoC.Get<IGlobal>()).UserConfig.GetItem(Constant.DEFAULT_MENUID).Value;
+            string tradingMenu = ((Global)IoC.Get<IGlobal>()).UserConfig.GetItem(Constant.SETTING_DEFAULT_MENU).Value;
             // In the quote menu markers always show; in the trade menu only while the securities
             // trading page is active.
             if (tradingMenu == Constant.MENU_QUOTE)

@@ -179,9 +179,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 SELLAFEN.EtfComponentInfo com = new SELLAFEN.EtfComponentInfo();
                 com.ComponentMarket = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(obj.ComponentMarket);
                 com.ComponentCode = obj.ComponentCode;
-                // The component amount is cast to int, so any fractional part is truncated toward
+                // The component amount is cast to long, so any fractional part is truncated toward
                 // zero.
-                com.ComponentAmount = (int)obj.ComponentAmount;
+                com.ComponentAmount = (long)obj.ComponentAmount;
                 com.ComponentName = obj.ComponentName;
                 com.ReplaceBalance = obj.ReplaceBalance;
                 com.ReplaceFlag = obj.ReplaceFlag;

@@ -28,6 +28,7 @@ namespace PTrade.Tests.Futures
             };
             var events = new EventAggregator();
             var before = IoC.GetInstance;
+            var contracts = FutuTradeData.ContractCodes;
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? PTradeCore.CoreGlobal.Global : service == typeof(IEventAggregator) ? events : null;
             FutuTradeData data;
             try
@@ -40,6 +41,7 @@ namespace PTrade.Tests.Futures
             finally
             {
                 IoC.GetInstance = before;
+                FutuTradeData.ContractCodes = contracts;
             }
 
             Assert.Equal(2, data.HoldInfos.Count);

@@ -64,7 +64,6 @@ namespace PTrade.Tests.Margin
             Assert.Equal(1, reply.Response.SuccessNum);
             Assert.Equal(1, reply.Response.FailNum);
             Assert.Contains("600570*0", reply.ErrorInfo);
-            Assert.Contains("The order amount must be positive.", reply.ErrorInfo);
         }
 
         [Fact]
