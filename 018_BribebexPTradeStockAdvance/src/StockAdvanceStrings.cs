@@ -72,3 +72,19 @@ namespace Bribebex.PTrade.Stock.Advance
         internal static string AccountPrompt => "[Rm:AccountPrompt]";
     }
 }
+
+namespace Bribebex.PTrade.Stock.Advance.Models
+{
+    /// <summary>
+    /// Stand-in for the missing text resources that no file of the tree holds: each entry gives an opaque token made
+    /// from its own name, the same one each time.
+    /// </summary>
+    internal static class Messages
+    {
+        internal static string StockHandicapSweepMonitorInfo001 => "[Messages:StockHandicapSweepMonitorInfo001]";
+        internal static string StockHandicapSweepMonitorInfo002 => "[Messages:StockHandicapSweepMonitorInfo002]";
+        internal static string StockHandicapSweepMonitorInfo003 => "[Messages:StockHandicapSweepMonitorInfo003]";
+        internal static string StockHandicapSweepMonitorInfo004 => "[Messages:StockHandicapSweepMonitorInfo004]";
+        internal static string StockHandicapSweepMonitorInfo010 => "[Messages:StockHandicapSweepMonitorInfo010]";
+    }
+}

@@ -32,3 +32,24 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string DingGouEntrust = "{EnEntrustProp:DingGouEntrust}";
     }
 }
+
+namespace Bribebex.PTrade.Stock.Advance.Models
+{
+    /// <summary>Stock-type arguments of the handicap sweep's split lookup (inert tokens: no trade-parameter row
+    /// matches them).</summary>
+    internal static class EntrustRange
+    {
+        internal const string SH = "{EntrustRange:SH}";
+        internal const string SZ = "{EntrustRange:SZ}";
+    }
+}
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    /// <summary>Real type of the deal returns that the handicap sweep follows (its implicit value, as a char
+    /// '\0', matches no real type the counter sends).</summary>
+    internal enum RealType
+    {
+        Added
+    }
+}

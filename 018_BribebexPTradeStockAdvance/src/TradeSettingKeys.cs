@@ -3,39 +3,41 @@ using Bribebex.PBOXFAST.Infrastructure;
 namespace Bribebex.PTrade.Stock.Advance
 {
     /// <summary>
-    /// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+    /// Order settings of the multi-account order panel, under the keys that 028 EntrustPanel reads the
+    /// same settings by (its linked-mode switch, default prices and amounts, and after-order actions).
     /// </summary>
     internal static class UniversalConst
     {
-        internal const string 委托后加入自选股 = "UniversalConst/委托后加入自选股";
-        internal const string 委托后清空代码 = "UniversalConst/委托后清空代码";
-        internal const string 委托后清空价格数量 = "UniversalConst/委托后清空价格数量";
+        internal const string 委托后加入自选股 = "SystemSetting/IsAddOptionalStock";
+        internal const string 委托后清空代码 = "SystemSetting/IsClearStockCode";
+        internal const string 委托后清空价格数量 = "SystemSetting/IsClearStockInfo";
+        /// <summary>Its own name: no file shows this setting.</summary>
         internal const string 委托风险提示 = "UniversalConst/委托风险提示";
-        internal const string 是否启用委托属性捕手类型 = "UniversalConst/是否启用委托属性捕手类型";
-        internal const string 缺省买入委托数量参数 = "UniversalConst/缺省买入委托数量参数";
-        internal const string 缺省委托价格参数买入类型 = "UniversalConst/缺省委托价格参数买入类型";
-        internal const string 缺省委托价格参数卖出类型 = "UniversalConst/缺省委托价格参数卖出类型";
-        internal const string 缺省委托价格参数捕手类型 = "UniversalConst/缺省委托价格参数捕手类型";
-        internal const string 缺省委托数量买入类型 = "UniversalConst/缺省委托数量买入类型";
-        internal const string 缺省委托数量卖出类型 = "UniversalConst/缺省委托数量卖出类型";
-        internal const string 缺省委托数量参数 = "UniversalConst/缺省委托数量参数";
-        internal const string 缺省委托数量参数捕手 = "UniversalConst/缺省委托数量参数捕手";
-        internal const string 缺省委托数量捕手类型 = "UniversalConst/缺省委托数量捕手类型";
-        internal const string 缺省委托数量比例参数买入 = "UniversalConst/缺省委托数量比例参数买入";
-        internal const string 缺省委托数量比例参数卖出 = "UniversalConst/缺省委托数量比例参数卖出";
-        internal const string 缺省委托数量比例参数捕手 = "UniversalConst/缺省委托数量比例参数捕手";
-        internal const string 缺省委托数量金额参数买入 = "UniversalConst/缺省委托数量金额参数买入";
-        internal const string 缺省委托数量金额参数卖出 = "UniversalConst/缺省委托数量金额参数卖出";
-        internal const string 缺省委托数量金额参数捕手 = "UniversalConst/缺省委托数量金额参数捕手";
+        internal const string 是否启用委托属性捕手类型 = "SystemSetting/IsTradeRelation";
+        internal const string 缺省买入委托数量参数 = "SystemSetting/DefaultBuyFixedAmount";
+        internal const string 缺省委托价格参数买入类型 = "SystemSetting/DefaultBuyPrice";
+        internal const string 缺省委托价格参数卖出类型 = "SystemSetting/DefaultSellPrice";
+        internal const string 缺省委托价格参数捕手类型 = "SystemSetting/DefaultPrice";
+        internal const string 缺省委托数量买入类型 = "SystemSetting/DefaultBuyAmountType";
+        internal const string 缺省委托数量卖出类型 = "SystemSetting/DefaultSellAmountType";
+        internal const string 缺省委托数量参数 = "SystemSetting/DefaultSellFixedAmount";
+        internal const string 缺省委托数量参数捕手 = "SystemSetting/DefaultFixedAmount";
+        internal const string 缺省委托数量捕手类型 = "SystemSetting/DefaultAmountType";
+        internal const string 缺省委托数量比例参数买入 = "SystemSetting/DefaultBuyPositionRatio";
+        internal const string 缺省委托数量比例参数卖出 = "SystemSetting/DefaultSellPositionRatio";
+        internal const string 缺省委托数量比例参数捕手 = "SystemSetting/DefaultPositionRatio";
+        internal const string 缺省委托数量金额参数买入 = "SystemSetting/DefaultBuyFixedMoney";
+        internal const string 缺省委托数量金额参数卖出 = "SystemSetting/DefaultSellFixedMoney";
+        internal const string 缺省委托数量金额参数捕手 = "SystemSetting/DefaultFixedMoney";
     }
 
     /// <summary>
-    /// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+    /// The entrust-property dictionary, where 028 EntrustPanel and MultiEntrustPanel read it.
     /// </summary>
     internal static partial class TradeConst
     {
-        internal const string CATEGORY_TRADE = "TradeConst/CATEGORY_TRADE";
-        internal const string ITEM_ENTRUST_PROPS = "TradeConst/ITEM_ENTRUST_PROPS";
+        internal const string CATEGORY_TRADE = "Dictionary";
+        internal const string ITEM_ENTRUST_PROPS = "EntrustProp";
     }
 
     /// <summary>
@@ -53,11 +55,11 @@ namespace Bribebex.PTrade.Stock.Advance
     }
 
     /// <summary>
-    /// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+    /// The withdraw confirmation switch, under the key 074's entrust query reads it by.
     /// </summary>
     internal static class SettingKeys
     {
-        internal const string WithdrawDisappearTip = "SettingKeys/WithdrawDisappearTip";
+        internal const string WithdrawDisappearTip = Constant.IS_CANCEL_ORDER_CONFIRM;
     }
 
     /// <summary>

@@ -475,7 +475,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 {
                     nodeType = this.CreUser.NodeType;
                 }
-                splitAmountList = TradeHelper.GetSplitAmountList(this.Parameter.SplitType, SplitModeEnum.OnlyBuy, entrustRange, exChangeType, CConstant.SYMBOL_PRICE_LIMIT, entrustAmount, false, nodeType);
+                splitAmountList = TradeHelper.GetSplitAmountList(this.Parameter.SplitType, SplitModeEnum.SecuSplit, entrustRange, exChangeType, CConstant.SYMBOL_PRICE_LIMIT, entrustAmount, false, nodeType);
             }
             else
             {
