@@ -3,8 +3,8 @@ using Bribebex.PBOXFAST.Infrastructure;
 namespace Bribebex.PTrade.Stock.Advance
 {
     /// <summary>
-    /// Exchange type of the Shenzhen vote notices (the securities exchange type, as 033's vote
-    /// queries compare it).
+    /// Exchange type of the Shenzhen vote notices (001's Shenzhen exchange type, the trade API's
+    /// ExchangeType.Szse).
     /// </summary>
     internal static class UserConstant
     {

@@ -1813,7 +1813,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 云端统一模式下，资金属性表示资金终端模式
             if (UfxCallback.IsCloudUnityMode)
             {
-                var item = Global.UserConfig.GetItem("Default/CurrentCrdtCloudNode");
+                var item = Global.UserConfig.GetItem(Constant.DEFAULT_CRDT_CLOUDNODE);
                 if (!string.IsNullOrEmpty(item?.Value))
                 {
                     int.TryParse(item.Value, out fundTerminalMode);
