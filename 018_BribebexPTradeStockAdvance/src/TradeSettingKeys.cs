@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.Stock.Advance
     }
 
     /// <summary>
-    /// The withdraw confirmation switch, under the key 074's entrust query reads it by.
+    /// The withdraw confirmation switch, under the key 033's order queries read it by.
     /// </summary>
     internal static class SettingKeys
     {

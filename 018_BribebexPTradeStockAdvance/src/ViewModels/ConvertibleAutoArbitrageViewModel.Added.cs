@@ -9,12 +9,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private const string CONVERTIBLE_BOND = "{ConvertibleAutoArbitrageViewModel:CONVERTIBLE_BOND}";
 
         /// <summary>
-        /// Order statuses after which a bond may be bought again (inert token: no file gives the codes, so no
-        /// status matches it).
+        /// Order statuses after which a bond may be bought again: the ended ones, "5689" as 001's
+        /// CreTradeData tests an order that is over.
         /// </summary>
         private static class EntrustStatus
         {
-            internal static readonly char[] wtzt = { };
+            internal static readonly char[] wtzt = { '5', '6', '8', '9' };
         }
     }
 }

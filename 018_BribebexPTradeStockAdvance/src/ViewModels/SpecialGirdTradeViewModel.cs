@@ -568,7 +568,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         protected override void RegisterMessages()
         {
-            // Only logins of type StockCredit mark the credit session as present.
+            // Only logins of type Credit mark the credit session as present.
             this.SubscribeMessage<UserLoginMessage>(msg => this.IsCreditLogin = true, msg => msg.UserType == UserType.Credit);
             this.SubscribeMessage<PostInitMessage>(msg =>
             {

@@ -961,8 +961,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             _entrustInfos = new ConcurrentDictionary<int, SwerveTradeInfo>();
 
             SwerveTradeMessages = new ObservableCollection<SwerveTradeMessage>();
-            QueryStockEntrust = Bribebex.WPF.Core.IoC.Get<IQueryPlugin>("QueryStockEntrust");
-            QueryStockDeal = Bribebex.WPF.Core.IoC.Get<IQueryPlugin>("QueryStockDeal");
+            QueryStockEntrust = Bribebex.WPF.Core.IoC.Get<IQueryPlugin>("QueryStockEntrustViewModel");
+            QueryStockDeal = Bribebex.WPF.Core.IoC.Get<IQueryPlugin>("QueryStockDealViewModel");
 
             this.SplitType = SplitTypeEnum.NoSplit;           
             this.EnableSpit = true;
@@ -1623,7 +1623,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 node = this.CreUser.NodeType;
             }
-            var autoSplit = TradeHelper.IsAutoSplit(_swerveTradeInfo.SplitType, SplitModeEnum.BatchSplit, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, node);
+            var autoSplit = TradeHelper.IsAutoSplit(_swerveTradeInfo.SplitType, SplitModeEnum.SecuSplit, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, node);
 
             // A single order goes out only when no split is configured and the automatic split
             // check also says no. Otherwise the amount is divided into child orders.
@@ -1640,7 +1640,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var amountList = TradeHelper.GetSplitAmountList(_swerveTradeInfo.SplitType, SplitModeEnum.BatchSplit, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, false, node);
+                var amountList = TradeHelper.GetSplitAmountList(_swerveTradeInfo.SplitType, SplitModeEnum.SecuSplit, this.StockType, _exchangeType, EntrustPropConst.Normal, _swerveTradeInfo.EntrustAmount.Value, false, node);
                 for (int i = 0; i < amountList.Count; i++)
                 {
                     // Each child order is a separate SwerveTradeInfo with its own request ID.

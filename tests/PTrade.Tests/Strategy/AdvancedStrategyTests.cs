@@ -28,7 +28,7 @@ namespace PTrade.Tests.Strategy
             CoreGlobal.Global.SystemConfig["TradeParams"].Items.Add(item);
         }
 
-        // Ten levels a side: bid n is 10 - n, offer n is 10 + n (amounts 100 n and 1000 n),
+        // Five levels a side: bid n is 10 - n, offer n is 10 + n (amounts 100 n and 1000 n),
         // limits 20 and 1; one level can be overridden.
         private static QuoteSnapshot Book(int? bid = null, int? offer = null, decimal price = 0m, long amount = 0)
         {
