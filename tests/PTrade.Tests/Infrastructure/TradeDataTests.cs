@@ -45,7 +45,7 @@ namespace PTrade.Tests.Infrastructure
         private static SecuUser NewUser(NodeType nodeType) =>
             new SecuUser { FundAccount = "100001", NodeType = nodeType, QueryRequestNum = 50, Api = new PTradeApi() };
 
-        private static T Answer<T>(System.Threading.Tasks.Task<T> task)
+        internal static T Answer<T>(System.Threading.Tasks.Task<T> task)
         {
             Assert.True(task.Wait(20000), "no answer");
             return task.Result;

@@ -15,12 +15,6 @@ namespace PTrade.Tests.Margin
     // CreTradeData.QueryEntrustInfo keeps, showing a refused query's reason.
     public class MarginTradeTests
     {
-        private static T Answer<T>(Task<T> task)
-        {
-            Assert.True(task.Wait(20000), "no answer");
-            return task.Result;
-        }
-
         [Fact]
         public void AMarginOrderIsPackedWithAValueForEveryFieldAndRecordedAsSent()
         {
@@ -34,7 +28,7 @@ namespace PTrade.Tests.Margin
                 {
                     var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
                     var order = new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = 200, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6', CashGroupProp = '1' };
-                    return Answer(user.Api.MarginEntrust(order));
+                    return TradeDataTests.Answer(user.Api.MarginEntrust(order));
                 });
             }
             finally
@@ -58,7 +52,7 @@ namespace PTrade.Tests.Margin
             {
                 var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
                 MarginEntrustRequest Child(int amount) => new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = amount, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6' };
-                return Answer(user.BatchEntrust(new List<MarginEntrustRequest> { Child(100), Child(0) }));
+                return TradeDataTests.Answer(user.BatchEntrust(new List<MarginEntrustRequest> { Child(100), Child(0) }));
             });
 
             Assert.Equal(1, reply.Response.SuccessNum);
@@ -77,7 +71,7 @@ namespace PTrade.Tests.Margin
                 typeof(CreUser).GetProperty(nameof(CreUser.TradeData)).SetValue(user, data);
                 data.EntrustDictionary["33&1"] = new MarginEntrustQryResponse { EntrustNo = "33&1", EntrustProp = "0", EntrustType = '6', EntrustBS = '2' };
                 cancel = new MarginWithdrawRequest(user) { EntrustNo = "33&1", ExchangeType = "1" };
-                return Answer(user.BatchWithdraw(new List<MarginWithdrawRequest> { cancel }));
+                return TradeDataTests.Answer(user.BatchWithdraw(new List<MarginWithdrawRequest> { cancel }));
             });
 
             Assert.False(reply.HasError, reply.ErrorInfo);
@@ -95,7 +89,7 @@ namespace PTrade.Tests.Margin
                 var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new FakeApi<ISecuApi>((method, args) => method == "QueryMarginEntrust" ? Task.FromResult(answer) : null).Api };
                 var tradeData = new CreTradeData(user);
                 tradeData.EntrustDictionary[shown.EntrustNo] = shown;
-                result = Answer(tradeData.QueryEntrustInfo());
+                result = TradeDataTests.Answer(tradeData.QueryEntrustInfo());
                 return tradeData;
             });
             reply = result;

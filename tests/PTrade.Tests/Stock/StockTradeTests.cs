@@ -43,9 +43,7 @@ namespace PTrade.Tests.Stock
                 try { user.LoadData(); }
                 finally { PTradeCore.CoreGlobal.Global.UserConfig.Modules.RemoveAll(m => m.Key == "UseDemoData"); }
                 var chosen = new WithdrawRequest(user) { EntrustNo = "74&1", EntrustProp = "0", ExchangeType = "1" };
-                var task = user.BatchWithdraw(new List<WithdrawRequest> { chosen });
-                Assert.True(task.Wait(20000), "no answer");
-                return task.Result;
+                return TradeDataTests.Answer(user.BatchWithdraw(new List<WithdrawRequest> { chosen }));
             });
 
             Assert.False(reply.HasError, reply.ErrorInfo);

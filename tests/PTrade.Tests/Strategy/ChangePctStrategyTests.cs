@@ -14,7 +14,7 @@ namespace PTrade.Tests.Strategy
     {
         private const NodeType Node = default(NodeType);
 
-        private static ChangePctStrategy AllDay(Action<ChangePctStrategy> set)
+        internal static ChangePctStrategy AllDay(Action<ChangePctStrategy> set)
         {
             var strategy = CoreGlobal.Run(() => new ChangePctStrategy());
             strategy.StartTime = DateTime.Today;

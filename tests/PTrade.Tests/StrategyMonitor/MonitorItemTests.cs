@@ -1,9 +1,7 @@
-using System;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Strategy;
 using Bribebex.PBOXFAST.StrategyMonitor.Models;
 using Bribebex.PTrade.Core;
-using PTrade.Tests.PTradeCore;
 using QUABERIX.Common.Models;
 using Xunit;
 
@@ -15,11 +13,7 @@ namespace PTrade.Tests.StrategyMonitor
     {
         private static MonitorItem Item(MonitorStatus status)
         {
-            var strategy = CoreGlobal.Run(() => new ChangePctStrategy());
-            strategy.StartTime = DateTime.Today;
-            strategy.EndTime = DateTime.Today.AddDays(1).AddSeconds(-1);
-            strategy.TriggerOperator = TriggerOperator.GreatEqual;
-            strategy.ChangePct = 0.05;
+            var strategy = PTrade.Tests.Strategy.ChangePctStrategyTests.AllDay(s => { s.TriggerOperator = TriggerOperator.GreatEqual; s.ChangePct = 0.05; });
             return new MonitorItem { MarketCode = "SH", StockCode = "600000", Strategy = strategy, MonitorStatus = status };
         }
 
