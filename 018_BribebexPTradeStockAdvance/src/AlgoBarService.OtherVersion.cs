@@ -81,48 +81,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     list.Add(i);
                 }
             });
-            StringBuilder builder = new StringBuilder();
-            Reply<BatchEntrustResponse> re = new Reply<BatchEntrustResponse>();
-            for (int i = 0; i < requests.Count; i++)
-            {
-                // Only the first scheme stock of each request is used, and only to word the
-                // failure messages.
-                AlgoSchemeStock item = requests[i].SchemeStocks.FirstOrDefault<AlgoSchemeStock>();
-                try
-                {
-                    Reply<SchemeOrderResponse> reply = this.BatchEntrustModels[list[i]].Reply;
-                    // The response is recorded even for failed requests, so SchemeResponses always
-                    // has one entry per request that did not throw.
-                    re.Response.SchemeResponses.Add(reply.Response);
-                    if (reply.HasError)
-                    {
-                        re.Response.FailNum++;
-                        builder.AppendLine($"{item.ReportCode}下单{item.InsAmount}股拆单失败：{reply.ErrorInfo}");
-                    }
-                    else if (reply.Response.SchemeCode < 1L)
-                    {
-                        re.Response.FailNum++;
-                        builder.AppendLine($"{item.ReportCode}下单{item.InsAmount}股拆单失败");
-                    }
-                    else
-                    {
-                        re.Response.SuccessNum++;
-                    }
-                }
-                catch (Exception ex)
-                {
-                    UcfContext.LogException(ex, null);
-                    re.Response.FailNum++;
-                    builder.AppendLine($"{item.ReportCode}下单{item.InsAmount}股拆单失败");
-                }
-            }
-            // The summary and error are set only when at least one split failed. For example, 5
-            // requests with 2 failures put "总共5拆单，成功3拆单,失败2" above the two per-order lines.
-            if (re.Response.FailNum > 0)
-            {
-                builder.Insert(0, $"总共{re.Response.SuccessNum + re.Response.FailNum}拆单，成功{re.Response.SuccessNum}拆单,失败{re.Response.FailNum}");
-                re.SetError(builder.ToString());
-            }
+            // The collection loop and summary that followed stand in BasketBatchEntrust (AlgoBarService.6.cs).
             return re;
         }
 

@@ -385,8 +385,8 @@ namespace Bribebex.PTrade.Stock.Advance
 
 		private void SendPullOrderMsg()
 		{
-			// Runs on the thread pool so the constructor returns without waiting on the pull loop.
-			Task.Run(() => HandlerDataPush());
+			// The queue is drained on the thread pool so the constructor returns without waiting on the pull loop.
+			StartQueueProcessing();
 		}
 
 		/// <summary>

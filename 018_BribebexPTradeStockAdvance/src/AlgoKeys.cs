@@ -63,8 +63,8 @@ namespace Bribebex.PTrade.Stock.Advance
         public const string FIELD_SCHEME_INS_CODE = "scheme_ins_code";
         public const string FIELD_REPORT_CODE = "report_code";
         public const string FIELD_MARKET_NO = "market_no";
-        public const string FIELD_STOCK_CODE = "stock_code";
-        public const string FIELD_ENTRUST_NO = "entrust_no";
+        public const string FIELD_STOCK_CODE = Bribebex.PBOXFAST.Infrastructure.Constant.FIELD_STOCK_CODE;
+        public const string FIELD_ENTRUST_NO = Bribebex.PBOXFAST.Infrastructure.Constant.FIELD_ENTRUST_NO;
     }
 
     /// <summary>

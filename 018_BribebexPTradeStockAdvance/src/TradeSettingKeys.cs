@@ -8,27 +8,27 @@ namespace Bribebex.PTrade.Stock.Advance
     /// </summary>
     internal static class UniversalConst
     {
-        internal const string 委托后加入自选股 = "SystemSetting/IsAddOptionalStock";
-        internal const string 委托后清空代码 = "SystemSetting/IsClearStockCode";
-        internal const string 委托后清空价格数量 = "SystemSetting/IsClearStockInfo";
+        internal const string 委托后加入自选股 = Constant.IS_ADD_OPTIONAL_STOCK;
+        internal const string 委托后清空代码 = Constant.IS_CLEAR_STOCK_CODE;
+        internal const string 委托后清空价格数量 = Constant.IS_CLEAR_STOCK_INFO;
         /// <summary>Its own name: no file shows this setting.</summary>
         internal const string 委托风险提示 = "UniversalConst/委托风险提示";
-        internal const string 是否启用委托属性捕手类型 = "SystemSetting/IsTradeRelation";
-        internal const string 缺省买入委托数量参数 = "SystemSetting/DefaultBuyFixedAmount";
-        internal const string 缺省委托价格参数买入类型 = "SystemSetting/DefaultBuyPrice";
-        internal const string 缺省委托价格参数卖出类型 = "SystemSetting/DefaultSellPrice";
-        internal const string 缺省委托价格参数捕手类型 = "SystemSetting/DefaultPrice";
-        internal const string 缺省委托数量买入类型 = "SystemSetting/DefaultBuyAmountType";
-        internal const string 缺省委托数量卖出类型 = "SystemSetting/DefaultSellAmountType";
-        internal const string 缺省委托数量参数 = "SystemSetting/DefaultSellFixedAmount";
-        internal const string 缺省委托数量参数捕手 = "SystemSetting/DefaultFixedAmount";
-        internal const string 缺省委托数量捕手类型 = "SystemSetting/DefaultAmountType";
-        internal const string 缺省委托数量比例参数买入 = "SystemSetting/DefaultBuyPositionRatio";
-        internal const string 缺省委托数量比例参数卖出 = "SystemSetting/DefaultSellPositionRatio";
-        internal const string 缺省委托数量比例参数捕手 = "SystemSetting/DefaultPositionRatio";
-        internal const string 缺省委托数量金额参数买入 = "SystemSetting/DefaultBuyFixedMoney";
-        internal const string 缺省委托数量金额参数卖出 = "SystemSetting/DefaultSellFixedMoney";
-        internal const string 缺省委托数量金额参数捕手 = "SystemSetting/DefaultFixedMoney";
+        internal const string 是否启用委托属性捕手类型 = Constant.IS_TRADE_RELATION;
+        internal const string 缺省买入委托数量参数 = Constant.DEFAULT_BUY_FIXED_AMOUNT;
+        internal const string 缺省委托价格参数买入类型 = Constant.DEFAULT_BUY_PRICE;
+        internal const string 缺省委托价格参数卖出类型 = Constant.DEFAULT_SELL_PRICE;
+        internal const string 缺省委托价格参数捕手类型 = Constant.DEFAULT_PRICE;
+        internal const string 缺省委托数量买入类型 = Constant.DEFAULT_BUY_AMOUNT_TYPE;
+        internal const string 缺省委托数量卖出类型 = Constant.DEFAULT_SELL_AMOUNT_TYPE;
+        internal const string 缺省委托数量参数 = Constant.DEFAULT_SELL_FIXED_AMOUNT;
+        internal const string 缺省委托数量参数捕手 = Constant.DEFAULT_FIXED_AMOUNT;
+        internal const string 缺省委托数量捕手类型 = Constant.DEFAULT_AMOUNT_TYPE;
+        internal const string 缺省委托数量比例参数买入 = Constant.DEFAULT_BUY_POSITION_RATIO;
+        internal const string 缺省委托数量比例参数卖出 = Constant.DEFAULT_SELL_POSITION_RATIO;
+        internal const string 缺省委托数量比例参数捕手 = Constant.DEFAULT_POSITION_RATIO;
+        internal const string 缺省委托数量金额参数买入 = Constant.DEFAULT_BUY_FIXED_MONEY;
+        internal const string 缺省委托数量金额参数卖出 = Constant.DEFAULT_SELL_FIXED_MONEY;
+        internal const string 缺省委托数量金额参数捕手 = Constant.DEFAULT_FIXED_MONEY;
     }
 
     /// <summary>
@@ -67,10 +67,10 @@ namespace Bribebex.PTrade.Stock.Advance
     /// </summary>
     internal static class ConstIdentifier
     {
-        internal const string EntrustConfirm = "SystemSetting/IsEntrustConfirm";
-        internal const string AutoSelfSelect = "SystemSetting/IsAddOptionalStock";
-        internal const string IsClearStockCode = "SystemSetting/IsClearStockCode";
-        internal const string IsClearMark2 = "SystemSetting/IsClearStockInfo";
+        internal const string EntrustConfirm = Constant.IS_ENTRUST_CONFIRM;
+        internal const string AutoSelfSelect = Constant.IS_ADD_OPTIONAL_STOCK;
+        internal const string IsClearStockCode = Constant.IS_CLEAR_STOCK_CODE;
+        internal const string IsClearMark2 = Constant.IS_CLEAR_STOCK_INFO;
     }
 
     /// <summary>

@@ -77,8 +77,8 @@ namespace Bribebex.PTrade.Stock.Basket
     /// <summary>The move-focus shortcut keys, as 028 EntrustPanel names them.</summary>
     internal static class TradeInputKeyConst
     {
-        internal const string ShortKeyPrevious = "PrevInput";
-        internal const string ShortKeyNext = "NextInput";
+        internal const string ShortKeyPrevious = Bribebex.PBOXFAST.Infrastructure.Constant.SHORTCUT_PREV_INPUT;
+        internal const string ShortKeyNext = Bribebex.PBOXFAST.Infrastructure.Constant.SHORTCUT_NEXT_INPUT;
     }
 
     internal static class ShortCode
@@ -110,8 +110,8 @@ namespace Bribebex.PTrade.Stock.Basket
 
     internal static class FundType
     {
-        /// <summary>The plain-order entrust property, "0" as AddAlgorithmicViewModel and the import send it.</summary>
-        internal const string Normal = "0";
+        /// <summary>The plain-order entrust property ("0"), as AddAlgorithmicViewModel and the import send it.</summary>
+        internal const string Normal = Bribebex.PBOXFAST.Infrastructure.Constant.DICT_ENTRUST_PROP_0;
     }
 
     internal static class Setting

@@ -1792,20 +1792,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The credit binding is looked up by the securities fund account. A missing entry,
             // user or password means no automatic login is possible.
-            var userConfig = Global.UserConfig.GetItem($"{Constant.DEFAULT_ACCOUNT_GROUP}/{this.SecuUser.FundAccount}");
+            var userConfig = Global.UserConfig.GetItem(string.Format(DictionaryKeys.AUTO_RELOGIN_CREDIT_KEY, DictionaryKeys.AUTO_RELOGIN_CREDIT_COLUMN, this.SecuUser.FundAccount));
 
             if (userConfig == null)
             {
                 return false;
             }
 
-            user = userConfig.GetAttribute("credit_fund_account");
+            user = userConfig.GetAttribute(DictionaryKeys.AUTO_RELOGIN_CREDIT_ACCOUNT);
             if (string.IsNullOrEmpty(user))
             {
                 return false;
             }
 
-            var pwdEncrypt = userConfig.GetAttribute("credit_password");
+            var pwdEncrypt = userConfig.GetAttribute(DictionaryKeys.AUTO_RELOGIN_CREDIT_PWD);
             if (string.IsNullOrEmpty(pwdEncrypt))
             {
                 return false;
