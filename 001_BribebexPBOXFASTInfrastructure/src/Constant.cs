@@ -1240,6 +1240,22 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string CurFinanceStrategyKey = "量化-条件选股设置策略配置";
 		// The stopped status of a quant trade's stop reply (a compare-only token: no file gives it, so a stop never counts as done).
 		public const string QuantizationWtStatusStop = "{Constant:QuantizationWtStatusStop}";
+		// The margin-buy entrust property that 074's reverse-repo tabs filter rows by (a compare-only token: no file gives it).
+		public const string ENTRUSTPROP_RZMR = "{Constant:ENTRUSTPROP_RZMR}";
+		// Key of the reverse-repo screen's shortcut in the program's own shortcut settings (own name).
+		public const string SHORTCUT_SHUJXJYCX_CHOICE = "SHORTCUT_SHUJXJYCX_CHOICE";
+		// The query group that 074's reverse-repo screen shows: 074's QueryGroupPanelViewModel, the one IQueryGroupPanel export.
+		public const string MENU_VIEW_QUERYENTRUST = "QueryGroupPanel";
+		// Settings key of the market chart's fund-flow pane (own name; the shipped settings hold nothing under it).
+		public const string RECORD_IS_OPEN_ACCOUNT_FUND_REFLECT = "SystemSetting/RECORD_IS_OPEN_ACCOUNT_FUND_REFLECT";
+		// Compare-only tokens (no file gives their values): the quote-registration right's letter, the
+		// HK Connect quote MIC, the exchange type of ordinary stocks in the trade parameters, the SH index
+		// market code and the warrant stock type of 018's major-shareholder order.
+		public const string AUTHORIZATION_1_RIGHT_QUOTE_REGISTER = "{Constant:AUTHORIZATION_1_RIGHT_QUOTE_REGISTER}";
+		public const string MIC_SEGO_HGHQ = "{Constant:MIC_SEGO_HGHQ}";
+		public const string StockOfNormal = "{Constant:StockOfNormal}";
+		public const string STR_BOURSE_SH_INDEX = "{Constant:STR_BOURSE_SH_INDEX}";
+		public const string STR_COMMON_qz = "{Constant:STR_COMMON_qz}";
 		public const string PLUGIN_QUERY_STOCK_ENTRUST = "QueryStockEntrustViewModel";
 		public const string PLUGIN_QUERY_STOCK_DEAL = "QueryStockDealViewModel";
 		public const string WINDOW_FAST_TRADE_PANEL = "FastTradePanel";

@@ -22,6 +22,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         MarketWarnManage,//行情预警管理MarketWarnManageViewModel
         MarketChart,
         MINUTE_CHART = Trend,
+        None = -1,
 
     }
 

@@ -53,3 +53,20 @@ namespace Bribebex.PTrade.Stock.Advance
         Added
     }
 }
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    /// <summary>Exchange types that the major-shareholder screen's query tabs hide (inert tokens: no row is hidden).</summary>
+    internal static class DicMarketCode
+    {
+        internal const string BSC = "{DicMarketCode:BSC}";
+        internal const string DQ = "{DicMarketCode:DQ}";
+    }
+
+    /// <summary>Stock type of the major-shareholder screen's lot-step lookup (inert token: only the
+    /// trade parameters' default rows match it).</summary>
+    internal static class DicStockType
+    {
+        internal const string AStock = "{DicStockType:AStock}";
+    }
+}

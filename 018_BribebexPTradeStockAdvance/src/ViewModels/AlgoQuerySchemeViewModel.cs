@@ -428,7 +428,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         var response = new Reply<SchemeForceCancelResponse>();
                         response = await SecuUser.Api.SchemeForceCancel(new SchemeForceCancelRequest(SecuUser)
                         {
-                            OpStation = Service.ToolMenuId.GetOpStationWithEntrustExtra(SecuUser),
+                            OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser),
                             ExchangeType = Service.ExchangeType,
                             SchemeCodes = newList,
                             AutoDropFlag = setting.AutoDropFlag ? '1' : '0',
@@ -505,7 +505,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         var request = new SchemeTerminateRequest(SecuUser)
                         {
-                            OpStation = Service.ToolMenuId.GetOpStationWithEntrustExtra(SecuUser),
+                            OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser),
                             SchemeBatchNo = info.SchemeCode
                         };
                         var response = await SecuUser.Api.SchemeTerminate(request);
@@ -605,7 +605,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         var response = new Reply<SchemeRecoverOrPauseResponse>();
                         response = await SecuUser.Api.SchemeRecoverOrPause(new SchemeRecoverOrPauseRequest(SecuUser)
                         {
-                            OpStation = Service.ToolMenuId.GetOpStationWithEntrustExtra(SecuUser),
+                            OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser),
                             ExchangeType = Service.ExchangeType,
                             SchemeCodes = newList,
                             SchemeOperateType = '1',
@@ -704,7 +704,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         var response = new Reply<SchemeRecoverOrPauseResponse>();
                         response = await SecuUser.Api.SchemeRecoverOrPause(new SchemeRecoverOrPauseRequest(SecuUser)
                         {
-                            OpStation = Service.ToolMenuId.GetOpStationWithEntrustExtra(SecuUser),
+                            OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser),
                             ExchangeType = Service.ExchangeType,
                             SchemeCodes = newList,
                             SchemeOperateType = '2',

@@ -404,7 +404,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The dialog is shown only when the confirmation setting is on. Any result other than
             // true, including a closed window, cancels the order.
-            if (SettingService.Read<bool>(Constant.SET_COMMON_ENTRUSTCONFIRM))
+            if (SettingService.Read<bool>(Constant.IS_ENTRUST_CONFIRM))
             {
                 TradeConfirmInfo confirmInfo = new TradeConfirmInfo
                 {
@@ -413,7 +413,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     StockCode = this.StockCode,
                     StockName = this.StockName,
                     EntrustPrice = this.EntrustPrice.Value,
-                    EntrustProp = DicEntrustProp.普通委托,
+                    EntrustProp = EntrustPropConst.Normal,
                     EntrustAmount = this.EntrustAmount.Value,
                 };
                 if (this.WindowManager.ShowDialog(new EntrustConfirmViewModel() { EntrustInfo = confirmInfo, EntrustAmountContent = DicBusinessType.BusMenu_T1Entrust }) != true)
@@ -517,13 +517,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             MarketPlugin = IoC.Get<IPlugin>("StockMarketViewModel");
 
-            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("CommonQuotationPanel");
+            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
 
             this.PlanMgrPlugin = IoC.Get<MajorShareholderPlanMgrViewModel>();
-            this.QueryStockPosition = IoC.Get<IQueryPlugin>("CommonPositionQueryViewModel");
-            this.QueryStockCapital = IoC.Get<IQueryPlugin>("CommonCapitalQueryViewModel");
-            this.QueryStockEntrust = IoC.Get<IQueryPlugin>("CommonEntrustQueryViewModel");
-            this.QueryStockDeal = IoC.Get<IQueryPlugin>("CommonDealQueryViewModel");
+            this.QueryStockPosition = IoC.Get<IQueryPlugin>("QueryStockPositionViewModel");
+            this.QueryStockCapital = IoC.Get<IQueryPlugin>("QueryStockCapitalViewModel");
+            this.QueryStockEntrust = IoC.Get<IQueryPlugin>("QueryStockEntrustViewModel");
+            this.QueryStockDeal = IoC.Get<IQueryPlugin>("QueryStockDealViewModel");
 
             // The plan panel, the market panel and this panel share one menu id. The entrust and
             // position queries copy it from TradeMenuId, so the assignment order matters.
@@ -559,7 +559,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         protected virtual void HandleStockMarketMessage(StockMarketMessage message)
         {
-            if (message.EventType == StockMarketEventType.PriceChanged)
+            if (message.EventType == StockMarketEventType.SelectPrice)
             {
                 this.EntrustPrice = message.Price;
                 this.FocusedElement = FocusedElement.EntrustPrice;
@@ -580,7 +580,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustAmount = this.EntrustAmount.Value,
                 EntrustPrice = this.EntrustPrice.Value,
                 EntrustBs = this.EntrustBS,
-                EntrustProp = DicEntrustProp.普通委托
+                EntrustProp = EntrustPropConst.Normal
             };
             // This source value and the operator station are set after construction and are sent
             // with every order from this panel.

@@ -202,7 +202,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             // Must test the same node type as InitCapitalData; otherwise the
                             // HK-stock branch writes four rows into a layout built for the other
                             // one, or indexes 4 and 5 into one that has only four.
-                            if (SecuUser.NodeType == NodeType.HKstock)
+                            if (SecuUser.NodeType == NodeType.港股)
                             {
                                 // An unrecognised currency code yields null, so the currency row
                                 // shows empty.
@@ -346,7 +346,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // HK connect shows currency, funds, market value and assets for an HK-stock node;
                 // other nodes get balance rows, plus bought and sold rows unless the node is
                 // product innovation.
-                if (SecuUser.NodeType == NodeType.HKstock)
+                if (SecuUser.NodeType == NodeType.港股)
                 {
                     tmpCapital = new CapitalData();
                     tmpCapital.CapitalName = "币种";

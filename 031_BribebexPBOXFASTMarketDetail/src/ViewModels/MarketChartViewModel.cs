@@ -295,8 +295,8 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             L1DefaultBidOfferType = GetL1DefaultBidOfferType();
             NullDisplayString = "---";
             IsFocused = true;
-            if (Global.UserConfig.HasItem(TradeApi.Key.MENU) &&
-                Global.UserConfig.GetItem(TradeApi.Key.MENU).Value == Constant.MENU_TRADE)
+            if (Global.UserConfig.HasItem(Constant.SETTING_DEFAULT_MENU) &&
+                Global.UserConfig.GetItem(Constant.SETTING_DEFAULT_MENU).Value == Constant.MENU_TRADE)
             {
                 this.EventAggregator.GetEvent<PubSubEvent<OptionFlagMessage>>().Publish(
                     new OptionFlagMessage { IsOptionFlag = false });
@@ -439,19 +439,19 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                 // Alt+1 and Alt+2 open a '1' or '2' flash order at the last price, but only
                 // outside the quote menu and never for MRI ("M8") codes.
                 if (shortcut != null
-                    && Global.UserConfig.GetItem(TradeApi.Key.MENU).Value != Constant.MENU_QUOTE)
+                    && Global.UserConfig.GetItem(Constant.SETTING_DEFAULT_MENU).Value != Constant.MENU_QUOTE)
                 {
-                    if (shortcut.Key == TradeApi.Key.ALT_NUM1 && IsValidCode(StockCodeKey) && !StockCodeKey.MarketCode.EndsWith("M8"))
+                    if (shortcut.Key == Shortcut.Keys.ALT_NUM1 && IsValidCode(StockCodeKey) && !StockCodeKey.MarketCode.EndsWith("M8"))
                     {
                         var product = QuoteHelper.GetSnapshot(StockCodeKey.ProdCode, StockCodeKey.MarketCode);
-                        FlashTradeHelper.OpenFlashTrade(product, '1', product.LastPrice);
+                        FlashTradeHelper.OpenFlashTrade(product, '1', (double)product.LastPrice);
                         e.Handled = true;
                     }
 
-                    if (shortcut.Key == TradeApi.Key.ALT_NUM2 && IsValidCode(StockCodeKey) && !StockCodeKey.MarketCode.EndsWith("M8"))
+                    if (shortcut.Key == Shortcut.Keys.ALT_NUM2 && IsValidCode(StockCodeKey) && !StockCodeKey.MarketCode.EndsWith("M8"))
                     {
                         var product = QuoteHelper.GetSnapshot(StockCodeKey.ProdCode, StockCodeKey.MarketCode);
-                        FlashTradeHelper.OpenFlashTrade(product, '2', product.LastPrice);
+                        FlashTradeHelper.OpenFlashTrade(product, '2', (double)product.LastPrice);
                         e.Handled = true;
                     }
                 }
@@ -854,12 +854,12 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         public bool IsQuoteMenu()
         {
             // With no menu setting at all, the screen behaves as a quote menu.
-            if (!Global.UserConfig.HasItem(TradeApi.Key.MENU))
+            if (!Global.UserConfig.HasItem(Constant.SETTING_DEFAULT_MENU))
             {
                 return true;
             }
 
-            string value = Global.UserConfig.GetItem(TradeApi.Key.MENU).Value;
+            string value = Global.UserConfig.GetItem(Constant.SETTING_DEFAULT_MENU).Value;
             if (value != Constant.MENU_QUOTE
                 && value != Constant.MENU_SRTATEGY_MALL
                 && value != Constant.MENU_QUANTIZATION)

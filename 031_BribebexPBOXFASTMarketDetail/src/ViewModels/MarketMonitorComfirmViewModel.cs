@@ -101,12 +101,12 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             // '2' is the side this dialog fixes for every order; the confirmation text always
             // describes a sell.
             EntrustBS = '2';
-            EntrustPriceType = EntrustPriceType.LimitPrice;
+            EntrustPriceType = EntrustPriceType.FixedPrice;
             PricePrecision = 2;
             // Price and amount steps are looked up once at construction from the user's node type,
             // not on each open.
-            EntrustPriceInterval = TradeHelper.GetPriceStep(Constant.Entrust_Prop, Constant.StockOfNormal, SecuUser.NodeType);
-            EntrustAmountInterval = TradeHelper.GetAmountStep(Constant.Entrust_Prop, Constant.StockOfNormal, SecuUser.NodeType);
+            EntrustPriceInterval = TradeHelper.GetPriceStep(Constant.DEAL_ENTRUST_PROP, Constant.StockOfNormal, SecuUser.NodeType);
+            EntrustAmountInterval = TradeHelper.GetAmountStep(Constant.DEAL_ENTRUST_PROP, Constant.StockOfNormal, SecuUser.NodeType);
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
             // Uses EntrustPrice as it stands when the dialog opens; later price edits do not
             // refresh the sellable amount.
-            EnableAmount = await CompanyService.Instance.GetCompany(SecuUser).GetEnableSellAmount(reply.Response, EntrustPrice, Constant.Entrust_Prop);
+            EnableAmount = await CompanyService.Instance.GetCompany(SecuUser).GetEnableSellAmount(reply.Response, EntrustPrice, Constant.DEAL_ENTRUST_PROP);
         }
         #endregion
 
@@ -157,7 +157,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
             // The price is checked only for limit orders; other price types use the offset
             // instead.
-            if (EntrustPriceType == EntrustPriceType.LimitPrice && EntrustPrice <= 0)
+            if (EntrustPriceType == EntrustPriceType.FixedPrice && EntrustPrice <= 0)
             {
                 MessageBox.Warn("请输入入委价格!", "提示");
                 FocusedElement = FocusedElement.LimitPrice;
@@ -173,7 +173,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
                 return;
             }
             MessageBoxResult answer;
-            if (EntrustPriceType == EntrustPriceType.LimitPrice)
+            if (EntrustPriceType == EntrustPriceType.FixedPrice)
             {
                 // Example: trigger 10.5, price 10.4, amount 100 gives "when the market price
                 // equals 10.5, send a sell at 10.4 for 100".
@@ -228,7 +228,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             {
                 ExchangeType = exchangeType,
                 StockCode = stockCode,
-                EntrustProp = Constant.Entrust_Prop
+                EntrustProp = Constant.DEAL_ENTRUST_PROP
             };
 
             return CompanyService.Instance.GetCompany(SecuUser).GetStockInfo(request);
