@@ -1256,6 +1256,26 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string StockOfNormal = "{Constant:StockOfNormal}";
 		public const string STR_BOURSE_SH_INDEX = "{Constant:STR_BOURSE_SH_INDEX}";
 		public const string STR_COMMON_qz = "{Constant:STR_COMMON_qz}";
+		// 018 FastTradeViewModel's query tabs, tab container and quote panel: the exports whose titles and
+		// types match; TOOL_CHIGU_ALL, TOOL_WEITUO, TOOL_KXSL, TOOL_KXSPDT and TOOL_SPDT_HISTORY take own
+		// names (no part exports them, so the screen's constructor fails at IoC.Get).
+		public const string TOOL_CHIGU = "QueryStockPositionViewModel", TOOL_WEITUO_ALL = "QueryStockEntrustViewModel",
+			TOOL_CJ = "QueryStockDealViewModel", TOOL_CJHZ = "QueryStockDealGroupViewModel", TOOL_TABCONTAINER = "QueryGroupPanel",
+			ModuleName_Quote = "StockMarketViewModel";
+		public const string TOOL_CHIGU_ALL = "TOOL_CHIGU_ALL", TOOL_WEITUO = "TOOL_WEITUO", TOOL_KXSL = "TOOL_KXSL",
+			TOOL_KXSPDT = "TOOL_KXSPDT", TOOL_SPDT_HISTORY = "TOOL_SPDT_HISTORY";
+		// The margin order's "confirm and report" flag, the setting 018's grab panel and 026 read as "RegisteSureFlag".
+		public const string CONFIRM_AND_REPORT = "RegisteSureFlag";
+		// 025 QuantizationTradePositionExViewModel: the parameter names it branches on, the contracts of the
+		// position queries it embeds (no part exports them, so opening it fails at IoC.Get) and their titles; own names.
+		public const string QUANTIZATION_TRADE_POSITION = "QUANTIZATION_TRADE_POSITION", QUANTIZATION_C_TRADE_POSITION = "QUANTIZATION_C_TRADE_POSITION",
+			QUANTIZATION_H_TRADE_POSITION = "QUANTIZATION_H_TRADE_POSITION", INSTANCE_TRADE_POSITION = "INSTANCE_TRADE_POSITION",
+			QUANTIZATION_OTC_POSITION = "QUANTIZATION_OTC_POSITION";
+		public const string TRADE_POSITION = "TRADE_POSITION", H_TRADE_POSITION = "H_TRADE_POSITION",
+			INSTANCE_C_TRADE_POSITION = "INSTANCE_C_TRADE_POSITION", OTC_POSITION = "OTC_POSITION";
+		public const string QUANTIZATION_U_POSITION = "QUANTIZATION_U_POSITION", QUANTIZATION_C_POSITION = "QUANTIZATION_C_POSITION",
+			QUANTIZATION_H_POSITION = "QUANTIZATION_H_POSITION", INSTANCE_POSITION = "INSTANCE_POSITION",
+			QUANTIZATION_OTC__POSITION = "QUANTIZATION_OTC__POSITION";
 		public const string PLUGIN_QUERY_STOCK_ENTRUST = "QueryStockEntrustViewModel";
 		public const string PLUGIN_QUERY_STOCK_DEAL = "QueryStockDealViewModel";
 		public const string WINDOW_FAST_TRADE_PANEL = "FastTradePanel";

@@ -138,5 +138,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         NodeType_TraderManagerDept,
         ZJZH,
         ASSETCLIENT,
+        ProductInnovation,
     }
 }

@@ -257,6 +257,15 @@ namespace Bribebex.PTrade.Core
         /// <summary>
         /// 025 RSI 持仓界面比较的价格选项（本版本没有设置它的地方）
         /// </summary>
-        AheadFive = 30
+        AheadFive = 30,
+        // The volume choices and two price choices of 018's time-momentum sell settings (no quote code prices them).
+        BuyVolume = 31,
+        SellVolume = 32,
+        BuyVolume2 = 33,
+        BuyVolume3 = 34,
+        BuyVolume4 = 35,
+        BuyVolume5 = 36,
+        FivePaiYiJiaBuyPrice = 37,
+        FiveShouJiaSellPrice = 38
     }
 }

@@ -17,5 +17,6 @@ namespace Bribebex.PBOXFAST.Infrastructure.Enums
         [System.ComponentModel.Description("期权业务模式")]
         BatchSplit = OptionSplit,
         Passive = 3,
+        不拆分 = 4,
     }
 }

@@ -1,6 +1,8 @@
 using Bribebex.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
 using PTrade.Tests.PTradeCore;
 using QUABERIX.Common.Models;
 using Xunit;
@@ -32,10 +34,13 @@ namespace PTrade.Tests.MarketDetail
         [Fact]
         public void TheSellRuleFiresOnceWhenTheLastPriceReachesTheTrigger()
         {
-            CoreGlobal.Run(() =>
+            var before = IoC.GetInstance;
+            var user = CoreGlobal.Global.SecuUser;
+            var events = new EventAggregator();
+            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? CoreGlobal.Global : service == typeof(IEventAggregator) ? events : before(service, key);
+            try
             {
-                if (CoreGlobal.Global.SecuUser == null)
-                    CoreGlobal.Global.SecuUser = new SecuUser { FundAccount = "F031" };
+                CoreGlobal.Global.SecuUser = new SecuUser { FundAccount = "F031" };
                 var item = new MarketMonitorStrategyItem { MarketCode = "SH", StockCode = "600000", StockType = "0", ExchangeType = "MM", TriggerPrice = 10.5 };
                 item.MonitorStatus = MarketMonitorStrategyStatus.Running;
                 int fired = 0;
@@ -50,8 +55,12 @@ namespace PTrade.Tests.MarketDetail
                 item.HandleSnapshot(Snapshot("600000", 11m));
                 Assert.Equal(1, fired);
                 Assert.Equal(MarketMonitorStrategyStatus.Completed, item.MonitorStatus);
-                return 0;
-            });
+            }
+            finally
+            {
+                CoreGlobal.Global.SecuUser = user;
+                IoC.GetInstance = before;
+            }
         }
     }
 }
