@@ -75,3 +75,18 @@ namespace Bribebex.PTrade.Stock.Advance
         }
     }
 }
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    /// <summary>
+    /// Stand-in for the hidden string table read by the time-momentum position screen: nothing is
+    /// decoded; SbCnhjulv1P8NEiptuH gives an opaque token made from the key, the same one each time.
+    /// </summary>
+    internal static class TypeC
+    {
+        internal static string SbCnhjulv1P8NEiptuH(int key)
+        {
+            return "[TypeC:" + key + "]";
+        }
+    }
+}

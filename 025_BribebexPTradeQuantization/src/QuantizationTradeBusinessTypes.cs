@@ -30,4 +30,14 @@ namespace Bribebex.PTrade.Quantization
         public const string PaperTrade = "{BusinessType:PaperTrade}";
         public const string EmulatReal = "{BusinessType:EmulatReal}";
     }
+
+    /// <summary>
+    /// Exchange types of position rows that the quant position screen's two filters split on (compare-only tokens:
+    /// no file gives the counter's codes, so the first filter keeps every row and the second none).
+    /// </summary>
+    public static class ApexOperationType
+    {
+        public const string HK_ORD_TYPE_HK_GP = "{ApexOperationType:HK_ORD_TYPE_HK_GP}";
+        public const string USA_OPTION_SECURITY = "{ApexOperationType:USA_OPTION_SECURITY}";
+    }
 }

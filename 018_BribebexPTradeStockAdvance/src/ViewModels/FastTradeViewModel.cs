@@ -533,7 +533,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void Handle(UserLoginMessage msg)
         {
             // Only a credit login changes the layout. Other user types are ignored.
-            if (msg.UserType == UserType.Crdt)
+            if (msg.UserType == UserType.Credit)
             {
                 IsCrdtLogined = true;
                 // The message arrives on a background thread, so rebuilding the tab containers is
@@ -763,7 +763,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var amounts = TradeHelper.GetSplitAmountList(splitParam);
 
                 //拆单数量大于系统设置的最大拆单限制
-                var maximum = SettingService.Read<int>(Constant.SPLIT_COUNT_MAXIMUM);
+                var maximum = SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT);
                 // If the split would exceed the configured maximum, nothing is sent and an error
                 // reply is returned. Nothing is partly submitted.
                 if (amounts.Count > maximum)

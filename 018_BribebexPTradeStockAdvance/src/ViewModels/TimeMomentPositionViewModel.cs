@@ -364,7 +364,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 StockName = item.StockName,
                 EntrustAmount = sellAmount,
                 EntrustPrice = price,
-                EntrustBs = EntrustBSHelper.Sell,
+                EntrustBs = EntrustBs.Sell,
                 EntrustProp = entrustProp,
                 PtEntrustSrc = this.TradeMenuId
 
@@ -423,7 +423,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
 
             //读取上次运行状态
-            IsRun = ConfigHelper.Read("TimeMomentPositionViewModel", "IsRun", false);
+            IsRun = ConfigHelper.Read<bool>("TimeMomentPositionViewModel", "IsRun", false);
 
             //读取
             MinProfitChangePct = ConfigHelper.Read("TimeMomentPositionViewModel", "MinProfitChangePct", 0.00d);
@@ -438,11 +438,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 Convert.ToDateTime(TypeC.SbCnhjulv1P8NEiptuH(76016)));
             StopTime = ConfigHelper.Read("TimeMomentPositionViewModel", "StopTime",
                 Convert.ToDateTime(TypeC.SbCnhjulv1P8NEiptuH(76036)));
-            this.IsUpPriceSell = ConfigHelper.Read("TimeMomentPositionViewModel", "IsUpPriceSell", false);
+            this.IsUpPriceSell = ConfigHelper.Read<bool>("TimeMomentPositionViewModel", "IsUpPriceSell", false);
             this.PriceProp = ConfigHelper.Read("TimeMomentPositionViewModel", "PriceProp", Handicap.FiveShouJiaSellPrice);
-            IsUseProfitPct = ConfigHelper.Read("TimeMomentPositionViewModel", "IsUseProfitPct", false);
-            IsUseLossPct = ConfigHelper.Read("TimeMomentPositionViewModel", "IsUseLossPct", false);
-            IsUseWithPct = ConfigHelper.Read("TimeMomentPositionViewModel", "IsUseWithPct", false);
+            IsUseProfitPct = ConfigHelper.Read<bool>("TimeMomentPositionViewModel", "IsUseProfitPct", false);
+            IsUseLossPct = ConfigHelper.Read<bool>("TimeMomentPositionViewModel", "IsUseLossPct", false);
+            IsUseWithPct = ConfigHelper.Read<bool>("TimeMomentPositionViewModel", "IsUseWithPct", false);
             PriceOffset = ConfigHelper.Read("TimeMomentPositionViewModel", "PriceOffset", 0);
 
         }

@@ -113,24 +113,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // uses a literal label, and the other entries take theirs from the enum description.
             Handicaps = new ObservableCollection<Object>(){
                 new { Value = Handicap.LastPrice,Description="最新价"},
-                new { Value = Handicap.BuyPrice,Description = Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyPrice)},
+                new { Value = Handicap.BidPrice1,Description = Bribebex.Core.EnumHelper.GetDescription(Handicap.BidPrice1)},
                 new { Value = Handicap.BuyVolume,Description= Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyVolume)},
-                new { Value = Handicap.SellPrice,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.SellPrice)},
+                new { Value = Handicap.OfferPrice1,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.OfferPrice1)},
                 new { Value = Handicap.SellVolume,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.SellVolume)},
-                new { Value = Handicap.BuyPrice2,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyPrice2)},
-                new { Value = Handicap.BuyPrice3,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyPrice3)},
-                new { Value = Handicap.BuyPrice4,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyPrice4)},
-                new { Value = Handicap.BuyPrice5,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyPrice5)},
+                new { Value = Handicap.BidPrice2,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BidPrice2)},
+                new { Value = Handicap.BidPrice3,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BidPrice3)},
+                new { Value = Handicap.BidPrice4,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BidPrice4)},
+                new { Value = Handicap.BidPrice5,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BidPrice5)},
                 new { Value = Handicap.BuyVolume2,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyVolume2)},
                 new { Value = Handicap.BuyVolume3,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyVolume3)},
                 new { Value = Handicap.BuyVolume4,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyVolume4)},
                 new { Value = Handicap.BuyVolume5,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.BuyVolume5)},
-                new { Value = Handicap.SellPrice2,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.SellPrice2)},
+                new { Value = Handicap.OfferPrice2,Description=Bribebex.Core.EnumHelper.GetDescription(Handicap.OfferPrice2)},
             };
 
             // The default must match one of the Value entries above, or the selector starts with
             // nothing selected.
-            PriceProp = Handicap.BuyPrice;
+            PriceProp = Handicap.BidPrice1;
         }
     }
 }

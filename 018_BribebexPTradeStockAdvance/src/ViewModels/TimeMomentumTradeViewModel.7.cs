@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// The handler is async void, so callers cannot await it and exceptions from it are not
         /// observed by the caller.
         /// </summary>
-        public override async void OnRefresh()
+        public async void OnRefresh()
         {
             AlgoDataOperation();
 
