@@ -12,6 +12,16 @@ namespace Bribebex.PTrade.Stock.Advance
     }
 
     /// <summary>
+    /// Entrust properties of the multi-account one-key clear's orders, as chars: 001's limit "0" and market "U"
+    /// (Constant.DICT_ENTRUST_PROP_0, Constant.MARKET_ENTRUST_PROP).
+    /// </summary>
+    internal enum EntrustPropEnum
+    {
+        Limited = '0',
+        Market = 'U'
+    }
+
+    /// <summary>
     /// Entrust property of the limit orders: key "0", which 028 EntrustPanel always shows as 限价.
     /// </summary>
     internal static class CConstant

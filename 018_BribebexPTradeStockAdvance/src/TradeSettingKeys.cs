@@ -55,11 +55,19 @@ namespace Bribebex.PTrade.Stock.Advance
     }
 
     /// <summary>
-    /// The withdraw confirmation switch, under the key 033's order queries read it by.
+    /// The withdraw confirmation switch, under the key 033's order queries read it by; the one-key clear's settings,
+    /// under the keys 017's one-key clear page (StockClearViewModel) saves them by; the double-click flag, under the
+    /// key 074's position query reads for the same choice; the clear button's place, under 001's key for it.
     /// </summary>
     internal static class SettingKeys
     {
         internal const string WithdrawDisappearTip = Constant.IS_CANCEL_ORDER_CONFIRM;
+        internal const string ClearButtonLocation = Constant.DEFAULT_CONFIG_CLEAR_BUTTON_LOCATION;
+        internal const string PositionDoubleClickMeanSellFlag = "是否开启双击买入";
+        internal const string QueryPosition_ByOneKeyClear_Handicap = "ClearPositionPrice";
+        internal const string QueryPosition_ByOneKeyClear_Value = "ClearPositionPrecent";
+        internal const string QueryPosition_ByOneKeyClear_FixedAmount = "ClearPositionBalance";
+        internal const string QueryPosition_ByOneKeyClear_Type = "DefaultAmountIndex";
     }
 
     /// <summary>

@@ -263,7 +263,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
                     }
 
-                    var menu = IoC.Get<IScreen>(nameof(SettingsViewModel));
+                    var menu = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                     var publishMenu = new SettingMenuSelectMessage
                     {
                         IsParentMenu = false,
@@ -287,7 +287,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
                     }
 
-                    var menu = IoC.Get<IScreen>(nameof(SettingsViewModel));
+                    var menu = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                     var publishMenu = new SettingMenuSelectMessage
                     {
                         IsParentMenu = false,
@@ -312,7 +312,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     return;
                 }
 
-                var menu1 = IoC.Get<IScreen>(nameof(SettingsViewModel));
+                var menu1 = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                 var publishMenu1 = new SettingMenuSelectMessage
                 {
                     IsParentMenu = false,
