@@ -1264,8 +1264,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			ModuleName_Quote = "StockMarketViewModel";
 		public const string TOOL_CHIGU_ALL = "TOOL_CHIGU_ALL", TOOL_WEITUO = "TOOL_WEITUO", TOOL_KXSL = "TOOL_KXSL",
 			TOOL_KXSPDT = "TOOL_KXSPDT", TOOL_SPDT_HISTORY = "TOOL_SPDT_HISTORY";
-		// The margin order's "confirm and report" flag, the setting 018's grab panel and 026 read as "RegisteSureFlag".
-		public const string CONFIRM_AND_REPORT = "RegisteSureFlag";
+		// Settings key of 018's fast-trade "confirm and report" flag (own name; the shipped settings hold nothing under it).
+		public const string CONFIRM_AND_REPORT = "CONFIRM_AND_REPORT";
 		// 025 QuantizationTradePositionExViewModel: the parameter names it branches on, the contracts of the
 		// position queries it embeds (no part exports them, so opening it fails at IoC.Get) and their titles; own names.
 		public const string QUANTIZATION_TRADE_POSITION = "QUANTIZATION_TRADE_POSITION", QUANTIZATION_C_TRADE_POSITION = "QUANTIZATION_C_TRADE_POSITION",

@@ -24,7 +24,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 持仓比例
         /// </summary>
         [System.ComponentModel.Description("持仓比例")]
-        PositionRatio = 0x3,
-        None = 0x4
+        PositionRatio = 0x3
     }
 }

@@ -96,29 +96,4 @@ namespace Bribebex.PTrade.Stock.Advance.Models
     {
         internal static string BusMenu_T1Entrust => "[DicBusinessType:BusMenu_T1Entrust]";
     }
-
-    /// <summary>
-    /// Stand-in for the missing text resources that no file of the tree holds: each entry gives an opaque token made
-    /// from its own name, the same one each time.
-    /// </summary>
-    internal static class Strings
-    {
-        internal static string CM_PROMPT => "[Strings:CM_PROMPT]";
-        internal static string CM_SUPPORT => "[Strings:CM_SUPPORT]";
-        internal static string EX_Sh => "[Strings:EX_Sh]";
-        internal static string EX_Sz => "[Strings:EX_Sz]";
-        internal static string MSG_CANNOT_FIND_THE_LOCATION_OF_PLUGINS_DLL => "[Strings:MSG_CANNOT_FIND_THE_LOCATION_OF_PLUGINS_DLL]";
-        internal static string MSG_CANNOT_FORCED_WITHDRAW_SCHEME => "[Strings:MSG_CANNOT_FORCED_WITHDRAW_SCHEME]";
-        internal static string MSG_CANNOT_RECOVER_SCHEME => "[Strings:MSG_CANNOT_RECOVER_SCHEME]";
-        internal static string MSG_CONFIRMATION => "[Strings:MSG_CONFIRMATION]";
-        internal static string MSG_CONFIRM_FORCED_WITHDRAW => "[Strings:MSG_CONFIRM_FORCED_WITHDRAW]";
-        internal static string MSG_CONFIRM_PAUSE => "[Strings:MSG_CONFIRM_PAUSE]";
-        internal static string MSG_CONFIRM_RECOVER => "[Strings:MSG_CONFIRM_RECOVER]";
-        internal static string MSG_ERROR_TEXT_LINE => "[Strings:MSG_ERROR_TEXT_LINE]";
-        internal static string MSG_NO_OPERATION_ORDER => "[Strings:MSG_NO_OPERATION_ORDER]";
-        internal static string MSG_NO_SELECT_ORDER => "[Strings:MSG_NO_SELECT_ORDER]";
-        internal static string MSG_STOP_STRATEGY_ERROR => "[Strings:MSG_STOP_STRATEGY_ERROR]";
-        internal static string MSG_SYNCHRONIZED_SUCCESS => "[Strings:MSG_SYNCHRONIZED_SUCCESS]";
-        internal static string MSG_TERMINATED_SCHEME => "[Strings:MSG_TERMINATED_SCHEME]";
-    }
 }

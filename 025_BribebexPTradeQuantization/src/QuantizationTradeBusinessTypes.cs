@@ -3,7 +3,7 @@ namespace Bribebex.PTrade.Quantization
     /// <summary>
     /// Business types of a selected quant trade (QuantizationTradeSelectedMessage.BusinessType) that the trade
     /// detail, capital and position panels compare against, and the quant account type (compare-only tokens: no
-    /// file gives the codes the quant server uses, and nothing in the program publishes that message).
+    /// file gives the business_type codes the quant server puts in that message, so no compare matches).
     /// </summary>
     public static class Common
     {

@@ -18,12 +18,13 @@ namespace Bribebex.PTrade.Core
         public const string TickCentA = "TickCentA", TickCentD = "TickCentD", TickCancelA = "TickCancelA", TickCancelD = "TickCancelD";
 
         /// <summary>
-        /// Shortcuts of 031's flash-trade window and market chart, compared with the pressed gesture's text (a compare-only
+        /// Shortcut of 031's flash-trade window, compared with the pressed gesture's text (a compare-only
         /// token of its own name: no shipped shortcut setting names it).
         /// </summary>
         public static class Keys
         {
             public const string MarketDetailFocusToStockCodeInput = "MarketDetailFocusToStockCodeInput";
+            // Keys of 031's market-chart shortcuts in the shortcut settings (own names; no shipped setting holds them).
             public const string ALT_NUM1 = "ALT_NUM1", ALT_NUM2 = "ALT_NUM2";
         }
 

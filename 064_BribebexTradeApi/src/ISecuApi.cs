@@ -783,7 +783,6 @@ namespace Bribebex.TradeApi
         Task<Reply<AlgoEntrustWithdrawResponse>> AlgoEntrustWithdraw(AlgoEntrustWithdrawRequest request);
         Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request);
         Task<Reply<SchemeRecoverOrPauseResponse>> SchemeRecoverOrPause(SchemeRecoverOrPauseRequest request);
-        Task<Reply<SchemeTerminateResponse>> SchemeTerminate(SchemeTerminateRequest request);
         Task<Reply<IncomeEnableBuyResponse>> IncomeEnableBuyAsync(IncomeEnableBuyRequest request);
     }
 }

@@ -50,7 +50,6 @@ namespace Bribebex.TradeApi
         public Task<Reply<AlgoEntrustWithdrawResponse>> AlgoEntrustWithdraw(AlgoEntrustWithdrawRequest request) => throw new NotSupportedException();
         public Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request) => throw new NotSupportedException();
         public Task<Reply<SchemeRecoverOrPauseResponse>> SchemeRecoverOrPause(SchemeRecoverOrPauseRequest request) => throw new NotSupportedException();
-        public Task<Reply<SchemeTerminateResponse>> SchemeTerminate(SchemeTerminateRequest request) => throw new NotSupportedException();
         public Task<Reply<IncomeEnableBuyResponse>> IncomeEnableBuyAsync(IncomeEnableBuyRequest request) => throw new NotSupportedException();
         public Task<Reply<ClientRightAddResponse>> AddClientRight(ClientRightAddRequest request) => throw new NotSupportedException();
         public Task<Reply<MajorShareholderAddResponse>> AddMajorShareholder(MajorShareholderAddRequest request) => throw new NotSupportedException();

@@ -231,7 +231,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustPriceBuy ?? DefaultEntrustPrice, EntrustPropBuy);
 
             //2 更新参考委托金额
-            if (EntrustAmountTypeBuy == EntrustAmountType.None)
+            if (EntrustAmountTypeBuy == EntrustAmountType.FixedAmount)
             {
                 UpdateEntrustBalance('1');
             }
@@ -267,7 +267,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 await UpdateEnableSellAmount(InputConfirmResultSell, EntrustPriceSell ?? DefaultEntrustPrice, EntrustPropSell);
 
                 //2 更新参考委托金额
-                if (EntrustAmountTypeSell == EntrustAmountType.None)
+                if (EntrustAmountTypeSell == EntrustAmountType.FixedAmount)
                 {
                     UpdateEntrustBalance('2');
                 }

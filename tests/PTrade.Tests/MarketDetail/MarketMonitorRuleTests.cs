@@ -14,15 +14,6 @@ namespace PTrade.Tests.MarketDetail
     // quote of its code reaches the trigger price.
     public class MarketMonitorRuleTests
     {
-        static MarketMonitorRuleTests()
-        {
-            var hours = new ConfigItem { Key = "MarketMonitorRule" };
-            hours.SetAttribute("STOCK_TYPE", "0");
-            hours.SetAttribute("EXCHANGE_TYPE", "MM");
-            hours.SetAttribute("trade_time", "00:00-24:00");
-            CoreGlobal.Global.SystemConfig["TradeParams"].Items.Add(hours);
-        }
-
         private static QuoteSnapshot Snapshot(string code, decimal last, decimal bid1 = 9.99m, decimal offer1 = 10m)
         {
             var snapshot = new QuoteSnapshot { ProdCode = code, MarketCode = "SH", LastPrice = last };
@@ -38,6 +29,11 @@ namespace PTrade.Tests.MarketDetail
             var user = CoreGlobal.Global.SecuUser;
             var events = new EventAggregator();
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? CoreGlobal.Global : service == typeof(IEventAggregator) ? events : before(service, key);
+            var hours = new ConfigItem { Key = "MarketMonitorRule" };
+            hours.SetAttribute("STOCK_TYPE", "0");
+            hours.SetAttribute("EXCHANGE_TYPE", "MM");
+            hours.SetAttribute("trade_time", "00:00-24:00");
+            CoreGlobal.Global.SystemConfig["TradeParams"].Items.Add(hours);
             try
             {
                 CoreGlobal.Global.SecuUser = new SecuUser { FundAccount = "F031" };
@@ -59,6 +55,7 @@ namespace PTrade.Tests.MarketDetail
             finally
             {
                 CoreGlobal.Global.SecuUser = user;
+                CoreGlobal.Global.SystemConfig["TradeParams"].Items.Remove(hours);
                 IoC.GetInstance = before;
             }
         }
