@@ -22,6 +22,15 @@ namespace Bribebex.PTrade.Stock.Advance
         Repay = -3
     }
 
+    /// <summary>
+    /// Algo group of the algo order web page (AlgoEntrustWebBrowserViewModel): compared only, like LeafGroup's
+    /// negative ids, and matching no group this version opens.
+    /// </summary>
+    public static class AlgoService
+    {
+        public const int AlgoEntrust = -4;
+    }
+
     public partial class AlgoBarService
     {
         private static bool NDhtbewkUh;

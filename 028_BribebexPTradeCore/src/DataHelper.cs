@@ -12,6 +12,12 @@ namespace Bribebex.PTrade.Core
     public static class DataHelper
     {
         /// <summary>
+        /// Key of a tool's per-user monitor list in the user config (018's limit-up chase): a key into the program's
+        /// own settings, its own name; the shipped settings hold no value under it.
+        /// </summary>
+        public const string UserKeyFormat = "DataHelper/UserKeyFormat";
+
+        /// <summary>
         /// With dateFlag, a file saved on an earlier day gives default(T), so its data lasts only
         /// for the day it was saved. Missing or unreadable files also give default(T).
         /// </summary>

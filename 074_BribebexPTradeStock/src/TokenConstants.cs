@@ -52,3 +52,13 @@ namespace Bribebex.PTrade.Stock
         internal const string BondTrade = "{PArgus:BondTrade}";
     }
 }
+
+namespace Bribebex.PTrade.Stock
+{
+    /// <summary>Purchased-function id that the consult-trade screen looks for in the licence's
+    /// purchased list (inert token; the licence stand-in lists none).</summary>
+    internal static class FunNanos
+    {
+        internal const string Ptrade_Stock_ConsultTrade = "{FunNanos:Ptrade_Stock_ConsultTrade}";
+    }
+}

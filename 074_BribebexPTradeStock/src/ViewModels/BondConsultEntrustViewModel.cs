@@ -7,6 +7,7 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.WPF.Core;
 using Bribebex.Core;
+using Localization = System.String;
 namespace Bribebex.PTrade.Stock.ViewModels
 {
     [Export("BondConsultEntrustViewModel", typeof(IPlugin))]
@@ -23,7 +24,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // group is set.
                 if (!Bribebex.PTrade.Stock.License.BuyedLicenses(true).Contains(FunNanos.Ptrade_Stock_ConsultTrade))
                 {
-                    Bribebex.WPF.Controls.YJMessageBox.MessageBoxFast((Localization)"没有权限打开投资者可参与沽空机制债券回购委托功能！");
+                    Bribebex.WPF.Core.MessageBox.Show((Localization)"没有权限打开投资者可参与沽空机制债券回购委托功能！");
                     return;
                 }
             }
@@ -31,7 +32,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // Any failure while reading license information is treated as "cannot open": the
                 // user is asked to retry and the group update is skipped.
-                Bribebex.WPF.Controls.YJMessageBox.MessageBoxFast((Localization)"STOCK-011:初始化授权信息失败，请稍后重试。。。");
+                Bribebex.WPF.Core.MessageBox.Show((Localization)"STOCK-011:初始化授权信息失败，请稍后重试。。。");
                 return;
             }
             // Reached only when the license check passed, so an unlicensed view is never placed in

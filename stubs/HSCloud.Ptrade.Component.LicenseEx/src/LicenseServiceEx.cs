@@ -12,7 +12,7 @@ namespace HSCloud.Ptrade.Component.LicenseEx
     /// <summary>
     /// Stand-in for the licence's menu and tool identifiers, as Constant.XCConstantInit reads them.
     /// </summary>
-    public class LicenseInfoEx
+    public partial class LicenseInfoEx
     {
         public string PBOXFASTMenu { get; }
         public string PBOXFASTai { get; }

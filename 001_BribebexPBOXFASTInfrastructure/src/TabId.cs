@@ -1,0 +1,11 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    /// <summary>
+    /// Link group of 074's bond consult screen (a compare-only value: no file gives its number, and the screen sets
+    /// it only past a licence check that the licence stand-in never passes).
+    /// </summary>
+    public enum TabId
+    {
+        证券
+    }
+}
