@@ -11,7 +11,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
     /// <summary>
     /// 追封今日涨停股监控数据模型
     /// </summary>
-    public class ChaseLimitUpTwoMonitorInfo : BindableBase
+    public partial class ChaseLimitUpTwoMonitorInfo : BindableBase
     {
         [JsonConstructor]
         public ChaseLimitUpTwoMonitorInfo()

@@ -70,13 +70,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             base.RegisterMessages();
             // The login handler runs on a background thread, which is why HandleInitData and the
-            // list edits lock nas0lDJVxV.
+            // list edits lock _monitorInfosLock.
             SubscribeMessage<UserLoginMessage>(OnUserLogin, null, ThreadOption.BackgroundThread);
             SubscribeMessage<SecuEntrustUpdateMessage>(OnSecuEntrustUpdate);
             SubscribeMessage<MarginEntrustUpdateMessage>(OnMarginEntrustUpdate);
             // The quote adapter event is subscribed with +=, so every call to RegisterMessages
             // adds one more handler.
-            QuaberixContext.QuoteAdapter.OnPublished += OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += OnSnapshotUpdate;
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         protected override void HandleInitData()
         {
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 IsReady = false;
 
@@ -101,27 +101,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         rxt0oVaDk3.Add(monitorInfo.StockCode);
                     }
-                    UnsubscribePublishedResult(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                    CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                     monitorInfo.StopMonitor();
                     monitorInfo.ResetMonitor();
                 }
 
-                // Second pass: only the saved codes are restarted. A code missing from srt0eIi6uB
+                // Second pass: only the saved codes are restarted. A code missing from _monitorInfoDic
                 // is skipped.
                 foreach (var _stockCode in rxt0oVaDk3)
                 {
                     ChaseLimitUpTwoMonitorInfo monitorInfo;
-                    srt0eIi6uB.TryGetValue(_stockCode, out monitorInfo);
+                    _monitorInfoDic.TryGetValue(_stockCode, out monitorInfo);
 
                     if (monitorInfo != null)
                     {
                         // The monitor's own parameter takes priority. When it is null, the
-                        // template kVx0Qn09kw decides whether the monitor restarts on its own.
+                        // template _parameter decides whether the monitor restarts on its own.
                         // Monitors that are not restarted stay stopped after the reset.
-                        if ((monitorInfo.Parameter ?? this.kVx0Qn09kw).InitializedAutoRestart)
+                        if ((monitorInfo.Parameter ?? this._parameter).InitializedAutoRestart)
                         {
                             monitorInfo.StartMonitor();
-                            SubscribePublish(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                            SubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                         }
                     }
                 }
@@ -178,7 +178,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public ICommand ExportCommand
         {
-            get { return new DelegateCommand(OnExport); }
+            get { return new DelegateCommand(Download); }
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ICommand WithdrawCheckedCommand
         {
-            get { return new AsyncCommand<IEntrustQryResponse>(DoWithdrawChecked); }
+            get { return new AsyncCommand<IEntrustQryResponse>(CancelEntrustAsync); }
         }
 
         /// <summary>
@@ -194,12 +194,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ICommand WithdrawAllCommand
         {
-            get { return new AsyncCommand(DoWithdrawAll); }
+            get { return new AsyncCommand(BatchCancelAsync); }
         }
 
         public ICommand RefreshCommand
         {
-            get { return new AsyncCommand(DoRefresh); }
+            get { return new AsyncCommand(RefreshEntrustAsync); }
         }
 
         #endregion
@@ -222,9 +222,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             #region - 防止重复添加相同代码 -
 
-            // srt0eIi6uB is keyed by the bare product code without the market. The same code on
+            // _monitorInfoDic is keyed by the bare product code without the market. The same code on
             // two markets therefore counts as a duplicate, and Dictionary.Add would throw on it.
-            if (srt0eIi6uB.ContainsKey(QuoteCode.ProdCode))
+            if (_monitorInfoDic.ContainsKey(QuoteCode.ProdCode))
             {
                 MessageBox.Info("重复添加相同代码监控！", "信息");
                 return;
@@ -241,16 +241,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            var monitorInfo = new ChaseLimitUpTwoMonitorInfo(quoteSnapshot, this.kVx0Qn09kw);
+            var monitorInfo = new ChaseLimitUpTwoMonitorInfo(quoteSnapshot, this._parameter);
             // The list and the lookup are always changed together under the lock, so they keep the
             // same set of monitors.
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 MonitorInfos.Add(monitorInfo);
-                srt0eIi6uB.Add(monitorInfo.StockCode, monitorInfo);
+                _monitorInfoDic.Add(monitorInfo.StockCode, monitorInfo);
             }
 
-            StoreData();
+            saveStockMonitorData();
         }
 
         #endregion
@@ -271,26 +271,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // skipped without a message, and if every checked item is running the "nothing
             // selected" message is shown. The query runs before the lock is taken.
             var monitorInfos =
-                srt0eIi6uB.Values.Where(p => p.IsChecked && p.MonitorStatus != ChaseLimitUpTwoMonitorStatus.Monitoring).ToList();
+                _monitorInfoDic.Values.Where(p => p.IsChecked && p.MonitorStatus != ChaseLimitUpTwoMonitorStatus.Monitoring).ToList();
             if (monitorInfos.Count() == 0)
             {
                 MessageBox.Info("没有选中的项可进行删除操作。", "信息");
                 return;
             }
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 // Each monitor is unsubscribed from quotes before it is stopped and removed. This
                 // keeps published results from reaching a monitor that has already been deleted.
                 foreach (var monitorInfo in monitorInfos)
                 {
-                    UnsubscribePublishedResult(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                    CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                     monitorInfo.StopMonitor();
-                    this.srt0eIi6uB.Remove(monitorInfo.StockCode);
+                    this._monitorInfoDic.Remove(monitorInfo.StockCode);
                     this.MonitorInfos.Remove(monitorInfo);
                 }
             }
 
-            StoreData();
+            saveStockMonitorData();
         }
 
         #endregion
@@ -312,15 +312,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Unlike batch delete, this path does not check the status, so a running monitor
                 // is stopped and removed here.
-                lock (nas0lDJVxV)
+                lock (_monitorInfosLock)
                 {
-                    UnsubscribePublishedResult(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                    CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                     monitorInfo.StopMonitor();
-                    this.srt0eIi6uB.Remove(monitorInfo.StockCode);
+                    this._monitorInfoDic.Remove(monitorInfo.StockCode);
                     this.MonitorInfos.Remove(monitorInfo);
                 }
 
-                StoreData();
+                saveStockMonitorData();
             }
         }
 
@@ -340,18 +340,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The monitor and template parameters are logged as JSON before and after editing, so
             // a change can be traced from the log.
             LogHelper.LogInfo(string.Format("修改参数暂存信息：【代码：{0}】【监控参数：{1}】【模版参数：{2}】", monitorInfo.StockCode,
-                    JsonConvert.SerializeObject(monitorInfo.Parameter), JsonConvert.SerializeObject(this.kVx0Qn09kw)), "ViewModel --> ");
+                    JsonConvert.SerializeObject(monitorInfo.Parameter), JsonConvert.SerializeObject(this._parameter)), "ViewModel --> ");
 
             ChaseLimitUpTwoConfigViewModel configVm =
-                new ChaseLimitUpTwoConfigViewModel(this.kVx0Qn09kw, monitorInfo.IsMonitoringStatus, monitorInfo.Parameter);
+                new ChaseLimitUpTwoConfigViewModel(this._parameter, monitorInfo.IsMonitoringStatus, monitorInfo.Parameter);
 
             if (WindowManager.ShowDialog(configVm) == true)
             {
-                // Choosing the template binds the monitor to the shared kVx0Qn09kw instead of a
-                // copy. Only the custom branch below calls StoreData.
+                // Choosing the template binds the monitor to the shared _parameter instead of a
+                // copy. Only the custom branch below calls saveStockMonitorData.
                 if (configVm.UseTemplate)
                 {
-                    monitorInfo.SetParameter(this.kVx0Qn09kw);
+                    monitorInfo.SetParameter(this._parameter);
                 }
                 else
                 {
@@ -389,10 +389,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         InitializedAutoRestart = configVm.InitializedAutoRestart,
                     };
                     monitorInfo.SetCustomParameter(parameter);
-                    StoreData();
+                    saveStockMonitorData();
                 }
                 LogHelper.LogInfo(string.Format("修改参数完成：【代码：{0}】【监控参数：{1}】【模版参数：{2}】", monitorInfo.StockCode,
-                    JsonConvert.SerializeObject(monitorInfo.Parameter), JsonConvert.SerializeObject(this.kVx0Qn09kw)), "ViewModel --> ");
+                    JsonConvert.SerializeObject(monitorInfo.Parameter), JsonConvert.SerializeObject(this._parameter)), "ViewModel --> ");
             }
             else
             {
@@ -413,7 +413,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The start work runs on a thread-pool thread, so the UI thread is not blocked. The
             // command returns before monitoring has actually started.
-            Task.Run(new Action(DoStart));
+            Task.Run(new Action(OnStartMonitor));
         }
 
         #endregion
@@ -429,7 +429,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The stop work runs on a thread-pool thread, so the command returns before monitors
             // have stopped.
-            Task.Run(new Action(DoStop));
+            Task.Run(new Action(OnStopMonitor));
 
         }
 
@@ -445,7 +445,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             LogHelper.LogInfo("【导入数据】", "ViewModel --> ");
 
             int importCount = 0;
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 // Import is refused while any monitor is running. The count is taken under the
                 // lock, but nothing stops a monitor from starting after the lock is released.

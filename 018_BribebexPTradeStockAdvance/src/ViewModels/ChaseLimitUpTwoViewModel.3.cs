@@ -60,11 +60,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The quote result is not used in this method. Every monitored entry whose code
             // matches the order's security code moves to Stabilizing, and more than one entry can
             // match.
-            var quote = await QuoteHelper.GetProductInfoAsync(this.QuoteCode);
+            var quote = await QuoteHelper.GetSnapshotAsync(this.QuoteCode.ProdCode, this.QuoteCode.MarketCode);
 
-            MonitorInfos.ForEach(info =>
+            MonitorInfos.ToList().ForEach(info =>
             {
-                if (info.StockCode == entrustInfo.SecCode)
+                if (info.StockCode == entrustInfo.StockCode)
                 {
                     // 委托后立即进入企稳监测
                     info.StockState = ChaseLimitUpTwoStockState.Stabilizing;
@@ -88,12 +88,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var infos = GetJsonData(userConfig.Value);
                 SaveMonitorInfo(infos);
 
-                var toolFile = Global.UserConfig.Modules.FirstOrDefault(x => x.PropertyName == SupportedMarket);
-                toolFile?.Items.RemoveAll(x => x.PropertyName == key);
+                var toolFile = Global.UserConfig.Modules.FirstOrDefault(x => x.Key == SupportedMarket);
+                toolFile?.Items.RemoveAll(x => x.Key == key);
             }
             else
             {
-                var infos = DataHelper.LoadUserToolJsonData<List<ChaseLimitUpTwoMonitorInfo>>(string.Format("ChaseLimitUpTwo_{0}", ((User)SecuUser).FundAccount), out int initDate);
+                var infos = DataHelper.LoadUserToolJsonData<List<ChaseLimitUpTwoMonitorInfo>>(string.Format("ChaseLimitUpTwoMonitorInfos_{0}", ((User)SecuUser).FundAccount), out int initDate);
 
                 if (infos != null)
                 {
@@ -194,7 +194,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // this call. The check only sees the result when the callback runs before the
                     // call returns. The guard on infos.Count keeps a second callback from adding
                     // the codes again.
-                    QuoteHelper.GetProductList(SupportedMarket.Split(';').Select(item => new QUABERIX.Common.Models.QuoteCode(item)).ToList(), (quotes) =>
+                    QuoteHelper.GetProductList(SupportedMarket.Split(';').Select(item => new QUABERIX.Common.Models.QuoteCode { MarketCode = item }).ToList(), (quotes) =>
                     {
                         if (0 == infos.Count)
                         {
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The codes are resolved against the product lists of every market in
                 // SupportedMarket, split on semicolons. Codes with no quote entry, or whose
                 // MinSalePrice is zero or less, are dropped silently.
-                QuoteHelper.GetProductList(this.SupportedMarket.Split(';').Select(item => new QUABERIX.Common.Models.QuoteCode(item)).ToList(), (quotes) =>
+                QuoteHelper.GetProductList(this.SupportedMarket.Split(';').Select(item => new QUABERIX.Common.Models.QuoteCode { MarketCode = item }).ToList(), (quotes) =>
                 {
                     foreach (var code in list)
                     {
@@ -319,21 +319,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void SaveMonitorInfo(List<ChaseLimitUpTwoMonitorInfo> value)
         {
-            // MonitorInfos and srt0eIi6uB are cleared and refilled under one lock. A reader
-            // holding that lock never sees the list and the lookup disagree. InitMonitorInfo runs
+            // MonitorInfos and _monitorInfoDic are cleared and refilled under one lock. A reader
+            // holding that lock never sees the list and the lookup disagree. checkParameterWithMonitorInfos runs
             // after the lock is released.
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 // 重置列表及记录
                 MonitorInfos.Clear();
-                srt0eIi6uB.Clear();
+                _monitorInfoDic.Clear();
 
                 // 更新记录
                 value.ForEach(item => AddMonitorInfo(item));
             }
 
             // 更新数据
-            InitMonitorInfo();
+            checkParameterWithMonitorInfos();
         }
 
         private void StartSubscribeQuote()
@@ -347,8 +347,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void StartPolling()
         {
             // The quote and calculation polling loops run as two independent background tasks.
-            Task.Factory.StartNew(PollingQuoteInfo);
-            Task.Factory.StartNew(PollingCalculateInfo);
+            Task.Factory.StartNew(HandleQuote);
+            Task.Factory.StartNew(HandleMonitor);
         }        
 
         private void UpdateQuoteInfo(QUABERIX.Common.Models.QuoteSnapshot value)
@@ -356,7 +356,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var time = value.DataTime;
 
             // Snapshots for products that are not being monitored are ignored.
-            srt0eIi6uB.TryGetValue(value.ProdCode, out ChaseLimitUpTwoMonitorInfo info);
+            _monitorInfoDic.TryGetValue(value.ProdCode, out ChaseLimitUpTwoMonitorInfo info);
             if (info == null)
             {
                 return;

@@ -31,13 +31,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void snapshotPipe(QuoteSnapshot snapshot)
         {
             var monitorInfo = default(ChaseLimitUpTwoMonitorInfo);
-            this.srt0eIi6uB.TryGetValue(snapshot.ProdCode, out monitorInfo);
+            this._monitorInfoDic.TryGetValue(snapshot.ProdCode, out monitorInfo);
 
             if (monitorInfo == null)
                 return;
 
             // A stock with no own parameter falls back to the shared default parameter.
-            var parameter = monitorInfo.Parameter ?? kVx0Qn09kw;
+            var parameter = monitorInfo.Parameter ?? _parameter;
 
             // Trimming only runs once the cache holds more than TickNo ticks, so the tick-count
             // check below always has history to read from.
@@ -65,7 +65,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (monitorInfo.IsMonitoringStatus == false)
                 return;
 
-            var isReachedLimitUp = snapshot.IsReachedLimit((decimal)parameter.UpDownPercent, TriggerOperator.GreaterThanEquals);
+            var isReachedLimitUp = snapshot.IsReachedLimit((decimal)parameter.UpDownPercent, TriggerOperator.GreatEqual);
             var isLimitUp = snapshot.IsLimitUp(true);
 
             // The entry checks run once, on the first snapshot after monitoring starts. A stock
@@ -256,12 +256,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     else
                     {
-                        // Triggering is set before TriggerBuy, which loops while this status holds
-                        // and moves it to Triggered on success.
+                        // Triggering is set before Entrust, which moves it to Triggered on success
+                        // and to Cancelled on a rejected order.
                         monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Triggering, logMessage);
 
                         this.LogPlugin.AddLog(string.Format("[{0}:{1}]({2}，时间[{3}]/涨停时间[{4}]，{5}，{6})", monitorInfo.StockCode, monitorInfo.StockName, logMessage, snapshot.DataTime, snapshot.DataTime, changePctMin5, checkMessage), TORREBEX.Log.HSLogLevel.Info);
-                        TriggerBuy(monitorInfo);
+                        Entrust(monitorInfo);
                     }
                 }
             }
@@ -296,7 +296,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Withdrawed, "大单撤单");
                                 this.LogPlugin.AddLog(string.Format("[{0}:{1}]({2}，{3} {4})", monitorInfo.StockCode, monitorInfo.StockName, "大单撤单", totalDifference, tailDifference), TORREBEX.Log.HSLogLevel.Info);
 
-                                CancelAllWithhold(monitorInfo);
+                                Withdraw(monitorInfo);
                                 return;
                             }
                         }
@@ -318,7 +318,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Withdrawed, "委一跳撤比");
                                 this.LogPlugin.AddLog(string.Format("[{0}:{1}]({2}，{3} {4})", monitorInfo.StockCode, monitorInfo.StockName, "委一跳撤比", offerOneAmount, currentOfferOneAmount), TORREBEX.Log.HSLogLevel.Info);
 
-                                CancelAllWithhold(monitorInfo);
+                                Withdraw(monitorInfo);
                                 return;
                             }
                         }
@@ -328,8 +328,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         // In amount mode this compares bid-one lots. Otherwise it compares bid-one
                         // value in money against ClosureBalance.
-                        var bidAmount = (parameter.ClosureValueType == GearValueType.BidOneAmount) ? snapshot.BidInfos[0].Amount : (double)(snapshot.BidInfos[0].Amount * snapshot.SharesPerHand * snapshot.BidInfos[0].Price);
-                        var bidValue = parameter.ClosureValueType == GearValueType.BidOneAmount ? parameter.ClosureAmount : parameter.ClosureBalance;
+                        var bidAmount = (parameter.ClosureValueType == ClosureValueType.ClosureAmount) ? snapshot.BidInfos[0].Amount : (double)(snapshot.BidInfos[0].Amount * snapshot.SharesPerHand * snapshot.BidInfos[0].Price);
+                        var bidValue = parameter.ClosureValueType == ClosureValueType.ClosureAmount ? parameter.ClosureAmount : parameter.ClosureBalance;
 
                         if (bidAmount <= bidValue)
                         {
@@ -341,11 +341,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // ClosureAmount. An empty window counts as 0 == 0 and passes.
                             if (query.Count(p => p.ClosureAmount <= parameter.ClosureAmount) == query.Count())
                             {
-                                var closureMessage = parameter.ClosureValueType == GearValueType.BidOneAmount ? "封急撤委一数" : "封急撤委一额";
+                                var closureMessage = parameter.ClosureValueType == ClosureValueType.ClosureAmount ? "封急撤委一数" : "封急撤委一额";
                                 monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Withdrawed, closureMessage);
                                 this.LogPlugin.AddLog(string.Format("[{0}:{1}]({2}）", monitorInfo.StockCode, monitorInfo.StockName, closureMessage), TORREBEX.Log.HSLogLevel.Info);
 
-                                CancelAllWithhold(monitorInfo);
+                                Withdraw(monitorInfo);
                                 return;
                             }
                         }
@@ -359,11 +359,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void checkParameterWithMonitorInfos()
         {
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 foreach (var monitorInfo in MonitorInfos)
                     if (monitorInfo.Parameter == null)
-                        monitorInfo.SetParameter(kVx0Qn09kw);
+                        monitorInfo.SetParameter(_parameter);
             }
         }
 
@@ -378,101 +378,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // Both bounds are inclusive and come from the shared default parameter, not from the
             // stock's own parameter.
-            return !(time < kVx0Qn09kw.BeginTime || time > kVx0Qn09kw.EndTime);
-        }
-
-        /// <summary>
-        ///  触发委买
-        /// </summary>
-        private async void TriggerBuy(ChaseLimitUpTwoMonitorInfo monitorInfo)
-        {
-            if (this.IsConnected == false)
-            {
-                await UIDispatcher.InvokeAsync(() =>
-                {
-                    this.LogPlugin.AddLog("日志调试：交易通道未连接。。", TORREBEX.Log.HSLogLevel.Error);
-                });
-                return;
-            }
-
-            if (this.Account == null)
-            {
-                await UIDispatcher.InvokeAsync(() =>
-                {
-                    this.LogPlugin.AddLog("日志调试：交易账号为空。。", TORREBEX.Log.HSLogLevel.Error);
-                });
-                return;
-            }
-
-            await UIDispatcher.InvokeAsync(() =>
-            {
-                this.LogPlugin.AddLog(string.Format("日志调试：交易委托失败：{0}。。参数：{1}，{2}，{3}，{4}，{5}", monitorInfo.MarketCode, monitorInfo.StockCode, monitorInfo.StockName, monitorInfo.Amount, "买", "限价委托"), TORREBEX.Log.HSLogLevel.Error);
-            });
-
-            // 判端选择交易所类型
-            var exchangeType = ExchangeType.Szse;
-            // Codes starting with 6 go to SHA. All others, including non-digit starts, default to
-            // SZA. A non-digit first character makes int.Parse throw.
-            if (int.Parse(monitorInfo.StockCode.Substring(0, 1)) == 6)
-                exchangeType = ExchangeType.Sse;
-            
-            // Retries until the order succeeds or the status changes elsewhere. A failed reply
-            // keeps the status at Triggering, so failures repeat without delay or limit.
-            while (monitorInfo.MonitorStatus == ChaseLimitUpTwoMonitorStatus.Triggering)
-            {
-                monitorInfo.RetryNumber++;
-                await UIDispatcher.InvokeAsync(() =>
-                {
-                    this.LogPlugin.AddLog(string.Format("日志调试：交易委托正在调用：{0}，{1}，{2}，{3}，{4}，{5}", monitorInfo.MarketCode, monitorInfo.StockCode, monitorInfo.StockName, monitorInfo.Amount, "买", "限价委托"), TORREBEX.Log.HSLogLevel.Info);
-                });
-                var reply = await Entrust(monitorInfo.StockCode, exchangeType, monitorInfo.EntrustPrice, monitorInfo.Amount, (char)EntrustDirection.Buy, (char)FundPriceType.LimitPrice);
-                await UIDispatcher.InvokeAsync(() =>
-                {
-                    this.LogPlugin.AddLog(string.Format("日志调试：交易委托完成：{0}，{1}，{2}，{3}，{4}，{5}", monitorInfo.MarketCode, monitorInfo.StockCode, monitorInfo.StockName, monitorInfo.Amount, "买", "限价委托"), TORREBEX.Log.HSLogLevel.Info);
-                });
-
-                // The status is re-checked after the await, because a snapshot may have moved the
-                // stock out of Triggering while the call was pending. In that case the reply is
-                // ignored.
-                if (monitorInfo.MonitorStatus != ChaseLimitUpTwoMonitorStatus.Triggering)
-                {
-                    await UIDispatcher.InvokeAsync(() =>
-                    {
-                        this.LogPlugin.AddLog("日志调试：交易委托失败(monitorInfo.MonitorStatus != ChaseLimitUpTwoMonitorStatus.Triggering)...", TORREBEX.Log.HSLogLevel.Error);
-                    });
-                    return;
-                }
-
-                if (reply == null || reply.ErrorNo != 0 || reply.Data == null || reply.Data.Entrust == null)
-                {
-                    monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Triggering, "委买失败" + (reply == null || reply.ErrorInfo.IsNullOrEmpty() ? string.Empty : string.Format("：{0}", reply.ErrorInfo)));
-
-                    await UIDispatcher.InvokeAsync(() =>
-                    {
-                        this.LogPlugin.AddLog("日志调试：交易委托失败(reply == null || reply.ErrorNo != 0 || reply.Data == null || reply.Data.Entrust == null)...", TORREBEX.Log.HSLogLevel.Error);
-                    });
-                    continue;
-                }
-
-                monitorInfo.EntrustNumber = reply.Data.Entrust.EntrustNumber;
-                monitorInfo.EntrustDateTime = reply.Data.Entrust.EntrustDate.ToNullableDateTime("yyyyMMddHHmmss");
-                monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Triggered, "委买成功");
-                // Re-subscribes so that post-trigger withdraw checks keep receiving snapshots.
-                SubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
-
-                return;
-            }
-        }
-
-        /// <summary>
-        /// 撤单
-        /// </summary>
-        private async void CancelAllWithhold(ChaseLimitUpTwoMonitorInfo monitorInfo)
-        {
-            await UIDispatcher.InvokeAsync(() =>
-            {
-                this.LogPlugin.AddLog(string.Format("日志调试：撤单调用：{0}，{1}，{2}，{3}，{4}，{5}", monitorInfo.MarketCode, monitorInfo.StockCode, monitorInfo.StockName, monitorInfo.EntrustPrice, monitorInfo.Amount, monitorInfo.EntrustNumber), TORREBEX.Log.HSLogLevel.Info);
-            });
+            return !(time < _parameter.BeginTime || time > _parameter.EndTime);
         }
 
         /// <summary>
@@ -506,7 +412,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Held under the same lock as the parameter check, so the list is not changed
                 // during serialization.
-                lock (nas0lDJVxV)
+                lock (_monitorInfosLock)
                     DataHelper.SaveUserToolJsonData(name, MonitorInfos, TypeNameHandling.None, this.SecuUser.InitDate);
             }
             catch (Exception exception)

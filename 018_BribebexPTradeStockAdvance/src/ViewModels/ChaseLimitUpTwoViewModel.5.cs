@@ -17,68 +17,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #region Event handler
 
         /// <summary>
-        /// 撤单委托流水
-        /// </summary>
-        /// <param name="entrustInfo"></param>
-        private async Task<Reply<WithdrawResponse>> OnWithdrawOrder(IEntrustQryResponse entrustInfo)
-        {
-            // Default reply, returned as-is when there is no user, when the order is null, or when
-            // the order is sent to cash repayment.
-            Reply<WithdrawResponse> reply = Reply.Error<WithdrawResponse>("Unknown exception", "500");
-
-            if(SecuUser == null)
-            {
-                return await Task.FromResult(reply);
-            }
-
-            try
-            {
-                if (entrustInfo == null)
-                {
-                    return await Task.FromResult(reply);
-                }
-
-                if (SecuUser != null)
-                {
-                    // A credit order with exchange type '2' and side '2' is not withdrawn here;
-                    // the user is told to close it through cash repayment and the default error
-                    // reply is returned.
-                    if (((EntrustQryResponse)entrustInfo).ExchangeType == '2' && ((EntrustQryResponse)entrustInfo).EntrustBs == '2')
-                    {
-                        Models.CashRepayMode cashRepayMode = Models.ConfigUtil.GetCashRepayMode(SecuUser.ClientId);
-                        syncContext.SendMessage(new BankMessageItem(string.Format(ConstMessage.MsgEntrustCloseCsahRepay, ((EntrustQryResponse)entrustInfo).StockName), false, cashRepayMode.Num));
-                        LogPlugin.AddLog(string.Format(ConstMessage.MsgEntrustCloseCsahRepay, ((EntrustQryResponse)entrustInfo).StockName), TORREBEX.Log.HSLogLevel.Info);
-                        return await Task.FromResult(reply);
-                    }
-                }
-
-                // This holds the same condition as the early return above, so with a logged-in
-                // user the margin withdraw branch is not reached.
-                var request = ((EntrustQryResponse)entrustInfo).ExchangeType == '2' && ((EntrustQryResponse)entrustInfo).EntrustBs == '2'
-                    ? CreateCreWithdrawRequest((EntrustQryResponse)entrustInfo) : CreateWithdrawRequest((EntrustQryResponse)entrustInfo);
-
-                reply = await api.Withdraw().WithdrawAsync(request);
-
-                if (reply.Success == false)
-                {
-                    MessageBox.Error(reply.Message);
-                    return await Task.FromResult(reply);
-                }
-
-                return await Task.FromResult(reply);
-            }
-            catch (Exception ex)
-            {
-                LogPlugin.AddLog(string.Format(ConstMessage.MsgEntrustWithdrawException, ex.Message), TORREBEX.Log.HSLogLevel.Info);
-                MessageBox.Error(ex.Message);
-
-                // Exceptions come back as an error reply with code "105" and are never rethrown,
-                // so callers only need to check Success.
-                return await Task.FromResult(Reply.Error<WithdrawResponse>(ex.Message, "105"));
-            }
-        }
-
-        /// <summary>
         /// 初始化数据
         /// </summary>
         /// <returns></returns>
@@ -105,7 +43,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // HandleEntrust can match it to this plugin's orders.
             msg.EntrustInfo.AssetProp = msg.AssetProp;
 
-            CH108jlA36.Add(msg.EntrustInfo);
+            _entrustResponseBag.Add(msg.EntrustInfo);
         }
 
         /// <summary>
@@ -116,7 +54,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             msg.EntrustInfo.AssetProp = msg.AssetProp;
 
-            CH108jlA36.Add(msg.EntrustInfo);
+            _entrustResponseBag.Add(msg.EntrustInfo);
         }
 
         /// <summary>
@@ -128,7 +66,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Quote pushes are only queued here; all processing runs on the HandleQuote consumer,
             // so the push thread is not blocked.
-            W4R0cufdo0.Add(snapshot);
+            _quoteSnapshotBag.Add(snapshot);
         }
 
         #endregion
@@ -140,7 +78,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OnStartMonitor()
         {
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 // IsReady works as a busy flag between start, stop and reset; a second request
                 // while one is running is dropped and not queued.
@@ -170,7 +108,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         // A monitor with no parameter of its own uses the shared default
                         // parameter.
-                        if (((monitorInfo.Parameter == null ? kVx0Qn09kw : monitorInfo.Parameter)).EnableRestart)
+                        if (((monitorInfo.Parameter == null ? _parameter : monitorInfo.Parameter)).EnableRestart)
                         {
                             monitorInfo.StopMonitor();
                         }
@@ -181,7 +119,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // Entrust type '0' can run without a credit account; any other type needs
                         // CreUser, and without it the monitor is marked Cancelled instead of
                         // started.
-                        if ((monitorInfo.Parameter == null ? kVx0Qn09kw : monitorInfo.Parameter).EntrustType == '0' || CreUser != null)
+                        if ((monitorInfo.Parameter == null ? _parameter : monitorInfo.Parameter).EntrustType == '0' || CreUser != null)
                         {
                             monitorInfo.StartMonitor();
                             SubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
@@ -210,7 +148,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OnStopMonitor()
         {
-            lock (nas0lDJVxV)
+            lock (_monitorInfosLock)
             {
                 if (IsReady == false)
                 {
@@ -235,7 +173,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     if (monitorInfo.IsChecked == true && monitorInfo.IsMonitoringStatus == true)
                     {
                         monitorInfo.StopMonitor();
-                        UnSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                        CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                         LogPlugin.AddLog(string.Format(ConstMessage.MsgStockMonitoringCancelled, monitorInfo.StockCode), TORREBEX.Log.HSLogLevel.Info);
                         monitorCount++;
                     }
@@ -299,7 +237,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         /// <param name="entrustInfo"></param>
         /// <returns></returns>
-        private MarginWithdrawRequest CreateCreWithdrawRequest(EntrustQryResponse entrustInfo)
+        private MarginWithdrawRequest CreateCreWithdrawRequest(IEntrustQryResponse entrustInfo)
         {
             var request = new MarginWithdrawRequest(CreUser)
             {
@@ -324,23 +262,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Blocks until the queue is marked complete; a failing snapshot is logged and skipped,
             // so the loop keeps running.
-            foreach (var snapshot in W4R0cufdo0.GetConsumingEnumerable())
+            foreach (var snapshot in _quoteSnapshotBag.GetConsumingEnumerable())
             {
                 try
                 {
                     // Keep only the newest snapshot per product code; HandleMonitor reads from
                     // this map by code, so a burst of quotes for one stock is checked against its
                     // latest price.
-                    Bbk01gt0ox[snapshot.ProdCode] = snapshot;
+                    _quoteSnapshotDic[snapshot.ProdCode] = snapshot;
 
-                    UpdateMonitorQuote(snapshot);
+                    UpdateQuoteInfo(snapshot);
 
                     // A code is queued for monitoring only when it is not already waiting in the
                     // queue, so repeated quotes for one stock collapse into a single pending
                     // check.
-                    if (!oKo0Yi3Vrj.Any(p => p == snapshot.ProdCode))
+                    if (!_updateMonitorInfoGUIBag.Any(p => p == snapshot.ProdCode))
                     {
-                        oKo0Yi3Vrj.Add(snapshot.ProdCode);
+                        _updateMonitorInfoGUIBag.Add(snapshot.ProdCode);
                     }
                 }
                 catch(Exception ex)
@@ -357,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private void HandleEntrust()
         {
-            foreach (var entrustInfo in CH108jlA36.GetConsumingEnumerable())
+            foreach (var entrustInfo in _entrustResponseBag.GetConsumingEnumerable())
             {
                 // Updates for orders this plugin did not place are dropped, so manual orders on
                 // the same stock never change a monitor's status.
@@ -368,7 +306,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Monitors are found by stock code alone; an update for a stock with no monitor is
                 // ignored.
-                srt0eIi6uB.TryGetValue(entrustInfo.StockCode, out ChaseLimitUpTwoMonitorInfo monitorInfo);
+                _monitorInfoDic.TryGetValue(entrustInfo.StockCode, out ChaseLimitUpTwoMonitorInfo monitorInfo);
 
                 if (monitorInfo == null) continue;
 
@@ -386,7 +324,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // '9' is logged as a partial cancel and the other two as a full cancel.
                 if ("679".Contains(entrustInfo.EntrustStatus))
                 {
-                    UnSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                    CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
 
                     var message = entrustInfo.EntrustStatus == '9' ? ConstMessage.MsgPartCanceled : ConstMessage.MsgCanceled;
                     monitorInfo.UpdateStatus(ChaseLimitUpTwoMonitorStatus.Cancelled, message);
@@ -402,26 +340,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Runs on its own consumer; each code is checked under the same lock as start and
             // stop, so a stock's status cannot change halfway through a limit-up check.
-            foreach (var prodCode in oKo0Yi3Vrj.GetConsumingEnumerable())
+            foreach (var prodCode in _updateMonitorInfoGUIBag.GetConsumingEnumerable())
             {
                 try
                 {
-                    lock (nas0lDJVxV)
+                    lock (_monitorInfosLock)
                     {
-                        Bbk01gt0ox.TryGetValue(prodCode, out QuoteSnapshot snapshot);
+                        _quoteSnapshotDic.TryGetValue(prodCode, out QuoteSnapshot snapshot);
 
                         // continue inside the lock still releases it, because lock exits its block
                         // on any jump.
                         if (snapshot == null) continue;
 
                         //是否启用集合竞价
-                        if (!kVx0Qn09kw.EnableCallAuction && snapshot.TradeStatus != TradeStatus.Opened)
+                        if (!_parameter.EnableCallAuction && snapshot.TradeStatus != TradeStatus.Opened)
                         {
                             continue;
                         }
 
                         //追涨停封板
-                        UpsetAllYesterdayClosedUp(snapshot);
+                        snapshotPipe(snapshot);
                     }
                 }
                 catch(Exception ex)

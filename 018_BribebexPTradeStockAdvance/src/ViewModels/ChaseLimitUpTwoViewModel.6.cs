@@ -22,8 +22,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 await DataService.RegisterUser(CreUser);
             }
-            InitializeParameters();
-            InitializeMonitorList();
+            InitParameter();
+            LoadMonitorInfo();
             InitializeSubscription();
             FocusedElement = FocusedElement.Tool;
             await LoadMonitorDataAsync();
@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     return;
                 }
             }
-            var tradeApiReply = await WithdrawEntrust(entrustInfo);
+            var tradeApiReply = await Withdraw(entrustInfo);
             // Errors are always shown; a success message appears only when SuccessTip is on.
             if (tradeApiReply.HasError)
             {
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (values.Count > 0)
             {
                 var withdrawRequests = (from c in values
-                                        select ToWithdrawRequest(c)).ToList();
+                                        select CreateWithdrawRequest(c)).ToList();
                 var tradeApiReply = await SecuUser.BatchWithdraw(withdrawRequests);
                 if (tradeApiReply.HasError)
                 {
@@ -101,8 +101,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     text += Environment.NewLine;
                 }
-                var marginWithdrawRequests = (from c in values
-                                              select ToMarginWithdrawRequest(c)).ToList();
+                var marginWithdrawRequests = (from c in values2
+                                              select CreateCreWithdrawRequest(c)).ToList();
                 var tradeApiReply2 = await CreUser.BatchWithdraw(marginWithdrawRequests);
                 if (tradeApiReply2.HasError)
                 {

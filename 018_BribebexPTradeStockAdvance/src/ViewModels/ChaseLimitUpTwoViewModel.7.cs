@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only a securities-type login re-registers the margin user with the data service, and
             // only when a margin user exists.
-            if (msg.UserType == UserType.证券 && CreUser != null)
+            if (msg.UserType == UserType.Secu && CreUser != null)
             {
                 await DataService.RegisterUser(CreUser);
             }
@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async void Entrust(ChaseLimitUpTwoMonitorInfo monitorInfo)
         {
             // A record's own parameters take precedence over the tool-wide settings.
-            ChaseLimitUpTwoParameter para = monitorInfo.Parameter ?? this.para;
+            ChaseLimitUpTwoParameter para = monitorInfo.Parameter ?? this._parameter;
 
             char btType = para.EntrustType;
             //仓位与证券类型对应
@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Reply<EntrustResponse> reply = await Entrust(monitorInfo.StockCode, monitorInfo.ExchangeType, entrustBalance, targetAmount, '1', para.EntrustType);
             if (reply.HasError)
             {
-                OnTradeFailed(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                 string str = "委托失败：{0}";
                 // Parentheses are stripped from the broker message before it is shown and logged.
                 var ss = string.Format(str, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
@@ -167,15 +167,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="monitorInfo"></param>
         private async void Withdraw(ChaseLimitUpTwoMonitorInfo monitorInfo)
         {
-            // Only the latest entrust for the stock that is still valid is withdrawn. If there is
+            // Only the latest entrust for the stock that can still be cancelled is withdrawn. If there is
             // none, nothing happens and the view is not refreshed.
-            var entrustInfo = DataService.GetEntrustInfos(s => s.StockCode == monitorInfo.StockCode).LastOrDefault(s => s.IsValid);
+            var entrustInfo = DataService.GetEntrustInfos(s => s.StockCode == monitorInfo.StockCode).LastOrDefault(s => s.CanCancel);
             if (entrustInfo != null)
             {
                 Reply<WithdrawResponse> reply = await Withdraw(entrustInfo);
                 if (reply.HasError)
                 {
-                    OnTradeFailed(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                    CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                     string str = "撤单失败：{0}";
                     var errorMsg = string.Format(str, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
                     // A record already in Withdrawed status is stopped when its withdrawal fails.

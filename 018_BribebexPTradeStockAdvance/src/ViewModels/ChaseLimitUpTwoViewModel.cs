@@ -59,7 +59,7 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     public ChaseLimitUpTwoViewModel()
     {
         MonitorInfos = new ObservableCollection<ChaseLimitUpTwoMonitorInfo>();
-        DataService = PluginDataService.Create(DataServiceAddress.ChaseLimitUp_RealStockApi);
+        DataService = PluginDataService.Create(Constant.PLUGIN_ENTRUST_SERVICE_CHASELIMITUPTWO);
         TradeMenuId = int.Parse(Constant.TOOL_CHASE_LIMIT_UP_TWO);
     }
     
@@ -119,7 +119,7 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
             {
                 foreach (var item in MonitorInfos)
                 {
-                    item.IsSelected = value;
+                    item.IsChecked = value;
                 }
             }
         });
@@ -216,18 +216,13 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     /// </summary>
     protected override void SetParameter()
     {
-        // A task that is Ready, Newed, Planned or Executing counts as running. This flag is passed
-        // to the dialog, which decides what can still be edited while such tasks exist.
+        // A monitor that is Monitoring or Triggered counts as running. This flag is passed to the
+        // dialog, which decides what can still be edited while such monitors exist.
         var isStart = false;
         // 有任务在执行中的， 暂不生成新任务，计划任务也不会生成
         lock (_monitorInfosLock)
         {
-            isStart = MonitorInfos.Count(x =>
-                x.TaskState == StockTaskState.Ready
-                || x.TaskState == StockTaskState.Newed
-                || x.TaskState == StockTaskState.Planned
-                || x.TaskState == StockTaskState.Executing
-            ) > 0;
+            isStart = MonitorInfos.Count(x => x.IsMonitoringStatus) > 0;
         }
         
         // Logs the settings before the dialog opens; together with the save log below, this keeps
@@ -294,7 +289,7 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     {
         // Saves the per-item parameters first, then the base data. The isTimeSave flag is not
         // passed on, so the base call always uses its default.
-        SaveItemParameter();
+        saveStockMonitorData();
         base.SaveData();
     }
 }
