@@ -1259,8 +1259,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		// 018 FastTradeViewModel's query tabs, tab container and quote panel: the exports whose titles and
 		// types match; TOOL_CHIGU_ALL, TOOL_WEITUO, TOOL_KXSL, TOOL_KXSPDT and TOOL_SPDT_HISTORY take own
 		// names (no part exports them, so the screen's constructor fails at IoC.Get).
-		public const string TOOL_CHIGU = "QueryStockPositionViewModel", TOOL_WEITUO_ALL = "QueryStockEntrustViewModel",
-			TOOL_CJ = "QueryStockDealViewModel", TOOL_CJHZ = "QueryStockDealGroupViewModel", TOOL_TABCONTAINER = "QueryGroupPanel",
+		public const string TOOL_CHIGU = "QueryStockPositionViewModel", TOOL_WEITUO_ALL = PLUGIN_QUERY_STOCK_ENTRUST,
+			TOOL_CJ = PLUGIN_QUERY_STOCK_DEAL, TOOL_CJHZ = "QueryStockDealGroupViewModel", TOOL_TABCONTAINER = MENU_VIEW_QUERYENTRUST,
 			ModuleName_Quote = "StockMarketViewModel";
 		public const string TOOL_CHIGU_ALL = "TOOL_CHIGU_ALL", TOOL_WEITUO = "TOOL_WEITUO", TOOL_KXSL = "TOOL_KXSL",
 			TOOL_KXSPDT = "TOOL_KXSPDT", TOOL_SPDT_HISTORY = "TOOL_SPDT_HISTORY";

@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// Registers the normal account before the margin account, then sets up parameters, the
         /// monitor list and the subscription; monitor data is loaded only after all of these.
         /// </summary>
-        private async Task InitializeAsync()
+        protected override async Task InitData()
         {
             await DataService.RegisterUser(SecuUser);
             // The margin account is registered only when a margin user exists.

@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Reply<EntrustResponse> reply = await Entrust(monitorInfo.StockCode, monitorInfo.ExchangeType, entrustBalance, targetAmount, '1', para.EntrustType);
             if (reply.HasError)
             {
-                CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                OnTradeFailed(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                 string str = "委托失败：{0}";
                 // Parentheses are stripped from the broker message before it is shown and logged.
                 var ss = string.Format(str, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 Reply<WithdrawResponse> reply = await Withdraw(entrustInfo);
                 if (reply.HasError)
                 {
-                    CancelSubscribeSnapshot(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
+                    OnTradeFailed(new QuoteCode(monitorInfo.StockCode, monitorInfo.MarketCode));
                     string str = "撤单失败：{0}";
                     var errorMsg = string.Format(str, reply.ErrorInfo.Replace("(", "").Replace(")", ""));
                     // A record already in Withdrawed status is stopped when its withdrawal fails.

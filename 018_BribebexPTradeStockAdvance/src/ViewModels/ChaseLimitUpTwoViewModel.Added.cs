@@ -21,14 +21,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private List<string> rxt0oVaDk3 = new();
 
         /// <summary>
-        /// 打开时：注册账户、读取监控列表、启动处理队列并载入行情
-        /// </summary>
-        protected override Task InitData()
-        {
-            return InitializeAsync();
-        }
-
-        /// <summary>
         /// 启动行情、监控与委托三个处理队列
         /// </summary>
         private void InitializeSubscription()
@@ -149,30 +141,39 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// 日志与提示文字
+        /// A failed order or withdraw stops that stock's quotes.
+        /// </summary>
+        private void OnTradeFailed(QuoteCode quoteCode)
+        {
+            CancelSubscribeSnapshot(quoteCode);
+        }
+
+        /// <summary>
+        /// Stand-in for the missing log and prompt texts that no file of the tree holds: each entry gives an opaque
+        /// token made from its own name, the same one each time.
         /// </summary>
         private static class ConstMessage
         {
-            public const string MsgStockRequired = "请勾选需要监控的股票。";
-            public const string MsgCreUserRequired = "信用账户未登录";
-            public const string MsgStockMonitoringStarted = "[{0}]开始监控";
-            public const string MsgStockMonitoringInfo = "[{0}:{1}]({2})";
-            public const string MsgStockMonitoringStartCount = "共勾选{0}只股票，开始监控{1}只。";
-            public const string MsgRequireKeepMonitorAndOperation = "请勾选需要停止监控的股票。";
-            public const string MsgStockMonitoringCancelled = "[{0}]停止监控";
-            public const string MsgStockMonitoringCancelCount = "共勾选{0}只股票，停止监控{1}只。";
-            public const string MsgResetMonitoringCount = "重置监控";
-            public const string MsgResetMonitoringCountException = "重置监控异常：{0}";
-            public const string MsgSnapshotUpdateException = "[{0}]行情处理异常：{1}";
-            public const string MsgMonitoringException = "[{0}]监控处理异常：{1}";
-            public const string MsgDone = "委托已成交";
-            public const string MsgCanceled = "委托已撤单";
-            public const string MsgPartCanceled = "委托部分撤单";
+            public const string MsgStockRequired = "[ConstMessage:MsgStockRequired]";
+            public const string MsgCreUserRequired = "[ConstMessage:MsgCreUserRequired]";
+            public const string MsgStockMonitoringStarted = "[ConstMessage:MsgStockMonitoringStarted]";
+            public const string MsgStockMonitoringInfo = "[ConstMessage:MsgStockMonitoringInfo]";
+            public const string MsgStockMonitoringStartCount = "[ConstMessage:MsgStockMonitoringStartCount]";
+            public const string MsgRequireKeepMonitorAndOperation = "[ConstMessage:MsgRequireKeepMonitorAndOperation]";
+            public const string MsgStockMonitoringCancelled = "[ConstMessage:MsgStockMonitoringCancelled]";
+            public const string MsgStockMonitoringCancelCount = "[ConstMessage:MsgStockMonitoringCancelCount]";
+            public const string MsgResetMonitoringCount = "[ConstMessage:MsgResetMonitoringCount]";
+            public const string MsgResetMonitoringCountException = "[ConstMessage:MsgResetMonitoringCountException]";
+            public const string MsgSnapshotUpdateException = "[ConstMessage:MsgSnapshotUpdateException]";
+            public const string MsgMonitoringException = "[ConstMessage:MsgMonitoringException]";
+            public const string MsgDone = "[ConstMessage:MsgDone]";
+            public const string MsgCanceled = "[ConstMessage:MsgCanceled]";
+            public const string MsgPartCanceled = "[ConstMessage:MsgPartCanceled]";
         }
 
         private static class ConstValue
         {
-            public const string MessageTitle = "提示";
+            public const string MessageTitle = "[ConstValue:MessageTitle]";
         }
     }
 }

@@ -27,7 +27,7 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     protected override bool FirstNeedParameter => true;
 
     /// <summary>
-    /// Guards every read of MonitorInfos' task states in SetParameter, so the running-task check
+    /// Guards every read of MonitorInfos' monitor statuses in SetParameter, so the running-task check
     /// does not see the list mid-change; any code that edits the list from a worker thread must
     /// take this same lock.
     /// </summary>
@@ -111,7 +111,7 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     public bool IsSelectedAll
     {
         get => GetValue(() => IsSelectedAll);
-        // Runs only when the value actually changes through SetValue, so each row's IsSelected is
+        // Runs only when the value actually changes through SetValue, so each row's IsChecked is
         // then pushed down; an empty or null list is skipped.
         set => SetValue(() => IsSelectedAll, value, () =>
         {
@@ -216,7 +216,7 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     /// </summary>
     protected override void SetParameter()
     {
-        // A monitor that is Monitoring or Triggered counts as running. This flag is passed to the
+        // A monitor that is Monitoring or Triggered (the monitor's own running flag) counts as running. This flag is passed to the
         // dialog, which decides what can still be edited while such monitors exist.
         var isStart = false;
         // 有任务在执行中的， 暂不生成新任务，计划任务也不会生成
