@@ -125,6 +125,16 @@ namespace SELLAFEN.FutureSpreadAnalysis
             data.LatestPrice = Convert.ToDouble(currentItem.LatestPrice);
         }
 
+        /// <summary>
+        /// The strategy's formula over the legs A and B that CommonFunction replaces with their values:
+        /// operator "-" gives a difference and anything else a ratio, leg A weighted by the first
+        /// coefficient and leg B by the second.
+        /// </summary>
+        public static string SpreadFormula(decimal firstNumber, string operatorText, decimal secondNumber)
+        {
+            return operatorText == "-" ? "(" + firstNumber + "*A-" + secondNumber + "*B)" : "(" + firstNumber + "*A)/(" + secondNumber + "*B)";
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static decimal CalculatePrice(Params param, List<FutureSpreadItemDetail> detailList)
         {

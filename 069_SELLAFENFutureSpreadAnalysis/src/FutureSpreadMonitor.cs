@@ -1846,10 +1846,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
             };
             Params @params = new Params();
             @params.StrategyType = "1";
-            // Operator "-" gives a difference formula and anything else gives a ratio, built from
-            // the two leg coefficients.
-            @params.Formula = StatusContent == "-" ? "(" + FirstFutureNumber.ToString() + "-" + SecondFutureNumber.ToString() :
-                                                       "(" + FirstFutureNumber.ToString() + "/" + SecondFutureNumber.ToString() + ")";
+            @params.Formula = CommonFunction.SpreadFormula(FirstFutureNumber, StatusContent, SecondFutureNumber);
             @params.BuyThresholdValue = "0";
             @params.SellThresholdValue = "0";
             @params.FirstLegCoefficient = FirstFutureNumber.ToString();
@@ -1945,8 +1942,7 @@ namespace SELLAFEN.FutureSpreadAnalysis
             }
             Params @params = new Params();
             @params.StrategyType = "1";
-            @params.Formula = StatusContent == "-" ? "(" + FirstFutureNumber.ToString() + "-" + SecondFutureNumber.ToString() :
-                                                       "(" + FirstFutureNumber.ToString() + "/" + SecondFutureNumber.ToString() + ")";
+            @params.Formula = CommonFunction.SpreadFormula(FirstFutureNumber, StatusContent, SecondFutureNumber);
             @params.BuyThresholdValue = "0";
             @params.SellThresholdValue = "0";
             @params.FirstLegCoefficient = FirstFutureNumber.ToString();

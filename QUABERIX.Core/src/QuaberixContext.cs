@@ -72,12 +72,14 @@ namespace QUABERIX.Core
             MessageBox = messageBox;
         }
 
+        /// <summary>A setting the program has set, else the one of the default configuration (QuoteInitializer loads its file).</summary>
         public static string GetConfig(string key)
         {
             lock (_configs)
             {
                 string value;
-                return key != null && _configs.TryGetValue(key, out value) ? value : null;
+                if (key == null) return null;
+                return _configs.TryGetValue(key, out value) && value != null ? value : ConfigurationManager.GetDefaultConfigurationProvider()?.GetConfig<string>(key);
             }
         }
 

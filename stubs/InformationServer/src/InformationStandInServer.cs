@@ -1,7 +1,8 @@
 // Stand-in for the information server: listens on this machine, hands out a hash key and a token to the
 // clients it knows (the token code is checked as HMAC-SHA256 of "id:secret" under the hash value), keeps
 // the news, reports, announcements and flash items that are published to it, and answers each query from
-// them: by product code, newest first, page by page.
+// them: by product code, newest first, page by page. Also a program: InformationServer.exe [configuration
+// file] listens where the adapter configuration's domain points and knows its client_id and client_secret.
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -12,6 +13,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 
 namespace InformationServer
 {
@@ -44,6 +46,27 @@ namespace InformationServer
 
         /// <summary>The value for the adapter's "domain" setting.</summary>
         public string Domain => "http://127.0.0.1:" + Port;
+
+        /// <summary>
+        /// The server that an adapter configuration file (InfoAdapterConfig.xml) names: on its domain's
+        /// port, knowing its client.
+        /// </summary>
+        public static InformationStandInServer FromConfiguration(string file)
+        {
+            var properties = XDocument.Load(file).Descendants("Property").ToDictionary(p => (string)p.Attribute("Key"), p => (string)p.Attribute("Value"));
+            return new InformationStandInServer(new Uri(properties["domain"]).Port).AddClient(properties["client_id"], properties["client_secret"]);
+        }
+
+        /// <summary>Runs the server until Enter is pressed or the process ends.</summary>
+        public static void Main(string[] args)
+        {
+            string file = args.Length > 0 ? args[0] : System.IO.Path.Combine("Configuration", "InfoAdapterConfig.xml");
+            using (var server = FromConfiguration(file).Start())
+            {
+                Console.WriteLine("Information stand-in server on " + server.Domain);
+                if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
+            }
+        }
 
         public InformationStandInServer Start()
         {

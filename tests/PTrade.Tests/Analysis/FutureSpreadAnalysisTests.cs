@@ -73,5 +73,23 @@ namespace PTrade.Tests.Analysis
             item.StrategyDetailList[1].LatestPrice = 1000m;
             Assert.Equal(1.75m, CommonFunction.CalculatePrice(item.Params, item.StrategyDetailList));
         }
+
+        [Fact]
+        public void AStrategyMadeOnTheScreenWeightsEachLegByItsCoefficient()
+        {
+            // The screen's formula for coefficients 2 and 3: A is the first leg's value (1 lot), B the
+            // second's (2 lots).
+            var item = Pair(CommonFunction.SpreadFormula(2m, "-", 3m), "1");
+            item.StrategyDetailList[0].LatestPrice = 3500m;
+            item.StrategyDetailList[1].LatestPrice = 1200m;
+            CommonFunction.CalculateMultiBuySellPrice(item);
+            Assert.Equal(2 * 3500m - 3 * 2400m, item.LatestPrice);
+
+            item = Pair(CommonFunction.SpreadFormula(3m, "/", 2m), "2");
+            item.StrategyDetailList[0].LatestPrice = 3200m;
+            item.StrategyDetailList[1].LatestPrice = 1200m;
+            CommonFunction.CalculateMultiBuySellPrice(item);
+            Assert.Equal(3 * 3200m / (2 * 2400m), item.LatestPrice);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using BackTestServer;
+using Bribebex.PBOXFAST.Infrastructure.Quotes;
 using QUABERIX.Core;
 using QUABERIX.Engine.BackTesting;
 using QUABERIX.Engine.BackTesting.BRINOLIA.Server;
@@ -8,17 +9,28 @@ using Xunit;
 
 namespace PTrade.Tests.BackTesting
 {
-    // The BRINOLIA client against the stand-in server on this machine. Its session is fixed by the
-    // first Initialize of the process, so one server serves every test here.
+    // The back-test stand-in where the shipped default configuration, loaded as the login loads it, points
+    // the server engines. The BRINOLIA session is fixed by the first Initialize of the process: the
+    // tests' user on this one server.
+    internal static class ShippedBackTestServer
+    {
+        public static readonly BackTestStandInServer Server = Start();
+
+        private static BackTestStandInServer Start()
+        {
+            QuoteInitializer.Initialize();
+            QuaberixContext.SetConfig("QUABERIX.Engine.BackTesting.UrlPort", "tester");
+            return new BackTestStandInServer(new Uri(QuaberixContext.GetConfig("QUABERIX.Engine.BackTesting.UrlApi")).Port).Start();
+        }
+    }
+
+    // The BRINOLIA client against the stand-in server on this machine, where the shipped settings point.
     [Collection("Back-test servers")]
     public class BrinoliaClientTests
     {
-        private static readonly BackTestStandInServer Server = new BackTestStandInServer().Start();
-
         public BrinoliaClientTests()
         {
-            QuaberixContext.SetConfig("QUABERIX.Engine.BackTesting.UrlApi", Server.Host);
-            QuaberixContext.SetConfig("QUABERIX.Engine.BackTesting.UrlPort", "tester");
+            Assert.NotNull(ShippedBackTestServer.Server);
             new BRINOLIAStrategyEngine().Initialize();
         }
 

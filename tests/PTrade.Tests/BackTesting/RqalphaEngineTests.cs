@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QUABERIX.Engine.BackTesting;
 using QUABERIX.Engine.BackTesting.Rqalpha;
+using QUABERIX.Engine.BackTesting.BRINOLIA.Server;
 using QUABERIX.Engine.BackTesting.SELDERIA.Server;
 using Xunit;
 
@@ -15,9 +16,13 @@ namespace PTrade.Tests.BackTesting
         [Fact]
         public void EnginesBesideTheProgramAreFoundAndStrategiesSavedByTheirEngine()
         {
+            // The server engines are found with the addresses that the program's configuration ships:
+            // the back-test stand-in on this machine.
+            Assert.NotNull(ShippedBackTestServer.Server);
             var engines = StrategyEngineManager.GetAvaliableEngines();
             Assert.Contains(engines, e => e is RqalphaStrategyEngine);
             Assert.Contains(engines, e => e is SELDERIAStrategyEngine);
+            Assert.Contains(engines, e => e is BRINOLIAStrategyEngine);
 
             var manager = new RqalphaStrategyManager();
             var strategy = manager.CreateDefaultStrategy(null);

@@ -36,6 +36,8 @@ namespace PTrade.Tests.BackTesting
         public void Dispose()
         {
             server.Dispose();
+            // Back to the host that the program's configuration ships.
+            QuaberixContext.SetConfig(HostSetting, null);
         }
 
         private string Seed(string name)

@@ -34,11 +34,18 @@ namespace PTrade.Tests.Information
         }
 
         [Fact]
-        public void TheShippedConfigurationNamesTheAdapterThatTheContextCreates()
+        public void TheShippedConfigurationNamesTheAdapterThatTakesItsTokenAndNewsFromTheStandIn()
         {
-            QuaberixContext.InitInformationAdapter(InfoAdapterConfig.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration", "InfoAdapterConfig.xml")));
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration", "InfoAdapterConfig.xml");
+            using (var shipped = InformationStandInServer.FromConfiguration(file).Start())
+            {
+                QuaberixContext.InitInformationAdapter(InfoAdapterConfig.Load(file));
+                var adapter = Assert.IsType<TortaRelement>(QuaberixContext.InformationAdapter);
+                adapter.GetToken();
+                shipped.PublishNews("600570", "业绩预告", "证券时报", new DateTime(2024, 3, 1, 9, 30, 0));
 
-            Assert.IsType<TortaRelement>(QuaberixContext.InformationAdapter);
+                Assert.Equal("业绩预告", Assert.Single(adapter.GetNewsList("600570", "XSHG", 1, 100).Data).InfoTitle);
+            }
         }
 
         [Fact]

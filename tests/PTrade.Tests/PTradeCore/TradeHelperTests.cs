@@ -47,9 +47,13 @@ namespace PTrade.Tests.PTradeCore
         }
 
         [Fact]
-        public void AStockTypeWithoutSettingsIsRefused()
+        public void AStockTypeWithoutARowOfItsOwnTakesTheShippedDefaults()
         {
-            Assert.Throws<InvalidOperationException>(() => CoreGlobal.Run(() => TradeHelper.GetPriceStep("Z", "1", Node)));
+            // 026 gives a monitored code the stock class "00" when no stock-info file names it.
+            Assert.True(CoreGlobal.Run(() => TradeHelper.IsInTradeTime("00", "2", DateTime.Today.AddHours(10), Node)));
+            Assert.False(CoreGlobal.Run(() => TradeHelper.IsInTradeTime("00", "2", DateTime.Today.AddHours(12), Node)));
+            Assert.Equal(0.01, CoreGlobal.Run(() => TradeHelper.GetPriceStep("Z", "1", Node)));
+            Assert.Equal(100, CoreGlobal.Run(() => TradeHelper.GetAmountStep("00", "2", Node)));
         }
     }
 }

@@ -2,6 +2,7 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Strategy;
 using Bribebex.PBOXFAST.StrategyMonitor.Models;
 using Bribebex.PTrade.Core;
+using PTrade.Tests.PTradeCore;
 using QUABERIX.Common.Models;
 using Xunit;
 
@@ -55,6 +56,25 @@ namespace PTrade.Tests.StrategyMonitor
 
             Assert.Equal(0, fired);
             Assert.Equal(MonitorStatus.Running, running.MonitorStatus);
+        }
+
+        [Fact]
+        public void ATurnoverItemChecksTheShippedTradingHoursOnEachQuote()
+        {
+            // A turnover rule on a code of the default stock class: its time check reads the
+            // shipped TradeParams, so a quote at limit-up below the turnover fires only in hours.
+            var strategy = CoreGlobal.Run(() => new QuantityStrategy { StockType = "00", ExchangeType = "1", TotalBalance = 1.5 });
+            var item = new MonitorItem { MarketCode = "SH", StockCode = "600000", Strategy = strategy, MonitorStatus = MonitorStatus.Running };
+            int fired = 0;
+            item.Triggered = (s, e) => fired++;
+            var quote = Snapshot("600000", 10m);
+            quote.LastPrice = quote.UpPrice = 11m;
+            quote.PreClose = quote.OpenPrice = 10m;
+            quote.TotalBalance = 14000m;
+
+            var inHours = CoreGlobal.Run(() => TradeHelper.IsTradeTime("00", "1", strategy.NodeType));
+            CoreGlobal.Run(() => { item.HandleSnapshot(quote); return 0; });
+            Assert.Equal(inHours ? 1 : 0, fired);
         }
     }
 }
