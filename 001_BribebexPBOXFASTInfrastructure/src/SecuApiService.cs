@@ -35,9 +35,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public Task<Reply<WithdrawResponse>> Withdraw(WithdrawRequest request)
         {
 
-            // Assumes _user.Api is a PTradeApi; any other API type throws InvalidCastException
-            // here and in every wrapper of this class.
-            return ((PTradeApi)_user.Api).Withdraw((WithdrawRequest)request);
+            return _user.Api.Withdraw((WithdrawRequest)request);
         }
 
         /// <summary>
@@ -47,7 +45,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <returns></returns>
         public Task<Reply<WithdrawResponse>> HKWithdraw(WithdrawRequest request)
         {
-            return ((PTradeApi)_user.Api).HKWithdraw((WithdrawRequest)request);
+            return _user.Api.HKWithdraw((WithdrawRequest)request);
         }
 
         /// <summary>
@@ -60,7 +58,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             // The result comes straight from the trading API, where -1 means the request could not
             // be sent; the reply arrives later under requestId.
-            return ((PTradeApi)_user.Api).WithdrawAsync((WithdrawRequest)request, requestId);
+            return _user.Api.WithdrawAsync((WithdrawRequest)request, requestId);
         }
 
         /// <summary>
@@ -71,7 +69,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <returns>-1为发送失败</returns>
         public int HKWithdrawAsync(WithdrawRequest request, int requestId)
         {
-            return ((PTradeApi)_user.Api).HKWithdrawAsync((WithdrawRequest)request, requestId);
+            return _user.Api.HKWithdrawAsync((WithdrawRequest)request, requestId);
         }
 
         /// <summary>
@@ -86,7 +84,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // below.
             request.ETFCodeType = getETFCodeType(request.StockCode);
             request.ChannelType = getETSSChannelType(request.StockCode);
-            return ((PTradeApi)_user.Api).ETFApply(request);
+            return _user.Api.ETFApply(request);
         }
 
         /// <summary>
@@ -99,7 +97,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             request.ETFCodeType = getETFCodeType(request.StockCode);
             request.ChannelType = getETSSChannelType(request.StockCode);
-            return ((PTradeApi)_user.Api).ETFApplyAsync(request, requestId);
+            return _user.Api.ETFApplyAsync(request, requestId);
         }
 
         /// <summary>
@@ -111,7 +109,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             request.ETFCodeType = getETFCodeType(request.StockCode);
             request.ChannelType = getETSSChannelType(request.StockCode);
-            return ((PTradeApi)_user.Api).ETFRedeem(request);
+            return _user.Api.ETFRedeem(request);
         }
 
         /// <summary>
@@ -124,7 +122,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             request.ETFCodeType = getETFCodeType(request.StockCode);
             request.ChannelType = getETSSChannelType(request.StockCode);
-            return ((PTradeApi)_user.Api).ETFRedeemAsync(request, requestId);
+            return _user.Api.ETFRedeemAsync(request, requestId);
         }
 
 

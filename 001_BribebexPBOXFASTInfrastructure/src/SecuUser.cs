@@ -502,8 +502,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         BatchEntrustModels.Add(requestId, model);
 
                         // Exchange types "H" and "G" go through the HK entrust call, and "HB"
-                        // through the third-board call. That call needs Api to actually be a
-                        // PTradeApi, otherwise the cast throws.
+                        // through the third-board call.
                         if (request.ExchangeType == "H" || request.ExchangeType == "G")
                         {
                             Api.HKEntrustAsync(request, requestId);
@@ -511,7 +510,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         else if (request.ExchangeType == "HB")
                         {
                             // 三板委托
-                            ((PTradeApi)Api).ThirdBoardEntrustAsync(request, requestId);
+                            Api.ThirdBoardEntrustAsync(request, requestId);
                         }
                         else
                         {

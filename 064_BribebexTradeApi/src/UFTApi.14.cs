@@ -240,52 +240,64 @@ namespace Bribebex.TradeApi
             await new UfxFunction
             {
                 FunctionNo = 335002,
-                PackerHandler = (packer) =>
+                PackerHandler = packer => PackNormalEntrust(packer, request),
+                UnPackerHandler = unpacker =>
                 {
-                    // entrust_amount and entrust_price come before entrust_bs here, and entrust_bs
-                    // comes before entrust_prop. This order differs from the query functions
-                    // above, and the value block must keep it.
-                    packer.AddField($"op_entrust_way", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"op_station", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"branch_no", T2PackerFieldType.Int4, 16000000, 4);
-                    packer.AddField($"client_id", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"fund_account", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"password", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"user_token", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"exchange_type", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"stock_account", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"stock_code", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"entrust_amount", T2PackerFieldType.Int4, 16000000, 4);
-                    packer.AddField($"entrust_price", T2PackerFieldType.Double, 16000000, 4);
-                    packer.AddField($"entrust_bs", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField($"entrust_prop", T2PackerFieldType.Str, 16000000, 4);
-                    packer.AddField($"entrust_type", T2PackerFieldType.Char, 16000000, 4);
-
-
-                    // Each value pairs with the field at the same position above.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.StockAccount);
-                    packer.AddValue(request.StockCode);
-                    // EntrustAmount is declared as Int4 and EntrustPrice as Double. The values
-                    // passed must fit those field types.
-                    packer.AddValue(request.EntrustAmount);
-                    packer.AddValue(request.EntrustPrice);
-                    packer.AddValue(request.EntrustBs);
-                    packer.AddValue(request.EntrustProp);
-                    packer.AddValue(request.EntrustType);
-                }
+                    // The counter's order number comes back to the order panel.
+                    reply.Response.EntrustNo = unpacker.GetStr("entrust_no");
+                    reply.Response.EntrustTime = unpacker.GetInt("entrust_time");
+                },
+                ExceptionHandler = ex => reply.SetError(ex.Message)
             }.Call();
 
             // This reply is built only from what the handlers on this UfxFunction set. It is
             // returned after the call has been awaited.
             return reply;
+        }
+
+        /// <summary>
+        /// Packs the margin order (335002), for the awaited order and the request-numbered one.
+        /// </summary>
+        private static void PackNormalEntrust(IT2Packer packer, MarginEntrustRequest request)
+        {
+            // entrust_amount and entrust_price come before entrust_bs here, and entrust_bs
+            // comes before entrust_prop. This order differs from the query functions
+            // above, and the value block must keep it.
+            packer.AddField($"op_entrust_way", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"op_station", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"branch_no", T2PackerFieldType.Int4, 16000000, 4);
+            packer.AddField($"client_id", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"fund_account", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"password", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"user_token", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"exchange_type", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"stock_account", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"stock_code", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"entrust_amount", T2PackerFieldType.Int4, 16000000, 4);
+            packer.AddField($"entrust_price", T2PackerFieldType.Double, 16000000, 4);
+            packer.AddField($"entrust_bs", T2PackerFieldType.Char, 16000000, 4);
+            packer.AddField($"entrust_prop", T2PackerFieldType.Str, 16000000, 4);
+            packer.AddField($"entrust_type", T2PackerFieldType.Char, 16000000, 4);
+
+
+            // Each value pairs with the field at the same position above.
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.UserToken);
+            packer.AddValue(request.ExchangeType);
+            packer.AddValue(request.StockAccount);
+            packer.AddValue(request.StockCode);
+            // EntrustAmount is declared as Int4 and EntrustPrice as Double. The values
+            // passed must fit those field types.
+            packer.AddValue(request.EntrustAmount);
+            packer.AddValue(request.EntrustPrice);
+            packer.AddValue(request.EntrustBs);
+            packer.AddValue(request.EntrustProp);
+            packer.AddValue(request.EntrustType);
         }
     }
 }

@@ -21,33 +21,7 @@ namespace Bribebex.TradeApi
             await new UfxFunction()
             {
                 FunctionNo = 335004,
-                PackerHandler = (packer) =>
-                {
-                    // Fields are declared first and values are added after, in the same order.
-                    // Each value fills the declared field at its position, so a reorder or
-                    // insertion on one side alone shifts every later value into the wrong field.
-                    packer.AddField(Const.OpEntrustWay, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(Const.OpStation, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(Const.BranchNo, T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField(Const.ClientId, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(Const.FundAccount, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(Const.Password, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(Const.EntrustNo, T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField(Const.AssetProp, T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(Const.EntrustProp, T2PackerFieldType.String, 16000000, 4);
-                    // These values are matched to the field list above by position, not by name.
-                    // BranchNo and EntrustNo are declared Int and AssetProp Char, so the request
-                    // members supplied here have to fit those declared types.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.EntrustNo);
-                    packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.EntrustProp);
-                },
+                PackerHandler = packer => PackMarginWithdraw(packer, request),
                 ExceptionHandler = (ex) =>
                 {
                     // Only the exception message is kept on the reply. The exception type and
@@ -56,6 +30,37 @@ namespace Bribebex.TradeApi
                 }
             }.Call();
             return reply;
+        }
+
+        /// <summary>
+        /// Packs the margin cancel (335004), for the awaited cancel and the request-numbered one.
+        /// </summary>
+        private static void PackMarginWithdraw(IT2Packer packer, MarginWithdrawRequest request)
+        {
+            // Fields are declared first and values are added after, in the same order.
+            // Each value fills the declared field at its position, so a reorder or
+            // insertion on one side alone shifts every later value into the wrong field.
+            packer.AddField(Const.OpEntrustWay, T2PackerFieldType.String, 16000000, 4);
+            packer.AddField(Const.OpStation, T2PackerFieldType.String, 16000000, 4);
+            packer.AddField(Const.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+            packer.AddField(Const.ClientId, T2PackerFieldType.String, 16000000, 4);
+            packer.AddField(Const.FundAccount, T2PackerFieldType.String, 16000000, 4);
+            packer.AddField(Const.Password, T2PackerFieldType.String, 16000000, 4);
+            packer.AddField(Const.EntrustNo, T2PackerFieldType.Int, 16000000, 4);
+            packer.AddField(Const.AssetProp, T2PackerFieldType.Char, 16000000, 4);
+            packer.AddField(Const.EntrustProp, T2PackerFieldType.String, 16000000, 4);
+            // These values are matched to the field list above by position, not by name.
+            // BranchNo and EntrustNo are declared Int and AssetProp Char, so the request
+            // members supplied here have to fit those declared types.
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.EntrustNo);
+            packer.AddValue(request.AssetProp);
+            packer.AddValue(request.EntrustProp);
         }
 
         /// <summary>

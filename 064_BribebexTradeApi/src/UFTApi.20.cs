@@ -21,51 +21,7 @@ namespace Bribebex.TradeApi
             await new UfxFunction
             {
                 FunctionNo = 332712, // 融资融券8.8新委托 332712 
-                PackerHandler = packer =>
-                {
-                    // Each field is declared with the same width and precision arguments, and the
-                    // count of declared fields sets how many values must follow.
-                    packer.AddField("OP_STATION", T2PackerFieldType.CHAR_TYPE, 16000000, 4);
-                    packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("FUND_ACCOUNT", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("PASSWORD", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("USER_TOKEN", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("EXCHANGE_TYPE", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("STOCK_CODE", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("ENTRUST_AMOUNT", T2PackerFieldType.INT_TYPE, 16000000, 4);
-                    packer.AddField("ENTRUST_PRICE", T2PackerFieldType.DOUBLE_TYPE, 16000000, 4);
-                    packer.AddField("ENTRUST_BS", T2PackerFieldType.CHAR_TYPE, 16000000, 4);
-                    packer.AddField("ENTRUST_PROP", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("MAX_PRICE_LEVELS", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_GUID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_INFO", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_IP", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_MAC", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-
-                    // Values are written in the same order as the fields declared above, one value
-                    // per field, so a field added or moved there must be matched here at the same
-                    // position.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.EntrustAmount);
-                    packer.AddValue(request.EntrustPrice);
-                    packer.AddValue(request.EntrustBs);
-                    packer.AddValue(request.EntrustProp);
-                    packer.AddValue(request.MaxPriceLevels);
-                    packer.AddValue(request.ClientGuid);
-                    packer.AddValue(request.ClientInfo);
-                    packer.AddValue(request.ClientIP);
-                    packer.AddValue(request.ClientMAC);
-                },
+                PackerHandler = packer => PackHKEntrust(packer, request),
                 UnPackerHandler = unpacker =>
                 {
                     // If the gateway call has already put an error on the reply, the returned
@@ -88,6 +44,55 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
+        /// Packs the order (332712), for the awaited order and the request-numbered one.
+        /// </summary>
+        private static void PackHKEntrust(IT2Packer packer, EntrustRequest request)
+        {
+            // Each field is declared with the same width and precision arguments, and the
+            // count of declared fields sets how many values must follow.
+            packer.AddField("OP_STATION", T2PackerFieldType.CHAR_TYPE, 16000000, 4);
+            packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("FUND_ACCOUNT", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("PASSWORD", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("USER_TOKEN", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("EXCHANGE_TYPE", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("STOCK_CODE", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("ENTRUST_AMOUNT", T2PackerFieldType.INT_TYPE, 16000000, 4);
+            packer.AddField("ENTRUST_PRICE", T2PackerFieldType.DOUBLE_TYPE, 16000000, 4);
+            packer.AddField("ENTRUST_BS", T2PackerFieldType.CHAR_TYPE, 16000000, 4);
+            packer.AddField("ENTRUST_PROP", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("MAX_PRICE_LEVELS", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_GUID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_INFO", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_IP", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_MAC", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+
+            // Values are written in the same order as the fields declared above, one value
+            // per field, so a field added or moved there must be matched here at the same
+            // position.
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.UserToken);
+            packer.AddValue(request.ExchangeType);
+            packer.AddValue(request.StockCode);
+            packer.AddValue(request.EntrustAmount);
+            packer.AddValue(request.EntrustPrice);
+            packer.AddValue(request.EntrustBs);
+            packer.AddValue(request.EntrustProp);
+            packer.AddValue(request.MaxPriceLevels);
+            packer.AddValue(request.ClientGuid);
+            packer.AddValue(request.ClientInfo);
+            packer.AddValue(request.ClientIP);
+            packer.AddValue(request.ClientMAC);
+        }
+
+        /// <summary>
         /// 撤单
         /// </summary>
         public async Task<Reply<WithdrawResponse>> HKWithdraw(WithdrawRequest request)
@@ -97,41 +102,7 @@ namespace Bribebex.TradeApi
             await new UfxFunction
             {
                 FunctionNo = 332713, // 融资融券8.8撤单 332713 
-                PackerHandler = packer =>
-                {
-                    // Field declarations and the values added below must stay in the same order
-                    // and count.
-                    packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("FUND_ACCOUNT", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("PASSWORD", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("USER_TOKEN", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    // The order to cancel is identified by its order number together with the
-                    // exchange type declared next.
-                    packer.AddField("ENTRUST_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
-                    packer.AddField("EXCHANGE_TYPE", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_GUID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_INFO", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_IP", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-                    packer.AddField("CLIENT_MAC", T2PackerFieldType.STRING_TYPE, 16000000, 4);
-
-                    // One value per declared field, in declaration order.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.EntrustNo);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.ClientGuid);
-                    packer.AddValue(request.ClientInfo);
-                    packer.AddValue(request.ClientIP);
-                    packer.AddValue(request.ClientMAC);
-                },
+                PackerHandler = packer => PackHKWithdraw(packer, request),
                 UnPackerHandler = unpacker =>
                 {
                     // The cancel result is only read when no error was recorded on the reply.
@@ -144,6 +115,45 @@ namespace Bribebex.TradeApi
             }.Call();
 
             return reply;
+        }
+
+        /// <summary>
+        /// Packs the cancel (332713), for the awaited cancel and the request-numbered one.
+        /// </summary>
+        private static void PackHKWithdraw(IT2Packer packer, WithdrawRequest request)
+        {
+            // Field declarations and the values added below must stay in the same order
+            // and count.
+            packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("FUND_ACCOUNT", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("PASSWORD", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("USER_TOKEN", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            // The order to cancel is identified by its order number together with the
+            // exchange type declared next.
+            packer.AddField("ENTRUST_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
+            packer.AddField("EXCHANGE_TYPE", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_GUID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_INFO", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_IP", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("CLIENT_MAC", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+
+            // One value per declared field, in declaration order.
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.UserToken);
+            packer.AddValue(request.EntrustNo);
+            packer.AddValue(request.ExchangeType);
+            packer.AddValue(request.ClientGuid);
+            packer.AddValue(request.ClientInfo);
+            packer.AddValue(request.ClientIP);
+            packer.AddValue(request.ClientMAC);
         }
 
         /// <summary>

@@ -114,40 +114,7 @@ namespace Bribebex.TradeApi
             await new UfxFunction()
             {
                 FunctionNo = 332630,
-                PackerHandler = (packer) =>
-                {
-                    // Same positional rule as the query: thirteen fields declared here, with
-                    // thirteen values below in exactly this order.
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1690), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5540), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(3628), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1032), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(94), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(142), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1002), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1712), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(456), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(488), T2PackerFieldType.T2TYPE_DOUBLE, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(394), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1328), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    // The value order mirrors the field order: branch, entrust way, station,
-                    // client, fund account, password, token, exchange, code, amount (int), price
-                    // (double), buy/sell flag (char), entrust property.
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.EntrustAmount);
-                    packer.AddValue(request.EntrustPrice);
-                    packer.AddValue(request.EntrustBs);
-                    packer.AddValue(request.EntrustProp);
-                },
+                PackerHandler = packer => PackETFApply(packer, request),
                 UnPackerHandler = (unpacker) =>
                 {
                     // Only the first row of the reply is read, because an order placement yields a
@@ -165,6 +132,44 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
+        /// Packs the ETF creation (332630), for the awaited one and the request-numbered one.
+        /// </summary>
+        private static void PackETFApply(IT2Packer packer, ETFApplyRequest request)
+        {
+            // Same positional rule as the query: thirteen fields declared here, with
+            // thirteen values below in exactly this order.
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1690), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5540), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(3628), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1032), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(94), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(142), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1002), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1712), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(456), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(488), T2PackerFieldType.T2TYPE_DOUBLE, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(394), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1328), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            // The value order mirrors the field order: branch, entrust way, station,
+            // client, fund account, password, token, exchange, code, amount (int), price
+            // (double), buy/sell flag (char), entrust property.
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.UserToken);
+            packer.AddValue(request.ExchangeType);
+            packer.AddValue(request.StockCode);
+            packer.AddValue(request.EntrustAmount);
+            packer.AddValue(request.EntrustPrice);
+            packer.AddValue(request.EntrustBs);
+            packer.AddValue(request.EntrustProp);
+        }
+
+        /// <summary>
         /// ETF赎回
         /// </summary>
         public async Task<Reply<EntrustResponse>> ETFRedeem(ETFRedeemRequest request)
@@ -173,38 +178,7 @@ namespace Bribebex.TradeApi
             await new UfxFunction()
             {
                 FunctionNo = 332631,
-                PackerHandler = (packer) =>
-                {
-                    // Field layout matches ETFApply exactly. Only the function number differs, so
-                    // the two request builders must be kept in step when the wire format changes.
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1690), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5540), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(3628), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1032), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(94), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(142), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1002), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1712), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(456), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(488), T2PackerFieldType.T2TYPE_DOUBLE, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(394), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
-                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1328), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
-                    // Positional values, in the same order as the fields declared above.
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.EntrustAmount);
-                    packer.AddValue(request.EntrustPrice);
-                    packer.AddValue(request.EntrustBs);
-                    packer.AddValue(request.EntrustProp);
-                },
+                PackerHandler = packer => PackETFRedeem(packer, request),
                 UnPackerHandler = (unpacker) =>
                 {
                     // Besides the entrust number, this reply also carries the entrust time, read
@@ -221,6 +195,42 @@ namespace Bribebex.TradeApi
                 }
             }.Call();
             return ret;
+        }
+
+        /// <summary>
+        /// Packs the ETF redemption (332631), for the awaited one and the request-numbered one.
+        /// </summary>
+        private static void PackETFRedeem(IT2Packer packer, ETFRedeemRequest request)
+        {
+            // Field layout matches ETFApply exactly. Only the function number differs, so
+            // the two request builders must be kept in step when the wire format changes.
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1690), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5540), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(3628), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1032), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(94), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(142), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1002), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1712), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(456), T2PackerFieldType.T2TYPE_INT, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(488), T2PackerFieldType.T2TYPE_DOUBLE, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(394), T2PackerFieldType.T2TYPE_CHAR, 16000000, 4);
+            packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1328), T2PackerFieldType.T2TYPE_STRING, 16000000, 4);
+            // Positional values, in the same order as the fields declared above.
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.UserToken);
+            packer.AddValue(request.ExchangeType);
+            packer.AddValue(request.StockCode);
+            packer.AddValue(request.EntrustAmount);
+            packer.AddValue(request.EntrustPrice);
+            packer.AddValue(request.EntrustBs);
+            packer.AddValue(request.EntrustProp);
         }
 
         /// <summary>

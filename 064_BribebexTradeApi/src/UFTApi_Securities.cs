@@ -146,44 +146,7 @@ namespace Bribebex.TradeApi
             await new UfxFunction
             {
                 FunctionNo = 333002,
-                PackerHandler = packer =>
-                {
-                    packer.AddField("opentrustway", T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField("opstation", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("exchange_type", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("stock_code", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("stock_name", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("entrust_amount", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("entrust_price", T2PackerFieldType.DOUBLE, 16000000, 4);
-                    packer.AddField("entrust_bs", T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField("entrust_prop", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("batch_no", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("meeting_seq", T2PackerFieldType.STRING, 16000000, 4);
-                    // Sixteen fields are declared above and sixteen values follow in the same
-                    // order; a mismatch in count or order sends values under the wrong field
-                    // names.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.StockCode);
-                    packer.AddValue(request.StockName);
-                    packer.AddValue(request.EntrustAmount);
-                    packer.AddValue(request.EntrustPrice);
-                    packer.AddValue(request.EntrustBs);
-                    packer.AddValue(request.EntrustProp);
-                    packer.AddValue(request.BatchNo);
-                    packer.AddValue(request.MeetingSeq);
-                },
+                PackerHandler = packer => PackEntrust(packer, request),
                 UnPackerHandler = unpacker =>
                 {
                     // The order number read here is what a later cancel request passes back as its
@@ -203,6 +166,48 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
+        /// Packs the order (333002); the awaited order and the request-numbered one send the same fields.
+        /// </summary>
+        private static void PackEntrust(IT2Packer packer, EntrustRequest request)
+        {
+            packer.AddField("opentrustway", T2PackerFieldType.CHAR, 16000000, 4);
+            packer.AddField("opstation", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
+            packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("exchange_type", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("stock_code", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("stock_name", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("entrust_amount", T2PackerFieldType.INT, 16000000, 4);
+            packer.AddField("entrust_price", T2PackerFieldType.DOUBLE, 16000000, 4);
+            packer.AddField("entrust_bs", T2PackerFieldType.CHAR, 16000000, 4);
+            packer.AddField("entrust_prop", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("batch_no", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("meeting_seq", T2PackerFieldType.STRING, 16000000, 4);
+            // Sixteen fields are declared above and sixteen values follow in the same
+            // order; a mismatch in count or order sends values under the wrong field
+            // names.
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.UserToken);
+            packer.AddValue(request.ExchangeType);
+            packer.AddValue(request.StockCode);
+            packer.AddValue(request.StockName);
+            packer.AddValue(request.EntrustAmount);
+            packer.AddValue(request.EntrustPrice);
+            packer.AddValue(request.EntrustBs);
+            packer.AddValue(request.EntrustProp);
+            packer.AddValue(request.BatchNo);
+            packer.AddValue(request.MeetingSeq);
+        }
+
+        /// <summary>
         /// 证券撤单
         /// </summary>
         public async Task<Reply<WithdrawResponse>> WithdrawAsync(WithdrawRequest request)
@@ -213,28 +218,7 @@ namespace Bribebex.TradeApi
             await new UfxFunction
             {
                 FunctionNo = 333017,
-                PackerHandler = packer =>
-                {
-                    packer.AddField("opentrustway", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("opstation", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("entrust_no", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("entrust_prop", T2PackerFieldType.STRING, 16000000, 4);
-                    // Nine fields and nine values, added in matching order.
-                    packer.AddValue(request.OpEntrustWay);
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.BranchNo);
-                    packer.AddValue(request.ClientId);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.Password);
-                    packer.AddValue(request.UserToken);
-                    packer.AddValue(request.EntrustNo);
-                    packer.AddValue(request.EntrustProp);
-                },
+                PackerHandler = packer => PackWithdraw(packer, request),
                 ExceptionHandler = ex =>
                 {
                     // The error text from the failure is kept on the reply for the caller.
@@ -242,6 +226,32 @@ namespace Bribebex.TradeApi
                 }
             }.Call();
             return reply;
+        }
+
+        /// <summary>
+        /// Packs the cancel (333017), for the awaited cancel and the request-numbered one.
+        /// </summary>
+        private static void PackWithdraw(IT2Packer packer, WithdrawRequest request)
+        {
+            packer.AddField("opentrustway", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("opstation", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("branch_no", T2PackerFieldType.INT, 16000000, 4);
+            packer.AddField("client_id", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("fund_account", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("password", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("user_token", T2PackerFieldType.STRING, 16000000, 4);
+            packer.AddField("entrust_no", T2PackerFieldType.INT, 16000000, 4);
+            packer.AddField("entrust_prop", T2PackerFieldType.STRING, 16000000, 4);
+            // Nine fields and nine values, added in matching order.
+            packer.AddValue(request.OpEntrustWay);
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.BranchNo);
+            packer.AddValue(request.ClientId);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.Password);
+            packer.AddValue(request.UserToken);
+            packer.AddValue(request.EntrustNo);
+            packer.AddValue(request.EntrustProp);
         }
 
         /// <summary>

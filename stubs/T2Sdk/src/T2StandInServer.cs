@@ -18,6 +18,8 @@ namespace T2Sdk
         public const int ErrorBadTopic = 1003;
         public const int ErrorBadAmount = 1004;
         private static readonly string[] OrderFields = { "entrust_amount", "entrust_price" };
+        /// <summary>A batch order lists its amounts in one field, "|" after each.</summary>
+        private const string BatchAmounts = "entrust_amount_str";
 
         private readonly TcpListener listener;
         private readonly ConcurrentDictionary<int, Subscription> subscriptions = new ConcurrentDictionary<int, Subscription>();
@@ -117,6 +119,8 @@ namespace T2Sdk
             {
                 return Error(answer, ErrorBadAmount, "The order amount must be positive.");
             }
+            int batch = fields.FindColIndex(BatchAmounts);
+            if (batch >= 0 && !fields.IsEmpty) return AnswerBatch(answer, fields.GetStrByIndex(batch));
             var packer = new T2Packer(2);
             packer.BeginPack();
             if (OrderFields.Any(f => fields.FindColIndex(f) >= 0))
@@ -128,6 +132,40 @@ namespace T2Sdk
             {
                 for (int i = 0; i < fields.ColCount; i++) packer.AddField(fields.GetColName(i), fields.GetColType(i), fields.GetColWidth(i), fields.GetColScale(i));
             }
+            packer.EndPack();
+            answer.Body = packer.GetPackBuf();
+            return answer;
+        }
+
+        /// <summary>
+        /// Numbers each order of a batch whose amount is positive and refuses the others: the
+        /// results ('0' taken, '1' refused), the numbers and the refusals come back in the batch's
+        /// order, "|" after each, with the counts.
+        /// </summary>
+        private T2Message AnswerBatch(T2Message answer, string amounts)
+        {
+            var results = "";
+            var numbers = "";
+            var errors = "";
+            foreach (var amount in amounts.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                bool taken = long.TryParse(amount, out var value) && value > 0;
+                results += taken ? '0' : '1';
+                numbers += (taken ? Interlocked.Increment(ref lastEntrustNo).ToString() : "") + "|";
+                errors += (taken ? "" : "The order amount must be positive.") + "|";
+            }
+            var packer = new T2Packer(2);
+            packer.BeginPack();
+            packer.AddField("success_num", 'I', 10, 0);
+            packer.AddField("fail_num", 'I', 10, 0);
+            packer.AddField("entrust_result", 'S', 255, 0);
+            packer.AddField("entrust_no_str", 'S', 4000, 0);
+            packer.AddField("entrust_errinfo_str", 'S', 4000, 0);
+            packer.AddInt(results.Count(c => c == '0'));
+            packer.AddInt(results.Count(c => c == '1'));
+            packer.AddStr(results);
+            packer.AddStr(numbers);
+            packer.AddStr(errors);
             packer.EndPack();
             answer.Body = packer.GetPackBuf();
             return answer;

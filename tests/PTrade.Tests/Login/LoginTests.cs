@@ -37,5 +37,38 @@ namespace PTrade.Tests.Login
             });
             Assert.False(reply.HasError, reply.ErrorInfo);
         }
+
+        private static SecuUser user;
+
+        /// <summary>
+        /// The securities user as the login panel logs it in (LoginHelper.SecuLogin, once), on the
+        /// shipped trade group and the trade API of the shipped settings; the trade screens then
+        /// trade through it.
+        /// </summary>
+        internal static SecuUser LogIn()
+        {
+            if (user != null) return user;
+            return Infrastructure.TradeDataTests.Run(() =>
+            {
+                var group = SettingService.ReadCurrentTradeGroup();
+                server = server ?? new T2StandInServer(int.Parse(group.Items.Single().GetAttribute("port"))).Start();
+                LoginHelper.CreateConnect(group, UcfContext.T2, false);
+
+                var reply = Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
+                Assert.False(reply.HasError, reply.ErrorInfo);
+                return user = (SecuUser)PTradeCore.CoreGlobal.Global.SecuUser;
+            });
+        }
+
+        [Fact]
+        public void TheSecuritiesLoginLogsTheUserInOnTheDefaultTradeApi()
+        {
+            var secu = LogIn();
+
+            // System/EnablePTrade is off in the shipped settings; past the counter login, the
+            // risk settings and the agreements are asked on the same API.
+            Assert.IsType<UFTApi>(secu.Api);
+            Assert.NotNull(secu.SecuApiService);
+        }
     }
 }

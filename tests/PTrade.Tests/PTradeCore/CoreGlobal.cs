@@ -31,10 +31,6 @@ namespace PTrade.Tests.PTradeCore
             status.Items.Add(Named("8", "已成"));
             global.SystemConfig["Dictionary"].Items.Add(status);
 
-            var limits = global.SystemConfig["System"]["OpStationFormat"]["MaxLengthLimit"];
-            limits.Items.Add(Item("Mac", "12"));
-            limits.Items.Add(Item("IPV4", "x"));
-
             var trade = global.SystemConfig["ShortcutsSetting"]["TradeShortcuts"];
             trade.Items.Add(Item("Buy", "F1"));
             trade.Items.Add(Item("Sell", "F2"));

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using T2Sdk;
 using TORREBEX.Communication;
@@ -54,6 +57,96 @@ namespace PTrade.Tests.TradeApi
             // The counter's own text reaches the reply, not a thrown exception.
             Assert.True(entrust.Result.HasError);
             Assert.Contains("amount", entrust.Result.ErrorInfo);
+        }
+
+        // The jobs of the order panels and the order query, through the user that the login gives
+        // (behind the licence) and its trade API, UFTApi.
+        private static T Trade<T>(System.Func<SecuUser, Task<T>> job)
+        {
+            var secu = Login.LoginTests.LogIn();
+            return Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(job(secu)));
+        }
+
+        private static EntrustRequest Order(SecuUser secu, int amount) => new EntrustRequest(secu)
+        {
+            ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0"
+        };
+
+        [Fact]
+        public void AStockOrderPlainOrSplitComesBackWithTheCounterNumbers()
+        {
+            var plain = Trade(secu => secu.Api.Entrust(Order(secu, 100)));
+            var split = Trade(secu => secu.BatchEntrust(new[] { Order(secu, 100), Order(secu, 200) }));
+
+            Assert.False(plain.HasError, plain.ErrorInfo);
+            Assert.Matches("^[0-9]+$", plain.Response.EntrustNo);
+            Assert.False(split.HasError, split.ErrorInfo);
+            Assert.Equal(2, split.Response.SuccessNum);
+            // Each part of the split answers under its own request with the counter's number.
+            Assert.All(split.Response.Responses, r => Assert.Matches("^[0-9]+:1$", r.EntrustNo));
+            Assert.NotEqual(split.Response.Responses[0].EntrustNo, split.Response.Responses[1].EntrustNo);
+        }
+
+        [Fact]
+        public void ABatchOrderComesBackWithTheCounterNumberOfEachOrder()
+        {
+            var batch = Trade(secu => secu.Api.SecuBatchEntrust(new SecuBatchEntrustRequest(secu)
+            {
+                EntrustNum = 2, ExchangeTypeStr = "11", EntrustBsStr = "11", StockCodeStr = "600000|600000|",
+                EntrustPriceStr = "10.5|10.5|", EntrustAmountStr = "100|0|", EntrustPropStr = "00"
+            }));
+
+            Assert.False(batch.HasError, batch.ErrorInfo);
+            Assert.Equal(1, batch.Response.SuccessNum);
+            Assert.Equal(1, batch.Response.FailNum);
+            Assert.Equal("01", batch.Response.EntrustResult);
+            Assert.Matches("^[0-9]+&1\\|\\|$", batch.Response.EntrustNoStr);
+        }
+
+        [Fact]
+        public void ACancelFromTheOrderQueryComesBackWithTheOrderNumber()
+        {
+            var order = Trade(secu => secu.Api.Entrust(Order(secu, 100)));
+            // As the order query's cancel builds it from the order's row.
+            var cancel = Trade(secu => secu.BatchWithdraw(new[] { new WithdrawRequest(secu) { EntrustNo = order.Response.EntrustNo, EntrustProp = "0", ExchangeType = "1" } }));
+
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal(1, cancel.Response.SuccessNum);
+            Assert.Equal(order.Response.EntrustNo, cancel.Response.Responses.Single().EntrustNo);
+        }
+
+        [Fact]
+        public void TheOrderDealPositionAndFundQueriesComeBack()
+        {
+            var replies = new[]
+            {
+                Trade(secu => secu.TradeData.QueryEntrustInfo()),
+                Trade(secu => secu.TradeData.QueryDealInfo()),
+                Trade(secu => secu.TradeData.QueryPositionInfo()),
+                Trade(secu => secu.TradeData.QueryCapitalInfo())
+            };
+
+            Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
+        }
+
+        [Fact]
+        public void AMarginOrderPlainOrSplitComesBackWithTheCounterNumbers()
+        {
+            Login.LoginTests.LogIn();
+            var credit = Infrastructure.TradeDataTests.Run(() => new CreUser { FundAccount = "20001", AssetProp = '7', Api = new UFTApi() });
+            MarginEntrustRequest Margin(int amount) => new MarginEntrustRequest(credit)
+            {
+                ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0", EntrustType = '6'
+            };
+
+            var plain = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(credit.Api.MarginEntrust(Margin(100))));
+            var split = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(credit.BatchEntrust(new[] { Margin(100), Margin(300) })));
+
+            Assert.False(plain.HasError, plain.ErrorInfo);
+            Assert.Matches("^[0-9]+$", plain.Response.EntrustNo);
+            Assert.False(split.HasError, split.ErrorInfo);
+            Assert.Equal(2, split.Response.SuccessNum);
+            Assert.All(split.Response.Responses, r => Assert.Matches("^[0-9]+:1$", r.EntrustNo));
         }
     }
 }

@@ -1,0 +1,43 @@
+using System.Threading.Tasks;
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>
+    /// The calls that 001's SecuApiService and SecuUser make on the user's API (cancels, ETF
+    /// creation and redemption, third-board orders): every API that a user holds answers them.
+    /// </summary>
+    public partial interface ISecuApi
+    {
+        // 撤单
+        Task<Reply<WithdrawResponse>> Withdraw(WithdrawRequest request);
+
+        // 港股撤单
+        Task<Reply<WithdrawResponse>> HKWithdraw(WithdrawRequest request);
+
+        // ETF申购
+        Task<Reply<EntrustResponse>> ETFApply(ETFApplyRequest request);
+
+        // ETF赎回
+        Task<Reply<EntrustResponse>> ETFRedeem(ETFRedeemRequest request);
+
+        /// <summary>
+        /// Int-returning, caller-numbered form of Withdraw; the answer comes under requestId.
+        /// </summary>
+        int WithdrawAsync(WithdrawRequest request, int requestId);
+
+        /// <summary>
+        /// Int-returning, caller-numbered form of HKWithdraw.
+        /// </summary>
+        int HKWithdrawAsync(WithdrawRequest request, int requestId);
+
+        /// <summary>
+        /// Int-returning, caller-numbered form of ETFRedeem.
+        /// </summary>
+        int ETFRedeemAsync(ETFRedeemRequest request, int requestId);
+
+        /// <summary>
+        /// Int-returning, caller-numbered third-board order.
+        /// </summary>
+        int ThirdBoardEntrustAsync(EntrustRequest request, int requestId);
+    }
+}
