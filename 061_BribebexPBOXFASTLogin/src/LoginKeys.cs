@@ -39,3 +39,24 @@ namespace Bribebex.PBOXFAST.Login
         internal const string UpdateForcedIntervention = "Constants.UpdateForcedIntervention";
     }
 }
+
+namespace Bribebex.PBOXFAST.Login
+{
+    /// <summary>
+    /// The Level-2 station page's resource table (Level2StationConfigViewModel): its title and station keys are
+    /// tokens as above, so it lists the stations of no setting; its adapter settings are the ones the login reads.
+    /// </summary>
+    internal static class StringResources
+    {
+        internal const string INFO_Station = "StringResources.INFO_Station";
+    }
+
+    internal static class Resource
+    {
+        internal const string AdapterPanelConfigName = SystemHelper.AdapterSettingPath;
+        internal const string ItemStationName = "Resource.ItemStationName";
+        internal const string ItemDefaultStationName = "Resource.ItemDefaultStationName";
+        internal const string AttributeStationAddress = "Resource.AttributeStationAddress";
+        internal const string AttributeStationPort = "Resource.AttributeStationPort";
+    }
+}

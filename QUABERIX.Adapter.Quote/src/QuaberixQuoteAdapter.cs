@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Alnonex.H5.SDK;
 using QUABERIX.Adapter.Quote.CacheModels;
 using QUABERIX.Common.Models;
 using AdapterState = QUABERIX.Common.Models.ServerStatus;
@@ -10,12 +11,15 @@ using AdapterState = QUABERIX.Common.Models.ServerStatus;
 namespace QUABERIX.Adapter.Quote
 {
     /// <summary>
-    /// 行情适配器：记下各订阅者订阅的代码，缓存收到的快照，并把快照推送给订阅者。
+    /// 行情适配器：经 H5 会话连接配置的行情服务器，记下各订阅者订阅的代码并告诉服务器，缓存服务器应答与推送来的快照，
+    /// 并把快照推送给订阅者；快照、K 线、分时与代码表向服务器查询，未连接时快照取缓存。
     /// </summary>
-    public class QuaberixQuoteAdapter : IQuoteBase
+    public partial class QuaberixQuoteAdapter : IQuoteBase
     {
         private readonly ConcurrentDictionary<object, ConcurrentDictionary<string, SubscribeType>> _subscriptions
             = new ConcurrentDictionary<object, ConcurrentDictionary<string, SubscribeType>>();
+        /// <summary>告诉过服务器的代码</summary>
+        private readonly ConcurrentDictionary<string, QuoteCode> _codes = new ConcurrentDictionary<string, QuoteCode>();
         private readonly ConcurrentDictionary<object, Func<QuoteSnapshot, Task>> _callbacks
             = new ConcurrentDictionary<object, Func<QuoteSnapshot, Task>>();
         private readonly QuoteDataCache _cache = new QuoteDataCache();
@@ -50,13 +54,19 @@ namespace QUABERIX.Adapter.Quote
             Status = AdapterState.Disconnected;
         }
 
+        /// <summary>
+        /// 逐台打开配置的服务器的 H5 会话（唯一的行情协议），每台在 timeoutSeconds 内登录；登录上的一级行情服务器为当前服务器。
+        /// 每台的结果经 OnServerStatusChanged 通知，连上的服务器由其处理者记入 ConnectedServers（登录面板即如此）。
+        /// </summary>
         public void Connect(int timeoutSeconds)
         {
             if (_adapter == null)
             {
                 throw new QuoteAdapterException("行情适配器未初始化");
             }
+            CloseSessions();
             Status = AdapterState.Connecting;
+            CurrentServer = null;
             ConnectedServers.Clear();
             foreach (var server in _adapter.Servers)
             {
@@ -68,11 +78,14 @@ namespace QUABERIX.Adapter.Quote
                     QuoteLevel = server.QuoteLevel,
                     Status = SessionStatus.Connecting
                 };
-                ServerTest(ref info);
+                var connection = Open(server, info, timeoutSeconds);
                 server.ServerStatus = info.Status;
-                if (info.IsConnected)
+                if (connection != null)
                 {
-                    ConnectedServers.Add(info);
+                    lock (_connections)
+                    {
+                        _connections.Add(connection);
+                    }
                     if (CurrentServer == null || info.QuoteLevel == QuoteLevel.Level1)
                     {
                         CurrentServer = info;
@@ -80,7 +93,8 @@ namespace QUABERIX.Adapter.Quote
                 }
                 OnServerStatusChanged?.Invoke(this, info, info.Status);
             }
-            Status = ConnectedServers.Count > 0 ? AdapterState.Connected : AdapterState.Disconnected;
+            Status = CurrentServer != null ? AdapterState.Connected : AdapterState.Disconnected;
+            TellServer(_codes.Values.ToList(), true);
             if (CurrentServer != null)
             {
                 OnConnected?.Invoke(this, CurrentServer, CurrentServer.Status);
@@ -116,6 +130,9 @@ namespace QUABERIX.Adapter.Quote
             callback?.Invoke(server);
         }
 
+        /// <summary>
+        /// 各市场的代码表：连接时向服务器查询（键盘精灵与代码表由此而来），未连接或出错时保留已有的。
+        /// </summary>
         public void InitData(IList<string> marketCodes, int exchangeType)
         {
             var codes = marketCodes ?? new List<string>();
@@ -126,6 +143,17 @@ namespace QUABERIX.Adapter.Quote
                 {
                     market = new MarketSnap { Market = new MarketInfo { MarketCode = marketCode, Mic = marketCode, Name = marketCode } };
                     _cache.SetMarket(market);
+                }
+                if (CurrentSession != null)
+                {
+                    try
+                    {
+                        QueryMarket(market);
+                    }
+                    catch (Exception ex) when (ex is H5Exception || ex is QuoteAdapterException)
+                    {
+                        QuoteAdapterLogger.Logger.LogException(ex, "市场代码表" + marketCode);
+                    }
                 }
                 OnMarketInitialized?.Invoke(this, CurrentServer, market.Market);
             }
@@ -166,7 +194,8 @@ namespace QUABERIX.Adapter.Quote
         public void Subscribe(IEnumerable<QuoteCode> codes, object subscriber, SubscribeType type = SubscribeType.Subscribe)
         {
             if (subscriber == null) return;
-            var keys = (codes ?? Enumerable.Empty<QuoteCode>()).Where(c => c != null).Select(c => Key(c.ProdCode, c.MarketCode)).ToList();
+            codes = (codes ?? Enumerable.Empty<QuoteCode>()).Where(c => c != null).ToList();
+            var keys = codes.Select(c => Key(c.ProdCode, c.MarketCode)).ToList();
             switch (type)
             {
                 case SubscribeType.CanncelAll:
@@ -179,10 +208,13 @@ namespace QUABERIX.Adapter.Quote
                         SubscribeType removed;
                         keys.ForEach(k => own.TryRemove(k, out removed));
                     }
+                    ForgetUnwanted();
                     return;
                 default:
                     var set = _subscriptions.GetOrAdd(subscriber, _ => new ConcurrentDictionary<string, SubscribeType>());
                     keys.ForEach(k => set[k] = type);
+                    var added = codes.Where(c => _codes.TryAdd(Key(c.ProdCode, c.MarketCode), c)).ToList();
+                    TellServer(added, true);
                     // 已有缓存的快照先推一次，订阅者不必等下一笔推送
                     foreach (var code in codes.Where(c => c != null))
                     {
@@ -213,6 +245,23 @@ namespace QUABERIX.Adapter.Quote
             if (subscriber == null) return;
             _subscriptions.TryRemove(subscriber, out removed);
             _callbacks.TryRemove(subscriber, out callback);
+            ForgetUnwanted();
+        }
+
+        /// <summary>没有订阅者再要的代码：从服务器退订。</summary>
+        private void ForgetUnwanted()
+        {
+            var wanted = new HashSet<string>(_subscriptions.Values.SelectMany(s => s.Keys));
+            var unwanted = new List<QuoteCode>();
+            foreach (var key in _codes.Keys.Where(k => !wanted.Contains(k)).ToList())
+            {
+                QuoteCode code;
+                if (_codes.TryRemove(key, out code))
+                {
+                    unwanted.Add(code);
+                }
+            }
+            TellServer(unwanted, false);
         }
 
         public void CancelSubscribe(IEnumerable<QuoteCode> codes, object subscriber)
@@ -282,16 +331,27 @@ namespace QUABERIX.Adapter.Quote
 
         #region 查询
 
+        /// <summary>向服务器查询快照（写入缓存）；未连接时取缓存，出错时交给 errorHandler 后取缓存，没有 errorHandler 则抛出。</summary>
         public QuoteSnapshot GetSnapshot(string prodCode, string marketCode, IList<string> fields = null, Action<Exception> errorHandler = null)
         {
-            return _cache.GetSnapshot(prodCode, marketCode);
+            return GetSnapshot(new[] { new QuoteCode(prodCode, marketCode) }, fields, errorHandler).FirstOrDefault();
         }
 
         public IList<QuoteSnapshot> GetSnapshot(IEnumerable<QuoteCode> codes, IList<string> fields = null, Action<Exception> errorHandler = null)
         {
-            return (codes ?? Enumerable.Empty<QuoteCode>())
-                .Select(c => _cache.GetSnapshot(c.ProdCode, c.MarketCode))
-                .Where(s => s != null).ToList();
+            var asked = (codes ?? Enumerable.Empty<QuoteCode>()).ToList();
+            if (CurrentSession != null && asked.Count > 0)
+            {
+                try
+                {
+                    return QuerySnapshots(asked);
+                }
+                catch (Exception ex) when (errorHandler != null && (ex is H5Exception || ex is QuoteAdapterException))
+                {
+                    errorHandler(ex);
+                }
+            }
+            return asked.Select(c => _cache.GetSnapshot(c.ProdCode, c.MarketCode)).Where(s => s != null).ToList();
         }
 
         public QuoteSnapshot GetSnapshotByCache(string prodCode, string marketCode)
@@ -321,21 +381,31 @@ namespace QUABERIX.Adapter.Quote
                 .ToList();
         }
 
+        /// <summary>
+        /// 从 date（0 为最新）起向前（Backward）或向后取 count 根 K 线（0 为全部），由服务器按日期范围的应答截取。
+        /// </summary>
         public IList<KLineInfo> GetKLineByOffset(string prodCode, string marketCode, KLinePeriod period, int date, int time, int count = 0,
             SearchDirection direction = SearchDirection.Backward, RightRecoveryMode mode = RightRecoveryMode.None, IList<string> fields = null)
         {
-            return new List<KLineInfo>();
+            uint from = (uint)Math.Max(date, 0);
+            var lines = direction == SearchDirection.Forward
+                ? QueryKLines(prodCode, marketCode, from, 0, period, mode)
+                : QueryKLines(prodCode, marketCode, 0, from, period, mode);
+            if (count <= 0) return lines;
+            return direction == SearchDirection.Forward ? lines.Take(count).ToList() : lines.Skip(Math.Max(0, lines.Count - count)).ToList();
         }
 
+        /// <summary>begin 至 end 的 K 线（yyyyMMdd，0 为不限）。</summary>
         public IList<KLineInfo> GetKLineByRange(string prodCode, string marketCode, long begin, long end, KLinePeriod period,
             RightRecoveryMode mode = RightRecoveryMode.None, IList<string> fields = null)
         {
-            return new List<KLineInfo>();
+            return QueryKLines(prodCode, marketCode, (uint)Math.Max(begin, 0), (uint)Math.Max(end, 0), period, mode);
         }
 
+        /// <summary>date（0 为全部）的分时，从第 startIndex 点起、时间不早于 minTime。</summary>
         public IList<TrendInfo> GetTrend(string prodCode, string marketCode, int date = 0, int startIndex = 0, int minTime = 0)
         {
-            return new List<TrendInfo>();
+            return QueryTrend(prodCode, marketCode, date).Skip(Math.Max(startIndex, 0)).Where(t => t.Time >= minTime).ToList();
         }
 
         public IList<TickInfo> GetTick(string prodCode, string marketCode, int date, int startIndex, SearchDirection direction, int count)

@@ -181,6 +181,19 @@ namespace Bribebex.PBOXFAST.Login.Models
                     }
                 }
 
+                //在线时启动行情
+                if (Global.IsQuoteOfflineMode() == false)
+                {
+                    reply = await StartQuote();
+                    if (reply.HasError)
+                    {
+                        Message = reply.ErrorInfo;
+                        IsIdle = true;
+                        CaptchaRefreshRequest.Raise();
+                        return;
+                    }
+                }
+
                 Message = "根据对应交易模式获取账户信息...";
                 //后端检测交易账户是否存在
                 reply = await CheckTradeAccount();

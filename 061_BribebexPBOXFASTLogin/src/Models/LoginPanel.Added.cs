@@ -9,6 +9,8 @@ using Bribebex.PBOXFAST.Login.ViewModels;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using QUABERIX.Adapter.Quote;
+using QUABERIX.Core;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 
@@ -47,6 +49,22 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// Set once every check of the first login passed, just before the shell opens.
         /// </summary>
         private bool dataValid;
+        /// <summary>
+        /// Set once the Level-2 server's failure has been put to the user (once a login).
+        /// </summary>
+        private bool pdfI2Cyyd9;
+        /// <summary>
+        /// Set once backup quote addresses are configured, so a Level-1 drop is left to the adapter's switching.
+        /// </summary>
+        private bool jL8IDcTJI5;
+
+        /// <summary>
+        /// A server address as T2's ServerAddress gives it: ip:port.
+        /// </summary>
+        private string AddressFormat
+        {
+            get { return "{0}:{1}"; }
+        }
 
         /// <summary>
         /// The account kind named by UserTypeStr becomes the selected one.
@@ -89,11 +107,52 @@ namespace Bribebex.PBOXFAST.Login.Models
             if (IsFirst)
             {
                 ConfigPlugin.Plugins.Add(new QuoteStationConfigViewModel());
+                if (Global.SystemConfig.HasItem(Constant.MODULE_LEVEL2_STATION))
+                {
+                    ConfigPlugin.Plugins.Add(new Level2StationConfigViewModel());
+                    ConfigPlugin.Plugins.Add(new Level2AccountConfigViewModel());
+                }
                 if (SettingService.Read<bool>(Constant.SYSTEM_LOGINSETTING_IS_ENABLE_AGWCONFIG))
                 {
                     ConfigPlugin.Plugins.Add(new AGWAccountConfigViewModel());
                 }
             }
+        }
+
+        /// <summary>
+        /// 启动行情：适配器按程序旁的行情配置连接行情服务器（AuthQuoteStation），连上后 QuoteAdapter_OnQuoteInitialized
+        /// 初始化市场数据并放行；其间服务器的失败记在 BootReply，作为登录的结果。
+        /// </summary>
+        private async Task<Reply> StartQuote()
+        {
+            BootReply = new Reply();
+            SubscribeQuoteEvents();
+            try
+            {
+                await AuthQuoteStation();
+                X88IBkRPBH.WaitOne();
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex);
+                BootReply = new Reply(-1, ex.Message);
+            }
+            finally
+            {
+                UnsubscribeQuoteEvents();
+            }
+            return BootReply;
+        }
+
+        /// <summary>
+        /// 行情服务器的配置：程序旁的行情适配器配置（SystemHelper.AdapterSettingPath，各服务器重置为待连接），
+        /// 以之初始化适配器并连接其服务器。
+        /// </summary>
+        private void SetQuoteServerConfig()
+        {
+            AdapterConfig adapterConfig = AdapterConfig.Deserilize(SystemHelper.AdapterSettingPath, true);
+            QuaberixContext.QuoteAdapter.Init(adapterConfig);
+            QuaberixContext.QuoteAdapter.Connect(10);
         }
 
         /// <summary>

@@ -29,14 +29,15 @@ using System.IO;
 using System.Net;
 using System.Windows.Controls;
 using Bribebex.PBOXFAST.Login.Views;
+using Bribebex.PBOXFAST.Login.ViewModels;
 using Bribebex.WPF.Controls;
 using System.ComponentModel.Composition;
 using System.Linq.Expressions;
 using Bribebex.PBOXFAST.Infrastructure.Quotes;
 using DevExpress.Xpf.Core;
 
-// Members of LoginPanel from another version of the login model, moved aside out of LoginPanel.4,
-// .5 and .7 (Left out): nothing on this version's path calls them, and they need classes, keys
+// Members of LoginPanel from another version of the login model, moved aside out of LoginPanel.3,
+// .4, .5 and .7 (Left out): nothing on this version's path calls them, and they need classes, keys
 // and members that no file of the tree holds.
 namespace Bribebex.PBOXFAST.Login.Models
 {
@@ -620,5 +621,483 @@ namespace Bribebex.PBOXFAST.Login.Models
             return await Task.Run(() => this.DoWork());
         }
 
+    
+
+        // from LoginPanel.3.cs: that version's twins of members this version holds under other names
+        // (InitConfigPlugin: ApplyUserType; ReadAndShowUserList: UserTypeChanged; AssingUserType: UserTypeStrChanged;
+        // GetAutoLoginState: AutoLogin; IsOtherServer: IsContained; AuthTradeStation: SubscribeQuoteEvents and
+        // QuoteAdapter_OnQuoteInitialized), all written for its station account kinds (UserType.TradeStation,
+        // FutureStation, Level2Station, ...); the cloud-node list, whose picker has no view in the tree; and the
+        // Level-2 station login (AuthLevel2Station, with the station setup SetQuoteServerConfig that only it calls),
+        // whose zone, PIP and Level-2 account settings no file holds.
+        /// <summary>
+        /// 加载"选择云节点"列表的数据和初始化
+        /// </summary>
+        private void LoadCloudNodeInfos()
+        {
+            ConfigItem cloudAddressItem = _global.SystemConfig["Section"];
+            List<CloudNodeInfo> items = new List<CloudNodeInfo>();
+            // On the first panel every node from the config section is listed and the remembered
+            // node is matched by name; otherwise only the user's own node or its children are
+            // listed and matched by number.
+            if (IsFirst)
+            {
+                foreach (ConfigItem item in cloudAddressItem.Items)
+                {
+                    items.Add(new CloudNodeInfo()
+                    {
+                        NodeType = item.GetAttribute("nodeType"),
+                        OpEntrustWay = item.GetAttribute("opEntrustWay"),
+                        SystemName = item.Name,
+                        SystemNo = int.Parse(item.Key)
+                    });
+                }
+                CloudNodeInfos = new ObservableCollection<CloudNodeInfo>(items);
+                CloudNodeInfo = items.FirstOrDefault();
+                string lastNode = Global.UserConfig.GetItem(Constant.LastNode)?.Value;
+                if (!string.IsNullOrEmpty(lastNode))
+                {
+                    // If the remembered name is no longer present this leaves CloudNodeInfo null
+                    // rather than keeping the first node.
+                    CloudNodeInfo = items.FirstOrDefault(s => s.SystemName == lastNode);
+                }
+            }
+            else
+            {
+                int oSysnodeId = ((User)base.SecuUser).SysnodeId;
+                ConfigItem nodeItem = cloudAddressItem[oSysnodeId.ToString()];
+                // A node without children is itself the single selectable entry.
+                if (nodeItem.Items.Count > 0)
+                {
+                    foreach (var item in nodeItem.Items)
+                    {
+                        items.Add(new CloudNodeInfo()
+                        {
+                            NodeType = item.GetAttribute("nodeType"),
+                            OpEntrustWay = item.GetAttribute("opEntrustWay"),
+                            SystemName = item.Name,
+                            SystemNo = int.Parse(item.Key)
+                        });
+                    }
+                }
+                else
+                {
+                    items.Add(new CloudNodeInfo()
+                    {
+                        NodeType = nodeItem.GetAttribute("nodeType"),
+                        OpEntrustWay = nodeItem.GetAttribute("opEntrustWay"),
+                        SystemName = nodeItem.Name,
+                        SystemNo = int.Parse(nodeItem.Key)
+                    });
+                }
+                CloudNodeInfos = new ObservableCollection<CloudNodeInfo>(items);
+                CloudNodeInfo = items.FirstOrDefault();
+
+                string lastNodeId = Global.UserConfig.GetItem(Constant.LastNodeId)?.Value;
+                if (!string.IsNullOrEmpty(lastNodeId))
+                {
+                    CloudNodeInfo = items.FirstOrDefault(s => s.SystemNo.ToString() == lastNodeId);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 初始化配置信息面板
+        /// </summary>
+        /// <param name="userType"></param>
+        private void InitConfigPlugin(UserType userType)
+        {
+            ConfigPlugin = new LoginConfigViewModel();
+            if (userType.HasFlag(UserType.TradeStation))
+            {
+                ConfigPlugin.Plugins.Add(new TradeStationConfigViewModel());
+            }
+
+            if (userType.HasFlag(UserType.FutureStation))
+            {
+                ConfigPlugin.Plugins.Add(new FutureStationConfigViewModel());
+            }
+            if (userType.HasFlag(UserType.SwapStation))
+            {
+                // On the first panel a swap station is configured with the trade station view;
+                // only later panels get the swap settings.
+                if (IsFirst)
+                {
+                    ConfigPlugin.Plugins.Add(new TradeStationConfigViewModel());
+                }
+                else
+                {
+                    ConfigPlugin.Plugins.Add(new SwapStationConfigViewModel());
+                }
+
+            }
+
+            // Quote, Level-2 and gateway tabs are offered only on the first panel.
+            if (IsFirst)
+            {
+                ConfigPlugin.Plugins.Add(new QuoteStationConfigViewModel());
+                if (Global.SystemConfig.HasItem(Constant.QuoteLevel2Station))
+                {
+                    ConfigPlugin.Plugins.Add(new Level2StationConfigViewModel());
+                    ConfigPlugin.Plugins.Add(new Level2AccountConfigViewModel());
+                }
+                if (SettingService.Read<bool>(Constant.AGWEnabled))
+                {
+                    ConfigPlugin.Plugins.Add(new AGWAccountConfigViewModel());
+                }
+
+            }
+
+        }
+
+        /// <summary>
+        /// 读取并显示用户列表，用户列表持久化在(order.Config)
+        /// </summary>
+        private void ReadAndShowUserList()
+        {
+            ConfigItem lastLoginUserItem = null;
+            List<string> users = LoginHelper.ReadLoginUsers(UserType);
+            if (UserType == UserType.TradeStation)
+            {
+                lastLoginUserItem = Global.UserConfig.GetItem(Constant.LastLoginUsers);
+            }
+            else if (UserType == UserType.FutureStation)
+            {
+                lastLoginUserItem = Global.UserConfig.GetItem(Constant.LastLoginUsers_Future);
+            }
+            else if (UserType == UserType.Level2Station)
+            {
+                lastLoginUserItem = Global.AccountConfig.GetItem(Constant.LastLoginUsers_Level2);
+            }
+            else if (UserType == UserType.AGWStation)
+            {
+                lastLoginUserItem = Global.AccountConfig.GetItem(Constant.LastLoginUsers_AGW);
+            }
+            else if (UserType == UserType.SwapStation)
+            {
+                lastLoginUserItem = Global.UserConfig.GetItem(Constant.LastLoginUsers_SwapSt);
+            }
+            else if (UserType == UserType.E3ExchangeQuote)
+            {
+                lastLoginUserItem = Global.UserConfig.GetItem(Constant.LastLoginUsers_Exq);
+            }
+            UserList = new ObservableCollection<string>(users);
+
+            // Without a remembered user the operator field is cleared and focused, and saved
+            // passwords and tokens are skipped.
+            if (lastLoginUserItem == null)
+            {
+                OperatorNo = string.Empty;
+                this.Focus(() => OperatorNo);
+                return;
+            }
+            // With auto-login on, the user list is narrowed to users of the same section plus
+            // subsystem, and each keeps its saved password, first entry per key winning.
+            if (SettingService.Read<bool>("gl.autologin"))
+            {
+                SectionNo = lastLoginUserItem.GetAttribute("section") + lastLoginUserItem.GetAttribute("subSystem");
+                lKDI67El1D.Clear();
+                var userListItem = Global.UserConfig.GetItem(Constant.LastLoginUsers);
+                if (userListItem != null)
+                {
+                    userListItem.Items
+                        .Where(item => item.GetAttribute("section") == SectionNo)
+                        .Select(item => item.Key)
+                        .ToList()
+                        .Distinct()
+                        .ToList()
+                        .ForEach(s =>
+                        {
+                            if (!lKDI67El1D.ContainsKey(s))
+                            {
+                                lKDI67El1D.Add(s, userListItem[s].GetAttribute("password"));
+                            }
+                        });
+
+                    UserList = new ObservableCollection<string>(lKDI67El1D.Keys.ToList());
+                }
+            }
+            if (IsSwapMode)
+            {
+                var swapSTmToken = Global.SystemConfig.GetItem(Constant.CurrentTStationItemPath).GetAttribute("tokenType");
+                // Tokens are restored only for token type "82"; the lookup uses OperatorNo before
+                // it is set below, so it matches the previously shown operator.
+                if (swapSTmToken == "82")
+                {
+                    TokenStr = lastLoginUserItem.GetAttribute("token");
+
+                    v3OIec0p5d.Clear();
+                    var tokenUserItem = Global.UserConfig.GetItem(Constant.LastLoginUsers);
+                    if (tokenUserItem != null)
+                    {
+                        tokenUserItem.Items
+                            .Where(item => item.Key == OperatorNo)
+                            .ToList()
+                            .ForEach(item =>
+                            {
+                                if (!v3OIec0p5d.ContainsKey(item.Key))
+                                {
+                                    var tokenValue = item.GetAttribute("token");
+                                    if (tokenValue != null)
+                                    {
+                                        v3OIec0p5d.Add(item.Key, tokenValue);
+                                    }
+                                }
+                            });
+                    }
+
+                }
+
+
+            }
+
+            // The operator is set last and focus moves to the password, since the user is already
+            // known.
+            OperatorNo = lastLoginUserItem.Value;
+            this.Focus(() => Password);
+        }
+
+        private void AssingUserType()
+        {
+            // Any value other than "SwapStation", including null, falls back to the trade station.
+            if (UserTypeStr == "SwapStation")
+            {
+                this.UserType = UserType.SwapStation;
+            }
+            else
+            {
+                this.UserType = UserType.TradeStation;
+            }
+        }
+
+        /// <summary>
+        /// 启动行情服务器
+        /// </summary>
+        /// <returns></returns>
+        private async Task<Reply> AuthTradeStation()
+        {
+            return await Task.Factory.StartNew(() =>
+            {
+                ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnQuoteInitialized += QuoteAdapter_OnQuoteInitialized;
+                ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnServerStatusChanged += QuoteAdapter_OnServerStatusChanged;
+                // dxpIoB8Swn is signaled on both branches so a waiting Level-2 path is never left
+                // blocked.
+                if (!BootReply.HasError)
+                {
+                    Message = "正在启动行情……";
+                    if (UserType == UserType.FutureStation)
+                    {
+                        QUABERIX.Core.QuaberixContext.QuoteAdapter.InitData(GetMarketCodesEx("futures")
+                            , (int)ExchangeType.ALL);
+                        List<List<MarketInfoKey>> marketCodesList = new List<List<MarketInfoKey>>();
+                        marketCodesList.Add(new List<MarketInfoKey>() {
+                            new MarketInfoKey(){BlockCode = "1" ,BlockName= "商品期货",HqTypeCode = "7"},
+                            new MarketInfoKey(){BlockCode = "4" ,BlockName= "中金期货",HqTypeCode = "JS"}
+                        });
+                        UserContext.MarketInfoDataOper.SetMarketInfoDataList(marketCodesList);
+                    }
+                    else 
+                    {
+                        QUABERIX.Core.QuaberixContext.QuoteAdapter.InitData(SystemHelper.GetMarketCodes()
+                            , (int)ExchangeType.ALL);
+                        List<List<MarketInfoKey>> marketCodesList = new List<List<MarketInfoKey>>();
+                        marketCodesList.Add(new List<MarketInfoKey>() {
+                            new MarketInfoKey(){BlockCode = "1" ,BlockName= "股票行情",HqTypeCode = "SSSSSZ"},
+                            new MarketInfoKey(){BlockCode = "4" ,BlockName= "基金行情",HqTypeCode = "JJ"},
+                            new MarketInfoKey(){BlockCode = "5" ,BlockName= "债券行情",HqTypeCode = "JJ"}
+                        });
+                        UserContext.MarketInfoDataOper.SetMarketInfoDataList(marketCodesList);
+                    }
+                    dxpIoB8Swn.Set();
+                }
+                else
+                {
+                    dxpIoB8Swn.Set();
+                }
+                return new Reply(0, string.Empty);
+            });
+        }
+
+        /// <summary>
+        /// 创建请求行情服务器的配置😬
+        /// </summary>
+        private void SetQuoteServerConfig(AdapterConfig adapterConfig, List<ConfigItem> backupUrls, ConfigItem level2ServerConfigItem)
+        {
+            // Exactly one enabled router is expected; if none exists Find returns null and this
+            // throws.
+            int currentAdapterID
+                = adapterConfig.GlobalSettings.Routers.Find(r => r.RouterEnabled).AdapterId;
+            Adapter adapter = adapterConfig.QuoteAdapters.Find(a => a.AdapterId == currentAdapterID);
+            ConfigItem quoteServerConfigItem
+                           = this._global.SystemConfig.GetItem(Constant.QuoteAddressPath);
+            // The primary server is the one still in Connecting state, and backupUrls[0] is its
+            // address; the rest of the list become backup connections.
+            Server server = adapter.Servers.First(s => s.ServerStatus == SessionStatus.Connecting);
+            server.Ip = backupUrls[0].GetAttribute(this.IpAttribute);
+            server.Port = int.Parse(backupUrls[0].GetAttribute(this.PortAttribute));
+            // An empty key on the chosen address falls back to the key of the general quote
+            // address entry; either way the stored value is decrypted.
+            server.AppKey =
+                string.IsNullOrEmpty(backupUrls[0].GetAttribute(this.AppKeyAttribute)) ?
+                LicenseHelper.Decrypt(quoteServerConfigItem.GetAttribute(this.AppKeyAttribute)) :
+                LicenseHelper.Decrypt(backupUrls[0].GetAttribute(this.AppKeyAttribute));
+            server.AppSecret =
+                string.IsNullOrEmpty(backupUrls[0].GetAttribute(this.AppSecretAttribute)) ?
+                LicenseHelper.Decrypt(quoteServerConfigItem.GetAttribute(this.AppSecretAttribute)) :
+                LicenseHelper.Decrypt(backupUrls[0].GetAttribute(this.AppSecretAttribute));
+            if (jL8IDcTJI5)
+            {
+                for (int i = 1; i < backupUrls.Count; i++)
+                {
+                    var connection = new BackupConnect()
+                    {
+                        IP = backupUrls[i].GetAttribute(IpAttribute),
+                        Port = int.Parse(backupUrls[i].GetAttribute(PortAttribute)),
+                    };
+                    server.BackupConnects.Add(connection);
+                }
+            }
+
+            // Without a Level-2 client entry, the Level-2 server entry for the active protocol is
+            // removed so the adapter does not try to connect it.
+            if (level2ServerConfigItem == null)
+            {
+                var unusedServer = adapter.Servers
+                    .Where(s => s.AdapterProtocol == (SystemHelper.SonyCAS ? AdapterProtocolType.Level2_ADaS : AdapterProtocolType.Level2_Admin))
+                    .FirstOrDefault();
+                adapter.Servers.Remove(unusedServer);
+                return;
+            }
+
+            // The protocol chosen here must match the one removed above, both picked by
+            // SystemHelper.SonyCAS.
+            var level2Server = adapter.Servers.First(s => s.AdapterProtocol == (SystemHelper.SonyCAS ? AdapterProtocolType.Level2_ADaS : AdapterProtocolType.Level2_Admin));
+            level2Server.Ip = level2ServerConfigItem.GetAttribute(this.IpAttribute);
+            level2Server.Port = int.Parse(level2ServerConfigItem.GetAttribute(this.PortAttribute));
+            level2Server.User = level2ServerConfigItem.GetAttribute(this.UserAttribute);
+            level2Server.Password = LicenseHelper.Decrypt(level2ServerConfigItem.GetAttribute(this.PasswordAttribute));
+            level2Server.AppKey = LicenseHelper.Decrypt(level2ServerConfigItem.GetAttribute(this.AppKeyAttribute));
+            level2Server.AppSecret = LicenseHelper.Decrypt(level2ServerConfigItem.GetAttribute(this.AppSecretAttribute));
+        }
+
+        private bool IsOtherServer(IT2DataHandler serverInfo)
+        {
+            ConfigItem tradeStationItem = SettingService.ReadCurrentTradeStation();
+            string ipport = string.Format(this.AddressFormat, tradeStationItem.GetAttribute(IpAttribute), tradeStationItem.GetAttribute(PortAttribute));
+
+            // Returns true when the handler's address differs from the current trade station's IP
+            // and port in AddressFormat.
+            return !ipport.Equals(serverInfo.ServerAddress);
+        }
+
+        private async Task<Reply> AuthLevel2Station()
+        {
+            return await Task.Factory.StartNew(() =>
+            {
+                ConfigItem level2StationSettingItem = this._global.SystemConfig[Constant.Leve2QuoteServerConfigPath];
+                AdapterConfig adapterConfig = AdapterConfig.Deserilize(SystemHelper.AdapterSettingPath, true);
+                List<ConfigItem> backupUrls = SettingService.ReadBackupUrlsWith(level2StationSettingItem, SystemHelper.ExZoneType);
+                // With no backup entries for the zone, the client config item becomes the only
+                // address, so backupUrls[0] is never read from an empty list after this point.
+                if (backupUrls.Count() == 0)
+                {
+                    backupUrls.Add(_global.SystemConfig.GetItem(Constant.Leve2QuoteClientConfigPath));
+                }
+                if (SystemHelper.IsPipEnviron())
+                {
+                    List<ConfigItem> updatedConfigItemList = new List<ConfigItem>();
+                    foreach(ConfigItem configItem in backupUrls)
+                    {
+                        string ipAddress = configItem.GetAttribute(IpAttribute);
+                        string portString = configItem.GetAttribute(PortAttribute);
+                        SystemHelper.UpdateBackupUrlWithPip(ipAddress, portString
+                                                            , out string newIpAddress
+                                                            ,out string newPortString);
+                        ConfigItem newConfigItem = new ConfigItem();
+                        newConfigItem.AddAttribute(IpAttribute, newIpAddress);
+                        newConfigItem.AddAttribute(PortAttribute, newPortString);
+                        updatedConfigItemList.Add(newConfigItem);
+                    }
+                    backupUrls = updatedConfigItemList;
+                }
+                // Only when a session is already up and it points at a different IP or port than
+                // backupUrls[0] (or its current server dropped) does it re-subscribe and re-init
+                // market data; a fresh start leaves this to the adapter.
+                if (QUABERIX.Core.QuaberixContext.QuoteAdapter.ServerStatus == SessionStatus.Connected)
+                {
+                    if (QUABERIX.Core.QuaberixContext.QuoteAdapter.CurrentServer.IP
+                        != backupUrls[0].GetAttribute(IpAttribute)
+                        || QUABERIX.Core.QuaberixContext.QuoteAdapter.CurrentServer.Port
+                        != int.Parse(backupUrls[0].GetAttribute(PortAttribute))
+                        || QUABERIX.Core.QuaberixContext.QuoteAdapter.CurrentServer.ServerStatus != SessionStatus.Connected)
+                    {
+                        ((IQuoteBase)QUABERIX.Core.QuaberixContext.QuoteAdapter).OnServerStatusChanged += QuoteAdapter_OnLevel2ServerStatusChanged;
+                        QUABERIX.Core.QuaberixContext.QuoteAdapter.InitData(SystemHelper.GetMarketCodes(), -1);
+                        List<List<MarketInfoKey>> marketCodesList = new List<List<MarketInfoKey>>();
+                        marketCodesList.Add(new List<MarketInfoKey>() {
+                            new MarketInfoKey(){BlockCode = "1" ,BlockName= "股票行情",HqTypeCode = "SSSSSZ"},
+                            new MarketInfoKey(){BlockCode = "4" ,BlockName= "基金行情", HqTypeCode = "JJ"},
+                            new MarketInfoKey(){BlockCode = "5" ,BlockName= "债券行情", HqTypeCode = "JJ"}}
+                        );
+                        UserContext.MarketInfoDataOper.SetMarketInfoDataList(marketCodesList);
+                    }
+                }
+                if (SettingService.Read<bool>(Constant.Level2AccountSwitch))
+                {
+                    List<Level2AccountInfo> accounts = SettingService.ReadLevel2Account();
+                    Level2AccountInfo validAccount = accounts.FirstOrDefault(s => s.UseYn == "1");
+                    if (validAccount != null)
+                    {
+                        // An enabled Level-2 account with UseYn "1" replaces every configured
+                        // address with its own single IP and port; with no such account the
+                        // configured list is kept.
+                        backupUrls.Clear();
+                        ConfigItem accountItem = new ConfigItem();
+                        accountItem.AddAttribute(IpAttribute, validAccount.IPAddress);
+                        accountItem.AddAttribute(PortAttribute, validAccount.Port.ToString());
+                        backupUrls.Add(accountItem);
+                    }
+                    // The account address may be a raw one, so it goes through the same Pip
+                    // rewrite as the configured list; this runs even when no account was chosen,
+                    // so a list already rewritten above is rewritten a second time.
+                    if (SystemHelper.IsPipEnviron())
+                    {
+                        List<ConfigItem> updatedConfigItemList = new List<ConfigItem>();
+                        foreach (ConfigItem configItem in backupUrls)
+                        {
+                            string ipAddress = configItem.GetAttribute(IpAttribute);
+                            string portString = configItem.GetAttribute(PortAttribute);
+                            SystemHelper.UpdateBackupUrlWithPip(ipAddress, portString
+                                                                , out string newIpAddress
+                                                                , out string newPortString);
+                            ConfigItem newConfigItem = new ConfigItem();
+                            newConfigItem.AddAttribute(IpAttribute, newIpAddress);
+                            newConfigItem.AddAttribute(PortAttribute, newPortString);
+                            updatedConfigItemList.Add(newConfigItem);
+                        }
+                        backupUrls = updatedConfigItemList;
+                    }
+                }
+                SetQuoteServerConfig(adapterConfig, backupUrls, _global.SystemConfig.GetItem(Constant.Leve2QuoteClientConfigPath));
+                // Set before waiting so status handlers treat later Level-1 failures as backup
+                // switching rather than a fatal error, and so the next SetQuoteServerConfig call
+                // appends backup connections.
+                jL8IDcTJI5 = true;
+                // Blocks this worker until the status handler or the initialization handler
+                // signals; the Level-2 status branch sets it after the operator answers the
+                // prompt, so a login path that never reaches that branch stays parked here.
+                dxpIoB8Swn.WaitOne();
+                return new Reply(0, string.Empty);
+            });
+        }
+
+        /// <summary>
+        /// 记录自动登录状态
+        /// </summary>
+        private void GetAutoLoginState()
+        {
+            // Despite the name this saves the current auto-login choice.
+            SettingService.Save(Constant.AutoLogin, this.IsAutoLogin);
+        }
     }
 }

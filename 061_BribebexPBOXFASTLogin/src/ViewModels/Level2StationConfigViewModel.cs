@@ -9,6 +9,7 @@ using System.Windows.Input;
 using QUABERIX.Core;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
+using AdapterStatus = QUABERIX.Common.Models.ServerStatus;
 
 namespace Bribebex.PBOXFAST.Login.ViewModels
 {

@@ -99,6 +99,25 @@ namespace h5sdkCSharp
 
         internal IEnumerable<KeyValuePair<int, CH5IHsCommTagItem>> Fields => items.Where(p => p.Value.GetCount() > 0);
 
+        internal IEnumerable<KeyValuePair<int, CH5IGroup>> Groups => groups;
+
+        /// <summary>Takes a copy of the other record's fields and groups, each replacing what this record holds under its tag.</summary>
+        internal void Merge(CH5IRecord other)
+        {
+            var copy = Copy(other);
+            foreach (var pair in copy.items)
+            {
+                groups.Remove(pair.Key);
+                items[pair.Key] = pair.Value;
+            }
+            foreach (var pair in copy.groups)
+            {
+                items.Remove(pair.Key);
+                groups[pair.Key] = pair.Value;
+            }
+            SetOwner(Owner);
+        }
+
         internal int Fail(int errorNo, string errorInfo)
         {
             Owner?.SetLastError(errorInfo);

@@ -1,8 +1,10 @@
-// Stands in for the H5 quote server: listens on this machine and answers each request from the request itself
-// (the fields asked come back with their values, the header marked as an answer), or with an error number and its
-// text for a bad request. It holds no market data. Also the frame that the stand-in session and server exchange.
+// Stands in for the H5 quote server: listens on this machine and answers each request from the request itself (the
+// fields asked come back with their values, the header marked as an answer) and from the quotes published to it
+// (H5QuoteBook), or with an error number and its text for a bad request; a published quote is pushed to the sessions
+// subscribed to its code. Also the frame that the stand-in session and server exchange.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -77,11 +79,13 @@ namespace h5sdkCSharp
             public bool SdkLoggedIn;
             public string Token;
             public readonly object WriteLock = new object();
+            public readonly HashSet<string> Subscriptions = new HashSet<string>();
         }
 
         private readonly TcpListener listener;
         private readonly ConcurrentDictionary<Client, bool> clients = new ConcurrentDictionary<Client, bool>();
         private readonly ConcurrentDictionary<string, string[]> tokens = new ConcurrentDictionary<string, string[]>();
+        private readonly H5QuoteBook quotes = new H5QuoteBook();
         private int lastAuthId;
 
         /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
@@ -104,8 +108,32 @@ namespace h5sdkCSharp
         /// <summary>Pushes a message to every session logged in to the SDK; returns how many got it.</summary>
         public int Push(CH5IHsCommMessage message)
         {
+            return Push(message, c => true);
+        }
+
+        /// <summary>
+        /// Keeps a quote, a record naming its code (48) and market (167) with any other fields (its price is 31), and
+        /// pushes what is now held for the code (function 4001, group 20030) to the sessions subscribed to it; returns
+        /// how many got it.
+        /// </summary>
+        public int Publish(CH5IRecord quote)
+        {
+            var held = quotes.Keep(quote);
+            var key = H5QuoteBook.Key(held);
+            var push = new CH5IHsCommMessage();
+            push.SetFunction(H5QuoteBook.FunctionSubscribe);
+            push.SetPacketType(CH5IHsCommMessage.PacketPush);
+            push.SetGroup(H5QuoteBook.TagCodes).Add(held);
+            return Push(push, c =>
+            {
+                lock (c.Subscriptions) return c.Subscriptions.Contains(key);
+            });
+        }
+
+        private int Push(CH5IHsCommMessage message, Func<Client, bool> wanted)
+        {
             int sent = 0;
-            foreach (var client in clients.Keys.Where(c => c.SdkLoggedIn))
+            foreach (var client in clients.Keys.Where(c => c.SdkLoggedIn && wanted(c)))
             {
                 try
                 {
@@ -188,7 +216,7 @@ namespace h5sdkCSharp
                     client.Token = null;
                     return Ok(request, new CH5IHsCommMessage());
                 default:
-                    return AnswerRequest(request);
+                    return AnswerRequest(client, request);
             }
         }
 
@@ -202,18 +230,23 @@ namespace h5sdkCSharp
             return Ok(request, answer);
         }
 
-        /// <summary>A request comes back as its answer with the same fields and groups; a batch, request by request.</summary>
-        private static CH5IHsCommMessage AnswerRequest(CH5IHsCommMessage request)
+        /// <summary>
+        /// A request comes back as its answer with the same fields and groups, filled from the quotes held; a batch,
+        /// request by request.
+        /// </summary>
+        private CH5IHsCommMessage AnswerRequest(Client client, CH5IHsCommMessage request)
         {
             if (request.GetPacketType() != CH5IHsCommMessage.PacketRequest) return Error(request, CPH5Interface.ErrNotRequest, $"Packet type {request.GetPacketType()} is not a request.");
             if (request.Batch != null)
             {
                 var batch = Ok(request, new CH5IHsCommMessage());
-                batch.Batch = request.Batch.Select(AnswerRequest).ToList();
+                batch.Batch = request.Batch.Select(m => AnswerRequest(client, m)).ToList();
                 return batch;
             }
             if (request.GetFunction() == 0) return Error(request, CPH5Interface.ErrNoFunction, "The request names no function.");
-            return Ok(request, request.Clone());
+            var answer = Ok(request, request.Clone());
+            quotes.Answer(answer, client.Subscriptions);
+            return answer;
         }
 
         private static CH5IHsCommMessage Ok(CH5IHsCommMessage request, CH5IHsCommMessage answer)

@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+using Alnonex.H5.SDK;
+using QUABERIX.Common.Models;
+
+namespace QUABERIX.Adapter.Quote
+{
+    /// <summary>
+    /// 行情适配器与行情服务器之间的 H5 会话（经 Alnonex.H5.SDK）：连接、请求与推送，以及 H5 记录到行情模型的转换。
+    /// </summary>
+    public partial class QuaberixQuoteAdapter
+    {
+        private const int RequestTimeout = 10000;
+
+        /// <summary>一台服务器的会话</summary>
+        private sealed class H5Connection
+        {
+            public IH5SdkAdapter Sdk;
+            public ISession Session;
+            public ServerInfo Info;
+        }
+
+        private readonly List<H5Connection> _connections = new List<H5Connection>();
+
+        /// <summary>当前服务器的会话；未连接时为 null</summary>
+        private ISession CurrentSession
+        {
+            get
+            {
+                lock (_connections)
+                {
+                    var current = _connections.FirstOrDefault(c => c.Info == CurrentServer);
+                    return current == null ? null : current.Session;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 打开到一台服务器的会话：主地址在前、备用地址随后，以服务器的应用 key 登录 SDK、以其用户登录；超时或失败时关闭会话，返回 null。
+        /// </summary>
+        private H5Connection Open(Server server, ServerInfo info, int timeoutSeconds)
+        {
+            IH5SdkAdapter sdk = null;
+            try
+            {
+                sdk = H5SDK.CreateH5SdkAdapter(server.AppKey, server.AppSecret);
+                var options = sdk.CreateSessionOptions();
+                var addresses = new[] { new BackupConnect { IP = server.Ip, Port = server.Port } }.Concat(server.BackupConnects).ToList();
+                for (int i = 0; i < addresses.Count; i++)
+                {
+                    options.SetServerIp(addresses[i].IP, i);
+                    options.SetServerPort((ushort)addresses[i].Port, i);
+                }
+                options.UserName = server.User;
+                options.Password = server.Password;
+                var session = sdk.CreateSession(options);
+                session.OnReceivedEvent += Session_OnReceived;
+                var start = Task.Run(() => sdk.StartAllSessions(false));
+                if (start.Wait(Math.Max(timeoutSeconds, 1) * 1000) && start.Result == 1)
+                {
+                    info.IsConnected = true;
+                    info.Status = SessionStatus.Connected;
+                    info.PeerIP = session.PeerIP;
+                    info.PeerPort = session.PeerPort;
+                    var connection = new H5Connection { Sdk = sdk, Session = session, Info = info };
+                    session.OnCloseEvent += (s, e) => SessionChanged(connection, SessionStatus.Disconnected);
+                    session.OnStartEvent += s => SessionChanged(connection, SessionStatus.Connected);
+                    return connection;
+                }
+            }
+            catch (Exception ex) when (ex is H5Exception || ex is ArgumentException)
+            {
+                QuoteAdapterLogger.Logger.LogException(ex, "行情服务器" + server.Name);
+            }
+            if (sdk != null)
+            {
+                sdk.StopAllSessions();
+            }
+            info.IsConnected = false;
+            info.Status = SessionStatus.Disconnected;
+            return null;
+        }
+
+        /// <summary>
+        /// 会话断开或重新登录：更新服务器状态并通知；重新登录后把订阅的代码再告诉服务器。
+        /// </summary>
+        private void SessionChanged(H5Connection connection, SessionStatus status)
+        {
+            connection.Info.Status = status;
+            connection.Info.IsConnected = status == SessionStatus.Connected;
+            OnSessionStatusChanged?.Invoke(this, connection.Info, null, status);
+            OnServerStatusChanged?.Invoke(this, connection.Info, status);
+            if (status == SessionStatus.Connected && connection.Info == CurrentServer)
+            {
+                TellServer(_codes.Values.ToList(), true);
+            }
+        }
+
+        /// <summary>关闭所有会话</summary>
+        private void CloseSessions()
+        {
+            lock (_connections)
+            {
+                _connections.ForEach(c => c.Sdk.StopAllSessions());
+                _connections.Clear();
+            }
+        }
+
+        /// <summary>
+        /// 向当前服务器发一个请求并等待应答；未连接、会话出错或应答带错误号时抛出异常。
+        /// </summary>
+        private IHsCommMessage Call(int functionId, Action<IHsCommMessage> build)
+        {
+            var session = CurrentSession;
+            if (session == null)
+            {
+                throw new QuoteAdapterException("行情服务器未连接");
+            }
+            var request = session.CreateMessage(H5Fields.BizId, functionId, 0);
+            try
+            {
+                build(request);
+                var answer = session.SyncCall(request, RequestTimeout);
+                if (answer.ErrorNo != 0)
+                {
+                    var error = new H5SessionException(functionId, (int)answer.ErrorNo, answer.ErrorInfo);
+                    answer.Dispose();
+                    throw error;
+                }
+                return answer;
+            }
+            finally
+            {
+                request.Dispose();
+            }
+        }
+
+        private static void AddCodes(IHsCommMessage request, IEnumerable<QuoteCode> codes)
+        {
+            var group = request.SetGroup(H5Fields.Codes);
+            foreach (var code in codes)
+            {
+                var record = group.AddRecord();
+                record.GetItem(H5Fields.ProdCode).SetString(code.ProdCode);
+                record.GetItem(H5Fields.MarketCode).SetString(code.MarketCode);
+            }
+        }
+
+        private static IEnumerable<IRecord> Records(IRecord owner, IHsCommMessage message, int groupTag)
+        {
+            var group = owner == null ? message.GetGroup(groupTag) : owner.GetGroup(groupTag);
+            for (int i = 0; group != null && i < group.RecordCount; i++)
+            {
+                yield return group.GetRecord(i);
+            }
+        }
+
+        /// <summary>快照请求：每个代码一条记录，应答里的快照写入缓存。</summary>
+        private List<QuoteSnapshot> QuerySnapshots(IList<QuoteCode> codes)
+        {
+            using (var answer = Call(H5Fields.FunctionSnapshot, r =>
+            {
+                r.GetItem(H5Fields.QueryNewest).SetInt8(1);
+                AddCodes(r, codes);
+            }))
+            {
+                var snapshots = Records(null, answer, H5Fields.Codes).Select(ToSnapshot).ToList();
+                snapshots.ForEach(_cache.SetSnapshot);
+                return snapshots;
+            }
+        }
+
+        /// <summary>
+        /// 把订阅（add）或退订的代码告诉服务器（订阅类型 1 订阅，0 退订）；未连接时只记在本地，出错时记日志。
+        /// </summary>
+        private void TellServer(IList<QuoteCode> codes, bool add)
+        {
+            if (codes.Count == 0 || CurrentSession == null) return;
+            try
+            {
+                Call(H5Fields.FunctionSubscribe, r =>
+                {
+                    r.GetItem(H5Fields.QueryNewest).SetInt8(1);
+                    r.GetItem(H5Fields.SubscribeType).SetInt8(add ? (byte)1 : (byte)0);
+                    AddCodes(r, codes);
+                }).Dispose();
+            }
+            catch (Exception ex) when (ex is H5Exception || ex is QuoteAdapterException)
+            {
+                QuoteAdapterLogger.Logger.LogException(ex, "行情订阅");
+            }
+        }
+
+        /// <summary>服务器推来的快照（4001 的多品种组）：逐条发布给订阅者。</summary>
+        private void Session_OnReceived(ISession sender, IHsCommMessage message)
+        {
+            if (message.FunctionID != H5Fields.FunctionSubscribe) return;
+            foreach (var record in Records(null, message, H5Fields.Codes).ToList())
+            {
+                Publish(ToSnapshot(record));
+            }
+        }
+
+        /// <summary>市场的代码表（2003）：应答的 20018 为交易所，组里每条是一个代码。</summary>
+        private void QueryMarket(MarketSnap market)
+        {
+            using (var answer = Call(H5Fields.FunctionMarketCodes, r => r.GetItem(H5Fields.MarketCode).SetString(market.Market.MarketCode)))
+            {
+                var mic = answer.GetItem(H5Fields.Mic).GetString(0);
+                if (!string.IsNullOrEmpty(mic))
+                {
+                    market.Market.Mic = mic;
+                }
+                market.ProductGrp = Records(null, answer, H5Fields.Codes).Select(ToSnapshot).ToList();
+            }
+        }
+
+        /// <summary>
+        /// 按日期范围取 K 线（6003）：日线、周线照发周期号，其余周期发记号值；未连接时为空。
+        /// </summary>
+        private List<KLineInfo> QueryKLines(string prodCode, string marketCode, uint begin, uint end, KLinePeriod period, RightRecoveryMode mode)
+        {
+            if (CurrentSession == null) return new List<KLineInfo>();
+            uint periodCode = period == KLinePeriod.Day ? H5Fields.PeriodDay
+                : period == KLinePeriod.Weekly ? H5Fields.PeriodWeek
+                : (uint)H5Fields.Token("KLinePeriod." + period);
+            using (var answer = Call(H5Fields.FunctionKLineByRange, r =>
+            {
+                r.GetItem(H5Fields.ProdCode).SetString(prodCode);
+                r.GetItem(H5Fields.MarketCode).SetString(marketCode);
+                r.GetItem(H5Fields.RightMode).SetInt32((uint)mode);
+                r.GetItem(H5Fields.Period).SetInt32(periodCode);
+                r.GetItem(H5Fields.Direction).SetInt8(0);
+                r.GetItem(H5Fields.BeginDate).SetInt32(begin);
+                r.GetItem(H5Fields.EndDate).SetInt32(end);
+            }))
+            {
+                return Records(null, answer, H5Fields.KLines).Select(k =>
+                {
+                    var date = (int)k.GetItem(H5Fields.KLineDate).GetInt32(0);
+                    return new KLineInfo
+                    {
+                        Date = date,
+                        DateTime = ToDate(date),
+                        OpenPrice = Price(k, H5Fields.OpenPrice),
+                        HighPrice = Price(k, H5Fields.HighPrice),
+                        LowPrice = Price(k, H5Fields.LowPrice),
+                        ClosePrice = Price(k, H5Fields.ClosePrice),
+                        PreClosePrice = Price(k, H5Fields.PreClose),
+                        UpPrice = Price(k, H5Fields.UpPrice),
+                        DownPrice = Price(k, H5Fields.DownPrice),
+                        SettlePrice = Price(k, H5Fields.SettlementPrice),
+                        Amount = (long)(k.GetItem(H5Fields.TotalAmount).GetDouble(0) / 100),
+                        Balance = k.GetItem(H5Fields.TotalBalance).GetDouble(0)
+                    };
+                }).ToList();
+            }
+        }
+
+        /// <summary>分时（记号功能号）：请求带一个空的分时组，应答里每条是一个分时点。</summary>
+        private List<TrendInfo> QueryTrend(string prodCode, string marketCode, int date)
+        {
+            if (CurrentSession == null) return new List<TrendInfo>();
+            using (var answer = Call(H5Fields.FunctionTrend, r =>
+            {
+                r.GetItem(H5Fields.ProdCode).SetString(prodCode);
+                r.GetItem(H5Fields.MarketCode).SetString(marketCode);
+                r.GetItem(H5Fields.MarketDate).SetInt32((uint)date);
+                r.SetGroup(H5Fields.Trends);
+            }))
+            {
+                return Records(null, answer, H5Fields.Trends).Select(t => new TrendInfo
+                {
+                    DateTime = ToDate((int)t.GetItem(H5Fields.MarketDate).GetInt32(0)),
+                    Time = (int)t.GetItem(H5Fields.TimeStamp).GetInt32(0),
+                    Price = Price(t, H5Fields.LastPrice),
+                    AvgPrice = Price(t, H5Fields.AvgPrice),
+                    Amount = (decimal)(t.GetItem(H5Fields.TotalAmount).GetDouble(0) / 100),
+                    Balance = (decimal)t.GetItem(H5Fields.TotalBalance).GetDouble(0),
+                    Position = (long)t.GetItem(H5Fields.Position).GetInt64(0),
+                    SharesPerHand = (int)t.GetItem(H5Fields.SharesPerHand).GetInt32(0)
+                }).ToList();
+            }
+        }
+
+        private static decimal Price(IRecord record, int tag)
+        {
+            return (decimal)record.GetItem(tag).GetDouble(0);
+        }
+
+        private static DateTime ToDate(int date)
+        {
+            DateTime day;
+            return DateTime.TryParseExact(date.ToString(), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out day) ? day : DateTime.MinValue;
+        }
+
+        /// <summary>H5 快照记录到行情快照：价格照收到的值，成交量与盘口数量按两位小数缩放（与 050 读法相同）。</summary>
+        private static QuoteSnapshot ToSnapshot(IRecord record)
+        {
+            var snapshot = new QuoteSnapshot
+            {
+                ProdCode = record.GetItem(H5Fields.ProdCode).GetString(0),
+                MarketCode = record.GetItem(H5Fields.MarketCode).GetString(0),
+                Name = record.GetItem(H5Fields.Name).GetString(0),
+                LastPrice = Price(record, H5Fields.LastPrice),
+                OpenPrice = Price(record, H5Fields.OpenPrice),
+                HighPrice = Price(record, H5Fields.HighPrice),
+                LowPrice = Price(record, H5Fields.LowPrice),
+                PreClose = Price(record, H5Fields.PreClose),
+                UpPrice = Price(record, H5Fields.UpPrice),
+                DownPrice = Price(record, H5Fields.DownPrice),
+                AvgPrice = Price(record, H5Fields.AvgPrice),
+                Change = Price(record, H5Fields.Change),
+                ChangePct = Price(record, H5Fields.ChangePct) / 100,
+                SettlementPrice = Price(record, H5Fields.SettlementPrice),
+                PreSettlementPrice = Price(record, H5Fields.PreSettlementPrice),
+                IOPV = Price(record, H5Fields.IOPV),
+                TotalAmount = Price(record, H5Fields.TotalAmount) / 100,
+                TotalBalance = Price(record, H5Fields.TotalBalance),
+                SharesPerHand = (int)record.GetItem(H5Fields.SharesPerHand).GetInt32(0),
+                TickSize = Price(record, H5Fields.TickSize),
+                TimeStamp = record.GetItem(H5Fields.TimeStamp).GetInt32(0),
+                MarketDate = (int)record.GetItem(H5Fields.MarketDate).GetInt32(0),
+                TradeMinutes = (int)record.GetItem(H5Fields.TradeMinutes).GetInt32(0),
+                Position = (long)record.GetItem(H5Fields.Position).GetInt64(0),
+                Underlying = record.GetItem(H5Fields.Underlying).GetString(0),
+                CallPut = record.GetItem(H5Fields.CallPut).GetString(0),
+                ExpireDate = (int)record.GetItem(H5Fields.ExpireDate).GetInt32(0)
+            };
+            snapshot.DataTime = ToDate(snapshot.MarketDate);
+            snapshot.BidInfos = Levels(record, H5Fields.Bids);
+            snapshot.OfferInfos = Levels(record, H5Fields.Offers);
+            return snapshot;
+        }
+
+        private static List<BidOfferInfo> Levels(IRecord record, int groupTag)
+        {
+            return Records(record, null, groupTag).Select((level, i) => new BidOfferInfo
+            {
+                No = i,
+                Price = Price(level, H5Fields.LevelPrice),
+                Amount = (long)level.GetItem(H5Fields.LevelAmount).GetInt64(0) / 100
+            }).ToList();
+        }
+    }
+}

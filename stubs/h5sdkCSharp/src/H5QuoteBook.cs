@@ -1,0 +1,156 @@
+// Stands in for the quotes that the H5 quote server keeps: each quote published to it (a record naming its code and
+// market) becomes the code's latest fields and is added to the code's history, and requests are answered from them.
+// The function, group and field numbers are those that the program's own requests use (050's H5SdkHelper and
+// DataHandleHelper); the server has no other market data.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace h5sdkCSharp
+{
+    internal sealed class H5QuoteBook
+    {
+        internal const int FunctionMarketCodes = 2003, FunctionSubscribe = 4001, FunctionKLine = 6003, TagCodes = 20030;
+        private const int TagCode = 48, TagMarket = 167, TagName = 55, TagPrice = 31, TagPreClose = 140, TagDate = 230,
+            TagVolume = 387, TagBalance = 8504, TagSubscribeType = 13, TagMic = 20018, TagBars = 20050, TagBarDate = 20041,
+            TagOpen = 10018, TagHigh = 332, TagLow = 333, TagClose = 10204, TagPeriod = 20061, TagBegin = 20048, TagEnd = 20049;
+
+        private readonly object sync = new object();
+        private readonly Dictionary<string, CH5IRecord> latest = new Dictionary<string, CH5IRecord>();
+        private readonly Dictionary<string, List<CH5IRecord>> history = new Dictionary<string, List<CH5IRecord>>();
+
+        /// <summary>The code and market that a record names, or null.</summary>
+        internal static string Key(CH5IRecord record)
+        {
+            string code = Text(record, TagCode), market = Text(record, TagMarket);
+            return code.Length == 0 || market.Length == 0 ? null : code + "|" + market;
+        }
+
+        private static string Text(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetString(0) : "";
+
+        private static uint Number(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetInt32(0) : 0;
+
+        private static double Value(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetDouble(0) : 0;
+
+        /// <summary>
+        /// Keeps a quote: its fields replace those held for its code (a quote with no market date, 230, keeps the one
+        /// held, else today's), and the whole is added to the code's history. Returns a copy of what is now held.
+        /// </summary>
+        internal CH5IRecord Keep(CH5IRecord quote)
+        {
+            var key = Key(quote) ?? throw new ArgumentException("A quote names its code (48) and market (167).");
+            lock (sync)
+            {
+                if (!latest.TryGetValue(key, out var held))
+                {
+                    latest[key] = held = new CH5IRecord();
+                    history[key] = new List<CH5IRecord>();
+                }
+                held.Merge(quote);
+                if (Number(held, TagDate) == 0) held.GetItem(TagDate).SetInt32(uint.Parse(DateTime.Today.ToString("yyyyMMdd")), 0);
+                history[key].Add(CH5IRecord.Copy(held));
+                return CH5IRecord.Copy(held);
+            }
+        }
+
+        /// <summary>
+        /// Fills an answer, made as a copy of its request, from the quotes held: each record of its groups that names a
+        /// held code takes the code's fields; an empty group of an answer that names a held code takes the code's
+        /// history of the date asked (230; every date when none), oldest first; a market-code request (2003) lists the
+        /// codes held in the market asked (167), with the market as its 20018; a K-line request (6003) takes the
+        /// code's bars (20050) of the period asked (20061: 0 day, 1 week, 2 month) between its begin and end dates
+        /// (20048, 20049; 0 leaves either open). A subscription (4001) of type 1 (13) adds the codes of its 20030
+        /// group to the session's subscriptions; any other type takes them out.
+        /// </summary>
+        internal void Answer(CH5IHsCommMessage answer, HashSet<string> subscriptions)
+        {
+            var body = answer.GetBody();
+            var key = Key(body);
+            lock (sync)
+            {
+                foreach (var group in body.Groups.Select(p => p.Value).ToList())
+                {
+                    if (group.GetRecordCount() == 0)
+                    {
+                        if (key == null || !history.TryGetValue(key, out var kept)) continue;
+                        uint date = Number(body, TagDate);
+                        foreach (var record in kept.Where(r => date == 0 || Number(r, TagDate) == date)) group.Add(CH5IRecord.Copy(record));
+                        continue;
+                    }
+                    for (int i = 0; i < group.GetRecordCount(); i++)
+                    {
+                        var record = group.GetRecord(i);
+                        var code = Key(record);
+                        if (code != null && latest.TryGetValue(code, out var held)) record.Merge(held);
+                    }
+                }
+                switch (answer.GetFunction())
+                {
+                    case FunctionSubscribe:
+                        var codes = body.GetGroup(TagCodes);
+                        bool add = Number(body, TagSubscribeType) == 1;
+                        lock (subscriptions)
+                        {
+                            for (int i = 0; i < (codes?.GetRecordCount() ?? 0); i++)
+                            {
+                                var code = Key(codes.GetRecord(i));
+                                if (code == null) continue;
+                                if (add) subscriptions.Add(code);
+                                else subscriptions.Remove(code);
+                            }
+                        }
+                        break;
+                    case FunctionMarketCodes:
+                        var market = Text(body, TagMarket);
+                        var inMarket = latest.Values.Where(r => market.Length > 0 && Text(r, TagMarket) == market).ToList();
+                        if (inMarket.Count == 0) break;
+                        body.GetItem(TagMic).SetString(market, 0);
+                        var list = body.SetGroup(TagCodes);
+                        foreach (var held in inMarket)
+                        {
+                            var record = list.AddRecord();
+                            foreach (var tag in new[] { TagCode, TagMarket, TagName }) record.GetItem(tag).SetString(Text(held, tag), 0);
+                        }
+                        break;
+                    case FunctionKLine:
+                        if (key != null && history.ContainsKey(key)) Bars(body, history[key]);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>Bars of the code's history: the day's last quote holds the day's volume and balance.</summary>
+        private static void Bars(CH5IRecord body, List<CH5IRecord> quotes)
+        {
+            uint period = Number(body, TagPeriod), begin = Number(body, TagBegin), end = Number(body, TagEnd);
+            var bars = body.SetGroup(TagBars);
+            if (period > 2) return;
+            var days = quotes.GroupBy(q => Number(q, TagDate)).OrderBy(d => d.Key);
+            foreach (var bar in days.GroupBy(d => PeriodOf(d.Key, period)))
+            {
+                uint date = bar.Last().Key;
+                if (date < begin || (end != 0 && date > end)) continue;
+                var prices = bar.SelectMany(d => d).Select(q => Value(q, TagPrice)).ToList();
+                var record = bars.AddRecord();
+                record.GetItem(TagBarDate).SetInt32(date, 0);
+                record.GetItem(TagOpen).SetDouble(prices.First(), 0);
+                record.GetItem(TagHigh).SetDouble(prices.Max(), 0);
+                record.GetItem(TagLow).SetDouble(prices.Min(), 0);
+                record.GetItem(TagClose).SetDouble(prices.Last(), 0);
+                record.GetItem(TagPreClose).SetDouble(Value(bar.First().First(), TagPreClose), 0);
+                record.GetItem(TagVolume).SetDouble(bar.Sum(d => Value(d.Last(), TagVolume)), 0);
+                record.GetItem(TagBalance).SetDouble(bar.Sum(d => Value(d.Last(), TagBalance)), 0);
+            }
+        }
+
+        /// <summary>The day itself, the Monday of its week, or its month.</summary>
+        private static uint PeriodOf(uint date, uint period)
+        {
+            if (period == 0) return date;
+            if (period == 2) return date / 100;
+            if (!DateTime.TryParseExact(date.ToString(), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day)) return date;
+            return uint.Parse(day.AddDays(-(((int)day.DayOfWeek + 6) % 7)).ToString("yyyyMMdd"));
+        }
+    }
+}
