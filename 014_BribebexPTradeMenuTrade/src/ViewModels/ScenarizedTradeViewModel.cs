@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
 using Bribebex.Core;
@@ -13,8 +14,10 @@ namespace Bribebex.PTrade.Menu.Trade.ViewModels
 {
     /// <summary>
     /// View model for the main trade screen. It builds the plugin tree from the menu configuration,
-    /// filtered by rights and run mode, and gates the screen behind an agreement check.
+    /// filtered by rights and run mode, and gates the screen behind an agreement check. It is the
+    /// trade plug-in that the trade page (TradeViewModel) asks for.
     /// </summary>
+    [Export("TradePluginV2", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
     public class ScenarizedTradeViewModel : Plugin
     {
         private bool _showTradeMask;
