@@ -3,7 +3,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
     /// <summary>
     /// 插件初始化完成后的消息
     /// </summary>
-    public class PostInitMessage : MessageBase
+    public partial class PostInitMessage : MessageBase
     {
 
     }

@@ -495,10 +495,10 @@ namespace Bribebex.PTrade.Stock.Advance
                 var schemeInfo = ParseSchemeInfo(unpacker);
                 lock (syncObj1)
                 {
-                    // An existing scheme is looked up by strategy id, market and origin number,
-                    // not by scheme code. This lets a later scheme with a new code replace the
-                    // record kept for the same origin.
-                    var current = GetSchemeInfo(oriStrategyId, market, schemeInfo.OriginNo);
+                    // An existing scheme is looked up by its account and origin number (the keys
+                    // the store files it under), not by scheme code. This lets a later scheme with
+                    // a new code replace the record kept for the same origin.
+                    var current = GetSchemeInfo(schemeInfo.FundAccount, schemeInfo.AssetProp, schemeInfo.OriginNo);
                     if (current == null)
                     {
                         //当前查询所无此方案，则添加

@@ -52,13 +52,13 @@ namespace Bribebex.PTrade.Stock.Advance
                         var Unpacker = UcfContext.T2.GetT2UnPacker(entry.Item2);
                         // Each unpacker is released only after its handler returns. If the handler
                         // throws, the release is skipped.
-                        xmdtf5pfjd(Unpacker);
+                        SchemeDataPushEvent(Unpacker);
                         UcfContext.T2.ReleaseT2UnPacker(Unpacker);
                     }
                     else if (topic == SettingService.Read<string>("SchemeStateChanged"))
                     {
                         var Unpacker = UcfContext.T2.GetT2UnPacker(entry.Item2);
-                        c8Rt2o0ODU(Unpacker);
+                        SchemeDataPushEvent(Unpacker);
                         UcfContext.T2.ReleaseT2UnPacker(Unpacker);
                     }
                     else if (topic == SettingService.Read<string>("SchemeCfgChanged") ||
@@ -70,14 +70,14 @@ namespace Bribebex.PTrade.Stock.Advance
                     {
                         var str = string.Empty;
                         var Unpacker = UcfContext.T2.GetT2UnPacker(entry.Item2);
-                        nuhtKKFGya(Unpacker);
+                        SchemeAmountDataPushEvent(Unpacker);
                         UcfContext.T2.ReleaseT2UnPacker(Unpacker);
                     }
                     else if (topic == SettingService.Read<string>("SingleStockStateChanged"))
                     {
                         var str = string.Empty;
                         var Unpacker = UcfContext.T2.GetT2UnPacker(entry.Item2);
-                        VlvtmjG47u(Unpacker);
+                        SchemeDataPushEvent(Unpacker);
                         UcfContext.T2.ReleaseT2UnPacker(Unpacker);
                     }
                 }

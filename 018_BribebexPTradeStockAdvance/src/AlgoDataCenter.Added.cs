@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using TORREBEX.Communication;
 
 namespace Bribebex.PTrade.Stock.Advance
 {
@@ -21,6 +23,36 @@ namespace Bribebex.PTrade.Stock.Advance
             request.ExchangeType = ExchangeType;
             request.SchemeCode = schemeCode;
             return await GetApi(user).QuerySchemeInfos(request);
+        }
+
+        /// <summary>
+        /// A new deal of an algo order (SchemeDealDataPushEvent): the order it belongs to takes the deal into its
+        /// dealt amount and balance, partly or wholly dealt (status '6' or '7', as IsNeedUpdate ranks them), and the
+        /// order screens are told.
+        /// </summary>
+        private void JumpParentOrder(QueryAlgoDealResponse dealInfo, IT2UnPacker unpacker)
+        {
+            QueryAlgoEntrustResponse parent;
+            lock (syncObj3)
+            {
+                parent = GetSchemeEntrust(dealInfo);
+                if (parent == null)
+                {
+                    return;
+                }
+                var dealt = new QueryAlgoEntrustResponse();
+                dealt.DealAmount = parent.DealAmount + dealInfo.DealAmount;
+                dealt.DealBalance = parent.DealBalance + dealInfo.DealBalance;
+                dealt.EntrustStatus = dealt.DealAmount >= parent.EntrustAmount ? '7' : '6';
+                dealt.WithdrawAmount = parent.WithdrawAmount;
+                dealt.RevokeCause = parent.RevokeCause;
+                if (!parent.IsNeedUpdate(dealt))
+                {
+                    return;
+                }
+                parent.Update(dealt);
+            }
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<SchemeEntrustDataChangedMessage>>().Publish(new SchemeEntrustDataChangedMessage(parent.SchemeCode, parent.StockCode, parent.MarketNo));
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Bribebex.PTrade.Stock.Advance
     /// Stand-in for the hidden string table: nothing is decoded; Get gives an opaque token made
     /// from the index, the same one each time.
     /// </summary>
-    internal static class StringResources
+    internal static partial class StringResources
     {
         internal static string Get(int index)
         {

@@ -16,6 +16,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("AlgoSchemeDealViewModel", typeof(IPlugin))]
+    // The algo trade screens (AlgoTradeViewModel, AlgoTradeT0ViewModel) ask for this tab under QueryActivePlanDealViewModel.
+    [Export("QueryActivePlanDealViewModel", typeof(IPlugin))]
     public class AlgoSchemeDealViewModel : QueryPlugin
     {
         private readonly object _lockObject = new object();

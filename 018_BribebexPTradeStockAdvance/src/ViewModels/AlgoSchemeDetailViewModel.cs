@@ -17,6 +17,8 @@ using System.Timers;
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [Export("AlgoSchemeDetailViewModel", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
+    // The algo trade screens (AlgoTradeViewModel, AlgoTradeT0ViewModel) ask for this tab under QuerySchemeDetailViewModel.
+    [Export("QuerySchemeDetailViewModel", typeof(IPlugin))]
     public class AlgoSchemeDetailViewModel : QueryPlugin
     {
         private readonly object locker = new object();
@@ -375,7 +377,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 request.ExchangeType = Service.ExchangeType;
                 request.SchemeInsCodes = schemeinscodes;
                 request.SchemeCode = this.SchemeCode;
-                response = await SecuUser.Api.SchemeDetailCancel(request);
+                response = await Service.GetApi(SecuUser).SchemeDetailCancel(request);
             }
             var errorinfo = string.Empty;
             if (response.HasError)

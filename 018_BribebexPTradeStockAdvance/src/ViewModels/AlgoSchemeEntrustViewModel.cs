@@ -17,6 +17,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("AlgoSchemeEntrustViewModel",typeof(IPlugin))]
+    // The algo trade screens (AlgoTradeViewModel, AlgoTradeT0ViewModel) ask for this tab under QueryActivePlanEntrustViewModel.
+    [Export("QueryActivePlanEntrustViewModel", typeof(IPlugin))]
     public class AlgoSchemeEntrustViewModel : QueryPlugin
     {
 

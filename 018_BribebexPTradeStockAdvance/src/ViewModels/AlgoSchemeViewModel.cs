@@ -21,6 +21,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("AlgoSchemeViewModel", typeof(IPlugin))]
+    // The algo trade screens (AlgoTradeViewModel, AlgoTradeT0ViewModel) ask for this tab under QueryActivePlanViewModel.
+    [Export("QueryActivePlanViewModel", typeof(IPlugin))]
     public class AlgoSchemeViewModel : QueryPlugin
     {
         public bool IsHideT0ProfitColumn
