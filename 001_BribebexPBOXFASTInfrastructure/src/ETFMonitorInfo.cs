@@ -5,7 +5,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
     /// <summary>
     /// ETF监控信息
     /// </summary>
-    public class ETFMonitorInfo : BindableBase
+    public partial class ETFMonitorInfo : BindableBase
     {
         /// <summary>
         /// ETF 代码

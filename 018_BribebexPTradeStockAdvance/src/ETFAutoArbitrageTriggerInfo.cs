@@ -43,6 +43,8 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         public DataTable ETFMonitorDt { get; set; }
 
+        public DataTable CurrentBalanceDt { get; set; }
+
         /// <summary>
         /// ETF自动且套利触发信息
         /// </summary>
@@ -54,6 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // Replacing either table through its setter raises no change notification, because
             // these are plain auto-properties rather than GetValue/SetValue ones.
             this.ETFMonitorDt = new DataTable();
+            this.CurrentBalanceDt = new DataTable();
         }
     }
 }

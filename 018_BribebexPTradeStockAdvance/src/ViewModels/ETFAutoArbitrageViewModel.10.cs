@@ -34,12 +34,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ETFCodeQryResponse etfCodeInfo = etfCodeDictionary[etfCode];
                 ETFMonitorInfo etfCodeMonitorInfo = new ETFMonitorInfo();
                 Dictionary<string, ETFComponentInfo> componentInfoDictionary = new Dictionary<string, ETFComponentInfo>();
-                Reply<ETFComponentQryResponse> componentReply = await QueryETFComponentAsync(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
+                Reply<ETFComponentQryResponse> componentReply = await QueryETFComponent(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
                 if (!componentReply.HasError && componentReply.Result.Count > 0)
                 {
-                    componentInfoDictionary = GetComponentInfoDictionary(componentReply.Result);
-                    double[] calculateParameters = new double[] { calculateParameter1, calculateParameter2, calculateParameter3, calculateParameter4, calculateParameter5 };
-                    etfCodeMonitorInfo = etfArbitrageCalculator.GetETFCodeMonitorInfo(etfCodeInfo, componentInfoDictionary.Values.ToList(), calculateParameters);
+                    componentInfoDictionary = calculateETFComponentInfo(componentReply.Result);
+                    double[] calculateParameters = new double[] { JydyGwFseL, xkTysx75N9, gJfyWSpiWP, Qajy6f4aam, zWByVr2V3Z };
+                    etfCodeMonitorInfo = etfArbitageService.GetETFCodeMonitorInfo(etfCodeInfo, componentInfoDictionary.Values.ToList(), calculateParameters);
                 }
                 else
                 {
@@ -53,8 +53,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // A zero last price falls back to the previous close.
                         etfCodeMonitorInfo.LastPrice = snapshot.LastPrice == decimal.Zero ? (double)snapshot.PreClose : (double)snapshot.LastPrice;
                         etfCodeMonitorInfo.IOPV = (double)snapshot.IOPV;
-                        etfCodeMonitorInfo.PremiumSell = etfArbitrageCalculator.GetETFHandicapPrice(etfCodeInfo, snapshot, '2');
-                        etfCodeMonitorInfo.DiscountBuy = etfArbitrageCalculator.GetETFHandicapPrice(etfCodeInfo, snapshot, '1');
+                        etfCodeMonitorInfo.PremiumSell = etfArbitageService.GetETFHandicapPrice(etfCodeInfo, snapshot, '2');
+                        etfCodeMonitorInfo.DiscountBuy = etfArbitageService.GetETFHandicapPrice(etfCodeInfo, snapshot, '1');
                     }, null);
                     // Computed right after GetSnapshot returns. If the callback has not run by
                     // then, LastPrice is still its default and the estimate uses that.
@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The displayed list comes from GetMonitorInfoList, not from the local
             // monitorInfoList.
-            MonitorInfos = GetMonitorInfoList();
+            MonitorInfos = createAndGetETFAutoArbitrageMonitorInfos();
             if (MonitorInfos.Count > 0)
             {
                 MonitorInfo = MonitorInfos[0];

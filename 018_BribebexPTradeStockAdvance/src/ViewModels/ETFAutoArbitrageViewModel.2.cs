@@ -72,12 +72,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         processInfo.IsStart = false;
                         // Element 0 is the buy balance and element 1 is the sell balance. Income
                         // is sell minus buy, so with buy 100.0 and sell 100.5 the income is 0.5.
-                        double[] balances = CalculateBalance(arbitrageProcessInfo.EntrustInfoDictionary);
+                        double[] balances = createAndGetETFComponentMonitorBalances2(arbitrageProcessInfo.EntrustInfoDictionary);
                         processInfo.BuyBalance = balances[0];
                         processInfo.SellBalance = balances[1];
                         processInfo.IncomeBalance = processInfo.SellBalance - processInfo.BuyBalance;
-                        Log(processNo, false, processInfo.ETFCode, "");
-                        DePy9IQ2WV = processInfo.EndTime;
+                        addAutoArbitrageLog(processNo, false, processInfo.ETFCode, "");
+                        etfAccountNo = processInfo.EndTime;
                         return;
                     }
                 }
@@ -85,14 +85,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     processInfo.CompleteCount = 1;
                     processInfo.Status = "";
-                    Log(processNo, false, processInfo.ETFCode, "");
+                    addAutoArbitrageLog(processNo, false, processInfo.ETFCode, "");
                     if (processInfo.IsStart)
                     {
-                        Log(processNo, false, processInfo.ETFCode, "");
+                        addAutoArbitrageLog(processNo, false, processInfo.ETFCode, "");
                         // Component trading starts only while the process is still marked started.
                         // Stopping a process in between leaves this step finished without going
                         // on.
-                        StartComponentTrade(processInfo.ETFCode, processInfo.Direction, processNo);
+                        StartArbitrage(processInfo.ETFCode, processInfo.Direction, processNo);
                     }
                 }
             }
@@ -129,11 +129,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     processInfo.CompleteCount = 1;
                     processInfo.Status = processInfo.Direction == "" ? "" : "";
-                    Log(processNo, false, entrust.StockCode, processInfo.Direction == "" ? "" : "");
+                    addAutoArbitrageLog(processNo, false, entrust.StockCode, processInfo.Direction == "" ? "" : "");
                     if (processInfo.IsStart)
                     {
                         string tip = processInfo.Direction == "" ? "" : "";
-                        Log(processNo, false, processInfo.ETFCode, tip);
+                        addAutoArbitrageLog(processNo, false, processInfo.ETFCode, tip);
                         MonitorTip = "";
                         IsDataLoaded = false;
                         // The component quote reload runs off the UI thread, and its completion
@@ -152,7 +152,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Entrust dictionaries are shared with other update paths. The first report for an
             // entrust number is kept and later reports are not stored again.
-            lock (t5lymXZEhn)
+            lock (entrustDealLocker)
             {
                 if (!entrustDictionary.ContainsKey(entrust.EntrustNo))
                 {
@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 isAutoWithdrawing = false;
 
                 string tip = string.Format("委托{0}，委托数量：{1}股，不符合撤单要求被交易所自动撤单了。", entrustInfo.EntrustRequest.EntrustAmount, errorInfo);
-                Log(entrustInfo.ProcessNo, false, entrustInfo.EntrustRequest.StockCode, tip);
+                addAutoArbitrageLog(entrustInfo.ProcessNo, false, entrustInfo.EntrustRequest.StockCode, tip);
 
                 ETFComponentInfo componentInfo;
                 // Only component stock orders are recalculated. The branch is skipped for
@@ -203,7 +203,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                     }
 
-                    lock (CC9yOJumTo)
+                    lock (componentLocker)
                     {
                         // Wait amount equals calculated minus entrust minus deal. For example,
                         // with calculated 1000, open 300 and dealt 200, EntrustAmount is 700 and
@@ -216,7 +216,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 if (SelectedProcessNo > 0 && SelectedProcessNo == entrustInfo.ProcessNo)
                 {
-                    RefreshProcessDetail(SelectedProcessNo);
+                    getProcessInfo(SelectedProcessNo);
                 }
 
                 // Sets this flag only after the component amounts and the detail view have been
@@ -278,7 +278,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand<ETFMonitorInfo>(TriggerDetailHandler);
+                return new DelegateCommand<ETFMonitorInfo>(Export);
             }
         }
 
@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand<ETFMonitorInfo>(ComponentDetailHandler);
+                return new DelegateCommand<ETFMonitorInfo>(CurrentComponentInfo);
             }
         }
 
@@ -311,7 +311,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand(StopProcessHandler);
+                return new DelegateCommand(AboutToStopMonitor);
             }
         }
 
@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand(DeleteProcessHandler);
+                return new DelegateCommand(AboutToClear);
             }
         }
 
@@ -333,7 +333,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand<ETFProcessInfo>(ProcessMouseDoubleClickHandler);
+                return new DelegateCommand<ETFProcessInfo>(ChangeSelectProcess);
             }
         }
 
@@ -344,7 +344,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand<ETFProcessInfo>(ComponentProcessDetailHandler);
+                return new DelegateCommand<ETFProcessInfo>(CurrentSelectProcess);
             }
         }
 
@@ -355,7 +355,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand(WithdrawHandler);
+                return new DelegateCommand(AboutToWithdraw);
             }
         }
 
@@ -366,194 +366,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand<EntrustQryResponse>(EntrustMouseDoubleClickHandler);
-            }
-        }
-
-        /// <summary>
-        /// 重置监控
-        /// </summary>
-        private void ResetMonitorHandler()
-        {
-            // Only the first row's IsMonitor is checked, because start and stop always set every
-            // row the same way.
-            lock (monitorLocker)
-            {
-                if (MonitorInfos.Count > 0
-                    && MonitorInfos[0].IsMonitor)
-                {
-                    MessageBox.Warn("当前已开启监控，无法重置监控列表。", "信息");
-                    return;
-                }
-            }
-
-            // The dialog receives a snapshot copy of the current list, so edits made there do not
-            // touch MonitorInfos until they are confirmed.
-            ETFAutoArbitrageAddCodeViewModel addCodeViewModel = new ETFAutoArbitrageAddCodeViewModel(etfCodeDictionary, xXFyE71HqQ, MonitorInfos.ToList());
-            bool? result = WindowManager.ShowDialog(addCodeViewModel, null, true, false);
-            if (result == true)
-            {
-                MonitorTip = string.Format("正在加载ETF实时行情，请耐心等待...", new object[0]);
-                IsDataLoaded = false;
-
-                // The monitor state is replaced, not cleared, before loading begins. If loading
-                // later fails, the user is left with an empty list.
-                monitorInfoDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
-                MonitorInfos = new List<ETFMonitorInfo>();
-                monitorTriggerKeyDictionary = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
-
-                List<string> monitorETFCodeList = new List<string>();
-                // With nothing enabled, no subscription is made and the screen is marked loaded
-                // straight away with an empty list.
-                if (addCodeViewModel.ETFCodeInfos.Count(p => p.IsEnable) > 0)
-                {
-                    addCodeViewModel.ETFCodeInfos.Where(p => p.IsEnable).ToList().ForEach(p =>
-                    {
-                        monitorETFCodeList.Add(p.ETFCode);
-                        monitorETFCodeList.AddRange(etfCodeDictionary[p.ETFCode].ComponentCodeInfoList.Select(t => t.ComponentCode));
-                    });
-                    Task.Run(() =>
-                    {
-                        QuaberixContext.QuoteAdapter.Subscribe(monitorETFCodeList, this, false, async q =>
-                        {
-                            // Waits up to ten seconds for ETF prices. A true result is treated as
-                            // failure, and the screen tip is set on the UI thread because this
-                            // callback runs off it.
-                            if (await WaitForetfCodePriceEmpty(10 * 1000))
-                            {
-                                Log(LogTip.OneKey, "获取ETF行情失败，请稍后重试！");
-                                Application.Current.Dispatcher.Invoke(() =>
-                                {
-                                    MonitorTip = "获取ETF行情失败，请稍后重试！";
-                                });
-                            }
-                            else
-                            {
-                                // Waits three seconds after the first quotes arrive before
-                                // checking component coverage. The loop below counts as done only
-                                // once every component of every ETF in the dictionary has a price.
-                                await Task.Delay(3 * 1000);
-                                if (etfCodeDictionary.Any(v => v.Value.ComponentCodeInfoList.Any(m => !xXFyE71HqQ.ContainsKey(m.ComponentCode))))
-                                {
-                                    // Retries at most five times and re-subscribes only the
-                                    // component codes that still have no price. Each pass rebuilds
-                                    // the list from the dictionary, so codes that arrived in an
-                                    // earlier pass are not requested again.
-                                    for (var i = 0; i < 5; i++)
-                                    {
-                                        var codeList = etfCodeDictionary.Where(v => v.Value.ComponentCodeInfoList.Any(m => !xXFyE71HqQ.ContainsKey(m.ComponentCode)))
-                                                                        .ToList();
-                                        if (codeList.Count == 0)
-                                        {
-                                            break;
-                                        }
-                                        var list = new List<string>();
-                                        codeList.ForEach(p =>
-                                        {
-                                            p.Value.ComponentCodeInfoList.ForEach(m =>
-                                            {
-                                                list.Add(m.ComponentCode);
-                                            });
-                                        });
-
-                                        var list2 = list.Where(v => !xXFyE71HqQ.ContainsKey(v)).Select(x => x).ToList();
-
-
-                                        QuaberixContext.QuoteAdapter.SubscribeUnique(list2, data =>
-                                        {
-                                            if (data != null && data.Count > 0)
-                                            {
-                                                data.ForEach(p =>
-                                                {
-                                                    double price;
-                                                    // If any of the three numeric fields equals -9999,
-                                                    // the price is parsed from the matching string field
-                                                    // instead. A failed parse leaves price at 0, and
-                                                    // that 0 is still stored.
-                                                    if (p.HighestPrice == -9999 || p.OpenPrice == -9999 || p.MatchPrice == -9999)
-                                                    {
-                                                        double.TryParse(p.HighestPrice == -9999 ? p.KzzHighestVlaue : p.OpenPrice == -9999 ? p.KzzOpenValue : p.KzzNewValue, out price);
-                                                    }
-                                                    else
-                                                    {
-                                                        price = p.HighestPrice == -9999 ? p.MatchPrice : p.HighestPrice;
-                                                    }
-                                                    // Prices arrive scaled by 10000 and are stored
-                                                    // divided back, so a raw value of 123400 is stored
-                                                    // as 12.34. Later lookups only test whether a
-                                                    // component code has an entry, so any price written
-                                                    // here counts as loaded.
-                                                    xXFyE71HqQ[p.InstrumentID] = Convert.ToDouble(price) / Convert.ToDouble(10000);
-                                                });
-                                            }
-
-                                        });
-
-                                        if (etfCodeDictionary.All(v => v.Value.ComponentCodeInfoList.All(m => xXFyE71HqQ.ContainsKey(m.ComponentCode))))
-                                        {
-                                            break;
-                                        }
-                                    }
-                                }
-                                // This final check also runs when the retry loop never ran. Any
-                                // component still without a price aborts the load, and the monitor
-                                // list stays empty.
-                                if (etfCodeDictionary.Any(v => v.Value.ComponentCodeInfoList.Any(m => !xXFyE71HqQ.ContainsKey(m.ComponentCode))))
-                                {
-                                    Log(LogTip.OneKey, "获取ETF行情失败，请稍后重试！");
-                                    Application.Current.Dispatcher.Invoke(() =>
-                                    {
-                                        MonitorTip = "获取ETF行情失败，请稍后重试！";
-                                    });
-                                    return;
-                                }
-
-                                if (addCodeViewModel.ETFCodeInfos.Count(p => p.IsEnable) > 0)
-                                {
-
-                                    addCodeViewModel.ETFCodeInfos.Where(a => a.IsEnable).ToList().ForEach(p =>
-                                    {
-                                        // Skips ETF codes already in the list, so duplicate
-                                        // enabled rows in the dialog add only one monitor entry.
-                                        if (!MonitorInfos.Any(m => m.ETFCode == p.ETFCode))
-                                        {
-                                            ETFMonitorInfo monitorInfo = new ETFMonitorInfo
-                                            {
-                                                ETFCode = p.ETFCode,
-                                                ETFName = etfCodeDictionary[p.ETFCode].FundName,
-                                                IsMonitor = false,
-                                                TriggerCount = 0,
-                                                TriggerCodeInfo = p,
-                                                CalculateDetailInfo = null,
-                                                ETFComponentCodeInfo = null
-                                            };
-                                            ETFAutoArbitrageMonitorInfo arbitrageMonitorInfo = new ETFAutoArbitrageMonitorInfo
-                                            {
-                                                ETFCode = monitorInfo.ETFCode,
-                                                ETFMonitorInfo = monitorInfo,
-                                                ETFTriggerInfoList = new List<ETFAutoArbitrageTriggerInfo>()
-                                            };
-                                            // The concurrent dictionary and MonitorInfos are
-                                            // filled together so that both hold the same ETF
-                                            // codes. Start and stop walk both of them.
-                                            monitorInfoDictionary[monitorInfo.ETFCode] = arbitrageMonitorInfo;
-                                            MonitorInfos.Add(monitorInfo);
-                                        }
-                                    });
-                                }
-
-                                Log(LogTip.OneKey, "ETF行情订阅成功，数据加载完毕！");
-                                IsDataLoaded = true;
-                                MonitorTip = string.Empty;
-                            }
-                        }, false, false);
-                    });
-                }
-                else
-                {
-                    IsDataLoaded = true;
-                    MonitorTip = string.Empty;
-                }
+                return new DelegateCommand<EntrustQryResponse>(Withdraw);
             }
         }
 
@@ -591,7 +404,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     return;
                 }
 
-                DePy9IQ2WV = string.Empty;
+                etfAccountNo = string.Empty;
                 isMonitorStart = true;
                 // Trigger history is reset on every start, and trigger counts are zeroed below.
                 monitorTriggerKeyDictionary = new Dictionary<ETFAutoArbitrageMonitorTriggerKey, List<ETFAutoArbitrageTriggerInfo>>();
@@ -602,7 +415,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     ETFAutoArbitrageMonitorInfo monitorInfo = monitorInfoDictionary[keys[i]];
                     monitorInfo.ETFMonitorInfo.IsMonitor = true;
                     // Each monitor entry is flagged before its initial comparison runs.
-                    CompareInPriceAndOptimalSpread(monitorInfo);
+                    InitSubscribeCode(monitorInfo);
                 }
 
                 for (int i = 0; i < MonitorInfos.Count; i++)
@@ -612,7 +425,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 // The timer starts only after every entry is flagged as monitoring.
-                hVgyPkgQD0.Start();
+                autoTriggerTimer.Start();
 
                 isETFMonitorChange = true;
             }
@@ -644,7 +457,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The timer is stopped before the subscription is cancelled, so no tick works on
                 // quotes that are being torn down.
-                hVgyPkgQD0.Stop();
+                autoTriggerTimer.Stop();
                 isMonitorStart = false;
 
                 QuaberixContext.QuoteAdapter.CancelSubscribe(subscribeQuoteList, this);
@@ -684,7 +497,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFAutoArbitrageSettingViewModel settingViewModel = new ETFAutoArbitrageSettingViewModel();
             if (WindowManager.ShowDialog(settingViewModel, null, true, false) == true)
             {
-                LoadETFSettingConfiguration();
+                LoadSettting();
             }
         }
     }

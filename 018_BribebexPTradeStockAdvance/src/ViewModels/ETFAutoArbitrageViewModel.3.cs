@@ -213,28 +213,28 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             // The run state lives both in the displayed ProcessInfos and in processInfoDictionary. Both
-            // are updated under _syncObj so the two views agree on IsStart and EndTime.
-            lock (_syncObj)
+            // are updated under processLocker so the two views agree on IsStart and EndTime.
+            lock (processLocker)
             {
                 ProcessInfos.First(t => t.TradeNo == SelectedProcessNo).IsStart = false;
                 ProcessInfos.First(t => t.TradeNo == SelectedProcessNo).EndTime = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
                 processInfoDictionary[SelectedProcessNo].ETFProcessInfo.IsStart = false;
                 processInfoDictionary[SelectedProcessNo].ETFProcessInfo.EndTime = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
 
-                _lastLogDateTime = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
+                etfAccountNo = DateTime.Now.ToString(BaseResource.Current.FormatTime2);
             }
             
             // The withdraw timer is stopped only when an automatic cancel is in progress, and the
             // flag is cleared with it.
             if (isAutoWithdrawing)
             {
-                timer.Stop();
+                etfAutoWithdrawTimer.Stop();
                 isAutoWithdrawing = false;
             }
 
             // Set after the run is stopped so the stale data is marked invalid for later
             // processing.
-            _invalidData = true;           
+            isProcessChange = true;           
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             List<ETFProcessInfo> etfProcessInfos = new List<ETFProcessInfo>();
 
-            lock (_syncObj)
+            lock (processLocker)
             {
                 // ProcessInfos is rebuilt from what remains in processInfoDictionary instead of removing
                 // one item. The selection falls back to the first remaining run, or to 0 when none
@@ -291,10 +291,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // keeps nothing to show.
             if (SelectedProcessNo > 0)
             {
-                DisplaySelectProcessComponentInfo(SelectedProcessNo);
+                getProcessInfo(SelectedProcessNo);
             }
 
-            _invalidData = true;
+            isProcessChange = true;
         }
 
         /// <summary>
@@ -316,11 +316,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             // Switching stops the auto-withdraw timer unconditionally.
-            timer.Stop();
+            etfAutoWithdrawTimer.Stop();
             isAutoWithdrawing = false;
             SelectedProcessNo = etfProcessInfo.TradeNo;
 
-            DisplaySelectProcessComponentInfo(SelectedProcessNo);
+            getProcessInfo(SelectedProcessNo);
         }
 
         /// <summary>
@@ -357,8 +357,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void StopMonitor()
         {
             // The flag is cleared before the quote subscription is cancelled.
-            isMonitoring = false;
-            QuaberixContext.QuoteAdapter.CancelSubscribe(subscribeQuoteCodes, this);
+            isMonitorStart = false;
+            QuaberixContext.QuoteAdapter.CancelSubscribe(subscribeQuoteList, this);
 
             // Both the displayed MonitorInfos and the records in monitorInfoDictionary carry IsMonitor, so
             // both are reset before the view is refreshed.
@@ -374,18 +374,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 monitorInfoDictionary[etfCodes[i]].ETFMonitorInfo.IsMonitor = false;
             }
 
-            UpdateMonitorView();
+            RefreshMonitorInfos();
 
             // The timers are null-checked here because StopMonitor may run before InitTimer has
             // created them.
-            if (timer != null)
+            if (etfAutoWithdrawTimer != null)
             {
-                timer.Stop();
+                etfAutoWithdrawTimer.Stop();
             }
 
-            if (monitorTimer != null)
+            if (autoTriggerTimer != null)
             {
-                monitorTimer.Stop();
+                autoTriggerTimer.Stop();
             }
 
             isAutoWithdrawing = false;
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            UpdateProcessView();
+            RefreshProcessInfos();
         }
 
         #endregion       
@@ -444,9 +444,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             List<EntrustQryResponse> entrustInfos = new List<EntrustQryResponse>();
 
-            // The cancellable orders are copied under _entrustSyncObj, so the sends below iterate
+            // The cancellable orders are copied under entrustDealLocker, so the sends below iterate
             // a snapshot while EntrustInfos may keep changing.
-            lock (_entrustSyncObj)
+            lock (entrustDealLocker)
             {
                 entrustInfos = EntrustInfos.Where(t => t.CanCancel).ToList();
             }
@@ -467,7 +467,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 withdrawRequest.PtEntrustSrc = TradeMenuId;
 
                 int requestID = RequestId.New();
-                CancelSend(withdrawRequest, requestID);
+                SubmitWithdraw(withdrawRequest, requestID);
 
                 count++;
             }
@@ -515,7 +515,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             withdrawRequest.PtEntrustSrc = TradeMenuId;
 
             int requestID = RequestId.New();
-            CancelSend(withdrawRequest, requestID);
+            SubmitWithdraw(withdrawRequest, requestID);
 
             // Success is shown once the request is sent, not when the exchange confirms it.
             MessageBox.Show(string.Format(AuxiliaryResource.Current.EntrustNoWithdrawSuccess, GetEntrustNoView(entrustInfo.EntrustNo)));
@@ -528,11 +528,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 初始化数据
         /// </summary>
-        private void InitData()
+        private void ClearData()
         {
             // Every container is recreated, so calling this again discards all monitor, run,
             // trigger and order state.
-            etfArbitrageService = new ETFArbitageService();
+            etfArbitageService = new ETFArbitageService();
             etfCodeDictionary = new Dictionary<string, ETFCodeQryResponse>();
             monitorInfoDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
             processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
@@ -551,19 +551,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void InitTimer()
         {
-            // timer and monitorTimer tick every 1000 ms but are only created here. Other code
-            // starts them. refreshTimer ticks every 2000 ms and starts immediately.
+            // etfAutoWithdrawTimer and autoTriggerTimer tick every 1000 ms but are only created here. Other code
+            // starts them. processTimeTimer ticks every 2000 ms and starts immediately.
             // System.Timers.Timer raises Elapsed on a thread-pool thread.
-            timer = new System.Timers.Timer(1000d);
-            timer.Elapsed += Timer_Elapsed;
+            etfAutoWithdrawTimer = new System.Timers.Timer(1000d);
+            etfAutoWithdrawTimer.Elapsed += _AutoWithdrawTimer_Elapsed;
             timerTickCount = 0;
 
-            monitorTimer = new System.Timers.Timer(1000d);
-            monitorTimer.Elapsed += MonitorTimer_Elapsed;
+            autoTriggerTimer = new System.Timers.Timer(1000d);
+            autoTriggerTimer.Elapsed += EtfAutoArbitrageMonitorTimer_Elapsed;
 
-            refreshTimer = new System.Timers.Timer(2000d);
-            refreshTimer.Elapsed += RefreshTimer_Elapsed;
-            refreshTimer.Start();
+            processTimeTimer = new System.Timers.Timer(2000d);
+            processTimeTimer.Elapsed += SaveMonitorTimer_Elapsed;
+            processTimeTimer.Start();
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             HTNyQayO9y = SettingService.Read<int>(RDIS.qrkIsRDIS("dmTEH3ghvjhw5hsK4grGS(6lTCOk"));
             JoLye4kTuB = SettingService.Read<double>(RDIS.qrkIsRDIS("ZF)IWQ6zC2PS7DFPGHriS%WAnfwCWUBUZ"));
             aybycWWBBW = SettingService.Read<double>(RDIS.qrkIsRDIS("Y4wTj6FUoBa8kWCMRlihIQ69ohQ9K2hR2"));
-            vnWy1sNL98 = SettingService.Read<int>(RDIS.qrkIsRDIS("auwtahzDG1h2t3ixsOvFt3R8YEbiNHAOQsix6"));
+            autoWithdrawSpan = SettingService.Read<int>(RDIS.qrkIsRDIS("auwtahzDG1h2t3ixsOvFt3R8YEbiNHAOQsix6"));
             vXwyYZhT9y = SettingService.Read<int>(RDIS.qrkIsRDIS("fkKZtjloXx2H85(olCbJbr5lddpdOIJ4R%ppx"));
             etfTriggerStartTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("Ta02OHTxQrFB8s8Vh85qWHpuoQy2sOe)rAqj5")));
             etfTriggerEndTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("sGgPQErxC3hwtRosDQPBnZOWF%iQLKHpiTDNK")));
@@ -80,10 +80,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SubscribeShapshotMessage()
         {
-            // Loading fund info and listening to snapshots run as separate tasks, so their order
-            // of completion is not fixed.
-            Task.Factory.StartNew(() => { LoadETFCodeInfo(); });
-            Task.Factory.StartNew(() => { MonListenAllETFAssetSnapshot(); });
+            // The two snapshot consumers (queueing the codes, then pricing each one) each block
+            // on their queue, so each runs on its own task.
+            Task.Factory.StartNew(() => { DoSnapshotUpdate(); });
+            Task.Factory.StartNew(() => { DoSnapshotProcess(); });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -129,13 +129,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 info.IOPV = iNavPrice;
                 // The sell and buy prices are reduced or raised by the configured rates before the
                 // spreads are computed, so the profit ratios are net of those rates.
-                info.PremiumSell = E3VyxnnUQ3.GetETFHandicapPrice(fund, etfQuote, '2') * (1 - Qajy6f4aam);
+                info.PremiumSell = etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '2') * (1 - Qajy6f4aam);
                 info.PremiumSpread = info.PremiumSell - info.PremiumBuy;
                 info.PremiumProfitRadio = info.PremiumSpread / info.LastPrice;
-                info.DiscountBuy = E3VyxnnUQ3.GetETFHandicapPrice(fund, etfQuote, '1') * (1 + gJfyWSpiWP);
+                info.DiscountBuy = etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '1') * (1 + gJfyWSpiWP);
                 info.DiscountSpread = info.DiscountSell - info.DiscountBuy;
                 info.DiscountProfitRadio = info.DiscountSpread / info.LastPrice;
-                info.ETFAttack = info.Direction== RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)") ? info.LastPrice-E3VyxnnUQ3.GetETFHandicapPrice(fund, etfQuote, '2') : E3VyxnnUQ3.GetETFHandicapPrice(fund, etfQuote, '1') - info.LastPrice;
+                info.ETFAttack = info.Direction== RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)") ? info.LastPrice-etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '2') : etfArbitageService.GetETFHandicapPrice(fund, etfQuote, '1') - info.LastPrice;
                 // This holds the fund value of one creation unit at the last price.
                 info.EstimateBalance = lastPrice * fund.ReportUnit;
             }
@@ -208,8 +208,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
 
                     double currPrice = snapShot.LastPrice == decimal.Zero ? (double)snapShot.PreClose : (double)snapShot.LastPrice;
-                    double currBuyReplacePrice = E3VyxnnUQ3.GetComponentCodeHandicapPrice(asset, snapShot, '1', txOyZvamGT);
-                    double currSellReplacePrice = E3VyxnnUQ3.GetComponentCodeHandicapPrice(asset, snapShot, '2', iurylxt1Vp);
+                    double currBuyReplacePrice = etfArbitageService.GetComponentCodeHandicapPrice(asset, snapShot, '1', txOyZvamGT);
+                    double currSellReplacePrice = etfArbitageService.GetComponentCodeHandicapPrice(asset, snapShot, '2', iurylxt1Vp);
 
                     asset.LastPrice = currPrice;
                     asset.BuyHandicapPrice = currBuyReplacePrice;
@@ -290,7 +290,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            lock (UI6yKd23hG)
+            lock (processLocker)
             {
                 if (ProcessInfos.Count > 0)
                 {
@@ -308,9 +308,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // When processes exist and none has the second status, a new trigger waits
                         // at least the configured number of seconds after the recorded server
                         // time.
-                        if (!string.IsNullOrEmpty(DePy9IQ2WV))
+                        if (!string.IsNullOrEmpty(etfAccountNo))
                         {
-                            var serverDateTime = Convert.ToDateTime(DePy9IQ2WV);
+                            var serverDateTime = Convert.ToDateTime(etfAccountNo);
 
                             int seconds = (int)DateTime.Now.Subtract(serverDateTime).TotalSeconds;
                             if (seconds < vXwyYZhT9y)
@@ -341,15 +341,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // sequence.
                         var etfCode = filterPremiumInfos.First(x => x.PremiumProfitRadio == maxPremiumProfitRadio).ETFCode;
 
-                        Log(RDIS.qrkIsRDIS("VNHNE)jQoIzk0h0QQdSli5(f7M5FpwFfAGK8A9BzMrPCWw(zTd") + maxPremiumProfitRadio);
-                        SubTrigger(etfCode, RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)"), 0);
+                        WriteLog(RDIS.qrkIsRDIS("VNHNE)jQoIzk0h0QQdSli5(f7M5FpwFfAGK8A9BzMrPCWw(zTd") + maxPremiumProfitRadio);
+                        StartArbitrage(etfCode, RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)"), 0);
                     }
                     else
                     {
                         var etfCode = filterDiscountInfos.First(x => x.DiscountProfitRadio == maxDiscountProfitRadio).ETFCode;
 
-                        Log(RDIS.qrkIsRDIS("dWV3AYLyAo7R5IRCQPHQowv0XOMjLw35JMfgdbK) mscQ") + maxDiscountProfitRadio);
-                        SubTrigger(etfCode, RDIS.qrkIsRDIS("6J192MBlsBNlTJQ9eqalF7pOorhxDYUi6HWhT"), 0);
+                        WriteLog(RDIS.qrkIsRDIS("dWV3AYLyAo7R5IRCQPHQowv0XOMjLw35JMfgdbK) mscQ") + maxDiscountProfitRadio);
+                        StartArbitrage(etfCode, RDIS.qrkIsRDIS("6J192MBlsBNlTJQ9eqalF7pOorhxDYUi6HWhT"), 0);
                     }
                 }
                 else if (filterPremiumInfos.Count() > 0)
@@ -357,16 +357,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     double maxPremiumProfitRadio = filterPremiumInfos.Max(x => x.PremiumProfitRadio);
                     var etfCode = filterPremiumInfos.First(x => x.PremiumProfitRadio == maxPremiumProfitRadio).ETFCode;
 
-                    Log(RDIS.qrkIsRDIS("VNHNE)jQoIzk0h0QQdSli5(f7M5FpwFfAGK8A9BzMrPCWw(zTd") + maxPremiumProfitRadio);
-                    SubTrigger(etfCode, RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)"), 0);
+                    WriteLog(RDIS.qrkIsRDIS("VNHNE)jQoIzk0h0QQdSli5(f7M5FpwFfAGK8A9BzMrPCWw(zTd") + maxPremiumProfitRadio);
+                    StartArbitrage(etfCode, RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)"), 0);
                 }
                 else if (filterDiscountInfos.Count() > 0)
                 {
                     double maxDiscountProfitRadio = filterDiscountInfos.Max(x => x.DiscountProfitRadio);
                     var etfCode = filterDiscountInfos.First(x => x.DiscountProfitRadio == maxDiscountProfitRadio).ETFCode;
 
-                    Log(RDIS.qrkIsRDIS("dWV3AYLyAo7R5IRCQPHQowv0XOMjLw35JMfgdbK) mscQ") + maxDiscountProfitRadio);
-                    SubTrigger(etfCode, RDIS.qrkIsRDIS("6J192MBlsBNlTJQ9eqalF7pOorhxDYUi6HWhT"), 0);
+                    WriteLog(RDIS.qrkIsRDIS("dWV3AYLyAo7R5IRCQPHQowv0XOMjLw35JMfgdbK) mscQ") + maxDiscountProfitRadio);
+                    StartArbitrage(etfCode, RDIS.qrkIsRDIS("6J192MBlsBNlTJQ9eqalF7pOorhxDYUi6HWhT"), 0);
                 }
             }
         }

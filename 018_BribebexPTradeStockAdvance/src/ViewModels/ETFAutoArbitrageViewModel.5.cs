@@ -57,8 +57,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             TriggerValue = model.PremiumProfitRadio,
                             StartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:ms"),
                             EndTime = string.Empty,
-                            ComponentBalanceDt = GetComponentBalanceDt(model),
-                            ETFMonitorDt = GetETFMonitorDt(model)
+                            ComponentBalanceDt = BuildComponentsTable(model),
+                            ETFMonitorDt = BuildMonitorBaseRow(model)
                         };
 
                         //校验触发次数字典中不存在对应Key时，进行种子数据初始化
@@ -86,8 +86,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 TriggerValue = model.PremiumProfitRadio,
                                 StartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:ms"),
                                 EndTime = string.Empty,
-                                ComponentBalanceDt = GetComponentBalanceDt(model),
-                                ETFMonitorDt = GetETFMonitorDt(model)
+                                ComponentBalanceDt = BuildComponentsTable(model),
+                                ETFMonitorDt = BuildMonitorBaseRow(model)
                             };
 
                             monitorTriggerlist.Add(autoArbitrageTriggerInfo);
@@ -129,8 +129,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             TriggerValue = model.DiscountProfitRadio,
                             StartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:ms"),
                             EndTime = string.Empty,
-                            ComponentBalanceDt = GetComponentBalanceDt(model),
-                            ETFMonitorDt = GetETFMonitorDt(model)
+                            ComponentBalanceDt = BuildComponentsTable(model),
+                            ETFMonitorDt = BuildMonitorBaseRow(model)
                         };
 
                         //校验触发次数字典中不存在对应Key时，进行种子数据初始化
@@ -153,8 +153,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 TriggerValue = model.DiscountProfitRadio,
                                 StartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:ms"),
                                 EndTime = string.Empty,
-                                ComponentBalanceDt = GetComponentBalanceDt(model),
-                                ETFMonitorDt = GetETFMonitorDt(model)
+                                ComponentBalanceDt = BuildComponentsTable(model),
+                                ETFMonitorDt = BuildMonitorBaseRow(model)
                             };
 
                             monitorTriggerlist.Add(autoArbitrageTriggerInfo);
@@ -211,7 +211,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 MessageBox.Warn("请先选择交易账户！", "提示");
                 //启动失败,恢复按钮状态
-                hVgyPkgQD0.Stop();
+                autoTriggerTimer.Stop();
                 isMonitorStart = false;
 
                 //停止行情推送
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 selectedETFCode = MonitorInfo.ETFCode;
             }
 
-            MonitorInfos = GetMonitorInfos();
+            MonitorInfos = createAndGetETFAutoArbitrageMonitorInfos();
 
             if (MonitorInfos.Count > 0)
             {
@@ -384,7 +384,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // If the trade number already exists, this is a restart after a disconnect. Only the
             // process header and the displayed counters are reset, and the component list that was
             // already stored is kept.
-            var newETFProcessInfo = CreateNewETFProcessInfo(etfCode, direction, processNo);
+            var newETFProcessInfo = createAndGetETFProcessInfo(etfCode, direction, processNo);
 
             //已有数据处理，此时为断开链接后重新执行，相关数据重置
             if (processInfoDictionary.TryGetValue(newETFProcessInfo.TradeNo, out var etfAutoArbitrageProcessInfo))
@@ -401,7 +401,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 //*通过成分股算法获取申赎成分股清单*
 
-                var trendETFRelatedPositions = GetTrendETFRelatedPositions();
+                var trendETFRelatedPositions = currentPositionDictionary();
 
                 if (monitorInfoDictionary.TryGetValue(etfCode, out var etfAutoArbitrageMonitorInfo))
                 {
@@ -417,7 +417,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                         // Status "2" marks a suspended component. It is recorded with a zero
                         // amount, so EntrustHandle skips it and it adds no batch.
-                        var entrustAmount = componentInfo.Status == "2" ? 0 : GetEntrustAmount(componentInfo, direction);  //由于设计原因，成分股停牌的股票进行特殊处理，相关成分股只记录但不下单,2为停牌
+                        var entrustAmount = componentInfo.Status == "2" ? 0 : calculateComponentEntrustAmount(componentInfo, direction);  //由于设计原因，成分股停牌的股票进行特殊处理，相关成分股只记录但不下单,2为停牌
                         componentInfo.EntrustAmount = entrustAmount;
                         componentInfo.CalculateEntrustAmount = entrustAmount;
                         componentInfo.DealAmount = 0;
@@ -450,17 +450,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 
                 //存储处理数据
-                var etfAutoArbitrageProcessInfo = new ETFAutoArbitrageProcessInfo();
-                etfAutoArbitrageProcessInfo.ETFProcesDate = SecuUser.InitDate;
-                etfAutoArbitrageProcessInfo.ETFProcessInfo = newETFProcessInfo;
-                etfAutoArbitrageProcessInfo.ComponentInfoDictionary = requestETFComponentInfoDictionary;
-                etfAutoArbitrageProcessInfo.EntrustInfoDictionary = new Dictionary<string, EntrustQryResponse>();
+                var newArbitrageProcessInfo = new ETFAutoArbitrageProcessInfo();
+                newArbitrageProcessInfo.ETFProcesDate = SecuUser.InitDate;
+                newArbitrageProcessInfo.ETFProcessInfo = newETFProcessInfo;
+                newArbitrageProcessInfo.ComponentInfoDictionary = requestETFComponentInfoDictionary;
+                newArbitrageProcessInfo.EntrustInfoDictionary = new Dictionary<string, EntrustQryResponse>();
                 // TryAdd does nothing if the trade number is already present. That cannot happen
                 // here, because this branch only runs when the earlier lookup missed.
-                processInfoDictionary.TryAdd(newETFProcessInfo.TradeNo, etfAutoArbitrageProcessInfo);
+                processInfoDictionary.TryAdd(newETFProcessInfo.TradeNo, newArbitrageProcessInfo);
 
 
-                WriteLog(newETFProcessInfo.TradeNo, false, etfCode, $"套利交易处理流程开始，当前处理方向{direction}操作");
+                addAutoArbitrageLog(newETFProcessInfo.TradeNo, false, etfCode, $"套利交易处理流程开始，当前处理方向{direction}操作");
             }
 
             // Both branches run after the setup branch, so a resumed process continues from
@@ -476,7 +476,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 PreComponentEntrustHandle(newETFProcessInfo.TradeNo);
             }
 
-            UpdateProcessInfo(newETFProcessInfo.TradeNo);
+            getProcessInfo(newETFProcessInfo.TradeNo);
 
             //通知线程保存处理数据
             isProcessChange = true;
@@ -492,7 +492,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // including finished states, does nothing here.
             if (processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
             {
-                WriteDebugLog("当前申购处理流程" + processNo);
+                WriteLog("当前申购处理流程" + processNo);
 
                 var status = etfAutoArbitrageProcessInfo.ETFProcessInfo.Status;
                 var etfCode = etfAutoArbitrageProcessInfo.ETFProcessInfo.ETFCode;
@@ -523,7 +523,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
             {
-                WriteDebugLog("当前赎回处理流程" + processNo);
+                WriteLog("当前赎回处理流程" + processNo);
 
                 var status = etfAutoArbitrageProcessInfo.ETFProcessInfo.Status;
                 var etfCode = etfAutoArbitrageProcessInfo.ETFProcessInfo.ETFCode;
@@ -554,7 +554,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="direction"></param>
         private void EntrustHandle(int processNo, string etfCode, string direction)
         {
-            WriteDebugLog($"流程{processNo}开始，为{etfCode}进行批量委托,操作方向{direction}");
+            WriteLog($"流程{processNo}开始，为{etfCode}进行批量委托,操作方向{direction}");
 
             if (processInfoDictionary.TryGetValue(processNo, out var etfAutoArbitrageProcessInfo))
             {
@@ -575,7 +575,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (!isAutoWithdrawing && entrustCount == 0)
                 {
                     var logMsg = $"当前处理数据流程{direction}上成分股全部委托，无需批量委托,流程终止";
-                    WriteLog(processNo, false, etfCode, logMsg);
+                    addAutoArbitrageLog(processNo, false, etfCode, logMsg);
                     return;
                 }
 
@@ -598,7 +598,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 #endregion
 
-                WriteDebugLog("批量委托处理参数赋值完成");
+                WriteLog("批量委托处理参数赋值完成");
 
                 var componentInfoDictionary = etfAutoArbitrageProcessInfo.ComponentInfoDictionary;
                 string etfExchangeType = etfCodeDictionary[etfCode].ExchangeType;
@@ -618,7 +618,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // Components rejected by the filtering conditions keep their EntrustAmount, so
                     // a later pass can still place them.
-                    if (!dealWithFilteringConditions(processNo, etfComponentInfo))
+                    if (!needReEntrustComponent(processNo, etfComponentInfo))
                     {
                         continue;
                     }
@@ -640,7 +640,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             StockName = etfComponentInfo.ComponentName,
                             EntrustAmount = etfComponentInfo.EntrustAmount,
                             //成分股价格获取
-                            EntrustPrice = E3VyxnnUQ3.GetHandicapInfo(quoteSnapshot, handicapType, 0).HandicapPrice
+                            EntrustPrice = etfArbitageService.GetHandicapInfo(quoteSnapshot, handicapType, 0).HandicapPrice
                         };
 
                         // Subscription buys the components with '1'. Redemption sells them with
@@ -651,7 +651,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         var request = etfBatchEntrustRequest;
 
-                        lock (CC9yOJumTo)
+                        lock (componentLocker)
                         {
                             // The whole remaining amount is sent in one order, so this sets
                             // EntrustAmount to zero before the order is placed. A failure later on
@@ -675,15 +675,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (!isAutoWithdrawing)
                         {
                             var logMsg = $"批量委托进程推进，{direction}方向委托股数{request.EntrustAmount}";
-                            WriteLog(processNo, false, etfComponentInfo.ComponentCode, logMsg);
+                            addAutoArbitrageLog(processNo, false, etfComponentInfo.ComponentCode, logMsg);
                         }
 
-                        TradeEntrust(request, requestId);
+                        SubmitEntrust(request, requestId);
                     }
                     else
                     {
                         var logMsg = $"当前 {etfComponentInfo.ComponentCode} 未获取到行情数据，跳过本次委托操作";
-                        WriteLog(processNo, false, etfComponentInfo.ComponentCode, logMsg);
+                        addAutoArbitrageLog(processNo, false, etfComponentInfo.ComponentCode, logMsg);
                     }
                 }
 

@@ -19,72 +19,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
         #region <相应申购委托>
 
-        private void apply(int processNo, string fundCode, string direction)
-        {
-            // Nothing is sent when the process is unknown or the fund has no code info.
-            if (processInfoDictionary.ContainsKey(processNo) && etfCodeDictionary.ContainsKey(fundCode))
-            {
-                ETFCodeQryResponse etfCodeInfo = etfCodeDictionary[fundCode];
-                string exchangeCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(etfCodeInfo.ExchangeType).FirstOrDefault();
-
-                // The request is built only inside the quote callback. If no quote arrives, the
-                // failure callback ends the process instead of ordering.
-                QuoteHelper.GetSnapshot(etfCodeInfo.FundCode, exchangeCode, (quote) =>
-                {
-                    QuoteSnapshot snapshot = quote;
-                    int entrustAmount = 0;
-                    double entrustPrice = 0;
-
-                    // One report unit is the amount for a single basket.
-                    entrustAmount = etfCodeInfo.ReportUnit;
-                    // The price comes from the nominal price level of the snapshot.
-                    entrustPrice = E3VyxnnUQ3.GetHandicapInfo(snapshot, QuoteTypes.NOMINALPRICE, 0).HandicapPrice;
-
-                    ETFApplyRequest etfApplyRequest = new ETFApplyRequest(SecuUser)
-                    {
-                        ExchangeType = etfCodeInfo.ExchangeType,
-                        StockCode = etfCodeInfo.StockCode,
-                        EntrustAmount = entrustAmount,
-                        EntrustPrice = entrustPrice,
-                        EntrustBs = '1',
-                        EntrustProp = "P"
-                    };
-                    etfApplyRequest.PtEntrustSrc = TradeMenuId;
-
-                    int requestId = RequestId.New();
-                    EntrustRequest entrustRequest = new EntrustRequest(SecuUser)
-                    {
-                        ExchangeType = etfApplyRequest.ExchangeType,
-                        StockCode = etfApplyRequest.StockCode,
-                        EntrustAmount = etfApplyRequest.EntrustAmount,
-                        EntrustPrice = etfApplyRequest.EntrustPrice,
-                        EntrustBs = etfApplyRequest.EntrustBs,
-                        EntrustProp = etfApplyRequest.EntrustProp
-                    };
-                    // The request is recorded under its request id before it is sent, so a fast
-                    // response can still be matched to this process number.
-                    entrustNoProcessDictionary.TryAdd(requestId, new ETFAutoArbitrageEntrustInfo
-                    {
-                        ProcessNo = processNo,
-                        EntrustRequest = entrustRequest
-                    });
-
-                    string message = string.Format("正在申购【{0}】一篮子，每篮子数量为【{1}】", direction, etfApplyRequest.EntrustAmount);
-                    AddOperateMessage(processNo, false, etfApplyRequest.StockCode, message);
-                    SecuUser.SecuApiService.ETFApplyAsync(etfApplyRequest, requestId);
-                }, () =>
-                {
-                    // The process is ended before the message and the reset, so no later step runs
-                    // on it.
-                    E3VyxnnUQ3.End(processNo);
-
-                    string message = string.Format("【{0}】行情获取失败，请检查计算通道是否配置正确。申购流程终止,1.5s后処理投顾设置。", etfCodeInfo.FundCode);
-                    AddOperateMessage(processNo, true, string.Empty, message);
-                    this.ResetETFAutoArbitrageSettingAsync();
-                }); 
-            }
-        }
-
         /// <summary>
         /// Same as the quote-driven request but with a fixed price of 1, so no quote lookup is
         /// needed.
@@ -125,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 });
 
                 string message = string.Format("正在申购一篮子，每篮子数量为【{0}】", etfApplyRequest.EntrustAmount);
-                AddOperateMessage(processNo, false, etfApplyRequest.StockCode, message);
+                addAutoArbitrageLog(processNo, false, etfApplyRequest.StockCode, message);
                 SecuUser.SecuApiService.ETFApplyAsync(etfApplyRequest, requestId);
             }
         }
@@ -178,7 +112,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 });
 
                 string message = string.Format("正在赎回一篮子，每篮子数量为【{0}】", etfRedeemRequest.EntrustAmount);
-                AddOperateMessage(processNo, false, etfRedeemRequest.StockCode, message);
+                addAutoArbitrageLog(processNo, false, etfRedeemRequest.StockCode, message);
                 SecuUser.SecuApiService.ETFRedeemAsync(etfRedeemRequest, requestId);
             } 
         }
@@ -316,7 +250,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ExchangeType = etfCodeInfo.ExchangeType,
                 StockCode = etfCodeInfo.FundCode,
                 EntrustAmount = entrustAmount,
-                EntrustPrice = E3VyxnnUQ3.GetHandicapInfo(snapshot, operateType, 0).HandicapPrice
+                EntrustPrice = etfArbitageService.GetHandicapInfo(snapshot, operateType, 0).HandicapPrice
             };
             // The side code is the reverse of the direction: BUY sends '2' and any other direction
             // sends '1'.
@@ -332,8 +266,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             });
 
             string message = string.Format("正在委托【{0}】ETF，数量为【{1}】", direction, entrustRequest.EntrustAmount);
-            AddOperateMessage(processNo, false, entrustRequest.StockCode, message);
-            sendEntrustRequest(entrustRequest, requestId);
+            addAutoArbitrageLog(processNo, false, entrustRequest.StockCode, message);
+            SubmitEntrust(entrustRequest, requestId);
         }
 
         #endregion
@@ -637,47 +571,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Each value is cast, so every stored value must be an ETFMonitorInfo or the cast
             // throws.
-            var tmpMonitorInfos = monitorInfoDictionary.Select(t => (ETFMonitorInfo)t.Value).ToList();
+            var tmpMonitorInfos = monitorInfoDictionary.Select(t => t.Value.ETFMonitorInfo).ToList();
             return tmpMonitorInfos;
-        }
-
-        #endregion
-
-        #region <重新设置监控>
-
-        /// <summary>
-        /// async void means callers cannot await this method or catch its exceptions.
-        /// </summary>
-        private async void ResetETFAutoArbitrageSettingAsync(List<string> resetETFCodeInfos)
-        {
-            foreach (var resetETFCode in resetETFCodeInfos)
-            {
-                ETFMonitorInfo etfMonitorInfo = MonitorInfos.Where(t => t.Name == resetETFCode).FirstOrDefault();
-                if (etfMonitorInfo != null)
-                {
-                    // A new monitor entry keeps the minimum and trigger values and sets both
-                    // balances to 0.
-                    ETFMonitorInfo newMonitorInfo = new ETFMonitorInfo()
-                    {
-                        Name = resetETFCode,
-                        MinValue = etfMonitorInfo.MinValue,
-                        TriValue = etfMonitorInfo.TriValue,
-                        BuyBalance = 0,
-                        SellBalance = 0,
-                    };
-                    SetMonitorInfo(newMonitorInfo);
-
-                    // The stop message and the notice are sent only when the stop call reports
-                    // success.
-                    if (StopETFAutoArbitrage(0))
-                    {
-                        ETFAutoArbitrageStopDistribution distribution = new ETFAutoArbitrageStopDistribution(resetETFCode);
-                        ((IMessageFilter)this.E3VyxnnUQ3).SendMessage(distribution);
-
-                        this.AddMessage(string.Format("【{0}】由于投顾设置金额为0，流程自动中止。", resetETFCode));
-                    }
-                }
-            }
         }
 
         #endregion
@@ -734,13 +629,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         if (tmpEntrustInfo.EntrustBS == '1')
                         {
-                            AddMessage(string.Format("成分股【{0}】申购买入数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
+                            WriteLog(string.Format("成分股【{0}】申购买入数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
 
                             tmpBuyETFCodeBalance = tmpBuyETFCodeBalance + (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice);
                         }
                         else
                         {
-                            AddMessage(string.Format("成分股【{0}】申购卖出数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
+                            WriteLog(string.Format("成分股【{0}】申购卖出数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
 
                             tmpSellETFCodeBalance = tmpSellETFCodeBalance + (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice);
                         }
@@ -749,13 +644,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         if (tmpEntrustInfo.EntrustBS == '1')
                         {
-                            AddMessage(string.Format("成分股【{0}】买入数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
+                            WriteLog(string.Format("成分股【{0}】买入数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
 
                             tmpBuyGroupBalance = tmpBuyGroupBalance + (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice);
                         }
                         else
                         {
-                            AddMessage(string.Format("成分股【{0}】卖出数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
+                            WriteLog(string.Format("成分股【{0}】卖出数量【{1}】价格【{2}】金额【{3}】", tmpEntrustInfo.StockCode, tmpEntrustInfo.BusinessAmount, tmpEntrustInfo.BusinessPrice, (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice)));
 
                             tmpSellGroupBalance = tmpSellGroupBalance + (tmpEntrustInfo.BusinessAmount * tmpEntrustInfo.BusinessPrice);
                         }
@@ -763,10 +658,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            AddMessage(string.Format("买入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyGroupBalance, JydyGwFseL, (tmpBuyGroupBalance * (1 + JydyGwFseL))));
-            AddMessage(string.Format("卖出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyETFCodeBalance, gJfyWSpiWP, (tmpBuyETFCodeBalance * (1 + gJfyWSpiWP))));
-            AddMessage(string.Format("买出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellGroupBalance, xkTysx75N9, (tmpSellGroupBalance * (1 - xkTysx75N9))));
-            AddMessage(string.Format("卖入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellETFCodeBalance, Qajy6f4aam, (tmpSellETFCodeBalance * (1 - Qajy6f4aam))));
+            WriteLog(string.Format("买入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyGroupBalance, JydyGwFseL, (tmpBuyGroupBalance * (1 + JydyGwFseL))));
+            WriteLog(string.Format("卖出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpBuyETFCodeBalance, gJfyWSpiWP, (tmpBuyETFCodeBalance * (1 + gJfyWSpiWP))));
+            WriteLog(string.Format("买出价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellGroupBalance, xkTysx75N9, (tmpSellGroupBalance * (1 - xkTysx75N9))));
+            WriteLog(string.Format("卖入价格【{0}】加上买回合比例【{1}】产生的金额【{2}】", tmpSellETFCodeBalance, Qajy6f4aam, (tmpSellETFCodeBalance * (1 - Qajy6f4aam))));
 
             // Buy totals are scaled up, for example 100000 × (1 + 0.001) = 100100, for each group.
             var tmpMonitorBalance = (tmpBuyGroupBalance * (1 + JydyGwFseL)) + (tmpBuyETFCodeBalance * (1 + gJfyWSpiWP));
@@ -788,13 +683,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            this.ngpyf3fbyh++;
+            this.timerTickCount++;
             // The check is for equality, so a counter already past the target never fires again
             // until it is reset.
-            if (this.ngpyf3fbyh == this.vnWy1sNL98)
+            if (this.timerTickCount == this.autoWithdrawSpan)
             {
-                this.autoWithdrawEntrustAsync();
-                this.ngpyf3fbyh = 0;
+                this.OnWithdrawTimer();
+                this.timerTickCount = 0;
             }
         }
 

@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 									else
 									{
 										this.jggykMYHyn = true;
-										this.activeWithdrawEntrust(processInfo.ETFCode, processInfo.Direction, this.SelectedProcessNo);
+										this.EntrustHandle(this.SelectedProcessNo, processInfo.ETFCode, processInfo.Direction);
 									}
 									this.etfAutoWithdrawTimer.Start();
 								}
@@ -140,7 +140,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					PtEntrustSrc = this.TradeMenuId
 				};
 				int requestId = RequestId.New();
-				this.Tradeapi(withdrawRequest, requestId);
+				this.SubmitWithdraw(withdrawRequest, requestId);
 				num++;
 			}
 			return num;
@@ -209,8 +209,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						// When there is no last trade yet, the previous close is used as the
 						// price.
 						etfcomponentInfo.LastPrice = ((quoteSnapshot.LastPrice == decimal.Zero) ? ((double)quoteSnapshot.PreClose) : ((double)quoteSnapshot.LastPrice));
-						etfcomponentInfo.BuyHandicapPrice = this.E3VyxnnUQ3.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '1', this.txOyZvamGT);
-						etfcomponentInfo.SellHandicapPrice = this.E3VyxnnUQ3.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '2', this.iurylxt1Vp);
+						etfcomponentInfo.BuyHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '1', this.txOyZvamGT);
+						etfcomponentInfo.SellHandicapPrice = this.etfArbitageService.GetComponentCodeHandicapPrice(etfcomponentInfo, quoteSnapshot, '2', this.iurylxt1Vp);
 						// If a component code appears twice, only the first entry is kept.
 						bool flag4 = !dictionary.ContainsKey(componentCodeResultItem.ComponentCode);
 						if (flag4)
@@ -303,15 +303,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void loadDataFromCache()
-		{
-			// Runs are loaded before watched ETFs; the order-to-run map built while loading runs
-			// does not depend on the watched list.
-			this.loadProcessInfos();
-			this.loadMonitorInfos();
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void loadProcessInfos()
 		{
 			this.processInfoDictionary = new ConcurrentDictionary<int, ETFAutoArbitrageProcessInfo>();
@@ -367,182 +358,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								bool flag6 = _value == StringDecryptor.Get(49602);
 								if (flag6)
 								{
-									this.updateSubscribeProcessEntrust(num, processInfoStatus, entrustQryResponse);
+									this.ProcessBuyEntrust(num, processInfoStatus, entrustQryResponse);
 								}
 								else
 								{
 									bool flag7 = _value == StringDecryptor.Get(49610);
 									if (flag7)
 									{
-										this.updateRedemptionProcessEntrust(num, processInfoStatus, entrustQryResponse);
+										this.ProcessSellEntrust(num, processInfoStatus, entrustQryResponse);
 									}
 								}
 							}
 						}
 					}
 				}
-			}
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void loadMonitorInfos()
-		{
-			Dictionary<string, ETFAutoArbitrageMonitorInfo> dictionary = DataHelper.LoadUserToolJsonData<Dictionary<string, ETFAutoArbitrageMonitorInfo>>(string.Format(StringDecryptor.Get(51106), this.SecuUser.FundAccount), false, TypeNameHandling.None);
-			// A missing or empty file falls through to the else branch, which shows a tip for one
-			// second and then marks the data as loaded.
-			bool flag = dictionary != null && dictionary.Count > 0;
-			if (flag)
-			{
-				this.monitorInfoDictionary = new ConcurrentDictionary<string, ETFAutoArbitrageMonitorInfo>();
-				List<string> etfCodeInfos = new List<string>();
-				dictionary.Keys.ToList<string>().ForEach(delegate(string i)
-				{
-					ETFProcessInfo etfprocessInfo = new ETFProcessInfo();
-					// Each key is split on the separator into ETF code, direction and the first
-					// character of the replace flag, and then rebuilt. A key with fewer than three
-					// parts throws.
-					etfprocessInfo.ETFCode = i.Split(new string[]
-					{
-						StringDecryptor.Get(39442)
-					}, StringSplitOptions.RemoveEmptyEntries)[0];
-					etfprocessInfo.Direction = i.Split(new string[]
-					{
-						StringDecryptor.Get(39442)
-					}, StringSplitOptions.RemoveEmptyEntries)[1];
-					etfprocessInfo.ReplaceFlag = i.Split(new string[]
-					{
-						StringDecryptor.Get(39442)
-					}, StringSplitOptions.RemoveEmptyEntries)[2][0];
-					string text = etfprocessInfo.ETFCode + StringDecryptor.Get(39442) + etfprocessInfo.Direction + StringDecryptor.Get(39442) + etfprocessInfo.ReplaceFlag;
-					this.monitorInfoDictionary.TryAdd(text, dictionary[i]);
-					etfCodeInfos.Add(text);
-				});
-				Task.Run(delegate()
-				{
-					List<ETFMonitorInfo> list = new List<ETFMonitorInfo>();
-					for (int i = 0; i < etfCodeInfos.Count; i++)
-					{
-						string text = etfCodeInfos[i];
-						this.MonitorTip = string.Format(StringDecryptor.Get(51116), i + 1, etfCodeInfos.Count);
-						ETFAutoArbitrageMonitorInfo etfauotoarbitrageMonitorInfo;
-						bool flag2 = this.monitorInfoDictionary.TryGetValue(text, out etfauotoarbitrageMonitorInfo);
-						if (flag2)
-						{
-							ETFMonitorInfo etfmonitorInfo = etfauotoarbitrageMonitorInfo.ETFMonitorInfo;
-							// Each ETF is loaded one at a time: this background thread waits until
-							// the component callback signals. If the callback never runs, the
-							// thread blocks forever.
-							AutoResetEvent autoResetEvent = new AutoResetEvent(false);
-							this.Tradeapi<ETFComponentApi>(base.SecuUser, new ETFComponentRequest((IUser)base.SecuUser)
-							{
-								ETFCode = etfmonitorInfo.ETFCode,
-								PtBzType = StringDecryptor.Get(49596)
-							}, delegate(List<ETFComponentQryResponse> etfComponentQryList)
-							{
-								Dictionary<string, ETFComponentInfo> dictionary2 = this.calculateETFComponentInfo(etfComponentQryList);
-								bool flag3 = dictionary2.Count == 0;
-								if (flag3)
-								{
-									autoResetEvent.Set();
-								}
-								else
-								{
-									// The saved components are pruned only when the live count
-									// differs. Entries that are still live are kept, those no
-									// longer returned by the query are removed, and the strategy
-									// is then rebuilt and quotes are subscribed.
-									bool flag4 = dictionary2.Keys.Count != etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Keys.Count;
-									if (flag4)
-									{
-										this.ETFCodeDictionary = new Dictionary<string, string>();
-										string[] monitorInfoKeys = etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Keys.ToArray<string>();
-										string[] array = etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Keys.ToArray<string>();
-										for (int j = 0; j < array.Length; j++)
-										{
-											string valueKey = array[j];
-											ETFComponentInfo etfcomponentInfo;
-											bool flag5 = dictionary2.TryGetValue(valueKey, out etfcomponentInfo);
-											if (flag5)
-											{
-												this.ETFCodeDictionary.Add(valueKey, etfcomponentInfo.ComponentStockType);
-											}
-										}
-										// The rebuild runs on another task, so the wait below can
-										// be released at once. This means the monitor row may be
-										// added before its strategy has been rebuilt.
-										Task.Run(delegate()
-										{
-											IEnumerable<string> source = monitorInfoKeys.Where((string componentKey) => !this.ETFCodeDictionary.Keys.Contains(componentKey));
-											string[] array2 = source.ToArray<string>();
-											for (int k = 0; k < array2.Length; k++)
-											{
-												string key = array2[k];
-												etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Remove(key);
-											}
-											etfmonitorInfo.ComponentInfos = new ObservableCollection<ETFComponentInfo>(etfauotoarbitrageMonitorInfo.ComponentInfoDictionary.Values);
-											ETFAutoArbitrageMonitorInfo etfauotoarbitrageMonitorInfo2;
-											this.monitorInfoDictionary.TryRemove(text, out etfauotoarbitrageMonitorInfo2);
-											this.technicalHelperService.GetMonitorHandicapQuote(etfmonitorInfo);
-											ETFAutoArbitrageStrategyInfo etfauotoarbitrageStrategyInfo = (etfmonitorInfo.Direction == StringDecryptor.Get(49602)) ? this.etfAutoArbitrageSubscribeCreation(etfmonitorInfo) : this.etfAutoArbitrageRedemptionCreation(etfmonitorInfo);
-											this.monitorInfoDictionary.TryAdd(text, new ETFAutoArbitrageMonitorInfo
-											{
-												ETFMonitorInfo = etfmonitorInfo,
-												ComponentInfoDictionary = etfauotoarbitrageStrategyInfo.ComponentInfoDictionary
-											});
-											foreach (ETFComponentInfo etfcomponentInfo2 in etfmonitorInfo.ComponentInfos)
-											{
-												string text2 = string.Concat(new string[]
-												{
-													etfcomponentInfo2.ComponentMarket,
-													StringDecryptor.Get(39442),
-													etfcomponentInfo2.ComponentCode,
-													StringDecryptor.Get(39442),
-													etfcomponentInfo2.ComponentStockType
-												});
-												this.technicalHelperService.Subscribe(MarketExchangeTypeHelper.MarketCodeToExchangeType(etfcomponentInfo2.ComponentMarket), etfcomponentInfo2.ComponentCode, false, new Action<string, HandicapQuote>(etfauotoarbitrageStrategyInfo.OnHandicapQuoteUpdate), text2);
-												etfauotoarbitrageStrategyInfo.ConfigComponentInfo(etfcomponentInfo2.ComponentCode, etfcomponentInfo2, true);
-											}
-											etfauotoarbitrageStrategyInfo.HandicapQuoteUpdated += this.onETFPriceChanged;
-										});
-										autoResetEvent.Set();
-									}
-									else
-									{
-										autoResetEvent.Set();
-									}
-								}
-							});
-							autoResetEvent.WaitOne();
-							// Figures from the previous session are reset for each row that is
-							// shown.
-							etfmonitorInfo.QuoteStatus = StringDecryptor.Get(49758);
-							etfmonitorInfo.ProcessCount = 0;
-							etfmonitorInfo.EstimateBalance = 0.0;
-							etfmonitorInfo.BuyBalance = 0.0;
-							etfmonitorInfo.SellBalance = 0.0;
-							etfmonitorInfo.IncomeBalance = 0.0;
-							etfmonitorInfo.ReplaceRatio = 0.0;
-							etfmonitorInfo.ReplaceBalance = 0.0;
-							etfmonitorInfo.NavPrice = 0.0;
-							list.Add(etfmonitorInfo);
-						}
-					}
-					// The collection is swapped on the UI thread because it is bound to the view.
-					Application.Current.Dispatcher.Invoke(delegate()
-					{
-						this.EtfInfos = new ObservableCollection<ETFMonitorInfo>(list);
-						this.MonitorTip = string.Empty;
-						this.IsDataLoaded = true;
-					});
-				});
-			}
-			else
-			{
-				this.MonitorTip = StringDecryptor.Get(52620);
-				// This branch blocks the calling thread for one second.
-				Thread.Sleep(1000);
-				this.MonitorTip = string.Empty;
-				this.IsDataLoaded = true;
 			}
 		}
 
@@ -555,22 +384,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			{
 				ETFProcessInfo etfprocessInfo = etfauotoarbitrageProcessInfo.ETFProcessInfo;
 				// The same lock guards the displayed list while rows are updated in place.
-				lock (this.UI6yKd23hG)
+				lock (this.processLocker)
 				{
-					bool flag3 = this.ProcessInfos.Any((ETFProcessInfo i) => i.ProcessNo == _processNO);
+					bool flag3 = this.ProcessInfos.Any((ETFProcessInfo i) => i.TradeNo == _processNO);
 					if (flag3)
 					{
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).IsStart = etfprocessInfo.IsStart;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).Status = etfprocessInfo.Status;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).CompleteCount = etfprocessInfo.CompleteCount;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).EntrustCount = etfprocessInfo.EntrustCount;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).EstimateBalance = etfprocessInfo.EstimateBalance;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).ReplaceBalance = etfprocessInfo.ReplaceBalance;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).BuyBalance = etfprocessInfo.BuyBalance;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).SellBalance = etfprocessInfo.SellBalance;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).IncomeBalance = etfprocessInfo.IncomeBalance;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).BeginTime = etfprocessInfo.BeginTime;
-						this.ProcessInfos.First((ETFProcessInfo i) => i.ProcessNo == _processNO).EndTime = etfprocessInfo.EndTime;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).IsStart = etfprocessInfo.IsStart;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).Status = etfprocessInfo.Status;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).CompleteCount = etfprocessInfo.CompleteCount;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).EntrustCount = etfprocessInfo.EntrustCount;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).EstimateBalance = etfprocessInfo.EstimateBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).ReplaceBalance = etfprocessInfo.ReplaceBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).BuyBalance = etfprocessInfo.BuyBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).SellBalance = etfprocessInfo.SellBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).IncomeBalance = etfprocessInfo.IncomeBalance;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).BeginTime = etfprocessInfo.BeginTime;
+						this.ProcessInfos.First((ETFProcessInfo i) => i.TradeNo == _processNO).EndTime = etfprocessInfo.EndTime;
 					}
 				}
 				List<EntrustQryResponse> list = new List<EntrustQryResponse>();
@@ -643,7 +472,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void addAutoArbitrageLog(int _processNO, bool _isScheduleLog, string _stockCode, string _remark)
 		{
-			object writeLogLockObject = this.de6y77dCbS;
+			object writeLogLockObject = this.logLocker;
 			// All log writes are serialised with one lock. An unknown run number throws a
 			// KeyNotFoundException.
 			lock (writeLogLockObject)
@@ -683,13 +512,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			// One timestamp is shared by both file names so the two exports can be paired.
 			string nowTime = DateTime.Now.ToString(StringDecryptor.Get(50318));
-			DataTable dataTable = this.getComponentInfoDataTable(_etfMonitorInfo);
+			DataTable dataTable = this.BuildComponentsTable(_etfMonitorInfo);
 			string fileFullPath = _exportFilesPath + StringDecryptor.Get(50350) + _etfMonitorInfo.ETFCode + StringDecryptor.Get(52682) + nowTime + StringDecryptor.Get(50406) + nowTime + StringDecryptor.Get(50394);
 			Exception ex = null;
 			// Both exports are always tried; a message reporting the shared result is shown only
 			// after both have run.
 			bool flag = FileHelper.ExportCSVFile(dataTable, fileFullPath, out ex, true, true);
-			DataTable dataTable2 = this.getEntrustInfoDataTable(_etfMonitorInfo);
+			DataTable dataTable2 = this.BuildMonitorBaseRow(_etfMonitorInfo);
 			string fileFullPath2 = _exportFilesPath + StringDecryptor.Get(50350) + _etfMonitorInfo.ETFCode + StringDecryptor.Get(52682) + nowTime + StringDecryptor.Get(50436) + nowTime + StringDecryptor.Get(50394);
 			Exception ex2 = null;
 			bool flag2 = FileHelper.ExportCSVFile(dataTable2, fileFullPath2, out ex2, true, true);

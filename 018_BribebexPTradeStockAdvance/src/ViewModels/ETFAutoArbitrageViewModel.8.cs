@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     for (int i = 0; i < array.Length; i++)
                     {
                         ETFComponentInfo eTFComponentInfo = array[i];
-                        ETFComponentCostBalanceInfo eTFComponentCostBalanceInfo = this.E3VyxnnUQ3.GetComponentItemCostBalance(eTFComponentInfo, eTFCodeQryResponse.ExchangeType);
+                        ETFComponentCostBalanceInfo eTFComponentCostBalanceInfo = this.etfArbitageService.GetComponentItemCostBalance(eTFComponentInfo, eTFCodeQryResponse.ExchangeType);
                         // Values must follow the column order set in the parameterless
                         // BuildComponentsTable, since rows are added by position.
                         dataTable.Rows.Add(new object[]
@@ -301,14 +301,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.EntrustInfos = new ObservableCollection<EntrustQryResponse>();
             this.LogInfos = new ObservableCollection<ETFAutoArbitrageLogInfo>();
             this.MonitorInfos = new List<ETFMonitorInfo>();
-            this.fZhAahSbuX();
-            this.XnNA29Zjea();
+            this.LoadSettting();
+            this.QryETFs();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DoPlugin_EntrustUpdate(SecuEntrustUpdateMessage message)
         {
-            this.hKx30rLI4I(message.EntrustInfo);
+            this.UfxCallback_OnEntrustResponse(message.EntrustInfo);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -360,7 +360,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Holding the lock around the lookup and calculation keeps processing of one
                 // product from overlapping any other work guarded by the same lock.
-                lock (this.pb0yzLiwTS)
+                lock (this.triggerLocker)
                 {
                     QuoteSnapshot quoteSnapshot;
                     this.subscribeQuoteDictionary.TryGetValue(current, out quoteSnapshot);
@@ -374,7 +374,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // window are dropped and never retried.
                         if (now > this.etfTriggerStartTime.TimeOfDay && now < this.etfTriggerEndTime.TimeOfDay)
                         {
-                            this.athAXmpOAN(quoteSnapshot);
+                            this.MonUpdateQuote(quoteSnapshot);
                         }
                     }
                 }

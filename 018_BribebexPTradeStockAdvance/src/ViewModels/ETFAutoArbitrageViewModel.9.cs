@@ -11,17 +11,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ClearData();
             MonitorTip = string.Format(Properties.Resources.sTxMRxlHQWHxsxSSWCt);
             IsDataLoaded = false;
-            IniValues();
-            IniTime();
-            ApplyInit();
+            LoadSettting();
+            InitTimer();
+            loadProcessInfos();
 
             var pos = await SecuUser.TradeData.QueryPositionInfo();
             var entrust = await SecuUser.TradeData.QueryEntrustInfo();
             // The ETF list is awaited before entrust events are hooked and the view refreshes.
             await QryETFs();
-            IniEntrustEvent();
-            RefreshData();
-            RefreshStatus();
+            SubscribeEvents();
+            RefreshMonitorInfos();
+            RefreshProcessInfos();
         }
     }
 }

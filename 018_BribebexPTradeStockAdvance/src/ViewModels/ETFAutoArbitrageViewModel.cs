@@ -14,6 +14,7 @@ using System.Runtime.CompilerServices;
 using System.Timers;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using DevExpress.Xpf.Editors.Helpers;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
@@ -148,7 +149,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get { return GetValue(() => IsShowCanCancel); }
             // Changing this filter reruns the common query so the entrust list is rebuilt.
-            set { SetValue(() => IsShowCanCancel, value, CommonQuery); }
+            set { SetValue(() => IsShowCanCancel, value, () => showCanCancelEntrustInfo(value)); }
         }
 
         //全选可撤委托
@@ -194,7 +195,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             subscribeQuoteDictionary = new Dictionary<string, QuoteSnapshot>();
             subscribeQueue = new BlockingCollection<string>();
 
-            InitializeCommand();
+            // The two snapshot consumers run for the life of the screen, over the queues made above.
+            SubscribeShapshotMessage();
             // The menu id comes from a numeric string constant; int.Parse throws if that constant
             // is not numeric.
             TradeMenuId = int.Parse(Constant.TOOL_ETF_AUTO_ARBITRAGE);
@@ -214,19 +216,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (etfAutoWithdrawTimer != null)
             {
                 etfAutoWithdrawTimer.Stop();
-                etfAutoWithdrawTimer.Elapsed -= EtfAutoWithdrawTimer_Elapsed;
+                etfAutoWithdrawTimer.Elapsed -= _AutoWithdrawTimer_Elapsed;
             }
 
             if (processTimeTimer != null)
             {
                 processTimeTimer.Stop();
-                processTimeTimer.Elapsed -= ProcessTimeTimer_Elapsed;
+                processTimeTimer.Elapsed -= SaveMonitorTimer_Elapsed;
             }
 
             if (autoTriggerTimer != null)
             {
                 autoTriggerTimer.Stop();
-                autoTriggerTimer.Elapsed -= AutoTriggerTimer_Elapsed;
+                autoTriggerTimer.Elapsed -= EtfAutoArbitrageMonitorTimer_Elapsed;
             }
 
             // Keys are copied to an array so the loop does not enumerate the concurrent dictionary
@@ -258,18 +260,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void SubscribeEvents()
         {
             //行情推送
-            QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapterInstance_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += DoSnapshotReceive;
 
-            EventAggregator.GetEvent<PubSubEvent<PreInitMessage>>().Subscribe(OnPreInit);
+            EventAggregator.GetEvent<PubSubEvent<PreInitMessage>>().Subscribe(DoPlugin_PreInit);
 
-            EventAggregator.GetEvent<PubSubEvent<PostInitMessage>>().Subscribe(OnPostInit);
+            EventAggregator.GetEvent<PubSubEvent<PostInitMessage>>().Subscribe(DoPlugin_PostInit);
 
             // Entrust updates are handled on a background thread, so handlers here must not touch
             // UI-bound objects directly without dispatching.
-            EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(OnSecuEntrustUpdate, null, ThreadOption.BackgroundThread);
+            EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Subscribe(DoPlugin_EntrustUpdate, null, ThreadOption.BackgroundThread);
 
             //下单成交回报
-            UfxCallback.OnErrorResponse += OnErrorResponse;
+            UfxCallback.OnErrorResponse += AutoWithdrawHandler;
         }
 
         private void UfxCallback_OnEntrustResponse(EntrustQryResponse entrust)
@@ -298,7 +300,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else if (direction == OperationType.组合卖出.ToString())
                     ProcessSellEntrust(processNo, status, entrust);
 
-                RefreshProcessInfo(processNo);
+                getProcessInfo(processNo);
 
                 if (!isProcessChange)
                     isProcessChange = true;
@@ -315,26 +317,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (status == "ETFPurchasing")
             {
-                HandleETFPurchaseRedeemEntrust(processNo, entrust);
+                UpdatePurchaseRedeemEntrust(processNo, entrust);
                 return;
             }
 
             // In a buy process, any status other than component buying or purchasing is treated as
             // an ETF trade report.
-            HandleETFTradeEntrust(processNo, entrust);
+            UpdateETFCodeEntrust(processNo, entrust);
         }
 
         private void ProcessSellEntrust(int processNo, string status, EntrustQryResponse entrust)
         {
             if (status == "ETFBuying")
             {
-                HandleETFTradeEntrust(processNo, entrust);
+                UpdateETFCodeEntrust(processNo, entrust);
                 return;
             }
 
             if (status == "ETFRedeeming")
             {
-                HandleETFPurchaseRedeemEntrust(processNo, entrust);
+                UpdatePurchaseRedeemEntrust(processNo, entrust);
                 return;
             }
 
@@ -349,7 +351,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (!processInfoDictionary.TryGetValue(processNo, out processInfo))
                 return;
 
-            UpdateEntrustInfo(processInfo.EntrustInfoDictionary, entrust);
+            AddEntrustInfo(processInfo.EntrustInfoDictionary, entrust);
 
             Dictionary<string, ETFComponentInfo> componentInfoDictionary = processInfo.ComponentInfoDictionary;
             ETFProcessInfo etfProcessInfo = processInfo.ETFProcessInfo;
@@ -407,7 +409,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             int completeCount = componentInfoDictionary.Values.Count(IsComponentComplete);
 
-            AddProcessLog(processNo, true, componentInfo.ComponentCode, string.Format("Progress: {0}", string.Format("{0:P2}", componentInfo.Schedule)));
+            addAutoArbitrageLog(processNo, true, componentInfo.ComponentCode, string.Format("Progress: {0}", string.Format("{0:P2}", componentInfo.Schedule)));
 
             // Only a process that is still in this step reacts. A late report for a step that has
             // already finished updates the amounts but does not move the process on.
@@ -422,14 +424,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     etfProcessInfo.Status = "ComponentBuyComplete";
                     etfAutoWithdrawTimer.Stop();
                     isAutoWithdrawing = false;
-                    AddProcessLog(processNo, false, etfProcessInfo.ETFCode, "Component buying complete");
+                    addAutoArbitrageLog(processNo, false, etfProcessInfo.ETFCode, "Component buying complete");
 
                     // Only a started process moves on by itself. A stopped process stays at
                     // ComponentBuyComplete.
                     if (etfProcessInfo.IsStart)
                     {
-                        AddProcessLog(processNo, false, etfProcessInfo.ETFCode, "Starting next step");
-                        StartNextStep(etfProcessInfo.ETFCode, etfProcessInfo.Direction, processNo);
+                        addAutoArbitrageLog(processNo, false, etfProcessInfo.ETFCode, "Starting next step");
+                        StartArbitrage(etfProcessInfo.ETFCode, etfProcessInfo.Direction, processNo);
                     }
                 }
                 else if (etfProcessInfo.Status == "ComponentBuying" && etfProcessInfo.IsStart && !isAutoWithdrawing && etfProcessInfo.IsBatchEntrustComplete)
@@ -453,14 +455,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // CalculateBalance returns the buy total at index 0 and the sell total at
                     // index 1.
-                    double[] balances = CalculateBalance(processInfo.EntrustInfoDictionary);
+                    double[] balances = createAndGetETFComponentMonitorBalances2(processInfo.EntrustInfoDictionary);
                     etfProcessInfo.BuyBalance = balances[0];
                     etfProcessInfo.SellBalance = balances[1];
                     etfProcessInfo.IncomeBalance = etfProcessInfo.SellBalance - etfProcessInfo.BuyBalance;
 
                     etfAutoWithdrawTimer.Stop();
                     isAutoWithdrawing = false;
-                    AddProcessLog(processNo, false, etfProcessInfo.ETFCode, "Component selling complete");
+                    addAutoArbitrageLog(processNo, false, etfProcessInfo.ETFCode, "Component selling complete");
                     etfAccountNo = etfProcessInfo.EndTime;
                 }
                 else if (etfProcessInfo.Status == "ComponentSelling" && etfProcessInfo.IsStart && !isAutoWithdrawing && etfProcessInfo.IsBatchEntrustComplete)
