@@ -35,7 +35,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             List<StrategySchemeDetailQryResponse> requests = new List<StrategySchemeDetailQryResponse>();
             // The lock guards SchemeDetailInfos against the clear and refill in Query; the
             // filtered copy lets the loop below run outside the lock.
-            lock (qO7V9JFCpE)
+            lock (_lock)
             {
                 //待报、已报、部分成交方案可全部完成
                 requests = SchemeDetailInfos.Where(a => a.SchemeDetailStatus == '0' || a.SchemeDetailStatus ==
@@ -100,57 +100,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// 查询
-        /// </summary>
-        private async Task Query()
-        {
-            // StrategyInfo is cleared first, so a failed or empty reply leaves FinishAll and
-            // EodInfo with no strategy.
-            StrategyInfo = null;
-            StrategySchemeDetailsDataQryRequest qryRequest = new StrategySchemeDetailsDataQryRequest(SecuUser)
-            {
-                SchemeCodeList = new List<string>(),
-                SchemeDetailNo = "",
-                SchemeDetailStatus = Convert.ToChar(0)
-            };
-
-            var reply = await ITSQueryService.GetStrategySchemeDetailsData(qryRequest);
-            if (!reply.Success)
-            {
-                MessageBox.Error(reply.Message, "出错啦");
-                return;
-            }
-
-            var replyInfo = reply.GetResponse<List<StrategySchemeDetailQryResponse>>();
-
-            if (replyInfo == null || replyInfo.Count <= 0)
-                return;
-
-            //策略信息
-            StrategyInfo = reply.GetResponse<List<StrategyInfoQryResponse>>().FirstOrDefault();
-
-            // The old rows are cleared only after a non-empty reply, so a failed query keeps the
-            // previous list on screen.
-            lock (qO7V9JFCpE)
-            {
-                SchemeDetailInfos.Clear();
-            }
-
-            //方案信息
-            if (SchemeDetailInfos == null)
-            {
-                SchemeDetailInfos = new ObservableCollection<StrategySchemeDetailQryResponse>(replyInfo);
-            }
-            else
-            {
-                foreach (var info in replyInfo)
-                {
-                    SchemeDetailInfos.Add(info);
-                }
-            }
-        }
-
-        /// <summary>
         /// 收益查询
         /// </summary>
         private void SchemeIncome(StrategySchemeDetailQryResponse schemeDetailInfo)
@@ -164,30 +113,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// EOD查询
-        /// </summary>
-        private async Task EodInfo()
-        {
-            // StrategyInfo must be set by a successful Query before this runs; it is dereferenced
-            // without a null check.
-            var reply = await ITSQueryService.GetDayTradeStrategyFloatIncome(StrategyInfo.StrategyNo,SchemeCodeInfos.Select(a => a.SchemeCode).ToList());
-            if (!reply.Success)
-            {
-                MessageBox.Error(reply.Message, "出错啦");
-                return;
-            }
-
-            var replyInfo = reply.GetResponse<List<DayTradeStrategyFloatIncomeQryResponse>>();
-
-            if (replyInfo == null || replyInfo.Count <= 0)
-                return;
-
-            // An empty reply keeps the previous income list, so an export after it still writes
-            // the older data.
-            fabV5WpoN8 = replyInfo;
-        }
-
-        /// <summary>
         /// 历史盈亏
         /// </summary>
         private void HistoryIncome(DayTradeStrategyFloatIncomeQryResponse schemeCodeInfo)
@@ -197,9 +122,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             WindowManager.ShowDialog(historyIncomeViewModel, null, true);
         }
 
-
-
-
         /// <summary>
         /// 行展开时事件
         /// </summary>
@@ -208,9 +130,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Models.DayTradeStrategyIncomeInfo incomeInfo = e.Row as Models.DayTradeStrategyIncomeInfo;
             // The set holds InitDate keys, not row handles, so expanded rows can be found again
             // after the data is reloaded.
-            if (incomeInfo != null && !Y9CVLUfXMf.Contains(incomeInfo.InitDate))
+            if (incomeInfo != null && !_expandedInitDates.Contains(incomeInfo.InitDate))
             {
-                Y9CVLUfXMf.Add(incomeInfo.InitDate);
+                _expandedInitDates.Add(incomeInfo.InitDate);
             }
         }
 
@@ -223,7 +145,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (incomeInfo != null)
             {
-                Y9CVLUfXMf.Remove(incomeInfo.InitDate);
+                _expandedInitDates.Remove(incomeInfo.InitDate);
             }
         }
 
@@ -238,8 +160,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The set is copied and cleared before re-expanding, because ExpandMasterRow
                 // raises the expanded event again and adds each date back, so it ends up holding
                 // only the rows that reopened.
-                List<int> expandedRowHandleList = Y9CVLUfXMf.ToList();
-                Y9CVLUfXMf.Clear();
+                List<int> expandedRowHandleList = _expandedInitDates.ToList();
+                _expandedInitDates.Clear();
                 GridControl grid = VisualHelper.FindVisualChild<GridControl>(this.View, "expandDailyGrid");
 
                 if (grid != null)
@@ -252,368 +174,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         grid.ExpandMasterRow(rowHandle);
                     }
                 }
-            }
-        }
-
-        /// <summary>
-        /// 导出csv文件
-        /// </summary>
-        private void ExportCSVFile()
-        {
-            DataTable dataTable = new DataTable();
-            string[] tableHeader = new string[] { "打板日期", "5日收益率", "5日平均值", "10日收益率", "10日平均值",
-                                                    "20日收益率","20日平均值", "50日收益率", "50日平均值","交易品种",
-                                                  "发行方案编码", "方案状态", "发行资金量", "剩余资金","成交数量",
-                                                  "昨收盘价", "买入价", "买入数量", "盈亏" };
-            foreach (string item in tableHeader)
-            {
-                dataTable.Columns.Add(item);
-            }
-
-            Bribebex.PBOXFAST.Infrastructure.Converters.DictionaryConverter dicConverter = new Bribebex.PBOXFAST.Infrastructure.Converters.DictionaryConverter();
-            SchemeDetailStatusConverter statusConverter = new SchemeDetailStatusConverter();
-
-            // Each day's detail rows are added before the day's own summary row, so in the CSV a
-            // summary comes after its children.
-            fabV5WpoN8.ForEach(item =>
-            {
-                DataRow dataRow = dataTable.NewRow();
-
-                dataRow[tableHeader[0]] = item.InitDate;
-                // Rates are exported as text with a literal percent sign, for example 1.25 becomes
-                // "1.25%".
-                dataRow[tableHeader[1]] = item.Income5Date.ToString() + "%";
-                dataRow[tableHeader[2]] = item.Income5Average.ToString() + "%" ;
-                dataRow[tableHeader[3]] =  item.Income10Date.ToString() + "%";
-                dataRow[tableHeader[4]] =  item.Income10Average.ToString() + "%";
-                dataRow[tableHeader[5]] =  item.Income20Date.ToString() + "%";
-                dataRow[tableHeader[6]] =  item.Income20Average.ToString() + "%";
-                dataRow[tableHeader[7]] =  item.Income50Date.ToString() + "%";
-                dataRow[tableHeader[8]] =  item.Income50Average.ToString() + "%";
-
-                if (item.DetailIncome.Count != 0)
-                {
-                    item.DetailIncome.ToList().ForEach(dayTradeItemInfo =>
-                    {
-                        DataRow dataRowChildren = dataTable.NewRow();
-                        dataRowChildren[tableHeader[0]] = dayTradeItemInfo.InitDate;
-                        dataRowChildren[tableHeader[1]] = dayTradeItemInfo.Income5Date.ToString() + "%";
-                        dataRowChildren[tableHeader[2]] = dayTradeItemInfo.Income5Average.ToString() + "%";
-                        dataRowChildren[tableHeader[3]] = dayTradeItemInfo.Income10Date.ToString() + "%";
-                        dataRowChildren[tableHeader[4]] = dayTradeItemInfo.Income10Average.ToString() + "%";
-                        dataRowChildren[tableHeader[5]] = dayTradeItemInfo.Income20Date.ToString() + "%";
-                        dataRowChildren[tableHeader[6]] = dayTradeItemInfo.Income20Average.ToString() + "%";
-                        dataRowChildren[tableHeader[7]] = dayTradeItemInfo.Income50Date.ToString() + "%";
-                        dataRowChildren[tableHeader[8]] = dayTradeItemInfo.Income50Average.ToString() + "%";
-                        dataRowChildren[tableHeader[9]] = dayTradeItemInfo.SecuCode;
-
-                        dataRowChildren[tableHeader[10]] = dayTradeItemInfo.SchemeDetailNo;
-                        // The status goes through the same converter the grid uses, so the CSV
-                        // shows the status text rather than the raw code.
-                        dataRowChildren[tableHeader[11]] = statusConverter.Convert(dayTradeItemInfo.SchemeDetailStatus, typeof(char), null, null);
-                        dataRowChildren[tableHeader[12]] = dayTradeItemInfo.ReportAmount;
-                        dataRowChildren[tableHeader[13]] = dayTradeItemInfo.EnableAmount;
-                        dataRowChildren[tableHeader[14]] = dayTradeItemInfo.CurrentAmount;
-                        dataRowChildren[tableHeader[15]] = dayTradeItemInfo.PreclosePrice.ToString();
-                        dataRowChildren[tableHeader[16]] = dayTradeItemInfo.BuyPrice.ToString();
-                        dataRowChildren[tableHeader[17]] = dayTradeItemInfo.CurVolume;
-                        dataRowChildren[tableHeader[18]] = dayTradeItemInfo.CurIncome.ToString();
-
-                        dataTable.Rows.Add(dataRowChildren);
-                    });
-                }
-
-                dataTable.Rows.Add(dataRow);
-            });
-
-            // Underscores stand in for the time separators because colons are not allowed in
-            // Windows file names, for example "2024-01-05 14_30_00_Day".
-            if (FileHelper.ExportCSVFile(dataTable, DateTime.Now.ToString("yyyy-MM-dd HH_mm_ss") + "_Day"))
-            {
-                Notification.Success("导出成功！");
-            }
-        }
-
-
-
-
-
-
-
-        /// <summary>
-        /// 行情初始化
-        /// </summary>
-        private void QuoteInitialize()
-        {
-            try
-            {
-                var subscriber = MC2SubscriberPool.Instance.GetMC2Subscriber(SecuUser);
-
-                // The handler is attached before subscribing, so pushes that arrive right after a
-                // subscription are still received.
-                subscriber.OnPublished += subscriber_OnPublished;
-
-                //全部委托回报订阅
-                QueryAllOrderSubscribe(subscriber);
-
-                //全部成交回报订阅
-                QueryAllReportSubscribe(subscriber);
-
-                //全部撤单回报订阅
-                QueryAllWithdrawalSubscribe(subscriber);
-
-                //全部撤销成交回报订阅
-                QueryAllWithdrawalReportSubscribe(subscriber);
-            }
-            catch (Exception ex)
-            {
-                // A failure here stops all four subscriptions, while each subscribe method catches
-                // its own error so one failed topic does not block the others.
-                UcfContext.LogException(ex);
-                Notification.Error($"策略方案处理失败，异常错误：{ex.Message}！");
-            }
-
-        }
-
-        /// <summary>
-        /// 全部委托回报订阅
-        /// </summary>
-        /// <param name="subscriber"></param>
-        private void QueryAllOrderSubscribe(IMC2Subscriber subscriber)
-        {
-            // The topic name comes from settings and is read again in the callback to route
-            // pushes, so the same key must be used in both places.
-            var topicName = SettingService.Read<string>("AllOrder");
-
-            try
-            {
-                MC2SubscribeParameter subParam = new MC2SubscribeParameter();
-                subParam.TopicName = topicName;
-                // The user_code filter limits pushes to this fund account; 10000 is the timeout
-                // passed to Subscribe.
-                subParam.SetFilter("user_code", SecuUser.FundAccount);
-                subscriber.Subscribe(subParam, 10000);
-            }
-            catch (Exception ex)
-            {
-                UcfContext.LogException(ex);
-                Notification.Error($"全部委托订阅失败，异常错误：{ex.Message}！");
-            }
-
-        }
-
-        /// <summary>
-        /// 全部成交回报订阅
-        /// </summary>
-        /// <param name="subscriber"></param>
-        private void QueryAllReportSubscribe(IMC2Subscriber subscriber)
-        {
-            var topicName = SettingService.Read<string>("AllReport");
-
-            try
-            {
-                MC2SubscribeParameter subParam = new MC2SubscribeParameter();
-                subParam.TopicName = topicName;
-                subParam.SetFilter("user_code", SecuUser.FundAccount);
-                subscriber.Subscribe(subParam, 10000);
-            }
-            catch (Exception ex)
-            {
-                UcfContext.LogException(ex);
-                Notification.Error($"全部成交订阅失败，异常错误：{ex.Message}！");
-            }
-
-        }
-
-        /// <summary>
-        /// 全部撤单回报订阅
-        /// </summary>
-        /// <param name="subscriber"></param>
-        private void QueryAllWithdrawalSubscribe(IMC2Subscriber subscriber)
-        {
-            var topicName = SettingService.Read<string>("AllWithdrawal");
-
-            try
-            {
-                MC2SubscribeParameter subParam = new MC2SubscribeParameter();
-                subParam.TopicName = topicName;
-                subParam.SetFilter("user_code", SecuUser.FundAccount);
-                subscriber.Subscribe(subParam, 10000);
-            }
-            catch (Exception ex)
-            {
-                UcfContext.LogException(ex);
-                Notification.Error($"全部撤单订阅失败，异常错误：{ex.Message}！");
-            }
-
-        }
-
-        /// <summary>
-        /// 全部撤销成交回报订阅
-        /// </summary>
-        /// <param name="subscriber"></param>
-        private void QueryAllWithdrawalReportSubscribe(IMC2Subscriber subscriber)
-        {
-            var topicName = SettingService.Read<string>("AllWithdrawalReport");
-
-            try
-            {
-                MC2SubscribeParameter subParam = new MC2SubscribeParameter();
-                subParam.TopicName = topicName;
-                subParam.SetFilter("user_code", SecuUser.FundAccount);
-                subscriber.Subscribe(subParam, 10000);
-            }
-            catch (Exception ex)
-            {
-                UcfContext.LogException(ex);
-                Notification.Error($"全部撤销成交订阅失败，异常错误：{ex.Message}！");
-            }
-
-        }
-
-        /// <summary>
-        /// 行情回调
-        /// </summary>
-        /// <param name="MsgId"></param>
-        /// <param name="MsgData"></param>
-        /// <param name="RecvData"></param>
-        void subscriber_OnPublished(int MsgId, byte[] MsgData, TORREBEX.Communication.SubscribeRecvData RecvData)
-        {
-            var topicName = RecvData.TopicName;
-
-            int strategyCode = 0;
-            // The unpacker is read once just to get strategy_code and released straight away; each
-            // process method unpacks the same bytes again for its own fields.
-            var unpacker = UcfContext.T2.GetT2UnPacker(MsgData);
-            if (!unpacker.IsEmpty)
-            {
-                // A missing strategy_code reads as 0, which fails the 499/500 check below, so the
-                // message is ignored.
-                strategyCode = unpacker.GetInt("strategy_code", 0);
-            }
-            UcfContext.T2.ReleaseT2UnPacker(unpacker);
-
-            // Pushes are filtered to the account by subscription, but only strategy codes 499 and
-            // 500 are handled here; every other strategy's push is dropped before any topic
-            // matching.
-            if (strategyCode != 499 && strategyCode != 500)
-                return;
-
-            //全部委托
-            if (topicName == SettingService.Read<string>("AllOrder"))
-            {
-                AllOrderProcess(MsgData);
-            }
-            //全部成交
-            else if (topicName == SettingService.Read<string>("AllReport"))
-            {
-                AllReportProcess(MsgData);
-            }
-            //全部撤单
-            else if (topicName == SettingService.Read<string>("AllWithdrawal"))
-            {
-                AllWithdrawalProcess(MsgData);
-            }
-            //全部撤销成交
-            else if (topicName == SettingService.Read<string>("AllWithdrawalReport"))
-            {
-                AllWithdrawalReportProcess(MsgData);
-            }
-
-        }
-
-        /// <summary>
-        /// 全部委托回报处理
-        /// </summary>
-        /// <param name="MsgData"></param>
-        private void AllOrderProcess(byte[] MsgData)
-        {
-            StrategySchemeDetailQryResponse ret = null;
-            string userCode = string.Empty;
-            var unpacker = UcfContext.T2.GetT2UnPacker(MsgData);
-            if (!unpacker.IsEmpty)
-            {
-                //资金账号
-                userCode = unpacker.GetStr("user_code");
-                ret = new StrategySchemeDetailQryResponse
-                {
-                    SchemeNo = unpacker.GetStr("scheme_code"),
-                    StrategyNo = unpacker.GetInt("strategy_code"),
-                    SchemeDetailNo = unpacker.GetStr("scheme_detail_code"),
-                    SchemeDetailStatus = unpacker.GetChar("order_state")
-                };
-            }
-            UcfContext.T2.ReleaseT2UnPacker(unpacker);
-
-            // The account is checked again against the unpacked user_code, and an empty unpacker
-            // leaves ret null, so a malformed push changes nothing.
-            if (userCode != SecuUser.FundAccount || ret == null)
-                return;
-
-            Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo(JsonConvert.SerializeObject(ret), "新策略方案-全部委托回报");
-
-            var schemeDetailInfo = SchemeDetailInfos.FirstOrDefault(a => a.SchemeDetailNo == ret.SchemeDetailNo);
-            if (schemeDetailInfo != null)
-            {
-                schemeDetailInfo.SchemeDetailStatus = ret.SchemeDetailStatus;
-            }
-
-            // The scheme lookup needs the matched detail row, because the order push carries no
-            // secu_code; with no matching detail nothing is adjusted.
-            var SchemeCodeInfo = schemeDetailInfo == null ? null : SchemeCodeInfos.FirstOrDefault(a => a.SchemeCode == schemeDetailInfo.SchemeCode);
-            if (SchemeCodeInfo != null)
-            {
-                // An order push adds the scheme detail's full ReportAmount back to the scheme's
-                // available amount, using the amount already held in SchemeDetailInfos rather than
-                // any quantity in the push.
-                SchemeCodeInfo.SchemeEnableAmount += schemeDetailInfo.ReportAmount;
-            }
-
-        }
-
-        /// <summary>
-        /// 全部成交回报处理
-        /// </summary>
-        /// <param name="MsgData"></param>
-        private void AllReportProcess(byte[] MsgData)
-        {
-            StrategySchemeDetailQryResponse ret = null;
-            string userCode = string.Empty;
-            var unpacker = UcfContext.T2.GetT2UnPacker(MsgData);
-            if (!unpacker.IsEmpty)
-            {
-                //资金账号
-                userCode = unpacker.GetStr("user_code");
-                ret = new StrategySchemeDetailQryResponse
-                {
-                    SchemeNo = unpacker.GetStr("scheme_code"),
-                    SchemeDetailNo = unpacker.GetStr("scheme_detail_code"),
-                    SchemeDetailStatus = unpacker.GetChar("order_state"),
-                    ExchangeType = unpacker.GetStr("exchange_type"),
-                    SchemeCode = unpacker.GetStr("secu_code"),
-                    ReportAmount = unpacker.GetInt("withdrawal_qty"),
-                    StrategyNo = unpacker.GetInt("strategy_code")
-                };
-
-                ret.CurrentAmount = ret.ReportAmount;
-                ret.EnableAmount = ret.ReportAmount;
-            }
-            UcfContext.T2.ReleaseT2UnPacker(unpacker);
-
-            if (userCode != SecuUser.FundAccount || ret == null)
-                return;
-
-            Bribebex.PBOXFAST.Infrastructure.LogHelper.LogInfo(JsonConvert.SerializeObject(ret), "新策略方案-全部成交回报");
-            // Income is recalculated off the calling thread; the available amount below is
-            // adjusted without waiting for it.
-            Task.Run(() => TodayDayTradeStrategySchemeCurrentIncome(ret));
-
-            var SchemeCodeInfo = SchemeCodeInfos.FirstOrDefault(a => a.SchemeCode == ret.SchemeCode);
-            if (SchemeCodeInfo != null)
-            {
-                // A fill push subtracts the pushed quantity from the scheme's available amount,
-                // the reverse of the order push, which adds the detail's ReportAmount.
-                SchemeCodeInfo.SchemeEnableAmount -= ret.ReportAmount;
             }
         }
     }

@@ -21,7 +21,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             StrategySchemeDetailQryResponse detail = null;
             IT2UnPacker unPacker = TORREBEX.WPF.Core.UcfContext.T2.GetT2UnPacker(data);
             string fundAccount = string.Empty;
-            IT2ResultSet resultSet = unPacker;
+            IT2ResultSet resultSet = (IT2ResultSet)unPacker;
             // On an empty result set fundAccount stays empty and detail stays null, so nothing is
             // refreshed.
             if (!resultSet.IsEmpty)
@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Deals for codes not in SchemeCodeInfos are ignored; only the first entry with a
                 // matching code is updated.
-                DayTradeStrategySchemeCodeInfo info = SchemeCodeInfos.FirstOrDefault(i => i.StockCode == dealReturn.StockCode);
+                DayTradeStrategySchemeCodeInfo info = SchemeCodeInfos.FirstOrDefault(i => i.SchemeCode == dealReturn.StockCode);
                 if (info != null)
                 {
                     LogHelper.LogInfo(JsonConvert.SerializeObject(dealReturn), "UNREADABLE_DEAL_RETURN_LOG_TITLE");
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // IsInited is false while scheme details load and is set true again even when the load
             // fails, after the error is shown.
             IsInited = false;
-            var result2 = await RefreshSchemeDetail();
+            var result2 = await ShowSchemeDetailInfos();
 
             if (result2.HasError)
             {
@@ -101,12 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async Task RefreshStrategyInfo()
         {
-            SecuUser user = SecuUser;
-            StrategyInfoQryRequest request = new StrategyInfoQryRequest
-            {
-                StrategyNo = user.StrategyNo
-            };
-            await QueryStrategyInfo(request);
+            await QueryStrategyInfo();
         }
 
         /// <summary>
@@ -138,7 +133,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void LoadAll()
         {
             // Blocks the worker thread until both history and income loads finish.
-            Task.WaitAll(Task.Run(() => RefreshHisSchemeDetails()), Task.Run(() => RefreshIncomeInfos()));
+            Task.WaitAll(Task.Run(() => LoadHisIncomeInfos()), Task.Run(() => RefreshIncomeInfos()));
         }
 
         private void SetSellDirection(DayTradeStrategySchemeCodeInfo info)
@@ -151,12 +146,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The income date is compared inclusively, so a record dated on the boundary day
             // counts.
-            return income.InitDate >= xINVyFwifs;
+            return income.InitDate >= hisDetailStartDate;
         }
 
         private bool IsSinceCompareDate(DayTradeStrategyFloatIncomeQryResponse income)
         {
-            return income.InitDate >= WgDVxNUQAy;
+            return income.InitDate >= startDate;
         }
 
         private bool IsOldSelectedSchemeDetail(StrategySchemeDetailQryResponse detail)
@@ -167,105 +162,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async Task<Reply<DayTradeStrategyFloatIncomeQryResponse>> QueryFloatIncome(DayTradeStrategyFloatIncomeQryRequest request)
         {
-            TradeApiReply<DayTradeStrategyFloatIncomeQryResponse> result = await base.SecuUser.Api.QryDayTradeStrategyFloatIncomeInfosAsync(request);
-            List<Exception> exs = new List<Exception>();
-            // On success the default reply is returned, which for a struct means no error is
-            // flagged; only the first collected exception is reported.
-            Reply<DayTradeStrategyFloatIncomeQryResponse> reply = default(Reply<DayTradeStrategyFloatIncomeQryResponse>);
-            if (result.HasError)
+            Reply<DayTradeStrategyFloatIncomeQryResponse> reply = await QueryDayTradeStrategyFloatIncome(request);
+            if (!reply.HasError)
             {
-                exs.Add(new Exception(result.Error.Info));
-            }
-            else
-            {
-                Earniter<DayTradeStrategyFloatIncomeQryResponse> earniter = result.EarnRows();
-                earniter.OnException += delegate(Exception ex)
-                {
-                    logger.Error(ex.Message, ex);
-                    exs.Add(ex);
-                };
-                // Duplicates are removed before filtering by strategy number and strategy init
-                // date, and only the remaining records are appended to IncomeInfos without
-                // clearing it.
-                earniter.DistinctRows(earniter);
-                earniter.FilterRows(StrategyInfo.StrategyNo, 0, StrategyInfo.InitDate);
-                foreach (DayTradeStrategyFloatIncomeQryResponse record in earniter.Records)
+                // Only the strategy's records dated on or after the income start date are
+                // appended to IncomeInfos, which is not cleared here.
+                foreach (DayTradeStrategyFloatIncomeQryResponse record in reply.Result.Where(r => r.StrategyNo == StrategyInfo.StrategyNo && IsSinceCompareDate(r)))
                 {
                     IncomeInfos.Add(record);
                 }
             }
-            if (exs.Count > 0)
-            {
-                reply = new Reply<DayTradeStrategyFloatIncomeQryResponse>
-                {
-                    HasError = true,
-                    ErrorInfo = exs[0].Message,
-                    Exception = exs[0]
-                };
-            }
             return reply;
-        }
-
-        private async Task<string> PauseSchemeDetails(IList<StrategySchemeDetailPauseRequest> requests)
-        {
-            string result = null;
-            // Requests go one at a time in list order; the first failure stops the loop and
-            // earlier pauses stay applied. Null means all succeeded, including an empty list.
-            foreach (StrategySchemeDetailPauseRequest request in requests)
-            {
-                TradeApiReply<StrategySchemeDetailPauseResponse> result2 = await base.SecuUser.Api.PauseStrategySchemeAsync(request);
-                if (result2.HasError)
-                {
-                    result = result2.Error.Info;
-                    break;
-                }
-            }
-            return result;
-        }
-
-        private async Task<string> BuildSchemeDetails(IList<StrategySchemeDetailBuildRequest> requests)
-        {
-            string result = null;
-            // Same ordering as pausing: sequential, stops at the first error, returns null when
-            // every build succeeded.
-            foreach (StrategySchemeDetailBuildRequest request in requests)
-            {
-                TradeApiReply<StrategySchemeDetailBuildResponse> result2 = await base.SecuUser.Api.BuildStrategySchemeDetailAsync(request);
-                if (result2.HasError)
-                {
-                    result = result2.Error.Info;
-                    break;
-                }
-            }
-            return result;
-        }
-
-        private async Task<Reply<StrategySchemeEntrustResponse>> EntrustSchemes(List<DayTradeStrategySchemeCodeInfo> infos)
-        {
-            Reply<StrategySchemeEntrustResponse> result = new Reply<StrategySchemeEntrustResponse>();
-            StrategySchemeEntrustRequest entrustRequest = new StrategySchemeEntrustRequest
-            {
-                EntrustList = (from i in infos
-                               select i.ToStrategySchemeEntrust()).ToArray(),
-                EntrustType = '-',
-                EntrustWay = StrategyInfo.EntrustWay,
-                SchemeType = SecuUser.StrategyNo,
-                Remarks = string.Format("[daytrade]{0}_{1}", SecuUser.UserNo, base.SecuUser.CfUser.TelNo.Substring(base.SecuUser.CfUser.TelNo.Length - 4))
-            };
-            TradeApiReply<StrategySchemeEntrustResponse> response = await base.SecuUser.Api.EntrustStrategySchemeAsync(entrustRequest);
-            if (response.HasError)
-            {
-                result.HasError = true;
-                result.ErrorInfo = response.Error.Info;
-                result.ErrorCode = response.Error.Code;
-                result.ErrorMessage = response.Error.Message;
-            }
-            else
-            {
-                result.HasError = false;
-                result.Response = response.Result;
-            }
-            return result;
         }
 
         /// <summary>
@@ -275,116 +182,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task<Reply> RefreshAfterSchemeSync()
         {
             Reply result = new Reply();
-            await RefreshSchemeDetail();
+            await ShowSchemeDetailInfos();
             await RefreshStrategyInfo();
-            logger.Info("refresh data after group sync from ds success!");
-            return result;
-        }
-
-        private async Task<Reply<StrategySchemeDetailWithdrawResponse>> WithdrawSchemeDetail(string schemeDetailNo, char ofFlag = ' ')
-        {
-            StrategySchemeDetailWithdrawResponse response = null;
-            Reply<StrategySchemeDetailWithdrawResponse> result = new Reply<StrategySchemeDetailWithdrawResponse>();
-            StrategySchemeDetailWithdrawRequest request = new StrategySchemeDetailWithdrawRequest
-            {
-                SchemeDetailNo = new string[1]
-                {
-                    schemeDetailNo
-                }
-            };
-            // Only one detail number is sent, so only the first element of the response array is
-            // used.
-            TradeApiReply<StrategySchemeDetailWithdrawResponse[]> result2 = await SecuUser.Api.WithdrawStrategySchemeAsync(request);
-            if (result2.HasError)
-            {
-                result.HasError = true;
-                result.ErrorInfo = result2.Error.Info;
-                result.ErrorMessage = result2.Error.Message;
-                result.ErrorCode = result2.Error.Code;
-            }
-            else
-            {
-                response = result2.Response[0];
-                result.Response = response;
-            }
-            return result;
-        }
-
-        private async Task<Reply<StrategySchemeDetailQryResponse>> QuerySchemeDetails()
-        {
-            Reply<StrategySchemeDetailQryResponse> result = new Reply<StrategySchemeDetailQryResponse>();
-            // Details are queried by the user's strategy number, not by StrategyInfo.
-            StrategySchemeDetailQryRequest strategySchemeDetailQryRequest = new StrategySchemeDetailQryRequest
-            {
-                StrategyNo = SecuUser.StrategyNo
-            };
-            TradeApiReply<StrategySchemeDetailQryResponse[]> result2 = await SecuUser.Api.QueryStrategySchemeDetailAsync(strategySchemeDetailQryRequest);
-            if (result2.HasError)
-            {
-                result.HasError = true;
-                result.ErrorInfo = result2.Error.Info;
-                result.ErrorMessage = result2.Error.Message;
-                result.ErrorCode = result2.Error.Code;
-            }
-            else
-            {
-                // The detail list is cleared and refilled under schemeDetailLock so other holders
-                // of the same lock never see it half rebuilt; lockTaken makes the finally release
-                // only a lock that was actually entered.
-                object @lock = schemeDetailLock;
-                bool lockTaken = false;
-                try
-                {
-                    Monitor.Enter(@lock, ref lockTaken);
-                    SchemeDetailInfos.Clear();
-                    Earniter<StrategySchemeDetailQryResponse> earniter = EarnResult(result2);
-                    // Reading stops at the first null row, so any rows after a null are not added
-                    // or cached.
-                    while (earniter.CanRead)
-                    {
-                        StrategySchemeDetailQryResponse strategySchemeDetailQryResponse = earniter.Read();
-                        if (strategySchemeDetailQryResponse != null)
-                        {
-                            // With select-all on, the row matching the previously selected detail
-                            // is re-checked and becomes the new OldSelectedSchemeDetailInfo, so
-                            // the selection follows the fresh object instead of the discarded one.
-                            if (OldSelectedSchemeDetailInfo != null && IsSelectedAll && strategySchemeDetailQryResponse.SchemeNo == OldSelectedSchemeDetailInfo.SchemeNo && strategySchemeDetailQryResponse.SchemeDetailNo == OldSelectedSchemeDetailInfo.SchemeDetailNo)
-                            {
-                                strategySchemeDetailQryResponse.IsChecked = true;
-                                if (OldSelectedSchemeDetailInfo != null && IsSelectedAll)
-                                {
-                                    OldSelectedSchemeDetailInfo = strategySchemeDetailQryResponse;
-                                }
-                            }
-                            else if (strategySchemeDetailQryResponse.SchemeDetailStatus != '5' && IsSelectedAll)
-                            {
-                                strategySchemeDetailQryResponse.IsChecked = true;
-                                if (OldSelectedSchemeDetailInfo != null && IsSelectedAll)
-                                {
-                                    OldSelectedSchemeDetailInfo = strategySchemeDetailQryResponse;
-                                }
-                            }
-                            SchemeDetailInfos.Add(strategySchemeDetailQryResponse);
-                            // Cache key is "94" + SchemeNo + SchemeDetailNo + "99", e.g. scheme
-                            // "A1" and detail "7" give "94A1799".
-                            StringBuilder stringBuilder = new StringBuilder("94");
-                            stringBuilder.Append(strategySchemeDetailQryResponse.SchemeNo);
-                            stringBuilder.Append(strategySchemeDetailQryResponse.SchemeDetailNo);
-                            stringBuilder.Append("99");
-                            Bribebex.PBOXFAST.Infrastructure.Global.Cache.Set(stringBuilder.ToString(), strategySchemeDetailQryResponse);
-                            continue;
-                        }
-                        break;
-                    }
-                }
-                finally
-                {
-                    if (lockTaken)
-                    {
-                        Monitor.Exit(@lock);
-                    }
-                }
-            }
+            LogHelper.LogInfo("refresh data after group sync from ds success!", "DayTradeStrategyViewModel");
             return result;
         }
     }

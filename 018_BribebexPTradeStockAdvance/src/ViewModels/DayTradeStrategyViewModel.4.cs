@@ -23,61 +23,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #region - Methods -
 
         /// <summary>
-        ///     收益查询分页更换
-        /// </summary>
-        /// <param name="page"></param>
-        private async void QueryIncome(PagingInfo page)
-        {
-            // Without a selected strategy, the income query does nothing and shows no message.
-            if (StrategyInfo != null)
-            {
-                if (IncomeBeginDate > IncomeEndDate)
-                {
-                    MessageBox.Warn("开始日期不能大于结束日期", "提示");
-                    return;
-                }
-
-                // The 90-day limit is checked on the StartDate and EndDate strings, which must be
-                // in yyyy-MM-dd form or ParseExact throws; the order check above uses
-                // IncomeBeginDate and IncomeEndDate.
-                var endDate = DateTime.ParseExact(EndDate, "yyyy-MM-dd", null);
-                var startDate = DateTime.ParseExact(StartDate, "yyyy-MM-dd", null);
-                var span = endDate.Subtract(startDate);
-                // TimeSpan.Days counts whole days, so 2024-01-01 to 2024-03-31 gives 90 and
-                // passes, while one more day gives 91 and is rejected.
-                if (span.Days > 90)
-                {
-                    MessageBox.Info("开始收益统计时间和结束统计时间范围大于90天，请精确查询日期范围", "限制");
-                    return;
-                }
-                // IsIncomeIdle stays false while the request is pending and is set back to true
-                // after both success and error.
-                IsIncomeIdle = false;
-                // The old results are cleared before the await, so an error leaves the list empty.
-                IncomeInfos = new ObservableCollection<DayTradeStrategyFloatIncomeQryResponse>();
-                var incomeReq = new DayTradeStrategyFloatIncomeQryRequest(SecuUser)
-                {
-                    BeginDate = IncomeBeginDate,
-                    EndDate = IncomeEndDate,
-                    StrategyNo = StrategyInfo.StrategyNo,
-                };
-                var res = await QueryStrategyFloatIncomeAsync(incomeReq);
-                if (res.HasError)
-                {
-                    MessageBox.Error(res.ErrorInfo, "提示");
-                }
-                else
-                {
-                    // Only rows that pass IsIncomeVisible are shown.
-                    var list = new List<DayTradeStrategyFloatIncomeQryResponse>(res.Result.Where(IsIncomeVisible));
-                    IncomeInfos = new ObservableCollection<DayTradeStrategyFloatIncomeQryResponse>(list);
-                }
-                IsIncomeIdle = true;
-            }
-        }
-
-
-        /// <summary>
         /// 创建股票组合任务
         /// </summary>
         private async void CreateFileTask()
@@ -86,7 +31,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Only rows with a positive Amount are validated and submitted; if none have one,
                 // nothing is sent.
-                var schemeCodes = SchemeCodeInfos.Where(p => p.Amount > 0).ToList();
+                var schemeCodes = SchemeCodeInfos.Where(p => p.ReportAmount > 0).ToList();
                 if (schemeCodes.Count == 0)
                 {
                     MessageBox.Error("非空股票数量为0,请至少选择1只股票进行任务提交", "提示");
@@ -156,9 +101,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // rows of schemeCodes here; names are filled on the same objects that are sent.
                 schemeCodes.ForEach(p =>
                 {
-                    p.StockName = StockNameConverter(p.SchemeCode);
+                    p.StockName = MarketExchangeTypeHelper.GetStockName(p.SchemeCode, p.ExchangeType);
                 });
-                var res = await CreateFileTaskAsync(infos);
+                var res = await StrategySchemeEntrust(infos);
                 if (res.HasError)
                 {
                     MessageBox.Error(res.ErrorInfo, "提示");
@@ -177,7 +122,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // IsIdle is set back to true whether or not the query returns an error.
             IsIdle = false;
-            var res = await FileTaskQryAsync();
+            var res = await ShowSchemeDetailInfos();
             if (res.HasError)
             {
                 MessageBox.Error(res.ErrorInfo, "提示");
@@ -185,7 +130,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             IsIdle = true;
         }
-
 
         /// <summary>
         /// 启动任务
@@ -195,7 +139,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             List<StrategySchemeDetailQryResponse> lstData = new List<StrategySchemeDetailQryResponse>();
             // The rows are copied under objLock so the loop below works on a snapshot and not on
             // the shared collection.
-            lock (objLock)
+            lock (_lock)
             {
                 lstData = SchemeDetailInfos.Where(p =>true).ToList();
             }
@@ -249,7 +193,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     MessageBoxResult.Yes) return;
             }
 
-            var res = await StartTaskAsync(infos);
+            var res = await StrategySchemeDetailBuild(infos);
             // An empty or null string means success; any other text is shown as the error.
             if (!string.IsNullOrEmpty(res))
             {
@@ -260,7 +204,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Success($"{string.Format("本次批量启动任务请求已经提交，系统正在异步处理，请在任务启动列表查询查看执行状态，失败的任务将通知您原因", String.Empty)}", "成功");
                 // The list is reloaded only after a successful submission so that it shows the new
                 // statuses.
-                await RefreshSchemeDetailsAsync();
+                await ShowSchemeDetailInfos();
             }
         }
 
@@ -270,7 +214,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async void PauseTask()
         {
             List<StrategySchemeDetailQryResponse> lstData = new List<StrategySchemeDetailQryResponse>();
-            lock (objLock)
+            lock (_lock)
             {
                 lstData = SchemeDetailInfos.Where(p => true).ToList();
             }
@@ -321,7 +265,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     MessageBoxResult.Yes) return;
             }
 
-            var res = await PauseTaskAsync(infos);
+            var res = await StrategySchemeDetailPause(infos);
             if (!string.IsNullOrEmpty(res))
             {
                 MessageBox.Error(res, "提示");
@@ -330,7 +274,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 MessageBox.Success($"{string.Format("本次批量暂停任务请求已经提交，系统正在异步处理，请在任务启动列表查询查看执行状态，失败的任务将通知您原因", String.Empty)}", "成功");
                 // The list is reloaded only after the pause request succeeds.
-                await RefreshSchemeDetailsAsync();
+                await ShowSchemeDetailInfos();
             }
         }
         #endregion

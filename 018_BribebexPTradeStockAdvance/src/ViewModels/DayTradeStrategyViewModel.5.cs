@@ -38,15 +38,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			floatIncomeInfos.Clear();
 			DayTradeStrategyFloatIncomeQryRequest request = new DayTradeStrategyFloatIncomeQryRequest(SecuUser)
 			{
-				BeginDate = hisBeginDate,
-				EndDate = hisEndDate,
+				BeginDate = hisDetailStartDate,
+				EndDate = hisDetailEndDate,
 				StrategyNo = StrategyInfo.StrategyNo
 			};
-			Reply<List<DayTradeStrategyFloatIncomeQryResponse>> temp = await SendRequestAsync(request);
+			Reply<DayTradeStrategyFloatIncomeQryResponse> temp = await QueryDayTradeStrategyFloatIncome(request);
 			bool? flag2 = temp.HasError;
 			if (flag2 != true)
 			{
-				floatIncomeInfos = new List<DayTradeStrategyFloatIncomeQryResponse>(temp.Result.Where(FilterFloatIncomeInfo));
+				floatIncomeInfos = new List<DayTradeStrategyFloatIncomeQryResponse>(temp.Result.Where(IsSinceStartDate));
 			}
 			else
 			{
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			if (flag != true)
 			{
 				object obj;
-				Monitor.Enter(obj = schemeCodeInfoSyncRoot);
+				Monitor.Enter(obj = _lock);
 				try
 				{
 					List<DayTradeStrategySchemeCodeInfo> schemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo>();
@@ -114,11 +114,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					foreach (PositionQryResponse info in positionInfos)
 					{
 						int reportAmount = 0;
-						// A security with no committed entry in dicSchemeCodeAmount is treated as
+						// A security with no committed entry in schemeCodeFundRequiredDic is treated as
 						// having 0 committed.
-						if (dicSchemeCodeAmount.ContainsKey(info.StockCode))
+						if (schemeCodeFundRequiredDic.ContainsKey(info.StockCode))
 						{
-							reportAmount = dicSchemeCodeAmount[info.StockCode];
+							reportAmount = schemeCodeFundRequiredDic[info.StockCode];
 						}
 						DayTradeStrategySchemeCodeInfo schemeCodeInfo = new DayTradeStrategySchemeCodeInfo
 						{
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		private async Task<Reply> ShowSchemeDetailInfos()
 		{
 			object obj;
-			Monitor.Enter(obj = schemeCodeInfoSyncRoot);
+			Monitor.Enter(obj = _lock);
 			try
 			{
 				// Checked rows and the current selection are captured before the list is cleared,
@@ -168,22 +168,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			// The query is awaited outside the lock, because a Monitor must be released on the
 			// thread that took it and an await may resume on another thread.
-			Reply<List<StrategySchemeDetailQryResponse>> ret = await QuerySchemeDetailInfos();
+			Reply<StrategySchemeDetailQryResponse> ret = await QueryStrategySchemeDetail();
 			bool? flag = ret.HasError;
 			if (flag != true)
 			{
 				object obj2;
-				Monitor.Enter(obj2 = schemeCodeInfoSyncRoot);
+				Monitor.Enter(obj2 = _lock);
 				try
 				{
-					// dicSchemeCodeAmount is rebuilt from scratch on each refresh, and
+					// schemeCodeFundRequiredDic is rebuilt from scratch on each refresh, and
 					// LoadSchemeCodeInfos reads it when computing sellable amounts.
-					dicSchemeCodeAmount.Clear();
+					schemeCodeFundRequiredDic.Clear();
 					foreach (var group in from item in ret.Result
 						group item by new
 						{
-							item.SchemeCode,
-							item.StockName
+							item.SchemeCode
 						})
 					{
 						// Only details accepted by IsSchemeDetailCounted add to a security's
@@ -195,10 +194,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						if (schemeCodeInfo != null)
 						{
 							// Sellable amounts are recomputed from the fresh detail totals so they
-							// match the new dicSchemeCodeAmount.
+							// match the new schemeCodeFundRequiredDic.
 							schemeCodeInfo.SchemeEnableAmount = ((StrategyInfo.StrategyNo != 499) ? (schemeCodeInfo.CurrentAmount - reportAmount) : (schemeCodeInfo.EnableAmount - reportAmount));
 						}
-						dicSchemeCodeAmount.Add(@group.Key.SchemeCode, reportAmount);
+						schemeCodeFundRequiredDic.Add(@group.Key.SchemeCode, reportAmount);
 					}
 				}
 				finally

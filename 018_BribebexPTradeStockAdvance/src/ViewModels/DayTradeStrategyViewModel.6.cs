@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Only strategies with algorithm type '1' are requested for this screen.
             StrategyInfoQryRequest request = new StrategyInfoQryRequest(SecuUser)
                 {AlgoType = '1'};
-            Reply<StrategyInfoQryResponse> reply = await QueryStrategyInfoList(request);
+            Reply<StrategyInfoQryResponse> reply = await QueryStrategyInfoAsync(request);
 
             if (!reply.HasError)
             {

@@ -19,30 +19,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async Task RefreshAsync()
         {
-            await ReloadStrategyAsync();
-        }
-
-        private async Task<Reply> SaveAsync()
-        {
-            return await SaveStrategyAsync();
+            await RefreshAfterSchemeSync();
         }
 
         private async Task InitializeAsync()
         {
             // IsInited is set only after initialisation completes; an exception leaves it
             // unchanged.
-            await InitStrategyAsync();
+            await Init();
             IsInited = true;
-        }
-
-        /// <summary>
-        /// The save's Reply is discarded, so IsIdle is set even when the save reports failure; only
-        /// an exception stops it.
-        /// </summary>
-        private async Task SaveAndSetIdleAsync()
-        {
-            await SaveStrategyAsync();
-            IsIdle = true;
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Ticking or unticking select-all overwrites every row's own selection.
                 foreach (var item in SchemeCodeInfos)
                 {
-                    item.IsSelected = value;
+                    item.IsChecked = value;
                 }
             }); }
         }
@@ -100,7 +100,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // The detail select-all overwrites every detail row's own selection.
                     foreach (var item in SchemeDetailInfos)
                     {
-                        item.IsSelected = value;
+                        item.IsChecked = value;
                     }
                 });
             }
@@ -333,7 +333,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (StrategyInfo != null)
                 {
-                    await GetStrategyInfos();
+                    await LoadSchemeCodeInfos();
                 }
                 else
                 {
@@ -356,7 +356,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         MessageBox.Error("请选方案", Constant.TIPS);
                         return;
                     }
-                    List<int> selectedDayTradeStrategySchemeCodeResponses = new List<int>();
+                    List<string> selectedDayTradeStrategySchemeCodeResponses = new List<string>();
                     string text = string.Empty;
                     lock (_lock)
                     {
@@ -368,7 +368,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         for (int i = 0; i < orderByDayTradeStrategySchemeCodeInfos.Count; i++)
                         {
                             DayTradeStrategySchemeCodeInfo info = orderByDayTradeStrategySchemeCodeInfos[i];
-                            if (info.IsSelected)
+                            if (info.IsChecked)
                             {
                                 selectedDayTradeStrategySchemeCodeResponses.Add(info.SchemeCode);
                             }
@@ -411,7 +411,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // Selection is snapshotted under _lock. The checks and request building
                         // that follow work on this copy, not on the live collection.
                         selectedStrategySchemeDetailResponses =
-                            SchemeDetailInfos.Where(x => x.IsSelected).ToList();
+                            SchemeDetailInfos.Where(x => x.IsChecked).ToList();
                     }
                     if (selectedStrategySchemeDetailResponses.Count <= 0)
                     {
@@ -483,7 +483,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     List<StrategySchemeDetailQryResponse> selectedStrategySchemeDetailResponses = new List<StrategySchemeDetailQryResponse>();
                     lock (_lock)
                     {
-                        selectedStrategySchemeDetailResponses = SchemeDetailInfos.Where(x => x.IsSelected).ToList();
+                        selectedStrategySchemeDetailResponses = SchemeDetailInfos.Where(x => x.IsChecked).ToList();
                     }
                     if (selectedStrategySchemeDetailResponses.Count <= 0)
                     {
@@ -540,7 +540,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if (StrategyInfo!=null)
                     {
-                        await GetStrategySchemeDetails();
+                        await ShowSchemeDetailInfos();
                     }
                     else
                     {
@@ -560,7 +560,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return new DelegateCommand<StrategySchemeDetailQryResponse>((resp) =>
                 {
                     // The row passed in is used without a null check, so resp must be a bound row.
-                    ShowHistoryTrustInfos(resp.SchemeDetailNo);
+                    SchemeIncome(resp);
                 });
             }
         }
@@ -582,7 +582,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     lock (_lock)
                     {
                         selectedStrategySchemeDetailResponses =
-                            SchemeDetailInfos.Where(x => x.IsSelected).ToList();
+                            SchemeDetailInfos.Where(x => x.IsChecked).ToList();
                     }
                     if (selectedStrategySchemeDetailResponses.Count <= 0)
                     {
@@ -615,7 +615,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     lock (_lock)
                     {
                         selectedStrategySchemeDetailResponses =
-                            SchemeDetailInfos.Where(x => x.IsSelected).ToList();
+                            SchemeDetailInfos.Where(x => x.IsChecked).ToList();
                     }
                     if (selectedStrategySchemeDetailResponses.Count <= 0)
                     {
@@ -624,7 +624,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     StringBuilder errorMsg = new StringBuilder();
 
-                    List<StrategySchemeStartRequest> strategySchemeStartResponses = new List<StrategySchemeStartRequest>();
+                    List<StrategySchemeDetailBuildRequest> strategySchemeStartResponses = new List<StrategySchemeDetailBuildRequest>();
                     foreach (var info in selectedStrategySchemeDetailResponses)
                     {
                         // Start accepts only details whose status text occurs in "0,2", meaning
@@ -635,8 +635,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             errorMsg.AppendLine(string.Format("方案明细编号：{0},状态不是已创建和已暂停", info.SchemeDetailNo));
                             continue;
                         }
-                        StrategySchemeStartRequest strategySchemeStartResponse =
-                            new StrategySchemeStartRequest(base.SecuUser)
+                        StrategySchemeDetailBuildRequest strategySchemeStartResponse =
+                            new StrategySchemeDetailBuildRequest(base.SecuUser)
                             {
                                 SchemeDetailNo = info.SchemeDetailNo,
                             };
@@ -674,7 +674,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     lock (_lock)
                     {
                         selectedStrategySchemeDetailResponses =
-                            SchemeDetailInfos.Where(x => x.IsSelected).ToList();
+                            SchemeDetailInfos.Where(x => x.IsChecked).ToList();
                     }
                     if (selectedStrategySchemeDetailResponses.Count <= 0)
                     {
@@ -683,7 +683,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     StringBuilder errorMsg = new StringBuilder();
 
-                    List<StrategySchemePauseRequest> strategySchemePauseResponses = new List<StrategySchemePauseRequest>();
+                    List<StrategySchemeDetailPauseRequest> strategySchemePauseResponses = new List<StrategySchemeDetailPauseRequest>();
                     foreach (var info in selectedStrategySchemeDetailResponses)
                     {
                         if (!info.SchemeDetailStatus.Equals(DayTradeStrategyDetailStatus.Running))
@@ -691,8 +691,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             errorMsg.AppendLine(string.Format("方案明细编号：{0},状态不是运行中", info.SchemeDetailNo));
                             continue;
                         }
-                        StrategySchemePauseRequest strategySchemePauseResponse =
-                            new StrategySchemePauseRequest(base.SecuUser)
+                        StrategySchemeDetailPauseRequest strategySchemePauseResponse =
+                            new StrategySchemeDetailPauseRequest(base.SecuUser)
                             {
                                 SchemeDetailNo = info.SchemeDetailNo,
                             };
@@ -717,7 +717,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ICommand QueryHisDetailCommand
         {
-            get { return new AsyncCommand(GetHisIncomeInfos); }
+            get { return new AsyncCommand(LoadHisIncomeInfos); }
         }
 
         /// <summary>
@@ -725,7 +725,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ICommand ShowHisDetailCommand
         {
-            get { return new DelegateCommand<DayTradeStrategyFloatIncomeQryResponse>(ShowHistoryTrustInfos); }
+            get { return new DelegateCommand<DayTradeStrategyFloatIncomeQryResponse>(HistoryIncome); }
         }
 
         /// <summary>
@@ -733,7 +733,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ICommand ItemsSourceChangedCommand
         {
-            get { return new DelegateCommand<ItemsSourceChangedEventArgs>(ActionTableViewItemsSourceChanged); }
+            get { return new DelegateCommand<ItemsSourceChangedEventArgs>(View_ItemsSourceChanged); }
         }
 
         /// <summary>
@@ -741,7 +741,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ICommand MasterRowExpandedCommand
         {
-            get { return new DelegateCommand<RowEventArgs>(ActionTableViewMasterRowExpanded); }
+            get { return new DelegateCommand<RowEventArgs>(DetailView_Expanded); }
         }
 
         /// <summary>
@@ -749,7 +749,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public ICommand MasterRowCollapsedCommand
         {
-            get { return new DelegateCommand<RowEventArgs>(ActionTableViewMasterRowCollapsed); }
+            get { return new DelegateCommand<RowEventArgs>(DetailView_Collapsed); }
         }
 
         /// <summary>
