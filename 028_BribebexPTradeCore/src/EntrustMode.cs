@@ -57,6 +57,11 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         OFPurRed = 9,
         /// <summary>
+        /// REITs 做市商最优价、最优价（074 REITsEntrustPanelViewModel 的两种方式；值接在 TransferOut 之后）
+        /// </summary>
+        OptimalMarketMakers = 23,
+        BestPrice = 24,
+        /// <summary>
         /// 现金赎回
         /// </summary>
         CashRedemption = 10,

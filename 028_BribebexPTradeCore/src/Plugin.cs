@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Core
     /// Base for every trading panel: exposes the logged-in accounts, keyboard settings and
     /// group-scoped messaging, and removes its own subscriptions when closed.
     /// </summary>
-    public abstract class Plugin : Screen, IPlugin
+    public abstract partial class Plugin : Screen, IPlugin
     {
         /// <summary>
         /// 系统全局变量

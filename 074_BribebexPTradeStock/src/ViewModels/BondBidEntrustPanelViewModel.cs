@@ -81,6 +81,15 @@ namespace Bribebex.PTrade.Stock.ViewModels
         }
 
         /// <summary>
+        /// 委托属性（下单时按数值发送；无界面或代码设置它，故为默认值 0）
+        /// </summary>
+        public int EntrustPropEnum
+        {
+            get { return GetValue(() => EntrustPropEnum); }
+            set { SetValue(() => EntrustPropEnum, value); }
+        }
+
+        /// <summary>
         /// 投标成交方式
         /// </summary>
         public BondBidEnum BidDealWay

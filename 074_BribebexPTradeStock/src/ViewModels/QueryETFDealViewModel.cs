@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows;
 using Bribebex.TradeApi;
+using Bribebex.Core;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;

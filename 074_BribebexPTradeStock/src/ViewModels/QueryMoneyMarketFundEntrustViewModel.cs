@@ -15,6 +15,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
     public class QueryMoneyMarketFundEntrustViewModel : QueryPlugin, IQueryEntrustPlugin
     {
         private readonly object _lock;
+        /// <summary>Statuses that end an order (the trade API's list of statuses that can no longer be cancelled).</summary>
+        private static readonly List<string> SpecialStatus = EntrustStatusConfig.CannotCancelStatus;
         public List<SecuprtEntrustQryResponse> entrustInfos;
         public ObservableCollection<SecuprtEntrustQryResponse> EntrustInfos
         {
