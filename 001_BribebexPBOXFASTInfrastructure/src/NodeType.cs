@@ -139,5 +139,17 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ZJZH,
         ASSETCLIENT,
         ProductInnovation,
+        // Node types that 072's transfer screens (another version's) compare with: no file gives their
+        // values, so they take implicit ones that no counter login sets (compare-only).
+        客户,
+        ZenterenUser,
+        ZenterenUserMarketing,
+        ZenterenUserDevelop,
+        ZenterenUserTest,
+        PelnolioUser,
+        PelnolioUserMarketing,
+        PelnolioUserDevelop,
+        Counter,
+        CFCServer,
     }
 }

@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
     /// <summary>
     /// Options service: orders, exercise, covered positions, combinations and bank transfers.
     /// </summary>
-    public interface IOptionApi: ITradeApi
+    public partial interface IOptionApi: ITradeApi
     {
         /// <summary>
         /// Returns the named MC2 subscriber that carries pushed order and fill reports.

@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             LoadBankInfo();
             LoadMoneyTypeName();
 
-            FocusedElement = FocusedElement.txtOccurBalance;
+            FocusedElement = FocusedElement.OccurBalance;
         }
 
         public void OnImportsSatisfied()
@@ -233,7 +233,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                     // For a Futu account on the Futu API, every row is listed as RMB whatever
                     // currency the row reports. Its name comes from _moneyTypeNameDic, which
                     // LoadMoneyTypeName fills.
-                    if (this.AccountInfo.AccountType == UserType.富途用户 && FutuUser.Api.ApiType == ApiType.Futu)
+                    if (this.AccountInfo.AccountType == UserType.Futu && FutuUser.Api.ApiType == ApiType.Futu)
                     {
                         _moneyTypeList.Add(new MoneyType()
                         {
@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 MessageBox.Warn("请选择银行信息!", "提示");
                 LogHelper.LogInfo("请选择银行信息!", "不允许转账");
-                FocusedElement = FocusedElement.ComboBox_MoneyType;
+                FocusedElement = FocusedElement.MoneyType;
                 return;
             }
             // OccurBalance must be positive here. CmdTransfer and SendBankSecuTransfer read
@@ -308,7 +308,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             if (this.OccurBalance == null || this.OccurBalance <= 0)
             {
                 MessageBox.Warn("请输入操作数量!", "提示");
-                FocusedElement = FocusedElement.txtOccurBalance;
+                FocusedElement = FocusedElement.OccurBalance;
                 return;
             }
 
@@ -319,14 +319,14 @@ namespace Bribebex.PTrade.Account.ViewModels
                 if (string.IsNullOrEmpty(this.BankPassword))
                 {
                     MessageBox.Warn("请输入银行密码!", "提示");
-                    FocusedElement = FocusedElement.ComboBox_MoneyType;
+                    FocusedElement = FocusedElement.MoneyType;
                     return;
                 }
 
                 if (SecuUser.NodeType == NodeType.客户 && string.IsNullOrEmpty(this.FundPassword))
                 {
                     MessageBox.Error("请输入资金密码!", "提示");
-                    FocusedElement = FocusedElement.txtBankPassword;
+                    FocusedElement = FocusedElement.BankPassword;
                     return;
                 }
             }
@@ -335,7 +335,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 if (string.IsNullOrEmpty(this.FundPassword))
                 {
                     MessageBox.Error("请输入资金密码!", "提示");
-                    FocusedElement = FocusedElement.txtBankPassword;
+                    FocusedElement = FocusedElement.BankPassword;
                     return;
                 }
             }
@@ -362,7 +362,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 MessageBox.Error("请选择银行信息!", "提示");
                 LogHelper.LogInfo("请选择银行信息!", "不允许转账");
-                FocusedElement = FocusedElement.txtOccurBalance;
+                FocusedElement = FocusedElement.OccurBalance;
                 return;
             }
 
@@ -410,7 +410,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 if (res.HasError)
                 {
                     MessageBox.Error(res.ErrorInfo, "提示");
-                    FocusedElement = FocusedElement.txtOccurBalance;
+                    FocusedElement = FocusedElement.OccurBalance;
                 }
                 else
                 {
@@ -533,7 +533,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     accounts.Add(new AccountInfo()
                     {
-                        AccountType = UserType.证券用户,
+                        AccountType = UserType.Secu,
                         AccountTypeName = "证券账户",
                         Account = p.FundAccount,
                         AccountName = p.ClientName,
@@ -547,7 +547,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     accounts.Add(new AccountInfo()
                     {
-                        AccountType = UserType.信用用户,
+                        AccountType = UserType.Credit,
                         AccountTypeName = "信用账户",
                         Account = p.FundAccount,
                         AccountName = p.ClientName,
@@ -561,7 +561,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     accounts.Add(new AccountInfo()
                     {
-                        AccountType = UserType.期权用户,
+                        AccountType = UserType.Option,
                         AccountTypeName = "期权账户",
                         Account = p.FundAccount,
                         AccountName = p.ClientName,
@@ -575,7 +575,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 accounts.Add(new AccountInfo()
                 {
-                    AccountType = UserType.富途用户,
+                    AccountType = UserType.Futu,
                     AccountTypeName = "富途账户",
                     Account = FutuUser.FundAccount,
                 });
@@ -628,17 +628,17 @@ namespace Bribebex.PTrade.Account.ViewModels
         {
             // No branch here handles a Futu account, so _user keeps its previous value. Futu
             // requests use FutuUser instead of _user.
-            if (this.AccountInfo.AccountType == UserType.证券用户)
+            if (this.AccountInfo.AccountType == UserType.Secu)
             {
-                _user = MultiAccountService.GetUser(UserType.证券用户, this.AccountInfo.Account);
+                _user = MultiAccountService.GetUser(UserType.Secu, this.AccountInfo.Account);
             }
-            else if (this.AccountInfo.AccountType == UserType.信用用户)
+            else if (this.AccountInfo.AccountType == UserType.Credit)
             {
-                _user = MultiAccountService.GetUser(UserType.信用用户, this.AccountInfo.Account);
+                _user = MultiAccountService.GetUser(UserType.Credit, this.AccountInfo.Account);
             }
-            else if (this.AccountInfo.AccountType == UserType.期权用户)
+            else if (this.AccountInfo.AccountType == UserType.Option)
             {
-                _user = MultiAccountService.GetUser(UserType.期权用户, this.AccountInfo.Account);
+                _user = MultiAccountService.GetUser(UserType.Option, this.AccountInfo.Account);
             }
 
             this.QueryBankTransferFlow.UpdateParam(this.AccountInfo);
@@ -656,20 +656,20 @@ namespace Bribebex.PTrade.Account.ViewModels
         /// </summary>
         async Task<Reply<BankInfoQryResponse>> QueryBankInfo()
         {
-            if (this.AccountInfo.AccountType == UserType.富途用户)
+            if (this.AccountInfo.AccountType == UserType.Futu)
             {
                 BankInfoQryRequest request = new BankInfoQryRequest(FutuUser);
                 return await FutuUser.Api.BankInfoQuery(request);
             }
 
-            if (this.AccountInfo.AccountType == UserType.期权用户)
+            if (this.AccountInfo.AccountType == UserType.Option)
             {
                 OptionUser optionUser = _user as OptionUser;
                 BankInfoQryRequest request = new BankInfoQryRequest(optionUser);
                 return await optionUser.Api.BankInfoQuery(request);
             }
 
-            if (this.AccountInfo.AccountType == UserType.信用用户)
+            if (this.AccountInfo.AccountType == UserType.Credit)
             {
                 CreUser creUser = _user as CreUser;
                 BankInfoQryRequest request = new BankInfoQryRequest(creUser);
@@ -688,7 +688,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         /// </summary>
         async Task<Reply<SerialNoQryResponse>> QuerySerialNo()
         {
-            if (this.AccountInfo.AccountType == UserType.富途用户)
+            if (this.AccountInfo.AccountType == UserType.Futu)
             {
                 SerialNoQryRequest request = new SerialNoQryRequest(FutuUser)
                 {
@@ -698,7 +698,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 return await FutuUser.Api.SerialNoQuery(request);
             }
 
-            if (this.AccountInfo.AccountType == UserType.期权用户)
+            if (this.AccountInfo.AccountType == UserType.Option)
             {
                 OptionUser optionUser = _user as OptionUser;
                 SerialNoQryRequest request = new SerialNoQryRequest(optionUser)
@@ -711,7 +711,7 @@ namespace Bribebex.PTrade.Account.ViewModels
 
             // The serial-number request carries the bank password only for credit and securities
             // accounts. Futu and option requests do not send it.
-            if (this.AccountInfo.AccountType == UserType.信用用户)
+            if (this.AccountInfo.AccountType == UserType.Credit)
             {
                 CreUser creUser = _user as CreUser;
                 SerialNoQryRequest request = new SerialNoQryRequest(creUser)
@@ -742,20 +742,20 @@ namespace Bribebex.PTrade.Account.ViewModels
             // so 1234 becomes "1234".
             string entrustNo = serialNo.ToString();
 
-            if (this.AccountInfo.AccountType == UserType.富途用户)
+            if (this.AccountInfo.AccountType == UserType.Futu)
             {
                 BankTransferQryRequest request = new BankTransferQryRequest(FutuUser) { EntrustNo = entrustNo, ActionIn = 0 };
                 return await FutuUser.Api.BankTransferQuery(request);
             }
 
-            if (this.AccountInfo.AccountType == UserType.期权用户)
+            if (this.AccountInfo.AccountType == UserType.Option)
             {
                 OptionUser optionUser = _user as OptionUser;
                 BankTransferQryRequest request = new BankTransferQryRequest(optionUser) { EntrustNo = entrustNo, ActionIn = 0 };
                 return await optionUser.Api.BankTransferQuery(request);
             }
 
-            if (this.AccountInfo.AccountType == UserType.信用用户)
+            if (this.AccountInfo.AccountType == UserType.Credit)
             {
                 CreUser creUser = _user as CreUser;
                 BankTransferQryRequest request = new BankTransferQryRequest(creUser) { EntrustNo = entrustNo, ActionIn = 0 };
@@ -772,7 +772,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         /// </summary>
         async Task<Reply<BankSecuTransferResponse>> SendBankSecuTransfer()
         {
-            if (this.AccountInfo.AccountType == UserType.富途用户)
+            if (this.AccountInfo.AccountType == UserType.Futu)
             {
                 BankSecuTransferRequest request = new BankSecuTransferRequest(FutuUser)
                 {
@@ -786,7 +786,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 return await FutuUser.Api.BankSecuTransfer(request);
             }
 
-            if (this.AccountInfo.AccountType == UserType.期权用户)
+            if (this.AccountInfo.AccountType == UserType.Option)
             {
                 OptionUser optionUser = _user as OptionUser;
                 BankSecuTransferRequest request = new BankSecuTransferRequest(optionUser)
@@ -801,7 +801,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 return await optionUser.Api.BankSecuTransfer(request);
             }
 
-            if (this.AccountInfo.AccountType == UserType.信用用户)
+            if (this.AccountInfo.AccountType == UserType.Credit)
             {
                 CreUser creUser = _user as CreUser;
                 BankSecuTransferRequest request = new BankSecuTransferRequest(creUser)

@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.Account.ViewModels
         public override void OnOpened()
         {
             // Transfer is added before custody, so it is listed first.
-            var plugin = IoC.Get<IPlugin>("BankTransfer1");
+            var plugin = IoC.Get<IPlugin>("BankTransferTradeViewModel");
             plugin.Title = "转账";
             plugin?.UpdateGroup(185);
             Plugins.Add(plugin);

@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                     {
                         MessageBox.Warn("划付金额必须大于0", "");
                         // Focus moves back to the amount field so the user can correct it.
-                        FocusedElement = FocusedElement.CapitalAllocateViewModel_OccurBalance;
+                        FocusedElement = FocusedElement.OccurBalance;
                         return;
                     }
 
@@ -221,28 +221,28 @@ namespace Bribebex.PTrade.Account.ViewModels
         private async Task<Reply> Transfer()
         {
             //节点不同，发送不同的类型，但是请求对象是一样的，Reply<CapitalTransferResponse>
-            if (AccountInfo.AccountType == UserType.Stock)
+            if (AccountInfo.AccountType == UserType.Secu)
             {
                 // The "as" cast gives null if the stored user is not a SecuUser.
-                var user = MultiAccountService.GetUser(UserType.Stock, AccountInfo.Account) as SecuUser;
+                var user = MultiAccountService.GetUser(UserType.Secu, AccountInfo.Account) as SecuUser;
                 CapitalTransferRequest request = new CapitalTransferRequest(user)
                 {
                     OccurBalance = this.OccurBalance ?? 0,
                     TransDirection = TransDirection,
-                    MoneyType = MoneyType.Cny,
+                    MoneyType = MoneyTypeEnum.RMB,
                     ExchangeType = CurrExchangeType.ExchangeType
                 };
                 Reply<CapitalTransferResponse> ret = await user.Api.CapitalTransfer(request);
                 return ret;
             }
-            else if (AccountInfo.AccountType == UserType.Cre)
+            else if (AccountInfo.AccountType == UserType.Credit)
             {
-                var user = MultiAccountService.GetUser(UserType.Cre, AccountInfo.Account) as CreUser;
+                var user = MultiAccountService.GetUser(UserType.Credit, AccountInfo.Account) as CreUser;
                 CapitalTransferRequest request = new CapitalTransferRequest(user)
                 {
                     OccurBalance = this.OccurBalance ?? 0,
                     TransDirection = TransDirection,
-                    MoneyType = MoneyType.Cny
+                    MoneyType = MoneyTypeEnum.RMB
                 };
                 Reply<CapitalTransferResponse> ret = await user.Api.CapitalTransfer(request);
                 return ret;
@@ -254,7 +254,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     OccurBalance =this.OccurBalance??0,
                     TransDirection= TransDirection,
-                    MoneyType =MoneyType.Cny
+                    MoneyType =MoneyTypeEnum.RMB
                 };
 
                 Reply<CapitalTransferResponse> ret = await user.Api.CapitalTransfer(request);
@@ -289,7 +289,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     AccountInfo info = new AccountInfo()
                     {
-                        AccountType = UserType.Stock,
+                        AccountType = UserType.Secu,
                         AccountTypeName = "股票账户",
                         Account = user.FundAccount,
                         AccountName = user.ClientName,
@@ -316,7 +316,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     AccountInfo info = new AccountInfo()
                     {
-                        AccountType = UserType.Cre,
+                        AccountType = UserType.Credit,
                         AccountTypeName = "两融账户",
                         Account = user.FundAccount,
                         AccountName = user.ClientName,

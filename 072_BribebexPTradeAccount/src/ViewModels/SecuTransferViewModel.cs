@@ -155,7 +155,7 @@ namespace Bribebex.PTrade.Account.ViewModels
 
                         // Focus goes back to the code box after any lookup error so the user can
                         // type again.
-                        FocusedElement = FocusedElement.Stock;
+                        FocusedElement = FocusedElement.StockCode;
                     }
                     else
                     {
@@ -192,7 +192,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                         if (SelectedStock == null || Text != SelectedStock.ProdCode || stockInfo == null)
                         {
                             MessageBox.Warn("请输入正确的证券代码!", "操作提示");
-                            FocusedElement = FocusedElement.Stock;
+                            FocusedElement = FocusedElement.StockCode;
                             return;
                         }
 
@@ -264,7 +264,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     AccountInfo accountInfo = new AccountInfo
                     {
-                        AccountType = UserType.SecuUser,
+                        AccountType = UserType.Secu,
                         AccountTypeName = "证券账户",
                         Account = secuUser.FundAccount,
                         AccountName = secuUser.ClientName,
@@ -286,7 +286,7 @@ namespace Bribebex.PTrade.Account.ViewModels
                 {
                     AccountInfo accountInfo = new AccountInfo
                     {
-                        AccountType = UserType.CreUser,
+                        AccountType = UserType.Credit,
                         AccountTypeName = "资金账户",
                         Account = creUser.FundAccount,
                         AccountName = creUser.ClientName,
@@ -346,9 +346,9 @@ namespace Bribebex.PTrade.Account.ViewModels
         {
             // Looks up the live user object again by type and account number rather than keeping
             // it on AccountInfo; an account type other than the two handled gets a -1 reply.
-            if (AccountInfo.AccountType == UserType.SecuUser)
+            if (AccountInfo.AccountType == UserType.Secu)
             {
-                SecuUser secuUser = MultiAccountService.GetUser(UserType.SecuUser, AccountInfo.Account) as SecuUser;
+                SecuUser secuUser = MultiAccountService.GetUser(UserType.Secu, AccountInfo.Account) as SecuUser;
                 SecuTransferRequest request = new SecuTransferRequest(secuUser)
                 {
                     OccurAmount = OccurAmount ?? 0,
@@ -358,9 +358,9 @@ namespace Bribebex.PTrade.Account.ViewModels
                 };
                 return await secuUser.Api.SecuTransfer(request);
             }
-            else if (AccountInfo.AccountType == UserType.CreUser)
+            else if (AccountInfo.AccountType == UserType.Credit)
             {
-                CreUser creUser = MultiAccountService.GetUser(UserType.CreUser, AccountInfo.Account) as CreUser;
+                CreUser creUser = MultiAccountService.GetUser(UserType.Credit, AccountInfo.Account) as CreUser;
                 SecuTransferRequest request = new SecuTransferRequest(creUser)
                 {
                     OccurAmount = OccurAmount ?? 0,
