@@ -53,6 +53,8 @@ namespace PTrade.Tests.Login
                 var group = SettingService.ReadCurrentTradeGroup();
                 server = server ?? new T2StandInServer(int.Parse(group.Items.Single().GetAttribute("port"))).Start();
                 LoginHelper.CreateConnect(group, UcfContext.T2, false);
+                // As at a start, no securities user is logged in yet (other tests leave theirs).
+                PTradeCore.CoreGlobal.Global.SecuUser = null;
 
                 var reply = Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
                 Assert.False(reply.HasError, reply.ErrorInfo);
