@@ -71,7 +71,7 @@ namespace QUABERIX.Adapter.Quote
                     return connection;
                 }
             }
-            catch (Exception ex) when (ex is H5Exception || ex is ArgumentException)
+            catch (Exception ex) when (ex is H5Exception || ex is ArgumentException || ex is AggregateException)
             {
                 QuoteAdapterLogger.Logger.LogException(ex, "行情服务器" + server.Name);
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
@@ -50,6 +51,31 @@ namespace PTrade.Tests.Quote
             adapter.Publish(Snapshot("510300", "SH", 4.2M));
 
             Assert.Equal(new[] { 4M, 4.1M }, received);
+        }
+
+        [Fact]
+        public void WithoutItsServerTheAdapterIsDisconnectedAndAnswersFromItsCache()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var config = new AdapterConfig();
+            var server = new Server { Name = "Closed", Ip = "127.0.0.1", Port = port, AppKey = "key", AppSecret = "secret", QuoteLevel = QuoteLevel.Level1 };
+            config.QuoteAdapters.Add(new Adapter { AdapterId = 1, Servers = { server } });
+            var adapter = new QuaberixQuoteAdapter();
+            var reported = new List<SessionStatus>();
+            adapter.OnServerStatusChanged += (s, info, status) => reported.Add(status);
+            adapter.Publish(Snapshot("600000", "SH", 10M));
+
+            adapter.Init(config);
+            adapter.Connect(10);
+
+            Assert.Equal(ServerStatus.Disconnected, adapter.Status);
+            Assert.Equal(SessionStatus.Disconnected, reported.Single());
+            Assert.Null(adapter.CurrentServer);
+            Assert.Equal(10M, adapter.GetSnapshot("600000", "SH").LastPrice);
+            Assert.Empty(adapter.GetTrend("600000", "SH"));
         }
 
         [Fact]
