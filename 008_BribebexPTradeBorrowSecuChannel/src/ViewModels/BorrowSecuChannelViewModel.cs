@@ -209,7 +209,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void Entrust()
         {
-            IPlugin plugin = IoC.Get<IPlugin>("BorrowSecuChannelEntrustView");
+            IPlugin plugin = IoC.Get<IPlugin>(Language.IntentionSubmitEntrustViewModel);
             // ShowDialog is modal, so the order list is refreshed only after the entrust dialog
             // closes.
             this.WindowManager.ShowDialog(plugin, null);
@@ -255,19 +255,19 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             // shows the extended summary and adds the extend-entrust panel.
             if (this.Service.IsIPTS)
             {
-                this.SummaryQryPlugins.Add(IoC.Get<QueryPlugin>("BorrowSecuChannelSummaryView"));
+                this.SummaryQryPlugins.Add(IoC.Get<QueryPlugin>("QueryIntentionCodeSummaryViewModel"));
             }
             else
             {
                 this.SummaryQryPlugins.Add(IoC.Get<QueryPlugin>("BorrowSecuChannelSummaryExView"));
             }
-            this.EntrustQryPlugins.Add(IoC.Get<QueryPlugin>("BorrowSecuChannelEntrustView"));
+            this.EntrustQryPlugins.Add(IoC.Get<QueryPlugin>("QueryIntentionEntrustViewModel"));
             if (!this.Service.IsIPTS)
             {
-                this.EntrustQryPlugins.Add(IoC.Get<QueryPlugin>("BorrowSecuChannelExtendEntrustView"));
+                this.EntrustQryPlugins.Add(IoC.Get<QueryPlugin>("QueryIntentionExtendEntrustViewModel"));
             }
-            this.DealContractQryPlugins.Add(IoC.Get<QueryPlugin>("BorrowSecuChannelDealQueryView"));
-            this.DealContractQryPlugins.Add(IoC.Get<QueryPlugin>("BorrowSecuChannelRepayView"));
+            this.DealContractQryPlugins.Add(IoC.Get<QueryPlugin>("QueryIntentionDealViewModel"));
+            this.DealContractQryPlugins.Add(IoC.Get<QueryPlugin>("QueryIntentionContractViewModel"));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitTimer()

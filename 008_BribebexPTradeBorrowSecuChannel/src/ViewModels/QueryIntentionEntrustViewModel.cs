@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                             EntrustRate = info.EntrustRate,
                             EntrustTerm = info.EntrustTerm
                         };
-                        var plugin = IoC.Get<IPlugin>("AddIntentionEntrustViewModel");
+                        var plugin = IoC.Get<IPlugin>("IntentionEntrustViewModel");
                         plugin.UpdateParam(param);
                         // ShowDialog blocks until the dialog closes, so the refresh below runs
                         // after any new order is placed.

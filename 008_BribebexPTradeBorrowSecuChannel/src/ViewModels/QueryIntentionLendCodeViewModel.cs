@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                         };
                         // The dialog is resolved by contract name, so it must match the name the
                         // order dialog is exported under.
-                        var plugin = IoC.Get<IPlugin>("AddIntentionEntrustViewModel");
+                        var plugin = IoC.Get<IPlugin>("IntentionEntrustViewModel");
                         plugin.UpdateParam(param);
                         WindowManager.ShowDialog(plugin);
 

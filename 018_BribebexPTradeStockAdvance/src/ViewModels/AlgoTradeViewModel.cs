@@ -74,21 +74,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public virtual void InitPlugins()
         {
-            QuerySchemeDetailPlugin = IoC.Get<IPlugin>("QuerySchemeDetailViewModel") as IQueryPlugin;
+            QuerySchemeDetailPlugin = IoC.Get<IPlugin>("AlgoQuerySchemeDetailViewModel") as IQueryPlugin;
             QuerySchemeDetailPlugin.ShowRefresh = false;
             QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
-            QuerySchemePlugin = IoC.Get<IPlugin>("QueryActivePlanViewModel") as IQueryPlugin;
+            QuerySchemePlugin = IoC.Get<IPlugin>("AlgoQuerySchemeViewModel") as IQueryPlugin;
             QuerySchemePlugin.Title = "终端策略";
             QuerySchemePlugin.ShowRefresh = false;
             QuerySchemePlugin.ShowRefreshIcon = false;
             QueryGroupPanel.Panels.Add(QuerySchemePlugin);
 
-            QuerySchemeEntrustPlugin = IoC.Get<IPlugin>("QueryActivePlanEntrustViewModel") as IQueryPlugin;
+            QuerySchemeEntrustPlugin = IoC.Get<IPlugin>("AlgoQuerySchemeEntrustViewModel") as IQueryPlugin;
             QuerySchemeEntrustPlugin.Title = "委托";
             QuerySchemeEntrustPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QuerySchemeEntrustPlugin);
             
-            QuerySchemeDealPlugin = IoC.Get<IPlugin>("QueryActivePlanDealViewModel") as IQueryPlugin;
+            QuerySchemeDealPlugin = IoC.Get<IPlugin>("AlgoQuerySchemeDealViewModel") as IQueryPlugin;
             QuerySchemeDealPlugin.Title = "成交";
             QuerySchemeDealPlugin.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(QuerySchemeDealPlugin);

@@ -33,12 +33,12 @@ namespace Bribebex.PTrade.Option.ViewModels
             if (!settingPlugin.HasSetting)
             {
                 this.EntrustPanel = new ViewModels.OptionCombEntrustPanelViewModel();
-                this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelView") as IQueryGroupPanel;
-                var viewModel = IoC.Get<IPlugin>("OptionCombEntrustDisplayView") as IQueryPlugin;
+                this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
+                var viewModel = IoC.Get<IPlugin>("QueryOptionCombEntrustViewModel") as IQueryPlugin;
                 viewModel.Title = "申请查询";
                 viewModel.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(viewModel);
-                var viewModel2 = IoC.Get<IPlugin>("OptionCombOrderQueryView") as IQueryPlugin;
+                var viewModel2 = IoC.Get<IPlugin>("QueryOptionEntrustViewModel") as IQueryPlugin;
                 viewModel2.Title = "当日委托";
                 viewModel2.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(viewModel2);
@@ -60,19 +60,19 @@ namespace Bribebex.PTrade.Option.ViewModels
         /// </summary>
         private void CombBSChange(OptionCombBSChangedMessage message)
         {
-            this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelView") as IQueryGroupPanel;
+            this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
             switch (message.CombBS)
             {
                 // '1' shows the combine application list and '2' the split application list; any
                 // other value adds only the same-day order tab.
                 case '1':
-                    var viewModel = IoC.Get<IPlugin>("OptionCombEntrustDisplayView") as IQueryPlugin;
+                    var viewModel = IoC.Get<IPlugin>("QueryOptionCombEntrustViewModel") as IQueryPlugin;
                     viewModel.Title = "申请查询";
                     viewModel.ShowRefresh = false;
                     this.QueryGroupPanel.Panels.Add(viewModel);
                     break;
                 case '2':
-                    var viewModel2 = IoC.Get<IPlugin>("OptionUnCombMsgDisplayView") as IQueryPlugin;
+                    var viewModel2 = IoC.Get<IPlugin>("QueryOptionCombSplitEntrustViewModel") as IQueryPlugin;
                     viewModel2.Title = " 组合拆分申请查询";
                     viewModel2.ShowRefresh = false;
                     this.QueryGroupPanel.Panels.Add(viewModel2);
@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Option.ViewModels
             }
             // The same-day order tab is added for every direction, after the direction-specific
             // tab, so it always sits last.
-            var viewModel3 = IoC.Get<IPlugin>("OptionCombOrderQueryView") as IQueryPlugin;
+            var viewModel3 = IoC.Get<IPlugin>("QueryOptionEntrustViewModel") as IQueryPlugin;
                 viewModel3.Title = "当日委托";
                 viewModel3.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(viewModel3); 

@@ -30,11 +30,11 @@ namespace Bribebex.PTrade.Option.ViewModels
             if (!settingPlugin.HasSetting)
             {
                 this.EntrustPanel = new ViewModels.OptionCombExercisePanelViewModel();
-                this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelView") as IQueryGroupPanel;
-                var viewModel = IoC.Get<IPlugin>("OptionCombExerciseDisplayView") as IQueryPlugin;
+                this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
+                var viewModel = IoC.Get<IPlugin>("QueryOptionCombExerciseViewModel") as IQueryPlugin;
                 viewModel.Title = "申请查询";  viewModel.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(viewModel);
-                var viewModel2 = IoC.Get<IPlugin>("OptionCombOrderQueryView") as IQueryPlugin;
+                var viewModel2 = IoC.Get<IPlugin>("QueryOptionEntrustViewModel") as IQueryPlugin;
                 viewModel2.Title = "当日委托";
                 viewModel2.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(viewModel2); 

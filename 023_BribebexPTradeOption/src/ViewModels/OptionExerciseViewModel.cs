@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Option.ViewModels
 
         protected override void InitialPanels()
         {
-            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanel");
+            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
             var setting = TradeHelper.GetSettingMenuPlugin("OptionExercise", this.OptionUser.NodeType, this.GetCurrentPanelQuery());
             // A configured layout replaces both the entry panel and the query group; the default
             // panels below are built only when none exists.
@@ -34,8 +34,8 @@ namespace Bribebex.PTrade.Option.ViewModels
             else
             {
                 this.EntrustPanel = new OptionExercisePanelViewModel();
-                this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("OptionAccountQueryGroupPanel");
-                var holdPlugin = (IQueryPlugin)IoC.Get<IPlugin>("OptionHoldPlugin");
+                this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
+                var holdPlugin = (IQueryPlugin)IoC.Get<IPlugin>("QueryOptionPositionViewModel");
                 holdPlugin.Title = "期权持仓";
                 holdPlugin.ShowRefresh = false;
                 // Rows that are not OptionQryPositionResponse make the cast yield null and the

@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                                 param.EntrustBs = '1';
                                 // The order price is prefilled with the snapshot's last price.
                                 param.EntrustPrice = (double)snapShotData.LastPrice;
-                                var m_TranadePlugin = IoC.Get<IPlugin>("TradePlugin");
+                                var m_TranadePlugin = IoC.Get<IPlugin>("StockFlashTradeViewModel");
                                 m_TranadePlugin.UpdateParam(param);
                                 WindowManager.ShowDialog(m_TranadePlugin, null);
                             }

@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
         protected override void InitialPanels()
         {
             //行情组
-            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelForA");
+            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
             //交易设置插件
             var settingMenuPlugin = TradeHelper.GetSettingMenuPlugin("AHTradeViewModel", (CreUser as User).NodeType, GetTradePredicates());
             // Without configured panels, the built-in order entry and query panels for A shares
@@ -48,15 +48,15 @@ namespace Bribebex.PTrade.Margin.ViewModels
             //交易下单
             EntrustPanel = new AHTradePanelViewModel() as IEntrustPanel;
             //查询组
-            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelForA");
-            var q1 = (IQueryPlugin)IoC.Get<IPlugin>("QueryEntrustPluginForA");
+            QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
+            var q1 = (IQueryPlugin)IoC.Get<IPlugin>("AHQueryEntrustViewModel");
             q1.Title = "未成交";
             q1.ShowRefresh = false;
             // The "as" cast gives null for any other row type, and reading EntrustProp then
             // throws, so this list must hold only MarginEntrustQryResponse rows.
             q1.Filter = o => (o as MarginEntrustQryResponse).EntrustProp == "JC";
             QueryGroupPanel.Panels.Add(q1);
-            var q2 = (IQueryPlugin)IoC.Get<IPlugin>("DealQueryPluginForA");
+            var q2 = (IQueryPlugin)IoC.Get<IPlugin>("AHQueryDealViewModel");
             q2.Title = "今日成交";
             q2.ShowRefresh = false;
             // As above, every row must be a MarginDealQryResponse, or the filter throws on null.

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
             EntrustPanel = new RefApplySloEntrustViewModel();
             // The query group must be set before the tabs below are added, since they go into its
             // Panels.
-            this.QueryGroupPanel = IoC.Get<IPlugin>("RefQueryGroupViewModel") as IQueryGroupPanel;
+            this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
             // Tabs show in the order they are added: pre-expiry first, then reported.
             var queryPlugin1 = IoC.Get<IPlugin>("RefQueryPreExpireViewModel") as IQueryPlugin;

@@ -203,15 +203,15 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             // The group and both record panels are resolved from the container by export name; the
             // order panel is added first and shows first.
-            QueryPlugins = IoC.Get<IPlugin>("QueryGroupViewModel") as IQueryGroupPanel;
+            QueryPlugins = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
-            var QueryOrder = IoC.Get<IPlugin>("MarketMonitorOrderQueryViewModel") as IQueryPlugin;
+            var QueryOrder = IoC.Get<IPlugin>("QueryStockEntrustViewModel") as IQueryPlugin;
 
             QueryOrder.Title = "委托记录";
             QueryOrder.ShowRefresh = false;
             QueryOrder.TradeMenuId = base.TradeMenuId;
 
-            var QueryDeal = IoC.Get<IPlugin>("MarketMonitorDealQueryViewModel") as IQueryPlugin;
+            var QueryDeal = IoC.Get<IPlugin>("QueryStockDealViewModel") as IQueryPlugin;
 
             QueryDeal.Title = "成交记录";
             QueryDeal.ShowRefresh = false;

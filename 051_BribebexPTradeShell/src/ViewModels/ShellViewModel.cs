@@ -316,7 +316,8 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             if (_radarNewsPlugin == null)
             {
-                _radarNewsPlugin = IoC.Get<IPlugin>("RadarNewsPlugin");
+                // The AI float window (014), the one plug-in that hides itself on HideAIViewMessage.
+                _radarNewsPlugin = IoC.Get<IPlugin>("AIFloatViewModel");
             }
             if (!_isAIToolShown)
             {
@@ -347,7 +348,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             if (!LockPlugin.IsLocked)
             {
-                IPlugin plugin = IoC.Get<IPlugin>("MultiAccountManagePlugin");
+                IPlugin plugin = IoC.Get<IPlugin>(Constant.PLUGIN_MULTI_ACCOUNT_MANAGE);
                 WindowManager.ShowDialog(plugin);
                 IsLoginHasError = false;
                 ConfigMenu();
@@ -386,7 +387,8 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             if (!LockPlugin.IsLocked)
             {
-                IScreen screen = IoC.Get<IScreen>("ShortCutViewModel");
+                // The settings window (017), whose shortcut pages are reverted when it is cancelled.
+                IScreen screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                 bool? result = WindowManager.ShowDialog(screen);
                 if (result != true)
                 {
@@ -413,7 +415,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             if (!LockPlugin.IsLocked)
             {
-                IScreen suggest = IoC.Get<IScreen>("SuggestViewModel");
+                IScreen suggest = IoC.Get<IScreen>("SuggestFeedbackViewModel");
                 WindowManager.ShowDialog(suggest);
             }
         }
@@ -444,7 +446,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
         {
             if (!LockPlugin.IsLocked)
             {
-                IScreen screen = IoC.Get<IScreen>("VersionViewModel");
+                IScreen screen = IoC.Get<IScreen>("AppVersionViewModel");
                 WindowManager.ShowDialog(screen);
             }
         }
@@ -496,7 +498,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 {
                     Bribebex.WPF.Core.MessageBox.Info("您未支持额度工具功能，如需要请联系投顾开通", "提示");
                 }
-                IScreen quotaSummary = IoC.Get<IScreen>("QuotaDistributionTraderEntrustSummaryViewModel");
+                IScreen quotaSummary = IoC.Get<IScreen>("DayTradeQuotaDistributionTraderEntrustSummaryViewModel");
                 WindowManager.ShowDialog(quotaSummary);
             }
 
@@ -536,18 +538,19 @@ namespace Bribebex.PTrade.Shell.ViewModels
             //按运行模式初始化
             if (Global.IsQryMode)
             {
-                this.ShellPlugin = IoC.Get<IPlugin>("QryMessage");
+                // Each mode shows its own screen: the queries (074), the OTC swap screen (054), the OTC direct screen (022).
+                this.ShellPlugin = IoC.Get<IPlugin>("QueryViewModel");
                 Task.Run(QryModeTask);
                 return;
             }
             else if (Global.IsOTCSwapMode)
             {
-                this.ShellPlugin = IoC.Get<IPlugin>("OTCMessage");
+                this.ShellPlugin = IoC.Get<IPlugin>("OTCSwapViewModel");
                 return;
             }
             else if (Global.IsOTCDirectMode)
             {
-                this.ShellPlugin = IoC.Get<IPlugin>("OTCDirectMessage");
+                this.ShellPlugin = IoC.Get<IPlugin>("OTCFundDirectViewModel");
                 return;
             }
             else if (Global.IsSwapMode)
@@ -1818,7 +1821,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 {
                     if (PromptPlugin == null)
                     {
-                        PromptPlugin = IoC.Get<IPlugin>("Prompt");
+                        PromptPlugin = IoC.Get<IPlugin>("MessagePromptViewModel");
                     }
                 }
             }
@@ -1901,7 +1904,8 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 CheckApproprate(CreUser);
                 if (!LockPlugin.IsLocked)
                 {
-                    IoC.Get<IPlugin>("TradePlugin").UpdateParam(false);
+                    // The vote pop-up: false queries the online votes, true the conversion votes.
+                    IoC.Get<IPlugin>(Constant.WINDOW_VOTEINFO_POPUP).UpdateParam(false);
                     return;
                 }
             }
@@ -2123,8 +2127,8 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 IsShowAIPayInfo = payModel != "1";
             }
             ShowAIToolNotice();
-            IoC.Get<IPlugin>("AIToolPlugin");
-            IoC.Get<IPlugin>("TradePlugin").UpdateParam(true);
+            IoC.Get<IPlugin>("AIFloatViewModel");
+            IoC.Get<IPlugin>(Constant.WINDOW_VOTEINFO_POPUP).UpdateParam(true);
         }
 
         private void DateCheckTimer_Elapsed(object sender, ElapsedEventArgs e)

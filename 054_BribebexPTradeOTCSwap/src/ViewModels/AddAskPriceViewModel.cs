@@ -134,7 +134,7 @@ namespace Bribebex.PTrade.OTCSwap.ViewModels
 
         public override void OnOpened()
         {
-            QuotationPanel = IoC.Get<IPlugin>("QuotationPanelCode2") as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
             // Both dates start as today in YYYYMMDD form, e.g. 20240315 as an int, so the inquiry
             // defaults to a same-day range until the user edits it.
             EndDate = BeginDate = int.Parse(DateTime.Now.ToString("yyyyMMdd"));

@@ -111,8 +111,8 @@ namespace Bribebex.PTrade.Swap.ViewModels
             {
                 // The as casts give null if a resolved plugin lacks the interface, and the next
                 // member access would then throw.
-                this.QueryGroupPanel = IoC.Get<IPlugin>("SwapQueryPanelViewModel") as IQueryGroupPanel;
-                var swapContractsPanel = IoC.Get<IPlugin>("ReturnSwapQueryPanelViewModel") as IQueryPlugin;
+                this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
+                var swapContractsPanel = IoC.Get<IPlugin>("QuerySwapContractViewModel") as IQueryPlugin;
                 swapContractsPanel.Title = "上级合约查询";
                 swapContractsPanel.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(swapContractsPanel);
@@ -135,8 +135,8 @@ namespace Bribebex.PTrade.Swap.ViewModels
             else
             {
                 this.EntrustPanel = IoC.Get<IPlugin>("ReturnSwapEntrustPanelViewModel") as IEntrustPanel;
-                this.QueryGroupPanel = IoC.Get<IPlugin>("SwapQueryPanelViewModel") as IQueryGroupPanel;
-                var swapContractsPanel = IoC.Get<IPlugin>("ReturnSwapQueryPanelViewModel") as IQueryPlugin;
+                this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
+                var swapContractsPanel = IoC.Get<IPlugin>("QuerySwapContractViewModel") as IQueryPlugin;
                 swapContractsPanel.Title = "上级合约查询";
                 swapContractsPanel.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(swapContractsPanel);

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
          #region 重写方法
         protected override void InitialPanels()
         {
-            QuotationPanel = IoC.Get<IPlugin>("MarketQuotationViewModel") as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
 
             // A layout from the setting menu for this node type takes priority over the default
             // one. The filters keep its query panels to PTrade records.
@@ -111,9 +111,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
         private void InitialDefault()
         {
             EntrustPanel = new AHStockTradePanelViewModel() as IEntrustPanel; //委托面板。
-            QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupResultsViewModel") as IQueryGroupPanel;
+            QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
-            var entrustPlugin = IoC.Get<IPlugin>("QueryEntrustPlugin") as IQueryPlugin;
+            var entrustPlugin = IoC.Get<IPlugin>("AHStockQueryEntrustViewModel") as IQueryPlugin;
             entrustPlugin.Title = "当日委托";
             entrustPlugin.ShowRefresh = false;
             entrustPlugin.QueryProp = "PTrade";
@@ -121,7 +121,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             entrustPlugin.Filter = (o) => ((o as EntrustQryResponse).EntrustProp == "PTrade");
             QueryGroupPanel.Panels.Add(entrustPlugin);
 
-            var dealPlugin = IoC.Get<IPlugin>("QueryDealPlugin") as IQueryPlugin;
+            var dealPlugin = IoC.Get<IPlugin>("AHStockQueryDealViewModel") as IQueryPlugin;
             dealPlugin.Title = "历史成交";
             dealPlugin.ShowRefresh = false;
             dealPlugin.QueryProp = "PTrade";

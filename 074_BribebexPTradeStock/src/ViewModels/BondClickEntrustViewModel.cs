@@ -19,7 +19,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void InitialPanels()
         {
 
-            QuotationPanel = IoC.Get<IPlugin>("QuoteDetailsViewModel") as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
             InitialBondPanels();
         }
 
@@ -31,10 +31,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
             TradeMenuId = int.Parse(Constant.MENU_TRADE);
             EntrustPanel = new BondClickEntrustPanelViewModel();
 
-            QueryGroupPanel = IoC.Get<IPlugin>("EntrustQueryGroupViewModel") as IQueryGroupPanel;
+            QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
             //查询里面放的面板
-            var holdingPanel = IoC.Get<IPlugin>("HoldingQueryViewModel") as IQueryPlugin;
+            var holdingPanel = IoC.Get<IPlugin>("QueryStockPositionViewModel") as IQueryPlugin;
             holdingPanel.Title = "持仓";
             // Refresh buttons are hidden on all three query tabs, which update through the group
             // refresh message after an order is placed.
@@ -42,14 +42,14 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
             QueryGroupPanel.Panels.Add(holdingPanel);
 
-            var entrustPanel = IoC.Get<IPlugin>("AHEntrustQueryViewModel") as IQueryPlugin;
+            var entrustPanel = IoC.Get<IPlugin>("QueryBondTradeEntrustViewModel") as IQueryPlugin;
             entrustPanel.Title = "委托";
             entrustPanel.ShowRefresh = false;
             entrustPanel.TradeMenuId = TradeMenuId;
             QueryGroupPanel.Panels.Add(entrustPanel);
 
 
-            var tradePanel = IoC.Get<IPlugin>("TradeQueryViewModel") as IQueryPlugin;
+            var tradePanel = IoC.Get<IPlugin>("QueryBondTradeDealViewModel") as IQueryPlugin;
             tradePanel.Title = "成交";
             tradePanel.ShowRefresh = false;
             tradePanel.TradeMenuId = TradeMenuId;

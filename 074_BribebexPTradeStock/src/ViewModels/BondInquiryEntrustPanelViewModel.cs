@@ -223,7 +223,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    IScreen setupVM = IoC.Get<IScreen>("SysParametersSetupViewModel");
+                    IScreen setupVM = IoC.Get<IScreen>("SystemSettingViewModel");
                     SettingMenuSelectMessage message = new SettingMenuSelectMessage()
                     {
                         IsParentMenu = false,
@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         public void OnTraderSetting()
         {
-            IScreen traderSetupVM = IoC.Get<IScreen>("SysParametersSetupViewModel");
+            IScreen traderSetupVM = IoC.Get<IScreen>("SystemSettingViewModel");
             SettingMenuSelectMessage message = new SettingMenuSelectMessage()
             {
                 IsParentMenu = false,

@@ -37,15 +37,15 @@ namespace Bribebex.PTrade.Stock.ViewModels
             else
             {
                 base.EntrustPanel = new ETFEntrustPanelViewModel();
-                base.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("blotter_group");
-                IQueryPlugin view = (IQueryPlugin)IoC.Get<IPlugin>("stock_query_etfRedemp_entrust");
+                base.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
+                IQueryPlugin view = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockEntrustViewModel");
                 view.Title = "申赎委托";
                 view.ShowRefresh = false;
                 // The filter comes from the company the current user belongs to. The same filters
                 // are passed to the setting menu, so both paths show the same rows.
                 view.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionEntrustQueryFilter();
                 base.QueryGroupPanel.Panels.Add(view);
-                IQueryPlugin plugin2 = (IQueryPlugin)IoC.Get<IPlugin>("stock_query_etfRedemp_deal");
+                IQueryPlugin plugin2 = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockDealViewModel");
                 plugin2.Title = "申赎成交";
                 plugin2.ShowRefresh = false;
                 plugin2.Filter = CompanyService.Instance.GetCompany((User)base.SecuUser).GetETFRedemptionDealQueryFilter();

@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void InitialPanels()
         {
             //这样写可以支持交易用户代下委托，不管他下级是什么样的类型
-            this.QuotationPanel = IoC.Get<IPlugin>("NewQuotationGridViewModel") as IQuotationPanel;
+            this.QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
             SettingMenuPlugin settingMenu = TradeHelper.GetSettingMenuPlugin("AHstockEntrustViewModel", this.SecuUser.NodeType);
             if (!settingMenu.HasSetting)
             {
@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
                 // The cast is unchecked, so if this export does not implement IQueryPlugin the
                 // next line throws a null reference.
-                var capitalPlugin = IoC.Get<IPlugin>("CapitalInfoViewModel") as IQueryPlugin;
+                var capitalPlugin = IoC.Get<IPlugin>("QueryStockCapitalViewModel") as IQueryPlugin;
                 capitalPlugin.Title = "可用余额";
                 capitalPlugin.ShowRefresh = false;
                 // QueryProp picks which value the panel shows; both panels here show one figure

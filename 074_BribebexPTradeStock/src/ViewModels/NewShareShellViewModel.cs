@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // entry, so the key must exist whenever the notice is shown.
             if (this.ShowStockRiskNoticePanel)
             {
-                this.StockRiskNoticePanel = IoC.Get<IPlugin>("StockRiskNoticePanel");
+                this.StockRiskNoticePanel = IoC.Get<IPlugin>("RiskStockNoticeViewModel");
                 this.StockRiskNoticePanel.UpdateParam(this.RiskNoticeDictionary[this.stockRiskNoticeKey]);
             }
 
@@ -107,16 +107,16 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // int.Parse throws FormatException if MENU_TRADE is not a plain integer.
             this.TradeMenuId = int.Parse(Constant.MENU_TRADE);
 
-            this.EntrustPanel = (IEntrustPanel)IoC.Get<IPlugin>("NewShare.NewShareBuyPanel");
+            this.EntrustPanel = (IEntrustPanel)IoC.Get<IPlugin>("NewShareEntrustViewModel");
 
             if (this.ShowStockRiskNoticePanel)
             {
-                this.StockRiskNoticePanel = IoC.Get<IPlugin>("StockRiskNoticePanel");
+                this.StockRiskNoticePanel = IoC.Get<IPlugin>("RiskStockNoticeViewModel");
                 this.StockRiskNoticePanel.UpdateParam((this.RiskNoticeDictionary[this.stockRiskNoticeKey]));
             }
 
             this.QueryGroupPanel =
-                (IQueryGroupPanel)IoC.Get<IPlugin>("IQueryGroupPanel");
+                (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
             var panel = (IQueryPlugin)IoC.Get<IPlugin>("PushedIPO");
             panel.Title = "中签记录";
             panel.ShowRefresh = false;
@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             panel1.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(panel1);
 
-            var panel2 = (IQueryPlugin)IoC.Get<IPlugin>("WinOrderQryViewModel");
+            var panel2 = (IQueryPlugin)IoC.Get<IPlugin>("NewShareGetQueryViewModel");
             panel2.Title = "新股申购中签记录";
             panel2.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(panel2);

@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         public StockChangeEntrustViewModel(EntrustQryResponse entrustInfo)
         {
-            QuotationPanel = IoC.Get<IPlugin>("StockQuotationViewModel") as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
             this.EntrustInfo = entrustInfo;
             this.OldEntrustPrice = entrustInfo.EntrustPrice;
             this.NewEntrustPrice = entrustInfo.EntrustPrice;

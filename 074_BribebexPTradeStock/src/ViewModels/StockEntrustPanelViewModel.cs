@@ -204,7 +204,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 return new DelegateCommand(
                     () =>
                     {
-                        var screen = IoC.Get<IScreen>("SETTING_OPTION_Stock");
+                        var screen = IoC.Get<IScreen>("SystemSettingViewModel");
                         var msg = new SettingMenuSelectMessage
                         {
                             IsParentMenu = false,

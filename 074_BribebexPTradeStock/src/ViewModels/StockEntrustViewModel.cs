@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void InitialPanels()
         {
             //初始化行情栏
-            QuotationPanel = IoC.Get<IPlugin>("StockQuotationViewModel") as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
 
             // The flag is read once and cached, and the panel is then hidden until a quote code
             // arrives. UpdateStockRiskNoticeParam checks only this cached value, so later changes
@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             if (_showStockRiskNoticePanel == true)
             {
                 ShowStockRiskNoticePanel = false;
-                StockRiskNoticePanel = IoC.Get<IPlugin>("StockRiskNoticeViewModel");
+                StockRiskNoticePanel = IoC.Get<IPlugin>("RiskStockNoticeViewModel");
             }
 
 
@@ -155,9 +155,9 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // Throws FormatException if the constant is not an integer.
             TradeMenuId = int.Parse(Constant.MENU_TRADE);
             EntrustPanel = new StockEntrustPanelViewModel();
-            QueryGroupPanel = IoC.Get<IPlugin>("StockQueryGroupPanelViewModel") as IQueryGroupPanel;
+            QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
             //查询委托
-            var queryOrderPlugin = IoC.Get<IPlugin>("StockQueryOrderPluginViewModel") as IQueryPlugin;
+            var queryOrderPlugin = IoC.Get<IPlugin>("QueryStockEntrustViewModel") as IQueryPlugin;
             queryOrderPlugin.Title = "委托";
             queryOrderPlugin.ShowRefresh = false;
             // The filter hides rows whose ExchangeType is "SH" or "GN". It assumes each row is an
@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             QueryGroupPanel.Panels.Add(queryOrderPlugin);
 
             //查询成交
-            var queryDealPlugin = IoC.Get<IPlugin>("StockQueryDealPluginViewModel") as IQueryPlugin;
+            var queryDealPlugin = IoC.Get<IPlugin>("QueryStockDealViewModel") as IQueryPlugin;
             queryDealPlugin.Title = "成交";
             queryDealPlugin.ShowRefresh = false;
             // Same exchange exclusion as the order tab, applied to deal rows.
@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             QueryGroupPanel.Panels.Add(queryDealPlugin);
 
             //显示持仓
-            var queryPositionPlugin = IoC.Get<IPlugin>("StockQueryPositionPluginViewModel") as IQueryPlugin;
+            var queryPositionPlugin = IoC.Get<IPlugin>("QueryStockPositionViewModel") as IQueryPlugin;
             queryPositionPlugin.Title = "持仓";
             queryPositionPlugin.ShowRefresh = false;
             // No filter is set on the position tab, so every exchange is shown.

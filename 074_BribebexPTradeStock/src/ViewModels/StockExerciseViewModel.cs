@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         protected override void InitialPanels()
         {
-            this.QuotationPanel = IoC.Get<IPlugin>("SimpleQuotationViewModel") as IQuotationPanel;
+            this.QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
             // A configured menu replaces the default panels entirely; the custom-module filters
             // passed here are the same "LM" predicates used below, so both paths show the same
             // rows.
@@ -35,8 +35,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // given the same id.
                 this.TradeMenuId = int.Parse(Constant.MENU_TRADE);
                 this.EntrustPanel = new StockExercisePanelViewModel();
-                this.QueryGroupPanel = IoC.Get<IPlugin>("MarketQueryGroupViewModel") as IQueryGroupPanel;
-                var queryALL = IoC.Get<IPlugin>("StockQueryEntrustViewModel") as IQueryPlugin;
+                this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
+                var queryALL = IoC.Get<IPlugin>("QueryStockEntrustViewModel") as IQueryPlugin;
                 queryALL.Title = "行权合约";
                 // Refresh buttons are hidden on the lists; the RESET shortcut refreshes the
                 // current list instead.
@@ -47,7 +47,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 queryALL.Filter = o => (o as EntrustQryResponse).EntrustProp == "LM";
                 queryALL.TradeMenuId = this.TradeMenuId;
                 this.QueryGroupPanel.Panels.Add(queryALL);
-                var queryDeal = IoC.Get<IPlugin>("StockQueryDealViewModel") as IQueryPlugin;
+                var queryDeal = IoC.Get<IPlugin>("QueryStockDealViewModel") as IQueryPlugin;
                 queryDeal.Title = "行权成交";
                 queryDeal.ShowRefresh = false;
                 queryDeal.Filter = o => (o as DealQryResponse).EntrustProp == "LM";

@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override void InitialPanels()
         {
             this.EntrustPanel = new StockFlashEntrustPanelViewModel();
-            this.QuotationPanel = IoC.Get<IPlugin>("SimpleQuotationViewModel") as IQuotationPanel;
+            this.QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
         }
 
         /// <summary>

@@ -80,14 +80,14 @@ namespace Bribebex.PTrade.Menu.StrategyMall.ViewModels {
             try {
                 if (this.Global.RunMode != RunMode.BackTest) {
                     //策略市场
-                    StrategyMallPlugin = IoC.Get<IPlugin>("PTrade.Menu.StrategyMall.StrategyMallQueryPlugin");
+                    StrategyMallPlugin = IoC.Get<IPlugin>("StrategyMallTradeViewModel");
                     //专家顾问
                     if (IsShowExpertAdvisor) {
                         // When hidden, this stays null rather than being resolved.
                         ExpertAdvisorQueryPlugin = IoC.Get<IPlugin>("PTrade.Menu.StrategyMall.ExpertAdvisorQueryPlugin");
                     }
                     //我购买的策略
-                    MyStrategyMallOrderQueryPlugin = IoC.Get<IPlugin>("PTrade.Menu.StrategyMall.MyStrategyOrderQueryPlugin");
+                    MyStrategyMallOrderQueryPlugin = IoC.Get<IPlugin>("QueryMyStrategyMallOrderViewModel");
                 }
             } catch (Exception e) {
                 // Errors are only logged; any panel not yet assigned keeps its null value.

@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Menu.StrategyMall.ViewModels {
         private void QueryPluginOfType() {
             try {
                 if (this.Global.RunMode != RunMode.BackTest) {
-                    StrategyMallPlugin = IoC.Get<IPlugin>("PTrade.Menu.StrategyMall.StrategyMallQueryPlugin");
+                    StrategyMallPlugin = IoC.Get<IPlugin>("StrategyMallTradeViewModel");
                 }
 
             } catch (Exception e) {

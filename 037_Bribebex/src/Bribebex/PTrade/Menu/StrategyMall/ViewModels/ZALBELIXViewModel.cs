@@ -65,7 +65,7 @@ namespace Bribebex.PTrade.Menu.StrategyMall.ViewModels {
                         ZALBELIXPlugin = IoC.Get<IPlugin>("PTrade.Menu.ZALBELIX.V5.EntryPoint");
                     }
                     else {
-                        ZALBELIXPlugin = IoC.Get<IPlugin>("PTrade.Menu.ZALBELIX.EntryPoint");
+                        ZALBELIXPlugin = IoC.Get<IPlugin>("ZALBELIXMainViewModel");
                     }
                 }
 
