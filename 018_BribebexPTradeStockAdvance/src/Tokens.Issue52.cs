@@ -65,4 +65,89 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string BJ = "{StockExchangeType:BJ}";
         internal const string ZZHY = "{StockExchangeType:ZZHY}";
     }
+
+    /// <summary>Order property of the auto reverse-repo service's confirm query (token).</summary>
+    internal static class EntrustCode
+    {
+        internal const string SELL = "{EntrustCode:SELL}";
+    }
+
+    /// <summary>Order property of the special grid's margin orders, withdrawals and margin checks (token).</summary>
+    internal static class MarketCodeConstant
+    {
+        internal static class StockType
+        {
+            internal const string SELF = "{MarketCodeConstant.StockType:SELF}";
+        }
+    }
+
+    /// <summary>Values the integrated algo order form (AlgoEntrustIntegrationViewModel) compares and sends.</summary>
+    internal static class AlgoFormCodingContMark
+    {
+        /// <summary>064's ExchangeType.Sse and Szse.</summary>
+        internal const string ExchangeTypeSH = Bribebex.TradeApi.ExchangeType.Sse;
+        internal const string ExchangeTypeSZ = Bribebex.TradeApi.ExchangeType.Szse;
+        internal const string CodeFilterTypeSH = CodeEditFilterType.SH;
+        internal const string CodeFilterTypeSZ = CodeEditFilterType.SZ;
+        internal const string CodeFilterTypeAll = CodeEditFilterType.All;
+        /// <summary>What stands for a line break in the base64 parameters (token).</summary>
+        internal const string AlgoBase64EncodeSymbol = "{AlgoFormCodingContMark:AlgoBase64EncodeSymbol}";
+    }
+
+    /// <summary>The algo web form's query string (tokens: the format names none of its four values, so the page gets
+    /// the token itself as its parameters).</summary>
+    internal static class AlgoParamConst
+    {
+        internal const string ALGO_FORM_URL_PARAM = "{AlgoParamConst:ALGO_FORM_URL_PARAM}";
+        internal const string ALGO_FORM_URL_CONCAT = "{AlgoParamConst:ALGO_FORM_URL_CONCAT}";
+    }
+
+    /// <summary>Settings keys and token-request names of the enhanced web page (own names; the shipped settings hold
+    /// none of the keys, so its addresses, secret and client number are empty).</summary>
+    internal static class Constant2
+    {
+        internal const string EnhanceBrowserBaseUrl = "Constant2/EnhanceBrowserBaseUrl";
+        internal const string EnhanceBrowserAccessTokenUrl = "Constant2/EnhanceBrowserAccessTokenUrl";
+        internal const string EnhanceBrowserAppSecret = "Constant2/EnhanceBrowserAppSecret";
+        internal const string EnhanceBrowserClientNo = "Constant2/EnhanceBrowserClientNo";
+        /// <summary>The JSON the token request posts.</summary>
+        internal const string JsonContentType = "application/json";
+        internal const string LoginNo = "LoginNo";
+        internal const string SafetyType = "SafetyType";
+        internal const string ClientNo = "ClientNo";
+        internal const string ServiceQueryDate = "ServiceQueryDate";
+        internal const string UserCardScene = "UserCardScene";
+        internal const string ClientId = "ClientId";
+        internal const string FundAccount = "FundAccount";
+        internal const string ClientType = "ClientType";
+        internal const string Password = "Password";
+    }
+
+    /// <summary>Attribute of the enhanced web page's address settings (own name).</summary>
+    internal static class ConstantItemAttr
+    {
+        internal const string Value = "ConstantItemAttr/Value";
+    }
+
+    /// <summary>Contracts of the multi-account vote screen's query tabs: the multi-account vote queries' exports.</summary>
+    internal static class ProductCatalog
+    {
+        internal const string StockQueryDomainSHEntrust = "MulQuerySHVoteEntrustViewModel";
+        internal const string StockQueryDomainSZEntrust = "MulQuerySZVoteEntrustViewModel";
+        internal const string StockQueryDomainVoteResult = "MulOnlineVoteResultViewModel";
+        internal const string StockQueryDomainHisVoteResult = "MulOnlineHisVoteResultViewModel";
+    }
+
+    /// <summary>Values of the convertible T+0 arbitrage screen.</summary>
+    internal static class ConstHelper
+    {
+        /// <summary>Its order service's and dynamic premium rate's key (own name).</summary>
+        internal const string PLUGIN_ENTRUST_NODE_CONVERTIBLE = "PLUGIN_ENTRUST_NODE_CONVERTIBLE";
+        /// <summary>Stock type of the convertible bonds (token: no trade-parameter row or deal return matches it).</summary>
+        internal const string STOCK_TYPE_B = "{ConstHelper:STOCK_TYPE_B}";
+        /// <summary>064's ExchangeType.Sse.</summary>
+        internal const string EXCHANGE_TYPE_SH = Bribebex.TradeApi.ExchangeType.Sse;
+        /// <summary>Order property of its reverse-repo order (token).</summary>
+        internal const string ENTRUST_PROP_HZRQHGXJHG = "{ConstHelper:ENTRUST_PROP_HZRQHGXJHG}";
+    }
 }

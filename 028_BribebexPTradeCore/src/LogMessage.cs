@@ -5,7 +5,7 @@ namespace Bribebex.PTrade.Core {
     /// <summary>
     ///     日志消息
     /// </summary>
-    public class LogMessage {
+    public partial class LogMessage {
         /// <summary>
         ///     时间
         /// </summary>

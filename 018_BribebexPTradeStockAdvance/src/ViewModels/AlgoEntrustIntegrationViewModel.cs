@@ -20,6 +20,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// stock list are never shared between windows.
     /// </summary>
     [Export("AlgoEntrustIntegrationViewModel", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
+    // The integrated algo order form that AlgoSchemeViewModel opens (group 202, integration on) under this name.
+    [Export("AlgoFormalRightView", typeof(IPlugin))]
     public class AlgoEntrustIntegrationViewModel : Plugin
     {
 

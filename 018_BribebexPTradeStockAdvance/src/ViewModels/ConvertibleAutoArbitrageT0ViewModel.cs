@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [Export("ConvertibleAutoArbitrageT0ViewModel", typeof(IScreen))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class ConvertibleAutoArbitrageT0ViewModel : ToolPlugin
+    public partial class ConvertibleAutoArbitrageT0ViewModel : ToolPlugin
     {
         #region 字段
         ConvertibleAutoArbitrageT0Parameter _parameter;
@@ -165,12 +165,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             Parameter = _parameter = new ConvertibleAutoArbitrageT0Parameter
             {
-                IsUsed = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_IS_USED, false),
+                IsUsed = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_IS_USED, false, false),
                 PremiumRate = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_PREMIUM_RATE, -0.03),
                 MinPremiumRate = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_MIN_PREMIUM_RATE, 0.000),
                 EntrustAmount = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_ENTRUST_AMOUNT, 1000000),
-                BondHandicap = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_BOND_HANDICAP, Handicap.Sale1),
-                StockHandicap = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_STOCK_HANDICAP, Handicap.Sale1),
+                BondHandicap = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_BOND_HANDICAP, Handicap.Sell1),
+                StockHandicap = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_STOCK_HANDICAP, Handicap.Sell1),
                 BondCloseType = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_BOND_CLOSE_TYPE, 0),
                 StockCloseType = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_STOCK_CLOSE_TYPE, 0)
             };

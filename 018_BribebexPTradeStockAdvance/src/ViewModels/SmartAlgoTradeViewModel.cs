@@ -97,23 +97,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitData()
         {
             this.SmartAlgoEntrustPlugin = Bribebex.WPF.Core.IoC.Get<Bribebex.PBOXFAST.Infrastructure.IPlugin>("SmartAlgoEntrustViewModel");
-            this.QuerySchemePlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QuerySchemeViewModel");
+            this.QuerySchemePlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQuerySchemeViewModel");
             // The cast requires the export registered under this name to implement
             // IQueryGroupPanel, or construction throws.
-            this.QueryGroupPanel = (IQueryGroupPanel)Bribebex.WPF.Core.IoC.Get<IPlugin>("初始化历史查询TabViewModel");
+            this.QueryGroupPanel = (IQueryGroupPanel)Bribebex.WPF.Core.IoC.Get<IPlugin>("QueryGroupPanelViewModel");
 
-            this.QuerySchemeDetailPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QuerySchemeDetailViewModel");
+            this.QuerySchemeDetailPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQuerySchemeDetailViewModel");
             ((IPlugin)this.QuerySchemeDetailPlugin).Title = "成份";
             // History tabs hide their own refresh button and rely on the group panel instead.
             this.QuerySchemeDetailPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemeDetailPlugin);
 
-            this.QuerySchemeEntrustPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QuerySchemeHisEntrustViewModel");
+            this.QuerySchemeEntrustPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQueryEntrustViewModel");
             ((IPlugin)this.QuerySchemeEntrustPlugin).Title = "委托";
             this.QuerySchemeEntrustPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemeEntrustPlugin);
 
-            this.QuerySchemeDealPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QuerySchemeDealHisViewModel");
+            this.QuerySchemeDealPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQueryDealViewModel");
             ((IPlugin)this.QuerySchemeDealPlugin).Title = "成交";
             this.QuerySchemeDealPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemeDealPlugin);
