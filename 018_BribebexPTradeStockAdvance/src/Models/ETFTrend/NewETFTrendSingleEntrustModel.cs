@@ -428,7 +428,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                     RealType = '0',
                     RealStatus = '8'
                 };
-                notifyMessage.NotificationType = NotificationType.DealNotification;
+                notifyMessage.NotificationType = NotificationType.Secu;
             }
             else if (factor == 2)
             {
@@ -443,7 +443,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                     FuturesDirection = '1',
                     EntrustStatus = '8'
                 };
-                notifyMessage.NotificationType = NotificationType.FuturesDealNotification;
+                notifyMessage.NotificationType = NotificationType.Futu;
             }
             else if (factor == 3)
             {
@@ -460,7 +460,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                     RealType = '0',
                     RealStatus = '8'
                 };
-                notifyMessage.NotificationType = NotificationType.OptionDealNotification;
+                notifyMessage.NotificationType = NotificationType.Option;
             }
             else
             {
@@ -729,7 +729,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
 
         protected virtual void InitialValues()
         {
-            EntrustBS = Constant.Trade_BS_Buy;
+            EntrustBS = Constant.DICT_ENTRUST_BUY;
             EntrustAmountInterval = TradeHelper.GetAmountStep(Constant.StockPriceProp_AtPrice, "1", CurrentUser.NodeType);
             EntrustAmountUnit = TradeHelper.GetAmountUnit(Constant.StockPriceProp_AtPrice, "1", CurrentUser.NodeType);
             EntrustPriceInterval = TradeHelper.GetPriceStep(Constant.StockPriceProp_AtPrice, "1", CurrentUser.NodeType);
@@ -827,7 +827,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
         {
             Handicap handicap = SettingService.Read<bool>(Constant.SystemSetting_UseCustomHandicap)
                 ? SettingService.Read<Handicap>(Constant.TradeNew_LightningBar_CustomPrice)
-                : EntrustBS == Constant.Trade_BS_Buy
+                : EntrustBS == Constant.DICT_ENTRUST_BUY
                     ? SettingService.Read<Handicap>(Constant.TradeNew_LightningBar_BuyPrice)
                     : SettingService.Read<Handicap>(Constant.TradeNew_LightningBar_SellPrice);
             // A handicap value of 0 means no default price is wanted, so the price is left
@@ -843,7 +843,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                     if (!string.IsNullOrEmpty(EntrustProp) && Constant.StockPriceProp_Limit.Contains(EntrustProp)
                         && (StockType == Constant.SMCode_A_SECU || StockType == Constant.SMCode_A_INDEX || IsRegistration && ExchangeType == "1"))
                     {
-                        EntrustPrice = EntrustBS == Constant.Trade_BS_Buy ? (double)snapshot.UpPrice : (double)snapshot.DownPrice;
+                        EntrustPrice = EntrustBS == Constant.DICT_ENTRUST_BUY ? (double)snapshot.UpPrice : (double)snapshot.DownPrice;
                     }
                     else
                     {
@@ -863,21 +863,21 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
         {
             int amount = 0;
             bool useCustomSetting = SettingService.Read<bool>(Constant.SystemSetting_UseCustomHandicap);
-            int type = SettingService.Read<int>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomDefault : (EntrustBS == Constant.Trade_BS_Buy ? Constant.TradeNew_LightningBar_BuyDefault : Constant.TradeNew_LightningBar_SellDefault));
+            int type = SettingService.Read<int>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomDefault : (EntrustBS == Constant.DICT_ENTRUST_BUY ? Constant.TradeNew_LightningBar_BuyDefault : Constant.TradeNew_LightningBar_SellDefault));
             if (type == 1)
             {
-                amount = SettingService.Read<int>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomSetAmount : (EntrustBS == Constant.Trade_BS_Buy ? Constant.TradeNew_LightningBar_BuySetAmount : Constant.TradeNew_LightningBar_SellSetAmount));
+                amount = SettingService.Read<int>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomSetAmount : (EntrustBS == Constant.DICT_ENTRUST_BUY ? Constant.TradeNew_LightningBar_BuySetAmount : Constant.TradeNew_LightningBar_SellSetAmount));
             }
             else if (type == 2)
             {
-                double ratio = SettingService.Read<double>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomSetRatio : (EntrustBS == Constant.Trade_BS_Buy ? Constant.TradeNew_LightningBar_BuySetRatio : Constant.TradeNew_LightningBar_SellSetRatio));
+                double ratio = SettingService.Read<double>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomSetRatio : (EntrustBS == Constant.DICT_ENTRUST_BUY ? Constant.TradeNew_LightningBar_BuySetRatio : Constant.TradeNew_LightningBar_SellSetRatio));
                 // The ratio mode takes a share of the available amount, truncated. For example,
                 // 2300 × 0.5 gives 1150 before rounding to the step.
                 amount = (int)((EnableAmount ?? 0) * ratio);
             }
             else
             {
-                double balance = SettingService.Read<double>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomSetBalance : (EntrustBS == Constant.Trade_BS_Buy ? Constant.TradeNew_LightningBar_BuySetBalance : Constant.TradeNew_LightningBar_SellSetBalance));
+                double balance = SettingService.Read<double>(useCustomSetting ? Constant.TradeNew_LightningBar_CustomSetBalance : (EntrustBS == Constant.DICT_ENTRUST_BUY ? Constant.TradeNew_LightningBar_BuySetBalance : Constant.TradeNew_LightningBar_SellSetBalance));
                 // The balance mode converts money to quantity at the current price. For example,
                 // 10000 / 2.5 gives 4000. With no price the amount is 0.
                 amount = (int)((EntrustPrice != null) ? balance / EntrustPrice : 0);
@@ -1137,7 +1137,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
             }
 
             var over = false;
-            if (this.EntrustBS == Constant.Trade_BS_Buy)
+            if (this.EntrustBS == Constant.DICT_ENTRUST_BUY)
             {
                 // Buy limit: the price may not exceed PreClose × (1 + LimitBuyPrice). For example,
                 // with PreClose 2.000 and a ratio of 0.05, any price above 2.100 is rejected.
@@ -1273,7 +1273,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                         PostNotice = "温馨提示 ： 股票型 LOF 与可转换债券基金属于相似品种，在签署“该”公募基金交易权限协议后，默认获得两类基金品种的交易权限。"
                     };
                     window.UpdateParam(param);
-                    if (WindowManager.ShowDialog(window, modal: true) != true)
+                    if (WindowManager.ShowDialog(window) != true)
                     {
                         return false;
                     }
@@ -1388,7 +1388,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
         /// </summary>
         protected virtual void AddOptional()
         {
-            EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>().Publish(new OptionalStockMessage() { QuoteCode = QuoteCode, EventType = EventType.AddOptional });
+            EventAggregator.GetEvent<PubSubEvent<OptionalStockMessage>>().Publish(new OptionalStockMessage() { QuoteCode = QuoteCode, EventType = EventType.Add });
         }
 
         /// <summary>
@@ -1424,7 +1424,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
             {
                 EnableAmount = null;
             }
-            else if (EntrustBS == Constant.Trade_BS_Sell)
+            else if (EntrustBS == Constant.DICT_ENTRUST_SELL)
             {
                 EnableAmount = null;
             }
@@ -1442,18 +1442,18 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
         /// <param name="message"></param>
         protected virtual void HandleStockMarketMessage(StockMarketMessage message)
         {
-            if (message.EventType == Core.StockMarketEventType.DoubleClickPrice)
+            if (message.EventType == Core.StockMarketEventType.Price)
             {
                 this.EntrustPrice = message.Price;
                 this.FocusedElement = FocusedElement.ETFApply;
             }
-            else if (message.EventType == Core.StockMarketEventType.DoubleClickAmount)
+            else if (message.EventType == Core.StockMarketEventType.Amount)
             {
                 this.EntrustPrice = message.Price;
                 this.EntrustAmount = message.Amount;
                 this.FocusedElement = FocusedElement.EntrustAmount;
             }
-            else if (message.EventType == Core.StockMarketEventType.DoubleClickBuySell)
+            else if (message.EventType == Core.StockMarketEventType.Code)
             {
                 if (message.EntrustBS != null)
                 {
@@ -1568,7 +1568,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                 {
                     filter = Constant.SMCode_OTCFND_PRIME;
                 }
-                else if (ExchangeType == Constant.Trade_ExchangeType_SH)
+                else if (ExchangeType == Bribebex.TradeApi.ExchangeType.Sse)
                 {
                     filter = Constant.Trade_SH_StockPriceProp_Filter;
                 }

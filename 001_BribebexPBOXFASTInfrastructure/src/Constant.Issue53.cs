@@ -1,0 +1,70 @@
+namespace Bribebex.PBOXFAST.Infrastructure
+{
+    public static partial class Constant
+    {
+        /// <summary>Keys of the settings and system-config items that 018's new ETF trend order model reads (own names: nothing
+        /// is shipped under them, so each read gives its default).</summary>
+        public const string ETFTrend_LimitPrice_Check_Enable = "ETFTrend_LimitPrice_Check_Enable";
+        public const string ETFTrend_LimitPrice_Buy = "ETFTrend_LimitPrice_Buy";
+        public const string ETFTrend_LimitPrice_Sell = "ETFTrend_LimitPrice_Sell";
+        public const string ETFTrend_LimitAmount_Check_Enable = "ETFTrend_LimitAmount_Check_Enable";
+        public const string ETFTrend_LimitAmount = "ETFTrend_LimitAmount";
+        public const string ETFTrend_EntrustConfirmed = "ETFTrend_EntrustConfirmed";
+        public const string ETFTrend_NotifyEntrustSucceeded = "ETFTrend_NotifyEntrustSucceeded";
+        public const string ETFTrend_AddOptionalStock = "ETFTrend_AddOptionalStock";
+        public const string ETFTrend_EntrustSucceededSound = "ETFTrend_EntrustSucceededSound";
+        public const string ETFTrend_EntrustFailedSound = "ETFTrend_EntrustFailedSound";
+        public const string ETFTrend_AutoClearInput = "ETFTrend_AutoClearInput";
+        public const string ETFTrend_AutoClearInstrumentId = "ETFTrend_AutoClearInstrumentId";
+        public const string ETFTrend_SplitType = "ETFTrend_SplitType";
+        public const string SystemSetting_UseCustomHandicap = "SystemSetting_UseCustomHandicap";
+        public const string TradeNew_LightningBar_BuyDefault = "TradeNew_LightningBar_BuyDefault";
+        public const string TradeNew_LightningBar_BuyPrice = "TradeNew_LightningBar_BuyPrice";
+        public const string TradeNew_LightningBar_BuySetAmount = "TradeNew_LightningBar_BuySetAmount";
+        public const string TradeNew_LightningBar_BuySetBalance = "TradeNew_LightningBar_BuySetBalance";
+        public const string TradeNew_LightningBar_BuySetRatio = "TradeNew_LightningBar_BuySetRatio";
+        public const string TradeNew_LightningBar_CustomDefault = "TradeNew_LightningBar_CustomDefault";
+        public const string TradeNew_LightningBar_CustomPrice = "TradeNew_LightningBar_CustomPrice";
+        public const string TradeNew_LightningBar_CustomSetAmount = "TradeNew_LightningBar_CustomSetAmount";
+        public const string TradeNew_LightningBar_CustomSetBalance = "TradeNew_LightningBar_CustomSetBalance";
+        public const string TradeNew_LightningBar_CustomSetRatio = "TradeNew_LightningBar_CustomSetRatio";
+        public const string TradeNew_LightningBar_SellDefault = "TradeNew_LightningBar_SellDefault";
+        public const string TradeNew_LightningBar_SellPrice = "TradeNew_LightningBar_SellPrice";
+        public const string TradeNew_LightningBar_SellSetAmount = "TradeNew_LightningBar_SellSetAmount";
+        public const string TradeNew_LightningBar_SellSetBalance = "TradeNew_LightningBar_SellSetBalance";
+        public const string TradeNew_LightningBar_SellSetRatio = "TradeNew_LightningBar_SellSetRatio";
+        public const string Trade_AppropriateRequestCheck_Enable = "Trade_AppropriateRequestCheck_Enable";
+        public const string Trade_SecuEvaluationCheck_Enable = "Trade_SecuEvaluationCheck_Enable";
+        public const string SystemConfig_Stock = "SystemConfig_Stock";
+        public const string SystemConfigT2_Item_StockPriceProp = "SystemConfigT2_Item_StockPriceProp";
+
+        /// <summary>Stock-type codes, order properties, property lists, exchange and status codes that 018's new ETF trend
+        /// order model sends or compares (compare-only tokens made from their names: no file gives the counter's codes).</summary>
+        public const string Entrust_Status_Success = "Entrust_Status_Success";
+        public const string Entrust_Status_Failure = "Entrust_Status_Failure";
+        public const string SMCode_A_INDEX = "SMCode_A_INDEX";
+        public const string SMCode_A_SECU = "SMCode_A_SECU";
+        public const string SMCode_B_SECU = "SMCode_B_SECU";
+        public const string SMCode_ETF_PRIME = "SMCode_ETF_PRIME";
+        public const string SMCode_ETF_REGISTER = "SMCode_ETF_REGISTER";
+        public const string SMCode_ETF_SECU = "SMCode_ETF_SECU";
+        public const string SMCode_FUND_PRIME = "SMCode_FUND_PRIME";
+        public const string SMCode_FUND_SECU = "SMCode_FUND_SECU";
+        public const string SMCode_INDEX_SECU = "SMCode_INDEX_SECU";
+        public const string SMCode_OTCFND_PRIME = "SMCode_OTCFND_PRIME";
+        public const string SMCode_OTCFND_SECU = "SMCode_OTCFND_SECU";
+        public const string SMCode_SECU_REGISTER = "SMCode_SECU_REGISTER";
+        public const string SMCode_STOCKOTHER_SECU = "SMCode_STOCKOTHER_SECU";
+        public const string StockPriceProp_AtPrice = "StockPriceProp_AtPrice";
+        public const string StockPriceProp_BestPrice_5 = "StockPriceProp_BestPrice_5";
+        public const string StockPriceProp_FixedPrice = "StockPriceProp_FixedPrice";
+        public const string StockPriceProp_Limit = "StockPriceProp_Limit";
+        public const string STAR_StockPriceProp_Filter = "STAR_StockPriceProp_Filter";
+        public const string Trade_SH_StockPriceProp_Filter = "Trade_SH_StockPriceProp_Filter";
+        public const string Trade_Registration_ProperyStr = "Trade_Registration_ProperyStr";
+        public const string Trade_SecuRegistration_ProperyStr = "Trade_SecuRegistration_ProperyStr";
+        public const string Trade_Registration_LimitPrice = "Trade_Registration_LimitPrice";
+        public const string Trade_ExchangeType_SH_KC = "Trade_ExchangeType_SH_KC";
+        public const string StockType_StocketBasedSecurities = "StockType_StocketBasedSecurities";
+    }
+}
