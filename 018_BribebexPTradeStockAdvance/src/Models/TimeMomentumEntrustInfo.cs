@@ -15,7 +15,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
     /// <summary>
     /// 分时动量委托点
     /// </summary>
-    public class TimeMomentumEntrustInfo : BindableBase
+    public partial class TimeMomentumEntrustInfo : BindableBase
     {
         #region 静态字段和构造函数
 

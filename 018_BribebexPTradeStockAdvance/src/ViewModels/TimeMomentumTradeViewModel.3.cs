@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void QueryTimePlanConfig()
         {
             // Parameters can only be changed when every entry is in NotStart.
-            if (TimeMomentumEntrustInfos.Count(si => si.Status != TimeMomentumStatus.NotStart) > 0)
+            if (TimeMomentumEntrustInfos.Count(si => si.Status != TimeMomentumStatus.Stop) > 0)
             {
                 MessageBox.Info("请先结束再进行参数的设置", "提示");
                 return;
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 DownAveragePriceDeviate = viewModel.DownAveragePriceDeviate;
 
                 // The list always holds three factors here, so Max never sees an empty sequence.
-                int maxTimeline = TimeMomentumFactors.Select(si => si.Timeline).Max();
+                int maxTimeline = TimeMomentumFactors.Select(si => si.TimeLine).Max();
 
                 #region  订阅推送
 
@@ -177,7 +177,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             QuaberixContext.QuoteAdapter.OnPublished += QuoteOnPublished;
 
-            base.EventAggregator.GetEvent<PubSubEvent<QuoteMonitorMessage>>().Subscribe(JR5KjCR7rY);
+            base.EventAggregator.GetEvent<PubSubEvent<QuoteMonitorMessage>>().Subscribe(OnQuoteMonitorMessageChanged);
         }
 
         /// <summary>
@@ -197,9 +197,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         protected void EntrustReturnMsgHandle()
         {
-            base.SubscribeMessage<SecuEntrustUpdateMessage>(KQZK4O8J87);
+            base.SubscribeMessage<SecuEntrustUpdateMessage>(ProcessStockEntrustUpdateMessage);
 
-            base.SubscribeMessage<MarginEntrustUpdateMessage>(nNPKLHNntp);
+            base.SubscribeMessage<MarginEntrustUpdateMessage>(ProcessMarginEntrustUpdateMessage);
         }
 
         private void optionSingle_EntrustMessage(SwerveTradeMessage msg)
@@ -209,7 +209,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // 添加到委托列表
 
-            d8jKZpvxPP.TryAdd(msg.RequestId, new TimeMomentWithdrawInfo()
+            mPendingRequestStockWithdrawns.TryAdd(msg.RequestId, new TimeMomentWithdrawInfo()
             {
                 EntrustPrpo = msg.EntrustPrpo,
                 ExchangeType = msg.ExchangeType,
@@ -220,9 +220,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // UpdateHelper runs on the UI thread because this handler is raised from outside it.
             Execute.BeginOnUIThread(() =>
             {
-                // The request is first recorded in d8jKZpvxPP with the current Stopwatch
+                // The request is first recorded in mPendingRequestStockWithdrawns with the current Stopwatch
                 // timestamp. TryAdd keeps the first record if the same request id arrives twice.
-                msg.UpdateHelper(SwerveTradeMessage);
+                EntrustQryResponses.Add(msg);
             });
         }
 
@@ -247,14 +247,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Execute.BeginOnUIThread(() =>
             {
                 //异步显示客户端消息
-                swerveTradeMessage.UpdateHelper(SwerveTradeMessage);
+                EntrustQryResponses.Add(swerveTradeMessage);
             });
         }
 
         private void EntrustWithdrawRequestDisplayMessage(int count, string message, int withdrawRequestId, int entrustId)
         {
             // Errors whose entrust id was never mapped produce no message.
-            if (Ui7KJDy4YD.TryGetValue(entrustId, out TimeMomentumEntrustInfo entrustInfo))
+            if (mUserEntrustResultIds.TryGetValue(entrustId, out TimeMomentumEntrustInfo entrustInfo))
             {
                 //异步委托指令
                 SwerveTradeMessage swerveTradeMessage = new SwerveTradeMessage
@@ -265,7 +265,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 Execute.BeginOnUIThread(() =>
                 {
-                    swerveTradeMessage.UpdateHelper(SwerveTradeMessage);
+                    EntrustQryResponses.Add(swerveTradeMessage);
                 });
             }
         }
@@ -313,8 +313,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitUsers()
         {
             // The casts throw if an account in the list is not of the expected user type.
-            Ea0KE7e090 = MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(user => (CreUser)user);
-            fY1Kn82b8I = MultiAccountService.Instance.MultiSecuUsers.ToList().ConvertAll(user => (SecuUser)user);
+            mCreUsers = MultiAccountService.Instance.MultiCreUsers.ToList().ConvertAll(user => (CreUser)user);
+            mSecuUsers = MultiAccountService.Instance.MultiSecuUsers.ToList().ConvertAll(user => (SecuUser)user);
         }
 
         #endregion
@@ -330,7 +330,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             TimeMomentumEntrustInfos.Clear();
 
-            O96K5v7wqf.Clear();
+            mTaskRunEntrustDatas.Clear();
         }
 
         /// <summary>
@@ -343,17 +343,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void QuoteOnPublished(object sender, QuoteSnapshot snapshot)
         {
             // 从原位置移除 每次快照到达立即移除。在委托线程如果不通过需重新添加，避免行情线程重新入队后再次触发执行异步线程。
-            if (!O96K5v7wqf.TryRemove(snapshot.ProdCode, out TimeMomentumEntrustInfo timeMomentumEntrustInfo))
+            if (!mTaskRunEntrustDatas.TryRemove(snapshot.ProdCode, out TimeMomentumEntrustInfo timeMomentumEntrustInfo))
                 return;
 
             // Only entries in Start are evaluated. Others are put back unchanged, so entries
             // already in Trigger never place a second order.
             if (TimeMomentumStatus.Start != timeMomentumEntrustInfo.Status)
             {
-                O96K5v7wqf.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
+                mTaskRunEntrustDatas.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
                 return;
             }
-
 
             #region 识别非交易时间
 
@@ -363,10 +362,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             TimeMomentumTickInfo tickInfo = new TimeMomentumTickInfo() { ChangePct = snapshot.ChangePct };
 
-            // Snapshots older than myuKs4ON8e take their volume and turnover from the first bid
+            // Snapshots older than mThirdFixedTime take their volume and turnover from the first bid
             // level instead of the day totals. For example, a bid amount of 100, a multiply of 100
             // and a price of 10.50 give a TotalBalance of 105000.00.
-            if (snapshot.DataTime < myuKs4ON8e)
+            if (snapshot.DataTime < mThirdFixedTime)
             {
                 timeMomentumEntrustInfo.IsTradeTime = false;
 
@@ -396,17 +395,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             #region 偏离值计算
 
-            if (d6SKaBg0kg(timeMomentumEntrustInfo, snapshot))
+            if (CheckPrice(timeMomentumEntrustInfo, snapshot))
             {
                 // Outside the trading windows no order is placed and the entry is put back. If the
-                // snapshot is older than myuKs4ON8e, the stock is also recorded in amoKF1o8en.
+                // snapshot is older than mThirdFixedTime, the stock is also recorded in mPendingRequestStockEntrusts.
                 if (!IsTradingTime())
                 {
                     if (!timeMomentumEntrustInfo.IsTradeTime)
                     {
-                        amoKF1o8en.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
+                        mPendingRequestStockEntrusts.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
                     }
-                    O96K5v7wqf.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
+                    mTaskRunEntrustDatas.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
                     return;
                 }
 
@@ -415,10 +414,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // cj3KS6LFrT is called before the price is computed because the price uses
                 // EntrustPriceInterval.
-                cj3KS6LFrT(MarketExchangeTypeHelper.MarketCodeToStockType(timeMomentumEntrustInfo.MarketCode), timeMomentumEntrustInfo.ExchangeType);
+                SetEntrustPriceInterval(MarketExchangeTypeHelper.MarketCodeToStockType(timeMomentumEntrustInfo.MarketCode), timeMomentumEntrustInfo.ExchangeType);
 
                 // 委托价格
-                timeMomentumEntrustInfo.EntrustPrice = PriceProp == Handicap.NULL ? QuoteHelper.GetHandicapPrice(snapshot, Handicap.BID1) : QuoteHelper.GetHandicapPrice(snapshot, PriceProp) - (timeMomentumEntrustInfo.PriceOffset * EntrustPriceInterval);
+                timeMomentumEntrustInfo.EntrustPrice = PriceProp == Handicap.None ? QuoteHelper.GetHandicapPrice(snapshot, Handicap.BidPrice1) : QuoteHelper.GetHandicapPrice(snapshot, PriceProp) - (timeMomentumEntrustInfo.PriceOffset * EntrustPriceInterval);
 
                 // 委托数量
                 timeMomentumEntrustInfo.EntrustAmount = (int)(EntrustBalance * 10000 / timeMomentumEntrustInfo.EntrustPrice) / multiply * multiply;
@@ -427,7 +426,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 if (TimeMomentumStatus.Start != timeMomentumEntrustInfo.Status)
                 {
-                    O96K5v7wqf.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
+                    mTaskRunEntrustDatas.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
                     return;
                 }
 
@@ -442,20 +441,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // and BA in the log follow those indexes.
                 LogHelper.LogInfo(String.Format("P:{0} LP:{1} StockTime:{2} StockDateTime:{3} BP:{5} BA:{4} WAvgPrice:{6} LowPrice:{7}", timeMomentumEntrustInfo.StockCode, snapshot.LastPrice, snapshot.TimeStamp, snapshot.DataTime, snapshot.BidInfos[0].Amount, snapshot.BidInfos[0].Price, snapshot.WAvgPrice, snapshot.LowPrice), "TimeMomentumEntrust");
 
-                O96K5v7wqf.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
+                mTaskRunEntrustDatas.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
                 return;
             }
 
             #endregion
 
-            // When the entry is not triggered, a stock with a snapshot older than myuKs4ON8e is
-            // taken off amoKF1o8en again.
+            // When the entry is not triggered, a stock with a snapshot older than mThirdFixedTime is
+            // taken off mPendingRequestStockEntrusts again.
             if (!timeMomentumEntrustInfo.IsTradeTime)
             {
-                amoKF1o8en.TryRemove(timeMomentumEntrustInfo.StockCode, out TimeMomentumEntrustInfo item);
+                mPendingRequestStockEntrusts.TryRemove(timeMomentumEntrustInfo.StockCode, out TimeMomentumEntrustInfo item);
             }
 
-            O96K5v7wqf.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
+            mTaskRunEntrustDatas.TryAdd(timeMomentumEntrustInfo.StockCode, timeMomentumEntrustInfo);
         }
 
         #endregion
@@ -476,7 +475,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // amount. A null marker converts to 0. A non-numeric marker throws.
             if ((Convert.ToUInt64(specialMarker) & 0x04) == 0)
             {
-                fY1Kn82b8I.ForEach(secuUser =>
+                mSecuUsers.ForEach(secuUser =>
                 {
                     SecuEntrust(timeMomentumEntrustInfo.EntrustAmount, timeMomentumEntrustInfo, secuUser);
                 });
@@ -484,11 +483,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 //创信委托
-                fY1Kn82b8I.ForEach(secuUser =>
+                mSecuUsers.ForEach(secuUser =>
                 {
                     SecuEntrust(timeMomentumEntrustInfo.EntrustAmount, timeMomentumEntrustInfo, secuUser);
                 });
-                Ea0KE7e090.ForEach(creUser =>
+                mCreUsers.ForEach(creUser =>
                 {
                     CreEntrust(timeMomentumEntrustInfo.EntrustAmount, timeMomentumEntrustInfo, creUser);
                 });
@@ -497,13 +496,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void SecuEntrust(int amount, TimeMomentumEntrustInfo timeMomentumEntrustInfo, SecuUser secuUser)
         {
-            int requestId = RequestId.New();
+            int requestId = Bribebex.PBOXFAST.Infrastructure.RequestId.New();
             // The request id is mapped to the entry before the order is sent, so an error callback
             // for that id can find the stock.
-            Ui7KJDy4YD.TryAdd(requestId, timeMomentumEntrustInfo);
+            mUserEntrustResultIds.TryAdd(requestId, timeMomentumEntrustInfo);
 
             // 异步委托指令
-            DvKK3LKEy3(timeMomentumEntrustInfo, secuUser, amount, requestId);
+            EntrustForcibly(timeMomentumEntrustInfo, secuUser, amount, requestId);
 
             // The fund account is shown as the remark for each order.
             SwerveRequestDisplayMessage(timeMomentumEntrustInfo, secuUser.FundAccount, amount);
@@ -514,8 +513,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             TimeSpan now = DateTime.Now.TimeOfDay;
             // There are two windows, each inclusive at both ends. Only the time of day is
             // compared, so the date parts of the bounds are ignored.
-            if ((now - pJtKYXRhYs.TimeOfDay).TotalMilliseconds >= 0d && (now - wHyK8VVyAH.TimeOfDay).TotalMilliseconds <= 0d
-                || (now - BFVKoUfv1Y.TimeOfDay).TotalMilliseconds >= 0d && (now - lI9KGYnUUv.TimeOfDay).TotalMilliseconds <= 0d)
+            if ((now - mStartTime.TimeOfDay).TotalMilliseconds >= 0d && (now - mFirstFixedTime.TimeOfDay).TotalMilliseconds <= 0d
+                || (now - mSecondFixedTime.TimeOfDay).TotalMilliseconds >= 0d && (now - mEndTime.TimeOfDay).TotalMilliseconds <= 0d)
             {
                 return true;
             }

@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                 }
             }
-            foreach (TimeMomentumFactorInfo factor in this.TimeMomentumFactors.Where(a => a.IsEnabled))
+            foreach (TimeMomentumFactorInfo factor in this.TimeMomentumFactors.Where(a => a.Enabled))
             {
                 // TimeLine is in seconds and ticks arrive about every 3 seconds. For example, a
                 // 60-second factor is worked out over 20 ticks.
@@ -170,15 +170,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // bars are merged with ticks.
                 if (RegionTime >= (DateTime.Now.TimeOfDay - Convert.ToDateTime("09:30:00").TimeOfDay).TotalSeconds)
                 {
-                    IList<TickInfo> ticks = QuoteHelper.GetTick(snapshot.ProdCode, snapshot.MarketCode, numberBefore: 0, numberAfter: RegionTime / 3);
+                    IList<TickInfo> ticks = QuaberixContext.QuoteAdapter.GetTick(snapshot.ProdCode, snapshot.MarketCode, 0, 0, SearchDirection.Backward, RegionTime / 3);
                     // Max and Min throw InvalidOperationException when GetTick returns no ticks.
                     maxPrice = ticks.Select(t => t.TransactionPrice).Max();
                     minPrice = ticks.Select(t => t.TransactionPrice).Min();
                 }
                 else
                 {
-                    List<KLineInfo> klines = QuoteHelper.GetKLineByOffset(snapshot.ProdCode, snapshot.MarketCode, klinePeriod: KLinePeriod.Minute, offset: 0, beforeOffset: -1, count: 240).Where(t => t.OpenPrice != 0).ToList();  //剔除停牌分钟线
-                    IList<TickInfo> ticks = QuoteHelper.GetTick(snapshot.ProdCode, snapshot.MarketCode, numberBefore: 0, numberAfter: RegionTime / 3, searchDirection: SearchDirection.Down, sinceTime: 60);
+                    List<KLineInfo> klines = QuoteHelper.GetKLineByOffset(snapshot.ProdCode, snapshot.MarketCode, period: KLinePeriod.Minute, date: 0, time: -1, count: 240).Where(t => t.OpenPrice != 0).ToList();  //剔除停牌分钟线
+                    IList<TickInfo> ticks = QuaberixContext.QuoteAdapter.GetTick(snapshot.ProdCode, snapshot.MarketCode, 0, 0, SearchDirection.Down, RegionTime / 3);
                     decimal ticksMaxPrice = ticks.Select(t => t.TransactionPrice).Max();
                     decimal ticksMinPrice = ticks.Select(t => t.TransactionPrice).Min();
                     // The last RegionTime/60 + 2 minute bars are dropped from the 240-bar list.
@@ -254,17 +254,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void ResetResponse()
         {
-            this.MvAKecT4uj = null;
+            this.mInputConfirmResponse = null;
         }
 
         private async void TimeMomentumTradeViewModel_MonitorPriceInterval(object sender, ElapsedEventArgs e)
         {
-            List<TimeMomentumEntrustInfo> entrustInfos = this.amoKF1o8en.Values.ToList();
+            List<TimeMomentumEntrustInfo> entrustInfos = this.mPendingRequestStockEntrusts.Values.ToList();
             if (entrustInfos.Count == 0)
             {
                 // Once no monitored entries remain the timer stops itself, so it must be restarted
                 // whenever entries are added again.
-                this.W5SKVBTbmv.Stop();
+                this.mScanTimer.Stop();
                 return;
             }
             foreach (TimeMomentumEntrustInfo item in entrustInfos)
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     continue;
                 }
-                QuoteSnapshot snapshot = QuoteHelper.GetCurSnapshot(item.StockCode, item.MarketCode, true);
+                QuoteSnapshot snapshot = QuoteHelper.GetSnapshot(item.StockCode, item.MarketCode);
                 if (snapshot == null) continue;
                 if (CheckPrice(item, snapshot))
                 {
@@ -304,7 +304,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // With NotChecked the price is set to 1, and EntrustForcibly and RegisterForcibly
                 // send it with entrust prop "4". Otherwise the price is the chosen handicap price
                 // lowered by PriceOffset ticks of EntrustPriceInterval.
-                item.EntrustPrice = this.PriceProp == Handicap.NotChecked ? 1 : (QuoteHelper.GetHandicapPrice(item.StockCode, item.MarketCode, this.PriceProp) - item.PriceOffset * EntrustPriceInterval);
+                item.EntrustPrice = this.PriceProp == Handicap.None ? 1 : (QuoteHelper.GetHandicapPrice(item.StockCode, item.MarketCode, this.PriceProp) - item.PriceOffset * EntrustPriceInterval);
                 
                 // EntrustBalance is counted in units of 10,000. The share count is rounded down to
                 // a whole 100-share lot. For example, 5 × 10000 / 12.34 = 4051, which becomes
@@ -320,7 +320,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The status is set to Trigger before the await, so a timer tick that overlaps
                 // this one sees a status other than Start and does not send a second order.
                 item.Status = TimeMomentumStatus.Trigger;
-                await this.Trade(item, item.SpecialMark);
+                TimeMtmentumEntrustHandle(item, item.SpecialMark);
                 LogHelper.LogInfo($"{item.StockCode}触发委托", "TimeMomentumTradeViewModel.MonitorPriceInterval");
             }
         }
@@ -332,9 +332,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             double interval = (DateTime.Now.TimeOfDay - this.StopTime.TimeOfDay).TotalMilliseconds;
             if (interval >= 0 && interval < 3000)
             {
-                W5SKVBTbmv.Stop();
+                mScanTimer.Stop();
 
-                AddStoppedMessage();
+                Stop();
 
                 LogHelper.LogInfo($"已停止", "TimeMomentumTradeViewModel.LastWithdrawMonitor");
                 return;
@@ -343,14 +343,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void EmulateProcessingTime(object sender, ElapsedEventArgs e)
         {
-            if (NormalTradingTime())
+            if (IsTradingTime())
             {
-                cDrKDUNVwB.Stop();
-                foreach (TimeMomentumEntrustInfo newestCondition in amoKF1o8en.Values)
+                mErrorTimer.Stop();
+                foreach (TimeMomentumEntrustInfo newestCondition in mPendingRequestStockEntrusts.Values)
                 {
                     QuoteHelper.CancelSubscribeSnapshot(newestCondition.StockCode, newestCondition.MarketCode, this);
                     SetEntrustPriceInterval(MarketExchangeTypeHelper.MarketCodeToStockType(newestCondition.MarketCode), newestCondition.ExchangeType);
-                    newestCondition.EntrustPrice = this.PriceProp == Handicap.NotChecked ? 1 : (QuoteHelper.GetHandicapPrice(newestCondition.StockCode, newestCondition.MarketCode, this.PriceProp) - newestCondition.PriceOffset * EntrustPriceInterval);
+                    newestCondition.EntrustPrice = this.PriceProp == Handicap.None ? 1 : (QuoteHelper.GetHandicapPrice(newestCondition.StockCode, newestCondition.MarketCode, this.PriceProp) - newestCondition.PriceOffset * EntrustPriceInterval);
                     newestCondition.EntrustAmount = (int)(EntrustBalance * 10000 / newestCondition.EntrustPrice) / 100 * 100;
                     if (newestCondition.Status != TimeMomentumStatus.Start)
                     {
@@ -358,8 +358,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     newestCondition.Status = TimeMomentumStatus.Trigger;
                     // This call is not awaited, so any exception it throws is not observed here.
-                    Trade(newestCondition, newestCondition.SpecialMark);
-                    LogHelper.LogInfo($"{newestCondition.StockCode}触发委托", $"{nameof(TimeMomentumTradeViewModel)}.{nameof(SetPriceCurve)}");
+                    TimeMtmentumEntrustHandle(newestCondition, newestCondition.SpecialMark);
+                    LogHelper.LogInfo($"{newestCondition.StockCode}触发委托", $"{nameof(TimeMomentumTradeViewModel)}.{nameof(EmulateProcessingTime)}");
                 }
             }
         }
@@ -368,9 +368,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Before the configured time, the message goes back into the queue rather than being
             // withdrawn.
-            if (DateTime.Now.TimeOfDay < myuKs4ON8e.TimeOfDay)
+            if (DateTime.Now.TimeOfDay < mThirdFixedTime.TimeOfDay)
             {
-                GVJKlA2pPy.Add(msg);
+                mTaskWithdrawnCollections.Add(msg);
                 return;
             }
             // 判断委托以后是否已过撤单间隔，未过继续等待
@@ -378,9 +378,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The elapsed time is in whole seconds, from Stopwatch ticks divided by Frequency,
                 // and is compared against the cancel interval.
-                if ((Stopwatch.GetTimestamp() - msg.EntrustTime) / Stopwatch.Frequency < bPLKWPhYDk)
+                if ((Stopwatch.GetTimestamp() - msg.EntrustTime) / Stopwatch.Frequency < mConfigLimit)
                 {
-                    GVJKlA2pPy.Add(msg);
+                    mTaskWithdrawnCollections.Add(msg);
                     return;
                 }
                 // 撤单
@@ -390,37 +390,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 swerveTradeMessage.Message = $"系统撤单{msg.User.FundAccount} 合同编号 {GetEntrustNoView(msg.EntrustNo)}";
                 Execute.BeginOnUIThread(() =>
                 {
-                    Bribebex.PTrade.Core.SwerveTradeMessageManager.Instance.AddMessage(swerveTradeMessage);
+                    EntrustQryResponses.Add(swerveTradeMessage);
                 });
                 msg.IsWithdrawing = false;
             }
         }
 
-        private async Task<Reply<InputConfirmResponse>> GetRegisterConfirmResponse(string stockCode, string exchangeType = "")
-        {
-            if (this.MvAKecT4uj == null)
-            {
-                this.MvAKecT4uj = await TradeHelper.GetMarginInputConfirmAsync(this.SecuUser as CreUser);
-            }
-            stockCode = QuoteHelper.GetFullStockCode(stockCode);
-            List<RateNumScopeSet> ratenumScopeList = new List<RateNumScopeSet>();
-            // One scope is picked by the last character of the full stock code, and a second is
-            // picked by a char that is compared to StkKind.
-            ratenumScopeList.Add(this.MvAKecT4uj.StkScopeList.FirstOrDefault(a => a.StkKind.Equals(stockCode.Last().ToString())));
-            ratenumScopeList.Add(this.MvAKecT4uj.StkScopeList.FirstOrDefault(a => a.StkKind.Equals((char)2)));
-            string inputtingStockType = TradeHelper.GetInputtingStockType(stockCode, exchangeType);
-            // This overwrites the shared cached response. Later calls filter an already-filtered
-            // list and see an already-replaced CreditInputProp until ResetResponse clears the
-            // cache.
-            this.MvAKecT4uj.StkScopeList = ratenumScopeList;
-            this.MvAKecT4uj.CreditInputProp = this.MvAKecT4uj.CreditInputProp.Replace("x", inputtingStockType);
-            return new Reply<InputConfirmResponse>(ErrorCode.Success, string.Empty, this.MvAKecT4uj);
-        }
-
         private int EntrustForcibly(TimeMomentumEntrustInfo entrustInfo, SecuUser secuUser, int entrustAmount, int requestId)
         {
             string entrustProp = "0";
-            if (this.PriceProp == Handicap.NotChecked)
+            if (this.PriceProp == Handicap.None)
             {
                 entrustProp = "4";
                 entrustInfo.EntrustPrice = 1;
@@ -440,7 +419,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             };
             secuUser.Api.EntrustAsync(entrustRequest, requestId);
             // 加入撤单消息字典
-            d8jKZpvxPP.TryAdd(requestId, new TimeMomentWithdrawInfo()
+            mPendingRequestStockWithdrawns.TryAdd(requestId, new TimeMomentWithdrawInfo()
             {
                 EntrustPrpo = entrustProp,
                 ExchangeType = entrustInfo.ExchangeType,
@@ -454,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private int RegisterForcibly(TimeMomentumEntrustInfo entrustInfo, CreUser creUser, int entrustAmount, int requestId, char sellType)
         {
             string entrustProp = "0";
-            if (this.PriceProp == Handicap.NotChecked)
+            if (this.PriceProp == Handicap.None)
             {
                 entrustProp = "4";
                 entrustInfo.EntrustPrice = 1;
@@ -470,7 +449,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustProp = entrustProp,
                 EntrustType = sellType,
                 AssetProp = creUser.AssetProp,
-                RegisteSureFlag = tZZKcJw8g4,
+                RegisteSureFlag = mSameEntrustDealFlag,
                 CompactId = "0",
                 CashGroupProp = '1',
                 QuoteNo = "0",
@@ -479,7 +458,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             };
             creUser.Api.MarginEntrustAsync(marginEntrustRequest, requestId);
             // 加入撤单消息字典
-            this.d8jKZpvxPP.TryAdd(requestId, new TimeMomentWithdrawInfo()
+            this.mPendingRequestStockWithdrawns.TryAdd(requestId, new TimeMomentWithdrawInfo()
             {
                 EntrustPrpo = entrustProp,
                 ExchangeType = entrustInfo.ExchangeType,
@@ -502,7 +481,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     ExchangeType = task.ExchangeType,
                     OpStation = this.GetOpStation(user)
                 };
-                int requestId = RequestId.New();
+                int requestId = Bribebex.PBOXFAST.Infrastructure.RequestId.New();
                 user.SecuApiService.WithdrawAsync(withdrawRequest, requestId);
             }
             else
@@ -516,7 +495,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     AssetProp = user.AssetProp,
                     OpStation = this.GetOpStation(user)
                 };
-                int requestId = RequestId.New();
+                int requestId = Bribebex.PBOXFAST.Infrastructure.RequestId.New();
                 CompanyService.Instance.GetCompany(user).MarginWithdrawAsync(withdrawRequest, requestId);
             }
         }

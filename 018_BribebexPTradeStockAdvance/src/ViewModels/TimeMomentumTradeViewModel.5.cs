@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             try
             {
-                var item = DataHelper.LoadUserToolJsonData<ObservableCollection<TimeMomentumEntrustInfo>>(string.Format(AppConstants.TimeMomentumTradeInfo,
+                var item = DataHelper.LoadUserToolJsonData<ObservableCollection<TimeMomentumEntrustInfo>>(string.Format(TimeMomentumKeys.TimeMomentumTradeInfo,
                SecuUser.FundAccount));
                 if (item != null)
                 {
@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             e.Status = TimeMomentumStatus.Stop;
                         // TryAdd keeps the first entry for a stock code; a later task with the
                         // same code is not added to the dictionary.
-                        CancelMonitorCheckedDict.TryAdd(e.StockCode, e);
+                        mTaskRunEntrustDatas.TryAdd(e.StockCode, e);
                     }
                 }
             }
@@ -77,18 +77,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             try
             {
-                var item = DataHelper.LoadUserToolJsonData<Dictionary<string, TimeMomentBlackInfo>>(string.Format(AppConstants.TimeMomentumBlacklistInfo,
+                var item = DataHelper.LoadUserToolJsonData<Dictionary<string, TimeMomentBlackInfo>>(string.Format(TimeMomentumKeys.TimeMomentumBlacklistInfo,
                SecuUser.FundAccount));
                 if (item != null)
                 {
-                    BlacklistStocks = item;
+                    mSerialBlacklist = item;
                 }
             }
             catch (Exception e)
             {
                 UcfContext.LogException(e, "[时间动量刷单Trade.LoadBlacklistData]:获取黑名单数据异常");
                 // 黑名单设置为空
-                BlacklistStocks = new Dictionary<string, TimeMomentBlackInfo>();
+                mSerialBlacklist = new Dictionary<string, TimeMomentBlackInfo>();
             }
         }
 
@@ -141,7 +141,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             try
             {
-                var item = DataHelper.LoadUserToolJsonData<List<TimeMomentumFactorInfo>>(string.Format(AppConstants.TimeMomentumTradeParam,
+                var item = DataHelper.LoadUserToolJsonData<List<TimeMomentumFactorInfo>>(string.Format(TimeMomentumKeys.TimeMomentumTradeParam,
                    SecuUser.FundAccount));
                 // Only the first factor entry is copied into the bound properties, and an empty
                 // list leaves them untouched.
@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveTradeData()
         {
-            DataHelper.SaveUserToolJsonData(string.Format(AppConstants.TimeMomentumTradeInfo,
+            DataHelper.SaveUserToolJsonData(string.Format(TimeMomentumKeys.TimeMomentumTradeInfo,
                 SecuUser.FundAccount), TimeMomentumEntrustInfos);
         }
 
@@ -195,8 +195,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveBlacklistData()
         {
-            DataHelper.SaveUserToolJsonData(string.Format(AppConstants.TimeMomentumBlacklistInfo,
-                SecuUser.FundAccount), BlacklistStocks);
+            DataHelper.SaveUserToolJsonData(string.Format(TimeMomentumKeys.TimeMomentumBlacklistInfo,
+                SecuUser.FundAccount), mSerialBlacklist);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             config.SetItem(param + "@startTime", StartTime.ToString("HH:mm:ss"));
             config.SetItem(param + "@stopTime", StopTime.ToString("HH:mm:ss"));
             config.SetItem(param + "@isTimer", IsTimer);
-            DataHelper.SaveUserToolJsonData(string.Format(AppConstants.TimeMomentumTradeParam,
+            DataHelper.SaveUserToolJsonData(string.Format(TimeMomentumKeys.TimeMomentumTradeParam,
                 SecuUser.FundAccount), TimeMomentumFactors);
         }
 
@@ -222,14 +222,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DispatcherProcessWithdraw()
         {
-            // Runs for as long as DealWithdrawsBlocking is not completed; each item is handled in
+            // Runs for as long as mTaskWithdrawnCollections is not completed; each item is handled in
             // turn, and a failure is logged without stopping the loop, so one bad withdrawal does
             // not block the rest.
-            foreach (var item in DealWithdrawsBlocking.GetConsumingEnumerable())
+            foreach (var item in mTaskWithdrawnCollections.GetConsumingEnumerable())
             {
                 try
                 {
-                    GoWithdrawOrder(item);
+                    WithdrawStock(item);
                 }
                 catch (Exception e)
                 {
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Tasks with any risk status are skipped entirely and are counted neither as
                 // started nor as failed.
-                if (entrustInfo.RiskStatus == RiskStatus.None)
+                if (entrustInfo.RiskStatus == TimeMomentumRiskStatus.None)
                 {
                     if (entrustInfo.IsChecked && entrustInfo.Status == TimeMomentumStatus.Stop)
                     {
@@ -294,23 +294,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Set even when no task was started.
             IsTradeStarted = true;
             // The progress timer starts only before the stop time, compared by time of day alone.
-            if (DateTime.Now.TimeOfDay < IsStopTime.TimeOfDay)
+            if (DateTime.Now.TimeOfDay < StopTime.TimeOfDay)
             {
-                RefreshEntrustProgressTimer.Start();
+                mScanTimer.Start();
             }
 
             // 记录日志
             LogHelper.LogInfo("启动交易", "开仓前");
             MessageBox.Show("成功交易[" + entrustStockCount + "]只，交易失败[" + failEntrustStockCount + "]只");
-        }
-
-        /// <summary>
-        /// 刷新时间动量报价信息,单价、现手、买卖价差等等
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void RecvSendQuote(QuoteMonitorMessage item)
-        {
-            RefreshQuote(item);
         }
 
         /// <summary>
@@ -320,9 +311,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void ProcessStockEntrustUpdateMessage(SecuEntrustUpdateMessage message)
         {
             TimeMomentWithdrawInfo entrust;
-            // Only orders whose request id is in EntrustRequestDict are handled; status updates
+            // Only orders whose request id is in mPendingRequestStockWithdrawns are handled; status updates
             // for any other order are ignored here.
-            if (EntrustRequestDict.TryGetValue(message.EntrustInfo.RequestId, out entrust))
+            if (mPendingRequestStockWithdrawns.TryGetValue(message.EntrustInfo.RequestId, out entrust))
             {
                 entrust.EntrustStatus = message.EntrustStatus;
                 // Every update refreshes EntrustStatus, but the IsWithdrawing flag makes sure each
@@ -332,8 +323,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     entrust.IsWithdrawing = true;
                     entrust.EntrustNo = message.EntrustInfo.EntrustNo;
-                    entrust.UserType = UserType.SecuUser;
-                    DealWithdrawsBlocking.Add(entrust);
+                    entrust.UserType = UserType.Secu;
+                    mTaskWithdrawnCollections.Add(entrust);
                 }
             }
         }
@@ -345,15 +336,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void ProcessMarginEntrustUpdateMessage(MarginEntrustUpdateMessage message)
         {
             TimeMomentWithdrawInfo entrust;
-            if (EntrustRequestDict.TryGetValue(message.EntrustInfo.RequestId, out entrust))
+            if (mPendingRequestStockWithdrawns.TryGetValue(message.EntrustInfo.RequestId, out entrust))
             {
                 entrust.EntrustStatus = message.EntrustStatus;
                 if (!entrust.IsWithdrawing)
                 {
                     entrust.IsWithdrawing = true;
                     entrust.EntrustNo = message.EntrustInfo.EntrustNo;
-                    entrust.UserType = UserType.CrdtUser;
-                    DealWithdrawsBlocking.Add(entrust);
+                    entrust.UserType = UserType.Credit;
+                    mTaskWithdrawnCollections.Add(entrust);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public async void EntrustAlgorithmAdd()
         {
-            var reply = await InputConfirmAsync(SelectedStock.ProdCode,
+            var reply = await InputConfirm(SelectedStock.ProdCode,
                 SelectedStock.MarketCode.MarketCodeToExchangeType());
 
             if (reply.HasError)
@@ -48,17 +48,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             
-            SelectedTimeMomentumInfo = reply.Response;
-        }
-
-        public async Task EntrustAlgorithmAllGo(object status)
-        {
-            LogHelper.LogInfo(LogConsts.ClickButtonSubscribe, "实时时间动量下单(全部开启)");
-            IsIdle = false;
-            // The switching runs off the UI thread; IsIdle stays false until it ends, and an
-            // exception would leave it false.
-            await Task.Run(SwitchAllEntrusts);
-            IsIdle = true;
+            mInputConfirmResponse = reply.Response;
         }
 
         public async void EntrustAlgorithmImport()
@@ -73,7 +63,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 IsIdle = false;
                 // The existing list is cleared before the file is read, so a failed import still
                 // leaves an empty list.
-                OnTimeMomentumClear();
+                StopQuote();
                 var errorLineNumber = 0;
                 DataTable dt = new DataTable();
                 var sb = new StringBuilder("");
@@ -88,7 +78,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // Every imported entrust starts with the largest timeline among the current
                     // factors, or 0 when there are none.
-                    maxTimeline = TimeMomentumFactors.Select(e => e.Timeline).Max();
+                    maxTimeline = TimeMomentumFactors.Select(e => e.TimeLine).Max();
                 }
                 
                 var codeSet = new HashSet<string>();
@@ -138,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         continue;
                     }
 
-                    var reply = await InputConfirmAsync(stockCode, exchangeType);
+                    var reply = await InputConfirm(stockCode, exchangeType);
                     if (!reply.HasError)
                     {
                         var we = new TimeMomentumEntrustInfo
@@ -152,7 +142,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             IsChecked = true,
                             StockType = reply.Response.StockType
                         };
-                        if (_riskBlackStocks.ContainsKey(we.StockCode))
+                        if (mSerialBlacklist.ContainsKey(we.StockCode))
                         {
                             we.RiskStatus = TimeMomentumRiskStatus.Black;
                         }
@@ -160,7 +150,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         TimeMomentumEntrustInfos.Add(we);
                         // TryAdd keeps an earlier dictionary entry if the service returns a code
                         // already present, while the list still gets the new item.
-                        _entrustInfoDic.TryAdd(we.StockCode, we);
+                        mTaskRunEntrustDatas.TryAdd(we.StockCode, we);
                         
                         // A stock whose history cannot be loaded stays in the list as Wrong and is
                         // counted as both imported and invalid.
@@ -195,7 +185,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 _isQuoteError = true;
                 // Running entrusts are delayed on both a quote error and a disconnect, so orders
                 // never keep firing on stale quotes.
-                DelayRunningEntrusts();
+                RuningStatus();
                 EntrustQryResponses.Add(new SwerveTradeMessage()
                 {
                     InitTime = DateTime.Now.ToString("HH:mm:ss"),
@@ -219,7 +209,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (!msg.IsQuoteConnected)
             {
-                DelayRunningEntrusts();
+                RuningStatus();
                 EntrustQryResponses.Add(new SwerveTradeMessage()
                 {
                     InitTime = DateTime.Now.ToString("HH:mm:ss"),

@@ -18,9 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     public partial class TimeMomentumTradeViewModel : ToolPlugin, System.ComponentModel.Composition.IPartImportsSatisfiedNotification
     {
 
-      
         #region 登录初始化
-
 
         /// <summary>
         /// The handler is async void, so callers cannot await it and exceptions from it are not
@@ -28,10 +26,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public async void OnRefresh()
         {
-            AlgoDataOperation();
+            InitUsers();
 
             // Accounts are registered one at a time, and all of them before any plugin refreshes.
-            foreach (var item in SecuUsers)
+            foreach (var item in mSecuUsers)
             {
                 await DataService.RegisterUser(item);
             }
@@ -45,27 +43,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #endregion
 
         #region 页面初始化
-
-        /// <summary>
-        /// 启动时间示警计时器
-        /// </summary>
-        private async void CheckStartTimeAsync()
-        {
-            // Positive once the start time has passed today; only the date-free time of day is
-            // compared.
-            double milliseconds = (DateTime.Now.TimeOfDay - StartTime.TimeOfDay).TotalMilliseconds;
-            // Fires only in the first three seconds after the start time, so a tick that comes
-            // later, or a start time already past, never starts the strategy.
-            if(milliseconds < 0 || milliseconds >= 3000)
-            {
-                return;
-            }
-            // The timer stops before the await, so a tick during the awaited call cannot start the
-            // strategy again.
-            StartTimeTimer.Stop();
-            await StopTimingAndClearDataAsync();
-            LogHelper.LogInfo("时间动量", "策略已发送启动指令。");
-        }
 
         #endregion
 
@@ -95,20 +72,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Example: 1000 asked, 600 buyable gives an order for 600, and 400 is returned.
             if (enableBuyQryResponse.Response.EnableBuyAmount >= amount)
             {
-                int requestId = RequestId.New();
+                int requestId = Bribebex.PBOXFAST.Infrastructure.RequestId.New();
                 // The entry is stored under the request id before the order is sent, so a reply
                 // for that id can find it.
-                StockEntrustDictionary.TryAdd(requestId, entrustInfo);
-                OrderFollowEntrust(entrustInfo, creUser, amount, requestId, entrustType);
-                AppendMessage(entrustInfo, creUser.FundAccount, amount);
+                mUserEntrustResultIds.TryAdd(requestId, entrustInfo);
+                RegisterForcibly(entrustInfo, creUser, amount, requestId, entrustType);
+                SwerveRequestDisplayMessage(entrustInfo, creUser.FundAccount, amount);
                 return 0;
             }
             else
             {
-                int requestId = RequestId.New();
-                StockEntrustDictionary.TryAdd(requestId, entrustInfo);
-                OrderFollowEntrust(entrustInfo, creUser, enableBuyQryResponse.Response.EnableBuyAmount, requestId, entrustType);
-                AppendMessage(entrustInfo, creUser.FundAccount, enableBuyQryResponse.Response.EnableBuyAmount);
+                int requestId = Bribebex.PBOXFAST.Infrastructure.RequestId.New();
+                mUserEntrustResultIds.TryAdd(requestId, entrustInfo);
+                RegisterForcibly(entrustInfo, creUser, enableBuyQryResponse.Response.EnableBuyAmount, requestId, entrustType);
+                SwerveRequestDisplayMessage(entrustInfo, creUser.FundAccount, enableBuyQryResponse.Response.EnableBuyAmount);
                 return amount - enableBuyQryResponse.Response.EnableBuyAmount;
             }
         }
@@ -129,7 +106,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 StockCode = entrustInfo.StockCode,
                 EntrustPrice = entrustInfo.EntrustPrice,
                 EntrustBs = '1',
-                EntrustProp = EntrustProp.Sale,
+                EntrustProp = EntrustPropConst.Normal,
                 EntrustType = entrustType,
                 AssetProp = creUser.AssetProp,
                 CashGroupProp = '1'
@@ -138,7 +115,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return await creUser.Api.QuerySecuMaxBuy(request);
         }
 
-     
         #endregion
 
         #region 刷新成交信息
@@ -152,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var request = new InputConfirmRequest(SecuUser)
             {
-                EntrustProp = EntrustProp.Sale,
+                EntrustProp = EntrustPropConst.Normal,
                 StockCode = stockCode,
                 ExchangeType = exchangeType
             };

@@ -117,7 +117,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
         #endregion
 
-
         #region 构造函数
         /// <summary>
         /// Fields are created before the Load* calls and before the background task starts, because
@@ -151,11 +150,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // can overlap an Elapsed handler with itself; the reading flags are what guard the
             // handlers against re-entry.
             mScanTimer.Interval = 100;
-            mScanTimer.Elapsed += OnScanTimerElapsed;
+            mScanTimer.Elapsed += TimeMomentumTradeViewModel_MonitorPriceInterval;
             mWithdrawTimer.Interval = 100;
-            mWithdrawTimer.Elapsed += OnWithdrawTimerElapsed;
+            mWithdrawTimer.Elapsed += LastWithdrawMonitor;
             mErrorTimer.Interval = 100;
-            mErrorTimer.Elapsed += OnErrorTimerElapsed;
+            mErrorTimer.Elapsed += EmulateProcessingTime;
 
             TimeMomentumFactors = new List<TimeMomentumFactorInfo>();
 
@@ -176,7 +175,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             Plugins = new ObservableCollection<IQueryPlugin>();
 
-            InitializePlugins();
+            InitQueryPlugins();
             //---------------初始化方法----------------
             LoadParamData();
             LoadTradeData();
@@ -199,7 +198,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // OnAutoLogined event has already fired, so the users are refreshed directly here.
             if (MultiAccountService.Instance.IsMulAccountAutoLogined)
             {
-                RefreshAccountUsers();
+                InitUsers();
             }
             // TradeMenuId must be set before it is copied to QueryPosition; OnOpened copies it
             // again when it replaces QueryPosition.
@@ -208,10 +207,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The background loop is started last, once every collection and setting it may use is
             // ready.
-            Task.Run(() => RunBackgroundTask());
+            Task.Run(() => DispatcherProcessWithdraw());
         }
         #endregion
-
 
         #region 插件入口方法
         /// <summary>
@@ -257,7 +255,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // raise two change notifications, so anything bound to it refreshes even though the
             // final value is unchanged.
             QuoteCode old = SelectKey;
-            SelectKey = new QuoteCode(AppContext.Current.StockTestId);
+            SelectKey = new QuoteCode(AppContext.Current.StockTestId, null);
             SelectKey = old;
 
             // Plugin stays null when no plugin matched, and the resulting exception is routed to
@@ -464,7 +462,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get { return GetValue(() => CurrentEntrustInfo); }
             // Changing the selected entrust triggers OnCurrentEntrustInfoChanged.
-            set { SetValue(() => CurrentEntrustInfo, value, () => OnCurrentEntrustInfoChanged()); }
+            set { SetValue(() => CurrentEntrustInfo, value, () => ItemSelectionChanged()); }
         }
 
         public ObservableCollection<SwerveTradeMessage> EntrustQryResponses
