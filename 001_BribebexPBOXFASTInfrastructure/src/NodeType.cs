@@ -139,5 +139,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ZJZH,
         ASSETCLIENT,
         ProductInnovation,
+        // Node types that 033's repay-belt panel compares (no file gives them; nothing sets them).
+        JINGDEZHEN,
+        QINGDAO,
+        HZTAIRUI,
     }
 }

@@ -12,6 +12,10 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         None = -1,
         /// <summary>
+        /// None 的别名（033 融资融券持仓清仓以此表示不取盘口价）
+        /// </summary>
+        NO_HANDICAP = None,
+        /// <summary>
         /// 指定价
         /// </summary>
         [Description("指定价")]

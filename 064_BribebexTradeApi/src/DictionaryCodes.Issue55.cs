@@ -12,3 +12,13 @@ namespace Bribebex.TradeApi
         public const string 委托成功 = "委托成功";
     }
 }
+
+namespace Bribebex.TradeApi
+{
+    /// <summary>The contract types that 033's repay-belt panel publishes as its contract list's filter (tokens: no file gives their codes, so the list keeps only contracts without a type).</summary>
+    public static class ContractType
+    {
+        public const string MARGIN_SELL_RETURN = "{ContractType:MARGIN_SELL_RETURN}";
+        public const string MARGIN_BUY_RETURN = "{ContractType:MARGIN_BUY_RETURN}";
+    }
+}

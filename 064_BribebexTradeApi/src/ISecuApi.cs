@@ -8,7 +8,7 @@ namespace Bribebex.TradeApi
     /// the int-returning Async methods, which work differently. Implementations must keep these
     /// signatures, because callers rely on the return shapes.
     /// </summary>
-    public interface ISecuApi : ITradeApi
+    public partial interface ISecuApi : ITradeApi
     {
         #region 登录、登出
         // 登录(客户端不需要初始化查询营业部信息可直接登录：客户号登录方式时通讯公司为：YXP001、YXMQ001；客户账户登录方式时通讯公司为：YXP001)

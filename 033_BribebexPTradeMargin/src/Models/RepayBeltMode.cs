@@ -19,5 +19,8 @@ namespace Bribebex.PTrade.Margin.Models
 
         [Description("买券还券")]
         RepayByBuyStock,
+
+        /// <summary>No belt mode (the style converter compares it; no panel sets it).</summary>
+        None,
     }
 }

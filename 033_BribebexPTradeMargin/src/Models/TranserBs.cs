@@ -12,5 +12,8 @@ namespace Bribebex.PTrade.Margin.Models
 
         [Description("划出信用账户")]
         OutAccount,
+
+        /// <summary>The buy side the style converter compares (nothing sets it).</summary>
+        Buy,
     }
 }

@@ -208,7 +208,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             threadOption: ThreadOption.BackgroundThread);
 
             //处理初始化事件
-            SubscribeMessage<InitDataMessage>(async u => await OnHandleInit(),
+            SubscribeMessage<InitDataMessage>(async u => await OnHandleInit(), null,
                 threadOption: ThreadOption.BackgroundThread);
         }
 

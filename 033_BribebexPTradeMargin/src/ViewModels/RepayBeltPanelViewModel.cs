@@ -415,7 +415,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             };
 
             // A dialog result of false or null both count as cancel.
-            if (WindowManager.ShowDialog(confirmVm, isFocus: false) != true) return false;
+            if (WindowManager.ShowDialog(confirmVm, acive: false) != true) return false;
 
             return true;
         }
