@@ -139,6 +139,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ZJZH,
         ASSETCLIENT,
         ProductInnovation,
+<<<<<<< HEAD
         // Node types that 072's transfer screens (another version's) compare with: no file gives their
         // values, so they take implicit ones that no counter login sets (compare-only).
         客户,
@@ -151,5 +152,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         PelnolioUserDevelop,
         Counter,
         CFCServer,
+=======
+        // Node types that 033's repay-belt panel compares (no file gives them; nothing sets them).
+        JINGDEZHEN,
+        QINGDAO,
+        HZTAIRUI,
+>>>>>>> h55
     }
 }
