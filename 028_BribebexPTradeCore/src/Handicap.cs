@@ -258,6 +258,13 @@ namespace Bribebex.PTrade.Core
         /// 025 RSI 持仓界面比较的价格选项（本版本没有设置它的地方）
         /// </summary>
         AheadFive = 30,
+        // The price choices 017's fast-order shortcut page lists and saves (no quote code prices them).
+        Self = 39,
+        Af1 = 40,
+        Af2 = 41,
+        Af3 = 42,
+        Af4 = 43,
+        Af5 = 44,
         // The volume choices and two price choices of 018's time-momentum sell settings (no quote code prices them).
         BuyVolume = 31,
         SellVolume = 32,
