@@ -12,7 +12,7 @@ using Timer = System.Timers.Timer;
 
 namespace Bribebex.PBOXFAST.Infrastructure
 {
-    public class OptionUser : User
+    public partial class OptionUser : User
     {
         #region Properties
         public IOptionApi Api

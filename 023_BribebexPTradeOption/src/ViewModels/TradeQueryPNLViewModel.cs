@@ -3,6 +3,7 @@ using System.Linq;
 using System.ComponentModel.Composition;
 using System.Windows;
 using Bribebex.PTrade.Core;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core.Models;
 using Bribebex.PTrade.Option.Models;
 using Bribebex.TradeApi;
@@ -15,7 +16,6 @@ using System.Collections.ObjectModel;
 using Bribebex.Core;
 using Newtonsoft.Json;
 using Bribebex.WPF.Controls.Commoms;
-using Bribebex.PTrade.Option.ViewModels.Windows;
 
 namespace Bribebex.PTrade.Option.ViewModels
 {
@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Option.ViewModels
         private async void ShowClosePosition(OptionClosePositionViewModel model)
         {
             var window = new OptionDeliverForm();
-            model.StockType = QuoteHelper.GetStockType(model.StockCode, model.ExchangeType);
+            model.StockType = TradeHelperBase.GetStockType(model.StockCode, model.ExchangeType);
             model.MarketCode = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(model.ExchangeType);
             DoubleClickClosePositionRequestMessage messgage = new DoubleClickClosePositionRequestMessage()
             {

@@ -3,6 +3,7 @@ using Bribebex.PTrade.Option.Models;
 using Bribebex.WPF.Controls.Commoms;
 using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
+using Bribebex.PBOXFAST.Infrastructure;
 
 namespace Bribebex.PTrade.Option.ViewModels
 {
