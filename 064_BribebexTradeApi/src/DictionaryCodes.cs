@@ -4,7 +4,7 @@ namespace Bribebex.TradeApi
     /// Codes of the trade dictionaries that requests start from: exchange, direction and the flags
     /// of the queries. An empty exchange or a '0' flag asks for every kind.
     /// </summary>
-    public static class ExchangeType
+    public static partial class ExchangeType
     {
         public const string All = "";
         public const string Sse = "1";

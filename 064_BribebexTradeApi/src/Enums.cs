@@ -45,6 +45,12 @@ namespace Bribebex.TradeApi
 
         Junsheng,
 
+        // The futures interfaces 006's flash-trade window compares with (compare-only: no API of
+        // this version reports them).
+        CTPStand,
+
+        S1,
+
         // Function numbers of the OTC direct-sale calls that OTCApi names through ApiType.
         OTC_DIRECT_QRY = 362632,
 

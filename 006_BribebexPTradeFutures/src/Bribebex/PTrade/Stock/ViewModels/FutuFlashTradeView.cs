@@ -15,7 +15,6 @@ using QUABERIX.Common.Models;
 using QUABERIX.Core;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Bribebex.TradeApi.CTPParam;
 
 namespace Bribebex.PTrade.Stock.ViewModels
 {
@@ -45,7 +44,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             get
             {
                 // A new list is built on every read.
-                return new List<Bribebex.PTrade.Core.Handicap>() { Handicap.LastPrice, Handicap.UpPrice, Handicap.BuyPrice5, Handicap.BuyPrice1, Handicap.SellPrice1 ,Handicap.SellPrice5 };
+                return new List<Bribebex.PTrade.Core.Handicap>() { Handicap.LastPrice, Handicap.UpPrice, Handicap.BidPrice5, Handicap.BidPrice1, Handicap.OfferPrice1 ,Handicap.OfferPrice5 };
             }
         }
 
@@ -984,7 +983,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             {
                 // The price is always taken from the buy-open side of the chosen level, whatever
                 // side is later ordered. The offset is applied in units of PriceTick.
-                Double priceD = QuoteHelper.GetHandicapPrice(this.Snapshot, this.Handicap, EntrustBS.Buy, OffsetType.Open, this.PriceOffset, this.PriceTick);
+                Double priceD = QuoteHelper.GetHandicapPrice(this.Snapshot, this.Handicap, EntrustBS.Buy, OffsetType.Value, this.PriceOffset, this.PriceTick);
                 // CorrectPrice may change priceD in place, so the stored price is the corrected
                 // one.
                 QuoteHelper.CorrectPrice(this.Snapshot, ref priceD);
