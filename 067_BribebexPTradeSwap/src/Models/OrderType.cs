@@ -17,6 +17,9 @@ namespace Bribebex.PTrade.Swap.Models
         [Description("限价")]
         LimitPrice = 1,
         [Description("市价单")]
-        MarketOrder = 20
+        MarketOrder = 20,
+        // The stop-market choice of the order-change dialog (swapupdateentrustviewmodel.cs): no
+        // file gives its code, so it takes the next implicit value, which no counter row carries.
+        MarketStops
     }
 }
