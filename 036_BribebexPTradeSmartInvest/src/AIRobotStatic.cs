@@ -1229,6 +1229,8 @@ namespace Bribebex.PTrade.SmartInvest
             AccountType_PT = 1,
             AccountType_PTrade = 2,
             AccountType_Simulation = 3,
+            // The account type the older AI-robot page (010) sets for a stock account.
+            Stock = 4,
         }
     }
 }

@@ -41,6 +41,23 @@ namespace Bribebex.PTrade.SmartInvest
         PTradeAIEntrustError,
         PTradeAIDealError,
         PTradeAIPositionError,
+        // The operations of the older AI-robot page (010 AIRobotViewModels): route, risk warning,
+        // order-list and order queries, close, and the replies it sends its view.
+        AIRobotRoute,
+        RiskWarning,
+        QueryOrderList,
+        OperateEntrust,
+        ExecuteClose,
+        ReceiveAccountInfo,
+        ReceiveAccountErrorInfo,
+        ReceiveOperateEntrustInfo,
+        ReceiveOperateEntrustErrorInfo,
+        ReceiveOperateDealInfo,
+        ReceiveOperateDealErrorInfo,
+        ReceiveOperatePositionInfo,
+        ReceiveOperatePositionErrorInfo,
+        ReceiveHisEntrustInfo,
+        ReceiveHisDealInfo,
         /// <summary>
         /// The message passed to NotifyEventHandler is object, so each receiver must cast it to the
         /// type that goes with the operation.
@@ -75,5 +92,11 @@ namespace Bribebex.PTrade.SmartInvest
     StrategyTradeLog,
     PTradeAI,
     AITradeQuery,
+    // The panels of the older AI-robot page (010 AIRobotViewModels).
+    AIRobot,
+    View,
+    Shell,
+    RiskManage,
+    Monitor,
     StrategyBackTest}
 }

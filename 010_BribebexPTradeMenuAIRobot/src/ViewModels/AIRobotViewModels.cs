@@ -94,7 +94,7 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
                 {
                     RouteMessage message = new RouteMessage
                     {
-                        Type = RouteType.Path,
+                        Type = RouteType.Plugin,
                         Path = routeMsg.Path,
                         Param = routeMsg.Param
                     };

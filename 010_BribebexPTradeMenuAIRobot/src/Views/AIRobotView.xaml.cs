@@ -2,6 +2,7 @@ using TORREBEX.WPF.Controls;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Menu.AIRobot.ViewModels;
 using System.Windows.Threading;
+using Bribebex.PTrade.SmartInvest;
 
 namespace Bribebex.PTrade.Menu.AIRobot.Views
 {
@@ -13,7 +14,7 @@ namespace Bribebex.PTrade.Menu.AIRobot.Views
 			StrategySet.Visibility = System.Windows.Visibility.Collapsed;
 			// Strategy model values 0 and 1 hide the whole function button row, so terminal config
 			// 1006 is only consulted for other values.
-			if (Component.AIRobot.AIRobotContext.IsVisibleStrategyModel == 0 || Component.AIRobot.AIRobotContext.IsVisibleStrategyModel == 1)
+			if (AIRobotContext.IsVisibleStrategyModel == 0 || AIRobotContext.IsVisibleStrategyModel == AIRobotContext.VisibleType.舍弃)
 			{
 				FunctionButton.Visibility = System.Windows.Visibility.Collapsed;
 			}
@@ -35,7 +36,7 @@ namespace Bribebex.PTrade.Menu.AIRobot.Views
 		{
 			base.OnMenuDeactived(e);
 			// Leaving the menu closes the robot's pop-up windows so they do not outlive the page.
-			Component.AIRobot.AIRobotContext.ClearPopWindow(false);
+			AIRobotContext.ClearPopWindow(false);
 		}
     }
 }
