@@ -139,7 +139,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ZJZH,
         ASSETCLIENT,
         ProductInnovation,
-<<<<<<< HEAD
         // Node types that 072's transfer screens (another version's) compare with: no file gives their
         // values, so they take implicit ones that no counter login sets (compare-only).
         客户,
@@ -152,11 +151,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         PelnolioUserDevelop,
         Counter,
         CFCServer,
-=======
         // Node types that 033's repay-belt panel compares (no file gives them; nothing sets them).
         JINGDEZHEN,
         QINGDAO,
         HZTAIRUI,
->>>>>>> h55
     }
 }
