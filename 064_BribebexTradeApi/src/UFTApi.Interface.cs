@@ -261,7 +261,8 @@ namespace Bribebex.TradeApi
         public Task<Reply<EntrustResponse>> SecuBprBpnEntrust(SecuBprEntrustRequest request) => PTrade.SecuBprBpnEntrust(request);
         public Task<Reply<EntrustResponse>> ThirdBoardEntrust(EntrustRequest request) => PTrade.ThirdBoardEntrust(request);
 
-        // What nothing built calls on this API: like the other APIs' unsupported calls, these throw.
+        // What nothing built calls on this API: like the other APIs' unsupported calls, these
+        // throw.
         public Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request) => throw new NotSupportedException();
         public Task<Reply<SchemeRecoverOrPauseResponse>> SchemeRecoverOrPause(SchemeRecoverOrPauseRequest request) => throw new NotSupportedException();
         public Task<Reply<BondBidBookEntrustResponse>> BondBidBookEntrust(BondBidBookEntrustRequest request) => throw new NotSupportedException();

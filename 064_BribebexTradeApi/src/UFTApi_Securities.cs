@@ -166,7 +166,7 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// Packs the order (333002); the awaited order and the request-numbered one send the same fields.
+        /// Packs the order (333002), for the awaited order and the request-numbered one.
         /// </summary>
         private static void PackEntrust(IT2Packer packer, EntrustRequest request)
         {
