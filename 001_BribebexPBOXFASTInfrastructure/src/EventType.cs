@@ -18,6 +18,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Optional =6,
         OnBtnClick = 7,
         SelectChanged = 8,
+        /// <summary>
+        /// Published by 018's multi-account order screen to add a new share to the watch list (a value no handler of
+        /// this version compares).
+        /// </summary>
+        SendNewShare = 9,
         Delete = Remove
     }
 }

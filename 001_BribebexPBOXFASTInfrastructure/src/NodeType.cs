@@ -139,5 +139,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ZJZH,
         ASSETCLIENT,
         ProductInnovation,
+        // Node types that 018's multi-account order screen compares (compare-only: their implicit values come
+        // after every other type's).
+        HJ,
+        SG_GTA,
+        SZ_HK,
+        YX,
+        XK,
     }
 }

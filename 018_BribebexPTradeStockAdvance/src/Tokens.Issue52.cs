@@ -150,4 +150,55 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <summary>Order property of its reverse-repo order (token).</summary>
         internal const string ENTRUST_PROP_HZRQHGXJHG = "{ConstHelper:ENTRUST_PROP_HZRQHGXJHG}";
     }
+
+    /// <summary>Stock types the multi-account order screen compares (tokens: no stock of the quote takes them, so its
+    /// fund, bond and exchange branches never run).</summary>
+    internal static class StockTypeConstants
+    {
+        internal const string SecurityType_Fund = "{StockTypeConstants:SecurityType_Fund}";
+        internal const string SecurityType_Bond = "{StockTypeConstants:SecurityType_Bond}";
+        internal const string SecurityType_Exchange = "{StockTypeConstants:SecurityType_Exchange}";
+        internal const string SecurityType_Convertible = "{StockTypeConstants:SecurityType_Convertible}";
+    }
+
+    /// <summary>Order properties of the multi-account order screen.</summary>
+    internal static class EntrustPropConstants
+    {
+        /// <summary>The limit order: 001's "0" (Constant.DICT_ENTRUST_PROP_0).</summary>
+        internal const string JYJYS0Buy = Bribebex.PBOXFAST.Infrastructure.Constant.DICT_ENTRUST_PROP_0;
+        /// <summary>The market orders: 001's one market property "U" (Constant.MARKET_ENTRUST_PROP).</summary>
+        internal const string MarketEntrustPropList = Bribebex.PBOXFAST.Infrastructure.Constant.MARKET_ENTRUST_PROP;
+        /// <summary>Lists of the bond, fund, Shenzhen and new-share properties (tokens).</summary>
+        internal const string BondOrInterbankEntrustProp = "{EntrustPropConstants:BondOrInterbankEntrustProp}";
+        internal const string SJD3FundEntrustPropList = "{EntrustPropConstants:SJD3FundEntrustPropList}";
+        internal const string SJD3ShenSequenceTypeList = "{EntrustPropConstants:SJD3ShenSequenceTypeList}";
+        internal const string SJD3XinGuFenXingList = "{EntrustPropConstants:SJD3XinGuFenXingList}";
+    }
+
+    /// <summary>Settings the multi-account order screen reads: those 028's order panels read under the same meaning, the
+    /// rest own names (read as absent).</summary>
+    internal static class SettingKeyConstants
+    {
+        internal const string TradeConfirm = Bribebex.PBOXFAST.Infrastructure.Constant.IS_ENTRUST_CONFIRM;
+        internal const string SecuEntrustSplitNumKey = Bribebex.PBOXFAST.Infrastructure.Constant.SPLIT_TOP_LIMIT;
+        internal const string BuyEntrustPriceSetting = Bribebex.PBOXFAST.Infrastructure.Constant.DEFAULT_BUY_PRICE;
+        internal const string SellEntrustPriceSetting = Bribebex.PBOXFAST.Infrastructure.Constant.DEFAULT_SELL_PRICE;
+        internal const string ClearEntrustPriceAfterEntrust = Bribebex.PBOXFAST.Infrastructure.Constant.IS_CLEAR_STOCK_INFO;
+        internal const string ClearEntrustCapitalAfterEntrust = "SettingKeyConstants/ClearEntrustCapitalAfterEntrust";
+        internal const string UpdateEntrustPriceFromMarketQuote = "SettingKeyConstants/UpdateEntrustPriceFromMarketQuote";
+        internal const string MarketQuotePriceSetting = "SettingKeyConstants/MarketQuotePriceSetting";
+        internal const string EnableEntrustPriceCheck = "SettingKeyConstants/EnableEntrustPriceCheck";
+        internal const string BuyChangePriceSetting = "SettingKeyConstants/BuyChangePriceSetting";
+        internal const string SellChangePriceSetting = "SettingKeyConstants/SellChangePriceSetting";
+        internal const string MaxVolumeLimitSetting = "SettingKeyConstants/MaxVolumeLimitSetting";
+        internal const string MultipleAccountConfig = "SettingKeyConstants/MultipleAccountConfig";
+        internal const string SJD3XinGuShanFenXing = "SettingKeyConstants/SJD3XinGuShanFenXing";
+    }
+
+    /// <summary>The entrust-property dictionary, where 028's order panels read it (TradeConst).</summary>
+    internal static class ConfigConstants
+    {
+        internal const string PO = TradeConst.CATEGORY_TRADE;
+        internal const string EntrustProp = TradeConst.ITEM_ENTRUST_PROPS;
+    }
 }

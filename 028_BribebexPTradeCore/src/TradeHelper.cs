@@ -11,7 +11,7 @@ using QUABERIX.Common.Models;
 
 namespace Bribebex.PTrade.Core
 {
-    public static class TradeHelper
+    public static partial class TradeHelper
     {
         private static readonly Global _global;
         private static readonly ConfigItem instrumentConfigItem;

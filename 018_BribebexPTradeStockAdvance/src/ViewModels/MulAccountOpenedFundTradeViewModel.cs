@@ -16,6 +16,8 @@ using Bribebex.WPF.Core;
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [Export("MulAccountOpenedFundTradeViewModel", typeof(IPlugin))]
+    // The multi-account screen (MulAccountViewModel) asks for this tab under 001's Constant.MULACCOUNT_J_OPENEDFUND_TRADE.
+    [Export(Constant.MULACCOUNT_J_OPENEDFUND_TRADE, typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class MulAccountOpenedFundTradeViewModel : EntrustPanel, IPartImportsSatisfiedNotification
     {

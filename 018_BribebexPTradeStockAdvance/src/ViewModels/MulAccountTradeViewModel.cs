@@ -22,6 +22,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("MulAccountTradeViewModel", typeof(IPlugin))]
+    // The multi-account screen (MulAccountViewModel) asks for this tab under 001's Constant.MULACCOUNT_J_TRADE.
+    [Export(Constant.MULACCOUNT_J_TRADE, typeof(IPlugin))]
     public class MulAccountTradeViewModel : Core.Plugin, IPartImportsSatisfiedNotification
     {
         private const int StockNotExistError = 101015;
@@ -819,7 +821,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The field is overwritten on each pass, so after the loop it only reflects the
                 // last account.
-                this._isAutoSplit = TradeHelper.IsAutoSplit(SplitType, SplitModeEnum.YesAndNo, StockType, ExchangeType, EntrustProp, accountInfo.EntrustAmount, accountInfo.SecuUser.NodeType) && IsSupportSecuEntrustSplit;
+                this._isAutoSplit = TradeHelper.IsAutoSplit(SplitType, SplitModeEnum.SecuSplit, StockType, ExchangeType, EntrustProp, accountInfo.EntrustAmount, accountInfo.SecuUser.NodeType) && IsSupportSecuEntrustSplit;
 
                 if (_isAutoSplit)
                 {
@@ -853,15 +855,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return false;
             }
 
-            _isAutoSplit = TradeHelper.IsAutoSplit(SplitType, SplitModeEnum.YesAndNo, StockType, ExchangeType, EntrustProp, account.EntrustAmount, account.SecuUser.NodeType) && IsSupportSecuEntrustSplit;
+            _isAutoSplit = TradeHelper.IsAutoSplit(SplitType, SplitModeEnum.SecuSplit, StockType, ExchangeType, EntrustProp, account.EntrustAmount, account.SecuUser.NodeType) && IsSupportSecuEntrustSplit;
             bool needSplit = false;
             // The divide-in-two type splits only when the auto-split test passes. Every other
             // split type splits whenever the terminal allows splitting.
-            if (IsSupportSecuEntrustSplit && _isAutoSplit && SplitType == SplitTypeEnum.DivideInto2Part)
+            if (IsSupportSecuEntrustSplit && _isAutoSplit && SplitType == SplitTypeEnum.NoSplit)
             {
                 needSplit = true;
             }
-            else if (IsSupportSecuEntrustSplit && SplitType != SplitTypeEnum.DivideInto2Part)
+            else if (IsSupportSecuEntrustSplit && SplitType != SplitTypeEnum.NoSplit)
             {
                 needSplit = true;
             }
@@ -871,7 +873,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return false;
             }
 
-            var amountSplitList = TradeHelper.GetSplitAmountList(SplitType, SplitModeEnum.YesAndNo, StockType, ExchangeType, EntrustProp, account.EntrustAmount, true, account.SecuUser.NodeType);
+            var amountSplitList = TradeHelper.GetSplitAmountList(SplitType, SplitModeEnum.SecuSplit, StockType, ExchangeType, EntrustProp, account.EntrustAmount, true, account.SecuUser.NodeType);
             // The list is checked against the maximum count before any child order is added, so an
             // account is either fully split or kept whole.
             if (amountSplitList.Count > this._maxSplitCount)
@@ -1007,11 +1009,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Mixed node types are allowed until OnOpened reads the setting.
             this._allowMixedNodeType = true;
             this.Plugins = new ObservableCollection<IQueryPlugin>();
-            this.QueryEntrust = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("WindowQueryEntrustViewModel");
-            this.QueryDeal = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("WindowQueryDealViewModel");
-            this.QueryPosition = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("WindowQueryPositionViewModel");
-            this.QueryCapital = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("WindowQueryCapitalViewModel");
-            this.StockMarket = IoC.Get<IPlugin>("GhhyMarketPriceViewModel");
+            // The tabs are the multi-account queries, which keep their rows in the data service named by UpdateParam,
+            // and 056's quote panel, as the multi-account HK order screen takes them.
+            this.QueryEntrust = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("MulAccountQueryEntrustViewModel");
+            this.QueryDeal = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("MulAccountQueryDealViewModel");
+            this.QueryPosition = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("MulAccountQueryPositionViewModel");
+            this.QueryCapital = IoC.Get<Bribebex.PTrade.Core.IQueryPlugin>("MulAccountQueryCapitalViewModel");
+            this.StockMarket = IoC.Get<IPlugin>("StockMarketViewModel");
             // Buy is the starting direction. Setting it runs the direction-change handler before a
             // stock is chosen.
             this.EntrustBS = '1';
@@ -2115,12 +2119,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Double-clicking a price sets only the price. Double-clicking an amount sets both
             // amount and price.
-            if (stockMarketMessage.EventType == StockMarketEventType.DoubleClickPrice)
+            if (stockMarketMessage.EventType == StockMarketEventType.SelectPrice)
             {
                 this.EntrustPrice = stockMarketMessage.Price;
                 this.FocusedElement = FocusedElement.EntrustPrice;
             }
-            else if (stockMarketMessage.EventType == StockMarketEventType.DoubleClickAmount)
+            else if (stockMarketMessage.EventType == StockMarketEventType.SelectVol)
             {
                 this.EntrustAmount = stockMarketMessage.Amount;
                 this.EntrustPrice = stockMarketMessage.Price;
