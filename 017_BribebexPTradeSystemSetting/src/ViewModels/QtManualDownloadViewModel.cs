@@ -141,7 +141,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             {
                 return new DelegateCommand(() =>
                            {
-                               IPlugin plugin = IoC.Get<IPlugin>("LogDataPlugin");
+                               IPlugin plugin = IoC.Get<IPlugin>("QtDownloadLogViewModel");
                                plugin.UpdateParam(DownloadService.LogPlugin);
 
                                WindowManager.ShowDialog(plugin, null, true, false);

@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 EnableExchangeType = Global.SecuUser.IsTwoHub;
 
-                WebPagePlugin = IoC.Get<IPage>("WebPagePlugin");
+                WebPagePlugin = IoC.Get<IPage>("AlgoBrowserPageViewModel");
 
                 TCAMenuList = new List<AlgoNameValue>
                 {
@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 var cookie = GetCookies(url);
 
-                WebPagePlugin = IoC.Get<IPage>("WebPagePlugin");
+                WebPagePlugin = IoC.Get<IPage>("AlgoBrowserPageViewModel");
 
                 // Cookies are assigned before Url so they are already present when the address is
                 // set.

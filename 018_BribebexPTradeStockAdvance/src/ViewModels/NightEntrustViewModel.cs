@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             EntrustPanel = new NightEntrustPanelViewModel(ToolMenuId);
             QueryNightPanel = IoC.Get<IPlugin>("QueryGroupPanel")as IQueryGroupPanel;
             QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
-            QuotationPanel = IoC.Get<IPlugin>("QueryDepthPanel") as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>("QuotationPanelViewModel") as IQuotationPanel;
 
             QueryNightPanel.Title = "历史查询";
             // TradeMenuId has to be set here, before the entrust panel's UpdateMenu call and
@@ -58,12 +58,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             EntrustPanel.UpdateMenu(TradeMenuId);
 
-            var queryEntrust = IoC.Get<IPlugin>("QueryEntrustPanel")as IQueryPlugin;
+            var queryEntrust = IoC.Get<IPlugin>("QueryNightEntrustViewModel")as IQueryPlugin;
             queryEntrust.Title =  "当日委托";
             queryEntrust.ShowRefresh = false;
             QueryNightPanel.Panels.Add(queryEntrust);
 
-            var queryDeals = IoC.Get<IPlugin>("QueryDealPanel") as IQueryPlugin;
+            var queryDeals = IoC.Get<IPlugin>("QueryStockDealViewModel") as IQueryPlugin;
             queryDeals.Title = "当日成交";
             queryDeals.ShowRefresh = false;
             // This hides second-board and new-third-board rows from the tab. The same two

@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // The "as" casts give null if a plugin is missing or of another type, and the next
                 // lines would then throw on use.
                 EntrustPanel = IoC.Get<IPlugin>("Quantization.Entrust.ViewModels.KSAIV1CustomerEntrustShellViewModel") as IEntrustPanel;
-                QueryGroupPanel = IoC.Get<IPlugin>("CustomerQueryGroupViewModel") as IQueryGroupPanel;
+                QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
                 var MyEntrustDelegationPlugin = IoC.Get<IPlugin>("Quantization.TreadingConfigPlugin.ViewModels.KSAIV1MyEntrustDelegationViewModel") as IQueryPlugin;
                 MyEntrustDelegationPlugin.Title = "我的委托";
                 // Refresh buttons are hidden on each default tab; F5 on the shell refreshes the

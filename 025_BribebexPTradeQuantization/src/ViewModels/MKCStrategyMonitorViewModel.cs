@@ -42,10 +42,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             this.MKCStockSource = new ObservableCollection<MKCStockData>();
             this.MKCMonitorSource = new ObservableCollection<MKCMonitorData>();
             this.QueryPlugins = new ObservableCollection<IQueryPlugin>();
-            this.QueryStockCapital = IoC.Get<IQueryPlugin>("StockCapitalQuery");
-            this.QueryStockEntrust = IoC.Get<IQueryPlugin>("StockEntrustQuery");
-            this.QueryStockDeal = IoC.Get<IQueryPlugin>("StockDealQuery");
-            this.QueryStockPosition = IoC.Get<IQueryPlugin>("StockPositionQuery");
+            this.QueryStockCapital = IoC.Get<IQueryPlugin>("QueryStockCapitalViewModel");
+            this.QueryStockEntrust = IoC.Get<IQueryPlugin>("QueryStockEntrustViewModel");
+            this.QueryStockDeal = IoC.Get<IQueryPlugin>("QueryStockDealViewModel");
+            this.QueryStockPosition = IoC.Get<IQueryPlugin>("QueryStockPositionViewModel");
             this.QueryStockCapital.Title = "资金查询";
             this.QueryStockEntrust.Title = "委托查询";
             this.QueryStockDeal.Title = "成交查询";

@@ -694,7 +694,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private void InitQuantizationUi()
         {
             QueryGroupPanel =
-                (IQueryGroupPanel) IoC.Get<IPlugin>("Bribebex.PTrade.Quantization.ViewModels.PythonQueryGroupPanel");
+                (IQueryGroupPanel) IoC.Get<IPlugin>("QueryGroupPanelViewModel");
 
             var querCancelEnEntrustViewModel =
                 (IQueryPlugin) IoC.Get<IPlugin>("Bribebex.PTrade.Quantization.PythonStrategyEntrustQueryViewModel");

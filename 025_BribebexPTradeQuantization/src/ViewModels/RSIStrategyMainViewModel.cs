@@ -40,8 +40,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             //行情显示窗口
             MarketPlugin = IoC.Get<IPlugin>("50ETFMarket");
             //委托界面 
-            EntrustPanel = IoC.Get<IEntrustPanel>("StockEntrustPanel");
-            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("StockQuotationPanel");
+            EntrustPanel = IoC.Get<IEntrustPanel>("StockEntrustPanelViewModel");
+            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
             ChooseStockPlugin = IoC.Get<IPlugin>("OptionSingleStock");
             OptionStockPlugin = IoC.Get<IPlugin>("StockOptionSortPlugin");
             StrategyMonitorPlugin = IoC.Get<IPlugin>("StockStrategyMonitorPlugin");
@@ -153,7 +153,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanel");
 
-            var entrustQry = (IQueryPlugin)IoC.Get<IPlugin>("EntrustQryPanel");
+            var entrustQry = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockEntrustViewModel");
             entrustQry.Title = "当日委托";
             entrustQry.ShowRefresh = false;
             entrustQry.UpdateGroup(168);//组号-普通
@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             QueryGroupPanel.Panels.Add(entrustQry);
 
-            var dealQry = (IQueryPlugin)IoC.Get<IPlugin>("DealQryPanel");
+            var dealQry = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockDealViewModel");
             dealQry.Title = "当日成交";
             dealQry.ShowRefresh = false;
             dealQry.UpdateGroup(168);//组号-普通
@@ -179,7 +179,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             QueryGroupPanel.Panels.Add(dealQry);
 
-            var stockHoldingQry = (IQueryPlugin)IoC.Get<IPlugin>("StockHoldingQryPanel");
+            var stockHoldingQry = (IQueryPlugin)IoC.Get<IPlugin>("QueryStockPositionViewModel");
             stockHoldingQry.Title = "当前持仓";
             stockHoldingQry.ShowRefresh = true;
             stockHoldingQry.UpdateGroup(168);//组号-普通

@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             this.EntrustPanel = IoC.Get<IEntrustPanel>("Entrust");
             // Quotation and the query panels are resolved as IPlugin and cast, so a registered
             // export lacking the expected interface throws InvalidCastException here.
-            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("Quotation");
+            this.QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
 
             this.MarketPlugin.UpdateGroup((int)XGroup.量化);
             EntrustPanel.UpdateGroup((int)XGroup.量化);
@@ -184,7 +184,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private void InitQueryGroup()
         {
-            this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroup");
+            this.QueryGroupPanel = (IQueryGroupPanel)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
             this.QueryGroupPanel.UpdateGroup((int)XGroup.量化);
 
             var q = (IQueryPlugin)IoC.Get<IPlugin>("EntrustOrder");

@@ -182,7 +182,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                     tniVM.NoticeQryInfo = tnmodel;
                     if (tnmodel.NoticeContentType == '1')
                     {
-                        tniVM.WebPagePlugin = IoC.Get<IPage>("WebPagePlugin");
+                        tniVM.WebPagePlugin = IoC.Get<IPage>("NoticeBrowserPageViewModel");
                         tniVM.WebPagePlugin.Url = tnmodel.BullContent.Trim();
                     }
                     tnVM.NoticeList.Add(tniVM);

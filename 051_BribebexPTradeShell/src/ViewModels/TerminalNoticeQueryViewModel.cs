@@ -37,7 +37,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 // NoticeContentType '1' means BullContent is the URL of a web page.
                 if (notice.NoticeContentType == '1')
                 {
-                    info.WebPagePlugin = IoC.Get<IPage>("WebPagePlugin");
+                    info.WebPagePlugin = IoC.Get<IPage>("NoticeBrowserPageViewModel");
                     info.WebPagePlugin.Url = notice.BullContent.Trim();
                 }
                 NoticeList.Add(info);

@@ -27,7 +27,7 @@ namespace Bribebex.PBOXFAST.Login.Models
             this.IsUrl = StringHelper.IsUrl(agreement.FileContent);
             if (this.IsUrl)
             {
-                this.WebPagePlugin = IoC.Get<IPage>("BulletinPagePlugin");
+                this.WebPagePlugin = IoC.Get<IPage>("NoticeBrowserPageViewModel");
                 // Whitespace is trimmed so padded URLs still load.
                 this.WebPagePlugin.Url = agreement.FileContent.Trim();
             }

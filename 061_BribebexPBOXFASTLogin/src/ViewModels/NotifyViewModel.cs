@@ -6,9 +6,10 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
 {
     /// <summary>
     /// Exported as a screen with no logic of its own; NonShared gives each import a fresh instance.
+    /// It is the notify window that MarketProcess opens under the name "PBOXFAST".
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Export("NotifyViewModel", typeof(IScreen))]
+    [Export("PBOXFAST", typeof(IScreen))]
     public class NotifyViewModel : Screen
     {
     }

@@ -35,7 +35,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             
             // The page comes from the IoC container by name and is assumed non-null, since it is
             // used on the next line.
-            WebPagePlugin = IoC.Get<IPage>("WebPagePlugin");
+            WebPagePlugin = IoC.Get<IPage>("NoticeBrowserPageViewModel");
             WebPagePlugin.Url = url;
             WebPagePlugin.BrowserBackground = Brushes.White;
   

@@ -2,23 +2,27 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection.Emit;
 using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
 using System.Reflection.PortableExecutable;
 
 namespace PTrade.Tests.Menu
 {
     // The MEF exports of the built assemblies beside the tests, read from their metadata (no type
     // is loaded, so WPF need not load): contract name to the classes that export it. The
-    // bootstrapper resolves a plug-in by contract name alone.
+    // bootstrapper resolves a plug-in by contract name alone. AskedFor holds the names that the
+    // built code asks the container for (IoC.Get with a constant name), each with its callers.
     internal static class Exports
     {
-        public static readonly Dictionary<string, List<string>> ByContract = Read();
+        public static readonly Dictionary<string, List<string>> ByContract = new Dictionary<string, List<string>>();
 
-        public static bool Has(string contract) => contract != null && ByContract.ContainsKey(contract);
+        public static readonly Dictionary<string, HashSet<string>> AskedFor = new Dictionary<string, HashSet<string>>();
 
-        private static Dictionary<string, List<string>> Read()
+        private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields().Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+
+        static Exports()
         {
-            var exports = new Dictionary<string, List<string>>();
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             foreach (var file in Directory.GetFiles(dir, "*.dll").Concat(Directory.GetFiles(dir, "*.exe")))
             {
@@ -31,34 +35,88 @@ namespace PTrade.Tests.Menu
                     foreach (var handle in reader.TypeDefinitions)
                     {
                         var type = reader.GetTypeDefinition(handle);
-                        foreach (var attributeHandle in type.GetCustomAttributes())
+                        ReadExports(reader, type);
+                        foreach (var method in type.GetMethods().Select(reader.GetMethodDefinition).Where(m => m.RelativeVirtualAddress != 0))
                         {
-                            var attribute = reader.GetCustomAttribute(attributeHandle);
-                            if (AttributeName(reader, attribute) != "System.ComponentModel.Composition.ExportAttribute") continue;
-                            var value = attribute.DecodeValue(new TypeNames());
-                            string contract = null, contractType = null;
-                            foreach (var argument in value.FixedArguments)
-                            {
-                                if (argument.Type == TypeNames.SystemType) contractType = (string)argument.Value;
-                                else contract = (string)argument.Value;
-                            }
-                            contract = contract ?? contractType ?? TypeNames.FullName(reader, type);
-                            if (!exports.TryGetValue(contract, out var classes)) exports[contract] = classes = new List<string>();
-                            classes.Add(TypeNames.FullName(reader, type));
+                            ReadAsks(reader, pe.GetMethodBody(method.RelativeVirtualAddress).GetILReader(), TypeNames.FullName(reader, type));
                         }
                     }
                 }
             }
-            return exports;
         }
 
-        private static string AttributeName(MetadataReader reader, CustomAttribute attribute)
+        public static bool Has(string contract) => contract != null && ByContract.ContainsKey(contract);
+
+        private static void ReadExports(MetadataReader reader, TypeDefinition type)
         {
-            if (attribute.Constructor.Kind != HandleKind.MemberReference) return null;
-            var parent = reader.GetMemberReference((MemberReferenceHandle)attribute.Constructor).Parent;
-            if (parent.Kind != HandleKind.TypeReference) return null;
-            var type = reader.GetTypeReference((TypeReferenceHandle)parent);
-            return reader.GetString(type.Namespace) + "." + reader.GetString(type.Name);
+            foreach (var attributeHandle in type.GetCustomAttributes())
+            {
+                var attribute = reader.GetCustomAttribute(attributeHandle);
+                if (MethodName(reader, attribute.Constructor) != "System.ComponentModel.Composition.ExportAttribute..ctor") continue;
+                var value = attribute.DecodeValue(new TypeNames());
+                string contract = null, contractType = null;
+                foreach (var argument in value.FixedArguments)
+                {
+                    if (argument.Type == TypeNames.SystemType) contractType = (string)argument.Value;
+                    else contract = (string)argument.Value;
+                }
+                contract = contract ?? contractType ?? TypeNames.FullName(reader, type);
+                if (!ByContract.TryGetValue(contract, out var classes)) ByContract[contract] = classes = new List<string>();
+                classes.Add(TypeNames.FullName(reader, type));
+            }
+        }
+
+        // A constant name loaded just before a call of Bribebex.WPF.Core.IoC.Get<T>(string).
+        private static void ReadAsks(MetadataReader reader, BlobReader il, string caller)
+        {
+            string name = null;
+            while (il.RemainingBytes > 0)
+            {
+                short value = il.ReadByte();
+                if (value == 0xFE) value = (short)(0xFE00 | il.ReadByte());
+                var code = OpCodesByValue[value];
+                string loaded = null;
+                int token = 0;
+                switch (code.OperandType)
+                {
+                    case OperandType.InlineNone: break;
+                    case OperandType.ShortInlineBrTarget:
+                    case OperandType.ShortInlineI:
+                    case OperandType.ShortInlineVar: il.ReadByte(); break;
+                    case OperandType.InlineVar: il.ReadInt16(); break;
+                    case OperandType.InlineI8:
+                    case OperandType.InlineR: il.ReadInt64(); break;
+                    case OperandType.InlineSwitch: var targets = il.ReadInt32(); il.Offset += 4 * targets; break;
+                    case OperandType.InlineString: loaded = reader.GetUserString(MetadataTokens.UserStringHandle(il.ReadInt32())); break;
+                    default: token = il.ReadInt32(); break;
+                }
+                if (name != null && (code == OpCodes.Call || code == OpCodes.Callvirt))
+                {
+                    var handle = MetadataTokens.EntityHandle(token);
+                    if (handle.Kind == HandleKind.MethodSpecification
+                        && MethodName(reader, reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method) == "Bribebex.WPF.Core.IoC.Get")
+                    {
+                        if (!AskedFor.TryGetValue(name, out var callers)) AskedFor[name] = callers = new HashSet<string>();
+                        callers.Add(caller);
+                    }
+                }
+                name = loaded;
+            }
+        }
+
+        // The full name of a method that a member reference or definition names.
+        private static string MethodName(MetadataReader reader, EntityHandle method)
+        {
+            if (method.Kind == HandleKind.MethodDefinition)
+            {
+                var definition = reader.GetMethodDefinition((MethodDefinitionHandle)method);
+                return TypeNames.FullName(reader, reader.GetTypeDefinition(definition.GetDeclaringType())) + "." + reader.GetString(definition.Name);
+            }
+            if (method.Kind != HandleKind.MemberReference) return null;
+            var reference = reader.GetMemberReference((MemberReferenceHandle)method);
+            if (reference.Parent.Kind != HandleKind.TypeReference) return null;
+            var type = reader.GetTypeReference((TypeReferenceHandle)reference.Parent);
+            return reader.GetString(type.Namespace) + "." + reader.GetString(type.Name) + "." + reader.GetString(reference.Name);
         }
 
         private sealed class TypeNames : ICustomAttributeTypeProvider<string>
