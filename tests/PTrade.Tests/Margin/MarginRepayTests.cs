@@ -1,0 +1,37 @@
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.Margin
+{
+    // 033's repay panel (RepayBeltPanelViewModel, a WPF plug-in that does not load under Mono)
+    // repays through the credit account's trade API: a cash repayment as PTradeApi.MarginCashReturn
+    // (no order number comes back) and a return of shares as MarginSecuReturn, which comes back with
+    // the counter's order number, or with its refusal, which the panel shows.
+    public class MarginRepayTests
+    {
+        [Fact]
+        public void ACashRepaymentIsTakenAndAShareReturnComesBackWithItsOrderNumberOrTheRefusal()
+        {
+            var replies = TradeDataTests.Run(() =>
+            {
+                var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
+                var cash = new MarginCashReturnRequest(user) { MoneyType = "0", OccurBalance = 1000, EntrustBs = '1', EntrustType = '9', CashGroupProp = '1', EntrustProp = "{EntrustPropType:CASH_RETURN}" };
+                MarginSecuReturnRequest Shares(int amount) => new MarginSecuReturnRequest(user) { ExchangeType = "1", StockAccount = "A200033", StockCode = "600570", EntrustAmount = amount, EntrustBs = '2', EntrustType = '9', CashGroupProp = '1', WithdrawFlag = '0', EntrustProp = "{EntrustPropType:STOCK_RETURN}" };
+                return new[]
+                {
+                    TradeDataTests.Answer(user.Api.MarginCashReturn(cash)),
+                    TradeDataTests.Answer(user.Api.MarginSecuReturn(Shares(300))),
+                    TradeDataTests.Answer(user.Api.MarginSecuReturn(Shares(0))),
+                };
+            });
+
+            Assert.False(replies[0].HasError, replies[0].ErrorInfo);
+            Assert.False(replies[1].HasError, replies[1].ErrorInfo);
+            Assert.False(string.IsNullOrEmpty(replies[1].Response.EntrustNo));
+            Assert.True(replies[2].HasError);
+            Assert.Contains("amount must be positive", replies[2].ErrorInfo);
+        }
+    }
+}
