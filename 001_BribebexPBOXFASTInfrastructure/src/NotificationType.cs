@@ -35,6 +35,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         [System.ComponentModel.Description("算法总线成交主推")]
         AlgoBar = 4,
+        /// <summary>
+        /// AlgoBar 的别名（019 AlgoBarTradeData 以此发布算法成交主推）
+        /// </summary>
+        AlgoDealReturn = AlgoBar,
         
         /// <summary>
         /// 期权成交主推

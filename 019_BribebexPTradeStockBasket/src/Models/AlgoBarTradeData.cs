@@ -190,7 +190,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <param name="secuUser"></param>
         /// <param name="schemeCode"></param>
         /// <returns></returns>
-        private async Task<List<QuerySchemeInsInfoResponse>> QuerySchemeInsInfos(SecuUser secuUser, string schemeCode)
+        private async Task<List<QuerySchemeInsInfoResponse>> QuerySchemeInsInfos(SecuUser secuUser, long schemeCode)
         {
             var resps = new List<QuerySchemeInsInfoResponse>();
             var req = new QuerySchemeInsInfoRequest(secuUser);
@@ -334,7 +334,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
                         EntrustBalance = unpacker.GetDouble("entrust_balance", R.D0),
                         InsAmount = unpacker.GetInt("ins_amount", 0),
                         InsBalance = unpacker.GetDouble("ins_balance", R.D0),
-                        SchemeCode = unpacker.GetStr("scheme_code", R.EMP),
+                        SchemeCode = unpacker.GetInt64("scheme_code", 0),
                         SchemeInsCode = unpacker.GetStr("scheme_ins_code", R.EMP),
                         StrategyId = unpacker.GetStr("strategy_id", R.EMP),
                         StrategyProviderId = unpacker.GetStr("strategy_provider_id", R.EMP),
