@@ -64,7 +64,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // The group panel must exist before any tab is added to it. The order of the Add calls
             // sets the tab order: orders, today's deals, open contracts.
             this.QueryGroupPanel = (IQueryGroupPanel)(object)IoC.Get<IPlugin>("QueryGroupPanelViewModel");
-            IQueryPlugin MarginEntrustQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("MarginEntrustQryViewModel");
+            IQueryPlugin MarginEntrustQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
             ((IPlugin)MarginEntrustQry).Title = "委托信息查询";
             MarginEntrustQry.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(MarginEntrustQry);
