@@ -106,4 +106,42 @@ namespace Bribebex.PTrade.Stock.Advance
         internal string StopProcessTip => "[TradingResource:StopProcessTip]";
         internal string WithdrawRecordNone => "[TradingResource:WithdrawRecordNone]";
     }
+
+    /// <summary>
+    /// Stand-in for the missing text resources that no file of the tree holds: each entry gives an opaque token made
+    /// from its own name, the same one each time.
+    /// </summary>
+    internal static class SysStrings
+    {
+        internal static string BUY => "[SysStrings:BUY]";
+        internal static string ETFTREND_BUY_APPLY_BUY_ETF_ENTRUST_ALREADY_COMMQIT => "[SysStrings:ETFTREND_BUY_APPLY_BUY_ETF_ENTRUST_ALREADY_COMMQIT]";
+        internal static string ETFTREND_ENTRUST_COMMITTED_FORMAT => "[SysStrings:ETFTREND_ENTRUST_COMMITTED_FORMAT]";
+        internal static string ETFTREND_ETF_ENTRUST_AMOUNT_INSUFFICIENT_FORMAT => "[SysStrings:ETFTREND_ETF_ENTRUST_AMOUNT_INSUFFICIENT_FORMAT]";
+        internal static string ETFTREND_ETF_SPLIT_COUNT_LIMIT_FORMAT => "[SysStrings:ETFTREND_ETF_SPLIT_COUNT_LIMIT_FORMAT]";
+        internal static string ETFTREND_SELL_REDEMPTION_ETF_ENTRUST_ALREADY_COMMQIT => "[SysStrings:ETFTREND_SELL_REDEMPTION_ETF_ENTRUST_ALREADY_COMMQIT]";
+        internal static string ETFTREND_TRADE_ETF_BATCH_ENTRUST_WITH_COMPONENT_CODES_TO_ADD => "[SysStrings:ETFTREND_TRADE_ETF_BATCH_ENTRUST_WITH_COMPONENT_CODES_TO_ADD]";
+        internal static string SELL => "[SysStrings:SELL]";
+        internal static string SYSTEM_TIP => "[SysStrings:SYSTEM_TIP]";
+        internal static string SYSTEM_WARN => "[SysStrings:SYSTEM_WARN]";
+    }
+
+    /// <summary>
+    /// Stand-in for the missing text resources that no file of the tree holds: each entry gives an opaque token made
+    /// from its own name, the same one each time.
+    /// </summary>
+    internal static class LanguageResource
+    {
+        internal static string NewETFTrend_Safety_Warning => "[LanguageResource:NewETFTrend_Safety_Warning]";
+    }
+
+    /// <summary>
+    /// Stand-in for the missing text resources that no file of the tree holds: each entry gives an opaque token made
+    /// from its own name, the same one each time.
+    /// </summary>
+    internal static class MessageLanguage
+    {
+        internal static string ETFTrd_QueryEntrustInfo => "[MessageLanguage:ETFTrd_QueryEntrustInfo]";
+        internal static string ETFTrd_QueryFundInfo => "[MessageLanguage:ETFTrd_QueryFundInfo]";
+        internal static string ETFTrd_QueryPositionInfo => "[MessageLanguage:ETFTrd_QueryPositionInfo]";
+    }
 }

@@ -107,3 +107,147 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string SysType_Decimal = "System.Decimal";
     }
 }
+
+namespace Bribebex.PTrade.Stock.Advance
+{
+    using Bribebex.PBOXFAST.Infrastructure;
+
+    /// <summary>Trade steps of the new ETF trend's quick orders (inert tokens)</summary>
+    internal static class ETFTradeUIStatus
+    {
+        internal const string INIT = "{ETFTradeUIStatus:INIT}";
+        internal const string ETF_INIT = "{ETFTradeUIStatus:ETF_INIT}";
+        internal const string BUY_MRE_OVER = "{ETFTradeUIStatus:BUY_MRE_OVER}";
+        internal const string SALE_RDM_OVER = "{ETFTradeUIStatus:SALE_RDM_OVER}";
+        internal const string APPLY_OVER = "{ETFTradeUIStatus:APPLY_OVER}";
+        internal const string RDM_OVER = "{ETFTradeUIStatus:RDM_OVER}";
+    }
+
+    /// <summary>Trade types of the new ETF trend's quick orders (inert tokens)</summary>
+    internal static class TradeTypeConst
+    {
+        internal const string ETO = "{TradeTypeConst:ETO}";
+        internal const string ETR = "{TradeTypeConst:ETR}";
+        internal const string ETO_BUY = "{TradeTypeConst:ETO_BUY}";
+        internal const string ETO_SELL = "{TradeTypeConst:ETO_SELL}";
+        internal const string ETFE_BUY = "{TradeTypeConst:ETFE_BUY}";
+        internal const string ETFE_SELL = "{TradeTypeConst:ETFE_SELL}";
+        internal const string BUY_ETF_RDM = "{TradeTypeConst:BUY_ETF_RDM}";
+        internal const string SALE_ETF_RDM = "{TradeTypeConst:SALE_ETF_RDM}";
+        internal const string PREMIUM_ARBITRAGE = "{TradeTypeConst:PREMIUM_ARBITRAGE}";
+        internal const string DISCOUNT_ARBITRAGE = "{TradeTypeConst:DISCOUNT_ARBITRAGE}";
+    }
+
+    /// <summary>Tag of the new ETF trend's quick menu (inert token)</summary>
+    internal static class TradeMenuTag
+    {
+        internal const string TAG_QUICK_MENU = "{TradeMenuTag:TAG_QUICK_MENU}";
+    }
+
+    /// <summary>Order properties the new ETF trend's component orders send (inert tokens)</summary>
+    internal static class TradeMenuDataHelper
+    {
+        internal const string MARKET_SUPPORT_POINT = "{TradeMenuDataHelper:MARKET_SUPPORT_POINT}";
+        internal const string MARKET_NOT_SUPPORT_POINT = "{TradeMenuDataHelper:MARKET_NOT_SUPPORT_POINT}";
+    }
+
+    /// <summary>Price type that takes the newest price (inert token)</summary>
+    internal static class BaseTradeModel
+    {
+        internal const string TYPE_PRICE_NEWEST_PIRCE = "{BaseTradeModel:TYPE_PRICE_NEWEST_PIRCE}";
+    }
+
+    /// <summary>Stock types the new ETF trend's orders skip (inert tokens)</summary>
+    internal static class StockTypeConst
+    {
+        internal const string BOND = "{StockTypeConst:BOND}";
+        internal const string REPO = "{StockTypeConst:REPO}";
+    }
+
+    /// <summary>Order property and markets of the new ETF trend's orders (inert tokens)</summary>
+    internal static class YJConst
+    {
+        internal const string ENTRUST_PROP_XMKJYDL = "{YJConst:ENTRUST_PROP_XMKJYDL}";
+        internal const string MARKET_ETF = "{YJConst:MARKET_ETF}";
+        internal const string MARKET_RATE = "{YJConst:MARKET_RATE}";
+        internal const string MARKET_SZ = "{YJConst:MARKET_SZ}";
+    }
+
+    /// <summary>Order property of the new ETF trend's cancels (inert token)</summary>
+    internal static class TradeConstants
+    {
+        internal const string EntrustProp_OrdinaryWithdraw = "{TradeConstants:EntrustProp_OrdinaryWithdraw}";
+    }
+
+    /// <summary>Caption of a running auto purchase on the new ETF trend's buttons (inert token)</summary>
+    internal static class NewETFTrendContentConst
+    {
+        internal const string AutoPurchase = "{NewETFTrendContentConst:AutoPurchase}";
+    }
+
+    /// <summary>Captions of the new ETF trend's running auto operations (inert tokens)</summary>
+    internal static class TPOption
+    {
+        internal const string AutoPurchase = "{TPOption:AutoPurchase}";
+        internal const string AutoRedeem = "{TPOption:AutoRedeem}";
+        internal const string EntrustWithdraw = "{TPOption:EntrustWithdraw}";
+    }
+
+    /// <summary>Process statuses the new ETF trend compares and sets (inert tokens)</summary>
+    internal static class TPStatus
+    {
+        internal const string Initial = "{TPStatus:Initial}";
+        internal const string Executing = "{TPStatus:Executing}";
+        internal const string Processing = "{TPStatus:Processing}";
+        internal const string Paused = "{TPStatus:Paused}";
+        internal const string Success = "{TPStatus:Success}";
+        internal const string Completed = "{TPStatus:Completed}";
+        internal const string Finished = "{TPStatus:Finished}";
+        internal const string ComponentPurchaseWithdrawn = "{TPStatus:ComponentPurchaseWithdrawn}";
+        internal const string ComponentRedeemWithdrawn = "{TPStatus:ComponentRedeemWithdrawn}";
+    }
+
+    /// <summary>Process trade types the new ETF trend compares and sets (inert tokens)</summary>
+    internal static class TPType
+    {
+        internal const string ETF申购 = "{TPType:ETF申购}";
+        internal const string ETF赎回 = "{TPType:ETF赎回}";
+        internal const string 一篮子申购赎回 = "{TPType:一篮子申购赎回}";
+        internal const string 一键申购 = "{TPType:一键申购}";
+        internal const string 一键赎回 = "{TPType:一键赎回}";
+        internal const string 买ETF赎回 = "{TPType:买ETF赎回}";
+        internal const string 成份篮子申购 = "{TPType:成份篮子申购}";
+        internal const string 成份篮子赎回 = "{TPType:成份篮子赎回}";
+        internal const string 普通申购 = "{TPType:普通申购}";
+        internal const string 普通赎回 = "{TPType:普通赎回}";
+    }
+
+    /// <summary>Suspended-variety status the new ETF trend compares (inert token)</summary>
+    internal static class IdConverter
+    {
+        internal const string VarietyStop = "{IdConverter:VarietyStop}";
+    }
+
+    /// <summary>Trade operation statuses the new ETF trend's automatic withdrawal compares (inert tokens).</summary>
+    internal static class TradeOperConst
+    {
+        internal static class ETFTrade
+        {
+            internal const string EntrustSuccess = "{TradeOperConst.ETFTrade:EntrustSuccess}";
+            internal const string PartDeal = "{TradeOperConst.ETFTrade:PartDeal}";
+        }
+    }
+
+    /// <summary>Trade types of the new ETF trend's trade-type list (inert tokens).</summary>
+    internal static class TBTradeTypeList
+    {
+        internal static readonly ETFTradeNoInfo 转账 = new ETFTradeNoInfo { TradeNoKey = "{TBTradeTypeList:转账}" };
+        internal static readonly ETFTradeNoInfo 模拟替代 = new ETFTradeNoInfo { TradeNoKey = "{TBTradeTypeList:模拟替代}" };
+    }
+
+    internal static partial class SettingKeys
+    {
+        /// <summary>Maximum split count of the new ETF trend's ETF orders (an own-name key: nothing is shipped under it).</summary>
+        internal const string ETF_MAX_SPLIT_COUNT = "ETF_MAX_SPLIT_COUNT";
+    }
+}

@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance
     /// under the keys 017's one-key clear page (StockClearViewModel) saves them by; the double-click flag, under the
     /// key 074's position query reads for the same choice; the clear button's place, under 001's key for it.
     /// </summary>
-    internal static class SettingKeys
+    internal static partial class SettingKeys
     {
         internal const string WithdrawDisappearTip = Constant.IS_CANCEL_ORDER_CONFIRM;
         internal const string ClearButtonLocation = Constant.DEFAULT_CONFIG_CLEAR_BUTTON_LOCATION;

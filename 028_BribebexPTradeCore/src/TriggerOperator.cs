@@ -51,6 +51,9 @@ namespace Bribebex.PTrade.Core
         /// 大于等于（GreatEqual 的别名）
         /// </summary>
         [Description(">=")]
-        MoreOrEqual = GreatEqual
+        MoreOrEqual = GreatEqual,
+
+        /// <summary>无（未设置触发条件；018 新 ETF 趋势关闭监控时写入）</summary>
+        None = -1
     }
 }

@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
 	/// <summary>
 	/// ETF代码查询响应
 	/// </summary>
-	public class ETFCodeQryResponse : BindableBase, IResponse
+	public partial class ETFCodeQryResponse : BindableBase, IResponse
 	{
 		/// <summary>
 		/// ETF申赎查询方式: Service2='true'，ETF股票篮查询方式: Service2='false'。

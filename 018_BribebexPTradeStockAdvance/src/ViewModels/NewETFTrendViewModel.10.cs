@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // TradeNoInfosDictionary[currentTradeNo] directly, so the entry must exist once
                 // ShowTradeWindow returns.
                 currentTradeNo = TradeNoInfosDictionary.Count == 0 ? 1 : TradeNoInfosDictionary.Keys.Max() + 1;
-                ShowTradeWindow(currentTradeNo, tradeType, isShowTips);
+                AddETFProcessInfo(currentTradeNo, tradeType, isShowTips);
             }
             else
             {//本地交易
@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Direction = GetDirection(tradeType);
                 // Counts and status are recomputed for the new tradeType, so the combined flows
                 // below branch on the state of this trade type rather than the previous one.
-                TradeNoInfosDictionary[currentTradeNo].ProcessInfo.CompleteCount = GetHadCompleteCount(currentTradeNo,tradeType);
+                TradeNoInfosDictionary[currentTradeNo].ProcessInfo.CompleteCount = GetProcessCompletedCount(currentTradeNo,tradeType);
                 TradeNoInfosDictionary[currentTradeNo].ProcessInfo.EntrustCount = GetHadEntrustCount(currentTradeNo,tradeType);
                 TradeNoInfosDictionary[currentTradeNo].ProcessInfo.Status = GetTradeStatus(currentTradeNo,tradeType);
                 TradeNoInfosDictionary[currentTradeNo].ProcessInfo.TradeType = tradeType;
@@ -344,7 +344,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (!component.IsChecked || component.IsComplete) continue;
 
                         int tempEntrustAmount = component.EntrustAmount;
-                        int justComponentCash = GetForCash(component);
+                        int justComponentCash = GetEntrustAmountMin(component);
                         // Components whose remaining amount is below the per-basket cash
                         // requirement are skipped and not counted.
                         if (tempEntrustAmount >= justComponentCash)//可提交数量大于每篮子现金需求量才有提交的意义
@@ -380,7 +380,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             request.StockName = component.ComponentName;
 
                             request.EntrustAmount = availableAmountTemp;
-                            request.EntrustPrice = GetEntrustPrice(component,entrustBs);
+                            request.EntrustPrice = UpdateTradePrice(component, entrustBs);
                             request.EntrustBs = entrustBs;
                             request.EntrustProp = pointPriceEntrustProp;
 
@@ -551,7 +551,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The total is split into lots by the default split rules for this security,
                 // market, price property and node type.
-                List<int> splitAmountList = TradeHelper.GetSplitAmountList(SplitTypeEnum.Default, SplitModeEnum.Default, stockType, exchangeType, entrustProp, entrustAmount, true, SecuUser.NodeType);
+                List<int> splitAmountList = TradeHelper.GetSplitAmountList(SplitType, SplitModeEnum.SecuSplit, stockType, exchangeType, entrustProp, entrustAmount, true, SecuUser.NodeType);
                 int maxSplitCount = SettingService.Read<int>(SettingKeys.ETF_MAX_SPLIT_COUNT);
                 // Lots beyond the configured maximum are dropped, not sent later. For example, 12
                 // lots with a maximum of 10 sends the first 10. The dropped amount stays in

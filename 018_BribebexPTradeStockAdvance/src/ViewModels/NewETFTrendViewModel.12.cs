@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             double price4 = entrustBs == '1' ? (double)quoteSnapshot.OfferInfos[3].Price : (double)quoteSnapshot.BidInfos[3].Price;
             double price5 = entrustBs == '1' ? (double)quoteSnapshot.OfferInfos[4].Price : (double)quoteSnapshot.BidInfos[4].Price;
 
-            long totalAmount = SelectComponentCodePriceType(quoteSnapshot, componentPriceType).HandicapAmount * quoteSnapshot.SharesPerHand;
+            long totalAmount = GetCodeHandicap(quoteSnapshot, componentPriceType).HandicapAmount * quoteSnapshot.SharesPerHand;
             // Walks the five depth levels in order, filling the required quantity level by level
             // until it is used up. Example: 300 at 10.00 and 500 at 10.01 with a need of 600 gives
             // 300*10.00 + 300*10.01 = 6003, so the average price is 10.005.
@@ -303,7 +303,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void CalculateTradeInfo(ETFTrendETFCodeInfo fTFComponentCodeInfo)
         {
             // 溢价:按照已挂买入价成交后计算买入均价，即：用卖出价计算价差
-            fTFComponentCodeInfo.PremiumSell = CalculatePremiumDiscount(fTFComponentCodeInfo, '2');
+            fTFComponentCodeInfo.PremiumSell = GetCashSubstitution(fTFComponentCodeInfo, '2');
             // IOPV
             fTFComponentCodeInfo.BuyIOPV = ((fTFComponentCodeInfo.BuyCostBalance + fTFComponentCodeInfo.BuyReplaceBalance + fTFComponentCodeInfo.CashBalance) / fTFComponentCodeInfo.ReportUnit);
             // 溢价套利利润
@@ -311,7 +311,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 贴水:按照已挂卖出价成交后计算买入均价，即：用买入价计算价差
             fTFComponentCodeInfo.SellIOPV = ((fTFComponentCodeInfo.SellCostBalance + fTFComponentCodeInfo.SellReplaceBalance + fTFComponentCodeInfo.CashBalance) / fTFComponentCodeInfo.ReportUnit);
             // DiscountBuy must be computed before DiscountProfit on the next line, which reads it.
-            fTFComponentCodeInfo.DiscountBuy = CalculatePremiumDiscount(fTFComponentCodeInfo, '1');
+            fTFComponentCodeInfo.DiscountBuy = GetCashSubstitution(fTFComponentCodeInfo, '1');
             // 贴水套利利润
             fTFComponentCodeInfo.DiscountProfit = ((fTFComponentCodeInfo.SellIOPV - fTFComponentCodeInfo.DiscountBuy) * fTFComponentCodeInfo.ReportUnit);
         }
@@ -346,11 +346,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // Only the shortfall beyond the current holding is ordered, and
                             // nothing is ordered when the holding already covers it. The result is
                             // rounded to AmountInterval.
-                            entrust_amount = Round(etfTrendComponentCodeInfo.HoldAmount >= eamount ? 0 : eamount - etfTrendComponentCodeInfo.HoldAmount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
+                            entrust_amount = Utility.Round(etfTrendComponentCodeInfo.HoldAmount >= eamount ? 0 : eamount - etfTrendComponentCodeInfo.HoldAmount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
                         }
                         else // 不替代 && 未持仓
                         {
-                            entrust_amount = Round(eamount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
+                            entrust_amount = Utility.Round(eamount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
                         }
                     }
                 }
@@ -364,11 +364,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                         else if (etfTrendComponentCodeInfo.EnableAmount < eamount)
                         {
-                            entrust_amount = Round(etfTrendComponentCodeInfo.EnableAmount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
+                            entrust_amount = Utility.Round(etfTrendComponentCodeInfo.EnableAmount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
                         }
                         else
                         {
-                            entrust_amount = Round(eamount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
+                            entrust_amount = Utility.Round(eamount, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
                         }
                     }
                 }
@@ -408,7 +408,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         price = buyORSell == '1' ? etfTrendComponentCodeInfo.ComponentBuyPrice : etfTrendComponentCodeInfo.ComponentSellPrice;
                     }
 
-                    var eamount = Round(etfTrendComponentCodeInfo.ComponentUnit * ETFComponentEntrustUnit * EntrustRatio / 100, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
+                    var eamount = Utility.Round(etfTrendComponentCodeInfo.ComponentUnit * ETFComponentEntrustUnit * EntrustRatio / 100, etfTrendComponentCodeInfo.AmountInterval, RoundType.Round);
                     var aminMin = GetEntrustAmountMin(etfTrendComponentCodeInfo);
                     var entrust_amount = eamount < aminMin ? 0 : eamount;
                     // Example: 400 shares at 10.00 with ReplaceRatio 0.1 gives a cash replacement
@@ -459,11 +459,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     else if (etfTrendComponentCodeInfo.IsPosition) // ！替代 && 已持仓
                     {
-                        entrust_amount = Round(etfTrendComponentCodeInfo.HoldAmount >= c_amount ? 0 : c_amount - etfTrendComponentCodeInfo.HoldAmount, amountStep, RoundType.Round);
+                        entrust_amount = Utility.Round(etfTrendComponentCodeInfo.HoldAmount >= c_amount ? 0 : c_amount - etfTrendComponentCodeInfo.HoldAmount, amountStep, RoundType.Round);
                     }
                     else // 不替代 && 未持仓
                     {
-                        entrust_amount = Round(c_amount, amountStep, RoundType.Round);
+                        entrust_amount = Utility.Round(c_amount, amountStep, RoundType.Round);
                     }
                 }
             }
@@ -477,11 +477,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     else if (etfTrendComponentCodeInfo.EnableAmount < c_amount)
                     {
-                        entrust_amount = Round(etfTrendComponentCodeInfo.EnableAmount, amountStep, RoundType.Round);
+                        entrust_amount = Utility.Round(etfTrendComponentCodeInfo.EnableAmount, amountStep, RoundType.Round);
                     }
                     else
                     {
-                        entrust_amount = Round(c_amount, amountStep, RoundType.Round);
+                        entrust_amount = Utility.Round(c_amount, amountStep, RoundType.Round);
                     }
                 }
             }
@@ -550,9 +550,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             int dealAmount;
             int waitAmount;
-            // The deal and wait quantities are read together under EntrustLock so that both come
+            // The deal and wait quantities are read together under _componentDictionary_LOCKER so that both come
             // from the same update.
-            lock (EntrustLock)
+            lock (_componentDictionary_LOCKER)
             {
                 dealAmount = componentCodeInfo.DealAmount;
                 waitAmount = componentCodeInfo.WaitAmount;
@@ -611,13 +611,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private int CalculateETFEntrustAmount(ETFTrendETFCodeInfo etfCodeInfo)
         {
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(etfCodeInfo.FundCode, etfCodeInfo.ExchangeType);
-            if (ETFCodesDictionary.TryGetValue(etfCodeKey, out ETFTrendETFCodeInfo etfInfo))
+            if (ETF_OptionDictionary.TryGetValue(etfCodeKey, out ETFTrendETFCodeInfo etfInfo))
             {
                 // The ETF quantity is rounded to lots of 100.
-                int entrustAmount = Round(etfInfo.ReportUnit * ETFComponentEntrustUnit * EntrustRatio / 100, 100, RoundType.Round);
+                int entrustAmount = Utility.Round(etfInfo.ReportUnit * ETFComponentEntrustUnit * EntrustRatio / 100, 100, RoundType.Round);
                 if (IsPosition)
                 {
-                    Dictionary<ETFTrendCodeKey, PositionQryResponse> positions = GetETFPositionDictionary();
+                    Dictionary<ETFTrendCodeKey, PositionQryResponse> positions = GetETFComponentPosition();
                     int holdAmount = 0;
                     if (positions.TryGetValue(etfCodeKey, out PositionQryResponse position))
                     {
@@ -673,7 +673,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsCheckTradeDay()
         {
-            if (NAppSetStocksModel.IsCheckETFTradeDay == false)
+            if (ETF_TradeSettingInfo.IsCheckETFTradeDay == false)
             {
                 // When the check is turned off, trading is always allowed.
                 return true;
@@ -683,11 +683,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // 查找交易日期为T-1申请记录，若不存在则允许交易，存在则不允许交易
             ETFTrendCodeKey etfTrendCodeKey = new ETFTrendCodeKey(SelectedETFCodeInfo.FundCode, SelectedETFCodeInfo.ExchangeType);
-            if (ETFCodesDictionary.TryGetValue(etfTrendCodeKey, out ETFTrendETFCodeInfo etfComponentCodeInfo))
+            if (ETF_OptionDictionary.TryGetValue(etfTrendCodeKey, out ETFTrendETFCodeInfo etfComponentCodeInfo))
             {
-                // This returns true only when the ETF's TradingDay equals LastTradingDate, and
+                // This returns true only when the ETF's TradingDay equals TradeDate, and
                 // false when the ETF is not in the dictionary.
-                if (etfComponentCodeInfo.TradingDay == LastTradingDate)
+                if (etfComponentCodeInfo.TradingDay == TradeDate)
                 {
                     check = true;
                 }
@@ -743,14 +743,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(SelectedETFCodeInfo.FundCode, SelectedETFCodeInfo.ExchangeType);
-            // This indexer throws if the selected ETF is missing from ETFCodesDictionary.
-            ETFTrendETFCodeInfo etfCodeInfo = ETFCodesDictionary[etfCodeKey];
+            // This indexer throws if the selected ETF is missing from ETF_OptionDictionary.
+            ETFTrendETFCodeInfo etfCodeInfo = ETF_OptionDictionary[etfCodeKey];
             processInfo.ExchangeType = etfCodeInfo.ExchangeType;
-            processInfo.Direction = GetTradeDirection(tradeType);
+            processInfo.Direction = GetDirection(tradeType);
             processInfo.BasketUnit = ETFComponentEntrustUnit;
-            processInfo.Status = GetProcessStatus(tradeNo, tradeType);
+            processInfo.Status = GetTradeStatus(tradeNo, tradeType);
             processInfo.CompleteCount = 0;
-            processInfo.EntrustCount = GetProcessEntrustCount(tradeNo, tradeType);
+            processInfo.EntrustCount = GetHadEntrustCount(tradeNo, tradeType);
             processInfo.CashBalance = etfCodeInfo.CashBalance;
             processInfo.BuyBalance = 0;
             processInfo.SellBalance = 0;
@@ -764,7 +764,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // 保存流程对应的交易参数
             ETFTrendTradeInfo tradeInfo = new ETFTrendTradeInfo();
-            tradeInfo.ETFProcesDate = LastTradingDate;
+            tradeInfo.ETFProcesDate = TradeDate;
             // The process info is copied so that the saved parameters do not follow later changes
             // to the live entry in ETFProcessInfos.
             tradeInfo.ProcessInfo = DataHelper.DeepCopy(processInfo);
@@ -785,7 +785,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (IsPosition)
             {
                 int holdAmount = 0;
-                if (GetETFPositionDictionary().TryGetValue(etfCodeKey, out PositionQryResponse position))
+                if (GetETFComponentPosition().TryGetValue(etfCodeKey, out PositionQryResponse position))
                 {
                     holdAmount = position.CurrentAmount;
                 }
@@ -805,11 +805,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             tradeInfo.TradePramInfo.ExceptSellDownCode = ExceptSellDownCode;
             tradeInfo.EntrustInfosDictionary = new Dictionary<ETFTrendEntrustKey, EntrustQryResponse>();
 
-            lock (TradeInfoLock)
+            lock (_tradeTypeInfos_LOCKER)
             {
                 // Add throws on a duplicate tradeNo, so each process number must be used only
                 // once.
-                ETFTradeInfosDictionary.Add(tradeNo, tradeInfo);
+                TradeNoInfosDictionary.Add(tradeNo, tradeInfo);
             }
 
             // 更新对应按钮显示

@@ -265,7 +265,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (priceName == '1') //买入
             {
-                var handicapPrice = CalculateComponentInfoPrice(componentInfo.Snapshot, BuyComponentPriceType).HandicapPrice;
+                var handicapPrice = GetCodeHandicap(componentInfo.Snapshot, BuyComponentPriceType).HandicapPrice;
 
                 // For a buy, a positive offset raises the price above the chosen quote price; e.g.
                 // quote 10.00, 2 ticks of 0.01 gives 10.02, or 1 percent gives 10.10.
@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else //卖出
             {
-                var handicapPrice = CalculateComponentInfoPrice(componentInfo.Snapshot, SellComponentPriceType).HandicapPrice;
+                var handicapPrice = GetCodeHandicap(componentInfo.Snapshot, SellComponentPriceType).HandicapPrice;
 
                 // For a sale, a positive offset is subtracted so the price goes below the quote;
                 // e.g. quote 10.00 with 3 ticks of 0.01 gives 9.97. A zero or negative offset is
@@ -350,31 +350,31 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (D0WY7cblE7 != null)
             {
                 D0WY7cblE7.Stop();
-                D0WY7cblE7.Elapsed -= _resubscribeETFTimer_Elapsed;
+                D0WY7cblE7.Elapsed -= TickTimer_Elapsed;
             }
 
             if (xufYOtD8BF != null)
             {
                 xufYOtD8BF.Stop();
-                xufYOtD8BF.Elapsed -= _resubscribeComponentTimer_Elapsed;
+                xufYOtD8BF.Elapsed -= DealCheckTimer_Elapsed;
             }
 
             if (WithdrawTimer != null)
             {
                 WithdrawTimer.Stop();
-                WithdrawTimer.Elapsed -= _buildComponentSnapshotTimer_Elapsed;
+                WithdrawTimer.Elapsed -= AutoWithdraw_Tick;
             }
 
             if (m0K8vYHlpp != null)
             {
                 m0K8vYHlpp.Stop();
-                m0K8vYHlpp.Elapsed -= _qryEntrustRequestTimer_Elapsed;
+                m0K8vYHlpp.Elapsed -= QueryTimeSection_Tick;
             }
 
             if (eJC8tUaAsK != null)
             {
                 eJC8tUaAsK.Stop();
-                eJC8tUaAsK.Elapsed -= _processTradeTimer_Elapsed;
+                eJC8tUaAsK.Elapsed -= SingleEntrustTimer_Elapsed;
             }
         }
 
@@ -446,59 +446,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        private void OnActivePartCancelTargetFlag()
-        {
-            ActivePartCancelTargetFlag();
-        }
-        
-        private void OnActivePartTradeTargetFlag()
-        {
-            ActivePartTradeTargetFlag();
-        }
-        
-        private void OnApplyTradeTargetFlag()
-        {
-            ApplyTradeTargetFlag();
-        }
-
-        private void OnRedeemTradeTargetFlag()
-        {
-            RedeemTradeTargetFlag();
-        }
-        
         private void OnGetETFTrendTradeList()
         {
-            GetETFTrendTradeList();
+            InitTradeProcessCollection();
         }
         
         private void OnSaveETFCacheData()
         {
-            SaveETFCacheData();
-        }
-
-        private void OnViewLoaded()
-        {
-            LoadData();
-        }
-
-        private void OnViewUnloaded()
-        {
-            UnloadData();
-        }
-
-        private void OnActivated()
-        {
-            LoadData();
-        }
-
-        private void OnDeactivated()
-        {
-            UnloadData();
-        }
-
-        private void OnRefreshETFTrendData()
-        {
-            RefreshETFTrendData();
+            SaveTradeInfo(true);
         }
 
         private void InitDataGrid()
@@ -522,7 +477,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ETFTrendTipInfo = "正在初始化数据...";
 
                 // Initialization runs only when the resumed task has completed.
-                InitComponentData();
+                InitTradeCollection();
 
                 ETFTrendTipInfo = "初始化完成";
 
@@ -548,7 +503,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // dropped rather than handled.
                     if (!iJZY6fi2Sv)
                     {
-                        HandleTradeData(entrustQry);
+                        UpdateEntrust(entrustQry);
                     }
                 }
                 catch (Exception ex)
@@ -571,7 +526,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 try
                 {
-                    UpdateCodeData(snapshot);
+                    OnETFQuoteSnapshotNotify(snapshot);
                 }
                 catch (Exception ex)
                 {

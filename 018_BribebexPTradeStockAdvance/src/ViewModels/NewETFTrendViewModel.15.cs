@@ -12,66 +12,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
   public partial class NewETFTrendViewModel : NewETFTrendSingleEntrustModel
   {
-    private sealed partial class afs
-    {
-      /// <summary>
-      /// The finally block clears the tip, marks the view ready and runs the follow-up step even
-      /// when loading throws, so the screen is never left busy.
-      /// </summary>
-      internal void gly()
-      {
-        try
-        {
-          this.glx.VTr1AlKQac(this.etfCodeKey);
-        }
-        catch (Exception ex)
-        {
-          LogHelper.LogException(ex, (string) null);
-        }
-        finally
-        {
-          this.glx.ETFTrendTipInfo = string.Empty;
-          this.glx.IsReady = true;
-          this.glx.bdo1XeaDOy();
-        }
-      }
-    }
-
-    private sealed class aft
-    {
-      public NewETFTrendViewModel glz;
-      public ETFTrendCodeKey etfCodeKey;
-
-      /// <summary>
-      /// Same pattern as above: the tip is cleared and IsReady set whether or not loading succeeds.
-      /// </summary>
-      internal void gma()
-      {
-        try
-        {
-          this.glz.VTr1AlKQac(this.etfCodeKey);
-        }
-        catch (Exception ex)
-        {
-          LogHelper.LogException(ex, (string) null);
-        }
-        finally
-        {
-          this.glz.ETFTrendTipInfo = string.Empty;
-          this.glz.IsReady = true;
-          this.glz.bdo1XeaDOy();
-        }
-      }
-    }
-
-    private sealed partial class afz
-    {
-      public NewETFTrendViewModel gmz;
-      public int tradeNo;
-      public bool isShowPurchaseRedeemTip;
-      public string processType;
-    }
-
     /// <summary>
     /// Being async void, callers cannot await this or observe its exceptions; it is
     /// fire-and-forget.
@@ -81,7 +21,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       // Only an existing trade (not a new one) has its selected process reloaded before the
       // account data refresh.
       if (!this.IsNewTrade)
-        this.EPi1xY2IH7(this.SelectProcessTradeNo, true);
+        this.RefreshEntrustNoCollection(this.SelectProcessTradeNo, true);
       // Position is queried before capital, one after the other, not in parallel.
       await this.SecuUser.TradeData.QueryPositionInfo();
       await this.SecuUser.TradeData.QueryCapitalInfo();
@@ -90,7 +30,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     private async Task QueryETFCodeInfosAsync()
     {
       // An error reply or an empty result leaves the fund map unchanged.
-      Reply<ETFCodeQryResponse> reply = await this.v7AYAirk4u();
+      Reply<ETFCodeQryResponse> reply = await this.QueryETFCode();
       if (!((Reply) reply).HasError && reply.Result.Count > 0)
       {
         List<ETFTrendCodeInfo> etfKeyCodeInfos = new List<ETFTrendCodeInfo>();
@@ -161,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       // The map is replaced on every call, so source infos from an earlier load are dropped.
       this.CodeSourceDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendCodeSourceInfo>();
-      Dictionary<ETFTrendCodeKey, PositionQryResponse> positions = this.Q3M1oxAdhc();
+      Dictionary<ETFTrendCodeKey, PositionQryResponse> positions = this.GetETFComponentPosition();
       for (int index = 0; index < etfOptionInfos.Count; ++index)
       {
         ETFCodeQryResponse etfOptionInfo = etfOptionInfos[index];
@@ -186,7 +126,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
           }
           sourceInfo.ETFComponentCodesDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();
           // Components are queried by the fund's StockCode, not by FundCode.
-          Reply<ETFComponentQryResponse> reply = await this.mxAYyJxtx2(sourceInfo.ETFCodeInfo.StockCode, sourceInfo.ETFCodeInfo.ExchangeType);
+          Reply<ETFComponentQryResponse> reply = await this.QueryETFETFComponent(sourceInfo.ETFCodeInfo.StockCode, sourceInfo.ETFCodeInfo.ExchangeType);
           // On an error reply the fund is still added below, with an empty component map.
           if (!((Reply) reply).HasError)
           {
@@ -242,8 +182,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     componentCodeInfo.ComponentTradeStatus = quoteSnapshot.TradeStatus.ToString();
                     // The entrust amount is computed before the amount step, and both need the
                     // prices set above.
-                    componentCodeInfo.EntrustAmount = this.kHC103WCvi(componentCodeInfo);
-                    componentCodeInfo.AmountInterval = this.N5v1RKi7dR(componentCodeInfo);
+                    componentCodeInfo.EntrustAmount = this.CalculateComponentCodeEntrustAmount(componentCodeInfo);
+                    componentCodeInfo.AmountInterval = this.GetEntrustAmountMin(componentCodeInfo);
                     if (!this.ALL_TradeNoCodes_Dictionary.ContainsKey(codeKey))
                     {
                       QuoteCode quoteCode = new QuoteCode()
@@ -255,22 +195,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                   }
                 }
-                componentCodeInfo.IsScheduleVisibility = this.nao16V9EO0(componentCodeInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57014));
-                componentCodeInfo.IsReplaceVisibility = this.nao16V9EO0(componentCodeInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57046));
-                componentCodeInfo.IsPositionVisibility = this.nao16V9EO0(componentCodeInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57076));
+                componentCodeInfo.IsScheduleVisibility = this.GetETFTrendComponentCodeControlVisibility(componentCodeInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57014));
+                componentCodeInfo.IsReplaceVisibility = this.GetETFTrendComponentCodeControlVisibility(componentCodeInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57046));
+                componentCodeInfo.IsPositionVisibility = this.GetETFTrendComponentCodeControlVisibility(componentCodeInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(57076));
                 sourceInfo.ETFComponentCodesDictionary.Add(codeKey, componentCodeInfo);
                 // Called only after the component is in the map, once per new component.
-                this.ErY1VMRFDJ(sourceInfo.ETFCodeInfo, componentCodeInfo);
+                this.CalculateReplaceBalance(sourceInfo.ETFCodeInfo, componentCodeInfo);
               }
             }
           }
-          this.HVr1DRs277(sourceInfo.ETFCodeInfo);
+          this.CalculateTradeInfo(sourceInfo.ETFCodeInfo);
           this.CodeSourceDictionary.Add(etfCodeKey, sourceInfo);
         }
       }
       // Runs once after all funds, with every quote code gathered for the ETFs and their
       // components.
-      this.YH8YqZeFVD(this.ALL_TradeNoCodes_Dictionary);
+      this.SubscribeSnapshot(this.ALL_TradeNoCodes_Dictionary);
     }
 
     private async Task LoadCollectedETFOptionsAsync()
@@ -297,7 +237,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
         await this.LoadETFCodeSourceInfosAsync(etfOptionInfos);
         // Runs only after all saved funds have their components loaded.
-        this.T9wcpREetx();
+        this.UpdateETFOptionDictionary();
       }
     }
 

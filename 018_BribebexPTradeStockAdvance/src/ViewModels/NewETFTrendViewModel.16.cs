@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 	{
 		private async Task SelectTrendSingleEntrustInfoAsync(int tradeNo)
 		{
-			await SubTickByComponentCodeAsync(tradeNo);
+			await CalculateETFEntrustAmountAsync(tradeNo);
 
 			// The displayed amount is updated only for the trade number currently selected; other
 			// processes update just their own stored info.
@@ -30,71 +30,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 		}
 
-		/// <summary>
-		/// Clears the tip when asked to, and reverts the button only when it still shows the paused
-		/// caption for the selected process, so the text of a button that was changed meanwhile is
-		/// left as it is.
-		/// </summary>
-		private void OnPurchaseTaskCompleted(Task task, int tradeNo, bool isShowPurchaseRedeemTip, string processType)
-		{
-			// IsCompleted is true for faulted and cancelled tasks too, so the reset also runs
-			// after a failed purchase.
-			if (task.IsCompleted)
-			{
-				if (isShowPurchaseRedeemTip)
-				{
-					IsReady = true;
-					this.ETFTrendTipInfo = String.Empty;
-				}
-
-				if (processType == TrendETFProcessType.Purchase)
-				{
-					if (tradeNo == SelectProcessTradeNo && this.BuyBasketAndPurchaseButtonContent == "暂停中")
-					{
-						this.BuyBasketAndPurchaseButtonContent = "购买篮子";
-					}
-				}
-				else if (processType == TrendETFProcessType.AutoPurchase && tradeNo == SelectProcessTradeNo && this.AutoPurchaseButtonContent == "暂停中")
-				{
-					RefreshETFTrendButtonState(tradeNo.ToString(), TrendETFProcessType.AutoPurchase, false);
-				}
-			}
-		}
-
 		private async Task UpdateEntrustAffirmEtfPurchaseRedeemAsync(int tradeNo)
 		{
-			await UpdateETFTrendComponentCode(tradeNo);
+			await ResetComponentEntrustAmountAsync(tradeNo);
 
 			// Only the selected process replaces the visible component dictionary, and it takes
 			// that process's dictionary by reference.
 			if (tradeNo == this.SelectProcessTradeNo)
 			{
 				this.ETFComponentCodesDictionary = this.TradeNoInfosDictionary[tradeNo].ComponentCodesDictionary;
-			}
-		}
-
-		private void OnRedeemTaskCompleted(Task task, int tradeNo, bool isShowPurchaseRedeemTip, string processType)
-		{
-			// As with purchase, faulted and cancelled redeem tasks also count as completed here.
-			if (task.IsCompleted)
-			{
-				if (isShowPurchaseRedeemTip)
-				{
-					IsReady = true;
-					this.ETFTrendTipInfo = String.Empty;
-				}
-
-				if (processType == TrendETFProcessType.Redeem)
-				{
-					if (tradeNo == SelectProcessTradeNo && this.BuyETFAndRedeemButtonContent == "暂停中")
-					{
-						this.BuyETFAndRedeemButtonContent = "购买ETF";
-					}
-				}
-				else if (processType == TrendETFProcessType.AutoRedeem && tradeNo == SelectProcessTradeNo && this.AutoRedeemButtonContent == "暂停中")
-				{
-					RefreshETFTrendButtonState(tradeNo.ToString(), TrendETFProcessType.AutoRedeem, false);
-				}
 			}
 		}
 
@@ -157,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			if (this.CodeSourceDictionary.TryGetValue(etfCodeKey, out ETFTrendCodeSourceInfo trendSourceInfo))
 			{
-				var etfPositionDictionary = this.GetETFPositionDictionary();
+				var etfPositionDictionary = this.GetETFComponentPosition();
 				var componentCodesDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();
 				ETFTrendCodeKey[] componentCodeKeys = trendSourceInfo.ETFComponentCodesDictionary.Keys.ToArray();
 				List<ETFTrendCodeInfo> trendCodeInfoList = new List<ETFTrendCodeInfo>();
@@ -178,7 +122,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					trendCodeInfoList.Add(innerdirectoryCode);
 				}
 
-				var snapshotDictionary = GetQuoteSnapshots(trendCodeInfoList);
+				var snapshotDictionary = GetETFComponentQuoteSnapshots(trendCodeInfoList);
 
 				ETFTrendCodeKey[] simpleCodeKeyArray = componentCodesDictionary.Keys.ToArray();
 				for (int i = 0; i < simpleCodeKeyArray.Length; i++)
@@ -197,20 +141,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						componentCodeInfo.Snapshot = snapshot;
 						componentCodeInfo.ComponentLastPrice = (double)snapshot.LastPrice;
 						componentCodeInfo.ChangePct = snapshot.ChangePct;
-						componentCodeInfo.ComponentBuyPrice = HandicapHelper(snapshot, BuyComponentPriceType).HandicapPrice;
-						componentCodeInfo.ComponentSellPrice = HandicapHelper(snapshot, SellComponentPriceType).HandicapPrice;
+						componentCodeInfo.ComponentBuyPrice = GetCodeHandicap(snapshot, BuyComponentPriceType).HandicapPrice;
+						componentCodeInfo.ComponentSellPrice = GetCodeHandicap(snapshot, SellComponentPriceType).HandicapPrice;
 						componentCodeInfo.BuyHandicapPrice = GetComponentCodeHandicapPrice(componentCodeInfo, '1', BuyComponentPriceType);
 						componentCodeInfo.SellHandicapPrice = GetComponentCodeHandicapPrice(componentCodeInfo, '2', SellComponentPriceType);
 						componentCodeInfo.PreClose = (double)snapshot.PreClose;
 						componentCodeInfo.ComponentTradeStatus = snapshot.TradeStatus.ToString();
-						componentCodeInfo.Status = GetStockStatus(snapshot);
+						componentCodeInfo.Status = GetEntrustStatus(snapshot);
 					}
 
 					// A suspended component keeps whatever EntrustAmount it had and gets no new
 					// order size.
 					if (componentCodeInfo.Status != IdConverter.VarietyStop)
 					{
-						componentCodeInfo.EntrustAmount = GetComponentCodeEntrustAmount(componentCodeInfo);
+						componentCodeInfo.EntrustAmount = CalculateComponentCodeEntrustAmount(componentCodeInfo);
 					}
 
 					componentCodeInfo.IsScheduleVisibility = GetETFTrendComponentCodeControlVisibility(componentCodeInfo, "ScheduleColumn");
@@ -269,43 +213,5 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 		}
 
-		private async void UpdateETFTradeStatusAsync()
-		{
-			// Re-initialisation fires only when the day (yyMMdd) differs from CurrentTradeDate and
-			// the clock reads exactly 09:10:00; if no call lands in that second, the reset does
-			// not happen that day.
-			int currentTradeDate = int.Parse(DateTime.Now.ToString("yyMMdd"));
-			if (this.CurrentTradeDate != currentTradeDate)
-			{
-				if (int.Parse(DateTime.Now.ToString("HHmmss")) == 91000)
-				{
-					// IsReady stays false from the start of the clearing until InitData finishes,
-					// and is set back to true only after that.
-					this.IsReady = false;
-					this.ControlAndInit(false);
-					this.ClearData(this.SelectProcessTradeNo);
-					this.ClearTradeComponentCodes();
-
-					this.ETFTrendTipInfo = GetRemindTrend("P003");
-
-					this.ClearETFTrendTradeComponentCodes();
-					this.ClearSelfSelectETFTrendComponentCodes();
-					this.ClearActivationETFTrendComponentCodes();
-					this.ClearAwaitActivationETFTrendComponentCodes();
-					this.ClearCompletionETFTrendComponentCodes();
-					this.ClearCancellationETFTrendComponentCodes();
-					this.ClearAbnormalETFTrendComponentCodes();
-					this.ClearTradeComponentCodeRecord();
-					this.ClearETFTrendProcessLog();
-					this.ClearETFTrendTipRecord();
-
-					// CurrentTradeDate is set before InitData is awaited, so calls that arrive
-					// while initialisation runs see the same day and do not start a second reset.
-					this.CurrentTradeDate = currentTradeDate;
-					await InitData();
-					this.IsReady = true;
-				}
-			}
-		}
 	}
 }

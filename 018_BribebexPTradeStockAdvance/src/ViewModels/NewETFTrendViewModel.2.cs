@@ -39,14 +39,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             get { return GetValue(() => SellComponentPriceType); }
             // Changing the component sell price type calls OnSellComponentPriceTypeChanged, so
             // dependent values can be recalculated.
-            set { SetValue(() => SellComponentPriceType, value, OnSellComponentPriceTypeChanged); }
+            set { SetValue(() => SellComponentPriceType, value, GetComponentCodeSnapshot); }
         }
 
         public string BuyETFPriceType
         {
             get { return GetValue(() => BuyETFPriceType); }
             // Changing the ETF buy price type calls OnBuyETFPriceTypeChanged.
-            set { SetValue(() => BuyETFPriceType, value, OnBuyETFPriceTypeChanged); }
+            set { SetValue(() => BuyETFPriceType, value, GetAndFillETFCodeLevelTimes); }
         }
 
         public string SellPriceOffsetType { get { return GetValue(() => SellPriceOffsetType); } set { SetValue(() => SellPriceOffsetType, value); } } 
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             get { return GetValue(() => IsEntrustInfosCheckedAll); }
             // Ticking "select all" calls OnEntrustInfosCheckedAllChanged, which applies the check
             // state to the order list.
-            set { SetValue(() => IsEntrustInfosCheckedAll, value, OnEntrustInfosCheckedAllChanged); }
+            set { SetValue(() => IsEntrustInfosCheckedAll, value, IsEntrustCheckedAllProcess); }
         }
 
         public NewETFTrendViewModel()
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.OnOpened();
             // Initialization runs through Execute.OnUIThread, so the subscribe and data-loading
             // calls below may start before it has finished.
-            Execute.OnUIThread(InitOnUIThread);
+            Execute.OnUIThread(InitDataGrid);
             //注册订阅
             SubscribeAll();
             //初始化原始数据
@@ -129,17 +129,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override void InitParameter()
         {
             ETFTrendTipInfo = LanguageResource.NewETFTrend_Safety_Warning; 
-            InitProcessTrendDatas();
-            InitETFOptionDatas();
-            InitPriceTypes();
-            InitEntrustStatus();
-            InitComponentDatas();
-            InitComponentSort();
-            InitEntrustNoInfos();
-            InitButtonContents();
-            InitMonitorInfos();
-            InitQuoteCodes();
-            InitSettingInfo();
+            SetPageDefaultInfo();
+            DisPlayInit();
+            SetTipInfo();
+            SetDefaultEntrustStatus();
+            setETFBaseInfo();
+            setSellTipInfo();
+            SetTradeTypeInfos();
+            SetTradeProcessInfo();
+            ProcessMonitorInfo();
+            SetDefaultTradePramInfo();
+            ProcessSettingInfo();
         }
 
         public override void OnClosed()
@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // This flag is set before quotes are unsubscribed and the handler is detached, so
             // anything reading it can stop while late snapshots are still in flight.
             iJZY6fi2Sv = true;
-            UnSubscribeQuote(ALL_TradeNoCodes_Dictionary);
+            CancelSubscribeSnapshot(ALL_TradeNoCodes_Dictionary);
             // The handler was attached in SubscribeAll on every open; detaching it here keeps a
             // closed screen from still receiving and queuing snapshots.
             QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
@@ -166,7 +166,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 DataHelper.SaveUserToolJsonData($"ETFTrend_MonitorData_{SecuUser.FundAccount}", TradeNoETFProcessInfosDictionary, TypeNameHandling.None);
             }
-            SaveCatheterization(true);
+            SaveTradeInfo(true);
         }
 
         /// <summary>
@@ -194,10 +194,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void SubscribeAll()
         {
-            SubscribeMessage<SecuEntrustUpdateMessage>(OnSecuEntrustUpdate);
+            SubscribeMessage<SecuEntrustUpdateMessage>(EntrustQryResponseAdd);
             // Error responses from the trade interface are handled from here on, alongside entrust
             // updates and quotes.
-            UfxCallback.OnErrorResponse += UfxCallback_OnErrorResponse;
+            UfxCallback.OnErrorResponse += AutoEntrustManage_AutoWithdrawEvent;
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
         }
 
@@ -214,49 +214,49 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 交易流程说明界面
         public DelegateCommand ProcessTipDoubleClickCommand
         {
-            get { return new DelegateCommand(ProcessTipDoubleClick); }
+            get { return new DelegateCommand(OnTradeNoChanged); }
         }
 
         public DelegateCommand ETFProcessDoubleClickCommand
         {
-            get { return new DelegateCommand(ProcessDoubleClick); }
+            get { return new DelegateCommand(() => SelectTrendSingleEntrustInfoAsync(SelectProcessTradeNo)); }
         }
 
         public DelegateCommand<bool> IsSelectedProcessCommand
         {
-            get { return new DelegateCommand<bool>(IsProcessSelected); }
+            get { return new DelegateCommand<bool>(SetProcessInfoChecked); }
         }
 
         public DelegateCommand DeleteProcessCommand
         {
-            get { return new DelegateCommand(DeleteProcess); }
+            get { return new DelegateCommand(DeleteProcessInfos); }
         }
 
         /// 手动更新交易委托结果
         public DelegateCommand UpdateTrendTradeDataCommand
         {
-            get { return new DelegateCommand(UpdateTrendTradeData); }
+            get { return new DelegateCommand(RefreshTradeData); }
         }
 
         /// 设置配置命令
         public DelegateCommand SettingCommand
         {
-            get { return new DelegateCommand(SettingModule); }
+            get { return new DelegateCommand(ShowETFTrendSetting); }
         }
 
         public DelegateCommand ETFOptionSelectCommand
         {
-            get { return new DelegateCommand(ETFOptionSelect); }
+            get { return new DelegateCommand(ManageETFCodes); }
         }
 
         public DelegateCommand ETFOptionDoubleClickCommand
         {
-            get { return new DelegateCommand(ETFOptionDoubleClick); }
+            get { return new DelegateCommand(OnETFOptionSelectedItemChanged); }
         }
 
         public DelegateCommand TradeNoSelectionChanged
         {
-            get { return new DelegateCommand(OnTradeNoSelectionChanged); }
+            get { return new DelegateCommand(OnETFTradeSelectedItemChanged); }
         }
 
         #region //交易流程开关绑定
@@ -264,13 +264,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 撤单处理（确认撤单）
         public DelegateCommand WithdrawCommand
         {
-            get { return new DelegateCommand(Withdraw); }
+            get { return new DelegateCommand(WithdrawSelectedEntrusts); }
         }
 
         /// 重新委托处理（确认撤单成功后进行重新委托）
         public DelegateCommand RebuiltEntrustCommand
         {
-            get { return new DelegateCommand(RebuiltEntrust); }
+            get { return new DelegateCommand(() => RecoverSelectedProcess(null)); }
         }
 
         /// <summary>
@@ -283,27 +283,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public DelegateCommand<bool> IsComponentCheckedCommand
         {
-            get { return new DelegateCommand<bool>(IsComponentChecked); }
+            get { return new DelegateCommand<bool>(SetETFCodeChecked); }
         }
 
         public DelegateCommand<bool> IsReplaceCommand
         {
-            get { return new DelegateCommand<bool>(IsReplace); }
+            get { return new DelegateCommand<bool>(SetETFCodeReplace); }
         }
 
         public DelegateCommand<bool> IsPositionCommand
         {
-            get { return new DelegateCommand<bool>(IsPosition); }
+            get { return new DelegateCommand<bool>(SetETFCodePosition); }
         }
 
         public DelegateCommand BuyBasketCommand
         {
-            get { return new DelegateCommand(BuyBasket); }
+            get { return new DelegateCommand(InvestComponentSecurities); }
         }
 
         public DelegateCommand PurchaseCommand
         {
-            get { return new DelegateCommand(Purchase); }
+            get { return new DelegateCommand(InvestUnderlyingSecurities); }
         }
 
         public DelegateCommand SellETFCommand
@@ -314,7 +314,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 成分股买入+申购
         public DelegateCommand BuyBasketAndPurchaseCommand
         {
-            get { return new DelegateCommand(BuyBasketAndPurchase); }
+            get { return new DelegateCommand(BuyBasketAndAutoPurchaseEntrustETF); }
         }
 
         public DelegateCommand AutoPurchaseCommand
@@ -325,31 +325,31 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 买ETF
         public DelegateCommand BuyETFCommand
         {
-            get { return new DelegateCommand(BuyETF); }
+            get { return new DelegateCommand(BuyAllETFAndMember); }
         }
 
         /// 赎回
         public DelegateCommand RedeemCommand
         {
-            get { return new DelegateCommand(Redeem); }
+            get { return new DelegateCommand(AutoPurchaseEntrustETF); }
         }
 
         /// 卖篮子
         public DelegateCommand SellBasketCommand
         {
-            get { return new DelegateCommand(SellBasket); }
+            get { return new DelegateCommand(SellETFComponents); }
         }
 
         /// 买ETF+赎回
         public DelegateCommand BuyETFAndRedeemCommand
         {
-            get { return new DelegateCommand(BuyETFAndRedeem); }
+            get { return new DelegateCommand(ToggleBuyETFAndRedeemProcess); }
         }
 
         /// ETF套利开启
         public DelegateCommand AutoRedeemCommand
         {
-            get { return new DelegateCommand(AutoRedeem); }
+            get { return new DelegateCommand(ToggleAutoRedeem); }
         }
 
         #endregion

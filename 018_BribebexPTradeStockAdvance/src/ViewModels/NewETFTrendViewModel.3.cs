@@ -38,7 +38,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand(SingleEntrustViewWithdraw);
+                return new DelegateCommand(WithdrawSelectedEntrusts);
             }
         }
 
@@ -49,7 +49,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand<EntrustQryResponse>(OnEntrustInfoDoubleClick);
+                return new DelegateCommand<EntrustQryResponse>(DisposeHandCancelEntrustNo);
             }
         }
 
@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get
             {
-                return new DelegateCommand(QueryRefresh);
+                return new DelegateCommand(RefreshTradeDataAsync);
             }
         }
         #endregion
@@ -181,14 +181,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     xufYOtD8BF.Stop();
                     SelectedETFCodeInfo = new ETFTrendETFCodeInfo();
                     // 清除上一次ETF数据信息
-                    ClearSingleEntrustTrendInfo();
+                    ClearQuoteCodeInfo();
                 }
             }
 
             // This runs once, after all checked batches are removed, so a single save holds the
             // whole deletion.
             WiUY0XotVp = true;
-            SaveTradeInfosData();
+            SaveTradeInfo(true);
         }
 
         private void RefreshTradeData()
@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             IsReady = false;
             // The continuation runs when the load task ends, whether it finished normally or
             // faulted.
-            Task.Run(LoadTradeDataAsync).ContinueWith(OnLoadTradeDataCompleted);
+            Task.Run(QueryETFCodeInfosAsync).ContinueWith(OnResumeCompleted);
         }
         #endregion
 
@@ -264,7 +264,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // a calculation report file are handed to the background task.
                 Task.Run(async () =>
                 {
-                    await DisposeETFReportDataAsync(etfOptionInfos).ConfigureAwait(false);
+                    await LoadETFCodeSourceInfosAsync(etfOptionInfos).ConfigureAwait(false);
                 });
             }
         }
@@ -297,7 +297,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.SelectedETFCodeInfo = ETFOptionSelectItem;
 
             // 清除上一次ETF数据信息
-            ClearSingleEntrustTrendInfo();
+            ClearQuoteCodeInfo();
 
             // The timer is stopped and the old data cleared before the background load starts, so
             // stale values are not refreshed in the meantime.
@@ -311,7 +311,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // The key is built before the task starts, so the load uses the fund selected at this
             // moment.
-            Task.Run(() => DisposeReferoftTradeInfo(etfCodeKey));
+            Task.Run(() => UpdateETFRedeemPurchaseAmountAsync(etfCodeKey));
         }
 
         /// <summary>
@@ -331,7 +331,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             // 清除上一次ETF数据信息
-            ClearSingleEntrustTrendInfo();
+            ClearQuoteCodeInfo();
 
             xufYOtD8BF.Stop();
 
@@ -341,7 +341,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             IsReady = false;
             ETFTrendTipInfo = "正在加载ETF计算报表...";
 
-            Task.Run(() => DisposeReferoftTradeInfo(etfCodeKey));
+            Task.Run(() => UpdateETFRedeemPurchaseAmountAsync(etfCodeKey));
         }
         #endregion
 
@@ -416,7 +416,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 // 撤回申购或者赎回成分股单
-                WithdrawETFComponentCodes(componentCodeEntrustDatas);
+                EntrustHangupWithdraw(componentCodeEntrustDatas);
 
                 // JtR8rcLxnq is reset to 0 before m0K8vYHlpp starts. This follow-up start is the
                 // only step that AutomaticWithdrawalCodes does not share.
@@ -490,7 +490,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The count comes from WithdrawETFComponentCodes and is shown as is; it is 0 when
                 // no entrust qualified.
-                int count = WithdrawETFComponentCodes(componentCodeEntrustDatas);
+                int count = EntrustHangupWithdraw(componentCodeEntrustDatas);
                 Bribebex.WPF.Core.MessageBox.Info("成功取消委托笔数：" + count.ToString(), "提示");
             }
         }
@@ -558,7 +558,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 //补全ETF成分股功能
                 string tradeType = tradeInfo.ProcessInfo.TradeType;
                 // The trade number is passed as a string together with the batch's own trade type.
-                this.AutomaticPositionSupplementETF(tradeNo.ToString(), tradeType, false);
+                this.NewETFTradeKJCommand(tradeNo.ToString(), tradeType, false);
             }
         }
         #endregion
@@ -593,7 +593,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ETFTrendCodeKey etfCodeKey = new ETFTrendCodeKey(ETFComponentCodeInfo.ComponentCode,
                                                              ETFComponentCodeInfo.ComponentMarket);
 
-            UpdateComponentCodeReplace(isChecked, etfCodeKey);
+            SetComponentCodeReplace(isChecked, etfCodeKey);
         }
 
         /// <summary>

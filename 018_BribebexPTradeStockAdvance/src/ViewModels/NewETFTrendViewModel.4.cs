@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }            
 
             //策略交易
-            PTradeTrading(tradeNoKey, "买篮子并申赎", false);
+            NewETFTradeKJCommand(tradeNoKey, "买篮子并申赎", false);
         }
 
         //自动申赎
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
        
             //策略交易
-            PTradeTrading(tradeNoKey, "赎回ETF", false);
+            NewETFTradeKJCommand(tradeNoKey, "赎回ETF", false);
         }     
 
         //只卖篮子，不赎回ETF
@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
          
             //策略交易
-            PTradeTrading(tradeNoKey, "砸盘", false);
+            NewETFTradeKJCommand(tradeNoKey, "砸盘", false);
         }  
               
         //买篮子并自动申赎
@@ -223,7 +223,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
                     }
 
-                    PTradeTrading(this.TradeTypeSelected.TradeNoKey, "买篮子并申赎", false);
+                    NewETFTradeKJCommand(this.TradeTypeSelected.TradeNoKey, "买篮子并申赎", false);
 
                     return;
                 }
@@ -311,7 +311,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if(haveEntrust)
                         {
                             //策略交易
-                            PTradeTrading(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
+                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
                         }
                         else
                         {
@@ -340,7 +340,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         this.BuyBasketAndPurchaseButtonContent = "自动申赎中";
 
                         //策略交易
-                        PTradeTrading(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
+                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
                     }
                     //赎回ETF中
                     else if (process.Status == "赎回ETF中")
@@ -354,7 +354,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             //就申赎任务继续
                             //策略交易
-                            PTradeTrading(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
+                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
                         }
                         else
                         {
@@ -391,7 +391,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -430,7 +430,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             return;
                         }
 
-                        PTradeTrading(this.TradeTypeSelected.TradeNoKey, "赎回ETF", false);
+                        NewETFTradeKJCommand(this.TradeTypeSelected.TradeNoKey, "赎回ETF", false);
 
                         return;
                     }
@@ -478,7 +478,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (haveEntrust)
                         {
                             //策略交易
-                            PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                         }
                         else
                         {
@@ -500,7 +500,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         this.AutoPurchaseButtonContent = "自动申赎中";
 
                         //策略交易                                               
-                        PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                     }
                     //赎回ETF中
                     else if (process.Status == "赎回ETF中")
@@ -512,7 +512,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if(false==this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
                         {
                             //策略交易                                               
-                            PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                         }
                         else
                         {
@@ -525,7 +525,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         this.AutoPurchaseButtonContent = "自动申赎中";
 
                         //策略交易                                               
-                        PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                     }
                     else if (process.Status == "备选循环中")
                     {
@@ -534,7 +534,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (this.ETFEntrustAmount > 0)
                         {
                             //策略交易                                               
-                            PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                         }
                         else
                         {

@@ -52,27 +52,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var entrustList = new List<EntrustQryResponse>();
             entrustList.Add(result);
             // The single order goes through the same batch cancel path that the monitor uses.
-            this.WithdrawEntrustNoByMonitor(entrustList);
+            this.EntrustHangupWithdraw(entrustList);
             // This only reports that the request was submitted, not that the cancellation
             // succeeded.
             MessageBox.Info("已提交报撤单请求。", "提示");
 
-        }
-
-        /// <summary>
-        /// 处理买ETF & 卖篮子 和 卖ETF & 买篮子 选中后处方法，当前业务选中后将禁用
-        /// </summary>
-        private async void DisposeMaxBasketCountButtonClick()
-        {
-            this.DisplayMaxCalculateNumberOfUnit();
-        }
-
-        /// <summary>
-        /// 刷新最大批次展示
-        /// </summary>
-        private void RefreshMaxCalculateNumberOfUnit()
-        {
-            this.DisplayMaxCalculateNumberOfUnit();
         }
 
         private void GetComponentCodeSnapshot()
@@ -103,7 +87,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
                 codeInfos.Add(tmpCodeInfo);
             }
-            var result = this.GetCodeInfoByETFTrendCodeInfos(codeInfos);
+            var result = this.GetETFComponentQuoteSnapshots(codeInfos);
 
             for (var i = 0; i < keys.Length; i++)
             {
@@ -114,9 +98,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     tmpComponentInfo.Snapshot = levelTimes;
                     tmpComponentInfo.ComponentBuyPrice =
-                        this.GetCodePriceInfoByOffsetType(levelTimes, this.BuyComponentPriceType).HandicapPrice;
+                        this.GetCodeHandicap(levelTimes, this.BuyComponentPriceType).HandicapPrice;
                     tmpComponentInfo.ComponentSellPrice =
-                        this.GetCodePriceInfoByOffsetType(levelTimes, this.SellComponentPriceType).HandicapPrice;
+                        this.GetCodeHandicap(levelTimes, this.SellComponentPriceType).HandicapPrice;
                     // '1' selects the buy side and '2' the sell side of the handicap price.
                     tmpComponentInfo.BuyHandicapPrice = this.GetComponentCodeHandicapPrice(tmpComponentInfo, '1', this.BuyComponentPriceType);
                     tmpComponentInfo.SellHandicapPrice = this.GetComponentCodeHandicapPrice(tmpComponentInfo, '2', this.SellComponentPriceType);
@@ -138,7 +122,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ExchangeType = this.SelectedETFCodeInfo.ExchangeType
             });
 
-            var result = this.GetCodeInfoByETFTrendCodeInfos(codeInfos);
+            var result = this.GetETFComponentQuoteSnapshots(codeInfos);
 
             var tmpKey = new ETFTrendCodeKey(this.SelectedETFCodeInfo.FundCode,
                 this.SelectedETFCodeInfo.ExchangeType);
@@ -150,9 +134,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (result.TryGetValue(tmpKey, out tmpValue))
             {
                 this.ETFBuyPrice =
-                    this.GetCodePriceInfoByOffsetType(tmpValue, this.BuyETFPriceType).HandicapPrice;
+                    this.GetCodeHandicap(tmpValue, this.BuyETFPriceType).HandicapPrice;
 
-                this.ETFSellPrice = this.GetCodePriceInfoByOffsetType(tmpValue, this.SellETFPriceType)
+                this.ETFSellPrice = this.GetCodeHandicap(tmpValue, this.SellETFPriceType)
                     .HandicapPrice;
             }
         }
@@ -207,7 +191,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
             /// 重新计算SelectedETFCodeInfo委托量
-            this.ETFEntrustAmount = this.GetETFEntrustAmountByComponentConfiguration(this.SelectedETFCodeInfo);
+            this.ETFEntrustAmount = this.CalculateETFEntrustAmount(this.SelectedETFCodeInfo);
 
             var keys = this.ETFComponentCodesDictionary.Keys.ToArray();
             for (var i = 0; i < keys.Length; i++)
@@ -219,7 +203,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // ordered at zero because they are settled by substitution.
                 if (tmpInfo.Status != "停牌")
                 {
-                    tmpInfo.EntrustAmount = tmpInfo.IsReplace ? 0 : this.GetComponentCodeEntrustAmount(tmpInfo);
+                    tmpInfo.EntrustAmount = tmpInfo.IsReplace ? 0 : this.CalculateComponentCodeEntrustAmount(tmpInfo);
                 }
             }
         }
@@ -253,7 +237,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             /// 计算新增单据数据
-            this.ETFEntrustAmount = this.GetETFEntrustAmountByComponentConfiguration(this.SelectedETFCodeInfo);
+            this.ETFEntrustAmount = this.CalculateETFEntrustAmount(this.SelectedETFCodeInfo);
 
             var keys = this.ETFComponentCodesDictionary.Keys.ToArray();
             for (var i = 0; i < keys.Length; i++)
@@ -270,12 +254,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     var k = new ETFTrendCodeKey(componentInfo.ComponentCode, componentInfo.ComponentMarket);
                     // Substituted components also refresh the all-substitution view for their key
                     // before their amount is set to zero.
-                    this.ETFComponentAllReplaceView(true, k);
+                    this.SetComponentCodeReplace(true, k);
                     componentInfo.EntrustAmount = 0;
                 }
                 else
                 {
-                    componentInfo.EntrustAmount = this.GetComponentCodeEntrustAmount(componentInfo);
+                    componentInfo.EntrustAmount = this.CalculateComponentCodeEntrustAmount(componentInfo);
                 }
             }
         }
@@ -290,7 +274,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (!string.IsNullOrEmpty(this.SelectedETFCodeInfo.FundCode))
                 {
                     /// 计算新增单据数据
-                    this.ETFEntrustAmount = this.GetETFEntrustAmountByComponentConfiguration(this.SelectedETFCodeInfo);
+                    this.ETFEntrustAmount = this.CalculateETFEntrustAmount(this.SelectedETFCodeInfo);
                 }
 
                 var keys = this.ETFComponentCodesDictionary.Keys.ToArray();
@@ -316,7 +300,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     var calculateAmount =
                         (((componentInfo.ComponentUnit*this.ETFComponentEntrustUnit)*this.EntrustRatio)/100).Round(
                             componentInfo.AmountInterval, RoundType.Down);
-                    var minAmount = this.GetMinEntrustAmount(componentInfo);
+                    var minAmount = this.GetEntrustAmountMin(componentInfo);
                     // A rounded amount below the minimum order size is dropped to zero rather than
                     // raised, so the order never exceeds the configured ratio.
                     var entrustAmount = calculateAmount < minAmount ? 0 : calculateAmount;
@@ -357,7 +341,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The ratio is stored as a copy in the process's own parameters, so later edits on
                 // the page do not change it until this method runs again.
-                tmpSelectInfo.TradePramInfo.EntrustRatio = selectEntrustRatio.DeepCopy();
+                tmpSelectInfo.TradePramInfo.EntrustRatio = selectEntrustRatio;
 
                 /// 重新计算SelectedETFCodeInfo委托量
                 if (tmpStatus == "单步" || tmpStatus == "固定部分成交" || tmpStatus == "监控部分成交")
@@ -381,7 +365,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (this.ETF_OptionDictionary.ContainsKey(tmpComponent))
                         {
                             PositionQryResponse tmpValue;
-                            if (this.GetCanSalePositionInfoDictionary().TryGetValue(tmpComponent, out tmpValue))
+                            if (this.GetETFComponentPosition().TryGetValue(tmpComponent, out tmpValue))
                             {
                                 etfEnableAmount = tmpValue.EnableAmount;
                             }
@@ -398,7 +382,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // lists in the two branches do not overlap.
                 if (tmpStatus == "监控" || tmpStatus == "单步部分成交" || tmpStatus == "固定")
                 {
-                    var tmpPositionDictionary = this.GetCanSalePositionInfoDictionary();
+                    var tmpPositionDictionary = this.GetETFComponentPosition();
                     var tmpKeys = tmpSelectInfo.ComponentCodesDictionary.Keys.ToArray();
                     for (var i = 0; i < tmpKeys.Length; i++)
                     {
@@ -431,7 +415,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 .Round(componentInfo.AmountInterval, RoundType.Down);
 
                             /// 先进行 最小委托 100 	约定赎回的成份股不足100股(份)时，按实际数量委托
-                            var minEntrustAmount = this.GetMinEntrustAmount(componentInfo);
+                            var minEntrustAmount = this.GetEntrustAmountMin(componentInfo);
                             var rtEntrustAmount = tmpEntrustAmount < minEntrustAmount
                                 ? 0
                                 : tmpEntrustAmount;
@@ -511,7 +495,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.menuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, (User)this.SecuUser);
             this.opStationWithEntrustExtra = TradeHelper.GetOpStationWithEntrustExtra(this.ToolMenuId, (User)this.SecuUser);
             this.isPageLoaded = false;
-            this.initDate = ((User) this.SecuUser).InitDate.DeepCopy();
+            this.initDate = ((User) this.SecuUser).InitDate;
             this.isPageBusy = false;
             // The page starts in new-trade mode, which the recalculation methods use to choose
             // between page data and process data.

@@ -27,18 +27,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The first two timers start at once; the other three are only created here and
             // started later by the flows that need them.
             this.D0WY7cblE7 = new Timer(1000);
-            this.D0WY7cblE7.Elapsed += this.InitialSecondTimer_Elapsed;
+            this.D0WY7cblE7.Elapsed += this.TickTimer_Elapsed;
             D0WY7cblE7.Start();
 
             this.xufYOtD8BF = new Timer(2000);
-            this.xufYOtD8BF.Elapsed += _timer_Elapsed;
+            this.xufYOtD8BF.Elapsed += DealCheckTimer_Elapsed;
             this.xufYOtD8BF.Start();
 
             this.WithdrawTimer = new Timer(1000);
-            this.WithdrawTimer.Elapsed += this.ETFRedemptionProcessTimer_Elapsed;
+            this.WithdrawTimer.Elapsed += this.AutoWithdraw_Tick;
 
             this.m0K8vYHlpp = new Timer(1000);
-            this.m0K8vYHlpp.Elapsed += this.ETFPurchaseProcessTimer_Elapsed;
+            this.m0K8vYHlpp.Elapsed += this.QueryTimeSection_Tick;
 
             this.eJC8tUaAsK = new Timer(2000);
             this.eJC8tUaAsK.Elapsed += this.SingleEntrustTimer_Elapsed;
@@ -173,7 +173,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                     // 1000 gives 0.333 and 999 of 1000 never rounds up to 1.
                                     double process = item.Value.TradePramInfo.ETFDealAmount / (double)item.Value.TradePramInfo.ETFCalculateEntrustAmount;
                                     item.Value.TradePramInfo.ETFSchedule = Math.Floor(process * 1000) / 1000;
-                                    item.Value.TradePramInfo.IsETFComplete = CheckETFComplete(item.Value.TradePramInfo.ETFDealAmount, item.Value.TradePramInfo.ETFWaitAmount, item.Value.TradePramInfo.ETFCalculateEntrustAmount);
+                                    item.Value.TradePramInfo.IsETFComplete = IsAmountComplete(item.Value.TradePramInfo.ETFDealAmount, item.Value.TradePramInfo.ETFWaitAmount, item.Value.TradePramInfo.ETFCalculateEntrustAmount);
                                 }
                                 //计算单个交易进度
                                 foreach (var etfCodeKey in item.Value.ComponentCodesDictionary.Keys.ToArray())
@@ -183,7 +183,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                     {
                                         double process = etfCodeInfo.DealAmount / (double)etfCodeInfo.CalculateEntrustAmount;
                                         etfCodeInfo.Schedule = Math.Floor(process * 1000) / 1000;
-                                        etfCodeInfo.IsComplete = IsCompentCodeComplete(etfCodeInfo);
+                                        etfCodeInfo.IsComplete = IsComponentCodeComplete(etfCodeInfo);
                                     }
                                 }
                                 this.TradeNoInfosDictionary.Add(item.Key, item.Value);
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void SendTradeInfoToServer()
         {
             // Posting runs on a thread-pool task so the caller does not wait for the server.
-            Task.Factory.StartNew(this.PostTadeInfo);
+            Task.Factory.StartNew(() => this.SaveTradeInfo());
         }
         #endregion
 
@@ -405,7 +405,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             this.AutoRedeemButtonContent = "一键赎回";
                         }
                     }
-                    this.UpdateProcessDisplay();
+                    this.InitTradeProcessCollection();
                     // Setting this flag after the display update marks the trade data as changed.
                     this.WiUY0XotVp = true;
                 }
@@ -436,7 +436,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 //更新代码和总体
                 this.WiUY0XotVp = true;
             }
-            this.UpdateProcessDisplay();
+            this.InitTradeProcessCollection();
             // The per-order refresh timer is started only when it is idle and the entrust is for
             // the currently selected fund code.
             if (!this.eJC8tUaAsK.Enabled)
@@ -457,29 +457,29 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // entrusts to the ETF, component or transfer handler depending on its stage.
                 if (processInfo.TradeType == "自动申购交易" || processInfo.TradeType == "自动赎回交易")
                 {
-                    UpdateETFCodeEntrsut(tradeNo, entrustInfo);
+                    ProcessETFEntrustStatus(tradeNo, entrustInfo);
                     return;
                 }
                 if (processInfo.TradeType == "申购交易" || processInfo.TradeType == "赎回交易")
                 {
-                    UpdateComponentCodeEntrsut(tradeNo, entrustInfo);
+                    ProcessEntrustStatusEvent(tradeNo, entrustInfo);
                     return;
                 }
                 if (processInfo.TradeType == "债券转股交易" || processInfo.TradeType == "债券转股回售")
                 {
                     // Only the transfer handler receives the inBatch flag.
-                    UpdateTransferComponentCodeEntrsut(tradeNo, entrustInfo, inBatch);
+                    ProcessETFWithdrawStatus(tradeNo, entrustInfo, inBatch);
                     return;
                 }
                 if (processInfo.TradeType == "两融账户交易")
                 {
                     if (processInfo.Status == "一揽子篮子股票买入")
                     {
-                        UpdateETFCodeEntrsut(tradeNo, entrustInfo);
+                        ProcessETFEntrustStatus(tradeNo, entrustInfo);
                     }
                     else
                     {
-                        UpdateTransferComponentCodeEntrsut(tradeNo, entrustInfo, inBatch);
+                        ProcessETFWithdrawStatus(tradeNo, entrustInfo, inBatch);
                     }
                     return;
                 }
@@ -487,11 +487,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if (processInfo.Status == "一揽子篮子股票赎回")
                     {
-                        UpdateComponentCodeEntrsut(tradeNo, entrustInfo);
+                        ProcessEntrustStatusEvent(tradeNo, entrustInfo);
                     }
                     else
                     {
-                        UpdateTransferComponentCodeEntrsut(tradeNo, entrustInfo, inBatch);
+                        ProcessETFWithdrawStatus(tradeNo, entrustInfo, inBatch);
                     }
                     return;
                 }
@@ -499,15 +499,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if (processInfo.Status == "一揽子篮子股票买入")
                     {
-                        UpdateETFCodeEntrsut(tradeNo, entrustInfo);
+                        ProcessETFEntrustStatus(tradeNo, entrustInfo);
                     }
                     else if (processInfo.Status == "成份股买入")
                     {
-                        UpdateTransferComponentCodeEntrsut(tradeNo, entrustInfo, inBatch);
+                        ProcessETFWithdrawStatus(tradeNo, entrustInfo, inBatch);
                     }
                     else
                     {
-                        UpdateComponentCodeEntrsut(tradeNo, entrustInfo);
+                        ProcessEntrustStatusEvent(tradeNo, entrustInfo);
                     }
                     return;
                 }
@@ -515,15 +515,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if (processInfo.Status == "一揽子篮子股票赎回")
                     {
-                        UpdateComponentCodeEntrsut(tradeNo, entrustInfo);
+                        ProcessEntrustStatusEvent(tradeNo, entrustInfo);
                     }
                     else if (processInfo.Status == "成份股卖出")
                     {
-                        UpdateTransferComponentCodeEntrsut(tradeNo, entrustInfo, inBatch);
+                        ProcessETFWithdrawStatus(tradeNo, entrustInfo, inBatch);
                     }
                     else
                     {
-                        UpdateETFCodeEntrsut(tradeNo, entrustInfo);
+                        ProcessETFEntrustStatus(tradeNo, entrustInfo);
                     }
                 }
             }

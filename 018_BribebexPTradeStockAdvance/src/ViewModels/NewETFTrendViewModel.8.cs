@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // The quantity still to place is rounded down to the component's
                         // AmountInterval, so a later order never goes over the lot size. With an
                         // interval of 100, 450 becomes 400.
-                        componentCodeInfo.EntrustAmount = Bribebex.PTrade.Core.Utility.Round(waitAmount, componentCodeInfo.AmountInterval, RoundType.RoundDown);
+                        componentCodeInfo.EntrustAmount = Bribebex.PTrade.Core.Utility.Round(waitAmount, componentCodeInfo.AmountInterval, RoundType.Down);
 
                         // 计算成交进度
                         schedule = dealAmount / (double)componentCodeInfo.CalculateEntrustAmount;
@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Truncates the progress to three decimals, so 0.12345 shows as 0.123. It
                     // never rounds up to 1.0 before the fill is actually complete.
                     componentCodeInfo.Schedule = Math.Floor(schedule * 1000) / 1000;
-                    componentCodeInfo.IsComplete = this.IsComponentEntrustComplete(componentCodeInfo);
+                    componentCodeInfo.IsComplete = this.IsComponentCodeComplete(componentCodeInfo);
                     int completeCount = dictionary.Values.Count(model => model.IsComplete);
                     // Only the process the entrust belongs to moves forward, and only from the one
                     // status expected for its trade type. Any other pairing still refreshes the
@@ -100,7 +100,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (completeCount == processInfo.EntrustCount)
                         {
                             processInfo.Status = TPStatus.Finished;
-                            processInfo.EndTime = DateTime.Now.ToString(StringConstants.EndTimeFormat);
+                            processInfo.EndTime = DateTime.Now.ToString(BeginTimeFormat);
                         }
                     }
                     else if (processInfo.Status == TPStatus.Executing && processInfo.TradeType == TPType.一篮子申购赎回)
@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.IsAutoWithdrawing = false;
                                 // The trade number is passed as a string. The last argument is
                                 // false for every automatic continuation in this file.
-                                this.StartETFPurchaseAndRedeemTrade(tradeNo.ToString(), TPType.一篮子申购赎回, false);
+                                this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.一篮子申购赎回, false);
                             }
                         }
                         else if (tradeNo == this.SelectProcessTradeNo)
@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 this.WithdrawTimer.Stop();
                                 this.IsAutoWithdrawing = false;
-                                this.StartETFPurchaseAndRedeemTrade(tradeNo.ToString(), TPType.一键申购, false);
+                                this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.一键申购, false);
                             }
                         }
                         else if (tradeNo == this.SelectProcessTradeNo)
@@ -167,7 +167,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (completeCount == processInfo.EntrustCount)
                         {
                             processInfo.Status = TPStatus.Finished;
-                            processInfo.EndTime = DateTime.Now.ToString(StringConstants.EndTimeFormat);
+                            processInfo.EndTime = DateTime.Now.ToString(BeginTimeFormat);
                             if (tradeNo == this.SelectProcessTradeNo && this.AutoRedeemButtonContent == TPOption.AutoPurchase)
                             {
                                 this.WithdrawTimer.Stop();
@@ -204,7 +204,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Withdraw entries are skipped here because ProcessETFWithdrawStatus handles them.
             // Counting them would inflate the ETF order totals.
-            if (entrust.EntrustProp == EntrustQryResponse.Withdraw)
+            if (entrust.EntrustProp == TradeConstants.EntrustProp_OrdinaryWithdraw)
             {
                 return;
             }
@@ -254,13 +254,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     tradePramInfo.ETFWaitAmount = tradePramInfo.ETFCalculateEntrustAmount - invalidAmount - percentCancelAmount;
                     // ETF quantities are rounded down to multiples of 100, for example 250 becomes
                     // 200, whatever the component AmountInterval is.
-                    tradePramInfo.ETFEntrustAmount = Bribebex.PTrade.Core.Utility.Round(invalidAmount, 100, RoundType.RoundDown);
+                    tradePramInfo.ETFEntrustAmount = Bribebex.PTrade.Core.Utility.Round(invalidAmount, 100, RoundType.Down);
                 }
                 // Computed outside the lock, so it uses percentCancelAmount and not a later
                 // ETFDealAmount written by another thread.
                 var schedule = percentCancelAmount / (double)tradePramInfo.ETFCalculateEntrustAmount;
                 tradePramInfo.ETFSchedule = Math.Floor(schedule * 1000) / 1000;
-                tradePramInfo.IsETFComplete = this.IsETFEntrustComplete(tradePramInfo.ETFDealAmount, tradePramInfo.ETFWaitAmount, tradePramInfo.ETFCalculateEntrustAmount);
+                tradePramInfo.IsETFComplete = this.IsAmountComplete(tradePramInfo.ETFDealAmount, tradePramInfo.ETFWaitAmount, tradePramInfo.ETFCalculateEntrustAmount);
                 // An ETF trade has a single ETF leg, so CompleteCount goes straight to 1 once that
                 // leg is complete.
                 if (processInfo.Status == TPStatus.Initial && processInfo.TradeType == TPType.成份篮子申购)
@@ -277,7 +277,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         processInfo.CompleteCount = 1;
                         processInfo.Status = TPStatus.Finished;
-                        processInfo.EndTime = DateTime.Now.ToString(StringConstants.EndTimeFormat);
+                        processInfo.EndTime = DateTime.Now.ToString(BeginTimeFormat);
                     }
                 }
                 else if (processInfo.Status == TPStatus.Initial && processInfo.TradeType == TPType.买ETF赎回)
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         processInfo.Status = TPStatus.Completed;
                         if (tradeNo == this.SelectProcessTradeNo && this.BuyETFAndRedeemButtonContent == TPOption.AutoPurchase)
                         {
-                            this.StartETFPurchaseAndRedeemTrade(tradeNo.ToString(), TPType.买ETF赎回, false);
+                            this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.买ETF赎回, false);
                         }
                     }
                 }
@@ -298,7 +298,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         processInfo.CompleteCount = 1;
                         processInfo.Status = TPStatus.Finished;
-                        processInfo.EndTime = DateTime.Now.ToString(StringConstants.EndTimeFormat);
+                        processInfo.EndTime = DateTime.Now.ToString(BeginTimeFormat);
                         if (tradeNo == this.SelectProcessTradeNo && this.AutoPurchaseButtonContent == TPOption.AutoPurchase)
                         {
                             // After the purchase step finishes, the auto button switches to the
@@ -315,7 +315,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         processInfo.Status = TPStatus.Completed;
                         if (tradeNo == this.SelectProcessTradeNo && this.AutoRedeemButtonContent == TPOption.AutoPurchase)
                         {
-                            this.StartETFPurchaseAndRedeemTrade(tradeNo.ToString(), TPType.一键赎回, false);
+                            this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.一键赎回, false);
                         }
                     }
                 }
@@ -349,7 +349,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.ProcessEntrustKeyEvent(tradeInfo.EntrustInfosDictionary, entrust);
                 // Status changes are applied only for entries that are both withdrawals and in
                 // status '8'. Other entries are only recorded in the entrust map.
-                if (entrust.EntrustStatus != '8' || entrust.EntrustProp != EntrustQryResponse.Withdraw)
+                if (entrust.EntrustStatus != '8' || entrust.EntrustProp != TradeConstants.EntrustProp_OrdinaryWithdraw)
                 {
                     return;
                 }
@@ -418,7 +418,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Loading runs on a pool thread so the UI thread is not blocked. Exceptions from the
             // task are not observed here.
-            Task.Factory.StartNew(this.LoadETFTrendData);
+            Task.Factory.StartNew(this.QueryETFCodeInfosAsync);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -433,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                this.UpdateETFComponentSnapshot(quote);
+                this.SetTickData(quote);
             }
         }
 
@@ -452,19 +452,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             etfCodeInfo.Snapshot = quote;
             etfCodeInfo.LastPrice = (double)quote.LastPrice;
-            etfCodeInfo.ETFBuyPrice = this.GetETFPrice(quote, this.BuyETFPriceType).HandicapPrice;
-            etfCodeInfo.ETFSellPrice = this.GetETFPrice(quote, this.SellETFPriceType).HandicapPrice;
+            etfCodeInfo.ETFBuyPrice = this.GetCodeHandicap(quote, this.BuyETFPriceType).HandicapPrice;
+            etfCodeInfo.ETFSellPrice = this.GetCodeHandicap(quote, this.SellETFPriceType).HandicapPrice;
 
             etfCodeInfo.IOPV = (double)quote.IOPV;
 
             // The premium and discount prices must be computed after the buy and sell prices and
             // the IOPV above are set.
-            etfCodeInfo.PremiumSell = this.GetETFTradePramsPrice(etfCodeInfo, '2');
+            etfCodeInfo.PremiumSell = this.GetCashSubstitution(etfCodeInfo, '2');
             // Premium profit is the premium sell price minus BuyIOPV, times ReportUnit. For
             // example, with a sell price of 1.250, BuyIOPV 1.240 and ReportUnit 1000000, the
             // profit is 10000.
             etfCodeInfo.PremiumProfit = (etfCodeInfo.PremiumSell - etfCodeInfo.BuyIOPV) * etfCodeInfo.ReportUnit;
-            etfCodeInfo.DiscountBuy = this.GetETFTradePramsPrice(etfCodeInfo, '1');
+            etfCodeInfo.DiscountBuy = this.GetCashSubstitution(etfCodeInfo, '1');
             // Discount profit mirrors the premium case: SellIOPV minus the discount buy price,
             // times ReportUnit.
             etfCodeInfo.DiscountProfit = (etfCodeInfo.SellIOPV - etfCodeInfo.DiscountBuy) * etfCodeInfo.ReportUnit;
@@ -476,7 +476,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 etfOptionCodeInfo.PremiumProfit = etfCodeInfo.PremiumProfit;
                 etfOptionCodeInfo.DiscountProfit = etfCodeInfo.DiscountProfit;
-                this.CalculatorDiffETFPrice(etfCodeInfo);
+                this.CalculateTradeInfo(etfCodeInfo);
             }
 
             // The ETF fields shown on screen change only when the quote is for the currently

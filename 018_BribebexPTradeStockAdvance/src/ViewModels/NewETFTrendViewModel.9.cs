@@ -32,9 +32,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ci.Snapshot = quote;
                 ci.ComponentLastPrice = (double)quote.LastPrice;
                 ci.ChangePct = quote.ChangePct;
-                ci.ComponentBuyPrice = GetHandicapData(quote, BuyComponentPriceType).HandicapPrice;
-                ci.ComponentSellPrice = GetHandicapData(quote, SellComponentPriceType).HandicapPrice;
-                ci.Status = GetComponentCodeStatus(quote);
+                ci.ComponentBuyPrice = GetCodeHandicap(quote, BuyComponentPriceType).HandicapPrice;
+                ci.ComponentSellPrice = GetCodeHandicap(quote, SellComponentPriceType).HandicapPrice;
+                ci.Status = GetEntrustStatus(quote);
                 // The handicap prices depend on fields set above on the same object, so they must
                 // be assigned after Snapshot and the buy/sell prices.
                 ci.BuyHandicapPrice = GetComponentCodeHandicapPrice(ci, '1', BuyComponentPriceType);
@@ -54,9 +54,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         componentInfo.Snapshot = quote;
                         componentInfo.ComponentLastPrice = (double)quote.LastPrice;
                         componentInfo.ChangePct = quote.ChangePct;
-                        componentInfo.ComponentBuyPrice = GetHandicapData(quote, BuyComponentPriceType).HandicapPrice;
-                        componentInfo.ComponentSellPrice = GetHandicapData(quote, SellComponentPriceType).HandicapPrice;
-                        componentInfo.Status = GetComponentCodeStatus(quote);
+                        componentInfo.ComponentBuyPrice = GetCodeHandicap(quote, BuyComponentPriceType).HandicapPrice;
+                        componentInfo.ComponentSellPrice = GetCodeHandicap(quote, SellComponentPriceType).HandicapPrice;
+                        componentInfo.Status = GetEntrustStatus(quote);
                         componentInfo.BuyHandicapPrice = GetComponentCodeHandicapPrice(componentInfo, '1', BuyComponentPriceType);
                         componentInfo.SellHandicapPrice = GetComponentCodeHandicapPrice(componentInfo, '2', SellComponentPriceType);
                         componentInfo.PreClose = (double)quote.PreClose;
@@ -66,11 +66,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // Keys are copied first so the loop walks a fixed set of funds even if the dictionary
             // is replaced during the tick.
-            var keys = ETFCodeInfosDictionary.Keys.ToArray();
+            var keys = CodeSourceDictionary.Keys.ToArray();
             for (int i = 0; i < keys.Length; i++)
             {
-                var etfInfo = ETFCodeInfosDictionary[keys[i]].ETFCodeInfo;
-                if (ETFCodeInfosDictionary[keys[i]].ETFComponentCodesDictionary.TryGetValue(ckey, out var componentInfo))
+                var etfInfo = CodeSourceDictionary[keys[i]].ETFCodeInfo;
+                if (CodeSourceDictionary[keys[i]].ETFComponentCodesDictionary.TryGetValue(ckey, out var componentInfo))
                 {
                     // Flags '2', '4' and '6' are skipped entirely, so these components never
                     // change the cost or replace balances on a tick.
@@ -116,9 +116,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     componentInfo.Snapshot = quote;
                     componentInfo.ComponentLastPrice = (double)quote.LastPrice;
                     componentInfo.ChangePct = quote.ChangePct;
-                    componentInfo.ComponentBuyPrice = GetHandicapData(quote, BuyComponentPriceType).HandicapPrice;
-                    componentInfo.ComponentSellPrice = GetHandicapData(quote, SellComponentPriceType).HandicapPrice;
-                    componentInfo.Status = GetComponentCodeStatus(quote);
+                    componentInfo.ComponentBuyPrice = GetCodeHandicap(quote, BuyComponentPriceType).HandicapPrice;
+                    componentInfo.ComponentSellPrice = GetCodeHandicap(quote, SellComponentPriceType).HandicapPrice;
+                    componentInfo.Status = GetEntrustStatus(quote);
                     componentInfo.BuyHandicapPrice = GetComponentCodeHandicapPrice(componentInfo, '1', BuyComponentPriceType);
                     componentInfo.SellHandicapPrice = GetComponentCodeHandicapPrice(componentInfo, '2', SellComponentPriceType);
                     componentInfo.PreClose = (double)quote.PreClose;
@@ -177,11 +177,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Any one of these guards stops the check. Once ETFMonitorTriggered is set, no further
             // alerts are raised until something clears it.
-            if (!this.IsMonitorETF)
+            if (!this.ETF_TradeSettingInfo.IsMonitor)
             {
                 return;
             }
-            if (this.ETFMonitorTriggered)
+            if (this.FQUYnajxSA)
             {
                 return;
             }
@@ -257,18 +257,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The flag is set before the message box is shown. Further ticks therefore return
                 // early instead of stacking up alerts.
-                this.ETFMonitorTriggered = true;
+                this.FQUYnajxSA = true;
                 var msg = String.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(73636), ETF_TradeSettingInfo.MonitorETFCode, ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49602) : dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(49610), ETF_TradeSettingInfo.MonitorTypeKey == dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(72722) ? etfInfo.PremiumProfit : etfInfo.DiscountProfit, ETF_TradeSettingInfo.MonitorTriggerOperator.GetDescription(), ETF_TradeSettingInfo.MonitorValue);
-                // There is one entry per MonitorTriggerKey. A later trigger overwrites the earlier
+                // There is one entry per initDate. A later trigger overwrites the earlier
                 // message and does not add a new entry.
-                if (!MonitorTriggerInfoDictionary.ContainsKey(MonitorTriggerKey))
+                if (!TradeNoETFProcessInfosDictionary.ContainsKey(initDate))
                 {
-                    MonitorTriggerInfoDictionary.Add(MonitorTriggerKey, new ETFTrendMonitorInfo() { IsTriggered = true, TriggerInfo = msg });
+                    TradeNoETFProcessInfosDictionary.Add(initDate, new ETFTrendMonitorInfo() { IsTriggered = true, TriggerInfo = msg });
                 }
                 else
                 {
-                    MonitorTriggerInfoDictionary[MonitorTriggerKey].IsTriggered = true;
-                    MonitorTriggerInfoDictionary[MonitorTriggerKey].TriggerInfo = msg;
+                    TradeNoETFProcessInfosDictionary[initDate].IsTriggered = true;
+                    TradeNoETFProcessInfosDictionary[initDate].TriggerInfo = msg;
                 }
                 LogHelper.LogInfo(msg, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(73706));
                 MessageBox.Info(msg, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(73724));
@@ -282,9 +282,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The timer is restarted only when it is stopped. Calling this while it runs does
             // nothing.
-            if (!TickTimer.Enabled)
+            if (!D0WY7cblE7.Enabled)
             {
-                TickTimer.Start();
+                D0WY7cblE7.Start();
             }
         }
         /// <summary>
@@ -295,7 +295,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The timer is stopped while work runs, so one elapsed handler never overlaps another.
             // The finally block restarts it even after an exception.
-            TickTimer.Stop();
+            D0WY7cblE7.Stop();
             try
             {
                 // Process totals are rebuilt before the selected trade view is updated, so the
@@ -323,7 +323,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // dictionary and never adds onto the last run's value.
             double buyBalance = 0, sellBalance = 0;
             //  查询成份券持仓信息
-            var positionDict = GetSearchPositionResponses();
+            var positionDict = GetETFComponentPosition();
             if (SelectedETFCodeInfo != null && !String.IsNullOrEmpty(SelectedETFCodeInfo.FundCode))
             {
                 var key = new ETFTrendCodeKey(SelectedETFCodeInfo.FundCode, SelectedETFCodeInfo.ExchangeType);
@@ -347,10 +347,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Replaced components are given 0.
                 if (componentInfo.Status != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(51018))
                 {
-                    componentInfo.EntrustAmount = componentInfo.IsReplace ? 0 : GetComponentCodeEntrustAmount(componentInfo);
+                    componentInfo.EntrustAmount = componentInfo.IsReplace ? 0 : CalculateComponentCodeEntrustAmount(componentInfo);
                 }
-                buyBalance += GetComponentCodeEstimateBalance(componentInfo, '1');
-                sellBalance += GetComponentCodeEstimateBalance(componentInfo, '2');
+                buyBalance += CalculateComponentReplaceBalance(componentInfo, '1');
+                sellBalance += CalculateComponentReplaceBalance(componentInfo, '2');
             }
             BuyComponentEstimateBalance = buyBalance;
             SellComponentEstimateBalance = sellBalance;
@@ -367,7 +367,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var pracInfo = tradeInfo.ProcessInfo;
                 var pracComponentDict = tradeInfo.ComponentCodesDictionary;
                 var pramInfo = tradeInfo.TradePramInfo;
-                var positionDict = GetSearchPositionResponses();
+                var positionDict = GetETFComponentPosition();
                 var key = new ETFTrendCodeKey(pracInfo.ETFCode, pracInfo.ExchangeType);
                 if (positionDict.TryGetValue(key, out var position))
                 {
@@ -423,7 +423,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // thread. The list is built from the dictionary's values when the delegate runs.
             Execute.OnUIThreadAsync(() =>
             {
-                ComponentCodeInfos = new ObservableCollection<ETFTrendComponentCodeInfo>(ComponentCodesDictionary.Values);
+                ComponentCodeInfos = new ObservableCollection<ETFTrendComponentCodeInfo>(ETFComponentCodesDictionary.Values);
             });
         }
         /// <summary>
@@ -432,97 +432,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void DealCheckTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            await SecuUser.TradeData.SearchEntrustInfo();
-        }
-        /// <summary>
-        /// 发起成份券交易
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async void WorkOnETFEntrust(ETFTrendCodeKey etfCodeKey)
-        {
-            try
-            {
-                // This begins with every component key. When filtering is on, the list is narrowed
-                // for this fund.
-                var filterCKeys = ComponentCodesDictionary.Keys.ToArray();
-                if (IsComponentEntrustFilter)
-                {
-                    filterCKeys = GetFilterComponentCode(etfCodeKey, filterCKeys);
-                }
-                /// 如果交易界面已经有对应的进程了则不发起份交易
-                if (CheckProcessEnd(etfCodeKey))
-                {
-                    //  计算进程预估金额
-                    double buyBalance = 0, sellBalance = 0;
-                    // Estimates are summed only over the filtered components, so the process
-                    // records the balance of what is actually traded.
-                    var filterComponents = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();
-                    {
-                        foreach (var ckey in filterCKeys)
-                        {
-                            if(ComponentCodesDictionary.TryGetValue(ckey,out var componentInfo))
-                            {
-                                filterComponents.Add(ckey, componentInfo);
-                                buyBalance += GetComponentCodeEstimateBalance(componentInfo, '1');
-                                sellBalance += GetComponentCodeEstimateBalance(componentInfo, '2');
-                            }
-                        }
-                    }
-                    //  第一次检查通过后锁定进程
-                    LockETFProcess(etfCodeKey);
-                    //  查询持仓
-                    var positionDict = GetSearchPositionResponses();
-                    //  根据持仓和成交量设置成份券信息
-                    var componentDict = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();
-                    foreach (var ckey in filterCKeys)
-                    {
-                        // The fund's own key is excluded, so the fund is never traded as one of
-                        // its components.
-                        if(ckey==etfCodeKey) continue;
-                        if(ComponentCodesDictionary.TryGetValue(ckey,out var ci))
-                        {
-                            // The process gets copies, so later quote updates to the screen list
-                            // do not change what was entrusted.
-                            var componentInfo = ci.GetSimpleCopy();
-                            if (positionDict.TryGetValue(ckey, out var position))
-                            {
-                                componentInfo.EnableAmount = position.EnableAmount;
-                                componentInfo.HoldAmount = position.CurrentAmount;
-                            }
-                            if (componentInfo.Status != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(51018))
-                            {
-                                componentInfo.EntrustAmount = componentInfo.IsReplace ? 0 : GetComponentCodeEntrustAmount(componentInfo);
-                            }
-                            componentDict.Add(ckey, componentInfo);
-                        }
-                    }
-                    //  生成进程
-                    BuildProcess(etfCodeKey, componentDict, buyBalance, sellBalance);
-                    CalculateOperationButton(false);
-                    // The deal check timer is started only for auto-withdrawing processes, and
-                    // only if it is not already running.
-                    if (IsAutoWithdrawing)
-                    {
-                        if (!DealCheckTimer.Enabled)
-                        {
-                            DealCheckTimer.Start();
-                        }
-                    }
-                }
-            }
-            catch (Exception exception)
-            {
-                // Any failure while building the process triggers a withdrawal of all fund
-                // entrusts before the error is reported.
-                WithdrawAllETFEntrust();
-                LogHelper.LogException(exception);
-                MessageBox.Error(exception.Message, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(73470));
-            }
-            finally
-            {
-                // The function buttons are re-enabled on both success and failure.
-                SwitchAllFunctionButton(true);
-            }
+            await SecuUser.TradeData.QueryEntrustInfo();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitTradeCollection()
@@ -532,9 +442,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.ETFComponentEntrustUnit = 1;
             this.EntrustRatio = 100;
             this.IsPosition = false;
-            InitETFTrendTradeConfigOption();
-            InitETFTrendTradeVariable();
-            InitPositionTradeData();
+            ProcessSettingInfo();
+            ProcessMonitorInfo();
+            LoadProcessInfo();
             // A fresh dictionary is assigned, so code still holding the old one no longer affects
             // the screen.
             this.ETFComponentCodesDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();
@@ -542,7 +452,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.IsAutoWithdrawing = false;
             // Reset stops the deal check timer and turns off auto-withdraw, so no check runs
             // against a cleared trade.
-            this.DealCheckTimer.Stop();
+            this.xufYOtD8BF.Stop();
             this.ProcessTipInfo = String.Empty;
             this.ProcessStatus = TradeTypeSelected.TradeNoKey;
         }

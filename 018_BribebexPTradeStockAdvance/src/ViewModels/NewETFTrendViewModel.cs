@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // SetValue is given OnlyShowUnCompleteProcess_ChangedCompleted as a follow-up
                 // action, so the process list filter reacts to each assignment, including ones
                 // made from code.
-                this.SetValue(() => OnlyShowUnCompleteProcess, value, new Action(this.OnlyShowUnCompleteProcess_ChangedCompleted));
+                this.SetValue(() => OnlyShowUnCompleteProcess, value, new Action(this.InitTradeProcessCollection));
             }
         }
 
@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Setting this runs IsSelectedAllProcess_Changed. Assigning it while applying a
                 // selection can re-enter that handler.
-                this.SetValue(() => IsSelectedAllProcess, value, new Action(this.IsSelectedAllProcess_Changed));
+                this.SetValue(() => IsSelectedAllProcess, value, new Action(this.IsSelectAllProcess));
             }
         }
 
@@ -373,7 +373,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Assigning the component entrust unit runs
                 // ETFComponentEntrustUnit_ChangedCompleted. Setting it in a loop triggers that
                 // work every time.
-                this.SetValue(() => ETFComponentEntrustUnit, value, new Action(this.ETFComponentEntrustUnit_ChangedCompleted));
+                this.SetValue(() => ETFComponentEntrustUnit, value, new Action(this.RecalculateComponentEntrustAmount));
             }
         }
 
@@ -387,7 +387,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Changing the ratio runs EntrustRatio_ChangedCompleted, which may recompute
                 // amounts that depend on it.
-                this.SetValue(() => EntrustRatio, value, new Action(this.EntrustRatio_ChangedCompleted));
+                this.SetValue(() => EntrustRatio, value, new Action(this.OnComponentEntrustAmountChange));
             }
         }
 
@@ -400,7 +400,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             set
             {
                 // Toggling IsPosition runs IsPosition_ChangedCompleted.
-                this.SetValue(() => IsPosition, value, new Action(this.IsPosition_ChangedCompleted));
+                this.SetValue(() => IsPosition, value, new Action(this.DisposeCanCreateModelChanged));
             }
         }
 
@@ -450,7 +450,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Runs IsComponentCheckedAll_Changed. Code that updates single component checks
                 // and then sets this flag will fire that handler again.
-                this.SetValue(() => IsComponentCheckedAll, value, new Action(this.IsComponentCheckedAll_Changed));
+                this.SetValue(() => IsComponentCheckedAll, value, new Action(this.IsComponentCheckedAllProcess));
             }
         }
 
@@ -465,7 +465,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Changing the component buy price type runs
                 // BuyComponentPriceType_ChangedCompleted, so a program-side reset also triggers
                 // it.
-                this.SetValue(() => BuyComponentPriceType, value, new Action(this.BuyComponentPriceType_ChangedCompleted));
+                this.SetValue(() => BuyComponentPriceType, value, new Action(this.GetComponentCodeSnapshot));
             }
         }
 
@@ -478,7 +478,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             set
             {
                 // Changing the ETF sell price type runs SellETFPriceType_ChangedCompleted.
-                this.SetValue(() => SellETFPriceType, value, new Action(this.SellETFPriceType_ChangedCompleted));
+                this.SetValue(() => SellETFPriceType, value, new Action(this.GetAndFillETFCodeLevelTimes));
             }
         }
 
