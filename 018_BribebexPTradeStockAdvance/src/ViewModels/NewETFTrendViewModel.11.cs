@@ -124,7 +124,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 this.SAh8wqRJbL = true;
                                 //重新查询
-                                this.NewETFTradeKJCommand(selectProcessTradeNo.ToString(), selectTradeType, false);//申购、买一篮、买一篮并申购
+                                this.PTradeTrading(selectProcessTradeNo.ToString(), selectTradeType, false);//申购、买一篮、买一篮并申购
                             }
 
                             this.WithdrawTimer.Start();
@@ -190,7 +190,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     ETFTrendTradeInfo selectTradeInfo;
                     if (!this.IsNewTrade && this.TradeNoInfosDictionary.TryGetValue(this.SelectProcessTradeNo, out selectTradeInfo))
                     {
-                        NewETFTradeKJCommand(this.SelectProcessTradeNo.ToString(), selectTradeInfo.ProcessInfo.TradeType,false);//申购、买一篮、买一篮并申购
+                        PTradeTrading(this.SelectProcessTradeNo.ToString(), selectTradeInfo.ProcessInfo.TradeType,false);//申购、买一篮、买一篮并申购
                     }
                 }
             }
@@ -223,7 +223,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
 
                     //买一篮
-                    this.NewETFTradeKJCommand(this.TradeTypeSelected.TradeNoKey, TradeType_BuyBasket, true);
+                    this.PTradeTrading(this.TradeTypeSelected.TradeNoKey, TradeType_BuyBasket, true);
                 }
                 else//现有流水
                 {
@@ -233,7 +233,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     //买一篮
                     if (selectTradeType == TradeType_BuyBasket)
                     {
-                        this.NewETFTradeKJCommand(selectProcessTradeNo.ToString(), TradeType_BuyBasket, true);
+                        this.PTradeTrading(selectProcessTradeNo.ToString(), TradeType_BuyBasket, true);
                     }
                     else//错误
                     {
@@ -255,7 +255,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Selling a basket is allowed only on a process in the declared status.
                     if (selectTradeStatus == "已申报")
                     {
-                        this.NewETFTradeKJCommand(selectProcessTradeNo.ToString(), TradeType_SellBasket, true);
+                        this.PTradeTrading(selectProcessTradeNo.ToString(), TradeType_SellBasket, true);
                     }
                     else//错误
                     {
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
                     }
                     var selectTradeNo = this.TradeTypeSelected.TradeNoKey;
-                    this.NewETFTradeKJCommand(selectTradeNo, TradeType_MarketBasket, true);
+                    this.PTradeTrading(selectTradeNo, TradeType_MarketBasket, true);
                 }
                 else//现有流水
                 {
@@ -304,7 +304,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             Bribebex.WPF.Core.MessageBox.Error("委托数量不能超出下挂ETF委托数量", "提示");
                             return;
                         }
-                        this.NewETFTradeKJCommand(selectProcessTradeNo.ToString(), TradeType_MarketBasket, true);
+                        this.PTradeTrading(selectProcessTradeNo.ToString(), TradeType_MarketBasket, true);
                     }
                     else//错误
                     {
@@ -335,7 +335,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             return;
                         }
                         //交易类型：卖出
-                        this.NewETFTradeKJCommand(this.TradeTypeSelected.TradeNoKey, TradeType_SellOut, true);
+                        this.PTradeTrading(this.TradeTypeSelected.TradeNoKey, TradeType_SellOut, true);
                     }
                 }
                 else//现有流水
@@ -355,7 +355,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             return;
                         }
                         //交易类型：卖出
-                        this.NewETFTradeKJCommand(selectProcessTradeNo.ToString(), TradeType_SellOut, true);
+                        this.PTradeTrading(selectProcessTradeNo.ToString(), TradeType_SellOut, true);
                     }
                     //交易过程交易状态部分废单
                     else if (selectTradeStatus == "部分废单")
@@ -369,7 +369,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             return;
                         }
                         //交易类型：卖出
-                        this.NewETFTradeKJCommand(selectProcessTradeNo.ToString(), TradeType_SellOut, true);
+                        this.PTradeTrading(selectProcessTradeNo.ToString(), TradeType_SellOut, true);
                     }
                     else//错误
                     {

@@ -558,7 +558,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 //补全ETF成分股功能
                 string tradeType = tradeInfo.ProcessInfo.TradeType;
                 // The trade number is passed as a string together with the batch's own trade type.
-                this.NewETFTradeKJCommand(tradeNo.ToString(), tradeType, false);
+                this.PTradeTrading(tradeNo.ToString(), tradeType, false);
             }
         }
         #endregion

@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }            
 
             //策略交易
-            NewETFTradeKJCommand(tradeNoKey, "买篮子并申赎", false);
+            PTradeTrading(tradeNoKey, "买篮子并申赎", false);
         }
 
         //自动申赎
@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
        
             //策略交易
-            NewETFTradeKJCommand(tradeNoKey, "赎回ETF", false);
+            PTradeTrading(tradeNoKey, "赎回ETF", false);
         }     
 
         //只卖篮子，不赎回ETF
@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
          
             //策略交易
-            NewETFTradeKJCommand(tradeNoKey, "砸盘", false);
+            PTradeTrading(tradeNoKey, "砸盘", false);
         }  
               
         //买篮子并自动申赎
@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
                     }
 
-                    NewETFTradeKJCommand(this.TradeTypeSelected.TradeNoKey, "买篮子并申赎", false);
+                    PTradeTrading(this.TradeTypeSelected.TradeNoKey, "买篮子并申赎", false);
 
                     return;
                 }
@@ -311,7 +311,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if(haveEntrust)
                         {
                             //策略交易
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
                         }
                         else
                         {
@@ -340,7 +340,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         this.BuyBasketAndPurchaseButtonContent = "自动申赎中";
 
                         //策略交易
-                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
+                        PTradeTrading(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
                     }
                     //赎回ETF中
                     else if (process.Status == "赎回ETF中")
@@ -354,7 +354,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             //就申赎任务继续
                             //策略交易
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "买篮子并申赎", false);
                         }
                         else
                         {
@@ -430,7 +430,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             return;
                         }
 
-                        NewETFTradeKJCommand(this.TradeTypeSelected.TradeNoKey, "赎回ETF", false);
+                        PTradeTrading(this.TradeTypeSelected.TradeNoKey, "赎回ETF", false);
 
                         return;
                     }
@@ -478,7 +478,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (haveEntrust)
                         {
                             //策略交易
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                         }
                         else
                         {
@@ -500,7 +500,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         this.AutoPurchaseButtonContent = "自动申赎中";
 
                         //策略交易                                               
-                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                        PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                     }
                     //赎回ETF中
                     else if (process.Status == "赎回ETF中")
@@ -512,7 +512,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if(false==this.TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
                         {
                             //策略交易                                               
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                         }
                         else
                         {
@@ -525,7 +525,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         this.AutoPurchaseButtonContent = "自动申赎中";
 
                         //策略交易                                               
-                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                        PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                     }
                     else if (process.Status == "备选循环中")
                     {
@@ -534,7 +534,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if (this.ETFEntrustAmount > 0)
                         {
                             //策略交易                                               
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "赎回ETF", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "赎回ETF", false);
                         }
                         else
                         {

@@ -74,7 +74,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 tradeNo = SelectProcessTradeNo.ToString();
             }
 
-            NewETFTradeKJCommand(tradeNo, "买入ETF及组分股", false);
+            PTradeTrading(tradeNo, "买入ETF及组分股", false);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            NewETFTradeKJCommand(tradeNo, "投入成分券", false);
+            PTradeTrading(tradeNo, "投入成分券", false);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 tradeNo = SelectProcessTradeNo.ToString();
             }
 
-            NewETFTradeKJCommand(tradeNo, "投入底层证券", false);
+            PTradeTrading(tradeNo, "投入底层证券", false);
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         ETFComponentCodesDictionary[codeKey].EntrustAmount = 0;
                     }
 
-                    NewETFTradeKJCommand(TradeTypeSelected.TradeNoKey, "买ETF副赎回", false);
+                    PTradeTrading(TradeTypeSelected.TradeNoKey, "买ETF副赎回", false);
                 }
                 else
                 {
@@ -279,7 +279,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // type is relabelled and the existing process carries on in the new mode.
                         if (this.ETFEntrustAmount > 0)
                         {
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买ETF副赎回", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "买ETF副赎回", false);
                         }
                         else
                         {
@@ -290,7 +290,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         BuyETFAndRedeemButtonContent = "关闭";
 
-                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买ETF副赎回", false);
+                        PTradeTrading(SelectProcessTradeNo.ToString(), "买ETF副赎回", false);
                     }
                     else if (process == "赎回")
                     {
@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // only the trade type is changed.
                         if (!TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
                         {
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "买ETF副赎回", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "买ETF副赎回", false);
                         }
                         else
                         {
@@ -365,7 +365,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             ETFComponentCodesDictionary[codeKey].EntrustAmount = 0;
                         }
 
-                        NewETFTradeKJCommand(TradeTypeSelected.TradeNoKey, "自动撤单", false);
+                        PTradeTrading(TradeTypeSelected.TradeNoKey, "自动撤单", false);
                     }
                 }                
                 else
@@ -389,7 +389,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         AutoRedeemButtonContent = "关闭";
                         if (this.ETFEntrustAmount > 0)
                         {
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "自动撤单", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "自动撤单", false);
                         }
                         else
                         {
@@ -400,7 +400,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         AutoRedeemButtonContent = "关闭";
 
-                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "自动撤单", false);
+                        PTradeTrading(SelectProcessTradeNo.ToString(), "自动撤单", false);
                     }
                     else if (tradeProcessInfo.Status == "赎回")
                     {
@@ -408,7 +408,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         if (!TradeNoInfosDictionary[SelectProcessTradeNo].ProcessInfo.RedemptionEntrustIsSuccess)
                         {
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "自动撤单", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "自动撤单", false);
                         }
                         else
                         {
@@ -418,7 +418,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     else if (tradeProcessInfo.Status == "赎回待分配")
                     {
                         AutoRedeemButtonContent = "关闭";
-                        NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "自动撤单", false);
+                        PTradeTrading(SelectProcessTradeNo.ToString(), "自动撤单", false);
                     }
                     else if (tradeProcessInfo.Status == "成功")
                     {
@@ -448,7 +448,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // place, and the process only has to be marked for automatic withdrawal.
                         if (mExist)
                         {
-                            NewETFTradeKJCommand(SelectProcessTradeNo.ToString(), "自动撤单", false);
+                            PTradeTrading(SelectProcessTradeNo.ToString(), "自动撤单", false);
                         }
                         else
                         {

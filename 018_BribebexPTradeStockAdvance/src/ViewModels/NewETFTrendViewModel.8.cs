@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 this.IsAutoWithdrawing = false;
                                 // The trade number is passed as a string. The last argument is
                                 // false for every automatic continuation in this file.
-                                this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.一篮子申购赎回, false);
+                                this.PTradeTrading(tradeNo.ToString(), TPType.一篮子申购赎回, false);
                             }
                         }
                         else if (tradeNo == this.SelectProcessTradeNo)
@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 this.WithdrawTimer.Stop();
                                 this.IsAutoWithdrawing = false;
-                                this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.一键申购, false);
+                                this.PTradeTrading(tradeNo.ToString(), TPType.一键申购, false);
                             }
                         }
                         else if (tradeNo == this.SelectProcessTradeNo)
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         processInfo.Status = TPStatus.Completed;
                         if (tradeNo == this.SelectProcessTradeNo && this.BuyETFAndRedeemButtonContent == TPOption.AutoPurchase)
                         {
-                            this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.买ETF赎回, false);
+                            this.PTradeTrading(tradeNo.ToString(), TPType.买ETF赎回, false);
                         }
                     }
                 }
@@ -315,7 +315,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         processInfo.Status = TPStatus.Completed;
                         if (tradeNo == this.SelectProcessTradeNo && this.AutoRedeemButtonContent == TPOption.AutoPurchase)
                         {
-                            this.NewETFTradeKJCommand(tradeNo.ToString(), TPType.一键赎回, false);
+                            this.PTradeTrading(tradeNo.ToString(), TPType.一键赎回, false);
                         }
                     }
                 }

@@ -114,6 +114,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
+        /// 按交易号下单：交易号不是数字时（新交易传入的是所选交易类型的键）按新交易下单
+        /// </summary>
+        private void PTradeTrading(string tradeNoKey, string tradeType, bool isShowTips)
+        {
+            NewETFTradeKJCommand(int.TryParse(tradeNoKey, out _) ? tradeNoKey : "-1", tradeType, isShowTips);
+        }
+
+        /// <summary>
         /// 卖出 ETF
         /// </summary>
         private void SellETF()
@@ -122,7 +130,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return;
             }
-            NewETFTradeKJCommand(IsNewTrade ? TradeTypeSelected.TradeNoKey : SelectProcessTradeNo.ToString(), TradeTypeConst.ETFE_SELL, true);
+            PTradeTrading(IsNewTrade ? TradeTypeSelected.TradeNoKey : SelectProcessTradeNo.ToString(), TradeTypeConst.ETFE_SELL, true);
         }
 
         /// <summary>
@@ -140,7 +148,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (TradeNoInfosDictionary.TryGetValue(tradeNo, out var tradeInfo))
             {
-                NewETFTradeKJCommand(tradeNo.ToString(), tradeInfo.ProcessInfo.TradeType, isShowTips);
+                PTradeTrading(tradeNo.ToString(), tradeInfo.ProcessInfo.TradeType, isShowTips);
             }
         }
 
