@@ -66,5 +66,30 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public const string Trade_Registration_LimitPrice = "Trade_Registration_LimitPrice";
         public const string Trade_ExchangeType_SH_KC = "Trade_ExchangeType_SH_KC";
         public const string StockType_StocketBasedSecurities = "StockType_StocketBasedSecurities";
+    
+        /// <summary>Order statuses the ETF trend's cancellable-order filter keeps (opaque tokens: private-use characters
+        /// that no counter sends, so the filter keeps no order).</summary>
+        public const char ENTRUST_STATUS_APPROVED = '\uE001';
+        public const char ENTRUST_STATUS_SENDING = '\uE002';
+        public const char ENTRUST_STATUS_SENT = '\uE003';
+
+        /// <summary>Trade types and steps the ETF trend's process updates compare, and its quote-panel contract and
+        /// tool-menu module (compare-only and own-name keys: no file gives the values).</summary>
+        public const string TRADE_TYPE_SUB = "TRADE_TYPE_SUB";
+        public const string TRADE_TYPE_PUR = "TRADE_TYPE_PUR";
+        public const string TRADE_TYPE_RED = "TRADE_TYPE_RED";
+        public const string TRADE_TYPE_RED_QXTHSX = "TRADE_TYPE_RED_QXTHSX";
+        public const string TRADE_TYPE_STD = "TRADE_TYPE_STD";
+        public const string TRADE_TYPE_STD_QXTHSX = "TRADE_TYPE_STD_QXTHSX";
+        public const string TRADE_TYPE_SUB_RED = "TRADE_TYPE_SUB_RED";
+        public const string TRADE_TYPE_RED_STD = "TRADE_TYPE_RED_STD";
+        public const string TRADE_TYPE_SUB_RED_EXTRA = "TRADE_TYPE_SUB_RED_EXTRA";
+        public const string TRADE_TYPE_RED_SUB_EXTRA = "TRADE_TYPE_RED_SUB_EXTRA";
+        public const string STATUS_SUB = "STATUS_SUB";
+        public const string STATUS_SUB_EXTRA = "STATUS_SUB_EXTRA";
+        public const string STATUS_RED = "STATUS_RED";
+        public const string STATUS_RED_EXTRA = "STATUS_RED_EXTRA";
+        public const string MAINTAB_QUOTATION = "MAINTAB_QUOTATION";
+        public const string MAINTAB_TOOL = "MAINTAB_TOOL";
     }
 }

@@ -250,4 +250,72 @@ namespace Bribebex.PTrade.Stock.Advance
         /// <summary>Maximum split count of the new ETF trend's ETF orders (an own-name key: nothing is shipped under it).</summary>
         internal const string ETF_MAX_SPLIT_COUNT = "ETF_MAX_SPLIT_COUNT";
     }
+
+    /// <summary>Process types, steps, button captions, order and component statuses and replace flags of the ETF trend
+    /// (inert tokens; the order status and replace flags are private-use characters that no counter sends).</summary>
+    internal static class CONST
+    {
+        internal static class ETFProcessTradeType
+        {
+            internal const string AutoPurchase = "{CONST.ETFProcessTradeType:AutoPurchase}";
+            internal const string AutoRedeem = "{CONST.ETFProcessTradeType:AutoRedeem}";
+            internal const string BuyBasketAndPurchase = "{CONST.ETFProcessTradeType:BuyBasketAndPurchase}";
+            internal const string BuyETFAndRedeem = "{CONST.ETFProcessTradeType:BuyETFAndRedeem}";
+            internal const string Profile = "{CONST.ETFProcessTradeType:Profile}";
+            internal const string YetList = "{CONST.ETFProcessTradeType:YetList}";
+        }
+
+        internal static class ETFProcessStatus
+        {
+            internal const string AutoRedeem = "{CONST.ETFProcessStatus:AutoRedeem}";
+            internal const string AutoRedeemCompleted = "{CONST.ETFProcessStatus:AutoRedeemCompleted}";
+            internal const string Operate = "{CONST.ETFProcessStatus:Operate}";
+            internal const string Price = "{CONST.ETFProcessStatus:Price}";
+            internal const string TickUpperLimit = "{CONST.ETFProcessStatus:TickUpperLimit}";
+        }
+
+        internal static class ComponentEntrustStatus
+        {
+            internal const string Success = "{CONST.ComponentEntrustStatus:Success}";
+            internal const string YetList = "{CONST.ComponentEntrustStatus:YetList}";
+        }
+
+        internal static class EntrustStatus
+        {
+            internal const char DealCompleted = '\uE011';
+        }
+
+        internal static class ReplaceFlag
+        {
+            internal const char ReplaceWithFundDifferences = '\uE021';
+            internal const char Change = '\uE022';
+            internal const char Replace = '\uE023';
+        }
+    }
+
+    /// <summary>Trade types of the ETF trend's batch orders (inert tokens).</summary>
+    internal static class ApplicationConst
+    {
+        internal const string AutoPurchase = "{ApplicationConst:AutoPurchase}";
+        internal const string AutoRedeem = "{ApplicationConst:AutoRedeem}";
+        internal const string BuyBasket = "{ApplicationConst:BuyBasket}";
+        internal const string BuyETF = "{ApplicationConst:BuyETF}";
+        internal const string BuyETFAndRedeem = "{ApplicationConst:BuyETFAndRedeem}";
+        internal const string BuyWholeByPurchase = "{ApplicationConst:BuyWholeByPurchase}";
+        internal const string SaleBasket = "{ApplicationConst:SaleBasket}";
+        internal const string SaleETF = "{ApplicationConst:SaleETF}";
+    }
+
+    /// <summary>Component statuses at the limit prices that the ETF trend's batch orders skip (inert tokens).</summary>
+    internal static class ETFEntrustStatus
+    {
+        internal const string UpLimit = "{ETFEntrustStatus:UpLimit}";
+        internal const string DownLimit = "{ETFEntrustStatus:DownLimit}";
+    }
+
+    /// <summary>Stand-in for the missing translation helper: no translation resources exist, so the text is shown as given.</summary>
+    internal static class LanguageHelper
+    {
+        internal static string Translate(string text) => text;
+    }
 }

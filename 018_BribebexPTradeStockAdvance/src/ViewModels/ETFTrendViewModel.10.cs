@@ -10,112 +10,13 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 using TORREBEX.Communication;
 using TORREBEX.Log;
+using MessageBox = Bribebex.WPF.Core.MessageBox;
+using RequestId = Bribebex.PBOXFAST.Infrastructure.RequestId;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     public partial class ETFTrendViewModel : EntrustPanel, IToolPlugin
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ETFBatchEntrust(string tradeNo, string tradeType, bool isUpdateEntrust = false)
-        {
-            int currentTradeNo = 0;
-            if (tradeNo == "new" || tradeNo == string.Empty)
-            {
-                // A new batch number is one above the highest number in use, or 1 when there are
-                // none. Numbers are not reused while higher ones remain, so gaps can appear. For
-                // example, keys {1, 2, 5} give 6.
-                currentTradeNo = ETFTrendViewModels.Count == 0 ? 1 : (ETFTrendViewModels.Keys.Max() + 1);
-                // This must run before the basket orders are sent. BatchEntrustWhole only places
-                // orders for components whose CalculateEntrustAmount is above zero, and those
-                // values are set here.
-                CalcutateComponentEntrust();
-                ETFBatchEntrustHelper(currentTradeNo, tradeType, isUpdateEntrust);
-            }
-            else
-            {
-                // 当新申赎委托没有成功时，需要更新前台显示
-                currentTradeNo = int.Parse(tradeNo);
-                // An existing batch is updated in place, so the number must already be a key in
-                // ETFTrendViewModels. A value that is not numeric makes int.Parse throw, and an unknown
-                // number throws on the indexer.
-                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.Direction = mrSxaDFeja(tradeType);
-                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.CompleteCount = sGgxdCasWL(tradeType);
-                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.EntrustCount = jVexSWLFQN(tradeType);
-                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.Status = rkcxCQaZZa(tradeType);
-                ETFTrendViewModels[currentTradeNo].ETFProcessInfo.TradeType = tradeType;
-
-                // The visible row for the batch must already be in ProcessInfos, or First throws.
-                // These five values are kept in step with the dictionary entry above.
-                ProcessInfos.First(s => s.TradeNo == currentTradeNo).Direction = mrSxaDFeja(tradeType);
-                ProcessInfos.First(s => s.TradeNo == currentTradeNo).CompleteCount = sGgxdCasWL(tradeType);
-                ProcessInfos.First(s => s.TradeNo == currentTradeNo).EntrustCount = jVexSWLFQN(tradeType);
-                ProcessInfos.First(s => s.TradeNo == currentTradeNo).Status = rkcxCQaZZa(tradeType);
-                ProcessInfos.First(s => s.TradeNo == currentTradeNo).TradeType = tradeType;
-            }
-
-            // The tip text, the StringBuilder and the error flags are cleared before dispatch.
-            // Messages from the previous run then do not carry into this one.
-            TipContent = string.Empty;
-            logBuilder = new StringBuilder();
-
-            ETFTrendViewModels[currentTradeNo].ETFProcessInfo.HasError = false;
-            ETFTrendViewModels[currentTradeNo].ETFProcessInfo.ProcessErrorInfo = string.Empty;
-
-            // The exclusion codes are copied into the batch when the run starts, so the batch
-            // keeps the settings that were active when it ran.
-            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptBuyUpCode = ExceptBuyUpCode;
-            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptBuyDownCode = ExceptBuyDownCode;
-            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptSellUpCode = ExceptSellUpCode;
-            ETFTrendViewModels[currentTradeNo].ETFTradeInfo.ExceptSellDownCode = ExceptSellDownCode;
-
-            // A trade type that matches no case sends nothing. The batch row still exists and its
-            // error state has still been reset.
-            switch (tradeType)
-            {
-                case ApplicationConst.BuyBasket:
-                case ApplicationConst.SaleBasket:
-                    {
-                        BatchEntrustWhole(currentTradeNo, tradeType, tradeType == ApplicationConst.SaleBasket ? '2' : '1', isUpdateEntrust);
-                        break;
-                    }
-                case ApplicationConst.BuyETF:
-                case ApplicationConst.SaleETF:
-                    {
-                        BatchEntrustETF(currentTradeNo, tradeType, tradeType == ApplicationConst.SaleETF ? '2' : '1', isUpdateEntrust);
-                        break;
-                    }
-                case ApplicationConst.RestartPurchase:
-                    {
-                        ETFSwap(currentTradeNo, tradeType);
-                        break;
-                    }
-                case ApplicationConst.RestartRedeem:
-                    {
-                        ETFSwapRedemption(currentTradeNo, tradeType);
-                        break;
-                    }
-                case ApplicationConst.BuyWholeByPurchase:
-                    {
-                        BuyBasketAndPurchase(currentTradeNo, tradeType, isUpdateEntrust);
-                        break;
-                    }
-                case ApplicationConst.BuyETFAndRedeem:
-                    {
-                        BuyETFAndRedeem(currentTradeNo, tradeType, isUpdateEntrust);
-                        break;
-                    }
-                case ApplicationConst.AutoPurchase:
-                    {
-                        AutoComposePurchase(currentTradeNo, tradeType, isUpdateEntrust);
-                        break;
-                    }
-                case ApplicationConst.AutoRedeem:
-                    {
-                        AutoComposeRedemption(currentTradeNo, tradeType, isUpdateEntrust);
-                        break;
-                    }
-            }
-        }
 
         /// <summary>
         /// 买一篮子申购：按当前状态继续委托
@@ -225,7 +126,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             lock (keySync)
                             {
                                 // 如果还有待撤的委托，跳过此次一篮子委托
-                                var entrustTmp = entrustPendings.FirstOrDefault(s => s.EntrustType == "5");
+                                var entrustTmp = entrustPendings.FirstOrDefault(s => s.EntrustType == '5');
                                 // During automatic withdrawal, a component is skipped while its
                                 // type "5" record still has status '5' or '6'. No new order is
                                 // placed until that record changes.
@@ -491,11 +392,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             processInfo.TradeNo = tradeNo;
             processInfo.ETFCode = isUpdateEntrust && (tradeType == ApplicationConst.BuyETF ||
                 tradeType == ApplicationConst.SaleETF) ? this.StockCode : EdxuOugysG.FundCode;
-            processInfo.Direction = mrSxaDFeja(tradeType);
+            processInfo.Direction = GetProcessDirection(tradeType);
             processInfo.BasketUnit = BasketUnit;
-            processInfo.Status = rkcxCQaZZa(tradeType);
+            processInfo.Status = GetProcessStatus(tradeType);
             processInfo.CompleteCount = 0;
-            processInfo.EntrustCount = jVexSWLFQN(tradeType);
+            processInfo.EntrustCount = GetProcessEntrustCount(tradeType);
             processInfo.EstimateBalance = EdxuOugysG.CashBalance;
             processInfo.BuyBalance = 0d;
             processInfo.SellBalance = 0d;
@@ -515,7 +416,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Only purchase-side flows record the cash substitution total. It is summed from
                 // components marked IsCashSubstitution.
                 processInfo.ReplaceBalance = this.ComponentInfos
-                    .Where(s => s.IsCashSubstitution).Sum(s => s.ReplaceBalance);
+                    .Where(s => s.IsReplace).Sum(s => s.ReplaceBalance);
             }
 
             CollectMonitorData(tradeNo);

@@ -301,28 +301,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             return completeCount;
         }
-        private async Task<Reply<ETFCodeQryResponse>> EtfCodeQryAsync()
-        {
-            ETFCodeQryRequest qryRequest = new ETFCodeQryRequest()
-            {
-                SecuUserId = this.SecuUser.UserId,
-                OpStation = TradeHelper.GetOpStationWithCommonQuery(this.SecuUser),
-            };
-            return await this.SecuUser.Api.ETFCodeQryAsync(qryRequest);
-        }
-
-        private async Task<Reply<ETFComponentQryResponse>> ETFComponentQryInfo(string stockCode, string exchangeType)
-        {
-            ETFComponentQryRequest request = new ETFComponentQryRequest()
-            {
-                SecuUserId = this.SecuUser.UserId,
-                StockCode = stockCode,
-                OpStation = TradeHelper.GetOpStationWithCommonQuery(this.SecuUser),
-                ExchangeType = exchangeType
-            };
-
-            return await this.SecuUser.Api.ETFComponentQueryAsync(request);
-        }
 
         /// <summary>
         /// The entrust way and the station are overwritten on the caller's request object, so any
@@ -347,26 +325,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, this.SecuUser);
             request.OpStation = TradeHelper.GetOpStationWithEntrustExtra(this.ToolMenuId, this.SecuUser);
             return this.SecuUser.SecuApiService.WithdrawAsync(request, reqno);
-        }
-
-        private void OnCommandOne()
-        {
-            this.ExecuteCommandOne();
-        }
-
-        private void OnCommandTwo()
-        {
-            this.ExecuteCommandTwo();
-        }
-
-        private void OnCommandThree()
-        {
-            this.ExecuteCommandThree();
-        }
-
-        private void OnCommandFour()
-        {
-            this.ExecuteCommandFour();
         }
 
         /// <summary>
@@ -406,128 +364,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             DataHelper.SaveUserJsonData(string.Format(@"Data\ETFProcess-{0}-{1}.json", this.SecuUser.FundAccount, this.SecuUser.InitDate), this.ETFTrendViewModels);
         }
 
-        private async Task PostInitHanderAsync(PostInitMessage msg)
-        {
-            // Order updates are only handled once this message has arrived. Updates sent before
-            // registration are not handled here.
-            this.MessageBroker.Regist<SecuEntrustUpdateMessage>(this.SecuEntrustUpdateFunc);
-        }
-
         private void SecuEntrustUpdateFunc(SecuEntrustUpdateMessage msg)
         {
-            this.HandleNewEntrust(msg.EntrustInfo);
-        }
-
-        /// <summary>
-        /// The component list is refreshed only for real trade numbers, not for the two sentinel
-        /// keys.
-        /// </summary>
-        private void HandleEvenment()
-        {
-            this.UpdateEntrustInfo(TradeNoInfo.TradeNoKey);
-            this.UpdateEntrustStatus(TradeNoInfo.TradeNoKey);
-            if (this.TradeNoInfo.TradeNoKey !="-1" && this.TradeNoInfo.TradeNoKey !="-2")
-            {
-                this.UpdateComponentInfo(ComponentUnFinished);
-            }
+            this.UpdateETFProcessInfo(msg.EntrustInfo);
         }
 
         private bool MatchProcessTradeNo(ETFTradeNoInfo tradeNoInfo)
         {
             return tradeNoInfo.TradeNoKey == this.ProcessInfo.TradeNo.ToString();
-        }
-
-        /// <summary>
-        /// Rebuilds the fund list from the code query and fills in the unit limits and quotes for
-        /// each fund.
-        /// </summary>
-        private async Task InitialTradeEntrust()
-        {
-            Reply<ETFCodeQryResponse> detailOrderReply = await this.QueryETFCode();
-
-            // On a failed query, the method returns before Clear, so the previous list stays on
-            // screen.
-            if (detailOrderReply.Code != 0)
-            {
-                return;
-            }
-            this.AppraisalInfos.Clear();
-            foreach (var detailOrderQry in detailOrderReply.Datas)
-            {
-                CombQryRequest combQryRequest = new CombQryRequest { StockCode = detailOrderQry.FundCode };
-                // The funds are queried one at a time, awaiting each before the next.
-                var combQryReply = await this.SecuUser.Api.CombQryAsync(combQryRequest);
-                string componentMinUnit = string.Empty;
-                string componentMaxUnit = string.Empty;
-                string skimValue = string.Empty;
-
-
-                // With a failed reply or no rows, the three strings stay empty and the fields
-                // below fall back to 0.
-                if (combQryReply.Code == 0 && combQryReply.Datas.Count > 0)
-                {
-                    componentMinUnit = combQryReply.Datas[0].UnitMinQuantity.ToString();
-                    componentMaxUnit = combQryReply.Datas[0].UnitMaxQuantity.ToString();
-                    skimValue = combQryReply.Datas[0].SkimValue.ToString();
-                }
-                // Without a quote, the price and change percent are set to 0.
-                var quote = this.SecuUser.GetRealTimeData(detailOrderQry.FundCode);
-
-                this.AppraisalInfos.Add(new ETFTrendInfo()
-                {
-                    ETFProcessInfo = new ETFProcessInfo(),
-                    ETFEntrustInfo = new ETFEntrustInfo()
-                    {
-                        StockCode = detailOrderQry.FundCode,
-                        StockName = detailOrderQry.FundName,
-                        ExchangeType = detailOrderQry.ExchangeType,
-                        ComponentMinUnit = string.IsNullOrWhiteSpace(componentMinUnit) ? 0 : int.Parse(componentMinUnit),
-                        ComponentMaxUnit = string.IsNullOrWhiteSpace(componentMaxUnit) ? 0 : int.Parse(componentMaxUnit),
-                        SkimValue = string.IsNullOrWhiteSpace(skimValue) ? 0 : decimal.Parse(skimValue),
-                        Status = "0",
-                        LastPrice = quote == null ? 0 : quote.NewestPrice,
-                        ChangePercent = quote == null ? 0 : quote.OrderRange,
-                        Etf_Buy_Max_Min = detailOrderQry.Etf_Buy_Max_Min,
-                        Etf_Cash_Replace = detailOrderQry.Etf_Cash_Replace,
-                        Etf_Sell_Max_Min = detailOrderQry.Etf_Sell_Max_Min,
-                        Min_Ceil_Value = detailOrderQry.Min_Ceil_Value,
-                        FixBalance = detailOrderQry.FixBalance,
-                        OpEntrustWay = TradeHelper.GetOpEntrustWay(this.SecuUser),
-                        OpStation = TradeHelper.GetOpStationWithCommonQuery(this.SecuUser)
-                    }
-                });
-
-            }
-        }
-
-        /// <summary>
-        /// IsCompleted is also true for a task that faulted or was cancelled, so the refresh below
-        /// runs in those cases too.
-        /// </summary>
-        private void OnTradeEntrustInitialized(Task task)
-        {
-            if (task.IsCompleted)
-            {
-                this.TipContent = "正在加载...";
-                this.RefreshEntrustInfos();
-                this.RefreshEntrustStatuses();
-                // Component infos are refreshed here only for the sentinel keys. Real trade
-                // numbers refresh their components through HandleEvenment.
-                if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
-                {
-                    this.RefreshComponentInfos(this.IsTradeUnFinished);
-                }
-                this.TipContent = "加载完成";
-                // Keeps the "加载完成" tip set for 500 ms before it is cleared, blocking the calling
-                // thread for that time.
-                Thread.Sleep(500);
-                this.TipContent = string.Empty;
-            }
-        }
-
-        private void OnCommandFive()
-        {
-            this.ExecuteCommandFive();
         }
 
         private bool MatchCurrentComponent(ETFComponentInfo etfComponentInfo)

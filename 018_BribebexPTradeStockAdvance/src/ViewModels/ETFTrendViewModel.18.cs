@@ -136,17 +136,5 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return response;
         }
 
-        /// <summary>
-        /// 撤销该成分股可撤的篮子委托
-        /// </summary>
-        private async Task WithdrawETFPasket(ETFComponentInfo withdrawCodeInfo)
-        {
-            var withdrawCodeInfos = from e in EntrustInfos where e.StockCode == withdrawCodeInfo.ComponentCode && e.CanCancel select e;
-            // Cancellations are sent one at a time, each awaited before the next.
-            foreach (var codeInfo in withdrawCodeInfos)
-            {
-                await CancelPasket(codeInfo.EntrustNo);
-            }
-        }
     }
 }

@@ -121,15 +121,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.OnOpened();
 
             //绑定数据
-            this.InitialData();
+            this.InitData();
             // Cached batch state is loaded before the refresh timers start, so the first query
             // results can be matched against batches from earlier in the session.
             await InitCacheETFTrendInfo();
 
             //开启刷新事件
-            this.rt_StartQuery();
-            this.ft_StartQuery();
-            this.g_StartQuery();
+            this.bindLocalEvent();
+            await this.QueryAccountDataAsync();
+            await this.LoadETFCommandsInfo();
         }
 
         public override void OnClosed()
@@ -171,7 +171,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public void UpdateToolMenuId(string type)
         {
-            var toolMenuConfig = this.Global.MenuConfig[Constant.MAINTAB_TOOL].Items.FirstOrDefault(p => p.Plugin == type);
+            var toolMenuConfig = this.Global.MenuConfig[Constant.MAINTAB_TOOL].Items.FirstOrDefault(p => p.GetAttribute("type") == type);
             // A tool menu without a matching plugin entry gets id 0 instead of throwing; a
             // non-numeric Key still throws in int.Parse.
             this.ToolMenuId = (toolMenuConfig == null) ? 0 : int.Parse(toolMenuConfig.Key);
@@ -184,18 +184,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             //订阅预加载消息
             EventAggregator.GetEvent<PubSubEvent<PreInitMessage>>()
-                .Subscribe(OnPreInitMessageReceived);
+                .Subscribe(PreInitMessageFunc);
 
             //订阅更新始化消息
             EventAggregator.GetEvent<PubSubEvent<PostInitMessage>>()
-                .Subscribe(OnPostInitMessageReceived);
+                .Subscribe(OnPostInit);
 
             //订阅小推送消息 委托
             EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>()
-                .Subscribe(OnSecuEntrustMessageReceived, ThreadOption.BackgroundThread);
+                .Subscribe(SecuEntrustUpdateFunc, ThreadOption.BackgroundThread);
             // The error handler is added with +=, so calling this method twice registers the
             // handler twice.
-            UfxCallback.OnErrorResponse += new OnErrorResponse(OnErrorResponse);
+            UfxCallback.OnErrorResponse += new OnErrorResponse(OnEntrustErrorResponse);
         }
 
 

@@ -10,6 +10,7 @@ using Bribebex.WPF.Core;
 using Bribebex.TradeApi;
 using D = System.Diagnostics.Debug;
 using QUABERIX.Core;
+using Bribebex.PTrade.Stock.Advance.Views;
 
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
@@ -20,140 +21,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     public partial class ETFTrendViewModel : EntrustPanel, IToolPlugin
     {
         #region 全局变量
-        /// <summary>
-        /// 响应委托推送
-        /// </summary>
-        /// <param name="requestId"></param>
-        /// <param name="response"></param>
-        private void OnEntrustPush(int requestId, EntrustQryResponse response)
-        {
-            //获取ETF代码配置
-            string ETFCode = ETFTrendViewModels[requestId].ETFProcessInfo.ETFCode;
-            // Pushes for any code other than this ETF's fund code or stock code are dropped before
-            // they touch the order list or the process state.
-            ETFCodeQryResponse stock = this.etfCodeInfoDict[ETFCode];
-            if (stock.FundCode != response.StockCode && stock.StockCode != response.StockCode)
-            {
-                return;
-            }
-
-            List<EntrustQryResponse> currentInfos = new List<EntrustQryResponse>();
-            // The order list is updated under keySync for every matching push, whatever its
-            // status, so the order view also shows partial fills and cancels.
-            lock (keySync)
-            {
-                currentInfos = this.ETFTrendViewModels[requestId].EntrustInfos;
-                UpdateEntrustInfos(currentInfos, response);
-            }
-
-            // Only a fully filled ETF purchase order moves the process forward. Every other push
-            // stops here once the order list has been updated.
-            if (response.EntrustStatus != CONST.EntrustStatus.DealCompleted || response.EntrustProp != CONST.EntrustProp.ETFPurchase)
-            {
-                return;
-            }
-
-            //更新成分股交易结束
-            ETFProcessInfo processInfo = new ETFProcessInfo();
-            lock (keySync1)
-            {
-                processInfo = this.ETFTrendViewModels[requestId].ETFProcessInfo;
-                // CompleteCount works as a once-only flag. After the first completed purchase push
-                // sets it to 1, later completed pushes for the same request return here, so the
-                // status change and the profile save below never run twice.
-                if (processInfo.CompleteCount == 1)
-                {
-                    return;
-                }
-            }
-
-            // Each trade type sets CompleteCount and a final status under keySync1. The
-            // redeem-style branches also clear IsPosition and reload available amounts, because
-            // the component holdings have changed.
-            if (processInfo.TradeType == CONST.ETFProcessTradeType.AutoPurchase)
-            {
-                lock (keySync1)
-                {
-                    processInfo.CompleteCount = 1;
-                    processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
-                }
-            }
-            else if (processInfo.TradeType == CONST.ETFProcessTradeType.AutoRedeem)
-            {
-                lock (keySync1)
-                {
-                    processInfo.CompleteCount = 1;
-                    processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
-                    this.IsPosition = false;
-                    this.GetETFEnableAmount(requestId.ToString());
-                }
-            }
-            else if (processInfo.TradeType == CONST.ETFProcessTradeType.BuyBasketAndPurchase)
-            {
-                lock (keySync1)
-                {
-                    processInfo.CompleteCount = 1;
-                    processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
-                    // The button is switched from Cancel to Close only when it still shows Cancel.
-                    // A button already back at Operate is left as it is.
-                    if (this.BuyBasketAndPurchaseButtonContent == CONST.ETFProcessStatus.Cancel)
-                    {
-                        this.BuyBasketAndPurchaseButtonContent = CONST.ETFProcessStatus.Close;
-                    }
-                }
-            }
-            else if (processInfo.TradeType == CONST.ETFProcessTradeType.BuyETFAndRedeem)
-            {
-                lock (keySync1)
-                {
-                    processInfo.CompleteCount = 1;
-                    processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
-                    if (this.BuyETFAndRedeemButtonContent == CONST.ETFProcessStatus.Cancel)
-                    {
-                        this.BuyETFAndRedeemButtonContent = CONST.ETFProcessStatus.Close;
-                    }
-                    this.IsPosition = false;
-                    this.GetETFEnableAmount(requestId.ToString());
-                }
-            }
-            else if (processInfo.TradeType == CONST.ETFProcessTradeType.SellBasket)
-            {
-                lock (keySync1)
-                {
-                    processInfo.CompleteCount = 1;
-                    processInfo.Status = CONST.ETFProcessStatus.AutoPurchaseCompleted;
-                    // A sell-basket process saves its profile only while the auto-purchase button
-                    // shows Cancel.
-                    if (this.AutoPurchaseButtonContent == CONST.ETFProcessStatus.Cancel)
-                    {
-                        //自动申购Profile
-                        this.OnSaveProfileRequested(requestId.ToString(), CONST.ETFProcessTradeType.SellBasket, false);
-                    }
-                }
-            }
-            else if (processInfo.TradeType == CONST.ETFProcessTradeType.SellETF)
-            {
-                lock (keySync1)
-                {
-                    processInfo.CompleteCount = 1;
-                    processInfo.Status = CONST.ETFProcessStatus.AutoRedeemCompleted;
-                    // A sell-ETF process reloads amounts and positions and saves its profile only
-                    // while the auto-redeem button shows Cancel. Otherwise only the status
-                    // changes.
-                    if (this.AutoRedeemButtonContent == CONST.ETFProcessStatus.Cancel)
-                    {
-                        this.IsPosition = false;
-                        this.GetETFEnableAmount(requestId.ToString());
-                        this.GetPosition(this.IsTradeUnFinished);
-                        //自动赎回Profile
-                        this.OnSaveProfileRequested(requestId.ToString(), CONST.ETFProcessTradeType.SellETF, false);
-                    }
-                }
-            }
-            // This runs for every trade type that matches no branch as well, so ProcessStatus then
-            // gets whatever status the process already had.
-            this.ProcessStatus = processInfo.Status;
-        }
 
         /// <summary>
         /// 更新成分股委托信息
@@ -199,104 +66,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     entrustInfo.WithdrawNumber = response.WithdrawNumber;
                 }
             }
-        }
-
-        /// <summary>
-        /// ETF进程失败时，修改便利店中成分股委托可买可卖
-        /// </summary>
-        /// <param name="errorCode"></param>
-        /// <param name="errorInfo"></param>
-        /// <param name="type"></param>
-        /// <param name="requestId"></param>
-        private void OnErroRequestReceived(int errorCode, string errorInfo, int type, int requestId)
-        {
-            // The error handling runs on a worker thread so the push thread is not blocked. The
-            // process can be removed in the meantime, which is why its presence is checked again
-            // under keySync1 before each status change.
-            Task.Run(() =>
-            {
-                ETFProcessInfo processInfo = null;
-                lock (keySync1)
-                {
-                    if (!this.ETFTrendViewModels.ContainsKey(requestId))
-                    {
-                        return;
-                    }
-                    processInfo = this.ETFTrendViewModels[requestId].ETFProcessInfo;
-                }
-                if (processInfo == null)
-                {
-                    return;
-                }
-                lock (keySyncAdd)
-                {
-                    //处理错误委托或成交委托结束
-                    foreach (ETFComponentInfo componentInfo in processInfo.CompleteComponentInfos)
-                    {
-                        // WithdrawNumber must hold an integer string, or int.Parse throws inside
-                        // the task. Components marked NoNeed are never reset.
-                        if (int.Parse(componentInfo.WithdrawNumber) == requestId && componentInfo.Status != CONST.ComponentEntrustStatus.NoNeed)
-                        {
-                            // All fill and price fields are cleared, so the component can be
-                            // ordered again from its initial state.
-                            componentInfo.Status = CONST.ComponentEntrustStatus.Initialization;
-                            componentInfo.DealAmount = 0;
-                            componentInfo.DealBalance = 0;
-                            componentInfo.DealPrice = 0;
-                            componentInfo.WaitAmount = 0;
-                            componentInfo.EntrustPrice = 0;
-                            componentInfo.OrderId = "";
-                            componentInfo.CalculateEntrustAmount = 0;
-                            processInfo.NotFinishedComponentInfos.Add(componentInfo);
-                            processInfo.CompleteComponentInfos.Remove(componentInfo);
-                            // The loop stops after moving one component, because the loop would
-                            // throw if CompleteComponentInfos were changed while it is still being
-                            // walked. Only the first matching component is reset per error.
-                            break;
-                        }
-                    }
-                }
-
-                // errorInfo is compared with the error type constants, not with errorCode. Any
-                // other text changes only the component lists and leaves the status alone.
-                switch (errorInfo)
-                {
-                    case CONST.ETFErrorType.EnableAmount:
-                        lock (keySync1)
-                        {
-                            if (this.ETFTrendViewModels.ContainsKey(requestId))
-                            {
-                                processInfo.Status = CONST.ETFProcessStatus.TickUpperLimit;
-                            }
-                        }
-                        break;
-                    case CONST.ETFErrorType.Price:
-                        lock (keySync1)
-                        {
-                            if (this.ETFTrendViewModels.ContainsKey(requestId))
-                            {
-                                processInfo.Status = CONST.ETFErrorType.Price;
-                            }
-                        }
-                        break;
-                    default:
-                        break;
-                }
-            });
-        }
-
-        /// <summary>
-        /// 刷新交易批号信息
-        /// </summary>
-        private void OnTradeNoRefreshRequested()
-        {
-            // Without a selected trade number there is nothing to refresh. The refresh itself runs
-            // off the calling thread.
-            if (this.TradeNoInfo == null)
-            {
-                return;
-            }
-            Task.Run(() => this.RefreshTradeNoInfo());
         }
 
         /// <summary>
@@ -358,8 +127,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     position = SecuUser.TradeData.PositionInfos.FirstOrDefault
                     (
-                        p => p.HSStock.oCode == componentInfo.Code
-                        && p.HSStock.TradeMarketCode == componentInfo.ExchangeType
+                        p => p.StockCode == componentInfo.ComponentCode
+                        && p.ExchangeType == componentInfo.ComponentMarket
                     );
                 }
                 if (position == null)
@@ -424,8 +193,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     position = SecuUser.TradeData.PositionInfos.FirstOrDefault
                     (
-                        p => p.HSStock.oCode == item.Code
-                        && p.HSStock.TradeMarketCode == item.ExchangeType
+                        p => p.StockCode == item.ComponentCode
+                        && p.ExchangeType == item.ComponentMarket
                     );
                 }
                 if (position == null)
@@ -473,7 +242,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // The view gets copies of the components, not the objects held in the process
             // dictionary.
-            this.ComponentInfos = Ex.GoObservableCollection<ETFComponentInfo>(this.CopyComponentInfos(componentInfos));
+            this.ComponentInfos = Ex.GoObservableCollection<ETFComponentInfo>(this.ConvertList(componentInfos));
         }
         #endregion
 
@@ -554,8 +323,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 position = SecuUser.TradeData.PositionInfos.FirstOrDefault
                                 (
-                                    p => p.HSStock.oCode == componentInfo.Code
-                                    && p.HSStock.TradeMarketCode == componentInfo.ExchangeType
+                                    p => p.StockCode == componentInfo.ComponentCode
+                                    && p.ExchangeType == componentInfo.ComponentMarket
                                 );
                             }
 
@@ -596,7 +365,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 componentInfo.CalculateEntrustAmount = entrustAmount;
                             }
                         }
-                        this.ComponentInfos = infos.CopyObservableCollection();
+                        this.ComponentInfos = Ex.GoObservableCollection(infos);
                     });
 
 
@@ -616,7 +385,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    this.OnSelectionChanged(this.ProcessStatus);
+                    this.CodeChanged();
                 });
             }
         }
@@ -660,21 +429,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand<string>((p) =>
                 {
-                    // Only the market-price choice re-prices the components. PriceType 0 re-prices
-                    // as a buy, 1 as a sell, and any other value is skipped. Positions are
-                    // reloaded for every choice.
+                    // Only the market-price choice re-prices the components (their buy and sell
+                    // book prices). Positions are reloaded for every choice.
                     if (p == "市价")
                     {
                         foreach (var componentInfo in this.ComponentInfos)
                         {
-                            if (componentInfo.PriceType == 0)
-                            {
-                                componentInfo.BuyStockPriceSelectionChanged();
-                            }
-                            else if (componentInfo.PriceType == 1)
-                            {
-                                componentInfo.SaleStockPriceSelectionChanged();
-                            }
+                            this.RepriceComponent(componentInfo);
                         }
 
                     }
@@ -693,11 +454,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return new DelegateCommand<string>((p) =>
                 {
                     //ETFPriceType == 0 时为买价
-                    if (ETFPriceType == 0)
+                    if (ETFPriceType == "0")
                     {
                         this.ETFBuyPriceSelectionChanged(p);
                     }
-                    else if (ETFPriceType == 1)
+                    else if (ETFPriceType == "1")
                     {
                         this.ETFSellPriceSelectionChanged(p);
                     }
@@ -973,7 +734,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // with no filter.
                     foreach (ETFComponentInfo componentInfo in this.ComponentInfos)
                     {
-                        componentInfo.IsSelected = p;
+                        componentInfo.IsChecked = p;
                     }
                 });
             }
