@@ -73,14 +73,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// 退订消息：停止定时器、撤单回调，结束两个处理队列
+        /// 退订消息：停止定时器和撤单回调（关闭后委托队列不再处理，见 iJZY6fi2Sv）
         /// </summary>
         private void UnSubscribeMessages()
         {
             UfxCallback.OnErrorResponse -= AutoEntrustManage_AutoWithdrawEvent;
             StopTimer();
-            EntrustStatusCollection.CompleteAdding();
-            SnapshotCollection.CompleteAdding();
         }
 
         /// <summary>
