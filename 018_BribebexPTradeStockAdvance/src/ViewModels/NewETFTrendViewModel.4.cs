@@ -46,7 +46,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -223,7 +223,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
@@ -391,7 +391,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (!CheckTradeWindowCanUse())
+            if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("交易窗口当前不可用！", "友情提醒");
                 return;
