@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
     /// screen when they change. Properties backed by the private fields below are plain storage and
     /// raise no change notice, so a later change to them does not refresh a bound view on its own.
     /// </summary>
-    public class EntrustQryResponse : BindableBase, IEntrustQryResponse, IResponse
+    public partial class EntrustQryResponse : BindableBase, IEntrustQryResponse, IResponse
     {
         public EntrustQryResponse()
         {

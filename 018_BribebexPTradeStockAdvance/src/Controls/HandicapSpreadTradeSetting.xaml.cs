@@ -1,7 +1,5 @@
 using Bribebex.PTrade.Algorithm;
 using Bribebex.PTrade.Core;
-using Bribebex.PTrade.ViewModels;
-using Bribebex.PTrade.Stock.Advance.Common;
 using Bribebex.PTrade.Stock.Advance.Models;
 
 namespace Bribebex.PTrade.Stock.Advance.Controls

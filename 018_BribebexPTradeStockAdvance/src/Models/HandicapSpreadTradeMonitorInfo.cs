@@ -12,7 +12,7 @@ using Bribebex.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.Models
 {
-    public class HandicapSpreadTradeMonitorInfo : BindableBase
+    public partial class HandicapSpreadTradeMonitorInfo : BindableBase
     {
         private readonly object _thisLock;
         private Timer _timer;

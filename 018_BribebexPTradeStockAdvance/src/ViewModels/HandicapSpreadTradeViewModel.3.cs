@@ -37,7 +37,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             HandicapSpreadTradeMonitorInfo monitorInfo;
             // A notification for a security with no monitor entry leaves monitorInfo null and is
             // dropped.
-            eynnrn3xbt.TryGetValue(notification.StockCode, out monitorInfo);
+            _groupMonitorInfo.TryGetValue(notification.StockCode, out monitorInfo);
             if (monitorInfo != null)
             {
                 monitorInfo.HandleEntrustInfo(notification);
@@ -52,9 +52,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void SubscribeHandler(object sender, QuoteSnapshot snapshot)
         {
             //放入处理队列
-            V3gnB41LMZ.Add(snapshot);
+            _quotationQueue.Add(snapshot);
         }
-
 
         /// <summary>
         /// 快照处理
@@ -72,15 +71,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void OnSubscribeNotify(QuoteSnapshot snapshot)
         {
             HandicapSpreadTradeMonitorInfo monitorInfo;
-            eynnrn3xbt.TryGetValue(snapshot.ProdCode, out monitorInfo);
+            _groupMonitorInfo.TryGetValue(snapshot.ProdCode, out monitorInfo);
             // A lookup by product code alone can miss, so fall back to matching code, type and
-            // market together. The scan over Values is done under KhNng0Gx1o, the same lock
+            // market together. The scan over Values is done under _lockObject, the same lock
             // StopAllMonitor holds while it walks the collection.
             if (monitorInfo == null)
             {
-                lock (KhNng0Gx1o)
+                lock (_lockObject)
                 {
-                    monitorInfo = eynnrn3xbt.Values.FirstOrDefault(i => i.QuoteCode.ProdCode == snapshot.ProdCode && i.QuoteCode.PrdType == snapshot.PrdType && i.QuoteCode.PrdMarket == snapshot.PrdMarket);
+                    monitorInfo = _groupMonitorInfo.Values.FirstOrDefault(i => i.QuoteCode.ProdCode == snapshot.ProdCode && i.QuoteCode.MarketCode == snapshot.MarketCode);
                 }
             }
             if (monitorInfo != null)
@@ -89,10 +88,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-
-
         #region 监控组等数据维护
-
 
         /// <summary>
         /// 初始化数据
@@ -141,12 +137,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void StopAllMonitor()
         {
-            lock (KhNng0Gx1o)
+            lock (_lockObject)
             {
                 // IsReady stays false while every monitor is being stopped and is set back to true
                 // afterwards, all inside the lock.
                 IsReady = false;
-                foreach (var monitorInfo in eynnrn3xbt.Values)
+                foreach (var monitorInfo in _groupMonitorInfo.Values)
                 {
                     monitorInfo.StopMonitor();
                 }
@@ -199,7 +195,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The order info from the message does not carry the asset property itself, so it is
             // copied in before queuing; OnEntrustNotify needs it for the plugin-order check.
             notification.EntrustInfo.AssetProp = notification.AssetProp;
-            qZtnCPwcdb.Add(notification.EntrustInfo);
+            _entrustNotifyQueue.Add(notification.EntrustInfo);
         }
 
         /// <summary>
@@ -209,7 +205,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Blocks waiting for order notifications. Each one is handled under try/catch so a
             // single bad notification is logged instead of ending the consuming loop.
-            foreach (EntrustQryResponse entrustInfo in qZtnCPwcdb.GetConsumingEnumerable())
+            foreach (EntrustQryResponse entrustInfo in _entrustNotifyQueue.GetConsumingEnumerable())
             {
                 try
                 {
@@ -231,7 +227,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // empty. Each snapshot is handled in its own try/catch, so one failing snapshot is
             // logged and the loop goes on; an uncaught exception would end the task and stop all
             // later quote handling.
-            foreach (QuoteSnapshot snapshot in V3gnB41LMZ.GetConsumingEnumerable())
+            foreach (QuoteSnapshot snapshot in _quotationQueue.GetConsumingEnumerable())
             {
                 try
                 {

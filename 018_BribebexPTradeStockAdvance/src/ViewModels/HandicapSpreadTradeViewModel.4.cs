@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         /// <param name="args"></param>
         /// <returns></returns>
-        async void ProcessAddToAction(StockJumpArgs args)
+        async void ProcessAddToAction()
         {
             // The jump target must match the stock currently shown; a null quote is rejected here
             // before any later dereference of QuoteCode.
@@ -48,12 +48,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // One stock can be monitored in only one group at a time. If it is already tracked,
             // the user is told which group holds it, and the group id is shown when that group is
             // no longer in groupInfos.
-            monitorInfos.TryGetValue(QuoteCode.ProdCode, out monitorInfo);
+            _groupMonitorInfo.TryGetValue(QuoteCode.ProdCode, out monitorInfo);
             if (monitorInfo != null)
             {
                 HandicapSpreadTradeGroupInfo groupInfo;
 
-                groupInfos.TryGetValue(monitorInfo.GroupId, out groupInfo);
+                _monitorGroupInfos.TryGetValue(monitorInfo.GroupId, out groupInfo);
                 if (groupInfo != null)
                     MessageBox.Info(string.Format(@"股票监控已经分配到【{0}】分组中！", groupInfo.Title), @"优矿数据提示");
                 else
@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var exchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(QuoteCode.MarketCode);
             // The exchange type is queried from the server rather than trusted from the local
             // mapping, and any error stops the add before the item exists.
-            var ret = await GetExchangeTypeIntervalFromQuery(exchangeType, QuoteCode.ProdCode);
+            var ret = await GetStockInfo(exchangeType, QuoteCode.ProdCode);
             if (ret.HasError)
             {
                 MessageBox.Error(ret.ErrorInfo, @"错误提示");
@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MarketCode = QuoteCode.MarketCode,
                 ExchangeType = ret.Response.ExchangeType,
                 PriceInterval = TradeHelper.GetPriceStep(ret.Response.StockType, ret.Response.ExchangeType, SecuUser.NodeType),
-                TimeInterval = monitorSetting.TimeInterval,
+                TimeInterval = _parameter.TimeInterval,
                 MonitorParameter = new HandicapSpreadTradeMonitorParameter
                 {
                     TargetStockCode = TargetQuoteCode?.ProdCode,
@@ -93,14 +93,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             };
             // The callback is attached before the item becomes visible in the collections, so it
             // is in place once the item is shared.
-            monitorInfo.SetHandleMonitorAction(HandleMonitorAction);
-            lock (StockMonitorInfos)
+            monitorInfo.SetHandleMonitorAction(HandleUpdateQuote);
+            lock (_lockObject)
             {
                 CurrentGroup.MonitorInfos.Add(monitorInfo);
                 // The group list and the code-keyed lookup are updated together under the lock, so
-                // a stock is never in one without the other; a key already present in monitorInfos
+                // a stock is never in one without the other; a key already present in _groupMonitorInfo
                 // makes Add throw.
-                monitorInfos.Add(monitorInfo.StockCode, monitorInfo);
+                _groupMonitorInfo.Add(monitorInfo.StockCode, monitorInfo);
             }
         }
 
@@ -118,10 +118,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // The stock's quote is subscribed before monitoring starts, so the first
                     // update can reach the item. The reference stock is also subscribed when one
                     // is set.
-                    SubscrQuote(new QuoteCode(info.StockCode, info.MarketCode));
+                    SubscribeSnapshot(new QuoteCode(info.StockCode, info.MarketCode));
                     if (!string.IsNullOrEmpty(info.MonitorParameter.TargetStockCode))
                     {
-                        SubscrQuote(new QuoteCode(info.MonitorParameter.TargetStockCode, info.MonitorParameter.TargetMarketCode));
+                        SubscribeSnapshot(new QuoteCode(info.MonitorParameter.TargetStockCode, info.MonitorParameter.TargetMarketCode));
                     }
                     info.StartMonitor();
                 }
@@ -150,10 +150,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // Unsubscribing mirrors StartMonitor: the stock and, if set, its reference
                     // stock. A failure is logged per item.
-                    UnSubscrQuote(new QuoteCode(info.StockCode, info.MarketCode));
+                    CancelSubscribeSnapshot(new QuoteCode(info.StockCode, info.MarketCode));
                     if (!string.IsNullOrEmpty(info.MonitorParameter.TargetStockCode))
                     {
-                        UnSubscrQuote(new QuoteCode(info.MonitorParameter.TargetStockCode, info.MonitorParameter.TargetMarketCode));
+                        CancelSubscribeSnapshot(new QuoteCode(info.MonitorParameter.TargetStockCode, info.MonitorParameter.TargetMarketCode));
                     }
                     info.StopMonitor();
                 }
@@ -218,21 +218,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// 处理所有选中的监控项
-        /// </summary>
-        /// <param name="infos"></param>
-        public void ProcessInfos(List<HandicapSpreadTradeMonitorInfo> infos)
-        {
-            string groupName = CurrentGroup?.Title;
-            foreach (var info in infos)
-            {
-                ProcessInfo(info);
-            }
-            LogPlugin.AddLog(string.Format(@"【{0}】，处理完成……", groupName), HSLogLevel.Info);
-            IsReady = true;
-        }
-
-        /// <summary>
         /// 以买一价卖出所有选中的股票
         /// </summary>
         /// <param name="infos"></param>
@@ -243,7 +228,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Selling only changes the item's status. The order itself follows from how that
                 // status is handled.
-                UpdateStatus(info, HandicapSpreadEntrustStatus.BidOneSelling);
+                CommonClearing(info, HandicapSpreadEntrustStatus.BidOneSelling);
             }
             LogPlugin.AddLog(string.Format(@"【{0}】，卖出完成……", groupName), HSLogLevel.Info);
             IsReady = true;
@@ -260,7 +245,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Clearing also works through a status change, with the same per-item path as the
                 // bid-one sell.
-                UpdateStatus(info, HandicapSpreadEntrustStatus.Clearing);
+                CommonClearing(info, HandicapSpreadEntrustStatus.Clearing);
             }
             LogPlugin.AddLog(string.Format(@"【{0}】，清仓监控完成……", groupName), HSLogLevel.Info);
             IsReady = true;
@@ -286,7 +271,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                    entrustInfo
                 };
-                var response = await WithdrawEntrustBatch(list);
+                var response = await BatchWithdraw(list);
 
                 // Only the combined error is shown; success shows nothing.
                 if (response.HasError)
@@ -309,7 +294,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Info(@"目前没有任何委托可撤销！", @"优矿数据提示");
                 return;
             }
-            var response = await WithdrawEntrustBatch(list);
+            var response = await BatchWithdraw(list);
             if (response.HasError)
             {
                 MessageBox.Error(response.ErrorInfo, @"错误提示");
@@ -327,7 +312,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Info(@"目前没有任何委托可撤销！", @"优矿数据提示");
                 return;
             }
-            var response = await WithdrawEntrustBatch(list);
+            var response = await BatchWithdraw(list);
             if (response.HasError)
             {
                 MessageBox.Error(response.ErrorInfo, @"错误提示");

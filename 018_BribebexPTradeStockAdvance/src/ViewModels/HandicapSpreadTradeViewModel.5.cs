@@ -26,71 +26,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             IsIdle = true;
 
-            var entrustInfoGroups = DataService.GetSecuEntrustInfos(e => e.CurrentState != EntrustStatus.四清委托).GroupBy(e => new
+            var entrustInfoGroups = DataService.GetSecuEntrustInfos(e => e.CurrentState != EntrustCurrentState.四清委托).GroupBy(e => new
             {
                 e.StockCode,
                 e.Marker
             });
             foreach (var entrustInfoGroup in entrustInfoGroups)
             {
-                if (MonitorInfos.ContainsKey(entrustInfoGroup.Key.StockCode))
+                if (_groupMonitorInfo.ContainsKey(entrustInfoGroup.Key.StockCode))
                 {
-                    MonitorInfos[entrustInfoGroup.Key.StockCode].UpdateEntrustInfos(entrustInfoGroup.ToList());
-                }
-            }
-        }
-
-        /// <summary>
-        /// 初始化
-        /// </summary>
-        private void Initialize()
-        {
-            lock (@lock)
-            {
-                var path = Path.Combine(AppPath + "User\\", User.GetSecurityUnifiedName(), "Data");
-
-                if (Directory.Exists(path))
-                {
-                    var lastDate = 0;
-                    if (File.Exists(Path.Combine(path, "LastDate.json")))
-                    {
-                        lastDate = JsonHelper.FromJson<int>(File.ReadAllText(Path.Combine(path, "LastDate.json")));
-                    }
-                    var data = File.ReadAllText(Path.Combine(path, "HandicapSpreadTradeGroupInfo.json"))
-                        .FromJson<ObservableCollection<HandicapSpreadTradeGroupInfo>>();
-                    if (data.Count > 1)
-                    {
-                        isReloadModelGroup = true;
-                    }
-                    foreach (var item in data)
-                    {
-                        if (item.Id == 0)
-                        {
-                            CurrentGroup.IsSelectedAll = item.IsSelectedAll;
-                            CurrentGroup.MonitorInfos = item.MonitorInfos;
-                        }
-                        else
-                        {
-                            if (item.Title == "模型选股")
-                            {
-                                item.Title = item.Title + item.Id;
-                            }
-                            MonitorGroups.Add(item);
-
-                            NameWithGroupInfo[item.Id] = item;
-                        }
-
-                        foreach (var monitorInfo in item.MonitorInfos)
-                        {
-                            if (lastDate != ((User)SecuUser).InitDate)
-                            {
-                                monitorInfo.ResetMonitor();
-                            }
-                            monitorInfo.SetHandleMonitorAction(this.OnHandleMonitorAction);
-
-                            MonitorInfos.Add(monitorInfo.StockCode, monitorInfo);
-                        }
-                    }
+                    _groupMonitorInfo[entrustInfoGroup.Key.StockCode].UpdateEntrustInfos(entrustInfoGroup.ToList());
                 }
             }
         }
@@ -99,9 +44,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var entrustInfos = DataService.GetSecuEntrustInfos(e =>
                 {
-                    if (e.CurrentState == EntrustStatus.全部成交
-                        || e.CurrentState == EntrustStatus.部分成交待确认 || e.CurrentState == EntrustStatus.已撤单 || e.CurrentState == EntrustStatus.四清委托
-                        || e.CurrentState == EntrustStatus.已拒绝 || e.BUsiness != BUsiness.融资买入)
+                    if (e.CurrentState == EntrustCurrentState.全部成交
+                        || e.CurrentState == EntrustCurrentState.部分成交待确认 || e.CurrentState == EntrustCurrentState.已撤单 || e.CurrentState == EntrustCurrentState.四清委托
+                        || e.CurrentState == EntrustCurrentState.已拒绝 || e.BUsiness != EntrustBusiness.融资买入)
                     {
                         return false;
                     }
@@ -123,21 +68,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var nowTime = DateTime.Now; //获取当前时间 
             var nowTime1 = Convert.ToInt32(nowTime.ToString("HHmmss"));
 
-            if (nowTime1 < _handicapSpreadConfig.WithdrawBuyTime)
+            if (nowTime1 < _parameter.WithdrawBuyTime)
             {
                 return;
             }
 
-            BuyOverFlushTime?.Stop();
+            _timer?.Stop();
 
             LogPlugin.AddLog("尾盘处理时间到：未成交的融资买入进行撤单", HSLogLevel.Operation);
 
             var entrustInfos = DataService.SecuEntrustInfos.Where(e =>
                 {
-                    if (e.CurrentState == EntrustStatus.全部成交
-                        || e.CurrentState == EntrustStatus.部分成交待确认 || e.CurrentState == EntrustStatus.已撤单
-                        || e.CurrentState == EntrustStatus.已拒绝 || e.CurrentState == EntrustStatus.四清委托
-                        || e.BUsiness != BUsiness.融资买入)
+                    if (e.CurrentState == EntrustCurrentState.全部成交
+                        || e.CurrentState == EntrustCurrentState.部分成交待确认 || e.CurrentState == EntrustCurrentState.已撤单
+                        || e.CurrentState == EntrustCurrentState.已拒绝 || e.CurrentState == EntrustCurrentState.四清委托
+                        || e.BUsiness != EntrustBusiness.融资买入)
                     {
                         return false;
                     }
@@ -253,11 +198,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Handicap handicap;
             if (entrustStatus == HandicapSpreadEntrustStatus.BidOneSelling)
             {
-                handicap = Handicap.手卖一;
+                handicap = Handicap.Sell1;
             }
             else
             {
-                handicap = _handicapSpreadConfig.ClearanceHandicap;
+                handicap = _parameter.ClearanceHandicap;
             }
 
             var price = QuoteHelper.GetHandicapPrice(quoteSnapshot, handicap);

@@ -64,7 +64,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task TryBuyAsync(HandicapSpreadTradeMonitorInfo monitorInfo, QuoteSnapshot snapshot)
         {
             double price1 = QuoteHelper.GetHandicapPrice(snapshot, Handicap.Buy1);
-            double targetPrice1 = QuoteHelper.GetHandicapPrice(snapshot, Handicap.TargetBuy1);
+            double targetPrice1 = monitorInfo.TargetBuyPrice1;
             // Volume is converted from hands to shares, e.g. 30 hands * 100 SharesPerHand = 3000
             // shares. This puts it in the same unit as the order amounts it is compared with.
             long volume = QuoteHelper.GetHandicapAmount(snapshot, Handicap.Buy1) * snapshot.SharesPerHand;
@@ -73,7 +73,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // buy signal.
             bool buyChange = (monitorInfo.CurrentBuyBasis).DoubleGreaterThanEquals(monitorInfo.MonitorParameter.BuyBasis);
 
-            var entrustingInfos = monitorInfo.GetEntrustingInfos(Side.Buy);
+            var entrustingInfos = monitorInfo.GetEntrustingInfos(EntrustBs.Buy);
 
             // With no pending buy order, a new one may be placed. Otherwise only the first pending
             // order is managed, and no second order is added.
@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     #region 买入距离判断
                     //超过上涨百分比，则不买
-                    if (monitorInfo.UpDownPercent.DoubleGreaterThan(SecuConfig.LimitUpDownPercent))
+                    if (monitorInfo.UpDownPercent.DoubleGreaterThan(_parameter.LimitUpDownPercent))
                     {
                         LogPlugin.AddLog(string.Format(LanguageHelper.GetString("HandicapSpreadHandicapSpreadTradeViewModel_TryBuyAsync_00010"), monitorInfo.StockCode, monitorInfo.StockName, monitorInfo.UpDownPercent), HSLogLevel.Log);
                         return;
@@ -125,7 +125,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     double price = price1 + monitorInfo.PriceInterval;
 
                     //委托买入
-                    var result = await Entrust(monitorInfo.StockCode, monitorInfo.ExchangeType, price, monitorInfo.MonitorParameter.EntrustAmount, Side.Buy);
+                    var result = await Entrust(monitorInfo.StockCode, monitorInfo.ExchangeType, price, monitorInfo.MonitorParameter.EntrustAmount, EntrustBs.Buy);
 
                     // On failure nothing is recorded locally, so the next quote update can try
                     // again.
@@ -141,7 +141,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     DataService.AddEntrust(SecuUser, result.Response.EntrustNo);
 
                     //做一个处理，新的委托，需要在监视信息内处理一次
-                    monitorInfo.HandleEntrustResponse(result.Response.EntrustNo, Side.Buy, price);
+                    monitorInfo.HandleEntrustResponse(result.Response.EntrustNo, EntrustBs.Buy, price);
                 }
             }
             else
@@ -166,7 +166,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // to what is still unfilled. For example, 5000 unfilled with WithdrawRate 2
                     // needs 10000 shares at Buy1. With only 3000 there, the method returns and the
                     // order stays.
-                    if (volume < (dangerAmount * SecuConfig.WithdrawRate))
+                    if (volume < (dangerAmount * _parameter.WithdrawRate))
                     {
                         LogPlugin.AddLog(string.Format(LanguageHelper.GetString("HandicapSpreadHandicapSpreadTradeViewModel_TryBuyAsync_00020"), 
                             monitorInfo.StockCode, monitorInfo.StockName, volume, dangerAmount), HSLogLevel.Log);
@@ -188,13 +188,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task TrySellAsync(HandicapSpreadTradeMonitorInfo monitorInfo, QuoteSnapshot snapshot)
         {
             double price1 = QuoteHelper.GetHandicapPrice(snapshot, Handicap.Sell1);
-            double targetPrice1 = QuoteHelper.GetHandicapPrice(snapshot, Handicap.TargetSell1);
+            double targetPrice1 = monitorInfo.TargetSellPrice1;
             long volume = QuoteHelper.GetHandicapAmount(snapshot, Handicap.Sell1) * snapshot.SharesPerHand;
 
             // A basis exactly equal to SellBasis counts as a sell signal.
             bool sellChange = (monitorInfo.CurrentSellBasis).DoubleGreaterThanEquals(monitorInfo.MonitorParameter.SellBasis);
 
-            var entrustingInfos = monitorInfo.GetEntrustingInfos(Side.Sell);
+            var entrustingInfos = monitorInfo.GetEntrustingInfos(EntrustBs.Sell);
 
             if (entrustingInfos.Count == 0)
             {
@@ -205,7 +205,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         ,monitorInfo.StockName, monitorInfo.Position, monitorInfo.CurrentSellBasis), HSLogLevel.Log);
 
                     // The same up/down limit as for buying also blocks selling.
-                    if (monitorInfo.UpDownPercent.DoubleGreaterThan(SecuConfig.LimitUpDownPercent))
+                    if (monitorInfo.UpDownPercent.DoubleGreaterThan(_parameter.LimitUpDownPercent))
                     {
                         LogPlugin.AddLog(string.Format(LanguageHelper.GetString("HandicapSpreadHandicapSpreadTradeViewModel_TrySellAsync_00006"), monitorInfo.StockCode, monitorInfo.StockName, monitorInfo.UpDownPercent), HSLogLevel.Log);
                         return;
@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     double price = price1 - monitorInfo.PriceInterval;
 
                     //委托卖出
-                    var result = await Entrust(monitorInfo.StockCode, monitorInfo.ExchangeType, price, monitorInfo.Position, Side.Sell);
+                    var result = await Entrust(monitorInfo.StockCode, monitorInfo.ExchangeType, price, monitorInfo.Position, EntrustBs.Sell);
 
                     if (result.HasError)
                     {
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     DataService.AddEntrust(SecuUser, result.Response.EntrustNo);
 
                     //做一个处理，新的委托，需要在监视信息内处理一次
-                    monitorInfo.HandleEntrustResponse(result.Response.EntrustNo, Side.Sell, price);
+                    monitorInfo.HandleEntrustResponse(result.Response.EntrustNo, EntrustBs.Sell, price);
                 }
             }
             else
@@ -263,7 +263,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         int dangerAmount = entrustInfo.EntrustAmount - entrustInfo.BusinessAmount;
                         // Same thin-queue rule as buying: too little volume at Sell1 compared with
                         // the unfilled amount times WithdrawRate keeps the order in place.
-                        if (volume < (dangerAmount * SecuConfig.WithdrawRate))
+                        if (volume < (dangerAmount * _parameter.WithdrawRate))
                         {
                             LogPlugin.AddLog(string.Format(LanguageHelper.GetString("HandicapSpreadHandicapSpreadTradeViewModel_TrySellAsync_00016"), 
                                 monitorInfo.StockCode, monitorInfo.StockName, volume, dangerAmount), HSLogLevel.Log);

@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				// Keeps only records whose mapped cancel flag is Y. Each item is cast to
 				// Record<EntrustQryResponse>, so the filter assumes the data service holds only
 				// that record type.
-				this.DataService.Filter = (object a) => ddwsc9xwioi.yqU4nV10J5CwuUC4G2q((EntrustQryResponse)((Record<EntrustQryResponse>)a).Data).CanWithdrawMapped == Yunna.Window.CanWithdraw.Y;
+				this.DataService.Filter = (object a) => ((EntrustQryResponse)a).CanCancel;
 			}
 			else
 			{
@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			// Runs after the filter is set in both branches, so the list follows the current
 			// OnlyShowCanCancel value.
-			await this.M6yHJ5l1qE();
+			await this.RefreshSecuEntrustInfos();
 		}
 	}
 }

@@ -108,34 +108,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             set => SetValue(() => DataService, value);
         }
 
-        public bool OnlyShowCanCancel
-        {
-            get => GetValue(() => OnlyShowCanCancel);
-            set => SetValue(() => OnlyShowCanCancel, value, () =>
-            {
-                if (DataService != null)
-                {
-                    if (DataService.WatchInfos.Count > 0)
-                    {
-                        // Rebuilds the list from the JSON of the first watch info on every toggle,
-                        // so the view always reflects the latest snapshot rather than filtering
-                        // the previous view.
-                        var entrusts = JsonConvert.DeserializeObject<List<EntrustQryResponse>>(((StandardJsonReadWatchInfo)DataService.WatchInfos[0]).Data);
-                        if (this.OnlyShowCanCancel)
-                        {
-                            // WithdrawFlag == 1 marks an order that can still be withdrawn; other
-                            // values are hidden in this mode.
-                            Entrusts = new ListCollectionView(entrusts.Where(item => item.WithdrawFlag == 1).ToList());
-                        }
-                        else
-                        {
-                            Entrusts = new ListCollectionView(entrusts);
-                        }
-                    }
-                }
-            });
-        }
-
         #endregion 公共属性
 
         #region 构造函数
@@ -169,8 +141,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Monitors stop first, then quote and timer events are detached, so no late callback
             // reaches a closed monitor or data service; base.OnClosed runs last.
-            this.CloseMonitors();
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= this.HandicapSpreadTradeViewModel_OnPublished;
+            this.StopAllMonitor();
+            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= this.SubscribeHandler;
             if (_timer != null)
             {
                 _timer.Stop();
@@ -196,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 WithdrawRate = ConfigHelper.Read<double>(PluginGroupName, "WithdrawRate", 0d),
                 WithdrawBuyTime = ConfigHelper.Read<int>(PluginGroupName, "WithdrawBuyTime", 145500),
                 LimitUpDownPercent = ConfigHelper.Read<double>(PluginGroupName, "LimitUpDownPercent", 0.1),
-                ClearanceHandicap = ConfigHelper.Read<Handicap>(PluginGroupName, "ClearanceHandicap", Handicap.SELLFIVE),
+                ClearanceHandicap = ConfigHelper.Read<Handicap>(PluginGroupName, "ClearanceHandicap", Handicap.OfferPrice5),
             };
 
             this._parameter = parameter;
@@ -232,7 +204,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (_parameter.WithdrawBuyTime != viewModel.WithdrawBuyTime)
                 {
                     _parameter.WithdrawBuyTime = viewModel.WithdrawBuyTime;
-                    if (int.Parse(DateTime.Now.ToString("yyyyMMdd")) < _parameter.WithdrawBuyTime)
+                    if (int.Parse(DateTime.Now.ToString("HHmmss")) < _parameter.WithdrawBuyTime)
                     {
                         _timer?.Start();
                     }
@@ -244,7 +216,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Group membership is refreshed before the base save so the stored monitors carry
             // their current groups.
-            this.UpdateGroupInfo();
+            this.Reload();
             base.SaveData(false);
         }
 
@@ -264,8 +236,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override void RegisterMessages()
         {
             base.RegisterMessages();
-            this.SubscribeMessage<SecuEntrustUpdateMessage>(OnSecuEntrustUpdateMessage);
-            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += this.HandicapSpreadTradeViewModel_OnPublished;
+            this.SubscribeMessage<SecuEntrustUpdateMessage>(DataService_EntrustUpdate);
+            ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished += this.SubscribeHandler;
         }
 
         protected override void HandleInitData()
@@ -296,71 +268,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.EventAggregator.GetEvent<PubSubEvent<H5QuoteCodeMessage>>().Publish(new H5QuoteCodeMessage() { QuoteCode = this.QuoteCode, GroupId = this.GroupId });
         });
 
-        public ICommand AddCommand => new DelegateCommand(async () =>
-        {
-            //实例化
-            var message = new EntrustTradeMessage()
-            {
-                QuoteCode = this.QuoteCode,
-                StockName = this.StockName,
-                StockCode = this.StockCode,
-                Handicap = (int)Handicap.BUYONE,
-                EntrustTypeText = "配对交易",
-                GroupId = this.GroupId
-            };
-
-            //显示界面
-            var viewModel = new HandicapSpreadTradeAddViewModel(message, this.TargetQuoteCode);
-            var result = await base.WindowManager.ShowDialogAsync(viewModel);
-            if (result == true) //AddToQueue
-            {
-                var handicapSpreadTradeInfo = new HandicapSpreadTradeMonitorInfo(message, this.TargetQuoteCode, viewModel.TargetQuote, this.QuotationPanel, viewModel.TagSignal, viewModel.RiskControl, _parameter.TimeInterval) { GroupId = this.GroupId };
-                // Deleting a monitor must remove it from both the lookup and the bound list, or
-                // the commands would keep acting on it.
-                handicapSpreadTradeInfo.DeleteInfoHandler = (info) =>
-                {
-                    this._groupMonitorInfo.Remove(info.Id);
-                    this.MonitorInfos.Remove(info);
-                };
-                this.MonitorInfos.Add(handicapSpreadTradeInfo);
-                // Saving happens before the dictionary insert; a negative SaveMenuId skips the
-                // save.
-                if (this.SaveMenuId > -1)
-                {
-                    this.SaveData(false);
-                }
-                // Throws if a monitor with the same Id is already registered.
-                this._groupMonitorInfo.Add(handicapSpreadTradeInfo.Id, handicapSpreadTradeInfo);
-                handicapSpreadTradeInfo.StartMonitor();
-            }
-            else //Update
-            {
-                this.UpdateData(false);
-            }
-        });
-
-        public ICommand DeleteCommand => new DelegateCommand(() =>
-        {
-            base.EventAggregator.GetEvent<PubSubEvent<UnSubscribeInfoMessage>>().Publish(new UnSubscribeInfoMessage()
-            {
-
-            });
-        });
-
         public ICommand StartCommand => new DelegateCommand(() =>
         {
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                item.StartMonitor();
-            }
+            StartMonitor(this._groupMonitorInfo.Values.ToList());
         });
 
         public ICommand StopCommand => new DelegateCommand(() =>
         {
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                item.StopMonitor();
-            }
+            StopMonitor(this._groupMonitorInfo.Values.ToList());
         });
 
         public ICommand ResetCommand => new DelegateCommand(() =>
@@ -369,221 +284,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 item.ResetMonitor();
             }
-        });
-
-        public ICommand ModifyCommand => new DelegateCommand<HandicapSpreadTradeMonitorInfo>((monitor) =>
-        {
-            monitor.ResetEntrust();
-        });
-
-        public ICommand BatchModifyCommand => new DelegateCommand(() =>
-        {
-            foreach (var item in this.MonitorInfos)
-            {
-                // Runs over every entry in MonitorInfos, not only those of the current group.
-                item.OnModifiedCommand.Execute(null);
-            }
-        });
-
-        public ICommand MonitorWithdrawBuyCommand => new DelegateCommand(() =>
-        {
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                if (item.StockCode == null || item.StockCode.TrimStart().StartsWith("0") || item.StockCode.TrimStart().StartsWith("3"))
-                {
-                    return;   //非深圳主板和创业板股票不处理
-                }
-
-                item.MonitorWithdrawBuy = !item.MonitorWithdrawBuy;
-                if (item.MonitorWithdrawBuy)
-                {
-                    if (!item.BuyMonitor)
-                    {
-                        item.BuyMonitor = true;
-                    }
-                }
-            }
-        });
-
-        public ICommand MonitorWithdrawSellCommand => new DelegateCommand(() =>
-        {
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                if (item.StockCode == null || item.StockCode.TrimStart().StartsWith("0") || item.StockCode.TrimStart().StartsWith("3"))
-                {
-                    return;   //非深圳主板和创业板股票不处理
-                }
-
-                item.MonitorWithdrawSell = !item.MonitorWithdrawSell;
-                if (item.MonitorWithdrawSell)
-                {
-                    if (!item.SellMonitor)
-                    {
-                        item.SellMonitor = true;
-                    }
-                }
-            }
-        });
-
-        public ICommand BidOneSellCommand => new DelegateCommand(() =>
-        {
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                if (item.StockCode == null || item.StockCode.TrimStart().StartsWith("0") || item.StockCode.TrimStart().StartsWith("3"))
-                {
-                    return;   //非深圳主板和创业板股票不处理
-                }
-
-                item.SellAutomatically = !item.SellAutomatically;
-            }
-        });
-
-        public ICommand ClearanceCommand => new DelegateCommand(() =>
-        {
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                item.Clearance = !item.Clearance;
-            }
-        });
-
-        public ICommand WithdrawCheckedCommand => new AsyncCommand<EntrustQryResponse>(async (item) =>
-        {
-            if (item == null)
-            {
-                return;
-            }
-
-            // 检查集合中是否已存在相同合同号的元素
-            bool exists = _withdrawQueue.Any(existingEntrust => existingEntrust.ContractNo == item.ContractNo);
-
-            if (!exists)
-            {
-                // BlockingCollection is unbounded here, so Add does not block.
-                this._withdrawQueue.Add(item);
-            }
-        });
-
-        public ICommand WithdrawBuyCommand => new AsyncCommand(async () =>
-        {
-            if (this._groupMonitorInfo.Count < 1)
-            {
-                return;
-            }
-
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                if (item.StockCode == null || item.StockCode.TrimStart().StartsWith("0") || item.StockCode.TrimStart().StartsWith("3"))
-                {
-                    // Monitors whose code is null or begins with 0 or 3 after leading spaces are
-                    // passed over.
-                    continue;   // 非深圳主板和创业板股票不处理
-                }
-
-                // 使用 Where 和 ToList 来显式地快照 (创建) 一个临时集合
-                // 这个临时集合在迭代开始前被创建，其内容是基于当时 _withdrawQueue 的状态。
-                // 迭代这个临时集合不会受到 _withdrawQueue 在循环中被修改的影响。
-                var entrustsToBatch = this._withdrawQueue
-                                        .Where(e => e.EntrustBs != null && e.EntrustBs.Contains("买"))
-                                        .ToList();
-
-                // EntrustBatch is called only when at least one buy order is queued.
-                if (entrustsToBatch.Any()) // 确保集合不为空
-                {
-                    // 调用 EntrustBatch 方法进行批量撤单，传递快照后的集合
-                    await TradeAccounts.Instance.EntrustBatch(
-                        item.Account.CombId,
-                        item.Account.CombOrgId,
-                        entrustsToBatch,
-                        this.GetType().Name + "->WithdrawBuyCommand");
-                }
-                // Only the first monitor that passes the code filter is used; its account sends
-                // the whole batch, and the loop ends whether or not anything was sent.
-                break;
-            }
-        });
-
-        public ICommand WithdrawSellCommand => new AsyncCommand(async () =>
-        {
-            if (this._groupMonitorInfo.Count < 1)
-            {
-                return;
-            }
-
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                if (item.StockCode == null || item.StockCode.TrimStart().StartsWith("0") || item.StockCode.TrimStart().StartsWith("3"))
-                {
-                    // Monitors whose code is null or begins with 0 or 3 after leading spaces are
-                    // passed over.
-                    continue;   // 非深圳主板和创业板股票不处理
-                }
-
-                // 使用 Where 和 ToList 来显式地快照 (创建) 一个临时集合
-                // 这个临时集合在迭代开始前被创建，其内容是基于当时 _withdrawQueue 的状态。
-                // 迭代这个临时集合不会受到 _withdrawQueue 在循环中被修改的影响。
-                var entrustsToBatch = this._withdrawQueue
-                                        .Where(e => e.EntrustBs != null && e.EntrustBs.Contains("卖"))
-                                        .ToList();
-
-                // EntrustBatch is called only when at least one sell order is queued.
-                if (entrustsToBatch.Any()) // 确保集合不为空
-                {
-                    // 调用 EntrustBatch 方法进行批量撤单，传递快照后的集合
-                    await TradeAccounts.Instance.EntrustBatch(
-                        item.Account.CombId,
-                        item.Account.CombOrgId,
-                        entrustsToBatch,
-                        this.GetType().Name + "->WithdrawSellCommand");
-                }
-                // Only the first eligible monitor's account is used, and the loop ends after it.
-                break;
-            }
-        });
-
-        public ICommand WithdrawAllCommand => new AsyncCommand(async () =>
-        {
-            if (this._groupMonitorInfo.Count < 1)
-            {
-                return;
-            }
-
-            foreach (var item in this._groupMonitorInfo.Values)
-            {
-                if (item.StockCode == null || item.StockCode.TrimStart().StartsWith("0") || item.StockCode.TrimStart().StartsWith("3"))
-                {
-                    // Monitors whose code is null or begins with 0 or 3 after leading spaces are
-                    // passed over.
-                    continue;   // 非深圳主板和创业板股票不处理
-                }
-
-                // 直接将整个 _withdrawQueue 作为快照传递给 EntrustBatch
-                // 因为 _withdrawQueue 代表了所有可以被撤的条目。
-                var allEntrusts = _withdrawQueue.ToList(); // 显式地将所有条目复制到临时集合中
-
-                // Sends every queued order, buy and sell alike, in one batch.
-                if (allEntrusts.Any()) // 确保集合不为空
-                {
-                    await TradeAccounts.Instance.EntrustBatch(
-                        item.Account.CombId,
-                        item.Account.CombOrgId,
-                        allEntrusts, // 传递快照
-                        this.GetType().Name + "->WithdrawAllCommand");
-                }
-                // Only the first eligible monitor's account is used, and the loop ends after it.
-                break;
-            }
-        });
-
-        public ICommand RefreshCommand => new AsyncCommand(async () =>
-        {
-            if (this._groupMonitorInfo.Count < 1)
-            {
-                return;
-            }
-
-            // The order query goes through the account of whichever monitor the dictionary yields
-            // first; with no monitors the command returns early above.
-            await _groupMonitorInfo.Values.First().Account.DataService.EntrustQry();
         });
 
         #endregion 菜单事件
@@ -610,15 +310,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // to.
             if (this.MonitorGroups.Count < 2)
             {
-                this.AlertService.Error("主分组不允许删除！");
+                MessageBox.Error("主分组不允许删除！", "提示");
                 return;
             }
             // Copied to a list first, because removing from MonitorInfos while enumerating it
             // directly would throw.
-            var monitors = this.MonitorInfos.Where(item => item.GroupId == groupInfo.Id).ToList();
+            var monitors = groupInfo.MonitorInfos.ToList();
             foreach (var monitor in monitors)
             {
-                this.MonitorInfos.Remove(monitor);
+                groupInfo.MonitorInfos.Remove(monitor);
+                this._groupMonitorInfo.Remove(monitor.StockCode);
             }
             this.MonitorGroups.Remove(groupInfo);
             // After a delete, selection falls back to the first group in the list.
@@ -627,10 +328,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public ICommand RenameGroupCommand => new DelegateCommand<HandicapSpreadTradeGroupInfo>((groupInfo) =>
         {
-            var viewModel = new RenameViewModel(groupInfo.Title) { Title = "重命名" };
+            var viewModel = new HandicapSpreadTradeGroupMgrViewModel(groupInfo.Title, true);
             if (base.WindowManager.ShowDialog(viewModel) == true)
             {
-                groupInfo.Title = viewModel.Name;
+                groupInfo.Title = viewModel.GroupName;
             }
         });
 
