@@ -13,7 +13,7 @@ using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance
 {
-    public class MultiStrategyTradeService
+    public partial class MultiStrategyTradeService
     {
         /// <summary>
         /// This is a plain dictionary shared across the process; reads and writes are not

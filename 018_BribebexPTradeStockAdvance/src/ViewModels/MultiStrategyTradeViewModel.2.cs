@@ -37,15 +37,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // The counter is raised before the number is built, so each new sheet takes the
                 // next value; it is lowered again below if the number is already in use.
-                xVFeJD1M6d++;
+                sequenceId++;
                 // The trade number is InitDate followed by the counter padded to five digits; with
                 // InitDate 123 and counter 7 it is "12300007".
-                string tradeNo = ((User)this.SecuUser).InitDate + xVFeJD1M6d.ToString().PadLeft(5, '0');
-                if (RtKeQol8Ql.ContainsKey(tradeNo))
+                string tradeNo = ((User)this.SecuUser).InitDate + sequenceId.ToString().PadLeft(5, '0');
+                if (tradeInfoMap.ContainsKey(tradeNo))
                 {
                     MessageBox.Error($"条件单{tradeNo}已存在", "JalroVan");
                     // Undo the increment so a rejected attempt does not use up a number.
-                    xVFeJD1M6d--;
+                    sequenceId--;
                     return;
                 }
                 MultiStrategyTradeInfo tradeInfo = new MultiStrategyTradeInfo
@@ -60,7 +60,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     SellAmount = setView.SellAmount,
                     ConditionSheetStatus = ConditionSheetStatus.Stopped,
                     DeadLine = setView.DeadLine,
-                    StrategyList = setView.StrategyList.Where(p => p.IsEnable).ToList(),
+                    StrategyList = setView.StrategyList.Where(p => p.IsChecked).ToList(),
                     EntrustAmountInterval = setView.EntrustAmountInterval //流程图挂单数量区间
                 };
                 foreach (var strategy in tradeInfo.StrategyList)
@@ -83,9 +83,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Called only after every StrategyKey is final.
                 tradeInfo.AddStrategyTriggerDic();
                 TradeInfos.Add(tradeInfo);
-                if (!RtKeQol8Ql.ContainsKey(tradeNo))
+                if (!tradeInfoMap.ContainsKey(tradeNo))
                 {
-                    RtKeQol8Ql.Add(tradeNo, tradeInfo);
+                    tradeInfoMap.Add(tradeNo, tradeInfo);
                 }
                 LogPlugin.AddLog($"条件单{tradeNo}新增成功", TORREBEX.Log.HSLogLevel.Information);
                 if (setView.ImmediateStart)
@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     else
                     {
                         tradeInfo.ConditionSheetStatus = ConditionSheetStatus.Running;
-                        CheckL2OrderBook(tradeInfo.StockCode, tradeInfo.ExchangeType);
+                        QuoteSubscribe(tradeInfo.StockCode, tradeInfo.ExchangeType);
                         // Unchecking a started sheet keeps it out of a following start, stop or
                         // delete on the checked set.
                         tradeInfo.IsChecked = false;
@@ -125,12 +125,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             WindowManager.ShowDialog(setView);
             // Edits go to the instance stored under the same TradeNo; stock, market and exchange
             // fields keep their old values.
-            if (setView.DialogResult == true && RtKeQol8Ql.TryGetValue(tradeInfo.TradeNo, out var oldTradeInfo))
+            if (setView.DialogResult == true && tradeInfoMap.TryGetValue(tradeInfo.TradeNo, out var oldTradeInfo))
             {
                 oldTradeInfo.BuyBalance = setView.BuyBalance;
                 oldTradeInfo.SellAmount = setView.SellAmount;
                 oldTradeInfo.DeadLine = setView.DeadLine;
-                oldTradeInfo.StrategyList = setView.StrategyList.Where(p => p.IsEnable).ToList();
+                oldTradeInfo.StrategyList = setView.StrategyList.Where(p => p.IsChecked).ToList();
                 foreach (var strategy in oldTradeInfo.StrategyList)
                 {
                     // A strategy that already has a handler does not get AddLog added again, so it
@@ -157,7 +157,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     else
                     {
                         oldTradeInfo.ConditionSheetStatus = ConditionSheetStatus.Running;
-                        CheckL2OrderBook(oldTradeInfo.StockCode, oldTradeInfo.ExchangeType);
+                        QuoteSubscribe(oldTradeInfo.StockCode, oldTradeInfo.ExchangeType);
                         oldTradeInfo.IsChecked = false;
                         LogPlugin.AddLog($"条件单{oldTradeInfo.TradeNo}已启动", TORREBEX.Log.HSLogLevel.Information);
                     }
@@ -203,7 +203,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     continue;
                 }
                 t.ConditionSheetStatus = ConditionSheetStatus.Running;
-                CheckL2OrderBook(t.StockCode, t.ExchangeType);
+                QuoteSubscribe(t.StockCode, t.ExchangeType);
                 t.IsChecked = false;
                 LogPlugin.AddLog($"条件单{t.TradeNo}启动", TORREBEX.Log.HSLogLevel.Information);
             }
@@ -230,10 +230,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 t.ConditionSheetStatus = ConditionSheetStatus.Stopped;
                 // Clearing IsLimitUp on every strategy resets their state before the sheet is
                 // stopped.
-                t.StrategyList.ForEach(p => p.IsLimitUp = false);
+                t.StrategyList.ForEach(p => p.Reset());
                 if (TradeInfos.Where(p => p.StockCode == t.StockCode).Count() == 0)
                 {
-                    UnCheckL2OrderBook(t.StockCode, t.ExchangeType);
+                    QuoteUnSubscribe(t.StockCode, t.ExchangeType);
                 }
                 t.IsChecked = false;
                 LogPlugin.AddLog($"条件单{t.TradeNo}暂停成功", TORREBEX.Log.HSLogLevel.Information);
@@ -262,9 +262,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // error is logged.
                 if (t.ConditionSheetStatus == ConditionSheetStatus.Stopped)
                 {
-                    // The sheet is removed from both RtKeQol8Ql and TradeInfos so the two stay in
+                    // The sheet is removed from both tradeInfoMap and TradeInfos so the two stay in
                     // step.
-                    RtKeQol8Ql.Remove(t.TradeNo);
+                    tradeInfoMap.Remove(t.TradeNo);
                     TradeInfos.Remove(t);
                     LogPlugin.AddLog($"删除条件单{t.TradeNo}成功", TORREBEX.Log.HSLogLevel.Information);
                 }
@@ -274,24 +274,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
             RefreshList();
-        }
-
-        /// <summary>
-        /// 点击委托明细
-        /// </summary>
-        private async Task GotoEntrustDetailView(MultiStrategyTradeEntrustInfo entrustInfo)
-        {
-            var orderView = new MultiStrategyEntrustListViewModel(entrustInfo);
-            await WindowManager.TryShowDialogAsync(orderView, this);
-        }
-
-        /// <summary>
-        /// 点击成交明细
-        /// </summary>
-        private async Task GotoDealDetailView()
-        {
-            var dealView = new MultiStrategyDealListViewModel();
-            await WindowManager.TryShowDialogAsync(dealView, this);
         }
 
         /// <summary>
@@ -374,7 +356,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void RunQueryTradeData()
         {
-            TaskHelper.Run(QueryTradeData);
+            TaskHelper.Run<object>(QueryEntrustInfo);
         }
     }
 }

@@ -26,9 +26,7 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Charts;
 using TORREBEX.Plus;
 
-
 //多策略条件交易页面model
-
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
@@ -37,99 +35,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     private void OnSecuEntrustUpdateMessageReceive(SecuEntrustUpdateMessage msg)
     {
       // The pushed update is queued and handled in order by AsyncConsumeEntrustInfoQueue.
-      daGe1lifsF.Add((IEntrustQryResponse)msg.EntrustInfo);
-    }
-
-    // 计入队列,计算条件是否满足
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private void ThreadCalculateStrategyConditions(QuoteSnapshot snapshot)
-    {
-      // A last price of zero means the snapshot carries no trade yet, so no condition is checked
-      // against it.
-      if (snapshot.LastPrice == (Decimal)0)
-      {
-        return;
-      }
-      // Snapshots are evaluated only while trading or during the call auction.
-      if (snapshot.TradeStatus != TradeStatus.Trading && !snapshot.IsCallAuction())
-      {
-        return;
-      }
-
-      // ToList takes a fixed copy of the matching trades, so changes to the dictionary during
-      // evaluation do not affect this pass.
-      foreach (var info in RtKeQol8Ql.Values.Where(x => x.StockCode == snapshot.SecurityCode).ToList())
-      {
-        Parallel.ForEach(info.StrategyList, async (strategy) =>
-       {
-         // A strategy is evaluated only when it is not triggered, not limited to call auction, and
-         // its TradeNo_StrategyType flag exists and is still false. This makes it fire at most
-         // once until the flag is reset.
-         if (strategy != null && strategy.StrategyStatus == StrategyStatus.NotTriggerd && strategy.OnlyCompareInCallAuction == false &&
-         info.StrategyTriggerDic.ContainsKey(info.TradeNo + "_" + strategy.StrategyType.ToString()) && info.StrategyTriggerDic[info.TradeNo + "_" + strategy.StrategyType.ToString()] == false)
-         {
-           //动态获取smart最新价格
-           if (strategy.PricingType == PricingType.SmartPrice)
-           {
-             // A buy prices against ask 1 and a sell against bid 1. The entrust price is
-             // recomputed on every snapshot so it follows the latest quote.
-             strategy.SmartPrice = info.IsBuy ? snapshot.AskPrice1 : snapshot.BidPrice1;
-             //由于smartPrice不确定是那个值。这里采取每次触发都计算一次。不受smartPrice改变后的影响
-             strategy.UpdateEntrustPrice(info.IsBuy);
-           }
-
-           Decimal strategyComparePrice = strategy.GetStrategyComparePrice();
-           // The check works on its own copy of IvInfoDic, so concurrent updates cannot change the
-           // values during a single check.
-           Dictionary<Period, double> ivDicLine = new Dictionary<Period, double>(info.IvInfoDic);
-           bool isTriggerd = strategy.IsTriggerd(strategyComparePrice, snapshot, ivDicLine);
-
-           if (isTriggerd)
-           {
-             info.StrategyTriggerDic[info.TradeNo + "_" + strategy.StrategyType.ToString()] = true;
-             // Only the first key recorded per managed thread id is kept. The response handlers
-             // later look it up by thread id to match a response to the strategy that fired on
-             // that thread.
-             Y6SecFShOq.TryAdd(Thread.CurrentThread.ManagedThreadId, info.TradeNo + "_" + strategy.StrategyType.ToString());
-
-             string msg = strategy.GetConditionString(info.StockName);
-
-             LogPlugin.AddLog(string.Format("{0}  触发策略:{1}", msg, strategy.StrategyType.ToEnumDescription()));
-
-             // Only the first prepared entrust number is withdrawn here. Its EntrustInfos row is
-             // found by matching EntrustNo.
-             if (info.PrepareToCancelEntrustNos != null && info.PrepareToCancelEntrustNos.Count > 0)
-             {
-               Reply<WithdrawResponse> reply = await CancelEntrust(this.EntrustInfos.FirstOrDefault(o => o.EntrustQryResponse.EntrustNo == info.PrepareToCancelEntrustNos[0]).EntrustQryResponse);
-
-               LogPlugin.AddLog(string.Format("撤单委托编号{0},撤单结果:{1}.", info.PrepareToCancelEntrustNos[0], reply.Success ? "成功" : "失败," + reply.Result.ErrorMessage));
-
-               if (!reply.Success)
-               {
-                 // When the withdraw fails, every prepared number is dropped from
-                 // EntrustOrderNoList and the list is set to null. A later trigger of this trade
-                 // then skips the cancel step.
-                 foreach (string entrustNo in info.PrepareToCancelEntrustNos)
-                 {
-                   info.EntrustOrderNoList.Remove(entrustNo);
-                 }
-
-                 info.PrepareToCancelEntrustNos = null;
-               }
-               else
-               {
-                 //发送策略委托失败的信息到业务线，变更参数中交易器状态
-                 await TradeDataChangeMsgChangeManager.SendTradeDataChangeMsg(this.GetType().FullName, info.TradeNo,
-                        EventType.StrategyStatusChanged);
-               }
-             }
-           }
-         }
-       }
-
-
-            );
-      }
+      entrustQueue.Add((IEntrustQryResponse)msg.EntrustInfo);
     }
 
     //异步检查智能条件监控列表中所有订阅的策略是否满足成交条件
@@ -138,7 +44,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
       // This blocks until the queue is marked complete. An exception from one snapshot is logged
       // and the loop moves on to the next.
-      foreach (QuoteSnapshot snapshot in S7xeejuBgb.GetConsumingEnumerable())
+      foreach (QuoteSnapshot snapshot in snapshotQueue.GetConsumingEnumerable())
       {
         try
         {
@@ -154,7 +60,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void RunBackgroundTask()
     {
-      TaskHelper.Run(yhRe57938J);
+      TaskHelper.Run(ConsumingQuoteQueue);
     }
 
     //无状态检查成交条件的线程
@@ -164,22 +70,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       //实例化时间
       DateTime nowTime = DateTime.Now;
 
-
       // The "HHmmss" format gives an integer such as 93015 for 09:30:15.
       int temtime = int.Parse(nowTime.ToString("HHmmss"));
 
-      
       //如果当前时间不是集合竞价时间直接跳过集合竞价逻辑
       if (temtime < 92456500 || temtime > 92457500) return;
 
-
       //关闭timer
-      GLweZvrjfM.Stop();
-
+      timer.Stop();
 
       // This selects trades that still have a call-auction strategy not yet triggered.
-      var concurrentDictionary = RtKeQol8Ql.Values.Where(x => x.StrategyList.Any(y => y.StrategyType == StrategyType.CallAuction && y.StrategyStatus == StrategyStatus.NotTriggerd)).ToList();
-
+      var concurrentDictionary = tradeInfoMap.Values.Where(x => x.StrategyList.Any(y => y.NeedCallAution && y.StrategyStatus == StrategyStatus.NotTriggerd)).ToList();
 
       //集合竞价逻辑特殊处理
       foreach (var info in concurrentDictionary)
@@ -192,7 +93,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         var snapshot = QuoteHelper.GetSnapshot(info.StockCode, info.ExchangeType.ExchangeTypeToMarketCode());
 
-
         //集合竞价时跳过相关逻辑判断
         if (snapshot.IsCallAuction())
         {
@@ -202,7 +102,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
               // During the auction the flag is set directly, without calling IsTriggerd.
               info.StrategyTriggerDic[info.TradeNo + "_" + strategy.StrategyType.ToString()] = true;
-              Y6SecFShOq.TryAdd(Thread.CurrentThread.ManagedThreadId, info.TradeNo + "_" + strategy.StrategyType.ToString());
+              requestIdMap.TryAdd(Thread.CurrentThread.ManagedThreadId, info.TradeNo + "_" + strategy.StrategyType.ToString());
 
             }
           });
@@ -210,7 +110,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       }
 
       //处理完毕释放TIMER
-      GLweZvrjfM.Dispose();
+      timer.Dispose();
     }
 
     //监控条件
@@ -225,7 +125,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         // The lock is held while EntrustInfos is enumerated and the file is written. When
         // EntrustNo values repeat, the first entry is kept.
-        lock (foweFnLNux)
+        lock (syncRoot)
         {
           foreach (MultiStrategyTradeEntrustInfo item in EntrustInfos)
           {
@@ -251,7 +151,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     [MethodImpl(MethodImplOptions.NoInlining)]
     private async Task<Reply<WithdrawResponse>> CancelEntrust(IEntrustQryResponse entrustInfo)
     {
-      string menuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, SecuUser);
+      var menuEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, SecuUser);
       WithdrawRequest req = new WithdrawRequest(SecuUser);
       req.OpEntrustWay = menuEntrustWay;
       req.EntrustNo = entrustInfo.EntrustNo;
@@ -259,7 +159,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       req.ExchangeType = entrustInfo.ExchangeType;
       req.PtEntrustSrc = TradeMenuId;
       req.OpStation = GetOpStation(SecuUser);
-      Reply<WithdrawResponse> reply = await SecuUser.Api.Withdraw(req);
+      Reply<WithdrawResponse> reply = await SecuUser.SecuApiService.Withdraw(req);
 
       return reply;
     }
@@ -278,97 +178,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       return req;
     }
 
-
     [MethodImpl(MethodImplOptions.NoInlining)]
     private int Entrust(EntrustRequest request, int entrustCount)
     {
       return SecuUser.Api.EntrustAsync(request, entrustCount);
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private async Task<Reply<InputConfirmResponse>> GetInputConfirmByThread(string stockCode, string exchangeType)
-    {
-      InputConfirmRequest request = new InputConfirmRequest(SecuUser);
-      // Exchange type "2" queries both "2" and "3". For example, stock 000001 gives the Bizlist
-      // "000001_2,3".
-      string exchangeTypes = exchangeType == "2" ? "2,3" : exchangeType;
-      request.Bizlist = stockCode + "_" + exchangeTypes;
-
-      Reply<InputConfirmResponse> reply = await TradeHelper.Request(request);
-
-
-      if (!reply.Success)
-      {
-        reply.Result.ShowMessageBox();
-
-        return reply;
-      }
-
-      return reply;
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private async Task<Reply<EnableBuyQryResponse>> GetEnableBuyQryResponseByThread(string exchangeType, string stockCode, Double price, string entrustProp, char entrustBs)
-    {
-      EnableBuyQryRequest enableBuyRequest = new EnableBuyQryRequest(SecuUser);
-      enableBuyRequest.ExchangeType = exchangeType;
-      enableBuyRequest.StockCode = stockCode;
-      enableBuyRequest.EntrustPrice = price;
-      enableBuyRequest.EntrustProp = entrustProp;
-      enableBuyRequest.EntrustBs = entrustBs;
-
-      enableBuyRequest.OpEntrustWay = await TradeHelper.GetDefaultEntrustWayForEnableQryAsync((User)SecuUser);
-      Reply<EnableBuyQryResponse> enableBuyReply =
-        await TradeHelper.Request(enableBuyRequest);
-
-
-      // On failure this shows the message and returns null rather than the reply, so callers must
-      // check for null.
-      if (enableBuyReply.Success)
-      {
-        return enableBuyReply;
-      }
-
-
-      enableBuyReply.Result.ShowMessageBox();
-
-      return null;
-
-    }
-
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private async Task<Reply<MultiStrategyDataSetResponse>> MultiStrategyDataProcessSet(MultiStrategyDataSetRequest request)
-    {
-      //Tpi赋值
-      if (string.IsNullOrEmpty(request.SendServerTag))
-      {
-        // A null tag is stored as an empty string. A tag that is already set is left unchanged.
-        request.SendServerTag = "";
-      }
-      Reply<MultiStrategyDataSetResponse> replyInfo = await TradeHelper.Request(request);
-      if (replyInfo.Success == false)
-      {
-        replyInfo.Result.ShowMessageBox();
-      }
-
-
-      return replyInfo;
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private async Task<Reply<MultiStrategyDataQryResponse>> MultiStrategyDataProcessQry(MultiStrategyDataQryRequest request)
-    {
-      //Tpi赋值
-      request.SendServerTag = "TPI";
-      // The query always goes out with the "TPI" tag, which replaces any value already set.
-      Reply<MultiStrategyDataQryResponse> replyInfo = await TradeHelper.Request(request);
-      if (replyInfo.Success == false)
-      {
-        replyInfo.Result.ShowMessageBox();
-      }
-
-      return replyInfo;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -387,7 +200,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void AttachStrategyLog(IStrategy strategy)
     {
-      strategy.LogAction += oypQOtaD8u;
+      strategy.LogAction += AddLog;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -404,74 +217,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       QuoteHelper.CancelSubscribeSnapshot(stockCode, marketCode, this);
     }
 
-
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnPostInitMsgReceive(PostInitMessage msg)
     {
-      uNeQ0Ej9vK();
+      QueryEntrustInfo();
     }
-
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    private async void AsyncConsumeEntrustInfoQueue()
-    {
-
-      foreach (var entrustInfo in daGe1lifsF.GetConsumingEnumerable())
-      {
-        try
-        {
-          if (string.IsNullOrEmpty(entrustInfo.EntrustNo)) continue;
-
-          // A row matches on the same EntrustNo, or as a placeholder with an empty EntrustNo and
-          // the same stock code. The first hit wins.
-          var tempEntrustInfo = this.EntrustInfos.Where(o => o.EntrustQryResponse.EntrustNo == entrustInfo.EntrustNo || (string.IsNullOrEmpty(o.EntrustQryResponse.EntrustNo) && o.StockCode == entrustInfo.StockCode)).FirstOrDefault();
-
-          if (tempEntrustInfo == null)
-          {
-            continue;
-          }
-
-          //如果与开始委托不符，则跳过后续处理
-          if (tempEntrustInfo.EntrustQryResponse.EntrustNo != entrustInfo.EntrustNo)
-          {
-            // If the trade number is not found, info stays null.
-            RtKeQol8Ql.TryGetValue(tempEntrustInfo.TradeNo, out MultiStrategyTradeInfo info);
-
-            if (info.ClearEntrustQryResponse)
-            {
-              LogHelper.LogInfo(string.Format("交易编号{0},股票代码:{1},委托编号[{2}]与查询标记不一致[{3}],跳过本次处理.", info.TradeNo, info.StockCode, tempEntrustInfo.EntrustQryResponse.EntrustNo, entrustInfo.EntrustNo));
-              continue;
-            }
-          }
-
-          //更新向RTN窗口的最新数据
-          tempEntrustInfo.EntrustQryResponse = entrustInfo;
-
-          //按状态区分处理
-          await ProcessEntrustStatus(tempEntrustInfo);
-
-          //保存委托信息
-          CommitEntrustSchemeStrategy();
-
-
-
-        }
-        catch (Exception ex)
-        {
-          LogHelper.LogError(String.Format("异步处理委托异常:{0}", ex.Message));
-          LogPlugin.AddLog("异步处理委托异常", ex);
-
-        }
-      }
-    }
-
 
     //增加日志输出
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void PrepareToCancelEntrustNosLog(int errorNo, string errorInfo, int operationCode, int thread)
     {
       //打印委托策略结果
-      if (Y6SecFShOq.TryGetValue(thread, out string strategyInfo))
+      if (requestIdMap.TryGetValue(thread, out string strategyInfo))
       {
         LogPlugin.AddLog(string.Format("[Response] 策略信息{0},{1}。", strategyInfo, errorInfo));
 
@@ -479,8 +236,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         // number only while TradeNo itself contains no underscore.
         string tradeNo = strategyInfo.Split('_')[0];
 
-
-        if (RtKeQol8Ql.TryGetValue(tradeNo, out MultiStrategyTradeInfo info))
+        if (tradeInfoMap.TryGetValue(tradeNo, out MultiStrategyTradeInfo info))
         {
           if (info.StrategyTriggerDic.ContainsKey(strategyInfo))
           {
@@ -510,7 +266,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnResponseArrive(EntrustResponse result, int operationCode, int thread)
     {
-      if (Y6SecFShOq.TryGetValue(thread, out string strategyInfo))
+      if (requestIdMap.TryGetValue(thread, out string strategyInfo))
       {
 
         //打印委托策略的结果
@@ -529,7 +285,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
       }
       return true;
     }
-
 
   }
 }

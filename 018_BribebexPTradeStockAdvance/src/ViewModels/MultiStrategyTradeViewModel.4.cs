@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Blocks until a response is queued and ends only when the collection is marked
             // complete, so this loop runs on its own background thread.
-            foreach (EntrustQryResponse entrustQryResponse in this.daGe1lifsF.GetConsumingEnumerable())
+            foreach (EntrustQryResponse entrustQryResponse in this.entrustQueue.GetConsumingEnumerable())
             {
                 // One bad response is logged and skipped so the loop keeps consuming.
                 try
@@ -26,16 +26,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     //表示交易单号
                     string tradeNo = "";
                     MultiStrategyTradeEntrustInfo entrustInfo;
-                    if (YHSeYF55cH.TryGetValue(entrustQryResponse.EntrustNo, out entrustInfo))
+                    if (entrustInfoMap.TryGetValue(entrustQryResponse.EntrustNo, out entrustInfo))
                     {
-                        lock (foweFnLNux)
+                        lock (syncRoot)
                         {
                             tradeNo = entrustInfo.TradeNo;
-                            this.YHSeYF55cH[entrustQryResponse.EntrustNo].EntrustQryResponse = entrustQryResponse;
+                            this.entrustInfoMap[entrustQryResponse.EntrustNo].EntrustQryResponse = entrustQryResponse;
                             // Rebuilds the whole visible list newest first on every response, so
                             // each query costs a full sort of all known orders. IntComparer orders
                             // the order numbers as integers rather than as text.
-                            var entrustInfos = this.YHSeYF55cH.Values.OrderByDescending(e => e.EntrustQryResponse.EntrustNo, new IntComparer()).ToList().FindAll(this.Filter);
+                            var entrustInfos = this.entrustInfoMap.Values.OrderByDescending(e => e.EntrustQryResponse.EntrustNo, new IntComparer()).ToList().FindAll(e => this.Filter(e));
                             this.EntrustInfos = new ObservableCollection<MultiStrategyTradeEntrustInfo>(entrustInfos);
                         }
                     }
@@ -43,38 +43,38 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         //表示没有该成交数据,此时需要根据请求ID确定对应的交易单ID
                         string strategyInfo;
-                        if (Y6SecFShOq.TryGetValue(entrustQryResponse.RequestId, out strategyInfo))
+                        if (requestIdMap.TryGetValue(entrustQryResponse.RequestId, out strategyInfo))
                         {
                             // The stored value has the form "tradeNo_strategyName"; a value
                             // without an underscore throws here, and the catch below only logs it.
                             tradeNo = strategyInfo.Split('_')[0];
                             var strategyName2 = strategyInfo.Split('_')[1];
-                            lock (foweFnLNux)
+                            lock (syncRoot)
                             {
                                 // Checked again under the lock because the first lookup ran
                                 // without it.
-                                if (!YHSeYF55cH.ContainsKey(entrustQryResponse.EntrustNo))
+                                if (!entrustInfoMap.ContainsKey(entrustQryResponse.EntrustNo))
                                 {
                                     //借助策略名称确定具体策略类型
                                     var newStrategyInfo = new MultiStrategyTradeEntrustInfo();
                                     newStrategyInfo.TradeNo = tradeNo;
                                     newStrategyInfo.StrategyName = strategyName2;
                                     newStrategyInfo.EntrustQryResponse = entrustQryResponse;
-                                    this.YHSeYF55cH.Add(entrustQryResponse.EntrustNo, newStrategyInfo);
+                                    this.entrustInfoMap.Add(entrustQryResponse.EntrustNo, newStrategyInfo);
                                 }
-                                var entrustInfos = this.YHSeYF55cH.Values.OrderByDescending(e => e.EntrustQryResponse.EntrustNo, new IntComparer()).ToList().FindAll(this.Filter);
+                                var entrustInfos = this.entrustInfoMap.Values.OrderByDescending(e => e.EntrustQryResponse.EntrustNo, new IntComparer()).ToList().FindAll(e => this.Filter(e));
                                 this.EntrustInfos = new ObservableCollection<MultiStrategyTradeEntrustInfo>(entrustInfos);
                             }
                         }
                     }
                     MultiStrategyTradeInfo tradeInfo;
                     //确定出tradeNos
-                    if (!string.IsNullOrEmpty(tradeNo) && this.RtKeQol8Ql.TryGetValue(tradeNo, out tradeInfo))
+                    if (!string.IsNullOrEmpty(tradeNo) && this.tradeInfoMap.TryGetValue(tradeNo, out tradeInfo))
                     {
                         List<EntrustQryResponse> entrustQryResponses1 = new List<EntrustQryResponse>();
                         // Reads the dictionary outside the lock, while another thread may be
                         // adding to it.
-                        foreach (var item1 in YHSeYF55cH)
+                        foreach (var item1 in entrustInfoMap)
                         {
                             if (item1.Value.TradeNo == tradeNo)
                             {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
+using Newtonsoft.Json;
 
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Converters;
@@ -31,17 +32,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 初始化
         /// </summary>
         /// <returns></returns>
-        public override async Task Initialize()
+        private void Initialize()
         {
-            await base.Initialize();
-
             //接收成交回报消息
-            this.SubscribeMessage<SecuEntrustUpdateMessage>(OnReceivedSecuEntrustUpdateMessage);
+            this.SubscribeMessage<SecuEntrustUpdateMessage>(OnSecuEntrustUpdateMessageReceive);
 
-            EventAggregator.GetEvent<PubSubEvent<PostInitMessage>>().Subscribe(OnReceivePostInitMessage);
+            EventAggregator.GetEvent<PubSubEvent<PostInitMessage>>().Subscribe(OnPostInitMsgReceive);
         }
-
-
 
         /// <summary>
         /// 交易数据初始化
@@ -54,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Only one argument is supplied for the two placeholders, so string.Format throws
                 // FormatException; the catch below logs it and restored orders and numbering are
                 // skipped.
-                var sn = string.Format("{0}_{1}", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount);
+                var sn = string.Format("FundAccount_{0}_MultiStrategyTradeEntrustInfos.json", ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).FundAccount);
 
                 var entrustDic = DataHelper.LoadUserToolJsonData<Dictionary<string, MultiStrategyTradeEntrustInfo>>(sn);
 
@@ -80,17 +77,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             newentrustInfo.TradeNo = item.Value.TradeNo;
                             newentrustInfo.StrategyName = item.Value.StrategyName;
                             newentrustInfo.EntrustQryResponse = res;
-                            if (!m_EntrustDic.ContainsKey(res.EntrustNo))
+                            if (!entrustInfoMap.ContainsKey(res.EntrustNo))
                             {
-                                m_EntrustDic.Add(res.EntrustNo, newentrustInfo);
+                                entrustInfoMap.Add(res.EntrustNo, newentrustInfo);
                             }
 
                         }
                     }
                 }
 
-
-                EntrustInfos = new ObservableCollection<MultiStrategyTradeEntrustInfo>(m_EntrustDic.Values);
+                EntrustInfos = new ObservableCollection<MultiStrategyTradeEntrustInfo>(entrustInfoMap.Values);
                 #endregion
 
                 #region 条件单对象
@@ -122,24 +118,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             item.ConditionSheetStatus = ConditionSheetStatus.Stopped;
                             item.IsChecked = false;
                             //计算数量
-                            var ens = m_EntrustDic.Where(e => e.Value.TradeNo == item.TradeNo).Select(e => e.Value.EntrustQryResponse).ToList();
+                            var ens = entrustInfoMap.Where(e => e.Value.TradeNo == item.TradeNo).Select(e => e.Value.EntrustQryResponse).ToList();
                             item.UpdateBusinessData(ens);
 
                             // On a duplicate trade number the first order wins and later ones are
                             // dropped.
-                            if (!m_tradedInfoDic.ContainsKey(item.TradeNo))
+                            if (!tradeInfoMap.ContainsKey(item.TradeNo))
                             {
-                                m_tradedInfoDic.Add(item.TradeNo, item);
+                                tradeInfoMap.Add(item.TradeNo, item);
                             }
 
                             #region 计算触发条件
-                            item.StrategyList.ForEach(BindStrategyEvent);
+                            item.StrategyList.ForEach(AttachStrategyLog);
                             item.AddStrategyTriggerDic();
 
                             // Every strategy name recorded on an entrust of this trade marks the
                             // matching strategy as already triggered, so a restored condition
                             // order does not fire the same strategy again.
-                            List<string> list= m_EntrustDic.Where(e => e.Value.TradeNo == item.TradeNo).Select(e => e.Value.StrategyName ).ToList();
+                            List<string> list= entrustInfoMap.Where(e => e.Value.TradeNo == item.TradeNo).Select(e => e.Value.StrategyName ).ToList();
                             foreach (var stragetyname in list)
                             {
                                 foreach (var stra in item.StrategyList)
@@ -154,7 +150,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                     }
                                 }
                             }
-                          
 
                             #endregion
                         }
@@ -167,7 +162,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 #endregion
 
-                TradeInfos = new ObservableCollection<MultiStrategyTradeInfo>(m_tradedInfoDic.Values);
+                TradeInfos = new ObservableCollection<MultiStrategyTradeInfo>(tradeInfoMap.Values);
 
                 //条件单编号是保存改变后才会变
                 string mut = TradeInfos.Max(m => m.TradeNo);
@@ -180,14 +175,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The first eight characters are compared with the user's InitDate; the counter
                 // only continues when the newest saved number belongs to that date, otherwise
                 // numbering restarts from zero. For example, a number whose first eight digits
-                // equal InitDate and end in 0012 gives m_CurrentNum = 12.
+                // equal InitDate and end in 0012 gives sequenceId = 12.
                 if (num != null && int.Parse(num.Substring(0, 8)) == ((Bribebex.PBOXFAST.Infrastructure.User)SecuUser).InitDate)
                 {
-                    m_CurrentNum = int.Parse(num.Substring(8));
+                    sequenceId = int.Parse(num.Substring(8));
                 }
                 else
                 {
-                    m_CurrentNum = 0;
+                    sequenceId = 0;
                 }
             }
             catch (Exception e)
@@ -199,7 +194,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // whatever was loaded.
             IsIdle = true;
 
-            await SimulatedMarketJoinQuantEntrust();
+            await QueryEntrustInfo();
         }
 
         /// <summary>
@@ -216,13 +211,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     MultiStrategyDataType = '0'
                 };
 
-
                 Reply<MultiStrategyDataQryResponse> qryTempRep = await MultiStrategyTradeService.QueryAsync(qryReq);
 
                 if (!qryTempRep.HasError)
                 {
                     var templatestragety = JsonConvert.DeserializeObject<List<Strategy>>(qryTempRep.Response.MultiStrategyData, new JsonStrategyConverter());
-
 
                     if (templatestragety != null)
                     {
@@ -255,48 +248,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 LogHelper.LogError(e.Message);
             }
         }
-
-        /// <summary>
-        /// 委托成交回报消息
-        /// </summary>
-        /// <param name="message"></param>
-        private void OnReceivedSecuEntrustUpdateMessage(SecuEntrustUpdateMessage message)
-        {
-            lock (m_EntrustDic)
-            {
-                // Only replies for this tool's own user that changed clearing material are
-                // processed.
-                if (message == null || message.SecuUser != SecuUser || message.IsClearingMateiralChanged == false)
-                {
-                    return;
-                }
-
-                if (message.UpdateType == SecuEntrustUpdateType.Reply && TradeInfos != null && TradeInfos.Count > 0)
-                {
-                    // The query is deferred, so it is enumerated on the UI thread after the lock
-                    // is released, reading TradeInfos at that time. Only entrusts whose ExtOrderNo
-                    // matches a running strategy's number are included.
-                    var entrusts = from entrust in message.Entrusts
-                                   join item in TradeInfos.SelectMany(t => t.StrategyList).Where(t => t.ConditionSheetStatus == ConditionSheetStatus.Running) on entrust.ExtOrderNo equals item.StrategyNo
-                                   select entrust;
-
-                    DispatcherHelper.CheckBeginInvokeOnUI(() =>
-                    {
-                        foreach (var buss in entrusts)
-                        {
-                            // Only entrusts this tool already tracks are updated; new entrust
-                            // numbers are not added here.
-                            if (m_EntrustDic.ContainsKey(buss.EntrustNo))
-                            {
-                                var multi = m_EntrustDic[buss.EntrustNo];
-                                multi.EntrustQryResponse = buss;
-                            }
-                        }
-                    });
-                }
-            }
-        }
-
 
         /// <summary>
         /// 保存条件单
@@ -385,11 +336,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-
-
-
-
-
         #endregion
 
         #region 属性
@@ -398,28 +344,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         #region 命令
 
-    
-
         #endregion
 
         #region 快捷键工具
-
-
-        private async Task<bool> KeyDownParseAsync(IShortcut shortcut)
-        {
-            bool result = false;
-        
-            // The tab helper gets the shortcut first; only when it does not handle it, and the
-            // value is SelectionMemory, is the shortcut consumed here.
-            if (await TabHelper.EventKeyDownParseAsync(shortcut) == false && shortcut.Value == MultiStrategyTradeViewModelStrings.SelectionMemory)
-            {
-                QueryHotStock();
-                MoveFocusHelper.MovePrevFocus(shortcut.Source);
-                result = true;
-            }
-            return result;
-        }
-       
 
         /// <summary>
         /// 选择全部

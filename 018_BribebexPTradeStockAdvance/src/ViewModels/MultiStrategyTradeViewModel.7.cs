@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             if (strategy.EntrustBS == '1')
             {
-                var enableBuyResponse = await EnableBuyQry(info.ExchangeType, info.StockCode, entrustPrice, "0", '1');
+                var enableBuyResponse = await GetEnableBuyQuery(info.StockCode, info.ExchangeType, entrustPrice, "0", '1');
                 if (enableBuyResponse.HasError)
                 {
                     LogPlugin.AddLog(string.Format("╨і╨╛╨│╨╕╨║╨░ ╤Ç╨░╨▒╨╛╤é╤Ï {0} ╨╖╨░╨┐╤Ç╨╛╤ü ╨┐╨╛╨║╤â╨┐╨╛╤é╨╕╨╜╨╛╨▒╨╛╤Ç╨╛╨╕╨╜╤ï╨╛╨╛╤Ç ╨┐╤Ç╨╛╨╕╤ü╤à╨╛╨┤╨╕╤é ╤ü╨▒╨╛╨╣ ╨╛╤ê╨╗╨╛╨▒╨║╨░─Б─Б{1}", strategy.StrategyKey, enableBuyResponse.ErrorInfo), TORREBEX.Log.HSLogLevel.Warn);
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The request id is mapped to the strategy key before Entrust is called, so a reply
             // arriving for this id can be traced back to the strategy.
             var request_id = RequestId.New();
-            requestIdStrategyKeyDic.TryAdd(request_id, strategy.StrategyKey);
+            requestIdMap.TryAdd(request_id, strategy.StrategyKey);
             Entrust(request, request_id);
             // True means the order was submitted, not that it was accepted; Entrust is not awaited
             // here.

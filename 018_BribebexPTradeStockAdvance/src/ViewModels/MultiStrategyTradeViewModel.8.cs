@@ -47,19 +47,5 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             return await this.SecuUser.Api.MultiStrategyDataQry(request);
         }
-        /// <summary>
-        /// Handler is async void, so an exception thrown by DataQry is not returned to the caller
-        /// and surfaces on the dispatcher instead of being observable here.
-        /// </summary>
-        private async void MultiStrategyTradeViewModel_Loaded(object sender, RoutedEventArgs e)
-        {
-            // The filter is set before DataQry runs so the first listing already respects
-            // OnlyShowCanCancel; statuses "0" and "2" are the only ones kept as cancellable.
-            if (this.OnlyShowCanCancel)
-                this.Filter = item => ((StrategyOrderInfo)item).Status == "0" || ((StrategyOrderInfo)item).Status == "2";
-            else
-                this.Filter = item => true;
-            await this.DataQry();
-        }
     }
 }
