@@ -14,13 +14,34 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// Shows the details that cannot start and starts the others one by one (opened by
     /// DayTradeStrategyViewModel.StartCommand), as the withdraw dialog withdraws.
     /// </summary>
-    public class DayTradeStrategyStartViewModel : Plugin
+    public class DayTradeStrategyStartViewModel : DayTradeStrategyDetailsViewModel<StrategySchemeDetailBuildRequest>
     {
-        private readonly List<StrategySchemeDetailBuildRequest> startRequests;
+        public DayTradeStrategyStartViewModel(string errorInfo, List<StrategySchemeDetailBuildRequest> startRequests, int toolMenuId, int strategyNo)
+            : base(errorInfo, startRequests, toolMenuId, strategyNo)
+        {
+        }
+
+        protected override async Task<Reply> Send(StrategySchemeDetailBuildRequest request)
+        {
+            request.StrategyNo = StrategyNo;
+            return await SecuUser.Api.StrategySchemeDetailBuild(request);
+        }
+
+        protected override string SchemeDetailNo(StrategySchemeDetailBuildRequest request) => request.SchemeDetailNo;
+    }
+
+    /// <summary>
+    /// The start and pause dialogs of the day-trade strategy screen: the details refused before
+    /// sending are shown, and OK sends the rest one by one, keeping the dialog open with each
+    /// failure.
+    /// </summary>
+    public abstract class DayTradeStrategyDetailsViewModel<TRequest> : Plugin where TRequest : Request
+    {
+        private readonly List<TRequest> requests;
 
         private readonly int toolMenuId;
 
-        private readonly int strategyNo;
+        protected int StrategyNo { get; }
 
         public string ErrorInfo
         {
@@ -34,18 +55,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             set { SetValue(() => IsShowErrorInfo, value); }
         }
 
-        public DayTradeStrategyStartViewModel(string errorInfo, List<StrategySchemeDetailBuildRequest> startRequests, int toolMenuId, int strategyNo)
+        protected DayTradeStrategyDetailsViewModel(string errorInfo, List<TRequest> requests, int toolMenuId, int strategyNo)
         {
             ErrorInfo = errorInfo;
             IsShowErrorInfo = !string.IsNullOrEmpty(errorInfo);
-            this.startRequests = startRequests;
+            this.requests = requests;
             this.toolMenuId = toolMenuId;
-            this.strategyNo = strategyNo;
+            StrategyNo = strategyNo;
         }
 
         public ICommand OKCommand
         {
-            get { return new AsyncCommand(ExecuteStart); }
+            get { return new AsyncCommand(Execute); }
         }
 
         public ICommand CancelCommand
@@ -53,17 +74,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             get { return new DelegateCommand(() => { TryClose(false); }); }
         }
 
-        private async Task ExecuteStart()
+        protected abstract Task<Reply> Send(TRequest request);
+
+        protected abstract string SchemeDetailNo(TRequest request);
+
+        private async Task Execute()
         {
             StringBuilder errorBuilder = new StringBuilder();
-            foreach (var request in startRequests)
+            foreach (var request in requests)
             {
                 request.OpEntrustWay = TradeHelper.GetMenuEntrustWay(toolMenuId, SecuUser);
-                request.StrategyNo = strategyNo;
-                var reply = await SecuUser.Api.StrategySchemeDetailBuild(request);
+                var reply = await Send(request);
                 if (reply.HasError)
                 {
-                    errorBuilder.AppendLine(string.Format("{0}: {1}", request.SchemeDetailNo, reply.ErrorInfo));
+                    errorBuilder.AppendLine(string.Format("{0}: {1}", SchemeDetailNo(request), reply.ErrorInfo));
                 }
             }
             if (errorBuilder.Length > 0)
