@@ -170,7 +170,8 @@ namespace Bribebex.PTrade.Core
                 return false;
             }
             string folderPath = Path.GetDirectoryName(path);
-            if (!Directory.Exists(folderPath))
+            // A bare file name lies in the current folder: there is no folder to create.
+            if (folderPath != string.Empty && !Directory.Exists(folderPath))
             {
                 // Creates the folder first so StreamWriter does not fail on a new directory path.
                 Directory.CreateDirectory(folderPath);
@@ -254,7 +255,7 @@ namespace Bribebex.PTrade.Core
             try
             {
                 string folderPath = Path.GetDirectoryName(path);
-                if (!Directory.Exists(folderPath))
+                if (folderPath != string.Empty && !Directory.Exists(folderPath))
                 {
                     Directory.CreateDirectory(folderPath);
                 }
