@@ -7,7 +7,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
     /// them, so changing one means rebuilding those assemblies as well. The static string fields
     /// are read at run time and are filled from the licence by XCConstantInit.
     /// </summary>
-    public static class Constant
+    public static partial class Constant
 	{
 		/// <summary>
 		/// Copies menu and tool identifiers from the current licence into the static fields below.

@@ -18,6 +18,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         Optional =6,
         OnBtnClick = 7,
         SelectChanged = 8,
+        // The chart events 031's market detail and quote list publish and compare (only inside the program).
+        VisibilityChange = 9,
+        QUOTE_QUERY_STOCK = 10,
+        QUOTE_SELECT_STOCK = 11,
         Delete = Remove
     }
 }

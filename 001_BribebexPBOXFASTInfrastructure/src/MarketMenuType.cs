@@ -23,6 +23,15 @@ namespace Bribebex.PBOXFAST.Infrastructure
         MarketChart,
         MINUTE_CHART = Trend,
         None = -1,
+        // The menus of 031's market detail and quote list (another version's names): the ones that
+        // stand under another name here are aliases, the others take the next free values.
+        Tech = KLine,
+        TBoard = OptionTBoard,
+        TimeShareChart = Trend,
+        KLineChart = KLine,
+        Back = 13,
+        ConcernMarketAdd = 14,
+        ConcernMarketManage = 15,
 
     }
 

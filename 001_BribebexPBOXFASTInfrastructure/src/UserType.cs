@@ -56,6 +56,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         [System.ComponentModel.Description("操作员编号")]
         OTCOperator = 0x40,
 
+        // The login 031's quote list waits for (compare-only: no login publishes it).
+        OptionLoginSuccess = 0x100,
+
         GridTrade = 0x80
     }
 }

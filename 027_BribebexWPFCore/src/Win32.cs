@@ -5,7 +5,7 @@ namespace Bribebex.WPF.Core {
     /// <summary>
     /// The Windows API calls the program makes (user32, kernel32); Windows only.
     /// </summary>
-    public static class Win32 {
+    public static partial class Win32 {
         public const int GWL_STYLE = -16;
         public const int WM_GETMINMAXINFO = 0x0024;
         public const int MONITOR_DEFAULTTONEAREST = 2;

@@ -87,7 +87,7 @@ namespace QUABERIX.Component.Quote
     /// <summary>
     /// 自选股分组：从配置文件读入各组（Title 为组名，QuoteCodes 为以逗号分隔的“代码.市场”）
     /// </summary>
-    public class IndividualManager
+    public partial class IndividualManager
     {
         private readonly List<KeyValuePair<string, List<QuoteCode>>> _groups = new List<KeyValuePair<string, List<QuoteCode>>>();
         private XmlDocument _document;

@@ -1055,10 +1055,10 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
 
                 try
                 {
-                    var cOption = QuoteHelper.GetSnapshot(tradeApiGlobal.OptionTLastQuoteCode.COptionCode.ProdCode,
-    tradeApiGlobal.OptionTLastQuoteCode.COptionCode.MarketCode);
-                    var pOption = QuoteHelper.GetSnapshot(tradeApiGlobal.OptionTLastQuoteCode.POptionCode.ProdCode,
-                        tradeApiGlobal.OptionTLastQuoteCode.POptionCode.MarketCode);
+                    var cOption = QuoteHelper.GetSnapshot(tradeApiGlobal.OptionTLastQuoteCode.COptionCode.OptionIndexSnapshot.ProdCode,
+    tradeApiGlobal.OptionTLastQuoteCode.COptionCode.OptionIndexSnapshot.MarketCode);
+                    var pOption = QuoteHelper.GetSnapshot(tradeApiGlobal.OptionTLastQuoteCode.POptionCode.OptionIndexSnapshot.ProdCode,
+                        tradeApiGlobal.OptionTLastQuoteCode.POptionCode.OptionIndexSnapshot.MarketCode);
 
                     FlashTradeHelper.OpenOptionFlashTrade(cOption, pOption, t);
                 }

@@ -924,9 +924,10 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             this.Reload = false;
             this.ChartTypeUp = StockChartType.PriceVolumeComboChart;
             this.ChartTypeDown = StockChartType.VolumesChart;
-            // Moves to the next watchlist stock after the current one. Passing false is kept as
-            // given.
-            this.StockCodeKey = UserContext.CurrentQuoteListProvider.Next(this.StockCodeKey, UserContext.IndividualManager.GetIndividualStock(), false);
+            // Moves to the next watchlist stock after the current one (the list provider's Next
+            // takes the code and the list; the first commit passed a third flag, false, that no
+            // form of it takes).
+            this.StockCodeKey = UserContext.CurrentQuoteListProvider.Next(this.StockCodeKey, UserContext.IndividualManager.GetIndividualStock());
             object eventArgs = parameter.Parameter;
             bool isIndividual = eventArgs != null && Bribebex.Core.ObjectHelper.CastTo<bool>(eventArgs, false);
             if (isIndividual && this.MenuItemKey != null)
