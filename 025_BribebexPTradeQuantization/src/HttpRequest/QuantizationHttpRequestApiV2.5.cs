@@ -358,6 +358,23 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                         result.Result = JsonConvert.DeserializeObject<TradeTemplateInfo>(context);
                     }
                 }
+                else
+                {
+                    // The ZALBELIX pools' queries (strategy pool: the strategy list and the user's
+                    // checked strategies; stock pool: its stocks), wrapped under the member each
+                    // screen reads.
+                    string member = null;
+                    if (type == QuantizationStatic.ZALBELIX_TOKEN && module == QuantizationStatic.ZALBELIX_THEME_COMMON_STRATEGY)
+                        member = "zalbelix_common_strategy_list";
+                    else if (type == QuantizationStatic.ZALBELIX_TOKEN && module == QuantizationStatic.ZALBELIX_THEME_USER_STRATEGY)
+                        member = "zalbelix_factor_params";
+                    else if (type == Bribebex.PTrade.Core.Constants.KSAITRADE_TDGG_ALL_TABLENAME && module == Bribebex.PTrade.Core.Constants.KSAITRADE_STOCK_COLUMN_NAME)
+                        member = "zalbelix_trade_stock_list";
+                    if (member != null)
+                    {
+                        result.Result = JsonConvert.DeserializeObject<TradeTemplateInfo>("{\"" + member + "\":" + context + "}");
+                    }
+                }
                 return result;
             }
             catch (Exception)

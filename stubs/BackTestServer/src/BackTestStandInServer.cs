@@ -1,7 +1,8 @@
 // Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy) and the BRINOLIA
-// engine (/v1/strategy/), and for the quant server's trade resources (QuantTrades.cs): listens on this
-// machine, keeps the strategies and trades that clients create, and lists, reads, updates and
-// deletes them; it runs no back-test or trade, and other resources answer 404.
+// engine (/v1/strategy/), and for the quant server's trade resources (QuantTrades.cs) and trade-template
+// parameters (TradeTemplates.cs): listens on this machine, keeps the strategies, trades and template
+// rows that clients create, and lists, reads, updates and deletes them; it runs no back-test or trade,
+// and other resources answer 404.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -107,7 +108,7 @@ namespace BackTestServer
             {
                 lock (strategies)
                 {
-                    reply = AnswerTrade(path, Fields(form));
+                    reply = AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form));
                 }
                 if (reply == null)
                 {
