@@ -22,7 +22,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// Published by 018's multi-account order screen to add a new share to the watch list (a value no handler of
         /// this version compares).
         /// </summary>
-        SendNewShare = 9,
+        SendNewShare = 12,
+        // The chart events 031's market detail and quote list publish and compare (only inside the program).
+        VisibilityChange = 9,
+        QUOTE_QUERY_STOCK = 10,
+        QUOTE_SELECT_STOCK = 11,
         Delete = Remove
     }
 }
