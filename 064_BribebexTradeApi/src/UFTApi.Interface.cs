@@ -260,12 +260,21 @@ namespace Bribebex.TradeApi
         public Task<Reply<RefApplyExtResponse>> RefRefApplyExt(RefApplyExtRequest request) => PTrade.RefRefApplyExt(request);
         public Task<Reply<EntrustResponse>> SecuBprBpnEntrust(SecuBprEntrustRequest request) => PTrade.SecuBprBpnEntrust(request);
         public Task<Reply<EntrustResponse>> ThirdBoardEntrust(EntrustRequest request) => PTrade.ThirdBoardEntrust(request);
+        public Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request) => PTrade.SchemeForceCancel(request);
+        public Task<Reply<SchemeRecoverOrPauseResponse>> SchemeRecoverOrPause(SchemeRecoverOrPauseRequest request) => PTrade.SchemeRecoverOrPause(request);
+        public Task<Reply<BondBidBookEntrustResponse>> BondBidBookEntrust(BondBidBookEntrustRequest request) => PTrade.BondBidBookEntrust(request);
+        public Task<Reply<HisDataStockQryResponse>> QueryHisDataStock(HisDataStockQryRequest request) => PTrade.QueryHisDataStock(request);
+        public Task<Reply<QueryStrategyStockCodeResponse>> QueryStrategyStockCode(QueryStrategyStockCodeRequest request) => PTrade.QueryStrategyStockCode(request);
+        public Task<Reply<ThirdBoardNewShareInfoResponse>> QueryThirdBoardNewShareInfo(ThirdBoardNewShareInfoRequest request) => PTrade.QueryThirdBoardNewShareInfo(request);
+
+        // The pushed order, deal and scheme returns are read as PTradeApi reads them.
+        public DealReturn OnDealReturn(byte[] data) => PTrade.OnDealReturn(data);
+        public EntrustReturn OnEntrustReturn(byte[] data) => PTrade.OnEntrustReturn(data);
+        public SchemeDealReturn OnSchemeDealReturn(byte[] data) => PTrade.OnSchemeDealReturn(data);
+        public SchemeEntrustReturn OnSchemeEntrustReturn(byte[] data) => PTrade.OnSchemeEntrustReturn(data);
 
         // What nothing built calls on this API: like the other APIs' unsupported calls, these
         // throw.
-        public Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request) => throw new NotSupportedException();
-        public Task<Reply<SchemeRecoverOrPauseResponse>> SchemeRecoverOrPause(SchemeRecoverOrPauseRequest request) => throw new NotSupportedException();
-        public Task<Reply<BondBidBookEntrustResponse>> BondBidBookEntrust(BondBidBookEntrustRequest request) => throw new NotSupportedException();
         public Task<Reply<ExtuserAgencyQryResponse>> ExtuserAgencyQry(ExtuserAgencyQryRequest request) => throw new NotSupportedException();
         public Task<Reply<IncomeBondEntrustResponse>> IncomeBondEntrust(IncomeBondEntrustRequest request) => throw new NotSupportedException();
         public Task<Reply<IncomeBondPutBackEntrustResponse>> IncomeBondPutBackEntrust(IncomeBondPutBackEntrustRequest request) => throw new NotSupportedException();
@@ -275,22 +284,15 @@ namespace Bribebex.TradeApi
         public Task<Reply<MarginQuoteCalResponse>> MarginQuoteCal(MarginQuoteCalRequest request) => throw new NotSupportedException();
         public Task<Reply<MultiStrategyDataQryResponse>> MultiStrategyDataQry(MultiStrategyDataQryRequest request) => throw new NotSupportedException();
         public Task<Reply<MultiStrategyDataSetResponse>> MultiStrategyDataSet(MultiStrategyDataSetRequest request) => throw new NotSupportedException();
-        public DealReturn OnDealReturn(byte[] data) => throw new NotSupportedException();
-        public EntrustReturn OnEntrustReturn(byte[] data) => throw new NotSupportedException();
-        public SchemeDealReturn OnSchemeDealReturn(byte[] data) => throw new NotSupportedException();
-        public SchemeEntrustReturn OnSchemeEntrustReturn(byte[] data) => throw new NotSupportedException();
         public Task<Reply<QueryBranchInfoResponse>> QueryBranchInfo(QueryBranchInfoRequest request) => throw new NotSupportedException();
         public Task<Reply<DayTradeStrategySchemeIncomeQryResponse>> QueryDayTradeStrategySchemeIncome(DayTradeStrategySchemeIncomeQryRequest request) => throw new NotSupportedException();
         public Task<Reply<ExtcbpAssetQuoteQryResponse>> QueryExtcbpAssetQuote(ExtcbpAssetQuoteQryRequest request) => throw new NotSupportedException();
         public Task<Reply<HKHisDealQryResponse>> QueryHKHisDeal(HKHisDealQryRequest request) => throw new NotSupportedException();
-        public Task<Reply<HisDataStockQryResponse>> QueryHisDataStock(HisDataStockQryRequest request) => throw new NotSupportedException();
         public Task<Reply<QueryOpStationFormatResponse>> QueryOpStationFormat(QueryOpStationFormatRequest request) => throw new NotSupportedException();
         public Task<Reply<PreSecuprtEntrustQryResponse>> QueryPreSecuprtEntrust(PreSecuprtEntrustQryRequest request) => throw new NotSupportedException();
-        public Task<Reply<QueryStrategyStockCodeResponse>> QueryStrategyStockCode(QueryStrategyStockCodeRequest request) => throw new NotSupportedException();
         public Task<Reply<EntrustResponse>> SecuEntrustPriceStr(EntrustRequest request) => throw new NotSupportedException();
         public Task<Reply<StratetgyFavoriteResponse>> StratetgyFavorite(StratetgyFavoriteRequest request) => throw new NotSupportedException();
         public Task<Reply<StratetgySubscribeResponse>> StratetgySubscribe(StratetgySubscribeRequest request) => throw new NotSupportedException();
         public Task<Reply<TerminalNoticeConfirmResponse>> TerminalNoticeConfirm(TerminalNoticeConfirmRequest request) => throw new NotSupportedException();
-        public Task<Reply<ThirdBoardNewShareInfoResponse>> QueryThirdBoardNewShareInfo(ThirdBoardNewShareInfoRequest request) => throw new NotSupportedException();
     }
 }
