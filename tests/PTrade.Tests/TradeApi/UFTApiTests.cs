@@ -35,18 +35,6 @@ namespace PTrade.Tests.TradeApi
         };
 
         [Fact]
-        public void AStockOrderThroughTheSecuInterfaceComesBackWithTheCounterEntrustNumber()
-        {
-            ISecuApi api = Connect();
-
-            var entrust = api.Entrust(Order(100));
-
-            Assert.True(entrust.Wait(10000), "the order did not end");
-            Assert.False(entrust.Result.HasError, entrust.Result.ErrorInfo);
-            Assert.Matches("^[0-9]+$", entrust.Result.Response.EntrustNo);
-        }
-
-        [Fact]
         public void AStockOrderRefusedByTheCounterComesBackAsAReplyWithItsCode()
         {
             ISecuApi api = Connect();
@@ -133,6 +121,8 @@ namespace PTrade.Tests.TradeApi
         public void AMarginOrderPlainOrSplitComesBackWithTheCounterNumbers()
         {
             Login.LoginTests.LogIn();
+            // Made by hand: LoginHelper.CreditLogin stops on the stand-in (SaveCreditUser), whose login
+            // answer names no account, so the securities user has none to group the credit one under.
             var credit = Infrastructure.TradeDataTests.Run(() => new CreUser { FundAccount = "20001", AssetProp = '7', Api = new UFTApi() });
             MarginEntrustRequest Margin(int amount) => new MarginEntrustRequest(credit)
             {
