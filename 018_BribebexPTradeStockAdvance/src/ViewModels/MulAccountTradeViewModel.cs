@@ -535,7 +535,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    var screen = IoC.Get<IScreen>("Bribebex.Stock.Trade.Setting.Advance.ViewModels.SplitSettingViewModel");
+                    var screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
 
                     //菜单栏中点击打开设置
                     var message = new Bribebex.PBOXFAST.Infrastructure.SettingMenuSelectMessage

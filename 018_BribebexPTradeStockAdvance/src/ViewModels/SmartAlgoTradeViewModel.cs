@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.QuerySchemePositionPlugin.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(this.QuerySchemePositionPlugin);
 
-            this.QuerySchemePositionPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QuerySchemeHisPositionDetailViewModel");
+            this.QuerySchemePositionPlugin = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SmartAlgoQueryHisInfoViewModel");
             ((IPlugin)this.QuerySchemePositionPlugin).Title = "明细";
             this.QuerySchemePositionPlugin.ShowRefresh = false;
             this.QuerySchemePositionPlugin.ShowRefreshIcon = false;

@@ -970,10 +970,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitPlugins()
         {
             this.Plugins = new ObservableCollection<IQueryPlugin>();
-            this.QueryStockEntrust = IoC.Get<IQueryPlugin>("QueryLocalTradingEntrustPluglorneVex"); //普通委托
-            this.QueryStockDeal = IoC.Get<IQueryPlugin>("QueryLocalTradingDealPluglorneVex");//普通成交
-            this.QueryCrdtEntrust = IoC.Get<IQueryPlugin>("QueryLocalTradingEntrustPluginCredit");//融资委托
-            this.QueryCrdtDeal = IoC.Get<IQueryPlugin>("QueryLocalTradingDealPluginCredit");//融资成交
+            this.QueryStockEntrust = IoC.Get<IQueryPlugin>("QueryStockEntrustViewModel"); //普通委托
+            this.QueryStockDeal = IoC.Get<IQueryPlugin>("QueryStockDealViewModel");//普通成交
+            this.QueryCrdtEntrust = IoC.Get<IQueryPlugin>("QueryMarginEntrustViewModel");//融资委托
+            this.QueryCrdtDeal = IoC.Get<IQueryPlugin>("QueryMarginDealViewModel");//融资成交
             //只显示本地交易
             this.QueryStockEntrust.Filter = o =>
             {

@@ -151,7 +151,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             else if (MessageBoxResult.Yes == MessageBox.Confirm("开启清仓设置界面，请自行操作", "确认下单"))
             {
                 //开启清仓设置界面
-                var screen = IoC.Get<IScreen>("MarginOrderSettingsViewModel");
+                var screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                 SettingMenuSelectMessage selectMessage = new SettingMenuSelectMessage()
                 {
                     IsParentMenu = false,

@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // without saved settings.
             MarginRealtimeDealQry.Filter = (o) => (o as MarginEntrustQryResponse).EntrustProp != "";
             this.QueryGroupPanel.Panels.Add(MarginRealtimeDealQry);
-            IQueryPlugin MarginRepayContractQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("RepayContractQryViewModel");
+            IQueryPlugin MarginRepayContractQry = (IQueryPlugin)(object)IoC.Get<IPlugin>("QueryMarginContractViewModel");
             ((IPlugin)MarginRepayContractQry).Title = "未了结合约";
             MarginRepayContractQry.ShowRefresh = false;
             ((IPlugin)MarginRepayContractQry).TradeMenuId = TradeMenuId;

@@ -48,12 +48,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
             // here and below yield null if the export has another type.
             this.QueryGroupPanel = IoC.Get<IPlugin>(Constant.BOND_BID_ID_QUERY_GROUP_PANEL) as IQueryGroupPanel;
 
-            var plugin1 = IoC.Get<IPlugin>(Constant.BOND_BID_ID_ENTRUST_STATE) as IQueryPlugin;
+            var plugin1 = IoC.Get<IPlugin>("QueryBondTradeEntrustViewModel") as IQueryPlugin;
             plugin1.Title = "自己报价";
             plugin1.ShowRefresh = false;
             QueryGroupPanel.Panels.Add(plugin1);
 
-            var plugin2 = IoC.Get<IPlugin>(Constant.BOND_BID_ID_CONFIRMED) as IQueryPlugin;
+            var plugin2 = IoC.Get<IPlugin>("QueryBondBidBookViewModel") as IQueryPlugin;
             plugin2.Title = "机构报价";
             plugin2.ShowRefresh = false;
             plugin2.TradeMenuId = TradeMenuId;
