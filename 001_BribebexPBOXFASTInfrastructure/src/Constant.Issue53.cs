@@ -89,7 +89,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public const string STATUS_SUB_EXTRA = "STATUS_SUB_EXTRA";
         public const string STATUS_RED = "STATUS_RED";
         public const string STATUS_RED_EXTRA = "STATUS_RED_EXTRA";
-        public const string MAINTAB_QUOTATION = "MAINTAB_QUOTATION";
+        // The main tab that the ETF trend screen takes its quote panel from: 056's quote panel export.
+        public const string MAINTAB_QUOTATION = "QuotationPanelViewModel";
         public const string MAINTAB_TOOL = "MAINTAB_TOOL";
     }
 }

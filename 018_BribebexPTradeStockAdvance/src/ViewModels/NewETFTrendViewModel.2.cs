@@ -107,7 +107,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             SAh8wqRJbL = true;
             // The quotation panel is fetched from the IoC container by its plugin key when the
             // view model is built.
-            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("440005");
+            QuotationPanel = (IQuotationPanel)IoC.Get<IPlugin>("QuotationPanelViewModel");
             pPsYHVS0RP = SettingService.Read<bool>("IsAutoFreshTrendMonitor");
         }
 

@@ -305,8 +305,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void InitQueryPlugins()
         {
-            QueryStockEntrust = IoC.Get<IQueryPlugin>("");
-            QueryStockDeal = IoC.Get<IQueryPlugin>("");
+            QueryStockEntrust = IoC.Get<IQueryPlugin>("QueryStockEntrustViewModel");
+            QueryStockDeal = IoC.Get<IQueryPlugin>("QueryStockDealViewModel");
             QueryPosition = new TimeMomentPositionViewModel();
         }
 

@@ -68,13 +68,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             if (QuantizationStatic.StrategyMallType == QuantizationModels.StrategyMallTypes.PolicyMall)
             {
-                StrategyMallTradePlugin = IoC.Get<IPlugin>("strategyMallEntrust");
+                StrategyMallTradePlugin = IoC.Get<IPlugin>("StrategyMallEntrustViewModel");
             }
             else
             {
-                StrategyMallTradePlugin = IoC.Get<IPlugin>("strategyMallTrade");
+                StrategyMallTradePlugin = IoC.Get<IPlugin>("StrategyMallTradeViewModel");
             }
-            StrategyMallDetailChartPlugin = IoC.Get<IPlugin>("strategyMallDetailChart");
+            StrategyMallDetailChartPlugin = IoC.Get<IPlugin>("StrategyMallDetailChartViewModel");
             // Tab order in the view follows insertion order: all, subscribed, favourites. Tabs are
             // added here rather than in the constructor, so opening the view again would add them
             // again.

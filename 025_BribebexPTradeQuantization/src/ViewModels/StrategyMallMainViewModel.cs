@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 this.StrategyMallTradePlugin = IoC.Get<IPlugin>("StrategyMallFundTradePlugin");
             }
             this.StrategyMallDetailChartPlugin =
-                IoC.Get<IPlugin>("StrategyMallDetailChartPlugin");
+                IoC.Get<IPlugin>("StrategyMallDetailChartViewModel");
 
             // Refresh runs as async void and returns at its first await, so InitGroupPanel runs
             // before the strategy list has loaded.

@@ -547,7 +547,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     {
                         return;
                     }
-                    var view = IoC.Get<ZALBELIXCustomFactorViewModel>("ZALBELIXMyCustomFactorView");
+                    var view = IoC.Get<ZALBELIXCustomFactorViewModel>("ZALBELIXCustomFactorViewModel");
                     view.IsEnableReName = false;
                     view.IsAdd = false;
                     view.StrategyID = strTemps[0];

@@ -1264,7 +1264,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                     // Reached when ConstractFlag is '2' with no signed record, or when
                     // ConstractFlag is an unrecognised value. The user must confirm the dialog,
                     // and the signing call must then succeed, before the order may proceed.
-                    IPlugin window = IoC.Get<IPlugin>("Dialog_ExtAgreementSign");
+                    IPlugin window = IoC.Get<IPlugin>("UrlNoticeViewModel");
                     var param = new UrlNoticeParam
                     {
                         Title = "基金交易权限签署",
