@@ -141,4 +141,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public const string STR_QUANT_TEMPLATE_SORT_FILE_FORMAT = "{Consts:STR_QUANT_TEMPLATE_SORT_FILE_FORMAT}";
         public const string STR_QUANT_TEMPLATE_SORT_TITLE = "{Consts:STR_QUANT_TEMPLATE_SORT_TITLE}";
     }
+
+    /// <summary>The finance-analysis strategy screen's message-box caption (a token).</summary>
+    internal static class ProductConst
+    {
+        public const string RELEASE_INFO = "{ProductConst:RELEASE_INFO}";
+    }
 }

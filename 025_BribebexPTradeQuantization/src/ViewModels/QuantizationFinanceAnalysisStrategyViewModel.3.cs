@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         public DelegateCommand<FinanceStrategyInfo> StrategyExportCommand
         {
-            get { return new DelegateCommand<FinanceStrategyInfo>(StrategyExport); }
+            get { return new DelegateCommand<FinanceStrategyInfo>(Email); }
         }
 
         private void CleanCommand()
@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 MonitorState = "2";
                 MonitorPrompt = "取消监控自动获取策略条件";
-                Task.Run(() => MonitorProcess());
+                Task.Run(() => StopTrade());
             }
             else if (MonitorState == "0" ||   // 正常状况下
                       MonitorState == "3")        // 全部监控的时候
@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // duplicate monitor.
                 MonitorState = "2";
                 MonitorPrompt = "取消监控自动获取披露数据";
-                Task.Run(() => MonitorDisclosureProcess());
+                Task.Run(() => ExecFinanceStrategy());
             }
         }
 
@@ -74,20 +74,20 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // but drives the manual and automatic disclosure fetches.
                 DisclosureState = "2";
                 DisclosurePrompt = "手动获取最新基本面数据(沪深京A股上年度的数据)";
-                Task.Run(() => DisclosureProcess());
+                Task.Run(() => StopExecFinanceStrategy());
             }
             else if (DisclosureState == "0" ||   // 正常状况下
                      DisclosureState == "3")        // 全部监控的时候
             {
                 DisclosureState = "2";
                 DisclosurePrompt = "监控自动获取披露数据(沪深京A股上年度的数据)";
-                Task.Run(() => MonitorDisclosureListProcess());
+                Task.Run(() => GenJsonFinanceStrategy());
             }
         }
 
         private void DisclosureCommand()
         {
-            GetDisclosureData();
+            StrategyTimer(0);
         }
         private void RefreshCommand()
         {
@@ -256,8 +256,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // The current key is captured before the refresh so the same strategy can be
             // reselected afterwards; CurStrategyInfo must not be null here.
             string str = this.CurStrategyInfo.StrategyKey;
-            RefreshStrategyInfos();
-            RefreshStrategyCombox(str);
+            InitStrategy();
+            UpdateStrategyDetails(str);
         }
 
         /// <summary>
@@ -276,12 +276,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             bool? dialogResult = WindowManager.ShowDialog(jVm);
             if (dialogResult == true)
             {
-                RefreshStrategyInfos();
+                InitStrategy();
                 // After a successful add or edit the conditions and selection are reset so the
                 // combo box refresh can reload the strategy under its key.
                 ScreenConditionDataInfos.Clear();
                 this.CurStrategyInfo = null;
-                RefreshStrategyCombox(jVm.StrategyKey);
+                UpdateStrategyDetails(jVm.StrategyKey);
             }
         }
         /// <summary>
@@ -302,10 +302,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             bool? dialogResult = WindowManager.ShowDialog(jVm);
             if (dialogResult == true)
             {
-                RefreshStrategyInfos();
+                InitStrategy();
                 ScreenConditionDataInfos.Clear();
                 this.CurStrategyInfo = null;
-                RefreshStrategyCombox(jVm.StrategyKey);
+                UpdateStrategyDetails(jVm.StrategyKey);
             }
         }
         /// <summary>
@@ -313,16 +313,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void FilterStock()
         {
-            if (COMOrhP9pI.Count > 0)
+            if (DisclosureStockDataList.Count > 0)
             {
-                List<DisclosureStockData> listSource = COMOrhP9pI.ToList();
+                List<DisclosureStockData> listSource = DisclosureStockDataList.ToList();
                 if (CurStockCode != null)
                 {
                     // Matching is a substring test on the code, so "600" keeps every code
                     // containing it; an empty filter keeps everything.
                     listSource = listSource.FindAll(t => t.StockCode.Contains(CurStockCode));
                 }
-                // A new collection is assigned rather than changing the source, so COMOrhP9pI
+                // A new collection is assigned rather than changing the source, so DisclosureStockDataList
                 // stays intact for later filters.
                 DisclosureStockDataInfos = new ObservableCollection<DisclosureStockData>(listSource);
             }

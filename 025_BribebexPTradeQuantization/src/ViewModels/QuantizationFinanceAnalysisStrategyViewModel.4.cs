@@ -20,17 +20,17 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     {
         void CalculateStockRank()
         {
-            if (yiuUzL9jWf == null) return;
+            if (ResultData == null) return;
             // An empty or whitespace code means no filter, so the work goes to CalculateStock and
             // the rank list is left as it was.
-            if (string.IsNullOrWhiteSpace(CurChooseStockCode)) { CalculateStock(); return; }
+            if (string.IsNullOrWhiteSpace(CurChooseStockCode)) { AsyncQueryDisclosureReports(); return; }
             // Cleared before the loop so results from an earlier search never mix with this one.
             DisclosureDataInfos.Clear();
             string rankType;
             if (CurRankType == "升序") rankType = "上升";
             else rankType = "下降"; 
-            var quantity = yiuUzL9jWf.Count;  
-            foreach (var item in yiuUzL9jWf)
+            var quantity = ResultData.Count;  
+            foreach (var item in ResultData)
             {
                 // Contains gives a substring match, so a partial code can match several stocks and
                 // each one gets its own row.
@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     DisclosureDataInfos.Add(DisclosureData);
                 }                
             }
-            // When no item matches, Count is 0 and the share shows as 0.00%; when yiuUzL9jWf is
+            // When no item matches, Count is 0 and the share shows as 0.00%; when ResultData is
             // empty, quantity is 0 and the division yields NaN rather than throwing, because it is
             // done in double. Example: 12 matches out of 4800 items gives 0.0025, shown as
             // "0.25%".
@@ -161,7 +161,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 return;
             }
 
-            CreateScreenCondition();
+            SaveStrategy();
             
             MessageBox.Success("新增选股条件成功.", "提示");
         }
@@ -237,18 +237,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         
         void CombineCondition()
         {
-            if (kwNONqLIOK.Count > 0)
+            if (DisclosureBasicDataList.Count > 0)
             {
                 // In this gears mode only rows with Percent equal to 0 are kept. Every other mode
                 // shows all rows.
                 if (CurPercentGearsType == "百分10分")
                 {
-                    var list = kwNONqLIOK.ToList();
+                    var list = DisclosureBasicDataList.ToList();
                     list = list.FindAll(t => t.Percent == 0);
                     DisclosureBasicDataInfos = new ObservableCollection<DisclosureBasicData>(list);
                     return;
                 }
-                DisclosureBasicDataInfos = new ObservableCollection<DisclosureBasicData>(kwNONqLIOK);
+                DisclosureBasicDataInfos = new ObservableCollection<DisclosureBasicData>(DisclosureBasicDataList);
                 return;
 
             }
@@ -261,7 +261,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (CurStrategyInfo == null)
             {
                 CurStrategyInfo = info;
-                LoadCurrentStrategy(CurStrategyInfo.StrategyKey);
+                UpdateStrategyDetails(CurStrategyInfo.StrategyKey);
                 return;
             }
             // Choosing the strategy that is already current does not reload it, so unsaved
@@ -269,7 +269,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (CurStrategyInfo.StrategyKey != info.StrategyKey)
             {
                 CurStrategyInfo = info;
-                LoadCurrentStrategy(CurStrategyInfo.StrategyKey);
+                UpdateStrategyDetails(CurStrategyInfo.StrategyKey);
                 return;
             }
         }
@@ -285,7 +285,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // This needs count.Items to hold at least one entry after the removal.
                 count.Items.Insert(1, item);
             }
-            RefreshStrategyInfo();            
+            InitStrategy();            
         }
         void DeletLock(FinanceStrategyInfo info)
         {
@@ -300,7 +300,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (item != null)
                     {
                         item.Items.Clear();
-                        LoadCurrentStrategy(CurStrategyInfo.StrategyKey);
+                        UpdateStrategyDetails(CurStrategyInfo.StrategyKey);
                     }
                 }                
             }
@@ -318,11 +318,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // When the deleted strategy was the current one, the first remaining entry
                         // takes its place.
                         QuantizationStatic.UserConfigSave();
-                        RefreshStrategyInfo();
+                        InitStrategy();
                         if (CurStrategyInfo.StrategyKey == info.StrategyKey)
                         {
                             CurStrategyInfo = StrategyInfos[0];
-                            LoadCurrentStrategy(CurStrategyInfo.StrategyKey);
+                            UpdateStrategyDetails(CurStrategyInfo.StrategyKey);
                         }                     
                         
                     }                    
@@ -364,7 +364,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         
         void LoadData(object obj)
         {
-            QueryFinanceAnalysisDateData(true);
+            RefreshDisclosureQuarterInfos(true);
             QueryFinanceAnalysisQuarterInfo();
             QueryReportQualityFactor();
             
@@ -376,7 +376,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         void StrategyTimer(int val = 30000)
         {
             // The null-conditional skips the call when the timer was never created.
-            Uc7UuStdLN?.Change(val, -1);
+            QuarterQueryTimer?.Change(val, -1);
         }
         
         void QueryIntelligentStockPickingList()
@@ -386,14 +386,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var unpublStocks = CurDisclosureQuarterInfo.UnpublStocks;
             // Published stocks are added first and unpublished ones after, each marked "[未发布]", so
             // published stocks always come first in the list.
-            COMOrhP9pI.Clear();
+            DisclosureStockDataList.Clear();
             if (stocks != null && stocks.Count > 0)
             {
                 CurPublNumber = "已发布数量=" + stocks.Count;
                 foreach (var item in stocks)
                 {
                     var com = new DisclosureStockData(item.code, item.name, "");
-                    COMOrhP9pI.Add(com);
+                    DisclosureStockDataList.Add(com);
                 }                
             }
             else
@@ -406,7 +406,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 foreach (var item in unpublStocks)
                 {
                     var com = new DisclosureStockData(item.code, item.name, "[未发布]");
-                    COMOrhP9pI.Add(com);
+                    DisclosureStockDataList.Add(com);
                 }                
             }
             else
@@ -414,7 +414,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 CurUnPublNumber = "";
             }
             
-            RefreshDisclosureBasicData();
+            FilterStock();
         }
         
         void LoadScreenFieldData()

@@ -34,18 +34,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 CurRankShowStr = "yjbb";
                 // The cached list is chosen by two settings: the rank type picks the "yjbb" or
                 // "jcgf" family, and the gears type picks the TOP20 list or the other one.
-                yiuUzL9jWf = CurGearsType == "TOP20" ? LVXOaVCukQ : MmXOpxe8tg;
+                ResultData = CurGearsType == "TOP20" ? AllData : PersonalData;
             }
             else
             {
                 CurRankShowStr = "jcgf";
-                yiuUzL9jWf = CurGearsType == "TOP20" ? M8MO5DfD2R : QBROVrf4Yi;
+                ResultData = CurGearsType == "TOP20" ? IndustryData : ValueData;
             }
 
             // The rows are cleared before the null check, so an empty or missing cache leaves the
             // table empty rather than showing stale rows.
             DisclosureDataInfos.Clear();
-            if (yiuUzL9jWf == null)
+            if (ResultData == null)
             {
                 IsIdle = true;
                 return;
@@ -54,11 +54,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 // Sort reorders the shared cached list in place, so the order also persists for
                 // later queries that reuse the same list.
-                yiuUzL9jWf.Sort((x1, x2) => x1.net_profit_current.CompareTo(x2.net_profit_current));
+                ResultData.Sort((x1, x2) => x1.net_profit_current.CompareTo(x2.net_profit_current));
             }
             else
             {
-                yiuUzL9jWf.Sort((x1, x2) => -x1.net_profit_current.CompareTo(x2.net_profit_current));
+                ResultData.Sort((x1, x2) => -x1.net_profit_current.CompareTo(x2.net_profit_current));
             }
 
             //查询单个股票
@@ -67,13 +67,13 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // The busy flag is released before handing off to the single-stock path and
                 // returning.
                 IsIdle = true;
-                PPjUO6CoD4();
+                AsnyQueryChooseStock();
                 return;
             }
 
             //条件查询一体化核心实现逻辑
-            int CurQueryFactInfoCount = yiuUzL9jWf.Count;
-            foreach (var item in yiuUzL9jWf)
+            int CurQueryFactInfoCount = ResultData.Count;
+            foreach (var item in ResultData)
             {
                 if (SearchCondition(item, CurQueryFactInfoCount))
                 {
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // growth values inside one section uses an ASCII comma, so a split on '，'
                     // gives six parts: naps, rank codes, growth pair, return, gears type and rank
                     // tag.
-                    dclDataInfo.Summary = item.naps_current + "，" + LlGUfYYaMq(item.operating_revenue_current_rank) + LlGUfYYaMq(item.operating_revenue_grow_current_rank) + LlGUfYYaMq(item.net_profit_current_rank) + LlGUfYYaMq(item.net_profit_grow_current_rank) + LlGUfYYaMq(item.roe_current_rank) + LlGUfYYaMq(item.cash_flow_current_rank) + "，" + item.operating_revenue_grow_last + "," + item.net_profit_grow_last + "，" + CurReturnQY + "，" + CurGearsType + "，" + CurRankShowStr;
+                    dclDataInfo.Summary = item.naps_current + "，" + GetRankLevel(item.operating_revenue_current_rank) + GetRankLevel(item.operating_revenue_grow_current_rank) + GetRankLevel(item.net_profit_current_rank) + GetRankLevel(item.net_profit_grow_current_rank) + GetRankLevel(item.roe_current_rank) + GetRankLevel(item.cash_flow_current_rank) + "，" + item.operating_revenue_grow_last + "," + item.net_profit_grow_last + "，" + CurReturnQY + "，" + CurGearsType + "，" + CurRankShowStr;
 
                     DisclosureDataInfos.Add(dclDataInfo);
                 }
@@ -134,31 +134,31 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (CurRankType == "简报")
             {
                 CurRankShowStr = "yjbb";
-                yiuUzL9jWf = CurGearsType == "TOP20" ? LVXOaVCukQ : MmXOpxe8tg;
+                ResultData = CurGearsType == "TOP20" ? AllData : PersonalData;
             }
             else
             {
                 CurRankShowStr = "jcgf";
-                yiuUzL9jWf = CurGearsType == "TOP20" ? M8MO5DfD2R : QBROVrf4Yi;
+                ResultData = CurGearsType == "TOP20" ? IndustryData : ValueData;
             }
 
             DisclosureDataInfos.Clear();
-            if (yiuUzL9jWf == null)
+            if (ResultData == null)
             {
                 IsIdle = true;
                 return;
             }
             if (CurSortType == "升序")
             {
-                yiuUzL9jWf.Sort((x1, x2) => x1.net_profit_current.CompareTo(x2.net_profit_current));
+                ResultData.Sort((x1, x2) => x1.net_profit_current.CompareTo(x2.net_profit_current));
             }
             else
             {
-                yiuUzL9jWf.Sort((x1, x2) => -x1.net_profit_current.CompareTo(x2.net_profit_current));
+                ResultData.Sort((x1, x2) => -x1.net_profit_current.CompareTo(x2.net_profit_current));
             }
 
-            int CurQueryFactInfoCount = yiuUzL9jWf.Count;
-            foreach (var item in yiuUzL9jWf)
+            int CurQueryFactInfoCount = ResultData.Count;
+            foreach (var item in ResultData)
             {
                 DisclosureData dclDataInfo = new DisclosureData();
                 dclDataInfo.CashFlow = item.cash_flow_current + "," + item.cash_flow_real_current_rank + "," + item.cash_flow_real_rank_dif;
@@ -181,7 +181,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 dclDataInfo.PreROE = item.roe_pre.ToString("f2") + "," + item.roe_real_pre_rank;
                 dclDataInfo.StockCode = item.stock_code;
                 dclDataInfo.StockName = item.stock_name;
-                dclDataInfo.Summary = item.naps_current + "，" + LlGUfYYaMq(item.operating_revenue_current_rank) + LlGUfYYaMq(item.operating_revenue_grow_current_rank) + LlGUfYYaMq(item.net_profit_current_rank) + LlGUfYYaMq(item.net_profit_grow_current_rank) + LlGUfYYaMq(item.roe_current_rank) + LlGUfYYaMq(item.cash_flow_current_rank) + "，" + item.operating_revenue_grow_last + "," + item.net_profit_grow_last + "，" + CurReturnQY + "，" + CurGearsType + "，" + CurRankShowStr;
+                dclDataInfo.Summary = item.naps_current + "，" + GetRankLevel(item.operating_revenue_current_rank) + GetRankLevel(item.operating_revenue_grow_current_rank) + GetRankLevel(item.net_profit_current_rank) + GetRankLevel(item.net_profit_grow_current_rank) + GetRankLevel(item.roe_current_rank) + GetRankLevel(item.cash_flow_current_rank) + "，" + item.operating_revenue_grow_last + "," + item.net_profit_grow_last + "，" + CurReturnQY + "，" + CurGearsType + "，" + CurRankShowStr;
 
                 // A row is kept at once when the selected code appears anywhere in its summary
                 // text.
@@ -195,7 +195,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // contains '，', the count changes and the row is skipped.
                 if (strs.Length == 6)
                 {
-                    // The second part is the concatenated LlGUfYYaMq output for the six current
+                    // The second part is the concatenated GetRankLevel output for the six current
                     // ranks. The third part is the growth pair.
                     if (strs[1].Contains("1"))
                     {

@@ -436,7 +436,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             // Update(0) runs on both outcomes, so the panel is refreshed whether or not the stop
             // succeeded.
-            Update(0);
+            StrategyTimer(0);
         }
     }
 }

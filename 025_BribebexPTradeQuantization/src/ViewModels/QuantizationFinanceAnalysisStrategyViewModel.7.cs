@@ -117,7 +117,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // Five queries are sent for the same quarter: one unsorted, then revenue and net
             // profit in ascending order, then both in descending order. Only the unsorted one
-            // fills kwNONqLIOK.
+            // fills DisclosureBasicDataList.
             var dataSZ = QuantizationStatic.GetApi().FinanceAnalysisInfoQuery("公布率策略", CurQueryQuarterInfo, null, null);
             var dataSD = QuantizationStatic.GetApi().FinanceAnalysisInfoQuery("公布率策略", CurQueryQuarterInfo, "asc", "OperatingRevenue");
             var dataCX = QuantizationStatic.GetApi().FinanceAnalysisInfoQuery("公布率策略", CurQueryQuarterInfo, "asc", "NetProfit");
@@ -126,7 +126,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             // The list is cleared before the result is checked, so a failed or empty query leaves
             // it empty.
-            kwNONqLIOK.Clear();
+            DisclosureBasicDataList.Clear();
             if (dataSZ.ErrorNo == 0 && dataSZ.Result != null && dataSZ.Result.fact_rank != null)
             {
 
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     newItem.CurrentNaps = item.naps;
                     newItem.CurrentNapsGrow = item.naps_grow;
                     
-                    kwNONqLIOK.Add(newItem);
+                    DisclosureBasicDataList.Add(newItem);
 
                
                 }
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 QueryPrompt = dataSZ.ErrorInfo;
             }
 
-            RefreshDisclosureBasicDataView();
+            CombineCondition();
 
             // CurReturnQY and CurReturnPublRate are shared by all four sorted queries, so the last
             // one to answer decides them. A later failure sets them to null even if an earlier
@@ -169,53 +169,53 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // "P0" formats the rate as a percentage with no decimals, so 0.456 shows as 46% in
                 // the current culture's style.
                 CurReturnPublRate = dataSD.Result.publ_rate.ToString("P0");
-                LVXOaVCukQ = dataSD.Result.fact_info;
+                AllData = dataSD.Result.fact_info;
             }
             else if (dataSD.ErrorNo != 0)
             {
                 QueryPrompt = dataSD.ErrorInfo;
                 CurReturnQY = null;
                 CurReturnPublRate = null;
-                LVXOaVCukQ = null;
+                AllData = null;
             }
             if (dataCX.ErrorNo == 0 && dataCX.Result != null)
             {
                 CurReturnQY = dataCX.Result.YQ;
                 CurReturnPublRate = dataCX.Result.publ_rate.ToString("P0");
-                MmXOpxe8tg = dataCX.Result.fact_info;
+                PersonalData = dataCX.Result.fact_info;
             }
             else if (dataCX.ErrorNo != 0)
             {
                 QueryPrompt = dataCX.ErrorInfo;
                 CurReturnQY = null;
                 CurReturnPublRate = null;
-                MmXOpxe8tg = null;
+                PersonalData = null;
             }
             if (dataZF.ErrorNo == 0 && dataZF.Result != null)
             {
                 CurReturnQY = dataZF.Result.YQ;
                 CurReturnPublRate = dataZF.Result.publ_rate.ToString("P0");
-                M8MO5DfD2R = dataZF.Result.fact_info;
+                IndustryData = dataZF.Result.fact_info;
             }
             else if (dataZF.ErrorNo != 0)
             {
                 QueryPrompt = dataZF.ErrorInfo;
                 CurReturnQY = null;
                 CurReturnPublRate = null;
-                M8MO5DfD2R = null;
+                IndustryData = null;
             }
             if (dataHB.ErrorNo == 0 && dataHB.Result != null)
             {
                 CurReturnQY = dataHB.Result.YQ;
                 CurReturnPublRate = dataHB.Result.publ_rate.ToString("P0");
-                QBROVrf4Yi = dataHB.Result.fact_info;
+                ValueData = dataHB.Result.fact_info;
             }
             else if (dataHB.ErrorNo != 0)
             {
                 QueryPrompt = dataHB.ErrorInfo;
                 CurReturnQY = null;
                 CurReturnPublRate = null;
-                QBROVrf4Yi = null;
+                ValueData = null;
             }
             // The success text is cleared so that only real errors stay visible as a prompt.
             if (QueryPrompt == "请求成功")

@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // non-empty or opening throws on index 0.
             CurPercentGearsType = ComboxPercentGearsType[0].Value;
             CurRankType = ComboxRankType[0].Value;
-            // Setting this key raises CurCollectScreenFieldKey_Changed, so the change handler
+            // Setting this key runs LoadScreenFieldData, so the change handler
             // already runs during opening, before the plan is restored.
             CurCollectScreenFieldKey = ComboxCollectScreenField[0].Key;
             CurScreenField = ComboxScreenField[0];
@@ -93,15 +93,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             IsCanModify = false;
 
             // Runs after the defaults above and before a plan is restored, so whatever it sets up
-            // is in place when SetCurFormula runs.
-            SensitiveTablePipe();
+            // is in place when UpdateStrategyDetails runs.
+            InitStrategy();
             
             // The last plan stored in the user config wins over the first saved plan; a missing
             // config or a blank value falls through to the list.
-            var configCurFormulaItem = QuantizationStatic.UserConfig?.GetItem(BaseConfigKey.CurFormulaStrategy);
+            var configCurFormulaItem = QuantizationStatic.UserConfig?.GetItem(Constant.CurFinanceStrategyKey);
             if (configCurFormulaItem != null && !string.IsNullOrWhiteSpace(configCurFormulaItem.Value))
             {
-                SetCurFormula(configCurFormulaItem.Value);
+                UpdateStrategyDetails(configCurFormulaItem.Value);
             }
             else if (StrategyInfos.Count > 0)
             {
@@ -114,11 +114,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (QuarterQueryTimer == null)
             {
                 // The timer is built with both due time and period set to Infinite, so it stays
-                // idle until ResetQuarterQueryTimer arms it.
-                QuarterQueryTimer = new System.Threading.Timer(QuarterQueryTimeOut, null, Timeout.Infinite, Timeout.Infinite);
+                // idle until StrategyTimer arms it.
+                QuarterQueryTimer = new System.Threading.Timer(LoadData, null, Timeout.Infinite, Timeout.Infinite);
                 // A due time of 0 makes the first report-period check fire right after opening
                 // instead of waiting a full interval.
-                ResetQuarterQueryTimer(0);
+                StrategyTimer(0);
             }
             
         }
@@ -323,7 +323,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                SetValue(() => CurCollectScreenFieldKey, value, CurCollectScreenFieldKey_Changed);
+                SetValue(() => CurCollectScreenFieldKey, value, LoadScreenFieldData);
                 
             }
         }
@@ -423,7 +423,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         }
         
         /// <summary>
-        /// Threading timer callbacks run on a pool thread, so QuarterQueryTimeOut must marshal to
+        /// Threading timer callbacks run on a pool thread, so what LoadData runs marshals to
         /// the UI thread before touching bound collections.
         /// </summary>
         private System.Threading.Timer QuarterQueryTimer;
@@ -502,7 +502,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                SetValue(() => CurPercentGearsType, value, CurPercentGearsType_Changed);
+                SetValue(() => CurPercentGearsType, value, CombineCondition);
                 
             }
         }
