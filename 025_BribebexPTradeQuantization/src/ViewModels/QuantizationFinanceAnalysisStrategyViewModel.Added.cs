@@ -95,7 +95,6 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var data = QuantizationStatic.GetApi().FinanceAnalysisInfoQuery(FinanceAnalysisType);
             if (data.ErrorNo != 0 || data.Result == null || data.Result.publ_info == null)
             {
-                MonitorPrompt = data.ErrorInfo;
                 return;
             }
             Execute.OnUIThread(() =>
@@ -125,14 +124,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             Execute.OnUIThread(() =>
             {
+                var current = CurQueryQuarterInfo;
                 QueryQuarterInfos.Clear();
                 foreach (var quarter in DisclosureQuarterInfos)
                 {
                     QueryQuarterInfos.Add(new ComboxKeyValue { Key = quarter.YQ, Value = quarter.Year + "年" + quarter.Quarter + "季度" });
                 }
-                if (QueryQuarterInfos.Count > 0 && !QueryQuarterInfos.Any(q => q.Key == CurQueryQuarterInfo))
+                if (QueryQuarterInfos.Count > 0)
                 {
-                    CurQueryQuarterInfo = QueryQuarterInfos[0].Key;
+                    CurQueryQuarterInfo = QueryQuarterInfos.Any(q => q.Key == current) ? current : QueryQuarterInfos[0].Key;
                 }
             });
         }
@@ -162,10 +162,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void QueryProcess()
         {
-            QueryPrompt = "请求成功";
+            var waiting = QueryPrompt;
             QueryFinanceAnalysisInfo();
             LastQueryTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            if (string.IsNullOrEmpty(QueryPrompt))
+            if (QueryPrompt == waiting || string.IsNullOrEmpty(QueryPrompt))
             {
                 QueryPrompt = "查询时间：" + LastQueryTime;
             }
