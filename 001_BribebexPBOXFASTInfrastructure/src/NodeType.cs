@@ -162,5 +162,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         SZ_HK,
         YX,
         XK,
+        /// <summary>
+        /// A node the grab limit-up screen compares the margin account with (compare-only: no login
+        /// reports it).
+        /// </summary>
+        Granary,
     }
 }

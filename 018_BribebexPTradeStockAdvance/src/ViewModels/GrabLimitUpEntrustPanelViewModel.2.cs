@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // the value is unchanged, or they could keep re-triggering each other.
                 SetValue(() => EntrustAmountSell, value, () =>
                 {
-                    EntrutBalanceSellInfo();
+                    OnEntrustAmountSellChanged();
                 });
             }
         }
@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 SetValue(() => EntrustBalanceSell, value, () =>
                 {
-                    EntrutAmountSellInfo();
+                    UpdateEntrustAmountByBalance('2');
                 });
             }
         }
@@ -170,13 +170,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             #region Initialize properties
             // Fields are created before any message or timer can run, since the handlers lock
-            // _syncRoot and read _marketCodes.
-            _entrustQueue = new BlockingCollection<EntrustQryResponse>();
-            _syncRoot = new object();
+            // _lock and read _marketCodes.
+            _consumerQueue = new BlockingCollection<EntrustQryResponse>();
+            _lock = new object();
             TargetStockInfos = new List<MarginTargetStockInfoQryResponse>();
             _marketCodes = new List<string>();
-            _lastStockCodeBuy = string.Empty;
-            _lastStockCodeSell = string.Empty;
+            buyQueryId = string.Empty;
+            sellQueryId = string.Empty;
 
             // Menu id of this tool. It keys the order types and the price and amount steps read in
             // OnOpened.
@@ -205,33 +205,33 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // Buy and sell get separate collections from separate calls, so the two panels do not
             // share list instances. [0] assumes each source list has at least one entry.
-            EntrustPropsBuy = Ex.GoObservableCollection(GetEntrustProps(TradeMenuId, CurrentGroupId));
+            EntrustPropsBuy = Ex.GoObservableCollection(EntrustPropConfigs("1", "0"));
             EntrustPropBuy = EntrustPropsBuy[0].Key;
 
-            EntrustPropsSell = Ex.GoObservableCollection(GetEntrustProps(TradeMenuId, CurrentGroupId));
+            EntrustPropsSell = Ex.GoObservableCollection(EntrustPropConfigs("1", "0"));
             EntrustPropSell = EntrustPropsSell[0].Key;
 
-            EntrustAmountTypeBuyList = Ex.GoObservableCollection(GetEntrustAmountTypeList());
+            EntrustAmountTypeBuyList = Ex.GoObservableCollection(GetEntrustAmountTypes());
             EntrustAmountTypeBuy = EntrustAmountTypeBuyList[0];
 
-            EntrustAmountTypeSellList = Ex.GoObservableCollection(GetEntrustAmountTypeList());
+            EntrustAmountTypeSellList = Ex.GoObservableCollection(GetEntrustAmountTypes());
             EntrustAmountTypeSell = EntrustAmountTypeSellList[0];
 
-            FocusedPanel = FocusedPanel.Buy;
+            FocusedPanel = FocusedPanel.BuyPanel;
             FocusedElement = FocusedElement.BuyQuoteCode;
 
             IsStockCodeRelation = true;
 
-            // Steps and units come from the same group, menu and node type for both sides, so buy
-            // and sell use identical steps. The empty code and blank flag request the default
-            // step, not one tied to a stock.
-            EntrustAmountBuyInterval = TradeHelper.GetAmountStep(CurrentGroupId, TradeMenuId, GetSecuUser().NodeType, "", ' ');
-            EntrustPriceBuyInterval = TradeHelper.GetPriceStep(CurrentGroupId, TradeMenuId, GetSecuUser().NodeType);
-            EntrustAmountUnitBuy = TradeHelper.GetAmountUnit(CurrentGroupId, TradeMenuId, GetSecuUser().NodeType);
+            // Steps and units use stock type "0" and exchange "1" for both sides until a code is
+            // selected, as 028's MultiEntrustPanel does. The empty code and blank flag request the
+            // default step, not one tied to a stock.
+            EntrustAmountBuyInterval = TradeHelper.GetAmountStep("0", "1", SecuUser.NodeType, "", ' ');
+            EntrustPriceBuyInterval = TradeHelper.GetPriceStep("0", "1", SecuUser.NodeType);
+            EntrustAmountUnitBuy = TradeHelper.GetAmountUnit("0", "1", SecuUser.NodeType);
 
-            EntrustAmountSellInterval = TradeHelper.GetAmountStep(CurrentGroupId, TradeMenuId, GetSecuUser().NodeType, "", ' ');
-            EntrustPriceSellInterval = TradeHelper.GetPriceStep(CurrentGroupId, TradeMenuId, GetSecuUser().NodeType);
-            EntrustAmountUnitSell = TradeHelper.GetAmountUnit(CurrentGroupId, TradeMenuId, GetSecuUser().NodeType);
+            EntrustAmountSellInterval = TradeHelper.GetAmountStep("0", "1", SecuUser.NodeType, "", ' ');
+            EntrustPriceSellInterval = TradeHelper.GetPriceStep("0", "1", SecuUser.NodeType);
+            EntrustAmountUnitSell = TradeHelper.GetAmountUnit("0", "1", SecuUser.NodeType);
 
             // Background quote requests start only after the user, order types and steps above are
             // set.
@@ -263,12 +263,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="msg"></param>
         private void EntrustPanelViewModelPositionPositionChanged(PositionDoubleClickMessage msg)
         {
-            // The whole fill runs under _syncRoot so that a position double-click and a watchlist
+            // The whole fill runs under _lock so that a position double-click and a watchlist
             // double-click cannot interleave their code and quote updates. Monitor.Exit in finally
             // releases the lock even on the early returns and on exceptions.
             try
             {
-                Monitor.Enter(_syncRoot);
+                Monitor.Enter(_lock);
                 //不在当前上下文中的不响应
                 if (!_marketCodes.Contains(msg.QuoteCode.MarketCode))
                 {
@@ -282,14 +282,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     //仅买模式
                     QuoteCodeSell = msg.QuoteCode;
                     StockCodeSell = msg.QuoteCode.ProdCode;
-                    FocusedPanel = FocusedPanel.Sell;
-                    // Wait blocks while holding _syncRoot until the quote load for side '2'
+                    FocusedPanel = FocusedPanel.SellPanel;
+                    // Wait blocks while holding _lock until the quote load for side '2'
                     // completes, so the next message sees the loaded stock.
                     QuoteCodeSelected('2').Wait();
                     return;
                 }
                 //买卖模式
-                if (FocusedPanel == FocusedPanel.Buy)
+                if (FocusedPanel == FocusedPanel.BuyPanel)
                 {
                     QuoteCodeBuy = msg.QuoteCode;
                     StockCodeBuy = msg.QuoteCode.ProdCode;
@@ -308,7 +308,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             finally
             {
-                Monitor.Exit(_syncRoot);
+                Monitor.Exit(_lock);
             }
         }
 
@@ -322,7 +322,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (obj.EventType == StockMarketEventType.Price)
             {
                 //买
-                if (FocusedPanel == FocusedPanel.Buy)
+                if (FocusedPanel == FocusedPanel.BuyPanel)
                 {
                     EntrustPriceBuy = obj.Price;
                     FocusedElement = FocusedElement.BuyEntrutPrice;
@@ -332,7 +332,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustPriceSell = obj.Price;
                 FocusedElement = FocusedElement.SellEntrutPrice;
             }
-            else if (obj.EventType == StockMarketEventType.Data)
+            else if (obj.EventType == StockMarketEventType.SelectVol)
             {
                 //点盘口卖价5档买入后发送   盘口行情类型:0-买盘，1-卖盘
                 if (obj.StockMarktType == StockMarktType.Buy)
@@ -351,13 +351,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     return;
                 }
             }
-            else if (obj.EventType == StockMarketEventType.ZiXuan)
+            else if (obj.EventType == StockMarketEventType.Code)
             {
                 //自选Double Click事件
                 try
                 {
-                    Monitor.Enter(_syncRoot);
-                    FocusedPanel = FocusedPanel.Buy;
+                    Monitor.Enter(_lock);
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     QuoteCodeBuy = obj.QuoteCode;
                     StockCodeBuy = obj.QuoteCode.ProdCode;
                     QuoteCodeSelected('1').Wait();
@@ -368,7 +368,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 finally
                 {
-                    Monitor.Exit(_syncRoot);
+                    Monitor.Exit(_lock);
                 }
             }
         }
@@ -378,8 +378,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void RegisterClientRequest()
         {
-            // SendClientRequest runs on a thread-pool task, not the UI thread.
-            Task.Factory.StartNew(SendClientRequest);
+            // GetLimitUpDown runs on a thread-pool task, not the UI thread.
+            Task.Factory.StartNew(GetLimitUpDown);
         }
 
         /// <summary>
@@ -390,10 +390,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only a stock that is not already cached is cleared and reloaded. A cached stock
             // keeps its current fields.
-            if (!IsCachedStock(entrustBS))
+            if (!HasInputConfirm(entrustBS))
             {
-                ClearStockInfo(entrustBS);
-                LoadStockInfo(entrustBS);
+                ClearSharesData(entrustBS);
+                QuoteCodeSelected(entrustBS);
             }
         }
 
@@ -447,14 +447,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 case nameof(ConstantCodes.J_TradeOne1):
                 case nameof(ConstantCodes.ZQ_TradeOne1):
                 case nameof(ConstantCodes.HG_TradeOne1):
-                    FocusedPanel = FocusedPanel.Buy;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 //切换红色交易面板
                 case nameof(ConstantCodes.G_TradeTwo1):
                 case nameof(ConstantCodes.J_TradeTwo1):
                 case nameof(ConstantCodes.ZQ_TradeTwo1):
                 case nameof(ConstantCodes.HG_TradeTwo1):
-                    FocusedPanel = FocusedPanel.Sell;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
             }
         }

@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // '1' selects the buy side and every other value selects the sell side. This only runs
             // in balance mode, where the quantity follows the money amount.
             EntrustAmountType amountType = entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell;
-            if (amountType != EntrustAmountType.Balance)
+            if (amountType != EntrustAmountType.FixedBalance)
                 return;
 
             double? entrustPrice = entrustBS == '1' ? EntrustPriceBuy : EntrustPriceSell;
@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             string exchangeType = entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
             // Uses TradeHelperBase here and TradeHelper elsewhere. Both sides read the current
             // account's NodeType, so a different account can change the step.
-            int unitStep = TradeHelperBase.GetAmountUnitStep(stockType, exchangeType, GetCurrentAccount().NodeType);
+            int unitStep = TradeHelperBase.GetAmountUnitStep(stockType, exchangeType, SelectedUser.NodeType);
 
             // Shares are priced per unit step, so one unit costs price × unitStep. With price 10.5
             // and unitStep 100, one unit costs 1050.
@@ -66,37 +66,37 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private List<EntrustAmountType> GetEntrustAmountTypes()
         {
-            return new List<EntrustAmountType> { EntrustAmountType.Amount, EntrustAmountType.Balance };
+            return new List<EntrustAmountType> { EntrustAmountType.FixedAmount, EntrustAmountType.FixedBalance };
         }
 
         private void UpdateEntrustAmountInterval(char entrustBS)
         {
             if (entrustBS == '1')
             {
-                EntrustAmountBuyInterval = TradeHelper.GetAmountStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentAccount().NodeType, "", ' ');
+                EntrustAmountBuyInterval = TradeHelper.GetAmountStep(StockTypeBuy, ExchangeTypeBuy, SelectedUser.NodeType, "", ' ');
                 return;
             }
-            EntrustAmountSellInterval = TradeHelper.GetAmountStep(StockTypeSell, ExchangeTypeSell, GetCurrentAccount().NodeType, "", ' ');
+            EntrustAmountSellInterval = TradeHelper.GetAmountStep(StockTypeSell, ExchangeTypeSell, SelectedUser.NodeType, "", ' ');
         }
 
         protected virtual void UpdateEntrustAmountUnit(char entrustBS)
         {
             if (entrustBS == '1')
             {
-                EntrustAmountUnitBuy = TradeHelper.GetAmountUnit(StockTypeBuy, ExchangeTypeBuy, GetCurrentAccount().NodeType);
+                EntrustAmountUnitBuy = TradeHelper.GetAmountUnit(StockTypeBuy, ExchangeTypeBuy, SelectedUser.NodeType);
                 return;
             }
-            EntrustAmountUnitSell = TradeHelper.GetAmountUnit(StockTypeSell, ExchangeTypeSell, GetCurrentAccount().NodeType);
+            EntrustAmountUnitSell = TradeHelper.GetAmountUnit(StockTypeSell, ExchangeTypeSell, SelectedUser.NodeType);
         }
 
         private void UpdateEntrustPriceInterval(char entrustBS)
         {
             if (entrustBS == '1')
             {
-                EntrustPriceBuyInterval = TradeHelper.GetPriceStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentAccount().NodeType);
+                EntrustPriceBuyInterval = TradeHelper.GetPriceStep(StockTypeBuy, ExchangeTypeBuy, SelectedUser.NodeType);
                 return;
             }
-            EntrustPriceSellInterval = TradeHelper.GetPriceStep(StockTypeSell, ExchangeTypeSell, GetCurrentAccount().NodeType);
+            EntrustPriceSellInterval = TradeHelper.GetPriceStep(StockTypeSell, ExchangeTypeSell, SelectedUser.NodeType);
         }
 
         /// <summary>
@@ -108,11 +108,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // In balance mode the balance drives the quantity. The balance is rewritten only when
             // the quantity no longer matches what the balance implies. This stops a quantity
             // change from feeding back into the balance and looping.
-            if (amountType == EntrustAmountType.Balance)
+            if (amountType == EntrustAmountType.FixedBalance)
             {
                 if (entrustBS == '1')
                 {
-                    int unitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentAccount().NodeType);
+                    int unitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, SelectedUser.NodeType);
                     double? unitPrice = EntrustPriceBuy * unitStep;
                     // This repeats the calculation in UpdateEntrustAmountByBalance and must stay
                     // in step with it, including the interval used.
@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 else
                 {
-                    int unitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, GetCurrentAccount().NodeType);
+                    int unitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, SelectedUser.NodeType);
                     double? unitPrice = EntrustPriceSell * unitStep;
                     int amount = (unitPrice ?? 0d) != 0d
                         ? Utility.Round((int)((EntrustBalanceSell / unitPrice) ?? 0d), EntrustAmountSellInterval, RoundType.Down)
@@ -143,13 +143,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (entrustBS == '1')
             {
-                int unitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentAccount().NodeType);
+                int unitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, SelectedUser.NodeType);
                 // In amount mode the balance is derived as quantity × unitStep × price. A null
                 // price makes the balance null.
                 EntrustBalanceBuy = EntrustAmountBuy * unitStep * EntrustPriceBuy;
                 return;
             }
-            int sellUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, GetCurrentAccount().NodeType);
+            int sellUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, SelectedUser.NodeType);
             EntrustBalanceSell = EntrustAmountSell * sellUnitStep * EntrustPriceSell;
         }
 
@@ -179,15 +179,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Input counts as confirmed only when the typed code still equals the quoted
                 // product code and the side's extra field is set.
-                return QuoteCodeBuy != null && StockCodeBuy == QuoteCodeBuy.ProdCode && Fqr5AceJFl != null;
+                return QuoteCodeBuy != null && StockCodeBuy == QuoteCodeBuy.ProdCode && buyRsp != null;
             }
-            return QuoteCodeSell != null && StockCodeSell == QuoteCodeSell.ProdCode && o5W5TuZs36 != null;
+            return QuoteCodeSell != null && StockCodeSell == QuoteCodeSell.ProdCode && sellRsp != null;
         }
 
         private bool CheckInput(char entrustBS)
         {
             // Checks run in order and stop at the first failure: code, then price, then amount.
-            return CheckStockCode(entrustBS) && CheckEntrustPrice(entrustBS) && CheckEntrustAmount(entrustBS);
+            return CheckSecurityCode(entrustBS) && CheckEntrustProp(entrustBS) && CheckEntrustAmountOrBalance(entrustBS);
         }
         #endregion
     }

@@ -24,7 +24,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private bool CheckSecurityCode(char entrustBS)
         {
-            if (!HT1LNID3NB(entrustBS))
+            if (!HasInputConfirm(entrustBS))
             {
                 MessageBox.Info("输入的证券代码格式不正确!", "柚子莱莱提示");
                 FocusedElement = entrustBS == '1' ? WF.StockCodeBuy : WF.StockCodeSell;
@@ -113,7 +113,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var amount = entrustBS == '1' ? EntrustAmountBuy : EntrustAmountSell;
             var balance = entrustBS == '1' ? EntrustBalanceBuy : EntrustBalanceSell;
 
-            if (type is EntrustAmountType.bonds_spec_amount)
+            if (type is EntrustAmountTypes.bonds_spec_amount)
             {
                 // For conversion pre-trades both the balance and the amount must be nonzero; a
                 // zero counts the same as empty.
@@ -246,14 +246,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool CheckSplitTrade(char entrustBS)
         {
             var splitType = entrustBS == '1' ? SplitTypeBuy : SplitTypeSell;
-            var splitMode = UseCredit ? SplitModeEnum.CreditOnly : SplitModeEnum.CashOnly;
+            var splitMode = UseCredit ? SplitModeEnum.MarginSplit : SplitModeEnum.SecuSplit;
             var stockType = entrustBS == '1' ? StockTypeBuy : StockTypeSell;
             var exchangeType = entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
             var entrustProp = entrustBS == '1' ? EntrustPropBuy : EntrustPropSell;
             var amount = entrustBS == '1' ? EntrustAmountBuy : EntrustAmountSell;
             // The result is stored in a field, so later steps can read whether this order goes out
             // split; a null amount counts as 0.
-            zlH5IwAvCd = TradeHelper.IsAutoSplit(splitType, splitMode, stockType, exchangeType, entrustProp, amount ?? 0, vyELVxq2Rg().NodeType);
+            zlH5IwAvCd = TradeHelper.IsAutoSplit(splitType, splitMode, stockType, exchangeType, entrustProp, amount ?? 0, SelectedUser.NodeType);
             if (zlH5IwAvCd)
             {
                 // Split orders need an explicit yes; declining stops the order even though the
@@ -420,11 +420,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (entrustBS == '1')
             {
-                Fqr5AceJFl = null;
+                buyRsp = null;
             }
             else
             {
-                o5W5TuZs36 = null;
+                sellRsp = null;
             }
         }
 
@@ -464,7 +464,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private string GetEntrustTypeView(string nodeType, string entryPrice)
         {
             var text = string.Empty;
-            if (!TradeHelper.GetIsMarketEntrust(entryPrice, nodeType, vyELVxq2Rg().NodeType))//非交易时间
+            if (!TradeHelper.GetIsMarketEntrust(entryPrice, nodeType, SelectedUser.NodeType))//非交易时间
             {
                 text = "目前非交易时段";
             }

@@ -27,70 +27,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             n5G5igmJV4.Add("对方最优");
         }
 
-        /// <summary>
-        /// 校验托管协议
-        /// </summary>
-        private async Task<Reply<ExteilgOfAgreementModelQryResponse>> CheckAgreementModelQry(string exchangeType, string stockCode)
-        {
-            Reply<ExteilgOfAgreementModelQryResponse> reply = await CanCancelQuote.api.ExteilgOfAgreementModelQry(exchangeType, stockCode);
-            return reply;
-        }
-
-        /// <summary>
-        /// 校验托管协议
-        /// </summary>
-        private async Task<Reply<ExteilgOfAgreementQryResponse>> AgreementSignQry(string exchangeType, string stockCode, string agreeModelNo)
-        {
-            Reply<ExteilgOfAgreementQryResponse> reply = await CanCancelQuote.api.ExteilgOfAgreementQry(exchangeType, stockCode, agreeModelNo);
-            return reply;
-        }
-
-        /// <summary>
-        /// 校验托管协议
-        /// </summary>
-        private async Task<Reply<ExteilgOfAgreementSignResponse>> AgreementSignExec(string exchangeType, string stockCode, string agreeModelNo)
-        {
-            Reply<ExteilgOfAgreementSignResponse> reply = await CanCancelQuote.api.ExteilgOfAgreementSign(exchangeType, stockCode, agreeModelNo);
-            return reply;
-        }
-
-        /// <summary>
-        /// 获取单品种网上交易约定信息
-        /// </summary>
-        private async Task<Reply<AppropriateSecutradeJourResponse>> AppropriateSecutradeJourExec(InputConfirmResponse inputConfirm)
-        {
-            Reply< AppropriateSecutradeJourResponse> reply= await CanCancelQuote.api.AppropriateSecutradeJour(inputConfirm.ExchangeType,inputConfirm.StockCode);
-            return reply;
-        }
-
-        /// <summary>
-        /// 申报信息记录
-        /// </summary>
-        protected virtual async Task<Reply<AppropriateImformationRecordResponse>> ImformationRecord(int instrBatchNo)
-        {
-            Reply<AppropriateImformationRecordResponse> reply = await CanCancelQuote.api.AppropriateImformationRecord(instrBatchNo);
-            return reply;
-        }
-
-
-        /// <summary>输入确认信息查询</summary>
-        private async Task<Reply<InputConfirmResponse>> GetInputConfirmInfo(string exchangeType, string stockCode, string entrustProp, char entrustBS)
-        {
-            Reply<InputConfirmResponse> reply = await CanCancelQuote.api.InputConfirm(stockCode, exchangeType, entrustProp, entrustBS);
-            return reply;
-        }
-        private async Task<Reply<EnableBuyQryResponse>> QueryBuyEnable(string exchangeType, string stockCode, double price, string entrustProp)
-        {
-            Reply<EnableBuyQryResponse> reply = await CanCancelQuote.api.EnableBuyQry(exchangeType, stockCode, price, entrustProp);
-            return reply;
-        }
 
         //买卖可用数量查询
-        private async Task<Reply<EnableBuyQryResponse>> EnableBuyQry(string exchangeType, string stockCode, double price, string entrustProp, char entrustBS, char entrustType)
-        {
-            Reply<EnableBuyQryResponse> reply = await CanCancelQuote.api.EnableBuyQry(exchangeType, stockCode, price, entrustProp, entrustBS, entrustType);
-            return reply;
-        }
 
         void UseCreditChangedExec()
         {
@@ -109,8 +47,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Buy ('1') is refreshed before sell ('2'). The two calls are awaited in turn, not
                 // run at the same time.
-                await OnSelectedQuoteChanged('1');
-                await OnSelectedQuoteChanged('2');
+                await QuoteCodeSelected('1');
+                await QuoteCodeSelected('2');
             }
             catch (Exception ex)
             {
@@ -121,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Stopping in finally means the timer is stopped even when refreshing either
                 // direction throws. Without this, a failed run would leave it enabled and
                 // GetLimitUpDown would never start it again.
-                cg65qrAcK1.Stop();
+                _queryTimer.Stop();
             }
         }
 
@@ -146,7 +84,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
         void InstrStatusResponseExec(SecuEntrustUpdateMessage model)
         {
-            Sto5XxraQN.Add(model.EntrustInfo);
+            _consumerQueue.Add(model.EntrustInfo);
         }
 
         /// <summary>
@@ -155,10 +93,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="model"></param>
         void LoanEntrustResponseExec(MarginEntrustUpdateMessage model)
         {
-            EntrustQryResponse entrust = Covert2EntrustQryResponse(model.EntrustInfo);
+            EntrustQryResponse entrust = Convert(model.EntrustInfo);
             // Margin reports are converted so that both kinds of report queue as
             // EntrustQryResponse for GetLimitUpDown.
-            Sto5XxraQN.Add(entrust);
+            _consumerQueue.Add(entrust);
         }
 
         /// <summary>
@@ -167,15 +105,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         void GetLimitUpDown()
         {
             // Blocks on the collection, so this loop only ends after CompleteAdding is called on
-            // Sto5XxraQN. It must run on its own thread, not the UI thread.
-            foreach (EntrustQryResponse item in Sto5XxraQN.GetConsumingEnumerable())
+            // _consumerQueue. It must run on its own thread, not the UI thread.
+            foreach (EntrustQryResponse item in _consumerQueue.GetConsumingEnumerable())
             {
                 try
                 {
                     // While the timer is already running, matching reports are dropped rather than
                     // queued. NormalAccountHandler stops the timer once both directions have been
                     // handled, so later reports can start it again.
-                    if (!cg65qrAcK1.Enabled)
+                    if (!_queryTimer.Enabled)
                     {
                         // A report starts the timer if it matches either side, the buy code with
                         // the buy market or the sell code with the sell market. Both the code and
@@ -183,7 +121,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         if ((item.StockCode == StockCodeBuy && item.ExchangeType == ExchangeTypeBuy)
                         || (item.StockCode == StockCodeSell && item.ExchangeType == ExchangeTypeSell))
                         {
-                            cg65qrAcK1.Start();
+                            _queryTimer.Start();
                         }
                     }
                 }
@@ -210,83 +148,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             EntrustPropSell = EntrustPropsSell[0].Key;
         }
 
-        private async Task BuyOrSellImpl(char entrustBS)
-        {
-            // Each check below returns early without sending. In that case neither
-            // SetEntrustOnceStart nor the IsWaitingBuy/IsWaitingSell reset below is reached.
-            if (!CheckAgreementSign(entrustBS))
-                return;
-
-            //1、校验是否已启用投资者适当性管理，如果已经启用，则查询客户账户等级是否高于当前股票
-            if (QueryIfNoInvestorAdaptationManagement())
-            {
-                if (!CheckInvestorSuitability(entrustBS))
-                    return;
-            }
-
-            //2、校验是否已经签署两融担保合同， 如果已启用，则判断是否签署
-            if (QueryIfIsEnbaleTwoInvolved())
-            {
-                if (!CheckIfHasMarginContractByTwo(entrustBS))
-                    return;
-            }
-
-            //3、客户沉默期查询
-            if (!QueryIfSilence(entrustBS))
-            {
-                return;
-            }
-            
-            //4.主动性交易检测
-            if (!await ProactiveTradingQuery(entrustBS))
-                return;
-
-            if (QueryIfNeedRiskConfirm())
-            {
-                if (!CheckRiskConfirm(entrustBS))
-                    return;
-            }
-
-            SetEntrustOnceStart(entrustBS);
-            // The order is sent only after every enabled check has passed. The follow-up steps run
-            // only when the reply has no error.
-            Reply reply = await Entrust(entrustBS);
-            if (reply.HasError)
-            {
-                MessageBox.Error(reply.ErrorInfo, "ptrade提示");
-            }
-            else
-            {
-                if (NeedConfirmSecuEntrust())
-                {
-                    SendSecuEntrustConfirmReady(reply);
-                }
-                //加入可选
-                if (entrustBS == '1' && NeedAddOptional())
-                {
-                    AddOptional(entrustBS);
-                }
-                //自动绑同花顺行情
-                if (IsOpenQuoteStyle() && IsAutoBindF12Quote())
-                {
-                    QuoteBinding(entrustBS);
-                }
-                else if (IsOpenQuoteStyle())
-                {
-                    CreateQuote(entrustBS);
-                }
-            }
-            // The waiting flag for the side is cleared whether the order succeeded or failed.
-            if (entrustBS == '1')
-            {
-                IsWaitingBuy = false;
-            }
-            else
-            {
-                IsWaitingSell = false;
-            }
-        }
-
         private async Task<bool> ShortcutExec(IShortcut shortcut)
         {
             // Yields once so that the rest of the method runs as a continuation.
@@ -296,46 +157,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // returns false.
             if (!handled && shortcut.Value == "shortcut_value")
             {
-                ExecShortcut(shortcut);
+                MoveFocusUp(shortcut);
                 handled = true;
             }
             return handled;
         }
 
-        private async Task QuoteCodeChangedExec(char entrustBS)
-        {
-            SubscribeQuote(entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell);
-            await RefreshStockInfo(entrustBS);
-            if (IsStockCodeRelation)
-            {
-                RefreshStockCodeRelation();
-            }
-            if (entrustBS == '1')
-            {
-                // Focus goes back to the last focused buy field, or to the buy quantity field when
-                // none has been recorded.
-                FocusedElement = lastFocusedBuy == null ? FocusedElement.EntrustQtyBuy : GetLastFocusedBuy();
-            }
-            else
-            {
-                FocusedElement = lastFocusedSell == null ? FocusedElement.EntrustQtySell : GetLastFocusedSell();
-            }
-        }
-
         async void InitAccountExec()
         {
-            User = GetCurrentUser();
+            User = SelectedUser;
             // Both branches pick the same value, so UseCredit has no effect on IsSupportSplit
             // here.
             IsSupportSplit = UseCredit ? IsSupportCreditEntrustSplit : IsSupportCreditEntrustSplit;
             // Each side is refreshed only if it already has a stock code, buy first.
-            if (HasStockCode('1'))
+            if (HasInputConfirm('1'))
             {
-                await OnSelectedQuoteChanged('1');
+                await QuoteCodeSelected('1');
             }
-            if (HasStockCode('2'))
+            if (HasInputConfirm('2'))
             {
-                await OnSelectedQuoteChanged('2');
+                await QuoteCodeSelected('2');
             }
         }
     }

@@ -71,12 +71,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						num = (fkg = -1);
 						awaiter.GetResult();
 					}
-					else if (grabLimitUpEntrustPanelViewModel.FocusedPanel == FocusedPanel.LeftPanel)
+					else if (grabLimitUpEntrustPanelViewModel.FocusedPanel == FocusedPanel.BuyPanel)
 					{
 						// When the left panel is focused, the buy stock is copied onto the sell
 						// side and the sell side is reloaded. Otherwise the sell stock is copied
 						// onto the buy side. In both cases the two sides end up on one code.
-						if (grabLimitUpEntrustPanelViewModel.HT1LNID3NB('1'))
+						if (grabLimitUpEntrustPanelViewModel.HasInputConfirm('1'))
 						{
 							// A new QuoteCode is built instead of sharing the buy instance, so
 							// later edits to one side do not alter the other.
@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								MarketCode = grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.MarketCode
 							};
 							grabLimitUpEntrustPanelViewModel.StockCodeSell = grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode;
-							awaiter = grabLimitUpEntrustPanelViewModel.Ikb4fFa3dX('2').GetAwaiter();
+							awaiter = grabLimitUpEntrustPanelViewModel.QuoteCodeSelected('2').GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
 								num = (fkg = 0);
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							awaiter.GetResult();
 						}
 					}
-					else if (grabLimitUpEntrustPanelViewModel.HT1LNID3NB('2'))
+					else if (grabLimitUpEntrustPanelViewModel.HasInputConfirm('2'))
 					{
 						grabLimitUpEntrustPanelViewModel.QuoteCodeBuy = new QuoteCode
 						{
@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							MarketCode = grabLimitUpEntrustPanelViewModel.QuoteCodeSell.MarketCode
 						};
 						grabLimitUpEntrustPanelViewModel.StockCodeBuy = grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode;
-						awaiter = grabLimitUpEntrustPanelViewModel.Ikb4fFa3dX('1').GetAwaiter();
+						awaiter = grabLimitUpEntrustPanelViewModel.QuoteCodeSelected('1').GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
 							num = (fkg = 1);
@@ -229,7 +229,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						// A null EntrustPriceBuy is replaced by qS35hwPBaJ() so the call always
 						// receives a price. The quantity below is only recomputed after this await
 						// finishes.
-						awaiter = grabLimitUpEntrustPanelViewModel.aCQLvjGnLZ(grabLimitUpEntrustPanelViewModel.StockCodeBuy, grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, priceBuy.HasValue ? priceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
+						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.StockCodeBuy, priceBuy.HasValue ? priceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
 							num = (fko = 0);
@@ -247,13 +247,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					awaiter.GetResult();
 					// In Proportion mode the quantity comes from HJqLhX8GXE, and the balance-based
 					// formula below is skipped.
-					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeBuy == EntrustAmountType.Proportion)
+					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeBuy == EntrustAmountType.CapitalRatio)
 					{
 						grabLimitUpEntrustPanelViewModel.HJqLhX8GXE('1');
 					}
 					else
 					{
-						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeBuy, grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.vyELVxq2Rg().NodeType);
+						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeBuy, grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.SelectedUser.NodeType);
 						double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
 						double num2 = amountUnitStep;
 						double? num3;
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						// divided by the cost of one lot step, truncated to int, then rounded to
 						// EntrustAmountBuyInterval. For example, balance 10000 at price 12.5 with
 						// step 100 gives 10000 / 1250 = 8 before rounding.
-						grabLimitUpEntrustPanelViewModel.EntrustAmountBuy = ((entrustPriceBuy.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceBuy / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountBuyInterval, RoundType.Midpoint)));
+						grabLimitUpEntrustPanelViewModel.EntrustAmountBuy = ((entrustPriceBuy.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceBuy / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountBuyInterval, RoundType.Round)));
 					}
 				}
 				catch (Exception exception)
@@ -316,10 +316,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					if (num != 0)
 					{
 						double? priceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
-						// The sell side passes the stored confirm response o5W5TuZs36, not a code
+						// The sell side passes the stored confirm response sellRsp, not a code
 						// and exchange pair, so it depends on that response having been set
 						// already.
-						awaiter = grabLimitUpEntrustPanelViewModel.u0hLtxavfB(grabLimitUpEntrustPanelViewModel.o5W5TuZs36, priceSell.HasValue ? priceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
+						awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, priceSell.HasValue ? priceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
 							num = (fks = 0);
@@ -335,13 +335,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						num = (fks = -1);
 					}
 					awaiter.GetResult();
-					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeSell == EntrustAmountType.Proportion)
+					if (grabLimitUpEntrustPanelViewModel.EntrustAmountTypeSell == EntrustAmountType.CapitalRatio)
 					{
 						grabLimitUpEntrustPanelViewModel.HJqLhX8GXE('2');
 					}
 					else
 					{
-						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeSell, grabLimitUpEntrustPanelViewModel.ExchangeTypeSell, grabLimitUpEntrustPanelViewModel.vyELVxq2Rg().NodeType);
+						int amountUnitStep = TradeHelperBase.GetAmountUnitStep(grabLimitUpEntrustPanelViewModel.StockTypeSell, grabLimitUpEntrustPanelViewModel.ExchangeTypeSell, grabLimitUpEntrustPanelViewModel.SelectedUser.NodeType);
 						double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
 						double num2 = amountUnitStep;
 						double? num3;
@@ -360,7 +360,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						// otherwise EntrustBalanceSell / (price * step) is truncated and rounded
 						// to EntrustAmountSellInterval. For example, balance 5000 at price 10 with
 						// step 100 gives 5.
-						grabLimitUpEntrustPanelViewModel.EntrustAmountSell = ((entrustPriceSell.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceSell / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountSellInterval, RoundType.Midpoint)));
+						grabLimitUpEntrustPanelViewModel.EntrustAmountSell = ((entrustPriceSell.GetValueOrDefault() == 0.0) ? new int?(0) : new int?(Utility.Round((int)(grabLimitUpEntrustPanelViewModel.EntrustBalanceSell / num5).GetValueOrDefault(), grabLimitUpEntrustPanelViewModel.EntrustAmountSellInterval, RoundType.Round)));
 					}
 				}
 				catch (Exception exception)
@@ -422,9 +422,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							if (entrustBS == '1')
 							{
 								// The exchange type is derived from the quote's market code before
-								// the lookup, so GhQL5A7SEe receives the matching exchange.
+								// the lookup, so GetStockInfo receives the matching exchange.
 								grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy = MarketExchangeTypeHelper.MarketCodeToExchangeType(grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.MarketCode);
-								awaiter = grabLimitUpEntrustPanelViewModel.GhQL5A7SEe(grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy, grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode, grabLimitUpEntrustPanelViewModel.EntrustPropBuy, '1').GetAwaiter();
+								awaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(grabLimitUpEntrustPanelViewModel.EntrustPropBuy, grabLimitUpEntrustPanelViewModel.QuoteCodeBuy.ProdCode, '1', grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
 									num = (fla = 0);
@@ -436,7 +436,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							else
 							{
 								grabLimitUpEntrustPanelViewModel.ExchangeTypeSell = MarketExchangeTypeHelper.MarketCodeToExchangeType(grabLimitUpEntrustPanelViewModel.QuoteCodeSell.MarketCode);
-								awaiter = grabLimitUpEntrustPanelViewModel.GhQL5A7SEe(grabLimitUpEntrustPanelViewModel.ExchangeTypeSell, grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode, grabLimitUpEntrustPanelViewModel.EntrustPropSell, '2').GetAwaiter();
+								awaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(grabLimitUpEntrustPanelViewModel.EntrustPropSell, grabLimitUpEntrustPanelViewModel.QuoteCodeSell.ProdCode, '2', grabLimitUpEntrustPanelViewModel.ExchangeTypeSell).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
 									num = (fla = 1);
@@ -454,7 +454,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							// and qIj42hpQbj is not called.
 							if (result.ErrorNo == 101015)
 							{
-								grabLimitUpEntrustPanelViewModel.HNpLAl298g(entrustBS);
+								grabLimitUpEntrustPanelViewModel.ClearStockCode(entrustBS);
 							}
 							Bribebex.WPF.Core.MessageBox.Error(result.ErrorInfo, "提示");
 						}
@@ -534,33 +534,33 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							// The confirm response and its name, type and exchange are stored per
 							// side before the helpers below run, because those helpers and the
 							// later awaits read these fields.
-							grabLimitUpEntrustPanelViewModel.Fqr5AceJFl = inputConfirm;
+							grabLimitUpEntrustPanelViewModel.buyRsp = inputConfirm;
 							grabLimitUpEntrustPanelViewModel.gSn53xm85A = inputConfirm.StockName;
 							grabLimitUpEntrustPanelViewModel.StockTypeBuy = inputConfirm.StockType;
 							grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy = inputConfirm.ExchangeType;
 						}
 						else
 						{
-							grabLimitUpEntrustPanelViewModel.o5W5TuZs36 = inputConfirm;
+							grabLimitUpEntrustPanelViewModel.sellRsp = inputConfirm;
 							grabLimitUpEntrustPanelViewModel.BNX5yHY0sY = inputConfirm.StockName;
 							grabLimitUpEntrustPanelViewModel.StockTypeSell = inputConfirm.StockType;
 							grabLimitUpEntrustPanelViewModel.ExchangeTypeSell = inputConfirm.ExchangeType;
 						}
-						grabLimitUpEntrustPanelViewModel.yBI4zfEVKk(entrustBS);
-						grabLimitUpEntrustPanelViewModel.PFf4O0JYRk(entrustBS);
+						grabLimitUpEntrustPanelViewModel.UpdateEntrustAmountInterval(entrustBS);
+						grabLimitUpEntrustPanelViewModel.UpdateEntrustPriceInterval(entrustBS);
 						grabLimitUpEntrustPanelViewModel.UpdateEntrustAmountUnit(entrustBS);
-						grabLimitUpEntrustPanelViewModel.X93LM0mnZj(entrustBS);
+						grabLimitUpEntrustPanelViewModel.UpdatePricePrecision(entrustBS);
 						if (entrustBS == '1')
 						{
 							grabLimitUpEntrustPanelViewModel.EntrustPriceBuy = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
 							// Dispatcher.Invoke is synchronous, so this UI-thread action finishes
 							// before the price-dependent await starts.
-							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.zC8LW6gaXh));
+							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.Stock1ChangedExec));
 							GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel2 = grabLimitUpEntrustPanelViewModel;
 							string stockCodeBuy = grabLimitUpEntrustPanelViewModel.StockCodeBuy;
 							string exchangeTypeBuy = grabLimitUpEntrustPanelViewModel.ExchangeTypeBuy;
 							double? entrustPriceBuy = grabLimitUpEntrustPanelViewModel.EntrustPriceBuy;
-							awaiter = grabLimitUpEntrustPanelViewModel2.aCQLvjGnLZ(stockCodeBuy, exchangeTypeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
+							awaiter = grabLimitUpEntrustPanelViewModel2.QueryEnableBuyAmount(exchangeTypeBuy, stockCodeBuy, entrustPriceBuy.HasValue ? entrustPriceBuy.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropBuy).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
 								num = (flf = 0);
@@ -572,11 +572,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						else
 						{
 							grabLimitUpEntrustPanelViewModel.EntrustPriceSell = grabLimitUpEntrustPanelViewModel.q6M4mZi6GY(entrustBS);
-							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.owNL6cei01));
+							Application.Current.Dispatcher.Invoke(new Action(grabLimitUpEntrustPanelViewModel.Stock2ChangedExec));
 							GrabLimitUpEntrustPanelViewModel grabLimitUpEntrustPanelViewModel3 = grabLimitUpEntrustPanelViewModel;
-							InputConfirmResponse response = grabLimitUpEntrustPanelViewModel.o5W5TuZs36;
+							InputConfirmResponse response = grabLimitUpEntrustPanelViewModel.sellRsp;
 							double? entrustPriceSell = grabLimitUpEntrustPanelViewModel.EntrustPriceSell;
-							awaiter = grabLimitUpEntrustPanelViewModel3.u0hLtxavfB(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
+							awaiter = grabLimitUpEntrustPanelViewModel3.QueryEnableSellAmount(response, entrustPriceSell.HasValue ? entrustPriceSell.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ(), grabLimitUpEntrustPanelViewModel.EntrustPropSell).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
 								num = (flf = 1);
@@ -588,7 +588,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					}
 					awaiter.GetResult();
 					// Np447YCNpu runs only after the side's await has completed without throwing.
-					grabLimitUpEntrustPanelViewModel.Np447YCNpu(entrustBS);
+					grabLimitUpEntrustPanelViewModel.UpdateEntrustBalance(entrustBS);
 				}
 				catch (Exception exception)
 				{
@@ -656,7 +656,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							flr = default(TaskAwaiter<Reply<InputConfirmResponse>>);
 							num = (flj = -1);
 						}
-						else if (grabLimitUpEntrustPanelViewModel.HT1LNID3NB(entrustBS))
+						else if (grabLimitUpEntrustPanelViewModel.HasInputConfirm(entrustBS))
 						{
 							// The side's exchange, code, prop and price are captured into fields
 							// so they survive a suspension and the sell branch can reuse flp and
@@ -668,7 +668,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							flp = (price.HasValue ? price.GetValueOrDefault() : grabLimitUpEntrustPanelViewModel.qS35hwPBaJ());
 							if (entrustBS == '1')
 							{
-								awaiter = grabLimitUpEntrustPanelViewModel.aCQLvjGnLZ(fln, flm, flp, flo).GetAwaiter();
+								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableBuyAmount(flm, fln, flp, flo).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
 									num = (flj = 0);
@@ -683,7 +683,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 								// The sell side first fetches a fresh confirm response and only
 								// continues if that reply has no error. Its errors are dropped
 								// here without a message.
-								confirmAwaiter = grabLimitUpEntrustPanelViewModel.GhQL5A7SEe(flm, fln, flo, entrustBS).GetAwaiter();
+								confirmAwaiter = grabLimitUpEntrustPanelViewModel.GetStockInfo(flo, fln, entrustBS, flm).GetAwaiter();
 								if (!confirmAwaiter.IsCompleted)
 								{
 									num = (flj = 1);
@@ -701,10 +701,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							Reply<InputConfirmResponse> result = confirmAwaiter.GetResult();
 							if (!result.HasError)
 							{
-								// o5W5TuZs36 is replaced before u0hLtxavfB is called, because that
+								// sellRsp is replaced before u0hLtxavfB is called, because that
 								// method is given this field.
-								grabLimitUpEntrustPanelViewModel.o5W5TuZs36 = result.Response;
-								awaiter = grabLimitUpEntrustPanelViewModel.u0hLtxavfB(grabLimitUpEntrustPanelViewModel.o5W5TuZs36, flp, flo).GetAwaiter();
+								grabLimitUpEntrustPanelViewModel.sellRsp = result.Response;
+								awaiter = grabLimitUpEntrustPanelViewModel.QueryEnableSellAmount(grabLimitUpEntrustPanelViewModel.sellRsp, flp, flo).GetAwaiter();
 								if (!awaiter.IsCompleted)
 								{
 									num = (flj = 2);

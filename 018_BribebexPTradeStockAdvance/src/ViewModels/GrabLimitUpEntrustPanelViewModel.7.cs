@@ -24,15 +24,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // new query is pending; it stays null if the query fails, is skipped or is discarded.
             EnableAmountBuy = null;
             // Buying disabled: return with the amount left null rather than querying.
-            if (!IsEntrustEnabled('1'))
+            if (!HasInputConfirm('1'))
                 return;
             // Margin accounts query through the credit call with direction '1' (buy) and the firm
             // chosen for this stock, market and direction.
             if (UseCredit)
             {
                 //如果委托价格、委托属性发生变动，则要查新可买可卖的数量
-                var result = await QueryCreditEnableBuy(exchangeType, stockCode, entrustPrice, entrustProp, '1',
-                    GetSecurityFirm(stockCode, exchangeType, '1'));
+                var result = await GetSecuMaxBuyQry(exchangeType, stockCode, entrustPrice, '1', entrustProp,
+                    GetEntrustType(stockCode, exchangeType, '1'));
                 //异步返回后，操作员切换了股票或者市场类别则不更新
                 if (!result.HasError && StockCodeBuy == stockCode && ExchangeTypeBuy == exchangeType)
                 {
@@ -43,7 +43,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var result = await QueryEnableBuy(exchangeType, stockCode, entrustPrice, entrustProp);
+                var result = await GetEnableBuyQuery(stockCode, exchangeType, entrustPrice, entrustProp);
                 if (!result.HasError && StockCodeBuy == stockCode && ExchangeTypeBuy == exchangeType)
                 {
                     EnableAmountBuy = result.Response.EnableBuyAmount;
@@ -66,8 +66,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (UseCredit)
             {
                 //如果委托价格、委托属性发生变动，则要查新可买可卖的数量
-                var result = await QueryCreditEnableBuy(inputConfirmResult.ExchangeType, inputConfirmResult.StockCode,
-                    entrustPrice, entrustProp, '2', GetSecurityFirm(inputConfirmResult.StockCode, inputConfirmResult.ExchangeType, '2'));
+                var result = await GetSecuMaxBuyQry(inputConfirmResult.ExchangeType, inputConfirmResult.StockCode,
+                    entrustPrice, '2', entrustProp, GetEntrustType(inputConfirmResult.StockCode, inputConfirmResult.ExchangeType, '2'));
                 //异步返回后，操作员切换了股票或者市场类别则不更新
                 if (!result.HasError && StockCodeSell == inputConfirmResult.StockCode && ExchangeTypeSell == inputConfirmResult.ExchangeType)
                 {

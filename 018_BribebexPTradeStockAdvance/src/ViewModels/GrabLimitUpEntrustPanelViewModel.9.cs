@@ -18,24 +18,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async void MoveFocusUp(IShortcut shortcut)
         {
             // When neither panel has focus, the shortcut does nothing.
-            if (FocusedPanel == FocusedPanel.Buy)
+            if (FocusedPanel == FocusedPanel.BuyPanel)
             {
                 if (FocusedElement == FocusedElement.EntrustAmountBuy)
                 {
                     // '1' asks for the buy-side suggestion and '2' below for the sell-side one,
                     // matching the entrustBS codes used by BatchEntrust.
-                    await GetStockEntrustSuggest('1');
+                    await pOV4KyBdmN('1');
                 }
                 else
                 {
                     MoveFocusHelper.MoveNextFocus(shortcut.Source);
                 }
             }
-            else if (FocusedPanel == FocusedPanel.Sell)
+            else if (FocusedPanel == FocusedPanel.SellPanel)
             {
                 if (FocusedElement == FocusedElement.EntrustAmountSell)
                 {
-                    await GetStockEntrustSuggest('2');
+                    await pOV4KyBdmN('2');
                 }
                 else
                 {
@@ -49,77 +49,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         #region 快速一键委托
 
-        /// <summary>
-        /// 批量下单
-        /// </summary>
-        /// <param name="entrustBS"></param>
-        /// <param name="amountList"></param>
-        /// <returns></returns>
-        public async Task<Reply> BatchEntrust(char entrustBS, List<int> amountList)
-        {
-            #region 获取相关参数
-            // '1' selects the buy panel's fields and any other value the sell panel's, so a caller
-            // passing something other than '1' or '2' still gets the sell side.
-            string stockType = entrustBS == '1' ? StockTypeBuy : StockTypeSell;
-            string entrustProp = entrustBS == '1' ? EntrustPropBuy : EntrustPropSell;
-            var exchangeType = entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
-            var stockCode = entrustBS == '1' ? StockCodeBuy : StockCodeSell;
-
-            // The history entrust type and the limit-up price are resolved once and shared by
-            // every batch order, so all split orders go out with the same price and type.
-            char entrustType = GetHistoryEntrustType(stockCode, exchangeType, entrustBS);
-            double entrustPrice = GetEnableBuyData(entrustBS, stockType, entrustProp, exchangeType);
-            #endregion
-            #region 下单
-            if (UseCredit)
-            {
-                // One margin request is built per entry in amountList, in list order; an empty
-                // list sends an empty batch rather than returning early.
-                var request = amountList.Select(amount => new MarginEntrustRequest(CreUser)
-                {
-                    ExchangeType = exchangeType,
-                    StockCode = stockCode,
-                    EntrustPrice = entrustPrice,
-                    EntrustBs = entrustBS,
-                    Amount = amount,
-                    EntrustProp = entrustProp,
-                    DtgProp = '1',
-                    CashGroupProp = '1',
-                    EntrustType = entrustType,
-                    OrderType = entrustProp,
-                    AssetProp = CreUser.AssetProp,
-                    ExtraInfo = new Extra(asynProcCode: "7211"),
-                    OtherRzrqInfo = new
-                    {
-                        SHSTOCKACCOUNT = CreUser.StockAccountsDic.TryGetValue("!0", out var shHolder) ? shHolder : null,
-                        SZSTOCKACCOUNT = CreUser.StockAccountsDic.TryGetValue("!1", out var szHolder) ? szHolder : null,
-                        COMBILEVEL = "1",
-                    }
-                }).ToList();
-                return await CreUser.BatchEntrust(request);
-            }
-            else
-            {
-                // Cash-account path: same fields as the margin request minus the asset property
-                // and the extra margin info.
-                var request = amountList.Select(amount => new EntrustRequest(SecuUser)
-                {
-                    ExchangeType = exchangeType,
-                    StockCode = stockCode,
-                    EntrustPrice = entrustPrice,
-                    EntrustBs = entrustBS,
-                    Amount = amount,
-                    EntrustProp = entrustProp,
-                    DtgProp = '1',
-                    CashGroupProp = '1',
-                    EntrustType = entrustType,
-                    OrderType = entrustProp,
-                    ExtraInfo = new Extra(asynProcCode: "7211")
-                }).ToList();
-                return await SecuUser.BatchEntrust(request);
-            }
-            #endregion
-        }
         /// <summary>
         /// Margin accounts query through the margin stock-info call with their asset property and
         /// cash group; cash accounts use the plain stock-info call.

@@ -89,7 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             get { return GetValue<bool>(() => UseCredit); }
             // The callback runs after the new value is stored, so OnUseCreditChanged already sees
             // the account being switched to through SelectedUser.
-            set { SetValue(() => UseCredit, value, () => OnUseCreditChanged()); }
+            set { SetValue(() => UseCredit, value, () => InitAccountExec()); }
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public string EntrustPropBuy
         {
             get { return GetValue<string>(() => EntrustPropBuy); }
-            set { SetValue(() => EntrustPropBuy, value, () => OnEntrustPropBuyChanged()); }
+            set { SetValue(() => EntrustPropBuy, value, () => EntrustPropSellChangedExec('1')); }
         }
         /// <summary>
         /// 买入-委托价格
@@ -332,7 +332,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             get { return GetValue<double?>(() => EntrustBalanceBuy); }
             // A balance typed in directly also goes through a handler, so any amount worked out
             // from the balance must line up with EntrustAmountBuyInterval.
-            set { SetValue(() => EntrustBalanceBuy, value, () => { OnEntrustBalanceBuyChanged(); }); }
+            set { SetValue(() => EntrustBalanceBuy, value, () => { UpdateEntrustAmountByBalance('1'); }); }
         }
         /// <summary>
         /// 买入-可委托数量
@@ -440,7 +440,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public string EntrustPropSell
         {
             get { return GetValue<string>(() => EntrustPropSell); }
-            set { SetValue(() => EntrustPropSell, value, () => OnEntrustPropSellChanged()); }
+            set { SetValue(() => EntrustPropSell, value, () => EntrustPropSellChangedExec('2')); }
         }
 
         /// <summary>

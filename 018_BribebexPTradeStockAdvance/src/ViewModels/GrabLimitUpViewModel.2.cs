@@ -23,36 +23,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         #region 基础方法
 
-        /// <summary>
-        /// 初始化配置模块
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)] 
-protected override async Task InitData()
-        {
-            try
-            {
-                // The quote connection is made before the handlers are attached. If AutoConnect
-                // throws, the catch shows the message and no handlers are attached.
-                if (QuoteHelper.IsConnected == false)
-                {
-                    await QuoteHelper.AutoConnect();
-                }
-                //获取行情与交易回调
-                QuoteHelper.ConnectEvent += new QuoteHelper.ConnectEventHandle(QuoteHelper_ConnectEvent);
-                //是否是高速的登陆方式
-                if (QuoteHelper.QuoteLogin != null)
-                {
-                    // Snapshot callbacks are wired only when QuoteLogin exists. Without it, only
-                    // ConnectEvent feeds this view.
-                    QuoteHelper.QuoteLogin.SnapshotEvent += new SnapshotEventHandle(HisQuoteLogin_SnapshotEvent);
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Error(ex.Message, "提示");
-            }
-        }
-
         #endregion
 
         #region 参数设置功能
@@ -62,45 +32,45 @@ protected override async Task InitData()
         [MethodImpl(MethodImplOptions.NoInlining)] 
 protected override void SetParameter()
         {
-            GrabLimitUpConfigViewModel viewModel = new GrabLimitUpConfigViewModel(m_parameter, false);
+            GrabLimitUpConfigViewModel viewModel = new GrabLimitUpConfigViewModel(_parameter, false);
             if (true == base.WindowManager.ShowDialog(viewModel))
             {
                 //更新排序逻辑
-                bool isChangeSort = ((m_parameter.UpDownPercent != viewModel.UpDownPercent)
-                    || (m_parameter.GEMUpDownPercent != viewModel.GEMUpDownPercent));
+                bool isChangeSort = ((_parameter.UpDownPercent != viewModel.UpDownPercent)
+                    || (_parameter.GEMUpDownPercent != viewModel.GEMUpDownPercent));
 
                 //保存参数
-                m_parameter.UpDownPercent = viewModel.UpDownPercent;
-                m_parameter.GEMUpDownPercent = viewModel.GEMUpDownPercent;
-                m_parameter.EntrustBalance = viewModel.EntrustBalance;
-                m_parameter.EntrustHandicap = viewModel.EntrustHandicap;
+                _parameter.UpDownPercent = viewModel.UpDownPercent;
+                _parameter.GEMUpDownPercent = viewModel.GEMUpDownPercent;
+                _parameter.EntrustBalance = viewModel.EntrustBalance;
+                _parameter.EntrustHandicap = viewModel.EntrustHandicap;
                 // A blank offset in the dialog is saved as 0, so the parameter never holds null.
-                m_parameter.HandicapOffset = viewModel.HandicapOffset ?? 0;
-                m_parameter.SplitType = viewModel.SplitType;
-                m_parameter.EntrustConfirm = viewModel.EntrustConfirm;
-                m_parameter.ReEntrustConfirm = viewModel.ReEntrustConfirm;
+                _parameter.HandicapOffset = viewModel.HandicapOffset ?? 0;
+                _parameter.SplitType = viewModel.SplitType;
+                _parameter.EntrustConfirm = viewModel.EntrustConfirm;
+                _parameter.ReEntrustConfirm = viewModel.ReEntrustConfirm;
 
                 //自动下单配置
-                m_parameter.IsAutoEntrust = viewModel.IsAutoEntrust;
-                m_parameter.BeginTime = viewModel.BeginTime;
-                m_parameter.EndTime = viewModel.EndTime;
-                m_parameter.AutoEntrustTriggerType = viewModel.AutoEntrustTriggerType;
-                m_parameter.BidOneBalance = viewModel.BidOneBalance;
-                m_parameter.BidOneAmount = viewModel.BidOneAmount;
-                m_parameter.AutoWithdrawWaitTime = viewModel.AutoWithdrawWaitTime;
-                m_parameter.ClosureValueType = viewModel.ClosureValueType;
-                m_parameter.ClosureAmount = viewModel.ClosureAmount;
-                m_parameter.ClosureBalance = viewModel.ClosureBalance;
+                _parameter.IsAutoEntrust = viewModel.IsAutoEntrust;
+                _parameter.BeginTime = viewModel.BeginTime;
+                _parameter.EndTime = viewModel.EndTime;
+                _parameter.AutoEntrustTriggerType = viewModel.AutoEntrustTriggerType;
+                _parameter.BidOneBalance = viewModel.BidOneBalance;
+                _parameter.BidOneAmount = viewModel.BidOneAmount;
+                _parameter.AutoWithdrawWaitTime = viewModel.AutoWithdrawWaitTime;
+                _parameter.ClosureValueType = viewModel.ClosureValueType;
+                _parameter.ClosureAmount = viewModel.ClosureAmount;
+                _parameter.ClosureBalance = viewModel.ClosureBalance;
 
                 // The credit buy and sell order types are copied alongside the rest. They are
                 // saved under their own keys in SaveParameter.
-                m_parameter.CrdtBuyEntrustType = viewModel.CrdtBuyEntrustType;
-                m_parameter.CrdtSellEntrustType = viewModel.CrdtSellEntrustType;
+                _parameter.CrdtBuyEntrustType = viewModel.CrdtBuyEntrustType;
+                _parameter.CrdtSellEntrustType = viewModel.CrdtSellEntrustType;
 
                 // The sort-change flag is worked out before the new values are copied in, because
                 // afterwards old and new would always match. Only a change to either up/down
                 // percent counts as a sort change.
-                UpdateCompare(isChangeSort);
+                UpdateParameterInfo(isChangeSort);
 
                 //持久化数据
                 SaveParameter();
@@ -155,9 +125,9 @@ protected override void SaveData(bool isTimeSave = false)
         {
             // The watch list, the blocked list and the sound option are written before the base
             // class saves its own data.
-            this.SaveCustomMonitorInfoList();//自选的股票
-            this.SaveForbidCode();           //禁买列表
-            this.SaveVoiceOption();          //声音启动
+            this.SaveGrabLimitUpWhitelist();//自选的股票
+            this.SaveGrabLimitUpForbidInstrument();//禁买列表
+            this.SaveGrabLimitUpStocks();   //已触发的委托
 
             base.SaveData();
 
@@ -226,7 +196,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new AsyncCommand<GrabLimitUpMonitorInfo>(Entrust);
+                return new AsyncCommand<GrabLimitUpMonitorInfo>(AddToolPlugin_OpenMonitorClicked);
             }
         }
         /// <summary>
@@ -276,7 +246,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new DelegateCommand<GrabLimitUpMonitorInfo>(ModifyCustom);
+                return new DelegateCommand<GrabLimitUpMonitorInfo>(ModifyMonitor);
             }
         }
         /// <summary>
@@ -286,7 +256,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new DelegateCommand<GrabLimitUpMonitorInfo>(DeleteCustom);
+                return new DelegateCommand<GrabLimitUpMonitorInfo>(DeleteMonitor);
             }
         }
         /// <summary>
@@ -296,7 +266,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new DelegateCommand(ForbidImport);
+                return new DelegateCommand(ImportForbidCodes);
             }
         }
         /// <summary>
@@ -306,7 +276,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new DelegateCommand(ForbidExport);
+                return new DelegateCommand(ExportForbidCodeTemplate);
             }
         }
         /// <summary>
@@ -316,7 +286,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new DelegateCommand(AddForbid);
+                return new DelegateCommand(AddForbidCode);
             }
         }
         /// <summary>
@@ -326,7 +296,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new DelegateCommand(DeleteForbid);
+                return new DelegateCommand(BatchDeleteForbidCodes);
             }
         }
         /// <summary>
@@ -336,7 +306,7 @@ protected override void SaveData(bool isTimeSave = false)
         {
             get
             {
-                return new DelegateCommand<GrabLimitUpForbidCodeInfo>(ReAddCustom);
+                return new DelegateCommand<GrabLimitUpForbidCodeInfo>(DeleteForbidCode);
             }
         }
         #endregion
@@ -358,11 +328,11 @@ protected override void SaveData(bool isTimeSave = false)
             IsMonitoring = false;
             // The comparer state and the snapshot cache are dropped so that a later Start rebuilds
             // from fresh quotes and does not reuse stale ones.
-            NewHisMarketCompare.Clear();
-            _quoteCodeSnapshotCache.Clear();
-            // MonitorInfos is cleared under _sortInfoLock, the same lock used around the sorted
+            _monitorInfoDict.Clear();
+            _snapshotDict.Clear();
+            // MonitorInfos is cleared under _monitorLock, the same lock used around the sorted
             // list, so the clear does not interleave with a sort that holds that lock.
-            lock (_sortInfoLock)
+            lock (_monitorLock)
             {
                 MonitorInfos.Clear();
             }
@@ -378,10 +348,10 @@ protected override void SaveData(bool isTimeSave = false)
                 if (info.IsChecked)
                 {
                     info.StartMonitor();
-                    // A code can be both in the list and in CustomSubDict, and the two can be
+                    // A code can be both in the list and in _customMonitorInfoDict, and the two can be
                     // separate objects. Both are started so that each keeps the same monitoring
                     // state.
-                    if (CustomSubDict.TryGetValue(info.StockCode, out var temp))
+                    if (_customMonitorInfoDict.TryGetValue(info.StockCode, out var temp))
                     {
                         temp.StartMonitor();
                     }
@@ -403,7 +373,7 @@ protected override void SaveData(bool isTimeSave = false)
                     // This mirrors CustomStart: only checked items are stopped, and the matching
                     // subscription entry is stopped too.
                     info.StopCustomMonitor();
-                    if (CustomSubDict.TryGetValue(info.StockCode, out var temp))
+                    if (_customMonitorInfoDict.TryGetValue(info.StockCode, out var temp))
                     {
                         temp.StopCustomMonitor();
                     }
@@ -426,56 +396,12 @@ protected override void SaveData(bool isTimeSave = false)
             StockMarketMessage marketMsg = new StockMarketMessage
             {
                 QuoteCode = new QuoteCode(info.StockCode, info.MarketCode),
-                EventType = StockMarketEventType.PopularCode,
+                EventType = StockMarketEventType.Code,
                 GroupId = this.GroupId
             };
             // The message carries GroupId, so only views in the same group react to the selected
             // code.
             base.EventAggregator.GetEvent<PubSubEvent<StockMarketMessage>>().Publish(marketMsg);
-        }
-        /// <summary>
-        /// 挂单
-        /// </summary>
-        /// <param name="info">涨停信息</param>
-        private async Task Entrust(GrabLimitUpMonitorInfo info)
-        {
-            if (info == null) return;
-            var message = new MessageViewModel
-            {
-                LimitUpPrice = info.LimitUpPrice,
-                MarketCode = info.MarketCode,
-                StockCode = info.StockCode,
-                StockName = info.StockName,
-                BidHand = info.PricedHand,
-                PointReceive = info.PointHand,
-                BidPrice = info.TradePrice,
-                HandicapPrice = info.PricedPrice,
-                Count = info.HighCount
-            };
-            try
-            {
-                // IsOnePageEntrust comes from the shared Parameter, not from m_parameter.
-                var result = await EntrustHelper.Entrust(message, Parameter.IsOnePageEntrust, false, false, IsAdvance: false);
-                if (result == OperationResult.Succcessful)
-                {
-                    // After a successful order the code is moved out of the monitor list by
-                    // MoveCode, and only then is the success message shown.
-                    this.MoveCode(info.StockCode);
-                    MessageBox.Show($"[{info.StockCode}]挂单成功");
-                }
-                else
-                {
-                    // The failure reason is looked up by code in MonitorInfos. If the row is no
-                    // longer there, the text after the full stop is empty.
-                    MessageBox.Show($"[{info.StockCode}]挂单未成功。{MonitorInfos.FirstOrDefault(m => m.StockCode == info.StockCode)?.EntrustFailReason}");
-                }
-            }
-            catch (Exception ex)
-            {
-                // Exceptions from the order call are only logged. The user sees no message in that
-                // case.
-                ex.DoLog();
-            }
         }
         /// <summary>
         /// 导入
@@ -540,13 +466,13 @@ protected override void SaveData(bool isTimeSave = false)
                 {
                     return;
                 }
-                if (CustomSubDict.ContainsKey(QuoteCode.ProdCode))
+                if (_customMonitorInfoDict.ContainsKey(QuoteCode.ProdCode))
                 {
                     MessageBox.Info("已存在自选列表", "提示");
                     return;
                 }
                 // A code in the blocked list cannot be added to the watch list.
-                if (ForbidInfoDict.ContainsKey(QuoteCode.ProdCode))
+                if (_forbidCodeInfoDict.ContainsKey(QuoteCode.ProdCode))
                 {
                     MessageBox.Info("已在禁买列表中", "提示");
                     return;
@@ -571,22 +497,22 @@ protected override void SaveData(bool isTimeSave = false)
                     MessageBox.Info($"自选监控超{lLimitCount}支，请优化配置", "提示");
                     return;
                 }
-                var temp = new GrabLimitUpMonitorInfo(m_parameter, snapshot);
+                var temp = new GrabLimitUpMonitorInfo(_parameter, snapshot);
                 // The new item is processed before it becomes visible in the list and in the
                 // subscription dictionary.
-                this.CustomInfoDoWork(temp);
-                lock (_customInfoLock)
+                this.StartMonitor(temp);
+                lock (_customLock)
                 {
-                    // The list is changed under _customInfoLock. TryAdd on the dictionary follows
+                    // The list is changed under _customLock. TryAdd on the dictionary follows
                     // without the lock.
                     CustomMonitorInfos.Add(temp);
                 }
                 //更新自选行情
-                CustomSubDict.TryAdd(temp.StockCode, temp);
+                _customMonitorInfoDict.TryAdd(temp.StockCode, temp);
                 //刷新挂单状态
                 RefreshTipInfo();
                 //保存自选信息
-                SaveCustomMonitorInfoList();
+                SaveGrabLimitUpWhitelist();
             }
             catch (Exception ex)
             {
@@ -613,14 +539,14 @@ protected override void SaveData(bool isTimeSave = false)
                 return;
             }
             // Each removal takes the lock on its own, but the count and indexing happen outside
-            // it. Other code that changes this list without taking _customInfoLock can still run
+            // it. Other code that changes this list without taking _customLock can still run
             // between steps.
             for (int i = 0; i < CustomMonitorInfos.Count; i++)
             {
                 var info = CustomMonitorInfos[i];
                 if (info.IsChecked)
                 {
-                    lock (_customInfoLock)
+                    lock (_customLock)
                     {
                         CustomMonitorInfos.Remove(info);
                     }
@@ -633,17 +559,17 @@ protected override void SaveData(bool isTimeSave = false)
                 }
             }
             //更新订阅
-            CustomSubDict.Clear();
+            _customMonitorInfoDict.Clear();
             // The subscription dictionary is rebuilt from the items left in the list, so it holds
             // exactly the codes still on the watch list. If two entries share a code, TryAdd keeps
             // the first one.
             for (int i = 0; i < CustomMonitorInfos.Count; i++)
             {
                 var info = CustomMonitorInfos[i];
-                CustomSubDict.TryAdd(info.StockCode, info);
+                _customMonitorInfoDict.TryAdd(info.StockCode, info);
             }
             //保存自选信息
-            SaveCustomMonitorInfoList();
+            SaveGrabLimitUpWhitelist();
         }
         #endregion
     }

@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // The dialog is built with the second argument false and switched to modify mode. It
             // is then filled from the monitor so it opens showing the current settings.
-            GrabLimitUpConfigViewModel configViewModel = new GrabLimitUpConfigViewModel(jguJebDZYf, false);
+            GrabLimitUpConfigViewModel configViewModel = new GrabLimitUpConfigViewModel(_parameter, false);
             configViewModel.IsModify = true;
             configViewModel.UseTemplate = monitorInfo.UseTemplate;
             configViewModel.EntrustBalance = monitorInfo.EntrustBalance;
@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // template and the per-field values typed into the dialog are discarded.
                 if (configViewModel.UseTemplate)
                 {
-                    monitorInfo.UpdateParameterInfo(jguJebDZYf);
+                    monitorInfo.UpdateParameterInfo(_parameter);
                     return;
                 }
                 // A null handicap offset is stored as 0. Every other value is copied from the
@@ -97,14 +97,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 GrabLimitUpMonitorInfo grabLimitUpMonitorInfo;
                 // The keyed lookup and the bound list must both lose the entry. If either keeps
                 // it, the two fall out of step.
-                xRYJ1wo6fZ.TryRemove(monitorInfo.StockCode, out grabLimitUpMonitorInfo);
+                _customMonitorInfoDict.TryRemove(monitorInfo.StockCode, out grabLimitUpMonitorInfo);
                 // The list is changed under the same lock that other code in this class takes for
                 // the custom monitor list.
-                lock (t7hJlxKVJq)
+                lock (_customLock)
                 {
                     CustomMonitorInfos.Remove(monitorInfo);
                 }
-                NTg52EhfOj();
+                SaveGrabLimitUpWhitelist();
             }
         }
 
@@ -179,7 +179,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // Codes already in the forbid index are refused, so the list never holds the same
                 // code twice.
-                if (JLtJYEaZcm.ContainsKey(ForbidQuoteCode.ProdCode))
+                if (_forbidCodeInfoDict.ContainsKey(ForbidQuoteCode.ProdCode))
                 {
                     MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64180), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
                     return;
@@ -208,7 +208,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // A newly forbidden code must stop being watched. When monitoring is running,
                 // matching entries are removed from the running monitor list.
-                if (IsMonitoring && UPVJcixjwk.ContainsKey(ForbidQuoteCode.ProdCode))
+                if (IsMonitoring && _monitorInfoDict.ContainsKey(ForbidQuoteCode.ProdCode))
                 {
                     for (int i = 0; i < MonitorInfos.Count; i++)
                     {
@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             string message = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64250), snapshot.ProdCode);
                             base.LogPlugin.AddLog(message, HSLogLevel.Info, null);
-                            object obj = zj2JZskXjm;
+                            object obj = _monitorLock;
                             bool flag = false;
                             try
                             {
@@ -238,16 +238,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     // The keyed index is rebuilt from the list rather than edited one key at a
                     // time. This keeps it exactly in step with whatever remains.
-                    UPVJcixjwk.Clear();
+                    _monitorInfoDict.Clear();
                     for (int j = 0; j < MonitorInfos.Count; j++)
                     {
                         GrabLimitUpMonitorInfo grabLimitUpMonitorInfo2 = MonitorInfos[j];
-                        UPVJcixjwk.TryAdd(grabLimitUpMonitorInfo2.StockCode, grabLimitUpMonitorInfo2);
+                        _monitorInfoDict.TryAdd(grabLimitUpMonitorInfo2.StockCode, grabLimitUpMonitorInfo2);
                     }
                 }
                 // Custom monitors for the code are removed the same way, under the custom list's
                 // own lock.
-                if (xRYJ1wo6fZ.ContainsKey(ForbidQuoteCode.ProdCode))
+                if (_customMonitorInfoDict.ContainsKey(ForbidQuoteCode.ProdCode))
                 {
                     for (int k = 0; k < CustomMonitorInfos.Count; k++)
                     {
@@ -256,7 +256,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             string message2 = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64312), snapshot.ProdCode);
                             base.LogPlugin.AddLog(message2, HSLogLevel.Info, null);
-                            object obj = t7hJlxKVJq;
+                            object obj = _customLock;
                             bool flag = false;
                             try
                             {
@@ -277,11 +277,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     // The custom monitor index is rebuilt from the list so it matches the
                     // remaining entries.
-                    xRYJ1wo6fZ.Clear();
+                    _customMonitorInfoDict.Clear();
                     for (int l = 0; l < CustomMonitorInfos.Count; l++)
                     {
                         GrabLimitUpMonitorInfo grabLimitUpMonitorInfo4 = CustomMonitorInfos[l];
-                        xRYJ1wo6fZ.TryAdd(grabLimitUpMonitorInfo4.StockCode, grabLimitUpMonitorInfo4);
+                        _customMonitorInfoDict.TryAdd(grabLimitUpMonitorInfo4.StockCode, grabLimitUpMonitorInfo4);
                     }
                 }
                 // The entry is built from the snapshot rather than from the typed text, so the
@@ -294,7 +294,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(snapshot.MarketCode),
                     Source = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64378)
                 };
-                object obj2 = KuUJQkenLR;
+                object obj2 = _forbidLock;
                 bool flag2 = false;
                 try
                 {
@@ -310,9 +310,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // The list is added to first and the lookup second. Both must hold the code for
                 // later duplicate checks to work.
-                JLtJYEaZcm.TryAdd(grabLimitUpForbidCodeInfo.StockCode, grabLimitUpForbidCodeInfo);
-                NTg52EhfOj();
-                WIn5KSLeIU();
+                _forbidCodeInfoDict.TryAdd(grabLimitUpForbidCodeInfo.StockCode, grabLimitUpForbidCodeInfo);
+                SaveGrabLimitUpWhitelist();
+                SaveGrabLimitUpForbidInstrument();
             }
             catch (Exception ex)
             {
@@ -346,7 +346,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 GrabLimitUpForbidCodeInfo grabLimitUpForbidCodeInfo = ForbidCodeInfos[i];
                 if (grabLimitUpForbidCodeInfo.IsChecked)
                 {
-                    lock (KuUJQkenLR)
+                    lock (_forbidLock)
                     {
                         ForbidCodeInfos.Remove(grabLimitUpForbidCodeInfo);
                     }
@@ -355,13 +355,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
             // The index is rebuilt after all removals, so it holds only the codes that are left.
-            JLtJYEaZcm.Clear();
+            _forbidCodeInfoDict.Clear();
             for (int j = 0; j < ForbidCodeInfos.Count; j++)
             {
                 GrabLimitUpForbidCodeInfo grabLimitUpForbidCodeInfo2 = ForbidCodeInfos[j];
-                JLtJYEaZcm.TryAdd(grabLimitUpForbidCodeInfo2.StockCode, grabLimitUpForbidCodeInfo2);
+                _forbidCodeInfoDict.TryAdd(grabLimitUpForbidCodeInfo2.StockCode, grabLimitUpForbidCodeInfo2);
             }
-            WIn5KSLeIU();
+            SaveGrabLimitUpForbidInstrument();
         }
 
         /// <summary>
@@ -388,7 +388,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // passed in.
                     if (grabLimitUpForbidCodeInfo.StockCode == forbidCodeInfo.StockCode)
                     {
-                        object obj = KuUJQkenLR;
+                        object obj = _forbidLock;
                         bool flag = false;
                         try
                         {
@@ -405,21 +405,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         i--;
                     }
                 }
-                JLtJYEaZcm.Clear();
+                _forbidCodeInfoDict.Clear();
                 for (int j = 0; j < ForbidCodeInfos.Count; j++)
                 {
                     GrabLimitUpForbidCodeInfo grabLimitUpForbidCodeInfo2 = ForbidCodeInfos[j];
-                    JLtJYEaZcm.TryAdd(grabLimitUpForbidCodeInfo2.StockCode, grabLimitUpForbidCodeInfo2);
+                    _forbidCodeInfoDict.TryAdd(grabLimitUpForbidCodeInfo2.StockCode, grabLimitUpForbidCodeInfo2);
                 }
                 GrabLimitUpTriggeredInfo grabLimitUpTriggeredInfo;
                 // The triggered record for the code is dropped, so the code can trigger again once
                 // it is monitored afresh.
-                xYnJ8mB9D0.TryRemove(forbidCodeInfo.StockCode, out grabLimitUpTriggeredInfo);
+                _triggeredInfoDict.TryRemove(forbidCodeInfo.StockCode, out grabLimitUpTriggeredInfo);
                 // Taking a code off the forbid list turns it back into a custom monitor, and that
                 // monitor is started at once.
-                GrabLimitUpMonitorInfo newValue = new GrabLimitUpMonitorInfo(jguJebDZYf, snapshot);
+                GrabLimitUpMonitorInfo newValue = new GrabLimitUpMonitorInfo(_parameter, snapshot);
                 newValue.StartMonitor();
-                object obj2 = t7hJlxKVJq;
+                object obj2 = _customLock;
                 bool flag2 = false;
                 try
                 {
@@ -435,11 +435,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 // The monitor is added to the custom list under its lock and also to the keyed
                 // index, so both hold it.
-                xRYJ1wo6fZ.TryAdd(forbidCodeInfo.StockCode, newValue);
-                t3F5EIydBM();
-                TNw5fIruCD();
-                NTg52EhfOj();
-                WIn5KSLeIU();
+                _customMonitorInfoDict.TryAdd(forbidCodeInfo.StockCode, newValue);
+                SubscribeBatchCustomMonitorInfo();
+                StartMonitoring();
+                SaveGrabLimitUpWhitelist();
+                SaveGrabLimitUpForbidInstrument();
             }
             catch (Exception ex)
             {
@@ -475,7 +475,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 string result = csv.GetField<string>(0);
                                 // Every code in the file is looked up with the SSE market code. A
                                 // row with no snapshot is skipped and only reported in text.
-                                if (QuoteHelper.GetSnapshot(result, MarketCodeCons.SSE, null) is QuoteSnapshot snapshot)
+                                if (QuoteHelper.GetSnapshot(result, Bribebex.TradeApi.ExchangeType.Sse.ExchangeTypeToMarketCode(), null) is QuoteSnapshot snapshot)
                                 {
                                     // Marked names are skipped, matching the rule for manual adds.
                                     if (snapshot.Name.Contains(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(34070)))
@@ -526,7 +526,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (flag)
                 {
                     text = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(64800), list.Count);
-                    object obj = KuUJQkenLR;
+                    object obj = _forbidLock;
                     bool flag2 = false;
                     try
                     {
@@ -545,13 +545,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                     }
                     // The index is rebuilt from the full list after the batch is added.
-                    JLtJYEaZcm.Clear();
+                    _forbidCodeInfoDict.Clear();
                     for (int j = 0; j < ForbidCodeInfos.Count; j++)
                     {
                         GrabLimitUpForbidCodeInfo grabLimitUpForbidCodeInfo = ForbidCodeInfos[j];
-                        JLtJYEaZcm.TryAdd(grabLimitUpForbidCodeInfo.StockCode, grabLimitUpForbidCodeInfo);
+                        _forbidCodeInfoDict.TryAdd(grabLimitUpForbidCodeInfo.StockCode, grabLimitUpForbidCodeInfo);
                     }
-                    WIn5KSLeIU();
+                    SaveGrabLimitUpForbidInstrument();
                 }
                 // The final summary is held in text for one second before the finally block runs.
                 await Task.Delay(1000);
@@ -676,7 +676,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             };
             // The results come back through the callback, not as a return value. Nothing is listed
             // until that callback runs.
-            QuoteHelper.GetProductList(codes, new Action<List<QuoteSnapshot>>(NwDJ54yx5w), null);
+            QuoteHelper.GetProductList(codes, new Action<List<QuoteSnapshot>>(AddToolPlugin_ReceiveQuoteSnapshotList), null);
         }
 
         #endregion function

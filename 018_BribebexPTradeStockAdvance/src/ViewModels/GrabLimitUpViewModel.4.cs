@@ -74,9 +74,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 foreach (GrabLimitUpMonitorInfo monitorInfo in monitorInfoList)
                 {
                     var code = monitorInfo.StockCode;
-                    // Codes already in JLtJYEaZcm are skipped here. Each batch therefore only
+                    // Codes already in _forbidCodeInfoDict are skipped here. Each batch therefore only
                     // includes codes that are not in that dictionary when the batch runs.
-                    if (JLtJYEaZcm.ContainsKey(code))
+                    if (_forbidCodeInfoDict.ContainsKey(code))
                     {
                         var addLog = string.Format("批量监控:股票{0}处于禁买名单中，略过", code);
                         base.LogPlugin.AddLog(addLog, HSLogLevel.Info);
@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
 
                     // 初始化监控打板信息
-                    this.InitMonitorInfo(monitorInfo);
+                    this.StartMonitor(monitorInfo);
 
                     monitorInfos.Add(monitorInfo);
                 }
@@ -94,12 +94,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The dictionary is cleared and rebuilt from the new list, so a batch replaces the
                 // previous custom set instead of adding to it. TryAdd keeps the first entry if
                 // codes repeat.
-                xRYJ1wo6fZ.Clear();
+                _customMonitorInfoDict.Clear();
                 for (int i = 0; i < CustomMonitorInfos.Count; i++)
                 {
                     GrabLimitUpMonitorInfo monitorInfo = CustomMonitorInfos[i];
 
-                    this.xRYJ1wo6fZ.TryAdd(monitorInfo.StockCode, monitorInfo);
+                    this._customMonitorInfoDict.TryAdd(monitorInfo.StockCode, monitorInfo);
                 }
 
                 // 订阅批量监控股票的实时行情
@@ -142,9 +142,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     continue;
                 }
 
-                // The code must exist in LFeJsN8HuY, because the market code used for the snapshot
+                // The code must exist in _subscribedCodes, because the market code used for the snapshot
                 // query comes from there.
-                var quoteCode = LFeJsN8HuY.FirstOrDefault(p => p.ProdCode == codeItem);
+                var quoteCode = _subscribedCodes.FirstOrDefault(p => p.ProdCode == codeItem);
                 if (quoteCode == null)
                 {
                     string information = $"批量监控: 股票：{codeItem}, 未从字典中找到对应的行情信息";
@@ -174,7 +174,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 subscribeStocks.Add(codeItem);
                 // The monitor info is built from the live snapshot, so its data is as of
                 // recognition time.
-                monitorInfos.Add(new GrabLimitUpMonitorInfo(jguJebDZYf, simpleQuote));
+                monitorInfos.Add(new GrabLimitUpMonitorInfo(_parameter, simpleQuote));
                 base.LogPlugin.AddLog($"批量监控: 股票：{codeItem}, 成功！", HSLogLevel.Info);
             }
 
@@ -219,18 +219,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The forbid dictionary is replaced as a whole, so a new batch drops codes that
                 // earlier batches had set.
-                JLtJYEaZcm.Clear();
+                _forbidCodeInfoDict.Clear();
                 for (int i = 0; i < ForbidCodeInfos.Count; i++)
                 {
                     GrabLimitUpForbidCodeInfo codeInfo = ForbidCodeInfos[i];
 
-                    this.JLtJYEaZcm.TryAdd(codeInfo.StockCode, codeInfo);
+                    this._forbidCodeInfoDict.TryAdd(codeInfo.StockCode, codeInfo);
 
                     // 移除监控列表
-                    if (this.IsMonitoring && UPVJcixjwk.ContainsKey(codeInfo.StockCode))
+                    if (this.IsMonitoring && _monitorInfoDict.ContainsKey(codeInfo.StockCode))
                     {
                         // 字典中移除
-                        UPVJcixjwk.TryRemove(codeInfo.StockCode, out GrabLimitUpMonitorInfo monitor);
+                        _monitorInfoDict.TryRemove(codeInfo.StockCode, out GrabLimitUpMonitorInfo monitor);
 
                         // 集合中移除
                         for (int j = 0; j < MonitorInfos.Count; j++)
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                                 // MonitorInfos is only changed while holding this lock, so other
                                 // code that takes the same lock sees a consistent list.
-                                lock (zj2JZskXjm)
+                                lock (_monitorLock)
                                 {
                                     MonitorInfos.Remove(item);
                                 }
@@ -258,10 +258,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // Custom entries are removed whether or not monitoring is running. Daily
                     // entries are removed only while IsMonitoring is true.
-                    if (xRYJ1wo6fZ.ContainsKey(codeInfo.StockCode))
+                    if (_customMonitorInfoDict.ContainsKey(codeInfo.StockCode))
                     {
                         // 字典中移除
-                        xRYJ1wo6fZ.TryRemove(codeInfo.StockCode, out GrabLimitUpMonitorInfo monitor);
+                        _customMonitorInfoDict.TryRemove(codeInfo.StockCode, out GrabLimitUpMonitorInfo monitor);
 
                         // 集合中移除
                         for (int j = 0; j < CustomMonitorInfos.Count; j++)
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 base.LogPlugin.AddLog(addLog, HSLogLevel.Info);
 
                                 // CustomMonitorInfos is only changed while holding this lock.
-                                lock (t7hJlxKVJq)
+                                lock (_customLock)
                                 {
                                     CustomMonitorInfos.Remove(item);
                                 }
@@ -321,7 +321,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     continue;
                 }
 
-                var quoteCode = LFeJsN8HuY.FirstOrDefault(p => p.ProdCode == codeItem);
+                var quoteCode = _subscribedCodes.FirstOrDefault(p => p.ProdCode == codeItem);
                 if (quoteCode == null)
                 {
                     string information = $"批量监控: 股票：{codeItem}, 未从字典中找到对应的行情信息";
@@ -370,7 +370,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void SubscribeQuote()
         {
             // 打板股票行情订阅
-            QuoteHelper.SubscribeSnapshot(LFeJsN8HuY, this);
+            QuoteHelper.SubscribeSnapshot(_subscribedCodes, this);
         }
 
         /// <summary>
@@ -379,7 +379,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void CancelSubscribeQuote()
         {
             // 取消打板股票行情订阅
-            QuoteHelper.CancelSubscribeSnapshot(LFeJsN8HuY, this);
+            QuoteHelper.CancelSubscribeSnapshot(_subscribedCodes, this);
         }
 
         /// <summary>
@@ -394,7 +394,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Only entries whose MonitorStatus is not None are subscribed here.
                 // SubscribeAllBatchCustomMonitorInfo subscribes every entry regardless of status.
-                if (monitorInfo.MonitorStatus != MonitorStatus.None)
+                if (monitorInfo.MonitorStatus != GrabLimitUpMonitorStatus.NoMonitoring)
                 {
                     quoteCodes.Add(new QuoteCode() { ProdCode = monitorInfo.StockCode, MarketCode = monitorInfo.MarketCode });
                 }
@@ -428,27 +428,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The file name comes from the format string, the fund account, the init date and a
             // section name, so each account and trading day has its own saved data.
-            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "CustomMonitorInfo"), false, TypeNameHandling.Auto);
+            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpStocks"), false, TypeNameHandling.Auto);
             if (customStrings != null)
             {
                 for (int i = 0; i < customStrings.Count; i++)
                 {
                     var customString = customStrings[i];
-                    // Stored entries are ';'-joined strings in the field order
-                    // code;exchangeType;entrustType;triggerTime;entrustNos. The last field is
-                    // ','-joined, so "a,b" gives two entrust numbers. char.Parse throws unless the
-                    // third field is exactly one character.
-                    string stockCode = customString.Split(';')[0];
-                    string exchangeType = customString.Split(';')[1];
-                    char entrustType = char.Parse(customString.Split(';')[2]);
-                    string triggerTime = customString.Split(';')[3];
-                    string stringEntrustNos = customString.Split(';')[4];
+                    // Stored entries are '|'-joined strings in the field order
+                    // code|exchangeType|entrustType|triggerTime|entrustNos, as SaveGrabLimitUpStocks
+                    // writes them. The last field is ' '-joined, so "a b" gives two entrust numbers.
+                    // char.Parse throws unless the third field is exactly one character.
+                    string stockCode = customString.Split('|')[0];
+                    string exchangeType = customString.Split('|')[1];
+                    char entrustType = char.Parse(customString.Split('|')[2]);
+                    string triggerTime = customString.Split('|')[3];
+                    string stringEntrustNos = customString.Split('|')[4];
                     List<string> entrustNos = new List<string>();
                     // Split always returns at least one element, so an empty field still gives a
                     // list holding one empty string.
-                    for (int j = 0; j < stringEntrustNos.Split(',').Length; j++)
+                    for (int j = 0; j < stringEntrustNos.Split(' ').Length; j++)
                     {
-                        string entrustNo = stringEntrustNos.Split(',')[j];
+                        string entrustNo = stringEntrustNos.Split(' ')[j];
 
                         entrustNos.Add(entrustNo);
                     }
@@ -461,7 +461,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         EntrustNos = entrustNos
                     };
 
-                    xYnJ8mB9D0.TryAdd(stockCode, triggeredInfo);
+                    _triggeredInfoDict.TryAdd(stockCode, triggeredInfo);
                 }
             }
         }
@@ -471,7 +471,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void LoadCustomMonitorInfo()
         {
-            var customStrings = DataHelper.LoadUserToolJsonData<string>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "CustomMonitorInfo"), false, TypeNameHandling.Auto);
+            var customStrings = DataHelper.LoadUserToolJsonData<string>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpWhitelist"), false, TypeNameHandling.Auto);
             if (customStrings != null)
             {
                 ObservableCollection<GrabLimitUpMonitorInfo> monitorInfos = new ObservableCollection<GrabLimitUpMonitorInfo>();
@@ -491,7 +491,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     var code = monitorInfo.StockCode;
                     // 禁止打板交易的合约不能进行打板操作
-                    if (JLtJYEaZcm.ContainsKey(code))
+                    if (_forbidCodeInfoDict.ContainsKey(code))
                     {
                         var addLog = string.Format("批量监控:股票{0}处于禁买名单中，略过", code);
                         base.LogPlugin.AddLog(addLog, HSLogLevel.Info);
@@ -499,7 +499,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
 
                     // 初始化监控打板信息
-                    this.InitMonitorInfo(monitorInfo);
+                    this.StartMonitor(monitorInfo);
 
                     monitorInfos.Add(monitorInfo);
                 }
@@ -510,7 +510,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     GrabLimitUpMonitorInfo monitorInfo = CustomMonitorInfos[i];
 
-                    this.xRYJ1wo6fZ.TryAdd(monitorInfo.StockCode, monitorInfo);
+                    this._customMonitorInfoDict.TryAdd(monitorInfo.StockCode, monitorInfo);
                 }
 
                 // 订阅批量监控股票的实时行情
@@ -523,7 +523,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void LoadForbidCodeInfo()
         {
-            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "ForbidCodeInfo"), false, TypeNameHandling.Auto);
+            var customStrings = DataHelper.LoadUserToolJsonData<List<string>>(string.Format(CBBJHnVg7h, SecuUser.FundAccount, SecuUser.InitDate, "GrabLimitUpForbidCode"), false, TypeNameHandling.Auto);
             if (customStrings != null)
             {
                 // The first 100 entries are kept, in their stored order.
@@ -537,13 +537,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 for (int i = 0; i < customStrings.Count; i++)
                 {
                     var customString = customStrings[i];
-                    // The field order is code;name;marketCode;exchangeType;source, matching what
-                    // is built in ForbidRecognitionHelper.
-                    string stockCode = customString.Split(';')[0];
-                    string stockName = customString.Split(';')[1];
-                    string marketCode = customString.Split(';')[2];
-                    string exchangeType = customString.Split(';')[3];
-                    string source = customString.Split(';')[4];
+                    // The field order is code|name|marketCode|exchangeType|source, as
+                    // SaveGrabLimitUpForbidInstrument writes it.
+                    string stockCode = customString.Split('|')[0];
+                    string stockName = customString.Split('|')[1];
+                    string marketCode = customString.Split('|')[2];
+                    string exchangeType = customString.Split('|')[3];
+                    string source = customString.Split('|')[4];
 
                     GrabLimitUpForbidCodeInfo codeInfo = new GrabLimitUpForbidCodeInfo()
                     {
@@ -562,12 +562,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The loaded list replaces ForbidCodeInfos, and the dictionary is rebuilt to match
                 // it.
                 ForbidCodeInfos = codeInfos;
-                JLtJYEaZcm.Clear();
+                _forbidCodeInfoDict.Clear();
                 for (int i = 0; i < ForbidCodeInfos.Count; i++)
                 {
                     GrabLimitUpForbidCodeInfo codeInfo = ForbidCodeInfos[i];
 
-                    this.JLtJYEaZcm.TryAdd(codeInfo.StockCode, codeInfo);
+                    this._forbidCodeInfoDict.TryAdd(codeInfo.StockCode, codeInfo);
                 }
             }
         }
@@ -579,9 +579,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Start is called only when the timer exists and is not already running, so repeated
             // calls are harmless.
-            if (k57JE1mnK2 != null && !k57JE1mnK2.Enabled)
+            if (_refreshTimer != null && !_refreshTimer.Enabled)
             {
-                k57JE1mnK2.Start();
+                _refreshTimer.Start();
             }
         }
 
@@ -590,9 +590,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void StartDeleteMonitoring()
         {
-            if (HdCJRK5k5D != null && !HdCJRK5k5D.Enabled)
+            if (_withdrawTimer != null && !_withdrawTimer.Enabled)
             {
-                HdCJRK5k5D.Start();
+                _withdrawTimer.Start();
             }
         }
 
@@ -601,9 +601,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void StartQuoteMonitoring()
         {
-            if (YjhJnQq8cM != null && !YjhJnQq8cM.Enabled)
+            if (_monitorTimer != null && !_monitorTimer.Enabled)
             {
-                YjhJnQq8cM.Start();
+                _monitorTimer.Start();
             }
         }
 
@@ -615,7 +615,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void QuoteHelper_OnDataUpdated(object sender, QuoteSnapshot args)
         {
             // 记录行情日志
-            this.AddDebugLog($"进入:实时行情更新:{args.ProdCode}");
+            this.LogDebugInfo($"进入:实时行情更新:{args.ProdCode}");
 
             // ST股不再执行判断（只做普通股票）
             if (args.Name != null && args.Name.Contains("ST"))
@@ -636,14 +636,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             // 禁止买卖的合约不再执行判断
-            if (this.JLtJYEaZcm.ContainsKey(args.ProdCode))
+            if (this._forbidCodeInfoDict.ContainsKey(args.ProdCode))
             {
                 return;
             }
 
             // The handler only filters and enqueues. The real work runs in ConsumeLastestQuotes,
             // off the quote callback thread.
-            c5SJGGXLqg.Add(args);
+            _snapshotQueue.Add(args);
         }
 
         /// <summary>
@@ -653,7 +653,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // This starts one background consumer. Calling it again would start another consumer
             // on the same queue.
-            Task.Factory.StartNew(this.ConsumeLastestQuotes);
+            Task.Factory.StartNew(this.GrabLimitUpstocksCode);
         }
 
         /// <summary>
@@ -664,11 +664,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The order is strong-stock update first, then custom monitoring, then the triggered
             // check, and all three run on the same snapshot.
-            this.OnStrongInfoUpdate(e);
+            this.ProcessSnapshot(e);
 
             this.MonitorCustomQuote(e);
 
-            this.CheckTriggeredQuote(e);
+            this.DetectAutoForbid(e);
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     public partial class GrabLimitUpViewModel : ToolPlugin
     {
         /// <summary>
-        /// The save runs inside the handler, and YjhJnQq8cM.Stop is called in finally, so it runs
+        /// The save runs inside the handler, and _monitorTimer.Stop is called in finally, so it runs
         /// whether the save succeeded or threw.
         /// </summary>
         private void GrabLimitUpStocksTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -40,13 +40,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             finally
             {
-                YjhJnQq8cM.Stop();
+                _monitorTimer.Stop();
             }
         }
 
         /// <summary>
         /// Same pattern as the stocks handler: save the whitelist, log any failure, then always
-        /// call k57JE1mnK2.Stop.
+        /// call _refreshTimer.Stop.
         /// </summary>
         private void GrabLimitUpWhitelistTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -60,12 +60,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             finally
             {
-                k57JE1mnK2.Stop();
+                _refreshTimer.Stop();
             }
         }
 
         /// <summary>
-        /// Same pattern for the blocked list: HdCJRK5k5D.Stop is always called after the save
+        /// Same pattern for the blocked list: _withdrawTimer.Stop is always called after the save
         /// attempt.
         /// </summary>
         private void GrabLimitUpForbidInstrumentTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -80,90 +80,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             finally
             {
-                HdCJRK5k5D.Stop();
-            }
-        }
-
-        /// <summary>
-        /// The three lists are loaded in this order. Each loader reads its file on a background
-        /// task, so loading may finish after the end message is logged.
-        /// </summary>
-        private void MessageBus_PreInitilized(PreInitMessage obj)
-        {
-            LogPlugin.AddLog("开始满级自定义抢涨停预加载...", HSLogLevel.Information);
-
-            GrabLimitUpStocksPreInit();
-
-            GrabLimitUpWhitelistPreInit();
-
-            GrabLimitUpForbidInstrumentPreInit();
-
-            LogPlugin.AddLog("结束满级自定义抢涨停预加载...", HSLogLevel.Information);
-        }
-
-        private async void MessageBus_PostInitilized(PostInitMessage msg)
-        {
-            TipInfo = "Loading...";
-            // Every save and preload method returns early while QmEJFDwB1X is false.
-            QmEJFDwB1X = true;
-
-            RefreshAccountInfo();
-            _entrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, this.SecuUser);
-            _opStation = GetOpStation(this.SecuUser);
-
-            FilterDataByMarket();
-            UpdateResponseState();
-
-            // The handler is attached before QuoteInit so published quotes are not missed during
-            // initialisation.
-            QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
-
-            QuoteInit();
-
-            // Polls once a second until the trade data is ready. InitTradeData, subscribing and
-            // entrust filtering all depend on it, so they must stay after this loop.
-            while (!this.SecuUser.TradeData.TradeDataInitialized)
-            {
-                await Task.Delay(1000);
-            }
-            InitTradeData();
-
-            SubscribeQuote();
-
-            FilterEntrust();
-
-            //执行初始化
-            await base.InitData();
-        }
-
-        private async Task OptimizationGrabLimitUpstocksCode()
-        {
-            // This loop never exits. Each pass drains the queue through GrabLimitUpstocksCode,
-            // then yields for 1 ms.
-            while (true)
-            {
-                GrabLimitUpstocksCode();
-                await Task.Delay(1);
+                _withdrawTimer.Stop();
             }
         }
 
         private void AddToolPlugin_ReceiveQuoteSnapshotList(List<QUABERIX.Common.Models.QuoteSnapshot> quoteSnapshot)
         {
             // Duplicate snapshots are removed using QuoteCodeDistinctProvince as the comparer, and
-            // the result replaces LFeJsN8HuY rather than being appended to it.
-            LFeJsN8HuY = quoteSnapshot.Distinct<QUABERIX.Common.Models.QuoteCode>(new QuoteCodeDistinctProvince()).ToList();
+            // the result replaces _subscribedCodes rather than being appended to it.
+            _subscribedCodes = quoteSnapshot.Distinct<QUABERIX.Common.Models.QuoteCode>(new QuoteCodeDistinctProvince()).ToList();
         }
 
         private void GrabLimitUpstocksCode()
         {
             // 从揉搓行情队列中获取
-            foreach (var quoteSnapshot in c5SJGGXLqg.GetConsumingEnumerable())
+            foreach (var quoteSnapshot in _snapshotQueue.GetConsumingEnumerable())
             {
                 // Each snapshot is guarded separately, so one failure is logged and the next
                 // snapshot is still processed.
                 try
                 {
-                    ProcessQuoteSnapshotQueue(quoteSnapshot);
+                    ProcessQuote(quoteSnapshot);
                 }
                 catch (Exception ex)
                 {
@@ -183,7 +120,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 string stockName = info.StockName;
                 double entrustPrice = info.EntrustPrice;
                 int entrustAmount = info.EntrustAmount;
-                char entrustType = EntrustTypeConvert(info);
+                char entrustType = GetCreditEntrustType(info);
                 // A zero price or zero amount stops here before any confirmation or submission,
                 // with only a warning logged.
                 if (DoubleHelper.DoubleEquals(entrustPrice, 0) || entrustAmount == 0)
@@ -207,17 +144,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The dialog appears when every entrust needs confirming, or when only repeats do
                 // and bExist is true. Any other case submits without asking.
-                if ((CurrEntrustConfirmConfig.EntrustConfirm || (CurrEntrustConfirmConfig.ReEntrustConfirm & bExist)))
+                if ((_parameter.EntrustConfirm || (_parameter.ReEntrustConfirm & bExist)))
                 {
                     var EntrustConfirmTitle = bExist ? "重复委托确认" : "委托确认";
                     var entrustConfirmModel = new TradeConfirmInfo
                     {
-                        EntrustBS = EntrustBS.cEntrustBuy,
+                        EntrustBS = '1',
                         ExchangeType = exchangeType,
                         StockCode = stockCode,
                         StockName = stockName,
                         EntrustPrice = entrustPrice,
-                        EntrustProp = EntrustProp.D,
+                        EntrustProp = EntrustPropConst.Normal,
                         EntrustAmount = entrustAmount,
                         EntrustType = entrustType,
                     };
@@ -235,11 +172,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
                     }
                 }
-                string toolTipInfo = $"[{ToolGuid}][{stockCode}]抢涨停满级自选委托";
+                string toolTipInfo = $"[{ToolMenuId}][{stockCode}]抢涨停满级自选委托";
                 LogPlugin.AddLog(toolTipInfo, HSLogLevel.Information);
-                ShowToolTip(toolTipInfo);
+                TipInfo = toolTipInfo;
 
-                Reply<BatchEntrustResponse> reply = await AddToolPlugin(info);
+                Reply<BatchEntrustResponse> reply = await EntrustAsync(info);
 
                 // 从reply中获取状态。
                 string entrustNoView = string.Empty;
@@ -295,7 +232,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveGrabLimitUpStocks()
         {
-            if (!QmEJFDwB1X)
+            if (!_isInitialized)
             {
                 return;
             }
@@ -303,10 +240,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             try
             {
                 List<string> lsResult = new List<string>();
-                var GrabLimitUpTriggeredKeyArray = xYnJ8mB9D0.Keys.ToArray();
+                var GrabLimitUpTriggeredKeyArray = _triggeredInfoDict.Keys.ToArray();
                 for (int i = 0; i < GrabLimitUpTriggeredKeyArray.Length; i++)
                 {
-                    var grabLimitUpTriggeredInfo = xYnJ8mB9D0[GrabLimitUpTriggeredKeyArray[i]];
+                    var grabLimitUpTriggeredInfo = _triggeredInfoDict[GrabLimitUpTriggeredKeyArray[i]];
 
                     string entrustNo = string.Empty;
                     // 获得本单的所有委托编号
@@ -333,51 +270,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GrabLimitUpStocksPreInit()
-        {
-            if (!QmEJFDwB1X)
-            {
-                return;
-            }
-
-            // A missing file leaves the list empty. In that case IsReady and TipInfo are not
-            // touched by this method.
-            string fileName = DataHelper.GetUserToolJsonFile(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpStocks"), TypeNameHandling.None);
-
-            if (File.Exists(fileName))
-            {
-                // The file is read off the calling thread. IsReady is set true and TipInfo cleared
-                // whether or not deserialisation succeeds.
-                Task.Factory.StartNew(() =>
-                {
-                    try
-                    {
-                        // The file is read with Encoding.Default, so it must have been written in
-                        // the machine's ANSI code page for non-ASCII names to read back correctly.
-                        StreamReader sr = new StreamReader(fileName, Encoding.Default);
-                        string jsonstr = sr.ReadToEnd().TrimStart();
-                        DeserializeGrabLimitUpStocks(jsonstr);
-                        sr.Close();
-                    }
-                    catch (Exception ex)
-                    {
-                        LogPlugin.AddLog($"读取本地数据失败:{ex.Message}", HSLogLevel.Warning);
-                        LogHelper.LogException(ex);
-                    }
-                    finally
-                    {
-                        IsReady = true;
-                        TipInfo = "";
-                    }
-                });
-            }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveGrabLimitUpWhitelist()
         {
 
-            if (!QmEJFDwB1X)
+            if (!_isInitialized)
             {
                 return;
             }
@@ -403,46 +299,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GrabLimitUpWhitelistPreInit()
-        {
-            if (!QmEJFDwB1X)
-            {
-                return;
-            }
-
-            // Uses the "GrabLimitUpWhitelist" tag, which must match the one used in
-            // SaveGrabLimitUpWhitelist.
-            string fileName = DataHelper.GetUserToolJsonFile(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpWhitelist"), TypeNameHandling.None);
-
-            if (File.Exists(fileName))
-            {
-                Task.Factory.StartNew(() =>
-                {
-                    try
-                    {
-                        StreamReader sr = new StreamReader(fileName, Encoding.Default);
-                        string jsonstr = sr.ReadToEnd().TrimStart();
-                        DeserializeGrabLimitUpWhitelist(jsonstr);
-                        sr.Close();
-                    }
-                    catch (Exception ex)
-                    {
-                        LogPlugin.AddLog($"读取本地数据失败:{ex.Message}", HSLogLevel.Warning);
-                        LogHelper.LogException(ex);
-                    }
-                    finally
-                    {
-                        IsReady = true;
-                        TipInfo = "";
-                    }
-                });
-            }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveGrabLimitUpForbidInstrument()
         {
-            if (!QmEJFDwB1X)
+            if (!_isInitialized)
             {
                 return;
             }
@@ -467,41 +326,5 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GrabLimitUpForbidInstrumentPreInit()
-        {
-            if (!QmEJFDwB1X)
-            {
-                return;
-            }
-
-            // The tag "GrabLimitUpForbidCode" differs from the method name, but it must match the
-            // one used in SaveGrabLimitUpForbidInstrument.
-            string fileName = DataHelper.GetUserToolJsonFile(string.Format(CBBJHnVg7h, this.SecuUser.FundAccount, this.SecuUser.InitDate, "GrabLimitUpForbidCode"), TypeNameHandling.None);
-
-            if (File.Exists(fileName))
-            {
-                Task.Factory.StartNew(() =>
-                {
-                    try
-                    {
-                        StreamReader sr = new StreamReader(fileName, Encoding.Default);
-                        string jsonstr = sr.ReadToEnd().TrimStart();
-                        DeserializeGrabLimitInstrument(jsonstr);
-                        sr.Close();
-                    }
-                    catch (Exception ex)
-                    {
-                        LogPlugin.AddLog($"读取本地数据失败:{ex.Message}", HSLogLevel.Warning);
-                        LogHelper.LogException(ex);
-                    }
-                    finally
-                    {
-                        IsReady = true;
-                        TipInfo = "";
-                    }
-                });
-            }
-        }
     }
 }

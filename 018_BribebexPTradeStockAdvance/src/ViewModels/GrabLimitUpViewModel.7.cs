@@ -40,25 +40,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (info == null)
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-抢封板信息为空");
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-抢封板信息为空");
                 return;
             }
 
             if (!info.IsAutoEntrust)
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-自动委托开关{info.IsAutoEntrust}已更改");
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-自动委托开关{info.IsAutoEntrust}已更改");
                 return;
             }
 
             if (info.MonitorStatus != GrabLimitUpMonitorStatus.Monitoring)
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-监控状态{info.MonitorStatus}已更改");
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-监控状态{info.MonitorStatus}已更改");
                 return;
             }
 
             if (snapshot.TradeStatus != TradeStatus.TradedConstituent)
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-交易状态{snapshot.TradeStatus}非交易中");
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-交易状态{snapshot.TradeStatus}非交易中");
                 return;
             }
 
@@ -66,14 +66,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // so a session left over from an earlier trading day never places orders.
             if (SecuUser.InitDate != int.Parse(DateTime.Now.ToString("yyyyMMdd")))
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-账号初始化日期{SecuUser.InitDate}!={DateTime.Now.ToString("yyyyMMdd")}");
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-账号初始化日期{SecuUser.InitDate}!={DateTime.Now.ToString("yyyyMMdd")}");
                 return;
             }
 
             if (DoubleHelper.DoubleEquals(info.EntrustPrice, 0) ||
                 info.EntrustAmount == 0)
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-委托价格{info.EntrustPrice}或委托数量{info.EntrustAmount}为0");
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-委托价格{info.EntrustPrice}或委托数量{info.EntrustAmount}为0");
                 return;
             }
 
@@ -82,7 +82,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int curTime = int.Parse(DateTime.Now.ToString("HHmmss"));
             if (curTime < info.BeginTime || curTime > info.EndTime)
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-当前时间{curTime}不在检查时间范围内"
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-当前时间{curTime}不在检查时间范围内"
                     + $"【{info.BeginTime}--{info.EndTime}】");
                 return;
             }
@@ -90,9 +90,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The once-only guard is keyed by the snapshot's ProdCode, but the entry is added
             // under info.StockCode further down, so both must hold the same code for the guard to
             // hold.
-            if (triggeredInfos.ContainsKey(snapshot.ProdCode))
+            if (_triggeredInfoDict.ContainsKey(snapshot.ProdCode))
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-已经触发过一次，忽略本次行情");
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-已经触发过一次，忽略本次行情");
                 return;
             }
 
@@ -114,14 +114,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         isSucTrigger = true;
                         string curTriggerAmout = $"优先买入-股票{snapshot.ProdCode}-买一金额触发本次触发成功";
                         LogPlugin.AddLog(curTriggerAmout);
-                        ShowingBuying($"{curTriggerAmout}" +
+                        LogInfo($"{curTriggerAmout}" +
                             $"，最新价{snapshot.LastPrice}，涨停价{snapshot.UpPrice}，卖一价{snapshot.OfferInfos[0].Price}" +
                             $"，买一股数{snapshot.BidInfos[0].Amount}（手），买一价格{snapshot.BidInfos[0].Price}，每手股数{snapshot.SharesPerHand}，计算买一金额{balance}元" +
                             $"，设置参数{info.BidOneBalance}元");
                     }
                     else
                     {
-                        NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-买一股数{snapshot.BidInfos[0].Amount}（手），买一价格{snapshot.BidInfos[0].Price}，每手股数{snapshot.SharesPerHand}" +
+                        LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-买一股数{snapshot.BidInfos[0].Amount}（手），买一价格{snapshot.BidInfos[0].Price}，每手股数{snapshot.SharesPerHand}" +
                             $"，计算买一金额{balance}元，未达到设置参数{info.BidOneBalance}元");
                     }
                 }
@@ -135,20 +135,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         isSucTrigger = true;
                         string curTriggerAmout = $"优先买入-股票{snapshot.ProdCode}-买一股数触发本次触发成功";
                         LogPlugin.AddLog(curTriggerAmout);
-                        ShowingBuying($"{curTriggerAmout}" +
+                        LogInfo($"{curTriggerAmout}" +
                             $"，最新价{snapshot.LastPrice}，涨停价{snapshot.UpPrice}，卖一价{snapshot.OfferInfos[0].Price}" +
                             $"，买一股数{snapshot.BidInfos[0].Amount}（手），设置参数{info.BidOneAmount}（手）");
                     }
                     else
                     {
-                        NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-买一股数{snapshot.BidInfos[0].Amount}（手）" +
+                        LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-买一股数{snapshot.BidInfos[0].Amount}（手）" +
                             $"，未达到设置参数{info.BidOneAmount}（手）");
                     }
                 }
             }
             else
             {
-                NotifyEntrust($"优先买入-股票{snapshot.ProdCode}-最新价{snapshot.LastPrice}，涨停价{snapshot.UpPrice}，卖一价{snapshot.OfferInfos[0].Price}" +
+                LogDebugInfo($"优先买入-股票{snapshot.ProdCode}-最新价{snapshot.LastPrice}，涨停价{snapshot.UpPrice}，卖一价{snapshot.OfferInfos[0].Price}" +
                     $"，未满足涨停");
             }
 
@@ -161,7 +161,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             #region 开始批量委托
             ShowingBuying(info);
 
-            // The await lets another quote callback for the same stock pass the triggeredInfos
+            // The await lets another quote callback for the same stock pass the _triggeredInfoDict
             // check before the record below is added, so the guard is only set after the batch
             // returns.
             var res = await EntrustAsync(info);
@@ -198,14 +198,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 StockCode = info.StockCode,
                 ExchangeType = info.ExchangeType,
-                EntrustType = GetGrabLimitUpEntrustType(info),
+                EntrustType = GetCreditEntrustType(info),
                 TriggerTime = DateTime.Now.ToString("HHmmss"),
                 EntrustNos = entrustNos,
             };
             // The stock is recorded whether the batch succeeded or failed, so after any attempt
             // later quotes for it are ignored for the rest of the session.
-            triggeredInfos.TryAdd(info.StockCode, triggeredInfo);
-            RefreshMonitorInfo();
+            _triggeredInfoDict.TryAdd(info.StockCode, triggeredInfo);
+            CompleteMonitor(info);
             #endregion
         }
         #endregion
@@ -223,17 +223,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int entrustAmount = info.EntrustAmount;
             // This value decides only the log wording here and the EntrustType on margin requests;
             // both request kinds still use EntrustBs '1'.
-            char entrustType = GetGrabLimitUpEntrustType(info); // 委托类型，0买入，1卖出
+            char entrustType = GetCreditEntrustType(info); // 委托类型，0买入，1卖出
             //将总数拆分成N份
-            List<int> amountList = TradeHelper.GetSplitAmountList(info.SplitType, SplitModeEnum.NormalSplit, MarketExchangeTypeHelper.MarketCodeToStockType(info.MarketCode), exchangeType,
+            List<int> amountList = TradeHelper.GetSplitAmountList(info.SplitType, SplitModeEnum.SecuSplit, MarketExchangeTypeHelper.MarketCodeToStockType(info.MarketCode), exchangeType,
                 "0", entrustAmount, true, UseCredit ? CreUser.NodeType : SecuUser.NodeType);
             // Only the character '0' is labelled as a buy; every other value is logged as a sell.
             string entrustType2 = entrustType == '0' ? "限价买入" : "限价卖出";
             string logInfo = $"股票{stockCode}-抢板拆分份数：{amountList.Count}（{entrustType2}）";
             LogPlugin.AddLog(logInfo);
-            ShowingBuying(logInfo);
+            LogInfo(logInfo);
             //一次最多委托笔数限制
-            int SingleEntrustMaxNum = SettingService.Read<int>(SettingKeys.SingleEntrustMaxNum);
+            int SingleEntrustMaxNum = SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT);
             // Splitting can produce more pieces than the allowed order count. Trimming keeps only
             // the first SingleEntrustMaxNum pieces, so the total sent can be less than
             // EntrustAmount.
@@ -242,7 +242,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 amountList = amountList.GetRange(0, SingleEntrustMaxNum);
                 logInfo = $"股票{stockCode}-抢板拆分份数达到{SingleEntrustMaxNum}份，一次最多委托笔数{SingleEntrustMaxNum}笔，进行截取";
                 LogPlugin.AddLog(logInfo);
-                ShowingBuying(logInfo);
+                LogInfo(logInfo);
             }
             Reply<BatchEntrustResponse> res = new Reply<BatchEntrustResponse>();
             if (UseCredit)
@@ -262,7 +262,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         EntrustProp = "0",
                         EntrustType = entrustType,
                         AssetProp = CreUser.AssetProp,
-                        RegisteSureFlag = SettingService.Read<bool>(SettingKeys.Register) ? '1' : '0',
+                        RegisteSureFlag = SettingService.Read<bool>(Constant.CONFIRM_AND_REPORT) ? '1' : '0',
                     };
                     tmpReq.PtEntrustSrc = TradeMenuId;
                     return tmpReq;

@@ -42,7 +42,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // skipped orders show up as the difference between the two.
                 var logInfo = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132270), triggeredInfo.StockCode, triggeredInfo.EntrustNos.Count, entrusts.Count);
                 this.LogPlugin.AddLog(logInfo, HSLogLevel.Debug);
-                this.AddRunLog(logInfo);
+                this.LogInfo(logInfo);
                 // An empty batch is never sent; only the count line is logged.
                 if (entrusts.Count > 0)
                 {
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // when HasError is false.
                     var wdLog = batchRep.HasError ? string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(36808), triggeredInfo.StockCode, batchRep.ErrorInfo) : string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132328), triggeredInfo.StockCode, batchRep.Response.SuccessNum);
                     this.LogPlugin.AddLog(wdLog, HSLogLevel.Debug);
-                    this.AddRunLog(wdLog);
+                    this.LogInfo(wdLog);
                 }
             }
             else
@@ -80,18 +80,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 var logInfo = string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132270), triggeredInfo.StockCode, triggeredInfo.EntrustNos.Count, entrusts.Count);
                 this.LogPlugin.AddLog(logInfo, HSLogLevel.Debug);
-                this.AddRunLog(logInfo);
+                this.LogInfo(logInfo);
                 if (entrusts.Count > 0)
                 {
                     var batchRep = await this.CreUser.BatchWithdraw(entrusts);
                     var wdLog = batchRep.HasError ? string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(36808), triggeredInfo.StockCode, batchRep.ErrorInfo) : string.Format(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132328), triggeredInfo.StockCode, batchRep.Response.SuccessNum);
                     this.LogPlugin.AddLog(wdLog, HSLogLevel.Debug);
-                    this.AddRunLog(wdLog);
+                    this.LogInfo(wdLog);
                 }
             }
         }
         /// <summary>
-        /// On error the user is shown the message and _targetStockInfos keeps its previous value.
+        /// On error the user is shown the message and _marginTargetStocks keeps its previous value.
         /// </summary>
         private async Task QueryMarginTargetStockInfos()
         {
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error(rep.ErrorInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
                 return;
             }
-            _targetStockInfos = rep.Result;
+            _marginTargetStocks = rep.Result;
         }
         /// <summary>
         /// async void: callers cannot await this reset, so the margin list may still be loading
@@ -111,25 +111,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async void ResetMonitorData()
         {
             this.LogPlugin.AddLog(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132368), HSLogLevel.Debug);
-            this._monitorCache.Clear();
+            this._monitorInfoDict.Clear();
             this.IsMonitoring = false;
-            this._triggeredCache.Clear();
-            this._entrustCache.Clear();
+            this._triggeredInfoDict.Clear();
+            this._snapshotDict.Clear();
             this.MonitorInfos = new ObservableCollection<GrabLimitUpMonitorInfo>();
             this.CustomMonitorInfos = new ObservableCollection<GrabLimitUpMonitorInfo>();
-            this._forbidCodeCache.Clear();
+            this._forbidCodeInfoDict.Clear();
             this.ForbidCodeInfos = new ObservableCollection<GrabLimitUpForbidCodeInfo>();
-            this._customCache.Clear();
+            this._customMonitorInfoDict.Clear();
             // Cleared before the query so that a failed or skipped query leaves the entrust panel
             // with an empty list rather than stale stocks.
-            this._targetStockInfos = new List<MarginTargetStockInfoQryResponse>();
+            this._marginTargetStocks = new List<MarginTargetStockInfoQryResponse>();
             if (this.UseCredit)
             {
                 // Granary nodes do not query margin-eligible stocks; the panel then gets the empty
                 // list.
                 if (this.CreUser != null && CreUser.NodeType != NodeType.Granary)
                     await this.QueryMarginTargetStockInfos();
-                this.EntrustPanel.TargetStockInfos = _targetStockInfos;
+                this.EntrustPanel.TargetStockInfos = _marginTargetStocks;
             }
 
             this.LogPlugin.AddLog(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132404), HSLogLevel.Debug);
@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     string hits = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132428);
                     // Falls back to SecuUser for the tip when no margin user exists, so the node
                     // type can still be checked.
-                    var sendUser = this.CreUser ?? this.SecuUser;
+                    var sendUser = (User)this.CreUser ?? this.SecuUser;
                     if (sendUser.NodeType == NodeType.Granary)
                         hits = dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(132546);
                     MessageBox.Info(hits, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // null-checked here.
                 if (this.CreUser.NodeType != NodeType.Granary)
                     await this.QueryMarginTargetStockInfos();
-                this.EntrustPanel.TargetStockInfos = _targetStockInfos;
+                this.EntrustPanel.TargetStockInfos = _marginTargetStocks;
                 // Panels must hold at least one panel, or First() throws.
                 await this.MarginEntrustQueryView.Panels.First().OnRefresh();
                 await this.MarginCapitalQueryView.Panels.First().OnRefresh();

@@ -226,12 +226,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 SetValue(() => IsCustomSelectedAll, value, () =>
                 {
-                    // Setting select-all changes only the items that SelectCustomMonitorInfo
-                    // returns, so entries outside that selection keep their own IsSelected value.
-                    foreach (var item in SelectCustomMonitorInfo())
-                    {
-                        item.IsSelected = value;
-                    }
+                    // Setting select-all checks or unchecks every row of the watch list.
+                    AddEntrustCommand_OnSelectAll(this, value);
                 });
 
             }
@@ -297,12 +293,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 SetValue(() => IsForbidCodeSelectedAll, value, () =>
                 {
-                    // Select-all for the blocked list works the same way and changes only the
-                    // items that SelectForbidCodeInfo returns.
-                    foreach (var item in SelectForbidCodeInfo())
-                    {
-                        item.IsSelected = value;
-                    }
+                    // Select-all for the blocked list works the same way on its rows.
+                    ForbidCodeEntrustCommand_OnSelectAll(this, value);
                 });
 
             }
@@ -359,12 +351,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Monitoring is stopped before the timers are disposed and the quotes are
             // unsubscribed, so that no timer tick or incoming snapshot works on state that is
             // being torn down.
-            StopMonitor();
-            DisposeTimers();
+            Stop();
+            UnInitTimer();
             UnsubscribeQuote();
             // The personal list is saved only on close, so a closed view writes out whatever
             // CustomMonitorInfos holds at that moment.
-            SaveCustomCodes();
+            SaveGrabLimitUpWhitelist();
             // The base close runs last, after this view has released its own timers and
             // subscriptions.
             base.OnClosed();
@@ -414,7 +406,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 UpDownPercent = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63172), 0.08, true),
                 GEMUpDownPercent = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63202), 0.18, true),
                 EntrustBalance = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63238), 1000000.0, true),
-                EntrustHandicap = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63270), Handicap.Bid5, true),
+                EntrustHandicap = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63270), Handicap.BidPrice5, true),
                 HandicapOffset = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63304), 0, true),
                 SplitType = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63336), SplitTypeEnum.NoSplit, true),
                 EntrustConfirm = ConfigHelper.Read(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62856), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63358), true, true),
