@@ -141,6 +141,17 @@ namespace Bribebex.PTrade.Core
         [Description("昨收价")]
         PreClose = 24,
         /// <summary>
+        /// 018 快速委托按档取价的名字：最新价、涨停价、跌停价同上；第一至第五档按买卖方向取买价或卖价（本版本没有设置它们的地方）
+        /// </summary>
+        New = LastPrice,
+        UpperLimit = UpPrice,
+        LimitDown = DownPrice,
+        Pan1 = 45,
+        Pan2 = 46,
+        Pan3 = 47,
+        Pan4 = 48,
+        Pan5 = 49,
+        /// <summary>
         /// BidPrice1 的别名
         /// </summary>
         [Description("买一价")]

@@ -1,4 +1,6 @@
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Core
 {
@@ -10,5 +12,48 @@ namespace Bribebex.PTrade.Core
         /// </summary>
         public const string ExchangeType__SH = Constant.SH_EXCHANGE_TYPE;
         public const string ExchangeType__SZ = Constant.SZ_EXCHANGE_TYPE;
+
+        /// <summary>
+        /// Values 018's quick order puts on another program's rehearsal confirm (ParallelRehearsalRequest): no
+        /// file gives them, so each is an opaque token made from its name.
+        /// </summary>
+        public const string Delegate = "{TradeHelper:Delegate}";
+        public const string DataRight = "{TradeHelper:DataRight}";
+        public const string CorporatePositionFlag = "{TradeHelper:CorporatePositionFlag}";
+        public const string UseTimeFlag = "{TradeHelper:UseTimeFlag}";
+
+        /// <summary>
+        /// Whether the cash account that a menu's orders go through holds its password, which a logged-in
+        /// account does (018's quick order checks it before it selects or orders). The menu, its station and
+        /// whether to ask again do not change that here.
+        /// </summary>
+        public static bool ValidateCashAccountPassword(int menuKey, string opStation, bool askAgain)
+        {
+            var user = _global.SecuUser as User;
+            return user != null && !string.IsNullOrEmpty(user.Password);
+        }
+
+        /// <summary>
+        /// The outcome of an order confirm (018's quick order): true when the counter refused it (its code is
+        /// shown once, while tipPending holds, and the screen keeps its input), false when it passed, null when
+        /// there is no answer.
+        /// </summary>
+        public static bool? ProcessInputConfirmResult(InputConfirmResponse result, bool showTip, ref bool tipPending)
+        {
+            if (result == null)
+            {
+                return null;
+            }
+            if (result.ErrorNo == 0)
+            {
+                return false;
+            }
+            if (showTip && tipPending)
+            {
+                tipPending = false;
+                MessageBox.Error(string.Format("下单确认未通过：{0}", result.ErrorNo), "提示");
+            }
+            return true;
+        }
     }
 }

@@ -5,7 +5,7 @@ namespace Bribebex.TradeApi
     /// their CLR defaults: null for strings, 0 for numbers and '\0' for chars. Only StockCode is
     /// marked required=true, so callers should expect the rest to be at those defaults.
     /// </summary>
-    public class InputConfirmResponse : Response
+    public partial class InputConfirmResponse : Response
     {
         private string stockCode;
         /// <summary>

@@ -39,7 +39,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 	        [MethodImpl(MethodImplOptions.NoInlining)]
 	        set
 	        {
-	            SetValue(() => EntrustPropSell, value, delegate
+	            SetValue(() => EntrustPropSell, value, (Action)delegate
 	            {
 	                OnEntrustPropSellChanged();
 	            });
@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 	        [MethodImpl(MethodImplOptions.NoInlining)]
 	        set
 	        {
-	            SetValue(() => EntrustPriceSell, value, delegate
+	            SetValue(() => EntrustPriceSell, value, (Action)delegate
 	            {
 	                OnEntrustPriceSellChanged();
 	            });
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 	        [MethodImpl(MethodImplOptions.NoInlining)]
 	        set
 	        {
-	            SetValue(() => EntrustAmountSell, value, delegate
+	            SetValue(() => EntrustAmountSell, value, (Action)delegate
 	            {
 	                OnEntrustAmountSellChanged();
 	            });
@@ -226,8 +226,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// Quote events are queued here by OnQuotePublished and drained by the
 			// StartQuoteProcessing loop. This keeps the publisher's thread from doing the quote
 			// work.
-			this._quoteSnapshots = new BlockingCollection<QuoteSnapshot>();
-			this._entrustLock = new object();
+			this._quoteQueue = new BlockingCollection<QuoteSnapshot>();
+			this._syncRoot = new object();
 			this._pricingSelectMode = "PRICING_SELECT_AUTO";
 			this._lastEntrustCodeBuy = string.Empty;
 			// The last-entrust values start at 0 and an empty code rather than null.
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			this.UpdateGroup(159);
 			this.DefaultQueryPlugins?.UpdateGroup(159);
 			this.DealQueryPlugins?.UpdateGroup(159);
-			this._entrustQueryResponses = new BlockingCollection<EntrustQryResponse>();
+			this._entrustQueue = new BlockingCollection<EntrustQryResponse>();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -259,15 +259,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 		    _entrustWay=TradeHelper.GetMenuEntrustWay(base.ToolMenuId,(User)base.SecuUser);
 		    _opStation=this.GetOpStation((User)base.SecuUser);
-		    EntrustTypesBuy=GetEntrustTypes('1').GoObservableCollection();
+		    EntrustTypesBuy=InitializeEntrustType('1').GoObservableCollection();
 		    // Index 0 is the default entrust type. This throws if GetEntrustTypes returns an empty
 		    // list.
 		    EntrustTypeBuy=EntrustTypesBuy[0];
-		    EntrustTypesSell=GetEntrustTypes('2').GoObservableCollection();
+		    EntrustTypesSell=InitializeEntrustType('2').GoObservableCollection();
 		    EntrustTypeSell=EntrustTypesSell[0];
 		    EntrustPropsBuy=GetEntrustProps("ENTRUST_PROP_BUY","CASH_GROUP_PROP_BUY").GoObservableCollection();
 		    EntrustPropsSell=GetEntrustProps("ENTRUST_PROP_BUY","CASH_GROUP_PROP_BUY").GoObservableCollection();
-		    FocusedPanel=FocusedPanel.Buy;
+		    FocusedPanel=FocusedPanel.BuyPanel;
 		    FocusedElement=FocusedElement.StockCodeBuy;
 		    IsStockCodeRelation=true;
 		    EntrustAmountBuyInterval=TradeHelper.GetAmountStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType,string.Empty);
@@ -276,9 +276,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		    EntrustAmountSellInterval=TradeHelper.GetAmountStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType,string.Empty);
 		    EntrustPriceSellInterval=TradeHelper.GetPriceStep("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType);
 		    EntrustAmountUnitSell=TradeHelper.GetAmountUnit("CASH_GROUP_PROP_BUY","ENTRUST_PROP_BUY",((User)base.SecuUser).NodeType);
-		    BuyEntrustShortcutValue=ShortcutService.ShortcutRead("QT_BUYENTRUST").Value;
-		    SellEntrustShortcutValue=ShortcutService.ShortcutRead("QT_SELLENTRUST").Value;
-		    this.EntrustPriceSelectMode = this.ReadPriceSelectMode();
+		    BuyEntrustShortcutValue=ShortcutService.ShortcutRead(Bribebex.PBOXFAST.Infrastructure.TORREBEXEnums.ShortcutEvent.BuyEntrustShortcut).Value;
+		    SellEntrustShortcutValue=ShortcutService.ShortcutRead(Bribebex.PBOXFAST.Infrastructure.TORREBEXEnums.ShortcutEvent.SellEntrustShortcut).Value;
+		    this.EntrustPriceSelectMode = this.GetSelectMode();
 		    this.SubscribeQuote();
 		    this.StartQuoteProcessing();
 		    // The timer is created and wired here but not started. Its first two ticks drive the
@@ -309,13 +309,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			switch (shortcut.Value)
 			{
 			case "QT_DECREASEORDERPRICE":
-				this.EntrustPriceSelectMode = "PRICING_SELECT_1";
+				this._pricingSelectMode = "PRICING_SELECT_1";
 				break;
 			case "QT_INCREASEORDERPRICE":
-				this.EntrustPriceSelectMode = "PRICING_SELECT_2";
+				this._pricingSelectMode = "PRICING_SELECT_2";
 				break;
 			case "QT_AUTOORDERPRICE":
-				this.EntrustPriceSelectMode = "PRICING_SELECT_AUTO";
+				this._pricingSelectMode = "PRICING_SELECT_AUTO";
 				break;
 			case "QT_HALFENABLEAMOUNT":
 				this.AdjustBuyEntrustRatio(2);
@@ -367,7 +367,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			// Only enqueues, so the quote adapter's callback returns at once. The matching and
 			// applying happen on the consumer task.
-			this._quoteSnapshots.Add(snapshot);
+			this._quoteQueue.Add(snapshot);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -377,31 +377,31 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// code. This leaves empty forms empty.
 			if (message.ConfigName == "ENTRUST_AMOUNT_UNIT_BUY" && this.HasQuoteCode('1'))
 			{
-				this.EntrustAmountBuy = this.GetDefaultEntrustAmount('1');
+				this.EntrustAmountBuy = this.GetEntrustAmount('1');
 			}
 			// The enable flags affect both sides, so buy and sell amounts are both recomputed.
 			if (message.ConfigName == "BUY_ENABLE_ALL_FLAG" || message.ConfigName == "BUY_ENABLE_TYPE1" || message.ConfigName == "BUY_ENABLE_TYPE2")
 			{
 				if (this.HasQuoteCode('1'))
 				{
-					this.EntrustAmountBuy = this.GetDefaultEntrustAmount('1');
+					this.EntrustAmountBuy = this.GetEntrustAmount('1');
 				}
 				if (this.HasQuoteCode('2'))
 				{
-					this.EntrustAmountSell = this.GetDefaultEntrustAmount('2');
+					this.EntrustAmountSell = this.GetEntrustAmount('2');
 				}
 			}
 			if (message.ConfigName == "ENTRUST_PRICE_UNIT_BUY" && this.HasQuoteCode('1'))
 			{
-				this.EntrustPriceBuy = this.GetDefaultEntrustPrice('1');
+				this.EntrustPriceBuy = this.GetEntrustPrice('1');
 			}
 			if (message.ConfigName == "ENTRUST_PRICE_UNIT_SELL" && this.HasQuoteCode('2'))
 			{
-				this.EntrustPriceSell = this.GetDefaultEntrustPrice('2');
+				this.EntrustPriceSell = this.GetEntrustPrice('2');
 			}
 			if (message.ConfigName == "PRICING_SELECT_MODE")
 			{
-				this.EntrustPriceSelectMode = this.ReadPriceSelectMode();
+				this.EntrustPriceSelectMode = this.GetSelectMode();
 			}
 			if (message.ConfigName == "EntrustAmoutRecodeSize" && this.HasQuoteCode('1'))
 			{
@@ -414,21 +414,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			try
 			{
-				// The selection and form updates below run while holding _entrustLock, so they do
+				// The selection and form updates below run while holding _syncRoot, so they do
 				// not interleave with SelectQuoteCodeCore running from other commands.
-				Monitor.Enter(this._entrustLock);
+				Monitor.Enter(this._syncRoot);
 				// When this setting is on, a double-clicked position always fills the sell form,
 				// whichever panel has focus.
 				if (SettingService.Read<bool>("QT_POSITION_SELL_ORDER"))
 				{
 					this.QuoteCodeSell = message.QuoteCode;
 					this.StockCodeSell = message.QuoteCode.ProdCode;
-					this.FocusedPanel = FocusedPanel.Sell;
+					this.FocusedPanel = FocusedPanel.SellPanel;
 					// Blocks this handler until the selection task finishes. An exception from it
 					// is logged by the catch below.
 					this.SelectQuoteCode('2').Wait();
 				}
-				else if (this.FocusedPanel == FocusedPanel.Buy)
+				else if (this.FocusedPanel == FocusedPanel.BuyPanel)
 				{
 					this.QuoteCodeBuy = message.QuoteCode;
 					this.StockCodeBuy = message.QuoteCode.ProdCode;
@@ -447,49 +447,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			finally
 			{
-				Monitor.Exit(this._entrustLock);
-			}
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-        private async void OnWithdrawSuccess(WithdrawSuccessMessage message)
-		{
-			// The refresh runs only for withdrawals whose source flag resolves to "QuickEntrust",
-			// and only when the op station uses a cash group and wants auto query.
-			if (WithdrawFlags.GetWithdrawSourceFlag(message.SourceFlag) == "QuickEntrust" && this._opStation.UseCashGroup && this._opStation.NeedAutoQuery())
-			{
-				IPlugin[] plugins = base.MDIManager.GetCurrentMDIPanel()?.GetPlugins();
-				Type type = Type.GetType("Bribebex.PTrade.Stock.QueryPosition.ViewModels.CashStockPositionViewModel,PTrade.Stock.QueryPosition");
-				// The position plugin is found through its type name. The refresh only happens if
-				// that type loads, implements IPositionQuery, and an open plugin in the current
-				// MDI panel shares this op station's TradeMenuId.
-				bool flag = !(type == null) && type.GetInterfaces().Contains(typeof(IPositionQuery));
-				if (flag)
-				{
-					IPlugin[] array = plugins;
-					flag = (array != null && array.OfType<IPositionQuery>().Any((IPositionQuery v) => v.TradeMenuId == this._opStation.TradeMenuId));
-				}
-				if (flag)
-				{
-					// Waits one second before re-reading cash group props and querying entrusts.
-					await Task.Delay(1000);
-					ConfigItem item = base.GetCashGroupProp('1');
-					string property = item.Property;
-					base.GetCashGroupProp('2');
-					string value = item.Value;
-					string text = this.ResolvePricingSelectMode(this._pricingSelectMode, property, value);
-					// With no last buy amount and a resolved mode other than
-					// PRICING_SELECT_LATEST, the lighter RefreshEntrustQuery(false) is used.
-					// Otherwise the full async query runs.
-					if (this._lastEntrustAmountBuy.GetValueOrDefault() == 0 && text != "PRICING_SELECT_LATEST")
-					{
-						this.RefreshEntrustQuery(false);
-					}
-					else
-					{
-						await this.QueryEntrustsAsync();
-					}
-				}
+				Monitor.Exit(this._syncRoot);
 			}
 		}
 
@@ -497,25 +455,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void StartQuoteProcessing()
 		{
 			// Quote snapshots are consumed on one background task, in the order they were
-			// published. ApplySnapshot therefore runs off the UI thread.
+			// published. OnSnapshotChanged therefore runs off the UI thread.
 			Task.Factory.StartNew(delegate
 			{
 				// This loop never exits. Take blocks until OnQuotePublished adds a snapshot, so
 				// the task only waits while idle and keeps running after OnClosed unsubscribes.
 				while (true)
 				{
-					QuoteSnapshot snapshot = this._quoteSnapshots.Take();
+					QuoteSnapshot snapshot = this._quoteQueue.Take();
 					if (snapshot != null)
 					{
-						// A snapshot whose code matches both the buy and the sell selection is
-						// applied to the buy side only, because of the else-if below.
+						// OnSnapshotChanged applies the snapshot to each side that shows its code.
 						if (this.QuoteCodeBuy != null && this.QuoteCodeBuy.ProdCode == snapshot.ProdCode)
 						{
-							this.ApplySnapshot(snapshot, '1');
+							this.OnSnapshotChanged(snapshot);
 						}
 						else if (this.QuoteCodeSell != null && this.QuoteCodeSell.ProdCode == snapshot.ProdCode)
 						{
-							this.ApplySnapshot(snapshot, '2');
+							this.OnSnapshotChanged(snapshot);
 						}
 					}
 				}
@@ -600,7 +557,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DelegateCommand(this.OpenSimpleSetting);
+                return new DelegateCommand(this.SettingExecute);
             }
         }
 
@@ -609,7 +566,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DelegateCommand<char>(this.OnPriceClick);
+                return new DelegateCommand<char>(this.PriceDataSourceChangedHandler);
             }
         }
 
@@ -618,7 +575,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DelegateCommand<char>(this.OnPricePreviewKeyUp);
+                return new DelegateCommand<char>(this.PriceIntelligentInfoHandler);
             }
         }
 
@@ -627,7 +584,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DelegateCommand<char>(this.OnAmountClick);
+                return new DelegateCommand<char>(this.DataSourceChangedHandler);
             }
         }
 
@@ -636,7 +593,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return new DelegateCommand<char>(this.OnAmountPreviewKeyUp);
+                return new DelegateCommand<char>(this.IntelligentInfoHandler);
             }
         }
 
@@ -647,7 +604,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// with true. A failed validation ends the selection with no change.
 			if (this._creditEntrustWay == '0')
 			{
-				bool result=TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation.Id, false);
+				bool result=TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation, false);
 				if (!(result))
 				{
 					return;
@@ -655,17 +612,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			else
 			{
-				bool result = TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation.Id,true);
+				bool result = TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation,true);
 				if(!(result))
 				{
 					return;
 				}
 			}
-			// SelectQuoteCodeCore runs on a pool thread under _entrustLock. Quote selections from
+			// SelectQuoteCodeCore runs on a pool thread under _syncRoot. Quote selections from
 			// shortcuts, commands and double-clicks are therefore serialized.
 			await Task.Factory.StartNew(delegate()
 			{
-				lock (this._entrustLock)
+				lock (this._syncRoot)
 				{
 					this.SelectQuoteCodeCore(entrustBs);
 				}
@@ -680,7 +637,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			if (!this.HasQuoteCode(entrustBs))
 			{
 				ClearQuote(entrustBs);
-				this.ClearEntrust(entrustBs);
+				this.ClearEntrustInput(entrustBs);
 				this._lastQuoteCode = null;
 			}
 		}
@@ -701,7 +658,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				// example, an enable amount of 1000 with a=4 gives 250, and a step of 100 rounds
 				// that to 200. A null enable amount counts as 0. With a <= 0 or a step <= 0, the
 				// amount is left unchanged.
-				this.EntrustAmountBuy = new int?(Utility.Round((this.EnableAmountBuy ?? 0) / a, this.EntrustAmountBuyInterval, RoundType.RoundDown));
+				this.EntrustAmountBuy = new int?(Utility.Round((this.EnableAmountBuy ?? 0) / a, this.EntrustAmountBuyInterval, RoundType.Down));
 			}
 		}
 
@@ -718,7 +675,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			{
 				// Same rule as the buy side: divide, then round down to EntrustAmountSellInterval.
 				// For example, 950 / 2 = 475, and a step of 100 gives 400.
-				this.EntrustAmountSell = new int?(Utility.Round((this.EnableAmountSell ?? 0) / a, this.EntrustAmountSellInterval, RoundType.RoundDown));
+				this.EntrustAmountSell = new int?(Utility.Round((this.EnableAmountSell ?? 0) / a, this.EntrustAmountSellInterval, RoundType.Down));
 			}
 		}
 
@@ -743,7 +700,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				this.IsWaitingSell = true;
 			}
-		    bool result2 = TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation.Id, false);
+		    bool result2 = TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation, false);
             if (result2)
             {
                 this.SetWaiting(entrustBs);
@@ -752,7 +709,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             await Task.Delay(5000);
             if (this._creditEntrustWay == '0')
             {
-                bool result=TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation.Id, false);
+                bool result=TradeHelper.ValidateCashAccountPassword(base.ToolMenuId, this._opStation, false);
 				if (!(result))
 				{
 					return;
@@ -771,7 +728,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			await Task.Factory.StartNew(delegate()
 			{
-				lock (this._entrustLock)
+				lock (this._syncRoot)
 				{
 					this.SelectQuoteCodeCore(entrustBs);
 				}

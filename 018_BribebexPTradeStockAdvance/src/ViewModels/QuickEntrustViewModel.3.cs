@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // is kept.
                 if (batchReply.Response.SuccessNum == 1)
                 {
-                    QkLfrO33PE = batchReply.Response.Responses[0].EntrustNo;
+                    _lastEntrustNo = batchReply.Response.Responses[0].EntrustNo;
                 }
             }
             else
@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Any reply that is not a batch reply is treated as a single-order reply; another
                 // reply type would make the cast null and the next line would throw.
                 var replyEntrust = reply as Reply<EntrustResponse>;
-                QkLfrO33PE = replyEntrust.Response.EntrustNo;
+                _lastEntrustNo = replyEntrust.Response.EntrustNo;
             }
         }
 
@@ -95,30 +95,30 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             switch (propertyName)
             {
                 case "StockCodeBuy": //买证券代码
-                    FocusedPanel = FocusedPanel.BuyPanle;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 case "QuickEntrustBuyView": //买委托价格
-                    QvXfyqajdq = EntrustPriceBuy;
-                    FocusedElement = FocusedElement.买委托价格;
-                    FocusedPanel = FocusedPanel.BuyPanle;
+                    _buyConfirmPrice = EntrustPriceBuy;
+                    FocusedElement = FocusedElement.EntrustPriceBuy;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 case "EntrustAmountBuy": //买委托量
-                    lZYfxDXtlH = EntrustAmountBuy;
-                    FocusedElement = FocusedElement.买委托数量;
-                    FocusedPanel = FocusedPanel.BuyPanle;
+                    _buyConfirmAmount = EntrustAmountBuy;
+                    FocusedElement = FocusedElement.EntrustAmountBuy;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 case "StockCodeSell": //卖证券代码
-                    FocusedPanel = FocusedPanel.SellPanle;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
                 case "QuickEntrustSellView": //卖委托价格
-                    IhZf4EEFpn = EntrustPriceSell;
-                    FocusedElement = FocusedElement.卖委托价格;
-                    FocusedPanel = FocusedPanel.SellPanle;
+                    _sellConfirmPrice = EntrustPriceSell;
+                    FocusedElement = FocusedElement.EntrustPriceSell;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
                 case "EntrustAmountSell": //卖委托量
-                    PlYf5Du0o1 = EntrustAmountSell;
-                    FocusedElement = FocusedElement.卖委托数量;
-                    FocusedPanel = FocusedPanel.SellPanle;
+                    _sellConfirmAmount = EntrustAmountSell;
+                    FocusedElement = FocusedElement.EntrustAmountSell;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
             }
         }
@@ -139,9 +139,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (result != null && (bool) result)
             {
                 BuyEntrustShortcutValue =
-                    ShortcutService.ShortcutRead(((int) ShortcutTag.买入委托).ToString()).Value;
+                    ShortcutService.ShortcutRead(TORREBEXEnums.ShortcutEvent.BuyEntrustShortcut).Value;
                 SellEntrustShortcutValue =
-                    ShortcutService.ShortcutRead(((int) ShortcutTag.卖出委托).ToString()).Value;
+                    ShortcutService.ShortcutRead(TORREBEXEnums.ShortcutEvent.SellEntrustShortcut).Value;
             }
         }
 
@@ -156,11 +156,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // '1' marks the buy side; every other character, not just '2', marks the sell side.
             if (entrustBs == '1')
             {
-                X4EfAfWosV = true;
+                _buyPriceConfirmed = true;
             }
             else
             {
-                rJAfjif1Dx = true;
+                _sellPriceConfirmed = true;
             }
         }
 
@@ -178,21 +178,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // never cleared here; once set, later comparisons are skipped.
             if (entrustBs == '1')
             {
-                if (!X4EfAfWosV)
+                if (!_buyPriceConfirmed)
                 {
-                    if (QvXfyqajdq != EntrustPriceBuy)
+                    if (_buyConfirmPrice != EntrustPriceBuy)
                     {
-                        X4EfAfWosV = true;
+                        _buyPriceConfirmed = true;
                     }
                 }
             }
             else
             {
-                if (!rJAfjif1Dx)
+                if (!_sellPriceConfirmed)
                 {
-                    if (IhZf4EEFpn != EntrustPriceSell)
+                    if (_sellConfirmPrice != EntrustPriceSell)
                     {
-                        rJAfjif1Dx = true;
+                        _sellPriceConfirmed = true;
                     }
                 }
             }
@@ -210,11 +210,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (entrustBs == '1')
             {
-                HA5fTGJLtm = true;
+                _buyAmountConfirmed = true;
             }
             else
             {
-                LxCfL2wArX = true;
+                _sellAmountConfirmed = true;
             }
         }
 
@@ -232,21 +232,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // comparison is against the snapshot taken in OnFocusChanged.
             if (entrustBs == '1')
             {
-                if (!HA5fTGJLtm)
+                if (!_buyAmountConfirmed)
                 {
-                    if (lZYfxDXtlH != EntrustAmountBuy)
+                    if (_buyConfirmAmount != EntrustAmountBuy)
                     {
-                        HA5fTGJLtm = true;
+                        _buyAmountConfirmed = true;
                     }
                 }
             }
             else
             {
-                if (!LxCfL2wArX)
+                if (!_sellAmountConfirmed)
                 {
-                    if (PlYf5Du0o1 != EntrustAmountSell)
+                    if (_sellConfirmAmount != EntrustAmountSell)
                     {
-                        LxCfL2wArX = true;
+                        _sellAmountConfirmed = true;
                     }
                 }
             }
@@ -261,19 +261,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Nothing to fill until an order number has been stored by OnEntrustSucceed; an empty
             // number would never match an entry in the entrust dictionary.
-            if (string.IsNullOrEmpty(QkLfrO33PE))
+            if (string.IsNullOrEmpty(_lastEntrustNo))
             {
                 return;
             }
             // A non-'0' entrust type routes the lookup to the credit account's entrust dictionary,
             // and the found entry must also carry the same entrust type; type '0' uses the
             // ordinary securities account, where no type check is made.
-            if (sZffa2FXu1 != '0')
+            if (_entrustType != '0')
             {
                 MarginEntrustQryResponse marginEntrustQryResponse;
                 if (
-                    CreUser.TradeData.EntrustDictionary.TryGetValue(QkLfrO33PE,
-                        out marginEntrustQryResponse) && marginEntrustQryResponse.EntrustType == sZffa2FXu1)
+                    CreUser.TradeData.EntrustDictionary.TryGetValue(_lastEntrustNo,
+                        out marginEntrustQryResponse) && marginEntrustQryResponse.EntrustType == _entrustType)
                 {
                     // A zero or negative executed amount would overwrite the user's quantity with
                     // nothing useful, so the fill waits until some trade has executed.
@@ -306,7 +306,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 EntrustQryResponse entrustQryResponse;
                 if (
-                    SecuUser.TradeData.EntrustDictionary.TryGetValue(QkLfrO33PE,
+                    SecuUser.TradeData.EntrustDictionary.TryGetValue(_lastEntrustNo,
                         out entrustQryResponse) && entrustQryResponse.BusinessAmount > 0)
                 {
                     if (IsSellRelation && StockCodeSell == entrustQryResponse.StockCode && entrustQryResponse.EntrustBS == '1')
@@ -331,14 +331,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="entrustQryResponse"></param>
         private void IntelligentInfoHandlerByEntrustQry_bak(EntrustQryResponse entrustQryResponse)
         {
-            if (string.IsNullOrEmpty(QkLfrO33PE))
+            if (string.IsNullOrEmpty(_lastEntrustNo))
             {
                 return;
             }
 
             // Only the reply for the last order placed from this panel, with the same entrust
             // type, may drive the fill; replies for other orders are ignored.
-            if (QkLfrO33PE == entrustQryResponse.EntrustNo && sZffa2FXu1 == entrustQryResponse.EntrustType)
+            if (_lastEntrustNo == entrustQryResponse.EntrustNo && _entrustType == entrustQryResponse.EntrustType)
             {
                 if (entrustQryResponse.BusinessAmount <= 0)
                 {
@@ -361,19 +361,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 买入委托
         /// </summary>
-        private void BuyEntrustExecute()
+        private void BuyStartEntrust()
         {
             // '1' is the buy side and '2' the sell side, matching the EntrustBS values used
             // elsewhere in this class.
-            EntrustExecute('1');
+            StartEntrust('1');
         }
 
         /// <summary>
         /// 卖出委托
         /// </summary>
-        private void SellEntrustExecute()
+        private void SellStartEntrust()
         {
-            EntrustExecute('2');
+            StartEntrust('2');
         }
 
         /// <summary>
@@ -404,8 +404,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     if (data is MarginEntrustQryResponse)
                     {
                         var marginEntrustModel = data as MarginEntrustQryResponse;
-                        return marginEntrustModel.MarginEntrustStatus == '9' ||
-                               marginEntrustModel.MarginEntrustStatus == '2';
+                        return marginEntrustModel.EntrustStatus == '9' ||
+                               marginEntrustModel.EntrustStatus == '2';
                     }
                     return false;
                 }
@@ -619,13 +619,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // the quantity counts as already edited.
                         if (EntrustPriceBuy == inputConfirm.EntrustPrice)
                         {
-                            HA5fTGJLtm = true;
+                            _buyAmountConfirmed = true;
                         }
                         break;
                     case TORREBEX.PluginInterface.TradeDataConst.CrdtEntrustType.卖出:
                         if (EntrustPriceSell == inputConfirm.EntrustPrice)
                         {
-                            LxCfL2wArX = true;
+                            _sellAmountConfirmed = true;
                         }
                         break;
                 }
@@ -649,7 +649,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // StockCodeBuy is used.
                         if (QuickEntrustMode == TORREBEXEnums.EntrustMode.H5q)
                         {
-                            StockCodeBuy = StockCodeEntryBuy.StockCode;
+                            StockCodeBuy = _buyConfirmResponse.StockCode;
                         }
 
                         QuickOpearation(TORREBEXEnums.ShortcutEvent.BuyEntrustShortcut);
@@ -657,7 +657,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     case TORREBEX.PluginInterface.TradeDataConst.CrdtEntrustType.卖出:
                         if (QuickEntrustMode == TORREBEXEnums.EntrustMode.H5q)
                         {
-                            StockCodeSell = StockCodeEntrySell.StockCode;
+                            StockCodeSell = _sellConfirmResponse.StockCode;
                         }
                         QuickOpearation(TORREBEXEnums.ShortcutEvent.SellEntrustShortcut);
                         break;

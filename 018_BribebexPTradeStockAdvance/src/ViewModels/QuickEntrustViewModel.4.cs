@@ -27,8 +27,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             double? entrustPrice = null;
             // Side '1' reads the buy-side level setting; every other value of entrustBs reads the
             // sell-side setting.
-            Handicap handicap = entrustBs == '1' ? SettingService.Read<Handicap>("Stock.Advance.QuickEntrust.Buy.Price.Handicap")
-                   : SettingService.Read<Handicap>("Stock.Advance.QuickEntrust.Sell.Price.Handicap");
+            Handicap handicap = entrustBs == '1' ? SettingService.Read<Handicap>("QuickEntrustBuyPrice")
+                   : SettingService.Read<Handicap>("QuickEntrustSellPrice");
             // When the level is None or the side has no quote code, no snapshot is requested and
             // the method returns null.
             if (handicap != Handicap.None && (entrustBs == '1' ? QuoteCodeBuy : QuoteCodeSell) != null)
@@ -170,13 +170,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var entrustAmountInterval = entrustBs == '1' ? EntrustAmountBuyInterval : EntrustAmountSellInterval;
 
             //买入全仓
-            var isBuyFullPosition = SettingService.Read<bool>("Stock.Advance.QuickEntrust.FullPosition");
+            var isBuyFullPosition = SettingService.Read<bool>("QuickEntrustBuyUnable");
             // The money setting is applied to both sides, even though its key is named for buy.
-            var StockBuyMoney = SettingService.Read<double>("Stock.Advance.QuickEntrust.Buy.Money");
+            var StockBuyMoney = SettingService.Read<double>("QuickEntrustFixedMoney");
 
-            var Buy_KZZ_Amount = SettingService.Read<int>("Stock.Advance.QuickEntrust.Kzz_Buy.Amount");
+            var Buy_KZZ_Amount = SettingService.Read<int>("QuickEntrustFixedAmountBuy");
 
-            var Sell_Etf_Amount = SettingService.Read<int>("Stock.Advance.QuickEntrust.Etf_Sell.Amount");
+            var Sell_Etf_Amount = SettingService.Read<int>("QuickEntrustFixedAmountSell");
 
             if (entrustBs == '1' && isBuyFullPosition)
             {
@@ -206,7 +206,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Below the minimum, the amount is lifted to the minimum. Otherwise it is rounded
                 // up to a multiple of the interval. For example, with interval 100, 810 becomes
                 // 900.
-                entrustAmount = entrustAmount < amountMin ? amountMin : entrustAmount.Value.Round(entrustAmountInterval, RoundType.Up);
+                entrustAmount = entrustAmount < amountMin ? amountMin : entrustAmount.Value.Round(entrustAmountInterval, RoundType.Ceiling);
             }
 
             // A negative enable amount means nothing can be traded, so 0 is returned.
@@ -334,7 +334,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     FocusedElement = FocusedElement.EntrustStkCode;
                     // On error -1153 with a no-price order type, focus moves to the price field
                     // instead of the code field.
-                    if (inputConfirmResult.ErrCode == -1153 && entrustProp.IsIn(HsucEntrustAndSecuProp.NoPriceTYPstring))
+                    if (inputConfirmResult.ErrorNo == -1153 && HsucEntrustAndSecuProp.NoPriceTYPstring.Contains(entrustProp))
                     {
                         FocusedElement = FocusedElement.FaceEntrustPrice;
                     }
@@ -351,17 +351,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             #region 卖出
             // For an IPO subscription result, the user is asked to resubmit a buy of a fixed 500
             // shares at the same price and order type.
-            if (inputConfirmResult.EntrustTips == EntrustTips.IPOStockPurchases)
+            if (inputConfirmResult.PtradePromptType == EntrustTips.IPOStockPurchases)
             {
                 var entrustAmount2 = 500;
-                Bribebex.WPF.Core.MessageBox.Info($"不满足500股限制，本次申购证券数量{entrustAmount2}，是否确认买入？",
-                    "下单提示", MessageBoxButton.YesNo, result =>
-                    {
-                        if (result == MessageBoxResult.Yes)
-                        { 
-                            Entrust_Submit(isTip,'1',entrustAmount2,entrustPrice,entrustProp);
-                        } 
-                    });
+                var result = Bribebex.WPF.Core.MessageBox.Show($"不满足500股限制，本次申购证券数量{entrustAmount2}，是否确认买入？",
+                    "下单提示", MessageBoxButton.YesNo);
+                if (result == MessageBoxResult.Yes)
+                { 
+                    await Entrust_Submit(isTip,'1',entrustAmount2,entrustPrice,entrustProp);
+                } 
             }
             #endregion
             return;
@@ -394,11 +392,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Clearing this stored confirm result makes Validate_InputConfirm fail for that
                 // side until a new confirm arrives.
-                this.cFaf3AjL6Y = null;
+                this._buyConfirmResponse = null;
             }
             else
             {
-                f16f9bbGlK = null;
+                _sellConfirmResponse = null;
             }
         }
         /// <summary>
@@ -514,12 +512,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var quoteSnapshot = QuoteHelper.GetSnapshot(QuoteCodeBuy.ProdCode, QuoteCodeBuy.MarketCode, null);
                 // The market's own precision is preferred. Without market info, the digit count of
                 // the price step is used instead.
-                this.BuyPricePrecision = (quoteSnapshot != null && quoteSnapshot.MarketInfo != null) ? quoteSnapshot.MarketInfo.PricePrecision : EntrustPriceBuyInterval.GetPrecision();
+                this.BuyPricePrecision = (quoteSnapshot != null && quoteSnapshot.MarketInfo != null) ? quoteSnapshot.MarketInfo.PricePrecision : Utility.GetPrecision(EntrustPriceBuyInterval);
             }
             else
             {
                 var quoteSnapshot = QuoteHelper.GetSnapshot(QuoteCodeSell.ProdCode, QuoteCodeSell.MarketCode, null);
-                this.SellPricePrecision = (quoteSnapshot != null && quoteSnapshot.MarketInfo != null) ? quoteSnapshot.MarketInfo.PricePrecision : EntrustPriceSellInterval.GetPrecision();
+                this.SellPricePrecision = (quoteSnapshot != null && quoteSnapshot.MarketInfo != null) ? quoteSnapshot.MarketInfo.PricePrecision : Utility.GetPrecision(EntrustPriceSellInterval);
             }
         }
 
@@ -531,11 +529,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Ordering is valid only when a quote exists, the typed code matches it, and a
                 // confirm result is stored for that side.
-                isValidate = this.QuoteCodeBuy != null && this.StockCodeBuy == QuoteCodeBuy.ProdCode && this.cFaf3AjL6Y != null;
+                isValidate = this.QuoteCodeBuy != null && this.StockCodeBuy == QuoteCodeBuy.ProdCode && this._buyConfirmResponse != null;
             }
             else
             {
-                isValidate = QuoteCodeSell != null && StockCodeSell == this.QuoteCodeSell.ProdCode && f16f9bbGlK != null;
+                isValidate = QuoteCodeSell != null && StockCodeSell == this.QuoteCodeSell.ProdCode && _sellConfirmResponse != null;
             }
             return isValidate;
         }
@@ -551,8 +549,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (!Validate_InputConfirm(entrustBs))
             {
                 Bribebex.WPF.Core.MessageBox.Info("请先输入证券或点击刷新获取委托界面下单确认结果！正在刷新请稍候！", "快速委托提示");
-                this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsQuickEntrustQuickBuy
-                     : FocusedElement.QuickEntrustBsQuickEntrustQuickSell;
+                this.FocusedElement = entrustBs == '1' ? FocusedElement.StockCodeBuy
+                     : FocusedElement.StockCodeSell;
                 return false;
             }
             return true;
@@ -601,8 +599,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                         "下单提示") == MessageBoxResult.Yes;
                                 if (result == false)
                                 {
-                                    this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsPrice
-                                    : FocusedElement.QuickEntrustBsPrice2;
+                                    this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustPriceBuy
+                                    : FocusedElement.EntrustPriceSell;
                                     return false;
                                 }
                                 return true;
@@ -617,8 +615,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (entrustPrice == null || DoubleHelper.DoubleEquals(entrustPrice ?? 0, 0d))
             {
                 Bribebex.WPF.Core.MessageBox.Info("价格不能为0！正在刷新请稍候！", "快速委托提示");
-                this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsPrice
-                : FocusedElement.QuickEntrustBsPrice2;
+                this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustPriceBuy
+                : FocusedElement.EntrustPriceSell;
                 return false;
             }
             return true;
@@ -632,8 +630,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (entrustAmount == null || entrustAmount == 0)
             {
                 Bribebex.WPF.Core.MessageBox.Info("数量不能为0！正在刷新请稍候！", "快速委托提示");
-                this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsQuickEntrustQuickBuyVol
-                    : FocusedElement.QuickEntrustBsQuickEntrustQuickSellVol;
+                this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustAmountBuy
+                    : FocusedElement.EntrustAmountSell;
                 return false;
             }
             return true;
@@ -648,18 +646,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // With the IPO switch off, any side whose stock type is in the IPO type set is
                 // blocked.
-                if (entrustBs == '1' && IBqfIitZiO.Contains(StockTypeBuy))
+                if (entrustBs == '1' && IpoStockTypes.Contains(StockTypeBuy))
                 {
                     Bribebex.WPF.Core.MessageBox.Info("【快速委托-设置»快速委托-新股申购开关】关闭！正在刷新请稍候！", "快速委托提示");
-                    this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsQuickEntrustQuickBuy
-                         : FocusedElement.QuickEntrustBsQuickEntrustQuickSell;
+                    this.FocusedElement = entrustBs == '1' ? FocusedElement.StockCodeBuy
+                         : FocusedElement.StockCodeSell;
                     return false;
                 }
-                if (entrustBs == '2' && IBqfIitZiO.Contains(StockTypeSell))
+                if (entrustBs == '2' && IpoStockTypes.Contains(StockTypeSell))
                 {
                     Bribebex.WPF.Core.MessageBox.Info("【快速委托-设置»快速委托-新股申购开关】关闭！正在刷新请稍候！", "快速委托提示");
-                    this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsQuickEntrustQuickBuy
-                         : FocusedElement.QuickEntrustBsQuickEntrustQuickSell;
+                    this.FocusedElement = entrustBs == '1' ? FocusedElement.StockCodeBuy
+                         : FocusedElement.StockCodeSell;
                     return false;
                 }
             }
@@ -683,8 +681,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 { return true; }
                 else
                 {
-                    this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsPrice
-                    : FocusedElement.QuickEntrustBsPrice2;
+                    this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustPriceBuy
+                    : FocusedElement.EntrustPriceSell;
                     return false;
                 }
             }
@@ -713,8 +711,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (isEntrust)
             {
                 Bribebex.WPF.Core.MessageBox.Error("委托价格超过涨跌幅限制，请重新输入！正在刷新请稍候！", "错误提示");
-                this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsPrice
-                : FocusedElement.QuickEntrustBsPrice2;
+                this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustPriceBuy
+                : FocusedElement.EntrustPriceSell;
                 return false;
             }
             return true;
@@ -729,8 +727,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (sn > GetEnableSellAmount())
             {
                 Bribebex.WPF.Core.MessageBox.Error("委托数量不可超过可卖数量，请重新输入！正在刷新请稍候！", "错误提示");
-                this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsQuickEntrustQuickBuyVol
-                : FocusedElement.QuickEntrustBsQuickEntrustQuickSellVol;
+                this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustAmountBuy
+                : FocusedElement.EntrustAmountSell;
                 return false;
             }
             return true;
@@ -744,8 +742,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (entrustTypeInfo.EntrustType != '0' && !IsCrdtLogined)
             {
                 Bribebex.WPF.Core.MessageBox.Error(CSErr_Lang.TrdeEntrust.CRDT_Enrust, "错误提示");
-                this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsQuickEntrustQuickBuyVol
-                    : FocusedElement.QuickEntrustBsQuickEntrustQuickSellVol;
+                this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustAmountBuy
+                    : FocusedElement.EntrustAmountSell;
                 return false;
             }
             return true;
@@ -767,8 +765,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 { return true; }
                 else
                 {
-                    this.FocusedElement = entrustBs == '1' ? FocusedElement.QuickEntrustBsPrice
-                    : FocusedElement.QuickEntrustBsPrice2;
+                    this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustPriceBuy
+                    : FocusedElement.EntrustPriceSell;
                     return false;
                 }
             }
@@ -786,11 +784,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             vm.UpdateGroup(159);
             vm.ExchangeType = entrustBs == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
             vm.StockCode = entrustBs == '1' ? StockCodeBuy : StockCodeSell;
-            vm.StockName = entrustBs == '1' ? qRcfikkF9j : T4qfuhUuQD;
+            vm.StockName = entrustBs == '1' ? _buyStockName : _sellStockName;
             vm.EntrustBS = entrustBs;
             vm.EntrustProp = entrustBs == '1' ? EntrustPropBuy.Key : EntrustPropSell.Key;
             // A null price falls back to the default price, and a null amount becomes 0.
-            vm.EntrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? GetDefaultEntrustPrice();
+            vm.EntrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? GetDefaultPrice();
             vm.EntrustAmount = (entrustBs == '1' ? entrustAmount : EntrustAmountSell) ?? 0;
             vm.StockType = entrustBs == '1' ? StockTypeBuy : StockTypeSell;
             vm.EntrustType = entrustBs == '1' ? EntrustTypeBuy.EntrustType : EntrustTypeSell.EntrustType;

@@ -136,7 +136,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             catch (Exception ex)
             {
                 LogHelper.LogException(ex, null);
-                return SelectMode.Single;
+                return SelectMode.Default;
             }
         }
 
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void OnBuyCodeChanged()
         {
-            UpdateBuyStock();
+            CheckEntrust('1');
         }
 
         private void OnEntrustPropBuyChanged()
@@ -161,7 +161,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void OnSellCodeChanged()
         {
-            UpdateSellStock();
+            CheckEntrust('2');
         }
 
         private void OnEntrustPropSellChanged()
@@ -181,7 +181,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Only enqueues; the work happens in ProcessEntrustQueue, so the sender does not wait
             // on push handling.
-            QxOfwOENGE.Add(message.EntrustInfo);
+            _entrustQueue.Add(message.EntrustInfo);
         }
 
         private void OnMarginEntrustUpdate(MarginEntrustUpdateMessage message)
@@ -189,7 +189,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Credit pushes are turned into the ordinary type so both accounts share one queue and
             // one handler.
             EntrustQryResponse entrust = ToEntrustQryResponse(message.EntrustInfo);
-            QxOfwOENGE.Add(entrust);
+            _entrustQueue.Add(entrust);
         }
 
         private void OnUserLogin(UserLoginMessage message)
@@ -198,13 +198,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (message.UserType == UserType.Credit)
             {
                 IsCrdtLogined = true;
-                AGqfdPcOfv = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User)CreUser);
-                WiDfXU9RJn = GetOpStation((User)CreUser);
+                _creditEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, (User)CreUser);
+                _creditOpStation = GetOpStation((User)CreUser);
                 // Entry setup and the query group update touch bound state, so they run on the UI
                 // thread after the fields above are set.
                 Execute.OnUIThread(() =>
                 {
-                    InitCreditEntrust();
+                    InitializeCreditEntrust();
                     DefaultQueryPlugins?.UpdateGroup(159);
                 });
             }
@@ -217,24 +217,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Runs until the queue is marked complete, so this method blocks its thread and must
             // be started on a dedicated worker, never on the UI thread.
-            foreach (EntrustQryResponse entrust in QxOfwOENGE.GetConsumingEnumerable())
+            foreach (EntrustQryResponse entrust in _entrustQueue.GetConsumingEnumerable())
             {
                 try
                 {
-                    // The check on Enabled means iJifqEOkfN is started at most once per stretch of
+                    // The check on Enabled means _refreshTimer is started at most once per stretch of
                     // being disabled, and only by a push whose code and exchange both match the
                     // current buy or sell stock.
-                    if (!iJifqEOkfN.Enabled)
+                    if (!_refreshTimer.Enabled)
                     {
                         if (entrust.StockCode == StockCodeBuy && entrust.ExchangeType == ExchangeTypeBuy
                             || entrust.StockCode == StockCodeSell && entrust.ExchangeType == ExchangeTypeSell)
                         {
-                            iJifqEOkfN.Start();
+                            _refreshTimer.Start();
                         }
                     }
                     // Every push is handled, matching or not; the match above only decides whether
-                    // iJifqEOkfN starts.
-                    HandleEntrustPush(entrust);
+                    // _refreshTimer starts.
+                    IntelligentInfoHandlerByEntrustQry_bak(entrust);
                 }
                 catch (Exception ex)
                 {
@@ -250,7 +250,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Snapshots are still taken off the queue when the setting is off; they are dropped
             // rather than left to pile up.
-            foreach (QuoteSnapshot snapshot in igHfB1XHAY.GetConsumingEnumerable())
+            foreach (QuoteSnapshot snapshot in _quoteQueue.GetConsumingEnumerable())
             {
                 // The setting is read again for each snapshot, so switching it takes effect on the
                 // next push without a restart.
@@ -258,7 +258,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     try
                     {
-                        HandleQuotePush(snapshot);
+                        OnSnapshotChanged(snapshot);
                     }
                     catch (Exception ex)
                     {

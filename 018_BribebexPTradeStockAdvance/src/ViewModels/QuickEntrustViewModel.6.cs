@@ -25,10 +25,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (this.EntrustPriceBuy.GetValueOrDefault().DoubleEquals(0))
                     this.EntrustPriceBuy = this.EntrustPriceBuy + this.EntrustPriceBuyInterval;
             }
-            // Buy side passes the code and exchange type to UpdateRange, while the sell side
-            // passes the stored confirm reply instead. When no entrust price is set, GetPriceRange
+            // Buy side passes the code and exchange type to GetBuyEnableAmount, while the sell side
+            // passes the stored confirm reply instead. When no entrust price is set, GetDefaultPrice
             // supplies the price.
-            await this.UpdateRange(false, this.StockCodeBuy, this.ExchangeTypeBuy, this.EntrustPriceBuy ?? this.GetPriceRange(), this.EntrustPropBuy.Key);
+            await this.GetBuyEnableAmount(this.ExchangeTypeBuy, this.StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultPrice(), this.EntrustPropBuy.Key, false);
 
             this.CheckEntrust('1');
 
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // still runs afterwards.
             if (this.EntrustTypeSell.EntrustType != '0')
             {
-                await this.UpdateRange(false, this.InputConfirmSell, this.EntrustPriceSell ?? this.GetPriceRange(), this.EntrustPropSell.Key);
+                await this.GetSellEnableAmount(this._sellConfirmResponse, this.EntrustPriceSell ?? this.GetDefaultPrice(), this.EntrustPropSell.Key, false);
             }
             this.CheckEntrust('2');
         }
@@ -90,8 +90,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Confirm and manual-price triggers are cleared before the request, so they stay
                 // cleared when the back end returns an error.
-                this.TriggerConfirmBuy          = false;
-                this.TriggerManualPriceBuy      = false;
+                this._buyAmountConfirmed         = false;
+                this._buyPriceConfirmed     = false;
                 // The exchange type is derived from the quote's market code for the request. It is
                 // overwritten later by the exchange type in the confirm response.
                 this.ExchangeTypeBuy            = this.QuoteCodeBuy.MarketCode.MarketCodeToExchangeType();
@@ -101,8 +101,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                this.TriggerConfirmSell         = false;
-                this.TriggerManualPriceSell     = false;
+                this._sellAmountConfirmed        = false;
+                this._sellPriceConfirmed    = false;
                 this.ExchangeTypeSell           = this.QuoteCodeSell.MarketCode.MarketCodeToExchangeType();
                 var inputConfirmRequest         = new InputConfirmRequest( this.SecuUser ) { ExchangeType = this.ExchangeTypeSell, StockCode = this.QuoteCodeSell.ProdCode, EntrustProp = this.EntrustPropSell.Key };
                 inputConfirmRequest.PtEntrustSrc = this.TradeMenuId; //委托来源，委托录入界面
@@ -131,15 +131,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (entrustBs == '1')
             {
-                this.InputConfirmBuy = inputConfirm;
-                this.StockNameBuy = inputConfirm.StockName;
+                this._buyConfirmResponse = inputConfirm;
+                this._buyStockName = inputConfirm.StockName;
                 this.StockTypeBuy = inputConfirm.StockType;
                 this.ExchangeTypeBuy = inputConfirm.ExchangeType;
             }
             else
             {
-                this.InputConfirmSell = inputConfirm;
-                this.StockNameSell = inputConfirm.StockName;
+                this._sellConfirmResponse = inputConfirm;
+                this._sellStockName = inputConfirm.StockName;
                 this.StockTypeSell = inputConfirm.StockType;
                 this.ExchangeTypeSell = inputConfirm.ExchangeType;
             }
@@ -148,30 +148,30 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // These updates read the InputConfirm reply just stored, so they must run after the
             // assignments above.
             this.UpdateEntrustBuyNameSellName(entrustBs);
-            this.UpdateMaxEntrustAmount(entrustBs);
+            this.UpdateEntrustAmountPriceInterval(entrustBs);
             this.UpdateEntrustAmountUnit(entrustBs);
             this.UpdateEntrustTypeSource(entrustBs);
             if (entrustBs == '1')
             {
-                // The default price is set before UpdateRange so that the range is computed from
+                // The default price is set before GetBuyEnableAmount so that the enable amount is computed from
                 // it. The default amount is set afterwards, once the range is known.
-                this.EntrustPriceBuy = this.GetDefaultEntrustPrice(entrustBs);
+                this.EntrustPriceBuy = this.GetEntrustPrice(entrustBs);
                 // The exchange-time initialisation is marshalled to the UI thread and waited for
                 // synchronously.
                 Application.Current.Dispatcher.Invoke(() => this.InitCurrentExchangTimeBuy());
-                await this.UpdateRange(true, this.StockCodeBuy, this.ExchangeTypeBuy, this.EntrustPriceBuy ?? this.GetPriceRange(), this.EntrustPropBuy.Key);
-                this.EntrustAmountBuy = this.GetDefaultEntrustAmount(entrustBs);
+                await this.GetBuyEnableAmount(this.ExchangeTypeBuy, this.StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultPrice(), this.EntrustPropBuy.Key, true);
+                this.EntrustAmountBuy = this.GetEntrustAmount(entrustBs);
             }
             else
             {
-                this.EntrustPriceSell = this.GetDefaultEntrustPrice(entrustBs);
+                this.EntrustPriceSell = this.GetEntrustPrice(entrustBs);
                 Application.Current.Dispatcher.Invoke(() => this.InitCurrentExchangTimeSell());
-                await this.UpdateRange(true, this.InputConfirmSell, this.EntrustPriceSell ?? this.GetPriceRange(), this.EntrustPropSell.Key);
-                this.EntrustAmountSell = this.GetDefaultEntrustAmount(entrustBs);
+                await this.GetSellEnableAmount(this._sellConfirmResponse, this.EntrustPriceSell ?? this.GetDefaultPrice(), this.EntrustPropSell.Key, true);
+                this.EntrustAmountSell = this.GetEntrustAmount(entrustBs);
             }
 
             // The menu quote is refreshed last, for whichever side was validated.
-            this.UpdateMenuQuote((entrustBs == '1') ? this.QuoteCodeBuy : this.QuoteCodeSell);
+            this.SubscribeSnapshot((entrustBs == '1') ? this.QuoteCodeBuy : this.QuoteCodeSell);
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Price is captured before the confirm request, so the range uses the price as it
                 // was when the call began.
-                double price = entrustBs == '1' ? this.EntrustPriceBuy ?? this.GetPriceRange() : this.EntrustPriceSell ?? this.GetPriceRange();
+                double price = entrustBs == '1' ? this.EntrustPriceBuy ?? this.GetDefaultPrice() : this.EntrustPriceSell ?? this.GetDefaultPrice();
                 var request3 = new InputConfirmRequest(this.SecuUser) { ExchangeType = exchangeType, StockCode = stockCode, EntrustProp = entrustProp };
                 request3.PtEntrustSrc = this.TradeMenuId; //委托来源，委托录入界面
                 var confirmReply = await this.InputConfirm(request3);
@@ -201,13 +201,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if (entrustBs == '1')
                     {
-                        this.InputConfirmBuy = confirmReply.Response;
-                        await this.UpdateRange(false, stockCode, exchangeType, price, entrustProp);
+                        this._buyConfirmResponse = confirmReply.Response;
+                        await this.GetBuyEnableAmount(exchangeType, stockCode, price, entrustProp, false);
                     }
                     else
                     {
-                        this.InputConfirmSell = confirmReply.Response;
-                        await this.UpdateRange(false, this.InputConfirmSell, price, entrustProp);
+                        this._sellConfirmResponse = confirmReply.Response;
+                        await this.GetSellEnableAmount(this._sellConfirmResponse, price, entrustProp, false);
                     }
                 }
             }

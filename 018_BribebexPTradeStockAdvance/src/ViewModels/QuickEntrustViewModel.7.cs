@@ -20,12 +20,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The old amount is cleared first, so the panel shows nothing instead of a stale
             // figure while the query runs or when it fails.
             EnableAmountBuy = null;
-            if (!IsControlModule('1')) return;
+            if (!HasQuoteCode('1')) return;
 
             // Type '0' uses the cash account query; every other type needs a margin login.
             if (EntrustTypeBuy.EntrustType == '0')
             {
-                var reply = await GetEnableBuyAmountCash(exchangeType, stockCode, entrustPrice, entrustProp);
+                var reply = await GetEnableQuery(stockCode, exchangeType, entrustPrice, entrustProp);
                 if (!reply.HasError)
                 {
                     // The setting is read as a percentage, e.g. 80 gives 0.8, so an enable amount
@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else if (IsCrdtLogined)
             {
-                var reply = await GetEnableBuyAmountCrdt(exchangeType, stockCode, entrustPrice, entrustProp, EntrustTypeBuy.EntrustBS, EntrustTypeBuy.EntrustType);
+                var reply = await GetEnableQueryMax(exchangeType, stockCode, entrustPrice, EntrustTypeBuy.EntrustBS, entrustProp, EntrustTypeBuy.EntrustType);
                 if (!reply.HasError)
                 {
                     var marginRatio = SettingService.Read<double>(SysSettingKeys.Key25) / 100.0;
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task GetSellEnableAmount(InputConfirmResponse inputConfirmResult, double entrustPrice, string entrustProp, bool isTip)
         {
             EnableAmountSell = null;
-            if (!IsControlModule('2')) return;
+            if (!HasQuoteCode('2')) return;
 
             if(EntrustTypeSell.EntrustType == '0')
             {
@@ -76,7 +76,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The margin sell query goes through the same call as buying, using the sell
                 // side's direction and type, and the result is read from EnableAmount.
-                var reply = await GetEnableBuyAmountCrdt(inputConfirmResult.ExchangeType, inputConfirmResult.StockCode, entrustPrice, entrustProp, EntrustTypeSell.EntrustBS, EntrustTypeSell.EntrustType);
+                var reply = await GetEnableQueryMax(inputConfirmResult.ExchangeType, inputConfirmResult.StockCode, entrustPrice, EntrustTypeSell.EntrustBS, entrustProp, EntrustTypeSell.EntrustType);
                 if (!reply.HasError)
                 {
                     if (inputConfirmResult.StockCode == StockCodeSell && inputConfirmResult.ExchangeType == ExchangeTypeSell)
@@ -96,11 +96,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             string exchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(snapshot.MarketCode);
             // Quotes are applied only to the stock on this panel, and not while the mouse is over
             // the price box, so a price the user is scrolling does not jump.
-            if (IsControlModule('1') && snapshot.ProdCode == StockCodeBuy && exchangeType == ExchangeTypeBuy && !isMouseOverBuyEntrustPrice)
+            if (HasQuoteCode('1') && snapshot.ProdCode == StockCodeBuy && exchangeType == ExchangeTypeBuy && !isMouseOverBuyEntrustPrice)
             {
                 Handicap handicap = SettingService.Read<Handicap>(SysSettingKeys.Key20);
                 // With Cancel as the price level, live quotes leave the order price alone.
-                if (handicap != Handicap.Cancel)
+                if (handicap != Handicap.None)
                 {
                     EntrustPriceBuy = QuoteHelper.GetHandicapPrice(snapshot, handicap);
                     // 买入五档动态切换导致鼠标滚轮失效
@@ -116,10 +116,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            if (IsControlModule('2') && snapshot.ProdCode == StockCodeSell && exchangeType == ExchangeTypeSell && !isMouseOverSellEntrustPrice)
+            if (HasQuoteCode('2') && snapshot.ProdCode == StockCodeSell && exchangeType == ExchangeTypeSell && !isMouseOverSellEntrustPrice)
             {
                 Handicap handicap = SettingService.Read<Handicap>(SysSettingKeys.Key21);
-                if (handicap != Handicap.Cancel)
+                if (handicap != Handicap.None)
                 {
                     EntrustPriceSell = QuoteHelper.GetHandicapPrice(snapshot, handicap);
                     // 卖出五档动态切换导致鼠标滚轮失效
@@ -137,38 +137,38 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async void BuyButtonEnterEvent(IShortcut shortcut)
         {
-            if (FocusedPanel == FocusedPanel.EntrustPanel_Buy)
+            if (FocusedPanel == FocusedPanel.BuyPanel)
             {
                 if (FocusedElement == FocusedElement.EntrustTextBox_Buy)
                 {
                     // With the setting on and a positive amount, Enter in the price box places the
                     // order; otherwise it moves focus to the next control.
                     if (SettingService.Read<bool>(SysSettingKeys.Key109) && (EntrustAmountBuy ?? 0) > 0)
-                        await Button_Clicked('1');
+                        await StartEntrust('1');
                     else
                         MoveFocusHelper.MoveNextFocus(shortcut.Source);
                 }
                 else if(FocusedElement == FocusedElement.EntrustButton_Buy)
                 {
-                    await Button_Clicked('1');
+                    await StartEntrust('1');
                 }
                 else
                 {
                     MoveFocusHelper.MoveNextFocus(shortcut.Source);
                 }
             }
-            else if (FocusedPanel == FocusedPanel.EntrustPanel_Sell)
+            else if (FocusedPanel == FocusedPanel.SellPanel)
             {
                 if (FocusedElement == FocusedElement.EntrustTextBox_Sell)
                 {
                     if (SettingService.Read<bool>(SysSettingKeys.Key109) && (EntrustAmountSell ?? 0) > 0)
-                        await Button_Clicked('2');
+                        await StartEntrust('2');
                     else
                         MoveFocusHelper.MoveNextFocus(shortcut.Source);
                 }
                 else if (FocusedElement == FocusedElement.EntrustButton_Sell)
                 {
-                    await Button_Clicked('2');
+                    await StartEntrust('2');
                 }
                 else
                 {
@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 int value;
                 if(EntrustTypeBuy.EntrustType == '0')
                 {
-                    var result = await GetEnableBuyAmountCash(ExchangeTypeBuy, StockCodeBuy, entrustBuyPrice, EntrustPropBuy.Key);
+                    var result = await GetEnableQuery(StockCodeBuy, ExchangeTypeBuy, entrustBuyPrice, EntrustPropBuy.Key);
                     if (!result.HasError)
                         value = Math.Min(result.Response.EnableBuyAmount, (EntrustAmountBuy ?? 0));
                     else
@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // The margin query uses the entered price, falling back to the limit price,
                     // and a fixed order property rather than the selected one.
-                    var result = await GetEnableBuyAmountCrdt(ExchangeTypeBuy, StockCodeBuy, (EntrustPriceBuy ?? GetLimitPrice()), "0", EntrustTypeBuy.EntrustBS, EntrustTypeBuy.EntrustType);
+                    var result = await GetEnableQueryMax(ExchangeTypeBuy, StockCodeBuy, (EntrustPriceBuy ?? GetDefaultPrice()), EntrustTypeBuy.EntrustBS, "0", EntrustTypeBuy.EntrustType);
                     if (!result.HasError)
                         value = Math.Min(result.Response.EnableBuyAmount, (EntrustAmountBuy ?? 0));
                     else

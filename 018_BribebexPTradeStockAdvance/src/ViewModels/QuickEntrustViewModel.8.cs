@@ -52,7 +52,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The split list is computed from the full amount. Each element becomes one order
                 // in BatchEntrust, so the list length equals the number of orders sent.
-                var amounts = TradeHelper.GetSplitAmountList(SplitTypeEnum.MaxAmount, SplitModeEnum.Average, stockType, exchangeType, entrustProp, entrustAmount.Value, true, SecuUser.NodeType);
+                var amounts = TradeHelper.GetSplitAmountList(SplitTypeEnum.NoSplit, SplitModeEnum.SecuSplit, stockType, exchangeType, entrustProp, entrustAmount.Value, true, SecuUser.NodeType);
                 // If the split yields more batches than the maximum-count setting allows, nothing
                 // is sent and an error reply is returned. No part of the order is placed.
                 if (amounts.Count > SettingService.Read<int>("<split-max-count-setting>"))
@@ -143,7 +143,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 var req = new EntrustRequest(SecuUser)
                 {
-                    OpEntrustWay = this.OpEntrustWay,
+                    OpEntrustWay = this._entrustWay,
                     ExchangeType = exchangeType,
                     StockCode = stockCode,
                     EntrustPrice = entrustPrice,
@@ -151,13 +151,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustBs = entrustBs,
                     EntrustProp = entrustProp,
                     PtEntrustSrc = this.TradeMenuId,
-                    OpStation = this.OpStation
+                    OpStation = this._opStation
                 };
                 return await this.SecuUser.Api.Entrust(req);
             }
             var request = new MarginEntrustRequest(CreUser)
             {
-                OpEntrustWay = this.CreditOpEntrustWay,
+                OpEntrustWay = this._creditEntrustWay,
                 StockCode = stockCode,
                 ExchangeType = exchangeType,
                 EntrustPrice = entrustPrice,
@@ -168,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 RegisteSureFlag = SettingService.Read<bool>("TradeForceConfirmApply") ? '1' : '0',
                 CashGroupProp = isCashGroupProp ? '2' : '1',
                 PtEntrustSrc = this.TradeMenuId,
-                OpStation = this.CreOpStation
+                OpStation = this._creditOpStation
             };
 
             return await CreUser.Api.MarginEntrust(request);
@@ -198,7 +198,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // for every request happen together.
                 var reqs = entrustAmounts.Select(amount => new EntrustRequest(this.SecuUser)
                 {
-                    OpEntrustWay = this.OpEntrustWay,
+                    OpEntrustWay = this._entrustWay,
                     ExchangeType = exchangeType,
                     StockCode = stockCode,
                     EntrustPrice = entrustPrice,
@@ -206,13 +206,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustBs = entrustBs,
                     EntrustProp = entrustProp,
                     PtEntrustSrc = this.TradeMenuId,
-                    OpStation = this.OpStation
+                    OpStation = this._opStation
                 }).ToList();
                 return await this.SecuUser.BatchEntrust(reqs);
             }
             var requests = entrustAmounts.Select(amount => new MarginEntrustRequest(CreUser)
             {
-                OpEntrustWay = this.CreditOpEntrustWay,
+                OpEntrustWay = this._creditEntrustWay,
                 StockCode = stockCode,
                 ExchangeType = exchangeType,
                 EntrustPrice = entrustPrice,
@@ -223,7 +223,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 RegisteSureFlag = SettingService.Read<bool>("TradeForceConfirmApply") ? '1' : '0',
                 CashGroupProp = isCashGroupProp ? '2' : '1',
                 PtEntrustSrc = this.TradeMenuId,
-                OpStation = this.CreOpStation
+                OpStation = this._creditOpStation
             }).ToList();
 
             return await CreUser.BatchEntrust(requests);

@@ -122,8 +122,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // When no code has been entered on a side yet, focus falls back to that side's default
             // element.
             FocusedElement = entrustBs == '1' ?
-                (_stockCodeBuy == null ? FocusedElement.DefaultBuy : GetBuyFocusedElement()) :
-                (_stockCodeSell == null ? FocusedElement.DefaultSell : GetSellFocusedElement());
+                (StockCodeBuy == null ? FocusedElement.DefaultBuy : DefaultBuyFocus()) :
+                (StockCodeSell == null ? FocusedElement.DefaultSell : DefaultSellFocus());
         }
         #endregion
 
@@ -133,11 +133,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public async void CodeJumpInfo()
         {
-            if (FocusedPanel == FocusedPanel.Sell)
+            if (FocusedPanel == FocusedPanel.SellPanel)
             {
                 // This branch copies the buy-side security to the sell side. It stops before
                 // overwriting if the buy code fails verification.
-                if (!VerifyStockCode('1'))
+                if (!HasQuoteCode('1'))
                 {
                     return;
                 }
@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                if (!VerifyStockCode('2'))
+                if (!HasQuoteCode('2'))
                 {
                     return;
                 }
@@ -180,12 +180,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public async Task StartEntrust(char entrustBs)
         {           
             //Fail to pass entrust jump judgment
-            if (!VerifyEntrustJump(entrustBs))
+            if (!Validate_Order(entrustBs))
             {
                 return;
             }
-            //Fail to pass ValidatePhase1
-            if (!ValidatePhase1(entrustBs))
+            //Fail to pass EntrustType_IsLogined
+            if (!EntrustType_IsLogined(entrustBs))
             {
                 return;
             }
@@ -196,26 +196,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int count = EntrustAmountBuy ?? 0;
             if (entrustBs == '1')
             {
-                count = await CalculateBuyAmount(EntrustPriceBuy.Value);
+                count = await GetEntrustAmountBuy(EntrustPriceBuy.Value);
             }
-            //Fail to pass ValidatePhase2
-            if (!ValidatePhase2(entrustBs))
+            //Fail to pass StockBuyLssue
+            if (!StockBuyLssue(entrustBs))
             {
                 return;
             }
-            if (IsPriceCheckEnabled() && !VerifyEntrustPrice(entrustBs))
+            if (IsPriceCheckEnabled() && !Entrust_Price_UpDown(entrustBs))
             {
                 return;
             }
-            if (IsAmountCheckEnabled() && !VerifyEntrustAmount(entrustBs, count))
+            if (IsAmountCheckEnabled() && !Entrust_Submit_MissingDataValidate(entrustBs, count))
             {
                 return;
             }
-            if (!ValidatePhase3(entrustBs))
+            if (!Entent_Price_Validate(entrustBs))
             {
                 return;
             }
-            if (IsConfirmEnabled() && !ConfirmEntrust(entrustBs, count))
+            if (IsConfirmEnabled() && !EntrustConfirmDisplay(entrustBs, count))
             {
                 return;
             }
@@ -225,19 +225,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             BuyAdvanceInfos(entrustBs);
             _quickInputExponent = null;
 
-            // The entrust type of the chosen side is stored before TradeHandle runs.
+            // The entrust type of the chosen side is stored before SubmitEntrust runs.
             _entrustType = entrustBs == '1' ? EntrustTypeBuy.EntrustType : EntrustTypeSell.EntrustType;
-            var reply = await TradeHandle(entrustBs, count);
+            var reply = await SubmitEntrust(entrustBs, count);
             if (reply.HasError)
             {
                 MessageBox.Error(reply.ErrorInfo, Properties.Resources.ErrorInformation);
             }
             else
             {
-                AfterTrade(reply);
+                OnEntrustSucceed(reply);
                 if (IsAdvFromShou())
                 {
-                    AfterTrade2(reply);
+                    EntrustSucceedCallBack(reply);
                 }
                 // A percent-of-holding amount with market full-cancel-remain matching refreshes
                 // orders. Any other percent-of-holding case refreshes positions.
@@ -297,7 +297,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             finally
             {
                 // The request timer is stopped whether the subscription succeeded or failed.
-                _MessageRequestTimer.Stop();
+                _refreshTimer.Stop();
             }
         }
         #endregion
