@@ -173,5 +173,27 @@ namespace Bribebex.PTrade.Stock.Advance
                 Task.Run(() => QueryDealReportQuery());
             }
         }
+
+        /// <summary>
+        /// Whether the algo order panel was opened from an outside tool (it then takes no advised
+        /// authorised amount); nothing of this version opens it so.
+        /// </summary>
+        public bool IsFromExternalTool { get; set; }
+
+        /// <summary>
+        /// The white list of a strategy: the stocks, ratios and states the counter holds for it on the
+        /// service's exchange (018's algo order panel).
+        /// </summary>
+        public async Task<Reply<QueryStrategyStockCodeResponse>> QueryStrategyStockCode(int strategyProviderId, int strategyId)
+        {
+            var request = new QueryStrategyStockCodeRequest(CurrUser)
+            {
+                OpStation = Bribebex.PTrade.Core.TradeHelper.GetOpStationWithEntrustExtra(this.ToolMenuId, this.CurrUser as User),
+                ExchangeType = ExchangeType,
+                StrategyProviderId = strategyProviderId,
+                StrategyId = strategyId
+            };
+            return await CurrApi.QueryStrategyStockCode(request);
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace Bribebex.TradeApi
     /// <summary>
     /// 查询方案信息的响应。
     /// </summary>
-    public class QuerySchemeInfoResponse : BindableBase, IResponse
+    public partial class QuerySchemeInfoResponse : BindableBase, IResponse
     {
         /// <summary>
         /// 对应资金账号：外部资金账户

@@ -8,7 +8,7 @@ namespace Bribebex.TradeApi
     /// GetValue/SetValue, so each assignment in the update methods raises a change notification for
     /// the bound view.
     /// </summary>
-    public class QuerySchemeInsInfoResponse : BindableBase, IResponse
+    public partial class QuerySchemeInsInfoResponse : BindableBase, IResponse
     {
         /// <summary>
         /// Match type by which 018's AlgoBarService pairs the basket group's cancel rows; no reply of this version fills it.

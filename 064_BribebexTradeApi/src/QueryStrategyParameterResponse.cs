@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Bribebex.TradeApi
 {
-    public class QueryStrategyParameterResponse : BindableBase, IResponse
+    public partial class QueryStrategyParameterResponse : BindableBase, IResponse
     {
         public int Index { get; set; }
         public string ParamName { get; set; }

@@ -4,7 +4,7 @@ using Bribebex.WPF.Core;
 
 namespace Bribebex.PTrade.Stock.Advance.Models
 {
-    public class AlgoStockInfo : BindableBase
+    public partial class AlgoStockInfo : BindableBase
     {
         /// <summary>
         /// Raised when the selection or the entrust amount is set through the bindable setter, so

@@ -43,9 +43,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // With no basket selected, a day-trade strategy falls back to the
                             // order's own stocks and refreshes their day-trade data. Any other
                             // strategy just empties the list.
-                            StockInfos = new ObservableCollection<AlgoStockInfo>(OrderStockInfos);
-                            GetDayTradeStockGE();
-                            UpdateDayTradeStockRaiseFallInfo();
+                            StockInfos = new ObservableCollection<AlgoStockInfo>(_stocklist);
+                            UpdateStockGrade(StockInfos);
+                            UpdateLastPrices(StockInfos);
                         }
                         else
                         {
@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 // ToDictionary throws on a duplicate (StockCode, ExchangeType)
                                 // pair in OrderStockInfos.
-                                var customStockDic = OrderStockInfos
+                                var customStockDic = _stocklist
                                 .ToDictionary(w => Tuple.Create(w.StockCode, w.ExchangeType), w => w);
 
                                 // The result is keyed by StockCode alone. A basket stock with the
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                                 // Order stocks not in the basket are appended after the matched
                                 // ones, unchecked state and quantity kept as cloned.
-                                foreach (var stockInfo in this.OrderStockInfos)
+                                foreach (var stockInfo in this._stocklist)
                                 {
                                     if (!diffStockInfoCollection.ContainsKey(stockInfo.StockCode))
                                     {
@@ -108,13 +108,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 }
                                 StockInfos = new ObservableCollection<AlgoStockInfo>(diffStockInfoCollection.Values);
 
-                                GetDayTradeStockGE();
+                                UpdateStockGrade(StockInfos);
                             }
                             else
                             {
                                 StockInfos = new ObservableCollection<AlgoStockInfo>(basketStockInfo);
                             }
-                            UpdateDayTradeStockRaiseFallInfo();
+                            UpdateLastPrices(StockInfos);
                         }
                         else
                         {
@@ -136,7 +136,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand<string>(role =>
                 {
-                    var runtimeParam = StrategyParameters.FirstOrDefault(w => w.RuntimeParamName == Languages.T(33606));
+                    var runtimeParam = StrategyParameters.FirstOrDefault(w => w.ParamName == Languages.T(33606));
                     if (runtimeParam != null)
                     {
                         // The command parameter is a ratio string. For example, "0.5" with
@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         // Editing reselects the template's strategy. If no strategy matches, the
                         // selection becomes null.
-                        SelectedStrategyInfo = StrategyInfos.FirstOrDefault(w => w.StrategyId == SelectedTemplate.StrategyId);
+                        SelectedStrategyInfo = StrategyInfos.FirstOrDefault(w => w.StrategyId == selectschemeresponse.StrategyId);
                     }
                 }
             }
@@ -210,16 +210,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 IsChecked = true
             };
 
-            // stockInfo.StockAccount is never set in the initializer above, so the
-            // null-conditional compares against null here.
-            var position = SecuUser.TradeData.GetPositionInfos(w => w.StockAccount.StockAccount == stockInfo.StockAccount?.StockAccount && w.ProdCode == stockInfo.StockCode);
+            // The stock's position on its exchange gives its enable amount.
+            var position = SecuUser.TradeData.GetPositionInfos(w => w.ExchangeType == stockInfo.ExchangeType && w.StockCode == stockInfo.StockCode);
             if (position.Count > 0)
             {
                 stockInfo.EnableAmount = position[0].EnableAmount;
             }
             // This runs before the forbidden-name check, so the day-trade data is filled even for
             // a stock that is then rejected without a message.
-            UpdateDayTradeExtrnalStockInfos(stockInfo);//外部股票修复日内信息
+            UpdateLastPrices(new List<AlgoStockInfo> { stockInfo });//外部股票修复日内信息
             if (IsNewShareForbidden && IsDayTradeStrategy && stockInfo.StockName.Contains(Languages.T(34070)))
             {
                 return;
@@ -348,9 +347,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     string key = item.Key.BasketKey;
                     basketInfoDatas.Add(item.Key);
                     var stocks = new List<AlgoStockInfo>();
-                    // This dictionary is rebuilt for each basket. Duplicate ProdCode values in
-                    // _positionInfos would make ToDictionary throw.
-                    var dictionaryPositionQryResponse = this._positionInfos.ToDictionary(w => w.ProdCode, w => w);
+                    // This dictionary is rebuilt for each basket. Duplicate StockCode values in
+                    // stockpositions would make ToDictionary throw.
+                    var dictionaryPositionQryResponse = this.stockpositions.ToDictionary(w => w.StockCode, w => w);
                     foreach (var stockInfo in item.Value)
                     {
                         // Stocks without a position get an enable amount of 0.
@@ -396,7 +395,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // This saves the dialog's baskets, not the rebuilt list, so the self-selected
                 // basket is not written.
                 Bribebex.PTrade.Core.DataHelper.SaveUserToolJsonData(path, algoBasketSettingViewModel.BasketDictionary, TypeNameHandling.None, 0);
-                BasketInfos = QUABERIX.Core.Ex.GoObservableCollection(basketInfoDatas.Select(w => re(w)));
+                BasketInfos = QUABERIX.Core.Ex.GoObservableCollection(basketInfoDatas.Select(w => w));
 
                 // Setting BasketInfo to the first entry (the self-selected basket when editing)
                 // drives the basket selection reload.
@@ -433,8 +432,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // empty instead of showing another provider's strategies.
             StrategyInfos.Clear();
 
-            if (StrategyInfoDictionary.ContainsKey(strategyProvider.StrategyProviderId))
-                StrategyInfos = new ObservableCollection<AlgoStrategyInfo>(StrategyInfoDictionary[strategyProvider.StrategyProviderId]);
+            if (_cbcAlgoStrategyInfoList.ContainsKey(strategyProvider.StrategyProviderId))
+                StrategyInfos = new ObservableCollection<AlgoStrategyInfo>(_cbcAlgoStrategyInfoList[strategyProvider.StrategyProviderId]);
         }
 
         /// <summary>
@@ -455,7 +454,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The work is started on the thread pool and not awaited, so exceptions from
             // BackgroundRefreshAsync are not observed here.
-            Task.Run(new Func<Task>(BackgroundRefreshAsync));
+            Task.Run(new Func<Task>(LoadStockInfos));
         }
         #endregion
     }

@@ -48,13 +48,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 var adviceSchemeAuthBalance = StrategyParameters.FirstOrDefault(t => t.ParamName.Equals("AdviceSchemeAuthBalance"));
                 // While a computation is running, only mark that another is wanted instead of
                 // starting a second overlapping task.
-                if (PjBrBdE1vi)
+                if (IsRefreshing)
                 {
-                    wIdraMIfr2 = true;
+                    _authBalanceRerun = true;
                     return;
                 }
-                PjBrBdE1vi = true;
-                Lwprr4h1Yo = true;
+                IsRefreshing = true;
+                _authBalanceChanged = true;
                 // Snapshot the stocks with a positive ratio now, so the background task does not
                 // read the collection while the screen changes it.
                 var infos = this.StockInfos.Where(t => t.Ratio > 0).ToList();
@@ -63,12 +63,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // coalesced into one rerun.
                 Task.Run(() => GetAuthBalance(infos, adviceSchemeAuthBalance)).ContinueWith(t =>
                 {
-                    PjBrBdE1vi = false;
+                    IsRefreshing = false;
 
-                    if (wIdraMIfr2)
+                    if (_authBalanceRerun)
                     {
                         UpdateAuthBalance();
-                        wIdraMIfr2 = false;
+                        _authBalanceRerun = false;
                     }
                 });
             }
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // the parameter becomes 25000.
                 adviceSchemeAuthBalance.Value = Math.Min(totalMarketValue, enableBalance).ToString();
                 // Mirror the same value into the matching parameter so both stay equal.
-                var param = StrategyParameters.FirstOrDefault(t => EbvBzcHcgT.Contains(t.ParamName));
+                var param = StrategyParameters.FirstOrDefault(t => AuthBalanceMirrorParams.Contains(t.ParamName));
                 if (param != null)
                 {
                     param.Value = adviceSchemeAuthBalance.Value;
@@ -108,40 +108,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async Task InitData()
         {
-            var dataCollections = await QueryStrategyInfo();
-            (StrategyParameters, BETB25dXjg) = ConvertToStrategyData(dataCollections);
-        }
-
-        private async Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfo()
-        {
-
-            var paramsObj = new QueryStrategyInfoRequest();
-            if(kZQrt8CSuQ != null)
-            {
-                var requestObj = new QuerySchemeInfoRequest();
-                requestObj.StrategyProviderId = kZQrt8CSuQ.StrategyProviderId.ToString();
-                requestObj.StrategyId = kZQrt8CSuQ.StrategyId.ToString();
-                Reply<QuerySchemeInfoResponse> reply = await Service.QuerySchemeInfo(requestObj);
-                // On a failed scheme lookup the strategy query runs with an empty request.
-                if (reply.Success && reply.Data != null)
-                {
-                    var data = reply.Data;
-                    paramsObj.StrategyProviderIds=data.StrategyProviderId.ToString();
-                    paramsObj.StrategyIds = data.StrategyId.ToString();
-                }
-            }
-            var reply1 = await Service.QueryStrategyInfo(paramsObj);
-            return reply1;
-        }
-
-
-        private async Task<Reply<QueryStrategyParameterResponse>> QueryStrategyParameter(string algoSceneCode,int strategyProviderId,int strategyId)
-        {
-            var paramsObj = new QueryStrategyParameterRequest();
-            paramsObj.StrategyProviderIds = strategyProviderId.ToString();
-            paramsObj.StrategyIds = strategyId.ToString();
-            var reply = await Service.AllSchemeParameter(paramsObj);
-            return reply;
+            var dataCollections = await QueryAlgoStrategy();
+            (StrategyParameters, _cbcAlgoStrategyInfoList) = ConvertToStrategyData(dataCollections);
         }
 
         #region 初始化界面数据
@@ -165,17 +133,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 CodeFilterType = "BOTH";
             }
-            InitViewData();
+            InitAlgoConfig();
             // Strategy data must be loaded before InitAuthBalance, which removes entries from
             // StrategyParameters.
             await InitData();
             await InitAuthBalance();
             InitCombinationFromPosition();
-            ReflashAllData();
+            RunBackgroundRefresh();
             IsIdle = true;
             // Whitelist mode is set only after InitCombinationFromPosition has already read it, so
             // that call sees the previous value.
-            nmQrgc0T0y = Service.AlgoConfigInfo.WhiteListMode;
+            _whiteListMode = Service.AlgoConfigInfo.WhiteListMode;
             IsExcludeST = Service.AlgoConfigInfo.IsExcludeST;
             IsExistWhiteList = false;
             if (IsAdd)
@@ -193,7 +161,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // When editing, select the provider of the existing scheme; a provider not in the
                 // list leaves the selection null.
-                SelectedStrategyProvider = StrategyProviders.FirstOrDefault(i => i.StrategyProviderId == kZQrt8CSuQ.StrategyProviderId);
+                SelectedStrategyProvider = StrategyProviders.FirstOrDefault(i => i.StrategyProviderId == selectschemeresponse.StrategyProviderId);
             }
             StockInfosIsIdle = true;
 
@@ -211,12 +179,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 stockInfo.Ratio = 0;
                 stockInfo.Status = ' ';
             }
-            if (prSrUSe7Fa == null || prSrUSe7Fa.Count <1) return;
-            foreach (var whiteInfo in prSrUSe7Fa)
+            if (_defaultStrategyStockCodes == null || _defaultStrategyStockCodes.Count <1) return;
+            foreach (var whiteInfo in _defaultStrategyStockCodes)
             {
                 // Whitelist entries match on both exchange type and code; entries with no matching
                 // stock are ignored.
-                var stockInfo = StockInfos.FirstOrDefault(t => t.ExchangeType == whiteInfo.ExchangeType && t.StockCode == whiteInfo.Code);
+                var stockInfo = StockInfos.FirstOrDefault(t => t.ExchangeType == whiteInfo.ExchangeType && t.StockCode == whiteInfo.StockCode);
                 if (stockInfo != null)
                 {
                     stockInfo.Ratio = whiteInfo.Ratio;
@@ -233,7 +201,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             FilterWhiteList();
             // In whitelist mode 1 only stocks with a positive ratio stay in the list.
-            if (nmQrgc0T0y == 1)
+            if (_whiteListMode == 1)
             {
                 var list = StockInfos.Where(t => t.Ratio > 0).ToList();
                 StockInfos = new ObservableCollection<AlgoStockInfo>(list);
@@ -245,7 +213,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Any auth-balance parameter returned by the server is removed here; the amount is
             // computed locally instead.
-            StrategyParameters.Remove(t => t.ParamName.Contains("AdviceSchemeAuthBalance"));
+            StrategyParameters.Where(t => t.ParamName.Contains("AdviceSchemeAuthBalance")).ToList().ForEach(t => StrategyParameters.Remove(t));
             // Screens opened from an external tool never enable the authorised amount.
             if (this.Service.IsFromExternalTool) return;
             if (Service.AlgoConfigInfo.EnableAdviceSchemeAuthBalance == 1)//1表示开启

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -24,7 +25,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // first failure stops the submission.
             if (SelectedStrategyInfo != null)
             {
-                List<AlgoStockInfo> stockInfos = this.StockInfos.Where(p => p.Selected).ToList();
+                List<AlgoStockInfo> stockInfos = this.StockInfos.Where(p => p.IsChecked).ToList();
                 if (stockInfos.Count == 0)
                 {
                     MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123516), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
@@ -43,7 +44,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Spot accounts only: codes below 600000 are parsed as decimals, so every selected
                 // code must be numeric or Convert.ToDecimal throws before any prompt is shown.
-                if (nmQrgc0T0y == OmsAccountType.JY_SPOT)
+                if (_whiteListMode == OmsAccountType.JY_SPOT)
                 {
                     // Any selected stock under 600000 asks for confirmation; declining aborts the
                     // submission, while accepting continues to the remaining checks.
@@ -52,15 +53,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         != MessageBoxResult.Yes)
                         return;
                 }
-                if (Lwprr4h1Yo)
+                if (_authBalanceChanged)
                 {
                     MessageBox.Info(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123624), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
                     return;
                 }
 
-                // Awaited before the authorised-amount checks, which read OOurvPGAon and
-                // qsmrCVGTSy.
-                await F63B48VwW5();
+                // Awaited before the authorised-amount checks, which read _usedAuthBalance and
+                // _isEnableExclude.
+                await QueryUsedAuthBalanceAsync();
 
                 var content = this.IsAdd
                     ? dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123680)
@@ -98,12 +99,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         StrategyParameters.FirstOrDefault(p => p.ParamType == ValueInputType.QS102003.ToString());
                     if (authEntrustVol != null)
                     {
-                        // The allowed total is the QS102003 amount minus OOurvPGAon, e.g.
+                        // The allowed total is the QS102003 amount minus _usedAuthBalance, e.g.
                         // 1,000,000 minus 300,000 leaves 700,000, so a total of 800,000 is
-                        // rejected. When qsmrCVGTSy is set the full QS102003 amount is the limit
+                        // rejected. When _isEnableExclude is set the full QS102003 amount is the limit
                         // instead.
-                        var limit = double.Parse(authEntrustVol.Value) - OOurvPGAon;
-                        if (qsmrCVGTSy)
+                        var limit = double.Parse(authEntrustVol.Value) - _usedAuthBalance;
+                        if (_isEnableExclude)
                         {
                             limit = double.Parse(authEntrustVol.Value);
                         }
@@ -130,11 +131,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 var nKey = SelectedStrategyInfo.StrategyId;
                 // Only on add: a strategy marked IsSingleton in DayTradeStrategyDic is refused
-                // when sdqBm62dkG already holds a singleton entry with the same StrategyId.
+                // when CurrentSchemeStrategies already holds a singleton entry with the same StrategyId.
                 if (IsAdd && Service.AlgoConfigInfo.DayTradeStrategyDic.ContainsKey(nKey)
                     && Service.AlgoConfigInfo.DayTradeStrategyDic[SelectedStrategyInfo.StrategyId].IsSingleton
-                    && sdqBm62dkG != null && sdqBm62dkG.Count() > 0
-                    && sdqBm62dkG.FirstOrDefault(p => p.IsSingleton && p.StrategyId == nKey) != null)
+                    && CurrentSchemeStrategies != null && CurrentSchemeStrategies.Count() > 0
+                    && CurrentSchemeStrategies.FirstOrDefault(p => p.IsSingleton && p.StrategyId == nKey) != null)
                 {
                     MessageBox.Info(
                         dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(123858), dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(31256));
@@ -161,7 +162,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // On a failed response the dialog stays open so the user can correct and
                     // resubmit.
-                    var response = await tdLBAppRa3(stockInfos, parameters);
+                    var response = await T0Order(stockInfos, parameters);
                     if (response.HasError)
                     {
                         MessageBox.Error(response.ErrorInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
@@ -170,7 +171,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 else
                 {
-                    var response = await X2fBTDOQ0L(stockInfos, parameters);
+                    var response = await SchemeUpdate(stockInfos, parameters);
                     if (response.HasError)
                     {
                         MessageBox.Error(response.ErrorInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
@@ -182,44 +183,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // accepted.
                 DialogResult = true;
             }
-        }
-
-        public async Task LoadStrategyInfos()
-        {
-            var response = await Service.RefreshStrategyInfos();
-            if (response.HasError)
-            {
-                MessageBox.Error(response.ErrorInfo, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32376));
-                return;
-            }
-            // Cleared only after a successful refresh, so a failed request keeps the previous
-            // strategies.
-            BETB25dXjg.Clear();
-            var strategyInfos = new List<AlgoStrategyInfo>();
-            // Only groups 201 and 202 are loaded; any other GroupId leaves the strategy lookup
-            // empty. Both branches apply the same filter.
-            if (GroupId == 201)
-            {
-                strategyInfos = response.Response.StrategyInfos.Where(it => it.GroupId == GroupId)
-                .ToList();
-            }
-            else if (GroupId == 202)
-            {
-                strategyInfos = response.Response.StrategyInfos.Where(it => it.GroupId == GroupId)
-                .ToList();
-            }
-
-            // After the filter there is at most one group, keyed by GroupId.
-            foreach (var group in strategyInfos.GroupBy(q => q.GroupId))
-            {
-                BETB25dXjg.Add(group.Key, group.ToList());
-            }
-
-            // Disabled providers are dropped, and the collection is replaced rather than updated
-            // in place so bindings pick up the new instance.
-            var strategyProviders = response.Response.StrategyProviders.Where(p => p.Enabled);
-
-            StrategyProviders = new ObservableCollection<AlgoStrategyProvider>(strategyProviders);
         }
 
         #endregion Binding Commands

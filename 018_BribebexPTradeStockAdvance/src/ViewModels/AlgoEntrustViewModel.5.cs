@@ -17,15 +17,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 	    {
 		    StrategyParameters.Clear();
 
-		    if (dCjBKKIZXo.ContainsKey(strategyInfo.StrategyId))
+		    if (_cbcAlgoStrategyParameterList.ContainsKey(strategyInfo.StrategyId))
 		    {
 			    StrategyParameters =
 				    new ObservableCollection<QueryStrategyParameterResponse>(
-					    dCjBKKIZXo[strategyInfo.StrategyId]);
+					    _cbcAlgoStrategyParameterList[strategyInfo.StrategyId]);
 		    }
 		    else
 		    {
-			    Reply<QueryStrategyParameterResponse> reply = await oEIB1RBPWd(strategyInfo.AlgoSceneCode,
+			    Reply<QueryStrategyParameterResponse> reply = await QueryAlgoStrategyParameter(strategyInfo.AlgoSceneCode,
 				    strategyInfo.StrategyProviderId, strategyInfo.StrategyId);
 
 			    if (reply.HasError)
@@ -50,7 +50,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 				    // Caches per strategy id, so later loads of the same strategy skip the query
 				    // and reuse these same parameter objects.
-				    dCjBKKIZXo.Add(strategyInfo.StrategyId, parameters);
+				    _cbcAlgoStrategyParameterList.Add(strategyInfo.StrategyId, parameters);
 
 				    StrategyParameters =
 					    new ObservableCollection<QueryStrategyParameterResponse>(parameters);
@@ -58,29 +58,29 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		    }
 
 		    EnableAuthBalance = IsDayTradeStrategy &&
-		                        StrategyParameters.FirstOrDefault(ijXBHCE5jt) != null;
+		                        StrategyParameters.FirstOrDefault(IsAuthBalanceParameter) != null;
 
 		    QueryStrategyParameterResponse lifeTimeParameter = StrategyParameters.FirstOrDefault(c =>
-			    c.EnParamName == LifeTime || c.EnParamName.ToLower() == LifeTime.ToLower());
+			    c.ParamName == LifeTime || c.ParamName.ToLower() == LifeTime.ToLower());
 
 		    if (lifeTimeParameter != null && string.IsNullOrEmpty(lifeTimeParameter.DefaultValue))
 		    {
-			    // With no default, the lifetime is today when cLDrSlOaFk is set, otherwise one
+			    // With no default, the lifetime is today when IsDayTradeStrategy is set, otherwise one
 			    // year from today.
-			    lifeTimeParameter.Value = cLDrSlOaFk
+			    lifeTimeParameter.Value = IsDayTradeStrategy
 				    ? DateTime.Now.ToString(DateOnlyDisplayPattern)
 				    : DateTime.Now.AddYears(1).ToString(DateOnlyDisplayPattern);
 		    }
 
 		    QueryStrategyParameterResponse lifeTimeEndParameter = StrategyParameters.FirstOrDefault(c =>
-			    c.EnParamName == LifeTimeEnd || c.EnParamName.ToLower() == LifeTimeEnd.ToLower());
+			    c.ParamName == LifeTimeEnd || c.ParamName.ToLower() == LifeTimeEnd.ToLower());
 
 		    if (lifeTimeEndParameter != null && string.IsNullOrEmpty(lifeTimeEndParameter.DefaultValue))
 		    {
 			    lifeTimeEndParameter.Value = DateTime.Now.ToString(DateOnlyDisplayPattern);
 		    }
 
-		    await MkhBer4ZaB();
+		    await UpdateEnableBalance();
 
 		    // A new order has no saved values to restore, so loading stops here.
 		    if (IsAdd)
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			    Match match = new Regex(
 					    string.Format(@"(#{0}=)(.+?)(?=\#)|(#{0}=)(.+?)", paramName),
 					    RegexOptions.IgnoreCase)
-				    .Match(kZQrt8CSuQ.AlgostrategyParams);
+				    .Match(selectschemeresponse.AlgostrategyParams);
 
 			    if (match.Success)
 			    {
@@ -110,17 +110,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			    }
 		    }
 
-		    if (!qsmrCVGTSy)
+		    if (!_isEnableExclude)
 		    {
 			    return;
 		    }
 
-		    await MkhBer4ZaB();
+		    await UpdateEnableBalance();
 	    }
 
 	    private async Task LoadStockInfos()
 	    {
-		    Reply<QuerySchemeInsInfoResponse> reply = await dTeBYG7Cyg();
+		    Reply<QuerySchemeInsInfoResponse> reply = await QuerySchemeInsInfo();
 
 		    if (reply.HasError)
 		    {
@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		    }
 
 		    List<QuerySchemeInsInfoResponse> list = (from item in reply.Result
-			    where item.MarketNo == ReportExchangeType && item.ReportNo == "6"
+			    where item.MarketNo == Service.ExchangeType && item.ReportNo == "6"
 			    select item).ToList<QuerySchemeInsInfoResponse>();
 
 		    var groups = list.GroupBy(item => new
@@ -142,11 +142,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			    MarketNo = item.MarketNo
 		    }).ToList();
 
-		    await PLKB3IbLik();
+		    await LoadPositionInfos();
 
-		    foreach (PositionQryResponse position in sC6rNBPrEh)
+		    foreach (PositionQryResponse position in stockpositions)
 		    {
-			    if (!CearwisKRZ ||
+			    if (!IsNewShareForbidden ||
 			        !position.StockName.Contains(dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(34070)))
 			    {
 				    AlgoStockInfo stockInfo = new AlgoStockInfo
@@ -161,17 +161,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					    IsChecked = false
 				    };
 
-				    stockInfo.AmountChanged += kWrBuxNSCk;
+				    stockInfo.AmountChanged += OnStockAmountChanged;
 
-				    UawBODMrAh.Add(stockInfo);
+				    _stocklist.Add(stockInfo);
 			    }
 		    }
 
-		    if (!qsmrCVGTSy)
+		    if (!_isEnableExclude)
 		    {
 			    foreach (var group in groups)
 			    {
-				    AlgoStockInfo stockInfo = UawBODMrAh.FirstOrDefault(i =>
+				    AlgoStockInfo stockInfo = _stocklist.FirstOrDefault(i =>
 					    i.StockCode == group.Key.ReportCode &&
 					    i.ExchangeType == group.Key.MarketNo);
 
@@ -192,13 +192,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		    if (!IsAdd)
 		    {
 			    foreach (QuerySchemeInsInfoResponse item in reply.Result
-				    .Where(i => kZQrt8CSuQ.AlgostrategyParams.Contains(i.ReportCode)).ToList())
+				    .Where(i => selectschemeresponse.AlgostrategyParams.Contains(i.ReportCode)).ToList())
 			    {
 				    // Keyed by report code, so when several instructions share a code only the
 				    // first is kept.
-				    if (!VUIrhycByC.ContainsKey(item.ReportCode))
+				    if (!_selfSelectedStockDic.ContainsKey(item.ReportCode))
 				    {
-					    AlgoStockInfo positionStockInfo = UawBODMrAh.FirstOrDefault(i =>
+					    AlgoStockInfo positionStockInfo = _stocklist.FirstOrDefault(i =>
 						    i.StockCode == item.ReportCode &&
 						    i.ExchangeType == item.MarketNo);
 
@@ -216,13 +216,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						    // "89poE", its unfilled remainder (InsAmount minus DealAmount) is
 						    // added back, since that quantity belongs to the order being edited;
 						    // e.g. 500 ordered with 200 dealt returns 300.
-						    if (!qsmrCVGTSy && !"89poE".Contains(item.AlgoStatus))
+						    if (!_isEnableExclude && !"89poE".Contains(item.AlgoStatus))
 						    {
 							    selectedStockInfo.SchemeEnableAmount +=
 								    (int) (item.InsAmount - item.DealAmount);
 						    }
 
-						    VUIrhycByC.Add(item.ReportCode, selectedStockInfo);
+						    _selfSelectedStockDic.Add(item.ReportCode, selectedStockInfo);
 					    }
 					    else
 					    {
@@ -232,7 +232,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						    {
 							    StockCode = item.ReportCode,
 							    ExchangeType = item.MarketNo,
-							    StockName = BerBxWFAAX(item.ReportCode, item.MarketNo),
+							    StockName = GetStockName(item.ReportCode, item.MarketNo),
 							    EntrustBS = '2',
 							    EntrustAmount = (int) item.InsAmount,
 							    EntrustPrice = item.InsPrice,
@@ -241,35 +241,35 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							    IsChecked = true
 						    };
 
-						    newStockInfo.AmountChanged += kWrBuxNSCk;
+						    newStockInfo.AmountChanged += OnStockAmountChanged;
 
-						    VUIrhycByC.Add(item.ReportCode, newStockInfo);
+						    _selfSelectedStockDic.Add(item.ReportCode, newStockInfo);
 					    }
 				    }
 			    }
 
-			    foreach (AlgoStockInfo stockInfo in UawBODMrAh)
+			    foreach (AlgoStockInfo stockInfo in _stocklist)
 			    {
 				    // Positions not in the saved order are added unchecked, so the edit view shows
 				    // every sellable position.
-				    if (!VUIrhycByC.ContainsKey(stockInfo.StockCode))
+				    if (!_selfSelectedStockDic.ContainsKey(stockInfo.StockCode))
 				    {
 					    stockInfo.Clone(stockInfo);
 
-					    VUIrhycByC.Add(stockInfo.StockCode, stockInfo);
+					    _selfSelectedStockDic.Add(stockInfo.StockCode, stockInfo);
 				    }
 			    }
 		    }
 
-		    foOBQRBPxa(UawBODMrAh);
+		    BindStockInfosCustomEvents(_stocklist);
 
-		    foOBQRBPxa(VUIrhycByC.Values);
+		    BindStockInfosCustomEvents(_selfSelectedStockDic.Values);
 	    }
 
 	    private async Task LoadPositionInfos()
 	    {
 		    // Positions are loaded once; a non-empty list is reused as it stands.
-		    if (sC6rNBPrEh.Count != 0)
+		    if (stockpositions.Count != 0)
 		    {
 			    return;
 		    }
@@ -280,8 +280,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		    }
 
 		    // Only positions on the reporting exchange with a positive sellable amount are kept.
-		    sC6rNBPrEh = SecuUser.TradeData.GetPositionInfos(o =>
-			    o.ExchangeType == ReportExchangeType && o.EnableAmount > 0);
+		    stockpositions = SecuUser.TradeData.GetPositionInfos(o =>
+			    o.ExchangeType == Service.ExchangeType && o.EnableAmount > 0);
 	    }
     }
 }

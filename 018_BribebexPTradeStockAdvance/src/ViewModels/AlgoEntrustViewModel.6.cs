@@ -52,7 +52,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     BusinClass = '1'
                 };
                 stocks.Add(reverseStock);
-                var enableAmount = Info.FirstOrDefault(i => i.StockCode == reverseStock.ReportCode).EnableAmount.ToString();
+                var enableAmount = StockInfos.FirstOrDefault(i => i.StockCode == reverseStock.ReportCode).EnableAmount.ToString();
                 if (enableAmount != null && strategyParams.ContainsKey(Properties.Resources.Y8ltIpb4hCU(123978)))
                 {
                     // This writes into the caller's shared dictionary, so each stock overwrites
@@ -220,10 +220,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var request = new SchemeUpdateRequest(SecuUser)
             {
                 ExchangeType = Service.ExchangeType,
-                SchemeCode = model.SchemeCode,
+                SchemeCode = selectschemeresponse.SchemeCode,
                 StrategyParams = strategyParams,
                 SchemeStocks = stocks,
-                OriginNo = model.OriginNo,
+                OriginNo = selectschemeresponse.OriginNo,
                 OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser),
                 StrategyId = SelectedStrategyInfo.StrategyId
             };
@@ -239,7 +239,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         public async Task QueryalgorithmSchemes()
         {
-            var response = await QueryHistorySchemesResponse();
+            var response = await QuerySchemeInfo();
             if (response.HasError)
             {
                 // On error the cached history and count are left unchanged.
@@ -250,7 +250,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The trial count is the sum of tries across all returned schemes, so an empty result
             // gives 0.
             TrialOperationNum = response.Result.Sum(s => s.TryTimes);
-            querySchemeInfos = new List<QuerySchemeInfoResponse>(response.Result);
+            _querySchemeInfoResponses = new List<QuerySchemeInfoResponse>(response.Result);
         }
 
         #endregion

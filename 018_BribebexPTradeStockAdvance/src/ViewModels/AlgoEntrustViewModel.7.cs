@@ -33,21 +33,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 加载篮子控制
         /// </summary>
-        private async void LoadedBasketData()
+        private async Task LoadedBasketData()
         {
-            BasketKeysList = new Dictionary<string, List<AlgoStockInfo>>();
+            BasketDictionary = new Dictionary<string, List<AlgoStockInfo>>();
             var basketInfosOC = new ObservableCollection<AlgoBasketInfo>();
 
-            // The default basket, built from the current StockInfosOC, is offered only outside add
+            // The default basket, built from the current _selfSelectedStockDic, is offered only outside add
             // mode, and it always comes first so FirstOrDefault below selects it.
             if (!IsAdd)
             {
-                BasketKeysList.Add(AlgoBasketInfo.default_key, StockInfosOC.Values.ToList());
+                BasketDictionary.Add(Languages.T(34078), _selfSelectedStockDic.Values.ToList());
 
                 var defaultBasket = new AlgoBasketInfo()
                 {
-                    BasketKey = AlgoBasketInfo.default_key,
-                    BasketName = AlgoBasketInfo.default_key,
+                    BasketKey = Languages.T(34078),
+                    BasketName = Languages.T(34078),
                 };
                 basketInfosOC.Add(defaultBasket);
             }
@@ -68,7 +68,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Positions must be refreshed before the loop below, since each saved entry's
                 // EnableAmount is taken from the current holdings rather than from the saved file.
-                await UpdatePosition(); //update positions data, sync data with current hold positions
+                await LoadPositionInfos(); //update positions data, sync data with current hold positions
 
                 foreach(var perBasketOC in perBasketStockInfos)
                 {
@@ -78,7 +78,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // Built per basket but reads only Positions, so every basket sees the same
                     // lookup; ToDictionary throws if Positions holds the same StockCode twice.
-                    var positionInfos = Positions.ToDictionary(p => p.StockCode, p => p);
+                    var positionInfos = stockpositions.ToDictionary(p => p.StockCode, p => p);
 
                     foreach (AlgoStockInfo stockInfo in perBasketOC.Value)
                     {
@@ -109,78 +109,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // key is still listed in basketInfosOC but keeps no stock list. A saved basket
                     // whose key equals the default key is also skipped when the default basket was
                     // added.
-                    if (!BasketKeysList.ContainsKey(basketKey))
-                        BasketKeysList.Add(basketKey, basketStockInfos);
+                    if (!BasketDictionary.ContainsKey(basketKey))
+                        BasketDictionary.Add(basketKey, basketStockInfos);
                 }
             }
 
             BasketInfos = basketInfosOC.Select(p => { return p; }).GoObservableCollection();
             // Null when no basket exists, that is in add mode with nothing saved.
             BasketInfo = BasketInfos.FirstOrDefault();
-        }
-
-        /// <summary>
-        /// 修改自选股名称
-        /// </summary>
-        private async Task ModfiyBasketInfo()
-        {
-            List<AlgoStockInfo> basketStockInfos;
-            // Returns quietly when the selected basket has no stock list, for example a
-            // duplicate-key basket skipped during loading.
-            if (BasketKeysList.TryGetValue(BasketInfo.BasketKey, out basketStockInfos) == false)
-                return;
-
-            // The time-interval average-price rule always sends the fixed price "1"; every other
-            // rule sends the price typed by the user.
-            string dealPrice = AlgoTradeRuleTypeId == StrategyTradeRuleTypeToEnum.TimeIntervalAVGPrice ? "1" : AddStockInfo.DealPrice;
-
-            var jsonData = new
-            {
-                DeviceType = Service.IsH5Mode ? TradeDeviceType.H5 : Service.Station,
-                StrategyTradeRuleTypeId = AlgoTradeRuleTypeId,
-                StrategyEnum = AlgoStrategyId,
-                DealPrice = dealPrice,
-                StrategyName = AlgoStrategyName,
-                StrategyParams = Parameters,
-            };
-
-            var manageRequest = new QueryStrategyStockCodeRequest(SecuUser);
-            manageRequest.OpStation = TradeHelper.GetOpStationWithEntrustExtra(Service.ToolMenuId, SecuUser);
-            manageRequest.ExchangeType = Service.ExchangeType;
-            manageRequest.SetRequestJsonData(jsonData);
-            //StrategyType：fmp_algo——FMP交易、algo——算法交易
-
-            Reply<QueryStrategyStockCodeResponse> manageReply;
-            bool isH5Mode = Service.IsH5Mode;
-            if (isH5Mode)
-                manageReply = await SecuUser.Api.QueryH5StrategyStockCodes(manageRequest);
-            else
-            {
-                // StrategyType is set only for the non-H5 query; the margin tool asks for credit
-                // algorithm codes, every other tool for ordinary ones.
-                manageRequest.StrategyType = Service.ToolId == ToolIds.AlgoMargin ? ToolIds.CreditAlgo : ToolIds.Algo;
-                manageReply = await SecuUser.Api.QueryStrategyStockCodes(manageRequest);
-            }
-
-            // A failed reply leaves the basket unchanged and raises nothing here.
-            if (manageReply.Succeeded)
-            {
-                foreach (var whiteInfo in manageReply.Content)
-                {
-                    // A stock is matched on both code and market, since one code may exist on two
-                    // exchanges.
-                    var updateStockInfo = basketStockInfos.FirstOrDefault(p =>
-                    {
-                        return whiteInfo.StockCode.Equals(p.StockCode) && whiteInfo.MarketNo.Equals(p.ExchangeType);
-                    });
-
-                    // Only stocks the server returns are overwritten; basket entries it omits keep
-                    // their previous amount, price and name.
-                    updateStockInfo.EntrustAmount = whiteInfo.EntrustAmount;
-                    updateStockInfo.DealPrice = whiteInfo.DealPrice;
-                    updateStockInfo.StockName = whiteInfo.StockName;
-                }
-            }
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // Copies the result so later changes to the service's list do not reach this
                     // view model.
-                    QueryStrategyStockCodeList = new List<QueryStrategyStockCodeResponse>(result.Result);
+                    _defaultStrategyStockCodes = new List<QueryStrategyStockCodeResponse>(result.Result);
                     IsExistWhiteList = result.Result.Count > 0;
                 }
             }

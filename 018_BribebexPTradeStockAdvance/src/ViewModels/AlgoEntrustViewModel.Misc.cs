@@ -24,16 +24,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 IsDayTradeStrategy = Service.AlgoConfigInfo.DayTradeStrategyList.Contains(SelectedStrategyInfo.StrategyId);
                 IsDayTradeJinNaStrategy = DayTradeJinNaStrategyList.Contains(SelectedStrategyInfo.StrategyId);
 
-                await LoadStrategyParametersAsync(SelectedStrategyInfo);
+                await LoadStrategyParameters(SelectedStrategyInfo);
                 if (IsDayTradeStrategy)
                 {
                     // Baskets are queried only while the list is empty, so later intraday
                     // selections reuse the loaded baskets.
-                    if (Baskets.Count == 0)
+                    if (BasketInfos.Count == 0)
                     {
-                        await QueryBasketsAsync();
+                        await LoadedBasketData();
                     }
-                    await RefreshSchemesAsync();
+                    await QueryalgorithmSchemes();
                 }
                 // 处理浮动的滚动位置
                 if (StockInfos.Count == 0) ResetScrollPosition();
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             IsIdle = false;
             FocusedElement = FocusedElement.StockEntrustGrid;
-            await QueryEntrustsAsync();
+            await Service.RefreshSchemeEntrustInfos();
             IsIdle = true;
         }
 

@@ -126,7 +126,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// Setting this runs OnSelectedAll after the value is stored, so the handler sees the new
         /// value.
         /// </summary>
-        public bool IsSelectedAll { get => GetValue(() => IsSelectedAll); set => SetValue(() => IsSelectedAll, value, OnSelectedAll); }
+        public bool IsSelectedAll { get => GetValue(() => IsSelectedAll); set => SetValue(() => IsSelectedAll, value, SelectAllStockInfos); }
         public ObservableCollection<AlgoStockInfo> StockInfos { get => GetValue(() => StockInfos); set => SetValue(() => StockInfos, value); }
 
         public bool EnableAuthBalance { get => GetValue(() => EnableAuthBalance); set => SetValue(() => EnableAuthBalance, value); }
@@ -177,39 +177,39 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <summary>
         /// 算法策略提供者改变时
         /// </summary>
-        public ICommand StrategyProviderChangedCommand => new DelegateCommand(OnStrategyProviderChanged);
+        public ICommand StrategyProviderChangedCommand => new DelegateCommand(OnSelectedStrategyProviderChanged);
         /// <summary>
         /// 算法策略改变时
         /// </summary>
-        public ICommand StrategyInfoChangedCommand => new DelegateCommand(OnStrategyInfoChanged);
+        public ICommand StrategyInfoChangedCommand => new DelegateCommand(OnSelectedStrategyChanged);
 
         //点击添加股票池按钮执行的事件
-        public ICommand QuoteCodeSelectedCommand => new DelegateCommand(OnQuoteCodeSelected);
+        public ICommand QuoteCodeSelectedCommand => new DelegateCommand(NewStock);
 
         /// <summary>
         /// 删除
         /// </summary>
-        public ICommand DeleteCommand => new DelegateCommand(OnDelete);
+        public ICommand DeleteCommand => new DelegateCommand(StockDelete);
 
         /// <summary>
         /// 确定
         /// </summary>
-        public ICommand OKCommand => new DelegateCommand(OnOK);
+        public ICommand OKCommand => new DelegateCommand(async () => await ConfirmEntrust());
 
         /// <summary>
         /// 取消
         /// </summary>
-        public ICommand CancelCommand => new DelegateCommand(OnCancel);
+        public ICommand CancelCommand => new DelegateCommand(Cancel);
 
         /// <summary>
         /// 保存
         /// </summary>
-        public ICommand ApplyCommand => new DelegateCommand(OnApply);
+        public ICommand ApplyCommand => new DelegateCommand(async () => await ConfirmEntrust());
 
         /// <summary>
         /// 设置定时股票
         /// </summary>
-        public ICommand BasketSetCommand => new DelegateCommand(OnBasketSet);
+        public ICommand BasketSetCommand => new DelegateCommand(Basket);
         #endregion
     }
 }
