@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
 using Bribebex.Core;
@@ -13,8 +14,11 @@ using Bribebex.WPF.Core;
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     /// <summary>
-    /// Members of the algo order panel that its pieces call and no piece holds.
+    /// Members of the algo order panel that its pieces call and no piece holds. The panel, in add
+    /// mode, is also the new-scheme dialog the algo scheme list's build command asks for by the name
+    /// "AlgoQueryScheme" (T0 and T2 groups).
     /// </summary>
+    [Export("AlgoQueryScheme", typeof(IPlugin))]
     public partial class AlgoEntrustViewModel
     {
         #region Fields
