@@ -20,7 +20,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 	/// 应用程序全局对象。
 	/// </summary>
 	[Export(typeof(IGlobal))]
-	public class Global : BindableBase, IGlobal
+	public partial class Global : BindableBase, IGlobal
     {
     	private bool isInited;
  

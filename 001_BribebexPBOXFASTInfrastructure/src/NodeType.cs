@@ -162,5 +162,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         SZ_HK,
         YX,
         XK,
+        // Node types that 019's auto-import screen compares (compare-only, as above).
+        DataCenter,
+        OptSet,
+        SecondCombiSub,
+        SwapSet,
     }
 }

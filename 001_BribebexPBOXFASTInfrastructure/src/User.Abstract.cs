@@ -17,7 +17,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
     /// <summary>
     /// 用户抽象类
     /// </summary>
-    public abstract class User : BindableBase, IUser
+    public abstract partial class User : BindableBase, IUser
     {
         /// <summary>
         /// 最后一次挑战码

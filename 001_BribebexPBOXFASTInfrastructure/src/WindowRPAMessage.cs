@@ -3,7 +3,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
     /// <summary>
     /// 窗口RPA消息
     /// </summary>
-    public class WindowRPAMessage : MessageBase
+    public partial class WindowRPAMessage : MessageBase
     {
         /// <summary>
         /// 是否运行RPA

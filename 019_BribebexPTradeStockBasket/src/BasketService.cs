@@ -7,7 +7,7 @@ namespace Bribebex.PTrade.Stock.Basket
     /// <summary>
     /// 篮子主板提供的服务
     /// </summary>
-    public class BasketService
+    public partial class BasketService
     {
         /// <summary>
         /// Settings keys for the default basket order price; the text must match what the settings

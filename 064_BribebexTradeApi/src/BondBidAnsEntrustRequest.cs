@@ -7,7 +7,7 @@ namespace Bribebex.TradeApi
     /// 报价申报委托
     /// 
     /// </summary>
-    public class BondBidAnsEntrustRequest: Request
+    public partial class BondBidAnsEntrustRequest: Request
     {
 
         /// <summary>

@@ -4,7 +4,7 @@ namespace Bribebex.TradeApi
     /// <summary>
     ///  。集中报价确定成交请求,成交类型是匿名X和公开F
     /// </summary>
-    public class BondInquiryEntrustRequest : Request
+    public partial class BondInquiryEntrustRequest : Request
     {
  
 

@@ -2,7 +2,7 @@
 namespace Bribebex.TradeApi
 {
     //回购式交易(下偏移量3622F)（委托申报(部分字段回传物理放弃) ）
-    public class ExtfinBprEntrustRequest : Request//继承Request
+    public partial class ExtfinBprEntrustRequest : Request//继承Request
     {
         //变量仅内部使用
         string StockAccount_; double EntrustBalance_; char EntrustBs_; double ExpireYearRate_;

@@ -5,7 +5,7 @@ namespace Bribebex.TradeApi
 	/// <summary>
 	/// Request to apply for a margin contract covering the given compact ids on one exchange.
 	/// </summary>
-	public class MarginCompactApplyRequest : Request
+	public partial class MarginCompactApplyRequest : Request
 	{
 		/// <summary>
 		/// Compact ids are carried as a single string, and start as null.

@@ -739,6 +739,160 @@ namespace Bribebex.PTrade.Stock.Basket.Models
 
         [EnumAssetProp(UserType.Swap)]
         SwapAmEscape = -1,
+
+        // Directions of the auto-import screen that no file gives a code for. Each takes a code no
+        // file shows: negative (from -1000 on), in the order the screen's range compares need
+        // (FutuBuyOpen..OptionSellOpen, IntentEntrust..PledgeRedeem, BondConvertibleBuy..XBondStripping,
+        // OptionSecuritiesBuy..OptionSecuritiesCoveredSell, OptionBuy..OptionStandardApplyCoveredWarrant,
+        // ShHgt..SzHgt, PurchaseNewStocksFromToday..Reverserepurchase); the stock-index futures directions,
+        // which the screen compares as ">= OpenHedging", from 1001 on, and AlgoEntrust (">= AlgoEntrust")
+        // at 2001, above every other code. The user type is the one whose order call the screen sends them by.
+        StockApptNew = -1000,
+        [EnumAssetProp(UserType.Futu)]
+        FutuBuyOpen = -999,
+        [EnumAssetProp(UserType.Futu)]
+        FutuBuyClose = -998,
+        [EnumAssetProp(UserType.Futu)]
+        FutuSellOpen = -997,
+        [EnumAssetProp(UserType.Futu)]
+        FutuSellClose = -996,
+        [EnumAssetProp(UserType.Futu)]
+        FutuSellOpenHedging = -995,
+        [EnumAssetProp(UserType.Futu)]
+        FutuBuyCloseHedging = -994,
+        [EnumAssetProp(UserType.Futu)]
+        FutuSellClosetoday = -993,
+        [EnumAssetProp(UserType.Option)]
+        OptionBuyOpen = -992,
+        [EnumAssetProp(UserType.Option)]
+        OptionBuyClose = -991,
+        [EnumAssetProp(UserType.Option)]
+        OptionSellOpen = -990,
+        [EnumAssetProp(UserType.Credit)]
+        OptionBuyOpenCombi = -989,
+        [EnumAssetProp(UserType.Credit)]
+        OptionSellCloseCombi = -988,
+        SecuIsBuy = -987,
+        SecuIsSell = -986,
+        SecuBFABuy = -985,
+        SecuBFASell = -984,
+        [EnumAssetProp(UserType.Credit)]
+        SecuBuyClosetoday = -983,
+        [EnumAssetProp(UserType.Credit)]
+        SecuSellClosetoday = -982,
+        [EnumAssetProp(UserType.Credit)]
+        SecuBuyClose = -981,
+        [EnumAssetProp(UserType.Credit)]
+        OptionSellCloseCombiToday = -980,
+        [EnumAssetProp(UserType.Credit)]
+        OptionBuyOpenCombiToday = -979,
+        [EnumAssetProp(UserType.Credit)]
+        OptionSellOpenCombiToday = -978,
+        [EnumAssetProp(UserType.Credit)]
+        SecuSellClose = -977,
+        [EnumAssetProp(UserType.Credit)]
+        OptionBuyCloseCombi = -976,
+        OptionSellOpenCombi = -975,
+        OptionBuyCloseCombiToday = -974,
+        ABasketSecuBuy = -973,
+        ABasketSecuSell = -972,
+        ABasketSecuSellPriceLevel = -971,
+        ABasketSecuBuyPriceLevel = -970,
+        MarginSecuSell = -969,
+        MarginSecuBuy = -968,
+        TradeBond = -967,
+        SecuBuyCloseTodayInfo = -966,
+        SecuSellCloseTodayInfo = -965,
+        SecuIPOSub = -964,
+        [EnumAssetProp(UserType.Credit)]
+        CreditPledgeIn = -963,
+        [EnumAssetProp(UserType.Credit)]
+        CreditPledgeOut = -962,
+        [EnumAssetProp(UserType.Credit)]
+        MarginCompactApply = -961,
+        ExpCpAlgoBuyEntrust = -960,
+        ExpCpAlgoSellEntrust = -959,
+        ExpNormalAlgoEntrust = -958,
+        ExpNormalAlgoBuyEntrust = -957,
+        ExpNormalAlgoSellEntrust = -956,
+        ExpNormalIntentionEntrust = -955,
+        ExpNormalIntentionBuyEntrust = -954,
+        ExpNormalIntentionSellEntrust = -953,
+        ExpCpIntentionEntrust = -952,
+        ExpCpIntentionBuyEntrust = -951,
+        ExpCpIntentionSellEntrust = -950,
+        ExpCpFixedBuyEntrust = -949,
+        ExpCpFixedSellEntrust = -948,
+        ExpNormalFixedBuyEntrust = -947,
+        ExpNormalFixedSellEntrust = -946,
+        ExpFixedEntrust = -945,
+        ExpBlockBuyEntrust = -944,
+        ExpBlockSellEntrust = -943,
+        ExpBlockEntrust = -942,
+        ExpExtendEntrustA = -941,
+        ExpExtendEntrustB = -940,
+        FixedPriceBuy = -939,
+        FixedPriceSell = -938,
+        ProtocolBuy = -937,
+        ProtocolSell = -936,
+        AutoObligationRelease = -935,
+        DRSent = -934,
+        DRECSent = -933,
+        DRSwapSent = -932,
+        DRSZSent = -931,
+        IPODArg = -930,
+        IPODDel = -929,
+        IPOSwapArg = -928,
+        IPOSwapDel = -927,
+        ArbiArg = -926,
+        ArbiDel = -925,
+        ExtendBusinessA = -924,
+        ExtendBusinessB = -923,
+        ExtendBusinessC = -922,
+        ExtendBusinessD = -921,
+        ExtendBusinessE = -920,
+        ExtendBusinessF = -919,
+        ExtendBusinessG = -918,
+        ExtendBusinessH = -917,
+        ExtendBusinessI = -916,
+        ExtendBusinessJ = -915,
+        IntentEntrust = -914,
+        PledgeRedeem = -913,
+        BondConvertibleBuy = -912,
+        XBondStripping = -911,
+        OptionSecuritiesBuy = -910,
+        OptionSecuritiesCoveredSell = -909,
+        OptionBuy = -908,
+        OptionStandardApplyCoveredWarrant = -907,
+        ShHgt = -906,
+        SzHgt = -905,
+        PurchaseNewStocksFromToday = -904,
+        Reverserepurchase = -903,
+        [EnumAssetProp(UserType.Futu)]
+        OpenHedging = 1001,
+        [EnumAssetProp(UserType.Futu)]
+        CloseHedging = 1002,
+        [EnumAssetProp(UserType.Futu)]
+        TodayOpenHedging = 1003,
+        [EnumAssetProp(UserType.Futu)]
+        TodayCloseHedging = 1004,
+        [EnumAssetProp(UserType.Futu)]
+        ReservedOpenHedging = 1005,
+        [EnumAssetProp(UserType.Futu)]
+        ReservedCloseHedging = 1006,
+        [EnumAssetProp(UserType.Futu)]
+        ReservedTodayOpenHedging = 1007,
+        [EnumAssetProp(UserType.Futu)]
+        ReservedTodayCloseHedging = 1008,
+        [EnumAssetProp(UserType.Futu)]
+        SpeculateOpenHedging = 1009,
+        [EnumAssetProp(UserType.Futu)]
+        SpeculateCloseHedging = 1010,
+        [EnumAssetProp(UserType.Futu)]
+        SpeculateTodayOpenHedging = 1011,
+        [EnumAssetProp(UserType.Futu)]
+        SpeculateTodayCloseHedging = 1012,
+        AlgoEntrust = 2001,
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// These are imported basket orders shared by the import loop, the algorithm start and the
         /// expiry timer.
         /// </summary>
-        private List<BasketImportEntrustInfo> basketEntrustListImport;   //导入的篮子委托
+        private List<BasketImportEntrustInfo> basketEntrustListImport = new List<BasketImportEntrustInfo>();   //导入的篮子委托
 
 
 
@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private int importEntrustExFlag; //导入委托是否走RAP 0-Api快速委托 1-RAP
 
-        private object oneTimeObjLock;
+        private object oneTimeObjLock = new object();
 
         private int timeCircleSpan;
 
@@ -77,11 +77,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         protected async void EnableAll()
         {
-            InitUIData();
-            TradeMenuTradeData = new AlgoBarTradeData(TradeMenuId);
+            QueryBasketEntrusts();
+            algoBarTradeData = new AlgoBarTradeData(TradeMenuId);
 
-            MultiAccountService.Instance.OnMultiAccountChange += OnMultiAccountChange;
-            MultiAccountService.Instance.OnAutoLogined += OnAutoLogined;
+            MultiAccountService.Instance.OnMultiAccountChange += ReRegisterUsers;
+            MultiAccountService.Instance.OnAutoLogined += RegisterUsers;
 
             if (MultiAccountService.Instance.IsMulAccountAutoLogined)
             {
@@ -109,7 +109,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             Plugins = new System.Collections.ObjectModel.ObservableCollection<IQueryPlugin>(algorithmQueryPlugins);
             // Select-all starts checked only when no imported orders exist yet.
-            IsAllSelect = this.BasketEntrustListImport.Count == 0;
+            IsAllSelect = this.basketEntrustListImport.Count == 0;
             QueryStockEntrust.UpdateParam(TradeMenuId);
             QueryStockEntrustDetail.UpdateParam(TradeMenuId);
 
@@ -125,16 +125,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 OnChangeFileWatchStatus();
             }
-            timer.Elapsed += (object sender, System.Timers.ElapsedEventArgs e) =>
+            _timer.Elapsed += (object sender, System.Timers.ElapsedEventArgs e) =>
             {
                 // ToList takes a snapshot, so changing DealFlag inside the loop does not disturb
                 // the enumeration of basketEntrustListImport.
                 var list = this.basketEntrustListImport.Where(s => s.AlgoType == AlgoTypeEnum.TWAP && s.DealFlag.Equals(BasketImportEntrustInfo.DEAL_ING) && s.CheckExpire).ToList();
                 foreach (BasketImportEntrustInfo b in list)
                 {
-                    // A TWAP item is stopped only when its algorithm is still Dealing and it has
+                    // A TWAP item is stopped only when its algorithm is still Running and it has
                     // expired. Otherwise only lastEntrustTime is refreshed.
-                    if (((Algorithm.Algorithm)b.AlgoInfo).AlgorithmStatus == AlgorithmStatus.Dealing && b.IsExpire)
+                    if (((Algorithm.Algorithm)b.AlgoInfo).AlgorithmStatus == AlgorithmStatus.Running && b.IsExpire)
                     {
                         ((Algorithm.Algorithm)b.AlgoInfo).Stop();
                         // Once the item is ALGORITM_TERMINATED it no longer matches DEAL_ING, so
@@ -172,7 +172,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     List<BasketImportEntrustInfo> result = new List<BasketImportEntrustInfo>();
 
-                    int code = ReadFromFile(path, result);
+                    int code = ReadCSVFile(path, result);
 
                     if (code == 0)
                     {
@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // where it is, and it is not queued again.
                     if (code == -2)
                     {
-                        this.LogInfo(string.Format("生成算法委托单失败,读取到的数据为空: {0}", path));
+                        LogHelper.LogInfo(string.Format("生成算法委托单失败,读取到的数据为空: {0}", path));
                         continue;
                     }
                     if (code != 1) continue;
@@ -197,9 +197,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     if (FastEntrust)
                     {
-                        // In fast mode only MANUAL SwapBuy rows go into the on-screen list, but
+                        // In fast mode only manual (no-algorithm) SwapBuy rows go into the on-screen list, but
                         // every row in result is still written by storageToDataBase.
-                        List<BasketImportEntrustInfo> basketEntrustListSwap = result.Where(s => s.AlgoType == AlgoTypeEnum.MANUAL && s.EntrustBs == EntrustBsEnum.SwapBuy).ToList();
+                        List<BasketImportEntrustInfo> basketEntrustListSwap = result.Where(s => s.AlgoType == AlgoTypeEnum.None && s.EntrustBs == EntrustBsEnum.SwapBuy).ToList();
                         // basketEntrustListImport is also read by the timer callback, so additions
                         // here are made under oneTimeObjLock.
                         lock (oneTimeObjLock)
@@ -236,7 +236,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         }
                     }
 
-                    this.LogInfo(string.Format("应用子系统读取到文件：{0}", path));
+                    LogHelper.LogInfo(string.Format("应用子系统读取到文件：{0}", path));
 
                     // On the RAP path only the first row of the file is sent.
                     if (importEntrustExFlag == 1)
@@ -318,7 +318,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // exceeds one span even if the condition stays false.
                     SpinWait.SpinUntil(() => Environment.TickCount - this.lastEntrustTime >= this.timeCircleSpan, this.timeCircleSpan);
 
-                    UVMHtg7Ad3(new List<BasketImportEntrustInfo> { entrustDetail });
+                    DealEntrusts(new List<BasketImportEntrustInfo> { entrustDetail });
                     // The send time is recorded after the send so that the next item is spaced
                     // from this one.
                     this.lastEntrustTime = System.Diagnostics.Stopwatch.GetTimestamp(); ;
@@ -347,7 +347,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             if (b.AlgoEntrustNoList != null)
             {
-                b.AlgoEntrustNoList.ForEach(algoEntrustNo =>
+                b.AlgoEntrustNoList.ToList().ForEach(algoEntrustNo =>
                 {
                     // Entrust numbers that are not found in the user's entrust dictionary are
                     // skipped, so the algorithm is refreshed only with the orders it can see.
@@ -378,8 +378,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // 成交回调
             // 进度回调
-            (b.AlgoInfo as Algorithm.Algorithm).AlgorithmOrderCreated += TAuHy40WEZ;
-            (b.AlgoInfo as Algorithm.Algorithm).AlgorithmProgressChanged += EpkH6gFbCG;
+            (b.AlgoInfo as Algorithm.Algorithm).AlgorithmOrderCreated += AlgorithmOrderCreatedEventHandler;
+            (b.AlgoInfo as Algorithm.Algorithm).AlgorithmProgressChanged += AlgorithmProgressEventHandler;
             // If Refresh fails, the error is logged and the algorithm is still started, with
             // whatever state it has.
             try
@@ -413,7 +413,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void OnWindowRPAMessage(WindowRPAMessage message)
         {
-            HandleWindowRPAMessage(message);
+            WindowRPAMessageHandle(message);
         }
 
         private void OnSecuEntrustUpdate(SecuEntrustUpdateMessage message)
@@ -470,7 +470,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             ExportStreamWriter?.Close();
             ExportFileStream?.Close();
 
-            InitFragmentDictionary();
+            InitTitle();
 
             // dealFileFlag records whether the export file could be prepared.
             dealFileFlag = InitExportFile();
@@ -492,7 +492,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private void OnUserLogin(UserLoginMessage message)
         {
-            b_OnUserLoginSuccess(message);
+            UserLoginMessageHandle(message);
         }
         #endregion
 

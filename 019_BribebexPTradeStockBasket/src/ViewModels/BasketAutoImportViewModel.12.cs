@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 LastDate = DateTime.Now;
             }
-            if (IsNewDay())//判断是否是新的一天
+            if (IsOldTradeDate())//判断是否是新的一天
             {
                 BasketComponentInfos = new ObservableCollection<BasketImportEntrustInfo>();
             }
@@ -83,9 +83,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 if (loadedBasketComponentInfos != null)
                 {
-                    BasketComponentInfos_WaitToSendEntrust = loadedBasketComponentInfos.Where(x => x.DealFlag == EntrustSF_RetailOptions.INIT || x.DealFlag == EntrustSF_RetailOptions.ERROR).ToList();
+                    basketEntrustListImport = loadedBasketComponentInfos.Where(x => x.DealFlag == EntrustSF_RetailOptions.INIT || x.DealFlag == EntrustSF_RetailOptions.ERROR).ToList();
 
-                    BasketCache.basketImportEntrustBag = new ConcurrentBag<BasketImportEntrustInfo>(loadedBasketComponentInfos);
+                    basketAutoImportQueryViewModel.basketImportEntrustBag = new ConcurrentBag<BasketImportEntrustInfo>(loadedBasketComponentInfos);
 
                     BasketComponentInfos = loadedBasketComponentInfos;
 
@@ -137,14 +137,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = response.ErrorInfo;
                 basketComponent.DealFlag = EntrustSF_RetailOptions.INIT;
-                BasketComponentInfos_Processed.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.EntrustNo = response.Response.EntrustNo.ToString();
                 basketComponent.DealFlag = EntrustSF_RetailOptions.INIT;
                 basketComponent.EntrustErrInfo = "";
-                BasketComponentInfos_Processed.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -179,58 +179,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = response.ErrorInfo;
                 basketComponent.DealFlag = EntrustSF_RetailOptions.INIT;
-                BasketComponentInfos_Processed.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = EntrustSF_RetailOptions.INIT;
                 basketComponent.EntrustErrInfo = "";
-                BasketComponentInfos_Processed.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
-        /// <summary>
-        /// 算法委托更新
-        /// </summary>
-        /// <param name="args"></param>
-        public void AlgorithmOrderCreated(AlgorithmOrderCreatedEventArgs args)
-        {
-            var algorithms = BasketComponentInfos.ToList().FindAll(e => e.AlgoType == AlgoTypeEnum.TWAP && ((Algorithm.Algorithm)e.AlgoInfo).AlgorithmId.ToString() == args.AlgorithmId.ToString());
-
-            if (algorithms.Count == 0)
-                return;
-
-            //设置第一个
-            algorithms.First().EntrustNo = args.EntrustNo;
-            algorithms.First().DealFlag = EntrustSF_RetailOptions.SUBMITED;
-            algorithms.First().EntrustErrInfo = "";
-            BasketCache.BasketWaitToWithdrawEntrustBag.Add(algorithms.First());
-
-
-            //剩余的都是非首单
-            foreach (var algo in algorithms.Skip(1))
-            {                
-                ((Algorithm.Algorithm)algo.AlgoInfo).SetProcessingStatus(AlgorithmProgressStatus.Processing);
-            }
-        }
-
-
-        /// <summary>
-        /// 算法进度变化告知
-        /// </summary>
-        /// <param name="args"></param>
-        public  void AlgorithmProgressChanged(AlgorithmProgressChangedEventArgs args)
-        {
-            var algorithm = BasketComponentInfos.ToList().Find(e => e.AlgoType == AlgoTypeEnum.TWAP && ((Algorithm.Algorithm)e.AlgoInfo).AlgorithmId == args.AlgorithmId);
-            if (algorithm != null)
-            {
-                ((Algorithm.Algorithm)algorithm.AlgoInfo).Status = args.Status;
-
-                if(((Algorithm.Algorithm)algorithm.AlgoInfo).Status == AlgorithmProgressStatus.End)
-                    BasketCache.doingQueryCount--;
-
-            }
-        }
 
         /// <summary>
         /// 新加计划任务的执行过程,使用定时刷新计划任务的执行状态
@@ -263,7 +221,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             catch (Exception ex)
             {
-                this.NLogManager.Error(ex);
+                LogHelper.LogException(ex);
                 isStockAmountMonitoring = false;
             }
         }
@@ -281,44 +239,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 await Task.Delay(delay);
         }
 
-        /// <summary>
-        /// 查询权限
-        /// </summary>
-        private async void QueryAccount()
-        {
-            foreach (var user in MultiAccountService.Instance.MultiSecuUsers.Cast<SecuUser>())
-            {
-                Reply<StockAccountQryResponse>  results;
-                if (string.IsNullOrEmpty(user.AccountCode))
-                {
-                    results = await user.Api.StockAccountQuery(new StockAccountQryRequest(user));
-                    if (results.HasError)
-                    {
-                        this.NLogManager.Error(results.ErrorInfo);
-                        continue;
-                    }
-                    else user.AccountCode = results.Response.AccountCode;
-                }
-                else results = await user.Api.StockAccountQuery(new StockAccountQryRequest(user, user.AccountCode));
-
-                if (results.HasError)
-                {
-                    this.NLogManager.Error(results.ErrorInfo);
-                    continue;
-                }
-                else
-                {
-                    foreach (var basketComponent in BasketComponentInfos_WaitToSendEntrust.Where(e => e.DealFlag == EntrustSF_RetailOptions.INIT ||
-                    e.DealFlag == EntrustSF_RetailOptions.ERROR &&
-                    (e.EntrustErrInfo.Contains("没有权限") || e.EntrustErrInfo == "") &&
-                     (Bribebex.PBOXFAST.Infrastructure.User)user == (Bribebex.PBOXFAST.Infrastructure.User)e.SecuUser))
-                    {
-                        var viaAccountAmount = results.Response.StockAccounts.Find(e => e.ExchangeType == basketComponent.ExchangeType);
-                    }
-                }
-            }
-
-        }
     }
 
 

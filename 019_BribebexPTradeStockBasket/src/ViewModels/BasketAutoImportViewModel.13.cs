@@ -11,6 +11,7 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
+using xHfNVOW46BrIQXAkl5;
 
 namespace Bribebex.PTrade.Stock.Basket.ViewModels
 {
@@ -27,7 +28,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
                 basketComponent.EntrustErrInfo = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-                _finishedEntrustInfos.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             var creUser = user as CreUser;
@@ -40,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
                 basketComponent.EntrustErrInfo = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(22058);
-                _finishedEntrustInfos.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
 
@@ -70,7 +71,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
-                    _finishedEntrustInfos.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
                 // The freeze reply's serial number is kept on the entry because the commit request
@@ -93,7 +94,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             e =>
                                 e.ExchangeType == basketComponent.ExchangeType)
                             .StockAccount,
-                    EntrustAmount = basketComponent.EntrustAmount,
+                    EntrustAmount = (int)basketComponent.EntrustAmount,
                     EntrustProp = basketComponent.EntrustProp,
                     EntrustBs = basketComponent.EntrustBS,
                     EntrustType = basketComponent.EntrustType,
@@ -122,7 +123,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // the asynchronous reply can be matched back to it. On this path it is not added
                 // to the finished list; it stays pending until that reply arrives.
                 var num = RequestId.New();
-                _pendingEntrustInfos.TryAdd(num, basketComponent);
+                dicPendingOrder.TryAdd(num, basketComponent);
                 basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
                 basketComponent.EntrustErrInfo = "";
                 // The call is not awaited; its outcome comes back through the request id
@@ -148,7 +149,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             e =>
                                 e.ExchangeType == basketComponent.ExchangeType)
                             .StockAccount,
-                    EntrustAmount = basketComponent.EntrustAmount,
+                    EntrustAmount = (int)basketComponent.EntrustAmount,
                     EntrustProp = basketComponent.EntrustProp,
                     EntrustBs = basketComponent.EntrustBS,
                     EntrustType = basketComponent.EntrustType,
@@ -175,7 +176,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     QuoteNo = basketComponent.QuoteNo
                 };
                 var num = RequestId.New();
-                _pendingEntrustInfos.TryAdd(num, basketComponent);
+                dicPendingOrder.TryAdd(num, basketComponent);
                 basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
                 basketComponent.EntrustErrInfo = "";
                 creUser.Api.MarginAssureCommitAsync(request, num);
@@ -188,14 +189,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The credit user is resolved from the entry's own fund account rather than from a
             // passed-in user.
-            var user = MultiAccountService.GetUser(UserType.Cre, entrustInfo.FundAccount);
+            var user = MultiAccountService.GetUser(UserType.Credit, entrustInfo.FundAccount);
             if (user == null)
             {
                 entrustInfo.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
                 // The error text is appended with += here, so any earlier message on the entry is
                 // kept. DoSur assigns instead, which replaces it.
                 entrustInfo.EntrustErrInfo += wDlnoncxKmE6kfdJvf.eN2vXpDCtS(22084);
-                _finishedEntrustInfos.Add(entrustInfo);
+                _resultEntrustBlockEntr.Add(entrustInfo);
                 return;
             }
             var creUser = user as CreUser;
@@ -207,7 +208,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 entrustInfo.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
                 entrustInfo.EntrustErrInfo += wDlnoncxKmE6kfdJvf.eN2vXpDCtS(22122);
-                _finishedEntrustInfos.Add(entrustInfo);
+                _resultEntrustBlockEntr.Add(entrustInfo);
                 return;
             }
             var cRequest = new MarginCollateralUnfrozeRequest(secuUser)
@@ -229,7 +230,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
                 basketComponent.EntrustErrInfo = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-                _finishedEntrustInfos.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
 
@@ -244,7 +245,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                    creUser.TradeData.StockAccountInfos.FirstOrDefault(
                                        e => e.ExchangeType == basketComponent.ExchangeType)
                                        .StockAccount,
-                EntrustAmount = basketComponent.EntrustAmount,
+                EntrustAmount = (int)basketComponent.EntrustAmount,
                 EntrustProp = basketComponent.EntrustProp,
                 EntrustType = basketComponent.EntrustType,
                 CashGroupProp = basketComponent.CashGroupProp,
@@ -263,7 +264,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = reply.ErrorInfo;
                 basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
-                _finishedEntrustInfos.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             // EntrustNo is overwritten with the new order number, so the contract id sent above is
@@ -273,7 +274,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             basketComponent.EntrustErrInfo = "";
             // The entry is finished on both outcomes. An empty EntrustErrInfo is what marks
             // success.
-            _finishedEntrustInfos.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
     /// </summary>
     public partial class BasketAutoImportViewModel : ToolPlugin, IPartImportsSatisfiedNotification {
         /// <summary>
-        /// Each entry ends up marked "已处理" and added to _dealtComponents exactly once, whether the
+        /// Each entry ends up marked "已处理" and added to _resultEntrustBlockEntr exactly once, whether the
         /// broker accepts it, rejects it, or the account type does not match. Because the method is
         /// async void, the add happens after the await. Entries can therefore reach the list in a
         /// different order from the calls. If the awaited call throws, the entry is neither marked
@@ -68,7 +68,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
                 if (reply.HasError) {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else {
                     // On success the error text is cleared. This keeps an entry that is processed
@@ -76,13 +76,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
                     basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "暂只支持证券户逆回购交易";
-                _dealtComponents.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -119,19 +119,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
                 if (reply.HasError) {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else {
                     basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "暂只支持证券户逆回购交易";
-                _dealtComponents.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -158,18 +158,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
                 if (reply.HasError) {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else {
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "暂只支持证券户逆回购交易";
-                _dealtComponents.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -191,18 +191,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
                 if (reply.HasError) {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else {
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "暂只支持证券户逆回购交易";
-                _dealtComponents.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
                 if (secu == null) {
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "期权账户不存在";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
                 var optionUser = secu as OptionUser;
@@ -242,19 +242,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
                 if (reply.HasError) {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else {
                     basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    _dealtComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "暂只支持证券户逆回购交易";
-                _dealtComponents.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
     }

@@ -21,7 +21,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         /// <summary>
         /// Submits one income-bond subscription for an imported basket item. Every path ends by
-        /// setting DealFlag to "1" and adding the item to DataList, so each item appears in the
+        /// setting DealFlag to "1" and adding the item to _resultEntrustBlockEntr, so each item appears in the
         /// result list exactly once, whether it succeeded, was rejected or had the wrong user type.
         /// </summary>
         private async void EntrustIncomeBond(User user, BasketImportEntrustInfo basketComponent)
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "1";
-                    this.DataList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
                 // The back office's order number is stored as text so a later cancellation can
@@ -64,14 +64,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // The error text is cleared so that a message from an earlier attempt on the same
                 // item does not remain beside a successful order.
                 basketComponent.EntrustErrInfo = "";
-                this.DataList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             // Any user that is not a SecuUser cannot reach these order APIs, so the item is marked
             // handled with a prompt to log in again instead of being sent.
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "用户身份错误,请重新登录";
-            this.DataList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
             return ;
 
         }
@@ -97,17 +97,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "1";
-                    this.DataList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
                 basketComponent.DealFlag = "1";
                 basketComponent.EntrustErrInfo = "";
-                this.DataList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "用户身份错误,请重新登录";
-            this.DataList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
             return ;
 
         }
@@ -137,7 +137,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "1";
-                    this.DataList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
 
                 }
@@ -145,12 +145,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 basketComponent.DealFlag = "1";
                 basketComponent.EntrustErrInfo = "";
                 basketComponent.EntrustStatus = '2';
-                this.DataList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "用户身份错误,请重新登录";
-            this.DataList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
             return ;
 
         }
@@ -175,18 +175,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "1";
-                    this.DataList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
 
                 }
                 basketComponent.DealFlag = "1";
                 basketComponent.EntrustErrInfo = "";
-                this.DataList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "用户身份错误,请重新登录";
-            this.DataList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
             return ;
 
         }
@@ -230,19 +230,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "1";
-                    this.DataList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
                 basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                 basketComponent.DealFlag = "1";
                 basketComponent.EntrustErrInfo = "";
-                this.DataList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "用户身份错误,请重新登录";
-            this.DataList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
             return ;
 
         }
@@ -275,17 +275,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "1";
-                    this.DataList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
                 basketComponent.DealFlag = "1";
                 basketComponent.EntrustErrInfo = "";
-                this.DataList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "用户身份错误,请重新登录";
-            this.DataList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
             return ;
 
         }

@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // On rejection the server's error text is kept and no entrust number is set.
                     basketComponent.EntrustErrInfo = resp.ErrorInfo;
                     basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                    _basketImportEntrustInfoList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
                 // Empty error text marks the row as accepted.
                 basketComponent.EntrustErrInfo = "";
-                _basketImportEntrustInfoList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
 
                 return;
             }
@@ -65,7 +65,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // localized error text.
             basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
             basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.cyzbqmzqlcsb);
-            _basketImportEntrustInfoList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
         }
 
         /// <summary>
@@ -97,20 +97,20 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = resp.ErrorInfo;
                     basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                    _basketImportEntrustInfoList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
                 basketComponent.EntrustNo = resp.Response.EntrustNo.ToString();
                 basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
                 basketComponent.EntrustErrInfo = "";
-                _basketImportEntrustInfoList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
 
                 return;
             }
             basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
             basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.cyzbqmzqlcsb);
-            _basketImportEntrustInfoList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = resp.ErrorInfo;
                     basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                    _basketImportEntrustInfoList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -145,12 +145,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // the row.
                 basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
                 basketComponent.EntrustErrInfo = "";
-                _basketImportEntrustInfoList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
             basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.cyzbqmzqlcsb);
-            _basketImportEntrustInfoList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     EntrustBalance = basketComponent.EntrustBalance,
                     EntrustBs = basketComponent.EntrustBS,
                     EntrustProp = basketComponent.EntrustProp,
-                    ExpireYearRate = basketComponent.ExpireYearRate,
+                    ExpireYearRate = (decimal)basketComponent.ExpireYearRate,
                     CbpconferId = basketComponent.CbpconferId,
                     RepurchaseDate = basketComponent.RepurchaseDate,
                     OppoAgency = basketComponent.OppoAgency,
@@ -193,20 +193,20 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = resp.ErrorInfo;
                     basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                    _basketImportEntrustInfoList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
                 basketComponent.EntrustNo = resp.Response.EntrustNo.ToString();
                 basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
                 basketComponent.EntrustErrInfo = "";
-                _basketImportEntrustInfoList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
 
                 return;
             }
             basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
             basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.cyzbqmzqlcsb);
-            _basketImportEntrustInfoList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
         }
 
         /// <summary>
@@ -234,125 +234,22 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = resp.ErrorInfo;
                     basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                    _basketImportEntrustInfoList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
 
                     return;
                 }
 
                 basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
                 basketComponent.EntrustErrInfo = "";
-                _basketImportEntrustInfoList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
 
                 return;
             }
 
             basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
             basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.cyzbqmzqlcsb);
-            _basketImportEntrustInfoList.Add(basketComponent);
+            _resultEntrustBlockEntr.Add(basketComponent);
         }
 
-        /// <summary>
-        /// 下发换登委托
-        /// </summary>
-        private async void SwapSecuEntrustAsync(User user, BasketImportEntrustInfo basketComponent)
-        {
-            // Only swap users can place swap orders. Any other user type is recorded with an error
-            // at the end, and no server call is made.
-            if (user is SwapUser)
-            {
-                var swapUser = user as SwapUser;
-                // Drawn before the contract query so one value serves the whole order. Next(1000,
-                // 9999) excludes the upper bound, so the code is always four digits, 1000 to 9998.
-                // It is seeded from the clock ticks cast to int.
-                var assetProp = new System.Random((int)DateTime.Now.Ticks).Next(1000, 9999).ToString();
-
-                // Lists the user's securities swap contracts to find the client id for this row.
-                // Any exception is turned into a recorded error row instead of being propagated.
-                var swapContract = await (swapUser.Api as ServiceContext).SwapContractQry(new SwapContractQryRequest(swapUser) { SwapType = SwapType.SecuSwap })
-                    .WithCatch(ex => {
-                        basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                        basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.ctylzsxglhthsb);
-                        _basketImportEntrustInfoList.Add(basketComponent);
-                        // The failed row has already been recorded here. Returning null makes the
-                        // check below skip all further work, so the row is added to the list only
-                        // once.
-                        return null;
-                    });
-
-                // Null means the contract query threw and the row was recorded in the catch
-                // handler.
-                if (swapContract != null)
-                {
-
-                    // The row's FundAccount column is matched against the contract id, and the
-                    // first match wins. No match falls to the else branch, which shows the same
-                    // error text as a failed query.
-                    var swapContractInfo = swapContract.Response.Records.Where(e => e.ContractId.Equals(basketComponent.FundAccount)).FirstOrDefault();
-
-                    if (swapContractInfo != null)
-                    {
-                        // The price type is always fixed price, and the product, fund and voucher
-                        // fields come straight from the imported row.
-                        var req = new SecuSwapEntrustRequest(swapUser)
-                        {
-                            ClientId = swapContractInfo.ClientId,
-                            ExchangeType = basketComponent.ExchangeType,
-                            StockCode = basketComponent.ComponentCode,
-                            EntrustAmount = (int)basketComponent.EntrustAmount,
-                            EntrustBalance = basketComponent.EntrustBalance,
-                            EntrustBs = basketComponent.EntrustBS,
-                            EntrustProp = basketComponent.EntrustProp,
-                            AssetProp = assetProp,
-                            ProductBs = basketComponent.ProductBs,
-                            ProductNum = basketComponent.ProductNum,
-                            ProductFee = basketComponent.ProductFee,
-                            OriginalCapitalamount = basketComponent.OriginalCapitalamount,
-                            FundDate = basketComponent.FundDate,
-                            FundBalance = basketComponent.FundBalance,
-                            FundVoucher = basketComponent.FundVoucher,
-                            IssuedProductCode = basketComponent.IssuedProductCode,
-                            PriceType = SwapPriceType.FixedPrice,
-                            PtEntrustSrc = this.TradeMenuId
-                        };
-                        // Without a matching contract, no order is sent.
-                        var resp = await swapUser.Api.SwapSecuBprEntrust(req);
-
-                        if (resp.HasError)
-                        {
-                            basketComponent.EntrustErrInfo = resp.ErrorInfo;
-                            basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                            _basketImportEntrustInfoList.Add(basketComponent);
-                            return;
-                        }
-
-                        // The generated code is stored on the row only after the order is
-                        // accepted, so rejected rows carry no asset code.
-                        basketComponent.AssetPropCode = assetProp;
-                        basketComponent.EntrustNo = resp.Response.EntrustNo.ToString();
-                        basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                        basketComponent.EntrustErrInfo = "";
-                        _basketImportEntrustInfoList.Add(basketComponent);
-
-                    }
-                    else
-                    {
-                        // A row with no matching contract is recorded with the same text as a
-                        // failed contract query.
-                        basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                        basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.ctylzsxglhthsb);
-                        _basketImportEntrustInfoList.Add(basketComponent);
-                    }
-
-                }
-            }
-            else
-            {
-                // A non-swap user gets the same error text as the securities methods use for a
-                // wrong user type.
-                basketComponent.DealFlag = LanguageMapping.GetLang(LangKeyConst.mrwtsb);
-                basketComponent.EntrustErrInfo = LanguageMapping.GetLang(LangKeyConst.cyzbqmzqlcsb);
-                _basketImportEntrustInfoList.Add(basketComponent);
-            }
-        }
     }
 }

@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
     public partial class BasketAutoImportViewModel : ToolPlugin, IPartImportsSatisfiedNotification
     {
         /// <summary>
-        /// Every path ends by adding the row to EntrustDataSource exactly once, with DealFlag set
+        /// Every path ends by adding the row to _resultEntrustBlockEntr exactly once, with DealFlag set
         /// to processed and EntrustErrInfo holding either the failure text or an empty string.
         /// </summary>
         private async void ManualImportEntrustNormal(User user, BasketImportEntrustInfo basketComponent)
@@ -40,11 +40,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // The fund account must match a known contract id before anything is sent. Otherwise
             // the row is recorded as processed with the invalid-account text and no request goes
             // out.
-            if (!SwapUser.TradeData.ContractInfos.Any(s => s.ContractInfo.ContractId == basketComponent.FundAccount))
+            if (!SwapUser.TradeData.ContractInfos.Any(s => s.ContractId == basketComponent.FundAccount))
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "无效的资金账号";
-                EntrustDataSource.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
             if (user is SwapUser)
@@ -79,7 +79,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     {
                         basketComponent.EntrustErrInfo = apiResult.ErrorInfo;
                         basketComponent.DealFlag = "已处理";
-                        EntrustDataSource.Add(basketComponent);
+                        _resultEntrustBlockEntr.Add(basketComponent);
                     }
                     else
                     {
@@ -92,8 +92,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         // The index key is fund account and order number joined by an underscore,
                         // for example "A1_1001". TryAdd keeps any entry already stored under that
                         // key.
-                        QuoteNoClobMap.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
-                        EntrustDataSource.Add(basketComponent);
+                        entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
+                        _resultEntrustBlockEntr.Add(basketComponent);
                     }
                    
                 }
@@ -101,14 +101,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = result.Item2;
                     basketComponent.DealFlag = "已处理";
-                    EntrustDataSource.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "账户类型不支持";
-                EntrustDataSource.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -131,20 +131,20 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = result.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    EntrustDataSource.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else
                 {
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    EntrustDataSource.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "账户类型不支持";
-                EntrustDataSource.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
         /// <summary>
@@ -178,10 +178,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 foreach (var info in infos)
                 {
-                    req.SwapEntrustClob.Add(new Tuple<string, int, string>(
+                    req.SwapEntrustClob.Add(new Tuple<string, int, string, string>(
                         info.FundAccount,
                         (int)info.EntrustAmount,
-                        info.QuoteNo // 元素3：quoteNo
+                        info.QuoteNo, // 元素3：quoteNo
+                        entrustBs.ToString() // the batch's direction (the fourth packed field, entrust_directions)
                     ));
                 }
                 Reply<SwapSecuBatchEntrustResponse> result = await swapUser.Api.SwapSecuBatchEntrust(req);
@@ -193,7 +194,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     {
                         info.EntrustErrInfo = result.ErrorInfo;
                         info.DealFlag = "已处理";
-                        EntrustDataSource.Add(info);
+                        _resultEntrustBlockEntr.Add(info);
                     }
                 }
                 else
@@ -211,8 +212,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             info.DealFlag = "已处理";
                             info.EntrustErrInfo = "";
                             info.EntrustStatus = '2';
-                            QuoteNoClobMap.TryAdd(info.FundAccount + "_" + info.EntrustNo, info);
-                            EntrustDataSource.Add(info);
+                            entrustInfoDictionary.TryAdd(info.FundAccount + "_" + info.EntrustNo, info);
+                            _resultEntrustBlockEntr.Add(info);
                         }
                     }
                     // Rows that no response matched still carry the WaitEntrust flag from before
@@ -224,7 +225,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         {
                             info.EntrustErrInfo = ResourceHelper.GetString(StringResources.SpecialOrderEntrusFailed);
                             info.DealFlag = "已处理";
-                            EntrustDataSource.Add(info);
+                            _resultEntrustBlockEntr.Add(info);
                         }
                     }
 
@@ -236,7 +237,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     component.DealFlag = "已处理";
                     component.EntrustErrInfo = "无效的资金账号";
-                    EntrustDataSource.Add(component);
+                    _resultEntrustBlockEntr.Add(component);
                 }
             }
         }
@@ -262,7 +263,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     info.EntrustErrInfo = result.ErrorInfo;
                     info.DealFlag = "已处理";
-                    EntrustDataSource.Add(info);
+                    _resultEntrustBlockEntr.Add(info);
                 }
             }
             else
@@ -271,7 +272,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     info.DealFlag = "已处理";
                     info.EntrustErrInfo = "";
-                    EntrustDataSource.Add(info);
+                    _resultEntrustBlockEntr.Add(info);
                 }
             }
         }

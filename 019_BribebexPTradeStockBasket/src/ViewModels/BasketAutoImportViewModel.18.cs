@@ -22,7 +22,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>
         /// 用户集合对应的篮子导入信息字典
         /// </summary>
-        public ConcurrentDictionary<string, BasketImportEntrustInfo> entrustInfoDictionary;
+        public ConcurrentDictionary<string, BasketImportEntrustInfo> entrustInfoDictionary = new ConcurrentDictionary<string, BasketImportEntrustInfo>();
 
         #endregion
 
@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = EntrustAmountErrorText;
                     basketComponent.DealFlag = DealFlagProcessed;
-                    dealResultList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -87,7 +87,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = DealFlagProcessed;
-                    dealResultList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -101,13 +101,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // number. TryAdd keeps the first entry on a duplicate key and drops the later line
                 // without error, though it is still added to the result list.
                 entrustInfoDictionary.TryAdd(basketComponent.FundAccount + KeySeparator + basketComponent.EntrustNo, basketComponent);
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = NotSecuUserErrorText;
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -127,19 +127,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = DealFlagProcessed;
-                    dealResultList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = "";
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = NotSecuUserErrorText;
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -165,20 +165,20 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = DealFlagProcessed;
-                    dealResultList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustNo = reply.Response.EntrustNo;
                 basketComponent.EntrustErrInfo = "";
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = NotSecuUserErrorText;
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -204,24 +204,24 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = DealFlagProcessed;
-                    dealResultList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
-                basketComponent.AlgorithmId = reply.Response.SchemeCode;
+                basketComponent.AlgorithmId = reply.Response.SchemeCode.ToString();
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = "";
                 // Accepted scheme orders share the same dictionary as lendings but are keyed by
                 // the scheme code instead of an entrust number, so the two kinds can only be told
                 // apart by the key value.
                 entrustInfoDictionary.TryAdd(basketComponent.FundAccount + KeySeparator + basketComponent.AlgorithmId, basketComponent);
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = NotSecuUserErrorText;
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -237,7 +237,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // AlgorithmId when the order was accepted.
                 List<string> schemeCodes = new List<string>() { basketComponent.AlgorithmId };
                 SchemeForceCancelRequest request = new SchemeForceCancelRequest(secuUser);
-                request.SchemeCodes = schemeCodes;
+                request.SchemeCodes = schemeCodes.ConvertAll(long.Parse);
                 // The first cancel attempt is sent with an empty algo type.
                 request.AlgoType = "";
                 Reply<SchemeForceCancelResponse> reply = await ((PTradeApi)secuUser.Api).SchemeForceCancel(request);
@@ -254,27 +254,27 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         // reply, not from the retry.
                         basketComponent.EntrustErrInfo = reply.ErrorInfo;
                         basketComponent.DealFlag = DealFlagProcessed;
-                        dealResultList.Add(basketComponent);
+                        _resultEntrustBlockEntr.Add(basketComponent);
                     }
                     else
                     {
                         basketComponent.DealFlag = DealFlagProcessed;
                         basketComponent.EntrustErrInfo = "";
-                        dealResultList.Add(basketComponent);
+                        _resultEntrustBlockEntr.Add(basketComponent);
                     }
                 }
                 else
                 {
                     basketComponent.DealFlag = DealFlagProcessed;
                     basketComponent.EntrustErrInfo = "";
-                    dealResultList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = NotSecuUserErrorText;
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -301,7 +301,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = DealFlagProcessed;
-                    dealResultList.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -310,13 +310,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 basketComponent.EntrustErrInfo = "";
                 // Unlike a scheme order, an accepted strategy scheme is not entered into the
                 // tracking dictionary; only its scheme number is kept on the line.
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = DealFlagProcessed;
                 basketComponent.EntrustErrInfo = NotSecuUserErrorText;
-                dealResultList.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
     }

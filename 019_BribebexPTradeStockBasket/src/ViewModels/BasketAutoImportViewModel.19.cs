@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
         /// <summary>
         /// Withdraws the algorithm scheme named by the row's AlgorithmId. Every path, including a
         /// missing securities login, sets DealFlag to state 4 and adds the row to
-        /// processedComponents, so each row is recorded exactly once whatever the outcome.
+        /// _resultEntrustBlockEntr, so each row is recorded exactly once whatever the outcome.
         /// </summary>
         private async void WithdrawStrategyScheme(User user, BasketImportEntrustInfo basketComponent) {
 			if(user is SecuUser) {
@@ -41,31 +41,31 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 					SchemeNo = basketComponent.AlgorithmId
 				};
 				// async void: callers cannot await this or observe exceptions, so completion is
-				// signalled only by the row reaching processedComponents.
+				// signalled only by the row reaching _resultEntrustBlockEntr.
 				var strategySchemeWithdrawReply = await securities.Api.StrategySchemeWithdraw(strategySchemeWithdrawRequest);
 
 				if(strategySchemeWithdrawReply.HasError) {
 					basketComponent.EntrustErrInfo = strategySchemeWithdrawReply.ErrorInfo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				} else {
 					basketComponent.DealFlag = 4.TradeStateToDescription();
 					// An empty EntrustErrInfo is how a successful row is told apart from a failed
 					// one, since DealFlag is state 4 either way.
 					basketComponent.EntrustErrInfo = "";
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				}
 			} else {
 				basketComponent.DealFlag = 4.TradeStateToDescription();
 				basketComponent.EntrustErrInfo = "未登陆证券账户, 无法进行当前操作！！！";
-				this.processedComponents.Add(basketComponent);
+				_resultEntrustBlockEntr.Add(basketComponent);
 			}
 		}
 
 		/// <summary>
 		/// Queries bond inquiries for the row's report type, trader and investor. Unlike the other
 		/// handlers, any exception is swallowed here, and then the row is never added to
-		/// processedComponents.
+		/// _resultEntrustBlockEntr.
 		/// </summary>
 		private async void InquiryBondEntrust(User user, BasketImportEntrustInfo basketComponent) {
 			try {
@@ -81,18 +81,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 					if(response.HasError) {
 						basketComponent.EntrustErrInfo = response.ErrorInfo;
 						basketComponent.DealFlag = 4.TradeStateToDescription();
-						this.processedComponents.Add(basketComponent);
+						_resultEntrustBlockEntr.Add(basketComponent);
 					} else {
 						basketComponent.DealFlag = 4.TradeStateToDescription();
 						basketComponent.EntrustErrInfo = "";
 						// The reply is passed on for display before the row is marked processed.
 						HavalTea("", response);
-						this.processedComponents.Add(basketComponent);
+						_resultEntrustBlockEntr.Add(basketComponent);
 					}
 				} else {
 					basketComponent.DealFlag = 4.TradeStateToDescription();
 					basketComponent.EntrustErrInfo = "未登陆证券账户, 无法进行当前操作！！！";
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				}
 			} catch(Exception e) {
 			}
@@ -113,7 +113,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(!Int32.TryParse(basketComponent.EntrustAmountStr, out entrustAmount)) {
 					basketComponent.EntrustErrInfo = "委托数量必须为数字！！！";
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 					return;
 				}
 
@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(!Char.TryParse(basketComponent.EntrustBSStr, out bsWay)) {
 					basketComponent.EntrustErrInfo = "买卖标志必须为合法的买卖标志！！！";
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 					return;
 				}
 
@@ -147,7 +147,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(response.HasError) {
 					basketComponent.EntrustErrInfo = response.ErrorInfo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				} else {
 					// The exchange-assigned order number replaces whatever EntrustNo the row held
 					// before it is used as a key.
@@ -156,14 +156,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 					basketComponent.EntrustErrInfo = "";
 					// Key is FundAccount + "@" + EntrustNo, e.g. "10001@5566". TryAdd leaves an
 					// existing entry for the same key in place and returns false.
-					this.pendingEntrusts.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
+					entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
 
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				}
 			} else {
 				basketComponent.DealFlag = 4.TradeStateToDescription();
 				basketComponent.EntrustErrInfo = "未登陆证券账户, 无法进行当前操作！！！";
-				this.processedComponents.Add(basketComponent);
+				_resultEntrustBlockEntr.Add(basketComponent);
 			}
 		}
 
@@ -180,7 +180,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(!Char.TryParse(basketComponent.BidDealWay, out tradeReportType)) {
 					basketComponent.EntrustErrInfo = "交易报价方式必须为单字符！！！";
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 					return;
 				}
 
@@ -194,19 +194,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(response.HasError) {
 					basketComponent.EntrustErrInfo = response.ErrorInfo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				} else {
 					basketComponent.EntrustNo = response.Response.EntrustNo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
 					basketComponent.EntrustErrInfo = "";
-					this.pendingEntrusts.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
+					entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
 
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				}
 			} else {
 				basketComponent.DealFlag = 4.TradeStateToDescription();
 				basketComponent.EntrustErrInfo = "未登陆证券账户, 无法进行当前操作！！！";
-				this.processedComponents.Add(basketComponent);
+				_resultEntrustBlockEntr.Add(basketComponent);
 			}
 		}
 
@@ -223,14 +223,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(!Int32.TryParse(basketComponent.EntrustAmountStr, out entrustAmount)) {
 					basketComponent.EntrustErrInfo = "委托数量必须为数字！！！";
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 					return;
 				}
 
 				if(!Char.TryParse(basketComponent.EntrustBSStr, out entrustBs)) {
 					basketComponent.EntrustErrInfo = "买卖标志必须为合法的买卖标志！！！";
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 					return;
 				}
 
@@ -251,19 +251,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(response.HasError) {
 					basketComponent.EntrustErrInfo = response.ErrorInfo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				} else {
 					basketComponent.EntrustNo = response.Response.EntrustNo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
 					basketComponent.EntrustErrInfo = "";
-					this.pendingEntrusts.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
+					entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
 
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				}
 			} else {
 				basketComponent.DealFlag = 4.TradeStateToDescription();
 				basketComponent.EntrustErrInfo = "未登陆证券账户, 无法进行当前操作！！！";
-				this.processedComponents.Add(basketComponent);
+				_resultEntrustBlockEntr.Add(basketComponent);
 			}
 		}
 
@@ -280,7 +280,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(!Int32.TryParse(basketComponent.EntrustAmountStr, out entrustAmount)) {
 					basketComponent.EntrustErrInfo = "委托数量必须为数字！！！";
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 					return;
 				}
 
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(!Char.TryParse(basketComponent.EntrustBSStr, out entrustBs)) {
 					basketComponent.EntrustErrInfo = "交易报价方式必须为单字符！！！";
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 					return;
 				}
 
@@ -308,21 +308,21 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels {
 				if(response.HasError) {
 					basketComponent.EntrustErrInfo = response.ErrorInfo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				} else {
 					// After this assignment the row is keyed in pendingEntrusts by the new order
 					// number, not by the quote number it was sent with.
 					basketComponent.EntrustNo = response.Response.EntrustNo;
 					basketComponent.DealFlag = 4.TradeStateToDescription();
 					basketComponent.EntrustErrInfo = "";
-					this.pendingEntrusts.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
+					entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "@" + basketComponent.EntrustNo, basketComponent);
 
-					this.processedComponents.Add(basketComponent);
+					_resultEntrustBlockEntr.Add(basketComponent);
 				}
 			} else {
 				basketComponent.DealFlag = 4.TradeStateToDescription();
 				basketComponent.EntrustErrInfo = "未登陆证券账户, 无法进行当前操作！！！";
-				this.processedComponents.Add(basketComponent);
+				_resultEntrustBlockEntr.Add(basketComponent);
 			}
 		}
     }

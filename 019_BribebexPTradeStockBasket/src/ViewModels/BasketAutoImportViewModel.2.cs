@@ -159,9 +159,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The report window is opened only when it is not already showing, so repeated queries
             // do not stack windows.
-            if (!IicEFgHFnU.IsWindowShow)
+            if (!basketAutoImportQueryViewModel.IsWindowShow)
             {
-                WindowManager.ShowWindow(IicEFgHFnU, null, true, true);
+                WindowManager.ShowWindow(basketAutoImportQueryViewModel, null, true, true);
             }
         }
         /// <summary>
@@ -210,15 +210,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     EntrustAmount = run.EntrustAmount ?? 0,
                     EntrustProp = "0",
                     AlgoType = Models.AlgoTypeEnum.TWAP,
-                    UserType = UserType.Formal,
+                    UserType = UserType.Secu,
                 };
                 // The algorithm is attached before the item is added to any list, so every listed
                 // item already carries its algorithm.
                 InitBizAlgorithm(item);
-                UuHEAxycKB.Add(item);
+                basketEntrustListImport.Add(item);
                 BasketComponentInfos.Add(item);
                 //篮子正常执行时加载到正在执行里面
-                IicEFgHFnU.basketImportEntrustBag.Add(item);
+                basketAutoImportQueryViewModel.basketImportEntrustBag.Add(item);
             }
         }
         /// <summary>
@@ -227,7 +227,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <returns></returns>
         private async Task RefreshHandler()
         {
-            await BasketImportEntrustInfoQueryHelper.QueryEntrustStatus();
+            await SecuUser.TradeData.QueryEntrustInfo();
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 if (shortcut.Type == ShortcutType.Basket_Import_ExportTemp)
                 {
-                    App.Current.Dispatcher.Invoke(() =>
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
                         OnExportTemp();
                     });
@@ -426,7 +426,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // When the pre-check fails the watch state is left unchanged and only a pause is
             // logged.
-            if (!OnPreChangeWatchStatus())
+            if (!CheckPath())
             {
                 LogHelper.LogInfo("暂停导入盯盘", "导入盯盘");
                 return;
@@ -449,15 +449,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // A status file is written into the import folder with the start time; it uses the
                 // system default encoding and overwrites any earlier one.
                 System.IO.File.WriteAllText(BasketFilePath + "\\" + "导入管理_盯盘状态.CSM", $"盯盘开启时间：[{DateTime.Now}]", Encoding.Default);
-                ht2E7q72Uu.Start();
+                _timer.Start();
                 return;
             }
             WatchStatus = false;
-            ht2E7q72Uu.Stop();
+            _timer.Stop();
             LogHelper.LogInfo("结束导入盯盘", "导入盯盘");
-            if (zm7ECCQKXC)
+            if (isShowDetail)
             {
-                nM2E1dXGSs.CreateRecordFile();
+                basketRecordService.CreateRecordFile();
             }
         }
         /// <summary>
@@ -493,7 +493,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     //先终止委托，在移除列表
                     ((Bribebex.PTrade.Algorithm.Algorithm)BasketComponentInfos[i].AlgoInfo)?.Stop();
-                    UuHEAxycKB.Remove(BasketComponentInfos[i]);
+                    basketEntrustListImport.Remove(BasketComponentInfos[i]);
                     BasketComponentInfos.Remove(BasketComponentInfos[i]);
                     // The loop removes by index while walking forward, so stepping i back one
                     // after a removal makes the next pass read the item that slid into this slot;

@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private async void BondValuationEntrust(User user, BasketImportEntrustInfo basketComponent)
         {
             // Every outcome of this method, whether a parse failure, an API error, success, or an
-            // unsupported user, ends with exactly one _Baskets.Add, so each imported row shows
+            // unsupported user, ends with exactly one _resultEntrustBlockEntr.Add, so each imported row shows
             // once with either an entrust number or an error text.
             if (user is SecuUser)
             {
@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = "数量类型不对!";
                     basketComponent.DealFlag = "I";//未处理，创建状态
-                    _Baskets.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -68,14 +68,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = "买卖标志类型不对!";
                     basketComponent.DealFlag = "I";//未处理，创建状态
-                    _Baskets.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
                 request.EntrustBs = bsChar;
 
                 // The method is async void. A fault thrown by the cast or by the API call is not
                 // caught here, and the caller cannot await it, so that row is never added to
-                // _Baskets.
+                // _resultEntrustBlockEntr.
                 var reply = await ((PTradeApi)secuUser.Api).BondInquiryEntrust(request);
                 if (reply.HasError)
                 {
@@ -93,15 +93,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // The key is FundAccount + "_" + EntrustNo, for example "10001_5678". TryAdd
                     // leaves an existing entry in place, so a repeated entrust number under the
                     // same account keeps the first row.
-                    _EntrustInfo.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
+                    entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
                 }
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "I";//未处理，创建状态
                 basketComponent.EntrustErrInfo = "该用户不支持该委托!";
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
 
         }
@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = "数量类型不对!";
                     basketComponent.DealFlag = "I";//未处理，创建状态
-                    _Baskets.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -147,15 +147,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.DealFlag = "I";//未处理，创建状态
                     basketComponent.EntrustErrInfo = "";
 
-                    _EntrustInfo.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
+                    entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
                 }
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "I";//未处理，创建状态
                 basketComponent.EntrustErrInfo = "该用户不支持该委托!";
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
 
         }
@@ -188,15 +188,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.DealFlag = "I";//未处理，创建状态
                     basketComponent.EntrustErrInfo = "";
 
-                    _EntrustInfo.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
+                    entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
                 }
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "I";//未处理，创建状态
                 basketComponent.EntrustErrInfo = "该用户不支持该委托!";
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = "数量类型不对!";
                     basketComponent.DealFlag = "I";//未处理，创建状态
-                    _Baskets.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -248,15 +248,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.DealFlag = "I";//未处理，创建状态
                     basketComponent.EntrustErrInfo = "";
 
-                    _EntrustInfo.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
+                    entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
                 }
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "I";//未处理，创建状态
                 basketComponent.EntrustErrInfo = "该用户不支持该委托!";
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
 
         }
@@ -293,15 +293,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.DealFlag = "I";//未处理，创建状态
                     basketComponent.EntrustErrInfo = "";
 
-                    _EntrustInfo.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
+                    entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
                 }
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "I";//未处理，创建状态
                 basketComponent.EntrustErrInfo = "该用户不支持该委托!";
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -320,14 +320,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = "数量类型不对!";
                     basketComponent.DealFlag = "I";//未处理，创建状态
-                    _Baskets.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
                 var request = new BondBidAnsEntrustRequest(secuUser)
                 {
                     OrigEntrustNo = basketComponent.EntrustNo,
                     EntrustAmount = amount,
-                    EntrustPrice = (double)basketComponent.EntrustPrice,
+                    EntrustPrice = basketComponent.EntrustPrice,
                     AnonymousFlag = basketComponent.AnonymousFlag == "是" ? '1' : '0',
                     JoinInitDate = basketComponent.BidTradeDate,
                     Remark = basketComponent.Remark
@@ -346,15 +346,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.DealFlag = "I";//未处理，创建状态
                     basketComponent.EntrustErrInfo = "";
 
-                    _EntrustInfo.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
+                    entrustInfoDictionary.TryAdd(basketComponent.FundAccount + "_" + basketComponent.EntrustNo, basketComponent);
                 }
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "I";//未处理，创建状态
                 basketComponent.EntrustErrInfo = "该用户不支持该委托!";
-                _Baskets.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 

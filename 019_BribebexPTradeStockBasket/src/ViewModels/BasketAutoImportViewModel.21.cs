@@ -18,7 +18,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
     {
         /// <summary>
         /// Submits one imported bond order. Every outcome, success included, ends up in
-        /// ErrorMsgComponents; only accepted orders also go into _pendingEntrustQueue.
+        /// _resultEntrustBlockEntr; only accepted orders also go into entrustInfoDictionary.
         /// </summary>
         private async void DealEntrust(User user, BasketImportEntrustInfo basketComponent)
         {
@@ -33,7 +33,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.EntrustErrInfo = MessageHelper.Instance.GetMessage(22396);
                     basketComponent.DealFlag = MessageHelper.Instance.GetMessage(7004);
 
-                    ErrorMsgComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                     return;
                 }
 
@@ -54,7 +54,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = entrustData.ErrorInfo;
                     basketComponent.DealFlag = MessageHelper.Instance.GetMessage(7004);
-                    ErrorMsgComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else
                 {
@@ -67,9 +67,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     // The key joins fund account, the separator from message 7782 and the entrust
                     // number. TryAdd keeps the first entry if the same key comes again.
-                    _pendingEntrustQueue.TryAdd(basketComponent.FundAccount + MessageHelper.Instance.GetMessage(7782) + basketComponent.EntrustNo, basketComponent);
+                    entrustInfoDictionary.TryAdd(basketComponent.FundAccount + MessageHelper.Instance.GetMessage(7782) + basketComponent.EntrustNo, basketComponent);
 
-                    ErrorMsgComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else
@@ -79,13 +79,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 basketComponent.DealFlag = MessageHelper.Instance.GetMessage(7004);
                 basketComponent.EntrustErrInfo = MessageHelper.Instance.GetMessage(7988);
 
-                ErrorMsgComponents.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
         /// <summary>
         /// Withdraws one order by its entrust number. As in DealEntrust, the component is added to
-        /// ErrorMsgComponents on every path.
+        /// _resultEntrustBlockEntr on every path.
         /// </summary>
         private async void WithdarwAfterDelay(User user, BasketImportEntrustInfo basketComponent)
         {
@@ -105,13 +105,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.EntrustErrInfo = result.ErrorInfo;
                     basketComponent.DealFlag = MessageHelper.Instance.GetMessage(7004);
 
-                    ErrorMsgComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
                 else
                 {
                     basketComponent.DealFlag = MessageHelper.Instance.GetMessage(7004);
                     basketComponent.EntrustErrInfo = "";
-                    ErrorMsgComponents.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else
@@ -119,7 +119,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 basketComponent.DealFlag = MessageHelper.Instance.GetMessage(7004);
                 basketComponent.EntrustErrInfo = MessageHelper.Instance.GetMessage(7988);
 
-                ErrorMsgComponents.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             {
                                 basketComponent.EntrustErrInfo = MessageHelper.Instance.GetMessage(22436);
                                 basketComponent.WithdrawErrorInfo = MessageHelper.Instance.GetMessage(22436);
-                                ErrorMsgComponents.Add(basketComponent);
+                                _resultEntrustBlockEntr.Add(basketComponent);
                             }
                         }
                         else if (user is CreUser creditUser)
@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             {
                                 basketComponent.EntrustErrInfo = MessageHelper.Instance.GetMessage(22436);
                                 basketComponent.WithdrawErrorInfo = MessageHelper.Instance.GetMessage(22436);
-                                ErrorMsgComponents.Add(basketComponent);
+                                _resultEntrustBlockEntr.Add(basketComponent);
                             }
                         }
                         else if (user is OptionUser optionUser)
@@ -186,7 +186,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             {
                                 basketComponent.EntrustErrInfo = MessageHelper.Instance.GetMessage(22436);
                                 basketComponent.WithdrawErrorInfo = MessageHelper.Instance.GetMessage(22436);
-                                ErrorMsgComponents.Add(basketComponent);
+                                _resultEntrustBlockEntr.Add(basketComponent);
                             }
                         }
                     }
@@ -237,7 +237,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         {
                             await DelayAsync(delayItem.Item1);
 
-                            WithdrawEntrust(basketComponent, securityUser);
+                            Withdraw(basketComponent, securityUser);
                         }
                     }
                     catch (Exception ex)

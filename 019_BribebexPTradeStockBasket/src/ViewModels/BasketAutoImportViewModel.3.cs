@@ -41,11 +41,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // The row list is shared with the file-watch path, so it is filtered and rechecked
             // under the lock; sending happens after the lock is released.
-            lock (KpMEb9WHia)
+            lock (oneTimeObjLock)
             {
                 // 对全部委托均做单次重新校验
-                componentInfos = UuHEAxycKB.Where(f => f.IsChecked).ToList();
-                componentInfos.ForEach(RecheckEntrust);
+                componentInfos = basketEntrustListImport.Where(f => f.IsChecked).ToList();
+                componentInfos.ForEach(CompleteBasketEntrust);
             }
 
             EntrustRelatePlugin(componentInfos);
@@ -81,12 +81,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 var componentInfos = new List<BasketImportEntrustInfo>();
 
-                lock (KpMEb9WHia)
+                lock (oneTimeObjLock)
                 {
-                    componentInfos = UuHEAxycKB.Where(f => f.IsChecked).ToList();
+                    componentInfos = basketEntrustListImport.Where(f => f.IsChecked).ToList();
                     // On switching on, the rows already checked are sent at once, not just rows
                     // from later files.
-                    componentInfos.ForEach(ExecuteEntrust);
+                    componentInfos.ForEach(CompleteBasketEntrust);
                 }
 
                 EntrustRelatePlugin(componentInfos);
@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
 
             // When monitoring, intent through pledge-redeem rows are marked DealFlag "0" and
-            // queued in znnEsbdhtF instead of being sent at once; the rest are sent per group,
+            // queued in entrustImportQueue instead of being sent at once; the rest are sent per group,
             // seat and user type.
             if (bUgEkqViNQ > 0) // 监控
             {
@@ -241,7 +241,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     if (bskEnt.EntrustBs >= EntrustBsEnum.IntentEntrust && bskEnt.EntrustBs <= EntrustBsEnum.PledgeRedeem)
                     {
                         bskEnt.DealFlag = "0";
-                        znnEsbdhtF.Add(bskEnt);
+                        entrustImportQueue.Add(bskEnt);
                     }
                     else
                     {
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 foreach (var group in commonBskEnts.GroupBy(info => new { info.GroupId, info.UserType, info.DeptSeat }))
                 {
-                    ReloadCrossPlugin(group.ToList());
+                    DealEntrusts(group.ToList());
                 }
             }
             else // 未监控
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     {
                         foreach (var group in swapEntrustList.GroupBy(info => new { info.DeptSeat, info.UserType }))
                         {
-                            EntrustSwapTradePlugin(group.ToList());
+                            DealEntrusts(group.ToList());
                         }
                     }
                 }
@@ -285,7 +285,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     foreach (var group in componentInfos.GroupBy(info => new { info.GroupId, info.UserType, info.DeptSeat }))
                     {
-                        EntrustSwapTradePlugin(group.ToList());
+                        DealEntrusts(group.ToList());
                     }
                 }
             }
@@ -298,11 +298,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <param name="e"></param>
         private void FileSystemWatcher_Created(object source, FileSystemEventArgs e)
         {
-            // VTxEXeIpR6 holds every path already seen, so a file that raises Created more than
-            // once is recorded and logged only once.
-            if (!VTxEXeIpR6.Contains(e.FullPath))
+            // fileImportQueue holds the paths still waiting to be read, so a file that raises Created
+            // again before it is read is recorded and queued only once.
+            if (!fileImportQueue.Contains(e.FullPath))
             {
-                if (zm7ECCQKXC) // 监控
+                if (isShowDetail) // 监控
                 {
                     var record = new BasketRecord();
                     // The file id is the name between the last backslash and the first dot, e.g.
@@ -311,10 +311,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // yyyyMMddHHmmssfff is 17 digits, for example 20240101093000123, far above
                     // Int32.MaxValue, so this Parse throws OverflowException.
                     record.DiscoveryTime = Int32.Parse(DateTime.Now.ToString("yyyyMMddHHmmssfff")); // 主推发现时间
-                    nM2E1dXGSs.AddRecord(record);
+                    basketRecordService.AddRecord(record);
                 }
 
-                VTxEXeIpR6.Add(e.FullPath);
+                fileImportQueue.Add(e.FullPath);
                 LogHelper.LogInfo("监控到新广播包" + e.FullPath, "监控文件到达");
             }
         }
@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <param name="e"></param>
         private void FileSystemWatcher_Changed(object source, FileSystemEventArgs e)
         {
-            ShowAutoImport(string.Format("文件 {0} 发生变动", e.FullPath));
+            WriteLogData(string.Format("文件 {0} 发生变动", e.FullPath));
         }
 
         private int ReadCSVFile(string csvPath, List<BasketImportEntrustInfo> componentInfos)
@@ -375,9 +375,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         // Rows start checked or unchecked from a single shared setting, and
                         // OnEntrust and OnSetFastEntrust only send checked rows.
                         componentInfo.IsChecked = prsEG3LaWP;
-                        componentInfo.FundAccount = GetAccountInfo((int)componentInfo.EntrustBs, componentInfo.FundAccount);
+                        componentInfo.FundAccount = FillSecuAccId((int)componentInfo.EntrustBs, componentInfo.FundAccount);
                         componentInfo.EntrustPropPT = componentInfo.EntrustProp;
-                        SetWildcardInfo(componentInfo);
+                        AssembleEntrustPropExt(componentInfo);
 
                         // 算法启停信号
                         if (componentInfo.EntrustBs >= EntrustBsEnum.AlgoStop && componentInfo.EntrustBs <= EntrustBsEnum.AlgoStart)
@@ -391,11 +391,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         }
                         else if (componentInfo.EntrustBs == EntrustBsEnum.SmartAlgoEntrust)
                         {
-                            SetSmartAlgoInfo(componentInfo);
+                            AssembleSmartStocks(componentInfo);
                         }
                         else
                         {
-                            SetRawCSVInfo(componentInfo);
+                            AssembleTradeStock(componentInfo);
 
                             if (componentInfo.EntrustBs >= EntrustBsEnum.BondConvertibleBuy && componentInfo.EntrustBs <= EntrustBsEnum.XBondStripping) // 债券转换
                             {
@@ -406,7 +406,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             }
                             else if (componentInfo.EntrustBs >= EntrustBsEnum.AlgoEntrust || (componentInfo.EntrustBs >= EntrustBsEnum.IntentEntrust && componentInfo.EntrustBs <= EntrustBsEnum.PledgeRedeem)) // 质押委托 or 股票委托
                             {
-                                SetEntrustWildcardInfo(componentInfo);
+                                AssembleEntrustPropExt(componentInfo);
                             }
                             else if (componentInfo.EntrustBs != EntrustBsEnum.HKWithdraw && // 撤单
                                      componentInfo.EntrustBs != EntrustBsEnum.CrdtWithdraw &&
@@ -422,7 +422,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         if (componentInfo.AlgoType == AlgoTypeEnum.TWAP)
                         {
                             // 折算TWAP
-                            SetTwapInfo(componentInfo);
+                            InitBizAlgorithm(componentInfo);
                         }
 
                         componentInfos.Add(componentInfo);
@@ -486,7 +486,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Only the first entry with a matching AlgoId is used; if none matches, the signal is
             // ignored.
-            var busiEntrust = BasketComponentInfos.FirstOrDefault(info => info.AlgoId == algoId);
+            var busiEntrust = BasketComponentInfos.FirstOrDefault(info => info.AlgorithmId == algoId);
             if (busiEntrust != null)
             {
                 // This cast throws if AlgoInfo holds some other type.

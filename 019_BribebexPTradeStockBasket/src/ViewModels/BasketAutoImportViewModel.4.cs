@@ -243,11 +243,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // other side takes the quoted sell price.
                     if (b.EntrustBS == '1')
                     {
-                        b.EntrustPrice = (decimal)QuoteHelper.GetHandicapPrice(b.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(b.ExchangeType), Handicap.SecuBuyPrice);
+                        b.EntrustPrice = (decimal)QuoteHelper.GetHandicapPrice(b.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(b.ExchangeType), Handicap.Buy1);
                     }
                     else
                     {
-                        b.EntrustPrice = (decimal)QuoteHelper.GetHandicapPrice(b.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(b.ExchangeType), Handicap.SecuSellPrice);
+                        b.EntrustPrice = (decimal)QuoteHelper.GetHandicapPrice(b.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(b.ExchangeType), Handicap.Sell1);
                     }
                 }
             }
@@ -271,7 +271,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 // One code missing from the swap contracts fails the whole list; an empty list
                 // passes.
-                if (!base.SwapUser.TradeData.ContractInfos.Any(x => x.instrumentName == info.ComponentCode))
+                if (!base.SwapUser.TradeData.ContractInfos.Any(x => x.ContractId == info.ComponentCode))
                 {
                     return false;
                 }

@@ -58,9 +58,9 @@ else if (SecuUser.NodeType == NodeType.SwapSet)
 			{
 // The asset unit is looked up in the spot user's data first, then in the credit user's data, so a
 // FundAccount found in both resolves to the spot side.
-var accountInfo = SecuUser.TradeData.AmAssetInfos.FirstOrDefault(c => c.FundAccount == temp.FundAccount);
+var accountInfo = SecuUser.TradeData.AmAssetInfos.FirstOrDefault(c => c.CapitalAccount == temp.FundAccount);
 if (accountInfo == null)
-accountInfo = CreUser.TradeData.AmAssetInfos.FirstOrDefault(c => c.FundAccount == temp.FundAccount);
+accountInfo = CreUser.TradeData.AmAssetInfos.FirstOrDefault(c => c.CapitalAccount == temp.FundAccount);
 if(accountInfo != null)//Obtain corresponding user
 {
 // An AssetProp other than '0' or '7' leaves user null. The batch still gets its AccountCode and
@@ -69,11 +69,11 @@ if (accountInfo.AssetProp == '0') //Spot funds
 user = SecuUser;
 else if(accountInfo.AssetProp == '7') //Credit fund
 user = CreUser;
-// The combination quick code replaces the account code on every entry, not just the first, so the
+// The combination number replaces the account code on every entry, not just the first, so the
 // whole batch is sent under the resolved unit.
 basket.ForEach(b =>
 {
-b.AccountCode = accountInfo.CombiQuickCode;
+b.AccountCode = accountInfo.CombiNo;
 });
 }
 				else
@@ -114,10 +114,10 @@ b.AccountCode = accountInfo.CombiQuickCode;
 				}
 			}
 
-			// A basket with a batch number and user type ABasket is sent as a unit through the
+			// A basket with a batch number and user type Swap is sent as a unit through the
 			// swap calls and returns here, so none of the per-entry checks below (trade date,
 			// option contract, confirmation) run for it.
-			if (!string.IsNullOrEmpty(temp.BatchNum) && temp.UserType == UserType.ABasket)
+			if (!string.IsNullOrEmpty(temp.BatchNum) && temp.UserType == UserType.Swap)
 			{
 				if (temp.EntrustBs == EntrustBsEnum.SwapWithdraw)
 				{
@@ -129,12 +129,12 @@ b.AccountCode = accountInfo.CombiQuickCode;
 						b.OrderTime = Convert.ToInt32(DateTime.Now.ToString("HHmmss"));
 						b.AssetProp = user.AssetProp;
 					}
-					ConfirmBasketAndNew(basket, user);
+					ManualWithDrawEntrustInfo(basket, user);
 				}
 				else
 				{
 					// Only the four swap directions map to a business flag, 301 to 304. Any other
-					// EntrustBs reaches SwapThreeWay with a flag of 0.
+					// EntrustBs reaches ManualImportEntrustInfo with a flag of 0.
 					int businessFlag = 0;
 					switch (temp.EntrustBs)
 					{
@@ -156,7 +156,7 @@ b.AccountCode = accountInfo.CombiQuickCode;
 						b.OrderTime = Convert.ToInt32(DateTime.Now.ToString("HHmmss"));
 						b.AssetProp = user.AssetProp;
 					}
-					SwapThreeWay(basket, user, businessFlag);
+					ManualImportEntrustInfo(user, basket, businessFlag);
 				}
 				return;
 			}
@@ -167,7 +167,7 @@ b.AccountCode = accountInfo.CombiQuickCode;
 			{
 				// A TradeDate of 0 means no date was given and passes. Any other value must equal
 				// the login date, for example 20240105 against an InitDate of 20240105. This
-				// failure is only logged and is not added to hpJEBu6kA5, unlike the failures
+				// failure is only logged and is not added to _resultEntrustBlockEntr, unlike the failures
 				// below.
 				if (eif.TradeDate != 0 && eif.TradeDate != SecuUser.InitDate)
 				{
@@ -179,19 +179,19 @@ b.AccountCode = accountInfo.CombiQuickCode;
 				{
 					eif.DealFlag = UploadState.Faild;
 					eif.EntrustErrInfo = "期权合约不存在";
-					hpJEBu6kA5.Add(eif);
+					_resultEntrustBlockEntr.Add(eif);
 				}
 				else if (eif.AlgoType == AlgoTypeEnum.TWAP && eif.EntrustBs != EntrustBsEnum.SecuBuy && eif.EntrustBs != EntrustBsEnum.SecuSell)
 				{
 					eif.DealFlag = UploadState.Faild;
 					eif.EntrustErrInfo = "非法的委托格式数据";
-					hpJEBu6kA5.Add(eif);
+					_resultEntrustBlockEntr.Add(eif);
 				}
 				else if (QfVEhg8MmN && eif.AlgoType == AlgoTypeEnum.None)
 				{
 					eif.DealFlag = UploadState.Faild;
 					eif.EntrustErrInfo = "算法委托无法确认";
-					hpJEBu6kA5.Add(eif);
+					_resultEntrustBlockEntr.Add(eif);
 				}
 				else if (eif.AlgoType != AlgoTypeEnum.None || !needConfirmEntrust || ConfirmEntrust(eif))
 				{
@@ -200,12 +200,12 @@ b.AccountCode = accountInfo.CombiQuickCode;
 					// zero price.
 					if (!string.IsNullOrEmpty(eif.EntrustHandicap))
 					{
-						eif.EntrustPrice = getPriceByHandicap(eif); //买一卖一
+						eif.EntrustPrice = GetPrice(eif); //买一卖一
 						if (eif.EntrustPrice <= 0)
 						{
 							eif.DealFlag = UploadState.Faild;
 							eif.EntrustErrInfo = "委托价格不合法";
-							hpJEBu6kA5.Add(eif);
+							_resultEntrustBlockEntr.Add(eif);
 							continue;
 						}
 					}
@@ -221,8 +221,8 @@ b.AccountCode = accountInfo.CombiQuickCode;
 							if (eif.AlgoType != AlgoTypeEnum.TWAP) //是否是算法
 							{
 								eif.EntrustBS = '1';
-								CheckEntrustProp(eif);
-                                SecuEntrust(eif, user);
+								AssembleEntrustPropExt(eif);
+                                Entrust(eif, user);
 							}
 							else if (eif.AlgoType == AlgoTypeEnum.TWAP)
 							{
@@ -234,8 +234,8 @@ b.AccountCode = accountInfo.CombiQuickCode;
 							if (eif.AlgoType != AlgoTypeEnum.TWAP) //是否是算法
 							{
 								eif.EntrustBS = '2';
-								CheckEntrustProp(eif);
-								SecuEntrust(eif, user);
+								AssembleEntrustPropExt(eif);
+								Entrust(eif, user);
 							}
 							else if (eif.AlgoType == AlgoTypeEnum.TWAP)
 							{
@@ -244,54 +244,54 @@ b.AccountCode = accountInfo.CombiQuickCode;
 							}
 							break;
 						case EntrustBsEnum.StockApptNew:
-							ApptNewStockEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.FutuBuyOpen:
 							eif.EntrustBS = '1';
 							eif.EntrustOC = 'O';
-							CheckEntrustProp(eif);
-							FutureEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.FutuBuyClose:
 							eif.EntrustBS = '1';
 							eif.EntrustOC = 'C';
-							CheckEntrustProp(eif);
-							FutureEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.FutuSellOpen:
 							eif.EntrustBS = '2';
 							eif.EntrustOC = 'O';
-							CheckEntrustProp(eif);
-							FutureEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.FutuSellClose:
 							eif.EntrustBS = '2';
 							eif.EntrustOC = 'C';
-							CheckEntrustProp(eif);
-							FutureEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.FutuSellOpenHedging:
 							eif.EntrustBS = '2';
 							eif.EntrustOC = 'O';
 							eif.CoveredFlag = '1';
-							CheckEntrustProp(eif);
-							FutureEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.FutuBuyCloseHedging:
 							eif.EntrustBS = '1';
 							eif.EntrustOC = 'C';
 							eif.CoveredFlag = '1';
-							CheckEntrustProp(eif);
-							FutureEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.FutuSellClosetoday:
 							eif.EntrustBS = '2';
 							eif.EntrustOC = 'X';
-							CheckEntrustProp(eif);
-							FutureEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionBuyOpen:
-							OptionBuyOpen(eif, user);
+							OptionEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionBuyClose:
 							eif.EntrustBS = '1';
@@ -309,176 +309,176 @@ b.AccountCode = accountInfo.CombiQuickCode;
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.EntrustType = '9';
 							eif.CashGroupProp = '1';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionSellCloseCombi:
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.EntrustType = '9';
 							eif.CashGroupProp = '1';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SecuIsBuy: //普通平台证券买入意向
 							eif.EntrustBS = '1';
 							eif.EntrustProp = eif.EntrustProp == "" ? "i" : eif.EntrustProp;
 							eif.EntrustType = '9';
 							eif.CashGroupProp = '1';
-							SecuIsOrder(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.SecuIsSell: //普通平台证券卖出意向
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "i" : eif.EntrustProp;
 							eif.EntrustType = '9';
 							eif.CashGroupProp = '1';
-							SecuIsOrder(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.SecuBFABuy: //特定平台证券买入意向
 							eif.EntrustBS = '1';
 							eif.EntrustProp = eif.EntrustProp == "" ? "2c" : eif.EntrustProp;
 							eif.EntrustType = '9';
 							eif.CashGroupProp = '1';
-							SecuBFABuyOrder(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.SecuBFASell: //特定平台证券卖出意向
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "2c" : eif.EntrustProp;
 							eif.EntrustType = '9';
 							eif.CashGroupProp = '1';
-							SecuBFASellOrder(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.SecuBuyClosetoday:
 							eif.EntrustBS = '1';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.EntrustType = '6';
 							eif.CashGroupProp = '1';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SecuSellClosetoday:
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.EntrustType = '7';
 							eif.CashGroupProp = '1';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SecuBuyClose:
 							eif.EntrustBS = '1';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.EntrustType = '7';
 							eif.CashGroupProp = '1';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionSellCloseCombiToday:
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.EntrustType = '6';
 							eif.CashGroupProp = '1';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionBuyOpenCombiToday:
 							eif.EntrustBS = '1';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.EntrustType = '6';
 							eif.CashGroupProp = '2';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionSellOpenCombiToday:
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.CashGroupProp = '2';
 							eif.EntrustType = '7';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SecuSellClose:
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.CashGroupProp = '2';
 							eif.EntrustType = '6';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionBuyCloseCombi:
 							eif.EntrustBS = '1';
 							eif.EntrustProp = eif.EntrustProp == "" ? "8" : eif.EntrustProp;
 							eif.CashGroupProp = '2';
 							eif.EntrustType = '7';
-							CheckEntrustProp(eif);
-							OptionCombinationLeg(eif, user);
+							AssembleEntrustPropExt(eif);
+							EntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.OptionSellOpenCombi:
 							eif.EntrustBS = '2';
 							eif.EntrustProp = eif.EntrustProp == "" ? "2c" : eif.EntrustProp;
 							eif.CashGroupProp = '2';
 							eif.EntrustType = '9';
-							SecuBFASellOrder(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.OptionBuyCloseCombiToday:
 							eif.EntrustBS = '1';
 							eif.EntrustProp = eif.EntrustProp == "" ? "2c" : eif.EntrustProp;
 							eif.CashGroupProp = '2';
 							eif.EntrustType = '9';
-							SecuBFABuyOrder(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ABasketSecuBuy:
 							eif.EntrustBS = '1';
 							// MaxPriceLevel 0 is the plain A-basket order. The PriceLevel variants
 							// below set it to 1, and the same send method is used for both.
 							eif.MaxPriceLevel = 0;
-							CheckEntrustProp(eif);
-							SecuEntrust_With_PriceLevel(eif, user);
+							AssembleEntrustPropExt(eif);
+							HKEntrust(eif, user);
 							break;
 						case EntrustBsEnum.ABasketSecuSell:
 							eif.EntrustBS = '2';
 							eif.MaxPriceLevel = 0;
-							CheckEntrustProp(eif);
-							SecuEntrust_With_PriceLevel(eif, user);
+							AssembleEntrustPropExt(eif);
+							HKEntrust(eif, user);
 							break;
 						case EntrustBsEnum.ABasketSecuSellPriceLevel:
 							eif.EntrustBS = '2';
 							eif.MaxPriceLevel = 1;
-							CheckEntrustProp(eif);
-							SecuEntrust_With_PriceLevel(eif, user);
+							AssembleEntrustPropExt(eif);
+							HKEntrust(eif, user);
 							break;
 						case EntrustBsEnum.ABasketSecuBuyPriceLevel:
 							eif.EntrustBS = '1';
 							eif.MaxPriceLevel = 1;
-							CheckEntrustProp(eif);
-							SecuEntrust_With_PriceLevel(eif, user);
+							AssembleEntrustPropExt(eif);
+							HKEntrust(eif, user);
 							break;
 						case EntrustBsEnum.MarginSecuSell:
 							eif.EntrustBS = '2';
 							// Margin orders always overwrite EntrustProp with "D", whatever was
-							// imported, and skip CheckEntrustProp.
+							// imported, and skip AssembleEntrustPropExt.
 							eif.EntrustProp = "D";
-							SecuEntrust(eif, user);
+							Entrust(eif, user);
 							break;
 						case EntrustBsEnum.MarginSecuBuy:
 							eif.EntrustBS = '1';
 							eif.EntrustProp = "D";
-							SecuEntrust(eif, user);
+							Entrust(eif, user);
 							break;
 						case EntrustBsEnum.TradeBond:
-							BondEntrust(eif, user);
+							BondDealWithProcess(user, eif);
 							break;
 						case EntrustBsEnum.SecuBuyCloseTodayInfo:
 							eif.EntrustBS = '1';
-							CheckEntrustProp(eif);
-							AHEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							Entrust(eif, user);
 							break;
 						case EntrustBsEnum.SecuSellCloseTodayInfo:
 							eif.EntrustBS = '2';
-							CheckEntrustProp(eif);
-							AHEntrust(eif, user);
+							AssembleEntrustPropExt(eif);
+							Entrust(eif, user);
 							break;
 						case EntrustBsEnum.SecuIPOSub:
-							GeneralEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.CreditPledgeIn:
 							CreditPledgeInEntrust(eif, user);
@@ -496,287 +496,287 @@ b.AccountCode = accountInfo.CombiQuickCode;
 							eif.HedgeType = '0';
 							eif.EntrustOC = '1';
 							eif.EntrustBS = '1';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.CloseHedging:  //股指期货开平
 							eif.HedgeType = '0';
 							eif.EntrustOC = '2';
 							eif.EntrustBS = '2';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.TodayOpenHedging://股指期货今平
 							eif.HedgeType = '0';
 							eif.EntrustOC = '1';
 							eif.EntrustBS = '2';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.TodayCloseHedging:  //股指期货今开
 							eif.HedgeType = '0';
 							eif.EntrustOC = '2';
 							eif.EntrustBS = '1';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.ReservedOpenHedging:   //股指期货保值开平
 							eif.HedgeType = '1';
 							eif.EntrustOC = '1';
 							eif.EntrustBS = '1';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.ReservedCloseHedging:  //股指期货保值开平
 							eif.HedgeType = '1';
 							eif.EntrustOC = '2';
 							eif.EntrustBS = '2';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.ReservedTodayOpenHedging://股指期货保值今平
 							eif.HedgeType = '1';
 							eif.EntrustOC = '1';
 							eif.EntrustBS = '2';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.ReservedTodayCloseHedging:  //股指期货保值今开
 							eif.HedgeType = '1';
 							eif.EntrustOC = '2';
 							eif.EntrustBS = '1';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SpeculateOpenHedging://股指期货投机开平
 							eif.HedgeType = '2';
 							eif.EntrustOC = '1';
 							eif.EntrustBS = '1';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SpeculateCloseHedging://股指期货投机开平
 							eif.HedgeType = '2';
 							eif.EntrustOC = '2';
 							eif.EntrustBS = '2';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SpeculateTodayOpenHedging://股指期货投机开平
 							eif.HedgeType = '2';
 							eif.EntrustOC = '1';
 							eif.EntrustBS = '2';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.SpeculateTodayCloseHedging://股指期货投机开平
 							eif.HedgeType = '2';
 							eif.EntrustOC = '2';
 							eif.EntrustBS = '1';
-							StockIndexFuturesEntrust(eif, user);
+							FuturesEntrustApply(eif, user);
 							break;
 						case EntrustBsEnum.ExpCpAlgoBuyEntrust:
 							{
 								eif.EntrustBS = '1';
-								ExpCpAlgoEntrust(eif, user);//经济型特定平台算法买入
+								SchemeOrderEntrust(user, eif);//经济型特定平台算法买入
 
 							}
 							break;
 						case EntrustBsEnum.ExpCpAlgoSellEntrust:
 							{
 								eif.EntrustBS = '2';
-								ExpCpAlgoEntrust(eif, user);//经济型特定平台算法买出
+								SchemeOrderEntrust(user, eif);//经济型特定平台算法买出
 							}
 							break;
 						case EntrustBsEnum.ExpNormalAlgoEntrust:
 							{
-								ExpNormalAlgoSingleEntrust(eif, user);//经济型普通算法交易
+								SchemeOrderEntrust(user, eif);//经济型普通算法交易
 							}
 							break;
 						case EntrustBsEnum.ExpNormalAlgoBuyEntrust:
 							{
 								eif.EntrustBS = '1';
-								ExpNormalAlgoEntrust(eif, user);//经济型普通算法买入
+								SchemeOrderEntrust(user, eif);//经济型普通算法买入
 							}
 							break;
 						case EntrustBsEnum.ExpNormalAlgoSellEntrust:
 							{
 								eif.EntrustBS = '2';
-								ExpNormalAlgoEntrust(eif, user);//经济型普通算法卖出
+								SchemeOrderEntrust(user, eif);//经济型普通算法卖出
 							}
 							break;
 						case EntrustBsEnum.ExpNormalIntentionEntrust:
-							GeneralEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpNormalIntentionBuyEntrust:
 							{
 								eif.EntrustBS = '1';
-								ExpNormalIntentionEntrust(eif, user);//经济型普通意向买入
+								DoEntrust(user, eif);//经济型普通意向买入
 							}
 							break;
 						case EntrustBsEnum.ExpNormalIntentionSellEntrust:
 							{
 								eif.EntrustBS = '2';
-								ExpNormalIntentionEntrust(eif, user);//经济型普通意向卖出
+								DoEntrust(user, eif);//经济型普通意向卖出
 							}
 							break;
 						case EntrustBsEnum.ExpCpIntentionEntrust:
-							GeneralEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpCpIntentionBuyEntrust:
 							{
 								eif.EntrustBS = '1';
-								ExpCpIntentionEntrust(eif, user);//经济型特定平台意向买入
+								DoEntrust(user, eif);//经济型特定平台意向买入
 							}
 							break;
 						case EntrustBsEnum.ExpCpIntentionSellEntrust:
 							{
 								eif.EntrustBS = '2';
-								ExpCpIntentionEntrust(eif, user);//经济型特定平台意向卖出
+								DoEntrust(user, eif);//经济型特定平台意向卖出
 							}
 							break;
 						case EntrustBsEnum.ExpCpFixedBuyEntrust:
 							eif.EntrustBS = '1';
-							ExpCpFixedEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpCpFixedSellEntrust:
 							eif.EntrustBS = '2';
-							ExpCpFixedEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpNormalFixedBuyEntrust:
 							eif.EntrustBS = '1';
-							ExpNormalFixedEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpNormalFixedSellEntrust:
 							eif.EntrustBS = '2';
-							ExpNormalFixedEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpFixedEntrust:
-							ExpFixedTradeEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpBlockBuyEntrust:
 							eif.EntrustBS = '1';
-							ExpBlockTradeEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpBlockSellEntrust:
 							eif.EntrustBS = '2';
-							ExpBlockTradeEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpBlockEntrust:
-							GeneralEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpExtendEntrustA:
-							ExpExtendEntrustA(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExpExtendEntrustB:
-							ExpExtendEntrustB(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.FixedPriceBuy:
 							{
 								// Quotation orders carry their direction as a text code in
 								// EntrustBSStr rather than the one-character EntrustBS.
 								eif.EntrustBSStr = "fxbuy"; //定价买入
-								ExpQuotationEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.FixedPriceSell:
 							{
 								eif.EntrustBSStr = "fxsell"; //定价卖出
-								ExpQuotationEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.ProtocolBuy:
 							{
 								eif.EntrustBSStr = "xybuy"; //协议买入
-								ExpQuotationEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.ProtocolSell:
 							{
 								eif.EntrustBSStr = "xysell"; //协议卖出
-								ExpQuotationEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.AutoObligationRelease: //自动履约释放委托
 							{
-								AutoObligationRelease(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.DRSent: //DR上交所交易发送
 							{
-								DRSent(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.DRECSent: //DR上交所交易发送
 							{
-								DRECSent(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.DRSwapSent: //DR上交所交易发送
 							{
-								DRSwapSent(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.DRSZSent: //DR深交所交易发送
 							{
-								DRSZSent(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.IPODArg://IPO专享申请
 							{
-								IPODArgEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.IPODDel://IPO专享撤单	
 							{
-								IPODDelEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.IPOSwapArg://IPO置换申请
 							{
-								IPOSwapArgEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.IPOSwapDel://IPO置换撤单	
 							{
-								IPOSwapDelEntrust(eif, user);
+								DoEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.ArbiArg://转融通申请
 							{
-								ArbiArgEntrust(eif, user);
+								RefStkLendEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.ArbiDel://转融通撤单	
 							{
-								ArbiDelEntrust(eif, user);
+								RefStkWithdrawEntrust(user, eif);
 							}
 							break;
 						case EntrustBsEnum.ExtendBusinessA:
-							ExtendBusinessAEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessB:
-							ExtendBusinessBEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessC:
-							ExtendBusinessCEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessD:
-							ExtendBusinessDEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessE:
-							ExtendBusinessEEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessF:
-							ExtendBusinessFEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessG:
-							ExtendBusinessGEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessH:
-							ExtendBusinessHEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessI:
-							ExtendBusinessIEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						case EntrustBsEnum.ExtendBusinessJ:
-							ExtendBusinessJEntrust(eif, user);
+							DoEntrust(user, eif);
 							break;
 						// Any EntrustBs without a case is marked failed and collected, so new enum
 						// members need a case here to be sent.
 						default://未定义类型，在导出时提示用户参数错误
 							eif.DealFlag = UploadState.Faild;
 							eif.EntrustErrInfo = "非法的委托格式数据";
-							hpJEBu6kA5.Add(eif);
+							_resultEntrustBlockEntr.Add(eif);
 							break;
 					}
 				}
@@ -817,7 +817,7 @@ b.AccountCode = accountInfo.CombiQuickCode;
         /// </summary>
         private bool IsFundAccountMatch(BasketImportEntrustInfo b,UserType ut)
         {
-            if (ut == UserType.ACredit)
+            if (ut == UserType.Credit)
             {
                 if (CreUser == null)
                 {
@@ -831,7 +831,7 @@ b.AccountCode = accountInfo.CombiQuickCode;
                 }
 				return true;
 			}
-            else if (ut == UserType.AOption)
+            else if (ut == UserType.Option)
             {
                 if (OptionUser == null)
                 {

@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Each handler runs on a thread pool thread, so what it does to shared collections
             // must allow access from more than one thread.
-            Task.Run(() => HandleBasketAutoImportReturn());
+            Task.Run(() => ProcessData());
         }
 
         protected void HandleMessageCocurrent()
@@ -62,10 +62,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <param name="args">算法委托</param>
         private void AlgorithmOrderCreatedEventHandler(AlgorithmOrderCreatedEventArgs args)
         {
-            // The algorithm id is matched to the row's QuoteNo as a string. Find returns null when
+            // The algorithm id is matched to the row's AlgorithmId as a string. Find returns null when
             // no row matches, and the next line then throws. ToList() takes a snapshot, so the
             // search does not run over the live collection while it changes.
-            var algoWeights = BasketComponentInfos.ToList().Find(t => args.AlgorithmId.ToString() == t.QuoteNo);
+            var algoWeights = BasketComponentInfos.ToList().Find(t => args.AlgorithmId.ToString() == t.AlgorithmId);
             var user = MultiAccountService.GetUser(algoWeights.UserType, algoWeights.FundAccount) as SecuUser;
 
             // With no logged-in user for this row's account the algorithm is stopped and the row
@@ -102,7 +102,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // The request is mapped to its basket row before the request is sent, so a
                     // fast response can find the row. TryAdd leaves an existing entry for the same
                     // id unchanged.
-                    FQSEq6571S.TryAdd(requestId, algoWeights);
+                    dicPendingOrder.TryAdd(requestId, algoWeights);
 
                     user.Api.EntrustAsync(rq, requestId);
                     DataService.AddRequest(user, requestId); //新增委托请求
@@ -124,7 +124,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     };
 
                     int requestId = RequestId.New();
-                    FQSEq6571S.TryAdd(requestId, algoWeights);
+                    dicPendingOrder.TryAdd(requestId, algoWeights);
 
                     user.SecuApiService.WithdrawAsync(rq, requestId);
 
@@ -143,7 +143,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Same lookup as the order handler: a progress event for an algorithm with no row
             // gives null and throws on the first assignment.
-            var algoWeights = BasketComponentInfos.ToList().Find(t => args.AlgorithmId.ToString() == t.QuoteNo);
+            var algoWeights = BasketComponentInfos.ToList().Find(t => args.AlgorithmId.ToString() == t.AlgorithmId);
             algoWeights.OrderAmount = args.AlgorithmProgress.OrderAmount;
             algoWeights.BusinessAmount = args.AlgorithmProgress.BusinessAmount;
             algoWeights.Progress = args.AlgorithmProgress.Progress;
@@ -157,7 +157,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // The row is added once for every progress event, so the same row can sit in this
             // collection many times.
-            hpJEBu6kA5.Add(algoWeights);
+            _resultEntrustBlockEntr.Add(algoWeights);
         }
 
         /// <summary>
@@ -365,12 +365,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             if (MiSE0FxBUS)
             {
-                Task.Run(() => ExportBasketImportInfo());
+                Task.Run(() => SaveTradeData());
             }
 
             if (qbxEjgCSiJ > 0)
             {
-                Task.Run(() => SyncOrderStatusFromRevoke());
+                Task.Run(() => SyncSelectedEntrustStatus());
             }
         }
 
@@ -431,7 +431,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 case "最新价":
                     return (decimal)QuoteHelper.GetHandicapPrice(b.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(b.ExchangeType), Handicap.LastPrice);
                 case "昨收价":
-                    return (decimal)QuoteHelper.GetHandicapPrice(b.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(b.ExchangeType), Handicap.PreClosePrice);
+                    return (decimal)QuoteHelper.GetHandicapPrice(b.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(b.ExchangeType), Handicap.PreClose);
                 default:
                     return -1;
             }
@@ -475,17 +475,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Clearing the rows and request maps together keeps late responses from finding rows
             // from an earlier import.
             BasketComponentInfos.Clear();
-            FQSEq6571S.Clear();
+            dicPendingOrder.Clear();
             A1sEtMfqZ3.Clear();
-            cNZEul8eiK.Clear();
+            entrustInfoDictionary.Clear();
             vsfEJ0NrRU.Clear();
             LHsEd6rEbn.Clear();
             OjoEypHd0E.Clear();
             // The bag is replaced with a new one instead of being cleared, because ConcurrentBag
             // has no Clear method in .NET Framework 4.5.
-            IicEFgHFnU.basketImportEntrustBag = new ConcurrentBag<BasketImportEntrustInfo>();
+            basketAutoImportQueryViewModel.basketImportEntrustBag = new ConcurrentBag<BasketImportEntrustInfo>();
 
-            Log("重置缓存成功");
+            LogHelper.LogInfo("重置缓存成功");
         }
 
         #endregion

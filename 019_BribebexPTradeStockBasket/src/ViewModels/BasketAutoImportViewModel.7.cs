@@ -26,15 +26,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Window switch messages are filtered to those whose Key equals this type's name, so
             // other windows' switches are ignored.
             this.SubscribeMessage<WindowRPAMessage>(WindowRPAMessageHandle, data => data.Key == this.GetType().Name);//窗口切换订阅消息           
-            this.SubscribeMessage<SecuEntrustUpdateMessage>(SecuEntrustUpdateHandle);//现货委托回报消息
-            this.SubscribeMessage<MarginEntrustUpdateMessage>(MarginEntrustUpdateHandle);//融资融券委托回报消息
-            this.SubscribeMessage<FutuEntrustUpdateMessage>(FutuEntrustUpdateHandle);//期货委托回报消息
-            this.SubscribeMessage<OptionEntrustUpdateMessage>(OptionEntrustUpdateHandle);//期权委托回报消息
-            this.SubscribeMessage<SwapEntrustUpdateMessage>(SwapEntrustUpdateHandle);//互换委托回报消息
+            this.SubscribeMessage<SecuEntrustUpdateMessage>(OnSecuEntrustUpdate);//现货委托回报消息
+            this.SubscribeMessage<MarginEntrustUpdateMessage>(OnMarginEntrustUpdate);//融资融券委托回报消息
+            this.SubscribeMessage<FutuEntrustUpdateMessage>(OnFutuEntrustUpdate);//期货委托回报消息
+            this.SubscribeMessage<OptionEntrustUpdateMessage>(OnOptionEntrustUpdate);//期权委托回报消息
+            this.SubscribeMessage<SwapEntrustUpdateMessage>(OnSwapEntrustUpdate);//互换委托回报消息
             this.SubscribeMessage<AlgoBarSumReturnMessage>(AlgoBarSumReturnHandle);//程序化返回篮子子委托回报消息
             this.SubscribeMessage<AlgoBarStatusMessage>(AlgoBarStatusHandle);//程序化或篮子子委托状态回报消息
             // This handler runs on a pool thread, not the thread that published the message.
-            this.SubscribeMessage<PostInitMessage>(PostInitMessageHandle, threadOption:ThreadOption.PoolThread);//处理用户异地登录的消息
+            this.SubscribeMessage<PostInitMessage>(OnPostInit, null, ThreadOption.BackgroundThread);//处理用户异地登录的消息
             // The hotkey handler is added on each call; calling this twice fires it twice per key.
             HotKeyHelper.OnHotKey += HotKeyHelper_OnHotKey;
             this.SubscribeMessage<UserLoginMessage>(UserLoginMessageHandle);//登陆回调消息
@@ -49,14 +49,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Each call adds the handlers once more; pair it with EntrustErrorMsgHandleCancel to
             // stay balanced.
             UfxCallback.OnErrorResponse += OnErrorResponse;
-            UfxCallback.OnEntrustQyrResponse += OnEntrustQyrResponse;
+            UfxCallback.OnEntrustQyrResponse += UpdateEntrustStatus;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EntrustErrorMsgHandleCancel()
         {
             UfxCallback.OnErrorResponse -= OnErrorResponse;
-            UfxCallback.OnEntrustQyrResponse -= OnEntrustQyrResponse;
+            UfxCallback.OnEntrustQyrResponse -= UpdateEntrustStatus;
         }
 
         /// <summary>
@@ -106,15 +106,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 if (IsTransSwapExchangeType)
                 {
                     //点击主界面重新登录按钮，需要删除之前导入的数据
-                    DelSwapData();
-                    BasketInit();
+                    Clear();
+                    InitSwapCodeInfo();
                 }
 
                 // Export runs only when the swap node type is Exporter.
                 if (SwapUser.SwapNodeType == SwapNodeType.Exporter)//一旦起票通道就可以导出
                 {
                     hn1EVN6Oy2 = true;
-                    Export();
+                    ExportBasketComponentInfo();
                 }
             }
         }
@@ -128,7 +128,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             if (1 == eH7Epj2JaP)
             {
                 // When the path check fails the watcher is left as it was and nothing else runs.
-                if (!CheckAutoRunPathExist())//路径异常 提示运维人员 预警等
+                if (!CheckPath())//路径异常 提示运维人员 预警等
                     return;
 
                 fileSystemWatcher.Path = BasketFilePath;
@@ -197,9 +197,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // a later good report clears an earlier message.
             entrustBasket.EntrustErrInfo = info.EntrustStatus == '9' ? info.CancelInfo : "";
             entrustBasket.WithdrawErrorInfo = info.WithdrawErrorFlag ? info.WithdrawErrorInfo : "";
-            // OrderAmount is zero for statuses in UnCompletedStatus, otherwise the unfilled rest,
+            // OrderAmount is zero for statuses in EntrustStatus.NoEntrustStatus, otherwise the unfilled rest,
             // e.g. entrusted 1000 with 300 filled gives 700.
-            entrustBasket.OrderAmount = Constant.UnCompletedStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
+            entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
         }
 
         /// <summary>
@@ -219,9 +219,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 #region 撤单处理
                 if (A1sEtMfqZ3.TryGetValue(entrustKey, out entrustBasket))
                 {
-                    // Once the stored status is in FilterError, later reports never change the
+                    // Once the stored status is in EntrustStatus.FinalEntrustStatus, later reports never change the
                     // entry.
-                    if (FilterError.Contains(entrustBasket.EntrustStatus))//目前已知未报、正报、废单不可在撤单 
+                    if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知未报、正报、废单不可在撤单 
                         return;
 
                     // A '5' report whose price, balance and amount multiply to zero carries no
@@ -238,19 +238,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         return;
 
                     UpdateEntrustBasket(info, entrustBasket, msg);
-                    hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                    _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
                 }
                 #endregion
-                else if (FQSEq6571S.TryGetValue(info.RequestId, out entrustBasket))
+                else if (dicPendingOrder.TryGetValue(info.RequestId, out entrustBasket))
                 {
                     UpdateEntrustBasket(info, entrustBasket, msg);
-                    hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                    _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
 
                     // The entry is added under the account key before it leaves the request-id
                     // map, so a report arriving in between finds it in one map or the other.
                     // Swapping these lines opens a window where it is in neither.
                     A1sEtMfqZ3.TryAdd(entrustKey, entrustBasket);
-                    FQSEq6571S.TryRemove(info.RequestId, out entrustBasket);
+                    dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
                 }
             }
             else
@@ -259,11 +259,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // Placement reports take the same path as cancels, except that TWAP entries skip
                 // the status filters: every child entrust number is collected and the entry is
                 // refreshed from each report.
-                if (cNZEul8eiK.TryGetValue(entrustKey, out entrustBasket))
+                if (entrustInfoDictionary.TryGetValue(entrustKey, out entrustBasket))
                 {
                     if (entrustBasket.AlgoType != AlgoTypeEnum.TWAP)
                     {
-                        if (FilterError.Contains(entrustBasket.EntrustStatus))//目前已知未报、正报、废单不可成交 
+                        if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知未报、正报、废单不可成交 
                             return;
 
                         if (msg.EntrustStatus == '5' && msg.BusinessPrice * msg.BusinessBalance * msg.BusinessAmount == 0)
@@ -275,35 +275,35 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             return;
 
                         UpdateEntrustBasket(info, entrustBasket, msg);
-                        hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                        _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
                     }
                     else
                     {
                         // Duplicate reports for the same child append its number again; the list
                         // is not de-duplicated here.
                         entrustBasket.AlgoEntrustNoList.Add(info.EntrustNo);
-                        UpdateEntrustBasket(entrustBasket, info);
+                        HandleBasketEntrustResponse(entrustBasket, info);
                     }
                 }
-                else if (FQSEq6571S.TryGetValue(info.RequestId, out entrustBasket))
+                else if (dicPendingOrder.TryGetValue(info.RequestId, out entrustBasket))
                 {
                     if (entrustBasket.AlgoType != AlgoTypeEnum.TWAP)
                     {
                         UpdateEntrustBasket(info, entrustBasket, msg);
-                        hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                        _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
 
                         // After the first report the entry moves from the request-id map to the
                         // account key, so later reports for the same order match by key.
-                        cNZEul8eiK.TryAdd(entrustKey, entrustBasket);
-                        FQSEq6571S.TryRemove(info.RequestId, out entrustBasket);
+                        entrustInfoDictionary.TryAdd(entrustKey, entrustBasket);
+                        dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
                     }
                     else
                     {
                         entrustBasket.AlgoEntrustNoList.Add(info.EntrustNo);
-                        UpdateEntrustBasket(entrustBasket, info);
+                        HandleBasketEntrustResponse(entrustBasket, info);
 
-                        cNZEul8eiK.TryAdd(entrustKey, entrustBasket);
-                        FQSEq6571S.TryRemove(info.RequestId, out entrustBasket);
+                        entrustInfoDictionary.TryAdd(entrustKey, entrustBasket);
+                        dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
                     }
                 }
                 #endregion
@@ -323,7 +323,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             BasketImportEntrustInfo entrustBasket;
             if (vsfEJ0NrRU.TryGetValue(entrustKey, out entrustBasket))
             {
-                if (FilterError.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
+                if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
                     return;
 
                 if (msg.EntrustStatus == '5' && msg.BusinessPrice * msg.BusinessBalance * msg.BusinessAmount == 0)
@@ -346,10 +346,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.WithdrawAmount = msg.WithdrawAmount;
                 entrustBasket.DealFlag = Constant.Yes;
                 entrustBasket.EntrustErrInfo = info.EntrustStatus == '9' ? info.CancelInfo : "";
-                entrustBasket.OrderAmount = Constant.UnCompletedStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
-                hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
+                _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
             }
-            else if (FQSEq6571S.TryGetValue(info.RequestId, out entrustBasket))
+            else if (dicPendingOrder.TryGetValue(info.RequestId, out entrustBasket))
             {
                 entrustBasket.EntrustNo = info.EntrustNo.ToString();
                 entrustBasket.EntrustStatus = msg.EntrustStatus;
@@ -361,10 +361,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.WithdrawAmount = msg.WithdrawAmount;
                 entrustBasket.DealFlag = Constant.Yes;
                 entrustBasket.EntrustErrInfo = info.EntrustStatus == '9' ? info.CancelInfo : "";
-                entrustBasket.OrderAmount = Constant.UnCompletedStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
-                hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
+                _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
                 vsfEJ0NrRU.TryAdd(entrustKey, entrustBasket);
-                FQSEq6571S.TryRemove(info.RequestId, out entrustBasket);
+                dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
             }
         }
 
@@ -381,7 +381,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var entrustKey = info.FundAccount + Constant.StrLinkage + info.EntrustNo;
             if (LHsEd6rEbn.TryGetValue(entrustKey, out entrustBasket))
             {
-                if (FilterError.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
+                if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
                     return;
 
                 if (msg.EntrustStatus == '5' && msg.BusinessPrice * msg.BusinessBalance * msg.BusinessAmount == 0)
@@ -402,10 +402,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.WithdrawAmount = msg.WithdrawAmount;
                 entrustBasket.DealFlag = Constant.Yes;
                 entrustBasket.EntrustErrInfo = info.EntrustStatus == '9' ? info.CancelInfo : "";
-                entrustBasket.OrderAmount = Constant.UnCompletedStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
-                hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
+                _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
             }
-            else if (FQSEq6571S.TryGetValue(info.RequestId, out entrustBasket))
+            else if (dicPendingOrder.TryGetValue(info.RequestId, out entrustBasket))
             {
                 entrustBasket.EntrustNo = info.EntrustNo.ToString();
                 entrustBasket.EntrustStatus = msg.EntrustStatus;
@@ -417,10 +417,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.WithdrawAmount = msg.WithdrawAmount;
                 entrustBasket.DealFlag = Constant.Yes;
                 entrustBasket.EntrustErrInfo = info.EntrustStatus == '9' ? info.CancelInfo : "";
-                entrustBasket.OrderAmount = Constant.UnCompletedStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
-                hpJEBu6kA5.Add(PostEntrustInfo(msg, entrustBasket));
+                entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(msg.EntrustStatus) ? 0 : info.EntrustAmount - msg.BusinessAmount;
+                _resultEntrustBlockEntr.Add(ProxyObject(msg, entrustBasket));
                 LHsEd6rEbn.TryAdd(entrustKey, entrustBasket);
-                FQSEq6571S.TryRemove(info.RequestId, out entrustBasket);
+                dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
             }
         }
 
@@ -435,7 +435,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             BasketImportEntrustInfo entrustBasket;
             if (OjoEypHd0E.TryGetValue(entrustKey, out entrustBasket))
             {
-                if (FilterError.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
+                if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
                     return;
 
                 if (info.EntrustStatus == '5' && info.BusinessPrice * info.BusinessBalance * info.BusinessAmount == 0)
@@ -458,9 +458,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.EntrustDate = info.InitDate == 0 ? int.Parse(DateTime.Now.ToString("yyyyMMdd")) : info.InitDate;
                 entrustBasket.DealFlag = Constant.Yes;
                 // The entry itself is queued here, not a built post record as in the spot path.
-                hpJEBu6kA5.Add(entrustBasket);
+                _resultEntrustBlockEntr.Add(entrustBasket);
             }
-            else if (FQSEq6571S.TryGetValue(info.RequestId, out entrustBasket))
+            else if (dicPendingOrder.TryGetValue(info.RequestId, out entrustBasket))
             {
                 entrustBasket.EntrustNo = info.EntrustNo.ToString();
                 entrustBasket.EntrustStatus = info.EntrustStatus;
@@ -470,9 +470,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.EntrustTime = Convert.ToInt32(info.EntrustTime);
                 entrustBasket.EntrustDate = info.InitDate == 0 ? int.Parse(DateTime.Now.ToString("yyyyMMdd")) : info.InitDate;
                 entrustBasket.DealFlag = Constant.Yes;
-                hpJEBu6kA5.Add(entrustBasket);
+                _resultEntrustBlockEntr.Add(entrustBasket);
                 OjoEypHd0E.TryAdd(entrustKey, entrustBasket);
-                FQSEq6571S.TryRemove(info.RequestId, out entrustBasket);
+                dicPendingOrder.TryRemove(info.RequestId, out entrustBasket);
             }
         }
 
@@ -488,12 +488,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // the map used for spot placements.
             var entrustKey = info.ContractId + Constant.StrLinkage + info.OrderId;
             BasketImportEntrustInfo entrustBasket;
-            if (cNZEul8eiK.TryGetValue(entrustKey, out entrustBasket))
+            if (entrustInfoDictionary.TryGetValue(entrustKey, out entrustBasket))
             {
                 // Reports with order status 'C' are ignored for swaps.
                 if (info.OrderStatus == 'C')
                     return;
-                if (FilterError.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
+                if (EntrustStatus.FinalEntrustStatus.Contains(entrustBasket.EntrustStatus))//目前已知申报失败、废单不可成交 
                 {
                     // A filtered entry still picks up a non-empty cancel text, so the reason is
                     // kept even though the status no longer changes.
@@ -519,8 +519,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.WithdrawAmount = info.WithdrawAmount;
                 entrustBasket.DealFlag = Constant.Yes;
                 entrustBasket.EntrustErrInfo = info.CancelInfo;
-                entrustBasket.OrderAmount = Constant.UnCompletedStatus.Contains(info.OrderStatus) ? 0 : info.EntrustAmount - info.BusinessAmount;
-                hpJEBu6kA5.Add(entrustBasket);
+                entrustBasket.OrderAmount = EntrustStatus.NoEntrustStatus.Contains(info.OrderStatus) ? 0 : info.EntrustAmount - info.BusinessAmount;
+                _resultEntrustBlockEntr.Add(entrustBasket);
             }
         }
 
@@ -535,12 +535,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // registered under that key is ignored.
             var entrustKey = msg.FundAccount + Constant.StrLinkage + msg.SchemSumReturn.SchemeCode; //资金账户+合同编号-> key
             BasketImportEntrustInfo entrustBasket;
-            if (cNZEul8eiK.TryGetValue(entrustKey, out entrustBasket))
+            if (entrustInfoDictionary.TryGetValue(entrustKey, out entrustBasket))
             {
                 AlgoBarSchemSumReturn detail = msg.SchemSumReturn;
 
                 entrustBasket.SchemeInsCode = detail.SchemeInsCode;
-                entrustBasket.AlgorithmId = detail.SchemeCode;
+                entrustBasket.AlgorithmId = detail.SchemeCode.ToString();
                 entrustBasket.EntrustPrice = (decimal)detail.EntrustAvgPrice;
                 // For algorithm orders EntrustAmount holds InsAmount and OrderAmount holds the
                 // detail's EntrustAmount.
@@ -556,7 +556,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 entrustBasket.AssetProp = detail.AssetProp;    //投票标志 零股录入标志
                 // The incomplete amount is instruction minus fill, e.g. 1000 minus 400 gives 600.
                 entrustBasket.AlgoIncompleteAmount = detail.InsAmount - detail.DealAmount;
-                hpJEBu6kA5.Add(PostAlgorithmInfo(entrustBasket));
+                _resultEntrustBlockEntr.Add(Instance(entrustBasket));
             }
         }
 
@@ -569,12 +569,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             var entrustKey = msg.FundAccount + Constant.StrLinkage + msg.SchemeCode; //资金账户+合同编号-> key
             BasketImportEntrustInfo entrustBasket;
-            if (cNZEul8eiK.TryGetValue(entrustKey, out entrustBasket))
+            if (entrustInfoDictionary.TryGetValue(entrustKey, out entrustBasket))
             {
                 // A status message only overwrites the status and re-queues the entry; other
                 // fields keep their last values.
                 entrustBasket.EntrustStatus = msg.SchemeStatus;
-                hpJEBu6kA5.Add(PostAlgorithmInfo(entrustBasket));
+                _resultEntrustBlockEntr.Add(Instance(entrustBasket));
             }
         }
 
@@ -586,15 +586,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void hand_OnErrorMsgReceived(ErrorMessage msg)
         {
             BasketImportEntrustInfo entrustBasket;
-            if (FQSEq6571S.TryGetValue(msg.RequestId, out entrustBasket))
+            if (dicPendingOrder.TryGetValue(msg.RequestId, out entrustBasket))
             {
                 // TWAP failures are recorded through the overload taking the request id and error
                 // number, then removed, skipping the text handling below.
                 if (entrustBasket.AlgoType == AlgoTypeEnum.TWAP)
                 {
-                    UpdateEntrustBasket(entrustBasket, null, msg.RequestId, msg.ErrorNo);
-                    hpJEBu6kA5.Add(entrustBasket);
-                    FQSEq6571S.TryRemove(msg.RequestId, out entrustBasket);
+                    HandleBasketEntrustResponse(entrustBasket, null, msg.RequestId, msg.ErrorNo);
+                    _resultEntrustBlockEntr.Add(entrustBasket);
+                    dicPendingOrder.TryRemove(msg.RequestId, out entrustBasket);
                     return;
                 }
 
@@ -611,10 +611,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
                 entrustBasket.EntrustErrInfo = $"错误代码:{msg.ErrorNo} 错误信息:{msg.ErrorInfo}";
                 entrustBasket.DealFlag = Constant.Yes;
-                hpJEBu6kA5.Add(entrustBasket);
+                _resultEntrustBlockEntr.Add(entrustBasket);
                 // The entry is removed once the error is recorded, so a second error with the same
                 // request id finds nothing.
-                FQSEq6571S.TryRemove(msg.RequestId, out entrustBasket);
+                dicPendingOrder.TryRemove(msg.RequestId, out entrustBasket);
             }
         }
 
@@ -637,7 +637,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             };
             // Errors are only queued here; the basket entry is updated later when the queue is
             // processed.
-            QcgEft4waE.Add(e);
+            _updateMessageQueue.Add(e);
         } 
         #endregion
     }

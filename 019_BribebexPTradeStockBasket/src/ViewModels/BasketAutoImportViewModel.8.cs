@@ -61,10 +61,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
 
                 // The request is registered under its id before the async call is sent, so a
-                // response that arrives at once can still find its basket line in FQSEq6571S;
+                // response that arrives at once can still find its basket line in dicPendingOrder;
                 // registering after the send could lose that lookup.
                 int requestId = RequestId.New();
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 basketComponent.DealFlag = "N";
                 basketComponent.EntrustErrInfo = "";
                 // DealFlag "N" and the cleared error text are set before sending, so the line
@@ -75,11 +75,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             else
             {
                 // A user of the wrong account type never reaches the API: the line is marked "J"
-                // with an error text and queued in hpJEBu6kA5 for update, and no request id is
+                // with an error text and queued in _resultEntrustBlockEntr for update, and no request id is
                 // issued.
                 basketComponent.DealFlag = "J";
                 basketComponent.EntrustErrInfo = "账户主体类型不正确";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -112,19 +112,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
 
                 int requestId = RequestId.New();
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 basketComponent.DealFlag = "N";
                 basketComponent.EntrustErrInfo = "";
                 CompanyService.Instance.GetCompany(creUser).MarginWithdrawAsync(request, requestId);
-                // Withdrawn lines are also kept in NvRE9Aa76k; this withdraw goes through the
+                // Withdrawn lines are also kept in _queryCashEntrBlockEntr; this withdraw goes through the
                 // company service for the user rather than through creUser.Api.
-                NvRE9Aa76k.Add(basketComponent);
+                _queryCashEntrBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "J";
                 basketComponent.EntrustErrInfo = "账户主体类型不正确";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -141,12 +141,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void OptionEntrustApply(BasketImportEntrustInfo basketComponent, User user)
         {
             // Option lines with a non-option user fail the same way as credit lines: marked "J",
-            // queued in hpJEBu6kA5, and the method returns.
+            // queued in _resultEntrustBlockEntr, and the method returns.
             if (!(user is OptionUser))
             {
                 basketComponent.DealFlag = "J";
                 basketComponent.EntrustErrInfo = "账户主体类型不正确";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
 
@@ -170,7 +170,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             };
 
             int requestId = RequestId.New();
-            FQSEq6571S.TryAdd(requestId, basketComponent);
+            dicPendingOrder.TryAdd(requestId, basketComponent);
             basketComponent.DealFlag = "N";
             basketComponent.EntrustErrInfo = "";
             optionUser.OptionApiService.EntrustAsync(request, requestId);    //委托        
@@ -188,7 +188,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "J";
                 basketComponent.EntrustErrInfo = "账户主体类型不正确";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
 
@@ -201,13 +201,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             };
 
             int requestId = RequestId.New();
-            FQSEq6571S.TryAdd(requestId, basketComponent);
+            dicPendingOrder.TryAdd(requestId, basketComponent);
             basketComponent.DealFlag = "N";
             basketComponent.EntrustErrInfo = "";
             optionUser.Api.WithdrawAsync(request, requestId);
-            // As with credit withdrawals, the line is kept in NvRE9Aa76k after the withdraw is
+            // As with credit withdrawals, the line is kept in _queryCashEntrBlockEntr after the withdraw is
             // sent.
-            NvRE9Aa76k.Add(basketComponent);   //参照期货（EntrustResponse处理时）修改
+            _queryCashEntrBlockEntr.Add(basketComponent);   //参照期货（EntrustResponse处理时）修改
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 int requestId = RequestId.New();
                 // The line is still tracked under its request id, even though no entrust number
                 // comes back for this request.
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 //委托号返回为空
                 basketComponent.DealFlag = "N";
                 basketComponent.EntrustErrInfo = "";
@@ -255,7 +255,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "J";
                 basketComponent.EntrustErrInfo = "账户主体类型不正确";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
             #endregion
         }
@@ -275,7 +275,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "J";
                 basketComponent.EntrustErrInfo = "账户主体类型不正确";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
 
@@ -302,7 +302,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             };
 
             int requestId = RequestId.New();
-            FQSEq6571S.TryAdd(requestId, basketComponent);
+            dicPendingOrder.TryAdd(requestId, basketComponent);
             basketComponent.DealFlag = "N";
             basketComponent.EntrustErrInfo = "";
             futuUser.Api.EntrustAsync(request, requestId);
@@ -320,7 +320,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "J";
                 basketComponent.EntrustErrInfo = "账户主体类型不正确";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
             }
 
@@ -336,9 +336,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             };
 
             // Unlike credit and option withdrawals, a futures withdrawal is not added to
-            // NvRE9Aa76k.
+            // _queryCashEntrBlockEntr.
             int requestId = RequestId.New();
-            FQSEq6571S.TryAdd(requestId, basketComponent);
+            dicPendingOrder.TryAdd(requestId, basketComponent);
             basketComponent.DealFlag = "N";
             basketComponent.EntrustErrInfo = "";
             futuUser.Api.WithdrawAsync(request, requestId);
@@ -384,7 +384,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // The method is async void, so its caller does not wait for it, and an exception
             // raised after this await is not passed back to the caller.
-            var response = await creUser.Api.MarginCompactApplyTask(request);
+            var response = await creUser.Api.MarginCompactApply(request);
             // On a non-zero ErrorNo the method returns without changing the line, so the failure
             // is not shown on it.
             if (response.ErrorNo != 0)

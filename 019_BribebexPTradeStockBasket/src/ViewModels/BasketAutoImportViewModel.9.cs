@@ -62,8 +62,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private void StopAlgorithm(BasketImportEntrustInfo b)
         {
             (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).Stop();
-            (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).AlgorithmOrderCreated -= OnAlgorithmOrderCreated;
-            (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).AlgorithmProgressChanged -= OnAlgorithmProgressChanged;
+            (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).AlgorithmOrderCreated -= AlgorithmOrderCreatedEventHandler;
+            (b.AlgoInfo as Bribebex.PTrade.Algorithm.Algorithm).AlgorithmProgressChanged -= AlgorithmProgressEventHandler;
         }
 
         #endregion
@@ -125,7 +125,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // this call.
             if (b.AlgoType != AlgoTypeEnum.TWAP)
             {
-                UuHEAxycKB.Remove(b);
+                basketEntrustListImport.Remove(b);
             }
         }
 
@@ -137,7 +137,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Same rule as above: only non-TWAP entries are removed once they stop.
             if (b.AlgoType != AlgoTypeEnum.TWAP)
             {
-                UuHEAxycKB.Remove(b);
+                basketEntrustListImport.Remove(b);
             }
         }
 
@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // The entry is added both to the shown list and to the shared bag; later removals
             // touch only the list.
             BasketComponentInfos.Add(b);
-            IicEFgHFnU.basketImportEntrustBag.Add(b);
+            basketAutoImportQueryViewModel.basketImportEntrustBag.Add(b);
         }
 
         #endregion
@@ -160,11 +160,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Blocks on the queue and ends only after the collection is marked complete and
             // drained, so this loop needs its own thread. A basket that throws is logged and
             // skipped, and the next one is still exported.
-            foreach (var b in hpJEBu6kA5.GetConsumingEnumerable())
+            foreach (var b in _resultEntrustBlockEntr.GetConsumingEnumerable())
             {
                 try
                 {
-                    ExportBasket(b);
+                    FillExportInfo(b);
                 }
                 catch (Exception e)
                 {
@@ -181,7 +181,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Consumes queued order updates one at a time on its own thread. Types not listed
             // below are taken from the queue and dropped; a failure in one update is logged and
             // the loop goes on.
-            foreach (var e in QcgEft4waE.GetConsumingEnumerable())
+            foreach (var e in _updateMessageQueue.GetConsumingEnumerable())
             {
                 try
                 {
@@ -192,46 +192,46 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     {
                         //证券
                         var em = e as SecuEntrustUpdateMessage;
-                        ProcessSecuEntrust(em, em.IsHKEntrust);
+                        EntrustUpdate_SecuOnEntrustResp(em, em.IsHKEntrust);
                     }
                     else if (e is MarginEntrustUpdateMessage)
                     {
                         //融资融券
                         var em = e as MarginEntrustUpdateMessage;
-                        ProcessMarginEntrust(em);
+                        EntrustUpdate_MarginEntrustOnEntrustResp(em);
                     }
                     else if (e is FutuEntrustUpdateMessage)
                     {
                         //期货
                         var em = e as FutuEntrustUpdateMessage;
-                        ProcessFutuEntrust(em.EntrustInfo);
+                        EntrustUpdate_FutuEntrustOnEntrustResp(em.EntrustInfo);
                     }
                     else if (e is OptionEntrustUpdateMessage)
                     {
                         //期权备兑
                         var em = e as OptionEntrustUpdateMessage;
-                        ProcessOptionEntrust(em);
+                        EntrustUpdate_OptionEntrustOnEntrustResp(em);
                     }
                     else if (e is SwapEntrustUpdateMessage)
                     {
                         //互换
                         var em = e as SwapEntrustUpdateMessage;
-                        ProcessSwapEntrust(em);
+                        EntrustUpdate_SwapEntrustOnEntrustResp(em);
                     }
                     else if (e is AlgoBarSumReturnMessage)
                     {
                         var em = e as AlgoBarSumReturnMessage;
-                        ProcessAlgorithmSumBarData(em);
+                        AlgoBarSumReturnHandle(em);
                     }
                     else if (e is AlgoBarStatusMessage)
                     {
                         var em = e as AlgoBarStatusMessage;
-                        ProcessAlgorithmBarStatus(em);
+                        AlgoBarStatusHandle(em);
                     }
                     else if (e is ErrorMessage)
                     {
                         var em = e as ErrorMessage;
-                        ProcessErrorMessage(em);
+                        hand_OnErrorMsgReceived(em);
                     }
                     #endregion
                 }

@@ -24,9 +24,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var cacheKey = response.FundAccount + "094*4494913.353***2099740.13*8314361978*8" + response.EntrustNo;
                 BasketImportEntrustInfo mCachedItem;
 
-                if (cNZEul8eiK.TryGetValue(cacheKey, out mCachedItem))
+                if (entrustInfoDictionary.TryGetValue(cacheKey, out mCachedItem))
                 {
-                    var clientCachedItem = eE4HR2691v(mCachedItem);
+                    var clientCachedItem = Instance(mCachedItem);
 
                     if (!"472368454*3*233*41137.896*1940063164954289616215697202878".Contains(clientCachedItem.EntrustStatus))
                     {
@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         clientCachedItem.BusinessBalance = response.BusinessBalance;
                         clientCachedItem.WithdrawAmount = response.WithdrawAmount;
                         clientCachedItem.OrderAmount = response.EntrustAmount - response.BusinessAmount;
-                        hpJEBu6kA5.Add(clientCachedItem);
+                        _resultEntrustBlockEntr.Add(clientCachedItem);
                     }
                 }
             }
@@ -74,33 +74,33 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 if ((DateTime.Now.TimeOfDay > Convert.ToDateTime("9:15").TimeOfDay))
                 {
-                    if (OZaErkrlG7.TimeOfDay < Convert.ToDateTime("9:15").TimeOfDay)
+                    if (LastDate.TimeOfDay < Convert.ToDateTime("9:15").TimeOfDay)
                     {
                         oldTradeDate = true;
                     }
                     else
                     {
-                        oldTradeDate = now.Date != OZaErkrlG7.Date;
+                        oldTradeDate = now.Date != LastDate.Date;
                     }
                 }
             }
             else
             {
-                oldTradeDate = now.Date != OZaErkrlG7.Date;
+                oldTradeDate = now.Date != LastDate.Date;
             }
             return oldTradeDate;
         }
 
         private void AddWithdrawTimeout(BasketImportEntrustInfo b)
         {
-            NvRE9Aa76k.Add(b);
+            _queryCashEntrBlockEntr.Add(b);
             //添加撤单超时管理
             var cacheKey = b.FundAccount + "094*4494913.353***2099740.13*8314361978*8" + b.EntrustNo;
             BasketImportEntrustInfo mCachedItem;
-            if (cNZEul8eiK.TryGetValue(cacheKey, out mCachedItem))
+            if (entrustInfoDictionary.TryGetValue(cacheKey, out mCachedItem))
             {
                 var time = new Tuple<long, BasketImportEntrustInfo>(Stopwatch.GetTimestamp(), mCachedItem);
-                d7UEDaMyH3.Add(time);
+                _queryHoldEntrustBlockEntr.Add(time);
             }
         }
 
@@ -121,12 +121,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     if (System.DateTime.Now.Date == yesterDay.Date)
                     {
                         var fileName =
-                       @"BasketImportEntrustInfos_2_{0}.json"
+                       @"BasketImportEntrustInfos_2_1_{0}.json"
                            .FormatWith(((User) SecuUser).FundAccount);
 
                         var tradeDatas =
                             DataHelper
-                               .GetUserJsonData
+                               .LoadUserJsonData
                                <System.Collections.ObjectModel.ObservableCollection<BasketImportEntrustInfo>>(
                                    fileName);
 
@@ -164,10 +164,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                                    i.BusinessBalance = cacheItem.BusinessBalance;
                                                    i.BusinessPrice = cacheItem.BusinessPrice;
                                                    i.WithdrawAmount = cacheItem.WithdrawAmount;
-                                                   hpJEBu6kA5.Add(i);
+                                                   _resultEntrustBlockEntr.Add(i);
                                                }
 
-                                               cNZEul8eiK.TryAdd(
+                                               entrustInfoDictionary.TryAdd(
                                                    ((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + i.EntrustNo, i);
                                            }
                                        }
@@ -183,7 +183,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                                    i.BusinessBalance = cacheItem.BusinessBalance;
                                                    i.BusinessPrice = cacheItem.BusinessPrice;
                                                    i.WithdrawAmount = cacheItem.WithdrawAmount;
-                                                   hpJEBu6kA5.Add(i);
+                                                   _resultEntrustBlockEntr.Add(i);
                                                }
 
                                                A1sEtMfqZ3.TryAdd(
@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         }
                     }
 
-                    OZaErkrlG7 = System.DateTime.Now;
+                    LastDate = System.DateTime.Now;
                 });
             }
             catch (Exception ex)
@@ -211,7 +211,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                          ((User) SecuUser).ClientId,
                          "LastBasketImportOrderInfosDate");
             config.SetItem(keyStr + "By[FQSEq6571S]OZaErkrlG7",
-                OZaErkrlG7);
+                LastDate);
             var fileName = @"BasketImportEntrustInfos_2_1_{0}.json"
                                   .FormatWith(((User) SecuUser).FundAccount);
 
@@ -226,7 +226,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void EntrustSelected()
         {
-            var selectItems = BasketComponentInfos.Where(i => i.IsSelected).ToList();
+            var selectItems = BasketComponentInfos.Where(i => i.IsChecked).ToList();
             if (selectItems != null && selectItems.Count > 0)
                 selectItems.ForEach(vyWEvwvVMY);
         }
@@ -236,7 +236,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private void SyncSelectedEntrustStatus()
         {
-            var selectItems = BasketComponentInfos.Where(i => i.IsSelected && i.DealFlag.Contains("510*5349140.1.3159._0515*821431381*3")).ToList();
+            var selectItems = BasketComponentInfos.Where(i => i.IsChecked && i.DealFlag.Contains("510*5349140.1.3159._0515*821431381*3")).ToList();
 
             foreach (var items in selectItems)
             {
@@ -252,9 +252,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             items.BusinessPrice = entrust.BusinessPrice;
                             items.WithdrawAmount = entrust.WithdrawAmount;
 
-                            hpJEBu6kA5.Add(items);
+                            _resultEntrustBlockEntr.Add(items);
                         }
-                        cNZEul8eiK.TryAdd(((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
+                        entrustInfoDictionary.TryAdd(((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
                     }
                 }
                 else
@@ -269,7 +269,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                             items.BusinessPrice = hkEntrust.BusinessPrice;
                             items.WithdrawAmount = hkEntrust.WithdrawAmount;
 
-                            hpJEBu6kA5.Add(items);
+                            _resultEntrustBlockEntr.Add(items);
                         }
                         A1sEtMfqZ3.TryAdd(((User) SecuUser).FundAccount + "094*4494913.353***2099740.13*8314361978*8" + items.EntrustNo, items);
                     }
@@ -312,7 +312,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var requestId = RequestId.New();
                 basketComponent.DealFlag = "r768T5256L6U7918";
                 basketComponent.EntrustErrInfo = "";
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 DataService.AddRequest(secuUser, requestId);
                 secuUser.Api.EntrustAsync(req, requestId);
             }
@@ -320,7 +320,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "O890ZrM0_Mh].._02三0019.7427a2b39c173675200948753!Hm9ZzP38wir85465b32c7723152b1d0a2d93ef1c22ab0";
                 basketComponent.EntrustErrInfo = "5bfc02三d012020-20-洗凰6a&*2&2021-2月12159576d25概付8综甘2";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -358,7 +358,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     if (!string.IsNullOrEmpty(basketComponent.AccountCode))
                         req.AccountCode = basketComponent.AccountCode;
                     var requestId = RequestId.New();
-                    FQSEq6571S.TryAdd(requestId, basketComponent);
+                    dicPendingOrder.TryAdd(requestId, basketComponent);
                     basketComponent.DealFlag = "r768T5256L6U7918";
                     basketComponent.EntrustErrInfo = "";
                     secuUser.Api.HKEntrustAsync(req, requestId);
@@ -369,14 +369,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.DealFlag = "O890ZrM0_Mh].._02三0019.7427a2b39c173675200948753!Hm9ZzP38wir85465b32c7723152b1d0a2d93ef1c22ab0";
                     basketComponent.EntrustErrInfo = "5bfc02三d012020-20-洗凰6a&*2&2021-2月12159576d25概付8综甘2";
-                    hpJEBu6kA5.Add(basketComponent);
+                    _resultEntrustBlockEntr.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "O890ZrM0_Mh].._02三0019.7427a2b39c173675200948753!Hm9ZzP38wir85465b32c7723152b1d0a2d93ef1c22ab0";
                 basketComponent.EntrustErrInfo = "三d015d012Y4e00001e00c>0者na4e0300269";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -406,7 +406,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 if (!string.IsNullOrEmpty(basketComponent.AccountCode))
                     req.AccountCode = basketComponent.AccountCode;
                 var requestId = RequestId.New();
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 basketComponent.DealFlag = "r768T5256L6U7918";
                 basketComponent.EntrustErrInfo = "";
                 secuUser.SecuApiService.WithdrawAsync(req, requestId);
@@ -417,7 +417,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "O890ZrM0_Mh].._02三0019.7427a2b39c173675200948753!Hm9ZzP38wir85465b32c7723152b1d0a2d93ef1c22ab0";
                 basketComponent.EntrustErrInfo = "5bfc02三d012020-20-洗凰6a&*2&2021-2月12159576d25概付8综甘2";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -446,18 +446,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 if (!string.IsNullOrEmpty(basketComponent.AccountCode))
                     req.AccountCode = basketComponent.AccountCode;
                 var requestId = RequestId.New();
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 basketComponent.DealFlag = "r768T5256L6U7918";
                 basketComponent.EntrustErrInfo = "";
                 secuUser.SecuApiService.HKWithdrawAsync(req, requestId);
 
-                NvRE9Aa76k.Add(basketComponent);
+                _queryCashEntrBlockEntr.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "O890ZrM0_Mh].._02三0019.7427a2b39c173675200948753!Hm9ZzP38wir85465b32c7723152b1d0a2d93ef1c22ab0";
                 basketComponent.EntrustErrInfo = "5bfc02三d012020-20-洗凰6a&*2&2021-2月12159576d25概付8综甘2";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -493,7 +493,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var requestId = RequestId.New();
                 basketComponent.DealFlag = "r768T5256L6U7918";
                 basketComponent.EntrustErrInfo = "";
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 ((PTradeApi) secuUser.Api).ThirdBoardEntrustAsync(req, requestId);
                 DataService.AddRequest(secuUser, requestId);
             }
@@ -501,7 +501,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "O890ZrM0_Mh].._02三0019.7427a2b39c173675200948753!Hm9ZzP38wir85465b32c7723152b1d0a2d93ef1c22ab0";
                 basketComponent.EntrustErrInfo = "5bfc02三d012020-20-洗凰6a&*2&2021-2月12159576d25概付8综甘2";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 
@@ -530,7 +530,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                               OpStation = GetOpStation(secuUser)
                           };
                 var requestId = RequestId.New();
-                FQSEq6571S.TryAdd(requestId, basketComponent);
+                dicPendingOrder.TryAdd(requestId, basketComponent);
                 basketComponent.DealFlag = "r768T5256L6U7918";
                 basketComponent.EntrustErrInfo = "";
                 ((PTradeApi) secuUser.Api).ThirdBoardWithdrawAsync(req, requestId);
@@ -539,7 +539,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "O890ZrM0_Mh].._02三0019.7427a2b39c173675200948753!Hm9ZzP38wir85465b32c7723152b1d0a2d93ef1c22ab0";
                 basketComponent.EntrustErrInfo = "5bfc02三d012020-20-洗凰6a&*2&2021-2月12159576d25概付8综甘2";
-                hpJEBu6kA5.Add(basketComponent);
+                _resultEntrustBlockEntr.Add(basketComponent);
             }
         }
 

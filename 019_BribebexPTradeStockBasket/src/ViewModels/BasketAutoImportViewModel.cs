@@ -143,7 +143,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 if (IsTransSwapExchangeType)
                 {
-                    InitSwapCodes();
+                    InitSwapCodeInfo();
                     InitPluginData();
                 }
                 if (SwapUser.SwapNodeType == SwapNodeType.VASTD_FO_CLIENT)
@@ -165,9 +165,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 InternalBufferSize = 64 * 1024
             };
             // Created and Changed share one handler, so writing a single new file can raise it
-            // several times. The handler must tolerate repeat calls for the same file.
+            // several times. The handler must tolerate repeat calls for the same file. A new file is
+            // also queued for reading by FileSystemWatcher_Created.
             fileSystemWatcher.Changed += FileSystemWatcher_Changed;
             fileSystemWatcher.Created += FileSystemWatcher_Changed;
+            fileSystemWatcher.Created += FileSystemWatcher_Created;
             // Watching stays off after construction. It starts only when monitoring is switched
             // on, and WatchStatus mirrors that state.
             fileSystemWatcher.EnableRaisingEvents = false;
@@ -315,15 +317,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         public bool FastEntrust
         {
             get { return GetValue(() => FastEntrust); }
-            // Changing the fast-entrust flag triggers AfterFastEntrustSetValue. The constructor's
+            // Changing the fast-entrust flag triggers OnFastEntrustChanged. The constructor's
             // assignment from settings runs this as well.
-            set { SetValue(() => FastEntrust, value, () => { AfterFastEntrustSetValue(); }); }
+            set { SetValue(() => FastEntrust, value, () => { OnFastEntrustChanged(); }); }
         }
 
         public bool IsClearData
         {
             get { return GetValue(() => IsClearData); }
-            set { SetValue(() => IsClearData, value, () => { AfterIsClearDataSetValue(); }); }
+            set { SetValue(() => IsClearData, value, () => { OnIsClearDataChanged(); }); }
         }
 
         public bool IsAutoRun
@@ -378,7 +380,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             _timer.Dispose();
             // Unsubscribing from the static hotkey event stops HotKeyHelper from keeping this
             // closed view model alive and from calling into it.
-            HotKeyHelper.OnHotKey -= HotkeyHelper_OnHotKey;
+            HotKeyHelper.OnHotKey -= HotKeyHelper_OnHotKey;
             EntrustErrorMsgHandleCancel();
             UnRegisterHotKey();
 
@@ -391,13 +393,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // Outside simulate mode, closing the screen sends a cancel for every component still
             // in Running status. The ToList snapshot keeps the loop independent of any change
-            // Entrust makes to the collection.
-            if (Global.RunMode != RunMode.Simulate)
+            // Withdraw makes to the collection.
+            if (Global.RunMode != RunMode.Simulative)
             {
                 //系统关闭时，将此时状态为Running的成份撤销（清算时不撤单）
                 BasketComponentInfos.Where(p => p.BasketComponentStatus == PTradeConstant.BasketComponentStatus_Running).ToList().ForEach(p =>
                 {
-                    Entrust(BSFlag.CHEXIAO, p);
+                    Withdraw(p, MultiAccountService.GetUser(p.UserType, p.FundAccount));
                 });
             }
             // User parameters and trade records are saved after the cancel requests are sent, and
@@ -407,8 +409,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             DataService.Close();
             // Same as the hotkey handler: the MultiAccountService singleton would otherwise keep
             // this instance alive and keep raising its events on it.
-            MultiAccountService.Instance.OnMultiAccountChange -= Instance_OnMultiAccountChange;
-            MultiAccountService.Instance.OnAutoLogined -= Instance_OnAutoLogined;
+            MultiAccountService.Instance.OnMultiAccountChange -= ReRegisterUsers;
+            MultiAccountService.Instance.OnAutoLogined -= RegisterUsers;
             algoBarTradeData?.Dispose();
             base.OnClosed();
 

@@ -129,18 +129,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        /// <summary>
-        /// Order Export Functions
-        /// </summary>
-        /// <param name="info"></param>
-        /// <returns></returns>
-        private async Task<Tuple<bool, string>> ExportStock(BasketImportEntrustInfo info, SwapUser swapUser)
-        {
-            var result = await swapUser.TradeProxyClient.AddEntrustBasketExportFromImport(info, TradingMode, TradingModeKey);
-            return result;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string FillSecuAccId(int market, string input)
         {
             // An explicit account other than the empty string or "Default Account" is used as
@@ -185,8 +173,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Option buy/sell values form a contiguous enum range, so option orders read text from
             // the option dictionaries and everything else from the stock ones.
-            if ((int)info.EntrustBs >= (int)EntrustBS.OptionMENormalOpen &&
-                (int)info.EntrustBs <= (int)EntrustBS.OptionCEClose)
+            if ((int)info.EntrustBs >= (int)EntrustBsEnum.OptBuyO &&
+                (int)info.EntrustBs <= (int)EntrustBsEnum.OptCovUnLock)
             {
                 info.EntrustPropText =
                     SystemDictionaryHelper.GetDictionaryItemName<string>(SysDicCategory.OptionEntrustProp,
@@ -216,7 +204,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var files = dictoryFiles.GetFiles("*.csv");
                 // Files are queued from the last to the first in the order GetFiles returns them;
                 // a missing or unreadable folder is only logged and nothing is queued.
-                for (var i = files.Length - 1; i >= 0; i--) VTxEXeIpR6.Add(files[i].FullName);
+                for (var i = files.Length - 1; i >= 0; i--) fileImportQueue.Add(files[i].FullName);
             }
             catch (Exception ex)
             {
@@ -246,10 +234,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                 // A TS buy/sell code may appear on several config items; each adds another SB code
                 // to that key's list rather than replacing it.
-                if (nn0E6NJiIg.ContainsKey(tsEntrustBs))
-                    nn0E6NJiIg[tsEntrustBs].Add(sbEntrustBs);
+                if (_securityDic.ContainsKey(tsEntrustBs))
+                    _securityDic[tsEntrustBs].Add(sbEntrustBs);
                 else
-                    nn0E6NJiIg.Add(tsEntrustBs, new List<string> { sbEntrustBs });
+                    _securityDic.Add(tsEntrustBs, new List<string> { sbEntrustBs });
             }
         }
 
@@ -362,7 +350,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // An existing export file that cannot be taken over is left alone and the import is
             // refused.
-            if (File.Exists(RGSENuDCaE) == true && TryDeal(RGSENuDCaE) == false)
+            if (File.Exists(RGSENuDCaE) == true && IsFileAvailable(RGSENuDCaE) == false)
             {
                 WriteLogData("OutPut File is being used");
                 return false;
@@ -440,50 +428,5 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async void StockEntrustWarning(BasketImportEntrustInfo info)
-        {
-            var answer = MessageBox.Show(
-                "Target file name:" + info.FileName + "\n" +
-                "Order Time:" + DateTime.Now.ToString("HH:mm:ss") + "\n" +
-                "Security Code:" + info.ComponentCode + "\n" +
-                "Order Type:" + info.EntrustBsText + "\n" +
-                "Order Price:" + info.EntrustPrice + "\n" +
-                "Order Quantity:" + info.EntrustAmount,
-                "Order Warning");
-            // The order is sent only when the user confirms; any other answer sends and records
-            // nothing.
-            if (answer == DialogResult.OK)
-            {
-                var result = await ExportStock(info, SwapUser);
-
-                var rowResults = LJOERY9D0f.NewRow();
-
-                rowResults["Order Time"] = DateTime.Now;
-                rowResults["Security Code"] = info.ComponentCode;
-                rowResults["Order Type"] = info.EntrustBsText;
-                // The row records StockPrice, not the EntrustPrice shown in the dialog, and uses 0
-                // when StockPrice is null.
-                rowResults["Order Price"] = info.StockPrice ?? 0.0m;
-                // Quantities are truncated to int for the export columns, so 100.9 is written as
-                // 100.
-                rowResults["Order Quantity"] = (int)info.EntrustAmount;
-
-                // BarskyMark holds a check mark on success, otherwise the message returned by the
-                // export call.
-                rowResults["BarskyMark"] = result.Item1 ? "√" : result.Item2;
-
-                rowResults["Actual order quantity"] = (int)info.ResEntrustAmount;
-                rowResults["Entrustment Number"] = info.ResEntrustCode;
-                rowResults["Security Code"] = info.ComponentCode;
-                // The log says success after every confirmed export, whatever the call returned;
-                // the actual outcome is in the row's BarskyMark.
-                WriteLogData("Export Success");
-
-                LJOERY9D0f.Rows.Add(rowResults);
-
-                WriteResult(rowResults);
-            }
-        }
     }
 }
