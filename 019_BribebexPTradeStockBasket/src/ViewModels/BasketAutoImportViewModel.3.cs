@@ -209,11 +209,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         protected virtual void InitPlugins()
         {
-            QueryStockEntrust = IoC.Get<IQueryPlugin>("QueryStockEntrust");
-            QuerySwapStockEntrust = IoC.Get<IQueryPlugin>("QuerySwapStockEntrust");
-            QuerySwapStockDeal = IoC.Get<IQueryPlugin>("QuerySwapStockDeal");
-            QueryCrdtEntrust = IoC.Get<IQueryPlugin>("QueryCrdtEntrust");
-            QueryOptiEntrust = IoC.Get<IQueryPlugin>("QueryOptiEntrust");
+            QueryStockEntrust = IoC.Get<IQueryPlugin>("QueryStockEntrustViewModel");
+            QuerySwapStockEntrust = IoC.Get<IQueryPlugin>("QuerySwapEntrustViewModel");
+            QuerySwapStockDeal = IoC.Get<IQueryPlugin>("QuerySwapDealViewModel");
+            QueryCrdtEntrust = IoC.Get<IQueryPlugin>("QueryMarginEntrustViewModel");
+            QueryOptiEntrust = IoC.Get<IQueryPlugin>("QueryOptionEntrustViewModel");
             QueryStockEntrustDetail = IoC.Get<BasketEntrustDetailQueryViewModel>("BasketEntrustDetailQueryViewModel");
         }
 

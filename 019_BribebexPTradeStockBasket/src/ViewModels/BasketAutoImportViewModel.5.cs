@@ -771,6 +771,218 @@ b.AccountCode = accountInfo.CombiNo;
 						case EntrustBsEnum.ExtendBusinessJ:
 							DoEntrust(user, eif);
 							break;
+						// This version's own directions (codes 3 to 111), each sent by the piece that sends its kind of
+						// order; the side is set as for the cases above ('1' buy, '2' sell, 'O'/'C' open and close).
+						case EntrustBsEnum.SecuWith:
+						case EntrustBsEnum.AHWithdraw:
+							Withdraw(eif, user);
+							break;
+						case EntrustBsEnum.AHEntrustBuy:
+							eif.EntrustBS = '1';
+							Entrust(eif, user);
+							break;
+						case EntrustBsEnum.AHEntrustSell:
+							eif.EntrustBS = '2';
+							Entrust(eif, user);
+							break;
+						case EntrustBsEnum.HKBuyLimit:
+						case EntrustBsEnum.HKBuyPrice:
+							eif.EntrustBS = '1';
+							HKEntrust(eif, user);
+							break;
+						case EntrustBsEnum.HKSellLimit:
+						case EntrustBsEnum.HKSellPrice:
+							eif.EntrustBS = '2';
+							HKEntrust(eif, user);
+							break;
+						case EntrustBsEnum.HKWithdraw:
+							HKWithdraw(eif, user);
+							break;
+						case EntrustBsEnum.OptBuyO:
+							eif.EntrustBS = '1';
+							eif.EntrustOC = 'O';
+							AssembleEntrustPropExt(eif);
+							OptionEntrustApply(eif, user);
+							break;
+						case EntrustBsEnum.OptBuyC:
+							eif.EntrustBS = '1';
+							eif.EntrustOC = 'C';
+							AssembleEntrustPropExt(eif);
+							OptionEntrustApply(eif, user);
+							break;
+						case EntrustBsEnum.OptSellO:
+							eif.EntrustBS = '2';
+							eif.EntrustOC = 'O';
+							AssembleEntrustPropExt(eif);
+							OptionEntrustApply(eif, user);
+							break;
+						case EntrustBsEnum.OptSellC:
+							eif.EntrustBS = '2';
+							eif.EntrustOC = 'C';
+							AssembleEntrustPropExt(eif);
+							OptionEntrustApply(eif, user);
+							break;
+						case EntrustBsEnum.OptCovO:
+							eif.EntrustBS = '2';
+							eif.EntrustOC = 'O';
+							eif.CoveredFlag = '1';
+							AssembleEntrustPropExt(eif);
+							OptionEntrustApply(eif, user);
+							break;
+						case EntrustBsEnum.OptCovC:
+							eif.EntrustBS = '1';
+							eif.EntrustOC = 'C';
+							eif.CoveredFlag = '1';
+							AssembleEntrustPropExt(eif);
+							OptionEntrustApply(eif, user);
+							break;
+						case EntrustBsEnum.OptWith:
+							OptionCancle(eif, user);
+							break;
+						case EntrustBsEnum.CrdCollSub:
+							CreditPledgeInEntrust(eif, user);
+							break;
+						case EntrustBsEnum.CrdCollRet:
+							CreditPledgeOutEntrust(eif, user);
+							break;
+						case EntrustBsEnum.CrdCashCou:
+						case EntrustBsEnum.CrdCashCouS:
+							DoOle(eif, user);
+							break;
+						case EntrustBsEnum.CrdCashRepay:
+						case EntrustBsEnum.CrdCashRepayS:
+							BatchMarginCashReturn(user, eif);
+							break;
+						case EntrustBsEnum.CrdtWithdraw:
+							MarginEntrustApply(eif, user);
+							break;
+						case EntrustBsEnum.FutuWithdraw:
+							FuturesCancle(eif, user);
+							break;
+						case EntrustBsEnum.CompactApply:
+							BatchMarginCompactApply(user, eif);
+							break;
+						case EntrustBsEnum.ThirdBoardBuy:
+							eif.EntrustBS = '1';
+							ThirdBoardEntrust(eif, user);
+							break;
+						case EntrustBsEnum.ThirdBoardSell:
+							eif.EntrustBS = '2';
+							ThirdBoardEntrust(eif, user);
+							break;
+						case EntrustBsEnum.ThirdBoardWithdraw:
+							ThirdBoardWithdraw(eif, user);
+							break;
+						case EntrustBsEnum.ExtfinBpnBuy:
+							eif.EntrustBS = '1';
+							EntrustExtfinBpn(user, eif);
+							break;
+						case EntrustBsEnum.ExtfinBpnSell:
+							eif.EntrustBS = '2';
+							EntrustExtfinBpn(user, eif);
+							break;
+						case EntrustBsEnum.ExtfinBprBuy:
+							eif.EntrustBS = '1';
+							EntrustExtfinBpr(user, eif);
+							break;
+						case EntrustBsEnum.ExtfinBprSell:
+							eif.EntrustBS = '2';
+							EntrustExtfinBpr(user, eif);
+							break;
+						case EntrustBsEnum.ExtfinCbsBprBuy:
+							eif.EntrustBS = '1';
+							CbsEntrustImportAsync(user, eif);
+							break;
+						case EntrustBsEnum.ExtfinCbsBprSell:
+							eif.EntrustBS = '2';
+							CbsEntrustImportAsync(user, eif);
+							break;
+						case EntrustBsEnum.ExtfinWithdraw:
+							WithdrawAllEntrustAsync(user, eif);
+							break;
+						case EntrustBsEnum.SecBprBuy:
+							eif.EntrustBS = '1';
+							ImportEntrustAsync(user, eif);
+							break;
+						case EntrustBsEnum.SecBprSell:
+							eif.EntrustBS = '2';
+							ImportEntrustAsync(user, eif);
+							break;
+						case EntrustBsEnum.SecBprWithdraw:
+							ExecuteEntrustAsync(user, eif);
+							break;
+						case EntrustBsEnum.Algo:
+							SchemeOrderEntrust(user, eif);
+							break;
+						case EntrustBsEnum.AlgoForced:
+							SchemeForceCancelEntrust(user, eif);
+							break;
+						case EntrustBsEnum.SwapBuy:
+						case EntrustBsEnum.SwapSell:
+						case EntrustBsEnum.SwapOverSell:
+						case EntrustBsEnum.SwapCloseSell:
+							ManualImportEntrustNormal(user, eif);
+							break;
+						case EntrustBsEnum.SwapWithdraw:
+							WithDrawEntrust(user, eif);
+							break;
+						case EntrustBsEnum.RefStkLend:
+							RefStkLendEntrust(user, eif);
+							break;
+						case EntrustBsEnum.RefStkWithdraw:
+							RefStkWithdrawEntrust(user, eif);
+							break;
+						case EntrustBsEnum.SmartAlgoEntrust:
+							StrategySchemeEntrust(user, eif);
+							break;
+						case EntrustBsEnum.SmartAlgoForced:
+							WithdrawStrategyScheme(user, eif);
+							break;
+						case EntrustBsEnum.BondConsultEntrust:
+							ConsultBondEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondConsultComfirm:
+							ConfirmBondConsultEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondClickEntrust:
+							ClickBondEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondClickComfirm:
+							ConfirmBondClickEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondInquiryEntrust:
+							BondValuationEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondInquiryQuote:
+							BondInquiryQuoteEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondInquiryQuoteQresp:
+							BondInquiryQuoteQrespEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondBidBook:
+							BondBidBookEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondBidAsk:
+							BondBidAskEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondBidAns:
+							BondBidAnsEntrust(user, eif);
+							break;
+						case EntrustBsEnum.BondWithdraw:
+							WithdarwAfterDelay(user, eif);
+							break;
+						case EntrustBsEnum.IncomeBond:
+							EntrustIncomeBond(user, eif);
+							break;
+						case EntrustBsEnum.IncomeBondWithdraw:
+							WithdrawIncomeBond(user, eif);
+							break;
+						case EntrustBsEnum.IncomeBondPutback:
+							EntrustIncomeBondPutBack(user, eif);
+							break;
+						case EntrustBsEnum.IncomePutbackWithdraw:
+							WithdrawIncomeBondPutBack(user, eif);
+							break;
 						// Any EntrustBs without a case is marked failed and collected, so new enum
 						// members need a case here to be sent.
 						default://未定义类型，在导出时提示用户参数错误

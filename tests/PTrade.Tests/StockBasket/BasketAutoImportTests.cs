@@ -1,0 +1,108 @@
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Basket.Models;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.StockBasket
+{
+    // 019's auto-import screen (BasketAutoImportViewModel) turns a basket file into orders. The screen
+    // is a WPF tool plug-in, which does not load under Mono; the rule runs through these classes: the
+    // file is read by PTradeCsvReader as ReadCSVFile reads it (header, then GetRecordFaster per row),
+    // which gives each row its direction and the kind of account the direction is sent through; the
+    // account is found by MultiAccountService.GetUser (DealEntrusts) and each plain buy or sell goes out
+    // as one EntrustRequest through the account's trade API, answered under its request id (Entrust).
+    // The steps between (the code padded to six digits, the code, market, price and amount taken from
+    // their columns, the side '1' or '2' set by the direction) live only in the view model, so the
+    // test makes them as the screen makes them.
+    public class BasketAutoImportTests
+    {
+        [Fact]
+        public void AFilesBuysAndSellsGoOutAsOneAnsweredOrderEachAndItsFuturesRowNamesTheFuturesAccount()
+        {
+            string path = Path.GetTempFileName();
+            var answered = new ConcurrentDictionary<int, int>();
+            OnEntrustResponse onEntrust = (response, functionNo, requestId) => answered[requestId] = functionNo;
+            OnErrorResponse onError = (code, info, functionNo, requestId) => answered[requestId] = -code;
+            UfxCallback.OnEntrustResponse += onEntrust;
+            UfxCallback.OnErrorResponse += onError;
+            try
+            {
+                File.WriteAllLines(path, new[]
+                {
+                    "[PTrade]QuoteID,[PTrade]Dopt,[PTrade]Security,[PTrade]Market,[PTrade]Price,[PTrade]Volume,[PTrade]Client,[PTrade]Heartbeat",
+                    "Q1,1,600570,1,12.5,300,100055,0",
+                    "Q2,SecuSell,1,2,9.8,200,100055,0",
+                    "Q3,FutuBuyOpen,IF2406,F1,3500,1,100055,0",
+                }, Encoding.Default);
+
+                var rows = new List<BasketImportEntrustInfo>();
+                var reader = new PTradeCsvReader();
+                using (var sr = new StreamReader(path, Encoding.Default))
+                {
+                    reader.InputStream(sr);
+                    reader.ReadHeader();
+                    reader.InitHeader();
+                    while (reader.Read())
+                    {
+                        var row = new BasketImportEntrustInfo();
+                        reader.GetRecordFaster(row);
+                        rows.Add(row);
+                    }
+                }
+
+                Assert.Equal(new[] { EntrustBsEnum.SecuBuy, EntrustBsEnum.SecuSell, EntrustBsEnum.FutuBuyOpen }, rows.Select(r => r.EntrustBs).ToArray());
+                Assert.Equal(new[] { UserType.Secu, UserType.Secu, UserType.Futu }, rows.Select(r => r.UserType).ToArray());
+
+                var sent = TradeDataTests.Run(() =>
+                {
+                    var user = new SecuUser { FundAccount = "100055", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
+                    MultiAccountService.Instance.MultiSecuUsers.Add(user);
+                    try
+                    {
+                        var ids = new List<int>();
+                        foreach (var row in rows.Where(r => r.EntrustBs == EntrustBsEnum.SecuBuy || r.EntrustBs == EntrustBsEnum.SecuSell))
+                        {
+                            var secuUser = (SecuUser)MultiAccountService.GetUser(row.UserType, row.FundAccount);
+                            var request = new EntrustRequest(secuUser)
+                            {
+                                ExchangeType = row.ExchangeTypeStr,
+                                StockCode = row.StockCodeStr.PadLeft(6, '0'),
+                                EntrustAmount = int.Parse(row.EntrustAmountStr),
+                                EntrustPrice = double.Parse(row.EntrustPriceStr),
+                                EntrustBs = row.EntrustBs == EntrustBsEnum.SecuBuy ? EntrustBs.Buy : EntrustBs.Sell,
+                                EntrustProp = row.EntrustProp,
+                                QuoteNo = row.QuoteNo,
+                                StockAccount = "A100055",
+                            };
+                            int requestId = RequestId.New();
+                            Assert.Equal(requestId, secuUser.Api.EntrustAsync(request, requestId));
+                            ids.Add(requestId);
+                        }
+                        return ids;
+                    }
+                    finally
+                    {
+                        MultiAccountService.Instance.MultiSecuUsers.Remove(user);
+                    }
+                });
+
+                Assert.Equal(2, sent.Count);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => sent.All(answered.ContainsKey), 10000), "an order got no answer");
+                Assert.All(sent, id => Assert.Equal(362200, answered[id]));
+            }
+            finally
+            {
+                UfxCallback.OnEntrustResponse -= onEntrust;
+                UfxCallback.OnErrorResponse -= onError;
+                File.Delete(path);
+            }
+        }
+    }
+}
