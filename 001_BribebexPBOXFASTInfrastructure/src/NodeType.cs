@@ -167,5 +167,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// reports it).
         /// </summary>
         Granary,
+        // Node types that 019's auto-import screen compares (compare-only, as above).
+        DataCenter,
+        OptSet,
+        SecondCombiSub,
+        SwapSet,
     }
 }
