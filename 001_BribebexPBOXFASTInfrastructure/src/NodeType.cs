@@ -162,5 +162,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         SZ_HK,
         YX,
         XK,
+        // The node type 019's simple basket compares (compare-only: no login sets it, so its accounts are
+        // always looked up by order kind).
+        Trader,
     }
 }

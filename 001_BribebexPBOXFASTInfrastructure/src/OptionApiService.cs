@@ -3,7 +3,7 @@ using Bribebex.TradeApi;
 
 namespace Bribebex.PBOXFAST.Infrastructure
 {
-    public class OptionApiService
+    public partial class OptionApiService
     {
         private OptionUser User;
 

@@ -27,7 +27,7 @@ namespace Bribebex.TradeApi
     /// Wraps one native trader API handle. Login must run first: it creates the handle, and every
     /// other request method passes it to the native calls.
     /// </summary>
-    public class CTPApi : IFutuApi, ITradeApi
+    public partial class CTPApi : IFutuApi, ITradeApi
     {
         /// <summary>
         /// Serialises the order-reference increment together with the insert call, so references

@@ -11,7 +11,7 @@ namespace Bribebex.TradeApi
     /// Futures trading service: login, settlement confirmation, orders, queries and bank transfers,
     /// with push events for order and fill reports.
     /// </summary>
-    public interface IFutuApi: ITradeApi
+    public partial interface IFutuApi: ITradeApi
     {
         /// <summary>
         /// Returns the named MC2 subscriber that carries pushed reports for this channel.

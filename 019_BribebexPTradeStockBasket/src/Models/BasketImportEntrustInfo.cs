@@ -11,7 +11,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
 	/// <summary>
 	/// 文件篮子委托
 	/// </summary>
-	public class BasketImportEntrustInfo : BindableBase
+	public partial class BasketImportEntrustInfo : BindableBase
 	{
 		/// <summary>
 		/// The three collections are created here so callers can add to them without a null check.

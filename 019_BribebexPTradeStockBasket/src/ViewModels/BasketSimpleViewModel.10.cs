@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 IncomeEntrustRequest request = new IncomeEntrustRequest(u)
                     {
-                        OpEntrustWay = this.opEntrustWay != '\0' ? this.opEntrustWay : (this.opEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                        OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                         ExchangeType = basketComponent.ExchangeType,
                         StockCode = basketComponent.ComponentCode,
                         EntrustPrice = (double)basketComponent.EntrustPrice,
@@ -62,10 +62,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // tell failed rows from sent ones.
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    this.Basket.Add(basketComponent);
+                    this._delayedCompleteInfoCol.Add(basketComponent);
                     // Message format is fund account, product code, then reason; all the methods
                     // here use the same format so the collected messages read alike.
-                    AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                    ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                         basketComponent.EntrustErrInfo));
                 }
                 else
@@ -75,15 +75,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    this.Basket.Add(basketComponent);
+                    this._delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "用户权限不足";
-                this.Basket.Add(basketComponent);
-                AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                this._delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                     basketComponent.EntrustErrInfo));
             }
 
@@ -101,7 +101,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinBpnEntrustRequest request = new ExtfinBpnEntrustRequest(u)
                 {
-                    OpEntrustWay = this.opEntrustWay != '\0' ? this.opEntrustWay : (this.opEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     ExchangeType = basketComponent.ExchangeType,
                     StockCode = basketComponent.ComponentCode,//证券代码
                     EntrustAmount = (int)basketComponent.EntrustAmount,//委托数量
@@ -123,8 +123,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    this.Basket.Add(basketComponent);
-                    AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                    this._delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                         basketComponent.EntrustErrInfo));
                 }
                 else
@@ -132,15 +132,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    this.Basket.Add(basketComponent);
+                    this._delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "用户权限不足";
-                this.Basket.Add(basketComponent);
-                AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                this._delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                     basketComponent.EntrustErrInfo));
             }
 
@@ -158,7 +158,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinBprEntrustRequest request = new ExtfinBprEntrustRequest(u)
                 {
-                    OpEntrustWay = this.opEntrustWay != '\0' ? this.opEntrustWay : (this.opEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     OrigReportId = basketComponent.OrigReportID,
                     OriginalDate=basketComponent.OriginalDate
                 };
@@ -167,8 +167,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    this.Basket.Add(basketComponent);
-                    AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                    this._delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                         basketComponent.EntrustErrInfo));
                 }
                 else
@@ -176,15 +176,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    this.Basket.Add(basketComponent);
+                    this._delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "用户权限不足";
-                this.Basket.Add(basketComponent);
-                AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                this._delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                     basketComponent.EntrustErrInfo));
             }
 
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinCbsEntrustRequest request = new ExtfinCbsEntrustRequest(u)
                 {
-                    OpEntrustWay = this.opEntrustWay != '\0' ? this.opEntrustWay : (this.opEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     DateBack = basketComponent.RepurchaseDate,
                     EntrustBalance = basketComponent.EntrustBalance,
                     ExpireYearRate = basketComponent.ExpireYearRate,
@@ -214,8 +214,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    this.Basket.Add(basketComponent);
-                    AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                    this._delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                         basketComponent.EntrustErrInfo));
                 }
                 else
@@ -223,15 +223,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.EntrustNo = reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    this.Basket.Add(basketComponent);
+                    this._delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "用户权限不足";
-                this.Basket.Add(basketComponent);
-                AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                this._delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                     basketComponent.EntrustErrInfo));
             }
 
@@ -248,7 +248,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var u = user as SecuUser;
                 ExtfinWithdrawRequest request = new ExtfinWithdrawRequest(u)
                 {
-                    OpEntrustWay = this.opEntrustWay != '\0' ? this.opEntrustWay : (this.opEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
+                    OpEntrustWay = this.yDKc2RAsrl != '\0' ? this.yDKc2RAsrl : (this.yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, u)),
                     EntrustNo = basketComponent.EntrustNo, //委托编号
                     ExchangeType = basketComponent.ExchangeType,
                     PtEntrustSrc = this.TradeMenuId
@@ -258,8 +258,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag = "已处理";
-                    this.Basket.Add(basketComponent);
-                    AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                    this._delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                         basketComponent.EntrustErrInfo));
                 }
                 else
@@ -268,15 +268,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // keeps the number of the order that was withdrawn.
                     basketComponent.DealFlag = "已处理";
                     basketComponent.EntrustErrInfo = "";
-                    this.Basket.Add(basketComponent);
+                    this._delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "用户权限不足";
-                this.Basket.Add(basketComponent);
-                AddErrMsg(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
+                this._delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账户{0},产品{1},失败原因：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, 
                     basketComponent.EntrustErrInfo));
             }
 

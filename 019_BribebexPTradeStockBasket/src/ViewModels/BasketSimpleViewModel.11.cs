@@ -23,24 +23,24 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         private async void EntrustBasketComponent(User user, BasketImportEntrustInfo basketComponent)
         {
             // Each of these handlers is async void, so callers cannot await it and an exception
-            // escapes to the synchronization context. Components added to dealedComponentInfos
+            // escapes to the synchronization context. Components added to _delayedCompleteInfoCol
             // appear in reply arrival order, not in call order.
             if (!(user is SecuUser))
             {
                 // A non-securities user still counts as handled, so the component joins
-                // dealedComponentInfos like any other result.
+                // _delayedCompleteInfoCol like any other result.
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "当前用户不支持此操作";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
             SecuUser secuUser = user as SecuUser;
             SecuBprEntrustRequest request = new SecuBprEntrustRequest(secuUser);
-            // The entrust way is looked up once and cached in entrustWay, with '\0' meaning not
+            // The entrust way is looked up once and cached in yDKc2RAsrl, with '\0' meaning not
             // fetched yet. Later components reuse the first user's value.
-            request.OpEntrustWay = entrustWay != '\0' ? entrustWay : (entrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
+            request.OpEntrustWay = yDKc2RAsrl != '\0' ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
             request.ExchangeType = basketComponent.ExchangeType;
             request.StockCode = basketComponent.ComponentCode;
             // The cast drops any fractional part of the amount, for example 100.7 becomes 100.
@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             request.EntrustBalance = basketComponent.EntrustBalance;
             request.EntrustBs = basketComponent.EntrustBS;
             request.EntrustProp = basketComponent.EntrustProp;
-            request.ExpireYearRate = basketComponent.ExpireYearRate;
+            request.ExpireYearRate = (decimal)basketComponent.ExpireYearRate;
             request.CbpconferId = basketComponent.CbpconferId;
             request.RepurchaseDate = basketComponent.RepurchaseDate;
             request.OppoAgency = basketComponent.OppoAgency;
@@ -65,8 +65,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = reply.ErrorInfo;
                 basketComponent.DealFlag = "已处理";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // The error text is cleared so a component retried after a failure no longer shows the
             // old error.
             basketComponent.EntrustErrInfo = "";
-            dealedComponentInfos.Add(basketComponent);
+            _delayedCompleteInfoCol.Add(basketComponent);
         }
 
         /// <summary>
@@ -89,14 +89,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "当前用户不支持此操作";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
             SecuUser secuUser = user as SecuUser;
             SecuBprWithdrawRequest request = new SecuBprWithdrawRequest(secuUser);
-            request.OpEntrustWay = entrustWay != '\0' ? entrustWay : (entrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
+            request.OpEntrustWay = yDKc2RAsrl != '\0' ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, secuUser));
             // The withdraw relies on the entrust number recorded when the order was placed.
             request.EntrustNo = basketComponent.EntrustNo;
             request.ExchangeType = basketComponent.ExchangeType;
@@ -107,14 +107,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = reply.ErrorInfo;
                 basketComponent.DealFlag = "已处理";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
             basketComponent.DealFlag = "已处理";
             basketComponent.EntrustErrInfo = "";
-            dealedComponentInfos.Add(basketComponent);
+            _delayedCompleteInfoCol.Add(basketComponent);
         }
 
         /// <summary>
@@ -126,8 +126,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "当前用户不支持此操作";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
@@ -147,17 +147,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = reply.ErrorInfo;
                 basketComponent.DealFlag = "已处理";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
             // The returned scheme code is stored as AlgorithmId, which the force-cancel call sends
             // as its only code.
-            basketComponent.AlgorithmId = reply.Response.SchemeCode;
+            basketComponent.AlgorithmId = reply.Response.SchemeCode.ToString();
             basketComponent.DealFlag = "已处理";
             basketComponent.EntrustErrInfo = "";
-            dealedComponentInfos.Add(basketComponent);
+            _delayedCompleteInfoCol.Add(basketComponent);
         }
 
         /// <summary>
@@ -169,12 +169,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "已处理";
                 basketComponent.EntrustErrInfo = "当前用户不支持此操作";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
-            List<string> schemeCodes = new List<string>() { basketComponent.AlgorithmId };
+            List<long> schemeCodes = new List<long>() { long.Parse(basketComponent.AlgorithmId) };
             // The request is built from the SecuUser property, not from the user argument checked
             // above.
             Reply<SchemeForceCancelResponse> reply = await ((PTradeApi)SecuUser.Api).SchemeForceCancel(new SchemeForceCancelRequest(SecuUser) { SchemeCodes = schemeCodes });
@@ -182,14 +182,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = reply.ErrorInfo;
                 basketComponent.DealFlag = "已处理";
-                dealedComponentInfos.Add(basketComponent);
-                AppendErrorInfo(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("资金账号{0} 证券{1} 处理失败：{2}", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
             basketComponent.DealFlag = "已处理";
             basketComponent.EntrustErrInfo = "";
-            dealedComponentInfos.Add(basketComponent);
+            _delayedCompleteInfoCol.Add(basketComponent);
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // 加载篮子需要用到的数据
             ObservableCollection<BasketImportEntrustInfo> basket =
                     DataHelper.LoadUserJsonData<ObservableCollection<BasketImportEntrustInfo>>(
-                        string.Format("Permanent_{0}_BasketComponentJsonData.json",
+                        string.Format(@"Files\Trade\BasketSimple\{0}_BasketTrade.json",
                         SecuUser.FundAccount), false, TypeNameHandling.Auto);
 
             // When no saved file is read, BasketComponentInfos is left as it was and no orders are
@@ -251,7 +251,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // 加载委托信息
             await SecuUser.TradeData.QueryEntrustInfo();
             // 检验篮子导入的状态
-            CheckImportStatus();
+            RefreshEntrustData();
         }
     }
 }

@@ -302,14 +302,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <returns></returns>
         protected bool InitExportFile()
         {
-            // When an existing file fails CheckFileAvailable, export stops before any handle is
+            // When an existing file fails CheckIsOpen, export stops before any handle is
             // touched. The earlier writer stays as it was.
-            if (File.Exists(WF9cIbLOuQ) && !CheckFileAvailable(WF9cIbLOuQ))
+            if (File.Exists(_backupFilePath) && !CheckIsOpen(_backupFilePath))
             {
                 ImportLog("导出文件已被其他程序打开，导出已停止！");
                 return false;
             }
-            var fileInfo = new FileInfo(WF9cIbLOuQ);
+            var fileInfo = new FileInfo(_backupFilePath);
             if (!fileInfo.Exists)
             {
                 // A new file gets its header line inside CreateExportFile, so none is written
@@ -332,7 +332,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // A header that differs from the current columns means the file has an older layout.
             // It is deleted and rebuilt, which drops every row it held.
-            bool checkFile = FileHelper.CheckCsvFileTitle(WF9cIbLOuQ, JdncFiSEHi);
+            bool checkFile = FileHelper.CheckCsvFileTitle(_backupFilePath, JdncFiSEHi);
             if (!checkFile)
             {
                 fileInfo.Delete();
@@ -348,7 +348,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
             }
             //文件存在且文件标题未发生变更
-            ExportFileStream = new FileStream(WF9cIbLOuQ, FileMode.Append, FileAccess.Write,
+            ExportFileStream = new FileStream(_backupFilePath, FileMode.Append, FileAccess.Write,
                 FileShare.ReadWrite);
             // Encoding.Default is the system code page. The headers are Chinese, so a reader must
             // use the same code page to read them.
@@ -368,7 +368,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Unlike the export file, the backup file's header is never compared. An existing file
             // is simply reopened for append.
-            if (File.Exists(importBackPath) && !CheckFileAvailable(importBackPath))
+            if (File.Exists(importBackPath) && !CheckIsOpen(importBackPath))
             {
                 ImportLog("备份导出文件已被其他程序打开，备份导出已停止！");
                 return false;
@@ -409,7 +409,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // Creating a directory that already exists does nothing, so this is safe to
                 // repeat.
                 fileInfo.Directory.Create();
-                ExportFileStream = new FileStream(WF9cIbLOuQ, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                ExportFileStream = new FileStream(_backupFilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 ExportStreamWriter = new StreamWriter(ExportFileStream, Encoding.Default);
                 ExportStreamWriter.AutoFlush = true;
             }

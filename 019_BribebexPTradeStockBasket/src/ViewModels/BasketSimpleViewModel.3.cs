@@ -70,18 +70,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 //判断期现
                 BasketImportEntrustInfo basketEntrust = list.FirstOrDefault();
-                // The order of these checks depends on the enum order: every value from 港股通开仓买卖
+                // The order of these checks depends on the enum order: every value from FutuSpecKD
                 // upward goes to FutuUser, and the option range is only checked after that. Adding
                 // or reordering enum members changes which account an order uses.
-                if (basketEntrust.EntrustBs >= EntrustBsEnum.港股通开仓买卖) user = FutuUser;
-                else if (basketEntrust.EntrustBs >= EntrustBsEnum.期权买入开仓 && basketEntrust.EntrustBs <= EntrustBsEnum.期权备兑转平) user = OptionUser;
+                if (basketEntrust.EntrustBs >= EntrustBsEnum.FutuSpecKD) user = FutuUser;
+                else if (basketEntrust.EntrustBs >= EntrustBsEnum.OptBuyO && basketEntrust.EntrustBs <= EntrustBsEnum.OptCovUnLock) user = OptionUser;
                 else user = SecuUser;
 
                 // If the needed account is not logged in, nothing is sent and every order in the
                 // list is passed to BasketListAdd instead.
                 if (user == null)
                 {
-                    list.ForEach(i => { BasketListAdd(i); });
+                    list.ForEach(i => { SetEntrustUserInvalid(i); });
                     return;
                 }
 
@@ -100,7 +100,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // When no user matches, the orders are passed to BasketListAdd and none is sent.
                 if (user == null)
                 {
-                    list.ForEach(i => { BasketListAdd(i); });
+                    list.ForEach(i => { SetEntrustUserInvalid(i); });
                     return;
                 }
             }
@@ -114,7 +114,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketEntrust.DealFlag = "0";
                     basketEntrust.EntrustErrInfo = "交易日期错误";
                     LogHelper.LogInfo(string.Format("向底层Api发送委托失败,账户:{0},证券代码:{1},交易日期:{2}不是最新交易日:{3}", basketEntrust.FundAccount, basketEntrust.QuoteNo, basketEntrust.TradeDate, SecuUser.InitDate), null);
-                    BackStreamWriter($"{basketEntrust.FundAccount},{basketEntrust.ComponentCode}向底层发送委托{basketEntrust.EntrustErrInfo}");
+                    BackStreamWriter(basketEntrust.EntrustNo, $"{basketEntrust.FundAccount},{basketEntrust.ComponentCode}向底层发送委托{basketEntrust.EntrustErrInfo}", basketEntrust.FundAccount);
                     continue;
                 }
 
@@ -123,14 +123,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     // An order with a handicap value is priced from the current quote, and any
                     // price from the import is overwritten.
-                    basketEntrust.EntrustPrice = GetQuotePrice(basketEntrust);
+                    basketEntrust.EntrustPrice = GetEntrustHandicpPrice(basketEntrust);
                     //错误委托
                     if (basketEntrust.EntrustPrice <= 0)
                     {
                         basketEntrust.DealFlag = "0";
                         basketEntrust.EntrustErrInfo = "无盘口行情时，不允许走盘口委托";
-                        Fw1cKZobpT.Add(basketEntrust);
-                        BackStreamWriter($"{basketEntrust.FundAccount},{basketEntrust.ComponentCode}向底层发送委托{basketEntrust.EntrustErrInfo}");
+                        _delayedCompleteInfoCol.Add(basketEntrust);
+                        BackStreamWriter(basketEntrust.EntrustNo, $"{basketEntrust.FundAccount},{basketEntrust.ComponentCode}向底层发送委托{basketEntrust.EntrustErrInfo}", basketEntrust.FundAccount);
                         continue;
                     }
 
@@ -144,412 +144,411 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 basketEntrust.AssetProp = user.AssetProp;
                 // Each case sets the direction codes the send call needs before it is made.
                 // EntrustBS '1' is buy and '2' is sell, and EntrustOC 'O', 'C' or 'X' is open,
-                // close or exercise for options.
+                // close or exercise for options. The cases follow the kinds' numeric order.
                 switch (basketEntrust.EntrustBs)
                 {
                     // Plain buy and sell orders are sent only when the algo type is not TWAP. A
                     // TWAP buy or sell matches no case and falls through to default, where it is
                     // marked unsupported.
-                    case EntrustBsEnum.买入 when basketEntrust.AlgoType != AlgoTypeEnum.TWAP:
+                    case EntrustBsEnum.SecuBuy when basketEntrust.AlgoType != AlgoTypeEnum.TWAP:
                         basketEntrust.EntrustBS = '1';
-                        Send(basketEntrust, user);
+                        OnExchangeFundEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.卖出 when basketEntrust.AlgoType != AlgoTypeEnum.TWAP:
+                    case EntrustBsEnum.SecuSell when basketEntrust.AlgoType != AlgoTypeEnum.TWAP:
                         basketEntrust.EntrustBS = '2';
-                        Send(basketEntrust, user);
+                        OnExchangeFundEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.申购:
-                        Subscription(basketEntrust, user);
+                    case EntrustBsEnum.SecuWith:
+                        OnInterBoardBondEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权买入开仓:
+                    case EntrustBsEnum.OptBuyO:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustOC = 'O';
-                        OptionSend(basketEntrust, user);
+                        OptionEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权买入平仓:
+                    case EntrustBsEnum.OptBuyC:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustOC = 'C';
-                        OptionSend(basketEntrust, user);
+                        OptionEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权卖出开仓:
+                    case EntrustBsEnum.OptSellO:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustOC = 'O';
-                        OptionSend(basketEntrust, user);
+                        OptionEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权卖出平仓:
+                    case EntrustBsEnum.OptSellC:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustOC = 'C';
-                        OptionSend(basketEntrust, user);
+                        OptionEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权备兑开仓:
+                    case EntrustBsEnum.OptCovO:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustOC = 'O';
                         // CoveredFlag '1' marks a covered position. Covered open sells and covered
                         // close buys.
                         basketEntrust.CoveredFlag = '1';
-                        OptionSend(basketEntrust, user);
+                        OptionEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权备兑平仓:
+                    case EntrustBsEnum.OptCovC:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustOC = 'C';
                         basketEntrust.CoveredFlag = '1';
-                        OptionSend(basketEntrust, user);
+                        OptionEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权行权:
+                    case EntrustBsEnum.OptExer:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustOC = 'X';
-                        OptionSend(basketEntrust, user);
+                        OptionEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权拆分合并:
-                        OptionSplitAndMerge(basketEntrust, user);
+                    case EntrustBsEnum.OptWith:
+                        OptionWithdrawAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权备兑转开:
+                    case EntrustBsEnum.OptCovLock:
                         basketEntrust.EntrustBS = '1';
                         OptionCoverTransfer(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.期权备兑转平:
+                    case EntrustBsEnum.OptCovUnLock:
                         basketEntrust.EntrustBS = '2';
                         OptionCoverTransfer(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融资买入:
+                    case EntrustBsEnum.CrdCollBuy:
                         basketEntrust.EntrustBS = '1';
                         // A default EntrustProp is put in only when the imported value is an empty
                         // string. Any value that was supplied is kept.
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '9';
-                        // CashGroupProp '1' is used by the plain credit cases and '2' by the _融资账户
-                        // cases below. The EntrustType codes differ by case and are not the same
+                        // CashGroupProp '1' is used by the plain credit cases and '2' by the special
+                        // (…S) cases below. The EntrustType codes differ by case and are not the same
                         // for buy and sell.
                         basketEntrust.CashGroupProp = '1';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融资卖出:
+                    case EntrustBsEnum.CrdCollSell:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '9';
                         basketEntrust.CashGroupProp = '1';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    // Forced financing orders default EntrustProp to "b" and go through
-                    // CompulsoryEntrustData. The forced securities-lending cases below keep "k"
-                    // and use FinancingBuy.
-                    case EntrustBsEnum.融资强制买入:
+                    // Collateral submit and return default EntrustProp to "b" and go through
+                    // FreezeAsync. The financing and lending cases below keep "k" and use
+                    // OnMrgEntrust.
+                    case EntrustBsEnum.CrdCollSub:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "b" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '9';
                         basketEntrust.CashGroupProp = '1';
-                        CompulsoryEntrustData(basketEntrust, user);
+                        FreezeAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融资强制卖出:
+                    case EntrustBsEnum.CrdCollRet:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "b" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '9';
                         basketEntrust.CashGroupProp = '1';
-                        CompulsoryEntrustData(basketEntrust, user);
+                        FreezeAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融券买入:
+                    case EntrustBsEnum.CrdFinaBuy:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '6';
                         basketEntrust.CashGroupProp = '1';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融券卖出:
+                    case EntrustBsEnum.CrdSecuSell:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '7';
                         basketEntrust.CashGroupProp = '1';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融券强制买入:
+                    case EntrustBsEnum.CrdCouVou:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '7';
                         basketEntrust.CashGroupProp = '1';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融券强制卖出:
+                    case EntrustBsEnum.CrdCouPay:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         // This forced-buy/forced-sell pair uses EntrustType '7' for buy and '6'
                         // for sell, the reverse of the plain securities-lending buy and sell.
                         basketEntrust.EntrustType = '6';
                         basketEntrust.CashGroupProp = '1';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.信用账户卖券还款:
+                    case EntrustBsEnum.CrdCashCou:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "L" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '9';
                         basketEntrust.CashGroupProp = '1';
-                        CrdConvert(basketEntrust, user);
+                        EntrustMarginSecuReturn(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.信用账户买券还券:
+                    case EntrustBsEnum.CrdCashRepay:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "c" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '9';
                         basketEntrust.CashGroupProp = '1';
-                        CrdConvertStock(basketEntrust, user);
+                        EntrustMarginCashReturn(basketEntrust, user);
                         break;
-                    // These _融资账户 cases repeat the credit cases above with CashGroupProp '2'. Keep
+                    // These special (…S) cases repeat the credit cases above with CashGroupProp '2'. Keep
                     // both groups in step when codes change.
-                    case EntrustBsEnum.融资买入_融资账户:
+                    case EntrustBsEnum.CrdFinaBuyS:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.EntrustType = '6';
                         basketEntrust.CashGroupProp = '2';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融资卖出_融资账户:
+                    case EntrustBsEnum.CrdSecuSellS:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.CashGroupProp = '2';
                         basketEntrust.EntrustType = '7';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融券买入_融资账户:
+                    case EntrustBsEnum.CrdCouVouS:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.CashGroupProp = '2';
                         basketEntrust.EntrustType = '7';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.融券卖出_融资账户:
+                    case EntrustBsEnum.CrdCouPayS:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "k" : basketEntrust.EntrustProp;
                         basketEntrust.CashGroupProp = '2';
                         basketEntrust.EntrustType = '6';
-                        FinancingBuy(basketEntrust, user);
+                        OnMrgEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.信用账户卖券还款_融资账户:
+                    case EntrustBsEnum.CrdCashCouS:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "L" : basketEntrust.EntrustProp;
                         basketEntrust.CashGroupProp = '2';
                         basketEntrust.EntrustType = '9';
-                        CrdConvert(basketEntrust, user);
+                        EntrustMarginSecuReturn(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.信用账户买券还券_融资账户:
+                    case EntrustBsEnum.CrdCashRepayS:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = basketEntrust.EntrustProp == "" ? "c" : basketEntrust.EntrustProp;
                         basketEntrust.CashGroupProp = '2';
                         basketEntrust.EntrustType = '9';
-                        CrdConvertStock(basketEntrust, user);
+                        EntrustMarginCashReturn(basketEntrust, user);
                         break;
-                    // MaxPriceLevel is 0 for the five-level variants and 1 for the one-level
+                    // MaxPriceLevel is 0 for the enhanced-limit variants and 1 for the auction-limit
                     // variants.
-                    case EntrustBsEnum.maxpricelevel买五:
+                    case EntrustBsEnum.HKBuyLimit:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.MaxPriceLevel = 0;
-                        ExchangeOrder(basketEntrust, user);
+                        OnInterBoardStkEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.maxpricelevel卖五:
+                    case EntrustBsEnum.HKSellLimit:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.MaxPriceLevel = 0;
-                        ExchangeOrder(basketEntrust, user);
+                        OnInterBoardStkEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.maxpricelevel买一:
+                    case EntrustBsEnum.HKBuyPrice:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.MaxPriceLevel = 1;
-                        ExchangeOrder(basketEntrust, user);
+                        OnInterBoardStkEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.maxpricelevel卖一:
+                    case EntrustBsEnum.HKSellPrice:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.MaxPriceLevel = 1;
-                        ExchangeOrder(basketEntrust, user);
+                        OnInterBoardStkEntrust(basketEntrust, user);
                         break;
-                    // Both graded-share cases force EntrustProp "z" and ignore the imported value.
-                    // 申购 sells and 认购 buys here.
-                    case EntrustBsEnum.分级A股申购:
+                    // Both bond-pledge cases force EntrustProp "z" and ignore the imported value.
+                    // The pledge-in sells and the pledge-out buys here.
+                    case EntrustBsEnum.ImpawnIn:
                         basketEntrust.EntrustBS = '2';
                         basketEntrust.EntrustProp = "z";
-                        Send(basketEntrust, user);
+                        OnExchangeFundEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.分级A股认购:
+                    case EntrustBsEnum.ImpawnOut:
                         basketEntrust.EntrustBS = '1';
                         basketEntrust.EntrustProp = "z";
-                        Send(basketEntrust, user);
+                        OnExchangeFundEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.ETF现金转账:
-                        ETFCashTransfer(basketEntrust, user);
+                    case EntrustBsEnum.HKWithdraw:
+                        OnInterBoardWithdraw(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.港股通买入:
+                    case EntrustBsEnum.AHEntrustBuy:
                         basketEntrust.EntrustBS = '1';
                         AHEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.港股通卖出:
+                    case EntrustBsEnum.AHEntrustSell:
                         basketEntrust.EntrustBS = '2';
                         AHEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.港股通立即转股:
-                        ChinaAHETransferStock(basketEntrust, user);
+                    case EntrustBsEnum.AHWithdraw:
+                        OnOptAcctStockEntrstWithdraw(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.沪股通立即强赎下次生效:
-                        AChinaSHFCoverasap(basketEntrust, user);
+                    case EntrustBsEnum.CrdtWithdraw:
+                        OnMrgWithdraw(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.深股通立即强赎下次生效:
-                        ChinaAHFCoverasap(basketEntrust, user);
+                    case EntrustBsEnum.FutuWithdraw:
+                        FutuWithdrawAsync(basketEntrust, user);
                         break;
-                    // In the hedge cases HedgeType picks the market ('0', '1' or '2'). EntrustOC
-                    // and EntrustBS together give the open/close and buy/sell pair.
-                    case EntrustBsEnum.港股通开仓买卖:
+                    // In the futures cases HedgeType picks speculation, hedging or arbitrage ('0', '1'
+                    // or '2'). EntrustOC and EntrustBS together give the open/close and buy/sell pair.
+                    case EntrustBsEnum.FutuSpecKD:
                         basketEntrust.HedgeType = '0';
                         basketEntrust.EntrustOC = '1';
                         basketEntrust.EntrustBS = '1';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.港股通平仓买卖:
+                    case EntrustBsEnum.FutuSpecPD:
                         basketEntrust.HedgeType = '0';
                         basketEntrust.EntrustOC = '2';
                         basketEntrust.EntrustBS = '2';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.港股通平仓卖买:
+                    case EntrustBsEnum.FutuSpecKK:
                         basketEntrust.HedgeType = '0';
                         basketEntrust.EntrustOC = '1';
                         basketEntrust.EntrustBS = '2';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.港股通开仓卖买:
+                    case EntrustBsEnum.FutuSpecPK:
                         basketEntrust.HedgeType = '0';
                         basketEntrust.EntrustOC = '2';
                         basketEntrust.EntrustBS = '1';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.沪股通开仓买卖:
+                    case EntrustBsEnum.FutuHedgKD:
                         basketEntrust.HedgeType = '1';
                         basketEntrust.EntrustOC = '1';
                         basketEntrust.EntrustBS = '1';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.沪股通平仓买卖:
+                    case EntrustBsEnum.FutuHedgPD:
                         basketEntrust.HedgeType = '1';
                         basketEntrust.EntrustOC = '2';
                         basketEntrust.EntrustBS = '2';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.沪股通平仓卖买:
+                    case EntrustBsEnum.FutuHedgKK:
                         basketEntrust.HedgeType = '1';
                         basketEntrust.EntrustOC = '1';
                         basketEntrust.EntrustBS = '2';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.沪股通开仓卖买:
+                    case EntrustBsEnum.FutuHedgPK:
                         basketEntrust.HedgeType = '1';
                         basketEntrust.EntrustOC = '2';
                         basketEntrust.EntrustBS = '1';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.深股通开仓买卖:
+                    case EntrustBsEnum.FutuInteKD:
                         basketEntrust.HedgeType = '2';
                         basketEntrust.EntrustOC = '1';
                         basketEntrust.EntrustBS = '1';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.深股通平仓买卖:
+                    case EntrustBsEnum.FutuIntePD:
                         basketEntrust.HedgeType = '2';
                         basketEntrust.EntrustOC = '2';
                         basketEntrust.EntrustBS = '2';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.深股通平仓卖买:
+                    case EntrustBsEnum.FutuInteKK:
                         basketEntrust.HedgeType = '2';
                         basketEntrust.EntrustOC = '1';
                         basketEntrust.EntrustBS = '2';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.深股通开仓卖买:
+                    case EntrustBsEnum.FutuIntePK:
                         basketEntrust.HedgeType = '2';
                         basketEntrust.EntrustOC = '2';
                         basketEntrust.EntrustBS = '1';
-                        HedgeEntrust(basketEntrust, user);
+                        FutuEntrustAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.质押入库初始化:
+                    case EntrustBsEnum.ThirdBoardBuy:
                         basketEntrust.EntrustBS = '1';
-                        ProEntrustSend(basketEntrust, user);
+                        OnThirdTradeEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.质押出库初始化:
+                    case EntrustBsEnum.ThirdBoardSell:
                         basketEntrust.EntrustBS = '2';
-                        ProEntrustSend(basketEntrust, user);
+                        OnThirdTradeEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.质押初始化:
-                        ProEntrustInit(basketEntrust, user);
+                    case EntrustBsEnum.ThirdBoardWithdraw:
+                        OnThirdTradeWithdraw(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.质押入库:
+                    case EntrustBsEnum.AgreementBuy:
                         basketEntrust.EntrustBS = '1';
-                        EBankEntrust(basketEntrust, user);
+                        EntrustSecuprt(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.质押出库:
+                    case EntrustBsEnum.AgreementSell:
                         basketEntrust.EntrustBS = '2';
-                        EBankEntrust(basketEntrust, user);
+                        EntrustSecuprt(basketEntrust, user);
                         break;
-                    // The national-debt pledge initialisation cases and bond transfer use the same
-                    // ChinaAHETransferStock call as the immediate share transfer.
-                    case EntrustBsEnum.沪市国债质押初始化:
-                        ChinaAHETransferStock(basketEntrust, user);
+                    // Each cancel goes through the cancel of its own order kind.
+                    case EntrustBsEnum.AgreementWithdraw:
+                        SecuCancelAsync(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.沪市国债质押申报集中交易委托:
+                    case EntrustBsEnum.IncomeBuy:
                         basketEntrust.EntrustBS = '1';
-                        NationalDebtPledge(basketEntrust, user);
+                        BatchEntrust(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.沪市国债质押解除申报:
+                    case EntrustBsEnum.IncomeSell:
                         basketEntrust.EntrustBS = '2';
-                        NationalDebtPledge(basketEntrust, user);
+                        BatchEntrust(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.深市国债质押初始化:
-                        ChinaAHETransferStock(basketEntrust, user);
+                    case EntrustBsEnum.IncomeWithdraw:
+                        OnInterBoardBondEntrust(basketEntrust, user);
                         break;
-                    case EntrustBsEnum.深市国债质押申报集中交易委托:
+                    case EntrustBsEnum.ExtfinBpnBuy:
                         basketEntrust.EntrustBS = '1';
-                        APledgeEntrust(basketEntrust, user);
+                        RepurchaseTransactionStatement(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.深市国债质押解除申报:
+                    case EntrustBsEnum.ExtfinBpnSell:
                         basketEntrust.EntrustBS = '2';
-                        APledgeEntrust(basketEntrust, user);
+                        RepurchaseTransactionStatement(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.盘后固定价买入委托当日申报:
+                    case EntrustBsEnum.ExtfinBprBuy:
                         basketEntrust.EntrustBS = '1';
-                        AfterHoursEntrust(basketEntrust, user);
+                        OpenTransactionStatement(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.盘后固定价卖出委托当日申报:
+                    case EntrustBsEnum.ExtfinBprSell:
                         basketEntrust.EntrustBS = '2';
-                        AfterHoursEntrust(basketEntrust, user);
+                        OpenTransactionStatement(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.大宗交易买入:
+                    case EntrustBsEnum.ExtfinCbsBprBuy:
                         basketEntrust.EntrustBS = '1';
-                        BlockTradeEntrust(basketEntrust, user);
+                        CallSettlementOrder(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.大宗交易卖出:
+                    case EntrustBsEnum.ExtfinCbsBprSell:
                         basketEntrust.EntrustBS = '2';
-                        BlockTradeEntrust(basketEntrust, user);
+                        CallSettlementOrder(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.国债质押出库:
-                        NationalDebtDigUp(basketEntrust, user);
+                    case EntrustBsEnum.ExtfinWithdraw:
+                        CancelTransactionStatement(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.协议回购买入:
+                    case EntrustBsEnum.SecBprBuy:
                         basketEntrust.EntrustBS = '1';
-                        AgreementRepurchase(basketEntrust, user);
+                        EntrustBasketComponent(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.协议回购卖出:
+                    case EntrustBsEnum.SecBprSell:
                         basketEntrust.EntrustBS = '2';
-                        AgreementRepurchase(basketEntrust, user);
+                        EntrustBasketComponent(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.债券转托管:
-                        ChinaAHETransferStock(basketEntrust, user);
+                    case EntrustBsEnum.SecBprWithdraw:
+                        WithdrawBasketComponent(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.LOF申购赎回:
-                        LofEntrust(basketEntrust, user);
+                    case EntrustBsEnum.Algo:
+                        SchemeOrderBasketComponent(user, basketEntrust);
                         break;
-                    case EntrustBsEnum.跨系统的ETF申购赎回委托:
-                        CrossETF(basketEntrust, user);
+                    case EntrustBsEnum.AlgoForced:
+                        CancelSchemeBasketComponent(user, basketEntrust);
                         break;
                     // Unknown types, and TWAP plain buy and sell, are marked failed, added to
-                    // Fw1cKZobpT and logged to the backup file.
+                    // _delayedCompleteInfoCol and logged to the backup file.
                     default:
                         //不支持的委托业务类型
                         basketEntrust.DealFlag = "0";
                         basketEntrust.EntrustErrInfo = "委托业务类型暂不支持!";
-                        Fw1cKZobpT.Add(basketEntrust);
-                        BackStreamWriter($"{basketEntrust.FundAccount},{basketEntrust.ComponentCode}向底层发送委托{basketEntrust.EntrustErrInfo}");
+                        _delayedCompleteInfoCol.Add(basketEntrust);
+                        BackStreamWriter(basketEntrust.EntrustNo, $"{basketEntrust.FundAccount},{basketEntrust.ComponentCode}向底层发送委托{basketEntrust.EntrustErrInfo}", basketEntrust.FundAccount);
                         break;
                 }
 
@@ -621,7 +620,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         case NodeType.Broker:
                             break;
                         default:
-                            NormalReturn();
+                            ProcessingEntrustData();
                             break;
                     }
 
@@ -643,10 +642,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     switch (SecuUser.NodeType)
                     {
                         case NodeType.Broker:
-                            BrokerMessage();
+                            WatchOrderEvent();
                             break;
                         default:
-                            NormalMessage();
+                            WatchOrderEvent();
                             break;
                     }
 

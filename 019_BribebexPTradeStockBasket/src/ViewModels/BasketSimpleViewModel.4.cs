@@ -36,73 +36,73 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 case "买一价":
                     // Each case casts the quote value to decimal; the market code comes from the
                     // exchange type.
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice1);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice1);
                     break;
                 case "买二价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice2);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice2);
                     break;
                 case "买三价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice3);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice3);
                     break;
                 case "买四价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice4);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice4);
                     break;
                 case "买五价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice5);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice5);
                     break;
                 case "买六价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice6);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice6);
                     break;
                 case "买七价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice7);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice7);
                     break;
                 case "买八价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice8);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice8);
                     break;
                 case "买九价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice9);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice9);
                     break;
                 case "买十价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BuyPrice10);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.BidPrice10);
                     break;
                 case "卖一价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice1);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice1);
                     break;
                 case "卖二价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice2);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice2);
                     break;
                 case "卖三价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice3);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice3);
                     break;
                 case "卖四价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice4);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice4);
                     break;
                 case "卖五价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice5);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice5);
                     break;
                 case "卖六价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice6);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice6);
                     break;
                 case "卖七价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice7);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice7);
                     break;
                 case "卖八价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice8);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice8);
                     break;
                 case "卖九价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice9);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice9);
                     break;
                 case "卖十价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.SellPrice10);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.OfferPrice10);
                     break;
                 case"昨收价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.PreClosePrice);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.PreClose);
                     break;
                 case "涨停价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.UpperLimitPrice);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.UpPrice);
                     break;
                 case "跌停价":
-                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.LowerLimitPrice);
+                    price = (decimal)QuoteHelper.GetHandicapPrice(item.ComponentCode, MarketExchangeTypeHelper.ExchangeTypeToMarketCode(item.ExchangeType), Handicap.DownPrice);
                     break;
                 default:
                     // -1 marks an unknown level name, so callers can tell it apart from a real
@@ -124,13 +124,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Each order type gets its own update handler; the option subscription uses
             // EntrustRegisterMsgHandle.
-            SubscribeMessage<SecuEntrustUpdateMessage>(SecuEntrustMsgHandle);
-            SubscribeMessage<MarginEntrustUpdateMessage>(MarginEntrustMsgHandle);
-            SubscribeMessage<FutuEntrustUpdateMessage>(FutuEntrustMsgHandle);
-            SubscribeMessage<OptionEntrustUpdateMessage>(EntrustRegisterMsgHandle);
+            SubscribeMessage<SecuEntrustUpdateMessage>(SecuEntrustUpdateEvents);
+            SubscribeMessage<MarginEntrustUpdateMessage>(MarginEntrustUpdateEvents);
+            SubscribeMessage<FutuEntrustUpdateMessage>(FutuEntrustUpdateEvents);
+            SubscribeMessage<OptionEntrustUpdateMessage>(OptionEntrustUpdateEvents);
             // The initial order query runs on a background thread once PostInitMessage arrives, so
             // it does not block startup on the UI thread.
-            SubscribeMessage<PostInitMessage>(QryEntrustList, null, ThreadOption.BackgroundThread); //程序启动加载查询委托
+            SubscribeMessage<PostInitMessage>(PostInitEvents, null, ThreadOption.BackgroundThread); //程序启动加载查询委托
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 
@@ -141,7 +141,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Adds a handler to the static event on each call; calling this twice without a cancel
             // would make each error handled twice.
-            UfxCallback.OnErrorResponse += UfxCallBack_OnErrorResponse;
+            UfxCallback.OnErrorResponse += OnEntrustOrCancelErrInfo;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 
@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Detach with the same method group so this view model no longer receives error
             // callbacks.
-            UfxCallback.OnErrorResponse -= UfxCallBack_OnErrorResponse;
+            UfxCallback.OnErrorResponse -= OnEntrustOrCancelErrInfo;
         }
 
         /// <summary>
@@ -258,19 +258,19 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     SetSecuOff(message, item, entrust);
                     // The queued object is the result of Clone, not the entry itself, so later
                     // changes to the entry do not alter what was queued.
-                    Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, item));
+                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
                     return;
                 }
 
                 //通过请求句柄匹配一次
-                if (qcMcMkm6xK.TryGetValue(entrust.RequestId, out item))
+                if (_singleEntrustResultInfosByReference.TryGetValue(entrust.RequestId, out item))
                 {
                     SetSecuOff(message, item, entrust);
-                    Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, item));
+                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
                     // TryAdd keeps an existing entry if the key is already present; the request-id
                     // entry is still removed below.
                     KucckaKyQ3.TryAdd(kk, item);
-                    qcMcMkm6xK.TryRemove(entrust.RequestId, out _);
+                    _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
                     return;
                 }
 
@@ -309,11 +309,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
                     //这里值需要计算过了，直接赋值
                     SetSecuOff(message, cl, entrust);
-                    Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, cl));
+                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, cl));
                     return;
                 }
                 //通过请求句柄匹配一次
-                if (qcMcMkm6xK.TryGetValue(entrust.RequestId, out cl))
+                if (_singleEntrustResultInfosByReference.TryGetValue(entrust.RequestId, out cl))
                 {
                     // Checked again on the request-id path, so a TWAP entry stays in the
                     // request-id map and is not re-keyed.
@@ -323,9 +323,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     }
 
                     SetSecuOff(message, cl, entrust);
-                    Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, cl));
+                    _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, cl));
                     okgcij4rbj.TryAdd(kk, cl);
-                    qcMcMkm6xK.TryRemove(entrust.RequestId, out _);
+                    _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
                 }
 
                 return;
@@ -378,12 +378,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, item));
+                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
                 return;
             }
 
             //通过请求句柄匹配一次
-            if (qcMcMkm6xK.TryGetValue(entrust.RequestId, out item))
+            if (_singleEntrustResultInfosByReference.TryGetValue(entrust.RequestId, out item))
             {
                 //这里值需要计算过了，直接赋值
                 item.EntrustNo = entrust.EntrustNo.ToString();
@@ -398,9 +398,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, item));
+                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
                 xBLcO4k3Ra.TryAdd(kk, item);
-                qcMcMkm6xK.TryRemove(entrust.RequestId, out _);
+                _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
             }
 
         }
@@ -451,12 +451,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, item));
+                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
                 return;
             }
 
             //通过请求句柄匹配一次
-            if (qcMcMkm6xK.TryGetValue(entrust.RequestId, out item))
+            if (_singleEntrustResultInfosByReference.TryGetValue(entrust.RequestId, out item))
             {
                 item.EntrustNo = entrust.EntrustNo.ToString();
                 item.EntrustStatus = message.EntrustStatus;
@@ -470,9 +470,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustErrInfo = entrust.EntrustStatus == '9' ? entrust.CancelInfo : "";
                 //已报未确认、正在撤单、已报告待成交、委托未报、部撤、待成交
                 item.OrderAmount = "ABCEHI".Contains(message.EntrustStatus) ? 0 : entrust.EntrustAmount - message.BusinessAmount;
-                Fw1cKZobpT.Add((BasketImportEntrustInfo)Clone(message, item));
+                _delayedCompleteInfoCol.Add((BasketImportEntrustInfo)ChangerToModel(message, item));
                 JvHcQ6n21T.TryAdd(kv, item);
-                qcMcMkm6xK.TryRemove(entrust.RequestId, out _);
+                _singleEntrustResultInfosByReference.TryRemove(entrust.RequestId, out _);
             }
 
         }
@@ -520,12 +520,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.DealFlag = "成交更新";
                 // The entry itself is queued here, not a clone, so later changes to it are seen
                 // through the queued reference.
-                Fw1cKZobpT.Add(item);
+                _delayedCompleteInfoCol.Add(item);
                 return;
             }
 
             //通过请求句柄匹配一次
-            if (qcMcMkm6xK.TryGetValue(response.RequestId, out item))
+            if (_singleEntrustResultInfosByReference.TryGetValue(response.RequestId, out item))
             {
                 item.EntrustNo = response.EntrustNo.ToString();
                 item.EntrustStatus = response.EntrustStatus;
@@ -535,11 +535,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 item.EntrustTime = Convert.ToInt32(response.EntrustTime);
                 item.EntrustDate = response.InitDate;
                 item.DealFlag = "成交更新";
-                Fw1cKZobpT.Add(item);
+                _delayedCompleteInfoCol.Add(item);
                 // Re-keyed by account and entrust number so later futures updates match on the
                 // first lookup.
                 I5ScYoncxk.TryAdd(kk, item);
-                qcMcMkm6xK.TryRemove(response.RequestId, out _);
+                _singleEntrustResultInfosByReference.TryRemove(response.RequestId, out _);
             }
         }
 

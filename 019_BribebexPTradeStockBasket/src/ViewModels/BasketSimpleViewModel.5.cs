@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			BasketImportEntrustInfo info;
 			// Only requests still in the pending map are handled. A second error for the same
 			// request id, or one that arrives after the entry was removed, is ignored.
-			if (qcMcMkm6xK.TryGetValue(b.RequestId, out info))
+			if (_singleEntrustResultInfosByReference.TryGetValue(b.RequestId, out info))
 			{
 				// A failed margin repayment line may already have an order on the screen under its
 				// CompactId, so that order is withdrawn before this line is marked as failed.
@@ -41,11 +41,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				info.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				// The line joins the failed collection whatever function produced the error.
 				// Callers rely on this to collect every failed line in one place.
-				Fw1cKZobpT.Add(info);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), info.FundAccount, info.ComponentCode, info.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(info);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), info.FundAccount, info.ComponentCode, info.EntrustErrInfo));
 				// The entry is removed last so the lookup above cannot match it again. The out
 				// value is discarded, because `info` has already been updated.
-				qcMcMkm6xK.TryRemove(b.RequestId, out info);
+				_singleEntrustResultInfosByReference.TryRemove(b.RequestId, out info);
 			}
 		}
 
@@ -70,7 +70,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			};
 			// Each error becomes one queue item. Nothing is merged, so duplicates for one request
 			// id reach DealErrMessage one by one.
-			K75cmnBcAW.Add(errinfo);
+			_messageCollection.Add(errinfo);
 		}
 
 		/// <summary>
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				basketComponent.EntrustErrInfo = "";
 				// The line must be in the pending map before the call goes out. An error callback
 				// that comes first would otherwise find nothing and be dropped.
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// This call is not awaited, so the flag set above only means the request was
 				// handed to the API, not that it was accepted.
 				su.Api.EntrustAsync(request, requestId);
@@ -111,8 +111,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -137,7 +137,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 					var requestId = RequestId.New();
 					// In this method the line goes into the pending map before its flag is set.
 					// Either order works, because the send comes after both.
-					qcMcMkm6xK.TryAdd(requestId, basketComponent);
+					_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 					// 设置请求，委托处理中
 					basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 					basketComponent.EntrustErrInfo = "";
@@ -149,16 +149,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				{
 					basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 					basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-					Fw1cKZobpT.Add(basketComponent);
-					hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+					_delayedCompleteInfoCol.Add(basketComponent);
+					ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 				}
 			}
 			else
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(8032);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var request = new WithdrawRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, EntrustProp = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(3264), ExchangeType =  basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// 设置请求，委托处理中
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 				basketComponent.EntrustErrInfo = "";
@@ -187,8 +187,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -206,7 +206,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var request = new WithdrawRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, EntrustProp = basketComponent.EntrustProp, ExchangeType = basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 
 				// 设置请求，委托处理中
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
@@ -217,8 +217,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -254,7 +254,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				};
 
 				var requestId = RequestId.New();
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// 设置请求，委托处理中
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 				basketComponent.EntrustErrInfo = "";
@@ -266,8 +266,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -296,7 +296,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				};
 
 				var requestId = RequestId.New();
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// 设置请求，委托处理中
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 				basketComponent.EntrustErrInfo = "";
@@ -306,8 +306,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -327,7 +327,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var requestId = RequestId.New();
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 				basketComponent.EntrustErrInfo = "";
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				((PTradeApi)su.Api).ThirdBoardEntrustAsync(request, requestId);
 				
 				DataService.AddRequest(su, requestId);
@@ -336,8 +336,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -354,7 +354,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var su = user as SecuUser;
 				var request = new WithdrawRequest(su) { OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, ExchangeType = basketComponent.ExchangeType, AccountCode = basketComponent.AccountCode, AssetNo = basketComponent.AssetNo, CombiNo = basketComponent.CombiNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 				var requestId = RequestId.New();
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// 设置请求，委托处理中
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 				basketComponent.EntrustErrInfo = "";
@@ -364,8 +364,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -387,7 +387,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var request = new MarginEntrustRequest(su) { OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), ExchangeType = basketComponent.ExchangeType, StockCode = basketComponent.ComponentCode, EntrustAmount = (Int32)basketComponent.EntrustAmount, EntrustPrice = (Double)basketComponent.EntrustPrice, EntrustBs = basketComponent.EntrustBS, EntrustProp = basketComponent.EntrustProp, EntrustType = basketComponent.EntrustType, AssetProp = su.AssetProp, RegisteSureFlag = registeFlag, CompactId = basketComponent.EntrustNo, CashGroupProp = basketComponent.CashGroupProp, QuoteNo = basketComponent.QuoteNo, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// 设置请求，委托处理中
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 				basketComponent.EntrustErrInfo = "";
@@ -397,8 +397,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -416,7 +416,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				var request = new MarginWithdrawRequest(su) { OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, su)), EntrustNo = basketComponent.EntrustNo, ExchangeType = basketComponent.ExchangeType, AssetProp = su.AssetProp, PtEntrustSrc = TradeMenuId, OpStation = GetOpStation(su) };
 
 				var requestId = RequestId.New();
-				qcMcMkm6xK.TryAdd(requestId, basketComponent);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 				// 设置请求，委托处理中
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(5058);
 				basketComponent.EntrustErrInfo = "";
@@ -428,8 +428,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				basketComponent.DealFlag = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
 				basketComponent.EntrustErrInfo = xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7988);
-				Fw1cKZobpT.Add(basketComponent);
-				hgMxbVDeuF(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+				_delayedCompleteInfoCol.Add(basketComponent);
+				ImportLog(string.Format(xHfNVOW46BrIQXAkl5.wDlnoncxKmE6kfdJvf.eN2vXpDCtS(11730), basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
 			}
 		}
 
@@ -446,15 +446,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			{
 				// The credit account is looked up by fund account and asset number under the
 				// "CRDTRD" type, with 0 as the last argument.
-				var user = CompanyService.Instance.GetSecuBySecu(new SecuUser(b.FundAccount, "CRDTRD", b.AssetNo, 0));
+				var user = (CreUser)MultiAccountService.GetUser(UserType.Credit, b.FundAccount);
 				// The exchange is fixed to SH, and the station comes from the local IP rather than
 				// GetOpStation.
-				var request = new MarginWithdrawRequest(user) { EntrustNo = b.CompactId, ExchangeType = MarketTypeEnum.SH, AssetProp = user.AssetProp, OpStation = GlobalMethods.GetLocalIP() };
+				var request = new MarginWithdrawRequest(user) { EntrustNo = b.CompactId, ExchangeType = ExchangeType.Sse, AssetProp = user.AssetProp, OpStation = AppEnvironment.GetLocalIP() };
 				var requestId = RequestId.New();
 				// The same basket line is added under the new request id, so if this withdrawal
 				// also fails it goes through DealErrMessage again.
-				qcMcMkm6xK.TryAdd(requestId, b);
-				await user.Api.MarginWithdrawAsync(request, requestId);
+				_singleEntrustResultInfosByReference.TryAdd(requestId, b);
+				user.Api.MarginWithdrawAsync(request, requestId);
 			}
 		}
 
@@ -477,20 +477,20 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 				StockCode = basketComponent.ComponentCode,
 				EntrustPrice = (Double)basketComponent.EntrustPrice,
 				EntrustAmount = (Int32)basketComponent.EntrustAmount,
-				EntrustBs = BsDirection.Purchase,
+				EntrustBs = EntrustBs.Buy,
 				EntrustType = basketComponent.EntrustType,
 				AssetProp = ((CreUser)user).AssetProp,
 				RegisteSureFlag = registeFlag,
 				CompactId = basketComponent.CompactId,
-				CashGroupProp = EntrustCashGroupProp.CashGroupPropBuy,
+				CashGroupProp = CashGroupProp.Common,
 				OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, user)),
 				PtEntrustSrc = TradeMenuId,
 				OpStation = GetOpStation(user)
 			};
 			var requestId = RequestId.New();
 			// 委托处理中
-			qcMcMkm6xK.TryAdd(requestId, basketComponent);
-			await ((CreUser)user).Api.MarginEntrustAsync(request, requestId);
+			_singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
+			((CreUser)user).Api.MarginEntrustAsync(request, requestId);
 		}
 	}
 }

@@ -32,14 +32,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             //判断用户类型
             if (!(user is OptionUser))
             {
-                // DealFlag "2" marks the component as failed. It is queued to Fw1cKZobpT so
+                // DealFlag "2" marks the component as failed. It is queued to _delayedCompleteInfoCol so
                 // ProcessingEntrustData still runs ToolStatistics on it. No request id is
                 // registered, so no response can ever be matched to it.
                 basketComponent.DealFlag = "2";
                 basketComponent.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(basketComponent);
+                this._delayedCompleteInfoCol.Add(basketComponent);
 
-                this.LogHandler(string.Format("[{0}]期权[{1}]委托失败[{2}]", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权[{1}]委托失败[{2}]", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
 
@@ -71,9 +71,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, basketComponent);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 
-            // The request id is added to qcMcMkm6xK before the send, so a response arriving for
+            // The request id is added to _singleEntrustResultInfosByReference before the send, so a response arriving for
             // this id can find its component. TryAdd leaves the map unchanged if the id is already
             // present, which relies on RequestId.New never repeating. DealFlag "1" marks the
             // request as sent, and the old error text is cleared for a retried component.
@@ -97,9 +97,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
 
@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             //绑定ID
             int requestId = RequestId.New();
             //设值reqId与委托号的映射关系
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             // The map is keyed by request id, not entrust number, so the withdraw response
             // resolves back to this same component object.
@@ -138,9 +138,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "2";
                 basketComponent.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(basketComponent);
+                this._delayedCompleteInfoCol.Add(basketComponent);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
             OptionUser optionUser = user as OptionUser;
@@ -168,7 +168,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, basketComponent);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 
             // Because this method is async void, an exception from the awaited call reaches the
             // synchronization context rather than the caller. By then the component already shows
@@ -176,7 +176,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "";
             //委托
-            await optionUser.OptionApiService.EntrustAsync(request, requestId);
+            optionUser.OptionApiService.EntrustAsync(request, requestId);
         }
 
         /// <summary>
@@ -192,9 +192,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
 
@@ -228,7 +228,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -249,9 +249,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
 
@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             //绑定ID
             int requestId = RequestId.New();
             //设值reqId与委托号的映射关系
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -294,9 +294,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
             OptionUser optionUser = c as OptionUser;
@@ -319,7 +319,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -340,9 +340,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
             FutuUser futuUser = c as FutuUser;
@@ -363,7 +363,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -384,9 +384,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
 
@@ -406,7 +406,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -428,9 +428,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
 
@@ -448,7 +448,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -470,9 +470,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
             OptionUser optionUser = c as OptionUser;
@@ -492,7 +492,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -515,9 +515,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期货交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期货备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期货备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
             FutuUser futuUser = c as FutuUser;
@@ -534,7 +534,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -556,9 +556,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
 
@@ -576,7 +576,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -598,9 +598,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
 
@@ -618,7 +618,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -640,9 +640,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期权交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期权备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
             OptionUser optionUser = c as OptionUser;
@@ -659,7 +659,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
@@ -681,9 +681,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 b.DealFlag = "2";
                 b.EntrustErrInfo = "请选择期货交易币种";
-                this.Fw1cKZobpT.Add(b);
+                this._delayedCompleteInfoCol.Add(b);
 
-                this.LogHandler(string.Format("[{0}]期货备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+                this.ImportLog(string.Format("[{0}]期货备兑划转[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
                 return;
             }
             FutuUser futuUser = c as FutuUser;
@@ -700,29 +700,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             int requestId = RequestId.New();
 
             //访问队列添加
-            qcMcMkm6xK.TryAdd(requestId, b);
+            _singleEntrustResultInfosByReference.TryAdd(requestId, b);
 
             b.DealFlag = "1";
             b.EntrustErrInfo = "";
             //委托
             await futuUser.Api.EntrustDatedRequestAsync(request, requestId);
-
-        }
-
-        /// <summary>
-        /// 加载交易数据
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        protected async void LoadTradeData()
-        {
-            // Only the text before the first '/' is stored as the trade day, so a reply "a/b"
-            // stores "a". An empty or null reply falls back to today in yyyyMMdd form.
-            var tradeDay = await HttpHelper.DoGetAsync("Tool/GetToolDate", Global.ActionCode, ToolMenuId);
-            if (!string.IsNullOrEmpty(tradeDay))
-                Global.UserConfig.SetItem("BasketSimpleTradeDay", tradeDay.Split('/')[0]);
-            else
-                Global.UserConfig.SetItem("BasketSimpleTradeDay", System.DateTime.Today.ToString("yyyyMMdd"));
-            SetMenuNum(Global.UserConfig.GetDateTimeItem("BasketSimpleTradeDay", System.DateTime.Today.ToString("yyyyMMdd")) > System.DateTime.Today ? 0 : 0);
 
         }
 
@@ -733,10 +716,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         protected void SaveTradeData()
         {
             var conf = Global.UserConfig;
-            // The key is ClientId followed directly by the literal name. For ClientId "C1" the
-            // stored key is "C1BasketSimpleTradeDay_1".
-            string userDateKey = $"{SecuUser.ClientId}{"BasketSimpleTradeDay"}";
-            conf.SetItem(userDateKey + "_1", System.DateTime.Today.ToString("yyyyMMdd"));
+            // The day is kept under the key OnImportsSatisfied reads back: for ClientId "C1" the
+            // value of "C1_BasketSimpleTradeDay".
+            string userDateKey = string.Format("{0}_{1}", SecuUser.ClientId, CommonConfig.ConfigBasketPermissionTime);
+            conf.SetItem(userDateKey + "/Value", System.DateTime.Today.ToString("yyyyMMdd"));
 
             // One file is kept per fund account. TypeNameHandling.Auto writes type names where the
             // runtime type differs from the declared one, so derived component types can be read
@@ -753,7 +736,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // Only components with a positive entrust number are checked, meaning those that have
             // been assigned an entrust number. ToList takes a snapshot, so BasketComponentInfos
             // can change while this loop runs.
-            foreach (BasketImportEntrustInfo b in BasketComponentInfos.Where(c => c.EntrustNo > 0).ToList())
+            foreach (BasketImportEntrustInfo b in BasketComponentInfos.Where(c => int.TryParse(c.EntrustNo, out var entrustNo) && entrustNo > 0).ToList())
             {
                 //抓取委托数据
                 if ("1,4".Contains(b.ExchangeType))
@@ -780,8 +763,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         b.WithdrawAmount = item.WithdrawAmount;
 
                         // Only components whose status changed are queued for statistics, so a
-                        // poll with no changes adds nothing to Fw1cKZobpT.
-                        Fw1cKZobpT.Add(b);
+                        // poll with no changes adds nothing to _delayedCompleteInfoCol.
+                        _delayedCompleteInfoCol.Add(b);
                     }
                     //将委托信息放入停止的委托中
                     okgcij4rbj.TryAdd(SecuUser.FundAccount + "_" + b.EntrustNo, b);
@@ -805,7 +788,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         b.BusinessPrice = item.BusinessPrice;
                         b.WithdrawAmount = item.WithdrawAmount;
 
-                        Fw1cKZobpT.Add(b);
+                        _delayedCompleteInfoCol.Add(b);
                     }
                     //将委托信息放入停止的委托中
                     KucckaKyQ3.TryAdd(SecuUser.FundAccount + "_" + b.EntrustNo, b);
@@ -821,13 +804,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // GetConsumingEnumerable blocks while the queue is empty and ends only once adding is
             // completed. This loop therefore owns its thread for that whole time.
-            foreach (var date in SA8cClpv5I.GetConsumingEnumerable())
+            foreach (var date in _entrustErrorMessages.GetConsumingEnumerable())
             {
                 // Each imported file has its own try, so one unreadable file is reported and the
                 // loop moves on to the next.
                 try
                 {
-                    List<BasketImportEntrustInfo> entrustInfos = GetDateInfo(date);
+                    List<BasketImportEntrustInfo> entrustInfos = GetImportBasketsFromText(date);
                     entrustInfos.ForEach(f =>
                     {
                         // Components join BasketComponentInfos before HandleImportedComponents
@@ -837,7 +820,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     });
 
                     HandleImportedComponents(entrustInfos);
-                    LogHandler(string.Format("[{0}]成分股载入完成", date));
+                    ImportLog(string.Format("[{0}]成分股载入完成", date));
                     // An empty message is what reports a successful import. The failure path
                     // passes the exception text instead.
                     ReportImportResult(date, "BasketAgency", "");
@@ -845,7 +828,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 catch (Exception ex)
                 {
                     UcfContext.LogException(ex, "读取交易文件失败");
-                    LogHandler(string.Format("[{0}]成分股载入失败 原因:{1}", ex.Message, date));
+                    ImportLog(string.Format("[{0}]成分股载入失败 原因:{1}", ex.Message, date));
                     ReportImportResult(date, "BasketAgency", ex.Message);
                 }
             }
@@ -862,8 +845,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // generic error text.
             b.DealFlag = "2";
             b.EntrustErrInfo = "委托用户类型错误";
-            this.Fw1cKZobpT.Add(b);
-            this.LogHandler(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+            this._delayedCompleteInfoCol.Add(b);
+            this.ImportLog(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
         }
 
         /// <summary>
@@ -877,8 +860,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // wording.
             b.DealFlag = "2";
             b.EntrustErrInfo = "委托用户类型错误";
-            this.Fw1cKZobpT.Add(b);
-            this.LogHandler(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
+            this._delayedCompleteInfoCol.Add(b);
+            this.ImportLog(string.Format("[{0}]期权[{1}]委托失败[{2}]", b.FundAccount, b.ComponentCode, b.EntrustErrInfo));
         }
 
         /// <summary>
@@ -889,7 +872,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // The loop blocks until records arrive and runs until adding is completed. Records
             // from both failures and status changes come through here.
-            foreach (var record in Fw1cKZobpT.GetConsumingEnumerable())
+            foreach (var record in _delayedCompleteInfoCol.GetConsumingEnumerable())
             {
                 try
                 {

@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Blocks until a message arrives and only ends once adding is marked complete, so this
             // loop should run on its own thread.
-            foreach (var oEvent in K75cmnBcAW.GetConsumingEnumerable())
+            foreach (var oEvent in _messageCollection.GetConsumingEnumerable())
             {
                 // The try sits inside the loop so that one failing message is logged and the
                 // consumer keeps handling later messages.
@@ -39,27 +39,27 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     if (oEvent is SecuEntrustUpdateMessage)
                     {
                         SecuEntrustUpdateMessage execEvent = oEvent as SecuEntrustUpdateMessage;
-                        SecuEntrustUpdateMessageHandle(execEvent, execEvent.IsHKEntrust);
+                        EntrustSecuUpdate(execEvent, execEvent.IsHKEntrust);
                     }
                     else if (oEvent is MarginEntrustUpdateMessage)
                     {
                         MarginEntrustUpdateMessage execEvent = oEvent as MarginEntrustUpdateMessage;
-                        MarginEntrustUpdateMessageHandle(execEvent);
+                        EntrustMarginUpdate(execEvent);
                     }
                     else if (oEvent is FutuEntrustUpdateMessage)
                     {
                         FutuEntrustUpdateMessage execEvent = oEvent as FutuEntrustUpdateMessage;
-                        FutuEntrustUpdateMessageHandle(execEvent.EntrustInfo);
+                        EntrustFutureUpdate(execEvent.EntrustInfo);
                     }
                     else if (oEvent is OptionEntrustUpdateMessage)
                     {
                         OptionEntrustUpdateMessage execEvent = oEvent as OptionEntrustUpdateMessage;
-                        OptionEntrustUpdateMessageHandle(execEvent);
+                        EntrustOptionUpdate(execEvent);
                     }
                     else if (oEvent is ErrorMessage)
                     {
                         ErrorMessage execEvent = oEvent as ErrorMessage;
-                        ErrorMessageHappen(execEvent);
+                        DealErrMessage(execEvent);
                     }
                 }
                 catch (Exception ex)
@@ -77,7 +77,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // Push callbacks only enqueue, so they return quickly and all updates are handled in
             // arrival order on the single consumer thread.
-            K75cmnBcAW.Add(data);
+            _messageCollection.Add(data);
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MarginEntrustUpdateEvents(MarginEntrustUpdateMessage data)
         {
-            K75cmnBcAW.Add(data);
+            _messageCollection.Add(data);
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void FutuEntrustUpdateEvents(FutuEntrustUpdateMessage data)
         {
-            K75cmnBcAW.Add(data);
+            _messageCollection.Add(data);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OptionEntrustUpdateEvents(OptionEntrustUpdateMessage data)
         {
-            K75cmnBcAW.Add(data);
+            _messageCollection.Add(data);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // The export file name is built from the fund account and init date, so each account
             // and trading day gets its own file.
-            WF9cIbLOuQ = string.Format(@"{0}.{1}.csv", SecuUser.FundAccount, SecuUser.InitDate);
+            _backupFilePath = string.Format(@"{0}.{1}.csv", SecuUser.FundAccount, SecuUser.InitDate);
             // The writer is closed before the underlying stream so its buffered data is flushed
             // first; both may be null before the first init.
             ExportStreamWriter?.Close();

@@ -32,13 +32,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>
         /// Cancels one basket order. As an async void method it gives the caller nothing to await
         /// or catch, so the outcome is reported only through the row's DealFlag and EntrustErrInfo
-        /// and by adding the row to lstCancel.
+        /// and by adding the row to _delayedCompleteInfoCol.
         /// </summary>
         private async void SecuCancelAsync(BasketImportEntrustInfo basketComponent, User user)
         {
             SecuprtWithdrawRequest request = new SecuprtWithdrawRequest(user)
             {
-                OpEntrustWay = opEntrustWay != 0 ? opEntrustWay : (opEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, user)),
+                OpEntrustWay = yDKc2RAsrl != 0 ? yDKc2RAsrl : (yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(ToolMenuId, user)),
                 EntrustNo = basketComponent.EntrustNo,
                 EntrustProp = basketComponent.EntrustProp,
                 ExchangeType = basketComponent.ExchangeType,
@@ -64,16 +64,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.EntrustErrInfo = reply.ErrorInfo;
                 basketComponent.DealFlag=Resources.Common.DealFlagReject;
-                lstCancel.Add(basketComponent);
+                _delayedCompleteInfoCol.Add(basketComponent);
                 
-                LogHelper(string.Format(Resources.Common.CancelFailedMsg, basketComponent.FundAccount,
+                ImportLog(string.Format(Resources.Common.CancelFailedMsg, basketComponent.FundAccount,
                     basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
             }
             else
             {
                 basketComponent.DealFlag=Resources.Common.DealFlagReject;
                 basketComponent.EntrustErrInfo = "";
-                lstCancel.Add(basketComponent);
+                _delayedCompleteInfoCol.Add(basketComponent);
                 return;
             } 
         }
@@ -81,7 +81,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <summary>
         /// Freezes collateral and submits a collateral transfer for one row. This requires a credit
         /// user and a logged-in related securities user. Every early failure marks the row
-        /// rejected, adds it to lstCancel and writes to the screen log.
+        /// rejected, adds it to _delayedCompleteInfoCol and writes to the screen log.
         /// </summary>
         private async void FreezeAsync(BasketImportEntrustInfo basketComponent, User user)
         {
@@ -89,9 +89,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = Resources.Common.DealFlagReject;
                 basketComponent.EntrustErrInfo = Resources.Common.UserTypeInvalid;
-                lstCancel.Add(basketComponent);
+                _delayedCompleteInfoCol.Add(basketComponent);
                 
-                LogHelper(string.Format(Resources.Common.FreezeFailedMsg, basketComponent.FundAccount,
+                ImportLog(string.Format(Resources.Common.FreezeFailedMsg, basketComponent.FundAccount,
                     basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 
                 return;
@@ -105,9 +105,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = Resources.Common.DealFlagReject;
                 basketComponent.EntrustErrInfo = Resources.Common.RelatedSecuUserNotLogined;
-                lstCancel.Add(basketComponent);
+                _delayedCompleteInfoCol.Add(basketComponent);
                 
-                LogHelper(string.Format(Resources.Common.FreezeFailedMsg, basketComponent.FundAccount,
+                ImportLog(string.Format(Resources.Common.FreezeFailedMsg, basketComponent.FundAccount,
                     basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 
                 return;
@@ -130,9 +130,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
                     basketComponent.DealFlag=Resources.Common.DealFlagReject;
-                    lstCancel.Add(basketComponent);
+                    _delayedCompleteInfoCol.Add(basketComponent);
                     
-                    LogHelper(string.Format(Resources.Common.FreezeFailedMsg, basketComponent.FundAccount,
+                    ImportLog(string.Format(Resources.Common.FreezeFailedMsg, basketComponent.FundAccount,
                         basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                     
                     return;
@@ -145,7 +145,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.SerialNo = reply.Response.SerialNo;
                     MarginAssureCommitRequest request4 = new MarginAssureCommitRequest(creUser)
                     {
-                        OpEntrustWay = creOpEntrustWay != 0 ? creOpEntrustWay : (creOpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
+                        OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                         StockCode = basketComponent.ComponentCode,
                         ExchangeType = basketComponent.ExchangeType,
                         FundAccount = secuUser.FundAccount,
@@ -169,11 +169,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         UserToken = CompanyService.Instance.GetCompany(creUser).GetCollateraTranserUserToken(secuUser, creUser),
                         PtEntrustSrc = TradeMenuId
                     };
-                    // The request id is put into lstFreeze before the commit is sent. This lets
+                    // The request id is put into _singleEntrustResultInfosByReference before the commit is sent. This lets
                     // the asynchronous response be matched back to this row, and the row stays in
                     // the waiting state until that response arrives.
                     int id = Bribebex.PBOXFAST.Infrastructure.RequestId.New();
-                    this.lstFreeze.TryAdd(id, basketComponent);
+                    this._singleEntrustResultInfosByReference.TryAdd(id, basketComponent);
                     basketComponent.DealFlag = Resources.Common.DealFlagWaiting;
                     basketComponent.EntrustErrInfo = "";
                     creUser.Api.MarginAssureCommitAsync(request4, id);
@@ -183,7 +183,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 MarginAssureCommitRequest request4 = new MarginAssureCommitRequest(creUser)
                 {
-                    OpEntrustWay = creOpEntrustWay != 0 ? creOpEntrustWay : (creOpEntrustWay = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
+                    OpEntrustWay = oStcPAddZn != 0 ? oStcPAddZn : (oStcPAddZn = TradeHelper.GetMenuEntrustWay(ToolMenuId, creUser)),
                     StockCode = basketComponent.ComponentCode,
                     ExchangeType = basketComponent.ExchangeType,
                     FundAccount = secuUser.FundAccount,
@@ -209,7 +209,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // Same registration order as the freeze branch: the row is registered under its id
                 // before the commit is sent.
                 var id = RequestId.New();
-                lstFreeze.TryAdd(id, basketComponent);
+                _singleEntrustResultInfosByReference.TryAdd(id, basketComponent);
                 basketComponent.DealFlag = Resources.Common.DealFlagWaiting;
                 basketComponent.EntrustErrInfo = "";
                 creUser.Api.MarginAssureCommitAsync(request4, id);
@@ -223,16 +223,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// </summary>
         private async void Unfreeze(BasketImportEntrustInfo entrustInfo)
         {
-            var user = MultiAccountService.GetUser(UserType.CreditensUser, entrustInfo.FundAccount);
+            var user = MultiAccountService.GetUser(UserType.Credit, entrustInfo.FundAccount);
             if (user == null)
             {
                 entrustInfo.DealFlag=Resources.Common.DealFlagReject;
                 // The message is appended with +=, so any error text already on the row is kept in
                 // front of it.
                 entrustInfo.EntrustErrInfo += Resources.Common.UserNotlogined;
-                lstCancel.Add(entrustInfo);
+                _delayedCompleteInfoCol.Add(entrustInfo);
                 
-                LogHelper(string.Format(Resources.Common.UnFreezeFailedMsg, entrustInfo.FundAccount,
+                ImportLog(string.Format(Resources.Common.UnFreezeFailedMsg, entrustInfo.FundAccount,
                     entrustInfo.ComponentCode, entrustInfo.EntrustErrInfo));
                 
                 return;
@@ -244,9 +244,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 entrustInfo.DealFlag=Resources.Common.DealFlagReject;
                 entrustInfo.EntrustErrInfo += Resources.Common.RelatedSecuUserNotLogined;
-                lstCancel.Add(entrustInfo);
+                _delayedCompleteInfoCol.Add(entrustInfo);
                 
-                LogHelper(string.Format(Resources.Common.UnFreezeFailedMsg, entrustInfo.FundAccount,
+                ImportLog(string.Format(Resources.Common.UnFreezeFailedMsg, entrustInfo.FundAccount,
                     entrustInfo.ComponentCode, entrustInfo.EntrustErrInfo));
                 
                 return;

@@ -26,9 +26,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var request = new MarginSecuReturnRequest(cre);
                 // '\0' marks the entrust way as not yet resolved, so the menu lookup runs once and
                 // later lines reuse the cached value.
-                if (_creEntrustWay == '\0')
-                    _creEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = _creEntrustWay;
+                if (oStcPAddZn == '\0')
+                    oStcPAddZn = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = oStcPAddZn;
                 request.StockCode = basketComponent.ComponentCode;
                 request.ExchangeType = basketComponent.ExchangeType;
                 // Uses the first stock account whose exchange matches the line's exchange type; if
@@ -50,7 +50,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 request.PtEntrustSrc = TradeMenuId;
 
                 // This is an async void method, so callers cannot await it, and results arrive in
-                // _entrustResults in completion order rather than basket order.
+                // _delayedCompleteInfoCol in completion order rather than basket order.
                 var cre_reply = await cre.Api.MarginSecuReturn(request);
                 if (cre_reply.HasError)
                 {
@@ -58,7 +58,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // DealFlag is "F" on both failure and success; only EntrustErrInfo tells them
                     // apart, and it is empty on success.
                     basketComponent.DealFlag = "F";
-                    AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                    ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 }
                 else
                 {
@@ -66,15 +66,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponent.DealFlag = "F";
                     basketComponent.EntrustErrInfo = "";
                 }
-                // The line is added to _entrustResults exactly once, whichever branch ran.
-                _entrustResults.Add(basketComponent);
+                // The line is added to _delayedCompleteInfoCol exactly once, whichever branch ran.
+                _delayedCompleteInfoCol.Add(basketComponent);
             }
             else
             {
                 basketComponent.DealFlag = "F";
                 basketComponent.EntrustErrInfo = "请选择信用账户资金";
-                _entrustResults.Add(basketComponent);
-                AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
             }
         }
 
@@ -88,9 +88,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 CreUser cre = user as CreUser;
                 var request = new MarginCashReturnRequest(cre);
-                if (_creEntrustWay == '\0')
-                    _creEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = _creEntrustWay;
+                if (oStcPAddZn == '\0')
+                    oStcPAddZn = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = oStcPAddZn;
                 request.MoneyType = "0";
                 // For a cash repayment the basket's EntrustAmount is sent as the money amount, not
                 // as a share count.
@@ -107,22 +107,22 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = cre_reply.ErrorInfo;
                     basketComponent.DealFlag = "F";
-                    _entrustResults.Add(basketComponent);
-                    AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                    _delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 }
                 else
                 {
                     basketComponent.DealFlag = "F";
                     basketComponent.EntrustErrInfo = "";
-                    _entrustResults.Add(basketComponent);
+                    _delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "F";
                 basketComponent.EntrustErrInfo = "请选择信用账户资金";
-                _entrustResults.Add(basketComponent);
-                AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
             }
         }
 
@@ -137,9 +137,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var cre = user as Bribebex.PBOXFAST.Infrastructure.SecuUser;
 
                 var request = new SecuprtEntrustRequest(cre);
-                if (_secuEntrustWay == '\0')
-                    _secuEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = _secuEntrustWay;
+                if (yDKc2RAsrl == '\0')
+                    yDKc2RAsrl = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = yDKc2RAsrl;
                 request.ExchangeType = basketComponent.ExchangeType;
                 request.StockCode = basketComponent.ComponentCode;
                 // The price is converted from the basket's type to double, so the value sent may
@@ -166,29 +166,29 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = cre_reply.ErrorInfo;
                     basketComponent.DealFlag = "F";
-                    _entrustResults.Add(basketComponent);
-                    AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                    _delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 }
                 else
                 {
                     basketComponent.EntrustNo = cre_reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "F";
                     basketComponent.EntrustErrInfo = "";
-                    _entrustResults.Add(basketComponent);
+                    _delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "F";
                 basketComponent.EntrustErrInfo = "请选择股票账户资金";
-                _entrustResults.Add(basketComponent);
-                AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
             }
         }
 
 
         /// <summary>
-        /// For a stock user the body does nothing, so the line is never added to _entrustResults;
+        /// For a stock user the body does nothing, so the line is never added to _delayedCompleteInfoCol;
         /// only a non-stock user produces a failure record.
         /// </summary>
         private async void EntrustOptionSecuprt(BasketImportEntrustInfo basketComponent, Bribebex.PBOXFAST.Infrastructure.User user)
@@ -200,8 +200,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 basketComponent.DealFlag = "F";
                 basketComponent.EntrustErrInfo = "请选择股票账户资金";
-                _entrustResults.Add(basketComponent);
-                AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
         }
@@ -220,8 +220,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.DealFlag = "F";
                     basketComponent.EntrustErrInfo = "该股票账户无法找到对应的期权账户";
-                    _entrustResults.Add(basketComponent);
-                    AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                    _delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                     return;
                 }
                 // The value comes from MultiOptionUsers, so the cast is expected to succeed; if it
@@ -229,9 +229,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 var cre = optionUser as OptionUser;
 
                 var request = new OptionCoveredTransRequest(cre);
-                if (_optionEntrustWay == '\0')
-                    _optionEntrustWay = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
-                request.OpEntrustWay = _optionEntrustWay;
+                if (T6ic7X7CV9 == '\0')
+                    T6ic7X7CV9 = TradeHelper.GetMenuEntrustWay(this.ToolMenuId, cre);
+                request.OpEntrustWay = T6ic7X7CV9;
                 request.ExchangeType = basketComponent.ExchangeType;
                 request.StockCode = basketComponent.ComponentCode;
                 request.EntrustAmount = (int)basketComponent.EntrustAmount;
@@ -249,23 +249,23 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     basketComponent.EntrustErrInfo = cre_reply.ErrorInfo;
                     basketComponent.DealFlag = "F";
-                    _entrustResults.Add(basketComponent);
-                    AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                    _delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 }
                 else
                 {
                     basketComponent.EntrustNo = cre_reply.Response.EntrustNo.ToString();
                     basketComponent.DealFlag = "F";
                     basketComponent.EntrustErrInfo = "";
-                    _entrustResults.Add(basketComponent);
+                    _delayedCompleteInfoCol.Add(basketComponent);
                 }
             }
             else
             {
                 basketComponent.DealFlag = "F";
                 basketComponent.EntrustErrInfo = "请选择股票账户资金";
-                _entrustResults.Add(basketComponent);
-                AppendMessage(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                _delayedCompleteInfoCol.Add(basketComponent);
+                ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
                 return;
             }
         }

@@ -114,6 +114,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 InitExportFile();
                 InitBackupFile();        
                 HandleMessageCocurrent();
+                HandleReturnCocurrent();
+                StartEntrustTextHandling();
         }
 
         #region Commands
@@ -253,39 +255,34 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // missing, or it is already busy.
             if (Plugin == null)
                 return;
-            if (Plugin.SearchCommand == null)
+            if (!Plugin.IsIdle)
                 return;
-            if (Plugin.SearchParameters == null)
-                return;
-            if (Plugin.IsBusy)
-                return;
-            if (Plugin.SearchCommand.CanExecute(Plugin.SearchParameters))
-                await Task.Run(() =>
-                {
-                    Plugin.SearchCommand.Execute(Plugin.SearchParameters);
-                });
+            await Plugin.OnRefresh();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void OnOpened()
         {
+            EntrustErrorMsgHandle();
+            MultiAccountService.Instance.OnMultiAccountChange += Instance_OnMultiAccountChange;
+            MultiAccountService.Instance.OnAutoLogined += Instance_OnAutoLogined;
             if (TradeService.Instance.StockEntrustBatchOrder != null)
                 TradeService.Instance.StockEntrustBatchOrder.TradeComplete += StockAccount_TradeComplete;
 
             // The first search may be refused while the plugin is still busy; the loop below
             // retries every 300 ms until it can run.
-            QueryStockEntrust.SearchCommand.Execute(QueryStockEntrust.SearchParameters);
+            QueryStockEntrust.OnRefresh();
 
             Task.Factory.StartNew(() =>
             {
                 // This loop has no limit or cancellation; it ends only when the search can
                 // execute.
                 while (true)
-                    if (QueryStockEntrust.SearchCommand.CanExecute(QueryStockEntrust.SearchParameters))
+                    if (QueryStockEntrust.IsIdle)
                     {
                         // Execute is dispatched to the UI thread because the plugin's bound
                         // results are changed there.
-                        System.Windows.Application.Current.Dispatcher.Invoke(() => { QueryStockEntrust.SearchCommand.Execute(QueryStockEntrust.SearchParameters); });
+                        System.Windows.Application.Current.Dispatcher.Invoke(() => { QueryStockEntrust.OnRefresh(); });
                         break;
                     }
                     else
@@ -337,7 +334,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartEntrustTextHandling()
         {
-            Task.Run(() => HandleEntrustTexts());
+            Task.Run(() => ProcessingImportData());
         }
 
         /// <summary>
@@ -384,7 +381,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         info.IsChecked = false;
                         // list.Count is the index this comment line will take in the result,
                         // counting earlier comment lines but not skipped blank lines.
-                        LogHelper.DevLog($"注释行{list.Count}：" + basketText);
+                        LogHelper.LogInfo($"注释行{list.Count}：" + basketText);
                     }
                     else
                     {
@@ -505,21 +502,21 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             info.IsChecked = true;
             // The fund account may be replaced according to the business code before the order is
             // sent.
-            info.FundAccount = ReplaceXdElectFundAccount(Convert.ToInt32(info.EntrustBs), info.FundAccount);
+            info.FundAccount = GetFundAccount(Convert.ToInt32(info.EntrustBs), info.FundAccount);
             info.EntrustPropPT = info.EntrustProp;
             switch (info.EntrustBs)
             {
                 case (EntrustBsEnum.Algo):
-                    GetSimpleAlgoParamPT(info);
+                    InitBasketImportEntrust(info);
                     break;
 
                 default:
-                    NormalizeSimpleBasketInfo(info);
+                    InitBasketImportEntrust1(info);
                     // Codes 4 to 13 and all codes from 54 up get the common PT parameters; &&
                     // binds tighter than ||, so this reads as ">= 54 or (4..13)".
                     if ((int)info.EntrustBs >= 54 || (int)info.EntrustBs >= 4 && (int)info.EntrustBs <= 13)
                     {
-                        GetSimpleCommonParamPT(info);
+                        EntrustPropFilter(info);
                     }
                     break;
             }
