@@ -444,8 +444,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 			// anything.
 			if (!string.IsNullOrEmpty(b.CompactId))
 			{
-				// The credit account is looked up by fund account and asset number under the
-				// "CRDTRD" type, with 0 as the last argument.
+				// The credit account is the logged-in credit user of the line's fund account.
 				var user = (CreUser)MultiAccountService.GetUser(UserType.Credit, b.FundAccount);
 				// The exchange is fixed to SH, and the station comes from the local IP rather than
 				// GetOpStation.

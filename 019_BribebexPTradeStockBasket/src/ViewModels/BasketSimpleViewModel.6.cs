@@ -170,9 +170,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             //访问队列添加
             _singleEntrustResultInfosByReference.TryAdd(requestId, basketComponent);
 
-            // Because this method is async void, an exception from the awaited call reaches the
-            // synchronization context rather than the caller. By then the component already shows
-            // DealFlag "1".
+            // The send does not wait for the answer, which comes back under the request id; the
+            // component already shows DealFlag "1".
             basketComponent.DealFlag = "1";
             basketComponent.EntrustErrInfo = "";
             //委托
