@@ -172,5 +172,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         OptSet,
         SecondCombiSub,
         SwapSet,
+        // The node type 019's simple basket compares (compare-only: no login sets it, so its accounts are
+        // always looked up by order kind).
+        Trader,
     }
 }
