@@ -384,10 +384,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             #region 查询面板
             // Both panel hosts come from the same plugin name; they are expected to be separate
             // instances, since each receives different tabs below.
-            DefaultQueryPlugins = (IQueryGroupPanel) IoC.Get<IPlugin>("QueryGroupPanelViewModelNew");
-            DealQueryPlugins = (IQueryGroupPanel) IoC.Get<IPlugin>("QueryGroupPanelViewModelNew");
+            DefaultQueryPlugins = (IQueryGroupPanel) IoC.Get<IPlugin>("QueryGroupPanelViewModel");
+            DealQueryPlugins = (IQueryGroupPanel) IoC.Get<IPlugin>("QueryGroupPanelViewModel");
 
-            var query = (IQueryPlugin) IoC.Get<IPlugin>("EntrustQueryViewModel");
+            var query = (IQueryPlugin) IoC.Get<IPlugin>("QueryStockEntrustViewModel");
             query.Title = "可撤单";
             query.ShowRefresh = false;
             // The filter keeps null items and credit-account entrusts whose status is '9' or '2';
@@ -414,7 +414,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             query.TradeMenuId = this.TradeMenuId;
             this.DefaultQueryPlugins.Panels.Add(query);
 
-            var positionStockQuery = (IQueryPlugin) IoC.Get<IPlugin>("PositionStockQueryViewModel");
+            var positionStockQuery = (IQueryPlugin) IoC.Get<IPlugin>("QueryStockPositionViewModel");
             positionStockQuery.Title = "持仓";
             positionStockQuery.ShowRefresh = false;
             this.DefaultQueryPlugins.Panels.Add(positionStockQuery);
@@ -433,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             scrapQuery.TradeMenuId = this.TradeMenuId;
             this.DefaultQueryPlugins.Panels.Add(scrapQuery);
 
-            var queryDeal = (IQueryPlugin) IoC.Get<IPlugin>("DealQueryViewModel");
+            var queryDeal = (IQueryPlugin) IoC.Get<IPlugin>("QueryStockDealViewModel");
             queryDeal.Title = "已成交";
             queryDeal.ShowRefresh = false;
             queryDeal.Filter = (o =>
@@ -458,12 +458,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ntEntrustScrapQueryView.ShowRefresh = false;
             this.DefaultQueryPlugins.Panels.Add(ntEntrustScrapQueryView);
 
-            var ntPositionQuery = (IQueryPlugin) IoC.Get<IPlugin>("PositionStockQueryViewModel");
+            var ntPositionQuery = (IQueryPlugin) IoC.Get<IPlugin>("QueryStockPositionViewModel");
             ntPositionQuery.Title = "证券持仓";
             ntPositionQuery.ShowRefresh = false;
             this.DefaultQueryPlugins.Panels.Add(ntPositionQuery);
 
-            var ntFundQuery = (IQueryPlugin) IoC.Get<IPlugin>("FundQueryViewModel");
+            var ntFundQuery = (IQueryPlugin) IoC.Get<IPlugin>("QueryStockCapitalViewModel");
             ntFundQuery.Title = "密码资金查询";
             ntFundQuery.ShowRefresh = false;
             this.DefaultQueryPlugins.Panels.Add(ntFundQuery);
