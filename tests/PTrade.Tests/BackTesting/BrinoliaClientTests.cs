@@ -18,14 +18,27 @@ namespace PTrade.Tests.BackTesting
 
         private static BackTestStandInServer Start()
         {
-            // The login reads Configuration\ConfigurationFile\DefaultConfiguration.xml under its Windows
-            // name, which Mono takes as one file name: on Windows both are the shipped file.
-            var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration");
-            System.IO.File.Copy(System.IO.Path.Combine(folder, "ConfigurationFile", "DefaultConfiguration.xml"),
-                System.IO.Path.Combine(folder, "ConfigurationFile\\DefaultConfiguration.xml"), true);
+            ShippedDefaultConfiguration.Ensure();
             QuoteInitializer.Initialize();
             QuaberixContext.SetConfig("QUABERIX.Engine.BackTesting.UrlPort", "tester");
             return new BackTestStandInServer(new Uri(QuaberixContext.GetConfig("QUABERIX.Engine.BackTesting.UrlApi")).Port).Start();
+        }
+    }
+
+    // The login reads Configuration\ConfigurationFile\DefaultConfiguration.xml under its Windows name,
+    // which Mono takes as one file name: on Windows both are the shipped file. Every test that runs the
+    // login's QuoteInitializer.Initialize (once a process) calls Ensure first.
+    internal static class ShippedDefaultConfiguration
+    {
+        static ShippedDefaultConfiguration()
+        {
+            var folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration");
+            System.IO.File.Copy(System.IO.Path.Combine(folder, "ConfigurationFile", "DefaultConfiguration.xml"),
+                System.IO.Path.Combine(folder, "ConfigurationFile\\DefaultConfiguration.xml"), true);
+        }
+
+        public static void Ensure()
+        {
         }
     }
 

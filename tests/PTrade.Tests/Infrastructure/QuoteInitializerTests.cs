@@ -10,6 +10,7 @@ namespace PTrade.Tests.Infrastructure
         [Fact]
         public void InitializeRegistersTheConfigurationOnceAndNamesTheMarkets()
         {
+            BackTesting.ShippedDefaultConfiguration.Ensure();
             QuoteInitializer.Initialize();
             QuoteInitializer.Initialize();
 
