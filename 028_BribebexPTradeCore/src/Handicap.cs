@@ -277,6 +277,11 @@ namespace Bribebex.PTrade.Core
         BuyVolume4 = 35,
         BuyVolume5 = 36,
         FivePaiYiJiaBuyPrice = 37,
+        // The fixed-price choices of 018's fast-trade panel that it prices from the snapshot itself (no setting page lists them).
+        OpenPrice = 45,
+        HighestPrice = 46,
+        MinimumPrice = 47,
+        PledgeMortgageRate = 48,
         FiveShouJiaSellPrice = 38
     }
 }

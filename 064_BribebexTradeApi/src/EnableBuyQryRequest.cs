@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
     /// Query request for how much can be bought, number "09044", which is five digits where the
     /// others have six.
     /// </summary>
-    public class EnableBuyQryRequest : Request
+    public partial class EnableBuyQryRequest : Request
     {
         public EnableBuyQryRequest(IUser user) : base(user)
         {

@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public FastTradePanelViewModel(int groupId)
         {
             this.UpdateGroup(groupId);
-            QuotationPanel = IoC.Get<IPlugin>("MultiEvnetManage") as IQuotationPanel;
+            QuotationPanel = IoC.Get<IPlugin>(Constant.ModuleName_Quote) as IQuotationPanel;
             if (QuotationPanel != null)
             {
                 ((IPlugin)QuotationPanel).UpdateGroup(groupId);
@@ -82,8 +82,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     entrustWays.Add(new ConfigItem
                     {
-                        Key = i,
-                        DisplayName = this.IntralogincResponse[i].WayConfig.ProcessName.Replace("MX_", ""),
+                        Key = i.ToString(),
+                        Name = this.IntralogincResponse[i].WayConfig.ProcessName.Replace("MX_", ""),
                     });
                 }
             }
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             #endregion
             FillAmountAndPriceList();
             FillRatioList();
-            this.UpdateMenuId(60911);
+            this.UpdateMenu(60911);
             this.TradeMenuId = int.Parse(Constant.TOOL_MULTI_ENTRUST);
 
             QueryPlugins?.UpdateGroup(groupId);
@@ -116,8 +116,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             EntrustPropBuy = EntrustPropsBuy[0].Key;
             EntrustPropsSell = GetEntrustProps("", "").GoObservableCollection();
             EntrustPropSell = EntrustPropsSell[0].Key;
-            FocusedPanel = FocusedPanel.买入Panel;
-            this.FocusedElement = FocusedElement.输入代码买;
+            FocusedPanel = FocusedPanel.BuyPanel;
+            this.FocusedElement = FocusedElement.StockCodeBuy;
             SetPromptMsgForProdCode("");
             IsSellRelation = false;
             IsBuyRelation = false;
@@ -149,6 +149,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             Global.FastTradeOpenedCount--;
 
             ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= OnQuoteSnapshotChanged;
+            UfxCallback.OnErrorResponse -= UpdateErrorInformation;
 
             if (timer != null)
             {
@@ -165,6 +166,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             base.OnClosed();
+            // Ends the order and snapshot feeds once no message adds to them.
+            _quickEntrustInfoCollection.CompleteAdding();
+            _quotes.CompleteAdding();
         }
 
         #endregion
@@ -187,36 +191,36 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // When the buy grid setting changes, the buy quantity is refilled here and again in
             // the block below, so both paths apply to SearchGridBuy.
-            if (message.ConfigName == "SearchGridBuy" && IsHasCode('1'))
+            if (message.ConfigName == "SearchGridBuy" && Check('1'))
             {
-                EntrustAmountBuy = GetEnableAmount('1');
+                EntrustAmountBuy = CalculateEnableAmount('1');
             }
 
             // Any of the three grid settings refreshes both sides' quantities, but only for a side
             // that currently has a code.
             if (message.ConfigName == "SearchGridStock" || message.ConfigName == "SearchGridBuy" || message.ConfigName == "SearchGridSell")
             {
-                if (IsHasCode('1'))
+                if (Check('1'))
                 {
-                    EntrustAmountBuy = GetEnableAmount('1');
+                    EntrustAmountBuy = CalculateEnableAmount('1');
                 }
-                if (IsHasCode('2'))
+                if (Check('2'))
                 {
-                    EntrustAmountSell = GetEnableAmount('2');
+                    EntrustAmountSell = CalculateEnableAmount('2');
                 }
             }
 
-            if (message.ConfigName == "SearchGridPriceBuy" && IsHasCode('1'))
+            if (message.ConfigName == "SearchGridPriceBuy" && Check('1'))
             {
-                EntrustPriceBuy = GetEnablePrice('1');
+                EntrustPriceBuy = CalcutePrice('1');
             }
 
-            if (message.ConfigName == "SearchGridPriceSell" && IsHasCode('2'))
+            if (message.ConfigName == "SearchGridPriceSell" && Check('2'))
             {
-                EntrustPriceSell = GetEnablePrice('2');
+                EntrustPriceSell = CalcutePrice('2');
             }
 
-            if (message.ConfigName == "QuickTradeShowTradeInfo" && IsHasCode('1'))
+            if (message.ConfigName == "QuickTradeShowTradeInfo" && Check('1'))
             {
                 SetPromptMsgForAccount();
             }
@@ -237,14 +241,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     this.QuoteCodeSell = message.QuoteCode;
                     StockCodeSell = message.QuoteCode.ProdCode;
-                    this.FocusedPanel = FocusedPanel.卖出Panel;
+                    this.FocusedPanel = FocusedPanel.SellPanel;
                     // Wait blocks this handler, while holding the lock, until the selection
                     // finishes, including its order query; a second double-click waits behind it.
                     QuoteCodeSelected('2').Wait();
                 }
                 else
                 {
-                    if (this.FocusedPanel == FocusedPanel.买入Panel)
+                    if (this.FocusedPanel == FocusedPanel.BuyPanel)
                     {
                         this.QuoteCodeBuy = message.QuoteCode;
                         StockCodeBuy = message.QuoteCode.ProdCode;
@@ -282,28 +286,28 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void OnStockMarketMessageUpdate(StockMarketMessage message)
         {
             //NULL
-            if (message.EventType == StockMarketEventType.NULL)
+            if (message.EventType == StockMarketEventType.Price)
             {
                 // A plain quote click (NULL type) fills only the price of the focused panel and
                 // moves focus to its price box.
-                if (FocusedPanel == FocusedPanel.买入Panel)
+                if (FocusedPanel == FocusedPanel.BuyPanel)
                 {
                     EntrustPriceBuy = message.Price;
                     IsBuyChanged = true;
-                    this.FocusedElement = FocusedElement.P买入价格;
+                    this.FocusedElement = FocusedElement.EntrustPriceBuy;
                     SetPromptMsgForProdCode("买入点击.NULL");
                 }
                 else
                 {
                     EntrustPriceSell = message.Price;
                     IsSellChanged = true;
-                    this.FocusedElement = FocusedElement.P卖出价格;
+                    this.FocusedElement = FocusedElement.EntrustPriceSell;
                     SetPromptMsgForProdCode("卖出点击.NULL");
                 }
             }
 
             //Htl
-            if (message.EventType == StockMarketEventType.Htl)
+            if (message.EventType == StockMarketEventType.Amount)
             {
                 // An Htl click fills both price and quantity on the side given by the message,
                 // regardless of which panel has focus.
@@ -312,7 +316,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustPriceSell = message.Price;
                     EntrustAmountSell = message.Amount;
                     IsSellChanged = true;
-                    this.FocusedElement = FocusedElement.P卖出数量;
+                    this.FocusedElement = FocusedElement.EntrustAmountSell;
                     SetPromptMsgForProdCode("卖出.Htl");
                 }
                 else if (message.StockMarktType == StockMarktType.Buy)
@@ -320,7 +324,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustPriceBuy = message.Price;
                     EntrustAmountBuy = message.Amount;
                     IsBuyChanged = true;
-                    this.FocusedElement = FocusedElement.P买入数量;
+                    this.FocusedElement = FocusedElement.EntrustAmountBuy;
                     SetPromptMsgForProdCode("买入.Htl");
                 }
             }
@@ -351,9 +355,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private async void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // Refreshes are skipped entirely while IsQuote is false. Buy orders are queried before
+            // Refreshes are skipped entirely while IsReady is false. Buy orders are queried before
             // sell orders, each awaited in turn.
-            if (IsQuote == false)
+            if (IsReady == false)
             {
                 return;
             }
@@ -406,17 +410,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public ICommand AmountClickCommand
         {
-            get { return new DelegateCommand<char>(AmountClick); }
+            get { return new DelegateCommand<char>(ChangeHoldFlag); }
         }
 
         public ICommand AmountPreviewKeyUpCommand
         {
-            get { return new DelegateCommand<char>(AmountPreviewKeyUp); }
+            get { return new DelegateCommand<char>(ChangeEntrustAmount); }
         }
 
         public ICommand ErrorInfoDoubleClickCommand
         {
-            get { return new DelegateCommand(ErrorInfoDoubleClick); }
+            get { return new DelegateCommand(ShowErrorList); }
         }
 
         public ICommand DataUpdateCommand
@@ -441,7 +445,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 await GetOrderData('1');
                 SetPromptMsgForAccount();
-                RaisePropertyChanged("BuyCanEntrust");
+                OnPropertyChanged("BuyCanEntrust");
 
                 //初始化价格下拉框
                 if (QuoteCodeBuy != null)
@@ -459,7 +463,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 IsBuyChanged = true;
                 IsSellChanged = false;
-                this.FocusedElement = FocusedElement.P买入价格;
+                this.FocusedElement = FocusedElement.EntrustPriceBuy;
 
                 // The rate rows added above are cleared here before this method returns, so the
                 // buy price list ends up empty after every selection; moving or removing this line
@@ -481,7 +485,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 await GetOrderData('2');
                 SetPromptMsgForAccount();
-                RaisePropertyChanged("SellCanEntrust");
+                OnPropertyChanged("SellCanEntrust");
 
                 //初始化价格下拉框
                 if (QuoteCodeSell != null)
@@ -499,7 +503,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 IsSellChanged = true;
                 IsBuyChanged = false;
-                this.FocusedElement = FocusedElement.P卖出价格;
+                this.FocusedElement = FocusedElement.EntrustPriceSell;
 
                 // The sell rate rows added above are cleared here as well, leaving the sell price
                 // list empty once the selection finishes.
@@ -511,10 +515,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Quote and entrust fields are reset only when the side has no code; a valid code
             // leaves them untouched.
-            if (!IsHasCode(entrustBs))
+            if (!Check(entrustBs))
             {
-                ResetQuote(entrustBs);
-                ResetEntrust(entrustBs);
+                ClearConfirmScreen(entrustBs);
+                ClearEntrustInfo(entrustBs);
             }
         }
 
@@ -572,30 +576,30 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 case "SearchBuyCodeTextBox":
                 case "f12":
                 case "TradeMsg_BuyEntrustShortcutValue":
-                    FocusedPanel = FocusedPanel.买入Panel;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 case "SearchBuyPriceTextBox":
                     // Entering a price or quantity box records its current value so
                     // PricePreviewKeyUp can tell whether the user actually changed it.
                     _lastPriceBuy = EntrustPriceBuy;
-                    FocusedPanel = FocusedPanel.买入Panel;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 case "SearchBuyAmountTextBox":
                     _lastAmountBuy = EntrustAmountBuy;
-                    FocusedPanel = FocusedPanel.买入Panel;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     break;
                 case "SearchSellCodeTextBox":
                 case "f3":
                 case "TradeMsg_SellEntrustShortcutValue":
-                    FocusedPanel = FocusedPanel.卖出Panel;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
                 case "SearchSellPriceTextBox":
                     _lastPriceSell = EntrustPriceSell;
-                    FocusedPanel = FocusedPanel.卖出Panel;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
                 case "SearchSellAmountTextBox":
                     _lastAmountSell = EntrustAmountSell;
-                    FocusedPanel = FocusedPanel.卖出Panel;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     break;
             }
         }

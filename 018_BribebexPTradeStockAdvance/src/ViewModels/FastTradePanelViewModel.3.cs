@@ -28,9 +28,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Any value other than '1' is treated as the sell side, and the same holds for every
             // method below that takes this char.
             if (entrustBs == '1')
-                E8EjKwawPR = true;
+                IsBuyChanged = true;
             else
-                Wrh4h2wAHg = true;
+                IsSellChanged = true;
         }
 
         /// <summary>
@@ -42,20 +42,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (entrustBs == '1')
             {
-                if (!E8EjKwawPR)
+                if (!IsBuyChanged)
                 {
                     // The flag is raised only when the amount differs from the stored value. Once
                     // set, it is never cleared here.
-                    if (pCTjmWat4d != EntrustAmountBuy)
-                        E8EjKwawPR = true;
+                    if (_lastAmountBuy != EntrustAmountBuy)
+                        IsBuyChanged = true;
                 }
             }
             else
             {
-                if (!Wrh4h2wAHg)
+                if (!IsSellChanged)
                 {
-                    if (rIo4MYPZXW != EntrustAmountSell)
-                        Wrh4h2wAHg = true;
+                    if (_lastAmountSell != EntrustAmountSell)
+                        IsSellChanged = true;
                 }
             }
         }
@@ -69,12 +69,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             StringBuilder builder = new StringBuilder();
             // The lock is held only while the lines are built, so the message box is not shown
             // while the list is locked.
-            lock (bS2jDEijvY)
+            lock (_displayErrorLock)
             {
-                for (int i = 0; i < Rd3j0ik1e0.Count; i++)
+                for (int i = 0; i < ErrorMsgs.Count; i++)
                 {
                     //错误提示信息逐条返回
-                    string error = string.Format("{0}.{1}", i + 1, Rd3j0ik1e0[i]);
+                    string error = string.Format("{0}.{1}", i + 1, ErrorMsgs[i]);
                     builder.AppendLine(error);
                 }
             }
@@ -94,74 +94,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // runs off the UI thread and is not awaited.
             IsReady = false;
 
-            Task.Run(new Func<Task>(Yf0jb7TfKX));
-        }
-
-        /// <summary>
-        /// 加载查询面板
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void InitQueryPlugins()
-        {
-            QueryPlugins = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
-
-            IQueryPlugin plugin = IoC.Get<IPlugin>("BorrowTreasuryList") as IQueryPlugin;
-            plugin.Title = "国债借购";
-            plugin.ShowRefresh = false;
-            plugin.Filter = ur0jI4sOPT;
-            plugin.TradeMenuId = this.TradeMenuId;
-
-            IQueryPlugin plugin2 = IoC.Get<IPlugin>("SellBackTreasuryList") as IQueryPlugin;
-            plugin2.Title = "国债回售";
-            plugin2.ShowRefresh = false;
-            plugin2.Filter = nx4jiqsvL7;
-
-            IQueryPlugin plugin3 = IoC.Get<IPlugin>("MutualFundList") as IQueryPlugin;
-            plugin3.Title = "证券代码";
-            plugin3.ShowRefresh = false;
-            plugin3.Filter = item =>
-            {
-                var en = (MutualFundField)item;
-                // Only business 112 entries are listed, and statuses 4, 5 and 6 are excluded.
-                return en.EntrustStatus != "4" && en.EntrustStatus != "5" && en.EntrustStatus != "6" && en.BusinessId == "112";
-            };
-            plugin3.TradeMenuId = this.TradeMenuId;
-
-            IQueryPlugin plugin4 = IoC.Get<IPlugin>("SecuInfoList") as IQueryPlugin;
-            plugin4.Title = "证券代码（其它）";
-            plugin4.ShowRefresh = false;
-
-            // Order of addition sets the tab order.
-            QueryPlugins.Panels.Add(plugin);
-            QueryPlugins.Panels.Add(plugin2);
-            QueryPlugins.Panels.Add(plugin3);
-            QueryPlugins.Panels.Add(plugin4);
-
-            // The panel to select is chosen by the entrust interface, not by position.
-            QueryPlugins.Select<IQueryEntrustPlugin>();
-        }
-
-        /// <summary>
-        /// 获取活动面板配置
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<ConfigItem> GetConfigItem(string bsType, string modeType)
-        {
-            var filter = UJJjhFcpK1(bsType, modeType);
-
-            var configItems = Global.SystemConfig[PageItem.TradeFeature][Feature.TriStateTreasuryTradeFieldFullConfig].Items;
-            List<ConfigItem> curr = new List<ConfigItem>();
-            // Only keys present in the filter for this direction and mode are kept, in
-            // configuration order.
-            foreach (var item in configItems.Where(config => filter.Contains(config.Key)).Select(config => config))
-            {
-                // This renames the shared config item in place, so the changed name is seen by
-                // every other reader of the global configuration.
-                if (item.Key == EntrustField.FIELD_FUND_SHARE_WHOLE)
-                    item.Name = "参考查看全部委托信息按钮";
-                curr.Add(item);
-            }
-            return curr;
+            Task.Run(new Func<Task>(InitApp));
         }
 
         /// <summary>
@@ -203,7 +136,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // With the Close setting no snapshot is requested and null is returned. Other settings
             // fill the price only if the snapshot callback runs before the return, and an
             // unmatched setting or missing level-1 order leaves it null.
-            if (prices != Handicap.Close)
+            if (prices != Handicap.None)
             {
                 QuoteHelper.GetSnapshot(entrustBs == '1' ? StockCodeBuy : StockCodeSell,
                     entrustBs == '1' ? QuoteCodeBuy.MarketCode : QuoteCodeSell.MarketCode, quote =>
@@ -213,7 +146,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             case Handicap.OpenPrice:
                                 entrustPrice = quote.Open;
                                 break;
-                            case Handicap.YesterdayClosePrice:
+                            case Handicap.PreClose:
                                 entrustPrice = quote.LastClose;
                                 break;
                             case Handicap.HighestPrice:
@@ -222,27 +155,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             case Handicap.MinimumPrice:
                                 entrustPrice = quote.Low;
                                 break;
-                            case Handicap.AverageBuy1:
+                            case Handicap.BidPrice1:
                                 // Only the level with Index 1 is used. If the book has no such
                                 // level, the price stays null instead of falling back to another
                                 // level.
                                 var buy = quote.BuyOrders.FirstOrDefault(o => o.Index == 1);
                                 if (buy != null)
                                 {
-                                    entrustPrice = buy.Price;
+                                    entrustPrice = (double)buy.Price;
                                 }
                                 break;
-                            case Handicap.AverageSell1:
+                            case Handicap.OfferPrice1:
                                 var sell = quote.SellOrders.FirstOrDefault(o => o.Index == 1);
                                 if (sell != null)
                                 {
-                                    entrustPrice = sell.Price;
+                                    entrustPrice = (double)sell.Price;
                                 }
                                 break;
-                            case Handicap.RisePrice:
+                            case Handicap.UpPrice:
                                 entrustPrice = (double)quote.UpPrice;
                                 break;
-                            case Handicap.FallPrice:
+                            case Handicap.DownPrice:
                                 entrustPrice = (double)quote.DownPrice;
                                 break;
                             case Handicap.PledgeMortgageRate:
@@ -418,11 +351,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Submission needs the typed code to still match the looked-up quote code, and the
                 // query result to be loaded. A stale lookup after the code has been edited fails
                 // here.
-                return QuoteCodeBuy != null && StockCodeBuy == QuoteCodeBuy.ProdCode && MpZjkKF08d != null;
+                return QuoteCodeBuy != null && StockCodeBuy == QuoteCodeBuy.ProdCode && buyInputConfirm != null;
             }
             else
             {
-                return QuoteCodeSell != null && StockCodeSell == QuoteCodeSell.ProdCode && oZjjz7O1UZ != null;
+                return QuoteCodeSell != null && StockCodeSell == QuoteCodeSell.ProdCode && sellInputConfirm != null;
             }
         }
 
@@ -434,7 +367,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Checks run in order and stop at the first failure, so product data is confirmed
             // before any price checks, and only one message is shown.
-            return ExecStockCode(entrustBS) && ExecApply(entrustBS) && aiW9Riqwmm(entrustBS);
+            return ExecStockCode(entrustBS) && ExecApply(entrustBS) && EntrustAmountValidation(entrustBS);
         }
 
         /// <summary>
@@ -448,7 +381,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 MessageBox.Info("预委托查询产品信息未加载！", "错误");
                 FocusedElement = entrustBS == '1' ? FocusedElement.BuyInputBox : FocusedElement.SellInputBox;
-                HAmjUqkOOp("fasttrade");
+                LogInfo("fasttrade");
                 return false;
             }
             return true;
@@ -466,11 +399,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var entrustProp = entrustBS == '1' ? EntrustPropBuy : EntrustPropSell;
             var entrustPrice = entrustBS == '1' ? EntrustPriceBuy : EntrustPriceSell;
             var quoteCode = entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell;
-            if (EntrustProp.GetSHKBackProp().Contains(entrustProp))
+            if (Constants.EntrustPropListPerBlock.Contains(entrustProp))
             {
                 bool checkLimit = IsRegistration &&
-                    EntrustProp.GetSHKBackPropNew().Contains(entrustProp) &&
-                    exchangeType == Constant.EXCHANGE_TYPE_SH;
+                    Constants.EntrustPropListPerISCM.Contains(entrustProp) &&
+                    exchangeType == Constant.SH_EXCHANGE_TYPE;
                 // Properties outside these bond and convertible types pass at once unless the
                 // limit check applies, so the zero-price check below never runs for them.
                 if (stockType != TradeBaseLogic.STOCK_BK_SH_KZZ && stockType != TradeBaseLogic.STOCK_ZQ_XG_SH_KSG && stockType != TradeBaseLogic.STOCK_ZQ_SH_KZZ && !checkLimit)
@@ -492,7 +425,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             return true;
                         }
                         FocusedElement = entrustBS == '1' ? FocusedElement.BuyPriceBox : FocusedElement.SellPriceBox;
-                        HAmjUqkOOp("fasttrade.pricelimit");
+                        LogInfo("fasttrade.pricelimit");
                         return false;
                     }
                 }
@@ -503,7 +436,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 MessageBox.Info("委托价格不允许为零", "错误");
                 FocusedElement = entrustBS == '1' ? FocusedElement.BuyPriceBox : FocusedElement.SellPriceBox;
-                HAmjUqkOOp("fasttrade.pricezero");
+                LogInfo("fasttrade.pricezero");
                 return false;
             }
             return true;

@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (amount == null || amount == 0)
             {
                 MessageBox.Info("请输入委托数量!", "提示");
-                FocusedElement = a == '1' ? FocusedElement.FastTradePanelViewModel_EntrustAmountBuy : FocusedElement.FastTradePanelViewModel_EntrustAmountSell;
+                FocusedElement = a == '1' ? FocusedElement.EntrustAmountBuy : FocusedElement.EntrustAmountSell;
                 LogInfo("委托或拆单校验状况 失败");
                 return false;
             }
@@ -57,22 +57,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private  Boolean CheckEntrustProp(Char a)
         {
             // The setting switches the whole ETF prop check off. Only the side given by a is
-            // checked against MiBjPWuqsR.
+            // checked against EtfStockTypes.
             if (!SettingService.Read<Boolean>("DisableCheckEntrustProp"))
             {
-                if (a == '1' && MiBjPWuqsR.Contains(StockTypeBuy))
+                if (a == '1' && EtfStockTypes.Contains(StockTypeBuy))
                 {
 
                     MessageBox.Info($"ETF不能申报置灰委托", "提示");
-                    FocusedElement = a == '1' ? FocusedElement.FastTradePanelViewModel_QuoteCodeBuy : FocusedElement.FastTradePanelViewModel_QuoteCodeSell;
+                    FocusedElement = a == '1' ? FocusedElement.StockCodeBuy : FocusedElement.StockCodeSell;
                     LogInfo("买入ETF不能申报置灰委托");
                     return false;
                 }
-                if (a == '2' && MiBjPWuqsR.Contains(StockTypeSell))
+                if (a == '2' && EtfStockTypes.Contains(StockTypeSell))
                 {
                     MessageBox.Info($"ETF不能申报置灰委托", "提示");
                     // Inside this branch a is always '2', so focus always goes to the sell code.
-                    FocusedElement = a == '1' ? FocusedElement.FastTradePanelViewModel_QuoteCodeBuy : FocusedElement.FastTradePanelViewModel_QuoteCodeSell;
+                    FocusedElement = a == '1' ? FocusedElement.StockCodeBuy : FocusedElement.StockCodeSell;
                     LogInfo("卖出ETF不能申报置灰委托");
                     return false;
                 }
@@ -99,7 +99,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (MessageBox.Confirm("未获取到证券行情静态信息，委托价格范围将无法校验，是否继续委托?",
                     "行情数据信息缺失") == MessageBoxResult.Yes) return true;
-                FocusedElement = a == '1' ? FocusedElement.FastTradePanelViewModel_EntrustPriceBuy : FocusedElement.FastTradePanelViewModel_EntrustPriceSell;
+                FocusedElement = a == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
                 LogInfo("委托价格范围校验状况 失败");
                 return false;
 
@@ -109,7 +109,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (a == '1')
             {
                 var preClose = (double)quoteSnapshot.PreClose;
-                var upperLimit =(preClose) * (1 + W7YjuaeMtf());
+                var upperLimit =(preClose) * (1 + BuyPriceLimit());
 
                 // Buy side only checks the upper bound: a buy above PreClose * (1 + ratio) is
                 // rejected. For example, PreClose 10.00 and ratio 0.10 give a limit of 11.00, so a
@@ -125,7 +125,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Sell side only checks the lower bound: a sell below PreClose * (1 - ratio) is
                 // rejected. For example, PreClose 10.00 and ratio 0.10 give a limit of 9.00. A
                 // null sell price is compared as 0, so it fails whenever the limit is positive.
-                var lowerLimit =(preClose)* (1 - Xw7jjSoIxq());
+                var lowerLimit =(preClose)* (1 - SellPriceLimit());
                 if (DoubleHelper.DoubleLessThan(EntrustPriceSell.GetValueOrDefault(), lowerLimit))
                 {
                     flag = true;
@@ -134,7 +134,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (flag)
             {
                 MessageBox.Error("不符合最大申报价格限制", "错误提示");
-                FocusedElement = a == '1' ? FocusedElement.FastTradePanelViewModel_EntrustPriceBuy : FocusedElement.FastTradePanelViewModel_EntrustPriceSell;
+                FocusedElement = a == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
                 LogInfo("委托价格范围校验状况 失败");
                 return false;
             }
@@ -150,14 +150,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         
         private  Boolean AmountValidation(Char a)
         {
-            // The buy side reads cTxj7Rh6SH while the sell side reads EntrustAmountSell. A null
+            // The buy side reads _currentEntrustAmountBuy while the sell side reads EntrustAmountSell. A null
             // amount compares false and passes this check.
-            var amount = (a == '1' ? cTxj7Rh6SH : EntrustAmountSell);
-            var maxSingleEntrustAmount = vrkjJnONfk();
+            var amount = (a == '1' ? _currentEntrustAmountBuy : EntrustAmountSell);
+            var maxSingleEntrustAmount = MaxSingleEntrustAmount();
             if (amount > maxSingleEntrustAmount)
             {
                 MessageBox.Error("下单数量超过最大申报数量限制", "错误提示");
-                FocusedElement = a == '1' ? FocusedElement.FastTradePanelViewModel_EntrustAmountBuy : FocusedElement.FastTradePanelViewModel_EntrustAmountSell;
+                FocusedElement = a == '1' ? FocusedElement.EntrustAmountBuy : FocusedElement.EntrustAmountSell;
                 LogInfo("委托数量最大申报限制校验状况 失败");
                 return false;
             }
@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     DoubleHelper.DoubleLessThan(entrustPrice.GetValueOrDefault(), (double)quoteSnapshot.DownPrice))
                 {
                     if (MessageBox.Confirm("报价超出涨跌停范围,是否继续委托?", "行情数据信息缺失") == MessageBoxResult.Yes) return true;
-                    FocusedElement = a == '1' ? FocusedElement.FastTradePanelViewModel_EntrustPriceBuy : FocusedElement.FastTradePanelViewModel_EntrustPriceSell;
+                    FocusedElement = a == '1' ? FocusedElement.EntrustPriceBuy : FocusedElement.EntrustPriceSell;
                     LogInfo("委托价格范围校验 失败");
                     return false;
                 }
@@ -205,11 +205,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 ExchangeType = a == '1' ? ExchangeTypeBuy : ExchangeTypeSell,
                 StockCode = a == '1' ? StockCodeBuy : StockCodeSell,
-                StockName = a == '1' ? FUKjpDFaum : hYVjOxMyg7,
+                StockName = a == '1' ? stockNameBuy : stockNameSell,
                 EntrustBS = a,
                 EntrustProp = a == '1' ? EntrustPropBuy : EntrustPropSell,
-                EntrustPrice = (a == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? y5rjcqV1mR(),
-                EntrustAmount = (a == '1' ? cTxj7Rh6SH : EntrustAmountSell) ?? 0,
+                EntrustPrice = (a == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? GetDefaultEntrustPrice(),
+                EntrustAmount = (a == '1' ? _currentEntrustAmountBuy : EntrustAmountSell) ?? 0,
                 StockType = a == '1' ? StockTypeBuy : StockTypeSell,
                 IsRegistration = IsRegistration
             };
@@ -246,11 +246,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (a == '1')
             {
-                MpZjkKF08d = null;
+                buyInputConfirm = null;
             }
             else
             {
-                oZjjz7O1UZ = null;
+                sellInputConfirm = null;
             }
         }
 
@@ -288,7 +288,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         
         private  void StartSnapshotMonitor()
         {
-            var task = Task.Factory.StartNew(PYjjyiv29X);
+            var task = Task.Factory.StartNew(ChartData);
         }
 
         /// <summary>
@@ -301,14 +301,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             //更新快照设置对应委托价格
             var exchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(snapshot.MarketCode);
             // The buy price only follows the snapshot when the code and exchange match the buy
-            // side and the dZ2jf0mKUX flag is clear. With the setting set to 无, a manually entered
+            // side and the IsBuyChanged flag is clear. With the setting set to 无, a manually entered
             // price is left alone.
-            if (gGM90CLyM7('1'))
+            if (Check('1'))
             {
-                if (snapshot.ProdCode == StockCodeBuy && exchangeType == ExchangeTypeBuy && !dZ2jf0mKUX)
+                if (snapshot.ProdCode == StockCodeBuy && exchangeType == ExchangeTypeBuy && !IsBuyChanged)
                 {
                     var buyHandicap = SettingService.Read<Handicap>("BuyEntrustPriceBasedOnHandicap");
-                    if (buyHandicap != Handicap.无)
+                    if (buyHandicap != Handicap.None)
                     {
                         //获取买卖档位价格
                         EntrustPriceBuy = QuoteHelper.GetHandicapPrice(snapshot, buyHandicap);
@@ -316,13 +316,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            // The sell side uses the same rule, with its own setting and flag D624vCKZO4.
-            if (gGM90CLyM7('2'))
+            // The sell side uses the same rule, with its own setting and flag IsSellChanged.
+            if (Check('2'))
             {
-                if (snapshot.ProdCode == StockCodeSell && exchangeType == ExchangeTypeSell && !D624vCKZO4)
+                if (snapshot.ProdCode == StockCodeSell && exchangeType == ExchangeTypeSell && !IsSellChanged)
                 {
                     var sellHandicap = SettingService.Read<Handicap>("SellEntrustPriceBasedOnHandicap");
-                    if (sellHandicap != Handicap.无)
+                    if (sellHandicap != Handicap.None)
                     {
                         //获取买卖档位价格
                         EntrustPriceSell = QuoteHelper.GetHandicapPrice(snapshot, sellHandicap);
@@ -330,64 +330,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-        }
-
-        /// <summary>
-        /// 获得成功委托的证券列表
-        /// </summary>
-        /// <param name="entrustBuyPrice"></param>
-        /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        
-        private Task<int> WhenGetAllEntrustListAsync(double entrustBuyPrice)
-        {
-            var taskS = new TaskCompletionSource<int>();
-
-
-            // The blocking wait runs on a pool thread so the UI stays responsive. The task only
-            // completes once OnSecuEntrustUpdated has queued an item, and it waits with no
-            // timeout.
-            Task.Factory.StartNew(() =>
-            {
-                // Under this right no query is sent; the method only waits for the next pushed
-                // entrust update.
-                if (SpecialRightHelper.GetRightByIndex(12, "单台保廖券商定义"))
-                {
-                    do
-                    {
-                        Thread.Sleep(20);
-                    } while (A3Kj6pcsQH.Count == 0);
-
-                    // Take removes the item, so each pushed update is used by one waiter only.
-                    taskS.SetResult(A3Kj6pcsQH.Take().DataSet.Tables.GetRowCount());
-                    return;
-                }
-
-                int orderId = RequestId.New();
-                var request = new EntrustQryRequest(SecuUser);
-                request.StockAccount = this.SecuUser.CurAccount?.StockAccount;
-                request.Flag = true;
-                request.OpEntrustWay = '1';
-                request.OpStation = this.DhvjnJTJRI;
-                request.StartEntrustTime = TradeHelper.GetCurrentDateTimeByTrade("stime");
-                request.EntrustDate = TradeHelper.GetCurrentDateTimeByTrade("date");
-
-                // The text is stored against the id before the query goes out. The id is not
-                // passed to EntrustQueryAsync.
-                hWMjsCy4W6.TryAdd(orderId, $"委托全部查询_价格{entrustBuyPrice}");
-
-                SecuUser.Api.EntrustQueryAsync(request);
-
-                do
-                {
-                    Thread.Sleep(20);
-                } while (A3Kj6pcsQH.Count == 0);
-
-                taskS.SetResult(A3Kj6pcsQH.Take().DataSet.Tables.GetRowCount());
-
-            });
-
-            return taskS.Task;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -459,11 +401,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // A null entered price falls back to the same default the confirm dialog shows, so the
             // dialog and the order agree.
-            var entrustPrice = (a == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? y5rjcqV1mR();
+            var entrustPrice = (a == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? GetDefaultEntrustPrice();
             var entrustProp = a == '1' ? EntrustPropBuy : EntrustPropSell;
-            // The buy amount comes from cTxj7Rh6SH, not EntrustAmountBuy, the same way
+            // The buy amount comes from _currentEntrustAmountBuy, not EntrustAmountBuy, the same way
             // AmountValidation and the confirm dialog read it.
-            var entrustAmount = a == '1' ? cTxj7Rh6SH : EntrustAmountSell;
+            var entrustAmount = a == '1' ? _currentEntrustAmountBuy : EntrustAmountSell;
 
 
             var isETF = stockType == ConstList.SecurityType.封闭式基金_ETF || stockType == ConstList.SecurityType.开放式基金_ETF;
@@ -477,7 +419,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // price with the default price. ETFs keep the entered price.
                 if (!isCreditEntrust && Constants.EntrustPropListPerBlock.Contains(entrustProp))
                 {
-                    entrustPrice = y5rjcqV1mR();
+                    entrustPrice = GetDefaultEntrustPrice();
                 }
 
             }
@@ -492,7 +434,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // falls through to the single order path, where .Value would throw.
             if (entrustAmount > splitAmount)
             {
-                List<Int32> result = TradeHelper.GetSplitAmountList(SplitTypeEnum.FAST, SplitModeEnum.Manual, stockType, exchangeType, entrustProp, entrustAmount.Value, true, SecuUser.NodeType);
+                List<Int32> result = TradeHelper.GetSplitAmountList(SplitTypeEnum.NoSplit, SplitModeEnum.SecuSplit, stockType, exchangeType, entrustProp, entrustAmount.Value, true, SecuUser.NodeType);
                 var maxSplitAmount = SettingService.Read<int>("MaxSplitAmount");
                 // The order is rejected as a whole before anything is sent, so a split list over
                 // the limit never submits a partial set of orders.
@@ -536,7 +478,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         var request = new EntrustRequest(SecuUser)
                         {
-                            OpEntrustWay = F8KjHIultl,
+                            OpEntrustWay = SendWay,
                             ExchangeType = exchangeType,
                             StockCode = stockCode,
                             EntrustPrice = entrustPrice,
@@ -544,15 +486,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             EntrustBs = a,
                             EntrustProp = entrustProp,
                             PtEntrustSrc = TradeMenuId,
-                            OpStation = DhvjnJTJRI
+                            OpStation = HostName
                         };
                         int orderID = RequestId.New();
                         string msg = ($"委托{stockCode}_{(a == '1' ? "买入" : "卖出")}_{result[i]}");
-                        hWMjsCy4W6.TryAdd(orderID, msg);
+                        ErrorMsgLists.TryAdd(orderID, msg);
                         SecuUser.Api.EntrustAsync(request, orderID);
                     }
 
-                    if (nFTjQNr1kp())
+                    if (CheckValue())
                     {
                         MessageBox.Info($"已拆分为{result.Count}笔委托，请在委托流水中查看", "提示");
                     }
@@ -563,7 +505,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 var request = new EntrustRequest(SecuUser)
                 {
-                    OpEntrustWay = F8KjHIultl,
+                    OpEntrustWay = SendWay,
                     ExchangeType = exchangeType,
                     StockCode = stockCode,
                     EntrustPrice = entrustPrice,
@@ -571,14 +513,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     EntrustBs = a,
                     EntrustProp = entrustProp,
                     PtEntrustSrc = TradeMenuId,
-                    OpStation = DhvjnJTJRI
+                    OpStation = HostName
                 };
 
                 int orderID = RequestId.New();
                 string msg = ($"委托{stockCode}_{(a == '1' ? "买入" : "卖出")}_{entrustAmount.Value}");
-                hWMjsCy4W6.TryAdd(orderID, msg);
+                ErrorMsgLists.TryAdd(orderID, msg);
                 SecuUser.Api.EntrustAsync(request, orderID);
-                if (nFTjQNr1kp())
+                if (CheckValue())
                 {
                     MessageBox.Info($"数量{entrustAmount.Value}未超过最大单笔委托数量，委托成功", "提示");
 
@@ -600,8 +542,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         
         private async void BatchEntrust(SecuBatchEntrustRequest request)
         {
-            var response = await SecuUser.Api.SecuBatchEntrustAsync(request);
-            var infoList = response.Cast<SecuBatchEntrustResponse>().Select(f => f);
+            var response = await SecuUser.Api.SecuBatchEntrust(request);
+            var infoList = response.Result.Select(f => f);
             var maxSingleBatchEntrustCount = SettingService.Read<Int32>("MaxSingleBatchEntrustCount");
             // The count is checked after the batch has already been sent, so exceeding the limit
             // only produces a message.
@@ -627,15 +569,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var request = new InputConfirmRequest(SecuUser);
 
-            request.StockAccount = this.SecuUser.CurAccount?.StockAccount;
-            request.FundAccount = this.SecuUser.CurAccount?.FundAccount;
+            request.StockAccount = await SecuUser.TradeData.GetStockAccountInfo(exchangeType);
+            request.FundAccount = this.SecuUser.FundAccount;
             request.ExchangeType = exchangeType;
-            request.OpStation = this.DhvjnJTJRI;
+            request.OpStation = this.HostName;
             request.StockCode = stockCode;
-            request.OpStation = DhvjnJTJRI;
+            request.OpStation = HostName;
             request.EntrustProp = entrustProp;
 
-            var response = await SecuUser.Api.InputSbmtConfirmQueryAsync(request);
+            var response = await SecuUser.Api.InputConfirm(request);
             return response;
 
         }
@@ -649,13 +591,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task<Reply<EnableBuyQryResponse>> GetEnableBuyQry(string exchangeType, string stockCode, double price, string entrustProp)
         {
             var request = new EnableBuyQryRequest(SecuUser);
-            request.StockAccount = this.SecuUser.CurAccount?.StockAccount;
-            request.FundAccount = this.SecuUser.CurAccount?.FundAccount;
+            request.StockAccount = await SecuUser.TradeData.GetStockAccountInfo(exchangeType);
+            request.FundAccount = this.SecuUser.FundAccount;
             request.ExchangeType = exchangeType;
-            request.OpStation = this.DhvjnJTJRI;
+            request.OpStation = this.HostName;
             request.StockCode = stockCode;
-            request.Price = price;
-            request.OpStation = DhvjnJTJRI;
+            request.EntrustPrice = price;
+            request.OpStation = HostName;
             request.EntrustProp = entrustProp;
             request.FundProp = CurrencyTrade.FundPropCash;
             // Currency stock codes query available funds with the money fund prop instead of cash.
@@ -664,7 +606,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 request.FundProp = CurrencyTrade.FundPropMoneyFund;
 
             }
-            var response = await SecuUser.Api.EnableBuyQryAsync(request);
+            var response = await SecuUser.Api.QueryEnableBuy(request);
             return response;
 
         }
@@ -687,7 +629,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return;
             }
-            slN95LtiDw('1');
+            ClearEntrustInfo('1');
             
 
         }
@@ -703,7 +645,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return;
             }
-            slN95LtiDw('2');
+            ClearEntrustInfo('2');
 
         }
  
@@ -721,7 +663,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private  void OnSecuEntrustUpdated(SecuEntrustUpdateMessage obj)
         {
 
-            A3Kj6pcsQH.Add(obj.EntrustInfo);
+            _quickEntrustInfoCollection.Add(obj.EntrustInfo);
 
         }
 
@@ -730,7 +672,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private  void OnReceivedConfigChangedMsg(ConfigChangedMessage message)
         {
 
-            pR09ry4pMd(message);
+            OnSearchGridRelationChanged(message);
 
 
         }

@@ -33,21 +33,21 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // GetConsumingEnumerable blocks while the queue is empty and ends only after adding is
             // completed, so this loop holds its thread for the life of the queue and must not run
             // on the UI thread.
-            foreach (var item in A3Kj6pcsQH.GetConsumingEnumerable())
+            foreach (var item in _quickEntrustInfoCollection.GetConsumingEnumerable())
             {
                 try
                 {
-                    // Only responses whose request id is already in hWMjsCy4W6 are recorded.
+                    // Only responses whose request id is already in ErrorMsgLists are recorded.
                     // TryAdd keeps the first response for an entrust number, and later duplicates
                     // are not stored.
-                    if (hWMjsCy4W6.ContainsKey(item.RequestId) && !OnqjW74B7E.ContainsKey(item.EntrustNo))
+                    if (ErrorMsgLists.ContainsKey(item.RequestId) && !_quickEntrustInfoDict.ContainsKey(item.EntrustNo))
                     {
-                        OnqjW74B7E.TryAdd(item.EntrustNo, item);
+                        _quickEntrustInfoDict.TryAdd(item.EntrustNo, item);
                     }
 
                     // Once an entrust number is recorded, every later response for it updates the
                     // linked quantity, even if its request id is no longer present.
-                    if (OnqjW74B7E.ContainsKey(item.EntrustNo))
+                    if (_quickEntrustInfoDict.ContainsKey(item.EntrustNo))
                     {
                         // The sides cross here. A '1' response for the sell-side code fills the
                         // sell quantity, and a '2' response for the buy-side code fills the buy
@@ -62,7 +62,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                     }
                     //开启成交订阅
-                    if (!asUjE9tFrK.Enabled)
+                    if (!timer.Enabled)
                     {
                         // && binds tighter than ||, so the timer starts when code and exchange
                         // type both match either the buy side or the sell side.
@@ -70,7 +70,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             // The timer is started only when it is not already enabled, so a burst
                             // of responses does not restart its interval.
-                            asUjE9tFrK.Start();
+                            timer.Start();
                         }
                     }
 
@@ -93,8 +93,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Buy fills are queried before sell fills. The second query starts only after the
                 // first completes, and a throw in the first skips the second.
-                await QueryDealCallback('1');
-                await QueryDealCallback('2');
+                await GetOrderData('1');
+                await GetOrderData('2');
             }
             catch (Exception ex)
             {
@@ -104,7 +104,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The timer is stopped whether the queries succeed or throw, so a failed round
                 // does not keep it firing.
-                asUjE9tFrK.Stop();
+                timer.Stop();
             }
         }
 
@@ -123,43 +123,43 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // linked. The focus move below happens regardless.
                     if (SettingService.Read<bool>("RefreshEntrustWithbak"))
                     {
-                        if (EntrustCodeRelation('1'))
+                        if (Check('1'))
                         {
-                            // Clearing IsPriceChanged first marks the reloaded price as not
+                            // Clearing IsBuyChanged first marks the reloaded price as not
                             // user-edited.
-                            IsPriceChanged = false;
-                            this.EntrustPriceBuy = GetPrice('1');
+                            IsBuyChanged = false;
+                            this.EntrustPriceBuy = CalcutePrice('1');
                         }
                     }
                     //如果焦点不在买入面板，焦点定位到该委托面板
-                    if (FocusedPanel != FocusedPanel.Buy)
+                    if (FocusedPanel != FocusedPanel.BuyPanel)
                     {
                         FocusedElement = FocusedElement.StockCodeBuy;
-                        HandleData("FocuseStockBuy");
-                        FocusedPanel = FocusedPanel.Buy;
+                        LogInfo("FocuseStockBuy");
+                        FocusedPanel = FocusedPanel.BuyPanel;
                     }
                     result = true;
                     break;
                 case "Clear":
-                    if (SettingService.Read<bool>("RefreshEntrustWithbak") && EntrustCodeRelation('2'))
+                    if (SettingService.Read<bool>("RefreshEntrustWithbak") && Check('2'))
                     {
-                        IsPriceChanged2 = false;
-                        this.EntrustPriceSell = GetPrice('2');
+                        IsSellChanged = false;
+                        this.EntrustPriceSell = CalcutePrice('2');
                     }
-                    if (FocusedPanel != FocusedPanel.Sell)
+                    if (FocusedPanel != FocusedPanel.SellPanel)
                     {
                         FocusedElement = FocusedElement.StockCodeSell;
-                        HandleData("FocuseStockSell");
-                        FocusedPanel = FocusedPanel.Sell;
+                        LogInfo("FocuseStockSell");
+                        FocusedPanel = FocusedPanel.SellPanel;
                     }
                     result = true;
                     break;
                 case "BuyEntrust":
-                    await ShortcutEntrust('1');
+                    await Entrust('1');
                     result = true;
                     break;
                 case "SellEntrust":
-                    await ShortcutEntrust('2');
+                    await Entrust('2');
                     result = true;
                     break;
                 case "QueryEntrustShortcut1":
@@ -187,8 +187,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     result = true;
                     break;
                 case "ResetPrice":
-                    if (EntrustCodeRelation('1')) this.EntrustPriceBuy = GetPrice('1');
-                    if (EntrustCodeRelation('2')) this.EntrustPriceSell = GetPrice('2');
+                    if (Check('1')) this.EntrustPriceBuy = CalcutePrice('1');
+                    if (Check('2')) this.EntrustPriceSell = CalcutePrice('2');
                     result = true;
                     break;
                 case "ConfigShortCutKey":
@@ -223,7 +223,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // key.
             if (!result && shortcut.Value == "F5")
             {
-                HandleMarketEntrust(shortcut);
+                OnEntrustShortcut(shortcut);
                 result = true;
             }
             return result;
@@ -258,26 +258,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        /// <summary>
-        /// 快速委托
-        /// </summary>
-        /// <param name="entrustBs"></param>
-        async Task QuickTask(char entrustBs)
-        {
-            string quoteCode = entrustBs=='1'?QuoteCodeBuy:QuoteCodeSell;
-            this.RefreshQuoteCode(quoteCode);
-            await this.UpdateRefPrice(entrustBs);
-            if (IsStockCodeRelation)
-            {
-                // Only the buy code is refreshed here, for either side.
-                RefreshStockCodeBuy();
-            }
-            // When no stock is selected on that side, focus returns to the code box rather than an
-            // input field.
-            FocusedElement = entrustBs == '1' ? (SelectedStockBuy == null ? FocusedElement.StockCodeBuy : this.GetBuyEntrustInputElement()) : (SelectedStockSell == null ? FocusedElement.StockCodeSell : this.GetSellEntrustInputElement());
-            HandleData("EntrustPat");
-        }
-
         private void CreateEntrustPropsBuy()
         {
             EntrustPropsBuy = GetEntrustProps(ExchangeTypeBuy, StockTypeBuy).GoObservableCollection();
@@ -291,28 +271,5 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             EntrustPropSell = EntrustPropsSell[0].Key;
         }
 
-        private void OnConvertibleBond()
-        {
-
-            foreach (var item in nDJjVjMu7G.GetConsumingEnumerable())
-            {
-                // The setting is read for each item, so turning it off stops quick orders without
-                // ending the loop. Items that arrive while it is off are still consumed and
-                // discarded.
-                if (SettingService.Read<bool>("CBA_Buy"))
-                {
-                    try
-                    {
-                        //CBA快捷委托
-                        QuickEntrust(item);
-                    }
-                    catch (Exception ex)
-                    {
-                        // A failure on one item is logged, and the loop continues with the next.
-                        Bribebex.PBOXFAST.Infrastructure.LogHelper.LogError($"OnConvertibleBond error ==> { ex.Message}");
-                    }
-                }
-            }
-        }
     }
 }

@@ -24,9 +24,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private async void ConvertStockCode()
         {
-            if (FocusedPanel == FocusedPanel.Buy)
+            if (FocusedPanel == FocusedPanel.BuyPanel)
             {
-                if (HasStockCode('1'))
+                if (Check('1'))
                 {
                     QuoteCodeSell = new QuoteCode() { ProdCode = QuoteCodeBuy.ProdCode, MarketCode = QuoteCodeBuy.MarketCode };
                     StockCodeSell = QuoteCodeSell.ProdCode;
@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                if (HasStockCode('2'))
+                if (Check('2'))
                 {
                     QuoteCodeBuy = new QuoteCode() { ProdCode = QuoteCodeSell.ProdCode, MarketCode = QuoteCodeSell.MarketCode };
                     StockCodeBuy = QuoteCodeBuy.ProdCode;
@@ -47,103 +47,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// Each check below stops the order silently on failure. A check returns early, so the
-        /// shortcut after ProcessEntrust only runs once every rule has passed.
-        /// </summary>
-        private async Task Handle(char entrustBs)
-        {
-            if (!this.CanHandle(entrustBs))
-            {
-                return;
-            }
-
-            #region 委托价格
-
-            // Only the buy side re-sends the price/prop change before the amount checks. The
-            // result is kept in transmitResultBuy.
-            if (entrustBs == '1')
-            {
-                this.transmitResultBuy = await this.TransmitEntrustPropChange(this.EntrustPriceBuy.Value);
-            }
-
-            #endregion
-
-            #region 委托数量
-
-            if (!this.IsEntrustAmountValid(entrustBs))
-            {
-                return;
-            }
-
-            // Lot-size rules depend on the instrument class. Stocks and bonds must be a whole
-            // multiple of the amount unit, and funds a whole multiple of the quote unit amount.
-            if (this.IsStockOrBond() && !this.IsIntegerMultipleOfAmountUnit(entrustBs))
-            {
-                return;
-            }
-
-            if (this.IsFund() && !this.IsIntegerMultipleOfQuoteUnitAmount(entrustBs))
-            {
-                return;
-            }
-
-            #endregion
-
-            #region 委托金额
-
-            if (!this.IsEntrustMoneyValid(entrustBs))
-            {
-                return;
-            }
-
-            #endregion
-
-            #region 买入卖出数量联动
-
-            if (this.IsAmountLinkageEnabled())
-            {
-                if (this.CheckAmountLinkage(entrustBs) == false)
-                {
-                    return;
-                }
-            }
-
-            // When the sides are linked, submitting one side resets the opposite side's amount to
-            // 0.
-            if (entrustBs == '1' && this.IsSellRelation)
-            {
-                EntrustAmountSell = 0;
-            }
-
-            if (entrustBs == '2' && this.IsBuyRelation)
-            {
-                EntrustAmountBuy = 0;
-            }
-
-            #endregion
-
-            // Error state is reset just before processing, so messages from an earlier attempt do
-            // not carry into this order.
-            this.HasError = false;
-            this.errorMessages = new List<string>();
-
-            this.ProcessEntrust(entrustBs);
-            
-            if (SettingService.Read<bool>("ShortcutEnabled"))
-            {
-                // The shortcut key follows the side: '1' maps to BuyOrder, anything else to
-                // SellOrder.
-                IShortcut shortcut = new Shortcut { Key = entrustBs == '1' ? "BuyOrder" : "SellOrder" };
-                await HandleShortcut(shortcut);
-            }
-        }
-
-        /// <summary>
         /// Async void: exceptions from EntrustAsync are not returned to the caller.
         /// </summary>
         private async void OnEntrust(char entrustBS)
         {
-            await this.EntrustAsync(entrustBS);
+            await this.Entrust(entrustBS);
         }
 
         private async void AdjustEntrustPriceBuy()
@@ -151,7 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // In LatestPrice mode, a buy price that is null or 0 is nudged by one interval before
             // the max amount is queried. If EntrustPriceBuy is null, the sum stays null and the
             // default price is used below.
-            if (SettingService.Read<Handicap>("HandicapSetting") == Handicap.LatestPrice)
+            if (SettingService.Read<Handicap>("HandicapSetting") == Handicap.LastPrice)
             {
                 if (DoubleHelper.DoubleEquals(this.EntrustPriceBuy ?? 0d, 0d))
                 {
@@ -159,8 +67,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
             }
 
-            await this.QueryMaxBuyAmount(StockCodeBuy, ExchangeTypeBuy, this.EntrustPriceBuy ?? this.GetDefaultEntrustPrice(), this.EntrustPropBuy);
-            this.RefreshEntrustAmount('1');
+            await this.RefreshEnableAmountBuy(ExchangeTypeBuy, StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultEntrustPrice(), this.EntrustPropBuy);
+            this.EntrustAmountBuyChangedWatch();
         }
 
         private async Task QueryInputConfirm(char entrustBs)
@@ -174,7 +82,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.buyMaxAmountQueried = false;
 
                 this.ExchangeTypeBuy = MarketExchangeTypeHelper.MarketCodeToExchangeType(this.QuoteCodeBuy.MarketCode);
-                operate = await this.RequestInputConfirm(this.ExchangeTypeBuy, this.QuoteCodeBuy.ProdCode, this.EntrustPropBuy);
+                operate = await this.GetStockInfo(this.ExchangeTypeBuy, this.QuoteCodeBuy.ProdCode, this.EntrustPropBuy);
             }
             else
             {
@@ -182,7 +90,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.sellMaxAmountQueried = false;
 
                 this.ExchangeTypeSell = MarketExchangeTypeHelper.MarketCodeToExchangeType(this.QuoteCodeSell.MarketCode);
-                operate = await this.RequestInputConfirm(this.ExchangeTypeSell, this.QuoteCodeSell.ProdCode, this.EntrustPropSell);
+                operate = await this.GetStockInfo(this.ExchangeTypeSell, this.QuoteCodeSell.ProdCode, this.EntrustPropSell);
             }
 
             if (operate.HasError)
@@ -191,7 +99,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // shown afterwards.
                 if (operate.ErrorNo == 101015)
                 {
-                    InquiryPrice(entrustBs);
+                    ClearEntrustInfo(entrustBs);
                 }
 
                 MessageBox.Error(operate.ErrorInfo, "查询标的失败");
@@ -241,27 +149,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             if (entrustBs == '1')
             {
-                this.EntrustPriceBuy = this.GetInitialEntrustPrice(entrustBs);
+                this.EntrustPriceBuy = this.CalcutePrice(entrustBs);
                 // This property is set on the UI thread, as it is likely bound to a view control.
                 Application.Current.Dispatcher.Invoke(() => this.SelectedNumberWorthBuy = defaultNumberWorth);
 
-                // The max amount must be known before GetInitialEntrustAmount runs, so this query
+                // The max amount must be known before CalculateEnableAmount runs, so this query
                 // is awaited first. Sell passes the whole lookup response, while buy passes code
                 // and exchange.
-                await this.QueryMaxBuyAmount(StockCodeBuy, ExchangeTypeBuy, this.EntrustPriceBuy ?? this.GetDefaultEntrustPrice(), this.EntrustPropBuy);
-                this.EntrustAmountBuy = this.GetInitialEntrustAmount(entrustBs);
+                await this.RefreshEnableAmountBuy(ExchangeTypeBuy, StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultEntrustPrice(), this.EntrustPropBuy);
+                this.EntrustAmountBuy = this.CalculateEnableAmount(entrustBs);
             }
             else
             {
-                this.EntrustPriceSell = this.GetInitialEntrustPrice(entrustBs);
+                this.EntrustPriceSell = this.CalcutePrice(entrustBs);
                 Application.Current.Dispatcher.Invoke(() => this.SelectedNumberWorthSell = defaultNumberWorth);
 
-                await this.QueryMaxSellAmount(this.sellInputConfirm, this.EntrustPriceSell ?? this.GetDefaultEntrustPrice(), this.EntrustPropSell);
-                this.EntrustAmountSell = this.GetInitialEntrustAmount(entrustBs);
+                await this.RefreshEnableAmountSell(this.sellInputConfirm, this.EntrustPriceSell ?? this.GetDefaultEntrustPrice(), this.EntrustPropSell);
+                this.EntrustAmountSell = this.CalculateEnableAmount(entrustBs);
             }
 
             ///订阅盘口行情
-            SubscribeHandicap(entrustBs == '1' ? QuoteCodeBuy : QuoteCodeSell);
+            Subscribe(entrustBs == '1' ? QuoteCodeBuy : QuoteCodeSell);
         }
 
         /// <summary>
@@ -271,7 +179,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private async Task RefreshInputConfirm(char entrustBs)
         {
-            if (!this.HasStockCode(entrustBs))
+            if (!this.Check(entrustBs))
             {
                 return;
             }
@@ -282,11 +190,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // A null price falls back to the default price for the max-amount query.
             double entrustPrice = ((entrustBs == '1') ? this.EntrustPriceBuy : this.EntrustPriceSell) ?? this.GetDefaultEntrustPrice();
 
-            var inputConfirmReply = await this.RequestInputConfirm(exchangeType, stockCode, entrustProp);
+            var inputConfirmReply = await this.GetStockInfo(exchangeType, stockCode, entrustProp);
 
             if (inputConfirmReply.HasError)
             {
-                this.ClearInputConfirm(entrustBs);
+                this.ClearConfirmScreen(entrustBs);
                 return;
             }
 
@@ -294,13 +202,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 this.buyInputConfirm = inputConfirmReply.Response;
 
-                await this.QueryMaxBuyAmount(stockCode, exchangeType, entrustPrice, entrustProp);
+                await this.RefreshEnableAmountBuy(exchangeType, stockCode, entrustPrice, entrustProp);
             }
             else
             {
                 this.sellInputConfirm = inputConfirmReply.Response;
 
-                await this.QueryMaxSellAmount(this.sellInputConfirm, entrustPrice, entrustProp);
+                await this.RefreshEnableAmountSell(this.sellInputConfirm, entrustPrice, entrustProp);
             }
         }
         #endregion

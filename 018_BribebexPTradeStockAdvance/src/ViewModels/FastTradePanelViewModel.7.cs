@@ -26,7 +26,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// Cleared first so the field shows nothing while the query runs or when buying is not
 			// allowed.
 			this.EnableAmountBuy = null;
-			if (this.IsEnableBuy('1'))
+			if (this.Check('1'))
 			{
 				Reply<EnableBuyQryResponse> reply = await this.GetEnableBuy(exchangeType, stockCode, entrustPrice, entrustProp);
 				if (!reply.HasError)
@@ -105,7 +105,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		/// </summary>
 		private async void OnEntrustShortcut(IShortcut shortcut)
 		{
-			if (this.FocusedPanel == FocusedPanel.Buy)
+			if (this.FocusedPanel == FocusedPanel.BuyPanel)
 			{
 				if (this.FocusedElement == FocusedElement.BuyConfirm)
 				{
@@ -129,7 +129,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					MoveFocusHelper.MoveNextFocus(shortcut.Source);
 				}
 			}
-			else if (this.FocusedPanel == FocusedPanel.Sell)
+			else if (this.FocusedPanel == FocusedPanel.SellPanel)
 			{
 				if (this.FocusedElement == FocusedElement.SellConfirm)
 				{
@@ -201,7 +201,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							})[i])
 						};
 						// TryAdd leaves an existing entry under the same entrust number unchanged.
-						this.enableAmountDic.TryAdd(text, value);
+						this._quickEntrustInfoDict.TryAdd(text, value);
 					}
 				}
 				if (reply.Response.FailNum > 0)

@@ -23,17 +23,17 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             //此方法需要所有面板都需要监听委托刷新消息，若扩展面板没监听，会报错
             await SecuUser.TradeData.QueryEntrustInfo();
 
-            // Copies the queried orders into EntrustCache, skipping the two exchange types
+            // Copies the queried orders into _viewDictionary, skipping the two exchange types
             // filtered below. TryAdd keeps an entry already cached under the same key.
             foreach (var item in SecuUser.TradeData.EntrustDictionary)
             {
                 //不读取配股和新股申购的委托记录。若委托成功，且此委托未在EntrustCache中，委托主键改变，交易程序会生成两笔委托记录。
                 if (item.Value.ExchangeType != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32486) && item.Value.ExchangeType != dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(32492))
                 {
-                    // Only orders added here are known to EntrustCache; the existing comment notes
+                    // Only orders added here are known to _viewDictionary; the existing comment notes
                     // that a later order missing from it, with a changed key, shows up as two
                     // records.
-                    EntrustCache.TryAdd(item.Key, item.Value);
+                    _viewDictionary.TryAdd(item.Key, item.Value);
                 }
             }
 

@@ -197,9 +197,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (this.Global.FastTradeOpenedCount < 5)
             {
                 this.Global.FastTradeOpenedCount += 1;
-                // A 14-digit timestamp such as 20240101120000 is greater than int.MaxValue
-                // (2147483647), so int.Parse throws OverflowException here.
-                int  time =int.Parse( System.DateTime.Now.ToString("yyyyMMddHHmmss"));
+                // The window's group is the time down to the second, month first (ten digits
+                // stay within an int).
+                int  time =int.Parse( System.DateTime.Now.ToString("MMddHHmmss"));
                 
                 var vm = new FastTradePanelViewModel(time);
                 this.WindowManager.ShowWindow(vm);
@@ -218,7 +218,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // gives null, and the member access that follows throws.
             this.QueryPlugins = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
             //今日委托
-            IQueryPlugin entrust = IoC.Get<IPlugin>("TodayEntrustViewModel") as IQueryPlugin;
+            IQueryPlugin entrust = IoC.Get<IPlugin>(Constant.PLUGIN_QUERY_STOCK_ENTRUST) as IQueryPlugin;
             entrust.Title = "今日委托";
             entrust.ShowRefresh = false; 
             
@@ -233,7 +233,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Only the entrust and position panels get the TradeMenuId; deal and fund flow do not.
             entrust.TradeMenuId = this.TradeMenuId;
             //今日成交
-            IQueryPlugin deal = IoC.Get<IPlugin>("TodayDealViewModel") as IQueryPlugin;
+            IQueryPlugin deal = IoC.Get<IPlugin>(Constant.PLUGIN_QUERY_STOCK_DEAL) as IQueryPlugin;
             deal.Title = "今日成交";
             deal.ShowRefresh = false; 
             deal.Filter = o =>
@@ -243,7 +243,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             };
 
             //当前持仓
-            IQueryPlugin position = IoC.Get<IPlugin>("PositionViewModel") as IQueryPlugin;
+            IQueryPlugin position = IoC.Get<IPlugin>(Constant.TOOL_CHIGU) as IQueryPlugin;
             position.Title = "当前持仓";
             position.ShowRefresh = false;
             position.Filter = o =>
@@ -255,7 +255,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             position.TradeMenuId = this.TradeMenuId;
 
             //资金流水
-            IQueryPlugin binding = IoC.Get<IPlugin>("BindingViewModel") as IQueryPlugin;
+            IQueryPlugin binding = IoC.Get<IPlugin>("QueryBankTransferFlowViewModel") as IQueryPlugin;
             binding.Title = "资金流水";
             binding.ShowRefresh = false; 
 
