@@ -198,14 +198,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private List<ConfigItem> GetEntrustProps(string exchangeType, string stockType)
         {
-            var filter = "0";
-            if (TradeHelper.GetIsMarketEntrust(stockType, exchangeType, SecuUser.NodeType))
-            {
-                IsRegistration = SpecialRightHelper.GetRightByIndex(4, "1");
-                filter = exchangeType == "2" ? "0QSTUV" : (IsRegistration || stockType == "e" || stockType == "g") ? "0QSRU" : "0RU";
-            }
-            return Global.SystemConfig["Dictionary"]["EntrustProp"].Items.Where(i => filter.Contains(i.Key))
-                .Select(i => new ConfigItem { Key = i.Key, Name = i.Key == "0" ? "限价" : i.Name }).ToList();
+            var props = EntrustPropList.For(Global, exchangeType, stockType, SecuUser.NodeType, out var registration);
+            if (registration.HasValue)
+                IsRegistration = registration.Value;
+            return props;
         }
 
         private void SetPromptMsgForProdCode(string source)
@@ -311,6 +307,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             public string Key { get; }
 
             public double Value { get; }
+        }
+    }
+
+    /// <summary>
+    /// The order properties offered for a stock: the dictionary's, filtered as 028's order panels
+    /// filter them (only the limit order where the pair takes no market order; more where the
+    /// registration right, read here, holds).
+    /// </summary>
+    internal static class EntrustPropList
+    {
+        internal static List<ConfigItem> For(Global global, string exchangeType, string stockType, NodeType nodeType, out bool? registration)
+        {
+            var filter = "0";
+            registration = null;
+            if (TradeHelper.GetIsMarketEntrust(stockType, exchangeType, nodeType))
+            {
+                registration = SpecialRightHelper.GetRightByIndex(4, "1");
+                filter = exchangeType == "2" ? "0QSTUV" : (registration.Value || stockType == "e" || stockType == "g") ? "0QSRU" : "0RU";
+            }
+            return global.SystemConfig["Dictionary"]["EntrustProp"].Items.Where(i => filter.Contains(i.Key))
+                .Select(i => new ConfigItem { Key = i.Key, Name = i.Key == "0" ? "限价" : i.Name }).ToList();
         }
     }
 

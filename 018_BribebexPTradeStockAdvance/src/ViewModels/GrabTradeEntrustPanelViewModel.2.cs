@@ -31,13 +31,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public string EntrustPropSell
         {
             get { return GetValue(() => EntrustPropSell); }
-            set { SetValue(() => EntrustPropSell, value, OnEntrustPropSellChanged); }
+            set { SetValue(() => EntrustPropSell, value, SetEntrustPropSellIfEntrustPropsSellNotEmpty); }
         }
 
         public double? EntrustPriceSell
         {
             get { return GetValue(() => EntrustPriceSell); }
-            set { SetValue(() => EntrustPriceSell, value, OnEntrustPriceSellChanged); }
+            set { SetValue(() => EntrustPriceSell, value, RefreshEntrustAmountSell); }
         }
 
         public double EntrustPriceSellInterval
@@ -119,11 +119,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         public GrabTradeEntrustPanelViewModel()
         {
-            U1kshArwYO = new BlockingCollection<EntrustQryResponse>();
-            LLBsNm5nhK = new object();
-            hxGsBifjYJ = string.Empty;
-            T9asaMLRv4 = string.Empty;
-            IsEnableBigFontSize = SettingService.Read<bool>(Constant.GRABTRADE_IS_ENABLE_BIG_FONT);
+            entrustQueue = new BlockingCollection<EntrustQryResponse>();
+            syncRoot = new object();
+            stockNameBuy = string.Empty;
+            stockNameSell = string.Empty;
+            IsEnableBigFontSize = ReadEnableBigFontSize();
             TradeMenuId = int.Parse(Constant.TOOL_GRAB_TRADE);
             // Group 146 is also given to the quotation panel, so both plugins share one group.
             UpdateGroup(146);
@@ -145,142 +145,58 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             IsSupportSplit = IsSupportSecuEntrustSplit;
 
             EntrustPropsBuy =
-                LoadEntrustProps((int)StockTradeMenu.股票买入, (int)FocusedPanel.买入面板).GoObservableCollection();
-            // Index 0 is taken as the default, so LoadEntrustProps must return at least one item
+                GetEntrustProps("1", "0").GoObservableCollection();
+            // Index 0 is taken as the default, so GetEntrustProps must return at least one item
             // or this throws.
             EntrustPropBuy = EntrustPropsBuy[0].Key;
 
             EntrustPropsSell =
-                LoadEntrustProps((int)StockTradeMenu.股票买入, (int)FocusedPanel.买入面板).GoObservableCollection();
+                GetEntrustProps("1", "0").GoObservableCollection();
             EntrustPropSell = EntrustPropsSell[0].Key;
 
-            EntrustAmountTypeBuyList = CreateEntrustAmountTypes().GoObservableCollection();
+            EntrustAmountTypeBuyList = GetEntrustAmunts().GoObservableCollection();
             // The amount-type lists must be non-empty, because the first entry is the default.
             EntrustAmountTypeBuy = EntrustAmountTypeBuyList[0];
 
-            EntrustAmountTypeSellList = CreateEntrustAmountTypes().GoObservableCollection();
+            EntrustAmountTypeSellList = GetEntrustAmunts().GoObservableCollection();
             EntrustAmountTypeSell = EntrustAmountTypeSellList[0];
 
-            FocusedPanel = FocusedPanel.买入面板;
-            FocusedElement = FocusedElement.SECU_ENTRUST_BUY_CODE;
+            FocusedPanel = FocusedPanel.BuyPanel;
+            FocusedElement = FocusedElement.StockCodeBuy;
             IsStockCodeRelation = true;
 
             EntrustAmountBuyInterval =
-                TradeHelper.GetAmountStep((int)FocusedPanel.买入面板, (int)StockTradeMenu.股票买入, SecuUser.NodeType);
+                TradeHelper.GetAmountStep("0", "1", SecuUser.NodeType);
             EntrustPriceBuyInterval =
-                TradeHelper.GetPriceStep((int)FocusedPanel.买入面板, (int)StockTradeMenu.股票买入, SecuUser.NodeType);
-            EntrustAmountUnitBuy = TradeHelper.GetAmountUnit((int)FocusedPanel.买入面板, (int)StockTradeMenu.股票买入,
+                TradeHelper.GetPriceStep("0", "1", SecuUser.NodeType);
+            EntrustAmountUnitBuy = TradeHelper.GetAmountUnit("0", "1",
                 SecuUser.NodeType);
 
             EntrustAmountSellInterval =
-                TradeHelper.GetAmountStep((int)FocusedPanel.买入面板, (int)StockTradeMenu.股票买入, SecuUser.NodeType);
+                TradeHelper.GetAmountStep("0", "1", SecuUser.NodeType);
             EntrustPriceSellInterval =
-                TradeHelper.GetPriceStep((int)FocusedPanel.买入面板, (int)StockTradeMenu.股票买入, SecuUser.NodeType);
-            EntrustAmountUnitSell = TradeHelper.GetAmountUnit((int)FocusedPanel.买入面板, (int)StockTradeMenu.股票买入,
+                TradeHelper.GetPriceStep("0", "1", SecuUser.NodeType);
+            EntrustAmountUnitSell = TradeHelper.GetAmountUnit("0", "1",
                 SecuUser.NodeType);
             //获取点位改交易面板值
             GetBoardPointChange();
-            // The timer fires every 2000 ms and calls SetFocusBorder. OnClosed stops it and
+            // The timer fires every 2000 ms and calls RefreshEnableAmounts. OnClosed stops it and
             // detaches the handler.
-            xV4sMQppUh = new System.Timers.Timer(2000);
-            xV4sMQppUh.Elapsed += Timer_Elapsed;
+            refreshTimer = new System.Timers.Timer(2000);
+            refreshTimer.Elapsed += Timer_Elapsed;
+            // The order feed's consumer (it starts the timer on an order of the panel's codes).
+            Task.Factory.StartNew(GrabEntrust, TaskCreationOptions.LongRunning);
         }
         public override void OnClosed()
         {
             // OnClosed can run before OnOpened has created the timer, hence the null check.
-            if (xV4sMQppUh != null)
+            if (refreshTimer != null)
             {
-                xV4sMQppUh.Stop();
-                xV4sMQppUh.Elapsed -= Timer_Elapsed;
+                refreshTimer.Stop();
+                refreshTimer.Elapsed -= Timer_Elapsed;
             }
             base.OnClosed();
-        }
-
-        //快捷键处理
-        protected override async Task<bool> HandleShortcut(IShortcut shortcut)
-        {
-            var command = shortcut.Command;
-            switch (command)
-            {
-                case CMD.转入报价面板:
-                    FocusedPanel = FocusedPanel.买入面板;
-                    EventMessenger.Default.Publish(new TurnIntoQuoteMessage(IsSupportSplit));
-
-                    EventMessenger.Default.Publish(new FocusedElementMessage(FocusedElement.TRADE_PANEL_QUOTE_SEARCH));
-                    return true;
-                case CMD.撤单页面:
-                    //撤销委托信息
-                    StockHelper.EntrustWithDraw(this);
-                    return true;
-                case CMD.闪电买入:
-                    //闪电买入委托
-                    StockHelper.FlashOrder('1', this);
-                    return true;
-                case CMD.闪电卖出:
-                    //闪电卖出委托
-                    StockHelper.FlashOrder('2', this);
-                    return true;
-                case CMD.设置下一个买卖价格:
-                    ChangeBoardPoint(CMD.设置下一个买卖价格);
-                    return true;
-                case CMD.设置上一个买卖价格:
-                    ChangeBoardPoint(CMD.设置上一个买卖价格);
-                    return true;
-                case CMD.设置下一个买卖数量:
-                    ChangeBoardPoint(CMD.设置下一个买卖数量);
-                    return true;
-                case CMD.设置上一个买卖数量:
-                    ChangeBoardPoint(CMD.设置上一个买卖数量);
-                    return true;
-                case CMD.交易板块主要指数:
-                    //处理板块主要指数
-                    MarketCode marketCode = null;
-                    // A non-string or null value becomes an empty string and falls through to the
-                    // default case.
-                    var sValue = shortcut.Value as string ?? "";
-                    switch (sValue) { 
-                        case "沪深A股":
-                            // Each label maps to one index product code. An unknown label leaves
-                            // marketCode null, and no quote is published.
-                            marketCode = TradeConstants.简单交易全部指数.FirstOrDefault(T => T.ProdCode == "000001");
-                            break;
-                        case "深市A股":
-                            marketCode = TradeConstants.简单交易全部指数.FirstOrDefault(T => T.ProdCode == "399001");
-                            break;
-                        case "科创板":
-                            marketCode = TradeConstants.简单交易全部指数.FirstOrDefault(T => T.ProdCode == "688089");
-                            break;
-                        case "创业板":
-                            marketCode = TradeConstants.简单交易全部指数.FirstOrDefault(T => T.ProdCode == "399006");
-                            break;
-                        case "B股":
-                            marketCode = TradeConstants.简单交易全部指数.FirstOrDefault(T => T.ProdCode == "200022");
-                            break;
-                        default:
-                            marketCode = null;
-                            break;
-                    }
-                    // The focused element is selected before the index quote is published, so the
-                    // quick-quote message lands on the panel state set here.
-                    QuoteCodeSelectedCommand.Execute(shortcut.FocusedElement);
-                    if (marketCode != null)
-                    {
-                        var query = new GetMarketDataQuery(SecuUser.UserID);
-                        IQuote quote = query.GetQuote(SecuUser.PandoraID.Value, marketCode);
-                        if (quote != null)
-                        {
-                            EventMessenger.Default.Publish(new StockMarketMessage()
-                            {
-                                EventType = StockMarketEventType.快捷报价,
-                                QuoteCode = quote.QuoteCode,
-                                Price = quote.CurrPrice
-                            });
-                        }
-                    }
-                    return true;
-                default:
-                    return false;
-            }
+            entrustQueue.CompleteAdding();
         }
 
         private void OnDoubleClickPositionReceived(PositionDoubleClickMessage message)
@@ -288,33 +204,33 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             try
             {
                 // This lock is also taken for quote-bar selections in OnStockMarketReceived. Both
-                // paths write the code fields and then block on QuoteCodeSelected, so one
+                // paths write the code fields and then block on ChangeStockCodeAsync, so one
                 // selection is not interleaved with another.
-                Monitor.Enter(LLBsNm5nhK);
+                Monitor.Enter(syncRoot);
                 if (SettingService.Read<bool>(Constant.SETTING_POSITION_DOUBLECLICK_CLEAR_BOARD)) //持仓双击=清空买卖面板
                 {
                     QuoteCodeSell = message.QuoteCode;
                     StockCodeSell = message.QuoteCode.ProdCode;
-                    FocusedPanel = FocusedPanel.卖出面板;
+                    FocusedPanel = FocusedPanel.SellPanel;
                     // Wait blocks this thread until the quote lookup, the price fill and any auto
                     // entrust finish, so the lock is held for the whole call.
-                    QuoteCodeSelected('2').Wait();
+                    ChangeStockCodeAsync('2').Wait();
                 }
                 else
                 {
                     // When the setting is off, the double-clicked code goes to whichever panel has
                     // focus.
-                    if (FocusedPanel == FocusedPanel.买入面板)
+                    if (FocusedPanel == FocusedPanel.BuyPanel)
                     {
                         QuoteCodeBuy = message.QuoteCode;
                         StockCodeBuy = message.QuoteCode.ProdCode;
-                        QuoteCodeSelected('1').Wait();
+                        ChangeStockCodeAsync('1').Wait();
                     }
                     else
                     {
                         QuoteCodeSell = message.QuoteCode;
                         StockCodeSell = message.QuoteCode.ProdCode;
-                        QuoteCodeSelected('2').Wait();
+                        ChangeStockCodeAsync('2').Wait();
                     }
                 }
             }
@@ -326,7 +242,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // The lock is released in finally, so an exception in the selection is logged and
                 // does not leave the lock held.
-                Monitor.Exit(LLBsNm5nhK);
+                Monitor.Exit(syncRoot);
             }
         }
 
@@ -335,50 +251,50 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // A quick quote fills only the price of the focused panel and moves focus to its
             // amount field, ready for quantity entry.
-            if (message.EventType == StockMarketEventType.快捷报价)
+            if (message.EventType == StockMarketEventType.Price)
             {
-                if (FocusedPanel == FocusedPanel.买入面板)
+                if (FocusedPanel == FocusedPanel.BuyPanel)
                 {
                     EntrustPriceBuy = message.Price;
-                    FocusedElement = FocusedElement.SECU_ENTRUST_BUY_AMOUNT;
+                    FocusedElement = FocusedElement.EntrustAmountBuy;
                 }
                 else
                 {
                     EntrustPriceSell = message.Price;
-                    FocusedElement = FocusedElement.SECU_ENTRUST_SELL_AMOUNT;
+                    FocusedElement = FocusedElement.EntrustAmountSell;
                 }
             }
-            else if (message.EventType == StockMarketEventType.盘口报价)
+            else if (message.EventType == StockMarketEventType.Amount)
             {
                 // An order-book click fills both price and amount on the side named by the
                 // message, whatever panel has focus. It also moves focus to the matching gear
                 // element.
-                if (message.StockMarktType == StockMarktType.卖盘)
+                if (message.StockMarktType == StockMarktType.Sell)
                 {
                     EntrustPriceSell = message.Price;
                     EntrustAmountSell = message.Amount;
-                    FocusedElement = FocusedElement.TRADE_GEAR_QUOTE_SELL;
+                    FocusedElement = FocusedElement.EntrustAmountSell;
                 }
-                else if (message.StockMarktType == StockMarktType.买盘)
+                else if (message.StockMarktType == StockMarktType.Buy)
                 {
                     EntrustPriceBuy = message.Price;
                     EntrustAmountBuy = message.Amount;
-                    FocusedElement = FocusedElement.TRADE_GEAR_QUOTE_BUY;
+                    FocusedElement = FocusedElement.EntrustAmountBuy;
                 }
             }
-            else if (message.EventType == StockMarketEventType.报价栏选中)
+            else if (message.EventType == StockMarketEventType.Code)
             {
                 try
                 {
                     // Same lock as the position double-click handler. The buy panel is forced to
-                    // focus before QuoteCodeSelected runs, because that method picks its side from
+                    // focus before ChangeStockCodeAsync runs, because that method picks its side from
                     // FocusedPanel, not from its argument.
-                    Monitor.Enter(LLBsNm5nhK);
+                    Monitor.Enter(syncRoot);
                     //报价组件选中
-                    FocusedPanel = FocusedPanel.买入面板;
+                    FocusedPanel = FocusedPanel.BuyPanel;
                     QuoteCodeBuy = message.QuoteCode;
                     StockCodeBuy = message.QuoteCode.ProdCode;
-                    QuoteCodeSelected('1').Wait();
+                    ChangeStockCodeAsync('1').Wait();
                 }
                 catch (Exception e)
                 {
@@ -386,7 +302,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 finally
                 {
-                    Monitor.Exit(LLBsNm5nhK);
+                    Monitor.Exit(syncRoot);
                 }
             }
         }
@@ -399,13 +315,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            SetFocusBorder();
+            RefreshEnableAmounts();
         }
 
         /// <summary>
         /// Each read of these properties builds a new command instance.
         /// </summary>
-        public ICommand QuoteCodeSelectedCommand => new AsyncCommand<char>(QuoteCodeSelected);
+        public ICommand QuoteCodeSelectedCommand => new AsyncCommand<char>(ChangeStockCodeAsync);
 
         public ICommand StockCodeChangedCommand => new DelegateCommand<char>(StockCodeChanged);
 
@@ -418,90 +334,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public ICommand FocusedPanelCommand => new DelegateCommand<string>(OnFocusedPanelChanged);
 
         public ICommand SplitSettingCommand => new DelegateCommand(OnSplitSettingChanged);
-        /// <summary>
-        /// 委托价格等信息
-        /// </summary>
-        private async Task QuoteCodeSelected(char entrustBS)
-        {
-            // The side is chosen from FocusedPanel. The char argument is only passed on to
-            // OnEntrust, so callers must set FocusedPanel before calling.
-            if (FocusedPanel == FocusedPanel.买入面板)
-            {
-                if (QuoteCodeBuy == null)
-                {
-                    return;
-                }
-
-                MarketCode stockBuy =
-                    await StockHelper.GetMarketCode(StockTradeMenu.股票买入, QuoteCodeBuy) as MarketCode;
-                if (stockBuy == null)
-                {
-                    return;
-                }
-                // The quote is fetched before the entrust property is refreshed. A null quote
-                // returns only after that refresh, so the property still updates for a code
-                // without a quote.
-                IQuote quoteBuy = _query.GetQuote(SecuUser.PandoraID.Value, stockBuy);
-                await EntrustPropBuy_Changed();
-                if (quoteBuy == null)
-                {
-                    return;
-                }
-                var priceValues = StockHelper.GetPriceForEntrust(StockTradeMenu.股票买入, quoteBuy);
-                EntrustPriceBuy = priceValues.EntrustPrice;
-
-                EntrustAmountBuy = StockHelper.GetAmountForEntrust(StockTradeMenu.股票买入, quoteBuy);
-
-                // When auto-entrust is on, selecting a code submits the order at once with the
-                // price and quantity just filled in.
-                if (Bribebex.PBOXFAST.Infrastructure.SettingService.Read<bool>(Bribebex.PBOXFAST.Infrastructure.Constant.GENERAL_SETTING_IS_AUTOENTRUST))
-                {
-                    await OnEntrust(entrustBS);
-                }
-            }
-            else
-            {
-                if (QuoteCodeSell == null)
-                {
-                    return;
-                }
-
-                MarketCode stockSell =
-                    await StockHelper.GetMarketCode(StockTradeMenu.股票卖出, QuoteCodeSell) as MarketCode;
-                if (stockSell == null)
-                {
-                    return;
-                }
-
-                // Sell side mirrors the buy side: fetch the quote, refresh the entrust property,
-                // and return on a null quote before any price or quantity is set.
-                IQuote quoteSell = _query.GetQuote(SecuUser.PandoraID.Value, stockSell);
-                await EntrustPropSell_Changed();
-                if (quoteSell == null)
-                {
-                    return;
-                }
-                var priceValues = StockHelper.GetPriceForEntrust(StockTradeMenu.股票卖出, quoteSell);
-                EntrustPriceSell = priceValues.EntrustPrice;
-
-                EntrustAmountSell = StockHelper.GetAmountForEntrust(StockTradeMenu.股票卖出, quoteSell);
-
-                if (Bribebex.PBOXFAST.Infrastructure.SettingService.Read<bool>(Bribebex.PBOXFAST.Infrastructure.Constant.GENERAL_SETTING_IS_AUTOENTRUST))
-                {
-                    await OnEntrust(entrustBS);
-                }
-            }
-        }
 
         private void StockCodeChanged(char entrustBS)
         {
-            // Enter handling runs only when OnStockCodeInput returns false. It then drops
-            // quotation-panel focus and clears Co3sUSqUu3.
-            if (!OnStockCodeInput(entrustBS))
+            // Enter handling runs only when IsSelectedRowValid returns false. It then drops
+            // quotation-panel focus and clears currentOperation.
+            if (!IsSelectedRowValid(entrustBS))
             {
-                OnStockCodeEnter(entrustBS);
-                QuotationPanelLoseFocus(entrustBS);
-                Co3sUSqUu3 = null;
+                ClearEntrustInfo(entrustBS);
+                ClearInputConfirmResponse(entrustBS);
+                currentOperation = null;
             }
         }
 

@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void HotKeyEntrustBuy()
         {
             // '1' marks the buy side throughout this panel.
-            InitEntrust('1');
+            SubmitEntrustAsync('1');
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void HotKeyEntrustSell()
         {
             // Any value other than '1' is treated as the sell side.
-            InitEntrust('2');
+            SubmitEntrustAsync('2');
         }
 
         /// <summary>
@@ -48,37 +48,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private List<EntrustAmountType> GetEntrustAmunts()
         {
             List<EntrustAmountType> list = new List<EntrustAmountType>();
-            list.Add(EntrustAmountType.General);
-            list.Add(EntrustAmountType.Percent);
+            list.Add(EntrustAmountType.FixedAmount);
+            list.Add(EntrustAmountType.FixedBalance);
             return list;
-        }
-
-        /// <summary>
-        /// 获取菜单项
-        /// </summary>
-        /// <param name="key1"></param>
-        /// <param name="key2"></param>
-        /// <returns></returns>
-        private List<ConfigItem> GetMenuItem(string key1, string key2)
-        {
-            var filter = CreateMenuItemFilter(key1, key2);
-            var items = Global.SystemConfig["TradePannel"]["TradePannel"].Items;
-            List<ConfigItem> newItems = new List<ConfigItem>();
-            // Keeps the configured order of the shared TradePannel items and returns only those
-            // the filter accepts.
-            foreach (var item in items.Where(item => filter(item)).Select(item => item))
-            {
-                if (item.Key == "ChangeSetting")
-                {
-                    // Renames the shared config item in place, so every later reader of that item
-                    // also sees the new name.
-                    item.Name = "委托设置";
-                }
-
-                newItems.Add(item);
-            }
-
-            return newItems;
         }
 
         /// <summary>
@@ -88,18 +60,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void SetEntrustAmountType(char entrustBS)
         {
             // Only percent mode changes the quantity here; general mode keeps the current value.
-            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.Percent)
+            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.FixedBalance)
             {
                 double? entrustPrice = entrustBS == '1' ? EntrustPriceBuy : EntrustPriceSell;
                 double? enableBalance = entrustBS == '1' ? EntrustBalanceBuy : EntrustBalanceSell;
                 int amountStep = entrustBS == '1' ? EntrustAmountBuyInterval : EntrustAmountSellInterval;
                 //根据不同证券类型，获取最小委托数量
-                var amountUnitStep = TradeHelperBase.GetAmountUnitStep(entrustBS == '1' ? StockTypeBuy : StockTypeSell, entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell, SystemConfig.NodeType);
+                var amountUnitStep = TradeHelperBase.GetAmountUnitStep(entrustBS == '1' ? StockTypeBuy : StockTypeSell, entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell, GetCurrentUser().NodeType);
                 // Cost of one minimum unit at the current price; a null price or a zero product
                 // gives a quantity of 0 and avoids dividing by zero.
                 double? balance = entrustPrice * amountUnitStep;
                 //预估可委托金额不为空
-                int amount = balance != null && balance != 0 ? Utility.Round((int)(enableBalance / balance ?? 0), amountStep, RoundType.TowardsZero) : 0;
+                int amount = balance != null && balance != 0 ? Utility.Round((int)(enableBalance / balance ?? 0), amountStep, RoundType.Floor) : 0;
                 if (entrustBS == '1')
                     EntrustAmountBuy = amount;
                 else
@@ -130,7 +102,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // In percent mode with button 3, only the balance is stored and the method returns
             // without setting a quantity; SetEntrustAmountType derives the quantity from that
             // balance.
-            if (jyfs == EntrustAmountType.Percent && defaultBtnType == 3)
+            if (jyfs == EntrustAmountType.FixedBalance && defaultBtnType == 3)
             {
                 var entrustBalanceBuy = SettingService.Read<double>(keyPrefix + "Btn3Balance");
                 if (entrustBS == '1')
@@ -163,10 +135,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // A zero quantity stays zero, so it is never lifted to the minimum order size.
             if (onceAmount != 0)
             {
-                var amountMin = TradeHelper.GetAmountMin(stockType, exChangeType, SystemConfig.NodeType);
+                var amountMin = TradeHelper.GetAmountMin(stockType, exChangeType, GetCurrentUser().NodeType);
                 // Below the minimum it becomes the minimum; otherwise it is rounded down to the
                 // step, e.g. 250 with step 100 gives 200.
-                onceAmount = onceAmount < amountMin ? amountMin : Utility.Round(onceAmount, amountStep, RoundType.TowardsZero);
+                onceAmount = onceAmount < amountMin ? amountMin : Utility.Round(onceAmount, amountStep, RoundType.Floor);
             }
 
             // A negative available amount gives 0; a null one also ends as 0, because a comparison
@@ -184,9 +156,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void SetEntrustAmountInterval(char entrustBS)
         {
             if (entrustBS == '1')
-                EntrustAmountBuyInterval = TradeHelper.GetAmountStep(StockTypeBuy, ExchangeTypeBuy, SystemConfig.NodeType);
+                EntrustAmountBuyInterval = TradeHelper.GetAmountStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentUser().NodeType);
             else
-                EntrustAmountSellInterval = TradeHelper.GetAmountStep(StockTypeSell, ExchangeTypeSell, SystemConfig.NodeType);
+                EntrustAmountSellInterval = TradeHelper.GetAmountStep(StockTypeSell, ExchangeTypeSell, GetCurrentUser().NodeType);
         }
 
         /// <summary>
@@ -195,9 +167,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected virtual void UpdateEntrustAmountUnit(char entrustBS)
         {
             if (entrustBS == '1')
-                EntrustAmountUnitBuy = TradeHelper.GetAmountUnit(this.StockTypeBuy, this.ExchangeTypeBuy, SystemConfig.NodeType);
+                EntrustAmountUnitBuy = TradeHelper.GetAmountUnit(this.StockTypeBuy, this.ExchangeTypeBuy, GetCurrentUser().NodeType);
             else
-                EntrustAmountUnitSell = TradeHelper.GetAmountUnit(StockTypeSell, ExchangeTypeSell, SystemConfig.NodeType);
+                EntrustAmountUnitSell = TradeHelper.GetAmountUnit(StockTypeSell, ExchangeTypeSell, GetCurrentUser().NodeType);
         }
 
         /// <summary>
@@ -208,11 +180,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (entrustBS == '1')
             {
                 //委托价格刻度
-                EntrustPriceBuyInterval = TradeHelper.GetPriceStep(this.StockTypeBuy, this.ExchangeTypeBuy, SystemConfig.NodeType);
+                EntrustPriceBuyInterval = TradeHelper.GetPriceStep(this.StockTypeBuy, this.ExchangeTypeBuy, GetCurrentUser().NodeType);
             }
             else
             {
-                EntrustPriceSellInterval = TradeHelper.GetPriceStep(StockTypeSell, ExchangeTypeSell, SystemConfig.NodeType);
+                EntrustPriceSellInterval = TradeHelper.GetPriceStep(StockTypeSell, ExchangeTypeSell, GetCurrentUser().NodeType);
             }
 
         }

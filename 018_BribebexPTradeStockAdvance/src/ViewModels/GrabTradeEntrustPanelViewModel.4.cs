@@ -31,11 +31,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // interval, and the balance is snapped back to amount * price * step. Example: price
             // 10.00, step 1, interval 100, balance 1050 gives 105, floored to 100, so the balance
             // becomes 1000.
-            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.EntrustBalance)
+            if ((entrustBS == '1' ? EntrustAmountTypeBuy : EntrustAmountTypeSell) == EntrustAmountType.FixedBalance)
             {
                 if (entrustBS == '1')
                 {
-                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, TradeProvider.NodeType);
+                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentUser().NodeType);
                     var reserved = EntrustPriceBuy * amountUnitStep;
                     // A null or zero price yields amount 0 instead of dividing by zero; the int
                     // cast truncates before the interval rounding.
@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 else
                 {
-                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, TradeProvider.NodeType);
+                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, GetCurrentUser().NodeType);
                     var reserved = EntrustPriceSell * amountUnitStep;
                     var entrustAmount = (reserved ?? 0) != 0 ? Utility.Round((int)(EntrustBalanceSell / reserved ?? 0), EntrustAmountSellInterval, RoundType.Floor) : 0;
 
@@ -76,13 +76,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // as amount * unit step * price; a null amount or price gives a null balance.
                 if (entrustBS == '1')
                 {
-                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, TradeProvider.NodeType);
+                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentUser().NodeType);
                     var reserved = EntrustAmountBuy * amountUnitStep;
                     EntrustBalanceBuy = reserved * EntrustPriceBuy;
                 }
                 else
                 {
-                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, TradeProvider.NodeType);
+                    var amountUnitStep = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, GetCurrentUser().NodeType);
                     var reserved = EntrustAmountSell * amountUnitStep;
                     EntrustBalanceSell = reserved * EntrustPriceSell;
                 }
@@ -138,9 +138,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // A row is valid only when a quote code exists, the entered stock code still
                 // matches its product code, and the side's selected-row field is set; a code typed
                 // after selection fails here.
-                return QuoteCodeBuy != null && StockCodeBuy == QuoteCodeBuy.ProdCode && f5MsriBjqN != null;
+                return QuoteCodeBuy != null && StockCodeBuy == QuoteCodeBuy.ProdCode && buyConfirmResponse != null;
             }
-            return QuoteCodeSell != null && StockCodeSell == QuoteCodeSell.ProdCode && NZ3sC1JABv != null;
+            return QuoteCodeSell != null && StockCodeSell == QuoteCodeSell.ProdCode && sellConfirmResponse != null;
         }
 
         /// <summary>
@@ -183,20 +183,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             QuoteCode quoteCode = entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell;
 
             //市价委托
-            if (MarketOrderType.Contains(entrustProp))
+            if (Constants.EntrustPropListPerBlock.Contains(entrustProp))
             {
                 //国债逆回购
                 if (stockType != GlobalBankReverseStockType && stockType != BankReverseStockType && stockType != MarketMakingStockType)
                 {
                     //新股申购
-                    if (!(IsRegistration && NewStockOrderType.Contains(entrustProp) && exchangeType == Constant.SZ)) return true;
+                    if (!(IsRegistration && Constants.EntrustPropListPerISCM.Contains(entrustProp) && exchangeType == Constant.SZ_EXCHANGE_TYPE)) return true;
                 }
 
                 // For an SZ new-stock subscription with a missing, non-positive or 10000-and-above
                 // price, the user may accept the default limit-up price; this only applies when
                 // the snapshot has a nonzero up or down price, otherwise it falls through to the
                 // zero-price check below.
-                if (IsRegistration && NewStockOrderType.Contains(entrustProp) && exchangeType == Constant.SZ)
+                if (IsRegistration && Constants.EntrustPropListPerISCM.Contains(entrustProp) && exchangeType == Constant.SZ_EXCHANGE_TYPE)
                 {
                     if (entrustPrice == null || DoubleHelper.DoubleGreaterThanEquals(entrustPrice ?? 0, 10000) || DoubleHelper.DoubleLessThanEquals(entrustPrice ?? 0, 0))
                     {
@@ -238,7 +238,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var entrustAmount = entrustBS == '1' ? EntrustAmountBuy : EntrustAmountSell;
             var entrustBalance = entrustBS == '1' ? EntrustBalanceBuy : EntrustBalanceSell;
 
-            if (entrustAmountType == EntrustAmountType.EntrustBalance)
+            if (entrustAmountType == EntrustAmountType.FixedBalance)
             {
                 // In balance mode both the balance and the derived amount must be nonzero, since a
                 // balance smaller than one interval floors the amount to 0; focus returns to the
@@ -297,9 +297,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (entrustBS == '1')
             {
                 // Buy checks only the upper bound and sell only the lower one. Example: previous
-                // close 10.00 and ExchangeLimitBuy 0.1 reject buy prices above 11.00;
-                // ExchangeLimitSell 0.1 rejects sell prices below 9.00.
-                var overValue = (double)snapshot.PreClose * (1 + ExchangeLimitBuy);
+                // close 10.00 and LimitBuyPrice 0.1 reject buy prices above 11.00;
+                // LimitSellPrice 0.1 rejects sell prices below 9.00.
+                var overValue = (double)snapshot.PreClose * (1 + LimitBuyPrice);
                 if (DoubleHelper.DoubleGreaterThan(EntrustPriceBuy ?? 0, overValue))
                 {
                     isOver = true;
@@ -307,7 +307,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var overValue = (double)snapshot.PreClose * (1 - ExchangeLimitSell);
+                var overValue = (double)snapshot.PreClose * (1 - LimitSellPrice);
                 if (DoubleHelper.DoubleLessThan(EntrustPriceSell ?? 0, overValue))
                 {
                     isOver = true;
@@ -330,9 +330,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool BeforeEntrustValidateAmountSize(char entrustBS)
         {
             var entrustAmount = entrustBS == '1' ? EntrustAmountBuy : EntrustAmountSell;
-            // Both sides compare against MaxBuyAmountSizeNumber; a null amount compares false and
+            // Both sides compare against LimitAmount; a null amount compares false and
             // passes.
-            var maxBuyAmountSizeNumber = MaxBuyAmountSizeNumber;
+            var maxBuyAmountSizeNumber = LimitAmount;
             if (entrustAmount > maxBuyAmountSizeNumber)
             {
                 MessageBox.Error("委托数量超过上限", "信息");
@@ -386,8 +386,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var entrustAmount = entrustBS == '1' ? EntrustAmountBuy ?? 0 : EntrustAmountSell ?? 0;
             // The result is kept in a field so later steps know whether this order is being split;
             // the user is asked only when splitting applies.
-            dqnswbcMp7 = TradeHelper.IsAutoSplit(splitType, mode, stockType, exchangeType, entrustProp, entrustAmount, TradeProvider.NodeType);//判断是否最大数量拆解
-            if (dqnswbcMp7 && MessageBox.Confirm("本次委托数量大于系统默认的拆单最大值，是否确认继续委托？", "提示") != MessageBoxResult.Yes)
+            IsForceSplit = TradeHelper.IsAutoSplit(splitType, mode, stockType, exchangeType, entrustProp, entrustAmount, GetCurrentUser().NodeType);//判断是否最大数量拆解
+            if (IsForceSplit && MessageBox.Confirm("本次委托数量大于系统默认的拆单最大值，是否确认继续委托？", "提示") != MessageBoxResult.Yes)
             {
                 return false;
             }
@@ -397,68 +397,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #endregion
 
         #region 买入横向版 一键委托 共用方法
-
-        /// <summary>
-        /// 一键委托
-        /// </summary>
-        /// <param name="entrustBS"></param>
-        /// <returns></returns>
-        private async Task<bool> EntrustOneKey(char entrustBS)
-        {
-            //一键委托要验证环节
-            if (!BeforeEntrustValidateFocus(entrustBS)) return false;
-            // One-key orders run all five checks but skip the confirmation dialog, so the
-            // price-limit and size checks run only on this path.
-            if (!BeforeEntrustValidatePrice(entrustBS)) return false;
-            if (!BeforeEntrustValidateAmount(entrustBS)) return false;
-            if (!BeforeEntrustValidatePriceChange(entrustBS)) return false;
-            if (!BeforeEntrustValidateAmountSize(entrustBS)) return false;
-            // This always flags the buy-side price source, even for a sell order.
-            _entrustPriceSourceViewModelBuy.IsOneButtonDispatch = true;
-            // Entrust turns exceptions into an error Reply, so reply is null only if Buy or Sell
-            // returns null; in that case nothing is shown and true is still returned.
-            var reply = await Entrust(entrustBS);
-
-            if (reply != null)
-            {
-                if (reply.Error)
-                {
-                    MessageBox.Error(reply.Message);
-                }
-                else
-                {
-                    if (reply is Reply<BatchEntrustResponse>)
-                    {
-                        var entrustResponse = (reply as Reply<BatchEntrustResponse>);
-
-                        // With exactly one success the single order number is shown; otherwise
-                        // only the count is shown.
-                        if (entrustResponse.Response.SuccessNum == 1)
-                        {
-                            MessageBox.Success($"下单成功，委托编号[{GetEntrustNoView(entrustResponse.Response.Responses[0].EntrustNo)}]", "提示");
-                            // Order notification always uses the buy-side product code, whichever
-                            // side traded.
-                            AlneVia.SendOrder(QuoteCodeBuy.ProdCode);
-                        }
-                        else
-                        {
-                            MessageBox.Success($"下单成功，成功数量共计[{entrustResponse.Response.SuccessNum}]", "提示");
-                            AlneVia.SendOrder(QuoteCodeBuy.ProdCode);
-                        }
-
-                    }
-                    else
-                    {
-                        // Any non-batch, non-error reply is assumed to be Reply<EntrustResponse>;
-                        // another type would make this cast null and throw on .Response.
-                        var result = (reply as Reply<EntrustResponse>).Response;
-                        MessageBox.Success($"下单成功，委托编号[{GetEntrustNoView(result.EntrustNo)}]", "提示");
-                        AlneVia.SendOrder(QuoteCodeBuy.ProdCode);
-                    }
-                }
-            }
-            return true;
-        }
 
         #endregion
 
@@ -471,14 +409,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         private bool Confirm(char entrustBS)
         {
-            var entrustType = GetEntrustType(entrustBS);
-            // A missing price falls back to GetPrice so the dialog always has a value.
-            var entrustPrice = entrustBS == '1' ? EntrustPriceBuy ?? GetPrice() : EntrustPriceSell ?? GetPrice();
+            var entrustType = GetCollateralRatio(entrustBS);
+            // A missing price falls back to GetDefaultFactor so the dialog always has a value.
+            var entrustPrice = entrustBS == '1' ? EntrustPriceBuy ?? GetDefaultFactor() : EntrustPriceSell ?? GetDefaultFactor();
             var stockType = entrustBS == '1' ? StockTypeBuy : StockTypeSell;
             var entrustProp = entrustBS == '1' ? EntrustPropBuy : EntrustPropSell;
             var exchangeType = entrustBS == '1' ? ExchangeTypeBuy : ExchangeTypeSell;
             var stockCode = entrustBS == '1' ? StockCodeBuy : StockCodeSell;
-            var stockName = entrustBS == '1' ? hxGsBifjYJ : T9asaMLRv4;
+            var stockName = entrustBS == '1' ? stockNameBuy : stockNameSell;
             var entrustAmount = entrustBS == '1' ? EntrustAmountBuy ?? 0 : EntrustAmountSell ?? 0;
 
 
@@ -487,9 +425,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (stockType != GlobalBankReverseStockType && stockType != BankReverseStockType)
             {
                 //交易-公共参数-交易设置-新股申购自动填入价格
-                if (!(IsRegistration && NewStockOrderType.Contains(entrustProp) && exchangeType == Constant.SZ))
+                if (!(IsRegistration && Constants.EntrustPropListPerISCM.Contains(entrustProp) && exchangeType == Constant.SZ_EXCHANGE_TYPE))
                 {
-                    if (MarketOrderType.Contains(entrustProp))
+                    if (Constants.EntrustPropListPerBlock.Contains(entrustProp))
                     {
                         entrustPrice = 0;
                     }
@@ -527,7 +465,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Buy or Sell is started before the try, so a synchronous throw while creating the
             // task is not caught; only faults seen on await become the generic service-error
             // reply.
-            var task = entrustBS == '1' ? this.Buy() : this.Sell();
+            var task = entrustBS == '1' ? this.SendEntrust(entrustBS) : this.SendEntrust(entrustBS);
 
             try
             {
@@ -535,7 +473,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             catch (Exception)
             {
-                return new Reply() { Error = true, Message = "服务异常！" };
+                return ServiceError("服务异常！");
             }
         }
 
@@ -567,14 +505,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private async Task<Reply> EntrustMany(List<int> amountList, char entrustBS)
         {
             // As in Entrust, only exceptions seen on await are turned into an error reply.
-            var task = entrustBS == '1' ? this.BuyMany(amountList) : this.SellMany(amountList);
+            var task = entrustBS == '1' ? this.BatchEntrustAsync(entrustBS, amountList) : this.BatchEntrustAsync(entrustBS, amountList);
             try
             {
                 return await task;
             }
             catch (Exception)
             {
-                return new Reply() { Error = true, Message = "服务异常！" };
+                return ServiceError("服务异常！");
             }
         }
 
@@ -620,13 +558,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // succeeded; otherwise the previous value is kept.
                 if (batchEntrustResponse.Response.SuccessNum == 1)
                 {
-                    Co3sUSqUu3 = batchEntrustResponse.Response.Responses[0].EntrustNo;
+                    currentOperation = batchEntrustResponse.Response.Responses[0].EntrustNo;
                 }
             }
             else
             {
                 var result = (reply as Reply<EntrustResponse>).Response;
-                Co3sUSqUu3 = result.EntrustNo;
+                currentOperation = result.EntrustNo;
             }
         }
 

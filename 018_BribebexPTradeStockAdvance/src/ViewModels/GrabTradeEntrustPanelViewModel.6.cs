@@ -12,32 +12,32 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 	{
 		private async Task ChangeStockCodeAsync(char entrustBS)
 		{
-			UUAGS2HKiE(entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell);
-			await Kx8oGRNaIk(entrustBS);
+			LinkageQuote(entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell);
+			await QueryStockInfo(entrustBS);
 			if (IsStockCodeRelation)
 			{
-				ASKoZTSrq5();
+				SyncStockCode();
 			}
 			// Focus moves to the price field of that side unless a different target is given.
-			FocusedElement = ((entrustBS == '1') ? ((f5MsriBjqN != null) ? jQVGOeNTnw() : FocusedElement.EntrustPriceBuy) : ((NZ3sC1JABv != null) ? mkfsvulGP9() : FocusedElement.EntrustPriceSell));
+			FocusedElement = ((entrustBS == '1') ? ((buyConfirmResponse != null) ? GetBuyFocusedElement() : FocusedElement.EntrustPriceBuy) : ((sellConfirmResponse != null) ? GetSellFocusedElement() : FocusedElement.EntrustPriceSell));
 		}
 
 		private async Task SubmitEntrustAsync(char entrustBS)
 		{
 			// The checks run left to right and stop at the first failure. The awaited check runs
 			// last, so the cheaper checks fail first without waiting on it.
-			if (RZNopdRd1h(entrustBS) && (!C80GYd4yD9() || wgyoKHsGpk(entrustBS)) && (!xlAG653W85() || sJpomDrHyu(entrustBS)) && uFQoOpkDT3(entrustBS) && await KZPoz7AKgc(entrustBS))
+			if (BeforeEntrustValidate(entrustBS) && (!NeedLimitPrice() || BeforeEntrustValidatePriceChange(entrustBS)) && (!NeedLimitAmount() || BeforeEntrustValidateAmountSize(entrustBS)) && IsSplit(entrustBS) && await ConstractSignResult(entrustBS))
 			{
 				// Leaving here skips the waiting-flag reset at the end of this block.
-				if (TW8GHnAKWa() && !X2tGtdWHAY(entrustBS))
+				if (NeedConfirmEntrust() && !Confirm(entrustBS))
 				{
 					return;
 				}
-				L0Fo7NXdax(entrustBS);
+				SetEntrustWaiting(entrustBS);
 				// The previous order state is cleared before sending, so a failed reply leaves
-				// JFIsg3dmm8 at '0'.
-				Co3sUSqUu3 = null;
-				JFIsg3dmm8 = '0';
+				// currentOperationFlag at '0'.
+				currentOperation = null;
+				currentOperationFlag = '0';
 				Reply reply = await Entrust(entrustBS);
 				if (reply.HasError)
 				{
@@ -45,25 +45,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 				}
 				else
 				{
-					oyqGUsxDSV(reply);
-					JFIsg3dmm8 = wWEGdLoNk0(entrustBS);
-					if (kitGEpiCI0())
+					CodeLast(reply);
+					currentOperationFlag = GetCollateralRatio(entrustBS);
+					if (NeedNotifyEntrustSuccess())
 					{
-						q6dGNXyLP2(reply);
+						RaiseReply(reply);
 					}
-					if (entrustBS == '1' && o1wGk0YhPW())
+					if (entrustBS == '1' && NeedAddOptional())
 					{
 						AddOptional(entrustBS);
 					}
-					if (GWIG25tuHP() && gVmGmr14ST())
+					if (NeedClearInput() && NeedClearCode())
 					{
-						IkWGrmvjvN(entrustBS);
+						ClearSecuCode(entrustBS);
 					}
-					else if (GWIG25tuHP())
+					else if (NeedClearInput())
 					{
-						wfjGw98eNK(entrustBS);
+						ClearEntrustInfo(entrustBS);
 					}
-					tIjGqa5682();
+					GetEntrustAmountBS();
 				}
 				// The waiting flag for that side is cleared whether the reply failed or succeeded.
 				if (entrustBS == '1')
@@ -79,24 +79,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 		private async void RefreshUser()
 		{
-			User = SE3Gl9Ts21();
-			IsSupportSplit = UseCredit ? IsSupportCreditEntrustSplit : IsSupportCreditEntrustSplit;
-			if (OIqoPWER5F('1'))
+			User = GetCurrentUser();
+			IsSupportSplit = UseCredit ? IsSupportCreditEntrustSplit : IsSupportSecuEntrustSplit;
+			if (IsSelectedRowValid('1'))
 			{
-				await vo5oWENQau('1');
+				await ReQueryCrdtEnableAmount('1');
 			}
-			if (OIqoPWER5F('2'))
+			if (IsSelectedRowValid('2'))
 			{
-				await vo5oWENQau('2');
+				await ReQueryCrdtEnableAmount('2');
 			}
 		}
 
 		private async void SyncStockCode()
 		{
 			// The side that has focus is the source, and its code is copied into the other side.
-			if (FocusedPanel == FocusedPanel.Buy)
+			if (FocusedPanel == FocusedPanel.BuyPanel)
 			{
-				if (OIqoPWER5F('1'))
+				if (IsSelectedRowValid('1'))
 				{
 					// A new QuoteCode is built so the two sides never share one instance.
 					QuoteCodeSell = new QuoteCode
@@ -105,10 +105,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						MarketCode = QuoteCodeBuy.MarketCode
 					};
 					StockCodeSell = QuoteCodeSell.ProdCode;
-					await Kx8oGRNaIk('2');
+					await QueryStockInfo('2');
 				}
 			}
-			else if (OIqoPWER5F('2'))
+			else if (IsSelectedRowValid('2'))
 			{
 				QuoteCodeBuy = new QuoteCode
 				{
@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					MarketCode = QuoteCodeSell.MarketCode
 				};
 				StockCodeBuy = QuoteCodeBuy.ProdCode;
-				await Kx8oGRNaIk('1');
+				await QueryStockInfo('1');
 			}
 		}
 
@@ -124,26 +124,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		{
 			if (entrustBS == '1')
 			{
-				EntrustPriceBuy = lp0o6Sbt8r(entrustBS);
+				EntrustPriceBuy = GetDefaultEntrustPrice(entrustBS);
 			}
 			else
 			{
-				EntrustPriceSell = lp0o6Sbt8r(entrustBS);
+				EntrustPriceSell = GetDefaultEntrustPrice(entrustBS);
 			}
-			await vo5oWENQau(entrustBS);
+			await ReQueryCrdtEnableAmount(entrustBS);
 		}
 
 		public async void RefreshEntrustAmountBuy()
 		{
-			await SJKoHNIDQv(StockCodeBuy, ExchangeTypeBuy, EntrustPriceBuy ?? pA0GPgX2qQ(), EntrustPropBuy);
-			// In 标准手 mode the amount is set by Mh7oEfwi0Z, so the cash-based calculation below is
+			await UpdateEnableBuyAmount(StockCodeBuy, ExchangeTypeBuy, EntrustPriceBuy ?? GetDefaultFactor(), EntrustPropBuy);
+			// In 标准手 mode the amount is set by EntrustAmountChanged, so the cash-based calculation below is
 			// skipped.
-			if (EntrustAmountTypeBuy == EntrustAmountType.标准手)
+			if (EntrustAmountTypeBuy == EntrustAmountType.FixedAmount)
 			{
-				Mh7oEfwi0Z('1');
+				EntrustAmountChanged('1');
 				return;
 			}
-			int value = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, SE3Gl9Ts21().NodeType);
+			int value = TradeHelperBase.GetAmountUnitStep(StockTypeBuy, ExchangeTypeBuy, GetCurrentUser().NodeType);
 			double? num = EntrustPriceBuy * value;
 			// Shares come from cash / (price × unit step), then rounded to
 			// EntrustAmountBuyInterval. With no price the product is null and the amount is 0,
@@ -153,13 +153,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 		public async void RefreshEntrustAmountSell()
 		{
-			await N5xonG6Npn(NZ3sC1JABv, EntrustPriceSell ?? pA0GPgX2qQ(), EntrustPropSell);
-			if (EntrustAmountTypeSell == EntrustAmountType.标准手)
+			await UpdateEnableSellAmount(sellConfirmResponse, EntrustPriceSell ?? GetDefaultFactor(), EntrustPropSell);
+			if (EntrustAmountTypeSell == EntrustAmountType.FixedAmount)
 			{
-				Mh7oEfwi0Z('2');
+				EntrustAmountChanged('2');
 				return;
 			}
-			int value = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, SE3Gl9Ts21().NodeType);
+			int value = TradeHelperBase.GetAmountUnitStep(StockTypeSell, ExchangeTypeSell, GetCurrentUser().NodeType);
 			double? num = EntrustPriceSell * value;
 			// Mirrors the buy side: cash / (price × unit step), rounded to the sell interval, and
 			// 0 when the price is missing or zero.

@@ -34,9 +34,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             string agreementId = string.Empty;
             // Only buy orders on ordinary accounts go through the agreement checks; credit and
             // option nodes, and every sell, pass straight through.
-            if (entrustBS != '1' || GetCurrentNode().NodeType == NodeType.Credit || GetCurrentNode().NodeType == NodeType.Option)
+            if (entrustBS != '1' || GetCurrentUser().NodeType == NodeType.CreditApp || GetCurrentUser().NodeType == NodeType.QdsApp)
             { return true; }
-            InstallConfig inputConfirm = entrustBS == '1' ? BuyInstallConfig : SellInstallConfig;
+            InputConfirmResponse inputConfirm = entrustBS == '1' ? buyConfirmResponse : sellConfirmResponse;
             // Stock types EB, XO and XQ follow the agreement signing path; every other type
             // follows the investor suitability path below.
             if (new string[] { "EB", "XO", "XQ" }.Contains(inputConfirm.StockType))
@@ -48,11 +48,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // so the order may proceed.
                 if (inputConfirm.ConstractFlag == 0 || inputConfirm.ConstractFlag == '0' || inputConfirm.ConstractFlag == '1')
                 { return true; }
-                if (inputConfirm.ConstractctrlStr == null || !CheckConstractCtrlStr(inputConfirm.ConstractctrlStr))
+                if (inputConfirm.ConstractctrlStr == null || !GetKeyFlagFromXML(inputConfirm.ConstractctrlStr))
                 { return true; }
                 // The first agreement template returned is the one used for both the query and the
                 // signing below.
-                var agreeModelResult = await GetExteilgOfAgreementModel(inputConfirm.ExchangeType, inputConfirm.StockCode);
+                var agreeModelResult = await ExteilgOfAgreementModelQry(inputConfirm.ExchangeType, inputConfirm.StockCode);
                 if (agreeModelResult.HasError)
                 {
                     Bribebex.WPF.Core.MessageBox.Error(string.Format("协议模板查询失败，{0}", agreeModelResult.ErrorInfo), "错误");
@@ -67,7 +67,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 var modelResponse = agreeModelResult.Result[0];
-                var agreeResult = await GetExteilgOfAgreement(inputConfirm.ExchangeType, inputConfirm.StockCode, modelResponse.AgreeModelNo);
+                var agreeResult = await ExteilgOfAgreementQry(inputConfirm.ExchangeType, inputConfirm.StockCode, modelResponse.AgreeModelNo);
                 if (agreeResult.HasError)
                 {
                     Bribebex.WPF.Core.MessageBox.Error(string.Format("协议信息查询失败，{0}", agreeResult.ErrorInfo), "错误");
@@ -83,7 +83,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else
                 {
                     //是否面签
-                    var signPanel = IoC.Get<IPlugin>("ConstractSignView");
+                    var signPanel = IoC.Get<IPlugin>("UrlNoticeViewModel");
                     var param = new UrlNoticeParam()
                     {
                         Title = "协议联合签署--签署并确认协议条款内容已知晓，同意按照协议条款开展债券交易",
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         return false;
                     }
-                    var agreeSignResult = await GetExteilgOfAgreementSign(inputConfirm.ExchangeType, inputConfirm.StockCode, modelResponse.AgreeModelNo);
+                    var agreeSignResult = await SignExteilgOfAgreement(inputConfirm.ExchangeType, inputConfirm.StockCode, modelResponse.AgreeModelNo, modelResponse.Version);
                     if (agreeSignResult.HasError)
                     {
                         Bribebex.WPF.Core.MessageBox.Error(string.Format("协议信息签署失败，{0}", agreeSignResult.ErrorInfo), "错误");
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     }
                     // The agreement is queried again after signing, because success is only
                     // accepted once the server lists the new agreement.
-                    agreeResult = await GetExteilgOfAgreement(inputConfirm.ExchangeType, inputConfirm.StockCode, modelResponse.AgreeModelNo);
+                    agreeResult = await ExteilgOfAgreementQry(inputConfirm.ExchangeType, inputConfirm.StockCode, modelResponse.AgreeModelNo);
                     if (agreeResult.HasError)
                     {
                         Bribebex.WPF.Core.MessageBox.Error(string.Format("协议信息查询失败，{0}", agreeResult.ErrorInfo), "错误");
@@ -123,7 +123,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             else
             {
                 //计划签名场景
-                if (CheckStepIntoConstract())
+                if (IsProfessionalInvestor())
                 { return true; }
                 // The switch is read again here because this path can also be disabled by the same
                 // setting.
@@ -191,7 +191,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             var jourResult = await AppropriateSecutradeJour(inputConfirm);
                             if (!jourResult.HasError)
                             {
-                                await ImformationRecord(jourResult.Response.InstrBatchNo);
+                                await AppropriateImformationRecord(jourResult.Response.InstrBatchNo);
                             }
                         });
                     }
@@ -214,19 +214,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // split is not requested.
             if (splitType == SplitTypeEnum.None && !IsForceSplit)
             {
-                return await EntrustSingle(entrustBS);
+                return await EntrustAsync(entrustBS);
             }
 
             var splitParam = new SplitParameter()
             {
                 SplitType = splitType,
-                SplitMode = SplitModeEnum.Default,
+                SplitMode = SplitModeEnum.SecuSplit,
                 StockType = stockType,
                 ExchangeType = exchangeType,
                 EntrustProp = entrustProp,
                 EntrustAmount = entrustAmount,
                 IsSplitCountLimt = true,
-                NodeType = GetCurrentNode().NodeType
+                NodeType = GetCurrentUser().NodeType
             };
             // Splits by value also need the order value and a split price; splits by amount need
             // only the amount.
@@ -248,7 +248,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 reply.SetError("拆单笔数超过最大限制");
                 return reply;
             }
-            return await EntrustSplit(amountList, entrustBS);
+            return await EntrustMany(amountList, entrustBS);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The entrust type is computed for both account kinds but is passed only on the margin
             // request.
-            char entrustType = wWEGdLoNk0(entrustBs);
+            char entrustType = GetCollateralRatio(entrustBs);
             // Only '1' selects the buy-side fields; any other value, including '2', takes the sell
             // side.
             string stockType = entrustBs == '1' ? StockTypeBuy : StockTypeSell;
@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // A missing amount becomes 0, so the order is still submitted rather than rejected
             // here.
             int entrustAmount = entrustBs == '1' ? (EntrustAmountBuy ?? 0) : (EntrustAmountSell ?? 0);
-            double entrustPrice = K6WGg9iCTR(entrustBs, stockType, entrustProp, exchangeType);
+            double entrustPrice = GetEntrustPrice(entrustBs, stockType, entrustProp, exchangeType);
             if (UseCredit)
             {
                 var marginRequest = new MarginEntrustRequest(CreUser) {
@@ -70,12 +70,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The side-dependent fields are resolved once, so every request in the batch shares
             // the same code, price, property and type; only the amount differs per entry.
             var order = new { 
-                entrustType = wWEGdLoNk0(entrustBs),
+                entrustType = GetCollateralRatio(entrustBs),
                 entrustProp = entrustBs == '1' ? EntrustPropBuy : EntrustPropSell,
                 exchangeType = entrustBs == '1' ? ExchangeTypeBuy : ExchangeTypeSell,
                 stockCode = entrustBs == '1' ? StockCodeBuy : StockCodeSell,
                 entrustAmount = entrustBs == '1' ? (EntrustAmountBuy ?? 0) : (EntrustAmountSell ?? 0),
-                entrustPrice = K6WGg9iCTR(entrustBs, entrustBs == '1' ? StockTypeBuy : StockTypeSell, entrustBs == '1' ? EntrustPropBuy : EntrustPropSell, entrustBs == '1' ? ExchangeTypeBuy : ExchangeTypeSell),
+                entrustPrice = GetEntrustPrice(entrustBs, entrustBs == '1' ? StockTypeBuy : StockTypeSell, entrustBs == '1' ? EntrustPropBuy : EntrustPropSell, entrustBs == '1' ? ExchangeTypeBuy : ExchangeTypeSell),
             };
             if (UseCredit)
             {
@@ -122,24 +122,24 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private async void OnEnterShortcut(IShortcut shortcut)
         {
-            if (FocusedPanel == FocusedPanel.Left)
+            if (FocusedPanel == FocusedPanel.BuyPanel)
             {
                 if (FocusedElement == FocusedElement.InputBuyRatio)
                 {
                     // Because the handler is async void, an exception thrown by the submission
                     // cannot be caught by whoever raised the shortcut.
-                    await rXIoLk590R('1');
+                    await SubmitEntrustAsync('1');
                 }
                 else
                 {
                     MoveFocusHelper.MoveNextFocus(shortcut.Source);
                 }
             }
-            else if (FocusedPanel == FocusedPanel.Right)
+            else if (FocusedPanel == FocusedPanel.SellPanel)
             {
                 if (FocusedElement == FocusedElement.InputSellRatio)
                 {
-                    await rXIoLk590R('2');
+                    await SubmitEntrustAsync('2');
                 }
                 else
                 {
@@ -216,10 +216,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // This query is keyed only by exchange and code, and uses the credit user.
             var request = new ExteilgOfAgreementModelQryRequest(CreUser) {
-                ExchangeType = exchangeType,
+                AcctExchType = $"A0{exchangeType}",
                 StockCode = stockCode,
             };
-            return await CreUser.Api.CePTdNX8RNd8RrqIA(request);
+            return await CreUser.Api.QryExteilgOfAgreementModel(request);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Both accessors resolve the account through this method, so flipping UseCredit
             // switches every derived value between the credit user and the regular securities user
-            // on the next read; OnUseCreditChanged runs when UseCredit is set.
+            // on the next read; RefreshUser runs when UseCredit is set.
             return this.UseCredit ? base.CreUser : base.SecuUser;
         }
 
@@ -124,8 +124,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public bool UseCredit {
             get => GetValue<bool>(() => UseCredit);
             // Setting the same value again raises no callback when SetValue skips unchanged
-            // values; the account switch logic lives in OnUseCreditChanged.
-            set => SetValue(() => UseCredit, value, modelChanged: new Action(OnUseCreditChanged)); 
+            // values; the account switch logic lives in RefreshUser.
+            set => SetValue(() => UseCredit, value, new Action(RefreshUser)); 
         }
 
         /// <summary>
@@ -173,8 +173,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         public bool IsStockCodeRelation {
             get => GetValue<bool>(() => IsStockCodeRelation);
-            // OnStockCodeRelationChanged runs after the new value is stored.
-            set => SetValue(() => IsStockCodeRelation, value, modelChanged: new Action(OnStockCodeRelationChanged)); 
+            // SyncStockCode runs after the new value is stored.
+            set => SetValue(() => IsStockCodeRelation, value, new Action(SyncStockCode)); 
         }
         /// <summary>
         /// 是否启用上市登记功能
@@ -241,9 +241,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public string EntrustPropBuy 
         {
             get => GetValue<string>(() => EntrustPropBuy);
-            // Changing the order type triggers OnEntrustPropBuyChanged, which can reset dependent
+            // Changing the order type triggers SetEntrustPropBuyIfEntrustPropsBuyNotEmpty, which can reset dependent
             // price or amount fields.
-            set => SetValue(() => EntrustPropBuy, value, modelChanged: new Action(OnEntrustPropBuyChanged)); 
+            set => SetValue(() => EntrustPropBuy, value, new Action(SetEntrustPropBuyIfEntrustPropsBuyNotEmpty)); 
         }
         /// <summary>
         /// 买入价格
@@ -251,9 +251,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public double? EntrustPriceBuy 
         {
             get => GetValue<double?>(() => EntrustPriceBuy);
-            // Null means no price entered; OnEntrustPriceBuyChanged runs on every change,
+            // Null means no price entered; RefreshEntrustAmountBuy runs on every change,
             // including to null.
-            set => SetValue(() => EntrustPriceBuy, value, modelChanged: new Action(OnEntrustPriceBuyChanged)); 
+            set => SetValue(() => EntrustPriceBuy, value, new Action(RefreshEntrustAmountBuy)); 
         } 
         /// <summary>
         /// 价格额外加价 
@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             get => GetValue<int?>(() => EntrustAmountBuy);
             // Amount, price and balance each have change callbacks; if those callbacks set one
             // another, a change can cascade through all three.
-            set => SetValue(() => EntrustAmountBuy, value, modelChanged: new Action(OnEntrustAmountBuyChanged)); 
+            set => SetValue(() => EntrustAmountBuy, value, new Action(OnEntrustAmountBuyChanged)); 
         }
          /// <summary>
         /// 买数量额外增加
@@ -299,7 +299,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             get => GetValue<double?>(() => EntrustBalanceBuy);
             // Nullable so an empty balance can be told apart from zero.
-            set => SetValue(() => EntrustBalanceBuy, value, modelChanged: new Action(OnEntrustBalanceBuyChanged)); 
+            set => SetValue(() => EntrustBalanceBuy, value, new Action(OnEntrustBalanceBuyChanged)); 
         }
 
         /// <summary>

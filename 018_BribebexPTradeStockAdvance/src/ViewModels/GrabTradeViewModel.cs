@@ -294,7 +294,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 UpDownPercent = ConfigHelper.Read<double>(Constant.CONFIG_TOOL_GRABTRADE, "UpDownPercent", 0.08, true),
                 GEMUpDownPercent = ConfigHelper.Read<double>(Constant.CONFIG_TOOL_GRABTRADE, "GEMUpDownPercent", 0.18, true),
                 EntrustBalance = ConfigHelper.Read<double>(Constant.CONFIG_TOOL_GRABTRADE, "EntrustBalance", 1000000, true),
-                EntrustHandicap = ConfigHelper.Read<Handicap>(Constant.CONFIG_TOOL_GRABTRADE, "EntrustHandicap", Handicap.B1, true),
+                EntrustHandicap = ConfigHelper.Read<Handicap>(Constant.CONFIG_TOOL_GRABTRADE, "EntrustHandicap", Handicap.Buy1, true),
                 HandicapOffset = ConfigHelper.Read<int>(Constant.CONFIG_TOOL_GRABTRADE, "HandicapOffset", 0, true),
                 CrdtBuyEntrustType = ConfigHelper.Read<char>(Constant.CONFIG_TOOL_GRABTRADE, "CrdtBuyEntrustType", '6', true),
                 CrdtSellEntrustType = ConfigHelper.Read<char>(Constant.CONFIG_TOOL_GRABTRADE, "CrdtSellEntrustType", '6', true),
@@ -860,7 +860,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var stockMarketMessage = new StockMarketMessage
             {
                 QuoteCode = new QuoteCode(info.StockCode, info.MarketCode),
-                EventType = StockMarketEventType.Location,
+                EventType = StockMarketEventType.Code,
                 GroupId = GroupId
             };
 
@@ -905,7 +905,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     var entrustTitle = hasEntrust ? "您已委托该证券，重新委托?" : "请确认是否委托?";
                     var entrustInfo = new TradeConfirmInfo
                     {
-                        EntrustBS = EntrustBS.买入,
+                        EntrustBS = Bribebex.TradeApi.EntrustBs.Buy,
                         ExchangeType = exchangeType,
                         StockCode = stockCode,
                         StockName = stockName,
@@ -1139,15 +1139,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool IsReached(QuoteSnapshot snapshot)
         {
             // The two Shenzhen boards use GEMUpDownPercent (default 0.18); all other markets use
-            // UpDownPercent (default 0.08), and TriggerOperator.Include counts the threshold
+            // UpDownPercent (default 0.08), and TriggerOperator.GreatEqual counts the threshold
             // itself as reached.
             if (snapshot.MarketCode == MarketCode.深圳中小企业 || snapshot.MarketCode == MarketCode.深圳创业企业)
             {
-                return snapshot.IsReachedLimit((decimal)_parameter.GEMUpDownPercent, TriggerOperator.Include);
+                return snapshot.IsReachedLimit((decimal)_parameter.GEMUpDownPercent, TriggerOperator.GreatEqual);
             }
             else
             {
-                return snapshot.IsReachedLimit((decimal)_parameter.UpDownPercent, TriggerOperator.Include);
+                return snapshot.IsReachedLimit((decimal)_parameter.UpDownPercent, TriggerOperator.GreatEqual);
             }
         }
         /// <summary>
@@ -1167,7 +1167,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ExchangeType = exchangeType,
                 EntrustPrice = entrustPrice,
                 EntrustAmount = entrustAmount,
-                EntrustBs = EntrustBS.买入,
+                EntrustBs = Bribebex.TradeApi.EntrustBs.Buy,
                 PtEntrustSrc = TradeMenuId,
                 OpStation = GetOpStation((User)SecuUser)
             };
@@ -1196,7 +1196,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 EntrustProp = "0",
                 EntrustType = entrustType,
                 AssetProp = ((User)CreUser).AssetProp,      
-                RegisteSureFlag = SettingService.Read<bool>(Constant.SYSSETTING_IGNORE_SAME_ENTRUST_WARN) ? '1' : '0',
+                RegisteSureFlag = SettingService.Read<bool>(Constant.CONFIRM_AND_REPORT) ? '1' : '0',
                 PtEntrustSrc = TradeMenuId
             };
             var reply = await CreUser.Api.MarginEntrust(request);
