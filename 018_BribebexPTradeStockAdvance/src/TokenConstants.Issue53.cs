@@ -313,9 +313,17 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string DownLimit = "{ETFEntrustStatus:DownLimit}";
     }
 
-    /// <summary>Stand-in for the missing translation helper: no translation resources exist, so the text is shown as given.</summary>
+    /// <summary>
+    /// Stand-in for the screens' text lookup, which no file holds: nothing is decoded. Translate shows a text as
+    /// given (no translation resources exist); GetString gives an opaque token made from the key, the same each time.
+    /// </summary>
     internal static class LanguageHelper
     {
         internal static string Translate(string text) => text;
+
+        internal static string GetString(string key)
+        {
+            return "[LanguageHelper:" + key + "]";
+        }
     }
 }

@@ -465,7 +465,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     }
 
-                    BatchEntrust(request);
+                    SecuBatchEntrust(request);
                 }
                 else
                 {

@@ -167,16 +167,4 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
     }
-
-    /// <summary>
-    /// Stand-in for the screen's text lookup, which no file holds: nothing is decoded; GetString
-    /// gives an opaque token made from the key, the same one each time.
-    /// </summary>
-    internal static class LanguageHelper
-    {
-        internal static string GetString(string key)
-        {
-            return "[LanguageHelper:" + key + "]";
-        }
-    }
 }

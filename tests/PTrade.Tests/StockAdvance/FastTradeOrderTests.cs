@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure.Enums;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
+using Xunit;
+
+namespace PTrade.Tests.StockAdvance
+{
+    // The fast-trade panel (018 FastTradePanelViewModel, a WPF plug-in) sends an order above the
+    // shipped SplitAmount in parts of decreasing size under the per-order maximum; with the user's
+    // batch setting on, as one batch whose fields list the parts with "|" after each
+    // (Constants.CurrencyTradeCnDivide), through the logged-in user's trade API. Its reply handler
+    // reads each part's result and counter number by the same separator.
+    public class FastTradeOrderTests
+    {
+        [Fact]
+        public void AnOrderAboveTheSplitAmountGoesOutAsOneBatchWhosePartsTheCounterNumbersEach()
+        {
+            var secu = LoginTests.LogIn();
+            var settings = PTradeCore.CoreGlobal.Global.UserConfig;
+            settings.SetItem("MaxSplitAmount", 10);
+            settings.SetItem("BuyScreenBatchTrade", true);
+            try
+            {
+                var reply = TradeDataTests.Run(() =>
+                {
+                    const int amount = 2500000;
+                    Assert.True(amount > SettingService.Read<int>("SplitAmount") && SettingService.Read<bool>("BuyScreenBatchTrade"));
+                    var parts = TradeHelper.GetSplitAmountList(SplitTypeEnum.NoSplit, SplitModeEnum.SecuSplit, "0", "1", "0", amount, true, secu.NodeType);
+                    Assert.Equal(new List<int> { 1000000, 999900, 500100 }, parts);
+                    Assert.True(parts.Count <= SettingService.Read<int>("MaxSplitAmount"));
+
+                    var request = new SecuBatchEntrustRequest(secu) { EntrustNum = parts.Count };
+                    foreach (var part in parts)
+                    {
+                        request.ExchangeTypeStr += "1";
+                        request.EntrustBsStr += '1';
+                        request.StockCodeStr += "600000" + Constants.CurrencyTradeCnDivide;
+                        request.EntrustPriceStr += 10.5 + Constants.CurrencyTradeCnDivide;
+                        request.EntrustAmountStr += part + Constants.CurrencyTradeCnDivide;
+                        request.EntrustPropStr += "0";
+                    }
+                    return TradeDataTests.Answer(secu.Api.SecuBatchEntrust(request));
+                });
+
+                Assert.False(reply.HasError, reply.ErrorInfo);
+                Assert.Equal(3, reply.Response.SuccessNum);
+                Assert.Equal("000", reply.Response.EntrustResult);
+                var numbers = reply.Response.EntrustNoStr.Split('|');
+                Assert.All(new[] { numbers[0], numbers[1], numbers[2] }, n => Assert.False(string.IsNullOrEmpty(n)));
+                Assert.Equal("500100", reply.Response.EntrustAmountStr.Split('|')[2]);
+            }
+            finally
+            {
+                settings.Modules.RemoveAll(m => m.Key == "MaxSplitAmount" || m.Key == "BuyScreenBatchTrade");
+            }
+        }
+    }
+}
