@@ -69,6 +69,8 @@ namespace PTrade.Tests.StrategyMonitor
             item.Triggered = (s, e) => fired++;
             var quote = Snapshot("600000", 10m);
             quote.LastPrice = quote.UpPrice = 11m;
+            // At limit-up no one offers.
+            quote.OfferInfos.Clear();
             quote.PreClose = quote.OpenPrice = 10m;
             quote.TotalBalance = 14000m;
 
