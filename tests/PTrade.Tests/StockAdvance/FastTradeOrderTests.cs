@@ -10,10 +10,10 @@ using Xunit;
 namespace PTrade.Tests.StockAdvance
 {
     // The fast-trade panel (018 FastTradePanelViewModel, a WPF plug-in) sends an order above the
-    // shipped SplitAmount in parts of decreasing size under the per-order maximum; with the user's
-    // batch setting on, as one batch whose fields list the parts with "|" after each
-    // (Constants.CurrencyTradeCnDivide), through the logged-in user's trade API. Its reply handler
-    // reads each part's result and counter number by the same separator.
+    // shipped SplitAmount in parts of decreasing size under the per-order maximum, at most the shipped
+    // MaxSplitAmount of them; with the user's batch setting on, as one batch whose fields list the
+    // parts with "|" after each (Constants.CurrencyTradeCnDivide), through the logged-in user's trade
+    // API. Its reply handler reads each part's result and counter number by the same separator.
     public class FastTradeOrderTests
     {
         [Fact]
@@ -21,7 +21,6 @@ namespace PTrade.Tests.StockAdvance
         {
             var secu = LoginTests.LogIn();
             var settings = PTradeCore.CoreGlobal.Global.UserConfig;
-            settings.SetItem("MaxSplitAmount", 10);
             settings.SetItem("BuyScreenBatchTrade", true);
             try
             {
@@ -55,7 +54,7 @@ namespace PTrade.Tests.StockAdvance
             }
             finally
             {
-                settings.Modules.RemoveAll(m => m.Key == "MaxSplitAmount" || m.Key == "BuyScreenBatchTrade");
+                settings.Modules.RemoveAll(m => m.Key == "BuyScreenBatchTrade");
             }
         }
     }
