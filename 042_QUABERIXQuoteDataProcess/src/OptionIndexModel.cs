@@ -78,11 +78,11 @@ namespace QUABERIX.QuoteDataProcess
         {
             get
             {
-                // Codes starting with 510 or 511 get a 0.0001 tick; all others, including a null
-                // code, get 0.5.
-                if (Snapshot.MarketCode == null)
+                // Options on an underlying whose code starts with 510 or 511 (the funds) get a
+                // 0.0001 tick; all others, including one with no underlying, get 0.5.
+                if (Snapshot.Underlying == null)
                     return 0.5;
-                else if (Snapshot.MarketCode.StartsWith("510") || Snapshot.MarketCode.StartsWith("511"))
+                else if (Snapshot.Underlying.StartsWith("510") || Snapshot.Underlying.StartsWith("511"))
                     return 0.0001;
                 else return 0.5;
             }

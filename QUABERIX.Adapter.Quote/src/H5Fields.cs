@@ -2,7 +2,7 @@ namespace QUABERIX.Adapter.Quote
 {
     /// <summary>
     /// H5 行情协议的业务号、功能号、组号与字段号：取 050 的 H5SdkHelper 与 DataHandleHelper 所发所读的号。
-    /// 分时请求的功能号与分时组号、K 线的分钟周期没有文件给出，取由名字做成的记号值（Token），真服务器不认得它们。
+    /// 分时与逐笔请求的功能号与组号、K 线的分钟周期没有文件给出，取由名字做成的记号值（Token），真服务器不认得它们。
     /// </summary>
     internal static class H5Fields
     {
@@ -13,17 +13,20 @@ namespace QUABERIX.Adapter.Quote
         internal const int FunctionSubscribe = 4001;
         internal const int FunctionKLineByRange = 6003;
         internal static readonly int FunctionTrend = Token("H5Fields.FunctionTrend");
+        internal static readonly int FunctionTick = Token("H5Fields.FunctionTick");
 
-        /// <summary>多品种组、K 线组、买盘组、卖盘组、分时组</summary>
+        /// <summary>多品种组、K 线组、买盘组、卖盘组、分时组、逐笔组</summary>
         internal const int Codes = 20030, KLines = 20050, Bids = 10068, Offers = 10069;
         internal static readonly int Trends = Token("H5Fields.Trends");
+        internal static readonly int Ticks = Token("H5Fields.Ticks");
 
         internal const int ProdCode = 48, MarketCode = 167, Name = 55, Mic = 20018, QueryNewest = 61, SubscribeType = 13;
         internal const int LastPrice = 31, OpenPrice = 10018, HighPrice = 332, LowPrice = 333, ClosePrice = 10204, PreClose = 140,
             UpPrice = 20028, DownPrice = 20029, AvgPrice = 49, Change = 20037, ChangePct = 20038, SettlementPrice = 27,
             PreSettlementPrice = 28, IOPV = 29, TotalAmount = 387, TotalBalance = 8504, SharesPerHand = 72, TickSize = 20112,
             TimeStamp = 10178, MarketDate = 230, TradeMinutes = 20059, Position = 95, Underlying = 20101, CallPut = 20107,
-            ExpireDate = 20110, LevelPrice = 20067, LevelAmount = 39;
+            ExpireDate = 20110, LevelPrice = 20067, LevelAmount = 39, ExercisePrice = 20103, ExerciseDate = 20102, CurrentAmount = 30,
+            TradeStatus = 10135;
         internal const int RightMode = 20044, Period = 20061, Direction = 23005, BeginDate = 20048, EndDate = 20049, KLineDate = 20041;
 
         /// <summary>周期：0 日线、1 周线</summary>

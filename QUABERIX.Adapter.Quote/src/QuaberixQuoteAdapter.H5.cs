@@ -263,26 +263,48 @@ namespace QUABERIX.Adapter.Quote
         /// <summary>分时（记号功能号）：请求带一个空的分时组，应答里每条是一个分时点。</summary>
         private List<TrendInfo> QueryTrend(string prodCode, string marketCode, int date)
         {
-            if (CurrentSession == null) return new List<TrendInfo>();
-            using (var answer = Call(H5Fields.FunctionTrend, r =>
+            return QueryHistory(H5Fields.FunctionTrend, H5Fields.Trends, prodCode, marketCode, date, t => new TrendInfo
+            {
+                DateTime = ToDate((int)t.GetItem(H5Fields.MarketDate).GetInt32(0)),
+                Time = (int)t.GetItem(H5Fields.TimeStamp).GetInt32(0),
+                Price = Price(t, H5Fields.LastPrice),
+                AvgPrice = Price(t, H5Fields.AvgPrice),
+                Amount = (decimal)(t.GetItem(H5Fields.TotalAmount).GetDouble(0) / 100),
+                Balance = (decimal)t.GetItem(H5Fields.TotalBalance).GetDouble(0),
+                Position = (long)t.GetItem(H5Fields.Position).GetInt64(0),
+                SharesPerHand = (int)t.GetItem(H5Fields.SharesPerHand).GetInt32(0)
+            });
+        }
+
+        /// <summary>逐笔（记号功能号）：与分时同样请求，应答里每条是一笔成交，时间为 HHmmssfff，现手按两位小数缩放。</summary>
+        private List<TickInfo> QueryTicks(string prodCode, string marketCode, int date)
+        {
+            return QueryHistory(H5Fields.FunctionTick, H5Fields.Ticks, prodCode, marketCode, date, t =>
+            {
+                var time = (int)t.GetItem(H5Fields.TimeStamp).GetInt32(0);
+                return new TickInfo
+                {
+                    DateTime = ToDate((int)t.GetItem(H5Fields.MarketDate).GetInt32(0)).AddMilliseconds(time / 10000000 * 3600000 + time / 100000 % 100 * 60000 + time % 100000),
+                    Time = time,
+                    Price = Price(t, H5Fields.LastPrice),
+                    Amount = (long)(t.GetItem(H5Fields.CurrentAmount).GetDouble(0) / 100)
+                };
+            });
+        }
+
+        /// <summary>一个代码某日（0 为全部）的分时或逐笔：请求带一个空的组，应答的组里每条是一个点，按时间先后；未连接时为空。</summary>
+        private List<T> QueryHistory<T>(int functionId, int groupTag, string prodCode, string marketCode, int date, Func<IRecord, T> read)
+        {
+            if (CurrentSession == null) return new List<T>();
+            using (var answer = Call(functionId, r =>
             {
                 r.GetItem(H5Fields.ProdCode).SetString(prodCode);
                 r.GetItem(H5Fields.MarketCode).SetString(marketCode);
                 r.GetItem(H5Fields.MarketDate).SetInt32((uint)date);
-                r.SetGroup(H5Fields.Trends);
+                r.SetGroup(groupTag);
             }))
             {
-                return Records(null, answer, H5Fields.Trends).Select(t => new TrendInfo
-                {
-                    DateTime = ToDate((int)t.GetItem(H5Fields.MarketDate).GetInt32(0)),
-                    Time = (int)t.GetItem(H5Fields.TimeStamp).GetInt32(0),
-                    Price = Price(t, H5Fields.LastPrice),
-                    AvgPrice = Price(t, H5Fields.AvgPrice),
-                    Amount = (decimal)(t.GetItem(H5Fields.TotalAmount).GetDouble(0) / 100),
-                    Balance = (decimal)t.GetItem(H5Fields.TotalBalance).GetDouble(0),
-                    Position = (long)t.GetItem(H5Fields.Position).GetInt64(0),
-                    SharesPerHand = (int)t.GetItem(H5Fields.SharesPerHand).GetInt32(0)
-                }).ToList();
+                return Records(null, answer, groupTag).Select(read).ToList();
             }
         }
 
@@ -328,8 +350,14 @@ namespace QUABERIX.Adapter.Quote
                 Position = (long)record.GetItem(H5Fields.Position).GetInt64(0),
                 Underlying = record.GetItem(H5Fields.Underlying).GetString(0),
                 CallPut = record.GetItem(H5Fields.CallPut).GetString(0),
-                ExpireDate = (int)record.GetItem(H5Fields.ExpireDate).GetInt32(0)
+                ExpireDate = (int)record.GetItem(H5Fields.ExpireDate).GetInt32(0),
+                ExercisePrice = Price(record, H5Fields.ExercisePrice),
+                ExerciseDate = (int)record.GetItem(H5Fields.ExerciseDate).GetInt32(0)
             };
+            // 交易状态：快照所带的状态名或状态号，没有或不认得时为未开盘
+            TradeStatus status;
+            Enum.TryParse(record.GetItem(H5Fields.TradeStatus).GetString(0), true, out status);
+            snapshot.TradeStatus = status;
             snapshot.DataTime = ToDate(snapshot.MarketDate);
             snapshot.BidInfos = Levels(record, H5Fields.Bids);
             snapshot.OfferInfos = Levels(record, H5Fields.Offers);

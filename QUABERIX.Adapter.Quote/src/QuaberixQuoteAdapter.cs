@@ -408,9 +408,16 @@ namespace QUABERIX.Adapter.Quote
             return QueryTrend(prodCode, marketCode, date).Skip(Math.Max(startIndex, 0)).Where(t => t.Time >= minTime).ToList();
         }
 
+        /// <summary>
+        /// date（0 为全部）的逐笔，按时间先后：向后（Forward）从第 startIndex 笔起，向前从倒数第 startIndex 笔往前，取 count 笔（0 为全部）。
+        /// </summary>
         public IList<TickInfo> GetTick(string prodCode, string marketCode, int date, int startIndex, SearchDirection direction, int count)
         {
-            return new List<TickInfo>();
+            var ticks = QueryTicks(prodCode, marketCode, date);
+            int start = Math.Max(startIndex, 0), take = count > 0 ? count : int.MaxValue;
+            if (direction == SearchDirection.Forward) return ticks.Skip(start).Take(take).ToList();
+            var before = ticks.Take(Math.Max(ticks.Count - start, 0)).ToList();
+            return before.Skip(Math.Max(before.Count - take, 0)).ToList();
         }
 
         public IList<MarketInfo> GetMarketList(string marketCode)

@@ -11,7 +11,7 @@ namespace QUABERIX.Component.Quote
 {
     /// <summary>
     /// 行情图表的基类：模板里的 StockChartX（PART_Chart）就绪后发出 ChartInitComplete，
-    /// 按 StockCodeKey 从行情适配器取数据画出。
+    /// 按 StockCodeKey（没有另行给出时取视图模型的）从行情适配器取数据画出。
     /// </summary>
     public class QuaberixQuoteChart : ComponentBase
     {
@@ -36,6 +36,11 @@ namespace QUABERIX.Component.Quote
 
         /// <summary>图上的线被拖动完成：转发 StockChartX 的同名事件。</summary>
         public event EventHandler<LineStudyMovingCompleteEventArgs> LineStudyMovingComplete;
+
+        public QuaberixQuoteChart()
+        {
+            ViewModelStockCode.Take(this, StockCodeKeyProperty);
+        }
 
         public StockChartX Chart { get; private set; }
 

@@ -5,12 +5,31 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
 
 namespace QUABERIX.Component.Quote
 {
+    /// <summary>
+    /// 组件所显示的代码：没有另行给出（本地值、模板绑定或样式）时，加载后取所在视图的模型（DataContext）的 StockCodeKey，
+    /// 视图模型换代码时随之而换。
+    /// </summary>
+    internal static class ViewModelStockCode
+    {
+        internal static void Take(FrameworkElement component, DependencyProperty stockCodeKey)
+        {
+            component.Loaded += (s, e) =>
+            {
+                if (DependencyPropertyHelper.GetValueSource(component, stockCodeKey).BaseValueSource == BaseValueSource.Default)
+                {
+                    component.SetBinding(stockCodeKey, new Binding("StockCodeKey"));
+                }
+            };
+        }
+    }
+
     /// <summary>
     /// 显示一个代码行情的组件的基类：StockCodeKey 变化时订阅该代码，推送来的快照放进 Snapshot 供模板绑定。
     /// </summary>
@@ -21,6 +40,11 @@ namespace QUABERIX.Component.Quote
 
         public static readonly DependencyProperty SnapshotProperty = DependencyProperty.Register("Snapshot", typeof(QuoteSnapshot), typeof(QuaberixQuoteSnapshotComponent),
             new PropertyMetadata(null, (d, e) => ((QuaberixQuoteSnapshotComponent)d).OnSnapshotChanged((QuoteSnapshot)e.NewValue)));
+
+        public QuaberixQuoteSnapshotComponent()
+        {
+            ViewModelStockCode.Take(this, StockCodeKeyProperty);
+        }
 
         public QuoteCode StockCodeKey
         {

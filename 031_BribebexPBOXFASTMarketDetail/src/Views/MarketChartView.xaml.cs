@@ -8,6 +8,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.PBOXFAST.Infrastructure.Quotes;
@@ -66,6 +67,11 @@ namespace Bribebex.PBOXFAST.MarketDetail.Views
             this.QuaberixQuoteTabControl.SelectionChanged += MenuControl_SelectionChanged;
             this.quaberixQuoteTrendChart.ChartInitComplete += OnChartInitComplete;            // 分时图初始化完成
             this.quaberixQuoteKLineChart.ChartInitComplete += OnChartInitComplete;            // K线图初始化完成
+            // The news tabs show the view model's code, as the quote components do; bound here because
+            // the news list registers its property under a hidden name, which a XAML binding cannot find.
+            this.infoNews.SetBinding(QuaberixInfoNews.StockCodeKeyProperty, new Binding("StockCodeKey"));
+            this.infoAnnouncement.SetBinding(QuaberixInfoAnnouncement.StockCodeKeyProperty, new Binding("StockCodeKey"));
+            this.infoReport.SetBinding(QuaberixInfoReport.StockCodeKeyProperty, new Binding("StockCodeKey"));
             // ConfigInit reads the candlestick chart, so it must follow InitializeComponent.
             this.ConfigInit();
             this.Init();

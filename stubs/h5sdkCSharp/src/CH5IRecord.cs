@@ -215,6 +215,8 @@ namespace h5sdkCSharp
 
         internal void Add(CH5IRecord record) => records.Add(record);
 
+        internal void RemoveAll(Predicate<CH5IRecord> match) => records.RemoveAll(match);
+
         internal void SetOwner(CH5IHsCommMessage owner)
         {
             Owner = owner;

@@ -11,10 +11,12 @@ namespace h5sdkCSharp
 {
     internal sealed class H5QuoteBook
     {
-        internal const int FunctionMarketCodes = 2003, FunctionSubscribe = 4001, FunctionKLine = 6003, TagCodes = 20030;
+        internal const int FunctionServerInfo = 1004, FunctionMarkets = 2002, FunctionMarketCodes = 2003, FunctionSnapshot = 3001,
+            FunctionSubscribe = 4001, FunctionKLine = 6003, TagCodes = 20030;
         private const int TagCode = 48, TagMarket = 167, TagName = 55, TagPrice = 31, TagPreClose = 140, TagDate = 230,
             TagVolume = 387, TagBalance = 8504, TagSubscribeType = 13, TagMic = 20018, TagBars = 20050, TagBarDate = 20041,
-            TagOpen = 10018, TagHigh = 332, TagLow = 333, TagClose = 10204, TagPeriod = 20061, TagBegin = 20048, TagEnd = 20049;
+            TagOpen = 10018, TagHigh = 332, TagLow = 333, TagClose = 10204, TagPeriod = 20061, TagBegin = 20048, TagEnd = 20049,
+            TagMics = 20052, TagMarketList = 30065, TagMarketTypes = 20022, TagMarketName = 20023, TagPriceScale = 20024, TagPrecision = 71;
 
         private readonly object sync = new object();
         private readonly Dictionary<string, CH5IRecord> latest = new Dictionary<string, CH5IRecord>();
@@ -57,11 +59,16 @@ namespace h5sdkCSharp
         /// <summary>
         /// Fills an answer, made as a copy of its request, from the quotes held: each record of its groups that names a
         /// held code takes the code's fields; an empty group of an answer that names a held code takes the code's
-        /// history of the date asked (230; every date when none), oldest first; a market-code request (2003) lists the
-        /// codes held in the market asked (167), with the market as its 20018; a K-line request (6003) takes the
-        /// code's bars (20050) of the period asked (20061: 0 day, 1 week, 2 month) between its begin and end dates
-        /// (20048, 20049; 0 leaves either open). A subscription (4001) of type 1 (13) adds the codes of its 20030
-        /// group to the session's subscriptions; any other type takes them out.
+        /// history of the date asked (230; every date when none), oldest first; a snapshot request (3001) keeps only the
+        /// held codes of its 20030 group, so a code never published comes back as none; a market-code request (2003)
+        /// lists the codes held in the market asked (167) with all their fields, with the market as its 20018; a K-line
+        /// request (6003) takes the code's bars (20050) of the period asked (20061: 0 day, 1 week, 2 month) between its
+        /// begin and end dates (20048, 20049; 0 leaves either open). The markets are those of the codes held, a
+        /// market "mic@block" (or a market with no '@', its own MIC and an empty block): a server-information request
+        /// (1004) lists their MICs (20018 of group 20052); a market request (2002) gives each MIC record of its 30065
+        /// group the MIC's markets (group 20022: name 20023, block 167), each with price scale 1 (20024: prices are
+        /// kept as published) and as many decimals (71) as its published prices (31) carry. A subscription (4001) of
+        /// type 1 (13) adds the codes of its 20030 group to the session's subscriptions; any other type takes them out.
         /// </summary>
         internal void Answer(CH5IHsCommMessage answer, HashSet<string> subscriptions)
         {
@@ -101,23 +108,56 @@ namespace h5sdkCSharp
                             }
                         }
                         break;
+                    case FunctionSnapshot:
+                        body.GetGroup(TagCodes)?.RemoveAll(r => Key(r) == null || !latest.ContainsKey(Key(r)));
+                        break;
+                    case FunctionServerInfo:
+                        var mics = body.SetGroup(TagMics);
+                        foreach (var mic in Markets().Select(m => Mic(m.Key)).Distinct()) mics.AddRecord().GetItem(TagMic).SetString(mic, 0);
+                        break;
+                    case FunctionMarkets:
+                        var asked = body.GetGroup(TagMarketList);
+                        for (int i = 0; i < (asked?.GetRecordCount() ?? 0); i++)
+                        {
+                            var mic = Text(asked.GetRecord(i), TagMic);
+                            var types = asked.GetRecord(i).SetGroup(TagMarketTypes);
+                            foreach (var inMic in Markets().Where(m => Mic(m.Key) == mic))
+                            {
+                                var type = types.AddRecord();
+                                type.GetItem(TagMarketName).SetString(inMic.Key, 0);
+                                type.GetItem(TagMarket).SetString(inMic.Key.Substring(mic.Length).TrimStart('@'), 0);
+                                type.GetItem(TagPriceScale).SetInt32(1, 0);
+                                type.GetItem(TagPrecision).SetInt32((uint)inMic.Max(q => Decimals(Value(q, TagPrice))), 0);
+                            }
+                        }
+                        break;
                     case FunctionMarketCodes:
                         var market = Text(body, TagMarket);
                         var inMarket = latest.Values.Where(r => market.Length > 0 && Text(r, TagMarket) == market).ToList();
                         if (inMarket.Count == 0) break;
                         body.GetItem(TagMic).SetString(market, 0);
                         var list = body.SetGroup(TagCodes);
-                        foreach (var held in inMarket)
-                        {
-                            var record = list.AddRecord();
-                            foreach (var tag in new[] { TagCode, TagMarket, TagName }) record.GetItem(tag).SetString(Text(held, tag), 0);
-                        }
+                        foreach (var held in inMarket) list.Add(CH5IRecord.Copy(held));
                         break;
                     case FunctionKLine:
                         if (key != null && history.ContainsKey(key)) Bars(body, history[key]);
                         break;
                 }
             }
+        }
+
+        /// <summary>The quotes held, by market.</summary>
+        private IEnumerable<IGrouping<string, CH5IRecord>> Markets() => latest.Values.GroupBy(r => Text(r, TagMarket));
+
+        /// <summary>The MIC of a market: its name up to '@'.</summary>
+        private static string Mic(string market) => market.Split('@')[0];
+
+        /// <summary>The decimal places that a price carries (at most 6).</summary>
+        private static int Decimals(double price)
+        {
+            int places = 0;
+            while (places < 6 && Math.Round(price, places) != price) places++;
+            return places;
         }
 
         /// <summary>Bars of the code's history: the day's last quote holds the day's volume and balance.</summary>

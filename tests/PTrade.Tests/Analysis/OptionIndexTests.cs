@@ -52,6 +52,20 @@ namespace PTrade.Tests.Analysis
         }
 
         [Fact]
+        public void AFundOptionsBidAndAskVolatilitiesFollowItsBidAndAskPrices()
+        {
+            var put = new OptionIndexModel();
+            put.UpdateSnapshot(Quote("10000002", "P", 0.15m, 0.1506m, 0.1512m, 3.1m));
+            put.Snapshot.Underlying = "510050";
+
+            put.UpdateFirstIV(3.0, new List<OptionTCodeModel>());
+
+            // The two prices are the default pricing's at volatilities 0.186 and 0.187 (S 3.0, K 3.1, 90 days).
+            Assert.Equal(0.186, put.OptionIndexSnapshot.BidIV, 3);
+            Assert.Equal(0.187, put.OptionIndexSnapshot.AskIV, 3);
+        }
+
+        [Fact]
         public void AZeroUnderlyingPriceLeavesTheRatiosUntouched()
         {
             var call = new OptionIndexModel();

@@ -35,6 +35,14 @@ namespace PTrade.Tests.H5
         {
             using (var server = new H5StandInServer().Start())
             {
+                foreach (var code in new[] { "600570", "000001" })
+                {
+                    var quote = new CH5IRecord();
+                    quote.GetItem(48).SetString(code, 0);
+                    quote.GetItem(167).SetString("XSHG.ESA.M", 0);
+                    quote.GetItem(31).SetDouble(code == "600570" ? 35.21 : 11.5, 0);
+                    server.Publish(quote);
+                }
                 var adapter = H5SDK.CreateH5SdkAdapter("app-key", "app-secret");
                 var session = CreateSession(adapter, server.Port);
                 try
@@ -60,7 +68,7 @@ namespace PTrade.Tests.H5
                     Assert.Equal(2, rows.RecordCount);
                     Assert.Equal("000001", rows.GetRecord(1).GetItem(48).GetString(0));
                     Assert.Equal("XSHG.ESA.M", rows.GetRecord(1).GetItem(167).GetString(0));
-                    Assert.Equal(0d, rows.GetRecord(0).GetItem(31).GetDouble(0));
+                    Assert.Equal(35.21, rows.GetRecord(0).GetItem(31).GetDouble(0));
                     Assert.Null(reply.GetGroup(20052));
                 }
                 finally

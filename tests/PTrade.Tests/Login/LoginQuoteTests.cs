@@ -6,10 +6,13 @@ using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Login;
 using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
 using h5sdkCSharp;
 using QUABERIX.Adapter.Quote;
+using QUABERIX.Adapter.Quote.CacheModels;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
+using QUABERIX.QuoteDataProcess;
 using Xunit;
 
 namespace PTrade.Tests.Login
@@ -21,6 +24,9 @@ namespace PTrade.Tests.Login
     public class LoginQuoteTests
     {
         private static H5StandInServer server;
+
+        /// <summary>The stand-in on the port that the shipped settings name, started once for the tests that use it.</summary>
+        internal static H5StandInServer StandIn(int port) => server = server ?? new H5StandInServer(port).Start();
 
         private static CH5IRecord Quote(string code, string market, double price, uint date = 0, uint time = 0)
         {
@@ -46,7 +52,7 @@ namespace PTrade.Tests.Login
                     var config = AdapterConfig.Deserilize(SystemHelper.AdapterSettingPath, true);
                     var shipped = config.GetCurrentAdapter().Servers.Single();
                     Assert.Equal("127.0.0.1", shipped.Ip);
-                    server = server ?? new H5StandInServer(shipped.Port).Start();
+                    StandIn(shipped.Port);
 
                     var adapter = QuaberixContext.QuoteAdapter;
                     var reported = new List<SessionStatus>();
@@ -93,6 +99,8 @@ namespace PTrade.Tests.Login
                 var second = QuoteHelper.GetSnapshot("000001", "XSHE");
                 Assert.Equal((35.21m, 100), (first.LastPrice, first.SharesPerHand));
                 Assert.Equal((11.5m, "XSHE"), (second.LastPrice, second.MarketCode));
+                // A code never published is none (031's alert settings then report it as not listed).
+                Assert.Null(QuoteHelper.GetSnapshot("600999", "XSHG"));
 
                 adapter.CancelSubscribe(subscriber);
                 Assert.Equal(0, server.Publish(Quote("600570", "XSHG", 35.3)));
@@ -120,6 +128,99 @@ namespace PTrade.Tests.Login
 
                 var trend = adapter.GetTrend("600036", "XSHG", 20240102, 0, 1000);
                 Assert.Equal(new[] { (1000, 31.5m), (1030, 29.8m) }, trend.Select(t => (t.Time, t.Price)));
+            });
+        }
+
+        [Fact]
+        public void TicksComeBackForAPublishedCodeAsTheQuoteHelperAsks()
+        {
+            WithStartedQuotes(adapter =>
+            {
+                foreach (var (time, price, lots) in new[] { (93000000u, 8.51, 12.0), (93003000u, 8.52, 3.0), (93006500u, 8.5, 7.0) })
+                {
+                    var quote = Quote("600016", "XSHG", price, 20240105, time);
+                    quote.GetItem(30).SetDouble(lots * 100, 0);
+                    server.Publish(quote);
+                }
+
+                List<TickInfo> ticks = null;
+                QuoteHelper.GetTickList("600016", "XSHG", 20240105, 0, SearchDirection.Backward, 2, t => ticks = t);
+
+                Assert.Equal(new[] { (93003000, 8.52m, 3L), (93006500, 8.5m, 7L) }, ticks.Select(t => (t.Time, t.Price, t.Amount)));
+                Assert.Equal(new DateTime(2024, 1, 5, 9, 30, 6, 500), ticks[1].DateTime);
+                Assert.Equal(8.51m, adapter.GetTick("600016", "XSHG", 20240105, 0, SearchDirection.Forward, 1).Single().Price);
+            });
+        }
+
+        [Fact]
+        public void ALimitUpQuoteCarriesItsTradingStatusAndItsMarketsExchangeType()
+        {
+            WithStartedQuotes(adapter =>
+            {
+                var quote = Quote("600554", "XSHG", 11.0);
+                quote.GetItem(55).SetString("S", 0);
+                quote.GetItem(140).SetDouble(10.0, 0);
+                quote.GetItem(20028).SetDouble(11.0, 0);
+                quote.GetItem(10135).SetString("Trading", 0);
+                server.Publish(quote);
+                server.Publish(Quote("600555", "XSHG", 9.0));
+
+                var limitUp = QuoteHelper.GetSnapshot("600554", "XSHG");
+                // The grab limit-up screen orders only a quote in continuous trading (GrabLimitUpViewModel.7).
+                Assert.Equal(TradeStatus.TradedConstituent, limitUp.TradeStatus);
+                Assert.False(limitUp.IsStopt());
+                Assert.Equal(TradeStatus.NonTradeTime, QuoteHelper.GetSnapshot("600555", "XSHG").TradeStatus);
+                // Its order goes out under the counter's exchange type of the quote's market (GrabLimitUpMonitorInfo).
+                Assert.Equal(ExchangeType.Sse, MarketExchangeTypeHelper.MarketCodeToExchangeType(limitUp.MarketCode));
+                Assert.Equal(ExchangeType.Szse, MarketExchangeTypeHelper.MarketCodeToExchangeType("XSHE.ESA.M"));
+            });
+        }
+
+        [Fact]
+        public void TheEtfArbitrageReadsTheFundsPriceOfItsExchange()
+        {
+            WithStartedQuotes(adapter =>
+            {
+                server.Publish(Quote("510300", "XSHG", 3.912));
+
+                var info = new ETFArbitageService().GetETFCodeMonitorInfo(
+                    new ETFCodeQryResponse { FundCode = "510300", ExchangeType = ExchangeType.Sse, ReportUnit = 900000 }, new List<ETFComponentInfo>());
+
+                Assert.Equal(3.912, info.LastPrice, 6);
+                Assert.Equal(3.912 * 900000, info.EstimateBalance, 3);
+            });
+        }
+
+        [Fact]
+        public void AnOptionChainIsBuiltForAPublishedUnderlyingWithItsStrikes()
+        {
+            WithStartedQuotes(adapter =>
+            {
+                uint expire = uint.Parse(DateTime.Today.AddDays(90).ToString("yyyyMMdd"));
+                server.Publish(Quote("510050", "XSHG", 3.2));
+                foreach (var (code, callPut, strike) in new[] { ("10000001", "C", 3.0), ("10000002", "P", 3.0), ("10000003", "C", 3.1), ("10000004", "P", 3.1) })
+                {
+                    var option = Quote(code, "XSHO", callPut == "C" ? 0.25 : 0.05);
+                    option.GetItem(20101).SetString("510050", 0);
+                    option.GetItem(20107).SetString(callPut, 0);
+                    option.GetItem(20103).SetDouble(strike, 0);
+                    option.GetItem(20102).SetInt32(expire, 0);
+                    option.GetItem(20110).SetInt32(expire, 0);
+                    server.Publish(option);
+                }
+                // The login loads each market's code table as it starts.
+                adapter.InitData(MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(null), -1);
+
+                new Main(new List<QuoteCode> { new QuoteCode { MarketCode = "XSHO" } }).Start();
+
+                // Once the chain subscribes its codes, a quote of the underlying recomputes each pair.
+                var until = DateTime.Now.AddSeconds(10);
+                while (server.Publish(Quote("510050", "XSHG", 3.2)) == 0 && DateTime.Now < until) Thread.Sleep(50);
+                OptionIndexSnapshot index = null;
+                while ((index = adapter.CachedData.GetOptionIndexSnapshot("10000001", "XSHO")) == null && DateTime.Now < until) Thread.Sleep(50);
+                Assert.NotNull(index);
+                Assert.Equal(0.2, index.InnerPrice, 6);
+                Assert.NotNull(adapter.CachedData.GetOptionIndexSnapshot("10000004", "XSHO"));
             });
         }
     }

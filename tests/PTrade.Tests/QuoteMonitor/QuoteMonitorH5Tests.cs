@@ -40,20 +40,27 @@ namespace PTrade.Tests.QuoteMonitor
         }
 
         [Fact]
-        public void SnapshotQueryReturnsASnapshotForEachCodeAsked()
+        public void SnapshotQueryReturnsASnapshotForEachPublishedCodeAsked()
         {
             using (var server = new H5StandInServer().Start())
             {
                 WithSession(server.Port, (adapter, session) =>
                 {
                     Assert.Equal(1, adapter.StartAllSessions(false));
-                    // The server lists no markets, so the market map is left empty and prices keep scale 1.
+                    foreach (var code in Codes)
+                    {
+                        var quote = new CH5IRecord();
+                        quote.GetItem(48).SetString(code.quoteCode, 0);
+                        quote.GetItem(167).SetString(code.quoteType, 0);
+                        server.Publish(quote);
+                    }
                     Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
 
-                    var response = DataHandleHelper.QueryCodeSnapshotHandle(session, Codes);
+                    var response = DataHandleHelper.QueryCodeSnapshotHandle(session, Codes.Concat(new[] { new H5SdkQuoteCode("600999", "XSHG.ESA.M") }).ToList());
 
                     Assert.Equal(0, response.error_no);
                     var snapshots = JsonConvert.DeserializeObject<List<H5SdkSnapshot>>(response.body);
+                    // The code never published is not among them.
                     Assert.Equal(new[] { "600570", "000001" }, snapshots.Select(s => s.ProdCode));
                     Assert.Equal("XSHE.ESA.M", snapshots[1].MarketCode);
                     Assert.Equal(0d, snapshots[0].LastPrice);

@@ -1,28 +1,49 @@
 using System.Collections.Concurrent;
-using System.Net;
+using System.Collections.Generic;
 using Alnonex.H5.SDK;
+using LicenseHelper = Bribebex.License.LicenseHelper;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.QuoteMonitor;
 using h5sdkCSharp;
+using PTrade.Tests.Login;
 using Xunit;
 
 namespace PTrade.Tests.QuoteMonitor
 {
     // The quote monitor (050 QuoteMonitorByH5ViewModel, a WPF plug-in behind its own licence check)
+    // connects to the current quote station of the shipped settings with its encrypted app key and
+    // secret (QueryQuoteServerConf, QuoteServerConnectHandle), loads the markets' price scales and
+    // precisions (DataHandleHelper.QueryAllMarketInfo), subscribes the codes asked (SubCodesHandle),
     // queues the server's real-data pushes that its session receives and turns each record of their
-    // snapshot group into the row it forwards (DataHandleHelper.SnapshotRecordSort). Here the H5
-    // stand-in pushes a snapshot to a logged-in session, and the row is read as the monitor reads it.
+    // snapshot group into the row it forwards (DataHandleHelper.SnapshotRecordSort). Here quotes are
+    // published to the H5 stand-in that the station names, and the row is read as the monitor reads it.
     public class QuoteMonitorPushTests
     {
-        [Fact]
-        public void APushedSnapshotBecomesTheRowOfItsCodeWithThePushedPrice()
+        private static CH5IRecord Quote(string code, string market, double price)
         {
-            using (var server = new H5StandInServer().Start())
+            var quote = new CH5IRecord();
+            quote.GetItem(48).SetString(code, 0);
+            quote.GetItem(167).SetString(market, 0);
+            quote.GetItem(31).SetDouble(price, 0);
+            return quote;
+        }
+
+        [Fact]
+        public void APublishedQuoteReachesTheStationsMonitorWithItsDecimals()
+        {
+            PTradeCore.CoreGlobal.Run(() =>
             {
-                // As the monitor makes it: the messages it receives stay with it until it releases them.
-                var adapter = H5SDK.CreateH5SdkAdapter("app-key", "app-secret", null, null, false);
+                var station = SettingService.ReadCurrentMarketStation();
+                var port = ushort.Parse(station.GetAttribute(SettingAttribute.QuoteMonitorQuoteServerPort));
+                var server = LoginQuoteTests.StandIn(port);
+                server.Publish(Quote("600570", "XSHG@ESA.M", 35.2));
+                server.Publish(Quote("000001", "XSHE@ESA.M", 11.55));
+
+                var adapter = H5SDK.CreateH5SdkAdapter(LicenseHelper.Decrypt(station.GetAttribute(SettingAttribute.TradeInfoAppKey)),
+                    LicenseHelper.Decrypt(station.GetAttribute(SettingAttribute.TradeInfoAppSecret)), null, null, false);
                 var options = adapter.CreateSessionOptions();
-                options.SetServerIp(IPAddress.Loopback.ToString());
-                options.SetServerPort(server.Port);
+                options.SetServerIp(station.GetAttribute(SettingAttribute.QuoteMonitorQuoteServerIp), 0);
+                options.SetServerPort(port, 0);
                 var session = adapter.CreateSession(options);
                 var pushes = new BlockingCollection<IHsCommMessage>();
                 session.OnReceivedEvent += (sender, message) =>
@@ -32,31 +53,26 @@ namespace PTrade.Tests.QuoteMonitor
                 try
                 {
                     Assert.Equal(1, adapter.StartAllSessions(false));
-                    // As the monitor's connect does after the login: the server lists no markets, so prices keep scale 1.
                     Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
+                    var codes = new List<H5SdkQuoteCode> { new H5SdkQuoteCode("600570", "XSHG@ESA.M"), new H5SdkQuoteCode("000001", "XSHE@ESA.M") };
+                    Assert.Equal(0, DataHandleHelper.SubCodesHandle(session, codes, 1).error_no);
 
-                    var push = new CH5IHsCommMessage();
-                    push.SetFunction((uint)HsFunctionID.HSFID_ON_RECV_REAL_DATA);
-                    var record = push.SetGroup((int)HsGroupID.HSGID_REALDATA_INFO).AddRecord();
-                    record.GetItem((int)HsFieldID.HSFLD_CODE).SetString("600570", 0);
-                    record.GetItem(167).SetString("XSHG.ESA.M", 0);
-                    record.GetItem(31).SetDouble(37, 0);
-                    Assert.Equal(1, server.Push(push));
+                    Assert.Equal(1, server.Publish(Quote("000001", "XSHE@ESA.M", 11.57)));
 
                     Assert.True(pushes.TryTake(out var received, 5000), "no push arrived");
                     var group = received.GetGroup((int)HsGroupID.HSGID_REALDATA_INFO);
-                    Assert.Equal(1, group.RecordCount);
                     var row = DataHandleHelper.SnapshotRecordSort(group.GetRecord(0));
-
-                    Assert.Equal("600570", row.ProdCode);
-                    Assert.Equal("XSHG.ESA.M", row.MarketCode);
-                    Assert.Equal(37d, row.LastPrice);
+                    Assert.Equal(("000001", "XSHE@ESA.M", "XSHE"), (row.ProdCode, row.MarketCode, row.Mic));
+                    Assert.Equal(11.57d, row.LastPrice);
+                    Assert.Equal(2, row.MarketInfo.PricePrecision);
+                    DataHandleHelper.SubCodesHandle(session, codes, 2);
                 }
                 finally
                 {
                     adapter.StopAllSessions();
                 }
-            }
+                return 0;
+            });
         }
     }
 }
