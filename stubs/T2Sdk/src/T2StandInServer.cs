@@ -1,5 +1,6 @@
 // Stand-in for the servers behind the T2 SDK (trading counter, MC2 push): listens on this machine and
-// answers each request from the request itself; it holds no business data.
+// answers each request by its function number from the counter's book (T2Counter, its accounts read
+// from a data file); a function the counter does not answer gets the request's fields back, with no row.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -34,10 +35,25 @@ namespace T2Sdk
             public Dictionary<string, string> Filter;
         }
 
-        /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
-        public T2StandInServer(int port = 0)
+        /// <summary>Listens on the loopback address; port 0 takes a free port. Its accounts come from the data
+        /// file, by default the one beside the stand-in (T2StandIn.ini).</summary>
+        public T2StandInServer(int port = 0, string dataFile = null)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
+            Counter = new T2Counter(dataFile ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(T2StandInServer).Assembly.CodeBase).LocalPath), T2Counter.DataFile));
+        }
+
+        /// <summary>The counter's book: its accounts, orders, deals and holdings.</summary>
+        public T2Counter Counter { get; }
+
+        /// <summary>Runs the stand-in until Enter is pressed or the process ends: T2Sdk.exe [data file] [port], port 9002 by default.</summary>
+        public static void Main(string[] args)
+        {
+            using (var server = new T2StandInServer(args.Length > 1 ? int.Parse(args[1]) : 9002, args.Length > 0 ? args[0] : null).Start())
+            {
+                Console.WriteLine("T2 stand-in server on " + server.Address);
+                if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
+            }
         }
 
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -114,6 +130,22 @@ namespace T2Sdk
             {
                 return Error(answer, ErrorBadBody, $"The body of function {request.FunctionId} is not a packet.");
             }
+            if (Counter.Answers(request.FunctionId))
+            {
+                try
+                {
+                    var rows = Counter.Answer(request.FunctionId, fields);
+                    if (rows.Count > 0)
+                    {
+                        answer.Body = Pack(rows);
+                        return answer;
+                    }
+                }
+                catch (T2Refusal refusal)
+                {
+                    return Error(answer, refusal.ErrorNo, refusal.Message);
+                }
+            }
             int amount = fields.FindColIndex(OrderFields[0]);
             if (amount >= 0 && !fields.IsEmpty && fields.GetIntByIndex(amount) <= 0)
             {
@@ -169,6 +201,31 @@ namespace T2Sdk
             packer.EndPack();
             answer.Body = packer.GetPackBuf();
             return answer;
+        }
+
+        /// <summary>Packs rows of the same fields, each typed by its first value.</summary>
+        private static byte[] Pack(List<T2Row> rows)
+        {
+            var packer = new T2Packer(2);
+            packer.BeginPack();
+            foreach (var field in rows[0])
+            {
+                var value = field.Value;
+                packer.AddField(field.Key, value is char ? 'C' : value is double ? 'D' : value is int || value is long ? 'I' : 'S', 255, 4);
+            }
+            foreach (var field in rows.SelectMany(r => r))
+            {
+                switch (field.Value)
+                {
+                    case char c: packer.AddChar(c); break;
+                    case double d: packer.AddDouble(d); break;
+                    case int i: packer.AddInt(i); break;
+                    case long l: packer.AddInt(l); break;
+                    default: packer.AddStr(field.Value?.ToString()); break;
+                }
+            }
+            packer.EndPack();
+            return packer.GetPackBuf();
         }
 
         private static T2Message Error(T2Message answer, int errorNo, string errorInfo)

@@ -35,72 +35,51 @@ namespace PTrade.Tests.Communication
         }
 
         [Fact]
-        public void QueryComesBackAsAnEmptySetOfTheFieldsAsked()
+        public void AnAnswerComesBackUnderItsFunctionFromTheFirstServerOfTheListThatAnswers()
         {
             using (var server = new T2StandInServer().Start())
             {
                 var handler = Connect(server);
-                var reply = Send(handler, 331200, packer =>
+                var reply = Send(handler, 333101, packer =>
                 {
                     packer.AddField("fund_account", T2PackerFieldType.Str);
                     packer.AddField("request_num", T2PackerFieldType.Iteger, 16000000, 4);
-                    packer.AddValue("100001");
+                    packer.AddValue("10001");
                     packer.AddValue(50);
                 });
 
                 Assert.Equal(0, reply.ReturnCode);
-                Assert.Equal(331200, reply.FunctionID);
+                Assert.Equal(333101, reply.FunctionID);
                 Assert.Equal(server.Address, handler.ServerAddress);
-                var unpacker = handler.GetT2UnPacker(reply.MsgBody);
-                Assert.Equal(2, unpacker.ColumnCount);
-                Assert.Equal("request_num", unpacker.GetColName(1));
-                Assert.Equal((sbyte)'I', unpacker.GetColType(1));
-                Assert.True(unpacker.IsEmpty && unpacker.IsEOF);
-                Assert.Equal("", unpacker.GetStr("fund_account"));
+                Assert.True(handler.GetT2UnPacker(reply.MsgBody).IsEOF);
             }
         }
 
         [Fact]
-        public void EachOrderIsAcceptedWithANewNumber()
+        public void ARefusalComesBackWithItsErrorNumberAndTextInTheHeaderAndTheBody()
         {
             using (var server = new T2StandInServer().Start())
             {
                 var handler = Connect(server);
-                System.Action<IT2Packer> order = packer =>
+                // A cancel of an order the account does not have.
+                var reply = Send(handler, 333017, packer =>
                 {
-                    packer.AddField("stock_code", T2PackerFieldType.String);
-                    packer.AddField("entrust_amount", T2PackerFieldType.Int);
-                    packer.AddField("entrust_price", T2PackerFieldType.Double);
-                    packer.AddValue("600570");
-                    packer.AddValue(100);
-                    packer.AddValue(12.5m);
-                };
-                var first = handler.GetT2UnPacker(Send(handler, 333002, order).MsgBody).GetInt("entrust_no");
-                var second = handler.GetT2UnPacker(Send(handler, 333002, order).MsgBody).GetInt("entrust_no");
-
-                Assert.True(first > 0);
-                Assert.NotEqual(first, second);
-            }
-        }
-
-        [Fact]
-        public void ABadRequestIsAnsweredWithItsErrorCodeAndMessage()
-        {
-            using (var server = new T2StandInServer().Start())
-            {
-                var handler = Connect(server);
-                var reply = Send(handler, 0, packer => packer.AddField("fund_account"));
+                    packer.AddField("fund_account");
+                    packer.AddField("entrust_no", T2PackerFieldType.Int);
+                    packer.AddValue("10001");
+                    packer.AddValue(999999);
+                });
                 var unpacker = handler.GetT2UnPacker(reply.MsgBody);
 
                 Assert.NotEqual(0, reply.ReturnCode);
-                Assert.Equal(T2StandInServer.ErrorNoFunction, reply.ErrorNo);
-                Assert.Equal(T2StandInServer.ErrorNoFunction, unpacker.GetInt("F_RETURN_CODE"));
+                Assert.NotEqual(0, reply.ErrorNo);
+                Assert.Equal(reply.ErrorNo, unpacker.GetInt("F_RETURN_CODE"));
                 Assert.Equal(reply.ErrorInfo, unpacker.GetStr("F_RETURN_MSG"));
 
                 var raw = handler.GetT2Esbmsg(331200);
                 raw.MsgBody = new byte[] { 1, 2, 3 };
                 handler.SyncSend(ref raw, 5000);
-                Assert.Equal(T2StandInServer.ErrorBadBody, raw.ErrorNo);
+                Assert.NotEqual(0, raw.ReturnCode);
             }
         }
 

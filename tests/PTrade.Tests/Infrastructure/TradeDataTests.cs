@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using T2Sdk;
@@ -19,16 +20,27 @@ namespace PTrade.Tests.Infrastructure
         private static T2StandInServer server;
         internal static readonly IEventAggregator events = new EventAggregator();
 
+        /// <summary>
+        /// The T2 stand-in with its shipped data file, on the port of the shipped trade group (started
+        /// once), with the program's shared T2 connection pointed at it as the login does.
+        /// </summary>
+        internal static T2StandInServer Connect()
+        {
+            if (server == null || !UcfContext.T2.Connected)
+            {
+                PTradeCore.CoreGlobal.Run(() =>
+                {
+                    var group = SettingService.ReadCurrentTradeGroup();
+                    server = server ?? new T2StandInServer(int.Parse(group.Items.Single().GetAttribute("port"))).Start();
+                    return LoginHelper.CreateConnect(group, UcfContext.T2, false);
+                });
+            }
+            return server;
+        }
+
         internal static T Run<T>(Func<T> job)
         {
-            var handler = (T2DataHandler)UcfContext.T2;
-            if (!handler.Connected)
-            {
-                server = new T2StandInServer().Start();
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
+            Connect();
             var global = PTradeCore.CoreGlobal.Global;
             var before = IoC.GetInstance;
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? events : null;

@@ -14,31 +14,30 @@ namespace PTrade.Tests.Login
     // (LoginPanel.PingRun → CreateConnect) and the counter login that LoginHelper.SecuLogin sends.
     public class LoginTests
     {
-        private static T2StandInServer server;
-
         [Fact]
-        public void TheLoginConnectsToTheShippedTradeGroupAndTheCounterAnswersItsLogin()
+        public void TheLoginConnectsToTheShippedTradeGroupAndTheCounterRefusesAWrongPassword()
         {
             var reply = PTradeCore.CoreGlobal.Run(() =>
             {
                 // The first trade style is the login's default; a passed login opens the shell by its contract.
                 Assert.Equal("Shell", PTradeCore.CoreGlobal.Global.SystemConfig.GetItem(Constant.MODULE_TRADE_STYLE).Items[0].GetAttribute("shell"));
                 var group = SettingService.ReadCurrentTradeGroup();
-                var station = group.Items.Single();
-                Assert.Equal("127.0.0.1", station.GetAttribute("address"));
-                server = server ?? new T2StandInServer(int.Parse(station.GetAttribute("port"))).Start();
+                Assert.Equal("127.0.0.1", group.Items.Single().GetAttribute("address"));
+                var server = Infrastructure.TradeDataTests.Connect();
 
                 var t2 = UcfContext.T2;
                 LoginHelper.CreateConnect(group, t2, false);
                 Assert.True(t2.Connected);
                 Assert.Equal(server.Address, t2.ServerAddress);
 
-                return new UFTApi().Login(new LoginRequest { FundAccount = "10001", Password = "111111", OpEntrustWay = '7' }).Result;
+                return Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "wrong", string.Empty));
             });
-            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.True(reply.HasError);
+            Assert.Contains("password", reply.ErrorInfo);
         }
 
         private static SecuUser user;
+        private static Reply<LoginResponse> login;
 
         /// <summary>
         /// The securities user as the login panel logs it in (LoginHelper.SecuLogin, once), on the
@@ -50,20 +49,17 @@ namespace PTrade.Tests.Login
             if (user != null) return user;
             return Infrastructure.TradeDataTests.Run(() =>
             {
-                var group = SettingService.ReadCurrentTradeGroup();
-                server = server ?? new T2StandInServer(int.Parse(group.Items.Single().GetAttribute("port"))).Start();
-                LoginHelper.CreateConnect(group, UcfContext.T2, false);
                 // As at a start, no securities user is logged in yet (other tests leave theirs).
                 PTradeCore.CoreGlobal.Global.SecuUser = null;
 
-                var reply = Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
-                Assert.False(reply.HasError, reply.ErrorInfo);
+                login = (Reply<LoginResponse>)Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
+                Assert.False(login.HasError, login.ErrorInfo);
                 return user = (SecuUser)PTradeCore.CoreGlobal.Global.SecuUser;
             });
         }
 
         [Fact]
-        public void TheSecuritiesLoginLogsTheUserInOnTheDefaultTradeApi()
+        public void TheSecuritiesLoginLogsTheCountersAccountInOnTheDefaultTradeApi()
         {
             var secu = LogIn();
 
@@ -71,6 +67,11 @@ namespace PTrade.Tests.Login
             // risk settings and the agreements are asked on the same API.
             Assert.IsType<UFTApi>(secu.Api);
             Assert.NotNull(secu.SecuApiService);
+            // The account's row of the stand-in's shipped data file.
+            Assert.Equal("10001", secu.FundAccount);
+            Assert.Equal("1000", secu.ClientId);
+            Assert.Equal('0', secu.AssetProp);
+            Assert.NotEmpty(login.Response.UserToken);
         }
     }
 }

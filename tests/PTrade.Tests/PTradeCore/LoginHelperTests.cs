@@ -15,6 +15,7 @@ namespace PTrade.Tests.PTradeCore
         public void TheLoginScreenOffersTheSavedAccountsOfItsKind()
         {
             var list = CoreGlobal.Global.UserConfig["UserList"].Items;
+            list.Clear();
             list.Add(Saved("1001", UserType.Secu));
             list.Add(Saved("2001", UserType.Option));
             list.Add(Saved("1002", UserType.Secu));

@@ -14,20 +14,7 @@ namespace PTrade.Tests.TradeApi
     // program's shared T2 connection, which these tests point at the T2 stand-in server.
     public class UFTApiTests
     {
-        private static T2StandInServer server;
-
-        private static UFTApi Connect()
-        {
-            var handler = (T2DataHandler)UcfContext.T2;
-            if (!handler.Connected)
-            {
-                server = server ?? new T2StandInServer().Start();
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
-            return new UFTApi();
-        }
+        private static UFTApi Connect() => Infrastructure.TradeDataTests.Run(() => new UFTApi());
 
         private static EntrustRequest Order(int amount) => new EntrustRequest(null)
         {
@@ -55,9 +42,9 @@ namespace PTrade.Tests.TradeApi
             return Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(job(secu)));
         }
 
-        private static EntrustRequest Order(SecuUser secu, int amount) => new EntrustRequest(secu)
+        private static EntrustRequest Order(SecuUser secu, int amount, double price = 10.5) => new EntrustRequest(secu)
         {
-            ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0"
+            ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = price, EntrustBs = EntrustBs.Buy, EntrustProp = "0"
         };
 
         [Fact]
@@ -91,30 +78,51 @@ namespace PTrade.Tests.TradeApi
             Assert.Matches("^[0-9]+&1\\|\\|$", batch.Response.EntrustNoStr);
         }
 
+        // The stand-in's shipped account 10001 holds 600000, whose last price there is 10.50.
         [Fact]
-        public void ACancelFromTheOrderQueryComesBackWithTheOrderNumber()
+        public void ABuyThatFillsShowsInTheOrderDealHoldingAndFundQueries()
         {
-            var order = Trade(secu => secu.Api.Entrust(Order(secu, 100)));
-            // As the order query's cancel builds it from the order's row.
-            var cancel = Trade(secu => secu.BatchWithdraw(new[] { new WithdrawRequest(secu) { EntrustNo = order.Response.EntrustNo, EntrustProp = "0", ExchangeType = "1" } }));
+            var data = (SecuTradeData)Login.LoginTests.LogIn().TradeData;
+            PositionQryResponse Held() => data.PositionInfos.Single(p => p.StockCode == "600000");
+            Trade(secu => data.QueryCapitalInfo());
+            Trade(secu => data.QueryPositionInfo());
+            double funds = data.CapitalInfo.EnableBalance;
+            long held = Held().CurrentAmount;
 
-            Assert.False(cancel.HasError, cancel.ErrorInfo);
-            Assert.Equal(1, cancel.Response.SuccessNum);
-            Assert.Equal(order.Response.EntrustNo, cancel.Response.Responses.Single().EntrustNo);
+            var order = Trade(secu => secu.Api.Entrust(Order(secu, 300)));
+            Assert.False(order.HasError, order.ErrorInfo);
+            Assert.All(new[] { Trade(secu => data.QueryEntrustInfo()), Trade(secu => data.QueryDealInfo()), Trade(secu => data.QueryPositionInfo()), Trade(secu => data.QueryCapitalInfo()) },
+                r => Assert.False(r.HasError, r.ErrorInfo));
+
+            var entrust = data.EntrustDictionary[order.Response.EntrustNo];
+            Assert.Equal('8', entrust.EntrustStatus);
+            Assert.Equal(300, entrust.EntrustAmount);
+            Assert.Equal(300, entrust.BusinessAmount);
+            var deal = Assert.Single(data.GetDealInfos(d => d.EntrustNo == order.Response.EntrustNo));
+            Assert.Equal(300, deal.BusinessAmount);
+            Assert.Equal(10.5, deal.BusinessPrice);
+            Assert.Equal(held + 300, Held().CurrentAmount);
+            Assert.Equal(funds - 3150, data.CapitalInfo.EnableBalance, 6);
         }
 
         [Fact]
-        public void TheOrderDealPositionAndFundQueriesComeBack()
+        public void AnUnfilledOrderIsReportedUntilTheOrderQueryCancelsIt()
         {
-            var replies = new[]
-            {
-                Trade(secu => secu.TradeData.QueryEntrustInfo()),
-                Trade(secu => secu.TradeData.QueryDealInfo()),
-                Trade(secu => secu.TradeData.QueryPositionInfo()),
-                Trade(secu => secu.TradeData.QueryCapitalInfo())
-            };
+            var data = (SecuTradeData)Login.LoginTests.LogIn().TradeData;
+            var order = Trade(secu => secu.Api.Entrust(Order(secu, 100, 10.0)));
+            Trade(secu => data.QueryEntrustInfo());
+            var entrust = data.EntrustDictionary[order.Response.EntrustNo];
+            Assert.Equal('2', entrust.EntrustStatus);
 
-            Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
+            // As the order query's cancel builds it from the order's row.
+            Reply<BatchWithdrawResponse> Cancel() => Trade(secu => secu.BatchWithdraw(new[] { new WithdrawRequest(secu) { EntrustNo = entrust.EntrustNo, EntrustProp = entrust.EntrustProp, ExchangeType = entrust.ExchangeType } }));
+            var cancel = Cancel();
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal(1, cancel.Response.SuccessNum);
+            Trade(secu => data.QueryEntrustInfo());
+            Assert.Equal('6', data.EntrustDictionary[order.Response.EntrustNo].EntrustStatus);
+            // A cancelled order is no longer open.
+            Assert.Equal(1, Cancel().Response.FailNum);
         }
 
         [Fact]

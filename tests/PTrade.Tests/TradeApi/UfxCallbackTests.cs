@@ -35,9 +35,11 @@ namespace PTrade.Tests.TradeApi
             {
                 var reply = Answer(server, 333002, packer =>
                 {
+                    packer.AddField(CommConstants.T2_FundAccount);
                     packer.AddField(CommConstants.T2_StockCode);
                     packer.AddField(CommConstants.T2_EntrustAmount, T2PackerFieldType.Int);
                     packer.AddField(CommConstants.T2_EntrustPrice, T2PackerFieldType.Double);
+                    packer.AddValue("10001");
                     packer.AddValue("600570");
                     packer.AddValue(100);
                     packer.AddValue(12.5);

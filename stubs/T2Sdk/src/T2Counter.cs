@@ -1,0 +1,287 @@
+// Stand-in for the trading counter behind T2StandInServer: the accounts of its data file, and the
+// orders, deals, holdings and funds that their requests change. Its functions (T2Counter.*.cs)
+// answer each request by function number, under the field names that the calling API reads.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace T2Sdk
+{
+    /// <summary>A code the counter trades: its exchange type, name and last price.</summary>
+    public sealed class T2Code
+    {
+        public string Code, ExchangeType, Name;
+        public double LastPrice;
+    }
+
+    public sealed class T2Holding
+    {
+        public string Code, ExchangeType;
+        public long Amount;
+        public double CostPrice;
+    }
+
+    public sealed class T2Order
+    {
+        public int No;
+        public string Code, ExchangeType, Name, Prop;
+        public char Bs;
+        public long Amount, BusinessAmount, WithdrawAmount;
+        public double Price, BusinessPrice;
+        /// <summary>'2' reported, '6' cancelled, '8' filled.</summary>
+        public char Status = '2';
+        public int Date, Time;
+        /// <summary>The kind of business: "" for stock, else the function family that sent it (credit, option, futures).</summary>
+        public string Business = "";
+        /// <summary>Open or close ('O'/'C') for options and futures, the credit type for margin orders.</summary>
+        public char Flag;
+    }
+
+    public sealed class T2Deal
+    {
+        public int SerialNo;
+        public T2Order Order;
+        public long Amount;
+        public double Price;
+        public int Time;
+    }
+
+    public sealed class T2Account
+    {
+        public string FundAccount, Password = "", ClientId, ClientName = "", Kind = "cash";
+        public int BranchNo;
+        public double Balance;
+        /// <summary>The holder account of each exchange type.</summary>
+        public readonly Dictionary<string, string> StockAccounts = new Dictionary<string, string>();
+        public readonly Dictionary<string, T2Holding> Holdings = new Dictionary<string, T2Holding>();
+        public readonly List<T2Order> Orders = new List<T2Order>();
+        public readonly List<T2Deal> Deals = new List<T2Deal>();
+        /// <summary>The menu ids the account may use: each group with the ids under it, in the file's order.</summary>
+        public readonly List<KeyValuePair<string, string[]>> Menus = new List<KeyValuePair<string, string[]>>();
+
+        /// <summary>The asset property a login of this kind of account answers.</summary>
+        public char AssetProp => Kind == "credit" ? '7' : Kind == "option" ? 'B' : Kind == "futures" ? 'F' : '0';
+
+        public double MarketValue(T2Counter counter) => Holdings.Values.Sum(h => h.Amount * counter.LastPrice(h.Code));
+    }
+
+    /// <summary>A request the counter refuses: its error number and text go back to the caller.</summary>
+    public sealed class T2Refusal : Exception
+    {
+        public T2Refusal(int errorNo, string text) : base(text)
+        {
+            ErrorNo = errorNo;
+        }
+
+        public int ErrorNo { get; }
+    }
+
+    /// <summary>The first row of a request's fields, read by name; a field it lacks reads as empty.</summary>
+    public sealed class T2Request
+    {
+        private readonly T2UnPacker fields;
+
+        public T2Request(T2UnPacker fields)
+        {
+            this.fields = fields;
+        }
+
+        public string Str(string name)
+        {
+            int column = fields.FindColIndex(name);
+            return column < 0 ? "" : fields.GetStrByIndex(column);
+        }
+
+        public long Int(string name) => (long)T2Packer.Convert(Str(name), 'I');
+        public double Number(string name) => (double)T2Packer.Convert(Str(name), 'D');
+        public char Char(string name) => Str(name).FirstOrDefault();
+    }
+
+    /// <summary>One row of an answer: its fields by name, in order.</summary>
+    public sealed class T2Row : List<KeyValuePair<string, object>>
+    {
+        public void Add(string name, object value) => Add(new KeyValuePair<string, object>(name, value));
+    }
+
+    public sealed partial class T2Counter
+    {
+        public const int ErrorLogin = 1005;
+        public const int ErrorNoOrder = 1006;
+        public const int ErrorNoAccount = 1007;
+        /// <summary>The data file that ships beside the stand-in.</summary>
+        public const string DataFile = "T2StandIn.ini";
+
+        private readonly Dictionary<int, Func<T2Request, IEnumerable<T2Row>>> functions = new Dictionary<int, Func<T2Request, IEnumerable<T2Row>>>();
+        private readonly Dictionary<string, T2Account> accounts = new Dictionary<string, T2Account>();
+        private readonly Dictionary<string, T2Code> codes = new Dictionary<string, T2Code>();
+        private int lastNo;
+        private int lastSerialNo;
+
+        /// <summary>Reads the accounts and codes of an ini file: a section [codes] of "code = exchange type, last price, name",
+        /// and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
+        /// stock_accounts "exchange account; …", holdings "code amount cost price; …", and menu.&lt;group&gt; = ids).</summary>
+        public T2Counter(string file)
+        {
+            string section = null;
+            foreach (var raw in File.ReadAllLines(file))
+            {
+                var line = raw.Trim();
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                {
+                    section = line.Substring(1, line.Length - 2).Trim();
+                    if (section != "codes") accounts[section] = new T2Account { FundAccount = section, ClientId = section };
+                    continue;
+                }
+                int equals = line.IndexOf('=');
+                if (section == null || line.StartsWith(";") || equals <= 0) continue;
+                string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
+                if (section == "codes")
+                {
+                    var parts = value.Split(new[] { ',' }, 3).Select(p => p.Trim()).ToArray();
+                    codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts.Length > 2 ? parts[2] : key };
+                }
+                else Set(accounts[section], key, value);
+            }
+            AddSecuritiesFunctions();
+        }
+
+        /// <summary>Whether the counter answers a function number.</summary>
+        public bool Answers(int functionNo) => functions.ContainsKey(functionNo);
+
+        /// <summary>The rows that answer a request of a function the counter answers; a refusal throws T2Refusal.</summary>
+        public List<T2Row> Answer(int functionNo, T2UnPacker fields)
+        {
+            lock (this) return functions[functionNo](new T2Request(fields)).ToList();
+        }
+
+        private static Func<int, string> fieldNames;
+
+        /// <summary>
+        /// The name under which the trade API sends and reads field n through its hidden lookup
+        /// (FieldNameTable.FieldNames.Get): asked of that lookup at run time, never written here.
+        /// </summary>
+        public static string F(int n)
+        {
+            fieldNames = fieldNames ?? (Func<int, string>)Delegate.CreateDelegate(typeof(Func<int, string>),
+                Type.GetType("FieldNameTable.FieldNames, Bribebex.TradeApi", true).GetMethod("Get", new[] { typeof(int) }));
+            return fieldNames(n);
+        }
+
+        /// <summary>
+        /// A page of items, as the callers page: those after the request's position string (the place
+        /// of the last row it has, 1-based) and at most the number it asks for (all when it asks for
+        /// none). Each row carries its own place as its position string.
+        /// </summary>
+        private static IEnumerable<T2Row> Page<T>(IEnumerable<T> items, T2Request request, string position, string count, Func<T, string, T2Row> row)
+        {
+            int.TryParse(request.Str(position), out var after);
+            long take = request.Int(count);
+            return items.Skip(after).Take(take > 0 ? (int)take : int.MaxValue).Select((item, i) => row(item, (after + i + 1).ToString(CultureInfo.InvariantCulture)));
+        }
+
+        /// <summary>Whether a request's filter (an exchange type, a code) lets a value through: an empty filter lets all through.</summary>
+        private static bool Match(string filter, string value) => string.IsNullOrEmpty(filter) || filter == value;
+
+        private void Set(T2Account account, string key, string value)
+        {
+            var items = value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(i => i.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToList();
+            switch (key)
+            {
+                case "password": account.Password = value; break;
+                case "kind": account.Kind = value; break;
+                case "client_id": account.ClientId = value; break;
+                case "client_name": account.ClientName = value; break;
+                case "branch_no": account.BranchNo = int.Parse(value, CultureInfo.InvariantCulture); break;
+                case "balance": account.Balance = Number(value); break;
+                case "stock_accounts":
+                    foreach (var item in items) account.StockAccounts[item[0]] = item[1];
+                    break;
+                case "holdings":
+                    foreach (var item in items) account.Holdings[item[0]] = new T2Holding { Code = item[0], ExchangeType = Code(item[0]).ExchangeType, Amount = long.Parse(item[1], CultureInfo.InvariantCulture), CostPrice = Number(item[2]) };
+                    break;
+                default:
+                    if (key.StartsWith("menu.")) account.Menus.Add(new KeyValuePair<string, string[]>(key.Substring(5), value.Split(',').Select(i => i.Trim()).Where(i => i.Length > 0).ToArray()));
+                    break;
+            }
+        }
+
+        private static double Number(string text) => double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+
+        public static int Today => int.Parse(DateTime.Now.ToString("yyyyMMdd"), CultureInfo.InvariantCulture);
+        public static int Now => int.Parse(DateTime.Now.ToString("HHmmss"), CultureInfo.InvariantCulture);
+
+        /// <summary>A code of the data file, or one the counter does not list (no exchange, no price).</summary>
+        public T2Code Code(string code) => codes.TryGetValue(code ?? "", out var known) ? known : new T2Code { Code = code ?? "", ExchangeType = "", Name = code ?? "" };
+
+        public double LastPrice(string code) => Code(code).LastPrice;
+
+        /// <summary>The account of a known fund account and its password; refused otherwise.</summary>
+        public T2Account Login(string fundAccount, string password)
+        {
+            if (!accounts.TryGetValue(fundAccount ?? "", out var account) || account.Password != password)
+            {
+                throw new T2Refusal(ErrorLogin, "The fund account or the password is wrong.");
+            }
+            return account;
+        }
+
+        /// <summary>The account a request names. One the data file does not list is opened empty on its first request.</summary>
+        public T2Account Account(string fundAccount)
+        {
+            if (string.IsNullOrEmpty(fundAccount)) throw new T2Refusal(ErrorNoAccount, "The request names no fund account.");
+            if (!accounts.TryGetValue(fundAccount, out var account)) accounts[fundAccount] = account = new T2Account { FundAccount = fundAccount, ClientId = fundAccount };
+            return account;
+        }
+
+        public int NextNo() => ++lastNo;
+
+        /// <summary>
+        /// Numbers and keeps an order. One whose price reaches the code's last price (a buy at or
+        /// above it, a sell at or below it) fills at once at that price: a deal, and the holding and
+        /// the funds change; any other stays reported.
+        /// </summary>
+        public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0')
+        {
+            if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
+            var known = Code(code);
+            var order = new T2Order
+            {
+                No = NextNo(), Code = code, ExchangeType = string.IsNullOrEmpty(exchangeType) ? known.ExchangeType : exchangeType, Name = known.Name,
+                Bs = bs, Amount = amount, Price = price, Prop = prop ?? "0", Date = Today, Time = Now, Business = business, Flag = flag
+            };
+            account.Orders.Add(order);
+            double last = known.LastPrice;
+            if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);
+            return order;
+        }
+
+        private void Fill(T2Account account, T2Order order, double price)
+        {
+            order.Status = '8';
+            order.BusinessAmount = order.Amount;
+            order.BusinessPrice = price;
+            account.Deals.Add(new T2Deal { SerialNo = ++lastSerialNo, Order = order, Amount = order.Amount, Price = price, Time = Now });
+            if (!account.Holdings.TryGetValue(order.Code, out var holding))
+            {
+                account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
+            }
+            long signed = order.Bs == '1' ? order.Amount : -order.Amount;
+            if (signed > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * signed) / (holding.Amount + signed);
+            holding.Amount += signed;
+            account.Balance -= signed * price;
+        }
+
+        /// <summary>Cancels a reported order; a filled, cancelled or unknown one is refused.</summary>
+        public T2Order Withdraw(T2Account account, long no)
+        {
+            var order = account.Orders.FirstOrDefault(o => o.No == no);
+            if (order == null) throw new T2Refusal(ErrorNoOrder, $"No order {no} of account {account.FundAccount}.");
+            if (order.Status != '2') throw new T2Refusal(ErrorNoOrder, $"Order {no} is no longer open.");
+            order.Status = '6';
+            order.WithdrawAmount = order.Amount - order.BusinessAmount;
+            return order;
+        }
+    }
+}
