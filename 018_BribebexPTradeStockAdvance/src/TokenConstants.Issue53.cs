@@ -3,11 +3,16 @@
 // with a counter, quote or configuration value never matches and the branch stays inert.
 namespace Bribebex.PTrade.Stock.Advance
 {
-    /// <summary>Process steps and trade directions of the ETF auto-arbitrage (inert tokens).</summary>
+    /// <summary>
+    /// Process steps and trade directions of the ETF auto-arbitrage (inert tokens). The step pieces
+    /// .5 and .6 name one step twice: a new process starts (.6) at the step that .5 sends first
+    /// (the component orders of a purchase, the ETF redemption), and BUY/SELL are the directions
+    /// of BuyerDirection.
+    /// </summary>
     internal static class ETFAutoArbitrageStatus
     {
-        internal const string BUY = "{ETFAutoArbitrageStatus:BUY}";
-        internal const string SELL = "{ETFAutoArbitrageStatus:SELL}";
+        internal static readonly string BUY = BuyerDirection.IN_DIRECT;
+        internal static readonly string SELL = BuyerDirection.OUT_DIRECT;
         internal const string NotFirst = "{ETFAutoArbitrageStatus:NotFirst}";
         internal const string NotReplace = "{ETFAutoArbitrageStatus:NotReplace}";
         internal const string NotEntrust = "{ETFAutoArbitrageStatus:NotEntrust}";
@@ -18,20 +23,24 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string ApplyProcessStep1_2 = "{ETFAutoArbitrageStatus:ApplyProcessStep1_2}";
         internal const string ApplyProcessStep3_1 = "{ETFAutoArbitrageStatus:ApplyProcessStep3_1}";
         internal const string ApplyProcessStep3_2 = "{ETFAutoArbitrageStatus:ApplyProcessStep3_2}";
-        internal const string ApplyProcessStep4 = "{ETFAutoArbitrageStatus:ApplyProcessStep4}";
+        internal const string ApplyProcessStep4 = NotFirst;
         internal const string RedeemProcessStep1_1 = "{ETFAutoArbitrageStatus:RedeemProcessStep1_1}";
         internal const string RedeemProcessStep1_2 = "{ETFAutoArbitrageStatus:RedeemProcessStep1_2}";
-        internal const string RedeemProcessStep2 = "{ETFAutoArbitrageStatus:RedeemProcessStep2}";
+        internal const string RedeemProcessStep2 = NotWaitEntrust;
         internal const string RedeemProcessStep2_1 = "{ETFAutoArbitrageStatus:RedeemProcessStep2_1}";
         internal const string RedeemProcessStep2_2 = "{ETFAutoArbitrageStatus:RedeemProcessStep2_2}";
         internal const string ForcedCompletion = "{ETFAutoArbitrageStatus:ForcedCompletion}";
     }
 
-    /// <summary>Purchase (in) and redemption (out) directions of an arbitrage process (inert tokens).</summary>
+    /// <summary>
+    /// Purchase (in) and redemption (out) directions of an arbitrage process: the directions that
+    /// the monitor (.4) starts a premium and a discount process with and compares a monitor's
+    /// direction with, under the token its hidden-string lookup gives (not decoded).
+    /// </summary>
     internal static class BuyerDirection
     {
-        internal const string IN_DIRECT = "{BuyerDirection:IN_DIRECT}";
-        internal const string OUT_DIRECT = "{BuyerDirection:OUT_DIRECT}";
+        internal static readonly string IN_DIRECT = RDIS.qrkIsRDIS("nNwasWBZpt0)wPga0U9xvUWpAyeLwUU)");
+        internal static readonly string OUT_DIRECT = RDIS.qrkIsRDIS("6J192MBlsBNlTJQ9eqalF7pOorhxDYUi6HWhT");
     }
 
     /// <summary>Handicap type that sends component orders with market protection (inert token).</summary>
@@ -123,19 +132,25 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string RDM_OVER = "{ETFTradeUIStatus:RDM_OVER}";
     }
 
-    /// <summary>Trade types of the new ETF trend's quick orders (inert tokens)</summary>
+    /// <summary>
+    /// Trade types of the new ETF trend's quick orders: the plain trade types that its buttons
+    /// (.4, .5) send, each the type whose steps the button's command names (buy the basket, sell the
+    /// basket, buy the ETF, purchase, redeem, buy the basket and purchase, buy the ETF and redeem,
+    /// the ETF arbitrage of a buy-ETF-and-redeem process). No button sells the ETF by a plain type
+    /// or starts a premium arbitrage: those two stay inert tokens.
+    /// </summary>
     internal static class TradeTypeConst
     {
-        internal const string ETO = "{TradeTypeConst:ETO}";
-        internal const string ETR = "{TradeTypeConst:ETR}";
-        internal const string ETO_BUY = "{TradeTypeConst:ETO_BUY}";
-        internal const string ETO_SELL = "{TradeTypeConst:ETO_SELL}";
-        internal const string ETFE_BUY = "{TradeTypeConst:ETFE_BUY}";
+        internal const string ETO = "买篮子并申赎";
+        internal const string ETR = "买ETF副赎回";
+        internal const string ETO_BUY = "投入成分券";
+        internal const string ETO_SELL = "砸盘";
+        internal const string ETFE_BUY = "买入ETF及组分股";
         internal const string ETFE_SELL = "{TradeTypeConst:ETFE_SELL}";
-        internal const string BUY_ETF_RDM = "{TradeTypeConst:BUY_ETF_RDM}";
-        internal const string SALE_ETF_RDM = "{TradeTypeConst:SALE_ETF_RDM}";
+        internal const string BUY_ETF_RDM = "投入底层证券";
+        internal const string SALE_ETF_RDM = "赎回ETF";
         internal const string PREMIUM_ARBITRAGE = "{TradeTypeConst:PREMIUM_ARBITRAGE}";
-        internal const string DISCOUNT_ARBITRAGE = "{TradeTypeConst:DISCOUNT_ARBITRAGE}";
+        internal const string DISCOUNT_ARBITRAGE = "自动撤单";
     }
 
     /// <summary>Tag of the new ETF trend's quick menu (inert token)</summary>

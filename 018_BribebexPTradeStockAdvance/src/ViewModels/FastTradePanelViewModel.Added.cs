@@ -290,6 +290,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private int MaxSingleEntrustAmount() => SettingService.Read<int>("SystemSetting/AmountLimit");
 
+        /// <summary>
+        /// The price of an order with no price in its box (its available amount, its confirmation
+        /// and the order) and of a market-type order: 1, as the first commit's order panels give it
+        /// (028 EntrustPanel.DefaultEntrustPrice and the ETF trend's single order). The quote's price
+        /// is put in the box when a code is chosen (CalcutePrice, at the level the settings name).
+        /// </summary>
         private double GetDefaultEntrustPrice() => 1d;
 
         private bool CheckValue() => SettingService.Read<bool>("SystemSetting/IsEntrustSuccess");

@@ -12,12 +12,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     public partial class NewETFTrendViewModel
     {
-        // 交易类型（CashComponentEntrustAmountValidation、ETFComponentEntrustAmountValidation 发送和比较，无文件给出取值）
-        private const string TradeType_BuyBasket = "{TradeType:BuyBasket}";
-        private const string TradeType_SellBasket = "{TradeType:SellBasket}";
-        private const string TradeType_MarketBasket = "{TradeType:MarketBasket}";
-        private const string TradeType_Redemption = "{TradeType:Redemption}";
-        private const string TradeType_SellOut = "{TradeType:SellOut}";
+        // 交易类型（CashComponentEntrustAmountValidation、ETFComponentEntrustAmountValidation 发送和比较）：
+        // 成分股部分买、卖一篮，ETF 部分买入、赎回、卖出，即 NewETFTradeKJCommand 所分的交易类型
+        private const string TradeType_BuyBasket = TradeTypeConst.ETO_BUY;
+        private const string TradeType_SellBasket = TradeTypeConst.ETO_SELL;
+        private const string TradeType_MarketBasket = TradeTypeConst.ETFE_BUY;
+        private const string TradeType_Redemption = TradeTypeConst.SALE_ETF_RDM;
+        private const string TradeType_SellOut = TradeTypeConst.ETFE_SELL;
 
         // 交易数据有变化，SaveTradeInfo 据此保存
         private bool WiUY0XotVp;

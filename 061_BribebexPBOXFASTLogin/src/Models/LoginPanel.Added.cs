@@ -244,15 +244,22 @@ namespace Bribebex.PBOXFAST.Login.Models
         }
 
         /// <summary>
-        /// The account is checked by the counter in the login itself; nothing else asks it before.
+        /// The trade account exists: the counter lists a branch for it. Asked before the login, by
+        /// the branch query that the section check (GetOrgAcctInfo) sends on a PTradeApi of its own.
         /// </summary>
         private async Task<Reply> CheckTradeAccount()
         {
-            return await Task.FromResult(new Reply());
+            var reply = await new PTradeApi().QueryBranchInfo(new QueryBranchInfoRequest() { FundAccount = OperatorNo });
+            if (!reply.HasError && reply.Result.Count == 0)
+            {
+                reply.SetError("交易账户不存在");
+            }
+            return reply;
         }
 
         /// <summary>
-        /// No user kind of this version marks a two-market supermarket account.
+        /// No user kind, setting or reply of this version marks a two-market supermarket account
+        /// (the README names these two).
         /// </summary>
         private bool IsSuperMarketUser()
         {
@@ -266,18 +273,20 @@ namespace Bribebex.PBOXFAST.Login.Models
 
         /// <summary>
         /// The account's table and workspace settings are in its account config, which
-        /// Global.LoadAccountConfig reads next.
+        /// Global.LoadAccountConfig reads next; no file of this version keeps them anywhere else
+        /// (the README names this member).
         /// </summary>
         private void LoadUserConfig(Reply reply)
         {
         }
 
         /// <summary>
-        /// No trade API of the tree has an organisation query.
+        /// The organisation (branch) of the logged-in account: the branch query, which of the
+        /// login's trade APIs only PTradeApi answers; a refusal stops the login.
         /// </summary>
         private async Task<Reply> QueryOrganization()
         {
-            return await Task.FromResult(new Reply());
+            return await Api.QueryBranchInfo(new QueryBranchInfoRequest() { FundAccount = Global.SecuUser.FundAccount });
         }
 
         /// <summary>

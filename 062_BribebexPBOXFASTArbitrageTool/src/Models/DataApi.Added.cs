@@ -246,7 +246,11 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             response.ErrorInfo = reply.ErrorInfo;
             if (!reply.HasError && reply.Response != null)
             {
-                response.EntrustNo = int.Parse(reply.Response.EntrustNo);
+                // The number as the reply carries it: PTradeApi's "number&exchange type", UFTApi's
+                // plain number; 0 when the counter gives none.
+                int entrustNo;
+                int.TryParse(reply.Response.EntrustNo?.Split('&')[0], out entrustNo);
+                response.EntrustNo = entrustNo;
                 response.EntrustTime = reply.Response.EntrustTime;
             }
             return response;
