@@ -232,7 +232,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			// multiplier; both are int, so a very large product can overflow silently.
 			int num2 = _componentInfo.ComponentUnit * this.HTNyQayO9y;
 			int amountStep = TradeHelper.GetAmountStep(_componentInfo.ComponentStockType, _componentInfo.ComponentMarket, this.SecuUser.NodeType, "", ' ');
-			bool flag = _direction == StringDecryptor.Get(49602);
+			bool flag = _direction == BuyerDirection.IN_DIRECT;
 			if (flag)
 			{
 				// Only replace flags '0' and '1' get an order in this direction; any other flag
@@ -248,7 +248,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 			else
 			{
-				bool flag3 = _direction == StringDecryptor.Get(49610);
+				bool flag3 = _direction == BuyerDirection.OUT_DIRECT;
 				if (flag3)
 				{
 					// The second direction also accepts replace flag '2', which the first
@@ -355,14 +355,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 							{
 								string _value = etfauotoarbitrageProcessInfo.ETFProcessInfo.Direction;
 								string processInfoStatus = etfauotoarbitrageProcessInfo.ETFProcessInfo.Status;
-								bool flag6 = _value == StringDecryptor.Get(49602);
+								bool flag6 = _value == BuyerDirection.IN_DIRECT;
 								if (flag6)
 								{
 									this.ProcessBuyEntrust(num, processInfoStatus, entrustQryResponse);
 								}
 								else
 								{
-									bool flag7 = _value == StringDecryptor.Get(49610);
+									bool flag7 = _value == BuyerDirection.OUT_DIRECT;
 									if (flag7)
 									{
 										this.ProcessSellEntrust(num, processInfoStatus, entrustQryResponse);
