@@ -134,20 +134,21 @@ namespace Bribebex.PTrade.Stock.Advance
 
     /// <summary>
     /// Trade types of the new ETF trend's quick orders: the plain trade types that its buttons
-    /// (.4, .5) send, each the type whose steps the button's command names (buy the basket, sell the
-    /// basket, buy the ETF, purchase, redeem, buy the basket and purchase, buy the ETF and redeem,
-    /// the ETF arbitrage of a buy-ETF-and-redeem process). No button sells the ETF by a plain type
-    /// or starts a premium arbitrage: those two stay inert tokens.
+    /// (.4, .5) send, each the type whose steps the button's handler asks for (buy the checked
+    /// components, sell the basket, buy the ETF with the components cleared, purchase with them
+    /// cleared, redeem, buy the basket and purchase, buy the ETF and redeem, the arbitrage of a
+    /// buy-ETF-and-redeem process). No button sells the ETF by a plain type or starts a premium
+    /// arbitrage: those two stay inert tokens.
     /// </summary>
     internal static class TradeTypeConst
     {
         internal const string ETO = "买篮子并申赎";
         internal const string ETR = "买ETF副赎回";
-        internal const string ETO_BUY = "投入成分券";
+        internal const string ETO_BUY = "投入底层证券";
         internal const string ETO_SELL = "砸盘";
         internal const string ETFE_BUY = "买入ETF及组分股";
         internal const string ETFE_SELL = "{TradeTypeConst:ETFE_SELL}";
-        internal const string BUY_ETF_RDM = "投入底层证券";
+        internal const string BUY_ETF_RDM = "投入成分券";
         internal const string SALE_ETF_RDM = "赎回ETF";
         internal const string PREMIUM_ARBITRAGE = "{TradeTypeConst:PREMIUM_ARBITRAGE}";
         internal const string DISCOUNT_ARBITRAGE = "自动撤单";
