@@ -75,9 +75,16 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public bool IsEncryPW { get; set; }
         
         /// <summary>
-        /// 用户权限配置。
+        /// 用户权限配置: the logged-in securities user's menu rights (the counter's, as
+        /// SecuUser.LoadUserMenu reads them); before a login, the set given here.
         /// </summary>
-        public IDictionary<string, UserMenu> UserMenus { get; set; }
+        public IDictionary<string, UserMenu> UserMenus
+        {
+            get { return SecuUser?.UserMenus ?? userMenus; }
+            set { userMenus = value; }
+        }
+
+        private IDictionary<string, UserMenu> userMenus;
        
         /// <summary>
         /// 最后输入的报价代码。

@@ -52,8 +52,11 @@ namespace Bribebex.PTrade.Shell
         // Export mode of the order rows (.7): the timed export writes the live order pushes.
         private FileExportEnum exportType = FileExportEnum.RealTime;
 
-        // The futures order-property code and name, as the futures CSV maps give them.
-        private readonly FutuQryDealResponseMap _futuPropMap = new FutuQryDealResponseMap();
+        // The futures order-property code and name, as the futures CSV maps give them; the map reads the
+        // futures user's API, so it is made at the first futures row, which only a futures user gives.
+        private FutuQryDealResponseMap _futuPropMap => futuPropMap ?? (futuPropMap = new FutuQryDealResponseMap());
+
+        private FutuQryDealResponseMap futuPropMap;
 
         /// <summary>
         /// Config path: hands the shared export module item on to the logged-in account's own copy

@@ -116,8 +116,13 @@ namespace Bribebex.TradeApi
             {                    
                 while (!unpacker.IsEOF)
                 {
+                    // The menu fields under the names the SDK adapter's menu query reads them.
                     reply.Result.Add(new AcquireMenuResponse
                     {
+                        MenuId = unpacker.GetStr("menu_id", ""),
+                        MenuName = unpacker.GetStr("menu_name", ""),
+                        MenuSite = unpacker.GetStr("menu_site", ""),
+                        CustomFlag = unpacker.GetChar("rownum", '0'),
                         CompanyName = unpacker.GetStr(TSecuFieldName.COMPANY_NAME, ""),
                     });
                     unpacker.Next();

@@ -573,7 +573,16 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 NormalMenu();
             }
 
-            FileExportService fileExportService1 = new FileExportService();
+            // Started as the quant data service is: a service that fails to start is logged and the
+            // start goes on (the export's tables type their columns by a hidden type name).
+            try
+            {
+                FileExportService fileExportService1 = new FileExportService();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex, "初始化FileExportService");
+            }
             MarketWarnService marketWarnService = new MarketWarnService();
             _qtDownloadService.QtAutoDownloadStart();
             foreach (IService service in Services)

@@ -4,6 +4,7 @@ using Bribebex.PBOXFAST.Login;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using T2Sdk;
+using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Xunit;
 
@@ -36,6 +37,20 @@ namespace PTrade.Tests.Login
                 return new UFTApi().Login(new LoginRequest { FundAccount = "10001", Password = "111111", OpEntrustWay = '7' }).Result;
             });
             Assert.False(reply.HasError, reply.ErrorInfo);
+        }
+
+        // The panel's trade-channel page (061 TradeStationConfigViewModel, built as the panel opens)
+        // lists the shipped Band: groups by Name, stations by Address and Port; with no saved choice the
+        // first group's first station is the default, and each station is speed-tested over T2 as the
+        // page opens. The shipped one is the T2 stand-in of the shipped trade group.
+        [Fact]
+        public void TheTradeChannelPageListsTheShippedChannelAndItAnswersTheSpeedTest()
+        {
+            LogIn();
+            var group = PTradeCore.CoreGlobal.Global.SystemConfig.GetItem("Band").Items.Single();
+            Assert.False(string.IsNullOrEmpty(group.GetAttribute("Name")));
+            var station = group.Items.Single();
+            Assert.NotNull(T2DataHandler.GetNetWorkSpeed(station.GetAttribute("Address"), ushort.Parse(station.GetAttribute("Port")), null));
         }
 
         private static SecuUser user;

@@ -1,65 +1,87 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Bribebex.TradeApi;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.Core;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Menu.Trade.ViewModels;
 using Bribebex.WPF.Core;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
 using PTrade.Tests.PTradeCore;
 using Xunit;
 
 namespace PTrade.Tests.Menu
 {
-    // The trade menu page (014 TradeView, BASE MENU_TRADE) asks the container for its market and
-    // trade panels; a panel that no part exports is logged and the page still opens, empty.
+    // The trade menu page (014 TradeView, BASE MENU_TRADE) and its trade tree.
     public class TradeMenuTests
     {
+        private const string Market = "Bribebex.PTrade.Menu.Trade.Plugins.RationalMarket.TianJiDaTongPlugin";
+
+        // The page's view model asks the container for its market plug-in and then for its trade
+        // plug-in, the trade tree, in one try. As the bootstrapper resolves a name: an exported
+        // contract gives its export (both are WPF plug-ins, which Mono cannot make), another falls back
+        // to creating the asked type, which for an interface throws and leaves the rest unasked.
         [Fact]
-        public void APanelThatNoPartExportsLeavesThePageOpenAndEmpty()
+        public void ThePageAsksForItsMarketAndThenItsTradeTreeAndBothAreExported()
         {
+            var asked = new List<string>();
             var before = IoC.GetInstance;
-            // As the bootstrapper's fallback: an unexported contract is created from its type.
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? CoreGlobal.Global : Activator.CreateInstance(service);
+            IoC.GetInstance = (service, key) =>
+            {
+                if (service == typeof(IGlobal)) return CoreGlobal.Global;
+                asked.Add(key);
+                return Exports.Has(key) ? null : Activator.CreateInstance(service);
+            };
             try
             {
-                var page = new TradeViewModel();
-                Assert.Null(page.MarketPlugin);
-                Assert.Null(page.TradePlugin);
+                new TradeViewModel();
             }
             finally
             {
                 IoC.GetInstance = before;
             }
+            Assert.Equal(new[] { Market, "TradePluginV2" }, asked);
+            Assert.Equal(new[] { Market }, Exports.ByContract[Market]);
+            Assert.Equal(new[] { "Bribebex.PTrade.Menu.Trade.ViewModels.ScenarizedTradeViewModel" }, Exports.ByContract["TradePluginV2"]);
         }
 
-        // The page's trade plug-in (TradePluginV2) is the trade tree, which builds its groups and
-        // screens from the shipped menu.registry (menu_broad) behind the user's menu rights, each
-        // screen under the contract that its item's plug-in attribute names.
+        // After the login (LoginHelper.SecuLogin) the trade tree (ScenarizedTradeViewModel.FillPlugin,
+        // which Mono cannot load) shows each group of menu_broad, and in it each screen that
+        // RightHelper grants under the group's key from the menu rights the counter answers
+        // SecuUser.LoadUserMenu; the container makes a shown screen from the contract its item names.
         [Fact]
-        public void EveryScreenOfTheShippedTradeTreeIsExported()
+        public void AfterTheLoginTheTreeShowsTheScreensThatTheCountersMenuRightsGrant()
         {
-            Assert.Equal(new[] { "Bribebex.PTrade.Menu.Trade.ViewModels.ScenarizedTradeViewModel" }, Exports.ByContract["TradePluginV2"]);
-            var items = CoreGlobal.Global.MenuConfig["menu_broad"].Items;
-
-            // Without the trade menu's rights the groups stand empty.
-            var tree = Run(() => Fill(items, Constant.MENU_TRADE));
-            Assert.NotEmpty(tree);
-            Assert.All(tree, g => Assert.Empty((List<object>)g));
-
-            // The user's menu rights, as the counter's menu query gives them: every item of each group.
-            foreach (var group in items)
+            LoginTests.LogIn();
+            var global = CoreGlobal.Global;
+            var plugin = Hidden("Trade", "StringResources", "EWbtoyXoO", 1412);
+            var user = global.SecuUser;
+            var shown = TradeDataTests.Run(() =>
             {
-                var menu = new UserMenu { MenuId = group.Key };
-                group.Items.ForEach(i => menu.SubMenus.Add(i.Key, new UserMenu { MenuId = i.Key }));
-                CoreGlobal.Global.UserMenus.Add(group.Key, menu);
-            }
-            tree = Run(() => Fill(items, Constant.MENU_TRADE));
-            Assert.All(tree, g => Assert.NotEmpty((List<object>)g));
-            var screens = tree.SelectMany(g => (List<object>)g).Cast<string>().ToList();
-            Assert.True(screens.Count > 100);
-            Assert.All(screens, c => Assert.True(Exports.Has(c), c + " is exported by no part"));
+                try
+                {
+                    global.SecuUser = null;
+                    var login = TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
+                    Assert.False(login.HasError, login.ErrorInfo);
+                    var secu = (SecuUser)global.SecuUser;
+                    var before = secu.UserMenus;
+                    secu.LoadUserMenu();
+                    Assert.True(SpinWait.SpinUntil(() => secu.UserMenus != before, 20000), "no menu rights");
+                    // The checks read the rights that the counter answered.
+                    Assert.Same(secu.UserMenus, global.UserMenus);
+
+                    var groups = global.MenuConfig["menu_broad"].Items;
+                    Assert.All(groups, g => Assert.True(RightHelper.HasRight(g, Constant.MENU_TRADE)));
+                    return groups.SelectMany(g => g.Items.Where(i => RightHelper.HasRight(i, g.Key))).Select(i => i.GetAttribute(plugin)).ToList();
+                }
+                finally
+                {
+                    global.SecuUser = user;
+                }
+            });
+            Assert.All(shown, c => Assert.True(Exports.Has(c), c + " is exported by no part"));
         }
 
         // The instrument menu's add-tools dialog (043 PluginConfigViewModel.LoadItems) lists the
@@ -78,21 +100,6 @@ namespace PTrade.Tests.Menu
             Assert.All(tools, c => Assert.True(Exports.Has(c), c + " is exported by no part"));
         }
 
-        // As ScenarizedTradeViewModel.FillPlugin: an item the user has no right to is left out; one
-        // that names a plug-in is a screen (its contract); one that names none is a group of the
-        // items below it, checked against the group's key.
-        private static List<object> Fill(IEnumerable<ConfigItem> items, string rightKey)
-        {
-            var plugin = Hidden("Trade", "StringResources", "EWbtoyXoO", 1412);
-            var plugins = new List<object>();
-            foreach (var item in items.Where(i => RightHelper.HasRight(i, rightKey)))
-            {
-                var contract = item.GetAttribute(plugin);
-                plugins.Add(string.IsNullOrEmpty(contract) ? Fill(item.Items, item.Key) : (object)contract);
-            }
-            return plugins;
-        }
-
         // A menu part's hidden-string token (the stand-in's), under which the part reads menu.registry.
         private static string Hidden(string part, string table, string method, int index)
         {
@@ -100,7 +107,7 @@ namespace PTrade.Tests.Menu
             return (string)type.GetMethod(method, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { index });
         }
 
-        // The shared settings and a logged-in stock user; the user's menu rights are dropped after.
+        // The shared settings and a logged-in stock user.
         private static T Run<T>(Func<T> job)
         {
             var global = CoreGlobal.Global;
@@ -115,7 +122,6 @@ namespace PTrade.Tests.Menu
             finally
             {
                 IoC.GetInstance = before;
-                global.UserMenus.Clear();
                 global.SecuUser = user;
             }
         }
