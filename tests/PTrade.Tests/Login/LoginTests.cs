@@ -44,7 +44,7 @@ namespace PTrade.Tests.Login
         [Fact]
         public void TheTradeChannelPageListsTheShippedChannelAndItAnswersTheSpeedTest()
         {
-            LogIn();
+            Infrastructure.TradeDataTests.Connect();
             var group = PTradeCore.CoreGlobal.Global.SystemConfig.GetItem("Band").Items.Single();
             Assert.False(string.IsNullOrEmpty(group.GetAttribute("Name")));
             var station = group.Items.Single();

@@ -8,7 +8,6 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Menu.Trade.ViewModels;
 using Bribebex.WPF.Core;
 using PTrade.Tests.Infrastructure;
-using PTrade.Tests.Login;
 using PTrade.Tests.PTradeCore;
 using Xunit;
 
@@ -54,7 +53,6 @@ namespace PTrade.Tests.Menu
         [Fact]
         public void AfterTheLoginTheTreeShowsTheScreensThatTheCountersMenuRightsGrant()
         {
-            LoginTests.LogIn();
             var global = CoreGlobal.Global;
             var plugin = Hidden("Trade", "StringResources", "EWbtoyXoO", 1412);
             var user = global.SecuUser;
@@ -81,6 +79,7 @@ namespace PTrade.Tests.Menu
                     global.SecuUser = user;
                 }
             });
+            Assert.NotEmpty(shown);
             Assert.All(shown, c => Assert.True(Exports.Has(c), c + " is exported by no part"));
         }
 
