@@ -441,11 +441,11 @@ namespace Bribebex.PTrade.Stock.Advance
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private Bribebex.TradeApi.PTradeApi GetTradeApi(Bribebex.TradeApi.IUser SchemeUser)
+        private Bribebex.TradeApi.ISecuApi GetTradeApi(Bribebex.TradeApi.IUser SchemeUser)
         {
             // The concrete user type must agree with the asset property. '7' is expected to be a
             // CreUser and anything else a SecuUser; a mismatch throws an invalid cast exception.
-            return (Bribebex.TradeApi.PTradeApi) ((SchemeUser.AssetProp == '7') ? ((Bribebex.PBOXFAST.Infrastructure.CreUser) SchemeUser).Api : ((Bribebex.PBOXFAST.Infrastructure.SecuUser) SchemeUser).Api);
+            return (SchemeUser.AssetProp == '7') ? ((Bribebex.PBOXFAST.Infrastructure.CreUser) SchemeUser).Api : ((Bribebex.PBOXFAST.Infrastructure.SecuUser) SchemeUser).Api;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -252,7 +252,7 @@ namespace Bribebex.PTrade.Stock.Advance
                         // afterwards even if no reply ever arrives.
                         list.Add(requestId);
                         BatchEntrustModels.Add(requestId, requestModel);
-                        CurrApi.SchemeOrderAsync(item, requestId);
+                        ((PTradeApi)CurrApi).SchemeOrderAsync(item, requestId);
                     }
                     // Blocks a thread-pool thread until every reply has signalled or 30 seconds
                     // pass; after a timeout, requests whose reply never arrived fall into the

@@ -221,7 +221,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				    MarketNo = marketNo,
 				    EntrustNo = entrustNo
 				}; 
-				result = await this.CurrApi.QueryH5AlgoEntrusts(request);
+				result = await ((PTradeApi)this.CurrApi).QueryH5AlgoEntrusts(request);
             }
             else
             {

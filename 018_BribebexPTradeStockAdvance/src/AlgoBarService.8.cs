@@ -29,7 +29,7 @@ namespace Bribebex.PTrade.Stock.Advance
                 queryAlgoDealRequest.DealNo = dealNo;
                 QueryAlgoDealRequest request = queryAlgoDealRequest;
                 // In H5 mode the fills come from the H5 endpoint rather than the standard one.
-                return await CurrApi.QueryH5AlgoDeals(request);
+                return await ((PTradeApi)CurrApi).QueryH5AlgoDeals(request);
             }
             QueryAlgoDealRequest queryAlgoDealRequest2 = new QueryAlgoDealRequest(CurrUser);
             queryAlgoDealRequest2.OpStation = TradeHelper.GetOpStationWithEntrustExtra(ToolMenuId, CurrUser as User);
@@ -55,7 +55,7 @@ namespace Bribebex.PTrade.Stock.Advance
             queryHisSchemeInfoRequest.EndDate = endDate;
             queryHisSchemeInfoRequest.SchemeCode = schemeCode;
             QueryHisSchemeInfoRequest request = queryHisSchemeInfoRequest;
-            return await CurrApi.QueryHisSchemeInfos(request);
+            return await ((PTradeApi)CurrApi).QueryHisSchemeInfos(request);
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Bribebex.PTrade.Stock.Advance
             queryHisSchemeDetailInfoRequest.SchemeCode = schemeCode;
             queryHisSchemeDetailInfoRequest.SchemeInsCode = schemeInsCode;
             QueryHisSchemeDetailInfoRequest request = queryHisSchemeDetailInfoRequest;
-            return await CurrApi.QueryHisSchemeDetailInfos(request);
+            return await ((PTradeApi)CurrApi).QueryHisSchemeDetailInfos(request);
         }
 
         public async Task<Reply<QueryAccountProfitResponse>> QueryAccountProfitAsync(int startDate, int endDate, string fundAccount, string strategyId)
@@ -87,7 +87,7 @@ namespace Bribebex.PTrade.Stock.Advance
             // The strategy id is passed through ParamList as its string value.
             queryAccountProfitRequest.ParamList = strategyId;
             QueryAccountProfitRequest request = queryAccountProfitRequest;
-            return await CurrApi.QueryAccountProfit(request);
+            return await ((PTradeApi)CurrApi).QueryAccountProfit(request);
         }
 
         private async Task<Reply<QueryStrategyInfoResponse>> QueryStrategyInfosAsync()
@@ -109,7 +109,7 @@ namespace Bribebex.PTrade.Stock.Advance
             {
                 OpStation = TradeHelper.GetOpStationWithEntrustExtra(ToolMenuId, CurrUser as User)
             };
-            return await CurrApi.QueryH5StrategyInfos(request);
+            return await ((PTradeApi)CurrApi).QueryH5StrategyInfos(request);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         private async Task LoadStockGradesAsync()
         {
-            Reply<QueryAlgoStockGradeResponse> reply = await CurrApi.QueryAlgoStockGrade(new QueryAlgoStockGradeRequest(CurrUser));
+            Reply<QueryAlgoStockGradeResponse> reply = await ((PTradeApi)CurrApi).QueryAlgoStockGrade(new QueryAlgoStockGradeRequest(CurrUser));
             // On an error reply the dictionary is left untouched, so grades from an earlier load
             // stay in place and nothing is cleared.
             if (!reply.HasError)

@@ -78,7 +78,7 @@ namespace Bribebex.PTrade.Stock.Advance
 		/// <summary>
 		/// 当前Api
 		/// </summary>
-		public PTradeApi CurrApi { get; set; }
+		public ISecuApi CurrApi { get; set; }
 
 		/// <summary>
 		/// 当前交易的交易所类型

@@ -1456,7 +1456,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 TradeHelper.GetOpStationWithEntrustExtra(this.Service.ToolMenuId, Service.CurrUser as User);
             var request = requestItem;
 
-            return await this.Service.CurrApi.SchemeOrder(request);
+            return await ((PTradeApi)this.Service.CurrApi).SchemeOrder(request);
         }
 
         /// <summary>
@@ -1505,7 +1505,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 TradeHelper.GetOpStationWithEntrustExtra(this.Service.ToolMenuId, Service.CurrUser as User);
             var request = requestItem;
 
-            return await this.Service.CurrApi.SchemeUpdate(request);
+            return await ((PTradeApi)this.Service.CurrApi).SchemeUpdate(request);
         }
 
         #region 数据同步

@@ -171,7 +171,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     AlgoBusSyncPasswordRequest request = new AlgoBusSyncPasswordRequest(SecuUser);
 
-                    Reply<AlgoBusSyncPasswordResponse> reply = await Service.CurrApi.AlgoBusSyncPassword(request);
+                    Reply<AlgoBusSyncPasswordResponse> reply = await ((PTradeApi)Service.CurrApi).AlgoBusSyncPassword(request);
 
                     if (reply.HasError)
                         Bribebex.WPF.Core.MessageBox.Error(reply.ErrorInfo, "错误");

@@ -799,7 +799,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         var request = new AlgoBusSyncPasswordRequest(SecuUser);
                         // This request goes through Service.CurrApi, not SecuUser.Api like the
                         // other operations.
-                        var response = await Service.CurrApi.AlgoBusSyncPassword(request);
+                        var response = await ((PTradeApi)Service.CurrApi).AlgoBusSyncPassword(request);
                         if (response.HasError)
                         {
                             DSP.Error(response.ErrorInfo, Strings.CM_PROMPT);

@@ -360,7 +360,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
 
                 var response = new Reply<SchemeRecoverOrPauseResponse>();
-                var reply = await ((PTradeApi)Service.CurrApi).SchemeRecoverOrPause(request);
+                var reply = await Service.CurrApi.SchemeRecoverOrPause(request);
                 response = reply;
                 var errMsg = string.Empty;
                 if (response.Result.Exists(a => a.ErrorNo != 0))
@@ -449,7 +449,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     SchemeOperateType = '2'
                 };
                 var response = new Reply<SchemeRecoverOrPauseResponse>();
-                var reply = await ((PTradeApi)Service.CurrApi).SchemeRecoverOrPause(request);
+                var reply = await Service.CurrApi.SchemeRecoverOrPause(request);
                 response = reply;
                 var errMsg = string.Empty;
                 if (response.Result.Exists(a => a.ErrorNo != 0))

@@ -474,9 +474,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitMenu()
         {
             EntrustPanel = new GrabTradeEntrustPanelViewModel();
-            SecuEntrustQueryView = IoC.Get<IPlugin>() as IQueryGroupPanel;
+            SecuEntrustQueryView = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
-            var entrustOrder = IoC.Get<IPlugin>() as IQueryPlugin ;
+            var entrustOrder = IoC.Get<IPlugin>("QueryStockEntrustViewModel") as IQueryPlugin ;
             entrustOrder.Title = "当日委托";
             entrustOrder.ShowRefresh = false;
             entrustOrder.Filter = obj =>
@@ -487,7 +487,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             entrustOrder.TradeMenuId = TradeMenuId;
             SecuEntrustQueryView.Panels.Add(entrustOrder);
 
-            var todayDeal = IoC.Get<IPlugin>() as IQueryPlugin ;
+            var todayDeal = IoC.Get<IPlugin>("QueryStockDealViewModel") as IQueryPlugin ;
             todayDeal.Title = "历史委托";
             todayDeal.ShowRefresh = false;
             todayDeal.Filter = obj =>
@@ -497,8 +497,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             };
             SecuEntrustQueryView.Panels.Add(todayDeal);
 
-            SecuCapitalQueryView = IoC.Get<IPlugin>() as IQueryGroupPanel;
-            var secuPosition = IoC.Get<IPlugin>() as IQueryPlugin ;
+            SecuCapitalQueryView = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
+            var secuPosition = IoC.Get<IPlugin>("QueryStockPositionViewModel") as IQueryPlugin ;
             secuPosition.Title = "股票持仓";
             secuPosition.ShowRefresh = true;
             secuPosition.Filter = obj =>
@@ -509,31 +509,31 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             secuPosition.TradeMenuId = TradeMenuId;
             SecuCapitalQueryView.Panels.Add(secuPosition);
 
-            var secuCapital = IoC.Get<IPlugin>() as IQueryPlugin ;
+            var secuCapital = IoC.Get<IPlugin>("QueryStockCapitalViewModel") as IQueryPlugin ;
             secuCapital.Title = "普通资金";
             secuCapital.ShowRefresh = false;
             SecuCapitalQueryView.Panels.Add(secuCapital);
 
-            MarginEntrustQueryView = IoC.Get<IPlugin>() as IQueryGroupPanel;
+            MarginEntrustQueryView = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
 
-            var crdtEntrustOrder = IoC.Get<IPlugin>() as IQueryPlugin ;
+            var crdtEntrustOrder = IoC.Get<IPlugin>("QueryMarginEntrustViewModel") as IQueryPlugin ;
             crdtEntrustOrder.Title = "当日委托";
             crdtEntrustOrder.ShowRefresh = false;
             MarginEntrustQueryView.Panels.Add(crdtEntrustOrder);
 
-            var crdtTodayDeal = IoC.Get<IPlugin>() as IQueryPlugin ;
+            var crdtTodayDeal = IoC.Get<IPlugin>("QueryMarginDealViewModel") as IQueryPlugin ;
             crdtTodayDeal.Title = "历史委托";
             crdtTodayDeal.ShowRefresh = false;
             MarginEntrustQueryView.Panels.Add(crdtTodayDeal);
 
-            MarginCapitalQueryView = IoC.Get<IPlugin>() as IQueryGroupPanel;
-            var crdtPosition = IoC.Get<IPlugin>() as IQueryPlugin ;
+            MarginCapitalQueryView = IoC.Get<IPlugin>("QueryGroupPanelViewModel") as IQueryGroupPanel;
+            var crdtPosition = IoC.Get<IPlugin>("QueryMarginPositionViewModel") as IQueryPlugin ;
             crdtPosition.Title = "股票持仓";
             crdtPosition.ShowRefresh = true;
             crdtPosition.TradeMenuId = TradeMenuId;
             MarginCapitalQueryView.Panels.Add(crdtPosition);
 
-            var crdtCapital = IoC.Get<IPlugin>() as IQueryPlugin ;
+            var crdtCapital = IoC.Get<IPlugin>("QueryMarginCapitalViewModel") as IQueryPlugin ;
             crdtCapital.Title = "普通资金";
             crdtCapital.ShowRefresh = false;
             MarginCapitalQueryView.Panels.Add(crdtCapital);

@@ -68,7 +68,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             if (QuantizationStatic.StrategyMallType == QuantizationModels.StrategyMallTypes.PolicyMall)
             {
-                StrategyMallTradePlugin = IoC.Get<IPlugin>("StrategyMallEntrustViewModel");
+                StrategyMallTradePlugin = IoC.Get<IPlugin>(PluginNames.StrategyMallTradeEntrustPluginName);
             }
             else
             {

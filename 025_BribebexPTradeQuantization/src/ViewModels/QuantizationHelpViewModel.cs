@@ -48,7 +48,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         public override void OnOpened()
         {
             // 页面实例
-            base.Page = IoC.Get<IPage>("QuantizationHelpViewModel");
+            base.Page = IoC.Get<IPage>("QuantizationBrowserPageViewModel");
             
             // 这里要显式指定url，否则“服务是否可用”已经变成true就不会创建
             if (this.Server != null)

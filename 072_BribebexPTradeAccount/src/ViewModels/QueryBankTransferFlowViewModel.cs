@@ -14,7 +14,7 @@ namespace Bribebex.PTrade.Account.ViewModels
 {
     [Export("QueryBankTransferFlowViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class QueryBankTransferFlowViewModel : Plugin
+    public class QueryBankTransferFlowViewModel : QueryPlugin
     {   
         public QueryBankTransferFlowViewModel()
         {

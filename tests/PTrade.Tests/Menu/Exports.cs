@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Reflection.Emit;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;
@@ -12,12 +13,28 @@ namespace PTrade.Tests.Menu
     // The MEF exports of the built assemblies beside the tests, read from their metadata (no type
     // is loaded, so WPF need not load): contract name to the classes that export it. The
     // bootstrapper resolves a plug-in by contract name alone. AskedFor holds the names that the
-    // built code asks the container for (IoC.Get with a constant name), each with its callers.
+    // built code asks the container for (IoC.Get with a constant name), each with its callers, and
+    // TakenAs the types that a caller takes the answer as (IoC.Get's type, a cast of the answer);
+    // AskedByType the types asked for with no name (the bootstrapper takes the type's contract).
     internal static class Exports
     {
         public static readonly Dictionary<string, List<string>> ByContract = new Dictionary<string, List<string>>();
 
+        // The classes exported under a contract name (a screen, tab or panel), each with its names.
+        public static readonly Dictionary<string, List<string>> Named = new Dictionary<string, List<string>>();
+
         public static readonly Dictionary<string, HashSet<string>> AskedFor = new Dictionary<string, HashSet<string>>();
+
+        public static readonly Dictionary<string, HashSet<string>> TakenAs = new Dictionary<string, HashSet<string>>();
+
+        public static readonly Dictionary<string, HashSet<string>> AskedByType = new Dictionary<string, HashSet<string>>();
+
+        // The classes that another class makes: with new, or by asking the container for the class.
+        public static readonly HashSet<string> Created = new HashSet<string>();
+
+        // Each class of the built code: its base type, its interfaces, and whether the container can
+        // make it (a public constructor without parameters, or one marked ImportingConstructor).
+        private static readonly Dictionary<string, (string Base, List<string> Interfaces, bool Creatable)> Types = new Dictionary<string, (string, List<string>, bool)>();
 
         private static readonly Dictionary<short, OpCode> OpCodesByValue = typeof(OpCodes).GetFields().Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
 
@@ -35,10 +52,16 @@ namespace PTrade.Tests.Menu
                     foreach (var handle in reader.TypeDefinitions)
                     {
                         var type = reader.GetTypeDefinition(handle);
+                        var name = TypeNames.FullName(reader, type);
                         ReadExports(reader, type);
-                        foreach (var method in type.GetMethods().Select(reader.GetMethodDefinition).Where(m => m.RelativeVirtualAddress != 0))
+                        var methods = type.GetMethods().Select(reader.GetMethodDefinition).ToList();
+                        Types[name] = (type.BaseType.IsNil ? null : TypeName(reader, type.BaseType),
+                            type.GetInterfaceImplementations().Select(i => TypeName(reader, reader.GetInterfaceImplementation(i).Interface)).ToList(),
+                            methods.Any(m => reader.GetString(m.Name) == ".ctor" && (m.Attributes & MethodAttributes.Public) != 0
+                                && (m.GetParameters().Count == 0 || m.GetCustomAttributes().Any(a => MethodName(reader, reader.GetCustomAttribute(a).Constructor) == "System.ComponentModel.Composition.ImportingConstructorAttribute..ctor"))));
+                        foreach (var method in methods.Where(m => m.RelativeVirtualAddress != 0))
                         {
-                            ReadAsks(reader, pe.GetMethodBody(method.RelativeVirtualAddress).GetILReader(), TypeNames.FullName(reader, type));
+                            ReadAsks(reader, pe.GetMethodBody(method.RelativeVirtualAddress).GetILReader(), name);
                         }
                     }
                 }
@@ -46,6 +69,13 @@ namespace PTrade.Tests.Menu
         }
 
         public static bool Has(string contract) => contract != null && ByContract.ContainsKey(contract);
+
+        // Whether the container can make the class and hand it on as the type: the class, one of
+        // its base types, or an interface of one of them or of those interfaces.
+        public static bool MakesAs(string @class, string type) => Types.TryGetValue(@class, out var t) && t.Creatable && IsA(@class, type);
+
+        private static bool IsA(string @class, string type) =>
+            @class == type || (Types.TryGetValue(@class, out var t) && ((t.Base != null && IsA(t.Base, type)) || t.Interfaces.Any(i => IsA(i, type))));
 
         private static void ReadExports(MetadataReader reader, TypeDefinition type)
         {
@@ -60,23 +90,30 @@ namespace PTrade.Tests.Menu
                     if (argument.Type == TypeNames.SystemType) contractType = (string)argument.Value;
                     else contract = (string)argument.Value;
                 }
-                contract = contract ?? contractType ?? TypeNames.FullName(reader, type);
+                var name = TypeNames.FullName(reader, type);
+                if (contract != null)
+                {
+                    if (!Named.TryGetValue(name, out var names)) Named[name] = names = new List<string>();
+                    names.Add(contract);
+                }
+                contract = contract ?? contractType ?? name;
                 if (!ByContract.TryGetValue(contract, out var classes)) ByContract[contract] = classes = new List<string>();
-                classes.Add(TypeNames.FullName(reader, type));
+                classes.Add(name);
             }
         }
 
-        // A constant name loaded just before a call of Bribebex.WPF.Core.IoC.Get<T>(string).
+        // A call of Bribebex.WPF.Core.IoC.Get<T>(string) just after a constant name or null is
+        // loaded, with the type that the next instruction casts the answer to; a class made with new.
         private static void ReadAsks(MetadataReader reader, BlobReader il, string caller)
         {
-            string name = null;
+            string name = null, asked = null;
             while (il.RemainingBytes > 0)
             {
                 short value = il.ReadByte();
                 if (value == 0xFE) value = (short)(0xFE00 | il.ReadByte());
                 var code = OpCodesByValue[value];
-                string loaded = null;
-                int token = 0;
+                string loaded = code == OpCodes.Ldnull ? "" : null;
+                var handle = default(EntityHandle);
                 switch (code.OperandType)
                 {
                     case OperandType.InlineNone: break;
@@ -88,19 +125,62 @@ namespace PTrade.Tests.Menu
                     case OperandType.InlineR: il.ReadInt64(); break;
                     case OperandType.InlineSwitch: var targets = il.ReadInt32(); il.Offset += 4 * targets; break;
                     case OperandType.InlineString: loaded = reader.GetUserString(MetadataTokens.UserStringHandle(il.ReadInt32())); break;
-                    default: token = il.ReadInt32(); break;
+                    case OperandType.InlineMethod:
+                    case OperandType.InlineType: handle = MetadataTokens.EntityHandle(il.ReadInt32()); break;
+                    default: il.ReadInt32(); break;
                 }
-                if (name != null && (code == OpCodes.Call || code == OpCodes.Callvirt))
+                if (asked != null && (code == OpCodes.Isinst || code == OpCodes.Castclass)) Add(TakenAs, asked, TypeName(reader, handle));
+                asked = null;
+                if (name != null && (code == OpCodes.Call || code == OpCodes.Callvirt) && handle.Kind == HandleKind.MethodSpecification)
                 {
-                    var handle = MetadataTokens.EntityHandle(token);
-                    if (handle.Kind == HandleKind.MethodSpecification
-                        && MethodName(reader, reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method) == "Bribebex.WPF.Core.IoC.Get")
+                    var get = reader.GetMethodSpecification((MethodSpecificationHandle)handle);
+                    if (MethodName(reader, get.Method) == "Bribebex.WPF.Core.IoC.Get")
                     {
-                        if (!AskedFor.TryGetValue(name, out var callers)) AskedFor[name] = callers = new HashSet<string>();
-                        callers.Add(caller);
+                        // The instantiation's blob: its kind, the argument count, then T.
+                        var blob = reader.GetBlobReader(get.Signature);
+                        blob.ReadByte();
+                        blob.ReadCompressedInteger();
+                        var type = blob.ReadSignatureTypeCode() == SignatureTypeCode.TypeHandle ? TypeName(reader, blob.ReadTypeHandle()) : null;
+                        Made(type, caller);
+                        if (name.Length == 0)
+                        {
+                            Add(AskedByType, type, caller);
+                        }
+                        else
+                        {
+                            Add(AskedFor, asked = name, caller);
+                            Add(TakenAs, name, type);
+                        }
                     }
                 }
+                if (code == OpCodes.Newobj)
+                {
+                    var made = MethodName(reader, handle);
+                    Made(made?.Substring(0, made.Length - ".ctor".Length - 1), caller);
+                }
                 name = loaded;
+            }
+        }
+
+        private static void Made(string type, string caller)
+        {
+            if (type != null && type != caller && !caller.StartsWith(type + "+")) Created.Add(type);
+        }
+
+        private static void Add(Dictionary<string, HashSet<string>> map, string key, string value)
+        {
+            if (key == null || value == null) return;
+            if (!map.TryGetValue(key, out var values)) map[key] = values = new HashSet<string>();
+            values.Add(value);
+        }
+
+        private static string TypeName(MetadataReader reader, EntityHandle type)
+        {
+            switch (type.Kind)
+            {
+                case HandleKind.TypeDefinition: return TypeNames.FullName(reader, reader.GetTypeDefinition((TypeDefinitionHandle)type));
+                case HandleKind.TypeReference: return new TypeNames().GetTypeFromReference(reader, (TypeReferenceHandle)type, 0);
+                default: return null;
             }
         }
 
@@ -114,9 +194,8 @@ namespace PTrade.Tests.Menu
             }
             if (method.Kind != HandleKind.MemberReference) return null;
             var reference = reader.GetMemberReference((MemberReferenceHandle)method);
-            if (reference.Parent.Kind != HandleKind.TypeReference) return null;
-            var type = reader.GetTypeReference((TypeReferenceHandle)reference.Parent);
-            return reader.GetString(type.Namespace) + "." + reader.GetString(type.Name) + "." + reader.GetString(reference.Name);
+            var type = TypeName(reader, reference.Parent);
+            return type == null ? null : type + "." + reader.GetString(reference.Name);
         }
 
         private sealed class TypeNames : ICustomAttributeTypeProvider<string>
@@ -138,7 +217,10 @@ namespace PTrade.Tests.Menu
             public string GetTypeFromReference(MetadataReader reader, TypeReferenceHandle handle, byte rawTypeKind)
             {
                 var type = reader.GetTypeReference(handle);
-                return reader.GetString(type.Namespace) + "." + reader.GetString(type.Name);
+                var scope = type.ResolutionScope;
+                if (scope.Kind == HandleKind.TypeReference) return GetTypeFromReference(reader, (TypeReferenceHandle)scope, rawTypeKind) + "+" + reader.GetString(type.Name);
+                var ns = reader.GetString(type.Namespace);
+                return (ns.Length > 0 ? ns + "." : "") + reader.GetString(type.Name);
             }
             public string GetTypeFromSerializedName(string name) => name.Split(',')[0];
             public PrimitiveTypeCode GetUnderlyingEnumType(string type) => PrimitiveTypeCode.Int32;

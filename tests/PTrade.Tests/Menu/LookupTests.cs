@@ -1,14 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Bribebex.PTrade.Core;
 using Xunit;
 
 namespace PTrade.Tests.Menu
 {
     // Screens asked for by name: the shell, the menu pages and the parent screens ask the container
     // for each plug-in by its contract name. Every name that the built code asks for has exactly
-    // one export, or the README names it among the contracts that no part exports, with why.
+    // one export, which the container can make and hand on as the caller takes it, or the README
+    // names it among the contracts that no part exports, with why.
     public class LookupTests
     {
         [Fact]
@@ -16,12 +20,16 @@ namespace PTrade.Tests.Menu
         {
             var unexported = ReadmeNames("Contracts asked for that no part exports");
             Assert.Contains("TradePluginV2", Exports.AskedFor.Keys);
+            // The grab-trade screen's query tabs and groups are asked for by name.
+            Assert.Contains("Bribebex.PTrade.Stock.Advance.ViewModels.GrabTradeViewModel", Exports.AskedFor["QueryMarginCapitalViewModel"]);
             foreach (var asked in Exports.AskedFor)
             {
                 var callers = asked.Key + " (asked by " + string.Join(", ", asked.Value) + ")";
                 if (Exports.ByContract.TryGetValue(asked.Key, out var classes))
                 {
                     Assert.True(classes.Count == 1, callers + " is exported by " + string.Join(", ", classes));
+                    Exports.TakenAs.TryGetValue(asked.Key, out var types);
+                    Assert.All(types ?? new HashSet<string>(), t => Assert.True(Exports.MakesAs(classes[0], t), callers + ": the container cannot make " + classes[0] + " as " + t));
                 }
                 else
                 {
@@ -32,17 +40,61 @@ namespace PTrade.Tests.Menu
             Assert.All(unexported, n => Assert.True(Exports.AskedFor.ContainsKey(n) && !Exports.Has(n), n + " is named in the README but is exported or asked for by nothing"));
         }
 
+        // Asked for with no name, the bootstrapper takes the type's own contract, and failing an
+        // export creates the type itself: each such type is exported as itself, or is a class that
+        // can be made. The event aggregator is composed at start, and the login view is the one that
+        // the Boot setting names.
+        [Fact]
+        public void EveryTypeAskedForWithoutANameIsMade()
+        {
+            Assert.Contains("Bribebex.TradeApi.IGlobal", Exports.AskedByType.Keys);
+            foreach (var asked in Exports.AskedByType.Where(a => a.Key != "Bribebex.WPF.Core.IEventAggregator" && a.Key != "Bribebex.WPF.Core.IBoot"))
+            {
+                var made = Exports.ByContract.TryGetValue(asked.Key, out var classes) ? classes.All(c => Exports.MakesAs(c, asked.Key)) : Exports.MakesAs(asked.Key, asked.Key);
+                Assert.True(made, asked.Key + " (asked by " + string.Join(", ", asked.Value) + ") is neither exported nor a class the container can make");
+            }
+        }
+
+        // A screen exported under a name has a place: a shipped menu or setting names it
+        // (menu.registry, server.registry), another class asks for it by name or makes it, or it is
+        // the plug-in of a day-trade plug-in type, which the day-trade pages open under
+        // DayTradeHelper's name. The README's "Exports with no place" names each of the others, and
+        // only those (by class or contract).
+        [Fact]
+        public void EveryExportedScreenHasAPlaceOrIsNamedInTheReadme()
+        {
+            var places = new[] { "menu.registry", "server.registry" }
+                .SelectMany(f => XDocument.Load(Path.Combine(Root(), "021_Bribebex", "src", "PTrade", f)).Descendants().Attributes())
+                .Where(a => a.Name != "key" && a.Name != "name").Select(a => a.Value)
+                .Concat(Enum.GetValues(typeof(DayTradePluginType)).Cast<DayTradePluginType>().Select(DayTradeHelper.GetPluginViewModel))
+                .ToList();
+            var noPlace = Exports.Named.Where(s => !Exports.Created.Contains(s.Key) && !s.Value.Any(c => places.Contains(c)
+                    || (Exports.AskedFor.TryGetValue(c, out var callers) && callers.Any(k => k != s.Key && !k.StartsWith(s.Key + "+")))))
+                .Select(s => s.Value.Append(s.Key.Substring(s.Key.LastIndexOfAny(new[] { '.', '+' }) + 1)).ToList()).ToList();
+            var named = ReadmeNames("Exports with no place");
+
+            Assert.All(noPlace, s => Assert.True(s.Any(named.Contains), s.Last() + " has no place and is not named in the README"));
+            var screens = Exports.Named.SelectMany(s => s.Value.Append(s.Key.Substring(s.Key.LastIndexOfAny(new[] { '.', '+' }) + 1))).ToList();
+            Assert.All(named.Where(screens.Contains), n => Assert.True(noPlace.Any(s => s.Contains(n)), n + " is named in the README but has a place"));
+        }
+
         // The names in backquotes under the README's heading that holds the title.
         private static string[] ReadmeNames(string title)
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "PTrade.sln"))) dir = dir.Parent;
-            var text = File.ReadAllText(Path.Combine(dir.FullName, "README.md"));
+            var text = File.ReadAllText(Path.Combine(Root(), "README.md"));
             var start = text.IndexOf("### " + title, StringComparison.Ordinal);
             Assert.True(start >= 0, title);
             var end = text.IndexOf("\n#", start + 4, StringComparison.Ordinal);
             var section = end < 0 ? text.Substring(start) : text.Substring(start, end - start);
             return Regex.Matches(section, "`([^`]+)`").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        // The checkout's root, above the test's folder.
+        private static string Root()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "PTrade.sln"))) dir = dir.Parent;
+            return dir.FullName;
         }
     }
 }

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Bribebex.Core;
 using Bribebex.PTrade.Stock.Advance;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
 using PTrade.Tests.PTradeCore;
 using Xunit;
 
@@ -41,6 +43,17 @@ namespace PTrade.Tests.StockAdvance
                 list.Items.Clear();
                 saved.ForEach(list.Items.Add);
             }
+        }
+
+        // The algo bar and the algo day trade start their group's service on the logged-in
+        // securities user's trade API, the one the shipped settings choose (UFTApi).
+        [Fact]
+        public void TheAlgoBarStartsOnTheLoggedInUsersTradeApi()
+        {
+            var secu = LoginTests.LogIn();
+            // A group other than the multi-account one (175) takes the single securities user.
+            var service = TradeDataTests.Run(() => AlgoBarService.GetAlgoBarServiceInstance(1));
+            Assert.Same(secu.Api, service.CurrApi);
         }
 
         private static ConfigItem Strategy(string id, string provider, string singleton, string autoDrop)
