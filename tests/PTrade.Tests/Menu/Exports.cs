@@ -180,6 +180,11 @@ namespace PTrade.Tests.Menu
             {
                 case HandleKind.TypeDefinition: return TypeNames.FullName(reader, reader.GetTypeDefinition((TypeDefinitionHandle)type));
                 case HandleKind.TypeReference: return new TypeNames().GetTypeFromReference(reader, (TypeReferenceHandle)type, 0);
+                case HandleKind.TypeSpecification:
+                    // A generic type's instance stands for the generic type.
+                    var blob = reader.GetBlobReader(reader.GetTypeSpecification((TypeSpecificationHandle)type).Signature);
+                    return blob.ReadSignatureTypeCode() == SignatureTypeCode.GenericTypeInstance && blob.ReadSignatureTypeCode() == SignatureTypeCode.TypeHandle
+                        ? TypeName(reader, blob.ReadTypeHandle()) : null;
                 default: return null;
             }
         }
