@@ -61,7 +61,8 @@ namespace PTrade.Tests.Login
         /// </summary>
         internal static SecuUser LogIn()
         {
-            if (user != null) return user;
+            // Other tests log in users of their own: the logged-in user is this one again.
+            if (user != null) return (SecuUser)(PTradeCore.CoreGlobal.Global.SecuUser = user);
             return Infrastructure.TradeDataTests.Run(() =>
             {
                 // As at a start, no securities user is logged in yet (other tests leave theirs).
