@@ -68,7 +68,7 @@ namespace PTrade.Tests.Information
         {
             for (int day = 1; day <= 3; day++)
             {
-                server.PublishAnnouncement("600570", "恒生电子", "公告" + day, "PDF", "上交所", new DateTime(2024, 4, day));
+                server.PublishAnnouncement("600570", "示例科技", "公告" + day, "PDF", "上交所", new DateTime(2024, 4, day));
             }
 
             var page = Adapter().GetAnnouncementList("600570", "XSHG", 2, 2);

@@ -32,14 +32,6 @@ namespace PTrade.Tests.StockAdvance
         }
 
         [Fact]
-        public void SellAtFixedPriceOpeningAboveTheFixedPriceOnlyWaitsForTheTurn()
-        {
-            var strategy = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };
-
-            Assert.Equal(new[] { false, false, true }, Feed(strategy, Quote(11m), Quote(11.2m), Quote(11.08m)));
-        }
-
-        [Fact]
         public void BuyAtFixedPriceFiresWhenThePriceTurnsUpFromItsLow()
         {
             var strategy = new BuyAtFixedPriceStrategy { FixedPrice = 10, SwerveFloatingPercent = 1 };

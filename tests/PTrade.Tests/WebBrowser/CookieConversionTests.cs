@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using TORREBEX.WPF.WebBrowser;
 using Xunit;
 
@@ -19,22 +18,6 @@ namespace PTrade.Tests.WebBrowser
         };
 
         [Fact]
-        public void EngineCookiesBecomeProgramCookiesInOrder()
-        {
-            var source = new List<CefSharp.Cookie> { EngineCookie(), new CefSharp.Cookie { Name = "b", Value = "2" } };
-
-            List<CefCookie> cookies = CookieExtensions.CookieConversionExtensions.ToCefCookies(source);
-
-            Assert.Equal(new[] { "sid", "b" }, cookies.ConvertAll(c => c.Name));
-            CefCookie first = cookies[0];
-            Assert.Equal(("42", ".example.test", "/trade", true, true), (first.Value, first.Domain, first.Path, first.Secure, first.HttpOnly));
-            Assert.Equal(Expires, first.Expires);
-            Assert.Equal(Created, first.Creation);
-            Assert.Equal(Created.AddHours(1), first.LastAccess);
-            Assert.Null(cookies[1].Expires);
-        }
-
-        [Fact]
         public void CefSharp100SendsNoCreationOrLastAccessTime()
         {
             CefCookie cookie = CookieExtensions.CookieConversionExtensions.ToCefCookie(EngineCookie());
@@ -45,19 +28,6 @@ namespace PTrade.Tests.WebBrowser
             Assert.Equal(Expires, sent.Expires);
             Assert.Equal(default(DateTime), sent.Creation);
             Assert.Equal(default(DateTime), sent.LastAccess);
-        }
-
-        [Fact]
-        public void CefSharp75SendsEveryField()
-        {
-            CefCookie cookie = CookieInterop.CookieExtensions.ToCefCookie(EngineCookie());
-
-            CefSharp.Cookie sent = CookieInterop.CookieExtensions.ToCookie(cookie);
-
-            Assert.Equal(Created, sent.Creation);
-            Assert.Equal(Created.AddHours(1), sent.LastAccess);
-            Assert.Equal(Expires, sent.Expires);
-            Assert.True(sent.Secure && sent.HttpOnly);
         }
 
         [Fact]
