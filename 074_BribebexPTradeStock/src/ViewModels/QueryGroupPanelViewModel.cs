@@ -13,6 +13,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
     /// </summary>
     [Export("QueryGroupPanelViewModel", typeof(IPlugin))]
     [Export("QueryGroupPanel", typeof(IPlugin))]
+    [Export("queryGroupPanel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryGroupPanelViewModel : Core.Plugin, IQueryGroupPanel
     {

@@ -29,6 +29,9 @@ namespace PTrade.Tests.Menu
 
         public static readonly Dictionary<string, HashSet<string>> AskedByType = new Dictionary<string, HashSet<string>>();
 
+        // The classes marked PartCreationPolicy(NonShared): the container makes one at each lookup.
+        public static readonly HashSet<string> NonShared = new HashSet<string>();
+
         // The classes that another class makes: with new, or by asking the container for the class.
         public static readonly HashSet<string> Created = new HashSet<string>();
 
@@ -82,6 +85,9 @@ namespace PTrade.Tests.Menu
             foreach (var attributeHandle in type.GetCustomAttributes())
             {
                 var attribute = reader.GetCustomAttribute(attributeHandle);
+                if (MethodName(reader, attribute.Constructor) == "System.ComponentModel.Composition.PartCreationPolicyAttribute..ctor"
+                    && (int)attribute.DecodeValue(new TypeNames()).FixedArguments[0].Value == (int)System.ComponentModel.Composition.CreationPolicy.NonShared)
+                    NonShared.Add(TypeNames.FullName(reader, type));
                 if (MethodName(reader, attribute.Constructor) != "System.ComponentModel.Composition.ExportAttribute..ctor") continue;
                 var value = attribute.DecodeValue(new TypeNames());
                 string contract = null, contractType = null;

@@ -40,6 +40,19 @@ namespace PTrade.Tests.Menu
             Assert.All(unexported, n => Assert.True(Exports.AskedFor.ContainsKey(n) && !Exports.Has(n), n + " is named in the README but is exported or asked for by nothing"));
         }
 
+        // The new strategy mall asks the container for each of its tabs under one name, and for its
+        // query group: each lookup makes a new panel (a shared one would hold the last tab's title and
+        // flag, and a shared group would gather the tabs of every mall opened).
+        [Fact]
+        public void TheNewStrategyMallsTabsAndQueryGroupAreMadeAtEachLookup()
+        {
+            foreach (var contract in new[] { "queryPanel", "queryGroupPanel" })
+            {
+                Assert.Contains("Bribebex.PTrade.Quantization.ViewModels.NewStrategyMallMainViewModel", Exports.AskedFor[contract]);
+                Assert.Contains(Assert.Single(Exports.ByContract[contract]), Exports.NonShared);
+            }
+        }
+
         // Asked for with no name, the bootstrapper takes the type's own contract, and failing an
         // export creates the type itself: each such type is exported as itself, or is a class that
         // can be made. The event aggregator is composed at start, and the login view is the one that
