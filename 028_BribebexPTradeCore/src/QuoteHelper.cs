@@ -75,6 +75,16 @@ namespace Bribebex.PTrade.Core
 		}
 
 		/// <summary>
+		/// The default price of a side's order: the snapshot's level that the system settings name
+		/// for the side, the previous close where that level is empty; 0 without a snapshot.
+		/// </summary>
+		public static double GetDefaultEntrustPrice(string stockCode, string marketCode, char entrustBs)
+		{
+			var price = GetHandicapPrice(stockCode, marketCode, SettingService.Read<Handicap>(entrustBs == '1' ? "SystemSetting/DefaultBuyPrice" : "SystemSetting/DefaultSellPrice"));
+			return price == 0 ? GetHandicapPrice(stockCode, marketCode, Handicap.PreClose) : price;
+		}
+
+		/// <summary>
 		/// 获取指定快照对应盘口的委托价格
 		/// </summary>
 		/// <param name="snapshot"></param>

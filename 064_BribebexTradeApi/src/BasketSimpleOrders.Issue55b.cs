@@ -242,6 +242,15 @@ namespace Bribebex.TradeApi
             }
         }
 
+        /// <summary>
+        /// Sends a futures order of the basket on a futures API's T2 connection without waiting; its
+        /// answer or refusal comes through UfxCallback under the request id.
+        /// </summary>
+        internal static Task<int> Send(IT2DataHandler t2, int sysNodeId, int functionNo, FutuContractOrderRequest request, int requestId)
+        {
+            return Task.FromResult(new UfxFunction(t2, sysNodeId) { FunctionNo = functionNo, PackerHandler = packer => Pack(packer, request) }.CallAsync(requestId));
+        }
+
         internal static void Pack(IT2Packer packer, FutuContractOrderRequest request)
         {
             PackAccount(packer, request);
@@ -332,35 +341,39 @@ namespace Bribebex.TradeApi
         public Task<int> ExercisEntrustAsync(FutuExercisEntrustRequest request, int requestId) => Send(BasketSimpleFunctionNo.FutuExercisEntrust, request, requestId);
         public Task<int> EntrustDatedRequestAsync(FutuEntrustDatedRequest request, int requestId) => Send(BasketSimpleFunctionNo.FutuEntrustDated, request, requestId);
 
-        private Task<int> Send(int functionNo, FutuContractOrderRequest request, int requestId)
-        {
-            return Task.FromResult(new UfxFunction(T2, SysNodeId) { FunctionNo = functionNo, PackerHandler = packer => BasketSimpleOrderPacking.Pack(packer, request) }.CallAsync(requestId));
-        }
+        private Task<int> Send(int functionNo, FutuContractOrderRequest request, int requestId) => BasketSimpleOrderPacking.Send(T2, SysNodeId, functionNo, request, requestId);
     }
 
     /// <summary>
-    /// As this API's other request-numbered futures orders (EntrustAsync, WithdrawAsync), the simple
-    /// basket's futures orders are not sent through the UFT futures API.
+    /// The UFT futures API sends the simple basket's futures orders as FutuPTradeApi does, on its
+    /// T2 connection, as it sends its orders and cancels.
     /// </summary>
     public partial class FutuUFTApi
     {
-        public Task<int> ExerciseCoveredTransferAsync(FutuTransferRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> EnterRecordAbandonAsync(FutuWaiveEnterRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> AbandonEntrustAsync(FutuAbandonEntrustRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> ExercisEntrustAsync(FutuExercisEntrustRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> EntrustDatedRequestAsync(FutuEntrustDatedRequest request, int requestId) => throw new NotSupportedException();
+        public Task<int> ExerciseCoveredTransferAsync(FutuTransferRequest request, int requestId) => BasketSimpleOrderPacking.Send(T2, SysNodeId, BasketSimpleFunctionNo.FutuCoveredTransfer, request, requestId);
+        public Task<int> EnterRecordAbandonAsync(FutuWaiveEnterRequest request, int requestId) => BasketSimpleOrderPacking.Send(T2, SysNodeId, BasketSimpleFunctionNo.FutuWaiveEnter, request, requestId);
+        public Task<int> AbandonEntrustAsync(FutuAbandonEntrustRequest request, int requestId) => BasketSimpleOrderPacking.Send(T2, SysNodeId, BasketSimpleFunctionNo.FutuAbandonEntrust, request, requestId);
+        public Task<int> ExercisEntrustAsync(FutuExercisEntrustRequest request, int requestId) => BasketSimpleOrderPacking.Send(T2, SysNodeId, BasketSimpleFunctionNo.FutuExercisEntrust, request, requestId);
+        public Task<int> EntrustDatedRequestAsync(FutuEntrustDatedRequest request, int requestId) => BasketSimpleOrderPacking.Send(T2, SysNodeId, BasketSimpleFunctionNo.FutuEntrustDated, request, requestId);
     }
 
     /// <summary>
-    /// As this adapter's other request-numbered orders (EntrustAsync, WithdrawAsync), the simple
-    /// basket's futures orders always throw on CTP.
+    /// The CTP bridge (CtpNativeApi) has no request for the simple basket's futures orders: each is
+    /// refused under its request id through UfxCallback, as a counter's refusal of a
+    /// request-numbered order comes back, and the screen shows it on the order's line.
     /// </summary>
     public partial class CTPApi
     {
-        public Task<int> ExerciseCoveredTransferAsync(FutuTransferRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> EnterRecordAbandonAsync(FutuWaiveEnterRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> AbandonEntrustAsync(FutuAbandonEntrustRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> ExercisEntrustAsync(FutuExercisEntrustRequest request, int requestId) => throw new NotSupportedException();
-        public Task<int> EntrustDatedRequestAsync(FutuEntrustDatedRequest request, int requestId) => throw new NotSupportedException();
+        public Task<int> ExerciseCoveredTransferAsync(FutuTransferRequest request, int requestId) => Refuse(BasketSimpleFunctionNo.FutuCoveredTransfer, requestId);
+        public Task<int> EnterRecordAbandonAsync(FutuWaiveEnterRequest request, int requestId) => Refuse(BasketSimpleFunctionNo.FutuWaiveEnter, requestId);
+        public Task<int> AbandonEntrustAsync(FutuAbandonEntrustRequest request, int requestId) => Refuse(BasketSimpleFunctionNo.FutuAbandonEntrust, requestId);
+        public Task<int> ExercisEntrustAsync(FutuExercisEntrustRequest request, int requestId) => Refuse(BasketSimpleFunctionNo.FutuExercisEntrust, requestId);
+        public Task<int> EntrustDatedRequestAsync(FutuEntrustDatedRequest request, int requestId) => Refuse(BasketSimpleFunctionNo.FutuEntrustDated, requestId);
+
+        private static Task<int> Refuse(int functionNo, int requestId)
+        {
+            UfxCallback.HandleErrorResponse(Reply.S_ERROR, "CTP柜台不支持该委托", functionNo, requestId);
+            return Task.FromResult(requestId);
+        }
     }
 }

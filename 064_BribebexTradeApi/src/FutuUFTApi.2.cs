@@ -175,6 +175,8 @@ namespace Bribebex.TradeApi
             public FutuEntrustRequest request;
             public Reply<FutuEntrustResponse> reply;
             public FutuUFTApi Owner;
+            /// <summary>The request id of a request-numbered order (EntrustAsync), else 0.</summary>
+            public int RequestId;
 
             /// <summary>
             /// Eighteen columns are declared and eighteen values are added in the same order;
@@ -244,6 +246,8 @@ namespace Bribebex.TradeApi
                 entrust.EntrustStatus = ((IT2ResultSet)unpacker).GetChar(FieldNameTable.FieldNames.yqHGJ2SXdjj(518));
                 entrust.EntrustTime = response.EntrustTime;
                 entrust.OrderRef = request.OrderRef;
+                entrust.FundAccount = request.FundAccount;
+                entrust.RequestId = RequestId;
                 // Uses the owner's order-status event, the same one the push path fires, so
                 // handlers get both kinds of update through one subscription.
                 Owner.EntrustReturn?.Invoke(entrust);

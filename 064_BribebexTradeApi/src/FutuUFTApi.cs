@@ -178,11 +178,17 @@ namespace Bribebex.TradeApi
         /// 委托请求
         /// </summary>
         /// <param name="request">请求</param>
-        public async Task<Reply<FutuEntrustResponse>> Entrust(FutuEntrustRequest request)
+        public Task<Reply<FutuEntrustResponse>> Entrust(FutuEntrustRequest request) => Entrust(request, 0);
+
+        /// <summary>
+        /// The order of a request id (EntrustAsync) carries it on the order raised to the
+        /// order-status subscribers, by which the screen that sent it finds its number.
+        /// </summary>
+        private async Task<Reply<FutuEntrustResponse>> Entrust(FutuEntrustRequest request, int requestId)
         {
             // A reply with an error does not prove the order was rejected: the status may be
             // unknown until the order pushes arrive.
-            var context = new EntrustContext { request = request, reply = new Reply<FutuEntrustResponse>(), Owner = this };
+            var context = new EntrustContext { request = request, reply = new Reply<FutuEntrustResponse>(), Owner = this, RequestId = requestId };
             await new UfxFunction(DataHandler, SysNodeId)
             {
                 FunctionNo = FutuFunctionKey.FUNC_ORDERINSERT,
@@ -288,9 +294,8 @@ namespace Bribebex.TradeApi
         public Task<Reply<BankTransferQryResponse>> BankTransferQuery(BankTransferQryRequest request) => BankTransferQry(request);
 
         // The settlement-confirm query, contract-type, commission-rate and max-order queries, the
-        // challenge, the byte-array decoders and the async order calls are not offered by this
-        // API (pushes arrive through OnReceivedBizMessage); like the other APIs' unsupported
-        // calls, they throw.
+        // challenge and the byte-array decoders are not offered by this API (pushes arrive through
+        // OnReceivedBizMessage); like the other APIs' unsupported calls, they throw.
         public Task<Reply<FutuQrySettlementConfirmResponse>> QuerySettlementConfirm(FutuQrySettlementConfirmRequest request) => throw new NotSupportedException();
 
         public Task<Reply<FutuQryContractTypeResponse>> QueryContractType(FutuQryContractTypeRequest request) => throw new NotSupportedException();
@@ -305,9 +310,25 @@ namespace Bribebex.TradeApi
 
         public FutuQryDealResponse OnDealReturn(byte[] data) => throw new NotSupportedException();
 
-        public int EntrustAsync(FutuEntrustRequest request, int requestId) => throw new NotSupportedException();
+        // The request-numbered order and cancel are the order and the cancel above sent without
+        // waiting, answered under the request id as FutuPTradeApi's same calls are (362450,
+        // 362451): the order's number on the order raised to the order-status subscribers, a
+        // refusal through UfxCallback.
+        public int EntrustAsync(FutuEntrustRequest request, int requestId) => Answer(Entrust(request, requestId), 362450, requestId);
 
-        public int WithdrawAsync(FutuWithdrawRequest request, int requestId) => throw new NotSupportedException();
+        public int WithdrawAsync(FutuWithdrawRequest request, int requestId) => Answer(FutuWithdraw(request), 362451, requestId);
+
+        private static int Answer<TResponse>(Task<Reply<TResponse>> sent, int answerNo, int requestId) where TResponse : IResponse, new()
+        {
+            sent.ContinueWith(task =>
+            {
+                if (task.Result.HasError)
+                {
+                    UfxCallback.HandleErrorResponse(task.Result.ErrorNo, task.Result.ErrorInfo, answerNo, requestId);
+                }
+            });
+            return requestId;
+        }
 
         #endregion 操作方法
     }

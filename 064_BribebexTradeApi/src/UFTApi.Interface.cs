@@ -106,6 +106,7 @@ namespace Bribebex.TradeApi
         // What no UFT function of these pieces does is sent as PTradeApi's member of the same name
         // sends it: its function number and fields, through UfxFunction on the same T2 connection.
         public int ThirdBoardEntrustAsync(EntrustRequest request, int requestId) => PTrade.ThirdBoardEntrustAsync(request, requestId);
+        public int MarginAssureCommitAsync(MarginAssureCommitRequest request, int requestId) => PTrade.MarginAssureCommitAsync(request, requestId);
         public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request) => PTrade.Challenge(request);
         public Task<Reply<QuerySchemeInfoResponse>> QuerySchemeInfos(QuerySchemeInfoRequest request) => PTrade.QuerySchemeInfos(request);
         public Task<Reply<QueryAlgoEntrustResponse>> QueryAlgoEntrusts(QueryAlgoEntrustRequest request) => PTrade.QueryAlgoEntrusts(request);
@@ -266,6 +267,14 @@ namespace Bribebex.TradeApi
         public Task<Reply<HisDataStockQryResponse>> QueryHisDataStock(HisDataStockQryRequest request) => PTrade.QueryHisDataStock(request);
         public Task<Reply<QueryStrategyStockCodeResponse>> QueryStrategyStockCode(QueryStrategyStockCodeRequest request) => PTrade.QueryStrategyStockCode(request);
         public Task<Reply<ThirdBoardNewShareInfoResponse>> QueryThirdBoardNewShareInfo(ThirdBoardNewShareInfoRequest request) => PTrade.QueryThirdBoardNewShareInfo(request);
+        public Task<Reply<IncomeBondEntrustResponse>> IncomeBondEntrust(IncomeBondEntrustRequest request) => PTrade.IncomeBondEntrust(request);
+        public Task<Reply<IncomeBondPutBackEntrustResponse>> IncomeBondPutBackEntrust(IncomeBondPutBackEntrustRequest request) => PTrade.IncomeBondPutBackEntrust(request);
+        public Task<Reply<IncomeBondPutBackWithdrawResponse>> IncomeBondPutBackWithdraw(IncomeBondPutBackWithdrawRequest request) => PTrade.IncomeBondPutBackWithdraw(request);
+        public Task<Reply<IncomeBondWithdrawResponse>> IncomeBondWithdraw(IncomeBondWithdrawRequest request) => PTrade.IncomeBondWithdraw(request);
+        public Task<Reply<MultiStrategyDataQryResponse>> MultiStrategyDataQry(MultiStrategyDataQryRequest request) => PTrade.MultiStrategyDataQry(request);
+        public Task<Reply<MultiStrategyDataSetResponse>> MultiStrategyDataSet(MultiStrategyDataSetRequest request) => PTrade.MultiStrategyDataSet(request);
+        public Task<Reply<StratetgyFavoriteResponse>> StratetgyFavorite(StratetgyFavoriteRequest request) => PTrade.StratetgyFavorite(request);
+        public Task<Reply<StratetgySubscribeResponse>> StratetgySubscribe(StratetgySubscribeRequest request) => PTrade.StratetgySubscribe(request);
 
         // The pushed order, deal and scheme returns are read as PTradeApi reads them.
         public DealReturn OnDealReturn(byte[] data) => PTrade.OnDealReturn(data);
@@ -276,14 +285,7 @@ namespace Bribebex.TradeApi
         // What nothing built calls on this API: like the other APIs' unsupported calls, these
         // throw.
         public Task<Reply<ExtuserAgencyQryResponse>> ExtuserAgencyQry(ExtuserAgencyQryRequest request) => throw new NotSupportedException();
-        public Task<Reply<IncomeBondEntrustResponse>> IncomeBondEntrust(IncomeBondEntrustRequest request) => throw new NotSupportedException();
-        public Task<Reply<IncomeBondPutBackEntrustResponse>> IncomeBondPutBackEntrust(IncomeBondPutBackEntrustRequest request) => throw new NotSupportedException();
-        public Task<Reply<IncomeBondPutBackWithdrawResponse>> IncomeBondPutBackWithdraw(IncomeBondPutBackWithdrawRequest request) => throw new NotSupportedException();
-        public Task<Reply<IncomeBondWithdrawResponse>> IncomeBondWithdraw(IncomeBondWithdrawRequest request) => throw new NotSupportedException();
-        public int MarginAssureCommitAsync(MarginAssureCommitRequest request, int requestId) => throw new NotSupportedException();
         public Task<Reply<MarginQuoteCalResponse>> MarginQuoteCal(MarginQuoteCalRequest request) => throw new NotSupportedException();
-        public Task<Reply<MultiStrategyDataQryResponse>> MultiStrategyDataQry(MultiStrategyDataQryRequest request) => throw new NotSupportedException();
-        public Task<Reply<MultiStrategyDataSetResponse>> MultiStrategyDataSet(MultiStrategyDataSetRequest request) => throw new NotSupportedException();
         public Task<Reply<QueryBranchInfoResponse>> QueryBranchInfo(QueryBranchInfoRequest request) => throw new NotSupportedException();
         public Task<Reply<DayTradeStrategySchemeIncomeQryResponse>> QueryDayTradeStrategySchemeIncome(DayTradeStrategySchemeIncomeQryRequest request) => throw new NotSupportedException();
         public Task<Reply<ExtcbpAssetQuoteQryResponse>> QueryExtcbpAssetQuote(ExtcbpAssetQuoteQryRequest request) => throw new NotSupportedException();
@@ -291,8 +293,6 @@ namespace Bribebex.TradeApi
         public Task<Reply<QueryOpStationFormatResponse>> QueryOpStationFormat(QueryOpStationFormatRequest request) => throw new NotSupportedException();
         public Task<Reply<PreSecuprtEntrustQryResponse>> QueryPreSecuprtEntrust(PreSecuprtEntrustQryRequest request) => throw new NotSupportedException();
         public Task<Reply<EntrustResponse>> SecuEntrustPriceStr(EntrustRequest request) => throw new NotSupportedException();
-        public Task<Reply<StratetgyFavoriteResponse>> StratetgyFavorite(StratetgyFavoriteRequest request) => throw new NotSupportedException();
-        public Task<Reply<StratetgySubscribeResponse>> StratetgySubscribe(StratetgySubscribeRequest request) => throw new NotSupportedException();
         public Task<Reply<TerminalNoticeConfirmResponse>> TerminalNoticeConfirm(TerminalNoticeConfirmRequest request) => throw new NotSupportedException();
     }
 }

@@ -292,11 +292,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         /// <summary>
         /// The price of an order with no price in its box (its available amount, its confirmation
-        /// and the order) and of a market-type order: 1, as the first commit's order panels give it
-        /// (028 EntrustPanel.DefaultEntrustPrice and the ETF trend's single order). The quote's price
-        /// is put in the box when a code is chosen (CalcutePrice, at the level the settings name).
+        /// and the order) and of a market-type order, as the grab-trade panel's default price: the
+        /// snapshot's level that the settings name for the focused side (the previous close where
+        /// that level is empty); 0 while the side has no quote.
         /// </summary>
-        private double GetDefaultEntrustPrice() => 1d;
+        private double GetDefaultEntrustPrice()
+        {
+            var buy = FocusedPanel == FocusedPanel.BuyPanel;
+            var quoteCode = buy ? QuoteCodeBuy : QuoteCodeSell;
+            return quoteCode == null ? 0 : QuoteHelper.GetDefaultEntrustPrice(quoteCode.ProdCode, quoteCode.MarketCode, buy ? '1' : '2');
+        }
 
         private bool CheckValue() => SettingService.Read<bool>("SystemSetting/IsEntrustSuccess");
         #endregion

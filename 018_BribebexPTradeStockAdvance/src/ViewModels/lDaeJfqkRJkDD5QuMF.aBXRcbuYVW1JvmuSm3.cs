@@ -193,29 +193,30 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ETFAutoArbitrageSettingViewModel()
         {
-            IsEnableTrade = SettingService.Read<bool>("ETFAutoArbitrageSettingViewModel.IsEnableTrade");
-            ETFBuyHandicapType = SettingService.Read<string>("ETFAutoArbitrageSettingViewModel.ETFBuyHandicapType");
-            ETFSellHandicapType = SettingService.Read<string>("ETFAutoArbitrageSettingViewModel.ETFSellHandicapType");
-            StockBuyHandicapType = SettingService.Read<string>("ETFAutoArbitrageSettingViewModel.StockBuyHandicapType");
-            StockSellHandicapType = SettingService.Read<string>("ETFAutoArbitrageSettingViewModel.StockSellHandicapType");
-            ComponentEntrustUnit = SettingService.Read<int>("ETFAutoArbitrageSettingViewModel.ComponentEntrustUnit");
-            PremiumProfitRadio = SettingService.Read<double>("ETFAutoArbitrageSettingViewModel.PremiumProfitRadio");
-            DiscountProfitRadio = SettingService.Read<double>("ETFAutoArbitrageSettingViewModel.DiscountProfitRadio");
-            AutoWithdrawTime = SettingService.Read<int>("ETFAutoArbitrageSettingViewModel.AutoWithdrawTime");
-            TriggerInterval = SettingService.Read<int>("ETFAutoArbitrageSettingViewModel.TriggerInterval");
+            // Under the keys the ETF auto-arbitrage screen reads them (ETFAutoArbitrageViewModel.LoadSettting), in its order.
+            IsEnableTrade = SettingService.Read<bool>(RDIS.qrkIsRDIS("LHyjMzRQtOp3Y1pFqLGTCEPI688)(LW83l)"));
+            ETFBuyHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("RyMaq7YzkMbKYRzwTO65H7wz8nOu)%wb1mJRP"));
+            ETFSellHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("9PUyn30fpcEiPLvswGJqPNpLpID0kfjWLGOow"));
+            StockBuyHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("EHgNvKFmFTU)(I)jDLRyfROCL6lSnNkOZ1djt"));
+            StockSellHandicapType = SettingService.Read<string>(RDIS.qrkIsRDIS("eA8iuluwYX46M%wh1CngARt)iNwqdZk3QDSp"));
+            ComponentEntrustUnit = SettingService.Read<int>(RDIS.qrkIsRDIS("dmTEH3ghvjhw5hsK4grGS(6lTCOk"));
+            PremiumProfitRadio = SettingService.Read<double>(RDIS.qrkIsRDIS("ZF)IWQ6zC2PS7DFPGHriS%WAnfwCWUBUZ"));
+            DiscountProfitRadio = SettingService.Read<double>(RDIS.qrkIsRDIS("Y4wTj6FUoBa8kWCMRlihIQ69ohQ9K2hR2"));
+            AutoWithdrawTime = SettingService.Read<int>(RDIS.qrkIsRDIS("auwtahzDG1h2t3ixsOvFt3R8YEbiNHAOQsix6"));
+            TriggerInterval = SettingService.Read<int>(RDIS.qrkIsRDIS("fkKZtjloXx2H85(olCbJbr5lddpdOIJ4R%ppx"));
             // The stored value is a time-only "HH:mm:ss" string, so Convert.ToDateTime gives
             // today's date at that time. For example, "09:30:00" becomes 09:30:00 on the current
             // day. A null string gives DateTime.MinValue, and text in any other format throws
             // FormatException out of the constructor.
-            MonitorStartTime = Convert.ToDateTime(SettingService.Read<string>("ETFAutoArbitrageSettingViewModel.MonitorStartTime"));
+            MonitorStartTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("Ta02OHTxQrFB8s8Vh85qWHpuoQy2sOe)rAqj5")));
             // Read the same way as MonitorStartTime. Because both values take today's date when
             // loaded, the equality check in OnOK effectively compares only their times.
-            MonitorEndTime = Convert.ToDateTime(SettingService.Read<string>("ETFAutoArbitrageSettingViewModel.MonitorEndTime"));
-            BuyStockRate = SettingService.Read<double>("ETFAutoArbitrageSettingViewModel.BuyStockRate");
-            SellStockRate = SettingService.Read<double>("ETFAutoArbitrageSettingViewModel.SellStockRate");
-            BuyETFRate = SettingService.Read<double>("ETFAutoArbitrageSettingViewModel.BuyETFRate");
-            SellETFRate = SettingService.Read<double>("ETFAutoArbitrageSettingViewModel.SellETFRate");
-            ReplaceRadio = SettingService.Read<double>("ETFAutoArbitrageSettingViewModel.ReplaceRadio");
+            MonitorEndTime = Convert.ToDateTime(SettingService.Read<string>(RDIS.qrkIsRDIS("sGgPQErxC3hwtRosDQPBnZOWF%iQLKHpiTDNK")));
+            BuyStockRate = SettingService.Read<double>(RDIS.qrkIsRDIS("w6qrGan3KsF17ujU0nBdkfE80rTN629UzOqqR"));
+            SellStockRate = SettingService.Read<double>(RDIS.qrkIsRDIS("o0UsOTfyCEo5VlFM1XqdEOBaM5qMWlzGDDA(U"));
+            BuyETFRate = SettingService.Read<double>(RDIS.qrkIsRDIS("ySW2EsxYWsAUu15R%AFAeeU3ftoXs5I(IZkxS"));
+            SellETFRate = SettingService.Read<double>(RDIS.qrkIsRDIS("vNpUcj8OqAYDBUGj3DfBT4aCbW6x22GSkpdKp"));
+            ReplaceRadio = SettingService.Read<double>(RDIS.qrkIsRDIS("Q0BKvcMYBf3Dr%ZTsimg4)vrhpmeauhpD4qDE"));
         }
 
 
@@ -253,27 +254,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             //进行持久化存储
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.IsEnableTrade", IsEnableTrade);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.ETFBuyHandicapType", ETFBuyHandicapType);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.ETFSellHandicapType", ETFSellHandicapType);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.StockBuyHandicapType", StockBuyHandicapType);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.StockSellHandicapType", StockSellHandicapType);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.ComponentEntrustUnit", ComponentEntrustUnit);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.PremiumProfitRadio", PremiumProfitRadio);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.DiscountProfitRadio", DiscountProfitRadio);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.AutoWithdrawTime", AutoWithdrawTime);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.TriggerInterval", TriggerInterval);
+            SettingService.Save(RDIS.qrkIsRDIS("LHyjMzRQtOp3Y1pFqLGTCEPI688)(LW83l)"), IsEnableTrade);
+            SettingService.Save(RDIS.qrkIsRDIS("RyMaq7YzkMbKYRzwTO65H7wz8nOu)%wb1mJRP"), ETFBuyHandicapType);
+            SettingService.Save(RDIS.qrkIsRDIS("9PUyn30fpcEiPLvswGJqPNpLpID0kfjWLGOow"), ETFSellHandicapType);
+            SettingService.Save(RDIS.qrkIsRDIS("EHgNvKFmFTU)(I)jDLRyfROCL6lSnNkOZ1djt"), StockBuyHandicapType);
+            SettingService.Save(RDIS.qrkIsRDIS("eA8iuluwYX46M%wh1CngARt)iNwqdZk3QDSp"), StockSellHandicapType);
+            SettingService.Save(RDIS.qrkIsRDIS("dmTEH3ghvjhw5hsK4grGS(6lTCOk"), ComponentEntrustUnit);
+            SettingService.Save(RDIS.qrkIsRDIS("ZF)IWQ6zC2PS7DFPGHriS%WAnfwCWUBUZ"), PremiumProfitRadio);
+            SettingService.Save(RDIS.qrkIsRDIS("Y4wTj6FUoBa8kWCMRlihIQ69ohQ9K2hR2"), DiscountProfitRadio);
+            SettingService.Save(RDIS.qrkIsRDIS("auwtahzDG1h2t3ixsOvFt3R8YEbiNHAOQsix6"), AutoWithdrawTime);
+            SettingService.Save(RDIS.qrkIsRDIS("fkKZtjloXx2H85(olCbJbr5lddpdOIJ4R%ppx"), TriggerInterval);
             // Only the time of day is kept, to the second. The date and any milliseconds are
             // dropped. The format must stay parseable by Convert.ToDateTime in the constructor.
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.MonitorStartTime", MonitorStartTime.ToString("HH:mm:ss"));
+            SettingService.Save(RDIS.qrkIsRDIS("Ta02OHTxQrFB8s8Vh85qWHpuoQy2sOe)rAqj5"), MonitorStartTime.ToString("HH:mm:ss"));
             // Saved in the same "HH:mm:ss" form as the start time, so both values reload the same
             // way.
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.MonitorEndTime", MonitorEndTime.ToString("HH:mm:ss"));
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.BuyStockRate", BuyStockRate);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.SellStockRate", SellStockRate);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.BuyETFRate", BuyETFRate);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.SellETFRate", SellETFRate);
-            SettingService.Save("ETFAutoArbitrageSettingViewModel.ReplaceRadio", ReplaceRadio);
+            SettingService.Save(RDIS.qrkIsRDIS("sGgPQErxC3hwtRosDQPBnZOWF%iQLKHpiTDNK"), MonitorEndTime.ToString("HH:mm:ss"));
+            SettingService.Save(RDIS.qrkIsRDIS("w6qrGan3KsF17ujU0nBdkfE80rTN629UzOqqR"), BuyStockRate);
+            SettingService.Save(RDIS.qrkIsRDIS("o0UsOTfyCEo5VlFM1XqdEOBaM5qMWlzGDDA(U"), SellStockRate);
+            SettingService.Save(RDIS.qrkIsRDIS("ySW2EsxYWsAUu15R%AFAeeU3ftoXs5I(IZkxS"), BuyETFRate);
+            SettingService.Save(RDIS.qrkIsRDIS("vNpUcj8OqAYDBUGj3DfBT4aCbW6x22GSkpdKp"), SellETFRate);
+            SettingService.Save(RDIS.qrkIsRDIS("Q0BKvcMYBf3Dr%ZTsimg4)vrhpmeauhpD4qDE"), ReplaceRadio);
             // Set last, so the caller sees true only after every Save call has returned.
             DialogResult = true;
         }

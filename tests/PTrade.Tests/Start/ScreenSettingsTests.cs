@@ -54,16 +54,14 @@ namespace PTrade.Tests.Start
         [Fact]
         public void TheETFAutoArbitrageAndItsSettingsWindowReadTheirShippedMonitorWindow()
         {
-            // As they open (WPF plug-ins): ETFAutoArbitrageViewModel.LoadSettting under the tokens its
-            // hidden lookup gives, the settings window under its own keys; an empty time threw there.
+            // As they open (WPF plug-ins): ETFAutoArbitrageViewModel.LoadSettting and its settings window,
+            // under the tokens the screen's hidden lookup gives; an empty time threw there.
             var lookup = typeof(AlgoBarService).Assembly.GetType("Bribebex.PTrade.Stock.Advance.RDIS").GetMethod("qrkIsRDIS", BindingFlags.NonPublic | BindingFlags.Static);
             string Token(string argument) => (string)lookup.Invoke(null, new object[] { argument });
             TimeSpan Time(string key) => Convert.ToDateTime(PTradeCore.CoreGlobal.Run(() => SettingService.Read<string>(key))).TimeOfDay;
 
             Assert.Equal(new TimeSpan(9, 30, 0), Time(Token("Ta02OHTxQrFB8s8Vh85qWHpuoQy2sOe)rAqj5")));
             Assert.Equal(new TimeSpan(15, 0, 0), Time(Token("sGgPQErxC3hwtRosDQPBnZOWF%iQLKHpiTDNK")));
-            Assert.Equal(new TimeSpan(9, 30, 0), Time("ETFAutoArbitrageSettingViewModel.MonitorStartTime"));
-            Assert.Equal(new TimeSpan(15, 0, 0), Time("ETFAutoArbitrageSettingViewModel.MonitorEndTime"));
         }
     }
 }

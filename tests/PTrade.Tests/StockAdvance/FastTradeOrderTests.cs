@@ -5,6 +5,9 @@ using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using PTrade.Tests.Login;
+using QUABERIX.Adapter.Quote;
+using QUABERIX.Common.Models;
+using QUABERIX.Core;
 using Xunit;
 
 namespace PTrade.Tests.StockAdvance
@@ -56,6 +59,25 @@ namespace PTrade.Tests.StockAdvance
             {
                 settings.Modules.RemoveAll(m => m.Key == "BuyScreenBatchTrade");
             }
+        }
+
+        // With no price in its box, the panel asks the buyable amount at the quote's price
+        // (GetDefaultEntrustPrice): the level the settings name for the side, the previous close
+        // where that level is empty (none ships: the fixed price, so the previous close).
+        [Fact]
+        public void TheBuyableAmountWithNoPriceInTheBoxIsAskedAtTheQuotesPrice()
+        {
+            var secu = LoginTests.LogIn();
+            var reply = TradeDataTests.Run(() =>
+            {
+                var market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1");
+                ((QuaberixQuoteAdapter)QuaberixContext.QuoteAdapter).Publish(new QuoteSnapshot { ProdCode = "600000", MarketCode = market, LastPrice = 10.5m, PreClose = 10.2m });
+                var price = QuoteHelper.GetDefaultEntrustPrice("600000", market, '1');
+                Assert.Equal(10.2, price, 6);
+                return TradeDataTests.Answer(CompanyService.Instance.GetCompany(secu).GetEnableBuyQuery(new EnableBuyQryRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustPrice = price, EntrustProp = "0", EntrustBs = '1' }));
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
         }
     }
 }

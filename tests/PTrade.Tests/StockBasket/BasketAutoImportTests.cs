@@ -8,6 +8,7 @@ using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Basket.Models;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
 using Xunit;
 
 namespace PTrade.Tests.StockBasket
@@ -102,6 +103,37 @@ namespace PTrade.Tests.StockBasket
                 UfxCallback.OnEntrustResponse -= onEntrust;
                 UfxCallback.OnErrorResponse -= onError;
                 File.Delete(path);
+            }
+        }
+
+        // A pledge row (the collateral transfer, .13) is answered under its request id; a row of an
+        // income bond (EntrustIncomeBond, .15) takes the number of the reply it awaits. Both go
+        // through the logged-in accounts' default trade API, UFTApi, as PTradeApi sends them.
+        [Fact]
+        public void AnIncomeBondRowAndAPledgeRowGetTheirCounterNumbersOnTheDefaultTradeApi()
+        {
+            var secu = LoginTests.LogIn();
+            var answered = new ConcurrentDictionary<int, KeyValuePair<int, string>>();
+            OnEntrustResponse onEntrust = (response, functionNo, requestId) => answered[requestId] = new KeyValuePair<int, string>(functionNo, response.EntrustNo);
+            UfxCallback.OnEntrustResponse += onEntrust;
+            try
+            {
+                var credit = TradeDataTests.Run(() => new CreUser { FundAccount = "20001", AssetProp = '7', Api = new UFTApi() });
+                int pledge = RequestId.New();
+                TradeDataTests.Run(() => credit.Api.MarginAssureCommitAsync(new MarginAssureCommitRequest(credit)
+                {
+                    FundAccount = secu.FundAccount, FundAccountCrdt = credit.FundAccount, ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustBs = '1', EntrustProp = "0"
+                }, pledge));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(pledge), 10000), "the pledge got no answer");
+                Assert.Equal(362302, answered[pledge].Key);
+                Assert.Matches("^[0-9]+:", answered[pledge].Value);
+
+                var bond = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.IncomeBondEntrust(new IncomeBondEntrustRequest(secu) { StockCode = "SB0001", EntrustAmount = 1000, EntrustProp = "0", AssetProp = secu.AssetProp })));
+                Assert.False(bond.HasError, bond.ErrorInfo);
+            }
+            finally
+            {
+                UfxCallback.OnEntrustResponse -= onEntrust;
             }
         }
     }
