@@ -15,6 +15,8 @@ namespace PTrade.Tests.StockAdvance
         public void TheConditionSheetIsSavedThroughTheLoggedInUsersTradeApi()
         {
             var secu = LoginTests.LogIn();
+            // The service takes the program's securities user, which the login set (other tests replace it).
+            PTradeCore.CoreGlobal.Global.SecuUser = secu;
 
             var saved = TradeDataTests.Run(() => TradeDataTests.Answer(MultiStrategyTradeService.SetAsync(new MultiStrategyDataSetRequest(secu) { MultiStrategyDataType = '1', MultiStrategyData = "[]" })));
 
