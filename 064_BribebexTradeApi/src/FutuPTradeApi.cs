@@ -78,8 +78,8 @@ namespace Bribebex.TradeApi
             return T2.GetSubscriber(name, 30000, 256, 512);
         }
 
-        // The settlement-confirm query, the contract-type query, the login log and the challenge
-        // are not offered by this API; like the other APIs' unsupported calls, they throw.
+        // The settlement-confirm query, the contract-type query and the challenge are not offered
+        // by this API; like the other APIs' unsupported calls, they throw.
         public Task<Reply<FutuQrySettlementConfirmResponse>> QuerySettlementConfirm(FutuQrySettlementConfirmRequest request)
         {
             throw new System.NotSupportedException();
@@ -90,9 +90,13 @@ namespace Bribebex.TradeApi
             throw new System.NotSupportedException();
         }
 
+        /// <summary>
+        /// 登录日志插入: sent as FutuUFTApi sends it (370900, its fields), on this API's connection
+        /// and node.
+        /// </summary>
         public Task<Reply<FutuLoginLogInsertResponse>> FutuLoginLogInsert(FutuLoginLogInsertRequest request)
         {
-            throw new System.NotSupportedException();
+            return FutuUFTApi.FutuLoginLogInsert(Transport, SysNodeId, request);
         }
 
         public Task<Reply<ChallengeResponse>> Challenge(ChallengeRequest request)

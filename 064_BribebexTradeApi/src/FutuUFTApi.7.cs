@@ -17,10 +17,18 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<FutuLoginLogInsertResponse>> FutuLoginLogInsert(FutuLoginLogInsertRequest request)
+        public Task<Reply<FutuLoginLogInsertResponse>> FutuLoginLogInsert(FutuLoginLogInsertRequest request)
+        {
+            return FutuLoginLogInsert(DataHandler, 0, request);
+        }
+
+        /// <summary>
+        /// 370900 sent on the given connection and node (FutuPTradeApi sends its login log so too).
+        /// </summary>
+        internal static async Task<Reply<FutuLoginLogInsertResponse>> FutuLoginLogInsert(IT2DataHandler t2, int sysNodeId, FutuLoginLogInsertRequest request)
         {
             var reply = new Reply<FutuLoginLogInsertResponse>();
-            await new UfxFunction(DataHandler)
+            await new UfxFunction(t2, sysNodeId)
             {
                 FunctionNo = 370900,
                 PackerHandler = (packer) =>

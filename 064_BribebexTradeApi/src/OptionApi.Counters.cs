@@ -1,12 +1,10 @@
-using System;
 using System.Threading.Tasks;
 
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// The subscription (UST), O32 and HTS members of IOptionApi. This API talks to one counter
-    /// only: the subscription queries are its own queries, and the exercise calls of the other
-    /// counters are not offered, as Logout and Challenge are not.
+    /// The subscription (UST), O32 and HTS members of IOptionApi: the subscription queries are
+    /// this API's own queries, the exercise calls are OptionPTradeApi's.
     /// </summary>
     public partial class OptionApi
     {
@@ -30,44 +28,33 @@ namespace Bribebex.TradeApi
             return QueryPosition(request);
         }
 
-        public Task<Reply<OptionEntrustResponse>> UstExercise(OptionEntrustRequest request)
-        {
-            throw new NotSupportedException();
-        }
+        // The exercise calls and the exercise and covered-order queries of the subscription (UST),
+        // O32 and HTS counters, which no function of this API's pieces does, are sent as
+        // OptionPTradeApi's member of the same name sends them: its function number and fields,
+        // through UfxFunction on this API's connection and node.
+        public Task<Reply<OptionEntrustResponse>> UstExercise(OptionEntrustRequest request) => OptionPTrade.UstExercise(request);
+        public Task<Reply<OptionWithdrawResponse>> UstExerciseWithdraw(OptionWithdrawRequest request) => OptionPTrade.UstExerciseWithdraw(request);
+        public Task<Reply<OptionQryEntrustResponse>> QueryUstExerciseEntrust(OptionQryEntrustRequest request) => OptionPTrade.QueryUstExerciseEntrust(request);
+        public Task<Reply<OptionQryEntrustResponse>> QueryUstCoveredEntrust(OptionQryEntrustRequest request) => OptionPTrade.QueryUstCoveredEntrust(request);
+        public Task<Reply<OptionEntrustResponse>> O32Exercise(OptionEntrustRequest request) => OptionPTrade.O32Exercise(request);
+        public Task<Reply<OptionWithdrawResponse>> O32ExerciseWithdraw(OptionWithdrawRequest request) => OptionPTrade.O32ExerciseWithdraw(request);
+        public Task<Reply<OptionEntrustResponse>> HTSExercise(OptionEntrustRequest request) => OptionPTrade.HTSExercise(request);
+        public Task<Reply<OptionWithdrawResponse>> HTSExerciseWithdraw(OptionWithdrawRequest request) => OptionPTrade.HTSExerciseWithdraw(request);
 
-        public Task<Reply<OptionWithdrawResponse>> UstExerciseWithdraw(OptionWithdrawRequest request)
-        {
-            throw new NotSupportedException();
-        }
+        private OptionPTradeApi optionPTrade;
 
-        public Task<Reply<OptionQryEntrustResponse>> QueryUstExerciseEntrust(OptionQryEntrustRequest request)
+        /// <summary>
+        /// The OptionPTradeApi whose members send what no function of these pieces does, on this
+        /// API's connection and under its node.
+        /// </summary>
+        private IOptionApi OptionPTrade
         {
-            throw new NotSupportedException();
-        }
-
-        public Task<Reply<OptionQryEntrustResponse>> QueryUstCoveredEntrust(OptionQryEntrustRequest request)
-        {
-            throw new NotSupportedException();
-        }
-
-        public Task<Reply<OptionEntrustResponse>> O32Exercise(OptionEntrustRequest request)
-        {
-            throw new NotSupportedException();
-        }
-
-        public Task<Reply<OptionWithdrawResponse>> O32ExerciseWithdraw(OptionWithdrawRequest request)
-        {
-            throw new NotSupportedException();
-        }
-
-        public Task<Reply<OptionEntrustResponse>> HTSExercise(OptionEntrustRequest request)
-        {
-            throw new NotSupportedException();
-        }
-
-        public Task<Reply<OptionWithdrawResponse>> HTSExerciseWithdraw(OptionWithdrawRequest request)
-        {
-            throw new NotSupportedException();
+            get
+            {
+                optionPTrade = optionPTrade ?? new OptionPTradeApi(dataHandler);
+                optionPTrade.SysNodeId = SysNodeId;
+                return optionPTrade;
+            }
         }
     }
 }

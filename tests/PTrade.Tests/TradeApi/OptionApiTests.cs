@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using T2Sdk;
 using TORREBEX.Communication;
@@ -70,6 +72,22 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal("10004321", local.OptionCode);
             Assert.Equal(3, local.EntrustAmount);
             Assert.Equal('0', local.EntrustStatus);
+        }
+
+        // The exercise panel sends an exercise through the company of the account's counter; on
+        // the independent option counter the subscription counter's exercise is OptionPTradeApi's.
+        [Fact]
+        public void AnExerciseOnTheSubscriptionCounterIsAnswered()
+        {
+            var answer = Infrastructure.TradeDataTests.Run(() =>
+            {
+                var user = new OptionUser { FundAccount = "880001", NodeType = NodeType.UST, Api = new OptionApi(Connect()) };
+                var company = CompanyService.Instance.GetCompany(user);
+                Assert.IsType<USTCompany>(company);
+                return Await(company.OptionExerciseEntrust(Order("880001")));
+            });
+
+            Assert.False(answer.HasError, answer.ErrorInfo);
         }
 
         [Fact]
