@@ -87,7 +87,23 @@ namespace BackTestServer
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(_ => Serve(context));
+                ThreadPool.QueueUserWorkItem(_ => ServeOrDrop(context));
+            }
+        }
+
+        /// <summary>
+        /// One request that fails ends only itself: the listener has already refused and closed a POST
+        /// without a length (052's community login sends one), and a client may hang up first.
+        /// </summary>
+        private void ServeOrDrop(HttpListenerContext context)
+        {
+            try
+            {
+                Serve(context);
+            }
+            catch (Exception)
+            {
+                context.Response.Abort();
             }
         }
 
