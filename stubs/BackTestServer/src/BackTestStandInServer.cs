@@ -116,7 +116,7 @@ namespace BackTestServer
                 using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                     form = HttpUtility.ParseQueryString(reader.ReadToEnd());
             }
-            var path = request.Url.AbsolutePath.Trim('/');
+            var path = Uri.UnescapeDataString(request.Url.AbsolutePath).Trim('/');
             var resource = strategies.Keys.FirstOrDefault(k => path == k || path.StartsWith(k + "/"));
             var status = 200;
             JObject reply;
@@ -124,7 +124,7 @@ namespace BackTestServer
             {
                 lock (strategies)
                 {
-                    reply = AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form));
+                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form)) ?? AnswerMall(path, form);
                 }
                 if (reply == null)
                 {

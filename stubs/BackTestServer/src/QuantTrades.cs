@@ -26,7 +26,7 @@ namespace BackTestServer
                         return State("failed", "message", "name and business_type are required");
                     var trade = new JObject
                     {
-                        { "id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "name", name },
+                        { "id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "name", name }, { "type", fields["type"] },
                         { "backtestContentId", id }, { "business_type", fields["business_type"] },
                         { "frequency", fields["frequency"] }, { "status", 0 },
                         { "startTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) }
