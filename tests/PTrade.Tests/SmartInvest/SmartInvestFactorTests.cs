@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.SmartInvest;
+using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
+using PTrade.Tests.Login;
+using PTrade.Tests.PTradeCore;
+using SmartInvestServer;
+using Xunit;
+
+namespace PTrade.Tests.SmartInvest
+{
+    // The smart-invest screen (036's SmartInvestComponentViewModel, a WPF view model), past its permission
+    // check: it logs in to the smart-invest server that the shipped settings name, the smart-invest stand-in,
+    // and its scheme table (StrategySaveTable) saves a stock-picking scheme there and reads it back.
+    [Collection("SmartInvest")]
+    public class SmartInvestFactorTests
+    {
+        [Fact]
+        public void TheScreenLogsInToTheShippedServerAndSavesAndReadsAScheme()
+        {
+            var user = LoginTests.LogIn();
+            var address = CoreGlobal.Global.SystemConfig.GetItem(QuantizationLoginHelper.QUANTIZATION_SMART_INVEST_SERVER).Items[0].Value;
+            var events = new EventAggregator();
+            var logins = new BlockingCollection<SmartInvestLoginMessage>();
+            events.GetEvent<PubSubEvent<SmartInvestLoginMessage>>().Subscribe(logins.Add);
+            var before = IoC.GetInstance;
+            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? CoreGlobal.Global : service == typeof(IEventAggregator) ? events : before(service, key);
+            try
+            {
+                using (new SmartInvestStandInServer(new Uri(address).Port).Start())
+                {
+                    // As the screen is made and opened: its user and paths, its login, then its session.
+                    AIRobotStatic.USER_ID = user.FundAccount;
+                    AIRobotStatic.SetQueryServer(SettingService.Read<bool>("IsQueryServer"));
+                    QuantizationLoginHelper.SmartInvestAutoLogin(user.FundAccount, user.Password);
+                    Assert.True(logins.TryTake(out var login, 30000), "no login");
+                    Assert.True(login.IsLogin, login.Message);
+                    AIRobotStatic.DoMain = CoreGlobal.Global.QuantizationContext.SmartInvestServer;
+                    AIRobotStatic.svrContainer = CoreGlobal.Global.QuantizationContext.SmartInvestCookieContainer;
+                    Assert.Equal(address, AIRobotStatic.DoMain);
+                    Assert.Equal(0, AIRobotStatic.Api.AIDateSetting("20991231").ErrorNo);
+
+                    var scheme = new StrategyFactorDetailInfo { factor_name = "低估值" };
+                    scheme.model_id_list.Add("3");
+                    scheme.strategy.pe_times_high = 30m;
+                    scheme.entrust.capital_use_ratio = 40m;
+                    scheme.entrust.hold_days = 5m;
+                    var saved = AIRobotStatic.Api.SaveFactorInfo(scheme);
+                    Assert.True(0 == saved.ErrorNo, saved.ErrorInfo);
+
+                    var read = AIRobotStatic.Api.QueryStrategyFactor(saved.Result.factor_id);
+                    Assert.Equal(0, read.ErrorNo);
+                    Assert.Equal("低估值", read.Result.factor_name);
+                    Assert.Equal(new[] { "3" }, read.Result.model_id_list);
+                    Assert.Equal(30m, read.Result.strategy.pe_times_high);
+                    Assert.Equal(40m, read.Result.entrust.capital_use_ratio);
+                    Assert.Equal(5m, read.Result.entrust.hold_days);
+                    Assert.Equal(saved.Result.factor_id, AIRobotStatic.Api.QueryFactorInfoList().Result.factor_list.Single().factor_id);
+                }
+            }
+            finally
+            {
+                IoC.GetInstance = before;
+            }
+        }
+    }
+}
