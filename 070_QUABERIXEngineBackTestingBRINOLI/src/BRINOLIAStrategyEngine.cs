@@ -310,6 +310,28 @@ namespace QUABERIX.Engine.BackTesting.BRINOLIA.Server
             BRINOLIAStatic.Api.Initialize(api, port);
         }
 
+        /// <summary>
+        /// Runs one backtest: the service builds the strategy's plan, and once it is accepted the
+        /// details, records and logs of its run are polled each second until it ends. A refused plan
+        /// is reported as a critical debug message.
+        /// </summary>
+        public override async void StartBacktest(StrategyInfo strategy)
+        {
+            IsRunning = true;
+            _strategyInfo = strategy;
+            _startTime = DateTime.Now;
+            var response = await BRINOLIAStatic.Api.BuildStrategy(strategy as BRINOLIAStrategyInfo);
+            if (response.ErrorNo != 0)
+            {
+                IsRunning = false;
+                OnDebugEvent(new DebugMessage(DebugStatus.Critical, $"{response.ErrorNo}-{response.ErrorInfo}"));
+                return;
+            }
+            _backtestId = response.ExecuteId;
+            _strategyProcess = response.FilePath;
+            InitTimer();
+        }
+
         public override void StopBacktest()
         {
             OnMessageEvent(new[] { new LogMessage(DateTime.Now, "策略回测任务已结束,正在聚合策略执行日志...") });

@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Microsoft.Win32;
 using QUABERIX.Core;
 using QUABERIX.Engine.BackTesting;
 
@@ -66,9 +71,15 @@ namespace QUABERIX.Component.BackTesting
         }
     }
 
-    /// <summary>策略管理：配置按钮与回测是否可用，策略下载完成时发出 StrategyDownloadEvent。</summary>
+    /// <summary>
+    /// 策略管理：列出设置所选引擎（StrategyEngineManager 的默认引擎）的策略，在该引擎上回测所选策略，
+    /// 回测日志显示在日志部件（PART_Log），结果（Result）显示在明细部件；下载把所选策略的代码存到用户所选的文件，
+    /// 完成时发出 StrategyDownloadEvent。配置按钮与回测是否可用由宿主设定。
+    /// </summary>
     public class QuaberixBacktesting : ComponentBase
     {
+        private QuaberixStrategyLog log;
+
         static QuaberixBacktesting()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(QuaberixBacktesting), new FrameworkPropertyMetadata(typeof(QuaberixBacktesting)));
@@ -78,6 +89,83 @@ namespace QUABERIX.Component.BackTesting
         public bool SupportBackTesting { get; set; } = true;
 
         public event EventHandler<StrategyDownloadResult> StrategyDownloadEvent;
+
+        /// <summary>引擎的策略</summary>
+        public ObservableCollection<StrategyInfo> Strategies { get; } = new ObservableCollection<StrategyInfo>();
+
+        public StrategyInfo SelectedStrategy
+        {
+            get { return GetValue(() => SelectedStrategy); }
+            set { SetValue(() => SelectedStrategy, value); }
+        }
+
+        /// <summary>最近一次回测的结果</summary>
+        public ResultMessage Result
+        {
+            get { return GetValue(() => Result); }
+            set { SetValue(() => Result, value); }
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            log = GetTemplateChild("PART_Log") as QuaberixStrategyLog;
+            var start = GetTemplateChild("PART_Start") as Button;
+            if (start != null) start.Click += (s, e) => StartBacktest();
+            var download = GetTemplateChild("PART_Download") as Button;
+            if (download != null) download.Click += (s, e) => DownloadStrategy();
+            Strategies.Clear();
+            foreach (var strategy in StrategyEngineManager.GetDefaultManager()?.GetStrategies() ?? Enumerable.Empty<StrategyInfo>())
+            {
+                Strategies.Add(strategy);
+            }
+        }
+
+        private void StartBacktest()
+        {
+            var engine = StrategyEngineManager.GetDefaultEngine();
+            if (engine == null || engine.IsRunning || SelectedStrategy == null || !SupportBackTesting) return;
+            engine.MessageEvent -= OnMessages;
+            engine.MessageEvent += OnMessages;
+            engine.ResultEvent -= OnResult;
+            engine.ResultEvent += OnResult;
+            engine.StartBacktest(SelectedStrategy);
+        }
+
+        private void OnMessages(object sender, List<IMessage> messages)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                foreach (var line in messages.OfType<LogMessage>())
+                {
+                    log?.LoadAddedLogDetail(line.Time.ToString("HH:mm:ss") + " " + line.Message);
+                }
+            }));
+        }
+
+        private void OnResult(object sender, ResultMessage result)
+        {
+            Dispatcher.BeginInvoke(new Action(() => Result = result));
+        }
+
+        private void DownloadStrategy()
+        {
+            var strategy = SelectedStrategy;
+            if (strategy == null) return;
+            var dialog = new SaveFileDialog { FileName = strategy.StrategyName + ".py", Filter = "Python|*.py" };
+            if (dialog.ShowDialog() != true) return;
+            var result = new StrategyDownloadResult { StrategyName = strategy.StrategyName, Path = dialog.FileName };
+            try
+            {
+                File.WriteAllText(dialog.FileName, strategy.StrategyContent ?? string.Empty);
+                result.Success = true;
+            }
+            catch (Exception ex)
+            {
+                result.ErrorMsg = ex.Message;
+            }
+            StrategyDownloadEvent?.Invoke(this, result);
+        }
     }
 
     /// <summary>新建策略窗口：输入策略名，确定后 DialogResult 为 true。</summary>

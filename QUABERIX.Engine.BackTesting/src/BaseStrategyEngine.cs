@@ -28,6 +28,9 @@ namespace QUABERIX.Engine.BackTesting
 
         public abstract BaseStrategyEngine CreateInstance();
 
+        /// <summary>回测一个策略：引擎建起其回测作业在后台运行，进度、日志与结果经消息与结果事件交回。</summary>
+        public abstract void StartBacktest(StrategyInfo strategy);
+
         public abstract void StopBacktest();
 
         public virtual IList<StrategyKLineInfo> GetKLineByRange(string prodCode, string marketCode, DateTime startDateTime, DateTime endDateTime)

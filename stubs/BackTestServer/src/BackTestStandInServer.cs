@@ -1,8 +1,9 @@
 // Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy) and the BRINOLIA
-// engine (/v1/strategy/), and for the quant server's trade resources (QuantTrades.cs) and trade-template
-// parameters (TradeTemplates.cs): listens on this machine, keeps the strategies, trades and template
-// rows that clients create, and lists, reads, updates and deletes them; it runs no back-test or trade,
-// and other resources answer 404.
+// engine (/v1/strategy/, and its back-tests: BrinoliaBacktests.cs), and for the quant server: its login
+// (QuantLogin.cs), trade resources (QuantTrades.cs), trade-template parameters (TradeTemplates.cs) and
+// strategy-mall resources (StrategyMall.cs): listens on this machine, keeps the strategies, trades and
+// template rows that clients create, and lists, reads, updates and deletes them; it runs no strategy
+// code or trade, and other resources answer 404. A request that fails ends only itself.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -124,7 +125,7 @@ namespace BackTestServer
             {
                 lock (strategies)
                 {
-                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form)) ?? AnswerMall(path, form);
+                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form)) ?? AnswerMall(path, form) ?? AnswerBacktest(path, Fields(form));
                 }
                 if (reply == null)
                 {
@@ -169,6 +170,10 @@ namespace BackTestServer
                     fields["strategy_id"] = (++lastId).ToString(CultureInfo.InvariantCulture);
                     fields["user_id"] = user;
                     fields["create_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                    // The BRINOLIA client sends no business type with a new strategy: it takes the service's
+                    // default (biz_type's default in the client's description of the service, Api.cs).
+                    if (resource == BrinoliaResource && fields["business_type"] == null)
+                        fields["business_type"] = "沪深";
                     list.Add(fields);
                     return Ok(single, fields);
                 case "PUT":

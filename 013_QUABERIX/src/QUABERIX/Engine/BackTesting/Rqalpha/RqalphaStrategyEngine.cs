@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace QUABERIX.Engine.BackTesting.Rqalpha
 {
@@ -33,6 +35,29 @@ namespace QUABERIX.Engine.BackTesting.Rqalpha
                 Result.Time = DateTime.Now;
                 OnResultEvent(Result);
             }
+        }
+
+        /// <summary>
+        /// Starts one backtest on its own thread: a new context runs the strategy's code, written to a
+        /// script file, as a back-test, and its messages come back through this engine.
+        /// </summary>
+        public override void StartBacktest(StrategyInfo strategy)
+        {
+            IsRunning = true;
+            InitializeTime = DateTime.Now;
+            startinfo = strategy;
+            Context = new RqalphaContext(null);
+            Context.MessageWrapper.MessageEvent += On_MessageEvent;
+            Context.DebugEnabled += On_DebugEvent;
+            var path = Path.Combine(Path.GetTempPath(), Context.EngineID + ".py");
+            File.WriteAllText(path, strategy.StrategyContent ?? string.Empty);
+            var job = new BacktestJob
+            {
+                engine = this,
+                strategy = strategy,
+                wrapper = new StrategyWrapper { Path = path, RunType = StrategyWrapper.Type_BackTesting }
+            };
+            new Thread(job.RunBacktest) { IsBackground = true, Name = "Rqalpha backtest" }.Start();
         }
 
         public override void StopBacktest()

@@ -59,6 +59,14 @@ namespace QUABERIX.Engine.BackTesting.SELDERIA.Server
             return instance;
         }
 
+        /// <summary>Runs one backtest of a factor strategy on the remote service.</summary>
+        public override void StartBacktest(StrategyInfo strategy)
+        {
+            IsRunning = true;
+            strategyId = strategy.StrategyId;
+            BackTestAsync(strategy);
+        }
+
         /// <summary>
         /// async void, so a fault in the submit call is not observed by any caller; only ErrorNo
         /// signals a failed submit.
