@@ -23,7 +23,9 @@ namespace PTrade.Tests.Quantization
         public void TheMallLogsInToTheShippedQuantServerAndItsStartedStrategyIsMonitored()
         {
             Assert.NotNull(ShippedBackTestServer.Server);
+            // The logged-in securities user, whom other tests of this process may have replaced.
             var user = LoginTests.LogIn();
+            CoreGlobal.Global.SecuUser = user;
             var events = new EventAggregator();
             var logins = new BlockingCollection<QuantizationLoginMessage>();
             events.GetEvent<PubSubEvent<QuantizationLoginMessage>>().Subscribe(logins.Add);

@@ -22,7 +22,9 @@ namespace PTrade.Tests.SmartInvest
         [Fact]
         public void TheScreenLogsInToTheShippedServerAndSavesAndReadsAScheme()
         {
+            // The logged-in securities user, whom other tests of this process may have replaced.
             var user = LoginTests.LogIn();
+            CoreGlobal.Global.SecuUser = user;
             var address = CoreGlobal.Global.SystemConfig.GetItem(QuantizationLoginHelper.QUANTIZATION_SMART_INVEST_SERVER).Items[0].Value;
             var events = new EventAggregator();
             var logins = new BlockingCollection<SmartInvestLoginMessage>();
