@@ -4,29 +4,22 @@
 // strategy-mall resources (StrategyMall.cs): listens on this machine, keeps the strategies, trades and
 // template rows that clients create, and lists, reads, updates and deletes them; it runs no strategy
 // code or trade, and other resources answer 404. A request that fails ends only itself.
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
-using System.Web;
 
 namespace BackTestServer
 {
-    public sealed partial class BackTestStandInServer : IDisposable
+    public sealed partial class BackTestStandInServer : StandInListener
     {
         private const string SelderiaResource = "strategy/addStrategy";
         private const string BrinoliaResource = "v1/strategy";
 
-        private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, List<JObject>> strategies = new Dictionary<string, List<JObject>>
         {
             { SelderiaResource, new List<JObject>() },
@@ -35,89 +28,27 @@ namespace BackTestServer
         private int lastId;
 
         /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
-        public BackTestStandInServer(int port = 0)
+        public BackTestStandInServer(int port = 0) : base(port)
         {
-            if (port == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Port = port;
-            listener.Prefixes.Add(Host);
         }
-
-        public int Port { get; }
-
-        /// <summary>The server address for the engines' settings.</summary>
-        public string Host => "http://127.0.0.1:" + Port + "/";
 
         /// <summary>Runs the server until Enter is pressed or the process ends: BackTestServer.exe [port].</summary>
         public static void Main(string[] args)
         {
-            using (var server = new BackTestStandInServer(args.Length > 0 ? int.Parse(args[0]) : 0).Start())
-            {
-                Console.WriteLine("Back-test stand-in server on " + server.Host);
-                if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
-            }
+            RunUntilEnter(new BackTestStandInServer(args.Length > 0 ? int.Parse(args[0]) : 0).Start(), "Back-test stand-in server");
         }
 
         public BackTestStandInServer Start()
         {
-            listener.Start();
-            new Thread(Loop) { IsBackground = true, Name = "Back-test stand-in server" }.Start();
+            Listen("Back-test stand-in server");
             return this;
         }
 
-        public void Dispose()
-        {
-            listener.Close();
-        }
-
-        private void Loop()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                ThreadPool.QueueUserWorkItem(_ => ServeOrDrop(context));
-            }
-        }
-
-        /// <summary>
-        /// One request that fails ends only itself: the listener has already refused and closed a POST
-        /// without a length (052's community login sends one), and a client may hang up first.
-        /// </summary>
-        private void ServeOrDrop(HttpListenerContext context)
-        {
-            try
-            {
-                Serve(context);
-            }
-            catch (Exception)
-            {
-                context.Response.Abort();
-            }
-        }
-
-        private void Serve(HttpListenerContext context)
+        protected override void Serve(HttpListenerContext context)
         {
             var request = context.Request;
-            NameValueCollection form = request.QueryString;
-            if (request.HttpMethod != "GET")
-            {
-                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
-                    form = HttpUtility.ParseQueryString(reader.ReadToEnd());
-            }
-            var path = Uri.UnescapeDataString(request.Url.AbsolutePath).Trim('/');
+            var form = ReadForm(request);
+            var path = Path(request);
             var resource = strategies.Keys.FirstOrDefault(k => path == k || path.StartsWith(k + "/"));
             var status = 200;
             JObject reply;
@@ -141,12 +72,7 @@ namespace BackTestServer
                     reply = Answer(resource, path.Substring(resource.Length).Trim('/'), request.HttpMethod, Fields(form), user?.Value);
                 }
             }
-            var body = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json; charset=utf-8";
-            context.Response.ContentLength64 = body.Length;
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            Reply(context, status, reply);
         }
 
         private JObject Answer(string resource, string id, string method, JObject fields, string user)

@@ -6,23 +6,17 @@
 // it lists, reads and deletes them, each read built from the fields that the save sent. Replies are the
 // envelope that the client reads (errno, negative for a refusal; errmsg; data); other requests answer 404.
 using BackTestServer;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
-using System.Web;
 
 namespace SmartInvestServer
 {
-    public sealed class SmartInvestStandInServer : IDisposable
+    public sealed class SmartInvestStandInServer : StandInListener
     {
         /// <summary>The scheme's sections and, for each field as the save sends it, its name in the scheme that a read gives.</summary>
         private static readonly Dictionary<string, string[]> Sections = new Dictionary<string, string[]>
@@ -35,98 +29,36 @@ namespace SmartInvestServer
                 "entr_max_lmt=max_position", "entr_h_day=hold_days", "fund_tran=capital_of_transaction" } }
         };
 
-        private readonly HttpListener listener = new HttpListener();
         private readonly List<JObject> factors = new List<JObject>();
         private int lastId;
 
         /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
-        public SmartInvestStandInServer(int port = 0)
+        public SmartInvestStandInServer(int port = 0) : base(port)
         {
-            if (port == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Port = port;
-            listener.Prefixes.Add(Host);
         }
-
-        public int Port { get; }
-
-        /// <summary>The server address for the settings' SmartInvestServer list.</summary>
-        public string Host => "http://127.0.0.1:" + Port + "/";
 
         /// <summary>Runs the server until Enter is pressed or the process ends: SmartInvestServer.exe [port].</summary>
         public static void Main(string[] args)
         {
-            using (var server = new SmartInvestStandInServer(args.Length > 0 ? int.Parse(args[0]) : 0).Start())
-            {
-                Console.WriteLine("Smart-invest stand-in server on " + server.Host);
-                if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
-            }
+            RunUntilEnter(new SmartInvestStandInServer(args.Length > 0 ? int.Parse(args[0]) : 0).Start(), "Smart-invest stand-in server");
         }
 
         public SmartInvestStandInServer Start()
         {
-            listener.Start();
-            new Thread(Loop) { IsBackground = true, Name = "Smart-invest stand-in server" }.Start();
+            Listen("Smart-invest stand-in server");
             return this;
         }
 
-        public void Dispose()
+        protected override void Serve(HttpListenerContext context)
         {
-            listener.Close();
-        }
-
-        private void Loop()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                ThreadPool.QueueUserWorkItem(_ =>
-                {
-                    try
-                    {
-                        Serve(context);
-                    }
-                    catch (Exception)
-                    {
-                        context.Response.Abort();
-                    }
-                });
-            }
-        }
-
-        private void Serve(HttpListenerContext context)
-        {
-            var form = context.Request.QueryString;
-            if (context.Request.HttpMethod != "GET")
-            {
-                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                    form = HttpUtility.ParseQueryString(reader.ReadToEnd());
-            }
-            var path = context.Request.Url.AbsolutePath.Trim('/');
+            var form = ReadForm(context.Request);
+            var path = Path(context.Request);
             JObject reply;
             lock (factors)
             {
                 reply = QuantLogin.Answer(path, form, context.Response) ?? Answer(path, form);
             }
-            var body = Encoding.UTF8.GetBytes((reply ?? Envelope(-404, "no such resource: " + path, null)).ToString(Formatting.None));
-            context.Response.StatusCode = reply == null ? 404 : 200;
-            context.Response.ContentType = "application/json; charset=utf-8";
-            context.Response.ContentLength64 = body.Length;
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            Reply(context, reply == null ? 404 : 200, reply ?? Envelope(-404, "no such resource: " + path, null));
         }
 
         /// <summary>The reply to one of 036's requests, or null when the path is none of them.</summary>
