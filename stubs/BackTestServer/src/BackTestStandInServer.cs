@@ -1,31 +1,25 @@
 // Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy) and the BRINOLIA
-// engine (/v1/strategy/), and for the quant server's trade resources (QuantTrades.cs) and trade-template
-// parameters (TradeTemplates.cs): listens on this machine, keeps the strategies, trades and template
-// rows that clients create, and lists, reads, updates and deletes them; it runs no back-test or trade,
-// and other resources answer 404.
-using Newtonsoft.Json;
+// engine (/v1/strategy/, and its back-tests: BrinoliaBacktests.cs), and for the quant server: its login
+// (QuantLogin.cs), trade resources (QuantTrades.cs), trade-template parameters (TradeTemplates.cs) and
+// strategy-mall resources (StrategyMall.cs): listens on this machine, keeps the strategies, trades and
+// template rows that clients create, and lists, reads, updates and deletes them; it runs no strategy
+// code or trade, and other resources answer 404. A request that fails ends only itself.
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
-using System.Web;
 
 namespace BackTestServer
 {
-    public sealed partial class BackTestStandInServer : IDisposable
+    public sealed partial class BackTestStandInServer : StandInListener
     {
         private const string SelderiaResource = "strategy/addStrategy";
         private const string BrinoliaResource = "v1/strategy";
 
-        private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, List<JObject>> strategies = new Dictionary<string, List<JObject>>
         {
             { SelderiaResource, new List<JObject>() },
@@ -34,73 +28,27 @@ namespace BackTestServer
         private int lastId;
 
         /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
-        public BackTestStandInServer(int port = 0)
+        public BackTestStandInServer(int port = 0) : base(port)
         {
-            if (port == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Port = port;
-            listener.Prefixes.Add(Host);
         }
-
-        public int Port { get; }
-
-        /// <summary>The server address for the engines' settings.</summary>
-        public string Host => "http://127.0.0.1:" + Port + "/";
 
         /// <summary>Runs the server until Enter is pressed or the process ends: BackTestServer.exe [port].</summary>
         public static void Main(string[] args)
         {
-            using (var server = new BackTestStandInServer(args.Length > 0 ? int.Parse(args[0]) : 0).Start())
-            {
-                Console.WriteLine("Back-test stand-in server on " + server.Host);
-                if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
-            }
+            RunUntilEnter(new BackTestStandInServer(args.Length > 0 ? int.Parse(args[0]) : 0).Start(), "Back-test stand-in server");
         }
 
         public BackTestStandInServer Start()
         {
-            listener.Start();
-            new Thread(Loop) { IsBackground = true, Name = "Back-test stand-in server" }.Start();
+            Listen("Back-test stand-in server");
             return this;
         }
 
-        public void Dispose()
-        {
-            listener.Close();
-        }
-
-        private void Loop()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                ThreadPool.QueueUserWorkItem(_ => Serve(context));
-            }
-        }
-
-        private void Serve(HttpListenerContext context)
+        protected override void Serve(HttpListenerContext context)
         {
             var request = context.Request;
-            NameValueCollection form = request.QueryString;
-            if (request.HttpMethod != "GET")
-            {
-                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
-                    form = HttpUtility.ParseQueryString(reader.ReadToEnd());
-            }
-            var path = request.Url.AbsolutePath.Trim('/');
+            var form = ReadForm(request);
+            var path = Path(request);
             var resource = strategies.Keys.FirstOrDefault(k => path == k || path.StartsWith(k + "/"));
             var status = 200;
             JObject reply;
@@ -108,7 +56,7 @@ namespace BackTestServer
             {
                 lock (strategies)
                 {
-                    reply = AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form));
+                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form)) ?? AnswerMall(path, form) ?? AnswerBacktest(path, Fields(form));
                 }
                 if (reply == null)
                 {
@@ -124,12 +72,7 @@ namespace BackTestServer
                     reply = Answer(resource, path.Substring(resource.Length).Trim('/'), request.HttpMethod, Fields(form), user?.Value);
                 }
             }
-            var body = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json; charset=utf-8";
-            context.Response.ContentLength64 = body.Length;
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            Reply(context, status, reply);
         }
 
         private JObject Answer(string resource, string id, string method, JObject fields, string user)
@@ -153,6 +96,10 @@ namespace BackTestServer
                     fields["strategy_id"] = (++lastId).ToString(CultureInfo.InvariantCulture);
                     fields["user_id"] = user;
                     fields["create_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                    // The BRINOLIA client sends no business type with a new strategy: it takes the service's
+                    // default (biz_type's default in the client's description of the service, Api.cs).
+                    if (resource == BrinoliaResource && fields["business_type"] == null)
+                        fields["business_type"] = "沪深";
                     list.Add(fields);
                     return Ok(single, fields);
                 case "PUT":
