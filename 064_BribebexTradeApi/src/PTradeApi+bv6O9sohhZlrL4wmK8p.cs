@@ -298,28 +298,33 @@ namespace Bribebex.TradeApi
                         // Same rule as above: each declaration must have a value at the same
                         // position in the list below.
                         HeaderPacker(packer);
-                        packer.AddField(_F.c1343, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c3009, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c394, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(_F.c7144, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c1176, T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField(_F.c1690, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(_F.c5508, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(_F.c5540, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c3628, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c1032, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c94, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c142, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c5818, T2PackerFieldType.Double, 16000000, 4);
+                        packer.AddField(_F.c1343, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c1002, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c4210, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c1712, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c1328, T2PackerFieldType.String, 16000000, 4);
                         // The price is packed as a double with width 1600 and scale 2, unlike the
                         // other fields, which use 16000000 and 4.
-                        packer.AddField(_F.c1388, T2PackerFieldType.DOUBL, 1600, 2);
-                        packer.AddField(_F.c16796, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c1180, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c13342, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(_F.c35246, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(_F.c142, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c35794, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c36160, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c36182, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c1712, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c8686, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c8712, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c8418, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c8440, T2PackerFieldType.STR, 16000000, 4);
-                        packer.AddField(_F.c36382, T2PackerFieldType.STR, 16000000, 4);
+                        packer.AddField(_F.c1388, T2PackerFieldType.Double, 1600, 2);
+                        packer.AddField(_F.c394, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("trd_qua_ui", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c2732, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("ext1", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("bail_amount", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("fund_order_id", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("etf_trans_fundamt", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("sh_bond_orderqty", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c8418, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(_F.c8440, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("net_delta_open_qty", T2PackerFieldType.String, 16000000, 4);
                         RequestPacker(packer, request);
                         packer.AddValue(request.BranchNo);
                         packer.AddValue(request.OpEntrustWay);

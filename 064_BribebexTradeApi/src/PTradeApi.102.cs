@@ -51,6 +51,15 @@ namespace Bribebex.TradeApi
                         packer.AddField(UFXField.SerialNo, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(UFXField.EntrustNo, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(UFXField.PositionStr, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("direction", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("query_mode", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("request_num", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+                        RequestPacker(packer, request);
                         packer.AddValue(request.OpEntrustWay);
                         packer.AddValue(request.OpStation);
                         packer.AddValue(request.BranchNo);

@@ -54,13 +54,26 @@ namespace Bribebex.TradeApi
                     PackerHandler = (packer) =>
                     {
                         HeaderPacker(packer);
-                        packer.AddField(UfxConst.Header.AccountCode, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(UfxConst.Header.FundAccount, T2PackerFieldType.Char, 16000000, 4);
-                        packer.AddField(UfxConst.Header.AssetProp, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(UfxConst.Header.StockAccount, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.Header.UserToken, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.OpEntrustWay, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(UfxConst.Header.OpStation, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.Header.ClientId, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.FundAccount, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.Password, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.AssetProp, T2PackerFieldType.Char, 16000000, 4);
                         packer.AddField(UfxConst.Header.StockCode, T2PackerFieldType.String, 16000000, 4);
-                        packer.AddField(UfxConst.Header.PositionStrEn, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.Header.PositionStrEn, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.RequestNum, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(UfxConst.RetHeader.EntrustTypeEn, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(UfxConst.RetHeader.EntrustBS, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(UfxConst.Header.ClientGuid, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.ClientInfo, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.ClientIP, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.ClientMAC, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.AccountCode, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(UfxConst.Header.ExchangeTypeEn, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(UfxConst.Header.StockAccount, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(UfxConst.Header.EntrustDate, T2PackerFieldType.Int, 16000000, 4);
                         packer.AddField(UfxConst.Header.OrderId, T2PackerFieldType.String, 16000000, 4);
                         packer.AddField(UfxConst.Header.OrigOrderId, T2PackerFieldType.String, 16000000, 4);

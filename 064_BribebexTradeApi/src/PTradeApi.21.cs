@@ -35,20 +35,24 @@ namespace Bribebex.TradeApi
                     // RequestPacker adds. Inserting or dropping a single value shifts every later
                     // one into the wrong field.
                     HeaderPacker.Invoke(packer);
-                    packer.AddField("frozen_balance", T2PackerFieldType.F_Double);
-                    packer.AddField("status", T2PackerFieldType.F_STRING, 16);
-                    packer.AddField("position_str", T2PackerFieldType.F_STRING, 16);
-                    packer.AddField("entrust_date", T2PackerFieldType.F_INT);
-                    packer.AddField("entrust_time", T2PackerFieldType.F_INT);
-                    packer.AddField("report_no", T2PackerFieldType.F_STRING, 16);
-                    packer.AddField("report_time", T2PackerFieldType.F_INT);
-                    packer.AddField("report_qty", T2PackerFieldType.F_INT);
-                    packer.AddField("report_amt", T2PackerFieldType.F_Double);
-                    packer.AddField("logic_date", T2PackerFieldType.F_INT);
-                    packer.AddField("logic_time", T2PackerFieldType.F_INT);
-                    packer.AddField("addi_status", T2PackerFieldType.F_INT);
-                    packer.AddField("proc_status", T2PackerFieldType.F_INT);
-                    packer.AddField("rollback", T2PackerFieldType.F_INT);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("asset_prop", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("creation_method", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("miss_method", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("share", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("entrust_bs", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("entrust_amount", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
                     // RequestPacker runs after the local AddField calls and before any AddValue,
                     // so its fields sit between the two. Keep it in this position when adding
                     // fields.
@@ -376,6 +380,14 @@ namespace Bribebex.TradeApi
                     {
                         HeaderPacker.Invoke(packer);
 
+                        packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("asset_prop", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("money_type", T2PackerFieldType.String, 16000000, 4);
                         packer.AddField("start_date", T2PackerFieldType.F_INT);
                         packer.AddField("end_date", T2PackerFieldType.F_INT);
                         packer.AddField("reserve_no", T2PackerFieldType.F_STRING, 16);
@@ -386,6 +398,11 @@ namespace Bribebex.TradeApi
                         packer.AddField("status", T2PackerFieldType.F_STRING, 16);
                         packer.AddField("sort_direction", T2PackerFieldType.F_STRING, 16);
                         packer.AddField("position_str", T2PackerFieldType.F_STRING, 16);
+                        packer.AddField("request_num", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
 
                         RequestPacker.Invoke(packer, request);
 

@@ -48,14 +48,7 @@ namespace Bribebex.TradeApi
                     packer.AddField(2732, T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField(1002, T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField(4210, T2PackerFieldType.STR, 16000000, 4);
-                    packer.AddField(1712, T2PackerFieldType.STR, 16000000, 4);
-                    packer.AddField(456, T2PackerFieldType.UINT32, 16000000, 4);
-                    packer.AddField(394, T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField(8686, T2PackerFieldType.STR, 16000000, 4);
-                    packer.AddField(8712, T2PackerFieldType.STR, 16000000, 4);
-                    packer.AddField(8418, T2PackerFieldType.STR, 16000000, 4);
-                    packer.AddField(8440, T2PackerFieldType.STR, 16000000, 4);
-                    packer.AddField(8936, T2PackerFieldType.UINT32, 16000000, 4);
+                    packer.AddField(346, T2PackerFieldType.STR, 16000000, 4);
 
                     // Field definitions must come before any value: RequestPacker and the AddValue
                     // calls fill columns in the order the AddField calls declared them, so a field

@@ -55,27 +55,32 @@ namespace Bribebex.TradeApi
                         // The field list must match the AddValue calls below one for one, in the
                         // same order and count. Adding or moving a field without moving its value
                         // shifts every later value into the wrong field.
-                        packer.AddField(YjTradeApiWord.SERROR_INFO, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.NQUERY_FLAG, T2PackerFieldType.INT, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SPOST_CODE, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SSERIAL0, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SSERIAL1, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SMODAL_NO, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SPASSWORD, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SORG_PASSWORD, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SFUND_ACCOUNT, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SLOGON_PASSWORD, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SSERIAL3, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SBEGIN_DATE, T2PackerFieldType.INT, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SEND_DATE, T2PackerFieldType.INT, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.STRADE_ACCOUNT_EXT, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SSERIAL2, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SSERIAL4, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SSERIAL5, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SPOSITION_STR, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SPAGE_FLAG, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SCUST_CODE, T2PackerFieldType.CHAR, 16000000, 4);
-                        packer.AddField(YjTradeApiWord.SASSET_NO, T2PackerFieldType.CHAR, 16000000, 4);
+                        packer.AddField("op_branch_no", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("cash_group_prop", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("session_no", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("stock_code", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("locate_entrust_no", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("entrust_bs", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("entrust_reference", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("exchange_type", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("asset_prop", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("page_flag", T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField("request_num", T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("account_code", T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField("asset_no", T2PackerFieldType.String, 16000000, 4);
+                        RequestPacker(packer, request);
 
                         // The values are written in field order. BranchNo appears twice because it
                         // fills two separate fields.

@@ -234,8 +234,7 @@ namespace Bribebex.TradeApi
             return reply;
         }
         /// <summary>
-        /// Queries an agreement model through function 414725. This call declares its fields with
-        /// explicit lengths instead of the shared header layout the other three calls use.
+        /// Queries an agreement model through function 414725.
         /// </summary>
         public async Task<Reply<ExteilgOfAgreementModelQryResponse>> ExteilgOfAgreementModelQry(ExteilgOfAgreementModelQryRequest request)
         {
@@ -245,44 +244,21 @@ namespace Bribebex.TradeApi
                 FunctionNo = 414725,
                 PackerHandler = packer =>
                 {
-                    //公共
-                                        packer.AddField("mac_addr", T2PackerFieldType.String, 255);
-                                        packer.AddField("ip_addr", T2PackerFieldType.String, 255);
-                                        packer.AddField("branch_no", T2PackerFieldType.Int);
-                                        packer.AddField("entrust_way", T2PackerFieldType.Char, 1);
-                                        packer.AddField("op_station", T2PackerFieldType.String, 255);
-                                        packer.AddField("fund_account", T2PackerFieldType.String, 255);
-                                        packer.AddField("password", T2PackerFieldType.String, 255);
-                                        packer.AddField("user_token", T2PackerFieldType.String, 255);
-			packer.AddField("certi_address", T2PackerFieldType.String, 255);
-									                                        						packer.AddField("client_guid", T2PackerFieldType.String, 255);
-									                                        						packer.AddField("client_info", T2PackerFieldType.String, 255);
-									                                        						packer.AddField("client_ip", T2PackerFieldType.String, 255);
-									                                        						packer.AddField("client_mac", T2PackerFieldType.String, 255);
-									// The common fields for this call are added through
-									// Order.AddCommonPacker rather than HeaderPacker and
-									// RequestPacker, so a change to those two does not reach this
-									// request.
-									RequestPacker(packer, request);
-					
-					//私有
-					packer.AddField("init_date", T2PackerFieldType.Int);
-					packer.AddField("asset_no", T2PackerFieldType.Int);
-					packer.AddField("serial_no", T2PackerFieldType.Int);
-					packer.AddField("business_flag", T2PackerFieldType.Int);
-					packer.AddField("contract_doc_no", T2PackerFieldType.String, 255);
-					packer.AddField("entrust_type", T2PackerFieldType.Char, 1);
-					packer.AddField("stock_id", T2PackerFieldType.Int);
-					packer.AddField("mec_id", T2PackerFieldType.Int);
-					packer.AddField("interest_rate", T2PackerFieldType.Money);
-					packer.AddField("total_audit_num", T2PackerFieldType.Double);
-					packer.AddField("total_audit_value", T2PackerFieldType.Money);
-					packer.AddField("overdue_date", T2PackerFieldType.Int);
-					packer.AddField("total_num", T2PackerFieldType.Double);
-					packer.AddField("agree_margin_scale", T2PackerFieldType.Money);
-					packer.AddField("get_margin_scale", T2PackerFieldType.Money);
-					packer.AddField("exterd_times", T2PackerFieldType.Int);
-						
+                    HeaderPacker(packer);
+                    packer.AddField("op_branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("client_id", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("account_code", T2PackerFieldType.String, 16000000, 4);
+                    RequestPacker(packer, request);
 					packer.AddValue(request.BranchNo);
 					packer.AddValue(request.OpEntrustWay);
 					packer.AddValue(request.OpStation);

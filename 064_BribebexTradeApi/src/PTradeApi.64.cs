@@ -31,6 +31,9 @@ namespace Bribebex.TradeApi
                     HeaderPacker(packer);
                     if (UfxCallback.IsXCMode)
                     {
+                        packer.AddField("unitNo", T2PackerFieldType.STRING);
+                        packer.AddField("userToken", T2PackerFieldType.STRING);
+                        packer.AddField("fundAccount", T2PackerFieldType.STRING);
                         packer.AddField("assetProp", T2PackerFieldType.STRING);
                         packer.AddField("termVersion", T2PackerFieldType.INT);
 
@@ -39,6 +42,8 @@ namespace Bribebex.TradeApi
                     }
                     else
                     {
+                        packer.AddField("userToken", T2PackerFieldType.STRING);
+                        packer.AddField("fundAccount", T2PackerFieldType.STRING);
                         packer.AddField("clientInfo", T2PackerFieldType.STRING);
                         packer.AddField("clientGUID", T2PackerFieldType.STRING);
                         packer.AddField("clientIP", T2PackerFieldType.STRING);
@@ -478,7 +483,8 @@ namespace Bribebex.TradeApi
                         packer.AddField("unit_no", T2PackerFieldType.STRING);
                         packer.AddField("user_token", T2PackerFieldType.INT);
                         packer.AddField("fund_account", T2PackerFieldType.STRING);
-                        packer.AddField("term_version", T2PackerFieldType.STRING);
+                        packer.AddField("client_info", T2PackerFieldType.STRING);
+                        packer.AddField("client_guid", T2PackerFieldType.STRING);
                         packer.AddField("term_ip", T2PackerFieldType.STRING);
                         packer.AddField("term_mac", T2PackerFieldType.STRING);
                         packer.AddField("prop_id", T2PackerFieldType.INT);

@@ -74,7 +74,6 @@ namespace Bribebex.TradeApi
                 packer.AddField(PS.yqHGJ2SXdjj(44522), T2PackerFieldType.String, 16000000, 4);
                 packer.AddField(PS.yqHGJ2SXdjj(44518), T2PackerFieldType.Char, 16000000, 4);
                 packer.AddField(PS.yqHGJ2SXdjj(44540), T2PackerFieldType.Char, 16000000, 4);
-                packer.AddField(PS.yqHGJ2SXdjj(44562), T2PackerFieldType.Char, 16000000, 4);
                 packer.AddField(PS.yqHGJ2SXdjj(2732), T2PackerFieldType.Char, 16000000, 4);
                 packer.AddField(PS.yqHGJ2SXdjj(17540), T2PackerFieldType.String, 16000000, 4);
                 packer.AddField(PS.yqHGJ2SXdjj(17560), T2PackerFieldType.String, 16000000, 4);

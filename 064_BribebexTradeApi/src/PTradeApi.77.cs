@@ -28,8 +28,10 @@ namespace Bribebex.TradeApi
                     packer.AddField("1032", T2PackerFieldType.S, 16000000, 4);
                     packer.AddField("2732", T2PackerFieldType.C, 16000000, 4);
                     packer.AddField("94", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("48066", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("48090", T2PackerFieldType.S, 16000000, 4);
+                    packer.AddField("dcu_flag", T2PackerFieldType.S, 16000000, 4);
+                    packer.AddField("2558", T2PackerFieldType.S, 16000000, 4);
+                    packer.AddField("1712", T2PackerFieldType.S, 16000000, 4);
+                    packer.AddField("1736", T2PackerFieldType.S, 16000000, 4);
                     packer.AddField("50862", T2PackerFieldType.S, 16000000, 4);
 
                     RequestPacker(packer, request);
@@ -42,11 +44,6 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.StrategyId);
                     packer.AddValue(request.StockCode);
                     packer.AddValue(request.StockName);
-                    // Two empty values fill declared slots positionally so that GradeType lands in
-                    // the last declared field. Removing them would shift GradeType into the wrong
-                    // slot.
-                    packer.AddValue("");
-                    packer.AddValue("");
                     packer.AddValue(request.GradeType);
                 },
 

@@ -298,9 +298,8 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// The click-to-trade order shares function number 362215 with BondConsultEntrust. It uses
-        /// the string-keyed AddField overloads with fixed values instead of the field-table list,
-        /// so its value layout is independent of that method.
+        /// The click-to-trade order shares function number 362215 with BondConsultEntrust; its
+        /// fields are those of the negotiated confirmation (362216) less the password.
         /// </summary>
         public async Task<Reply<BondClickEntrustResponse>> BondClickEntrust(BondClickEntrustRequest request)
         {
@@ -314,17 +313,36 @@ namespace Bribebex.TradeApi
                 {
                     HeaderPacker(packer);
 
-                    // These AddField calls pass a value or a character directly, not a field type
-                    // with size and scale. The ones given a third argument, 256 and 16, differ
-                    // from the rest.
-                    packer.AddField("110", UfxDefine.RESPONDER); // 下级机构应答方
-                    packer.AddField("1083", (T2PackerFieldType)'S', 256); // 交易子系统标志
-                    packer.AddField("1030", UfxDefine.RESPONDER_FUNDSVR); // 响应方
-                    packer.AddField("126", (T2PackerFieldType)'6', 16); // 接口标识
-                    packer.AddField("10", (T2PackerFieldType)'1'); // 申请数量类型
-                    packer.AddField("11", (T2PackerFieldType)'1'); // 申报类型
-                    packer.AddField("13", (T2PackerFieldType)'2'); // 过户方向
-                    packer.AddField("167", UfxDefine.IS_BLOCK); // 是否大宗交易申报标志
+                    packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(3628), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1032), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(142), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1002), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4210), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(32710), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(32830), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("exec_info", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8686), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(612), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4240), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8936), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1712), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(456), T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(488), T2PackerFieldType.Double, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(394), T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(11972), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(32794), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(33204), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31822), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31796), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31904), T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(31854), T2PackerFieldType.String, 16000000, 4);
 
                     RequestPacker(packer, request);
 

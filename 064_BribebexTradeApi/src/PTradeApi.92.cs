@@ -57,6 +57,7 @@ namespace Bribebex.TradeApi
                             packer.AddField("_client_mac", T2PackerFieldType.Str_Type, 16000000, 4);
                             packer.AddField("account_code", T2PackerFieldType.Str_Type, 16000000, 4);
                             packer.AddField("asset_no", T2PackerFieldType.Str_Type, 16000000, 4);
+                            RequestPacker(packer, request);
 
                             // Values must follow the same order as the AddField calls above, since
                             // each value fills the next declared field; inserting a field means

@@ -176,47 +176,27 @@ namespace Bribebex.TradeApi
                     {
                         HeaderPacker.Invoke(packer);
 
-                        // This call declares 34 fields but adds only 20 values below, and the
-                        // values do not follow the declared order: FundAccount is added first
-                        // although the first declared field is the initial date. Keep this in mind
-                        // before adding or moving a field here.
-                        packer.AddField(FieldNameTable.FieldNames.Get(1356), CharDataType.LongInt, 4, 4);       //初始日期
-                        packer.AddField(FieldNameTable.FieldNames.Get(1032), CharDataType.String, 4, 4); //资金账号
-                        packer.AddField(FieldNameTable.FieldNames.Get(1002), CharDataType.String);       //交易市场
-                        packer.AddField(FieldNameTable.FieldNames.Get(4210), CharDataType.String, 4, 4); //证券账号
-                        packer.AddField(FieldNameTable.FieldNames.Get(31796), CharDataType.Int, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(31822), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(31854), CharDataType.Int, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(31904), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(3612), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(11972), CharDataType.Int, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(33176), CharDataType.Double, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(32794), CharDataType.Int, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(33204), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(28978), CharDataType.LongInt, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(9556), CharDataType.Double);
-
-                        packer.AddField(FieldNameTable.FieldNames.Get(31704), CharDataType.Double, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(1690), CharDataType.Int, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(32830), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(3536), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(3222), CharDataType.LongInt);
-
-                        packer.AddField(FieldNameTable.FieldNames.Get(32916), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(32710), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(32772), CharDataType.Int, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(1328), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(33310), CharDataType.Int, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(33338), CharDataType.Int, 4, 4);
-
-                        packer.AddField(FieldNameTable.FieldNames.Get(1790), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(31950), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(33540), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(8738), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(32996), CharDataType.Char);
-                        packer.AddField(FieldNameTable.FieldNames.Get(33562), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(33582), CharDataType.String, 4, 4);
-                        packer.AddField(FieldNameTable.FieldNames.Get(32978), CharDataType.String, 4, 4);
+                        packer.AddField(FieldNameTable.FieldNames.Get(1032), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(4210), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(1002), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(2732), CharDataType.Char);
+                        packer.AddField(FieldNameTable.FieldNames.Get(94), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(31796), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(31854), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(31904), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(1712), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(1690), CharDataType.Int);
+                        packer.AddField(FieldNameTable.FieldNames.Get(5508), CharDataType.Char);
+                        packer.AddField(FieldNameTable.FieldNames.Get(5540), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(3628), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(142), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(3536), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(6116), CharDataType.Int);
+                        packer.AddField(FieldNameTable.FieldNames.Get(8686), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(8712), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(8418), CharDataType.String);
+                        packer.AddField(FieldNameTable.FieldNames.Get(8440), CharDataType.String);
+                        RequestPacker.Invoke(packer, request);
 
                         // Field declarations and these values are paired by position, so any
                         // change to one list has to be mirrored in the other.
@@ -235,9 +215,8 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.ClientId);
                         packer.AddValue(request.UserToken);
 
-                        // Here the position string follows the identity values rather than sitting
-                        // where its field (3536) is declared. It is empty on the first call and
-                        // holds the last row's value on later calls.
+                        // The position string is empty on the first call and holds the last row's
+                        // value on later calls.
                         packer.AddValue(positionStr);
                         packer.AddValue(request.QueryRequestNum);
                         packer.AddValue(request.ClientGuid);

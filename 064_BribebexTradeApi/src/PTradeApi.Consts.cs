@@ -45,16 +45,6 @@ namespace Bribebex.TradeApi
     }
 
     /// <summary>
-    /// Field types of the fixed columns of the bond click entrust.
-    /// </summary>
-    internal static class UfxDefine
-    {
-        public const T2PackerFieldType RESPONDER = T2PackerFieldType.Char;
-        public const T2PackerFieldType RESPONDER_FUNDSVR = T2PackerFieldType.Char;
-        public const T2PackerFieldType IS_BLOCK = T2PackerFieldType.Char;
-    }
-
-    /// <summary>
     /// How the history scheme query reads the authorised balance and end date out of the scheme
     /// parameters ("VariationBalance<>1000;", "VariationMoney":1000, "VariationEndDate":"20240101").
     /// </summary>

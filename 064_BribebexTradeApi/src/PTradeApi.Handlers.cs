@@ -9,9 +9,11 @@ namespace Bribebex.TradeApi
     public partial class PTradeApi
     {
         /// <summary>
-        /// The handlers that every PTradeApi call shares: the sender fields that open each request
-        /// (HeaderPacker), their values (RequestPacker), and the unpackers of replies that carry
-        /// nothing the caller reads.
+        /// The handlers that every PTradeApi call shares: the sender field that opens each request
+        /// (HeaderPacker), its value (RequestPacker), and the unpackers of replies that carry
+        /// nothing the caller reads. Every caller runs HeaderPacker before its own fields and
+        /// RequestPacker before its own values, in the same order as it declares them, so the two
+        /// add one field and one value.
         /// </summary>
         private sealed class CachedHandlers
         {

@@ -216,9 +216,8 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// Sends a negotiated order. Unlike the two inquiry calls, it declares only the five extra
-        /// fields below by numeric name. The rest of the layout comes from HeaderPacker and
-        /// RequestPacker, so the value list has to follow whatever order those two produce.
+        /// Sends a negotiated order; its fields are declared by numeric name, in the order of the
+        /// values.
         /// </summary>
         async public Task<Reply<BondConsultEntrustResponse>> BondConsult(BondConsultEntrustRequest request)
         {
@@ -232,13 +231,39 @@ namespace Bribebex.TradeApi
                     HeaderPacker(packer);
                     // These field names are literal strings rather than FieldNameTable lookups.
                     // Keep them exactly as the back office expects them.
+                    packer.AddField("5508", T2PackerFieldType.Char);
+                    packer.AddField("5540", T2PackerFieldType.String);
+                    packer.AddField("1690", T2PackerFieldType.Int);
+                    packer.AddField("3628", T2PackerFieldType.String);
+                    packer.AddField("1032", T2PackerFieldType.String);
+                    packer.AddField("94", T2PackerFieldType.String);
+                    packer.AddField("142", T2PackerFieldType.String);
+                    packer.AddField("2732", T2PackerFieldType.Char);
+                    packer.AddField("4210", T2PackerFieldType.String);
+                    packer.AddField("1712", T2PackerFieldType.String);
+                    packer.AddField("1328", T2PackerFieldType.String);
+                    packer.AddField("456", T2PackerFieldType.Int);
+                    packer.AddField("394", T2PackerFieldType.Char);
                     packer.AddField("42759", T2PackerFieldType.Char);   //议价标识
                     packer.AddField("42768", T2PackerFieldType.Char);   //是否续期
                     packer.AddField("42769", T2PackerFieldType.Char);   //到期后是否展期
                     // This field is declared as Int, which is why its value below is written with
                     // AddInt rather than AddValue.
                     packer.AddField("52906", T2PackerFieldType.Int);    //投资者账户类型
+                    packer.AddField("11972", T2PackerFieldType.String);
+                    packer.AddField("32830", T2PackerFieldType.String);
+                    packer.AddField("32794", T2PackerFieldType.String);
+                    packer.AddField("33204", T2PackerFieldType.String);
+                    packer.AddField("3612", T2PackerFieldType.String);
                     packer.AddField("99200", T2PackerFieldType.Char);   //备注2
+                    packer.AddField("8686", T2PackerFieldType.String);
+                    packer.AddField("8712", T2PackerFieldType.String);
+                    packer.AddField("8418", T2PackerFieldType.String);
+                    packer.AddField("8440", T2PackerFieldType.String);
+                    packer.AddField("612", T2PackerFieldType.String);
+                    packer.AddField("4240", T2PackerFieldType.String);
+                    packer.AddField("8936", T2PackerFieldType.Int);
+                    packer.AddField("31678", T2PackerFieldType.String);
                     RequestPacker(packer, request);
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
@@ -266,8 +291,6 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.BondInvestorId);
                     packer.AddValue(request.BondInvestorType);
                     packer.AddValue(request.Remark);
-                    // Remark2 comes straight after Remark, even though its field is declared last
-                    // of the five above.
                     packer.AddValue(request.Remark2);           //备注2
                     packer.AddValue(request.ClientGuid);
                     packer.AddValue(request.ClientInfo);

@@ -27,14 +27,21 @@ namespace Bribebex.TradeApi
 				FunctionNo = 362100,
 				PackerHandler = packer => {
 					HeaderPacker(packer);
+					packer.AddField("login_type", T2PackerFieldType.Char, 16000000, 4);
+					packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("yyb_no", T2PackerFieldType.String, 16000000, 4);
 					packer.AddField("opstation", T2PackerFieldType.Char, 16000000, 4);
+					packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("rmt_app_info", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("account_type", T2PackerFieldType.Char, 16000000, 4);
 					RequestPacker(packer, request);
 					packer.AddValue(request.LoginType);
 					packer.AddValue(request.Password);
 					packer.AddValue(request.FundAccount);
 					packer.AddValue(request.YybNo);
 					packer.AddValue(request.OpStation);
-					packer.AddValue(request.LoginType);
 					packer.AddValue(request.ClientMAC);
 					packer.AddValue(request.ClientIP);
 					packer.AddValue(request.RmtAppInfo);

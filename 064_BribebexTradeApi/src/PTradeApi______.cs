@@ -29,19 +29,21 @@ namespace Bribebex.TradeApi
                 PackerHandler = (packer) =>
                 {
                     HeaderPacker(packer);
-                    packer.AddField("AssetProp", T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField("OpEntrustWay", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("SignType", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("Lseq", T2PackerFieldType.INT, 16000000, 4);
                     packer.AddField("EntrustType", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("EntrustBs", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("EntrustProp", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("Version", T2PackerFieldType.STR, 16000000, 4);
-                    packer.AddField("OpEntrustWay", T2PackerFieldType.CHAR, 16000000, 4);
                     packer.AddField("ExchangeType", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("StockAccount", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("FundAccount", T2PackerFieldType.STR, 16000000, 4);
+                    packer.AddField("BranchNo", T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField("ClientId", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("ClientIP", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("ClientMAC", T2PackerFieldType.STR, 16000000, 4);
+                    packer.AddField("DeviceID", T2PackerFieldType.STR, 16000000, 4);
                     packer.AddField("ContactWay", T2PackerFieldType.STR, 16000000, 4);
                     PTradeApi.RequestPacker(packer, request);
                     packer.AddValue(request.OpEntrustWay);

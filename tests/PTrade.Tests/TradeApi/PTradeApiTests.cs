@@ -1,5 +1,9 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Bribebex.TradeApi;
 using T2Sdk;
 using TORREBEX.Communication;
@@ -25,6 +29,79 @@ namespace PTrade.Tests.TradeApi
                 handler.Connect(5000);
             }
             return new PTradeApi();
+        }
+
+        /// <summary>
+        /// The packet that one call of the API puts on the wire, read by a listener that the shared
+        /// connection is pointed at for that call (it answers with an empty body).
+        /// </summary>
+        private static TORREBEX.Communication.T2UnPacker Sent(Func<PTradeApi, Task> call)
+        {
+            Connect();
+            var handler = (T2DataHandler)UcfContext.T2;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            byte[] body = null;
+            var serve = Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    var request = T2Message.Decode(Read(stream, BitConverter.ToInt32(Read(stream, 4), 0)));
+                    body = request.Body;
+                    var answer = request.CreateAnswer();
+                    answer.Body = null;
+                    var data = answer.Encode();
+                    stream.Write(BitConverter.GetBytes(data.Length), 0, 4);
+                    stream.Write(data, 0, data.Length);
+                }
+            });
+            try
+            {
+                handler.Configuration.Servers = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+                handler.Connect(5000);
+                Assert.True(call(new PTradeApi()).Wait(10000), "the call did not end");
+                Assert.True(serve.Wait(10000), "nothing was sent");
+            }
+            finally
+            {
+                listener.Stop();
+                handler.Configuration.Servers = server.Address;
+                handler.Connect(5000);
+            }
+            return new TORREBEX.Communication.T2UnPacker(body);
+        }
+
+        private static byte[] Read(Stream stream, int length)
+        {
+            var data = new byte[length];
+            for (int read = 0; read < length;) read += stream.Read(data, read, length - read);
+            return data;
+        }
+
+        [Fact]
+        public void TheLoginAndTheQueriesSendOneValueForEveryFieldTheyDeclare()
+        {
+            var login = Sent(api => api.Login(new LoginRequest { FundAccount = "10001", Password = "111111", OpStation = "station", IsEncode = "0", ClientMAC = "mac" }));
+            var margin = Sent(api => api.QueryMarginEntrust(new MarginEntrustQryRequest(null) { FundAccount = "10001", BranchNo = 8, QueryRequestNum = 50, AssetNo = "a1" }));
+            var orders = Sent(api => api.QueryEntrust(new EntrustQryRequest(null) { FundAccount = "10001", OpStation = "station", QueryRequestNum = 50, AssetNo = "a1" }));
+
+            // One row each: a value for every declared field, the header's flag first.
+            Assert.All(new[] { login, margin, orders }, sent => Assert.Equal(1, sent.RowCount));
+            Assert.Equal("0", login.GetStr("is_encode"));
+            Assert.Equal("10001", login.GetStr("fund_account"));
+            Assert.Equal("111111", login.GetStr("password"));
+            Assert.Equal("station", login.GetStr("opstation"));
+            Assert.Equal("mac", login.GetStr("client_mac"));
+            Assert.Equal(8, margin.GetInt("op_branch_no"));
+            Assert.Equal("10001", margin.GetStr("fund_account"));
+            Assert.Equal('1', margin.GetChar("page_flag"));
+            Assert.Equal(50, margin.GetInt("request_num"));
+            Assert.Equal("a1", margin.GetStr("asset_no"));
+            Assert.Equal("10001", orders.GetStr("fund_account"));
+            Assert.Equal("station", orders.GetStr("op_station"));
+            Assert.Equal(50, orders.GetInt("request_num"));
+            Assert.Equal("a1", orders.GetStr("assetno"));
         }
 
         [Fact]
