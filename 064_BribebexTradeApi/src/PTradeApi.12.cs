@@ -120,8 +120,7 @@ namespace Bribebex.TradeApi
         public async Task<Reply<WithdrawResponse>> WithdrawAsync(WithdrawRequest request)
         {
             Reply<WithdrawResponse> reply = new Reply<WithdrawResponse>();
-            // The entrust number is normalised before packing, and this normalised value is also
-            // the fallback returned when the reply carries no entrust number.
+            // The entrust number is normalised before packing.
             request.EntrustNo = GetFirstSegment(request.EntrustNo);
 
             // Unlike EntrustAsync, the account always comes from GetAccount for the exchange type;
@@ -185,16 +184,10 @@ namespace Bribebex.TradeApi
                         reply.SetError(errorInfo);
                         return;
                     }
-                    // The cancelled order's number comes from the reply when present; otherwise
-                    // the request's normalised number is echoed back, so the caller always gets a
-                    // number unless both are empty.
+                    // The cancelled order's number comes from the reply; a reply without one
+                    // leaves it empty.
                     WithdrawResponse response = reply.Response;
                     response.EntrustNo = ExtractEntrustNo(unpacker);
-                   
-                    if (string.IsNullOrEmpty(response.EntrustNo))
-                    {
-                        response.EntrustNo = request.EntrustNo;
-                    }
                 },
                 ExceptionHandler = exp =>
                 {

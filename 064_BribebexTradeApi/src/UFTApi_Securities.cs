@@ -250,7 +250,9 @@ namespace Bribebex.TradeApi
             packer.AddValue(request.FundAccount);
             packer.AddValue(request.Password);
             packer.AddValue(request.UserToken);
-            packer.AddValue(request.EntrustNo);
+            // The order list keys an order by its number and exchange ("1024:1", "1024&1"); the
+            // integer field takes the number alone.
+            packer.AddValue(request.EntrustNo?.Split(':', '&')[0]);
             packer.AddValue(request.EntrustProp);
         }
 

@@ -235,8 +235,12 @@ namespace Bribebex.TradeApi
             // The exchange type is appended to form the order key, e.g. entrust number "1024" on
             // exchange "1" becomes "1024:1"; when the request was unavailable the key ends with a
             // bare colon, as "1024:". ProcessEntrustQryReply builds its key the same way, so both
-            // keys for one order match.
-            response.EntrustNo = $"{response.EntrustNo}:{response.ExchangeType}";
+            // keys for one order match. A reply with no number keeps an empty one: the order was
+            // not taken.
+            if (!string.IsNullOrEmpty(response.EntrustNo))
+            {
+                response.EntrustNo = $"{response.EntrustNo}:{response.ExchangeType}";
+            }
             OnEntrustResponse?.Invoke(response, functionNo, requestNum);
         }
         private static void ProcessSchemeEntrustReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum)
@@ -291,14 +295,10 @@ namespace Bribebex.TradeApi
                 return;
             }
 
+            // A reply that holds no entrust number leaves the number empty: the cancel was not
+            // taken.
             var response = new WithdrawResponse();
             response.EntrustNo = GetEntrustNo(reply);
-            // When neither reply field holds an entrust number, the number is taken from the
-            // request.
-            if (string.IsNullOrEmpty(response.EntrustNo))
-            {
-                response.EntrustNo = unpacker.GetStr(CommConstants.T2_EntrustNo, CommConstants.T2_FundId);
-            }
 
             // For 363018 the number read above is replaced with the archives entrust number from
             // the reply.

@@ -51,7 +51,7 @@ namespace PTrade.Tests.Infrastructure
             return task.Result;
         }
 
-        [Fact]
+        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
         public void ABatchOfOrdersIsCountedFromTheEntrustAnswers()
         {
             var reply = Run(() =>

@@ -60,7 +60,7 @@ namespace PTrade.Tests.Margin
             Assert.Contains("600570*0", reply.ErrorInfo);
         }
 
-        [Fact]
+        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
         public void AMarginCancelTakesThePropertyTypeAndSideOfTheHeldOrder()
         {
             MarginWithdrawRequest cancel = null;

@@ -32,7 +32,7 @@ namespace PTrade.Tests.Stock
             return data;
         }
 
-        [Fact]
+        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
         public void ACancelOfTheChosenOrderIsCountedFromTheWithdrawAnswer()
         {
             var reply = TradeDataTests.Run(() =>

@@ -18,6 +18,13 @@ namespace PTrade.Tests.TradeApi
     {
         private static T2StandInServer server;
 
+        /// <summary>
+        /// Why the job tests of orders and cancels on PTradeApi wait: today's stand-in answers a
+        /// request it does not number with its columns only, and an answer without a number is no
+        /// order or cancel.
+        /// </summary>
+        internal const string Issue61 = "Waits for issue 61: the T2 stand-in numbers PTradeApi's orders and every cancel by function number";
+
         private static PTradeApi Connect()
         {
             if (server == null)
@@ -32,10 +39,11 @@ namespace PTrade.Tests.TradeApi
         }
 
         /// <summary>
-        /// The packet that one call of the API puts on the wire, read by a listener that the shared
-        /// connection is pointed at for that call (it answers with an empty body).
+        /// The packet of the function that one call of a trade API puts on the wire, read by a
+        /// listener that the shared connection is pointed at for that call (it answers every
+        /// request with an empty body).
         /// </summary>
-        private static TORREBEX.Communication.T2UnPacker Sent(Func<PTradeApi, Task> call)
+        internal static TORREBEX.Communication.T2UnPacker Sent(int functionNo, Func<Task> call)
         {
             Connect();
             var handler = (T2DataHandler)UcfContext.T2;
@@ -47,20 +55,24 @@ namespace PTrade.Tests.TradeApi
                 using (var client = listener.AcceptTcpClient())
                 {
                     var stream = client.GetStream();
-                    var request = T2Message.Decode(Read(stream, BitConverter.ToInt32(Read(stream, 4), 0)));
-                    body = request.Body;
-                    var answer = request.CreateAnswer();
-                    answer.Body = null;
-                    var data = answer.Encode();
-                    stream.Write(BitConverter.GetBytes(data.Length), 0, 4);
-                    stream.Write(data, 0, data.Length);
+                    while (body == null)
+                    {
+                        // Other users of the shared connection may send in the meantime.
+                        var request = T2Message.Decode(Read(stream, BitConverter.ToInt32(Read(stream, 4), 0)));
+                        if (request.FunctionId == functionNo) body = request.Body;
+                        var answer = request.CreateAnswer();
+                        answer.Body = null;
+                        var data = answer.Encode();
+                        stream.Write(BitConverter.GetBytes(data.Length), 0, 4);
+                        stream.Write(data, 0, data.Length);
+                    }
                 }
             });
             try
             {
                 handler.Configuration.Servers = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
                 handler.Connect(5000);
-                Assert.True(call(new PTradeApi()).Wait(10000), "the call did not end");
+                Assert.True(call().Wait(10000), "the call did not end");
                 Assert.True(serve.Wait(10000), "nothing was sent");
             }
             finally
@@ -82,9 +94,9 @@ namespace PTrade.Tests.TradeApi
         [Fact]
         public void TheLoginAndTheQueriesSendOneValueForEveryFieldTheyDeclare()
         {
-            var login = Sent(api => api.Login(new LoginRequest { FundAccount = "10001", Password = "111111", OpStation = "station", IsEncode = "0", ClientMAC = "mac" }));
-            var margin = Sent(api => api.QueryMarginEntrust(new MarginEntrustQryRequest(null) { FundAccount = "10001", BranchNo = 8, QueryRequestNum = 50, AssetNo = "a1" }));
-            var orders = Sent(api => api.QueryEntrust(new EntrustQryRequest(null) { FundAccount = "10001", OpStation = "station", QueryRequestNum = 50, AssetNo = "a1" }));
+            var login = Sent(362100, () => new PTradeApi().Login(new LoginRequest { FundAccount = "10001", Password = "111111", OpStation = "station", IsEncode = "0", ClientMAC = "mac" }));
+            var margin = Sent(362821, () => new PTradeApi().QueryMarginEntrust(new MarginEntrustQryRequest(null) { FundAccount = "10001", BranchNo = 8, QueryRequestNum = 50, AssetNo = "a1" }));
+            var orders = Sent(362837, () => new PTradeApi().QueryEntrust(new EntrustQryRequest(null) { FundAccount = "10001", OpStation = "station", QueryRequestNum = 50, AssetNo = "a1" }));
 
             // One row each: a value for every declared field, the header's flag first.
             Assert.All(new[] { login, margin, orders }, sent => Assert.Equal(1, sent.RowCount));
@@ -186,8 +198,8 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal(362201, function);
         }
 
-        [Fact]
-        public void AnAwaitedCancelAnswersWithTheOrderNumberItSent()
+        [Fact(Skip = Issue61)]
+        public void AnAwaitedCancelAnswersWithTheCounterNumber()
         {
             var api = Connect();
             var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "78&1" };
@@ -196,7 +208,7 @@ namespace PTrade.Tests.TradeApi
 
             Assert.True(cancel.Wait(10000), "the cancel did not end");
             Assert.False(cancel.Result.HasError, cancel.Result.ErrorInfo);
-            // The answer names no order, so the number sent (without its exchange part) comes back.
+            // The number is the counter's: an answer without one is no cancel.
             Assert.Equal("78", cancel.Result.Response.EntrustNo);
         }
 

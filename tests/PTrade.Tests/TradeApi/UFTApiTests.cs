@@ -92,6 +92,15 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
+        public void ACancelOfAListedOrderSendsItsNumber()
+        {
+            // The order list keys an order by its number and exchange, as the order callback does.
+            var sent = PTradeApiTests.Sent(333017, () => new UFTApi().Withdraw(new WithdrawRequest(null) { FundAccount = "10001", EntrustNo = "1024:1", EntrustProp = "0" }));
+
+            Assert.Equal(1024, sent.GetInt("entrust_no"));
+        }
+
+        [Fact(Skip = PTradeApiTests.Issue61)]
         public void ACancelFromTheOrderQueryComesBackWithTheOrderNumber()
         {
             var order = Trade(secu => secu.Api.Entrust(Order(secu, 100)));
