@@ -304,28 +304,9 @@ namespace Bribebex.TradeApi
             var fun = new UfxFunction(SysNodeId)
             {
                 FunctionNo = 5180999,
-                PackerHandler = packer =>
-                {
-                    // Positional binding: seven request values follow the signature, in field
-                    // order.
-                    packer.AddField(Signature.queryParam, UfxField.String, 16000000, 1);
-                    packer.AddField("SchemeId", UfxField.Integer, 16000000, 1);
-                    packer.AddField("AlgoOrdid", UfxField.Integer, 16000000, 1);
-                    packer.AddField("AlgoInsSerialno", UfxField.Integer, 16000000, 1);
-                    packer.AddField("InstructionStatus", UfxField.Character, 16000000, 1);
-                    packer.AddField("AdjustementErrorCode", UfxField.Integer, 16000000, 1);
-                    packer.AddField("AdjustementMessage", UfxField.String, 16000000, 1);
-                    packer.AddField("SmplSubSchemeId", UfxField.Integer, 16000000, 1);
-
-                    packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.SchemeId);
-                    packer.AddValue(request.AlgoOrdid);
-                    packer.AddValue(request.AlgoInsSerialno);
-                    packer.AddValue(request.InstructionStatus);
-                    packer.AddValue(request.AdjustementErrorCode);
-                    packer.AddValue(request.AdjustementMessage);
-                    packer.AddValue(request.SmplSubSchemeId);
-                }
+                // The per-stock path (AlgoBarService) sends the scheme order as the awaited one
+                // does, its stocks with it; the answer comes back through UfxCallback.
+                PackerHandler = packer => PackSchemeOrder(packer, request)
             };
 
             Reply<SchemeOrderResponse> reply = new Reply<SchemeOrderResponse>();

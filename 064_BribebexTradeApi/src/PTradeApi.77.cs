@@ -188,60 +188,16 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// Submits a strategy order scheme. With algo integration enabled, the prebuilt parameter
-        /// string is sent as is. Otherwise it is built from StrategyParams.
+        /// Submits a strategy order scheme.
         /// </summary>
         public async Task<Reply<SchemeOrderResponse>> SchemeOrder(SchemeOrderRequest request)
         {
             var reply = new Reply<SchemeOrderResponse>();
-
-            string strategyParams = request.IsAlgoIntegration ?
-                request.AlgoIntegrationStrategyParams :
-                BuildParamString(request.StrategyParams);
-
             var function = new UfxFunction(SysNodeId)
             {
                 FunctionNo = 5180999,
 
-                PackerHandler = packer =>
-                {
-                    HeaderPacker(packer);
-
-                    // There are twelve declared fields and twelve values below, in the same order.
-                    // OpStation is sent twice, once for "5540" and once for "50958".
-                    packer.AddField("5540", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("1002", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("1032", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("2732", T2PackerFieldType.C, 16000000, 4);
-
-                    packer.AddField("2558", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("48504", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("43856", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("50920", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("50930", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("50958", T2PackerFieldType.S, 16000000, 4);
-                    packer.AddField("50988", T2PackerFieldType.R, 16000000, 4);
-                    packer.AddField("94", T2PackerFieldType.S, 16000000, 4);
-
-                    RequestPacker(packer, request);
-
-                    packer.AddValue(request.OpStation);
-                    packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.FundAccount);
-                    packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.StrategyId);
-
-                    packer.AddValue(strategyParams);
-                    packer.AddValue(request.ClientIP);
-                    packer.AddValue(request.ClientMAC);
-                    packer.AddValue(request.DiskSerial);
-                    packer.AddValue(request.OpStation);
-
-                    // The stock list is packed into the "50988" field, which is declared with type
-                    // R.
-                    packer.AddValue(PackSchemeStocks(request.SchemeStocks));
-                    packer.AddValue(request.Password);
-                },
+                PackerHandler = packer => PackSchemeOrder(packer, request),
 
                 UnPackerHandler = unpacker =>
                 {
@@ -274,6 +230,55 @@ namespace Bribebex.TradeApi
 
             await function.Call();
             return reply;
+        }
+
+        /// <summary>
+        /// Packs a scheme order (5180999) with its stocks, for the awaited order and the
+        /// request-numbered one. With algo integration enabled, the prebuilt parameter string is
+        /// sent as is. Otherwise it is built from StrategyParams.
+        /// </summary>
+        private void PackSchemeOrder(IT2Packer packer, SchemeOrderRequest request)
+        {
+            string strategyParams = request.IsAlgoIntegration ?
+                request.AlgoIntegrationStrategyParams :
+                BuildParamString(request.StrategyParams);
+
+            HeaderPacker(packer);
+
+            // There are twelve declared fields and twelve values below, in the same order.
+            // OpStation is sent twice, once for "5540" and once for "50958".
+            packer.AddField("5540", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("1002", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("1032", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("2732", T2PackerFieldType.C, 16000000, 4);
+
+            packer.AddField("2558", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("48504", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("43856", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("50920", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("50930", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("50958", T2PackerFieldType.S, 16000000, 4);
+            packer.AddField("50988", T2PackerFieldType.R, 16000000, 4);
+            packer.AddField("94", T2PackerFieldType.S, 16000000, 4);
+
+            RequestPacker(packer, request);
+
+            packer.AddValue(request.OpStation);
+            packer.AddValue(request.ExchangeType);
+            packer.AddValue(request.FundAccount);
+            packer.AddValue(request.AssetProp);
+            packer.AddValue(request.StrategyId);
+
+            packer.AddValue(strategyParams);
+            packer.AddValue(request.ClientIP);
+            packer.AddValue(request.ClientMAC);
+            packer.AddValue(request.DiskSerial);
+            packer.AddValue(request.OpStation);
+
+            // The stock list is packed into the "50988" field, which is declared with type
+            // R.
+            packer.AddValue(PackSchemeStocks(request.SchemeStocks));
+            packer.AddValue(request.Password);
         }
 
         /// <summary>

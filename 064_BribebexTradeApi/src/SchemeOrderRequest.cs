@@ -38,12 +38,5 @@ namespace Bribebex.TradeApi
         /// the constructor, so it stays null until the caller assigns a list.
         /// </summary>
         public List<AlgoSchemeStock> SchemeStocks { get; set; }
-        public string AdjustementErrorCode { get; set; }
-        public string AdjustementMessage { get; set; }
-        public string AlgoInsSerialno { get; set; }
-        public string AlgoOrdid { get; set; }
-        public string InstructionStatus { get; set; }
-        public string SchemeId { get; set; }
-        public string SmplSubSchemeId { get; set; }
     }
 }

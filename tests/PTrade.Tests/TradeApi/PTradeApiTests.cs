@@ -117,6 +117,31 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
+        public void TheRequestNumberedSchemeOrderSendsItsStocks()
+        {
+            // As the algo bar's per-stock orders (AlgoBarService.BasketBatchEntrust) send it.
+            var request = new SchemeOrderRequest(null)
+            {
+                FundAccount = "10001", ExchangeType = "1", StrategyId = 3,
+                SchemeStocks = new System.Collections.Generic.List<AlgoSchemeStock>
+                {
+                    new AlgoSchemeStock { ReportCode = "600570", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 },
+                    new AlgoSchemeStock { ReportCode = "000001", MarketNo = "2", EntrustDirection = "2", InsAmount = 200 }
+                }
+            };
+
+            var sent = Sent(5180999, () => Task.FromResult(new PTradeApi().SchemeOrderAsync(request, RequestId.New())));
+
+            Assert.Equal("10001", sent.GetStr("1032"));
+            var stocks = new TORREBEX.Communication.T2UnPacker(sent.GetRaw("50988"));
+            Assert.Equal(2, stocks.RowCount);
+            Assert.Equal("600570", stocks.GetStr("report_code"));
+            stocks.Next();
+            Assert.Equal("000001", stocks.GetStr("report_code"));
+            Assert.Equal(200, stocks.GetDouble("entrust_amount"));
+        }
+
+        [Fact]
         public void AStockOrderIsPackedAndAnsweredThroughTheEntrustCallback()
         {
             var api = Connect();
