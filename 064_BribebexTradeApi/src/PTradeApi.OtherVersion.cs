@@ -1764,5 +1764,97 @@ namespace Bribebex.TradeApi
             return reply;
         }
 
+
+        // from PTradeApi.2017-8-16.cs: another version's name of the max-buy query (this version's is
+        // QueryEnableBuy, PTradeApi.11)
+        public async Task<Reply<EnableBuyQryResponse>> EnableBuyQryAsync(EnableBuyQryRequest request)
+        {
+            // An explicit account on the request takes priority. Only a null or empty one falls
+            // back to the account looked up from the exchange type.
+            string stockAccount = string.Empty;
+            if (!string.IsNullOrEmpty(request.StockAccount))
+            {
+                stockAccount = request.StockAccount;
+            }
+            else
+            {
+                stockAccount = GetStockAccount(request.ExchangeType);
+            }
+            var reply = new Reply<EnableBuyQryResponse>();
+            var ufx = new UfxFunction(SysNodeId);
+            ufx.FunctionNo = 362806;
+            ufx.PackerHandler = packer =>
+            {
+                HeaderPacker(packer);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.CHAR, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5540), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1690), T2PackerFieldType.INT, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(3628), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1032), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(94), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(142), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(2732), T2PackerFieldType.CHAR, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1002), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(4210), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1712), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(488), T2PackerFieldType.DOUBLE, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(394), T2PackerFieldType.CHAR, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(1328), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8686), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8712), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8418), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8440), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(612), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(4240), T2PackerFieldType.STRING, 16000000, 4);
+                packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(25294), T2PackerFieldType.CHAR, 16000000, 4);
+                // Field declarations above and AddValue calls below are matched by position: 21
+                // declarations, 21 values. Adding, removing or reordering one side without the
+                // other shifts every later value into the wrong field or type.
+                RequestPacker(packer, request);
+
+                packer.AddValue(request.OpEntrustWay);
+                packer.AddValue(request.OpStation);
+                packer.AddValue(request.BranchNo);
+                packer.AddValue(request.ClientId);
+                packer.AddValue(request.FundAccount);
+                packer.AddValue(request.Password);
+                packer.AddValue(request.UserToken);
+                packer.AddValue(request.AssetProp);
+                packer.AddValue(request.ExchangeType);// 交易市场
+                packer.AddValue(stockAccount); // 股东帐户
+                packer.AddValue(request.StockCode); // 证券代码
+                packer.AddValue(request.EntrustPrice); // 委托价格
+                packer.AddValue(request.EntrustBs); // 买卖标志
+                packer.AddValue(request.EntrustProp); // 委托属性
+                packer.AddValue(request.ClientGuid);
+                packer.AddValue(request.ClientInfo);    // 终端信息
+                packer.AddValue(request.ClientIP);        // IP地址
+                packer.AddValue(request.ClientMAC);
+                packer.AddValue(request.AccountCode);
+                packer.AddValue(request.AssetNo);
+                packer.AddValue(request.ReductionType);
+            };
+            ufx.UnPackerHandler = unpacker =>
+            {
+                // reply is captured by the handlers, so it is already filled when Call completes
+                // and the method returns it.
+                var res = reply.Response;
+                res.EnableBuyAmount = unpacker.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(25326));
+                // Only the sell amount has a default of 0. The other two fields are read without a
+                // fallback, so a reply missing them follows GetInt's behaviour with no default.
+                res.EnableSellAmount = unpacker.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(25364), 0);
+                res.EnableAmount = unpacker.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(6768));
+
+            };
+            // A failed call is turned into an error on the reply, and the method still returns
+            // normally.
+            ufx.ExceptionHandler = ex =>
+            {
+                reply.SetError(ex.Message);
+            };
+            await ufx.Call();
+            return reply;
+        }
+
     }
 }
