@@ -253,19 +253,19 @@ namespace Bribebex.TradeApi
                 {
                     HeaderPacker(packer);
                     //业务参数
-                    packer.AddField(TSecuFieldName.CLIENT_ID, T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(TSecuFieldName.ASSET_PROP, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(TSecuFieldName.TERMINAL_TYPE, T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("op_entrust_way", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("op_station", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("branch_no", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField(TSecuFieldName.CLIENT_ID, T2PackerFieldType.String, 16000000, 4);
                     packer.AddField(TSecuFieldName.FUND_ACCOUNT, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("100", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("110", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("142", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField(TSecuFieldName.EXCHANGE_TYPE, T2PackerFieldType.String, 16000000, 4);
                     packer.AddField(TSecuFieldName.ASSET_PROP, T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField(TSecuFieldName.CONTENT_TYPE, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(TSecuFieldName.SYSTEM_ID, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(TSecuFieldName.FORCEWARN, T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField(TSecuFieldName.ERRORWARN, T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
 
                     RequestPacker(packer, request);
                     //业务数据

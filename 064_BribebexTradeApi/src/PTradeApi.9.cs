@@ -64,8 +64,10 @@ namespace Bribebex.TradeApi
         private string GetFirstSegment(string i)
         {
             var text = i;
-            // A null input yields null; text without '&' comes back whole.
-            return text?.Split('&')[0];
+            // A null input yields null; text without '&' or ':' comes back whole. The order list
+            // keys the orders of the order query by "number&exchange" and those of the order
+            // callback by "number:exchange".
+            return text?.Split('&', ':')[0];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

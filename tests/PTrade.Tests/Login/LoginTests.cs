@@ -62,6 +62,45 @@ namespace PTrade.Tests.Login
             });
         }
 
+        private static SecuUser ptradeUser;
+
+        /// <summary>
+        /// The securities user as the login panel logs it in (LoginHelper.SecuLogin, once) with
+        /// PTrade turned on in the user settings, as a user turns it on; the securities user of
+        /// the other tests is left as it was.
+        /// </summary>
+        internal static SecuUser LogInOnPTrade()
+        {
+            if (ptradeUser != null) return ptradeUser;
+            return Infrastructure.TradeDataTests.Run(() =>
+            {
+                var global = PTradeCore.CoreGlobal.Global;
+                var group = SettingService.ReadCurrentTradeGroup();
+                server = server ?? new T2StandInServer(int.Parse(group.Items.Single().GetAttribute("port"))).Start();
+                LoginHelper.CreateConnect(group, UcfContext.T2, false);
+                var before = global.SecuUser;
+                global.UserConfig.SetItem("System/EnablePTrade", true);
+                try
+                {
+                    global.SecuUser = null;
+                    var reply = Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
+                    Assert.False(reply.HasError, reply.ErrorInfo);
+                    return ptradeUser = (SecuUser)global.SecuUser;
+                }
+                finally
+                {
+                    global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
+                    global.SecuUser = before;
+                }
+            });
+        }
+
+        [Fact]
+        public void WithPTradeOnTheSecuritiesLoginLogsInThroughPTradeApi()
+        {
+            Assert.IsType<PTradeApi>(LogInOnPTrade().Api);
+        }
+
         [Fact]
         public void TheSecuritiesLoginLogsTheUserInOnTheDefaultTradeApi()
         {

@@ -206,7 +206,8 @@ namespace PTrade.Tests.TradeApi
                 UfxCallback.OnErrorResponse += failed;
                 try
                 {
-                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "77&1" };
+                    // Keyed as the order callback keys a listed order.
+                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "77:1" };
 
                     Assert.Equal(92002, api.WithdrawAsync(request, 92002));
                     Assert.True(done.Wait(10000), "no answer to the cancel");
@@ -235,6 +236,22 @@ namespace PTrade.Tests.TradeApi
             Assert.False(cancel.Result.HasError, cancel.Result.ErrorInfo);
             // The number is the counter's: an answer without one is no cancel.
             Assert.Equal("78", cancel.Result.Response.EntrustNo);
+        }
+
+        [Fact]
+        public void OnPTradeTheOrderDealPositionAndFundQueriesComeBack()
+        {
+            // As the query screens run them, through the user that the login gives with PTrade on.
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var replies = Infrastructure.TradeDataTests.Run(() => new[]
+            {
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryEntrustInfo()),
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryDealInfo()),
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryPositionInfo()),
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryCapitalInfo())
+            });
+
+            Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
         }
 
         [Fact]
