@@ -255,6 +255,19 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
+        public void AShanghaiBondRepoOrderIsNumberedByTheCounter()
+        {
+            // As 074's bond-repo panel (BondRepoSHEntrustPanelViewModel) sends it for the user
+            // that the login gives with PTrade on.
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SecuBprBpnEntrust(
+                new SecuBprEntrustRequest(secu) { ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustProp = "0", RepurchaseDate = 20261215 })));
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Matches("^[0-9]+", reply.Response.EntrustNo);
+        }
+
+        [Fact]
         public void AnEntrustQueryEndsOnAnEmptyPage()
         {
             var api = Connect();
