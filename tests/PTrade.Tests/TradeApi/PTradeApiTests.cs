@@ -1,5 +1,9 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Bribebex.TradeApi;
 using T2Sdk;
 using TORREBEX.Communication;
@@ -14,6 +18,13 @@ namespace PTrade.Tests.TradeApi
     {
         private static T2StandInServer server;
 
+        /// <summary>
+        /// Why the job tests of orders and cancels on PTradeApi wait: today's stand-in answers a
+        /// request it does not number with its columns only, and an answer without a number is no
+        /// order or cancel.
+        /// </summary>
+        internal const string Issue61 = "Waits for issue 61: the T2 stand-in numbers PTradeApi's orders and every cancel by function number";
+
         private static PTradeApi Connect()
         {
             if (server == null)
@@ -25,6 +36,109 @@ namespace PTrade.Tests.TradeApi
                 handler.Connect(5000);
             }
             return new PTradeApi();
+        }
+
+        /// <summary>
+        /// The packet of the function that one call of a trade API puts on the wire, read by a
+        /// listener that the shared connection is pointed at for that call (it answers every
+        /// request with an empty body).
+        /// </summary>
+        internal static TORREBEX.Communication.T2UnPacker Sent(int functionNo, Func<Task> call)
+        {
+            Connect();
+            var handler = (T2DataHandler)UcfContext.T2;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            byte[] body = null;
+            var serve = Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    while (body == null)
+                    {
+                        // Other users of the shared connection may send in the meantime.
+                        var request = T2Message.Decode(Read(stream, BitConverter.ToInt32(Read(stream, 4), 0)));
+                        if (request.FunctionId == functionNo) body = request.Body;
+                        var answer = request.CreateAnswer();
+                        answer.Body = null;
+                        var data = answer.Encode();
+                        stream.Write(BitConverter.GetBytes(data.Length), 0, 4);
+                        stream.Write(data, 0, data.Length);
+                    }
+                }
+            });
+            try
+            {
+                handler.Configuration.Servers = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+                handler.Connect(5000);
+                Assert.True(call().Wait(10000), "the call did not end");
+                Assert.True(serve.Wait(10000), "nothing was sent");
+            }
+            finally
+            {
+                listener.Stop();
+                handler.Configuration.Servers = server.Address;
+                handler.Connect(5000);
+            }
+            return new TORREBEX.Communication.T2UnPacker(body);
+        }
+
+        private static byte[] Read(Stream stream, int length)
+        {
+            var data = new byte[length];
+            for (int read = 0; read < length;) read += stream.Read(data, read, length - read);
+            return data;
+        }
+
+        [Fact]
+        public void TheLoginAndTheQueriesSendOneValueForEveryFieldTheyDeclare()
+        {
+            var login = Sent(362100, () => new PTradeApi().Login(new LoginRequest { FundAccount = "10001", Password = "111111", OpStation = "station", IsEncode = "0", ClientMAC = "mac" }));
+            var margin = Sent(362821, () => new PTradeApi().QueryMarginEntrust(new MarginEntrustQryRequest(null) { FundAccount = "10001", BranchNo = 8, QueryRequestNum = 50, AssetNo = "a1" }));
+            var orders = Sent(362837, () => new PTradeApi().QueryEntrust(new EntrustQryRequest(null) { FundAccount = "10001", OpStation = "station", QueryRequestNum = 50, AssetNo = "a1" }));
+
+            // One row each: a value for every declared field, the header's flag first.
+            Assert.All(new[] { login, margin, orders }, sent => Assert.Equal(1, sent.RowCount));
+            Assert.Equal("0", login.GetStr("is_encode"));
+            Assert.Equal("10001", login.GetStr("fund_account"));
+            Assert.Equal("111111", login.GetStr("password"));
+            Assert.Equal("station", login.GetStr("opstation"));
+            Assert.Equal("mac", login.GetStr("client_mac"));
+            Assert.Equal(8, margin.GetInt("op_branch_no"));
+            Assert.Equal("10001", margin.GetStr("fund_account"));
+            Assert.Equal('1', margin.GetChar("page_flag"));
+            Assert.Equal(50, margin.GetInt("request_num"));
+            Assert.Equal("a1", margin.GetStr("asset_no"));
+            Assert.Equal("10001", orders.GetStr("fund_account"));
+            Assert.Equal("station", orders.GetStr("op_station"));
+            Assert.Equal(50, orders.GetInt("request_num"));
+            Assert.Equal("a1", orders.GetStr("assetno"));
+        }
+
+        [Fact]
+        public void TheRequestNumberedSchemeOrderSendsItsStocks()
+        {
+            // As the algo bar's per-stock orders (AlgoBarService.BasketBatchEntrust) send it.
+            var request = new SchemeOrderRequest(null)
+            {
+                FundAccount = "10001", ExchangeType = "1", StrategyId = 3,
+                SchemeStocks = new System.Collections.Generic.List<AlgoSchemeStock>
+                {
+                    new AlgoSchemeStock { ReportCode = "600570", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 },
+                    new AlgoSchemeStock { ReportCode = "000001", MarketNo = "2", EntrustDirection = "2", InsAmount = 200 }
+                }
+            };
+
+            var sent = Sent(5180999, () => Task.FromResult(new PTradeApi().SchemeOrderAsync(request, RequestId.New())));
+
+            Assert.Equal("10001", sent.GetStr("1032"));
+            var stocks = new TORREBEX.Communication.T2UnPacker(sent.GetRaw("50988"));
+            Assert.Equal(2, stocks.RowCount);
+            Assert.Equal("600570", stocks.GetStr("report_code"));
+            stocks.Next();
+            Assert.Equal("000001", stocks.GetStr("report_code"));
+            Assert.Equal(200, stocks.GetDouble("entrust_amount"));
         }
 
         [Fact]
@@ -92,7 +206,8 @@ namespace PTrade.Tests.TradeApi
                 UfxCallback.OnErrorResponse += failed;
                 try
                 {
-                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "77&1" };
+                    // Keyed as the order callback keys a listed order.
+                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "77:1" };
 
                     Assert.Equal(92002, api.WithdrawAsync(request, 92002));
                     Assert.True(done.Wait(10000), "no answer to the cancel");
@@ -109,8 +224,8 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal(362201, function);
         }
 
-        [Fact]
-        public void AnAwaitedCancelAnswersWithTheOrderNumberItSent()
+        [Fact(Skip = Issue61)]
+        public void AnAwaitedCancelAnswersWithTheCounterNumber()
         {
             var api = Connect();
             var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "78&1" };
@@ -119,8 +234,37 @@ namespace PTrade.Tests.TradeApi
 
             Assert.True(cancel.Wait(10000), "the cancel did not end");
             Assert.False(cancel.Result.HasError, cancel.Result.ErrorInfo);
-            // The answer names no order, so the number sent (without its exchange part) comes back.
+            // The number is the counter's: an answer without one is no cancel.
             Assert.Equal("78", cancel.Result.Response.EntrustNo);
+        }
+
+        [Fact]
+        public void OnPTradeTheOrderDealPositionAndFundQueriesComeBack()
+        {
+            // As the query screens run them, through the user that the login gives with PTrade on.
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var replies = Infrastructure.TradeDataTests.Run(() => new[]
+            {
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryEntrustInfo()),
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryDealInfo()),
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryPositionInfo()),
+                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryCapitalInfo())
+            });
+
+            Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
+        }
+
+        [Fact]
+        public void AShanghaiBondRepoOrderIsNumberedByTheCounter()
+        {
+            // As 074's bond-repo panel (BondRepoSHEntrustPanelViewModel) sends it for the user
+            // that the login gives with PTrade on.
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SecuBprBpnEntrust(
+                new SecuBprEntrustRequest(secu) { ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustProp = "0", RepurchaseDate = 20261215 })));
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Matches("^[0-9]+", reply.Response.EntrustNo);
         }
 
         [Fact]

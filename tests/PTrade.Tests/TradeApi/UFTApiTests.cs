@@ -78,6 +78,15 @@ namespace PTrade.Tests.TradeApi
             Assert.Matches("^[0-9]+&1\\|\\|$", batch.Response.EntrustNoStr);
         }
 
+        [Fact]
+        public void ACancelOfAListedOrderSendsItsNumber()
+        {
+            // The order list keys an order by its number and exchange, as the order callback does.
+            var sent = PTradeApiTests.Sent(333017, () => new UFTApi().Withdraw(new WithdrawRequest(null) { FundAccount = "10001", EntrustNo = "1024:1", EntrustProp = "0" }));
+
+            Assert.Equal(1024, sent.GetInt("entrust_no"));
+        }
+
         // The stand-in's shipped account 10001 holds 600000, whose last price there is 10.50.
         [Fact]
         public void ABuyThatFillsShowsInTheOrderDealHoldingAndFundQueries()
