@@ -12,8 +12,11 @@ namespace T2Sdk
     /// <summary>A code the counter trades: its exchange type, name and last price.</summary>
     public sealed class T2Code
     {
-        public string Code, ExchangeType, Name;
+        /// <summary>The data file's section: codes (stocks), options or futures.</summary>
+        public string Code, ExchangeType, Name, Kind;
         public double LastPrice;
+        /// <summary>The units of one lot (an option's or a futures contract's multiplier).</summary>
+        public int Unit = 1;
     }
 
     public sealed class T2Holding
@@ -53,6 +56,8 @@ namespace T2Sdk
         public string FundAccount, Password = "", ClientId, ClientName = "", Kind = "cash";
         public int BranchNo;
         public double Balance;
+        /// <summary>A credit account's financing quota and what it owes on it.</summary>
+        public double Quota, Debt;
         /// <summary>The holder account of each exchange type.</summary>
         public readonly Dictionary<string, string> StockAccounts = new Dictionary<string, string>();
         public readonly Dictionary<string, T2Holding> Holdings = new Dictionary<string, T2Holding>();
@@ -64,7 +69,7 @@ namespace T2Sdk
         /// <summary>The asset property a login of this kind of account answers.</summary>
         public char AssetProp => Kind == "credit" ? '7' : Kind == "option" ? 'B' : Kind == "futures" ? 'F' : '0';
 
-        public double MarketValue(T2Counter counter) => Holdings.Values.Sum(h => h.Amount * counter.LastPrice(h.Code));
+        public double MarketValue(T2Counter counter) => Holdings.Values.Sum(h => h.Amount * counter.LastPrice(h.Code) * counter.Code(h.Code).Unit);
     }
 
     /// <summary>A request the counter refuses: its error number and text go back to the caller.</summary>
@@ -88,15 +93,21 @@ namespace T2Sdk
             this.fields = fields;
         }
 
-        public string Str(string name)
+        /// <summary>The value of the first of the fields that the request fills (callers of one function
+        /// send it under several names).</summary>
+        public string Str(params string[] names)
         {
-            int column = fields.FindColIndex(name);
-            return column < 0 ? "" : fields.GetStrByIndex(column);
+            foreach (var name in names)
+            {
+                int column = fields.FindColIndex(name);
+                if (column >= 0 && fields.GetStrByIndex(column) != "") return fields.GetStrByIndex(column);
+            }
+            return "";
         }
 
-        public long Int(string name) => (long)T2Packer.Convert(Str(name), 'I');
-        public double Number(string name) => (double)T2Packer.Convert(Str(name), 'D');
-        public char Char(string name) => Str(name).FirstOrDefault();
+        public long Int(params string[] names) => (long)T2Packer.Convert(Str(names), 'I');
+        public double Number(params string[] names) => (double)T2Packer.Convert(Str(names), 'D');
+        public char Char(params string[] names) => Str(names).FirstOrDefault();
     }
 
     /// <summary>One row of an answer: its fields by name, in order.</summary>
@@ -112,6 +123,7 @@ namespace T2Sdk
         public const int ErrorNoAccount = 1007;
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
+        private static readonly string[] CodeSections = { "codes", "options", "futures" };
 
         private readonly Dictionary<int, Func<T2Request, IEnumerable<T2Row>>> functions = new Dictionary<int, Func<T2Request, IEnumerable<T2Row>>>();
         private readonly Dictionary<string, T2Account> accounts = new Dictionary<string, T2Account>();
@@ -119,7 +131,8 @@ namespace T2Sdk
         private int lastNo;
         private int lastSerialNo;
 
-        /// <summary>Reads the accounts and codes of an ini file: a section [codes] of "code = exchange type, last price, name",
+        /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options] and [futures] of
+        /// "code = exchange type, last price, name[, units of a lot]",
         /// and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
@@ -131,20 +144,23 @@ namespace T2Sdk
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     section = line.Substring(1, line.Length - 2).Trim();
-                    if (section != "codes") accounts[section] = new T2Account { FundAccount = section, ClientId = section };
+                    if (!CodeSections.Contains(section)) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
                     continue;
                 }
                 int equals = line.IndexOf('=');
                 if (section == null || line.StartsWith(";") || equals <= 0) continue;
                 string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
-                if (section == "codes")
+                if (CodeSections.Contains(section))
                 {
-                    var parts = value.Split(new[] { ',' }, 3).Select(p => p.Trim()).ToArray();
-                    codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts.Length > 2 ? parts[2] : key };
+                    var parts = value.Split(',').Select(p => p.Trim()).ToArray();
+                    codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section };
                 }
                 else Set(accounts[section], key, value);
             }
             AddSecuritiesFunctions();
+            AddOptionFunctions();
+            AddCreditFunctions();
+            AddFuturesFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
@@ -174,11 +190,19 @@ namespace T2Sdk
         /// of the last row it has, 1-based) and at most the number it asks for (all when it asks for
         /// none). Each row carries its own place as its position string.
         /// </summary>
-        private static IEnumerable<T2Row> Page<T>(IEnumerable<T> items, T2Request request, string position, string count, Func<T, string, T2Row> row)
+        private static IEnumerable<T2Row> Page<T>(IEnumerable<T> items, T2Request request, string position, string count, Func<T, string, T2Row> row, string moreFlag = null)
         {
+            var all = items.ToList();
             int.TryParse(request.Str(position), out var after);
             long take = request.Int(count);
-            return items.Skip(after).Take(take > 0 ? (int)take : int.MaxValue).Select((item, i) => row(item, (after + i + 1).ToString(CultureInfo.InvariantCulture)));
+            var page = all.Skip(after).Take(take > 0 ? (int)take : int.MaxValue).ToList();
+            for (int i = 0; i < page.Count; i++)
+            {
+                var answer = row(page[i], (after + i + 1).ToString(CultureInfo.InvariantCulture));
+                // The callers that read it ask again while the last row's flag is '1'.
+                if (moreFlag != null) answer.Add(moreFlag, after + i + 1 < all.Count ? '1' : '0');
+                yield return answer;
+            }
         }
 
         /// <summary>Whether a request's filter (an exchange type, a code) lets a value through: an empty filter lets all through.</summary>
@@ -195,6 +219,7 @@ namespace T2Sdk
                 case "client_name": account.ClientName = value; break;
                 case "branch_no": account.BranchNo = int.Parse(value, CultureInfo.InvariantCulture); break;
                 case "balance": account.Balance = Number(value); break;
+                case "quota": account.Quota = Number(value); break;
                 case "stock_accounts":
                     foreach (var item in items) account.StockAccounts[item[0]] = item[1];
                     break;
@@ -235,6 +260,13 @@ namespace T2Sdk
             return account;
         }
 
+        /// <summary>The account a request names by its fund account, or else by one of its holder accounts.</summary>
+        public T2Account Account(string fundAccount, string stockAccount)
+        {
+            var holder = accounts.Values.FirstOrDefault(a => string.IsNullOrEmpty(fundAccount) && a.StockAccounts.ContainsValue(stockAccount ?? ""));
+            return holder ?? Account(fundAccount);
+        }
+
         public int NextNo() => ++lastNo;
 
         /// <summary>
@@ -270,7 +302,13 @@ namespace T2Sdk
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             if (signed > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * signed) / (holding.Amount + signed);
             holding.Amount += signed;
-            account.Balance -= signed * price;
+            account.Balance -= signed * price * Code(order.Code).Unit;
+            // A financing buy ('6') pays with borrowed money: the debt grows instead of the funds falling.
+            if (order.Business == "credit" && order.Flag == '6')
+            {
+                account.Debt += signed * price;
+                account.Balance += signed * price;
+            }
         }
 
         /// <summary>Cancels a reported order; a filled, cancelled or unknown one is refused.</summary>

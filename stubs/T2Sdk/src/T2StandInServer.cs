@@ -40,6 +40,8 @@ namespace T2Sdk
         public T2StandInServer(int port = 0, string dataFile = null)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
+            // A fixed port is taken again at once, while the last run's closed connections linger.
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             Counter = new T2Counter(dataFile ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(T2StandInServer).Assembly.CodeBase).LocalPath), T2Counter.DataFile));
         }
 

@@ -73,5 +73,55 @@ namespace PTrade.Tests.Login
             Assert.Equal('0', secu.AssetProp);
             Assert.NotEmpty(login.Response.UserToken);
         }
+    
+        // The client's credit, option and futures accounts of the stand-in's data file, each logged
+        // in once beside the securities user as the account panel's logins do.
+        private static readonly System.Collections.Generic.Dictionary<string, object> users = new System.Collections.Generic.Dictionary<string, object>();
+
+        private static T LogIn<T>(string fundAccount, System.Func<System.Threading.Tasks.Task<Reply>> login, System.Func<T> user)
+        {
+            LogIn();
+            if (!users.ContainsKey(fundAccount))
+            {
+                Infrastructure.TradeDataTests.Run(() =>
+                {
+                    var reply = Infrastructure.TradeDataTests.Answer(login());
+                    Assert.False(reply.HasError, reply.ErrorInfo);
+                    return users[fundAccount] = user();
+                });
+            }
+            return (T)users[fundAccount];
+        }
+
+        internal static CreUser CreditLogIn() => LogIn("10002", () => LoginHelper.CreditLogin("10002", "111111"), () => (CreUser)PTradeCore.CoreGlobal.Global.CreUser);
+
+        internal static OptionUser OptionLogIn() => LogIn("10003", () => LoginHelper.OptionLogin("10003", "111111"), () => (OptionUser)PTradeCore.CoreGlobal.Global.OptionUser);
+
+        internal static FutuUser FuturesLogIn()
+        {
+            // The futures login request names the program's version, read from the entry assembly,
+            // which the test host lacks: as at a start, one is run first (it does nothing).
+            if (System.Reflection.Assembly.GetEntryAssembly() == null)
+            {
+                var dir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName())).FullName;
+                var program = System.AppDomain.CurrentDomain.DefineDynamicAssembly(new System.Reflection.AssemblyName("Program"), System.Reflection.Emit.AssemblyBuilderAccess.Save, dir);
+                var type = program.DefineDynamicModule("Program.exe").DefineType("Program");
+                var main = type.DefineMethod("Main", System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.Static, typeof(void), System.Type.EmptyTypes);
+                main.GetILGenerator().Emit(System.Reflection.Emit.OpCodes.Ret);
+                type.CreateType();
+                program.SetEntryPoint(main);
+                program.Save("Program.exe");
+                System.AppDomain.CurrentDomain.ExecuteAssembly(System.IO.Path.Combine(dir, "Program.exe"));
+            }
+            return LogIn("10004", () => LoginHelper.FutuLogin("10004", "111111"), () => PTradeCore.CoreGlobal.Global.FutuUser);
+        }
+
+        [Fact]
+        public void TheCreditOptionAndFuturesLoginsLogTheClientsOtherAccountsIn()
+        {
+            Assert.Equal(('7', "1000"), (CreditLogIn().AssetProp, CreditLogIn().ClientId));
+            Assert.Equal("10003", OptionLogIn().FundAccount);
+            Assert.Equal("10004", FuturesLogIn().FundAccount);
+        }
     }
 }

@@ -15,6 +15,31 @@ namespace PTrade.Tests.Margin
     // CreTradeData.QueryEntrustInfo keeps, showing a refused query's reason.
     public class MarginTradeTests
     {
+        // Through the credit account that LoginHelper.CreditLogin logs in on the shipped settings
+        // (UFTApi), against the stand-in's account 10002: a financing buy at 600000's last price
+        // fills, and the repayments are taken.
+        [Fact]
+        public void AMarginOrderAndARepaymentOfTheLoggedInCreditAccountGetTheirNumbers()
+        {
+            var credit = Login.LoginTests.CreditLogIn();
+            var order = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+            {
+                ExchangeType = "1", StockCode = "600000", EntrustAmount = 200, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6'
+            })));
+            // The repay panel's two repayments: cash (no number comes back) and shares.
+            var cash = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginCashReturn(new MarginCashReturnRequest(credit) { MoneyType = "0", OccurBalance = 1000 })));
+            var repay = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginSecuReturn(new MarginSecuReturnRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100 })));
+            var data = (CreTradeData)credit.TradeData;
+            TradeDataTests.Run(() => TradeDataTests.Answer(data.QueryEntrustInfo()));
+
+            Assert.False(order.HasError, order.ErrorInfo);
+            Assert.False(cash.HasError, cash.ErrorInfo);
+            Assert.False(repay.HasError, repay.ErrorInfo);
+            Assert.Matches("^[0-9]+$", repay.Response.EntrustNo);
+            var shown = data.EntrustDictionary[order.Response.EntrustNo];
+            Assert.Equal(('8', '6', 200), (shown.EntrustStatus, shown.EntrustType, shown.BusinessAmount));
+        }
+
         [Fact]
         public void AMarginOrderIsPackedWithAValueForEveryFieldAndRecordedAsSent()
         {

@@ -33,6 +33,29 @@ namespace PTrade.Tests.Option
             }
         }
 
+        // Through the option account that LoginHelper.OptionLogin logs in (OptionPTradeApi), against
+        // the stand-in's account 10003 (named by its holder account): a buy to open at the
+        // contract's last price fills, and the position query shows the long position with the
+        // contract's unit.
+        [Fact]
+        public void AnOptionOrderGetsItsNumberAndItsFillShowsInThePositions()
+        {
+            var option = Login.LoginTests.OptionLogIn();
+            // As the option order panel sends it (OptionUser.BatchEntrust, numbered through the callbacks).
+            var order = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
+            {
+                ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 3, EntrustPrice = 0.12, EntrustProp = "0"
+            } })));
+            var data = option.TradeData;
+            Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(data.QueryPositions()));
+
+            Assert.False(order.HasError, order.ErrorInfo);
+            Assert.Equal(1, order.Response.SuccessNum);
+            var held = Assert.Single(data.Positions, p => p.OptionCode == "10004001");
+            Assert.Equal('0', held.HoldType);
+            Assert.Equal(10000, held.AmountPerHand);
+        }
+
         [Fact]
         public void PositionsTakeTheContractsTypeAndUnitOnlyWhereTheCounterGaveNone()
         {

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Threading;
 using Bribebex.TradeApi;
 using T2Sdk;
@@ -7,28 +6,17 @@ using Xunit;
 
 namespace PTrade.Tests.TradeApi
 {
-    // OptionPTradeApi on its own T2 connection, as LoginHelper makes it, pointed at the T2 stand-in
-    // server: orders go out packed by the API's own code and their answers are read back.
+    // The logged-in option account's OptionPTradeApi, on the program's T2 connection to the T2
+    // stand-in: orders go out packed by the API's own code and their answers are read back.
     public class OptionPTradeApiTests
     {
-        private static T2StandInServer server;
-
-        private static OptionPTradeApi Connect()
-        {
-            if (server == null)
-            {
-                server = new T2StandInServer().Start();
-            }
-            var handler = new T2DataHandler();
-            handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-            handler.Configuration.Servers = server.Address;
-            handler.Connect(5000);
-            return new OptionPTradeApi(handler);
-        }
+        // As LoginHelper.OptionLogin makes it: its holder accounts name the account in the orders it
+        // sends without waiting.
+        private static OptionPTradeApi Connect() => (OptionPTradeApi)Login.LoginTests.OptionLogIn().Api;
 
         private static OptionEntrustRequest Order(int amount) => new OptionEntrustRequest(null)
         {
-            FundAccount = "300001", ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O',
+            FundAccount = "10003", ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O',
             CoveredFlag = '0', EntrustAmount = amount, EntrustPrice = 0.1234
         };
 

@@ -1,0 +1,76 @@
+// Stand-in for the trading counter (see T2Counter.cs): the credit (margin) functions that UFTApi
+// sends for a credit account (CreUser, CreTradeData, the margin order and repay panels), under the
+// plain names it writes and reads.
+using System.Linq;
+
+namespace T2Sdk
+{
+    public sealed partial class T2Counter
+    {
+        private void AddCreditFunctions()
+        {
+            // UFTApi.NormalEntrust (MarginEntrust, and MarginEntrustAsync for the split orders) and
+            // MarginWithdraw: a margin order of any credit type (entrust_type), and its cancel.
+            functions[335002] = r =>
+            {
+                var order = Entrust(Account(r.Str("fund_account")), r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("entrust_price"),
+                    r.Str("entrust_prop"), "credit", r.Char("entrust_type"));
+                return new[] { new T2Row { { "entrust_no", order.No }, { "entrust_time", order.Time }, { "init_date", order.Date } } };
+            };
+            functions[335004] = functions[333017];
+            // UFTApi.MarginCashReturn and MarginSecuReturn: a repayment in cash, and one in shares.
+            functions[335510] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                double amount = r.Number("occur_balance");
+                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The repayment must be positive.");
+                account.Debt = System.Math.Max(0, account.Debt - amount);
+                account.Balance -= amount;
+                return new[] { new T2Row { { "entrust_no", NextNo() }, { "init_date", Today } } };
+            };
+            functions[335511] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                long amount = r.Int("entrust_amount");
+                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
+                if (account.Holdings.TryGetValue(r.Str("stock_code"), out var holding)) holding.Amount -= amount;
+                account.Debt = System.Math.Max(0, account.Debt - amount * LastPrice(r.Str("stock_code")));
+                return new[] { new T2Row { { "entrust_no", NextNo() }, { "init_date", Today } } };
+            };
+            // UFTApi.PositionQryAsync, MarginEntrustQryAsync, MarginDealQry and CreditAssetQry: the
+            // credit trade data's holdings, orders, deals and credit assets.
+            functions[335102] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && Match(r.Str("stock_code"), h.Code)), r, "position_str", "request_num", (h, position) => new T2Row
+                {
+                    { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "stock_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
+                    { "stock_code", h.Code }, { "stock_name", Code(h.Code).Name }, { "current_amount", h.Amount }, { "hold_amount", h.Amount }, { "enable_amount", EnableAmount(account, h) },
+                    { "last_price", LastPrice(h.Code) }, { "cost_price", h.CostPrice }, { "market_value", h.Amount * LastPrice(h.Code) }, { "cost_balance", h.Amount * h.CostPrice },
+                    { "income_balance", h.Amount * (LastPrice(h.Code) - h.CostPrice) }, { "position_str", position }
+                });
+            };
+            functions[335103] = r => Page(Account(r.Str("fund_account")).Orders, r, "position_str", "request_num", (o, position) => new T2Row
+            {
+                { "exchange_type", o.ExchangeType }, { "fund_account", r.Str("fund_account") }, { "stock_account", StockAccount(r.Str("fund_account"), o) }, { "stock_code", o.Code },
+                { "stock_name", o.Name }, { "entrust_bs", o.Bs }, { "entrust_prop", o.Prop }, { "entrust_type", o.Flag }, { "entrust_no", o.No.ToString() }, { "entrust_amount", o.Amount },
+                { "entrust_price", o.Price }, { "entrust_status", o.Status }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
+                { "init_date", o.Date }, { "entrust_time", o.Time }, { "report_time", o.Time }, { "position_str", position }
+            });
+            functions[335104] = r => Page(Account(r.Str("fund_account")).Deals, r, "position_str", "request_num", (d, position) => new T2Row
+            {
+                { "serial_no", d.SerialNo }, { "exchange_type", d.Order.ExchangeType }, { "stock_account", StockAccount(r.Str("fund_account"), d.Order) }, { "stock_code", d.Order.Code },
+                { "stock_name", d.Order.Name }, { "entrust_bs", d.Order.Bs }, { "business_price", d.Price }, { "business_amount", d.Amount }, { "business_balance", d.Price * d.Amount },
+                { "business_time", d.Time }, { "real_type", '0' }, { "real_status", '0' }, { "entrust_no", d.Order.No.ToString() }, { "entrust_prop", d.Order.Prop },
+                { "business_id", d.SerialNo.ToString() }, { "position_str", position }
+            });
+            functions[335504] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return new[] { new T2Row { { "fin_max_quota", account.Quota }, { "fin_enable_quota", account.Quota - account.Debt }, { "fin_used_quota", account.Debt },
+                    { "fin_compact_balance", account.Debt }, { "total_debit", account.Debt }, { "assure_asset", account.Balance + account.MarketValue(this) },
+                    { "enable_bail_balance", EnableBalance(account) }, { "assure_enbuy_balance", EnableBalance(account) }, { "slo_enable_quota", 0d }, { "slo_used_quota", 0d } } };
+            };
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the trading counter (see T2Counter.cs): the futures functions that FutuUFTApi sends
+// (LoginHelper.FutuLogin, which logs in through 331100 as the securities login does, the futures
+// trade data and the futures order panel): the order under its hidden lookup (F), the queries under
+// their plain names.
+using System.Linq;
+
+namespace T2Sdk
+{
+    public sealed partial class T2Counter
+    {
+        private void AddFuturesFunctions()
+        {
+            // FutuUFTApi.Entrust: a futures order, opened or closed (futures_direction).
+            functions[338202] = r =>
+            {
+                var order = Entrust(Account(r.Str(F(1032))), r.Str(F(292)), r.Str(F(324)), r.Char(F(394)), r.Int(F(456)), r.Number(F(4306)), r.Str(F(1328)), "futures", r.Char(F(418)));
+                return new[] { new T2Row { { F(346), order.No.ToString() }, { F(584), order.Time.ToString() }, { F(518), order.Status } } };
+            };
+            // FutuUFTApi.QryBalance, QryEntrust, QryDeal, QryHold and QryContractCode.
+            functions[338300] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return new[] { new T2Row { { "v_money_type", "0" }, { "fund_balance", account.Balance }, { "fund_asset", account.Balance + account.MarketValue(this) },
+                    { "hold_banlance", account.MarketValue(this) }, { "fund_in", 0d }, { "fund_out", 0d }, { "hold_profit", 0d }, { "drop_profit", 0d } } };
+            };
+            functions[338301] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("futu_code"), o.Code)), r, "position_str", "request_num", (o, position) => new T2Row
+            {
+                { "exchange_type", o.ExchangeType }, { "futu_code", o.Code }, { "entrust_no", o.No.ToString() }, { "hedge_type", '0' }, { "entrust_bs", o.Bs }, { "futures_direction", o.Flag },
+                { "entrust_amount", o.Amount }, { "entrust_price", o.Price }, { "entrust_status", o.Status }, { "business_amount", o.BusinessAmount },
+                { "business_balance", o.BusinessAmount * o.BusinessPrice * Code(o.Code).Unit }, { "entrust_time", o.Time.ToString() }, { "error_message", "" }, { "position_str", position }
+            });
+            functions[338302] = r => Page(Account(r.Str("fund_account")).Deals, r, "position_str", "query_request_num", (d, position) => new T2Row
+            {
+                { "exchange_type", d.Order.ExchangeType }, { "v_contract_code", d.Order.Code }, { "business_id", d.SerialNo.ToString() }, { "hedge_type", '0' }, { "entrust_bs", d.Order.Bs },
+                { "futures_direction", d.Order.Flag }, { "business_price", d.Price }, { "business_amount", d.Amount }, { "entrust_no", d.Order.No.ToString() }, { "business_time", d.Time },
+                { "position_str", position }
+            });
+            functions[338303] = r => Page(Account(r.Str("fund_account")).Holdings.Values.Where(h => h.Amount != 0), r, "position_str", "request_num", (h, position) => new T2Row
+            {
+                { "exchange_type", h.ExchangeType }, { "futu_code", h.Code }, { "entrust_bs", h.Amount > 0 ? '1' : '2' }, { "enable_amount", System.Math.Abs(h.Amount) },
+                { "prize_enable_amount", 0L }, { "today_enable_amount", 0L }, { "bid_enable_amount", System.Math.Abs(h.Amount) }, { "hedge_type", '0' },
+                { "basic_price", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "hedge_profit_ratio1", LastPrice(h.Code) }, { "position_str", position }
+            });
+            functions[330851] = r => Page(codes.Values.Where(c => c.Kind == "futures" && Match(r.Str("exchange_type"), c.ExchangeType) && Match(r.Str("v_contract_code"), c.Code)),
+                r, "position_str", "query_request_num", (c, position) => new T2Row
+                {
+                    { "contractcode", c.Code }, { "contractcodename", c.Name }, { "exchangetype", c.ExchangeType }, { "multiplier", c.Unit }, { "position_str", position }
+                });
+        }
+    }
+}
