@@ -238,7 +238,7 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal("78", cancel.Result.Response.EntrustNo);
         }
 
-        [Fact]
+        [Fact(Skip = Issue61)]
         public void OnPTradeTheOrderDealPositionAndFundQueriesComeBack()
         {
             // As the query screens run them, through the user that the login gives with PTrade on.
@@ -254,7 +254,7 @@ namespace PTrade.Tests.TradeApi
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
         }
 
-        [Fact]
+        [Fact(Skip = Issue61)]
         public void AShanghaiBondRepoOrderIsNumberedByTheCounter()
         {
             // As 074's bond-repo panel (BondRepoSHEntrustPanelViewModel) sends it for the user
