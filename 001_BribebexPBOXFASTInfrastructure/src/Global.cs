@@ -503,24 +503,24 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
 
 
-		/// <summary>
-		/// Messages and amount units of 074's ETF order panel.
-		/// </summary>
-		public const string ERROR_ETF_CODE = "请输入正确的ETF代码！";
-		public const string ERROR_SHARE_COUNT = "请输入正确的委托数量";
-		public const string OVER_LIMIT_SHARE_COUNT = "超出限制的委托数量";
-		public const string UNIT_PORTION = "（单位：份）";
-		public const string UNIT_BATCH = "（单位：篮）";
-		public const string UNIT_SHARE = "（单位：股）";
-		public const string ERROR_NOT_FOUND_ETF = "未找到{0}的最小申赎单位";
+        /// <summary>
+        /// Messages and amount units of 074's ETF order panel.
+        /// </summary>
+        public const string ERROR_ETF_CODE = "请输入正确的ETF代码！";
+        public const string ERROR_SHARE_COUNT = "请输入正确的委托数量";
+        public const string OVER_LIMIT_SHARE_COUNT = "超出限制的委托数量";
+        public const string UNIT_PORTION = "（单位：份）";
+        public const string UNIT_BATCH = "（单位：篮）";
+        public const string UNIT_SHARE = "（单位：股）";
+        public const string ERROR_NOT_FOUND_ETF = "未找到{0}的最小申赎单位";
 
-		/// <summary>
-		/// Order properties the order panels compare against; no file gives the counter's code of
-		/// the after-hours property, so it is a compare-only token of its own name.
-		/// </summary>
-		public static class EntrustProp
-		{
-			public const string AFTER = "AFTER";
-		}
+        /// <summary>
+        /// Order properties the order panels compare against; no file gives the counter's code of
+        /// the after-hours property, so it is a compare-only token of its own name.
+        /// </summary>
+        public static class EntrustProp
+        {
+            public const string AFTER = "AFTER";
+        }
 	}
 }

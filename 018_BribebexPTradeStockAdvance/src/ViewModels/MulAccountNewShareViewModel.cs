@@ -14,8 +14,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("MulAccountNewShareViewModel", typeof(IPlugin))]
-    // The multi-account screen (MulAccountViewModel) asks for this tab under 001's Constant.MULACCOUNT_J_NEW_SHARE.
-    [Export(Constant.MULACCOUNT_J_NEW_SHARE, typeof(IPlugin))]
+	// The multi-account screen (MulAccountViewModel) asks for this tab under 001's Constant.MULACCOUNT_J_NEW_SHARE.
+	[Export(Constant.MULACCOUNT_J_NEW_SHARE, typeof(IPlugin))]
 	public class MulAccountNewShareViewModel : QueryPlugin
     {
         private int _toolMenuId;
