@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Bribebex.Core;
+using Bribebex.PBOXFAST.Infrastructure;
 
 namespace Bribebex.PTrade.Quantization
 {
@@ -11,7 +12,7 @@ namespace Bribebex.PTrade.Quantization
     {
         public enum Back_Test
         {
-            [Description("System/Quantization/IsUseQueryService")]
+            [Description(Constant.SYSTEM_QUANTIZATION_IS_USE_QUERYSERVICE)]
             IS_QUERY_SERVER,
             [Description(@"Users\Quantization\")]
             USER_CONFIG_PATH,

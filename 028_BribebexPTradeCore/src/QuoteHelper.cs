@@ -80,7 +80,7 @@ namespace Bribebex.PTrade.Core
 		/// </summary>
 		public static double GetDefaultEntrustPrice(string stockCode, string marketCode, char entrustBs)
 		{
-			var price = GetHandicapPrice(stockCode, marketCode, SettingService.Read<Handicap>(entrustBs == '1' ? "SystemSetting/DefaultBuyPrice" : "SystemSetting/DefaultSellPrice"));
+			var price = GetHandicapPrice(stockCode, marketCode, SettingService.Read<Handicap>(entrustBs == '1' ? Constant.DEFAULT_BUY_PRICE : Constant.DEFAULT_SELL_PRICE));
 			return price == 0 ? GetHandicapPrice(stockCode, marketCode, Handicap.PreClose) : price;
 		}
 

@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             }
             // The whole QuickOrder list is passed in one call. Rows removed on this page are
             // simply absent from it.
-            ShortcutService.ShortcutsSave("FastEntrustShortcuts", list);
+            ShortcutService.ShortcutsSave(Constant.SHORTCUT_TYPE_FAST_ENTRUST, list);
         }
 
         public DelegateCommand AddCommand
@@ -81,7 +81,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             int maxid = FastEntrustShortcuts.Count() > 0 ? FastEntrustShortcuts.Max(s => s.Id) + 1 : 1;
             var shortcut = new FastEntrustShortcut()
             {
-                Type = "FastEntrustShortcuts",
+                Type = Constant.SHORTCUT_TYPE_FAST_ENTRUST,
                 Id = maxid,
                 Value = string.Empty,
                 EntrustBS = '1',
@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // duplicates.
             FastEntrustShortcuts.Clear();
             //获取此次登录中所登录账户相关的所有快捷方式
-            var shortcuts = ShortcutService.ShortcutListRead("FastEntrustShortcuts");
+            var shortcuts = ShortcutService.ShortcutListRead(Constant.SHORTCUT_TYPE_FAST_ENTRUST);
             foreach (var shortcut in shortcuts)
             {
                 // The page works on copies, so edits don't touch the objects the service returned

@@ -273,9 +273,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (!Exec(entrustBs) || !CheckEntrustProp(entrustBs))
                 return;
-            if (SettingService.Read<bool>("SystemSetting/IsPriceLimit") && !CheckIsIllegalPrice(entrustBs))
+            if (SettingService.Read<bool>(Constant.IS_PRICE_LIMIT) && !CheckIsIllegalPrice(entrustBs))
                 return;
-            if (SettingService.Read<bool>("SystemSetting/IsAmountLimit") && !AmountValidation(entrustBs))
+            if (SettingService.Read<bool>(Constant.IS_AMOUNT_LIMIT) && !AmountValidation(entrustBs))
                 return;
             if (!CheckLimitPrice(entrustBs))
                 return;
@@ -284,11 +284,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             SendEntrust(entrustBs);
         }
 
-        private double BuyPriceLimit() => SettingService.Read<double>("SystemSetting/PriceBuyLimit");
+        private double BuyPriceLimit() => SettingService.Read<double>(Constant.PRICE_BUY_LIMIT);
 
-        private double SellPriceLimit() => SettingService.Read<double>("SystemSetting/PriceSellLimit");
+        private double SellPriceLimit() => SettingService.Read<double>(Constant.PRICE_SELL_LIMIT);
 
-        private int MaxSingleEntrustAmount() => SettingService.Read<int>("SystemSetting/AmountLimit");
+        private int MaxSingleEntrustAmount() => SettingService.Read<int>(Constant.AMOUNT_LIMIT);
 
         /// <summary>
         /// The price of an order with no price in its box (its available amount, its confirmation
@@ -303,7 +303,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return quoteCode == null ? 0 : QuoteHelper.GetDefaultEntrustPrice(quoteCode.ProdCode, quoteCode.MarketCode, buy ? '1' : '2');
         }
 
-        private bool CheckValue() => SettingService.Read<bool>("SystemSetting/IsEntrustSuccess");
+        private bool CheckValue() => SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS);
         #endregion
 
         /// <summary>A row of the price lists: the rise in percent and its price.</summary>

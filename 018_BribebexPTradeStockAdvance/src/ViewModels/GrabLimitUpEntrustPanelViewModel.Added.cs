@@ -222,7 +222,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return null;
             }
-            var handicap = SettingService.Read<Handicap>(entrustBS == '1' ? "SystemSetting/DefaultBuyPrice" : "SystemSetting/DefaultSellPrice");
+            var handicap = SettingService.Read<Handicap>(entrustBS == '1' ? Constant.DEFAULT_BUY_PRICE : Constant.DEFAULT_SELL_PRICE);
             if (handicap == Handicap.FixedPrice)
             {
                 return null;

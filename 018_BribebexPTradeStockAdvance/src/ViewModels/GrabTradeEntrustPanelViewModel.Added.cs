@@ -32,25 +32,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #endregion
 
         #region Settings (028's order panels' keys)
-        private double LimitBuyPrice => SettingService.Read<double>("SystemSetting/PriceBuyLimit");
+        private double LimitBuyPrice => SettingService.Read<double>(Constant.PRICE_BUY_LIMIT);
 
-        private double LimitSellPrice => SettingService.Read<double>("SystemSetting/PriceSellLimit");
+        private double LimitSellPrice => SettingService.Read<double>(Constant.PRICE_SELL_LIMIT);
 
-        private int LimitAmount => SettingService.Read<int>("SystemSetting/AmountLimit");
+        private int LimitAmount => SettingService.Read<int>(Constant.AMOUNT_LIMIT);
 
-        private bool NeedLimitPrice() => SettingService.Read<bool>("SystemSetting/IsPriceLimit");
+        private bool NeedLimitPrice() => SettingService.Read<bool>(Constant.IS_PRICE_LIMIT);
 
-        private bool NeedLimitAmount() => SettingService.Read<bool>("SystemSetting/IsAmountLimit");
+        private bool NeedLimitAmount() => SettingService.Read<bool>(Constant.IS_AMOUNT_LIMIT);
 
-        private bool NeedConfirmEntrust() => SettingService.Read<bool>("SystemSetting/IsEntrustConfirm");
+        private bool NeedConfirmEntrust() => SettingService.Read<bool>(Constant.IS_ENTRUST_CONFIRM);
 
-        private bool NeedNotifyEntrustSuccess() => SettingService.Read<bool>("SystemSetting/IsEntrustSuccess");
+        private bool NeedNotifyEntrustSuccess() => SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS);
 
-        private bool NeedAddOptional() => SettingService.Read<bool>("SystemSetting/IsAddOptionalStock");
+        private bool NeedAddOptional() => SettingService.Read<bool>(Constant.IS_ADD_OPTIONAL_STOCK);
 
-        private bool NeedClearInput() => SettingService.Read<bool>("SystemSetting/IsClearStockInfo");
+        private bool NeedClearInput() => SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_INFO);
 
-        private bool NeedClearCode() => SettingService.Read<bool>("SystemSetting/IsClearStockCode");
+        private bool NeedClearCode() => SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_CODE);
         #endregion
 
         protected override void RegisterMessages()
@@ -193,7 +193,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private double? GetDefaultEntrustPrice(char entrustBS)
         {
             var quoteCode = entrustBS == '1' ? QuoteCodeBuy : QuoteCodeSell;
-            var handicap = SettingService.Read<Handicap>(entrustBS == '1' ? "SystemSetting/DefaultBuyPrice" : "SystemSetting/DefaultSellPrice");
+            var handicap = SettingService.Read<Handicap>(entrustBS == '1' ? Constant.DEFAULT_BUY_PRICE : Constant.DEFAULT_SELL_PRICE);
             if (quoteCode == null || handicap == Handicap.FixedPrice)
                 return null;
             var snapshot = QuoteHelper.GetSnapshot(quoteCode.ProdCode, quoteCode.MarketCode);

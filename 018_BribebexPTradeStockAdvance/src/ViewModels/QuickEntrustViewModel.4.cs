@@ -27,8 +27,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             double? entrustPrice = null;
             // Side '1' reads the buy-side level setting; every other value of entrustBs reads the
             // sell-side setting.
-            Handicap handicap = entrustBs == '1' ? SettingService.Read<Handicap>("QuickEntrustBuyPrice")
-                   : SettingService.Read<Handicap>("QuickEntrustSellPrice");
+            Handicap handicap = entrustBs == '1' ? SettingService.Read<Handicap>(SysSettingKeys.Key20)
+                   : SettingService.Read<Handicap>(SysSettingKeys.Key21);
             // When the level is None or the side has no quote code, no snapshot is requested and
             // the method returns null.
             if (handicap != Handicap.None && (entrustBs == '1' ? QuoteCodeBuy : QuoteCodeSell) != null)

@@ -82,7 +82,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>("SystemSetting/IsClearStockInfo");
+                return SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_INFO);
             }
         }
 
@@ -90,7 +90,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>("SystemSetting/IsClearStockCode");
+                return SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_CODE);
             }
         }
 
@@ -98,7 +98,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>("SystemSetting/IsAddOptionalStock");
+                return SettingService.Read<bool>(Constant.IS_ADD_OPTIONAL_STOCK);
             }
         }
 
@@ -106,7 +106,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<bool>("SystemSetting/IsEntrustConfirm");
+                return SettingService.Read<bool>(Constant.IS_ENTRUST_CONFIRM);
             }
         }
 
@@ -115,7 +115,7 @@ namespace Bribebex.PTrade.DayTrade.Models
             get
             {
                 // This reads the same setting key as NeedAddOptional.
-                return SettingService.Read<bool>("SystemSetting/IsAddOptionalStock");
+                return SettingService.Read<bool>(Constant.IS_ADD_OPTIONAL_STOCK);
             }
         }
 
@@ -826,7 +826,7 @@ namespace Bribebex.PTrade.DayTrade.Models
                 FocusedTo(FocusedElement.StockCode);
                 args.Handled = true;
             }
-            else if (shortcut == ShortcutService.ShortcutRead("PrevInput")?.Value || shortcut == ShortcutService.ShortcutRead("NextInput")?.Value)
+            else if (shortcut == ShortcutService.ShortcutRead(Constant.SHORTCUT_PREV_INPUT)?.Value || shortcut == ShortcutService.ShortcutRead(Constant.SHORTCUT_NEXT_INPUT)?.Value)
             {
                 args.Handled = true;
             }
@@ -910,7 +910,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             var result = false;
 
-            if (shortcut.Type == "StockCodeShortcuts")
+            if (shortcut.Type == Constant.SHORTCUT_TYPE_STOCK_CODE)
             {
                 if (shortcut is StockCodeShortcut scs)
                 {
@@ -918,7 +918,7 @@ namespace Bribebex.PTrade.DayTrade.Models
                     result = true;
                 }
             }
-            else if (shortcut.Type == "FastEntrustShortcuts")
+            else if (shortcut.Type == Constant.SHORTCUT_TYPE_FAST_ENTRUST)
             {
                 if (shortcut is FastEntrustShortcut scs)
                 {

@@ -56,7 +56,7 @@ namespace Bribebex.PTrade.Shell.Behaviors {
             try {
                 // 退出时候不修改界面位置
                 if (!isResetLocation) {
-                    string workPlaceBounds = SettingService.Read<string>("System/ShellWindowSetting/WindowBounds");
+                    string workPlaceBounds = SettingService.Read<string>(Constant.SYSTEM_SHELL_WINDOW_BOUNDS);
                     bool autoReset = SettingService.Read<bool>("AutoAdjustWindowLocation");
 
                     // 上次初始的位置

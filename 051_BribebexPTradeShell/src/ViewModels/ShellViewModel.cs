@@ -1042,7 +1042,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 {
                     _quantizationDataService = new QuantizationDataService();
                     // The local quant mode's login hands the server the port that only this service binds.
-                    if (ConfigHelper.Read<bool>("Default/Quantization", "IsQuantLocalService", false))
+                    if (ConfigHelper.Read<bool>(Constant.QUANTIZATION_MODE, "IsQuantLocalService", false))
                     {
                         _localQuantizationDataService = new LocalQuantizationDataService();
                     }

@@ -42,7 +42,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         {
             // The back end is chosen once per process from this setting, before any instance
             // exists; changing the setting takes effect only on the next start.
-            if (SettingService.Read<bool>("System/EnablePTrade"))
+            if (SettingService.Read<bool>(Constant.SYSTEM_ENABLE_PTRADE))
             {
                 // A true setting selects PTradeApi; false or an unset value selects UFTApi.
                 Api = new PTradeApi();
