@@ -1,7 +1,7 @@
 namespace Bribebex.PBOXFAST.Infrastructure
 {
     /// <summary>
-    /// Values that 018's screens of issue 54 read and no file gives (named in the README).
+    /// Values that 018's day-trade strategy screen reads and no file gives (named in the README).
     /// </summary>
     public static partial class Constant
     {

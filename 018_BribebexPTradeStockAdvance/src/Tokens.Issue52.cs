@@ -1,6 +1,7 @@
-// Issue 52's tokens (named in the README): values that no file of the tree gives. Each string is an opaque
-// token made from the member's own name, each number one that no counter sends, so a comparison with a
-// counter or configuration value never matches; where another file gives the value, the comment names it.
+// Tokens of the algo and quick-order screens (named in the README): values that no file of the tree
+// gives. Each string is an opaque token made from the member's own name, each number one that no counter
+// sends, so a comparison with a counter or configuration value never matches; where another file gives
+// the value, the comment names it.
 namespace Bribebex.PTrade.Stock.Advance
 {
     /// <summary>Fields of the algo scheme pushes that AlgoDataCenter.SchemeDataPushEvent reads (tokens: a push

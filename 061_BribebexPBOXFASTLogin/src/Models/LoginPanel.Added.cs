@@ -120,8 +120,10 @@ namespace Bribebex.PBOXFAST.Login.Models
         }
 
         /// <summary>
-        /// 启动行情：适配器按程序旁的行情配置连接行情服务器（AuthQuoteStation），连上后 QuoteAdapter_OnQuoteInitialized
-        /// 初始化市场数据并放行；其间服务器的失败记在 BootReply，作为登录的结果。
+        /// Starts the quotes: the adapter connects to the quote servers that the quote settings beside the
+        /// program name (AuthQuoteStation); once connected, QuoteAdapter_OnQuoteInitialized initialises the
+        /// market data and lets the login go on. A server's failure meanwhile is kept in BootReply, the
+        /// login's result.
         /// </summary>
         private async Task<Reply> StartQuote()
         {
@@ -145,8 +147,9 @@ namespace Bribebex.PBOXFAST.Login.Models
         }
 
         /// <summary>
-        /// 行情服务器的配置：程序旁的行情适配器配置（SystemHelper.AdapterSettingPath，各服务器重置为待连接），
-        /// 以之初始化适配器并连接其服务器。
+        /// The quote servers' settings: the quote adapter settings beside the program
+        /// (SystemHelper.AdapterSettingPath, each server reset to waiting to connect) initialise the adapter,
+        /// which then connects to its servers.
         /// </summary>
         private void SetQuoteServerConfig()
         {
