@@ -21,12 +21,14 @@ namespace PTrade.Tests.Start
             var secu = LoginTests.LogIn();
             var global = PTradeCore.CoreGlobal.Global;
             var user = global.SecuUser;
+            var futures = global.FutuUser;
             TradeDataTests.Run(() =>
             {
                 try
                 {
+                    // Logged in as a securities user only (other tests log futures users in).
                     global.SecuUser = secu;
-                    Assert.Null(global.FutuUser);
+                    global.FutuUser = null;
                     var error = Record.Exception(() => new FileExportService());
                     Assert.Equal("dataType", Assert.IsType<ArgumentNullException>(error).ParamName);
                     new MarketWarnService();
@@ -35,6 +37,7 @@ namespace PTrade.Tests.Start
                 finally
                 {
                     global.SecuUser = user;
+                    global.FutuUser = futures;
                 }
             });
         }
