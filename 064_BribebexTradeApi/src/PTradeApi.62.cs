@@ -253,12 +253,12 @@ namespace Bribebex.TradeApi
                     packer.AddField("fund_account", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("user_token", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("account_code", T2PackerFieldType.String, 16000000, 4);
-                    RequestPacker(packer, request);
+					packer.AddField("client_guid", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("client_info", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("client_ip", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("client_mac", T2PackerFieldType.String, 16000000, 4);
+					packer.AddField("account_code", T2PackerFieldType.String, 16000000, 4);
+					RequestPacker(packer, request);
 					packer.AddValue(request.BranchNo);
 					packer.AddValue(request.OpEntrustWay);
 					packer.AddValue(request.OpStation);

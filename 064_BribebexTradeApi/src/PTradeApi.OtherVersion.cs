@@ -772,7 +772,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<ExtAssetAgreementSignResponse>();
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Sends an order without waiting for the answer and returns the request id from CallAsync.
 		/// An explicit stock account in the request wins; only a null or empty one is looked up by
@@ -808,7 +808,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Sends with an account always looked up by exchange type; the request carries no account
 		/// of its own here.
@@ -835,7 +835,7 @@ namespace Bribebex.TradeApi
 			return requestId;
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Cancels an order. EntrustNo on the caller's request object is rewritten in place by
 		/// GetFirstSegment before packing, so the caller sees the changed value afterwards and a
@@ -859,7 +859,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		public int MarginEntrustAsync(MarginEntrustRequest request, int requestId)
 		{
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
@@ -882,7 +882,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Margin cancel; mutates request.EntrustNo in place as WithdrawAsync does. The field order
 		/// differs from the plain cancel, and the server reads fields by position, so the Add calls
@@ -906,7 +906,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		public int MarginAssureCommitAsync(MarginAssureCommitRequest request, int requestId)
 		{
 			return new UfxFunction(this.SysNodeId)
@@ -919,7 +919,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		public int HKEntrustAsync(EntrustRequest request, int requestId)
 		{
 			string stockAccount = this.GetStockAccount(request.ExchangeType);
@@ -942,7 +942,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Hong Kong cancel; same in-place change of EntrustNo as the other cancels.
 		/// </summary>
@@ -964,7 +964,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Third-board cancel; same in-place change of EntrustNo.
 		/// </summary>
@@ -986,7 +986,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// The request's stock account is used when set; otherwise the account is looked up by
 		/// exchange type.
@@ -1018,7 +1018,7 @@ namespace Bribebex.TradeApi
 			return requestId;
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		public int QueryCapitalAsync(CapitalQryRequest request, int requestId)
 		{
 			requestId = new UfxFunction(this.SysNodeId)
@@ -1036,7 +1036,7 @@ namespace Bribebex.TradeApi
 			return requestId;
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Fire-and-forget ETF creation. The reply built in the handlers is local and never
 		/// returned, so callers only get the request id.
@@ -1093,7 +1093,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Fire-and-forget ETF redemption. It shares the unpack layout of ETFApplyAsync but adds
 		/// OverType at the end of the packet.
@@ -1148,7 +1148,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		public int QueryEntrustAsync(EntrustQryRequest request, int requestId)
 		{
 			return new UfxFunction(this.SysNodeId)
@@ -1170,7 +1170,7 @@ namespace Bribebex.TradeApi
 			}.CallAsync(requestId, null);
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Only the locate number, query flag and position are read back; position_str lets the
 		/// next call resume paging.
@@ -1206,7 +1206,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<DealQryResponse>();
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// Rows with a null Response are skipped, so an empty result yields an empty list rather
 		/// than null. Check runs on the reply after it is built.
@@ -1237,7 +1237,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<PreSecuprtEntrustQryResponse>()).Check<PreSecuprtEntrustQryResponse>();
 		}
 
-        // from PTradeApi.8.cs
+		// from PTradeApi.8.cs
 		/// <summary>
 		/// The returned position is copied into Position so the caller can ask for the next page;
 		/// rows with a null Response are dropped.
@@ -1266,7 +1266,7 @@ namespace Bribebex.TradeApi
 			}).Async().ConfigureAwait(false)).UfxReply<AmAssetQryResponse>();
 		}
 
-        // from PTradeApi.65.cs
+		// from PTradeApi.65.cs
 		public async Task<Reply<MultiStrategyDataQryResponse>> GetMultiStrategyDataAsync(MultiStrategyDataQryRequest request)
 		{
 			UfxFunction ufxFunction = new UfxFunction(SysNodeId)
