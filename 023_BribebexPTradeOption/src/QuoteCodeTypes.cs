@@ -1,7 +1,7 @@
 namespace Bribebex.PTrade.Option
 {
     /// <summary>
-    /// 市场配置中的代码类别（codeType），与 "option" 并列 (a compare-only token of its own name: no
+    /// A code type (codeType) of the market settings, beside "option" (a compare-only token of its own name: no
     /// file gives the value, so the exercise panel finds no market code and asks its snapshot without one).
     /// </summary>
     internal static class QuoteCodeTypes

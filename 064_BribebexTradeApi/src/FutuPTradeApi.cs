@@ -91,7 +91,7 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// 登录日志插入: sent as FutuUFTApi sends it (370900, its fields), on this API's connection
+        /// Inserts the login log: sent as FutuUFTApi sends it (370900, its fields), on this API's connection
         /// and node.
         /// </summary>
         public Task<Reply<FutuLoginLogInsertResponse>> FutuLoginLogInsert(FutuLoginLogInsertRequest request)

@@ -5,7 +5,7 @@ namespace Bribebex.TradeApi
     public partial interface IOptionApi
     {
         /// <summary>
-        /// 期权资金划转 (072 CapitalAllocateViewModel); OptionPTradeApi sends it in OptionPTradeApi.16.
+        /// The option fund transfer (072 CapitalAllocateViewModel); OptionPTradeApi sends it in OptionPTradeApi.16.
         /// </summary>
         Task<Reply<CapitalTransferResponse>> CapitalTransfer(CapitalTransferRequest request);
     }

@@ -5,7 +5,7 @@ namespace Bribebex.TradeApi
     public partial interface ISecuApi
     {
         /// <summary>
-        /// 担保证券划转 (072 SecuTransferViewModel); PTradeApi sends it in PTradeApi.27.
+        /// The collateral securities transfer (072 SecuTransferViewModel); PTradeApi sends it in PTradeApi.27.
         /// </summary>
         Task<Reply<SecuTransferResponse>> SecuTransfer(SecuTransferRequest request);
     }

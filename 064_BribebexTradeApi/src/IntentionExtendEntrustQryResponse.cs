@@ -48,7 +48,7 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// 是否可撤: the order statuses that IntentionEntrustQryResponse lets cancel.
+        /// Whether the order can be cancelled: its status is one that IntentionEntrustQryResponse lets cancel.
         /// </summary>
         public bool CanCancel
         {

@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
     public partial class OptionApi : IOptionApi, ITradeApi
     {
         /// <summary>
-        /// 期权资金划转: sent as OptionPTradeApi.CapitalTransfer sends it (function 362818, its
+        /// The option fund transfer: sent as OptionPTradeApi.CapitalTransfer sends it (function 362818, its
         /// fields), through this API's UfxFunction.
         /// </summary>
         public async Task<Reply<CapitalTransferResponse>> CapitalTransfer(CapitalTransferRequest request)

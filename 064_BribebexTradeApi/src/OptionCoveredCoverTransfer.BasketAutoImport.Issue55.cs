@@ -41,8 +41,8 @@ namespace Bribebex.TradeApi
     public partial class OptionPTradeApi
     {
         /// <summary>
-        /// 备兑转平仓（按请求编号回报）: the order fields as EntrustAsync sends them; the position
-        /// fields no file names take their own names.
+        /// The covered-to-closing transfer, answered under the request id: the order fields as
+        /// EntrustAsync sends them; the position fields no file names take their own names.
         /// </summary>
         public int OptionCoveredCoverTransferAsync(OptionCoveredCoverTransferRequest request, int requestId)
         {
@@ -72,8 +72,8 @@ namespace Bribebex.TradeApi
     public partial class OptionApi
     {
         /// <summary>
-        /// 备兑转平仓（按请求编号回报）: the login fields and order fields as EntrustAsync sends
-        /// them; the position fields no file names take their own names.
+        /// The covered-to-closing transfer, answered under the request id: the login fields and order
+        /// fields as EntrustAsync sends them; the position fields no file names take their own names.
         /// </summary>
         public int OptionCoveredCoverTransferAsync(OptionCoveredCoverTransferRequest request, int requestId)
         {

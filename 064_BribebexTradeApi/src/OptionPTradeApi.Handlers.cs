@@ -16,7 +16,7 @@ namespace Bribebex.TradeApi
             packer.AddValue(request.IsEncode);
         }
 
-        /// 期权报单: what PackEntrust reads, set before it runs.
+        /// The option order: what PackEntrust reads, set before it runs.
         private sealed partial class OptionEntrustContext
         {
             public OptionPTradeApi Api;

@@ -5,7 +5,7 @@ using TORREBEX.Communication;
 namespace Bribebex.TradeApi
 {
     /// <summary>
-    /// 期权结算盈亏查询 (023 TradeQueryPNLViewModel): one page of the settled option positions between
+    /// The option settled profit query (023 TradeQueryPNLViewModel): one page of the settled option positions between
     /// two dates. No file shows its function number or field names: the function number is an opaque
     /// token (no counter function of the tree has it) and the fields go under the members' own names.
     /// </summary>

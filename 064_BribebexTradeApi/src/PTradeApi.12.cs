@@ -110,7 +110,7 @@ namespace Bribebex.TradeApi
         const int ENTRUST_STOCK_DELETE = 362201;//股票委托删除
 
         /// <summary>
-        /// 撤单 (awaited); sent as WithdrawAsync(request).
+        /// The awaited cancel; sent as WithdrawAsync(request).
         /// </summary>
         public Task<Reply<WithdrawResponse>> Withdraw(WithdrawRequest request)
         {

@@ -5,7 +5,7 @@ namespace Bribebex.TradeApi
     public partial class SwapApi : ISwapApi, ITradeApi
     {
         /// <summary>
-        /// 超级合约编号查询: runs the paged query state machine below.
+        /// The ultra contract id query: runs the paged query state machine below.
         /// </summary>
         public Task<Reply<SwapUltraContractIdQryResponse>> QuerySwapUltraContractId(SwapUltraContractIdQryRequest request)
         {
@@ -20,7 +20,7 @@ namespace Bribebex.TradeApi
             return machine.Builder.Task;
         }
         /// <summary>
-        /// 未拆分查询: runs the paged query state machine below.
+        /// The unsplit query: runs the paged query state machine below.
         /// </summary>
         public Task<Reply<SwapUnSplitQryResponse>> QuerySwapUnSplit(SwapUnSplitQryRequest request)
         {

@@ -283,7 +283,7 @@ namespace Bribebex.TradeApi
             public Reply<PositionQryResponse> reply;
 
             /// <summary>
-            /// 持仓查询打包: the request's filters after the login fields, one value per field.
+            /// 持仓查询打包：登录字段之后接请求的过滤条件，每个字段一个值.
             /// </summary>
             /// <param name="packer">打包器.</param>
             internal void PackPositionQuery(IT2Packer packer)

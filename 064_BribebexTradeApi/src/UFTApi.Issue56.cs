@@ -6,7 +6,7 @@ namespace Bribebex.TradeApi
 	public partial class UFTApi : ISecuApi, ITradeApi
 	{
 		/// <summary>
-		/// 担保证券划转: sent as PTradeApi.SecuTransfer sends it (function 362890, its fields), the
+		/// The collateral securities transfer: sent as PTradeApi.SecuTransfer sends it (function 362890, its fields), the
 		/// common block under the field ids of this API's other transfers; the stock account is the
 		/// request's own, as this API's orders send it.
 		/// </summary>

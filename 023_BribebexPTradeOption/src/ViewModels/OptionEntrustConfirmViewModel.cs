@@ -3,12 +3,12 @@ using Bribebex.PTrade.Core;
 namespace Bribebex.PTrade.Option.ViewModels
 {
     /// <summary>
-    /// 期权委托确认视图模型: the order fields the option panels show before sending.
+    /// The option order confirmation: the order fields the option panels show before sending.
     /// </summary>
     public class OptionEntrustConfirmViewModel : EntrustConfirmPlugin
     {
         /// <summary>
-        /// 确认类型: 0 buy/sell, 1 covered, 2 lock/unlock, 3/4 combine/split, 5 combined exercise.
+        /// The confirmation type: 0 buy/sell, 1 covered, 2 lock/unlock, 3/4 combine/split, 5 combined exercise.
         /// </summary>
         public char ComfirmType
         {
