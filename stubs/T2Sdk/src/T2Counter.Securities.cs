@@ -18,6 +18,12 @@ namespace T2Sdk
                 return new[] { new T2Row { { F(1690), account.BranchNo }, { F(1356), Today }, { F(3628), account.ClientId }, { F(3732), account.ClientName },
                     { F(1032), account.FundAccount }, { F(142), Guid.NewGuid().ToString("N") }, { F(2732), account.AssetProp } } };
             };
+            // SwapApi.SwapLogin (LoginHelper.SwapLogin, in swap mode).
+            functions[365100] = r =>
+            {
+                var account = Login(r.Str("fund_account"), r.Str("password"));
+                return new[] { new T2Row { { "fund_account", account.FundAccount }, { "User_token", Guid.NewGuid().ToString("N") } } };
+            };
             // UFTApi.StockAccountQry (the trade data's holder accounts).
             functions[331300] = r => Account(r.Str(F(1032))).StockAccounts.Where(a => Match(r.Str(F(1002)), a.Key))
                 .Select(a => new T2Row { { F(1002), a.Key }, { F(4210), a.Value } });

@@ -51,6 +51,14 @@ namespace T2Sdk
         public int Time;
     }
 
+    /// <summary>A T+0 scheme: its strategy and a detail per stock, each with the amount it reports and its status.</summary>
+    public sealed class T2Scheme
+    {
+        public string No, Name;
+        public int StrategyNo, Date;
+        public readonly List<T2Order> Details = new List<T2Order>();
+    }
+
     public sealed class T2Account
     {
         public string FundAccount, Password = "", ClientId, ClientName = "", Kind = "cash";
@@ -63,6 +71,7 @@ namespace T2Sdk
         public readonly Dictionary<string, T2Holding> Holdings = new Dictionary<string, T2Holding>();
         public readonly List<T2Order> Orders = new List<T2Order>();
         public readonly List<T2Deal> Deals = new List<T2Deal>();
+        public readonly List<T2Scheme> Schemes = new List<T2Scheme>();
         /// <summary>The menu ids the account may use: each group with the ids under it, in the file's order.</summary>
         public readonly List<KeyValuePair<string, string[]>> Menus = new List<KeyValuePair<string, string[]>>();
 
@@ -87,16 +96,19 @@ namespace T2Sdk
     public sealed class T2Request
     {
         private readonly T2UnPacker fields;
+        private readonly int row;
 
-        public T2Request(T2UnPacker fields)
+        public T2Request(T2UnPacker fields, int row = 0)
         {
             this.fields = fields;
+            this.row = row;
         }
 
         /// <summary>The value of the first of the fields that the request fills (callers of one function
         /// send it under several names).</summary>
         public string Str(params string[] names)
         {
+            fields.Go(row);
             foreach (var name in names)
             {
                 int column = fields.FindColIndex(name);
@@ -106,6 +118,17 @@ namespace T2Sdk
         }
 
         public long Int(params string[] names) => (long)T2Packer.Convert(Str(names), 'I');
+
+        /// <summary>The rows of a packet that a field carries (a list sent inside the request).</summary>
+        public IEnumerable<T2Request> Rows(string name)
+        {
+            fields.Go(row);
+            int column = fields.FindColIndex(name);
+            var raw = column < 0 ? null : fields.GetRawByIndex(column);
+            if (raw == null || raw.Length == 0) yield break;
+            var rows = new T2UnPacker(raw);
+            for (int i = 0; i < rows.RowCount; i++) yield return new T2Request(rows, i);
+        }
         public double Number(params string[] names) => (double)T2Packer.Convert(Str(names), 'D');
         public char Char(params string[] names) => Str(names).FirstOrDefault();
     }
@@ -161,6 +184,7 @@ namespace T2Sdk
             AddOptionFunctions();
             AddCreditFunctions();
             AddFuturesFunctions();
+            AddServiceFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>

@@ -147,6 +147,10 @@ namespace T2Sdk
                 {
                     return Error(answer, refusal.ErrorNo, refusal.Message);
                 }
+                catch (Exception ex)
+                {
+                    return Error(answer, ErrorBadBody, $"Function {request.FunctionId} could not be answered: {ex.Message}");
+                }
             }
             int amount = fields.FindColIndex(OrderFields[0]);
             if (amount >= 0 && !fields.IsEmpty && fields.GetIntByIndex(amount) <= 0)
@@ -206,14 +210,14 @@ namespace T2Sdk
         }
 
         /// <summary>Packs rows of the same fields, each typed by its first value.</summary>
-        private static byte[] Pack(List<T2Row> rows)
+        internal static byte[] Pack(List<T2Row> rows)
         {
             var packer = new T2Packer(2);
             packer.BeginPack();
             foreach (var field in rows[0])
             {
                 var value = field.Value;
-                packer.AddField(field.Key, value is char ? 'C' : value is double ? 'D' : value is int || value is long ? 'I' : 'S', 255, 4);
+                packer.AddField(field.Key, value is char ? 'C' : value is double ? 'D' : value is int || value is long ? 'I' : value is byte[] ? 'R' : 'S', 255, 4);
             }
             foreach (var field in rows.SelectMany(r => r))
             {
@@ -223,6 +227,7 @@ namespace T2Sdk
                     case double d: packer.AddDouble(d); break;
                     case int i: packer.AddInt(i); break;
                     case long l: packer.AddInt(l); break;
+                    case byte[] raw: packer.AddRaw(raw); break;
                     default: packer.AddStr(field.Value?.ToString()); break;
                 }
             }

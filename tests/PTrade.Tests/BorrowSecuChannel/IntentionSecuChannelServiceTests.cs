@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Bribebex.PTrade.BorrowSecuChannel.Models;
 using Bribebex.TradeApi;
-using T2Sdk;
-using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Xunit;
 
@@ -15,18 +12,9 @@ namespace PTrade.Tests.BorrowSecuChannel
     // the channel runs on the program's shared T2 connection, pointed here at the T2 stand-in.
     public class IntentionSecuChannelServiceTests
     {
-        private static T2StandInServer server;
-
         private static T Run<T>(Func<T> job)
         {
-            var handler = (T2DataHandler)UcfContext.T2;
-            if (!handler.Connected)
-            {
-                server = new T2StandInServer().Start();
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
+            Infrastructure.TradeDataTests.Connect();
             return PTradeCore.CoreGlobal.Run(job);
         }
 
@@ -45,6 +33,27 @@ namespace PTrade.Tests.BorrowSecuChannel
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Empty(service.IntentionCodeInfos);
+        }
+
+        // The channel trades for the logged-in credit account (10002 at the stand-in), as the
+        // intention order panel builds its order.
+        [Fact]
+        public void ABorrowingIntentionOfTheCreditAccountGetsItsNumber()
+        {
+            Login.LoginTests.CreditLogIn();
+            var service = IntentionSecuChannelService.Instance;
+            var reply = Run(() =>
+            {
+                service.Api = null;
+                Assert.False(service.Init().Result.HasError);
+                return service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
+                {
+                    StockCode = "600000", ExchangeType = "1", TradeType = '1', OrderSide = 1, EntrustAmount = 1000, EntrustTerm = 14, EntrustRate = 3.5
+                }).Result;
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Matches("^[0-9]+$", reply.Response.OrderId);
         }
 
         [Fact]

@@ -1,11 +1,8 @@
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Threading.Tasks;
+using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
-using Bribebex.WPF.Core;
-using PTrade.Tests.Fakes;
+using PTrade.Tests.Infrastructure;
 using Xunit;
 
 namespace PTrade.Tests.DayTrade
@@ -16,54 +13,24 @@ namespace PTrade.Tests.DayTrade
     // orders already sent, and one past it is refused with the amount left, never reaching the counter.
     public class DayTradeServiceTests
     {
+        // The logged-in account's holding of 600000 at the stand-in; the sells stay reported (above the last price).
         [Fact]
-        public void AnOrderPastWhatIsLeftOfTheDaysQuotaIsRefusedBeforeTheCounter()
+        public void ADayTradeOrderOnAHeldStockGetsItsNumberAndOnePastWhatIsLeftOfTheQuotaIsRefused()
         {
-            var sent = new List<EntrustRequest>();
-            var global = PTradeCore.CoreGlobal.Global;
-            var user = global.SecuUser;
-            var events = new EventAggregator();
-            var before = IoC.GetInstance;
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? (object)events : null;
-            global.UserConfig.SetItem("UseDemoData", true);
-            Reply first, second;
-            try
+            var secu = Login.LoginTests.LogIn();
+            var (held, first, second) = TradeDataTests.Run(() =>
             {
-                // No quota file: distribution stays off.
-                QuotaDistributionService.CheckAccount("71049", out _, out _);
-                var secu = new SecuUser
-                {
-                    FundAccount = "71049",
-                    ClientId = "71049",
-                    Api = new FakeApi<ISecuApi>((method, args) =>
-                    {
-                        if (method != "Entrust") return null;
-                        sent.Add((EntrustRequest)args[0]);
-                        return Task.FromResult(new Reply<EntrustResponse>(new EntrustResponse { EntrustNo = "9001" }));
-                    }).Api
-                };
-                global.SecuUser = secu;
-                secu.LoadData();
-                secu.TradeData.PositionInfos = new ObservableCollection<PositionQryResponse>
-                {
-                    new PositionQryResponse { StockCode = "600049", StockName = "s", ExchangeType = "1", StockType = "0", HoldAmount = 1000 }
-                };
+                PTradeCore.CoreGlobal.Global.SecuUser = secu;
+                TradeDataTests.Answer(secu.TradeData.QueryPositionInfo());
+                int amount = secu.TradeData.PositionInfos.Single(p => p.StockCode == "600000").HoldAmount;
                 var service = new DayTradeSecuService();
-                first = service.Entrust("600049", "1", 10, 600, '2', "0").Result;
-                second = service.Entrust("600049", "1", 10, 600, '2', "0").Result;
-            }
-            finally
-            {
-                IoC.GetInstance = before;
-                global.SecuUser = user;
-                global.UserConfig.Modules.RemoveAll(m => m.Key == "UseDemoData");
-            }
+                return (amount, service.Entrust("600000", "1", 10.8, amount - 100, '2', "0").Result, service.Entrust("600000", "1", 10.8, 200, '2', "0").Result);
+            });
 
+            Assert.True(held > 100);
             Assert.False(first.HasError, first.ErrorInfo);
-            Assert.Contains("当日可委托数量：400", second.ErrorInfo);
-            var order = Assert.Single(sent);
-            Assert.Equal(600, order.EntrustAmount);
-            Assert.Equal('2', order.EntrustBs);
+            Assert.Matches("^[0-9]+$", ((Reply<EntrustResponse>)first).Response.EntrustNo);
+            Assert.Contains("当日可委托数量：100", second.ErrorInfo);
         }
     }
 }

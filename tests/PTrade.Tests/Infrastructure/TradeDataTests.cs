@@ -26,12 +26,17 @@ namespace PTrade.Tests.Infrastructure
         /// </summary>
         internal static T2StandInServer Connect()
         {
-            if (server == null || !UcfContext.T2.Connected)
+            if (server == null || !UcfContext.T2.Connected || UcfContext.T2.ServerAddress != server.Address)
             {
                 PTradeCore.CoreGlobal.Run(() =>
                 {
                     var group = SettingService.ReadCurrentTradeGroup();
-                    server = server ?? new T2StandInServer(int.Parse(group.Items.Single().GetAttribute("port"))).Start();
+                    // Another test run on this machine may hold the shipped port for a while: wait for it.
+                    for (int tries = 0; server == null; tries++)
+                    {
+                        try { server = new T2StandInServer(int.Parse(group.Items.Single().GetAttribute("port"))).Start(); }
+                        catch (System.Net.Sockets.SocketException) when (tries < 180) { System.Threading.Thread.Sleep(1000); }
+                    }
                     return LoginHelper.CreateConnect(group, UcfContext.T2, false);
                 });
             }

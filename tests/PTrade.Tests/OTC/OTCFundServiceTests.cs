@@ -63,6 +63,23 @@ namespace PTrade.Tests.OTC
             }
         }
 
+        // As the OTC order panel subscribes (OTCEntrustPanelViewModel.SecumSubcribe), for the
+        // logged-in account through the service's own OTCApi, against the stand-in.
+        [Fact]
+        public void AFundSubscriptionOfTheLoggedInAccountGetsItsSerialNumber()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var reply = Infrastructure.TradeDataTests.Run(() =>
+            {
+                CoreGlobal.Global.SecuUser = secu;
+                var request = new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "P10001", EntrustBalance = 10000 };
+                return Infrastructure.TradeDataTests.Answer(new OTCFundService().Api.SecumSubcribe(request));
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.True(reply.Response.SerialNo > 0);
+        }
+
         [Fact]
         public async Task TheShareQueryOfTheFundAccountIsReadIntoTheSharesAndAnnounced()
         {

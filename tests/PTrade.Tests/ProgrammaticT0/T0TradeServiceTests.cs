@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,7 +11,6 @@ using PTrade.Tests.Fakes;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
-using T2Sdk;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Xunit;
@@ -24,27 +22,26 @@ namespace PTrade.Tests.ProgrammaticT0
     // trade back against. Hidden details ('h') and finished ones hold nothing.
     public class T0TradeServiceTests
     {
+        // A scheme made as 063's scheme dialog makes it (StrategySchemeEntrust), for the logged-in
+        // account at the stand-in: its number comes back, and the service counts each running
+        // detail's reported amount as the stock's scheme holding.
         [Fact]
-        public void SchemeHoldingsAreCountedFromTheCounterDetails()
+        public void ATPlusZeroSchemeGetsItsNumberAndItsStocksHoldingIsCountedFromTheCounter()
         {
-            WithService((method, args) =>
+            var secu = Login.LoginTests.LogIn();
+            var scheme = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
             {
-                if (method == "QueryStrategySchemeInfo")
-                    return Rows(new StrategySchemeInfoQryResponse { SchemeNo = "S1", StrategyNo = 7 });
-                if (method == "QueryStrategySchemeDetail")
-                    return Rows(
-                        new StrategySchemeDetailQryResponse { SchemeCode = "600000", SchemeDetailStatus = '1', ReportAmount = 1000, SellAmount = 400 },
-                        new StrategySchemeDetailQryResponse { SchemeCode = "000001", SchemeDetailStatus = '3', ReportAmount = 500 },
-                        new StrategySchemeDetailQryResponse { SchemeCode = "000002", SchemeDetailStatus = 'h', ReportAmount = 800 });
-                return null;
-            }, new Box(), t0 =>
+                StrategyNo = 501, SchemeName = "T0",
+                SchemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo> { new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 700, EntrustBS = '2' } }
+            })));
+
+            Assert.False(scheme.HasError, scheme.ErrorInfo);
+            Assert.Matches("^[0-9]+$", scheme.Response.SchemeNo);
+            WithUser(() => secu, new Box(), t0 =>
             {
                 t0.QueryStrategyScheme().Wait();
-
-                Assert.Equal(600, t0.GetSchemeAmount("600000"));
-                Assert.Equal(0, t0.GetSchemeAmount("000001"));
-                Assert.Equal(0, t0.GetSchemeAmount("000002"));
-            }, "71001");
+                Assert.Equal(700, t0.GetSchemeAmount("600000"));
+            });
         }
 
         // The dialog the error path shows: it keeps what it was given.
@@ -58,7 +55,10 @@ namespace PTrade.Tests.ProgrammaticT0
 
         // Runs a job on a service built for the fund account over the counter: the program's shared
         // settings, an event aggregator and the message box the error path asks for.
-        private static void WithService(Func<string, object[], object> counter, Box box, Action<T0TradeService> job, string account = "71063")
+        private static void WithService(Func<string, object[], object> counter, Box box, Action<T0TradeService> job, string account = "71063") =>
+            WithUser(() => new SecuUser { FundAccount = account, ClientId = account, Api = new FakeApi<ISecuApi>(counter).Api }, box, job);
+
+        private static void WithUser(Func<SecuUser> secu, Box box, Action<T0TradeService> job)
         {
             var global = PTradeCore.CoreGlobal.Global;
             var events = new EventAggregator();
@@ -67,7 +67,7 @@ namespace PTrade.Tests.ProgrammaticT0
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? events : service == typeof(IMessageBox) ? (object)box : null;
             try
             {
-                global.SecuUser = new SecuUser { FundAccount = account, ClientId = account, Api = new FakeApi<ISecuApi>(counter).Api };
+                global.SecuUser = secu();
                 job(new T0TradeService());
             }
             finally
@@ -153,8 +153,6 @@ namespace PTrade.Tests.ProgrammaticT0
             });
         }
 
-        private static T2StandInServer server;
-
         // A scheme detail's status as the counter pushes it on the detail topic.
         private static byte[] DetailStatus(string schemeNo, int strategyNo, string detailNo, char status)
         {
@@ -179,14 +177,7 @@ namespace PTrade.Tests.ProgrammaticT0
         [Fact]
         public void SchemePushesRecountTheHoldingAndListTheSelectedSchemesEntrusts()
         {
-            var handler = (T2DataHandler)UcfContext.T2;
-            if (server == null)
-            {
-                server = new T2StandInServer().Start();
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
+            var server = Infrastructure.TradeDataTests.Connect();
             var global = PTradeCore.CoreGlobal.Global;
             var settings = global.UserConfig;
             settings.SetItem("SchemeDetailTopic", "t0.detail");

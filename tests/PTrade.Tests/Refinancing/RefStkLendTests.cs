@@ -1,6 +1,4 @@
-using System.IO;
 using Bribebex.TradeApi;
-using T2Sdk;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Xunit;
@@ -12,18 +10,9 @@ namespace PTrade.Tests.Refinancing
     // numbers an order whose packet reads whole and whose amount is positive, and refuses other amounts.
     public class RefStkLendTests
     {
-        private static T2StandInServer server;
-
         private static Reply<RefStkLendResponse> Lend(int amount, out EntrustQryResponse raised)
         {
-            var handler = (T2DataHandler)UcfContext.T2;
-            if (!handler.Connected)
-            {
-                server = new T2StandInServer().Start();
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
+            Infrastructure.TradeDataTests.Connect();
             EntrustQryResponse order = null;
             OnEntrustReply listener = (reply, isSuccess) => order = reply as EntrustQryResponse ?? order;
             UfxCallback.OnEntrustReply += listener;

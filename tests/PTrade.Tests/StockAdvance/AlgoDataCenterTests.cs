@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using T2Sdk;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Xunit;
@@ -20,8 +18,6 @@ namespace PTrade.Tests.StockAdvance
     // of the same scheme updates the stored row, an older one is dropped.
     public class AlgoDataCenterTests
     {
-        private static T2StandInServer server;
-
         private static byte[] Scheme(string account, long schemeCode, int updateItemId, char status)
         {
             var packer = new TORREBEX.Communication.T2Packer();
@@ -40,14 +36,7 @@ namespace PTrade.Tests.StockAdvance
         [Fact]
         public void APushedSchemeIsAddedOnceAndALaterStateUpdatesIt()
         {
-            var handler = (T2DataHandler)UcfContext.T2;
-            if (server == null)
-            {
-                server = new T2StandInServer().Start();
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
+            var server = Infrastructure.TradeDataTests.Connect();
             var global = PTradeCore.CoreGlobal.Global;
             var events = new EventAggregator();
             var before = IoC.GetInstance;

@@ -1,7 +1,5 @@
-using System.IO;
 using System.Threading;
 using Bribebex.TradeApi;
-using T2Sdk;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
 using Xunit;
@@ -12,18 +10,9 @@ namespace PTrade.Tests.TradeApi
     // T2 connection, which these tests point at the T2 stand-in server.
     public class PTradeApiTests
     {
-        private static T2StandInServer server;
-
         private static PTradeApi Connect()
         {
-            if (server == null)
-            {
-                server = new T2StandInServer().Start();
-                var handler = (T2DataHandler)UcfContext.T2;
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
+            Infrastructure.TradeDataTests.Connect();
             return new PTradeApi();
         }
 
