@@ -10,15 +10,26 @@ namespace T2Sdk
     {
         private void AddServiceFunctions()
         {
-            // OTCApi.SecumSubcribe (the OTC order panel's subscription): the amount leaves the funds.
+            // OTCApi.SecumSubcribe (the OTC order panel's subscription): the amount leaves the funds
+            // and buys shares of the product at 1.00 each, which the share query (QuerySecumShare) lists.
             functions[362939] = r =>
             {
                 var account = Account(r.Str("fund_account"));
                 double amount = r.Number("entrust_balance");
                 if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The subscription amount must be positive.");
                 account.Balance -= amount;
+                if (!account.Shares.TryGetValue(r.Str("prod_code"), out var share))
+                {
+                    account.Shares[r.Str("prod_code")] = share = new T2Holding { Code = r.Str("prod_code"), ExchangeType = r.Str("prodta_no"), CostPrice = 1 };
+                }
+                share.Amount += (long)amount;
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", NextNo() }, { "allot_no", "" } } };
             };
+            functions[362948] = r => Page(Account(r.Str("fund_account")).Shares.Values.Where(h => Match(r.Str("prod_code"), h.Code)), r, "position_str", "query_request_num", (h, position) => new T2Row
+            {
+                { "prodta_no", h.ExchangeType }, { "prod_code", h.Code }, { "prod_name", h.Code }, { "current_amount", h.Amount }, { "enable_amount", h.Amount },
+                { "cost_price", h.CostPrice }, { "market_value", (double)h.Amount }, { "position_str", position }
+            });
             // PTradeApi.StrategySchemeEntrust (063's scheme dialog): a T+0 scheme numbered, with a
             // running detail ('1') for each stock of its list, answered in a list of the same kind.
             functions[362504] = r =>

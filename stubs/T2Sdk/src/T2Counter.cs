@@ -72,6 +72,8 @@ namespace T2Sdk
         public readonly List<T2Order> Orders = new List<T2Order>();
         public readonly List<T2Deal> Deals = new List<T2Deal>();
         public readonly List<T2Scheme> Schemes = new List<T2Scheme>();
+        /// <summary>The OTC fund shares, by product code (the fund company under ExchangeType).</summary>
+        public readonly Dictionary<string, T2Holding> Shares = new Dictionary<string, T2Holding>();
         /// <summary>The menu ids the account may use: each group with the ids under it, in the file's order.</summary>
         public readonly List<KeyValuePair<string, string[]>> Menus = new List<KeyValuePair<string, string[]>>();
 

@@ -80,11 +80,13 @@ namespace PTrade.Tests.Login
 
         private static T LogIn<T>(string fundAccount, System.Func<System.Threading.Tasks.Task<Reply>> login, System.Func<T> user)
         {
-            LogIn();
+            var secu = LogIn();
             if (!users.ContainsKey(fundAccount))
             {
                 Infrastructure.TradeDataTests.Run(() =>
                 {
+                    // The securities user is the main one, beside which the others log in.
+                    PTradeCore.CoreGlobal.Global.SecuUser = secu;
                     var reply = Infrastructure.TradeDataTests.Answer(login());
                     Assert.False(reply.HasError, reply.ErrorInfo);
                     return users[fundAccount] = user();

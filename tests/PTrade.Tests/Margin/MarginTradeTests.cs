@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
-using PTrade.Tests.Fakes;
 using PTrade.Tests.Infrastructure;
 using Xunit;
 
@@ -12,7 +10,8 @@ namespace PTrade.Tests.Margin
     // account's: MarginEntrustPanel.Entrust sends every order kind through PTradeApi.MarginEntrust,
     // the financing buy and short sell panels send split orders through CreUser.BatchEntrust,
     // QueryMarginEntrustViewModel cancels through CreUser.BatchWithdraw and lists the rows that
-    // CreTradeData.QueryEntrustInfo keeps, showing a refused query's reason.
+    // CreTradeData.QueryEntrustInfo keeps, showing a refused query's reason, through the trade API
+    // and the T2 stand-in.
     public class MarginTradeTests
     {
         // Through the credit account that LoginHelper.CreditLogin logs in on the shipped settings
@@ -106,51 +105,40 @@ namespace PTrade.Tests.Margin
             Assert.Equal('2', cancel.EntrustBS);
         }
 
-        private static CreTradeData QueryOrders(Reply<MarginEntrustQryResponse> answer, MarginEntrustQryResponse shown, out Reply reply)
-        {
-            Reply result = null;
-            var data = TradeDataTests.Run(() =>
-            {
-                var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new FakeApi<ISecuApi>((method, args) => method == "QueryMarginEntrust" ? Task.FromResult(answer) : null).Api };
-                var tradeData = new CreTradeData(user);
-                tradeData.EntrustDictionary[shown.EntrustNo] = shown;
-                result = TradeDataTests.Answer(tradeData.QueryEntrustInfo());
-                return tradeData;
-            });
-            reply = result;
-            return data;
-        }
-
         [Fact]
         public void ACreditOrderQueryUpdatesTheShownRowsInPlaceAndTheCancellableFilterFollowsTheStatus()
         {
-            var shown = new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s", EntrustStatus = '0' };
-            var rows = new Reply<MarginEntrustQryResponse>
+            var credit = Login.LoginTests.CreditLogIn();
+            var data = (CreTradeData)credit.TradeData;
+            // A collateral buy below 600000's last price stays reported at the stand-in.
+            var order = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
             {
-                Result = new List<MarginEntrustQryResponse>
-                {
-                    new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s", EntrustStatus = '2' },
-                    new MarginEntrustQryResponse { EntrustNo = "6", StockName = "t", EntrustStatus = '0' },
-                }
-            };
-
-            var data = QueryOrders(rows, shown, out var reply);
+                ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.0, EntrustBs = '1', EntrustProp = "0", EntrustType = '0'
+            }))).Response.EntrustNo;
+            var shown = new MarginEntrustQryResponse { EntrustNo = order, StockName = "s", EntrustStatus = '0' };
+            data.EntrustDictionary[order] = shown;
+            var reply = TradeDataTests.Run(() => TradeDataTests.Answer(data.QueryEntrustInfo()));
 
             Assert.False(reply.HasError, reply.ErrorInfo);
-            Assert.Same(shown, data.EntrustDictionary["5"]);
+            Assert.Same(shown, data.EntrustDictionary[order]);
             Assert.Equal('2', shown.EntrustStatus);
-            Assert.Equal("6", Assert.Single(data.GetEntrustInfos(e => e.CanCancel)).EntrustNo);
+            Assert.DoesNotContain(data.GetEntrustInfos(e => e.CanCancel), e => e.EntrustNo == order);
         }
 
+        // A credit order query that names no account is refused by the counter (the stand-in).
         [Fact]
         public void ARefusedCreditOrderQueryHandsBackTheCountersReasonAndKeepsTheRows()
         {
-            var refused = new Reply<MarginEntrustQryResponse>();
-            refused.SetError(-1, "counter busy");
+            Reply reply = null;
+            var data = TradeDataTests.Run(() =>
+            {
+                var tradeData = new CreTradeData(new CreUser { FundAccount = "", NodeType = NodeType.UF20, Api = new UFTApi() });
+                tradeData.EntrustDictionary["5"] = new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s" };
+                reply = TradeDataTests.Answer(tradeData.QueryEntrustInfo());
+                return tradeData;
+            });
 
-            var data = QueryOrders(refused, new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s" }, out var reply);
-
-            Assert.Equal("counter busy", reply.ErrorInfo);
+            Assert.Contains("names no fund account", reply.ErrorInfo);
             Assert.True(data.EntrustDictionary.ContainsKey("5"));
         }
     }

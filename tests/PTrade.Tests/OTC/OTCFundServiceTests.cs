@@ -13,12 +13,10 @@ namespace PTrade.Tests.OTC
 {
     public class OTCFundServiceTests
     {
-        // The fund counter's answers to the client and share queries; an account opening is recorded.
+        // The fund counter's answers to the client query and the agreements; an account opening is recorded.
         private class FundCounter
         {
             public ClientAllQryResponse Client = new ClientAllQryResponse();
-            public List<SecumShareQryResponse> Shares = new List<SecumShareQryResponse>();
-            public SecumShareQryRequest AskedShares;
             public bool Opened;
             public List<ExteilgAgreementQryResponse> Agreements = new List<ExteilgAgreementQryResponse>();
             public ExtAssetAgreementSignRequest Signed;
@@ -29,9 +27,6 @@ namespace PTrade.Tests.OTC
                 {
                     case "QueryClientAll":
                         return Task.FromResult(new Reply<ClientAllQryResponse>(Client));
-                    case "QuerySecumShare":
-                        AskedShares = (SecumShareQryRequest)args[0];
-                        return Task.FromResult(new Reply<SecumShareQryResponse> { Result = Shares });
                     case "OpenSecumAcct":
                         Opened = true;
                         return Task.FromResult(new Reply<SecumAcctOpenResponse>());
@@ -64,47 +59,29 @@ namespace PTrade.Tests.OTC
         }
 
         // As the OTC order panel subscribes (OTCEntrustPanelViewModel.SecumSubcribe), for the
-        // logged-in account through the service's own OTCApi, against the stand-in.
+        // logged-in account through the service's own OTCApi, against the stand-in: the subscription
+        // gets its serial number, and the share query reads its shares into the service and announces them.
         [Fact]
-        public void AFundSubscriptionOfTheLoggedInAccountGetsItsSerialNumber()
+        public void AFundSubscriptionGetsItsSerialNumberAndItsSharesAreReadAndAnnounced()
         {
             var secu = Login.LoginTests.LogIn();
+            int announced = 0;
+            Infrastructure.TradeDataTests.events.GetEvent<PubSubEvent<OTCShareRefreshMessage>>().Subscribe(m => announced++);
+            OTCFundService service = null;
             var reply = Infrastructure.TradeDataTests.Run(() =>
             {
                 CoreGlobal.Global.SecuUser = secu;
+                service = new OTCFundService();
                 var request = new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "P10001", EntrustBalance = 10000 };
-                return Infrastructure.TradeDataTests.Answer(new OTCFundService().Api.SecumSubcribe(request));
+                var subscribed = Infrastructure.TradeDataTests.Answer(service.Api.SecumSubcribe(request));
+                Assert.False(Infrastructure.TradeDataTests.Answer(service.RefreshShareInfos()).HasError);
+                return subscribed;
             });
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.True(reply.Response.SerialNo > 0);
-        }
-
-        [Fact]
-        public async Task TheShareQueryOfTheFundAccountIsReadIntoTheSharesAndAnnounced()
-        {
-            var counter = new FundCounter();
-            counter.Shares.Add(new SecumShareQryResponse { ProdCode = "P1" });
-            counter.Shares.Add(new SecumShareQryResponse { ProdCode = "P2" });
-            var events = new EventAggregator();
-            var service = Service(counter, events);
-            int announced = 0;
-            events.GetEvent<PubSubEvent<OTCShareRefreshMessage>>().Subscribe(m => announced++);
-
-            var before = IoC.GetInstance;
-            IoC.GetInstance = (s, key) => s == typeof(IEventAggregator) ? events : before(s, key);
-            try
-            {
-                Assert.False((await service.RefreshShareInfos()).HasError);
-            }
-            finally
-            {
-                IoC.GetInstance = before;
-            }
-
-            Assert.Equal("F200", counter.AskedShares.FundAccount);
-            Assert.Equal(new[] { "P1", "P2" }, service.ShareInfos.Select(s => s.ProdCode));
-            Assert.Equal(1, announced);
+            Assert.Equal(10000, service.ShareInfos.Single(i => i.ProdCode == "P10001").CurrentAmount);
+            Assert.True(announced > 0);
         }
 
         [Fact]

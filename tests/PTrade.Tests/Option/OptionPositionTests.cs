@@ -1,38 +1,14 @@
-using System.Collections.Generic;
-using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
-using Bribebex.WPF.Core;
-using PTrade.Tests.Fakes;
 using Xunit;
 
 namespace PTrade.Tests.Option
 {
     // The option screens read the account's positions from its trade data: the counter's rows,
     // completed from the loaded contracts where the counter left the option type or unit out; a
-    // refused query leaves no positions.
+    // refused query leaves no positions. Through the option API and the T2 stand-in.
     public class OptionPositionTests
     {
-        private static OptionTradeData Query(Reply<OptionQryPositionResponse> answer)
-        {
-            var events = new EventAggregator();
-            var before = IoC.GetInstance;
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? PTradeCore.CoreGlobal.Global : service == typeof(IEventAggregator) ? events : null;
-            try
-            {
-                var user = new OptionUser { FundAccount = "100001", NodeType = NodeType.UF20, Api = new FakeApi<IOptionApi>((method, args) => method == "QueryPosition" ? Task.FromResult(answer) : null).Api };
-                var data = new OptionTradeData(user);
-                data.AllOptionCodeDic["10004001"] = new OptionQryOptionCodeResponse { OptionType = 'C', AmountPerHand = 10000, ExeEndDate = 20261223 };
-                data.Positions.Add(new OptionQryPositionResponse { OptionCode = "10004009" });
-                Assert.True(data.QueryPositions().Wait(10000), "no answer");
-                return data;
-            }
-            finally
-            {
-                IoC.GetInstance = before;
-            }
-        }
-
         // Through the option account that LoginHelper.OptionLogin logs in (OptionPTradeApi), against
         // the stand-in's account 10003 (named by its holder account): a buy to open at the
         // contract's last price fills, and the position query shows the long position with the
@@ -56,33 +32,19 @@ namespace PTrade.Tests.Option
             Assert.Equal(10000, held.AmountPerHand);
         }
 
-        [Fact]
-        public void PositionsTakeTheContractsTypeAndUnitOnlyWhereTheCounterGaveNone()
-        {
-            var data = Query(new Reply<OptionQryPositionResponse>
-            {
-                Result = new List<OptionQryPositionResponse>
-                {
-                    new OptionQryPositionResponse { OptionCode = "10004001", HoldType = '1', HoldAmount = 3 },
-                    new OptionQryPositionResponse { OptionCode = "10004001", HoldType = '0', OptionType = 'P', AmountPerHand = 5000 },
-                }
-            });
-
-            Assert.Equal(2, data.Positions.Count);
-            Assert.Equal('C', data.Positions[0].OptionType);
-            Assert.Equal(10000, data.Positions[0].AmountPerHand);
-            Assert.Equal(20261223, data.Positions[0].ExeEndDate);
-            Assert.Equal('P', data.Positions[1].OptionType);
-            Assert.Equal(5000, data.Positions[1].AmountPerHand);
-        }
-
+        // A position query that names no account is refused by the counter (the stand-in).
         [Fact]
         public void ARefusedPositionQueryLeavesNoPositions()
         {
-            var refused = new Reply<OptionQryPositionResponse>();
-            refused.SetError(-1, "busy");
+            var data = Infrastructure.TradeDataTests.Run(() =>
+            {
+                var tradeData = new OptionTradeData(new OptionUser { FundAccount = "", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new OptionPTradeApi(TORREBEX.WPF.Core.UcfContext.T2) });
+                tradeData.Positions.Add(new OptionQryPositionResponse { OptionCode = "10004009" });
+                Assert.True(Infrastructure.TradeDataTests.Answer(tradeData.QueryPositions()).HasError);
+                return tradeData;
+            });
 
-            Assert.Empty(Query(refused).Positions);
+            Assert.Empty(data.Positions);
         }
     }
 }

@@ -43,6 +43,10 @@ namespace PTrade.Tests.PTradeCore
             stock.Items[0].SetAttribute("amount", "lots");
             stock.Items.Add(Item("2", "Ctrl+2"));
             stock.Items[1].SetAttribute("code", "000001");
+            // As the bootstrapper's container: the work that logged-in users run in the background
+            // (their queries, timers and counter answers) finds the settings outside any test's own.
+            var events = new EventAggregator();
+            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? events : before(service, key);
             return global;
         }
 

@@ -79,23 +79,20 @@ namespace PTrade.Tests.ProgrammaticT0
 
         private static Task<Reply<T>> Rows<T>(params T[] rows) where T : IResponse, new() => Task.FromResult(new Reply<T> { Result = rows.ToList() });
 
+        // A scheme query that names no account is refused by the counter (the stand-in).
         [Fact]
         public void ASchemeQueryErrorShowsTheCountersText()
         {
             var box = new Box();
-            WithService((method, args) =>
-            {
-                var reply = new Reply<StrategySchemeInfoQryResponse>();
-                reply.SetError("scheme service down");
-                return Task.FromResult(reply);
-            }, box, t0 =>
+            Infrastructure.TradeDataTests.Connect();
+            WithUser(() => new SecuUser { FundAccount = "", Api = new UFTApi() }, box, t0 =>
             {
                 // The dialog itself needs WPF's Application, which Mono lacks, so the call ends in
                 // an exception once the box has its text.
                 try { t0.QueryStrategyScheme().Wait(); } catch (AggregateException) { }
             });
 
-            Assert.Equal("scheme service down", box.Message);
+            Assert.Contains("names no fund account", box.Message);
             Assert.Equal("查询方案", box.Caption);
         }
 

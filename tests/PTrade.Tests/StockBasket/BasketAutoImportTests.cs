@@ -37,9 +37,9 @@ namespace PTrade.Tests.StockBasket
                 File.WriteAllLines(path, new[]
                 {
                     "[PTrade]QuoteID,[PTrade]Dopt,[PTrade]Security,[PTrade]Market,[PTrade]Price,[PTrade]Volume,[PTrade]Client,[PTrade]Heartbeat",
-                    "Q1,1,600570,1,12.5,300,100055,0",
-                    "Q2,SecuSell,1,2,9.8,200,100055,0",
-                    "Q3,FutuBuyOpen,IF2406,F1,3500,1,100055,0",
+                    "Q1,1,600570,1,12.5,300,10001,0",
+                    "Q2,SecuSell,1,2,9.8,200,10001,0",
+                    "Q3,FutuBuyOpen,IF2406,F1,3500,1,10001,0",
                 }, Encoding.Default);
 
                 var rows = new List<BasketImportEntrustInfo>();
@@ -60,37 +60,30 @@ namespace PTrade.Tests.StockBasket
                 Assert.Equal(new[] { EntrustBsEnum.SecuBuy, EntrustBsEnum.SecuSell, EntrustBsEnum.FutuBuyOpen }, rows.Select(r => r.EntrustBs).ToArray());
                 Assert.Equal(new[] { UserType.Secu, UserType.Secu, UserType.Futu }, rows.Select(r => r.UserType).ToArray());
 
+                // The rows name the logged-in account (the stand-in's 10001), which the login added to
+                // the accounts that the multi-account service finds.
+                Login.LoginTests.LogIn();
                 var sent = TradeDataTests.Run(() =>
                 {
-                    var user = new SecuUser { FundAccount = "100055", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
-                    MultiAccountService.Instance.MultiSecuUsers.Add(user);
-                    try
+                    var ids = new List<int>();
+                    foreach (var row in rows.Where(r => r.EntrustBs == EntrustBsEnum.SecuBuy || r.EntrustBs == EntrustBsEnum.SecuSell))
                     {
-                        var ids = new List<int>();
-                        foreach (var row in rows.Where(r => r.EntrustBs == EntrustBsEnum.SecuBuy || r.EntrustBs == EntrustBsEnum.SecuSell))
+                        var secuUser = (SecuUser)MultiAccountService.GetUser(row.UserType, row.FundAccount);
+                        var request = new EntrustRequest(secuUser)
                         {
-                            var secuUser = (SecuUser)MultiAccountService.GetUser(row.UserType, row.FundAccount);
-                            var request = new EntrustRequest(secuUser)
-                            {
-                                ExchangeType = row.ExchangeTypeStr,
-                                StockCode = row.StockCodeStr.PadLeft(6, '0'),
-                                EntrustAmount = int.Parse(row.EntrustAmountStr),
-                                EntrustPrice = double.Parse(row.EntrustPriceStr),
-                                EntrustBs = row.EntrustBs == EntrustBsEnum.SecuBuy ? EntrustBs.Buy : EntrustBs.Sell,
-                                EntrustProp = row.EntrustProp,
-                                QuoteNo = row.QuoteNo,
-                                StockAccount = "A100055",
-                            };
-                            int requestId = RequestId.New();
-                            Assert.Equal(requestId, secuUser.Api.EntrustAsync(request, requestId));
-                            ids.Add(requestId);
-                        }
-                        return ids;
+                            ExchangeType = row.ExchangeTypeStr,
+                            StockCode = row.StockCodeStr.PadLeft(6, '0'),
+                            EntrustAmount = int.Parse(row.EntrustAmountStr),
+                            EntrustPrice = double.Parse(row.EntrustPriceStr),
+                            EntrustBs = row.EntrustBs == EntrustBsEnum.SecuBuy ? EntrustBs.Buy : EntrustBs.Sell,
+                            EntrustProp = row.EntrustProp,
+                            QuoteNo = row.QuoteNo,
+                        };
+                        int requestId = RequestId.New();
+                        Assert.Equal(requestId, secuUser.Api.EntrustAsync(request, requestId));
+                        ids.Add(requestId);
                     }
-                    finally
-                    {
-                        MultiAccountService.Instance.MultiSecuUsers.Remove(user);
-                    }
+                    return ids;
                 });
 
                 Assert.Equal(2, sent.Count);
