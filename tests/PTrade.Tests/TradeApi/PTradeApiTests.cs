@@ -16,8 +16,6 @@ namespace PTrade.Tests.TradeApi
     // T2 connection, which these tests point at the T2 stand-in server.
     public class PTradeApiTests
     {
-        private static T2StandInServer server;
-
         /// <summary>
         /// Why the job tests of orders and cancels on PTradeApi wait: today's stand-in answers a
         /// request it does not number with its columns only, and an answer without a number is no
@@ -27,14 +25,7 @@ namespace PTrade.Tests.TradeApi
 
         private static PTradeApi Connect()
         {
-            if (server == null)
-            {
-                server = new T2StandInServer().Start();
-                var handler = (T2DataHandler)UcfContext.T2;
-                handler.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t2sdk.ini"), true);
-                handler.Configuration.Servers = server.Address;
-                handler.Connect(5000);
-            }
+            Infrastructure.TradeDataTests.Connect();
             return new PTradeApi();
         }
 
@@ -45,7 +36,7 @@ namespace PTrade.Tests.TradeApi
         /// </summary>
         internal static TORREBEX.Communication.T2UnPacker Sent(int functionNo, Func<Task> call)
         {
-            Connect();
+            var server = Infrastructure.TradeDataTests.Connect();
             var handler = (T2DataHandler)UcfContext.T2;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
