@@ -49,13 +49,13 @@ namespace QUABERIX.Component.Quote
         Ten
     }
 
-    /// <summary>点击的价格在买卖盘中的位置。</summary>
+    /// <summary>点击的价格在买卖盘中的位置：买盘（B5toB1）或卖盘（S1toS5）。</summary>
     public enum PricePostionMode
     {
         Bid,
         Offer,
-        B5toB1,
-        S1toS5
+        B5toB1 = Bid,
+        S1toS5 = Offer
     }
 
     /// <summary>价差图上一个点：所属序列、时间与数值。</summary>

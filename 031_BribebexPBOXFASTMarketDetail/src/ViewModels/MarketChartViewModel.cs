@@ -69,7 +69,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             {
                 if (tabControl == null)
                 {
-                    tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuoteTab");
+                    tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuaberixQuoteTabControl");
                 }
 
                 // The property is true only when the selected tab is the one headed "趋势". If no
@@ -88,7 +88,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
             {
                 if (tabControl == null)
                 {
-                    tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuoteTab");
+                    tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuaberixQuoteTabControl");
                 }
 
                 if (tabControl != null && tabControl.Items != null && tabControl.Items.Count > 0)
@@ -799,7 +799,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         {
             if (tabControl == null)
             {
-                tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuoteTab");
+                tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuaberixQuoteTabControl");
             }
 
             if (tabControl != null && tabControl.Items != null && tabControl.Items.Count > 0)
@@ -815,7 +815,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         {
             if (tabControl == null)
             {
-                tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuoteTab");
+                tabControl = VisualTreeOper.FindFirstVisualChild<QuaberixQuoteTabControl>(View, "QuaberixQuoteTabControl");
             }
 
             if (tabControl != null && tabControl.Items != null && tabControl.Items.Count > 0)
