@@ -68,6 +68,9 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string QueryPosition_ByOneKeyClear_Value = "ClearPositionPrecent";
         internal const string QueryPosition_ByOneKeyClear_FixedAmount = "ClearPositionBalance";
         internal const string QueryPosition_ByOneKeyClear_Type = "DefaultAmountIndex";
+
+        /// <summary>Maximum split count of the new ETF trend's ETF orders (an own-name key: nothing is shipped under it).</summary>
+        internal const string ETF_MAX_SPLIT_COUNT = "ETF_MAX_SPLIT_COUNT";
     }
 
     /// <summary>

@@ -60,6 +60,25 @@ namespace Bribebex.PTrade.Quantization
         {
             return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
         }
+
+        // The quant server's department, template, product and theme ids, which no file gives: opaque tokens made
+        // from their names (the quant server's stand-in keeps and answers what it is sent under them).
+        public const string DeptID = "{QuantizationStatic:DeptID}";
+        public const string RegUtcNo = "{QuantizationStatic:RegUtcNo}";
+        public const string RegTmplateId = "{QuantizationStatic:RegTmplateId}";
+        public const string POOL_SET_NO_OTHER = "{QuantizationStatic:POOL_SET_NO_OTHER}";
+        public const string BLACK_HSUS = "{QuantizationStatic:BLACK_HSUS}";
+        public const string ZALBELIX_TOKEN = "{QuantizationStatic:ZALBELIX_TOKEN}";
+        public const string ZALBELIX_THEME_STORE = "{QuantizationStatic:ZALBELIX_THEME_STORE}";
+        public const string ZALBELIX_THEME_COMMON_STRATEGY = "{QuantizationStatic:ZALBELIX_THEME_COMMON_STRATEGY}";
+        public const string ZALBELIX_THEME_USER_STRATEGY = "{QuantizationStatic:ZALBELIX_THEME_USER_STRATEGY}";
+        // The key the upload check decrypts its file with (a token: no upload file ever decrypts).
+        public const string UPLOAD_PASS = "{QuantizationStatic:UPLOAD_PASS}";
+        public const string SmartTestId = "{QuantizationStatic:SmartTestId}";
+        public const string StrategyMallTemplateId = "{QuantizationStatic:StrategyMallTemplateId}";
+        public const string StrategyMallPublicId = "{QuantizationStatic:StrategyMallPublicId}";
+        public const string StrategyTestTemplateId = "{QuantizationStatic:StrategyTestTemplateId}";
+        public const string CurrentProductId = "{QuantizationStatic:CurrentProductId}";
     }
 
     /// <summary>

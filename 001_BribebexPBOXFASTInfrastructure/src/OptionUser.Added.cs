@@ -13,5 +13,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             return await Api.OptionSettleProfitQuery(request);
         }
+
+        /// <summary>期权放弃入组：经本用户的期权接口服务送出</summary>
+        public Task<int> OptionEnterRecordAbandonAsync(OptionWaiveEnterRequeset request, int requestId)
+        {
+            return OptionApiService.EnterRecordAbandonAsync(request, requestId);
+        }
     }
 }

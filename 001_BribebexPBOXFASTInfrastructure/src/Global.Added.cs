@@ -8,5 +8,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public string ExchangeTypeMarketCodeStatic { get; set; } = "{Global:ExchangeTypeMarketCodeStatic}";
         public static string SzMarketStockStatic = "{Global:SzMarketStockStatic}";
         public static string ShMarketStockStatic = "{Global:ShMarketStockStatic}";
+
+        /// <summary>The per-row custom data another version kept with imported basket rows.</summary>
+        public BasketConfigDataHelper BasketConfigDataHelper { get; } = new BasketConfigDataHelper();
     }
 }

@@ -92,5 +92,107 @@ namespace Bribebex.PBOXFAST.Infrastructure
         // The main tab that the ETF trend screen takes its quote panel from: 056's quote panel export.
         public const string MAINTAB_QUOTATION = "QuotationPanelViewModel";
         public const string MAINTAB_TOOL = "MAINTAB_TOOL";
+
+        // 018's multi-account screen (MulAccountViewModel): the contracts of its tabs are the tab screens' exports, and
+        // the keys it hands to the company's GetMulAccountPlugins are those the companies (028 HSCompany, …) look up.
+        public const string MULACCOUNT_J_TRADE = "MulAccountTrade";
+        public const string MULACCOUNT_J_NEW_SHARE = "MulAccountNewShare";
+        public const string MULACCOUNT_J_OPENEDFUND_TRADE = "MulAccountOpenedFundTrade";
+        public const string MULACCOUNT_J_HK_TRADE = "MulAccountHKTradeViewModel";
+        public const string MULACCOUNT_SECUPT_TRADE = "MulAccountSecuptTradeViewModel";
+        public const string REF_APPLY_SLO_ENTRUST_RIGHT_MUL = "MulRefApplySloEntrustViewModel";
+        public const string MULACCOUNT_ONLINE_VOTE_INFO = "MulOnlineVoteInfoViewModel";
+        public const string CREDIT_MG_RIGHT_MUL = "MulAccountQueryMarginAssetViewModel";
+        public const string SECUPT_TRADE = "MulAccountSecuptTrade";
+        public const string REF_APPLY_SLO_ENTRUST_RIGHT = "MulRefApplySloEntrust";
+        public const string ONLINE_VOTE_INFO = "MulOnlineVoteInfo";
+
+        /// <summary>
+        /// The system-config list of the multi-account screen's tabs for a tool id (own name: none ships, so the
+        /// company's default tabs are shown).
+        /// </summary>
+        public const string MULHS_ACCOUNT_TOOL_CONFIGITEM = "MULHS_ACCOUNT_TOOL_CONFIGITEM/{0}";
+
+        /// <summary>Caption of the day-trade strategy screen's message boxes (an opaque token made from its name).</summary>
+        public const string TIPS = "{Constant:TIPS}";
+
+        // Settings keys that 018's grab-trade screen reads and no file gives (named in the README).
+        /// <summary>The grab-trade screen's parameter section (an own name: the screen's).</summary>
+        public const string CONFIG_TOOL_GRABTRADE = "GrabTradeViewModel";
+
+        /// <summary>The grab-trade screen's big-font switch (an own-name key: off).</summary>
+        public const string MODULECONFIG_ISENABLEBIGFONTSIZE = "MODULECONFIG_ISENABLEBIGFONTSIZE";
+
+        /// <summary>The position double-click sends the code to the sell panel: the switch 028's order panels read for
+        /// the same rule.</summary>
+        public const string SETTING_POSITION_DOUBLECLICK_CLEAR_BOARD = "SystemSetting/IsClickPositionToSell";
+
+        /// <summary>
+        /// 074's bond-bid screen: its id and scene type are own-name keys (no scene ships under
+        /// it, so the screen builds its default layout); its query group is the one query-group
+        /// export; its spread-warning tab (价差预警) takes an own name, as no export holds that title.
+        /// </summary>
+        public const string BOND_BID_ENTRUST_ID = "BOND_BID_ENTRUST_ID", MENU_BOND_BID = "MENU_BOND_BID",
+            BOND_BID_ID_QUERY_GROUP_PANEL = MENU_VIEW_QUERYENTRUST, BOND_BID_ID_WITHDRAW = "BOND_BID_ID_WITHDRAW";
+
+        /// <summary>
+        /// Shortcut keys that 033's margin resale screen handles (own names: no shipped shortcut
+        /// setting names them).
+        /// </summary>
+        public const string SHORTCUT_POSITION = "SHORTCUT_POSITION", SHORTCUT_CANCEL = "SHORTCUT_CANCEL",
+            SHORTCUT_CANCEL_BUY = "SHORTCUT_CANCEL_BUY", SHORTCUT_CANCEL_SELL = "SHORTCUT_CANCEL_SELL",
+            SHORTCUT_NEGATIVE_CONTROL = "SHORTCUT_NEGATIVE_CONTROL", SHORTCUT_CIRCLE = "SHORTCUT_CIRCLE",
+            SHORTCUT_MODIFY = "SHORTCUT_MODIFY", SHORTCUT_CANCEL_ALL = "SHORTCUT_CANCEL_ALL", SHORTCUT_DEAL = "SHORTCUT_DEAL";
+
+        /// <summary>
+        /// 019's auto-import basket screen. The confirm setting is the key its template reader reads
+        /// the same flag under; the two hotkeys are the two shortcuts its InitKeys registers (upload
+        /// imports, auto-run places); the map separator is the one its saved-row loader keys the same
+        /// map with; the menu module and item of its portfolio upload service, the log category and
+        /// the row flag take their own names; the withdrawn swap order statuses are an inert token.
+        /// </summary>
+        public const string EntrustConfirm = "BasketImport_NeedConfirmEntrust";
+        public const string QueryKey = "BasketAutoImportView_Upload";
+        public const string EntrustKey = "BasketAutoImportView_AutoRun";
+        public const string StrLinkage = "094*4494913.353***2099740.13*8314361978*8";
+        public const string MENU_BASKET_NORMALSTOCK = "MENU_BASKET_NORMALSTOCK";
+        public const string MENU_CLASS_BATCH_TOOL = "MENU_CLASS_BATCH_TOOL";
+        public const string LogPydm = "LogPydm";
+        public const string Yes = "Yes";
+        public const string OrderWithdawred = "{Constant:OrderWithdawred}";
+
+        // 031's quote list (OptionalStockViewModel) finds its parts in OptionalStockView.xaml by these
+        // names: the one element of each type, and of the two quote boards the default one as the
+        // main board and the extended one as the option board.
+        public const string ALL_QUOTE_BOARD = "QuoteSimpleBoardDefault";
+        public const string OPTION_QUOTE_BOARD = "QuoteSimpleBoardExtend";
+        public const string OPTION_QUICK_SELECTION = "OptionalStockComboBox";
+        public const string MRI_QUICK_SELECTION = "MRIComboBox";
+        public const string MENU_LOGO = "QuoteBlockMenu";
+        public const string QUOTE_CHART = "kLineChart";
+
+        // Its list and menu texts, board categories, sort column and fund-flow block, which no file
+        // gives: opaque tokens made from their names (compared only with each other, or with menu
+        // names of the quote server's menu files, which then never match).
+        public const string MY_STOCK = "{Constant:MY_STOCK}";
+        public const string HOLD_STOCK = "{Constant:HOLD_STOCK}";
+        public const string CREDIT_HOLD_STOCK = "{Constant:CREDIT_HOLD_STOCK}";
+        public const string MY_FAVORITES = "{Constant:MY_FAVORITES}";
+        public const string MRI_SH_SZ = "{Constant:MRI_SH_SZ}";
+        public const string MRI_HOT = "{Constant:MRI_HOT}";
+        public const string PRICE_UP_OVER_5 = "{Constant:PRICE_UP_OVER_5}";
+        public const string PRICE_UP_DOWN_3 = "{Constant:PRICE_UP_DOWN_3}";
+        public const string MARKET_SETTING = "{Constant:MARKET_SETTING}";
+        public const string ALL_MARKET = "{Constant:ALL_MARKET}";
+        public const string FUND_FLOW = "{Constant:FUND_FLOW}";
+        public const string MENU_STOCK_OPTION = "{Constant:MENU_STOCK_OPTION}";
+        public const string MENU_MRI = "{Constant:MENU_MRI}";
+        public const string RANK_SORT_COLUMN = "{Constant:RANK_SORT_COLUMN}";
+
+        // A key into the program's own settings (its own name; the shipped settings hold no value under it).
+        public const string QUOTATION_PAGE_SETINFO_CONFIG = "QUOTATION_PAGE_SETINFO_CONFIG";
+
+        // The window class of the outside market program that 031's MarketHost embeds (an opaque token).
+        public const string MARKET_PROCESS_NAME = "{Constant:MARKET_PROCESS_NAME}";
     }
 }

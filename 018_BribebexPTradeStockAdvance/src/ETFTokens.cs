@@ -261,12 +261,6 @@ namespace Bribebex.PTrade.Stock.Advance
         internal static readonly ETFTradeNoInfo 模拟替代 = new ETFTradeNoInfo { TradeNoKey = "{TBTradeTypeList:模拟替代}" };
     }
 
-    internal static partial class SettingKeys
-    {
-        /// <summary>Maximum split count of the new ETF trend's ETF orders (an own-name key: nothing is shipped under it).</summary>
-        internal const string ETF_MAX_SPLIT_COUNT = "ETF_MAX_SPLIT_COUNT";
-    }
-
     /// <summary>Process types, steps, button captions, order and component statuses and replace flags of the ETF trend
     /// (inert tokens; the order status and replace flags are private-use characters that no counter sends).</summary>
     internal static class CONST

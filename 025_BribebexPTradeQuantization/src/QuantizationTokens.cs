@@ -5,26 +5,6 @@
 // settings take their own names; contracts name the exports that hold them.
 namespace Bribebex.PTrade.Quantization
 {
-    public static partial class QuantizationStatic
-    {
-        public const string DeptID = "{QuantizationStatic:DeptID}";
-        public const string RegUtcNo = "{QuantizationStatic:RegUtcNo}";
-        public const string RegTmplateId = "{QuantizationStatic:RegTmplateId}";
-        public const string POOL_SET_NO_OTHER = "{QuantizationStatic:POOL_SET_NO_OTHER}";
-        public const string BLACK_HSUS = "{QuantizationStatic:BLACK_HSUS}";
-        public const string ZALBELIX_TOKEN = "{QuantizationStatic:ZALBELIX_TOKEN}";
-        public const string ZALBELIX_THEME_STORE = "{QuantizationStatic:ZALBELIX_THEME_STORE}";
-        public const string ZALBELIX_THEME_COMMON_STRATEGY = "{QuantizationStatic:ZALBELIX_THEME_COMMON_STRATEGY}";
-        public const string ZALBELIX_THEME_USER_STRATEGY = "{QuantizationStatic:ZALBELIX_THEME_USER_STRATEGY}";
-        // The key the upload check decrypts its file with (a token: no upload file ever decrypts).
-        public const string UPLOAD_PASS = "{QuantizationStatic:UPLOAD_PASS}";
-        public const string SmartTestId = "{QuantizationStatic:SmartTestId}";
-        public const string StrategyMallTemplateId = "{QuantizationStatic:StrategyMallTemplateId}";
-        public const string StrategyMallPublicId = "{QuantizationStatic:StrategyMallPublicId}";
-        public const string StrategyTestTemplateId = "{QuantizationStatic:StrategyTestTemplateId}";
-        public const string CurrentProductId = "{QuantizationStatic:CurrentProductId}";
-    }
-
     /// <summary>The system-config item of the strategy-mall type (the one StrategyMallMainViewModel reads).</summary>
     internal static class ConfigNames
     {

@@ -33,14 +33,15 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             return this.User.Api is OptionPTradeApi ? ((OptionPTradeApi)this.User.Api).EnterRecordAbandonAsync(request, requestId) : ((OptionApi)this.User.Api).EnterRecordAbandonAsync(request, requestId);
         }
-    }
 
-    public partial class OptionUser
-    {
-        /// <summary>期权放弃入组：经本用户的期权接口服务送出</summary>
-        public Task<int> OptionEnterRecordAbandonAsync(OptionWaiveEnterRequeset request, int requestId)
+        /// <summary>备兑转平仓，按请求编号回报</summary>
+        public int OptionCoveredCoverTransferAsync(OptionCoveredCoverTransferRequest request, int requestId)
         {
-            return OptionApiService.EnterRecordAbandonAsync(request, requestId);
+            if (this.User.Api is OptionPTradeApi)
+            {
+                return ((OptionPTradeApi)this.User.Api).OptionCoveredCoverTransferAsync(request, requestId);
+            }
+            return ((OptionApi)this.User.Api).OptionCoveredCoverTransferAsync(request, requestId);
         }
     }
 }
