@@ -187,6 +187,7 @@ namespace T2Sdk
             AddCreditFunctions();
             AddFuturesFunctions();
             AddServiceFunctions();
+            AddPTradeFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>

@@ -59,8 +59,11 @@ namespace PTrade.Tests.Infrastructure
             }
         }
 
-        private static SecuUser NewUser(NodeType nodeType) =>
-            new SecuUser { FundAccount = "100001", NodeType = nodeType, QueryRequestNum = 50, Api = new PTradeApi() };
+        /// <summary>An account that no test orders on: the counter answers its queries with no rows.</summary>
+        internal const string EmptyAccount = "100009";
+
+        private static SecuUser NewUser(NodeType nodeType, string fundAccount = "100001") =>
+            new SecuUser { FundAccount = fundAccount, NodeType = nodeType, QueryRequestNum = 50, Api = new PTradeApi() };
 
         internal static T Answer<T>(System.Threading.Tasks.Task<T> task)
         {
@@ -68,7 +71,7 @@ namespace PTrade.Tests.Infrastructure
             return task.Result;
         }
 
-        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
+        [Fact]
         public void ABatchOfOrdersIsCountedFromTheEntrustAnswers()
         {
             var reply = Run(() =>
@@ -93,7 +96,7 @@ namespace PTrade.Tests.Infrastructure
         {
             var data = Run(() =>
             {
-                var tradeData = new SecuTradeData(NewUser(NodeType.UF20));
+                var tradeData = new SecuTradeData(NewUser(NodeType.UF20, EmptyAccount));
                 tradeData.EntrustDictionary["7"] = new EntrustQryResponse();
                 tradeData.HKEntrustDictionary["8"] = new EntrustQryResponse();
                 var reply = Answer(tradeData.QueryEntrustInfo());
@@ -110,7 +113,7 @@ namespace PTrade.Tests.Infrastructure
         {
             var data = Run(() =>
             {
-                var user = new OptionUser { FundAccount = "100001", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new OptionPTradeApi(UcfContext.T2) };
+                var user = new OptionUser { FundAccount = EmptyAccount, NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new OptionPTradeApi(UcfContext.T2) };
                 var tradeData = new OptionTradeData(user);
                 tradeData.EntrustDictionary["7"] = new OptionQryEntrustResponse();
                 var reply = Answer(tradeData.QueryEntrustInfos());
@@ -126,7 +129,7 @@ namespace PTrade.Tests.Infrastructure
         {
             var data = Run(() =>
             {
-                var user = new FutuUser { FundAccount = "100001", QueryRequestNum = 50, Api = new FutuUFTApi(UcfContext.T2) };
+                var user = new FutuUser { FundAccount = EmptyAccount, QueryRequestNum = 50, Api = new FutuUFTApi(UcfContext.T2) };
                 var tradeData = new FutuUFTTradeData(user);
                 tradeData.EntrustInfos.Add(new FutuQryEntrustResponse());
                 var reply = Answer(tradeData.QueryEntrustInfo());

@@ -104,10 +104,49 @@ namespace PTrade.Tests.Login
             });
         }
 
-        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
-        public void WithPTradeOnTheSecuritiesLoginLogsInThroughPTradeApi()
+        private static CreUser ptradeCredit;
+
+        /// <summary>
+        /// The credit user as the account panel logs it in beside the PTrade securities user, with
+        /// PTrade on (LoginHelper.CreditLogin as a further account, once); the credit account
+        /// that the other tests logged in stays the listed one.
+        /// </summary>
+        internal static CreUser CreditLogInOnPTrade()
         {
-            Assert.IsType<PTradeApi>(LogInOnPTrade().Api);
+            if (ptradeCredit != null) return ptradeCredit;
+            var secu = LogInOnPTrade();
+            return Infrastructure.TradeDataTests.Run(() =>
+            {
+                var global = PTradeCore.CoreGlobal.Global;
+                var before = global.SecuUser;
+                var listed = MultiAccountService.GetUser(UserType.Credit, "10002");
+                global.UserConfig.SetItem("System/EnablePTrade", true);
+                try
+                {
+                    global.SecuUser = secu;
+                    var reply = Infrastructure.TradeDataTests.Answer(LoginHelper.CreditLogin("10002", "111111", true));
+                    Assert.False(reply.HasError, reply.ErrorInfo);
+                    return ptradeCredit = (CreUser)MultiAccountService.GetUser(UserType.Credit, "10002");
+                }
+                finally
+                {
+                    global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
+                    global.SecuUser = before;
+                    if (listed != null) MultiAccountService.AddUser(UserType.Credit, listed);
+                }
+            });
+        }
+
+        [Fact]
+        public void WithPTradeOnTheSecuritiesAndCreditLoginsFillTheUsersThroughPTradeApi()
+        {
+            var secu = LogInOnPTrade();
+            var credit = CreditLogInOnPTrade();
+
+            Assert.IsType<PTradeApi>(secu.Api);
+            Assert.Equal(("10001", "1000", '0'), (secu.FundAccount, secu.ClientId, secu.AssetProp));
+            Assert.IsType<PTradeApi>(credit.Api);
+            Assert.Equal(("10002", "1000", '7'), (credit.FundAccount, credit.ClientId, credit.AssetProp));
         }
 
         [Fact]

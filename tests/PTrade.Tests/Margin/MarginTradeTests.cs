@@ -84,7 +84,7 @@ namespace PTrade.Tests.Margin
             Assert.Contains("600570*0", reply.ErrorInfo);
         }
 
-        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
+        [Fact]
         public void AMarginCancelTakesThePropertyTypeAndSideOfTheHeldOrder()
         {
             MarginWithdrawRequest cancel = null;
@@ -93,8 +93,14 @@ namespace PTrade.Tests.Margin
                 var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
                 var data = new CreTradeData(user);
                 typeof(CreUser).GetProperty(nameof(CreUser.TradeData)).SetValue(user, data);
-                data.EntrustDictionary["33&1"] = new MarginEntrustQryResponse { EntrustNo = "33&1", EntrustProp = "0", EntrustType = '6', EntrustBS = '2' };
-                cancel = new MarginWithdrawRequest(user) { EntrustNo = "33&1", ExchangeType = "1" };
+                // A sell of a code the counter prices at nothing stays reported.
+                var sent = TradeDataTests.Answer(user.BatchEntrust(new List<MarginEntrustRequest>
+                {
+                    new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = '2', EntrustProp = "0", EntrustType = '6' }
+                }));
+                var no = Assert.Single(sent.Response.Responses).EntrustNo;
+                data.EntrustDictionary[no] = new MarginEntrustQryResponse { EntrustNo = no, EntrustProp = "0", EntrustType = '6', EntrustBS = '2' };
+                cancel = new MarginWithdrawRequest(user) { EntrustNo = no, ExchangeType = "1" };
                 return TradeDataTests.Answer(user.BatchWithdraw(new List<MarginWithdrawRequest> { cancel }));
             });
 

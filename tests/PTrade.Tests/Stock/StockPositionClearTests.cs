@@ -19,7 +19,7 @@ namespace PTrade.Tests.Stock
     // whose count of accepted orders the screen shows.
     public class StockPositionClearTests
     {
-        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
+        [Fact]
         public void AClearSellsAtTheBidUnderTheUnrestrictedMaximumInOneCountedBatch()
         {
             var global = PTradeCore.CoreGlobal.Global;

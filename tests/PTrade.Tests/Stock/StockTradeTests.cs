@@ -13,7 +13,7 @@ namespace PTrade.Tests.Stock
     // through the trade API and the T2 stand-in.
     public class StockTradeTests
     {
-        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
+        [Fact]
         public void ACancelOfTheChosenOrderIsCountedFromTheWithdrawAnswer()
         {
             var reply = TradeDataTests.Run(() =>
@@ -23,7 +23,12 @@ namespace PTrade.Tests.Stock
                 PTradeCore.CoreGlobal.Global.UserConfig.SetItem("UseDemoData", true);
                 try { user.LoadData(); }
                 finally { PTradeCore.CoreGlobal.Global.UserConfig.Modules.RemoveAll(m => m.Key == "UseDemoData"); }
-                var chosen = new WithdrawRequest(user) { EntrustNo = "74&1", EntrustProp = "0", ExchangeType = "1" };
+                // A buy of a code the counter prices at nothing stays reported.
+                var sent = TradeDataTests.Answer(user.BatchEntrust(new List<EntrustRequest>
+                {
+                    new EntrustRequest(user) { ExchangeType = "1", StockAccount = "A100074", StockCode = "600570", EntrustBs = EntrustBs.Buy, EntrustPrice = 12.5, EntrustAmount = 100, EntrustProp = "0" }
+                }));
+                var chosen = new WithdrawRequest(user) { EntrustNo = Assert.Single(sent.Response.Responses).EntrustNo, EntrustProp = "0", ExchangeType = "1" };
                 return TradeDataTests.Answer(user.BatchWithdraw(new List<WithdrawRequest> { chosen }));
             });
 

@@ -21,7 +21,7 @@ namespace PTrade.Tests.StockAdvance
     // SecuUser.BatchWithdraw (CancelTriggeredEntrusts) when the sealed board thins.
     public class GrabLimitUpMonitorTests
     {
-        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
+        [Fact]
         public void ALimitUpBuyIsCappedAtTheLimitInWholeLotsSentAsOneBatchAndCancelledByItsNumbers()
         {
             var global = PTradeCore.CoreGlobal.Global;

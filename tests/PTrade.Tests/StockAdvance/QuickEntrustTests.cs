@@ -21,7 +21,7 @@ namespace PTrade.Tests.StockAdvance
     // string and cannot be parsed, so it is not sent here.)
     public class QuickEntrustTests
     {
-        [Fact(Skip = TradeApi.PTradeApiTests.Issue61)]
+        [Fact]
         public void TheConfirmReachesTheCounterARefusalKeepsTheInputAndTheOrderIsNumbered()
         {
             InputConfirmResponse confirmed = null;

@@ -16,13 +16,6 @@ namespace PTrade.Tests.TradeApi
     // T2 connection, which these tests point at the T2 stand-in server.
     public class PTradeApiTests
     {
-        /// <summary>
-        /// Why the job tests of orders and cancels on PTradeApi wait: today's stand-in answers a
-        /// request it does not number with its columns only, and an answer without a number is no
-        /// order or cancel.
-        /// </summary>
-        internal const string Issue61 = "Waits for issue 61: the T2 stand-in numbers PTradeApi's orders and every cancel by function number";
-
         private static PTradeApi Connect()
         {
             Infrastructure.TradeDataTests.Connect();
@@ -74,6 +67,20 @@ namespace PTrade.Tests.TradeApi
             }
             return new TORREBEX.Communication.T2UnPacker(body);
         }
+
+        /// <summary>
+        /// The number of a buy of account 100001 that stays reported (the counter prices 600570 at
+        /// nothing), sent as the split orders send it (SecuUser.BatchEntrust).
+        /// </summary>
+        private static string ReportedOrder() => Infrastructure.TradeDataTests.Run(() =>
+        {
+            var user = new Bribebex.PBOXFAST.Infrastructure.SecuUser { FundAccount = "100001", Api = new PTradeApi() };
+            var sent = Infrastructure.TradeDataTests.Answer(user.BatchEntrust(new System.Collections.Generic.List<EntrustRequest>
+            {
+                new EntrustRequest(user) { StockAccount = "A100001", ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = EntrustBs.Buy }
+            }));
+            return Assert.Single(sent.Response.Responses).EntrustNo.Split(':')[0];
+        });
 
         private static byte[] Read(Stream stream, int length)
         {
@@ -198,12 +205,13 @@ namespace PTrade.Tests.TradeApi
                 try
                 {
                     // Keyed as the order callback keys a listed order.
-                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "77:1" };
+                    var no = ReportedOrder();
+                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = no + ":1" };
 
                     Assert.Equal(92002, api.WithdrawAsync(request, 92002));
                     Assert.True(done.Wait(10000), "no answer to the cancel");
                     // The cancel sends the order number without the exchange part.
-                    Assert.Equal("77", request.EntrustNo);
+                    Assert.Equal(no, request.EntrustNo);
                 }
                 finally
                 {
@@ -215,21 +223,22 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal(362201, function);
         }
 
-        [Fact(Skip = Issue61)]
+        [Fact]
         public void AnAwaitedCancelAnswersWithTheCounterNumber()
         {
             var api = Connect();
-            var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = "78&1" };
+            var no = ReportedOrder();
+            var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = no + "&1" };
 
             var cancel = api.Withdraw(request);
 
             Assert.True(cancel.Wait(10000), "the cancel did not end");
             Assert.False(cancel.Result.HasError, cancel.Result.ErrorInfo);
             // The number is the counter's: an answer without one is no cancel.
-            Assert.Equal("78", cancel.Result.Response.EntrustNo);
+            Assert.Equal(no, cancel.Result.Response.EntrustNo);
         }
 
-        [Fact(Skip = Issue61)]
+        [Fact]
         public void OnPTradeTheOrderDealPositionAndFundQueriesComeBack()
         {
             // As the query screens run them, through the user that the login gives with PTrade on.
@@ -245,7 +254,7 @@ namespace PTrade.Tests.TradeApi
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
         }
 
-        [Fact(Skip = Issue61)]
+        [Fact]
         public void AShanghaiBondRepoOrderIsNumberedByTheCounter()
         {
             // As 074's bond-repo panel (BondRepoSHEntrustPanelViewModel) sends it for the user
@@ -262,7 +271,7 @@ namespace PTrade.Tests.TradeApi
         public void AnEntrustQueryEndsOnAnEmptyPage()
         {
             var api = Connect();
-            var request = new EntrustQryRequest(null) { FundAccount = "100001", QueryRequestNum = 50 };
+            var request = new EntrustQryRequest(null) { FundAccount = Infrastructure.TradeDataTests.EmptyAccount, QueryRequestNum = 50 };
 
             var query = api.QueryEntrust(request);
 

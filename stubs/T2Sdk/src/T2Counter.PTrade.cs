@@ -1,0 +1,92 @@
+// Stand-in for the trading counter (see T2Counter.cs): the functions that PTradeApi sends (the
+// securities and credit logins with System/EnablePTrade on, the order panels and the screens that
+// cast the user's API to PTradeApi). Its orders enter the same book as UFTApi's. A field is read
+// under the name its senders give it: a plain one, its number as text, or the name the API's
+// hidden lookup gives that number (F).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace T2Sdk
+{
+    public sealed partial class T2Counter
+    {
+        private void AddPTradeFunctions()
+        {
+            // PTradeApi.Login: OptionPTradeApi's login of the same number sends no fund_account.
+            var optionLogin = functions[362100];
+            functions[362100] = r =>
+            {
+                if (r.Str("fund_account") == "") return optionLogin(r);
+                var account = Login(r.Str("fund_account"), r.Str("password"));
+                return new[] { new T2Row { { "branch_no", account.BranchNo }, { "init_date", Today }, { "client_id", account.ClientId }, { "fund_account", account.FundAccount },
+                    { "client_name", account.ClientName }, { "user_token", Guid.NewGuid().ToString("N") }, { "asset_prop", account.AssetProp } } };
+            };
+            // PTradeApi.QueryStockAccount (the trade data's holder accounts); OptionPTradeApi's
+            // query of the same number names the account through its lookup.
+            var optionAccounts = functions[362817];
+            functions[362817] = r =>
+            {
+                if (r.Str("fund_account") == "") return optionAccounts(r);
+                var account = Account(r.Str("fund_account"));
+                return account.StockAccounts.Where(a => Match(r.Str("exchange_type"), a.Key)).Select(a => new T2Row
+                {
+                    { "exchange_type", a.Key }, { "stock_account", a.Value }, { "seat_no", "" }, { "holder_status", '0' }, { "main_flag", '1' }, { "holder_name", account.ClientName }, { "id_no", "" }
+                });
+            };
+            // EntrustAsync (the order panels' and the split orders'), the awaited Entrust and
+            // SecuEntrustPriceStr; ThirdBoardEntrust (its fields under their numbers) and
+            // ThirdBoardEntrustAsync: an order of the book.
+            functions[362200] = r =>
+            {
+                var order = Entrust(Account(Field(r, 1032)), Field(r, 1002), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), r.Number(F(488), "488"), Field(r, 1328));
+                return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time }, { F(1356), order.Date }, { F(584), order.Time }, { "1356", order.Date }, { "584", order.Time } } };
+            };
+            functions[362213] = functions[362200];
+            // WithdrawAsync (SecuUser.BatchWithdraw) and the awaited Withdraw, whose fields stand
+            // under other names: the cancelled order's number comes back.
+            functions[362201] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032), "android_mac_address")), r.Int(F(346), "por_entrust_no")).No } } };
+            // MarginEntrust (its fields under the lookup's names) and MarginEntrustAsync (the split
+            // orders', under plain names): a credit order of its credit type; the cancels of both.
+            functions[362300] = r =>
+            {
+                var order = Entrust(Account(r.Str(F(1032), "fund_account")), r.Str(F(1002), "exchange_type"), r.Str(F(1712), "stock_code"), r.Char(F(394), "entrust_bs"),
+                    r.Int(F(456), "entrust_amount"), r.Number(F(488), "entrust_price"), r.Str(F(1328), "entrust_prop"), "credit", r.Char(F(1176), "entrust_type"));
+                return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
+            };
+            functions[362301] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032), "fund_account")), r.Int(F(346), "entrust_no")).No } } };
+            functions[362311] = functions[362301];
+            // QueryEntrust, QueryDeal, QueryPosition and QueryCapital: the trade data's order, deal,
+            // holding and fund queries, paged by position_str while last_flag is '1'.
+            functions[362837] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("exchange_type"), o.ExchangeType)), r, "position_str", "request_num",
+                (o, position) => PTradeRow(r.Str("fund_account"), o, o.BusinessPrice, o.BusinessAmount, o.Time, o.No.ToString(), position), "last_flag");
+            functions[362838] = r => Page(Account(r.Str("fund_account")).Deals.Where(d => Match(r.Str("exchange_type"), d.Order.ExchangeType)), r, "position_str", "request_num",
+                (d, position) => PTradeRow(r.Str("fund_account"), d.Order, d.Price, d.Amount, d.Time, d.SerialNo.ToString(), position), "last_flag");
+            functions[362839] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && Match(r.Str("exchange_type"), h.ExchangeType) && Match(r.Str("stock_code"), h.Code)),
+                    r, "position_str", "request_num", (h, position) => new T2Row
+                    {
+                        { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "stk_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
+                        { "stock_name", Code(h.Code).Name }, { "stock_code", h.Code }, { "current_amount", h.Amount }, { "business_price", h.CostPrice },
+                        { "market_value", h.Amount * LastPrice(h.Code) }, { "enable_amount", EnableAmount(account, h) }, { "position_str", position }, { "account_code", "" }
+                    }, "last_flag");
+            };
+            // The funds of all exchanges in one row, under exchange type "0".
+            functions[362840] = r => new[] { new T2Row { { "farval0", EnableBalance(Account(r.Str("fund_account"))) }, { "33001", "0" } } };
+        }
+
+        /// <summary>A field that senders name by the lookup's name of its number or by the number itself.</summary>
+        private static string Field(T2Request request, int n) => request.Str(F(n), n.ToString());
+
+        /// <summary>A row of PTradeApi's order and deal queries: an order with what of it has been dealt.</summary>
+        private T2Row PTradeRow(string fundAccount, T2Order order, double price, long amount, int time, string businessId, string position) => new T2Row
+        {
+            { "init_date", order.Date }, { "entrust_no", order.No.ToString() }, { "fund_account", fundAccount }, { "exchange_type", order.ExchangeType },
+            { "stk_account", StockAccount(fundAccount, order) }, { "stock_name", order.Name }, { "stock_code", order.Code }, { "entrust_bs", order.Bs },
+            { "entrust_prop", order.Prop }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
+            { "real_type", '0' }, { "real_status", '0' }, { "business_time", time }, { "position_str", position }, { "entrust_type", '0' }, { "account_code", "" }, { "entrust_reference", "" }
+        };
+    }
+}
