@@ -72,6 +72,9 @@ namespace PTrade.Tests.Menu
 
                     var groups = global.MenuConfig["menu_broad"].Items;
                     Assert.All(groups, g => Assert.True(RightHelper.HasRight(g, Constant.MENU_TRADE)));
+                    // The shell's main menus (ShellViewModel, on PTradeApi) are granted under Shell.
+                    Assert.All(global.MenuConfig["BASE"].Items, i => Assert.True(RightHelper.HasRight(i, "Shell"), i.Key));
+                    Assert.All(groups.SelectMany(g => g.Items.Select(i => (g, i))), p => Assert.True(RightHelper.HasRight(p.i, p.g.Key), p.i.Key));
                     return groups.SelectMany(g => g.Items.Where(i => RightHelper.HasRight(i, g.Key))).Select(i => i.GetAttribute(plugin)).ToList();
                 }
                 finally
