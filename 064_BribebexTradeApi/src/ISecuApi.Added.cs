@@ -40,4 +40,25 @@ namespace Bribebex.TradeApi
         /// </summary>
         int ThirdBoardEntrustAsync(EntrustRequest request, int requestId);
     }
+
+    public partial interface ISecuApi
+    {
+        /// <summary>
+        /// The collateral securities transfer (072 SecuTransferViewModel); PTradeApi sends it in PTradeApi.27.
+        /// </summary>
+        Task<Reply<SecuTransferResponse>> SecuTransfer(SecuTransferRequest request);
+    }
+
+    public partial interface ISecuApi
+    {
+        /// <summary>
+        /// 融资融券外部回购撤单（019 自动导入篮子）
+        /// </summary>
+        Task<Reply<ExtfinWithdrawResponse>> ExtfinWithdraw(ExtfinWithdrawRequest request);
+
+        /// <summary>
+        /// 交易所债券撤单（019 自动导入篮子）
+        /// </summary>
+        Task<Reply<SecuBprWithdrawResponse>> SecuBprWithdraw(SecuBprWithdrawRequest request);
+    }
 }
