@@ -83,6 +83,85 @@ namespace T2Sdk
             };
             // The funds of all exchanges in one row, under exchange type "0".
             functions[362840] = r => new[] { new T2Row { { "farval0", EnableBalance(Account(r.Str("fund_account"))) }, { "33001", "0" } } };
+            AddPTradeServiceFunctions();
+        }
+
+        /// <summary>The multi-strategy data each account saved last (362648), which the load (362649) answers.</summary>
+        private readonly Dictionary<string, string> strategyData = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The other functions that the login panel, the screens and the services send to the same
+        /// counter: the branch query, the max-buy query, the ETF creation, the income-bond orders,
+        /// the collateral transfer, the multi-strategy data and the strategy mall's subscriptions.
+        /// </summary>
+        private void AddPTradeServiceFunctions()
+        {
+            // QueryBranchInfo (the login panel's account check before the login and its organisation
+            // query after it): the branch of an account the counter keeps; none of another.
+            functions[362799] = r => accounts.TryGetValue(r.Str("fund_account"), out var account)
+                ? new[] { new T2Row { { "fund_account", account.FundAccount }, { "asset_prop", account.AssetProp }, { "branch_no", account.BranchNo.ToString() },
+                    { "branch_name", account.BranchNo.ToString() }, { "client_id", account.ClientId }, { "orgid", account.BranchNo.ToString() } } }
+                : new T2Row[0];
+            // UFTApi.EnableBuyQryAsync (the multi-account and swerve panels): the lots of 100 that
+            // the funds buy at the price.
+            functions[333001] = r =>
+            {
+                double price = r.Number("entrust_price");
+                long amount = price > 0 ? Math.Max(0, (long)(EnableBalance(Account(r.Str("fund_account"))) / price / 100) * 100) : 0;
+                return new[] { new T2Row { { "enable_buy_amount", amount }, { "enable_amount", amount } } };
+            };
+            // UFTApi's ETF creation (332630, the awaited one read under the lookup's name, the
+            // request-numbered one as 362202) and PTradeApi's (362202, its fields under their
+            // numbers): numbered (a creation trades no shares at a price, so the book keeps none).
+            functions[332630] = r =>
+            {
+                Account(Field(r, 1032));
+                if (r.Int(F(456), "456") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
+                int no = NextNo();
+                return new[] { new T2Row { { F(346), no.ToString() }, { "entrust_no", no }, { "init_date", Today }, { "1356", Today } } };
+            };
+            functions[362202] = functions[332630];
+            // The income-bond order and put-back (019's basket rows) are numbered; so are their
+            // cancels. Their packers fill the first seven fields with the values of another list
+            // (the fund account stands under BRANCH_NO), so the account is not read.
+            functions[362250] = r => new[] { new T2Row { { "ENTRUST_NO", NextNo().ToString() }, { "INIT_DATE", Today } } };
+            functions[362251] = functions[362250];
+            functions[362252] = r =>
+            {
+                if (r.Int("ENTRUST_AMOUNT") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
+                return functions[362250](r);
+            };
+            functions[362253] = functions[362250];
+            // MarginAssureCommit (the collateral transfer, awaited and request-numbered): numbered.
+            functions[362302] = r =>
+            {
+                Account(r.Str(F(1032), "fund_account"));
+                if (r.Int(F(456), "entrust_amount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
+                return new[] { new T2Row { { "entrust_no", NextNo() }, { "init_date", Today } } };
+            };
+            // MultiStrategyDataSet and MultiStrategyDataQry (the multi-strategy screen's sheets): the
+            // save keeps the account's data, sent in chunks; the load, which names no type, answers
+            // the last saved data in chunks of 30000 characters.
+            functions[362648] = r =>
+            {
+                strategyData[Account(r.Str("1032")).FundAccount] = string.Concat(r.Rows("15086").Select(c => c.Str("44266")));
+                return new T2Row[0];
+            };
+            functions[362649] = r =>
+            {
+                strategyData.TryGetValue(Account(r.Str(F(44498))).FundAccount, out var data);
+                data = data ?? "";
+                return Enumerable.Range(0, Math.Max(1, (data.Length + 29999) / 30000))
+                    .Select(i => new T2Row { { F(44266), data.Substring(i * 30000, Math.Min(30000, data.Length - i * 30000)) } });
+            };
+            // StratetgySubscribe and StratetgyFavorite (the strategy mall): the account stands
+            // under accno; nothing comes back.
+            functions[362653] = r =>
+            {
+                Account(r.Str("accno"));
+                return new T2Row[0];
+            };
+            functions[362654] = functions[362653];
         }
 
         /// <summary>A field that senders name by the lookup's name of its number or by the number itself.</summary>

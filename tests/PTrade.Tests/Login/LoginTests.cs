@@ -149,6 +149,20 @@ namespace PTrade.Tests.Login
             Assert.Equal(("10002", "1000", '7'), (credit.FundAccount, credit.ClientId, credit.AssetProp));
         }
 
+        // Before the login, the panel's account check (LoginPanel.CheckTradeAccount) asks the
+        // counter for the account's branch on a PTradeApi of its own: none means no such account.
+        [Fact]
+        public void TheLoginPanelsAccountCheckFindsTheBranchOfAKnownAccountOnly()
+        {
+            var replies = Infrastructure.TradeDataTests.Run(() => new[] { "10001", "99999" }
+                .Select(a => Infrastructure.TradeDataTests.Answer(new PTradeApi().QueryBranchInfo(new QueryBranchInfoRequest { FundAccount = a }))).ToList());
+
+            Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
+            var branch = Assert.Single(replies[0].Result);
+            Assert.Equal(("10001", "1", "1000", '0'), (branch.FundAccount, branch.BranchNo, branch.ClientId, branch.AssetProp));
+            Assert.Empty(replies[1].Result);
+        }
+
         [Fact]
         public void TheSecuritiesLoginLogsTheCountersAccountInOnTheDefaultTradeApi()
         {

@@ -12,15 +12,20 @@ namespace PTrade.Tests.StockAdvance
     public class MultiStrategyTradeServiceTests
     {
         [Fact]
-        public void TheConditionSheetIsSavedThroughTheLoggedInUsersTradeApi()
+        public void TheConditionSheetIsSavedAndLoadedThroughTheLoggedInUsersTradeApi()
         {
             var secu = LoginTests.LogIn();
             // The service takes the program's securities user, which the login set (other tests replace it).
             PTradeCore.CoreGlobal.Global.SecuUser = secu;
 
-            var saved = TradeDataTests.Run(() => TradeDataTests.Answer(MultiStrategyTradeService.SetAsync(new MultiStrategyDataSetRequest(secu) { MultiStrategyDataType = '1', MultiStrategyData = "[]" })));
+            // Longer than one chunk of the save and of the load (30000 characters each).
+            var sheet = "[" + new string('1', 40000) + "]";
+            var saved = TradeDataTests.Run(() => TradeDataTests.Answer(MultiStrategyTradeService.SetAsync(new MultiStrategyDataSetRequest(secu) { MultiStrategyDataType = '1', MultiStrategyData = sheet })));
+            var loaded = TradeDataTests.Run(() => TradeDataTests.Answer(MultiStrategyTradeService.QueryAsync(new MultiStrategyDataQryRequest(secu) { MultiStrategyDataType = '1' })));
 
             Assert.False(saved.HasError, saved.ErrorInfo);
+            Assert.False(loaded.HasError, loaded.ErrorInfo);
+            Assert.Equal(sheet, loaded.Response.MultiStrategyData);
         }
     }
 }

@@ -123,6 +123,7 @@ namespace PTrade.Tests.StockBasket
 
                 var bond = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.IncomeBondEntrust(new IncomeBondEntrustRequest(secu) { StockCode = "SB0001", EntrustAmount = 1000, EntrustProp = "0", AssetProp = secu.AssetProp })));
                 Assert.False(bond.HasError, bond.ErrorInfo);
+                Assert.Matches("^[0-9]+$", bond.Response.EntrustNo);
             }
             finally
             {

@@ -62,6 +62,32 @@ namespace PTrade.Tests.TradeApi
             Assert.NotEqual(split.Response.Responses[0].EntrustNo, split.Response.Responses[1].EntrustNo);
         }
 
+        // The swerve and multi-account panels ask how much the funds buy at the order price.
+        [Fact]
+        public void TheMaxBuyQueryAnswersTheLotsTheFundsBuy()
+        {
+            // The stand-in's account 10061 holds 100000 in funds, which no order touches.
+            var max = Trade(secu => secu.Api.QueryEnableBuy(new EnableBuyQryRequest(secu) { FundAccount = "10061", ExchangeType = "1", StockCode = "600000", EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0" }));
+
+            Assert.False(max.HasError, max.ErrorInfo);
+            Assert.Equal(9500, max.Response.EnableBuyAmount);
+        }
+
+        // The arbitrage tools' ETF creation (062 DataApi.ETFApply) on either trade API.
+        [Fact]
+        public void AnETFCreationIsNumberedByTheCounterOnEitherTradeApi()
+        {
+            ETFApplyRequest Apply(SecuUser secu) => new ETFApplyRequest(secu) { ExchangeType = "1", StockCode = "510050", EntrustAmount = 900000, EntrustBs = '1', EntrustProp = "0" };
+            var uft = Trade(secu => secu.Api.ETFApply(Apply(secu)));
+            var ptrade = Login.LoginTests.LogInOnPTrade();
+            var onPTrade = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(ptrade.Api.ETFApply(Apply(ptrade))));
+
+            Assert.False(uft.HasError, uft.ErrorInfo);
+            Assert.Matches("^[0-9]+$", uft.Response.EntrustNo);
+            Assert.False(onPTrade.HasError, onPTrade.ErrorInfo);
+            Assert.Matches("^[0-9]+", onPTrade.Response.EntrustNo);
+        }
+
         [Fact]
         public void ABatchOrderComesBackWithTheCounterNumberOfEachOrder()
         {
