@@ -92,7 +92,8 @@ namespace T2Sdk
         /// <summary>
         /// The other functions that the login panel, the screens and the services send to the same
         /// counter: the branch query, the max-buy query, the ETF creation, the income-bond orders,
-        /// the collateral transfer, the multi-strategy data and the strategy mall's subscriptions.
+        /// the collateral transfer, the multi-strategy data, the Shenzhen bond repo, the algo
+        /// schemes and the strategy mall's subscriptions.
         /// </summary>
         private void AddPTradeServiceFunctions()
         {
@@ -153,6 +154,29 @@ namespace T2Sdk
                 data = data ?? "";
                 return Enumerable.Range(0, Math.Max(1, (data.Length + 29999) / 30000))
                     .Select(i => new T2Row { { F(44266), data.Substring(i * 30000, Math.Min(30000, data.Length - i * 30000)) } });
+            };
+            // ExtfinBpnEntrust (074's Shenzhen bond-repo panel, 019's repo rows): numbered, with its
+            // serial number.
+            functions[362222] = r =>
+            {
+                Account(r.Str(F(1032)));
+                if (r.Int(F(456)) <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
+                int no = NextNo();
+                return new[] { new T2Row { { "entrust_no", no }, { F(6678), no.ToString() }, { F(1356), Today } } };
+            };
+            // SchemeOrder and SchemeOrderAsync (018's algo schemes and the algo bar's per-stock
+            // orders): a scheme numbered with a detail per stock, whose codes come back under the
+            // names each reader takes.
+            functions[5180999] = r =>
+            {
+                Account(r.Str("1032"));
+                var stocks = r.Rows("50988").Select(s => s.Str("report_code")).ToList();
+                if (stocks.Count == 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme names no stock.");
+                long no = NextNo();
+                var details = T2StandInServer.Pack(stocks.Select(c => new T2Row { { "n_scheme_no", no }, { "scheme_details_no", c } }).ToList());
+                var codes = T2StandInServer.Pack(stocks.Select(c => new T2Row { { "batch_stock_code", c } }).ToList());
+                return new[] { new T2Row { { "2370", no }, { "2532", Today }, { "4280", Now }, { "4490", details },
+                    { "scheme_code", no }, { "create_date", Today }, { "create_time", Now }, { "stock_code_xml", codes } } };
             };
             // StratetgySubscribe and StratetgyFavorite (the strategy mall): the account stands
             // under accno; nothing comes back.

@@ -255,16 +255,42 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
-        public void AShanghaiBondRepoOrderIsNumberedByTheCounter()
+        public void AShanghaiAndAShenzhenBondRepoOrderAreNumberedByTheCounter()
         {
-            // As 074's bond-repo panel (BondRepoSHEntrustPanelViewModel) sends it for the user
-            // that the login gives with PTrade on.
+            // As 074's bond-repo panels (BondRepoSHEntrustPanelViewModel, BondRepoSZEntrustPanelViewModel)
+            // send them for the user that the login gives with PTrade on.
             var secu = Login.LoginTests.LogInOnPTrade();
             var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SecuBprBpnEntrust(
                 new SecuBprEntrustRequest(secu) { ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustProp = "0", RepurchaseDate = 20261215 })));
+            var shenzhen = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).ExtfinBpnEntrust(
+                new ExtfinBpnEntrustRequest(secu) { ExchangeType = "2", StockCode = "131810", EntrustAmount = 1000, EntrustBs = '1' })));
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Matches("^[0-9]+", reply.Response.EntrustNo);
+            Assert.False(shenzhen.HasError, shenzhen.ErrorInfo);
+            Assert.Matches("^[0-9]+", shenzhen.Response.EntrustNo);
+            Assert.Equal(T2Counter.Today, shenzhen.Response.InitDate);
+        }
+
+        // 018's algo scheme (AlgoDataCenter's add order): the counter numbers the scheme and lists
+        // its stocks.
+        [Fact]
+        public void AnAlgoSchemeIsNumberedWithItsStocks()
+        {
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeOrder(new SchemeOrderRequest(secu)
+            {
+                ExchangeType = "1", StrategyId = 3,
+                SchemeStocks = new System.Collections.Generic.List<AlgoSchemeStock>
+                {
+                    new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 },
+                    new AlgoSchemeStock { ReportCode = "000001", MarketNo = "2", EntrustDirection = "2", InsAmount = 200 }
+                }
+            })));
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.True(reply.Response.SchemeCode > 0);
+            Assert.Equal(new[] { "600000", "000001" }, reply.Response.SchemeInsCodes);
         }
 
         [Fact]
