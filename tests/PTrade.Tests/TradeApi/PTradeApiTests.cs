@@ -241,8 +241,13 @@ namespace PTrade.Tests.TradeApi
         [Fact]
         public void OnPTradeTheOrderDealPositionAndFundQueriesComeBack()
         {
-            // As the query screens run them, through the user that the login gives with PTrade on.
+            // As the query screens run them, through the user that the login gives with PTrade on,
+            // after a buy at 600000's last price, which fills at once.
             var secu = Login.LoginTests.LogInOnPTrade();
+            var bought = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(secu.BatchEntrust(new System.Collections.Generic.List<EntrustRequest>
+            {
+                new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0" }
+            })));
             var replies = Infrastructure.TradeDataTests.Run(() => new[]
             {
                 Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryEntrustInfo()),
@@ -252,6 +257,13 @@ namespace PTrade.Tests.TradeApi
             });
 
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
+            var no = Assert.Single(bought.Response.Responses).EntrustNo.Split(':')[0];
+            var data = (Bribebex.PBOXFAST.Infrastructure.SecuTradeData)secu.TradeData;
+            Assert.Contains(data.EntrustDictionary.Values, e => e.EntrustNo.StartsWith(no + "&") && e.BusinessAmount == 100);
+            Assert.Contains(data.GetDealInfos(d => d.StockCode == "600000"), d => d.BusinessAmount == 100 && d.BusinessPrice == 10.5);
+            Assert.Contains(data.PositionInfos, p => p.StockCode == "600000" && p.CurrentAmount > 0);
+            // PTradeApi's fund rows carry the available funds by exchange type, and no money type.
+            Assert.Contains(data.CapitalInfos, c => c.ExchangeType == "0");
         }
 
         [Fact]
