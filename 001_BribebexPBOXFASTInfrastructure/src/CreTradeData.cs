@@ -590,11 +590,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 }
                 else
                 {
-                    // Other node types use the reply's single Response object directly.
-                    CreditAssetInfo = creditAssetInfos.Response;
+                    // Other node types use the reply's one row: its Result where the API lists
+                    // it there (UFTApi), else its single Response object.
+                    CreditAssetInfo = creditAssetInfos.Result.FirstOrDefault() ?? creditAssetInfos.Response;
 
                     //未返回担保品可买金额时，取可用金额
-                    if (!creditAssetInfos.Response.HasAssureEnbuyBalance)
+                    if (!CreditAssetInfo.HasAssureEnbuyBalance)
                     {
                         // When the counter does not report the collateral buying amount, the
                         // available cash from the last capital query stands in. CapitalInfo must

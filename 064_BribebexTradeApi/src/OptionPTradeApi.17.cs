@@ -139,6 +139,7 @@ namespace Bribebex.TradeApi
                             item.EntrustDate = unpacker.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(3222));
                             item.EntrustTime = unpacker.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(584));
                             item.EntrustProp = unpacker.GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(1328));
+                            positionStr = unpacker.GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(3536));
                             // This must run after ExchangeType is read, because the formatted
                             // number depends on it. It replaces the raw value read a few lines
                             // above, so callers only see the formatted form.

@@ -121,6 +121,7 @@ namespace Bribebex.TradeApi
                             item.BusinessAmount = unpacker.GetInt("BusinessAmount");
                             item.BusinessPrice = unpacker.GetDouble("BusinessPrice");
                             item.BusinessTime = unpacker.GetInt("BusinessTime");
+                            positionStr = unpacker.GetStr("position_str");
                             // This runs after ExchangeType is read because the formatting depends
                             // on the exchange. It replaces the raw EntrustNo read a few lines
                             // above.

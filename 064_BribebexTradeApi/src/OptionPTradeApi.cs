@@ -256,7 +256,7 @@ namespace Bribebex.TradeApi
         /// <returns>备兑证券划转应答任务，使用await</returns>
         public Task<Reply<OptionCoveredTransResponse>> OptionCoveredTrans(OptionCoveredTransRequest request)
         {
-            return OptionCoveredTransReq(request);
+            return CoveredTrans(request);
         }
         
         /// <summary>

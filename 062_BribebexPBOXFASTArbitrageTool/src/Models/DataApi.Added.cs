@@ -185,7 +185,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             var request = new WithdrawRequest(SecuUser)
             {
                 EntrustNo = withdraw.EntrustNo,
-                ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(withdraw.ExchangeType),
+                ExchangeType = withdraw.ExchangeType?.MarketCodeToExchangeType(),
             };
             var reply = Wait(() => SecuUser.SecuApiService.Withdraw(request));
             return new StockWithdrawResponse()
