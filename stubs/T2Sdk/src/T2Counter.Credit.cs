@@ -64,6 +64,15 @@ namespace T2Sdk
                 { "business_time", d.Time }, { "real_type", '0' }, { "real_status", '0' }, { "entrust_no", d.Order.No.ToString() }, { "entrust_prop", d.Order.Prop },
                 { "business_id", d.SerialNo.ToString() }, { "position_str", position }
             });
+            // PTradeApi.QueryMarginCapital (which UFTApi hands the credit funds query to): the
+            // credit account's funds, under the names of its hidden lookup (F).
+            functions[362819] = r =>
+            {
+                var account = Account(r.Str(F(1032)));
+                double market = account.MarketValue(this);
+                return new[] { new T2Row { { F(5784), account.Balance }, { F(5818), EnableBalance(account) }, { F(13360), market }, { F(13934), account.Balance + market },
+                    { F(28132), account.Balance }, { F(35234), account.Debt }, { F(35204), account.Debt } } };
+            };
             functions[335504] = r =>
             {
                 var account = Account(r.Str("fund_account"));

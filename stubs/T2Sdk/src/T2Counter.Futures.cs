@@ -1,7 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the futures functions that FutuUFTApi sends
-// (LoginHelper.FutuLogin, which logs in through 331100 as the securities login does, the futures
-// trade data and the futures order panel): the order under its hidden lookup (F), the queries under
-// their plain names.
+// (LoginHelper.FutuLogin, which logs in through 331100 as the securities login does, and logs it
+// through 370900; the futures trade data, the futures order panel and the baskets): the order under
+// its hidden lookup (F), the cancel and the queries under their plain names.
 using System.Linq;
 
 namespace T2Sdk
@@ -16,6 +16,16 @@ namespace T2Sdk
                 var order = Entrust(Account(r.Str(F(1032))), r.Str(F(292)), r.Str(F(324)), r.Char(F(394)), r.Int(F(456)), r.Number(F(4306)), r.Str(F(1328)), "futures", r.Char(F(418)));
                 return new[] { new T2Row { { F(346), order.No.ToString() }, { F(584), order.Time.ToString() }, { F(518), order.Status } } };
             };
+            // FutuUFTApi.FutuWithdraw (Withdraw, and WithdrawAsync for the baskets): the cancelled
+            // order's status and the amount taken back.
+            functions[338217] = r =>
+            {
+                var order = Withdraw(Account(r.Str("fund_account")), r.Int("entrust_no"));
+                return new[] { new T2Row { { "entrust_status", order.Status }, { "withdraw_amount", order.WithdrawAmount } } };
+            };
+            // FutuUFTApi.FutuLoginLogInsert (the futures login and logout log), its fund account
+            // under "1206": an account the counter knows is answered, with the log's number.
+            functions[370900] = r => new[] { new T2Row { { "1206", Account(r.Str("1206")).FundAccount }, { "serial_no", NextNo() } } };
             // FutuUFTApi.QryBalance, QryEntrust, QryDeal, QryHold and QryContractCode.
             functions[338300] = r =>
             {

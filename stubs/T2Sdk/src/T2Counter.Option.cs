@@ -1,7 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the option functions that OptionPTradeApi
-// sends (LoginHelper.OptionLogin, the option trade data and the option order panel), each read and
-// answered under the names that API uses for it: camelCase, PascalCase, plain numbers, or its hidden
-// lookup (F).
+// sends (LoginHelper.OptionLogin, the option trade data, the option order, covered-lock and
+// exercise panels), each read and answered under the names that API uses for it: camelCase,
+// PascalCase, plain numbers, or its hidden lookup (F).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -42,7 +42,7 @@ namespace T2Sdk
             };
             // OptionPTradeApi.OptionQryEntrust, ReqOptionQryDeal, ReqOptionQryAsset and
             // QryPositionAsync: the option trade data's orders, deals, funds and positions.
-            functions[362844] = r => Page(Account(r.Str(F(1032))).Orders, r, F(3536), F(6116), (o, position) => new T2Row
+            functions[362844] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "option"), r, F(3536), F(6116), (o, position) => new T2Row
             {
                 { F(1356), o.Date }, { F(346), o.No.ToString() }, { F(1002), o.ExchangeType }, { F(1032), r.Str(F(1032)) }, { F(1060), o.Code }, { F(394), o.Bs },
                 { F(1086), o.Flag }, { F(1110), '0' }, { F(456), o.Amount }, { F(1138), o.Price }, { F(550), o.BusinessAmount }, { F(1240), o.BusinessPrice },
@@ -52,7 +52,7 @@ namespace T2Sdk
             {
                 { "InitDate", d.Order.Date }, { "ExchangeType", d.Order.ExchangeType }, { "FundAccount", r.Str("FundAccount", F(1032)) }, { "OptionCode", d.Order.Code },
                 { "EntrustBS", d.Order.Bs }, { "EntrustOC", d.Order.Flag }, { "CoveredFlag", '0' }, { "EntrustNo", d.Order.No.ToString() }, { "BusinessId", d.SerialNo.ToString() },
-                { "BusinessAmount", d.Amount }, { "BusinessPrice", d.Price }, { "BusinessTime", d.Time }
+                { "BusinessAmount", d.Amount }, { "BusinessPrice", d.Price }, { "BusinessTime", d.Time }, { "position_str", position }
             });
             functions[362846] = r =>
             {
@@ -70,6 +70,71 @@ namespace T2Sdk
                     { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "3536", position }
                 }, "17582");
             };
+            // OptionPTradeApi.AccountQryReq (OptionTradeData.QueryOptionFundAccount): the fund
+            // accounts of the option account's client, with their asset property.
+            functions[362857] = r =>
+            {
+                var client = Account(r.Str(F(1032))).ClientId;
+                return accounts.Values.Where(a => a.ClientId == client).Select(a => new T2Row { { F(1032), a.FundAccount }, { F(2732), a.AssetProp } });
+            };
+            // OptionPTradeApi.CoveredTrans (OptionCoveredTrans: the covered-lock panel, the baskets
+            // and the arbitrage tool): a lock ('1') takes the shares out of the stock account's
+            // holding for the option account's covered calls, an unlock gives them back; more than
+            // is held is refused. The number comes back under title_status, as the awaited option
+            // order's does.
+            functions[362850] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                long amount = r.Int("entrust_amount") * (r.Char("lock_direction") == '1' ? 1 : -1);
+                account.Holdings.TryGetValue(r.Str("stock_code"), out var holding);
+                if (amount == 0 || (holding?.Amount ?? 0) < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The stock account does not hold the amount to lock.");
+                if (holding == null) account.Holdings[r.Str("stock_code")] = holding = new T2Holding { Code = r.Str("stock_code"), ExchangeType = r.Str("exchange_type") };
+                holding.Amount -= amount;
+                var order = Keep(Account(r.Str("fund_account_opt")), r, "covered");
+                order.Status = '8';
+                return new[] { new T2Row { { "init_date", order.Date }, { "title_status", order.No.ToString() }, { "entrust_time", order.Time } } };
+            };
+            // OptionPTradeApi's UST, O32 and HTS exercises and their cancels (the exercise panel
+            // through the account's company): an exercise is numbered and kept reported until it is
+            // cancelled; the account is named by its holder account (one the counter does not know
+            // gets a number without entering the book).
+            foreach (var exercise in new[] { 362500, 362512, 362516 })
+            {
+                functions[exercise] = r =>
+                {
+                    var holder = accounts.Values.FirstOrDefault(a => a.StockAccounts.ContainsValue(r.Str("stock_account")));
+                    if (r.Int("entrust_amount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise amount must be positive.");
+                    return new[] { new T2Row { { "entrust_no", holder == null ? NextNo() : Keep(holder, r, "exercise").No }, { "init_date", Today } } };
+                };
+                functions[exercise + 1] = r =>
+                {
+                    var order = Withdraw(Account(r.Str("fund_account"), r.Str("stock_account")), r.Int("entrust_no"));
+                    return new[] { new T2Row { { "entrust_no", order.No }, { "entrust_status", order.Status } } };
+                };
+            }
+            // OptionPTradeApi.QueryUstExerciseEntrust and QueryUstCoveredEntrust: the account's
+            // exercises and covered locks.
+            functions[338503] = r => Kept(r, "exercise");
+            functions[339528] = r => Kept(r, "covered");
         }
+
+        /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept, never filled.</summary>
+        private T2Order Keep(T2Account account, T2Request r, string business)
+        {
+            var order = new T2Order
+            {
+                No = NextNo(), Code = r.Str("stock_code"), ExchangeType = r.Str("exchange_type"), Name = Code(r.Str("stock_code")).Name, Bs = r.Char("entrust_bs", "lock_direction"),
+                Amount = r.Int("entrust_amount"), Price = r.Number("entrust_price"), Prop = r.Str("entrust_prop"), Date = Today, Time = Now, Business = business
+            };
+            account.Orders.Add(order);
+            return order;
+        }
+
+        private IEnumerable<T2Row> Kept(T2Request r, string business) =>
+            Page(Account(r.Str("fund_account"), r.Str("stock_account")).Orders.Where(o => o.Business == business && Match(r.Str("stock_code"), o.Code)), r, "position_str", "request_num", (o, position) => new T2Row
+            {
+                { "init_date", o.Date }, { "entrust_no", o.No.ToString() }, { "exchange_type", o.ExchangeType }, { "stock_code", o.Code }, { "entrust_bs", o.Bs },
+                { "entrust_amount", o.Amount }, { "entrust_price", o.Price }, { "entrust_status", o.Status }, { "entrust_time", o.Time }, { "position_str", position }
+            });
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the functions of the services beside the
-// order panels, under the plain names their APIs write: the OTC fund subscription (OTCApi), the T+0
-// schemes (063, sent as PTradeApi sends them) and the borrowing intention order (IntentionApi).
+// order panels, under the plain names their APIs write: the OTC fund subscription, client query and
+// financial agreements (OTCApi), the T+0 schemes (063, sent as PTradeApi sends them) and the
+// borrowing intention order (IntentionApi).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,8 +9,35 @@ namespace T2Sdk
 {
     public sealed partial class T2Counter
     {
+        /// <summary>The counter's one financial-agreement template, which every agreement is signed against.</summary>
+        private const string AgreementTemplate = "1";
+        /// <summary>The signed financial agreements: the fund account, template, type, fund company (TA) and product of each, and its date.</summary>
+        private readonly List<(string FundAccount, string Model, char Type, string Ta, string Prod, int Date)> agreements = new List<(string, string, char, string, string, int)>();
+
         private void AddServiceFunctions()
         {
+            // OTCApi.QueryClientAll (OTCFundService.OpenAcct): the client of the account; the data
+            // file's clients are persons (organ_prop '0').
+            functions[14001] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return new[] { new T2Row { { "client_id", account.ClientId }, { "client_name", account.ClientName }, { "organ_prop", '0' }, { "corp_risk_level", 1L } } };
+            };
+            // OTCApi.QueryExteilgTemplate, QueryExteilgAgreement and SignExtAssetAgreement
+            // (OTCFundService.SignAgreement, before a subscription): the template, the account's
+            // agreements of a template, type, fund company and product, and a signature.
+            functions[362956] = r => new[] { new T2Row { { "agree_model_no", AgreementTemplate }, { "acct_exch_type", "" } } };
+            functions[362957] = r => Page(agreements.Where(a => a.FundAccount == Account(r.Str("FUND_ACCOUNT")).FundAccount && Match(r.Str("AGREE_MODEL_NO"), a.Model)
+                && Match(r.Str("AGREE_TYPE"), a.Type.ToString()) && Match(r.Str("PRODTA_NO"), a.Ta) && Match(r.Str("PROD_CODE"), a.Prod)), r, "POSITION_STR", "QUERY_REQUEST_NUM", (a, position) => new T2Row
+            {
+                { "AGREE_MODEL_NO", a.Model }, { "AGREE_TYPE", a.Type }, { "PRODTA_NO", a.Ta }, { "PROD_CODE", a.Prod }, { "SIGN_DATE", a.Date }, { "POSITION_STR", position }
+            });
+            functions[14102] = r =>
+            {
+                if (r.Str("agree_model_no") != AgreementTemplate) throw new T2Refusal(ErrorNoOrder, "No such agreement template.");
+                agreements.Add((Account(r.Str("fund_account")).FundAccount, AgreementTemplate, r.Char("agree_type"), r.Str("prodta_no"), r.Str("prod_code"), Today));
+                return new[] { new T2Row { { "serial_no", NextNo() } } };
+            };
             // OTCApi.SecumSubcribe (the OTC order panel's subscription): the amount leaves the funds
             // and buys shares of the product at 1.00 each, which the share query (QuerySecumShare) lists.
             functions[362939] = r =>
@@ -32,6 +60,9 @@ namespace T2Sdk
             });
             // PTradeApi.StrategySchemeEntrust (063's scheme dialog): a T+0 scheme numbered, with a
             // running detail ('1') for each stock of its list, answered in a list of the same kind.
+            // The counter's strategy stands in by placing each detail's first leg at once, an order
+            // of the account for the reported amount at the code's last price (a buy-first detail
+            // buys, a sell-first one sells); it trades nothing back.
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -41,6 +72,7 @@ namespace T2Sdk
                     scheme.Details.Add(new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Amount = stock.Int("report_amount"), Bs = stock.Char("entrust_bs"), Status = '1', Date = Today });
                 }
                 account.Schemes.Add(scheme);
+                foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
             };
@@ -50,12 +82,42 @@ namespace T2Sdk
             {
                 { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", '1' }, { "strategy_no", s.StrategyNo }, { "position_str", position }
             });
-            functions[362503] = r => Page(Account(r.Str("fund_account")).Schemes.Where(s => Match(r.Str("scheme_no"), s.No)).SelectMany(s => s.Details.Select(d => new KeyValuePair<T2Scheme, T2Order>(s, d))),
-                r, "position_str", "request_num", (p, position) => new T2Row
+            functions[362503] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")), r, "position_str", "request_num", (p, position) =>
+            {
+                var traded = Traded(p.Key, p.Value.Code);
+                return new T2Row
                 {
                     { "init_date", p.Value.Date }, { "scheme_no", p.Key.No }, { "strategy_no", p.Key.StrategyNo }, { "exchange_type", p.Value.ExchangeType }, { "scheme_code", p.Value.Code },
-                    { "scheme_detail_no", p.Value.No.ToString() }, { "scheme_detail_status", p.Value.Status }, { "report_amount", p.Value.Amount }, { "sell_amount", p.Value.BusinessAmount },
+                    { "scheme_detail_no", p.Value.No.ToString() }, { "scheme_detail_status", p.Value.Status }, { "report_amount", p.Value.Amount }, { "buy_amount", traded.Bought },
+                    { "buy_balance", traded.BuyBalance }, { "sell_amount", traded.Sold }, { "sell_balance", traded.SellBalance }, { "income_balance", traded.Income }, { "today_fare", 0d },
                     { "entrust_bs", p.Value.Bs }, { "position_str", position }
+                };
+            });
+            // PTradeApi.QueryDayTradeStrategyHisFloatIncome and QueryDayTradeStrategyFloatIncome
+            // (T0TradeService's history screen): each scheme, and each of its details, with what
+            // its strategy traded, on the scheme's date when that lies between the dates asked.
+            functions[362540] = r => Page(Account(r.Str("FundAccount")).Schemes.Where(s => Match(r.Str("SchemeNo"), s.No) && Between(s.Date, r.Int("BeginDate"), r.Int("EndDate"))),
+                r, "PositionStr", "QueryRequestNum", (s, position) =>
+                {
+                    var traded = Traded(s, null);
+                    return new T2Row
+                    {
+                        { "FundAccount", r.Str("FundAccount") }, { "InitDate", s.Date }, { "SchemeNo", s.No }, { "SchemeName", s.Name }, { "SchemeStatus", '1' }, { "BuyBalance", traded.BuyBalance },
+                        { "SellBalance", traded.SellBalance }, { "TodayIncome", traded.Income }, { "TodayFare", 0d }, { "ReportAmount", (double)s.Details.Sum(d => d.Amount) },
+                        { "DealAmount", (double)(traded.Bought + traded.Sold) }, { "PositionStr", position }
+                    };
+                });
+            functions[362525] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")).Where(p => Match(r.Str("scheme_code"), p.Value.Code) && Between(p.Value.Date, r.Int("begin_date"), r.Int("end_date"))),
+                r, "position_str", "query_request_num", (p, position) =>
+                {
+                    var traded = Traded(p.Key, p.Value.Code);
+                    return new T2Row
+                    {
+                        { "fund_account", r.Str("fund_account") }, { "init_date", p.Value.Date }, { "strategy_no", p.Key.StrategyNo }, { "scheme_no", p.Key.No },
+                        { "scheme_detail_no", p.Value.No.ToString() }, { "scheme_code", p.Value.Code }, { "exchange_type", p.Value.ExchangeType }, { "scheme_detail_status", p.Value.Status },
+                        { "report_amount", p.Value.Amount }, { "buy_amount", traded.Bought }, { "buy_balance", traded.BuyBalance }, { "sell_amount", traded.Sold },
+                        { "sell_balance", traded.SellBalance }, { "income_balance", traded.Income }, { "today_income", traded.Income }, { "today_fare", 0d }, { "position_str", position }
+                    };
                 });
             // IntentionApi.IntentionEntrust (008's borrowing order panel): an intention to borrow or
             // lend a stock, numbered.
@@ -66,5 +128,22 @@ namespace T2Sdk
                 return new[] { new T2Row { { "order_id", NextNo().ToString() } } };
             };
         }
+
+        /// <summary>The details of an account's schemes (those of one scheme when it is named), each with its scheme.</summary>
+        private IEnumerable<KeyValuePair<T2Scheme, T2Order>> Details(string fundAccount, string schemeNo) =>
+            Account(fundAccount).Schemes.Where(s => Match(schemeNo, s.No)).SelectMany(s => s.Details.Select(d => new KeyValuePair<T2Scheme, T2Order>(s, d)));
+
+        /// <summary>What a scheme's strategy bought and sold (of one code, or of all when none is named), and its income at the last prices.</summary>
+        private (long Bought, double BuyBalance, long Sold, double SellBalance, double Income) Traded(T2Scheme scheme, string code)
+        {
+            var legs = scheme.Orders.Where(o => code == null || o.Code == code).ToList();
+            long bought = legs.Where(o => o.Bs == '1').Sum(o => o.BusinessAmount), sold = legs.Where(o => o.Bs != '1').Sum(o => o.BusinessAmount);
+            double buyBalance = legs.Where(o => o.Bs == '1').Sum(o => o.BusinessAmount * o.BusinessPrice), sellBalance = legs.Where(o => o.Bs != '1').Sum(o => o.BusinessAmount * o.BusinessPrice);
+            double held = legs.Sum(o => (o.Bs == '1' ? 1 : -1) * o.BusinessAmount * LastPrice(o.Code));
+            return (bought, buyBalance, sold, sellBalance, sellBalance - buyBalance + held);
+        }
+
+        /// <summary>Whether a date lies between the dates a query asks for (a date it leaves at 0 bounds nothing).</summary>
+        private static bool Between(int date, long begin, long end) => (begin == 0 || date >= begin) && (end == 0 || date <= end);
     }
 }

@@ -57,6 +57,8 @@ namespace T2Sdk
         public string No, Name;
         public int StrategyNo, Date;
         public readonly List<T2Order> Details = new List<T2Order>();
+        /// <summary>The orders its strategy placed for the details.</summary>
+        public readonly List<T2Order> Orders = new List<T2Order>();
     }
 
     public sealed class T2Account
@@ -187,6 +189,7 @@ namespace T2Sdk
             AddCreditFunctions();
             AddFuturesFunctions();
             AddServiceFunctions();
+            AddSwapFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>

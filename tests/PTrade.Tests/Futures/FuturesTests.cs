@@ -11,22 +11,48 @@ namespace PTrade.Tests.Futures
     {
         // Through the futures account that LoginHelper.FutuLogin logs in at the shipped futures
         // station (FutuUFTApi), against the stand-in's account 10004: a buy to open at the
-        // contract's last price fills, and the hold query shows the long lots.
+        // contract's last price fills, and the hold query shows the long lots grown by it.
         [Fact]
         public void AFuturesOrderGetsItsNumberAndItsFillShowsInTheHolds()
         {
             var futures = Login.LoginTests.FuturesLogIn();
+            var data = (FutuTradeData)futures.TradeData;
+            int Held() => Infrastructure.TradeDataTests.Run(() =>
+            {
+                Infrastructure.TradeDataTests.Answer(data.QueryHoldInfo());
+                return data.HoldInfos.Where(h => h.ContractCode == "IF2512" && h.EntrustBS == '1').Sum(h => h.HoldAmount);
+            });
+            int before = Held();
             var order = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(futures.Api.Entrust(new FutuEntrustRequest(futures)
             {
                 ExchangeType = "F4", ContractCode = "IF2512", EntrustBS = '1', FuturesDirection = '1', EntrustAmount = 2, EntrustPrice = 3800
             })));
-            var data = (FutuTradeData)futures.TradeData;
-            Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(data.QueryHoldInfo()));
 
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.Matches("^[0-9]+$", order.Response.EntrustNo);
-            var held = Assert.Single(data.HoldInfos, h => h.ContractCode == "IF2512");
-            Assert.Equal(('1', 2), (held.EntrustBS, held.HoldAmount));
+            Assert.Equal(before + 2, Held());
+        }
+
+        // A buy below the contract's last price stays reported: the order panel's cancel takes
+        // it back whole, and a second cancel of it is refused.
+        [Fact]
+        public void AReportedFuturesOrderIsCancelledAndACancelledOneIsRefused()
+        {
+            var futures = Login.LoginTests.FuturesLogIn();
+            var (cancel, again) = Infrastructure.TradeDataTests.Run(() =>
+            {
+                var order = Infrastructure.TradeDataTests.Answer(futures.Api.Entrust(new FutuEntrustRequest(futures)
+                {
+                    ExchangeType = "F4", ContractCode = "IF2512", EntrustBS = '1', FuturesDirection = '1', EntrustAmount = 3, EntrustPrice = 3700
+                }));
+                Assert.False(order.HasError, order.ErrorInfo);
+                var withdraw = new FutuWithdrawRequest(futures) { ExchangeType = "F4", EntrustNo = order.Response.EntrustNo };
+                return (Infrastructure.TradeDataTests.Answer(futures.Api.Withdraw(withdraw)), Infrastructure.TradeDataTests.Answer(futures.Api.Withdraw(withdraw)));
+            });
+
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal(('6', 3), (cancel.Response.EntrustStatus, cancel.Response.WithdrawAmount));
+            Assert.True(again.HasError);
         }
     }
 }

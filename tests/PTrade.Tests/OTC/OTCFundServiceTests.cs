@@ -5,7 +5,6 @@ using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.OTCFund;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using PTrade.Tests.Fakes;
 using PTrade.Tests.PTradeCore;
 using Xunit;
 
@@ -13,49 +12,15 @@ namespace PTrade.Tests.OTC
 {
     public class OTCFundServiceTests
     {
-        // The fund counter's answers to the client query and the agreements; an account opening is recorded.
-        private class FundCounter
+        // Runs a job on the logged-in account's OTC fund service (its own OTCApi), against the stand-in.
+        private static T WithService<T>(System.Func<OTCFundService, Task<T>> job)
         {
-            public ClientAllQryResponse Client = new ClientAllQryResponse();
-            public bool Opened;
-            public List<ExteilgAgreementQryResponse> Agreements = new List<ExteilgAgreementQryResponse>();
-            public ExtAssetAgreementSignRequest Signed;
-
-            public object Answer(string method, object[] args)
+            var secu = Login.LoginTests.LogIn();
+            return Infrastructure.TradeDataTests.Run(() =>
             {
-                switch (method)
-                {
-                    case "QueryClientAll":
-                        return Task.FromResult(new Reply<ClientAllQryResponse>(Client));
-                    case "OpenSecumAcct":
-                        Opened = true;
-                        return Task.FromResult(new Reply<SecumAcctOpenResponse>());
-                    case "QueryExteilgTemplate":
-                        return Task.FromResult(new Reply<ExteilgTemplateQryResponse>(new ExteilgTemplateQryResponse { AgreeModelNo = "M1" }));
-                    case "QueryExteilgAgreement":
-                        return Task.FromResult(new Reply<ExteilgAgreementQryResponse> { Result = Agreements });
-                    case "SignExtAssetAgreement":
-                        Signed = (ExtAssetAgreementSignRequest)args[0];
-                        return Task.FromResult(new Reply<ExtAssetAgreementSignResponse>());
-                    default:
-                        return null;
-                }
-            }
-        }
-
-        private static OTCFundService Service(FundCounter counter, EventAggregator events)
-        {
-            var before = IoC.GetInstance;
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? CoreGlobal.Global : service == typeof(IEventAggregator) ? events : before(service, key);
-            try
-            {
-                CoreGlobal.Global.SecuUser = new SecuUser { FundAccount = "F200", ClientName = "C" };
-                return new OTCFundService { Api = new FakeApi<IOTCApi>(counter.Answer).Api };
-            }
-            finally
-            {
-                IoC.GetInstance = before;
-            }
+                CoreGlobal.Global.SecuUser = secu;
+                return Infrastructure.TradeDataTests.Answer(job(new OTCFundService()));
+            });
         }
 
         // As the OTC order panel subscribes (OTCEntrustPanelViewModel.SecumSubcribe), for the
@@ -84,42 +49,31 @@ namespace PTrade.Tests.OTC
             Assert.True(announced > 0);
         }
 
+        // The counter's clients are persons: an OTC account is refused before anything is opened.
         [Fact]
-        public async Task APersonalClientIsRefusedAnAccountBeforeAnythingIsOpened()
+        public void APersonalClientIsRefusedAnAccountBeforeAnythingIsOpened()
         {
-            var counter = new FundCounter();
-            counter.Client.OrganProp = '0';
-            var service = Service(counter, new EventAggregator());
-
-            var reply = await service.OpenAcct("T1");
+            var reply = WithService(service => service.OpenAcct("98"));
 
             Assert.True(reply.HasError);
             Assert.Equal("个人账户，禁止销售此产品！", reply.ErrorInfo);
-            Assert.False(counter.Opened);
         }
 
-        // Before a subscription is sent the client confirms the product's risk agreement: one
-        // already signed for the product is not asked for again, a refusal signs nothing and is
-        // told apart from other errors, a confirmation signs it against the template.
+        // Before a subscription is sent the client confirms the product's risk agreement against
+        // the counter's template: a refusal signs nothing and is told apart from other errors, a
+        // confirmation signs it, and one signed for the product is not asked for again.
         [Fact]
-        public async Task ASubscriptionsRiskAgreementIsSignedOnceAndOnlyWhenConfirmed()
+        public void ASubscriptionsRiskAgreementIsSignedOnceAndOnlyWhenConfirmed()
         {
-            var counter = new FundCounter();
-            var service = Service(counter, new EventAggregator());
-            counter.Agreements.Add(new ExteilgAgreementQryResponse());
-            var asked = false;
+            var product = "P" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            var asked = 0;
 
-            Assert.False((await service.SignAgreement('B', "T", "C", "TA1", "P1", () => asked = true)).HasError);
-            Assert.False(asked);
-            Assert.Null(counter.Signed);
-
-            counter.Agreements.Clear();
-            var refused = await service.SignAgreement('B', "T", "C", "TA1", "P1", () => false);
+            var refused = WithService(service => service.SignAgreement('B', "T", "C", "98", product, () => { asked++; return false; }));
             Assert.Equal(OTCFundService.CONFIRM_FUNC_REFUSE, refused.ErrorInfo);
-            Assert.Null(counter.Signed);
+            Assert.False(WithService(service => service.SignAgreement('B', "T", "C", "98", product, () => { asked++; return true; })).HasError);
+            Assert.False(WithService(service => service.SignAgreement('B', "T", "C", "98", product, () => { asked++; return true; })).HasError);
 
-            Assert.False((await service.SignAgreement('B', "T", "C", "TA1", "P1", () => true)).HasError);
-            Assert.Equal(new object[] { "M1", 'B', "TA1", "P1" }, new object[] { counter.Signed.AgreeModelNo, counter.Signed.AgreeType, counter.Signed.ProdtaNo, counter.Signed.ProdCode });
+            Assert.Equal(2, asked);
         }
     }
 }

@@ -5,9 +5,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.ProgrammaticT0;
+using Bribebex.PTrade.ProgrammaticT0.Models;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
-using PTrade.Tests.Fakes;
 using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Core;
@@ -28,20 +28,28 @@ namespace PTrade.Tests.ProgrammaticT0
         [Fact]
         public void ATPlusZeroSchemeGetsItsNumberAndItsStocksHoldingIsCountedFromTheCounter()
         {
-            var secu = Login.LoginTests.LogIn();
-            var scheme = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
-            {
-                StrategyNo = 501, SchemeName = "T0",
-                SchemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo> { new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 700, EntrustBS = '2' } }
-            })));
+            var scheme = Scheme(501, ("600000", 700));
 
             Assert.False(scheme.HasError, scheme.ErrorInfo);
             Assert.Matches("^[0-9]+$", scheme.Response.SchemeNo);
-            WithUser(() => secu, new Box(), t0 =>
+            WithUser(new Box(), t0 =>
             {
                 t0.QueryStrategyScheme().Wait();
                 Assert.Equal(700, t0.GetSchemeAmount("600000"));
             });
+        }
+
+        // A buy-first scheme of the logged-in account, as the scheme dialog sends it: the counter's
+        // strategy buys each stock's reported amount at once at its last price.
+        private static Reply<StrategySchemeEntrustResponse> Scheme(int strategyNo, params (string Code, int Amount)[] stocks) => Scheme(Login.LoginTests.LogIn(), strategyNo, stocks);
+
+        private static Reply<StrategySchemeEntrustResponse> Scheme(SecuUser secu, int strategyNo, params (string Code, int Amount)[] stocks)
+        {
+            return Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
+            {
+                StrategyNo = strategyNo, SchemeName = "T0",
+                SchemeCodeInfos = stocks.Select(s => new DayTradeStrategySchemeCodeInfo { SchemeCode = s.Code, ExchangeType = "1", ReportAmount = s.Amount, EntrustBS = '1' }).ToList()
+            })));
         }
 
         // The dialog the error path shows: it keeps what it was given.
@@ -53,13 +61,11 @@ namespace PTrade.Tests.ProgrammaticT0
             public MessageBoxImage Icon { get; set; }
         }
 
-        // Runs a job on a service built for the fund account over the counter: the program's shared
-        // settings, an event aggregator and the message box the error path asks for.
-        private static void WithService(Func<string, object[], object> counter, Box box, Action<T0TradeService> job, string account = "71063") =>
-            WithUser(() => new SecuUser { FundAccount = account, ClientId = account, Api = new FakeApi<ISecuApi>(counter).Api }, box, job);
-
-        private static void WithUser(Func<SecuUser> secu, Box box, Action<T0TradeService> job)
+        // Runs a job on a service built for the logged-in account (or the user given): the
+        // program's shared settings, an event aggregator and the message box the error path asks for.
+        private static void WithUser(Box box, Action<T0TradeService> job, Func<SecuUser> secu = null)
         {
+            var logIn = secu ?? Login.LoginTests.LogIn;
             var global = PTradeCore.CoreGlobal.Global;
             var events = new EventAggregator();
             var user = global.SecuUser;
@@ -67,7 +73,7 @@ namespace PTrade.Tests.ProgrammaticT0
             IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? events : service == typeof(IMessageBox) ? (object)box : null;
             try
             {
-                global.SecuUser = secu();
+                global.SecuUser = logIn();
                 job(new T0TradeService());
             }
             finally
@@ -77,82 +83,73 @@ namespace PTrade.Tests.ProgrammaticT0
             }
         }
 
-        private static Task<Reply<T>> Rows<T>(params T[] rows) where T : IResponse, new() => Task.FromResult(new Reply<T> { Result = rows.ToList() });
-
         // A scheme query that names no account is refused by the counter (the stand-in).
         [Fact]
         public void ASchemeQueryErrorShowsTheCountersText()
         {
             var box = new Box();
             Infrastructure.TradeDataTests.Connect();
-            WithUser(() => new SecuUser { FundAccount = "", Api = new UFTApi() }, box, t0 =>
+            WithUser(box, t0 =>
             {
                 // The dialog itself needs WPF's Application, which Mono lacks, so the call ends in
                 // an exception once the box has its text.
                 try { t0.QueryStrategyScheme().Wait(); } catch (AggregateException) { }
-            });
+            }, () => new SecuUser { FundAccount = "", Api = new UFTApi() });
 
             Assert.Contains("names no fund account", box.Message);
             Assert.Equal("查询方案", box.Caption);
         }
 
+        // The history screen asks the counter for the schemes' income between two dates and for a
+        // stock's detail: a scheme made today is listed from today, and not from tomorrow.
         [Fact]
-        public void TheHistoryDetailKeepsOnlyRowsFromTheStartDate()
+        public void TheHistoryListsTheSchemesAndTheirStocksOfTheDatesAsked()
         {
-            WithService((method, args) =>
+            var scheme = Scheme(502, ("600001", 300)).Response.SchemeNo;
+            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd")), tomorrow = int.Parse(DateTime.Now.AddDays(1).ToString("yyyyMMdd"));
+            WithUser(new Box(), t0 =>
             {
-                if (method == "QueryDayTradeStrategyHisFloatIncome")
-                    return Rows(new DayTradeStrategyHisFloatIncomeQryResponse { InitDate = 20261201, SchemeNo = "S1" });
-                return Rows(
-                    new DayTradeStrategyFloatIncomeQryResponse { InitDate = 20261130, SchemeNo = "S1" },
-                    new DayTradeStrategyFloatIncomeQryResponse { InitDate = 20261202, SchemeNo = "S1" });
-            }, new Box(), t0 =>
-            {
-                t0.QueryHisStrategyScheme(20261201, 20261210, "S1").Wait();
-                t0.QueryHisStrategySchemeDetail(20261201, 20261210, "S1", "600000");
+                t0.QueryHisStrategyScheme(today, today, scheme).Wait();
+                t0.QueryHisStrategySchemeDetail(today, today, scheme, "600001");
+                Assert.Equal(today, t0.HisStrategySchemeInfos.Single().InitDate);
+                Assert.True(SpinWait.SpinUntil(() => t0.HisStrategySchemeDetailInfos?.Count == 1, 5000));
+                Assert.Equal(300, t0.HisStrategySchemeDetailInfos.Single().ReportAmount);
 
-                Assert.Equal(20261201, t0.HisStrategySchemeInfos.Single().InitDate);
-                Assert.Equal(20261202, t0.HisStrategySchemeDetailInfos.Single().InitDate);
+                t0.QueryHisStrategyScheme(tomorrow, tomorrow, scheme).Wait();
+                Assert.Empty(t0.HisStrategySchemeInfos);
             });
         }
 
+        // The income curve starts at each scheme's income from the counter and adds a point at the
+        // stocks' quoted prices: the strategy's buy of 700 at the counter's last price 10.50,
+        // held at the quote's 10.20, is 210 down.
         [Fact]
         public void TheIncomeCurveAddsEachSchemesDetailIncomeAtTheLastPrice()
         {
-            WithService((method, args) =>
-            {
-                if (method == "QueryStrategySchemeInfo")
-                    return Rows(new StrategySchemeInfoQryResponse { SchemeNo = "S1", StrategyNo = 701 }, new StrategySchemeInfoQryResponse { SchemeNo = "S2", StrategyNo = 702 });
-                if (method == "QueryStrategySchemeDetail")
-                    return ((StrategySchemeDetailQryRequest)args[0]).SchemeNo == "S1"
-                        ? Rows(new StrategySchemeDetailQryResponse { SchemeCode = "600063", ExchangeType = "1" })
-                        : Rows(new StrategySchemeDetailQryResponse
-                        {
-                            SchemeCode = "600064", ExchangeType = "1", SellAmount = 1000, SellBalance = 10500,
-                            BuyAmount = 1500, BuyBalance = 15000, TodayIncome = 100, TodayFare = 5
-                        });
-                return method == "QueryStrategySchemeEntrust" ? Rows<StrategySchemeEntrustQryResponse>() : (object)Rows<StrategySchemeDealQryResponse>();
-            }, new Box(), t0 =>
+            var scheme = Scheme(701, ("600064", 700)).Response.SchemeNo;
+            var other = Scheme(702, ("600002", 100)).Response.SchemeNo;
+            WithUser(new Box(), t0 =>
             {
                 var market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1");
                 ((QuaberixQuoteAdapter)QuaberixContext.QuoteAdapter).Publish(new QuoteSnapshot { ProdCode = "600064", MarketCode = market, LastPrice = 10.2m });
                 t0.QueryStrategyScheme().Wait();
-                var other = t0.StrategySchemeInfos[1].TotalIncomeData;
+                var curve = t0.StrategySchemeInfos.Single(i => i.SchemeNo == scheme).TotalIncomeData;
                 // The curve starts at the counter's income less fares.
-                Assert.Equal(95, other.Single().TotalIncome, 6);
+                Assert.Equal(0, curve.Single().TotalIncome, 6);
 
-                t0.StrategySchemeInfo = t0.StrategySchemeInfos[0];
+                // The selected scheme's curve grows on the UI thread, which tests lack: another is selected.
+                t0.StrategySchemeInfo = t0.StrategySchemeInfos.Single(i => i.SchemeNo == other);
                 t0.DrawTotalIncomePoint();
 
-                // Sold 10500 less bought 15000, plus the 500 still held at 10.2, less the fare 5.
-                Assert.True(SpinWait.SpinUntil(() => other.Count == 2, 5000));
-                Assert.Equal(595, other[1].TotalIncome, 6);
+                Assert.True(SpinWait.SpinUntil(() => curve.Count == 2, 5000));
+                Assert.Equal(-210, curve[1].TotalIncome, 6);
             });
         }
 
         // A scheme detail's status as the counter pushes it on the detail topic.
-        private static byte[] DetailStatus(string schemeNo, int strategyNo, string detailNo, char status)
+        private static byte[] DetailStatus(string account, StrategySchemeInfo scheme, char status)
         {
+            var detail = scheme.StrategySchemeDetailInfos.Single();
             var packer = new TORREBEX.Communication.T2Packer();
             packer.BeginPack();
             packer.AddField("fund_account");
@@ -161,16 +158,33 @@ namespace PTrade.Tests.ProgrammaticT0
             packer.AddField("strategy_no", T2PackerFieldType.Int);
             packer.AddField("scheme_detail_no");
             packer.AddField("scheme_detail_status", T2PackerFieldType.Char);
-            packer.AddValue("71064"); packer.AddValue(20261213); packer.AddValue(schemeNo); packer.AddValue(strategyNo); packer.AddValue(detailNo); packer.AddValue(status);
+            packer.AddValue(account); packer.AddValue(detail.InitDate); packer.AddValue(scheme.SchemeNo); packer.AddValue(scheme.StrategyNo); packer.AddValue(detail.SchemeDetailNo); packer.AddValue(status);
             packer.EndPack();
             return packer.PackerBuffer;
         }
 
-        // Pushes come on the program's shared T2 connection, pointed here at this class's stand-in,
-        // under the topics named in the settings, for the account's own subscriber (an account no
-        // other test's service shares). Only strategies above 500 are the T+0 service's: a
-        // detail push for another leaves its stock's holding as it was. Entrust pushes are read by
-        // the counter API and kept for the selected scheme only.
+        // An order of a scheme as the counter pushes it on the entrust topic, under the names the
+        // trade API reads it by (its hidden lookup, FieldNames.Get).
+        private static byte[] SchemeEntrust(string account, string schemeNo, string entrustNo)
+        {
+            var packer = new TORREBEX.Communication.T2Packer();
+            packer.BeginPack();
+            packer.AddField(FieldNameTable.FieldNames.Get(151246160963L));
+            packer.AddField(FieldNameTable.FieldNames.Get(151246288659L));
+            packer.AddField(FieldNameTable.FieldNames.Get(151246133788L));
+            packer.AddField(FieldNameTable.FieldNames.Get(151246744961L));
+            packer.AddField("entrust_no");
+            packer.AddValue(account); packer.AddValue(schemeNo); packer.AddValue("1"); packer.AddValue("600065"); packer.AddValue(entrustNo);
+            packer.EndPack();
+            return packer.PackerBuffer;
+        }
+
+        // Pushes come on the program's shared T2 connection, pointed at the stand-in, under the
+        // topics named in the settings, for the account's own subscriber (a user of an account no
+        // other test's service shares, on the shipped trade API, its schemes at the counter). Only
+        // strategies above 500 are the T+0 service's: a detail push for another leaves its stock's
+        // holding as it was. Entrust pushes are read by the trade API and kept for the selected
+        // scheme only.
         [Fact]
         public void SchemePushesRecountTheHoldingAndListTheSelectedSchemesEntrusts()
         {
@@ -181,38 +195,28 @@ namespace PTrade.Tests.ProgrammaticT0
             settings.SetItem("SchemeEntrustTopic", "t0.entrust");
             try
             {
-                WithService((method, args) =>
+                SecuUser secu = null;
+                WithUser(new Box(), t0 =>
                 {
-                    if (method == "QueryStrategySchemeInfo")
-                        return Rows(new StrategySchemeInfoQryResponse { SchemeNo = "S1", StrategyNo = 701 }, new StrategySchemeInfoQryResponse { SchemeNo = "S2", StrategyNo = 400 });
-                    if (method == "OnSchemeEntrustReturn")
-                        return new SchemeEntrustReturn { SchemeNo = System.Text.Encoding.ASCII.GetString((byte[])args[0]), EntrustNo = "88", StockCode = "600065", StockName = "s" };
-                    if (method == "QueryStrategySchemeEntrust")
-                        return Rows<StrategySchemeEntrustQryResponse>();
-                    if (method == "QueryStrategySchemeDeal")
-                        return Rows<StrategySchemeDealQryResponse>();
-                    return ((StrategySchemeDetailQryRequest)args[0]).SchemeNo == "S1"
-                        ? Rows(new StrategySchemeDetailQryResponse { InitDate = 20261213, SchemeDetailNo = "11", SchemeCode = "600065", SchemeDetailStatus = '1', ReportAmount = 1000, SellAmount = 400 })
-                        : Rows(new StrategySchemeDetailQryResponse { InitDate = 20261213, SchemeDetailNo = "12", SchemeCode = "600066", SchemeDetailStatus = '1', ReportAmount = 500 });
-                }, new Box(), t0 =>
-                {
+                    string mine = Scheme(secu, 703, ("600065", 1000)).Response.SchemeNo, others = Scheme(secu, 400, ("600066", 500)).Response.SchemeNo;
                     t0.QueryStrategyScheme().Wait();
-                    Assert.Equal(600, t0.GetSchemeAmount("600065"));
+                    var scheme = t0.StrategySchemeInfos.Single(i => i.SchemeNo == mine);
+                    Assert.Equal(1000, t0.GetSchemeAmount("600065"));
                     var account = new Dictionary<string, string> { ["fund_account"] = "71064" };
 
-                    Assert.Equal(1, server.Publish("t0.detail", account, DetailStatus("S2", 400, "12", '3')));
-                    Assert.Equal(1, server.Publish("t0.detail", account, DetailStatus("S1", 701, "11", '3')));
+                    server.Publish("t0.detail", account, DetailStatus("71064", t0.StrategySchemeInfos.Single(i => i.SchemeNo == others), '3'));
+                    server.Publish("t0.detail", account, DetailStatus("71064", scheme, '3'));
 
                     Assert.True(SpinWait.SpinUntil(() => t0.GetSchemeAmount("600065") == 0, 5000));
                     Assert.Equal(500, t0.GetSchemeAmount("600066"));
-                    Assert.Equal('3', t0.StrategySchemeInfos[0].StrategySchemeDetailInfos[0].SchemeDetailStatus);
+                    Assert.Equal('3', scheme.StrategySchemeDetailInfos[0].SchemeDetailStatus);
 
-                    t0.StrategySchemeInfo = t0.StrategySchemeInfos[0];
-                    server.Publish("t0.entrust", account, System.Text.Encoding.ASCII.GetBytes("S2"));
-                    server.Publish("t0.entrust", account, System.Text.Encoding.ASCII.GetBytes("S1"));
-                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos.Any(e => e.SchemeNo == "S1"), 5000));
-                    Assert.Equal("88", t0.EntrustInfos.Single().EntrustNo);
-                }, "71064");
+                    t0.StrategySchemeInfo = scheme;
+                    server.Publish("t0.entrust", account, SchemeEntrust("71064", others, "87"));
+                    server.Publish("t0.entrust", account, SchemeEntrust("71064", mine, "88"));
+                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos.Any(e => e.SchemeNo == mine), 5000));
+                    Assert.Equal("88&1", t0.EntrustInfos.Single().EntrustNo);
+                }, () => secu = new SecuUser { FundAccount = "71064", ClientId = "71064", QueryRequestNum = 50, Api = new UFTApi() });
             }
             finally
             {

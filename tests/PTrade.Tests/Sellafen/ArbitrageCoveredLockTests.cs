@@ -1,10 +1,5 @@
-using System.Collections.Generic;
-using System.Threading.Tasks;
+using System.Linq;
 using Bribebex.PBOXFAST.ArbitrageTool.Models;
-using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.TradeApi;
-using Bribebex.WPF.Core;
-using PTrade.Tests.Fakes;
 using SELLAFEN;
 using Xunit;
 
@@ -12,80 +7,50 @@ namespace PTrade.Tests.Sellafen
 {
     // The arbitrage tool's covered lock (StockCoveredLock, which the SELLAFEN modules call through
     // IDataApi) sends the counter a covered transfer on the option user's fund account of asset
-    // property '0', and hands the counter's answer or error back in the modules' terms.
+    // property '0', and hands the counter's answer or error back in the modules' terms. Through the
+    // option account that LoginHelper.OptionLogin logs in and the T2 stand-in, where the client's
+    // cash account 10001 holds 600000.
     public class ArbitrageCoveredLockTests
     {
-        // The counter records the covered transfer it is sent and answers it, or refuses it with Error.
-        private class CoveredCounter
+        private static StockCoveredLockResponse Lock(long amount, char direction)
         {
-            public OptionCoveredTransRequest Sent;
-            public string Error;
-
-            public object Answer(string method, object[] args)
+            var option = Login.LoginTests.OptionLogIn();
+            return Infrastructure.TradeDataTests.Run(() =>
             {
-                if (method != "OptionCoveredTrans")
-                {
-                    return null;
-                }
-                Sent = (OptionCoveredTransRequest)args[0];
-                var reply = new Reply<OptionCoveredTransResponse>();
-                if (Error != null)
-                {
-                    reply.SetError(Error);
-                }
-                else
-                {
-                    reply.Response = new OptionCoveredTransResponse { InitDate = 20261213, EntrustNo = "42", EntrustTime = 93000 };
-                }
-                return Task.FromResult(reply);
-            }
-        }
-
-        private static StockCoveredLockResponse Lock(CoveredCounter counter)
-        {
-            var global = PTradeCore.CoreGlobal.Global;
-            var before = IoC.GetInstance;
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? new EventAggregator() : null;
-            try
-            {
-                var user = new OptionUser { FundAccount = "300001", Api = new FakeApi<IOptionApi>(counter.Answer).Api };
-                var tradeData = new OptionTradeData(user);
-                tradeData.OptionFundAccountInfos = new List<AccountQryResponse>
-                {
-                    new AccountQryResponse { FundAccount = "300001", AssetProp = 'B' },
-                    new AccountQryResponse { FundAccount = "100001", AssetProp = '0' },
-                };
-                typeof(OptionUser).GetProperty("TradeData").SetValue(user, tradeData);
-                var api = new DataApi { OptionUser = user };
-                return api.StockCoveredLock(new StockCoveredLockRequest { ExchangeType = "SH", StockCode = "510050", EntrustAmount = 10000, LockDirection = '1' });
-            }
-            finally
-            {
-                IoC.GetInstance = before;
-            }
+                // As the option trade data loads them after the login: the client's fund accounts.
+                Assert.False(Infrastructure.TradeDataTests.Answer(option.TradeData.QueryOptionFundAccount()).HasError);
+                return new DataApi { OptionUser = option }.StockCoveredLock(new StockCoveredLockRequest { ExchangeType = "SH", StockCode = "600000", EntrustAmount = (int)amount, LockDirection = direction });
+            });
         }
 
         [Fact]
-        public void ACoveredLockGoesOutOnTheFundAccountAndComesBackWithItsOrderNumber()
+        public void ACoveredLockAndItsUnlockGoOutOnTheFundAccountAndComeBackWithTheirOrderNumbers()
         {
-            var counter = new CoveredCounter();
+            var held = Login.LoginTests.LogIn().TradeData;
+            long Held() => Infrastructure.TradeDataTests.Run(() =>
+            {
+                Infrastructure.TradeDataTests.Answer(held.QueryPositionInfo());
+                return (long)held.PositionInfos.Single(p => p.StockCode == "600000").HoldAmount;
+            });
+            long before = Held();
 
-            var response = Lock(counter);
+            var locked = Lock(1000, '1');
+            Assert.False(locked.HasError, locked.ErrorInfo);
+            Assert.Equal(before - 1000, Held());
+            var unlocked = Lock(1000, '2');
 
-            Assert.Equal("100001", counter.Sent.FundAccount);
-            Assert.Equal("300001", counter.Sent.FundAccountOpt);
-            Assert.Equal(10000, counter.Sent.EntrustAmount);
-            Assert.False(response.HasError);
-            Assert.Equal(42, response.EntrustNo);
+            Assert.False(unlocked.HasError, unlocked.ErrorInfo);
+            Assert.True(unlocked.EntrustNo > locked.EntrustNo && locked.EntrustNo > 0);
+            Assert.Equal(before, Held());
         }
 
         [Fact]
         public void ARefusedCoveredLockIsReportedAsAnError()
         {
-            var response = Lock(new CoveredCounter { Error = "not enough shares" });
+            var response = Lock(1000000000, '1');
 
             Assert.True(response.HasError);
-            Assert.Equal("not enough shares", response.ErrorInfo);
+            Assert.Contains("does not hold", response.ErrorInfo);
         }
     }
 }

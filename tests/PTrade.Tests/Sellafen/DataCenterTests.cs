@@ -6,9 +6,14 @@ using QUABERIX.Adapter.Quote;
 using QUABERIX.Core;
 using Newtonsoft.Json;
 using QUABERIX.Common.Models;
+using Bribebex.PBOXFAST.ArbitrageTool.Models;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
 using SELLAFEN;
 using SELLAFEN.DataCenter;
 using Xunit;
+using EntrustBS = SELLAFEN.EntrustBS;
+using EntrustStatus = SELLAFEN.EntrustStatus;
 
 namespace PTrade.Tests.Sellafen
 {
@@ -39,35 +44,44 @@ namespace PTrade.Tests.Sellafen
             }
         }
 
+        // The arbitrage tool's data service (062 DataApi) for the logged-in account, on its trade
+        // API and the T2 stand-in.
+        private static DataApi Api(Func<SecuUser> user = null)
+        {
+            var secu = Login.LoginTests.LogIn();
+            return Infrastructure.TradeDataTests.Run(() => new DataApi { SecuUser = user == null ? secu : user() });
+        }
+
+        // The plug-ins hand the program's order reports to the data service (UpdateSecuEntrust),
+        // which raises them to the modules' entrust data.
         [Fact]
         public void ReportsReachTheSubscribersOfTheirOrderAndAccountUntilCancelled()
         {
-            var api = new FakeDataApi();
+            var api = Api();
             var data = new EntrustData();
             data.SetDataApi(api);
             var order = new Recorder();
             var account = new Recorder();
             var other = new Recorder();
             data.AddSubscriber("600000" + "17", order);
-            data.AddSubscriber("A1", account, SubscriberLevel.Low);
+            data.AddSubscriber("10001", account, SubscriberLevel.Low);
             data.AddSubscriber("600000" + "18", other);
 
-            api.RaiseSecu(new StockEntrustQueryResponse { AccountID = "A1", StockCode = "600000", EntrustNo = "17", BusinessAmount = 100 });
+            api.UpdateSecuEntrust(new EntrustQryResponse { StockCode = "600000", EntrustNo = "17", BusinessAmount = 100 });
             data.CancelSubscriber("", order);
-            api.RaiseSecu(new StockEntrustQueryResponse { AccountID = "A1", StockCode = "600000", EntrustNo = "17", BusinessAmount = 200 });
+            api.UpdateSecuEntrust(new EntrustQryResponse { StockCode = "600000", EntrustNo = "17", BusinessAmount = 200 });
 
             Assert.Single(order.Received);
             Assert.Equal(2, account.Received.Count);
             Assert.Empty(other.Received);
-            Assert.Equal(200, data.GetResponse("60000017", new Account { AccountID = "A1" }).BusinessAmount);
+            Assert.Equal(200, data.GetResponse("60000017", new Account { AccountID = "10001" }).BusinessAmount);
         }
 
         [Fact]
         public void SettingsSavedThroughTheDataServiceLoadBackWithTheirValues()
         {
-            var api = new FakeDataApi();
             var data = new EntrustData();
-            data.SetDataApi(api);
+            data.SetDataApi(Api());
 
             data.Save("A1", "Grid", "portfolio", new Portfolio { Name = "IF", Amount = 3 });
             var loaded = data.Load<Portfolio>("A1", "Grid", "portfolio");
@@ -106,6 +120,9 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal(400, manager.BusinessBalance);
         }
 
+        // An order of the logged-in account that stays reported at the stand-in (600701 has no
+        // price there) is withdrawn and its rest placed again at the quote's level: the counter
+        // cancels the first and numbers the second.
         [Fact]
         public void AWithdrawnRestIsPlacedAgainAtItsLevelAndTheOrderFinishesWhenDealt()
         {
@@ -115,59 +132,77 @@ namespace PTrade.Tests.Sellafen
                 OfferInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = 10.02m, Amount = 500 } },
                 BidInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = 9.99m, Amount = 500 } },
             });
-            var api = new FakeDataApi();
+            var api = Api();
             var data = new EntrustData();
             data.SetDataApi(api);
+            var first = api.StockEntrust(new StockEntrustRequest { StockCode = "600701", ExchangeType = "SH", EntrustBS = EntrustBS.Buy, EntrustAmount = 100, EntrustPrice = 10.00 });
+            Assert.False(first.HasError, first.ErrorInfo);
             var manager = new WithdrawManager(data);
             var placed = new List<SELLAFEN.Request>();
             WithdrawInfo finished = null;
             var info = new WithdrawInfo(100)
             {
                 Code = "600701", Market = "SH", EntrustBS = EntrustBS.Buy, Handicap = Handicap.Sell1, Offset = 2, OffsetType = OffsetType.Value,
-                NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = "20", AccountID = "A1", EntrustAmount = 100 },
+                NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = first.EntrustNo, AccountID = "10001", EntrustAmount = 100 },
                 RequestAction = (i, r) => placed.Add(r), FinishEvent = i => finished = i,
             };
-            info.EntrustNos.TryAdd("60070120", false);
+            info.EntrustNos.TryAdd("600701" + first.EntrustNo, false);
             manager.AddWithdraw(info);
 
             manager.ManualWithdrawRedeem(info);
-            Assert.Equal("20", api.StockWithdrawals.Single().EntrustNo);
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = "20", EntrustAmount = 100, BusinessAmount = 30, EntrustStatus = EntrustStatus.EntrustState_nt_part_cancel });
+            Assert.Equal(EntrustStatus.EntrustState_nt_cancel, api.QueryStockEntrust("10001").Single(e => e.EntrustNo == first.EntrustNo).EntrustStatus);
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = first.EntrustNo, EntrustAmount = 100, BusinessAmount = 30, EntrustStatus = EntrustStatus.EntrustState_nt_part_cancel });
 
-            var again = api.StockOrders.Single();
+            var again = (StockEntrustRequest)placed.Single();
             Assert.Equal(70, again.EntrustAmount);
             Assert.Equal(10.04, again.EntrustPrice, 6);
-            Assert.Same(again, placed.Single());
             Assert.Equal(70, info.EntrustAmount);
             Assert.False(info.IsFinish);
+            var second = info.EntrustNos.Keys.Single().Substring("600701".Length);
+            Assert.Equal(70, api.QueryStockEntrust("10001").Single(e => e.EntrustNo == second).EntrustAmount);
 
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = "9", EntrustAmount = 70, BusinessAmount = 70, EntrustStatus = EntrustStatus.EntrustState_nt_success });
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = second, EntrustAmount = 70, BusinessAmount = 70, EntrustStatus = EntrustStatus.EntrustState_nt_success });
             Assert.Same(info, finished);
             Assert.Equal(0, info.EntrustAmount);
             Assert.Equal(100, info.Response.BusinessAmount);
         }
 
+        // A data service whose user names no account: the counter refuses the replacement, which
+        // ends the order.
         [Fact]
         public void ARefusedReplacementIsReportedAndEndsTheOrderAndAManualWithdrawPlacesNothing()
         {
-            var api = new FakeDataApi { StockAnswer = r => new StockEntrustResponse { HasError = true, ErrorInfo = "refused" } };
+            var api = Api(() => new SecuUser { FundAccount = "", Api = new UFTApi() });
             var data = new EntrustData();
             data.SetDataApi(api);
             var manager = new WithdrawManager(data);
-            string error = null;
-            var info = new WithdrawInfo(100) { Code = "600702", Market = "SH", EntrustBS = EntrustBS.Sell, NeedWithdraw = true, MaxWithDrawTimes = 1, ErrorAction = (i, r) => error = r.ErrorInfo };
+            var errors = new List<string>();
+            var placed = 0;
+            var info = new WithdrawInfo(100) { Code = "600702", Market = "SH", EntrustBS = EntrustBS.Sell, NeedWithdraw = true, MaxWithDrawTimes = 1, ErrorAction = (i, r) => errors.Add(r.ErrorInfo), RequestAction = (i, r) => placed++ };
             info.EntrustNos.TryAdd("60070231", false);
             manager.AddWithdraw(info);
             manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = "31", EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
-            Assert.Equal("refused", error);
+            Assert.Contains("names no fund account", Assert.Single(errors));
             Assert.True(info.IsFinish);
 
-            var other = new WithdrawInfo(100) { Code = "600702", Market = "SH", NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = "32", EntrustAmount = 100 } };
-            other.EntrustNos.TryAdd("60070232", false);
-            manager.AddWithdraw(other);
-            manager.ManualWithdraw(other);
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = "32", EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
-            Assert.Single(api.StockOrders);
+            // A manual withdraw of the logged-in account's reported order cancels it at the counter
+            // and places nothing again.
+            var live = Api();
+            var order = live.StockEntrust(new StockEntrustRequest { StockCode = "600702", ExchangeType = "SH", EntrustBS = EntrustBS.Buy, EntrustAmount = 100, EntrustPrice = 10.00 });
+            var liveData = new EntrustData();
+            liveData.SetDataApi(live);
+            var manual = new WithdrawManager(liveData);
+            var other = new WithdrawInfo(100)
+            {
+                Code = "600702", Market = "SH", NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = order.EntrustNo, AccountID = "10001", EntrustAmount = 100 },
+                ErrorAction = (i, r) => errors.Add(r.ErrorInfo), RequestAction = (i, r) => placed++
+            };
+            other.EntrustNos.TryAdd("600702" + order.EntrustNo, false);
+            manual.AddWithdraw(other);
+            manual.ManualWithdraw(other);
+            Assert.Equal(EntrustStatus.EntrustState_nt_cancel, live.QueryStockEntrust("10001").Single(e => e.EntrustNo == order.EntrustNo).EntrustStatus);
+            manual.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = order.EntrustNo, EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
+            Assert.Equal((1, 0), (errors.Count, placed));
             Assert.True(other.IsFinish);
         }
 

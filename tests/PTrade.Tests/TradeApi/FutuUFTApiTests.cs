@@ -52,37 +52,39 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal("7", raised.OrderRef);
         }
 
-        // The baskets send futures rows under request ids (EntrustAsync, WithdrawAsync) and find
-        // each row's number on the order raised with its request id, and a refusal under it.
+        // The baskets send futures rows under request ids (EntrustAsync, WithdrawAsync) through the
+        // futures account that LoginHelper.FutuLogin logs in, and find each row's number on the
+        // order raised with its request id, and a refusal under it: a buy at the contract's last
+        // price fills at the stand-in, so its cancel is refused.
         [Fact]
         public void ABasketsFuturesOrderIsRaisedWithItsRequestIdAndARefusedCancelComesBackUnderIt()
         {
-            var handler = Handler();
-            handler.Connect(5000);
-            var api = new FutuUFTApi(handler);
-            var raised = new System.Threading.Tasks.TaskCompletionSource<FutuQryEntrustResponse>();
-            api.EntrustReturn += order => raised.TrySetResult(order);
+            var futures = Login.LoginTests.FuturesLogIn();
+            var api = (FutuUFTApi)futures.Api;
             int order = RequestId.New(), cancel = RequestId.New();
+            var raised = new System.Threading.Tasks.TaskCompletionSource<FutuQryEntrustResponse>();
+            FutuEntrustReturnEventHandler seen = entrust => { if (entrust.RequestId == order) raised.TrySetResult(entrust); };
             var refused = new System.Threading.Tasks.TaskCompletionSource<int>();
             OnErrorResponse onError = (code, info, functionNo, requestId) => { if (requestId == cancel) refused.TrySetResult(functionNo); };
+            api.EntrustReturn += seen;
             UfxCallback.OnErrorResponse += onError;
             try
             {
-                Assert.Equal(order, api.EntrustAsync(new FutuEntrustRequest(null)
+                Infrastructure.TradeDataTests.Run(() => api.EntrustAsync(new FutuEntrustRequest(futures)
                 {
-                    FundAccount = "800001", ExchangeType = "F4", ContractCode = "IF2512", EntrustBS = '1', FuturesDirection = '1', HedgeType = '0', EntrustAmount = 2, EntrustPrice = 3800.2
+                    ExchangeType = "F4", ContractCode = "IF2512", EntrustBS = '1', FuturesDirection = '1', HedgeType = '0', EntrustAmount = 2, EntrustPrice = 3800.2
                 }, order));
-                // Never connected: the cancel fails in the transport.
-                Assert.Equal(cancel, new FutuUFTApi(Handler()).WithdrawAsync(new FutuWithdrawRequest(null) { FundAccount = "800001", EntrustNo = "1" }, cancel));
-
                 Assert.True(raised.Task.Wait(10000), "the order was not raised");
-                Assert.Equal(order, raised.Task.Result.RequestId);
-                Assert.Equal("800001", raised.Task.Result.FundAccount);
+                Assert.Matches("^[0-9]+$", raised.Task.Result.EntrustNo);
+                Assert.Equal("10004", raised.Task.Result.FundAccount);
+
+                Assert.Equal(cancel, Infrastructure.TradeDataTests.Run(() => api.WithdrawAsync(new FutuWithdrawRequest(futures) { ExchangeType = "F4", EntrustNo = raised.Task.Result.EntrustNo }, cancel)));
                 Assert.True(refused.Task.Wait(10000), "the cancel's refusal did not come back");
                 Assert.Equal(362451, refused.Task.Result);
             }
             finally
             {
+                api.EntrustReturn -= seen;
                 UfxCallback.OnErrorResponse -= onError;
             }
         }

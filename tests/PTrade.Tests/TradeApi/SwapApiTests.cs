@@ -34,9 +34,12 @@ namespace PTrade.Tests.TradeApi
                 UfxCallback.OnEntrustReply += listener;
                 try
                 {
+                    // The counter names the order's account by the token its swap login gave (account 10005).
+                    var login = api.SwapLogin(new SwapLoginRequest { FundAccount = "10005", Password = "111111" }).Result;
+                    Assert.False(login.HasError, login.ErrorInfo);
                     var request = new SwapSecuEntrustRequest(null)
                     {
-                        UserToken = "token", FundAccount = "100001", ContractId = "SW-ORDER-1", SecurityCode = "600570",
+                        UserToken = login.Response.UserToken, FundAccount = "10005", ContractId = "SW-ORDER-1", SecurityCode = "600570",
                         ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 300, EntrustPrice = 12.5
                     };
                     var result = api.SwapSecuEntrust(request).Result;
@@ -44,7 +47,7 @@ namespace PTrade.Tests.TradeApi
                     Assert.False(result.HasError, result.ErrorInfo);
                     Assert.NotNull(handedOn);
                     Assert.Equal("600570", handedOn.StockCode);
-                    Assert.Equal("100001", handedOn.FundAccount);
+                    Assert.Equal("10005", handedOn.FundAccount);
                     Assert.Equal(300, handedOn.EntrustAmount);
                     Assert.Equal(300, handedOn.EntrustingAmount);
                     Assert.Equal(12.5, handedOn.EntrustPrice);

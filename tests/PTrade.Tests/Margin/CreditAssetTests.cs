@@ -1,0 +1,28 @@
+using Bribebex.PBOXFAST.Infrastructure;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.Margin
+{
+    // The margin panels show the credit account's assets that CreTradeData.QueryCreditAssetInfo
+    // reads (after the funds, as the margin refresh does) through the trade API and the T2 stand-in.
+    public class CreditAssetTests
+    {
+        // The stand-in's credit account 10002 has a financing quota of 1,000,000.
+        [Fact]
+        public void TheCreditAssetsOfTheLoggedInCreditAccountAreTheCountersRow()
+        {
+            var credit = Login.LoginTests.CreditLogIn();
+            var data = (CreTradeData)credit.TradeData;
+            var reply = TradeDataTests.Run(() =>
+            {
+                TradeDataTests.Answer(data.QueryCapitalInfo());
+                return TradeDataTests.Answer(data.QueryCreditAssetInfo());
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Equal(1000000, data.CreditAssetInfo.FinMaxQuota, 6);
+            Assert.Equal(data.CapitalInfo.EnableBalance, data.CreditAssetInfo.AssureEnbuyBalance, 6);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Xunit;
+
+namespace PTrade.Tests.Option
+{
+    // The option trade data's order and deal queries page by the counter's position string, the
+    // user's page size at a time, until the counter has no more rows.
+    public class OptionQueryTests
+    {
+        // Through the option account that LoginHelper.OptionLogin logs in, against the stand-in's
+        // account 10003, with a page of one row: a buy at the contract's last price fills, one
+        // below it stays reported, and both orders and the fill come back.
+        [Fact]
+        public void TheOrderAndDealQueriesPageThroughMoreRowsThanAPageHolds()
+        {
+            var option = Login.LoginTests.OptionLogIn();
+            var data = option.TradeData;
+            OptionEntrustRequest Order(int amount, double price) => new OptionEntrustRequest(option)
+            {
+                ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = amount, EntrustPrice = price, EntrustProp = "0"
+            };
+            int pageSize = option.QueryRequestNum;
+            try
+            {
+                Infrastructure.TradeDataTests.Run(() =>
+                {
+                    Assert.Equal(2, Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { Order(5, 0.12), Order(7, 0.10) })).Response.SuccessNum);
+                    option.QueryRequestNum = 1;
+                    Assert.False(Infrastructure.TradeDataTests.Answer(data.QueryEntrustInfos()).HasError);
+                    return Infrastructure.TradeDataTests.Answer(data.QueryDealInfos());
+                });
+            }
+            finally
+            {
+                option.QueryRequestNum = pageSize;
+            }
+
+            Assert.Contains(data.EntrustDictionary.Values, o => o.EntrustAmount == 5 && o.EntrustStatus == '8');
+            Assert.Contains(data.EntrustDictionary.Values, o => o.EntrustAmount == 7 && o.EntrustStatus == '2');
+            Assert.Contains(data.DealDictionary.Values, d => d.BusinessAmount == 5);
+        }
+    }
+}
