@@ -24,7 +24,7 @@ public  char EntrustOC { [MethodImpl(MethodImplOptions.NoInlining)] get { return
             this.AssetProp = 'B';
         }
         public int BatchNo { get; set; }
-        public string ApprovalAmount { get; set; }
+        public int ApprovalAmount { get; set; }
         public string ClientNo { get; set; }
         public string EntrustMethod { get; set; }
         public string StockAccount { get; set; }

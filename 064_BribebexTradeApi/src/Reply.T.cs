@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Bribebex.TradeApi
 {
@@ -35,6 +37,24 @@ namespace Bribebex.TradeApi
             if (result.ErrorCode != S_OK)
             {
                 reply.SetError(result.ErrorCode, result.ErrorMessage);
+            }
+            else if (result.ResponseData != null && result.ResponseData.ResultSets.Count > 0)
+            {
+                // Each row of the first result set is read into a response, each property from the
+                // column of its name as the counter spells it (EntrustNo from entrust_no).
+                var rows = result.ResponseData.GetResultSet(0);
+                var properties = typeof(TResponse).GetProperties().Where(p => p.CanWrite && p.GetIndexParameters().Length == 0).ToList();
+                while (rows.MoveNext())
+                {
+                    var row = new TResponse();
+                    foreach (var property in properties)
+                    {
+                        var value = rows.Get(Regex.Replace(property.Name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToLowerInvariant(), property.PropertyType);
+                        if (value != null) property.SetValue(row, value);
+                    }
+                    reply.Result.Add(row);
+                }
+                reply.Response = reply.Result.FirstOrDefault() ?? reply.Response;
             }
             return reply;
         }

@@ -1,0 +1,36 @@
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using Xunit;
+
+namespace PTrade.Tests.Option
+{
+    // The subscription counter's exercise screens (023's UST exercise query, 028's USTCompany) send
+    // the exercise, its query and its cancel through the option user's trade API.
+    public class OptionExerciseTests
+    {
+        // Through the option account that LoginHelper.OptionLogin logs in, against the stand-in's
+        // account 10003 (holder account A000010003): an exercise is numbered and listed as
+        // reported, and the query screen's cancel takes it back.
+        [Fact]
+        public void AnExerciseIsListedReportedAndItsCancelShowsInTheExerciseQuery()
+        {
+            var option = Login.LoginTests.OptionLogIn();
+            OptionQryEntrustResponse Listed(string no) => Infrastructure.TradeDataTests.Run(() =>
+                Infrastructure.TradeDataTests.Answer(option.Api.QueryUstExerciseEntrust(new OptionQryEntrustRequest(option))).Result.Single(e => e.EntrustNo == no));
+
+            var exercise = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.Api.UstExercise(new OptionEntrustRequest(option)
+            {
+                StockAccount = "A000010003", ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', EntrustAmount = 2, EntrustPrice = 0.12
+            })));
+            Assert.False(exercise.HasError, exercise.ErrorInfo);
+            var no = exercise.Response.EntrustNo;
+            Assert.Equal(('2', 2), (Listed(no).EntrustStatus, Listed(no).EntrustAmount));
+
+            var cancel = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.Api.UstExerciseWithdraw(new OptionWithdrawRequest(option) { EntrustNo = no, ExchangeType = "1" })));
+
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal('6', Listed(no).EntrustStatus);
+        }
+    }
+}
