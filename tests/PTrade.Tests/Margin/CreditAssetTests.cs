@@ -8,12 +8,14 @@ namespace PTrade.Tests.Margin
     // reads (after the funds, as the margin refresh does) through the trade API and the T2 stand-in.
     public class CreditAssetTests
     {
-        // The stand-in's credit account 10002 has a financing quota of 1,000,000.
+        // The stand-in's credit account 10002 has a financing quota of 1,000,000. The trade data is
+        // the logged-in credit user's kind, made afresh so that the user's own refresh, which runs
+        // the same queries in the background, does not answer in between.
         [Fact]
         public void TheCreditAssetsOfTheLoggedInCreditAccountAreTheCountersRow()
         {
             var credit = Login.LoginTests.CreditLogIn();
-            var data = (CreTradeData)credit.TradeData;
+            var data = TradeDataTests.Run(() => new CreTradeData(credit));
             var reply = TradeDataTests.Run(() =>
             {
                 TradeDataTests.Answer(data.QueryCapitalInfo());
