@@ -1,0 +1,30 @@
+using Bribebex.PBOXFAST.Infrastructure;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.Margin
+{
+    // The margin panels show the credit account's assets that CreTradeData.QueryCreditAssetInfo
+    // reads (after the funds, as the margin refresh does) through the trade API and the T2 stand-in.
+    public class CreditAssetTests
+    {
+        // The stand-in's credit account 10002 has a financing quota of 1,000,000. The trade data is
+        // the logged-in credit user's kind, made afresh so that the user's own refresh, which runs
+        // the same queries in the background, does not answer in between.
+        [Fact]
+        public void TheCreditAssetsOfTheLoggedInCreditAccountAreTheCountersRow()
+        {
+            var credit = Login.LoginTests.CreditLogIn();
+            var data = TradeDataTests.Run(() => new CreTradeData(credit));
+            var reply = TradeDataTests.Run(() =>
+            {
+                TradeDataTests.Answer(data.QueryCapitalInfo());
+                return TradeDataTests.Answer(data.QueryCreditAssetInfo());
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Equal(1000000, data.CreditAssetInfo.FinMaxQuota, 6);
+            Assert.Equal(data.CapitalInfo.EnableBalance, data.CreditAssetInfo.AssureEnbuyBalance, 6);
+        }
+    }
+}
