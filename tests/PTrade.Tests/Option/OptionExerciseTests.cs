@@ -5,8 +5,9 @@ using Xunit;
 
 namespace PTrade.Tests.Option
 {
-    // The subscription counter's exercise screens (023's UST exercise query, 028's USTCompany) send
-    // the exercise, its query and its cancel through the option user's trade API.
+    // The subscription counter's exercise and covered screens (023's UST exercise and covered
+    // queries, 028's USTCompany) send the exercise, the queries and the cancel through the option
+    // user's trade API.
     public class OptionExerciseTests
     {
         // Through the option account that LoginHelper.OptionLogin logs in, against the stand-in's
@@ -31,6 +32,29 @@ namespace PTrade.Tests.Option
 
             Assert.False(cancel.HasError, cancel.ErrorInfo);
             Assert.Equal('6', Listed(no).EntrustStatus);
+        }
+
+        // The covered-lock query screen lists the option account's locks: a lock of the client's
+        // cash account's 000001 (account 10001) for the option account comes back under its number
+        // (and is unlocked again).
+        [Fact]
+        public void ACoveredLockIsListedInTheCoveredQuery()
+        {
+            var option = Login.LoginTests.OptionLogIn();
+            var (locked, listed) = Infrastructure.TradeDataTests.Run(() =>
+            {
+                OptionCoveredTransRequest Lock(char direction) => new OptionCoveredTransRequest(option)
+                {
+                    FundAccount = "10001", FundAccountOpt = option.FundAccount, ExchangeType = "2", StockCode = "000001", EntrustAmount = 100, LockDirection = direction
+                };
+                var lockReply = Infrastructure.TradeDataTests.Answer(option.Api.OptionCoveredTrans(Lock('1')));
+                var query = Infrastructure.TradeDataTests.Answer(option.Api.QueryUstCoveredEntrust(new OptionQryEntrustRequest(option)));
+                Assert.False(Infrastructure.TradeDataTests.Answer(option.Api.OptionCoveredTrans(Lock('2'))).HasError);
+                return (lockReply, query);
+            });
+
+            Assert.False(locked.HasError, locked.ErrorInfo);
+            Assert.Equal(100, listed.Result.Single(e => e.EntrustNo == locked.Response.EntrustNo).EntrustAmount);
         }
     }
 }
