@@ -1,6 +1,9 @@
 // Stand-in for the trading counter (see T2Counter.cs): the functions that PTradeApi sends (the
 // securities and credit logins with System/EnablePTrade on, the order panels and the screens that
-// cast the user's API to PTradeApi). Its orders enter the same book as UFTApi's. A field is read
+// cast the user's API to PTradeApi), and the functions beside them that either API sends (the
+// login panel's branch query, the max-buy query, the ETF, income-bond, collateral, bond-repo and
+// algo-scheme orders, the multi-strategy data, the strategy mall). Its orders enter the same book
+// as UFTApi's. A field is read
 // under the name its senders give it: a plain one, its number as text, or the name the API's
 // hidden lookup gives that number (F).
 using System;
