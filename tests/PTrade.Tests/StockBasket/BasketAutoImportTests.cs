@@ -130,5 +130,31 @@ namespace PTrade.Tests.StockBasket
                 UfxCallback.OnEntrustResponse -= onEntrust;
             }
         }
+
+        // A third-board row (ThirdBoardEntrust, .F) goes out through the account's PTradeApi, which the
+        // screen casts to: with PTrade on, the counter numbers it under its request id.
+        [Fact]
+        public void AThirdBoardRowIsNumberedByTheCounterOnPTrade()
+        {
+            var secu = LoginTests.LogInOnPTrade();
+            var answered = new ConcurrentDictionary<int, KeyValuePair<int, string>>();
+            OnEntrustResponse onEntrust = (response, functionNo, requestId) => answered[requestId] = new KeyValuePair<int, string>(functionNo, response.EntrustNo);
+            UfxCallback.OnEntrustResponse += onEntrust;
+            try
+            {
+                int requestId = RequestId.New();
+                TradeDataTests.Run(() => ((PTradeApi)secu.Api).ThirdBoardEntrustAsync(new EntrustRequest(secu)
+                {
+                    ExchangeType = "9", StockCode = "430001", EntrustAmount = 1000, EntrustPrice = 5.0, EntrustBs = EntrustBs.Buy, EntrustProp = "0"
+                }, requestId));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(requestId), 10000), "the row got no answer");
+                Assert.Equal(362213, answered[requestId].Key);
+                Assert.Matches("^[0-9]+:", answered[requestId].Value);
+            }
+            finally
+            {
+                UfxCallback.OnEntrustResponse -= onEntrust;
+            }
+        }
     }
 }
