@@ -27,6 +27,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 return _result;
             }
             _started = true;
+            _resetEvent.Reset();
             var reply = await AsyncQuery();
             _started = false;
             if (_refreshed)
@@ -42,9 +43,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         protected abstract Func<Task<Reply>> AsyncQuery { get; }
         private void WaitForResult()
         {
-            // The reset happens inside the waiter, so a Set that arrives before it is cleared and
-            // the waiter blocks until the next query finishes.
-            _resetEvent.Reset();
+            // The running query resets the event as it starts, so a waiter that joins it is released
+            // when it finishes, however late the waiter gets here.
             _resetEvent.WaitOne();
         }
         protected IUser User { get; private set; }

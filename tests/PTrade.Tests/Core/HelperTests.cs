@@ -58,7 +58,7 @@ namespace PTrade.Tests.Core
             Schedule.Cancel(cancelled);
             Schedule.Run(ran.Set, 0);
 
-            Assert.True(ran.Wait(5000));
+            Assert.True(ran.Wait(20000));
             Assert.False(cancelledRan);
         }
 

@@ -21,7 +21,7 @@ namespace PTrade.Tests.DayTrade
             var (held, first, second) = TradeDataTests.Run(() =>
             {
                 PTradeCore.CoreGlobal.Global.SecuUser = secu;
-                TradeDataTests.Answer(secu.TradeData.QueryPositionInfo());
+                TradeDataTests.Query(() => secu.TradeData.QueryPositionInfo());
                 int amount = secu.TradeData.PositionInfos.Single(p => p.StockCode == "600000").HoldAmount;
                 var service = new DayTradeSecuService();
                 return (amount, service.Entrust("600000", "1", 10.8, amount - 100, '2', "0").Result, service.Entrust("600000", "1", 10.8, 200, '2', "0").Result);

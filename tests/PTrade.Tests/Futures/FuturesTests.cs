@@ -19,7 +19,7 @@ namespace PTrade.Tests.Futures
             var data = (FutuTradeData)futures.TradeData;
             int Held() => Infrastructure.TradeDataTests.Run(() =>
             {
-                Infrastructure.TradeDataTests.Answer(data.QueryHoldInfo());
+                Infrastructure.TradeDataTests.Query(() => data.QueryHoldInfo());
                 return data.HoldInfos.Where(h => h.ContractCode == "IF2512" && h.EntrustBS == '1').Sum(h => h.HoldAmount);
             });
             int before = Held();

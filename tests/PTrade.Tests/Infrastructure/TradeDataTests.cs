@@ -71,6 +71,18 @@ namespace PTrade.Tests.Infrastructure
             return task.Result;
         }
 
+        // A query of a user's trade data that joins the user's own refresh (running the same query in
+        // the background) gets back only that query's error state (QueryService), before the refresh
+        // has filled the rows: it is asked again until it runs itself.
+        internal static T Query<T>(Func<System.Threading.Tasks.Task<T>> query) where T : Reply
+        {
+            for (int i = 0; ; i++)
+            {
+                var reply = Answer(query());
+                if (reply.GetType() != typeof(Reply) || reply.HasError || i == 10) return reply;
+            }
+        }
+
         [Fact]
         public void ABatchOfOrdersIsCountedFromTheEntrustAnswers()
         {
@@ -99,7 +111,7 @@ namespace PTrade.Tests.Infrastructure
                 var tradeData = new SecuTradeData(NewUser(NodeType.UF20, EmptyAccount));
                 tradeData.EntrustDictionary["7"] = new EntrustQryResponse();
                 tradeData.HKEntrustDictionary["8"] = new EntrustQryResponse();
-                var reply = Answer(tradeData.QueryEntrustInfo());
+                var reply = Query(() => tradeData.QueryEntrustInfo());
                 Assert.False(reply.HasError, reply.ErrorInfo);
                 return tradeData;
             });
@@ -116,7 +128,7 @@ namespace PTrade.Tests.Infrastructure
                 var user = new OptionUser { FundAccount = EmptyAccount, NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new OptionPTradeApi(UcfContext.T2) };
                 var tradeData = new OptionTradeData(user);
                 tradeData.EntrustDictionary["7"] = new OptionQryEntrustResponse();
-                var reply = Answer(tradeData.QueryEntrustInfos());
+                var reply = Query(() => tradeData.QueryEntrustInfos());
                 Assert.False(reply.HasError, reply.ErrorInfo);
                 return tradeData;
             });
@@ -132,7 +144,7 @@ namespace PTrade.Tests.Infrastructure
                 var user = new FutuUser { FundAccount = EmptyAccount, QueryRequestNum = 50, Api = new FutuUFTApi(UcfContext.T2) };
                 var tradeData = new FutuUFTTradeData(user);
                 tradeData.EntrustInfos.Add(new FutuQryEntrustResponse());
-                var reply = Answer(tradeData.QueryEntrustInfo());
+                var reply = Query(() => tradeData.QueryEntrustInfo());
                 Assert.False(reply.HasError, reply.ErrorInfo);
                 return tradeData;
             });

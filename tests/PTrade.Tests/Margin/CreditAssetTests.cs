@@ -18,8 +18,8 @@ namespace PTrade.Tests.Margin
             var data = TradeDataTests.Run(() => new CreTradeData(credit));
             var reply = TradeDataTests.Run(() =>
             {
-                TradeDataTests.Answer(data.QueryCapitalInfo());
-                return TradeDataTests.Answer(data.QueryCreditAssetInfo());
+                TradeDataTests.Query(() => data.QueryCapitalInfo());
+                return TradeDataTests.Query(() => data.QueryCreditAssetInfo());
             });
 
             Assert.False(reply.HasError, reply.ErrorInfo);

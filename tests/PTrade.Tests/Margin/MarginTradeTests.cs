@@ -29,7 +29,7 @@ namespace PTrade.Tests.Margin
             var cash = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginCashReturn(new MarginCashReturnRequest(credit) { MoneyType = "0", OccurBalance = 1000 })));
             var repay = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginSecuReturn(new MarginSecuReturnRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100 })));
             var data = (CreTradeData)credit.TradeData;
-            TradeDataTests.Run(() => TradeDataTests.Answer(data.QueryEntrustInfo()));
+            TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
 
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.False(cash.HasError, cash.ErrorInfo);
@@ -115,7 +115,9 @@ namespace PTrade.Tests.Margin
         public void ACreditOrderQueryUpdatesTheShownRowsInPlaceAndTheCancellableFilterFollowsTheStatus()
         {
             var credit = Login.LoginTests.CreditLogIn();
-            var data = (CreTradeData)credit.TradeData;
+            // The logged-in credit user's kind of trade data, made afresh so that the user's own refresh
+            // does not answer the query in between.
+            var data = TradeDataTests.Run(() => new CreTradeData(credit));
             // A collateral buy below 600000's last price stays reported at the stand-in.
             var order = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
             {
@@ -123,7 +125,7 @@ namespace PTrade.Tests.Margin
             }))).Response.EntrustNo;
             var shown = new MarginEntrustQryResponse { EntrustNo = order, StockName = "s", EntrustStatus = '0' };
             data.EntrustDictionary[order] = shown;
-            var reply = TradeDataTests.Run(() => TradeDataTests.Answer(data.QueryEntrustInfo()));
+            var reply = TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Same(shown, data.EntrustDictionary[order]);
@@ -140,7 +142,7 @@ namespace PTrade.Tests.Margin
             {
                 var tradeData = new CreTradeData(new CreUser { FundAccount = "", NodeType = NodeType.UF20, Api = new UFTApi() });
                 tradeData.EntrustDictionary["5"] = new MarginEntrustQryResponse { EntrustNo = "5", StockName = "s" };
-                reply = TradeDataTests.Answer(tradeData.QueryEntrustInfo());
+                reply = TradeDataTests.Query(() => tradeData.QueryEntrustInfo());
                 return tradeData;
             });
 

@@ -23,7 +23,7 @@ namespace PTrade.Tests.Option
                 ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 3, EntrustPrice = 0.12, EntrustProp = "0"
             } })));
             var data = option.TradeData;
-            Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(data.QueryPositions()));
+            Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() => data.QueryPositions()));
 
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.Equal(1, order.Response.SuccessNum);
@@ -40,7 +40,7 @@ namespace PTrade.Tests.Option
             {
                 var tradeData = new OptionTradeData(new OptionUser { FundAccount = "", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new OptionPTradeApi(TORREBEX.WPF.Core.UcfContext.T2) });
                 tradeData.Positions.Add(new OptionQryPositionResponse { OptionCode = "10004009" });
-                Assert.True(Infrastructure.TradeDataTests.Answer(tradeData.QueryPositions()).HasError);
+                Assert.True(Infrastructure.TradeDataTests.Query(() => tradeData.QueryPositions()).HasError);
                 return tradeData;
             });
 

@@ -214,7 +214,7 @@ namespace PTrade.Tests.ProgrammaticT0
                     t0.StrategySchemeInfo = scheme;
                     server.Publish("t0.entrust", account, SchemeEntrust("71064", others, "87"));
                     server.Publish("t0.entrust", account, SchemeEntrust("71064", mine, "88"));
-                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos.Any(e => e.SchemeNo == mine), 5000));
+                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Any(e => e.SchemeNo == mine), 5000));
                     Assert.Equal("88&1", t0.EntrustInfos.Single().EntrustNo);
                 }, () => secu = new SecuUser { FundAccount = "71064", ClientId = "71064", QueryRequestNum = 50, Api = new UFTApi() });
             }

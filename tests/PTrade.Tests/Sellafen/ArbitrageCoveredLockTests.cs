@@ -18,7 +18,7 @@ namespace PTrade.Tests.Sellafen
             return Infrastructure.TradeDataTests.Run(() =>
             {
                 // As the option trade data loads them after the login: the client's fund accounts.
-                Assert.False(Infrastructure.TradeDataTests.Answer(option.TradeData.QueryOptionFundAccount()).HasError);
+                Assert.False(Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryOptionFundAccount()).HasError);
                 return new DataApi { OptionUser = option }.StockCoveredLock(new StockCoveredLockRequest { ExchangeType = "SH", StockCode = "600000", EntrustAmount = (int)amount, LockDirection = direction });
             });
         }
@@ -29,7 +29,7 @@ namespace PTrade.Tests.Sellafen
             var held = Login.LoginTests.LogIn().TradeData;
             long Held() => Infrastructure.TradeDataTests.Run(() =>
             {
-                Infrastructure.TradeDataTests.Answer(held.QueryPositionInfo());
+                Infrastructure.TradeDataTests.Query(() => held.QueryPositionInfo());
                 return (long)held.PositionInfos.Single(p => p.StockCode == "600000").HoldAmount;
             });
             long before = Held();

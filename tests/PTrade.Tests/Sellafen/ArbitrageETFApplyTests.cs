@@ -36,7 +36,7 @@ namespace PTrade.Tests.Sellafen
                 Assert.False(r.IsError, r.ErrorInfo);
                 Assert.Equal("510050", r.ApplyCode);
                 Assert.Equal(3, r.BatchNo);
-                Assert.True(r.EntrustNo >= 0);
+                Assert.True(r.EntrustNo > 0);
             });
         }
     }

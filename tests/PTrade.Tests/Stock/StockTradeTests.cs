@@ -50,7 +50,7 @@ namespace PTrade.Tests.Stock
             }))).Response.EntrustNo;
             var first = Buy();
             var second = Buy();
-            var reply = TradeDataTests.Run(() => TradeDataTests.Answer(data.QueryDealInfo()));
+            var reply = TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryDealInfo()));
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             var shown = data.GetDealInfos(d => d.EntrustNo == first || d.EntrustNo == second);
@@ -67,7 +67,7 @@ namespace PTrade.Tests.Stock
             {
                 var tradeData = new SecuTradeData(new SecuUser { FundAccount = "", NodeType = NodeType.UF20, Api = new UFTApi() });
                 tradeData.CapitalInfo = new CapitalQryResponse { MoneyType = "0", EnableBalance = 5 };
-                reply = TradeDataTests.Answer(tradeData.QueryCapitalInfo());
+                reply = TradeDataTests.Query(() => tradeData.QueryCapitalInfo());
                 return tradeData;
             });
 

@@ -250,10 +250,10 @@ namespace PTrade.Tests.TradeApi
             })));
             var replies = Infrastructure.TradeDataTests.Run(() => new[]
             {
-                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryEntrustInfo()),
-                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryDealInfo()),
-                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryPositionInfo()),
-                Infrastructure.TradeDataTests.Answer(secu.TradeData.QueryCapitalInfo())
+                Infrastructure.TradeDataTests.Query(() => secu.TradeData.QueryEntrustInfo()),
+                Infrastructure.TradeDataTests.Query(() => secu.TradeData.QueryDealInfo()),
+                Infrastructure.TradeDataTests.Query(() => secu.TradeData.QueryPositionInfo()),
+                Infrastructure.TradeDataTests.Query(() => secu.TradeData.QueryCapitalInfo())
             });
 
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));

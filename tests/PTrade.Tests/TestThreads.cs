@@ -1,0 +1,24 @@
+using System.Threading;
+
+namespace System.Runtime.CompilerServices
+{
+    // The compiler's marker for a module initializer (not in .NET Framework 4.8's library).
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
+namespace PTrade.Tests
+{
+    internal static class TestThreads
+    {
+        // The tests start many stand-in servers and connections whose readers each hold a pool
+        // thread; Mono's pool adds threads slowly, so the answers they wait for would be late.
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init()
+        {
+            ThreadPool.SetMinThreads(200, 200);
+        }
+    }
+}
