@@ -32,49 +32,17 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     var values = request.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                        .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && FieldType(p.PropertyType) != null)
+                        .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && T2FieldCodes.FieldType(p.PropertyType) != null)
                         .Select(p => new { Property = p, Value = p.GetValue(request) })
                         .Where(v => v.Value != null)
                         .ToList();
-                    foreach (var v in values) packer.AddField(v.Property.Name.TranslateCode(), FieldType(v.Property.PropertyType).Value, 16000000, 4);
+                    foreach (var v in values) packer.AddField(v.Property.Name.TranslateCode(), T2FieldCodes.FieldType(v.Property.PropertyType).Value, 16000000, 4);
                     foreach (var v in values) packer.AddValue(v.Value);
                 },
-                UnPackerHandler = unpacker =>
-                {
-                    var properties = typeof(TResponse).GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                        .Where(p => p.CanWrite && p.GetIndexParameters().Length == 0 && FieldType(p.PropertyType) != null)
-                        .Select(p => new { Property = p, Name = p.Name.TranslateCode() }).ToList();
-                    while (!unpacker.IsEOF)
-                    {
-                        var row = new TResponse();
-                        foreach (var column in properties.Where(c => unpacker.FindColIndex(c.Name) >= 0))
-                        {
-                            var p = column.Property;
-                            var name = column.Name;
-                            var type = p.PropertyType.IsEnum ? typeof(int) : p.PropertyType;
-                            object value = type == typeof(string) ? unpacker.GetStr(name)
-                                : type == typeof(char) ? unpacker.GetChar(name)
-                                : type == typeof(double) || type == typeof(float) || type == typeof(decimal) ? (object)unpacker.GetDouble(name)
-                                : unpacker.GetInt64(name);
-                            p.SetValue(row, p.PropertyType.IsEnum ? Enum.ToObject(p.PropertyType, value) : Convert.ChangeType(value, type));
-                        }
-                        if (reply.Result.Count == 0) reply.Response = row;
-                        reply.Result.Add(row);
-                        unpacker.Next();
-                    }
-                },
+                UnPackerHandler = reply.ReadRows,
                 ExceptionHandler = ex => reply.SetError(ex.Message)
             }.Call().ConfigureAwait(false);
             return reply;
-        }
-
-        private static T2PackerFieldType? FieldType(Type type)
-        {
-            if (type == typeof(string)) return T2PackerFieldType.String;
-            if (type == typeof(char)) return T2PackerFieldType.Char;
-            if (type == typeof(double) || type == typeof(float) || type == typeof(decimal)) return T2PackerFieldType.Double;
-            if (type.IsEnum || type == typeof(int) || type == typeof(long) || type == typeof(short) || type == typeof(bool)) return T2PackerFieldType.Int;
-            return null;
         }
     }
 }

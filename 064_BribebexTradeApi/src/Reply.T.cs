@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System;
 using System.Linq;
-using System.Text.RegularExpressions;
+using System.Reflection;
+using TORREBEX.Communication;
 
 namespace Bribebex.TradeApi
 {
@@ -29,7 +31,37 @@ namespace Bribebex.TradeApi
         }
 
         /// <summary>
-        /// A reply that carries the error of an awaited call, if it has one.
+        /// Reads the unpacker's rows, from its current one to the end, into Result (the first also as
+        /// Response): each property of a field's type from the column its name spells (EntrustNo from
+        /// entrust_no).
+        /// </summary>
+        internal void ReadRows(IT2UnPacker unpacker)
+        {
+            var properties = typeof(TResponse).GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanWrite && p.GetIndexParameters().Length == 0 && T2FieldCodes.FieldType(p.PropertyType) != null)
+                .Select(p => new { Property = p, Name = p.Name.TranslateCode() }).ToList();
+            while (!unpacker.IsEOF)
+            {
+                var row = new TResponse();
+                foreach (var column in properties.Where(c => unpacker.FindColIndex(c.Name) >= 0))
+                {
+                    var p = column.Property;
+                    var name = column.Name;
+                    var type = p.PropertyType.IsEnum ? typeof(int) : p.PropertyType;
+                    object value = type == typeof(string) ? unpacker.GetStr(name)
+                        : type == typeof(char) ? unpacker.GetChar(name)
+                        : type == typeof(double) || type == typeof(float) || type == typeof(decimal) ? (object)unpacker.GetDouble(name)
+                        : unpacker.GetInt64(name);
+                    p.SetValue(row, p.PropertyType.IsEnum ? Enum.ToObject(p.PropertyType, value) : Convert.ChangeType(value, type));
+                }
+                if (this.Result.Count == 0) this.Response = row;
+                this.Result.Add(row);
+                unpacker.Next();
+            }
+        }
+
+        /// <summary>
+        /// A reply that carries the error of an awaited call, if it has one, else the rows of its first result set.
         /// </summary>
         public static Reply<TResponse> New(UfxResult result)
         {
@@ -40,21 +72,7 @@ namespace Bribebex.TradeApi
             }
             else if (result.ResponseData != null && result.ResponseData.ResultSets.Count > 0)
             {
-                // Each row of the first result set is read into a response, each property from the
-                // column of its name as the counter spells it (EntrustNo from entrust_no).
-                var rows = result.ResponseData.GetResultSet(0);
-                var properties = typeof(TResponse).GetProperties().Where(p => p.CanWrite && p.GetIndexParameters().Length == 0).ToList();
-                while (rows.MoveNext())
-                {
-                    var row = new TResponse();
-                    foreach (var property in properties)
-                    {
-                        var value = rows.Get(Regex.Replace(property.Name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToLowerInvariant(), property.PropertyType);
-                        if (value != null) property.SetValue(row, value);
-                    }
-                    reply.Result.Add(row);
-                }
-                reply.Response = reply.Result.FirstOrDefault() ?? reply.Response;
+                result.ResponseData.GetResultSet(0).ReadInto(reply);
             }
             return reply;
         }

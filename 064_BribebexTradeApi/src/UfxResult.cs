@@ -72,17 +72,11 @@ namespace Bribebex.TradeApi
         public double GetDouble(string name) => unpacker.GetDouble(name);
         public float GetFloat(string name) => unpacker.GetFloat(name);
 
-        /// <summary>The value of the current row's column of that name as that type, or null where the row has no such column or the type is not a column's.</summary>
-        public object Get(string name, System.Type type)
+        /// <summary>Reads the rows, from the first, into the reply (Reply.ReadRows).</summary>
+        public void ReadInto<TResponse>(Reply<TResponse> reply) where TResponse : IResponse, new()
         {
-            if (unpacker.FindColIndex(name) < 0) return null;
-            if (type == typeof(string)) return GetString(name);
-            if (type == typeof(int)) return GetInt(name);
-            if (type == typeof(long)) return GetLong(name);
-            if (type == typeof(char)) return GetChar(name);
-            if (type == typeof(double)) return GetDouble(name);
-            if (type == typeof(float)) return GetFloat(name);
-            return null;
+            unpacker.First();
+            reply.ReadRows(unpacker);
         }
     }
 }

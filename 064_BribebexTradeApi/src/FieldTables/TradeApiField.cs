@@ -93,5 +93,15 @@ namespace Bribebex.TradeApi
 
         /// <summary>A property name's T2 field name (OpEntrustWay: op_entrust_way); a field name stays as it is.</summary>
         public static string TranslateCode(this string propertyName) => System.Text.RegularExpressions.Regex.Replace(propertyName, "(?<=[a-z0-9])([A-Z])", "_$1").ToLowerInvariant();
+
+        /// <summary>The packer's field type of a property's type; null for a type that no field carries.</summary>
+        public static T2PackerFieldType? FieldType(System.Type type)
+        {
+            if (type == typeof(string)) return T2PackerFieldType.String;
+            if (type == typeof(char)) return T2PackerFieldType.Char;
+            if (type == typeof(double) || type == typeof(float) || type == typeof(decimal)) return T2PackerFieldType.Double;
+            if (type.IsEnum || type == typeof(int) || type == typeof(long) || type == typeof(short) || type == typeof(bool)) return T2PackerFieldType.Int;
+            return null;
+        }
     }
 }
