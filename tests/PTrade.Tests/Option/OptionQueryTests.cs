@@ -9,15 +9,6 @@ namespace PTrade.Tests.Option
     // user's page size at a time, until the counter has no more rows.
     public class OptionQueryTests
     {
-        // A trade data's query that joins the user's running refresh gets no rows of its own (only
-        // that query's error state): it is asked again until it runs itself.
-        private static Reply Own(System.Func<System.Threading.Tasks.Task<Reply>> query)
-        {
-            var answer = Infrastructure.TradeDataTests.Answer(query());
-            for (int tries = 0; tries < 10 && !answer.HasError && answer.GetType() == typeof(Reply); tries++) answer = Infrastructure.TradeDataTests.Answer(query());
-            return answer;
-        }
-
         // Through the option account that LoginHelper.OptionLogin logs in, against the stand-in's
         // account 10003, with a page of one row: a buy at the contract's last price fills, one
         // below it stays reported, and both orders and the fill come back.
@@ -37,8 +28,8 @@ namespace PTrade.Tests.Option
                 {
                     Assert.Equal(2, Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { Order(5, 0.12), Order(7, 0.10) })).Response.SuccessNum);
                     option.QueryRequestNum = 1;
-                    Assert.False(Own(data.QueryEntrustInfos).HasError);
-                    return Own(data.QueryDealInfos);
+                    Assert.False(Infrastructure.TradeDataTests.Query(data.QueryEntrustInfos).HasError);
+                    return Infrastructure.TradeDataTests.Query(data.QueryDealInfos);
                 });
             }
             finally
