@@ -16,14 +16,6 @@ namespace T2Sdk
     {
         private void AddPTradeFunctions()
         {
-            // The menu rights (362603) that PTradeApi's shell checks: a group that the data file
-            // names on more than one line holds the ids of all of them, under its first line's place.
-            foreach (var account in accounts.Values)
-            {
-                var groups = account.Menus.GroupBy(m => m.Key).Select(g => new KeyValuePair<string, string[]>(g.Key, g.SelectMany(m => m.Value).ToArray())).ToList();
-                account.Menus.Clear();
-                account.Menus.AddRange(groups);
-            }
             // PTradeApi.Login: OptionPTradeApi's login of the same number sends no fund_account.
             var optionLogin = functions[362100];
             functions[362100] = r =>

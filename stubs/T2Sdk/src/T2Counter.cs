@@ -257,7 +257,13 @@ namespace T2Sdk
                     foreach (var item in items) account.Holdings[item[0]] = new T2Holding { Code = item[0], ExchangeType = Code(item[0]).ExchangeType, Amount = long.Parse(item[1], CultureInfo.InvariantCulture), CostPrice = Number(item[2]) };
                     break;
                 default:
-                    if (key.StartsWith("menu.")) account.Menus.Add(new KeyValuePair<string, string[]>(key.Substring(5), value.Split(',').Select(i => i.Trim()).Where(i => i.Length > 0).ToArray()));
+                    if (!key.StartsWith("menu.")) break;
+                    // A group named on more than one line holds the ids of all of them, under its
+                    // first line's place.
+                    var ids = value.Split(',').Select(i => i.Trim()).Where(i => i.Length > 0);
+                    int group = account.Menus.FindIndex(m => m.Key == key.Substring(5));
+                    if (group < 0) account.Menus.Add(new KeyValuePair<string, string[]>(key.Substring(5), ids.ToArray()));
+                    else account.Menus[group] = new KeyValuePair<string, string[]>(account.Menus[group].Key, account.Menus[group].Value.Concat(ids).ToArray());
                     break;
             }
         }
