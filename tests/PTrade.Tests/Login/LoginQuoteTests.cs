@@ -220,6 +220,8 @@ namespace PTrade.Tests.Login
                 while ((index = adapter.CachedData.GetOptionIndexSnapshot("10000001", "XSHO")) == null && DateTime.Now < until) Thread.Sleep(50);
                 Assert.NotNull(index);
                 Assert.Equal(0.2, index.InnerPrice, 6);
+                // The pairs are recomputed one after another.
+                while (adapter.CachedData.GetOptionIndexSnapshot("10000004", "XSHO") == null && DateTime.Now < until) Thread.Sleep(50);
                 Assert.NotNull(adapter.CachedData.GetOptionIndexSnapshot("10000004", "XSHO"));
             });
         }

@@ -27,10 +27,12 @@ namespace PTrade.Tests.Menu
         {
             var asked = new List<string>();
             var before = IoC.GetInstance;
+            var page = System.Threading.Thread.CurrentThread;
             IoC.GetInstance = (service, key) =>
             {
                 if (service == typeof(IGlobal)) return CoreGlobal.Global;
-                asked.Add(key);
+                // Only the page's own lookups: other tests' background work asks the container too.
+                if (System.Threading.Thread.CurrentThread == page) asked.Add(key);
                 return Exports.Has(key) ? null : Activator.CreateInstance(service);
             };
             try
