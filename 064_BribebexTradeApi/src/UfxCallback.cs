@@ -232,15 +232,9 @@ namespace Bribebex.TradeApi
                     response.FundAccount = unpacker.GetStr(CommConstants.T2_FundAccount, "");//由于响应报文不带有该值，所以从请求报文带过来
                 }
             }
-            // The exchange type is appended to form the order key, e.g. entrust number "1024" on
-            // exchange "1" becomes "1024:1"; when the request was unavailable the key ends with a
-            // bare colon, as "1024:". ProcessEntrustQryReply builds its key the same way, so both
-            // keys for one order match. A reply with no number keeps an empty one: the order was
-            // not taken.
-            if (!string.IsNullOrEmpty(response.EntrustNo))
-            {
-                response.EntrustNo = $"{response.EntrustNo}:{response.ExchangeType}";
-            }
+            // The order is keyed by the counter's number alone, as the order and deal queries key
+            // it, so the reply's row and the query's row of one order are one. A reply with no
+            // number keeps an empty one: the order was not taken.
             OnEntrustResponse?.Invoke(response, functionNo, requestNum);
         }
         private static void ProcessSchemeEntrustReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum)

@@ -119,7 +119,7 @@ namespace PTrade.Tests.StockBasket
                 }, pledge));
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(pledge), 10000), "the pledge got no answer");
                 Assert.Equal(362302, answered[pledge].Key);
-                Assert.Matches("^[0-9]+:", answered[pledge].Value);
+                Assert.Matches("^[0-9]+$", answered[pledge].Value);
 
                 var bond = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.IncomeBondEntrust(new IncomeBondEntrustRequest(secu) { StockCode = "SB0001", EntrustAmount = 1000, EntrustProp = "0", AssetProp = secu.AssetProp })));
                 Assert.False(bond.HasError, bond.ErrorInfo);
@@ -149,7 +149,7 @@ namespace PTrade.Tests.StockBasket
                 }, requestId));
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(requestId), 10000), "the row got no answer");
                 Assert.Equal(362213, answered[requestId].Key);
-                Assert.Matches("^[0-9]+:", answered[requestId].Value);
+                Assert.Matches("^[0-9]+$", answered[requestId].Value);
             }
             finally
             {

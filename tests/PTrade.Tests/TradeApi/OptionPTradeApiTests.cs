@@ -56,12 +56,12 @@ namespace PTrade.Tests.TradeApi
             Assert.NotNull(answer);
             Assert.Equal(362400, function);
             // The order's own fields come back from the request that was sent, keyed by the
-            // counter's entrust number and the exchange.
+            // counter's entrust number.
             Assert.Equal("10004001", answer.StockCode);
             Assert.Equal(2, answer.EntrustAmount);
             Assert.Equal(0.1234, answer.EntrustPrice, 4);
             Assert.Equal('O', answer.EntrustOC);
-            Assert.Matches("^[0-9]+:1$", answer.EntrustNo);
+            Assert.Matches("^[0-9]+$", answer.EntrustNo);
         }
 
         [Fact]

@@ -204,7 +204,7 @@ namespace PTrade.Tests.TradeApi
                 UfxCallback.OnErrorResponse += failed;
                 try
                 {
-                    // Keyed as the order callback keys a listed order.
+                    // Keyed by number and exchange, as a listed order may be.
                     var no = ReportedOrder();
                     var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = no + ":1" };
 

@@ -58,7 +58,7 @@ namespace PTrade.Tests.TradeApi
             Assert.False(split.HasError, split.ErrorInfo);
             Assert.Equal(2, split.Response.SuccessNum);
             // Each part of the split answers under its own request with the counter's number.
-            Assert.All(split.Response.Responses, r => Assert.Matches("^[0-9]+:1$", r.EntrustNo));
+            Assert.All(split.Response.Responses, r => Assert.Matches("^[0-9]+$", r.EntrustNo));
             Assert.NotEqual(split.Response.Responses[0].EntrustNo, split.Response.Responses[1].EntrustNo);
         }
 
@@ -107,7 +107,7 @@ namespace PTrade.Tests.TradeApi
         [Fact]
         public void ACancelOfAListedOrderSendsItsNumber()
         {
-            // The order list keys an order by its number and exchange, as the order callback does.
+            // A key of an order by its number and exchange, as a listed order may have.
             var sent = PTradeApiTests.Sent(333017, () => new UFTApi().Withdraw(new WithdrawRequest(null) { FundAccount = "10001", EntrustNo = "1024:1", EntrustProp = "0" }));
 
             Assert.Equal(1024, sent.GetInt("entrust_no"));
@@ -179,7 +179,7 @@ namespace PTrade.Tests.TradeApi
             Assert.Matches("^[0-9]+$", plain.Response.EntrustNo);
             Assert.False(split.HasError, split.ErrorInfo);
             Assert.Equal(2, split.Response.SuccessNum);
-            Assert.All(split.Response.Responses, r => Assert.Matches("^[0-9]+:1$", r.EntrustNo));
+            Assert.All(split.Response.Responses, r => Assert.Matches("^[0-9]+$", r.EntrustNo));
         }
     }
 }
