@@ -668,11 +668,9 @@ namespace Bribebex.TradeApi
         {
             get
             {
-                // The status is turned into text and looked up in this comma-separated list with
-                // string.Contains, so the test is a substring search over the whole list rather
-                // than a match against each entry. A status found anywhere in the text makes the
-                // order not cancellable; one not found makes it cancellable.
-                var r = !"8049,8000,8053,8056,8044,8033,8048,8055,8041,8050,8054,8051,8045,8051,8052,8046,8043,8038,8047,8037,8042,8036,8035,8040,8029,8032,8034,8031,8039,8030,8028,-3029,8027,8026,8021,8024,8020,8018,8017,8023,8022,8019,8016,8015,8011,8013,8008,-3008,8010,8009,8014,8012,8005,8004,8001,8003,8007,8006,8002".Contains(EntrustStatus.ToString());
+                // Only the statuses that end an order (EntrustStatusConfig: part-cancelled, cancelled,
+                // filled, rejected) make it not cancellable.
+                var r = !EntrustStatusConfig.CannotCancelStatus.Contains(EntrustStatus.ToString());
 
                 // Reading CanCancel also clears the tick on a row that can no longer be cancelled,
                 // so a stale selection is dropped whenever the screen re-reads this property. The
