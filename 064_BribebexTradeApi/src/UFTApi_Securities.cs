@@ -250,8 +250,8 @@ namespace Bribebex.TradeApi
             packer.AddValue(request.FundAccount);
             packer.AddValue(request.Password);
             packer.AddValue(request.UserToken);
-            // The order list keys an order by its number and exchange ("1024:1", "1024&1"); the
-            // integer field takes the number alone.
+            // A key may carry the exchange after the number ("1024:1" of PTrade's request-numbered
+            // query, "1024&1" of its order list); the integer field takes the number alone.
             packer.AddValue(request.EntrustNo?.Split(':', '&')[0]);
             packer.AddValue(request.EntrustProp);
         }
