@@ -12,10 +12,11 @@ namespace T2Sdk
         private void AddOptionFunctions()
         {
             // OptionPTradeApi.LoginAsync: its values stand one field later than its names, so the
-            // account comes under ver_no and the password under s_version_no.
+            // account comes under ver_no and the password under s_version_no. It logs in an option
+            // account only.
             functions[362100] = r =>
             {
-                var account = Login(r.Str("ver_no"), r.Str("s_version_no"));
+                var account = Login(r.Str("ver_no"), r.Str("s_version_no"), 'B');
                 return new[] { new T2Row { { "branch_no", account.BranchNo }, { "init_date", Today }, { "client_id", account.ClientId }, { "client_name", account.ClientName },
                     { "fund_account", account.FundAccount }, { "user_token", System.Guid.NewGuid().ToString("N") }, { "asset_prop", account.AssetProp } } };
             };

@@ -17,11 +17,12 @@ namespace T2Sdk
         private void AddPTradeFunctions()
         {
             // PTradeApi.Login: OptionPTradeApi's login of the same number sends no fund_account.
+            // The kind it asks for would stand under asset_prop, which it does not send yet.
             var optionLogin = functions[362100];
             functions[362100] = r =>
             {
                 if (r.Str("fund_account") == "") return optionLogin(r);
-                var account = Login(r.Str("fund_account"), r.Str("password"));
+                var account = Login(r.Str("fund_account"), r.Str("password"), r.Char("asset_prop"));
                 return new[] { new T2Row { { "branch_no", account.BranchNo }, { "init_date", Today }, { "client_id", account.ClientId }, { "fund_account", account.FundAccount },
                     { "client_name", account.ClientName }, { "user_token", Guid.NewGuid().ToString("N") }, { "asset_prop", account.AssetProp } } };
             };
@@ -59,6 +60,45 @@ namespace T2Sdk
             };
             functions[362301] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032), "fund_account")), r.Int(F(346), "entrust_no")).No } } };
             functions[362311] = functions[362301];
+            // MarginCashReturn and MarginSecuReturn: a repayment in cash and one in shares, sent
+            // under the names of UFTApi's, and answered as those are.
+            functions[362828] = functions[335510];
+            functions[362303] = functions[335511];
+            // QueryMarginEntrust and QueryMarginDeal (the credit trade data with PTrade on): the
+            // orders and deals, paged while spage_flag is '1', read under YjTradeApiWord's names
+            // (the deal query also sends its fields under them).
+            functions[362821] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("stock_code"), o.Code) && Match(r.Str("locate_entrust_no"), o.No.ToString())
+                && Match(r.Str("entrust_bs"), o.Bs.ToString()) && Match(r.Str("exchange_type"), o.ExchangeType)), r, "position_str", "request_num", (o, position) => new T2Row
+            {
+                { "init_date", o.Date }, { "sreport_no", o.No.ToString() }, { "sexchange_type", o.ExchangeType }, { "sfund_account", r.Str("fund_account") },
+                { "sholder_account", StockAccount(r.Str("fund_account"), o) }, { "sstock_code", o.Code }, { "sstock_name", o.Name }, { "sbuy_sell", o.Bs },
+                { "entrust_price", o.Price }, { "entrust_amount", o.Amount }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
+                { "business_balance", o.BusinessAmount * o.BusinessPrice }, { "sreport_type", o.Flag }, { "sreport_status", o.Status }, { "entrust_time", o.Time },
+                { "report_time", o.Time }, { "sentrust_date", o.Date }, { "sentrust_prop", o.Prop }, { "withdraw_amount", o.WithdrawAmount }, { "sposition_str", position }
+            }, "spage_flag");
+            functions[362822] = r => Page(Account(r.Str("sfund_account")).Deals.Where(d => Match(r.Str("sexchange_type"), d.Order.ExchangeType)), r, "sposition_str", "scursor_rec_count",
+                (d, position) => new T2Row
+                {
+                    { "serial_no", d.SerialNo }, { "init_date", d.Order.Date }, { "sexchange_type", d.Order.ExchangeType }, { "sholder_account", StockAccount(r.Str("sfund_account"), d.Order) },
+                    { "sstock_code", d.Order.Code }, { "sstock_name", d.Order.Name }, { "sbuy_sell", d.Order.Bs }, { "business_price", d.Price }, { "business_amount", d.Amount },
+                    { "business_balance", d.Price * d.Amount }, { "business_time", d.Time }, { "sreal_type", '0' }, { "sreal_status", '0' }, { "sreport_no", d.Order.No.ToString() },
+                    { "sreport_type", d.Order.Flag }, { "sentrust_prop", d.Order.Prop }, { "sbusiness_id", d.SerialNo.ToString() }, { "sposition_str", position }
+                }, "spage_flag");
+            // QueryMarginPosition (the credit holdings with PTrade on), paged by poststr: each value
+            // under the name its reader takes it from (the amount under entruststatus and
+            // futuresincome, the last price under entrustdate, the market value under lastprice,
+            // the floating income under marketvalue).
+            functions[362820] = r =>
+            {
+                var account = Account(r.Str("fundid"));
+                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && Match(r.Str("stockcode"), h.Code)), r, "poststr", "requestnum", (h, position) => new T2Row
+                {
+                    { "fundid", account.FundAccount }, { "exchtype", h.ExchangeType }, { "stkaccount", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
+                    { "stockcode", h.Code }, { "sidename", Code(h.Code).Name }, { "entruststatus", h.Amount }, { "futuresincome", h.Amount }, { "enableamount", EnableAmount(account, h) },
+                    { "entrustdate", LastPrice(h.Code) }, { "cost", h.CostPrice }, { "lastprice", h.Amount * LastPrice(h.Code) },
+                    { "marketvalue", h.Amount * (LastPrice(h.Code) - h.CostPrice) }, { "poststr", position }
+                }, "pageflag");
+            };
             // QueryEntrust, QueryDeal, QueryPosition and QueryCapital: the trade data's order, deal,
             // holding and fund queries, paged by position_str while last_flag is '1'.
             functions[362837] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("exchange_type"), o.ExchangeType)), r, "position_str", "request_num",
@@ -117,17 +157,19 @@ namespace T2Sdk
                 return new[] { new T2Row { { F(346), no.ToString() }, { "entrust_no", no }, { "init_date", Today }, { "1356", Today } } };
             };
             functions[362202] = functions[332630];
-            // The income-bond order and put-back (019's basket rows) are numbered; so are their
-            // cancels. Their packers fill the first seven fields with the values of another list
-            // (the fund account stands under BRANCH_NO), so the account is not read.
-            functions[362250] = r => new[] { new T2Row { { "ENTRUST_NO", NextNo().ToString() }, { "INIT_DATE", Today } } };
-            functions[362251] = functions[362250];
+            // The income-bond subscription and put-back (019's basket rows) and their cancels. Their
+            // packers fill the first seven fields with the values of another list, so the fund
+            // account stands under BRANCH_NO. Each order is kept reported (a subscription names no
+            // code and no amount; a put-back of none is refused), and a cancel is refused unless it
+            // names an open order of its kind.
+            functions[362250] = r => IncomeBond(r, '1', "income bond");
             functions[362252] = r =>
             {
                 if (r.Int("ENTRUST_AMOUNT") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-                return functions[362250](r);
+                return IncomeBond(r, '2', "income bond put-back");
             };
-            functions[362253] = functions[362250];
+            functions[362251] = r => IncomeBondWithdraw(r, "income bond");
+            functions[362253] = r => IncomeBondWithdraw(r, "income bond put-back");
             // MarginAssureCommit (the collateral transfer, awaited and request-numbered): numbered.
             functions[362302] = r =>
             {
@@ -181,6 +223,40 @@ namespace T2Sdk
                 return new T2Row[0];
             };
             functions[362654] = functions[362653];
+        }
+
+        /// <summary>An income-bond order kept in the book: reported, never filled.</summary>
+        private IEnumerable<T2Row> IncomeBond(T2Request r, char bs, string business)
+        {
+            var known = Code(r.Str("STOCK_CODE"));
+            var order = new T2Order
+            {
+                No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = r.Int("ENTRUST_AMOUNT"), Prop = r.Str("ENTRUST_PROP"),
+                Date = Today, Time = Now, Business = business
+            };
+            Account(r.Str("BRANCH_NO")).Orders.Add(order);
+            return new[] { new T2Row { { "ENTRUST_NO", order.No.ToString() }, { "INIT_DATE", order.Date } } };
+        }
+
+        private IEnumerable<T2Row> IncomeBondWithdraw(T2Request r, string business)
+        {
+            var account = Account(r.Str("BRANCH_NO"));
+            long no = r.Int("ENTRUST_NO");
+            if (!account.Orders.Any(o => o.No == no && o.Business == business)) throw new T2Refusal(ErrorNoOrder, $"No {business} order {no} of account {account.FundAccount}.");
+            return new[] { new T2Row { { "ENTRUST_NO", Withdraw(account, no).No.ToString() } } };
+        }
+
+        /// <summary>
+        /// The account of a login that asks for an account of one kind by its asset property ('0'
+        /// cash, '7' credit, 'B' option, '9' futures, as the login requests set it); one of another
+        /// kind is refused. A login that names no such property takes any kind.
+        /// </summary>
+        private T2Account Login(string fundAccount, string password, char assetProp)
+        {
+            var account = Login(fundAccount, password);
+            var kind = assetProp == '0' ? "cash" : assetProp == '7' ? "credit" : assetProp == 'B' ? "option" : assetProp == '9' ? "futures" : account.Kind;
+            if (kind != account.Kind) throw new T2Refusal(ErrorLogin, $"The fund account {fundAccount} is no {kind} account.");
+            return account;
         }
 
         /// <summary>A field that senders name by the lookup's name of its number or by the number itself.</summary>

@@ -11,10 +11,11 @@ namespace T2Sdk
     {
         private void AddSecuritiesFunctions()
         {
-            // UFTApi.Login (LoginHelper.SecuLogin and CreditLogin).
+            // UFTApi.Login (LoginHelper.SecuLogin and CreditLogin) and FutuUFTApi.Login (FutuLogin):
+            // the kind asked for stands under the asset property's name (the futures login's '9').
             functions[331100] = r =>
             {
-                var account = Login(r.Str(F(8098)), r.Str(F(94)));
+                var account = Login(r.Str(F(8098)), r.Str(F(94)), r.Char(F(2732)));
                 return new[] { new T2Row { { F(1690), account.BranchNo }, { F(1356), Today }, { F(3628), account.ClientId }, { F(3732), account.ClientName },
                     { F(1032), account.FundAccount }, { F(142), Guid.NewGuid().ToString("N") }, { F(2732), account.AssetProp } } };
             };
