@@ -70,11 +70,11 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// A getter with a side effect: reading this property unticks the row when it finds the
         /// order can no longer be cancelled. A binding that only reads the value can therefore
-        /// change IsChecked. Any status whose character appears in "1246" blocks cancelling, and
-        /// every other character, including the default '\0', allows it. A status of '2', for
-        /// example, gives false and clears the tick.
+        /// change IsChecked. The statuses that end an order ('5' part cancelled, '6' cancelled,
+        /// '8' filled, '9' refused) block cancelling, and every other character, including the
+        /// default '\0', allows it.
         /// </summary>
-        public bool CanCancel { get { bool flag = !"1246".Contains(EntrustStatus.ToString()); if(!flag && IsChecked) { IsChecked = false; } return flag; } }
+        public bool CanCancel { get { bool flag = !EntrustStatusConfig.CannotCancelStatus.Contains(EntrustStatus.ToString()); if(!flag && IsChecked) { IsChecked = false; } return flag; } }
         public string OrderId { get; set; }
         public string QuoteNo { get; set; }
         public bool IsGetResponse { get; set; }

@@ -58,7 +58,9 @@ namespace Bribebex.TradeApi
             packer.AddValue(request.ClientId);
             packer.AddValue(request.FundAccount);
             packer.AddValue(request.Password);
-            packer.AddValue(request.EntrustNo);
+            // The order list keys an order by its number and exchange ("41:1", "41&1"); the
+            // integer field takes the number alone.
+            packer.AddValue(request.EntrustNo?.Split(':', '&')[0]);
             packer.AddValue(request.AssetProp);
             packer.AddValue(request.EntrustProp);
         }
@@ -230,7 +232,7 @@ namespace Bribebex.TradeApi
                 },
                 UnPackerHandler = (unpacker) =>
                 {
-                    var response = reply.Response;
+                    reply.Response.EntrustNo = unpacker.GetStr(Const.EntrustNo);
                 },
                 ExceptionHandler = (ex) =>
                 {

@@ -16,27 +16,38 @@ namespace PTrade.Tests.Margin
     {
         // Through the credit account that LoginHelper.CreditLogin logs in on the shipped settings
         // (UFTApi), against the stand-in's account 10002: a financing buy at 600000's last price
-        // fills, and the repayments are taken.
+        // fills and is listed among the deals, a split one below it stays reported and is cancelled
+        // by the key its answer gave ("n:1"), and the repayments are taken with their numbers.
         [Fact]
-        public void AMarginOrderAndARepaymentOfTheLoggedInCreditAccountGetTheirNumbers()
+        public void AMarginOrderOfTheLoggedInCreditAccountIsCancelledRepaidWithANumberAndItsFillListed()
         {
             var credit = Login.LoginTests.CreditLogIn();
-            var order = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+            MarginEntrustRequest Buy(double price) => new MarginEntrustRequest(credit)
             {
-                ExchangeType = "1", StockCode = "600000", EntrustAmount = 200, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6'
-            })));
-            // The repay panel's two repayments: cash (no number comes back) and shares.
+                ExchangeType = "1", StockCode = "600000", EntrustAmount = 200, EntrustPrice = price, EntrustBs = '1', EntrustProp = "0", EntrustType = '6'
+            };
+            var order = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginEntrust(Buy(10.5))));
+            var open = TradeDataTests.Run(() => TradeDataTests.Answer(credit.BatchEntrust(new List<MarginEntrustRequest> { Buy(10.0) })));
+            var key = Assert.Single(open.Response.Responses).EntrustNo;
+            var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(credit.BatchWithdraw(new List<MarginWithdrawRequest> { new MarginWithdrawRequest(credit) { EntrustNo = key, ExchangeType = "1" } })));
+            // The repay panel's two repayments: cash and shares.
             var cash = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginCashReturn(new MarginCashReturnRequest(credit) { MoneyType = "0", OccurBalance = 1000 })));
             var repay = TradeDataTests.Run(() => TradeDataTests.Answer(credit.Api.MarginSecuReturn(new MarginSecuReturnRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100 })));
             var data = (CreTradeData)credit.TradeData;
             TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
+            var deals = TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryDealInfo()));
 
             Assert.False(order.HasError, order.ErrorInfo);
+            Assert.Equal((1, ""), (cancel.Response.SuccessNum, cancel.ErrorInfo ?? ""));
             Assert.False(cash.HasError, cash.ErrorInfo);
+            Assert.Matches("^[0-9]+$", cash.Response.EntrustNo);
             Assert.False(repay.HasError, repay.ErrorInfo);
             Assert.Matches("^[0-9]+$", repay.Response.EntrustNo);
             var shown = data.EntrustDictionary[order.Response.EntrustNo];
             Assert.Equal(('8', '6', 200), (shown.EntrustStatus, shown.EntrustType, shown.BusinessAmount));
+            Assert.Equal('6', data.EntrustDictionary[key.Split(':')[0]].EntrustStatus);
+            Assert.False(deals.HasError, deals.ErrorInfo);
+            Assert.Contains(data.GetDealInfos(d => true), d => d.EntrustNo == order.Response.EntrustNo && d.BusinessAmount == 200 && d.BusinessPrice == 10.5);
         }
 
         [Fact]
@@ -130,7 +141,7 @@ namespace PTrade.Tests.Margin
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Same(shown, data.EntrustDictionary[order]);
             Assert.Equal('2', shown.EntrustStatus);
-            Assert.DoesNotContain(data.GetEntrustInfos(e => e.CanCancel), e => e.EntrustNo == order);
+            Assert.Contains(data.GetEntrustInfos(e => e.CanCancel), e => e.EntrustNo == order);
         }
 
         // A credit order query that names no account is refused by the counter (the stand-in).
