@@ -231,9 +231,8 @@ namespace Bribebex.TradeApi
             }
 
             /// <summary>
-            /// Only inspects the reply when no error was recorded. Nothing is read from the
-            /// unpacker, so a successful cash repayment returns an empty EntrustResponse with no
-            /// entrust number.
+            /// Only inspects the reply when no error was recorded: the entrust number comes from
+            /// the gateway reply, as a share return's does.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal void ReadCashReturnReply(IT2UnPacker unpacker)
@@ -241,6 +240,7 @@ namespace Bribebex.TradeApi
                 if (!this.reply.HasError)
                 {
                     EntrustResponse response = this.reply.Response;
+                    response.EntrustNo = UfxCallback.GetEntrustNo(unpacker);
                 }
             }
 

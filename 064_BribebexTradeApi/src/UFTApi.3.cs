@@ -103,9 +103,9 @@ namespace Bribebex.TradeApi
 				packer.AddValue(FieldNameTable.FieldNames.GetName(3990));
 				packer.AddValue(request.FundAccount);
 				packer.AddValue(request.Password);
-				// The same table entry is sent for both of the last two fields.
+				// The table entry, then the asset kind the login asks for (as FutuUFTApi's login sends it).
 				packer.AddValue(FieldNameTable.FieldNames.GetName(1784));
-				packer.AddValue(FieldNameTable.FieldNames.GetName(1784));
+				packer.AddValue(request.AssetProp);
 			}
 
 			internal void ReadLoginResponse(IT2UnPacker unpacker)

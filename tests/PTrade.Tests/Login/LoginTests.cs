@@ -16,9 +16,9 @@ namespace PTrade.Tests.Login
     public class LoginTests
     {
         [Fact]
-        public void TheLoginConnectsToTheShippedTradeGroupAndTheCounterRefusesAWrongPassword()
+        public void TheLoginConnectsToTheShippedTradeGroupAndTheCounterRefusesAWrongPasswordOrAccountKind()
         {
-            var reply = PTradeCore.CoreGlobal.Run(() =>
+            var replies = PTradeCore.CoreGlobal.Run(() =>
             {
                 // The first trade style is the login's default; a passed login opens the shell by its contract.
                 Assert.Equal("Shell", PTradeCore.CoreGlobal.Global.SystemConfig.GetItem(Constant.MODULE_TRADE_STYLE).Items[0].GetAttribute("shell"));
@@ -31,10 +31,13 @@ namespace PTrade.Tests.Login
                 Assert.True(t2.Connected);
                 Assert.Equal(server.Address, t2.ServerAddress);
 
-                return Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "wrong", string.Empty));
+                // A wrong password, and the cash account 10001 logging in as credit.
+                return new[] { Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "wrong", string.Empty)), Infrastructure.TradeDataTests.Answer(LoginHelper.CreditLogin("10001", "111111")) };
             });
-            Assert.True(reply.HasError);
-            Assert.Contains("password", reply.ErrorInfo);
+            Assert.True(replies[0].HasError);
+            Assert.Contains("password", replies[0].ErrorInfo);
+            Assert.True(replies[1].HasError);
+            Assert.Contains("no credit account", replies[1].ErrorInfo);
         }
 
         // The panel's trade-channel page (061 TradeStationConfigViewModel, built as the panel opens)

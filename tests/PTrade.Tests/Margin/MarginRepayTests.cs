@@ -7,8 +7,8 @@ namespace PTrade.Tests.Margin
 {
     // 033's repay panel (RepayBeltPanelViewModel, a WPF plug-in that does not load under Mono)
     // repays through the credit account's trade API: a cash repayment as PTradeApi.MarginCashReturn
-    // (no order number comes back) and a return of shares as MarginSecuReturn, which comes back with
-    // the counter's order number, or with its refusal, which the panel shows.
+    // and a return of shares as MarginSecuReturn, each of which comes back with the counter's order
+    // number, or with its refusal, which the panel shows.
     public class MarginRepayTests
     {
         [Fact]
@@ -28,6 +28,7 @@ namespace PTrade.Tests.Margin
             });
 
             Assert.False(replies[0].HasError, replies[0].ErrorInfo);
+            Assert.Matches("^[0-9]+$", replies[0].Response.EntrustNo);
             Assert.False(replies[1].HasError, replies[1].ErrorInfo);
             Assert.False(string.IsNullOrEmpty(replies[1].Response.EntrustNo));
             Assert.True(replies[2].HasError);

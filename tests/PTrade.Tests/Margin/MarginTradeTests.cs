@@ -17,7 +17,7 @@ namespace PTrade.Tests.Margin
         // Through the credit account that LoginHelper.CreditLogin logs in on the shipped settings
         // (UFTApi), against the stand-in's account 10002: a financing buy at 600000's last price
         // fills and is listed among the deals, a split one below it stays reported and is cancelled
-        // by the key its answer gave ("n:1"), and the repayments are taken with their numbers.
+        // by the number its answer gave, and the repayments are taken with their numbers.
         [Fact]
         public void AMarginOrderOfTheLoggedInCreditAccountIsCancelledRepaidWithANumberAndItsFillListed()
         {
@@ -45,7 +45,7 @@ namespace PTrade.Tests.Margin
             Assert.Matches("^[0-9]+$", repay.Response.EntrustNo);
             var shown = data.EntrustDictionary[order.Response.EntrustNo];
             Assert.Equal(('8', '6', 200), (shown.EntrustStatus, shown.EntrustType, shown.BusinessAmount));
-            Assert.Equal('6', data.EntrustDictionary[key.Split(':')[0]].EntrustStatus);
+            Assert.Equal('6', data.EntrustDictionary[key].EntrustStatus);
             Assert.False(deals.HasError, deals.ErrorInfo);
             Assert.Contains(data.GetDealInfos(d => true), d => d.EntrustNo == order.Response.EntrustNo && d.BusinessAmount == 200 && d.BusinessPrice == 10.5);
         }
