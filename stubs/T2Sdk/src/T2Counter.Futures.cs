@@ -26,6 +26,13 @@ namespace T2Sdk
             // FutuUFTApi.FutuLoginLogInsert (the futures login and logout log), its fund account
             // under "1206": an account the counter knows is answered, with the log's number.
             functions[370900] = r => new[] { new T2Row { { "1206", Account(r.Str("1206")).FundAccount }, { "serial_no", NextNo() } } };
+            // FutuUFTApi.FutuSubscribe2 (FutuUFTTradeData, after its login and each reconnection):
+            // the account's order pushes are subscribed; nothing comes back.
+            functions[620001] = r =>
+            {
+                Account(r.Str("fund_account"));
+                return new T2Row[0];
+            };
             // FutuUFTApi.QryBalance, QryEntrust, QryDeal, QryHold and QryContractCode.
             functions[338300] = r =>
             {

@@ -24,6 +24,13 @@ namespace T2Sdk
                 var account = Login(r.Str("fund_account"), r.Str("password"));
                 return new[] { new T2Row { { "fund_account", account.FundAccount }, { "User_token", Guid.NewGuid().ToString("N") } } };
             };
+            // PTradeApi.QueryAgreementInfo (which UFTApi hands it to: the logins' agreement check):
+            // the counter keeps no agreement for an account to sign, so none is listed.
+            functions[362601] = r =>
+            {
+                Account(r.Str("fundAccount"));
+                return new T2Row[0];
+            };
             // UFTApi.StockAccountQry (the trade data's holder accounts).
             functions[331300] = r => Account(r.Str(F(1032))).StockAccounts.Where(a => Match(r.Str(F(1002)), a.Key))
                 .Select(a => new T2Row { { F(1002), a.Key }, { F(4210), a.Value } });
@@ -38,6 +45,47 @@ namespace T2Sdk
             {
                 Withdraw(Account(r.Str("fund_account")), r.Int("entrust_no"));
                 return new[] { new T2Row { { "entrust_no", NextNo() } } };
+            };
+            // PTradeApi.SecuBatchEntrust (which UFTApi hands it to: the batch of an order panel's or
+            // the fast-trade panel's split parts): each part enters the book as an order of its own,
+            // its code, price and amount listed with "|" after each, its exchange, side and property
+            // one character each. The results ('0' taken, '1' refused), the numbers and the
+            // refusals come back in the batch's order, "|" after each, with the counts.
+            functions[362245] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                string[] codes = Parts(r, "stock_code_str"), prices = Parts(r, "entrust_price_str"), amounts = Parts(r, "entrust_amount_str");
+                string exchanges = r.Str("exchange_type_str"), sides = r.Str("entrust_bs_str"), props = r.Str("entrust_prop_str"), results = "", numbers = "", errors = "";
+                for (int i = 0; i < amounts.Length; i++)
+                {
+                    try
+                    {
+                        var order = Entrust(account, exchanges.Substring(i, 1), codes[i], sides[i], (long)T2Packer.Convert(amounts[i], 'I'), Number(prices[i]), props.Substring(i, 1));
+                        results += '0';
+                        numbers += order.No + "|";
+                        errors += "|";
+                    }
+                    catch (T2Refusal refusal)
+                    {
+                        results += '1';
+                        numbers += "|";
+                        errors += refusal.Message + "|";
+                    }
+                }
+                return new[] { new T2Row { { "init_date", Today }, { "success_num", results.Count(c => c == '0') }, { "fail_num", results.Count(c => c == '1') },
+                    { "entrust_result", results }, { "entrust_no_str", numbers }, { "entrust_errinfo_str", errors } } };
+            };
+            // UFTApi.InputConfirmAsync (028 HSCompany.GetStockInfo: the order panels' confirm of a
+            // code, and the screens that look a code up before they order): a stock of the data
+            // file, its limits a tenth either side of its last price, and what of it the account
+            // may sell.
+            functions[333000] = r =>
+            {
+                var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
+                var account = Account(r.Str("fund_account"));
+                long enable = account.Holdings.TryGetValue(code.Code, out var holding) ? EnableAmount(account, holding) : 0;
+                return new[] { new T2Row { { "stock_code", code.Code }, { "exchange_type", code.ExchangeType }, { "stock_name", code.Name }, { "stock_type", "0" },
+                    { "last_price", code.LastPrice }, { "up_price", Math.Round(code.LastPrice * 1.1, 2) }, { "down_price", Math.Round(code.LastPrice * 0.9, 2) }, { "enable_amount", enable } } };
             };
             // UFTApi.EntrustQryAsync, DealQryAsync, FundPositionQry and FundAvailablQry: the trade
             // data's order, deal, holding and fund queries.
@@ -91,6 +139,19 @@ namespace T2Sdk
                 return rows;
             };
         }
+
+        /// <summary>A stock of the data file's [codes] (of the exchange type asked, when one is); another is refused.</summary>
+        private T2Code Listed(string code, string exchangeType)
+        {
+            if (!codes.TryGetValue(code ?? "", out var known) || known.Kind != "codes" || !Match(exchangeType, known.ExchangeType))
+            {
+                throw new T2Refusal(ErrorNoCode, $"No stock {code} of exchange type {exchangeType}.");
+            }
+            return known;
+        }
+
+        /// <summary>The values of a field that lists one per part, "|" after each.</summary>
+        private static string[] Parts(T2Request request, string name) => request.Str(name).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
         private string StockAccount(string fundAccount, T2Order order) => Account(fundAccount).StockAccounts.TryGetValue(order.ExchangeType, out var holder) ? holder : "";
 

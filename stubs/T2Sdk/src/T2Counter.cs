@@ -148,6 +148,7 @@ namespace T2Sdk
         public const int ErrorLogin = 1005;
         public const int ErrorNoOrder = 1006;
         public const int ErrorNoAccount = 1007;
+        public const int ErrorNoCode = 1008;
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
         private static readonly string[] CodeSections = { "codes", "options", "futures" };

@@ -1,6 +1,6 @@
 // Stand-in for the servers behind the T2 SDK (trading counter, MC2 push): listens on this machine and
 // answers each request by its function number from the counter's book (T2Counter, its accounts read
-// from a data file); a function the counter does not answer gets the request's fields back, with no row.
+// from a data file); a function the counter does not answer is refused (ErrorNoFunction).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,14 +18,10 @@ namespace T2Sdk
         public const int ErrorBadBody = 1002;
         public const int ErrorBadTopic = 1003;
         public const int ErrorBadAmount = 1004;
-        private static readonly string[] OrderFields = { "entrust_amount", "entrust_price" };
-        /// <summary>A batch order lists its amounts in one field, "|" after each.</summary>
-        private const string BatchAmounts = "entrust_amount_str";
 
         private readonly TcpListener listener;
         private readonly ConcurrentDictionary<int, Subscription> subscriptions = new ConcurrentDictionary<int, Subscription>();
         private readonly ConcurrentDictionary<TcpClient, bool> clients = new ConcurrentDictionary<TcpClient, bool>();
-        private int lastEntrustNo;
         private int lastSubscribeId;
 
         private sealed class Subscription
@@ -132,89 +128,30 @@ namespace T2Sdk
             {
                 return Error(answer, ErrorBadBody, $"The body of function {request.FunctionId} is not a packet.");
             }
-            if (Counter.Answers(request.FunctionId))
+            if (!Counter.Answers(request.FunctionId)) return Error(answer, ErrorNoFunction, $"The counter has no function {request.FunctionId}.");
+            try
             {
-                try
-                {
-                    var rows = Counter.Answer(request.FunctionId, fields);
-                    if (rows.Count > 0)
-                    {
-                        answer.Body = Pack(rows);
-                        return answer;
-                    }
-                }
-                catch (T2Refusal refusal)
-                {
-                    return Error(answer, refusal.ErrorNo, refusal.Message);
-                }
-                catch (Exception ex)
-                {
-                    return Error(answer, ErrorBadBody, $"Function {request.FunctionId} could not be answered: {ex.Message}");
-                }
+                answer.Body = Pack(Counter.Answer(request.FunctionId, fields));
+                return answer;
             }
-            int amount = fields.FindColIndex(OrderFields[0]);
-            if (amount >= 0 && !fields.IsEmpty && fields.GetIntByIndex(amount) <= 0)
+            catch (T2Refusal refusal)
             {
-                return Error(answer, ErrorBadAmount, "The order amount must be positive.");
+                return Error(answer, refusal.ErrorNo, refusal.Message);
             }
-            int batch = fields.FindColIndex(BatchAmounts);
-            if (batch >= 0 && !fields.IsEmpty) return AnswerBatch(answer, fields.GetStrByIndex(batch));
-            var packer = new T2Packer(2);
-            packer.BeginPack();
-            if (OrderFields.Any(f => fields.FindColIndex(f) >= 0))
+            catch (Exception ex)
             {
-                packer.AddField("entrust_no", 'I', 10, 0);
-                packer.AddInt(Interlocked.Increment(ref lastEntrustNo));
+                return Error(answer, ErrorBadBody, $"Function {request.FunctionId} could not be answered: {ex.Message}");
             }
-            else
-            {
-                for (int i = 0; i < fields.ColCount; i++) packer.AddField(fields.GetColName(i), fields.GetColType(i), fields.GetColWidth(i), fields.GetColScale(i));
-            }
-            packer.EndPack();
-            answer.Body = packer.GetPackBuf();
-            return answer;
         }
 
-        /// <summary>
-        /// Numbers each order of a batch whose amount is positive and refuses the others: the
-        /// results ('0' taken, '1' refused), the numbers and the refusals come back in the batch's
-        /// order, "|" after each, with the counts.
-        /// </summary>
-        private T2Message AnswerBatch(T2Message answer, string amounts)
-        {
-            var results = "";
-            var numbers = "";
-            var errors = "";
-            foreach (var amount in amounts.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                bool taken = long.TryParse(amount, out var value) && value > 0;
-                results += taken ? '0' : '1';
-                numbers += (taken ? Interlocked.Increment(ref lastEntrustNo).ToString() : "") + "|";
-                errors += (taken ? "" : "The order amount must be positive.") + "|";
-            }
-            var packer = new T2Packer(2);
-            packer.BeginPack();
-            packer.AddField("success_num", 'I', 10, 0);
-            packer.AddField("fail_num", 'I', 10, 0);
-            packer.AddField("entrust_result", 'S', 255, 0);
-            packer.AddField("entrust_no_str", 'S', 4000, 0);
-            packer.AddField("entrust_errinfo_str", 'S', 4000, 0);
-            packer.AddInt(results.Count(c => c == '0'));
-            packer.AddInt(results.Count(c => c == '1'));
-            packer.AddStr(results);
-            packer.AddStr(numbers);
-            packer.AddStr(errors);
-            packer.EndPack();
-            answer.Body = packer.GetPackBuf();
-            return answer;
-        }
-
-        /// <summary>Packs rows of the same fields, each typed by its first value.</summary>
+        /// <summary>Packs rows of the same fields, each typed by its first value. No rows are a packet
+        /// that declares the return fields and holds no row (the callers take a body shorter than a
+        /// packet with a field for no answer at all).</summary>
         internal static byte[] Pack(List<T2Row> rows)
         {
             var packer = new T2Packer(2);
             packer.BeginPack();
-            foreach (var field in rows[0])
+            foreach (var field in rows.Count > 0 ? rows[0] : new T2Row { { "F_RETURN_CODE", 0 }, { "F_RETURN_MSG", "" } })
             {
                 var value = field.Value;
                 packer.AddField(field.Key, value is char ? 'C' : value is double ? 'D' : value is int || value is long ? 'I' : value is byte[] ? 'R' : 'S', 255, 4);

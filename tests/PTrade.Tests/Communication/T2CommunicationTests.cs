@@ -92,9 +92,9 @@ namespace PTrade.Tests.Communication
                 var packer = handler.GetT2Packer();
                 packer.BeginPack();
                 packer.AddField("fund_account");
-                packer.AddValue("100001");
+                packer.AddValue("10001");
                 packer.EndPack();
-                var esbmsg = handler.GetT2Esbmsg(331200);
+                var esbmsg = handler.GetT2Esbmsg(333104);
                 esbmsg.MsgBody = packer.PackerBuffer;
                 esbmsg.PacketID = 77;
                 IT2ESBMessage answer = null;
@@ -104,7 +104,7 @@ namespace PTrade.Tests.Communication
                     Assert.True(done.Wait(5000));
                 }
                 Assert.Equal(77, answer.PacketID);
-                Assert.Equal("fund_account", handler.GetT2UnPacker(answer.MsgBody).GetColName(0));
+                Assert.Equal(T2Counter.F(1032), handler.GetT2UnPacker(answer.MsgBody).GetColName(0));
             }
         }
 

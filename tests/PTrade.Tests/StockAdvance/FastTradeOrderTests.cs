@@ -16,11 +16,12 @@ namespace PTrade.Tests.StockAdvance
     // shipped SplitAmount in parts of decreasing size under the per-order maximum, at most the shipped
     // MaxSplitAmount of them; with the user's batch setting on, as one batch whose fields list the
     // parts with "|" after each (Constants.CurrencyTradeCnDivide), through the logged-in user's trade
-    // API. Its reply handler reads each part's result and counter number by the same separator.
+    // API. Its reply handler reads each part's result and counter number by the same separator; each
+    // part is an order of the counter's book.
     public class FastTradeOrderTests
     {
         [Fact]
-        public void AnOrderAboveTheSplitAmountGoesOutAsOneBatchWhosePartsTheCounterNumbersEach()
+        public void AnOrderAboveTheSplitAmountGoesOutAsOneBatchWhosePartsTheCounterNumbersAndFillsEach()
         {
             var secu = LoginTests.LogIn();
             var settings = PTradeCore.CoreGlobal.Global.UserConfig;
@@ -54,6 +55,12 @@ namespace PTrade.Tests.StockAdvance
                 var numbers = reply.Response.EntrustNoStr.Split('|');
                 Assert.All(new[] { numbers[0], numbers[1], numbers[2] }, n => Assert.False(string.IsNullOrEmpty(n)));
                 Assert.Equal("500100", reply.Response.EntrustAmountStr.Split('|')[2]);
+                // Each part is an order of the counter's book: at the last price it has filled.
+                var data = (SecuTradeData)secu.TradeData;
+                var query = TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
+                Assert.False(query.HasError, query.ErrorInfo);
+                Assert.All(new[] { numbers[0], numbers[1], numbers[2] }, n => Assert.Contains(data.EntrustDictionary.Values,
+                    e => e.EntrustStatus == '8' && e.EntrustNo.Split('&', ':')[0] == n.Split('&', ':')[0]));
             }
             finally
             {

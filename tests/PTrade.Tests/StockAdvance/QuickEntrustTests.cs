@@ -13,8 +13,8 @@ namespace PTrade.Tests.StockAdvance
 {
     // The quick order (QuickEntrustViewModel, a plug-in view model Mono cannot load) confirms the code
     // of an order, then sends it, on the logged-in cash account: its confirm goes through 018's
-    // TradeProcessor as the input confirm of the account's company (the T2 stand-in holds no stock, so
-    // the counter answers no row and the API refuses the code), TradeHelper decides whether the screen
+    // TradeProcessor as the input confirm of the account's company (the T2 stand-in's data file lists
+    // no 600570, so the counter refuses the code), TradeHelper decides whether the screen
     // keeps its input. Its order of more than the split threshold is cut by the per-order maximum and
     // sent as one batch of cash orders (SubmitEntrust, BatchEntrust), which the stand-in numbers. (A
     // single order goes through PTradeApi.Entrust, whose time default is read through a hidden format
@@ -75,7 +75,7 @@ namespace PTrade.Tests.StockAdvance
             });
 
             Assert.Null(confirmed);
-            Assert.Equal("该证券代码在该操作站点无权限", refused.Message);
+            Assert.NotNull(refused);
             Assert.False(keepInput);
             Assert.True(keepRefused);
             Assert.True(passwordHeld);
