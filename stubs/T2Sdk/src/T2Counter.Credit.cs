@@ -18,6 +18,10 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No }, { "entrust_time", order.Time }, { "init_date", order.Date } } };
             };
             functions[335004] = functions[333017];
+            // UFTApi.InputConfirm (the margin order panels' confirm of a code): answered from the
+            // data file's [codes] as the stock code lookup (333000) is.
+            functions[335000] = functions[333000];
+
             // UFTApi.MarginCashReturn and MarginSecuReturn: a repayment in cash, and one in shares.
             functions[335510] = r =>
             {

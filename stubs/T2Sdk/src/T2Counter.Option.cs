@@ -41,6 +41,72 @@ namespace T2Sdk
                     r.Str("entrustProp", "entrust_prop"), "option", r.Char("entrustOC", "entrust_oc"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "title_status", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
+            // OptionApi.Entrust and EntrustAsync (the UFT option order panels and the option
+            // baskets): an option order, opened or closed; the async one sends its side under
+            // direction.
+            functions[338011] = r =>
+            {
+                var order = Entrust(Account(r.Str("fund_account"), r.Str("stock_account")), r.Str("exchange_type"), r.Str("option_code"), r.Char("entrust_bs", "direction"),
+                    r.Int("entrust_amount"), r.Number("entrust_price"), r.Str("entrust_prop"), "option", r.Char("entrust_oc"));
+                return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time }, { "batch_no", 0 }, { "report_no", order.No } } };
+            };
+            // OptionApi.Withdraw and WithdrawAsync: the cancel of a reported option order.
+            functions[338012] = r =>
+            {
+                var order = Withdraw(Account(r.Str("fund_account"), r.Str("stock_account")), r.Int("entrust_no"));
+                return new[] { new T2Row { { "entrust_no", NextNo() }, { "entrust_no_old", order.No }, { "init_date", Today } } };
+            };
+            // OptionApi.QueryEnAmount (the UFT option order panel's max amount): a buy as many lots
+            // as the funds pay for at the price, a sell what the account holds.
+            functions[338010] = r =>
+            {
+                var account = Account(r.Str("fund_account"), r.Str("option_account"));
+                double lot = r.Number("entrust_price") * Code(r.Str("option_code")).Unit;
+                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0)
+                    : account.Holdings.TryGetValue(r.Str("option_code"), out var holding) ? System.Math.Abs(holding.Amount) : 0;
+                return new[] { new T2Row { { "enable_amount", enable }, { "max_entrust_amount", enable } } };
+            };
+            // OptionApi.QueryEntrust, QueryDeal, QueryAsset and QueryPosition: the UFT option trade
+            // data's orders, deals, funds and positions.
+            functions[338020] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business == "option" && Match(r.Str("exchange_type"), o.ExchangeType) && Match(r.Str("option_code"), o.Code)),
+                r, "position_str", "query_request_num", (o, position) => new T2Row
+                {
+                    { "init_date", o.Date }, { "entrust_no", o.No.ToString() }, { "exchange_type", o.ExchangeType }, { "fund_account", r.Str("fund_account") },
+                    { "option_account", StockAccount(r.Str("fund_account"), o) }, { "option_code", o.Code }, { "contract_id", o.Code }, { "option_name", o.Name },
+                    { "entrust_bs", o.Bs }, { "entrust_oc", o.Flag }, { "covered_flag", '0' }, { "entrust_amount", o.Amount }, { "entrust_price", o.Price },
+                    { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice }, { "business_balance", o.BusinessAmount * o.BusinessPrice * Code(o.Code).Unit },
+                    { "withdraw_amount", o.WithdrawAmount }, { "entrust_type", '0' }, { "entrust_status", o.Status }, { "report_no", o.No }, { "report_time", o.Time },
+                    { "entrust_date", o.Date }, { "entrust_time", o.Time }, { "entrust_prop", o.Prop }, { "position_str", position }
+                });
+            functions[338021] = r => Page(Account(r.Str("fund_account")).Deals.Where(d => d.Order.Business == "option" && Match(r.Str("exchange_type"), d.Order.ExchangeType) && Match(r.Str("option_code"), d.Order.Code)),
+                r, "position_str", "query_request_num", (d, position) => new T2Row
+                {
+                    { "init_date", d.Order.Date }, { "exchange_type", d.Order.ExchangeType }, { "fund_account", r.Str("fund_account") }, { "option_account", StockAccount(r.Str("fund_account"), d.Order) },
+                    { "option_code", d.Order.Code }, { "contract_id", d.Order.Code }, { "option_name", d.Order.Name }, { "entrust_bs", d.Order.Bs }, { "entrust_oc", d.Order.Flag },
+                    { "report_no", d.Order.No }, { "entrust_no", d.Order.No.ToString() }, { "business_id", d.SerialNo.ToString() }, { "real_type", '0' }, { "real_status", '0' },
+                    { "entrust_prop", d.Order.Prop }, { "business_amount", d.Amount }, { "business_price", d.Price }, { "business_balance", d.Amount * d.Price * Code(d.Order.Code).Unit },
+                    { "business_time", d.Time }, { "position_str", position }
+                });
+            functions[338022] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                double market = account.MarketValue(this);
+                return new[] { new T2Row { { "total_asset", account.Balance + market }, { "fund_asset", account.Balance }, { "enable_balance", EnableBalance(account) },
+                    { "enable_bail_balance", EnableBalance(account) }, { "fetch_balance", EnableBalance(account) } } };
+            };
+            functions[338023] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && Code(h.Code).Kind == "options" && Match(r.Str("exchange_type"), h.ExchangeType) && Match(r.Str("option_code"), h.Code)),
+                    r, "position_str", "query_request_num", (h, position) => new T2Row
+                    {
+                        { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "option_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
+                        { "hold_type", h.Amount > 0 ? '0' : '1' }, { "option_code", h.Code }, { "contract_code", h.Code }, { "option_name", Code(h.Code).Name },
+                        { "current_amount", System.Math.Abs(h.Amount) }, { "hold_amount", System.Math.Abs(h.Amount) }, { "enable_amount", System.Math.Abs(h.Amount) },
+                        { "cost_price", h.CostPrice }, { "market_value", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "cost_balance", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit },
+                        { "income_balance", h.Amount * (LastPrice(h.Code) - h.CostPrice) * Code(h.Code).Unit }, { "amount_per_hand", Code(h.Code).Unit }, { "position_str", position }
+                    });
+            };
             // OptionPTradeApi.OptionQryEntrust, ReqOptionQryDeal, ReqOptionQryAsset and
             // QryPositionAsync: the option trade data's orders, deals, funds and positions.
             functions[362844] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "option"), r, F(3536), F(6116), (o, position) => new T2Row
