@@ -1,7 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the swap functions, under the plain names
 // their APIs write: the OTC swap login, contract signature and contract query (OTCSwapApi, the OTC
-// swap screens through LoginHelper.OTCSwapLogin's user), and the return swap's order (SwapApi),
-// which names its account by the token of its login alone.
+// swap screens through LoginHelper.OTCSwapLogin's user), and the return swap's functions (SwapApi),
+// which name their account by the token of its login alone.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,20 @@ namespace T2Sdk
         /// <summary>The signed OTC swap contracts: each one's account and number, underlying, amounts, dates and status.</summary>
         private readonly List<(string FundAccount, string No, char ExchangeType, string Code, double Balance, double Amount, long BeginDate, long EndDate)> swapContracts =
             new List<(string, string, char, string, double, double, long, long)>();
+        /// <summary>The return swap orders, each with the contract it names (the account's own, its fund account, where it names none).</summary>
+        private readonly Dictionary<T2Order, string> swapOrders = new Dictionary<T2Order, string>();
+
+        /// <summary>The account of a swap login's token; refused where no login gave it.</summary>
+        private T2Account SwapAccount(string token) =>
+            tokens.TryGetValue(token, out var account) ? account : throw new T2Refusal(ErrorNoAccount, "The swap request's token names no logged-in account.");
+
+        /// <summary>Enters a return swap order in the book under its contract.</summary>
+        private T2Order SwapEntrust(T2Account account, string contract, string exchangeType, string code, long side, long amount, double price, string type)
+        {
+            var order = Entrust(account, exchangeType, code, side == 1 ? '1' : '2', amount, price, type, "swap");
+            swapOrders[order] = contract == "" ? account.FundAccount : contract;
+            return order;
+        }
 
         private void AddSwapFunctions()
         {
@@ -54,9 +68,144 @@ namespace T2Sdk
             }).ToList();
             functions[363017] = r =>
             {
-                if (!tokens.TryGetValue(r.Str("142"), out var account)) throw new T2Refusal(ErrorNoAccount, "The swap order's token names no logged-in account.");
-                var order = Entrust(account, r.Str("1002"), r.Str("3440"), r.Int("3272") == 1 ? '1' : '2', r.Int("456"), r.Number("488"), r.Str("3330"), "swap");
+                var order = SwapEntrust(SwapAccount(r.Str("142")), r.Str("3160"), r.Str("1002"), r.Str("3440"), r.Int("3272"), r.Int("456"), r.Number("488"), r.Str("3330"));
                 return new[] { new T2Row { { "1790", order.No.ToString() } } };
+            };
+            // SwapApi.SwapSecuBatchEntrust (the basket import's manual orders): each row of the
+            // order list (its contract under fund_account, its amount under client_id) enters the
+            // book with the batch's code, side, type and price; a refused row is left out of the
+            // answer, whose rows (contract and number) come packed in one field.
+            functions[360016] = r =>
+            {
+                var account = SwapAccount(r.Str("用户token"));
+                var rows = new List<T2Row>();
+                foreach (var part in r.Rows("撤单表达式"))
+                {
+                    try
+                    {
+                        var order = SwapEntrust(account, part.Str("fund_account"), r.Str("交易市场"), r.Str("证券代码"), r.Int("委托方向"), part.Int("client_id"), r.Number("委托价格"), r.Str("委托类型"));
+                        rows.Add(new T2Row { { "批次号", "" }, { "交易需求书编号", swapOrders[order] }, { "委托编号", order.No.ToString() } });
+                    }
+                    catch (T2Refusal)
+                    {
+                    }
+                }
+                return new[] { new T2Row { { "应答内容文本srvCont", T2StandInServer.Pack(rows) } } };
+            };
+            // SwapApi.SwapSecuWithdraw (the basket import's cancel) and SwapSecuWithdrawAsync
+            // (SwapUser's batch cancel, the order query's cancel): the order is cancelled as the
+            // book holds it; the async reply reads its number as the archived one.
+            functions[363018] = r =>
+            {
+                var order = Withdraw(SwapAccount(r.Str("user_token")), r.Int("order_id"));
+                return new[] { new T2Row { { "order_id", order.No.ToString() }, { "archives_entrust_no", order.No.ToString() } } };
+            };
+            // SwapApi.SwapBatchWithdraw (the basket import's manual cancel): each number of the list.
+            functions[360017] = r =>
+            {
+                var account = SwapAccount(r.Str("用户token"));
+                foreach (var part in r.Rows("撤单表达式")) Withdraw(account, part.Int("entrust_no"));
+                return new T2Row[0];
+            };
+            // SwapApi.QuerySwapContract (SwapContractQueryService, SwapTradeData's contracts): the
+            // account's own contract and those its orders named, on the account's funds (cross, '1').
+            functions[363010] = r =>
+            {
+                var account = SwapAccount(r.Str("user_token"));
+                return new[] { account.FundAccount }.Concat(account.Orders.Where(swapOrders.ContainsKey).Select(o => swapOrders[o])).Distinct().Select(c => new T2Row
+                {
+                    { "contract_id", c }, { "enable_balance", account.Balance }, { "fund_account", account.FundAccount }, { "client_id", account.ClientId },
+                    { "client_name", account.ClientName }, { "cross_flag", '1' }
+                });
+            };
+            // SwapApi.SwapHeartBeat (SwapUser's heartbeat, a minute apart): the login's token stays
+            // good and comes back; SwapLogout (SwapUser's logout) ends it.
+            functions[363000] = r =>
+            {
+                SwapAccount(r.Str("User_token"));
+                return new[] { new T2Row { { "User_token", r.Str("User_token") } } };
+            };
+            functions[363002] = r =>
+            {
+                SwapAccount(r.Str("user_token"));
+                tokens.Remove(r.Str("user_token"));
+                return new T2Row[0];
+            };
+            // SwapApi.SwapFundQry (SwapTradeData.Update, the heartbeat, SwapFundQueryService, the
+            // file export): the account's funds, under each of its contracts (they share them).
+            functions[363014] = r =>
+            {
+                var account = SwapAccount(r.Str("user_token"));
+                return new[] { new T2Row
+                {
+                    { "fund_account", account.FundAccount }, { "contract_id", r.Str("contract_id") == "" ? account.FundAccount : r.Str("contract_id") }, { "money_type", r.Str("money_type") },
+                    { "current_balance", account.Balance }, { "enable_balance", account.Balance }, { "fetch_balance", account.Balance }, { "client_id", account.ClientId }
+                } };
+            };
+            // SwapApi.QuerySwapPosition (SwapTradeData.Update, SwapPositionQueryService, the agreed
+            // swap query, the file export): what each contract's filled swap orders hold of a code, paged.
+            functions[363011] = r =>
+            {
+                var account = SwapAccount(r.Str("wt_user_token"));
+                var held = account.Deals.Where(d => swapOrders.ContainsKey(d.Order) && Match(r.Str("contract_id"), swapOrders[d.Order]) && Match(r.Str("security_code"), d.Order.Code)
+                    && Match(r.Str("exchange_type"), d.Order.ExchangeType)).GroupBy(d => (Contract: swapOrders[d.Order], d.Order.Code, d.Order.ExchangeType));
+                return Page(held, r, "position_str", "query_request_num", (g, position) =>
+                {
+                    long amount = g.Sum(d => d.Order.Bs == '1' ? d.Amount : -d.Amount), bought = g.Where(d => d.Order.Bs == '1').Sum(d => d.Amount);
+                    double cost = bought == 0 ? 0 : g.Where(d => d.Order.Bs == '1').Sum(d => d.Amount * d.Price) / bought;
+                    return new T2Row
+                    {
+                        { "fund_account", account.FundAccount }, { "contract_id", g.Key.Contract }, { "exchange_type", g.Key.ExchangeType }, { "security_code", g.Key.Code },
+                        { "security_name", Code(g.Key.Code).Name }, { "current_amount", amount }, { "enable_amount", amount }, { "cost_price", cost }, { "cost_balance", cost * amount },
+                        { "market_value", amount * LastPrice(g.Key.Code) }, { "client_id", account.ClientId }, { "position_str", position }
+                    };
+                });
+            };
+            // SwapApi.QuerySwapContractRelaInfo (SwapTradeData.InitContractIdRelation): the book
+            // keeps no contract under another, so none is listed.
+            functions[363026] = r =>
+            {
+                SwapAccount(r.Str("user_token"));
+                return new T2Row[0];
+            };
+            // SwapApi.SwapCodeQry (SwapTradeData.QueryCodeInfo, the swap code and order panels, the
+            // basket import, the file export): the stocks of [codes], paged.
+            functions[363019] = r =>
+            {
+                SwapAccount(r.Str("user_token"));
+                return Page(codes.Values.Where(c => c.Kind == "codes" && Match(r.Str("security_code"), c.Code)), r, "position_str", "query_request_num", (c, position) => new T2Row
+                {
+                    { "exchange_type", c.ExchangeType }, { "security_code", c.Code }, { "security_name", c.Name }, { "position_str", position }
+                });
+            };
+            // SwapApi.QuerySwapEntrust (SwapEntrustQueryService per contract, SwapTradeData's
+            // single-order check, the file export): the account's swap orders, paged.
+            functions[363012] = r =>
+            {
+                var account = SwapAccount(r.Str("wt_user_token"));
+                return Page(account.Orders.Where(o => swapOrders.ContainsKey(o) && Match(r.Str("contract_id"), swapOrders[o]) && Match(r.Str("exchange_type"), o.ExchangeType)
+                    && Match(r.Str("order_id"), o.No.ToString())), r, "position_str", "query_request_num", (o, position) => new T2Row
+                {
+                    { "fund_account", account.FundAccount }, { "contract_id", swapOrders[o] }, { "entrust_date", o.Date }, { "entrust_time", o.Time }, { "order_id", o.No.ToString() },
+                    { "order_side", o.Bs == '1' ? 1 : 2 }, { "order_type", int.TryParse(o.Prop, out var type) ? type : 0 }, { "exchange_type", o.ExchangeType }, { "order_status", o.Status },
+                    { "security_code", o.Code }, { "security_name", o.Name }, { "entrust_amount", o.Amount }, { "entrust_price", o.Price }, { "withdraw_amount", o.WithdrawAmount },
+                    { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice }, { "business_balance", o.BusinessAmount * o.BusinessPrice }, { "client_id", account.ClientId },
+                    { "client_name", account.ClientName }, { "position_str", position }
+                });
+            };
+            // SwapApi.QuerySwapDeal (SwapDealQueryService per contract, SwapTradeData's fill check):
+            // the fills of the account's swap orders, paged.
+            functions[363013] = r =>
+            {
+                var account = SwapAccount(r.Str("user_token"));
+                return Page(account.Deals.Where(d => swapOrders.ContainsKey(d.Order) && Match(r.Str("deal_contract_id"), swapOrders[d.Order]) && Match(r.Str("exchange_type"), d.Order.ExchangeType)
+                    && Match(r.Str("deal_order_id"), d.Order.No.ToString())), r, "position_str", "query_request_num", (d, position) => new T2Row
+                {
+                    { "fund_account", account.FundAccount }, { "deal_contract_id", swapOrders[d.Order] }, { "init_date", d.Order.Date }, { "exchange_type", d.Order.ExchangeType },
+                    { "deal_security_code", d.Order.Code }, { "security_name", d.Order.Name }, { "deal_order_side", d.Order.Bs == '1' ? 1 : 2 }, { "business_price", d.Price },
+                    { "business_amount", d.Amount }, { "business_time", d.Time }, { "business_id", d.SerialNo.ToString() }, { "business_balance", d.Amount * d.Price },
+                    { "deal_order_id", d.Order.No.ToString() }, { "deal_order_status", d.Order.Status }, { "entrust_date", d.Order.Date }, { "position_str", position }
+                });
             };
         }
     }

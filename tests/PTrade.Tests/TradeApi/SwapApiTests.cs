@@ -66,7 +66,8 @@ namespace PTrade.Tests.TradeApi
             using (var server = new T2StandInServer().Start())
             {
                 var api = Connect(server, out _);
-                var request = new SwapEntrustQryRequest(null) { UserToken = "token", ContractId = "SW-1", QueryRequestNum = 50 };
+                var login = api.SwapLogin(new SwapLoginRequest { FundAccount = "10005", Password = "111111" }).Result;
+                var request = new SwapEntrustQryRequest(null) { UserToken = login.Response.UserToken, ContractId = "SW-1", QueryRequestNum = 50 };
 
                 var query = api.QuerySwapEntrust(request);
 
@@ -96,10 +97,17 @@ namespace PTrade.Tests.TradeApi
                     UfxCallback.OnWithdrawResponse += listener;
                     try
                     {
-                        var request = new SwapSecuWithdrawRequest(null) { UserToken = "token", ContractId = "SW-1", OrderId = "77", StockCode = "600570", ExchangeType = "1" };
+                        // An order of the logged-in swap account that stays open (bought below the last price).
+                        var login = api.SwapLogin(new SwapLoginRequest { FundAccount = "10005", Password = "111111" }).Result;
+                        var order = api.SwapSecuEntrust(new SwapSecuEntrustRequest(null)
+                        {
+                            UserToken = login.Response.UserToken, ContractId = "SW-1", SecurityCode = "600000", ExchangeType = "1", OrderSide = 1, EntrustAmount = 100, EntrustPrice = 10.0
+                        }).Result;
+                        var request = new SwapSecuWithdrawRequest(null) { UserToken = login.Response.UserToken, ContractId = "SW-1", OrderId = order.Response.OrderId, StockCode = "600000", ExchangeType = "1" };
 
                         Assert.Equal(91001, api.SwapSecuWithdrawAsync(request, 91001));
                         Assert.True(done.Wait(10000), "no withdraw callback");
+                        Assert.Equal(order.Response.OrderId, withdrawn.EntrustNo);
                     }
                     finally
                     {
