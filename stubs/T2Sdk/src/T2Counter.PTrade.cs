@@ -118,6 +118,43 @@ namespace T2Sdk
             };
             // The funds of all exchanges in one row, under exchange type "0".
             functions[362840] = r => new[] { new T2Row { { "farval0", EnableBalance(Account(r.Str("fund_account"))) }, { "33001", "0" } } };
+            // InputConfirm (the order panels' confirm of a code with PTrade on): a stock of the data
+            // file, its limits a tenth either side of its last price, and what of it the account may sell.
+            functions[362805] = r =>
+            {
+                var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
+                var account = Account(r.Str("fund_account"));
+                long enable = account.Holdings.TryGetValue(code.Code, out var holding) ? EnableAmount(account, holding) : 0;
+                return new[] { new T2Row { { "secu_name", code.Name }, { "stock_type", "0" }, { "rise_limit_price", Math.Round(code.LastPrice * 1.1, 2) },
+                    { "fall_limit_price", Math.Round(code.LastPrice * 0.9, 2) }, { "pre_close_price", code.LastPrice }, { "stock_code", code.Code },
+                    { "exchange_type", code.ExchangeType }, { "enable_amount", enable } } };
+            };
+            // QueryDeliveryOrder (the day's delivery query): a row per deal of the account, paged by
+            // position_str while more is '1'.
+            functions[362900] = r => Page(Account(r.Str("fund_account")).Deals, r, "position_str", "query_request_num", (d, position) => new T2Row
+            {
+                { "init_date", d.Order.Date }, { "entrust_date", d.Order.Date }, { "stock_code", d.Order.Code }, { "stock_name", d.Order.Name }, { "entrust_bs", d.Order.Bs },
+                { "business_price", d.Price }, { "occur_amount", d.Order.Bs == '1' ? d.Amount : -d.Amount }, { "entrust_no", d.Order.No.ToString() }, { "business_no", d.SerialNo },
+                { "business_time", d.Time }, { "business_balance", d.Price * d.Amount }, { "occur_balance", (d.Order.Bs == '1' ? -1 : 1) * d.Price * d.Amount },
+                { "position_str", position }, { "exchange_type", d.Order.ExchangeType }, { "business_id", d.SerialNo.ToString() }, { "business_amount", d.Amount },
+                { "entrust_time", d.Order.Time }, { "entrust_amount", d.Order.Amount }, { "entrust_price", d.Order.Price }, { "entrust_prop", d.Order.Prop },
+                { "stock_account", StockAccount(r.Str("fund_account"), d.Order) }
+            }, "more");
+            // QueryCreditAsset (the credit trade data with PTrade on): the quota and what is owed on
+            // it, under the names of the hidden lookup, as UFTApi's (335504) are answered.
+            functions[362825] = r =>
+            {
+                var account = Account(r.Str(F(1032)));
+                return new[] { new T2Row { { F(35726), account.Quota }, { F(35756), account.Quota - account.Debt }, { F(35792), account.Debt }, { F(35234), account.Debt },
+                    { F(35484), account.Debt }, { F(35456), account.Balance + account.MarketValue(this) }, { F(15822), EnableBalance(account) }, { F(35556), EnableBalance(account) },
+                    { F(13360), account.MarketValue(this) } } };
+            };
+            // The financing funds query: the account's funds (its fund account stands under currency_value).
+            functions[362826] = r => new[] { new T2Row { { F(5818), EnableBalance(Account(r.Str("currency_value", "fund_account"))) }, { F(27312), 0d }, { F(7332), 0d } } };
+            // Sent at the login with PTrade on: the logout, the terminal config and notices, the risk
+            // settings, the op-station format and the ETF component deals. The counter keeps none
+            // of these, so none is listed.
+            foreach (int query in new[] { 362614, 362613, 362620, 362641, 362657, 362854 }) functions[query] = r => new T2Row[0];
             AddPTradeServiceFunctions();
         }
 
@@ -192,14 +229,39 @@ namespace T2Sdk
                 return Enumerable.Range(0, Math.Max(1, (data.Length + 29999) / 30000))
                     .Select(i => new T2Row { { F(44266), data.Substring(i * 30000, Math.Min(30000, data.Length - i * 30000)) } });
             };
-            // ExtfinBpnEntrust (074's Shenzhen bond-repo panel, 019's repo rows): numbered, with its
-            // serial number.
+            // ExtfinBpnEntrust (074's Shenzhen bond-repo panel, 019's repo rows) and SecuBprBpnEntrust
+            // (074's Shanghai one): an order of the book at its rate, with its serial number.
             functions[362222] = r =>
             {
-                Account(r.Str(F(1032)));
-                if (r.Int(F(456)) <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-                int no = NextNo();
-                return new[] { new T2Row { { "entrust_no", no }, { F(6678), no.ToString() }, { F(1356), Today } } };
+                var order = Entrust(Account(r.Str(F(1032))), r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(31704)), "0");
+                return new[] { new T2Row { { "entrust_no", order.No }, { F(6678), order.No.ToString() }, { F(1356), order.Date } } };
+            };
+            functions[362225] = r =>
+            {
+                var order = Entrust(Account(r.Str("fund_account")), r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"));
+                return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
+            };
+            // RefStkLendAsync (040's lending screen): a lending order kept reported, under its business
+            // code; none of no amount.
+            functions[362239] = r =>
+            {
+                var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '2', r.Int("entrust_amount"), r.Str("refbusi_code"), "refinancing lending");
+                return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { "real_report_no", order.No.ToString() }, { "ref_base_rate", r.Number("ref_base_rate") },
+                    { "init_date", order.Date }, { "entrust_time", order.Time } } };
+            };
+            // OptAcctStockEntrustAsync and its cancel (019's simple basket, the stock-account option
+            // lines): a buy of the cover contract kept reported, and a cancel checked against them.
+            functions[BasketStockOptionOrder] = r =>
+            {
+                var order = Reported(Account(r.Str("fund_account")), r.Str("CoverContractId"), '1', r.Int("CoverQuantity"), "0", "stock-account option");
+                return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
+            };
+            functions[BasketStockOptionWithdraw] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                long no = r.Int("entrust_no");
+                if (!account.Orders.Any(o => o.No == no && o.Business == "stock-account option")) throw new T2Refusal(ErrorNoOrder, $"No stock-account option order {no} of account {account.FundAccount}.");
+                return new[] { new T2Row { { "entrust_no", Withdraw(account, no).No.ToString() } } };
             };
             // SchemeOrder and SchemeOrderAsync (018's algo schemes and the algo bar's per-stock
             // orders): a scheme numbered with a detail per stock, whose codes come back under the
@@ -210,10 +272,18 @@ namespace T2Sdk
                 var stocks = r.Rows("50988").Select(s => s.Str("report_code")).ToList();
                 if (stocks.Count == 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme names no stock.");
                 long no = NextNo();
+                algoSchemes[no] = stocks;
                 var details = T2StandInServer.Pack(stocks.Select(c => new T2Row { { "n_scheme_no", no }, { "scheme_details_no", c } }).ToList());
                 var codes = T2StandInServer.Pack(stocks.Select(c => new T2Row { { "batch_stock_code", c } }).ToList());
                 return new[] { new T2Row { { "2370", no }, { "2532", Today }, { "4280", Now }, { "4490", details },
                     { "scheme_code", no }, { "create_date", Today }, { "create_time", Now }, { "stock_code_xml", codes } } };
+            };
+            // SchemeDetailCancel (018's algo scheme screens): a cancel of a scheme that 5180999 keeps is
+            // taken, and no entry of it comes back refused; one of another scheme is refused.
+            functions[5180996] = r =>
+            {
+                if (!algoSchemes.ContainsKey(r.Int("SchemeId"))) throw new T2Refusal(ErrorNoOrder, $"No algo scheme {r.Str("SchemeId")}.");
+                return new T2Row[0];
             };
             // StratetgySubscribe and StratetgyFavorite (the strategy mall): the account stands
             // under accno; nothing comes back.
@@ -223,6 +293,22 @@ namespace T2Sdk
                 return new T2Row[0];
             };
             functions[362654] = functions[362653];
+        }
+
+        /// <summary>The algo schemes that 5180999 numbered, with their stocks.</summary>
+        private readonly Dictionary<long, List<string>> algoSchemes = new Dictionary<long, List<string>>();
+
+        /// <summary>The simple basket's stock-account option order and its cancel (BasketSimpleFunctionNo).</summary>
+        private const int BasketStockOptionOrder = 1941035020, BasketStockOptionWithdraw = 1346985643;
+
+        /// <summary>An order kept in the book at no price: reported, never filled; none of no amount.</summary>
+        private T2Order Reported(T2Account account, string code, char bs, long amount, string prop, string business)
+        {
+            if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
+            var known = Code(code);
+            var order = new T2Order { No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Prop = prop, Date = Today, Time = Now, Business = business };
+            account.Orders.Add(order);
+            return order;
         }
 
         /// <summary>An income-bond order kept in the book: reported, never filled.</summary>

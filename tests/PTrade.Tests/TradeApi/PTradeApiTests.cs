@@ -322,7 +322,7 @@ namespace PTrade.Tests.TradeApi
         public void ADeliveryOrderQuerySendsAValueForEveryFieldItDeclares()
         {
             var api = Connect();
-            var request = new DeliveryOrderQryRequest(null) { FundAccount = "100001", QueryRequestNum = 50 };
+            var request = new DeliveryOrderQryRequest(null) { FundAccount = Infrastructure.TradeDataTests.EmptyAccount, QueryRequestNum = 50 };
 
             var query = api.QueryDeliveryOrder(request);
 
@@ -335,10 +335,15 @@ namespace PTrade.Tests.TradeApi
         [Fact]
         public void AnAwaitedSchemeCancelComesBackWithoutRows()
         {
-            var api = Connect();
-            var request = new SchemeDetailCancelRequest(null) { SchemeId = 8, AlgoOrdId = 9, MarketNo = '1', SubmittedNumber = 1, SchemeDetailCancelObj = new System.Collections.Generic.List<long> { 5 } };
+            // The cancel names a scheme that the counter numbered.
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var scheme = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeOrder(new SchemeOrderRequest(secu)
+            {
+                ExchangeType = "1", StrategyId = 3, SchemeStocks = new System.Collections.Generic.List<AlgoSchemeStock> { new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 } }
+            })));
+            var request = new SchemeDetailCancelRequest(null) { SchemeId = (int)scheme.Response.SchemeCode, AlgoOrdId = 9, MarketNo = '1', SubmittedNumber = 1, SchemeDetailCancelObj = new System.Collections.Generic.List<long> { 5 } };
 
-            var cancel = api.SchemeDetailCancel(request);
+            var cancel = ((PTradeApi)secu.Api).SchemeDetailCancel(request);
 
             Assert.True(cancel.Wait(10000), "the cancel did not end");
             Assert.False(cancel.Result.HasError, cancel.Result.ErrorInfo);
