@@ -124,6 +124,23 @@ namespace T2Sdk
                 return new[] { new T2Row { { F(3650), "0" }, { F(5784), account.Balance }, { F(5818), EnableBalance(account) }, { F(15996), EnableBalance(account) },
                     { F(13360), market }, { F(13934), account.Balance + market }, { F(28132), account.Balance } } };
             };
+            // UFTApi's bank transfer (072's transfer screen), its fields under the API's names "1032"
+            // (fund account), "1068" (amount) and "1036" (direction): into the account from the bank
+            // ('1') or out of it, no more than its funds; the transfer's number comes back under "1902".
+            functions[332200] = r =>
+            {
+                var account = Account(r.Str("1032"));
+                double amount = r.Number("1068");
+                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer amount must be positive.");
+                if (r.Char("1036") != '1' && amount > EnableBalance(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer is more than the funds.");
+                account.Balance += r.Char("1036") == '1' ? amount : -amount;
+                return new[] { new T2Row { { "1902", NextNo().ToString() } } };
+            };
+            // UFTApi's HK-connect position, order and deal queries (the trade data, after each
+            // login): the book holds no HK-connect orders, so none are listed.
+            functions[332770] = r => HoldsNoHK(r.Str("Fund_Account"));
+            functions[332772] = r => HoldsNoHK(r.Str("FUND_ACCOUNT"));
+            functions[332773] = r => HoldsNoHK(r.Str("Fund_Account"));
             // PTradeApi.QueryAcquireMenu (SecuUser.LoadUserMenu): the account's menu ids, each group
             // a one-character site and each id under it that site and one character more.
             functions[362603] = r =>
@@ -149,6 +166,12 @@ namespace T2Sdk
                 throw new T2Refusal(ErrorNoCode, $"No stock {code} of exchange type {exchangeType}.");
             }
             return known;
+        }
+
+        private IEnumerable<T2Row> HoldsNoHK(string fundAccount)
+        {
+            Account(fundAccount);
+            return new T2Row[0];
         }
 
         /// <summary>The values of a field that lists one per part, "|" after each.</summary>

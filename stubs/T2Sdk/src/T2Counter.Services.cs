@@ -119,6 +119,28 @@ namespace T2Sdk
                         { "sell_balance", traded.SellBalance }, { "income_balance", traded.Income }, { "today_income", traded.Income }, { "today_fare", 0d }, { "position_str", position }
                     };
                 });
+            // PTradeApi.QueryStrategySchemeEntrust and QueryStrategySchemeDeal (T0TradeService, when
+            // a scheme is selected): the orders that its strategy placed for its details, and their fills.
+            functions[362542] = r => Page(SchemeOrders(r.Str("FundAccount"), r.Str("SchemeNo"), r.Int("StrategyNo")), r, "PositionStr", "QueryRequestNum", (p, position) => new T2Row
+            {
+                { "InitDate", p.Value.Date }, { "SchemeNo", p.Key.No }, { "SchemeDetailNo", p.Key.Details[p.Key.Orders.IndexOf(p.Value)].No.ToString() }, { "StrategyNo", p.Key.StrategyNo },
+                { "StockCode", p.Value.Code }, { "ExchangeType", p.Value.ExchangeType }, { "entrust_no", p.Value.No.ToString() }, { "PositionStr", position }
+            });
+            functions[362543] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                var orders = SchemeOrders(account.FundAccount, r.Str("pt_scheme_no"), r.Int("pt_strategy_no")).ToList();
+                return Page(account.Deals.SelectMany(d => orders.Where(p => p.Value == d.Order).Select(p => new KeyValuePair<T2Scheme, T2Deal>(p.Key, d))),
+                    r, "position_str", "query_request_num", (p, position) => new T2Row
+                    {
+                        { "init_date", p.Value.Order.Date }, { "pt_scheme_no", p.Key.No }, { "pt_scheme_detail_no", p.Key.Details[p.Key.Orders.IndexOf(p.Value.Order)].No.ToString() },
+                        { "pt_strategy_no", p.Key.StrategyNo }, { "business_id", p.Value.SerialNo.ToString() }, { "stock_code", p.Value.Order.Code }, { "exchange_type", p.Value.Order.ExchangeType },
+                        { "entrust_no", p.Value.Order.No.ToString() }, { "position_str", position }
+                    });
+            };
+            // IntentionApi.IntentionCodeInfoGetAsync (the borrowing channel's code list): the book
+            // holds no code offered to the channel (no borrowing or lending rate), so none is listed.
+            functions[363110] = r => new T2Row[0];
             // IntentionApi.IntentionEntrust (008's borrowing order panel): an intention to borrow or
             // lend a stock, numbered.
             functions[363100] = r =>
@@ -132,6 +154,10 @@ namespace T2Sdk
         /// <summary>The details of an account's schemes (those of one scheme when it is named), each with its scheme.</summary>
         private IEnumerable<KeyValuePair<T2Scheme, T2Order>> Details(string fundAccount, string schemeNo) =>
             Account(fundAccount).Schemes.Where(s => Match(schemeNo, s.No)).SelectMany(s => s.Details.Select(d => new KeyValuePair<T2Scheme, T2Order>(s, d)));
+
+        /// <summary>The orders of an account's schemes (of one scheme and strategy when they are named), each with its scheme.</summary>
+        private IEnumerable<KeyValuePair<T2Scheme, T2Order>> SchemeOrders(string fundAccount, string schemeNo, long strategyNo) =>
+            Account(fundAccount).Schemes.Where(s => Match(schemeNo, s.No) && (strategyNo == 0 || s.StrategyNo == strategyNo)).SelectMany(s => s.Orders.Select(o => new KeyValuePair<T2Scheme, T2Order>(s, o)));
 
         /// <summary>What a scheme's strategy bought and sold (of one code, or of all when none is named), and its income at the last prices.</summary>
         private (long Bought, double BuyBalance, long Sold, double SellBalance, double Income) Traded(T2Scheme scheme, string code)

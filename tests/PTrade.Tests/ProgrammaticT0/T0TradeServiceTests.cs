@@ -214,9 +214,18 @@ namespace PTrade.Tests.ProgrammaticT0
                     t0.StrategySchemeInfo = scheme;
                     server.Publish("t0.entrust", account, SchemeEntrust("71064", others, "87"));
                     server.Publish("t0.entrust", account, SchemeEntrust("71064", mine, "88"));
-                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Any(e => e.SchemeNo == mine), 5000));
-                    Assert.Equal("88&1", t0.EntrustInfos.Single().EntrustNo);
-                }, () => secu = new SecuUser { FundAccount = "71064", ClientId = "71064", QueryRequestNum = 50, Api = new UFTApi() });
+                    // Beside the pushed order, the list holds the one the scheme's strategy placed at the counter.
+                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "88&1"), 5000));
+                    Assert.All(t0.EntrustInfos, e => Assert.Equal(mine, e.SchemeNo));
+                }, () =>
+                {
+                    secu = new SecuUser { FundAccount = "71064", ClientId = "71064", QueryRequestNum = 50, Api = new UFTApi() };
+                    // Demo mode: LoadData makes the trade data, which the scheme's order list reads, without starting the queries.
+                    settings.SetItem("UseDemoData", true);
+                    try { secu.LoadData(); }
+                    finally { settings.Modules.RemoveAll(m => m.Key == "UseDemoData"); }
+                    return secu;
+                });
             }
             finally
             {
