@@ -163,9 +163,9 @@ namespace T2Sdk
 
         /// <summary>
         /// The other functions that the login panel, the screens and the services send to the same
-        /// counter: the branch query, the max-buy query, the ETF creation, the income-bond orders,
-        /// the collateral transfer, the multi-strategy data, the Shenzhen bond repo, the algo
-        /// schemes and the strategy mall's subscriptions.
+        /// counter: the branch query, the max-buy query, the ETF creation and redemption, the
+        /// income-bond orders, the collateral transfer, the multi-strategy data, the Shenzhen bond
+        /// repo, the algo schemes and the strategy mall's subscriptions.
         /// </summary>
         private void AddPTradeServiceFunctions()
         {
@@ -183,17 +183,19 @@ namespace T2Sdk
                 long amount = price > 0 ? Math.Max(0, (long)(EnableBalance(Account(r.Str("fund_account"))) / price / 100) * 100) : 0;
                 return new[] { new T2Row { { "enable_buy_amount", amount }, { "enable_amount", amount } } };
             };
-            // UFTApi's ETF creation (332630, the awaited one read under the lookup's name, the
-            // request-numbered one as 362202) and PTradeApi's (362202, its fields under their
-            // numbers): numbered (a creation trades no shares at a price, so the book keeps none).
+            // UFTApi's ETF creation and redemption (332630 and 332631, the awaited ones read under
+            // the lookup's names, the request-numbered ones as 362202 and 362203) and PTradeApi's
+            // (362202 and 362203, their fields under their numbers), which 018's ETF screens send: an
+            // order kept reported at no price (a creation trades no shares at a price), buying ('1')
+            // or redeeming ('2') the ETF; none of no amount.
             functions[332630] = r =>
             {
-                Account(Field(r, 1032));
-                if (r.Int(F(456), "456") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-                int no = NextNo();
-                return new[] { new T2Row { { F(346), no.ToString() }, { "entrust_no", no }, { "init_date", Today }, { "1356", Today } } };
+                var order = Reported(Account(Field(r, 1032)), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), Field(r, 1328), "ETF");
+                return new[] { new T2Row { { F(346), order.No.ToString() }, { "entrust_no", order.No }, { "init_date", order.Date }, { "1356", order.Date }, { F(584), order.Time } } };
             };
             functions[362202] = functions[332630];
+            functions[332631] = functions[332630];
+            functions[362203] = functions[332630];
             // The income-bond subscription and put-back (019's basket rows) and their cancels. Their
             // packers fill the first seven fields with the values of another list, so the fund
             // account stands under BRANCH_NO. Each order is kept reported (a subscription names no
@@ -207,13 +209,35 @@ namespace T2Sdk
             };
             functions[362251] = r => IncomeBondWithdraw(r, "income bond");
             functions[362253] = r => IncomeBondWithdraw(r, "income bond put-back");
-            // MarginAssureCommit (the collateral transfer, awaited and request-numbered): numbered.
+            // MarginAssureCommit (033's collateral transfer panel and 019's pledge rows; PTradeApi's,
+            // awaited and request-numbered, and UFTApi's as 332502): the shares move from the cash
+            // account's holdings to the credit account's ('1') or back ('2'), and the transfer is kept
+            // in the credit account's book, filled. The credit account is the one named, else the
+            // one of the cash account's client; none of no amount or of more than the source holds.
             functions[362302] = r =>
             {
-                Account(r.Str(F(1032), "fund_account"));
-                if (r.Int(F(456), "entrust_amount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-                return new[] { new T2Row { { "entrust_no", NextNo() }, { "init_date", Today } } };
+                var cash = Account(r.Str(F(1032), "fund_account"));
+                var credit = r.Str(F(4452), "fund_account_crdt") != "" ? Account(r.Str(F(4452), "fund_account_crdt"))
+                    : accounts.Values.FirstOrDefault(a => a.Kind == "credit" && a.ClientId == cash.ClientId) ?? throw new T2Refusal(ErrorNoAccount, $"The client {cash.ClientId} holds no credit account.");
+                char bs = r.Char(F(394), "entrust_bs");
+                string code = r.Str(F(1712), "stock_code");
+                long amount = r.Int(F(456), "entrust_amount");
+                T2Account from = bs == '2' ? credit : cash, to = bs == '2' ? cash : credit;
+                from.Holdings.TryGetValue(code, out var held);
+                if (amount > 0 && (held == null || EnableAmount(from, held) < amount))
+                {
+                    throw new T2Refusal(T2StandInServer.ErrorBadAmount, $"The account {from.FundAccount} holds fewer than {amount} of {code}.");
+                }
+                var order = Reported(credit, code, bs, amount, r.Str(F(1328), "entrust_prop"), "collateral transfer");
+                if (!to.Holdings.TryGetValue(order.Code, out var holding)) to.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = held.ExchangeType };
+                holding.CostPrice = (holding.CostPrice * holding.Amount + held.CostPrice * order.Amount) / (holding.Amount + order.Amount);
+                holding.Amount += order.Amount;
+                held.Amount -= order.Amount;
+                order.Status = '8';
+                order.BusinessAmount = order.Amount;
+                return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
+            functions[332502] = functions[362302];
             // MultiStrategyDataSet and MultiStrategyDataQry (the multi-strategy screen's sheets): the
             // save keeps the account's data, sent in chunks; the load, which names no type, answers
             // the last saved data in chunks of 30000 characters.

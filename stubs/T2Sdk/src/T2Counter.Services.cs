@@ -1,7 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the functions of the services beside the
 // order panels, under the plain names their APIs write: the OTC fund subscription, client query and
 // financial agreements (OTCApi), the T+0 schemes (063, sent as PTradeApi sends them) and the
-// borrowing intention order (IntentionApi).
+// borrowing intention order and its query (IntentionApi).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -142,14 +142,30 @@ namespace T2Sdk
             // holds no code offered to the channel (no borrowing or lending rate), so none is listed.
             functions[363110] = r => new T2Row[0];
             // IntentionApi.IntentionEntrust (008's borrowing order panel): an intention to borrow or
-            // lend a stock, numbered.
+            // lend a stock (its order side), kept reported in the account's book with its rate and
+            // term; none of no amount.
             functions[363100] = r =>
             {
-                Account(r.Str("fund_account"));
-                if (r.Int("entrust_amount") < 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must not be negative.");
-                return new[] { new T2Row { { "order_id", NextNo().ToString() } } };
+                var order = Reported(Account(r.Str("fund_account")), r.Str("code"), (char)('0' + r.Int("order_side")), r.Int("entrust_amount"), r.Str("trade_type"), "intention");
+                intentions[order.No] = (r.Int("entrust_term"), r.Number("entrust_rate"));
+                return new[] { new T2Row { { "order_id", order.No.ToString() } } };
             };
+            // IntentionApi.QueryIntentionEntrust (008's intention order query, once per holder
+            // account) and IntentionEntrustQry (its fields under other names; the counter reads a
+            // name in any case): the intention orders of the account and holder account, paged by
+            // the position string, under the names IntentionEntrustQry reads.
+            functions[363115] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business == "intention" && Match(r.Str("stock_account", "stockaccount"), StockAccount(r.Str("fund_account"), o))
+                && Match(r.Str("order_id", "orderid"), o.No.ToString()) && Match(r.Str("code"), o.Code)), r, "position_str", r.Str("request_num") != "" ? "request_num" : "query_request_num", (o, position) => new T2Row
+            {
+                { "STOCKACCOUNT", StockAccount(r.Str("fund_account"), o) }, { "ORDERID", o.No.ToString() }, { "ORDER_SIDE", (long)(o.Bs - '0') }, { "ORDER_STATUS", o.Status },
+                { "STOCK_CODE", o.Code }, { "STOCK_NAME", o.Name }, { "EXCHANGE_TYPE", o.ExchangeType }, { "ENTRUST_TERM", intentions[o.No].Term }, { "ENTRUST_RATE", intentions[o.No].Rate },
+                { "ENTRUST_AMOUNT", o.Amount }, { "WITHDRAW_AMOUNT", o.WithdrawAmount }, { "BUSINESS_AMOUNT", o.BusinessAmount }, { "ENTRUST_DATE", o.Date }, { "START_DATE", o.Date },
+                { "TRADE_TYPE", o.Prop }, { "POSITION_STR", position }
+            });
         }
+
+        /// <summary>The term and rate of each intention order (363100), by its number.</summary>
+        private readonly Dictionary<int, (long Term, double Rate)> intentions = new Dictionary<int, (long, double)>();
 
         /// <summary>The details of an account's schemes (those of one scheme when it is named), each with its scheme.</summary>
         private IEnumerable<KeyValuePair<T2Scheme, T2Order>> Details(string fundAccount, string schemeNo) =>
