@@ -58,8 +58,8 @@ namespace Bribebex.TradeApi
             packer.AddValue(request.ClientId);
             packer.AddValue(request.FundAccount);
             packer.AddValue(request.Password);
-            // The order list keys an order by its number and exchange ("41:1", "41&1"); the
-            // integer field takes the number alone.
+            // A key may carry the exchange after the number ("41:1" of PTrade's request-numbered
+            // query, "41&1" of its order list); the integer field takes the number alone.
             packer.AddValue(request.EntrustNo?.Split(':', '&')[0]);
             packer.AddValue(request.AssetProp);
             packer.AddValue(request.EntrustProp);

@@ -215,36 +215,8 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.PositionStr);
                     packer.AddValue(request.RequestNum);
                 },
-                UnPackerHandler = unpacker =>
-                {
-                    // One record per reply row, in the order the counter sends them; a cancel
-                    // record (real_type or real_status '2') is no fill and is left out.
-                    var rs = reply.Result;
-                    while (!unpacker.IsEOF)
-                    {
-                        var item = new MarginDealQryResponse
-                        {
-                            SerialNo = unpacker.GetInt("serial_no"),
-                            ExchangeType = unpacker.GetStr("exchange_type"),
-                            StockAccount = unpacker.GetStr("stock_account"),
-                            StockCode = unpacker.GetStr("stock_code"),
-                            StockName = unpacker.GetStr("stock_name"),
-                            EntrustBS = unpacker.GetChar("entrust_bs"),
-                            BusinessPrice = unpacker.GetDouble("business_price"),
-                            BusinessAmount = unpacker.GetInt("business_amount"),
-                            BusinessBalance = unpacker.GetDouble("business_balance"),
-                            BusinessTime = unpacker.GetInt("business_time"),
-                            RealType = unpacker.GetChar("real_type"),
-                            RealStatus = unpacker.GetChar("real_status"),
-                            EntrustNo = unpacker.GetStr("entrust_no"),
-                            EntrustProp = unpacker.GetStr("entrust_prop"),
-                            BusinessId = unpacker.GetStr("business_id"),
-                            PositionStr = unpacker.GetStr("position_str"),
-                        };
-                        if (item.RealType != '2' && item.RealStatus != '2') rs.Add(item);
-                        unpacker.Next();
-                    }
-                },
+                // One record per reply row, as MarginDealQry reads them (a cancel record is no fill).
+                UnPackerHandler = unpacker => ReadMarginDeals(unpacker, reply.Result),
                 ExceptionHandler = ex =>
                 {
                     reply.SetError(ex.Message);

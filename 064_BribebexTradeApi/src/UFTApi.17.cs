@@ -176,40 +176,7 @@ namespace Bribebex.TradeApi {
 					packer.AddValue(request.Password);
 					packer.AddValue(request.UserToken);
 				},
-				UnPackerHandler = (unpacker) => {
-					var result = reply.Result;
-					while (!unpacker.IsEOF) {
-						var item = new MarginDealQryResponse {
-							SerialNo = unpacker.GetInt("serial_no"),
-							ExchangeType = unpacker.GetStr("exchange_type"),
-							StockAccount = unpacker.GetStr("stock_account"),
-							StockCode = unpacker.GetStr("stock_code"),
-							EntrustBS = unpacker.GetChar("entrust_bs"),
-							BusinessPrice = unpacker.GetDouble("business_price"),
-							BusinessAmount = unpacker.GetInt("business_amount"),
-							BusinessTime = unpacker.GetInt("business_time"),
-							RealType = unpacker.GetChar("real_type"),
-							RealStatus = unpacker.GetChar("real_status"),
-							BusinessTimes = unpacker.GetInt("business_times"),
-							EntrustNo = unpacker.GetStr("entrust_no"),
-							BusinessBalance = unpacker.GetDouble("business_balance"),
-							StockName = unpacker.GetStr("stock_name"),
-							ReportNo = unpacker.GetInt("report_no"),
-							OrderId = unpacker.GetStr("order_id"),
-							OrigOrderId = unpacker.GetStr("orig_order_id"),
-							EntrustProp = unpacker.GetStr("entrust_prop"),
-							BusinessNo = unpacker.GetInt("business_no"),
-							BusinessId = unpacker.GetStr("business_id"),
-							PositionStr = unpacker.GetStr("position_str"),
-						};
-						// Only records with neither real_type nor real_status equal to '2' are
-						// kept, so a record matching either is dropped and a reply can come back
-						// empty even when the gateway returned rows.
-						if(item.RealType!='2'&&item.RealStatus!='2')
-							result.Add(item);
-						unpacker.Next();
-					}
-				},
+				UnPackerHandler = (unpacker) => ReadMarginDeals(unpacker, reply.Result),
 				ExceptionHandler = (ex) => {
 					// Only the message is kept in the reply; this handler writes nothing to the
 					// log, unlike the other queries.
@@ -217,6 +184,41 @@ namespace Bribebex.TradeApi {
 				}
 			}.Call();
 			return reply;
+		}
+
+		/// <summary>Maps each deal row, including its position_str, into a record of the result (MarginDealQry and MarginDealQryAsync).</summary>
+		private static void ReadMarginDeals(IT2UnPacker unpacker, System.Collections.Generic.List<MarginDealQryResponse> result) {
+			while (!unpacker.IsEOF) {
+				var item = new MarginDealQryResponse {
+					SerialNo = unpacker.GetInt("serial_no"),
+					ExchangeType = unpacker.GetStr("exchange_type"),
+					StockAccount = unpacker.GetStr("stock_account"),
+					StockCode = unpacker.GetStr("stock_code"),
+					EntrustBS = unpacker.GetChar("entrust_bs"),
+					BusinessPrice = unpacker.GetDouble("business_price"),
+					BusinessAmount = unpacker.GetInt("business_amount"),
+					BusinessTime = unpacker.GetInt("business_time"),
+					RealType = unpacker.GetChar("real_type"),
+					RealStatus = unpacker.GetChar("real_status"),
+					BusinessTimes = unpacker.GetInt("business_times"),
+					EntrustNo = unpacker.GetStr("entrust_no"),
+					BusinessBalance = unpacker.GetDouble("business_balance"),
+					StockName = unpacker.GetStr("stock_name"),
+					ReportNo = unpacker.GetInt("report_no"),
+					OrderId = unpacker.GetStr("order_id"),
+					OrigOrderId = unpacker.GetStr("orig_order_id"),
+					EntrustProp = unpacker.GetStr("entrust_prop"),
+					BusinessNo = unpacker.GetInt("business_no"),
+					BusinessId = unpacker.GetStr("business_id"),
+					PositionStr = unpacker.GetStr("position_str"),
+				};
+				// Only records with neither real_type nor real_status equal to '2' are
+				// kept, so a record matching either is dropped and a reply can come back
+				// empty even when the gateway returned rows.
+				if(item.RealType!='2'&&item.RealStatus!='2')
+					result.Add(item);
+				unpacker.Next();
+			}
 		}
 	}
 }
