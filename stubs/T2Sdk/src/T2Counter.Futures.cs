@@ -28,11 +28,7 @@ namespace T2Sdk
             functions[370900] = r => new[] { new T2Row { { "1206", Account(r.Str("1206")).FundAccount }, { "serial_no", NextNo() } } };
             // FutuUFTApi.FutuSubscribe2 (FutuUFTTradeData, after its login and each reconnection):
             // the account's order pushes are subscribed; nothing comes back.
-            functions[620001] = r =>
-            {
-                Account(r.Str("fund_account"));
-                return new T2Row[0];
-            };
+            functions[620001] = r => NoneOf(r.Str("fund_account"));
             // FutuUFTApi.QryBalance, QryEntrust, QryDeal, QryHold and QryContractCode.
             functions[338300] = r =>
             {

@@ -122,12 +122,9 @@ namespace T2Sdk
             // file, its limits a tenth either side of its last price, and what of it the account may sell.
             functions[362805] = r =>
             {
-                var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
-                var account = Account(r.Str("fund_account"));
-                long enable = account.Holdings.TryGetValue(code.Code, out var holding) ? EnableAmount(account, holding) : 0;
-                return new[] { new T2Row { { "secu_name", code.Name }, { "stock_type", "0" }, { "rise_limit_price", Math.Round(code.LastPrice * 1.1, 2) },
-                    { "fall_limit_price", Math.Round(code.LastPrice * 0.9, 2) }, { "pre_close_price", code.LastPrice }, { "stock_code", code.Code },
-                    { "exchange_type", code.ExchangeType }, { "enable_amount", enable } } };
+                var c = Confirm(r);
+                return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", "0" }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
+                    { "pre_close_price", c.Code.LastPrice }, { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "enable_amount", c.Enable } } };
             };
             // QueryDeliveryOrder (the day's delivery query): a row per deal of the account, paged by
             // position_str while more is '1'.
@@ -280,13 +277,7 @@ namespace T2Sdk
                 var order = Reported(Account(r.Str("fund_account")), r.Str("CoverContractId"), '1', r.Int("CoverQuantity"), "0", "stock-account option");
                 return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
-            functions[BasketStockOptionWithdraw] = r =>
-            {
-                var account = Account(r.Str("fund_account"));
-                long no = r.Int("entrust_no");
-                if (!account.Orders.Any(o => o.No == no && o.Business == "stock-account option")) throw new T2Refusal(ErrorNoOrder, $"No stock-account option order {no} of account {account.FundAccount}.");
-                return new[] { new T2Row { { "entrust_no", Withdraw(account, no).No.ToString() } } };
-            };
+            functions[BasketStockOptionWithdraw] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str("fund_account")), r.Int("entrust_no"), "stock-account option").No.ToString() } } };
             // SchemeOrder and SchemeOrderAsync (018's algo schemes and the algo bar's per-stock
             // orders): a scheme numbered with a detail per stock, whose codes come back under the
             // names each reader takes.
@@ -348,12 +339,14 @@ namespace T2Sdk
             return new[] { new T2Row { { "ENTRUST_NO", order.No.ToString() }, { "INIT_DATE", order.Date } } };
         }
 
-        private IEnumerable<T2Row> IncomeBondWithdraw(T2Request r, string business)
+        private IEnumerable<T2Row> IncomeBondWithdraw(T2Request r, string business) =>
+            new[] { new T2Row { { "ENTRUST_NO", Withdraw(Account(r.Str("BRANCH_NO")), r.Int("ENTRUST_NO"), business).No.ToString() } } };
+
+        /// <summary>The cancel of an order of one kind of business: one of another kind, or none, is refused.</summary>
+        private T2Order Withdraw(T2Account account, long no, string business)
         {
-            var account = Account(r.Str("BRANCH_NO"));
-            long no = r.Int("ENTRUST_NO");
             if (!account.Orders.Any(o => o.No == no && o.Business == business)) throw new T2Refusal(ErrorNoOrder, $"No {business} order {no} of account {account.FundAccount}.");
-            return new[] { new T2Row { { "ENTRUST_NO", Withdraw(account, no).No.ToString() } } };
+            return Withdraw(account, no);
         }
 
         /// <summary>

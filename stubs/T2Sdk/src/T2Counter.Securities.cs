@@ -27,11 +27,7 @@ namespace T2Sdk
             };
             // PTradeApi.QueryAgreementInfo (which UFTApi hands it to: the logins' agreement check):
             // the counter keeps no agreement for an account to sign, so none is listed.
-            functions[362601] = r =>
-            {
-                Account(r.Str("fundAccount"));
-                return new T2Row[0];
-            };
+            functions[362601] = r => NoneOf(r.Str("fundAccount"));
             // UFTApi.StockAccountQry (the trade data's holder accounts).
             functions[331300] = r => Account(r.Str(F(1032))).StockAccounts.Where(a => Match(r.Str(F(1002)), a.Key))
                 .Select(a => new T2Row { { F(1002), a.Key }, { F(4210), a.Value } });
@@ -82,11 +78,9 @@ namespace T2Sdk
             // may sell.
             functions[333000] = r =>
             {
-                var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
-                var account = Account(r.Str("fund_account"));
-                long enable = account.Holdings.TryGetValue(code.Code, out var holding) ? EnableAmount(account, holding) : 0;
-                return new[] { new T2Row { { "stock_code", code.Code }, { "exchange_type", code.ExchangeType }, { "stock_name", code.Name }, { "stock_type", "0" },
-                    { "last_price", code.LastPrice }, { "up_price", Math.Round(code.LastPrice * 1.1, 2) }, { "down_price", Math.Round(code.LastPrice * 0.9, 2) }, { "enable_amount", enable } } };
+                var c = Confirm(r);
+                return new[] { new T2Row { { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "stock_name", c.Code.Name }, { "stock_type", "0" },
+                    { "last_price", c.Code.LastPrice }, { "up_price", c.Up }, { "down_price", c.Down }, { "enable_amount", c.Enable } } };
             };
             // UFTApi.EntrustQryAsync, DealQryAsync, FundPositionQry and FundAvailablQry: the trade
             // data's order, deal, holding and fund queries.
@@ -138,9 +132,9 @@ namespace T2Sdk
             };
             // UFTApi's HK-connect position, order and deal queries (the trade data, after each
             // login): the book holds no HK-connect orders, so none are listed.
-            functions[332770] = r => HoldsNoHK(r.Str("Fund_Account"));
-            functions[332772] = r => HoldsNoHK(r.Str("FUND_ACCOUNT"));
-            functions[332773] = r => HoldsNoHK(r.Str("Fund_Account"));
+            functions[332770] = r => NoneOf(r.Str("Fund_Account"));
+            functions[332772] = r => NoneOf(r.Str("FUND_ACCOUNT"));
+            functions[332773] = r => NoneOf(r.Str("Fund_Account"));
             // PTradeApi.QueryAcquireMenu (SecuUser.LoadUserMenu): the account's menu ids, each group
             // a one-character site and each id under it that site and one character more.
             functions[362603] = r =>
@@ -168,7 +162,17 @@ namespace T2Sdk
             return known;
         }
 
-        private IEnumerable<T2Row> HoldsNoHK(string fundAccount)
+        /// <summary>A code lookup's stock of the data file, its limits a tenth either side of its last price, and what of it the account may sell.</summary>
+        private (T2Code Code, double Up, double Down, long Enable) Confirm(T2Request r)
+        {
+            var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
+            var account = Account(r.Str("fund_account"));
+            long enable = account.Holdings.TryGetValue(code.Code, out var holding) ? EnableAmount(account, holding) : 0;
+            return (code, Math.Round(code.LastPrice * 1.1, 2), Math.Round(code.LastPrice * 0.9, 2), enable);
+        }
+
+        /// <summary>The answer of a query of what the counter keeps nothing of, for an account it knows: no row.</summary>
+        private IEnumerable<T2Row> NoneOf(string fundAccount)
         {
             Account(fundAccount);
             return new T2Row[0];
