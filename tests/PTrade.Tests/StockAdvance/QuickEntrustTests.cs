@@ -75,7 +75,7 @@ namespace PTrade.Tests.StockAdvance
             });
 
             Assert.Null(confirmed);
-            Assert.NotNull(refused);
+            Assert.Equal("No stock 600570 of exchange type 1.", refused.Message);
             Assert.False(keepInput);
             Assert.True(keepRefused);
             Assert.True(passwordHeld);
