@@ -13,7 +13,7 @@ namespace QUABERIX.Common.Models
         private static readonly int[] Codes = { 1601, 1637, 1833, 2078, 2274, 2302, 2433, 2594, 2787, 3106, 3212, 3472, 3635, 3722, 3730, 3858, 4027, 4086, 4390, 4558, 4684, 4925, 5249 };
         private static readonly char[] Letters = { 'A', 'B', 'C', 'D', 'E', 'F', 'G', 'H', 'J', 'K', 'L', 'M', 'N', 'O', 'P', 'Q', 'R', 'S', 'T', 'W', 'X', 'Y', 'Z' };
 
-        /// <summary>Returns the initials of the text, e.g. "中国平安" gives "ZGPA".</summary>
+        /// <summary>Returns the initials of the text, e.g. "演示股票" gives "YSGP".</summary>
         public static List<string> GetFirstPinyin(string text)
         {
             var result = new StringBuilder();

@@ -20,9 +20,6 @@ namespace PTrade.Tests.Menu
     {
         public static readonly Dictionary<string, List<string>> ByContract = new Dictionary<string, List<string>>();
 
-        // The classes exported under a contract name (a screen, tab or panel), each with its names.
-        public static readonly Dictionary<string, List<string>> Named = new Dictionary<string, List<string>>();
-
         public static readonly Dictionary<string, HashSet<string>> AskedFor = new Dictionary<string, HashSet<string>>();
 
         public static readonly Dictionary<string, HashSet<string>> TakenAs = new Dictionary<string, HashSet<string>>();
@@ -31,9 +28,6 @@ namespace PTrade.Tests.Menu
 
         // The classes marked PartCreationPolicy(NonShared): the container makes one at each lookup.
         public static readonly HashSet<string> NonShared = new HashSet<string>();
-
-        // The classes that another class makes: with new, or by asking the container for the class.
-        public static readonly HashSet<string> Created = new HashSet<string>();
 
         // Each class of the built code: its base type, its interfaces, and whether the container can
         // make it (a public constructor without parameters, or one marked ImportingConstructor).
@@ -97,11 +91,6 @@ namespace PTrade.Tests.Menu
                     else contract = (string)argument.Value;
                 }
                 var name = TypeNames.FullName(reader, type);
-                if (contract != null)
-                {
-                    if (!Named.TryGetValue(name, out var names)) Named[name] = names = new List<string>();
-                    names.Add(contract);
-                }
                 contract = contract ?? contractType ?? name;
                 if (!ByContract.TryGetValue(contract, out var classes)) ByContract[contract] = classes = new List<string>();
                 classes.Add(name);
@@ -147,7 +136,6 @@ namespace PTrade.Tests.Menu
                         blob.ReadByte();
                         blob.ReadCompressedInteger();
                         var type = blob.ReadSignatureTypeCode() == SignatureTypeCode.TypeHandle ? TypeName(reader, blob.ReadTypeHandle()) : null;
-                        Made(type, caller);
                         if (name.Length == 0)
                         {
                             Add(AskedByType, type, caller);
@@ -159,18 +147,8 @@ namespace PTrade.Tests.Menu
                         }
                     }
                 }
-                if (code == OpCodes.Newobj)
-                {
-                    var made = MethodName(reader, handle);
-                    Made(made?.Substring(0, made.Length - ".ctor".Length - 1), caller);
-                }
                 name = loaded;
             }
-        }
-
-        private static void Made(string type, string caller)
-        {
-            if (type != null && type != caller && !caller.StartsWith(type + "+")) Created.Add(type);
         }
 
         private static void Add(Dictionary<string, HashSet<string>> map, string key, string value)

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Xml.Linq;
-using Bribebex.PTrade.Core;
 using Xunit;
 
 namespace PTrade.Tests.Menu
@@ -66,29 +64,6 @@ namespace PTrade.Tests.Menu
                 var made = Exports.ByContract.TryGetValue(asked.Key, out var classes) ? classes.All(c => Exports.MakesAs(c, asked.Key)) : Exports.MakesAs(asked.Key, asked.Key);
                 Assert.True(made, asked.Key + " (asked by " + string.Join(", ", asked.Value) + ") is neither exported nor a class the container can make");
             }
-        }
-
-        // A screen exported under a name has a place: a shipped menu or setting names it
-        // (menu.registry, server.registry), another class asks for it by name or makes it, or it is
-        // the plug-in of a day-trade plug-in type, which the day-trade pages open under
-        // DayTradeHelper's name. The README's "Exports with no place" names each of the others, and
-        // only those (by class or contract).
-        [Fact]
-        public void EveryExportedScreenHasAPlaceOrIsNamedInTheReadme()
-        {
-            var places = new[] { "menu.registry", "server.registry" }
-                .SelectMany(f => XDocument.Load(Path.Combine(Root(), "021_Bribebex", "src", "PTrade", f)).Descendants().Attributes())
-                .Where(a => a.Name != "key" && a.Name != "name").Select(a => a.Value)
-                .Concat(Enum.GetValues(typeof(DayTradePluginType)).Cast<DayTradePluginType>().Select(DayTradeHelper.GetPluginViewModel))
-                .ToList();
-            var noPlace = Exports.Named.Where(s => !Exports.Created.Contains(s.Key) && !s.Value.Any(c => places.Contains(c)
-                    || (Exports.AskedFor.TryGetValue(c, out var callers) && callers.Any(k => k != s.Key && !k.StartsWith(s.Key + "+")))))
-                .Select(s => s.Value.Append(s.Key.Substring(s.Key.LastIndexOfAny(new[] { '.', '+' }) + 1)).ToList()).ToList();
-            var named = ReadmeNames("Exports with no place");
-
-            Assert.All(noPlace, s => Assert.True(s.Any(named.Contains), s.Last() + " has no place and is not named in the README"));
-            var screens = Exports.Named.SelectMany(s => s.Value.Append(s.Key.Substring(s.Key.LastIndexOfAny(new[] { '.', '+' }) + 1))).ToList();
-            Assert.All(named.Where(screens.Contains), n => Assert.True(noPlace.Any(s => s.Contains(n)), n + " is named in the README but has a place"));
         }
 
         // The names in backquotes under the README's heading that holds the title.

@@ -35,7 +35,7 @@ namespace PTrade.Tests.PTradeCore
 
         private static QuoteSnapshot LimitUp(long queueHands) => new QuoteSnapshot
         {
-            ProdCode = "600000", Name = "浦发银行", LastPrice = 11m, UpPrice = 11m, DownPrice = 9m, PreClose = 10m, SharesPerHand = 100,
+            ProdCode = "600000", Name = "沪市示例", LastPrice = 11m, UpPrice = 11m, DownPrice = 9m, PreClose = 10m, SharesPerHand = 100,
             BidInfos = new List<BidOfferInfo> { new BidOfferInfo { Price = 11m, Amount = queueHands } },
             OfferInfos = new List<BidOfferInfo>(),
         };

@@ -9,8 +9,8 @@ namespace PTrade.Tests.Quote
         [Fact]
         public void InitialsOfChineseAndOtherCharacters()
         {
-            Assert.Equal("ZGPA", PinYin.GetFirstPinyin("中国平安")[0]);
-            Assert.Equal("STZT300", PinYin.GetFirstPinyin("st中天300")[0]);
+            Assert.Equal("YSGP", PinYin.GetFirstPinyin("演示股票")[0]);
+            Assert.Equal("STYS300", PinYin.GetFirstPinyin("st演示300")[0]);
             Assert.Equal("", PinYin.GetFirstPinyin(null)[0]);
         }
     }

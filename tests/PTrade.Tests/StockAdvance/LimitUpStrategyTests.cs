@@ -29,7 +29,7 @@ namespace PTrade.Tests.StockAdvance
             {
                 ProdCode = "600000",
                 MarketCode = "SH",
-                Name = "浦发银行",
+                Name = "沪市示例",
                 DataTime = Day.Add(TimeSpan.Parse(time)),
                 LastPrice = last,
                 PreClose = 9.09m,

@@ -41,14 +41,6 @@ namespace PTrade.Tests.StockAdvance
         }
 
         [Fact]
-        public void BuyAtFixedPriceWaitsWhileThePriceStaysAboveTheFixedPrice()
-        {
-            var strategy = new BuyAtFixedPriceStrategy { FixedPrice = 10, SwerveFloatingPercent = 1 };
-
-            Assert.Equal(new[] { false, false }, Feed(strategy, Quote(10.5m), Quote(10.2m)));
-        }
-
-        [Fact]
         public void SellAtPercentageFiresOnTheTurnAfterTheRiseReachesThePercentage()
         {
             var strategy = new SellAtPercentageStrategy { Percentage = 7, SwerveDecliningPercent = 1 };

@@ -22,7 +22,7 @@ namespace PTrade.Tests.StockAdvance
             {
                 ProdCode = "600000",
                 MarketCode = "SH",
-                Name = "浦发银行",
+                Name = "沪市示例",
                 DataTime = Day.Add(TimeSpan.Parse(time)),
                 OpenPrice = 9.5m,
                 HighPrice = 10m,

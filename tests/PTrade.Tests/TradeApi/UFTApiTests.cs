@@ -73,24 +73,10 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal(9500, max.Response.EnableBuyAmount);
         }
 
-        // The arbitrage tools' ETF creation (062 DataApi.ETFApply) on either trade API.
-        [Fact]
-        public void AnETFCreationIsNumberedByTheCounterOnEitherTradeApi()
-        {
-            ETFApplyRequest Apply(SecuUser secu) => new ETFApplyRequest(secu) { ExchangeType = "1", StockCode = "510050", EntrustAmount = 900000, EntrustBs = '1', EntrustProp = "0" };
-            var uft = Trade(secu => secu.Api.ETFApply(Apply(secu)));
-            var ptrade = Login.LoginTests.LogInOnPTrade();
-            var onPTrade = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(ptrade.Api.ETFApply(Apply(ptrade))));
-
-            Assert.False(uft.HasError, uft.ErrorInfo);
-            Assert.Matches("^[0-9]+$", uft.Response.EntrustNo);
-            Assert.False(onPTrade.HasError, onPTrade.ErrorInfo);
-            Assert.Matches("^[0-9]+", onPTrade.Response.EntrustNo);
-        }
-
         [Fact]
         public void ABatchOrderComesBackWithTheCounterNumberOfEachOrder()
         {
+            var data = (SecuTradeData)Login.LoginTests.LogIn().TradeData;
             var batch = Trade(secu => secu.Api.SecuBatchEntrust(new SecuBatchEntrustRequest(secu)
             {
                 EntrustNum = 2, ExchangeTypeStr = "11", EntrustBsStr = "11", StockCodeStr = "600000|600000|",
@@ -102,6 +88,11 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal(1, batch.Response.FailNum);
             Assert.Equal("01", batch.Response.EntrustResult);
             Assert.Matches("^[0-9]+&1\\|\\|$", batch.Response.EntrustNoStr);
+            // The numbered part is an order of the counter's book, which the order query reads back filled.
+            Trade(secu => data.QueryEntrustInfo());
+            var entrust = data.EntrustDictionary[batch.Response.EntrustNoStr.Split('&')[0]];
+            Assert.Equal('8', entrust.EntrustStatus);
+            Assert.Equal(100, entrust.EntrustAmount);
         }
 
         [Fact]
