@@ -32,9 +32,11 @@ namespace T2Sdk
             // FutuUFTApi.QryBalance, QryEntrust, QryDeal, QryHold and QryContractCode.
             functions[338300] = r =>
             {
+                // What the holdings hold of margin at the last price.
                 var account = Account(r.Str("fund_account"));
-                return new[] { new T2Row { { "v_money_type", "0" }, { "fund_balance", account.Balance }, { "fund_asset", account.Balance + account.MarketValue(this) },
-                    { "hold_banlance", account.MarketValue(this) }, { "fund_in", 0d }, { "fund_out", 0d }, { "hold_profit", 0d }, { "drop_profit", 0d } } };
+                double margin = account.Holdings.Values.Sum(h => System.Math.Abs(h.Amount) * LastPrice(h.Code) * Code(h.Code).Unit * Code(h.Code).Margin);
+                return new[] { new T2Row { { "v_money_type", "0" }, { "fund_balance", account.Balance }, { "fund_asset", account.Balance + margin },
+                    { "hold_banlance", margin }, { "fund_in", 0d }, { "fund_out", 0d }, { "hold_profit", 0d }, { "drop_profit", 0d } } };
             };
             functions[338301] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("futu_code"), o.Code)), r, "position_str", "request_num", (o, position) => new T2Row
             {

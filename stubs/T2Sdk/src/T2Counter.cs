@@ -17,6 +17,8 @@ namespace T2Sdk
         public double LastPrice;
         /// <summary>The units of one lot (an option's or a futures contract's multiplier).</summary>
         public int Unit = 1;
+        /// <summary>A futures contract's margin rate: the share of its value that an open takes from the funds.</summary>
+        public double Margin = 1;
     }
 
     public sealed class T2Holding
@@ -160,7 +162,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options] and [futures] of
-        /// "code = exchange type, last price, name[, units of a lot]",
+        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code),
         /// and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
@@ -178,7 +180,8 @@ namespace T2Sdk
                 int equals = line.IndexOf('=');
                 if (section == null || line.StartsWith(";") || equals <= 0) continue;
                 string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
-                if (CodeSections.Contains(section))
+                if (CodeSections.Contains(section) && key.StartsWith("margin.")) Code(key.Substring(7)).Margin = Number(value);
+                else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
                     codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section };
@@ -339,7 +342,8 @@ namespace T2Sdk
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             if (signed > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * signed) / (holding.Amount + signed);
             holding.Amount += signed;
-            account.Balance -= signed * price * Code(order.Code).Unit;
+            // A futures open takes its margin from the funds and a close gives it back, not the contract's value.
+            account.Balance -= order.Business == "futures" ? (order.Flag == '1' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
             // A financing buy ('6') pays with borrowed money: the debt grows instead of the funds falling.
             if (order.Business == "credit" && order.Flag == '6')
             {

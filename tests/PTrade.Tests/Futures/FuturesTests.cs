@@ -33,6 +33,32 @@ namespace PTrade.Tests.Futures
             Assert.Equal(before + 2, Held());
         }
 
+        // The capital tab reads the funds from the account's trade data: each buy to open that
+        // fills at the last price (3800, 300 a lot) takes its margin (0.12 of its value), not its
+        // whole value, and an order of no lots is refused and takes nothing.
+        [Fact]
+        public void AFilledFuturesBuyTakesItsMarginFromTheFundsAndAnOrderOfNoLotsIsRefused()
+        {
+            var futures = Login.LoginTests.FuturesLogIn();
+            var data = (FutuTradeData)futures.TradeData;
+            double Balance() => Infrastructure.TradeDataTests.Run(() =>
+            {
+                Infrastructure.TradeDataTests.Query(() => data.QueryBalanceInfo());
+                return data.BalanceInfos.Single().TotalBalance;
+            });
+            Reply<FutuEntrustResponse> Buy(int lots) => Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(futures.Api.Entrust(new FutuEntrustRequest(futures)
+            {
+                ExchangeType = "F4", ContractCode = "IF2512", EntrustBS = '1', FuturesDirection = '1', EntrustAmount = lots, EntrustPrice = 3800
+            })));
+            double before = Balance();
+
+            Assert.False(Buy(1).HasError);
+            Assert.Equal(before - 3800 * 300 * 0.12, Balance(), 2);
+            Assert.False(Buy(2).HasError);
+            Assert.True(Buy(0).HasError);
+            Assert.Equal(before - 3 * 3800 * 300 * 0.12, Balance(), 2);
+        }
+
         // A buy below the contract's last price stays reported: the order panel's cancel takes
         // it back whole, and a second cancel of it is refused.
         [Fact]

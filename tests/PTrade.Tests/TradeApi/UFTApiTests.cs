@@ -88,6 +88,24 @@ namespace PTrade.Tests.TradeApi
             Assert.Matches("^[0-9]+", onPTrade.Response.EntrustNo);
         }
 
+        // The ETF panel's redemption (074 ETFEntrustPanelViewModel, through SecuApiService): each
+        // is numbered and kept, and the order query reads back its amount; one of no shares is refused.
+        [Fact]
+        public void AnETFRedemptionIsNumberedAndShowsInTheOrderQuery()
+        {
+            var data = (SecuTradeData)Login.LoginTests.LogIn().TradeData;
+            Reply<EntrustResponse> Redeem(int amount) => Trade(secu => secu.SecuApiService.ETFRedeem(new ETFRedeemRequest(secu)
+            {
+                ExchangeType = "1", StockCode = "510050", EntrustAmount = amount, EntrustBs = '2', EntrustProp = "0"
+            }));
+            var (one, two) = (Redeem(900000), Redeem(1800000));
+
+            Assert.True(Redeem(0).HasError);
+            Assert.False(Trade(secu => data.QueryEntrustInfo()).HasError);
+            Assert.Equal(900000, data.EntrustDictionary[one.Response.EntrustNo].EntrustAmount);
+            Assert.Equal(1800000, data.EntrustDictionary[two.Response.EntrustNo].EntrustAmount);
+        }
+
         [Fact]
         public void ABatchOrderComesBackWithTheCounterNumberOfEachOrder()
         {
