@@ -496,7 +496,8 @@ namespace Bribebex.PTrade.Core
 					reply = await OptionApi.Login(request).ConfigureAwait(false);
 					if (reply.HasError)
 					{
-						t2.ReleaseT2DataHandler(t2);
+						// Only the option counter's own connection is closed; the shared trade connection stays open.
+						if (isIndependentOption) t2.ReleaseT2DataHandler(t2);
 						return reply;
 					}
 					if (!isMulti && isCheckAccountRelation && reply.Response.ClientId != Global.SecuUser.ClientId)
