@@ -104,6 +104,9 @@ namespace Bribebex.TradeApi
                             r.YdPositionVolume = unpacker.GetDouble("21338");
                             r.PositionVolume = unpacker.GetDouble("21378");
                             r.AvailablePositionVolume = unpacker.GetDouble("21412");
+                            // The screens read these volumes as the current, held and available amounts.
+                            r.CurrentAmount = r.HoldAmount = (int)r.PositionVolume;
+                            r.EnableAmount = (int)r.AvailablePositionVolume;
                             r.PositionMargin = unpacker.GetDouble("21466");
                             r.Premium = unpacker.GetDouble("20928");
                             r.Commission = unpacker.GetDouble("20978");

@@ -32,11 +32,13 @@ namespace T2Sdk
                     { "beginDate", Today }, { "endDate", Today }, { "entrustNo", position }
                 }, "pageflag");
             // OptionPTradeApi.OptionEntrust (camelCase) and EntrustAsync (362400 too, naming the
-            // account by its holder account): an option order, opened or closed. The awaited caller
-            // reads the number under title_status, the numbered one under entrust_no.
+            // account by its holder account): an option order, opened or closed, or an exercise
+            // ('X', the exercise panel through HSCompany), kept as the exercise query lists it. The
+            // awaited caller reads the number under title_status, the numbered one under entrust_no.
             functions[362400] = r =>
             {
-                var order = Entrust(Account(r.Str("fundAccount", "fund_account"), r.Str("shareholderID", "stock_account")), r.Str("exchangeType", "exchange_type"),
+                var account = Account(r.Str("fundAccount", "fund_account"), r.Str("shareholderID", "stock_account"));
+                var order = r.Char("entrustOC", "entrust_oc") == 'X' ? Keep(account, r, "exercise") : Entrust(account, r.Str("exchangeType", "exchange_type"),
                     r.Str("optionCode", "stock_code"), r.Char("entrustBS", "entrust_bs"), r.Int("entrustAmount", "entrust_amount"), r.Number("entrustPrice", "entrust_price"),
                     r.Str("entrustProp", "entrust_prop"), "option", r.Char("entrustOC", "entrust_oc"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "title_status", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
@@ -137,6 +139,20 @@ namespace T2Sdk
                     { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "3536", position }
                 }, "17582");
             };
+            // OptionPTradeApi.QryCovered (the covered-lock panel's available amount, the covered
+            // query): for a lock ('1') what the stock account holds of each stock, for an unlock
+            // what the option account has locked of it (its covered locks less its unlocks).
+            functions[362849] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                var amounts = r.Char("lock_direction") == '1' ? account.Holdings.Values.Where(h => Code(h.Code).Kind == "codes").Select(h => (h.Code, h.ExchangeType, h.Amount))
+                    : Account(r.Str("fund_account_opt")).Orders.Where(o => o.Business == "covered").GroupBy(o => (o.Code, o.ExchangeType)).Select(g => (g.Key.Code, g.Key.ExchangeType, g.Sum(o => o.Bs == '1' ? o.Amount : -o.Amount)));
+                return amounts.Where(a => a.Item3 > 0 && Match(r.Str("exchange_type"), a.ExchangeType) && Match(r.Str("stock_code"), a.Code)).Select(a => new T2Row
+                {
+                    { "fund_account", account.FundAccount }, { "exchange_type", a.ExchangeType }, { "stock_code", a.Code }, { "stock_name", Code(a.Code).Name }, { "enable_amount", a.Item3 },
+                    { "stock_account", account.StockAccounts.TryGetValue(a.ExchangeType, out var holder) ? holder : "" }
+                });
+            };
             // OptionPTradeApi.AccountQryReq (OptionTradeData.QueryOptionFundAccount): the fund
             // accounts of the option account's client, with their asset property.
             functions[362857] = r =>
@@ -164,14 +180,15 @@ namespace T2Sdk
             // OptionPTradeApi's UST, O32 and HTS exercises and their cancels (the exercise panel
             // through the account's company): an exercise is numbered and kept reported until it is
             // cancelled; the account is named by its holder account (one the counter does not know
-            // gets a number without entering the book).
+            // gets a number without entering the book). 362500 is also PTradeApi.StrategyInfoQry
+            // (the day-trade strategy list), told apart by the strategy number field that only it sends.
             foreach (var exercise in new[] { 362500, 362512, 362516 })
             {
                 functions[exercise] = r =>
                 {
+                    if (exercise == 362500 && r.Str(F(1664)) != "") return Strategies(r);
                     var holder = accounts.Values.FirstOrDefault(a => a.StockAccounts.ContainsValue(r.Str("stock_account")));
-                    if (r.Int("entrust_amount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise amount must be positive.");
-                    return new[] { new T2Row { { "entrust_no", holder == null ? NextNo() : Keep(holder, r, "exercise").No }, { "init_date", Today } } };
+                    return new[] { new T2Row { { "entrust_no", Keep(holder, r, "exercise").No }, { "init_date", Today } } };
                 };
                 functions[exercise + 1] = r =>
                 {
@@ -185,17 +202,25 @@ namespace T2Sdk
             functions[339528] = r => Kept(r, "covered");
         }
 
-        /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept, never filled.</summary>
+        /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept in the account
+        /// (when it names one), never filled; an exercise of no positive amount is refused. Read under the names of the UST
+        /// requests or of OptionEntrust.</summary>
         private T2Order Keep(T2Account account, T2Request r, string business)
         {
+            if (business == "exercise" && r.Int("entrust_amount", "entrustAmount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise amount must be positive.");
             var order = new T2Order
             {
-                No = NextNo(), Code = r.Str("stock_code"), ExchangeType = r.Str("exchange_type"), Name = Code(r.Str("stock_code")).Name, Bs = r.Char("entrust_bs", "lock_direction"),
-                Amount = r.Int("entrust_amount"), Price = r.Number("entrust_price"), Prop = r.Str("entrust_prop"), Date = Today, Time = Now, Business = business
+                No = NextNo(), Code = r.Str("stock_code", "optionCode"), ExchangeType = r.Str("exchange_type", "exchangeType"), Name = Code(r.Str("stock_code", "optionCode")).Name,
+                Bs = r.Char("entrust_bs", "lock_direction", "entrustBS"), Amount = r.Int("entrust_amount", "entrustAmount"), Price = r.Number("entrust_price", "entrustPrice"),
+                Prop = r.Str("entrust_prop", "entrustProp"), Date = Today, Time = Now, Business = business, Flag = r.Char("entrust_oc", "entrustOC")
             };
-            account.Orders.Add(order);
+            account?.Orders.Add(order);
             return order;
         }
+
+        /// <summary>PTradeApi.StrategyInfoQry: the strategies of the account's T+0 schemes (the counter keeps no other), each once.</summary>
+        private IEnumerable<T2Row> Strategies(T2Request r) => Account(r.Str(F(1032))).Schemes.Select(s => s.StrategyNo).Distinct()
+            .Select(no => new T2Row { { F(1664), no }, { F(47444), no.ToString() }, { F(47576), r.Char(F(47576)) } });
 
         private IEnumerable<T2Row> Kept(T2Request r, string business) =>
             Page(Account(r.Str("fund_account"), r.Str("stock_account")).Orders.Where(o => o.Business == business && Match(r.Str("stock_code"), o.Code)), r, "position_str", "request_num", (o, position) => new T2Row

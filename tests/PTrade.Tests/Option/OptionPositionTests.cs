@@ -1,3 +1,4 @@
+using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using Xunit;
@@ -12,17 +13,19 @@ namespace PTrade.Tests.Option
         // Through the option account that LoginHelper.OptionLogin logs in (OptionPTradeApi), against
         // the stand-in's account 10003 (named by its holder account): a buy to open at the
         // contract's last price fills, and the position query shows the long position with the
-        // contract's unit.
+        // contract's unit, its current and available amounts up by the fill.
         [Fact]
         public void AnOptionOrderGetsItsNumberAndItsFillShowsInThePositions()
         {
             var option = Login.LoginTests.OptionLogIn();
+            var data = option.TradeData;
+            Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() => data.QueryPositions()));
+            int before = data.Positions.Where(p => p.OptionCode == "10004001").Sum(p => p.CurrentAmount);
             // As the option order panel sends it (OptionUser.BatchEntrust, numbered through the callbacks).
             var order = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
             {
                 ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 3, EntrustPrice = 0.12, EntrustProp = "0"
             } })));
-            var data = option.TradeData;
             Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() => data.QueryPositions()));
 
             Assert.False(order.HasError, order.ErrorInfo);
@@ -30,6 +33,7 @@ namespace PTrade.Tests.Option
             var held = Assert.Single(data.Positions, p => p.OptionCode == "10004001");
             Assert.Equal('0', held.HoldType);
             Assert.Equal(10000, held.AmountPerHand);
+            Assert.Equal((before + 3, before + 3), (held.CurrentAmount, held.EnableAmount));
         }
 
         // A position query that names no account is refused by the counter (the stand-in).
