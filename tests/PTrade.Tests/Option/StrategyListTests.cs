@@ -23,7 +23,7 @@ namespace PTrade.Tests.Option
                     var scheme = Infrastructure.TradeDataTests.Answer(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
                     {
                         StrategyNo = no, SchemeName = "T0",
-                        SchemeCodeInfos = { new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 100, EntrustBS = '1' } }
+                        SchemeCodeInfos = { new DayTradeStrategySchemeCodeInfo { SchemeCode = "000001", ExchangeType = "2", ReportAmount = 100, EntrustBS = '1' } }
                     }));
                     Assert.False(scheme.HasError, scheme.ErrorInfo);
                 }
