@@ -3,6 +3,7 @@ using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity.JsonObject;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Session;
+using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -67,6 +68,17 @@ namespace PTrade.Tests.Alpha
             var deleted = Reply<JsonBatchDeleteObject>(session.HistroyFactorAnalysisDelete(new List<FactorAnalysisTestModel> { model }));
             Assert.Equal(model.Id, deleted.Data.success_del_batch_id);
             Assert.DoesNotContain(Reply<List<JsonFactorAnalysisObject>>(session.HistroyFactorAnalysisQuery()).Data, h => h.batch_id == model.Id);
+        }
+
+        // The README example's context logs its stock-model sessions in (AlphaContext: BackTestService.Login) on the
+        // shipped AlphaService section, the alpha stand-in (without it, new Uri(null) threw); the context itself makes
+        // a WPF message box, which Mono does not load.
+        [Fact]
+        public void TheStockModelSessionsLogInToTheShippedAlphaService()
+        {
+            var login = WebResponseHelper.Login("example", "example", "c1");
+            Assert.Equal("example", login.operator_no);
+            Assert.Equal("c1", login.company_id);
         }
 
         [Fact]
