@@ -62,6 +62,20 @@ namespace PTrade.Tests.SmartInvest
                     Assert.Equal(40m, read.Result.entrust.capital_use_ratio);
                     Assert.Equal(5m, read.Result.entrust.hold_days);
                     Assert.Equal(saved.Result.factor_id, AIRobotStatic.Api.QueryFactorInfoList().Result.factor_list.Single().factor_id);
+
+                    // A stock model added (the model table) is collected; a back test is checked on its dates (refused out of
+                    // order) and numbered; a trade started is the user's trade; the new-stock list holds none.
+                    var model = AIRobotStatic.Api.AddStrategyModel(new StrategyModelDetailInfo { pe_times = 20m });
+                    Assert.True(0 == model.ErrorNo, model.ErrorInfo);
+                    Assert.Equal(new[] { model.Result.model_id }, AIRobotStatic.Api.QueryStrategyCollect().Result.model_id_list);
+                    var test = new BackTestInfo { testType = "factor", factor_id = saved.Result.factor_id, start_date = "20200630", end_date = "20200102", frequency = "1d", start_balance = "1000000" };
+                    Assert.Equal(-2, AIRobotStatic.Api.FactorBackTestCheck(test).ErrorNo);
+                    test.end_date = "20201231";
+                    Assert.Equal(new[] { "20200630", "20201231" }, AIRobotStatic.Api.StrategyBackTestCheck(test).Result.date);
+                    var trade = AIRobotStatic.Api.StrategyTradeStart("1d", null, new System.Collections.Generic.List<TradeFactorKeyValue>(), saved.Result.factor_id);
+                    Assert.True(0 == trade.ErrorNo, trade.ErrorInfo);
+                    Assert.Equal(trade.Result.trade_id, AIRobotStatic.Api.GetStrategyTradeInfo().Result.trade_id);
+                    Assert.Empty(AIRobotStatic.Api.GetNewStockInfo().Result.ipo_stock_list);
                 }
             }
             finally
