@@ -1,7 +1,7 @@
 // Stand-in for the strategy-mall resources that 025's quant request client (QuantizationHttpRequestApi)
 // sends when the mall's trade screen starts, watches and stops its strategy: the mall strategy's
-// parameters, the trade-template strategy, the template's trade status and the trade stop. Their paths,
-// form fields and reply fields are the tokens that the client's hidden lookups give at run time: the
+// parameters (and the entrust panel's query of those last saved for a strategy), the trade-template
+// strategy, the template's trade status and the trade stop. Their paths, form fields and reply fields are the tokens that the client's hidden lookups give at run time: the
 // stand-in asks the same lookups for them (it decodes none). It keeps the parameters it is sent, numbers
 // the template strategies, and answers the status of a user's newest trade (add/trade, QuantTrades.cs):
 // 监控 while it runs, 启用 when there is none or it was stopped, the words the trade screen compares.
@@ -28,6 +28,18 @@ namespace BackTestServer
                     return Error(1, "no strategy id");
                 mallParams.Add(form);
                 return Error(0, "");
+            }
+            if (path == Hidden("Models.StringResource", "GetResources", 61826))
+            {
+                // The parameters last saved for the strategy, one row each (the fields of the save beside its type, module and id).
+                var key = Hidden("Models.StringResource", "GetResources", 62550);
+                var saved = mallParams.LastOrDefault(p => !string.IsNullOrEmpty(form[key]) && p[key] == form[key]);
+                var reply = new JObject { { Hidden("Models.StringResource", "GetResources", 57442), saved == null ? 1 : 0 },
+                    { Hidden("Models.StringResource", "GetResources", 57462), saved == null ? "no parameters of strategy " + form[key] : "" } };
+                var fixedFields = new[] { 58224, 60670, 62550 }.Select(k => Hidden("Models.StringResource", "GetResources", k));
+                reply[Hidden("Models.StringResource", "GetResources", 34402)] = saved == null ? new JArray()
+                    : new JArray(saved.AllKeys.Except(fixedFields).Select(k => new JObject { { "param_name", k }, { "param_value", saved[k] } }));
+                return reply;
             }
             if (path == Hidden("Models.StringTable", "Get", 63702))
                 return TemplateReply(new JProperty(Hidden("Models.StringTable", "Get", 30390), (++lastId).ToString(CultureInfo.InvariantCulture)));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using Bribebex.PBOXFAST.Infrastructure;
 using QuantizationLoginHelper = Bribebex.PTrade.Core.QuantizationLoginHelper;
 using Bribebex.PTrade.Quantization;
@@ -50,8 +51,12 @@ namespace PTrade.Tests.Quantization
                 var api = QuantizationStatic.GetApi();
                 var account = QuantizationStatic.QuantizationUser;
                 Assert.Equal(user.FundAccount, account);
-                var parameters = api.StrategyMallParamsAdd(account, "", "m7");
+                var parameters = api.StrategyMallParamsAdd(account, "", "m7", new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("ma", "5") });
                 Assert.Equal(0, parameters.ErrorNo);
+                // The entrust panel's template query (InitTemplateParams) finds the strategy's saved parameters, and none of another.
+                var query = api.StrategyMallTemplateParamsQuery(QuantizationStatic.StrategyMallTemplateId, QuantizationStatic.StrategyMallPublicId, "m7", QuantizationStatic.SmartTestId);
+                Assert.Equal(0, query.ErrorNo);
+                Assert.Equal("no parameters of strategy m8", api.StrategyMallTemplateParamsQuery(QuantizationStatic.StrategyMallTemplateId, QuantizationStatic.StrategyMallPublicId, "m8", QuantizationStatic.SmartTestId).ErrorInfo);
                 var template = api.TradeTemplateStrategyAdd(account);
                 Assert.Equal(0, template.ErrorNo);
                 var added = api.AddTrade("均线" + DateTime.Now, account, template.Result.strategy_id, "普通交易", "新币达", null, null, "正在停止", null);

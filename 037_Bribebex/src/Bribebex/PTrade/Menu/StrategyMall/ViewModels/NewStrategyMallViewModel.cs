@@ -23,6 +23,7 @@ namespace Bribebex.PTrade.Menu.StrategyMall.ViewModels {
                     if (e.IsBackTest) return;
                     if (e.IsLogin) {
                         IsLogin = true;
+                        PromptMsg = string.Empty;
                         QueryPluginOfType();
                     } else {
                         // On failure the panels stay empty and the user is told to restart the

@@ -21,6 +21,7 @@ namespace Bribebex.PTrade.Menu.StrategyMall.ViewModels {
                     if (e.IsBackTest) return;
                     if (e.IsLogin) {
                         IsLogin = true;
+                        PromptMsg = string.Empty;
                         this.QueryPluginOfType();
                     } else {
                         // A failed login is shown with a restart hint; no new login is attempted

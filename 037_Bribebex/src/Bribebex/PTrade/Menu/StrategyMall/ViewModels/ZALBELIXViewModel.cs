@@ -21,6 +21,7 @@ namespace Bribebex.PTrade.Menu.StrategyMall.ViewModels {
                     if (e.IsBackTest) return;
                     if (e.IsLogin) {
                         IsLogin = true;
+                        PromptMsg = string.Empty;
                         QueryPluginOfType();
                     } else {
                         // A failed login leaves the page unloaded and asks for a client restart;
