@@ -1411,10 +1411,10 @@ namespace Bribebex.PTrade.SmartInvest
             {
                 JObject Jsonobj = JObject.Parse(resp.Content);
                 string resultUrl = Jsonobj.GetValue("data").ToString();
-                // data is wrapped in an object under the key "result" so that it deserializes into
-                // CustomStrategyInfoList. For example, data [{"id":1}] becomes
-                // {"result":[{"id":1}]}.
-                resultUrl = "{\"result\":" + resultUrl + "}";
+                // data is wrapped in an object under the key "custom_strategy_list" so that it
+                // deserializes into CustomStrategyInfoList. For example, data [{"id":1}] becomes
+                // {"custom_strategy_list":[{"id":1}]}.
+                resultUrl = "{\"custom_strategy_list\":" + resultUrl + "}";
                 // errno is not consulted. ErrorNo 0 only means that data was present and parsed.
                 result.ErrorNo = 0;
                 result.Result = JsonConvert.DeserializeObject<CustomStrategyInfoList>(resultUrl);

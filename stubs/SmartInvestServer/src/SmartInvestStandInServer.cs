@@ -4,10 +4,14 @@
 // does (BackTestServer.QuantLogin), takes the AI date, and keeps each user's (u_id's) stock-picking schemes
 // (factors): a save without a known factor id adds one under a new id, with one it changes that factor;
 // it lists, reads and deletes them, each read built from the fields that the save sent. It keeps the stock
-// models (model_id numbered at their add; changed, listed by the collect, read and deleted), the back tests
-// that a check numbers (dates yyyyMMdd in order and a positive balance, else refused), starts and ends, and
-// the strategy trades it starts and stops (one running a user; the info gives the newest); the new-stock list
-// is empty, as it holds no market data. Replies are the
+// models (model_id numbered at their add or import; changed, listed by the collect and the export, read and
+// deleted; a back test's model is its factor's first), the back tests that a check numbers (dates yyyyMMdd in
+// order and a positive balance, else refused), starts and ends (each a line of its log), lists, renames and
+// deletes, with the factor, dates and entrust settings they were given, the strategy trades it starts and stops
+// (one running a user; the info gives the newest; their factors, settings and log) and the stock-picking
+// results that are added. It holds no market data, so a back test or trade has no result rows, orders, fills,
+// positions or fund, a withdraw finds no order, the new-stock and IPO lists are empty and an IPO order finds no
+// new stock; no call adds a custom sell-cycle strategy, so their list is empty. Replies are the
 // envelope that the client reads (errno, negative for a refusal; errmsg; data); other requests answer 404.
 using BackTestServer;
 using Newtonsoft.Json.Linq;
@@ -37,6 +41,7 @@ namespace SmartInvestServer
         private readonly List<JObject> models = new List<JObject>();
         private readonly List<JObject> backtests = new List<JObject>();
         private readonly List<JObject> trades = new List<JObject>();
+        private readonly List<JObject> filtered = new List<JObject>();
         private int lastId;
 
         /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
@@ -118,6 +123,20 @@ namespace SmartInvestServer
                     if (model == null) kept["model_id"] = (++lastId).ToString(CultureInfo.InvariantCulture);
                     models.Add(kept);
                     return Envelope(0, "", new JObject { { "user_id", user }, { "model_id", kept["model_id"] } });
+                case "pbBroker/ai/model/info/import.do":
+                    if (string.IsNullOrEmpty(form["file_head"])) return Envelope(-2, "file_head is required", null);
+                    var imported = new JObject(form.AllKeys.Where(k => k != "u_id" && k != "file_head").Select(k => new JProperty(k, form[k])));
+                    imported["user_id"] = user;
+                    imported["model_id"] = (++lastId).ToString(CultureInfo.InvariantCulture);
+                    models.Add(imported);
+                    return Envelope(0, "", null);
+                case "pbBroker/ai/model/info/export.do":
+                    return Envelope(0, "", new JObject { { "model_info_list", new JArray(models.Where(m => (string)m["user_id"] == user)) } });
+                case "pbBroker/ai/model/backtest/query.do":
+                    var scheme = factors.FirstOrDefault(f => (string)f["user_id"] == user && (string)f["factor_id"] == form["factor_id"]);
+                    if (scheme == null) return Envelope(-1, "no factor " + form["factor_id"], null);
+                    var first = models.FirstOrDefault(m => (string)m["user_id"] == user && scheme["model_id_list"].Any(i => (string)i == (string)m["model_id"]));
+                    return first == null ? Envelope(-1, "no model for factor " + form["factor_id"], null) : Envelope(0, "", first);
                 case "pbBroker/ai/model/info/query.do":
                     return model == null ? Envelope(-1, "no model " + form["model_id"], null) : Envelope(0, "", model);
                 case "pbBroker/ai/model/info/delete.do":
@@ -132,34 +151,167 @@ namespace SmartInvestServer
                         return Envelope(-2, "bad back-test dates: " + form["start_date"] + "-" + form["end_date"], null);
                     if (!decimal.TryParse(form["start_balance"], NumberStyles.Number, CultureInfo.InvariantCulture, out balance) || balance <= 0)
                         return Envelope(-2, "bad start balance: " + form["start_balance"], null);
-                    var test = new JObject { { "user_id", user }, { "backtest_id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "date", new JArray(form["start_date"], form["end_date"]) }, { "state", "checked" } };
+                    var test = new JObject { { "user_id", user }, { "backtest_id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "date", new JArray(form["start_date"], form["end_date"]) }, { "state", "checked" },
+                        { "factor_id", form["factor_id"] }, { "testType", form["testType"] }, { "frequency", form["frequency"] }, { "start_balance", form["start_balance"] },
+                        { "time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) }, { "log", new JArray() } };
+                    test["name"] = test["backtest_id"];
                     backtests.Add(test);
                     return Envelope(0, "", test);
                 case "tool/ai/factor/backtest/start.action":
                 case "tool/ai/factor/backtest/end.action":
                     if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
                     backtest["state"] = path.EndsWith("start.action") ? "running" : "ended";
-                    return Envelope(0, "", backtest);
+                    if (path.EndsWith("start.action"))
+                    {
+                        backtest["factor_id"] = form["factor_id"] ?? (string)backtest["factor_id"];
+                        var entrust = Fields(form, "entrust");
+                        var byFactor = factors.FirstOrDefault(f => (string)f["user_id"] == user && (string)f["factor_id"] == (string)backtest["factor_id"]);
+                        backtest["entrust"] = entrust.HasValues || byFactor == null ? entrust : byFactor["entrust"];
+                    }
+                    ((JArray)backtest["log"]).Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + " " + backtest["state"]);
+                    return Envelope(0, "", new JObject(backtest.Properties().Where(p => p.Name != "log" && p.Name != "entrust")));
+                case "pbBroker/ai/factor/backtest/query.do":
+                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    return Envelope(0, "", new JObject { { "factor_info_list", new JArray() }, { "offset", form["position"] } });
+                case "pbBroker/ai/strategy/backtest/log/qry.action":
+                case "pbBroker/ai/strategy/hisbacktest/log/qry.action":
+                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    return form["pageIndex"] == "1" ? Envelope(0, "", new JObject { { "log_content", null }, { "offset", form["position"] } }) : Log((JArray)backtest["log"], form["position"]);
+                case "pbBroker/ai/factor/backtest/restore/query.do":
+                    int page;
+                    if (!int.TryParse(form["position"], out page) || page < 1) return Envelope(-2, "bad page: " + form["position"], null);
+                    var mine = backtests.Where(b => (string)b["user_id"] == user).ToList();
+                    var rows = mine.Skip((page - 1) * 50).Take(50).Select(b => new JObject { { "backtest_id", b["backtest_id"] }, { "name", b["name"] }, { "frequency", b["frequency"] },
+                        { "baseCapital", b["start_balance"] }, { "startTime", b["date"][0] }, { "endTime", b["date"][1] }, { "time", b["time"] } });
+                    return Envelope(0, "", new JObject { { "backtest_list", new JArray(rows) }, { "total_bars", mine.Count }, { "total_page", (mine.Count + 49) / 50 } });
+                case "pbBroker/ai/factor/backtest/result/query.do":
+                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    return Envelope(0, "", new JObject { { "factor_id_list", backtest["factor_id"] }, { "backtest_type", backtest["testType"] }, { "date", backtest["date"] } });
+                case "tool/ai/backtest/mod.action":
+                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (string.IsNullOrEmpty(form["name"])) return Envelope(-2, "name is required", null);
+                    backtest["name"] = form["name"];
+                    return Envelope(0, "", null);
+                case "tool/ai/backtest/del.action":
+                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    backtests.Remove(backtest);
+                    return Envelope(0, "", null);
+                case "pbBroker/ai/strategy/trade/backtest/query.do":
+                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    return backtest["entrust"] == null ? Envelope(-1, "back test " + form["backtestId"] + " not started", null) : Envelope(0, "", backtest["entrust"]);
                 case "tool/ai/strategy/trade/start.action":
                     if (trades.Any(t => (string)t["user_id"] == user && (string)t["trade_status"] == "Runing")) return Envelope(-3, "a trade is running", null);
                     var trade = new JObject { { "user_id", user }, { "trade_id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "trade_name", form["factor_id"] },
-                        { "strategy_id", form["strategy_id"] }, { "trade_status", "Runing" }, { "start_date", DateTime.Now.ToString("s", CultureInfo.InvariantCulture) }, { "frequency", form["frequency"] } };
+                        { "strategy_id", form["strategy_id"] }, { "trade_status", "Runing" }, { "start_date", DateTime.Now.ToString("s", CultureInfo.InvariantCulture) }, { "frequency", form["frequency"] },
+                        { "factor_type", form["strategy_flag"] == "1" ? "2" : "1" }, { "risk", Fields(form, "risk") }, { "entrust", Fields(form, "entrust") }, { "log", new JArray() } };
+                    ((JArray)trade["log"]).Add(trade["start_date"] + " Runing");
                     trades.Add(trade);
                     return Envelope(0, "", new JObject { { "user_id", user }, { "trade_id", trade["trade_id"] } });
                 case "tool/ai/strategy/trade/stop.action":
                     var running = trades.FirstOrDefault(t => (string)t["user_id"] == user && (string)t["trade_id"] == form["trade_id"] && (string)t["trade_status"] == "Runing");
                     if (running == null) return Envelope(-1, "no running trade " + form["trade_id"], null);
                     running["trade_status"] = "Stop";
+                    ((JArray)running["log"]).Add(DateTime.Now.ToString("s", CultureInfo.InvariantCulture) + " Stop");
                     return Envelope(0, "", null);
                 case "pbBroker/ai/strategy/trade/info/query.do":
                     var last = trades.LastOrDefault(t => (string)t["user_id"] == user);
-                    return last == null ? Envelope(-1, "no trade", null) : Envelope(0, "", last);
+                    return last == null ? Envelope(-1, "no trade", null) : Envelope(0, "", new JObject(last.Properties().Where(p => !(p.Value is JContainer))));
                 case "tool/ai/account/auto/ipo.action":
                 case "tool/ai/account/ptrade/ipo.action":
                     return Envelope(0, "", new JObject { { "ipo_stock_list", new JArray() } });
                 default:
+                    return AnswerTrade(path, form, user);
+            }
+        }
+
+        /// <summary>The reply to one of 036's trade-record, stock-picking-result, sell-cycle and IPO requests, or null when the path is none of them.</summary>
+        private JObject AnswerTrade(string path, NameValueCollection form, string user)
+        {
+            var trade = trades.FirstOrDefault(t => (string)t["user_id"] == user && (string)t["trade_id"] == form["trade_id"]);
+            var refused = trade == null ? Envelope(-1, "no trade " + form["trade_id"], null) : null;
+            switch (path)
+            {
+                case "tool/ai/strategy/trade/entrust/qry.action":
+                case "tool/ai/strategy/trade/business/qry.action":
+                case "tool/ai/strategy/trade/position/qry.action":
+                    var list = path.Contains("entrust") ? "orders" : path.Contains("business") ? "transactions" : "positions";
+                    return refused ?? Envelope(0, "", new JObject { { list, new JArray() }, { "total_business", 0 }, { "offset", form["position"] }, { "totalpage", 0 } });
+                case "tool/ai/strategy/trade/fund/qry.action":
+                    return refused ?? Envelope(0, "", new JObject { { "totalValue", null }, { "cash", null } });
+                case "pbBroker/ai/strategy/trade/record.do":
+                    return refused ?? Log((JArray)trade["log"], form["position"]);
+                case "pbBroker/ai/strategy/trade/result/query.do":
+                case "pbBroker/ai/strategy/trade/stat/query.do":
+                    if (trade == null && !backtests.Any(b => (string)b["user_id"] == user && (string)b["backtest_id"] == form["backtestId"]))
+                        return Envelope(-1, "no trade or back test " + form["backtestId"], null);
+                    return path.Contains("result")
+                        ? Envelope(0, "", new JObject { { "result", Series("benchmark", "overallReturn", "year_algorithm_period_return") }, { "count", 0 } })
+                        : Envelope(0, "", new JObject { { "stat", Series("sharpe", "max_drawdown") }, { "count", 0 } });
+                case "pbBroker/ai/factor/trade/backtest/query.do":
+                    if (refused != null) return refused;
+                    var ids = ((string)trade["trade_name"] ?? "").Split(';');
+                    var names = ids.Select(i => (string)factors.FirstOrDefault(f => (string)f["user_id"] == user && (string)f["factor_id"] == i)?["factor_name"]);
+                    return Envelope(0, "", new JObject { { "factor_id_list", trade["trade_name"] }, { "factor_name_list", string.Join(";", names) },
+                        { "factor_type", trade["factor_type"] }, { "risk", trade["risk"] }, { "entrust", trade["entrust"] } });
+                case "tool/ai/strategy/trade/entrust.action":
+                    if (refused != null) return refused;
+                    return string.IsNullOrEmpty(form["entrust_no"]) ? Envelope(-2, "entrust_no is required", null) : Envelope(-1, "no order " + form["entrust_no"], null);
+                case "tool/ai/account/auto/clear.action":
+                case "tool/ai/account/ptrade/clear.action":
+                    return refused ?? Envelope(0, "", null);
+                case "pbBroker/ai/strategy/trade/filter/add.do":
+                    if (string.IsNullOrEmpty(form["stock_code"])) return Envelope(-2, "stock_code is required", null);
+                    filtered.Add(new JObject { { "user_id", user }, { "create_time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) },
+                        { "stock_code", form["stock_code"] }, { "stock_name", form["stock_name"] } });
+                    return Envelope(0, "", null);
+                case "pbBroker/ai/strategy/trade/filter/query.do":
+                    return Envelope(0, "", new JObject { { "filter_result", new JArray(filtered.Where(f => (string)f["user_id"] == user)) } });
+                case "pbBroker/ai/strategy/trade/filter/delete.do":
+                    var result = filtered.FirstOrDefault(f => (string)f["user_id"] == user && (string)f["stock_code"] == form["stock_code"] && (string)f["create_time"] == form["create_time"]);
+                    if (result == null) return Envelope(-1, "no result " + form["stock_code"] + " of " + form["create_time"], null);
+                    filtered.Remove(result);
+                    return Envelope(0, "", null);
+                case "pbBroker/ai/factor/sellcycle/query.do":
+                    return Envelope(0, "", new JArray());
+                case "pbBroker/ai/factor/sellcycle/delete.do":
+                    var reply = Envelope(-1, "no custom strategy " + form["strategy_id"], null);
+                    reply["result"] = 0;
+                    return reply;
+                case "tool/ai/account/auto/ipo/res.action":
+                case "tool/ai/account/ptrade/ipo/res.action":
+                    return Envelope(0, "", new JObject { { "ipo_result_list", new JArray() } });
+                case "tool/ai/account/auto/ipo/qry.action":
+                case "tool/ai/account/ptrade/ipo/qry.action":
+                    var missing = new[] { "exchange_type", "stock_code", "order_amount", "order_price" }.FirstOrDefault(k => string.IsNullOrEmpty(form[k]));
+                    return missing != null ? Envelope(-2, missing + " is required", null) : Envelope(-1, "no new stock " + form["stock_code"], null);
+                default:
                     return null;
             }
+        }
+
+        /// <summary>A log's lines from the asked position on, and the position after them.</summary>
+        private static JObject Log(JArray log, string position)
+        {
+            int from;
+            if (!int.TryParse(position, out from) || from < 0) return Envelope(-2, "bad position: " + position, null);
+            var lines = log.Skip(from).Select(l => (string)l).ToList();
+            return Envelope(0, "", new JObject { { "log_content", lines.Count == 0 ? null : string.Join("\n", lines) }, { "offset", (from + lines.Count).ToString(CultureInfo.InvariantCulture) } });
+        }
+
+        /// <summary>Series (time, value) that hold no points, as a result or stat gives them without market data.</summary>
+        private static JObject Series(params string[] names) =>
+            new JObject(names.Select(n => new JProperty(n, new JObject { { "time", new JArray() }, { "value", new JArray() } })));
+
+        /// <summary>One section's fields as a request sent them, under their names in the scheme; of a field sent twice (empty, then set) the last.</summary>
+        private static JObject Fields(NameValueCollection form, string section)
+        {
+            var fields = new JObject();
+            foreach (var pair in Sections[section].Select(f => f.Split('=')))
+            {
+                var value = (form[pair[0]] ?? "").TrimStart(',');
+                if (value != "") fields[pair.Last()] = value;
+            }
+            return fields;
         }
 
         /// <summary>A scheme as a read gives it, from the fields of its save.</summary>
@@ -171,19 +323,14 @@ namespace SmartInvestServer
                 { "create_time", created }, { "update_time", updated },
                 { "model_id_list", new JArray((form["model_id_list"] ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)) }
             };
-            foreach (var section in Sections)
+            foreach (var section in Sections.Keys)
             {
-                var fields = new JObject();
-                foreach (var pair in section.Value.Select(f => f.Split('=')))
-                {
-                    if (form[pair[0]] != null) fields[pair.Last()] = form[pair[0]];
-                }
-                factor[section.Key] = fields;
+                factor[section] = Fields(form, section);
             }
             return factor;
         }
 
-        private static JObject Envelope(int number, string message, JObject data) =>
+        private static JObject Envelope(int number, string message, JToken data) =>
             new JObject { { "errno", number }, { "errmsg", message }, { "data", data ?? new JObject() } };
     }
 }
