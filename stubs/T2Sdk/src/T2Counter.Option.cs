@@ -141,13 +141,14 @@ namespace T2Sdk
             };
             // OptionPTradeApi.QryCovered (the covered-lock panel's available amount, the covered
             // query): for a lock ('1') what the stock account holds of each stock, for an unlock
-            // what the option account has locked of it (its covered locks less its unlocks).
+            // what the option account has locked of it (its covered locks less its unlocks); the covered
+            // query screen asks exchange type "0", every exchange.
             functions[362849] = r =>
             {
                 var account = Account(r.Str("fund_account"));
                 var amounts = r.Char("lock_direction") == '1' ? account.Holdings.Values.Where(h => Code(h.Code).Kind == "codes").Select(h => (h.Code, h.ExchangeType, h.Amount))
                     : Account(r.Str("fund_account_opt")).Orders.Where(o => o.Business == "covered").GroupBy(o => (o.Code, o.ExchangeType)).Select(g => (g.Key.Code, g.Key.ExchangeType, g.Sum(o => o.Bs == '1' ? o.Amount : -o.Amount)));
-                return amounts.Where(a => a.Item3 > 0 && Match(r.Str("exchange_type"), a.ExchangeType) && Match(r.Str("stock_code"), a.Code)).Select(a => new T2Row
+                return amounts.Where(a => a.Item3 > 0 && (r.Str("exchange_type") == "0" || Match(r.Str("exchange_type"), a.ExchangeType)) && Match(r.Str("stock_code"), a.Code)).Select(a => new T2Row
                 {
                     { "fund_account", account.FundAccount }, { "exchange_type", a.ExchangeType }, { "stock_code", a.Code }, { "stock_name", Code(a.Code).Name }, { "enable_amount", a.Item3 },
                     { "stock_account", account.StockAccounts.TryGetValue(a.ExchangeType, out var holder) ? holder : "" }

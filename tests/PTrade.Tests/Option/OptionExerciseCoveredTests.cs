@@ -37,7 +37,8 @@ namespace PTrade.Tests.Option
         }
 
         // Two locks of 10001's 000001 for the option account: the lock panel's available amount (what
-        // the stock account holds) falls by both, the unlock panel's (what is locked) rises by both.
+        // the stock account holds) falls by both, the unlock panel's (what is locked) rises by both,
+        // as the covered query screen lists it.
         [Fact]
         public void TheCoveredQueryGivesTheLockAndUnlockPanelsTheirAvailableAmounts()
         {
@@ -47,11 +48,11 @@ namespace PTrade.Tests.Option
             {
                 FundAccount = "10001", FundAccountOpt = option.FundAccount, ExchangeType = "2", StockCode = "000001", EntrustAmount = amount, LockDirection = direction
             };
-            int Available(char direction)
+            int Available(char direction, string exchange = "2")
             {
                 var reply = (Reply<OptionQryCoveredResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOptionCoveredAmount(new OptionQryCoveredRequest(option)
                 {
-                    FundAccount = "10001", FundAccountOpt = option.FundAccount, ExchangeType = "2", StockCode = "000001", LockDirection = direction
+                    FundAccount = "10001", FundAccountOpt = option.FundAccount, ExchangeType = exchange, StockCode = "000001", LockDirection = direction
                 }));
                 Assert.False(reply.HasError, reply.ErrorInfo);
                 return reply.Result.Sum(c => c.EnableAmount);
@@ -61,6 +62,8 @@ namespace PTrade.Tests.Option
                 var held = (Available('1'), Available('2'));
                 Assert.All(new[] { Lock('1', 100), Lock('1', 200) }, l => Assert.False(Infrastructure.TradeDataTests.Answer(option.Api.OptionCoveredTrans(l)).HasError));
                 var locked = (Available('1'), Available('2'));
+                // The covered query screen asks every exchange ("0").
+                Assert.Equal(locked.Item2, Available('2', "0"));
                 Assert.False(Infrastructure.TradeDataTests.Answer(option.Api.OptionCoveredTrans(Lock('2', 300))).HasError);
                 return (held, locked);
             });
