@@ -27,11 +27,24 @@ namespace PTrade.Tests.Start
         [Fact]
         public void TheAlgoSchemeDetailShowsItsColumnsAndTheSwapScreensTakeTheirPlainForms()
         {
-            // AlgoQuerySchemeDetailViewModel's constructor, ReturnSwapViewModel.InitialPanels and the swap login.
+            // AlgoQuerySchemeDetailViewModel's constructor, ReturnSwapViewModel.InitialPanels and the swap login;
+            // the five algo tools' scheme query (AlgoQuerySchemeViewModel's constructor) hides its T+0 profit column.
+            Assert.False(ObjectHelper.CastTo<bool>(Global.SystemConfig.GetItem("T0PROFIT").Value));
             Assert.False(ObjectHelper.CastTo<bool>(Global.SystemConfig.GetItem("HideAlgoSchemeProfitColumn").Value));
             Assert.False(ObjectHelper.CastTo<bool>(Global.SystemConfig.GetItem("HideAlgoDetailDealBalance").Value));
             Assert.NotEqual("1", Global.SystemConfig.GetItem("Swap").GetAttribute("IsSwap"));
             Assert.Null(Global.SystemConfig.GetItem("DefaultConfig/IsSwapMode").GetAttribute("swap_node_type"));
+        }
+
+        [Fact]
+        public void TheShellsStatusBarFindsTheStationThatTheLoginConnected()
+        {
+            // The login connects T2 to the group's stations by address and port; the shell's status bar
+            // (BottomViewModel.InitTradeAddress, a WPF plug-in) finds the connected one by ip and port.
+            LoginTests.LogIn();
+            var station = TradeDataTests.Run(() => SettingService.ReadCurrentTradeGroup().Items.Find(item =>
+                $"{item.GetAttribute("ip")}:{item.GetAttribute("port")}" == TORREBEX.WPF.Core.UcfContext.T2.ServerAddress));
+            Assert.Equal("LocalT2 127.0.0.1:9002", $"{station.Name} {station.GetAttribute("ip")}:{station.GetAttribute("port")}");
         }
 
         [Fact]
