@@ -52,6 +52,7 @@ namespace PTrade.Tests.QuoteMonitor
                         var quote = new CH5IRecord();
                         quote.GetItem(48).SetString(code.quoteCode, 0);
                         quote.GetItem(167).SetString(code.quoteType, 0);
+                        quote.GetItem(31).SetDouble(code.quoteCode == "600570" ? 35.48 : 11.52, 0);
                         server.Publish(quote);
                     }
                     Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
@@ -62,8 +63,9 @@ namespace PTrade.Tests.QuoteMonitor
                     var snapshots = JsonConvert.DeserializeObject<List<H5SdkSnapshot>>(response.body);
                     // The code never published is not among them.
                     Assert.Equal(new[] { "600570", "000001" }, snapshots.Select(s => s.ProdCode));
+                    // Each at the precision of its market, a bare market code being the market list's "mic@" (no block).
                     Assert.Equal("XSHE.ESA.M", snapshots[1].MarketCode);
-                    Assert.Equal(0d, snapshots[0].LastPrice);
+                    Assert.Equal(new[] { 35.48, 11.52 }, snapshots.Select(s => s.LastPrice));
                     Assert.Empty(snapshots[0].BidInfos);
                 });
             }
