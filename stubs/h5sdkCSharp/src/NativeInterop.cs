@@ -1,9 +1,14 @@
 // Stands in for the H5 SDK's native h5api module that 045_h5apiCharp wraps: its functions (Module1) and the native blocks
-// they hand out. It keeps the API parameters and the connection addresses given to it; it reaches no quote
-// server, so a market or stock query finds nothing and says why.
+// they hand out. It keeps the API parameters and the connection addresses given to it, and asks its market and stock
+// queries of the quote server at the first connection's current address (the H5 stand-in, over the frames that the
+// stand-in sessions of 002's bridge use): the markets of a MIC (2002), then the code's snapshot in each (3001).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
+using h5sdkCSharp;
 
 namespace NativeInterop
 {
@@ -26,8 +31,11 @@ namespace NativeInterop
         public int CurrentAddress;
     }
 
+    /// <summary>A market type (a MIC) and how many markets the quote server lists in it.</summary>
     public struct NativeMarketOverview
     {
+        public int MarketType;
+        public int MarketCount;
     }
 
     /// <summary>Laid out as 045's CH5TrendUnit reads it.</summary>
@@ -73,8 +81,14 @@ namespace NativeInterop
     {
     }
 
-    public struct NativeStockInfo
+    /// <summary>A stock as the quote server's snapshot gives it: code, name, market, last and previous close prices.</summary>
+    public unsafe struct NativeStockInfo
     {
+        public fixed char Code[16];
+        public fixed char Name[32];
+        public fixed char Market[32];
+        public double LastPrice;
+        public double PreClosePrice;
     }
 
     public struct NativeStockRealTimeInfo
@@ -93,6 +107,9 @@ namespace NativeInterop
     {
         /// <summary>The error number that a query gets: no quote server is reached.</summary>
         public const int ErrorNoServer = -1;
+        private const int FunctionMarkets = 2002, FunctionSnapshot = 3001, TagMarketList = 30065, TagMic = 20018,
+            TagMarketTypes = 20022, TagMarketName = 20023, TagCodes = 20030, TagCode = 48, TagMarket = 167, TagName = 55,
+            TagPrice = 31, TagPreClose = 140;
 
         private static readonly object sync = new object();
         private static readonly Dictionary<NativeApiParamType, IntPtr> apiParams = new Dictionary<NativeApiParamType, IntPtr>();
@@ -178,11 +195,109 @@ namespace NativeInterop
 
         public static NativeMarketOverview* GetSupportMarketInfo(int marketType, int timeout, int* errorNo)
         {
-            if (errorNo != null) *errorNo = ErrorNoServer;
-            return null;
+            var markets = Ask(timeout, call => Markets(call, marketType));
+            if (errorNo != null) *errorNo = markets == null ? ErrorNoServer : 0;
+            if (markets == null) return null;
+            var overview = New<NativeMarketOverview>();
+            overview->MarketType = marketType;
+            overview->MarketCount = markets.Count;
+            return overview;
         }
 
-        public static NativeStockInfo* GetStockInfo(int marketType, sbyte* stockCode) => null;
+        /// <summary>The code's snapshot in the first market of its MIC that holds it; null when none does.</summary>
+        public static NativeStockInfo* GetStockInfo(int marketType, sbyte* stockCode)
+        {
+            string code = stockCode == null ? "" : new string(stockCode);
+            var found = Ask(10000, call =>
+            {
+                var markets = Markets(call, marketType);
+                if (markets == null || markets.Count == 0 || code.Length == 0) return null;
+                var request = Request(FunctionSnapshot);
+                var codes = request.SetGroup(TagCodes);
+                foreach (var market in markets)
+                {
+                    var record = codes.AddRecord();
+                    record.GetItem(TagCode).SetString(code, 0);
+                    record.GetItem(TagMarket).SetString(market, 0);
+                }
+                return call(request)?.GetGroup(TagCodes)?.GetRecord(0);
+            });
+            if (found == null) return null;
+            var info = New<NativeStockInfo>();
+            Copy(code, info->Code, 16);
+            Copy(Text(found, TagName), info->Name, 32);
+            Copy(Text(found, TagMarket), info->Market, 32);
+            info->LastPrice = found.IsExistPure(TagPrice) ? found.GetItem(TagPrice).GetDouble(0) : 0;
+            info->PreClosePrice = found.IsExistPure(TagPreClose) ? found.GetItem(TagPreClose).GetDouble(0) : 0;
+            return info;
+        }
+
+        /// <summary>The MIC of a market type by its low byte (1 Shanghai, 2 Shenzhen), else none.</summary>
+        private static string Mic(int marketType) => (marketType & 0xFF) == 1 ? "XSHG" : (marketType & 0xFF) == 2 ? "XSHE" : "";
+
+        /// <summary>The markets that the quote server lists under the market type's MIC; null with no answer.</summary>
+        private static List<string> Markets(Func<CH5IHsCommMessage, CH5IHsCommMessage> call, int marketType)
+        {
+            var request = Request(FunctionMarkets);
+            request.SetGroup(TagMarketList).AddRecord().GetItem(TagMic).SetString(Mic(marketType), 0);
+            var types = call(request)?.GetGroup(TagMarketList)?.GetRecord(0)?.GetGroup(TagMarketTypes);
+            if (types == null) return null;
+            return Enumerable.Range(0, types.GetRecordCount()).Select(i => Text(types.GetRecord(i), TagMarketName)).ToList();
+        }
+
+        private static CH5IHsCommMessage Request(int function)
+        {
+            var request = new CH5IHsCommMessage();
+            request.SetFunction((uint)function);
+            request.SetPacketType(CH5IHsCommMessage.PacketRequest);
+            return request;
+        }
+
+        private static string Text(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetString(0) : "";
+
+        private static void Copy(string text, char* to, int size)
+        {
+            for (int i = 0; i < size; i++) to[i] = i < text.Length && i < size - 1 ? text[i] : '\0';
+        }
+
+        /// <summary>
+        /// Connects to the first connection's current address, logs the module in, and runs the job with a call that
+        /// sends a request and gives its answer (null for an error answer); null when no server answers.
+        /// </summary>
+        private static T Ask<T>(int timeout, Func<Func<CH5IHsCommMessage, CH5IHsCommMessage>, T> job) where T : class
+        {
+            string address;
+            lock (sync)
+            {
+                if (connections.Count == 0) return null;
+                var first = connections.First();
+                address = first.Value[currentAddress[first.Key]];
+            }
+            int colon = address.LastIndexOf(':'), sequence = 0;
+            try
+            {
+                using (var tcp = new TcpClient())
+                {
+                    if (!tcp.ConnectAsync(address.Substring(0, colon), int.Parse(address.Substring(colon + 1))).Wait(timeout)) return null;
+                    tcp.ReceiveTimeout = timeout;
+                    var stream = tcp.GetStream();
+                    CH5IHsCommMessage Call(H5FrameKind kind, CH5IHsCommMessage request)
+                    {
+                        H5Frame.Write(stream, kind, ++sequence, request);
+                        var answer = H5Frame.Read(stream)?.Message;
+                        return answer == null || answer.GetItem(CH5IHsCommMessage.TagErrorNo).GetInt32(0) != 0 ? null : answer;
+                    }
+                    var login = new CH5IHsCommMessage();
+                    login.GetItem(H5Frame.TagAppKey).SetString("h5api", 0);
+                    if (Call(H5FrameKind.SdkLogin, login) == null) return null;
+                    return job(request => Call(H5FrameKind.Message, request));
+                }
+            }
+            catch (Exception e) when (e is IOException || e is SocketException || e is AggregateException)
+            {
+                return null;
+            }
+        }
 
         public static NativeRealTimeEx* CreatRealTimeEX() => New<NativeRealTimeEx>();
 
