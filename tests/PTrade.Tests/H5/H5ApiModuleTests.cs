@@ -1,4 +1,3 @@
-using System.Reflection;
 using h5apiCharp;
 using h5sdkCSharp;
 using NativeInterop;
@@ -27,9 +26,9 @@ namespace PTrade.Tests.H5
                     Assert.NotNull(CH5Interface.h5GetSupportMarketInfo(CH5constDef.MKT_SH_L1, 5000, &error));
                     Assert.Equal(0, error);
                     Assert.Null(CH5Interface.h5GetStockInfo(CH5constDef.MKT_SZ_L1, "600570"));
-                    var info = CH5Interface.h5GetStockInfo(CH5constDef.MKT_SH_L1, "600570");
-                    var block = (NativeStockInfo*)Pointer.Unbox(typeof(CH5IStockInfo).GetField("m_stockInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(info));
+                    var block = Module1.GetStockInfo(CH5constDef.MKT_SH_L1, (sbyte*)System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi("600570"));
                     Assert.Equal(("600570", 35.48), (new string(block->Code), block->LastPrice));
+                    Module1.delete(block);
                 }
                 finally
                 {
