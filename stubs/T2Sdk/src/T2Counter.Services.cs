@@ -1,7 +1,8 @@
 // Stand-in for the trading counter (see T2Counter.cs): the functions of the services beside the
-// order panels, under the plain names their APIs write: the OTC fund subscription, client query and
-// financial agreements (OTCApi), the T+0 schemes (063, sent as PTradeApi sends them) and the
-// borrowing intention order and its query (IntentionApi).
+// order panels, under the plain names their APIs write: the OTC fund subscription, redemption, order
+// history, client query and financial agreements (OTCApi), the T+0 schemes (063, sent as PTradeApi
+// sends them, their orders and fills pushed) and the borrowing intention order and its query (IntentionApi).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -51,8 +52,31 @@ namespace T2Sdk
                     account.Shares[r.Str("prod_code")] = share = new T2Holding { Code = r.Str("prod_code"), ExchangeType = r.Str("prodta_no"), CostPrice = 1 };
                 }
                 share.Amount += (long)amount;
-                return new[] { new T2Row { { "init_date", Today }, { "serial_no", NextNo() }, { "allot_no", "" } } };
+                var order = OTCOrder(account, r, '1', amount);
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
             };
+            // OTCApi.SecumRedeem (the OTC order panel's redemption): shares of the product held
+            // leave at 1.00 each and the funds grow; none of no amount, nor more than is held.
+            functions[362941] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                double amount = r.Number("amount");
+                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption amount must be positive.");
+                if (!account.Shares.TryGetValue(r.Str("prod_code"), out var share) || share.Amount < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption exceeds the shares held.");
+                share.Amount -= (long)amount;
+                account.Balance += amount;
+                var order = OTCOrder(account, r, '2', amount);
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
+            };
+            // OTCApi.QuerySecumHisEntrust (022's OTC order history): the account's subscriptions
+            // and redemptions of the dates asked.
+            functions[362950] = r => Page(otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate"), r.Int("enddate"))),
+                r, "position_str", "query_request_num", (o, position) => new T2Row
+            {
+                { "prodta_no", o.Order.ExchangeType }, { "allotno", o.Order.No.ToString() }, { "prod_code", o.Order.Code }, { "prod_name", o.Order.Code }, { "entrust_date", o.Order.Date },
+                { "entrust_balance", o.Order.Bs == '1' ? o.Order.Price : 0d }, { "entrust_amount", o.Order.Bs == '1' ? 0L : o.Order.Amount }, { "entrust_price", 1d },
+                { "entrust_no", o.Order.No }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "position_str", position }
+            });
             functions[362948] = r => Page(Account(r.Str("fund_account")).Shares.Values.Where(h => Match(r.Str("prod_code"), h.Code)), r, "position_str", "query_request_num", (h, position) => new T2Row
             {
                 { "prodta_no", h.ExchangeType }, { "prod_code", h.Code }, { "prod_name", h.Code }, { "current_amount", h.Amount }, { "enable_amount", h.Amount },
@@ -62,7 +86,8 @@ namespace T2Sdk
             // running detail ('1') for each stock of its list, answered in a list of the same kind.
             // The counter's strategy stands in by placing each detail's first leg at once, an order
             // of the account for the reported amount at the code's last price (a buy-first detail
-            // buys, a sell-first one sells); it trades nothing back.
+            // buys, a sell-first one sells), each order and fill pushed on the scheme topics; it
+            // trades nothing back. A scheme with a stock of no amount is refused whole.
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -71,8 +96,10 @@ namespace T2Sdk
                 {
                     scheme.Details.Add(new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Amount = stock.Int("report_amount"), Bs = stock.Char("entrust_bs"), Status = '1', Date = Today });
                 }
+                if (scheme.Details.Any(d => d.Amount <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
                 account.Schemes.Add(scheme);
                 foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
+                foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
             };
@@ -150,6 +177,10 @@ namespace T2Sdk
                 intentions[order.No] = (r.Int("entrust_term"), r.Number("entrust_rate"));
                 return new[] { new T2Row { { "order_id", order.No.ToString() } } };
             };
+            // IntentionApi.IntentionWithdraw (the cancel of 008's intention order query, which names
+            // the order as the original one; IntentionWithdrawAsync as order_id): a reported
+            // intention order is cancelled and its number answers.
+            functions[363101] = r => new[] { new T2Row { { "order_id", Withdraw(Account(r.Str("fund_account")), r.Int("original_order_id", "order_id"), "intention").No.ToString() } } };
             // IntentionApi.QueryIntentionEntrust (008's intention order query, once per holder
             // account) and IntentionEntrustQry (its fields under other names; the counter reads a
             // name in any case): the intention orders of the account and holder account, paged by
@@ -164,8 +195,53 @@ namespace T2Sdk
             });
         }
 
+        /// <summary>The OTC fund orders (subscriptions '1' by money, in Price, and redemptions '2' by shares), each with its fund account.</summary>
+        private readonly List<(string FundAccount, T2Order Order)> otcOrders = new List<(string, T2Order)>();
+
+        private T2Order OTCOrder(T2Account account, T2Request r, char bs, double amount)
+        {
+            var order = new T2Order { No = NextNo(), Code = r.Str("prod_code"), ExchangeType = r.Str("prodta_no"), Bs = bs, Amount = (long)amount, Price = amount, Status = '8', Date = Today, Time = Now };
+            otcOrders.Add((account.FundAccount, order));
+            return order;
+        }
+
         /// <summary>The term and rate of each intention order (363100), by its number.</summary>
         private readonly Dictionary<int, (long Term, double Rate)> intentions = new Dictionary<int, (long, double)>();
+
+        /// <summary>The topics on which the counter pushes its T+0 schemes' orders and fills (server.registry names them
+        /// under SchemeEntrustTopic and SchemeDealTopic).</summary>
+        public const string SchemeEntrustTopic = "scheme.entrust", SchemeDealTopic = "scheme.deal";
+
+        /// <summary>A push of the counter: its topic, the fields its subscribers filter by, and its packet (the server sends it).</summary>
+        public event Action<string, IDictionary<string, string>, byte[]> Pushed;
+
+        /// <summary>
+        /// Pushes a scheme's order, under the names the trade API reads it by (OnSchemeEntrustReturn: its hidden
+        /// lookup's long ids), and each of its fills (OnSchemeDealReturn, plain names).
+        /// </summary>
+        private void PushScheme(T2Account account, T2Scheme scheme, T2Order order)
+        {
+            var filter = new Dictionary<string, string> { { "fund_account", account.FundAccount } };
+            string detailNo = scheme.Details[scheme.Orders.IndexOf(order)].No.ToString();
+            Pushed?.Invoke(SchemeEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { new T2Row
+            {
+                { L(151246288659), scheme.No }, { L(151246438985), detailNo }, { L(151246728961), scheme.StrategyNo }, { L(151246296297), order.Date },
+                { L(151246160963), account.FundAccount }, { L(151246133788), order.ExchangeType }, { L(151246744961), order.Code }, { L(151246844711), order.Name },
+                { L(151246050649), order.Bs }, { L(151246078795), order.Amount }, { L(151246579866), order.Price }, { L(151246530182), order.Status },
+                { L(151246260779), order.BusinessAmount }, { L(151246802938), order.BusinessPrice }, { L(151246163929), order.Time }, { "entrust_no", order.No.ToString() }
+            } }));
+            foreach (var deal in account.Deals.Where(d => d.Order == order)) Pushed?.Invoke(SchemeDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { new T2Row
+            {
+                { "scheme_no", scheme.No }, { "scheme_details_no", detailNo }, { "strategy_no", scheme.StrategyNo }, { "init_date", order.Date }, { "fund_account", account.FundAccount },
+                { "exchange_type", order.ExchangeType }, { "stock_code", order.Code }, { "stock_name", order.Name }, { "entrust_bs", order.Bs }, { "entrust_amount", order.Amount },
+                { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "business_amount", deal.Amount }, { "business_price", deal.Price },
+                { "business_balance", deal.Amount * deal.Price }, { "business_id", deal.SerialNo.ToString() }, { "business_time", deal.Time }, { "real_type", '0' }, { "real_status", '0' },
+                { "entrust_no", order.No.ToString() }
+            } }));
+        }
+
+        /// <summary>The name under which the trade API reads a field of its hidden lookup's long ids (FieldNames.Get(long)), asked of that lookup at run time.</summary>
+        private static string L(long n) => (string)Type.GetType("FieldNameTable.FieldNames, Bribebex.TradeApi", true).GetMethod("Get", new[] { typeof(long) }).Invoke(null, new object[] { n });
 
         /// <summary>The details of an account's schemes (those of one scheme when it is named), each with its scheme.</summary>
         private IEnumerable<KeyValuePair<T2Scheme, T2Order>> Details(string fundAccount, string schemeNo) =>

@@ -39,6 +39,8 @@ namespace T2Sdk
             // A fixed port is taken again at once, while the last run's closed connections linger.
             listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             Counter = new T2Counter(dataFile ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(T2StandInServer).Assembly.CodeBase).LocalPath), T2Counter.DataFile));
+            // What the counter pushes (a T+0 scheme's orders and fills) goes to the subscribers of its topic.
+            Counter.Pushed += (topic, fields, body) => Publish(topic, fields, body);
         }
 
         /// <summary>The counter's book: its accounts, orders, deals and holdings.</summary>
