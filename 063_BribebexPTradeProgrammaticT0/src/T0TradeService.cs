@@ -444,9 +444,8 @@ namespace Bribebex.PTrade.ProgrammaticT0
             {
                 LogHelper.LogInfo(JsonConvert.SerializeObject(ret), "方案委托订阅");
 
-                // Pushes for schemes other than the selected one are dropped. StrategySchemeInfo
-                // must already be set before any entrust or deal push arrives.
-                if (StrategySchemeInfo.SchemeNo == ret.SchemeNo)
+                // Pushes for schemes other than the selected one (or while none is) are dropped.
+                if (StrategySchemeInfo?.SchemeNo == ret.SchemeNo)
                 {
                     if (strategySchemeEntrustDictionary.ContainsKey(ret.EntrustNo))
                     {
@@ -528,7 +527,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
                 // As with entrusts, only pushes for the selected scheme are handled. This keeps
                 // the dictionaries in line with what QueryStrategySchemeDeal loaded for that
                 // scheme.
-                if (StrategySchemeInfo.SchemeNo == ret.SchemeNo)
+                if (StrategySchemeInfo?.SchemeNo == ret.SchemeNo)
                 {
                     //处理成交推送
                     if (ret.RealType == '0' && ret.RealStatus == '0')

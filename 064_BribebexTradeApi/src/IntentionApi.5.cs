@@ -182,37 +182,7 @@ namespace Bribebex.TradeApi
                         while (!unpacker.IsEOF)
                         {
                             var r = reply.Result;
-                            var item = new IntentionEntrustQryResponse
-                            {
-                                StockAccount = unpacker.GetStr("STOCKACCOUNT", ""),
-                                OrderId = unpacker.GetStr("ORDERID", ""),
-                                OrderSide = unpacker.GetInt("ORDER_SIDE", 0),
-                                OrderStatus = unpacker.GetChar("ORDER_STATUS", '\0'),
-                                StockCode = unpacker.GetStr("STOCK_CODE", ""),
-                                ExchangeType = unpacker.GetStr("EXCHANGE_TYPE", ""),
-                                EntrustTerm = unpacker.GetInt("ENTRUST_TERM", 0),
-                                EntrustRate = unpacker.GetDouble("ENTRUST_RATE", 0),
-                                EntrustAmount = unpacker.GetInt("ENTRUST_AMOUNT", 0),
-                                WithdrawAmount = unpacker.GetInt("WITHDRAW_AMOUNT", 0),
-                                BusinessAmount = unpacker.GetInt("BUSINESS_AMOUNT", 0),
-                                CancelInfo = unpacker.GetStr("CANCEL_INFO", ""),
-                                PositionStr = unpacker.GetStr("POSITION_STR", ""),
-                                EntrustDate = unpacker.GetInt("ENTRUST_DATE", 0),
-                                ArpEntrType = unpacker.GetInt("ARP_ENTR_TYPE", 0),
-                                TradeType = unpacker.GetStr("TRADE_TYPE", ""),
-                                EntrustBalance= unpacker.GetDouble("ENTRUST_BALANCE", 0),
-                                StartDate = unpacker.GetInt("START_DATE", 0),
-                                ArpMatchStatus = unpacker.GetInt("ARP_MATCH_STATUS", 0),
-                                MinConfirmAmount = unpacker.GetDouble("MIN_CONFIRM_AMOUNT", 0),
-                                MinConfirmBalance = unpacker.GetDouble("MIN_CONFIRM_BALANCE", 0),
-                                Remark = unpacker.GetStr("REMARK", ""),
-                                StockName = unpacker.GetStr("STOCK_NAME", ""),
-                                FcstMatchAmount = unpacker.GetDouble("FCST_MATCH_AMOUNT", 0),
-                                IntentionalQuoteType = unpacker.GetInt("INTENTIONAL_QUOTE_TYPE", 0),
-                                ExtSystemMemo = unpacker.GetStr("EXT_SYSTEM_MEMO", ""),
-                                ExtRequestNo = unpacker.GetStr("EXT_REQUEST_NO", ""),
-
-                            };
+                            var item = ReadIntentionEntrust(unpacker);
                             // The last row's value becomes the cursor for the next call.
                             positionStr = item.PositionStr;
                             r.Add(item);
@@ -231,6 +201,38 @@ namespace Bribebex.TradeApi
             // Returns the rows of all pages, along with the error if one was recorded.
             return reply;
         }
+
+        /// <summary>An intention order of a reply's current row (IntentionEntrustQry and QueryIntentionEntrust read them so).</summary>
+        private static IntentionEntrustQryResponse ReadIntentionEntrust(IT2UnPacker unpacker) => new IntentionEntrustQryResponse
+            {
+                StockAccount = unpacker.GetStr("STOCKACCOUNT", ""),
+                OrderId = unpacker.GetStr("ORDERID", ""),
+                OrderSide = unpacker.GetInt("ORDER_SIDE", 0),
+                OrderStatus = unpacker.GetChar("ORDER_STATUS", '\0'),
+                StockCode = unpacker.GetStr("STOCK_CODE", ""),
+                ExchangeType = unpacker.GetStr("EXCHANGE_TYPE", ""),
+                EntrustTerm = unpacker.GetInt("ENTRUST_TERM", 0),
+                EntrustRate = unpacker.GetDouble("ENTRUST_RATE", 0),
+                EntrustAmount = unpacker.GetInt("ENTRUST_AMOUNT", 0),
+                WithdrawAmount = unpacker.GetInt("WITHDRAW_AMOUNT", 0),
+                BusinessAmount = unpacker.GetInt("BUSINESS_AMOUNT", 0),
+                CancelInfo = unpacker.GetStr("CANCEL_INFO", ""),
+                PositionStr = unpacker.GetStr("POSITION_STR", ""),
+                EntrustDate = unpacker.GetInt("ENTRUST_DATE", 0),
+                ArpEntrType = unpacker.GetInt("ARP_ENTR_TYPE", 0),
+                TradeType = unpacker.GetStr("TRADE_TYPE", ""),
+                EntrustBalance= unpacker.GetDouble("ENTRUST_BALANCE", 0),
+                StartDate = unpacker.GetInt("START_DATE", 0),
+                ArpMatchStatus = unpacker.GetInt("ARP_MATCH_STATUS", 0),
+                MinConfirmAmount = unpacker.GetDouble("MIN_CONFIRM_AMOUNT", 0),
+                MinConfirmBalance = unpacker.GetDouble("MIN_CONFIRM_BALANCE", 0),
+                Remark = unpacker.GetStr("REMARK", ""),
+                StockName = unpacker.GetStr("STOCK_NAME", ""),
+                FcstMatchAmount = unpacker.GetDouble("FCST_MATCH_AMOUNT", 0),
+                IntentionalQuoteType = unpacker.GetInt("INTENTIONAL_QUOTE_TYPE", 0),
+                ExtSystemMemo = unpacker.GetStr("EXT_SYSTEM_MEMO", ""),
+                ExtRequestNo = unpacker.GetStr("EXT_REQUEST_NO", ""),
+            };
 
     }
 }

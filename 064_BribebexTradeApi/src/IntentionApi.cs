@@ -192,9 +192,6 @@ namespace Bribebex.TradeApi
         {
             var reply = new Reply<IntentionWithdrawResponse>(new IntentionWithdrawResponse());
 
-            // Once Response has been constructed, the unpack callback never sets any field on it,
-            // so a successful withdraw returns a Reply whose only signal is the absence of an
-            // error.
             return await dataHandler.ReRequest(reply, (int)TransactionDataHandleFlag.SEND_SYNC, (int)ServiceCodesPTrade.OrderWithdrawEntrust,
             (IT2Packer packer) =>
             {
@@ -245,6 +242,7 @@ namespace Bribebex.TradeApi
             },
             (IT2UnPacker unpacker) =>
             {
+                reply.Response.OrderId = unpacker.GetStr(OPSProperty.ORDER_ID, "");
             },
             (Exception ex) =>
             {
@@ -697,7 +695,7 @@ namespace Bribebex.TradeApi
             },
             (IT2UnPacker unpacker) =>
             {
-
+                for (; !unpacker.IsEOF; unpacker.Next()) reply.Result.Add(ReadIntentionEntrust(unpacker));
             },
             (Exception ex) =>
             {

@@ -459,9 +459,9 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            if (!IsIPTS)
+            // The second holder account's orders only where the account has one (a query of no holder account lists them all).
+            if (!IsIPTS && !string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
             {
-                stockAccount = await GetStockAccount("3");
                 resp = await QueryIntentionEntrust(stockAccount);
                 if (!resp.HasError)
                 {

@@ -84,7 +84,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             {
                 UserToken = Service.UserToken,
                 StockAccount = stockAccount,
-                OrderId = orderId
+                OrderId = orderId,
+                OriginalOrderId = orderId
             };
             return await Service.Api.IntentionWithdraw(req);
         }
