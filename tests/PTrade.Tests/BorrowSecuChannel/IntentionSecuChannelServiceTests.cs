@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bribebex.PTrade.BorrowSecuChannel.Models;
 using Bribebex.TradeApi;
 using TORREBEX.WPF.Core;
@@ -54,6 +55,37 @@ namespace PTrade.Tests.BorrowSecuChannel
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Matches("^[0-9]+$", reply.Response.OrderId);
+        }
+
+        // Two intentions of the credit account, and one of no amount (refused): the screens' query
+        // (RefreshIntentionEntrustInfos, for each holder account) lists the two, and the query screen's
+        // cancel (IntentionWithdraw) cancels one, which the query then shows cancelled.
+        [Fact]
+        public void TheIntentionsOfTheCreditAccountAreListedAndOneIsCancelled()
+        {
+            Login.LoginTests.CreditLogIn();
+            var service = IntentionSecuChannelService.Instance;
+            var code = "600000";
+            Reply<IntentionEntrustResponse> Entrust(int amount) => service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
+            {
+                StockCode = code, ExchangeType = "1", TradeType = '1', OrderSide = 1, EntrustAmount = amount, EntrustTerm = 14, EntrustRate = 3.5
+            }).Result;
+            Run(() =>
+            {
+                service.Api = null;
+                Assert.False(service.Init().Result.HasError);
+                string first = Entrust(1000).Response.OrderId, second = Entrust(2000).Response.OrderId;
+                Assert.True(Entrust(0).HasError);
+                Assert.False(service.RefreshIntentionEntrustInfos().Result.HasError);
+                Assert.Equal(new[] { 1000, 2000 }, service.IntentionEntrustInfos.Where(i => i.OrderId == first || i.OrderId == second).Select(i => i.EntrustAmount));
+
+                var cancel = service.Api.IntentionWithdraw(new IntentionWithdrawRequest(service.User) { StockAccount = "E000010002", OrderId = first, OriginalOrderId = first }).Result;
+                Assert.False(cancel.HasError, cancel.ErrorInfo);
+                Assert.Equal(first, cancel.Response.OrderId);
+                service.RefreshIntentionEntrustInfos().Wait();
+                Assert.Equal('6', service.IntentionEntrustInfos.Single(i => i.OrderId == first).OrderStatus);
+                return 0;
+            });
         }
 
         [Fact]

@@ -49,6 +49,30 @@ namespace PTrade.Tests.OTC
             Assert.True(announced > 0);
         }
 
+        // As the OTC order panel redeems (OTCEntrustPanelViewModel.SecumRedeem) shares subscribed
+        // before: the redemption gets its number, one of no amount is refused, and the order history
+        // of today (QueryOTCHisEntrustViewModel) reads both orders back.
+        [Fact]
+        public void ARedemptionOfSubscribedSharesGetsItsNumberAndTheHistoryListsBothOrders()
+        {
+            var product = "R" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            int today = int.Parse(System.DateTime.Now.ToString("yyyyMMdd"));
+            var secu = Login.LoginTests.LogIn();
+            Assert.False(WithService(service => service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = product, EntrustBalance = 1000 })).HasError);
+
+            var redeemed = WithService(service => service.Api.SecumRedeem(new SecumRedeemRequest(secu) { ProdtaNo = "98", ProdCode = product, Amount = 400 }));
+            var none = WithService(service => service.Api.SecumRedeem(new SecumRedeemRequest(secu) { ProdtaNo = "98", ProdCode = product, Amount = 0 }));
+            var history = WithService(service => service.Api.QuerySecumHisEntrust(new SecumHisEntrustQryRequest(secu) { BeginDate = today, EndDate = today }));
+
+            Assert.False(redeemed.HasError, redeemed.ErrorInfo);
+            Assert.True(redeemed.Response.SerialNo > 0);
+            Assert.True(none.HasError);
+            Assert.False(history.HasError, history.ErrorInfo);
+            var orders = history.Result.Where(o => o.ProdCode == product).ToList();
+            Assert.Equal(new[] { (1000d, 0), (0d, 400) }, orders.Select(o => (o.EntrustBalance, o.EntrustAmount)));
+            Assert.Equal(redeemed.Response.AllotNo, orders[1].AllotNo);
+        }
+
         // The counter's clients are persons: an OTC account is refused before anything is opened.
         [Fact]
         public void APersonalClientIsRefusedAnAccountBeforeAnythingIsOpened()

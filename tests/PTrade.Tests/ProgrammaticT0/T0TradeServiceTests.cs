@@ -39,6 +39,32 @@ namespace PTrade.Tests.ProgrammaticT0
             });
         }
 
+        // The service subscribes to the topics shipped in the settings; the counter pushes each order its
+        // strategy places for a scheme's stocks, and each fill, which the trade API reads back. A scheme
+        // with a stock of no amount is refused whole: no order is placed and the service lists no such scheme.
+        [Fact]
+        public void ASchemesOrdersAndFillsArePushedOnTheShippedTopicsAndASchemeOfNoAmountIsNotKept()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var pushes = new System.Collections.Concurrent.ConcurrentQueue<(string Topic, byte[] Data)>();
+            WithUser(new Box(), t0 =>
+            {
+                MC2SubscriberPool.Instance.GetMC2Subscriber(secu).OnPublished += (id, data, recv) => pushes.Enqueue((recv.TopicName, data));
+                var scheme = Scheme(secu, 704, ("600000", 300), ("000001", 200)).Response.SchemeNo;
+                var refused = Scheme(secu, 705, ("600000", 100), ("000001", 0));
+
+                Assert.True(SpinWait.SpinUntil(() => pushes.Count(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")) >= 2, 5000));
+                var entrusts = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeEntrustTopic")).Select(p => secu.Api.OnSchemeEntrustReturn(p.Data)).Where(e => e.SchemeNo == scheme).ToList();
+                var deals = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")).Select(p => secu.Api.OnSchemeDealReturn(p.Data)).Where(d => d.SchemeNo == scheme).ToList();
+                Assert.Equal(new[] { ("600000", 300), ("000001", 200) }, entrusts.GroupBy(e => e.EntrustNo).Select(g => (g.First().StockCode, g.First().EntrustAmount)));
+                Assert.Equal(new[] { 300, 200 }, deals.GroupBy(d => d.BusinessId).Select(g => g.First().BusinessAmount));
+
+                Assert.True(refused.HasError);
+                t0.QueryStrategyScheme().Wait();
+                Assert.DoesNotContain(t0.StrategySchemeInfos, i => i.StrategyNo == 705);
+            }, () => secu);
+        }
+
         // A buy-first scheme of the logged-in account, as the scheme dialog sends it: the counter's
         // strategy buys each stock's reported amount at once at its last price.
         private static Reply<StrategySchemeEntrustResponse> Scheme(int strategyNo, params (string Code, int Amount)[] stocks) => Scheme(Login.LoginTests.LogIn(), strategyNo, stocks);
@@ -191,9 +217,7 @@ namespace PTrade.Tests.ProgrammaticT0
             var server = Infrastructure.TradeDataTests.Connect();
             var global = PTradeCore.CoreGlobal.Global;
             var settings = global.UserConfig;
-            settings.SetItem("SchemeDetailTopic", "t0.detail");
-            settings.SetItem("SchemeEntrustTopic", "t0.entrust");
-            try
+            string detailTopic = PTradeCore.CoreGlobal.Run(() => SettingService.Read<string>("SchemeDetailTopic")), entrustTopic = PTradeCore.CoreGlobal.Run(() => SettingService.Read<string>("SchemeEntrustTopic"));
             {
                 SecuUser secu = null;
                 WithUser(new Box(), t0 =>
@@ -204,16 +228,16 @@ namespace PTrade.Tests.ProgrammaticT0
                     Assert.Equal(1000, t0.GetSchemeAmount("600065"));
                     var account = new Dictionary<string, string> { ["fund_account"] = "71064" };
 
-                    server.Publish("t0.detail", account, DetailStatus("71064", t0.StrategySchemeInfos.Single(i => i.SchemeNo == others), '3'));
-                    server.Publish("t0.detail", account, DetailStatus("71064", scheme, '3'));
+                    server.Publish(detailTopic, account, DetailStatus("71064", t0.StrategySchemeInfos.Single(i => i.SchemeNo == others), '3'));
+                    server.Publish(detailTopic, account, DetailStatus("71064", scheme, '3'));
 
                     Assert.True(SpinWait.SpinUntil(() => t0.GetSchemeAmount("600065") == 0, 5000));
                     Assert.Equal(500, t0.GetSchemeAmount("600066"));
                     Assert.Equal('3', scheme.StrategySchemeDetailInfos[0].SchemeDetailStatus);
 
                     t0.StrategySchemeInfo = scheme;
-                    server.Publish("t0.entrust", account, SchemeEntrust("71064", others, "87"));
-                    server.Publish("t0.entrust", account, SchemeEntrust("71064", mine, "88"));
+                    server.Publish(entrustTopic, account, SchemeEntrust("71064", others, "87"));
+                    server.Publish(entrustTopic, account, SchemeEntrust("71064", mine, "88"));
                     // Beside the pushed order, the list holds the one the scheme's strategy placed at the counter.
                     Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "88&1"), 5000));
                     Assert.All(t0.EntrustInfos, e => Assert.Equal(mine, e.SchemeNo));
@@ -226,10 +250,6 @@ namespace PTrade.Tests.ProgrammaticT0
                     finally { settings.Modules.RemoveAll(m => m.Key == "UseDemoData"); }
                     return secu;
                 });
-            }
-            finally
-            {
-                settings.Modules.RemoveAll(m => m.Key == "SchemeDetailTopic" || m.Key == "SchemeEntrustTopic");
             }
         }
     }
