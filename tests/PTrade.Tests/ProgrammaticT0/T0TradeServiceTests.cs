@@ -45,7 +45,9 @@ namespace PTrade.Tests.ProgrammaticT0
         [Fact]
         public void ASchemesOrdersAndFillsArePushedOnTheShippedTopicsAndASchemeOfNoAmountIsNotKept()
         {
-            var secu = Login.LoginTests.LogIn();
+            // An account no other test's subscriber shares, on the program's current T2 connection.
+            Infrastructure.TradeDataTests.Connect();
+            var secu = new SecuUser { FundAccount = "71066", ClientId = "71066", QueryRequestNum = 50, Api = new UFTApi() };
             var pushes = new System.Collections.Concurrent.ConcurrentQueue<(string Topic, byte[] Data)>();
             WithUser(new Box(), t0 =>
             {
