@@ -57,6 +57,17 @@ namespace T2Sdk
                     { "opt_underly_code", c.Code }, { "opt_underly_name", Code(c.Code).Name }, { "begin_date", c.BeginDate }, { "end_date", c.EndDate }, { "compact_balance", c.Balance },
                     { "compact_amount", c.Amount }, { "position_str", position }
                 });
+            // OTCSwapApi.OTCSwapUnderlyCodeQry (OTCSwapService.GetUnderlyCodeInfos, the ask price and
+            // add-contract panels): the stocks of [codes] as the underlyings, paged.
+            functions[5621701] = r =>
+            {
+                Account(r.Str("fund_account"));
+                return Page(codes.Values.Where(c => c.Kind == "codes" && Match(r.Str("opt_underly_code"), c.Code) && Match(r.Str("en_opt_exchange_type"), c.ExchangeType)),
+                    r, "position_str", "query_request_num", (c, position) => new T2Row
+                {
+                    { "opt_exchange_type", c.ExchangeType[0] }, { "opt_underly_code", c.Code }, { "opt_underly_name", c.Name }, { "position_str", position }
+                });
+            };
             // SwapApi.SwapLogin's token (its answer, kept) names the account of the swap orders
             // that follow: SwapApi.SwapSecuEntrust sends the token ("142") with the code, side
             // (1 buy), type, amount and price, and reads the order's number under "1790".
