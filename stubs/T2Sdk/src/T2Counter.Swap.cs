@@ -1,5 +1,5 @@
 // Stand-in for the trading counter (see T2Counter.cs): the swap functions, under the plain names
-// their APIs write: the OTC swap login, contract signature and contract query (OTCSwapApi, the OTC
+// their APIs write: the OTC swap login, contract signature and query, ask prices (OTCSwapApi, the OTC
 // swap screens through LoginHelper.OTCSwapLogin's user), and the return swap's functions (SwapApi),
 // which name their account by the token of its login alone.
 using System;
@@ -15,12 +15,27 @@ namespace T2Sdk
         /// <summary>The signed OTC swap contracts: each one's account and number, underlying, amounts, dates and status.</summary>
         private readonly List<(string FundAccount, string No, char ExchangeType, string Code, double Balance, double Amount, long BeginDate, long EndDate)> swapContracts =
             new List<(string, string, char, string, double, double, long, long)>();
+        /// <summary>The OTC swap ask prices: each one's account, date, serial and quote numbers, underlying, amounts, dates and status ('0' kept, '1' dealt, '2' withdrawn).</summary>
+        private readonly List<(string FundAccount, long Date, long SerialNo, string No, char ExchangeType, string Code, char EquityPosition, double Balance, double Amount, long BeginDate, long EndDate, char Status)> askPrices =
+            new List<(string, long, long, string, char, string, char, double, double, long, long, char)>();
         /// <summary>The return swap orders, each with the contract it names (the account's own, its fund account, where it names none).</summary>
         private readonly Dictionary<T2Order, string> swapOrders = new Dictionary<T2Order, string>();
 
         /// <summary>The account of a swap login's token; refused where no login gave it.</summary>
         private T2Account SwapAccount(string token) =>
             tokens.TryGetValue(token, out var account) ? account : throw new T2Refusal(ErrorNoAccount, "The swap request's token names no logged-in account.");
+
+        /// <summary>Gives a kept ask price of the request's account (by its quote number) its new status, and its place; refused where none is kept.</summary>
+        private int AskPrice(T2Request r, char status)
+        {
+            var fundAccount = Account(r.Str("fund_account")).FundAccount;
+            int i = askPrices.FindIndex(a => a.FundAccount == fundAccount && a.No == r.Str("optquote_no") && a.Status == '0');
+            if (i < 0) throw new T2Refusal(ErrorNoOrder, "The account keeps no such ask price.");
+            var ask = askPrices[i];
+            ask.Status = status;
+            askPrices[i] = ask;
+            return i;
+        }
 
         /// <summary>Enters a return swap order in the book under its contract.</summary>
         private T2Order SwapEntrust(T2Account account, string contract, string exchangeType, string code, long side, long amount, double price, string type)
@@ -57,6 +72,42 @@ namespace T2Sdk
                     { "opt_underly_code", c.Code }, { "opt_underly_name", Code(c.Code).Name }, { "begin_date", c.BeginDate }, { "end_date", c.EndDate }, { "compact_balance", c.Balance },
                     { "compact_amount", c.Amount }, { "position_str", position }
                 });
+            // OTCSwapApi.OTCSwapAskPriceApply (AddAskPriceViewModel.OnOK): an ask price numbered and
+            // kept, refused as the contract signature is where it names no balance or amount.
+            functions[5621898] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                if (r.Number("occur_balance") <= 0 || r.Number("occur_amount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The ask price names no balance or amount.");
+                long serialNo = NextNo();
+                var no = NextNo().ToString();
+                askPrices.Add((account.FundAccount, Today, serialNo, no, r.Char("opt_exchange_type"), r.Str("opt_underly_code"), r.Char("equity_position"),
+                    r.Number("occur_balance"), r.Number("occur_amount"), r.Int("begin_date"), r.Int("end_date"), '0'));
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", serialNo }, { "optquote_no", no } } };
+            };
+            // OTCSwapApi.OTCSwapAskPriceQry (OTCSwapService.RefreshAskPriceInfos, the ask price list):
+            // the account's ask prices kept between the dates asked, paged.
+            functions[5623211] = r => Page(askPrices.Where(a => a.FundAccount == Account(r.Str("fund_account")).FundAccount && Match(r.Str("opt_underly_code"), a.Code)
+                && (r.Int("begin_date") == 0 || a.Date >= r.Int("begin_date")) && (r.Int("end_date") == 0 || a.Date <= r.Int("end_date"))), r, "position_str", "query_request_num", (a, position) => new T2Row
+                {
+                    { "init_date", a.Date }, { "serial_no", a.SerialNo }, { "curr_time", Now }, { "optquote_no", a.No }, { "optquote_status", a.Status }, { "opt_exchange_type", a.ExchangeType },
+                    { "opt_underly_code", a.Code }, { "opt_underly_name", Code(a.Code).Name }, { "equity_position", a.EquityPosition }, { "occur_balance", a.Balance },
+                    { "occur_amount", a.Amount }, { "begin_date", a.BeginDate }, { "end_date", a.EndDate }, { "valid_date", a.EndDate }, { "position_str", position }
+                });
+            // OTCSwapApi.OTCSwapAskPriceWithdraw (the ask price list's cancel) and OTCSwapTurnToDealSign
+            // (AskPriceToDealViewModel, opened from that list): a kept ask price of the account is
+            // withdrawn, or signed as a contract (kept as 5621894 keeps one) and dealt.
+            functions[5621896] = r =>
+            {
+                AskPrice(r, '2');
+                return new T2Row[0];
+            };
+            functions[5621895] = r =>
+            {
+                var ask = askPrices[AskPrice(r, '1')];
+                var no = NextNo().ToString();
+                swapContracts.Add((ask.FundAccount, no, ask.ExchangeType, ask.Code, ask.Balance, ask.Amount, ask.BeginDate, ask.EndDate));
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", NextNo() }, { "allot_no", no }, { "confirm_archive_no", no } } };
+            };
             // OTCSwapApi.OTCSwapUnderlyCodeQry (OTCSwapService.GetUnderlyCodeInfos, the ask price and
             // add-contract panels): the stocks of [codes] as the underlyings, paged.
             functions[5621701] = r =>

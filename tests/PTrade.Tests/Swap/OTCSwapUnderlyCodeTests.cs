@@ -2,6 +2,7 @@ using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.OTCSwap;
+using Bribebex.TradeApi;
 using PTrade.Tests.PTradeCore;
 using Xunit;
 
@@ -34,6 +35,43 @@ namespace PTrade.Tests.Swap
 
             Assert.Equal(('1', "浦发银行"), (codes["600000"].OptExchangeType, codes["600000"].OptUnderlyName));
             Assert.Equal('2', codes["000001"].OptExchangeType);
+        }
+
+        // The ask price panel (AddAskPriceViewModel.OnOK) sends its ask price, which the ask price
+        // list (QueryOTCAskPriceViewModel) reads back through the service, today's by default.
+        [Fact]
+        public void OTCSwapAskPricesAreKeptAndListedAndOneOfAmountZeroIsRefused()
+        {
+            var secu = Login.LoginTests.LogIn();
+            Infrastructure.TradeDataTests.Run(() =>
+            {
+                try
+                {
+                    Assert.False(Infrastructure.TradeDataTests.Answer(LoginHelper.OTCSwapLogin("10005", "111111")).HasError);
+                    var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
+                    int today = int.Parse(System.DateTime.Now.ToString("yyyyMMdd"));
+                    string Ask(char exchangeType, string code, double amount)
+                    {
+                        var reply = Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapAskPriceApply(new OTCSwapAskPriceApplyRequest(user)
+                        {
+                            OptExchangeType = exchangeType, OptUnderlyCode = code, OccurBalance = 100000, OccurAmount = amount, EquityPosition = '1', BeginDate = today, EndDate = today
+                        }));
+                        return reply.HasError ? null : reply.Response.OptquoteNo;
+                    }
+                    Assert.Null(Ask('1', "600000", 0));
+                    string first = Ask('1', "600000", 5000), second = Ask('2', "000001", 3000);
+
+                    var service = new OTCSwapService();
+                    Assert.Null(Infrastructure.TradeDataTests.Answer(service.RefreshAskPriceInfos(today, today).ContinueWith(t => t.Exception)));
+                    var listed = service.AskPriceInfos.Where(a => a.OptquoteNo == first || a.OptquoteNo == second).Select(a => (a.OptUnderlyCode, a.OccurAmount, a.OptquoteStatus)).ToList();
+                    Assert.Equal(new[] { ("600000", 5000.0, '0'), ("000001", 3000.0, '0') }, listed);
+                    return 0;
+                }
+                finally
+                {
+                    CoreGlobal.Global.SecuUser = secu;
+                }
+            });
         }
     }
 }
