@@ -33,7 +33,7 @@ namespace PTrade.Tests.Swap
                 }
             });
 
-            Assert.Equal(('1', "浦发银行"), (codes["600000"].OptExchangeType, codes["600000"].OptUnderlyName));
+            Assert.Equal(('1', "沪市示例"), (codes["600000"].OptExchangeType, codes["600000"].OptUnderlyName));
             Assert.Equal('2', codes["000001"].OptExchangeType);
         }
 
