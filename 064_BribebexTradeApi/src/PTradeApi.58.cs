@@ -388,6 +388,8 @@ namespace Bribebex.TradeApi
                                                StockAccount = unpacker.GetStr(UfxFields.STK_ACCOUNT),
                                                StockName = unpacker.GetStr(UfxFields.STOCK_NAME),
                                                StockCode = unpacker.GetStr(UfxFields.STOCK_CODE),
+                                               StockType = unpacker.GetStr("stock_type", ""),
+                                               HoldAmount = unpacker.GetInt("hold_amount", 0),
                                                CurrentAmount = unpacker.GetInt(UfxFields.CURRENT_AMOUNT),
                                                BusinessPrice = unpacker.GetDouble(UfxFields.BUSINESS_PRICE),
                                                MarketValue = unpacker.GetDouble(UfxFields.MARKET_VALUE),

@@ -100,7 +100,8 @@ namespace T2Sdk
                 }, "pageflag");
             };
             // QueryEntrust, QueryDeal, QueryPosition and QueryCapital: the trade data's order, deal,
-            // holding and fund queries, paged by position_str while last_flag is '1'.
+            // holding and fund queries, paged by position_str while last_flag is '1'. QueryHKPosition
+            // sends 362839 too, under assetprop and with no exchange type: the Hong Kong connect holdings only.
             functions[362837] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("exchange_type"), o.ExchangeType)), r, "position_str", "request_num",
                 (o, position) => PTradeRow(r.Str("fund_account"), o, o.BusinessPrice, o.BusinessAmount, o.Time, o.No.ToString(), position), "last_flag");
             functions[362838] = r => Page(Account(r.Str("fund_account")).Deals.Where(d => Match(r.Str("exchange_type"), d.Order.ExchangeType)), r, "position_str", "request_num",
@@ -108,11 +109,11 @@ namespace T2Sdk
             functions[362839] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && Match(r.Str("exchange_type"), h.ExchangeType) && Match(r.Str("stock_code"), h.Code)),
+                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && Match(r.Str("assetprop") != "" ? "G" : r.Str("exchange_type"), h.ExchangeType) && Match(r.Str("stock_code"), h.Code)),
                     r, "position_str", "request_num", (h, position) => new T2Row
                     {
                         { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "stk_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
-                        { "stock_name", Code(h.Code).Name }, { "stock_code", h.Code }, { "current_amount", h.Amount }, { "business_price", h.CostPrice },
+                        { "stock_name", Code(h.Code).Name }, { "stock_code", h.Code }, { "stock_type", "0" }, { "hold_amount", h.Amount }, { "current_amount", h.Amount }, { "business_price", h.CostPrice },
                         { "market_value", h.Amount * LastPrice(h.Code) }, { "enable_amount", EnableAmount(account, h) }, { "position_str", position }, { "account_code", "" }
                     }, "last_flag");
             };
@@ -270,6 +271,21 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { "real_report_no", order.No.ToString() }, { "ref_base_rate", r.Number("ref_base_rate") },
                     { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
+            // RefApplySloAsync (040's refinancing apply screen): an apply kept reported under its mode,
+            // numbered under refpreapply_id; none of no amount.
+            functions[362241] = r =>
+            {
+                var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '1', r.Int("entrust_amount"), r.Str("refpreapply_mode"), "refinancing apply");
+                return new[] { new T2Row { { "refpreapply_id", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
+            };
+            // QueryRefLendCompact (040's lending contract query): a contract per lending order kept,
+            // under the lookup's names, paged by its position string.
+            functions[362981] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "refinancing lending" && Match(r.Str(F(1002)), o.ExchangeType)), r, F(3536), F(6116),
+                (o, position) => new T2Row
+                {
+                    { F(1002), o.ExchangeType }, { F(1032), r.Str(F(1032)) }, { F(4210), StockAccount(r.Str(F(1032)), o) }, { F(1712), o.Code }, { F(1736), o.Name },
+                    { F(3536), position }, { F(22960), o.Amount }, { F(2532), o.Date }, { F(346), o.No.ToString() }, { F(10052), o.No.ToString() }, { F(52304), '0' }
+                }, F(17582));
             // OptAcctStockEntrustAsync and its cancel (019's simple basket, the stock-account option
             // lines): a buy of the cover contract kept reported, and a cancel checked against them.
             functions[BasketStockOptionOrder] = r =>
