@@ -42,7 +42,7 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", NextNo() }, { "init_date", Today } } };
             };
             // UFTApi.PositionQryAsync, MarginEntrustQryAsync, MarginDealQry and CreditAssetQry: the
-            // credit trade data's holdings, orders, deals and credit assets.
+            // credit trade data's holdings, orders (not the refinancing applies), deals and credit assets.
             functions[335102] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -54,7 +54,7 @@ namespace T2Sdk
                     { "income_balance", h.Amount * (LastPrice(h.Code) - h.CostPrice) }, { "position_str", position }
                 });
             };
-            functions[335103] = r => Page(Account(r.Str("fund_account")).Orders, r, "position_str", "request_num", (o, position) => new T2Row
+            functions[335103] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business != "refinancing apply"), r, "position_str", "request_num", (o, position) => new T2Row
             {
                 { "exchange_type", o.ExchangeType }, { "fund_account", r.Str("fund_account") }, { "stock_account", StockAccount(r.Str("fund_account"), o) }, { "stock_code", o.Code },
                 { "stock_name", o.Name }, { "entrust_bs", o.Bs }, { "entrust_prop", o.Prop }, { "entrust_type", o.Flag }, { "entrust_no", o.No.ToString() }, { "entrust_amount", o.Amount },
