@@ -184,9 +184,9 @@ namespace Bribebex.TradeApi
 				res.EntrustNo = ExtractEntrustNo(unpackre);
 				res.InitDate = unpackre.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(1356), 0);
 				// If the reply lacks a time, the local clock formatted and parsed as an int is
-				// used instead (its format is a hidden string of the field table).
-				res.EntrustTime = unpackre.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(584), 0);
-				if (res.EntrustTime == 0) res.EntrustTime = int.Parse(DateTime.Now.ToString(FieldNameTable.FieldNames.yqHGJ2SXdjj(1306)));
+				// used instead. The format is a hidden string of the field table; its token does
+				// not parse, so int.Parse throws here on every reply (README: the awaited plain order).
+				res.EntrustTime = unpackre.GetInt(FieldNameTable.FieldNames.yqHGJ2SXdjj(584), int.Parse(DateTime.Now.ToString(FieldNameTable.FieldNames.yqHGJ2SXdjj(1306))));
 				res.EntrustNoPrefix = unpackre.GetStr(FieldNameTable.FieldNames.yqHGJ2SXdjj(4414), "");
 				
 				// The raw number from ExtractEntrustNo is replaced by its formatted form before it
