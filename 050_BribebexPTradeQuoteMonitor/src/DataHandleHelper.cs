@@ -704,10 +704,8 @@ namespace Bribebex.PTrade.QuoteMonitor
         {
             H5SdkMarketInfo info = new H5SdkMarketInfo();//市场信息
             // The key looked up here is a market code of the form mic@blockCode, which is how
-            // QueryMarketInfo builds its keys; a bare market code (no '@') is its MIC's market
-            // with an empty block code, "mic@". This throws if QueryAllMarketInfo has not run,
-            // because marketInfoDictionary is still null.
-            if (!mic.Contains("@")) mic += "@";
+            // QueryMarketInfo builds its keys, and not a bare MIC. This throws if
+            // QueryAllMarketInfo has not run, because marketInfoDictionary is still null.
             if (marketInfoDictionary.ContainsKey(mic))
             {
                 info = marketInfoDictionary[mic];

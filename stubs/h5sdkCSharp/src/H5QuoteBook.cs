@@ -1,5 +1,6 @@
 // Stands in for the quotes that the H5 quote server keeps: each quote published to it (a record naming its code and
 // market) becomes the code's latest fields and is added to the code's history, and requests are answered from them.
+// A market is "mic@block", or a bare MIC (an empty block), named "X" or "X@" alike.
 // The function, group and field numbers are those that the program's own requests use (050's H5SdkHelper and
 // DataHandleHelper); the server has no other market data.
 using System;
@@ -22,10 +23,10 @@ namespace h5sdkCSharp
         private readonly Dictionary<string, CH5IRecord> latest = new Dictionary<string, CH5IRecord>();
         private readonly Dictionary<string, List<CH5IRecord>> history = new Dictionary<string, List<CH5IRecord>>();
 
-        /// <summary>The code and market that a record names, or null.</summary>
+        /// <summary>The code and market that a record names (a market "X@" being "X"), or null.</summary>
         internal static string Key(CH5IRecord record)
         {
-            string code = Text(record, TagCode), market = Text(record, TagMarket);
+            string code = Text(record, TagCode), market = Text(record, TagMarket).TrimEnd('@');
             return code.Length == 0 || market.Length == 0 ? null : code + "|" + market;
         }
 
@@ -58,12 +59,12 @@ namespace h5sdkCSharp
 
         /// <summary>
         /// Fills an answer, made as a copy of its request, from the quotes held: each record of its groups that names a
-        /// held code takes the code's fields; an empty group of an answer that names a held code takes the code's
-        /// history of the date asked (230; every date when none), oldest first; a snapshot request (3001) keeps only the
-        /// held codes of its 20030 group, so a code never published comes back as none; a market-code request (2003)
-        /// lists the codes held in the market asked (167) with all their fields, with the market as its 20018; a K-line
-        /// request (6003) takes the code's bars (20050) of the period asked (20061: 0 day, 1 week, 2 month) between its
-        /// begin and end dates (20048, 20049; 0 leaves either open). The markets are those of the codes held, a
+        /// held code takes the code's fields, its market (167) kept as asked; an empty group of an answer that names a
+        /// held code takes the code's history of the date asked (230; every date when none), oldest first; a snapshot
+        /// request (3001) keeps only the held codes of its 20030 group, so a code never published comes back as none; a
+        /// market-code request (2003) lists the codes held in the market asked (167) with all their fields, with the
+        /// market's MIC as its 20018; a K-line request (6003) takes the code's bars (20050) of the period asked (20061:
+        /// 0 day, 1 week, 2 month) between its begin and end dates (20048, 20049; 0 leaves either open). The markets are those of the codes held, a
         /// market "mic@block" (or a market with no '@', its own MIC and an empty block): a server-information request
         /// (1004) lists their MICs (20018 of group 20052); a market request (2002) gives each MIC record of its 30065
         /// group the MIC's markets (group 20022: name 20023, block 167), each with price scale 1 (20024: prices are
@@ -89,7 +90,10 @@ namespace h5sdkCSharp
                     {
                         var record = group.GetRecord(i);
                         var code = Key(record);
-                        if (code != null && latest.TryGetValue(code, out var held)) record.Merge(held);
+                        if (code == null || !latest.TryGetValue(code, out var held)) continue;
+                        var market = Text(record, TagMarket);
+                        record.Merge(held);
+                        record.GetItem(TagMarket).SetString(market, 0);
                     }
                 }
                 switch (answer.GetFunction())
@@ -132,10 +136,10 @@ namespace h5sdkCSharp
                         }
                         break;
                     case FunctionMarketCodes:
-                        var market = Text(body, TagMarket);
-                        var inMarket = latest.Values.Where(r => market.Length > 0 && Text(r, TagMarket) == market).ToList();
+                        var market = Text(body, TagMarket).TrimEnd('@');
+                        var inMarket = latest.Values.Where(r => market.Length > 0 && Text(r, TagMarket).TrimEnd('@') == market).ToList();
                         if (inMarket.Count == 0) break;
-                        body.GetItem(TagMic).SetString(market, 0);
+                        body.GetItem(TagMic).SetString(Mic(market), 0);
                         var list = body.SetGroup(TagCodes);
                         foreach (var held in inMarket) list.Add(CH5IRecord.Copy(held));
                         break;
@@ -147,7 +151,7 @@ namespace h5sdkCSharp
         }
 
         /// <summary>The quotes held, by market.</summary>
-        private IEnumerable<IGrouping<string, CH5IRecord>> Markets() => latest.Values.GroupBy(r => Text(r, TagMarket));
+        private IEnumerable<IGrouping<string, CH5IRecord>> Markets() => latest.Values.GroupBy(r => Text(r, TagMarket).TrimEnd('@'));
 
         /// <summary>The MIC of a market: its name up to '@'.</summary>
         private static string Mic(string market) => market.Split('@')[0];

@@ -56,15 +56,18 @@ namespace PTrade.Tests.QuoteMonitor
                         server.Publish(quote);
                     }
                     Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
+                    // Asked under the market list's market code ("mic@block", here an empty block), as the program joins it.
+                    var asked = Codes.Concat(new[] { new H5SdkQuoteCode("600999", "XSHG.ESA.M") }).Select(c => new H5SdkQuoteCode(c.quoteCode,
+                        DataHandleHelper.marketInfoDictionary.Values.Single(m => m.Mic == c.quoteType).MarketCode)).ToList();
 
-                    var response = DataHandleHelper.QueryCodeSnapshotHandle(session, Codes.Concat(new[] { new H5SdkQuoteCode("600999", "XSHG.ESA.M") }).ToList());
+                    var response = DataHandleHelper.QueryCodeSnapshotHandle(session, asked);
 
                     Assert.Equal(0, response.error_no);
                     var snapshots = JsonConvert.DeserializeObject<List<H5SdkSnapshot>>(response.body);
                     // The code never published is not among them.
                     Assert.Equal(new[] { "600570", "000001" }, snapshots.Select(s => s.ProdCode));
-                    // Each at the precision of its market, a bare market code being the market list's "mic@" (no block).
-                    Assert.Equal("XSHE.ESA.M", snapshots[1].MarketCode);
+                    // Each under the market code asked, at the precision of its market.
+                    Assert.Equal("XSHE.ESA.M@", snapshots[1].MarketCode);
                     Assert.Equal(new[] { 35.48, 11.52 }, snapshots.Select(s => s.LastPrice));
                     Assert.Empty(snapshots[0].BidInfos);
                 });
