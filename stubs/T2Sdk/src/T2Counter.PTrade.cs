@@ -272,10 +272,15 @@ namespace T2Sdk
                     { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // RefApplySloAsync (040's refinancing apply screen): an apply kept reported under its mode,
-            // numbered under refpreapply_id; none of no amount.
+            // numbered under refpreapply_id; none of no amount. A withdrawal (mode 2) names the apply by
+            // its code, as the request carries no apply number: the open apply of that code is
+            // cancelled, and one that names none kept is refused.
             functions[362241] = r =>
             {
-                var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '1', r.Int("entrust_amount"), r.Str("refpreapply_mode"), "refinancing apply");
+                var account = Account(r.Str("fund_account"));
+                var order = r.Str("refpreapply_mode") == "2"
+                    ? Withdraw(account, account.Orders.FirstOrDefault(o => o.Business == "refinancing apply" && o.Status == '2' && o.Code == r.Str("stock_code"))?.No ?? 0, "refinancing apply")
+                    : Reported(account, r.Str("stock_code"), '1', r.Int("entrust_amount"), r.Str("refpreapply_mode"), "refinancing apply");
                 return new[] { new T2Row { { "refpreapply_id", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // QueryRefLendCompact (040's lending contract query): a contract per lending order kept,
@@ -286,6 +291,19 @@ namespace T2Sdk
                     { F(1002), o.ExchangeType }, { F(1032), r.Str(F(1032)) }, { F(4210), StockAccount(r.Str(F(1032)), o) }, { F(1712), o.Code }, { F(1736), o.Name },
                     { F(3536), position }, { F(22960), o.Amount }, { F(2532), o.Date }, { F(346), o.No.ToString() }, { F(10052), o.No.ToString() }, { F(52304), '0' }
                 }, F(17582));
+            // QueryRefApplyCompact (040's apply contract query, an awaited call): a contract per apply
+            // kept and not withdrawn, under the names its reply's properties are read by. The call
+            // names no fund account, only a holder account (which the screens leave empty), so it
+            // takes the applies of the accounts holding the one sent, of all when it sends none,
+            // made within the dates sent.
+            functions[5200074] = r => accounts.Values.Where(a => r.Str("StockAccount") == "" || a.StockAccounts.ContainsValue(r.Str("StockAccount")))
+                .SelectMany(a => a.Orders.Where(o => o.Business == "refinancing apply" && o.Status == '2'
+                    && (r.Int("Date_start") == 0 || o.Date >= r.Int("Date_start")) && (r.Int("Date_end") == 0 || o.Date <= r.Int("Date_end")))
+                .Select(o => new T2Row
+                {
+                    { "refpreapply_id", o.No.ToString() }, { "cashcompact_id", o.No.ToString() }, { "fund_account", a.FundAccount }, { "exchange_type", o.ExchangeType },
+                    { "stock_account", StockAccount(a.FundAccount, o) }, { "stock_code", o.Code }, { "stock_name", o.Name }, { "compact_amount", o.Amount }, { "create_date", o.Date }, { "refcompact_status", '0' }
+                }));
             // OptAcctStockEntrustAsync and its cancel (019's simple basket, the stock-account option
             // lines): a buy of the cover contract kept reported, and a cancel checked against them.
             functions[BasketStockOptionOrder] = r =>

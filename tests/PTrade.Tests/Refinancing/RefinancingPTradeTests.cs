@@ -6,27 +6,31 @@ using Xunit;
 namespace PTrade.Tests.Refinancing
 {
     // 040 with System/EnablePTrade on: the apply screen (RefApplySloEntrustViewModel) sends the
-    // credit user's apply, the lending screen the securities user's lending order, and the lending
-    // contract query (QueryRefLendCompactViewModel) lists what the counter keeps of the latter.
+    // credit user's apply, the lending screen the securities user's lending order, and the contract
+    // queries (QueryRefApplyCompactViewModel, QueryRefLendCompactViewModel) list what the counter keeps.
     public class RefinancingPTradeTests
     {
         [Fact]
-        public void AnApplyIsNumberedAndALendingOrderIsListedAsAContractAndNoneOfNoAmountIsTaken()
+        public void AnApplyAndALendingOrderAreListedAsContractsAndNoneOfNoAmountIsTaken()
         {
             var credit = Login.LoginTests.CreditLogInOnPTrade();
             var secu = Login.LoginTests.LogInOnPTrade();
-            var (apply, none, lend, contracts) = TradeDataTests.Run(() =>
+            var (apply, none, applies, lend, contracts) = TradeDataTests.Run(() =>
             {
                 var api = (PTradeApi)credit.Api;
                 var applied = TradeDataTests.Answer(api.RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 500, RefTerm = 14, RefpreapplyMode = "1" }));
                 var refused = TradeDataTests.Answer(api.RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 0, RefTerm = 14, RefpreapplyMode = "1" }));
+                var listed = TradeDataTests.Answer(api.QueryRefApplyCompact(new RefApplyCompactQryRequest(credit)));
                 var lent = TradeDataTests.Answer(((PTradeApi)secu.Api).RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "2", StockCode = "000001", EntrustAmount = 300, RefTerm = 7, RefbusiCode = "171301" }));
-                return (applied, refused, lent, TradeDataTests.Answer(secu.Api.QueryRefLendCompact(new RefLendCompactQryRequest(secu) { ExchangeType = "2" })));
+                return (applied, refused, listed, lent, TradeDataTests.Answer(secu.Api.QueryRefLendCompact(new RefLendCompactQryRequest(secu) { ExchangeType = "2" })));
             });
 
             Assert.False(apply.HasError, apply.ErrorInfo);
             Assert.Matches("^[0-9]+$", apply.Response.RefpreapplyId);
             Assert.True(none.HasError);
+            Assert.False(applies.HasError, applies.ErrorInfo);
+            var applied = Assert.Single(applies.Result, c => c.RefpreapplyId == apply.Response.RefpreapplyId);
+            Assert.Equal(("600000", 500), (applied.StockCode, applied.CompactAmount));
             Assert.False(lend.HasError, lend.ErrorInfo);
             Assert.False(contracts.HasError, contracts.ErrorInfo);
             var contract = Assert.Single(contracts.Result, c => c.EntrustNo == lend.Response.EntrustNo);
