@@ -272,15 +272,10 @@ namespace T2Sdk
                     { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // RefApplySloAsync (040's refinancing apply screen): an apply kept reported under its mode,
-            // numbered under refpreapply_id; none of no amount. A withdrawal (mode 2) names the apply by
-            // its code, as the request carries no apply number: the open apply of that code is
-            // cancelled, and one that names none kept is refused.
+            // numbered under refpreapply_id; none of no amount.
             functions[362241] = r =>
             {
-                var account = Account(r.Str("fund_account"));
-                var order = r.Str("refpreapply_mode") == "2"
-                    ? Withdraw(account, account.Orders.FirstOrDefault(o => o.Business == "refinancing apply" && o.Status == '2' && o.Code == r.Str("stock_code"))?.No ?? 0, "refinancing apply")
-                    : Reported(account, r.Str("stock_code"), '1', r.Int("entrust_amount"), r.Str("refpreapply_mode"), "refinancing apply");
+                var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '1', r.Int("entrust_amount"), r.Str("refpreapply_mode"), "refinancing apply");
                 return new[] { new T2Row { { "refpreapply_id", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // QueryRefLendCompact (040's lending contract query): a contract per lending order kept,

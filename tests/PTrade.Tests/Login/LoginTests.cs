@@ -117,6 +117,9 @@ namespace PTrade.Tests.Login
         internal static CreUser CreditLogInOnPTrade()
         {
             if (ptradeCredit != null) return ptradeCredit;
+            // The credit user of the shipped settings logs in first, so that it is the one listed again
+            // afterwards (CreditLogIn would otherwise find this one listed and take it as its own).
+            CreditLogIn();
             var secu = LogInOnPTrade();
             return Infrastructure.TradeDataTests.Run(() =>
             {

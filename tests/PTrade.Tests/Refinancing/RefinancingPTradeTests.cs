@@ -1,4 +1,5 @@
 using System.Linq;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using Xunit;
@@ -18,8 +19,10 @@ namespace PTrade.Tests.Refinancing
             var (apply, none, applies, lend, contracts) = TradeDataTests.Run(() =>
             {
                 var api = (PTradeApi)credit.Api;
-                var applied = TradeDataTests.Answer(api.RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 500, RefTerm = 14, RefpreapplyMode = "1" }));
-                var refused = TradeDataTests.Answer(api.RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 0, RefTerm = 14, RefpreapplyMode = "1" }));
+                // The apply screen's mode: the first that the shipped settings list (InitialEntrustProps).
+                var mode = PTradeCore.CoreGlobal.Global.SystemConfig[EntrustPanel.SYS_SEC_MARGIN]["refapplymode"].Items[0].Key;
+                var applied = TradeDataTests.Answer(api.RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 500, RefTerm = 14, RefpreapplyMode = mode }));
+                var refused = TradeDataTests.Answer(api.RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 0, RefTerm = 14, RefpreapplyMode = mode }));
                 var listed = TradeDataTests.Answer(api.QueryRefApplyCompact(new RefApplyCompactQryRequest(credit)));
                 var lent = TradeDataTests.Answer(((PTradeApi)secu.Api).RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "2", StockCode = "000001", EntrustAmount = 300, RefTerm = 7, RefbusiCode = "171301" }));
                 return (applied, refused, listed, lent, TradeDataTests.Answer(secu.Api.QueryRefLendCompact(new RefLendCompactQryRequest(secu) { ExchangeType = "2" })));
