@@ -145,12 +145,13 @@ namespace Bribebex.PTrade.ProgrammaticT0
         #region 构造函数
 
         /// <summary>
-        /// The history collection must exist before the subscriptions are set up, since the
-        /// PostInitMessage handler clears it.
+        /// The history collection and the scheme list must exist before the subscriptions are set
+        /// up, since the PostInitMessage handler clears the one and the push handlers search the other.
         /// </summary>
         public T0TradeService()
         {
             HisIncomeData = new ObservableCollection<StrategySchemeTotalIncomeInfo>();
+            StrategySchemeInfos = new ObservableCollection<StrategySchemeInfo>();
 
             eventAggregator = IoC.Get<IEventAggregator>();
 

@@ -87,7 +87,8 @@ namespace T2Sdk
             // The counter's strategy stands in by placing each detail's first leg at once, an order
             // of the account for the reported amount at the code's last price (a buy-first detail
             // buys, a sell-first one sells), each order and fill pushed on the scheme topics; it
-            // trades nothing back. A scheme with a stock of no amount is refused whole.
+            // trades nothing back. A scheme with a stock of no amount is refused whole; a kept one is
+            // pushed running on the status topic.
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -98,16 +99,19 @@ namespace T2Sdk
                 }
                 if (scheme.Details.Any(d => d.Amount <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
                 account.Schemes.Add(scheme);
+                // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.
+                Push(SchemeStatusTopic, account, new T2Row { { "fund_account", account.FundAccount }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo }, { "scheme_status", '1' } });
                 foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
             };
             // PTradeApi.QueryStrategySchemeInfo and QueryStrategySchemeDetail (T0TradeService): the
-            // account's schemes of a strategy, and their details.
+            // account's schemes of a strategy, with what each traded, and their details.
             functions[362502] = r => Page(Account(r.Str("fund_account")).Schemes.Where(s => r.Int("strategy_no") == 0 || s.StrategyNo == r.Int("strategy_no")), r, "position_str", "request_num", (s, position) => new T2Row
             {
-                { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", '1' }, { "strategy_no", s.StrategyNo }, { "position_str", position }
+                { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", '1' }, { "strategy_no", s.StrategyNo }, { "buy_balance", Traded(s, null).BuyBalance },
+                { "sell_balance", Traded(s, null).SellBalance }, { "today_income", Traded(s, null).Income }, { "position_str", position }
             });
             functions[362503] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")), r, "position_str", "request_num", (p, position) =>
             {
@@ -208,16 +212,19 @@ namespace T2Sdk
         /// <summary>The term and rate of each intention order (363100), by its number.</summary>
         private readonly Dictionary<int, (long Term, double Rate)> intentions = new Dictionary<int, (long, double)>();
 
-        /// <summary>The topics on which the counter pushes its T+0 schemes' orders and fills (server.registry names them
-        /// under SchemeEntrustTopic and SchemeDealTopic).</summary>
-        public const string SchemeEntrustTopic = "scheme.entrust", SchemeDealTopic = "scheme.deal";
+        /// <summary>The topics on which the counter pushes its T+0 schemes' orders, fills, status, details, holding, funds
+        /// and trade-day income (server.registry names them under the same keys, the income under SchemeTradeDayIncomeTopic).</summary>
+        public const string SchemeEntrustTopic = "scheme.entrust", SchemeDealTopic = "scheme.deal", SchemeStatusTopic = "scheme.status", SchemeDetailTopic = "scheme.detail",
+            SchemeHoldTopic = "scheme.hold", SchemeFundTopic = "scheme.fund", SchemeIncomeTopic = "scheme.income";
 
         /// <summary>A push of the counter: its topic, the fields its subscribers filter by, and its packet (the server sends it).</summary>
         public event Action<string, IDictionary<string, string>, byte[]> Pushed;
 
         /// <summary>
         /// Pushes a scheme's order, under the names the trade API reads it by (OnSchemeEntrustReturn: its hidden
-        /// lookup's long ids), and each of its fills (OnSchemeDealReturn, plain names).
+        /// lookup's long ids), and each of its fills (OnSchemeDealReturn, plain names); then what the order changed,
+        /// under the names T0TradeService reads: its detail, the detail's and the scheme's trade, and, for a fill,
+        /// the scheme's income (valued at the fill's price).
         /// </summary>
         private void PushScheme(T2Account account, T2Scheme scheme, T2Order order)
         {
@@ -238,7 +245,34 @@ namespace T2Sdk
                 { "business_balance", deal.Amount * deal.Price }, { "business_id", deal.SerialNo.ToString() }, { "business_time", deal.Time }, { "real_type", '0' }, { "real_status", '0' },
                 { "entrust_no", order.No.ToString() }
             } }));
+            var detail = scheme.Details[scheme.Orders.IndexOf(order)];
+            var fill = account.Deals.LastOrDefault(d => d.Order == order);
+            var traded = Traded(scheme, order.Code, fill);
+            var total = Traded(scheme, null, fill);
+            // T0TradeService.HandleStrategySchemeDetailReturn: the detail's status.
+            Push(SchemeDetailTopic, account, new T2Row
+            {
+                { "fund_account", account.FundAccount }, { "init_date", detail.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo },
+                { "scheme_detail_no", detailNo }, { "scheme_detail_status", detail.Status }
+            });
+            // T0TradeService.HandleStrategySchemeFundReturn: what the detail's stock bought and sold, and its income.
+            Push(SchemeFundTopic, account, new T2Row
+            {
+                { "fund_account", account.FundAccount }, { "init_date", detail.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo }, { "scheme_detail_no", detailNo },
+                { "chipansl", traded.Sold }, { "chipanru", traded.Bought }, { "maichuzje", traded.SellBalance }, { "mairuzje", traded.BuyBalance }, { "jinrisy", traded.Income }, { "jinrify", 0d }
+            });
+            // T0TradeService.HandleStrategySchemeHoldReturn: the scheme's trade and income (the book keeps today's only, so the totals are today's).
+            Push(SchemeHoldTopic, account, new T2Row
+            {
+                { "fund_account", account.FundAccount }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo }, { "jinrify", 0d }, { "jinrisy", total.Income },
+                { "mairuzje", total.BuyBalance }, { "maichuzje", total.SellBalance }, { "leijimairu", total.BuyBalance }, { "leijimaichu", total.SellBalance }, { "leijishouyi", total.Income }
+            });
+            // T0TradeService.HandleStrategyTradeDayIncomeReturn (which reloads the schemes): the scheme's income changed with a fill.
+            if (fill != null) Push(SchemeIncomeTopic, account, new T2Row { { "fund_account", account.FundAccount }, { "init_date", scheme.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo } });
         }
+
+        /// <summary>Pushes one row on a topic, for the subscribers of the account's fund account.</summary>
+        private void Push(string topic, T2Account account, T2Row row) => Pushed?.Invoke(topic, new Dictionary<string, string> { { "fund_account", account.FundAccount } }, T2StandInServer.Pack(new List<T2Row> { row }));
 
         /// <summary>The name under which the trade API reads a field of its hidden lookup's long ids (FieldNames.Get(long)), asked of that lookup at run time.</summary>
         private static string L(long n) => (string)Type.GetType("FieldNameTable.FieldNames, Bribebex.TradeApi", true).GetMethod("Get", new[] { typeof(long) }).Invoke(null, new object[] { n });
@@ -251,13 +285,14 @@ namespace T2Sdk
         private IEnumerable<KeyValuePair<T2Scheme, T2Order>> SchemeOrders(string fundAccount, string schemeNo, long strategyNo) =>
             Account(fundAccount).Schemes.Where(s => Match(schemeNo, s.No) && (strategyNo == 0 || s.StrategyNo == strategyNo)).SelectMany(s => s.Orders.Select(o => new KeyValuePair<T2Scheme, T2Order>(s, o)));
 
-        /// <summary>What a scheme's strategy bought and sold (of one code, or of all when none is named), and its income at the last prices.</summary>
-        private (long Bought, double BuyBalance, long Sold, double SellBalance, double Income) Traded(T2Scheme scheme, string code)
+        /// <summary>What a scheme's strategy bought and sold (of one code, or of all when none is named), and its income at the last prices
+        /// (a fill's code at the fill's price, when one is given).</summary>
+        private (long Bought, double BuyBalance, long Sold, double SellBalance, double Income) Traded(T2Scheme scheme, string code, T2Deal fill = null)
         {
             var legs = scheme.Orders.Where(o => code == null || o.Code == code).ToList();
             long bought = legs.Where(o => o.Bs == '1').Sum(o => o.BusinessAmount), sold = legs.Where(o => o.Bs != '1').Sum(o => o.BusinessAmount);
             double buyBalance = legs.Where(o => o.Bs == '1').Sum(o => o.BusinessAmount * o.BusinessPrice), sellBalance = legs.Where(o => o.Bs != '1').Sum(o => o.BusinessAmount * o.BusinessPrice);
-            double held = legs.Sum(o => (o.Bs == '1' ? 1 : -1) * o.BusinessAmount * LastPrice(o.Code));
+            double held = legs.Sum(o => (o.Bs == '1' ? 1 : -1) * o.BusinessAmount * (fill?.Order.Code == o.Code ? fill.Price : LastPrice(o.Code)));
             return (bought, buyBalance, sold, sellBalance, sellBalance - buyBalance + held);
         }
 

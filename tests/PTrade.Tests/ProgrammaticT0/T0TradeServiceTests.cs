@@ -40,7 +40,8 @@ namespace PTrade.Tests.ProgrammaticT0
         }
 
         // The service subscribes to the topics shipped in the settings; the counter pushes each order its
-        // strategy places for a scheme's stocks, and each fill, which the trade API reads back. A scheme
+        // strategy places for a scheme's stocks, and each fill, which the trade API reads back, and what they
+        // changed, which the service shows. A scheme
         // with a stock of no amount is refused whole: no order is placed and the service lists no such scheme.
         [Fact]
         public void ASchemesOrdersAndFillsArePushedOnTheShippedTopicsAndASchemeOfNoAmountIsNotKept()
@@ -60,6 +61,13 @@ namespace PTrade.Tests.ProgrammaticT0
                 var deals = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")).Select(p => secu.Api.OnSchemeDealReturn(p.Data)).Where(d => d.SchemeNo == scheme).ToList();
                 Assert.Equal(new[] { ("600000", 300), ("000001", 200) }, entrusts.GroupBy(e => e.EntrustNo).Select(g => (g.First().StockCode, g.First().EntrustAmount)));
                 Assert.Equal(new[] { 300, 200 }, deals.GroupBy(d => d.BusinessId).Select(g => g.First().BusinessAmount));
+                // The fills' pushes reach the service itself: the income push has it reload, so unasked it lists the
+                // scheme running, with each stock's holding and what the strategy bought (the status, detail, hold and
+                // fund pushes came before it knew the scheme).
+                Assert.True(SpinWait.SpinUntil(() => t0.StrategySchemeInfos?.Any(i => i.SchemeNo == scheme) == true, 5000));
+                Assert.Equal('1', t0.StrategySchemeInfos.Single(i => i.SchemeNo == scheme).SchemeStatus);
+                Assert.Equal(300, t0.GetSchemeAmount("600000"));
+                Assert.Equal(deals.GroupBy(d => d.BusinessId).Sum(g => g.First().BusinessBalance), t0.StrategySchemeInfos.Single(i => i.SchemeNo == scheme).BuyBalance, 6);
 
                 Assert.True(refused.HasError);
                 t0.QueryStrategyScheme().Wait();
