@@ -54,7 +54,7 @@ namespace PTrade.Tests.Swap
                     {
                         var reply = Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapAskPriceApply(new OTCSwapAskPriceApplyRequest(user)
                         {
-                            OptExchangeType = exchangeType, OptUnderlyCode = code, OccurBalance = 100000, OccurAmount = amount, EquityPosition = '1', BeginDate = today, EndDate = today
+                            OptExchangeType = exchangeType, OptUnderlyCode = code, OccurBalance = 100000, OccurAmount = amount, EquityPosition = OTCSwapService.Instance.InitialEquityPositions()[0].Key[0], BeginDate = today, EndDate = today
                         }));
                         return reply.HasError ? null : reply.Response.OptquoteNo;
                     }
