@@ -110,6 +110,7 @@ namespace SmartInvestServer
         {
             var model = models.FirstOrDefault(m => (string)m["user_id"] == user && (string)m["model_id"] == form["model_id"]);
             var backtest = backtests.FirstOrDefault(b => (string)b["user_id"] == user && (string)b["backtest_id"] == form["backtestId"]);
+            var noBacktest = backtest == null ? Envelope(-1, "no back test " + form["backtestId"], null) : null;
             switch (path)
             {
                 case "pbBroker/ai/model/info/collect.do":
@@ -159,7 +160,7 @@ namespace SmartInvestServer
                     return Envelope(0, "", test);
                 case "tool/ai/factor/backtest/start.action":
                 case "tool/ai/factor/backtest/end.action":
-                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (noBacktest != null) return noBacktest;
                     backtest["state"] = path.EndsWith("start.action") ? "running" : "ended";
                     if (path.EndsWith("start.action"))
                     {
@@ -171,11 +172,11 @@ namespace SmartInvestServer
                     ((JArray)backtest["log"]).Add(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + " " + backtest["state"]);
                     return Envelope(0, "", new JObject(backtest.Properties().Where(p => p.Name != "log" && p.Name != "entrust")));
                 case "pbBroker/ai/factor/backtest/query.do":
-                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (noBacktest != null) return noBacktest;
                     return Envelope(0, "", new JObject { { "factor_info_list", new JArray() }, { "offset", form["position"] } });
                 case "pbBroker/ai/strategy/backtest/log/qry.action":
                 case "pbBroker/ai/strategy/hisbacktest/log/qry.action":
-                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (noBacktest != null) return noBacktest;
                     return form["pageIndex"] == "1" ? Envelope(0, "", new JObject { { "log_content", null }, { "offset", form["position"] } }) : Log((JArray)backtest["log"], form["position"]);
                 case "pbBroker/ai/factor/backtest/restore/query.do":
                     int page;
@@ -185,19 +186,19 @@ namespace SmartInvestServer
                         { "baseCapital", b["start_balance"] }, { "startTime", b["date"][0] }, { "endTime", b["date"][1] }, { "time", b["time"] } });
                     return Envelope(0, "", new JObject { { "backtest_list", new JArray(rows) }, { "total_bars", mine.Count }, { "total_page", (mine.Count + 49) / 50 } });
                 case "pbBroker/ai/factor/backtest/result/query.do":
-                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (noBacktest != null) return noBacktest;
                     return Envelope(0, "", new JObject { { "factor_id_list", backtest["factor_id"] }, { "backtest_type", backtest["testType"] }, { "date", backtest["date"] } });
                 case "tool/ai/backtest/mod.action":
-                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (noBacktest != null) return noBacktest;
                     if (string.IsNullOrEmpty(form["name"])) return Envelope(-2, "name is required", null);
                     backtest["name"] = form["name"];
                     return Envelope(0, "", null);
                 case "tool/ai/backtest/del.action":
-                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (noBacktest != null) return noBacktest;
                     backtests.Remove(backtest);
                     return Envelope(0, "", null);
                 case "pbBroker/ai/strategy/trade/backtest/query.do":
-                    if (backtest == null) return Envelope(-1, "no back test " + form["backtestId"], null);
+                    if (noBacktest != null) return noBacktest;
                     return backtest["entrust"] == null ? Envelope(-1, "back test " + form["backtestId"] + " not started", null) : Envelope(0, "", backtest["entrust"]);
                 case "tool/ai/strategy/trade/start.action":
                     if (trades.Any(t => (string)t["user_id"] == user && (string)t["trade_status"] == "Runing")) return Envelope(-3, "a trade is running", null);

@@ -292,8 +292,7 @@ namespace T2Sdk
             // takes the applies of the accounts holding the one sent, of all when it sends none,
             // made within the dates sent.
             functions[5200074] = r => accounts.Values.Where(a => r.Str("StockAccount") == "" || a.StockAccounts.ContainsValue(r.Str("StockAccount")))
-                .SelectMany(a => a.Orders.Where(o => o.Business == "refinancing apply" && o.Status == '2'
-                    && (r.Int("Date_start") == 0 || o.Date >= r.Int("Date_start")) && (r.Int("Date_end") == 0 || o.Date <= r.Int("Date_end")))
+                .SelectMany(a => a.Orders.Where(o => o.Business == "refinancing apply" && o.Status == '2' && Between(o.Date, r.Int("Date_start"), r.Int("Date_end")))
                 .Select(o => new T2Row
                 {
                     { "refpreapply_id", o.No.ToString() }, { "cashcompact_id", o.No.ToString() }, { "fund_account", a.FundAccount }, { "exchange_type", o.ExchangeType },

@@ -108,10 +108,14 @@ namespace T2Sdk
             };
             // PTradeApi.QueryStrategySchemeInfo and QueryStrategySchemeDetail (T0TradeService): the
             // account's schemes of a strategy, with what each traded, and their details.
-            functions[362502] = r => Page(Account(r.Str("fund_account")).Schemes.Where(s => r.Int("strategy_no") == 0 || s.StrategyNo == r.Int("strategy_no")), r, "position_str", "request_num", (s, position) => new T2Row
+            functions[362502] = r => Page(Account(r.Str("fund_account")).Schemes.Where(s => r.Int("strategy_no") == 0 || s.StrategyNo == r.Int("strategy_no")), r, "position_str", "request_num", (s, position) =>
             {
-                { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", '1' }, { "strategy_no", s.StrategyNo }, { "buy_balance", Traded(s, null).BuyBalance },
-                { "sell_balance", Traded(s, null).SellBalance }, { "today_income", Traded(s, null).Income }, { "position_str", position }
+                var traded = Traded(s, null);
+                return new T2Row
+                {
+                    { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", '1' }, { "strategy_no", s.StrategyNo }, { "buy_balance", traded.BuyBalance },
+                    { "sell_balance", traded.SellBalance }, { "today_income", traded.Income }, { "position_str", position }
+                };
             });
             functions[362503] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")), r, "position_str", "request_num", (p, position) =>
             {
@@ -228,24 +232,23 @@ namespace T2Sdk
         /// </summary>
         private void PushScheme(T2Account account, T2Scheme scheme, T2Order order)
         {
-            var filter = new Dictionary<string, string> { { "fund_account", account.FundAccount } };
-            string detailNo = scheme.Details[scheme.Orders.IndexOf(order)].No.ToString();
-            Pushed?.Invoke(SchemeEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { new T2Row
+            var detail = scheme.Details[scheme.Orders.IndexOf(order)];
+            string detailNo = detail.No.ToString();
+            Push(SchemeEntrustTopic, account, new T2Row
             {
                 { L(151246288659), scheme.No }, { L(151246438985), detailNo }, { L(151246728961), scheme.StrategyNo }, { L(151246296297), order.Date },
                 { L(151246160963), account.FundAccount }, { L(151246133788), order.ExchangeType }, { L(151246744961), order.Code }, { L(151246844711), order.Name },
                 { L(151246050649), order.Bs }, { L(151246078795), order.Amount }, { L(151246579866), order.Price }, { L(151246530182), order.Status },
                 { L(151246260779), order.BusinessAmount }, { L(151246802938), order.BusinessPrice }, { L(151246163929), order.Time }, { "entrust_no", order.No.ToString() }
-            } }));
-            foreach (var deal in account.Deals.Where(d => d.Order == order)) Pushed?.Invoke(SchemeDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { new T2Row
+            });
+            foreach (var deal in account.Deals.Where(d => d.Order == order)) Push(SchemeDealTopic, account, new T2Row
             {
                 { "scheme_no", scheme.No }, { "scheme_details_no", detailNo }, { "strategy_no", scheme.StrategyNo }, { "init_date", order.Date }, { "fund_account", account.FundAccount },
                 { "exchange_type", order.ExchangeType }, { "stock_code", order.Code }, { "stock_name", order.Name }, { "entrust_bs", order.Bs }, { "entrust_amount", order.Amount },
                 { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "business_amount", deal.Amount }, { "business_price", deal.Price },
                 { "business_balance", deal.Amount * deal.Price }, { "business_id", deal.SerialNo.ToString() }, { "business_time", deal.Time }, { "real_type", '0' }, { "real_status", '0' },
                 { "entrust_no", order.No.ToString() }
-            } }));
-            var detail = scheme.Details[scheme.Orders.IndexOf(order)];
+            });
             var fill = account.Deals.LastOrDefault(d => d.Order == order);
             var traded = Traded(scheme, order.Code, fill);
             var total = Traded(scheme, null, fill);
@@ -297,6 +300,6 @@ namespace T2Sdk
         }
 
         /// <summary>Whether a date lies between the dates a query asks for (a date it leaves at 0 bounds nothing).</summary>
-        private static bool Between(int date, long begin, long end) => (begin == 0 || date >= begin) && (end == 0 || date <= end);
+        private static bool Between(long date, long begin, long end) => (begin == 0 || date >= begin) && (end == 0 || date <= end);
     }
 }

@@ -87,7 +87,7 @@ namespace T2Sdk
             // OTCSwapApi.OTCSwapAskPriceQry (OTCSwapService.RefreshAskPriceInfos, the ask price list):
             // the account's ask prices kept between the dates asked, paged.
             functions[5623211] = r => Page(askPrices.Where(a => a.FundAccount == Account(r.Str("fund_account")).FundAccount && Match(r.Str("opt_underly_code"), a.Code)
-                && (r.Int("begin_date") == 0 || a.Date >= r.Int("begin_date")) && (r.Int("end_date") == 0 || a.Date <= r.Int("end_date"))), r, "position_str", "query_request_num", (a, position) => new T2Row
+                && Between(a.Date, r.Int("begin_date"), r.Int("end_date"))), r, "position_str", "query_request_num", (a, position) => new T2Row
                 {
                     { "init_date", a.Date }, { "serial_no", a.SerialNo }, { "curr_time", Now }, { "optquote_no", a.No }, { "optquote_status", a.Status }, { "opt_exchange_type", a.ExchangeType },
                     { "opt_underly_code", a.Code }, { "opt_underly_name", Code(a.Code).Name }, { "equity_position", a.EquityPosition }, { "occur_balance", a.Balance },

@@ -14,7 +14,7 @@ namespace h5sdkCSharp
     {
         internal const int FunctionServerInfo = 1004, FunctionMarkets = 2002, FunctionMarketCodes = 2003, FunctionSnapshot = 3001,
             FunctionSubscribe = 4001, FunctionKLine = 6003, TagCodes = 20030;
-        private const int TagCode = 48, TagMarket = 167, TagName = 55, TagPrice = 31, TagPreClose = 140, TagDate = 230,
+        internal const int TagCode = 48, TagMarket = 167, TagName = 55, TagPrice = 31, TagPreClose = 140, TagDate = 230,
             TagVolume = 387, TagBalance = 8504, TagSubscribeType = 13, TagMic = 20018, TagBars = 20050, TagBarDate = 20041,
             TagOpen = 10018, TagHigh = 332, TagLow = 333, TagClose = 10204, TagPeriod = 20061, TagBegin = 20048, TagEnd = 20049,
             TagMics = 20052, TagMarketList = 30065, TagMarketTypes = 20022, TagMarketName = 20023, TagPriceScale = 20024, TagPrecision = 71;
@@ -30,11 +30,11 @@ namespace h5sdkCSharp
             return code.Length == 0 || market.Length == 0 ? null : code + "|" + market;
         }
 
-        private static string Text(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetString(0) : "";
+        internal static string Text(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetString(0) : "";
 
         private static uint Number(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetInt32(0) : 0;
 
-        private static double Value(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetDouble(0) : 0;
+        internal static double Value(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetDouble(0) : 0;
 
         /// <summary>
         /// Keeps a quote: its fields replace those held for its code (a quote with no market date, 230, keeps the one

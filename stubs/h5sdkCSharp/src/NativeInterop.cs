@@ -107,9 +107,6 @@ namespace NativeInterop
     {
         /// <summary>The error number that a query gets: no quote server is reached.</summary>
         public const int ErrorNoServer = -1;
-        private const int FunctionMarkets = 2002, FunctionSnapshot = 3001, TagMarketList = 30065, TagMic = 20018,
-            TagMarketTypes = 20022, TagMarketName = 20023, TagCodes = 20030, TagCode = 48, TagMarket = 167, TagName = 55,
-            TagPrice = 31, TagPreClose = 140;
 
         private static readonly object sync = new object();
         private static readonly Dictionary<NativeApiParamType, IntPtr> apiParams = new Dictionary<NativeApiParamType, IntPtr>();
@@ -212,23 +209,23 @@ namespace NativeInterop
             {
                 var markets = Markets(call, marketType);
                 if (markets == null || markets.Count == 0 || code.Length == 0) return null;
-                var request = Request(FunctionSnapshot);
-                var codes = request.SetGroup(TagCodes);
+                var request = Request(H5QuoteBook.FunctionSnapshot);
+                var codes = request.SetGroup(H5QuoteBook.TagCodes);
                 foreach (var market in markets)
                 {
                     var record = codes.AddRecord();
-                    record.GetItem(TagCode).SetString(code, 0);
-                    record.GetItem(TagMarket).SetString(market, 0);
+                    record.GetItem(H5QuoteBook.TagCode).SetString(code, 0);
+                    record.GetItem(H5QuoteBook.TagMarket).SetString(market, 0);
                 }
-                return call(request)?.GetGroup(TagCodes)?.GetRecord(0);
+                return call(request)?.GetGroup(H5QuoteBook.TagCodes)?.GetRecord(0);
             });
             if (found == null) return null;
             var info = New<NativeStockInfo>();
             Copy(code, info->Code, 16);
-            Copy(Text(found, TagName), info->Name, 32);
-            Copy(Text(found, TagMarket), info->Market, 32);
-            info->LastPrice = found.IsExistPure(TagPrice) ? found.GetItem(TagPrice).GetDouble(0) : 0;
-            info->PreClosePrice = found.IsExistPure(TagPreClose) ? found.GetItem(TagPreClose).GetDouble(0) : 0;
+            Copy(H5QuoteBook.Text(found, H5QuoteBook.TagName), info->Name, 32);
+            Copy(H5QuoteBook.Text(found, H5QuoteBook.TagMarket), info->Market, 32);
+            info->LastPrice = H5QuoteBook.Value(found, H5QuoteBook.TagPrice);
+            info->PreClosePrice = H5QuoteBook.Value(found, H5QuoteBook.TagPreClose);
             return info;
         }
 
@@ -238,11 +235,11 @@ namespace NativeInterop
         /// <summary>The markets that the quote server lists under the market type's MIC; null with no answer.</summary>
         private static List<string> Markets(Func<CH5IHsCommMessage, CH5IHsCommMessage> call, int marketType)
         {
-            var request = Request(FunctionMarkets);
-            request.SetGroup(TagMarketList).AddRecord().GetItem(TagMic).SetString(Mic(marketType), 0);
-            var types = call(request)?.GetGroup(TagMarketList)?.GetRecord(0)?.GetGroup(TagMarketTypes);
+            var request = Request(H5QuoteBook.FunctionMarkets);
+            request.SetGroup(H5QuoteBook.TagMarketList).AddRecord().GetItem(H5QuoteBook.TagMic).SetString(Mic(marketType), 0);
+            var types = call(request)?.GetGroup(H5QuoteBook.TagMarketList)?.GetRecord(0)?.GetGroup(H5QuoteBook.TagMarketTypes);
             if (types == null) return null;
-            return Enumerable.Range(0, types.GetRecordCount()).Select(i => Text(types.GetRecord(i), TagMarketName)).ToList();
+            return Enumerable.Range(0, types.GetRecordCount()).Select(i => H5QuoteBook.Text(types.GetRecord(i), H5QuoteBook.TagMarketName)).ToList();
         }
 
         private static CH5IHsCommMessage Request(int function)
@@ -252,8 +249,6 @@ namespace NativeInterop
             request.SetPacketType(CH5IHsCommMessage.PacketRequest);
             return request;
         }
-
-        private static string Text(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetString(0) : "";
 
         private static void Copy(string text, char* to, int size)
         {
