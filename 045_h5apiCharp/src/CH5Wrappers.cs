@@ -105,6 +105,14 @@ namespace h5apiCharp
             this.m_stockInfo = native;
         }
 
+        /// <summary>
+        /// Returns the native block (code, name, market and prices), as CH5IRealTimeEX.Get does its own.
+        /// </summary>
+        public unsafe NativeStockInfo* Get()
+        {
+            return this.m_stockInfo;
+        }
+
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (disposing && this.m_stockInfo != null)

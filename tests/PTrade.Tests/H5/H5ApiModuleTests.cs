@@ -26,9 +26,11 @@ namespace PTrade.Tests.H5
                     Assert.NotNull(CH5Interface.h5GetSupportMarketInfo(CH5constDef.MKT_SH_L1, 5000, &error));
                     Assert.Equal(0, error);
                     Assert.Null(CH5Interface.h5GetStockInfo(CH5constDef.MKT_SZ_L1, "600570"));
-                    var block = Module1.GetStockInfo(CH5constDef.MKT_SH_L1, (sbyte*)System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi("600570"));
-                    Assert.Equal(("600570", 35.48), (new string(block->Code), block->LastPrice));
-                    Module1.delete(block);
+                    using (var info = CH5Interface.h5GetStockInfo(CH5constDef.MKT_SH_L1, "600570"))
+                    {
+                        NativeStockInfo* block = info.Get();
+                        Assert.Equal(("600570", 35.48), (new string(block->Code), block->LastPrice));
+                    }
                 }
                 finally
                 {
