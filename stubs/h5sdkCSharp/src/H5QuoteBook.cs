@@ -23,12 +23,15 @@ namespace h5sdkCSharp
         private readonly Dictionary<string, CH5IRecord> latest = new Dictionary<string, CH5IRecord>();
         private readonly Dictionary<string, List<CH5IRecord>> history = new Dictionary<string, List<CH5IRecord>>();
 
-        /// <summary>The code and market that a record names (a market "X@" being "X"), or null.</summary>
+        /// <summary>The code and market that a record names, or null.</summary>
         internal static string Key(CH5IRecord record)
         {
-            string code = Text(record, TagCode), market = Text(record, TagMarket).TrimEnd('@');
+            string code = Text(record, TagCode), market = Market(record);
             return code.Length == 0 || market.Length == 0 ? null : code + "|" + market;
         }
+
+        /// <summary>The market that a record names, a market "X@" being "X".</summary>
+        private static string Market(CH5IRecord record) => Text(record, TagMarket).TrimEnd('@');
 
         internal static string Text(CH5IRecord record, int tag) => record.IsExistPure(tag) ? record.GetItem(tag).GetString(0) : "";
 
@@ -136,8 +139,8 @@ namespace h5sdkCSharp
                         }
                         break;
                     case FunctionMarketCodes:
-                        var market = Text(body, TagMarket).TrimEnd('@');
-                        var inMarket = latest.Values.Where(r => market.Length > 0 && Text(r, TagMarket).TrimEnd('@') == market).ToList();
+                        var market = Market(body);
+                        var inMarket = latest.Values.Where(r => market.Length > 0 && Market(r) == market).ToList();
                         if (inMarket.Count == 0) break;
                         body.GetItem(TagMic).SetString(Mic(market), 0);
                         var list = body.SetGroup(TagCodes);
@@ -151,7 +154,7 @@ namespace h5sdkCSharp
         }
 
         /// <summary>The quotes held, by market.</summary>
-        private IEnumerable<IGrouping<string, CH5IRecord>> Markets() => latest.Values.GroupBy(r => Text(r, TagMarket).TrimEnd('@'));
+        private IEnumerable<IGrouping<string, CH5IRecord>> Markets() => latest.Values.GroupBy(Market);
 
         /// <summary>The MIC of a market: its name up to '@'.</summary>
         private static string Mic(string market) => market.Split('@')[0];
