@@ -31,6 +31,9 @@ namespace PTrade.Tests.DayTrade
             Assert.False(first.HasError, first.ErrorInfo);
             Assert.Matches("^[0-9]+$", ((Reply<EntrustResponse>)first).Response.EntrustNo);
             Assert.Contains("当日可委托数量：100", second.ErrorInfo);
+            // The first sell holds back all but 100 of the holding: it is cancelled, so the tests that follow (a pledge) find theirs.
+            var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.Withdraw(new WithdrawRequest(secu) { EntrustNo = ((Reply<EntrustResponse>)first).Response.EntrustNo, ExchangeType = "1", EntrustProp = "0" })));
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace PTrade.Tests.ProgrammaticT0
         {
             // An account no other test's subscriber shares, on the program's current T2 connection.
             Infrastructure.TradeDataTests.Connect();
-            var secu = new SecuUser { FundAccount = "71066", ClientId = "71066", QueryRequestNum = 50, Api = new UFTApi() };
+            SecuUser secu = null;
             var pushes = new System.Collections.Concurrent.ConcurrentQueue<(string Topic, byte[] Data)>();
             WithUser(new Box(), t0 =>
             {
@@ -72,7 +72,7 @@ namespace PTrade.Tests.ProgrammaticT0
                 Assert.True(refused.HasError);
                 t0.QueryStrategyScheme().Wait();
                 Assert.DoesNotContain(t0.StrategySchemeInfos, i => i.StrategyNo == 705);
-            }, () => secu);
+            }, () => secu = new SecuUser { FundAccount = "71066", ClientId = "71066", QueryRequestNum = 50, Api = new UFTApi() });
         }
 
         // A buy-first scheme of the logged-in account, as the scheme dialog sends it: the counter's
