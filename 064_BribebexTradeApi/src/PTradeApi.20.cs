@@ -236,8 +236,8 @@ namespace Bribebex.TradeApi
 
         /// <summary>
         /// Submits an ETF redemption order with the same field layout as creation minus the field
-        /// carrying RegisteSureFlag. No response rows are read, so the reply holds only any error
-        /// and listeners are not notified.
+        /// carrying RegisteSureFlag. The reply carries the order's number, formatted as creation's
+        /// (the ETF screen keys its trades by it); listeners are not notified.
         /// </summary>
         public async Task<Reply<EntrustResponse>> ETFRedeem(ETFRedeemRequest request)
         {
@@ -298,6 +298,11 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.ETFCodeType);
                     packer.AddValue(request.ChannelType);
                     packer.AddValue(request.RiskSignNo);
+                },
+                UnPackerHandler = unpacker =>
+                {
+                    reply.Response.EntrustNo = FormatMessage(ExtractEntrustNo(unpacker), request.ExchangeType);
+                    reply.Response.InitDate = unpacker.GetInt("1356");
                 },
                 ExceptionHandler = ex => { reply.SetError(ex.Message); }
             }.Call();

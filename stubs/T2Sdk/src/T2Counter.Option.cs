@@ -219,9 +219,10 @@ namespace T2Sdk
             return order;
         }
 
-        /// <summary>PTradeApi.StrategyInfoQry: the strategies of the account's T+0 schemes (the counter keeps no other), each once.</summary>
-        private IEnumerable<T2Row> Strategies(T2Request r) => Account(r.Str(F(1032))).Schemes.Select(s => s.StrategyNo).Distinct()
-            .Select(no => new T2Row { { F(1664), no }, { F(47444), no.ToString() }, { F(47576), r.Char(F(47576)) } });
+        /// <summary>PTradeApi.StrategyInfoQry: the strategies offered of the algo type asked (T2Counter.Strategies.cs), then those of the account's T+0 schemes, each once.</summary>
+        private IEnumerable<T2Row> Strategies(T2Request r) => strategies.Where(s => Match(r.Str(F(47576)), s.AlgoType)).Select(s => (s.No, s.Name))
+            .Concat(Account(r.Str(F(1032))).Schemes.Select(s => (s.StrategyNo, s.StrategyNo.ToString()))).GroupBy(s => s.Item1)
+            .Select(g => new T2Row { { F(1664), g.Key }, { F(47444), g.First().Item2 }, { F(47576), r.Char(F(47576)) } });
 
         private IEnumerable<T2Row> Kept(T2Request r, string business) =>
             Page(Account(r.Str("fund_account"), r.Str("stock_account")).Orders.Where(o => o.Business == business && Match(r.Str("stock_code"), o.Code)), r, "position_str", "request_num", (o, position) => new T2Row

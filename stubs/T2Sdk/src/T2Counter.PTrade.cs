@@ -2,7 +2,7 @@
 // securities and credit logins with System/EnablePTrade on, the order panels and the screens that
 // cast the user's API to PTradeApi), and the functions beside them that either API sends (the
 // login panel's branch query, the max-buy query, the ETF, income-bond, collateral, bond-repo and
-// algo-scheme orders, the multi-strategy data, the strategy mall). Its orders enter the same book
+// algo-scheme orders, the multi-strategy data). Its orders enter the same book
 // as UFTApi's. A field is read
 // under the name its senders give it: a plain one, its number as text, or the name the API's
 // hidden lookup gives that number (F).
@@ -163,7 +163,7 @@ namespace T2Sdk
         /// The other functions that the login panel, the screens and the services send to the same
         /// counter: the branch query, the max-buy query, the ETF creation and redemption, the
         /// income-bond orders, the collateral transfer, the multi-strategy data, the Shenzhen bond
-        /// repo, the algo schemes and the strategy mall's subscriptions.
+        /// repo and the algo schemes.
         /// </summary>
         private void AddPTradeServiceFunctions()
         {
@@ -183,9 +183,9 @@ namespace T2Sdk
             };
             // UFTApi's ETF creation and redemption (332630 and 332631, the awaited ones read under
             // the lookup's names, the request-numbered ones as 362202 and 362203) and PTradeApi's
-            // (362202 and 362203, their fields under their numbers), which 018's ETF screens send: an
-            // order kept reported at no price (a creation trades no shares at a price), buying ('1')
-            // or redeeming ('2') the ETF; none of no amount.
+            // (362202 and 362203, the awaited redemption 362204, their fields under their numbers),
+            // which 018's ETF screens send: an order kept reported at no price (a creation trades no
+            // shares at a price), buying ('1') or redeeming ('2') the ETF; none of no amount.
             functions[332630] = r =>
             {
                 var order = Reported(Account(Field(r, 1032)), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), Field(r, 1328), "ETF");
@@ -194,6 +194,7 @@ namespace T2Sdk
             functions[362202] = functions[332630];
             functions[332631] = functions[332630];
             functions[362203] = functions[332630];
+            functions[362204] = functions[332630];
             // The income-bond subscription and put-back (019's basket rows) and their cancels. Their
             // packers fill the first seven fields with the values of another list, so the fund
             // account stands under BRANCH_NO. Each order is kept reported (a subscription names no
@@ -264,10 +265,11 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // RefStkLendAsync (040's lending screen): a lending order kept reported, under its business
-            // code; none of no amount.
+            // code and with its term; none of no amount.
             functions[362239] = r =>
             {
                 var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '2', r.Int("entrust_amount"), r.Str("refbusi_code"), "refinancing lending");
+                lendTerms[order.No] = r.Int("ref_term");
                 return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { "real_report_no", order.No.ToString() }, { "ref_base_rate", r.Number("ref_base_rate") },
                     { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
@@ -279,12 +281,13 @@ namespace T2Sdk
                 return new[] { new T2Row { { "refpreapply_id", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // QueryRefLendCompact (040's lending contract query): a contract per lending order kept,
-            // under the lookup's names, paged by its position string.
+            // with its term, under the lookup's names, paged by its position string.
             functions[362981] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "refinancing lending" && Match(r.Str(F(1002)), o.ExchangeType)), r, F(3536), F(6116),
                 (o, position) => new T2Row
                 {
                     { F(1002), o.ExchangeType }, { F(1032), r.Str(F(1032)) }, { F(4210), StockAccount(r.Str(F(1032)), o) }, { F(1712), o.Code }, { F(1736), o.Name },
-                    { F(3536), position }, { F(22960), o.Amount }, { F(2532), o.Date }, { F(346), o.No.ToString() }, { F(10052), o.No.ToString() }, { F(52304), '0' }
+                    { F(3536), position }, { F(22960), o.Amount }, { F(2532), o.Date }, { F(346), o.No.ToString() }, { F(10052), o.No.ToString() }, { F(52304), '0' },
+                    { F(51804), lendTerms[o.No] }
                 }, F(17582));
             // QueryRefApplyCompact (040's apply contract query, an awaited call): a contract per apply
             // kept and not withdrawn, under the names its reply's properties are read by. The call
@@ -328,15 +331,10 @@ namespace T2Sdk
                 if (!algoSchemes.ContainsKey(r.Int("SchemeId"))) throw new T2Refusal(ErrorNoOrder, $"No algo scheme {r.Str("SchemeId")}.");
                 return new T2Row[0];
             };
-            // StratetgySubscribe and StratetgyFavorite (the strategy mall): the account stands
-            // under accno; nothing comes back.
-            functions[362653] = r =>
-            {
-                Account(r.Str("accno"));
-                return new T2Row[0];
-            };
-            functions[362654] = functions[362653];
         }
+
+        /// <summary>The term of each lending order (362239), by its number.</summary>
+        private readonly Dictionary<int, long> lendTerms = new Dictionary<int, long>();
 
         /// <summary>The algo schemes that 5180999 numbered, with their stocks.</summary>
         private readonly Dictionary<long, List<string>> algoSchemes = new Dictionary<long, List<string>>();

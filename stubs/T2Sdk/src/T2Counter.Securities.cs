@@ -25,6 +25,15 @@ namespace T2Sdk
                 var account = Login(r.Str("fund_account"), r.Str("password"));
                 return new[] { new T2Row { { "fund_account", account.FundAccount }, { "User_token", Guid.NewGuid().ToString("N") } } };
             };
+            // UFTApi.ModifyPwd (331131, under the lookup's names) and PTradeApi's and OptionPTradeApi's
+            // (362101, under plain names or numbers): the password page's change, checked against the
+            // old password sent; the account's next login takes the new one.
+            functions[331131] = r =>
+            {
+                Login(r.Str(F(1032), "fund_account", "1032"), r.Str(F(94), "password", "94")).Password = r.Str(F(8040), "new_password", "8040");
+                return new T2Row[0];
+            };
+            functions[362101] = functions[331131];
             // PTradeApi.QueryAgreementInfo (which UFTApi hands it to: the logins' agreement check):
             // the counter keeps no agreement for an account to sign, so none is listed.
             functions[362601] = r => NoneOf(r.Str("fundAccount"));

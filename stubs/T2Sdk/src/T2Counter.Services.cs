@@ -69,13 +69,15 @@ namespace T2Sdk
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
             };
             // OTCApi.QuerySecumHisEntrust (022's OTC order history): the account's subscriptions
-            // and redemptions of the dates asked.
+            // and redemptions of the dates asked, each under the business flag of its kind that the
+            // reader labels (44022 a subscription, 44024 a redemption; source '9').
             functions[362950] = r => Page(otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate"), r.Int("enddate"))),
                 r, "position_str", "query_request_num", (o, position) => new T2Row
             {
                 { "prodta_no", o.Order.ExchangeType }, { "allotno", o.Order.No.ToString() }, { "prod_code", o.Order.Code }, { "prod_name", o.Order.Code }, { "entrust_date", o.Order.Date },
                 { "entrust_balance", o.Order.Bs == '1' ? o.Order.Price : 0d }, { "entrust_amount", o.Order.Bs == '1' ? 0L : o.Order.Amount }, { "entrust_price", 1d },
-                { "entrust_no", o.Order.No }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "position_str", position }
+                { "entrust_no", o.Order.No }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "business_flag", o.Order.Bs == '1' ? 44022 : 44024 },
+                { "prod_entrustsrc_type", '9' }, { "position_str", position }
             });
             functions[362948] = r => Page(Account(r.Str("fund_account")).Shares.Values.Where(h => Match(r.Str("prod_code"), h.Code)), r, "position_str", "query_request_num", (h, position) => new T2Row
             {

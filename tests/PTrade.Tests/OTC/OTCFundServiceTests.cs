@@ -51,7 +51,7 @@ namespace PTrade.Tests.OTC
 
         // As the OTC order panel redeems (OTCEntrustPanelViewModel.SecumRedeem) shares subscribed
         // before: the redemption gets its number, one of no amount is refused, and the order history
-        // of today (QueryOTCHisEntrustViewModel) reads both orders back.
+        // of today (QueryOTCHisEntrustViewModel) reads both orders back, each labelled with its kind.
         [Fact]
         public void ARedemptionOfSubscribedSharesGetsItsNumberAndTheHistoryListsBothOrders()
         {
@@ -71,6 +71,8 @@ namespace PTrade.Tests.OTC
             var orders = history.Result.Where(o => o.ProdCode == product).ToList();
             Assert.Equal(new[] { (1000d, 0), (0d, 400) }, orders.Select(o => (o.EntrustBalance, o.EntrustAmount)));
             Assert.Equal(redeemed.Response.AllotNo, orders[1].AllotNo);
+            Assert.All(orders, o => Assert.NotEmpty(o.SwitchBusinessFlag));
+            Assert.NotEqual(orders[0].SwitchBusinessFlag, orders[1].SwitchBusinessFlag);
         }
 
         // The counter's clients are persons: an OTC account is refused before anything is opened.

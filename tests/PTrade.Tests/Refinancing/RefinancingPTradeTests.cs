@@ -8,7 +8,8 @@ namespace PTrade.Tests.Refinancing
 {
     // 040 with System/EnablePTrade on: the apply screen (RefApplySloEntrustViewModel) sends the
     // credit user's apply, the lending screen the securities user's lending order, and the contract
-    // queries (QueryRefApplyCompactViewModel, QueryRefLendCompactViewModel) list what the counter keeps.
+    // queries (QueryRefApplyCompactViewModel, QueryRefLendCompactViewModel) list what the counter keeps,
+    // a lending with the term it was sent with.
     public class RefinancingPTradeTests
     {
         [Fact]
@@ -37,7 +38,7 @@ namespace PTrade.Tests.Refinancing
             Assert.False(lend.HasError, lend.ErrorInfo);
             Assert.False(contracts.HasError, contracts.ErrorInfo);
             var contract = Assert.Single(contracts.Result, c => c.EntrustNo == lend.Response.EntrustNo);
-            Assert.Equal(("000001", 300), (contract.StockCode, contract.CompactAmount));
+            Assert.Equal(("000001", 300, 7), (contract.StockCode, contract.CompactAmount, contract.RefTerm));
         }
     }
 }

@@ -1,0 +1,85 @@
+// Stand-in for the trading counter (see T2Counter.cs): the strategies it offers (the data file's
+// [strategies]), which the day-trade strategy list (362500, T2Counter.Option.cs) and the algo strategy
+// list answer, and the day-trade screen's actions on a T+0 scheme's details (pause, build, withdraw),
+// each read under the names PTradeApi sends it.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace T2Sdk
+{
+    /// <summary>A strategy the counter offers: its number, algo type, name, provider and strategy class.</summary>
+    public sealed class T2Strategy
+    {
+        public int No, ProviderId, Class;
+        public string AlgoType, Name, ProviderName;
+    }
+
+    public sealed partial class T2Counter
+    {
+        /// <summary>The data file's section of the strategies the counter offers.</summary>
+        private const string StrategySection = "strategies";
+
+        /// <summary>The strategies of the data file, in its order.</summary>
+        private readonly List<T2Strategy> strategies = new List<T2Strategy>();
+
+        /// <summary>A line of [strategies]: "number = algo type, name, provider id, provider name, strategy class".</summary>
+        private void Offer(string key, string value)
+        {
+            var parts = value.Split(',').Select(p => p.Trim()).ToArray();
+            strategies.Add(new T2Strategy
+            {
+                No = int.Parse(key, CultureInfo.InvariantCulture), AlgoType = parts[0], Name = parts[1], ProviderId = int.Parse(parts[2], CultureInfo.InvariantCulture),
+                ProviderName = parts[3], Class = int.Parse(parts[4], CultureInfo.InvariantCulture)
+            });
+        }
+
+        private void AddStrategyFunctions()
+        {
+            // QueryStrategyInfos (018's algo bar and algo data centre, the algo order panel): the
+            // strategies offered, in one list under the scene code asked, each with its provider.
+            functions[5180332] = r =>
+            {
+                Account(r.Str("fund_account"));
+                var list = strategies.Select(s => new T2Row
+                {
+                    { "strategy_provider_id", s.ProviderId }, { "strategy_provider_name", s.ProviderName }, { "strategy_id", s.No }, { "strategy_name", s.Name }, { "algo_tca_strategy_class", s.Class }
+                }).ToList();
+                return new[] { new T2Row { { "algo_scene_code", r.Str("algo_scene_code") }, { "strategy_list", T2StandInServer.Pack(list) } } };
+            };
+            // StrategySchemeDetailPause, StrategySchemeDetailBuild and StrategySchemeDetailWithdraw
+            // (018's day-trade strategy screen and its dialogs): a running detail ('1') pauses ('2'),
+            // a created or paused one ('0', '2') runs, a running or paused one is withdrawn ('6');
+            // a detail in another status, or of no scheme of the account, is refused. Each change is
+            // pushed on the detail topic, as the scheme's own are.
+            functions[362506] = r => new[] { new T2Row { { "serial_no", Detail(r.Str("FundAccount"), r.Str("SchemeDetailNo"), "1", '2') } } };
+            functions[362553] = r =>
+            {
+                Detail(r.Str("FundAccount"), r.Str("SchemeDetailNo"), "02", '1');
+                return new[] { new T2Row { { "FundAccount", r.Str("FundAccount") }, { "ErrorInfo", "" } } };
+            };
+            functions[362505] = r =>
+            {
+                Detail(r.Str("fund_account"), r.Str("scheme_detail_no"), "12", '6');
+                return new T2Row[0];
+            };
+        }
+
+        /// <summary>Moves a detail of the account's schemes from one of the statuses given to another, and pushes it; the number answers.</summary>
+        private int Detail(string fundAccount, string detailNo, string from, char to)
+        {
+            var account = Account(fundAccount);
+            var scheme = account.Schemes.FirstOrDefault(s => s.Details.Any(d => d.No.ToString() == detailNo));
+            var detail = scheme?.Details.First(d => d.No.ToString() == detailNo);
+            if (detail == null) throw new T2Refusal(ErrorNoOrder, $"No scheme detail {detailNo} of account {account.FundAccount}.");
+            if (from.IndexOf(detail.Status) < 0) throw new T2Refusal(ErrorNoOrder, $"The scheme detail {detailNo} is in status {detail.Status}.");
+            detail.Status = to;
+            Push(SchemeDetailTopic, account, new T2Row
+            {
+                { "fund_account", account.FundAccount }, { "init_date", detail.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo },
+                { "scheme_detail_no", detailNo }, { "scheme_detail_status", detail.Status }
+            });
+            return NextNo();
+        }
+    }
+}
