@@ -97,7 +97,7 @@ namespace Bribebex.TradeApi
 				packer.AddField(FieldNameTable.FieldNames.GetName(2732), T2PackerFieldType.String, 16000000, 4);
 				packer.AddValue(request.OpEntrustWay);
 				packer.AddValue(request.OpStation);
-				// These four values come from the name table rather than the request, so every
+				// These two values, like the table entry below, come from the name table, not the request, so every
 				// login sends the same entries for these fields regardless of the caller.
 				packer.AddValue(FieldNameTable.FieldNames.GetName(8196));
 				packer.AddValue(FieldNameTable.FieldNames.GetName(3990));

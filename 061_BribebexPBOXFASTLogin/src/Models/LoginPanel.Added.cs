@@ -262,7 +262,7 @@ namespace Bribebex.PBOXFAST.Login.Models
 
         /// <summary>
         /// No user kind, setting or reply of this version marks a two-market supermarket account
-        /// (the README names these two).
+        /// (so these two answer as for any other account).
         /// </summary>
         private bool IsSuperMarketUser()
         {
@@ -277,7 +277,7 @@ namespace Bribebex.PBOXFAST.Login.Models
         /// <summary>
         /// The account's table and workspace settings are in its account config, which
         /// Global.LoadAccountConfig reads next; no file of this version keeps them anywhere else
-        /// (the README names this member).
+        /// (so this member has nothing to load).
         /// </summary>
         private void LoadUserConfig(Reply reply)
         {

@@ -17,7 +17,7 @@ namespace T2Sdk
         private void AddPTradeFunctions()
         {
             // PTradeApi.Login: OptionPTradeApi's login of the same number sends no fund_account.
-            // The kind it asks for would stand under asset_prop, which it does not send yet.
+            // It sends no kind (asset_prop), so the account is taken as of its own kind.
             var optionLogin = functions[362100];
             functions[362100] = r =>
             {
