@@ -41,7 +41,7 @@ namespace Bribebex.PTrade.Stock.Advance
 
     /// <summary>
     /// The system setting of the day-trade algo's settings window and the attributes of its daily
-    /// opening hours (own names; none ships, so the window stays shut and the default hours apply).
+    /// opening hours (own names; the setting ships off, so the window stays shut and no hours are read).
     /// </summary>
     internal static class AlgoHelper
     {

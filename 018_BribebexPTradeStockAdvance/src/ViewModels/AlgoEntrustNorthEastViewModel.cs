@@ -19,6 +19,8 @@ using Bribebex.WPF.Controls;
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
 {
     [Export("AlgoEntrustNorthEastViewModel", typeof(IPlugin))]
+    // The new-scheme dialog that the north-east algo tool's scheme list (group 175) builds by this name.
+    [Export("NortheastAlgoQueryScheme", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class AlgoEntrustNorthEastViewModel : Plugin, IEntrustPanel
     {

@@ -185,7 +185,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
-        /// <summary>The system setting of the exclusion (an own-name key; none ships, so it is off).</summary>
+        /// <summary>The system setting of the exclusion (an own-name key; shipped off).</summary>
         private static class SystemConfig
         {
             internal const string STOCK_ISSHOWEXCLUDE = "STOCK_ISSHOWEXCLUDE";
