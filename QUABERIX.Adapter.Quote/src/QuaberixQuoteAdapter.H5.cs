@@ -204,7 +204,7 @@ namespace QUABERIX.Adapter.Quote
             }
         }
 
-        /// <summary>市场的代码表（2003）：应答的 20018 为交易所，组里每条是一个代码。</summary>
+        /// <summary>市场的代码表（2003）：应答的 20018 为交易所，组里每条是一个代码，其 167 为板块（与 050 读法相同）：代码的市场为“交易所@板块”，无板块时为交易所。</summary>
         private void QueryMarket(MarketSnap market)
         {
             using (var answer = Call(H5Fields.FunctionMarketCodes, r => r.GetItem(H5Fields.MarketCode).SetString(market.Market.MarketCode)))
@@ -215,6 +215,7 @@ namespace QUABERIX.Adapter.Quote
                     market.Market.Mic = mic;
                 }
                 market.ProductGrp = Records(null, answer, H5Fields.Codes).Select(ToSnapshot).ToList();
+                market.ProductGrp.ForEach(p => p.MarketCode = string.IsNullOrEmpty(p.MarketCode) ? market.Market.Mic : market.Market.Mic + "@" + p.MarketCode);
             }
         }
 

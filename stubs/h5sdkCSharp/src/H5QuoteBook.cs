@@ -65,8 +65,8 @@ namespace h5sdkCSharp
         /// held code takes the code's fields, its market (167) kept as asked; an empty group of an answer that names a
         /// held code takes the code's history of the date asked (230; every date when none), oldest first; a snapshot
         /// request (3001) keeps only the held codes of its 20030 group, so a code never published comes back as none; a
-        /// market-code request (2003) lists the codes held in the market asked (167) with all their fields, with the
-        /// market's MIC as its 20018; a K-line request (6003) takes the code's bars (20050) of the period asked (20061:
+        /// market-code request (2003) lists the codes held in the market asked (167) with all their fields, each under the
+        /// market's block (167), with the market's MIC as its 20018; a K-line request (6003) takes the code's bars (20050) of the period asked (20061:
         /// 0 day, 1 week, 2 month) between its begin and end dates (20048, 20049; 0 leaves either open). The markets are those of the codes held, a
         /// market "mic@block" (or a market with no '@', its own MIC and an empty block): a server-information request
         /// (1004) lists their MICs (20018 of group 20052); a market request (2002) gives each MIC record of its 30065
@@ -132,7 +132,7 @@ namespace h5sdkCSharp
                             {
                                 var type = types.AddRecord();
                                 type.GetItem(TagMarketName).SetString(inMic.Key, 0);
-                                type.GetItem(TagMarket).SetString(inMic.Key.Substring(mic.Length).TrimStart('@'), 0);
+                                type.GetItem(TagMarket).SetString(Block(inMic.Key), 0);
                                 type.GetItem(TagPriceScale).SetInt32(1, 0);
                                 type.GetItem(TagPrecision).SetInt32((uint)inMic.Max(q => Decimals(Value(q, TagPrice))), 0);
                             }
@@ -144,7 +144,12 @@ namespace h5sdkCSharp
                         if (inMarket.Count == 0) break;
                         body.GetItem(TagMic).SetString(Mic(market), 0);
                         var list = body.SetGroup(TagCodes);
-                        foreach (var held in inMarket) list.Add(CH5IRecord.Copy(held));
+                        foreach (var held in inMarket)
+                        {
+                            var record = CH5IRecord.Copy(held);
+                            record.GetItem(TagMarket).SetString(Block(market), 0);
+                            list.Add(record);
+                        }
                         break;
                     case FunctionKLine:
                         if (key != null && history.ContainsKey(key)) Bars(body, history[key]);
@@ -158,6 +163,9 @@ namespace h5sdkCSharp
 
         /// <summary>The MIC of a market: its name up to '@'.</summary>
         private static string Mic(string market) => market.Split('@')[0];
+
+        /// <summary>The block of a market: its name after the MIC and '@'.</summary>
+        private static string Block(string market) => market.Substring(Mic(market).Length).TrimStart('@');
 
         /// <summary>The decimal places that a price carries (at most 6).</summary>
         private static int Decimals(double price)

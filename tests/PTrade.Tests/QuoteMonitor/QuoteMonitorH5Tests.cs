@@ -92,6 +92,41 @@ namespace PTrade.Tests.QuoteMonitor
         }
 
         [Fact]
+        public void WholeMarketsAreSubscribedAndSnappedWithTheCodesAndPricesHeld()
+        {
+            using (var server = new H5StandInServer().Start())
+            {
+                WithSession(server.Port, (adapter, session) =>
+                {
+                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    var held = new[] { ("600570", "XSHG", 35.48), ("600036", "XSHG", 30.12), ("000001", "XSHE", 11.52) };
+                    Func<(string, string, double), CH5IRecord> quote = q =>
+                    {
+                        var record = new CH5IRecord();
+                        record.GetItem(48).SetString(q.Item1, 0);
+                        record.GetItem(167).SetString(q.Item2, 0);
+                        record.GetItem(31).SetDouble(q.Item3, 0);
+                        return record;
+                    };
+                    foreach (var q in held) server.Publish(quote(q));
+                    Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
+
+                    foreach (var market in new[] { "XSHG", "XSHE" })
+                    {
+                        Assert.Equal(0, DataHandleHelper.SubMarketHandle(session, market, 1).error_no);
+                        var snapped = DataHandleHelper.QueryMarketSnapshotHandle(session, market);
+
+                        Assert.Equal(0, snapped.QueryResponse.error_no);
+                        Assert.Equal(held.Where(q => q.Item2 == market).Select(q => (q.Item1, market + "@", q.Item3)),
+                            ((List<H5SdkSnapshot>)snapped.ResultResponse).Select(s => (s.ProdCode, s.MarketCode, s.LastPrice)));
+                    }
+                    // Every code of both markets is now pushed to the session.
+                    Assert.All(held, q => Assert.Equal(1, server.Publish(quote(q))));
+                });
+            }
+        }
+
+        [Fact]
         public void MarketWithoutCodesGetsAnErrorReply()
         {
             using (var server = new H5StandInServer().Start())
