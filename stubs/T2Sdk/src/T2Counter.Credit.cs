@@ -22,7 +22,9 @@ namespace T2Sdk
             // data file's [codes] as the stock code lookup (333000) is.
             functions[335000] = functions[333000];
 
-            // UFTApi.MarginCashReturn and MarginSecuReturn: a repayment in cash, and one in shares.
+            // UFTApi.MarginCashReturn and MarginSecuReturn: a repayment in cash, and one in shares. The
+            // return of shares is an order of the book: reported, its shares held back from sale, and
+            // cancellable while open (the counter settles it at the day's clearing, which the stand-in never reaches).
             functions[335510] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -34,12 +36,8 @@ namespace T2Sdk
             };
             functions[335511] = r =>
             {
-                var account = Account(r.Str("fund_account"));
-                long amount = r.Int("entrust_amount");
-                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-                if (account.Holdings.TryGetValue(r.Str("stock_code"), out var holding)) holding.Amount -= amount;
-                account.Debt = System.Math.Max(0, account.Debt - amount * LastPrice(r.Str("stock_code")));
-                return new[] { new T2Row { { "entrust_no", NextNo() }, { "init_date", Today } } };
+                var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '2', r.Int("entrust_amount"), r.Str("entrust_prop"), "credit");
+                return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", Today } } };
             };
             // UFTApi.PositionQryAsync, MarginEntrustQryAsync, MarginDealQry and CreditAssetQry: the
             // credit trade data's holdings, orders (not the refinancing applies), deals and credit assets.

@@ -164,14 +164,18 @@ namespace T2Sdk
             // OptionPTradeApi.CoveredTrans (OptionCoveredTrans: the covered-lock panel, the baskets
             // and the arbitrage tool): a lock ('1') takes the shares out of the stock account's
             // holding for the option account's covered calls, an unlock gives them back; more than
-            // is held is refused. The number comes back under title_status, as the awaited option
-            // order's does.
+            // is held, or an unlock of more than is locked, is refused. The number comes back under
+            // title_status, as the awaited option order's does.
             functions[362850] = r =>
             {
                 var account = Account(r.Str("fund_account"));
                 long amount = r.Int("entrust_amount") * (r.Char("lock_direction") == '1' ? 1 : -1);
                 account.Holdings.TryGetValue(r.Str("stock_code"), out var holding);
                 if (amount == 0 || (holding?.Amount ?? 0) < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The stock account does not hold the amount to lock.");
+                if (amount < 0 && Account(r.Str("fund_account_opt")).Orders.Where(o => o.Business == "covered" && o.Code == r.Str("stock_code")).Sum(o => o.Bs == '1' ? o.Amount : -o.Amount) < -amount)
+                {
+                    throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The option account has not locked the amount to unlock.");
+                }
                 if (holding == null) account.Holdings[r.Str("stock_code")] = holding = new T2Holding { Code = r.Str("stock_code"), ExchangeType = r.Str("exchange_type") };
                 holding.Amount -= amount;
                 var order = Keep(Account(r.Str("fund_account_opt")), r, "covered");
@@ -181,14 +185,15 @@ namespace T2Sdk
             // OptionPTradeApi's UST, O32 and HTS exercises and their cancels (the exercise panel
             // through the account's company): an exercise is numbered and kept reported until it is
             // cancelled; the account is named by its holder account (one the counter does not know
-            // gets a number without entering the book). 362500 is also PTradeApi.StrategyInfoQry
+            // is refused). 362500 is also PTradeApi.StrategyInfoQry
             // (the day-trade strategy list), told apart by the strategy number field that only it sends.
             foreach (var exercise in new[] { 362500, 362512, 362516 })
             {
                 functions[exercise] = r =>
                 {
                     if (exercise == 362500 && r.Str(F(1664)) != "") return Strategies(r);
-                    var holder = accounts.Values.FirstOrDefault(a => a.StockAccounts.ContainsValue(r.Str("stock_account")));
+                    var holder = accounts.Values.FirstOrDefault(a => a.StockAccounts.ContainsValue(r.Str("stock_account")))
+                        ?? throw new T2Refusal(ErrorNoAccount, $"No holder account {r.Str("stock_account")}.");
                     return new[] { new T2Row { { "entrust_no", Keep(holder, r, "exercise").No }, { "init_date", Today } } };
                 };
                 functions[exercise + 1] = r =>
@@ -203,8 +208,8 @@ namespace T2Sdk
             functions[339528] = r => Kept(r, "covered");
         }
 
-        /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept in the account
-        /// (when it names one), never filled; an exercise of no positive amount is refused. Read under the names of the UST
+        /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept in the account,
+        /// never filled; an exercise of no positive amount is refused. Read under the names of the UST
         /// requests or of OptionEntrust.</summary>
         private T2Order Keep(T2Account account, T2Request r, string business)
         {
@@ -215,7 +220,7 @@ namespace T2Sdk
                 Bs = r.Char("entrust_bs", "lock_direction", "entrustBS"), Amount = r.Int("entrust_amount", "entrustAmount"), Price = r.Number("entrust_price", "entrustPrice"),
                 Prop = r.Str("entrust_prop", "entrustProp"), Date = Today, Time = Now, Business = business, Flag = r.Char("entrust_oc", "entrustOC")
             };
-            account?.Orders.Add(order);
+            account.Orders.Add(order);
             return order;
         }
 

@@ -57,7 +57,7 @@ namespace T2Sdk
                 {
                     try
                     {
-                        var order = Entrust(account, exchanges.Substring(i, 1), codes[i], sides[i], (long)T2Packer.Convert(amounts[i], 'I'), Number(prices[i]), props.Substring(i, 1));
+                        var order = Entrust(account, exchanges.Substring(i, 1), codes[i], sides[i], (long)T2Packer.Convert(amounts[i], 'I'), (double)T2Packer.Convert(prices[i], 'D'), props.Substring(i, 1));
                         results += '0';
                         numbers += order.No + "|";
                         errors += "|";
@@ -152,10 +152,11 @@ namespace T2Sdk
             };
         }
 
-        /// <summary>A stock of the data file's [codes] (of the exchange type asked, when one is); another is refused.</summary>
-        private T2Code Listed(string code, string exchangeType)
+        /// <summary>A stock of the data file's [codes] (a code of any of its sections when the kind asked is "";
+        /// of the exchange type asked, when one is); another is refused.</summary>
+        private T2Code Listed(string code, string exchangeType, string kind = "codes")
         {
-            if (!codes.TryGetValue(code ?? "", out var known) || known.Kind != "codes" || !Match(exchangeType, known.ExchangeType))
+            if (!codes.TryGetValue(code ?? "", out var known) || !Match(kind, known.Kind) || !Match(exchangeType, known.ExchangeType))
             {
                 throw new T2Refusal(ErrorNoCode, $"No stock {code} of exchange type {exchangeType}.");
             }
@@ -178,8 +179,8 @@ namespace T2Sdk
             return new T2Row[0];
         }
 
-        /// <summary>The values of a field that lists one per part, "|" after each.</summary>
-        private static string[] Parts(T2Request request, string name) => request.Str(name).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+        /// <summary>The values of a field that lists one per part, "|" after each (an empty part stays in its place).</summary>
+        private static string[] Parts(T2Request request, string name) => request.Str(name).Split('|').Take(request.Str(name).Count(c => c == '|')).ToArray();
 
         private string StockAccount(string fundAccount, T2Order order) => Account(fundAccount).StockAccounts.TryGetValue(order.ExchangeType, out var holder) ? holder : "";
 

@@ -87,8 +87,8 @@ namespace T2Sdk
             // The counter's strategy stands in by placing each detail's first leg at once, an order
             // of the account for the reported amount at the code's last price (a buy-first detail
             // buys, a sell-first one sells), each order and fill pushed on the scheme topics; it
-            // trades nothing back. A scheme with a stock of no amount is refused whole; a kept one is
-            // pushed running on the status topic.
+            // trades nothing back. A scheme with a stock of no amount, or whose order the counter
+            // refuses, is refused whole; a kept one is pushed running on the status topic.
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -98,10 +98,10 @@ namespace T2Sdk
                     scheme.Details.Add(new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Amount = stock.Int("report_amount"), Bs = stock.Char("entrust_bs"), Status = '1', Date = Today });
                 }
                 if (scheme.Details.Any(d => d.Amount <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
+                foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 account.Schemes.Add(scheme);
                 // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.
                 Push(SchemeStatusTopic, account, new T2Row { { "fund_account", account.FundAccount }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo }, { "scheme_status", '1' } });
-                foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };

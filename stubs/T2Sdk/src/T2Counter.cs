@@ -312,12 +312,19 @@ namespace T2Sdk
         /// <summary>
         /// Numbers and keeps an order. One whose price reaches the code's last price (a buy at or
         /// above it, a sell at or below it) fills at once at that price: a deal, and the holding and
-        /// the funds change; any other stays reported.
+        /// the funds change; any other stays reported. A code the data file does not list is refused,
+        /// as the code lookup refuses it; a stock order (a cash one, or a credit one of type '0') that
+        /// sells more than the holding's enable amount or buys more than the enable balance is too.
         /// </summary>
         public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0')
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-            var known = Code(code);
+            var known = Listed(code, exchangeType, "");
+            if ((business == "" || business == "credit" && flag == '0') && (bs == '2' ? amount > (account.Holdings.TryGetValue(known.Code, out var held) ? EnableAmount(account, held) : 0)
+                : bs == '1' && amount * price * known.Unit > EnableBalance(account)))
+            {
+                throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
+            }
             var order = new T2Order
             {
                 No = NextNo(), Code = code, ExchangeType = string.IsNullOrEmpty(exchangeType) ? known.ExchangeType : exchangeType, Name = known.Name,
@@ -342,8 +349,8 @@ namespace T2Sdk
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             if (signed > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * signed) / (holding.Amount + signed);
             holding.Amount += signed;
-            // A futures open takes its margin from the funds and a close gives it back, not the contract's value.
-            account.Balance -= order.Business == "futures" ? (order.Flag == '1' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
+            // A futures open ('1', a basket's 'O') takes its margin from the funds and a close gives it back, not the contract's value.
+            account.Balance -= order.Business == "futures" ? (order.Flag == '1' || order.Flag == 'O' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
             // A financing buy ('6') pays with borrowed money: the debt grows instead of the funds falling.
             if (order.Business == "credit" && order.Flag == '6')
             {

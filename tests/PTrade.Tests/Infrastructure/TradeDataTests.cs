@@ -88,10 +88,11 @@ namespace PTrade.Tests.Infrastructure
         {
             var reply = Run(() =>
             {
-                var user = NewUser(NodeType.UF20);
+                // The stand-in's account 10001, which holds 000001 and funds.
+                var user = NewUser(NodeType.UF20, "10001");
                 var requests = new List<EntrustRequest>
                 {
-                    new EntrustRequest(user) { StockAccount = "A100001", ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = EntrustBs.Buy },
+                    new EntrustRequest(user) { StockAccount = "A100001", ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = EntrustBs.Buy },
                     new EntrustRequest(user) { StockAccount = "0100001", ExchangeType = "2", StockCode = "000001", EntrustAmount = 200, EntrustPrice = 9.8, EntrustBs = EntrustBs.Sell }
                 };
                 return Answer(user.BatchEntrust(requests));

@@ -62,7 +62,7 @@ namespace PTrade.Tests.Margin
                 answer = TradeDataTests.Run(() =>
                 {
                     var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
-                    var order = new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = 200, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6', CashGroupProp = '1' };
+                    var order = new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 200, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6', CashGroupProp = '1' };
                     return TradeDataTests.Answer(user.Api.MarginEntrust(order));
                 });
             }
@@ -86,13 +86,13 @@ namespace PTrade.Tests.Margin
             var reply = TradeDataTests.Run(() =>
             {
                 var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
-                MarginEntrustRequest Child(int amount) => new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = amount, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6' };
+                MarginEntrustRequest Child(int amount) => new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = 12.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6' };
                 return TradeDataTests.Answer(user.BatchEntrust(new List<MarginEntrustRequest> { Child(100), Child(0) }));
             });
 
             Assert.Equal(1, reply.Response.SuccessNum);
             Assert.Equal(1, reply.Response.FailNum);
-            Assert.Contains("600570*0", reply.ErrorInfo);
+            Assert.Contains("600000*0", reply.ErrorInfo);
         }
 
         [Fact]
@@ -104,10 +104,10 @@ namespace PTrade.Tests.Margin
                 var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
                 var data = new CreTradeData(user);
                 typeof(CreUser).GetProperty(nameof(CreUser.TradeData)).SetValue(user, data);
-                // A sell of a code the counter prices at nothing stays reported.
+                // A sell above 600000's last price stays reported.
                 var sent = TradeDataTests.Answer(user.BatchEntrust(new List<MarginEntrustRequest>
                 {
-                    new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = '2', EntrustProp = "0", EntrustType = '6' }
+                    new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = '2', EntrustProp = "0", EntrustType = '6' }
                 }));
                 var no = Assert.Single(sent.Response.Responses).EntrustNo;
                 data.EntrustDictionary[no] = new MarginEntrustQryResponse { EntrustNo = no, EntrustProp = "0", EntrustType = '6', EntrustBS = '2' };

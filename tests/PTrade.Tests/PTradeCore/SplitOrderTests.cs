@@ -15,7 +15,7 @@ namespace PTrade.Tests.PTradeCore
     // FinanceTradePanelViewModel.Entrust) and the quick order (018 QuickEntrustViewModel.SubmitEntrust)
     // cut an order above the per-order maximum (TradeParams amount_max) with TradeHelper.GetSplitAmountList,
     // send it only while its parts are within the shipped limit, and the counter (the T2 stand-in)
-    // numbers each part sent through the logged-in user's trade API.
+    // numbers each part sent through the logged-in user's trade API (funded for the buys by a transfer in).
     public class SplitOrderTests
     {
         private const int Amount = 2500000;
@@ -46,6 +46,7 @@ namespace PTrade.Tests.PTradeCore
                 parts = Parts(SplitModeEnum.SecuSplit);
                 // At the limit of 0 once shipped, every split was refused.
                 Assert.InRange(parts.Count, 2, SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT));
+                TradeApi.CounterRefusalTests.Fund(secu.FundAccount, Amount * 10.5);
                 return Send(secu, parts);
             });
 
@@ -84,6 +85,7 @@ namespace PTrade.Tests.PTradeCore
                 Assert.InRange(threshold, 1, Amount - 1);
                 parts = Parts(SplitModeEnum.SecuSplit);
                 Assert.InRange(parts.Count, 2, SettingService.Read<int>("<split-max-count-setting>"));
+                TradeApi.CounterRefusalTests.Fund(secu.FundAccount, Amount * 10.5);
                 return Send(secu, parts);
             });
 

@@ -46,20 +46,22 @@ namespace PTrade.Tests.ProgrammaticT0
         [Fact]
         public void ASchemesOrdersAndFillsArePushedOnTheShippedTopicsAndASchemeOfNoAmountIsNotKept()
         {
-            // An account no other test's subscriber shares, on the program's current T2 connection.
+            // An account no other test's subscriber shares, on the program's current T2 connection,
+            // funded for the strategy's buys by a transfer in.
             Infrastructure.TradeDataTests.Connect();
+            TradeApi.CounterRefusalTests.Fund("71066", 300 * 10.5 + 200 * 2.8);
             SecuUser secu = null;
             var pushes = new System.Collections.Concurrent.ConcurrentQueue<(string Topic, byte[] Data)>();
             WithUser(new Box(), t0 =>
             {
                 MC2SubscriberPool.Instance.GetMC2Subscriber(secu).OnPublished += (id, data, recv) => pushes.Enqueue((recv.TopicName, data));
-                var scheme = Scheme(secu, 704, ("600000", 300), ("000001", 200)).Response.SchemeNo;
-                var refused = Scheme(secu, 705, ("600000", 100), ("000001", 0));
+                var scheme = Scheme(secu, 704, ("600000", 300), ("510050", 200)).Response.SchemeNo;
+                var refused = Scheme(secu, 705, ("600000", 100), ("510050", 0));
 
                 Assert.True(SpinWait.SpinUntil(() => pushes.Count(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")) >= 2, 5000));
                 var entrusts = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeEntrustTopic")).Select(p => secu.Api.OnSchemeEntrustReturn(p.Data)).Where(e => e.SchemeNo == scheme).ToList();
                 var deals = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")).Select(p => secu.Api.OnSchemeDealReturn(p.Data)).Where(d => d.SchemeNo == scheme).ToList();
-                Assert.Equal(new[] { ("600000", 300), ("000001", 200) }, entrusts.GroupBy(e => e.EntrustNo).Select(g => (g.First().StockCode, g.First().EntrustAmount)));
+                Assert.Equal(new[] { ("600000", 300), ("510050", 200) }, entrusts.GroupBy(e => e.EntrustNo).Select(g => (g.First().StockCode, g.First().EntrustAmount)));
                 Assert.Equal(new[] { 300, 200 }, deals.GroupBy(d => d.BusinessId).Select(g => g.First().BusinessAmount));
                 // The fills' pushes reach the service itself: the income push has it reload, so unasked it lists the
                 // scheme running, with each stock's holding and what the strategy bought (the status, detail, hold and
@@ -141,12 +143,12 @@ namespace PTrade.Tests.ProgrammaticT0
         [Fact]
         public void TheHistoryListsTheSchemesAndTheirStocksOfTheDatesAsked()
         {
-            var scheme = Scheme(502, ("600001", 300)).Response.SchemeNo;
+            var scheme = Scheme(502, ("510050", 300)).Response.SchemeNo;
             int today = int.Parse(DateTime.Now.ToString("yyyyMMdd")), tomorrow = int.Parse(DateTime.Now.AddDays(1).ToString("yyyyMMdd"));
             WithUser(new Box(), t0 =>
             {
                 t0.QueryHisStrategyScheme(today, today, scheme).Wait();
-                t0.QueryHisStrategySchemeDetail(today, today, scheme, "600001");
+                t0.QueryHisStrategySchemeDetail(today, today, scheme, "510050");
                 Assert.Equal(today, t0.HisStrategySchemeInfos.Single().InitDate);
                 Assert.True(SpinWait.SpinUntil(() => t0.HisStrategySchemeDetailInfos?.Count == 1, 5000));
                 Assert.Equal(300, t0.HisStrategySchemeDetailInfos.Single().ReportAmount);
@@ -163,7 +165,7 @@ namespace PTrade.Tests.ProgrammaticT0
         public void TheIncomeCurveAddsEachSchemesDetailIncomeAtTheLastPrice()
         {
             var scheme = Scheme(701, ("600064", 700)).Response.SchemeNo;
-            var other = Scheme(702, ("600002", 100)).Response.SchemeNo;
+            var other = Scheme(702, ("510050", 100)).Response.SchemeNo;
             WithUser(new Box(), t0 =>
             {
                 var market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1");
@@ -210,7 +212,7 @@ namespace PTrade.Tests.ProgrammaticT0
             packer.AddField(FieldNameTable.FieldNames.Get(151246133788L));
             packer.AddField(FieldNameTable.FieldNames.Get(151246744961L));
             packer.AddField("entrust_no");
-            packer.AddValue(account); packer.AddValue(schemeNo); packer.AddValue("1"); packer.AddValue("600065"); packer.AddValue(entrustNo);
+            packer.AddValue(account); packer.AddValue(schemeNo); packer.AddValue("1"); packer.AddValue("600000"); packer.AddValue(entrustNo);
             packer.EndPack();
             return packer.PackerBuffer;
         }
@@ -232,17 +234,18 @@ namespace PTrade.Tests.ProgrammaticT0
                 SecuUser secu = null;
                 WithUser(new Box(), t0 =>
                 {
-                    string mine = Scheme(secu, 703, ("600065", 1000)).Response.SchemeNo, others = Scheme(secu, 400, ("600066", 500)).Response.SchemeNo;
+                    TradeApi.CounterRefusalTests.Fund("71064", 1500 * 10.5);
+                    string mine = Scheme(secu, 703, ("600000", 1000)).Response.SchemeNo, others = Scheme(secu, 400, ("600064", 500)).Response.SchemeNo;
                     t0.QueryStrategyScheme().Wait();
                     var scheme = t0.StrategySchemeInfos.Single(i => i.SchemeNo == mine);
-                    Assert.Equal(1000, t0.GetSchemeAmount("600065"));
+                    Assert.Equal(1000, t0.GetSchemeAmount("600000"));
                     var account = new Dictionary<string, string> { ["fund_account"] = "71064" };
 
                     server.Publish(detailTopic, account, DetailStatus("71064", t0.StrategySchemeInfos.Single(i => i.SchemeNo == others), '3'));
                     server.Publish(detailTopic, account, DetailStatus("71064", scheme, '3'));
 
-                    Assert.True(SpinWait.SpinUntil(() => t0.GetSchemeAmount("600065") == 0, 5000));
-                    Assert.Equal(500, t0.GetSchemeAmount("600066"));
+                    Assert.True(SpinWait.SpinUntil(() => t0.GetSchemeAmount("600000") == 0, 5000));
+                    Assert.Equal(500, t0.GetSchemeAmount("600064"));
                     Assert.Equal('3', scheme.StrategySchemeDetailInfos[0].SchemeDetailStatus);
 
                     t0.StrategySchemeInfo = scheme;

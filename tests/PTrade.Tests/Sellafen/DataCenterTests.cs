@@ -120,48 +120,48 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal(400, manager.BusinessBalance);
         }
 
-        // An order of the logged-in account that stays reported at the stand-in (600701 has no
-        // price there) is withdrawn and its rest placed again at the quote's level: the counter
+        // An order of the logged-in account that stays reported at the stand-in (a buy below 600000's
+        // last price there) is withdrawn and its rest placed again at the quote's level: the counter
         // cancels the first and numbers the second.
         [Fact]
         public void AWithdrawnRestIsPlacedAgainAtItsLevelAndTheOrderFinishesWhenDealt()
         {
             ((QuaberixQuoteAdapter)QuaberixContext.QuoteAdapter).Publish(new QuoteSnapshot
             {
-                ProdCode = "600701", MarketCode = "SH", LastPrice = 10.00m, TickSize = 0.01m, UpPrice = 11m, DownPrice = 9m,
+                ProdCode = "600000", MarketCode = "XSHG", LastPrice = 10.00m, TickSize = 0.01m, UpPrice = 11m, DownPrice = 9m,
                 OfferInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = 10.02m, Amount = 500 } },
                 BidInfos = new List<BidOfferInfo> { new BidOfferInfo { No = 0, Price = 9.99m, Amount = 500 } },
             });
             var api = Api();
             var data = new EntrustData();
             data.SetDataApi(api);
-            var first = api.StockEntrust(new StockEntrustRequest { StockCode = "600701", ExchangeType = "SH", EntrustBS = EntrustBS.Buy, EntrustAmount = 100, EntrustPrice = 10.00 });
+            var first = api.StockEntrust(new StockEntrustRequest { StockCode = "600000", ExchangeType = "XSHG", EntrustBS = EntrustBS.Buy, EntrustAmount = 100, EntrustPrice = 10.00 });
             Assert.False(first.HasError, first.ErrorInfo);
             var manager = new WithdrawManager(data);
             var placed = new List<SELLAFEN.Request>();
             WithdrawInfo finished = null;
             var info = new WithdrawInfo(100)
             {
-                Code = "600701", Market = "SH", EntrustBS = EntrustBS.Buy, Handicap = Handicap.Sell1, Offset = 2, OffsetType = OffsetType.Value,
-                NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = first.EntrustNo, AccountID = "10001", EntrustAmount = 100 },
+                Code = "600000", Market = "XSHG", EntrustBS = EntrustBS.Buy, Handicap = Handicap.Sell1, Offset = 2, OffsetType = OffsetType.Value,
+                NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = first.EntrustNo, AccountID = "10001", EntrustAmount = 100 },
                 RequestAction = (i, r) => placed.Add(r), FinishEvent = i => finished = i,
             };
-            info.EntrustNos.TryAdd("600701" + first.EntrustNo, false);
+            info.EntrustNos.TryAdd("600000" + first.EntrustNo, false);
             manager.AddWithdraw(info);
 
             manager.ManualWithdrawRedeem(info);
             Assert.Equal(EntrustStatus.EntrustState_nt_cancel, api.QueryStockEntrust("10001").Single(e => e.EntrustNo == first.EntrustNo).EntrustStatus);
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = first.EntrustNo, EntrustAmount = 100, BusinessAmount = 30, EntrustStatus = EntrustStatus.EntrustState_nt_part_cancel });
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = first.EntrustNo, EntrustAmount = 100, BusinessAmount = 30, EntrustStatus = EntrustStatus.EntrustState_nt_part_cancel });
 
             var again = (StockEntrustRequest)placed.Single();
             Assert.Equal(70, again.EntrustAmount);
             Assert.Equal(10.04, again.EntrustPrice, 6);
             Assert.Equal(70, info.EntrustAmount);
             Assert.False(info.IsFinish);
-            var second = info.EntrustNos.Keys.Single().Substring("600701".Length);
+            var second = info.EntrustNos.Keys.Single().Substring("600000".Length);
             Assert.Equal(70, api.QueryStockEntrust("10001").Single(e => e.EntrustNo == second).EntrustAmount);
 
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600701", EntrustNo = second, EntrustAmount = 70, BusinessAmount = 70, EntrustStatus = EntrustStatus.EntrustState_nt_success });
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = second, EntrustAmount = 70, BusinessAmount = 70, EntrustStatus = EntrustStatus.EntrustState_nt_success });
             Assert.Same(info, finished);
             Assert.Equal(0, info.EntrustAmount);
             Assert.Equal(100, info.Response.BusinessAmount);
@@ -178,30 +178,30 @@ namespace PTrade.Tests.Sellafen
             var manager = new WithdrawManager(data);
             var errors = new List<string>();
             var placed = 0;
-            var info = new WithdrawInfo(100) { Code = "600702", Market = "SH", EntrustBS = EntrustBS.Sell, NeedWithdraw = true, MaxWithDrawTimes = 1, ErrorAction = (i, r) => errors.Add(r.ErrorInfo), RequestAction = (i, r) => placed++ };
-            info.EntrustNos.TryAdd("60070231", false);
+            var info = new WithdrawInfo(100) { Code = "600000", Market = "XSHG", EntrustBS = EntrustBS.Sell, NeedWithdraw = true, MaxWithDrawTimes = 1, ErrorAction = (i, r) => errors.Add(r.ErrorInfo), RequestAction = (i, r) => placed++ };
+            info.EntrustNos.TryAdd("60000031", false);
             manager.AddWithdraw(info);
-            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = "31", EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
+            manager.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = "31", EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
             Assert.Contains("names no fund account", Assert.Single(errors));
             Assert.True(info.IsFinish);
 
             // A manual withdraw of the logged-in account's reported order cancels it at the counter
             // and places nothing again.
             var live = Api();
-            var order = live.StockEntrust(new StockEntrustRequest { StockCode = "600702", ExchangeType = "SH", EntrustBS = EntrustBS.Buy, EntrustAmount = 100, EntrustPrice = 10.00 });
+            var order = live.StockEntrust(new StockEntrustRequest { StockCode = "600000", ExchangeType = "XSHG", EntrustBS = EntrustBS.Buy, EntrustAmount = 100, EntrustPrice = 10.00 });
             var liveData = new EntrustData();
             liveData.SetDataApi(live);
             var manual = new WithdrawManager(liveData);
             var other = new WithdrawInfo(100)
             {
-                Code = "600702", Market = "SH", NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = order.EntrustNo, AccountID = "10001", EntrustAmount = 100 },
+                Code = "600000", Market = "XSHG", NeedWithdraw = true, MaxWithDrawTimes = 3, LastResponse = new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = order.EntrustNo, AccountID = "10001", EntrustAmount = 100 },
                 ErrorAction = (i, r) => errors.Add(r.ErrorInfo), RequestAction = (i, r) => placed++
             };
-            other.EntrustNos.TryAdd("600702" + order.EntrustNo, false);
+            other.EntrustNos.TryAdd("600000" + order.EntrustNo, false);
             manual.AddWithdraw(other);
             manual.ManualWithdraw(other);
             Assert.Equal(EntrustStatus.EntrustState_nt_cancel, live.QueryStockEntrust("10001").Single(e => e.EntrustNo == order.EntrustNo).EntrustStatus);
-            manual.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600702", EntrustNo = order.EntrustNo, EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
+            manual.UpdateResponse(new StockEntrustQueryResponse { StockCode = "600000", EntrustNo = order.EntrustNo, EntrustAmount = 100, EntrustStatus = EntrustStatus.EntrustState_nt_cancel });
             Assert.Equal((1, 0), (errors.Count, placed));
             Assert.True(other.IsFinish);
         }

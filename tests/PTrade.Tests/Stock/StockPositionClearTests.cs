@@ -32,21 +32,22 @@ namespace PTrade.Tests.Stock
             {
                 var reply = TradeDataTests.Run(() =>
                 {
-                    var user = new SecuUser { FundAccount = "100074", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
+                    // The stand-in's account 10001, which holds 600000.
+                    var user = new SecuUser { FundAccount = "10001", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
                     var market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1");
                     ((QuaberixQuoteAdapter)QuaberixContext.QuoteAdapter).Publish(new QuoteSnapshot
                     {
-                        ProdCode = "600574", MarketCode = market, LastPrice = 12.5m,
-                        BidInfos = { new BidOfferInfo { No = 0, Price = 12.48m, Amount = 100 } },
+                        ProdCode = "600000", MarketCode = market, LastPrice = 10.5m,
+                        BidInfos = { new BidOfferInfo { No = 0, Price = 10.48m, Amount = 100 } },
                     });
 
                     // The screen floors its share of the position to this step (50% of 1050 gives 500).
                     Assert.Equal(100, TradeHelper.GetAmountStep("0", "1", user.NodeType));
                     Assert.Equal(1000000, TradeHelper.GetAmountMax("0", "1", "{Msg:SellGoSell}", user.NodeType));
-                    var price = QuoteHelper.GetHandicapPrice(QuaberixContext.QuoteAdapter.GetSnapshot("600574", market), Handicap.BidPrice1);
-                    Assert.Equal(12.48, price, 6);
+                    var price = QuoteHelper.GetHandicapPrice(QuaberixContext.QuoteAdapter.GetSnapshot("600000", market), Handicap.BidPrice1);
+                    Assert.Equal(10.48, price, 6);
 
-                    var order = new EntrustRequest(user) { ExchangeType = "1", StockAccount = "A100074", StockCode = "600574", EntrustBs = EntrustBs.Sell, EntrustPrice = price, EntrustAmount = 500, EntrustProp = "{Msg:SellGoSell}" };
+                    var order = new EntrustRequest(user) { ExchangeType = "1", StockAccount = "A000010001", StockCode = "600000", EntrustBs = EntrustBs.Sell, EntrustPrice = price, EntrustAmount = 500, EntrustProp = "{Msg:SellGoSell}" };
                     return TradeDataTests.Answer(user.BatchEntrust(new List<EntrustRequest> { order }));
                 });
 

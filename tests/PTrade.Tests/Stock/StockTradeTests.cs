@@ -23,10 +23,11 @@ namespace PTrade.Tests.Stock
                 PTradeCore.CoreGlobal.Global.UserConfig.SetItem("UseDemoData", true);
                 try { user.LoadData(); }
                 finally { PTradeCore.CoreGlobal.Global.UserConfig.Modules.RemoveAll(m => m.Key == "UseDemoData"); }
-                // A buy of a code the counter prices at nothing stays reported.
+                // A buy below 600000's last price stays reported (the account funded by a transfer in).
+                TradeApi.CounterRefusalTests.Fund("100074", 1000);
                 var sent = TradeDataTests.Answer(user.BatchEntrust(new List<EntrustRequest>
                 {
-                    new EntrustRequest(user) { ExchangeType = "1", StockAccount = "A100074", StockCode = "600570", EntrustBs = EntrustBs.Buy, EntrustPrice = 12.5, EntrustAmount = 100, EntrustProp = "0" }
+                    new EntrustRequest(user) { ExchangeType = "1", StockAccount = "A100074", StockCode = "600000", EntrustBs = EntrustBs.Buy, EntrustPrice = 10.0, EntrustAmount = 100, EntrustProp = "0" }
                 }));
                 var chosen = new WithdrawRequest(user) { EntrustNo = Assert.Single(sent.Response.Responses).EntrustNo, EntrustProp = "0", ExchangeType = "1" };
                 return TradeDataTests.Answer(user.BatchWithdraw(new List<WithdrawRequest> { chosen }));

@@ -36,6 +36,8 @@ namespace PTrade.Tests.StockAdvance
                     Assert.Equal(new List<int> { 1000000, 999900, 500100 }, parts);
                     Assert.True(parts.Count <= SettingService.Read<int>("MaxSplitAmount"));
 
+                    // The buys are paid for by a transfer in.
+                    TradeApi.CounterRefusalTests.Fund(secu.FundAccount, amount * 10.5);
                     var request = new SecuBatchEntrustRequest(secu) { EntrustNum = parts.Count };
                     foreach (var part in parts)
                     {

@@ -41,6 +41,7 @@ namespace PTrade.Tests.StockAdvance
                     row.SetAttribute("price_step", "0.01");
                     global.SystemConfig["TradeParams"].Items.Add(row);
                     var user = new SecuUser { FundAccount = "100054", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
+                    TradeApi.CounterRefusalTests.Fund(user.FundAccount, 100000);
                     global.SecuUser = user;
                     global.UserConfig.SetItem("UseDemoData", true);
                     try { user.LoadData(); }
@@ -49,17 +50,18 @@ namespace PTrade.Tests.StockAdvance
                     var parameter = new GrabLimitUpParameter { EntrustBalance = 100000, EntrustHandicap = Handicap.BidPrice1, HandicapOffset = 3, SplitType = SplitTypeEnum.NoSplit };
                     var snapshot = new QuoteSnapshot
                     {
-                        ProdCode = "600554", MarketCode = market, Name = "s", LastPrice = 11m, PreClose = 10m, UpPrice = 11m, DownPrice = 9m,
-                        BidInfos = { new BidOfferInfo { No = 0, Price = 11m, Amount = 5000 } },
+                        ProdCode = "600000", MarketCode = market, Name = "s", LastPrice = 10.2m, PreClose = 9.27m, UpPrice = 10.2m, DownPrice = 8.34m,
+                        BidInfos = { new BidOfferInfo { No = 0, Price = 10.2m, Amount = 5000 } },
                     };
                     var info = new GrabLimitUpMonitorInfo(parameter, snapshot);
                     info.StartMonitor();
 
-                    // 11.00 + 3 ticks is capped at the limit; 100000 / 11 = 9090 shares, 9000 in lots.
-                    Assert.Equal(11.0, info.EntrustPrice, 6);
-                    Assert.Equal(9000, info.EntrustAmount);
+                    // 10.20 + 3 ticks is capped at the limit (below the counter's last price 10.50, so the
+                    // buys stay reported); 100000 / 10.2 = 9803 shares, 9800 in lots.
+                    Assert.Equal(10.2, info.EntrustPrice, 6);
+                    Assert.Equal(9800, info.EntrustAmount);
                     var amounts = TradeHelper.GetSplitAmountList(info.SplitType, SplitModeEnum.SecuSplit, stockType, info.ExchangeType, "0", info.EntrustAmount, true, user.NodeType);
-                    Assert.Equal(9000, amounts.Sum());
+                    Assert.Equal(9800, amounts.Sum());
 
                     var sent = TradeDataTests.Answer(user.BatchEntrust(amounts.Select(a => new EntrustRequest(user)
                     {

@@ -16,7 +16,8 @@ namespace PTrade.Tests.StockAdvance
     // TradeProcessor as the input confirm of the account's company (the T2 stand-in's data file lists
     // no 600570, so the counter refuses the code), TradeHelper decides whether the screen
     // keeps its input. Its order of more than the split threshold is cut by the per-order maximum and
-    // sent as one batch of cash orders (SubmitEntrust, BatchEntrust), which the stand-in numbers. (A
+    // sent as one batch of cash orders (SubmitEntrust, BatchEntrust; of 600000, which a transfer in pays
+    // for), which the stand-in numbers. (A
     // single order goes through PTradeApi.Entrust, whose time default is read through a hidden format
     // string and cannot be parsed, so it is not sent here.)
     public class QuickEntrustTests
@@ -58,9 +59,10 @@ namespace PTrade.Tests.StockAdvance
                     keepRefused = TradeHelper.ProcessInputConfirmResult(new InputConfirmResponse { ErrorNo = -1153 }, false, ref tip);
 
                     amounts = TradeHelper.GetSplitAmountList(SplitTypeEnum.NoSplit, SplitModeEnum.SecuSplit, "0", "1", "0", 250000, true, user.NodeType).ToArray();
+                    TradeApi.CounterRefusalTests.Fund(user.FundAccount, 250000 * 12.5);
                     var orders = amounts.Select(amount => new EntrustRequest(user)
                     {
-                        OpEntrustWay = user.OpEntrustWay, ExchangeType = "1", StockCode = "600570", EntrustPrice = 12.5,
+                        OpEntrustWay = user.OpEntrustWay, ExchangeType = "1", StockCode = "600000", EntrustPrice = 12.5,
                         EntrustAmount = amount, EntrustBs = '1', EntrustProp = "0", StockAccount = "A100018"
                     }).ToList();
                     return TradeDataTests.Answer(user.BatchEntrust(orders));

@@ -38,7 +38,7 @@ namespace PTrade.Tests.StockBasket
                 File.WriteAllLines(path, new[]
                 {
                     "[PTrade]QuoteID,[PTrade]Dopt,[PTrade]Security,[PTrade]Market,[PTrade]Price,[PTrade]Volume,[PTrade]Client,[PTrade]Heartbeat",
-                    "Q1,1,600570,1,12.5,300,10001,0",
+                    "Q1,1,600000,1,12.5,300,10001,0",
                     "Q2,SecuSell,1,2,9.8,200,10001,0",
                     "Q3,FutuBuyOpen,IF2406,F1,3500,1,10001,0",
                 }, Encoding.Default);

@@ -39,8 +39,9 @@ namespace PTrade.Tests.StockBasket
                     TradeDataTests.Run(() =>
                     {
                         var user = new SecuUser { FundAccount = "100019", NodeType = NodeType.UF20, Api = new PTradeApi() };
+                        TradeApi.CounterRefusalTests.Fund(user.FundAccount, 1050);
                         TradeDataTests.Answer(user.Api.OptAcctStockEntrustAsync(new OptAcctStockEntrustRequest(user) { CoverFlag = "0", CoverContractId = "600570", CoverQuantity = "100" }, afterHours));
-                        return user.Api.EntrustAsync(new EntrustRequest(user) { ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0" }, buy);
+                        return user.Api.EntrustAsync(new EntrustRequest(user) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0" }, buy);
                     });
                     Assert.True(done.Wait(20000), "no answer to the buy");
                 }

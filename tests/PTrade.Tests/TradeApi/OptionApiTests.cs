@@ -30,7 +30,7 @@ namespace PTrade.Tests.TradeApi
         {
             return new OptionEntrustRequest(null)
             {
-                FundAccount = fundAccount, ExchangeType = "1", OptionCode = "10004321",
+                FundAccount = fundAccount, ExchangeType = "1", OptionCode = "10004001",
                 EntrustAmount = 3, EntrustPrice = 0.1234, EntrustBS = '1', EntrustOC = 'O'
             };
         }
@@ -69,7 +69,7 @@ namespace PTrade.Tests.TradeApi
             Assert.Matches(@"^\d+&1$", answer.Response.EntrustNo);
             Assert.NotNull(local);
             Assert.Equal(answer.Response.EntrustNo, local.EntrustNo);
-            Assert.Equal("10004321", local.OptionCode);
+            Assert.Equal("10004001", local.OptionCode);
             Assert.Equal(3, local.EntrustAmount);
             Assert.Equal('0', local.EntrustStatus);
         }
@@ -84,7 +84,10 @@ namespace PTrade.Tests.TradeApi
                 var user = new OptionUser { FundAccount = "880001", NodeType = NodeType.UST, Api = new OptionApi(Connect()) };
                 var company = CompanyService.Instance.GetCompany(user);
                 Assert.IsType<USTCompany>(company);
-                return Await(company.OptionExerciseEntrust(Order("880001")));
+                // The exercise names the holder account of the stand-in's option account 10003.
+                var exercise = Order("880001");
+                exercise.StockAccount = "A000010003";
+                return Await(company.OptionExerciseEntrust(exercise));
             });
 
             Assert.False(answer.HasError, answer.ErrorInfo);

@@ -124,7 +124,9 @@ namespace PTrade.Tests.TradeApi
         {
             var api = Connect();
 
-            var exercise = api.UstExercise(Order(0));
+            var order = Order(0);
+            order.StockAccount = "A000010003";
+            var exercise = api.UstExercise(order);
 
             Assert.True(exercise.Wait(10000), "the exercise did not end");
             Assert.True(exercise.Result.HasError);

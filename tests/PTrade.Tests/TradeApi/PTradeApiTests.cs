@@ -69,15 +69,16 @@ namespace PTrade.Tests.TradeApi
         }
 
         /// <summary>
-        /// The number of a buy of account 100001 that stays reported (the counter prices 600570 at
-        /// nothing), sent as the split orders send it (SecuUser.BatchEntrust).
+        /// The number of a buy of account 100001 (funded by a transfer in) that stays reported (below
+        /// 600000's last price), sent as the split orders send it (SecuUser.BatchEntrust).
         /// </summary>
         private static string ReportedOrder() => Infrastructure.TradeDataTests.Run(() =>
         {
+            CounterRefusalTests.Fund("100001", 1000);
             var user = new Bribebex.PBOXFAST.Infrastructure.SecuUser { FundAccount = "100001", Api = new PTradeApi() };
             var sent = Infrastructure.TradeDataTests.Answer(user.BatchEntrust(new System.Collections.Generic.List<EntrustRequest>
             {
-                new EntrustRequest(user) { StockAccount = "A100001", ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = EntrustBs.Buy }
+                new EntrustRequest(user) { StockAccount = "A100001", ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.0, EntrustBs = EntrustBs.Buy }
             }));
             return Assert.Single(sent.Response.Responses).EntrustNo.Split(':')[0];
         });
@@ -162,9 +163,10 @@ namespace PTrade.Tests.TradeApi
                 UfxCallback.OnErrorResponse += failed;
                 try
                 {
+                    CounterRefusalTests.Fund("100001", 300 * 12.5);
                     var request = new EntrustRequest(null)
                     {
-                        FundAccount = "100001", StockAccount = "A100001", ExchangeType = "1", StockCode = "600570",
+                        FundAccount = "100001", StockAccount = "A100001", ExchangeType = "1", StockCode = "600000",
                         EntrustAmount = 300, EntrustPrice = 12.5, EntrustBs = EntrustBs.Buy
                     };
 
@@ -206,7 +208,7 @@ namespace PTrade.Tests.TradeApi
                 {
                     // Keyed by number and exchange, as a listed order may be.
                     var no = ReportedOrder();
-                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = no + ":1" };
+                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600000", EntrustNo = no + ":1" };
 
                     Assert.Equal(92002, api.WithdrawAsync(request, 92002));
                     Assert.True(done.Wait(10000), "no answer to the cancel");
@@ -228,7 +230,7 @@ namespace PTrade.Tests.TradeApi
         {
             var api = Connect();
             var no = ReportedOrder();
-            var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustNo = no + "&1" };
+            var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600000", EntrustNo = no + "&1" };
 
             var cancel = api.Withdraw(request);
 

@@ -39,18 +39,18 @@ namespace PTrade.Tests.TradeApi
                     Assert.False(login.HasError, login.ErrorInfo);
                     var request = new SwapSecuEntrustRequest(null)
                     {
-                        UserToken = login.Response.UserToken, FundAccount = "10005", ContractId = "SW-ORDER-1", SecurityCode = "600570",
-                        ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 300, EntrustPrice = 12.5
+                        UserToken = login.Response.UserToken, FundAccount = "10005", ContractId = "SW-ORDER-1", SecurityCode = "600000",
+                        ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 300, EntrustPrice = 10.0
                     };
                     var result = api.SwapSecuEntrust(request).Result;
 
                     Assert.False(result.HasError, result.ErrorInfo);
                     Assert.NotNull(handedOn);
-                    Assert.Equal("600570", handedOn.StockCode);
+                    Assert.Equal("600000", handedOn.StockCode);
                     Assert.Equal("10005", handedOn.FundAccount);
                     Assert.Equal(300, handedOn.EntrustAmount);
                     Assert.Equal(300, handedOn.EntrustingAmount);
-                    Assert.Equal(12.5, handedOn.EntrustPrice);
+                    Assert.Equal(10.0, handedOn.EntrustPrice);
                     Assert.Equal(result.Response.OrderId, handedOn.EntrustNo);
                 }
                 finally

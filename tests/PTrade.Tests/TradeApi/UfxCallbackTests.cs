@@ -40,7 +40,7 @@ namespace PTrade.Tests.TradeApi
                     packer.AddField(CommConstants.T2_EntrustAmount, T2PackerFieldType.Int);
                     packer.AddField(CommConstants.T2_EntrustPrice, T2PackerFieldType.Double);
                     packer.AddValue("10001");
-                    packer.AddValue("600570");
+                    packer.AddValue("600000");
                     packer.AddValue(100);
                     packer.AddValue(12.5);
                 });
