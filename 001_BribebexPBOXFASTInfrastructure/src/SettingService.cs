@@ -219,6 +219,15 @@ namespace Bribebex.PBOXFAST.Infrastructure
             return stations.First();
         }
 
+        /// <summary>
+        /// The station of the current trade group at an "ip:port" address (the shell's status bar
+        /// shows the one that T2 is connected to).
+        /// </summary>
+        public static ConfigItem ReadCurrentTradeStation(string address)
+        {
+            return ReadCurrentTradeGroup().Items.Find(item => $"{item.GetAttribute("ip")}:{item.GetAttribute("port")}" == address);
+        }
+
         public static ConfigItem ReadCurrentTradeGroup()
         {
             var stations = ReadTradeStations();

@@ -49,6 +49,23 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         }
 
         /// <summary>
+        /// The query screen's cancel of an intention order (QueryIntentionEntrustViewModel).
+        /// </summary>
+        public async Task<Reply<IntentionWithdrawResponse>> Withdraw(string stockAccount, string orderId)
+        {
+            // The request carries the service's current user and token, so it acts for whoever is
+            // logged in at the time of the click.
+            var req = new IntentionWithdrawRequest(User)
+            {
+                UserToken = UserToken,
+                StockAccount = stockAccount,
+                OrderId = orderId,
+                OriginalOrderId = orderId
+            };
+            return await Api.IntentionWithdraw(req);
+        }
+
+        /// <summary>
         /// 查延期委托
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -59,7 +59,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                             MessageBox.Error("该委托单不可撤销");
                             return;
                         }
-                        var reply = await Withdraw(info.StockAccount, info.OrderId);
+                        var reply = await Service.Withdraw(info.StockAccount, info.OrderId);
                         if (reply.HasError)
                         {
                             MessageBox.Error(reply.ErrorInfo);
@@ -76,19 +76,6 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             }
         }
 
-        private async Task<Reply<IntentionWithdrawResponse>> Withdraw(string stockAccount, string orderId)
-        {
-            // The request carries the service's current user and token, so it acts for whoever is
-            // logged in at the time of the click.
-            var req = new IntentionWithdrawRequest(Service.User)
-            {
-                UserToken = Service.UserToken,
-                StockAccount = stockAccount,
-                OrderId = orderId,
-                OriginalOrderId = orderId
-            };
-            return await Service.Api.IntentionWithdraw(req);
-        }
         public ICommand ReentrustCommand
         {
             get

@@ -302,10 +302,9 @@ namespace Bribebex.PTrade.Shell.ViewModels
         /// </summary>
         private void InitTradeAddress()
         {
-            var currConfigGroup = SettingService.ReadCurrentTradeGroup();
             // The configured entry is matched by the "ip:port" string equal to the T2 server
             // address. The display text is then built from that entry's name, ip and port.
-            var currConfigItem = currConfigGroup.Items.Find(item => $"{item.GetAttribute("ip")}:{item.GetAttribute("port")}" == UcfContext.T2.ServerAddress);
+            var currConfigItem = SettingService.ReadCurrentTradeStation(UcfContext.T2.ServerAddress);
             TradeAddressInfo = $"{currConfigItem.Name} {currConfigItem.GetAttribute("ip")}:{currConfigItem.GetAttribute("port")}";
         }
 
@@ -338,8 +337,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
                 if (isConnected)
                 {
                     TradeConnect = StationStatus.Success;
-                    var currConfigGroup = SettingService.ReadCurrentTradeGroup();
-                    var currConfigItem = currConfigGroup.Items.Find(item => $"{item.GetAttribute("ip")}:{item.GetAttribute("port")}" == t2.ServerAddress);
+                    var currConfigItem = SettingService.ReadCurrentTradeStation(t2.ServerAddress);
                     TradeAddressInfo = $"{currConfigItem.Name} {currConfigItem.GetAttribute("ip")}:{currConfigItem.GetAttribute("port")}";
 
                     // The success notice restarts the 120-second window, so a disconnect shortly

@@ -59,7 +59,8 @@ namespace PTrade.Tests.BorrowSecuChannel
 
         // Two intentions of the credit account, and one of no amount (refused): the screens' query
         // (RefreshIntentionEntrustInfos, for each holder account) lists the two, and the query screen's
-        // cancel (IntentionWithdraw) cancels one, which the query then shows cancelled.
+        // cancel (QueryIntentionEntrustViewModel's, for the row chosen) cancels one, which the query
+        // then shows cancelled.
         [Fact]
         public void TheIntentionsOfTheCreditAccountAreListedAndOneIsCancelled()
         {
@@ -79,7 +80,8 @@ namespace PTrade.Tests.BorrowSecuChannel
                 Assert.False(service.RefreshIntentionEntrustInfos().Result.HasError);
                 Assert.Equal(new[] { 1000, 2000 }, service.IntentionEntrustInfos.Where(i => i.OrderId == first || i.OrderId == second).Select(i => i.EntrustAmount));
 
-                var cancel = service.Api.IntentionWithdraw(new IntentionWithdrawRequest(service.User) { StockAccount = "E000010002", OrderId = first, OriginalOrderId = first }).Result;
+                var row = service.IntentionEntrustInfos.Single(i => i.OrderId == first);
+                var cancel = service.Withdraw(row.StockAccount, row.OrderId).Result;
                 Assert.False(cancel.HasError, cancel.ErrorInfo);
                 Assert.Equal(first, cancel.Response.OrderId);
                 service.RefreshIntentionEntrustInfos().Wait();

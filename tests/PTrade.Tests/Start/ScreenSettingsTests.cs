@@ -42,9 +42,8 @@ namespace PTrade.Tests.Start
             // The login connects T2 to the group's stations by address and port; the shell's status bar
             // (BottomViewModel.InitTradeAddress, a WPF plug-in) finds the connected one by ip and port.
             LoginTests.LogIn();
-            var station = TradeDataTests.Run(() => SettingService.ReadCurrentTradeGroup().Items.Find(item =>
-                $"{item.GetAttribute("ip")}:{item.GetAttribute("port")}" == TORREBEX.WPF.Core.UcfContext.T2.ServerAddress));
-            Assert.Equal("LocalT2 127.0.0.1:9002", $"{station.Name} {station.GetAttribute("ip")}:{station.GetAttribute("port")}");
+            var station = TradeDataTests.Run(() => SettingService.ReadCurrentTradeStation(TORREBEX.WPF.Core.UcfContext.T2.ServerAddress));
+            Assert.Equal(("LocalT2", "127.0.0.1", "9002"), (station.Name, station.GetAttribute("ip"), station.GetAttribute("port")));
         }
 
         [Fact]
