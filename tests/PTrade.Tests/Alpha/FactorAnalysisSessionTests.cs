@@ -76,9 +76,9 @@ namespace PTrade.Tests.Alpha
         [Fact]
         public void TheStockModelSessionsLogInToTheShippedAlphaService()
         {
+            // Each request that the sessions send to the shipped service carries the company cookie of the login.
             var login = WebResponseHelper.Login("example", "example", "c1");
-            Assert.Equal("example", login.operator_no);
-            Assert.Equal("c1", login.company_id);
+            Assert.Equal("company_id=c1", login.CookieContainer.GetCookieHeader(new Uri(AlphaStandIn.Server.Host)));
         }
 
         [Fact]

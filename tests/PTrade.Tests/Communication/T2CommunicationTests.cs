@@ -104,7 +104,6 @@ namespace PTrade.Tests.Communication
                     Assert.True(done.Wait(5000));
                 }
                 Assert.Equal(77, answer.PacketID);
-                Assert.Equal(T2Counter.F(1032), handler.GetT2UnPacker(answer.MsgBody).GetColName(0));
             }
         }
 

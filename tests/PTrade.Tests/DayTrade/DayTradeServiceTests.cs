@@ -13,7 +13,8 @@ namespace PTrade.Tests.DayTrade
     // orders already sent, and one past it is refused with the amount left, never reaching the counter.
     public class DayTradeServiceTests
     {
-        // The logged-in account's holding of 600000 at the stand-in; the sells stay reported (above the last price).
+        // The logged-in account's holding of 600000 at the stand-in: a sell of 100 (it stays reported, above the last price),
+        // then one of the whole holding, which is past what is left.
         [Fact]
         public void ADayTradeOrderOnAHeldStockGetsItsNumberAndOnePastWhatIsLeftOfTheQuotaIsRefused()
         {
@@ -24,14 +25,14 @@ namespace PTrade.Tests.DayTrade
                 TradeDataTests.Query(() => secu.TradeData.QueryPositionInfo());
                 int amount = secu.TradeData.PositionInfos.Single(p => p.StockCode == "600000").HoldAmount;
                 var service = new DayTradeSecuService();
-                return (amount, service.Entrust("600000", "1", 10.8, amount - 100, '2', "0").Result, service.Entrust("600000", "1", 10.8, 200, '2', "0").Result);
+                return (amount, service.Entrust("600000", "1", 10.8, 100, '2', "0").Result, service.Entrust("600000", "1", 10.8, amount, '2', "0").Result);
             });
 
             Assert.True(held > 100);
             Assert.False(first.HasError, first.ErrorInfo);
             Assert.Matches("^[0-9]+$", ((Reply<EntrustResponse>)first).Response.EntrustNo);
-            Assert.Contains("当日可委托数量：100", second.ErrorInfo);
-            // The first sell holds back all but 100 of the holding: it is cancelled, so the tests that follow (a pledge) find theirs.
+            Assert.Contains($"当日可委托数量：{held - 100}", second.ErrorInfo);
+            // The sell sent is cancelled: the holding is left as it was.
             var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.Withdraw(new WithdrawRequest(secu) { EntrustNo = ((Reply<EntrustResponse>)first).Response.EntrustNo, ExchangeType = "1", EntrustProp = "0" })));
             Assert.False(cancel.HasError, cancel.ErrorInfo);
         }

@@ -111,21 +111,19 @@ namespace PTrade.Tests.Login
 
         /// <summary>
         /// The credit user as the account panel logs it in beside the PTrade securities user, with
-        /// PTrade on (LoginHelper.CreditLogin as a further account, once); the credit account
-        /// that the other tests logged in stays the listed one.
+        /// PTrade on (LoginHelper.CreditLogin as a further account, once); the accounts listed
+        /// before are listed again afterwards, and none of them is logged out.
         /// </summary>
         internal static CreUser CreditLogInOnPTrade()
         {
             if (ptradeCredit != null) return ptradeCredit;
-            // The credit user of the shipped settings logs in first, so that it is the one listed again
-            // afterwards (CreditLogIn would otherwise find this one listed and take it as its own).
-            CreditLogIn();
             var secu = LogInOnPTrade();
             return Infrastructure.TradeDataTests.Run(() =>
             {
                 var global = PTradeCore.CoreGlobal.Global;
                 var before = global.SecuUser;
-                var listed = MultiAccountService.GetUser(UserType.Credit, "10002");
+                var listed = MultiAccountService.Instance.MultiCreUsers.ToList();
+                MultiAccountService.Instance.MultiCreUsers.Clear();
                 global.UserConfig.SetItem("System/EnablePTrade", true);
                 try
                 {
@@ -138,7 +136,8 @@ namespace PTrade.Tests.Login
                 {
                     global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
                     global.SecuUser = before;
-                    if (listed != null) MultiAccountService.AddUser(UserType.Credit, listed);
+                    MultiAccountService.Instance.MultiCreUsers.Clear();
+                    listed.ForEach(MultiAccountService.Instance.MultiCreUsers.Add);
                 }
             });
         }

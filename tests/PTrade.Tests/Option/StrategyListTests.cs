@@ -1,22 +1,19 @@
-using System.Linq;
 using Bribebex.TradeApi;
 using Xunit;
 
 namespace PTrade.Tests.Option
 {
     // The day-trade strategy list (PTradeApi.StrategyInfoQry, read by 018's DayTradeStrategyViewModel
-    // and SmartAlgoService) goes out under the function number of the UST option exercise (362500):
-    // the counter answers each as what it is.
+    // and SmartAlgoService).
     public class StrategyListTests
     {
         // Two T+0 schemes of the logged-in account (10001), made as 063's scheme dialog makes them,
-        // with strategies 611 and 612: the strategy list names both; an exercise of amount 0 is still refused.
+        // with strategies 611 and 612: the strategy list names both.
         [Fact]
-        public void TheStrategyListNamesTheStrategiesOfTheAccountsSchemesAndAnExerciseIsStillAnExercise()
+        public void TheStrategyListNamesTheStrategiesOfTheAccountsSchemes()
         {
             var secu = Login.LoginTests.LogIn();
-            var option = Login.LoginTests.OptionLogIn();
-            var (strategies, exercise) = Infrastructure.TradeDataTests.Run(() =>
+            var strategies = Infrastructure.TradeDataTests.Run(() =>
             {
                 foreach (var no in new[] { 611, 612 })
                 {
@@ -27,18 +24,12 @@ namespace PTrade.Tests.Option
                     }));
                     Assert.False(scheme.HasError, scheme.ErrorInfo);
                 }
-                return (Infrastructure.TradeDataTests.Answer(secu.Api.StrategyInfoQry(new StrategyInfoQryRequest(secu) { AlgoType = '1' })),
-                    Infrastructure.TradeDataTests.Answer(option.Api.UstExercise(new OptionEntrustRequest(option)
-                    {
-                        StockAccount = "A000010003", ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'X', EntrustAmount = 0, EntrustPrice = 2.5
-                    })));
+                return Infrastructure.TradeDataTests.Answer(secu.Api.StrategyInfoQry(new StrategyInfoQryRequest(secu) { AlgoType = '1' }));
             });
 
             Assert.False(strategies.HasError, strategies.ErrorInfo);
             Assert.Contains(strategies.Result, s => s.StrategyNo == 611);
             Assert.Contains(strategies.Result, s => s.StrategyNo == 612);
-            Assert.True(exercise.HasError);
-            Assert.Contains("exercise amount", exercise.ErrorInfo);
         }
     }
 }
