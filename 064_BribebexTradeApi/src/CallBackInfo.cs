@@ -29,5 +29,9 @@ namespace Bribebex.TradeApi
         /// T2数据接口
         /// </summary>
         public IT2DataHandler DataHandler { get; set; }
+        /// <summary>
+        /// The calling API's key of the order of the reply (UfxFunction.EntrustKey).
+        /// </summary>
+        public Func<string, string, string> EntrustKey { get; set; }
     }
 }

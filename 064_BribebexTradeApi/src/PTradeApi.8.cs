@@ -18,14 +18,15 @@ namespace Bribebex.TradeApi
 		}
 		/// <summary>
 		/// Sends an order without waiting for the answer and returns the request id; the answer
-		/// comes through UfxCallback. An explicit stock account in the request wins; only a null or
-		/// empty one is looked up by exchange type.
+		/// comes through UfxCallback, keyed as QueryEntrust keys its rows (by the number and the
+		/// request's exchange type, as for the other orders below). An explicit stock account in
+		/// the request wins; only a null or empty one is looked up by exchange type.
 		/// </summary>
 		public int EntrustAsync(EntrustRequest request, int requestId)
 		{
 			string text = string.IsNullOrEmpty(request.StockAccount) ? this.GetStockAccount(request.ExchangeType) : request.StockAccount;
 			var packing = new EntrustPacking { request = request, requestId = requestId, stockAccount = text };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362200, PackerHandler = packing.PackEntrust }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362200, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = packing.PackEntrust }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Sends with an account always looked up by exchange type.
@@ -48,7 +49,7 @@ namespace Bribebex.TradeApi
 		public int MarginEntrustAsync(MarginEntrustRequest request, int requestId)
 		{
 			var capture = new MarginEntrustCapture { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362300, PackerHandler = capture.PackMarginEntrust }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362300, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = capture.PackMarginEntrust }.CallAsync(requestId, null);
 		}
 		public int MarginWithdrawAsync(MarginWithdrawRequest request, int requestId)
 		{
@@ -59,7 +60,7 @@ namespace Bribebex.TradeApi
 		public int MarginAssureCommitAsync(MarginAssureCommitRequest request, int requestId)
 		{
 			var payload = new MarginAssureCommitPayload { request = request, requestId = requestId };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362302, PackerHandler = payload.PackMarginAssureCommit }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362302, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = payload.PackMarginAssureCommit }.CallAsync(requestId, null);
 		}
 		public int HKEntrustAsync(EntrustRequest request, int requestId)
 		{
@@ -92,7 +93,7 @@ namespace Bribebex.TradeApi
 		{
 			string stockAccount = string.IsNullOrEmpty(request.StockAccount) ? this.GetStockAccount(request.ExchangeType) : request.StockAccount;
 			var capture = new EntrustCapture { request = request, requestId = requestId, stockAccount = stockAccount };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362213, PackerHandler = capture.PackEntrust }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362213, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = capture.PackEntrust }.CallAsync(requestId, null);
 		}
 		public int QueryCapitalAsync(CapitalQryRequest request, int requestId)
 		{
@@ -105,7 +106,7 @@ namespace Bribebex.TradeApi
 		public int ETFApplyAsync(ETFApplyRequest request, int requestId)
 		{
 			var call = new EtfApplyCall { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType), reply = new Reply<EntrustResponse>(), Api = this };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362202, PackerHandler = call.PackEtfApply, UnPackerHandler = call.UnpackEntrustNo, ExceptionHandler = call.HandleError }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362202, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = call.PackEtfApply, UnPackerHandler = call.UnpackEntrustNo, ExceptionHandler = call.HandleError }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Fire-and-forget ETF redemption.
@@ -113,12 +114,12 @@ namespace Bribebex.TradeApi
 		public int ETFRedeemAsync(ETFRedeemRequest request, int requestId)
 		{
 			var call = new EtfRedeemCall { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType), reply = new Reply<EntrustResponse>(), Api = this };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362203, PackerHandler = call.PackEtfRedeem, UnPackerHandler = call.UnpackEntrustNo, ExceptionHandler = call.HandleError }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362203, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = call.PackEtfRedeem, UnPackerHandler = call.UnpackEntrustNo, ExceptionHandler = call.HandleError }.CallAsync(requestId, null);
 		}
 		public int QueryEntrustAsync(EntrustQryRequest request, int requestId)
 		{
 			var call = new EntrustQueryCall { request = request, Api = this };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362800, PackerHandler = call.PackEntrustQuery }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362800, EntrustKey = FormatMessage, PackerHandler = call.PackEntrustQuery }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Parses a pushed order notice. Returns null when the packet holds no rows; the unpacker

@@ -52,10 +52,16 @@ namespace Bribebex.TradeApi
             return main.StockAccount;
         }
 
+        /// <summary>
+        /// Whether this API keys an order by the counter's number alone, as the order query of the
+        /// API that hands its calls on to it (UFTApi) keys its rows; else by number and exchange.
+        /// </summary>
+        internal bool KeyedByNumber { get; set; }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string FormatMessage(string i, string o)
         {
-            var format = @"{0}&{1}";
+            var format = KeyedByNumber ? "{0}" : @"{0}&{1}";
             var message = string.Format(format, i, o);
             return message;
         }
@@ -64,9 +70,8 @@ namespace Bribebex.TradeApi
         private string GetFirstSegment(string i)
         {
             var text = i;
-            // A null input yields null; text without '&' or ':' comes back whole. The order list
-            // keys the orders of the order query by "number&exchange" and those of the order
-            // callback by "number:exchange".
+            // A null input yields null; text without '&' or ':' comes back whole. The order lists
+            // key an order by "number&exchange" (FormatMessage) or by its number alone.
             return text?.Split('&', ':')[0];
         }
 

@@ -52,7 +52,7 @@ namespace Bribebex.TradeApi
         {
             get
             {
-                ptrade = ptrade ?? new PTradeApi();
+                ptrade = ptrade ?? new PTradeApi { KeyedByNumber = true };
                 ptrade.SysNodeId = SysNodeId;
                 ptrade.StockAccountInfos = StockAccountInfos;
                 ptrade.ClientName = ClientName;
@@ -275,6 +275,7 @@ namespace Bribebex.TradeApi
         public Task<Reply<MultiStrategyDataSetResponse>> MultiStrategyDataSet(MultiStrategyDataSetRequest request) => PTrade.MultiStrategyDataSet(request);
         public Task<Reply<StratetgyFavoriteResponse>> StratetgyFavorite(StratetgyFavoriteRequest request) => PTrade.StratetgyFavorite(request);
         public Task<Reply<StratetgySubscribeResponse>> StratetgySubscribe(StratetgySubscribeRequest request) => PTrade.StratetgySubscribe(request);
+        public Task<Reply<PreSecuprtEntrustQryResponse>> QueryPreSecuprtEntrust(PreSecuprtEntrustQryRequest request) => PTrade.QueryPreSecuprtEntrust(request);
 
         // The pushed order, deal and scheme returns are read as PTradeApi reads them.
         public DealReturn OnDealReturn(byte[] data) => PTrade.OnDealReturn(data);
@@ -291,7 +292,6 @@ namespace Bribebex.TradeApi
         public Task<Reply<ExtcbpAssetQuoteQryResponse>> QueryExtcbpAssetQuote(ExtcbpAssetQuoteQryRequest request) => throw new NotSupportedException();
         public Task<Reply<HKHisDealQryResponse>> QueryHKHisDeal(HKHisDealQryRequest request) => throw new NotSupportedException();
         public Task<Reply<QueryOpStationFormatResponse>> QueryOpStationFormat(QueryOpStationFormatRequest request) => throw new NotSupportedException();
-        public Task<Reply<PreSecuprtEntrustQryResponse>> QueryPreSecuprtEntrust(PreSecuprtEntrustQryRequest request) => throw new NotSupportedException();
         public Task<Reply<EntrustResponse>> SecuEntrustPriceStr(EntrustRequest request) => throw new NotSupportedException();
         public Task<Reply<TerminalNoticeConfirmResponse>> TerminalNoticeConfirm(TerminalNoticeConfirmRequest request) => throw new NotSupportedException();
     }

@@ -75,7 +75,7 @@ namespace Bribebex.TradeApi
         /// <param name="reply"></param>
         /// <param name="functionNo"></param>
         /// <param name="requestNum"></param>
-        internal static void HandleReply(byte[] reply, int functionNo, int requestNum)
+        internal static void HandleReply(byte[] reply, int functionNo, int requestNum, Func<string, string, string> entrustKey = null)
         {
             byte[] request;
             // The request is removed before dispatch so that every reply, including one that fails
@@ -104,7 +104,7 @@ namespace Bribebex.TradeApi
                 case 362303:
                 case 362400:
                 case 362450:
-                    ProcessEntrustReply(unpacker1, unpacker2, functionNo, requestNum);
+                    ProcessEntrustReply(unpacker1, unpacker2, functionNo, requestNum, entrustKey);
                     break;
                 case 362201:
                 case 362212:
@@ -117,7 +117,7 @@ namespace Bribebex.TradeApi
                     ProcessSchemeEntrustReply(unpacker1, unpacker2, functionNo, requestNum);
                     break;
                 case 362800:
-                    ProcessEntrustQryReply(unpacker1, unpacker2, functionNo, requestNum);
+                    ProcessEntrustQryReply(unpacker1, unpacker2, functionNo, requestNum, entrustKey);
                     break;
             }
 
@@ -151,7 +151,7 @@ namespace Bribebex.TradeApi
             OnRiskWarnResponse?.Invoke(warning, functionNo, 0);
         }
 
-        private static void ProcessEntrustReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum)
+        private static void ProcessEntrustReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum, Func<string, string, string> entrustKey)
         {
             // A failed risk check is reported through the error path and no EntrustResponse is
             // raised; the error number is read from the reply, defaulting to 0.
@@ -232,9 +232,11 @@ namespace Bribebex.TradeApi
                     response.FundAccount = unpacker.GetStr(CommConstants.T2_FundAccount, "");//由于响应报文不带有该值，所以从请求报文带过来
                 }
             }
-            // The order is keyed by the counter's number alone, as the order and deal queries key
-            // it, so the reply's row and the query's row of one order are one. A reply with no
-            // number keeps an empty one: the order was not taken.
+            // The order is keyed as the order queries of the API that sent it key it (entrustKey;
+            // by the counter's number alone when it gives none), so the reply's row and the
+            // query's row of one order are one. A reply with no number keeps an empty one: the
+            // order was not taken.
+            if (entrustKey != null && !string.IsNullOrEmpty(response.EntrustNo)) response.EntrustNo = entrustKey(response.EntrustNo, response.ExchangeType);
             OnEntrustResponse?.Invoke(response, functionNo, requestNum);
         }
         private static void ProcessSchemeEntrustReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum)
@@ -263,7 +265,7 @@ namespace Bribebex.TradeApi
             response.SchemeInsCodes = stockCodeList;
             OnSchemeEntrustResponse?.Invoke(response, functionNo, requestNum);
         }
-        private static void ProcessEntrustQryReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum)
+        private static void ProcessEntrustQryReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum, Func<string, string, string> entrustKey)
         {
             // Query replies skip the risk check, because they carry no risk flags to inspect.
             var response = new EntrustQryResponse();
@@ -277,7 +279,9 @@ namespace Bribebex.TradeApi
             // The business balance is read as an int, so any fractional part is not kept.
             response.BusinessBalance = reply.GetInt(CommConstants.T2_BusinessBalance, 0);
             response.WithdrawAmount = reply.GetInt(CommConstants.T2_WithdrawAmount, 0);
-            response.EntrustNo = $"{reply.GetStr(CommConstants.T2_EntrustNo, "")}:{response.ExchangeType}";
+            // Keyed as the order query of the API that asked keys its rows (entrustKey).
+            response.EntrustNo = reply.GetStr(CommConstants.T2_EntrustNo, "");
+            if (entrustKey != null) response.EntrustNo = entrustKey(response.EntrustNo, response.ExchangeType);
 
             OnEntrustQyrResponse?.Invoke(response, functionNo, requestNum);
         }

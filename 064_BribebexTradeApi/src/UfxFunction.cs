@@ -35,7 +35,7 @@ namespace Bribebex.TradeApi
                     // queued with nothing to read them.
                     try
                     {
-                        UfxCallback.HandleReply(info.Buffer, info.FunctionNo, info.RequestId);
+                        UfxCallback.HandleReply(info.Buffer, info.FunctionNo, info.RequestId, info.EntrustKey);
                     }
                     catch (Exception ex)
                     {
@@ -91,6 +91,13 @@ namespace Bribebex.TradeApi
         }
 
         public Action<Exception> ExceptionHandler { get; set; }
+
+        /// <summary>
+        /// The key that an asynchronous call's order reply gives the order, from the counter's
+        /// number and the exchange type, as the calling API's order queries key their rows; unset,
+        /// the counter's number alone.
+        /// </summary>
+        public Func<string, string, string> EntrustKey { get; set; }
 
         /// <summary>
         /// 调用此函数
@@ -339,6 +346,7 @@ namespace Bribebex.TradeApi
                 FunctionNo = FunctionNo,
                 RequestId = requestId,
                 Buffer = esbmsg.MsgBody,
+                EntrustKey = EntrustKey,
                 DataHandler = t2
             });
 

@@ -248,8 +248,9 @@ namespace PTrade.Tests.ProgrammaticT0
                     t0.StrategySchemeInfo = scheme;
                     server.Publish(entrustTopic, account, SchemeEntrust("71064", others, "87"));
                     server.Publish(entrustTopic, account, SchemeEntrust("71064", mine, "88"));
-                    // Beside the pushed order, the list holds the one the scheme's strategy placed at the counter.
-                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "88&1"), 5000));
+                    // Beside the pushed order, the list holds the one the scheme's strategy placed at the counter,
+                    // each keyed by its number as UFTApi's order query keys its rows.
+                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "88"), 5000));
                     Assert.All(t0.EntrustInfos, e => Assert.Equal(mine, e.SchemeNo));
                 }, () =>
                 {

@@ -149,7 +149,8 @@ namespace PTrade.Tests.StockBasket
                 }, requestId));
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(requestId), 10000), "the row got no answer");
                 Assert.Equal(362213, answered[requestId].Key);
-                Assert.Matches("^[0-9]+$", answered[requestId].Value);
+                // Keyed as PTradeApi's order query keys its rows: the number and the exchange.
+                Assert.Matches("^[0-9]+&9$", answered[requestId].Value);
             }
             finally
             {

@@ -79,7 +79,7 @@ namespace PTrade.Tests.TradeApi
             {
                 new EntrustRequest(user) { StockAccount = "A100001", ExchangeType = "1", StockCode = "600570", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = EntrustBs.Buy }
             }));
-            return Assert.Single(sent.Response.Responses).EntrustNo.Split(':')[0];
+            return Assert.Single(sent.Response.Responses).EntrustNo.Split('&')[0];
         });
 
         private static byte[] Read(Stream stream, int length)
@@ -257,12 +257,12 @@ namespace PTrade.Tests.TradeApi
             });
 
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
-            var no = Assert.Single(bought.Response.Responses).EntrustNo.Split(':')[0];
+            var no = Assert.Single(bought.Response.Responses).EntrustNo.Split('&')[0];
             var data = (Bribebex.PBOXFAST.Infrastructure.SecuTradeData)secu.TradeData;
             Assert.Contains(data.EntrustDictionary.Values, e => e.EntrustNo.StartsWith(no + "&") && e.BusinessAmount == 100);
             Assert.Contains(data.GetDealInfos(d => d.StockCode == "600000"), d => d.BusinessAmount == 100 && d.BusinessPrice == 10.5);
             Assert.Contains(data.PositionInfos, p => p.StockCode == "600000" && p.CurrentAmount > 0);
-            // PTradeApi's fund rows carry the available funds by exchange type, and no money type.
+            // PTradeApi's fund rows carry the funds of all exchanges under exchange type "0".
             Assert.Contains(data.CapitalInfos, c => c.ExchangeType == "0");
         }
 

@@ -105,10 +105,11 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal(1, batch.Response.SuccessNum);
             Assert.Equal(1, batch.Response.FailNum);
             Assert.Equal("01", batch.Response.EntrustResult);
-            Assert.Matches("^[0-9]+&1\\|\\|$", batch.Response.EntrustNoStr);
+            // Numbered as UFTApi's order query numbers its rows.
+            Assert.Matches("^[0-9]+\\|\\|$", batch.Response.EntrustNoStr);
             // The numbered part is an order of the counter's book, which the order query reads back filled.
             Trade(secu => data.QueryEntrustInfo());
-            var entrust = data.EntrustDictionary[batch.Response.EntrustNoStr.Split('&')[0]];
+            var entrust = data.EntrustDictionary[batch.Response.EntrustNoStr.Split('|')[0]];
             Assert.Equal('8', entrust.EntrustStatus);
             Assert.Equal(100, entrust.EntrustAmount);
         }
