@@ -64,6 +64,9 @@ namespace Bribebex.TradeApi
                     var obj = new CapitalQryResponse
                     {
                         EnableBalance = unpacker.GetDouble("FARVal0".TranslateCode()),
+                        CurrentBalance = unpacker.GetDouble("CurrentBalance".TranslateCode()),
+                        MarketValue = unpacker.GetDouble("MarketValue".TranslateCode()),
+                        MoneyType = unpacker.GetStr("MoneyType".TranslateCode()),
                         ExchangeType = unpacker.GetStr("33001".TranslateCode(), "exchange_type".TranslateCode()),
                     };
                     entity.Add(obj);

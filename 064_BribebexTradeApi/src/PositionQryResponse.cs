@@ -1571,7 +1571,10 @@ namespace Bribebex.TradeApi
 				moneyType = value;
 			}
 		}
-		public double BusinessPrice { get; set; }
+		/// <summary>
+		/// The cost price under the name that PTradeApi's holding query reads it by (business_price).
+		/// </summary>
+		public double BusinessPrice { get => CostPrice; set => CostPrice = value; }
 		public int FreezeAmount { get; set; }
 		public char RealStatus { get; set; }
 		public char RealType { get; set; }

@@ -117,8 +117,13 @@ namespace T2Sdk
                         { "market_value", h.Amount * LastPrice(h.Code) }, { "enable_amount", EnableAmount(account, h) }, { "position_str", position }, { "account_code", "" }
                     }, "last_flag");
             };
-            // The funds of all exchanges in one row, under exchange type "0".
-            functions[362840] = r => new[] { new T2Row { { "farval0", EnableBalance(Account(r.Str("fund_account"))) }, { "33001", "0" } } };
+            // The funds of all exchanges in one row, under exchange type "0" and money type "0", with
+            // the market value of the holdings, as UFTApi's funds (332255) are answered.
+            functions[362840] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return new[] { new T2Row { { "farval0", EnableBalance(account) }, { "current_balance", account.Balance }, { "market_value", account.MarketValue(this) }, { "money_type", "0" }, { "33001", "0" } } };
+            };
             // InputConfirm (the order panels' confirm of a code with PTrade on): a stock of the data
             // file, its limits a tenth either side of its last price, and what of it the account may sell.
             functions[362805] = r =>
@@ -398,7 +403,7 @@ namespace T2Sdk
         {
             { "init_date", order.Date }, { "entrust_no", order.No.ToString() }, { "fund_account", fundAccount }, { "exchange_type", order.ExchangeType },
             { "stk_account", StockAccount(fundAccount, order) }, { "stock_name", order.Name }, { "stock_code", order.Code }, { "entrust_bs", order.Bs },
-            { "entrust_prop", order.Prop }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
+            { "entrust_prop", order.Prop }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
             { "real_type", '0' }, { "real_status", '0' }, { "business_time", time }, { "position_str", position }, { "entrust_type", '0' }, { "account_code", "" }, { "entrust_reference", "" }
         };
     }

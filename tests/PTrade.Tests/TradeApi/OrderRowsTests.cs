@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
+using Xunit;
+
+namespace PTrade.Tests.TradeApi
+{
+    // The order lists of the logged-in cash and credit users (SecuTradeData, CreTradeData), under
+    // the trade API of the shipped settings (UFTApi) and with PTrade on (PTradeApi): an order of
+    // each kind the panels send (a plain one and the parts of a split, as the order panels send
+    // them through the user, the parts of a batch, a plain margin order and a margin split)
+    // is one row, keyed as the pushed answer keyed it, a filled one is not offered for cancel and
+    // an open one is cancelled through it.
+    public class OrderRowsTests
+    {
+        private static string Number(string key) => key.Split('&', ':')[0];
+
+        // The rows of a list that stand for each order, by the counter's number.
+        private static List<List<T>> Rows<T>(IDictionary<string, T> list, IEnumerable<string> orders) =>
+            orders.Select(o => list.Where(r => Number(r.Key) == Number(o)).Select(r => r.Value).ToList()).ToList();
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void EachOrderIsOneRowOfItsListFilledOnesAreNotCancellableAndOpenOnesAreCancelled(bool ptrade)
+        {
+            var secu = ptrade ? LoginTests.LogInOnPTrade() : LoginTests.LogIn();
+            var credit = ptrade ? LoginTests.CreditLogInOnPTrade() : LoginTests.CreditLogIn();
+            var data = (SecuTradeData)secu.TradeData;
+            var creditData = (CreTradeData)credit.TradeData;
+            // 600000's last price at the stand-in is 10.50: a buy at it fills, one below it stays open.
+            EntrustRequest Buy(double price) => new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = price, EntrustBs = EntrustBs.Buy, EntrustProp = "0" };
+            MarginEntrustRequest CreditBuy(double price) => new MarginEntrustRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = price, EntrustBs = '1', EntrustProp = "0", EntrustType = '0' };
+
+            var (filled, open, creditFilled, creditOpen) = TradeDataTests.Run(() =>
+            {
+                var plain = TradeDataTests.Answer(secu.BatchEntrust(new[] { Buy(10.5) }));
+                var split = TradeDataTests.Answer(secu.BatchEntrust(new[] { Buy(10.0), Buy(10.0) }));
+                var batch = TradeDataTests.Answer(secu.Api.SecuBatchEntrust(new SecuBatchEntrustRequest(secu)
+                {
+                    EntrustNum = 2, ExchangeTypeStr = "11", EntrustBsStr = "11", StockCodeStr = "600000|600000|", EntrustPriceStr = "10.5|10.0|", EntrustAmountStr = "100|100|", EntrustPropStr = "00"
+                }));
+                var creditPlain = TradeDataTests.Answer(credit.Api.MarginEntrust(CreditBuy(10.5)));
+                var creditSplit = TradeDataTests.Answer(credit.BatchEntrust(new List<MarginEntrustRequest> { CreditBuy(10.0), CreditBuy(10.0) }));
+                foreach (var reply in new Reply[] { plain, split, batch, creditPlain, creditSplit }) Assert.False(reply.HasError, reply.ErrorInfo);
+                var parts = batch.Response.EntrustNoStr.Split('|');
+                return (new[] { plain.Response.Responses[0].EntrustNo, parts[0] }, split.Response.Responses.Select(r => r.EntrustNo).Concat(new[] { parts[1] }).ToList(),
+                    new[] { creditPlain.Response.EntrustNo }, creditSplit.Response.Responses.Select(r => r.EntrustNo).ToList());
+            });
+            var orders = filled.Concat(open).ToList();
+            var creditOrders = creditFilled.Concat(creditOpen).ToList();
+            TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
+            TradeDataTests.Run(() => TradeDataTests.Query(() => creditData.QueryEntrustInfo()));
+
+            // The cancel-all of each list: the rows of these orders that it offers for cancel.
+            var chosen = Rows(data.EntrustDictionary, orders).SelectMany(r => r).Where(e => e.CanCancel).ToList();
+            var creditChosen = Rows(creditData.EntrustDictionary, creditOrders).SelectMany(r => r).Where(e => e.CanCancel).ToList();
+            Assert.Equal(open.Select(Number).OrderBy(n => n), chosen.Select(e => Number(e.EntrustNo)).OrderBy(n => n));
+            Assert.Equal(creditOpen.Select(Number).OrderBy(n => n), creditChosen.Select(e => Number(e.EntrustNo)).OrderBy(n => n));
+            var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.BatchWithdraw(chosen.ConvertAll(e => new WithdrawRequest(secu) { EntrustNo = e.EntrustNo, EntrustProp = e.EntrustProp, ExchangeType = e.ExchangeType }))));
+            var creditCancel = TradeDataTests.Run(() => TradeDataTests.Answer(credit.BatchWithdraw(creditChosen.ConvertAll(e => new MarginWithdrawRequest(credit) { EntrustNo = e.EntrustNo, ExchangeType = e.ExchangeType }))));
+            Assert.Equal((open.Count, 0), (cancel.Response.SuccessNum, cancel.Response.FailNum));
+            Assert.Equal((creditOpen.Count, 0), (creditCancel.Response.SuccessNum, creditCancel.Response.FailNum));
+
+            TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
+            TradeDataTests.Run(() => TradeDataTests.Query(() => creditData.QueryEntrustInfo()));
+            var rows = Rows(data.EntrustDictionary, orders);
+            var creditRows = Rows(creditData.EntrustDictionary, creditOrders);
+            Assert.All(rows, r => Assert.Single(r));
+            Assert.All(creditRows, r => Assert.Single(r));
+            // Each row shows its order's status, amount and price.
+            Assert.Equal(filled.Select(o => '8').Concat(open.Select(o => '6')), rows.Select(r => r[0].EntrustStatus));
+            Assert.Equal(new[] { 10.5, 10.5, 10.0, 10.0, 10.0 }, rows.Select(r => r[0].EntrustPrice));
+            Assert.All(rows, r => Assert.Equal(100, r[0].EntrustAmount));
+            Assert.Equal(creditFilled.Select(o => '8').Concat(creditOpen.Select(o => '6')), creditRows.Select(r => r[0].EntrustStatus));
+        }
+    }
+}
