@@ -16,8 +16,10 @@ namespace PTrade.Tests.PTradeCore
             var events = new EventAggregator();
             var routes = new List<RouteMessage>();
             events.GetEvent<PubSubEvent<RouteMessage>>().Subscribe(routes.Add);
+            // The shared Global is made first: making it sets the IoC that the program's background work uses.
+            var global = CoreGlobal.Global;
             var before = IoC.GetInstance;
-            IoC.GetInstance = (service, key) => service == typeof(IEventAggregator) ? events : service == typeof(IGlobal) ? CoreGlobal.Global : null;
+            IoC.GetInstance = (service, key) => service == typeof(IEventAggregator) ? events : service == typeof(IGlobal) ? global : null;
             try
             {
                 RouteHelper.Route("Trade", "StockEntrustViewModel", 600000);
