@@ -249,11 +249,12 @@ namespace PTrade.Tests.ProgrammaticT0
                     Assert.Equal('3', scheme.StrategySchemeDetailInfos[0].SchemeDetailStatus);
 
                     t0.StrategySchemeInfo = scheme;
-                    server.Publish(entrustTopic, account, SchemeEntrust("71064", others, "87"));
-                    server.Publish(entrustTopic, account, SchemeEntrust("71064", mine, "88"));
+                    server.Publish(entrustTopic, account, SchemeEntrust("71064", others, "990087"));
+                    server.Publish(entrustTopic, account, SchemeEntrust("71064", mine, "990088"));
                     // Beside the pushed order, the list holds the one the scheme's strategy placed at the counter,
-                    // each keyed by its number as UFTApi's order query keys its rows.
-                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "88"), 5000));
+                    // each keyed by its number as UFTApi's order query keys its rows (the pushed ones carry numbers the
+                    // counter has not given in this run: one it had given would be the same row).
+                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "990088"), 5000));
                     Assert.All(t0.EntrustInfos, e => Assert.Equal(mine, e.SchemeNo));
                 }, () =>
                 {
