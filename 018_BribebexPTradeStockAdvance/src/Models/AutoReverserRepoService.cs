@@ -292,7 +292,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
             // The set time is re-read on every tick, so a change saved in settings applies without
             // a restart. Only the time of day matters, because Convert gives today's date.
-            RepoTime = Convert.ToDateTime(SettingService.Read<string>("RepoTime"));
+            RepoTime = Convert.ToDateTime(SettingService.Read<string>("AutoReverserRepoPlugin.RepoTiming"));
 
             TimeSpan span = DateTime.Now - RepoTime;
             if (span.TotalMilliseconds >= 0)
@@ -623,32 +623,33 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         {
             // Resets the pullback peak so every reload begins tracking from scratch.
             NewHigh = 0;
-            IsSupportRepo = SettingService.Read<bool>("IsSupportRepo");
-            IsCheckedRepoType = SettingService.Read<bool>("IsCheckedRepoType");
+            IsSupportRepo = SettingService.Read<bool>("AutoReverserRepoPlugin.IsRepoSupper");
+            IsCheckedRepoType = SettingService.Read<bool>("AutoReverserRepoPlugin.IsSetRepoTime");
             // Enum.Parse throws when the stored text is empty or not a member name, and so does
             // Convert.ToDateTime for a bad time string.
-            RepoType = (EntrustRepoEnum)Enum.Parse(typeof(EntrustRepoEnum), SettingService.Read<string>("RepoType"));
-            IsRepoTime = SettingService.Read<bool>("IsRepoTime");
-            RepoTime = Convert.ToDateTime(SettingService.Read<string>("RepoTime"));
-            IsMPercent = SettingService.Read<bool>("IsMPercent");
-            MPercent = SettingService.Read<double>("MPercent");
-            IsMoneyLimit = SettingService.Read<bool>("IsMoneyLimit");
-            MoneyLimit = SettingService.Read<double>("MoneyLimit");
-            DefaultMoneyType = (MoneyTypeEnum)Enum.Parse(typeof(MoneyTypeEnum), SettingService.Read<string>("DefaultMoneyType"));
-            IsMonitorInterest = SettingService.Read<bool>("IsMonitorInterest");
-            ChangePct = SettingService.Read<double>("ChangePct");
-            DetaPct = SettingService.Read<double>("DetaPct");
-            MonitorTime = Convert.ToDateTime(SettingService.Read<string>("MonitorTime"));
+            RepoType = (EntrustRepoEnum)Enum.Parse(typeof(EntrustRepoEnum), SettingService.Read<string>("AutoReverserRepoPlugin.RepoType"));
+            IsRepoTime = SettingService.Read<bool>("AutoReverserRepoPlugin.IsRepoTiming");
+            RepoTime = Convert.ToDateTime(SettingService.Read<string>("AutoReverserRepoPlugin.RepoTiming"));
+            IsMPercent = SettingService.Read<bool>("AutoReverserRepoPlugin.IsPercent");
+            MPercent = SettingService.Read<double>("AutoReverserRepoPlugin.PercentParameter");
+            IsMoneyLimit = SettingService.Read<bool>("AutoReverserRepoPlugin.IsMoneyLimit");
+            MoneyLimit = SettingService.Read<double>("AutoReverserRepoPlugin.MoneyLimit");
+            DefaultMoneyType = (MoneyTypeEnum)Enum.Parse(typeof(MoneyTypeEnum), SettingService.Read<string>("AutoReverserRepoPlugin.DefaultMoneyType"));
+            IsMonitorInterest = SettingService.Read<bool>("AutoReverserRepoPlugin.IsMonitorInterest");
+            ChangePct = SettingService.Read<double>("AutoReverserRepoPlugin.ChangePct");
+            DetaPct = SettingService.Read<double>("AutoReverserRepoPlugin.DetaPct");
+            MonitorTime = Convert.ToDateTime(SettingService.Read<string>("AutoReverserRepoPlugin.MonitorTime"));
 
-            // AddDate is a ';'-separated date list, and empty pieces from leading, trailing or
+            // The page's AddListInfo is a ';'-separated list of yyyy-MM-dd dates, kept as yyyyMMdd
+            // (as CheckTradeDay compares them), and empty pieces from leading, trailing or
             // doubled separators are skipped. Entries are appended without clearing, so repeated
             // calls add duplicates. The Exists check in CheckTradeDay is not affected by those
             // duplicates.
-            foreach (var item in SettingService.Read<string>("AddDate").Split(';'))
+            foreach (var item in SettingService.Read<string>("AutoReverserRepoPlugin.AddListInfo").Split(';'))
             {
                 if (item != "")
                 {
-                    AddDateList.Add(item);
+                    AddDateList.Add(item.Replace("-", ""));
                 }
             }
         }
