@@ -171,8 +171,10 @@ namespace Bribebex.TradeApi
             if (unpacker != null)
             {
                 // Which request fields exist depends on the function number; 362450 reads its
-                // price from T2_EntrustPriceOut, and the other functions take the stock code from
-                // T2_Future_StockCode.
+                // price from T2_EntrustPriceOut. The other functions' requests name the order's
+                // fields plainly (UFTApi's, the margin orders', whose stock code is T2_StockCode)
+                // or through the hidden field-name table (PTradeApi's cash orders), so those are
+                // read under either name.
                 if (functionNo == 362400 || functionNo == 338011)
                 {
                     response.ExchangeType = unpacker.GetStr(CommConstants.T2_ExchangeType, "");
@@ -205,14 +207,14 @@ namespace Bribebex.TradeApi
                 }
                 else
                 {
-                    response.ExchangeType = unpacker.GetStr(CommConstants.T2_ExchangeType, "");
-                    response.StockCode = unpacker.GetStr(CommConstants.T2_Future_StockCode);
-                    response.EntrustBS = unpacker.GetChar(CommConstants.T2_EntrustBS);
-                    response.EntrustAmount = unpacker.GetInt(CommConstants.T2_EntrustAmount);
-                    response.EntrustPrice = unpacker.GetDouble(CommConstants.T2_EntrustPrice, 1.0);
+                    response.ExchangeType = unpacker.GetStr(CommConstants.T2_ExchangeType, unpacker.GetStr(1002));
+                    response.StockCode = unpacker.GetStr(CommConstants.T2_Future_StockCode, unpacker.GetStr(CommConstants.T2_StockCode, unpacker.GetStr(1712)));
+                    response.EntrustBS = unpacker.GetChar(CommConstants.T2_EntrustBS, unpacker.GetChar(394));
+                    response.EntrustAmount = unpacker.GetInt(CommConstants.T2_EntrustAmount, unpacker.GetInt(456));
+                    response.EntrustPrice = unpacker.GetDouble(CommConstants.T2_EntrustPrice, unpacker.GetDouble(488, 1.0));
                     response.EntrustType = unpacker.GetChar(CommConstants.T2_EntrustType, '0');
-                    response.EntrustProp = unpacker.GetStr(CommConstants.T2_EntrustProp);
-                    response.FundAccount = unpacker.GetStr(CommConstants.T2_FundAccount);
+                    response.EntrustProp = unpacker.GetStr(CommConstants.T2_EntrustProp, unpacker.GetStr(1328));
+                    response.FundAccount = unpacker.GetStr(CommConstants.T2_FundAccount, unpacker.GetStr(1032));
                     response.QuoteNo = unpacker.GetStr(CommConstants.T2_QuoteNo, "");
                     response.CreateTime = unpacker.GetInt(CommConstants.T2_CreateTime, 0);
                     response.CashGroupProp = unpacker.GetChar(CommConstants.T2_CashGroupProp, '1');

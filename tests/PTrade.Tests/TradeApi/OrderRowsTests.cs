@@ -77,5 +77,39 @@ namespace PTrade.Tests.TradeApi
             Assert.All(rows, r => Assert.Equal(100, r[0].EntrustAmount));
             Assert.Equal(creditFilled.Select(o => '8').Concat(creditOpen.Select(o => '6')), creditRows.Select(r => r[0].EntrustStatus));
         }
+
+        // With PTrade on, the answer of an order sent without waiting (a plain one and the parts of
+        // a split, as the order panels send them through the user, and a margin split) is pushed
+        // into its order list before any query, under the answer's key and with the order's code,
+        // amount and price; the query's row of that order is the same row.
+        [Fact]
+        public void UnderPTradeAnOrderSentWithoutWaitingIsPushedAsOneRowThatTheQueryMerges()
+        {
+            var secu = LoginTests.LogInOnPTrade();
+            var credit = LoginTests.CreditLogInOnPTrade();
+            var data = (SecuTradeData)secu.TradeData;
+            var creditData = (CreTradeData)credit.TradeData;
+            EntrustRequest Buy() => new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0" };
+            MarginEntrustRequest CreditBuy() => new MarginEntrustRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '0' };
+            var (orders, creditOrders) = TradeDataTests.Run(() =>
+            {
+                var plain = TradeDataTests.Answer(secu.BatchEntrust(new[] { Buy() }));
+                var split = TradeDataTests.Answer(secu.BatchEntrust(new[] { Buy(), Buy() }));
+                var creditSplit = TradeDataTests.Answer(credit.BatchEntrust(new List<MarginEntrustRequest> { CreditBuy(), CreditBuy() }));
+                foreach (var reply in new Reply[] { plain, split, creditSplit }) Assert.False(reply.HasError, reply.ErrorInfo);
+                return (plain.Response.Responses.Concat(split.Response.Responses).Select(r => r.EntrustNo).ToList(), creditSplit.Response.Responses.Select(r => r.EntrustNo).ToList());
+            });
+            // The list's handler of the answer may run just after the user's.
+            for (int i = 0; i < 50 && !(orders.All(data.EntrustDictionary.ContainsKey) && creditOrders.All(creditData.EntrustDictionary.ContainsKey)); i++) System.Threading.Thread.Sleep(100);
+            var pushed = orders.Select(o => data.EntrustDictionary.TryGetValue(o, out var row) ? row : null).ToList();
+            var creditPushed = creditOrders.Select(o => creditData.EntrustDictionary.TryGetValue(o, out var row) ? row : null).ToList();
+            Assert.All(pushed, r => Assert.Equal(("600000", 100, 10.5, true), (r?.StockCode, r?.EntrustAmount, r?.EntrustPrice, r?.IsGetResponse)));
+            Assert.All(creditPushed, r => Assert.Equal(("600000", 100, 10.5, true), (r?.StockCode, r?.EntrustAmount, r?.EntrustPrice, r?.IsGetResponse)));
+
+            TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
+            TradeDataTests.Run(() => TradeDataTests.Query(() => creditData.QueryEntrustInfo()));
+            Assert.All(Rows(data.EntrustDictionary, orders).Zip(pushed, (r, p) => (r, p)), x => Assert.Same(x.p, Assert.Single(x.r)));
+            Assert.All(Rows(creditData.EntrustDictionary, creditOrders).Zip(creditPushed, (r, p) => (r, p)), x => Assert.Same(x.p, Assert.Single(x.r)));
+        }
     }
 }
