@@ -1,8 +1,8 @@
 // Stand-in for the trading counter (see T2Counter.cs): the functions that PTradeApi sends (the
 // securities and credit logins with System/EnablePTrade on, the order panels and the screens that
 // cast the user's API to PTradeApi), and the functions beside them that either API sends (the
-// login panel's branch query, the max-buy query, the ETF, income-bond, collateral, bond-repo and
-// algo-scheme orders, the multi-strategy data). Its orders enter the same book
+// login panel's branch query, the max-buy query, the ETF, income-bond, collateral and bond-repo
+// orders, the multi-strategy data; the algo schemes are in T2Counter.Algo.cs). Its orders enter the same book
 // as UFTApi's. A field is read
 // under the name its senders give it: a plain one, its number as text, or the name the API's
 // hidden lookup gives that number (F).
@@ -314,35 +314,10 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             functions[BasketStockOptionWithdraw] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str("fund_account")), r.Int("entrust_no"), "stock-account option").No.ToString() } } };
-            // SchemeOrder and SchemeOrderAsync (018's algo schemes and the algo bar's per-stock
-            // orders): a scheme numbered with a detail per stock, whose codes come back under the
-            // names each reader takes.
-            functions[5180999] = r =>
-            {
-                Account(r.Str("1032"));
-                var stocks = r.Rows("50988").Select(s => s.Str("report_code")).ToList();
-                if (stocks.Count == 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme names no stock.");
-                long no = NextNo();
-                algoSchemes[no] = stocks;
-                var details = T2StandInServer.Pack(stocks.Select(c => new T2Row { { "n_scheme_no", no }, { "scheme_details_no", c } }).ToList());
-                var codes = T2StandInServer.Pack(stocks.Select(c => new T2Row { { "batch_stock_code", c } }).ToList());
-                return new[] { new T2Row { { "2370", no }, { "2532", Today }, { "4280", Now }, { "4490", details },
-                    { "scheme_code", no }, { "create_date", Today }, { "create_time", Now }, { "stock_code_xml", codes } } };
-            };
-            // SchemeDetailCancel (018's algo scheme screens): a cancel of a scheme that 5180999 keeps is
-            // taken, and no entry of it comes back refused; one of another scheme is refused.
-            functions[5180996] = r =>
-            {
-                if (!algoSchemes.ContainsKey(r.Int("SchemeId"))) throw new T2Refusal(ErrorNoOrder, $"No algo scheme {r.Str("SchemeId")}.");
-                return new T2Row[0];
-            };
         }
 
         /// <summary>The term of each lending order (362239), by its number.</summary>
         private readonly Dictionary<int, long> lendTerms = new Dictionary<int, long>();
-
-        /// <summary>The algo schemes that 5180999 numbered, with their stocks.</summary>
-        private readonly Dictionary<long, List<string>> algoSchemes = new Dictionary<long, List<string>>();
 
         /// <summary>The simple basket's stock-account option order and its cancel (BasketSimpleFunctionNo).</summary>
         private const int BasketStockOptionOrder = 1941035020, BasketStockOptionWithdraw = 1346985643;

@@ -195,6 +195,7 @@ namespace T2Sdk
             AddFuturesFunctions();
             AddServiceFunctions();
             AddPTradeFunctions();
+            AddAlgoFunctions();
             AddSwapFunctions();
             AddStrategyFunctions();
         }

@@ -335,21 +335,21 @@ namespace PTrade.Tests.TradeApi
         }
 
         [Fact]
-        public void AnAwaitedSchemeCancelComesBackWithoutRows()
+        public void AnAwaitedSchemeCancelComesBackWithItsEntries()
         {
-            // The cancel names a scheme that the counter numbered.
+            // The cancel names a scheme that the counter numbered, and its stock.
             var secu = Login.LoginTests.LogInOnPTrade();
             var scheme = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeOrder(new SchemeOrderRequest(secu)
             {
                 ExchangeType = "1", StrategyId = 3, SchemeStocks = new System.Collections.Generic.List<AlgoSchemeStock> { new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 } }
             })));
-            var request = new SchemeDetailCancelRequest(null) { SchemeId = (int)scheme.Response.SchemeCode, AlgoOrdId = 9, MarketNo = '1', SubmittedNumber = 1, SchemeDetailCancelObj = new System.Collections.Generic.List<long> { 5 } };
+            var request = new SchemeDetailCancelRequest(null) { SchemeId = (int)scheme.Response.SchemeCode, AlgoOrdId = 9, MarketNo = '1', SubmittedNumber = 1, SchemeDetailCancelObj = new System.Collections.Generic.List<long> { 600000 } };
 
             var cancel = ((PTradeApi)secu.Api).SchemeDetailCancel(request);
 
             Assert.True(cancel.Wait(10000), "the cancel did not end");
             Assert.False(cancel.Result.HasError, cancel.Result.ErrorInfo);
-            Assert.Null(cancel.Result.Response.SchemeDetailCancelStatusOBJ);
+            Assert.Equal("600000", Assert.Single(cancel.Result.Response.SchemeDetailCancelStatusOBJ).StockCode);
         }
     }
 }

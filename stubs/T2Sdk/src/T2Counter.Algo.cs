@@ -1,0 +1,198 @@
+// Stand-in for the trading counter (see T2Counter.cs): the algo schemes of PTradeApi's algo functions
+// (018's algo tools, their scheme lists and group services). The scheme order numbers and keeps a
+// scheme with a detail per stock; the scheme list, the detail list and the history list answer the
+// kept schemes; the force cancel, the stop, the pause and recover, and the detail and entrust cancels
+// change a kept scheme's or detail's status. One of a scheme or detail it does not keep, or one its
+// status forbids, is refused. The statuses are the codes the scheme lists read: a scheme runs ('1'),
+// is force-cancelled ('4') or stopped ('5'), both of them ended, and is paused by its pause flag ('1',
+// else '0'); a detail runs ('1') or is cancelled ('6'). Fields are read and answered under the names
+// PTradeApi sends and reads them by.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace T2Sdk
+{
+    /// <summary>An algo scheme: its account, strategy, status, pause flag and a detail per stock.</summary>
+    public sealed class T2AlgoScheme
+    {
+        public long No;
+        public string FundAccount;
+        public char AssetProp, Status = '1', StopFlag = '0';
+        public int StrategyId, Date, Time;
+        public readonly List<T2AlgoDetail> Details = new List<T2AlgoDetail>();
+    }
+
+    /// <summary>A stock of an algo scheme, numbered by its code (the scheme order's answer names it so).</summary>
+    public sealed class T2AlgoDetail
+    {
+        public string Code, MarketNo, Direction;
+        public double Amount, Price;
+        public char Status = '1';
+    }
+
+    public sealed partial class T2Counter
+    {
+        /// <summary>The algo schemes that 5180999 numbered.</summary>
+        private readonly Dictionary<long, T2AlgoScheme> algoSchemes = new Dictionary<long, T2AlgoScheme>();
+
+        private void AddAlgoFunctions()
+        {
+            // SchemeOrder and SchemeOrderAsync (018's algo schemes and the algo bar's per-stock
+            // orders): a scheme numbered with a detail per stock, whose codes come back under the
+            // names each reader takes.
+            functions[5180999] = r =>
+            {
+                var account = Account(r.Str("1032"));
+                var stocks = r.Rows("50988").ToList();
+                if (stocks.Count == 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme names no stock.");
+                var scheme = new T2AlgoScheme { No = NextNo(), FundAccount = account.FundAccount, AssetProp = r.Char("2732"), StrategyId = (int)r.Int("2558"), Date = Today, Time = Now };
+                scheme.Details.AddRange(stocks.Select(s => new T2AlgoDetail
+                {
+                    Code = s.Str("report_code"), MarketNo = s.Str("market_no"), Direction = s.Str("entrust_direction"), Amount = s.Number("entrust_amount"), Price = s.Number("entrust_price")
+                }));
+                algoSchemes[scheme.No] = scheme;
+                var details = T2StandInServer.Pack(scheme.Details.Select(d => new T2Row { { "n_scheme_no", scheme.No }, { "scheme_details_no", d.Code } }).ToList());
+                var codes = T2StandInServer.Pack(scheme.Details.Select(d => new T2Row { { "batch_stock_code", d.Code } }).ToList());
+                return new[] { new T2Row { { "2370", scheme.No }, { "2532", Today }, { "4280", Now }, { "4490", details },
+                    { "scheme_code", scheme.No }, { "create_date", Today }, { "create_time", Now }, { "stock_code_xml", codes } } };
+            };
+            // QuerySchemeInfos (the tools' scheme lists): the account's schemes, one page. Its values
+            // stand each under the field declared before it: the fund account under request_num, the
+            // scheme asked (none: all) under customer_type.
+            functions[5180020] = r =>
+            {
+                var account = Account(r.Str("request_num"));
+                long only = r.Int("customer_type");
+                return AlgoSchemes(account).Where(s => only == 0 || s.No == only).Select(s => new T2Row
+                {
+                    { "生效批号", s.No }, { "源申请批号", s.No }, { "策略代码", s.StrategyId }, { "策略名称", strategies.FirstOrDefault(t => t.No == s.StrategyId)?.Name ?? "" },
+                    { "委托日期", s.Date }, { "委托时间", s.Time }, { "方案状态", s.Status }, { "异常方案标志", '0' }, { "方案暂停标志", s.StopFlag },
+                    { "方案总金额", s.Details.Sum(d => d.Amount * d.Price) }, { "已执行方案总金额", 0.0 }, { "定位串", "" }
+                }).ToList();
+            };
+            // QuerySchemeInsInfos (the scheme lists' details, the algo bar's holdings and schedule):
+            // a row per stock of the account's schemes (of the one asked), paged by position_str.
+            functions[5180030] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                long only = r.Int("scheme_code");
+                var details = AlgoSchemes(account).Where(s => only == 0 || s.No == only).SelectMany(s => s.Details.Select(d => new { s, d }));
+                return Page(details, r, "position_str", "request_num", (x, position) => new T2Row
+                {
+                    { "fund_account", account.FundAccount }, { "asset_prop", x.s.AssetProp }, { "strategy_id", x.s.StrategyId }, { "scheme_ins_code", x.d.Code },
+                    { "algo_status", x.d.Status }, { "market_no", x.d.MarketNo }, { "report_code", x.d.Code }, { "stock_name", Code(x.d.Code).Name },
+                    { "entrust_direction", x.d.Direction }, { "ins_amount", x.d.Amount }, { "ins_price", x.d.Price }, { "scheme_code", x.s.No }, { "origin_no", x.s.No },
+                    { "position_str", position }
+                });
+            };
+            // SchemeForceCancel (the scheme lists' force cancel, the basket's cancels): each scheme
+            // listed under 51018 that runs is cancelled; each comes back with its own error.
+            functions[5180014] = r =>
+            {
+                var account = Account(r.Str("1032"));
+                var rows = r.Rows("51018").Select(s =>
+                {
+                    string no = s.Str("SchemeBatchNo");
+                    try
+                    {
+                        End(AlgoScheme(account, no, "1"), '4');
+                        return new T2Row { { "838", 0 }, { "858", "" }, { "2370", no } };
+                    }
+                    catch (T2Refusal refusal)
+                    {
+                        return new T2Row { { "838", refusal.ErrorNo }, { "858", refusal.Message }, { "2370", no } };
+                    }
+                }).ToList();
+                if (rows.Count == 0) throw new T2Refusal(ErrorNoOrder, "The force cancel names no scheme.");
+                return new[] { new T2Row { { "51046", T2StandInServer.Pack(rows) } } };
+            };
+            // SchemeTerminate (the scheme list's stop): a running scheme of the account is stopped.
+            functions[404230] = r =>
+            {
+                End(AlgoScheme(Account(r.Str("1032")), r.Str("2498"), "1"), '5');
+                return new[] { new T2Row { { "838", 0 }, { "858", "" } } };
+            };
+            // SchemeRecoverOrPause: a running scheme is paused (Status '2', as the screens' operate
+            // type) or a paused one recovered ('1'); the answer stands under the names its reader takes.
+            functions[5181237] = r =>
+            {
+                char status = r.Char("Status");
+                var scheme = AlgoScheme(null, r.Str("SchemeId"), "1");
+                if (status != '1' && status != '2') throw new T2Refusal(ErrorNoOrder, $"No pause or recover: status {status}.");
+                char from = status == '2' ? '0' : '1';
+                if (scheme.StopFlag != from) throw new T2Refusal(ErrorNoOrder, $"The algo scheme {scheme.No} is {(from == '0' ? "already paused" : "not paused")}.");
+                scheme.StopFlag = status == '2' ? '1' : '0';
+                return new[] { new T2Row { { "CrossMarketStran", scheme.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "TimeLimitIns", status - '0' }, { "VarifyCode", Now }, { "RetCode", 0 }, { "RetMsg", "" } } };
+            };
+            // SchemeDetailCancel and SchemeDetailCancelH5 (018's scheme detail screens): the running
+            // details listed of a kept scheme are cancelled. 5180998 is also QueryHisSchemeInfos
+            // (no SchemeId): the schemes of the account of the holder account sent, made within
+            // the dates sent.
+            functions[5180996] = DetailCancel;
+            functions[5180998] = r =>
+            {
+                if (r.Str("SchemeId") != "") return DetailCancel(r);
+                var account = Account("", r.Str("StockAccount"));
+                return AlgoSchemes(account).Where(s => Between(s.Date, r.Int("SchemeSubmitTimeStart"), r.Int("SchemeSubmitTimeEnd"))).Select(s => new T2Row
+                {
+                    { "BrokerNo", r.Str("BrokerNo") }, { "StockAccount", r.Str("StockAccount") }, { "AlgoServiceId", r.Str("AlgoService") }, { "SchemeId", s.No }, { "AlgoOrdid", 0 },
+                    { "CreateTime", s.Time }, { "Status", s.Status - '0' }
+                }).ToList();
+            };
+            // AlgoEntrustWithdraw (the scheme entrust lists' withdraw): each entry names a running
+            // detail of a kept scheme (SchemeInsSerialNo, its code), all of which are cancelled. The
+            // strategy front id query of the same number (no entries) is no function it answers.
+            functions[5180993] = r =>
+            {
+                var entries = r.Rows("SchemeInfoItem").ToList();
+                if (entries.Count == 0) throw new T2Refusal(T2StandInServer.ErrorNoFunction, "The counter keeps no strategy front id.");
+                var found = entries.Select(e => new { e, d = RunningDetail(AlgoScheme(null, e.Str("SchemeId"), "1"), e.Str("SchemeInsSerialNo")) }).ToList();
+                found.ForEach(x => x.d.Status = '6');
+                return found.Select(x => new T2Row
+                {
+                    { "SchemeId", x.e.Int("SchemeId") }, { "SchemeInsSerialNo", x.e.Int("SchemeInsSerialNo") }, { "AlgoOrdid", x.e.Int("AlgoOrdid") },
+                    { "OriginAlgoOrdid", x.e.Int("OriginAlgoOrdid") }, { "ReportCode", x.d.Code }, { "RetMessage", "" }
+                }).ToList();
+            };
+        }
+
+        private IEnumerable<T2AlgoScheme> AlgoSchemes(T2Account account) => algoSchemes.Values.Where(s => s.FundAccount == account.FundAccount);
+
+        /// <summary>A kept scheme (of the account, when one is named) in one of the statuses given; refused otherwise.</summary>
+        private T2AlgoScheme AlgoScheme(T2Account account, string no, string statuses)
+        {
+            long.TryParse(no, out var number);
+            if (!algoSchemes.TryGetValue(number, out var scheme) || account != null && scheme.FundAccount != account.FundAccount)
+            {
+                throw new T2Refusal(ErrorNoOrder, $"No algo scheme {no}.");
+            }
+            if (statuses.IndexOf(scheme.Status) < 0) throw new T2Refusal(ErrorNoOrder, $"The algo scheme {no} is in status {scheme.Status}.");
+            return scheme;
+        }
+
+        /// <summary>A running detail of a scheme, named by its number (its code); refused otherwise.</summary>
+        private static T2AlgoDetail RunningDetail(T2AlgoScheme scheme, string no) =>
+            scheme.Details.FirstOrDefault(d => d.Status == '1' && long.TryParse(d.Code, out var code) && long.TryParse(no, out var asked) && code == asked)
+            ?? throw new T2Refusal(ErrorNoOrder, $"No running detail {no} of algo scheme {scheme.No}.");
+
+        /// <summary>Ends a scheme in a status, cancelling its running details.</summary>
+        private static void End(T2AlgoScheme scheme, char status)
+        {
+            scheme.Status = status;
+            scheme.Details.Where(d => d.Status == '1').ToList().ForEach(d => d.Status = '6');
+        }
+
+        /// <summary>A detail cancel: the listed details of the scheme, all running, are cancelled, each answered.</summary>
+        private IEnumerable<T2Row> DetailCancel(T2Request r)
+        {
+            var scheme = AlgoScheme(null, r.Str("SchemeId"), "1");
+            var entries = r.Rows("SchemeDetailCancelItem").ToList();
+            var found = entries.Select(e => new { e, d = RunningDetail(scheme, e.Str("SchemeBatchNo")) }).ToList();
+            found.ForEach(x => x.d.Status = '6');
+            return found.Select(x => new T2Row
+            {
+                { "SchemeBatchNo", x.e.Int("SchemeBatchNo") }, { "StockCode", x.d.Code }, { "MarketNo", x.e.Char("MarketNo") }, { "CancelStatus", x.d.Status.ToString() }, { "RetCode", 0 }, { "RetMsg", "" }
+            }).ToList();
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
+using Xunit;
+
+namespace PTrade.Tests.StockAdvance
+{
+    // The algo tools' scheme list (the group service's QuerySchemeList and AlgoDetailInfoQuery) shows
+    // the schemes the counter keeps for the account, each with its stocks and status; the list's force
+    // cancel (as AlgoQuerySchemeViewModel sends it) ends a running scheme, and names each scheme it
+    // could not cancel.
+    public class AlgoSchemeListTests
+    {
+        [Fact]
+        public void AnOrderedSchemeIsListedWithItsStocksAndAForceCancelEndsIt()
+        {
+            var secu = LoginTests.LogInOnPTrade();
+            var global = PTradeCore.CoreGlobal.Global;
+            TradeDataTests.Run(() =>
+            {
+                var before = global.SecuUser;
+                global.SecuUser = secu;
+                try
+                {
+                    var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                    var order = new SchemeOrderRequest(secu)
+                    {
+                        ExchangeType = service.ExchangeType, StrategyId = 701, StrategyParams = new Dictionary<string, string>(),
+                        SchemeStocks = new List<AlgoSchemeStock>
+                        {
+                            new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 },
+                            new AlgoSchemeStock { ReportCode = "000001", MarketNo = "2", EntrustDirection = "2", InsAmount = 200 }
+                        },
+                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu)
+                    };
+                    long code = Assert.Single(TradeDataTests.Answer(service.BatchSchemeOrder(new List<SchemeOrderRequest> { order })).Response.SchemeResponses).SchemeCode;
+
+                    Assert.False(TradeDataTests.Answer(service.RefreshSchemeInfos()).HasError);
+                    var scheme = Assert.Single(service.SchemeInfos, s => s.SchemeCode == code);
+                    Assert.Equal('1', scheme.SchemeStatus);
+                    Assert.Equal(701, scheme.StrategyId);
+                    service.CurrSchemeInfo = scheme;
+                    Assert.False(TradeDataTests.Answer(service.AlgoDetailInfoQuery()).HasError);
+                    Assert.Equal(new[] { "600000", "000001" }, service.SchemeDetailInfos.Select(d => d.ReportCode));
+
+                    var cancel = TradeDataTests.Answer(secu.Api.SchemeForceCancel(new SchemeForceCancelRequest(secu)
+                    {
+                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
+                        SchemeCodes = new List<long> { code, 987654321 }, AutoDropFlag = '0', SchemeStopFlag = '1', SchemeBatchNo = code
+                    }));
+
+                    Assert.False(cancel.HasError, cancel.ErrorInfo);
+                    Assert.Equal(0, cancel.Result.Single(r => r.SchemeCode == code.ToString()).ErrorNo);
+                    Assert.NotEqual(0, cancel.Result.Single(r => r.SchemeCode == "987654321").ErrorNo);
+                    TradeDataTests.Answer(service.RefreshSchemeInfos());
+                    Assert.Equal('4', service.SchemeInfos.Single(s => s.SchemeCode == code).SchemeStatus);
+                    service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
+                    TradeDataTests.Answer(service.AlgoDetailInfoQuery());
+                    Assert.All(service.SchemeDetailInfos, d => Assert.Equal('6', d.AlgoStatus));
+                    return 0;
+                }
+                finally
+                {
+                    global.SecuUser = before;
+                }
+            });
+        }
+    }
+}
