@@ -66,6 +66,9 @@ namespace PTrade.Tests.Menu
                     var login = TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
                     Assert.False(login.HasError, login.ErrorInfo);
                     var secu = (SecuUser)global.SecuUser;
+                    // The login loads the rights in the background too: wait for its answer, so that it
+                    // does not replace this test's own between the reads below.
+                    Assert.True(SpinWait.SpinUntil(() => secu.UserMenus.Count > 0, 20000), "no menu rights from the login");
                     var before = secu.UserMenus;
                     secu.LoadUserMenu();
                     Assert.True(SpinWait.SpinUntil(() => secu.UserMenus != before, 20000), "no menu rights");
