@@ -58,6 +58,8 @@ namespace Bribebex.PTrade.ProgrammaticT0
         //方案持仓串
         private Dictionary<string, int> strategySchemeAmounDictionary = new Dictionary<string, int>();
 
+        private readonly System.Threading.SemaphoreSlim schemeQuery = new System.Threading.SemaphoreSlim(1, 1);
+
         #endregion
 
         #region 属性
@@ -930,6 +932,10 @@ namespace Bribebex.PTrade.ProgrammaticT0
         public async Task QueryStrategyScheme()
         {
             List<StrategySchemeInfo> pList = new List<StrategySchemeInfo>();
+            // A push (the trade-day income) reloads while a screen may be reloading: one at a time,
+            // or both find a scheme missing from the income curves and the second to add it throws.
+            await schemeQuery.WaitAsync();
+            try
             {
                 StrategySchemeInfoQryRequest pRequest = new StrategySchemeInfoQryRequest(SecuUser);
 
@@ -1041,6 +1047,10 @@ namespace Bribebex.PTrade.ProgrammaticT0
                         quoteCenter.Subscribe(snapshot.MarketCode, snapshot.ProdCode, this);
                     }
                 }
+            }
+            finally
+            {
+                schemeQuery.Release();
             }
         }
 
