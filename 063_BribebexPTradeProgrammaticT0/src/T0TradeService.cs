@@ -986,9 +986,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
                                 TotalIncome = pResponse.StrategySchemeDetailInfos.Sum(x => x.TodayIncome - x.TodayFare)
                             };
                             pResponse.TotalIncomeData.Add(item1);
-                            // Set, not added: the income pushes of two fills close together start two reloads,
-                            // and the later one finds the scheme's curve already kept.
-                            totalIncomeDatas[pResponse.SchemeNo] = pResponse.TotalIncomeData;
+                            totalIncomeDatas.Add(pResponse.SchemeNo, pResponse.TotalIncomeData);
                         }
                         else
                         {
