@@ -35,13 +35,13 @@ namespace Bribebex.TradeApi
                     // which declares the dataset's own columns and carries its rows.
                     packer.AddField("SchemeDetailCancelItem", UfxField.Dataset, 16000000, 1);
                     packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.SchemeId);
+                    packer.AddValue(request.SchemeCode);
                     packer.AddValue(request.AlgoOrdId);
                     packer.AddValue(request.MarketNo);
                     packer.AddValue(request.SubmittedNumber);
                     // A null id list gives a null packed value. An empty list gives a dataset with
                     // its columns and no rows.
-                    packer.AddValue(PackLongCharKeys(request.SchemeDetailCancelObj, (char)request.MarketNoItem, request.BsFlag));
+                    packer.AddValue(PackLongCharKeys(request.SchemeInsCodes.ConvertAll(long.Parse), (char)request.MarketNoItem, request.BsFlag));
                 },
             };
 
@@ -125,12 +125,12 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.AccountCode);
                     packer.AddValue(request.StockAccount);
                     packer.AddValue(request.BrokerNo);
-                    packer.AddValue(request.SchemeId);
+                    packer.AddValue(request.SchemeCode);
                     packer.AddValue(request.AlgoOrdId);
                     packer.AddValue(request.MarketNo);
                     packer.AddValue(request.SubmittedNumber);
-                    // Batch rows share one market and flag, taken from the request.
-                    packer.AddValue(PackLongCharKeys(request.SchemeDetailCancelObj, (char)request.MarketNoItem, request.BsFlag));
+                    // One row per detail, each naming its scheme, stock and market.
+                    packer.AddValue(PackSchemeDetailCancelObjs(request.SchemeDetailCancelObjs));
                 },
             };
 
@@ -331,14 +331,14 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     packer.AddField(Signature.queryParam, UfxField.String, 16000000, 1);
-                    packer.AddField("SchemeId", UfxField.Integer, 16000000, 1);
+                    packer.AddField("SchemeId", UfxField.Dataset, 16000000, 1);
                     packer.AddField("AlgoOrdid", UfxField.Integer, 16000000, 1);
                     packer.AddField("Status", UfxField.Character, 16000000, 1);
 
                     packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.SchemeId);
+                    packer.AddValue(PackLongs(request.SchemeCodes));
                     packer.AddValue(request.AlgoOrdid);
-                    packer.AddValue(request.Status);
+                    packer.AddValue(request.SchemeOperateType);
                 }
             };
 

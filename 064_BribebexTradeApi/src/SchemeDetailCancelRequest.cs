@@ -39,8 +39,6 @@ namespace Bribebex.TradeApi
         public char BsFlag { get; set; }
         public char MarketNo { get; set; }
         public int MarketNoItem { get; set; }
-        public List<long> SchemeDetailCancelObj { get; set; }
-        public int SchemeId { get; set; }
         public string StockAccount { get; set; }
         public int SubmittedNumber { get; set; }
     }

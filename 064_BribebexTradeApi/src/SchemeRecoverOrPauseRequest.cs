@@ -31,7 +31,5 @@ namespace Bribebex.TradeApi
         /// </summary>
         public char SchemeOperateType { get; set; }
         public string AlgoOrdid { get; set; }
-        public string SchemeId { get; set; }
-        public char Status { get; set; }
     }
 }

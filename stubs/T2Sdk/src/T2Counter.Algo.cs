@@ -112,26 +112,28 @@ namespace T2Sdk
                 End(AlgoScheme(Account(r.Str("1032")), r.Str("2498"), "1"), '5');
                 return new[] { new T2Row { { "838", 0 }, { "858", "" } } };
             };
-            // SchemeRecoverOrPause: a running scheme is paused (Status '2', as the screens' operate
-            // type) or a paused one recovered ('1'); the answer stands under the names its reader takes.
+            // SchemeRecoverOrPause: the running schemes listed under SchemeId are paused (Status '2',
+            // as the screens' operate type) or paused ones recovered ('1'); the answer stands under
+            // the names its reader takes.
             functions[5181237] = r =>
             {
                 char status = r.Char("Status");
-                var scheme = AlgoScheme(null, r.Str("SchemeId"), "1");
-                if (status != '1' && status != '2') throw new T2Refusal(ErrorNoOrder, $"No pause or recover: status {status}.");
+                var schemes = r.Rows("SchemeId").Select(e => AlgoScheme(null, e.Str("SchemeBatchNo"), "1")).ToList();
+                if (status != '1' && status != '2' || schemes.Count == 0) throw new T2Refusal(ErrorNoOrder, $"No pause or recover: status {status}, {schemes.Count} schemes.");
                 char from = status == '2' ? '0' : '1';
-                if (scheme.StopFlag != from) throw new T2Refusal(ErrorNoOrder, $"The algo scheme {scheme.No} is {(from == '0' ? "already paused" : "not paused")}.");
-                scheme.StopFlag = status == '2' ? '1' : '0';
-                return new[] { new T2Row { { "CrossMarketStran", scheme.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "TimeLimitIns", status - '0' }, { "VarifyCode", Now }, { "RetCode", 0 }, { "RetMsg", "" } } };
+                var wrong = schemes.FirstOrDefault(s => s.StopFlag != from);
+                if (wrong != null) throw new T2Refusal(ErrorNoOrder, $"The algo scheme {wrong.No} is {(from == '0' ? "already paused" : "not paused")}.");
+                schemes.ForEach(s => s.StopFlag = status == '2' ? '1' : '0');
+                return schemes.Select(s => new T2Row { { "CrossMarketStran", s.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "TimeLimitIns", status - '0' }, { "VarifyCode", Now }, { "RetCode", 0 }, { "RetMsg", "" } }).ToList();
             };
             // SchemeDetailCancel and SchemeDetailCancelH5 (018's scheme detail screens): the running
             // details listed of a kept scheme are cancelled. 5180998 is also QueryHisSchemeInfos
-            // (no SchemeId): the schemes of the account of the holder account sent, made within
+            // (no details listed): the schemes of the account of the holder account sent, made within
             // the dates sent.
             functions[5180996] = DetailCancel;
             functions[5180998] = r =>
             {
-                if (r.Str("SchemeId") != "") return DetailCancel(r);
+                if (r.Rows("SchemeDetailCancelItem").Any()) return DetailCancel(r);
                 var account = Account("", r.Str("StockAccount"));
                 return AlgoSchemes(account).Where(s => Between(s.Date, r.Int("SchemeSubmitTimeStart"), r.Int("SchemeSubmitTimeEnd"))).Select(s => new T2Row
                 {
@@ -182,12 +184,13 @@ namespace T2Sdk
             scheme.Details.Where(d => d.Status == '1').ToList().ForEach(d => d.Status = '6');
         }
 
-        /// <summary>A detail cancel: the listed details of the scheme, all running, are cancelled, each answered.</summary>
+        /// <summary>A detail cancel: the listed details, all running, are cancelled, each answered. A row
+        /// names its detail by SchemeBatchNo (of the scheme SchemeId), or its scheme so and its StockCode.</summary>
         private IEnumerable<T2Row> DetailCancel(T2Request r)
         {
-            var scheme = AlgoScheme(null, r.Str("SchemeId"), "1");
             var entries = r.Rows("SchemeDetailCancelItem").ToList();
-            var found = entries.Select(e => new { e, d = RunningDetail(scheme, e.Str("SchemeBatchNo")) }).ToList();
+            var found = entries.Select(e => new { e, d = e.Str("StockCode") == "" ? RunningDetail(AlgoScheme(null, r.Str("SchemeId"), "1"), e.Str("SchemeBatchNo"))
+                : RunningDetail(AlgoScheme(null, e.Str("SchemeBatchNo"), "1"), e.Str("StockCode")) }).ToList();
             found.ForEach(x => x.d.Status = '6');
             return found.Select(x => new T2Row
             {

@@ -13,7 +13,7 @@ namespace PTrade.Tests.StockAdvance
     // The algo tools' scheme list (the group service's QuerySchemeList and AlgoDetailInfoQuery) shows
     // the schemes the counter keeps for the account, each with its stocks and status; the list's force
     // cancel (as AlgoQuerySchemeViewModel sends it) ends a running scheme, and names each scheme it
-    // could not cancel.
+    // could not cancel; its pause and recover, and the detail list's cancel, change the listed scheme.
     public class AlgoSchemeListTests
     {
         [Fact]
@@ -28,17 +28,7 @@ namespace PTrade.Tests.StockAdvance
                 try
                 {
                     var service = AlgoBarService.GetAlgoBarServiceInstance(202);
-                    var order = new SchemeOrderRequest(secu)
-                    {
-                        ExchangeType = service.ExchangeType, StrategyId = 701, StrategyParams = new Dictionary<string, string>(),
-                        SchemeStocks = new List<AlgoSchemeStock>
-                        {
-                            new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 },
-                            new AlgoSchemeStock { ReportCode = "000001", MarketNo = "2", EntrustDirection = "2", InsAmount = 200 }
-                        },
-                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu)
-                    };
-                    long code = Assert.Single(TradeDataTests.Answer(service.BatchSchemeOrder(new List<SchemeOrderRequest> { order })).Response.SchemeResponses).SchemeCode;
+                    long code = Order(service, secu);
 
                     Assert.False(TradeDataTests.Answer(service.RefreshSchemeInfos()).HasError);
                     var scheme = Assert.Single(service.SchemeInfos, s => s.SchemeCode == code);
@@ -69,6 +59,77 @@ namespace PTrade.Tests.StockAdvance
                     global.SecuUser = before;
                 }
             });
+        }
+
+        [Fact]
+        public void APauseAndRecoverAndADetailCancelAsTheScreensSendThemChangeTheListedScheme()
+        {
+            var secu = LoginTests.LogInOnPTrade();
+            var global = PTradeCore.CoreGlobal.Global;
+            TradeDataTests.Run(() =>
+            {
+                var before = global.SecuUser;
+                global.SecuUser = secu;
+                try
+                {
+                    var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                    long code = Order(service, secu);
+                    // As AlgoSchemeViewModel's pause and recover send them.
+                    Reply<SchemeRecoverOrPauseResponse> Operate(long scheme, char type) => TradeDataTests.Answer(secu.Api.SchemeRecoverOrPause(new SchemeRecoverOrPauseRequest(secu)
+                    {
+                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
+                        SchemeCodes = new List<long> { scheme }, SchemeOperateType = type
+                    }));
+                    char StopFlag()
+                    {
+                        TradeDataTests.Answer(service.RefreshSchemeInfos());
+                        return service.SchemeInfos.Single(s => s.SchemeCode == code).SchemeStopFlag;
+                    }
+
+                    var pause = Operate(code, '2');
+                    Assert.False(pause.HasError, pause.ErrorInfo);
+                    Assert.Equal('1', StopFlag());
+                    var recover = Operate(code, '1');
+                    Assert.False(recover.HasError, recover.ErrorInfo);
+                    Assert.Equal('0', StopFlag());
+                    Assert.True(Operate(987654321, '2').HasError);
+
+                    // As AlgoQuerySchemeDetailViewModel's cancel of a scheme's stocks sends it.
+                    service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
+                    TradeDataTests.Answer(service.AlgoDetailInfoQuery());
+                    var info = service.SchemeDetailInfos.Single(d => d.ReportCode == "600000");
+                    var cancel = TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeDetailCancelH5(new SchemeDetailCancelRequest(secu)
+                    {
+                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
+                        SchemeDetailCancelObjs = new List<SchemeDetailCancelObj> { new SchemeDetailCancelObj { MarketNo = info.MarketNo.FirstOrDefault(), SchemeBatchNo = service.CurrSchemeInfo.SchemeCode, StockCode = info.ReportCode } }
+                    }));
+
+                    Assert.False(cancel.HasError, cancel.ErrorInfo);
+                    TradeDataTests.Answer(service.AlgoDetailInfoQuery());
+                    Assert.Equal(new[] { '6', '1' }, service.SchemeDetailInfos.Select(d => d.AlgoStatus));
+                    return 0;
+                }
+                finally
+                {
+                    global.SecuUser = before;
+                }
+            });
+        }
+
+        /// <summary>A scheme of two stocks ordered through the algo tool's service; its code.</summary>
+        private static long Order(AlgoBarService service, SecuUser secu)
+        {
+            var order = new SchemeOrderRequest(secu)
+            {
+                ExchangeType = service.ExchangeType, StrategyId = 701, StrategyParams = new Dictionary<string, string>(),
+                SchemeStocks = new List<AlgoSchemeStock>
+                {
+                    new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 },
+                    new AlgoSchemeStock { ReportCode = "000001", MarketNo = "2", EntrustDirection = "2", InsAmount = 200 }
+                },
+                OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu)
+            };
+            return Assert.Single(TradeDataTests.Answer(service.BatchSchemeOrder(new List<SchemeOrderRequest> { order })).Response.SchemeResponses).SchemeCode;
         }
     }
 }

@@ -343,7 +343,7 @@ namespace PTrade.Tests.TradeApi
             {
                 ExchangeType = "1", StrategyId = 3, SchemeStocks = new System.Collections.Generic.List<AlgoSchemeStock> { new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 } }
             })));
-            var request = new SchemeDetailCancelRequest(null) { SchemeId = (int)scheme.Response.SchemeCode, AlgoOrdId = 9, MarketNo = '1', SubmittedNumber = 1, SchemeDetailCancelObj = new System.Collections.Generic.List<long> { 600000 } };
+            var request = new SchemeDetailCancelRequest(null) { SchemeCode = scheme.Response.SchemeCode, SchemeInsCodes = new System.Collections.Generic.List<string> { "600000" } };
 
             var cancel = ((PTradeApi)secu.Api).SchemeDetailCancel(request);
 
