@@ -63,7 +63,7 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.OpStation);
                     packer.AddValue(request.FundAccount);
                     packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.SchemeBatchNo);
+                    packer.AddValue(request.SchemeCode);
                     packer.AddValue(request.Password);
                     packer.AddValue(request.LastFlag);
 

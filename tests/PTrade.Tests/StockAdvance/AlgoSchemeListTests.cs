@@ -73,7 +73,14 @@ namespace PTrade.Tests.StockAdvance
                 try
                 {
                     var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                    Order(service, secu);
                     long code = Order(service, secu);
+                    // As AlgoBarService's query of one scheme asks it.
+                    var one = TradeDataTests.Answer(secu.Api.QuerySchemeInfos(new QuerySchemeInfoRequest(secu)
+                    {
+                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType, SchemeCode = code
+                    }));
+                    Assert.Equal(code, Assert.Single(one.Result).SchemeCode);
                     // As AlgoSchemeViewModel's pause and recover send them.
                     Reply<SchemeRecoverOrPauseResponse> Operate(long scheme, char type) => TradeDataTests.Answer(secu.Api.SchemeRecoverOrPause(new SchemeRecoverOrPauseRequest(secu)
                     {
