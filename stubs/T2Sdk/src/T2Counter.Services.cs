@@ -254,12 +254,7 @@ namespace T2Sdk
             var fill = account.Deals.LastOrDefault(d => d.Order == order);
             var traded = Traded(scheme, order.Code, fill);
             var total = Traded(scheme, null, fill);
-            // T0TradeService.HandleStrategySchemeDetailReturn: the detail's status.
-            Push(SchemeDetailTopic, account, new T2Row
-            {
-                { "fund_account", account.FundAccount }, { "init_date", detail.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo },
-                { "scheme_detail_no", detailNo }, { "scheme_detail_status", detail.Status }
-            });
+            PushDetail(account, scheme, detail);
             // T0TradeService.HandleStrategySchemeFundReturn: what the detail's stock bought and sold, and its income.
             Push(SchemeFundTopic, account, new T2Row
             {
@@ -275,6 +270,13 @@ namespace T2Sdk
             // T0TradeService.HandleStrategyTradeDayIncomeReturn (which reloads the schemes): the scheme's income changed with a fill.
             if (fill != null) Push(SchemeIncomeTopic, account, new T2Row { { "fund_account", account.FundAccount }, { "init_date", scheme.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo } });
         }
+
+        /// <summary>T0TradeService.HandleStrategySchemeDetailReturn: a detail's status, pushed on the detail topic.</summary>
+        private void PushDetail(T2Account account, T2Scheme scheme, T2Order detail) => Push(SchemeDetailTopic, account, new T2Row
+        {
+            { "fund_account", account.FundAccount }, { "init_date", detail.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo },
+            { "scheme_detail_no", detail.No.ToString() }, { "scheme_detail_status", detail.Status }
+        });
 
         /// <summary>Pushes one row on a topic, for the subscribers of the account's fund account.</summary>
         private void Push(string topic, T2Account account, T2Row row) => Pushed?.Invoke(topic, new Dictionary<string, string> { { "fund_account", account.FundAccount } }, T2StandInServer.Pack(new List<T2Row> { row }));

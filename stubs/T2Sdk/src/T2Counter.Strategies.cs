@@ -69,16 +69,11 @@ namespace T2Sdk
         private int Detail(string fundAccount, string detailNo, string from, char to)
         {
             var account = Account(fundAccount);
-            var scheme = account.Schemes.FirstOrDefault(s => s.Details.Any(d => d.No.ToString() == detailNo));
-            var detail = scheme?.Details.First(d => d.No.ToString() == detailNo);
-            if (detail == null) throw new T2Refusal(ErrorNoOrder, $"No scheme detail {detailNo} of account {account.FundAccount}.");
+            var found = Details(fundAccount, "").FirstOrDefault(d => d.Value.No.ToString() == detailNo);
+            var detail = found.Value ?? throw new T2Refusal(ErrorNoOrder, $"No scheme detail {detailNo} of account {account.FundAccount}.");
             if (from.IndexOf(detail.Status) < 0) throw new T2Refusal(ErrorNoOrder, $"The scheme detail {detailNo} is in status {detail.Status}.");
             detail.Status = to;
-            Push(SchemeDetailTopic, account, new T2Row
-            {
-                { "fund_account", account.FundAccount }, { "init_date", detail.Date }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo },
-                { "scheme_detail_no", detailNo }, { "scheme_detail_status", detail.Status }
-            });
+            PushDetail(account, found.Key, detail);
             return NextNo();
         }
     }
