@@ -117,14 +117,18 @@ namespace BackTestServer
             }
         }
 
-        /// <summary>Form fields as the stored strategy's keys: strategyName and strategy_name both become strategy_name.</summary>
+        /// <summary>
+        /// Form fields as the stored strategy's keys: strategyName and strategy_name both become strategy_name; the
+        /// BRINOLIA client's params text is kept as user_variables, where it reads a strategy's parameters.
+        /// </summary>
         private static JObject Fields(NameValueCollection form)
         {
             var fields = new JObject();
             foreach (var key in form.AllKeys.Where(k => k != null))
             {
                 var name = Regex.Replace(key, "([a-z])([A-Z])", "$1_$2").ToLowerInvariant();
-                name = name == "strategy_content" ? "content" : name == "shell_category_id" ? "category_id" : name;
+                name = name == "strategy_content" ? "content" : name == "shell_category_id" ? "category_id"
+                    : name == "params" ? "user_variables" : name;
                 fields[name] = form[key];
             }
             return fields;

@@ -72,9 +72,10 @@ namespace h5sdkCSharp
         /// (1004) lists their MICs (20018 of group 20052); a market request (2002) gives each MIC record of its 30065
         /// group the MIC's markets (group 20022: name 20023, block 167), each with price scale 1 (20024: prices are
         /// kept as published) and as many decimals (71) as its published prices (31) carry. A subscription (4001) of
-        /// type 1 (13) adds the codes of its 20030 group to the session's subscriptions; any other type takes them out.
+        /// type 1 (13) adds the codes of its 20030 group to the session's subscriptions, each with its market (167) as
+        /// asked; any other type takes them out.
         /// </summary>
-        internal void Answer(CH5IHsCommMessage answer, HashSet<string> subscriptions)
+        internal void Answer(CH5IHsCommMessage answer, Dictionary<string, string> subscriptions)
         {
             var body = answer.GetBody();
             var key = Key(body);
@@ -110,7 +111,7 @@ namespace h5sdkCSharp
                             {
                                 var code = Key(codes.GetRecord(i));
                                 if (code == null) continue;
-                                if (add) subscriptions.Add(code);
+                                if (add) subscriptions[code] = Text(codes.GetRecord(i), TagMarket);
                                 else subscriptions.Remove(code);
                             }
                         }

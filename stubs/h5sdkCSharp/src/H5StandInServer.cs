@@ -1,7 +1,8 @@
 // Stands in for the H5 quote server: listens on this machine and answers each request from the request itself (the
 // fields asked come back with their values, the header marked as an answer) and from the quotes published to it
 // (H5QuoteBook), or with an error number and its text for a bad request; a published quote is pushed to the sessions
-// subscribed to its code. Also the frame that the stand-in session and server exchange.
+// subscribed to its code, each under the market as it subscribed the code. Also the frame that the stand-in session
+// and server exchange.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -79,7 +80,8 @@ namespace h5sdkCSharp
             public bool SdkLoggedIn;
             public string Token;
             public readonly object WriteLock = new object();
-            public readonly HashSet<string> Subscriptions = new HashSet<string>();
+            /// <summary>The codes subscribed, by key, each with the market (167) as the session asked it.</summary>
+            public readonly Dictionary<string, string> Subscriptions = new Dictionary<string, string>();
         }
 
         private readonly TcpListener listener;
@@ -113,21 +115,30 @@ namespace h5sdkCSharp
 
         /// <summary>
         /// Keeps a quote, a record naming its code (48) and market (167) with any other fields (its price is 31), and
-        /// pushes what is now held for the code (function 4001, group 20030) to the sessions subscribed to it; returns
-        /// how many got it.
+        /// pushes what is now held for the code (function 4001, group 20030) to the sessions subscribed to it, each with
+        /// the market (167) as that session subscribed the code; returns how many got it.
         /// </summary>
         public int Publish(CH5IRecord quote)
         {
             var held = quotes.Keep(quote);
             var key = H5QuoteBook.Key(held);
-            var push = new CH5IHsCommMessage();
-            push.SetFunction(H5QuoteBook.FunctionSubscribe);
-            push.SetPacketType(CH5IHsCommMessage.PacketPush);
-            push.SetGroup(H5QuoteBook.TagCodes).Add(held);
-            return Push(push, c =>
+            int sent = 0;
+            foreach (var client in clients.Keys)
             {
-                lock (c.Subscriptions) return c.Subscriptions.Contains(key);
-            });
+                string market;
+                lock (client.Subscriptions)
+                {
+                    if (!client.Subscriptions.TryGetValue(key, out market)) continue;
+                }
+                var record = CH5IRecord.Copy(held);
+                record.GetItem(H5QuoteBook.TagMarket).SetString(market, 0);
+                var push = new CH5IHsCommMessage();
+                push.SetFunction(H5QuoteBook.FunctionSubscribe);
+                push.SetPacketType(CH5IHsCommMessage.PacketPush);
+                push.SetGroup(H5QuoteBook.TagCodes).Add(record);
+                sent += Push(push, c => c == client);
+            }
+            return sent;
         }
 
         private int Push(CH5IHsCommMessage message, Func<Client, bool> wanted)

@@ -65,7 +65,7 @@ namespace PTrade.Tests.BackTesting
         }
 
         [Fact]
-        public void ManagerSavesListsAndDeletesStrategies()
+        public void ManagerSavesUpdatesListsAndDeletesStrategies()
         {
             var manager = new BRINOLIAStrategyManager();
             var id = manager.Save(NewStrategy("网格"));
@@ -77,6 +77,12 @@ namespace PTrade.Tests.BackTesting
             Assert.Equal("tester", saved.UserId);
             Assert.Equal("BRINOLIA", saved.StrategyEngine);
             Assert.Contains(manager.GetStrategiesInDirectory(null), s => s.StrategyInfo.StrategyId == id);
+
+            // An update with parameters: the list still reads, the strategy with them.
+            saved.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Int, string.Empty, "period", 20, "days"));
+            manager.Update(saved);
+            var param = manager.GetStrategy(id).Params.Single();
+            Assert.Equal(("period", (object)20, "days"), (param.Key, param.Value, param.Description));
 
             manager.Delete(id);
             SelderiaClientTests.WaitFor(() => manager.GetStrategies().All(s => s.StrategyId != id));

@@ -36,7 +36,8 @@ namespace PTrade.Tests.QuoteMonitor
                 var station = SettingService.ReadCurrentMarketStation();
                 var port = ushort.Parse(station.GetAttribute(SettingAttribute.QuoteMonitorQuoteServerPort));
                 var server = LoginQuoteTests.StandIn(port);
-                server.Publish(Quote("600570", "XSHG@ESA.M", 35.2));
+                // 600570 under its bare MIC, which the market list gives as market "XSHG@" (an empty block).
+                server.Publish(Quote("600570", "XSHG", 35.61));
                 server.Publish(Quote("000001", "XSHE@ESA.M", 11.55));
 
                 var adapter = H5SDK.CreateH5SdkAdapter(LicenseHelper.Decrypt(station.GetAttribute(SettingAttribute.TradeInfoAppKey)),
@@ -54,7 +55,7 @@ namespace PTrade.Tests.QuoteMonitor
                 {
                     Assert.Equal(1, adapter.StartAllSessions(false));
                     Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
-                    var codes = new List<H5SdkQuoteCode> { new H5SdkQuoteCode("600570", "XSHG@ESA.M"), new H5SdkQuoteCode("000001", "XSHE@ESA.M") };
+                    var codes = new List<H5SdkQuoteCode> { new H5SdkQuoteCode("600570", "XSHG@"), new H5SdkQuoteCode("000001", "XSHE@ESA.M") };
                     Assert.Equal(0, DataHandleHelper.SubCodesHandle(session, codes, 1).error_no);
 
                     Assert.Equal(1, server.Publish(Quote("000001", "XSHE@ESA.M", 11.57)));
@@ -65,6 +66,12 @@ namespace PTrade.Tests.QuoteMonitor
                     Assert.Equal(("000001", "XSHE@ESA.M", "XSHE"), (row.ProdCode, row.MarketCode, row.Mic));
                     Assert.Equal(11.57d, row.LastPrice);
                     Assert.Equal(2, row.MarketInfo.PricePrecision);
+
+                    // Pushed under the market as subscribed, so its precision is found: 35.62 stays 35.62.
+                    Assert.Equal(1, server.Publish(Quote("600570", "XSHG", 35.62)));
+                    Assert.True(pushes.TryTake(out received, 5000), "no push arrived");
+                    row = DataHandleHelper.SnapshotRecordSort(received.GetGroup((int)HsGroupID.HSGID_REALDATA_INFO).GetRecord(0));
+                    Assert.Equal(("600570", "XSHG@", 35.62d), (row.ProdCode, row.MarketCode, row.LastPrice));
                     DataHandleHelper.SubCodesHandle(session, codes, 2);
                 }
                 finally
