@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using TORREBEX.Communication;
 using TORREBEX.WPF.Core;
@@ -58,7 +59,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
         //方案持仓串
         private Dictionary<string, int> strategySchemeAmounDictionary = new Dictionary<string, int>();
 
-        private readonly System.Threading.SemaphoreSlim schemeQuery = new System.Threading.SemaphoreSlim(1, 1);
+        private readonly SemaphoreSlim schemeQuery = new SemaphoreSlim(1, 1);
 
         #endregion
 

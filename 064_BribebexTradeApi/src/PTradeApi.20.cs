@@ -237,7 +237,7 @@ namespace Bribebex.TradeApi
         /// <summary>
         /// Submits an ETF redemption order with the same field layout as creation minus the field
         /// carrying RegisteSureFlag. The reply carries the order's number, formatted as creation's
-        /// (the ETF screen keys its trades by it); listeners are not notified.
+        /// (062's DataApi.ETFRedeem reads it back); listeners are not notified.
         /// </summary>
         public async Task<Reply<EntrustResponse>> ETFRedeem(ETFRedeemRequest request)
         {

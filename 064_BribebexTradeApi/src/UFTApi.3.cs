@@ -97,8 +97,9 @@ namespace Bribebex.TradeApi
 				packer.AddField(FieldNameTable.FieldNames.GetName(2732), T2PackerFieldType.String, 16000000, 4);
 				packer.AddValue(request.OpEntrustWay);
 				packer.AddValue(request.OpStation);
-				// These two values, like the table entry below, come from the name table, not the request, so every
-				// login sends the same entries for these fields regardless of the caller.
+				// These two values, like the table entry below, come from the name table, not the
+				// request, so every login sends the same entries for these fields regardless of
+				// the caller.
 				packer.AddValue(FieldNameTable.FieldNames.GetName(8196));
 				packer.AddValue(FieldNameTable.FieldNames.GetName(3990));
 				packer.AddValue(request.FundAccount);

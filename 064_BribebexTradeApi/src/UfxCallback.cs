@@ -238,7 +238,10 @@ namespace Bribebex.TradeApi
             // by the counter's number alone when it gives none), so the reply's row and the
             // query's row of one order are one. A reply with no number keeps an empty one: the
             // order was not taken.
-            if (entrustKey != null && !string.IsNullOrEmpty(response.EntrustNo)) response.EntrustNo = entrustKey(response.EntrustNo, response.ExchangeType);
+            if (entrustKey != null && !string.IsNullOrEmpty(response.EntrustNo))
+            {
+                response.EntrustNo = entrustKey(response.EntrustNo, response.ExchangeType);
+            }
             OnEntrustResponse?.Invoke(response, functionNo, requestNum);
         }
         private static void ProcessSchemeEntrustReply(IT2UnPacker unpacker, IT2UnPacker reply, int functionNo, int requestNum)
@@ -283,7 +286,10 @@ namespace Bribebex.TradeApi
             response.WithdrawAmount = reply.GetInt(CommConstants.T2_WithdrawAmount, 0);
             // Keyed as the order query of the API that asked keys its rows (entrustKey).
             response.EntrustNo = reply.GetStr(CommConstants.T2_EntrustNo, "");
-            if (entrustKey != null) response.EntrustNo = entrustKey(response.EntrustNo, response.ExchangeType);
+            if (entrustKey != null)
+            {
+                response.EntrustNo = entrustKey(response.EntrustNo, response.ExchangeType);
+            }
 
             OnEntrustQyrResponse?.Invoke(response, functionNo, requestNum);
         }

@@ -49,20 +49,18 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         }
 
         /// <summary>
-        /// The query screen's cancel of an intention order (QueryIntentionEntrustViewModel).
+        /// 撤单
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<Reply<IntentionWithdrawResponse>> Withdraw(string stockAccount, string orderId)
         {
-            // The request carries the service's current user and token, so it acts for whoever is
-            // logged in at the time of the click.
-            var req = new IntentionWithdrawRequest(User)
-            {
-                UserToken = UserToken,
-                StockAccount = stockAccount,
-                OrderId = orderId,
-                OriginalOrderId = orderId
-            };
-            return await Api.IntentionWithdraw(req);
+            IntentionWithdrawRequest req = new IntentionWithdrawRequest(User);
+            req.StockAccount = stockAccount;
+            req.OrderId = orderId;
+            req.OriginalOrderId = orderId;
+            req.UserToken = UserToken;
+            Reply<IntentionWithdrawResponse> resp = await Api.IntentionWithdraw(req);
+            return resp;
         }
 
         /// <summary>

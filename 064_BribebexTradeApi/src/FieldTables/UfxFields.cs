@@ -66,10 +66,13 @@ namespace Bribebex.TradeApi
         public const string EnableBalanceT2Attribute = "enable_balance_t2";
         public const string EnableBalanceT3Attribute = "enable_balance_t3";
         public const string EnableOutBalanceAttribute = "enable_out_balance";
+        public const string ENTRUST_AMOUNT = "entrust_amount";
         public const string ENTRUST_BS = "entrust_bs";
         public const string ENTRUST_NO = "entrust_no";
+        public const string ENTRUST_PRICE = "entrust_price";
         public const string ENTRUST_PROP = "entrust_prop";
         public const string ENTRUST_REFERENCE = "entrust_reference";
+        public const string ENTRUST_STATUS = "entrust_status";
         public const string ENTRUST_TYPE = "entrust_type";
         public const string EntrustBSAttribute = "entrust_bs";
         public const string EntrustBuyBalanceAttribute = "entrust_buy_balance";

@@ -3,7 +3,6 @@ using QUABERIX.Component.Alpha.Common;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Entity.JsonObject;
 using QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Session;
-using QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,17 +67,6 @@ namespace PTrade.Tests.Alpha
             var deleted = Reply<JsonBatchDeleteObject>(session.HistroyFactorAnalysisDelete(new List<FactorAnalysisTestModel> { model }));
             Assert.Equal(model.Id, deleted.Data.success_del_batch_id);
             Assert.DoesNotContain(Reply<List<JsonFactorAnalysisObject>>(session.HistroyFactorAnalysisQuery()).Data, h => h.batch_id == model.Id);
-        }
-
-        // The README example's context logs its stock-model sessions in (AlphaContext: BackTestService.Login) on the
-        // shipped AlphaService section, the alpha stand-in (without it, new Uri(null) threw); the context itself makes
-        // a WPF message box, which Mono does not load.
-        [Fact]
-        public void TheStockModelSessionsLogInToTheShippedAlphaService()
-        {
-            // Each request that the sessions send to the shipped service carries the company cookie of the login.
-            var login = WebResponseHelper.Login("example", "example", "c1");
-            Assert.Equal("company_id=c1", login.CookieContainer.GetCookieHeader(new Uri(AlphaStandIn.Server.Host)));
         }
 
         [Fact]

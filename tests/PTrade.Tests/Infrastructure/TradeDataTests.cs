@@ -83,6 +83,15 @@ namespace PTrade.Tests.Infrastructure
             }
         }
 
+        /// <summary>Funds an account as 072's transfer screen does (a bank-to-securities transfer through UFTApi).</summary>
+        internal static void Fund(string fundAccount, double amount) => Run(() =>
+        {
+            var user = new SecuUser { FundAccount = fundAccount, NodeType = NodeType.UF20, Api = new UFTApi() };
+            var reply = Answer(user.Api.BankSecuTransfer(new BankSecuTransferRequest(user) { OccurBalance = amount, TransferDirection = Constant.DICT_BANK_SECU }));
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            return reply;
+        });
+
         [Fact]
         public void ABatchOfOrdersIsCountedFromTheEntrustAnswers()
         {

@@ -46,7 +46,7 @@ namespace PTrade.Tests.PTradeCore
                 parts = Parts(SplitModeEnum.SecuSplit);
                 // At the limit of 0 once shipped, every split was refused.
                 Assert.InRange(parts.Count, 2, SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT));
-                TradeApi.CounterRefusalTests.Fund(secu.FundAccount, Amount * 10.5);
+                TradeDataTests.Fund(secu.FundAccount, Amount * 10.5);
                 return Send(secu, parts);
             });
 
@@ -85,7 +85,7 @@ namespace PTrade.Tests.PTradeCore
                 Assert.InRange(threshold, 1, Amount - 1);
                 parts = Parts(SplitModeEnum.SecuSplit);
                 Assert.InRange(parts.Count, 2, SettingService.Read<int>("<split-max-count-setting>"));
-                TradeApi.CounterRefusalTests.Fund(secu.FundAccount, Amount * 10.5);
+                TradeDataTests.Fund(secu.FundAccount, Amount * 10.5);
                 return Send(secu, parts);
             });
 

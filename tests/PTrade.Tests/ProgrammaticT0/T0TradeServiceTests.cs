@@ -49,7 +49,7 @@ namespace PTrade.Tests.ProgrammaticT0
             // An account no other test's subscriber shares, on the program's current T2 connection,
             // funded for the strategy's buys by a transfer in.
             Infrastructure.TradeDataTests.Connect();
-            TradeApi.CounterRefusalTests.Fund("71066", 300 * 10.5 + 200 * 2.8);
+            Infrastructure.TradeDataTests.Fund("71066", 300 * 10.5 + 200 * 2.8);
             SecuUser secu = null;
             var pushes = new System.Collections.Concurrent.ConcurrentQueue<(string Topic, byte[] Data)>();
             WithUser(new Box(), t0 =>
@@ -234,7 +234,7 @@ namespace PTrade.Tests.ProgrammaticT0
                 SecuUser secu = null;
                 WithUser(new Box(), t0 =>
                 {
-                    TradeApi.CounterRefusalTests.Fund("71064", 1500 * 10.5);
+                    Infrastructure.TradeDataTests.Fund("71064", 1500 * 10.5);
                     string mine = Scheme(secu, 703, ("600000", 1000)).Response.SchemeNo, others = Scheme(secu, 400, ("600064", 500)).Response.SchemeNo;
                     t0.QueryStrategyScheme().Wait();
                     var scheme = t0.StrategySchemeInfos.Single(i => i.SchemeNo == mine);

@@ -24,7 +24,7 @@ namespace PTrade.Tests.Stock
                 try { user.LoadData(); }
                 finally { PTradeCore.CoreGlobal.Global.UserConfig.Modules.RemoveAll(m => m.Key == "UseDemoData"); }
                 // A buy below 600000's last price stays reported (the account funded by a transfer in).
-                TradeApi.CounterRefusalTests.Fund("100074", 1000);
+                TradeDataTests.Fund("100074", 1000);
                 var sent = TradeDataTests.Answer(user.BatchEntrust(new List<EntrustRequest>
                 {
                     new EntrustRequest(user) { ExchangeType = "1", StockAccount = "A100074", StockCode = "600000", EntrustBs = EntrustBs.Buy, EntrustPrice = 10.0, EntrustAmount = 100, EntrustProp = "0" }

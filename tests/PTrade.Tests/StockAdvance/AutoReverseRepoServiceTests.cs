@@ -14,8 +14,8 @@ namespace PTrade.Tests.StockAdvance
 {
     // 018's auto reverse-repo job (AutoReverserRepoService), one of the IService exports whose OnExecute
     // the shell's start runs before the quote monitor, the hot keys and InitLoginTask: on the shipped menu
-    // (missing, the Strategys module was null there) and settings (read under other names than the
-    // settings page's, Enum.Parse(null) threw), and the page's start message then reads what it saved.
+    // (its Strategys module) and settings (under the names the settings page saves), and the page's
+    // start message then reads what it saved.
     public class AutoReverseRepoServiceTests
     {
         private const string Repo = "AutoReverserRepoPlugin.";

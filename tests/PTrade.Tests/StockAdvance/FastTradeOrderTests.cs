@@ -37,7 +37,7 @@ namespace PTrade.Tests.StockAdvance
                     Assert.True(parts.Count <= SettingService.Read<int>("MaxSplitAmount"));
 
                     // The buys are paid for by a transfer in.
-                    TradeApi.CounterRefusalTests.Fund(secu.FundAccount, amount * 10.5);
+                    TradeDataTests.Fund(secu.FundAccount, amount * 10.5);
                     var request = new SecuBatchEntrustRequest(secu) { EntrustNum = parts.Count };
                     foreach (var part in parts)
                     {

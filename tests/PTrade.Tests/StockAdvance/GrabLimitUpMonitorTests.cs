@@ -41,7 +41,7 @@ namespace PTrade.Tests.StockAdvance
                     row.SetAttribute("price_step", "0.01");
                     global.SystemConfig["TradeParams"].Items.Add(row);
                     var user = new SecuUser { FundAccount = "100054", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
-                    TradeApi.CounterRefusalTests.Fund(user.FundAccount, 100000);
+                    TradeDataTests.Fund(user.FundAccount, 100000);
                     global.SecuUser = user;
                     global.UserConfig.SetItem("UseDemoData", true);
                     try { user.LoadData(); }

@@ -59,7 +59,7 @@ namespace PTrade.Tests.StockAdvance
                     keepRefused = TradeHelper.ProcessInputConfirmResult(new InputConfirmResponse { ErrorNo = -1153 }, false, ref tip);
 
                     amounts = TradeHelper.GetSplitAmountList(SplitTypeEnum.NoSplit, SplitModeEnum.SecuSplit, "0", "1", "0", 250000, true, user.NodeType).ToArray();
-                    TradeApi.CounterRefusalTests.Fund(user.FundAccount, 250000 * 12.5);
+                    TradeDataTests.Fund(user.FundAccount, 250000 * 12.5);
                     var orders = amounts.Select(amount => new EntrustRequest(user)
                     {
                         OpEntrustWay = user.OpEntrustWay, ExchangeType = "1", StockCode = "600000", EntrustPrice = 12.5,

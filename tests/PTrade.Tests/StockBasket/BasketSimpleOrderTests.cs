@@ -39,7 +39,7 @@ namespace PTrade.Tests.StockBasket
                     TradeDataTests.Run(() =>
                     {
                         var user = new SecuUser { FundAccount = "100019", NodeType = NodeType.UF20, Api = new PTradeApi() };
-                        TradeApi.CounterRefusalTests.Fund(user.FundAccount, 1050);
+                        TradeDataTests.Fund(user.FundAccount, 1050);
                         TradeDataTests.Answer(user.Api.OptAcctStockEntrustAsync(new OptAcctStockEntrustRequest(user) { CoverFlag = "0", CoverContractId = "600570", CoverQuantity = "100" }, afterHours));
                         return user.Api.EntrustAsync(new EntrustRequest(user) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0" }, buy);
                     });

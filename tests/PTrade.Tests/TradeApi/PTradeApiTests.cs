@@ -74,7 +74,7 @@ namespace PTrade.Tests.TradeApi
         /// </summary>
         private static string ReportedOrder() => Infrastructure.TradeDataTests.Run(() =>
         {
-            CounterRefusalTests.Fund("100001", 1000);
+            Infrastructure.TradeDataTests.Fund("100001", 1000);
             var user = new Bribebex.PBOXFAST.Infrastructure.SecuUser { FundAccount = "100001", Api = new PTradeApi() };
             var sent = Infrastructure.TradeDataTests.Answer(user.BatchEntrust(new System.Collections.Generic.List<EntrustRequest>
             {
@@ -163,7 +163,7 @@ namespace PTrade.Tests.TradeApi
                 UfxCallback.OnErrorResponse += failed;
                 try
                 {
-                    CounterRefusalTests.Fund("100001", 300 * 12.5);
+                    Infrastructure.TradeDataTests.Fund("100001", 300 * 12.5);
                     var request = new EntrustRequest(null)
                     {
                         FundAccount = "100001", StockAccount = "A100001", ExchangeType = "1", StockCode = "600000",
@@ -206,9 +206,9 @@ namespace PTrade.Tests.TradeApi
                 UfxCallback.OnErrorResponse += failed;
                 try
                 {
-                    // Keyed by number and exchange, as a listed order may be.
+                    // Keyed by number and exchange, as the order list keys it (FormatMessage).
                     var no = ReportedOrder();
-                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600000", EntrustNo = no + ":1" };
+                    var request = new WithdrawRequest(null) { FundAccount = "100001", ExchangeType = "1", StockCode = "600000", EntrustNo = no + "&1" };
 
                     Assert.Equal(92002, api.WithdrawAsync(request, 92002));
                     Assert.True(done.Wait(10000), "no answer to the cancel");

@@ -1,31 +1,33 @@
+using Bribebex.PBOXFAST.ArbitrageTool.Models;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using Xunit;
+using ETFRedeemRequest = SELLAFEN.ETFRedeemRequest;
 
 namespace PTrade.Tests.TradeApi
 {
-    // With PTrade on, the ETF screens' awaited redemption (018 ETFTrendViewModel.ETFSwapRedemption,
-    // through SecuApiService) goes out on PTradeApi: it comes back numbered, the number the screen keys
-    // its trade by, and the order list reads the order back under it; one of no shares is refused.
+    // With PTrade on, the arbitrage tools' ETF redemption (062 DataApi.ETFRedeem, through
+    // SecuApiService) goes out on PTradeApi: it answers with the order's number, under which the
+    // order list reads the order back; one of no shares is refused.
     public class PTradeETFRedeemTests
     {
         [Fact]
-        public void AnAwaitedETFRedemptionIsNumberedAndListedUnderItsNumber()
+        public void AnETFRedemptionIsNumberedAndListedUnderItsNumber()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var data = (SecuTradeData)secu.TradeData;
-            Reply<EntrustResponse> Redeem(int amount) => TradeDataTests.Run(() => TradeDataTests.Answer(secu.SecuApiService.ETFRedeem(new ETFRedeemRequest(secu)
+            SELLAFEN.ETFRedeemResponse Redeem(int amount) => TradeDataTests.Run(() => new DataApi { SecuUser = secu }.ETFRedeem(new ETFRedeemRequest
             {
-                ExchangeType = "1", StockCode = "510050", EntrustAmount = amount, EntrustPrice = 2.8, EntrustBs = '2', EntrustProp = "0"
-            })));
+                StockCode = "510050", Market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1"), EntrustAmount = amount, EntrustPrice = 2.8, BatchNo = 1
+            }));
             var redeemed = Redeem(900000);
 
-            Assert.False(redeemed.HasError, redeemed.ErrorInfo);
-            Assert.True(Redeem(0).HasError);
+            Assert.False(redeemed.IsError, redeemed.ErrorInfo);
+            Assert.True(Redeem(0).IsError);
             Assert.False(TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo())).HasError);
-            var listed = data.EntrustDictionary[redeemed.Response.EntrustNo];
-            Assert.Equal(("510050", '2'), (listed.StockCode, listed.EntrustBS));
+            // The list keys an order by number and exchange.
+            var listed = data.EntrustDictionary[redeemed.EntrustNo + "&1"];
+            Assert.Equal(("510050", 900000), (listed.StockCode, listed.EntrustAmount));
         }
     }
 }
