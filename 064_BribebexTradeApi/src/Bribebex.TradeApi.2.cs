@@ -46,9 +46,13 @@ namespace Bribebex.TradeApi
                     packer.AddField("fin_project_code", T2PackerFieldType.Varchar, 16000000, 4);
                     packer.AddField("idsort", T2PackerFieldType.Varchar, 16000000, 4);
                     packer.AddField("prono", T2PackerFieldType.Varchar, 16000000, 4);
+                    // The list asked for (all, subscribed, collected, bought) and the kind of
+                    // strategy, under the request's own member names.
+                    packer.AddField("QueryFlag", T2PackerFieldType.Varchar, 16000000, 4);
+                    packer.AddField("MarkStrategyType", T2PackerFieldType.Char, 16000000, 4);
                     RequestPacker(packer, request);
 
-                    // The twelve values line up with the twelve declared fields in order, for
+                    // The fourteen values line up with the fourteen declared fields in order, for
                     // example OpEntrustWay with "uf_businness_name" and AssetProp with
                     // "asset_prop". Inserting or removing one shifts every value after it.
                     packer.AddValue(request.OpEntrustWay);
@@ -63,6 +67,8 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.ClientInfo);
                     packer.AddValue(request.ClientIP);
                     packer.AddValue(request.ClientMAC);
+                    packer.AddValue(request.QueryFlag);
+                    packer.AddValue(request.MarkStrategyType);
                 },
                 UnPackerHandler = unpacker =>
                 {
@@ -70,6 +76,19 @@ namespace Bribebex.TradeApi
                     // mode, "config_xm_str" otherwise. Both fall back to an empty string when the
                     // field is absent, so StrConfig is never null from this path.
                     reply.Response.StrConfig = UfxCallback.IsXCMode ? unpacker.GetStr("config_xml_str", "") : unpacker.GetStr("config_xm_str", "");
+                    // One mall strategy a row, under the names of the response's members.
+                    while (!unpacker.IsEOF)
+                    {
+                        reply.Result.Add(new StratetgyMallMenuResponse
+                        {
+                            StrategyID = unpacker.GetStr("StrategyID"),
+                            StrategyName = unpacker.GetStr("StrategyName"),
+                            StrategyStatus = unpacker.GetStr("StrategyStatus"),
+                            StrategyPayFlag = unpacker.GetStr("StrategyPayFlag"),
+                            MarkStrategyType = unpacker.GetChar("MarkStrategyType")
+                        });
+                        unpacker.Next();
+                    }
                 },
                 ExceptionHandler = ex =>  reply.SetError(ex.Message)
             }.Call();

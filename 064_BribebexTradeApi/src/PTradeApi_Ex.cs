@@ -36,6 +36,10 @@ namespace Bribebex.TradeApi
                     packer.AddField("CLIENT_ID", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("FUND_ACCOUNT", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_NO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("STOCK_CODE", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("ENTRUST_PROP", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("ENTRUST_AMOUNT", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("QUOTE_NO", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_WAY", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("MAC_ADDRESS", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
@@ -54,6 +58,10 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.Password);
                     packer.AddValue(request.UserToken);
                     packer.AddValue(request.EntrustNo);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.EntrustProp);
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.QuoteNo);
                     packer.AddValue(request.ClientGuid);
                     packer.AddValue(request.ClientInfo);
                     packer.AddValue(request.ClientIP);

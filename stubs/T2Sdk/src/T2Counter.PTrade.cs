@@ -158,6 +158,12 @@ namespace T2Sdk
             // settings, the op-station format and the ETF component deals. The counter keeps none
             // of these, so none is listed.
             foreach (int query in new[] { 362614, 362613, 362620, 362641, 362657, 362854 }) functions[query] = r => new T2Row[0];
+            // QueryRiskMonitorStock (the abnormal-behaviour risk service, after the risk settings;
+            // the fund account stands under sfp5_account_num) and QueryHKEntrust (the trade data's
+            // Hong Kong connect orders): the counter keeps no monitored stock and no HK-connect
+            // order, so none is listed.
+            functions[362642] = r => NoneOf(r.Str("sfp5_account_num"));
+            functions[361219] = r => NoneOf(r.Str("fundaccount"));
             AddPTradeServiceFunctions();
         }
 
@@ -167,8 +173,8 @@ namespace T2Sdk
         /// <summary>
         /// The other functions that the login panel, the screens and the services send to the same
         /// counter: the branch query, the max-buy query, the ETF creation and redemption, the
-        /// income-bond orders, the collateral transfer, the multi-strategy data, the Shenzhen bond
-        /// repo and the algo schemes.
+        /// income-bond orders, the collateral transfer, the multi-strategy data, the bond repos,
+        /// the refinancing lending and apply, and the simple basket's stock-account option orders.
         /// </summary>
         private void AddPTradeServiceFunctions()
         {
@@ -202,15 +208,11 @@ namespace T2Sdk
             functions[362204] = functions[332630];
             // The income-bond subscription and put-back (019's basket rows) and their cancels. Their
             // packers fill the first seven fields with the values of another list, so the fund
-            // account stands under BRANCH_NO. Each order is kept reported (a subscription names no
-            // code and no amount; a put-back of none is refused), and a cancel is refused unless it
+            // account stands under BRANCH_NO. Each order is kept reported; one of a code the data
+            // file does not list, or of no amount, is refused, and a cancel is refused unless it
             // names an open order of its kind.
             functions[362250] = r => IncomeBond(r, '1', "income bond");
-            functions[362252] = r =>
-            {
-                if (r.Int("ENTRUST_AMOUNT") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-                return IncomeBond(r, '2', "income bond put-back");
-            };
+            functions[362252] = r => IncomeBond(r, '2', "income bond put-back");
             functions[362251] = r => IncomeBondWithdraw(r, "income bond");
             functions[362253] = r => IncomeBondWithdraw(r, "income bond put-back");
             // MarginAssureCommit (033's collateral transfer panel and 019's pledge rows; PTradeApi's,
@@ -335,13 +337,9 @@ namespace T2Sdk
         /// <summary>An income-bond order kept in the book: reported, never filled.</summary>
         private IEnumerable<T2Row> IncomeBond(T2Request r, char bs, string business)
         {
-            var known = Code(r.Str("STOCK_CODE"));
-            var order = new T2Order
-            {
-                No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = r.Int("ENTRUST_AMOUNT"), Prop = r.Str("ENTRUST_PROP"),
-                Date = Today, Time = Now, Business = business
-            };
-            Account(r.Str("BRANCH_NO")).Orders.Add(order);
+            var account = Account(r.Str("BRANCH_NO"));
+            Listed(r.Str("STOCK_CODE"), "", "");
+            var order = Reported(account, r.Str("STOCK_CODE"), bs, r.Int("ENTRUST_AMOUNT"), r.Str("ENTRUST_PROP"), business);
             return new[] { new T2Row { { "ENTRUST_NO", order.No.ToString() }, { "INIT_DATE", order.Date } } };
         }
 

@@ -92,14 +92,15 @@ namespace T2Sdk
                     { "last_price", c.Code.LastPrice }, { "up_price", c.Up }, { "down_price", c.Down }, { "enable_amount", c.Enable } } };
             };
             // UFTApi.EntrustQryAsync, DealQryAsync, FundPositionQry and FundAvailablQry: the trade
-            // data's order, deal, holding and fund queries.
+            // data's order, deal, holding and fund queries. An order row carries its entrust type
+            // ('0', an ordinary order), as PTradeApi's rows do.
             functions[333101] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("exchange_type"), o.ExchangeType) && Match(r.Str("stock_code"), o.Code)),
                 r, "position_str", "request_num", (o, position) => new T2Row
                 {
                     { F(1002), o.ExchangeType }, { F(1032), r.Str("fund_account") }, { F(4210), StockAccount(r.Str("fund_account"), o) }, { F(1712), o.Code },
                     { F(1736), o.Name }, { F(394), o.Bs }, { F(1328), o.Prop }, { F(346), o.No.ToString() }, { F(456), o.Amount }, { F(488), o.Price },
                     { F(518), o.Status }, { F(550), o.BusinessAmount }, { F(1516), o.BusinessPrice }, { F(2756), o.WithdrawAmount },
-                    { F(3222), o.Date }, { F(584), o.Time }, { F(1356), o.Date }, { F(3536), position }
+                    { F(3222), o.Date }, { F(584), o.Time }, { F(1356), o.Date }, { F(1176), '0' }, { F(3536), position }
                 });
             functions[333102] = r => Page(Account(r.Str("fund_account")).Deals, r, "position_str", "request_num", (d, position) => new T2Row
             {

@@ -89,8 +89,10 @@ namespace T2Sdk
             // The counter's strategy stands in by placing each detail's first leg at once, an order
             // of the account for the reported amount at the code's last price (a buy-first detail
             // buys, a sell-first one sells), each order and fill pushed on the scheme topics; it
-            // trades nothing back. A scheme with a stock of no amount, or whose order the counter
-            // refuses, is refused whole; a kept one is pushed running on the status topic.
+            // trades nothing back. A scheme with a stock of no amount, or of a code the counter does
+            // not list, or whose sells of a code exceed what the account may sell of it or whose
+            // buys together exceed its funds, is refused whole before any order enters the book; a
+            // kept one is pushed running on the status topic.
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -100,6 +102,12 @@ namespace T2Sdk
                     scheme.Details.Add(new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Amount = stock.Int("report_amount"), Bs = stock.Char("entrust_bs"), Status = '1', Date = Today });
                 }
                 if (scheme.Details.Any(d => d.Amount <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
+                foreach (var detail in scheme.Details) Listed(detail.Code, detail.ExchangeType, "");
+                if (scheme.Details.Where(d => d.Bs == '2').GroupBy(d => d.Code).Any(g => g.Sum(d => d.Amount) > (account.Holdings.TryGetValue(g.Key, out var held) ? EnableAmount(account, held) : 0))
+                    || scheme.Details.Where(d => d.Bs == '1').Sum(d => d.Amount * LastPrice(d.Code)) > EnableBalance(account))
+                {
+                    throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme's sells are more than the enable amount or its buys more than the enable balance.");
+                }
                 foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 account.Schemes.Add(scheme);
                 // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.

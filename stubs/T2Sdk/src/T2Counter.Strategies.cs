@@ -1,7 +1,8 @@
 // Stand-in for the trading counter (see T2Counter.cs): the strategies it offers (the data file's
-// [strategies]), which the day-trade strategy list (362500, T2Counter.Option.cs) and the algo strategy
-// list answer, and the day-trade screen's actions on a T+0 scheme's details (pause, build, withdraw),
-// each read under the names PTradeApi sends it.
+// [strategies]), which the day-trade strategy list (362500, T2Counter.Option.cs), the algo strategy
+// list and the T+0 scheme dialog's strategy list answer, that dialog's stock pool, the strategy mall's
+// list, and the day-trade screen's actions on a T+0 scheme's details (pause, build, withdraw), each
+// read under the names PTradeApi sends it.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -23,10 +24,19 @@ namespace T2Sdk
         /// <summary>The strategies of the data file, in its order.</summary>
         private readonly List<T2Strategy> strategies = new List<T2Strategy>();
 
-        /// <summary>A line of [strategies]: "number = algo type, name, provider id, provider name, strategy class".</summary>
+        /// <summary>The strategy mall's strategies of the data file: the id, name, status, pay flag and mark strategy type of each.</summary>
+        private readonly List<(string Id, string Name, string Status, string PayFlag, char Mark)> mallStrategies = new List<(string, string, string, string, char)>();
+
+        /// <summary>A line of [strategies]: "number = algo type, name, provider id, provider name, strategy class",
+        /// or a mall strategy's "mall.id = name, status, pay flag, mark strategy type".</summary>
         private void Offer(string key, string value)
         {
             var parts = value.Split(',').Select(p => p.Trim()).ToArray();
+            if (key.StartsWith("mall."))
+            {
+                mallStrategies.Add((key.Substring(5), parts[0], parts[1], parts[2], parts[3].FirstOrDefault()));
+                return;
+            }
             strategies.Add(new T2Strategy
             {
                 No = int.Parse(key, CultureInfo.InvariantCulture), AlgoType = parts[0], Name = parts[1], ProviderId = int.Parse(parts[2], CultureInfo.InvariantCulture),
@@ -46,6 +56,32 @@ namespace T2Sdk
                     { "strategy_provider_id", s.ProviderId }, { "strategy_provider_name", s.ProviderName }, { "strategy_id", s.No }, { "strategy_name", s.Name }, { "algo_tca_strategy_class", s.Class }
                 }).ToList();
                 return new[] { new T2Row { { "algo_scene_code", r.Str("algo_scene_code") }, { "strategy_list", T2StandInServer.Pack(list) } } };
+            };
+            // QueryStrategyMallMenu (025's mall trade screen and purchases list, the mall screens; the
+            // fund account stands under accno): the mall strategies, of the mark strategy type asked
+            // when one is. The subscribed ('1') and collected ('2') lists are empty: the counter takes
+            // no subscription or favourite.
+            functions[362621] = r =>
+            {
+                Account(r.Str("accno"));
+                return mallStrategies.Where(m => r.Str("QueryFlag") != "1" && r.Str("QueryFlag") != "2" && (r.Char("MarkStrategyType") == '\0' || m.Mark == r.Char("MarkStrategyType")))
+                    .Select(m => new T2Row { { "StrategyID", m.Id }, { "StrategyName", m.Name }, { "StrategyStatus", m.Status }, { "StrategyPayFlag", m.PayFlag }, { "MarkStrategyType", m.Mark } });
+            };
+            // StrategySignalMngQry and StrategySignalStockQry (063's T+0 scheme dialog): the day-trade
+            // strategies offered (algo type "1", the kind 018's day-trade screen asks for; the one
+            // asked, when one is), paged by the position string, and a strategy's stock pool: the
+            // stocks of the data file, of the code and exchange type asked.
+            functions[362533] = r =>
+            {
+                Account(r.Str(F(1032)));
+                return Page(strategies.Where(s => s.AlgoType == "1" && (r.Int(F(1664)) == 0 || s.No == r.Int(F(1664)))), r, F(3536), F(6116),
+                    (s, position) => new T2Row { { F(1664), s.No }, { F(47444), s.Name }, { F(3536), position } });
+            };
+            functions[362534] = r =>
+            {
+                Account(r.Str(F(1032)));
+                return codes.Values.Where(c => c.Kind == "codes" && Match(r.Str(F(1712)), c.Code) && Match(r.Str(F(1002)), c.ExchangeType))
+                    .Select(c => new T2Row { { F(1712), c.Code }, { F(1736), c.Name }, { F(1002), c.ExchangeType }, { F(13496), 0d } });
             };
             // StrategySchemeDetailPause, StrategySchemeDetailBuild and StrategySchemeDetailWithdraw
             // (018's day-trade strategy screen and its dialogs): a running detail ('1') pauses ('2'),

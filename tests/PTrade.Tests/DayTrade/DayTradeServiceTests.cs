@@ -36,5 +36,28 @@ namespace PTrade.Tests.DayTrade
             var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.Withdraw(new WithdrawRequest(secu) { EntrustNo = ((Reply<EntrustResponse>)first).Response.EntrustNo, ExchangeType = "1", EntrustProp = "0" })));
             Assert.False(cancel.HasError, cancel.ErrorInfo);
         }
+
+        // The service's order list (GetStockEntrustInfos, beside each stock of the panels) keeps the
+        // account's ordinary orders from its trade data's order query: an order panel's buy of 600000
+        // under the last price, which stays reported, is listed once the list refreshes.
+        [Fact]
+        public void TheOrderListKeepsAnOrdinaryOrderOfTheAccount()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var (service, order) = TradeDataTests.Run(() =>
+            {
+                PTradeCore.CoreGlobal.Global.SecuUser = secu;
+                var sent = TradeDataTests.Answer(secu.Api.Entrust(new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.0, EntrustBs = EntrustBs.Buy, EntrustProp = "0" }));
+                Assert.False(sent.HasError, sent.ErrorInfo);
+                var day = new DayTradeSecuService();
+                TradeDataTests.Query(() => day.QueryEntrustInfos());
+                day.HandleEntrustInfoUpdateMessage(new EntrustInfoUpdateMessage { FundAccount = secu.FundAccount });
+                return (day, sent.Response.EntrustNo);
+            });
+
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => service.GetStockEntrustInfos("600000", "1").Any(e => e.EntrustNo == order), 5000), "the order is not listed");
+            var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.Withdraw(new WithdrawRequest(secu) { EntrustNo = order, ExchangeType = "1", EntrustProp = "0" })));
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+        }
     }
 }

@@ -107,6 +107,22 @@ namespace PTrade.Tests.Login
             });
         }
 
+        // With PTrade on, the login's risk service asks for the stocks it watches (AbnormalBehaviorRiskService.InitSettingInfos,
+        // after the risk settings) and the trade data for the Hong Kong connect orders beside the others (EntrustQueryService):
+        // the counter answers both, with the none it keeps.
+        [Fact]
+        public void ThePTradeLoginsWatchedStockAndHKOrderQueriesAreAnswered()
+        {
+            var secu = LogInOnPTrade();
+            var (stocks, orders) = Infrastructure.TradeDataTests.Run(() => (Infrastructure.TradeDataTests.Answer(secu.Api.QueryRiskMonitorStock(new RiskMonitorStockQryRequest(secu))),
+                Infrastructure.TradeDataTests.Answer(secu.Api.QueryHKEntrust(new EntrustQryRequest(secu) { QueryType = '1' }))));
+
+            Assert.False(stocks.HasError, stocks.ErrorInfo);
+            Assert.Empty(stocks.Result);
+            Assert.False(orders.HasError, orders.ErrorInfo);
+            Assert.Empty(orders.Result);
+        }
+
         private static CreUser ptradeCredit;
 
         /// <summary>

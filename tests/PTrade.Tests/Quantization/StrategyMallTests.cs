@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using QuantizationLoginHelper = Bribebex.PTrade.Core.QuantizationLoginHelper;
 using Bribebex.PTrade.Quantization;
@@ -47,14 +48,24 @@ namespace PTrade.Tests.Quantization
                 Assert.Equal(ShippedBackTestServer.Server.Port, host.Port);
                 Assert.Equal(user.FundAccount, CoreGlobal.Global.QuantizationContext.CookieContainer.GetCookies(host)["user_id"].Value);
 
+                // The trade screen's list (GetMallStrategy) offers the mall strategies in use ("启用"), the first chosen; the
+                // purchases list (QueryMyStrategyMallOrderViewModel) asks for those of one kind, and gets that kind only.
+                var (mall, follow) = TradeDataTests.Run(() => (TradeDataTests.Answer(user.Api.QueryStrategyMallMenu(new StratetgyMallMenuRequest(user))),
+                    TradeDataTests.Answer(user.Api.QueryStrategyMallMenu(new StratetgyMallMenuRequest(user) { MarkStrategyType = '1', QueryFlag = "N" }))));
+                Assert.False(mall.HasError, mall.ErrorInfo);
+                var chosen = mall.Result.First(r => r.StrategyStatus == "启用");
+                Assert.False(string.IsNullOrEmpty(chosen.StrategyName));
+                Assert.NotEmpty(follow.Result);
+                Assert.All(follow.Result, r => Assert.Equal('1', r.MarkStrategyType));
+
                 // The trade screen's start (StartTrade): the mall strategy's parameters, a template strategy, its trade.
                 var api = QuantizationStatic.GetApi();
                 var account = QuantizationStatic.QuantizationUser;
                 Assert.Equal(user.FundAccount, account);
-                var parameters = api.StrategyMallParamsAdd(account, "", "m7", new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("ma", "5") });
+                var parameters = api.StrategyMallParamsAdd(account, "", chosen.StrategyID, new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("ma", "5") });
                 Assert.Equal(0, parameters.ErrorNo);
                 // The entrust panel's template query (InitTemplateParams) finds the strategy's saved parameters, and none of another.
-                var query = api.StrategyMallTemplateParamsQuery(QuantizationStatic.StrategyMallTemplateId, QuantizationStatic.StrategyMallPublicId, "m7", QuantizationStatic.SmartTestId);
+                var query = api.StrategyMallTemplateParamsQuery(QuantizationStatic.StrategyMallTemplateId, QuantizationStatic.StrategyMallPublicId, chosen.StrategyID, QuantizationStatic.SmartTestId);
                 Assert.Equal(0, query.ErrorNo);
                 Assert.Equal("no parameters of strategy m8", api.StrategyMallTemplateParamsQuery(QuantizationStatic.StrategyMallTemplateId, QuantizationStatic.StrategyMallPublicId, "m8", QuantizationStatic.SmartTestId).ErrorInfo);
                 var template = api.TradeTemplateStrategyAdd(account);
