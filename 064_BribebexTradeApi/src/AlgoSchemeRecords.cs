@@ -29,40 +29,6 @@ namespace Bribebex.TradeApi
         public string RetMsg { get; set; }
     }
 
-    public class HisSchemeCompactItem
-    {
-        public string BrokerNo { get; set; }
-        public string StockAccount { get; set; }
-        public string AlgoServiceId { get; set; }
-        public int SchemeId { get; set; }
-        public int AlgoOrderId { get; set; }
-        public int CreateTime { get; set; }
-        public int Status { get; set; }
-        public int ClosePriceType { get; set; }
-        public float PriceUpLimit { get; set; }
-        public float PriceDownLimit { get; set; }
-        public string StopLossPlace { get; set; }
-        public string StopProfitPlace { get; set; }
-        public string SchemeInsSerialNo { get; set; }
-    }
-
-    public class HisSchemeDetailItem
-    {
-        public string BrokerNo { get; set; }
-        public string StockAccount { get; set; }
-        public string AlgoServiceId { get; set; }
-        public int SchemeId { get; set; }
-        public int AlgoOrderId { get; set; }
-        public int CreateTime { get; set; }
-        public int AlcoInstructionNo { get; set; }
-        public string BusinessNo { get; set; }
-        public string MarketNo { get; set; }
-        public string StockCode { get; set; }
-        public string BsFlag { get; set; }
-        public float BusinessPrice { get; set; }
-        public int BusinessAmount { get; set; }
-    }
-
     public class AlgoEntrustWithdrawStatus
     {
         public int SchemeId { get; set; }

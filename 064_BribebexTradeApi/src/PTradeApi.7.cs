@@ -39,8 +39,8 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.AlgoOrdId);
                     packer.AddValue(request.MarketNo);
                     packer.AddValue(request.SubmittedNumber);
-                    // A null id list gives a null packed value. An empty list gives a dataset with
-                    // its columns and no rows.
+                    // Each detail code is a number. The request starts with an empty list, which
+                    // gives a dataset with its columns and no rows.
                     packer.AddValue(PackLongCharKeys(request.SchemeInsCodes.ConvertAll(long.Parse), (char)request.MarketNoItem, request.BsFlag));
                 },
             };
@@ -478,150 +478,15 @@ namespace Bribebex.TradeApi
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<QueryHisSchemeInfoResponse>> QueryHisSchemeInfos(QueryHisSchemeInfoRequest request)
-        {
-            var fun = new UfxFunction(SysNodeId)
-            {
-                FunctionNo = 5180998,
-                PackerHandler = delegate (IT2Packer packer)
-                {
-                    // Signature first, then five values, in field order.
-                    packer.AddField(Signature.queryParam, UfxField.String);
-                    packer.AddField("BrokerNo", UfxField.String);
-                    packer.AddField("StockAccount", UfxField.String);
-                    packer.AddField("AlgoService", UfxField.String);
-                    packer.AddField("SchemeSubmitTimeStart", UfxField.Integer);
-                    packer.AddField("SchemeSubmitTimeEnd", UfxField.Integer);
-                    packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.BrokerNo);
-                    packer.AddValue(request.StockAccount);
-                    packer.AddValue(request.AlgoService);
-                    packer.AddValue(request.SchemeSubmitTimeStart);
-                    packer.AddValue(request.SchemeSubmitTimeEnd);
-                }
-            };
-
-            var result = await fun.CallAsyncAwait();
-            var reply = Reply<QueryHisSchemeInfoResponse>.New(result);
-            // CompactItem stays null when no rows come back.
-            QueryHisSchemeInfoResponse response = new QueryHisSchemeInfoResponse() { CompactItem = null };
-            if (result.ErrorCode == 0)
-            {
-                if (result.ResponseData == null || result.ResponseData.ResultSets == null)
-                {
-                    reply.SetError("数据解析异常");
-                }
-                else
-                {
-                    int rows = result.ResponseData.GetResultSet(0).RecordCount;
-                    if (rows > 0)
-                    {
-                        response.CompactItem = new List<HisSchemeCompactItem>();
-                        var datasets = result.ResponseData.GetResultSet(0);
-                        while (datasets.MoveNext())
-                        {
-                            // One record per row. PriceUpLimit and PriceDownLimit are read as
-                            // float, and the stop places as strings.
-                            var item = new HisSchemeCompactItem
-                            {
-                                BrokerNo = datasets.GetString("BrokerNo"),
-                                StockAccount = datasets.GetString("StockAccount"),
-                                AlgoServiceId = datasets.GetString("AlgoServiceId"),
-                                SchemeId = datasets.GetInt("SchemeId"),
-                                AlgoOrderId = datasets.GetInt("AlgoOrdid"),
-                                CreateTime = datasets.GetInt("CreateTime"),
-                                Status = datasets.GetInt("Status"),
-                                ClosePriceType = datasets.GetInt("ClosePriceType"),
-                                PriceUpLimit = datasets.GetFloat("PriceUpLimit"),
-                                PriceDownLimit = datasets.GetFloat("PriceDownLimit"),
-                                StopLossPlace = datasets.GetString("StopLossPlace"),
-                                StopProfitPlace = datasets.GetString("StopProfitPlace"),
-                                SchemeInsSerialNo = datasets.GetString("SchemeInsSerialNo")
-                            };
-                            response.CompactItem.Add(item);
-                        }
-                    }
-                }
-
-                reply.Response = response;
-            }
-
-            return reply;
-        }
+        public Task<Reply<QueryHisSchemeInfoResponse>> QueryHisSchemeInfos(QueryHisSchemeInfoRequest request) => QueryHisSchemeInfo(request);
 
         /// <summary>
         /// 查当日委托方案成交明细查询（查当日）
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        public async Task<Reply<QueryHisSchemeDetailInfoResponse>> QueryHisSchemeDetailInfos(
-            QueryHisSchemeDetailInfoRequest request)
-        {
-            var fun = new UfxFunction(SysNodeId)
-            {
-                FunctionNo = 5180999,
-                PackerHandler = delegate (IT2Packer packer)
-                {
-                    packer.AddField(Signature.queryParam, UfxField.String);
-                    packer.AddField("BrokerNo", UfxField.String);
-                    packer.AddField("StockAccount", UfxField.String);
-                    packer.AddField("AlgoService", UfxField.String);
-                    packer.AddField("SchemeId", UfxField.Integer);
-                    packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.BrokerNo);
-                    packer.AddValue(request.StockAccount);
-                    packer.AddValue(request.AlgoService);
-                    packer.AddValue(request.SchemeId);
-                }
-            };
-
-            var result = await fun.CallAsyncAwait();
-            var reply = Reply<QueryHisSchemeDetailInfoResponse>.New(result);
-            QueryHisSchemeDetailInfoResponse response = new QueryHisSchemeDetailInfoResponse()
-            { SchemeBusinessItem = null };
-            if (result.ErrorCode == 0)
-            {
-                if (result.ResponseData == null || result.ResponseData.ResultSets == null)
-                {
-                    reply.SetError("数据解析异常");
-                }
-                else
-                {
-                    int rows = result.ResponseData.GetResultSet(0).RecordCount;
-                    if (rows > 0)
-                    {
-                        response.SchemeBusinessItem = new List<HisSchemeDetailItem>();
-                        var datasets = result.ResponseData.GetResultSet(0);
-                        while (datasets.MoveNext())
-                        {
-                            // BusinessAmount is read as int and BusinessPrice as float, one per
-                            // fill row.
-                            var item = new HisSchemeDetailItem
-                            {
-                                BrokerNo = datasets.GetString("BrokerNo"),
-                                StockAccount = datasets.GetString("StockAccount"),
-                                AlgoServiceId = datasets.GetString("AlgoServiceId"),
-                                SchemeId = datasets.GetInt("SchemeId"),
-                                AlgoOrderId = datasets.GetInt("AlgoOrdid"),
-                                CreateTime = datasets.GetInt("CreateTime"),
-                                AlcoInstructionNo = datasets.GetInt("AlcoInstructionNo"),
-                                BusinessNo = datasets.GetString("BusinessNo"),
-                                MarketNo = datasets.GetString("MarketNo"),
-                                StockCode = datasets.GetString("StockCode"),
-                                BsFlag = datasets.GetString("BsFlag"),
-                                BusinessPrice = datasets.GetFloat("BusinessPrice"),
-                                BusinessAmount = datasets.GetInt("BusinessAmount")
-                            };
-                            response.SchemeBusinessItem.Add(item);
-                        }
-                    }
-                }
-
-                reply.Response = response;
-            }
-
-            return reply;
-        }
+        public Task<Reply<QueryHisSchemeDetailInfoResponse>> QueryHisSchemeDetailInfos(
+            QueryHisSchemeDetailInfoRequest request) => QueryHisSchemeDetailInfoAsync(request);
 
         #endregion
 

@@ -49,6 +49,7 @@ namespace Bribebex.TradeApi
                         packer.AddField("exchange_type", T2PackerFieldType.S, 16000000u, 4u);
                         packer.AddField("report_code", T2PackerFieldType.S, 16000000u, 4u);
                         packer.AddField("begin_date", T2PackerFieldType.Under, 16000000u, 4u);
+                        packer.AddField("end_date", T2PackerFieldType.Under, 16000000u, 4u);
                         packer.AddField("begin_entrust_no", T2PackerFieldType.Under, 16000000u, 4u);
                         packer.AddField("position_str", T2PackerFieldType.S, 16000000u, 4u);
 
@@ -68,6 +69,7 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.ExchangeType);
                         packer.AddValue(request.ReportCode);
                         packer.AddValue(request.BeginDate);
+                        packer.AddValue(request.EndDate);
                         packer.AddValue(request.BeginEntrustNo);
                         // Empty on the first call, which asks for the start of the result set. On
                         // later calls it carries the cursor from the previous page.

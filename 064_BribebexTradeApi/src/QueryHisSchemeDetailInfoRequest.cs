@@ -25,14 +25,10 @@ namespace Bribebex.TradeApi
         public string SchemeCode { get; set; }
 
         public string SchemeInsCode { get; set; }
-        public string AlgoService { get; set; }
         public string BeginEntrustNo { get; set; }
-        public string BrokerNo { get; set; }
         public string FundCode { get; set; }
         public string OperatorNo { get; set; }
         public char QueryMode { get; set; }
         public string ReportCode { get; set; }
-        public string SchemeId { get; set; }
-        public string StockAccount { get; set; }
     }
 }

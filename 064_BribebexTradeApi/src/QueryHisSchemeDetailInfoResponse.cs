@@ -461,7 +461,6 @@ namespace Bribebex.TradeApi
 		public int InstanceId { get; set; }
 		public int PendingOrderCount { get; set; }
 		public string RevokeCause { get; set; }
-		public System.Collections.Generic.List<HisSchemeDetailItem> SchemeBusinessItem { get; set; }
 		public string SchemeEndTime { get; set; }
 		public string SchemeName { get; set; }
 		public string SchemeStartTime { get; set; }

@@ -20,10 +20,5 @@ namespace Bribebex.TradeApi
         public int EndDate { get; set; }
 
         public string SchemeCode { get; set; }
-        public string AlgoService { get; set; }
-        public string BrokerNo { get; set; }
-        public string SchemeSubmitTimeEnd { get; set; }
-        public string SchemeSubmitTimeStart { get; set; }
-        public string StockAccount { get; set; }
     }
 }

@@ -99,6 +99,5 @@ namespace Bribebex.TradeApi
         /// 业务日期
         /// </summary>
         public int BusinessDate { get; set; }
-        public System.Collections.Generic.List<HisSchemeCompactItem> CompactItem { get; set; }
     }
 }

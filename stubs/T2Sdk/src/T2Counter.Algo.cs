@@ -1,12 +1,14 @@
 // Stand-in for the trading counter (see T2Counter.cs): the algo schemes of PTradeApi's algo functions
 // (018's algo tools, their scheme lists and group services). The scheme order numbers and keeps a
-// scheme with a detail per stock; the scheme list, the detail list and the history list answer the
-// kept schemes; the force cancel, the stop, the pause and recover, and the detail and entrust cancels
-// change a kept scheme's or detail's status. One of a scheme or detail it does not keep, or one its
-// status forbids, is refused. The statuses are the codes the scheme lists read: a scheme runs ('1'),
-// is force-cancelled ('4') or stopped ('5'), both of them ended, and is paused by its pause flag ('1',
-// else '0'); a detail runs ('1') or is cancelled ('6'). Fields are read and answered under the names
-// PTradeApi sends and reads them by.
+// scheme with a detail per stock; the scheme list, the detail list, the entrust list (a detail's algo
+// order) and the history lists (the schemes made within the dates asked) answer the kept schemes; it
+// fills no detail, so it keeps no algo deal; the force cancel, the stop, the pause and recover, and
+// the detail and entrust cancels change a kept scheme's or detail's status. One of a scheme or detail
+// it does not keep, or one its status forbids, is refused. The statuses are the codes the scheme lists
+// read: a scheme runs ('1'), is force-cancelled ('4') or stopped ('5'), both of them ended, and is
+// paused by its pause flag ('1', else '0'); a detail runs ('1') or is cancelled ('6'), its algo order
+// then reported ('2') or cancelled ('5'), the codes the entrust lists read. Fields are read and
+// answered under the names PTradeApi sends and reads them by.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,9 +24,11 @@ namespace T2Sdk
         public readonly List<T2AlgoDetail> Details = new List<T2AlgoDetail>();
     }
 
-    /// <summary>A stock of an algo scheme, numbered by its code (the scheme order's answer names it so).</summary>
+    /// <summary>A stock of an algo scheme, numbered by its code (the scheme order's answer names it so),
+    /// and its algo order's number.</summary>
     public sealed class T2AlgoDetail
     {
+        public int No;
         public string Code, MarketNo, Direction;
         public double Amount, Price;
         public char Status = '1';
@@ -48,7 +52,7 @@ namespace T2Sdk
                 var scheme = new T2AlgoScheme { No = NextNo(), FundAccount = account.FundAccount, AssetProp = r.Char("2732"), StrategyId = (int)r.Int("2558"), Date = Today, Time = Now };
                 scheme.Details.AddRange(stocks.Select(s => new T2AlgoDetail
                 {
-                    Code = s.Str("report_code"), MarketNo = s.Str("market_no"), Direction = s.Str("entrust_direction"), Amount = s.Number("entrust_amount"), Price = s.Number("entrust_price")
+                    No = NextNo(), Code = s.Str("report_code"), MarketNo = s.Str("market_no"), Direction = s.Str("entrust_direction"), Amount = s.Number("entrust_amount"), Price = s.Number("entrust_price")
                 }));
                 algoSchemes[scheme.No] = scheme;
                 var details = T2StandInServer.Pack(scheme.Details.Select(d => new T2Row { { "n_scheme_no", scheme.No }, { "scheme_details_no", d.Code } }).ToList());
@@ -65,7 +69,7 @@ namespace T2Sdk
                 long only = r.Int("customer_type");
                 return AlgoSchemes(account).Where(s => only == 0 || s.No == only).Select(s => new T2Row
                 {
-                    { "生效批号", s.No }, { "源申请批号", s.No }, { "策略代码", s.StrategyId }, { "策略名称", strategies.FirstOrDefault(t => t.No == s.StrategyId)?.Name ?? "" },
+                    { "生效批号", s.No }, { "源申请批号", s.No }, { "策略代码", s.StrategyId }, { "策略名称", StrategyName(s) },
                     { "委托日期", s.Date }, { "委托时间", s.Time }, { "方案状态", s.Status }, { "异常方案标志", '0' }, { "方案暂停标志", s.StopFlag },
                     { "方案总金额", s.Details.Sum(d => d.Amount * d.Price) }, { "已执行方案总金额", 0.0 }, { "定位串", "" }
                 }).ToList();
@@ -127,20 +131,48 @@ namespace T2Sdk
                 return schemes.Select(s => new T2Row { { "CrossMarketStran", s.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "TimeLimitIns", status - '0' }, { "VarifyCode", Now }, { "RetCode", 0 }, { "RetMsg", "" } }).ToList();
             };
             // SchemeDetailCancel and SchemeDetailCancelH5 (018's scheme detail screens): the running
-            // details listed of a kept scheme are cancelled. 5180998 is also QueryHisSchemeInfos
-            // (no details listed): the schemes of the account of the holder account sent, made within
-            // the dates sent.
+            // details listed of a kept scheme are cancelled.
             functions[5180996] = DetailCancel;
-            functions[5180998] = r =>
+            functions[5180998] = DetailCancel;
+            // QueryAlgoEntrusts (the scheme entrust lists): a detail's algo order per stock of the
+            // account's schemes (of the scheme, stock, market and order asked), paged by entrust_position;
+            // it names its detail as the withdraw takes it (scheme_id, scheme_ins_serial_no).
+            functions[402052] = r =>
             {
-                if (r.Rows("SchemeDetailCancelItem").Any()) return DetailCancel(r);
-                var account = Account("", r.Str("StockAccount"));
-                return AlgoSchemes(account).Where(s => Between(s.Date, r.Int("SchemeSubmitTimeStart"), r.Int("SchemeSubmitTimeEnd"))).Select(s => new T2Row
+                var entrusts = AlgoSchemes(Account(r.Str("fund_account"))).Where(s => Match(r.Str("scheme_code"), s.No.ToString())).SelectMany(s => s.Details.Select(d => new { s, d }))
+                    .Where(x => Match(r.Str("stock_code"), x.d.Code) && Match(r.Str("market_no"), x.d.MarketNo) && Match(r.Str("entrust_no"), x.d.No.ToString()));
+                return Page(entrusts, r, "entrust_position", "request_num", (x, position) => new T2Row
                 {
-                    { "BrokerNo", r.Str("BrokerNo") }, { "StockAccount", r.Str("StockAccount") }, { "AlgoServiceId", r.Str("AlgoService") }, { "SchemeId", s.No }, { "AlgoOrdid", 0 },
-                    { "CreateTime", s.Time }, { "Status", s.Status - '0' }
-                }).ToList();
+                    { "entrust_no", x.d.No }, { "entrust_no_s", x.d.No }, { "market_no", x.d.MarketNo }, { "stock_code", x.d.Code }, { "stock_name", Code(x.d.Code).Name },
+                    { "entrust_status", x.d.Status == '1' ? '2' : '5' }, { "entrust_price", x.d.Price }, { "entrust_direction", x.d.Direction }, { "entrust_date", x.s.Date },
+                    { "entrust_time", x.s.Time }, { "entrust_amount", x.d.Amount }, { "withdraw_amount", x.d.Status == '1' ? 0 : x.d.Amount }, { "scheme_code", x.s.No },
+                    { "strategy_id", x.s.StrategyId }, { "strategy_name", StrategyName(x.s) }, { "scheme_id", x.s.No }, { "scheme_ins_serial_no", x.d.Code }, { "algo_ordid", x.d.No },
+                    { "entrust_position", position }
+                });
             };
+            // QueryAlgoDeals (the scheme deal lists): the account's algo deals, of which it keeps none.
+            functions[402053] = r =>
+            {
+                Account(r.Str("1032"));
+                return new T2Row[0];
+            };
+            // QueryHisSchemeInfos (the algo tools' history): the account's schemes (the one asked)
+            // made within the dates asked, paged by position_str.
+            functions[5180025] = r => Page(HisSchemes(r), r, "position_str", "query_request_num", (s, position) => new T2Row
+            {
+                { "reply_scheme_code", s.No }, { "reply_long_range", s.StrategyId }, { "reply_scheme_name", StrategyName(s) }, { "reply_create_date", s.Date },
+                { "create_time", s.Time }, { "replyschemestatus", s.Status }, { "reply_business_date", s.Date }, { "position_str", position }
+            });
+            // QueryHisSchemeDetailInfos (the history's details): a row per stock (the one asked) of those
+            // schemes, paged by position_str.
+            functions[5180026] = r => Page(HisSchemes(r).SelectMany(s => s.Details.Where(d => Match(r.Str("scheme_ins_code"), d.Code)).Select(d => new { s, d })), r, "position_str", "query_num",
+                (x, position) => new T2Row
+                {
+                    { "strategy_id", x.s.StrategyId }, { "strategy_name", StrategyName(x.s) }, { "scheme_ins_code", x.d.Code }, { "algo_status", x.d.Status },
+                    { "market_no", x.d.MarketNo }, { "report_code", x.d.Code }, { "stock_name", Code(x.d.Code).Name }, { "entrust_direction", x.d.Direction },
+                    { "ins_amount", x.d.Amount }, { "entrust_amount", x.d.Amount }, { "scheme_code", x.s.No }, { "create_date", x.s.Date }, { "business_date", x.s.Date },
+                    { "position_str", position }
+                });
             // AlgoEntrustWithdraw (the scheme entrust lists' withdraw): each entry names a running
             // detail of a kept scheme (SchemeInsSerialNo, its code), all of which are cancelled. The
             // strategy front id query of the same number (no entries) is no function it answers.
@@ -159,6 +191,12 @@ namespace T2Sdk
         }
 
         private IEnumerable<T2AlgoScheme> AlgoSchemes(T2Account account) => algoSchemes.Values.Where(s => s.FundAccount == account.FundAccount);
+
+        /// <summary>The schemes a history query asks for: the account's (the one asked) made within its dates.</summary>
+        private IEnumerable<T2AlgoScheme> HisSchemes(T2Request r) => AlgoSchemes(Account(r.Str("fund_account")))
+            .Where(s => Match(r.Str("scheme_code"), s.No.ToString()) && Between(s.Date, r.Int("begin_date"), r.Int("end_date")));
+
+        private string StrategyName(T2AlgoScheme scheme) => strategies.FirstOrDefault(t => t.No == scheme.StrategyId)?.Name ?? "";
 
         /// <summary>A kept scheme (of the account, when one is named) in one of the statuses given; refused otherwise.</summary>
         private T2AlgoScheme AlgoScheme(T2Account account, string no, string statuses)

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.Stock.Advance;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
+using Xunit;
+
+namespace PTrade.Tests.StockAdvance
+{
+    // What the algo tools list of a scheme the counter keeps: its algo orders (the entrust list, whose
+    // withdraw AlgoQuerySchemeEntrustViewModel sends for the rows checked) and fills, and the history
+    // (AlgoT0QueryStrategyStatisticsViewModel's queries) of the schemes made within the dates asked.
+    public class AlgoSchemeRecordsTests
+    {
+        [Fact]
+        public void AnOpenAlgoOrderIsListedAndWithdrawnOnce()
+        {
+            Run((service, secu, code) =>
+            {
+                TradeDataTests.Answer(service.RefreshSchemeInfos());
+                service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
+                service.CurrSchemeInsInfo = null;
+                // Choosing the scheme also refreshes its lists in the background (LoadSchemeUser), whose
+                // answer for an earlier choice is dropped: the list is asked again until it is this one's.
+                QueryAlgoEntrustResponse Entrust()
+                {
+                    Assert.True(SpinWait.SpinUntil(() => !TradeDataTests.Answer(service.RefreshSchemeEntrustInfos()).HasError && service.SchemeEntrustInfos.All(e => e.SchemeCode == code), 5000));
+                    return Assert.Single(service.SchemeEntrustInfos);
+                }
+                Reply<AlgoEntrustWithdrawResponse> Withdraw(QueryAlgoEntrustResponse info) => TradeDataTests.Answer(secu.Api.AlgoEntrustWithdraw(new AlgoEntrustWithdrawRequest(secu)
+                {
+                    AlgoEntrustWithdrawInfos = new List<AlgoEntrustWithdrawInfo>
+                    {
+                        new AlgoEntrustWithdrawInfo { AlgoOrdid = info.AlgoOrdid, SchemeId = info.SchemeId, SchemeInsSerialNo = info.SchemeInsSerialNo, OriginAlgoOrdid = info.OriginAlgoOrdid }
+                    }
+                }));
+
+                var entrust = Entrust();
+                Assert.Equal(("600000", 300.0, '2'), (entrust.StockCode, entrust.EntrustAmount, entrust.EntrustStatus));
+                Assert.False(TradeDataTests.Answer(service.RefreshSchemeDealInfos()).HasError);
+                Assert.Empty(service.SchemeDealInfos);
+                var withdraw = Withdraw(entrust);
+                Assert.False(withdraw.HasError, withdraw.ErrorInfo);
+                Assert.Equal('5', Entrust().EntrustStatus);
+                Assert.True(Withdraw(entrust).HasError);
+            });
+        }
+
+        [Fact]
+        public void TheHistoryListsTheSchemeAndItsStocksWithinTheDatesAsked()
+        {
+            Run((service, secu, code) =>
+            {
+                int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+                int yesterday = int.Parse(DateTime.Now.AddDays(-1).ToString("yyyyMMdd"));
+                Wait(service.RefreshHisSchemeInfos(today, today, code.ToString()));
+                Wait(service.RefreshHisStrategySchemeDetail(today, today, code.ToString(), ""));
+
+                var scheme = Assert.Single(service.HisSchemeInfos);
+                Assert.Equal((code.ToString(), 701, today), (scheme.SchemeCode, scheme.StrategyId, scheme.CreateDate));
+                var detail = Assert.Single(service.HisSchemeDetailInfos);
+                Assert.Equal((code.ToString(), "600000", 300.0), (detail.SchemeCode, detail.ReportCode, detail.InsAmount));
+
+                Wait(service.RefreshHisSchemeInfos(20000101, yesterday, code.ToString()));
+                Wait(service.RefreshHisStrategySchemeDetail(20000101, yesterday, code.ToString(), ""));
+                Assert.Empty(service.HisSchemeInfos);
+                Assert.Empty(service.HisSchemeDetailInfos);
+            });
+        }
+
+        private static void Wait(System.Threading.Tasks.Task task) => Assert.True(task.Wait(20000), "no answer");
+
+        /// <summary>Runs a job on the algo tool's service of the logged-in PTrade user, with a scheme of one
+        /// stock ordered through it (its code).</summary>
+        private static void Run(Action<AlgoBarService, SecuUser, long> job)
+        {
+            var secu = LoginTests.LogInOnPTrade();
+            var global = PTradeCore.CoreGlobal.Global;
+            TradeDataTests.Run(() =>
+            {
+                var before = global.SecuUser;
+                global.SecuUser = secu;
+                try
+                {
+                    var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                    var order = new SchemeOrderRequest(secu)
+                    {
+                        ExchangeType = service.ExchangeType, StrategyId = 701, StrategyParams = new Dictionary<string, string>(),
+                        SchemeStocks = new List<AlgoSchemeStock> { new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 } },
+                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu)
+                    };
+                    job(service, secu, Assert.Single(TradeDataTests.Answer(service.BatchSchemeOrder(new List<SchemeOrderRequest> { order })).Response.SchemeResponses).SchemeCode);
+                    return 0;
+                }
+                finally
+                {
+                    global.SecuUser = before;
+                }
+            });
+        }
+    }
+}
