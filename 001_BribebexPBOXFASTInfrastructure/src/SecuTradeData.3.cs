@@ -386,6 +386,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             var secuEntrustMessage = new SecuEntrustUpdateMessage();
             // If the stock code differs, the update is skipped and no message is published.
             UpdateEntrustInfo(entrust, ret);
+            NeedUpdate = IsUpdateFundHold;
         }
 
         /// <summary>

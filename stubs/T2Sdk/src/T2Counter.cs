@@ -328,12 +328,19 @@ namespace T2Sdk
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
             }
+            // A futures close (any direction but an open, '1' or a basket's 'O') takes no more than the holding on the other
+            // side: a sell closes the long one, a buy the short one.
+            if (business == "futures" && flag != '1' && flag != 'O' && amount > (account.Holdings.TryGetValue(known.Code, out var position) ? (bs == '2' ? position.Amount : -position.Amount) : 0))
+            {
+                throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The close is more than the holding.");
+            }
             var order = new T2Order
             {
                 No = NextNo(), Code = code, ExchangeType = string.IsNullOrEmpty(exchangeType) ? known.ExchangeType : exchangeType, Name = known.Name,
                 Bs = bs, Amount = amount, Price = price, Prop = prop ?? "0", Date = Today, Time = Now, Business = business, Flag = flag
             };
             account.Orders.Add(order);
+            PushReturns(account, order);
             double last = known.LastPrice;
             if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);
             return order;
@@ -344,7 +351,8 @@ namespace T2Sdk
             order.Status = '8';
             order.BusinessAmount = order.Amount;
             order.BusinessPrice = price;
-            account.Deals.Add(new T2Deal { SerialNo = ++lastSerialNo, Order = order, Amount = order.Amount, Price = price, Time = Now });
+            var deal = new T2Deal { SerialNo = ++lastSerialNo, Order = order, Amount = order.Amount, Price = price, Time = Now };
+            account.Deals.Add(deal);
             if (!account.Holdings.TryGetValue(order.Code, out var holding))
             {
                 account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
@@ -360,6 +368,7 @@ namespace T2Sdk
                 account.Debt += signed * price;
                 account.Balance += signed * price;
             }
+            PushReturns(account, order, deal);
         }
 
         /// <summary>Cancels a reported order; a filled, cancelled or unknown one is refused.</summary>
@@ -370,6 +379,7 @@ namespace T2Sdk
             if (order.Status != '2') throw new T2Refusal(ErrorNoOrder, $"Order {no} is no longer open.");
             order.Status = '6';
             order.WithdrawAmount = order.Amount - order.BusinessAmount;
+            PushReturns(account, order);
             return order;
         }
     }

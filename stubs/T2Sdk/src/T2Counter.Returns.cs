@@ -1,0 +1,100 @@
+// Stand-in for the trading counter (see T2Counter.cs): the order and deal returns that it pushes as
+// it books, fills and cancels an order, on the topics of the account's kind (server.registry names
+// them), with the filter fields that kind's trade data subscribes with and the fields its parser reads.
+using System.Collections.Generic;
+
+namespace T2Sdk
+{
+    public sealed partial class T2Counter
+    {
+        /// <summary>The topics of the order and deal returns of each kind of account: cash (SecuTradeData's EntrustReturn and
+        /// DealReturn, PTradeTradeData's mc2.topicname.entrust and .deal), credit (EntrustPushTopic, DealPushTopic), option
+        /// (SystemSetting/Topic/OptionEntrustPush, OptionDealPush) and swap (SwapEntrustReturnTopicName, SwapDealerReturnTopicName).</summary>
+        public const string SecuEntrustTopic = "secu.entrust", SecuDealTopic = "secu.deal", CreditEntrustTopic = "credit.entrust", CreditDealTopic = "credit.deal",
+            OptionEntrustTopic = "option.entrust", OptionDealTopic = "option.deal", SwapEntrustTopic = "swap.entrust", SwapDealTopic = "swap.deal";
+
+        /// <summary>
+        /// Pushes an order as it now stands, and a deal (a fill, or with a cancel its cancel, real type '2'),
+        /// to the account's trade data. A futures account's trade data refresh on their own timers: nothing is pushed to them.
+        /// </summary>
+        private void PushReturns(T2Account account, T2Order order, T2Deal deal = null)
+        {
+            var cancel = deal == null && order.Status == '6';
+            switch (account.Kind)
+            {
+                case "cash":
+                case "credit":
+                    // PTradeApi.OnEntrustReturn and OnDealReturn (UFTApi hands on to them), under its hidden lookup's names.
+                    var filter = account.Kind == "cash"
+                        ? new Dictionary<string, string> { { "SubBranchID", account.BranchNo.ToString() }, { "FundAccount", account.FundAccount }, { "FUND_ACCOUNT", account.FundAccount } }
+                        : new Dictionary<string, string> { { "CustomizeKey", account.FundAccount } };
+                    var row = new T2Row
+                    {
+                        { F(1356), order.Date }, { F(1690), account.BranchNo }, { F(1032), account.FundAccount }, { F(1002), order.ExchangeType }, { F(1712), order.Code },
+                        { F(1736), order.Name }, { F(394), order.Bs }, { F(456), order.Amount }, { F(488), order.Price }, { F(1328), order.Prop },
+                        { F(1176), account.Kind == "credit" ? order.Flag : '0' }, { F(518), order.Status }, { F(2732), account.AssetProp }, { "entrust_no", order.No.ToString() }
+                    };
+                    Pushed?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
+                        new T2Row { { F(550), order.BusinessAmount }, { F(1516), order.BusinessPrice }, { F(2756), order.WithdrawAmount }, { F(584), order.Time }, { F(1280), order.Time * 1000 } }) }));
+                    if (deal == null && !cancel) return;
+                    Pushed?.Invoke(account.Kind == "cash" ? SecuDealTopic : CreditDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row, new T2Row
+                    {
+                        { F(550), cancel ? order.WithdrawAmount : deal.Amount }, { F(1516), cancel ? 0d : deal.Price }, { F(1204), cancel ? 0d : deal.Amount * deal.Price * Code(order.Code).Unit },
+                        { F(740), cancel ? "" : deal.SerialNo.ToString() }, { F(808), cancel ? Now : deal.Time }, { F(1378), cancel ? '2' : '0' }, { F(1400), '0' }, { "withdraw_no", order.No.ToString() }
+                    }) }));
+                    return;
+                case "option":
+                    // OptionApi.OnEntrustReturn and OnDealReturn (plain names), and OptionPTradeApi's, which reads the number
+                    // under title_status and a deal's code under stock_code.
+                    var fundAccount = new Dictionary<string, string> { { "fund_account", account.FundAccount } };
+                    var option = new T2Row
+                    {
+                        { "init_date", order.Date }, { "fund_account", account.FundAccount }, { "exchange_type", order.ExchangeType }, { "option_code", order.Code }, { "stock_code", order.Code },
+                        { "entrust_bs", order.Bs }, { "entrust_oc", order.Flag }, { "covered_flag", '0' }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price },
+                        { "entrust_prop", order.Prop }, { "entrust_status", order.Status }, { "entrust_type", '0' }, { "entrust_no", order.No.ToString() }, { "title_status", order.No.ToString() },
+                        { "report_no", order.No }, { "report_time", order.Time }
+                    };
+                    Pushed?.Invoke(OptionEntrustTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option,
+                        new T2Row { { "business_amount", order.BusinessAmount }, { "business_price", order.BusinessPrice }, { "business_balance", order.BusinessAmount * order.BusinessPrice * Code(order.Code).Unit } }) }));
+                    if (deal == null && !cancel) return;
+                    Pushed?.Invoke(OptionDealTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option, new T2Row
+                    {
+                        { "real_date", order.Date }, { "real_type", cancel ? '2' : '0' }, { "real_status", '0' }, { "business_id", cancel ? "" : deal.SerialNo.ToString() },
+                        { "business_amount", cancel ? order.WithdrawAmount : deal.Amount }, { "business_price", cancel ? 0d : deal.Price }, { "business_time", cancel ? Now : deal.Time }
+                    }) }));
+                    return;
+                case "swap":
+                    // SwapApi.OnEntrustReturn and OnDealReturn, filtered by the account as UfxAccountID.
+                    var swapAccount = new Dictionary<string, string> { { "UfxAccountID", account.FundAccount } };
+                    swapOrders.TryGetValue(order, out var contract);
+                    Pushed?.Invoke(SwapEntrustTopic, swapAccount, T2StandInServer.Pack(new List<T2Row> { new T2Row
+                    {
+                        { "fund_account", account.FundAccount }, { "vc_contract_id", contract ?? "" }, { "vc_order_id", order.No.ToString() }, { "n_entrust_date", order.Date },
+                        { "n_entrust_time", order.Time }, { "n_order_side", order.Bs == '1' ? 1 : 2 }, { "n_order_type", (long)T2Packer.Convert(order.Prop, 'I') }, { "vc_exchange_type", order.ExchangeType },
+                        { "c_order_status", order.Status }, { "vc_security_code", order.Code }, { "vc_security_name", order.Name }, { "n_entrust_amount", order.Amount },
+                        { "n_entrust_price", order.Price }, { "n_withdraw_amount", order.WithdrawAmount }, { "n_business_amount", order.BusinessAmount },
+                        { "n_business_price", order.BusinessPrice }, { "n_business_balance", order.BusinessAmount * order.BusinessPrice }
+                    } }));
+                    if (deal == null && !cancel) return;
+                    Pushed?.Invoke(SwapDealTopic, swapAccount, T2StandInServer.Pack(new List<T2Row> { new T2Row
+                    {
+                        { "fund_account", account.FundAccount }, { "contract_id", contract ?? "" }, { "init_date", order.Date }, { "real_type", cancel ? '2' : '0' }, { "real_status", '0' },
+                        { "exchange_type", order.ExchangeType }, { "stock_code", order.Code }, { "stock_name", order.Name }, { "entrust_bs", order.Bs == '1' ? 1 : 2 },
+                        { "business_price", cancel ? 0d : deal.Price }, { "business_amount", cancel ? order.WithdrawAmount : deal.Amount }, { "business_time", cancel ? Now : deal.Time },
+                        { "business_no", cancel ? "" : deal.SerialNo.ToString() }, { "business_balance", cancel ? 0d : deal.Amount * deal.Price }, { "order_id", order.No.ToString() },
+                        { "withdraw_no", order.No.ToString() }, { "entrust_status", order.Status }, { "entrust_date", order.Date }
+                    } }));
+                    return;
+            }
+        }
+
+        /// <summary>A row's fields followed by more.</summary>
+        private static T2Row With(T2Row row, T2Row more)
+        {
+            var all = new T2Row();
+            all.AddRange(row);
+            all.AddRange(more);
+            return all;
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
+using PTrade.Tests.PTradeCore;
+using Xunit;
+
+namespace PTrade.Tests.TradeApi
+{
+    // The order and deal returns that the counter pushes as it books, fills and cancels, which the
+    // logged-in accounts' trade data subscribe to as the login starts them (SecuTradeData, CreTradeData,
+    // OptionTradeData, SwapTradeData), on the shipped settings and with PTrade on.
+    public class OrderReturnsTests
+    {
+        private static string Number(string key) => key.Split('&', ':')[0];
+
+        private static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 10000), what);
+
+        // A buy that fills shows filled and not cancellable, with its deal, and the funds and holdings
+        // refresh; a cancelled open buy shows cancelled: with no query. The same for a credit financing
+        // buy, an option buy-open and a swap order.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void OrdersFillsAndCancelsReachEachAccountsListsWithNoQuery(bool ptrade)
+        {
+            var secu = ptrade ? LoginTests.LogInOnPTrade() : LoginTests.LogIn();
+            var credit = ptrade ? LoginTests.CreditLogInOnPTrade() : LoginTests.CreditLogIn();
+            var data = (SecuTradeData)secu.TradeData;
+            var creditData = (CreTradeData)credit.TradeData;
+            // Tests of other servers move the shared connection, which the login then connects again: the
+            // subscriptions are made again as the shell has them made after a reconnection.
+            TradeDataTests.events.GetEvent<Bribebex.WPF.Core.PubSubEvent<ReconnectMessage>>().Publish(new ReconnectMessage());
+            System.Threading.Thread.Sleep(1000);
+            Until(() => data.TradeDataInitialized && data.CapitalInfo.EnableBalance > 0, "the funds were not loaded");
+            double balance = data.CapitalInfo.EnableBalance;
+            int held = data.GetPositionInfos(p => p.StockCode == "600000").Sum(p => p.CurrentAmount);
+
+            // 600000's last price at the stand-in is 10.50: a buy at it fills, one below it stays open.
+            EntrustRequest Buy(double price) => new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = price, EntrustBs = EntrustBs.Buy, EntrustProp = "0" };
+            var (filled, open, financed) = TradeDataTests.Run(() =>
+            {
+                // The shipped trade API's order awaits its answer; PTradeApi's as the order panels send it.
+                string Sent(EntrustRequest buy) => ptrade ? TradeDataTests.Answer(secu.BatchEntrust(new[] { buy })).Response.Responses.Single().EntrustNo : TradeDataTests.Answer(secu.Api.Entrust(buy)).Response.EntrustNo;
+                string fill = Sent(Buy(10.5)), rest = Sent(Buy(10.0));
+                var financing = TradeDataTests.Answer(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+                {
+                    ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6'
+                }));
+                Assert.False(financing.HasError, financing.ErrorInfo);
+                var cancel = TradeDataTests.Answer(secu.BatchWithdraw(new List<WithdrawRequest> { new WithdrawRequest(secu) { EntrustNo = rest, EntrustProp = "0", ExchangeType = "1" } }));
+                Assert.Equal(1, cancel.Response.SuccessNum);
+                return (fill, rest, financing.Response.EntrustNo);
+            });
+
+            EntrustQryResponse Row(string order) => data.EntrustDictionary.Values.SingleOrDefault(e => Number(e.EntrustNo) == Number(order));
+            Until(() => Row(filled)?.EntrustStatus == '8' && Row(open)?.EntrustStatus == '6', "the orders' rows did not follow the counter");
+            Assert.False(Row(filled).CanCancel);
+            Assert.Single(data.GetDealInfos(d => Number(d.EntrustNo) == Number(filled)));
+            Until(() => Math.Abs(data.CapitalInfo.EnableBalance - (balance - 1050)) < 0.01 && data.GetPositionInfos(p => p.StockCode == "600000").Sum(p => p.CurrentAmount) == held + 100,
+                "the funds and holdings did not refresh");
+            Until(() => creditData.EntrustDictionary.Values.SingleOrDefault(e => Number(e.EntrustNo) == Number(financed))?.EntrustStatus == '8'
+                && creditData.GetDealInfos(d => Number(d.EntrustNo) == Number(financed)).Count == 1, "the financing buy's row and deal did not follow the counter");
+
+            if (ptrade) return;
+            var option = LoginTests.OptionLogIn();
+            var optionData = (OptionTradeData)option.TradeData;
+            // As the option order panel sends it (OptionUser.BatchEntrust, numbered through the callbacks): a new row.
+            var known = optionData.EntrustDictionary.Keys.ToList();
+            var optionOrder = TradeDataTests.Run(() => TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
+            {
+                ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 1, EntrustPrice = 0.12, EntrustProp = "0"
+            } })));
+            Assert.Equal(1, optionOrder.Response.SuccessNum);
+            Until(() => optionData.EntrustDictionary.Values.Any(e => !known.Contains(e.EntrustNo) && e.EntrustStatus == '8'
+                && optionData.GetOptionDealInfos().Count(d => d.EntrustNo == e.EntrustNo) == 1), "the option buy-open's row and deal did not follow the counter");
+
+            var swapOrder = TradeDataTests.Run(() =>
+            {
+                var login = TradeDataTests.Answer(LoginHelper.SwapLogin("10005", "111111", "", true));
+                Assert.False(login.HasError, login.ErrorInfo);
+                var swap = (SwapUser)CoreGlobal.Global.SwapUser;
+                return (swap, TradeDataTests.Answer(swap.Api.SwapSecuEntrust(new SwapSecuEntrustRequest(swap) { SecurityCode = "600000", ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 100, EntrustPrice = 10.5 })));
+            });
+            Assert.False(swapOrder.Item2.HasError, swapOrder.Item2.ErrorInfo);
+            var swapData = (SwapTradeData)swapOrder.swap.TradeData;
+            Until(() => swapData.EntrustDictionary.TryGetValue(swapOrder.Item2.Response.OrderId, out var row) && row.OrderStatus == '8'
+                && swapData.DealDictionary.Values.Count(d => d.OrderId == swapOrder.Item2.Response.OrderId) == 1, "the swap order's row and deal did not follow the counter");
+        }
+    }
+}
