@@ -611,13 +611,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
             bool isExist = false;
             if (isHKEntrust)
             {
-                // AddOrUpdate keeps the cached instance when the number already exists, so later
-                // returns mutate the same object the screens hold. isExist records that the number
-                // was already there.
+                // AddOrUpdate keeps the cached instance when the number already exists (a return may
+                // come before the answer), so later returns mutate the same object the screens hold;
+                // the kept row is marked answered. isExist records that the number was already there.
                 entrust = HKEntrustDictionary.AddOrUpdate(entrust.EntrustNo,
                     entrust, (key, val) =>
                     {
                         isExist = true;
+                        val.IsGetResponse = true;
                         return val;
                     });
             }
@@ -627,6 +628,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 entrust, (key, val) =>
                 {
                     isExist = true;
+                    val.IsGetResponse = true;
                     return val;
                 });
             }

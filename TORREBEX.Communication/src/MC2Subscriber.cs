@@ -49,41 +49,69 @@ namespace TORREBEX.Communication
     }
 
     /// <summary>
-    /// Push subscriptions over a T2 connection. Subscribing a topic with the same filter again
-    /// replaces the earlier subscription.
+    /// Push subscriptions over its handler's T2 connection. Subscribing a topic with the same filter
+    /// again replaces the earlier subscription. When the handler connects again, the subscriber moves
+    /// to the new connection and subscribes its topics there again.
     /// </summary>
     public class MC2Subscriber : IMC2Subscriber, IDisposable
     {
-        private readonly T2Sdk.T2Connection connection;
+        private readonly T2DataHandler handler;
+        private T2Sdk.T2Connection connection;
         private readonly int timeout;
         private readonly ConcurrentDictionary<int, MC2SubscribedTopic> topics = new ConcurrentDictionary<int, MC2SubscribedTopic>();
 
-        internal MC2Subscriber(string name, T2Sdk.T2Connection connection, int timeout)
+        internal MC2Subscriber(string name, T2DataHandler handler, T2Sdk.T2Connection connection, int timeout)
         {
             Name = name;
+            this.handler = handler;
             this.connection = connection;
             this.timeout = timeout;
             connection.Pushed += OnPushed;
+            handler.Reconnected += Relink;
         }
 
         public string Name { get; private set; }
         public event OnReceivedPubMsgEventHandler OnPublished;
         public IEnumerable<MC2SubscribedTopic> SubscribedTopics => topics.Values.ToList();
 
-        public int Subscribe(MC2SubscribeParameter parameter, int timeout)
+        public int Subscribe(MC2SubscribeParameter parameter, int timeout) => Subscribe(parameter.TopicName, parameter.FilterRaw, timeout, true);
+
+        private int Subscribe(string topicName, byte[] raw, int timeout, bool always)
         {
-            var raw = parameter.FilterRaw;
             var request = new T2Sdk.T2Message { Kind = T2Sdk.T2MessageKind.Subscribe };
-            request.SetString(T2Sdk.T2Message.TagTopic, parameter.TopicName);
+            request.SetString(T2Sdk.T2Message.TagTopic, topicName);
             request.SetString(T2Sdk.T2Message.TagFilter, Encoding.UTF8.GetString(raw));
             var answer = Send(request, timeout);
-            foreach (var old in topics.Values.Where(t => t.TopicName == parameter.TopicName && t.FilterRaw.SequenceEqual(raw)).ToList())
+            int id = answer.GetInt(T2Sdk.T2Message.TagSubscribeId, 0);
+            // Subscribing again after a reconnection, an answer that names no subscription leaves the topic as it stood.
+            if (!always && id == 0) return id;
+            foreach (var old in topics.Values.Where(t => t.TopicName == topicName && t.FilterRaw.SequenceEqual(raw)).ToList())
             {
                 topics.TryRemove(old.SubscribeId, out _);
             }
-            int id = answer.GetInt(T2Sdk.T2Message.TagSubscribeId, 0);
-            topics[id] = new MC2SubscribedTopic { SubscribeId = id, TopicName = parameter.TopicName, FilterRaw = raw };
+            topics[id] = new MC2SubscribedTopic { SubscribeId = id, TopicName = topicName, FilterRaw = raw };
             return id;
+        }
+
+        /// <summary>
+        /// Moves to the handler's new connection, and subscribes each topic there again: the subscriptions
+        /// of the connection before ended with it. A topic that fails stays listed for the next try.
+        /// </summary>
+        private void Relink(T2Sdk.T2Connection next)
+        {
+            connection.Pushed -= OnPushed;
+            connection = next;
+            next.Pushed += OnPushed;
+            foreach (var topic in topics.Values.ToList())
+            {
+                try
+                {
+                    Subscribe(topic.TopicName, topic.FilterRaw, timeout, false);
+                }
+                catch (T2CommunicationException)
+                {
+                }
+            }
         }
 
         public void CancelSubscribe()
@@ -125,6 +153,7 @@ namespace TORREBEX.Communication
 
         public void Dispose()
         {
+            handler.Reconnected -= Relink;
             connection.Pushed -= OnPushed;
             topics.Clear();
         }

@@ -74,6 +74,9 @@ namespace TORREBEX.Communication
         /// <summary>Raised when the connection is made.</summary>
         public event EventHandler OnRegister;
 
+        /// <summary>Raised with the new connection when the handler connects again; its subscribers move to it.</summary>
+        internal event Action<T2Sdk.T2Connection> Reconnected;
+
         /// <summary>Raised when the connection is lost or closed.</summary>
         public event EventHandler OnClose;
 
@@ -108,7 +111,9 @@ namespace TORREBEX.Communication
                 throw new T2CommunicationException(0, -1, -1, ex.Message);
             }
             next.Closed += () => OnClose?.Invoke(this, EventArgs.Empty);
+            var before = connection;
             connection = next;
+            if (before != null) Reconnected?.Invoke(next);
             OnRegister?.Invoke(this, EventArgs.Empty);
         }
 
@@ -168,7 +173,7 @@ namespace TORREBEX.Communication
 
         public MC2Subscriber GetSubscriber(string name, int timeout, int maxTopics = 256, int queueSize = 512)
         {
-            return new MC2Subscriber(name, Link(null), timeout);
+            return new MC2Subscriber(name, this, Link(null), timeout);
         }
 
         private T2Sdk.T2Connection Link(IT2ESBMessage esbmsg)

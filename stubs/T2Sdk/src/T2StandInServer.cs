@@ -23,6 +23,8 @@ namespace T2Sdk
         private readonly ConcurrentDictionary<int, Subscription> subscriptions = new ConcurrentDictionary<int, Subscription>();
         private readonly ConcurrentDictionary<TcpClient, bool> clients = new ConcurrentDictionary<TcpClient, bool>();
         private int lastSubscribeId;
+        /// <summary>The pushes of the request that this thread is answering, sent once it is answered.</summary>
+        [ThreadStatic] private static List<Action> held;
 
         private sealed class Subscription
         {
@@ -39,8 +41,13 @@ namespace T2Sdk
             // A fixed port is taken again at once, while the last run's closed connections linger.
             listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             Counter = new T2Counter(dataFile ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(T2StandInServer).Assembly.CodeBase).LocalPath), T2Counter.DataFile));
-            // What the counter pushes (a T+0 scheme's orders and fills) goes to the subscribers of its topic.
-            Counter.Pushed += (topic, fields, body) => Publish(topic, fields, body);
+            // What the counter pushes (a T+0 scheme's orders and fills, an order's returns) goes to the subscribers of
+            // its topic; what it pushes as it answers a request goes after the answer, as a counter answers first.
+            Counter.Pushed += (topic, fields, body) =>
+            {
+                if (held != null) held.Add(() => Publish(topic, fields, body));
+                else Publish(topic, fields, body);
+            };
         }
 
         /// <summary>The counter's book: its accounts, orders, deals and holdings.</summary>
@@ -92,7 +99,18 @@ namespace T2Sdk
                 T2Message request;
                 while ((request = T2Message.ReadFrame(stream)) != null)
                 {
-                    T2Message.WriteFrame(stream, Answer(request, stream));
+                    var pushes = held = new List<Action>();
+                    T2Message answer;
+                    try
+                    {
+                        answer = Answer(request, stream);
+                    }
+                    finally
+                    {
+                        held = null;
+                    }
+                    T2Message.WriteFrame(stream, answer);
+                    pushes.ForEach(push => push());
                 }
             }
             catch (Exception)

@@ -82,7 +82,8 @@ namespace PTrade.Tests.Login
         /// <summary>
         /// The securities user as the login panel logs it in (LoginHelper.SecuLogin, once) with
         /// PTrade turned on in the user settings, as a user turns it on; the securities user of
-        /// the other tests is left as it was.
+        /// the other tests is left as it was: the accounts listed before are listed again
+        /// afterwards, and none of them is logged out (a login of a listed account replaces it).
         /// </summary>
         internal static SecuUser LogInOnPTrade()
         {
@@ -91,6 +92,8 @@ namespace PTrade.Tests.Login
             {
                 var global = PTradeCore.CoreGlobal.Global;
                 var before = global.SecuUser;
+                var listed = MultiAccountService.Instance.MultiSecuUsers.ToList();
+                MultiAccountService.Instance.MultiSecuUsers.Clear();
                 global.UserConfig.SetItem("System/EnablePTrade", true);
                 try
                 {
@@ -103,6 +106,8 @@ namespace PTrade.Tests.Login
                 {
                     global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
                     global.SecuUser = before;
+                    MultiAccountService.Instance.MultiSecuUsers.Clear();
+                    listed.ForEach(MultiAccountService.Instance.MultiSecuUsers.Add);
                 }
             });
         }

@@ -58,10 +58,13 @@ namespace PTrade.Tests.Menu
             var global = CoreGlobal.Global;
             var plugin = Hidden("Trade", "StringResources", "EWbtoyXoO", 1412);
             var user = global.SecuUser;
+            // The users logged in before are listed again afterwards, and none is logged out (a login of a listed account replaces it).
+            var listed = MultiAccountService.Instance.MultiSecuUsers.ToList();
             var shown = TradeDataTests.Run(() =>
             {
                 try
                 {
+                    MultiAccountService.Instance.MultiSecuUsers.Clear();
                     global.SecuUser = null;
                     var login = TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
                     Assert.False(login.HasError, login.ErrorInfo);
@@ -85,6 +88,8 @@ namespace PTrade.Tests.Menu
                 finally
                 {
                     global.SecuUser = user;
+                    MultiAccountService.Instance.MultiSecuUsers.Clear();
+                    listed.ForEach(MultiAccountService.Instance.MultiSecuUsers.Add);
                 }
             });
             Assert.NotEmpty(shown);

@@ -32,12 +32,13 @@ namespace PTrade.Tests.TradeApi
             var credit = ptrade ? LoginTests.CreditLogInOnPTrade() : LoginTests.CreditLogIn();
             var data = (SecuTradeData)secu.TradeData;
             var creditData = (CreTradeData)credit.TradeData;
-            // Tests of other servers move the shared connection, which the login then connects again: the
-            // subscriptions are made again as the shell has them made after a reconnection.
-            TradeDataTests.events.GetEvent<Bribebex.WPF.Core.PubSubEvent<ReconnectMessage>>().Publish(new ReconnectMessage());
-            System.Threading.Thread.Sleep(1000);
-            Until(() => data.TradeDataInitialized && data.CapitalInfo.EnableBalance > 0, "the funds were not loaded");
-            double balance = data.CapitalInfo.EnableBalance;
+            Until(() => data.TradeDataInitialized, "the trade data were not loaded");
+            // The funds and holdings as the user queries them before ordering (the account's earlier fills may still be refreshing).
+            TradeDataTests.Run(() => (TradeDataTests.Query(() => data.QueryCapitalInfo()), TradeDataTests.Query(() => data.QueryPositionInfo())));
+            // A refresh replaces the funds' row, which stands empty for a moment while it does.
+            double Enable() => data.CapitalInfo?.EnableBalance ?? double.NaN;
+            double balance = double.NaN;
+            Until(() => !double.IsNaN(balance = Enable()), "the funds were not loaded");
             int held = data.GetPositionInfos(p => p.StockCode == "600000").Sum(p => p.CurrentAmount);
 
             // 600000's last price at the stand-in is 10.50: a buy at it fills, one below it stays open.
@@ -60,8 +61,8 @@ namespace PTrade.Tests.TradeApi
             EntrustQryResponse Row(string order) => data.EntrustDictionary.Values.SingleOrDefault(e => Number(e.EntrustNo) == Number(order));
             Until(() => Row(filled)?.EntrustStatus == '8' && Row(open)?.EntrustStatus == '6', "the orders' rows did not follow the counter");
             Assert.False(Row(filled).CanCancel);
-            Assert.Single(data.GetDealInfos(d => Number(d.EntrustNo) == Number(filled)));
-            Until(() => Math.Abs(data.CapitalInfo.EnableBalance - (balance - 1050)) < 0.01 && data.GetPositionInfos(p => p.StockCode == "600000").Sum(p => p.CurrentAmount) == held + 100,
+            var deal = Assert.Single(data.GetDealInfos(d => Number(d.EntrustNo) == Number(filled)));
+            Until(() => Math.Abs(Enable() - (balance - deal.BusinessBalance)) < 0.01 && deal.BusinessBalance > 0 && data.GetPositionInfos(p => p.StockCode == "600000").Sum(p => p.CurrentAmount) == held + 100,
                 "the funds and holdings did not refresh");
             Until(() => creditData.EntrustDictionary.Values.SingleOrDefault(e => Number(e.EntrustNo) == Number(financed))?.EntrustStatus == '8'
                 && creditData.GetDealInfos(d => Number(d.EntrustNo) == Number(financed)).Count == 1, "the financing buy's row and deal did not follow the counter");

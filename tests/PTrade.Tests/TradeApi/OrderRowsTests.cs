@@ -99,8 +99,9 @@ namespace PTrade.Tests.TradeApi
                 foreach (var reply in new Reply[] { plain, split, creditSplit }) Assert.False(reply.HasError, reply.ErrorInfo);
                 return (plain.Response.Responses.Concat(split.Response.Responses).Select(r => r.EntrustNo).ToList(), creditSplit.Response.Responses.Select(r => r.EntrustNo).ToList());
             });
-            // The list's handler of the answer may run just after the user's.
-            for (int i = 0; i < 50 && !(orders.All(data.EntrustDictionary.ContainsKey) && creditOrders.All(creditData.EntrustDictionary.ContainsKey)); i++) System.Threading.Thread.Sleep(100);
+            // The list's handler of the answer may run just after the user's (and after the order's return).
+            bool Answered<T>(System.Collections.Concurrent.ConcurrentDictionary<string, T> rows, List<string> keys, System.Func<T, bool> answered) => keys.All(k => rows.TryGetValue(k, out var row) && answered(row));
+            for (int i = 0; i < 50 && !(Answered(data.EntrustDictionary, orders, r => r.IsGetResponse) && Answered(creditData.EntrustDictionary, creditOrders, r => r.IsGetResponse)); i++) System.Threading.Thread.Sleep(100);
             var pushed = orders.Select(o => data.EntrustDictionary.TryGetValue(o, out var row) ? row : null).ToList();
             var creditPushed = creditOrders.Select(o => creditData.EntrustDictionary.TryGetValue(o, out var row) ? row : null).ToList();
             Assert.All(pushed, r => Assert.Equal(("600000", 100, 10.5, true), (r?.StockCode, r?.EntrustAmount, r?.EntrustPrice, r?.IsGetResponse)));
