@@ -267,10 +267,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 }
                 // An order that was already cached only takes the pushed status if no fill report
                 // has set it since. AddEntrust has just reset new orders to '2', and here that is
-                // overwritten with the pushed status.
-                if (!entrust.IsUpdate)
+                // overwritten with the pushed status. Under the lock that the fill report's update
+                // takes, as the two queues run on their own threads.
+                lock (EntrustLocker)
                 {
-                    entrust.EntrustStatus = ret.EntrustStatus;
+                    if (!entrust.IsUpdate)
+                    {
+                        entrust.EntrustStatus = ret.EntrustStatus;
+                    }
                 }
                 EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Publish(new SecuEntrustUpdateMessage
                 {
@@ -385,7 +389,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             }
             var secuEntrustMessage = new SecuEntrustUpdateMessage();
             // If the stock code differs, the update is skipped and no message is published.
-            UpdateEntrustInfo(entrust, ret);
+            lock (EntrustLocker)
+            {
+                UpdateEntrustInfo(entrust, ret);
+            }
             NeedUpdate = IsUpdateFundHold;
         }
 

@@ -56,14 +56,23 @@ namespace PTrade.Tests.PTradeCore
         {
             var mac = Regex.Replace(AppEnvironment.GetMacByNetworkInterface().First(), "(..)(?!$)", "$1-");
 
-            Assert.True(Check("8001", mac, out var accountPassword, out var traderPassword));
-            Assert.Equal("pa", accountPassword);
-            Assert.Equal("pt", traderPassword);
-            Assert.Equal(3000, QuotaDistributionService.GetHodiernalQuota("600000", "1"));
-            Assert.Equal(0, QuotaDistributionService.GetHodiernalQuota("600000", "2"));
-            // A sale on exchange 1 pays both fares: max(10000 * 0.0003, 5) + 10000 * 0.001.
-            Assert.Equal(15, QuotaDistributionService.CalculateFare("0", "1", '2', 10000), 6);
-            Assert.Equal(5, QuotaDistributionService.CalculateFare("0", "1", '1', 10000), 6);
+            try
+            {
+                Assert.True(Check("8001", mac, out var accountPassword, out var traderPassword));
+                Assert.Equal("pa", accountPassword);
+                Assert.Equal("pt", traderPassword);
+                Assert.Equal(3000, QuotaDistributionService.GetHodiernalQuota("600000", "1"));
+                Assert.Equal(0, QuotaDistributionService.GetHodiernalQuota("600000", "2"));
+                // A sale on exchange 1 pays both fares: max(10000 * 0.0003, 5) + 10000 * 0.001.
+                Assert.Equal(15, QuotaDistributionService.CalculateFare("0", "1", '2', 10000), 6);
+                Assert.Equal(5, QuotaDistributionService.CalculateFare("0", "1", '1', 10000), 6);
+            }
+            finally
+            {
+                // Quota distribution is the program's own state: off again (an account not in the file), so the
+                // day-trade tests after this one list every order of the account.
+                Check("9999", "", out _, out _);
+            }
         }
 
         [Fact]

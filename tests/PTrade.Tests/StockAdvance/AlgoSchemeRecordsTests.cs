@@ -29,7 +29,7 @@ namespace PTrade.Tests.StockAdvance
                 // answer for an earlier choice is dropped: the list is asked again until it is this one's.
                 QueryAlgoEntrustResponse Entrust()
                 {
-                    Assert.True(SpinWait.SpinUntil(() => !TradeDataTests.Answer(service.RefreshSchemeEntrustInfos()).HasError && service.SchemeEntrustInfos.All(e => e.SchemeCode == code), 5000));
+                    Assert.True(SpinWait.SpinUntil(() => !TradeDataTests.Answer(service.RefreshSchemeEntrustInfos()).HasError && service.SchemeEntrustInfos.Any() && service.SchemeEntrustInfos.All(e => e.SchemeCode == code), 5000));
                     return Assert.Single(service.SchemeEntrustInfos);
                 }
                 Reply<AlgoEntrustWithdrawResponse> Withdraw(QueryAlgoEntrustResponse info) => TradeDataTests.Answer(secu.Api.AlgoEntrustWithdraw(new AlgoEntrustWithdrawRequest(secu)

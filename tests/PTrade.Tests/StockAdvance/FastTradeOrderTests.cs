@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PBOXFAST.Infrastructure.Enums;
@@ -61,8 +62,9 @@ namespace PTrade.Tests.StockAdvance
                 var data = (SecuTradeData)secu.TradeData;
                 var query = TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
                 Assert.False(query.HasError, query.ErrorInfo);
-                Assert.All(new[] { numbers[0], numbers[1], numbers[2] }, n => Assert.Contains(data.EntrustDictionary.Values,
-                    e => e.EntrustStatus == '8' && e.EntrustNo.Split('&', ':')[0] == n.Split('&', ':')[0]));
+                // The counter's returns may still be on their way: each part shows filled once they are in.
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => new[] { numbers[0], numbers[1], numbers[2] }.All(n => data.EntrustDictionary.Values.Any(
+                    e => e.EntrustStatus == '8' && e.EntrustNo.Split('&', ':')[0] == n.Split('&', ':')[0])), 5000));
             }
             finally
             {

@@ -107,11 +107,12 @@ namespace PTrade.Tests.TradeApi
             Assert.Equal("01", batch.Response.EntrustResult);
             // Numbered as UFTApi's order query numbers its rows.
             Assert.Matches("^[0-9]+\\|\\|$", batch.Response.EntrustNoStr);
-            // The numbered part is an order of the counter's book, which the order query reads back filled.
+            // The numbered part is an order of the counter's book, which the order query and the counter's
+            // returns show filled.
             Trade(secu => data.QueryEntrustInfo());
-            var entrust = data.EntrustDictionary[batch.Response.EntrustNoStr.Split('|')[0]];
-            Assert.Equal('8', entrust.EntrustStatus);
-            Assert.Equal(100, entrust.EntrustAmount);
+            var no = batch.Response.EntrustNoStr.Split('|')[0];
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => data.EntrustDictionary.TryGetValue(no, out var e) && e.EntrustStatus == '8', 5000));
+            Assert.Equal(100, data.EntrustDictionary[no].EntrustAmount);
         }
 
         [Fact]
