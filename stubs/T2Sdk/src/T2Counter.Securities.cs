@@ -178,8 +178,7 @@ namespace T2Sdk
         {
             var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
             var account = Account(r.Str("fund_account"));
-            long enable = account.Holdings.TryGetValue(code.Code, out var holding) ? EnableAmount(account, holding) : 0;
-            return (code, Math.Round(code.LastPrice * 1.1, 2), Math.Round(code.LastPrice * 0.9, 2), enable);
+            return (code, Math.Round(code.LastPrice * 1.1, 2), Math.Round(code.LastPrice * 0.9, 2), Sellable(account, code.Code));
         }
 
         /// <summary>The answer of a query of what the counter keeps nothing of, for an account it knows: no row.</summary>
@@ -199,5 +198,8 @@ namespace T2Sdk
 
         /// <summary>The holding less what the reported sells hold back.</summary>
         private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => o.Status == '2' && o.Bs == '2' && o.Code == holding.Code).Sum(o => o.Amount);
+
+        /// <summary>What the account may sell of a code: its holding's enable amount, none when it holds none.</summary>
+        private static long Sellable(T2Account account, string code) => account.Holdings.TryGetValue(code, out var held) ? EnableAmount(account, held) : 0;
     }
 }

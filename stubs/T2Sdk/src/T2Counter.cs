@@ -323,7 +323,7 @@ namespace T2Sdk
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var known = Listed(code, exchangeType, "");
-            if ((business == "" || business == "credit" && flag == '0') && (bs == '2' ? amount > (account.Holdings.TryGetValue(known.Code, out var held) ? EnableAmount(account, held) : 0)
+            if ((business == "" || business == "credit" && flag == '0') && (bs == '2' ? amount > Sellable(account, known.Code)
                 : bs == '1' && amount * price * known.Unit > EnableBalance(account)))
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
