@@ -151,11 +151,7 @@ namespace T2Sdk
                 });
             };
             // QueryAlgoDeals (the scheme deal lists): the account's algo deals, of which it keeps none.
-            functions[402053] = r =>
-            {
-                Account(r.Str("1032"));
-                return new T2Row[0];
-            };
+            functions[402053] = r => NoneOf(r.Str("1032"));
             // QueryHisSchemeInfos (the algo tools' history): the account's schemes (the one asked)
             // made within the dates asked, paged by position_str.
             functions[5180025] = r => Page(HisSchemes(r), r, "position_str", "query_request_num", (s, position) => new T2Row

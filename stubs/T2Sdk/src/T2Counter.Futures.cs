@@ -56,6 +56,17 @@ namespace T2Sdk
                 { "prize_enable_amount", 0L }, { "today_enable_amount", 0L }, { "bid_enable_amount", System.Math.Abs(h.Amount) }, { "hedge_type", '0' },
                 { "basic_price", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "hedge_profit_ratio1", LastPrice(h.Code) }, { "position_str", position }
             });
+            // FutuUFTApi.QryMarginRate (FutuUFTTradeData's contracts): each futures contract's margin
+            // rate (the data file's margin line), a row for its long side ('1') and one for its short
+            // side ('2'), of the speculative hedge type ('0').
+            functions[338305] = r =>
+            {
+                Account(r.Str("fund_account"));
+                return Page(codes.Values.Where(c => c.Kind == "futures").SelectMany(c => new[] { (Code: c, Bs: '1'), (Code: c, Bs: '2') }), r, "position_str", "request_num", (x, position) => new T2Row
+                {
+                    { "futu_code", x.Code.Code }, { "hedge_type", '0' }, { "entrust_bs", x.Bs }, { "warranty_quota", x.Code.Margin }, { "position_str", position }
+                });
+            };
             functions[330851] = r => Page(codes.Values.Where(c => c.Kind == "futures" && Match(r.Str("exchange_type"), c.ExchangeType) && Match(r.Str("v_contract_code"), c.Code)),
                 r, "position_str", "query_request_num", (c, position) => new T2Row
                 {

@@ -201,5 +201,8 @@ namespace T2Sdk
 
         /// <summary>What the account may sell of a code: its holding's enable amount, none when it holds none.</summary>
         private static long Sellable(T2Account account, string code) => account.Holdings.TryGetValue(code, out var held) ? EnableAmount(account, held) : 0;
+
+        /// <summary>Whether buys (each of a code, an amount of lots and a price) cost more than the enable balance, a lot being the code's units.</summary>
+        private static bool OverBalance(T2Account account, IEnumerable<(T2Code Code, long Amount, double Price)> buys) => buys.Sum(b => b.Amount * b.Price * b.Code.Unit) > EnableBalance(account);
     }
 }

@@ -104,7 +104,7 @@ namespace T2Sdk
                 if (scheme.Details.Any(d => d.Amount <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
                 foreach (var detail in scheme.Details) Listed(detail.Code, detail.ExchangeType, "");
                 if (scheme.Details.Where(d => d.Bs == '2').GroupBy(d => d.Code).Any(g => g.Sum(d => d.Amount) > Sellable(account, g.Key))
-                    || scheme.Details.Where(d => d.Bs == '1').Sum(d => d.Amount * LastPrice(d.Code)) > EnableBalance(account))
+                    || OverBalance(account, scheme.Details.Where(d => d.Bs == '1').Select(d => (Code(d.Code), d.Amount, LastPrice(d.Code)))))
                 {
                     throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme's sells are more than the enable amount or its buys more than the enable balance.");
                 }

@@ -16,6 +16,13 @@ namespace T2Sdk
         public string AlgoType, Name, ProviderName;
     }
 
+    /// <summary>A strategy of the strategy mall: its id, name, status, pay flag and mark strategy type ('1' a follow one, '0' an ordinary one).</summary>
+    public sealed class T2MallStrategy
+    {
+        public string Id, Name, Status, PayFlag;
+        public char Mark;
+    }
+
     public sealed partial class T2Counter
     {
         /// <summary>The data file's section of the strategies the counter offers.</summary>
@@ -24,8 +31,8 @@ namespace T2Sdk
         /// <summary>The strategies of the data file, in its order.</summary>
         private readonly List<T2Strategy> strategies = new List<T2Strategy>();
 
-        /// <summary>The strategy mall's strategies of the data file: the id, name, status, pay flag and mark strategy type of each.</summary>
-        private readonly List<(string Id, string Name, string Status, string PayFlag, char Mark)> mallStrategies = new List<(string, string, string, string, char)>();
+        /// <summary>The strategy mall's strategies of the data file, in its order.</summary>
+        private readonly List<T2MallStrategy> mallStrategies = new List<T2MallStrategy>();
 
         /// <summary>A line of [strategies]: "number = algo type, name, provider id, provider name, strategy class",
         /// or a mall strategy's "mall.id = name, status, pay flag, mark strategy type".</summary>
@@ -34,7 +41,7 @@ namespace T2Sdk
             var parts = value.Split(',').Select(p => p.Trim()).ToArray();
             if (key.StartsWith("mall."))
             {
-                mallStrategies.Add((key.Substring(5), parts[0], parts[1], parts[2], parts[3].FirstOrDefault()));
+                mallStrategies.Add(new T2MallStrategy { Id = key.Substring(5), Name = parts[0], Status = parts[1], PayFlag = parts[2], Mark = parts[3].FirstOrDefault() });
                 return;
             }
             strategies.Add(new T2Strategy
@@ -58,13 +65,13 @@ namespace T2Sdk
                 return new[] { new T2Row { { "algo_scene_code", r.Str("algo_scene_code") }, { "strategy_list", T2StandInServer.Pack(list) } } };
             };
             // QueryStrategyMallMenu (025's mall trade screen and purchases list, the mall screens; the
-            // fund account stands under accno): the mall strategies, of the mark strategy type asked
-            // when one is. The subscribed ('1') and collected ('2') lists are empty: the counter takes
-            // no subscription or favourite.
+            // fund account stands under accno): the mall strategies of the mark strategy type asked, the
+            // ordinary ones ('0') when none is. The subscribed ('1') and collected ('2') lists are empty:
+            // the counter takes no subscription or favourite.
             functions[362621] = r =>
             {
                 Account(r.Str("accno"));
-                return mallStrategies.Where(m => r.Str("QueryFlag") != "1" && r.Str("QueryFlag") != "2" && (r.Char("MarkStrategyType") == '\0' || m.Mark == r.Char("MarkStrategyType")))
+                return mallStrategies.Where(m => r.Str("QueryFlag") != "1" && r.Str("QueryFlag") != "2" && m.Mark == (r.Char("MarkStrategyType") == '\0' ? '0' : r.Char("MarkStrategyType")))
                     .Select(m => new T2Row { { "StrategyID", m.Id }, { "StrategyName", m.Name }, { "StrategyStatus", m.Status }, { "StrategyPayFlag", m.PayFlag }, { "MarkStrategyType", m.Mark } });
             };
             // StrategySignalMngQry and StrategySignalStockQry (063's T+0 scheme dialog): the day-trade
@@ -81,7 +88,7 @@ namespace T2Sdk
             {
                 Account(r.Str(F(1032)));
                 return codes.Values.Where(c => c.Kind == "codes" && Match(r.Str(F(1712)), c.Code) && Match(r.Str(F(1002)), c.ExchangeType))
-                    .Select(c => new T2Row { { F(1712), c.Code }, { F(1736), c.Name }, { F(1002), c.ExchangeType }, { F(13496), 0d } });
+                    .Select(c => new T2Row { { F(1712), c.Code }, { F(1736), c.Name }, { F(1002), c.ExchangeType } });
             };
             // StrategySchemeDetailPause, StrategySchemeDetailBuild and StrategySchemeDetailWithdraw
             // (018's day-trade strategy screen and its dialogs): a running detail ('1') pauses ('2'),

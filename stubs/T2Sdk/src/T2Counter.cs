@@ -324,7 +324,7 @@ namespace T2Sdk
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var known = Listed(code, exchangeType, "");
             if ((business == "" || business == "credit" && flag == '0') && (bs == '2' ? amount > Sellable(account, known.Code)
-                : bs == '1' && amount * price * known.Unit > EnableBalance(account)))
+                : bs == '1' && OverBalance(account, new[] { (known, amount, price) })))
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
             }

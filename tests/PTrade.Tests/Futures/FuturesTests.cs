@@ -59,6 +59,22 @@ namespace PTrade.Tests.Futures
             Assert.Equal(before - 3 * 3800 * 300 * 0.12, Balance(), 2);
         }
 
+        // The contracts that the futures trade data lists (FutuUFTTradeData.QueryContractCode, which
+        // the login runs on an empty list) take the counter's margin rates of their long and short sides.
+        [Fact]
+        public void TheTradeDatasContractsTakeTheCountersMarginRates()
+        {
+            var futures = Login.LoginTests.FuturesLogIn();
+            var contract = Infrastructure.TradeDataTests.Run(() =>
+            {
+                FutuTradeData.ContractCodes = new System.Collections.Generic.List<FutuQryContractCodeResponse>();
+                Assert.True(futures.TradeData.QueryContractCode().Wait(20000), "no answer");
+                return FutuTradeData.ContractCodes.Single(c => c.ContractCode == "IF2512");
+            });
+
+            Assert.Equal((0.12, 0.12), (contract.LongMarginRatio, contract.ShortMarginRatio));
+        }
+
         // A buy below the contract's last price stays reported: the order panel's cancel takes
         // it back whole, and a second cancel of it is refused.
         [Fact]

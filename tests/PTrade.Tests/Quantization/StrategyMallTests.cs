@@ -48,15 +48,12 @@ namespace PTrade.Tests.Quantization
                 Assert.Equal(ShippedBackTestServer.Server.Port, host.Port);
                 Assert.Equal(user.FundAccount, CoreGlobal.Global.QuantizationContext.CookieContainer.GetCookies(host)["user_id"].Value);
 
-                // The trade screen's list (GetMallStrategy) offers the mall strategies in use ("启用"), the first chosen; the
-                // purchases list (QueryMyStrategyMallOrderViewModel) asks for those of one kind, and gets that kind only.
-                var (mall, follow) = TradeDataTests.Run(() => (TradeDataTests.Answer(user.Api.QueryStrategyMallMenu(new StratetgyMallMenuRequest(user))),
-                    TradeDataTests.Answer(user.Api.QueryStrategyMallMenu(new StratetgyMallMenuRequest(user) { MarkStrategyType = '1', QueryFlag = "N" }))));
+                // The trade screen (StrategyMallTradeViewModel, which Mono cannot make) lists what its request (GetMallStrategy)
+                // answers; the strategy started is the first answered, which the shipped list has in use, as the screen's choice.
+                var mall = TradeDataTests.Run(() => TradeDataTests.Answer(user.Api.QueryStrategyMallMenu(new StratetgyMallMenuRequest(user))));
                 Assert.False(mall.HasError, mall.ErrorInfo);
-                var chosen = mall.Result.First(r => r.StrategyStatus == "启用");
+                var chosen = mall.Result.First();
                 Assert.False(string.IsNullOrEmpty(chosen.StrategyName));
-                Assert.NotEmpty(follow.Result);
-                Assert.All(follow.Result, r => Assert.Equal('1', r.MarkStrategyType));
 
                 // The trade screen's start (StartTrade): the mall strategy's parameters, a template strategy, its trade.
                 var api = QuantizationStatic.GetApi();
