@@ -59,6 +59,7 @@ namespace Bribebex.PTrade.ProgrammaticT0
         //方案持仓串
         private Dictionary<string, int> strategySchemeAmounDictionary = new Dictionary<string, int>();
 
+        //方案查询锁（一次一个重载）
         private readonly SemaphoreSlim schemeQuery = new SemaphoreSlim(1, 1);
 
         #endregion

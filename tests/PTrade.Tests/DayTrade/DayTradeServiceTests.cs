@@ -38,8 +38,8 @@ namespace PTrade.Tests.DayTrade
         }
 
         // The service's order list (GetStockEntrustInfos, beside each stock of the panels) keeps the
-        // account's ordinary orders from its trade data's order query: an order panel's buy of 600000
-        // under the last price, which stays reported, is listed once the list refreshes.
+        // account's ordinary orders from its trade data's order query: a buy of 600000 sent through the
+        // account's trade API under the last price, which stays reported, is listed once the list refreshes.
         [Fact]
         public void TheOrderListKeepsAnOrdinaryOrderOfTheAccount()
         {

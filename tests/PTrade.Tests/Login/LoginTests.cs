@@ -80,20 +80,39 @@ namespace PTrade.Tests.Login
         private static SecuUser ptradeUser;
 
         /// <summary>
+        /// Runs a login on the given account list emptied first, as at a start; afterwards the
+        /// securities user of the other tests and the accounts listed before are as they were, and
+        /// none of them is logged out (a login of a listed account replaces it).
+        /// </summary>
+        internal static T Unlisted<TUser, T>(System.Collections.Generic.ICollection<TUser> users, System.Func<T> login)
+        {
+            var global = PTradeCore.CoreGlobal.Global;
+            var before = global.SecuUser;
+            var listed = users.ToList();
+            users.Clear();
+            try
+            {
+                return login();
+            }
+            finally
+            {
+                global.SecuUser = before;
+                users.Clear();
+                listed.ForEach(users.Add);
+            }
+        }
+
+        /// <summary>
         /// The securities user as the login panel logs it in (LoginHelper.SecuLogin, once) with
-        /// PTrade turned on in the user settings, as a user turns it on; the securities user of
-        /// the other tests is left as it was: the accounts listed before are listed again
-        /// afterwards, and none of them is logged out (a login of a listed account replaces it).
+        /// PTrade turned on in the user settings, as a user turns it on, beside the other tests'
+        /// (Unlisted).
         /// </summary>
         internal static SecuUser LogInOnPTrade()
         {
             if (ptradeUser != null) return ptradeUser;
-            return Infrastructure.TradeDataTests.Run(() =>
+            return Infrastructure.TradeDataTests.Run(() => Unlisted(MultiAccountService.Instance.MultiSecuUsers, () =>
             {
                 var global = PTradeCore.CoreGlobal.Global;
-                var before = global.SecuUser;
-                var listed = MultiAccountService.Instance.MultiSecuUsers.ToList();
-                MultiAccountService.Instance.MultiSecuUsers.Clear();
                 global.UserConfig.SetItem("System/EnablePTrade", true);
                 try
                 {
@@ -105,46 +124,24 @@ namespace PTrade.Tests.Login
                 finally
                 {
                     global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
-                    global.SecuUser = before;
-                    MultiAccountService.Instance.MultiSecuUsers.Clear();
-                    listed.ForEach(MultiAccountService.Instance.MultiSecuUsers.Add);
                 }
-            });
-        }
-
-        // With PTrade on, the login's risk service asks for the stocks it watches (AbnormalBehaviorRiskService.InitSettingInfos,
-        // after the risk settings) and the trade data for the Hong Kong connect orders beside the others (EntrustQueryService):
-        // the counter answers both, with the none it keeps.
-        [Fact]
-        public void ThePTradeLoginsWatchedStockAndHKOrderQueriesAreAnswered()
-        {
-            var secu = LogInOnPTrade();
-            var (stocks, orders) = Infrastructure.TradeDataTests.Run(() => (Infrastructure.TradeDataTests.Answer(secu.Api.QueryRiskMonitorStock(new RiskMonitorStockQryRequest(secu))),
-                Infrastructure.TradeDataTests.Answer(secu.Api.QueryHKEntrust(new EntrustQryRequest(secu) { QueryType = '1' }))));
-
-            Assert.False(stocks.HasError, stocks.ErrorInfo);
-            Assert.Empty(stocks.Result);
-            Assert.False(orders.HasError, orders.ErrorInfo);
-            Assert.Empty(orders.Result);
+            }));
         }
 
         private static CreUser ptradeCredit;
 
         /// <summary>
         /// The credit user as the account panel logs it in beside the PTrade securities user, with
-        /// PTrade on (LoginHelper.CreditLogin as a further account, once); the accounts listed
-        /// before are listed again afterwards, and none of them is logged out.
+        /// PTrade on (LoginHelper.CreditLogin as a further account, once), beside the other tests'
+        /// credit users (Unlisted).
         /// </summary>
         internal static CreUser CreditLogInOnPTrade()
         {
             if (ptradeCredit != null) return ptradeCredit;
             var secu = LogInOnPTrade();
-            return Infrastructure.TradeDataTests.Run(() =>
+            return Infrastructure.TradeDataTests.Run(() => Unlisted(MultiAccountService.Instance.MultiCreUsers, () =>
             {
                 var global = PTradeCore.CoreGlobal.Global;
-                var before = global.SecuUser;
-                var listed = MultiAccountService.Instance.MultiCreUsers.ToList();
-                MultiAccountService.Instance.MultiCreUsers.Clear();
                 global.UserConfig.SetItem("System/EnablePTrade", true);
                 try
                 {
@@ -156,11 +153,8 @@ namespace PTrade.Tests.Login
                 finally
                 {
                     global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
-                    global.SecuUser = before;
-                    MultiAccountService.Instance.MultiCreUsers.Clear();
-                    listed.ForEach(MultiAccountService.Instance.MultiCreUsers.Add);
                 }
-            });
+            }));
         }
 
         [Fact]

@@ -57,41 +57,28 @@ namespace PTrade.Tests.Menu
         {
             var global = CoreGlobal.Global;
             var plugin = Hidden("Trade", "StringResources", "EWbtoyXoO", 1412);
-            var user = global.SecuUser;
-            // The users logged in before are listed again afterwards, and none is logged out (a login of a listed account replaces it).
-            var listed = MultiAccountService.Instance.MultiSecuUsers.ToList();
-            var shown = TradeDataTests.Run(() =>
+            var shown = TradeDataTests.Run(() => Login.LoginTests.Unlisted(MultiAccountService.Instance.MultiSecuUsers, () =>
             {
-                try
-                {
-                    MultiAccountService.Instance.MultiSecuUsers.Clear();
-                    global.SecuUser = null;
-                    var login = TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
-                    Assert.False(login.HasError, login.ErrorInfo);
-                    var secu = (SecuUser)global.SecuUser;
-                    // The login loads the rights in the background too: wait for its answer, so that it
-                    // does not replace this test's own between the reads below.
-                    Assert.True(SpinWait.SpinUntil(() => secu.UserMenus.Count > 0, 20000), "no menu rights from the login");
-                    var before = secu.UserMenus;
-                    secu.LoadUserMenu();
-                    Assert.True(SpinWait.SpinUntil(() => secu.UserMenus != before, 20000), "no menu rights");
-                    // The checks read the rights that the counter answered.
-                    Assert.Same(secu.UserMenus, global.UserMenus);
+                global.SecuUser = null;
+                var login = TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
+                Assert.False(login.HasError, login.ErrorInfo);
+                var secu = (SecuUser)global.SecuUser;
+                // The login loads the rights in the background too: wait for its answer, so that it
+                // does not replace this test's own between the reads below.
+                Assert.True(SpinWait.SpinUntil(() => secu.UserMenus.Count > 0, 20000), "no menu rights from the login");
+                var before = secu.UserMenus;
+                secu.LoadUserMenu();
+                Assert.True(SpinWait.SpinUntil(() => secu.UserMenus != before, 20000), "no menu rights");
+                // The checks read the rights that the counter answered.
+                Assert.Same(secu.UserMenus, global.UserMenus);
 
-                    var groups = global.MenuConfig["menu_broad"].Items;
-                    Assert.All(groups, g => Assert.True(RightHelper.HasRight(g, Constant.MENU_TRADE)));
-                    // The shell's main menus (ShellViewModel, on PTradeApi) are granted under Shell.
-                    Assert.All(global.MenuConfig["BASE"].Items, i => Assert.True(RightHelper.HasRight(i, "Shell"), i.Key));
-                    Assert.All(groups.SelectMany(g => g.Items.Select(i => (g, i))), p => Assert.True(RightHelper.HasRight(p.i, p.g.Key), p.i.Key));
-                    return groups.SelectMany(g => g.Items.Where(i => RightHelper.HasRight(i, g.Key))).Select(i => i.GetAttribute(plugin)).ToList();
-                }
-                finally
-                {
-                    global.SecuUser = user;
-                    MultiAccountService.Instance.MultiSecuUsers.Clear();
-                    listed.ForEach(MultiAccountService.Instance.MultiSecuUsers.Add);
-                }
-            });
+                var groups = global.MenuConfig["menu_broad"].Items;
+                Assert.All(groups, g => Assert.True(RightHelper.HasRight(g, Constant.MENU_TRADE)));
+                // The shell's main menus (ShellViewModel, on PTradeApi) are granted under Shell.
+                Assert.All(global.MenuConfig["BASE"].Items, i => Assert.True(RightHelper.HasRight(i, "Shell"), i.Key));
+                Assert.All(groups.SelectMany(g => g.Items.Select(i => (g, i))), p => Assert.True(RightHelper.HasRight(p.i, p.g.Key), p.i.Key));
+                return groups.SelectMany(g => g.Items.Where(i => RightHelper.HasRight(i, g.Key))).Select(i => i.GetAttribute(plugin)).ToList();
+            }));
             Assert.NotEmpty(shown);
             Assert.All(shown, c => Assert.True(Exports.Has(c), c + " is exported by no part"));
         }

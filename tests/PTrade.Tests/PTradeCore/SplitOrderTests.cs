@@ -44,7 +44,6 @@ namespace PTrade.Tests.PTradeCore
             var reply = TradeDataTests.Run(() =>
             {
                 parts = Parts(SplitModeEnum.SecuSplit);
-                // At the limit of 0 once shipped, every split was refused.
                 Assert.InRange(parts.Count, 2, SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT));
                 TradeDataTests.Fund(secu.FundAccount, Amount * 10.5);
                 return Send(secu, parts);

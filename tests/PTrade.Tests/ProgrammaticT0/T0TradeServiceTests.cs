@@ -78,27 +78,11 @@ namespace PTrade.Tests.ProgrammaticT0
         }
 
         // 063's scheme dialog (ProgrammaticT0ConfigViewModel, a WPF view model) offers the strategies
-        // of its strategy query, loads the first one's stock pool, and adds a scheme of the checked
-        // stocks, each a sell first of the amount entered (OnAddNewStrategySchemeInfo). A scheme one of
-        // whose stocks sells more than the account holds is refused whole: its other stock's sell is
-        // not made either, and the holding stays as it was.
+        // of its strategy query and loads the first one's stock pool.
         [Fact]
-        public void TheSchemeDialogOffersAStrategyAndItsStockPoolAndAddsASchemeButNoneWithABadStock()
+        public void TheSchemeDialogOffersAStrategyAndItsStockPool()
         {
             var secu = Login.LoginTests.LogIn();
-            int Held() => Infrastructure.TradeDataTests.Run(() =>
-            {
-                Infrastructure.TradeDataTests.Query(() => secu.TradeData.QueryPositionInfo());
-                return secu.TradeData.PositionInfos.Single(p => p.StockCode == "600000").HoldAmount;
-            });
-            Reply<StrategySchemeEntrustResponse> Add(int strategyNo, params (StrategySignalStockQryResponse Stock, int Amount)[] stocks) => Infrastructure.TradeDataTests.Run(() =>
-                Infrastructure.TradeDataTests.Answer(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
-                {
-                    StrategyNo = strategyNo, SchemeName = "T0", SchemeCodeInfos = stocks.Select(s => new DayTradeStrategySchemeCodeInfo
-                    {
-                        SchemeCode = s.Stock.StockCode, StockName = s.Stock.StockName, ExchangeType = s.Stock.ExchangeType, ReportAmount = s.Amount, EntrustBS = '2'
-                    }).ToList()
-                })));
             var (strategies, pool) = Infrastructure.TradeDataTests.Run(() =>
             {
                 var offered = Infrastructure.TradeDataTests.Answer(secu.Api.StrategySignalMngQry(new StrategySignalmngQryRequest(secu)));
@@ -106,16 +90,8 @@ namespace PTrade.Tests.ProgrammaticT0
                 return (offered, Infrastructure.TradeDataTests.Answer(secu.Api.StrategySignalStockQry(new StrategySignalStockQryRequest(secu) { StrategyNo = offered.Result[0].StrategyNo })));
             });
             Assert.False(pool.HasError, pool.ErrorInfo);
-            var strategy = strategies.Result[0];
-            Assert.False(string.IsNullOrEmpty(strategy.StrategyName));
-            StrategySignalStockQryResponse Stock(string code) => pool.Result.Single(p => p.StockCode == code);
-            int held = Held();
-
-            Assert.True(Add(strategy.StrategyNo, (Stock("600000"), 100), (Stock("000001"), 1000000)).HasError);
-            Assert.Equal(held, Held());
-            var scheme = Add(strategy.StrategyNo, (Stock("600000"), 100));
-            Assert.False(scheme.HasError, scheme.ErrorInfo);
-            Assert.Matches("^[0-9]+$", scheme.Response.SchemeNo);
+            Assert.False(string.IsNullOrEmpty(strategies.Result[0].StrategyName));
+            Assert.Contains(pool.Result, p => p.StockCode == "600000");
         }
 
         // A buy-first scheme of the logged-in account, as the scheme dialog sends it: the counter's

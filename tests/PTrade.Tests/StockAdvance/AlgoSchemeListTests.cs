@@ -124,7 +124,7 @@ namespace PTrade.Tests.StockAdvance
         }
 
         /// <summary>A scheme of two stocks ordered through the algo tool's service; its code.</summary>
-        private static long Order(AlgoBarService service, SecuUser secu)
+        internal static long Order(AlgoBarService service, SecuUser secu)
         {
             var order = new SchemeOrderRequest(secu)
             {

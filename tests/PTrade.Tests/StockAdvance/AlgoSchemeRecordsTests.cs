@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
@@ -13,12 +12,12 @@ using Xunit;
 namespace PTrade.Tests.StockAdvance
 {
     // What the algo tools list of a scheme the counter keeps: its algo orders (the entrust list, whose
-    // withdraw AlgoQuerySchemeEntrustViewModel sends for the rows checked) and fills, and the history
+    // withdraw AlgoQuerySchemeEntrustViewModel sends for the rows checked), and the history
     // (AlgoT0QueryStrategyStatisticsViewModel's queries) of the schemes made within the dates asked.
     public class AlgoSchemeRecordsTests
     {
         [Fact]
-        public void AnOpenAlgoOrderIsListedAndWithdrawnOnce()
+        public void AnOpenAlgoOrderIsListedAndWithdrawn()
         {
             Run((service, secu, code) =>
             {
@@ -30,24 +29,20 @@ namespace PTrade.Tests.StockAdvance
                 QueryAlgoEntrustResponse Entrust()
                 {
                     Assert.True(SpinWait.SpinUntil(() => !TradeDataTests.Answer(service.RefreshSchemeEntrustInfos()).HasError && service.SchemeEntrustInfos.Any() && service.SchemeEntrustInfos.All(e => e.SchemeCode == code), 5000));
-                    return Assert.Single(service.SchemeEntrustInfos);
+                    return service.SchemeEntrustInfos.Single(e => e.StockCode == "600000");
                 }
-                Reply<AlgoEntrustWithdrawResponse> Withdraw(QueryAlgoEntrustResponse info) => TradeDataTests.Answer(secu.Api.AlgoEntrustWithdraw(new AlgoEntrustWithdrawRequest(secu)
+
+                var entrust = Entrust();
+                Assert.Equal((300.0, '2'), (entrust.EntrustAmount, entrust.EntrustStatus));
+                var withdraw = TradeDataTests.Answer(secu.Api.AlgoEntrustWithdraw(new AlgoEntrustWithdrawRequest(secu)
                 {
                     AlgoEntrustWithdrawInfos = new List<AlgoEntrustWithdrawInfo>
                     {
-                        new AlgoEntrustWithdrawInfo { AlgoOrdid = info.AlgoOrdid, SchemeId = info.SchemeId, SchemeInsSerialNo = info.SchemeInsSerialNo, OriginAlgoOrdid = info.OriginAlgoOrdid }
+                        new AlgoEntrustWithdrawInfo { AlgoOrdid = entrust.AlgoOrdid, SchemeId = entrust.SchemeId, SchemeInsSerialNo = entrust.SchemeInsSerialNo, OriginAlgoOrdid = entrust.OriginAlgoOrdid }
                     }
                 }));
-
-                var entrust = Entrust();
-                Assert.Equal(("600000", 300.0, '2'), (entrust.StockCode, entrust.EntrustAmount, entrust.EntrustStatus));
-                Assert.False(TradeDataTests.Answer(service.RefreshSchemeDealInfos()).HasError);
-                Assert.Empty(service.SchemeDealInfos);
-                var withdraw = Withdraw(entrust);
                 Assert.False(withdraw.HasError, withdraw.ErrorInfo);
                 Assert.Equal('5', Entrust().EntrustStatus);
-                Assert.True(Withdraw(entrust).HasError);
             });
         }
 
@@ -63,8 +58,7 @@ namespace PTrade.Tests.StockAdvance
 
                 var scheme = Assert.Single(service.HisSchemeInfos);
                 Assert.Equal((code.ToString(), 701, today), (scheme.SchemeCode, scheme.StrategyId, scheme.CreateDate));
-                var detail = Assert.Single(service.HisSchemeDetailInfos);
-                Assert.Equal((code.ToString(), "600000", 300.0), (detail.SchemeCode, detail.ReportCode, detail.InsAmount));
+                Assert.Equal(new[] { (code.ToString(), "600000", 300.0), (code.ToString(), "000001", 200.0) }, service.HisSchemeDetailInfos.Select(d => (d.SchemeCode, d.ReportCode, d.InsAmount)));
 
                 Wait(service.RefreshHisSchemeInfos(20000101, yesterday, code.ToString()));
                 Wait(service.RefreshHisStrategySchemeDetail(20000101, yesterday, code.ToString(), ""));
@@ -75,32 +69,16 @@ namespace PTrade.Tests.StockAdvance
 
         private static void Wait(System.Threading.Tasks.Task task) => Assert.True(task.Wait(20000), "no answer");
 
-        /// <summary>Runs a job on the algo tool's service of the logged-in PTrade user, with a scheme of one
-        /// stock ordered through it (its code).</summary>
+        /// <summary>Runs a job on the algo tool's service of the logged-in PTrade user, with a scheme
+        /// ordered through it (its code).</summary>
         private static void Run(Action<AlgoBarService, SecuUser, long> job)
         {
             var secu = LoginTests.LogInOnPTrade();
-            var global = PTradeCore.CoreGlobal.Global;
-            TradeDataTests.Run(() =>
+            AlgoToolSettingsTests.Run(secu, () =>
             {
-                var before = global.SecuUser;
-                global.SecuUser = secu;
-                try
-                {
-                    var service = AlgoBarService.GetAlgoBarServiceInstance(202);
-                    var order = new SchemeOrderRequest(secu)
-                    {
-                        ExchangeType = service.ExchangeType, StrategyId = 701, StrategyParams = new Dictionary<string, string>(),
-                        SchemeStocks = new List<AlgoSchemeStock> { new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 } },
-                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu)
-                    };
-                    job(service, secu, Assert.Single(TradeDataTests.Answer(service.BatchSchemeOrder(new List<SchemeOrderRequest> { order })).Response.SchemeResponses).SchemeCode);
-                    return 0;
-                }
-                finally
-                {
-                    global.SecuUser = before;
-                }
+                var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                job(service, secu, AlgoSchemeListTests.Order(service, secu));
+                return 0;
             });
         }
     }

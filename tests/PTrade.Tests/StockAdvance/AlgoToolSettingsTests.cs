@@ -37,7 +37,7 @@ namespace PTrade.Tests.StockAdvance
             Assert.Equal(new[] { "Bribebex.PTrade.Stock.Advance.ViewModels.AlgoEntrustNorthEastViewModel" }, Exports.ByContract["NortheastAlgoQueryScheme"]);
         }
 
-        private static T Run<T>(SecuUser secu, System.Func<T> job) => TradeDataTests.Run(() =>
+        internal static T Run<T>(SecuUser secu, System.Func<T> job) => TradeDataTests.Run(() =>
         {
             var before = Global.SecuUser;
             Global.SecuUser = secu;

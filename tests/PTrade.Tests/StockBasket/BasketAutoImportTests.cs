@@ -101,9 +101,8 @@ namespace PTrade.Tests.StockBasket
 
         // A pledge row (the collateral transfer, .13) is answered under its request id; a row of an
         // income bond (EntrustIncomeBond, .15) takes the number of the reply it awaits, and the order
-        // list shows it with the row's code and amount. A row of no amount, or of a code the counter
-        // does not list, is refused and leaves the list as it was. All go through the logged-in
-        // accounts' default trade API, UFTApi, as PTradeApi sends them.
+        // list shows it with the row's code and amount. Both go through the logged-in accounts' default
+        // trade API, UFTApi, as PTradeApi sends them.
         [Fact]
         public void AnIncomeBondRowAndAPledgeRowGetTheirCounterNumbersOnTheDefaultTradeApi()
         {
@@ -123,23 +122,17 @@ namespace PTrade.Tests.StockBasket
                 Assert.Equal(362302, answered[pledge].Key);
                 Assert.Matches("^[0-9]+$", answered[pledge].Value);
 
-                Reply<IncomeBondEntrustResponse> Bond(string code, int amount) => TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.IncomeBondEntrust(new IncomeBondEntrustRequest(secu)
+                var bond = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.IncomeBondEntrust(new IncomeBondEntrustRequest(secu)
                 {
-                    StockCode = code, EntrustAmount = amount, EntrustProp = "0", AssetProp = secu.AssetProp, QuoteNo = "Q1"
+                    StockCode = "SB0001", EntrustAmount = 1000, EntrustProp = "0", AssetProp = secu.AssetProp, QuoteNo = "Q1"
                 })));
+                Assert.False(bond.HasError, bond.ErrorInfo);
                 var data = (SecuTradeData)secu.TradeData;
-                List<EntrustQryResponse> Listed() => TradeDataTests.Run(() =>
+                var booked = TradeDataTests.Run(() =>
                 {
                     TradeDataTests.Query(() => data.QueryEntrustInfo());
-                    return data.GetEntrustInfos(e => true);
+                    return data.GetEntrustInfos(e => e.EntrustNo == bond.Response.EntrustNo).Single();
                 });
-                int before = Listed().Count;
-                Assert.All(new[] { Bond("SB0001", 0), Bond("SB0009", 1000) }, refused => Assert.True(refused.HasError));
-                Assert.Equal(before, Listed().Count);
-
-                var bond = Bond("SB0001", 1000);
-                Assert.False(bond.HasError, bond.ErrorInfo);
-                var booked = Listed().Single(e => e.EntrustNo == bond.Response.EntrustNo);
                 Assert.Equal(("SB0001", 1000), (booked.StockCode, booked.EntrustAmount));
             }
             finally

@@ -2,21 +2,20 @@ using Bribebex.PBOXFAST.ArbitrageTool.Models;
 using Bribebex.PBOXFAST.Infrastructure;
 using PTrade.Tests.Infrastructure;
 using Xunit;
-using ETFRedeemRequest = SELLAFEN.ETFRedeemRequest;
 
 namespace PTrade.Tests.TradeApi
 {
     // With PTrade on, the arbitrage tools' ETF redemption (062 DataApi.ETFRedeem, through
-    // SecuApiService) goes out on PTradeApi: it answers with the order's number, under which the
-    // order list reads the order back; one of no shares is refused.
+    // SecuApiService) goes out on PTradeApi: it answers with the order's number, and the order list
+    // holds the order under that number and its exchange; one of no shares is refused.
     public class PTradeETFRedeemTests
     {
         [Fact]
-        public void AnETFRedemptionIsNumberedAndListedUnderItsNumber()
+        public void AnETFRedemptionIsNumberedAndListed()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var data = (SecuTradeData)secu.TradeData;
-            SELLAFEN.ETFRedeemResponse Redeem(int amount) => TradeDataTests.Run(() => new DataApi { SecuUser = secu }.ETFRedeem(new ETFRedeemRequest
+            SELLAFEN.ETFRedeemResponse Redeem(int amount) => TradeDataTests.Run(() => new DataApi { SecuUser = secu }.ETFRedeem(new SELLAFEN.ETFRedeemRequest
             {
                 StockCode = "510050", Market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1"), EntrustAmount = amount, EntrustPrice = 2.8, BatchNo = 1
             }));
@@ -25,7 +24,6 @@ namespace PTrade.Tests.TradeApi
             Assert.False(redeemed.IsError, redeemed.ErrorInfo);
             Assert.True(Redeem(0).IsError);
             Assert.False(TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo())).HasError);
-            // The list keys an order by number and exchange.
             var listed = data.EntrustDictionary[redeemed.EntrustNo + "&1"];
             Assert.Equal(("510050", 900000), (listed.StockCode, listed.EntrustAmount));
         }
