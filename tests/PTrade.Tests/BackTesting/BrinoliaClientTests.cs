@@ -77,7 +77,7 @@ namespace PTrade.Tests.BackTesting
             Assert.Equal("tester", saved.UserId);
             Assert.Equal("BRINOLIA", saved.StrategyEngine);
 
-            // After an update with parameters (sent as text, which the list parses back), the list holds the strategy.
+            // An update with parameters: the list still holds the strategy.
             saved.Params.Add(new StrategyParam(StrategyParamType.LiveParam, StrategyValueType.Int, string.Empty, "period", 20, "days"));
             manager.Update(saved);
             Assert.Contains(manager.GetStrategiesInDirectory(null), s => s.StrategyInfo.StrategyId == id);
