@@ -1,12 +1,12 @@
 namespace Bribebex.PBOXFAST.Infrastructure
 {
     /// <summary>
-    /// Exchange types whose orders and deals are kept apart (the Hong Kong connect markets), the
-    /// same split that the order and deal queries make.
+    /// Exchange types whose orders and deals are kept apart (the Hong Kong connect markets, "G" and
+    /// "H" as the rest of the part splits them; "2" is Shenzhen).
     /// </summary>
     internal static class AssetEnum
     {
-        public const string EXCHANGE_TYPE_TH = "2";
-        public const string EXCHANGE_TYPE_YS = "3";
+        public const string EXCHANGE_TYPE_TH = "G";
+        public const string EXCHANGE_TYPE_YS = "H";
     }
 }

@@ -406,7 +406,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // regarded as local-sub mode
                 if (isOnlySelfData)
                 {
-                    // NQ and HA orders live in HKEntrustDictionary and all other exchanges in
+                    // Hong Kong connect orders live in HKEntrustDictionary and all other exchanges in
                     // EntrustDictionary; the lookup must use the same split the order query used,
                     // or a known order would be treated as unknown and parked.
                     var dict = (response.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || response.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
@@ -443,7 +443,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 if (isOnlySelfData)
                 {
-                    // The dictionary is chosen by the same NQ/HA split as for order returns, so
+                    // The dictionary is chosen by the same Hong Kong connect split as for order returns, so
                     // fills and orders agree on where an order is looked up.
                     var dict = (response.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || response.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
                     if (dict.ContainsKey(response.EntrustNo))

@@ -241,7 +241,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 EntrustQryResponse entrust = null;
                 // The lookup and insert happen under one lock so that an entrust return and a deal
-                // return for the same number cannot both create an entry.
+                // return for the same number cannot both create an entry. An order that was already
+                // cached only takes the pushed status if no fill report has set it since. AddEntrust
+                // has just reset new orders to '2', and here that is overwritten with the pushed
+                // status. Under the lock that the fill report's update takes, as the two queues run
+                // on their own threads.
                 lock (EntrustLocker)
                 {
                     entrust = GetEntrustByNo(ret.EntrustNo);  
@@ -262,15 +266,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                             IsUpdate = false
                         };
                         entrust.StockName = MarketExchangeTypeHelper.GetStockName(entrust.StockCode, entrust.ExchangeType);
-                        AddEntrust(entrust);
+                        entrust = AddEntrust(entrust);
                     }
-                }
-                // An order that was already cached only takes the pushed status if no fill report
-                // has set it since. AddEntrust has just reset new orders to '2', and here that is
-                // overwritten with the pushed status. Under the lock that the fill report's update
-                // takes, as the two queues run on their own threads.
-                lock (EntrustLocker)
-                {
                     if (!entrust.IsUpdate)
                     {
                         entrust.EntrustStatus = ret.EntrustStatus;
@@ -284,6 +281,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 });
                 EventAggregator.GetEvent<PubSubEvent<EntrustReturnMessage>>().Publish(
                     new EntrustReturnMessage { EntrustReturn = entrust, EntrustReturnType = NotificationType.Secu, });
+                NeedUpdate = IsUpdateFundHold;
             }
             //撤单返回
             else if (ret.EntrustType == '2')
@@ -341,15 +339,16 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 将新委托加入委托缓存列表中
         /// </summary>
         /// <param name="entrust">新委托</param>
+        /// <returns>The row kept under its number: the one an order's answer or a query added first, if so.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddEntrust(EntrustQryResponse entrust)
+        private EntrustQryResponse AddEntrust(EntrustQryResponse entrust)
         {
             entrust.EntrustStatus = '2';
             entrust.BusinessAmount = 0;
             entrust.BusinessPrice = 0;
             entrust.BusinessBalance = 0;
             entrust.WithdrawAmount = 0;
-            EntrustDictionary.TryAdd(entrust.EntrustNo, entrust);
+            return EntrustDictionary.GetOrAdd(entrust.EntrustNo, entrust);
         }
 
         /// <summary>
@@ -384,15 +383,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         EntrustTime = ret.ReportTime
                     };
                     entrust.StockName = MarketExchangeTypeHelper.GetStockName(entrust.StockCode, entrust.ExchangeType);
-                    AddEntrust(entrust);
+                    entrust = AddEntrust(entrust);
                 }
-            }
-            var secuEntrustMessage = new SecuEntrustUpdateMessage();
-            // If the stock code differs, the update is skipped and no message is published.
-            lock (EntrustLocker)
-            {
+                // If the stock code differs, the update is skipped and no message is published.
                 UpdateEntrustInfo(entrust, ret);
             }
+            var secuEntrustMessage = new SecuEntrustUpdateMessage();
             NeedUpdate = IsUpdateFundHold;
         }
 

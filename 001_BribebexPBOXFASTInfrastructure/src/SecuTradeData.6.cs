@@ -82,10 +82,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
                                 }
                             }
 
-                            // Exchange types "2" and "3" are the Hong Kong connect markets. Their
-                            // records go into the HK caches only and are never mixed with the
-                            // ordinary caches.
-                            if (entrust.ExchangeType == "2" || entrust.ExchangeType == "3")
+                            // The Hong Kong connect markets (AssetEnum). Their records go into
+                            // the HK caches only and are never mixed with the ordinary caches.
+                            if (entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS)
                             {
                                 if (entrust.EntrustStatus == '5' || entrust.EntrustStatus == '6')
                                 {
@@ -191,7 +190,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                                     Convert.ToInt32(DateTime.Now.ToString("yyyyMMdd")) : User.InitDate;
                             }
 
-                            if (deal.ExchangeType == "2" || deal.ExchangeType == "3")
+                            if (deal.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || deal.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS)
                             {
                                 HKDealDictionary.TryAdd(new DealDictionaryKey(deal.EntrustNo, deal.BusinessId, deal.StockCode), deal);
                             }

@@ -20,9 +20,10 @@ namespace PTrade.Tests.TradeApi
 
         private static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 10000), what);
 
-        // A buy that fills shows filled and not cancellable, with its deal, and the funds and holdings
-        // refresh; a cancelled open buy shows cancelled: with no query. The same for a credit financing
-        // buy, an option buy-open and a swap order.
+        // A booked buy holds its cost back from the funds; a buy that fills shows filled and not
+        // cancellable, with its deal, and the funds and holdings refresh; a cancelled open buy shows
+        // cancelled: with no query. The same for a credit financing buy, an option buy-open and a
+        // swap order.
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -47,7 +48,9 @@ namespace PTrade.Tests.TradeApi
             {
                 // The shipped trade API's order awaits its answer; PTradeApi's as the order panels send it.
                 string Sent(EntrustRequest buy) => ptrade ? TradeDataTests.Answer(secu.BatchEntrust(new[] { buy })).Response.Responses.Single().EntrustNo : TradeDataTests.Answer(secu.Api.Entrust(buy)).Response.EntrustNo;
-                string fill = Sent(Buy(10.5)), rest = Sent(Buy(10.0));
+                string rest = Sent(Buy(10.0));
+                Until(() => Math.Abs(Enable() - (balance - 1000)) < 0.01, "the funds did not follow the booked buy");
+                string fill = Sent(Buy(10.5));
                 var financing = TradeDataTests.Answer(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
                 {
                     ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6'

@@ -11,9 +11,9 @@ namespace PTrade.Tests.TradeApi
     // The order lists of the logged-in cash and credit users (SecuTradeData, CreTradeData), under
     // the trade API of the shipped settings (UFTApi) and with PTrade on (PTradeApi): an order of
     // each kind the panels send (a plain one and the parts of a split, as the order panels send
-    // them through the user, the parts of a batch, a plain margin order and a margin split)
-    // is one row, keyed as the pushed answer keyed it, a filled one is not offered for cancel and
-    // an open one is cancelled through it.
+    // them through the user, the parts of a batch, a Shenzhen one, a plain margin order and a
+    // margin split) is one row, keyed as the pushed answer keyed it, a filled one is not offered
+    // for cancel and an open one is cancelled through it.
     public class OrderRowsTests
     {
         private static string Number(string key) => key.Split('&', ':')[0];
@@ -32,7 +32,8 @@ namespace PTrade.Tests.TradeApi
             var data = (SecuTradeData)secu.TradeData;
             var creditData = (CreTradeData)credit.TradeData;
             // 600000's last price at the stand-in is 10.50: a buy at it fills, one below it stays open.
-            EntrustRequest Buy(double price) => new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = price, EntrustBs = EntrustBs.Buy, EntrustProp = "0" };
+            // 000001's (Shenzhen, "2") is 11.20.
+            EntrustRequest Buy(double price, string exchange = "1", string code = "600000") => new EntrustRequest(secu) { ExchangeType = exchange, StockCode = code, EntrustAmount = 100, EntrustPrice = price, EntrustBs = EntrustBs.Buy, EntrustProp = "0" };
             MarginEntrustRequest CreditBuy(double price) => new MarginEntrustRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = price, EntrustBs = '1', EntrustProp = "0", EntrustType = '0' };
 
             var (filled, open, creditFilled, creditOpen) = TradeDataTests.Run(() =>
@@ -43,20 +44,24 @@ namespace PTrade.Tests.TradeApi
                 {
                     EntrustNum = 2, ExchangeTypeStr = "11", EntrustBsStr = "11", StockCodeStr = "600000|600000|", EntrustPriceStr = "10.5|10.0|", EntrustAmountStr = "100|100|", EntrustPropStr = "00"
                 }));
+                var shenzhen = TradeDataTests.Answer(secu.BatchEntrust(new[] { Buy(11.0, "2", "000001") }));
                 var creditPlain = TradeDataTests.Answer(credit.Api.MarginEntrust(CreditBuy(10.5)));
                 var creditSplit = TradeDataTests.Answer(credit.BatchEntrust(new List<MarginEntrustRequest> { CreditBuy(10.0), CreditBuy(10.0) }));
-                foreach (var reply in new Reply[] { plain, split, batch, creditPlain, creditSplit }) Assert.False(reply.HasError, reply.ErrorInfo);
+                foreach (var reply in new Reply[] { plain, split, batch, shenzhen, creditPlain, creditSplit }) Assert.False(reply.HasError, reply.ErrorInfo);
                 var parts = batch.Response.EntrustNoStr.Split('|');
-                return (new[] { plain.Response.Responses[0].EntrustNo, parts[0] }, split.Response.Responses.Select(r => r.EntrustNo).Concat(new[] { parts[1] }).ToList(),
+                return (new[] { plain.Response.Responses[0].EntrustNo, parts[0] }, split.Response.Responses.Select(r => r.EntrustNo).Concat(new[] { parts[1], shenzhen.Response.Responses[0].EntrustNo }).ToList(),
                     new[] { creditPlain.Response.EntrustNo }, creditSplit.Response.Responses.Select(r => r.EntrustNo).ToList());
             });
             var orders = filled.Concat(open).ToList();
             var creditOrders = creditFilled.Concat(creditOpen).ToList();
+            // The cash order list (GetEntrustInfos), which the order query screen lists and cancels from.
+            List<List<EntrustQryResponse>> Listed() => orders.Select(o => data.GetEntrustInfos(e => Number(e.EntrustNo) == Number(o))).ToList();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Listed().All(r => r.Count == 1 && "28".Contains(r[0].EntrustStatus)), 10000), "the orders' returns did not make one reported or filled row each");
             TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
             TradeDataTests.Run(() => TradeDataTests.Query(() => creditData.QueryEntrustInfo()));
 
             // The cancel-all of each list: the rows of these orders that it offers for cancel.
-            var chosen = Rows(data.EntrustDictionary, orders).SelectMany(r => r).Where(e => e.CanCancel).ToList();
+            var chosen = Listed().SelectMany(r => r).Where(e => e.CanCancel).ToList();
             var creditChosen = Rows(creditData.EntrustDictionary, creditOrders).SelectMany(r => r).Where(e => e.CanCancel).ToList();
             Assert.Equal(open.Select(Number).OrderBy(n => n), chosen.Select(e => Number(e.EntrustNo)).OrderBy(n => n));
             Assert.Equal(creditOpen.Select(Number).OrderBy(n => n), creditChosen.Select(e => Number(e.EntrustNo)).OrderBy(n => n));
@@ -67,13 +72,13 @@ namespace PTrade.Tests.TradeApi
 
             TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
             TradeDataTests.Run(() => TradeDataTests.Query(() => creditData.QueryEntrustInfo()));
-            var rows = Rows(data.EntrustDictionary, orders);
+            var rows = Listed();
             var creditRows = Rows(creditData.EntrustDictionary, creditOrders);
             Assert.All(rows, r => Assert.Single(r));
             Assert.All(creditRows, r => Assert.Single(r));
             // Each row shows its order's status, amount and price.
             Assert.Equal(filled.Select(o => '8').Concat(open.Select(o => '6')), rows.Select(r => r[0].EntrustStatus));
-            Assert.Equal(new[] { 10.5, 10.5, 10.0, 10.0, 10.0 }, rows.Select(r => r[0].EntrustPrice));
+            Assert.Equal(new[] { 10.5, 10.5, 10.0, 10.0, 10.0, 11.0 }, rows.Select(r => r[0].EntrustPrice));
             Assert.All(rows, r => Assert.Equal(100, r[0].EntrustAmount));
             Assert.Equal(creditFilled.Select(o => '8').Concat(creditOpen.Select(o => '6')), creditRows.Select(r => r[0].EntrustStatus));
         }
