@@ -28,23 +28,23 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
-                    packer.AddField("LIMIT", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("LOCATION", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("NODEID", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("MOBILETEL", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("BRANCH_NO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("OP_STATION", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("BRANCH_NO", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("CLIENT_ID", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("FUND_ACCOUNT", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("USER_TOKEN", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_NO", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("STOCK_CODE", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_PROP", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_AMOUNT", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("QUOTE_NO", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ENTRUST_WAY", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("MAC_ADDRESS", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("EXTSYSID", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("CLIENT_GUID", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_INFO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_IP", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_MAC", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("PT_ENTRUST_SRC", T2PackerFieldType.Int, 16000000, 4);
 
                     // After RequestPacker, values are written positionally against the fields
                     // declared above. Reordering, adding or removing one of these lines shifts
@@ -97,19 +97,19 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
-                    packer.AddField("LIMIT", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("LOCATION", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("NODEID", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("MOBILETEL", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("BRANCH_NO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("OP_STATION", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("BRANCH_NO", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("CLIENT_ID", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("FUND_ACCOUNT", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ENTRUST_NO", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ENTRUST_WAY", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("MAC_ADDRESS", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("EXTSYSID", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("USER_TOKEN", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("ENTRUST_NO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_GUID", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_INFO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_IP", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_MAC", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("PT_ENTRUST_SRC", T2PackerFieldType.Int, 16000000, 4);
 
                     // Values are positional, so their order here must be kept in step with the
                     // AddField sequence.
@@ -156,22 +156,22 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
-                    packer.AddField("LIMIT", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("LOCATION", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("NODEID", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("MOBILETEL", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("BRANCH_NO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("OP_STATION", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("BRANCH_NO", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("CLIENT_ID", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("FUND_ACCOUNT", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("USER_TOKEN", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ASSET_PROP", T2PackerFieldType.Char, 16000000, 4);
                     packer.AddField("STOCK_CODE", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_PROP", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("ENTRUST_AMOUNT", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("ENTRUST_WAY", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("MAC_ADDRESS", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("EXTSYSID", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("CLIENT_GUID", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_INFO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_IP", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_MAC", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("PT_ENTRUST_SRC", T2PackerFieldType.Int, 16000000, 4);
 
 
                     // Values are positional. Moving the asset, stock or amount lines changes which
@@ -247,19 +247,19 @@ namespace Bribebex.TradeApi
                 PackerHandler = packer =>
                 {
                     HeaderPacker(packer);
-                    packer.AddField("LIMIT", T2PackerFieldType.Char, 16000000, 4);
-                    packer.AddField("LOCATION", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("NODEID", T2PackerFieldType.Int, 16000000, 4);
-                    packer.AddField("MOBILETEL", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("BRANCH_NO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Char, 16000000, 4);
+                    packer.AddField("OP_STATION", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("BRANCH_NO", T2PackerFieldType.Int, 16000000, 4);
                     packer.AddField("CLIENT_ID", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("FUND_ACCOUNT", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ENTRUST_NO", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("ENTRUST_WAY", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("MAC_ADDRESS", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("PASSWORD", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("EXTSYSID", T2PackerFieldType.String, 16000000, 4);
-                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("USER_TOKEN", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("ENTRUST_NO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_GUID", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_INFO", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_IP", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("CLIENT_MAC", T2PackerFieldType.String, 16000000, 4);
+                    packer.AddField("PT_ENTRUST_SRC", T2PackerFieldType.Int, 16000000, 4);
 
                     // As in the other order calls, the order of the AddValue lines decides which
                     // field each value fills.

@@ -52,12 +52,15 @@ namespace T2Sdk
                     r.Int("entrust_amount"), r.Number("entrust_price"), r.Str("entrust_prop"), "option", r.Char("entrust_oc"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time }, { "batch_no", 0 }, { "report_no", order.No } } };
             };
-            // OptionApi.Withdraw and WithdrawAsync: the cancel of a reported option order.
+            // OptionApi.Withdraw and WithdrawAsync, and OptionPTradeApi.Withdraw (362401, 023's order list
+            // through HSCompany), which reads the cancel's number under title_status: the cancel of a reported option order.
             functions[338012] = r =>
             {
                 var order = Withdraw(Account(r.Str("fund_account"), r.Str("stock_account")), r.Int("entrust_no"));
-                return new[] { new T2Row { { "entrust_no", NextNo() }, { "entrust_no_old", order.No }, { "init_date", Today } } };
+                int no = NextNo();
+                return new[] { new T2Row { { "entrust_no", no }, { "title_status", no.ToString() }, { "entrust_no_old", order.No }, { "init_date", Today } } };
             };
+            functions[362401] = functions[338012];
             // OptionApi.QueryEnAmount (the UFT option order panel's max amount): a buy as many lots
             // as the funds pay for at the price, a sell what the account holds.
             functions[338010] = r =>

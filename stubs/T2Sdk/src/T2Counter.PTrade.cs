@@ -158,6 +158,14 @@ namespace T2Sdk
             // settings, the op-station format and the ETF component deals. The counter keeps none
             // of these, so none is listed.
             foreach (int query in new[] { 362614, 362613, 362620, 362641, 362657, 362854 }) functions[query] = r => new T2Row[0];
+            // QueryUserInfo (the PTrade shell's user info, whose notice marquee splits it by line; the
+            // fund account stands under accno): the account's notices, one a line, under the name
+            // each mode reads.
+            functions[362647] = r =>
+            {
+                var notices = string.Join("\n", Account(r.Str("accno")).Notices);
+                return new[] { new T2Row { { "WTFF_config_StrConfig", notices }, { "XMLDATA", notices } } };
+            };
             // QueryRiskMonitorStock (the abnormal-behaviour risk service, after the risk settings;
             // the fund account stands under sfp5_account_num) and QueryHKEntrust (the trade data's
             // Hong Kong connect orders): the counter keeps no monitored stock and no HK-connect
@@ -206,9 +214,8 @@ namespace T2Sdk
             functions[332631] = functions[332630];
             functions[362203] = functions[332630];
             functions[362204] = functions[332630];
-            // The income-bond subscription and put-back (019's basket rows) and their cancels. Their
-            // packers fill the first seven fields with the values of another list, so the fund
-            // account stands under BRANCH_NO. Each order is kept reported; one of a code the data
+            // The income-bond subscription and put-back (019's basket rows) and their cancels, the
+            // fund account under FUND_ACCOUNT. Each order is kept reported; one of a code the data
             // file does not list, or of no amount, is refused, and a cancel is refused unless it
             // names an open order of its kind.
             functions[362250] = r => IncomeBond(r, '1', "income bond");
@@ -241,6 +248,7 @@ namespace T2Sdk
                 held.Amount -= order.Amount;
                 order.Status = '8';
                 order.BusinessAmount = order.Amount;
+                PushReturns(credit, order);
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             functions[332502] = functions[362302];
@@ -324,27 +332,28 @@ namespace T2Sdk
         /// <summary>The simple basket's stock-account option order and its cancel (BasketSimpleFunctionNo).</summary>
         private const int BasketStockOptionOrder = 1941035020, BasketStockOptionWithdraw = 1346985643;
 
-        /// <summary>An order kept in the book at no price: reported, never filled; none of no amount.</summary>
-        private T2Order Reported(T2Account account, string code, char bs, long amount, string prop, string business)
+        /// <summary>An order kept in the book at no price: reported, never filled; none of no amount. Its
+        /// return is pushed as Entrust pushes one, but for a refinancing apply, which the credit order list (335103) leaves out.</summary>
+        private T2Order Reported(T2Account account, string code, char bs, long amount, string prop, string business) => Reported(account, Code(code), bs, amount, prop, business);
+
+        private T2Order Reported(T2Account account, T2Code known, char bs, long amount, string prop, string business)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-            var known = Code(code);
             var order = new T2Order { No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Prop = prop, Date = Today, Time = Now, Business = business };
             account.Orders.Add(order);
+            if (business != "refinancing apply") PushReturns(account, order);
             return order;
         }
 
         /// <summary>An income-bond order kept in the book: reported, never filled.</summary>
         private IEnumerable<T2Row> IncomeBond(T2Request r, char bs, string business)
         {
-            var account = Account(r.Str("BRANCH_NO"));
-            Listed(r.Str("STOCK_CODE"), "", "");
-            var order = Reported(account, r.Str("STOCK_CODE"), bs, r.Int("ENTRUST_AMOUNT"), r.Str("ENTRUST_PROP"), business);
+            var order = Reported(Account(r.Str("FUND_ACCOUNT")), Listed(r.Str("STOCK_CODE"), "", ""), bs, r.Int("ENTRUST_AMOUNT"), r.Str("ENTRUST_PROP"), business);
             return new[] { new T2Row { { "ENTRUST_NO", order.No.ToString() }, { "INIT_DATE", order.Date } } };
         }
 
         private IEnumerable<T2Row> IncomeBondWithdraw(T2Request r, string business) =>
-            new[] { new T2Row { { "ENTRUST_NO", Withdraw(Account(r.Str("BRANCH_NO")), r.Int("ENTRUST_NO"), business).No.ToString() } } };
+            new[] { new T2Row { { "ENTRUST_NO", Withdraw(Account(r.Str("FUND_ACCOUNT")), r.Int("ENTRUST_NO"), business).No.ToString() } } };
 
         /// <summary>The cancel of an order of one kind of business: one of another kind, or none, is refused.</summary>
         private T2Order Withdraw(T2Account account, long no, string business)

@@ -10,7 +10,7 @@ namespace T2Sdk
         /// <summary>The topics of the order and deal returns of each kind of account: cash (SecuTradeData's EntrustReturn and
         /// DealReturn, PTradeTradeData's mc2.topicname.entrust and .deal), credit (EntrustPushTopic, DealPushTopic), option
         /// (SystemSetting/Topic/OptionEntrustPush, OptionDealPush) and swap (SwapEntrustReturnTopicName, SwapDealerReturnTopicName).</summary>
-        public const string SecuEntrustTopic = "secu.entrust", SecuDealTopic = "secu.deal", CreditEntrustTopic = "credit.entrust", CreditDealTopic = "credit.deal",
+        private const string SecuEntrustTopic = "secu.entrust", SecuDealTopic = "secu.deal", CreditEntrustTopic = "credit.entrust", CreditDealTopic = "credit.deal",
             OptionEntrustTopic = "option.entrust", OptionDealTopic = "option.deal", SwapEntrustTopic = "swap.entrust", SwapDealTopic = "swap.deal";
 
         /// <summary>

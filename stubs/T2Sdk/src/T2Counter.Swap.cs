@@ -37,13 +37,9 @@ namespace T2Sdk
             return i;
         }
 
-        /// <summary>Enters a return swap order in the book under its contract.</summary>
-        private T2Order SwapEntrust(T2Account account, string contract, string exchangeType, string code, long side, long amount, double price, string type)
-        {
-            var order = Entrust(account, exchangeType, code, side == 1 ? '1' : '2', amount, price, type, "swap");
-            swapOrders[order] = contract == "" ? account.FundAccount : contract;
-            return order;
-        }
+        /// <summary>Enters a return swap order in the book under its contract, known before its returns are pushed.</summary>
+        private T2Order SwapEntrust(T2Account account, string contract, string exchangeType, string code, long side, long amount, double price, string type) =>
+            Entrust(account, exchangeType, code, side == 1 ? '1' : '2', amount, price, type, "swap", booked: order => swapOrders[order] = contract == "" ? account.FundAccount : contract);
 
         private void AddSwapFunctions()
         {

@@ -80,6 +80,8 @@ namespace T2Sdk
         public readonly Dictionary<string, T2Holding> Shares = new Dictionary<string, T2Holding>();
         /// <summary>The menu ids the account may use: each group with the ids under it, in the file's order.</summary>
         public readonly List<KeyValuePair<string, string[]>> Menus = new List<KeyValuePair<string, string[]>>();
+        /// <summary>The notices of the account's user info (the PTrade shell's notice marquee), one a line of the data file.</summary>
+        public readonly List<string> Notices = new List<string>();
 
         /// <summary>The asset property a login of this kind of account answers.</summary>
         public char AssetProp => Kind == "credit" ? '7' : Kind == "option" ? 'B' : Kind == "futures" ? 'F' : '0';
@@ -164,7 +166,7 @@ namespace T2Sdk
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options] and [futures] of
         /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code),
         /// [strategies] (T2Counter.Strategies.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
-        /// stock_accounts "exchange account; …", holdings "code amount cost price; …", and menu.&lt;group&gt; = ids).</summary>
+        /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
         {
             string section = null;
@@ -257,6 +259,7 @@ namespace T2Sdk
                 case "branch_no": account.BranchNo = int.Parse(value, CultureInfo.InvariantCulture); break;
                 case "balance": account.Balance = Number(value); break;
                 case "quota": account.Quota = Number(value); break;
+                case "notice": account.Notices.Add(value); break;
                 case "stock_accounts":
                     foreach (var item in items) account.StockAccounts[item[0]] = item[1];
                     break;
@@ -318,8 +321,9 @@ namespace T2Sdk
         /// the funds change; any other stays reported. A code the data file does not list is refused,
         /// as the code lookup refuses it; a stock order (a cash one, or a credit one of type '0') that
         /// sells more than the holding's enable amount or buys more than the enable balance is too.
+        /// What the caller keeps of a booked order (booked) is kept before its first push.
         /// </summary>
-        public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0')
+        public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0', Action<T2Order> booked = null)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var known = Listed(code, exchangeType, "");
@@ -340,6 +344,7 @@ namespace T2Sdk
                 Bs = bs, Amount = amount, Price = price, Prop = prop ?? "0", Date = Today, Time = Now, Business = business, Flag = flag
             };
             account.Orders.Add(order);
+            booked?.Invoke(order);
             PushReturns(account, order);
             double last = known.LastPrice;
             if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);

@@ -1,0 +1,37 @@
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.Option
+{
+    // 023's order list (QueryOptionEntrustViewModel.Withdraw) cancels a row through the account's
+    // company (HSCompany.GetOptionWithdraw, OptionPTradeApi.Withdraw).
+    public class OptionWithdrawTests
+    {
+        // Against the stand-in's account 10003: a buy-open below the contract's last price stays
+        // open, and once cancelled from the list its row reads cancelled with no query.
+        [Fact]
+        public void AnOrderCancelledFromTheOrderListReadsCancelledWithNoQuery()
+        {
+            var option = Login.LoginTests.OptionLogIn();
+            var data = (OptionTradeData)option.TradeData;
+            var known = data.EntrustDictionary.Keys.ToList();
+            var order = TradeDataTests.Run(() => TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
+            {
+                ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 1, EntrustPrice = 0.10, EntrustProp = "0"
+            } })));
+            Assert.Equal(1, order.Response.SuccessNum);
+            OptionQryEntrustResponse row = null;
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => (row = data.GetOptionEntrustInfos().SingleOrDefault(e => !known.Contains(e.EntrustNo))) != null, 10000), "the order was not listed");
+
+            var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(option)
+                .GetOptionWithdraw(new OptionWithdrawRequest(option) { EntrustNo = row.EntrustNo, ExchangeType = row.ExchangeType, EntrustOC = row.EntrustOC })));
+
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => data.GetOptionEntrustInfos().Single(e => e.EntrustNo == row.EntrustNo).EntrustStatus == '6', 10000), "the row did not read cancelled");
+        }
+    }
+}
