@@ -78,9 +78,13 @@ namespace Bribebex.Core
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Save(string path)
         {
-            // Creates the parent folder first, so saving to a path that does not yet exist does
-            // not fail.
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            // Creates the parent folder first, where the path names one, so saving to a path that
+            // does not yet exist does not fail.
+            var folder = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(folder))
+            {
+                Directory.CreateDirectory(folder);
+            }
             XmlSerializer serializer = new XmlSerializer(typeof(Config));
             // StreamWriter replaces any file at the path with the plain serialized form; this
             // method does not write the encrypted form.
