@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Stock.Advance.Models;
+using PTrade.Tests.Infrastructure;
 using Xunit;
 
 namespace PTrade.Tests.SystemSetting
@@ -22,7 +23,8 @@ namespace PTrade.Tests.SystemSetting
             var before = files.Select(f => File.Exists(f) ? File.ReadAllBytes(f) : null).ToArray();
             try
             {
-                var next = PTradeCore.CoreGlobal.Run(() =>
+                // Under the program's settings and events (the save tells the pages of the change).
+                var next = TradeDataTests.Run(() =>
                 {
                     SettingService.Save(repoType, EntrustRepoEnum.BuyTwoDay);
                     global.Save();
