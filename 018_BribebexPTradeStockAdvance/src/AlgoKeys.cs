@@ -19,7 +19,7 @@ namespace Bribebex.PTrade.Stock.Advance
     }
 
     /// <summary>
-    /// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+    /// Keys into the program's own settings: the topics of the algo data center's pushes (server.registry's CommTopic).
     /// </summary>
     public static class CommTopic
     {
