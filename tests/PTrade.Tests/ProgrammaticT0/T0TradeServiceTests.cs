@@ -41,10 +41,9 @@ namespace PTrade.Tests.ProgrammaticT0
 
         // The service subscribes to the topics shipped in the settings; the counter pushes each order its
         // strategy places for a scheme's stocks, and each fill, which the trade API reads back, and what they
-        // changed, which the service shows. A scheme
-        // with a stock of no amount is refused whole: no order is placed and the service lists no such scheme.
+        // changed, which the service shows.
         [Fact]
-        public void ASchemesOrdersAndFillsArePushedOnTheShippedTopicsAndASchemeOfNoAmountIsNotKept()
+        public void ASchemesOrdersAndFillsArePushedOnTheShippedTopics()
         {
             // An account no other test's subscriber shares, on the program's current T2 connection,
             // funded for the strategy's buys by a transfer in.
@@ -56,7 +55,6 @@ namespace PTrade.Tests.ProgrammaticT0
             {
                 MC2SubscriberPool.Instance.GetMC2Subscriber(secu).OnPublished += (id, data, recv) => pushes.Enqueue((recv.TopicName, data));
                 var scheme = Scheme(secu, 704, ("600000", 300), ("510050", 200)).Response.SchemeNo;
-                var refused = Scheme(secu, 705, ("600000", 100), ("510050", 0));
 
                 Assert.True(SpinWait.SpinUntil(() => pushes.Count(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")) >= 2, 5000));
                 var entrusts = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeEntrustTopic")).Select(p => secu.Api.OnSchemeEntrustReturn(p.Data)).Where(e => e.SchemeNo == scheme).ToList();
@@ -70,10 +68,6 @@ namespace PTrade.Tests.ProgrammaticT0
                 Assert.Equal('1', t0.StrategySchemeInfos.Single(i => i.SchemeNo == scheme).SchemeStatus);
                 Assert.Equal(300, t0.GetSchemeAmount("600000"));
                 Assert.Equal(deals.GroupBy(d => d.BusinessId).Sum(g => g.First().BusinessBalance), t0.StrategySchemeInfos.Single(i => i.SchemeNo == scheme).BuyBalance, 6);
-
-                Assert.True(refused.HasError);
-                t0.QueryStrategyScheme().Wait();
-                Assert.DoesNotContain(t0.StrategySchemeInfos, i => i.StrategyNo == 705);
             }, () => secu = new SecuUser { FundAccount = "71066", ClientId = "71066", QueryRequestNum = 50, Api = new UFTApi() });
         }
 

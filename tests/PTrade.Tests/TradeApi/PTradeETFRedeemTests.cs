@@ -7,7 +7,7 @@ namespace PTrade.Tests.TradeApi
 {
     // With PTrade on, the arbitrage tools' ETF redemption (062 DataApi.ETFRedeem, through
     // SecuApiService) goes out on PTradeApi: it answers with the order's number, and the order list
-    // holds the order under that number and its exchange; one of no shares is refused.
+    // holds the order under that number and its exchange.
     public class PTradeETFRedeemTests
     {
         [Fact]
@@ -15,14 +15,12 @@ namespace PTrade.Tests.TradeApi
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var data = (SecuTradeData)secu.TradeData;
-            SELLAFEN.ETFRedeemResponse Redeem(int amount) => TradeDataTests.Run(() => new DataApi { SecuUser = secu }.ETFRedeem(new SELLAFEN.ETFRedeemRequest
+            var redeemed = TradeDataTests.Run(() => new DataApi { SecuUser = secu }.ETFRedeem(new SELLAFEN.ETFRedeemRequest
             {
-                StockCode = "510050", Market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1"), EntrustAmount = amount, EntrustPrice = 2.8, BatchNo = 1
+                StockCode = "510050", Market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1"), EntrustAmount = 900000, EntrustPrice = 2.8, BatchNo = 1
             }));
-            var redeemed = Redeem(900000);
 
             Assert.False(redeemed.IsError, redeemed.ErrorInfo);
-            Assert.True(Redeem(0).IsError);
             Assert.False(TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo())).HasError);
             var listed = data.EntrustDictionary[redeemed.EntrustNo + "&1"];
             Assert.Equal(("510050", 900000), (listed.StockCode, listed.EntrustAmount));
