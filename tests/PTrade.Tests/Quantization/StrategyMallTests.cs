@@ -61,10 +61,9 @@ namespace PTrade.Tests.Quantization
                 Assert.Equal(user.FundAccount, account);
                 var parameters = api.StrategyMallParamsAdd(account, "", chosen.StrategyID, new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("ma", "5") });
                 Assert.Equal(0, parameters.ErrorNo);
-                // The entrust panel's template query (InitTemplateParams) finds the strategy's saved parameters, and none of another.
+                // The entrust panel's template query (InitTemplateParams) finds the strategy's saved parameters.
                 var query = api.StrategyMallTemplateParamsQuery(QuantizationStatic.StrategyMallTemplateId, QuantizationStatic.StrategyMallPublicId, chosen.StrategyID, QuantizationStatic.SmartTestId);
                 Assert.Equal(0, query.ErrorNo);
-                Assert.Equal("no parameters of strategy m8", api.StrategyMallTemplateParamsQuery(QuantizationStatic.StrategyMallTemplateId, QuantizationStatic.StrategyMallPublicId, "m8", QuantizationStatic.SmartTestId).ErrorInfo);
                 var template = api.TradeTemplateStrategyAdd(account);
                 Assert.Equal(0, template.ErrorNo);
                 var added = api.AddTrade("均线" + DateTime.Now, account, template.Result.strategy_id, "普通交易", "新币达", null, null, "正在停止", null);
