@@ -52,7 +52,7 @@ namespace T2Sdk
                     { "income_balance", h.Amount * (LastPrice(h.Code) - h.CostPrice) }, { "position_str", position }
                 });
             };
-            functions[335103] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business != "refinancing apply"), r, "position_str", "request_num", (o, position) => new T2Row
+            functions[335103] = r => Page(Account(r.Str("fund_account")).Orders.Where(InOrderList), r, "position_str", "request_num", (o, position) => new T2Row
             {
                 { "exchange_type", o.ExchangeType }, { "fund_account", r.Str("fund_account") }, { "stock_account", StockAccount(r.Str("fund_account"), o) }, { "stock_code", o.Code },
                 { "stock_name", o.Name }, { "entrust_bs", o.Bs }, { "entrust_prop", o.Prop }, { "entrust_type", o.Flag }, { "entrust_no", o.No.ToString() }, { "entrust_amount", o.Amount },

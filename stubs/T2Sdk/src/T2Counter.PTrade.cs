@@ -333,7 +333,7 @@ namespace T2Sdk
         private const int BasketStockOptionOrder = 1941035020, BasketStockOptionWithdraw = 1346985643;
 
         /// <summary>An order kept in the book at no price: reported, never filled; none of no amount. Its
-        /// return is pushed as Entrust pushes one, but for a refinancing apply, which the credit order list (335103) leaves out.</summary>
+        /// return is pushed as Entrust pushes one, when it is an order the order lists show (InOrderList).</summary>
         private T2Order Reported(T2Account account, string code, char bs, long amount, string prop, string business) => Reported(account, Code(code), bs, amount, prop, business);
 
         private T2Order Reported(T2Account account, T2Code known, char bs, long amount, string prop, string business)
@@ -341,9 +341,12 @@ namespace T2Sdk
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var order = new T2Order { No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Prop = prop, Date = Today, Time = Now, Business = business };
             account.Orders.Add(order);
-            if (business != "refinancing apply") PushReturns(account, order);
+            if (InOrderList(order)) PushReturns(account, order);
             return order;
         }
+
+        /// <summary>Whether the order lists (the credit one, 335103) show an order: all but a refinancing apply, which its own query lists.</summary>
+        private static bool InOrderList(T2Order order) => order.Business != "refinancing apply";
 
         /// <summary>An income-bond order kept in the book: reported, never filled.</summary>
         private IEnumerable<T2Row> IncomeBond(T2Request r, char bs, string business)
