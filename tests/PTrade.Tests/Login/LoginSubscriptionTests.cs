@@ -13,7 +13,7 @@ namespace PTrade.Tests.Login
 {
     // As each account's trade data start, the logins subscribe to the counter's topics that the shipped
     // settings name (SecuTradeData.Subscribe, CreTradeData's and OptionTradeData's): a topic the
-    // counter refuses shows an error notice. The accounts listed before are listed again afterwards.
+    // counter refuses shows an error notice. The accounts listed before are listed again afterwards (LoginTests.Unlisted).
     public class LoginSubscriptionTests
     {
         [Theory]
@@ -25,19 +25,17 @@ namespace PTrade.Tests.Login
             var notices = new List<string>();
             Action<NotifyMessage> shown = m => { if (m.Icon == MessageBoxImage.Error) lock (notices) notices.Add(m.Message?.ToString()); };
             var hub = TradeDataTests.events.GetEvent<PubSubEvent<NotifyMessage>>();
-            var lists = new[] { MultiAccountService.Instance.MultiSecuUsers, MultiAccountService.Instance.MultiCreUsers, MultiAccountService.Instance.MultiOptionUsers };
-            var listed = lists.Select(l => l.ToList()).ToList();
-            var (secu, credit, option) = (global.SecuUser, global.CreUser, global.OptionUser);
+            var (credit, option) = (global.CreUser, global.OptionUser);
             hub.Subscribe(shown);
             if (ptrade) global.UserConfig.SetItem("System/EnablePTrade", true);
             try
             {
-                TradeDataTests.Run(() =>
+                TradeDataTests.Run(() => LoginTests.Unlisted(MultiAccountService.Instance.MultiSecuUsers, () => LoginTests.Unlisted(MultiAccountService.Instance.MultiCreUsers,
+                    () => LoginTests.Unlisted(MultiAccountService.Instance.MultiOptionUsers, () =>
                 {
                     // As at a start: the cash account first (it subscribes the topics of all accounts too),
                     // then the client's credit and option accounts beside it.
                     global.SecuUser = null;
-                    Array.ForEach(lists, l => l.Clear());
                     foreach (var login in new Func<Task<Reply>>[] { () => LoginHelper.SecuLogin("10061", "111111", string.Empty),
                         () => LoginHelper.CreditLogin("10002", "111111", true), () => LoginHelper.OptionLogin("10003", "111111", true) })
                     {
@@ -45,18 +43,13 @@ namespace PTrade.Tests.Login
                         Assert.False(reply.HasError, reply.ErrorInfo);
                     }
                     return 0;
-                });
+                }))));
             }
             finally
             {
                 hub.Unsubscribe(shown);
                 if (ptrade) global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
-                (global.SecuUser, global.CreUser, global.OptionUser) = (secu, credit, option);
-                for (int i = 0; i < lists.Length; i++)
-                {
-                    lists[i].Clear();
-                    listed[i].ForEach(lists[i].Add);
-                }
+                (global.CreUser, global.OptionUser) = (credit, option);
             }
             Assert.DoesNotContain(notices, n => n.Contains("订阅"));
         }

@@ -20,44 +20,34 @@ namespace PTrade.Tests.StockAdvance
         public void AnOrderedSchemeIsListedWithItsStocksAndAForceCancelEndsIt()
         {
             var secu = LoginTests.LogInOnPTrade();
-            var global = PTradeCore.CoreGlobal.Global;
-            TradeDataTests.Run(() =>
+            AlgoToolSettingsTests.Run(secu, () =>
             {
-                var before = global.SecuUser;
-                global.SecuUser = secu;
-                try
+                var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                long code = Order(service, secu);
+
+                Assert.False(TradeDataTests.Answer(service.RefreshSchemeInfos()).HasError);
+                var scheme = Assert.Single(service.SchemeInfos, s => s.SchemeCode == code);
+                Assert.Equal('1', scheme.SchemeStatus);
+                Assert.Equal(701, scheme.StrategyId);
+                service.CurrSchemeInfo = scheme;
+                Assert.False(TradeDataTests.Answer(service.AlgoDetailInfoQuery()).HasError);
+                Assert.Equal(new[] { "600000", "000001" }, service.SchemeDetailInfos.Select(d => d.ReportCode));
+
+                var cancel = TradeDataTests.Answer(secu.Api.SchemeForceCancel(new SchemeForceCancelRequest(secu)
                 {
-                    var service = AlgoBarService.GetAlgoBarServiceInstance(202);
-                    long code = Order(service, secu);
+                    OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
+                    SchemeCodes = new List<long> { code, 987654321 }, AutoDropFlag = '0', SchemeStopFlag = '1', SchemeBatchNo = code
+                }));
 
-                    Assert.False(TradeDataTests.Answer(service.RefreshSchemeInfos()).HasError);
-                    var scheme = Assert.Single(service.SchemeInfos, s => s.SchemeCode == code);
-                    Assert.Equal('1', scheme.SchemeStatus);
-                    Assert.Equal(701, scheme.StrategyId);
-                    service.CurrSchemeInfo = scheme;
-                    Assert.False(TradeDataTests.Answer(service.AlgoDetailInfoQuery()).HasError);
-                    Assert.Equal(new[] { "600000", "000001" }, service.SchemeDetailInfos.Select(d => d.ReportCode));
-
-                    var cancel = TradeDataTests.Answer(secu.Api.SchemeForceCancel(new SchemeForceCancelRequest(secu)
-                    {
-                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
-                        SchemeCodes = new List<long> { code, 987654321 }, AutoDropFlag = '0', SchemeStopFlag = '1', SchemeBatchNo = code
-                    }));
-
-                    Assert.False(cancel.HasError, cancel.ErrorInfo);
-                    Assert.Equal(0, cancel.Result.Single(r => r.SchemeCode == code.ToString()).ErrorNo);
-                    Assert.NotEqual(0, cancel.Result.Single(r => r.SchemeCode == "987654321").ErrorNo);
-                    TradeDataTests.Answer(service.RefreshSchemeInfos());
-                    Assert.Equal('4', service.SchemeInfos.Single(s => s.SchemeCode == code).SchemeStatus);
-                    service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
-                    TradeDataTests.Answer(service.AlgoDetailInfoQuery());
-                    Assert.All(service.SchemeDetailInfos, d => Assert.Equal('6', d.AlgoStatus));
-                    return 0;
-                }
-                finally
-                {
-                    global.SecuUser = before;
-                }
+                Assert.False(cancel.HasError, cancel.ErrorInfo);
+                Assert.Equal(0, cancel.Result.Single(r => r.SchemeCode == code.ToString()).ErrorNo);
+                Assert.NotEqual(0, cancel.Result.Single(r => r.SchemeCode == "987654321").ErrorNo);
+                TradeDataTests.Answer(service.RefreshSchemeInfos());
+                Assert.Equal('4', service.SchemeInfos.Single(s => s.SchemeCode == code).SchemeStatus);
+                service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
+                TradeDataTests.Answer(service.AlgoDetailInfoQuery());
+                Assert.All(service.SchemeDetailInfos, d => Assert.Equal('6', d.AlgoStatus));
+                return 0;
             });
         }
 
@@ -65,61 +55,51 @@ namespace PTrade.Tests.StockAdvance
         public void APauseAndRecoverAndADetailCancelAsTheScreensSendThemChangeTheListedScheme()
         {
             var secu = LoginTests.LogInOnPTrade();
-            var global = PTradeCore.CoreGlobal.Global;
-            TradeDataTests.Run(() =>
+            AlgoToolSettingsTests.Run(secu, () =>
             {
-                var before = global.SecuUser;
-                global.SecuUser = secu;
-                try
+                var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                Order(service, secu);
+                long code = Order(service, secu);
+                // As AlgoBarService's query of one scheme asks it.
+                var one = TradeDataTests.Answer(secu.Api.QuerySchemeInfos(new QuerySchemeInfoRequest(secu)
                 {
-                    var service = AlgoBarService.GetAlgoBarServiceInstance(202);
-                    Order(service, secu);
-                    long code = Order(service, secu);
-                    // As AlgoBarService's query of one scheme asks it.
-                    var one = TradeDataTests.Answer(secu.Api.QuerySchemeInfos(new QuerySchemeInfoRequest(secu)
-                    {
-                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType, SchemeCode = code
-                    }));
-                    Assert.Equal(code, Assert.Single(one.Result).SchemeCode);
-                    // As AlgoSchemeViewModel's pause and recover send them.
-                    Reply<SchemeRecoverOrPauseResponse> Operate(long scheme, char type) => TradeDataTests.Answer(secu.Api.SchemeRecoverOrPause(new SchemeRecoverOrPauseRequest(secu)
-                    {
-                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
-                        SchemeCodes = new List<long> { scheme }, SchemeOperateType = type
-                    }));
-                    char StopFlag()
-                    {
-                        TradeDataTests.Answer(service.RefreshSchemeInfos());
-                        return service.SchemeInfos.Single(s => s.SchemeCode == code).SchemeStopFlag;
-                    }
-
-                    var pause = Operate(code, '2');
-                    Assert.False(pause.HasError, pause.ErrorInfo);
-                    Assert.Equal('1', StopFlag());
-                    var recover = Operate(code, '1');
-                    Assert.False(recover.HasError, recover.ErrorInfo);
-                    Assert.Equal('0', StopFlag());
-                    Assert.True(Operate(987654321, '2').HasError);
-
-                    // As AlgoQuerySchemeDetailViewModel's cancel of a scheme's stocks sends it.
-                    service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
-                    TradeDataTests.Answer(service.AlgoDetailInfoQuery());
-                    var info = service.SchemeDetailInfos.Single(d => d.ReportCode == "600000");
-                    var cancel = TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeDetailCancelH5(new SchemeDetailCancelRequest(secu)
-                    {
-                        OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
-                        SchemeDetailCancelObjs = new List<SchemeDetailCancelObj> { new SchemeDetailCancelObj { MarketNo = info.MarketNo.FirstOrDefault(), SchemeBatchNo = service.CurrSchemeInfo.SchemeCode, StockCode = info.ReportCode } }
-                    }));
-
-                    Assert.False(cancel.HasError, cancel.ErrorInfo);
-                    TradeDataTests.Answer(service.AlgoDetailInfoQuery());
-                    Assert.Equal(new[] { '6', '1' }, service.SchemeDetailInfos.Select(d => d.AlgoStatus));
-                    return 0;
-                }
-                finally
+                    OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType, SchemeCode = code
+                }));
+                Assert.Equal(code, Assert.Single(one.Result).SchemeCode);
+                // As AlgoSchemeViewModel's pause and recover send them.
+                Reply<SchemeRecoverOrPauseResponse> Operate(long scheme, char type) => TradeDataTests.Answer(secu.Api.SchemeRecoverOrPause(new SchemeRecoverOrPauseRequest(secu)
                 {
-                    global.SecuUser = before;
+                    OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
+                    SchemeCodes = new List<long> { scheme }, SchemeOperateType = type
+                }));
+                char StopFlag()
+                {
+                    TradeDataTests.Answer(service.RefreshSchemeInfos());
+                    return service.SchemeInfos.Single(s => s.SchemeCode == code).SchemeStopFlag;
                 }
+
+                var pause = Operate(code, '2');
+                Assert.False(pause.HasError, pause.ErrorInfo);
+                Assert.Equal('1', StopFlag());
+                var recover = Operate(code, '1');
+                Assert.False(recover.HasError, recover.ErrorInfo);
+                Assert.Equal('0', StopFlag());
+                Assert.True(Operate(987654321, '2').HasError);
+
+                // As AlgoQuerySchemeDetailViewModel's cancel of a scheme's stocks sends it.
+                service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
+                TradeDataTests.Answer(service.AlgoDetailInfoQuery());
+                var info = service.SchemeDetailInfos.Single(d => d.ReportCode == "600000");
+                var cancel = TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeDetailCancelH5(new SchemeDetailCancelRequest(secu)
+                {
+                    OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
+                    SchemeDetailCancelObjs = new List<SchemeDetailCancelObj> { new SchemeDetailCancelObj { MarketNo = info.MarketNo.FirstOrDefault(), SchemeBatchNo = service.CurrSchemeInfo.SchemeCode, StockCode = info.ReportCode } }
+                }));
+
+                Assert.False(cancel.HasError, cancel.ErrorInfo);
+                TradeDataTests.Answer(service.AlgoDetailInfoQuery());
+                Assert.Equal(new[] { '6', '1' }, service.SchemeDetailInfos.Select(d => d.AlgoStatus));
+                return 0;
             });
         }
 
