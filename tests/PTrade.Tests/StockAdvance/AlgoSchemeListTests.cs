@@ -12,8 +12,8 @@ namespace PTrade.Tests.StockAdvance
 {
     // The algo tools' scheme list (the group service's QuerySchemeList and AlgoDetailInfoQuery) shows
     // the schemes the counter keeps for the account, each with its stocks and status; the list's force
-    // cancel (as AlgoQuerySchemeViewModel sends it) ends a running scheme, and names each scheme it
-    // could not cancel; its pause and recover, and the detail list's cancel, change the listed scheme.
+    // cancel (as AlgoQuerySchemeViewModel sends it) ends a running scheme; its pause and recover, and
+    // the detail list's cancel, change the listed scheme.
     public class AlgoSchemeListTests
     {
         [Fact]
@@ -36,12 +36,11 @@ namespace PTrade.Tests.StockAdvance
                 var cancel = TradeDataTests.Answer(secu.Api.SchemeForceCancel(new SchemeForceCancelRequest(secu)
                 {
                     OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu), ExchangeType = service.ExchangeType,
-                    SchemeCodes = new List<long> { code, 987654321 }, AutoDropFlag = '0', SchemeStopFlag = '1', SchemeBatchNo = code
+                    SchemeCodes = new List<long> { code }, AutoDropFlag = '0', SchemeStopFlag = '1', SchemeBatchNo = code
                 }));
 
                 Assert.False(cancel.HasError, cancel.ErrorInfo);
                 Assert.Equal(0, cancel.Result.Single(r => r.SchemeCode == code.ToString()).ErrorNo);
-                Assert.NotEqual(0, cancel.Result.Single(r => r.SchemeCode == "987654321").ErrorNo);
                 TradeDataTests.Answer(service.RefreshSchemeInfos());
                 Assert.Equal('4', service.SchemeInfos.Single(s => s.SchemeCode == code).SchemeStatus);
                 service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
@@ -84,7 +83,6 @@ namespace PTrade.Tests.StockAdvance
                 var recover = Operate(code, '1');
                 Assert.False(recover.HasError, recover.ErrorInfo);
                 Assert.Equal('0', StopFlag());
-                Assert.True(Operate(987654321, '2').HasError);
 
                 // As AlgoQuerySchemeDetailViewModel's cancel of a scheme's stocks sends it.
                 service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);

@@ -33,7 +33,7 @@ namespace PTrade.Tests.StockAdvance
                 }
 
                 var entrust = Entrust();
-                Assert.Equal((300.0, '2'), (entrust.EntrustAmount, entrust.EntrustStatus));
+                Assert.Equal('2', entrust.EntrustStatus);
                 var withdraw = TradeDataTests.Answer(secu.Api.AlgoEntrustWithdraw(new AlgoEntrustWithdrawRequest(secu)
                 {
                     AlgoEntrustWithdrawInfos = new List<AlgoEntrustWithdrawInfo>

@@ -23,7 +23,7 @@ namespace PTrade.Tests.TradeApi
         // A booked buy holds its cost back from the funds; a buy that fills shows filled and not
         // cancellable, with its deal, and the funds and holdings refresh; a cancelled open buy shows
         // cancelled: with no query. The same for a credit financing buy, an option buy-open and a
-        // swap order.
+        // swap order sent under its contract, which its contract's lists take.
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -88,12 +88,22 @@ namespace PTrade.Tests.TradeApi
                 var login = TradeDataTests.Answer(LoginHelper.SwapLogin("10005", "111111", "", true));
                 Assert.False(login.HasError, login.ErrorInfo);
                 var swap = (SwapUser)CoreGlobal.Global.SwapUser;
-                return (swap, TradeDataTests.Answer(swap.Api.SwapSecuEntrust(new SwapSecuEntrustRequest(swap) { SecurityCode = "600000", ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 100, EntrustPrice = 10.5 })));
+                // As the return swap's order panel sends it: under its trade data's contract.
+                Assert.False(TradeDataTests.Query(() => swap.TradeData.QueryContractInfo()).HasError);
+                return (swap, TradeDataTests.Answer(swap.Api.SwapSecuEntrust(new SwapSecuEntrustRequest(swap)
+                {
+                    ContractId = swap.TradeData.ContractInfo.ContractId, SecurityCode = "600000", ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 100, EntrustPrice = 10.5
+                })));
             });
             Assert.False(swapOrder.Item2.HasError, swapOrder.Item2.ErrorInfo);
             var swapData = (SwapTradeData)swapOrder.swap.TradeData;
-            Until(() => swapData.EntrustDictionary.TryGetValue(swapOrder.Item2.Response.OrderId, out var row) && row.OrderStatus == '8'
-                && swapData.DealDictionary.Values.Count(d => d.OrderId == swapOrder.Item2.Response.OrderId) == 1, "the swap order's row and deal did not follow the counter");
+            string id = swapOrder.Item2.Response.OrderId;
+            // The contract's order and deal lists, which the return swap screens show.
+            Until(() => swapData.GetEntrustInfos(swapData.ContractInfo).Any(o => o.OrderId == id && o.OrderStatus == '8')
+                && swapData.GetDealInfos(swapData.ContractInfo).Count(d => d.OrderId == id) == 1, "the swap order's row and deal did not follow the counter");
+            // The order query reads it back under the contract.
+            Assert.False(TradeDataTests.Run(() => TradeDataTests.Query(() => swapData.QueryEntrustInfo())).HasError);
+            Assert.Equal(("600000", 100), swapData.GetEntrustInfos(swapData.ContractInfo).Where(o => o.OrderId == id).Select(o => (o.SecurityCode, o.EntrustAmount)).Single());
         }
     }
 }
