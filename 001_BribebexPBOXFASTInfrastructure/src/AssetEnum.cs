@@ -2,7 +2,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 {
     /// <summary>
     /// Exchange types whose orders and deals are kept apart (the Hong Kong connect markets, "G" and
-    /// "H" as the rest of the part splits them; "2" is Shenzhen).
+    /// "H" as the rest of the part splits them).
     /// </summary>
     internal static class AssetEnum
     {

@@ -241,11 +241,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 EntrustQryResponse entrust = null;
                 // The lookup and insert happen under one lock so that an entrust return and a deal
-                // return for the same number cannot both create an entry. An order that was already
-                // cached only takes the pushed status if no fill report has set it since. AddEntrust
-                // has just reset new orders to '2', and here that is overwritten with the pushed
-                // status. Under the lock that the fill report's update takes, as the two queues run
-                // on their own threads.
+                // return for the same number cannot both create an entry.
                 lock (EntrustLocker)
                 {
                     entrust = GetEntrustByNo(ret.EntrustNo);  
@@ -268,6 +264,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         entrust.StockName = MarketExchangeTypeHelper.GetStockName(entrust.StockCode, entrust.ExchangeType);
                         entrust = AddEntrust(entrust);
                     }
+                    // An order that was already cached only takes the pushed status if no fill report
+                    // has set it since. AddEntrust has just reset new orders to '2', and here that is
+                    // overwritten with the pushed status.
+                    // Under the lock that the fill report's update takes, as the two queues run on
+                    // their own threads.
                     if (!entrust.IsUpdate)
                     {
                         entrust.EntrustStatus = ret.EntrustStatus;
@@ -339,7 +340,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 将新委托加入委托缓存列表中
         /// </summary>
         /// <param name="entrust">新委托</param>
-        /// <returns>The row kept under its number: the one an order's answer or a query added first, if so.</returns>
+        /// <returns>该委托号下缓存的委托（委托应答或查询已先加入时，为先加入的那条）</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private EntrustQryResponse AddEntrust(EntrustQryResponse entrust)
         {
