@@ -42,22 +42,7 @@ namespace Bribebex.TradeApi
                     FunctionNo = 362812,
                     PackerHandler = packer =>
                     {
-                        packer.AddField("entrust_prop", T2PackerFieldType.CHAR);
-                        packer.AddField("query_direction", T2PackerFieldType.CHAR);
-                        packer.AddField("request_num", T2PackerFieldType.INT32);
-                        packer.AddField("entrust_status", T2PackerFieldType.CHAR);
-                        packer.AddField("init_date", T2PackerFieldType.INT32);
-                        packer.AddField("agreement_org", T2PackerFieldType.STRING);
-                        packer.AddField("agreement_product", T2PackerFieldType.STRING);
-                        packer.AddField("agreement_device_id", T2PackerFieldType.STRING);
-                        packer.AddField("position_str", T2PackerFieldType.STRING);
-                        packer.AddField("designated_account_id", T2PackerFieldType.INT64);
-                        packer.AddField("business_flag", T2PackerFieldType.STRING);
-                        packer.AddField("credit_attribute", T2PackerFieldType.STRING);
-                        packer.AddField("futures_account", T2PackerFieldType.STRING);
-                        packer.AddField("subtrader_id", T2PackerFieldType.STRING);
-                        packer.AddField("account_kind", T2PackerFieldType.STRING);
-                        packer.AddField("int_org", T2PackerFieldType.INT32);
+                        // One field for each value below, in their order (the fields of the deal query, 362813).
                         packer.AddField("op_entrust_way", T2PackerFieldType.CHAR);
                         packer.AddField("op_station", T2PackerFieldType.STRING);
                         packer.AddField("branch_no", T2PackerFieldType.INT32);
@@ -66,9 +51,13 @@ namespace Bribebex.TradeApi
                         packer.AddField("fund_account", T2PackerFieldType.STRING);
                         packer.AddField("password", T2PackerFieldType.STRING);
                         packer.AddField("user_token", T2PackerFieldType.STRING);
-                        packer.AddValue(request.ClientGroupID);
-                        packer.AddValue(request.PositionType);
-                        packer.AddValue(request.quantityType);
+                        packer.AddField("position_str", T2PackerFieldType.STRING);
+                        packer.AddField("request_num", T2PackerFieldType.INT32);
+                        packer.AddField("en_entrust_prop", T2PackerFieldType.STRING);
+                        packer.AddField("client_guid", T2PackerFieldType.STRING);
+                        packer.AddField("client_info", T2PackerFieldType.STRING);
+                        packer.AddField("client_ip", T2PackerFieldType.STRING);
+                        packer.AddField("client_mac", T2PackerFieldType.STRING);
                         packer.AddValue(request.OpEntrustWay);
                         packer.AddValue(request.OpStation);
                         packer.AddValue(request.BranchNo);

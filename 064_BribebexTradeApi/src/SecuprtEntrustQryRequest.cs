@@ -82,8 +82,5 @@ namespace Bribebex.TradeApi
 		private char queryType;
 
 		private string entrustProp;
-		public string ClientGroupID { get; set; }
-		public string PositionType { get; set; }
-		public string quantityType { get; set; }
 	}
 }
