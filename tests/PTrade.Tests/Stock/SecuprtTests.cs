@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.Stock
+{
+    // 074's Secuprt order panels (SecuptTradePanelViewModel, SHLOF, REITs, AH stock), the fund split and
+    // merge panel and their query screens are WPF plug-ins; these make their calls for the user the login
+    // gives, through its trade API (UFTApi, or PTradeApi with PTrade on) and the T2 stand-in, each order
+    // type as the panel takes it from the shipped settings.
+    public class SecuprtTests
+    {
+        private static readonly int Today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+
+        /// <summary>The first order type the Secuprt panel offers for a Shanghai code (InitialEntrustProps).</summary>
+        private static string SecuprtProp() => PTradeCore.CoreGlobal.Global.SystemConfig["StockEntrustProp"]["EntrustProp"].Items
+            .First(i => "21003,21013,21023,21033,21043".Contains(i.Key)).Key;
+
+        private static SecuprtEntrustRequest Order(SecuUser secu, string code, double price) => new SecuprtEntrustRequest(secu)
+        {
+            ExchangeType = "1", StockCode = code, EntrustPrice = price, EntrustAmount = 100, EntrustBS = EntrustBs.Buy, EntrustProp = SecuprtProp()
+        };
+
+        [Fact]
+        public void ASecuprtOrderIsListedWithItsDealAndHistoryAndCancelledFromTheList()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var company = CompanyService.Instance.GetCompany(secu);
+            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
+
+            Assert.True(Run(company.GetSHLOFEnableBalance(new EnableBuyQryRequest(secu))) > 0);
+            Assert.True(Run(secu.Api.SecuprtEntrust(Order(secu, "999999", 10.0))).HasError);
+            // One under 600000's last price (10.50), which stays reported, and one at it, which fills.
+            var open = Run(secu.Api.SecuprtEntrust(Order(secu, "600000", 10.0))).Response.EntrustNo;
+            var filled = Run(secu.Api.SecuprtEntrust(Order(secu, "600000", 10.5))).Response.EntrustNo;
+            SecuprtEntrustQryResponse Listed(string no) => Run(company.QuerySecuprtEntrust(null, new SecuprtEntrustQryRequest(secu) { EnEntrustProp = "PTrade" })).Result.Single(e => e.EntrustNo == no);
+
+            Assert.True(Listed(open).CanCancel);
+            Assert.Contains(Run(company.QuerySecuprtDeal(null, new SecuprtDealQryRequest(secu))).Result, d => d.EntrustNo == filled && d.BusinessAmount == 100);
+            var cancel = Run(company.SecuprtWithdraw(open, Listed(open).EntrustProp, "1"));
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal('6', Listed(open).EntrustStatus);
+            Assert.True(Run(company.SecuprtWithdraw(filled, Listed(filled).EntrustProp, "1")).HasError);
+            // The fund history screen's two lists of the day (QueryFundHisEntrustViewModel.Query): the orders, and the Secuprt ones.
+            var orders = Run(secu.Api.QueryHisEntrust(new HisEntrustQryRequest(secu) { StartDate = Today, EndDate = Today, EnEntrustProp = "0" }));
+            var secuprts = Run(company.GetLOFFundHisEntrustInfos(new SecuprtHisEntrustQryRequest(secu) { StartDate = Today, EndDate = Today, EnEntrustProp = "0" }));
+            Assert.Contains(orders.Result, e => e.EntrustNo == open);
+            Assert.Equal(new[] { open, filled }, secuprts.Result.Where(e => e.EntrustNo == open || e.EntrustNo == filled).Select(e => e.EntrustNo));
+        }
+
+        [Fact]
+        public void AFundSplitOfAHeldFundIsListedAndCancelledAndNoneOfMoreThanTheSplitAmount()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var company = CompanyService.Instance.GetCompany(secu);
+            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
+            // The stand-in's account 10001 holds the LOF 501001.
+            var amounts = Run(secu.Api.QueryFundMergeSplitAmount(new FundMergeSplitAmountQryRequest(secu) { ExchangeType = "1", StockCode = "501001" }));
+            AHFundSplitRequest Split(int amount) => new AHFundSplitRequest(secu) { ExchangeType = "1", StockCode = "501001", EntrustAmount = amount };
+
+            Assert.True(amounts.Response.SplitAmount >= 1000, amounts.ErrorInfo);
+            Assert.True(Run(secu.Api.AHFundSplit(Split(amounts.Response.SplitAmount + 1))).HasError);
+            var split = Run(secu.Api.AHFundSplit(Split(1000))).Response.EntrustNo;
+            FundSplitMergeEntrustInfo Listed() => TradeDataTests.Run(() => TradeDataTests.Answer(company.GetAHFundEntrustInfos(null))).Single(e => e.EntrustNo == split);
+            Assert.Equal(('2', 1000), (Listed().EntrustStatus, Listed().EntrustAmount));
+            var cancel = Run(secu.Api.AHFundWithdraw(new AHFundWithdrawRequest(secu) { EntrustNo = split, EntrustProp = Listed().EntrustProp, ExchangeType = "1" }));
+
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal('6', Listed().EntrustStatus);
+        }
+
+        // The ETF and money-market order lists' cancel (QueryETFEntrustViewModel.EntrustWithdrawETF) of a
+        // creation that the ETF panel sent (ETFEntrustPanelViewModel, SecuApiService.ETFApply).
+        [Fact]
+        public void TheETFListCancelsAnOpenCreation()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var company = CompanyService.Instance.GetCompany(secu);
+            var prop = company.GetETFRedemptionEntrustProp(EntrustMode.Purchase);
+            var created = TradeDataTests.Run(() => TradeDataTests.Answer(secu.SecuApiService.ETFApply(new ETFApplyRequest(secu)
+            {
+                ExchangeType = "1", StockCode = "510050", EntrustAmount = 900000, EntrustPrice = 2.8, EntrustBs = EntrustBs.Buy, EntrustProp = prop
+            })));
+            Assert.False(created.HasError, created.ErrorInfo);
+            Reply Cancel() => TradeDataTests.Run(() => TradeDataTests.Answer(company.MoneyMarketFundWithdraw(created.Response.EntrustNo, "510050", "1", prop)));
+
+            var cancel = Cancel();
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.True(Cancel().HasError);
+        }
+
+        // With PTrade on: the Secuprt panel's buyable amount (EnableBuyQuery, PTradeApi.QueryEnableBuy), its
+        // order, the order list and its cancel.
+        [Fact]
+        public void WithPTradeOnASecuprtOrderIsBoughtWithinTheBuyableAmountListedAndCancelled()
+        {
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var company = CompanyService.Instance.GetCompany(secu);
+            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
+            var buyable = Run(company.GetEnableBuyQuery(new EnableBuyQryRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustPrice = 10.0, EntrustProp = SecuprtProp(), EntrustBs = '1' }));
+
+            Assert.False(buyable.HasError, buyable.ErrorInfo);
+            Assert.True(buyable.Response.EnableAmount >= 100 && buyable.Response.EnableAmount % 100 == 0, buyable.Response.EnableAmount.ToString());
+            var open = Run(secu.Api.SecuprtEntrust(Order(secu, "600000", 10.0))).Response.EntrustNo;
+            var listed = Run(company.QuerySecuprtEntrust(null, new SecuprtEntrustQryRequest(secu))).Result.Single(e => e.EntrustNo.Split('&')[0] == open.Split('&')[0]);
+            Assert.Equal(('2', "600000"), (listed.EntrustStatus, listed.StockCode));
+            var cancel = Run(company.SecuprtWithdraw(listed.EntrustNo, listed.EntrustProp, listed.ExchangeType));
+
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal('6', Run(company.QuerySecuprtEntrust(null, new SecuprtEntrustQryRequest(secu))).Result.Single(e => e.EntrustNo == listed.EntrustNo).EntrustStatus);
+        }
+
+        // 074's income-trade panel (IncomeEntrustPanelViewModel) as it opens takes its first order type and
+        // settle way from the shipped settings; its buyable amount and order then go to the counter.
+        [Fact]
+        public void TheIncomePanelsFirstOrderTypeAndSettleWayOrderWithinTheBuyableAmount()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var trade = PTradeCore.CoreGlobal.Global.SystemConfig["Trade"];
+            var prop = trade["EntrustPropIncome"].Items.First(i => i.Key == "4C" || i.Key == "3F" || i.Key == "0B").Key;
+            var settleWay = trade["SettleWay"].Items[0].Key;
+            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
+            var buyable = Run(secu.Api.IncomeEnableBuyAsync(new IncomeEnableBuyRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustPrice = 10.0, EntrustProp = prop }));
+
+            Assert.False(buyable.HasError, buyable.ErrorInfo);
+            Assert.True(buyable.Response.EnableBuyAmount >= 100, buyable.Response.EnableBuyAmount.ToString());
+            var order = Run(secu.Api.IncomeEntrust(new IncomeEntrustRequest(secu)
+            {
+                ExchangeType = "1", StockCode = "600000", EntrustPrice = 10.0, EntrustAmount = 100, EntrustProp = prop, EntrustBs = EntrustBs.Buy, SettleWay = settleWay
+            }));
+            Assert.False(order.HasError, order.ErrorInfo);
+            Assert.False(string.IsNullOrEmpty(order.Response.EntrustNo));
+        }
+    }
+}
