@@ -27,10 +27,6 @@ namespace PTrade.Tests.PTradeCore
             {
                 IoC.GetInstance = before;
             }
-            var status = Item("委托状态", "1203");
-            status.Items.Add(Named("8", "已成"));
-            global.SystemConfig["Dictionary"].Items.Add(status);
-
             var trade = global.SystemConfig["ShortcutsSetting"]["TradeShortcuts"];
             trade.Items.Add(Item("Buy", "F1"));
             trade.Items.Add(Item("Sell", "F2"));
@@ -51,8 +47,6 @@ namespace PTrade.Tests.PTradeCore
         }
 
         private static ConfigItem Item(string key, string value) => new ConfigItem { Key = key, Value = value };
-
-        private static ConfigItem Named(string key, string name) => new ConfigItem { Key = key, Name = name };
 
         public static T Run<T>(Func<T> job)
         {
