@@ -1,0 +1,38 @@
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using PTrade.Tests.Login;
+using Xunit;
+
+namespace PTrade.Tests.StockAdvance
+{
+    // The ETF arbitrage and ETF trend tools (018 ETFAutoArbitrageViewModel, NewETFTrendViewModel, WPF
+    // plug-ins) open with the counter's ETF list and load an ETF's basket by its creation code, each
+    // through the logged-in user's trade API: UFTApi as shipped (333011, 330401), PTradeApi with PTrade
+    // on (362808, 362809).
+    public class ETFListTests
+    {
+        [Fact]
+        public void TheETFToolsListTheCountersETFsAndLoadABasketUnderEitherApi()
+        {
+            foreach (var secu in new[] { LoginTests.LogIn(), LoginTests.LogInOnPTrade() })
+            {
+                var (etf, basket, unknown) = TradeDataTests.Run(() =>
+                {
+                    var list = TradeDataTests.Answer(secu.Api.QueryETFCode(new ETFCodeQryRequest(secu)));
+                    Assert.False(list.HasError, list.ErrorInfo);
+                    var listed = Assert.Single(list.Result, e => e.FundCode == "510050");
+                    ETFComponentQryRequest Components(string code) => new ETFComponentQryRequest(secu) { StockCode = code, ExchangeType = listed.ExchangeType };
+                    return (listed, TradeDataTests.Answer(secu.Api.QueryETFComponent(Components(listed.StockCode))), TradeDataTests.Answer(secu.Api.QueryETFComponent(Components("600000"))));
+                });
+
+                Assert.Equal(("1", 60000), (etf.ExchangeType, etf.ReportUnit));
+                Assert.False(basket.HasError, basket.ErrorInfo);
+                Assert.Equal(new[] { ("600000", "1", 10000), ("000001", "2", 5000) }, basket.Result.Select(c => (c.ComponentCode, c.ComponentMarket, c.ComponentAmount)));
+                Assert.All(basket.Result, c => Assert.NotEmpty(c.ComponentName));
+                Assert.True(unknown.HasError);
+            }
+        }
+    }
+}
