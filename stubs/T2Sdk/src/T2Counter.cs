@@ -200,6 +200,7 @@ namespace T2Sdk
             AddAlgoFunctions();
             AddSwapFunctions();
             AddStrategyFunctions();
+            AddSettingsFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
