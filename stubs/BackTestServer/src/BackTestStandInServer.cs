@@ -1,9 +1,10 @@
 // Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy) and the BRINOLIA
 // engine (/v1/strategy/, and its back-tests: BrinoliaBacktests.cs), and for the quant server: its login
 // (QuantLogin.cs), trade resources (QuantTrades.cs), trade-template parameters (TradeTemplates.cs) and
-// strategy-mall resources (StrategyMall.cs): listens on this machine, keeps the strategies, trades and
-// template rows that clients create, and lists, reads, updates and deletes them; it runs no strategy
-// code or trade, and other resources answer 404. A request that fails ends only itself.
+// strategy-mall resources (StrategyMall.cs) and quote download (QuoteDownload.cs, from the quote data
+// beside it): listens on this machine, keeps the strategies, trades and template rows that clients
+// create, and lists, reads, updates and deletes them; it runs no strategy code or trade, and other
+// resources answer 404. A request that fails ends only itself.
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -47,8 +48,13 @@ namespace BackTestServer
         protected override void Serve(HttpListenerContext context)
         {
             var request = context.Request;
-            var form = ReadForm(request);
             var path = Path(request);
+            if (path.StartsWith(QuoteResource))
+            {
+                AnswerDownload(context, path.Substring(QuoteResource.Length));
+                return;
+            }
+            var form = ReadForm(request);
             var resource = strategies.Keys.FirstOrDefault(k => path == k || path.StartsWith(k + "/"));
             var status = 200;
             JObject reply;

@@ -28,7 +28,7 @@ namespace PTrade.Tests.Login
         /// <summary>The stand-in on the port that the shipped settings name, started once for the tests that use it.</summary>
         internal static H5StandInServer StandIn(int port) => server = server ?? new H5StandInServer(port).Start();
 
-        private static CH5IRecord Quote(string code, string market, double price, uint date = 0, uint time = 0)
+        internal static CH5IRecord Quote(string code, string market, double price, uint date = 0, uint time = 0)
         {
             var quote = new CH5IRecord();
             quote.GetItem(48).SetString(code, 0);
@@ -41,7 +41,7 @@ namespace PTrade.Tests.Login
         }
 
         // The program's one adapter, as the login leaves it; installed afresh so the other tests keep the unconnected one.
-        private static void WithStartedQuotes(Action<IQuoteBase> job)
+        internal static void WithStartedQuotes(Action<IQuoteBase> job)
         {
             var before = QuaberixContext.QuoteAdapter;
             QuaberixContext.QuoteAdapter = new QuaberixQuoteAdapter();
