@@ -204,6 +204,7 @@ namespace T2Sdk
             AddStrategyFunctions();
             AddNewShareFunctions();
             AddToolFunctions();
+            AddSettingsFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
