@@ -248,7 +248,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // on their own threads.
                 lock (EntrustLocker)
                 {
-                    entrust = GetEntrustByNo(ret.EntrustNo);  
+                    entrust = GetEntrustByNo(ret.EntrustNo, ret.ExchangeType);  
                     if (entrust == null)
                     {
                         entrust = new EntrustQryResponse()
@@ -291,7 +291,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 {
                     // A cancel return is looked up by its ReportNo, not by its own EntrustNo. If
                     // the original order is not cached, nothing is published.
-                    entrust = GetEntrustByNo(ret.ReportNo.ToString());
+                    entrust = GetEntrustByNo(ret.ReportNo.ToString(), ret.ExchangeType);
                 }
                 if (entrust != null)
                 {
@@ -325,10 +325,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private EntrustQryResponse GetEntrustByNo(string entrustNo)
+        private EntrustQryResponse GetEntrustByNo(string entrustNo, string exchangeType)
         {
             EntrustQryResponse entrust;
-            if (EntrustDictionary.TryGetValue(entrustNo, out entrust))
+            var dict = (exchangeType == AssetEnum.EXCHANGE_TYPE_TH || exchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
+            if (dict.TryGetValue(entrustNo, out entrust))
             {
                 return entrust;
             }
@@ -348,7 +349,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
             entrust.BusinessPrice = 0;
             entrust.BusinessBalance = 0;
             entrust.WithdrawAmount = 0;
-            return EntrustDictionary.GetOrAdd(entrust.EntrustNo, entrust);
+            var dict = (entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
+            return dict.GetOrAdd(entrust.EntrustNo, entrust);
         }
 
         /// <summary>
@@ -366,7 +368,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             EntrustQryResponse entrust = null;
             lock (EntrustLocker)
             {
-                entrust = GetEntrustByNo(ret.EntrustNo);
+                entrust = GetEntrustByNo(ret.EntrustNo, ret.ExchangeType);
                 if (entrust == null)
                 {
                     entrust = new EntrustQryResponse()
