@@ -65,7 +65,7 @@ namespace Bribebex.TradeApi
 		public int HKEntrustAsync(EntrustRequest request, int requestId)
 		{
 			var packing = new EntrustAltPacking { request = request, requestId = requestId, stockAccount = this.GetStockAccount(request.ExchangeType) };
-			return new UfxFunction(this.SysNodeId) { FunctionNo = 362211, PackerHandler = packing.PackEntrustAlt }.CallAsync(requestId, null);
+			return new UfxFunction(this.SysNodeId) { FunctionNo = 362211, EntrustKey = (no, exchange) => FormatMessage(no, request.ExchangeType), PackerHandler = packing.PackEntrustAlt }.CallAsync(requestId, null);
 		}
 		/// <summary>
 		/// Hong Kong cancel; same in-place change of EntrustNo as the other cancels.

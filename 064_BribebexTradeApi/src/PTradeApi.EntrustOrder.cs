@@ -25,25 +25,29 @@ namespace Bribebex.TradeApi
                     // The common header fields must be added before the request fields.
                     HeaderPacker(packer);
 
-                    packer.AddField("assetno", T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField("assembleno", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("batchno", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("bequeathcusacct", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("sharenoex", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("fundaccount", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("bombcusacct", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("branchnorelate", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("bsflag", T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField("entrustno", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("exchangetype", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("entrustpropex", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("businessreserverd", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("combeffectflag", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("combinestraddle", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("createtype", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("accountcode", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("currency", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("exchangeretflag", T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(3628), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4210), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1032), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(94), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(142), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1002), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1712), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(456), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(488), T2PackerFieldType.DOUBLE, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(394), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1328), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4378), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8686), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(612), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4240), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8936), T2PackerFieldType.INT, 16000000, 4);
   
                     RequestPacker.Invoke(packer, request);
                     // Values are appended by position, so their order is what ties each value to
@@ -57,9 +61,13 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.Password);
                     packer.AddValue(request.UserToken);
                     packer.AddValue(request.AssetProp);
-                    packer.AddValue(request.EntrustNo);
                     packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.StockCode);
+                    packer.AddValue(request.EntrustAmount);
+                    packer.AddValue(request.EntrustPrice);
+                    packer.AddValue(request.EntrustBs);
                     packer.AddValue(request.EntrustProp);
+                    packer.AddValue(request.MaxPriceLevels);
                     packer.AddValue(request.ClientGuid);
                     packer.AddValue(request.ClientInfo);
                     packer.AddValue(request.ClientIP);
@@ -164,25 +172,25 @@ namespace Bribebex.TradeApi
                     // aligned.
                     HeaderPacker.Invoke(packer);
 
-                    packer.AddField("assetno", T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField("assembleno", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("batchno", T2PackerFieldType.INT, 16000000, 4);
-                    packer.AddField("bequeathcusacct", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("sharenoex", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("fundaccount", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("bombcusacct", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("branchnorelate", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("bsflag", T2PackerFieldType.CHAR, 16000000, 4);
-                    packer.AddField("entrustno", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("exchangetype", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("entrustpropex", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("businessreserverd", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("combeffectflag", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("combinestraddle", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("createtype", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("accountcode", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("currency", T2PackerFieldType.STRING, 16000000, 4);
-                    packer.AddField("exchangeretflag", T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.INT, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(3628), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4210), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1032), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(94), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(142), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.CHAR, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(346), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1002), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(1328), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8686), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8712), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8418), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8440), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(612), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(4240), T2PackerFieldType.STRING, 16000000, 4);
+                    packer.AddField(FieldNameTable.FieldNames.Get(8936), T2PackerFieldType.INT, 16000000, 4);
                     // RequestPacker runs after the fixed fields and before any value is added, so
                     // anything it adds is declared alongside them.
                     RequestPacker.Invoke(packer, request);

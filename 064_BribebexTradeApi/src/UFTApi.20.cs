@@ -50,7 +50,7 @@ namespace Bribebex.TradeApi
         {
             // Each field is declared with the same width and precision arguments, and the
             // count of declared fields sets how many values must follow.
-            packer.AddField("OP_STATION", T2PackerFieldType.CHAR_TYPE, 16000000, 4);
+            packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.CHAR_TYPE, 16000000, 4);
             packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
             packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
             packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
@@ -124,7 +124,7 @@ namespace Bribebex.TradeApi
         {
             // Field declarations and the values added below must stay in the same order
             // and count.
-            packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+            packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.STRING_TYPE, 16000000, 4);
             packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
             packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
             packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
@@ -170,7 +170,7 @@ namespace Bribebex.TradeApi
                 {
                     // The field list and the values below are positional, so both must change
                     // together.
-                    packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
+                    packer.AddField("OP_ENTRUST_WAY", T2PackerFieldType.STRING_TYPE, 16000000, 4);
                     packer.AddField("OP_STATION", T2PackerFieldType.STRING_TYPE, 16000000, 4);
                     packer.AddField("BRANCH_NO", T2PackerFieldType.INT_TYPE, 16000000, 4);
                     packer.AddField("CLIENT_ID", T2PackerFieldType.STRING_TYPE, 16000000, 4);
