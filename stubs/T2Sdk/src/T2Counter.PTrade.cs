@@ -155,9 +155,8 @@ namespace T2Sdk
             // The financing funds query: the account's funds (its fund account stands under currency_value).
             functions[362826] = r => new[] { new T2Row { { F(5818), EnableBalance(Account(r.Str("currency_value", "fund_account"))) }, { F(27312), 0d }, { F(7332), 0d } } };
             // Sent at the login with PTrade on: the logout, the terminal config and notices, the risk
-            // settings, the op-station format and the ETF component deals. The counter keeps none
-            // of these, so none is listed.
-            foreach (int query in new[] { 362614, 362613, 362620, 362641, 362657, 362854 }) functions[query] = r => new T2Row[0];
+            // settings and the op-station format. The counter keeps none of these, so none is listed.
+            foreach (int query in new[] { 362614, 362613, 362620, 362641, 362657 }) functions[query] = r => new T2Row[0];
             // QueryUserInfo (the PTrade shell's user info, whose notice marquee splits it by line; the
             // fund account stands under accno): the account's notices, one a line, under the name
             // each mode reads.
@@ -167,11 +166,9 @@ namespace T2Sdk
                 return new[] { new T2Row { { "WTFF_config_StrConfig", notices }, { "XMLDATA", notices } } };
             };
             // QueryRiskMonitorStock (the abnormal-behaviour risk service, after the risk settings;
-            // the fund account stands under sfp5_account_num) and QueryHKEntrust (the trade data's
-            // Hong Kong connect orders): the counter keeps no monitored stock and no HK-connect
-            // order, so none is listed.
+            // the fund account stands under sfp5_account_num): the counter keeps no monitored
+            // stock, so none is listed.
             functions[362642] = r => NoneOf(r.Str("sfp5_account_num"));
-            functions[361219] = r => NoneOf(r.Str("fundaccount"));
             AddPTradeServiceFunctions();
         }
 

@@ -140,11 +140,10 @@ namespace T2Sdk
                 account.Balance += r.Char("1036") == '1' ? amount : -amount;
                 return new[] { new T2Row { { "1902", NextNo().ToString() } } };
             };
-            // UFTApi's HK-connect position, order and deal queries (the trade data, after each
-            // login): the book holds no HK-connect orders, so none are listed.
+            // UFTApi's HK-connect position query (the trade data, after each login): the ordinary
+            // holding query lists every holding, so none is listed here (its order and deal queries
+            // are in T2Counter.HK.cs).
             functions[332770] = r => NoneOf(r.Str("Fund_Account"));
-            functions[332772] = r => NoneOf(r.Str("FUND_ACCOUNT"));
-            functions[332773] = r => NoneOf(r.Str("Fund_Account"));
             // PTradeApi.QueryAcquireMenu (SecuUser.LoadUserMenu): the account's menu ids, each group
             // a one-character site and each id under it that site and one character more.
             functions[362603] = r =>

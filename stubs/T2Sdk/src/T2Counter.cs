@@ -176,7 +176,7 @@ namespace T2Sdk
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     section = line.Substring(1, line.Length - 2).Trim();
-                    if (!CodeSections.Contains(section) && section != StrategySection) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
+                    if (!CodeSections.Contains(section) && section != StrategySection && section != HKSection) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
                     continue;
                 }
                 int equals = line.IndexOf('=');
@@ -189,6 +189,7 @@ namespace T2Sdk
                     codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section };
                 }
                 else if (section == StrategySection) Offer(key, value);
+                else if (section == HKSection) HKConnect(key, value);
                 else Set(accounts[section], key, value);
             }
             AddSecuritiesFunctions();
@@ -200,6 +201,7 @@ namespace T2Sdk
             AddAlgoFunctions();
             AddSwapFunctions();
             AddStrategyFunctions();
+            AddHKFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
