@@ -165,7 +165,7 @@ namespace T2Sdk
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options] and [futures] of
         /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code),
-        /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
+        /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
         {
@@ -176,7 +176,7 @@ namespace T2Sdk
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     section = line.Substring(1, line.Length - 2).Trim();
-                    if (!CodeSections.Contains(section) && section != StrategySection && section != NewShareSection && section != ToolSection) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
+                    if (!CodeSections.Contains(section) && section != StrategySection && section != NewShareSection && section != ToolSection && section != HKSection) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
                     continue;
                 }
                 int equals = line.IndexOf('=');
@@ -191,6 +191,7 @@ namespace T2Sdk
                 else if (section == StrategySection) Offer(key, value);
                 else if (section == NewShareSection) Issue(key, value);
                 else if (section == ToolSection) Keep(key, value);
+                else if (section == HKSection) HKConnect(key, value);
                 else Set(accounts[section], key, value);
             }
             AddSecuritiesFunctions();
@@ -205,6 +206,7 @@ namespace T2Sdk
             AddNewShareFunctions();
             AddToolFunctions();
             AddSettingsFunctions();
+            AddHKFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
