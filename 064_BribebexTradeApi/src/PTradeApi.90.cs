@@ -158,7 +158,8 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.UserToken);
                     packer.AddValue(request.AssetProp);
                     packer.AddValue(request.ExchangeType);
-                    packer.AddValue(request.EntrustNo);
+                    // The real-time list's cancel names its row by the business id alone.
+                    packer.AddValue(request.EntrustNo ?? request.BusinessId);
 
                     packer.AddValue(request.ClientGuid);
                     packer.AddValue(request.ClientInfo);

@@ -173,6 +173,7 @@ namespace Bribebex.TradeApi
                         ExpireYearRate = unpacker.GetDouble("expire_year_rate"),
                         BackBalance = unpacker.GetDouble("back_balance"),
                         DateBack = unpacker.GetInt("date_back"),
+                        OrigReportID = unpacker.GetStr("orig_report_id"),
                         PositionStr = unpacker.GetStr("position_str"),
                     };
                     positionStr = row.PositionStr;

@@ -200,6 +200,7 @@ namespace T2Sdk
             AddAlgoFunctions();
             AddSwapFunctions();
             AddStrategyFunctions();
+            AddBondFunctions(file);
         }
 
         /// <summary>Whether the counter answers a function number.</summary>

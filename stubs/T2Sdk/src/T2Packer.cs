@@ -64,7 +64,6 @@ namespace T2Sdk
         public void AddField(string name, char type, int width, int scale)
         {
             if (current == null) throw new InvalidOperationException("BeginPack was not called.");
-            if (string.IsNullOrEmpty(name)) throw new ArgumentException("A field needs a name.");
             if (current.Rows.Count > 0) throw new InvalidOperationException($"Field {name} is declared after the first value.");
             if ("SCIDR".IndexOf(type) < 0) throw new ArgumentException($"Unknown field type '{type}'.");
             current.Fields.Add(new T2Field { Name = name, Type = type, Width = width, Scale = scale });
