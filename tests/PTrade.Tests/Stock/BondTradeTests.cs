@@ -35,6 +35,18 @@ namespace PTrade.Tests.Stock
             return (trader, investors.Result[0]);
         }
 
+        // The click panel's order (BondClickEntrustPanelViewModel.Entrust), a buy under the platform's
+        // quotes, for its default trader and investor.
+        private static Reply<BondClickEntrustResponse> Click(SecuUser secu, int amount)
+        {
+            var (trader, investor) = Side(secu);
+            return Call(() => secu.Api.BondClickEntrust(new BondClickEntrustRequest(secu)
+            {
+                ExchangeType = "1", StockCode = Bond, EntrustAmount = amount, EntrustPrice = 99.5, EntrustBs = '1', TraderId = trader.TraderId, AgencyNo = trader.AgencyNo,
+                BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType, AnonymousFlag = '0'
+            }));
+        }
+
         // As the panels open: the bond order panels' settle types (BondEntrustPanel.InitSettleTypes, by
         // their filter tokens), the repo panels' order types, and the bond trade cancel screen's tabs
         // (TradeHelper.GetSettingMenuPlugin, by its menu type's token): each list the shipped files give.
@@ -55,21 +67,15 @@ namespace PTrade.Tests.Stock
             Assert.All(cancelScreen.Items, i => Assert.True(Menu.Exports.Has(i.GetAttribute("type")), i.GetAttribute("type")));
         }
 
-        // The click panel's order (BondClickEntrustPanelViewModel.Entrust) for its default trader and
-        // investor, listed in the group's order list (QueryBondTradeEntrustViewModel) and cancelled
+        // The click panel's order, listed in the group's order list (QueryBondTradeEntrustViewModel) and cancelled
         // from there; one of no amount is refused.
         [Fact]
         public void AClickOrderIsListedInTheGroupsOrderListAndCancelledFromIt()
         {
             var secu = Login.LoginTests.LogIn();
-            var (trader, investor) = Side(secu);
-            BondClickEntrustRequest Click(int amount) => new BondClickEntrustRequest(secu)
-            {
-                ExchangeType = "1", StockCode = Bond, EntrustAmount = amount, EntrustPrice = 99.5, EntrustBs = '1', TraderId = trader.TraderId, AgencyNo = trader.AgencyNo,
-                BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType, AnonymousFlag = '0'
-            };
-            var sent = Call(() => secu.Api.BondClickEntrust(Click(100)));
-            var none = Call(() => secu.Api.BondClickEntrust(Click(0)));
+            var sent = Click(secu, 100);
+            var none = Click(secu, 0);
+            var trader = Side(secu).Trader;
             Assert.False(sent.HasError, sent.ErrorInfo);
             Assert.True(none.HasError);
             var row = Listed(secu, sent.Response.EntrustNo);
@@ -210,12 +216,7 @@ namespace PTrade.Tests.Stock
         public void TheRealTimeListsCancelWithdrawsTheOrderItsRowNames()
         {
             var secu = Login.LoginTests.LogIn();
-            var (trader, investor) = Side(secu);
-            var sent = Call(() => secu.Api.BondClickEntrust(new BondClickEntrustRequest(secu)
-            {
-                ExchangeType = "1", StockCode = Bond, EntrustAmount = 100, EntrustPrice = 99.5, EntrustBs = '1', TraderId = trader.TraderId, AgencyNo = trader.AgencyNo,
-                BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType
-            }));
+            var sent = Click(secu, 100);
             BondTradeBtjrealtimeQryResponse Row() => Call(() => secu.Api.BondTradeBtjrealtimeQry(new BondTradeBtjrealtimeQryRequest(secu))).Result.Single(d => d.BusinessId == sent.Response.EntrustNo);
             var cancel = Call(() => secu.Api.BondTradeCancelEntrust(new BondTradeCancelRequest(secu) { BusinessId = Row().BusinessId, Remark = "撤回" }));
 
