@@ -207,6 +207,7 @@ namespace T2Sdk
             AddToolFunctions();
             AddSettingsFunctions();
             AddHKFunctions();
+            AddBondFunctions(file);
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
