@@ -28,6 +28,30 @@ namespace Bribebex.TradeApi
                     FunctionNo = 362886,
                     PackerHandler = packer =>
                     {
+                        // The account's fields as the rule query below sends them, and the page's
+                        // cursor (the last row's position string) and size.
+                        HeaderPacker(packer);
+                        packer.AddField(PTradeConstant.OpEntrustWay, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(PTradeConstant.OpStation, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(PTradeConstant.BranchNo, T2PackerFieldType.Int, 16000000, 4);
+                        packer.AddField(PTradeConstant.ClientId, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(PTradeConstant.UserToken, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(PTradeConstant.AssetProp, T2PackerFieldType.Char, 16000000, 4);
+                        packer.AddField(PTradeConstant.FundAccount, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(PTradeConstant.Password, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(PTradeConstant.PositionStr, T2PackerFieldType.String, 16000000, 4);
+                        packer.AddField(PTradeConstant.RequestNum, T2PackerFieldType.Int, 16000000, 4);
+                        RequestPacker(packer, request);
+                        packer.AddValue(request.OpEntrustWay);
+                        packer.AddValue(request.OpStation);
+                        packer.AddValue(request.BranchNo);
+                        packer.AddValue(request.ClientId);
+                        packer.AddValue(request.UserToken);
+                        packer.AddValue(request.AssetProp);
+                        packer.AddValue(request.FundAccount);
+                        packer.AddValue(request.Password);
+                        packer.AddValue(positionStr);
+                        packer.AddValue(request.QueryRequestNum);
                     },
                     UnPackerHandler = unpacker =>
                     {

@@ -49,10 +49,15 @@ namespace Bribebex.TradeApi
 
                     packer.AddField(FieldNameTable.FieldNames.Get(2732), T2PackerFieldType.Char,    16000000,   4);
                     packer.AddField(FieldNameTable.FieldNames.Get(6678), T2PackerFieldType.Str,   16000000,   4);
+                    // The adjustment asked for, under the names the adjustment query reads it back by.
+                    packer.AddField("crquota_type", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("fin_apply_quota", T2PackerFieldType.Double, 16000000, 4);
+                    packer.AddField("slo_apply_quota", T2PackerFieldType.Double, 16000000, 4);
+                    packer.AddField("total_apply_quota", T2PackerFieldType.Double, 16000000, 4);
 
                     RequestPacker(packer, request);
 
-                    // Nine values for the nine fields declared above, in the same order.
+                    // Thirteen values for the thirteen fields declared above, in the same order.
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
                     packer.AddValue(request.BranchNo);
@@ -62,6 +67,10 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.UserToken);
                     packer.AddValue(request.AssetProp);
                     packer.AddValue(request.SerialNo);
+                    packer.AddValue(request.AdjustType);
+                    packer.AddValue(request.FinApplyQuota);
+                    packer.AddValue(request.SloApplyQuota);
+                    packer.AddValue(request.TotalApplyQuota);
                 },
                 UnPackerHandler = (unpacker) =>
                 {
@@ -71,6 +80,8 @@ namespace Bribebex.TradeApi
                     if (!reply.HasError)
                     {
                         MarginQuoteAdjustResponse i = reply.Response;
+                        // The apply's number, which the screen shows and its withdraw sends back.
+                        i.SerialNo = unpacker.GetStr(FieldNameTable.FieldNames.Get(6678), "");
                         i.ErrorNo = unpacker.GetInt(FieldNameTable.FieldNames.Get(838), 0);
                         i.ErrorInfo = unpacker.GetStr(FieldNameTable.FieldNames.Get(858), "");
                     }
@@ -104,7 +115,7 @@ namespace Bribebex.TradeApi
                 {
                     HeaderPacker(packer);
 
-                    // Same field layout as MarginQuoteAdjust. Only the function number differs.
+                    // The account's fields and the apply's number, as MarginQuoteAdjust sends them.
                     packer.AddField(FieldNameTable.FieldNames.Get(5508), T2PackerFieldType.Char, 16000000, 4);
                     packer.AddField(FieldNameTable.FieldNames.Get(5540), T2PackerFieldType.Str, 16000000, 4);
                     packer.AddField(FieldNameTable.FieldNames.Get(1690), T2PackerFieldType.Int, 16000000, 4);

@@ -124,8 +124,8 @@ namespace Bribebex.TradeApi {
 		/// </summary>
 		public async Task<Reply<MarginTargetStockInfoQryResponse>> MarginTargetStockInfoQry(MarginTargetStockInfoQryRequest request) {
 			var reply = new Reply<MarginTargetStockInfoQryResponse>();
-			// This method sets no UnPackerHandler or ExceptionHandler, so the reply it returns
-			// carries no records from the call and no error message.
+			// Each row becomes a record, read under the names PTradeApi's target stock query reads;
+			// a failure comes back as the reply's error.
 			var result = reply.Result;
 			await new UfxFunction {
 				FunctionNo = 351017,
@@ -149,6 +149,26 @@ namespace Bribebex.TradeApi {
 					packer.AddValue(request.PositionStr);
 					packer.AddValue(request.RequestNum);
 				},
+				UnPackerHandler = unpacker => {
+					while (!unpacker.IsEOF) {
+						result.Add(new MarginTargetStockInfoQryResponse {
+							ExchangeType = unpacker.GetStr("exchange_type", ""),
+							StockCode = unpacker.GetStr("stock_code", ""),
+							StockType = unpacker.GetStr("stock_type", ""),
+							StockName = unpacker.GetStr("stock_name", ""),
+							FinRatio = unpacker.GetDouble("fin_ratio", 0d),
+							FinStatus = unpacker.GetChar("fin_status", '0'),
+							SloRatio = unpacker.GetDouble("slo_ratio", 0d),
+							SloStatus = unpacker.GetChar("slo_status", '0'),
+							AssetPrice = unpacker.GetDouble("asset_price", 0d),
+							PositionStr = unpacker.GetStr("position_str", ""),
+							MoneyType = unpacker.GetStr("money_type", ""),
+							EnableAmount = unpacker.GetInt("enable_amount", 0),
+						});
+						unpacker.Next();
+					}
+				},
+				ExceptionHandler = ex => reply.SetError(ex.Message),
 			}.Call();
 			return reply;
 		}

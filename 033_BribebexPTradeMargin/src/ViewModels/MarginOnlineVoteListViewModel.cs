@@ -442,6 +442,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 ExchangeType = voteInfoData.ExchangeType,
                 StockCode = VoteCode,
                 EntrustPrice = secuVoteItem.VoteMotion,
+                // The price the PriceStr call below sends: the motion voted on.
+                EntrustPriceStr = secuVoteItem.VoteMotionStr,
                 EntrustAmount = secuVoteItem.EntrustAmount,
                 EntrustBs = '1',
                 EntrustType = '9',

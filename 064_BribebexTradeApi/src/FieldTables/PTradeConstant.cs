@@ -40,6 +40,7 @@ namespace Bribebex.TradeApi
         public const string RepaidAmount = "repaid_amount";
         public const string RepaidBalance = "repaid_balance";
         public const string RepaidInterest = "repaid_interest";
+        public const string RequestNum = "request_num";
         public static readonly string Response_1234 = FieldNames.Get(1234);
         public static readonly string Response_1237 = FieldNames.Get(1237);
         public static readonly string Response_1315 = FieldNames.Get(1315);

@@ -19,6 +19,8 @@ namespace Bribebex.PTrade.Account.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("CapitalAllocateViewModel", typeof(IPlugin))]
+    // The one-key transfer screen's funds tab (OneKeyTransferViewModel) asks for it under this name.
+    [Export("FundsGroupUserControl", typeof(IPlugin))]
     public class CapitalAllocateViewModel : Bribebex.PTrade.Core.Plugin
     {
         #region 绑定字段

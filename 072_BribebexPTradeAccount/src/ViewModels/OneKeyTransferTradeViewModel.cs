@@ -16,6 +16,8 @@ namespace Bribebex.PTrade.Account.ViewModels
     /// 一键式转账交易
     /// </summary>
     [Export("OneKeyTransferTradeViewModel", typeof(IPlugin)), PartCreationPolicy(CreationPolicy.NonShared)]
+    // The one-key transfer screen's bank tab (OneKeyTransferViewModel) asks for it under this name.
+    [Export("AAB", typeof(IPlugin))]
     public class OneKeyTransferTradeViewModel : Bribebex.PTrade.Core.Plugin
     {
         private Global global;
@@ -476,9 +478,11 @@ namespace Bribebex.PTrade.Account.ViewModels
             }
             // The balance is replaced only on status '2'. On any other status the field stays
             // null, because QueryBalance cleared it, but other panels are still notified.
-            if (response.Response.BktransStatus == '2') //转账成功
+            // The query fills its rows only (Result): the one asked for is the first.
+            var result = response.Result.FirstOrDefault();
+            if (result?.BktransStatus == '2') //转账成功
             {
-                EnableBalance = response.Response.OccurBalance;
+                EnableBalance = result.OccurBalance;
             }
             SendValue();
         }

@@ -31,8 +31,8 @@ namespace T2Sdk
                 double amount = r.Number("occur_balance");
                 if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The repayment must be positive.");
                 account.Debt = System.Math.Max(0, account.Debt - amount);
-                account.Balance -= amount;
-                return new[] { new T2Row { { "entrust_no", NextNo() }, { "init_date", Today } } };
+                // Listed among the account's flows (T2Counter.Account.cs), and paid to its compacts (T2Counter.MarginQueries.cs).
+                return new[] { new T2Row { { "entrust_no", Flow(account, "repay", "直接还款", -amount).No }, { "init_date", Today } } };
             };
             functions[335511] = r =>
             {

@@ -129,17 +129,10 @@ namespace T2Sdk
                     { F(13360), market }, { F(13934), account.Balance + market }, { F(28132), account.Balance } } };
             };
             // UFTApi's bank transfer (072's transfer screen), its fields under the API's names "1032"
-            // (fund account), "1068" (amount) and "1036" (direction): into the account from the bank
-            // ('1') or out of it, no more than its funds; the transfer's number comes back under "1902".
-            functions[332200] = r =>
-            {
-                var account = Account(r.Str("1032"));
-                double amount = r.Number("1068");
-                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer amount must be positive.");
-                if (r.Char("1036") != '1' && amount > EnableBalance(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer is more than the funds.");
-                account.Balance += r.Char("1036") == '1' ? amount : -amount;
-                return new[] { new T2Row { { "1902", NextNo().ToString() } } };
-            };
+            // (fund account), "1098" (bank), "1068" (amount) and "1036" (direction): into the account
+            // from the bank ('1') or out of it (T2Counter.Account.cs, BankTransfer), listed among its
+            // flows; the transfer's number comes back under "1902".
+            functions[332200] = r => new[] { new T2Row { { "1902", BankTransfer(Account(r.Str("1032")), r.Str("1098"), r.Number("1068"), r.Char("1036")).No.ToString() } } };
             // UFTApi's HK-connect position, order and deal queries (the trade data, after each
             // login): the book holds no HK-connect orders, so none are listed.
             functions[332770] = r => NoneOf(r.Str("Fund_Account"));

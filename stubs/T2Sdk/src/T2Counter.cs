@@ -82,6 +82,8 @@ namespace T2Sdk
         public readonly List<KeyValuePair<string, string[]>> Menus = new List<KeyValuePair<string, string[]>>();
         /// <summary>The notices of the account's user info (the PTrade shell's notice marquee), one a line of the data file.</summary>
         public readonly List<string> Notices = new List<string>();
+        /// <summary>The account's other lines of the data file (its banks, credit lists and meetings), by key, which the functions that answer from them read.</summary>
+        public readonly Dictionary<string, string> Lines = new Dictionary<string, string>();
 
         /// <summary>The asset property a login of this kind of account answers.</summary>
         public char AssetProp => Kind == "credit" ? '7' : Kind == "option" ? 'B' : Kind == "futures" ? 'F' : '0';
@@ -200,6 +202,8 @@ namespace T2Sdk
             AddAlgoFunctions();
             AddSwapFunctions();
             AddStrategyFunctions();
+            AddMarginQueryFunctions();
+            AddAccountFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
@@ -267,7 +271,11 @@ namespace T2Sdk
                     foreach (var item in items) account.Holdings[item[0]] = new T2Holding { Code = item[0], ExchangeType = Code(item[0]).ExchangeType, Amount = long.Parse(item[1], CultureInfo.InvariantCulture), CostPrice = Number(item[2]) };
                     break;
                 default:
-                    if (!key.StartsWith("menu.")) break;
+                    if (!key.StartsWith("menu."))
+                    {
+                        account.Lines[key] = value;
+                        break;
+                    }
                     // A group named on more than one line holds the ids of all of them, under its
                     // first line's place.
                     var ids = value.Split(',').Select(i => i.Trim()).Where(i => i.Length > 0);
