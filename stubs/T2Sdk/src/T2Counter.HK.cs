@@ -92,11 +92,9 @@ namespace T2Sdk
             }, "page_flag");
             // QueryHKCapital (the panel's enable balance and QueryHKCapitalViewModel; UFTApi sends it
             // through its PTradeApi member): the account's funds in one row. The vote results query
-            // (QueryOnlineVoteResult) sends the same number with a page size: the counter keeps no
-            // votes, so it has no such function.
+            // sends the same number with a page size (T2Counter.MarginQueries.cs).
             functions[362899] = r =>
             {
-                if (r.Int("request_num") > 0) throw new T2Refusal(T2StandInServer.ErrorNoFunction, "The counter has no vote results query.");
                 var account = Account(r.Str("fund_account"));
                 return new[] { new T2Row { { "asset_prop", account.AssetProp }, { "can_out_balance", EnableBalance(account) }, { "enable_balance", EnableBalance(account) },
                     { "fund_balance", account.Balance }, { "money_types", "0" } } };

@@ -181,14 +181,5 @@ namespace T2Sdk
                 }
             }
         }
-
-        /// <summary>Answers a function that another request of the same number shares: the requests it tells
-        /// apart (mine) here, the others as answered before, or refused as having no such function.</summary>
-        private void Shared(int functionNo, Func<T2Request, bool> mine, Func<T2Request, IEnumerable<T2Row>> answer)
-        {
-            functions.TryGetValue(functionNo, out var other);
-            functions[functionNo] = r => mine(r) ? answer(r)
-                : other != null ? other(r) : throw new T2Refusal(T2StandInServer.ErrorNoFunction, $"The counter has no function {functionNo}.");
-        }
     }
 }
