@@ -118,6 +118,12 @@ namespace Bribebex.TradeApi
         /// </summary>
         Task<Reply<OTCDirectExcuteResponse>> OTCDirectExcute(OTCDirectExcuteRequest request);
 
+        /// <summary>
+        /// The operator's directed orders of the day, and of past days, as rows.
+        /// </summary>
+        Task<Reply<OTCDirectQryResponse>> OTCDirectQry(OTCDirectQryRequest request);
+        Task<Reply<OTCHisDirectQryResponse>> OTCHisDirectQry(OTCHisDirectQryRequest request);
+
         //操盘手密码重置、冻结与解冻
         Task<Reply<OTCOperatorPwdResetResponse>> ResetOTCOperatorPwd(OTCOperatorPwdResetRequest request);
         /// <summary>

@@ -419,6 +419,11 @@ namespace Bribebex.TradeApi
                             RealTraderCode = unpacker.GetStr("REAL_TRADER_CODE"),
                             Remark = unpacker.GetStr("REMARK"),
                         };
+                        // The screen's commands name the operator, its kind and status under the
+                        // names that 362624 fills.
+                        item.OperatorNo = item.OperatorCode;
+                        item.OperatorKind = item.OtcOpType;
+                        item.OperStatus = item.OperatorStatus;
                         list.Add(item);
                         // Without advancing the cursor the loop would never reach IsEOF.
                         unpacker.Next();

@@ -230,7 +230,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 OpPassword = opPasssword,
             };
             
-            var reply = await OTCFundService.Instance.Api.QueryOTCDirect(request);
+            var reply = await OTCFundService.Instance.Api.OTCDirectQry(request);
             return reply;
         }
 
@@ -273,7 +273,9 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 OperatorNo = Global.OTCOperator.OperatorNo,
                 OpPassword = Global.OTCOperator.OpPassword,
                 InitDate = initDate,
-                DirectNo = directNo
+                DirectNo = directNo,
+                // The execute request names the instruction by its order number.
+                OrderNo = directNo
             };
 
             var reply = await OTCFundService.Instance.Api.OTCDirectExcute(request);

@@ -139,7 +139,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 EndDate = endDate
             };
 
-            return await OTCFundService.Instance.Api.QueryOTCHisDirect(req);
+            return await OTCFundService.Instance.Api.OTCHisDirectQry(req);
         }
     }
 }

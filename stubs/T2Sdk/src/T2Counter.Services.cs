@@ -43,29 +43,14 @@ namespace T2Sdk
             // and buys shares of the product at 1.00 each, which the share query (QuerySecumShare) lists.
             functions[362939] = r =>
             {
-                var account = Account(r.Str("fund_account"));
-                double amount = r.Number("entrust_balance");
-                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The subscription amount must be positive.");
-                account.Balance -= amount;
-                if (!account.Shares.TryGetValue(r.Str("prod_code"), out var share))
-                {
-                    account.Shares[r.Str("prod_code")] = share = new T2Holding { Code = r.Str("prod_code"), ExchangeType = r.Str("prodta_no"), CostPrice = 1 };
-                }
-                share.Amount += (long)amount;
-                var order = OTCOrder(account, r, '1', amount);
+                var order = Subscribe(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number("entrust_balance"));
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
             };
             // OTCApi.SecumRedeem (the OTC order panel's redemption): shares of the product held
             // leave at 1.00 each and the funds grow; none of no amount, nor more than is held.
             functions[362941] = r =>
             {
-                var account = Account(r.Str("fund_account"));
-                double amount = r.Number("amount");
-                if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption amount must be positive.");
-                if (!account.Shares.TryGetValue(r.Str("prod_code"), out var share) || share.Amount < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption exceeds the shares held.");
-                share.Amount -= (long)amount;
-                account.Balance += amount;
-                var order = OTCOrder(account, r, '2', amount);
+                var order = Redeem(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number("amount"));
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
             };
             // OTCApi.QuerySecumHisEntrust (022's OTC order history): the account's subscriptions
@@ -79,10 +64,12 @@ namespace T2Sdk
                 { "entrust_no", o.Order.No }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "business_flag", o.Order.Bs == '1' ? 44022 : 44024 },
                 { "prod_entrustsrc_type", '9' }, { "position_str", position }
             });
+            // OTCApi.QuerySecumShare (OTCFundService's shares, the share query): each product held, with the
+            // dividend way set for it (362945, or an executed direct order; none before).
             functions[362948] = r => Page(Account(r.Str("fund_account")).Shares.Values.Where(h => Match(r.Str("prod_code"), h.Code)), r, "position_str", "query_request_num", (h, position) => new T2Row
             {
-                { "prodta_no", h.ExchangeType }, { "prod_code", h.Code }, { "prod_name", h.Code }, { "current_amount", h.Amount }, { "enable_amount", h.Amount },
-                { "cost_price", h.CostPrice }, { "market_value", (double)h.Amount }, { "position_str", position }
+                { "prodta_no", h.ExchangeType }, { "prod_code", h.Code }, { "prod_name", Code(h.Code).Name }, { "current_amount", h.Amount }, { "enable_amount", h.Amount },
+                { "cost_price", h.CostPrice }, { "market_value", (double)h.Amount }, { "dividend_way", DividendWay(r.Str("fund_account"), h.Code) }, { "position_str", position }
             });
             // PTradeApi.StrategySchemeEntrust (063's scheme dialog): a T+0 scheme numbered, with a
             // running detail ('1') for each stock of its list, answered in a list of the same kind.
@@ -216,11 +203,31 @@ namespace T2Sdk
         /// <summary>The OTC fund orders (subscriptions '1' by money, in Price, and redemptions '2' by shares), each with its fund account.</summary>
         private readonly List<(string FundAccount, T2Order Order)> otcOrders = new List<(string, T2Order)>();
 
-        private T2Order OTCOrder(T2Account account, T2Request r, char bs, double amount)
+        private T2Order OTCOrder(T2Account account, string prodtaNo, string prodCode, char bs, double amount)
         {
-            var order = new T2Order { No = NextNo(), Code = r.Str("prod_code"), ExchangeType = r.Str("prodta_no"), Bs = bs, Amount = (long)amount, Price = amount, Status = '8', Date = Today, Time = Now };
+            var order = new T2Order { No = NextNo(), Code = prodCode, ExchangeType = prodtaNo, Bs = bs, Amount = (long)amount, Price = amount, Status = '8', Date = Today, Time = Now };
             otcOrders.Add((account.FundAccount, order));
             return order;
+        }
+
+        /// <summary>A subscription of a product: the amount leaves the funds and buys shares of it at 1.00 each; none of no amount.</summary>
+        private T2Order Subscribe(T2Account account, string prodtaNo, string prodCode, double amount)
+        {
+            if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The subscription amount must be positive.");
+            account.Balance -= amount;
+            if (!account.Shares.TryGetValue(prodCode, out var share)) account.Shares[prodCode] = share = new T2Holding { Code = prodCode, ExchangeType = prodtaNo, CostPrice = 1 };
+            share.Amount += (long)amount;
+            return OTCOrder(account, prodtaNo, prodCode, '1', amount);
+        }
+
+        /// <summary>A redemption of shares held: they leave at 1.00 each and the funds grow; none of no amount, nor more than is held.</summary>
+        private T2Order Redeem(T2Account account, string prodtaNo, string prodCode, double amount)
+        {
+            if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption amount must be positive.");
+            if (!account.Shares.TryGetValue(prodCode, out var share) || share.Amount < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption exceeds the shares held.");
+            share.Amount -= (long)amount;
+            account.Balance += amount;
+            return OTCOrder(account, prodtaNo, prodCode, '2', amount);
         }
 
         /// <summary>The term and rate of each intention order (363100), by its number.</summary>

@@ -12,7 +12,7 @@ namespace T2Sdk
     /// <summary>A code the counter trades: its exchange type, name and last price.</summary>
     public sealed class T2Code
     {
-        /// <summary>The data file's section: codes (stocks), options or futures.</summary>
+        /// <summary>The data file's section: codes (stocks), options, futures or otc (OTC funds, their fund company under ExchangeType).</summary>
         public string Code, ExchangeType, Name, Kind;
         public double LastPrice;
         /// <summary>The units of one lot (an option's or a futures contract's multiplier).</summary>
@@ -155,7 +155,7 @@ namespace T2Sdk
         public const int ErrorNoCode = 1008;
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
-        private static readonly string[] CodeSections = { "codes", "options", "futures" };
+        private static readonly string[] CodeSections = { "codes", "options", "futures", "otc" };
 
         private readonly Dictionary<int, Func<T2Request, IEnumerable<T2Row>>> functions = new Dictionary<int, Func<T2Request, IEnumerable<T2Row>>>();
         private readonly Dictionary<string, T2Account> accounts = new Dictionary<string, T2Account>();
@@ -163,8 +163,8 @@ namespace T2Sdk
         private int lastNo;
         private int lastSerialNo;
 
-        /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options] and [futures] of
-        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code),
+        /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
+        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company),
         /// [strategies] (T2Counter.Strategies.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
@@ -183,6 +183,7 @@ namespace T2Sdk
                 if (section == null || line.StartsWith(";") || equals <= 0) continue;
                 string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
                 if (CodeSections.Contains(section) && key.StartsWith("margin.")) Code(key.Substring(7)).Margin = Number(value);
+                else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
                 else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
@@ -200,6 +201,7 @@ namespace T2Sdk
             AddAlgoFunctions();
             AddSwapFunctions();
             AddStrategyFunctions();
+            AddOTCFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>

@@ -1,0 +1,160 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.OTCFund;
+using Bribebex.TradeApi;
+using PTrade.Tests.PTradeCore;
+using Xunit;
+
+namespace PTrade.Tests.OTC
+{
+    // 022's OTC fund screens beside the order panel, each through the call it makes on the logged-in
+    // account's OTC fund service (its own OTCApi) or API, against the T2 stand-in, which sells the funds
+    // of its data file's [otc] section (519001 and 519002 of company 98, 470001 of company 47).
+    public class OTCScreensTests
+    {
+        private static T Run<T>(Func<OTCFundService, SecuUser, T> job)
+        {
+            var secu = Login.LoginTests.LogIn();
+            return Infrastructure.TradeDataTests.Run(() =>
+            {
+                CoreGlobal.Global.SecuUser = secu;
+                return job(new OTCFundService(), secu);
+            });
+        }
+
+        private static T Answer<T>(Task<T> task) where T : Reply
+        {
+            var reply = Infrastructure.TradeDataTests.Answer(task);
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            return reply;
+        }
+
+        // OTCFundViewModel as it opens (InitAsync, with the shipped OTCQuickOrderFundTypeConfig) reads the
+        // fund companies, which name the screen's companies; its client-rights command adds the right that
+        // the rights query then holds.
+        [Fact]
+        public void TheOTCScreenReadsTheFundCompaniesAndItsClientRightIsAdded()
+        {
+            var (companies, rights) = Run((service, secu) =>
+            {
+                var item = CoreGlobal.Global.SystemConfig.GetItem("OTCQuickOrderFundTypeConfig");
+                var request = new ExtProdProdArgQryRequest(secu);
+                Assert.Equal("", item.GetAttribute("ProdType") ?? "");
+                var read = Answer(service.Api.QueryExtProdProdArg(request));
+                Assert.False(Infrastructure.TradeDataTests.Answer(service.AddClientRight(false)).HasError);
+                return (read, Answer(secu.Api.QueryClientRight(new ClientRightQryRequest(secu))));
+            });
+
+            Assert.Equal(new[] { ("47", "示例资管公司"), ("98", "示例基金公司") }, companies.Result.Select(c => (c.ProdtaNo, c.TaName)).OrderBy(c => c.Item1));
+            Assert.Contains("E", rights.Response.ClientRights);
+        }
+
+        // OperatorMngViewModel: an operator added as its dialog adds one is listed under the number the
+        // screen's commands use, and the stations its station dialog binds are listed back; one of no
+        // password is refused.
+        [Fact]
+        public void AnAddedOperatorIsListedWithTheStationsBoundToIt()
+        {
+            var name = "OP" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var (listed, stations, refused) = Run((service, secu) =>
+            {
+                var added = Answer(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = name, OpPassword = "123456", OperatorKind = '0' }));
+                var station = new OTCOperatorStationQryResponse { NickName = "本机", PtAuthBindIpAddress = "127.0.0.1", AuthBindStation = "00-11-22-33-44-55" };
+                Answer(service.Api.SetOTCOperatorStation(new OTCOperatorStationSetRequest(secu) { OperatorNo = added.Response.OperatorNo, StationInfos = new[] { station }.ToList() }));
+                return (Answer(service.Api.QueryOTCOperator(new OTCOperatorQryRequest(secu))).Result.Single(o => o.OperatorName == name),
+                    Answer(service.Api.QueryOTCOperatorStation(new OTCOperatorStationQryRequest(secu) { OperatorNo = added.Response.OperatorNo })),
+                    Infrastructure.TradeDataTests.Answer(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = name, OperatorKind = '0' })));
+            });
+
+            Assert.Matches("^[0-9]+$", listed.OperatorNo);
+            Assert.Equal('0', listed.OperatorKind);
+            Assert.Equal(("本机", "00-11-22-33-44-55"), (stations.Result.Single().NickName, stations.Result.Single().AuthBindStation));
+            Assert.True(refused.HasError);
+        }
+
+        // QueryOTCAccountViewModel lists the account's OTC account at each fund company; QueryOTCProdCodeViewModel
+        // the funds; the order panel's conversions of a fund (QueryOTCTransRelaViewModel's list) are the other
+        // funds of its company, and QueryOTCSuperTransRelaViewModel's those of the other company.
+        [Fact]
+        public void TheAccountsFundsAndConversionsAreTheCounters()
+        {
+            var (accounts, funds, relations, super) = Run((service, secu) => (
+                Answer(service.Api.QuerySecumAcct(new SecumAcctQryRequest(secu))),
+                Answer(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu), null)),
+                Answer(service.Api.QueryExtProdTransRela(new ExtProdTransRelaQryRequest(secu) { ProdtaNo = "98", ProdCode = "519001" })),
+                Answer(service.Api.QueryExtProdSuperTransRela(new ExtProdSuperTransRelaQryRequest(secu) { ProdtaNo = "98", ProdCode = "519001" }))));
+
+            Assert.Equal(2, accounts.Result.Count);
+            Assert.Equal(new[] { "470001", "519001", "519002" }, funds.Result.Select(f => f.ProdCode).OrderBy(c => c));
+            Assert.Equal("519002", relations.Result.Single().SwitchProdCode);
+            Assert.Equal(("47", "470001"), (super.Result.Single().SwitchProdtaNo, super.Result.Single().SwitchProdCode));
+        }
+
+        // QueryOTCHisDealViewModel lists a subscription of the day as a deal at 1.00 a share.
+        [Fact]
+        public void ASubscriptionIsListedAmongTheHistoryDeals()
+        {
+            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            var deals = Run((service, secu) =>
+            {
+                var subscribed = Answer(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519002", EntrustBalance = 300 }));
+                return (subscribed, Answer(service.Api.QuerySecumHisDealInfo(new SecumHisDealInfoQryRequest(secu) { BeginDate = today, EndDate = today })));
+            });
+
+            var deal = Assert.Single(deals.Item2.Result, d => d.AllotNo == deals.subscribed.Response.AllotNo);
+            Assert.Equal(("519002", 300), (deal.ProdCode, deal.BusinessAmount));
+        }
+
+        // The direct orders of an operator (OTCFundDirectViewModel's order panel enters them): QueryOTCDirectViewModel
+        // lists them; one is withdrawn, one refused and one passed and executed, which buys its shares; the
+        // history (QueryOTCHisDirectViewModel) lists them; one of no amount and one of another password are refused.
+        [Fact]
+        public void DirectOrdersAreListedWithdrawnAuditedAndExecuted()
+        {
+            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            var (listed, history, shares, refused) = Run((service, secu) =>
+            {
+                var no = Answer(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "直销员", OpPassword = "654321", OperatorKind = '1' })).Response.OperatorNo;
+                int Enter(double balance, string password = "654321") => Infrastructure.TradeDataTests.Answer(service.Api.OTCDirectEntrust(new OTCDirectEntrustRequest(secu)
+                {
+                    OperatorNo = no, OpPassword = password, ProdtaNo = "47", ProdCode = "470001", DirectbusiType = "", EntrustBalance = balance
+                })).Response.DirectNo;
+                int withdrawn = Enter(100), audited = Enter(200), executed = Enter(400);
+                Answer(service.Api.OTCDirectWithdraw(new OTCDirectWithdrawRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = withdrawn }));
+                Answer(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = audited, OpFlag = '1' }));
+                Answer(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OpFlag = '0' }));
+                Answer(service.Api.OTCDirectExcute(new OTCDirectExcuteRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OrderNo = executed }));
+                var list = Answer(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321" })).Result.Where(d => d.OperatorNo == no);
+                var his = Answer(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no);
+                Answer(service.RefreshShareInfos());
+                return (list.Select(d => (d.EntrustBalance, d.DirectStatus)).ToList(), his.Count(), service.ShareInfos.Single(s => s.ProdCode == "470001").CurrentAmount,
+                    new[] { Enter(0), Enter(100, "000000") });
+            });
+
+            Assert.Equal(new[] { (100d, '3'), (200d, '2'), (400d, '4') }, listed.OrderBy(d => d.Item1));
+            Assert.Equal(3, history);
+            Assert.True(shares >= 400);
+            Assert.Equal(new[] { 0, 0 }, refused);
+        }
+
+        // The dividend-way dialog of QueryOTCShareViewModel names the fund's company from the dictionary and
+        // sets the way of a fund held, which the share query then shows.
+        [Fact]
+        public void TheDividendWayDialogNamesTheCompanyAndSetsTheWay()
+        {
+            var (company, share) = Run((service, secu) =>
+            {
+                Answer(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519001", EntrustBalance = 100 }));
+                var dict = Answer(secu.Api.QueryDict(new DictQryRequest(secu) { DictEntry = "prodta-no", Subentry = "98" }));
+                Answer(service.Api.AddSecumBonustpe(new SecumBonustpeAddRequest(secu) { ProdtaNo = "98", ProdCode = "519001", DividendWay = '0' }));
+                Answer(service.RefreshShareInfos());
+                return (dict.Result.Single().DictPrompt, service.ShareInfos.Single(s => s.ProdCode == "519001"));
+            });
+
+            Assert.Equal("示例基金公司", company);
+            Assert.Equal('0', share.DividendWay);
+        }
+    }
+}
