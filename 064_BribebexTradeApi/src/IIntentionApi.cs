@@ -60,5 +60,23 @@ namespace Bribebex.TradeApi
         /// </summary>
         Task<Reply<IntentionActualTermQryResponse>> QueryIntentionActualTerm(IntentionActualTermQryRequest request); 
         Task<Reply<IntentionExtendActualTermQryResponse>> QueryIntentionExtendActualTerm(IntentionExtendActualTermQryRequest request); 
+
+        /// <summary>
+        /// The same calls in the form that sends the fields the channel's screens set and reads
+        /// the rows they show.
+        /// </summary>
+        Task<Reply<IntentionOfferConfirmResponse>> IntentionOfferConfirmAsync(IntentionOfferConfirmRequest request);
+        Task<Reply<IntentionExtendEntrustResponse>> IntentionExtendEntrustAsync(IntentionExtendEntrustRequest request);
+        Task<Reply<IntentionExtendWithdrawResponse>> IntentionExtendWithdrawAsync(IntentionExtendWithdrawRequest request);
+        Task<Reply<IntentionContractConfirmResponse>> IntentionContractConfirmAsync(IntentionContractConfirmRequest request);
+        Task<Reply<IntentionCodeInfoGetResponse>> IntentionCodeInfoGetAsync(IntentionCodeInfoGetRequest request);
+        Task<Reply<IntentionCodeRateGetResponse>> OnIntentionCodeRateGetRequest(IntentionCodeRateGetRequest request);
+        Task<Reply<IntentionExchangeRateGetResponse>> OnIntentionExchangeRateGetRequest(IntentionExchangeRateGetRequest request);
+        Task<Reply<IntentionCodeSummaryQryResponse>> OnIntentionCodeSummaryQryRequest(IntentionCodeSummaryQryRequest request);
+        Task<Reply<IntentionTargetSummaryQryResponse>> IntentionTargetSummaryQry(IntentionTargetSummaryQryRequest request);
+        Task<Reply<IntentionExtendEntrustQryResponse>> IntentionExtendEntrustQry(IntentionExtendEntrustQryRequest request);
+        Task<Reply<IntentionDealQryResponse>> IntentionDealQry(IntentionDealQryRequest request);
+        Task<Reply<IntentionContractQryResponse>> ContractQueryAsync(IntentionContractQryRequest request);
+        Task<Reply<IntentionLendCodeQryResponse>> LendCodeQueryAsync(IntentionLendCodeQryRequest request);
     }
 }

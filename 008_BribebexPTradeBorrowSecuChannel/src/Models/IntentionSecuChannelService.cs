@@ -491,11 +491,13 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            stockAccount = await GetStockAccount("3");
-            resp = await QueryIntentionExtendEntrust(stockAccount);
-            if (!resp.HasError)
+            if (!string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
             {
-                list.AddRange(resp.Result);
+                resp = await QueryIntentionExtendEntrust(stockAccount);
+                if (!resp.HasError)
+                {
+                    list.AddRange(resp.Result);
+                }
             }
             IntentionExtendEntrustInfos = new ObservableCollection<IntentionExtendEntrustQryResponse>(list);
             return resp;
@@ -519,9 +521,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            if (!IsIPTS)
+            if (!IsIPTS && !string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
             {
-                stockAccount = await GetStockAccount("3");
                 resp = await QueryIntentionDeal(stockAccount);
                 if (!resp.HasError)
                 {
@@ -550,9 +551,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            if (!IsIPTS)
+            if (!IsIPTS && !string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
             {
-                stockAccount = await GetStockAccount("3");
                 resp = await QueryIntentionContract(stockAccount);
                 if (!resp.HasError)
                 {

@@ -20,7 +20,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         private async Task<Reply<IntentionTargetSummaryQryResponse>> QueryIntentionTargetSummary()
         {
             IntentionTargetSummaryQryRequest req = new IntentionTargetSummaryQryRequest(User);
-            Reply<IntentionTargetSummaryQryResponse> resp = await Api.QueryIntentionTargetSummary(req);
+            Reply<IntentionTargetSummaryQryResponse> resp = await Api.IntentionTargetSummaryQry(req);
             return resp;
         }
 
@@ -31,7 +31,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         private async Task<Reply<IntentionCodeSummaryQryResponse>> QueryIntentionCodeSummary()
         {
             IntentionCodeSummaryQryRequest req = new IntentionCodeSummaryQryRequest(User);
-            Reply<IntentionCodeSummaryQryResponse> resp = await Api.QueryIntentionCodeSummary(req);
+            Reply<IntentionCodeSummaryQryResponse> resp = await Api.OnIntentionCodeSummaryQryRequest(req);
             return resp;
         }
 
@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         {
             IntentionExtendEntrustQryRequest req = new IntentionExtendEntrustQryRequest(User);
             req.StockAccount = stockAccount;
-            Reply<IntentionExtendEntrustQryResponse> resp = await Api.QueryIntentionExtendEntrust(req);
+            Reply<IntentionExtendEntrustQryResponse> resp = await Api.IntentionExtendEntrustQry(req);
             return resp;
         }
 
@@ -84,7 +84,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             IntentionDealQryRequest req = new IntentionDealQryRequest(User);
             req.StockAccount = stockAccount;
             req.UserToken = UserToken;
-            Reply<IntentionDealQryResponse> resp = await Api.QueryIntentionDeal(req);
+            Reply<IntentionDealQryResponse> resp = await Api.IntentionDealQry(req);
             return resp;
         }
 
@@ -97,7 +97,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             IntentionContractQryRequest req = new IntentionContractQryRequest(User);
             req.StockAccount = stockAccount;
             req.UserToken = UserToken;
-            Reply<IntentionContractQryResponse> resp = await Api.QueryIntentionContract(req);
+            Reply<IntentionContractQryResponse> resp = await Api.ContractQueryAsync(req);
             return resp;
         }
 
@@ -109,7 +109,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         private async Task<Reply<IntentionCodeInfoGetResponse>> GetIntentionCodeInfo()
         {
             IntentionCodeInfoGetRequest req = new IntentionCodeInfoGetRequest(User);
-            Reply<IntentionCodeInfoGetResponse> resp = await Api.GetIntentionCodeInfo(req);
+            Reply<IntentionCodeInfoGetResponse> resp = await Api.IntentionCodeInfoGetAsync(req);
             return resp;
         }
 
@@ -120,7 +120,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         private async Task<Reply<IntentionCodeRateGetResponse>> GetIntentionCodeRate()
         {
             IntentionCodeRateGetRequest req = new IntentionCodeRateGetRequest(User);
-            Reply<IntentionCodeRateGetResponse> resp = await Api.GetIntentionCodeRate(req);
+            Reply<IntentionCodeRateGetResponse> resp = await Api.OnIntentionCodeRateGetRequest(req);
             return resp;
         }
 
@@ -131,7 +131,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         private async Task<Reply<IntentionExchangeRateGetResponse>> GetIntentionExchangeRate()
         {
             IntentionExchangeRateGetRequest req = new IntentionExchangeRateGetRequest(User);
-            Reply<IntentionExchangeRateGetResponse> resp = await Api.GetIntentionExchangeRate(req);
+            Reply<IntentionExchangeRateGetResponse> resp = await Api.OnIntentionExchangeRateGetRequest(req);
             return resp;
         }
 
@@ -156,7 +156,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
         {
             IntentionLendCodeQryRequest req = new IntentionLendCodeQryRequest(User);
             req.UserToken = UserToken;
-            Reply<IntentionLendCodeQryResponse> resp = await Api.QueryIntentionLendCode(req);
+            Reply<IntentionLendCodeQryResponse> resp = await Api.LendCodeQueryAsync(req);
             return resp;
         }
     }

@@ -222,7 +222,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                 EntrustTerm = this.EntrustTerm,
                 EntrustRate = this.EntrustRate,
             };
-            var result = await Service.Api.IntentionExtendEntrust(request);
+            var result = await Service.Api.IntentionExtendEntrustAsync(request);
             return result;
         }
 

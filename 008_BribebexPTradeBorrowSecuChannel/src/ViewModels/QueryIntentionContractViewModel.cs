@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                 ContractNo = info.ContractNo
             };
 
-            return await Service.Api.IntentionContractConfirmEntrust(request);
+            return await Service.Api.IntentionContractConfirmAsync(request);
         }
 	}
 }

@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
         /// </summary>
         private async Task<Reply<IntentionOfferConfirmResponse>> ConfirmOfferAsync(IntentionDealQryResponse info, char agreeFlag)
         {
-            var reply = await Service.Api.IntentionOfferConfirm(new IntentionOfferConfirmRequest(CreUser)
+            var reply = await Service.Api.IntentionOfferConfirmAsync(new IntentionOfferConfirmRequest(CreUser)
             {
                 StockAccount = info.StockAccount,
                 OrderId = info.OrderId,

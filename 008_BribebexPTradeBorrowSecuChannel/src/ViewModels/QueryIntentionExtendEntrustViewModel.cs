@@ -122,7 +122,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                 StockAccount = stockAccount,
                 OrderId = orderId
             };
-            return await this.Service.Api.IntentionExtendWithdraw(withDrawRequest);
+            return await this.Service.Api.IntentionExtendWithdrawAsync(withDrawRequest);
         }
         #endregion
     }

@@ -170,16 +170,17 @@ namespace T2Sdk
                         { "entrust_no", p.Value.Order.No.ToString() }, { "position_str", position }
                     });
             };
-            // IntentionApi.IntentionCodeInfoGetAsync (the borrowing channel's code list): the book
-            // holds no code offered to the channel (no borrowing or lending rate), so none is listed.
-            functions[363110] = r => new T2Row[0];
             // IntentionApi.IntentionEntrust (008's borrowing order panel): an intention to borrow or
             // lend a stock (its order side), kept reported in the account's book with its rate and
-            // term; none of no amount.
+            // term; none of no amount, nor of a code the channel does not lend (T2Counter.BorrowSecu.cs).
+            // One at a standard term and rate of its code deals at once with the channel.
             functions[363100] = r =>
             {
-                var order = Reported(Account(r.Str("fund_account")), r.Str("code"), (char)('0' + r.Int("order_side")), r.Int("entrust_amount"), r.Str("trade_type"), "intention");
+                var account = Account(r.Str("fund_account"));
+                if (!intentionRates.ContainsKey(r.Str("code"))) throw new T2Refusal(ErrorNoCode, $"The channel lends no {r.Str("code")}.");
+                var order = Reported(account, r.Str("code"), (char)('0' + r.Int("order_side")), r.Int("entrust_amount"), r.Str("trade_type"), "intention");
                 intentions[order.No] = (r.Int("entrust_term"), r.Number("entrust_rate"));
+                if (intentionRates[order.Code].Contains(intentions[order.No])) IntentionDeal(account, order, r.Str("stock_account"));
                 return new[] { new T2Row { { "order_id", order.No.ToString() } } };
             };
             // IntentionApi.IntentionWithdraw (the cancel of 008's intention order query, which names

@@ -164,7 +164,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company),
+        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
         /// [strategies] (T2Counter.Strategies.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
@@ -184,6 +184,7 @@ namespace T2Sdk
                 string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
                 if (CodeSections.Contains(section) && key.StartsWith("margin.")) Code(key.Substring(7)).Margin = Number(value);
                 else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
+                else if (section == "codes" && key.StartsWith("intention.")) intentionRates[key.Substring(10)] = Standards(value);
                 else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
@@ -202,6 +203,7 @@ namespace T2Sdk
             AddSwapFunctions();
             AddStrategyFunctions();
             AddOTCFunctions();
+            AddBorrowSecuFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>

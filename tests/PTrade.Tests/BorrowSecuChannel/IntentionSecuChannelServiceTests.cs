@@ -19,21 +19,32 @@ namespace PTrade.Tests.BorrowSecuChannel
             return PTradeCore.CoreGlobal.Run(job);
         }
 
+        // BorrowSecuChannelViewModel as it opens (SyncTime and its refreshes): the code list names the codes
+        // the channel lends (the stand-in's intention lines), the rates their standards of each side, the
+        // exchange rate the standards' bounds, the summaries what the credit account may borrow and lend
+        // of each, with its declarable amounts, and the lendable codes each standard.
         [Fact]
-        public void AfterInitAQueryTheScreensRunIsAnsweredAndReplacesItsList()
+        public void AfterInitTheOpeningRefreshesListTheCodesTheChannelLends()
         {
+            Login.LoginTests.CreditLogIn();
             var service = IntentionSecuChannelService.Instance;
-            var reply = Run(() =>
+            var replies = Run(() =>
             {
                 service.Api = null;
                 var init = service.Init().Result;
                 Assert.False(init.HasError, init.ErrorInfo);
-                service.IntentionCodeInfos = new List<IntentionCodeInfoGetResponse> { new IntentionCodeInfoGetResponse() };
-                return service.RefreshIntentionCodeInfos().Result;
+                return new[] { service.RefreshIntentionCodeInfos().Result, service.RefreshIntentionCodeRateInfos().Result, service.RefreshIntentionExchangeRateInfos().Result,
+                    service.RefreshIntentionCodeSummaryInfos().Result, service.RefreshIntentionLendCodeInfos().Result };
             });
 
-            Assert.False(reply.HasError, reply.ErrorInfo);
-            Assert.Empty(service.IntentionCodeInfos);
+            Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
+            Assert.Equal(new[] { "000001", "600000" }, service.IntentionCodeInfos.Select(i => i.StockCode).OrderBy(c => c));
+            Assert.Contains(service.IntentionCodeRateInfos, i => (i.StockCode, i.OrderSide, i.EntrustTerm, i.EntrustRate) == ("600000", 1, 91, 4.5));
+            Assert.Equal((28, 91), (service.IntentionExchangeRateInfos.Single().DownTerm, service.IntentionExchangeRateInfos.Single().UpTerm));
+            var summary = service.IntentionCodeSummaryInfos.Single(i => i.StockCode == "600000");
+            Assert.True(summary.LendEnableAmount > 0);
+            Assert.Contains(summary.IntentionTargetSummaryInfos, i => i.OrderSide == 2 && i.EnableAmount == summary.LendEnableAmount);
+            Assert.Equal(3, service.IntentionLendCodeInfos.Count);
         }
 
         // The channel trades for the logged-in credit account (10002 at the stand-in), as the
