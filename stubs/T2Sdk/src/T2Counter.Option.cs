@@ -63,6 +63,8 @@ namespace T2Sdk
             functions[362401] = functions[338012];
             // OptionApi.QueryEnAmount (the UFT option order panel's max amount): a buy as many lots
             // as the funds pay for at the price, a sell what the account holds.
+            // OptionPTradeApi.QueryEnAmount (362848, the option order panel's enable amount through
+            // OptionApiService) the same, the account named by its fund account.
             functions[338010] = r =>
             {
                 var account = Account(r.Str("fund_account"), r.Str("option_account"));
@@ -71,6 +73,7 @@ namespace T2Sdk
                     : account.Holdings.TryGetValue(r.Str("option_code"), out var holding) ? System.Math.Abs(holding.Amount) : 0;
                 return new[] { new T2Row { { "enable_amount", enable }, { "max_entrust_amount", enable } } };
             };
+            functions[362848] = functions[338010];
             // OptionApi.QueryEntrust, QueryDeal, QueryAsset and QueryPosition: the UFT option trade
             // data's orders, deals, funds and positions.
             functions[338020] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business == "option" && Match(r.Str("exchange_type"), o.ExchangeType) && Match(r.Str("option_code"), o.Code)),

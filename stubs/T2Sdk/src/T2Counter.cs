@@ -204,6 +204,7 @@ namespace T2Sdk
             AddStrategyFunctions();
             AddOTCFunctions();
             AddBorrowSecuFunctions();
+            AddOptionCombFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
