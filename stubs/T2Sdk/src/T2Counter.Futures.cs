@@ -67,6 +67,31 @@ namespace T2Sdk
                     { "futu_code", x.Code.Code }, { "hedge_type", '0' }, { "entrust_bs", x.Bs }, { "warranty_quota", x.Code.Margin }, { "position_str", position }
                 });
             };
+            // FutuUFTApi.QryHisEntrust and QryHisDeal (the history order and deal screens through
+            // HSCompany): the account's futures orders and their deals made within the dates asked, paged.
+            functions[339852] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return Page(account.Orders.Where(o => o.Business == "futures" && Between(o.Date, r.Int("begin_date"), r.Int("end_date"))), r, "position_str", "request_num", (o, position) => new T2Row
+                {
+                    { "init_date", o.Date }, { "fund_account", account.FundAccount }, { "client_name", account.ClientName }, { "futures_account", StockAccount(account.FundAccount, o) },
+                    { "futu_code", o.Code }, { "money_type", "0" }, { "report_time", o.Time }, { "amount_per_hand", Code(o.Code).Unit }, { "exchange_type", o.ExchangeType },
+                    { "entrust_no", o.No.ToString() }, { "hedge_type", '0' }, { "entrust_bs", o.Bs }, { "futures_direction", o.Flag }, { "entrust_price", o.Price },
+                    { "entrust_status", o.Status }, { "business_amount", o.BusinessAmount }, { "business_balance", o.BusinessAmount * o.BusinessPrice * Code(o.Code).Unit },
+                    { "entrust_amount", o.Amount }, { "withdraw_amount", o.WithdrawAmount }, { "entrust_type", '0' }, { "entrust_prop", o.Prop }, { "entrust_time", o.Time },
+                    { "position_str", position }
+                });
+            };
+            functions[339853] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return Page(account.Deals.Where(d => d.Order.Business == "futures" && Between(d.Order.Date, r.Int("begin_date"), r.Int("end_date"))), r, "position_str", "request_num", (d, position) => new T2Row
+                {
+                    { "init_date", d.Order.Date }, { "business_no", d.SerialNo }, { "entrust_no", d.Order.No.ToString() }, { "exchange_type", d.Order.ExchangeType }, { "fund_account", account.FundAccount },
+                    { "futu_code", d.Order.Code }, { "money_type", "0" }, { "hedge_type", '0' }, { "entrust_bs", d.Order.Bs }, { "business_price", d.Price }, { "contract_unit", Code(d.Order.Code).Unit },
+                    { "business_time", d.Time }, { "business_amount", d.Amount }, { "business_fare", 0d }, { "business_id", d.SerialNo.ToString() }, { "position_str", position }
+                });
+            };
             functions[330851] = r => Page(codes.Values.Where(c => c.Kind == "futures" && Match(r.Str("exchange_type"), c.ExchangeType) && Match(r.Str("v_contract_code"), c.Code)),
                 r, "position_str", "query_request_num", (c, position) => new T2Row
                 {
