@@ -115,6 +115,12 @@ namespace T2Sdk
                     { "opt_exchange_type", c.ExchangeType[0] }, { "opt_underly_code", c.Code }, { "opt_underly_name", c.Name }, { "position_str", position }
                 });
             };
+            // OTCSwapApi.QueryOTCSwapBankCard (the add-contract dialog as it opens): the bank cards of
+            // the data file's bank_cards line of the account.
+            functions[5621766] = r => Account(r.Str("fund_account")).BankCards.Select(c => new T2Row
+            {
+                { "bank_account", c[0] }, { "bank_account_name", c.ElementAtOrDefault(1) ?? "" }, { "bank_branch_name", c.ElementAtOrDefault(2) ?? "" }, { "bank_bigpay_no", c.ElementAtOrDefault(3) ?? "" }
+            });
             // SwapApi.SwapLogin's token (its answer, kept) names the account of the swap orders
             // that follow: SwapApi.SwapSecuEntrust sends the token ("142") with the code, side
             // (1 buy), type, amount and price, and reads the order's number under "1790".
@@ -224,6 +230,14 @@ namespace T2Sdk
             functions[363026] = r =>
             {
                 SwapAccount(r.Str("user_token"));
+                return new T2Row[0];
+            };
+            // SwapApi.QuerySwapUnSplit (ReturnSwapUnSplitQryViewModel): the deals of a parent contract
+            // not yet split to its sub-contracts; the book keeps no contract under another (363026), so
+            // none is listed.
+            functions[363035] = r =>
+            {
+                SwapAccount(r.Str(F(142)));
                 return new T2Row[0];
             };
             // SwapApi.SwapCodeQry (SwapTradeData.QueryCodeInfo, the swap code and order panels, the

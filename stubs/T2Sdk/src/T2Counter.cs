@@ -82,6 +82,8 @@ namespace T2Sdk
         public readonly List<KeyValuePair<string, string[]>> Menus = new List<KeyValuePair<string, string[]>>();
         /// <summary>The notices of the account's user info (the PTrade shell's notice marquee), one a line of the data file.</summary>
         public readonly List<string> Notices = new List<string>();
+        /// <summary>The bank cards of the account's client (the data file's bank_cards: account, name, branch and big-payment number of each).</summary>
+        public readonly List<string[]> BankCards = new List<string[]>();
 
         /// <summary>The asset property a login of this kind of account answers.</summary>
         public char AssetProp => Kind == "credit" ? '7' : Kind == "option" ? 'B' : Kind == "futures" ? 'F' : '0';
@@ -166,7 +168,8 @@ namespace T2Sdk
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
         /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
         /// [strategies] (T2Counter.Strategies.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
-        /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, and menu.&lt;group&gt; = ids).</summary>
+        /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
+        /// and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
         {
             string section = null;
@@ -265,6 +268,7 @@ namespace T2Sdk
                 case "balance": account.Balance = Number(value); break;
                 case "quota": account.Quota = Number(value); break;
                 case "notice": account.Notices.Add(value); break;
+                case "bank_cards": account.BankCards.AddRange(items); break;
                 case "stock_accounts":
                     foreach (var item in items) account.StockAccounts[item[0]] = item[1];
                     break;

@@ -1,0 +1,59 @@
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
+using Bribebex.PTrade.OTCSwap;
+using Bribebex.TradeApi;
+using PTrade.Tests.PTradeCore;
+using Xunit;
+
+namespace PTrade.Tests.Swap
+{
+    // The return swap's un-split screen and the OTC swap's add-contract dialog, each through the call it makes
+    // for the stand-in's swap account 10005.
+    public class SwapScreensTests
+    {
+        // ReturnSwapUnSplitQryViewModel: the counter keeps no contract under another, so its un-split deals are
+        // none; a request of no logged-in swap token is refused.
+        [Fact]
+        public void TheUnSplitQueryOfTheSwapUserIsAnsweredWithNoDealsToSplit()
+        {
+            Login.LoginTests.LogIn();
+            var (unsplit, stranger) = Infrastructure.TradeDataTests.Run(() =>
+            {
+                var login = Infrastructure.TradeDataTests.Answer(LoginHelper.SwapLogin("10005", "111111", "", true));
+                Assert.False(login.HasError, login.ErrorInfo);
+                var swap = (SwapUser)CoreGlobal.Global.SwapUser;
+                return (Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap))),
+                    Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap) { UserToken = "none" })));
+            });
+
+            Assert.False(unsplit.HasError, unsplit.ErrorInfo);
+            Assert.Empty(unsplit.Result);
+            Assert.True(stranger.HasError);
+        }
+
+        // AddContractViewModel as it opens (OTCSwapService.InitialBankCardInfos): the bank cards of the OTC swap
+        // user's client, as the stand-in's data file keeps them.
+        [Fact]
+        public void TheAddContractDialogReadsTheClientsBankCards()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var cards = Infrastructure.TradeDataTests.Run(() =>
+            {
+                try
+                {
+                    var login = Infrastructure.TradeDataTests.Answer(LoginHelper.OTCSwapLogin("10005", "111111"));
+                    Assert.False(login.HasError, login.ErrorInfo);
+                    return Infrastructure.TradeDataTests.Answer(new OTCSwapService().InitialBankCardInfos());
+                }
+                finally
+                {
+                    CoreGlobal.Global.SecuUser = secu;
+                }
+            });
+
+            var card = Assert.Single(cards);
+            Assert.Equal(("6222000010005", "示例银行营业部"), (card.BankAccount, card.BankBranchName));
+        }
+    }
+}
