@@ -772,6 +772,8 @@ namespace Bribebex.TradeApi
         Task<Reply<BondTradeBtjrealtimeQryResponse>> BondTradeBtjrealtimeQry(BondTradeBtjrealtimeQryRequest request);
         Task<Reply<RefApplyCompactQryResponse>> QueryRefApplyCompact(RefApplyCompactQryRequest request);
         Task<Reply<RefApplyExtResponse>> RefRefApplyExt(RefApplyExtRequest request);
+        /// <summary>The apply contract's extension, sent with the contract's number and read back with the extension's.</summary>
+        Task<Reply<RefApplyExtResponse>> RefApplyExt(RefApplyExtRequest request);
         Task<Reply<RefLendCompactQryResponse>> QueryRefLendCompact(RefLendCompactQryRequest request);
         Task<Reply<RefExtConfirmResponse>> RefExtConfirm(RefExtConfirmRequest request);
         Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request);

@@ -259,6 +259,7 @@ namespace Bribebex.TradeApi
         public Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request) => PTrade.RefAdvanceReport(request);
         public Task<Reply<RefExtConfirmResponse>> RefExtConfirm(RefExtConfirmRequest request) => PTrade.RefExtConfirm(request);
         public Task<Reply<RefApplyExtResponse>> RefRefApplyExt(RefApplyExtRequest request) => PTrade.RefRefApplyExt(request);
+        public Task<Reply<RefApplyExtResponse>> RefApplyExt(RefApplyExtRequest request) => PTrade.RefApplyExt(request);
         public Task<Reply<EntrustResponse>> SecuBprBpnEntrust(SecuBprEntrustRequest request) => PTrade.SecuBprBpnEntrust(request);
         public Task<Reply<EntrustResponse>> ThirdBoardEntrust(EntrustRequest request) => PTrade.ThirdBoardEntrust(request);
         public Task<Reply<SchemeForceCancelResponse>> SchemeForceCancel(SchemeForceCancelRequest request) => PTrade.SchemeForceCancel(request);

@@ -53,7 +53,7 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
                     var request = new RefApplyExtRequest(CreUser) { CashcompactId = CompactInfo.CashcompactId };
                     // Awaited on the caller's context, so the message boxes and the refresh below
                     // run on the UI thread.
-                    var reply = await CreUser.Api.RefRefApplyExt(request);
+                    var reply = await CreUser.Api.RefApplyExt(request);
                     if (reply.HasError)
                     {
                         MessageBox.Error(reply.ErrorInfo,"费用");

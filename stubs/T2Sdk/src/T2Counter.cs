@@ -208,6 +208,7 @@ namespace T2Sdk
             AddOTCFunctions();
             AddBorrowSecuFunctions();
             AddOptionCombFunctions();
+            AddRefinancingFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
