@@ -12,7 +12,7 @@ namespace T2Sdk
     /// <summary>A code the counter trades: its exchange type, name and last price.</summary>
     public sealed class T2Code
     {
-        /// <summary>The data file's section: codes (stocks), options or futures.</summary>
+        /// <summary>The data file's section: codes (stocks), options, futures or otc (OTC funds, their fund company under ExchangeType).</summary>
         public string Code, ExchangeType, Name, Kind;
         public double LastPrice;
         /// <summary>The units of one lot (an option's or a futures contract's multiplier).</summary>
@@ -84,6 +84,8 @@ namespace T2Sdk
         public readonly List<string> Notices = new List<string>();
         /// <summary>The account's other lines of the data file (its banks, credit lists and meetings), by key, which the functions that answer from them read.</summary>
         public readonly Dictionary<string, string> Lines = new Dictionary<string, string>();
+        /// <summary>The bank cards of the account's client (the data file's bank_cards: account, name, branch and big-payment number of each).</summary>
+        public readonly List<string[]> BankCards = new List<string[]>();
 
         /// <summary>The asset property a login of this kind of account answers.</summary>
         public char AssetProp => Kind == "credit" ? '7' : Kind == "option" ? 'B' : Kind == "futures" ? 'F' : '0';
@@ -157,7 +159,7 @@ namespace T2Sdk
         public const int ErrorNoCode = 1008;
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
-        private static readonly string[] CodeSections = { "codes", "options", "futures" };
+        private static readonly string[] CodeSections = { "codes", "options", "futures", "otc" };
 
         private readonly Dictionary<int, Func<T2Request, IEnumerable<T2Row>>> functions = new Dictionary<int, Func<T2Request, IEnumerable<T2Row>>>();
         private readonly Dictionary<string, T2Account> accounts = new Dictionary<string, T2Account>();
@@ -165,10 +167,11 @@ namespace T2Sdk
         private int lastNo;
         private int lastSerialNo;
 
-        /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options] and [futures] of
-        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code),
+        /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
+        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
-        /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, and menu.&lt;group&gt; = ids).</summary>
+        /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
+        /// and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
         {
             string section = null;
@@ -185,6 +188,8 @@ namespace T2Sdk
                 if (section == null || line.StartsWith(";") || equals <= 0) continue;
                 string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
                 if (CodeSections.Contains(section) && key.StartsWith("margin.")) Code(key.Substring(7)).Margin = Number(value);
+                else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
+                else if (section == "codes" && key.StartsWith("intention.")) intentionRates[key.Substring(10)] = Standards(value);
                 else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
@@ -212,6 +217,10 @@ namespace T2Sdk
             AddBondFunctions(file);
             AddMarginQueryFunctions();
             AddAccountFunctions();
+            AddOTCFunctions();
+            AddBorrowSecuFunctions();
+            AddOptionCombFunctions();
+            AddRefinancingFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
@@ -281,6 +290,7 @@ namespace T2Sdk
                 case "balance": account.Balance = Number(value); break;
                 case "quota": account.Quota = Number(value); break;
                 case "notice": account.Notices.Add(value); break;
+                case "bank_cards": account.BankCards.AddRange(items); break;
                 case "stock_accounts":
                     foreach (var item in items) account.StockAccounts[item[0]] = item[1];
                     break;
