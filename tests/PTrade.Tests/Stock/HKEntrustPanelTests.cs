@@ -7,6 +7,7 @@ using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using PTrade.Tests.Login;
 using PTrade.Tests.PTradeCore;
+using static PTrade.Tests.TradeApi.OrderReturnsTests;
 using Xunit;
 
 namespace PTrade.Tests.Stock
@@ -19,10 +20,6 @@ namespace PTrade.Tests.Stock
     // the open rows (SecuUser.BatchWithdraw).
     public class HKEntrustPanelTests
     {
-        private static string Number(string key) => key.Split('&', ':')[0];
-
-        private static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 10000), what);
-
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

@@ -15,22 +15,12 @@ namespace PTrade.Tests.Swap
         [Fact]
         public void TheOTCSwapUnderlyingCodesAreReadIntoTheServiceByCode()
         {
-            var secu = Login.LoginTests.LogIn();
-            var codes = Infrastructure.TradeDataTests.Run(() =>
+            var codes = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
             {
-                try
-                {
-                    var login = Infrastructure.TradeDataTests.Answer(LoginHelper.OTCSwapLogin("10005", "111111"));
-                    Assert.False(login.HasError, login.ErrorInfo);
-                    var service = new OTCSwapService();
-                    service.GetUnderlyCodeInfos();
-                    Assert.True(System.Threading.SpinWait.SpinUntil(() => service.UnderlyCodeDictionary.Count >= 2, 20000), "no codes");
-                    return service.UnderlyCodeDictionary;
-                }
-                finally
-                {
-                    CoreGlobal.Global.SecuUser = secu;
-                }
+                var service = new OTCSwapService();
+                service.GetUnderlyCodeInfos();
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => service.UnderlyCodeDictionary.Count >= 2, 20000), "no codes");
+                return service.UnderlyCodeDictionary;
             });
 
             Assert.Equal(('1', "沪市示例"), (codes["600000"].OptExchangeType, codes["600000"].OptUnderlyName));
@@ -42,35 +32,26 @@ namespace PTrade.Tests.Swap
         [Fact]
         public void OTCSwapAskPricesAreKeptAndListedAndOneOfAmountZeroIsRefused()
         {
-            var secu = Login.LoginTests.LogIn();
-            Infrastructure.TradeDataTests.Run(() =>
+            OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
             {
-                try
+                var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
+                int today = int.Parse(System.DateTime.Now.ToString("yyyyMMdd"));
+                string Ask(char exchangeType, string code, double amount)
                 {
-                    Assert.False(Infrastructure.TradeDataTests.Answer(LoginHelper.OTCSwapLogin("10005", "111111")).HasError);
-                    var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
-                    int today = int.Parse(System.DateTime.Now.ToString("yyyyMMdd"));
-                    string Ask(char exchangeType, string code, double amount)
+                    var reply = Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapAskPriceApply(new OTCSwapAskPriceApplyRequest(user)
                     {
-                        var reply = Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapAskPriceApply(new OTCSwapAskPriceApplyRequest(user)
-                        {
-                            OptExchangeType = exchangeType, OptUnderlyCode = code, OccurBalance = 100000, OccurAmount = amount, EquityPosition = OTCSwapService.Instance.InitialEquityPositions()[0].Key[0], BeginDate = today, EndDate = today
-                        }));
-                        return reply.HasError ? null : reply.Response.OptquoteNo;
-                    }
-                    Assert.Null(Ask('1', "600000", 0));
-                    string first = Ask('1', "600000", 5000), second = Ask('2', "000001", 3000);
+                        OptExchangeType = exchangeType, OptUnderlyCode = code, OccurBalance = 100000, OccurAmount = amount, EquityPosition = OTCSwapService.Instance.InitialEquityPositions()[0].Key[0], BeginDate = today, EndDate = today
+                    }));
+                    return reply.HasError ? null : reply.Response.OptquoteNo;
+                }
+                Assert.Null(Ask('1', "600000", 0));
+                string first = Ask('1', "600000", 5000), second = Ask('2', "000001", 3000);
 
-                    var service = new OTCSwapService();
-                    Assert.Null(Infrastructure.TradeDataTests.Answer(service.RefreshAskPriceInfos(today, today).ContinueWith(t => t.Exception)));
-                    var listed = service.AskPriceInfos.Where(a => a.OptquoteNo == first || a.OptquoteNo == second).Select(a => (a.OptUnderlyCode, a.OccurAmount, a.OptquoteStatus)).ToList();
-                    Assert.Equal(new[] { ("600000", 5000.0, '0'), ("000001", 3000.0, '0') }, listed);
-                    return 0;
-                }
-                finally
-                {
-                    CoreGlobal.Global.SecuUser = secu;
-                }
+                var service = new OTCSwapService();
+                Assert.Null(Infrastructure.TradeDataTests.Answer(service.RefreshAskPriceInfos(today, today).ContinueWith(t => t.Exception)));
+                var listed = service.AskPriceInfos.Where(a => a.OptquoteNo == first || a.OptquoteNo == second).Select(a => (a.OptUnderlyCode, a.OccurAmount, a.OptquoteStatus)).ToList();
+                Assert.Equal(new[] { ("600000", 5000.0, '0'), ("000001", 3000.0, '0') }, listed);
+                return 0;
             });
         }
     }

@@ -37,19 +37,9 @@ namespace PTrade.Tests.Swap
         [Fact]
         public void TheAddContractDialogReadsTheClientsBankCards()
         {
-            var secu = Login.LoginTests.LogIn();
-            var cards = Infrastructure.TradeDataTests.Run(() =>
+            var cards = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
             {
-                try
-                {
-                    var login = Infrastructure.TradeDataTests.Answer(LoginHelper.OTCSwapLogin("10005", "111111"));
-                    Assert.False(login.HasError, login.ErrorInfo);
-                    return Infrastructure.TradeDataTests.Answer(new OTCSwapService().InitialBankCardInfos());
-                }
-                finally
-                {
-                    CoreGlobal.Global.SecuUser = secu;
-                }
+                return Infrastructure.TradeDataTests.Answer(new OTCSwapService().InitialBankCardInfos());
             });
 
             var card = Assert.Single(cards);

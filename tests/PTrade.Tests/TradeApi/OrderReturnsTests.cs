@@ -16,9 +16,10 @@ namespace PTrade.Tests.TradeApi
     // OptionTradeData, SwapTradeData), on the shipped settings and with PTrade on.
     public class OrderReturnsTests
     {
-        private static string Number(string key) => key.Split('&', ':')[0];
+        /// <summary>An order's number, without the exchange or other parts of the key its list keeps it under.</summary>
+        internal static string Number(string key) => key.Split('&', ':')[0];
 
-        private static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 10000), what);
+        internal static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 10000), what);
 
         // A booked buy holds its cost back from the funds; a buy that fills shows filled and not
         // cancellable, with its deal, and the funds and holdings refresh; a cancelled open buy shows

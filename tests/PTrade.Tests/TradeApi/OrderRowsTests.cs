@@ -5,6 +5,7 @@ using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using PTrade.Tests.Login;
 using Xunit;
+using static PTrade.Tests.TradeApi.OrderReturnsTests;
 
 namespace PTrade.Tests.TradeApi
 {
@@ -16,8 +17,6 @@ namespace PTrade.Tests.TradeApi
     // for cancel and an open one is cancelled through it.
     public class OrderRowsTests
     {
-        private static string Number(string key) => key.Split('&', ':')[0];
-
         // The rows of a list that stand for each order, by the counter's number.
         private static List<List<T>> Rows<T>(IDictionary<string, T> list, IEnumerable<string> orders) =>
             orders.Select(o => list.Where(r => Number(r.Key) == Number(o)).Select(r => r.Value).ToList()).ToList();
