@@ -444,9 +444,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
                 var response_str = jo.GetValue(ApiStatus.Result).ToString();
                 
-                // The server returns a bare array under result. Wrapping it as {"Items": [...]}
-                // lets it deserialize into QuantizationStrategyInfo through its Items member.
-                response_str = "{\"Items\":" + response_str + "}";
+                // The server returns a bare array under result. Wrapping it as
+                // {"custom_strategy_list": [...]} lets it deserialize into QuantizationStrategyInfo,
+                // whose list its callers read.
+                response_str = "{\"custom_strategy_list\":" + response_str + "}";
 
                 // Success is set without reading the reply's errorNo or errorInfo, so only HTTP
                 // status, empty content or an exception can yield a failure here.
