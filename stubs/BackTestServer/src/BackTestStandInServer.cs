@@ -1,10 +1,12 @@
-// Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy) and the BRINOLIA
-// engine (/v1/strategy/, and its back-tests: BrinoliaBacktests.cs), and for the quant server: its login
-// (QuantLogin.cs), trade resources (QuantTrades.cs), trade-template parameters (TradeTemplates.cs) and
-// strategy-mall resources (StrategyMall.cs) and quote download (QuoteDownload.cs, from the quote data
-// beside it): listens on this machine, keeps the strategies, trades and template rows that clients
-// create, and lists, reads, updates and deletes them; it runs no strategy code or trade, and other
-// resources answer 404. A request that fails ends only itself.
+// Stand-in for the back-test servers of the SELDERIA engine (/strategy/addStrategy, and its factor
+// categories and demo strategy: SelderiaCategories.cs) and the BRINOLIA engine (/v1/strategy/, and its
+// back-tests and K-lines: BrinoliaBacktests.cs), and for the quant server: its login (QuantLogin.cs), trade
+// resources (QuantTrades.cs) and trade runs (QuantTradeRuns.cs), strategies (QuantStrategies.cs), session
+// resources (QuantSession.cs), trade-template parameters (TradeTemplates.cs), strategy-mall resources
+// (StrategyMall.cs) and quote download (QuoteDownload.cs, from the quote data beside it): listens on this
+// machine, keeps the strategies, categories, trades and template rows that clients create, and lists,
+// reads, updates and deletes them; it runs no strategy code or trade, and other resources answer 404. A
+// request that fails ends only itself.
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -54,15 +56,24 @@ namespace BackTestServer
                 AnswerDownload(context, path.Substring(QuoteResource.Length));
                 return;
             }
+            var quantUser = request.Cookies["user_id"]?.Value;
+            if (path == UploadResource)
+            {
+                Reply(context, 200, AnswerUpload(request, quantUser));
+                return;
+            }
             var form = ReadForm(request);
             var resource = strategies.Keys.FirstOrDefault(k => path == k || path.StartsWith(k + "/"));
             var status = 200;
             JObject reply;
+            var user = request.Cookies["quaberix_user_id"] ?? request.Cookies["user_id"];
             if (resource == null)
             {
                 lock (strategies)
                 {
-                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, Fields(form)) ?? AnswerTemplate(path, Fields(form)) ?? AnswerMall(path, form) ?? AnswerBacktest(path, Fields(form));
+                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, Fields(form)) ?? AnswerRun(path, form) ?? AnswerStrategies(path, Fields(form))
+                        ?? AnswerSession(path, form, quantUser) ?? AnswerTemplate(path, Fields(form)) ?? AnswerMall(path, form) ?? AnswerBacktest(path, Fields(form))
+                        ?? AnswerSelderia(path, request.HttpMethod, form, user?.Value);
                 }
                 if (reply == null)
                 {
@@ -72,7 +83,6 @@ namespace BackTestServer
             }
             else
             {
-                var user = request.Cookies["quaberix_user_id"] ?? request.Cookies["user_id"];
                 lock (strategies)
                 {
                     reply = Answer(resource, path.Substring(resource.Length).Trim('/'), request.HttpMethod, Fields(form), user?.Value);
@@ -97,7 +107,13 @@ namespace BackTestServer
                     if (!string.IsNullOrEmpty(id))
                         return found == null ? NotFound(id) : Ok(single, found);
                     var business = (string)fields["biz_type"];
-                    return Ok(many, new JArray(list.Where(s => business == null || (string)s["business_type"] == business)));
+                    var listed = Ok(many, new JArray(list.Where(s => business == null || (string)s["business_type"] == business)));
+                    // The BRINOLIA client's new strategy (CreateNewStrategy) asks the same list and reads beside it a
+                    // demo to copy, of the business type asked (the service's default when none is), which it saves.
+                    if (resource == BrinoliaResource)
+                        listed[single] = new JObject { { "strategy_name", "" }, { "content", "def init(context):\n    pass\n" }, { "benchmark", "000300.SH" },
+                            { "start_date", "2017-01-01" }, { "end_date", "2017-12-31" }, { "business_type", business ?? "沪深" }, { "is_demo", true } };
+                    return listed;
                 case "POST":
                     fields["strategy_id"] = (++lastId).ToString(CultureInfo.InvariantCulture);
                     fields["user_id"] = user;

@@ -1,6 +1,9 @@
 // Stand-in for the quant server's trade resources that the quant screens' request client calls
-// (/add/trade, /query/templateaccount/trades, /modify/templateaccount/name, /delete/trade): keeps
-// the trades that clients add and lists, renames and deletes them; it runs no trade.
+// (/add/trade, /query/templateaccount/trades, /modify/templateaccount/name, /delete/trade) and the quant
+// trade tool's refresh (/query/templateaccount/tradesex: a user's trades, each with the strategy it was
+// added on; /query/trade/strategyex: a trade's strategy, from the kept strategies of QuantStrategies.cs):
+// keeps the trades that clients add (running from the start, with a log line that says so: QuantTradeRuns.cs)
+// and lists, renames and deletes them; it runs no trade.
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -18,6 +21,7 @@ namespace BackTestServer
         {
             var id = (string)fields["id"];
             var found = trades.FirstOrDefault(t => (string)t["id"] == id);
+            var type = (string)fields["strategy_type"];
             switch (path)
             {
                 case "add/trade":
@@ -28,15 +32,22 @@ namespace BackTestServer
                     {
                         { "id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "name", name }, { "type", fields["type"] },
                         { "backtestContentId", id }, { "business_type", fields["business_type"] },
-                        { "frequency", fields["frequency"] }, { "status", 0 },
-                        { "startTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) }
+                        { "frequency", fields["frequency"] }, { "status", Running },
+                        { "startTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) }, { "user_id", fields["user_id"] }
                     };
                     trades.Add(trade);
+                    Log(trade, "新建交易 " + name);
                     return State("success", "backtestId", (string)trade["id"]);
                 case "query/templateaccount/trades":
-                    var type = (string)fields["strategy_type"];
-                    return new JObject { { "error_no", 0 }, { "error_info", "" },
-                        { "data", new JObject { { "trade_info", new JArray(trades.Where(t => type == null || (string)t["business_type"] == type)) } } } };
+                    return Data(new JObject { { "trade_info", new JArray(trades.Where(t => type == null || (string)t["business_type"] == type)) } });
+                case "query/templateaccount/tradesex":
+                    var user = (string)fields["user_id"];
+                    return Data(new JObject { { "trade_info", new JArray(trades.Where(t => (user == null || (string)t["user_id"] == user)
+                        && (type == null || (string)t["business_type"] == type)).Select(t => { var listed = (JObject)t.DeepClone(); listed["strategy"] = TradeStrategy(t); return listed; })) } });
+                case "query/trade/strategyex":
+                    var traded = trades.FirstOrDefault(t => (string)t["id"] == (string)fields["trade_id"]);
+                    var strategy = traded == null ? null : TradeStrategy(traded);
+                    return strategy == null ? Refused("no strategy of trade " + fields["trade_id"]) : Data(strategy);
                 case "modify/templateaccount/name":
                     if (found == null)
                         return State("failed", "message", "no trade with id " + id);
@@ -46,12 +57,22 @@ namespace BackTestServer
                     if (found == null)
                         return State("failed", "id", id);
                     trades.Remove(found);
+                    tradeLogs.Remove(id);
                     return State("success", "id", id);
                 default:
                     return null;
             }
         }
 
+        /// <summary>The kept strategy that a trade was added on, or null.</summary>
+        private JObject TradeStrategy(JObject trade) => quantStrategies.FirstOrDefault(s => (string)s["id"] == (string)trade["backtestContentId"]);
+
         private static JObject State(string state, string name, string value) => new JObject { { "state", state }, { name, value } };
+
+        /// <summary>A quant reply with its data, as the request client reads a result.</summary>
+        private static JObject Data(JToken data) => new JObject { { "error_no", 0 }, { "error_info", "" }, { "data", data } };
+
+        /// <summary>A refused quant request: its reason, and no data.</summary>
+        private static JObject Refused(string info) => new JObject { { "error_no", 1 }, { "error_info", info }, { "data", null } };
     }
 }

@@ -1,10 +1,11 @@
 // Stand-in for the strategy-mall resources that 025's quant request client (QuantizationHttpRequestApi)
-// sends when the mall's trade screen starts, watches and stops its strategy: the mall strategy's
-// parameters (and the entrust panel's query of those last saved for a strategy), the trade-template
-// strategy, the template's trade status and the trade stop. Their paths, form fields and reply fields are the tokens that the client's hidden lookups give at run time: the
-// stand-in asks the same lookups for them (it decodes none). It keeps the parameters it is sent, numbers
-// the template strategies, and answers the status of a user's newest trade (add/trade, QuantTrades.cs):
-// 监控 while it runs, 启用 when there is none or it was stopped, the words the trade screen compares.
+// sends when the mall's trade screen starts and watches its strategy: the mall strategy's parameters (and
+// the entrust panel's query of those last saved for a strategy), the trade-template strategy and the
+// template's trade status (its stop is the trade stop of QuantTradeRuns.cs). Their paths, form fields and
+// reply fields are the tokens that the client's hidden lookups give at run time: the stand-in asks the same
+// lookups for them (it decodes none). It keeps the parameters it is sent, numbers the template strategies,
+// and answers the status of a user's newest trade (add/trade, QuantTrades.cs): 监控 while it runs, 启用
+// when there is none or it was stopped, the words the trade screen compares.
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -17,7 +18,6 @@ namespace BackTestServer
     public sealed partial class BackTestStandInServer
     {
         private readonly List<NameValueCollection> mallParams = new List<NameValueCollection>();
-        private readonly HashSet<string> stoppedTrades = new HashSet<string>();
 
         /// <summary>The reply to a strategy-mall resource, or null when the path is none of them.</summary>
         private JObject AnswerMall(string path, NameValueCollection form)
@@ -46,15 +46,10 @@ namespace BackTestServer
             if (path == Hidden("Models.StringTable", "Get", 63780))
             {
                 var trade = trades.LastOrDefault(t => (string)t["type"] == form[Hidden("Models.StringTable", "Get", 58224)]);
-                if (trade == null || stoppedTrades.Contains((string)trade["id"]))
+                if (trade == null || (int)trade["status"] == Stopped)
                     return TemplateReply(new JProperty(Hidden("Models.StringTable", "Get", 63836), "启用"));
                 return TemplateReply(new JProperty(Hidden("Models.StringTable", "Get", 63836), "监控"),
                     new JProperty(Hidden("Models.StringTable", "Get", 31576), trade["id"]), new JProperty(Hidden("Models.StringTable", "Get", 63864), trade["name"]));
-            }
-            if (path == Hidden("xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp", "a8rfpDLGCW", 58888))
-            {
-                var id = form[Hidden("xxDindL9yTj23qUEGo.AoZFqLXV6M1hlBHlcp", "a8rfpDLGCW", 57808)];
-                return State(trades.Any(t => (string)t["id"] == id) && stoppedTrades.Add(id) ? "success" : "failed", "message", id);
             }
             return null;
         }
@@ -63,11 +58,11 @@ namespace BackTestServer
         private static JObject TemplateReply(params JProperty[] fields) =>
             new JObject(new object[] { new JProperty(Hidden("Models.StringTable", "Get", 57442), 0), new JProperty(Hidden("Models.StringTable", "Get", 57462), "") }.Concat(fields));
 
-        /// <summary>What one of the quant client's hidden lookups gives for a key (a class of Bribebex.PTrade.Quantization).</summary>
-        private static string Hidden(string lookup, string method, int key)
+        /// <summary>What one of a client's hidden lookups gives for a key (a class of the assembly, by default Bribebex.PTrade.Quantization).</summary>
+        private static string Hidden(string lookup, string method, int key, string assembly = "Bribebex.PTrade.Quantization")
         {
             var name = lookup.StartsWith("Models.") ? "Bribebex.PTrade.Quantization." + lookup : lookup;
-            var type = Assembly.Load("Bribebex.PTrade.Quantization").GetType(name, true);
+            var type = Assembly.Load(assembly).GetType(name, true);
             return (string)type.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, new object[] { key });
         }
     }

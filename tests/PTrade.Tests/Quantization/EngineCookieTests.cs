@@ -34,6 +34,8 @@ namespace PTrade.Tests.Quantization
             finally
             {
                 Authentication.Instance.Credential = before;
+                // Back to the host that the program's configuration ships, which the back-test tool's tests use.
+                QuaberixContext.SetConfig(HostSetting, null);
             }
         }
     }

@@ -79,7 +79,7 @@ namespace PTrade.Tests.Quantization
                     Assert.Equal((int)ApiError.ResponseException, api.DeleteTrade("99").ErrorNo);
 
                     // A resource the server lacks gives the HTTP error and its status.
-                    var missing = api.QueryTradeStrategyByTradeId("1");
+                    var missing = api.ZALBELIXTemplateParamsQuery("stock", "trade", "all");
                     Assert.Equal(-1, missing.ErrorNo);
                     Assert.Equal(ApiStatus.HttpStatus + "404", missing.ErrorInfo);
                     return 0;

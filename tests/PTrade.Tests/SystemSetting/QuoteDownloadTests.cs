@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,9 +12,9 @@ using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PTrade.Tests.BackTesting;
 using PTrade.Tests.Login;
 using PTrade.Tests.PTradeCore;
+using PTrade.Tests.Quantization;
 using QUABERIX.Common.Models;
 using Xunit;
 
@@ -33,7 +32,6 @@ namespace PTrade.Tests.SystemSetting
         [Fact]
         public void AManualDownloadOfAMarketAndAKLineTypeWritesAndUnpacksItsFilesAndAnEmptyChoiceIsRefused()
         {
-            Assert.NotNull(ShippedBackTestServer.Server);
             var global = CoreGlobal.Global;
             var markets = global.SystemConfig.GetItem(string.Format(QtDownloadConstants.Varieties, QtDownloadConstants.SHFE)).Items;
             var kLineTypes = global.SystemConfig.GetItem(string.Format(QtDownloadConstants.KLineTypes, QtDownloadConstants.SHFE)).Items;
@@ -42,26 +40,8 @@ namespace PTrade.Tests.SystemSetting
             var market = markets.Single(m => m.GetAttribute("marketCode") == "XSHG");
             Assert.Contains(kLineTypes, k => k.Key == "Minute1");
 
-            // The quant login that the shell's start runs for the user (QuantizationLoginHelper.AutoLogin: an
-            // auto-login to the shipped quant servers), made afresh, as the helper's runs once a process;
-            // QtServerVaild checks its server and user token.
-            var user = LoginTests.LogIn();
-            global.SecuUser = user;
-            var events = new EventAggregator();
-            var logins = new BlockingCollection<QuantizationLoginMessage>();
-            events.GetEvent<PubSubEvent<QuantizationLoginMessage>>().Subscribe(logins.Add);
-            var before = IoC.GetInstance;
-            IoC.GetInstance = (service, key) => service == typeof(IGlobal) ? global : service == typeof(IEventAggregator) ? events : before(service, key);
-            try
-            {
-                var servers = global.SystemConfig.GetItem(QuantizationLoginHelper.QUANTIZATION_SERVER).Items.Select(i => new QuantServerInfo { ServerAddress = i.Value }).ToList();
-                new QuantizationAutoLogin(servers, false, false).StartUpAutoLogin(user.FundAccount, user.Password);
-                Assert.True(logins.TryTake(out var login, 30000) && login.IsLogin, "no quant login");
-            }
-            finally
-            {
-                IoC.GetInstance = before;
-            }
+            // The quant login that the shell's start runs for the user; QtServerVaild checks its server and user token.
+            var user = QuantSession.LogIn();
             var context = global.QuantizationContext;
             Assert.False(string.IsNullOrEmpty(context.UserToken));
 

@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using Bribebex.PTrade.Quantization.HttpRequest;
+using PTrade.Tests.PTradeCore;
+using Xunit;
+using QuantizationStatic = Bribebex.PTrade.Quantization.QuantizationStatic;
+
+namespace PTrade.Tests.Quantization
+{
+    // The quant trade tool (025's QuantizationTradeViewModel: the list and buttons of QuantizationTradeInfoViewModel,
+    // the log of QuantizationTradeMainViewModel, the charts and the quant settings page, WPF view models that Mono
+    // cannot make) after the quant login to the shipped quant server, the back-test stand-in, through the request
+    // client that the quant statics give the screens.
+    [Collection("Back-test servers")]
+    public class QuantizationTradeToolTests
+    {
+        /// <summary>The upload button (OnUpLoad): a strategy file, kept as a strategy that the add dialog lists.</summary>
+        private static QuantizationStrategy Upload(IHttpRequestApi api, string code)
+        {
+            var file = Path.Combine(Path.GetTempPath(), "均线" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".yolsp");
+            File.WriteAllText(file, code);
+            Assert.Equal(0, api.UpLoadStrategyFile("/platform/users/file", file).ErrorNo);
+            return api.QueryStrategyInfos(QuantizationStatic.UserName).Result.custom_strategy_list.Single(s => s.name == Path.GetFileNameWithoutExtension(file));
+        }
+
+        [Fact]
+        public void ATradeAddedFromTheToolIsStartedPausedListedAndLoggedAndAnUnknownTradeIsRefused()
+        {
+            var api = QuantSession.Api();
+            var strategy = Upload(api, "def initialize(context):\n    pass\n");
+
+            // The add dialog's request (AddQuantizationTradeViewModel.AddTrade), then the row's start button (OnStarted).
+            var added = api.AddTrade("均线交易", null, strategy.id, "live", strategy.frequency, null, null, strategy.business_mode, null, "0", "0", "12:00:00");
+            Assert.Equal(ApiStatus.Ok, added.Status);
+            var id = added.Message;
+            Assert.Equal(ApiStatus.Ok, api.StartTrade(id).Status);
+
+            // The refresh (OnRefresh) lists the trade running (status 0) with its strategy, whose code the selection reads.
+            Func<QuantizationTradeInfo> listed = () => api.QueryTradeInfosEx(string.Empty).Result.trade_info.Single(t => t.id == id);
+            Assert.Equal(0, listed().status);
+            Assert.Equal(strategy.name, listed().strategy.name);
+            Assert.Equal("def initialize(context):\n    pass\n", api.QueryTradeStrategyByTradeId(id).Result.content);
+
+            // The pause button (OnPaused): listed paused (4).
+            Assert.Equal(ApiStatus.Ok, api.PauseTrade(id).Status);
+            Assert.Equal(4, listed().status);
+
+            // The log page (CheckLogData): today's lines from the offset asked, none past their end.
+            var today = DateTime.Today.ToString("yyyyMMdd");
+            var log = api.QueryTradeLog(id, 0, today).Result;
+            Assert.Equal(new[] { "新建交易 均线交易", "启动交易", "暂停交易" }, log.logArr.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Substring(20)));
+            Assert.Equal("", api.QueryTradeLog(id, log.offset, today).Result.logArr);
+
+            // The charts' result and statistics: today's point of a trade that runs no strategy.
+            var result = api.QueryTradeResult(id, 0).Result;
+            Assert.Equal(1, result.count);
+            Assert.Equal(DateTime.Today, new DateTime(2022, 1, 1).AddMilliseconds(result.result.benchmark.time.Single().Value));
+            Assert.Equal(0.0, api.QueryTradeStat(id, 0).Result.stat.alpha.value.Single().Value);
+
+            // A start of a trade that the server does not keep is refused.
+            Assert.Equal(ApiStatus.Fail, api.StartTrade("no-such-trade").Status);
+        }
+
+        [Fact]
+        public void TheRestartLogsTheCreditAccountInAndAddsTheTradeAgainOnItsStrategy()
+        {
+            var api = QuantSession.Api();
+            // The quant start-up read the server's client configuration (the add dialog's rebuild option).
+            Assert.True(QuantizationStatic.ClientConfig.EnableTradeRebuild);
+            var strategy = Upload(api, "def initialize(context):\n    pass\n");
+            var id = api.AddTrade("融资交易", null, strategy.id, "dev3", null, null, null, null).Message;
+
+            // OnReStarted of a credit trade: the credit login (refused without a password), the strategy of the
+            // trade among the user's, its stop and deletion, and the trade added again on it.
+            Assert.NotEqual(0, api.OtherLogin("10002", "", null, "创建策略").ErrorNo);
+            Assert.Equal(0, api.OtherLogin("10002", "111111", null, "创建策略").ErrorNo);
+            Assert.Contains(api.QueryStrategyInfos(QuantizationStatic.UserName).Result.custom_strategy_list, s => s.id == strategy.id);
+            Assert.Equal(ApiStatus.Ok, api.StopTrade(id).Status);
+            Assert.Equal(0, api.DeleteTrade(id).ErrorNo);
+            var again = api.AddTrade("融资交易", null, strategy.id, "dev3", null, null, null, null, null, "0", "0", null);
+            Assert.Equal(ApiStatus.Ok, again.Status);
+            Assert.Equal(strategy.name, api.QueryTradeInfosEx(string.Empty).Result.trade_info.Single(t => t.id == again.Message).strategy.name);
+        }
+
+        [Fact]
+        public void TheSettingsPagesRestartClosesTheResearchEnvironmentAndAClosedOneIsRefused()
+        {
+            var api = QuantSession.Api();
+            // The restart button (OnRestart) closes the environment. Its open (OpenEnvironment) formats its hidden
+            // path, a token with braces, which throws before anything is sent: the environment stays closed.
+            Assert.Equal(0, api.CloseEnvironment().ErrorNo);
+            Assert.NotEqual(0, api.CloseEnvironment().ErrorNo);
+        }
+    }
+}
