@@ -1,8 +1,12 @@
 // Stand-in for the information server: listens on this machine, hands out a hash key and a token to the
 // clients it knows (the token code is checked as HMAC-SHA256 of "id:secret" under the hash value), keeps
 // the news, reports, announcements and flash items that are published to it, and answers each query from
-// them: by product code, newest first, page by page. Also a program: InformationServer.exe [configuration
-// file] listens where the adapter configuration's domain points and knows its client_id and client_secret.
+// them: by product code, newest first, page by page. It keeps too the fund flows published to it, a code's
+// day at a time (each day's super, large, medium and little order groups, their money in and out), and
+// answers the fund-flow chart's tick snapshot (/uniquex/v1/fundFlow/tickSnapshot) with the code's newest
+// days (the oldest with direction=asc), as many as dataCount asks, in date order. Also a program:
+// InformationServer.exe [configuration file] listens where the adapter configuration's domain points and
+// knows its client_id and client_secret.
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -26,6 +30,7 @@ namespace InformationServer
         private readonly Dictionary<string, string> hashKeys = new Dictionary<string, string>();
         private readonly HashSet<string> tokens = new HashSet<string>();
         private readonly List<Item> items = new List<Item>();
+        private readonly Dictionary<string, SortedDictionary<int, Dictionary<string, object>>> fundFlows = new Dictionary<string, SortedDictionary<int, Dictionary<string, object>>>();
         private int lastId;
 
         /// <summary>Listens on the loopback address; port 0 takes a free port.</summary>
@@ -122,6 +127,20 @@ namespace InformationServer
             });
         }
 
+        /// <summary>
+        /// A day's fund flow of one order group (super, large, medium or little) of a code as the chart asks for
+        /// it ("600570.XSHG"): the amounts and turnovers in and out; it replaces what that day's group held.
+        /// </summary>
+        public void PublishFundFlow(string gilCode, int date, string group, long amountIn, long turnoverIn, long amountOut, long turnoverOut)
+        {
+            lock (items)
+            {
+                if (!fundFlows.TryGetValue(gilCode, out var days)) fundFlows[gilCode] = days = new SortedDictionary<int, Dictionary<string, object>>();
+                if (!days.TryGetValue(date, out var day)) days[date] = day = new Dictionary<string, object> { { "date", date } };
+                day[group + "_grp"] = new Dictionary<string, long> { { "amount_in", amountIn }, { "turnover_in", turnoverIn }, { "amount_out", amountOut }, { "turnover_out", turnoverOut } };
+            }
+        }
+
         private void Add(string kind, string key, DateTime published, Func<string, Dictionary<string, object>> make)
         {
             lock (items) items.Add(new Item { Kind = kind, Key = key, Published = published, Fields = make((++lastId).ToString()) });
@@ -178,6 +197,17 @@ namespace InformationServer
             {
                 status = 401;
                 return new { error = "invalid_token" };
+            }
+            if (path == "/uniquex/v1/fundFlow/tickSnapshot")
+            {
+                string gilCode = query["gilCode"];
+                if (string.IsNullOrEmpty(gilCode) || !int.TryParse(query["dataCount"], out int dataCount) || dataCount <= 0)
+                {
+                    status = 400;
+                    return new { error = "gilCode and dataCount are required" };
+                }
+                var days = fundFlows.TryGetValue(gilCode, out var kept) ? kept.Values.ToList() : new List<Dictionary<string, object>>();
+                return new { data = new { gilCode, grpList = query["direction"] == "asc" ? days.Take(dataCount) : days.Skip(Math.Max(0, days.Count - dataCount)) } };
             }
             const string prefix = "/uniquexservice/v1/newsComposite/";
             string kind = path.StartsWith(prefix) ? path.Substring(prefix.Length) : null;
