@@ -18,6 +18,7 @@ using Bribebex.WPF.Core;
 namespace Bribebex.PTrade.Quantization.ViewModels
 {
 	[Export("AddQuantizationTradeViewModel", typeof(IPlugin))]
+	[Export("CreateQuantizationTradeViewModel", typeof(IPlugin))]
 	[PartCreationPolicy(CreationPolicy.NonShared)]
 	public class AddQuantizationTradeViewModel : Plugin
 	{
