@@ -2,7 +2,10 @@
 // (QuantizationWeb/StrategyUpload, a multipart form whose file is kept as a new strategy of the session's
 // user: named after the file, its text the strategy's code; a form without a file, or an empty one, is
 // refused) and the user's strategies (/query/template/strategies), which the add dialog and the restart
-// list; a trade added on a strategy reads it back (QuantTrades.cs).
+// list; a trade added on a strategy reads it back (QuantTrades.cs). The upload sends the file alone, so an
+// uploaded strategy takes the plainest kind the add dialog lists and sends: a stock trade's (live, the trade
+// list's own default business type), of day frequency (day, as the quant back-tests name it), in the
+// dialog's default business mode (auto_quantitative).
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -40,7 +43,8 @@ namespace BackTestServer
                     quantStrategies.Add(new JObject
                     {
                         { "id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "name", System.IO.Path.GetFileNameWithoutExtension(file.Groups[1].Value) },
-                        { "content", text }, { "user_id", user }, { "update_time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) }
+                        { "content", text }, { "user_id", user }, { "update_time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) },
+                        { "business_type", "live" }, { "frequency", "day" }, { "business_mode", "auto_quantitative" }
                     });
                 }
                 return Error(0, "");

@@ -2,11 +2,13 @@
 // and the strategy mall: the start, pause and stop of trades (one id or a comma-separated list, every one
 // kept, else refused; a pause needs a running trade, a stop one not stopped), which set the status that the
 // trade lists read (0 running, as the screens take it; 4 paused and 3 stopped, the numbers of 028's
-// QuantizationTradeInfo.status); the trade log (the lines of what was done to the trade on the day asked,
-// from the offset asked); and the charts' result and statistics: a point a day since the trade was added,
-// all zero, as the stand-in runs no strategy (the result's times counted from 2022-01-01, the statistics'
-// from 1970-01-01 08:00, as each chart reads them). Their paths, form fields and the reply's data field are
-// the tokens that the client's hidden lookup gives at run time: the stand-in asks it (it decodes none).
+// QuantizationTradeInfo.status); a start or pause is answered state "1", the success that the trade tool's
+// list, their one caller, reads, and a stop the client's success, which the strategy mall's screens read; the
+// trade log (the lines of what was done to the trade on the day asked, from the offset asked); and the charts'
+// result and statistics: a point a day since the trade was added, all zero, as the stand-in runs no strategy
+// (the result's times counted from 2022-01-01, the statistics' from 1970-01-01 08:00, as each chart reads
+// them). Their paths, form fields and the reply's data field are the tokens that the client's hidden lookup
+// gives at run time: the stand-in asks it (it decodes none).
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -43,7 +45,7 @@ namespace BackTestServer
                     trade["status"] = status;
                     Log(trade, change);
                 }
-                return State("success", "message", ids);
+                return State(status == Stopped ? "success" : "1", "message", ids);
             }
             var isLog = path == Token(58976);
             var isResult = path == Token(59154);

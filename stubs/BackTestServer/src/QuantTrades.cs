@@ -2,8 +2,13 @@
 // (/add/trade, /query/templateaccount/trades, /modify/templateaccount/name, /delete/trade) and the quant
 // trade tool's refresh (/query/templateaccount/tradesex: a user's trades, each with the strategy it was
 // added on; /query/trade/strategyex: a trade's strategy, from the kept strategies of QuantStrategies.cs):
-// keeps the trades that clients add (running from the start, with a log line that says so: QuantTradeRuns.cs)
-// and lists, renames and deletes them; it runs no trade.
+// keeps the trades that clients add (running from the start, with a log line that says so: QuantTradeRuns.cs;
+// one without a name, business type or frequency, which the trade tool's list names each by, is refused)
+// and lists, renames and deletes them; it runs no trade. An add is answered with the state that its caller
+// reads as a success: the template screens and the strategy mall, which send a template type, the client's
+// success, with the new id under backtestId; the trade tool's add dialog, which sends none, "S", with the id
+// under message, where the client then reads it. A delete answers the trade's rebuild settings of its add
+// (is_rebuild, rebuild_time, rebuild_delete_persist), which the tool's restart sends with the trade added again.
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -26,18 +31,19 @@ namespace BackTestServer
             {
                 case "add/trade":
                     var name = (string)fields["name"];
-                    if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty((string)fields["business_type"]))
-                        return State("failed", "message", "name and business_type are required");
+                    if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty((string)fields["business_type"]) || string.IsNullOrEmpty((string)fields["frequency"]))
+                        return State("failed", "message", "name, business_type and frequency are required");
                     var trade = new JObject
                     {
                         { "id", (++lastId).ToString(CultureInfo.InvariantCulture) }, { "name", name }, { "type", fields["type"] },
                         { "backtestContentId", id }, { "business_type", fields["business_type"] },
-                        { "frequency", fields["frequency"] }, { "status", Running },
+                        { "frequency", fields["frequency"] }, { "status", Running }, { "is_rebuild", fields["is_rebuild"] },
+                        { "rebuild_time", fields["rebuild_time"] }, { "rebuild_delete_persist", fields["rebuild_delete_persist"] },
                         { "startTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) }, { "user_id", fields["user_id"] }
                     };
                     trades.Add(trade);
                     Log(trade, "新建交易 " + name);
-                    return State("success", "backtestId", (string)trade["id"]);
+                    return fields["type"] == null ? State("S", "message", (string)trade["id"]) : State("success", "backtestId", (string)trade["id"]);
                 case "query/templateaccount/trades":
                     return Data(new JObject { { "trade_info", new JArray(trades.Where(t => type == null || (string)t["business_type"] == type)) } });
                 case "query/templateaccount/tradesex":
@@ -58,7 +64,9 @@ namespace BackTestServer
                         return State("failed", "id", id);
                     trades.Remove(found);
                     tradeLogs.Remove(id);
-                    return State("success", "id", id);
+                    var deleted = State("success", "id", id);
+                    foreach (var rebuild in new[] { "is_rebuild", "rebuild_time", "rebuild_delete_persist" }) deleted[rebuild] = found[rebuild];
+                    return deleted;
                 default:
                     return null;
             }
