@@ -101,7 +101,8 @@ namespace T2Sdk
             };
             // QueryEntrust, QueryDeal, QueryPosition and QueryCapital: the trade data's order, deal,
             // holding and fund queries, paged by position_str while last_flag is '1'. QueryHKPosition
-            // sends 362839 too, under assetprop and with no exchange type: the Hong Kong connect holdings only.
+            // sends 362839 too, under assetprop and with no exchange type: the Hong Kong connect holdings only,
+            // which the plain query (no exchange type) leaves out, as the position list appends them.
             functions[362837] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("exchange_type"), o.ExchangeType)), r, "position_str", "request_num",
                 (o, position) => PTradeRow(r.Str("fund_account"), o, o.BusinessPrice, o.BusinessAmount, o.Time, o.No.ToString(), position), "last_flag");
             functions[362838] = r => Page(Account(r.Str("fund_account")).Deals.Where(d => Match(r.Str("exchange_type"), d.Order.ExchangeType)), r, "position_str", "request_num",
@@ -109,7 +110,7 @@ namespace T2Sdk
             functions[362839] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && Match(r.Str("assetprop") != "" ? "G" : r.Str("exchange_type"), h.ExchangeType) && Match(r.Str("stock_code"), h.Code)),
+                return Page(account.Holdings.Values.Where(h => h.Amount != 0 && (r.Str("assetprop") != "" ? h.ExchangeType == "G" : r.Str("exchange_type") != "" ? h.ExchangeType == r.Str("exchange_type") : h.ExchangeType != "G") && Match(r.Str("stock_code"), h.Code)),
                     r, "position_str", "request_num", (h, position) => new T2Row
                     {
                         { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "stk_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
