@@ -104,6 +104,7 @@ namespace Bribebex.TradeApi
                 case 362303:
                 case 362400:
                 case 362450:
+                case OptionCoveredCoverTransferRequest.FunctionNo:
                     ProcessEntrustReply(unpacker1, unpacker2, functionNo, requestNum, entrustKey);
                     break;
                 case 362201:

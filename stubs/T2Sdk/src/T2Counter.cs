@@ -221,6 +221,7 @@ namespace T2Sdk
             AddBorrowSecuFunctions();
             AddOptionCombFunctions();
             AddRefinancingFunctions();
+            AddBasketFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
