@@ -787,8 +787,8 @@ namespace Bribebex.PTrade.Core
                     SecuprtEntrustQryResponse newItem = repSecuprtEntrust.Result[i];
                     EntrustQryResponse oldItem;
                     // A cached entrust is updated in place only when the entrust number matches
-                    // and the business type is the same. Updated items are not added to the
-                    // returned list. They come back through the local lookup at the end.
+                    // and the business type is the same. An updated item is listed as the counter
+                    // returned it, unless the local lookup at the end returns it (the filter takes it).
                     if ((user as SecuUser).TradeData.EntrustDictionary.TryGetValue(newItem.EntrustNo, out oldItem) && oldItem.EntrustProp == newItem.EntrustProp)
                     {
                         oldItem.EntrustTime = newItem.EntrustTime;
@@ -813,6 +813,7 @@ namespace Bribebex.PTrade.Core
                         oldItem.EntrustingAmount = newItem.EntrustStatus == '9' ? 0 : newItem.EntrustAmount - newItem.BusinessAmount - newItem.WithdrawAmount;
                         oldItem.AccountCode = newItem.AccountCode;
                         oldItem.AssetProp = newItem.AssetProp;
+                        if (entrustFilter != null && !entrustFilter(oldItem)) entrustInfos.Add(oldItem);
                     }
                     else
                     {
@@ -890,6 +891,7 @@ namespace Bribebex.PTrade.Core
                         oldItem.RealType = newItem.RealType;
                         oldItem.EntrustType = newItem.EntrustType;
                         oldItem.AccountCode = newItem.AccountCode;
+                        if (dealFilter != null && !dealFilter(oldItem)) dealInfos.Add(oldItem);
                     }
                     else
                     {

@@ -34,7 +34,8 @@ namespace Bribebex.TradeApi
 
     public partial class BondBidAnsEntrustRequest
     {
-        public string OrigEntrustNo { get; set; }
+        /// <summary>The bid the auto import's answer row names by its number: the bid id the answer sends.</summary>
+        public string OrigEntrustNo { get => BidId; set => BidId = value; }
 
         public int JoinInitDate { get; set; }
     }

@@ -81,8 +81,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
 
                 // Lending, withdrawal, extension and scheme calls need the PTradeApi type, so the
-                // cast throws if the user's Api is some other implementation.
-                Reply<RefStkLendResponse> reply = await ((PTradeApi)secuUser.Api).RefStkLend(request);
+                // cast throws if the user's Api is some other implementation. The lending goes out as
+                // 040's lending screen sends it (FUNC_REFSTK_LEND), whose fields are the ones set here.
+                Reply<RefStkLendResponse> reply = await ((PTradeApi)secuUser.Api).RefStkLendAsync(request);
                 if (reply.HasError)
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;
@@ -120,9 +121,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 SecuUser secuUser = user as SecuUser;
                 // Only the entrust number from the line is sent; the withdrawal reply gives no new
-                // number, so EntrustNo is left as imported.
+                // number, so EntrustNo is left as imported. It is the lending's cancel (FUNC_REFSTK_WITHDRAW).
                 RefLendWithdrawRequest request = new RefLendWithdrawRequest(secuUser) { EntrustNo = basketComponent.EntrustNo };
-                Reply<RefLendWithdrawResponse> reply = await ((PTradeApi)secuUser.Api).RefStkWithdraw(request);
+                Reply<RefLendWithdrawResponse> reply = await ((PTradeApi)secuUser.Api).RefLendWithdraw(request);
                 if (reply.HasError)
                 {
                     basketComponent.EntrustErrInfo = reply.ErrorInfo;

@@ -140,15 +140,19 @@ namespace T2Sdk
                 bond.Kind = "inquiry";
                 return BondAnswer(BondEntrust(Account(r.Str(F(1032))), "", r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), 0, r.Str(F(1328)), bond));
             };
-            // BondInquiryQuoteEntrust (the inquiry reply screen): a quote on the open inquiry it names.
+            // BondInquiryQuoteEntrust (the inquiry reply screen, and the auto import's quote rows, which name
+            // the inquiry by its execution id alone): a quote on the open inquiry it names, of the inquiry's
+            // code and the other side where the quote names none.
             functions[362234] = r =>
             {
-                var inquiry = accounts.Values.SelectMany(a => a.Orders).FirstOrDefault(o => o.Status == '2' && bondOrders.TryGetValue(o, out var b) && b.Kind == "inquiry" && o.No == OrderNo(r.Str(F(53090))))
-                    ?? throw new T2Refusal(ErrorNoOrder, $"No open inquiry {r.Str(F(53090))}.");
+                var inquiry = accounts.Values.SelectMany(a => a.Orders).FirstOrDefault(o => o.Status == '2' && bondOrders.TryGetValue(o, out var b) && b.Kind == "inquiry" && o.No == OrderNo(r.Str(F(53090), F(32978))))
+                    ?? throw new T2Refusal(ErrorNoOrder, $"No open inquiry {r.Str(F(53090), F(32978))}.");
                 var bond = BondParty(r, F(32830), F(11972), F(32794), F(33204), null, null, null);
                 bond.Kind = "quote";
                 bond.Names = inquiry.No.ToString();
-                return BondAnswer(BondEntrust(Account(r.Str(F(1032))), r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(488)), r.Str(F(1328)), bond));
+                bool coded = r.Str(F(1712)) != "";
+                char bs = r.Char(F(394)) == '\0' ? (inquiry.Bs == '1' ? '2' : '1') : r.Char(F(394));
+                return BondAnswer(BondEntrust(Account(r.Str(F(1032))), coded ? r.Str(F(1002)) : inquiry.ExchangeType, coded ? r.Str(F(1712)) : inquiry.Code, bs, r.Int(F(456)), r.Number(F(488)), r.Str(F(1328)), bond));
             };
             // BondInquiryQuoteQrespEntrust (the inquiry reply screen's cancel of a quote): each open
             // quote of the account that the list names ("|" after each) is cancelled.
