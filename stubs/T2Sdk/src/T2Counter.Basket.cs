@@ -11,14 +11,14 @@ namespace T2Sdk
 {
     public sealed partial class T2Counter
     {
-        /// <summary>The collateral freezes not yet released, by serial number: the account, code and amount frozen.</summary>
-        private readonly Dictionary<int, (T2Account Account, string Code, long Amount)> collateralFreezes = new Dictionary<int, (T2Account, string, long)>();
+        /// <summary>The collateral freezes still open, by serial number: the account and the code frozen.</summary>
+        private readonly Dictionary<int, (T2Account Account, string Code)> collateralFreezes = new Dictionary<int, (T2Account, string)>();
 
         private void AddBasketFunctions()
         {
             // MarginCollateralFroze (PTradeApi's, which UFTApi hands it to; 033's collateral transfer and the
-            // baskets' pledge rows, before the commit): a freeze of shares the cash account may sell, numbered
-            // by its serial, which the commit carries; none of no amount or of more than the enable amount.
+            // baskets' pledge rows, before the commit): a freeze of shares the cash account may sell, kept open
+            // under its serial, which the commit carries; none of no amount or of more than the enable amount.
             // 362831 is also the credit subscription quota (T2Counter.NewShares.cs), which names no code.
             Shared(362831, r => r.Str("stock_code") != "", r =>
             {
@@ -27,12 +27,12 @@ namespace T2Sdk
                 long amount = r.Int("occur_amount");
                 if (amount <= 0 || Sellable(account, code) < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, $"The account {account.FundAccount} may not freeze {amount} of {code}.");
                 int serial = NextNo();
-                collateralFreezes[serial] = (account, code, amount);
+                collateralFreezes[serial] = (account, code);
                 return new[] { new T2Row { { "serial_no", serial } } };
             });
             // MarginAssureCommit with a freeze's serial (PTradeApi's, awaited under the lookup's names or
-            // request-numbered under plain ones): the commit (T2Counter.PTrade.cs) takes the frozen shares, and a
-            // kept freeze is no longer open. One that names none is the commit as before.
+            // request-numbered under plain ones): the commit (T2Counter.PTrade.cs) moves the shares, and the
+            // freeze it names is no longer open. One that names no open freeze is the commit as before.
             var commit = functions[362302];
             Shared(362302, r => collateralFreezes.ContainsKey((int)r.Int(F(35104), "serial_no")), r =>
             {
