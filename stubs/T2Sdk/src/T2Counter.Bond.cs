@@ -9,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 
 namespace T2Sdk
@@ -59,32 +58,25 @@ namespace T2Sdk
         private static readonly string[] BondReports = { "consult", "inquiry", "quote" };
 
         /// <summary>
-        /// Reads [bond] of the data file (the constructor took the section for an account, which is dropped):
-        /// "trader.id = agency no, agency name, name, work company (empty for a counterparty's), default flag",
-        /// "investor.id = agency no, investor type, name" and "quote.id = kind (click or bid), code, side, price,
-        /// amount, minimum amount, trader, investor".
+        /// A line of [bond] of the data file: "trader.id = agency no, agency name, name, work company (empty for a
+        /// counterparty's), default flag", "investor.id = agency no, investor type, name" or "quote.id = kind (click or
+        /// bid), code, side, price, amount, minimum amount, trader, investor".
         /// </summary>
-        private void AddBondFunctions(string file)
+        private void Bond(string key, string value)
         {
-            accounts.Remove(BondSection);
-            string section = null;
-            foreach (var line in File.ReadAllLines(file).Select(l => l.Trim()))
+            var p = value.Split(',').Select(v => v.Trim()).ToArray();
+            string id = key.Substring(key.IndexOf('.') + 1);
+            if (key.StartsWith("trader.")) bondTraders.Add(new T2BondParty { Id = id, AgencyNo = p[0], AgencyName = p[1], Name = p[2], WorkCompany = p[3], Default = p[4][0] });
+            else if (key.StartsWith("investor.")) bondInvestors.Add(new T2BondParty { Id = id, AgencyNo = p[0], Type = p[1], Name = p[2], AgencyName = bondTraders.FirstOrDefault(t => t.AgencyNo == p[0])?.AgencyName ?? "" });
+            else if (key.StartsWith("quote."))
             {
-                if (line.StartsWith("[")) section = line.Trim('[', ']').Trim();
-                int equals = line.IndexOf('=');
-                if (section != BondSection || line.StartsWith(";") || equals <= 0) continue;
-                string key = line.Substring(0, equals).Trim();
-                var p = line.Substring(equals + 1).Split(',').Select(v => v.Trim()).ToArray();
-                string id = key.Substring(key.IndexOf('.') + 1);
-                if (key.StartsWith("trader.")) bondTraders.Add(new T2BondParty { Id = id, AgencyNo = p[0], AgencyName = p[1], Name = p[2], WorkCompany = p[3], Default = p[4][0] });
-                else if (key.StartsWith("investor.")) bondInvestors.Add(new T2BondParty { Id = id, AgencyNo = p[0], Type = p[1], Name = p[2], AgencyName = bondTraders.FirstOrDefault(t => t.AgencyNo == p[0])?.AgencyName ?? "" });
-                else if (key.StartsWith("quote."))
-                {
-                    bondQuotes.Add(new T2BondQuote { Id = id, Kind = p[0], Code = p[1], Bs = p[2][0], Price = Number(p[3]), Amount = long.Parse(p[4], CultureInfo.InvariantCulture),
-                        MinAmount = long.Parse(p[5], CultureInfo.InvariantCulture), TraderId = p[6], InvestorId = p[7] });
-                }
+                bondQuotes.Add(new T2BondQuote { Id = id, Kind = p[0], Code = p[1], Bs = p[2][0], Price = Number(p[3]), Amount = long.Parse(p[4], CultureInfo.InvariantCulture),
+                    MinAmount = long.Parse(p[5], CultureInfo.InvariantCulture), TraderId = p[6], InvestorId = p[7] });
             }
+        }
 
+        private void AddBondFunctions()
+        {
             // ExtuserBondTraderQry (the bond order panels as they open, BondEntrustPanel's trader
             // dictionary, the Shenzhen repo panel) and ExtuserBondInvestorInfoQry (a trader's
             // investors by its agency, all where none is named): paged while page_flag is '1'.

@@ -169,7 +169,7 @@ namespace T2Sdk
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
         /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
-        /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
+        /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
         public T2Counter(string file)
@@ -181,7 +181,7 @@ namespace T2Sdk
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     section = line.Substring(1, line.Length - 2).Trim();
-                    if (!CodeSections.Contains(section) && section != StrategySection && section != NewShareSection && section != ToolSection && section != HKSection) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
+                    if (!CodeSections.Contains(section) && section != StrategySection && section != NewShareSection && section != ToolSection && section != HKSection && section != BondSection) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
                     continue;
                 }
                 int equals = line.IndexOf('=');
@@ -199,6 +199,7 @@ namespace T2Sdk
                 else if (section == NewShareSection) Issue(key, value);
                 else if (section == ToolSection) Keep(key, value);
                 else if (section == HKSection) HKConnect(key, value);
+                else if (section == BondSection) Bond(key, value);
                 else Set(accounts[section], key, value);
             }
             AddSecuritiesFunctions();
@@ -214,7 +215,7 @@ namespace T2Sdk
             AddToolFunctions();
             AddSettingsFunctions();
             AddHKFunctions();
-            AddBondFunctions(file);
+            AddBondFunctions();
             AddMarginQueryFunctions();
             AddAccountFunctions();
             AddOTCFunctions();
