@@ -222,7 +222,8 @@ namespace T2Sdk
             };
             // The capital flow: UFTApi's (332252, both QueryCapitalFlow and QueryCapitalFlowUF20, under the lookup's names),
             // PTradeApi's QueryCapitalFlow (362804, paged while page_flag is '1') and QueryCapitalFlowUF20 (362902, beside
-            // its serial number query, paged while more is '1'): QueryMarginCapitalFlowViewModel's movements of the funds.
+            // its serial number query, paged while more is '1'): QueryMarginCapitalFlowViewModel's movements of the funds,
+            // and the cash account's of 074's QueryFundEntryPluginViewModel.
             functions[332252] = r =>
             {
                 var account = Account(r.Str(F(1032)));

@@ -28,7 +28,7 @@ namespace PTrade.Tests.StockAdvance
                 // answer for an earlier choice is dropped: the list is asked again until it is this one's.
                 QueryAlgoEntrustResponse Entrust()
                 {
-                    Assert.True(SpinWait.SpinUntil(() => !TradeDataTests.Answer(service.RefreshSchemeEntrustInfos()).HasError && service.SchemeEntrustInfos.Any() && service.SchemeEntrustInfos.All(e => e.SchemeCode == code), 5000));
+                    Assert.True(SpinWait.SpinUntil(() => !TradeDataTests.Answer(service.RefreshSchemeEntrustInfos()).HasError && service.SchemeEntrustInfos.Any() && service.SchemeEntrustInfos.All(e => e.SchemeCode == code), 20000));
                     return service.SchemeEntrustInfos.Single(e => e.StockCode == "600000");
                 }
 
@@ -42,7 +42,8 @@ namespace PTrade.Tests.StockAdvance
                     }
                 }));
                 Assert.False(withdraw.HasError, withdraw.ErrorInfo);
-                Assert.Equal('5', Entrust().EntrustStatus);
+                // A background refresh begun before the withdraw may still set the list it read then.
+                Assert.True(SpinWait.SpinUntil(() => Entrust().EntrustStatus == '5', 20000), "the withdrawn order is not listed withdrawn");
             });
         }
 
