@@ -185,16 +185,17 @@ namespace T2Sdk
                 var account = Account(r.Str("1032", F(1032)));
                 string code = r.Str(F(1712));
                 long amount = r.Int(F(22460));
+                char direction = r.Char(F(20544));
                 var kept = Of(fastShares, account.FundAccount);
                 kept.TryGetValue(code, out var there);
+                // Shares stand in the fast system only as moved there from a holding, which the book keeps.
                 account.Holdings.TryGetValue(code, out var held);
                 if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer amount must be positive.");
-                if (r.Char(F(20544)) == '1' ? amount > there : held == null || amount > EnableAmount(account, held))
+                if (direction == '1' ? amount > there : held == null || amount > EnableAmount(account, held))
                 {
                     throw new T2Refusal(T2StandInServer.ErrorBadAmount, $"The transfer is more than the shares of {code} it moves from.");
                 }
-                if (held == null) account.Holdings[code] = held = new T2Holding { Code = code, ExchangeType = Code(code).ExchangeType };
-                long signed = r.Char(F(20544)) == '1' ? -amount : amount;
+                long signed = direction == '1' ? -amount : amount;
                 kept[code] = there + signed;
                 held.Amount -= signed;
                 return new[] { new T2Row { { F(6678), NextNo().ToString() } } };

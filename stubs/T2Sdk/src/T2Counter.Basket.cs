@@ -32,14 +32,14 @@ namespace T2Sdk
             });
             // MarginAssureCommit with a freeze's serial (PTradeApi's, awaited under the lookup's names or
             // request-numbered under plain ones): the commit (T2Counter.PTrade.cs) moves the shares, and the
-            // freeze it names is no longer open. One that names no open freeze is the commit as before.
+            // freeze it names, if any, is no longer open.
             var commit = functions[362302];
-            Shared(362302, r => collateralFreezes.ContainsKey((int)r.Int(F(35104), "serial_no")), r =>
+            functions[362302] = r =>
             {
                 var rows = commit(r).ToList();
                 collateralFreezes.Remove((int)r.Int(F(35104), "serial_no"));
                 return rows;
-            });
+            };
             // MarginCollateralUnfroze (PTradeApi's, under the lookup's names): the release of an open freeze of
             // the account by its serial, with what the account then holds of the code; another is refused.
             functions[362916] = r =>
@@ -73,13 +73,7 @@ namespace T2Sdk
             };
             // ThirdBoardWithdrawAsync (PTradeApi's, under the lookup's names; the baskets' third-board cancel
             // rows): the cancel of an open third-board order (exchange type 9), answered under the request id.
-            functions[362214] = r =>
-            {
-                var account = Account(r.Str(F(1032)));
-                long no = OrderNo(r.Str(F(346)));
-                if (!account.Orders.Any(o => o.No == no && o.ExchangeType == "9")) throw new T2Refusal(ErrorNoOrder, $"No third-board order {no} of account {account.FundAccount}.");
-                return new[] { new T2Row { { "entrust_no", Withdraw(account, no).No.ToString() } } };
-            };
+            functions[362214] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032))), OrderNo(r.Str(F(346))), o => o.ExchangeType == "9", "third-board").No.ToString() } } };
             // ExtfinWithdraw (the Shenzhen bond repo, under the lookup's names) and SecuBprWithdraw (the Shanghai
             // one, plain names): the cancel of the account's open repo order of that market (a Shenzhen one or
             // its renewal), as the repo panels booked it (T2Counter.Bond.cs).

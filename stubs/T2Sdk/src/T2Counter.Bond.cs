@@ -56,6 +56,8 @@ namespace T2Sdk
 
         /// <summary>The kinds of the platform's orders that name a counterparty or a request: the trade reports a side confirms.</summary>
         private static readonly string[] BondReports = { "consult", "inquiry", "quote" };
+        /// <summary>Whether an order kind is one of the platform's (the order and real-time lists'): not a repo or its renewal.</summary>
+        private static bool PlatformKind(string kind) => !kind.Contains("repo") && kind != "sz renewal";
 
         /// <summary>
         /// A line of [bond] of the data file: "trader.id = agency no, agency name, name, work company (empty for a
@@ -163,7 +165,7 @@ namespace T2Sdk
                 var bond = BondParty(r, "32830", "11972", "32794", "33204", null, null, null);
                 bond.Kind = "bid";
                 bond.SettleType = Field(r, 31678);
-                return BondAnswer(BondEntrust(Account(Field(r, 1032)), "", Field(r, 1712), '2', (long)T2Packer.Convert(Field(r, 456), 'I'), Number(Field(r, 24486) == "" ? "0" : Field(r, 24486)), "", bond));
+                return BondAnswer(BondEntrust(Account(Field(r, 1032)), "", Field(r, 1712), '2', r.Int(F(456), "456"), Number(Field(r, 24486) == "" ? "0" : Field(r, 24486)), "", bond));
             };
             // BondBidAskEntrust: from the bid book (QueryBondBidBookViewModel) an answer to the bid it
             // names, buying at the bid's price, kept reported; from the bond order list a new order like
@@ -171,7 +173,7 @@ namespace T2Sdk
             functions[362237] = r =>
             {
                 var account = Account(r.Str("zjzh"));
-                long amount = (long)T2Packer.Convert(r.Str("wtsl"), 'I');
+                long amount = r.Int("wtsl");
                 if (r.Str("wtbh") != "")
                 {
                     var orig = account.Orders.FirstOrDefault(o => o.No == OrderNo(r.Str("wtbh")) && bondOrders.ContainsKey(o)) ?? throw new T2Refusal(ErrorNoOrder, $"No bond order {r.Str("wtbh")} of account {account.FundAccount}.");
@@ -189,15 +191,15 @@ namespace T2Sdk
                 return BondAnswer(BondDeal(Account(r.Str("zjzh")), BondQuote("bid", r.Str("yzxm")), '1', r.Int("wtsl"), bond));
             };
             // BondTradeCancelEntrust (the real-time list's cancel, which names the row's business id):
-            // the reported order is cancelled.
-            functions[362249] = r => BondAnswer(Withdraw(Account(r.Str(F(1032))), OrderNo(r.Str(F(346))), "bond"));
+            // the reported order is cancelled, as the order list's cancel does.
+            functions[362249] = functions[362219];
 
             // BondTradeEntrustQry (the group's order list, the inquiry screen's best offers): the
             // account's platform orders, paged while i_page is '1'.
             functions[362964] = r =>
             {
                 var account = Account(r.Str("i_fund_acc"));
-                return Page(BondOrders(account, k => !k.Contains("repo") && k != "sz renewal"), r, "i_location", "i_request_num", (o, position) =>
+                return Page(BondOrders(account, PlatformKind), r, "i_location", "i_request_num", (o, position) =>
                 {
                     var b = bondOrders[o];
                     return new T2Row
@@ -239,7 +241,7 @@ namespace T2Sdk
             functions[362966] = r =>
             {
                 var account = Account(r.Str("i_fund_acc"));
-                return Page(BondOrders(account, k => !k.Contains("repo") && k != "sz renewal"), r, "i_location", "i_request_num", (o, position) => new T2Row
+                return Page(BondOrders(account, PlatformKind), r, "i_location", "i_request_num", (o, position) => new T2Row
                 {
                     { "i_init_date", o.Date }, { "i_fund_acc", account.FundAccount }, { "i_bal", o.Price * o.Amount }, { "i_price", o.Price }, { "i_qty", o.Amount },
                     { "i_stock_code", o.Code }, { "i_stock_name", o.Name }, { "i_market_no", o.ExchangeType }, { "i_entrust_prop", o.Prop }, { "i_entrust_bs", o.Bs },
@@ -284,19 +286,7 @@ namespace T2Sdk
             };
 
             // The Shenzhen bond repo: ExtfinBpnEntrust (the repo panel, T2Counter.PTrade.cs) keeps its
-            // order as a contract of the account under its number.
-            var repoSZ = functions[362222];
-            functions[362222] = r =>
-            {
-                var rows = repoSZ(r).ToList();
-                var bond = BondParty(r, F(32830), F(11972), F(32794), null, F(31822), F(31796), F(31904));
-                bond.Kind = "sz repo";
-                bond.Rate = r.Number(F(31704));
-                bond.DateBack = r.Int(F(28978));
-                bond.CbpConferId = r.Str(F(11486));
-                bondOrders[Account(r.Str(F(1032))).Orders.Last()] = bond;
-                return rows;
-            };
+            // order as a contract of the account under its number (SZRepo).
             // QueryExtfinContract (the contract list) and QueryExtfinCbsBprBpt (the renewal list): the
             // account's contracts, each under its number as original report id.
             functions[362881] = r => Page(BondOrders(Account(r.Str("fund_account")), k => k == "sz repo"), r, "position_str", "request_num", (o, position) => RepoRow(r.Str("fund_account"), o, position, new T2Row
@@ -361,19 +351,7 @@ namespace T2Sdk
                 });
             };
             // The Shanghai bond repo: SecuBprBpnEntrust (the repo panel and its list's actions,
-            // T2Counter.PTrade.cs) keeps its order with its counterparty, and QuerySecuBprEntrust lists them.
-            var repoSH = functions[362225];
-            functions[362225] = r =>
-            {
-                var rows = repoSH(r).ToList();
-                var bond = BondParty(r, "trader_id", "agency_no", null, null, "oppo_trader_id", "oppo_agency_id", null);
-                bond.Kind = "sh repo";
-                bond.Rate = r.Number("expire_year_rate");
-                bond.DateBack = r.Int("repurchase_date");
-                bond.CbpConferId = r.Str("cbpconfer_id");
-                bondOrders[Account(r.Str("fund_account")).Orders.Last()] = bond;
-                return rows;
-            };
+            // T2Counter.PTrade.cs) keeps its order with its counterparty (SHRepo), and QuerySecuBprEntrust lists them.
             functions[362882] = r =>
             {
                 var account = Account(r.Str("1032"));
@@ -481,6 +459,28 @@ namespace T2Sdk
                 TraderId = Read(trader), AgencyNo = Read(agency), InvestorId = Read(investor), InvestorType = Read(investorType), OppoTraderId = Read(oppoTrader),
                 OppoAgency = Read(oppoAgency), OppoInvestorId = Read(oppoInvestor), SettleType = r.Str(F(31678), "SETTLE_TYPE"), Remark = r.Str(F(3612))
             };
+        }
+
+        /// <summary>A Shenzhen bond-repo order's contract (ExtfinBpnEntrust): its parties, rate, repurchase date and conference id.</summary>
+        private static T2BondOrder SZRepo(T2Request r)
+        {
+            var bond = BondParty(r, F(32830), F(11972), F(32794), null, F(31822), F(31796), F(31904));
+            bond.Kind = "sz repo";
+            bond.Rate = r.Number(F(31704));
+            bond.DateBack = r.Int(F(28978));
+            bond.CbpConferId = r.Str(F(11486));
+            return bond;
+        }
+
+        /// <summary>A Shanghai bond-repo order's contract (SecuBprBpnEntrust): its parties, rate, repurchase date and conference id.</summary>
+        private static T2BondOrder SHRepo(T2Request r)
+        {
+            var bond = BondParty(r, "trader_id", "agency_no", null, null, "oppo_trader_id", "oppo_agency_id", null);
+            bond.Kind = "sh repo";
+            bond.Rate = r.Number("expire_year_rate");
+            bond.DateBack = r.Int("repurchase_date");
+            bond.CbpConferId = r.Str("cbpconfer_id");
+            return bond;
         }
 
         /// <summary>The answer to an order or action: the order's number (its serial number beside it).</summary>

@@ -137,7 +137,7 @@ namespace T2Sdk
                 { "stock_account", c.StockAccount }, { "business_date", c.Date }, { "business_id", c.OrderId }, { "contract_no_s", c.No }, { "contract_no", c.ContractNo }, { "stock_code", c.Code },
                 { "stock_name", Code(c.Code).Name }, { "exchange_type", c.ExchangeType }, { "contract_type", '0' }, { "order_side", c.Side - '0' }, { "contract_amount", c.Amount },
                 { "contract_term", c.Term }, { "contract_rate", c.Rate }, { "contract_status", c.Status }, { "begin_date", c.Date }, { "create_date", c.Date },
-                { "end_date", int.Parse(System.DateTime.ParseExact(c.Date.ToString(), "yyyyMMdd", null).AddDays(c.Term).ToString("yyyyMMdd")) }, { "extend_status", c.ExtendStatus },
+                { "end_date", AddDays(c.Date, (int)c.Term) }, { "extend_status", c.ExtendStatus },
                 { "position_str", position }
             });
             // IntentionOfferConfirmAsync (the deal screen's agree '1' and refuse '0'): a deal waiting for

@@ -156,21 +156,13 @@ namespace T2Sdk
         }
 
         /// <summary>The shares, in whole board lots, that the enable balance buys of a code at a price.</summary>
-        private long HKBuyable(T2Account account, string code, string exchangeType, double price)
-        {
-            long lot = HKLot(HKListed(code, exchangeType).Code);
-            return price > 0 ? Math.Max(0, (long)(EnableBalance(account) / price / lot) * lot) : 0;
-        }
+        private long HKBuyable(T2Account account, string code, string exchangeType, double price) => Lots(EnableBalance(account), price, HKLot(HKListed(code, exchangeType).Code));
 
         private T2Order HKEntrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop) =>
             Entrust(account, exchangeType, HKListed(code, exchangeType).Code, bs, amount, price, prop);
 
         /// <summary>The cancel of a Hong Kong connect order; one of another exchange, or none, is refused.</summary>
-        private T2Order HKWithdraw(T2Account account, long no)
-        {
-            if (!account.Orders.Any(o => o.No == no && IsHK(o.ExchangeType))) throw new T2Refusal(ErrorNoOrder, $"No Hong Kong connect order {no} of account {account.FundAccount}.");
-            return Withdraw(account, no);
-        }
+        private T2Order HKWithdraw(T2Account account, long no) => Withdraw(account, no, o => IsHK(o.ExchangeType), "Hong Kong connect");
 
         private IEnumerable<T2Order> HKOrders(string fundAccount) => Account(fundAccount).Orders.Where(o => IsHK(o.ExchangeType));
 

@@ -77,7 +77,7 @@ namespace T2Sdk
         /// </summary>
         private List<T2Compact> Compacts(T2Account account, List<T2DebtChange> changes = null)
         {
-            var compacts = account.Deals.Where(d => d.Order.Business == "credit" && (d.Order.Flag == '6' && d.Order.Bs == '1' || d.Order.Flag == '7' && d.Order.Bs == '2'))
+            var compacts = account.Deals.Where(d => FinancedBuy(d.Order) || ShortSale(d.Order))
                 .Select(d =>
                 {
                     extensions.TryGetValue(d.Order.No.ToString(CultureInfo.InvariantCulture), out var extended);
@@ -99,6 +99,18 @@ namespace T2Sdk
             return compacts;
         }
 
+        /// <summary>The changes of the account's compacts' debts: each compact's opening and each repayment's part of it.</summary>
+        private List<T2DebtChange> DebtChanges(T2Account account)
+        {
+            var changes = new List<T2DebtChange>();
+            Compacts(account, changes);
+            return changes;
+        }
+
+        /// <summary>A credit account's financed buy ('6', which the debt pays) and short sale ('7').</summary>
+        private static bool FinancedBuy(T2Order order) => order.Business == "credit" && order.Flag == '6' && order.Bs == '1';
+        private static bool ShortSale(T2Order order) => order.Business == "credit" && order.Flag == '7' && order.Bs == '2';
+
         /// <summary>A movement of the funds, from a deal (not a financed buy, which the debt pays) or a flow, with the funds after it.</summary>
         private sealed class T2Movement
         {
@@ -113,7 +125,7 @@ namespace T2Sdk
         /// <summary>The account's fund movements in time order, each with the funds after it (worked back from the funds now).</summary>
         private List<T2Movement> Movements(T2Account account)
         {
-            var moves = account.Deals.Where(d => !(d.Order.Business == "credit" && d.Order.Flag == '6' && d.Order.Bs == '1')).Select(d => new T2Movement
+            var moves = account.Deals.Where(d => !FinancedBuy(d.Order)).Select(d => new T2Movement
             {
                 No = d.SerialNo, Date = d.Order.Date, Time = d.Time, Name = d.Order.Bs == '1' ? "证券买入" : "证券卖出", Code = d.Order.Code, ExchangeType = d.Order.ExchangeType, Bs = d.Order.Bs,
                 Amount = d.Amount, Price = d.Price, Occur = (d.Order.Bs == '1' ? -1 : 1) * d.Amount * d.Price * Code(d.Order.Code).Unit, Deal = d
@@ -134,7 +146,7 @@ namespace T2Sdk
 
         /// <summary>The shares of a target stock the counter still lends for short sales: its lendable less the short sales filled.</summary>
         private static long Lendable(T2Account account, string code, double lendable) =>
-            (long)lendable - account.Deals.Where(d => d.Order.Business == "credit" && d.Order.Flag == '7' && d.Order.Bs == '2' && d.Order.Code == code).Sum(d => d.Amount);
+            (long)lendable - account.Deals.Where(d => ShortSale(d.Order) && d.Order.Code == code).Sum(d => d.Amount);
 
         /// <summary>A meeting of the account's "meeting.&lt;seq&gt; = company code, exchange type, meeting name, vote code, motions" lines (motions "no name", '|' between them).</summary>
         private static IEnumerable<(string Seq, string Company, string ExchangeType, string Name, string VoteCode, (string No, string Name)[] Motions)> Meetings(T2Account account) =>
@@ -173,8 +185,7 @@ namespace T2Sdk
             Func<T2Request, IEnumerable<T2Row>> compactFlow = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                var changes = new List<T2DebtChange>();
-                Compacts(account, changes);
+                var changes = DebtChanges(account);
                 return Page(changes.Where(c => Match(r.Str("stock_code"), c.Compact.Deal.Order.Code)), r, "position_str", Named(r, "request_num", "query_request_num"),
                     (c, position) => With(CompactRow(account, c.Compact, position), new T2Row
                     {
@@ -263,8 +274,7 @@ namespace T2Sdk
             Shared(362885, r => r.Str(F(1712)) == "", r =>
             {
                 var account = Account(r.Str("fund_account"));
-                var changes = new List<T2DebtChange>();
-                Compacts(account, changes);
+                var changes = DebtChanges(account);
                 return changes.Select(c => new T2Row
                 {
                     { "compact_id", c.Compact.Id }, { "fund_account", account.FundAccount }, { "client_name", account.ClientName }, { "stock_account", StockAccount(account.FundAccount, c.Compact.Deal.Order) },
@@ -277,8 +287,7 @@ namespace T2Sdk
             functions[362987] = r =>
             {
                 var account = Account(r.Str(F(1032)));
-                var changes = new List<T2DebtChange>();
-                Compacts(account, changes);
+                var changes = DebtChanges(account);
                 return Page(changes.Where(c => Between(c.Date, r.Int(F(6448)), r.Int(F(6472)))), r, F(3536), F(6116), (c, position) => new T2Row
                 {
                     { F(10052), c.Compact.Id }, { F(1032), account.FundAccount }, { F(4210), StockAccount(account.FundAccount, c.Compact.Deal.Order) }, { F(1002), c.Compact.Deal.Order.ExchangeType },
@@ -447,8 +456,9 @@ namespace T2Sdk
             Shared(362899, r => r.Int("request_num") > 0, r =>
             {
                 var account = Account(r.Str("fund_account"));
+                var meetings = Meetings(account).ToList();
                 var kept = votes.Where(v => v.FundAccount == account.FundAccount && Match(r.Str("meeting_seq"), v.MeetingSeq))
-                    .Select(v => (Vote: v, Meeting: Meetings(account).First(m => m.Seq == v.MeetingSeq))).Where(v => Match(r.Str("stock_code"), v.Meeting.Company));
+                    .Select(v => (Vote: v, Meeting: meetings.First(m => m.Seq == v.MeetingSeq))).Where(v => Match(r.Str("stock_code"), v.Meeting.Company));
                 return Page(kept, r, "position_str", "request_num", (v, position) => new T2Row
                 {
                     { "init_date", v.Vote.Date }, { "company_name", Code(v.Meeting.Company).Name }, { "meeting_seq", v.Meeting.Seq }, { "company_code", v.Meeting.Company }, { "begin_date", v.Vote.Date },

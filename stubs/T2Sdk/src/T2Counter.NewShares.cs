@@ -119,7 +119,7 @@ namespace T2Sdk
                 var account = Account(r.Str("fund_account"));
                 var code = Code(r.Str("stock_code").PadLeft(6, '0'));
                 double price = r.Number("fund_price") > 0 ? r.Number("fund_price") : code.LastPrice;
-                long amount = price > 0 ? Math.Max(0, (long)(EnableBalance(account) / price / 100) * 100) : 0;
+                long amount = Lots(EnableBalance(account), price);
                 return new[] { new T2Row { { "fund_account", account.FundAccount }, { "stock_account", account.StockAccounts.TryGetValue(code.ExchangeType, out var holder) ? holder : "" },
                     { "high_amount", amount }, { "enable_amount", amount } } };
             };

@@ -50,12 +50,9 @@ namespace T2Sdk
         private IEnumerable<T2Code> OTCProducts(string prodtaNo, string prodCode) => codes.Values.Where(c => c.Kind == "otc" && Match(prodtaNo, c.ExchangeType) && Match(prodCode, c.Code));
 
         /// <summary>An operator of the account by its number and password; another is refused.</summary>
-        private OTCOperator Operator(string fundAccount, string no, string password)
-        {
-            var account = Account(fundAccount).FundAccount;
-            return operators.FirstOrDefault(o => o.FundAccount == account && o.No == no && o.Password == password)
-                ?? throw new T2Refusal(ErrorLogin, $"No operator {no} of account {account} with that password.");
-        }
+        private OTCOperator Operator(string fundAccount, string no, string password) =>
+            OperatorsOf(fundAccount).FirstOrDefault(o => o.No == no && o.Password == password)
+            ?? throw new T2Refusal(ErrorLogin, $"No operator {no} of account {fundAccount} with that password.");
 
         /// <summary>A direct order of the account by its date and number, in a status that allows the action; another is refused.</summary>
         private OTCDirect Direct(string fundAccount, long date, long no, char status)
@@ -165,7 +162,7 @@ namespace T2Sdk
             };
             // OTCApi.QuerySecumHisDealInfo (QueryOTCHisDealViewModel): the subscriptions and redemptions of
             // the dates asked, each dealt at 1.00 a share, under the names of the API's field enumeration.
-            functions[362951] = r => Page(otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate"), r.Int("enddate"))),
+            functions[362951] = r => Page(OTCOrders(r),
                 r, "position_str", "query_request_num", (o, position) => new T2Row
                 {
                     { A("INIT_DATE"), o.Order.Date }, { A("ALLOT_NO"), o.Order.No.ToString() }, { A("BUSINESS_FLAG"), o.Order.Bs == '1' ? 44022 : 44024 }, { A("PRODTA_NO"), o.Order.ExchangeType },
@@ -297,11 +294,8 @@ namespace T2Sdk
         }
 
         /// <summary>The operator a request of the operator dialogs names (fund_account, operator_no); one the account lacks is refused.</summary>
-        private OTCOperator OperatorOf(T2Request r)
-        {
-            var account = Account(r.Str("fund_account")).FundAccount;
-            return operators.FirstOrDefault(o => o.FundAccount == account && o.No == r.Str("operator_no"))
-                ?? throw new T2Refusal(ErrorNoAccount, $"No operator {r.Str("operator_no")} of account {account}.");
-        }
+        private OTCOperator OperatorOf(T2Request r) =>
+            OperatorsOf(r.Str("fund_account")).FirstOrDefault(o => o.No == r.Str("operator_no"))
+            ?? throw new T2Refusal(ErrorNoAccount, $"No operator {r.Str("operator_no")} of account {r.Str("fund_account")}.");
     }
 }

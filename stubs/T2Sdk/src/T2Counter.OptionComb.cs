@@ -37,6 +37,10 @@ namespace T2Sdk
             ? System.Math.Min(LegEnable(account, r.Str("first_option_code"), r.Char("first_opt_hold_type")), LegEnable(account, r.Str("second_option_code"), r.Char("second_opt_hold_type")))
             : combs.Where(c => c.FundAccount == account.FundAccount && c.Id == r.Str("opt_comb_id")).Sum(c => c.Amount);
 
+        /// <summary>What a combined exercise may take: the least that its two long legs hold free.</summary>
+        private long ExerciseEnable(T2Account account, T2Request r) =>
+            System.Math.Min(LegEnable(account, r.Str("first_option_code"), '0'), LegEnable(account, r.Str("second_option_code"), '0'));
+
         private void AddOptionCombFunctions()
         {
             // OptCombEntrustCodeEnterAsync (the combination panel's codes) and OptCombEntrustAsync (its
@@ -116,14 +120,14 @@ namespace T2Sdk
             functions[362878] = r => new[] { new T2Row
             {
                 { "first_option_code", r.Str("first_option_code") }, { "second_option_code", r.Str("second_option_code") }, { "first_option_type", '0' }, { "second_option_type", '0' },
-                { "enable_amount", System.Math.Min(LegEnable(Account(r.Str("fund_account")), r.Str("first_option_code"), '0'), LegEnable(Account(r.Str("fund_account")), r.Str("second_option_code"), '0')) },
+                { "enable_amount", ExerciseEnable(Account(r.Str("fund_account")), r) },
                 { "exercise_income", 0d }
             } };
             functions[362404] = r =>
             {
                 var account = Account(r.Str("fund_account"));
                 long amount = r.Int("entrust_amount");
-                if (amount <= 0 || amount > System.Math.Min(LegEnable(account, r.Str("first_option_code"), '0'), LegEnable(account, r.Str("second_option_code"), '0')))
+                if (amount <= 0 || amount > ExerciseEnable(account, r))
                 {
                     throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise amount must be positive and no more than both legs hold free.");
                 }

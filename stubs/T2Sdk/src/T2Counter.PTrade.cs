@@ -195,7 +195,7 @@ namespace T2Sdk
             functions[333001] = r =>
             {
                 double price = r.Number("entrust_price");
-                long amount = price > 0 ? Math.Max(0, (long)(EnableBalance(Account(r.Str("fund_account"))) / price / 100) * 100) : 0;
+                long amount = Lots(EnableBalance(Account(r.Str("fund_account"))), price);
                 return new[] { new T2Row { { "enable_buy_amount", amount }, { "enable_amount", amount } } };
             };
             // UFTApi's ETF creation and redemption (332630 and 332631, the awaited ones read under
@@ -266,15 +266,17 @@ namespace T2Sdk
                     .Select(i => new T2Row { { F(44266), data.Substring(i * 30000, Math.Min(30000, data.Length - i * 30000)) } });
             };
             // ExtfinBpnEntrust (074's Shenzhen bond-repo panel, 019's repo rows) and SecuBprBpnEntrust
-            // (074's Shanghai one): an order of the book at its rate, with its serial number.
+            // (074's Shanghai one): an order of the book at its rate, with its serial number, kept as a
+            // repo contract with its counterparty (T2Counter.Bond.cs).
             functions[362222] = r =>
             {
-                var order = Entrust(Account(r.Str(F(1032))), r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(31704)), "0");
+                var order = Entrust(Account(r.Str(F(1032))), r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(31704)), "0", booked: o => bondOrders[o] = SZRepo(r));
                 return new[] { new T2Row { { "entrust_no", order.No }, { F(6678), order.No.ToString() }, { F(1356), order.Date } } };
             };
             functions[362225] = r =>
             {
-                var order = Entrust(Account(r.Str("fund_account")), r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"));
+                var order = Entrust(Account(r.Str("fund_account")), r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"),
+                    booked: o => bondOrders[o] = SHRepo(r));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // RefStkLendAsync (040's lending screen): a lending order kept reported, under its business
@@ -294,25 +296,27 @@ namespace T2Sdk
                 return new[] { new T2Row { { "refpreapply_id", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // QueryRefLendCompact (040's lending contract query): a contract per lending order kept,
-            // with its term, under the lookup's names, paged by its position string.
+            // with its term and whether its extension was confirmed and its early end reported
+            // (T2Counter.Refinancing.cs), under the lookup's names, paged by its position string.
             functions[362981] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "refinancing lending" && Match(r.Str(F(1002)), o.ExchangeType)), r, F(3536), F(6116),
                 (o, position) => new T2Row
                 {
                     { F(1002), o.ExchangeType }, { F(1032), r.Str(F(1032)) }, { F(4210), StockAccount(r.Str(F(1032)), o) }, { F(1712), o.Code }, { F(1736), o.Name },
                     { F(3536), position }, { F(22960), o.Amount }, { F(2532), o.Date }, { F(346), o.No.ToString() }, { F(10052), o.No.ToString() }, { F(52304), '0' },
-                    { F(51804), lendTerms[o.No] }
+                    { F(51804), lendTerms[o.No] }, { F(52542), lendExtended.Contains(o.No) ? '1' : '0' }, { F(52576), lendPreEnds.ContainsKey(o.No) ? '1' : '0' }
                 }, F(17582));
             // QueryRefApplyCompact (040's apply contract query, an awaited call): a contract per apply
             // kept and not withdrawn, under the names its reply's properties are read by. The call
             // names no fund account, only a holder account (which the screens leave empty), so it
             // takes the applies of the accounts holding the one sent, of all when it sends none,
-            // made within the dates sent.
+            // made within the dates sent, each with the extensions applied for (T2Counter.Refinancing.cs).
             functions[5200074] = r => accounts.Values.Where(a => r.Str("StockAccount") == "" || a.StockAccounts.ContainsValue(r.Str("StockAccount")))
                 .SelectMany(a => a.Orders.Where(o => o.Business == "refinancing apply" && o.Status == '2' && Between(o.Date, r.Int("Date_start"), r.Int("Date_end")))
                 .Select(o => new T2Row
                 {
                     { "refpreapply_id", o.No.ToString() }, { "cashcompact_id", o.No.ToString() }, { "fund_account", a.FundAccount }, { "exchange_type", o.ExchangeType },
-                    { "stock_account", StockAccount(a.FundAccount, o) }, { "stock_code", o.Code }, { "stock_name", o.Name }, { "compact_amount", o.Amount }, { "create_date", o.Date }, { "refcompact_status", '0' }
+                    { "stock_account", StockAccount(a.FundAccount, o) }, { "stock_code", o.Code }, { "stock_name", o.Name }, { "compact_amount", o.Amount }, { "create_date", o.Date }, { "refcompact_status", '0' },
+                    { "postpone_times", applyExtensions.TryGetValue(o.No, out var times) ? times : 0 }
                 }));
             // OptAcctStockEntrustAsync and its cancel (019's simple basket, the stock-account option
             // lines): a buy of the cover contract kept reported, and a cancel checked against them.
@@ -357,9 +361,12 @@ namespace T2Sdk
             new[] { new T2Row { { "ENTRUST_NO", Withdraw(Account(r.Str("FUND_ACCOUNT")), r.Int("ENTRUST_NO"), business).No.ToString() } } };
 
         /// <summary>The cancel of an order of one kind of business: one of another kind, or none, is refused.</summary>
-        private T2Order Withdraw(T2Account account, long no, string business)
+        private T2Order Withdraw(T2Account account, long no, string business) => Withdraw(account, no, o => o.Business == business, business);
+
+        /// <summary>The cancel of an open order of the account that is of the kind asked (what names it); another is refused.</summary>
+        private T2Order Withdraw(T2Account account, long no, Func<T2Order, bool> of, string what)
         {
-            if (!account.Orders.Any(o => o.No == no && o.Business == business)) throw new T2Refusal(ErrorNoOrder, $"No {business} order {no} of account {account.FundAccount}.");
+            if (!account.Orders.Any(o => o.No == no && of(o))) throw new T2Refusal(ErrorNoOrder, $"No {what} order {no} of account {account.FundAccount}.");
             return Withdraw(account, no);
         }
 

@@ -30,13 +30,6 @@ namespace T2Sdk
                 applyExtensions[apply.No] = (applyExtensions.TryGetValue(apply.No, out var times) ? times : 0) + 1;
                 return new[] { new T2Row { { "refpreapply_id", NextNo().ToString() } } };
             };
-            var applies = functions[5200074];
-            functions[5200074] = r => applies(r).Select(row =>
-            {
-                int.TryParse((string)row.First(f => f.Key == "cashcompact_id").Value, out var no);
-                row.Add("postpone_times", applyExtensions.TryGetValue(no, out var times) ? times : 0);
-                return row;
-            }).ToList();
             // RefExtConfirm and RefAdvanceReport (QueryRefLendCompactViewModel's extension and early end of a
             // lending contract, named by CompactId): each once per open contract, which the lending contract
             // list then shows (its postpone and pre-end status '1').
@@ -53,14 +46,6 @@ namespace T2Sdk
                 lendPreEnds[lending.No] = r.Int("PreendDate");
                 return new[] { new T2Row { { "entrust_no", NextNo().ToString() } } };
             };
-            var lendings = functions[362981];
-            functions[362981] = r => lendings(r).Select(row =>
-            {
-                int.TryParse((string)row.First(f => f.Key == F(10052)).Value, out var no);
-                row.Add(F(52542), lendExtended.Contains(no) ? '1' : '0');
-                row.Add(F(52576), lendPreEnds.ContainsKey(no) ? '1' : '0');
-                return row;
-            }).ToList();
             // RefStockCodeConfirm (RefStkLendEntrustViewModel's code check, an awaited call naming the code
             // alone) and QueryRefLendAmount (its lendable amount): a stock of the data file, and what of it
             // the account may lend (its enable amount); another code is refused.

@@ -66,7 +66,7 @@ namespace T2Sdk
             // QueryHisEntrust, UFTApi's (339303) and PTradeApi's (362906, its names in capitals, paged while
             // URL_PAGE_FLAG is '1'): the account's orders made within the dates.
             functions[339303] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Between(o.Date, r.Int("begin_date"), r.Int("end_date"))), r, "position_str", "request_num",
-                (o, position) => With(SecuprtRow(r.Str("fund_account"), o, position), new T2Row { { "entrust_date", o.Date }, { "entrust_time", o.Time }, { "withdraw_amount", o.WithdrawAmount } }));
+                (o, position) => With(SecuprtRow(r.Str("fund_account"), o, position), new T2Row { { "entrust_date", o.Date }, { "entrust_time", o.Time } }));
             functions[362906] = r => Page(Account(r.Str("FUND_ACCOUNT")).Orders.Where(o => Between(o.Date, r.Int("START_DATE"), r.Int("END_DATE"))), r, "POSITION_STR", "REQUEST_NUM", (o, position) => new T2Row
             {
                 { "FUND_ACCOUNT", r.Str("FUND_ACCOUNT") }, { "EXCHANGE_TYPE", o.ExchangeType }, { "STOCKHOLDER_ID", StockAccount(r.Str("FUND_ACCOUNT"), o) }, { "STOCK_CODE", o.Code },
@@ -87,8 +87,16 @@ namespace T2Sdk
             // What of a listed fund the account may merge or split (its holding's enable amount): UFTApi's
             // 333033 and 332635, PTradeApi's 362816 (merge under sum_7, split under sum_8) and 362230 (the
             // side asked second, after the order number that it reads first).
-            functions[333033] = r => new[] { new T2Row { { "nMergeAmount", FundAmount(r.Str("sFundAccount"), r.Str("sStockCode")) }, { "nSplitAmount", FundAmount(r.Str("sFundAccount"), r.Str("sStockCode")) } } };
-            functions[362816] = r => new[] { new T2Row { { "sum_7", FundAmount(r.Str("fund_account"), r.Str("stock_code")) }, { "sum_8", FundAmount(r.Str("fund_account"), r.Str("stock_code")) } } };
+            functions[333033] = r =>
+            {
+                long amount = FundAmount(r.Str("sFundAccount"), r.Str("sStockCode"));
+                return new[] { new T2Row { { "nMergeAmount", amount }, { "nSplitAmount", amount } } };
+            };
+            functions[362816] = r =>
+            {
+                long amount = FundAmount(r.Str("fund_account"), r.Str("stock_code"));
+                return new[] { new T2Row { { "sum_7", amount }, { "sum_8", amount } } };
+            };
             functions[332635] = r =>
             {
                 long amount = FundAmount(r.Str("fund_account"), r.Str("stock_code"));

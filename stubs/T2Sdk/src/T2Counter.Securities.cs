@@ -188,6 +188,9 @@ namespace T2Sdk
         /// <summary>The funds less what the reported buys hold back.</summary>
         private static double EnableBalance(T2Account account) => account.Balance - account.Orders.Where(o => o.Status == '2' && o.Bs == '1').Sum(o => o.Amount * o.Price);
 
+        /// <summary>The shares, in whole lots, that the money buys at a price; none at no price.</summary>
+        private static long Lots(double money, double price, long lot = 100) => price > 0 ? Math.Max(0, (long)(money / price / lot) * lot) : 0;
+
         /// <summary>The holding less what the reported sells hold back.</summary>
         private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => o.Status == '2' && o.Bs == '2' && o.Code == holding.Code).Sum(o => o.Amount);
 

@@ -56,7 +56,7 @@ namespace T2Sdk
             // OTCApi.QuerySecumHisEntrust (022's OTC order history): the account's subscriptions
             // and redemptions of the dates asked, each under the business flag of its kind that the
             // reader labels (44022 a subscription, 44024 a redemption; source '9').
-            functions[362950] = r => Page(otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate"), r.Int("enddate"))),
+            functions[362950] = r => Page(OTCOrders(r),
                 r, "position_str", "query_request_num", (o, position) => new T2Row
             {
                 { "prodta_no", o.Order.ExchangeType }, { "allotno", o.Order.No.ToString() }, { "prod_code", o.Order.Code }, { "prod_name", o.Order.Code }, { "entrust_date", o.Order.Date },
@@ -203,6 +203,10 @@ namespace T2Sdk
 
         /// <summary>The OTC fund orders (subscriptions '1' by money, in Price, and redemptions '2' by shares), each with its fund account.</summary>
         private readonly List<(string FundAccount, T2Order Order)> otcOrders = new List<(string, T2Order)>();
+
+        /// <summary>The OTC orders of the fund account a query names, made within its dates (begindate, enddate).</summary>
+        private IEnumerable<(string FundAccount, T2Order Order)> OTCOrders(T2Request r) =>
+            otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate"), r.Int("enddate")));
 
         private T2Order OTCOrder(T2Account account, string prodtaNo, string prodCode, char bs, double amount)
         {

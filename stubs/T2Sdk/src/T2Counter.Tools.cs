@@ -126,7 +126,7 @@ namespace T2Sdk
                 var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
                 double price = r.Number("entrust_price"), money = r.Char("entrust_type") == '6' ? account.Quota - account.Debt : EnableBalance(account);
                 long amount = r.Char("entrust_bs") == '2' ? (r.Char("entrust_type") == '7' ? 0 : Sellable(account, code.Code))
-                    : price > 0 ? Math.Max(0, (long)(money / price / 100) * 100) : 0;
+                    : Lots(money, price);
                 return new[] { new T2Row { { "enable_amount", amount }, { "enable_buy_amount", amount } } };
             };
             // The abnormal-behaviour risk triggers (362644, those kept for the account; 362645, the history, those dated within

@@ -175,13 +175,18 @@ namespace T2Sdk
         public T2Counter(string file)
         {
             string section = null;
+            // The sections of what the counter keeps beside the codes and the accounts, each with the reader of its lines.
+            var readers = new Dictionary<string, Action<string, string>>
+            {
+                [StrategySection] = Offer, [NewShareSection] = Issue, [ToolSection] = Keep, [HKSection] = HKConnect, [BondSection] = Bond
+            };
             foreach (var raw in File.ReadAllLines(file))
             {
                 var line = raw.Trim();
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     section = line.Substring(1, line.Length - 2).Trim();
-                    if (!CodeSections.Contains(section) && section != StrategySection && section != NewShareSection && section != ToolSection && section != HKSection && section != BondSection) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
+                    if (!CodeSections.Contains(section) && !readers.ContainsKey(section)) accounts[section] = new T2Account { FundAccount = section, ClientId = section };
                     continue;
                 }
                 int equals = line.IndexOf('=');
@@ -195,11 +200,7 @@ namespace T2Sdk
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
                     codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section };
                 }
-                else if (section == StrategySection) Offer(key, value);
-                else if (section == NewShareSection) Issue(key, value);
-                else if (section == ToolSection) Keep(key, value);
-                else if (section == HKSection) HKConnect(key, value);
-                else if (section == BondSection) Bond(key, value);
+                else if (readers.TryGetValue(section, out var read)) read(key, value);
                 else Set(accounts[section], key, value);
             }
             AddSecuritiesFunctions();
