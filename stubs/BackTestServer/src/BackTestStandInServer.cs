@@ -63,6 +63,7 @@ namespace BackTestServer
                 return;
             }
             var form = ReadForm(request);
+            var fields = Fields(form);
             var resource = strategies.Keys.FirstOrDefault(k => path == k || path.StartsWith(k + "/"));
             var status = 200;
             JObject reply;
@@ -71,8 +72,8 @@ namespace BackTestServer
             {
                 lock (strategies)
                 {
-                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, Fields(form)) ?? AnswerRun(path, form) ?? AnswerStrategies(path, Fields(form))
-                        ?? AnswerSession(path, form, quantUser) ?? AnswerTemplate(path, Fields(form)) ?? AnswerMall(path, form) ?? AnswerBacktest(path, Fields(form))
+                    reply = QuantLogin.Answer(path, form, context.Response) ?? AnswerTrade(path, fields) ?? AnswerRun(path, form) ?? AnswerStrategies(path, fields)
+                        ?? AnswerSession(path, form, quantUser) ?? AnswerTemplate(path, fields) ?? AnswerMall(path, form) ?? AnswerBacktest(path, fields)
                         ?? AnswerSelderia(path, request.HttpMethod, form, user?.Value);
                 }
                 if (reply == null)
@@ -85,7 +86,7 @@ namespace BackTestServer
             {
                 lock (strategies)
                 {
-                    reply = Answer(resource, path.Substring(resource.Length).Trim('/'), request.HttpMethod, Fields(form), user?.Value);
+                    reply = Answer(resource, path.Substring(resource.Length).Trim('/'), request.HttpMethod, fields, user?.Value);
                 }
             }
             Reply(context, status, reply);

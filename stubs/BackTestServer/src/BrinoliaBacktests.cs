@@ -33,9 +33,8 @@ namespace BackTestServer
         {
             if (path == "v1/build_plan")
             {
-                if (!DateTime.TryParse((string)fields["start_date"], CultureInfo.InvariantCulture, DateTimeStyles.None, out var start)
-                    || !DateTime.TryParse((string)fields["end_date"], CultureInfo.InvariantCulture, DateTimeStyles.None, out var end) || end < start)
-                    return Error(2, "no date range: " + fields["start_date"] + " - " + fields["end_date"]);
+                var refused = DateRange(fields, out var start, out var end);
+                if (refused != null) return refused;
                 var id = (++lastId).ToString(CultureInfo.InvariantCulture);
                 var days = Enumerable.Range(0, (end - start).Days + 1).Select(d => start.AddDays(d)).Where(d => d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday).ToList();
                 var log = string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff} 回测 {1}: {2:yyyy-MM-dd} - {3:yyyy-MM-dd}, {4} 个交易日 (未运行策略代码, 收益为 0)\n",
@@ -48,7 +47,7 @@ namespace BackTestServer
             var run = backtests.TryGetValue((string)fields["strategy_id"] ?? "", out var found) ? found : null;
             if (run == null) return Error(1, "no backtest with id " + fields["strategy_id"]);
             int.TryParse((string)fields["offset"], out var offset);
-            if (path.EndsWith("/profile")) return new JObject { { "error_no", 0 }, { "error_info", "" }, { "strategy", "" } };
+            if (path.EndsWith("/profile")) return Ok("strategy", "");
             if (path.Contains("/record/")) return new JObject { { "error_no", 0 }, { "error_info", "" }, { "offset", 0 }, { "data", new JObject() } };
             if (path.Contains("/log/"))
             {
@@ -65,6 +64,19 @@ namespace BackTestServer
             return new JObject { { "error_no", 0 }, { "error_info", "" }, { "data", detail.ToString(Formatting.None) }, { "offset", offset + rows.Count }, { "is_end", true } };
         }
 
+        /// <summary>
+        /// The start and end dates that a request sends (start_date, end_date): null when both read and the end is not
+        /// before the start, else the refusal of the range.
+        /// </summary>
+        private static JObject DateRange(JObject fields, out DateTime start, out DateTime end)
+        {
+            end = default(DateTime);
+            if (DateTime.TryParse((string)fields["start_date"], CultureInfo.InvariantCulture, DateTimeStyles.None, out start)
+                && DateTime.TryParse((string)fields["end_date"], CultureInfo.InvariantCulture, DateTimeStyles.None, out end) && end >= start)
+                return null;
+            return Error(2, "no date range: " + fields["start_date"] + " - " + fields["end_date"]);
+        }
+
         /// <summary>A code's day K-lines between two dates, as the engine reads them (its "fileds" and "items"), or the refusal.</summary>
         private static JObject AnswerKLines(JObject fields)
         {
@@ -72,12 +84,11 @@ namespace BackTestServer
             var market = code.Length != 2 ? null : KLineMarkets.TryGetValue(code[1], out var mic) ? mic : code[1];
             if (market == null || QuoteData.Shipped.Market(code[0]) != market) return Error(1, "no quote data of code " + fields["market_product_code"]);
             if ((string)fields["klinetype"] != "D") return Error(1, "no K-line type " + fields["klinetype"]);
-            if (!DateTime.TryParse((string)fields["start_date"], CultureInfo.InvariantCulture, DateTimeStyles.None, out var start)
-                || !DateTime.TryParse((string)fields["end_date"], CultureInfo.InvariantCulture, DateTimeStyles.None, out var end) || end < start)
-                return Error(2, "no date range: " + fields["start_date"] + " - " + fields["end_date"]);
+            var refused = DateRange(fields, out var start, out var end);
+            if (refused != null) return refused;
             var items = QuoteData.Shipped.KLines(code[0], QuoteData.DayMinutes, int.Parse(start.ToString("yyyyMMdd", CultureInfo.InvariantCulture)), int.Parse(end.ToString("yyyyMMdd", CultureInfo.InvariantCulture)))
                 .Select(k => new JArray(k.Date.ToString(CultureInfo.InvariantCulture), k.Open, k.High, k.Low, k.Close, k.Volume, k.Amount, 0));
-            return new JObject { { "error_no", 0 }, { "error_info", "" }, { "data", new JObject { { "fileds", new JArray(KLineFields) }, { "items", new JArray(items) } } } };
+            return Ok("data", new JObject { { "fileds", new JArray(KLineFields) }, { "items", new JArray(items) } });
         }
     }
 }

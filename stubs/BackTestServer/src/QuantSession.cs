@@ -20,7 +20,7 @@ namespace BackTestServer
         private JObject AnswerSession(string path, NameValueCollection form, string user)
         {
             if (path == "QuantizationWeb/QuantizationApi/GetClientConfig")
-                return Data(new JObject { { "DisableBackTest", false }, { "UploadFileForm", "" }, { "EnableTradeRebuild", true } });
+                return Ok("data", new JObject { { "DisableBackTest", false }, { "UploadFileForm", "" }, { "EnableTradeRebuild", true } });
             if (path == "apm/api/extended/user/login")
                 return string.IsNullOrEmpty(form["username"]) || string.IsNullOrEmpty(form["password"]) ? Error(1, "account and password are required") : Error(0, "");
             if (path == Token(65924))

@@ -57,7 +57,7 @@ namespace BackTestServer
         {
             if (path != "query/template/strategies") return null;
             var user = (string)fields["user_id"];
-            return Data(new JArray(quantStrategies.Where(s => (string)s["user_id"] == user)));
+            return Ok("data", new JArray(quantStrategies.Where(s => (string)s["user_id"] == user)));
         }
     }
 }

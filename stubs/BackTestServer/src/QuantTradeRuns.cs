@@ -37,7 +37,7 @@ namespace BackTestServer
             {
                 var status = change == "启动交易" ? Running : change == "暂停交易" ? Paused : Stopped;
                 var ids = form[Token(57808)] ?? "";
-                var changed = ids.Split(',').Select(i => trades.FirstOrDefault(t => (string)t["id"] == i)).ToList();
+                var changed = ids.Split(',').Select(Trade).ToList();
                 if (changed.Any(t => t == null || status == Paused && (int)t["status"] != Running || status == Stopped && (int)t["status"] == Stopped))
                     return State("failed", "message", ids);
                 foreach (var trade in changed)
@@ -51,7 +51,7 @@ namespace BackTestServer
             var isResult = path == Token(59154);
             if (!isLog && !isResult && path != Token(59222)) return null;
             var id = form[Token(58550)];
-            var found = trades.FirstOrDefault(t => (string)t["id"] == id);
+            var found = Trade(id);
             if (found == null) return Error(1, "no trade with id " + id);
             int.TryParse(form[Token(isLog ? 59008 : 59202)], out var offset);
             JObject data;
@@ -72,7 +72,7 @@ namespace BackTestServer
                     : new JObject { { "stat", new JObject(StatSeries.Select(s => new JProperty(s, series()))) } };
                 data["count"] = days.Count;
             }
-            return new JObject { { "error_no", 0 }, { "error_info", "" }, { Token(34402), data } };
+            return Ok(Token(34402), data);
         }
 
         /// <summary>Adds a line to a trade's log.</summary>

@@ -25,7 +25,7 @@ namespace BackTestServer
         private JObject AnswerTrade(string path, JObject fields)
         {
             var id = (string)fields["id"];
-            var found = trades.FirstOrDefault(t => (string)t["id"] == id);
+            var found = Trade(id);
             var type = (string)fields["strategy_type"];
             switch (path)
             {
@@ -45,15 +45,15 @@ namespace BackTestServer
                     Log(trade, "新建交易 " + name);
                     return fields["type"] == null ? State("S", "message", (string)trade["id"]) : State("success", "backtestId", (string)trade["id"]);
                 case "query/templateaccount/trades":
-                    return Data(new JObject { { "trade_info", new JArray(trades.Where(t => type == null || (string)t["business_type"] == type)) } });
+                    return Ok("data", new JObject { { "trade_info", new JArray(trades.Where(t => type == null || (string)t["business_type"] == type)) } });
                 case "query/templateaccount/tradesex":
                     var user = (string)fields["user_id"];
-                    return Data(new JObject { { "trade_info", new JArray(trades.Where(t => (user == null || (string)t["user_id"] == user)
+                    return Ok("data", new JObject { { "trade_info", new JArray(trades.Where(t => (user == null || (string)t["user_id"] == user)
                         && (type == null || (string)t["business_type"] == type)).Select(t => { var listed = (JObject)t.DeepClone(); listed["strategy"] = TradeStrategy(t); return listed; })) } });
                 case "query/trade/strategyex":
-                    var traded = trades.FirstOrDefault(t => (string)t["id"] == (string)fields["trade_id"]);
+                    var traded = Trade((string)fields["trade_id"]);
                     var strategy = traded == null ? null : TradeStrategy(traded);
-                    return strategy == null ? Refused("no strategy of trade " + fields["trade_id"]) : Data(strategy);
+                    return strategy == null ? Refused("no strategy of trade " + fields["trade_id"]) : Ok("data", strategy);
                 case "modify/templateaccount/name":
                     if (found == null)
                         return State("failed", "message", "no trade with id " + id);
@@ -72,13 +72,13 @@ namespace BackTestServer
             }
         }
 
+        /// <summary>The kept trade of an id, or null.</summary>
+        private JObject Trade(string id) => trades.FirstOrDefault(t => (string)t["id"] == id);
+
         /// <summary>The kept strategy that a trade was added on, or null.</summary>
         private JObject TradeStrategy(JObject trade) => quantStrategies.FirstOrDefault(s => (string)s["id"] == (string)trade["backtestContentId"]);
 
         private static JObject State(string state, string name, string value) => new JObject { { "state", state }, { name, value } };
-
-        /// <summary>A quant reply with its data, as the request client reads a result.</summary>
-        private static JObject Data(JToken data) => new JObject { { "error_no", 0 }, { "error_info", "" }, { "data", data } };
 
         /// <summary>A refused quant request: its reason, and no data.</summary>
         private static JObject Refused(string info) => new JObject { { "error_no", 1 }, { "error_info", info }, { "data", null } };

@@ -3,10 +3,12 @@
 // the entrust panel's query of those last saved for a strategy), the trade-template strategy and the
 // template's trade status (its stop is the trade stop of QuantTradeRuns.cs). Their paths, form fields and
 // reply fields are the tokens that the client's hidden lookups give at run time: the stand-in asks the same
-// lookups for them (it decodes none). It keeps the parameters it is sent, numbers the template strategies,
-// and answers the status of a user's newest trade (add/trade, QuantTrades.cs): 监控 while it runs, 启用
-// when there is none or it was stopped, the words the trade screen compares.
+// lookups for them, once for each key, and keeps what they give (it decodes none). It keeps the parameters it
+// is sent, numbers the template strategies, and answers the status of a user's newest trade (add/trade,
+// QuantTrades.cs): 监控 while it runs, 启用 when there is none or it was stopped, the words the trade screen
+// compares.
 using Newtonsoft.Json.Linq;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
@@ -58,12 +60,19 @@ namespace BackTestServer
         private static JObject TemplateReply(params JProperty[] fields) =>
             new JObject(new object[] { new JProperty(Hidden("Models.StringTable", "Get", 57442), 0), new JProperty(Hidden("Models.StringTable", "Get", 57462), "") }.Concat(fields));
 
-        /// <summary>What one of a client's hidden lookups gives for a key (a class of the assembly, by default Bribebex.PTrade.Quantization).</summary>
-        private static string Hidden(string lookup, string method, int key, string assembly = "Bribebex.PTrade.Quantization")
-        {
-            var name = lookup.StartsWith("Models.") ? "Bribebex.PTrade.Quantization." + lookup : lookup;
-            var type = Assembly.Load(assembly).GetType(name, true);
-            return (string)type.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, new object[] { key });
-        }
+        /// <summary>What the hidden lookups have given, by lookup, method, key and assembly.</summary>
+        private static readonly ConcurrentDictionary<(string, string, int, string), string> hiddenTokens = new ConcurrentDictionary<(string, string, int, string), string>();
+
+        /// <summary>
+        /// What one of a client's hidden lookups gives for a key (a class of the assembly, by default Bribebex.PTrade.Quantization),
+        /// asked the first time and kept.
+        /// </summary>
+        private static string Hidden(string lookup, string method, int key, string assembly = "Bribebex.PTrade.Quantization") =>
+            hiddenTokens.GetOrAdd((lookup, method, key, assembly), k =>
+            {
+                var name = k.Item1.StartsWith("Models.") ? "Bribebex.PTrade.Quantization." + k.Item1 : k.Item1;
+                var type = Assembly.Load(k.Item4).GetType(name, true);
+                return (string)type.GetMethod(k.Item2, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, new object[] { k.Item3 });
+            });
     }
 }

@@ -35,7 +35,7 @@ namespace BackTestServer
                     var filter = ((string)fields["qry_type"] ?? "").Split(new[] { '=' }, 2);
                     var found = rows.Where(r => filter.Length < 2 || (string)r[filter[0].ToLowerInvariant()] == filter[1])
                         .Select(r => { var listed = (JObject)r.DeepClone(); if (r["stock_code"] != null) listed["code"] = r["stock_code"]; return listed; });
-                    return new JObject { { "error_no", 0 }, { "error_info", "" }, { "result", new JArray(found) } };
+                    return Ok("result", new JArray(found));
                 case "del":
                     var codes = ((string)row["stock_code"] ?? "").Split(',');
                     var gone = Id(row);
