@@ -11,19 +11,6 @@ namespace PTrade.Tests.BorrowSecuChannel
     // its list, against the T2 stand-in, where an intention at a standard of its code deals at once.
     public class IntentionContractTests
     {
-        private static T Run<T>(System.Func<IntentionSecuChannelService, T> job)
-        {
-            Login.LoginTests.CreditLogIn();
-            var service = IntentionSecuChannelService.Instance;
-            Infrastructure.TradeDataTests.Connect();
-            return PTradeCore.CoreGlobal.Run(() =>
-            {
-                service.Api = null;
-                Assert.False(service.Init().Result.HasError);
-                return job(service);
-            });
-        }
-
         /// <summary>An intention of the credit account to borrow 600000 at the standard 28 days at 4.0%, and its deal.</summary>
         private static IntentionDealQryResponse Deal(IntentionSecuChannelService service, int amount)
         {
@@ -42,7 +29,7 @@ namespace PTrade.Tests.BorrowSecuChannel
         [Fact]
         public void AnAgreedDealMakesAContractThatIsConfirmedOnce()
         {
-            var (waiting, contract, confirmed, refusedAgain, offerAgain, contracts) = Run(service =>
+            var (waiting, contract, confirmed, refusedAgain, offerAgain, contracts) = IntentionSecuChannelServiceTests.Initialised(service =>
             {
                 var agreed = Deal(service, 500);
                 var refused = Deal(service, 700);
@@ -71,7 +58,7 @@ namespace PTrade.Tests.BorrowSecuChannel
         [Fact]
         public void AContractsExtensionIsListedAndCancelled()
         {
-            var (reported, cancelled, tooMuch) = Run(service =>
+            var (reported, cancelled, tooMuch) = IntentionSecuChannelServiceTests.Initialised(service =>
             {
                 var deal = Deal(service, 300);
                 service.Api.IntentionOfferConfirmAsync(new IntentionOfferConfirmRequest(service.User) { StockAccount = deal.StockAccount, OrderId = deal.OrderId, BusinessId = deal.BusinessId, AgreeFlag = '1' }).Wait();

@@ -19,6 +19,21 @@ namespace PTrade.Tests.BorrowSecuChannel
             return PTradeCore.CoreGlobal.Run(job);
         }
 
+        /// <summary>Runs work on the channel of the logged-in credit account, as its screens find it: its API
+        /// made anew by its Init, which must answer no error.</summary>
+        internal static T Initialised<T>(Func<IntentionSecuChannelService, T> job)
+        {
+            Login.LoginTests.CreditLogIn();
+            var service = IntentionSecuChannelService.Instance;
+            return Run(() =>
+            {
+                service.Api = null;
+                var init = service.Init().Result;
+                Assert.False(init.HasError, init.ErrorInfo);
+                return job(service);
+            });
+        }
+
         // BorrowSecuChannelViewModel as it opens (SyncTime and its refreshes): the code list names the codes
         // the channel lends (the stand-in's intention lines), the rates their standards of each side, the
         // exchange rate the standards' bounds, the summaries what the credit account may borrow and lend
@@ -26,16 +41,9 @@ namespace PTrade.Tests.BorrowSecuChannel
         [Fact]
         public void AfterInitTheOpeningRefreshesListTheCodesTheChannelLends()
         {
-            Login.LoginTests.CreditLogIn();
             var service = IntentionSecuChannelService.Instance;
-            var replies = Run(() =>
-            {
-                service.Api = null;
-                var init = service.Init().Result;
-                Assert.False(init.HasError, init.ErrorInfo);
-                return new[] { service.RefreshIntentionCodeInfos().Result, service.RefreshIntentionCodeRateInfos().Result, service.RefreshIntentionExchangeRateInfos().Result,
-                    service.RefreshIntentionCodeSummaryInfos().Result, service.RefreshIntentionLendCodeInfos().Result };
-            });
+            var replies = Initialised(_ => new[] { service.RefreshIntentionCodeInfos().Result, service.RefreshIntentionCodeRateInfos().Result, service.RefreshIntentionExchangeRateInfos().Result,
+                service.RefreshIntentionCodeSummaryInfos().Result, service.RefreshIntentionLendCodeInfos().Result });
 
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
             Assert.Equal(new[] { "000001", "600000" }, service.IntentionCodeInfos.Select(i => i.StockCode).OrderBy(c => c));
@@ -52,17 +60,10 @@ namespace PTrade.Tests.BorrowSecuChannel
         [Fact]
         public void ABorrowingIntentionOfTheCreditAccountGetsItsNumber()
         {
-            Login.LoginTests.CreditLogIn();
-            var service = IntentionSecuChannelService.Instance;
-            var reply = Run(() =>
+            var reply = Initialised(service => service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
             {
-                service.Api = null;
-                Assert.False(service.Init().Result.HasError);
-                return service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
-                {
-                    StockCode = "600000", ExchangeType = "1", TradeType = '1', OrderSide = 1, EntrustAmount = 1000, EntrustTerm = 14, EntrustRate = 3.5
-                }).Result;
-            });
+                StockCode = "600000", ExchangeType = "1", TradeType = '1', OrderSide = 1, EntrustAmount = 1000, EntrustTerm = 14, EntrustRate = 3.5
+            }).Result);
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Matches("^[0-9]+$", reply.Response.OrderId);
@@ -75,17 +76,14 @@ namespace PTrade.Tests.BorrowSecuChannel
         [Fact]
         public void TheIntentionsOfTheCreditAccountAreListedAndOneIsCancelled()
         {
-            Login.LoginTests.CreditLogIn();
             var service = IntentionSecuChannelService.Instance;
             var code = "600000";
             Reply<IntentionEntrustResponse> Entrust(int amount) => service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
             {
                 StockCode = code, ExchangeType = "1", TradeType = '1', OrderSide = 1, EntrustAmount = amount, EntrustTerm = 14, EntrustRate = 3.5
             }).Result;
-            Run(() =>
+            Initialised(_ =>
             {
-                service.Api = null;
-                Assert.False(service.Init().Result.HasError);
                 string first = Entrust(1000).Response.OrderId, second = Entrust(2000).Response.OrderId;
                 Assert.True(Entrust(0).HasError);
                 Assert.False(service.RefreshIntentionEntrustInfos().Result.HasError);

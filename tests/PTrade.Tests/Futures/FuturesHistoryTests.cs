@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
@@ -15,7 +14,7 @@ namespace PTrade.Tests.Futures
         public void TheHistoryOfTheDayListsAFilledOrderAndItsDeal()
         {
             var futures = Login.LoginTests.FuturesLogIn();
-            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            int today = Infrastructure.TradeDataTests.Today;
             var (order, orders, deals, none) = Infrastructure.TradeDataTests.Run(() =>
             {
                 var placed = Infrastructure.TradeDataTests.Answer(futures.Api.Entrust(new FutuEntrustRequest(futures)

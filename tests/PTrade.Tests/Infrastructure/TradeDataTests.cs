@@ -71,6 +71,20 @@ namespace PTrade.Tests.Infrastructure
             return task.Result;
         }
 
+        /// <summary>Makes a call of the trade API inside <see cref="Run"/> and waits for its answer.</summary>
+        internal static T Call<T>(Func<System.Threading.Tasks.Task<T>> call) => Run(() => Answer(call()));
+
+        /// <summary>Waits for a reply that must be no error.</summary>
+        internal static T Ok<T>(System.Threading.Tasks.Task<T> task) where T : Reply
+        {
+            var reply = Answer(task);
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            return reply;
+        }
+
+        /// <summary>Today's date as the counter's date fields take it (yyyyMMdd).</summary>
+        internal static int Today => int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+
         // A query of a user's trade data that joins the user's own refresh (running the same query in
         // the background) gets back only that query's error state (QueryService), before the refresh
         // has filled the rows: it is asked again until it runs itself.
@@ -87,9 +101,7 @@ namespace PTrade.Tests.Infrastructure
         internal static void Fund(string fundAccount, double amount) => Run(() =>
         {
             var user = new SecuUser { FundAccount = fundAccount, NodeType = NodeType.UF20, Api = new UFTApi() };
-            var reply = Answer(user.Api.BankSecuTransfer(new BankSecuTransferRequest(user) { OccurBalance = amount, TransferDirection = Constant.DICT_BANK_SECU }));
-            Assert.False(reply.HasError, reply.ErrorInfo);
-            return reply;
+            return Ok(user.Api.BankSecuTransfer(new BankSecuTransferRequest(user) { OccurBalance = amount, TransferDirection = Constant.DICT_BANK_SECU }));
         });
 
         [Fact]

@@ -13,8 +13,6 @@ namespace PTrade.Tests.Margin
     // its data file.
     public class MarginQueriesTests
     {
-        private static readonly int Today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
-
         /// <summary>A financed buy of 600000 at its last price, which fills: a compact of the account.</summary>
         private static EntrustResponse FinancedBuy(CreUser credit)
         {
@@ -44,7 +42,7 @@ namespace PTrade.Tests.Margin
                 var apply = TradeDataTests.Answer(credit.Api.MarginCompactApply(Apply(compact.CompactId)));
                 Assert.False(apply.HasError, apply.ErrorInfo);
                 var applied = TradeDataTests.Answer(credit.Api.QueryMarginCompactApply(new MarginCompactApplyQryRequest(credit))).Result.Single(c => c.CompactId == compact.CompactId);
-                var end = DateTime.ParseExact(Today.ToString(), "yyyyMMdd", null).AddDays(2 * rule.ChkValue).ToString("yyyyMMdd");
+                var end = DateTime.ParseExact(TradeDataTests.Today.ToString(), "yyyyMMdd", null).AddDays(2 * rule.ChkValue).ToString("yyyyMMdd");
                 Assert.Equal(('1', end), (applied.CompactPostponeStatus, applied.RetEndDate.ToString()));
                 Assert.True(TradeDataTests.Answer(credit.Api.MarginCompactApply(Apply(compact.CompactId))).HasError);
                 Assert.True(TradeDataTests.Answer(credit.Api.MarginCompactApply(Apply("0"))).HasError);
@@ -68,14 +66,14 @@ namespace PTrade.Tests.Margin
                 var flows = TradeDataTests.Answer(credit.Api.QueryCapitalFlow(new CapitalFlowQryRequest(credit))).Result;
                 var flow = flows.Single(f => f.SerialNo == repay.Response.EntrustNo);
                 Assert.Equal(-1000, flow.OccurBalance);
-                var history = TradeDataTests.Answer(credit.Api.QueryHisCapitalFlow(new HisCapitalFlowQryRequest(credit) { MoneyType = "0", BeginDate = Today, EndDate = Today }));
+                var history = TradeDataTests.Answer(credit.Api.QueryHisCapitalFlow(new HisCapitalFlowQryRequest(credit) { MoneyType = "0", BeginDate = TradeDataTests.Today, EndDate = TradeDataTests.Today }));
                 Assert.Contains(history.Result, f => f.SerialNo.ToString() == repay.Response.EntrustNo && f.PostBalance == flow.PostBalance);
-                var cash = TradeDataTests.Answer(credit.Api.QueryCashFlow(new CashFlowQryRequest(credit) { StartDate = Today, EndDate = Today }));
+                var cash = TradeDataTests.Answer(credit.Api.QueryCashFlow(new CashFlowQryRequest(credit) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today }));
                 Assert.Equal(flows.Count, cash.Result.Count);
 
                 var changes = TradeDataTests.Answer(credit.Api.QueryMarginDebtsChange(new MarginDebtsChangeQryRequest(credit)));
                 Assert.Equal(-1000, changes.Result.Where(c => c.DebtSerialNo == repay.Response.EntrustNo).Sum(c => c.ChangeAmount), 6);
-                var his = TradeDataTests.Answer(credit.Api.QueryMarginHisDebtsChange(new MarginDebtsChangeHisQryRequest(credit) { BeginDate = Today, EndDate = Today }));
+                var his = TradeDataTests.Answer(credit.Api.QueryMarginHisDebtsChange(new MarginDebtsChangeHisQryRequest(credit) { BeginDate = TradeDataTests.Today, EndDate = TradeDataTests.Today }));
                 Assert.Equal(changes.Result.Count, his.Result.Count);
                 return 0;
             });
@@ -90,11 +88,11 @@ namespace PTrade.Tests.Margin
             TradeDataTests.Run(() =>
             {
                 var order = FinancedBuy(credit);
-                var orders = TradeDataTests.Answer(credit.Api.QueryMarginHisEntrust(new MarginHisEntrustQryRequest(credit) { StartDate = Today, EndDate = Today, AssetProp = credit.AssetProp }));
+                var orders = TradeDataTests.Answer(credit.Api.QueryMarginHisEntrust(new MarginHisEntrustQryRequest(credit) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today, AssetProp = credit.AssetProp }));
                 Assert.Contains(orders.Result, o => o.EntrustNo == order.EntrustNo && o.EntrustStatus == '8' && o.EntrustType == '6');
-                var deals = TradeDataTests.Answer(credit.Api.QueryHisDeal(new HisDealQryRequest(credit) { StartDate = Today, EndDate = Today }));
+                var deals = TradeDataTests.Answer(credit.Api.QueryHisDeal(new HisDealQryRequest(credit) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today }));
                 Assert.Contains(deals.Result, d => d.BusinessAmount == 100 && d.BusinessBalance == 1050);
-                var delivery = TradeDataTests.Answer(credit.Api.QueryDeliveryOrder(new DeliveryOrderQryRequest(credit) { StartDate = Today, EndDate = Today, DeliverType = '1' }));
+                var delivery = TradeDataTests.Answer(credit.Api.QueryDeliveryOrder(new DeliveryOrderQryRequest(credit) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today, DeliverType = '1' }));
                 Assert.Contains(delivery.Result, d => d.EntrustNo == order.EntrustNo && d.OccurAmount == 100);
                 Assert.Empty(TradeDataTests.Answer(credit.Api.QueryHisDeal(new HisDealQryRequest(credit) { StartDate = 20000101, EndDate = 20000102 })).Result);
                 return 0;
@@ -166,7 +164,7 @@ namespace PTrade.Tests.Margin
 
                 var results = TradeDataTests.Answer(credit.Api.QueryOnlineVoteResult(new SecuVoteResultRequest(credit) { MeetingSeq = meeting.MeetingSeq }));
                 Assert.Contains(results.Result, v => v.VoteInfo == motions[1].VoteInfo && v.BusinessAmount == motions[1].EntrustAmount);
-                var history = TradeDataTests.Answer(credit.Api.QueryHisOnlineVoteResult(new SecuHisVoteResultRequest(credit) { BeginDate = Today, EndDate = Today }));
+                var history = TradeDataTests.Answer(credit.Api.QueryHisOnlineVoteResult(new SecuHisVoteResultRequest(credit) { BeginDate = TradeDataTests.Today, EndDate = TradeDataTests.Today }));
                 Assert.Equal(results.Result.Count, history.Result.Count);
                 return 0;
             });

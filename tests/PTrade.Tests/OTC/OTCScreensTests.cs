@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.OTCFund;
 using Bribebex.TradeApi;
@@ -24,13 +23,6 @@ namespace PTrade.Tests.OTC
             });
         }
 
-        private static T Answer<T>(Task<T> task) where T : Reply
-        {
-            var reply = Infrastructure.TradeDataTests.Answer(task);
-            Assert.False(reply.HasError, reply.ErrorInfo);
-            return reply;
-        }
-
         // OTCFundViewModel as it opens (InitAsync, with the shipped OTCQuickOrderFundTypeConfig) reads the
         // fund companies, which name the screen's companies; its client-rights command adds the right that
         // the rights query then holds.
@@ -42,9 +34,9 @@ namespace PTrade.Tests.OTC
                 var item = CoreGlobal.Global.SystemConfig.GetItem("OTCQuickOrderFundTypeConfig");
                 var request = new ExtProdProdArgQryRequest(secu);
                 Assert.Equal("", item.GetAttribute("ProdType") ?? "");
-                var read = Answer(service.Api.QueryExtProdProdArg(request));
+                var read = Infrastructure.TradeDataTests.Ok(service.Api.QueryExtProdProdArg(request));
                 Assert.False(Infrastructure.TradeDataTests.Answer(service.AddClientRight(false)).HasError);
-                return (read, Answer(secu.Api.QueryClientRight(new ClientRightQryRequest(secu))));
+                return (read, Infrastructure.TradeDataTests.Ok(secu.Api.QueryClientRight(new ClientRightQryRequest(secu))));
             });
 
             Assert.Equal(new[] { ("47", "示例资管公司"), ("98", "示例基金公司") }, companies.Result.Select(c => (c.ProdtaNo, c.TaName)).OrderBy(c => c.Item1));
@@ -60,11 +52,11 @@ namespace PTrade.Tests.OTC
             var name = "OP" + Guid.NewGuid().ToString("N").Substring(0, 6);
             var (listed, stations, refused) = Run((service, secu) =>
             {
-                var added = Answer(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = name, OpPassword = "123456", OperatorKind = '0' }));
+                var added = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = name, OpPassword = "123456", OperatorKind = '0' }));
                 var station = new OTCOperatorStationQryResponse { NickName = "本机", PtAuthBindIpAddress = "127.0.0.1", AuthBindStation = "00-11-22-33-44-55" };
-                Answer(service.Api.SetOTCOperatorStation(new OTCOperatorStationSetRequest(secu) { OperatorNo = added.Response.OperatorNo, StationInfos = new[] { station }.ToList() }));
-                return (Answer(service.Api.QueryOTCOperator(new OTCOperatorQryRequest(secu))).Result.Single(o => o.OperatorName == name),
-                    Answer(service.Api.QueryOTCOperatorStation(new OTCOperatorStationQryRequest(secu) { OperatorNo = added.Response.OperatorNo })),
+                Infrastructure.TradeDataTests.Ok(service.Api.SetOTCOperatorStation(new OTCOperatorStationSetRequest(secu) { OperatorNo = added.Response.OperatorNo, StationInfos = new[] { station }.ToList() }));
+                return (Infrastructure.TradeDataTests.Ok(service.Api.QueryOTCOperator(new OTCOperatorQryRequest(secu))).Result.Single(o => o.OperatorName == name),
+                    Infrastructure.TradeDataTests.Ok(service.Api.QueryOTCOperatorStation(new OTCOperatorStationQryRequest(secu) { OperatorNo = added.Response.OperatorNo })),
                     Infrastructure.TradeDataTests.Answer(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = name, OperatorKind = '0' })));
             });
 
@@ -81,10 +73,10 @@ namespace PTrade.Tests.OTC
         public void TheAccountsFundsAndConversionsAreTheCounters()
         {
             var (accounts, funds, relations, super) = Run((service, secu) => (
-                Answer(service.Api.QuerySecumAcct(new SecumAcctQryRequest(secu))),
-                Answer(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu), null)),
-                Answer(service.Api.QueryExtProdTransRela(new ExtProdTransRelaQryRequest(secu) { ProdtaNo = "98", ProdCode = "519001" })),
-                Answer(service.Api.QueryExtProdSuperTransRela(new ExtProdSuperTransRelaQryRequest(secu) { ProdtaNo = "98", ProdCode = "519001" }))));
+                Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumAcct(new SecumAcctQryRequest(secu))),
+                Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu), null)),
+                Infrastructure.TradeDataTests.Ok(service.Api.QueryExtProdTransRela(new ExtProdTransRelaQryRequest(secu) { ProdtaNo = "98", ProdCode = "519001" })),
+                Infrastructure.TradeDataTests.Ok(service.Api.QueryExtProdSuperTransRela(new ExtProdSuperTransRelaQryRequest(secu) { ProdtaNo = "98", ProdCode = "519001" }))));
 
             Assert.Equal(2, accounts.Result.Count);
             Assert.Equal(new[] { "470001", "519001", "519002" }, funds.Result.Select(f => f.ProdCode).OrderBy(c => c));
@@ -96,11 +88,11 @@ namespace PTrade.Tests.OTC
         [Fact]
         public void ASubscriptionIsListedAmongTheHistoryDeals()
         {
-            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            int today = Infrastructure.TradeDataTests.Today;
             var deals = Run((service, secu) =>
             {
-                var subscribed = Answer(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519002", EntrustBalance = 300 }));
-                return (subscribed, Answer(service.Api.QuerySecumHisDealInfo(new SecumHisDealInfoQryRequest(secu) { BeginDate = today, EndDate = today })));
+                var subscribed = Infrastructure.TradeDataTests.Ok(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519002", EntrustBalance = 300 }));
+                return (subscribed, Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumHisDealInfo(new SecumHisDealInfoQryRequest(secu) { BeginDate = today, EndDate = today })));
             });
 
             var deal = Assert.Single(deals.Item2.Result, d => d.AllotNo == deals.subscribed.Response.AllotNo);
@@ -113,22 +105,22 @@ namespace PTrade.Tests.OTC
         [Fact]
         public void DirectOrdersAreListedWithdrawnAuditedAndExecuted()
         {
-            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            int today = Infrastructure.TradeDataTests.Today;
             var (listed, history, shares, refused) = Run((service, secu) =>
             {
-                var no = Answer(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "直销员", OpPassword = "654321", OperatorKind = '1' })).Response.OperatorNo;
+                var no = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "直销员", OpPassword = "654321", OperatorKind = '1' })).Response.OperatorNo;
                 int Enter(double balance, string password = "654321") => Infrastructure.TradeDataTests.Answer(service.Api.OTCDirectEntrust(new OTCDirectEntrustRequest(secu)
                 {
                     OperatorNo = no, OpPassword = password, ProdtaNo = "47", ProdCode = "470001", DirectbusiType = "", EntrustBalance = balance
                 })).Response.DirectNo;
                 int withdrawn = Enter(100), audited = Enter(200), executed = Enter(400);
-                Answer(service.Api.OTCDirectWithdraw(new OTCDirectWithdrawRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = withdrawn }));
-                Answer(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = audited, OpFlag = '1' }));
-                Answer(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OpFlag = '0' }));
-                Answer(service.Api.OTCDirectExcute(new OTCDirectExcuteRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OrderNo = executed }));
-                var list = Answer(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321" })).Result.Where(d => d.OperatorNo == no);
-                var his = Answer(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no);
-                Answer(service.RefreshShareInfos());
+                Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectWithdraw(new OTCDirectWithdrawRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = withdrawn }));
+                Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = audited, OpFlag = '1' }));
+                Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OpFlag = '0' }));
+                Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectExcute(new OTCDirectExcuteRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OrderNo = executed }));
+                var list = Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321" })).Result.Where(d => d.OperatorNo == no);
+                var his = Infrastructure.TradeDataTests.Ok(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no);
+                Infrastructure.TradeDataTests.Ok(service.RefreshShareInfos());
                 return (list.Select(d => (d.EntrustBalance, d.DirectStatus)).ToList(), his.Count(), service.ShareInfos.Single(s => s.ProdCode == "470001").CurrentAmount,
                     new[] { Enter(0), Enter(100, "000000") });
             });
@@ -146,10 +138,10 @@ namespace PTrade.Tests.OTC
         {
             var (company, share) = Run((service, secu) =>
             {
-                Answer(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519001", EntrustBalance = 100 }));
-                var dict = Answer(secu.Api.QueryDict(new DictQryRequest(secu) { DictEntry = "prodta-no", Subentry = "98" }));
-                Answer(service.Api.AddSecumBonustpe(new SecumBonustpeAddRequest(secu) { ProdtaNo = "98", ProdCode = "519001", DividendWay = '0' }));
-                Answer(service.RefreshShareInfos());
+                Infrastructure.TradeDataTests.Ok(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519001", EntrustBalance = 100 }));
+                var dict = Infrastructure.TradeDataTests.Ok(secu.Api.QueryDict(new DictQryRequest(secu) { DictEntry = "prodta-no", Subentry = "98" }));
+                Infrastructure.TradeDataTests.Ok(service.Api.AddSecumBonustpe(new SecumBonustpeAddRequest(secu) { ProdtaNo = "98", ProdCode = "519001", DividendWay = '0' }));
+                Infrastructure.TradeDataTests.Ok(service.RefreshShareInfos());
                 return (dict.Result.Single().DictPrompt, service.ShareInfos.Single(s => s.ProdCode == "519001"));
             });
 

@@ -27,20 +27,13 @@ namespace PTrade.Tests.Option
             Assert.Equal(1, order.Response.SuccessNum);
         }
 
-        private static T Answer<T>(System.Threading.Tasks.Task<T> task) where T : Reply
-        {
-            var reply = Infrastructure.TradeDataTests.Answer(task);
-            Assert.False(reply.HasError, reply.ErrorInfo);
-            return reply;
-        }
-
         // The order panel's enable amount (RefreshEnableAmount through HSCompany and OptionApiService): a buy
         // of as many lots as the funds pay for; the profit-and-loss query of the day (TradeQueryPNLViewModel)
         // lists the position bought, long, at its cost.
         [Fact]
         public void TheEnableAmountIsWhatTheFundsBuyAndTheDaysPositionShowsItsProfitAndLoss()
         {
-            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+            int today = Infrastructure.TradeDataTests.Today;
             var (enable, pnl) = Run(option =>
             {
                 var amount = (Reply<OptionQryEnAmountResponse>)Infrastructure.TradeDataTests.Answer(CompanyService.Instance.GetCompany(option).QueryOptionEnableAmount(new OptionQryEnAmountRequest(option)
@@ -82,14 +75,14 @@ namespace PTrade.Tests.Option
                     ExchangeType = "1", OptCombCode = "CNSJC", OptCombId = id, CombBS = bs, FirstOptionCode = "10004001", FirstOptHoldType = '0', SecondOptionCode = "10004002",
                     SecondOptHoldType = '0', EntrustAmount = (int)amount
                 };
-                int enable = Answer(option.Api.OptionCombEntrustCodeEnter(Check('1'))).Response.EnableAmount;
-                var made = Answer(option.Api.OptionCombEntrust(Order('1', 2)));
-                var combs = Answer(option.Api.QueryOpitonCombHold(new OptionQryCombHoldRequest(option))).Result;
+                int enable = Infrastructure.TradeDataTests.Ok(option.Api.OptionCombEntrustCodeEnter(Check('1'))).Response.EnableAmount;
+                var made = Infrastructure.TradeDataTests.Ok(option.Api.OptionCombEntrust(Order('1', 2)));
+                var combs = Infrastructure.TradeDataTests.Ok(option.Api.QueryOpitonCombHold(new OptionQryCombHoldRequest(option))).Result;
                 var id = combs.Single(c => c.OptCombId == made.Response.OptCombId).OptCombId;
-                Answer(option.Api.OptionCombEntrust(Order('2', 1, id)));
-                var orders = Answer(option.Api.QueryOpitonCombEntrustFlow(new OptionQryCombEntrustFlowRequest(option))).Result;
+                Infrastructure.TradeDataTests.Ok(option.Api.OptionCombEntrust(Order('2', 1, id)));
+                var orders = Infrastructure.TradeDataTests.Ok(option.Api.QueryOpitonCombEntrustFlow(new OptionQryCombEntrustFlowRequest(option))).Result;
                 return (enable, combs.Single(c => c.OptCombId == id).TdPosiQty, orders.Count(o => o.OptCombId == id),
-                    Answer(option.Api.OptionCombEntrustCodeEnter(Check('2', id))).Response.EnableAmount,
+                    Infrastructure.TradeDataTests.Ok(option.Api.OptionCombEntrustCodeEnter(Check('2', id))).Response.EnableAmount,
                     Infrastructure.TradeDataTests.Answer(option.Api.OptionCombEntrust(Order('1', enable))).HasError);
             });
 
@@ -108,9 +101,9 @@ namespace PTrade.Tests.Option
                 Buy(option, "10004001", 0.12, 1);
                 Buy(option, "10004002", 0.08, 1);
                 var company = CompanyService.Instance.GetCompany(option);
-                int enable = Answer(company.OptionCombExerciseCodeEnter(new OptionCombExerciseCodeEnterRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002" })).Response.EnableAmount;
+                int enable = Infrastructure.TradeDataTests.Ok(company.OptionCombExerciseCodeEnter(new OptionCombExerciseCodeEnterRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002" })).Response.EnableAmount;
                 OptionCombExerciseRequest Exercise(int amount) => new OptionCombExerciseRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002", EntrustAmount = amount };
-                var batch = Answer(option.Api.OptionCombExercise(Exercise(1))).Response.BatchNo;
+                var batch = Infrastructure.TradeDataTests.Ok(option.Api.OptionCombExercise(Exercise(1))).Response.BatchNo;
                 var listed = (Reply<OptionQryCombExerciseFlowResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOpitonCombExerciseFlow());
                 return (enable, listed.Result.Single(e => e.OptCombId == batch.ToString()).BusinessAmount, Infrastructure.TradeDataTests.Answer(option.Api.OptionCombExercise(Exercise(0))).HasError);
             });

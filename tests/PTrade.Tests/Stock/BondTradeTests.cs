@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using Bribebex.PBOXFAST.Infrastructure;
@@ -16,21 +15,19 @@ namespace PTrade.Tests.Stock
     {
         private const string Bond = "019547";
 
-        private static T Call<T>(Func<System.Threading.Tasks.Task<T>> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call()));
-
         private static ICompany Company(SecuUser secu) => TradeDataTests.Run(() => CompanyService.Instance.GetCompany(secu));
 
         private static BondTradeEntrustQryResponse Listed(SecuUser secu, string no) =>
-            Call(() => Company(secu).GetBondTradeEntrustInfos("")).Single(e => e.EntrustNo == no);
+            TradeDataTests.Call(() => Company(secu).GetBondTradeEntrustInfos("")).Single(e => e.EntrustNo == no);
 
         // BondEntrustPanel.OnOpened: the trader dictionary, the default of this side's traders
         // (HSCompany.GetThisSideBondTraders), and its agency's investors.
         private static (ExtuserBondTraderQryResponse Trader, ExtuserBondInvestorInfoQryResponse Investor) Side(SecuUser secu)
         {
-            var traders = Call(() => secu.Api.ExtuserBondTraderQry(new ExtuserBondTraderQryRequest(secu)));
+            var traders = TradeDataTests.Call(() => secu.Api.ExtuserBondTraderQry(new ExtuserBondTraderQryRequest(secu)));
             Assert.False(traders.HasError, traders.ErrorInfo);
             var trader = traders.Result.First(t => !string.IsNullOrEmpty(t.WorkCompany) && t.DefaultTraderFlag == '1');
-            var investors = Call(() => secu.Api.ExtuserBondInvestorInfoQry(new ExtuserBondInvestorInfoQryRequest(secu) { AgencyNo = trader.AgencyNo }));
+            var investors = TradeDataTests.Call(() => secu.Api.ExtuserBondInvestorInfoQry(new ExtuserBondInvestorInfoQryRequest(secu) { AgencyNo = trader.AgencyNo }));
             Assert.False(investors.HasError, investors.ErrorInfo);
             return (trader, investors.Result[0]);
         }
@@ -40,7 +37,7 @@ namespace PTrade.Tests.Stock
         private static Reply<BondClickEntrustResponse> Click(SecuUser secu, int amount)
         {
             var (trader, investor) = Side(secu);
-            return Call(() => secu.Api.BondClickEntrust(new BondClickEntrustRequest(secu)
+            return TradeDataTests.Call(() => secu.Api.BondClickEntrust(new BondClickEntrustRequest(secu)
             {
                 ExchangeType = "1", StockCode = Bond, EntrustAmount = amount, EntrustPrice = 99.5, EntrustBs = '1', TraderId = trader.TraderId, AgencyNo = trader.AgencyNo,
                 BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType, AnonymousFlag = '0'
@@ -82,7 +79,7 @@ namespace PTrade.Tests.Stock
             Assert.True(row.CanCancel);
             Assert.Equal((Bond, 100, trader.TraderId), (row.StockCode, row.EntrustAmount, row.TraderId));
 
-            var cancel = Call(() => secu.Api.BondTradeWithdrawEnter(new BondTradeWithdrawEnterRequest(secu) { ExchangeType = row.ExchangeType, EntrustNo = row.EntrustNo, EntrustNoPrefix = row.EntrustNoPrefix }));
+            var cancel = TradeDataTests.Call(() => secu.Api.BondTradeWithdrawEnter(new BondTradeWithdrawEnterRequest(secu) { ExchangeType = row.ExchangeType, EntrustNo = row.EntrustNo, EntrustNoPrefix = row.EntrustNoPrefix }));
 
             Assert.False(cancel.HasError, cancel.ErrorInfo);
             Assert.Equal('6', Listed(secu, sent.Response.EntrustNo).EntrustStatus);
@@ -95,9 +92,9 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var (trader, investor) = Side(secu);
-            AssetSecuBondTradeEntrustHqQryResponse Quote() => Call(() => secu.Api.AssetSecuBondTradeEntrustHqQry(new AssetSecuBondTradeEntrustHqQryRequest(secu) { EntrustHqType = "15", EnEntrustProp = "H" })).Result[0];
+            AssetSecuBondTradeEntrustHqQryResponse Quote() => TradeDataTests.Call(() => secu.Api.AssetSecuBondTradeEntrustHqQry(new AssetSecuBondTradeEntrustHqQryRequest(secu) { EntrustHqType = "15", EnEntrustProp = "H" })).Result[0];
             var quote = Quote();
-            var deal = Call(() => secu.Api.BondClickComfirmEntrust(new BondClickRspEntrustRequest(secu)
+            var deal = TradeDataTests.Call(() => secu.Api.BondClickComfirmEntrust(new BondClickRspEntrustRequest(secu)
             {
                 StockCode = quote.StockCode, ExchangeType = quote.ExchangeType, EntrustAmount = 100, EntrustPrice = quote.EntrustPrice, EntrustBs = quote.EntrustBS == '1' ? '2' : '1',
                 TraderId = trader.TraderId, AgencyNo = trader.AgencyNo, BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType,
@@ -117,24 +114,24 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var (trader, investor) = Side(secu);
-            string Consult() => Call(() => secu.Api.BondConsultEntrust(new BondConsultEntrustRequest(secu)
+            string Consult() => TradeDataTests.Call(() => secu.Api.BondConsultEntrust(new BondConsultEntrustRequest(secu)
             {
                 ExchangeType = "1", StockCode = Bond, EntrustAmount = 200, EntrustPrice = 99.8, EntrustBs = '1', TraderId = trader.TraderId, AgencyNo = trader.AgencyNo,
                 BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType, OppoTraderId = "T901", OppoAgency = "B001", OppoBondInvestorId = "I901"
             })).Response.EntrustNo;
-            BondTradeBtTransInfoQryResponse Report(string no) => Call(() => Company(secu).GetBondTradeBtTransInfos(new BondTradeBtTransInfoQryRequest(secu) { TraderId = trader.TraderId, StockCode = Bond }))
+            BondTradeBtTransInfoQryResponse Report(string no) => TradeDataTests.Call(() => Company(secu).GetBondTradeBtTransInfos(new BondTradeBtTransInfoQryRequest(secu) { TraderId = trader.TraderId, StockCode = Bond }))
                 .Single(t => t.EntrustNo == no);
             string accepted = Consult(), refused = Consult();
             var report = Report(accepted);
             Assert.Equal(("T901", '0'), (report.OppoTraderId, report.BondTradeTransStatus));
 
-            var accept = Call(() => secu.Api.BondConsultComfirmEntrust(new BondConsultComfirmEntrustRequest(secu)
+            var accept = TradeDataTests.Call(() => secu.Api.BondConsultComfirmEntrust(new BondConsultComfirmEntrustRequest(secu)
             {
                 ExecId = report.ExecId, TradeReportType = '2', ExchangeType = report.ExchangeType, TraderId = report.TraderId, StockCode = report.StockCode,
                 EntrustAmount = report.EntrustAmount, EntrustPrice = report.EntrustPrice, EntrustBs = report.EntrustBS, TradeId = report.TradeId
             }));
             var ptrade = Login.LoginTests.LogInOnPTrade();
-            var refuse = Call(() => ((PTradeApi)ptrade.Api).BondTradeRelconfirm(new BondTradeRelconfirmRequest(ptrade) { ExecId = Report(refused).ExecId, TradereportType = '3' }));
+            var refuse = TradeDataTests.Call(() => ((PTradeApi)ptrade.Api).BondTradeRelconfirm(new BondTradeRelconfirmRequest(ptrade) { ExecId = Report(refused).ExecId, TradereportType = '3' }));
 
             Assert.False(accept.HasError, accept.ErrorInfo);
             Assert.False(refuse.HasError, refuse.ErrorInfo);
@@ -149,17 +146,17 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var (trader, investor) = Side(secu);
-            var inquiry = Call(() => secu.Api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
+            var inquiry = TradeDataTests.Call(() => secu.Api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
             {
                 StockCode = Bond, EntrustAmount = 300, EntrustBs = '2', TraderId = trader.TraderId, AgencyNo = investor.AgencyNo, EntrustProp = "1",
                 BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType, ExchangeType = "XQ|XH", AnonymousFlag = '0'
             }));
             Assert.False(inquiry.HasError, inquiry.ErrorInfo);
-            Assert.Contains(Call(() => Company(secu).GetBondTradeEntrustInfos("1")), e => e.EntrustNo == inquiry.Response.EntrustNo);
-            BondTradeBtTransInfoQryResponse[] Reports() => Call(() => Company(secu).GetBondTradeBtTransInfos(new BondTradeBtTransInfoQryRequest(secu) { EnEntrustProp = "2" })).ToArray();
+            Assert.Contains(TradeDataTests.Call(() => Company(secu).GetBondTradeEntrustInfos("1")), e => e.EntrustNo == inquiry.Response.EntrustNo);
+            BondTradeBtTransInfoQryResponse[] Reports() => TradeDataTests.Call(() => Company(secu).GetBondTradeBtTransInfos(new BondTradeBtTransInfoQryRequest(secu) { EnEntrustProp = "2" })).ToArray();
             var asked = Reports().Single(r => r.EntrustNo == inquiry.Response.EntrustNo);
 
-            var quote = Call(() => secu.Api.BondInquiryQuoteEntrust(new BondInquiryQuoteEntrustRequest(secu)
+            var quote = TradeDataTests.Call(() => secu.Api.BondInquiryQuoteEntrust(new BondInquiryQuoteEntrustRequest(secu)
             {
                 StockCode = asked.StockCode, EntrustAmount = 300, EntrustPrice = 100.05, EntrustBS = '1', TraderId = trader.TraderId, BondInvestorId = investor.BondInvestorId,
                 EntrustProp = "000", QuoteReqId = asked.HSQuoteReqId == "" ? asked.QuoteReqId : asked.HSQuoteReqId, AgencyNo = investor.AgencyNo, BondInvestorType = investor.BondInvestorType,
@@ -168,7 +165,7 @@ namespace PTrade.Tests.Stock
             Assert.False(quote.HasError, quote.ErrorInfo);
             var quoted = Reports().Single(r => r.EntrustNo == quote.Response.EntrustNo);
             Assert.Equal(inquiry.Response.EntrustNo, quoted.QuoteReqId);
-            var cancel = Call(() => secu.Api.BondInquiryQuoteQrespEntrust(new BondInquiryQuoteQrespEntrustRequest(secu)
+            var cancel = TradeDataTests.Call(() => secu.Api.BondInquiryQuoteQrespEntrust(new BondInquiryQuoteQrespEntrustRequest(secu)
             {
                 ExchangeType = quoted.ExchangeType, TraderId = quoted.TraderId, StockCode = quoted.StockCode, EntrustAmount = quoted.EntrustAmount, EntrustPrice = quoted.EntrustPrice,
                 EntrustBS = '2', QuoteIdStr = quoted.QuoteId + "|", QuotereqId = quoted.QuoteReqId, EntrustProp = "2"
@@ -185,20 +182,20 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var (trader, investor) = Side(secu);
-            var bid = Call(() => secu.Api.BondBidBookEntrust(new BondBidBookEntrustRequest(secu)
+            var bid = TradeDataTests.Call(() => secu.Api.BondBidBookEntrust(new BondBidBookEntrustRequest(secu)
             {
                 ExchangeType = "1", StockCode = Bond, EntrustAmount = 400, TraderId = trader.TraderId, BondInvestorId = investor.BondInvestorId, AgencyNo = trader.AgencyNo,
                 BondInvestorType = investor.BondInvestorType, UpPrice = 100.3m, DownPrice = 99.9m, AnonymousFlag = '0'
             }));
             Assert.False(bid.HasError, bid.ErrorInfo);
-            var book = Call(() => secu.Api.BondBidBookInfoQry(new BondBidBookInfoQryRequest(secu))).Result;
+            var book = TradeDataTests.Call(() => secu.Api.BondBidBookInfoQry(new BondBidBookInfoQryRequest(secu))).Result;
             Assert.Contains(book, b => b.BidId == bid.Response.EntrustNo && b.BidPreAmount == 400);
-            var answer = Call(() => secu.Api.BondBidAskEntrust(new BondBidAskEntrustRequest(secu)
+            var answer = TradeDataTests.Call(() => secu.Api.BondBidAskEntrust(new BondBidAskEntrustRequest(secu)
             {
                 StockCode = book[0].StockCode, BidId = book[0].BidId, ExchangeType = book[0].ExchangeType, EntrustAmount = 100, EntrustProp = "ANSWER-BID"
             }));
-            var quote = Call(() => secu.Api.BondBidCbpPriceHqQry(new BondBidCbpPriceQryRequest(secu) { EntrustHqType = "0", EntrustProp = "0", ExchangeType = "0", EntrustBS = '2' })).Result[0];
-            var deal = Call(() => secu.Api.BondBidAnsEntrust(new BondBidAnsEntrustRequest(secu)
+            var quote = TradeDataTests.Call(() => secu.Api.BondBidCbpPriceHqQry(new BondBidCbpPriceQryRequest(secu) { EntrustHqType = "0", EntrustProp = "0", ExchangeType = "0", EntrustBS = '2' })).Result[0];
+            var deal = TradeDataTests.Call(() => secu.Api.BondBidAnsEntrust(new BondBidAnsEntrustRequest(secu)
             {
                 StockCode = quote.StockCode, EntrustAmount = 100, EntrustPrice = (decimal)quote.EntrustPrice, TraderId = trader.TraderId, BondInvestorId = investor.BondInvestorId,
                 BidId = quote.BidId, ExchangeType = quote.ExchangeType, OrderNo = quote.OrderNo, AgencyNo = investor.AgencyNo, BondInvestorType = investor.BondInvestorType
@@ -217,8 +214,8 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var sent = Click(secu, 100);
-            BondTradeBtjrealtimeQryResponse Row() => Call(() => secu.Api.BondTradeBtjrealtimeQry(new BondTradeBtjrealtimeQryRequest(secu))).Result.Single(d => d.BusinessId == sent.Response.EntrustNo);
-            var cancel = Call(() => secu.Api.BondTradeCancelEntrust(new BondTradeCancelRequest(secu) { BusinessId = Row().BusinessId, Remark = "撤回" }));
+            BondTradeBtjrealtimeQryResponse Row() => TradeDataTests.Call(() => secu.Api.BondTradeBtjrealtimeQry(new BondTradeBtjrealtimeQryRequest(secu))).Result.Single(d => d.BusinessId == sent.Response.EntrustNo);
+            var cancel = TradeDataTests.Call(() => secu.Api.BondTradeCancelEntrust(new BondTradeCancelRequest(secu) { BusinessId = Row().BusinessId, Remark = "撤回" }));
 
             Assert.False(cancel.HasError, cancel.ErrorInfo);
             Assert.Equal('1', Row().BusinessCancelStatus);
@@ -232,23 +229,23 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
-            var sent = Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
+            var sent = TradeDataTests.Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
             {
                 ExchangeType = "2", StockCode = "131810", EntrustAmount = 1000, EntrustBs = '1', ExpireYearRate = 1.5, OppoTraderId = "T901", OppoAgency = "B001", TraderId = "T001"
             }));
             Assert.False(sent.HasError, sent.ErrorInfo);
-            ExtfinContractQyrResponse[] Contracts() => Call(() => secu.Api.QueryExtfinContract(new ExtfinContractQyrRequest(secu) { EnContractStatus = "1" })).Result.ToArray();
+            ExtfinContractQyrResponse[] Contracts() => TradeDataTests.Call(() => secu.Api.QueryExtfinContract(new ExtfinContractQyrRequest(secu) { EnContractStatus = "1" })).Result.ToArray();
             var contract = Contracts().Single(c => c.OrigReportID == sent.Response.EntrustNo.Split('&')[0]);
-            var rate = Call(() => secu.Api.ExtfinCbsBprBpuEntrust(new ExtfinCbsBprBpuEntrustRequest(secu) { OrigReportId = contract.OrigReportID, ExpireYearRate = 1.7 }));
-            var listed = Call(() => secu.Api.QueryExtfinCbsBprBpt(new ExtfinCbsBprBptQyrRequest(secu))).Result.Single(c => c.OrigReportID == contract.OrigReportID);
-            var renewal = Call(() => secu.Api.ExtfinCbsEntrust(new ExtfinCbsEntrustRequest(secu)
+            var rate = TradeDataTests.Call(() => secu.Api.ExtfinCbsBprBpuEntrust(new ExtfinCbsBprBpuEntrustRequest(secu) { OrigReportId = contract.OrigReportID, ExpireYearRate = 1.7 }));
+            var listed = TradeDataTests.Call(() => secu.Api.QueryExtfinCbsBprBpt(new ExtfinCbsBprBptQyrRequest(secu))).Result.Single(c => c.OrigReportID == contract.OrigReportID);
+            var renewal = TradeDataTests.Call(() => secu.Api.ExtfinCbsEntrust(new ExtfinCbsEntrustRequest(secu)
             {
                 DateBack = 20261231, EntrustBalance = 1000, ExpireYearRate = 1.6, OriginalDate = listed.EntrustDate, OrigReportId = listed.OrigReportID, EntrustBs = '1'
             }));
             Assert.False(renewal.HasError, renewal.ErrorInfo);
-            var report = Call(() => api.QueryExtfinTransinfo(new ExtfinTransinfoQyrRequest(secu) { EnTprtransStatus = "3" })).Result.Single(t => t.ExecId == renewal.Response.EntrustNo);
-            var confirm = Call(() => api.ExtfinCbsConfirm(new ExtfinCbsConfirmRequest(secu) { ExchangeType = "2", TraderId = report.OppoTraderId, ExecId = report.ExecId, TprtransStatus = '1' }));
-            var repurchase = Call(() => secu.Api.ExtfinBprEntrust(new ExtfinBprEntrustRequest(secu) { OrigReportId = contract.OrigReportID, OriginalDate = contract.InitDate }));
+            var report = TradeDataTests.Call(() => api.QueryExtfinTransinfo(new ExtfinTransinfoQyrRequest(secu) { EnTprtransStatus = "3" })).Result.Single(t => t.ExecId == renewal.Response.EntrustNo);
+            var confirm = TradeDataTests.Call(() => api.ExtfinCbsConfirm(new ExtfinCbsConfirmRequest(secu) { ExchangeType = "2", TraderId = report.OppoTraderId, ExecId = report.ExecId, TprtransStatus = '1' }));
+            var repurchase = TradeDataTests.Call(() => secu.Api.ExtfinBprEntrust(new ExtfinBprEntrustRequest(secu) { OrigReportId = contract.OrigReportID, OriginalDate = contract.InitDate }));
 
             Assert.False(rate.HasError, rate.ErrorInfo);
             Assert.False(confirm.HasError, confirm.ErrorInfo);
@@ -264,13 +261,13 @@ namespace PTrade.Tests.Stock
         public void AShanghaiRepoOrderIsListedWithItsCounterparty()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
-            var sent = Call(() => ((PTradeApi)secu.Api).SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
+            var sent = TradeDataTests.Call(() => ((PTradeApi)secu.Api).SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
             {
                 ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
             }));
             Assert.False(sent.HasError, sent.ErrorInfo);
 
-            var listed = Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == sent.Response.EntrustNo);
+            var listed = TradeDataTests.Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == sent.Response.EntrustNo);
 
             Assert.Equal(("204001", "T901", 0.02m, 20261215), (listed.StockCode, listed.OppoTraderId, listed.ExpireYearRate, listed.RepurchaseDate));
         }
@@ -282,12 +279,12 @@ namespace PTrade.Tests.Stock
         public void TheQueryGroupsBondAndHoldingScreensListTheAccountsHoldings()
         {
             var secu = Login.LoginTests.LogIn();
-            var bought = Call(() => secu.Api.Entrust(new EntrustRequest(secu) { ExchangeType = "1", StockCode = Bond, EntrustAmount = 100, EntrustPrice = 100.00, EntrustBs = EntrustBs.Buy, EntrustProp = "0" }));
+            var bought = TradeDataTests.Call(() => secu.Api.Entrust(new EntrustRequest(secu) { ExchangeType = "1", StockCode = Bond, EntrustAmount = 100, EntrustPrice = 100.00, EntrustBs = EntrustBs.Buy, EntrustProp = "0" }));
             Assert.False(bought.HasError, bought.ErrorInfo);
 
-            var pledged = Call(() => secu.Api.QueryBondImpawn(new BondImpawnQryRequest(secu)));
-            var limits = Call(() => secu.Api.QueryLimitInfo(new LimitInfoQryRequest(secu)));
-            var quotas = Call(() => secu.Api.QueryLimitShareHolderQuote(new LimitShareHolderQuoteQryRequest(secu)));
+            var pledged = TradeDataTests.Call(() => secu.Api.QueryBondImpawn(new BondImpawnQryRequest(secu)));
+            var limits = TradeDataTests.Call(() => secu.Api.QueryLimitInfo(new LimitInfoQryRequest(secu)));
+            var quotas = TradeDataTests.Call(() => secu.Api.QueryLimitShareHolderQuote(new LimitShareHolderQuoteQryRequest(secu)));
 
             Assert.False(pledged.HasError, pledged.ErrorInfo);
             Assert.True(Assert.Single(pledged.Result, p => p.StockCode == Bond).StoreAmount >= 100);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
@@ -15,8 +14,6 @@ namespace PTrade.Tests.Stock
     // NewShareSignNumberViewModel and NewShareGetQueryViewModel, and the margin screen's quota.
     public class NewShareTests
     {
-        private static readonly int Today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
-
         [Fact]
         public void AnIssueIsSubscribedWithinItsQuotaAndTheSignAndLuckyNumbersListTheSubscription()
         {
@@ -36,8 +33,8 @@ namespace PTrade.Tests.Stock
             Assert.True(Subscribe(issue.HighAmount + issue.BuyUnit).HasError);
             var subscribed = Subscribe(amount);
             Assert.False(subscribed.HasError, subscribed.ErrorInfo);
-            var signs = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.QueryHisPurchaseMatch(new HisPurchaseMatchQryRequest(secu) { StartDate = Today, EndDate = Today })));
-            var lucky = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.QueryHisLuckyInfo(new HisLuckyInfoQryRequest(secu) { StartDate = Today, EndDate = Today })));
+            var signs = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.QueryHisPurchaseMatch(new HisPurchaseMatchQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today })));
+            var lucky = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.QueryHisLuckyInfo(new HisLuckyInfoQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today })));
 
             Assert.False(signs.HasError, signs.ErrorInfo);
             var sign = signs.Result.Single(s => s.EntrustNo == subscribed.Response.EntrustNo);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
@@ -14,7 +13,8 @@ namespace PTrade.Tests.Stock
     // type as the panel takes it from the shipped settings.
     public class SecuprtTests
     {
-        private static readonly int Today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+        /// <summary>Waits inside <see cref="TradeDataTests.Run"/> for the answer of a call already made.</summary>
+        private static T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
 
         /// <summary>The first order type the Secuprt panel offers for a Shanghai code (InitialEntrustProps).</summary>
         private static string SecuprtProp() => PTradeCore.CoreGlobal.Global.SystemConfig["StockEntrustProp"]["EntrustProp"].Items
@@ -30,7 +30,6 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var company = CompanyService.Instance.GetCompany(secu);
-            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
 
             Assert.True(Run(company.GetSHLOFEnableBalance(new EnableBuyQryRequest(secu))) > 0);
             Assert.True(Run(secu.Api.SecuprtEntrust(Order(secu, "999999", 10.0))).HasError);
@@ -46,8 +45,8 @@ namespace PTrade.Tests.Stock
             Assert.Equal('6', Listed(open).EntrustStatus);
             Assert.True(Run(company.SecuprtWithdraw(filled, Listed(filled).EntrustProp, "1")).HasError);
             // The fund history screen's two lists of the day (QueryFundHisEntrustViewModel.Query): the orders, and the Secuprt ones.
-            var orders = Run(secu.Api.QueryHisEntrust(new HisEntrustQryRequest(secu) { StartDate = Today, EndDate = Today, EnEntrustProp = "0" }));
-            var secuprts = Run(company.GetLOFFundHisEntrustInfos(new SecuprtHisEntrustQryRequest(secu) { StartDate = Today, EndDate = Today, EnEntrustProp = "0" }));
+            var orders = Run(secu.Api.QueryHisEntrust(new HisEntrustQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today, EnEntrustProp = "0" }));
+            var secuprts = Run(company.GetLOFFundHisEntrustInfos(new SecuprtHisEntrustQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today, EnEntrustProp = "0" }));
             Assert.Contains(orders.Result, e => e.EntrustNo == open);
             Assert.Equal(new[] { open, filled }, secuprts.Result.Where(e => e.EntrustNo == open || e.EntrustNo == filled).Select(e => e.EntrustNo));
         }
@@ -57,7 +56,6 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var company = CompanyService.Instance.GetCompany(secu);
-            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
             // The stand-in's account 10001 holds the LOF 501001.
             var amounts = Run(secu.Api.QueryFundMergeSplitAmount(new FundMergeSplitAmountQryRequest(secu) { ExchangeType = "1", StockCode = "501001" }));
             AHFundSplitRequest Split(int amount) => new AHFundSplitRequest(secu) { ExchangeType = "1", StockCode = "501001", EntrustAmount = amount };
@@ -100,7 +98,6 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var company = CompanyService.Instance.GetCompany(secu);
-            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
             var buyable = Run(company.GetEnableBuyQuery(new EnableBuyQryRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustPrice = 10.0, EntrustProp = SecuprtProp(), EntrustBs = '1' }));
 
             Assert.False(buyable.HasError, buyable.ErrorInfo);
@@ -123,7 +120,6 @@ namespace PTrade.Tests.Stock
             var trade = PTradeCore.CoreGlobal.Global.SystemConfig["Trade"];
             var prop = trade["EntrustPropIncome"].Items.First(i => i.Key == "4C" || i.Key == "3F" || i.Key == "0B").Key;
             var settleWay = trade["SettleWay"].Items[0].Key;
-            T Run<T>(System.Threading.Tasks.Task<T> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call));
             var buyable = Run(secu.Api.IncomeEnableBuyAsync(new IncomeEnableBuyRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustPrice = 10.0, EntrustProp = prop }));
 
             Assert.False(buyable.HasError, buyable.ErrorInfo);

@@ -38,7 +38,7 @@ namespace PTrade.Tests.StockAdvance
             var api = (PTradeApi)secu.Api;
             // The user's kind of trade data, made afresh so that the user's own refresh does not answer its funds query.
             var data = TradeDataTests.Run(() => new SecuTradeData(secu));
-            int today = int.Parse(DateTime.Today.ToString("yyyyMMdd")), monthAgo = int.Parse(DateTime.Today.AddMonths(-1).ToString("yyyyMMdd"));
+            int today = TradeDataTests.Today, monthAgo = int.Parse(DateTime.Today.AddMonths(-1).ToString("yyyyMMdd"));
             var (analysis, values, backwards, capital) = TradeDataTests.Run(() => (
                 TradeDataTests.Answer(api.NetValueAnalysis(new NetValueAnalysisRequest(secu) { BeginDate = monthAgo, EndDate = today })),
                 TradeDataTests.Answer(api.QueryNetValue(new NetValueQryRequest(secu) { BeginDate = monthAgo, EndDate = today })),

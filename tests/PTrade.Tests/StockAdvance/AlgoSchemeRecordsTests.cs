@@ -52,7 +52,7 @@ namespace PTrade.Tests.StockAdvance
         {
             Run((service, secu, code) =>
             {
-                int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+                int today = TradeDataTests.Today;
                 int yesterday = int.Parse(DateTime.Now.AddDays(-1).ToString("yyyyMMdd"));
                 Wait(service.RefreshHisSchemeInfos(today, today, code.ToString()));
                 Wait(service.RefreshHisStrategySchemeDetail(today, today, code.ToString(), ""));

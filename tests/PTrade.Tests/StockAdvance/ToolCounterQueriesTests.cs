@@ -40,7 +40,7 @@ namespace PTrade.Tests.StockAdvance
         public void TheStrategySignalToolListsTheDaysSignals()
         {
             var secu = LoginTests.LogIn();
-            int today = int.Parse(DateTime.Today.ToString("yyyyMMdd"));
+            int today = TradeDataTests.Today;
             var (signals, yesterday) = TradeDataTests.Run(() => (
                 TradeDataTests.Answer(secu.Api.QueryStrategySignal(new StratetgySignalRequest(secu) { CreateDate = today })),
                 TradeDataTests.Answer(secu.Api.QueryStrategySignal(new StratetgySignalRequest(secu) { CreateDate = int.Parse(DateTime.Today.AddDays(-1).ToString("yyyyMMdd")) }))));

@@ -16,8 +16,6 @@ namespace PTrade.Tests.StockBasket
     // piece sends it; the counter books or refuses it as it does the same order of its own screen.
     public class BasketRowTests
     {
-        private static T Call<T>(Func<System.Threading.Tasks.Task<T>> call) => TradeDataTests.Run(() => TradeDataTests.Answer(call()));
-
         /// <summary>Sends a request-numbered row and waits for its answer: the function number and the number
         /// of an order or a cancel, or the refusal (negative error number).</summary>
         private static (int FunctionNo, string No) Numbered(Func<int, int> send)
@@ -53,7 +51,7 @@ namespace PTrade.Tests.StockBasket
             var credit = Login.LoginTests.CreditLogIn();
             var secu = (SecuUser)TradeDataTests.Run(() => MultiAccountService.GetRelatedSecuUser(credit.ClientId));
             var company = TradeDataTests.Run(() => CompanyService.Instance.GetCompany(credit));
-            Reply<MarginCollateralFrozeResponse> Freeze(int amount) => Call(() => company.SetCollateralFroze(new MarginCollateralFrozeRequest(secu)
+            Reply<MarginCollateralFrozeResponse> Freeze(int amount) => TradeDataTests.Call(() => company.SetCollateralFroze(new MarginCollateralFrozeRequest(secu)
             {
                 ExchangeType = "1", StockAccount = secu.TradeData.StockAccountInfos.FirstOrDefault(e => e.ExchangeType == "1")?.StockAccount, StockCode = "600000", OccurAmount = amount
             }));
@@ -67,11 +65,11 @@ namespace PTrade.Tests.StockBasket
                 AssetProp = credit.AssetProp, SerialNo = frozen.Response.SerialNo
             }, id));
             Assert.Equal(362302, committed.FunctionNo);
-            MarginCollateralUnfrozeRequest Release(int serial) => new MarginCollateralUnfrozeRequest(secu) { OccurDate = int.Parse(DateTime.Now.ToString("yyyyMMdd")), SerialNo = serial };
-            Assert.True(Call(() => company.SetCollateralUnfroze(Release(frozen.Response.SerialNo))).HasError);
+            MarginCollateralUnfrozeRequest Release(int serial) => new MarginCollateralUnfrozeRequest(secu) { OccurDate = TradeDataTests.Today, SerialNo = serial };
+            Assert.True(TradeDataTests.Call(() => company.SetCollateralUnfroze(Release(frozen.Response.SerialNo))).HasError);
             var kept = Freeze(100).Response.SerialNo;
-            Assert.False(Call(() => company.SetCollateralUnfroze(Release(kept))).HasError);
-            Assert.True(Call(() => company.SetCollateralUnfroze(Release(kept))).HasError);
+            Assert.False(TradeDataTests.Call(() => company.SetCollateralUnfroze(Release(kept))).HasError);
+            Assert.True(TradeDataTests.Call(() => company.SetCollateralUnfroze(Release(kept))).HasError);
         }
 
         // A scheme row's withdraw (WithdrawStrategyScheme) stops a scheme 063's dialog made: its detail is
@@ -80,16 +78,16 @@ namespace PTrade.Tests.StockBasket
         public void AStrategySchemeRowWithdrawsTheSchemeOnce()
         {
             var secu = Login.LoginTests.LogIn();
-            var scheme = Call(() => secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
+            var scheme = TradeDataTests.Call(() => secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
             {
                 StrategyNo = 601, InitDate = secu.InitDate, SchemeCodeInfos = { new DayTradeStrategySchemeCodeInfo { SchemeCode = "000001", ExchangeType = "2", ReportAmount = 100, EntrustBS = '1' } }
             })).Response.SchemeNo;
-            Reply<StrategySchemeWithdrawResponse> Withdraw() => Call(() => secu.Api.StrategySchemeWithdraw(new StrategySchemeWithdrawRequest(secu) { SchemeNo = scheme }));
+            Reply<StrategySchemeWithdrawResponse> Withdraw() => TradeDataTests.Call(() => secu.Api.StrategySchemeWithdraw(new StrategySchemeWithdrawRequest(secu) { SchemeNo = scheme }));
 
             var withdrawn = Withdraw();
 
             Assert.False(withdrawn.HasError, withdrawn.ErrorInfo);
-            Assert.Equal('6', Call(() => secu.Api.QueryStrategySchemeDetail(new StrategySchemeDetailQryRequest(secu) { StrategyNo = 601 })).Result.Single(d => d.SchemeNo == scheme).SchemeDetailStatus);
+            Assert.Equal('6', TradeDataTests.Call(() => secu.Api.QueryStrategySchemeDetail(new StrategySchemeDetailQryRequest(secu) { StrategyNo = 601 })).Result.Single(d => d.SchemeNo == scheme).SchemeDetailStatus);
             Assert.True(Withdraw().HasError);
         }
 
@@ -101,21 +99,21 @@ namespace PTrade.Tests.StockBasket
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
-            var inquiry = Call(() => api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
+            var inquiry = TradeDataTests.Call(() => api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
             {
                 StockCode = "019547", EntrustAmount = 300, TraderId = "T001", BondInvestorId = "I001", AnonymousFlag = '0', SettleType = "0", EntrustBs = '2'
             })).Response.EntrustNo;
 
-            var quote = Call(() => api.BondInquiryQuoteEntrust(new BondInquiryQuoteEntrustRequest(secu) { EntrustAmount = 300, EntrustPrice = 100.05, ExecId = inquiry }));
-            var answer = Call(() => api.BondBidAnsEntrust(new BondBidAnsEntrustRequest(secu) { OrigEntrustNo = "B1", EntrustAmount = 10, EntrustPrice = 100.2m, AnonymousFlag = '0' }));
+            var quote = TradeDataTests.Call(() => api.BondInquiryQuoteEntrust(new BondInquiryQuoteEntrustRequest(secu) { EntrustAmount = 300, EntrustPrice = 100.05, ExecId = inquiry }));
+            var answer = TradeDataTests.Call(() => api.BondBidAnsEntrust(new BondBidAnsEntrustRequest(secu) { OrigEntrustNo = "B1", EntrustAmount = 10, EntrustPrice = 100.2m, AnonymousFlag = '0' }));
 
             Assert.False(quote.HasError, quote.ErrorInfo);
-            var reports = Call(() => CompanyService.Instance.GetCompany(secu).GetBondTradeBtTransInfos(new BondTradeBtTransInfoQryRequest(secu)));
+            var reports = TradeDataTests.Call(() => CompanyService.Instance.GetCompany(secu).GetBondTradeBtTransInfos(new BondTradeBtTransInfoQryRequest(secu)));
             string No(string entrustNo) => entrustNo.Split('&')[0];
             var quoted = reports.Single(r => No(r.EntrustNo) == No(quote.Response.EntrustNo));
             Assert.Equal(("019547", '1', inquiry.Split('&')[0]), (quoted.StockCode, quoted.EntrustBS, No(quoted.QuoteReqId)));
             Assert.False(answer.HasError, answer.ErrorInfo);
-            var dealt = Call(() => CompanyService.Instance.GetCompany(secu).GetBondTradeEntrustInfos("")).Single(e => No(e.EntrustNo) == No(answer.Response.EntrustNo));
+            var dealt = TradeDataTests.Call(() => CompanyService.Instance.GetCompany(secu).GetBondTradeEntrustInfos("")).Single(e => No(e.EntrustNo) == No(answer.Response.EntrustNo));
             Assert.Equal(('8', 100.2), (dealt.EntrustStatus, dealt.BusinessPrice));
         }
 
@@ -126,22 +124,22 @@ namespace PTrade.Tests.StockBasket
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
-            var shanghai = Call(() => api.SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
+            var shanghai = TradeDataTests.Call(() => api.SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
             {
                 ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
             })).Response.EntrustNo;
-            var shenzhen = Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
+            var shenzhen = TradeDataTests.Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
             {
                 ExchangeType = "2", StockCode = "131810", EntrustAmount = 1000, EntrustBs = '1', ExpireYearRate = 1.5, OppoTraderId = "T901", OppoAgency = "B001", TraderId = "T001"
             })).Response.EntrustNo;
-            Reply<SecuBprWithdrawResponse> CancelShanghai() => Call(() => secu.Api.SecuBprWithdraw(new SecuBprWithdrawRequest(secu) { EntrustNo = shanghai, ExchangeType = "1" }));
-            Reply<ExtfinWithdrawResponse> CancelShenzhen() => Call(() => secu.Api.ExtfinWithdraw(new ExtfinWithdrawRequest(secu) { EntrustNo = shenzhen, ExchangeType = "2" }));
+            Reply<SecuBprWithdrawResponse> CancelShanghai() => TradeDataTests.Call(() => secu.Api.SecuBprWithdraw(new SecuBprWithdrawRequest(secu) { EntrustNo = shanghai, ExchangeType = "1" }));
+            Reply<ExtfinWithdrawResponse> CancelShenzhen() => TradeDataTests.Call(() => secu.Api.ExtfinWithdraw(new ExtfinWithdrawRequest(secu) { EntrustNo = shenzhen, ExchangeType = "2" }));
 
             Assert.False(CancelShanghai().HasError);
             Assert.False(CancelShenzhen().HasError);
             Assert.True(CancelShanghai().HasError);
             Assert.True(CancelShenzhen().HasError);
-            Assert.Equal('6', Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == shanghai).BprsrcStatus);
+            Assert.Equal('6', TradeDataTests.Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == shanghai).BprsrcStatus);
         }
 
         // A third-board cancel row (ThirdBoardWithdraw, OnThirdTradeWithdraw; PTradeApi's) cancels a
@@ -152,7 +150,7 @@ namespace PTrade.Tests.StockBasket
             var secu = Login.LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
             var order = Numbered(id => api.ThirdBoardEntrustAsync(new EntrustRequest(secu) { ExchangeType = "9", StockCode = "430001", EntrustAmount = 1000, EntrustPrice = 4.0, EntrustBs = EntrustBs.Buy, EntrustProp = "0" }, id));
-            var other = Call(() => secu.Api.Entrust(new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.0, EntrustBs = EntrustBs.Buy, EntrustProp = "0" })).Response.EntrustNo;
+            var other = TradeDataTests.Call(() => secu.Api.Entrust(new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.0, EntrustBs = EntrustBs.Buy, EntrustProp = "0" })).Response.EntrustNo;
 
             var cancelled = Numbered(id => api.ThirdBoardWithdrawAsync(new WithdrawRequest(secu) { EntrustNo = order.No, ExchangeType = "9" }, id));
             var refused = Numbered(id => api.ThirdBoardWithdrawAsync(new WithdrawRequest(secu) { EntrustNo = other, ExchangeType = "1" }, id));
@@ -169,11 +167,11 @@ namespace PTrade.Tests.StockBasket
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
-            var lent = Call(() => api.RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, RefTerm = 14, RefbaseRate = 1.5, RefbusiCode = "1" }));
-            Reply<RefLendWithdrawResponse> Cancel() => Call(() => api.RefLendWithdraw(new RefLendWithdrawRequest(secu) { EntrustNo = lent.Response.EntrustNo }));
+            var lent = TradeDataTests.Call(() => api.RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, RefTerm = 14, RefbaseRate = 1.5, RefbusiCode = "1" }));
+            Reply<RefLendWithdrawResponse> Cancel() => TradeDataTests.Call(() => api.RefLendWithdraw(new RefLendWithdrawRequest(secu) { EntrustNo = lent.Response.EntrustNo }));
 
             Assert.False(lent.HasError, lent.ErrorInfo);
-            Assert.Equal(14, Call(() => secu.Api.QueryRefLendCompact(new RefLendCompactQryRequest(secu) { ExchangeType = "1" })).Result.Single(c => c.EntrustNo == lent.Response.EntrustNo).RefTerm);
+            Assert.Equal(14, TradeDataTests.Call(() => secu.Api.QueryRefLendCompact(new RefLendCompactQryRequest(secu) { ExchangeType = "1" })).Result.Single(c => c.EntrustNo == lent.Response.EntrustNo).RefTerm);
             Assert.False(Cancel().HasError);
             Assert.True(Cancel().HasError);
         }

@@ -35,7 +35,7 @@ namespace PTrade.Tests.Swap
             OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
             {
                 var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
-                int today = int.Parse(System.DateTime.Now.ToString("yyyyMMdd"));
+                int today = Infrastructure.TradeDataTests.Today;
                 string Ask(char exchangeType, string code, double amount)
                 {
                     var reply = Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapAskPriceApply(new OTCSwapAskPriceApplyRequest(user)

@@ -1,6 +1,4 @@
 using System.Linq;
-using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Core;
 using Bribebex.PTrade.OTCSwap;
 using Bribebex.TradeApi;
 using PTrade.Tests.PTradeCore;
@@ -17,15 +15,8 @@ namespace PTrade.Tests.Swap
         [Fact]
         public void TheUnSplitQueryOfTheSwapUserIsAnsweredWithNoDealsToSplit()
         {
-            Login.LoginTests.LogIn();
-            var (unsplit, stranger) = Infrastructure.TradeDataTests.Run(() =>
-            {
-                var login = Infrastructure.TradeDataTests.Answer(LoginHelper.SwapLogin("10005", "111111", "", true));
-                Assert.False(login.HasError, login.ErrorInfo);
-                var swap = (SwapUser)CoreGlobal.Global.SwapUser;
-                return (Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap))),
-                    Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap) { UserToken = "none" })));
-            });
+            var (unsplit, stranger) = SwapOrderTests.AsSwapUser(swap => (Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap))),
+                Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap) { UserToken = "none" }))));
 
             Assert.False(unsplit.HasError, unsplit.ErrorInfo);
             Assert.Empty(unsplit.Result);

@@ -89,11 +89,8 @@ namespace PTrade.Tests.TradeApi
             Until(() => optionData.EntrustDictionary.Values.Any(e => !known.Contains(e.EntrustNo) && e.EntrustStatus == '8'
                 && optionData.GetOptionDealInfos().Count(d => d.EntrustNo == e.EntrustNo) == 1), "the option buy-open's row and deal did not follow the counter");
 
-            var swapOrder = TradeDataTests.Run(() =>
+            var swapOrder = Swap.SwapOrderTests.AsSwapUser(swap =>
             {
-                var login = TradeDataTests.Answer(LoginHelper.SwapLogin("10005", "111111", "", true));
-                Assert.False(login.HasError, login.ErrorInfo);
-                var swap = (SwapUser)CoreGlobal.Global.SwapUser;
                 // As the return swap's order panel sends it: under its trade data's contract.
                 Assert.False(TradeDataTests.Query(() => swap.TradeData.QueryContractInfo()).HasError);
                 return (swap, TradeDataTests.Answer(swap.Api.SwapSecuEntrust(new SwapSecuEntrustRequest(swap)
