@@ -12,7 +12,7 @@ namespace PTrade.Tests.SystemSetting
     // The settings window (017 SystemSettingViewModel.Save) saves only when every page it opened passes its
     // own check (Validate); then each page saves (SaveConfig) and the window's close writes the user settings
     // (Global.Save), which the next start reads (Global.Load). The pages are WPF plug-ins that Mono cannot
-    // make: their reads, checks and saves are followed here on the shipped settings, nothing typed.
+    // make: their reads, checks and saves are followed here on the shipped settings.
     public class SettingsDialogTests
     {
         [Fact]
@@ -38,16 +38,23 @@ namespace PTrade.Tests.SystemSetting
                     var opened = Convert.ToDateTime(SettingService.Read<string>("StartTime"));
                     Assert.True(opened < Convert.ToDateTime(SettingService.Read<string>("StopTime")));
                     SettingService.Save("StartTime", opened.ToString());
+                    // It and StockSoundSettingViewModel save each export's prefix and path and each sound's file as
+                    // they read them (empty as shipped) or as typed.
+                    Assert.Equal("", SettingService.Read<string>("EntrustExportPath"));
+                    SettingService.Save("EntrustExportPath", SettingService.Read<string>("EntrustExportPath"));
+                    SettingService.Save("EntrustPrefix", "wt");
+                    SettingService.Save("StockSoundSetting_EntrustSuccessPath", "ok.wav");
                     global.Save();
                     var restart = new Global();
                     restart.Load();
                     return (opened, restart);
                 });
                 Assert.Equal(start, Convert.ToDateTime(next.UserConfig.GetItem("StartTime").Value));
+                Assert.Equal(new[] { "wt", "ok.wav" }, new[] { "EntrustPrefix", "StockSoundSetting_EntrustSuccessPath" }.Select(k => next.UserConfig.GetItem(k).Value));
             }
             finally
             {
-                global.UserConfig.Modules.RemoveAll(m => m.Key == "StartTime");
+                global.UserConfig.Modules.RemoveAll(m => m.Key == "StartTime" || m.Key == "EntrustPrefix" || m.Key == "StockSoundSetting_EntrustSuccessPath");
                 for (int i = 0; i < files.Length; i++)
                 {
                     if (before[i] != null) File.WriteAllBytes(files[i], before[i]);
