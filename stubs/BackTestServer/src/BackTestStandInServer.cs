@@ -56,6 +56,11 @@ namespace BackTestServer
                 AnswerDownload(context, path.Substring(QuoteResource.Length));
                 return;
             }
+            if (path == HistoryLogResource)
+            {
+                AnswerHistoryLog(context);
+                return;
+            }
             var quantUser = request.Cookies["user_id"]?.Value;
             if (path == UploadResource)
             {

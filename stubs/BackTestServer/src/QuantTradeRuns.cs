@@ -2,9 +2,11 @@
 // and the strategy mall: the start, pause and stop of trades (one id or a comma-separated list, every one
 // kept, else refused; a pause needs a running trade, a stop one not stopped), which set the status that the
 // trade lists read (0 running, as the screens take it; 4 paused and 3 stopped, the numbers of 028's
-// QuantizationTradeInfo.status); a start or pause is answered state "1", the success that the trade tool's
-// list, their one caller, reads, and a stop the client's success, which the strategy mall's screens read; the
-// trade log (the lines of what was done to the trade on the day asked, from the offset asked); and the charts'
+// QuantizationTradeInfo.status); a start, pause or stop is answered state "1", the success that the trade
+// tool's list reads, but a stop of a trade added with a template type (the strategy mall's) the client's
+// success, which the strategy mall's trade screen reads; the trade log (the lines of what was done to the
+// trade on the day asked, from the offset asked; a past day's, which the log page asks in its zip mode, as a
+// zip archive of one text file, Api/log.ashx); and the charts'
 // result and statistics: a point a day since the trade was added, all zero, as the stand-in runs no strategy
 // (the result's times counted from 2022-01-01, the statistics' from 1970-01-01 08:00, as each chart reads
 // them). Their paths, form fields and the reply's data field are the tokens that the client's hidden lookup
@@ -15,12 +17,14 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 
 namespace BackTestServer
 {
     public sealed partial class BackTestStandInServer
     {
         private const int Running = 0, Stopped = 3, Paused = 4;
+        private const string HistoryLogResource = "Api/log.ashx";
 
         private static readonly string[] StatSeries = { "sortino", "sharpe", "beta", "alpha", "max_drawdown", "algorithm_return", "benchmark_return",
             "annual_return", "benchmark_annual_return", "excess_return", "excess_annual_return", "daily_win_ratio", "trade_win_ratio", "profit_loss_ratio",
@@ -45,7 +49,7 @@ namespace BackTestServer
                     trade["status"] = status;
                     Log(trade, change);
                 }
-                return State(status == Stopped ? "success" : "1", "message", ids);
+                return State(status == Stopped && changed.Any(t => (string)t["type"] != null) ? "success" : "1", "message", ids);
             }
             var isLog = path == Token(58976);
             var isResult = path == Token(59154);
@@ -57,8 +61,7 @@ namespace BackTestServer
             JObject data;
             if (isLog)
             {
-                var text = string.Concat(tradeLogs[id].Where(l => l.Key.ToString("yyyyMMdd", CultureInfo.InvariantCulture) == form[Token(27544)])
-                    .Select(l => l.Key.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + " " + l.Value + "\n"));
+                var text = DayLog(id, form[Token(27544)]);
                 data = new JObject { { "logArr", text.Substring(Math.Min(Math.Max(offset, 0), text.Length)) }, { "offset", text.Length } };
             }
             else
@@ -74,6 +77,25 @@ namespace BackTestServer
             }
             return Ok(Token(34402), data);
         }
+
+        /// <summary>A past day's log of a trade (QueryHistoryTradeLog: TradeId and Date in the query), as a zip archive
+        /// of one text file, which the log page unpacks and reads; an unknown trade is refused.</summary>
+        private void AnswerHistoryLog(HttpListenerContext context)
+        {
+            var id = context.Request.QueryString["TradeId"];
+            var date = context.Request.QueryString["Date"];
+            string text;
+            lock (strategies)
+            {
+                text = Trade(id) == null ? null : DayLog(id, date);
+            }
+            if (text == null) Reply(context, 404, Error(1, "no trade with id " + id));
+            else ReplyZip(context.Response, id + "_" + date, ".txt", text);
+        }
+
+        /// <summary>The lines of a trade's log of a day (yyyyMMdd), each with its time.</summary>
+        private string DayLog(string id, string date) => string.Concat(tradeLogs[id].Where(l => l.Key.ToString("yyyyMMdd", CultureInfo.InvariantCulture) == date)
+            .Select(l => l.Key.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + " " + l.Value + "\n"));
 
         /// <summary>Adds a line to a trade's log.</summary>
         private void Log(JObject trade, string text)

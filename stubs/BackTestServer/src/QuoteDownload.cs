@@ -68,23 +68,26 @@ namespace BackTestServer
                 return;
             }
             var name = table.Value.Name + "." + index.ToString(CultureInfo.InvariantCulture);
+            var response = context.Response;
+            response.AddHeader("X-Chunk-Index", index.ToString(CultureInfo.InvariantCulture));
+            response.AddHeader("X-Chunk-flag", index == chunks - 1 ? "1" : "0");
+            ReplyZip(response, name, ".csv", string.Concat(new[] { table.Value.Header }.Concat(table.Value.Lines.Skip(index * ChunkRows).Take(ChunkRows)).Select(l => l + Environment.NewLine)));
+        }
+
+        /// <summary>Answers with a zip archive (its file name, name.zip, in Content-Disposition) of one file, name plus extension, holding the text.</summary>
+        private static void ReplyZip(HttpListenerResponse response, string name, string extension, string text)
+        {
             byte[] body;
             using (var memory = new MemoryStream())
             {
                 using (var zip = new ZipArchive(memory, ZipArchiveMode.Create, true))
-                using (var writer = new StreamWriter(zip.CreateEntry(name + ".csv").Open(), new UTF8Encoding(false)))
-                {
-                    writer.WriteLine(table.Value.Header);
-                    foreach (var line in table.Value.Lines.Skip(index * ChunkRows).Take(ChunkRows)) writer.WriteLine(line);
-                }
+                using (var writer = new StreamWriter(zip.CreateEntry(name + extension).Open(), new UTF8Encoding(false)))
+                    writer.Write(text);
                 body = memory.ToArray();
             }
-            var response = context.Response;
             response.StatusCode = 200;
             response.ContentType = "application/zip";
             response.AddHeader("Content-Disposition", "attachment; filename=\"" + name + ".zip\"");
-            response.AddHeader("X-Chunk-Index", index.ToString(CultureInfo.InvariantCulture));
-            response.AddHeader("X-Chunk-flag", index == chunks - 1 ? "1" : "0");
             response.ContentLength64 = body.Length;
             response.OutputStream.Write(body, 0, body.Length);
             response.Close();
