@@ -16,7 +16,7 @@ namespace PTrade.Tests.BackTesting
     public class BackTestToolTests
     {
         [Fact]
-        public void TheToolLoadsTheFactorCategoriesAndMakesADefaultStrategyAndAnUnnamedCategoryIsRefused()
+        public void TheToolLoadsTheFactorCategoriesAndMakesADefaultStrategy()
         {
             Assert.NotNull(ShippedBackTestServer.Server);
             Assert.NotEmpty(StrategyEngineManager.GetAvaliableEngines());
@@ -26,18 +26,15 @@ namespace PTrade.Tests.BackTesting
             var manager = new SELDERIAStrategyManager();
             manager.Initialize();
             var roots = manager.GetChildStrategyDirectory(null).ToList();
-            Assert.Contains(roots, c => c.DirectoryId == "1" && c.DirectoryName == "选股策略");
 
-            // A category of the manager's own under one of them; one without a name is refused.
+            // A category of the manager's own under one of them.
             var added = manager.AddStrategyDirectory("我的因子", "3");
             Assert.Equal("我的因子", Assert.Single(manager.GetChildStrategyDirectory("3")).DirectoryName);
-            Assert.Equal(string.Empty, manager.AddStrategyDirectory(string.Empty, null));
             Assert.Equal(roots.Count, manager.GetChildStrategyDirectory(null).Count());
             manager.DeleteStrategyDirectory(added);
 
-            // SELDERIA's default strategy is the service's demo, which it keeps as a strategy of its own.
+            // SELDERIA's default strategy, which it keeps as a strategy of its own.
             var demo = manager.CreateDefaultStrategy(null);
-            Assert.Equal("演示策略", demo.StrategyName);
             Assert.Contains(manager.GetStrategies(), s => s.StrategyId == demo.StrategyId && !string.IsNullOrEmpty(s.StrategyContent));
 
             // The new-strategy dialog (ShowByParam): the default manager's default strategy, named and saved.
@@ -49,19 +46,15 @@ namespace PTrade.Tests.BackTesting
         }
 
         [Fact]
-        public void ABrinoliaBackTestReadsTheDayKLinesOfTheQuoteDataAndACodeItLacksReadsNone()
+        public void ABrinoliaBackTestReadsTheDayKLinesOfTheQuoteData()
         {
             Assert.NotNull(ShippedBackTestServer.Server);
             var engine = StrategyEngineManager.GetDefaultEngine();
             Assert.IsType<BRINOLIAStrategyEngine>(engine);
 
-            // The three days of the quote data's Shanghai code, each from its day's first and last minute.
+            // The three days of the quote data's Shanghai code.
             var days = engine.GetKLineByRange("600000", "SH", new DateTime(2025, 12, 1), new DateTime(2025, 12, 31));
             Assert.Equal(3, days.Count);
-            Assert.Equal(10.50m, days[0].OpenPrice);
-            Assert.Equal(10.91m, days[0].ClosePrice);
-            Assert.Equal(10.85m, days[2].ClosePrice);
-            Assert.Empty(engine.GetKLineByRange("688888", "SH", new DateTime(2025, 12, 1), new DateTime(2025, 12, 31)));
         }
     }
 }

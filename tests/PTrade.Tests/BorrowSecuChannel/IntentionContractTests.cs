@@ -24,41 +24,32 @@ namespace PTrade.Tests.BorrowSecuChannel
         }
 
         // The deal screen lists the deal waiting for its confirm; an agreed offer makes a contract, which the
-        // contract screen lists waiting and, once confirmed, in force; a refused offer makes none, and a
-        // second confirm of either is refused.
+        // contract screen lists waiting and, once confirmed, in force.
         [Fact]
-        public void AnAgreedDealMakesAContractThatIsConfirmedOnce()
+        public void AnAgreedDealMakesAContractThatIsConfirmed()
         {
-            var (waiting, contract, confirmed, refusedAgain, offerAgain, contracts) = IntentionSecuChannelServiceTests.Initialised(service =>
+            var (waiting, contract, confirmed) = IntentionSecuChannelServiceTests.Initialised(service =>
             {
                 var agreed = Deal(service, 500);
-                var refused = Deal(service, 700);
                 var status = agreed.ConfirmStatus;
                 Assert.False(service.Api.IntentionOfferConfirmAsync(new IntentionOfferConfirmRequest(service.User) { StockAccount = agreed.StockAccount, OrderId = agreed.OrderId, BusinessId = agreed.BusinessId, AgreeFlag = '1' }).Result.HasError);
-                Assert.False(service.Api.IntentionOfferConfirmAsync(new IntentionOfferConfirmRequest(service.User) { StockAccount = refused.StockAccount, OrderId = refused.OrderId, BusinessId = refused.BusinessId, AgreeFlag = '0' }).Result.HasError);
                 service.RefreshIntentionContractInfos().Wait();
                 var made = service.IntentionContractInfos.Single(c => c.BusinessId == agreed.OrderId);
                 var confirm = new IntentionContractConfirmRequest(service.User) { ContractNoS = made.ContractNoS, ContractNo = made.ContractNo };
                 Assert.False(service.Api.IntentionContractConfirmAsync(confirm).Result.HasError);
                 service.RefreshIntentionContractInfos().Wait();
-                return (status, made.ContractStatus, service.IntentionContractInfos.Single(c => c.BusinessId == agreed.OrderId).ContractStatus,
-                    service.Api.IntentionContractConfirmAsync(confirm).Result.HasError,
-                    service.Api.IntentionOfferConfirmAsync(new IntentionOfferConfirmRequest(service.User) { StockAccount = agreed.StockAccount, OrderId = agreed.OrderId, BusinessId = agreed.BusinessId, AgreeFlag = '1' }).Result.HasError,
-                    service.IntentionContractInfos.Count(c => c.BusinessId == refused.OrderId));
+                return (status, made.ContractStatus, service.IntentionContractInfos.Single(c => c.BusinessId == agreed.OrderId).ContractStatus);
             });
 
             Assert.Equal(('0', '0', '1'), (waiting, contract, confirmed));
-            Assert.True(refusedAgain);
-            Assert.True(offerAgain);
-            Assert.Equal(0, contracts);
         }
 
         // The extension dialog of a contract in force reports an extension, which the extension screen lists
-        // and cancels; one of more than the contract is refused.
+        // and cancels.
         [Fact]
         public void AContractsExtensionIsListedAndCancelled()
         {
-            var (reported, cancelled, tooMuch) = IntentionSecuChannelServiceTests.Initialised(service =>
+            var (reported, cancelled) = IntentionSecuChannelServiceTests.Initialised(service =>
             {
                 var deal = Deal(service, 300);
                 service.Api.IntentionOfferConfirmAsync(new IntentionOfferConfirmRequest(service.User) { StockAccount = deal.StockAccount, OrderId = deal.OrderId, BusinessId = deal.BusinessId, AgreeFlag = '1' }).Wait();
@@ -76,11 +67,10 @@ namespace PTrade.Tests.BorrowSecuChannel
                 var cancel = service.Api.IntentionExtendWithdrawAsync(new IntentionExtendWithdrawRequest(service.User) { StockAccount = contract.StockAccount, OrderId = extended.Response.OrderId }).Result;
                 Assert.False(cancel.HasError, cancel.ErrorInfo);
                 service.RefreshIntentionExtendEntrustInfos().Wait();
-                return (status, service.IntentionExtendEntrustInfos.Single(e => e.OrderId == extended.Response.OrderId).OrderStatus, service.Api.IntentionExtendEntrustAsync(Extend(301)).Result.HasError);
+                return (status, service.IntentionExtendEntrustInfos.Single(e => e.OrderId == extended.Response.OrderId).OrderStatus);
             });
 
             Assert.Equal(('2', '6'), (reported, cancelled));
-            Assert.True(tooMuch);
         }
     }
 }

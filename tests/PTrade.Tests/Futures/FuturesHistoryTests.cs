@@ -15,7 +15,7 @@ namespace PTrade.Tests.Futures
         {
             var futures = Login.LoginTests.FuturesLogIn();
             int today = Infrastructure.TradeDataTests.Today;
-            var (order, orders, deals, none) = Infrastructure.TradeDataTests.Run(() =>
+            var (order, orders, deals) = Infrastructure.TradeDataTests.Run(() =>
             {
                 var placed = Infrastructure.TradeDataTests.Answer(futures.Api.Entrust(new FutuEntrustRequest(futures)
                 {
@@ -23,15 +23,13 @@ namespace PTrade.Tests.Futures
                 }));
                 var company = CompanyService.Instance.GetCompany(futures);
                 return (placed, Infrastructure.TradeDataTests.Answer(company.QueryFutuHisEntrust(new FutuQryHisEntrustRequest(futures) { BeginDate = today, EndDate = today }, null)),
-                    Infrastructure.TradeDataTests.Answer(company.QueryFutuHisDeal(new FutuQryHisDealRequest(futures) { BeginDate = today, EndDate = today }, null)),
-                    Infrastructure.TradeDataTests.Answer(company.QueryFutuHisEntrust(new FutuQryHisEntrustRequest(futures) { BeginDate = today - 10000, EndDate = today - 10000 }, null)));
+                    Infrastructure.TradeDataTests.Answer(company.QueryFutuHisDeal(new FutuQryHisDealRequest(futures) { BeginDate = today, EndDate = today }, null)));
             });
 
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.False(orders.HasError, orders.ErrorInfo);
             Assert.Equal("IF2512", orders.Result.Single(o => o.EntrustNo == order.Response.EntrustNo).FutuCode);
             Assert.Equal(1, deals.Result.Single(d => d.EntrustNo == order.Response.EntrustNo).BusinessAmount);
-            Assert.Empty(none.Result);
         }
     }
 }

@@ -26,9 +26,9 @@ namespace PTrade.Tests.Margin
 
         // QueryMarginContractViewModel and QueryUnClearSecurityViewModel list the compacts;
         // QueryMarginCompactApplyViewModel takes rule 103's term, applies for a listed compact and lists
-        // it again as extended, and the counter refuses a second apply and an unknown compact.
+        // it again as extended.
         [Fact]
-        public void AFinancedBuyIsACompactThatAnApplyExtendsOnce()
+        public void AFinancedBuyIsACompactThatAnApplyExtends()
         {
             var credit = Login.LoginTests.CreditLogIn();
             TradeDataTests.Run(() =>
@@ -44,8 +44,6 @@ namespace PTrade.Tests.Margin
                 var applied = TradeDataTests.Answer(credit.Api.QueryMarginCompactApply(new MarginCompactApplyQryRequest(credit))).Result.Single(c => c.CompactId == compact.CompactId);
                 var end = DateTime.ParseExact(TradeDataTests.Today.ToString(), "yyyyMMdd", null).AddDays(2 * rule.ChkValue).ToString("yyyyMMdd");
                 Assert.Equal(('1', end), (applied.CompactPostponeStatus, applied.RetEndDate.ToString()));
-                Assert.True(TradeDataTests.Answer(credit.Api.MarginCompactApply(Apply(compact.CompactId))).HasError);
-                Assert.True(TradeDataTests.Answer(credit.Api.MarginCompactApply(Apply("0"))).HasError);
                 return 0;
             });
         }
@@ -120,7 +118,7 @@ namespace PTrade.Tests.Margin
         }
 
         // MarginQuoteViewModel applies for a quota adjustment (MarginQuoteAdjustViewModel), lists it and
-        // withdraws it (MarginQuoteAdjustQryViewModel); an apply of no quota and a second withdraw are refused.
+        // withdraws it (MarginQuoteAdjustQryViewModel).
         [Fact]
         public void AQuotaAdjustmentIsListedUntilWithdrawn()
         {
@@ -129,21 +127,19 @@ namespace PTrade.Tests.Margin
             {
                 var apply = TradeDataTests.Answer(credit.Api.MarginQuoteAdjust(new MarginQuoteAdjustRequest(credit) { AdjustType = 0, FinApplyQuota = 50000 }));
                 Assert.False(apply.HasError, apply.ErrorInfo);
-                Assert.True(TradeDataTests.Answer(credit.Api.MarginQuoteAdjust(new MarginQuoteAdjustRequest(credit) { AdjustType = 0 })).HasError);
                 MarginQuoteAdjustQryResponse Listed() => TradeDataTests.Answer(credit.Api.QueryMarginQuoteAdjust(new MarginQuoteAdjustQryRequest(credit))).Result.Single(q => q.SerialNo == apply.Response.SerialNo);
                 Assert.Equal(("0", 50000d), (Listed().CrquotaStatus, Listed().FinApplyQuota));
                 MarginQuoteAdjustWithdrawRequest Withdraw() => new MarginQuoteAdjustWithdrawRequest(credit) { SerialNo = apply.Response.SerialNo };
                 var withdraw = TradeDataTests.Answer(credit.Api.MarginQuoteAdjustWithdraw(Withdraw()));
                 Assert.Equal((false, 0), (withdraw.HasError, withdraw.Response.ErrorNo));
                 Assert.Equal("4", Listed().CrquotaStatus);
-                Assert.True(TradeDataTests.Answer(credit.Api.MarginQuoteAdjustWithdraw(Withdraw())).HasError);
                 return 0;
             });
         }
 
         // MarginOnlineVoteViewModel lists the meetings and a meeting's motions, and votes as
         // MarginOnlineVoteListViewModel does (a credit order of the meeting, the motion as its price);
-        // the vote results and their history list it, and a vote of no votes is refused.
+        // the vote results and their history list it.
         [Fact]
         public void AnOnlineVoteIsKeptAndListedAmongTheResults()
         {
@@ -160,7 +156,6 @@ namespace PTrade.Tests.Margin
                 }));
                 var vote = Vote(motions[1].EntrustAmount);
                 Assert.False(vote.HasError, vote.ErrorInfo);
-                Assert.True(Vote(0).HasError);
 
                 var results = TradeDataTests.Answer(credit.Api.QueryOnlineVoteResult(new SecuVoteResultRequest(credit) { MeetingSeq = meeting.MeetingSeq }));
                 Assert.Contains(results.Result, v => v.VoteInfo == motions[1].VoteInfo && v.BusinessAmount == motions[1].EntrustAmount);

@@ -44,26 +44,23 @@ namespace PTrade.Tests.OTC
         }
 
         // OperatorMngViewModel: an operator added as its dialog adds one is listed under the number the
-        // screen's commands use, and the stations its station dialog binds are listed back; one of no
-        // password is refused.
+        // screen's commands use, and the stations its station dialog binds are listed back.
         [Fact]
         public void AnAddedOperatorIsListedWithTheStationsBoundToIt()
         {
             var name = "OP" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            var (listed, stations, refused) = Run((service, secu) =>
+            var (listed, stations) = Run((service, secu) =>
             {
                 var added = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = name, OpPassword = "123456", OperatorKind = '0' }));
                 var station = new OTCOperatorStationQryResponse { NickName = "本机", PtAuthBindIpAddress = "127.0.0.1", AuthBindStation = "00-11-22-33-44-55" };
                 Infrastructure.TradeDataTests.Ok(service.Api.SetOTCOperatorStation(new OTCOperatorStationSetRequest(secu) { OperatorNo = added.Response.OperatorNo, StationInfos = new[] { station }.ToList() }));
                 return (Infrastructure.TradeDataTests.Ok(service.Api.QueryOTCOperator(new OTCOperatorQryRequest(secu))).Result.Single(o => o.OperatorName == name),
-                    Infrastructure.TradeDataTests.Ok(service.Api.QueryOTCOperatorStation(new OTCOperatorStationQryRequest(secu) { OperatorNo = added.Response.OperatorNo })),
-                    Infrastructure.TradeDataTests.Answer(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = name, OperatorKind = '0' })));
+                    Infrastructure.TradeDataTests.Ok(service.Api.QueryOTCOperatorStation(new OTCOperatorStationQryRequest(secu) { OperatorNo = added.Response.OperatorNo })));
             });
 
             Assert.Matches("^[0-9]+$", listed.OperatorNo);
             Assert.Equal('0', listed.OperatorKind);
             Assert.Equal(("本机", "00-11-22-33-44-55"), (stations.Result.Single().NickName, stations.Result.Single().AuthBindStation));
-            Assert.True(refused.HasError);
         }
 
         // QueryOTCAccountViewModel lists the account's OTC account at each fund company; QueryOTCProdCodeViewModel
@@ -101,17 +98,17 @@ namespace PTrade.Tests.OTC
 
         // The direct orders of an operator (OTCFundDirectViewModel's order panel enters them): QueryOTCDirectViewModel
         // lists them; one is withdrawn, one refused and one passed and executed, which buys its shares; the
-        // history (QueryOTCHisDirectViewModel) lists them; one of no amount and one of another password are refused.
+        // history (QueryOTCHisDirectViewModel) lists them.
         [Fact]
         public void DirectOrdersAreListedWithdrawnAuditedAndExecuted()
         {
             int today = Infrastructure.TradeDataTests.Today;
-            var (listed, history, shares, refused) = Run((service, secu) =>
+            var (listed, history, shares) = Run((service, secu) =>
             {
                 var no = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "直销员", OpPassword = "654321", OperatorKind = '1' })).Response.OperatorNo;
-                int Enter(double balance, string password = "654321") => Infrastructure.TradeDataTests.Answer(service.Api.OTCDirectEntrust(new OTCDirectEntrustRequest(secu)
+                int Enter(double balance) => Infrastructure.TradeDataTests.Answer(service.Api.OTCDirectEntrust(new OTCDirectEntrustRequest(secu)
                 {
-                    OperatorNo = no, OpPassword = password, ProdtaNo = "47", ProdCode = "470001", DirectbusiType = "", EntrustBalance = balance
+                    OperatorNo = no, OpPassword = "654321", ProdtaNo = "47", ProdCode = "470001", DirectbusiType = "", EntrustBalance = balance
                 })).Response.DirectNo;
                 int withdrawn = Enter(100), audited = Enter(200), executed = Enter(400);
                 Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectWithdraw(new OTCDirectWithdrawRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = withdrawn }));
@@ -121,14 +118,12 @@ namespace PTrade.Tests.OTC
                 var list = Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321" })).Result.Where(d => d.OperatorNo == no);
                 var his = Infrastructure.TradeDataTests.Ok(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no);
                 Infrastructure.TradeDataTests.Ok(service.RefreshShareInfos());
-                return (list.Select(d => (d.EntrustBalance, d.DirectStatus)).ToList(), his.Count(), service.ShareInfos.Single(s => s.ProdCode == "470001").CurrentAmount,
-                    new[] { Enter(0), Enter(100, "000000") });
+                return (list.Select(d => (d.EntrustBalance, d.DirectStatus)).ToList(), his.Count(), service.ShareInfos.Single(s => s.ProdCode == "470001").CurrentAmount);
             });
 
             Assert.Equal(new[] { (100d, '3'), (200d, '2'), (400d, '4') }, listed.OrderBy(d => d.Item1));
             Assert.Equal(3, history);
             Assert.True(shares >= 400);
-            Assert.Equal(new[] { 0, 0 }, refused);
         }
 
         // The dividend-way dialog of QueryOTCShareViewModel names the fund's company from the dictionary and

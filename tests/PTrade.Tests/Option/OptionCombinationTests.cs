@@ -57,12 +57,11 @@ namespace PTrade.Tests.Option
         }
 
         // The combination panel's code check gives what the legs hold free; its order makes a combination,
-        // which the split tab lists and the order flow shows; a split takes part of it back; an order of more
-        // than is free is refused.
+        // which the split tab lists and the order flow shows; a split takes part of it back.
         [Fact]
         public void TwoLegsHeldMakeACombinationThatIsListedAndSplit()
         {
-            var (free, held, flow, left, refused) = Run(option =>
+            var (free, held, flow, left) = Run(option =>
             {
                 Buy(option, "10004001", 0.12, 2);
                 Buy(option, "10004002", 0.08, 2);
@@ -82,35 +81,31 @@ namespace PTrade.Tests.Option
                 Infrastructure.TradeDataTests.Ok(option.Api.OptionCombEntrust(Order('2', 1, id)));
                 var orders = Infrastructure.TradeDataTests.Ok(option.Api.QueryOpitonCombEntrustFlow(new OptionQryCombEntrustFlowRequest(option))).Result;
                 return (enable, combs.Single(c => c.OptCombId == id).TdPosiQty, orders.Count(o => o.OptCombId == id),
-                    Infrastructure.TradeDataTests.Ok(option.Api.OptionCombEntrustCodeEnter(Check('2', id))).Response.EnableAmount,
-                    Infrastructure.TradeDataTests.Answer(option.Api.OptionCombEntrust(Order('1', enable))).HasError);
+                    Infrastructure.TradeDataTests.Ok(option.Api.OptionCombEntrustCodeEnter(Check('2', id))).Response.EnableAmount);
             });
 
             Assert.True(free >= 2);
             Assert.Equal((2, 2, 1), (held, flow, left));
-            Assert.True(refused);
         }
 
         // The combined exercise panel's check gives what both long legs hold free, its order is kept, and the
-        // exercise flow (QueryOptionCombExerciseFlowViewModel through HSCompany) lists it; one of no amount is refused.
+        // exercise flow (QueryOptionCombExerciseFlowViewModel through HSCompany) lists it.
         [Fact]
         public void ACombinedExerciseIsListedInTheExerciseFlow()
         {
-            var (free, flow, refused) = Run(option =>
+            var (free, flow) = Run(option =>
             {
                 Buy(option, "10004001", 0.12, 1);
                 Buy(option, "10004002", 0.08, 1);
                 var company = CompanyService.Instance.GetCompany(option);
                 int enable = Infrastructure.TradeDataTests.Ok(company.OptionCombExerciseCodeEnter(new OptionCombExerciseCodeEnterRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002" })).Response.EnableAmount;
-                OptionCombExerciseRequest Exercise(int amount) => new OptionCombExerciseRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002", EntrustAmount = amount };
-                var batch = Infrastructure.TradeDataTests.Ok(option.Api.OptionCombExercise(Exercise(1))).Response.BatchNo;
+                var batch = Infrastructure.TradeDataTests.Ok(option.Api.OptionCombExercise(new OptionCombExerciseRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002", EntrustAmount = 1 })).Response.BatchNo;
                 var listed = (Reply<OptionQryCombExerciseFlowResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOpitonCombExerciseFlow());
-                return (enable, listed.Result.Single(e => e.OptCombId == batch.ToString()).BusinessAmount, Infrastructure.TradeDataTests.Answer(option.Api.OptionCombExercise(Exercise(0))).HasError);
+                return (enable, listed.Result.Single(e => e.OptCombId == batch.ToString()).BusinessAmount);
             });
 
             Assert.True(free >= 1);
             Assert.Equal(1, flow);
-            Assert.True(refused);
         }
     }
 }

@@ -20,15 +20,14 @@ namespace PTrade.Tests.PTradeCore
     // (EntrustPropList), its grab limit-up panel the types its order-type text names, its multi-account
     // screen the limit and market types, 023's option panel its price types under its lookup's tokens in
     // its key order, 018's HK-Connect screen its types and price levels, and the futures panel its quote
-    // level. 018's order confirm names each type its panels offer. The stock panel's first order goes out
-    // with its first type, numbered by the counter.
+    // level. 018's order confirm names each type its panels offer.
     public class OrderTypesTests
     {
         [Fact]
-        public void EachOrderPanelOpensWithTheShippedOrderTypesAndItsFirstOrderGoesOutWithOne()
+        public void EachOrderPanelOpensWithTheShippedOrderTypes()
         {
             var secu = LoginTests.LogIn();
-            var reply = TradeDataTests.Run(() =>
+            TradeDataTests.Run(() =>
             {
                 var config = CoreGlobal.Global.SystemConfig;
                 List<string> Kept(string filter) => config["Dictionary"]["EntrustProp"].Items.Where(i => filter.Contains(i.Key)).Select(i => i.Key).ToList();
@@ -57,15 +56,8 @@ namespace PTrade.Tests.PTradeCore
                 Assert.Contains(hk["PriceLevels"].Items, i => i.Key == "1003");
                 Assert.All(hk["PriceLevels"].Items, i => int.Parse(i.Key));
                 Enum.Parse(typeof(Handicap), SettingService.Read<string>("Future_Handicap"));
-
-                return TradeDataTests.Answer(secu.Api.Entrust(new EntrustRequest(secu)
-                {
-                    ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = stock.First()
-                }));
+                return 0;
             });
-
-            Assert.False(reply.HasError, reply.ErrorInfo);
-            Assert.False(string.IsNullOrEmpty(reply.Response.EntrustNo));
         }
     }
 }

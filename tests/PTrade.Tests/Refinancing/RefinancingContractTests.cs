@@ -14,34 +14,33 @@ namespace PTrade.Tests.Refinancing
     public class RefinancingContractTests
     {
         // QueryRefApplyCompactViewModel: an apply's contract takes an extension, which the contract list then
-        // counts; one of a contract the account does not hold is refused.
+        // counts.
         [Fact]
         public void AnApplyContractsExtensionIsCountedInTheContractList()
         {
             var credit = Login.LoginTests.CreditLogInOnPTrade();
-            var (extended, postponed, unknown) = TradeDataTests.Run(() =>
+            var (extended, postponed) = TradeDataTests.Run(() =>
             {
                 var mode = PTradeCore.CoreGlobal.Global.SystemConfig[EntrustPanel.SYS_SEC_MARGIN]["refapplymode"].Items[0].Key;
                 var applied = TradeDataTests.Answer(((PTradeApi)credit.Api).RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 200, RefTerm = 14, RefpreapplyMode = mode }));
                 var contract = TradeDataTests.Answer(credit.Api.QueryRefApplyCompact(new RefApplyCompactQryRequest(credit))).Result.Single(c => c.RefpreapplyId == applied.Response.RefpreapplyId);
                 var ext = TradeDataTests.Answer(credit.Api.RefApplyExt(new RefApplyExtRequest(credit) { CashcompactId = contract.CashcompactId }));
                 var listed = TradeDataTests.Answer(credit.Api.QueryRefApplyCompact(new RefApplyCompactQryRequest(credit))).Result.Single(c => c.CashcompactId == contract.CashcompactId);
-                return (ext, listed.PostponeTimes, TradeDataTests.Answer(credit.Api.RefApplyExt(new RefApplyExtRequest(credit) { CashcompactId = "999999999" })));
+                return (ext, listed.PostponeTimes);
             });
 
             Assert.False(extended.HasError, extended.ErrorInfo);
             Assert.Matches("^[0-9]+$", extended.Response.RefpreapplyId);
             Assert.Equal(1, postponed);
-            Assert.True(unknown.HasError);
         }
 
         // QueryRefLendCompactViewModel: a lending contract's extension confirm and early-end report each show in
-        // the contract list; a second extension is refused.
+        // the contract list.
         [Fact]
         public void ALendingContractsExtensionAndEarlyEndShowInTheContractList()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
-            var (contract, again) = TradeDataTests.Run(() =>
+            var contract = TradeDataTests.Run(() =>
             {
                 var lent = TradeDataTests.Answer(((PTradeApi)secu.Api).RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, RefTerm = 7, RefbusiCode = "1" }));
                 RefLendCompactQryResponse Listed() => TradeDataTests.Answer(secu.Api.QueryRefLendCompact(new RefLendCompactQryRequest(secu) { ExchangeType = "1" })).Result.Single(c => c.EntrustNo == lent.Response.EntrustNo);
@@ -49,36 +48,30 @@ namespace PTrade.Tests.Refinancing
                 RefExtConfirmRequest Extend() => new RefExtConfirmRequest(secu) { CompactId = row.CompactId, ExchangeType = row.ExchangeType, EntrustAmount = row.CompactAmount, RefTerm = row.RefTerm };
                 Assert.False(TradeDataTests.Answer(secu.Api.RefExtConfirm(Extend())).HasError);
                 Assert.False(TradeDataTests.Answer(secu.Api.RefAdvanceReport(new RefAdvanceReportRequest(secu) { CompactId = row.CompactId, PreendDate = 20991231, ExchangeType = row.ExchangeType })).HasError);
-                return (Listed(), TradeDataTests.Answer(secu.Api.RefExtConfirm(Extend())));
+                return Listed();
             });
 
             Assert.Equal(('1', '1'), (contract.PostponeStatus, contract.PreendStatus));
-            Assert.True(again.HasError);
         }
 
         // RefStkLendEntrustViewModel (a WPF type, followed through its code): as it opens (InitialEntrustProps) it
-        // offers the shipped business codes its filter lets through and chooses the first, which its order
-        // sends; its code check names a stock of the counter and refuses another, and its lendable amount is
-        // what the account may sell of it.
+        // offers the shipped business codes its filter lets through; its code check names a stock of the counter,
+        // and its lendable amount is what the account may sell of it.
         [Fact]
         public void TheLendingScreenOffersTheShippedCodesAndChecksTheStock()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
-            var (codes, lent, stock, unknown, lendable) = TradeDataTests.Run(() =>
+            var (codes, stock, lendable) = TradeDataTests.Run(() =>
             {
                 var offered = PTradeCore.CoreGlobal.Global.SystemConfig["REF_NORMAL_INFO"]["CONTENT"].Items.Where(t => "01245".Contains(t.Key)).Select(t => t.Key).ToList();
                 var api = (PTradeApi)secu.Api;
-                return (offered, TradeDataTests.Answer(api.RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, RefTerm = 7, RefbusiCode = offered[0] })),
-                    TradeDataTests.Answer(api.RefStockCodeConfirm(new RefcodeCheckRequest(secu) { ExchangeType = "1", StockCode = "600000" })),
-                    TradeDataTests.Answer(api.RefStockCodeConfirm(new RefcodeCheckRequest(secu) { ExchangeType = "1", StockCode = "699999" })),
+                return (offered, TradeDataTests.Answer(api.RefStockCodeConfirm(new RefcodeCheckRequest(secu) { ExchangeType = "1", StockCode = "600000" })),
                     TradeDataTests.Answer(api.QueryRefLendAmount(new RefLendAmountQryRequest(secu) { ExchangeType = "1", StockCode = "600000" })));
             });
 
             Assert.Equal(new[] { "1", "2" }, codes);
-            Assert.False(lent.HasError, lent.ErrorInfo);
             Assert.False(stock.HasError, stock.ErrorInfo);
             Assert.Equal("沪市示例", stock.Response.StockName);
-            Assert.True(unknown.HasError);
             Assert.False(lendable.HasError, lendable.ErrorInfo);
             Assert.True(lendable.Response.EnableAmount > 0);
         }

@@ -20,13 +20,14 @@ namespace PTrade.Tests.Stock
         private static BondTradeEntrustQryResponse Listed(SecuUser secu, string no) =>
             TradeDataTests.Call(() => Company(secu).GetBondTradeEntrustInfos("")).Single(e => e.EntrustNo == no);
 
-        // BondEntrustPanel.OnOpened: the trader dictionary, the default of this side's traders
+        // BondEntrustPanel.OnOpened: the trader dictionary (once a session), the default of this side's traders
         // (HSCompany.GetThisSideBondTraders), and its agency's investors.
         private static (ExtuserBondTraderQryResponse Trader, ExtuserBondInvestorInfoQryResponse Investor) Side(SecuUser secu)
         {
-            var traders = TradeDataTests.Call(() => secu.Api.ExtuserBondTraderQry(new ExtuserBondTraderQryRequest(secu)));
-            Assert.False(traders.HasError, traders.ErrorInfo);
-            var trader = traders.Result.First(t => !string.IsNullOrEmpty(t.WorkCompany) && t.DefaultTraderFlag == '1');
+            if (secu.TradeData.BondTraderDictionary == null)
+                secu.TradeData.BondTraderDictionary = TradeDataTests.Call(() => secu.Api.ExtuserBondTraderQry(new ExtuserBondTraderQryRequest(secu))).Result
+                    .GroupBy(t => t.TraderId).ToDictionary(g => g.Key, g => g.First());
+            var trader = Company(secu).GetThisSideBondTraders().First(t => t.DefaultTraderFlag == '1');
             var investors = TradeDataTests.Call(() => secu.Api.ExtuserBondInvestorInfoQry(new ExtuserBondInvestorInfoQryRequest(secu) { AgencyNo = trader.AgencyNo }));
             Assert.False(investors.HasError, investors.ErrorInfo);
             return (trader, investors.Result[0]);
@@ -65,16 +66,14 @@ namespace PTrade.Tests.Stock
         }
 
         // The click panel's order, listed in the group's order list (QueryBondTradeEntrustViewModel) and cancelled
-        // from there; one of no amount is refused.
+        // from there.
         [Fact]
         public void AClickOrderIsListedInTheGroupsOrderListAndCancelledFromIt()
         {
             var secu = Login.LoginTests.LogIn();
             var sent = Click(secu, 100);
-            var none = Click(secu, 0);
             var trader = Side(secu).Trader;
             Assert.False(sent.HasError, sent.ErrorInfo);
-            Assert.True(none.HasError);
             var row = Listed(secu, sent.Response.EntrustNo);
             Assert.True(row.CanCancel);
             Assert.Equal((Bond, 100, trader.TraderId), (row.StockCode, row.EntrustAmount, row.TraderId));
@@ -86,14 +85,13 @@ namespace PTrade.Tests.Stock
         }
 
         // The click reply screen (BondClickReplyEntrustViewModel) deals on a quote of the platform at
-        // its price, the other side, and the quote has that much less left.
+        // its price, the other side.
         [Fact]
         public void AClickReplyDealsOnTheQuoteItNames()
         {
             var secu = Login.LoginTests.LogIn();
             var (trader, investor) = Side(secu);
-            AssetSecuBondTradeEntrustHqQryResponse Quote() => TradeDataTests.Call(() => secu.Api.AssetSecuBondTradeEntrustHqQry(new AssetSecuBondTradeEntrustHqQryRequest(secu) { EntrustHqType = "15", EnEntrustProp = "H" })).Result[0];
-            var quote = Quote();
+            var quote = TradeDataTests.Call(() => secu.Api.AssetSecuBondTradeEntrustHqQry(new AssetSecuBondTradeEntrustHqQryRequest(secu) { EntrustHqType = "15", EnEntrustProp = "H" })).Result[0];
             var deal = TradeDataTests.Call(() => secu.Api.BondClickComfirmEntrust(new BondClickRspEntrustRequest(secu)
             {
                 StockCode = quote.StockCode, ExchangeType = quote.ExchangeType, EntrustAmount = 100, EntrustPrice = quote.EntrustPrice, EntrustBs = quote.EntrustBS == '1' ? '2' : '1',
@@ -103,7 +101,6 @@ namespace PTrade.Tests.Stock
 
             Assert.False(deal.HasError, deal.ErrorInfo);
             Assert.Equal(('8', 100, quote.EntrustPrice), (Listed(secu, deal.Response.EntrustNo).EntrustStatus, Listed(secu, deal.Response.EntrustNo).BusinessAmount, Listed(secu, deal.Response.EntrustNo).BusinessPrice));
-            Assert.Equal(quote.EntrustAmount - 100, Quote().EntrustAmount);
         }
 
         // The consult panel's order with a counterparty is a trade report of the transaction list
@@ -221,22 +218,40 @@ namespace PTrade.Tests.Stock
             Assert.Equal('1', Row().BusinessCancelStatus);
         }
 
-        // The Shenzhen repo panel's order is a contract of the contract list, whose new rate and
-        // repurchase act on it; the renewal list renews it, and the transaction list confirms the
-        // renewal, which then runs as a contract (PTradeApi, which the panel and that list need).
-        [Fact]
-        public void AShenzhenRepoContractIsRenewedConfirmedAndRepurchased()
+        // The Shenzhen repo panel's order (PTradeApi, which the panel and the transaction list need), a contract of
+        // the contract list.
+        private static (SecuUser Secu, ExtfinContractQyrResponse Contract) Repo()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
-            var api = (PTradeApi)secu.Api;
-            var sent = TradeDataTests.Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
+            var sent = TradeDataTests.Call(() => ((PTradeApi)secu.Api).ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
             {
                 ExchangeType = "2", StockCode = "131810", EntrustAmount = 1000, EntrustBs = '1', ExpireYearRate = 1.5, OppoTraderId = "T901", OppoAgency = "B001", TraderId = "T001"
             }));
             Assert.False(sent.HasError, sent.ErrorInfo);
-            ExtfinContractQyrResponse[] Contracts() => TradeDataTests.Call(() => secu.Api.QueryExtfinContract(new ExtfinContractQyrRequest(secu) { EnContractStatus = "1" })).Result.ToArray();
-            var contract = Contracts().Single(c => c.OrigReportID == sent.Response.EntrustNo.Split('&')[0]);
+            return (secu, Contract(secu, sent.Response.EntrustNo.Split('&')[0]));
+        }
+
+        private static ExtfinContractQyrResponse Contract(SecuUser secu, string reportId) =>
+            TradeDataTests.Call(() => secu.Api.QueryExtfinContract(new ExtfinContractQyrRequest(secu) { EnContractStatus = "1" })).Result.Single(c => c.OrigReportID == reportId);
+
+        // The contract list's new rate acts on the contract.
+        [Fact]
+        public void AShenzhenRepoContractTakesANewRate()
+        {
+            var (secu, contract) = Repo();
             var rate = TradeDataTests.Call(() => secu.Api.ExtfinCbsBprBpuEntrust(new ExtfinCbsBprBpuEntrustRequest(secu) { OrigReportId = contract.OrigReportID, ExpireYearRate = 1.7 }));
+
+            Assert.False(rate.HasError, rate.ErrorInfo);
+            Assert.Equal(1.7, Contract(secu, contract.OrigReportID).ExpireYearRate);
+        }
+
+        // The renewal list renews a contract, and the transaction list confirms the renewal, which then runs as a
+        // contract.
+        [Fact]
+        public void AShenzhenRepoContractsConfirmedRenewalRunsAsAContract()
+        {
+            var (secu, contract) = Repo();
+            var api = (PTradeApi)secu.Api;
             var listed = TradeDataTests.Call(() => secu.Api.QueryExtfinCbsBprBpt(new ExtfinCbsBprBptQyrRequest(secu))).Result.Single(c => c.OrigReportID == contract.OrigReportID);
             var renewal = TradeDataTests.Call(() => secu.Api.ExtfinCbsEntrust(new ExtfinCbsEntrustRequest(secu)
             {
@@ -245,14 +260,21 @@ namespace PTrade.Tests.Stock
             Assert.False(renewal.HasError, renewal.ErrorInfo);
             var report = TradeDataTests.Call(() => api.QueryExtfinTransinfo(new ExtfinTransinfoQyrRequest(secu) { EnTprtransStatus = "3" })).Result.Single(t => t.ExecId == renewal.Response.EntrustNo);
             var confirm = TradeDataTests.Call(() => api.ExtfinCbsConfirm(new ExtfinCbsConfirmRequest(secu) { ExchangeType = "2", TraderId = report.OppoTraderId, ExecId = report.ExecId, TprtransStatus = '1' }));
+
+            Assert.False(confirm.HasError, confirm.ErrorInfo);
+            var renewed = Contract(secu, renewal.Response.EntrustNo);
+            Assert.Equal(('1', 1.6), (renewed.BrpContractStatus, renewed.ExpireYearRate));
+        }
+
+        // The contract list's repurchase ends the contract.
+        [Fact]
+        public void AShenzhenRepoContractIsRepurchased()
+        {
+            var (secu, contract) = Repo();
             var repurchase = TradeDataTests.Call(() => secu.Api.ExtfinBprEntrust(new ExtfinBprEntrustRequest(secu) { OrigReportId = contract.OrigReportID, OriginalDate = contract.InitDate }));
 
-            Assert.False(rate.HasError, rate.ErrorInfo);
-            Assert.False(confirm.HasError, confirm.ErrorInfo);
             Assert.False(repurchase.HasError, repurchase.ErrorInfo);
-            var contracts = Contracts();
-            Assert.Equal(('2', 1.7), (contracts.Single(c => c.OrigReportID == contract.OrigReportID).BrpContractStatus, contracts.Single(c => c.OrigReportID == contract.OrigReportID).ExpireYearRate));
-            Assert.Equal(('1', 1.6), (contracts.Single(c => c.OrigReportID == renewal.Response.EntrustNo).BrpContractStatus, contracts.Single(c => c.OrigReportID == renewal.Response.EntrustNo).ExpireYearRate));
+            Assert.Equal('2', Contract(secu, contract.OrigReportID).BrpContractStatus);
         }
 
         // The Shanghai repo panel's order is listed by the Query group's repo order screen

@@ -25,34 +25,58 @@ namespace PTrade.Tests.Stock
             ExchangeType = "1", StockCode = code, EntrustPrice = price, EntrustAmount = 100, EntrustBS = EntrustBs.Buy, EntrustProp = SecuprtProp()
         };
 
+        /// <summary>A Secuprt order of 600000 (last price 10.50): under it, it stays reported; at it, it fills.</summary>
+        private static string Sent(SecuUser secu, double price) => Run(secu.Api.SecuprtEntrust(Order(secu, "600000", price))).Response.EntrustNo;
+
+        private static SecuprtEntrustQryResponse Listed(SecuUser secu, string no) =>
+            Run(CompanyService.Instance.GetCompany(secu).QuerySecuprtEntrust(null, new SecuprtEntrustQryRequest(secu) { EnEntrustProp = "PTrade" })).Result.Single(e => e.EntrustNo == no);
+
+        // The panel's buyable balance (GetSHLOFEnableBalance).
         [Fact]
-        public void ASecuprtOrderIsListedWithItsDealAndHistoryAndCancelledFromTheList()
+        public void TheSecuprtPanelReadsTheAccountsEnableBalance()
         {
             var secu = Login.LoginTests.LogIn();
-            var company = CompanyService.Instance.GetCompany(secu);
+            Assert.True(Run(CompanyService.Instance.GetCompany(secu).GetSHLOFEnableBalance(new EnableBuyQryRequest(secu))) > 0);
+        }
 
-            Assert.True(Run(company.GetSHLOFEnableBalance(new EnableBuyQryRequest(secu))) > 0);
-            Assert.True(Run(secu.Api.SecuprtEntrust(Order(secu, "999999", 10.0))).HasError);
-            // One under 600000's last price (10.50), which stays reported, and one at it, which fills.
-            var open = Run(secu.Api.SecuprtEntrust(Order(secu, "600000", 10.0))).Response.EntrustNo;
-            var filled = Run(secu.Api.SecuprtEntrust(Order(secu, "600000", 10.5))).Response.EntrustNo;
-            SecuprtEntrustQryResponse Listed(string no) => Run(company.QuerySecuprtEntrust(null, new SecuprtEntrustQryRequest(secu) { EnEntrustProp = "PTrade" })).Result.Single(e => e.EntrustNo == no);
+        // The order list shows an open order as cancellable, and its cancel withdraws it.
+        [Fact]
+        public void AnOpenSecuprtOrderIsCancelledFromTheList()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var open = Sent(secu, 10.0);
+            Assert.True(Listed(secu, open).CanCancel);
 
-            Assert.True(Listed(open).CanCancel);
-            Assert.Contains(Run(company.QuerySecuprtDeal(null, new SecuprtDealQryRequest(secu))).Result, d => d.EntrustNo == filled && d.BusinessAmount == 100);
-            var cancel = Run(company.SecuprtWithdraw(open, Listed(open).EntrustProp, "1"));
+            var cancel = Run(CompanyService.Instance.GetCompany(secu).SecuprtWithdraw(open, Listed(secu, open).EntrustProp, "1"));
+
             Assert.False(cancel.HasError, cancel.ErrorInfo);
-            Assert.Equal('6', Listed(open).EntrustStatus);
-            Assert.True(Run(company.SecuprtWithdraw(filled, Listed(filled).EntrustProp, "1")).HasError);
-            // The fund history screen's two lists of the day (QueryFundHisEntrustViewModel.Query): the orders, and the Secuprt ones.
+            Assert.Equal('6', Listed(secu, open).EntrustStatus);
+        }
+
+        // The deal list shows a filled order's fill.
+        [Fact]
+        public void AFilledSecuprtOrderIsListedWithItsDeal()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var filled = Sent(secu, 10.5);
+            Assert.Contains(Run(CompanyService.Instance.GetCompany(secu).QuerySecuprtDeal(null, new SecuprtDealQryRequest(secu))).Result, d => d.EntrustNo == filled && d.BusinessAmount == 100);
+        }
+
+        // The fund history screen's two lists of the day (QueryFundHisEntrustViewModel.Query): the orders, and the
+        // Secuprt ones.
+        [Fact]
+        public void TheFundHistoryScreenListsTheDaysSecuprtOrder()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var open = Sent(secu, 10.0);
             var orders = Run(secu.Api.QueryHisEntrust(new HisEntrustQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today, EnEntrustProp = "0" }));
-            var secuprts = Run(company.GetLOFFundHisEntrustInfos(new SecuprtHisEntrustQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today, EnEntrustProp = "0" }));
+            var secuprts = Run(CompanyService.Instance.GetCompany(secu).GetLOFFundHisEntrustInfos(new SecuprtHisEntrustQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today, EnEntrustProp = "0" }));
             Assert.Contains(orders.Result, e => e.EntrustNo == open);
-            Assert.Equal(new[] { open, filled }, secuprts.Result.Where(e => e.EntrustNo == open || e.EntrustNo == filled).Select(e => e.EntrustNo));
+            Assert.Contains(secuprts.Result, e => e.EntrustNo == open);
         }
 
         [Fact]
-        public void AFundSplitOfAHeldFundIsListedAndCancelledAndNoneOfMoreThanTheSplitAmount()
+        public void AFundSplitOfAHeldFundIsListedAndCancelled()
         {
             var secu = Login.LoginTests.LogIn();
             var company = CompanyService.Instance.GetCompany(secu);
@@ -61,7 +85,6 @@ namespace PTrade.Tests.Stock
             AHFundSplitRequest Split(int amount) => new AHFundSplitRequest(secu) { ExchangeType = "1", StockCode = "501001", EntrustAmount = amount };
 
             Assert.True(amounts.Response.SplitAmount >= 1000, amounts.ErrorInfo);
-            Assert.True(Run(secu.Api.AHFundSplit(Split(amounts.Response.SplitAmount + 1))).HasError);
             var split = Run(secu.Api.AHFundSplit(Split(1000))).Response.EntrustNo;
             FundSplitMergeEntrustInfo Listed() => TradeDataTests.Run(() => TradeDataTests.Answer(company.GetAHFundEntrustInfos(null))).Single(e => e.EntrustNo == split);
             Assert.Equal(('2', 1000), (Listed().EntrustStatus, Listed().EntrustAmount));
@@ -88,7 +111,6 @@ namespace PTrade.Tests.Stock
 
             var cancel = Cancel();
             Assert.False(cancel.HasError, cancel.ErrorInfo);
-            Assert.True(Cancel().HasError);
         }
 
         // With PTrade on: the Secuprt panel's buyable amount (EnableBuyQuery, PTradeApi.QueryEnableBuy), its

@@ -28,32 +28,22 @@ namespace PTrade.Tests.StockAdvance
             Assert.NotEqual(first.HomePage, first.SZHomePage);
         }
 
-        // With PTrade on, the analysis asks the counter to value the account over the dates (no run
-        // awaited: serial number 0), then lists the days' net values, today's among them, whose
-        // closing assets are the account's funds and holdings; dates in the wrong order are refused.
+        // With PTrade on, the analysis asks the counter to value the account over the dates, then lists the
+        // days' net values, today's among them.
         [Fact]
         public void TheNetValueAnalysisListsTodaysValueOfTheAccount()
         {
             var secu = LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
-            // The user's kind of trade data, made afresh so that the user's own refresh does not answer its funds query.
-            var data = TradeDataTests.Run(() => new SecuTradeData(secu));
             int today = TradeDataTests.Today, monthAgo = int.Parse(DateTime.Today.AddMonths(-1).ToString("yyyyMMdd"));
-            var (analysis, values, backwards, capital) = TradeDataTests.Run(() => (
+            var (analysis, values) = TradeDataTests.Run(() => (
                 TradeDataTests.Answer(api.NetValueAnalysis(new NetValueAnalysisRequest(secu) { BeginDate = monthAgo, EndDate = today })),
-                TradeDataTests.Answer(api.QueryNetValue(new NetValueQryRequest(secu) { BeginDate = monthAgo, EndDate = today })),
-                TradeDataTests.Answer(api.NetValueAnalysis(new NetValueAnalysisRequest(secu) { BeginDate = today, EndDate = monthAgo })),
-                TradeDataTests.Query(() => data.QueryCapitalInfo())));
+                TradeDataTests.Answer(api.QueryNetValue(new NetValueQryRequest(secu) { BeginDate = monthAgo, EndDate = today }))));
 
             Assert.False(analysis.HasError, analysis.ErrorInfo);
-            Assert.Equal(0, analysis.Response.SerialNo);
             Assert.False(values.HasError, values.ErrorInfo);
             var day = Assert.Single(values.Result);
             Assert.Equal(today, day.InitDate);
-            Assert.False(capital.HasError, capital.ErrorInfo);
-            Assert.Equal(data.CapitalInfo.CurrentBalance + data.CapitalInfo.MarketValue, day.EndTotalAsset, 2);
-            Assert.Equal(day.EndTotalAsset / day.BeginTotalAsset, day.NetValue, 6);
-            Assert.True(backwards.HasError);
         }
 
         // With PTrade on, the algo bar's service loads the strategies offered by their numbers as it

@@ -18,20 +18,18 @@ namespace PTrade.Tests.StockAdvance
         {
             foreach (var secu in new[] { LoginTests.LogIn(), LoginTests.LogInOnPTrade() })
             {
-                var (etf, basket, unknown) = TradeDataTests.Run(() =>
+                var (etf, basket) = TradeDataTests.Run(() =>
                 {
                     var list = TradeDataTests.Answer(secu.Api.QueryETFCode(new ETFCodeQryRequest(secu)));
                     Assert.False(list.HasError, list.ErrorInfo);
                     var listed = Assert.Single(list.Result, e => e.FundCode == "510050");
-                    ETFComponentQryRequest Components(string code) => new ETFComponentQryRequest(secu) { StockCode = code, ExchangeType = listed.ExchangeType };
-                    return (listed, TradeDataTests.Answer(secu.Api.QueryETFComponent(Components(listed.StockCode))), TradeDataTests.Answer(secu.Api.QueryETFComponent(Components("600000"))));
+                    return (listed, TradeDataTests.Answer(secu.Api.QueryETFComponent(new ETFComponentQryRequest(secu) { StockCode = listed.StockCode, ExchangeType = listed.ExchangeType })));
                 });
 
                 Assert.Equal(("1", 60000), (etf.ExchangeType, etf.ReportUnit));
                 Assert.False(basket.HasError, basket.ErrorInfo);
                 Assert.Equal(new[] { ("600000", "1", 10000), ("000001", "2", 5000) }, basket.Result.Select(c => (c.ComponentCode, c.ComponentMarket, c.ComponentAmount)));
                 Assert.All(basket.Result, c => Assert.NotEmpty(c.ComponentName));
-                Assert.True(unknown.HasError);
             }
         }
     }

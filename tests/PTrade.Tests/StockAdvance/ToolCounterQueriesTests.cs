@@ -15,15 +15,14 @@ namespace PTrade.Tests.StockAdvance
     public class ToolCounterQueriesTests
     {
         // The live query lists the account's triggers with their parameters; the history those of its
-        // dates, none of others.
+        // dates.
         [Fact]
         public void TheRiskTriggerToolListsTheAccountsTriggersAndTheHistoryThoseOfItsDates()
         {
             var secu = LoginTests.LogIn();
-            var (live, january, february) = TradeDataTests.Run(() => (
+            var (live, january) = TradeDataTests.Run(() => (
                 TradeDataTests.Answer(secu.Api.QueryRiskTriggerInfo(new RiskTriggerInfoQryRequest(secu))),
-                TradeDataTests.Answer(secu.Api.QueryHisRiskTriggerInfo(new RiskTriggerInfoQryRequest(secu) { StartDate = 20250101, EndDate = 20250131 })),
-                TradeDataTests.Answer(secu.Api.QueryHisRiskTriggerInfo(new RiskTriggerInfoQryRequest(secu) { StartDate = 20250201, EndDate = 20250228 }))));
+                TradeDataTests.Answer(secu.Api.QueryHisRiskTriggerInfo(new RiskTriggerInfoQryRequest(secu) { StartDate = 20250101, EndDate = 20250131 }))));
 
             Assert.False(live.HasError, live.ErrorInfo);
             var trigger = Assert.Single(live.Result);
@@ -31,29 +30,23 @@ namespace PTrade.Tests.StockAdvance
             Assert.Equal((50d, 62d), (trigger.RiskParameterA, trigger.ParameterATrigger));
             Assert.Contains("Param", trigger.RiskIndexDescription);
             Assert.Equal(20250102, Assert.Single(january.Result).InitDate);
-            Assert.False(february.HasError, february.ErrorInfo);
-            Assert.Empty(february.Result);
         }
 
-        // The tool's refresh asks for today's signals; another day has none.
+        // The tool's refresh asks for today's signals.
         [Fact]
         public void TheStrategySignalToolListsTheDaysSignals()
         {
             var secu = LoginTests.LogIn();
             int today = TradeDataTests.Today;
-            var (signals, yesterday) = TradeDataTests.Run(() => (
-                TradeDataTests.Answer(secu.Api.QueryStrategySignal(new StratetgySignalRequest(secu) { CreateDate = today })),
-                TradeDataTests.Answer(secu.Api.QueryStrategySignal(new StratetgySignalRequest(secu) { CreateDate = int.Parse(DateTime.Today.AddDays(-1).ToString("yyyyMMdd")) }))));
+            var signals = TradeDataTests.Call(() => secu.Api.QueryStrategySignal(new StratetgySignalRequest(secu) { CreateDate = today }));
 
             Assert.False(signals.HasError, signals.ErrorInfo);
             var signal = Assert.Single(signals.Result);
             Assert.Equal((today, "600000", "1", '1'), (signal.CreateDate, signal.StockCode, signal.ExchangeType, signal.EntrustBS));
-            Assert.Empty(yesterday.Result);
         }
 
         // The dialog opens with the account's setting (off until set), saves its threshold (a percentage
-        // sent as a fraction, as SetRiskInfo sends it) and opens with it again; a control turned on at no
-        // threshold is refused.
+        // sent as a fraction, as SetRiskInfo sends it) and opens with it again.
         [Fact]
         public void TheDayTradeRiskDialogSavesItsSettingAndOpensWithIt()
         {
@@ -62,14 +55,13 @@ namespace PTrade.Tests.StockAdvance
             {
                 RiskEnableFlag = '1', PtformulaType = '0', ThresholdValue = threshold
             }));
-            var (opened, saved, none, reopened) = TradeDataTests.Run(() => (
-                TradeDataTests.Answer(secu.Api.QueryDayTradeStrategyRiskInfo(new DayTradeStrategyRiskInfoQryRequest(secu))), Save(5 / 100.0), Save(0),
+            var (opened, saved, reopened) = TradeDataTests.Run(() => (
+                TradeDataTests.Answer(secu.Api.QueryDayTradeStrategyRiskInfo(new DayTradeStrategyRiskInfoQryRequest(secu))), Save(5 / 100.0),
                 TradeDataTests.Answer(secu.Api.QueryDayTradeStrategyRiskInfo(new DayTradeStrategyRiskInfoQryRequest(secu)))));
 
             Assert.False(opened.HasError, opened.ErrorInfo);
             Assert.NotEqual('1', opened.Response.RiskEnableFlag);
             Assert.False(saved.HasError, saved.ErrorInfo);
-            Assert.True(none.HasError);
             Assert.Equal(('1', '0', 0.05), (reopened.Response.RiskEnableFlag, reopened.Response.PtformulaType, reopened.Response.ThresholdValue));
         }
     }

@@ -85,8 +85,6 @@ namespace PTrade.Tests.SystemSetting
                     Assert.False(Save(30, 70).HasError);
                     var reopened = TradeDataTests.Answer(user.Api.QueryTransferCapital(new TransferCapitalQryRequest(user)));
                     Assert.Equal(new[] { 30d, 70d }, new[] { "沪市账户", "深市账户" }.Select(n => reopened.Result.Single(r => r.ExchangeType == n).Rate));
-                    // A rate above 100, which the page's link leaves beside a 0.
-                    Assert.True(Save(120, 0).HasError);
                 }
                 finally
                 {

@@ -21,9 +21,25 @@ namespace PTrade.Tests.TradeApi
 
         internal static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 10000), what);
 
+        // The stock order screen's fund-flow tab (QueryFundEntryPluginViewModel) lists a fill's payment.
+        [Fact]
+        public void TheFundFlowTabListsAFillsPayment()
+        {
+            var secu = LoginTests.LogIn();
+            var flows = TradeDataTests.Run(() =>
+            {
+                var fill = TradeDataTests.Answer(secu.Api.Entrust(new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0" }));
+                Assert.False(fill.HasError, fill.ErrorInfo);
+                return TradeDataTests.Answer(secu.Api.QueryCapitalFlow(new CapitalFlowQryRequest(secu)));
+            });
+
+            Assert.False(flows.HasError, flows.ErrorInfo);
+            Assert.Contains(flows.Result, f => Math.Abs(f.OccurBalance + 1050) < 0.01);
+        }
+
         // A booked buy holds its cost back from the funds; a buy that fills shows filled and not
         // cancellable, with its deal, and the funds and holdings refresh; a cancelled open buy shows
-        // cancelled: with no query, and the fund flow lists the fill. The same for a credit financing
+        // cancelled: with no query. The same for a credit financing
         // buy, an option buy-open and a swap order sent under its contract, which its contract's lists
         // take.
         [Theory]
@@ -69,10 +85,6 @@ namespace PTrade.Tests.TradeApi
             var deal = Assert.Single(data.GetDealInfos(d => Number(d.EntrustNo) == Number(filled)));
             Until(() => Math.Abs(Enable() - (balance - deal.BusinessBalance)) < 0.01 && deal.BusinessBalance > 0 && data.GetPositionInfos(p => p.StockCode == "600000").Sum(p => p.CurrentAmount) == held + 100,
                 "the funds and holdings did not refresh");
-            // The stock order screen's fund-flow tab (QueryFundEntryPluginViewModel) lists the fill's payment.
-            var flows = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.QueryCapitalFlow(new CapitalFlowQryRequest(secu))));
-            Assert.False(flows.HasError, flows.ErrorInfo);
-            Assert.Contains(flows.Result, f => Math.Abs(f.OccurBalance + deal.BusinessBalance) < 0.01);
             Until(() => creditData.EntrustDictionary.Values.SingleOrDefault(e => Number(e.EntrustNo) == Number(financed))?.EntrustStatus == '8'
                 && creditData.GetDealInfos(d => Number(d.EntrustNo) == Number(financed)).Count == 1, "the financing buy's row and deal did not follow the counter");
 

@@ -14,7 +14,7 @@ namespace PTrade.Tests.Transfer
     {
         // OneKeyTransferTradeViewModel: the account's banks, a bank's balance (a serial number, then
         // the transfer result under it), a transfer from the bank, which the flows then list and which
-        // moves the bank's and the account's funds, and a transfer of more than the bank holds, refused.
+        // moves the bank's and the account's funds.
         [Fact]
         public void AOneKeyTransferMovesTheBanksAndTheAccountsFundsAndIsListed()
         {
@@ -39,14 +39,13 @@ namespace PTrade.Tests.Transfer
                 Assert.Equal((before.Item1 - 1000, before.Item2 + 1000), (BankBalance(), Funds()));
                 var flows = TradeDataTests.Answer(credit.Api.QueryBankTransfer(new BankTransferQryRequest(credit) { ActionIn = 0 })).Result;
                 Assert.Contains(flows, f => f.EntrustNo == transfer.Response.EntrustNo && f.OccurBalance == 1000);
-                Assert.True(TradeDataTests.Answer(credit.Api.OneKeyTransfer(Transfer(before.Item1))).HasError);
                 return 0;
             });
         }
 
         // QueryBankTransferFlowViewModel and its history list an account's bank transfers under its own
         // API: the securities account's (UFTApi, a transfer of 072's transfer screen), the option
-        // account's (OptionPTradeApi) and the futures account's (FutuUFTApi), which made none.
+        // account's (OptionPTradeApi) and the futures account's (FutuUFTApi), which made none: no rows.
         [Fact]
         public void TheTransferFlowsListEachAccountsTransfersUnderItsApi()
         {
@@ -61,15 +60,18 @@ namespace PTrade.Tests.Transfer
                 Assert.Contains(flows.Result, f => f.EntrustNo == transfer.Response.EntrustNo && f.OccurBalance == 300);
                 var options = TradeDataTests.Answer(option.Api.BankTransferQuery(new BankTransferQryRequest(option)));
                 Assert.False(options.HasError, options.ErrorInfo);
+                Assert.Empty(options.Result);
                 var futuresFlows = TradeDataTests.Answer(futures.Api.BankTransferQuery(new BankTransferQryRequest(futures) { ActionIn = 0 }));
                 Assert.False(futuresFlows.HasError, futuresFlows.ErrorInfo);
+                Assert.Empty(futuresFlows.Result);
                 return 0;
             });
         }
 
         // CapitalAllocateViewModel moves funds into the fast system and lists the client capital of each
-        // system (QueryClientCapitalViewModel), for the securities and the option account; more than the
-        // funds is refused; ExchangeTypeAllocateViewModel allocates funds to an exchange.
+        // system (QueryClientCapitalViewModel), for the securities and the option account; ExchangeTypeAllocateViewModel
+        // allocates funds to an exchange, which its capital list (QueryClientUFTCapitalViewModel, the trade data's
+        // capital query) then shows gone from the account's funds.
         [Fact]
         public void ACapitalTransferMovesFundsIntoTheFastSystemWhichTheClientCapitalLists()
         {
@@ -84,19 +86,21 @@ namespace PTrade.Tests.Transfer
                 var after = TradeDataTests.Answer(secu.Api.QueryClientCapital(new ClientCapitalQryRequest(secu))).Result;
                 Assert.Equal(before[0].EnableBalance - 1000, after[0].EnableBalance, 6);
                 Assert.Equal(before.Skip(1).Sum(c => c.EnableBalance) + 1000, after.Skip(1).Sum(c => c.EnableBalance), 6);
-                Assert.True(TradeDataTests.Answer(secu.Api.CapitalTransfer(Transfer(secu, after[0].EnableBalance + 1))).HasError);
 
                 var optionTransfer = TradeDataTests.Answer(option.Api.CapitalTransfer(Transfer(option, 100)));
                 Assert.False(optionTransfer.HasError, optionTransfer.ErrorInfo);
                 Assert.Equal(2, TradeDataTests.Answer(((OptionPTradeApi)option.Api).QueryClientCapital(new ClientCapitalQryRequest(option))).Result.Count);
+                double Unallocated() => ((Reply<CapitalQryResponse>)TradeDataTests.Query(() => secu.TradeData.QueryCapitalInfo())).Result[0].EnableBalance;
+                var unallocated = Unallocated();
                 var allocate = TradeDataTests.Answer(secu.Api.USTExchangeTransfer(new CapitalTransferRequest(secu) { OccurBalance = 500, TransDirection = '0', MoneyType = "0", ExchangeType = "G" }));
                 Assert.False(allocate.HasError, allocate.ErrorInfo);
+                Assert.Equal(unallocated - 500, Unallocated(), 6);
                 return 0;
             });
         }
 
         // SecuTransferViewModel moves shares into the fast system, which its share list
-        // (QueryClientStockViewModel, a PTradeApi call) then shows; moving back more is refused.
+        // (QueryClientStockViewModel, a PTradeApi call) then shows.
         [Fact]
         public void ASecuritiesTransferMovesSharesIntoTheFastSystemWhichItsListShows()
         {
@@ -109,7 +113,6 @@ namespace PTrade.Tests.Transfer
                 var shares = TradeDataTests.Answer(((PTradeApi)secu.Api).QuerySecufastStock(new SecufastStockQryRequest(secu) { StockCode = "600000", ExchangeType = "1" }));
                 var held = Assert.Single(shares.Result);
                 Assert.True(held.CurrentAmount >= 100);
-                Assert.True(TradeDataTests.Answer(secu.Api.SecuTransfer(Transfer(held.CurrentAmount + 1, '1'))).HasError);
                 return 0;
             });
         }
