@@ -4,7 +4,7 @@
 // them: by product code, newest first, page by page. It keeps too the fund flows published to it, a code's
 // day at a time (each day's super, large, medium and little order groups, their money in and out), and
 // answers the fund-flow chart's tick snapshot (/uniquex/v1/fundFlow/tickSnapshot) with the code's newest
-// days (the oldest with direction=asc), as many as dataCount asks, in date order. Also a program:
+// days, as many as dataCount asks, in date order. Also a program:
 // InformationServer.exe [configuration file] listens where the adapter configuration's domain points and
 // knows its client_id and client_secret.
 using Newtonsoft.Json;
@@ -207,7 +207,7 @@ namespace InformationServer
                     return new { error = "gilCode and dataCount are required" };
                 }
                 var days = fundFlows.TryGetValue(gilCode, out var kept) ? kept.Values.ToList() : new List<Dictionary<string, object>>();
-                return new { data = new { gilCode, grpList = query["direction"] == "asc" ? days.Take(dataCount) : days.Skip(Math.Max(0, days.Count - dataCount)) } };
+                return new { data = new { gilCode, grpList = days.Skip(Math.Max(0, days.Count - dataCount)) } };
             }
             const string prefix = "/uniquexservice/v1/newsComposite/";
             string kind = path.StartsWith(prefix) ? path.Substring(prefix.Length) : null;
