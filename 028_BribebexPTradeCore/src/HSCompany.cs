@@ -849,7 +849,8 @@ namespace Bribebex.PTrade.Core
                 }
             }
             // Cached entrusts that match the filter are appended after the server-only rows. This
-            // is where the rows updated above reach the caller.
+            // is where the rows updated above reach the caller when the filter keeps them; those it
+            // leaves out were added above.
             var localResult = (user as SecuUser).TradeData.GetEntrustInfos(entrustFilter);
             entrustInfos.AddRange(localResult);
             return entrustInfos;
