@@ -10,6 +10,8 @@ using Bribebex.PBOXFAST.Infrastructure;
 namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
 {
     [Export("QueryIntentionCodeSummaryViewModel", typeof(IPlugin))]
+    // Outside IPTS mode the borrowing channel asks for the same summary under this name (BorrowSecuChannelViewModel.InitQryPlugins).
+    [Export("BorrowSecuChannelSummaryExView", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
 	public class QueryIntentionCodeSummaryViewModel : Bribebex.PTrade.Core.QueryPlugin
 	{
