@@ -1,5 +1,6 @@
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Xunit;
 
@@ -32,6 +33,34 @@ namespace PTrade.Tests.Option
 
             Assert.False(cancel.HasError, cancel.ErrorInfo);
             Assert.Equal('6', Listed(no).EntrustStatus);
+        }
+
+        // The exercise screen's exercisable-units tab (OptionExerciseViewModel asks for OptionQryOptionOrderPlugin:
+        // QueryOptionExerciseUnitViewModel) asks, for a right held, what may be exercised as the exercise panel asks it
+        // (through HSCompany): after a buy to open, the whole position.
+        [Fact]
+        public void TheExercisableUnitsTabGivesTheWholeRightHeld()
+        {
+            Assert.Equal(new[] { "Bribebex.PTrade.Option.ViewModels.QueryOptionExerciseUnitViewModel" }, Menu.Exports.ByContract["OptionQryOptionOrderPlugin"]);
+            var option = Login.LoginTests.OptionLogIn();
+            var (held, exercisable) = Infrastructure.TradeDataTests.Run(() =>
+            {
+                Assert.Equal(1, Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
+                {
+                    ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 2, EntrustPrice = 0.12, EntrustProp = "0"
+                } })).Response.SuccessNum);
+                Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryPositions());
+                var position = option.TradeData.Positions.Single(p => p.OptionCode == "10004001" && p.HoldType == '0');
+                var company = CompanyService.Instance.GetCompany(option);
+                return (position, (Reply<OptionQryEnAmountResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOptionEnableAmount(new OptionQryEnAmountRequest(option)
+                {
+                    ExchangeType = position.ExchangeType, OptionCode = position.OptionCode, EntrustPrice = company.GetExercisePrice(position), EntrustBS = '2', EntrustOC = 'X', EnAmountType = '1'
+                })));
+            });
+
+            Assert.False(exercisable.HasError, exercisable.ErrorInfo);
+            Assert.True(held.CurrentAmount >= 2);
+            Assert.Equal(held.CurrentAmount, exercisable.Response.EnableAmount);
         }
 
         // The covered-lock query screen lists the option account's locks: a lock of the client's
