@@ -771,6 +771,8 @@ namespace Bribebex.TradeApi
         Task<Reply<BondTradeCancelResponse>> BondTradeCancelEntrust(BondTradeCancelRequest request);
         Task<Reply<BondTradeBtjrealtimeQryResponse>> BondTradeBtjrealtimeQry(BondTradeBtjrealtimeQryRequest request);
         Task<Reply<RefApplyCompactQryResponse>> QueryRefApplyCompact(RefApplyCompactQryRequest request);
+        /// <summary>The refinancing applies reported (040's apply screen's report tab).</summary>
+        Task<Reply<RefApplyEntrustQryResponse>> QueryRefApplyEntrust(RefApplyEntrustQryRequest request);
         Task<Reply<RefApplyExtResponse>> RefRefApplyExt(RefApplyExtRequest request);
         /// <summary>The apply contract's extension, sent with the contract's number and read back with the extension's.</summary>
         Task<Reply<RefApplyExtResponse>> RefApplyExt(RefApplyExtRequest request);

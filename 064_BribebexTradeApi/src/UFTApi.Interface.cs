@@ -254,6 +254,7 @@ namespace Bribebex.TradeApi
         public Task<Reply<ExtfinCbsBprBptQyrResponse>> QueryExtfinCbsBprBpt(ExtfinCbsBprBptQyrRequest request) => PTrade.QueryExtfinCbsBprBpt(request);
         public Task<Reply<ExtfinContractQyrResponse>> QueryExtfinContract(ExtfinContractQyrRequest request) => PTrade.QueryExtfinContract(request);
         public Task<Reply<RefApplyCompactQryResponse>> QueryRefApplyCompact(RefApplyCompactQryRequest request) => PTrade.QueryRefApplyCompact(request);
+        public Task<Reply<RefApplyEntrustQryResponse>> QueryRefApplyEntrust(RefApplyEntrustQryRequest request) => PTrade.QueryRefApplyEntrust(request);
         public Task<Reply<RefLendCompactQryResponse>> QueryRefLendCompact(RefLendCompactQryRequest request) => PTrade.QueryRefLendCompact(request);
         public Task<Reply<SecuBprEntrustQyrResponse>> QuerySecuBprEntrust(SecuBprEntrustQyrRequest request) => PTrade.QuerySecuBprEntrust(request);
         public Task<Reply<RefAdvanceReportResponse>> RefAdvanceReport(RefAdvanceReportRequest request) => PTrade.RefAdvanceReport(request);

@@ -15,6 +15,8 @@ namespace Bribebex.PTrade.Refinancing.ViewModels
     /// selections.
     /// </summary>
     [Export("QueryRefApplyCompactViewModel", typeof(IPlugin))]
+    // The refinancing apply screen's contract tab (RefApplySloViewModel.InitialPanels): the contracts, whose extension this applies for.
+    [Export("RefQueryPreExpireViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryRefApplyCompactViewModel : QueryPlugin
     {

@@ -318,6 +318,16 @@ namespace T2Sdk
                     { "stock_account", StockAccount(a.FundAccount, o) }, { "stock_code", o.Code }, { "stock_name", o.Name }, { "compact_amount", o.Amount }, { "create_date", o.Date }, { "refcompact_status", '0' },
                     { "postpone_times", applyExtensions.TryGetValue(o.No, out var times) ? times : 0 }
                 }));
+            // QueryRefApplyEntrust (040's apply screen's report tab, an awaited call): each apply kept, with
+            // its status, chosen as the contract query chooses them.
+            functions[5200060] = r => accounts.Values.Where(a => r.Str("StockAccount") == "" || a.StockAccounts.ContainsValue(r.Str("StockAccount")))
+                .SelectMany(a => a.Orders.Where(o => o.Business == "refinancing apply" && Between(o.Date, r.Int("Date_start"), r.Int("Date_end")))
+                .Select(o => new T2Row
+                {
+                    { "refpreapply_id", o.No.ToString() }, { "init_date", o.Date }, { "curr_date", o.Date }, { "curr_time", o.Time }, { "start_date", o.Date }, { "fund_account", a.FundAccount },
+                    { "exchange_type", o.ExchangeType }, { "stock_account", StockAccount(a.FundAccount, o) }, { "stock_code", o.Code }, { "stock_name", o.Name },
+                    { "refpreapply_mode", o.Prop }, { "entrust_amount", o.Amount }, { "refpreapply_status", o.Status.ToString() }
+                }));
             // OptAcctStockEntrustAsync and its cancel (019's simple basket, the stock-account option
             // lines): a buy of the cover contract kept reported, and a cancel checked against them.
             functions[BasketStockOptionOrder] = r =>

@@ -9,8 +9,8 @@ using Xunit;
 namespace PTrade.Tests.Refinancing
 {
     // 040's refinancing screens with System/EnablePTrade on, each through the call it makes against the T2
-    // stand-in: the apply contracts' extension, the lending contracts' extension and early end, and the
-    // lending screen's business codes (the shipped REF_NORMAL_INFO), code check and lendable amount.
+    // stand-in: the apply contracts' extension, the applies reported, the lending contracts' extension and early
+    // end, and the lending screen's business codes (the shipped REF_NORMAL_INFO), code check and lendable amount.
     public class RefinancingContractTests
     {
         // QueryRefApplyCompactViewModel: an apply's contract takes an extension, which the contract list then
@@ -33,6 +33,24 @@ namespace PTrade.Tests.Refinancing
             Assert.Matches("^[0-9]+$", extended.Response.RefpreapplyId);
             Assert.Equal(1, postponed);
             Assert.True(unknown.HasError);
+        }
+
+        // The apply screen's report tab (RefApplySloViewModel asks for RefQueryReportViewModel: QueryRefApplyEntrustViewModel)
+        // lists an apply of the credit account, reported, with its amount.
+        [Fact]
+        public void TheApplyScreensReportTabListsAnApplyReported()
+        {
+            Assert.Equal(new[] { "Bribebex.PTrade.Refinancing.ViewModels.QueryRefApplyEntrustViewModel" }, Menu.Exports.ByContract["RefQueryReportViewModel"]);
+            var credit = Login.LoginTests.CreditLogInOnPTrade();
+            var (applied, listed) = TradeDataTests.Run(() =>
+            {
+                var mode = PTradeCore.CoreGlobal.Global.SystemConfig[EntrustPanel.SYS_SEC_MARGIN]["refapplymode"].Items[0].Key;
+                var apply = TradeDataTests.Ok(((PTradeApi)credit.Api).RefApplySloAsync(new RefApplySloRequest(credit) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 300, RefTerm = 14, RefpreapplyMode = mode }));
+                return (apply, TradeDataTests.Ok(credit.Api.QueryRefApplyEntrust(new RefApplyEntrustQryRequest(credit))));
+            });
+
+            var row = Assert.Single(listed.Result, e => e.RefpreapplyId == applied.Response.RefpreapplyId);
+            Assert.Equal(("600000", 300, "2"), (row.StockCode, row.EntrustAmount, row.RefpreapplyStatus));
         }
 
         // QueryRefLendCompactViewModel: a lending contract's extension confirm and early-end report each show in
