@@ -15,6 +15,8 @@ namespace Bribebex.PTrade.Swap.ViewModels
     /// 三方协议申请查询
     /// </summary>
     [Export("ReturnSwapFundQryViewModel", typeof(IPlugin))]
+    // The return swap screen's fund tab (ReturnSwapViewModel.InitialPanels).
+    [Export("ReturnSwapDetailQueryPanelViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class ReturnSwapFundQryViewModel : Bribebex.PTrade.Core.QueryPlugin
     {

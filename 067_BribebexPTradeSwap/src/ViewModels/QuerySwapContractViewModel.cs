@@ -13,6 +13,8 @@ namespace Bribebex.PTrade.Swap.ViewModels
     /// data.
     /// </summary>
     [Export("QuerySwapContractViewModel", typeof(IPlugin))]
+    // The return swap screen's all-contracts tab (ReturnSwapViewModel.InitialPanels): every contract, as this lists them.
+    [Export("AllSwapQueryPanelViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QuerySwapContractViewModel : QueryPlugin
     {

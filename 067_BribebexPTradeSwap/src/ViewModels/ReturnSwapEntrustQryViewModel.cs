@@ -18,6 +18,8 @@ namespace Bribebex.PTrade.Swap.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("ReturnSwapEntrustQryViewModel", typeof(IPlugin))]
+    // The return swap screen's report tab (ReturnSwapViewModel.InitialPanels): the orders reported.
+    [Export("ReturnSwapReportQueryPanelViewModel", typeof(IPlugin))]
     public class ReturnSwapEntrustQryViewModel : QueryPlugin
     {
         #region Fields

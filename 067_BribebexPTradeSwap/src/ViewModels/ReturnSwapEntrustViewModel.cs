@@ -19,6 +19,8 @@ namespace Bribebex.PTrade.Swap.ViewModels
     /// 证券下单
     /// </summary>
     [Export("ReturnSwapEntrustViewModel", typeof(IPlugin))]
+    // The return swap screen's order panel (ReturnSwapViewModel.InitialPanels).
+    [Export("ReturnSwapEntrustPanelViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class ReturnSwapEntrustViewModel : TradePlugin, IEntrustPanel
     {

@@ -279,6 +279,17 @@ namespace T2Sdk
                     { "deal_order_id", d.Order.No.ToString() }, { "deal_order_status", d.Order.Status }, { "entrust_date", d.Order.Date }, { "position_str", position }
                 });
             };
+            // SwapApi.SwapOptiPrePayQry (the return swap screen's margin tab, the file export): the token comes
+            // under version and the contract under operator_no, as the API packs them; the contract's prepaid
+            // balance on the value date is the account's funds, which its contracts share (363014).
+            functions[363022] = r =>
+            {
+                var account = SwapAccount(r.Str("version"));
+                return new[] { new T2Row
+                {
+                    { "client_id", account.ClientId }, { "client_name", account.ClientName }, { "prepay_balance", account.Balance }, { "value_date", r.Int("value_date") }
+                } };
+            };
         }
     }
 }

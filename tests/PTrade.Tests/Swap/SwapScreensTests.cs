@@ -23,6 +23,31 @@ namespace PTrade.Tests.Swap
             Assert.True(stranger.HasError);
         }
 
+        // The return swap screen's margin tab (ReturnSwapViewModel asks for BackFundsFundsPanelViewModel:
+        // SwapOptiPrePayQryViewModel) asks each contract's prepaid balance on the trade day: a swap buy that fills
+        // takes its value from it.
+        [Fact]
+        public void TheMarginTabsPrepaidBalanceFallsByAFilledSwapBuy()
+        {
+            Assert.Equal(new[] { "Bribebex.PTrade.Swap.ViewModels.SwapOptiPrePayQryViewModel" }, Menu.Exports.ByContract["BackFundsFundsPanelViewModel"]);
+            var (before, after, value) = SwapOrderTests.AsSwapUser(swap =>
+            {
+                var contract = Infrastructure.TradeDataTests.Ok(swap.Api.QuerySwapContract(new SwapContractQryRequest(swap))).Result.First().ContractId;
+                double PrePay() => Infrastructure.TradeDataTests.Ok(swap.Api.SwapOptiPrePayQry(new SwapOptiPrePayQryRequest(swap) { ContractId = contract, ValueDate = swap.InitDate }))
+                    .Result.Single().PrePayBalance;
+                double first = PrePay();
+                var order = Infrastructure.TradeDataTests.Ok(swap.Api.SwapSecuEntrust(new SwapSecuEntrustRequest(swap)
+                {
+                    SecurityCode = "600000", ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 100, EntrustPrice = 11.0
+                }));
+                var deal = Infrastructure.TradeDataTests.Ok(swap.Api.QuerySwapEntrust(new SwapEntrustQryRequest(swap) { OrderId = order.Response.OrderId })).Result.Single();
+                return (first, PrePay(), deal.BusinessAmount * deal.BusinessPrice);
+            });
+
+            Assert.True(value > 0);
+            Assert.Equal(before - value, after, 2);
+        }
+
         // AddContractViewModel as it opens (OTCSwapService.InitialBankCardInfos): the bank cards of the OTC swap
         // user's client, as the stand-in's data file keeps them.
         [Fact]
