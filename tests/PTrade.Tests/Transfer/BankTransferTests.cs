@@ -51,5 +51,24 @@ namespace PTrade.Tests.Transfer
 
             Assert.False(reply.HasError, reply.ErrorInfo);
         }
+
+        // The screen's custody-transfer page (CustodyTransferViewModel, which it asks for as BankTransfer2)
+        // sends 064's 转托管 request as the page fills it, through the logged-in securities user's API: the
+        // counter books the transfer, which the fund order list (GetAHFundEntrustInfos) shows with its
+        // transfer code.
+        [Fact]
+        public void ACustodyTransferIsBookedAndListedWithItsTransferCode()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var sent = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.AHFundTrans(new AHFundTransRequest(secu)
+            {
+                ExchangeType = "1", StockCode = "501001", TransCode = "A001", EntrustAmount = 100
+            })));
+            Assert.False(sent.HasError, sent.ErrorInfo);
+
+            var listed = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(secu).GetAHFundEntrustInfos(null)))
+                .Single(e => e.EntrustNo == sent.Response.EntrustNo);
+            Assert.Equal(("A001", 100, "501001"), (listed.TransCode, listed.EntrustAmount, listed.StockCode));
+        }
     }
 }
