@@ -57,7 +57,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             queryPanelCompact.TradeMenuId = this.TradeMenuId;
             this.QueryGroupPanel.Panels.Add(queryPanelCompact);
 
-            IQueryPlugin queryPanelDebit = (IQueryPlugin)IoC.Get<IPlugin>("QueryPanel_Debit");
+            IQueryPlugin queryPanelDebit = (IQueryPlugin)IoC.Get<IPlugin>("QueryMarginContractViewModel");
             queryPanelDebit.Title = "信用负债";
             queryPanelDebit.ShowRefresh = false;
             queryPanelDebit.TradeMenuId = this.TradeMenuId;

@@ -68,7 +68,7 @@ namespace Bribebex.PTrade.Margin.ViewModels
             allDealQueryPanel.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(allDealQueryPanel);
             // 查询界面
-            var queryModule = IoC.Get<IPlugin>("MarginNewshareSetingViewModel") as IQueryPlugin;
+            var queryModule = IoC.Get<IPlugin>("QueryNewStockViewModel") as IQueryPlugin;
             ((IPlugin)queryModule).Title = "新股信息";
             queryModule.ShowRefresh = false;
             this.QueryGroupPanel.Panels.Add(queryModule);
