@@ -170,6 +170,16 @@ namespace T2Sdk
                     { A("ENTRUST_AMOUNT"), o.Order.Bs == '1' ? 0L : o.Order.Amount }, { A("BUSINESS_AMOUNT"), o.Order.Amount }, { A("BUSINESS_BALANCE"), o.Order.Price }, { A("BUSINESS_PRICE"), 1d },
                     { A("PROD_ENTRUSTSRC_TYPE"), '9' }, { A("POSITION_STR"), position }
                 });
+            // OTCApi.QuerySecumEntrust (QueryOTCEntrustViewModel, the OTC screens' order tab): the account's
+            // subscriptions and redemptions made within the dates it names (initdate, enddate), paged.
+            functions[362949] = r => Page(otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("initdate"), r.Int("enddate"))),
+                r, "position_str", "query_request_num", (o, position) => new T2Row
+                {
+                    { "prodta_no", o.Order.ExchangeType }, { "allotno", o.Order.No.ToString() }, { "prod_code", o.Order.Code }, { "prod_name", Code(o.Order.Code).Name },
+                    { "business_flag", o.Order.Bs == '1' ? 44022 : 44024 }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "initdate", o.Order.Date }, { "entrust_time", o.Order.Time },
+                    { "entrust_balance", o.Order.Bs == '1' ? o.Order.Price : 0d }, { "entrust_amount", o.Order.Bs == '1' ? 0L : o.Order.Amount }, { "entrust_price", 1d },
+                    { "entrust_no", o.Order.No }, { "prod_entrustsrc_type", '9' }, { "position_str", position }
+                });
             // OTCApi.QueryExtProdTransRela (the order panel's conversions, QueryOTCTransRelaViewModel's list)
             // and QueryExtProdSuperTransRela (QueryOTCSuperTransRelaViewModel, the order panel): a fund converts
             // to each other fund of its company, and to each fund of another company by a super conversion.
