@@ -178,7 +178,7 @@ namespace Bribebex.PTrade.OTCFund
             else if (proAgrees.Result.Count > 0)
             {
                 //完成认购协议签署
-                IPlugin display = IoC.Get<IPlugin>("PTradeAgreementSignView");
+                IPlugin display = IoC.Get<IPlugin>("AgreementCheckViewModel");
                 display.UpdateParam(proAgrees.Result);
                 display.UpdateParam(false);
                 bool? result = IoC.Get<WindowManager>().ShowDialog(display);
@@ -253,7 +253,7 @@ namespace Bribebex.PTrade.OTCFund
                     EnableCheck = true,
                     CheckRemark = "《风险警示函》"
                 };
-                IPlugin margin = IoC.Get<IPlugin>("PTradeUrlNoticeView");
+                IPlugin margin = IoC.Get<IPlugin>("UrlNoticeViewModel");
                 margin.UpdateParam(new UrlNoticeParam()
                 {
                     Title = "致投资者的一封信",

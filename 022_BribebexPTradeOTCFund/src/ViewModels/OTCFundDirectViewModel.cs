@@ -44,10 +44,10 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
         protected override void InitialPanels()
         {
             //左侧栏 -编码
-            this.ProdCodeGroupPanel = IoC.Get<IPlugin>("ProdCodeGroupPanel") as IQueryGroupPanel;
+            this.ProdCodeGroupPanel = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
             // The cast with "as" gives null if the export is not an IQueryPlugin. The next line
             // would then throw, so each named export must implement IQueryPlugin.
-            var queryCode = IoC.Get<IPlugin>("QueryOTCProductCCByFundViewModel") as IQueryPlugin; ;
+            var queryCode = IoC.Get<IPlugin>("QueryOTCProdCodeViewModel") as IQueryPlugin; ;
             queryCode.Title = "产品代码";
             queryCode.ShowRefresh = false;
             ProdCodeGroupPanel.Panels.Add(queryCode);
@@ -63,7 +63,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             ProdCodeGroupPanel.Panels.Add(queryUitValue);
 
             //下侧栏 - 单据查询
-            this.QueryGroupPanel = IoC.Get<IPlugin>("ProdCodeGroupPanel") as IQueryGroupPanel;
+            this.QueryGroupPanel = IoC.Get<IPlugin>("QueryGroupPanel") as IQueryGroupPanel;
 
             this.DireectQueryPlugin = IoC.Get<IPlugin>("QueryOTCDirectViewModel") as IQueryPlugin;
             this.DireectQueryPlugin.Title = "直销申请查询";
@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             if (this.Global.OTCOperator.OperatorKind == '0')
             {
                 //右侧栏 - 客户托管关系
-                this.EntrustPanel = IoC.Get<IPlugin>("CustEntrustPanel") as IEntrustPanel;
+                this.EntrustPanel = IoC.Get<IPlugin>("OTCEntrustPanelViewModel") as IEntrustPanel;
 
                 // This plug-in is created and titled here but not added to any panel in this
                 // method.

@@ -102,14 +102,14 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             prodArsRetPlugin.ShowRefresh = false;
             this.ProdCodeGroupPanel.Panels.Add(prodArsRetPlugin);
             //单产品基金份额查询插件
-            IQueryPlugin singleProdShareQryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(@"OTCSingleProdShareQryPlugin");
+            IQueryPlugin singleProdShareQryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(@"QueryOTCShareViewModel");
             singleProdShareQryPlugin.Title = @"单基金份额";
             singleProdShareQryPlugin.ShowRefresh = false;
             this.ProdCodeGroupPanel.Panels.Add(singleProdShareQryPlugin);
 
             // Not added to any group here; EntrustModeChangeHandler inserts it only in BankPCE
             // mode and removes it otherwise.
-            TransRelaQueryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(@"OTCTransRelaQueryPlugin");
+            TransRelaQueryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(@"QueryOTCTransRelaViewModel");
             TransRelaQueryPlugin.Title = @"基金转账签约关系";
             TransRelaQueryPlugin.ShowRefresh = false;
 
@@ -143,7 +143,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 this.ProdCodeGroupPanel.Panels.Add(maxTranDetailPlugin);
 
                 //交易直连查询
-                DireectQueryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(@"OTCDireectQryPlugin");
+                DireectQueryPlugin = (IQueryPlugin)IoC.Get<IPlugin>(@"QueryOTCDirectViewModel");
                 DireectQueryPlugin.Title = @"交易直联";
                 DireectQueryPlugin.ShowRefresh = false;
                 this.QueryGroupPanel.Panels.Add(DireectQueryPlugin);

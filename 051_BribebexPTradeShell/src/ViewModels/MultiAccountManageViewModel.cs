@@ -253,7 +253,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             }
             if (MessageBox.Confirm("该一键登录需要用来响应补充协议，请核对协议集合，\r\n是否确认该批次协议被调用来响应补充协议？", "提示") == MessageBoxResult.Yes)
             {
-                IPlugin plugin = IoC.Get<IPlugin>("AgreementSignViewModel");
+                IPlugin plugin = IoC.Get<IPlugin>("AgreementCheckViewModel");
                 plugin.UpdateParam(dict.Values.ToList());
                 bool? ret = this.WindowManager.ShowDialog(plugin, null, true);
                 if (ret == true)
@@ -582,7 +582,7 @@ namespace Bribebex.PTrade.Shell.ViewModels
             }
             if (MessageBox.Confirm("该一键登录需要用来响应补充协议，请核对协议集合，\r\n是否确认该批次协议被调用来响应补充协议？", "提示") == MessageBoxResult.Yes)
             {
-                IPlugin plugin = IoC.Get<IPlugin>("AgreementSignViewModel");
+                IPlugin plugin = IoC.Get<IPlugin>("AgreementCheckViewModel");
                 plugin.UpdateParam(agreementDict.Values.ToList());
                 bool? ret = this.WindowManager.ShowDialog(plugin, null, true);
                 if (ret == true)
