@@ -131,6 +131,25 @@ namespace PTrade.Tests.OTC
             Assert.Equal(new[] { 0, 0 }, refused);
         }
 
+        // The OTC screens' order tab, which OTCFundViewModel asks the container for as OTCEntrustQueryPlugin and
+        // OTCFundDirectViewModel as QueryOTCDirectEntrustViewModel (QueryOTCEntrustViewModel, the day's orders),
+        // lists a subscription of the day with its balance and kind.
+        [Fact]
+        public void TheOrderTabListsTheDaysSubscription()
+        {
+            Assert.All(new[] { "OTCEntrustQueryPlugin", "QueryOTCDirectEntrustViewModel" },
+                name => Assert.Equal(new[] { "Bribebex.PTrade.OTCFund.ViewModels.QueryOTCEntrustViewModel" }, Menu.Exports.ByContract[name]));
+            string today = Infrastructure.TradeDataTests.Today.ToString();
+            var (subscribed, orders) = Run((service, secu) =>
+            {
+                var sent = Infrastructure.TradeDataTests.Ok(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "47", ProdCode = "470001", EntrustBalance = 250 }));
+                return (sent, Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumEntrust(new SecumEntrustQryRequest(secu) { BeginDate = today, EndDate = today })));
+            });
+
+            var order = Assert.Single(orders.Result, o => o.AllotNo == subscribed.Response.AllotNo);
+            Assert.Equal(("470001", 250d, 44022), (order.ProdCode, order.EntrustBalance, order.BusinessFlag));
+        }
+
         // The dividend-way dialog of QueryOTCShareViewModel names the fund's company from the dictionary and
         // sets the way of a fund held, which the share query then shows.
         [Fact]
