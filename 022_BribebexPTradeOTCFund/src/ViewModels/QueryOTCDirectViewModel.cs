@@ -97,10 +97,15 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             // Global.OTCOperator directly.
             var reply = await QueryDirect(Global.OTCOperator?.OperatorNo, Global.OTCOperator?.OpPassword);
             if (!reply.HasError)
-                this.DirectInfos = new ObservableCollection<OTCDirectQryResponse>(reply.Result.OrderByDescending(i => i.InitDate).ThenByDescending(i => i.DirectNo));
+                this.DirectInfos = new ObservableCollection<OTCDirectQryResponse>(reply.Result.Where(Lists).OrderByDescending(i => i.InitDate).ThenByDescending(i => i.DirectNo));
             else
                 MessageBox.Error(reply.ErrorInfo, UIStringResources.GetString("UTip"));
         }
+
+        /// <summary>
+        /// Whether the list shows a direct order of the reply: every one here.
+        /// </summary>
+        protected virtual bool Lists(OTCDirectQryResponse info) => true;
 
         #region cmds
 

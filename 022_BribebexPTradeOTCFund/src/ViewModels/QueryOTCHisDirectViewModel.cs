@@ -2,6 +2,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
 {
     using System;
     using System.Collections.ObjectModel;
+    using System.Linq;
     using System.ComponentModel.Composition;
     using System.Threading.Tasks;
 
@@ -124,10 +125,15 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             {
                 // A new collection is assigned rather than filled row by row, so the grid gets a
                 // single property change.
-                this.HisDirectInfos = new ObservableCollection<OTCHisDirectQryResponse>(ret.Result);
+                this.HisDirectInfos = new ObservableCollection<OTCHisDirectQryResponse>(ret.Result.Where(Lists));
             }
             this.IsIdle = true;
         }
+
+        /// <summary>
+        /// Whether the list shows a direct order of the reply: every one here.
+        /// </summary>
+        protected virtual bool Lists(OTCHisDirectQryResponse info) => true;
 
         private async Task<Reply<OTCHisDirectQryResponse>> QueryHisDirectAsync(string operatorNo,string opPassword,int beginDate,int endDate)
         {

@@ -150,6 +150,34 @@ namespace PTrade.Tests.OTC
             Assert.Equal(("470001", 250d, 44022), (order.ProdCode, order.EntrustBalance, order.BusinessFlag));
         }
 
+        // OTCFundDirectViewModel's custody-transfer tabs (QueryOTCDirectTranViewModel of the day,
+        // QueryOTCHisTransferViewModel of the dates asked) list the direct orders that name the other fund
+        // company they move shares to (the order panel's transfer in and out), not the other direct orders.
+        [Fact]
+        public void TheCustodyTransferTabsListTheDirectTransfersOnly()
+        {
+            int today = Infrastructure.TradeDataTests.Today;
+            var (listed, history) = Run((service, secu) =>
+            {
+                var no = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "转托管员", OpPassword = "135790", OperatorKind = '1' })).Response.OperatorNo;
+                foreach (var switchTa in new[] { "98", null })
+                {
+                    Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectEntrust(new OTCDirectEntrustRequest(secu)
+                    {
+                        OperatorNo = no, OpPassword = "135790", ProdtaNo = "47", ProdCode = "470001", DirectbusiType = "", EntrustAmount = 100,
+                        SwitchProdtaNo = switchTa, SwitchProdCode = switchTa == null ? null : "519001"
+                    }));
+                }
+                return (Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "135790" })).Result.Where(d => d.OperatorNo == no).ToList(),
+                    Infrastructure.TradeDataTests.Ok(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "135790", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no).ToList());
+            });
+
+            Assert.Equal((2, 2), (listed.Count, history.Count));
+            var transfer = Assert.Single(listed, d => !string.IsNullOrEmpty(d.SwitchProdtaNo));
+            Assert.Equal(("98", "519001"), (transfer.SwitchProdtaNo, transfer.SwitchProdCode));
+            Assert.Equal(transfer.DirectNo, Assert.Single(history, d => !string.IsNullOrEmpty(d.SwitchProdtaNo)).DirectNo);
+        }
+
         // The dividend-way dialog of QueryOTCShareViewModel names the fund's company from the dictionary and
         // sets the way of a fund held, which the share query then shows.
         [Fact]
