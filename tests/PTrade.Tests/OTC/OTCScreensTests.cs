@@ -24,7 +24,8 @@ namespace PTrade.Tests.OTC
         }
 
         // OTCFundViewModel as it opens (InitAsync, with the shipped OTCQuickOrderFundTypeConfig) reads the
-        // fund companies, which name the screen's companies; its client-rights command adds the right that
+        // fund companies, which name the screen's companies (and OTCFundDirectViewModel's product information
+        // tab, QueryOTCProdInfoByUVViewModel, lists); its client-rights command adds the right that
         // the rights query then holds.
         [Fact]
         public void TheOTCScreenReadsTheFundCompaniesAndItsClientRightIsAdded()
@@ -67,8 +68,9 @@ namespace PTrade.Tests.OTC
         }
 
         // QueryOTCAccountViewModel lists the account's OTC account at each fund company; QueryOTCProdCodeViewModel
-        // the funds; the order panel's conversions of a fund (QueryOTCTransRelaViewModel's list) are the other
-        // funds of its company, and QueryOTCSuperTransRelaViewModel's those of the other company.
+        // the funds, and QueryOTCUnitValueViewModel their unit values of the day; the order panel's conversions of
+        // a fund (QueryOTCTransRelaViewModel's list) are the other funds of its company, and
+        // QueryOTCSuperTransRelaViewModel's those of the other company.
         [Fact]
         public void TheAccountsFundsAndConversionsAreTheCounters()
         {
@@ -80,6 +82,7 @@ namespace PTrade.Tests.OTC
 
             Assert.Equal(2, accounts.Result.Count);
             Assert.Equal(new[] { "470001", "519001", "519002" }, funds.Result.Select(f => f.ProdCode).OrderBy(c => c));
+            Assert.All(funds.Result, f => Assert.Equal((1d, Infrastructure.TradeDataTests.Today), (f.Nav, f.NavDate)));
             Assert.Equal("519002", relations.Result.Single().SwitchProdCode);
             Assert.Equal(("47", "470001"), (super.Result.Single().SwitchProdtaNo, super.Result.Single().SwitchProdCode));
         }
