@@ -24,7 +24,8 @@ namespace PTrade.Tests.OTC
         }
 
         // OTCFundViewModel as it opens (InitAsync, with the shipped OTCQuickOrderFundTypeConfig) reads the
-        // fund companies, which name the screen's companies; its client-rights command adds the right that
+        // fund companies, which name the screen's companies (and OTCFundDirectViewModel's product information
+        // tab, QueryOTCProdInfoByUVViewModel, lists); its client-rights command adds the right that
         // the rights query then holds.
         [Fact]
         public void TheOTCScreenReadsTheFundCompaniesAndItsClientRightIsAdded()
@@ -64,8 +65,9 @@ namespace PTrade.Tests.OTC
         }
 
         // QueryOTCAccountViewModel lists the account's OTC account at each fund company; QueryOTCProdCodeViewModel
-        // the funds; the order panel's conversions of a fund (QueryOTCTransRelaViewModel's list) are the other
-        // funds of its company, and QueryOTCSuperTransRelaViewModel's those of the other company.
+        // the funds, and QueryOTCUnitValueViewModel their unit values of the day; the order panel's conversions of
+        // a fund (QueryOTCTransRelaViewModel's list) are the other funds of its company, and
+        // QueryOTCSuperTransRelaViewModel's those of the other company.
         [Fact]
         public void TheAccountsFundsAndConversionsAreTheCounters()
         {
@@ -77,6 +79,7 @@ namespace PTrade.Tests.OTC
 
             Assert.Equal(2, accounts.Result.Count);
             Assert.Equal(new[] { "470001", "519001", "519002" }, funds.Result.Select(f => f.ProdCode).OrderBy(c => c));
+            Assert.All(funds.Result, f => Assert.Equal((1d, Infrastructure.TradeDataTests.Today), (f.Nav, f.NavDate)));
             Assert.Equal("519002", relations.Result.Single().SwitchProdCode);
             Assert.Equal(("47", "470001"), (super.Result.Single().SwitchProdtaNo, super.Result.Single().SwitchProdCode));
         }
@@ -124,6 +127,53 @@ namespace PTrade.Tests.OTC
             Assert.Equal(new[] { (100d, '3'), (200d, '2'), (400d, '4') }, listed.OrderBy(d => d.Item1));
             Assert.Equal(3, history);
             Assert.True(shares >= 400);
+        }
+
+        // The OTC screens' order tab, which OTCFundViewModel asks the container for as OTCEntrustQueryPlugin and
+        // OTCFundDirectViewModel as QueryOTCDirectEntrustViewModel (QueryOTCEntrustViewModel, the day's orders),
+        // lists a subscription of the day with its balance and kind.
+        [Fact]
+        public void TheOrderTabListsTheDaysSubscription()
+        {
+            Assert.All(new[] { "OTCEntrustQueryPlugin", "QueryOTCDirectEntrustViewModel" },
+                name => Assert.Equal(new[] { "Bribebex.PTrade.OTCFund.ViewModels.QueryOTCEntrustViewModel" }, Menu.Exports.ByContract[name]));
+            string today = Infrastructure.TradeDataTests.Today.ToString();
+            var (subscribed, orders) = Run((service, secu) =>
+            {
+                var sent = Infrastructure.TradeDataTests.Ok(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "47", ProdCode = "470001", EntrustBalance = 250 }));
+                return (sent, Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumEntrust(new SecumEntrustQryRequest(secu) { BeginDate = today, EndDate = today })));
+            });
+
+            var order = Assert.Single(orders.Result, o => o.AllotNo == subscribed.Response.AllotNo);
+            Assert.Equal(("470001", 250d, 44022), (order.ProdCode, order.EntrustBalance, order.BusinessFlag));
+        }
+
+        // OTCFundDirectViewModel's custody-transfer tabs (QueryOTCDirectTranViewModel of the day,
+        // QueryOTCHisTransferViewModel of the dates asked) list the direct orders that name the other fund
+        // company they move shares to (the order panel's transfer in and out), not the other direct orders.
+        [Fact]
+        public void TheCustodyTransferTabsListTheDirectTransfersOnly()
+        {
+            int today = Infrastructure.TradeDataTests.Today;
+            var (listed, history) = Run((service, secu) =>
+            {
+                var no = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "转托管员", OpPassword = "135790", OperatorKind = '1' })).Response.OperatorNo;
+                foreach (var switchTa in new[] { "98", null })
+                {
+                    Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectEntrust(new OTCDirectEntrustRequest(secu)
+                    {
+                        OperatorNo = no, OpPassword = "135790", ProdtaNo = "47", ProdCode = "470001", DirectbusiType = "", EntrustAmount = 100,
+                        SwitchProdtaNo = switchTa, SwitchProdCode = switchTa == null ? null : "519001"
+                    }));
+                }
+                return (Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "135790" })).Result.Where(d => d.OperatorNo == no).ToList(),
+                    Infrastructure.TradeDataTests.Ok(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "135790", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no).ToList());
+            });
+
+            Assert.Equal((2, 2), (listed.Count, history.Count));
+            var transfer = Assert.Single(listed, d => !string.IsNullOrEmpty(d.SwitchProdtaNo));
+            Assert.Equal(("98", "519001"), (transfer.SwitchProdtaNo, transfer.SwitchProdCode));
+            Assert.Equal(transfer.DirectNo, Assert.Single(history, d => !string.IsNullOrEmpty(d.SwitchProdtaNo)).DirectNo);
         }
 
         // The dividend-way dialog of QueryOTCShareViewModel names the fund's company from the dictionary and
