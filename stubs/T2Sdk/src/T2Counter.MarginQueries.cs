@@ -159,7 +159,8 @@ namespace T2Sdk
         private void AddMarginQueryFunctions()
         {
             // UFTApi.QueryMarginCompact (335505, its fields under numbers) and PTradeApi's (362829, plain names, paged
-            // while pageFlag is '1'): QueryMarginContractViewModel's and QueryUnClearSecurityViewModel's compacts.
+            // while pageFlag is '1'): QueryMarginContractViewModel's and QueryUnClearSecurityViewModel's compacts, each with
+            // its balance and debt left.
             functions[335505] = r =>
             {
                 var account = Account(r.Str("1032"));
@@ -177,7 +178,9 @@ namespace T2Sdk
                 return Page(Compacts(account).Where(c => Match(r.Str("stock_code"), c.Deal.Order.Code)), r, "position_str", "query_request_num", (c, position) => With(CompactRow(account, c, position), new T2Row
                 {
                     { "occur_balance", c.Balance }, { "post_balance", c.Owed }, { "occur_amount", c.Deal.Amount }, { "post_amount", c.Type == '1' ? c.Deal.Amount : 0 }, { "postpone_end_date", c.EndDate },
-                    { "init_date", c.Deal.Order.Date }, { "business_name", c.Type == '0' ? "融资开仓" : "融券开仓" }
+                    { "init_date", c.Deal.Order.Date }, { "business_name", c.Type == '0' ? "融资开仓" : "融券开仓" }, { "fund_account", account.FundAccount }, { "business_amount", c.Deal.Amount },
+                    { "business_balance", c.Balance }, { "real_compact_balance", c.Owed }, { "real_compact_amount", c.Type == '1' ? c.Deal.Amount : 0 }, { "total_debit", c.Owed },
+                    { "ret_end_date", c.EndDate }, { "compact_postpone_status", c.Extensions > 0 ? '1' : '0' }
                 }), "pageFlag");
             };
             // QueryMarginCompactFlow (UFTApi's 335506 and PTradeApi's 362830, plain names): QueryMarginCompactViewModel's

@@ -50,6 +50,20 @@ namespace PTrade.Tests.Margin
             });
         }
 
+        // With PTrade on, QueryMarginContractViewModel's compact list reads each compact's balance and debt left.
+        [Fact]
+        public void UnderPTradeTheCompactListReadsEachCompactsBalanceAndDebt()
+        {
+            var credit = Login.LoginTests.CreditLogInOnPTrade();
+            TradeDataTests.Run(() =>
+            {
+                var order = FinancedBuy(credit);
+                var compact = Assert.Single(TradeDataTests.Answer(credit.Api.QueryMarginCompact(new MarginCompactQryRequest(credit))).Result, c => c.EntrustNo == TradeApi.OrderReturnsTests.Number(order.EntrustNo));
+                Assert.Equal((1050d, 1050d, 1050d), (compact.BusinessBalance, compact.RealCompactBalance, compact.TotalDebit));
+                return 0;
+            });
+        }
+
         // A cash repayment (the repay panel's) is a movement of the funds that the capital flow, its
         // history and the cash flow list, and a change of the debts that the debt change screens list,
         // paid to the open compacts.
