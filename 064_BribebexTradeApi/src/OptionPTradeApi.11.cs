@@ -171,8 +171,9 @@ namespace Bribebex.TradeApi
                              // The position string of the last row becomes the start point of the
                              // next page request, so the loop resumes after it.
                              positionStr = value.PositionStr;
-                             // Rows from every page build up in the one reply. On an error
-                             // mid-way, the rows already read stay in Result.
+                             // Rows from every page build up in the one reply (the first also as
+                             // Response). On an error mid-way, the rows already read stay in Result.
+                             if (reply.Result.Count == 0) reply.Response = value;
                              reply.Result.Add(value);
                              unpacker.Next();
                              ++count;

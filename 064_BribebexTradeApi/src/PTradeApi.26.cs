@@ -7,7 +7,8 @@ namespace Bribebex.TradeApi
     public partial class PTradeApi : ISecuApi, ITradeApi
     {
         /// <summary>
-        /// Sends a bank-to-securities transfer request as function 362807 and returns the reply
+        /// Sends a bank-to-securities transfer request as function 362807, with the bank, amount and
+        /// direction under the names of the option API's transfer (362904), and returns the reply
         /// without reading any result fields. Errors raised during the call are recorded on the
         /// reply with SetError instead of being thrown, so callers must check the reply rather than
         /// catch exceptions.
@@ -41,12 +42,18 @@ namespace Bribebex.TradeApi
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(9230), T2PackerFieldType.TYPE_STRING, 16000000, 4);
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8936), T2PackerFieldType.TYPE_STRING, 16000000, 4);
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8958), T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField("bank_password", T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField("fund_password", T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField("money_type", T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField("bank_no", T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField("occur_balance", T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField("transfer_direction", T2PackerFieldType.TYPE_CHAR, 16000000, 4);
 
                     // RequestPacker is called after all fields are declared and before any value
                     // is written. Keep it in this position so the values stay aligned with the
                     // declarations.
                     RequestPacker(packer, request);
-                    // There are twelve values here, matching the twelve fields declared above, and
+                    // There are eighteen values here, matching the eighteen fields declared above, and
                     // they are written in the same order.
                     packer.AddValue(request.BranchNo);
                     packer.AddValue(request.OpEntrustWay);
@@ -60,6 +67,12 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.ClientInfo);
                     packer.AddValue(request.ClientIP);
                     packer.AddValue(request.ClientMAC);
+                    packer.AddValue(request.BankPassword);
+                    packer.AddValue(request.FundPassword);
+                    packer.AddValue(request.MoneyType);
+                    packer.AddValue(request.BankNo);
+                    packer.AddValue(request.OccurBalance);
+                    packer.AddValue(request.TransferDirection);
                 },
                 UnPackerHandler = unpacker =>
                 {

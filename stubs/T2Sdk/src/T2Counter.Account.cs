@@ -96,25 +96,34 @@ namespace T2Sdk
 
         private void AddAccountFunctions()
         {
-            // UFTApi.QueryBankInfo (331157) and PTradeApi's (362901), which OneKeyTransferTradeViewModel asks as an
-            // account is chosen: the banks the account links, money type "0".
-            functions[331157] = r => Banks(Account(r.Str("sFundAccount", "fund_account"))).Select(b => new T2Row
+            // UFTApi.QueryBankInfo (331157), FutuUFTApi's (331157), PTradeApi's and OptionPTradeApi's (362901, the option's
+            // fund account under the lookup's name), which OneKeyTransferTradeViewModel and BankTransferTradeViewModel ask as
+            // an account is chosen: the banks the account links, money type "0".
+            functions[331157] = r => Banks(Account(r.Str("sFundAccount", "fund_account", F(1032)))).Select(b => new T2Row
             {
-                { "sBankNo", b.No }, { "sBankName", b.Name }, { "sMoneyType", "0" }, { "f_date0", b.No }, { "zjzh", b.Name }, { "currency_type", "0" }, { "account", b.Account }
+                { "sBankNo", b.No }, { "sBankName", b.Name }, { "sMoneyType", "0" }, { "f_date0", b.No }, { "zjzh", b.Name }, { "currency_type", "0" }, { "account", b.Account },
+                { "bank_no", b.No }, { "bank_name", b.Name }, { "moneytype", "0" }, { F(7750), b.No }, { F(7728), b.Name }, { F(3650), "0" }
             });
             functions[362901] = functions[331157];
-            // UFTApi.QuerySerialNo (332253) and PTradeApi's (362902, beside its UF20 capital flow): the one-key
-            // transfer's bank balance query, kept under the number it answers, which the transfer result query
-            // then answers with the balance; a bank the account does not link is refused.
+            // UFTApi.QuerySerialNo (332253), FutuUFTApi's (332253), PTradeApi's and OptionPTradeApi's (362902, beside
+            // PTradeApi's UF20 capital flow): the transfer screens' bank balance query, kept under the number it answers,
+            // which the transfer result query then answers with the balance; a bank the account does not link is refused.
             Func<T2Request, IEnumerable<T2Row>> serialNo = r =>
             {
                 var account = Account(r.Str("sFundAccount", "fund_account"));
-                var bank = Bank(account, r.Str("sBankNo", "f_date0"));
+                var bank = Bank(account, r.Str("sBankNo", "f_date0", "bank_no"));
                 var query = Flow(account, "balance", "查询银行余额", bank.Balance, bank.No);
-                return new[] { new T2Row { { "nSerialNo", query.No }, { "serial_no", query.No } } };
+                return new[] { new T2Row { { "nSerialNo", query.No }, { "serial_no", query.No }, { "reserve1", query.No } } };
             };
             functions[332253] = serialNo;
-            Shared(362902, r => r.Str("passwd", "f_date0", "currency_type") != "", serialNo);
+            Shared(362902, r => r.Str("passwd", "f_date0", "currency_type", "bank_no") != "", serialNo);
+            // PTradeApi.BankSecuTransfer (362807) and OptionPTradeApi's (362904), BankTransferTradeViewModel's transfer:
+            // into the account from a bank ('1') or out of it, listed among its flows (UFTApi's and FutuUFTApi's 332200
+            // in T2Counter.Securities.cs).
+            functions[362807] = functions[362904] = r => new[] { new T2Row
+            {
+                { "entrust_no", BankTransfer(Account(r.Str("fund_account", F(1032))), r.Str("bank_no"), r.Number("occur_balance"), r.Char("transfer_direction")).No.ToString() }
+            } };
             // PTradeApi.OneKeyTransfer (362905, beside its history capital flow), which UFTApi hands it to: a
             // transfer with a bank the account links ('1' from the bank, '2' to it).
             Shared(362905, r => r.Str("transfer_direction", "occ_balance", "bank_no") != "", r =>

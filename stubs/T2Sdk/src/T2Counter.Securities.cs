@@ -129,10 +129,15 @@ namespace T2Sdk
                     { F(13360), market }, { F(13934), account.Balance + market }, { F(28132), account.Balance } } };
             };
             // UFTApi's bank transfer (072's transfer screen), its fields under the API's names "1032"
-            // (fund account), "1098" (bank), "1068" (amount) and "1036" (direction): into the account
-            // from the bank ('1') or out of it (T2Counter.Account.cs, BankTransfer), listed among its
-            // flows; the transfer's number comes back under "1902".
-            functions[332200] = r => new[] { new T2Row { { "1902", BankTransfer(Account(r.Str("1032")), r.Str("1098"), r.Number("1068"), r.Char("1036")).No.ToString() } } };
+            // (fund account), "1098" (bank), "1068" (amount) and "1036" (direction), and FutuUFTApi's, under
+            // "1206", "7750", "7814" and "7970": into the account from the bank ('1') or out of it
+            // (T2Counter.Account.cs, BankTransfer), listed among its flows; the transfer's number comes back
+            // under "1902" and "346".
+            functions[332200] = r =>
+            {
+                var no = BankTransfer(Account(r.Str("1032", "1206")), r.Str("1098", "7750"), r.Number("1068", "7814"), r.Char("1036", "7970")).No.ToString();
+                return new[] { new T2Row { { "1902", no }, { "346", no } } };
+            };
             // UFTApi's HK-connect position query (the trade data, after each login): the ordinary
             // holding query lists every holding, so none is listed here (its order and deal queries
             // are in T2Counter.HK.cs).

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Account;
 using Bribebex.PTrade.Core;
@@ -50,6 +52,40 @@ namespace PTrade.Tests.Transfer
             });
 
             Assert.False(reply.HasError, reply.ErrorInfo);
+        }
+
+        // The same screen under the APIs beside UFTApi's cash one: the PTrade securities account's (PTradeApi), the
+        // option account's (OptionPTradeApi) and the futures account's (FutuUFTApi). Each lists its bank of the data
+        // file, takes a transfer from it, and the balance query (LoadBalance: a serial number, then the transfer
+        // result under it, which the screen reads as its Response) shows the bank's balance less the transfer.
+        [Fact]
+        public void EachAccountsTransferFromItsBankLeavesTheBankLess()
+        {
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var option = Login.LoginTests.OptionLogIn();
+            var futures = Login.LoginTests.FuturesLogIn();
+            TradeDataTests.Run(() =>
+            {
+                void Transfer(IUser user, Func<BankInfoQryRequest, Task<Reply<BankInfoQryResponse>>> banks, Func<SerialNoQryRequest, Task<Reply<SerialNoQryResponse>>> serialNo,
+                    Func<BankTransferQryRequest, Task<Reply<BankTransferQryResponse>>> result, Func<BankSecuTransferRequest, Task<Reply<BankSecuTransferResponse>>> transfer)
+                {
+                    var bank = Assert.Single(TradeDataTests.Ok(banks(new BankInfoQryRequest(user))).Result);
+                    double Balance() => TradeDataTests.Ok(result(new BankTransferQryRequest(user)
+                    {
+                        EntrustNo = TradeDataTests.Ok(serialNo(new SerialNoQryRequest(user) { BankNo = bank.BankNo, MoneyType = bank.MoneyType })).Response.SerialNo.ToString(), ActionIn = 0
+                    })).Response.OccurBalance;
+                    var before = Balance();
+                    TradeDataTests.Ok(transfer(new BankSecuTransferRequest(user)
+                    {
+                        BankPassword = "bank", FundPassword = "fund", MoneyType = bank.MoneyType, BankNo = bank.BankNo, OccurBalance = 100, TransferDirection = Constant.DICT_BANK_SECU
+                    }));
+                    Assert.Equal(before - 100, Balance());
+                }
+                Transfer(secu, secu.Api.QueryBankInfo, secu.Api.QuerySerialNo, secu.Api.QueryBankTransfer, secu.Api.BankSecuTransfer);
+                Transfer(option, option.Api.BankInfoQuery, option.Api.SerialNoQuery, option.Api.BankTransferQuery, option.Api.BankSecuTransfer);
+                Transfer(futures, futures.Api.BankInfoQuery, futures.Api.SerialNoQuery, futures.Api.BankTransferQuery, futures.Api.BankSecuTransfer);
+                return 0;
+            });
         }
     }
 }
