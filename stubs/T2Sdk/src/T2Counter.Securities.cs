@@ -126,7 +126,8 @@ namespace T2Sdk
                 var account = Account(r.Str(F(1032)));
                 double market = account.MarketValue(this);
                 return new[] { new T2Row { { F(3650), "0" }, { F(5784), account.Balance }, { F(5818), EnableBalance(account) }, { F(15996), EnableBalance(account) },
-                    { F(13360), market }, { F(13934), account.Balance + market }, { F(28132), account.Balance } } };
+                    { F(13360), market }, { F(13934), account.Balance + market }, { F(28132), account.Balance } } }
+                    .Concat(Currencies(account).Select(c => new T2Row { { F(3650), c.MoneyType }, { F(5784), c.Balance }, { F(5818), c.Balance }, { F(15996), c.Balance }, { F(13360), 0d }, { F(13934), c.Balance }, { F(28132), c.Balance } }));
             };
             // UFTApi's bank transfer (072's transfer screen), its fields under the API's names "1032"
             // (fund account), "1098" (bank), "1068" (amount) and "1036" (direction), and FutuUFTApi's, under
@@ -198,6 +199,10 @@ namespace T2Sdk
 
         /// <summary>The holding less what the reported sells hold back.</summary>
         private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => o.Status == '2' && o.Bs == '2' && o.Code == holding.Code).Sum(o => o.Amount);
+
+        /// <summary>The account's funds in other currencies, each a capital row of its own: its "balance.&lt;money type&gt; = funds" lines.</summary>
+        private static IEnumerable<(string MoneyType, double Balance)> Currencies(T2Account account) =>
+            account.Lines.Where(l => l.Key.StartsWith("balance.")).Select(l => (l.Key.Substring(8), Number(l.Value)));
 
         /// <summary>What the account may sell of a code: its holding's enable amount, none when it holds none.</summary>
         private static long Sellable(T2Account account, string code) => account.Holdings.TryGetValue(code, out var held) ? EnableAmount(account, held) : 0;

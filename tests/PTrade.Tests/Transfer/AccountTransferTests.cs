@@ -113,5 +113,24 @@ namespace PTrade.Tests.Transfer
                 return 0;
             });
         }
+
+        // ExchangeTypeAllocateViewModel lists the logged-in cash users whose capital rows (the trade data's capital query,
+        // which its balance view refreshes) are more than one: 10001, whose data file ships its Hong Kong dollars beside
+        // its funds, under the shipped settings and with PTrade on.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheExchangeAllocationFindsTheAccountsSecondCurrencysCapitalRow(bool ptrade)
+        {
+            var secu = ptrade ? Login.LoginTests.LogInOnPTrade() : Login.LoginTests.LogIn();
+            var rows = TradeDataTests.Run(() =>
+            {
+                TradeDataTests.Ok(secu.TradeData.QueryCapitalInfo());
+                return secu.TradeData.CapitalInfos;
+            });
+
+            Assert.Equal(new[] { "0", "2" }, rows.Select(c => c.MoneyType));
+            Assert.Equal(80000, rows[1].EnableBalance);
+        }
     }
 }
