@@ -30,7 +30,8 @@ namespace T2Sdk
             public List<(string Nick, string Ip, string Station, int Date)> Stations = new List<(string, string, string, int)>();
         }
 
-        /// <summary>A direct order an operator entered: '0' waiting for its audit, '1' passed, '2' refused, '3' withdrawn, '4' executed.</summary>
+        /// <summary>A direct order an operator entered: '0' waiting for its audit, '1' withdrawn, '2' refused, '3' passed (the one the
+        /// direct list's execute takes, OTCApi's CanExcute), '4' executed.</summary>
         private sealed class OTCDirect
         {
             public string FundAccount, OperatorNo, BusiType, ProdtaNo, ProdCode, SwitchProdtaNo, SwitchProdCode, AllotNo = "", Auditor = "", Remark = "";
@@ -256,14 +257,14 @@ namespace T2Sdk
             functions[362634] = r =>
             {
                 Operator(r.Str("资金账号"), r.Str("操作员代码"), r.Str("操作密码"));
-                Direct(r.Str("资金账号"), r.Int("申请日期"), r.Int("直销流水号"), '0').Status = '3';
+                Direct(r.Str("资金账号"), r.Int("申请日期"), r.Int("直销流水号"), '0').Status = '1';
                 return new T2Row[0];
             };
             functions[362635] = r =>
             {
                 var auditor = Operator(r.Str("资金账号"), r.Str("操作员代码"), r.Str("操作密码"));
                 var direct = Direct(r.Str("资金账号"), r.Int("申请日期"), r.Int("直销流水号"), '0');
-                direct.Status = r.Char("复核标志") == '0' ? '1' : '2';
+                direct.Status = r.Char("复核标志") == '0' ? '3' : '2';
                 (direct.Auditor, direct.AuditDate, direct.AuditTime, direct.Remark) = (auditor.No, Today, Now, r.Str("备注"));
                 return new T2Row[0];
             };
@@ -273,7 +274,7 @@ namespace T2Sdk
             functions[362637] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                var direct = Direct(account.FundAccount, 0, r.Int("order_no"), '1');
+                var direct = Direct(account.FundAccount, 0, r.Int("order_no"), '3');
                 if (direct.BusiType == "10") dividendWays[(account.FundAccount, direct.ProdCode)] = direct.DividendWay;
                 else if (direct.Balance > 0) direct.AllotNo = Subscribe(account, direct.ProdtaNo, direct.ProdCode, direct.Balance).No.ToString();
                 else

@@ -40,9 +40,11 @@ namespace T2Sdk
                 return new[] { new T2Row { { "serial_no", NextNo() } } };
             };
             // OTCApi.SecumSubcribe (the OTC order panel's subscription): the amount leaves the funds
-            // and buys shares of the product at 1.00 each, which the share query (QuerySecumShare) lists.
+            // and buys shares of the product at 1.00 each, which the share query (QuerySecumShare) lists;
+            // a product of no fund company of [otc] is refused.
             functions[362939] = r =>
             {
+                if (!OTCProducts(r.Str("prodta_no"), r.Str("prod_code")).Any()) throw new T2Refusal(ErrorNoCode, $"No OTC fund {r.Str("prod_code")} of company {r.Str("prodta_no")}.");
                 var order = Subscribe(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number("entrust_balance"));
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
             };

@@ -37,7 +37,7 @@ namespace PTrade.Tests.OTC
             {
                 CoreGlobal.Global.SecuUser = secu;
                 service = new OTCFundService();
-                var request = new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "P10001", EntrustBalance = 10000 };
+                var request = new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = "519001", EntrustBalance = 10000 };
                 var subscribed = Infrastructure.TradeDataTests.Answer(service.Api.SecumSubcribe(request));
                 Assert.False(Infrastructure.TradeDataTests.Answer(service.RefreshShareInfos()).HasError);
                 return subscribed;
@@ -45,7 +45,7 @@ namespace PTrade.Tests.OTC
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.True(reply.Response.SerialNo > 0);
-            Assert.Equal(10000, service.ShareInfos.Single(i => i.ProdCode == "P10001").CurrentAmount);
+            Assert.True(service.ShareInfos.Single(i => i.ProdCode == "519001").CurrentAmount >= 10000);
             Assert.True(announced > 0);
         }
 
@@ -55,10 +55,11 @@ namespace PTrade.Tests.OTC
         [Fact]
         public void ARedemptionOfSubscribedSharesGetsItsNumberAndTheHistoryListsBothOrders()
         {
-            var product = "R" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            const string product = "519002";
             int today = int.Parse(System.DateTime.Now.ToString("yyyyMMdd"));
             var secu = Login.LoginTests.LogIn();
-            Assert.False(WithService(service => service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = product, EntrustBalance = 1000 })).HasError);
+            var subscribed = WithService(service => service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = "98", ProdCode = product, EntrustBalance = 1000 }));
+            Assert.False(subscribed.HasError, subscribed.ErrorInfo);
 
             var redeemed = WithService(service => service.Api.SecumRedeem(new SecumRedeemRequest(secu) { ProdtaNo = "98", ProdCode = product, Amount = 400 }));
             var none = WithService(service => service.Api.SecumRedeem(new SecumRedeemRequest(secu) { ProdtaNo = "98", ProdCode = product, Amount = 0 }));
@@ -68,7 +69,7 @@ namespace PTrade.Tests.OTC
             Assert.True(redeemed.Response.SerialNo > 0);
             Assert.True(none.HasError);
             Assert.False(history.HasError, history.ErrorInfo);
-            var orders = history.Result.Where(o => o.ProdCode == product).ToList();
+            var orders = history.Result.Where(o => o.AllotNo == subscribed.Response.AllotNo || o.AllotNo == redeemed.Response.AllotNo).ToList();
             Assert.Equal(new[] { (1000d, 0), (0d, 400) }, orders.Select(o => (o.EntrustBalance, o.EntrustAmount)));
             Assert.Equal(redeemed.Response.AllotNo, orders[1].AllotNo);
             Assert.All(orders, o => Assert.NotEmpty(o.SwitchBusinessFlag));

@@ -100,13 +100,14 @@ namespace PTrade.Tests.OTC
         }
 
         // The direct orders of an operator (OTCFundDirectViewModel's order panel enters them): QueryOTCDirectViewModel
-        // lists them; one is withdrawn, one refused and one passed and executed, which buys its shares; the
-        // history (QueryOTCHisDirectViewModel) lists them; one of no amount and one of another password are refused.
+        // lists them; one is withdrawn, one refused and one passed, which the list offers to execute (CanExcute) and
+        // which, executed, buys its shares; the history (QueryOTCHisDirectViewModel) lists them; one of no amount and
+        // one of another password are refused.
         [Fact]
         public void DirectOrdersAreListedWithdrawnAuditedAndExecuted()
         {
             int today = Infrastructure.TradeDataTests.Today;
-            var (listed, history, shares, refused) = Run((service, secu) =>
+            var (executable, listed, history, shares, refused) = Run((service, secu) =>
             {
                 var no = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "直销员", OpPassword = "654321", OperatorKind = '1' })).Response.OperatorNo;
                 int Enter(double balance, string password = "654321") => Infrastructure.TradeDataTests.Answer(service.Api.OTCDirectEntrust(new OTCDirectEntrustRequest(secu)
@@ -117,15 +118,17 @@ namespace PTrade.Tests.OTC
                 Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectWithdraw(new OTCDirectWithdrawRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = withdrawn }));
                 Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = audited, OpFlag = '1' }));
                 Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectAudit(new OTCDirectAuditRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OpFlag = '0' }));
+                var offered = Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321" })).Result.Where(d => d.OperatorNo == no && d.CanExcute);
                 Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectExcute(new OTCDirectExcuteRequest(secu) { OperatorNo = no, OpPassword = "654321", InitDate = today, DirectNo = executed, OrderNo = executed }));
                 var list = Infrastructure.TradeDataTests.Ok(service.Api.OTCDirectQry(new OTCDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321" })).Result.Where(d => d.OperatorNo == no);
                 var his = Infrastructure.TradeDataTests.Ok(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "654321", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no);
                 Infrastructure.TradeDataTests.Ok(service.RefreshShareInfos());
-                return (list.Select(d => (d.EntrustBalance, d.DirectStatus)).ToList(), his.Count(), service.ShareInfos.Single(s => s.ProdCode == "470001").CurrentAmount,
+                return (offered.Select(d => d.DirectNo == executed).ToList(), list.Select(d => (d.EntrustBalance, d.DirectStatus)).ToList(), his.Count(), service.ShareInfos.Single(s => s.ProdCode == "470001").CurrentAmount,
                     new[] { Enter(0), Enter(100, "000000") });
             });
 
-            Assert.Equal(new[] { (100d, '3'), (200d, '2'), (400d, '4') }, listed.OrderBy(d => d.Item1));
+            Assert.Equal(new[] { true }, executable);
+            Assert.Equal(new[] { (100d, '1'), (200d, '2'), (400d, '4') }, listed.OrderBy(d => d.Item1));
             Assert.Equal(3, history);
             Assert.True(shares >= 400);
             Assert.Equal(new[] { 0, 0 }, refused);
