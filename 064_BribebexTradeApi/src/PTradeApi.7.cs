@@ -1600,11 +1600,15 @@ namespace Bribebex.TradeApi
                     packer.AddField("StockAccount", UfxField.String, 16000000, 1);
                     packer.AddField("CreditId", UfxField.String, 16000000, 1);
                     packer.AddField("ApplyType", UfxField.String, 16000000, 1);
+                    packer.AddField("MarketNo", UfxField.String, 16000000, 1);
+                    packer.AddField("StockCode", UfxField.String, 16000000, 1);
                     packer.AddValue(Signature.FunctionSignature);
                     packer.AddValue(request.BrokerNo);
                     packer.AddValue(request.StockAccount);
                     packer.AddValue(request.CreditId);
                     packer.AddValue(request.ApplyType);
+                    packer.AddValue(request.ExchangeType);
+                    packer.AddValue(request.StockCode);
                 }
             };
 

@@ -13,7 +13,7 @@ namespace Bribebex.TradeApi
         /// 允许申购数量下限
         /// </summary>
         public int LowAmount { get { return GetValue(() => LowAmount); } set { SetValue(() => LowAmount, value); } }
-        public int ApplyMaxAmount { get { return GetValue(() => ApplyMaxAmount); } set { SetValue(() => ApplyMaxAmount, value); } }
+        public int ApplyMaxAmount { get { return HighAmount; } set { HighAmount = value; } }
         public string ApplyType { get { return GetValue(() => ApplyType); } set { SetValue(() => ApplyType, value); } }
         public string BrokerNo { get { return GetValue(() => BrokerNo); } set { SetValue(() => BrokerNo, value); } }
         public string CreditId { get { return GetValue(() => CreditId); } set { SetValue(() => CreditId, value); } }

@@ -282,10 +282,13 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // RefStkLendAsync (040's lending screen): a lending order kept reported, under its business
-            // code and with its term; none of no amount.
+            // code and with its term; none of no amount, nor of more than the screen's lendable amount
+            // (362982: what of the code the account may sell).
             functions[362239] = r =>
             {
-                var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '2', r.Int("entrust_amount"), r.Str("refbusi_code"), "refinancing lending");
+                var account = Account(r.Str("fund_account"));
+                if (r.Int("entrust_amount") > Sellable(account, r.Str("stock_code"))) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The lending is more than the enable amount held.");
+                var order = Reported(account, r.Str("stock_code"), '2', r.Int("entrust_amount"), r.Str("refbusi_code"), "refinancing lending");
                 lendTerms[order.No] = r.Int("ref_term");
                 return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { "real_report_no", order.No.ToString() }, { "ref_base_rate", r.Number("ref_base_rate") },
                     { "init_date", order.Date }, { "entrust_time", order.Time } } };

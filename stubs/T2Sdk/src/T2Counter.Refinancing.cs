@@ -1,7 +1,9 @@
 // Stand-in for the trading counter (see T2Counter.cs): the refinancing functions of 040's contract
 // screens and lending screen beside the apply and lending orders (T2Counter.PTrade.cs): an apply
-// contract's extension, a lending contract's extension confirm and early-end report, and the
-// lending screen's code check and lendable amount (PTradeApi), each under the names its API reads.
+// contract's extension, a lending contract's extension confirm and early-end report, the lending
+// screen's code check and lendable amount and the apply screen's enable amount (PTradeApi), each under
+// the names its API reads.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -58,6 +60,14 @@ namespace T2Sdk
             {
                 var code = Listed(r.Str(F(1712)), r.Str(F(1002)));
                 return new[] { new T2Row { { F(6768), Sellable(Account(r.Str(F(1032))), code.Code) } } };
+            };
+            // QueryRefApplyAmount (RefApplySloEntrustViewModel's enable amount of the code it checked, an awaited call
+            // that names no account): what the lending orders kept lent of the code, less what the applies kept took.
+            functions[5200065] = r =>
+            {
+                var code = Listed(r.Str("StockCode"), r.Str("MarketNo"));
+                long Kept(string business) => accounts.Values.Sum(a => a.Orders.Where(o => o.Business == business && o.Status == '2' && o.Code == code.Code).Sum(o => o.Amount));
+                return new[] { new T2Row { { "MarketNo", code.ExchangeType }, { "StockCode", code.Code }, { "ApplyMaxAmount", Math.Max(0, Kept("refinancing lending") - Kept("refinancing apply")) } } };
             };
         }
     }

@@ -21,7 +21,7 @@ namespace PTrade.Tests.Refinancing
                 // The values the screen sets on its request.
                 var request = new RefStkLendRequest(null)
                 {
-                    FundAccount = "100001", ExchangeType = "1", StockCode = "600570", EntrustAmount = amount,
+                    FundAccount = "10001", ExchangeType = "1", StockCode = "600000", EntrustAmount = amount,
                     RefTerm = 14, RefbusiCode = "171101", CbpconferId = "C0007", RefbaseRate = 2.5
                 };
                 var lend = new PTradeApi().RefStkLendAsync(request);
@@ -38,14 +38,14 @@ namespace PTrade.Tests.Refinancing
         [Fact]
         public void ALendingOrderIsNumberedByTheCounterAndReportedWithTheScreensValues()
         {
-            var reply = Lend(1000, out var raised);
+            var reply = Lend(100, out var raised);
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.False(string.IsNullOrEmpty(reply.Response.EntrustNo));
             Assert.NotNull(raised);
             Assert.Equal(reply.Response.EntrustNo, raised.EntrustNo);
-            Assert.Equal("600570", raised.StockCode);
-            Assert.Equal(1000, raised.EntrustAmount);
+            Assert.Equal("600000", raised.StockCode);
+            Assert.Equal(100, raised.EntrustAmount);
             Assert.Equal("171101", raised.EntrustProp);
         }
 

@@ -40,5 +40,28 @@ namespace PTrade.Tests.Refinancing
             var contract = Assert.Single(contracts.Result, c => c.EntrustNo == lend.Response.EntrustNo);
             Assert.Equal(("000001", 300, 7), (contract.StockCode, contract.CompactAmount, contract.RefTerm));
         }
+
+        // The apply screen's enable amount of the code it checked (UpdateEnableAmount: QueryRefApplyAmount's
+        // HighAmount) is what the lending screen's orders lent of it less what the applies took; a lending of more
+        // than the lending screen's lendable amount is refused.
+        [Fact]
+        public void TheApplyScreensEnableAmountIsWhatTheLendingsLent()
+        {
+            var credit = Login.LoginTests.CreditLogInOnPTrade();
+            var secu = Login.LoginTests.LogInOnPTrade();
+            TradeDataTests.Run(() =>
+            {
+                var lender = (PTradeApi)secu.Api;
+                var mode = PTradeCore.CoreGlobal.Global.SystemConfig[EntrustPanel.SYS_SEC_MARGIN]["refapplymode"].Items[0].Key;
+                int Enable() => TradeDataTests.Ok(((PTradeApi)credit.Api).QueryRefApplyAmount(new RefApplyAmountQryRequest(credit) { ExchangeType = "2", StockCode = "000001", RefpreapplyMode = mode })).Response.HighAmount;
+                Reply<RefStkLendResponse> Lend(int amount) => TradeDataTests.Answer(lender.RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "2", StockCode = "000001", EntrustAmount = amount, RefTerm = 7, RefbusiCode = "171301" }));
+                var before = Enable();
+                Assert.False(Lend(200).HasError);
+                Assert.Equal(before + 200, Enable());
+                var lendable = TradeDataTests.Ok(lender.QueryRefLendAmount(new RefLendAmountQryRequest(secu) { ExchangeType = "2", StockCode = "000001" })).Response.EnableAmount;
+                Assert.True(Lend(lendable + 1).HasError);
+                return 0;
+            });
+        }
     }
 }
