@@ -37,6 +37,10 @@ namespace T2Sdk
             return i;
         }
 
+        /// <summary>The account's contracts held under another: its "contract.&lt;id&gt; = the contract it is held under" lines.</summary>
+        private static IEnumerable<(string Id, string Parent)> SubContracts(T2Account account) =>
+            account.Lines.Where(l => l.Key.StartsWith("contract.")).Select(l => (l.Key.Substring(9), l.Value.Trim()));
+
         /// <summary>Enters a return swap order in the book under its contract, known before its returns are pushed.</summary>
         private T2Order SwapEntrust(T2Account account, string contract, string exchangeType, string code, long side, long amount, double price, string type) =>
             Entrust(account, exchangeType, code, side == 1 ? '1' : '2', amount, price, type, "swap", booked: order => swapOrders[order] = contract == "" ? account.FundAccount : contract);
@@ -172,11 +176,12 @@ namespace T2Sdk
                 return new T2Row[0];
             };
             // SwapApi.QuerySwapContract (SwapContractQueryService, SwapTradeData's contracts): the
-            // account's own contract and those its orders named, on the account's funds (cross, '1').
+            // account's own contract, those held under another and those its orders named, on the
+            // account's funds (cross, '1').
             functions[363010] = r =>
             {
                 var account = SwapAccount(r.Str("user_token"));
-                return new[] { account.FundAccount }.Concat(account.Orders.Where(swapOrders.ContainsKey).Select(o => swapOrders[o])).Distinct().Select(c => new T2Row
+                return new[] { account.FundAccount }.Concat(SubContracts(account).Select(c => c.Id)).Concat(account.Orders.Where(swapOrders.ContainsKey).Select(o => swapOrders[o])).Distinct().Select(c => new T2Row
                 {
                     { "contract_id", c }, { "enable_balance", account.Balance }, { "fund_account", account.FundAccount }, { "client_id", account.ClientId },
                     { "client_name", account.ClientName }, { "cross_flag", '1' }
@@ -225,20 +230,26 @@ namespace T2Sdk
                     };
                 });
             };
-            // SwapApi.QuerySwapContractRelaInfo (SwapTradeData.InitContractIdRelation): the book
-            // keeps no contract under another, so none is listed.
-            functions[363026] = r =>
+            // SwapApi.QuerySwapContractRelaInfo (SwapTradeData.InitContractIdRelation): the account's
+            // contracts held under another.
+            functions[363026] = r => SubContracts(SwapAccount(r.Str("user_token"))).Select((c, i) => new T2Row
             {
-                SwapAccount(r.Str("user_token"));
-                return new T2Row[0];
-            };
-            // SwapApi.QuerySwapUnSplit (ReturnSwapUnSplitQryViewModel): the deals of a parent contract
-            // not yet split to its sub-contracts; the book keeps no contract under another (363026), so
-            // none is listed.
+                { "contract_id", c.Id }, { "parent_contract_id", c.Parent }, { "seq_no", (i + 1).ToString() }
+            });
+            // SwapApi.QuerySwapUnSplit (ReturnSwapUnSplitQryViewModel): each deal of a contract that others
+            // are held under (363026), none of which the book splits, with the number of contracts it is
+            // to be split to.
             functions[363035] = r =>
             {
-                SwapAccount(r.Str(F(142)));
-                return new T2Row[0];
+                var account = SwapAccount(r.Str(F(142)));
+                var subs = SubContracts(account).ToList();
+                return account.Deals.Where(d => swapOrders.ContainsKey(d.Order) && subs.Any(s => s.Parent == swapOrders[d.Order])).Select(d => new T2Row
+                {
+                    { F(1032), account.FundAccount }, { F(55746), swapOrders[d.Order] }, { F(58604), account.ClientName }, { F(58644), swapOrders[d.Order] }, { F(56000), swapOrders[d.Order] },
+                    { F(56198), d.SerialNo.ToString() }, { F(1002), d.Order.ExchangeType }, { F(3440), d.Order.Code }, { F(3674), d.Order.Name }, { F(3650), "0" },
+                    { F(3272), d.Order.Bs == '1' ? "1" : "2" }, { F(1516), d.Price }, { F(58686), d.Amount }, { F(1204), d.Amount * d.Price }, { F(1356), d.Order.Date },
+                    { F(58732), 0 }, { F(58762), subs.Count(s => s.Parent == swapOrders[d.Order]) }, { F(58788), "0" }
+                });
             };
             // SwapApi.SwapCodeQry (SwapTradeData.QueryCodeInfo, the swap code and order panels, the
             // basket import, the file export): the stocks of [codes], paged.

@@ -1,4 +1,3 @@
-using System.Linq;
 using Bribebex.PTrade.OTCSwap;
 using Bribebex.TradeApi;
 using PTrade.Tests.PTradeCore;
@@ -10,17 +9,24 @@ namespace PTrade.Tests.Swap
     // for the stand-in's swap account 10005.
     public class SwapScreensTests
     {
-        // ReturnSwapUnSplitQryViewModel: the counter keeps no contract under another, so its un-split deals are
-        // none; a request of no logged-in swap token is refused.
+        // ReturnSwapUnSplitQryViewModel: a filled order of the swap account's own contract, which the data file's
+        // contract 1000501 is held under, is among its un-split deals, to be split to that one contract.
         [Fact]
-        public void TheUnSplitQueryOfTheSwapUserIsAnsweredWithNoDealsToSplit()
+        public void AFilledOrderOfAContractOthersAreHeldUnderIsAnUnSplitDeal()
         {
-            var (unsplit, stranger) = SwapOrderTests.AsSwapUser(swap => (Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap))),
-                Infrastructure.TradeDataTests.Answer(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap) { UserToken = "none" }))));
+            var (order, deals, unsplit) = SwapOrderTests.AsSwapUser(swap =>
+            {
+                var entrust = Infrastructure.TradeDataTests.Ok(swap.Api.SwapSecuEntrust(new SwapSecuEntrustRequest(swap)
+                {
+                    SecurityCode = "600000", ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 100, EntrustPrice = 10.5
+                }));
+                return (entrust, Infrastructure.TradeDataTests.Ok(swap.Api.QuerySwapDeal(new SwapDealQryRequest(swap))),
+                    Infrastructure.TradeDataTests.Ok(swap.Api.QuerySwapUnSplit(new SwapUnSplitQryRequest(swap))));
+            });
 
-            Assert.False(unsplit.HasError, unsplit.ErrorInfo);
-            Assert.Empty(unsplit.Result);
-            Assert.True(stranger.HasError);
+            var deal = Assert.Single(deals.Result, d => d.OrderId == order.Response.OrderId);
+            var row = Assert.Single(unsplit.Result, u => u.SplitId == deal.BusinessId);
+            Assert.Equal(("10005", "600000", 100, 10.5, 1), (row.ParentContractId, row.SecurityCode, row.TotalBusinessAmount, row.BusinessPrice, row.SplitCount));
         }
 
         // AddContractViewModel as it opens (OTCSwapService.InitialBankCardInfos): the bank cards of the OTC swap
