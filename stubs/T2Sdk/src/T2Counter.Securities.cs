@@ -126,13 +126,19 @@ namespace T2Sdk
                 var account = Account(r.Str(F(1032)));
                 double market = account.MarketValue(this);
                 return new[] { new T2Row { { F(3650), "0" }, { F(5784), account.Balance }, { F(5818), EnableBalance(account) }, { F(15996), EnableBalance(account) },
-                    { F(13360), market }, { F(13934), account.Balance + market }, { F(28132), account.Balance } } };
+                    { F(13360), market }, { F(13934), account.Balance + market }, { F(28132), account.Balance } } }
+                    .Concat(Currencies(account).Select(c => new T2Row { { F(3650), c.MoneyType }, { F(5784), c.Balance }, { F(5818), c.Balance }, { F(15996), c.Balance }, { F(13360), 0d }, { F(13934), c.Balance }, { F(28132), c.Balance } }));
             };
             // UFTApi's bank transfer (072's transfer screen), its fields under the API's names "1032"
-            // (fund account), "1098" (bank), "1068" (amount) and "1036" (direction): into the account
-            // from the bank ('1') or out of it (T2Counter.Account.cs, BankTransfer), listed among its
-            // flows; the transfer's number comes back under "1902".
-            functions[332200] = r => new[] { new T2Row { { "1902", BankTransfer(Account(r.Str("1032")), r.Str("1098"), r.Number("1068"), r.Char("1036")).No.ToString() } } };
+            // (fund account), "1098" (bank), "1068" (amount) and "1036" (direction), and FutuUFTApi's, under
+            // "1206", "7750", "7814" and "7970": into the account from the bank ('1') or out of it
+            // (T2Counter.Account.cs, BankTransfer), listed among its flows; the transfer's number comes back
+            // under "1902" and "346".
+            functions[332200] = r =>
+            {
+                var no = BankTransfer(Account(r.Str("1032", "1206")), r.Str("1098", "7750"), r.Number("1068", "7814"), r.Char("1036", "7970")).No.ToString();
+                return new[] { new T2Row { { "1902", no }, { "346", no } } };
+            };
             // UFTApi's HK-connect position query (the trade data, after each login): the ordinary
             // holding query lists every holding, so none is listed here (its order and deal queries
             // are in T2Counter.HK.cs).
@@ -193,6 +199,10 @@ namespace T2Sdk
 
         /// <summary>The holding less what the reported sells hold back.</summary>
         private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => o.Status == '2' && o.Bs == '2' && o.Code == holding.Code).Sum(o => o.Amount);
+
+        /// <summary>The account's funds in other currencies, each a capital row of its own: its "balance.&lt;money type&gt; = funds" lines.</summary>
+        private static IEnumerable<(string MoneyType, double Balance)> Currencies(T2Account account) =>
+            account.Lines.Where(l => l.Key.StartsWith("balance.")).Select(l => (l.Key.Substring(8), Number(l.Value)));
 
         /// <summary>What the account may sell of a code: its holding's enable amount, none when it holds none.</summary>
         private static long Sellable(T2Account account, string code) => account.Holdings.TryGetValue(code, out var held) ? EnableAmount(account, held) : 0;
