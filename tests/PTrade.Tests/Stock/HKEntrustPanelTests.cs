@@ -108,8 +108,7 @@ namespace PTrade.Tests.Stock
             Assert.False(bought.HasError, bought.ErrorInfo);
             var order = bought.Response.EntrustNo;
 
-            Until(() => Status(data, order) == '8', "the Hong Kong row did not follow the counter");
-            Assert.Single(data.GetDealInfos(d => Number(d.EntrustNo) == Number(order)));
+            Until(() => Status(data, order) == '8' && data.GetDealInfos(d => Number(d.EntrustNo) == Number(order)).Count == 1, "the Hong Kong row did not follow the counter");
             TradeDataTests.Run(() => (TradeDataTests.Query(() => data.QueryEntrustInfo()), TradeDataTests.Query(() => data.QueryDealInfo())));
             Assert.Equal('8', Status(data, order));
             Assert.Single(data.GetDealInfos(d => Number(d.EntrustNo) == Number(order)));

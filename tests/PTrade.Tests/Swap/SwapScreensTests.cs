@@ -1,3 +1,4 @@
+using System.Linq;
 using Bribebex.PTrade.OTCSwap;
 using Bribebex.TradeApi;
 using PTrade.Tests.PTradeCore;
