@@ -133,6 +133,14 @@ namespace T2Sdk
                 return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", "0" }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
                     { "pre_close_price", c.Code.LastPrice }, { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "enable_amount", c.Enable } } };
             };
+            // SecuCodeEnter (the margin order panels' confirm of a code with PTrade on): answered as UFTApi's
+            // (335000), under the names of the hidden lookup.
+            functions[362823] = r =>
+            {
+                var c = Confirm(r);
+                return new[] { new T2Row { { F(1712), c.Code.Code }, { F(1002), c.Code.ExchangeType }, { F(1736), c.Code.Name }, { F(1760), "0" },
+                    { F(13388), c.Code.LastPrice }, { F(24486), c.Up }, { F(24506), c.Down }, { F(6768), c.Enable } } };
+            };
             // QueryDeliveryOrder (the day's delivery query): a row per deal of the account, paged by
             // position_str while more is '1'.
             functions[362900] = r => Page(Account(r.Str("fund_account")).Deals, r, "position_str", "query_request_num", (d, position) => new T2Row

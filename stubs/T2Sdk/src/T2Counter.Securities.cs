@@ -165,11 +165,11 @@ namespace T2Sdk
             return known;
         }
 
-        /// <summary>A code lookup's stock of the data file, its limits a tenth either side of its last price, and what of it the account may sell.</summary>
+        /// <summary>A code lookup's stock (or new issue) of the data file, its limits a tenth either side of its last price, and what of it the account may sell.</summary>
         private (T2Code Code, double Up, double Down, long Enable) Confirm(T2Request r)
         {
-            var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
-            var account = Account(r.Str("fund_account"));
+            var code = Listed(r.Str("stock_code", F(1712)), r.Str("exchange_type", F(1002)), IssueOf(r.Str("stock_code", F(1712))) != null ? NewShareSection : "codes");
+            var account = Account(r.Str("fund_account", F(1032)));
             return (code, Math.Round(code.LastPrice * 1.1, 2), Math.Round(code.LastPrice * 0.9, 2), Sellable(account, code.Code));
         }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using Xunit;
@@ -48,6 +49,24 @@ namespace PTrade.Tests.Margin
             Assert.Equal('6', data.EntrustDictionary[key].EntrustStatus);
             Assert.False(deals.HasError, deals.ErrorInfo);
             Assert.Contains(data.GetDealInfos(d => true), d => d.EntrustNo == order.Response.EntrustNo && d.BusinessAmount == 200 && d.BusinessPrice == 10.5);
+        }
+
+        // The margin order panels' code check (MarginEntrustPanel.CheckStockCode through HSCompany.GetMarglorneVexInfo),
+        // whose refusal clears the code, on the shipped settings (UFTApi, 335000) and with PTrade on (362823).
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheMarginPanelsCodeCheckGivesTheCodesNameAndPrices(bool ptrade)
+        {
+            var credit = ptrade ? Login.LoginTests.CreditLogInOnPTrade() : Login.LoginTests.CreditLogIn();
+            var reply = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(credit).GetMarglorneVexInfo(new SecuCodeEnterRequest(credit)
+            {
+                EntrustProp = "0", AssetProp = credit.AssetProp, StockCode = "600000", EntrustBs = '1', ExchangeType = "1", CashGroupProp = '1', EntrustType = '6'
+            })));
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            // 600000 at the stand-in: last price 10.50, limits a tenth either side.
+            Assert.Equal(("600000", "沪市示例", 10.5, 11.55, 9.45), (reply.Response.StockCode, reply.Response.StockName, reply.Response.LastPrice, reply.Response.UpPrice, reply.Response.DownPrice));
         }
 
         [Fact]
