@@ -193,7 +193,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.PtradeFlag);
                 packer.AddValue(request.StockCode);
                 packer.AddValue(request.PositionStr);
-                packer.AddValue(request.FundPrice);
+                packer.AddValue(request.EntrustPrice);
                 packer.AddValue(request.BankNo);
                 packer.AddValue(request.BankAccount);
                 packer.AddValue(request.OpBranchNo);
@@ -216,7 +216,7 @@ namespace Bribebex.TradeApi
                 response.HighAmount = unpacker.GetInt(@"high_amount", request.HighAmount);
                 response.EligRiskFlag = unpacker.GetChar(@"elig_risk_flag", request.EligRiskFlag);
                 response.EligInvestkindFlag = unpacker.GetChar(@"elig_investkind_flag", request.EligInvestkindFlag);
-                response.EnableAmount = unpacker.GetInt(@"enable_amount", request.EnableAmount);
+                response.EnableBuyAmount = response.EnableAmount = unpacker.GetInt(@"enable_amount", request.EnableAmount);
                 response.PtradePromptType = unpacker.GetInt(@"ptrade_prompt_type", request.PtradePromptType);
 
 

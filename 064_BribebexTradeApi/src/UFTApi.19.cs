@@ -159,7 +159,7 @@ namespace Bribebex.TradeApi
                 {
                     // This is the only output read from the reply. It holds the quantity the
                     // account can buy at the requested entrust_price.
-                    reply.Response.EnableAmount = unpacker.GetInt("enable_amount");
+                    reply.Response.EnableBuyAmount = reply.Response.EnableAmount = unpacker.GetInt("enable_amount");
                 },
                 ExceptionHandler = (ex) =>
                 {

@@ -112,8 +112,8 @@ namespace T2Sdk
                 { "lucky_date", s.Order.Date }, { "issue_price", s.Order.Price }, { "entrust_date", s.Order.Date }, { "lucky_balance", s.Lucky * s.Order.Price }, { "entrust_no", s.Order.No.ToString() }
             }, "standby_flag_3");
             // PTradeApi.QueryEnableBuy (the order panels' buyable amount with PTrade on; its fields are sent as
-            // numbers, so a code loses its leading zeros): the lots of 100 the enable balance buys at the fund
-            // price sent, else at the code's last price.
+            // numbers, so a code loses its leading zeros): the lots of 100 the enable balance buys at the order's
+            // price (sent as fund_price), else at the code's last price.
             functions[362638] = r =>
             {
                 var account = Account(r.Str("fund_account"));

@@ -57,7 +57,8 @@ namespace PTrade.Tests.Stock
             Assert.Equal(("港股通示例", 100), (stock.Response.StockName, stock.Response.BuyUnit));
             Assert.True(Assert.Single(funds.Result).EnableBalance > 0);
             Assert.Equal(0.2, step, 6);
-            Assert.True(buyable.Response.EnableAmount > 0 && buyable.Response.EnableAmount % 100 == 0);
+            // What the panel shows: the board lots the funds buy at 320.
+            Assert.Equal((int)(funds.Result[0].EnableBalance / 320 / 100) * 100, buyable.Response.EnableBuyAmount);
             // An order of no amount is refused.
             Assert.True(none.HasError);
 

@@ -98,10 +98,13 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var company = CompanyService.Instance.GetCompany(secu);
+            var data = TradeDataTests.Run(() => new SecuTradeData(secu));
+            TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryCapitalInfo()));
             var buyable = Run(company.GetEnableBuyQuery(new EnableBuyQryRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustPrice = 10.0, EntrustProp = SecuprtProp(), EntrustBs = '1' }));
 
             Assert.False(buyable.HasError, buyable.ErrorInfo);
-            Assert.True(buyable.Response.EnableAmount >= 100 && buyable.Response.EnableAmount % 100 == 0, buyable.Response.EnableAmount.ToString());
+            // What the panel shows: the lots of 100 the funds buy at the order's price (10.00), not at the last price (10.50).
+            Assert.Equal((int)(data.CapitalInfo.EnableBalance / 10.0 / 100) * 100, buyable.Response.EnableBuyAmount);
             var open = Run(secu.Api.SecuprtEntrust(Order(secu, "600000", 10.0))).Response.EntrustNo;
             var listed = Run(company.QuerySecuprtEntrust(null, new SecuprtEntrustQryRequest(secu))).Result.Single(e => e.EntrustNo.Split('&')[0] == open.Split('&')[0]);
             Assert.Equal(('2', "600000"), (listed.EntrustStatus, listed.StockCode));
