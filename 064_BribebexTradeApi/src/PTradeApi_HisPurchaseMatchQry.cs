@@ -88,6 +88,8 @@ namespace Bribebex.TradeApi
 
                             var i = new HisPurchaseMatchQryResponse()
                             {
+                                SerialNo = unpacker.GetInt("serial_no", 0),
+                                EntrustNo = unpacker.GetStr("entrust_no", ""),
                                 ExchangeType = unpacker.GetStr("exchange_type", ""),
                                 EntrustDate = unpacker.GetInt("entrust_date", 0),
                                 EntrustTime = unpacker.GetInt("entrust_time", 0),

@@ -26,10 +26,12 @@ namespace Bribebex.TradeApi
                     // in the wrong field.
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5508), T2PackerFieldType.Char, 16000000, 4);
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(5540), T2PackerFieldType.String, 16000000, 4);
-                    // Only the two operator fields are sent. This query takes no account or
-                    // credential values.
+                    packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(25070), T2PackerFieldType.String, 16000000, 4);
+                    // Only the two operator fields and the sub stock type asked are sent. This query
+                    // takes no account or credential values.
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
+                    packer.AddValue(request.SubStockType);
                 },
                 UnPackerHandler = unpacker =>
                 {

@@ -50,10 +50,10 @@ namespace T2Sdk
 
         private void AddNewShareFunctions()
         {
-            // UFTApi.QueryNewStock (074's new-share screens, 033's margin one; no sub stock type sent) and
-            // PTradeApi's (sub_stock_type "" all, else that type's): the issues of the exchanges, the
-            // third board's aside; PTradeApi pages while standby_flag_3 is '1'.
-            functions[330303] = r => Issues(false, "").Select(i => new T2Row
+            // UFTApi.QueryNewStock (074's new-share screens, 033's margin one; the sub stock type under the
+            // lookup's name) and PTradeApi's (sub_stock_type): of a sub stock type ("" all), the issues of the
+            // exchanges, the third board's aside; PTradeApi pages while standby_flag_3 is '1'.
+            functions[330303] = r => Issues(false, r.Str(F(25070))).Select(i => new T2Row
             {
                 { F(1712), i.Code.Code }, { F(1736), i.Code.Name }, { F(31310), i.Unit }, { F(31330), 1 }, { F(31354), i.Unit }, { F(26408), 1d }, { F(9216), i.HighAmount },
                 { F(9242), i.Unit }, { F(13388), i.Price }, { F(1002), i.Code.ExchangeType }, { F(1760), i.SubStockType }, { F(24794), "" }
@@ -97,7 +97,7 @@ namespace T2Sdk
             {
                 { "serial_no", s.First }, { "exchange_type", s.Order.ExchangeType }, { "entrust_date", s.Order.Date }, { "entrust_time", s.Order.Time }, { "stock_code", s.Order.Code },
                 { "stock_account", StockAccount(r.Str("fund_account"), s.Order) }, { "stock_name", s.Order.Name }, { "occur_amount", s.Count }, { "business_price", s.Order.Price },
-                { "init_date", s.Order.Date }, { "position_str", position }, { "ipo_match_amount", s.Count }, { "fund_account", r.Str("fund_account") }
+                { "init_date", s.Order.Date }, { "position_str", position }, { "ipo_match_amount", s.Count }, { "fund_account", r.Str("fund_account") }, { "entrust_no", s.Order.No.ToString() }
             }, "standby_flag_3");
             // QueryHisLuckyInfo, UFTApi's (339302) and PTradeApi's (362908, no dates): each subscription whose
             // sign numbers hold drawn ones (the issue's drawn last digit), with the shares they win.

@@ -44,6 +44,45 @@ namespace PTrade.Tests.Stock
             Assert.Equal(drawn * issue.BuyUnit, lucky.Result.Where(l => l.StockCode == issue.StockCode).Sum(l => l.OccurAmount));
         }
 
+        // The subscription screen's new-bond list (InitNewBondInfos, sub type B) and the lucky-number screen's
+        // name lookup of a row (NewShareGetQueryViewModel.GetStockInfo), on the shipped settings and with PTrade on.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheNewBondListNamesTheBondsAndTheLuckyListsLookupNamesTheIssue(bool ptrade)
+        {
+            var secu = ptrade ? Login.LoginTests.LogInOnPTrade() : Login.LoginTests.LogIn();
+            var company = CompanyService.Instance.GetCompany(secu);
+            var bonds = TradeDataTests.Run(() => TradeDataTests.Answer(company.QueryNewBond(new NewStockQryRequest(secu) { SubStockType = "B" })));
+            var name = TradeDataTests.Run(() => TradeDataTests.Answer(company.GetStockInfo(new InputConfirmRequest(secu) { EntrustProp = "0", StockCode = "732001", ExchangeType = "1" })));
+
+            Assert.Equal(new[] { "754001" }, bonds.Result.Select(b => b.StockCode));
+            Assert.False(name.HasError, name.ErrorInfo);
+            Assert.Equal("沪新股示例", name.Response.StockName);
+        }
+
+        // With PTrade on, the sign-number screen (NewShareSignNumberViewModel) lists a subscription of the account
+        // (here sent on the shipped settings: PTrade's awaited order reads no answer) under its order's number,
+        // from its first sign number.
+        [Fact]
+        public void WithPTradeOnASubscriptionsSignNumbersCarryItsOrderAndFirstNumber()
+        {
+            var secu = Login.LoginTests.LogInOnPTrade();
+            var uft = Login.LoginTests.LogIn();
+            // 301001, a Shenzhen issue at 20.00: one sign number per 500 shares.
+            var subscribed = TradeDataTests.Run(() => TradeDataTests.Answer(uft.Api.Entrust(new EntrustRequest(uft)
+            {
+                ExchangeType = "2", StockCode = "301001", EntrustPrice = 20, EntrustAmount = 1000, EntrustBs = EntrustBs.Buy, EntrustProp = Constant.PURCHASE_ENTRUST_PROP
+            })));
+            Assert.False(subscribed.HasError, subscribed.ErrorInfo);
+            var signs = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.QueryHisPurchaseMatch(new HisPurchaseMatchQryRequest(secu) { StartDate = TradeDataTests.Today, EndDate = TradeDataTests.Today })));
+
+            Assert.False(signs.HasError, signs.ErrorInfo);
+            var sign = signs.Result.Single(s => s.EntrustNo == subscribed.Response.EntrustNo);
+            Assert.Equal(2, sign.OccurAmount);
+            Assert.True(sign.SerialNo >= 10000001, sign.SerialNo.ToString());
+        }
+
         [Fact]
         public void TheMarginNewShareScreenGetsTheCreditAccountsQuota()
         {
