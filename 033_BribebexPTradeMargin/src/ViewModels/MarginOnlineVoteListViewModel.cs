@@ -232,8 +232,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         private async Task<Reply<SecuVoteListResponse>> QueryVoteList()
         {
-            var req = new SecuVoteListRequest(SecuUser) { MeetingSeq = voteInfoData.MeetingSeq };
-            return await SecuUser.Api.QuerySecuVoteList(req);
+            var req = new SecuVoteListRequest(CreUser) { MeetingSeq = voteInfoData.MeetingSeq };
+            return await CreUser.Api.QuerySecuVoteList(req);
         }
         /// <summary>
         /// Only checked rows with an amount above zero are sent, one order each and in sorted
