@@ -244,6 +244,7 @@ namespace Bribebex.TradeApi
                         packer.AddField("client_info", T2PackerFieldType.String);
                         packer.AddField("client_ip", T2PackerFieldType.String);
                         packer.AddField("client_mac", T2PackerFieldType.String);
+                        packer.AddField("stock_account", T2PackerFieldType.String);
                         packer.AddField("position_str", T2PackerFieldType.String);
                         packer.AddField("query_request_num", T2PackerFieldType.Int);
 
@@ -259,6 +260,7 @@ namespace Bribebex.TradeApi
                         packer.AddValue(request.ClientInfo);
                         packer.AddValue(request.ClientIP);
                         packer.AddValue(request.ClientMAC);
+                        packer.AddValue(request.StockAccount);
                         // The cursor goes in the position_str slot, matching the order of the
                         // AddField calls.
                         packer.AddValue(positionStr);

@@ -459,9 +459,9 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            // The second holder account's orders only where the account has one (a query of no holder account lists them all).
-            if (!IsIPTS && !string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
+            if (!IsIPTS)
             {
+                stockAccount = await GetStockAccount("3");
                 resp = await QueryIntentionEntrust(stockAccount);
                 if (!resp.HasError)
                 {
@@ -491,13 +491,11 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            if (!string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
+            stockAccount = await GetStockAccount("3");
+            resp = await QueryIntentionExtendEntrust(stockAccount);
+            if (!resp.HasError)
             {
-                resp = await QueryIntentionExtendEntrust(stockAccount);
-                if (!resp.HasError)
-                {
-                    list.AddRange(resp.Result);
-                }
+                list.AddRange(resp.Result);
             }
             IntentionExtendEntrustInfos = new ObservableCollection<IntentionExtendEntrustQryResponse>(list);
             return resp;
@@ -521,8 +519,9 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            if (!IsIPTS && !string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
+            if (!IsIPTS)
             {
+                stockAccount = await GetStockAccount("3");
                 resp = await QueryIntentionDeal(stockAccount);
                 if (!resp.HasError)
                 {
@@ -551,8 +550,9 @@ namespace Bribebex.PTrade.BorrowSecuChannel.Models
             {
                 list.AddRange(resp.Result);
             }
-            if (!IsIPTS && !string.IsNullOrEmpty(stockAccount = await GetStockAccount("3")))
+            if (!IsIPTS)
             {
+                stockAccount = await GetStockAccount("3");
                 resp = await QueryIntentionContract(stockAccount);
                 if (!resp.HasError)
                 {

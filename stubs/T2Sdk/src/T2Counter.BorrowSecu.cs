@@ -60,8 +60,9 @@ namespace T2Sdk
         private IEnumerable<(string Code, char Side, long Term, double Rate)> IntentionStandards() =>
             intentionRates.SelectMany(c => c.Value.SelectMany(s => new[] { (c.Key, '1', s.Term, s.Rate), (c.Key, '2', s.Term, s.Rate) }));
 
-        private IEnumerable<IntentionContract> Of(IEnumerable<IntentionContract> kept, T2Request r) =>
-            kept.Where(c => c.FundAccount == Account(r.Str("fund_account")).FundAccount && Match(r.Str("stock_account"), c.StockAccount) && Match(r.Str("order_id"), c.OrderId));
+        /// <summary>What is kept of the request's account and holder account (none of no holder account), and of its order (any, when it names none).</summary>
+        private IEnumerable<IntentionContract> OfHolder(IEnumerable<IntentionContract> kept, T2Request r) =>
+            kept.Where(c => c.FundAccount == Account(r.Str("fund_account")).FundAccount && r.Str("stock_account") == c.StockAccount && Match(r.Str("order_id"), c.OrderId));
 
         private void AddBorrowSecuFunctions()
         {
@@ -126,13 +127,13 @@ namespace T2Sdk
             };
             // IntentionDealQry and ContractQueryAsync (the deal and contract screens, per holder account):
             // the account's deals and contracts, paged.
-            functions[363117] = r => Page(Of(intentionDeals, r), r, "position_str", "query_request_num", (d, position) => new T2Row
+            functions[363117] = r => Page(OfHolder(intentionDeals, r), r, "position_str", "query_request_num", (d, position) => new T2Row
             {
                 { "stock_account", d.StockAccount }, { "stock_code", d.Code }, { "stock_name", Code(d.Code).Name }, { "exchange_type", d.ExchangeType }, { "order_id", d.OrderId },
                 { "business_id", d.No }, { "business_date", d.Date }, { "business_time", d.Time }, { "confirm_status", d.Status }, { "real_status", '0' }, { "business_term", d.Term },
                 { "business_rate", d.Rate }, { "business_amount", d.Amount }, { "compact_id", d.ContractNo }, { "rival_org_name", "示例机构" }, { "position_str", position }
             });
-            functions[363118] = r => Page(Of(intentionContracts, r), r, "position_str", "query_request_num", (c, position) => new T2Row
+            functions[363118] = r => Page(OfHolder(intentionContracts, r), r, "position_str", "query_request_num", (c, position) => new T2Row
             {
                 { "stock_account", c.StockAccount }, { "business_date", c.Date }, { "business_id", c.OrderId }, { "contract_no_s", c.No }, { "contract_no", c.ContractNo }, { "stock_code", c.Code },
                 { "stock_name", Code(c.Code).Name }, { "exchange_type", c.ExchangeType }, { "contract_type", '0' }, { "order_side", c.Side - '0' }, { "contract_amount", c.Amount },
@@ -144,7 +145,7 @@ namespace T2Sdk
             // its confirm is agreed, which makes its contract, or refused.
             functions[363102] = r =>
             {
-                var deal = Of(intentionDeals, r).FirstOrDefault(d => d.No == r.Str("business_id") && d.Status == '0')
+                var deal = OfHolder(intentionDeals, r).FirstOrDefault(d => d.No == r.Str("business_id") && d.Status == '0')
                     ?? throw new T2Refusal(ErrorNoOrder, $"No deal {r.Str("business_id")} waiting for its confirm.");
                 deal.Status = r.Char("agree_flag") == '1' ? '1' : '2';
                 if (deal.Status == '1')
@@ -187,7 +188,7 @@ namespace T2Sdk
                 intentionExtensions.Add(extension);
                 return new[] { new T2Row { { "order_id", extension.OrderId } } };
             };
-            functions[363116] = r => Page(Of(intentionExtensions, r), r, "position_str", "query_request_num", (e, position) => new T2Row
+            functions[363116] = r => Page(OfHolder(intentionExtensions, r), r, "position_str", "query_request_num", (e, position) => new T2Row
             {
                 { "stock_account", e.StockAccount }, { "order_id", e.OrderId }, { "intention_type", e.BusinessType }, { "order_status", e.Status }, { "stock_code", e.Code },
                 { "entrust_term", e.Term }, { "entrust_rate", e.Rate }, { "entrust_amount", e.Amount }, { "withdraw_amount", e.Status == '6' ? e.Amount : 0 }, { "business_amount", 0 },
@@ -195,7 +196,7 @@ namespace T2Sdk
             });
             functions[363104] = r =>
             {
-                var extension = Of(intentionExtensions, r).FirstOrDefault(e => e.Status == '2' && r.Str("order_id") != "")
+                var extension = OfHolder(intentionExtensions, r).FirstOrDefault(e => e.Status == '2' && r.Str("order_id") != "")
                     ?? throw new T2Refusal(ErrorNoOrder, $"No reported extension {r.Str("order_id")}.");
                 extension.Status = '6';
                 intentionContracts.Single(c => c.FundAccount == extension.FundAccount && c.No == extension.No).ExtendStatus = '0';

@@ -189,9 +189,9 @@ namespace T2Sdk
             functions[363101] = r => new[] { new T2Row { { "order_id", Withdraw(Account(r.Str("fund_account")), r.Int("original_order_id", "order_id"), "intention").No.ToString() } } };
             // IntentionApi.QueryIntentionEntrust (008's intention order query, once per holder
             // account) and IntentionEntrustQry (its fields under other names; the counter reads a
-            // name in any case): the intention orders of the account and holder account, paged by
-            // the position string, under the names IntentionEntrustQry reads.
-            functions[363115] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business == "intention" && Match(r.Str("stock_account", "stockaccount"), StockAccount(r.Str("fund_account"), o))
+            // name in any case): the intention orders of the account and holder account (none of
+            // no holder account), paged by the position string, under the names IntentionEntrustQry reads.
+            functions[363115] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business == "intention" && r.Str("stock_account", "stockaccount") == StockAccount(r.Str("fund_account"), o)
                 && Match(r.Str("order_id", "orderid"), o.No.ToString()) && Match(r.Str("code"), o.Code)), r, "position_str", r.Str("request_num") != "" ? "request_num" : "query_request_num", (o, position) => new T2Row
             {
                 { "STOCKACCOUNT", StockAccount(r.Str("fund_account"), o) }, { "ORDERID", o.No.ToString() }, { "ORDER_SIDE", (long)(o.Bs - '0') }, { "ORDER_STATUS", o.Status },
