@@ -523,6 +523,6 @@ namespace T2Sdk
         private IEnumerable<T2Holding> BondHoldings(T2Account account) => account.Holdings.Values.Where(h => h.Amount > 0 && bondQuotes.Any(q => q.Code == h.Code));
 
         /// <summary>An order number as a request names it: alone, or before "&amp;" and the exchange (PTradeApi's keys); none reads as 0.</summary>
-        private static long OrderNo(string text) => long.TryParse((text ?? "").Split('&', ':')[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out var no) ? no : 0;
+        private static long OrderNo(string text) => (long)T2Packer.Convert((text ?? "").Split('&', ':')[0], 'I');
     }
 }

@@ -74,16 +74,16 @@ namespace T2Sdk
             // (335039, the most under max_qty) and PTradeApi's (362831, the account under currency_value) of a
             // credit one. One row per holder account: what the holdings of its exchange are worth buys the quota
             // (a Shanghai share a sign number of 1000 per 10000, a Shenzhen one 500 per 5000).
-            functions[333039] = r => Quotas(r.Str(F(1032)), (exchange, holder, quota) => new T2Row { { F(1002), exchange }, { F(4210), holder }, { F(6768), quota }, { F(31526), quota } });
+            T2Row QuotaRow(string exchange, string holder, long quota) => new T2Row { { F(1002), exchange }, { F(4210), holder }, { F(6768), quota }, { F(31526), quota } };
+            functions[333039] = r => Quotas(r.Str(F(1032)), QuotaRow);
             functions[362810] = r => Quotas(r.Str("fund_account"), (exchange, holder, quota) => new T2Row { { "exchange_type", exchange }, { "stock_account", holder }, { "enable_amount", quota }, { "stib_enable_quota", quota } });
             functions[335039] = r => Quotas(r.Str("fund_account"), (exchange, holder, quota) => new T2Row { { "exchange_type", exchange }, { "stock_account", holder }, { "max_qty", quota } });
-            Shared(362831, r => r.Str("currency_value") != "",
-                r => Quotas(r.Str("currency_value"), (exchange, holder, quota) => new T2Row { { F(1002), exchange }, { F(4210), holder }, { F(6768), quota }, { F(31526), quota } }));
+            Shared(362831, r => r.Str("currency_value") != "", r => Quotas(r.Str("currency_value"), QuotaRow));
             // A subscription (the new-share panel's order of an issue, through UFTApi's or PTradeApi's order,
             // and its third-board one) takes no more than the issue's most nor than the quota, in whole sign
             // numbers; then it is an order as any other.
-            Subscribe(333002, r => Account(r.Str("fund_account")), r => r.Str("stock_code"), r => r.Int("entrust_amount"));
-            foreach (int order in new[] { 362200, 362213 }) Subscribe(order, r => Account(Field(r, 1032)), r => Field(r, 1712), r => r.Int(F(456), "456"));
+            CheckSubscription(333002, r => Account(r.Str("fund_account")), r => r.Str("stock_code"), r => r.Int("entrust_amount"));
+            foreach (int order in new[] { 362200, 362213 }) CheckSubscription(order, r => Account(Field(r, 1032)), r => Field(r, 1712), r => r.Int(F(456), "456"));
             // QueryHisPurchaseMatch, UFTApi's (339301, the dates and position under the lookup's names) and PTradeApi's
             // (362919): each subscription of the account within the dates (all, without them), still open,
             // with the first of its sign numbers and how many it has. The numbers of an issue go out in the
@@ -147,7 +147,7 @@ namespace T2Sdk
 
         /// <summary>Checks an order of an issue's code before the function books it: no more than the issue's most
         /// or the quota of its exchange, in whole buy units. Other orders pass on as they are.</summary>
-        private void Subscribe(int functionNo, Func<T2Request, T2Account> account, Func<T2Request, string> code, Func<T2Request, long> amount)
+        private void CheckSubscription(int functionNo, Func<T2Request, T2Account> account, Func<T2Request, string> code, Func<T2Request, long> amount)
         {
             var order = functions[functionNo];
             functions[functionNo] = r =>

@@ -34,8 +34,8 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { F(346), order.No.ToString() }, { F(1356), order.Date } } };
             };
             // SecuprtWithdraw, UFTApi's (332703) and PTradeApi's (362210): the cancel of an open Secuprt order.
-            functions[332703] = r => new[] { new T2Row { { "EntrustNo", Withdraw(Account(r.Str("FundAccount")), OrderNo(r, "EntrustNo"), SecuprtBusiness).No.ToString() } } };
-            functions[362210] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032))), OrderNo(r, F(346)), SecuprtBusiness).No.ToString() } } };
+            functions[332703] = r => new[] { new T2Row { { "EntrustNo", Withdraw(Account(r.Str("FundAccount")), OrderNo(r.Str("EntrustNo")), SecuprtBusiness).No.ToString() } } };
+            functions[362210] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032))), OrderNo(r.Str(F(346))), SecuprtBusiness).No.ToString() } } };
             // QuerySecuprtEnableBalance, UFTApi's (332700) and PTradeApi's (362851): the enable balance, money type "0".
             functions[332700] = r => new[] { new T2Row { { "Typed", "0" }, { "EnableBalance", EnableBalance(Account(r.Str("FundAccount"))) } } };
             functions[362851] = r => new[] { new T2Row { { "money_type", "0" }, { "enable_balance", EnableBalance(Account(r.Str("fund_account"))) } } };
@@ -109,10 +109,10 @@ namespace T2Sdk
             functions[362815] = r => FundOrders(r, F(6116));
             // AHFundWithdraw, UFTApi's (333037, under numbers) and PTradeApi's (362208): the cancel of an open
             // merge, split or transfer.
-            functions[333037] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str("1032")), OrderNo(r, "346"), FundBusiness).No.ToString() } } };
-            functions[362208] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str("useraccountcode")), OrderNo(r, "tentrustno"), FundBusiness).No.ToString() } } };
+            functions[333037] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str("1032")), OrderNo(r.Str("346")), FundBusiness).No.ToString() } } };
+            functions[362208] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str("useraccountcode")), OrderNo(r.Str("tentrustno")), FundBusiness).No.ToString() } } };
             // SecuETFWithdraw (PTradeApi's; UFTApi hands it on): the ETF and money-market lists' cancel of an open order.
-            functions[362228] = r => new[] { new T2Row { { "tentrustno", Withdraw(Account(r.Str("useraccountcode")), OrderNo(r, "tentrustno")).No.ToString() } } };
+            functions[362228] = r => new[] { new T2Row { { "tentrustno", Withdraw(Account(r.Str("useraccountcode")), OrderNo(r.Str("tentrustno"))).No.ToString() } } };
             // IncomeEntrust (074's income-trade panel; PTradeApi's, UFTApi hands it on): an order of the book at
             // its price and prop. IncomeEnableBuyAsync (the same panel's buyable amount) shares its number with
             // another query: told apart by the code it names, it answers the lots of 100 the enable balance buys.
@@ -124,9 +124,7 @@ namespace T2Sdk
             Shared(362885, r => r.Str(F(1712)) != "", r =>
             {
                 Listed(r.Str(F(1712)), r.Str(F(1002)), "");
-                double price = r.Number(F(488));
-                long amount = price > 0 ? (long)(EnableBalance(Account(r.Str(F(1032)))) / price / 100) * 100 : 0;
-                return new[] { new T2Row { { F(25326), amount } } };
+                return new[] { new T2Row { { F(25326), Lots(EnableBalance(Account(r.Str(F(1032)))), r.Number(F(488))) } } };
             });
         }
 
@@ -186,8 +184,5 @@ namespace T2Sdk
                 { "stock_code", o.Code }, { "stock_name", o.Name }, { "trans_code", transferCodes[o.No] }, { "position_str", position }
             }, "page_flag");
         }
-
-        /// <summary>An order's number as a cancel sends it (PTradeApi's lists key it as "number&amp;exchange").</summary>
-        private static long OrderNo(T2Request request, string name) => (long)T2Packer.Convert(request.Str(name).Split('&')[0], 'I');
     }
 }
