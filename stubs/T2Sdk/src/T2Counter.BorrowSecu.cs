@@ -126,7 +126,7 @@ namespace T2Sdk
                 });
             };
             // IntentionDealQry and ContractQueryAsync (the deal and contract screens, per holder account):
-            // the account's deals and contracts, paged.
+            // the deals and contracts of the account and holder account asked, paged.
             functions[363117] = r => Page(OfHolder(intentionDeals, r), r, "position_str", "query_request_num", (d, position) => new T2Row
             {
                 { "stock_account", d.StockAccount }, { "stock_code", d.Code }, { "stock_name", Code(d.Code).Name }, { "exchange_type", d.ExchangeType }, { "order_id", d.OrderId },
