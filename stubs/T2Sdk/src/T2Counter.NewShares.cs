@@ -50,10 +50,10 @@ namespace T2Sdk
 
         private void AddNewShareFunctions()
         {
-            // UFTApi.QueryNewStock (074's new-share screens, 033's margin one; no sub stock type sent) and
-            // PTradeApi's (sub_stock_type "" all, else that type's): the issues of the exchanges, the
-            // third board's aside; PTradeApi pages while standby_flag_3 is '1'.
-            functions[330303] = r => Issues(false, "").Select(i => new T2Row
+            // UFTApi.QueryNewStock (074's new-share screens, 033's margin one; the sub stock type under the
+            // lookup's name) and PTradeApi's (sub_stock_type): of a sub stock type ("" all), the issues of the
+            // exchanges, the third board's aside; PTradeApi pages while standby_flag_3 is '1'.
+            functions[330303] = r => Issues(false, r.Str(F(25070))).Select(i => new T2Row
             {
                 { F(1712), i.Code.Code }, { F(1736), i.Code.Name }, { F(31310), i.Unit }, { F(31330), 1 }, { F(31354), i.Unit }, { F(26408), 1d }, { F(9216), i.HighAmount },
                 { F(9242), i.Unit }, { F(13388), i.Price }, { F(1002), i.Code.ExchangeType }, { F(1760), i.SubStockType }, { F(24794), "" }
@@ -74,16 +74,16 @@ namespace T2Sdk
             // (335039, the most under max_qty) and PTradeApi's (362831, the account under currency_value) of a
             // credit one. One row per holder account: what the holdings of its exchange are worth buys the quota
             // (a Shanghai share a sign number of 1000 per 10000, a Shenzhen one 500 per 5000).
-            functions[333039] = r => Quotas(r.Str(F(1032)), (exchange, holder, quota) => new T2Row { { F(1002), exchange }, { F(4210), holder }, { F(6768), quota }, { F(31526), quota } });
+            T2Row QuotaRow(string exchange, string holder, long quota) => new T2Row { { F(1002), exchange }, { F(4210), holder }, { F(6768), quota }, { F(31526), quota } };
+            functions[333039] = r => Quotas(r.Str(F(1032)), QuotaRow);
             functions[362810] = r => Quotas(r.Str("fund_account"), (exchange, holder, quota) => new T2Row { { "exchange_type", exchange }, { "stock_account", holder }, { "enable_amount", quota }, { "stib_enable_quota", quota } });
             functions[335039] = r => Quotas(r.Str("fund_account"), (exchange, holder, quota) => new T2Row { { "exchange_type", exchange }, { "stock_account", holder }, { "max_qty", quota } });
-            Shared(362831, r => r.Str("currency_value") != "",
-                r => Quotas(r.Str("currency_value"), (exchange, holder, quota) => new T2Row { { F(1002), exchange }, { F(4210), holder }, { F(6768), quota }, { F(31526), quota } }));
+            Shared(362831, r => r.Str("currency_value") != "", r => Quotas(r.Str("currency_value"), QuotaRow));
             // A subscription (the new-share panel's order of an issue, through UFTApi's or PTradeApi's order,
             // and its third-board one) takes no more than the issue's most nor than the quota, in whole sign
             // numbers; then it is an order as any other.
-            Subscribe(333002, r => Account(r.Str("fund_account")), r => r.Str("stock_code"), r => r.Int("entrust_amount"));
-            foreach (int order in new[] { 362200, 362213 }) Subscribe(order, r => Account(Field(r, 1032)), r => Field(r, 1712), r => r.Int(F(456), "456"));
+            CheckSubscription(333002, r => Account(r.Str("fund_account")), r => r.Str("stock_code"), r => r.Int("entrust_amount"));
+            foreach (int order in new[] { 362200, 362213 }) CheckSubscription(order, r => Account(Field(r, 1032)), r => Field(r, 1712), r => r.Int(F(456), "456"));
             // QueryHisPurchaseMatch, UFTApi's (339301, the dates and position under the lookup's names) and PTradeApi's
             // (362919): each subscription of the account within the dates (all, without them), still open,
             // with the first of its sign numbers and how many it has. The numbers of an issue go out in the
@@ -97,7 +97,7 @@ namespace T2Sdk
             {
                 { "serial_no", s.First }, { "exchange_type", s.Order.ExchangeType }, { "entrust_date", s.Order.Date }, { "entrust_time", s.Order.Time }, { "stock_code", s.Order.Code },
                 { "stock_account", StockAccount(r.Str("fund_account"), s.Order) }, { "stock_name", s.Order.Name }, { "occur_amount", s.Count }, { "business_price", s.Order.Price },
-                { "init_date", s.Order.Date }, { "position_str", position }, { "ipo_match_amount", s.Count }, { "fund_account", r.Str("fund_account") }
+                { "init_date", s.Order.Date }, { "position_str", position }, { "ipo_match_amount", s.Count }, { "fund_account", r.Str("fund_account") }, { "entrust_no", s.Order.No.ToString() }
             }, "standby_flag_3");
             // QueryHisLuckyInfo, UFTApi's (339302) and PTradeApi's (362908, no dates): each subscription whose
             // sign numbers hold drawn ones (the issue's drawn last digit), with the shares they win.
@@ -112,8 +112,8 @@ namespace T2Sdk
                 { "lucky_date", s.Order.Date }, { "issue_price", s.Order.Price }, { "entrust_date", s.Order.Date }, { "lucky_balance", s.Lucky * s.Order.Price }, { "entrust_no", s.Order.No.ToString() }
             }, "standby_flag_3");
             // PTradeApi.QueryEnableBuy (the order panels' buyable amount with PTrade on; its fields are sent as
-            // numbers, so a code loses its leading zeros): the lots of 100 the enable balance buys at the fund
-            // price sent, else at the code's last price.
+            // numbers, so a code loses its leading zeros): the lots of 100 the enable balance buys at the order's
+            // price (sent as fund_price), else at the code's last price.
             functions[362638] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -147,7 +147,7 @@ namespace T2Sdk
 
         /// <summary>Checks an order of an issue's code before the function books it: no more than the issue's most
         /// or the quota of its exchange, in whole buy units. Other orders pass on as they are.</summary>
-        private void Subscribe(int functionNo, Func<T2Request, T2Account> account, Func<T2Request, string> code, Func<T2Request, long> amount)
+        private void CheckSubscription(int functionNo, Func<T2Request, T2Account> account, Func<T2Request, string> code, Func<T2Request, long> amount)
         {
             var order = functions[functionNo];
             functions[functionNo] = r =>

@@ -75,7 +75,8 @@ namespace PTrade.Tests.Stock
             Assert.False(funds.HasError, funds.ErrorInfo);
             Assert.True(Assert.Single(funds.Result).EnableBalance > 0);
             Assert.False(buyable.HasError, buyable.ErrorInfo);
-            Assert.True(buyable.Response.EnableAmount > 0 && buyable.Response.EnableAmount % 100 == 0);
+            // What the panel shows: the board lots the funds buy at 320.
+            Assert.Equal((int)(funds.Result[0].EnableBalance / 320 / 100) * 100, buyable.Response.EnableBuyAmount);
         }
 
         // The price bands that QueryHKPriceViewModel hands it give its price step.
