@@ -1257,13 +1257,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string STR_BOURSE_SH_INDEX = "{Constant:STR_BOURSE_SH_INDEX}";
 		public const string STR_COMMON_qz = "{Constant:STR_COMMON_qz}";
 		// 018 FastTradeViewModel's query tabs, tab container and quote panel: the exports whose titles and
-		// types match; TOOL_CHIGU_ALL, TOOL_WEITUO, TOOL_KXSL, TOOL_KXSPDT and TOOL_SPDT_HISTORY take own
-		// names (no part exports them, so the screen's constructor fails at IoC.Get).
+		// types match (全部持股 the unfiltered positions, 未成交 the order list with its cancellable-only check,
+		// 可现券还券 033's open short-sale compacts; 可申赎ETF and 历史融券 018's ETF list and repaid short-sale compacts).
 		public const string TOOL_CHIGU = "QueryStockPositionViewModel", TOOL_WEITUO_ALL = PLUGIN_QUERY_STOCK_ENTRUST,
 			TOOL_CJ = PLUGIN_QUERY_STOCK_DEAL, TOOL_CJHZ = "QueryStockDealGroupViewModel", TOOL_TABCONTAINER = MENU_VIEW_QUERYENTRUST,
 			ModuleName_Quote = "StockMarketViewModel";
-		public const string TOOL_CHIGU_ALL = "TOOL_CHIGU_ALL", TOOL_WEITUO = "TOOL_WEITUO", TOOL_KXSL = "TOOL_KXSL",
-			TOOL_KXSPDT = "TOOL_KXSPDT", TOOL_SPDT_HISTORY = "TOOL_SPDT_HISTORY";
+		public const string TOOL_CHIGU_ALL = TOOL_CHIGU, TOOL_WEITUO = PLUGIN_QUERY_STOCK_ENTRUST, TOOL_KXSL = "QueryETFCodeViewModel",
+			TOOL_KXSPDT = "QueryUnClearSecurityViewModel", TOOL_SPDT_HISTORY = "QueryClearSecurityViewModel";
 		// Settings key of 018's fast-trade "confirm and report" flag (own name; the shipped settings hold nothing under it).
 		public const string CONFIRM_AND_REPORT = "CONFIRM_AND_REPORT";
 		// 025 QuantizationTradePositionExViewModel: the parameter names it branches on, the contracts of the

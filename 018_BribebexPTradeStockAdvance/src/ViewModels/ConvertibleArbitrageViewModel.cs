@@ -385,7 +385,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void LoadPlugins()
         {
-            QueryEntrustView = IoC.Get<IQueryPlugin>("PTrade.Stock.Advance.QueryEntrustView");
+            QueryEntrustView = IoC.Get<IQueryPlugin>(Constant.PLUGIN_QUERY_STOCK_ENTRUST);
             QuotationPanel = IoC.Get<IPlugin>("StockMarketViewModel") as IQuotationPanel;
         }
 

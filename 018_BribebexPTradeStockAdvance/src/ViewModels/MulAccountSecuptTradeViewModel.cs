@@ -251,8 +251,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public  MulAccountSecuptTradeViewModel()
         {
             this.Plugins = new ObservableCollection<IQueryPlugin>();
-            this.QueryEntrust = IoC.Get<IQueryPlugin>("MulAccountQueryControl");
-            this.StockMarket = IoC.Get<IPlugin>("MarketFiveVerticalControl");
+            this.QueryEntrust = IoC.Get<IQueryPlugin>("MulSecuptQueryEntrustViewModel");
+            this.StockMarket = IoC.Get<IPlugin>("StockMarketViewModel");
             this.EntrustBS = '1';
             UpdateGroup(153);
         }

@@ -185,8 +185,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // Both query panels are resolved here rather than imported, so they already exist when
             // UpdateGroup and OnImportsSatisfied use them.
-            QueryEntrust = IoC.Get<IQueryPlugin>("MulHelfCreditEntrustViewModel");
-            QueryCompact = IoC.Get<IQueryPlugin>("MulHelfCreditCashCompactViewModel");
+            QueryEntrust = IoC.Get<IQueryPlugin>("MulAccountQueryRefEntrustViewModel");
+            QueryCompact = IoC.Get<IQueryPlugin>("MulAccountQueryRefCompactViewModel");
             Plugins.Add(QueryEntrust);
             Plugins.Add(QueryCompact);
 

@@ -1978,10 +1978,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void AddCreditPlugins()
         {
-            var quickOrderView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SwerveQuickOrderView");
+            var quickOrderView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
             quickOrderView.Title = "快速委托";
             this.Plugins.Add(quickOrderView);
-            var quickDealView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SwerveQuickDealView");
+            var quickDealView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QueryMarginDealViewModel");
             quickDealView.Title = "快速成交";
             this.Plugins.Add(quickDealView);
         }
