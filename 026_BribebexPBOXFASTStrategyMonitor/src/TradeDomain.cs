@@ -30,8 +30,8 @@ namespace Bribebex.PBOXFAST.StrategyMonitor
     }
 
     /// <summary>
-    /// Contract of the order-split settings page, and the name of its entry in the settings menu
-    /// (the member's own name: no part of this version exports the page).
+    /// The name of the order-split settings page's entry in the settings menu, which the add-monitor dialog
+    /// selects as it opens the settings window (the member's own name: no shipped menu entry has it).
     /// </summary>
     internal static class TradeConstants
     {

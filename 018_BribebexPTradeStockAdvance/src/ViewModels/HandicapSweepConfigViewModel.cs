@@ -380,7 +380,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnSplitSetting()
         {
-            var menu = IoC.Get<IScreen>("SettingMenu");
+            var menu = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
             var message = new SettingMenuSelectMessage
             {
                 IsParentMenu = false,

@@ -799,7 +799,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    var view = IoC.Get<IScreen>("SwerveTradeSettingView");
+                    var view = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                     var settingArgs = new SettingMenuSelectMessage
                     {
                         IsParentMenu = false,

@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OpenComponentSetting()
         {
-            IScreen screen = IoC.Get<IScreen>("SettingShellViewModel");
+            IScreen screen = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
             Bribebex.PBOXFAST.Infrastructure.SettingMenuSelectMessage message = new SettingMenuSelectMessage()
             {
                 IsParentMenu = true,

@@ -628,7 +628,7 @@ namespace Bribebex.PBOXFAST.StrategyMonitor.ViewModels
 
         void HandleSplitSettingCommand()
         {
-            var view = IoC.Get<IScreen>(TradeConstants.EntrustSplitSettingView);
+            var view = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
 
             var message = new SettingMenuSelectMessage()
             {
