@@ -799,7 +799,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    var view = IoC.Get<IScreen>("SwerveTradeSettingView");
+                    var view = IoC.Get<IScreen>(Constant.PLUGIN_SYSTEM_SETTING);
                     var settingArgs = new SettingMenuSelectMessage
                     {
                         IsParentMenu = false,
@@ -1978,10 +1978,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void AddCreditPlugins()
         {
-            var quickOrderView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SwerveQuickOrderView");
+            var quickOrderView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QueryMarginEntrustViewModel");
             quickOrderView.Title = "快速委托";
             this.Plugins.Add(quickOrderView);
-            var quickDealView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("SwerveQuickDealView");
+            var quickDealView = (IQueryPlugin)Bribebex.WPF.Core.IoC.Get<IPlugin>("QueryMarginDealViewModel");
             quickDealView.Title = "快速成交";
             this.Plugins.Add(quickDealView);
         }
