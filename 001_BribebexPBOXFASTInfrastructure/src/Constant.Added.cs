@@ -130,10 +130,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <summary>
         /// 074's bond-bid screen: its id and scene type are own-name keys (no scene ships under
         /// it, so the screen builds its default layout); its query group is the one query-group
-        /// export; its spread-warning tab (价差预警) takes an own name, as no export holds that title.
+        /// export; its withdraw tab (titled 价差预警 there) is the bond trades' real-time list, whose
+        /// withdraw (撤回) its rows take.
         /// </summary>
         public const string BOND_BID_ENTRUST_ID = "BOND_BID_ENTRUST_ID", MENU_BOND_BID = "MENU_BOND_BID",
-            BOND_BID_ID_QUERY_GROUP_PANEL = MENU_VIEW_QUERYENTRUST, BOND_BID_ID_WITHDRAW = "BOND_BID_ID_WITHDRAW";
+            BOND_BID_ID_QUERY_GROUP_PANEL = MENU_VIEW_QUERYENTRUST, BOND_BID_ID_WITHDRAW = "QueryBondTradeBtjViewModel";
 
         /// <summary>
         /// Shortcut keys that 033's margin resale screen handles (own names: no shipped shortcut

@@ -25,5 +25,9 @@ namespace Bribebex.PTrade.Stock
         {
             return "{StringTable:" + index + "}";
         }
+
+        /// <summary>The token of Get(15550), the name under which the bond trade cancel screen
+        /// (BondTradeCancelViewModel) and the Shenzhen bond-repo screen ask for their query group.</summary>
+        internal const string QueryGroupPanel = "{StringTable:15550}";
     }
 }

@@ -120,8 +120,8 @@ namespace Bribebex.PTrade.Stock
     }
 
     /// <summary>Group of the bond inquiry screen (001's bond inquiry trade group) and the
-    /// contracts of its tabs: the one query-group export, and the best-price quote list, which no
-    /// part exports (its own name).</summary>
+    /// contracts of its tabs: the one query-group export, and the best-price quote list (最优价格行情):
+    /// the bid reply screen's list of the counterparties' best prices (BondBidCbpPriceHqQry).</summary>
     internal enum EntrustKind
     {
         QueryBondInquiry = Constant.GROUP_BOND_INQUIRY_TRADE
@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Stock
     internal static class PreFixPluginName
     {
         internal const string BondEntrust = Constant.MENU_VIEW_QUERYENTRUST;
-        internal const string BondOffer = "BondOffer";
+        internal const string BondOffer = "BondBidReplyEntrustViewModel";
     }
 
     /// <summary>Keys and codes of the new-share subscription: its one-key switch is the setting

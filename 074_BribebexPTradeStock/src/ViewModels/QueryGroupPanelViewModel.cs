@@ -14,6 +14,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
     [Export("QueryGroupPanelViewModel", typeof(IPlugin))]
     [Export("QueryGroupPanel", typeof(IPlugin))]
     [Export("queryGroupPanel", typeof(IPlugin))]
+    [Export(StringTable.QueryGroupPanel, typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryGroupPanelViewModel : Core.Plugin, IQueryGroupPanel
     {

@@ -60,6 +60,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("QueryStockDealViewModel", typeof(IPlugin))]
+    // The reverse-repo screen's deal tab (ReverseRepoEntrustViewModel, 成交), filtered as its order tab.
+    [Export("VIEW_QUERY_REVERSEREPO_DEAL", typeof(IPlugin))]
     public class QueryStockDealViewModel : QueryStockDealBase
     {
         public QueryStockDealViewModel()

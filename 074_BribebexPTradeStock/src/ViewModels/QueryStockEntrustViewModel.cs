@@ -19,6 +19,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export("QueryStockEntrustViewModel", typeof(IPlugin))]
+    // The order tabs that the new-share screen (NewShareShellViewModel, 中签记录) and the reverse-repo
+    // screen (ReverseRepoEntrustViewModel, 委托) filter by their orders' entrust property.
+    [Export("PushedIPO", typeof(IPlugin))]
+    [Export("VIEW_QUERY_REVERSEREPO_ENTRUST", typeof(IPlugin))]
     public class QueryStockEntrustViewModel : QueryStockEntrustBaseViewModel
     {
         private bool hasLastUpdate;

@@ -18,6 +18,8 @@ using Bribebex.WPF.Core;
 namespace Bribebex.PTrade.Stock.ViewModels
 {
     [Export("QueryStockPositionViewModel", typeof(IPlugin))]
+    // The income-certificate screen's position tab (IncomeEntrustViewModel, 可取金额).
+    [Export("IncomePositionPlugin", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class QueryStockPositionViewModel : QueryPlugin, IQueryPositionPlugin
     {

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.TradeApi;
+using PTrade.Tests.Infrastructure;
+using Xunit;
+
+namespace PTrade.Tests.Stock
+{
+    // 074's new-share screen (NewShareShellViewModel, a WPF plug-in, followed through the code) asks the
+    // container for its tabs by name. Its tab of the subscriptions still open (不中签新股) and its tab of
+    // those cancelled (新股申购撤销记录) list the trade data's orders of the subscription entrust property
+    // (QueryStockEntrustViewModel's refresh, narrowed by the tab's filter), for the user the login gives,
+    // through its trade API and the T2 stand-in.
+    public class NewShareTabsTests
+    {
+        [Fact]
+        public void TheNewShareScreenListsAnOpenSubscriptionAndACancelledOneInTheirTabs()
+        {
+            Assert.Equal(new[] { "Bribebex.PTrade.Stock.ViewModels.UnFinishedNewSharesEntrustQueryViewModel" }, Menu.Exports.ByContract["UnFinishedNewSharesEntrustQueryViewModel"]);
+            Assert.Equal(new[] { "Bribebex.PTrade.Stock.ViewModels.CancelOrderQryViewModel" }, Menu.Exports.ByContract["CancelOrderQryViewModel"]);
+            var secu = Login.LoginTests.LogIn();
+            var data = (SecuTradeData)secu.TradeData;
+            // Two subscriptions of the Shenzhen issue of the data file, as the subscription panel sends them.
+            EntrustRequest Subscription() => new EntrustRequest(secu)
+            {
+                ExchangeType = "2", StockCode = "301001", EntrustPrice = 20.00, EntrustAmount = 500, EntrustBs = EntrustBs.Buy, EntrustProp = Constant.PURCHASE_ENTRUST_PROP
+            };
+            var sent = TradeDataTests.Run(() => TradeDataTests.Answer(secu.BatchEntrust(new[] { Subscription(), Subscription() })));
+            Assert.False(sent.HasError, sent.ErrorInfo);
+            string open = sent.Response.Responses[0].EntrustNo, cancelled = sent.Response.Responses[1].EntrustNo;
+            var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.BatchWithdraw(new List<WithdrawRequest>
+            {
+                new WithdrawRequest(secu) { EntrustNo = cancelled, EntrustProp = Constant.PURCHASE_ENTRUST_PROP, ExchangeType = "2" }
+            })));
+            Assert.False(cancel.HasError, cancel.ErrorInfo);
+
+            List<string> Listed(Predicate<EntrustQryResponse> tab)
+            {
+                TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
+                return data.GetEntrustInfos(e => e.EntrustProp == Constant.PURCHASE_ENTRUST_PROP && tab(e)).Select(e => e.EntrustNo).ToList();
+            }
+            var unfinished = Listed(e => e.CanCancel);
+            var withdrawn = Listed(e => e.WithdrawAmount > 0);
+
+            Assert.Contains(open, unfinished);
+            Assert.DoesNotContain(cancelled, unfinished);
+            Assert.Contains(cancelled, withdrawn);
+            Assert.DoesNotContain(open, withdrawn);
+        }
+    }
+}
