@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PBOXFAST.Infrastructure.Enums;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using PTrade.Tests.Login;
@@ -44,17 +45,23 @@ namespace PTrade.Tests.SystemSetting
                     SettingService.Save("EntrustExportPath", SettingService.Read<string>("EntrustExportPath"));
                     SettingService.Save("EntrustPrefix", "wt");
                     SettingService.Save("StockSoundSetting_EntrustSuccessPath", "ok.wav");
+                    // BasketParmSettingViewModel saves its price, markup and order types and its Hong Kong quotes
+                    // and levels as it read them, or as chosen: a price type the basket order screen prices by.
+                    foreach (var key in new[] { "EntrustPriceType", "AboutSwitch", "ControlTypeWithMoney", Constant.BASKET_HKBUY_DEFAULT_ENTRUST_RPOP,
+                        Constant.BASKET_HKBUY_DEFAULT_PRICELEVEL, Constant.BASKET_HKSELL_DEFAULT_ENTRUST_RPOP, Constant.BASKET_HKSELL_DEFAULT_PRICELEVEL })
+                        SettingService.Save(key, SettingService.Read<string>(key));
+                    SettingService.Save("EntrustPriceType", BasketEntrustPriceEnum.BuyOnePrice.ToString());
                     global.Save();
                     var restart = new Global();
                     restart.Load();
                     return (opened, restart);
                 });
                 Assert.Equal(start, Convert.ToDateTime(next.UserConfig.GetItem("StartTime").Value));
-                Assert.Equal(new[] { "wt", "ok.wav" }, new[] { "EntrustPrefix", "StockSoundSetting_EntrustSuccessPath" }.Select(k => next.UserConfig.GetItem(k).Value));
+                Assert.Equal(new[] { "wt", "ok.wav", "BuyOnePrice" }, new[] { "EntrustPrefix", "StockSoundSetting_EntrustSuccessPath", "EntrustPriceType" }.Select(k => next.UserConfig.GetItem(k).Value));
             }
             finally
             {
-                global.UserConfig.Modules.RemoveAll(m => m.Key == "StartTime" || m.Key == "EntrustPrefix" || m.Key == "StockSoundSetting_EntrustSuccessPath");
+                global.UserConfig.Modules.RemoveAll(m => m.Key == "StartTime" || m.Key == "EntrustPrefix" || m.Key == "StockSoundSetting_EntrustSuccessPath" || m.Key == "EntrustPriceType");
                 for (int i = 0; i < files.Length; i++)
                 {
                     if (before[i] != null) File.WriteAllBytes(files[i], before[i]);
