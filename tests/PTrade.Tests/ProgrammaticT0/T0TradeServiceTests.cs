@@ -28,6 +28,13 @@ namespace PTrade.Tests.ProgrammaticT0
         [Fact]
         public void ATPlusZeroSchemeGetsItsNumberAndItsStocksHoldingIsCountedFromTheCounter()
         {
+            // What the account's other schemes (other tests') already hold of the stock.
+            int before = 0;
+            WithUser(new Box(), t0 =>
+            {
+                t0.QueryStrategyScheme().Wait();
+                before = t0.GetSchemeAmount("600000");
+            });
             var scheme = Scheme(501, ("600000", 700));
 
             Assert.False(scheme.HasError, scheme.ErrorInfo);
@@ -35,7 +42,7 @@ namespace PTrade.Tests.ProgrammaticT0
             WithUser(new Box(), t0 =>
             {
                 t0.QueryStrategyScheme().Wait();
-                Assert.Equal(700, t0.GetSchemeAmount("600000"));
+                Assert.Equal(before + 700, t0.GetSchemeAmount("600000"));
             });
         }
 

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
@@ -44,8 +46,8 @@ namespace PTrade.Tests.Transfer
         }
 
         // QueryBankTransferFlowViewModel and its history list an account's bank transfers under its own
-        // API: the securities account's (UFTApi, a transfer of 072's transfer screen), the option
-        // account's (OptionPTradeApi) and the futures account's (FutuUFTApi), which made none: no rows.
+        // API: the securities account's (UFTApi), the option account's (OptionPTradeApi) and the futures
+        // account's (FutuUFTApi), each a transfer of 072's transfer screen.
         [Fact]
         public void TheTransferFlowsListEachAccountsTransfersUnderItsApi()
         {
@@ -58,12 +60,18 @@ namespace PTrade.Tests.Transfer
                 Assert.False(transfer.HasError, transfer.ErrorInfo);
                 var flows = TradeDataTests.Answer(secu.Api.QueryBankTransfer(new BankTransferQryRequest(secu) { ActionIn = 0 }));
                 Assert.Contains(flows.Result, f => f.EntrustNo == transfer.Response.EntrustNo && f.OccurBalance == 300);
-                var options = TradeDataTests.Answer(option.Api.BankTransferQuery(new BankTransferQryRequest(option)));
-                Assert.False(options.HasError, options.ErrorInfo);
-                Assert.Empty(options.Result);
-                var futuresFlows = TradeDataTests.Answer(futures.Api.BankTransferQuery(new BankTransferQryRequest(futures) { ActionIn = 0 }));
-                Assert.False(futuresFlows.HasError, futuresFlows.ErrorInfo);
-                Assert.Empty(futuresFlows.Result);
+                void Listed(IUser user, Func<BankInfoQryRequest, Task<Reply<BankInfoQryResponse>>> banks, Func<BankSecuTransferRequest, Task<Reply<BankSecuTransferResponse>>> send,
+                    Func<BankTransferQryRequest, Task<Reply<BankTransferQryResponse>>> list)
+                {
+                    var bank = Assert.Single(TradeDataTests.Ok(banks(new BankInfoQryRequest(user))).Result);
+                    var sent = TradeDataTests.Ok(send(new BankSecuTransferRequest(user)
+                    {
+                        BankPassword = "bank", FundPassword = "fund", MoneyType = bank.MoneyType, BankNo = bank.BankNo, OccurBalance = 200, TransferDirection = Constant.DICT_BANK_SECU
+                    }));
+                    Assert.Contains(TradeDataTests.Ok(list(new BankTransferQryRequest(user) { ActionIn = 0 })).Result, f => f.EntrustNo == sent.Response.EntrustNo && f.OccurBalance == 200);
+                }
+                Listed(option, option.Api.BankInfoQuery, option.Api.BankSecuTransfer, option.Api.BankTransferQuery);
+                Listed(futures, futures.Api.BankInfoQuery, futures.Api.BankSecuTransfer, futures.Api.BankTransferQuery);
                 return 0;
             });
         }
