@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
@@ -11,7 +12,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// </summary>
     [Export("QueryClearSecurityViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class QueryClearSecurityViewModel : ReplyQueryViewModel<MarginCompactQryResponse>
+    public class QueryClearSecurityViewModel : ListQueryPlugin<MarginCompactQryResponse>
     {
         protected override Task<Reply<MarginCompactQryResponse>> Query() =>
             CreUser.Api.QueryMarginCompact(new MarginCompactQryRequest(CreUser) { CompactType = '1', QueryType = '1' });

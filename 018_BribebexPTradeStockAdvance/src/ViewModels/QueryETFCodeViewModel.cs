@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
@@ -11,7 +12,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// </summary>
     [Export("QueryETFCodeViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class QueryETFCodeViewModel : ReplyQueryViewModel<ETFCodeQryResponse>
+    public class QueryETFCodeViewModel : ListQueryPlugin<ETFCodeQryResponse>
     {
         protected override async Task<Reply<ETFCodeQryResponse>> Query()
         {

@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Stock.Advance.ViewModels
@@ -12,7 +13,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     /// </summary>
     [Export("QuerySchemeHisPositionViewModel", typeof(IPlugin))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class QuerySchemeHisPositionViewModel : ReplyQueryViewModel<DayTradeStrategyFloatIncomeQryResponse>
+    public class QuerySchemeHisPositionViewModel : ListQueryPlugin<DayTradeStrategyFloatIncomeQryResponse>
     {
         protected override Task<Reply<DayTradeStrategyFloatIncomeQryResponse>> Query()
         {

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 

@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 
 namespace Bribebex.PTrade.Margin.ViewModels

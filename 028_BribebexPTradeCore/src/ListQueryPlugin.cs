@@ -1,15 +1,14 @@
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
-using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using Bribebex.WPF.Core;
 
-namespace Bribebex.PTrade.Margin.ViewModels
+namespace Bribebex.PTrade.Core
 {
     /// <summary>
-    /// A query tab that lists the rows of one call's answer: loaded as it opens, at each refresh and at
-    /// each start-up load (which shows no error box).
+    /// A query tab that lists the rows of one call's answer (033's and 018's written tabs): loaded as it
+    /// opens, at each refresh and at each start-up load (which shows no error box).
     /// </summary>
     public abstract class ListQueryPlugin<T> : QueryPlugin where T : IResponse, new()
     {
