@@ -52,8 +52,8 @@ namespace T2Sdk
         }
 
         /// <summary>The banks of an account: its "bank.&lt;no&gt; = bank account, bank name, balance" lines.</summary>
-        private static IEnumerable<(string No, string Account, string Name, double Balance)> Banks(T2Account account) => account.Lines.Where(l => l.Key.StartsWith("bank."))
-            .Select(l => (l.Key.Substring(5), l.Value.Split(',').Select(p => p.Trim()).ToArray())).Select(b => (b.Item1, b.Item2[0], b.Item2[1], Number(b.Item2[2])));
+        private static IEnumerable<(string No, string Account, string Name, double Balance)> Banks(T2Account account) => account.LinesOf("bank")
+            .Select(l => (l.Key, l.Value.Split(',').Select(p => p.Trim()).ToArray())).Select(b => (b.Key, b.Item2[0], b.Item2[1], Number(b.Item2[2])));
 
         /// <summary>A bank of the account, with its balance now; one it does not link is refused.</summary>
         private (string No, string Account, string Name, double Balance) Bank(T2Account account, string bankNo)

@@ -141,8 +141,8 @@ namespace T2Sdk
         }
 
         /// <summary>The account's "&lt;prefix&gt;.&lt;code&gt; = values" lines: each code with its values.</summary>
-        private static IEnumerable<(string Code, double[] Values)> CreditList(T2Account account, string prefix) => account.Lines.Where(l => l.Key.StartsWith(prefix + "."))
-            .Select(l => (l.Key.Substring(prefix.Length + 1), l.Value.Split(',').Select(v => Number(v.Trim())).ToArray()));
+        private static IEnumerable<(string Code, double[] Values)> CreditList(T2Account account, string prefix) => account.LinesOf(prefix)
+            .Select(l => (l.Key, l.Value.Split(',').Select(v => Number(v.Trim())).ToArray()));
 
         /// <summary>The shares of a target stock the counter still lends for short sales: its lendable less the short sales filled.</summary>
         private static long Lendable(T2Account account, string code, double lendable) =>
@@ -150,10 +150,10 @@ namespace T2Sdk
 
         /// <summary>A meeting of the account's "meeting.&lt;seq&gt; = company code, exchange type, meeting name, vote code, motions" lines (motions "no name", '|' between them).</summary>
         private static IEnumerable<(string Seq, string Company, string ExchangeType, string Name, string VoteCode, (string No, string Name)[] Motions)> Meetings(T2Account account) =>
-            account.Lines.Where(l => l.Key.StartsWith("meeting.")).Select(l =>
+            account.LinesOf("meeting").Select(l =>
             {
                 var p = l.Value.Split(',').Select(v => v.Trim()).ToArray();
-                return (l.Key.Substring(8), p[0], p[1], p[2], p[3], p[4].Split('|').Select(m => m.Trim().Split(new[] { ' ' }, 2)).Select(m => (m[0], m.Length > 1 ? m[1] : "")).ToArray());
+                return (l.Key, p[0], p[1], p[2], p[3], p[4].Split('|').Select(m => m.Trim().Split(new[] { ' ' }, 2)).Select(m => (m[0], m.Length > 1 ? m[1] : "")).ToArray());
             });
 
         private void AddMarginQueryFunctions()

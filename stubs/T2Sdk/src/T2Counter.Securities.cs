@@ -202,7 +202,7 @@ namespace T2Sdk
 
         /// <summary>The account's funds in other currencies, each a capital row of its own: its "balance.&lt;money type&gt; = funds" lines.</summary>
         private static IEnumerable<(string MoneyType, double Balance)> Currencies(T2Account account) =>
-            account.Lines.Where(l => l.Key.StartsWith("balance.")).Select(l => (l.Key.Substring(8), Number(l.Value)));
+            account.LinesOf("balance").Select(l => (l.Key, Number(l.Value)));
 
         /// <summary>What the account may sell of a code: its holding's enable amount, none when it holds none.</summary>
         private static long Sellable(T2Account account, string code) => account.Holdings.TryGetValue(code, out var held) ? EnableAmount(account, held) : 0;

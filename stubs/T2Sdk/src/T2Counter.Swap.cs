@@ -39,7 +39,7 @@ namespace T2Sdk
 
         /// <summary>The account's contracts held under another: its "contract.&lt;id&gt; = the contract it is held under" lines.</summary>
         private static IEnumerable<(string Id, string Parent)> SubContracts(T2Account account) =>
-            account.Lines.Where(l => l.Key.StartsWith("contract.")).Select(l => (l.Key.Substring(9), l.Value.Trim()));
+            account.LinesOf("contract").Select(l => (l.Key, l.Value.Trim()));
 
         /// <summary>Enters a return swap order in the book under its contract, known before its returns are pushed.</summary>
         private T2Order SwapEntrust(T2Account account, string contract, string exchangeType, string code, long side, long amount, double price, string type) =>

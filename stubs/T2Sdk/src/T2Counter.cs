@@ -84,6 +84,10 @@ namespace T2Sdk
         public readonly List<string> Notices = new List<string>();
         /// <summary>The account's other lines of the data file (its banks, credit lists and meetings), by key, which the functions that answer from them read.</summary>
         public readonly Dictionary<string, string> Lines = new Dictionary<string, string>();
+
+        /// <summary>The account's "&lt;prefix&gt;.&lt;key&gt; = value" lines: each key after the prefix with its value.</summary>
+        public IEnumerable<(string Key, string Value)> LinesOf(string prefix) =>
+            Lines.Where(l => l.Key.StartsWith(prefix + ".")).Select(l => (l.Key.Substring(prefix.Length + 1), l.Value));
         /// <summary>The bank cards of the account's client (the data file's bank_cards: account, name, branch and big-payment number of each).</summary>
         public readonly List<string[]> BankCards = new List<string[]>();
 
