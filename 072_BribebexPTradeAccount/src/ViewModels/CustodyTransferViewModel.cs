@@ -41,16 +41,6 @@ namespace Bribebex.PTrade.Account.ViewModels
             {
                 return new AsyncCommand(async () =>
                 {
-                    if (string.IsNullOrEmpty(StockCode) || string.IsNullOrEmpty(TransCode))
-                    {
-                        MessageBox.Warn("请输入证券代码和转托管代码!", "操作提示");
-                        return;
-                    }
-                    if (EntrustAmount == null || EntrustAmount <= 0)
-                    {
-                        MessageBox.Warn("请输入正确的转托管数量!", "操作提示");
-                        return;
-                    }
                     var reply = await Transfer();
                     if (reply.HasError)
                         MessageBox.Error(reply.ErrorInfo, "操作提示");
