@@ -167,7 +167,10 @@ namespace Bribebex.TradeApi
                             // Only the last row's position string matters. It is overwritten on
                             // every row, and the final value becomes the cursor for the next page.
                             positionStr = command.PositionStr;
-                            if (reply.Result.Count == 0) reply.Response = command;
+                            if (reply.Result.Count == 0)
+                            {
+                                reply.Response = command;
+                            }
                             reply.Result.Add(command);
                             unpacker.Next();
                             ++count;

@@ -173,7 +173,10 @@ namespace Bribebex.TradeApi
                              positionStr = value.PositionStr;
                              // Rows from every page build up in the one reply (the first also as
                              // Response). On an error mid-way, the rows already read stay in Result.
-                             if (reply.Result.Count == 0) reply.Response = value;
+                             if (reply.Result.Count == 0)
+                             {
+                                 reply.Response = value;
+                             }
                              reply.Result.Add(value);
                              unpacker.Next();
                              ++count;

@@ -121,7 +121,10 @@ namespace Bribebex.TradeApi
                 // Overwritten for each row, so after the loop it holds the last row's cursor. If
                 // that row has no POSITION_STR, the cursor becomes empty and paging stops.
                 positionStr = response.PositionStr;
-                if (reply.Result.Count == 0) reply.Response = response;
+                if (reply.Result.Count == 0)
+                {
+                  reply.Response = response;
+                }
                 reply.Result.Add(response);
 
                 unpacker.Next();
