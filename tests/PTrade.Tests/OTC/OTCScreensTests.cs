@@ -151,8 +151,9 @@ namespace PTrade.Tests.OTC
         }
 
         // OTCFundDirectViewModel's custody-transfer tabs (QueryOTCDirectTranViewModel of the day,
-        // QueryOTCHisTransferViewModel of the dates asked) list the direct orders that name the other fund
-        // company they move shares to (the order panel's transfer in and out), not the other direct orders.
+        // QueryOTCHisTransferViewModel of the dates asked, WPF plug-ins) list the direct orders that name the other
+        // fund company they move shares to (the order panel's transfer in and out): both queries name it on the
+        // transfer only.
         [Fact]
         public void TheCustodyTransferTabsListTheDirectTransfersOnly()
         {
@@ -172,10 +173,8 @@ namespace PTrade.Tests.OTC
                     Infrastructure.TradeDataTests.Ok(service.Api.OTCHisDirectQry(new OTCHisDirectQryRequest(secu) { OperatorNo = no, OpPassword = "135790", BeginDate = today, EndDate = today })).Result.Where(d => d.OperatorNo == no).ToList());
             });
 
-            Assert.Equal((2, 2), (listed.Count, history.Count));
-            var transfer = Assert.Single(listed, d => !string.IsNullOrEmpty(d.SwitchProdtaNo));
-            Assert.Equal(("98", "519001"), (transfer.SwitchProdtaNo, transfer.SwitchProdCode));
-            Assert.Equal(transfer.DirectNo, Assert.Single(history, d => !string.IsNullOrEmpty(d.SwitchProdtaNo)).DirectNo);
+            Assert.Equal(new[] { ("", ""), ("98", "519001") }, listed.Select(d => (d.SwitchProdtaNo, d.SwitchProdCode)).OrderBy(d => d.SwitchProdtaNo));
+            Assert.Equal(new[] { "", "98" }, history.Select(d => d.SwitchProdtaNo).OrderBy(t => t));
         }
 
         // The dividend-way dialog of QueryOTCShareViewModel names the fund's company from the dictionary and

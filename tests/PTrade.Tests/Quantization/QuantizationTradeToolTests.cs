@@ -95,20 +95,18 @@ namespace PTrade.Tests.Quantization
             Assert.Equal(3, Listed(api, id).status);
         }
 
-        // The log page (CheckLogData): today's lines.
+        // The log page (CheckLogData): today's lines, the trade's added under its name.
         [Fact]
         public void TheLogPageReadsTodaysLog()
         {
             var api = QuantSession.Api();
             var id = Add(api, "日志交易");
-            var log = api.QueryTradeLog(id, 0, DateTime.Today.ToString("yyyyMMdd"));
-            Assert.Equal(0, log.ErrorNo);
-            Assert.NotEmpty(log.Result.logArr);
+            Assert.EndsWith(" 新建交易 日志交易\n", api.QueryTradeLog(id, 0, DateTime.Today.ToString("yyyyMMdd")).Result.logArr);
         }
 
         // In its zip mode (IsZipLogModel, as shipped) the log page reads another day, and the log export each day,
         // through QueryHistoryTradeLog (CheckHistoryLogData, BatchExportQuantizationLog): a zip archive, whose file
-        // it unpacks and reads; yesterday's of a trade added today has no lines, and today's the page's lines.
+        // it unpacks and reads; yesterday's of a trade added today has no lines, and today's its added line.
         [Fact]
         public void TheLogPageUnpacksAnotherDaysLog()
         {
@@ -127,17 +125,17 @@ namespace PTrade.Tests.Quantization
             }
 
             Assert.Equal("", Unpacked(DateTime.Today.AddDays(-1)));
-            Assert.Equal(api.QueryTradeLog(id, 0, DateTime.Today.ToString("yyyyMMdd")).Result.logArr, Unpacked(DateTime.Today));
+            Assert.EndsWith(" 新建交易 历史日志交易\n", Unpacked(DateTime.Today));
         }
 
-        // The charts' result and statistics of a trade.
+        // The charts' result and statistics of a trade added today: one point each, in every series they read.
         [Fact]
         public void TheChartsReadTheTradesResultAndStatistics()
         {
             var api = QuantSession.Api();
             var id = Add(api, "图表交易");
-            Assert.Equal(1, api.QueryTradeResult(id, 0).Result.count);
-            Assert.Equal(0, api.QueryTradeStat(id, 0).ErrorNo);
+            var (result, stat) = (api.QueryTradeResult(id, 0).Result, api.QueryTradeStat(id, 0).Result);
+            Assert.Equal((1, 1, 1, 1, 1), (result.count, result.result.benchmark.time.Length, result.result.overallReturn.value.Length, stat.count, stat.stat.alpha.time.Length));
         }
 
         [Fact]

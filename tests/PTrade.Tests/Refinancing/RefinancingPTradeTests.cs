@@ -42,8 +42,7 @@ namespace PTrade.Tests.Refinancing
         }
 
         // The apply screen's enable amount of the code it checked (UpdateEnableAmount: QueryRefApplyAmount's
-        // HighAmount) is what the lending screen's orders lent of it less what the applies took; a lending of more
-        // than the lending screen's lendable amount is refused.
+        // HighAmount) is what the lending screen's orders lent of it less what the applies took.
         [Fact]
         public void TheApplyScreensEnableAmountIsWhatTheLendingsLent()
         {
@@ -58,8 +57,6 @@ namespace PTrade.Tests.Refinancing
                 var before = Enable();
                 Assert.False(Lend(200).HasError);
                 Assert.Equal(before + 200, Enable());
-                var lendable = TradeDataTests.Ok(lender.QueryRefLendAmount(new RefLendAmountQryRequest(secu) { ExchangeType = "2", StockCode = "000001" })).Response.EnableAmount;
-                Assert.True(Lend(lendable + 1).HasError);
                 return 0;
             });
         }

@@ -20,14 +20,13 @@ namespace PTrade.Tests.Stock
         private static BondTradeEntrustQryResponse Listed(SecuUser secu, string no) =>
             TradeDataTests.Call(() => Company(secu).GetBondTradeEntrustInfos("")).Single(e => e.EntrustNo == no);
 
-        // BondEntrustPanel.OnOpened: the trader dictionary (once a session), the default of this side's traders
-        // (HSCompany.GetThisSideBondTraders), and its agency's investors.
+        // BondEntrustPanel.OnOpened (its own loads are private to a WPF plug-in, so through the calls they make): the
+        // trader dictionary of the trader query, this side's one trader (HSCompany.GetThisSideBondTraders), and its
+        // agency's investors.
         private static (ExtuserBondTraderQryResponse Trader, ExtuserBondInvestorInfoQryResponse Investor) Side(SecuUser secu)
         {
-            if (secu.TradeData.BondTraderDictionary == null)
-                secu.TradeData.BondTraderDictionary = TradeDataTests.Call(() => secu.Api.ExtuserBondTraderQry(new ExtuserBondTraderQryRequest(secu))).Result
-                    .GroupBy(t => t.TraderId).ToDictionary(g => g.Key, g => g.First());
-            var trader = Company(secu).GetThisSideBondTraders().First(t => t.DefaultTraderFlag == '1');
+            secu.TradeData.BondTraderDictionary = TradeDataTests.Call(() => secu.Api.ExtuserBondTraderQry(new ExtuserBondTraderQryRequest(secu))).Result.ToDictionary(t => t.TraderId);
+            var trader = Assert.Single(Company(secu).GetThisSideBondTraders());
             var investors = TradeDataTests.Call(() => secu.Api.ExtuserBondInvestorInfoQry(new ExtuserBondInvestorInfoQryRequest(secu) { AgencyNo = trader.AgencyNo }));
             Assert.False(investors.HasError, investors.ErrorInfo);
             return (trader, investors.Result[0]);

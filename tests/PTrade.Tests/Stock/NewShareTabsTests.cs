@@ -11,8 +11,8 @@ namespace PTrade.Tests.Stock
     // 074's new-share screen (NewShareShellViewModel, a WPF plug-in, followed through the code) asks the
     // container for its tabs by name. Its tab of the subscriptions still open (不中签新股) and its tab of
     // those cancelled (新股申购撤销记录) list the trade data's orders of the subscription entrust property
-    // (QueryStockEntrustViewModel's refresh, narrowed by the tab's filter), for the user the login gives,
-    // through its trade API and the T2 stand-in.
+    // (QueryStockEntrustViewModel's refresh, narrowed by the tab's filter on the fields asserted), for the user the
+    // login gives, through its trade API and the T2 stand-in.
     public class NewShareTabsTests
     {
         [Fact]
@@ -36,18 +36,10 @@ namespace PTrade.Tests.Stock
             })));
             Assert.False(cancel.HasError, cancel.ErrorInfo);
 
-            List<string> Listed(Predicate<EntrustQryResponse> tab)
-            {
-                TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
-                return data.GetEntrustInfos(e => e.EntrustProp == Constant.PURCHASE_ENTRUST_PROP && tab(e)).Select(e => e.EntrustNo).ToList();
-            }
-            var unfinished = Listed(e => e.CanCancel);
-            var withdrawn = Listed(e => e.WithdrawAmount > 0);
-
-            Assert.Contains(open, unfinished);
-            Assert.DoesNotContain(cancelled, unfinished);
-            Assert.Contains(cancelled, withdrawn);
-            Assert.DoesNotContain(open, withdrawn);
+            TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
+            var listed = data.GetEntrustInfos(e => e.EntrustNo == open || e.EntrustNo == cancelled).OrderBy(e => e.EntrustNo != open);
+            Assert.Equal(new[] { (Constant.PURCHASE_ENTRUST_PROP, true, 0), (Constant.PURCHASE_ENTRUST_PROP, false, 500) },
+                listed.Select(e => (e.EntrustProp, e.CanCancel, e.WithdrawAmount)));
         }
     }
 }

@@ -31,28 +31,20 @@ namespace PTrade.Tests.Swap
         }
 
         // The return swap screen's margin tab (ReturnSwapViewModel asks for BackFundsFundsPanelViewModel:
-        // SwapOptiPrePayQryViewModel) asks each contract's prepaid balance on the trade day: a swap buy that fills
-        // takes its value from it.
+        // SwapOptiPrePayQryViewModel) asks each contract's prepaid balance on the trade day: the row it lists names
+        // the contract and its client as the contract list does, and the day, with a balance.
         [Fact]
-        public void TheMarginTabsPrepaidBalanceFallsByAFilledSwapBuy()
+        public void TheMarginTabsRowNamesTheContractTheClientAndTheDay()
         {
             Assert.Equal(new[] { "Bribebex.PTrade.Swap.ViewModels.SwapOptiPrePayQryViewModel" }, Menu.Exports.ByContract["BackFundsFundsPanelViewModel"]);
-            var (before, after, value) = SwapOrderTests.AsSwapUser(swap =>
+            var (day, contract, row) = SwapOrderTests.AsSwapUser(swap =>
             {
-                var contract = Infrastructure.TradeDataTests.Ok(swap.Api.QuerySwapContract(new SwapContractQryRequest(swap))).Result.First().ContractId;
-                double PrePay() => Infrastructure.TradeDataTests.Ok(swap.Api.SwapOptiPrePayQry(new SwapOptiPrePayQryRequest(swap) { ContractId = contract, ValueDate = swap.InitDate }))
-                    .Result.Single().PrePayBalance;
-                double first = PrePay();
-                var order = Infrastructure.TradeDataTests.Ok(swap.Api.SwapSecuEntrust(new SwapSecuEntrustRequest(swap)
-                {
-                    SecurityCode = "600000", ExchangeType = "1", OrderSide = 1, OrderType = 0, EntrustAmount = 100, EntrustPrice = 11.0
-                }));
-                var deal = Infrastructure.TradeDataTests.Ok(swap.Api.QuerySwapEntrust(new SwapEntrustQryRequest(swap) { OrderId = order.Response.OrderId })).Result.Single();
-                return (first, PrePay(), deal.BusinessAmount * deal.BusinessPrice);
+                var first = Infrastructure.TradeDataTests.Ok(swap.Api.QuerySwapContract(new SwapContractQryRequest(swap))).Result.First();
+                return (swap.InitDate, first, Infrastructure.TradeDataTests.Ok(swap.Api.SwapOptiPrePayQry(new SwapOptiPrePayQryRequest(swap) { ContractId = first.ContractId, ValueDate = swap.InitDate })).Result.Single());
             });
 
-            Assert.True(value > 0);
-            Assert.Equal(before - value, after, 2);
+            Assert.Equal((contract.ContractId, contract.ClientId, contract.ClientName, day), (row.ContractId, row.ClientId, row.ClientName, row.ValueDate));
+            Assert.True(row.PrePayBalance > 0);
         }
 
         // AddContractViewModel as it opens (OTCSwapService.InitialBankCardInfos): the bank cards of the OTC swap

@@ -55,7 +55,8 @@ namespace PTrade.Tests.Transfer
         }
 
         // The screen's custody-transfer page (CustodyTransferViewModel, which it asks for as BankTransfer2)
-        // sends 064's 转托管 request as the page fills it, through the logged-in securities user's API: the
+        // sends 064's 转托管 request as the page fills it (PtEntrustSrc its TradeMenuId, which BankTransferViewModel
+        // leaves 0), through the logged-in securities user's API: the
         // counter books the transfer, which the fund order list (GetAHFundEntrustInfos) shows with its
         // transfer code.
         [Fact]
@@ -64,7 +65,7 @@ namespace PTrade.Tests.Transfer
             var secu = Login.LoginTests.LogIn();
             var sent = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.AHFundTrans(new AHFundTransRequest(secu)
             {
-                ExchangeType = "1", StockCode = "501001", TransCode = "A001", EntrustAmount = 100
+                ExchangeType = "1", StockCode = "501001", TransCode = "A001", EntrustAmount = 100, PtEntrustSrc = 0
             })));
             Assert.False(sent.HasError, sent.ErrorInfo);
 
