@@ -150,16 +150,24 @@ namespace T2Sdk
                 });
             };
             // OTCApi.QuerySecumProCode (QueryOTCProdCodeViewModel, the order panel's code): the OTC funds,
-            // of a fund company and code when they are named, paged.
+            // of a fund company and code when they are named, paged; the control string that the panel's risk
+            // check reads (45 flags at least) sets none, so no fund asks for documents before an order.
             functions[362938] = r =>
             {
                 Account(r.Str("fund_account"));
                 return Page(OTCProducts(r.Str("prodta_no"), r.Str("prod_code")), r, "position_str", "query_request_num", (c, position) => new T2Row
                 {
                     { "prodta_no", c.ExchangeType }, { "prod_code", c.Code }, { "prod_name", c.Name }, { "prod_type", '0' }, { "prodcompany_name", fundCompanies.TryGetValue(c.ExchangeType, out var ta) ? ta : c.ExchangeType },
-                    { "prod_status", '0' }, { "prodrisk_level", 1 }, { "issue_price", 1d }, { "nav", c.LastPrice }, { "nav_date", Today }, { "min_share", 1d }, { "prodcode_ctrlstr", "" },
+                    { "prod_status", '0' }, { "prodrisk_level", 1 }, { "issue_price", 1d }, { "nav", c.LastPrice }, { "nav_date", Today }, { "min_share", 1d }, { "prodcode_ctrlstr", new string('0', 45) },
                     { "position_str", position }
                 });
+            };
+            // OTCApi.QryOfEcontract (the order panel's risk check before an order): the electronic contracts the
+            // account signed; the counter keeps none, as no fund's control string asks for one to be signed.
+            functions[362962] = r =>
+            {
+                Account(r.Str("FUND_ACCOUNT"));
+                return new T2Row[0];
             };
             // OTCApi.QuerySecumHisDealInfo (QueryOTCHisDealViewModel): the subscriptions and redemptions of
             // the dates asked, each dealt at 1.00 a share, under the names of the API's field enumeration.
