@@ -278,6 +278,7 @@ namespace Bribebex.TradeApi
             packer.AddField($"entrust_bs", T2PackerFieldType.Char, 16000000, 4);
             packer.AddField($"entrust_prop", T2PackerFieldType.Str, 16000000, 4);
             packer.AddField($"entrust_type", T2PackerFieldType.Char, 16000000, 4);
+            packer.AddField($"cash_group_prop", T2PackerFieldType.Char, 16000000, 4);
 
 
             // Each value pairs with the field at the same position above.
@@ -298,6 +299,7 @@ namespace Bribebex.TradeApi
             packer.AddValue(request.EntrustBs);
             packer.AddValue(request.EntrustProp);
             packer.AddValue(request.EntrustType);
+            packer.AddValue(request.CashGroupProp);
         }
     }
 }

@@ -122,6 +122,7 @@ namespace Bribebex.TradeApi
                     packer.AddField("password", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("position_str", T2PackerFieldType.String, 16000000, 4);
                     packer.AddField("request_num", T2PackerFieldType.Int, 16000000, 4);
+                    packer.AddField("cash_group_prop", T2PackerFieldType.Char, 16000000, 4);
 
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
@@ -131,6 +132,7 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.Password);
                     packer.AddValue(request.PositionStr);
                     packer.AddValue(request.RequestNum);
+                    packer.AddValue(request.CashGroupProp);
                 },
                 UnPackerHandler = unpacker =>
                 {
@@ -165,6 +167,7 @@ namespace Bribebex.TradeApi
                             InitDate = unpacker.GetInt("init_date"),
                             PositionStr = unpacker.GetStr("position_str"),
                             ReportTime = unpacker.GetInt("report_time"),
+                            CashGroupProp = unpacker.GetChar("cash_group_prop", '1'),
                         };
                         rs.Add(item);
                         unpacker.Next();

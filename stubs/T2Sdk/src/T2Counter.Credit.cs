@@ -10,11 +10,11 @@ namespace T2Sdk
         private void AddCreditFunctions()
         {
             // UFTApi.NormalEntrust (MarginEntrust, and MarginEntrustAsync for the split orders) and
-            // MarginWithdraw: a margin order of any credit type (entrust_type), and its cancel.
+            // MarginWithdraw: a margin order of any credit type (entrust_type) and cash group, and its cancel.
             functions[335002] = r =>
             {
                 var order = Entrust(Account(r.Str("fund_account")), r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("entrust_price"),
-                    r.Str("entrust_prop"), "credit", r.Char("entrust_type"));
+                    r.Str("entrust_prop"), "credit", r.Char("entrust_type"), o => o.CashGroup = r.Char("cash_group_prop"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "entrust_time", order.Time }, { "init_date", order.Date } } };
             };
             functions[335004] = functions[333017];
@@ -40,7 +40,7 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", Today } } };
             };
             // UFTApi.PositionQryAsync, MarginEntrustQryAsync, MarginDealQry and CreditAssetQry: the
-            // credit trade data's holdings, orders (not the refinancing applies), deals and credit assets.
+            // credit trade data's holdings, orders (not the refinancing applies; of the cash group asked, all when none is), deals and credit assets.
             functions[335102] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -52,12 +52,12 @@ namespace T2Sdk
                     { "income_balance", h.Amount * (LastPrice(h.Code) - h.CostPrice) }, { "position_str", position }
                 });
             };
-            functions[335103] = r => Page(Account(r.Str("fund_account")).Orders.Where(InOrderList), r, "position_str", "request_num", (o, position) => new T2Row
+            functions[335103] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => InOrderList(o) && Match(r.Str("cash_group_prop"), o.CashGroup.ToString())), r, "position_str", "request_num", (o, position) => new T2Row
             {
                 { "exchange_type", o.ExchangeType }, { "fund_account", r.Str("fund_account") }, { "stock_account", StockAccount(r.Str("fund_account"), o) }, { "stock_code", o.Code },
                 { "stock_name", o.Name }, { "entrust_bs", o.Bs }, { "entrust_prop", o.Prop }, { "entrust_type", o.Flag }, { "entrust_no", o.No.ToString() }, { "entrust_amount", o.Amount },
                 { "entrust_price", o.Price }, { "entrust_status", o.Status }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
-                { "init_date", o.Date }, { "entrust_time", o.Time }, { "report_time", o.Time }, { "position_str", position }
+                { "init_date", o.Date }, { "entrust_time", o.Time }, { "report_time", o.Time }, { "cash_group_prop", o.CashGroup }, { "position_str", position }
             });
             functions[335104] = r => Page(Account(r.Str("fund_account")).Deals, r, "position_str", "request_num", (d, position) => new T2Row
             {

@@ -51,11 +51,12 @@ namespace T2Sdk
             // under other names: the cancelled order's number comes back.
             functions[362201] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032), "android_mac_address")), r.Int(F(346), "por_entrust_no")).No } } };
             // MarginEntrust (its fields under the lookup's names) and MarginEntrustAsync (the split
-            // orders', under plain names): a credit order of its credit type; the cancels of both.
+            // orders', under plain names): a credit order of its credit type and cash group; the cancels of both.
             functions[362300] = r =>
             {
                 var order = Entrust(Account(r.Str(F(1032), "fund_account")), r.Str(F(1002), "exchange_type"), r.Str(F(1712), "stock_code"), r.Char(F(394), "entrust_bs"),
-                    r.Int(F(456), "entrust_amount"), r.Number(F(488), "entrust_price"), r.Str(F(1328), "entrust_prop"), "credit", r.Char(F(1176), "entrust_type"));
+                    r.Int(F(456), "entrust_amount"), r.Number(F(488), "entrust_price"), r.Str(F(1328), "entrust_prop"), "credit", r.Char(F(1176), "entrust_type"),
+                    o => o.CashGroup = r.Char(F(4346), "cash_group_prop"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             functions[362301] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032), "fund_account")), r.Int(F(346), "entrust_no")).No } } };
@@ -65,16 +66,16 @@ namespace T2Sdk
             functions[362828] = functions[335510];
             functions[362303] = functions[335511];
             // QueryMarginEntrust and QueryMarginDeal (the credit trade data with PTrade on): the
-            // orders and deals, paged while spage_flag is '1', read under YjTradeApiWord's names
-            // (the deal query also sends its fields under them).
+            // orders (of the cash group asked, all when none is) and deals, paged while spage_flag is '1',
+            // read under YjTradeApiWord's names (the deal query also sends its fields under them).
             functions[362821] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("stock_code"), o.Code) && Match(r.Str("locate_entrust_no"), o.No.ToString())
-                && Match(r.Str("entrust_bs"), o.Bs.ToString()) && Match(r.Str("exchange_type"), o.ExchangeType)), r, "position_str", "request_num", (o, position) => new T2Row
+                && Match(r.Str("entrust_bs"), o.Bs.ToString()) && Match(r.Str("exchange_type"), o.ExchangeType) && Match(r.Str("cash_group_prop"), o.CashGroup.ToString())), r, "position_str", "request_num", (o, position) => new T2Row
             {
                 { "init_date", o.Date }, { "sreport_no", o.No.ToString() }, { "sexchange_type", o.ExchangeType }, { "sfund_account", r.Str("fund_account") },
                 { "sholder_account", StockAccount(r.Str("fund_account"), o) }, { "sstock_code", o.Code }, { "sstock_name", o.Name }, { "sbuy_sell", o.Bs },
                 { "entrust_price", o.Price }, { "entrust_amount", o.Amount }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
                 { "business_balance", o.BusinessAmount * o.BusinessPrice }, { "sreport_type", o.Flag }, { "sreport_status", o.Status }, { "entrust_time", o.Time },
-                { "report_time", o.Time }, { "sentrust_date", o.Date }, { "sentrust_prop", o.Prop }, { "withdraw_amount", o.WithdrawAmount }, { "sposition_str", position }
+                { "report_time", o.Time }, { "sentrust_date", o.Date }, { "sentrust_prop", o.Prop }, { "withdraw_amount", o.WithdrawAmount }, { "scash_group_prop", o.CashGroup }, { "sposition_str", position }
             }, "spage_flag");
             functions[362822] = r => Page(Account(r.Str("sfund_account")).Deals.Where(d => Match(r.Str("sexchange_type"), d.Order.ExchangeType)), r, "sposition_str", "scursor_rec_count",
                 (d, position) => new T2Row

@@ -42,6 +42,8 @@ namespace T2Sdk
         public string Business = "";
         /// <summary>Open or close ('O'/'C') for options and futures, the credit type for margin orders.</summary>
         public char Flag;
+        /// <summary>The cash group a margin order was sent with ('2' the urgent-trade screen's cash group).</summary>
+        public char CashGroup;
     }
 
     public sealed class T2Deal

@@ -69,6 +69,26 @@ namespace PTrade.Tests.Margin
             Assert.Equal(("600000", "沪市示例", 10.5, 11.55, 9.45), (reply.Response.StockCode, reply.Response.StockName, reply.Response.LastPrice, reply.Response.UpPrice, reply.Response.DownPrice));
         }
 
+        // UrgentTradeViewModel's cash-group tab (QueryCashGroupViewModel) asks for the credit orders of cash group '2', on
+        // the shipped settings (UFTApi) and with PTrade on: of two orders of its own, it lists the one the panel sent in
+        // that group, which comes back with it, and not the one of the common group.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheCashGroupTabListsTheOrdersSentInCashGroupTwoOnly(bool ptrade)
+        {
+            var credit = ptrade ? Login.LoginTests.CreditLogInOnPTrade() : Login.LoginTests.CreditLogIn();
+            string Sent(char group) => TradeDataTests.Run(() => TradeDataTests.Ok(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+            {
+                ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.0, EntrustBs = '1', EntrustProp = "0", EntrustType = '6', CashGroupProp = group
+            }))).Response.EntrustNo;
+            string grouped = Sent('2'), common = Sent('1');
+
+            var listed = TradeDataTests.Run(() => TradeDataTests.Ok(credit.Api.QueryMarginEntrust(new MarginEntrustQryRequest(credit) { CashGroupProp = '2' }))).Result;
+            Assert.Equal('2', Assert.Single(listed, o => o.EntrustNo == grouped).CashGroupProp);
+            Assert.DoesNotContain(listed, o => o.EntrustNo == common || o.CashGroupProp != '2');
+        }
+
         [Fact]
         public void AMarginOrderIsPackedWithAValueForEveryFieldAndRecordedAsSent()
         {
