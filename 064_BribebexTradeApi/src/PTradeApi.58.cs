@@ -106,6 +106,7 @@ namespace Bribebex.TradeApi
                                                EntrustAmount = unpacker.GetInt(UfxFields.ENTRUST_AMOUNT),
                                                EntrustPrice = unpacker.GetDouble(UfxFields.ENTRUST_PRICE),
                                                EntrustStatus = unpacker.GetChar(UfxFields.ENTRUST_STATUS),
+                                               WithdrawAmount = unpacker.GetInt("withdraw_amount"),
                                                BusinessPrice = unpacker.GetDouble(UfxFields.BUSINESS_PRICE),
                                                BusinessAmount = unpacker.GetInt(UfxFields.BUSINESS_AMOUNT),
                                                BusinessBalance = unpacker.GetDouble(UfxFields.BUSINESS_BALANCE),

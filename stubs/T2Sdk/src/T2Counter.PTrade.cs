@@ -410,12 +410,12 @@ namespace T2Sdk
         /// <summary>A field that senders name by the lookup's name of its number or by the number itself.</summary>
         private static string Field(T2Request request, int n) => request.Str(F(n), n.ToString());
 
-        /// <summary>A row of PTradeApi's order and deal queries: an order with what of it has been dealt.</summary>
+        /// <summary>A row of PTradeApi's order and deal queries: an order with what of it has been dealt and withdrawn.</summary>
         private T2Row PTradeRow(string fundAccount, T2Order order, double price, long amount, int time, string businessId, string position) => new T2Row
         {
             { "init_date", order.Date }, { "entrust_no", order.No.ToString() }, { "fund_account", fundAccount }, { "exchange_type", order.ExchangeType },
             { "stk_account", StockAccount(fundAccount, order) }, { "stock_name", order.Name }, { "stock_code", order.Code }, { "entrust_bs", order.Bs },
-            { "entrust_prop", order.Prop }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
+            { "entrust_prop", order.Prop }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "withdraw_amount", order.WithdrawAmount }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
             { "real_type", '0' }, { "real_status", '0' }, { "business_time", time }, { "position_str", position }, { "entrust_type", '0' }, { "account_code", "" }, { "entrust_reference", "" }
         };
     }

@@ -11,16 +11,18 @@ namespace PTrade.Tests.Stock
     // 074's new-share screen (NewShareShellViewModel, a WPF plug-in, followed through the code) asks the
     // container for its tabs by name. Its tab of the subscriptions still open (不中签新股) and its tab of
     // those cancelled (新股申购撤销记录) list the trade data's orders of the subscription entrust property
-    // (QueryStockEntrustViewModel's refresh, narrowed by the tab's filter), for the user the login gives,
-    // through its trade API and the T2 stand-in.
+    // (QueryStockEntrustViewModel's refresh, narrowed by the tab's filter), for the user the login gives
+    // on the shipped settings (UFTApi) and with PTrade on, through its trade API and the T2 stand-in.
     public class NewShareTabsTests
     {
-        [Fact]
-        public void TheNewShareScreenListsAnOpenSubscriptionAndACancelledOneInTheirTabs()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheNewShareScreenListsAnOpenSubscriptionAndACancelledOneInTheirTabs(bool ptrade)
         {
             Assert.Equal(new[] { "Bribebex.PTrade.Stock.ViewModels.UnFinishedNewSharesEntrustQueryViewModel" }, Menu.Exports.ByContract["UnFinishedNewSharesEntrustQueryViewModel"]);
             Assert.Equal(new[] { "Bribebex.PTrade.Stock.ViewModels.CancelOrderQryViewModel" }, Menu.Exports.ByContract["CancelOrderQryViewModel"]);
-            var secu = Login.LoginTests.LogIn();
+            var secu = ptrade ? Login.LoginTests.LogInOnPTrade() : Login.LoginTests.LogIn();
             var data = (SecuTradeData)secu.TradeData;
             // Two subscriptions of the Shenzhen issue of the data file, as the subscription panel sends them.
             EntrustRequest Subscription() => new EntrustRequest(secu)
