@@ -65,6 +65,7 @@ namespace Bribebex.TradeApi
                     {
                         EnableBalance = unpacker.GetDouble("FARVal0".TranslateCode()),
                         CurrentBalance = unpacker.GetDouble("CurrentBalance".TranslateCode()),
+                        FetchBalance = unpacker.GetDouble("FetchBalance".TranslateCode()),
                         MarketValue = unpacker.GetDouble("MarketValue".TranslateCode()),
                         MoneyType = unpacker.GetStr("MoneyType".TranslateCode()),
                         ExchangeType = unpacker.GetStr("33001".TranslateCode(), "exchange_type".TranslateCode()),

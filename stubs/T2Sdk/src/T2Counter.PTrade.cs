@@ -125,8 +125,8 @@ namespace T2Sdk
             functions[362840] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                return new[] { new T2Row { { "farval0", EnableBalance(account) }, { "current_balance", account.Balance }, { "market_value", account.MarketValue(this) }, { "money_type", "0" }, { "33001", "0" } } }
-                    .Concat(Currencies(account).Select(c => new T2Row { { "farval0", c.Balance }, { "current_balance", c.Balance }, { "market_value", 0d }, { "money_type", c.MoneyType }, { "33001", "0" } }));
+                return new[] { new T2Row { { "farval0", EnableBalance(account) }, { "fetch_balance", EnableBalance(account) }, { "current_balance", account.Balance }, { "market_value", account.MarketValue(this) }, { "money_type", "0" }, { "33001", "0" } } }
+                    .Concat(Currencies(account).Select(c => new T2Row { { "farval0", c.Balance }, { "fetch_balance", c.Balance }, { "current_balance", c.Balance }, { "market_value", 0d }, { "money_type", c.MoneyType }, { "33001", "0" } }));
             };
             // InputConfirm (the order panels' confirm of a code with PTrade on): a stock of the data
             // file, its limits a tenth either side of its last price, and what of it the account may sell.

@@ -27,8 +27,9 @@ namespace PTrade.Tests.TradeApi
             Assert.NotNull(ptrade.CapitalInfo);
             Assert.NotEqual(0, uft.CapitalInfo.CurrentBalance);
             Assert.NotEqual(0, uft.CapitalInfo.MarketValue);
-            Assert.Equal((uft.CapitalInfo.CurrentBalance, uft.CapitalInfo.EnableBalance, uft.CapitalInfo.MarketValue),
-                (ptrade.CapitalInfo.CurrentBalance, ptrade.CapitalInfo.EnableBalance, ptrade.CapitalInfo.MarketValue));
+            Assert.NotEqual(0, uft.CapitalInfo.FetchBalance);
+            Assert.Equal((uft.CapitalInfo.CurrentBalance, uft.CapitalInfo.EnableBalance, uft.CapitalInfo.FetchBalance, uft.CapitalInfo.MarketValue),
+                (ptrade.CapitalInfo.CurrentBalance, ptrade.CapitalInfo.EnableBalance, ptrade.CapitalInfo.FetchBalance, ptrade.CapitalInfo.MarketValue));
             var holding = uft.PositionInfos.Single(p => p.StockCode == "000001");
             var shown = ptrade.PositionInfos.Single(p => p.StockCode == "000001");
             Assert.NotEqual(0, holding.CostPrice);
