@@ -64,6 +64,10 @@ namespace Bribebex.TradeApi
 							BankErrorInfo = unpacker.GetStr("20006"),
 							PositionStr = unpacker.GetStr("1019"),
 						};
+						if (objs.Count == 0)
+						{
+							reply.Response = obj;
+						}
 						objs.Add(obj);
 						// Without advancing, the loop would re-read the same row and never reach
 						// the end.

@@ -73,13 +73,15 @@ namespace PTrade.Tests.Transfer
             Assert.Equal(("A001", 100, "501001"), (listed.TransCode, listed.EntrustAmount, listed.StockCode));
         }
 
-        // The same screen under the APIs beside UFTApi's cash one: the PTrade securities account's (PTradeApi), the
+        // The same screen under each API: the cash account's (UFTApi), the PTrade securities account's (PTradeApi), the
         // option account's (OptionPTradeApi) and the futures account's (FutuUFTApi). Each lists its bank of the data
         // file, takes a transfer from it, and the balance query (LoadBalance: a serial number, then the transfer
-        // result under it, which the screen reads as its Response) shows the bank's balance less the transfer.
+        // result under it, which the screen reads as its Response) shows the bank's balance less the transfer; a
+        // number never given answers no result, whose status ('2' done) the screen checks before it shows a balance.
         [Fact]
         public void EachAccountsTransferFromItsBankLeavesTheBankLess()
         {
+            var cash = Login.LoginTests.LogIn();
             var secu = Login.LoginTests.LogInOnPTrade();
             var option = Login.LoginTests.OptionLogIn();
             var futures = Login.LoginTests.FuturesLogIn();
@@ -99,7 +101,9 @@ namespace PTrade.Tests.Transfer
                         BankPassword = "bank", FundPassword = "fund", MoneyType = bank.MoneyType, BankNo = bank.BankNo, OccurBalance = 100, TransferDirection = Constant.DICT_BANK_SECU
                     }));
                     Assert.Equal(before - 100, Balance());
+                    Assert.NotEqual('2', TradeDataTests.Ok(result(new BankTransferQryRequest(user) { EntrustNo = "999999", ActionIn = 0 })).Response.BktransStatus);
                 }
+                Transfer(cash, cash.Api.QueryBankInfo, cash.Api.QuerySerialNo, cash.Api.QueryBankTransfer, cash.Api.BankSecuTransfer);
                 Transfer(secu, secu.Api.QueryBankInfo, secu.Api.QuerySerialNo, secu.Api.QueryBankTransfer, secu.Api.BankSecuTransfer);
                 Transfer(option, option.Api.BankInfoQuery, option.Api.SerialNoQuery, option.Api.BankTransferQuery, option.Api.BankSecuTransfer);
                 Transfer(futures, futures.Api.BankInfoQuery, futures.Api.SerialNoQuery, futures.Api.BankTransferQuery, futures.Api.BankSecuTransfer);
