@@ -1,7 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the margin account's queries (033's compact,
 // flow, debt, history, delivery, collateral, target-stock, indicator, quota-adjustment and online-vote
 // screens) and the compact extension, answered from the credit book: a compact for each financed buy and short sale
-// filled, paid off by the cash repayments in order; the funds' flows (T2Counter.Account.cs); and the
+// filled, paid off by the cash repayments and the sells to repay in order; the funds' flows (T2Counter.Account.cs); and the
 // account's credit lists, compact rules and meetings, its "collateral.", "target.", "compact_rule." and
 // "meeting." lines of the data file. Each is read and answered under the names its API uses.
 using System;
@@ -16,7 +16,7 @@ namespace T2Sdk
     {
         public T2Deal Deal;
         public char Type;
-        /// <summary>What of a financed buy's debt the cash repayments paid off.</summary>
+        /// <summary>What of a financed buy's debt the repayments paid off.</summary>
         public double Repaid;
         /// <summary>The last day of its term, and how often it was extended.</summary>
         public int EndDate, Extensions;
@@ -28,7 +28,7 @@ namespace T2Sdk
         public char Status => Owed <= 0.005 ? '3' : Repaid > 0 ? '1' : '0';
     }
 
-    /// <summary>A change of a compact's debt: its opening, or a cash repayment's part of it.</summary>
+    /// <summary>A change of a compact's debt: its opening, or a repayment's part of it.</summary>
     public sealed class T2DebtChange
     {
         public T2Compact Compact;
@@ -72,8 +72,9 @@ namespace T2Sdk
             int.Parse(DateTime.ParseExact(date.ToString(CultureInfo.InvariantCulture), "yyyyMMdd", CultureInfo.InvariantCulture).AddDays(days).ToString("yyyyMMdd"), CultureInfo.InvariantCulture);
 
         /// <summary>
-        /// The account's compacts, in the order they were dealt, with the cash repayments (its "repay" flows) paid to the
-        /// open financed buys in that order; each part paid is a change of its debt, after the compact's opening.
+        /// The account's compacts, in the order they were dealt, with the cash repayments (its "repay" flows) and the sells
+        /// to repay (credit type '6') paid to the open financed buys in that order, oldest first; each part paid is a change
+        /// of its debt, after the compact's opening.
         /// </summary>
         private List<T2Compact> Compacts(T2Account account, List<T2DebtChange> changes = null)
         {
@@ -84,9 +85,12 @@ namespace T2Sdk
                     return new T2Compact { Deal = d, Type = d.Order.Flag == '6' ? '0' : '1', EndDate = AddDays(d.Order.Date, Rule(account, 103, 180) + extended.Days), Extensions = extended.Times };
                 }).ToList();
             changes?.AddRange(compacts.Select(c => new T2DebtChange { Compact = c, No = c.Deal.SerialNo, Date = c.Deal.Order.Date, Time = c.Deal.Time, Name = c.Type == '0' ? "融资开仓" : "融券开仓", Amount = c.Balance, Owed = c.Balance }));
-            foreach (var repay in Flows(account).Where(f => f.Kind == "repay"))
+            var repays = Flows(account).Where(f => f.Kind == "repay").Select(f => (f.No, f.Date, f.Time, f.Name, Paid: -f.Amount))
+                .Concat(account.Deals.Where(d => d.Order.Business == "credit" && d.Order.Flag == '6' && d.Order.Bs == '2').Select(d => (No: d.SerialNo, d.Order.Date, d.Time, Name: "卖券还款", Paid: d.Amount * d.Price)))
+                .OrderBy(p => p.Date).ThenBy(p => p.Time);
+            foreach (var repay in repays)
             {
-                double left = -repay.Amount;
+                double left = repay.Paid;
                 foreach (var compact in compacts.Where(c => c.Type == '0' && c.Owed > 0.005 && c.Deal.Order.Date * 1000000L + c.Deal.Time <= repay.Date * 1000000L + repay.Time))
                 {
                     if (left <= 0) break;

@@ -411,11 +411,13 @@ namespace T2Sdk
             holding.Amount += signed;
             // A futures open ('1', a basket's 'O') takes its margin from the funds and a close gives it back, not the contract's value.
             account.Balance -= order.Business == "futures" ? (order.Flag == '1' || order.Flag == 'O' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
-            // A financing buy ('6') pays with borrowed money: the debt grows instead of the funds falling.
+            // A financing buy ('6') pays with borrowed money: the debt grows instead of the funds falling. A sell to repay
+            // ('6') pays the debt, up to what is owed, instead of the funds growing (its compacts: T2Counter.MarginQueries.cs).
             if (order.Business == "credit" && order.Flag == '6')
             {
-                account.Debt += signed * price;
-                account.Balance += signed * price;
+                double debt = Math.Max(signed * price, -account.Debt);
+                account.Debt += debt;
+                account.Balance += debt;
             }
             PushReturns(account, order, deal);
         }
