@@ -51,11 +51,12 @@ namespace T2Sdk
             // under other names: the cancelled order's number comes back.
             functions[362201] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032), "android_mac_address")), r.Int(F(346), "por_entrust_no")).No } } };
             // MarginEntrust (its fields under the lookup's names) and MarginEntrustAsync (the split
-            // orders', under plain names): a credit order of its credit type; the cancels of both.
+            // orders', under plain names): a credit order of its credit type and cash group; the cancels of both.
             functions[362300] = r =>
             {
                 var order = Entrust(Account(r.Str(F(1032), "fund_account")), r.Str(F(1002), "exchange_type"), r.Str(F(1712), "stock_code"), r.Char(F(394), "entrust_bs"),
-                    r.Int(F(456), "entrust_amount"), r.Number(F(488), "entrust_price"), r.Str(F(1328), "entrust_prop"), "credit", r.Char(F(1176), "entrust_type"));
+                    r.Int(F(456), "entrust_amount"), r.Number(F(488), "entrust_price"), r.Str(F(1328), "entrust_prop"), "credit", r.Char(F(1176), "entrust_type"),
+                    o => o.CashGroup = r.Char(F(4346), "cash_group_prop"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             functions[362301] = r => new[] { new T2Row { { "entrust_no", Withdraw(Account(r.Str(F(1032), "fund_account")), r.Int(F(346), "entrust_no")).No } } };
@@ -65,16 +66,16 @@ namespace T2Sdk
             functions[362828] = functions[335510];
             functions[362303] = functions[335511];
             // QueryMarginEntrust and QueryMarginDeal (the credit trade data with PTrade on): the
-            // orders and deals, paged while spage_flag is '1', read under YjTradeApiWord's names
-            // (the deal query also sends its fields under them).
+            // orders (of the cash group asked, all when none is) and deals, paged while spage_flag is '1',
+            // read under YjTradeApiWord's names (the deal query also sends its fields under them).
             functions[362821] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("stock_code"), o.Code) && Match(r.Str("locate_entrust_no"), o.No.ToString())
-                && Match(r.Str("entrust_bs"), o.Bs.ToString()) && Match(r.Str("exchange_type"), o.ExchangeType)), r, "position_str", "request_num", (o, position) => new T2Row
+                && Match(r.Str("entrust_bs"), o.Bs.ToString()) && Match(r.Str("exchange_type"), o.ExchangeType) && Match(r.Str("cash_group_prop"), o.CashGroup.ToString())), r, "position_str", "request_num", (o, position) => new T2Row
             {
                 { "init_date", o.Date }, { "sreport_no", o.No.ToString() }, { "sexchange_type", o.ExchangeType }, { "sfund_account", r.Str("fund_account") },
                 { "sholder_account", StockAccount(r.Str("fund_account"), o) }, { "sstock_code", o.Code }, { "sstock_name", o.Name }, { "sbuy_sell", o.Bs },
                 { "entrust_price", o.Price }, { "entrust_amount", o.Amount }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
                 { "business_balance", o.BusinessAmount * o.BusinessPrice }, { "sreport_type", o.Flag }, { "sreport_status", o.Status }, { "entrust_time", o.Time },
-                { "report_time", o.Time }, { "sentrust_date", o.Date }, { "sentrust_prop", o.Prop }, { "withdraw_amount", o.WithdrawAmount }, { "sposition_str", position }
+                { "report_time", o.Time }, { "sentrust_date", o.Date }, { "sentrust_prop", o.Prop }, { "withdraw_amount", o.WithdrawAmount }, { "scash_group_prop", o.CashGroup }, { "sposition_str", position }
             }, "spage_flag");
             functions[362822] = r => Page(Account(r.Str("sfund_account")).Deals.Where(d => Match(r.Str("sexchange_type"), d.Order.ExchangeType)), r, "sposition_str", "scursor_rec_count",
                 (d, position) => new T2Row
@@ -124,8 +125,8 @@ namespace T2Sdk
             functions[362840] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                return new[] { new T2Row { { "farval0", EnableBalance(account) }, { "current_balance", account.Balance }, { "market_value", account.MarketValue(this) }, { "money_type", "0" }, { "33001", "0" } } }
-                    .Concat(Currencies(account).Select(c => new T2Row { { "farval0", c.Balance }, { "current_balance", c.Balance }, { "market_value", 0d }, { "money_type", c.MoneyType }, { "33001", "0" } }));
+                return new[] { new T2Row { { "farval0", EnableBalance(account) }, { "fetch_balance", EnableBalance(account) }, { "current_balance", account.Balance }, { "market_value", account.MarketValue(this) }, { "money_type", "0" }, { "33001", "0" } } }
+                    .Concat(Currencies(account).Select(c => new T2Row { { "farval0", c.Balance }, { "fetch_balance", c.Balance }, { "current_balance", c.Balance }, { "market_value", 0d }, { "money_type", c.MoneyType }, { "33001", "0" } }));
             };
             // InputConfirm (the order panels' confirm of a code with PTrade on): a stock of the data
             // file, its limits a tenth either side of its last price, and what of it the account may sell.
@@ -409,12 +410,12 @@ namespace T2Sdk
         /// <summary>A field that senders name by the lookup's name of its number or by the number itself.</summary>
         private static string Field(T2Request request, int n) => request.Str(F(n), n.ToString());
 
-        /// <summary>A row of PTradeApi's order and deal queries: an order with what of it has been dealt.</summary>
+        /// <summary>A row of PTradeApi's order and deal queries: an order with what of it has been dealt and withdrawn.</summary>
         private T2Row PTradeRow(string fundAccount, T2Order order, double price, long amount, int time, string businessId, string position) => new T2Row
         {
             { "init_date", order.Date }, { "entrust_no", order.No.ToString() }, { "fund_account", fundAccount }, { "exchange_type", order.ExchangeType },
             { "stk_account", StockAccount(fundAccount, order) }, { "stock_name", order.Name }, { "stock_code", order.Code }, { "entrust_bs", order.Bs },
-            { "entrust_prop", order.Prop }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
+            { "entrust_prop", order.Prop }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "withdraw_amount", order.WithdrawAmount }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
             { "real_type", '0' }, { "real_status", '0' }, { "business_time", time }, { "position_str", position }, { "entrust_type", '0' }, { "account_code", "" }, { "entrust_reference", "" }
         };
     }
