@@ -126,8 +126,9 @@ namespace T2Sdk
             AddSecuprtFunctions();
         }
 
-        /// <summary>The issues of the data file: the third board's, or the others of a sub stock type (all when none is asked).</summary>
-        private IEnumerable<T2Issue> Issues(bool thirdBoard, string subStockType) => issues.Where(i => i.ThirdBoard == thirdBoard && Match(subStockType, i.SubStockType));
+        /// <summary>The issues of the data file: the third board's, or the others of a sub stock type (all when none is asked;
+        /// "bond", as 033's new-bond list and tab ask, the new bonds "B", as 074's).</summary>
+        private IEnumerable<T2Issue> Issues(bool thirdBoard, string subStockType) => issues.Where(i => i.ThirdBoard == thirdBoard && Match(subStockType == "bond" ? "B" : subStockType, i.SubStockType));
 
         private T2Issue IssueOf(string code) => issues.FirstOrDefault(i => i.Code.Code == code);
 

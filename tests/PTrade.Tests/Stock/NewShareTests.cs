@@ -41,19 +41,32 @@ namespace PTrade.Tests.Stock
             Assert.False(lucky.HasError, lucky.ErrorInfo);
         }
 
-        // The subscription screen's new-bond list (InitNewBondInfos, sub type B) and the lucky-number screen's
-        // name lookup of a row (NewShareGetQueryViewModel.GetStockInfo), on the shipped settings and with PTrade on.
+        // The new-bond lists, on the shipped settings and with PTrade on: the subscription screen's
+        // (InitNewBondInfos, and NewSharePopupViewModel's, sub type B) and the margin new-share screen's list and tab
+        // (MarginNewShareGetViewModel.LoadNewBonds, MarginNewSharekzzQueryViewModel, sub type "bond").
+        [Theory]
+        [InlineData(false, "B")]
+        [InlineData(true, "B")]
+        [InlineData(false, "bond")]
+        [InlineData(true, "bond")]
+        public void TheNewBondListNamesTheBonds(bool ptrade, string subStockType)
+        {
+            var secu = ptrade ? Login.LoginTests.LogInOnPTrade() : Login.LoginTests.LogIn();
+            var bonds = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(secu).QueryNewBond(new NewStockQryRequest(secu) { SubStockType = subStockType })));
+
+            Assert.Equal(new[] { "754001" }, bonds.Result.Select(b => b.StockCode));
+        }
+
+        // The lucky-number screen's name lookup of a row (NewShareGetQueryViewModel.GetStockInfo), on the
+        // shipped settings and with PTrade on.
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void TheNewBondListNamesTheBondsAndTheLuckyListsLookupNamesTheIssue(bool ptrade)
+        public void TheLuckyListsLookupNamesTheIssue(bool ptrade)
         {
             var secu = ptrade ? Login.LoginTests.LogInOnPTrade() : Login.LoginTests.LogIn();
-            var company = CompanyService.Instance.GetCompany(secu);
-            var bonds = TradeDataTests.Run(() => TradeDataTests.Answer(company.QueryNewBond(new NewStockQryRequest(secu) { SubStockType = "B" })));
-            var name = TradeDataTests.Run(() => TradeDataTests.Answer(company.GetStockInfo(new InputConfirmRequest(secu) { EntrustProp = "0", StockCode = "732001", ExchangeType = "1" })));
+            var name = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(secu).GetStockInfo(new InputConfirmRequest(secu) { EntrustProp = "0", StockCode = "732001", ExchangeType = "1" })));
 
-            Assert.Equal(new[] { "754001" }, bonds.Result.Select(b => b.StockCode));
             Assert.False(name.HasError, name.ErrorInfo);
             Assert.Equal("沪新股示例", name.Response.StockName);
         }
