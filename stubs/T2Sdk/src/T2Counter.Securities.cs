@@ -9,6 +9,9 @@ namespace T2Sdk
 {
     public sealed partial class T2Counter
     {
+        /// <summary>The agreements each account signed, by fund account and file code.</summary>
+        private readonly HashSet<string> signedAgreements = new HashSet<string>();
+
         private void AddSecuritiesFunctions()
         {
             // UFTApi.Login (LoginHelper.SecuLogin and CreditLogin) and FutuUFTApi.Login (FutuLogin):
@@ -34,9 +37,28 @@ namespace T2Sdk
                 return new T2Row[0];
             };
             functions[362101] = functions[331131];
-            // PTradeApi.QueryAgreementInfo (which UFTApi hands it to: the logins' agreement check):
-            // the counter keeps no agreement for an account to sign, so none is listed.
-            functions[362601] = r => NoneOf(r.Str("fundAccount"));
+            // PTradeApi.QueryAgreementInfo (which UFTApi hands it to: the logins' agreement check, the OTC
+            // account opening's): the account's agreements (its "agreement.<file code> = title, version, text"
+            // lines) that it has not signed. SignAgreementInfo (362602, after the agreement dialog's OK) signs
+            // those it lists, packed under hk_electronic_doc (their file code first) or, in XC mode, onlined.
+            functions[362601] = r =>
+            {
+                var account = Account(r.Str("fundAccount"));
+                return account.LinesOf("agreement").Where(a => !signedAgreements.Contains(account.FundAccount + "|" + a.Key)).Select(a =>
+                {
+                    var parts = a.Value.Split(new[] { ',' }, 3).Select(p => p.Trim()).ToArray();
+                    return new T2Row
+                    {
+                        { "chr_file_code", a.Key }, { "chr_file_title", parts[0] }, { "n_doc_version", parts[1] }, { "chr_file_body", parts[2] }, { "entrust_date", Today }, { "entrust_time", Now }
+                    };
+                });
+            };
+            functions[362602] = r =>
+            {
+                var account = Account(r.Str("fundAccount"));
+                foreach (var agreement in r.Rows("hk_electronic_doc").Concat(r.Rows("onlined"))) signedAgreements.Add(account.FundAccount + "|" + agreement.Str("", "chr_file_code"));
+                return new T2Row[0];
+            };
             // UFTApi.StockAccountQry (the trade data's holder accounts).
             functions[331300] = r => Account(r.Str(F(1032))).StockAccounts.Where(a => Match(r.Str(F(1002)), a.Key))
                 .Select(a => new T2Row { { F(1002), a.Key }, { F(4210), a.Value } });

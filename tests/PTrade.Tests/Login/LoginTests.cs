@@ -243,6 +243,35 @@ namespace PTrade.Tests.Login
             return LogIn("10004", () => LoginHelper.FutuLogin("10004", "111111"), () => PTradeCore.CoreGlobal.Global.FutuUser);
         }
 
+        // The account panel's one-key login (051 MultiAccountManageViewModel.LoginAccount, no agreement dialog of the
+        // login's own) gets the agreements each account has to sign from its login, and signs them after the
+        // agreement dialog's OK as the panel does: the data file's 10006 has one, which its next login no longer lists.
+        [Fact]
+        public void TheOneKeyLoginListsAnAccountsAgreementUntilItIsSigned()
+        {
+            var secu = LogIn();
+            var (first, again) = Infrastructure.TradeDataTests.Run(() => Unlisted(MultiAccountService.Instance.MultiSecuUsers, () =>
+            {
+                Reply<LoginResponse> OneKeyLogin()
+                {
+                    PTradeCore.CoreGlobal.Global.SecuUser = secu;
+                    var reply = (Reply<LoginResponse>)Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10006", "111111", string.Empty, secu.SysnodeId, true, false));
+                    Assert.False(reply.HasError, reply.ErrorInfo);
+                    return reply;
+                }
+                var agreements = OneKeyLogin().Response.AgreementInfos;
+                Infrastructure.TradeDataTests.Ok(secu.Api.SignAgreementInfo(new AgreementInfoSignRequest(MultiAccountService.GetUser(UserType.Secu, "10006"))
+                {
+                    TerminalVersion = AppEnvironment.AppVersion, AgreementInfos = agreements
+                }));
+                return (agreements, OneKeyLogin().Response.AgreementInfos);
+            }));
+
+            var agreement = Assert.Single(first);
+            Assert.Equal(("1001", "港股通投资者协议", 1), (agreement.FileNum, agreement.FileName, agreement.FileVersion));
+            Assert.Empty(again);
+        }
+
         [Fact]
         public void TheCreditOptionAndFuturesLoginsLogTheClientsOtherAccountsIn()
         {
