@@ -66,16 +66,15 @@ namespace T2Sdk
 
         /// <summary>
         /// A transfer between an account's funds and one of its banks: into the account ('1') no more than the bank's
-        /// balance when the bank is one it links, out of it no more than its enable balance; none of no amount.
+        /// balance, out of it no more than its enable balance; none of no amount, nor with a bank the account does not link.
         /// </summary>
         private T2Flow BankTransfer(T2Account account, string bankNo, double amount, char direction)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer amount must be positive.");
-            bool linked = Banks(account).Any(b => b.No == bankNo);
-            double bankBalance = linked ? Bank(account, bankNo).Balance : 0;
-            if (direction == '1' && linked && amount > bankBalance) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer is more than the bank's balance.");
+            double bankBalance = Bank(account, bankNo).Balance;
+            if (direction == '1' && amount > bankBalance) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer is more than the bank's balance.");
             if (direction != '1' && amount > EnableBalance(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The transfer is more than the funds.");
-            if (linked) bankBalances[account.FundAccount + "|" + bankNo] = bankBalance + (direction == '1' ? -amount : amount);
+            bankBalances[account.FundAccount + "|" + bankNo] = bankBalance + (direction == '1' ? -amount : amount);
             return Flow(account, "bank", direction == '1' ? "银行转证券" : "证券转银行", direction == '1' ? amount : -amount, bankNo);
         }
 

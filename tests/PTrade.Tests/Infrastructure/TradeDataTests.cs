@@ -97,12 +97,12 @@ namespace PTrade.Tests.Infrastructure
             }
         }
 
-        /// <summary>Funds an account as 072's transfer screen does (a bank-to-securities transfer through UFTApi).</summary>
-        internal static void Fund(string fundAccount, double amount) => Run(() =>
+        /// <summary>Puts funds in an account of the stand-in's book (a test's own account links no bank to transfer them from).</summary>
+        internal static void Fund(string fundAccount, double amount)
         {
-            var user = new SecuUser { FundAccount = fundAccount, NodeType = NodeType.UF20, Api = new UFTApi() };
-            return Ok(user.Api.BankSecuTransfer(new BankSecuTransferRequest(user) { OccurBalance = amount, TransferDirection = Constant.DICT_BANK_SECU }));
-        });
+            var counter = Connect().Counter;
+            lock (counter) counter.Account(fundAccount).Balance += amount;
+        }
 
         [Fact]
         public void ABatchOfOrdersIsCountedFromTheEntrustAnswers()

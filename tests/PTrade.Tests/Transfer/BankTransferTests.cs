@@ -20,11 +20,12 @@ namespace PTrade.Tests.Transfer
         [Fact]
         public void AGrantedAccountsTransferReachesTheCounterThroughItsOwnApi()
         {
-            var reply = TradeDataTests.Run(() =>
+            // The data file's account 10001, which links the bank B01, beside the accounts listed (Login.LoginTests.Unlisted).
+            var reply = TradeDataTests.Run(() => Login.LoginTests.Unlisted(MultiAccountService.Instance.MultiSecuUsers, () =>
             {
                 var global = CoreGlobal.Global;
                 var item = global.MenuConfig[BankTransferNamesName.CommonXML_MoneyType].Items.First(i => i.GetAttribute("FundAccount") == "Deposit_Transfer");
-                var user = new SecuUser { FundAccount = "100072", NodeType = NodeType.UF20, Api = new UFTApi() };
+                var user = new SecuUser { FundAccount = "10001", NodeType = NodeType.UF20, Api = new UFTApi() };
                 var before = global.SecuUser;
                 global.SecuUser = user;
                 try
@@ -37,7 +38,7 @@ namespace PTrade.Tests.Transfer
                 }
                 MultiAccountService.AddUser(UserType.Secu, user);
 
-                var chosen = (SecuUser)MultiAccountService.GetUser(UserType.Secu, "100072");
+                var chosen = (SecuUser)MultiAccountService.GetUser(UserType.Secu, "10001");
                 var request = new BankSecuTransferRequest(chosen)
                 {
                     BankPassword = "bank",
@@ -49,7 +50,7 @@ namespace PTrade.Tests.Transfer
                     TransferDirection = Constant.DICT_BANK_SECU,
                 };
                 return TradeDataTests.Answer(chosen.Api.BankSecuTransfer(request));
-            });
+            }));
 
             Assert.False(reply.HasError, reply.ErrorInfo);
         }
@@ -76,7 +77,8 @@ namespace PTrade.Tests.Transfer
         // The same screen under the APIs beside UFTApi's cash one: the PTrade securities account's (PTradeApi), the
         // option account's (OptionPTradeApi) and the futures account's (FutuUFTApi). Each lists its bank of the data
         // file, takes a transfer from it, and the balance query (LoadBalance: a serial number, then the transfer
-        // result under it, which the screen reads as its Response) shows the bank's balance less the transfer.
+        // result under it, which the screen reads as its Response) shows the bank's balance less the transfer; a
+        // transfer with a bank the account does not link is refused.
         [Fact]
         public void EachAccountsTransferFromItsBankLeavesTheBankLess()
         {
@@ -94,11 +96,13 @@ namespace PTrade.Tests.Transfer
                         EntrustNo = TradeDataTests.Ok(serialNo(new SerialNoQryRequest(user) { BankNo = bank.BankNo, MoneyType = bank.MoneyType })).Response.SerialNo.ToString(), ActionIn = 0
                     })).Response.OccurBalance;
                     var before = Balance();
-                    TradeDataTests.Ok(transfer(new BankSecuTransferRequest(user)
+                    BankSecuTransferRequest From(string bankNo) => new BankSecuTransferRequest(user)
                     {
-                        BankPassword = "bank", FundPassword = "fund", MoneyType = bank.MoneyType, BankNo = bank.BankNo, OccurBalance = 100, TransferDirection = Constant.DICT_BANK_SECU
-                    }));
+                        BankPassword = "bank", FundPassword = "fund", MoneyType = bank.MoneyType, BankNo = bankNo, OccurBalance = 100, TransferDirection = Constant.DICT_BANK_SECU
+                    };
+                    TradeDataTests.Ok(transfer(From(bank.BankNo)));
                     Assert.Equal(before - 100, Balance());
+                    Assert.Contains("links no bank B09", TradeDataTests.Answer(transfer(From("B09"))).ErrorInfo);
                 }
                 Transfer(secu, secu.Api.QueryBankInfo, secu.Api.QuerySerialNo, secu.Api.QueryBankTransfer, secu.Api.BankSecuTransfer);
                 Transfer(option, option.Api.BankInfoQuery, option.Api.SerialNoQuery, option.Api.BankTransferQuery, option.Api.BankSecuTransfer);
