@@ -8,7 +8,7 @@ namespace Bribebex.TradeApi
     {
         /// <summary>
         /// Sends a bank-to-securities transfer request as function 362807, with the bank, amount and
-        /// direction under the names of the option API's transfer (362904), and returns the reply
+        /// direction under PTradeApi's own names (T2PF, as its 362904 sends them), and returns the reply
         /// without reading any result fields. Errors raised during the call are recorded on the
         /// reply with SetError instead of being thrown, so callers must check the reply rather than
         /// catch exceptions.
@@ -42,12 +42,12 @@ namespace Bribebex.TradeApi
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(9230), T2PackerFieldType.TYPE_STRING, 16000000, 4);
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8936), T2PackerFieldType.TYPE_STRING, 16000000, 4);
                     packer.AddField(FieldNameTable.FieldNames.yqHGJ2SXdjj(8958), T2PackerFieldType.TYPE_STRING, 16000000, 4);
-                    packer.AddField("bank_password", T2PackerFieldType.TYPE_STRING, 16000000, 4);
-                    packer.AddField("fund_password", T2PackerFieldType.TYPE_STRING, 16000000, 4);
-                    packer.AddField("money_type", T2PackerFieldType.TYPE_STRING, 16000000, 4);
-                    packer.AddField("bank_no", T2PackerFieldType.TYPE_STRING, 16000000, 4);
-                    packer.AddField("occur_balance", T2PackerFieldType.TYPE_STRING, 16000000, 4);
-                    packer.AddField("transfer_direction", T2PackerFieldType.TYPE_CHAR, 16000000, 4);
+                    packer.AddField(T2PF.BANK_PASSWD, T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField(T2PF.FUND_PASSWD, T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField(T2PF.MONEY_TYPE, T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField(T2PF.BANK_NO, T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField(T2PF.OCC_BALANCE, T2PackerFieldType.TYPE_STRING, 16000000, 4);
+                    packer.AddField(T2PF.TRANSFER_DIRECTION, T2PackerFieldType.TYPE_CHAR, 16000000, 4);
 
                     // RequestPacker is called after all fields are declared and before any value
                     // is written. Keep it in this position so the values stay aligned with the

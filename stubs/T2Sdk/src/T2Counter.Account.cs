@@ -116,12 +116,12 @@ namespace T2Sdk
             };
             functions[332253] = serialNo;
             Shared(362902, r => r.Str("passwd", "f_date0", "currency_type", "bank_no") != "", serialNo);
-            // PTradeApi.BankSecuTransfer (362807) and OptionPTradeApi's (362904), BankTransferTradeViewModel's transfer:
-            // into the account from a bank ('1') or out of it, listed among its flows (UFTApi's and FutuUFTApi's 332200
-            // in T2Counter.Securities.cs).
+            // PTradeApi.BankSecuTransfer (362807, the amount under occ_balance) and OptionPTradeApi's (362904, under
+            // occur_balance), BankTransferTradeViewModel's transfer: into the account from a bank ('1') or out of it,
+            // listed among its flows (UFTApi's and FutuUFTApi's 332200 in T2Counter.Securities.cs).
             functions[362807] = functions[362904] = r => new[] { new T2Row
             {
-                { "entrust_no", BankTransfer(Account(r.Str("fund_account", F(1032))), r.Str("bank_no"), r.Number("occur_balance"), r.Char("transfer_direction")).No.ToString() }
+                { "entrust_no", BankTransfer(Account(r.Str("fund_account", F(1032))), r.Str("bank_no"), r.Number("occ_balance", "occur_balance"), r.Char("transfer_direction")).No.ToString() }
             } };
             // PTradeApi.OneKeyTransfer (362905, beside its history capital flow), which UFTApi hands it to: a
             // transfer with a bank the account links ('1' from the bank, '2' to it).
