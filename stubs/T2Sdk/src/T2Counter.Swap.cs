@@ -41,6 +41,10 @@ namespace T2Sdk
         private static IEnumerable<(string Id, string Parent)> SubContracts(T2Account account) =>
             account.LinesOf("contract").Select(l => (l.Key, l.Value.Trim()));
 
+        /// <summary>The account's return swap contracts: its own (its fund account), those held under another and those its orders named.</summary>
+        private IEnumerable<string> SwapContracts(T2Account account) =>
+            new[] { account.FundAccount }.Concat(SubContracts(account).Select(c => c.Id)).Concat(account.Orders.Where(swapOrders.ContainsKey).Select(o => swapOrders[o])).Distinct();
+
         /// <summary>Enters a return swap order in the book under its contract, known before its returns are pushed.</summary>
         private T2Order SwapEntrust(T2Account account, string contract, string exchangeType, string code, long side, long amount, double price, string type) =>
             Entrust(account, exchangeType, code, side == 1 ? '1' : '2', amount, price, type, "swap", booked: order => swapOrders[order] = contract == "" ? account.FundAccount : contract);
@@ -181,7 +185,7 @@ namespace T2Sdk
             functions[363010] = r =>
             {
                 var account = SwapAccount(r.Str("user_token"));
-                return new[] { account.FundAccount }.Concat(SubContracts(account).Select(c => c.Id)).Concat(account.Orders.Where(swapOrders.ContainsKey).Select(o => swapOrders[o])).Distinct().Select(c => new T2Row
+                return SwapContracts(account).Select(c => new T2Row
                 {
                     { "contract_id", c }, { "enable_balance", account.Balance }, { "fund_account", account.FundAccount }, { "client_id", account.ClientId },
                     { "client_name", account.ClientName }, { "cross_flag", '1' }
@@ -292,14 +296,15 @@ namespace T2Sdk
             };
             // SwapApi.SwapOptiPrePayQry (the return swap screen's margin tab, the file export): the token comes
             // under version and the contract under operator_no, as the API packs them; the contract's prepaid
-            // balance on the value date is the account's funds, which its contracts share (363014).
+            // balance on the value date is the account's funds, which its contracts share (363014); a contract the
+            // account does not have has none.
             functions[363022] = r =>
             {
                 var account = SwapAccount(r.Str("version"));
-                return new[] { new T2Row
+                return SwapContracts(account).Where(c => c == r.Str("operator_no")).Select(c => new T2Row
                 {
                     { "client_id", account.ClientId }, { "client_name", account.ClientName }, { "prepay_balance", account.Balance }, { "value_date", r.Int("value_date") }
-                } };
+                });
             };
         }
     }
