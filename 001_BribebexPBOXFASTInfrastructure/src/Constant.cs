@@ -1240,8 +1240,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string CurFinanceStrategyKey = "量化-条件选股设置策略配置";
 		// The stopped status of a quant trade's stop reply (a compare-only token: no file gives it, so a stop never counts as done).
 		public const string QuantizationWtStatusStop = "{Constant:QuantizationWtStatusStop}";
-		// The margin-buy entrust property that 074's reverse-repo tabs filter rows by (a compare-only token: no file gives it).
-		public const string ENTRUSTPROP_RZMR = "{Constant:ENTRUSTPROP_RZMR}";
+		// The entrust property that 074's reverse-repo tabs filter rows by: the one its reverse-repo panel sends (ReverseRepoEntrustPanelViewModel.InitialValues).
+		public const string ENTRUSTPROP_RZMR = "100";
 		// Key of the reverse-repo screen's shortcut in the program's own shortcut settings (own name).
 		public const string SHORTCUT_SHUJXJYCX_CHOICE = "SHORTCUT_SHUJXJYCX_CHOICE";
 		// The query group that 074's reverse-repo screen shows: 074's QueryGroupPanelViewModel, the one IQueryGroupPanel export.

@@ -191,8 +191,9 @@ namespace T2Sdk
 
         private string StockAccount(string fundAccount, T2Order order) => Account(fundAccount).StockAccounts.TryGetValue(order.ExchangeType, out var holder) ? holder : "";
 
-        /// <summary>The funds less what the reported buys hold back.</summary>
-        private static double EnableBalance(T2Account account) => account.Balance - account.Orders.Where(o => o.Status == '2' && o.Bs == '1').Sum(o => o.Amount * o.Price);
+        /// <summary>The funds less what the reported buys and reverse repos hold back.</summary>
+        private double EnableBalance(T2Account account) => account.Balance - account.Orders.Where(o => o.Status == '2' && (o.Bs == '1' || o.Business == ReverseRepo))
+            .Sum(o => o.Amount * (o.Business == ReverseRepo ? Code(o.Code).Unit : o.Price));
 
         /// <summary>The shares, in whole lots, that the money buys at a price; none at no price.</summary>
         private static long Lots(double money, double price, long lot = 100) => price > 0 ? Math.Max(0, (long)(money / price / lot) * lot) : 0;
@@ -208,6 +209,6 @@ namespace T2Sdk
         private static long Sellable(T2Account account, string code) => account.Holdings.TryGetValue(code, out var held) ? EnableAmount(account, held) : 0;
 
         /// <summary>Whether buys (each of a code, an amount of lots and a price) cost more than the enable balance, a lot being the code's units.</summary>
-        private static bool OverBalance(T2Account account, IEnumerable<(T2Code Code, long Amount, double Price)> buys) => buys.Sum(b => b.Amount * b.Price * b.Code.Unit) > EnableBalance(account);
+        private bool OverBalance(T2Account account, IEnumerable<(T2Code Code, long Amount, double Price)> buys) => buys.Sum(b => b.Amount * b.Price * b.Code.Unit) > EnableBalance(account);
     }
 }

@@ -161,6 +161,8 @@ namespace T2Sdk
         public const int ErrorNoOrder = 1006;
         public const int ErrorNoAccount = 1007;
         public const int ErrorNoCode = 1008;
+        /// <summary>The entrust property of a reverse repo, and the business its orders are booked under.</summary>
+        private const string ReverseRepoProp = "100", ReverseRepo = "reverse repo";
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
         private static readonly string[] CodeSections = { "codes", "options", "futures", "otc" };
@@ -363,16 +365,20 @@ namespace T2Sdk
         /// the funds change; any other stays reported. A code the data file does not list is refused,
         /// as the code lookup refuses it; a stock order (a cash one, or a credit one of type '0') that
         /// sells more than the holding's enable amount or buys more than the enable balance is too.
-        /// What the caller keeps of a booked order (booked) is kept before its first push.
+        /// A reverse repo (a stock order's sell of entrust property "100", as the reverse-repo panel sends it)
+        /// lends cash: it holds no shares, and its amount, each unit worth the code's units of a lot, is taken
+        /// from the funds as a buy's cost is. What the caller keeps of a booked order (booked) is kept before its first push.
         /// </summary>
         public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0', Action<T2Order> booked = null)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var known = Listed(code, exchangeType, "");
+            if (business == "" && bs == '2' && prop == ReverseRepoProp) business = ReverseRepo;
             if ((business == "" || business == "credit" && flag == '0') && (bs == '2' ? amount > Sellable(account, known.Code)
-                : bs == '1' && OverBalance(account, new[] { (known, amount, price) })))
+                : bs == '1' && OverBalance(account, new[] { (known, amount, price) })) || business == ReverseRepo && OverBalance(account, new[] { (known, amount, 1d) }))
             {
-                throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
+                throw new T2Refusal(T2StandInServer.ErrorBadAmount, business == ReverseRepo ? "The reverse repo is more than the enable balance."
+                    : bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
             }
             // A futures close (any direction but an open, '1' or a basket's 'O') takes no more than the holding on the other
             // side: a sell closes the long one, a buy the short one.
@@ -400,6 +406,12 @@ namespace T2Sdk
             order.BusinessPrice = price;
             var deal = new T2Deal { SerialNo = ++lastSerialNo, Order = order, Amount = order.Amount, Price = price, Time = Now };
             account.Deals.Add(deal);
+            if (order.Business == ReverseRepo)
+            {
+                account.Balance -= order.Amount * Code(order.Code).Unit;
+                PushReturns(account, order, deal);
+                return;
+            }
             if (!account.Holdings.TryGetValue(order.Code, out var holding))
             {
                 account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
