@@ -405,11 +405,13 @@ namespace T2Sdk
         }
 
         /// <summary>An order of the bond platform: booked reported and pushed as other orders are; one of a code
-        /// the data file does not list, or of no amount, is refused.</summary>
+        /// the data file does not list, or of no amount, is refused, and so is a platform sell (not a repo's) of more
+        /// than the holding's enable amount, as a stock sell is.</summary>
         private T2Order BondEntrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, T2BondOrder bond)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var known = Listed(code, exchangeType, "");
+            if (bs == '2' && PlatformKind(bond.Kind) && amount > Sellable(account, known.Code)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The sell is more than the enable amount.");
             var order = new T2Order
             {
                 No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Price = price, Prop = prop ?? "",

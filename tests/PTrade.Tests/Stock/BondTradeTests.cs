@@ -45,6 +45,12 @@ namespace PTrade.Tests.Stock
             }));
         }
 
+        // A buy of the bond by the stock order panel (SecuUser.BatchEntrust) at its last price, which fills at once: a holding the bond panels may sell.
+        internal static void Hold(SecuUser secu, int amount) => Assert.Equal(1, TradeDataTests.Call(() => secu.BatchEntrust(new[] { new EntrustRequest(secu)
+        {
+            ExchangeType = "1", StockCode = Bond, EntrustAmount = amount, EntrustPrice = 100.00, EntrustBs = EntrustBs.Buy, EntrustProp = "0"
+        } })).Response.SuccessNum);
+
         // As the panels open: the bond order panels' settle types (BondEntrustPanel.InitSettleTypes, by
         // their filter tokens), the repo panels' order types, and the bond trade cancel screen's tabs
         // (TradeHelper.GetSettingMenuPlugin, by its menu type's token): each list the shipped files give.
@@ -143,6 +149,7 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var (trader, investor) = Side(secu);
+            Hold(secu, 300);
             var inquiry = TradeDataTests.Call(() => secu.Api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
             {
                 StockCode = Bond, EntrustAmount = 300, EntrustBs = '2', TraderId = trader.TraderId, AgencyNo = investor.AgencyNo, EntrustProp = "1",
@@ -179,6 +186,7 @@ namespace PTrade.Tests.Stock
         {
             var secu = Login.LoginTests.LogIn();
             var (trader, investor) = Side(secu);
+            Hold(secu, 400);
             var bid = TradeDataTests.Call(() => secu.Api.BondBidBookEntrust(new BondBidBookEntrustRequest(secu)
             {
                 ExchangeType = "1", StockCode = Bond, EntrustAmount = 400, TraderId = trader.TraderId, BondInvestorId = investor.BondInvestorId, AgencyNo = trader.AgencyNo,
@@ -202,6 +210,30 @@ namespace PTrade.Tests.Stock
             Assert.Equal((Bond, '2'), (Listed(secu, answer.Response.EntrustNo).StockCode, Listed(secu, answer.Response.EntrustNo).EntrustStatus));
             Assert.False(deal.HasError, deal.ErrorInfo);
             Assert.Equal(('8', quote.EntrustPrice), (Listed(secu, deal.Response.EntrustNo).EntrustStatus, Listed(secu, deal.Response.EntrustNo).BusinessPrice));
+        }
+
+        // The inquiry panel sells of what the account holds (its enable amount, which the panel reads from the
+        // code lookup): a sell within it is taken, one above what it then leaves is refused and holds nothing back.
+        [Fact]
+        public void AnInquirySellAboveWhatIsLeftOfTheHoldingIsRefused()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var (trader, investor) = Side(secu);
+            Hold(secu, 500);
+            int Enable() => TradeDataTests.Call(() => Company(secu).GetStockInfo(new InputConfirmRequest(secu) { ExchangeType = "1", StockCode = Bond, EntrustProp = "0" })).Response.EnableAmount;
+            Reply<BondInquiryEntrustResponse> Sell(int amount) => TradeDataTests.Call(() => secu.Api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
+            {
+                StockCode = Bond, EntrustAmount = amount, EntrustBs = '2', TraderId = trader.TraderId, AgencyNo = investor.AgencyNo, EntrustProp = "1",
+                BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType, ExchangeType = "XQ|XH", AnonymousFlag = '0'
+            }));
+            int held = Enable();
+
+            var within = Sell(300);
+            var above = Sell(held - 300 + 100);
+
+            Assert.False(within.HasError, within.ErrorInfo);
+            Assert.True(above.HasError);
+            Assert.Equal(held - 300, Enable());
         }
 
         // The bond trade cancel screen's real-time list (QueryBondTradeBtjViewModel) shows a click

@@ -95,6 +95,7 @@ namespace PTrade.Tests.StockBasket
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
+            Stock.BondTradeTests.Hold(secu, 300);
             var inquiry = TradeDataTests.Call(() => api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
             {
                 StockCode = "019547", EntrustAmount = 300, TraderId = "T001", BondInvestorId = "I001", AnonymousFlag = '0', SettleType = "0", EntrustBs = '2'
