@@ -174,12 +174,14 @@ namespace T2Sdk
             };
             // IntentionApi.IntentionEntrust (008's borrowing order panel): an intention to borrow or
             // lend a stock (its order side), kept reported in the account's book with its rate and
-            // term; none of no amount, nor of a code the channel does not lend (T2Counter.BorrowSecu.cs).
+            // term; none of no amount, nor of a code the channel does not lend (T2Counter.BorrowSecu.cs),
+            // nor a lend above what the code summary gives the account to lend.
             // One at a standard term and rate of its code deals at once with the channel.
             functions[363100] = r =>
             {
                 var account = Account(r.Str("fund_account"));
                 if (!intentionRates.ContainsKey(r.Str("code"))) throw new T2Refusal(ErrorNoCode, $"The channel lends no {r.Str("code")}.");
+                if (r.Int("order_side") == 2 && r.Int("entrust_amount") > IntentionEnable(account, r.Str("code")).Lend) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The lend is more than the account's lend enable amount.");
                 var order = Reported(account, r.Str("code"), (char)('0' + r.Int("order_side")), r.Int("entrust_amount"), r.Str("trade_type"), "intention");
                 intentions[order.No] = (r.Int("entrust_term"), r.Number("entrust_rate"));
                 if (intentionRates[order.Code].Contains(intentions[order.No])) IntentionDeal(account, order, r.Str("stock_account"));
