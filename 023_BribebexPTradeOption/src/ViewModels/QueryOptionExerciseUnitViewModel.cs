@@ -52,10 +52,10 @@ namespace Bribebex.PTrade.Option.ViewModels
                     EntrustOC = 'X',
                     EntrustProp = Default.OPTION_ENTRUST_PROP,
                     EnAmountType = '1'
-                }) as Reply<OptionQryEnAmountResponse>;
+                });
                 // A right whose amount the counter does not answer is left out.
-                if (enable != null && !enable.HasError)
-                    units.Add(new OptionExerciseUnit { Position = position, EnableAmount = enable.Response.EnableAmount });
+                if (!enable.HasError)
+                    units.Add(new OptionExerciseUnit { Position = position, EnableAmount = (enable as Reply<OptionQryEnAmountResponse>).Response.EnableAmount });
             }
             ExerciseUnits = new ObservableCollection<OptionExerciseUnit>(units);
         }

@@ -62,14 +62,15 @@ namespace T2Sdk
             };
             functions[362401] = functions[338012];
             // OptionApi.QueryEnAmount (the UFT option order panel's max amount): a buy as many lots
-            // as the funds pay for at the price, a sell what the account holds.
+            // as the funds pay for at the price, a sell what the account holds, an exercise ('X') what
+            // of the right is left to exercise.
             // OptionPTradeApi.QueryEnAmount (362848, the option order panel's enable amount through
             // OptionApiService) the same, the account named by its fund account.
             functions[338010] = r =>
             {
                 var account = Account(r.Str("fund_account"), r.Str("option_account"));
                 double lot = r.Number("entrust_price") * Code(r.Str("option_code")).Unit;
-                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0)
+                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0) : r.Char("entrust_oc") == 'X' ? Exercisable(account, r.Str("option_code"))
                     : account.Holdings.TryGetValue(r.Str("option_code"), out var holding) ? System.Math.Abs(holding.Amount) : 0;
                 return new[] { new T2Row { { "enable_amount", enable }, { "max_entrust_amount", enable } } };
             };
@@ -215,11 +216,15 @@ namespace T2Sdk
         }
 
         /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept in the account,
-        /// never filled; an exercise of no positive amount is refused. Read under the names of the UST
+        /// never filled; an exercise of no positive amount, or of more than is left to exercise of the right, is refused. Read under the names of the UST
         /// requests or of OptionEntrust.</summary>
         private T2Order Keep(T2Account account, T2Request r, string business)
         {
             if (business == "exercise" && r.Int("entrust_amount", "entrustAmount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise amount must be positive.");
+            if (business == "exercise" && r.Int("entrust_amount", "entrustAmount") > Exercisable(account, r.Str("stock_code", "optionCode")))
+            {
+                throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise is more than is left to exercise of the right.");
+            }
             var order = new T2Order
             {
                 No = NextNo(), Code = r.Str("stock_code", "optionCode"), ExchangeType = r.Str("exchange_type", "exchangeType"), Name = Code(r.Str("stock_code", "optionCode")).Name,
@@ -229,6 +234,10 @@ namespace T2Sdk
             account.Orders.Add(order);
             return order;
         }
+
+        /// <summary>What is left to exercise of a right: the rights held less the exercises reported of it.</summary>
+        private static long Exercisable(T2Account account, string code) =>
+            (account.Holdings.TryGetValue(code, out var held) ? held.Amount : 0) - account.Orders.Where(o => o.Business == "exercise" && o.Status == '2' && o.Code == code).Sum(o => o.Amount);
 
         /// <summary>PTradeApi.StrategyInfoQry: the strategies offered of the algo type asked (T2Counter.Strategies.cs), then those of the account's T+0 schemes, each once.</summary>
         private IEnumerable<T2Row> Strategies(T2Request r) => strategies.Where(s => Match(r.Str(F(47576)), s.AlgoType)).Select(s => (s.No, s.Name))

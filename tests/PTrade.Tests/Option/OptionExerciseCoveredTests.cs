@@ -17,11 +17,12 @@ namespace PTrade.Tests.Option
             ExchangeType = "1", StockCode = "510050", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'X', EntrustAmount = amount, EntrustPrice = 2.5, EntrustProp = "0"
         };
 
-        // Two exercises are numbered and listed, reported, in the exercise query; one of amount 0 is refused.
+        // Two exercises of rights bought are numbered and listed, reported, in the exercise query; one of amount 0 is refused.
         [Fact]
         public void ExercisesAreListedInTheExerciseQueryAndAnAmountOfZeroIsRefused()
         {
             var option = Login.LoginTests.OptionLogIn();
+            OptionExerciseTests.Open(option, 5);
             var company = CompanyService.Instance.GetCompany(option);
             var (replies, zero, listed) = Infrastructure.TradeDataTests.Run(() => (
                 new[] { 2, 3 }.Select(n => Infrastructure.TradeDataTests.Answer(company.OptionExerciseEntrust(Exercise(option, n)))).ToList(),

@@ -11,13 +11,20 @@ namespace PTrade.Tests.Option
     // user's trade API.
     public class OptionExerciseTests
     {
+        /// <summary>A buy to open of rights of 10004001, filled at its last price, so that they may be exercised.</summary>
+        internal static void Open(OptionUser option, int amount) => Assert.Equal(1, Infrastructure.TradeDataTests.Call(() => option.BatchEntrust(new[] { new OptionEntrustRequest(option)
+        {
+            ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = amount, EntrustPrice = 0.12, EntrustProp = "0"
+        } })).Response.SuccessNum);
+
         // Through the option account that LoginHelper.OptionLogin logs in, against the stand-in's
-        // account 10003 (holder account A000010003): an exercise is numbered and listed as
+        // account 10003 (holder account A000010003): an exercise of rights bought is numbered and listed as
         // reported, and the query screen's cancel takes it back.
         [Fact]
         public void AnExerciseIsListedReportedAndItsCancelShowsInTheExerciseQuery()
         {
             var option = Login.LoginTests.OptionLogIn();
+            Open(option, 2);
             OptionQryEntrustResponse Listed(string no) => Infrastructure.TradeDataTests.Run(() =>
                 Infrastructure.TradeDataTests.Answer(option.Api.QueryUstExerciseEntrust(new OptionQryEntrustRequest(option))).Result.Single(e => e.EntrustNo == no));
 
@@ -37,30 +44,38 @@ namespace PTrade.Tests.Option
 
         // The exercise screen's exercisable-units tab (OptionExerciseViewModel asks for OptionQryOptionOrderPlugin:
         // QueryOptionExerciseUnitViewModel) asks, for a right held, what may be exercised as the exercise panel asks it
-        // (through HSCompany): after a buy to open, the whole position.
+        // (through HSCompany): after a buy to open of 2, an exercise of 1 from the exercise panel lowers it by 1, and an
+        // exercise of more than is then left is refused.
         [Fact]
-        public void TheExercisableUnitsTabGivesTheWholeRightHeld()
+        public void TheExercisableUnitsTabGivesTheRightHeldLessItsReportedExercises()
         {
             Assert.Equal(new[] { "Bribebex.PTrade.Option.ViewModels.QueryOptionExerciseUnitViewModel" }, Menu.Exports.ByContract["OptionQryOptionOrderPlugin"]);
             var option = Login.LoginTests.OptionLogIn();
-            var (held, exercisable) = Infrastructure.TradeDataTests.Run(() =>
+            Open(option, 2);
+            var (before, after, over) = Infrastructure.TradeDataTests.Run(() =>
             {
-                Assert.Equal(1, Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
-                {
-                    ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 2, EntrustPrice = 0.12, EntrustProp = "0"
-                } })).Response.SuccessNum);
                 Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryPositions());
                 var position = option.TradeData.Positions.Single(p => p.OptionCode == "10004001" && p.HoldType == '0');
                 var company = CompanyService.Instance.GetCompany(option);
-                return (position, (Reply<OptionQryEnAmountResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOptionEnableAmount(new OptionQryEnAmountRequest(option)
+                // The tab's request, and the exercise panel's order (its InitialValues and Entrust).
+                int Exercisable() => ((Reply<OptionQryEnAmountResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOptionEnableAmount(new OptionQryEnAmountRequest(option)
                 {
-                    ExchangeType = position.ExchangeType, OptionCode = position.OptionCode, EntrustPrice = company.GetExercisePrice(position), EntrustBS = '2', EntrustOC = 'X', EnAmountType = '1'
-                })));
+                    ExchangeType = position.ExchangeType, OptionCode = position.OptionCode, EntrustPrice = company.GetExercisePrice(position), EntrustBS = '2', EntrustOC = 'X',
+                    EntrustProp = Constant.DICT_ENTRUST_PROP_0, EnAmountType = '1'
+                }))).Response.EnableAmount;
+                Reply Exercise(int amount) => Infrastructure.TradeDataTests.Answer(company.OptionExerciseEntrust(new OptionEntrustRequest(option)
+                {
+                    ExchangeType = "1", StockCode = "510050", OptionCode = "10004001", EntrustBS = '2', EntrustOC = 'X', EntrustAmount = amount, EntrustPrice = 2.5, EntrustProp = Constant.DICT_ENTRUST_PROP_0
+                }));
+                var held = Exercisable();
+                Assert.False(Exercise(1).HasError);
+                var left = Exercisable();
+                return (held, left, Exercise(left + 1));
             });
 
-            Assert.False(exercisable.HasError, exercisable.ErrorInfo);
-            Assert.True(held.CurrentAmount >= 2);
-            Assert.Equal(held.CurrentAmount, exercisable.Response.EnableAmount);
+            Assert.True(before >= 2);
+            Assert.Equal(before - 1, after);
+            Assert.True(over.HasError);
         }
 
         // The covered-lock query screen lists the option account's locks: a lock of the client's
