@@ -13,12 +13,14 @@ using System.Linq;
 namespace T2Sdk
 {
     /// <summary>An ETF the counter lists: its traded code, its creation code, the shares of a basket, the basket's
-    /// cash and the most of it that cash may replace, and the components of a basket.</summary>
+    /// cash and the most of it that cash may replace, its status, and the components of a basket.</summary>
     public sealed class T2Etf
     {
         public string FundCode, StockCode;
         public long ReportUnit;
         public double CashBalance, MaxCashRatio;
+        /// <summary>'0' open to creations and redemptions, '1' on their ban list.</summary>
+        public char Status = '0';
         public readonly List<T2EtfComponent> Components = new List<T2EtfComponent>();
     }
 
@@ -54,7 +56,7 @@ namespace T2Sdk
         /// <summary>Each account's assets (funds and holdings at their last prices) as the counter opened the day.</summary>
         private readonly Dictionary<string, double> openingAssets = new Dictionary<string, double>();
 
-        /// <summary>A line of [tools]: "etf.&lt;fund code&gt; = creation code, report unit, cash balance, max cash ratio",
+        /// <summary>A line of [tools]: "etf.&lt;fund code&gt; = creation code, report unit, cash balance, max cash ratio[, status]",
         /// "component.&lt;fund code&gt; = code amount replace-flag replace-ratio [replace balance]; …", "signal.&lt;no&gt; = provider id,
         /// provider name, strategy code, code, side, price, time", "risk.&lt;fund account&gt; = date, time, code, index id,
         /// index type, group, parameter, trigger value[, …], description" or "algo_pages = Shanghai address, Shenzhen address".</summary>
@@ -63,7 +65,8 @@ namespace T2Sdk
             var parts = value.Split(',').Select(p => p.Trim()).ToArray();
             if (key.StartsWith("etf."))
             {
-                etfs.Add(new T2Etf { FundCode = key.Substring(4), StockCode = parts[0], ReportUnit = Integer(parts[1]), CashBalance = Number(parts[2]), MaxCashRatio = Number(parts[3]) });
+                etfs.Add(new T2Etf { FundCode = key.Substring(4), StockCode = parts[0], ReportUnit = Integer(parts[1]), CashBalance = Number(parts[2]), MaxCashRatio = Number(parts[3]),
+                    Status = parts.Length > 4 ? parts[4][0] : '0' });
             }
             else if (key.StartsWith("component."))
             {
@@ -88,7 +91,7 @@ namespace T2Sdk
             functions[333011] = r => Page(etfs.Where(e => Match(r.Str(F(30096)), e.StockCode)), r, F(3536), F(6116), (e, position) => new T2Row
             {
                 { F(1002), Code(e.FundCode).ExchangeType }, { F(30040), '0' }, { F(1712), e.StockCode }, { F(30124), e.FundCode }, { F(30152), e.FundCode }, { F(30096), e.StockCode },
-                { F(30180), "" }, { F(9190), e.ReportUnit }, { F(30208), e.CashBalance }, { F(30236), e.MaxCashRatio }, { F(30268), '0' }, { F(30284), (double)e.Components.Count },
+                { F(30180), "" }, { F(9190), e.ReportUnit }, { F(30208), e.CashBalance }, { F(30236), e.MaxCashRatio }, { F(30268), e.Status }, { F(30284), (double)e.Components.Count },
                 { F(30326), Today }, { F(3536), position }
             });
             functions[362808] = r =>
@@ -98,7 +101,7 @@ namespace T2Sdk
                 {
                     { "market_no", Code(e.FundCode).ExchangeType }, { "etf_code_type", '0' }, { "stock_code", e.StockCode }, { "fund_code", e.FundCode }, { "capital_code", e.FundCode },
                     { "subscribe_code", e.StockCode }, { "subscription_code", "" }, { "report_unit", e.ReportUnit }, { "max_cash_amt", e.CashBalance }, { "max_cash", e.MaxCashRatio },
-                    { "status", '0' }, { "OShortRate", (double)e.Components.Count }, { "trading_day", Today }, { "position_str", position }, { "pd_secu_flag", '0' }
+                    { "status", e.Status }, { "OShortRate", (double)e.Components.Count }, { "trading_day", Today }, { "position_str", position }, { "pd_secu_flag", '0' }
                 }, "p_flag");
             };
             // An ETF's components (330401, UFTApi, its fields under their numbers; 362809, PTradeApi, paged while p_flag is

@@ -10,7 +10,8 @@ namespace PTrade.Tests.StockAdvance
     // The ETF arbitrage and ETF trend tools (018 ETFAutoArbitrageViewModel, NewETFTrendViewModel, WPF
     // plug-ins) open with the counter's ETF list and load an ETF's basket by its creation code, each
     // through the logged-in user's trade API: UFTApi as shipped (333011, 330401), PTradeApi with PTrade
-    // on (362808, 362809).
+    // on (362808, 362809). The list gives each ETF's status, by which the fast trade's ETF tab
+    // (QueryETFCodeViewModel) drops one on the creation and redemption ban list, as the shipped 510050 is.
     public class ETFListTests
     {
         [Fact]
@@ -26,7 +27,7 @@ namespace PTrade.Tests.StockAdvance
                     return (listed, TradeDataTests.Answer(secu.Api.QueryETFComponent(new ETFComponentQryRequest(secu) { StockCode = listed.StockCode, ExchangeType = listed.ExchangeType })));
                 });
 
-                Assert.Equal(("1", 60000), (etf.ExchangeType, etf.ReportUnit));
+                Assert.Equal(("1", 60000, '1'), (etf.ExchangeType, etf.ReportUnit, etf.Status));
                 Assert.False(basket.HasError, basket.ErrorInfo);
                 Assert.Equal(new[] { ("600000", "1", 10000), ("000001", "2", 5000) }, basket.Result.Select(c => (c.ComponentCode, c.ComponentMarket, c.ComponentAmount)));
                 Assert.All(basket.Result, c => Assert.NotEmpty(c.ComponentName));
