@@ -81,10 +81,15 @@ namespace PTrade.Tests.TradeApi
         {
             var answer = Infrastructure.TradeDataTests.Run(() =>
             {
-                var user = new OptionUser { FundAccount = "880001", NodeType = NodeType.UST, Api = new OptionApi(Connect()) };
+                var api = new OptionApi(Connect());
+                var user = new OptionUser { FundAccount = "880001", NodeType = NodeType.UST, Api = api };
                 var company = CompanyService.Instance.GetCompany(user);
                 Assert.IsType<USTCompany>(company);
-                // The exercise names the holder account of the stand-in's option account 10003.
+                // The exercise names the holder account of the stand-in's option account 10003, which
+                // first buys the rights it exercises (at the last price, so the buy fills).
+                var buy = Order("10003");
+                buy.EntrustPrice = 0.12;
+                Assert.False(Await(api.Entrust(buy)).HasError);
                 var exercise = Order("880001");
                 exercise.StockAccount = "A000010003";
                 return Await(company.OptionExerciseEntrust(exercise));
