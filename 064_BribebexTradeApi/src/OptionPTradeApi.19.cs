@@ -100,6 +100,7 @@ namespace Bribebex.TradeApi
                             r.HoldType = unpacker.GetChar("16026");
                             r.EntrustBS = unpacker.GetChar("394");
                             r.CoveredFlag = unpacker.GetChar("1110");
+                            r.ExercisePrice = unpacker.GetDouble("15516");
 
                             r.YdPositionVolume = unpacker.GetDouble("21338");
                             r.PositionVolume = unpacker.GetDouble("21378");

@@ -58,6 +58,9 @@ namespace T2Sdk
         /// <summary>What the account's deals of a side (1 borrow, 2 lend) of a code came to.</summary>
         private long IntentionDealt(T2Account account, string code, char side) => intentionDeals.Where(d => d.FundAccount == account.FundAccount && d.Code == code && d.Side == side).Sum(d => d.Amount);
 
+        /// <summary>The order side that the borrowing order panel sends and looks rates and summaries up by (401 borrow, 402 lend) of a kept side ('1' borrow, '2' lend).</summary>
+        private static int IntentionSide(char side) => 400 + side - '0';
+
         /// <summary>The standards of the lendable codes, each a row per side (1 borrow, 2 lend).</summary>
         private IEnumerable<(string Code, char Side, long Term, double Rate)> IntentionStandards() =>
             intentionRates.SelectMany(c => c.Value.SelectMany(s => new[] { (c.Key, '1', s.Term, s.Rate), (c.Key, '2', s.Term, s.Rate) }));
@@ -80,14 +83,14 @@ namespace T2Sdk
             // (its declarable amount): each standard of each side, with what the account may borrow or lend.
             functions[363111] = r => Page(IntentionStandards(), r, "position_str", "query_request_num", (s, position) => new T2Row
             {
-                { "stock_code", s.Code }, { "order_side", s.Side - '0' }, { "entrust_term", s.Term }, { "entrust_rate", s.Rate }, { "position_str", position }
+                { "stock_code", s.Code }, { "order_side", IntentionSide(s.Side) }, { "entrust_term", s.Term }, { "entrust_rate", s.Rate }, { "position_str", position }
             });
             functions[363114] = r =>
             {
                 var account = Account(r.Str("fund_account"));
                 return Page(IntentionStandards(), r, "position_str", "query_request_num", (s, position) => new T2Row
                 {
-                    { "stock_code", s.Code }, { "order_side", s.Side - '0' }, { "entrust_term", s.Term }, { "entrust_rate", s.Rate }, { "trade_type", '1' },
+                    { "stock_code", s.Code }, { "order_side", IntentionSide(s.Side) }, { "entrust_term", s.Term }, { "entrust_rate", s.Rate }, { "trade_type", '1' },
                     { "enable_amount", s.Side == '1' ? IntentionEnable(account, s.Code).Borrow : IntentionEnable(account, s.Code).Lend }, { "position_str", position }
                 });
             };
@@ -138,7 +141,7 @@ namespace T2Sdk
             functions[363118] = r => Page(OfHolder(intentionContracts, r), r, "position_str", "query_request_num", (c, position) => new T2Row
             {
                 { "stock_account", c.StockAccount }, { "business_date", c.Date }, { "business_id", c.OrderId }, { "contract_no_s", c.No }, { "contract_no", c.ContractNo }, { "stock_code", c.Code },
-                { "stock_name", Code(c.Code).Name }, { "exchange_type", c.ExchangeType }, { "contract_type", '0' }, { "order_side", c.Side - '0' }, { "contract_amount", c.Amount },
+                { "stock_name", Code(c.Code).Name }, { "exchange_type", c.ExchangeType }, { "contract_type", '0' }, { "order_side", IntentionSide(c.Side) }, { "contract_amount", c.Amount },
                 { "contract_term", c.Term }, { "contract_rate", c.Rate }, { "contract_status", c.Status }, { "begin_date", c.Date }, { "create_date", c.Date },
                 { "end_date", AddDays(c.Date, (int)c.Term) }, { "extend_status", c.ExtendStatus },
                 { "position_str", position }

@@ -173,7 +173,7 @@ namespace T2Sdk
                     });
             };
             // IntentionApi.IntentionEntrust (008's borrowing order panel): an intention to borrow or
-            // lend a stock (its order side), kept reported in the account's book with its rate and
+            // lend a stock (its order side, 401 or 402), kept reported in the account's book with its rate and
             // term; none of no amount, nor of a code the channel does not lend (T2Counter.BorrowSecu.cs),
             // nor a lend above what the code summary gives the account to lend.
             // One at a standard term and rate of its code deals at once with the channel.
@@ -181,8 +181,9 @@ namespace T2Sdk
             {
                 var account = Account(r.Str("fund_account"));
                 if (!intentionRates.ContainsKey(r.Str("code"))) throw new T2Refusal(ErrorNoCode, $"The channel lends no {r.Str("code")}.");
-                if (r.Int("order_side") == 2 && r.Int("entrust_amount") > IntentionEnable(account, r.Str("code")).Lend) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The lend is more than the account's lend enable amount.");
-                var order = Reported(account, r.Str("code"), (char)('0' + r.Int("order_side")), r.Int("entrust_amount"), r.Str("trade_type"), "intention");
+                char side = (char)('0' + r.Int("order_side") - 400);
+                if (side == '2' && r.Int("entrust_amount") > IntentionEnable(account, r.Str("code")).Lend) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The lend is more than the account's lend enable amount.");
+                var order = Reported(account, r.Str("code"), side, r.Int("entrust_amount"), r.Str("trade_type"), "intention");
                 intentions[order.No] = (r.Int("entrust_term"), r.Number("entrust_rate"));
                 if (intentionRates[order.Code].Contains(intentions[order.No])) IntentionDeal(account, order, r.Str("stock_account"));
                 return new[] { new T2Row { { "order_id", order.No.ToString() } } };
@@ -198,7 +199,7 @@ namespace T2Sdk
             functions[363115] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => o.Business == "intention" && r.Str("stock_account", "stockaccount") == StockAccount(r.Str("fund_account"), o)
                 && Match(r.Str("order_id", "orderid"), o.No.ToString()) && Match(r.Str("code"), o.Code)), r, "position_str", r.Str("request_num") != "" ? "request_num" : "query_request_num", (o, position) => new T2Row
             {
-                { "STOCKACCOUNT", StockAccount(r.Str("fund_account"), o) }, { "ORDERID", o.No.ToString() }, { "ORDER_SIDE", (long)(o.Bs - '0') }, { "ORDER_STATUS", o.Status },
+                { "STOCKACCOUNT", StockAccount(r.Str("fund_account"), o) }, { "ORDERID", o.No.ToString() }, { "ORDER_SIDE", (long)IntentionSide(o.Bs) }, { "ORDER_STATUS", o.Status },
                 { "STOCK_CODE", o.Code }, { "STOCK_NAME", o.Name }, { "EXCHANGE_TYPE", o.ExchangeType }, { "ENTRUST_TERM", intentions[o.No].Term }, { "ENTRUST_RATE", intentions[o.No].Rate },
                 { "ENTRUST_AMOUNT", o.Amount }, { "WITHDRAW_AMOUNT", o.WithdrawAmount }, { "BUSINESS_AMOUNT", o.BusinessAmount }, { "ENTRUST_DATE", o.Date }, { "START_DATE", o.Date },
                 { "TRADE_TYPE", o.Prop }, { "POSITION_STR", position }

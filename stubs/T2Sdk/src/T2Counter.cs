@@ -15,6 +15,8 @@ namespace T2Sdk
         /// <summary>The data file's section: codes (stocks), options, futures or otc (OTC funds, their fund company under ExchangeType).</summary>
         public string Code, ExchangeType, Name, Kind;
         public double LastPrice;
+        /// <summary>An option's exercise price.</summary>
+        public double ExercisePrice;
         /// <summary>The units of one lot (an option's or a futures contract's multiplier).</summary>
         public int Unit = 1;
         /// <summary>A futures contract's margin rate: the share of its value that an open takes from the funds.</summary>
@@ -176,7 +178,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
+        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -206,7 +208,8 @@ namespace T2Sdk
                 else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
-                    codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section };
+                    codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section,
+                        ExercisePrice = parts.Length > 4 ? Number(parts[4]) : 0 };
                 }
                 else if (readers.TryGetValue(section, out var read)) read(key, value);
                 else Set(accounts[section], key, value);

@@ -16,7 +16,7 @@ namespace PTrade.Tests.BorrowSecuChannel
         {
             var order = service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
             {
-                StockCode = "600000", ExchangeType = "1", StockAccount = service.GetStockAccount("1").Result, TradeType = '1', OrderSide = 1, EntrustAmount = amount, EntrustTerm = 28, EntrustRate = 4.0
+                StockCode = "600000", ExchangeType = "1", StockAccount = service.GetStockAccount("1").Result, TradeType = '1', OrderSide = 401, EntrustAmount = amount, EntrustTerm = 28, EntrustRate = 4.0
             }).Result;
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.False(service.RefreshIntentionDealInfos().Result.HasError);

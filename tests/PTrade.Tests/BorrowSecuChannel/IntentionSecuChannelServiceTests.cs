@@ -47,11 +47,11 @@ namespace PTrade.Tests.BorrowSecuChannel
 
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
             Assert.Equal(new[] { "000001", "600000" }, service.IntentionCodeInfos.Select(i => i.StockCode).OrderBy(c => c));
-            Assert.Contains(service.IntentionCodeRateInfos, i => (i.StockCode, i.OrderSide, i.EntrustTerm, i.EntrustRate) == ("600000", 1, 91, 4.5));
+            Assert.Contains(service.IntentionCodeRateInfos, i => (i.StockCode, i.OrderSide, i.EntrustTerm, i.EntrustRate) == ("600000", 401, 91, 4.5));
             Assert.Equal((28, 91), (service.IntentionExchangeRateInfos.Single().DownTerm, service.IntentionExchangeRateInfos.Single().UpTerm));
             var summary = service.IntentionCodeSummaryInfos.Single(i => i.StockCode == "600000");
             Assert.True(summary.LendEnableAmount > 0);
-            Assert.Contains(summary.IntentionTargetSummaryInfos, i => i.OrderSide == 2 && i.EnableAmount == summary.LendEnableAmount);
+            Assert.Contains(summary.IntentionTargetSummaryInfos, i => i.OrderSide == 402 && i.EnableAmount == summary.LendEnableAmount);
             Assert.Equal(3, service.IntentionLendCodeInfos.Count);
         }
 
@@ -62,7 +62,7 @@ namespace PTrade.Tests.BorrowSecuChannel
         {
             var reply = Initialised(service => service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
             {
-                StockCode = "600000", ExchangeType = "1", TradeType = '1', OrderSide = 1, EntrustAmount = 1000, EntrustTerm = 14, EntrustRate = 3.5
+                StockCode = "600000", ExchangeType = "1", TradeType = '1', OrderSide = 401, EntrustAmount = 1000, EntrustTerm = 14, EntrustRate = 3.5
             }).Result);
 
             Assert.False(reply.HasError, reply.ErrorInfo);
@@ -80,7 +80,7 @@ namespace PTrade.Tests.BorrowSecuChannel
             var code = "600000";
             Reply<IntentionEntrustResponse> Entrust(int amount) => service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
             {
-                StockCode = code, ExchangeType = "1", TradeType = '1', OrderSide = 1, EntrustAmount = amount, EntrustTerm = 14, EntrustRate = 3.5
+                StockCode = code, ExchangeType = "1", TradeType = '1', OrderSide = 401, EntrustAmount = amount, EntrustTerm = 14, EntrustRate = 3.5
             }).Result;
             Initialised(_ =>
             {
@@ -108,7 +108,7 @@ namespace PTrade.Tests.BorrowSecuChannel
             var service = IntentionSecuChannelService.Instance;
             Reply<IntentionEntrustResponse> Lend(int amount) => service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
             {
-                StockCode = "600000", ExchangeType = "1", StockAccount = service.GetStockAccount("1").Result, TradeType = '1', OrderSide = 2, EntrustAmount = amount, EntrustTerm = 28, EntrustRate = 4.0
+                StockCode = "600000", ExchangeType = "1", StockAccount = service.GetStockAccount("1").Result, TradeType = '1', OrderSide = 402, EntrustAmount = amount, EntrustTerm = 28, EntrustRate = 4.0
             }).Result;
             int LendAmount()
             {

@@ -44,15 +44,15 @@ namespace PTrade.Tests.Option
 
         // The exercise screen's exercisable-units tab (OptionExerciseViewModel asks for OptionQryOptionOrderPlugin:
         // QueryOptionExerciseUnitViewModel) asks, for a right held, what may be exercised as the exercise panel asks it
-        // (through HSCompany): after a buy to open of 2, an exercise of 1 from the exercise panel lowers it by 1, and an
-        // exercise of more than is then left is refused.
+        // (through HSCompany), and shows the right's exercise price: after a buy to open of 2, an exercise of 1 from the
+        // exercise panel lowers it by 1, and an exercise of more than is then left is refused.
         [Fact]
         public void TheExercisableUnitsTabGivesTheRightHeldLessItsReportedExercises()
         {
             Assert.Equal(new[] { "Bribebex.PTrade.Option.ViewModels.QueryOptionExerciseUnitViewModel" }, Menu.Exports.ByContract["OptionQryOptionOrderPlugin"]);
             var option = Login.LoginTests.OptionLogIn();
             Open(option, 2);
-            var (before, after, over) = Infrastructure.TradeDataTests.Run(() =>
+            var (strike, before, after, over) = Infrastructure.TradeDataTests.Run(() =>
             {
                 Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryPositions());
                 var position = option.TradeData.Positions.Single(p => p.OptionCode == "10004001" && p.HoldType == '0');
@@ -70,9 +70,10 @@ namespace PTrade.Tests.Option
                 var held = Exercisable();
                 Assert.False(Exercise(1).HasError);
                 var left = Exercisable();
-                return (held, left, Exercise(left + 1));
+                return (position.ExercisePrice, held, left, Exercise(left + 1));
             });
 
+            Assert.Equal(2.5, strike);
             Assert.True(before >= 2);
             Assert.Equal(before - 1, after);
             Assert.True(over.HasError);
