@@ -115,8 +115,8 @@ namespace T2Sdk
                 });
             };
             // OptionCombExerciseCodeEnter (the combined exercise panel's enable amount) and OptionCombExercise
-            // (its order): two long legs exercised together, of no more than both hold free; the counter
-            // keeps no exercise prices, so none and no income is answered.
+            // (its order): two long legs exercised together, of no more than both hold free; no leg's exercise
+            // price and no income is answered.
             functions[362878] = r => new[] { new T2Row
             {
                 { "first_option_code", r.Str("first_option_code") }, { "second_option_code", r.Str("second_option_code") }, { "first_option_type", '0' }, { "second_option_type", '0' },
