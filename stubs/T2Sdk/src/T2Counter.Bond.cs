@@ -428,9 +428,10 @@ namespace T2Sdk
         private T2Order BondDeal(T2Account account, T2BondQuote quote, char bs, long amount, T2BondOrder bond)
         {
             if (amount > quote.Amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, $"The quote {quote.Id} has {quote.Amount} left.");
-            if (bs == '2' ? amount > Sellable(account, quote.Code) : OverBalance(account, new[] { (Code(quote.Code), amount, quote.Price) }))
+            // A sell beyond the holding is refused by BondEntrust, as every platform sell is.
+            if (bs != '2' && OverBalance(account, new[] { (Code(quote.Code), amount, quote.Price) }))
             {
-                throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
+                throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The buy is more than the enable balance.");
             }
             bond.Kind = "deal";
             bond.Names = quote.Id;

@@ -181,8 +181,7 @@ namespace T2Sdk
                 });
             // OTCApi.QuerySecumEntrust (QueryOTCEntrustViewModel, the OTC screens' order tab): the account's
             // subscriptions and redemptions made within the dates it names (initdate, enddate), paged.
-            functions[362949] = r => Page(otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("initdate"), r.Int("enddate"))),
-                r, "position_str", "query_request_num", (o, position) => new T2Row
+            functions[362949] = r => Page(OTCOrders(r), r, "position_str", "query_request_num", (o, position) => new T2Row
                 {
                     { "prodta_no", o.Order.ExchangeType }, { "allotno", o.Order.No.ToString() }, { "prod_code", o.Order.Code }, { "prod_name", Code(o.Order.Code).Name },
                     { "business_flag", o.Order.Bs == '1' ? 44022 : 44024 }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "initdate", o.Order.Date }, { "entrust_time", o.Order.Time },

@@ -209,9 +209,9 @@ namespace T2Sdk
         /// <summary>The OTC fund orders (subscriptions '1' by money, in Price, and redemptions '2' by shares), each with its fund account.</summary>
         private readonly List<(string FundAccount, T2Order Order)> otcOrders = new List<(string, T2Order)>();
 
-        /// <summary>The OTC orders of the fund account a query names, made within its dates (begindate, enddate).</summary>
+        /// <summary>The OTC orders of the fund account a query names, made within its dates (begindate or initdate, enddate).</summary>
         private IEnumerable<(string FundAccount, T2Order Order)> OTCOrders(T2Request r) =>
-            otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate"), r.Int("enddate")));
+            otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate", "initdate"), r.Int("enddate")));
 
         private T2Order OTCOrder(T2Account account, string prodtaNo, string prodCode, char bs, double amount)
         {

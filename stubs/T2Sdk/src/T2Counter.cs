@@ -380,11 +380,11 @@ namespace T2Sdk
             var known = Listed(code, exchangeType, "");
             if (business == "" && bs == '2' && prop == ReverseRepoProp) business = ReverseRepo;
             if ((business == "" || business == "credit" && flag == '0') && (bs == '2' ? amount > Sellable(account, known.Code)
-                : bs == '1' && OverBalance(account, new[] { (known, amount, price) })) || business == ReverseRepo && OverBalance(account, new[] { (known, amount, 1d) }))
+                : bs == '1' && OverBalance(account, new[] { (known, amount, price) })))
             {
-                throw new T2Refusal(T2StandInServer.ErrorBadAmount, business == ReverseRepo ? "The reverse repo is more than the enable balance."
-                    : bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
+                throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
             }
+            if (business == ReverseRepo && OverBalance(account, new[] { (known, amount, 1d) })) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The reverse repo is more than the enable balance.");
             // A futures close (any direction but an open, '1' or a basket's 'O') takes no more than the holding on the other
             // side: a sell closes the long one, a buy the short one.
             if (business == "futures" && flag != '1' && flag != 'O' && amount > (account.Holdings.TryGetValue(known.Code, out var position) ? (bs == '2' ? position.Amount : -position.Amount) : 0))
