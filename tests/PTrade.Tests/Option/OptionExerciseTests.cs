@@ -54,8 +54,8 @@ namespace PTrade.Tests.Option
             Open(option, 2);
             var (strike, before, after, over) = Infrastructure.TradeDataTests.Run(() =>
             {
-                Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryPositions());
-                var position = option.TradeData.Positions.Single(p => p.OptionCode == "10004001" && p.HoldType == '0');
+                // The rows that QueryPositions puts in the tab's Positions (a timed refresh that joins the query may empty those again).
+                var position = ((Reply<OptionQryPositionResponse>)Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryPositions())).Result.Single(p => p.OptionCode == "10004001" && p.HoldType == '0');
                 var company = CompanyService.Instance.GetCompany(option);
                 // The tab's request, and the exercise panel's order (its InitialValues and Entrust).
                 int Exercisable() => ((Reply<OptionQryEnAmountResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOptionEnableAmount(new OptionQryEnAmountRequest(option)

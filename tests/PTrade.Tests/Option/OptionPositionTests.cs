@@ -19,18 +19,19 @@ namespace PTrade.Tests.Option
         {
             var option = Login.LoginTests.OptionLogIn();
             var data = option.TradeData;
-            Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() => data.QueryPositions()));
-            int before = data.Positions.Where(p => p.OptionCode == "10004001").Sum(p => p.CurrentAmount);
+            // The rows that QueryPositions puts in Positions (a timed refresh that joins the query may empty those again).
+            System.Collections.Generic.List<OptionQryPositionResponse> Positions() => ((Reply<OptionQryPositionResponse>)Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() => data.QueryPositions()))).Result;
+            int before = Positions().Where(p => p.OptionCode == "10004001").Sum(p => p.CurrentAmount);
             // As the option order panel sends it (OptionUser.BatchEntrust, numbered through the callbacks).
             var order = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
             {
                 ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 3, EntrustPrice = 0.12, EntrustProp = "0"
             } })));
-            Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() => data.QueryPositions()));
+            var positions = Positions();
 
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.Equal(1, order.Response.SuccessNum);
-            var held = Assert.Single(data.Positions, p => p.OptionCode == "10004001");
+            var held = Assert.Single(positions, p => p.OptionCode == "10004001");
             Assert.Equal('0', held.HoldType);
             Assert.Equal(10000, held.AmountPerHand);
             Assert.Equal((before + 3, before + 3), (held.CurrentAmount, held.EnableAmount));
