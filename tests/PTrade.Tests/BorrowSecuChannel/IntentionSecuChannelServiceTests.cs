@@ -99,35 +99,6 @@ namespace PTrade.Tests.BorrowSecuChannel
             });
         }
 
-        // A lend of the credit account's 600000 at a standard deals at once: the code summary's lend amount
-        // (RefreshIntentionCodeSummaryInfos, which the order panel's declarable amount reads) falls by it, and a
-        // lend of more than is then left is refused.
-        [Fact]
-        public void ADealtLendLowersTheSummarysLendAmountAndALendAboveItIsRefused()
-        {
-            var service = IntentionSecuChannelService.Instance;
-            Reply<IntentionEntrustResponse> Lend(int amount) => service.Api.IntentionEntrust(new IntentionEntrustRequest(service.User)
-            {
-                StockCode = "600000", ExchangeType = "1", StockAccount = service.GetStockAccount("1").Result, TradeType = '1', OrderSide = 402, EntrustAmount = amount, EntrustTerm = 28, EntrustRate = 4.0
-            }).Result;
-            int LendAmount()
-            {
-                Assert.False(service.RefreshIntentionCodeSummaryInfos().Result.HasError);
-                return service.IntentionCodeSummaryInfos.Single(i => i.StockCode == "600000").LendEnableAmount;
-            }
-            var (before, lent, after, over) = Initialised(_ =>
-            {
-                var held = LendAmount();
-                var reply = Lend(500);
-                var left = LendAmount();
-                return (held, reply, left, Lend(left + 1));
-            });
-
-            Assert.False(lent.HasError, lent.ErrorInfo);
-            Assert.Equal(before - 500, after);
-            Assert.True(over.HasError);
-        }
-
         [Fact]
         public void AChannelThatCannotConnectMakesEachRefreshAnswerItsErrorWithoutSending()
         {

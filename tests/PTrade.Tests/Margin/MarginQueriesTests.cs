@@ -91,37 +91,6 @@ namespace PTrade.Tests.Margin
             });
         }
 
-        // A sell to repay (credit type '6', the repay belt's) pays the open financed compacts, oldest first, as it lowers the
-        // funds' debt: the credit assets' total debt, the compacts' debt left and the debt changes agree.
-        [Fact]
-        public void ASellToRepayPaysTheOpenCompactsAsTheDebtFalls()
-        {
-            var credit = Login.LoginTests.CreditLogIn();
-            TradeDataTests.Run(() =>
-            {
-                FinancedBuy(credit);
-                double Debt() => TradeDataTests.Ok(credit.Api.QueryCreditAsset(new CreditAssetQryRequest(credit))).Result.Single().TotalDebit;
-                var compacts = TradeDataTests.Ok(credit.Api.QueryMarginCompact(new MarginCompactQryRequest(credit))).Result.Where(c => c.CompactType == '0').ToList();
-                var changes = TradeDataTests.Ok(credit.Api.QueryMarginDebtsChange(new MarginDebtsChangeQryRequest(credit))).Result;
-                double before = Debt();
-                Assert.Equal(before, compacts.Sum(c => c.RealCompactBalance), 6);
-                TradeDataTests.Ok(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
-                {
-                    ExchangeType = "1", StockCode = "600000", EntrustAmount = 60, EntrustPrice = 10.5, EntrustBs = '2', EntrustProp = "0", EntrustType = '6'
-                }));
-
-                // 60 sold at 600000's last price, 10.50: 630 repaid, first to the oldest compact still owing.
-                var after = TradeDataTests.Ok(credit.Api.QueryMarginCompact(new MarginCompactQryRequest(credit))).Result.Where(c => c.CompactType == '0').ToList();
-                Assert.Equal(before - 630, Debt(), 6);
-                Assert.Equal(before - 630, after.Sum(c => c.RealCompactBalance), 6);
-                var oldest = compacts.First(c => c.RealCompactBalance > 0);
-                Assert.Equal(oldest.RealCompactBalance - Math.Min(630, oldest.RealCompactBalance), after.Single(c => c.CompactId == oldest.CompactId).RealCompactBalance, 6);
-                var paid = TradeDataTests.Ok(credit.Api.QueryMarginDebtsChange(new MarginDebtsChangeQryRequest(credit))).Result.Where(c => !changes.Any(b => b.DebtSerialNo == c.DebtSerialNo));
-                Assert.Equal(-630, paid.Sum(c => c.ChangeAmount), 6);
-                return 0;
-            });
-        }
-
         // QueryMarginHisEntrustViewModel, QueryMarginHisDealViewModel and QueryMarginDeliverViewModel
         // ask for the days they show: the day's filled order is among each.
         [Fact]

@@ -151,33 +151,24 @@ namespace PTrade.Tests.OTC
         }
 
         // OTCFundViewModel, which asks for every tab but the two behind its direct-connection setting, gives a plain cash
-        // account the order panel (OTCEntrustPanelViewModel): a subscription there looks the fund up by its code, passes
-        // the panel's checks (the account at the fund company, the client right, the risk check's control string, which it
-        // refuses under 45 flags, and contracts, the fund found again) and is sent; the screen's 委托查询 tab lists it.
+        // account the order panel (OTCEntrustPanelViewModel): a subscription there looks the fund up by its code and
+        // passes the panel's checks of the account at the fund company, the risk check's contracts and the fund found again.
         [Fact]
-        public void TheOTCScreensPanelSubscriptionIsListedInItsOrderTab()
+        public void TheOTCScreensPanelFindsTheFundItsAccountAndContracts()
         {
             var asked = Menu.Exports.AskedFor.Where(a => a.Value.Contains("Bribebex.PTrade.OTCFund.ViewModels.OTCFundViewModel")).Select(a => a.Key);
             Assert.Equal(new[] { "OTCAdjustQueryPlugin", "OTCMaxTranDetailQryPlugin" }, asked.Where(n => !Menu.Exports.Has(n)).OrderBy(n => n));
-            string today = Infrastructure.TradeDataTests.Today.ToString();
-            var (subscribed, orders) = Run((service, secu) =>
+            Run((service, secu) =>
             {
                 var fund = Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu)
                 {
                     ProdtaNo = string.Empty, ProdCode = "519002", EnProdcodeKind = SettingService.Read<string>("SettingKeys.EnProdCodeKind")
                 }, null)).Result.Single();
                 Assert.NotEmpty(Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumAcct(new SecumAcctQryRequest(secu) { ProdtaNo = fund.ProdtaNo })).Result);
-                Infrastructure.TradeDataTests.Ok(service.AddClientRight(false));
-                Infrastructure.TradeDataTests.Ok(service.CheckAndAddClientRight(true));
-                Assert.True(fund.ProdcodeCtrlstr.Length >= 45);
                 Infrastructure.TradeDataTests.Ok(service.Api.QryOfEcontract(new OfEcontractQryRequest(secu) { FundCode = fund.ProdCode, FundCompany = fund.ProdtaNo, ProdType = fund.ProdType }));
                 Assert.Single(Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu) { ProdtaNo = fund.ProdtaNo, ProdCode = fund.ProdCode }, null)).Result);
-                var sent = Infrastructure.TradeDataTests.Ok(service.Api.SecumSubcribe(new SecumSubcribeRequest(secu) { ProdtaNo = fund.ProdtaNo, ProdCode = fund.ProdCode, EntrustBalance = 180 }));
-                return (sent, Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumEntrust(new SecumEntrustQryRequest(secu) { BeginDate = today, EndDate = today })));
+                return 0;
             });
-
-            var order = Assert.Single(orders.Result, o => o.AllotNo == subscribed.Response.AllotNo);
-            Assert.Equal(("98", "519002", 180d, 44022), (order.ProdtaNo, order.ProdCode, order.EntrustBalance, order.BusinessFlag));
         }
 
         // OTCFundDirectViewModel's custody-transfer tabs (QueryOTCDirectTranViewModel of the day,

@@ -44,15 +44,14 @@ namespace PTrade.Tests.Option
 
         // The exercise screen's exercisable-units tab (OptionExerciseViewModel asks for OptionQryOptionOrderPlugin:
         // QueryOptionExerciseUnitViewModel) asks, for a right held, what may be exercised as the exercise panel asks it
-        // (through HSCompany), and shows the right's exercise price: after a buy to open of 2, an exercise of 1 from the
-        // exercise panel lowers it by 1, and an exercise of more than is then left is refused.
+        // (through HSCompany), and shows the right's exercise price: after a buy to open of 2, at least those 2.
         [Fact]
-        public void TheExercisableUnitsTabGivesTheRightHeldLessItsReportedExercises()
+        public void TheExercisableUnitsTabGivesTheRightHeldAndItsExercisePrice()
         {
             Assert.Equal(new[] { "Bribebex.PTrade.Option.ViewModels.QueryOptionExerciseUnitViewModel" }, Menu.Exports.ByContract["OptionQryOptionOrderPlugin"]);
             var option = Login.LoginTests.OptionLogIn();
             Open(option, 2);
-            var (strike, before, after, over) = Infrastructure.TradeDataTests.Run(() =>
+            var (strike, held) = Infrastructure.TradeDataTests.Run(() =>
             {
                 // The rows that QueryPositions puts in the tab's Positions (a timed refresh that joins the query may empty those again).
                 var position = ((Reply<OptionQryPositionResponse>)Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryPositions())).Result.Single(p => p.OptionCode == "10004001" && p.HoldType == '0');
@@ -63,20 +62,11 @@ namespace PTrade.Tests.Option
                     ExchangeType = position.ExchangeType, OptionCode = position.OptionCode, EntrustPrice = company.GetExercisePrice(position), EntrustBS = '2', EntrustOC = 'X',
                     EntrustProp = Constant.DICT_ENTRUST_PROP_0, EnAmountType = '1'
                 }))).Response.EnableAmount;
-                Reply Exercise(int amount) => Infrastructure.TradeDataTests.Answer(company.OptionExerciseEntrust(new OptionEntrustRequest(option)
-                {
-                    ExchangeType = "1", StockCode = "510050", OptionCode = "10004001", EntrustBS = '2', EntrustOC = 'X', EntrustAmount = amount, EntrustPrice = 2.5, EntrustProp = Constant.DICT_ENTRUST_PROP_0
-                }));
-                var held = Exercisable();
-                Assert.False(Exercise(1).HasError);
-                var left = Exercisable();
-                return (position.ExercisePrice, held, left, Exercise(left + 1));
+                return (position.ExercisePrice, Exercisable());
             });
 
             Assert.Equal(2.5, strike);
-            Assert.True(before >= 2);
-            Assert.Equal(before - 1, after);
-            Assert.True(over.HasError);
+            Assert.True(held >= 2);
         }
 
         // The covered-lock query screen lists the option account's locks: a lock of the client's

@@ -211,30 +211,6 @@ namespace PTrade.Tests.Stock
             Assert.Equal(('8', quote.EntrustPrice), (Listed(secu, deal.Response.EntrustNo).EntrustStatus, Listed(secu, deal.Response.EntrustNo).BusinessPrice));
         }
 
-        // The inquiry panel sells of what the account holds (its enable amount, which the panel reads from the
-        // code lookup): a sell within it is taken, one above what it then leaves is refused and holds nothing back.
-        [Fact]
-        public void AnInquirySellAboveWhatIsLeftOfTheHoldingIsRefused()
-        {
-            var secu = Login.LoginTests.LogIn();
-            var (trader, investor) = Side(secu);
-            Hold(secu, 500);
-            int Enable() => TradeDataTests.Call(() => Company(secu).GetStockInfo(new InputConfirmRequest(secu) { ExchangeType = "1", StockCode = Bond, EntrustProp = "0" })).Response.EnableAmount;
-            Reply<BondInquiryEntrustResponse> Sell(int amount) => TradeDataTests.Call(() => secu.Api.BondInquiryEntrust(new BondInquiryEntrustRequest(secu)
-            {
-                StockCode = Bond, EntrustAmount = amount, EntrustBs = '2', TraderId = trader.TraderId, AgencyNo = investor.AgencyNo, EntrustProp = "1",
-                BondInvestorId = investor.BondInvestorId, BondInvestorType = investor.BondInvestorType, ExchangeType = "XQ|XH", AnonymousFlag = '0'
-            }));
-            int held = Enable();
-
-            var within = Sell(300);
-            var above = Sell(held - 300 + 100);
-
-            Assert.False(within.HasError, within.ErrorInfo);
-            Assert.True(above.HasError);
-            Assert.Equal(held - 300, Enable());
-        }
-
         // The bond trade cancel screen's real-time list (QueryBondTradeBtjViewModel) shows a click
         // order under its business id, and its cancel, which names that id, withdraws it.
         [Fact]

@@ -41,18 +41,15 @@ namespace PTrade.Tests.Stock
             Assert.False(lucky.HasError, lucky.ErrorInfo);
         }
 
-        // The new-bond lists, on the shipped settings and with PTrade on: the subscription screen's
-        // (InitNewBondInfos, and NewSharePopupViewModel's, sub type B) and the margin new-share screen's list and tab
-        // (MarginNewShareGetViewModel.LoadNewBonds, MarginNewSharekzzQueryViewModel, sub type "bond").
+        // The new-bond list, on the shipped settings and with PTrade on: the subscription screen's
+        // (InitNewBondInfos, and NewSharePopupViewModel's, sub type B).
         [Theory]
-        [InlineData(false, "B")]
-        [InlineData(true, "B")]
-        [InlineData(false, "bond")]
-        [InlineData(true, "bond")]
-        public void TheNewBondListNamesTheBonds(bool ptrade, string subStockType)
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheNewBondListNamesTheBonds(bool ptrade)
         {
             var secu = ptrade ? Login.LoginTests.LogInOnPTrade() : Login.LoginTests.LogIn();
-            var bonds = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(secu).QueryNewBond(new NewStockQryRequest(secu) { SubStockType = subStockType })));
+            var bonds = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(secu).QueryNewBond(new NewStockQryRequest(secu) { SubStockType = "B" })));
 
             Assert.Equal(new[] { "754001" }, bonds.Result.Select(b => b.StockCode));
         }

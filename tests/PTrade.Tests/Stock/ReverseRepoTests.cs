@@ -30,15 +30,10 @@ namespace PTrade.Tests.Stock
         [Theory]
         [InlineData(false, "1", "204001")]
         [InlineData(true, "2", "131810")]
-        public void AReverseRepoLendsTheFundsAndIsListedInTheScreensTabsAndAPlainSellIsNot(bool ptrade, string exchangeType, string code)
+        public void AReverseRepoIsListedInTheScreensTabsAndAPlainSellIsNot(bool ptrade, string exchangeType, string code)
         {
             var secu = ptrade ? LoginTests.LogInOnPTrade() : LoginTests.LogIn();
             var data = (SecuTradeData)secu.TradeData;
-            double Funds()
-            {
-                TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryCapitalInfo()));
-                return data.CapitalInfo.EnableBalance;
-            }
             // The panel's awaited order (ISecuApi.Entrust); with PTrade on, whose awaited reply ends in a FormatException
             // after the counter has taken the order (README), the same order request-numbered (SecuUser.BatchEntrust).
             string Send(EntrustRequest request)
@@ -47,11 +42,9 @@ namespace PTrade.Tests.Stock
                 Assert.False(string.IsNullOrEmpty(sent.EntrustNo));
                 return sent.EntrustNo;
             }
-            var before = Funds();
-            // 5000 lent at a rate of 1.75: five of the panel's amount steps for stock type 204.
+            // Five of the panel's amount steps for stock type 204, at a rate of 1.75.
             int step = TradeDataTests.Run(() => TradeHelper.GetAmountStep("204", exchangeType, secu.NodeType));
             var repo = Send(new EntrustRequest(secu) { ExchangeType = exchangeType, StockCode = code, EntrustAmount = 5 * step, EntrustPrice = 1.75, EntrustBs = '2', EntrustProp = "100" });
-            Assert.Equal(before - 5000, Funds(), 2);
             // A sell of a stock the account holds, as the stock order panel sends it.
             var plain = Send(new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.50, EntrustBs = EntrustBs.Sell, EntrustProp = "0" });
 

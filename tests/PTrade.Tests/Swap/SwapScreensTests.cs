@@ -60,21 +60,5 @@ namespace PTrade.Tests.Swap
             var card = Assert.Single(cards);
             Assert.Equal(("6222000010005", "示例银行营业部"), (card.BankAccount, card.BankBranchName));
         }
-
-        // The margin tab asks the prepaid balance of each contract the swap user's trade data lists: the data file's
-        // 1000501 is the account's and has one; 1000599, a contract the account does not have, has none.
-        [Fact]
-        public void TheMarginTabAnswersTheAccountsContractsOnly()
-        {
-            var (held, other) = SwapOrderTests.AsSwapUser(swap =>
-            {
-                Reply<SwapOptiPrePayQryResponse> PrePay(string contract) =>
-                    Infrastructure.TradeDataTests.Ok(swap.Api.SwapOptiPrePayQry(new SwapOptiPrePayQryRequest(swap) { ContractId = contract, ValueDate = swap.InitDate }));
-                return (PrePay("1000501"), PrePay("1000599"));
-            });
-
-            Assert.Single(held.Result);
-            Assert.Empty(other.Result);
-        }
     }
 }

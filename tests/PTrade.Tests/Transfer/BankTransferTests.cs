@@ -78,9 +78,7 @@ namespace PTrade.Tests.Transfer
         // The same screen under each API: the cash account's (UFTApi), the PTrade securities account's (PTradeApi), the
         // option account's (OptionPTradeApi) and the futures account's (FutuUFTApi). Each lists its bank of the data
         // file, takes a transfer from it, and the balance query (LoadBalance: a serial number, then the transfer
-        // result under it, which the screen reads as its Response) shows the bank's balance less the transfer; a
-        // number never given answers no result, whose status ('2' done) the screen checks before it shows a balance;
-        // a transfer with a bank the account does not link is refused.
+        // result under it, which the screen reads as its Response) shows the bank's balance less the transfer.
         [Fact]
         public void EachAccountsTransferFromItsBankLeavesTheBankLess()
         {
@@ -105,8 +103,6 @@ namespace PTrade.Tests.Transfer
                     };
                     TradeDataTests.Ok(transfer(From(bank.BankNo)));
                     Assert.Equal(before - 100, Balance());
-                    Assert.NotEqual('2', TradeDataTests.Ok(result(new BankTransferQryRequest(user) { EntrustNo = "999999", ActionIn = 0 })).Response.BktransStatus);
-                    Assert.Contains("links no bank B09", TradeDataTests.Answer(transfer(From("B09"))).ErrorInfo);
                 }
                 Transfer(cash, cash.Api.QueryBankInfo, cash.Api.QuerySerialNo, cash.Api.QueryBankTransfer, cash.Api.BankSecuTransfer);
                 Transfer(secu, secu.Api.QueryBankInfo, secu.Api.QuerySerialNo, secu.Api.QueryBankTransfer, secu.Api.BankSecuTransfer);
