@@ -138,6 +138,13 @@ namespace T2Sdk
                 var account = Account(found.FundAccount);
                 return new[] { new T2Row { { "fund_account", account.FundAccount }, { "password", account.Password }, { "operator_kind", found.Kind }, { "operator_name", found.Name } } };
             };
+            // OTCApi.OTCOperatorModPwd (the password page in OTC direct mode): the operator of the agency's
+            // account, checked against the old password sent, takes the new one at its next login.
+            functions[362631] = r =>
+            {
+                Operator(r.Str("FundAccount"), r.Str("OperatorNo"), r.Str("OpPassword")).Password = r.Str("NewPassword");
+                return new T2Row[0];
+            };
             // OTCApi.QuerySecumAcct (QueryOTCAccountViewModel, and the order panel before a subscription):
             // the OTC account a cash account holds at each fund company, paged.
             functions[362947] = r =>

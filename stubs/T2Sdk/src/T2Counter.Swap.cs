@@ -1,7 +1,8 @@
 // Stand-in for the trading counter (see T2Counter.cs): the swap functions, under the plain names
-// their APIs write: the OTC swap login, contract signature and query, ask prices (OTCSwapApi, the OTC
-// swap screens through LoginHelper.OTCSwapLogin's user), and the return swap's functions (SwapApi),
-// which name their account by the token of its login alone.
+// their APIs write: the OTC swap login and password change, contract signature, query and stop, ask
+// prices, fund applies and assets (OTCSwapApi, the OTC swap screens through LoginHelper.OTCSwapLogin's
+// user), and the return swap's functions (SwapApi), which name their account by the token of its login
+// alone.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +19,12 @@ namespace T2Sdk
         /// <summary>The OTC swap ask prices: each one's account, date, serial and quote numbers, underlying, amounts, dates and status ('0' kept, '1' dealt, '2' withdrawn).</summary>
         private readonly List<(string FundAccount, long Date, long SerialNo, string No, char ExchangeType, string Code, char EquityPosition, double Balance, double Amount, long BeginDate, long EndDate, char Status)> askPrices =
             new List<(string, long, long, string, char, string, char, double, double, long, long, char)>();
+        /// <summary>The OTC swap fund applies (出入金申请): each one's account, date, time, serial and allot numbers, direction ('1' in, '2' out), bank card and balance.</summary>
+        private readonly List<(string FundAccount, long Date, long Time, long SerialNo, string No, char Direction, string[] Card, double Balance)> balanceApplies =
+            new List<(string, long, long, long, string, char, string[], double)>();
+        /// <summary>The OTC swap contracts' stop applies: each one's account, date, serial and allot numbers, contract and amount.</summary>
+        private readonly List<(string FundAccount, long Date, long SerialNo, string No, string Contract, double Amount)> stopApplies =
+            new List<(string, long, long, string, string, double)>();
         /// <summary>The return swap orders, each with the contract it names (the account's own, its fund account, where it names none).</summary>
         private readonly Dictionary<T2Order, string> swapOrders = new Dictionary<T2Order, string>();
 
@@ -35,6 +42,27 @@ namespace T2Sdk
             ask.Status = status;
             askPrices[i] = ask;
             return i;
+        }
+
+        /// <summary>What an OTC swap account may take out: its enable balance less the balance its out applies ask.</summary>
+        private double OTCSwapEnable(T2Account account) =>
+            EnableBalance(account) - balanceApplies.Where(a => a.FundAccount == account.FundAccount && a.Direction == '2').Sum(a => a.Balance);
+
+        /// <summary>The amount of an OTC swap contract that no stop apply asks.</summary>
+        private double ContractAvailable(string no) => swapContracts.Where(c => c.No == no).Sum(c => c.Amount) - stopApplies.Where(s => s.Contract == no).Sum(s => s.Amount);
+
+        /// <summary>An OTC swap fund apply (ApplyAssetViewModel, 5621823 in and 5621822 out) of the account to one of its client's bank cards,
+        /// numbered and kept; refused where it names no balance or another card, or takes out more than the account may.</summary>
+        private IEnumerable<T2Row> BalanceApply(T2Request r, char direction)
+        {
+            var account = Account(r.Str("fund_account"));
+            double balance = r.Number("occur_balance");
+            if (balance <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The apply names no balance.");
+            var card = account.BankCards.FirstOrDefault(c => c[0] == r.Str("bank_account")) ?? throw new T2Refusal(ErrorNoAccount, $"The client has no bank card {r.Str("bank_account")}.");
+            if (direction == '2' && balance > OTCSwapEnable(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The out apply is more than the account may take out.");
+            var no = NextNo().ToString();
+            balanceApplies.Add((account.FundAccount, Today, Now, NextNo(), no, direction, card, balance));
+            return new[] { new T2Row { { "init_date", Today }, { "allot_no", no } } };
         }
 
         /// <summary>The account's contracts held under another: its "contract.&lt;id&gt; = the contract it is held under" lines.</summary>
@@ -58,6 +86,13 @@ namespace T2Sdk
                 return new[] { new T2Row { { "init_date", Today }, { "branch_no", account.BranchNo }, { "client_id", account.ClientId }, { "client_name", account.ClientName },
                     { "fund_account", account.FundAccount }, { "account_content", account.FundAccount }, { "sys_status", '0' }, { "user_token", Guid.NewGuid().ToString("N") } } };
             };
+            // OTCSwapApi.OTCSwapModPassword (the password page's OTC swap user): checked against the old
+            // password sent; the account's next login takes the new one.
+            functions[5621754] = r =>
+            {
+                Login(r.Str("fund_account"), r.Str("password")).Password = r.Str("new_password");
+                return new T2Row[0];
+            };
             // OTCSwapApi.OTCSwapContractSign (the add-contract panel) and OTCSwapContractQry
             // (OTCSwapService.RefreshContractInfos): a contract numbered and kept, and the
             // account's contracts, running ('0').
@@ -74,7 +109,8 @@ namespace T2Sdk
                 {
                     { "fund_account", c.FundAccount }, { "swapcompact_no", c.No }, { "confirm_archive_no", c.No }, { "swapcompact_status", '0' }, { "opt_exchange_type", c.ExchangeType },
                     { "opt_underly_code", c.Code }, { "opt_underly_name", Code(c.Code).Name }, { "begin_date", c.BeginDate }, { "end_date", c.EndDate }, { "compact_balance", c.Balance },
-                    { "compact_amount", c.Amount }, { "position_str", position }
+                    { "compact_amount", c.Amount }, { "compavail_amount", ContractAvailable(c.No) }, { "compavail_balance", c.Amount == 0 ? c.Balance : c.Balance * ContractAvailable(c.No) / c.Amount },
+                    { "position_str", position }
                 });
             // OTCSwapApi.OTCSwapAskPriceApply (AddAskPriceViewModel.OnOK): an ask price numbered and
             // kept, refused as the contract signature is where it names no balance or amount.
@@ -129,6 +165,57 @@ namespace T2Sdk
             {
                 { "bank_account", c[0] }, { "bank_account_name", c.ElementAtOrDefault(1) ?? "" }, { "bank_branch_name", c.ElementAtOrDefault(2) ?? "" }, { "bank_bigpay_no", c.ElementAtOrDefault(3) ?? "" }
             });
+            // OTCSwapApi.OTCSwapInBalanceApply and OTCSwapOutBalanceApply (ApplyAssetViewModel), and
+            // OTCSwapBalanceApplyQry (QueryOTCAssetApplyViewModel): the account's fund applies kept
+            // between the dates asked (of an allot number when one is named), paged.
+            functions[5621823] = r => BalanceApply(r, '1');
+            functions[5621822] = r => BalanceApply(r, '2');
+            functions[5623208] = r => Page(balanceApplies.Where(a => a.FundAccount == Account(r.Str("fund_account")).FundAccount && Match(r.Str("allot_no"), a.No)
+                && Between(a.Date, r.Int("begin_date"), r.Int("end_date"))), r, "position_str", "query_request_num", (a, position) => new T2Row
+                {
+                    { "init_date", a.Date }, { "serial_no", a.SerialNo }, { "curr_time", a.Time }, { "allot_no", a.No }, { "bank_account", a.Card[0] },
+                    { "bank_account_name", a.Card.ElementAtOrDefault(1) ?? "" }, { "bank_branch_name", a.Card.ElementAtOrDefault(2) ?? "" }, { "bank_bigpay_no", a.Card.ElementAtOrDefault(3) ?? "" },
+                    { "occur_balance", a.Balance }, { "optorder_status", "0" }, { "position_str", position }
+                });
+            // OTCSwapApi.OTCSwapAssetQry (QueryOTCAssetViewModel): the account's funds, what it may take
+            // out, and its contracts' balance and floating income at the underlyings' last prices.
+            functions[5621763] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                var held = swapContracts.Where(c => c.FundAccount == account.FundAccount).ToList();
+                return new[] { new T2Row
+                {
+                    { "current_balance", account.Balance }, { "enable_balance", OTCSwapEnable(account) }, { "hold_income_float", held.Sum(c => c.Amount * LastPrice(c.Code) - c.Balance) },
+                    { "settlement_balance", held.Sum(c => c.Balance) }, { "income_balance", 0d }
+                } };
+            };
+            // OTCSwapApi.OTCSwapContractStopApply (StopContractApplyViewModel, 合约明细's stop) and
+            // OTCSwapEtrustQry (QueryOTCContractApplyStatusViewModel): a stop of an amount of a contract of
+            // the account, refused where it names none or more than no stop asks yet (compavail_amount,
+            // 5623209), numbered and kept; the account's stop applies between the dates asked, paged, each
+            // under the number of the function that made it.
+            functions[5621893] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                var contract = swapContracts.FirstOrDefault(c => c.FundAccount == account.FundAccount && c.No == r.Str("swapcompact_no"));
+                if (contract.No == null) throw new T2Refusal(ErrorNoOrder, $"The account has no contract {r.Str("swapcompact_no")}.");
+                double amount = r.Number("apply_amount");
+                if (amount <= 0 || amount > ContractAvailable(contract.No)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The stop amount must be positive and no more than the contract has left.");
+                long serialNo = NextNo();
+                var no = NextNo().ToString();
+                stopApplies.Add((account.FundAccount, Today, serialNo, no, contract.No, amount));
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", serialNo }, { "allot_no", no } } };
+            };
+            functions[5623210] = r => Page(stopApplies.Where(s => s.FundAccount == Account(r.Str("fund_account")).FundAccount && Match(r.Str("swapcompact_no", "confirm_archive_no"), s.Contract)
+                && Between(s.Date, r.Int("begin_date"), r.Int("end_date"))), r, "position_str", "query_request_num", (s, position) =>
+                {
+                    var c = swapContracts.First(k => k.No == s.Contract);
+                    return new T2Row
+                    {
+                        { "init_date", s.Date }, { "serial_no", s.SerialNo }, { "allot_no", s.No }, { "swapcompact_no", s.Contract }, { "confirm_archive_no", s.Contract }, { "business_flag", 5621893 },
+                        { "optorder_status", "0" }, { "opt_exchange_type", c.ExchangeType }, { "opt_underly_code", c.Code }, { "opt_underly_name", Code(c.Code).Name }, { "position_str", position }
+                    };
+                });
             // SwapApi.SwapLogin's token (its answer, kept) names the account of the swap orders
             // that follow: SwapApi.SwapSecuEntrust sends the token ("142") with the code, side
             // (1 buy), type, amount and price, and reads the order's number under "1790".

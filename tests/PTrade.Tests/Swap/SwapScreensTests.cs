@@ -1,4 +1,5 @@
 using System.Linq;
+using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.OTCSwap;
 using Bribebex.TradeApi;
 using PTrade.Tests.PTradeCore;
@@ -45,6 +46,75 @@ namespace PTrade.Tests.Swap
 
             Assert.Equal((contract.ContractId, contract.ClientId, contract.ClientName, day), (row.ContractId, row.ClientId, row.ClientName, row.ValueDate));
             Assert.True(row.PrePayBalance > 0);
+        }
+
+        // ApplyAssetViewModel's applies to the first card it offers (OTCSwapService.InitialBankCardInfos): 5000 in and 3000 out
+        // are listed by QueryOTCAssetApplyViewModel's query of the day, and QueryOTCAssetViewModel's row may take out 3000
+        // less than before; an out apply of what it could before is then refused.
+        [Fact]
+        public void TheFundAppliesAreListedAndAnOutApplyTakesFromWhatMayGoOut()
+        {
+            int today = Infrastructure.TradeDataTests.Today;
+            var (before, applied, refused, listed, after) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
+            {
+                var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
+                var card = Infrastructure.TradeDataTests.Answer(new OTCSwapService().InitialBankCardInfos()).First();
+                double Enable() => Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapAssetQry(new OTCSwapAssetQryRequest(user))).Result.Single().EnableBalance;
+                Reply<OTCSwapOutBalanceApplyResponse> Out(double balance) => Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapOutBalanceApply(new OTCSwapOutBalanceApplyRequest(user)
+                {
+                    BankAccount = card.BankAccount, BankAccountName = card.BankAccountName, SettleDate = today, OccurBalance = balance
+                }));
+                double enable = Enable();
+                var into = Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapInBalanceApply(new OTCSwapInBalanceApplyRequest(user)
+                {
+                    BankAccount = card.BankAccount, BankAccountName = card.BankAccountName, OccurBalance = 5000
+                }));
+                var outOf = Out(3000);
+                return (enable, new[] { into.Response.AllotNo, outOf.Response.AllotNo }, Out(enable),
+                    Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapBalanceApplyQry(new OTCSwapBalanceApplyQryRequest(user) { BeginDate = today, EndDate = today })), Enable());
+            });
+
+            Assert.True(refused.HasError);
+            Assert.Equal(new[] { 5000d, 3000d }, applied.Select(no => Assert.Single(listed.Result, a => a.AllotNo == no).OccurBalance));
+            Assert.Equal(before - 3000, after, 2);
+        }
+
+        // 合约明细's stop (StopContractApplyViewModel, whose amount is the contract's available amount until changed): a stop
+        // of 40000 of a contract of 100000, signed as the add-contract panel signs one, is listed by
+        // QueryOTCContractApplyStatusViewModel's query of the day, and the contract list then leaves 60000 to stop; a stop
+        // of what was available before is then refused.
+        [Fact]
+        public void AContractStopIsListedAndLeavesTheRestToStop()
+        {
+            int today = Infrastructure.TradeDataTests.Today;
+            var (available, stopped, refused, listed, left) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
+            {
+                var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
+                var signed = Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapContractSign(new OTCSwapContractSignRequest(user)
+                {
+                    OptExchangeType = '1', OptUnderlyCode = "600000", OccurBalance = 1000000, OccurAmount = 100000, EquityPosition = '1'
+                })).Response.ConfirmArchiveNo;
+                var service = new OTCSwapService();
+                OTCSwapContractQryResponse Contract()
+                {
+                    Assert.True(service.RefreshContractInfos().Wait(20000), "no answer");
+                    return service.ContractInfos.Single(c => c.SwapcompactNo == signed);
+                }
+                var contract = Contract();
+                Reply<OTCSwapContractStopApplyResponse> Stop(double amount) => Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapContractStopApply(new OTCSwapContractStopApplyRequest(user)
+                {
+                    SwapcompactNo = contract.SwapcompactNo, ConfirmArchiveNo = contract.ConfirmArchiveNo, ApplyAmount = amount
+                }));
+                var stop = Stop(40000);
+                return (contract.CompavailAmount, stop, Stop(contract.CompavailAmount),
+                    Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapEtrustQry(new OTCSwapEtrustQryRequest(user) { BeginDate = today, EndDate = today })), Contract().CompavailAmount);
+            });
+
+            Assert.False(stopped.HasError, stopped.ErrorInfo);
+            Assert.True(refused.HasError);
+            var row = Assert.Single(listed.Result, a => a.AllotNo == stopped.Response.AllotNo);
+            Assert.Equal("600000", row.OptUnderlyCode);
+            Assert.Equal((100000d, 60000d), (available, left));
         }
 
         // AddContractViewModel as it opens (OTCSwapService.InitialBankCardInfos): the bank cards of the OTC swap

@@ -1,3 +1,4 @@
+using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
@@ -42,6 +43,47 @@ namespace PTrade.Tests.SystemSetting
                 return 0;
             });
             Assert.False(TradeDataTests.Run(() => SignIn(secu, "111111")).HasError);
+        }
+
+        // The page's other accounts, each by the request its own method builds: the futures account (ModifyFutuPassword,
+        // FutuUFTApi, its user's password as the old one), the OTC swap user (ModifySwapOTCPassword, the old password
+        // typed) and an operator in OTC direct mode (ModifyOTCOperatorPassword, on an OTCApi of the securities user's
+        // node). A wrong old password is refused; the new one is what the next login takes, the old one refused.
+        [Fact]
+        public void TheFuturesOTCSwapAndOTCOperatorChangesAreTheOnesTheNextLoginTakes()
+        {
+            var futures = LoginTests.FuturesLogIn();
+            var secu = LoginTests.LogIn();
+            var swap = OTC.OTCSwapServiceTests.AsOTCSwapUser(() => (OTCSwapUser)PTradeCore.CoreGlobal.Global.OTCSwapUser);
+            var results = TradeDataTests.Run(() =>
+            {
+                var api = new OTCApi { SysNodeId = secu.SysnodeId };
+                var no = TradeDataTests.Ok(api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "改密员", OpPassword = "246810", OperatorKind = '0' })).Response.OperatorNo;
+                Reply Futures(string old, string now) => TradeDataTests.Answer(futures.Api.ModifyPwd(new ModifyPwdRequest(futures) { PasswordType = '2', Password = old, NewPassword = now }));
+                Reply Swap(string old, string now) => TradeDataTests.Answer(swap.Api.OTCSwapModPassword(new OTCSwapModPasswordRequest(swap) { Password = old, PasswordType = '2', NewPassword = now }));
+                Reply Operator(string old, string now) => TradeDataTests.Answer(api.OTCOperatorModPwd(new OTCOperatorModPwdRequest(secu) { OperatorNo = no, OpPassword = old, NewPassword = now }));
+                var signIns = new System.Func<string, Reply>[]
+                {
+                    p => TradeDataTests.Answer(futures.Api.Login(new FutuLoginRequest { FundAccount = futures.FundAccount, Password = p })),
+                    p => TradeDataTests.Answer(new OTCSwapApi().OTCSwapLogin(new OTCSwapLoginRequest { AccountContent = swap.FundAccount, Password = p, PasswordType = '2', InputContent = '0' })),
+                    p => TradeDataTests.Answer(new OTCApi().OTCOperatorLogin(new OTCOperatorLoginRequest(null) { OperatorNo = no, OpPassword = p }))
+                };
+                var changes = new System.Func<string, string, Reply>[] { Futures, Swap, Operator };
+                var olds = new[] { "111111", "111111", "246810" };
+                // The other tests log in with the shipped passwords: they are set back whatever happens.
+                try
+                {
+                    return Enumerable.Range(0, 3).Select(i => (changes[i]("999999", "Cd654321").HasError, changes[i](olds[i], "Cd654321").HasError,
+                        signIns[i]("Cd654321").HasError, signIns[i](olds[i]).HasError)).ToList();
+                }
+                finally
+                {
+                    Futures("Cd654321", "111111");
+                    Swap("Cd654321", "111111");
+                }
+            });
+
+            Assert.All(results, r => Assert.Equal((true, false, false, true), r));
         }
     }
 }
