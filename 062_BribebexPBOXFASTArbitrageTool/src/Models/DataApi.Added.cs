@@ -230,13 +230,13 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
 
         public ETFApplyResonse ETFApply(SELLAFEN.ETFApplyRequest apply)
         {
-            var request = new Bribebex.TradeApi.ETFApplyRequest(SecuUser) { StockCode = apply.StockCode, ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(apply.Market), EntrustAmount = apply.EntrustAmount, EntrustPrice = apply.EntrustPrice, BatchNo = apply.BatchNo };
+            var request = new Bribebex.TradeApi.ETFApplyRequest(SecuUser) { StockCode = apply.StockCode, ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(apply.Market), EntrustAmount = apply.EntrustAmount, EntrustPrice = apply.EntrustPrice, EntrustBs = '1', EntrustProp = "0", BatchNo = apply.BatchNo };
             return ToETFResponse(Wait(() => SecuUser.SecuApiService.ETFApply(request)), new ETFApplyResonse() { ApplyCode = apply.StockCode, BatchNo = apply.BatchNo });
         }
 
         public SELLAFEN.ETFRedeemResponse ETFRedeem(SELLAFEN.ETFRedeemRequest redeem)
         {
-            var request = new Bribebex.TradeApi.ETFRedeemRequest(SecuUser) { StockCode = redeem.StockCode, ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(redeem.Market), EntrustAmount = redeem.EntrustAmount, EntrustPrice = redeem.EntrustPrice, BatchNo = redeem.BatchNo };
+            var request = new Bribebex.TradeApi.ETFRedeemRequest(SecuUser) { StockCode = redeem.StockCode, ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(redeem.Market), EntrustAmount = redeem.EntrustAmount, EntrustPrice = redeem.EntrustPrice, EntrustBs = '2', EntrustProp = "0", BatchNo = redeem.BatchNo };
             return ToETFResponse(Wait(() => SecuUser.SecuApiService.ETFRedeem(request)), new SELLAFEN.ETFRedeemResponse() { RedeemCode = redeem.StockCode, BatchNo = redeem.BatchNo });
         }
 

@@ -70,7 +70,7 @@ namespace T2Sdk
             {
                 var account = Account(r.Str("fund_account"), r.Str("option_account"));
                 double lot = r.Number("entrust_price") * Code(r.Str("option_code")).Unit;
-                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0) : r.Char("entrust_oc") == 'X' ? Exercisable(account, r.Str("option_code"))
+                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0) : r.Char("entrust_oc") == 'X' ? LegEnable(account, r.Str("option_code"), '0')
                     : account.Holdings.TryGetValue(r.Str("option_code"), out var holding) ? System.Math.Abs(holding.Amount) : 0;
                 return new[] { new T2Row { { "enable_amount", enable }, { "max_entrust_amount", enable } } };
             };
@@ -221,7 +221,7 @@ namespace T2Sdk
         private T2Order Keep(T2Account account, T2Request r, string business)
         {
             if (business == "exercise" && r.Int("entrust_amount", "entrustAmount") <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise amount must be positive.");
-            if (business == "exercise" && r.Int("entrust_amount", "entrustAmount") > Exercisable(account, r.Str("stock_code", "optionCode")))
+            if (business == "exercise" && r.Int("entrust_amount", "entrustAmount") > LegEnable(account, r.Str("stock_code", "optionCode"), '0'))
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The exercise is more than is left to exercise of the right.");
             }
@@ -234,10 +234,6 @@ namespace T2Sdk
             account.Orders.Add(order);
             return order;
         }
-
-        /// <summary>What is left to exercise of a right: the rights held less the exercises reported of it.</summary>
-        private static long Exercisable(T2Account account, string code) =>
-            (account.Holdings.TryGetValue(code, out var held) ? held.Amount : 0) - account.Orders.Where(o => o.Business == "exercise" && o.Status == '2' && o.Code == code).Sum(o => o.Amount);
 
         /// <summary>PTradeApi.StrategyInfoQry: the strategies offered of the algo type asked (T2Counter.Strategies.cs), then those of the account's T+0 schemes, each once.</summary>
         private IEnumerable<T2Row> Strategies(T2Request r) => strategies.Where(s => Match(r.Str(F(47576)), s.AlgoType)).Select(s => (s.No, s.Name))

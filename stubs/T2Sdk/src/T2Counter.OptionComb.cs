@@ -23,12 +23,14 @@ namespace T2Sdk
             public int No, Date, Time;
         }
 
-        /// <summary>What the account holds of a leg on its side that no combination or combined exercise takes.</summary>
+        /// <summary>What the account holds of a leg on its side that no combination, combined exercise or reported exercise takes
+        /// (of a long leg, what is left to exercise of the right).</summary>
         private long LegEnable(T2Account account, string code, char holdType)
         {
             long held = account.Holdings.TryGetValue(code, out var holding) ? (holdType == '1' ? -holding.Amount : holding.Amount) : 0;
             long used = combs.Where(c => c.FundAccount == account.FundAccount).Sum(c => (c.First == code && c.FirstType == holdType ? c.Amount : 0) + (c.Second == code && c.SecondType == holdType ? c.Amount : 0))
-                + (holdType == '0' ? combExercises.Where(e => e.FundAccount == account.FundAccount && (e.First == code || e.Second == code)).Sum(e => e.Amount) : 0);
+                + (holdType == '0' ? combExercises.Where(e => e.FundAccount == account.FundAccount && (e.First == code || e.Second == code)).Sum(e => e.Amount)
+                    + account.Orders.Where(o => o.Business == "exercise" && o.Status == '2' && o.Code == code).Sum(o => o.Amount) : 0);
             return System.Math.Max(0, held - used);
         }
 
