@@ -82,6 +82,21 @@ namespace T2Sdk
                     { "fin_compact_balance", account.Debt }, { "total_debit", account.Debt }, { "assure_asset", account.Balance + account.MarketValue(this) },
                     { "enable_bail_balance", EnableBalance(account) }, { "assure_enbuy_balance", EnableBalance(account) }, { "slo_enable_quota", 0d }, { "slo_used_quota", 0d } } };
             };
+            // UFTApi.MarginEntransAmountQry (335512, its fields under numbers) and PTradeApi.QueryMarginEntransAmount (362827, plain
+            // names): what the repay panel's return of shares and the collateral transfer's move out, each a sell ('2'), may take of a
+            // code: the holding's enable amount (another side moves none out), and the shares that the account's short sales (its
+            // compacts of type '1', T2Counter.MarginQueries.cs) owe of it. A code the data file does not list, or an account that is
+            // no credit account of the counter, is refused.
+            functions[335512] = r =>
+            {
+                var account = accounts.TryGetValue(r.Str("1032", "fund_account"), out var credit) && credit.Kind == "credit" ? credit
+                    : throw new T2Refusal(ErrorNoAccount, $"No credit account {r.Str("1032", "fund_account")}.");
+                var code = Listed(r.Str("1712", "stock_code"), r.Str("1002", "exchange_type"));
+                long enable = r.Char("394", "entrust_bs") == '2' ? Sellable(account, code.Code) : 0;
+                long owed = Compacts(account).Where(c => c.Type == '1' && c.Deal.Order.Code == code.Code).Sum(c => c.Deal.Amount);
+                return new[] { new T2Row { { "6768", enable }, { "38410", owed }, { "enable_amount", enable }, { "CN13", owed } } };
+            };
+            functions[362827] = functions[335512];
         }
     }
 }

@@ -1,4 +1,5 @@
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using Xunit;
@@ -33,6 +34,37 @@ namespace PTrade.Tests.Margin
             Assert.False(string.IsNullOrEmpty(replies[1].Response.EntrustNo));
             Assert.True(replies[2].HasError);
             Assert.Contains("amount must be positive", replies[2].ErrorInfo);
+        }
+
+        // The panel's direct return of shares (MarginEntrustPanel.QueryMaxUnEntransAmount, a sell of STOCK_RETURN) shows the
+        // smaller of what is held and what the short sales owe; 担保品划转's move out (a sell of prop "0") shows what is held.
+        // Through HSCompany on the credit account that LoginHelper.CreditLogin logs in on the shipped settings (UFTApi, 335512).
+        [Fact]
+        public void TheReturnOfSharesAndTheMoveOutAskWhatIsHeldAndWhatTheShortSalesOwe()
+        {
+            var credit = Login.LoginTests.CreditLogIn();
+            var (before, shorted, bought, typo) = TradeDataTests.Run(() =>
+            {
+                Reply<MarginEntransAmountQryResponse> Ask(string code, string prop) => TradeDataTests.Answer(CompanyService.Instance.GetCompany(credit).QueryMarginEntransAmount(new MarginEntransAmountQryRequest(credit)
+                {
+                    FundAccount = credit.FundAccount, ExchangeType = "1", StockCode = code, EntrustBs = '2', EntrustProp = prop, EntrustType = '9', CashGroupProp = '1'
+                }));
+                void Order(char type, char bs, int amount) => TradeDataTests.Ok(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+                {
+                    ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = 10.5, EntrustBs = bs, EntrustProp = "0", EntrustType = type
+                }));
+                var first = Ask("600000", "{EntrustPropType:STOCK_RETURN}");
+                Order('7', '2', 300);
+                var afterShortSale = Ask("600000", "{EntrustPropType:STOCK_RETURN}");
+                Order('0', '1', 500);
+                return (first, afterShortSale, Ask("600000", "0"), Ask("600001", "0"));
+            });
+
+            Assert.False(before.HasError, before.ErrorInfo);
+            Assert.Equal(before.Response.EnableReturnAmount + 300, shorted.Response.EnableReturnAmount);
+            Assert.Equal((shorted.Response.EnableAmount + 500, shorted.Response.EnableReturnAmount), (bought.Response.EnableAmount, bought.Response.EnableReturnAmount));
+            Assert.True(typo.HasError);
+            Assert.Contains("600001", typo.ErrorInfo);
         }
     }
 }
