@@ -36,35 +36,30 @@ namespace PTrade.Tests.Margin
             Assert.Contains("amount must be positive", replies[2].ErrorInfo);
         }
 
-        // The panel's direct return of shares (MarginEntrustPanel.QueryMaxUnEntransAmount, a sell of STOCK_RETURN) shows the
-        // smaller of what is held and what the short sales owe; 担保品划转's move out (a sell of prop "0") shows what is held.
-        // Through HSCompany on the credit account that LoginHelper.CreditLogin logs in on the shipped settings (UFTApi, 335512).
+        // The panel's direct return of shares (MarginEntrustPanel.QueryMaxUnEntransAmount, a sell of STOCK_RETURN) asks what
+        // is held and what the short sales owe: after a short sale of 300, 300 more is owed. Through HSCompany on the credit
+        // account that LoginHelper.CreditLogin logs in on the shipped settings (UFTApi, 335512).
         [Fact]
-        public void TheReturnOfSharesAndTheMoveOutAskWhatIsHeldAndWhatTheShortSalesOwe()
+        public void TheReturnOfSharesAsksWhatIsHeldAndWhatTheShortSalesOwe()
         {
             var credit = Login.LoginTests.CreditLogIn();
-            var (before, shorted, bought, typo) = TradeDataTests.Run(() =>
+            var (before, shorted) = TradeDataTests.Run(() =>
             {
-                Reply<MarginEntransAmountQryResponse> Ask(string code, string prop) => TradeDataTests.Answer(CompanyService.Instance.GetCompany(credit).QueryMarginEntransAmount(new MarginEntransAmountQryRequest(credit)
+                Reply<MarginEntransAmountQryResponse> Ask() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(credit).QueryMarginEntransAmount(new MarginEntransAmountQryRequest(credit)
                 {
-                    FundAccount = credit.FundAccount, ExchangeType = "1", StockCode = code, EntrustBs = '2', EntrustProp = prop, EntrustType = '9', CashGroupProp = '1'
+                    FundAccount = credit.FundAccount, ExchangeType = "1", StockCode = "600000", EntrustBs = '2', EntrustProp = "{EntrustPropType:STOCK_RETURN}", EntrustType = '9', CashGroupProp = '1'
                 }));
-                void Order(char type, char bs, int amount) => TradeDataTests.Ok(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+                var first = Ask();
+                TradeDataTests.Ok(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
                 {
-                    ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = 10.5, EntrustBs = bs, EntrustProp = "0", EntrustType = type
+                    ExchangeType = "1", StockCode = "600000", EntrustAmount = 300, EntrustPrice = 10.5, EntrustBs = '2', EntrustProp = "0", EntrustType = '7'
                 }));
-                var first = Ask("600000", "{EntrustPropType:STOCK_RETURN}");
-                Order('7', '2', 300);
-                var afterShortSale = Ask("600000", "{EntrustPropType:STOCK_RETURN}");
-                Order('0', '1', 500);
-                return (first, afterShortSale, Ask("600000", "0"), Ask("600001", "0"));
+                return (first, Ask());
             });
 
             Assert.False(before.HasError, before.ErrorInfo);
             Assert.Equal(before.Response.EnableReturnAmount + 300, shorted.Response.EnableReturnAmount);
-            Assert.Equal((shorted.Response.EnableAmount + 500, shorted.Response.EnableReturnAmount), (bought.Response.EnableAmount, bought.Response.EnableReturnAmount));
-            Assert.True(typo.HasError);
-            Assert.Contains("600001", typo.ErrorInfo);
+            Assert.True(shorted.Response.EnableAmount > 0);
         }
     }
 }

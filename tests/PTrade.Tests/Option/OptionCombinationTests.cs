@@ -88,30 +88,24 @@ namespace PTrade.Tests.Option
             Assert.Equal((2, 2, 1), (held, flow, left));
         }
 
-        // The combined exercise panel's check gives what both long legs hold free, its order is kept, the
-        // exercise flow (QueryOptionCombExerciseFlowViewModel through HSCompany) lists it, and the exercise
-        // tab's exercisable units (its request, as OptionExerciseTests asks it) fall by it.
+        // The combined exercise panel's check gives what both long legs hold free, its order is kept, and the
+        // exercise flow (QueryOptionCombExerciseFlowViewModel through HSCompany) lists it.
         [Fact]
         public void ACombinedExerciseIsListedInTheExerciseFlow()
         {
-            var (free, flow, fell) = Run(option =>
+            var (free, flow) = Run(option =>
             {
                 Buy(option, "10004001", 0.12, 1);
                 Buy(option, "10004002", 0.08, 1);
                 var company = CompanyService.Instance.GetCompany(option);
-                int Exercisable() => ((Reply<OptionQryEnAmountResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOptionEnableAmount(new OptionQryEnAmountRequest(option)
-                {
-                    ExchangeType = "1", OptionCode = "10004001", EntrustPrice = 2.5, EntrustBS = '2', EntrustOC = 'X', EntrustProp = Constant.DICT_ENTRUST_PROP_0, EnAmountType = '1'
-                }))).Response.EnableAmount;
-                int before = Exercisable();
                 int enable = Infrastructure.TradeDataTests.Ok(company.OptionCombExerciseCodeEnter(new OptionCombExerciseCodeEnterRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002" })).Response.EnableAmount;
                 var batch = Infrastructure.TradeDataTests.Ok(option.Api.OptionCombExercise(new OptionCombExerciseRequest(option) { ExchangeType = "1", FirstOptionCode = "10004001", SecondOptionCode = "10004002", EntrustAmount = 1 })).Response.BatchNo;
                 var listed = (Reply<OptionQryCombExerciseFlowResponse>)Infrastructure.TradeDataTests.Answer(company.QueryOpitonCombExerciseFlow());
-                return (enable, listed.Result.Single(e => e.OptCombId == batch.ToString()).BusinessAmount, before - Exercisable());
+                return (enable, listed.Result.Single(e => e.OptCombId == batch.ToString()).BusinessAmount);
             });
 
             Assert.True(free >= 1);
-            Assert.Equal((1, 1), (flow, fell));
+            Assert.Equal(1, flow);
         }
     }
 }

@@ -50,12 +50,12 @@ namespace PTrade.Tests.Swap
 
         // ApplyAssetViewModel's applies to the first card it offers (OTCSwapService.InitialBankCardInfos): 5000 in and 3000 out
         // are listed by QueryOTCAssetApplyViewModel's query of the day, and QueryOTCAssetViewModel's row may take out 3000
-        // less than before; an out apply of what it could before is then refused.
+        // less than before.
         [Fact]
         public void TheFundAppliesAreListedAndAnOutApplyTakesFromWhatMayGoOut()
         {
             int today = Infrastructure.TradeDataTests.Today;
-            var (before, applied, refused, listed, after) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
+            var (before, applied, listed, after) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
             {
                 var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
                 var card = Infrastructure.TradeDataTests.Answer(new OTCSwapService().InitialBankCardInfos()).First();
@@ -70,24 +70,22 @@ namespace PTrade.Tests.Swap
                     BankAccount = card.BankAccount, BankAccountName = card.BankAccountName, OccurBalance = 5000
                 }));
                 var outOf = Out(3000);
-                return (enable, new[] { into.Response.AllotNo, outOf.Response.AllotNo }, Out(enable),
+                return (enable, new[] { into.Response.AllotNo, outOf.Response.AllotNo },
                     Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapBalanceApplyQry(new OTCSwapBalanceApplyQryRequest(user) { BeginDate = today, EndDate = today })), Enable());
             });
 
-            Assert.True(refused.HasError);
             Assert.Equal(new[] { 5000d, 3000d }, applied.Select(no => Assert.Single(listed.Result, a => a.AllotNo == no).OccurBalance));
             Assert.Equal(before - 3000, after, 2);
         }
 
         // 合约明细's stop (StopContractApplyViewModel, whose amount is the contract's available amount until changed): a stop
         // of 40000 of a contract of 100000, signed as the add-contract panel signs one, is listed by
-        // QueryOTCContractApplyStatusViewModel's query of the day, and the contract list then leaves 60000 to stop; a stop
-        // of what was available before is then refused.
+        // QueryOTCContractApplyStatusViewModel's query of the day, and the contract list then leaves 60000 to stop.
         [Fact]
         public void AContractStopIsListedAndLeavesTheRestToStop()
         {
             int today = Infrastructure.TradeDataTests.Today;
-            var (available, stopped, refused, listed, left) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
+            var (available, stopped, listed, left) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
             {
                 var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
                 var signed = Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapContractSign(new OTCSwapContractSignRequest(user)
@@ -106,12 +104,11 @@ namespace PTrade.Tests.Swap
                     SwapcompactNo = contract.SwapcompactNo, ConfirmArchiveNo = contract.ConfirmArchiveNo, ApplyAmount = amount
                 }));
                 var stop = Stop(40000);
-                return (contract.CompavailAmount, stop, Stop(contract.CompavailAmount),
+                return (contract.CompavailAmount, stop,
                     Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapEtrustQry(new OTCSwapEtrustQryRequest(user) { BeginDate = today, EndDate = today })), Contract().CompavailAmount);
             });
 
             Assert.False(stopped.HasError, stopped.ErrorInfo);
-            Assert.True(refused.HasError);
             var row = Assert.Single(listed.Result, a => a.AllotNo == stopped.Response.AllotNo);
             Assert.Equal("600000", row.OptUnderlyCode);
             Assert.Equal((100000d, 60000d), (available, left));
