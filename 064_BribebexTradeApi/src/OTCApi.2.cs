@@ -400,7 +400,7 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.ClientInfo);
                     packer.AddValue(request.ClientIP);
                     packer.AddValue(request.ClientMAC);
-                    packer.AddValue(request.OptCode);
+                    packer.AddValue(request.OperatorNo);
                     packer.AddValue(request.OpRemark);
 
 
@@ -455,7 +455,7 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.ClientInfo);
                     packer.AddValue(request.ClientIP);
                     packer.AddValue(request.ClientMAC);
-                    packer.AddValue(request.OptCode);
+                    packer.AddValue(request.OperatorNo);
                     packer.AddValue(request.OpRemark);
 
 

@@ -63,7 +63,7 @@ namespace Bribebex.TradeApi
                 packer.AddValue(request.AssetNo);
                 packer.AddValue(request.ProdtaNo);
                 packer.AddValue(request.ProdCode);
-                packer.AddValue(request.Amount);
+                packer.AddValue(request.EntrustBalance);
 
                 packer.AddValue(request.Exceedflag);
 

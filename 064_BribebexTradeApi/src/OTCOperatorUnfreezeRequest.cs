@@ -12,7 +12,6 @@ namespace Bribebex.TradeApi
         /// 操作员代码
         /// </summary>
         public string OperatorNo { get; set; }
-        public string OptCode { get; set; }
         public string OpRemark { get; set; }
     }
 }

@@ -45,7 +45,6 @@ namespace Bribebex.TradeApi
             set => 
                 this.entrustBalance = value;
         }
-        public string Amount { get; set; }
         public char Exceedflag { get; set; }
     }
 }

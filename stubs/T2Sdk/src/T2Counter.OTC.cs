@@ -22,11 +22,12 @@ namespace T2Sdk
         private readonly List<OTCOperator> operators = new List<OTCOperator>();
         private readonly List<OTCDirect> directs = new List<OTCDirect>();
 
-        /// <summary>An operator of an agency's fund account: its number, name, password, kind and the stations bound to it.</summary>
+        /// <summary>An operator of an agency's fund account: its number, name, password, kind, status ('0' normal, '1' frozen) and the
+        /// stations bound to it.</summary>
         private sealed class OTCOperator
         {
             public string FundAccount, No, Name, Password;
-            public char Kind;
+            public char Kind, Status = '0';
             public List<(string Nick, string Ip, string Station, int Date)> Stations = new List<(string, string, string, int)>();
         }
 
@@ -50,10 +51,10 @@ namespace T2Sdk
         /// <summary>The OTC funds of the data file, of a fund company and code when they are named.</summary>
         private IEnumerable<T2Code> OTCProducts(string prodtaNo, string prodCode) => codes.Values.Where(c => c.Kind == "otc" && Match(prodtaNo, c.ExchangeType) && Match(prodCode, c.Code));
 
-        /// <summary>An operator of the account by its number and password; another is refused.</summary>
+        /// <summary>An operator of the account by its number and password, not frozen; another is refused.</summary>
         private OTCOperator Operator(string fundAccount, string no, string password) =>
-            OperatorsOf(fundAccount).FirstOrDefault(o => o.No == no && o.Password == password)
-            ?? throw new T2Refusal(ErrorLogin, $"No operator {no} of account {fundAccount} with that password.");
+            OperatorsOf(fundAccount).FirstOrDefault(o => o.No == no && o.Password == password && o.Status == '0')
+            ?? throw new T2Refusal(ErrorLogin, $"No operator {no} of account {fundAccount} with that password, or it is frozen.");
 
         /// <summary>A direct order of the account by its date and number, in a status that allows the action; another is refused.</summary>
         private OTCDirect Direct(string fundAccount, long date, long no, char status)
@@ -95,11 +96,11 @@ namespace T2Sdk
             // names its account under i_fund_acc.
             Shared(362964, r => r.Str("i_fund_acc") == "", r => OperatorsOf(r.Str("fund_account")).Select(o => new T2Row
             {
-                { "init_date", Today }, { "operator_code", o.No }, { "operator_name", o.Name }, { "otc_op_type", o.Kind }, { "operator_status", '0' }
+                { "init_date", Today }, { "operator_code", o.No }, { "operator_name", o.Name }, { "otc_op_type", o.Kind }, { "operator_status", o.Status }
             }));
             functions[362624] = r => OperatorsOf(r.Str("fund_account")).Select(o => new T2Row
             {
-                { "operator_no", o.No }, { "operator_name", o.Name }, { "operator_kind", o.Kind }, { "oper_status", '0' }
+                { "operator_no", o.No }, { "operator_name", o.Name }, { "operator_kind", o.Kind }, { "oper_status", o.Status }
             });
             functions[362625] = r =>
             {
@@ -118,6 +119,10 @@ namespace T2Sdk
                 operators.Remove(OperatorOf(r));
                 return new T2Row[0];
             };
+            // OTCApi.FreezeOTCOperator and UnfreezeOTCOperator (OperatorStatusSetViewModel, the operator under
+            // opt_code): a normal operator is frozen, a frozen one unfrozen; a frozen one logs in and acts no more.
+            functions[362639] = r => SetOperatorStatus(r, '0', '1');
+            functions[362640] = r => SetOperatorStatus(r, '1', '0');
             // OTCApi.QueryOTCOperatorStation and SetOTCOperatorStation (OperatorStationConfigViewModel): the
             // stations bound to an operator, which a set replaces with the list it sends.
             functions[362628] = r => Page(OperatorOf(r).Stations, r, "position_str", "query_request_num", (s, position) => new T2Row
@@ -135,6 +140,7 @@ namespace T2Sdk
             {
                 var found = operators.FirstOrDefault(o => o.No == r.Str("operator_no") && o.Password == r.Str("op_password"))
                     ?? throw new T2Refusal(ErrorLogin, "The operator number or the password is wrong.");
+                if (found.Status != '0') throw new T2Refusal(ErrorLogin, $"The operator {found.No} is frozen.");
                 var account = Account(found.FundAccount);
                 return new[] { new T2Row { { "fund_account", account.FundAccount }, { "password", account.Password }, { "operator_kind", found.Kind }, { "operator_name", found.Name } } };
             };
@@ -169,22 +175,22 @@ namespace T2Sdk
                 Account(r.Str("FUND_ACCOUNT"));
                 return new T2Row[0];
             };
-            // OTCApi.QuerySecumHisDealInfo (QueryOTCHisDealViewModel): the subscriptions and redemptions of
-            // the dates asked, each dealt at 1.00 a share, under the names of the API's field enumeration.
+            // OTCApi.QuerySecumHisDealInfo (QueryOTCHisDealViewModel): the OTC orders of the dates asked, each
+            // dealt at 1.00 a share, under the names of the API's field enumeration.
             functions[362951] = r => Page(OTCOrders(r),
                 r, "position_str", "query_request_num", (o, position) => new T2Row
                 {
-                    { A("INIT_DATE"), o.Order.Date }, { A("ALLOT_NO"), o.Order.No.ToString() }, { A("BUSINESS_FLAG"), o.Order.Bs == '1' ? 44022 : 44024 }, { A("PRODTA_NO"), o.Order.ExchangeType },
+                    { A("INIT_DATE"), o.Order.Date }, { A("ALLOT_NO"), o.Order.No.ToString() }, { A("BUSINESS_FLAG"), o.Flag }, { A("PRODTA_NO"), o.Order.ExchangeType },
                     { A("PROD_CODE"), o.Order.Code }, { A("PROD_NAME"), Code(o.Order.Code).Name }, { A("ENTRUST_DATE"), o.Order.Date }, { A("ENTRUST_BALANCE"), o.Order.Bs == '1' ? o.Order.Price : 0d },
                     { A("ENTRUST_AMOUNT"), o.Order.Bs == '1' ? 0L : o.Order.Amount }, { A("BUSINESS_AMOUNT"), o.Order.Amount }, { A("BUSINESS_BALANCE"), o.Order.Price }, { A("BUSINESS_PRICE"), 1d },
                     { A("PROD_ENTRUSTSRC_TYPE"), '9' }, { A("POSITION_STR"), position }
                 });
             // OTCApi.QuerySecumEntrust (QueryOTCEntrustViewModel, the OTC screens' order tab): the account's
-            // subscriptions and redemptions made within the dates it names (initdate, enddate), paged.
+            // OTC orders made within the dates it names (initdate, enddate), paged, a conversion with the fund it goes into.
             functions[362949] = r => Page(OTCOrders(r), r, "position_str", "query_request_num", (o, position) => new T2Row
                 {
                     { "prodta_no", o.Order.ExchangeType }, { "allotno", o.Order.No.ToString() }, { "prod_code", o.Order.Code }, { "prod_name", Code(o.Order.Code).Name },
-                    { "business_flag", o.Order.Bs == '1' ? 44022 : 44024 }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "initdate", o.Order.Date }, { "entrust_time", o.Order.Time },
+                    { "business_flag", o.Flag }, { "business_name", OTCBusinessNames[o.Flag] }, { "switch_prod_code", o.SwitchCode }, { "initdate", o.Order.Date }, { "entrust_time", o.Order.Time },
                     { "entrust_balance", o.Order.Bs == '1' ? o.Order.Price : 0d }, { "entrust_amount", o.Order.Bs == '1' ? 0L : o.Order.Amount }, { "entrust_price", 1d },
                     { "entrust_no", o.Order.No }, { "prod_entrustsrc_type", '9' }, { "position_str", position }
                 });
@@ -309,6 +315,17 @@ namespace T2Sdk
         {
             var account = Account(fundAccount).FundAccount;
             return operators.Where(o => o.FundAccount == account).ToList();
+        }
+
+        /// <summary>Sets the status of the operator a freeze or unfreeze names (fund_account, opt_code); one the account lacks, or one
+        /// not in the status the change starts from, is refused.</summary>
+        private T2Row[] SetOperatorStatus(T2Request r, char from, char to)
+        {
+            var found = OperatorsOf(r.Str("fund_account")).FirstOrDefault(o => o.No == r.Str("opt_code"))
+                ?? throw new T2Refusal(ErrorNoAccount, $"No operator {r.Str("opt_code")} of account {r.Str("fund_account")}.");
+            if (found.Status != from) throw new T2Refusal(ErrorNoAccount, $"The operator {found.No} is in status {found.Status}.");
+            found.Status = to;
+            return new T2Row[0];
         }
 
         /// <summary>The operator a request of the operator dialogs names (fund_account, operator_no); one the account lacks is refused.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the trading counter (see T2Counter.cs): the functions of the services beside the
-// order panels, under the plain names their APIs write: the OTC fund subscription, redemption, order
-// history, client query and financial agreements (OTCApi), the T+0 schemes (063, sent as PTradeApi
+// order panels, under the plain names their APIs write: the OTC fund subscription, purchase, redemption,
+// conversions, order history, client query and financial agreements (OTCApi), the T+0 schemes (063, sent as PTradeApi
 // sends them, their orders and fills pushed) and the borrowing intention order and its query (IntentionApi).
 using System;
 using System.Collections.Generic;
@@ -55,15 +55,37 @@ namespace T2Sdk
                 var order = Redeem(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number("amount"));
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
             };
-            // OTCApi.QuerySecumHisEntrust (022's OTC order history): the account's subscriptions
-            // and redemptions of the dates asked, each under the business flag of its kind that the
-            // reader labels (44022 a subscription, 44024 a redemption; source '9').
+            // OTCApi.SecumApply (the OTC order panel's purchase, the mode it opens in): a money purchase as the
+            // subscription is (its balance sent under amount), under the purchase's flag; its number read as allotno.
+            functions[362940] = r =>
+            {
+                if (!OTCProducts(r.Str("prodta_no"), r.Str("prod_code")).Any()) throw new T2Refusal(ErrorNoCode, $"No OTC fund {r.Str("prod_code")} of company {r.Str("prodta_no")}.");
+                var order = Subscribe(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number("amount"), 44122);
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allotno", order.No.ToString() } } };
+            };
+            // OTCApi.SecumExchange (the order panel's conversion) and SecumSuperTransfer (its super conversion):
+            // shares held of a fund become as many shares of another fund of its company (362959's relations),
+            // or of a fund of another company (362953's).
+            functions[362943] = r =>
+            {
+                var into = OTCProducts(r.Str("prodta_no"), r.Str("switch_prod_code")).FirstOrDefault(c => c.Code == r.Str("switch_prod_code") && c.Code != r.Str("prod_code"));
+                var order = Switch(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), into, r.Number("trans_amount"), 44124);
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
+            };
+            functions[362954] = r =>
+            {
+                var into = OTCProducts(r.Str("switch_prodta_no"), r.Str("switch_prod_code")).FirstOrDefault(c => c.Code == r.Str("switch_prod_code") && c.ExchangeType != r.Str("prodta_no"));
+                var order = Switch(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), into, r.Int("entrust_amount"), 44324);
+                return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
+            };
+            // OTCApi.QuerySecumHisEntrust (022's OTC order history): the account's OTC orders of the
+            // dates asked, each under the business flag of its kind (OTCBusinessNames; source '9').
             functions[362950] = r => Page(OTCOrders(r),
                 r, "position_str", "query_request_num", (o, position) => new T2Row
             {
                 { "prodta_no", o.Order.ExchangeType }, { "allotno", o.Order.No.ToString() }, { "prod_code", o.Order.Code }, { "prod_name", o.Order.Code }, { "entrust_date", o.Order.Date },
                 { "entrust_balance", o.Order.Bs == '1' ? o.Order.Price : 0d }, { "entrust_amount", o.Order.Bs == '1' ? 0L : o.Order.Amount }, { "entrust_price", 1d },
-                { "entrust_no", o.Order.No }, { "business_name", o.Order.Bs == '1' ? "认购" : "赎回" }, { "business_flag", o.Order.Bs == '1' ? 44022 : 44024 },
+                { "entrust_no", o.Order.No }, { "business_name", OTCBusinessNames[o.Flag] }, { "business_flag", o.Flag }, { "switch_prod_code", o.SwitchCode },
                 { "prod_entrustsrc_type", '9' }, { "position_str", position }
             });
             // OTCApi.QuerySecumShare (OTCFundService's shares, the share query): each product held, with the
@@ -206,28 +228,49 @@ namespace T2Sdk
             });
         }
 
-        /// <summary>The OTC fund orders (subscriptions '1' by money, in Price, and redemptions '2' by shares), each with its fund account.</summary>
-        private readonly List<(string FundAccount, T2Order Order)> otcOrders = new List<(string, T2Order)>();
+        /// <summary>The OTC fund orders (subscriptions and purchases '1' by money, in Price, redemptions and conversions '2' by shares),
+        /// each with its fund account, business flag and the fund a conversion goes into.</summary>
+        private readonly List<(string FundAccount, T2Order Order, int Flag, string SwitchCode)> otcOrders = new List<(string, T2Order, int, string)>();
+
+        /// <summary>The name of each OTC order's business flag: of the two groups that the OTC API's reader labels (ResolveLabel), the
+        /// money purchases take 44022 (a subscription) and 44122 (a purchase), the shares leaving 44024 (a redemption), 44124 (a
+        /// conversion) and 44324 (a super conversion).</summary>
+        private static readonly Dictionary<int, string> OTCBusinessNames = new Dictionary<int, string> { { 44022, "认购" }, { 44122, "申购" }, { 44024, "赎回" }, { 44124, "转换" }, { 44324, "超级转换" } };
 
         /// <summary>The OTC orders of the fund account a query names, made within its dates (begindate or initdate, enddate).</summary>
-        private IEnumerable<(string FundAccount, T2Order Order)> OTCOrders(T2Request r) =>
+        private IEnumerable<(string FundAccount, T2Order Order, int Flag, string SwitchCode)> OTCOrders(T2Request r) =>
             otcOrders.Where(o => o.FundAccount == Account(r.Str("fund_account")).FundAccount && Between(o.Order.Date, r.Int("begindate", "initdate"), r.Int("enddate")));
 
-        private T2Order OTCOrder(T2Account account, string prodtaNo, string prodCode, char bs, double amount)
+        private T2Order OTCOrder(T2Account account, string prodtaNo, string prodCode, char bs, double amount, int flag, string switchCode = "")
         {
             var order = new T2Order { No = NextNo(), Code = prodCode, ExchangeType = prodtaNo, Bs = bs, Amount = (long)amount, Price = amount, Status = '8', Date = Today, Time = Now };
-            otcOrders.Add((account.FundAccount, order));
+            otcOrders.Add((account.FundAccount, order, flag, switchCode));
             return order;
         }
 
-        /// <summary>A subscription of a product: the amount leaves the funds and buys shares of it at 1.00 each; none of no amount.</summary>
-        private T2Order Subscribe(T2Account account, string prodtaNo, string prodCode, double amount)
+        /// <summary>A subscription (or, under its flag, a purchase) of a product: the amount leaves the funds and buys shares of it
+        /// at 1.00 each; none of no amount, nor of more than the enable balance.</summary>
+        private T2Order Subscribe(T2Account account, string prodtaNo, string prodCode, double amount, int flag = 44022)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The subscription amount must be positive.");
+            if (amount > EnableBalance(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The subscription amount exceeds the enable balance.");
             account.Balance -= amount;
             if (!account.Shares.TryGetValue(prodCode, out var share)) account.Shares[prodCode] = share = new T2Holding { Code = prodCode, ExchangeType = prodtaNo, CostPrice = 1 };
             share.Amount += (long)amount;
-            return OTCOrder(account, prodtaNo, prodCode, '1', amount);
+            return OTCOrder(account, prodtaNo, prodCode, '1', amount, flag);
+        }
+
+        /// <summary>A conversion of shares held into a fund (none when the relation names no fund) at 1.00 each, under its flag;
+        /// none of no amount, nor more than is held.</summary>
+        private T2Order Switch(T2Account account, string prodtaNo, string prodCode, T2Code into, double amount, int flag)
+        {
+            if (into == null || !OTCProducts(prodtaNo, prodCode).Any()) throw new T2Refusal(ErrorNoCode, $"No conversion of OTC fund {prodCode} of company {prodtaNo} into that fund.");
+            if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The conversion amount must be positive.");
+            if (!account.Shares.TryGetValue(prodCode, out var share) || share.Amount < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The conversion exceeds the shares held.");
+            share.Amount -= (long)amount;
+            if (!account.Shares.TryGetValue(into.Code, out var switched)) account.Shares[into.Code] = switched = new T2Holding { Code = into.Code, ExchangeType = into.ExchangeType, CostPrice = 1 };
+            switched.Amount += (long)amount;
+            return OTCOrder(account, prodtaNo, prodCode, '2', amount, flag, into.Code);
         }
 
         /// <summary>A redemption of shares held: they leave at 1.00 each and the funds grow; none of no amount, nor more than is held.</summary>
@@ -237,7 +280,7 @@ namespace T2Sdk
             if (!account.Shares.TryGetValue(prodCode, out var share) || share.Amount < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption exceeds the shares held.");
             share.Amount -= (long)amount;
             account.Balance += amount;
-            return OTCOrder(account, prodtaNo, prodCode, '2', amount);
+            return OTCOrder(account, prodtaNo, prodCode, '2', amount, 44024);
         }
 
         /// <summary>The term and rate of each intention order (363100), by its number.</summary>
