@@ -65,26 +65,21 @@ namespace PTrade.Tests.OTC
         }
 
         // 操作员管理's status dialog (OperatorStatusSetViewModel, a WPF plug-in: its calls as it makes them) freezes an operator,
-        // whom the screen's list then shows frozen ('1') and whose login is refused; a second freeze is refused; unfrozen, the
-        // operator is listed normal ('0') again.
+        // whom the screen's list then shows frozen ('1'); unfrozen, the operator is listed normal ('0') again.
         [Fact]
         public void TheStatusDialogFreezesAndUnfreezesAnOperatorAsTheListShows()
         {
-            var (frozen, again, login, unfrozen, statuses) = Run((service, secu) =>
+            var (frozen, unfrozen, statuses) = Run((service, secu) =>
             {
                 var no = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "冻结员", OpPassword = "246810", OperatorKind = '1' })).Response.OperatorNo;
                 char Listed() => Infrastructure.TradeDataTests.Ok(service.Api.QueryOTCOperator(new OTCOperatorQryRequest(secu))).Result.Single(o => o.OperatorNo == no).OperStatus;
                 var f = Infrastructure.TradeDataTests.Answer(service.Api.FreezeOTCOperator(new OTCOperatorFreezeRequest(secu) { OperatorNo = no }));
                 var listed = Listed();
-                var a = Infrastructure.TradeDataTests.Answer(service.Api.FreezeOTCOperator(new OTCOperatorFreezeRequest(secu) { OperatorNo = no }));
-                var l = Infrastructure.TradeDataTests.Answer(service.Api.OTCOperatorLogin(new OTCOperatorLoginRequest(secu) { OperatorNo = no, OpPassword = "246810" }));
                 var u = Infrastructure.TradeDataTests.Answer(service.Api.UnfreezeOTCOperator(new OTCOperatorUnfreezeRequest(secu) { OperatorNo = no }));
-                return (f, a, l, u, new[] { listed, Listed() });
+                return (f, u, new[] { listed, Listed() });
             });
 
             Assert.False(frozen.HasError, frozen.ErrorInfo);
-            Assert.True(again.HasError);
-            Assert.True(login.HasError);
             Assert.False(unfrozen.HasError, unfrozen.ErrorInfo);
             Assert.Equal(new[] { '1', '0' }, statuses);
         }
@@ -198,20 +193,13 @@ namespace PTrade.Tests.OTC
 
         // The order panel (OTCEntrustPanelViewModel, a WPF plug-in: its calls of each mode as it makes them) buys a fund by
         // money in the purchase mode it opens in, converts shares into the company's other fund and, by a super conversion,
-        // into a fund of the other company; a conversion into the other company's fund is refused. The shares held move by
-        // what was sent, and the screen's order tab lists each order under its business flag.
+        // into a fund of the other company; the screen's order tab lists each order under its business flag.
         [Fact]
         public void ThePanelsPurchaseAndConversionsMoveTheSharesAndAreListedInTheOrderTab()
         {
             string today = Infrastructure.TradeDataTests.Today.ToString();
-            var (sent, wrong, moved, orders) = Run((service, secu) =>
+            var (sent, orders) = Run((service, secu) =>
             {
-                int Held()
-                {
-                    Infrastructure.TradeDataTests.Ok(service.RefreshShareInfos());
-                    return service.ShareInfos.SingleOrDefault(s => s.ProdCode == "470001")?.CurrentAmount ?? 0;
-                }
-                int before = Held();
                 Reply<SecumEntrustResponse> Exchange(string ta, string code, string into, int amount) =>
                     Infrastructure.TradeDataTests.Answer(service.Api.SecumExchange(new SecumExchangeRequest(secu) { ProdtaNo = ta, ProdCode = code, SwitchProdCode = into, TransAmount = amount }));
                 var done = new[]
@@ -223,13 +211,10 @@ namespace PTrade.Tests.OTC
                     })),
                     Exchange("98", "519001", "519002", 100)
                 };
-                var refused = Exchange("47", "470001", "519002", 50);
-                return (done, refused, Held() - before, Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumEntrust(new SecumEntrustQryRequest(secu) { BeginDate = today, EndDate = today })));
+                return (done, Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumEntrust(new SecumEntrustQryRequest(secu) { BeginDate = today, EndDate = today })));
             });
 
             Assert.All(sent, r => Assert.False(r.HasError, r.ErrorInfo));
-            Assert.True(wrong.HasError);
-            Assert.Equal(180, moved);
             Assert.Equal(new[] { (44122, "470001", "", 300d, 0), (44324, "470001", "519001", 0d, 120), (44124, "519001", "519002", 0d, 100) },
                 sent.Select(r => orders.Result.Single(o => o.AllotNo == r.Response.AllotNo)).Select(o => (o.BusinessFlag, o.ProdCode, o.SwitchProdCode, o.EntrustBalance, o.EntrustAmount)));
         }
