@@ -89,6 +89,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             EntrustAmountInterval = TradeHelper.GetAmountStep("204", ExchangeType, CurrentUser.NodeType);
             EntrustAmountUnit = TradeHelper.GetAmountUnit("204", ExchangeType, CurrentUser.NodeType);
             EntrustPriceInterval = TradeHelper.GetPriceStep("204", ExchangeType, CurrentUser.NodeType);
+            EntrustBalanceInterval = TradeHelper.GetBalanceStep("204", ExchangeType, CurrentUser.NodeType);
 
             IsSupportBuyRepo = CompanyService.Instance.GetCompany(SecuUser).GetIsSupportBuyRepo();
         }

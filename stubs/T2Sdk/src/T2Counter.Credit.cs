@@ -22,7 +22,8 @@ namespace T2Sdk
             // data file's [codes] as the stock code lookup (333000) is.
             functions[335000] = functions[333000];
 
-            // UFTApi.MarginCashReturn and MarginSecuReturn: a repayment in cash, and one in shares. The
+            // UFTApi.MarginCashReturn and MarginSecuReturn: a repayment in cash, which takes no more than is
+            // owed (one with nothing owed, or more than the enable balance, is refused), and one in shares. The
             // return of shares is an order of the book: reported, its shares held back from sale, and
             // cancellable while open (the counter settles it at the day's clearing, which the stand-in never reaches).
             functions[335510] = r =>
@@ -30,7 +31,10 @@ namespace T2Sdk
                 var account = Account(r.Str("fund_account"));
                 double amount = r.Number("occur_balance");
                 if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The repayment must be positive.");
-                account.Debt = System.Math.Max(0, account.Debt - amount);
+                if (account.Debt <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The account owes nothing to repay.");
+                amount = System.Math.Min(amount, account.Debt);
+                if (amount > EnableBalance(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The repayment is more than the enable balance.");
+                account.Debt -= amount;
                 // Listed among the account's flows (T2Counter.Account.cs), and paid to its compacts (T2Counter.MarginQueries.cs).
                 return new[] { new T2Row { { "entrust_no", Flow(account, "repay", "直接还款", -amount).No }, { "init_date", Today } } };
             };

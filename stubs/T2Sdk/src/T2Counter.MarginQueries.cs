@@ -115,7 +115,8 @@ namespace T2Sdk
         private static bool FinancedBuy(T2Order order) => order.Business == "credit" && order.Flag == '6' && order.Bs == '1';
         private static bool ShortSale(T2Order order) => order.Business == "credit" && order.Flag == '7' && order.Bs == '2';
 
-        /// <summary>A movement of the funds, from a deal (not a financed buy, which the debt pays) or a flow, with the funds after it.</summary>
+        /// <summary>A movement of the funds, from a deal (not a financed buy, which the debt pays; a sell to repay less what it repaid;
+        /// a reverse repo the funds it lends) or a flow, with the funds after it.</summary>
         private sealed class T2Movement
         {
             public int No, Date, Time;
@@ -132,7 +133,7 @@ namespace T2Sdk
             var moves = account.Deals.Where(d => !FinancedBuy(d.Order)).Select(d => new T2Movement
             {
                 No = d.SerialNo, Date = d.Order.Date, Time = d.Time, Name = d.Order.Bs == '1' ? "证券买入" : "证券卖出", Code = d.Order.Code, ExchangeType = d.Order.ExchangeType, Bs = d.Order.Bs,
-                Amount = d.Amount, Price = d.Price, Occur = (d.Order.Bs == '1' ? -1 : 1) * d.Amount * d.Price * Code(d.Order.Code).Unit, Deal = d
+                Amount = d.Amount, Price = d.Price, Occur = d.Order.Business == ReverseRepo ? -Turnover(d.Order, d.Price, d.Amount) : (d.Order.Bs == '1' ? -1 : 1) * d.Amount * d.Price * Code(d.Order.Code).Unit + d.Debt, Deal = d
             }).Concat(Flows(account).Where(f => f.Kind != "balance").Select(f => new T2Movement { No = f.No, Date = f.Date, Time = f.Time, Name = f.Name, ExchangeType = f.ExchangeType, Occur = f.Amount }))
                 .OrderBy(m => m.Date).ThenBy(m => m.Time).ToList();
             double post = account.Balance;

@@ -129,11 +129,11 @@ namespace T2Sdk
                     .Concat(Currencies(account).Select(c => new T2Row { { "farval0", c.Balance }, { "fetch_balance", c.Balance }, { "current_balance", c.Balance }, { "market_value", 0d }, { "money_type", c.MoneyType }, { "33001", "0" } }));
             };
             // InputConfirm (the order panels' confirm of a code with PTrade on): a stock of the data
-            // file, its limits a tenth either side of its last price, and what of it the account may sell.
+            // file, its stock type, its limits a tenth either side of its last price, and what of it the account may sell.
             functions[362805] = r =>
             {
                 var c = Confirm(r);
-                return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", "0" }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
+                return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", c.Code.StockType }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
                     { "pre_close_price", c.Code.LastPrice }, { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "enable_amount", c.Enable } } };
             };
             // SecuCodeEnter (the margin order panels' confirm of a code with PTrade on): answered as UFTApi's
@@ -415,7 +415,7 @@ namespace T2Sdk
         {
             { "init_date", order.Date }, { "entrust_no", order.No.ToString() }, { "fund_account", fundAccount }, { "exchange_type", order.ExchangeType },
             { "stk_account", StockAccount(fundAccount, order) }, { "stock_name", order.Name }, { "stock_code", order.Code }, { "entrust_bs", order.Bs },
-            { "entrust_prop", order.Prop }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "withdraw_amount", order.WithdrawAmount }, { "business_price", price }, { "business_amount", amount }, { "business_balance", price * amount }, { "business_id", businessId },
+            { "entrust_prop", order.Prop }, { "entrust_amount", order.Amount }, { "entrust_price", order.Price }, { "entrust_status", order.Status }, { "withdraw_amount", order.WithdrawAmount }, { "business_price", price }, { "business_amount", amount }, { "business_balance", Turnover(order, price, amount) }, { "business_id", businessId },
             { "real_type", '0' }, { "real_status", '0' }, { "business_time", time }, { "position_str", position }, { "entrust_type", '0' }, { "account_code", "" }, { "entrust_reference", "" }
         };
     }

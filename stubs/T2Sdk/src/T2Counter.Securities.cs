@@ -105,12 +105,12 @@ namespace T2Sdk
             };
             // UFTApi.InputConfirmAsync (028 HSCompany.GetStockInfo: the order panels' confirm of a
             // code, and the screens that look a code up before they order): a stock of the data
-            // file, its limits a tenth either side of its last price, and what of it the account
-            // may sell.
+            // file, its stock type ("type.<code>" lines, else '0'), its limits a tenth either side of its
+            // last price, and what of it the account may sell.
             functions[333000] = r =>
             {
                 var c = Confirm(r);
-                return new[] { new T2Row { { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "stock_name", c.Code.Name }, { "stock_type", "0" },
+                return new[] { new T2Row { { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "stock_name", c.Code.Name }, { "stock_type", c.Code.StockType },
                     { "last_price", c.Code.LastPrice }, { "up_price", c.Up }, { "down_price", c.Down }, { "enable_amount", c.Enable } } };
             };
             // UFTApi.EntrustQryAsync, DealQryAsync, FundPositionQry and FundAvailablQry: the trade
@@ -128,7 +128,7 @@ namespace T2Sdk
             {
                 { F(6678), d.SerialNo }, { F(26150), d.Order.Date }, { F(1002), d.Order.ExchangeType }, { F(1032), r.Str("fund_account") },
                 { F(4210), StockAccount(r.Str("fund_account"), d.Order) }, { F(1712), d.Order.Code }, { F(1736), d.Order.Name }, { F(394), d.Order.Bs },
-                { F(1516), d.Price }, { F(550), d.Amount }, { F(1204), d.Price * d.Amount }, { F(808), d.Time }, { F(1378), '0' }, { F(1400), '0' },
+                { F(1516), d.Price }, { F(550), d.Amount }, { F(1204), Turnover(d.Order, d.Price, d.Amount) }, { F(808), d.Time }, { F(1378), '0' }, { F(1400), '0' },
                 { F(346), d.Order.No.ToString() }, { F(1328), d.Order.Prop }, { F(740), d.SerialNo.ToString() }, { F(3536), position }
             });
             functions[333104] = r =>
@@ -220,8 +220,12 @@ namespace T2Sdk
         /// <summary>The shares, in whole lots, that the money buys at a price; none at no price.</summary>
         private static long Lots(double money, double price, long lot = 100) => price > 0 ? Math.Max(0, (long)(money / price / lot) * lot) : 0;
 
-        /// <summary>The holding less what the reported sells hold back.</summary>
-        private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => o.Status == '2' && o.Bs == '2' && o.Code == holding.Code).Sum(o => o.Amount);
+        /// <summary>The holding less what the reported sells hold back (not the reverse repos, which lend cash, nor the short sales, which sell borrowed shares).</summary>
+        private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => o.Status == '2' && o.Bs == '2' && o.Code == holding.Code
+            && o.Business != ReverseRepo && !ShortSale(o)).Sum(o => o.Amount);
+
+        /// <summary>What a deal of an order moves: its price times its amount; a reverse repo's, the funds it lends (its amount times the code's units).</summary>
+        private double Turnover(T2Order order, double price, long amount) => order.Business == ReverseRepo ? amount * Code(order.Code).Unit : price * amount;
 
         /// <summary>The account's funds in other currencies, each a capital row of its own: its "balance.&lt;money type&gt; = funds" lines.</summary>
         private static IEnumerable<(string MoneyType, double Balance)> Currencies(T2Account account) =>

@@ -21,6 +21,8 @@ namespace T2Sdk
         public int Unit = 1;
         /// <summary>A futures contract's margin rate: the share of its value that an open takes from the funds.</summary>
         public double Margin = 1;
+        /// <summary>The stock type the code lookup answers ("204" a reverse repo's).</summary>
+        public string StockType = "0";
     }
 
     public sealed class T2Holding
@@ -55,6 +57,8 @@ namespace T2Sdk
         public long Amount;
         public double Price;
         public int Time;
+        /// <summary>What of the deal the debt took instead of the funds: a financed buy's cost, a sell to repay's part repaid (negative).</summary>
+        public double Debt;
     }
 
     /// <summary>A T+0 scheme: its strategy and a detail per stock, each with the amount it reports and its status.</summary>
@@ -165,8 +169,9 @@ namespace T2Sdk
         public const int ErrorNoOrder = 1006;
         public const int ErrorNoAccount = 1007;
         public const int ErrorNoCode = 1008;
-        /// <summary>The entrust property of a reverse repo, and the business its orders are booked under.</summary>
-        private const string ReverseRepoProp = "100", ReverseRepo = "reverse repo";
+        /// <summary>The entrust properties of a reverse repo (the reverse-repo panel's, the auto reverse repo's), and the business its orders are booked under.</summary>
+        private static readonly string[] ReverseRepoProps = { "100", "X" };
+        private const string ReverseRepo = "reverse repo";
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
         private static readonly string[] CodeSections = { "codes", "options", "futures", "otc" };
@@ -178,7 +183,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
+        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -203,6 +208,7 @@ namespace T2Sdk
                 if (section == null || line.StartsWith(";") || equals <= 0) continue;
                 string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
                 if (CodeSections.Contains(section) && key.StartsWith("margin.")) Code(key.Substring(7)).Margin = Number(value);
+                else if (CodeSections.Contains(section) && key.StartsWith("type.")) Code(key.Substring(5)).StockType = value;
                 else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
                 else if (section == "codes" && key.StartsWith("intention.")) intentionRates[key.Substring(10)] = Standards(value);
                 else if (CodeSections.Contains(section))
@@ -369,8 +375,8 @@ namespace T2Sdk
         /// above it, a sell at or below it) fills at once at that price: a deal, and the holding and
         /// the funds change; any other stays reported. A code the data file does not list is refused,
         /// as the code lookup refuses it; a stock order (a cash one, or a credit one of type '0') that
-        /// sells more than the holding's enable amount or buys more than the enable balance is too.
-        /// A reverse repo (a stock order's sell of entrust property "100", as the reverse-repo panel sends it)
+        /// sells more than the holding's enable amount or buys more than the enable balance is too, and so is a sell to repay (credit type '6') beyond that amount.
+        /// A reverse repo (a stock order's sell of entrust property "100" or "X", as the reverse-repo panel and the auto reverse repo send it)
         /// lends cash: it holds no shares, and its amount, each unit worth the code's units of a lot, is taken
         /// from the funds as a buy's cost is. What the caller keeps of a booked order (booked) is kept before its first push.
         /// </summary>
@@ -378,8 +384,8 @@ namespace T2Sdk
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var known = Listed(code, exchangeType, "");
-            if (business == "" && bs == '2' && prop == ReverseRepoProp) business = ReverseRepo;
-            if ((business == "" || business == "credit" && flag == '0') && (bs == '2' ? amount > Sellable(account, known.Code)
+            if (business == "" && bs == '2' && ReverseRepoProps.Contains(prop)) business = ReverseRepo;
+            if ((business == "" || business == "credit" && (flag == '0' || flag == '6' && bs == '2')) && (bs == '2' ? amount > Sellable(account, known.Code)
                 : bs == '1' && OverBalance(account, new[] { (known, amount, price) })))
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
@@ -433,6 +439,7 @@ namespace T2Sdk
                 double debt = Math.Max(signed * price, -account.Debt);
                 account.Debt += debt;
                 account.Balance += debt;
+                deal.Debt = debt;
             }
             PushReturns(account, order, deal);
         }

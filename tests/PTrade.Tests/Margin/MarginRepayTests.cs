@@ -12,12 +12,13 @@ namespace PTrade.Tests.Margin
     public class MarginRepayTests
     {
         [Fact]
-        public void ACashRepaymentIsTakenAndAShareReturnComesBackWithItsOrderNumberOrTheRefusal()
+        public void ACashRepaymentWithNothingOwedIsRefusedAndAShareReturnComesBackWithItsOrderNumberOrTheRefusal()
         {
             var replies = TradeDataTests.Run(() =>
             {
                 var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
-                var cash = new MarginCashReturnRequest(user) { MoneyType = "0", OccurBalance = 1000, EntrustBs = '1', EntrustType = '9', CashGroupProp = '1', EntrustProp = "{EntrustPropType:CASH_RETURN}" };
+                // An account that owes nothing (a repayment that is taken: MarginQueriesTests).
+                var cash = new MarginCashReturnRequest(new CreUser { FundAccount = TradeDataTests.EmptyAccount, NodeType = NodeType.UF20, Api = user.Api }) { MoneyType = "0", OccurBalance = 1000, EntrustBs = '1', EntrustType = '9', CashGroupProp = '1', EntrustProp = "{EntrustPropType:CASH_RETURN}" };
                 MarginSecuReturnRequest Shares(int amount) => new MarginSecuReturnRequest(user) { ExchangeType = "1", StockAccount = "A200033", StockCode = "600570", EntrustAmount = amount, EntrustBs = '2', EntrustType = '9', CashGroupProp = '1', WithdrawFlag = '0', EntrustProp = "{EntrustPropType:STOCK_RETURN}" };
                 return new[]
                 {
@@ -27,8 +28,8 @@ namespace PTrade.Tests.Margin
                 };
             });
 
-            Assert.False(replies[0].HasError, replies[0].ErrorInfo);
-            Assert.Matches("^[0-9]+$", replies[0].Response.EntrustNo);
+            Assert.True(replies[0].HasError);
+            Assert.Contains("owes nothing", replies[0].ErrorInfo);
             Assert.False(replies[1].HasError, replies[1].ErrorInfo);
             Assert.False(string.IsNullOrEmpty(replies[1].Response.EntrustNo));
             Assert.True(replies[2].HasError);

@@ -140,10 +140,10 @@ namespace PTrade.Tests.Margin
             MarginWithdrawRequest cancel = null;
             var reply = TradeDataTests.Run(() =>
             {
-                var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
+                var user = new CreUser { FundAccount = "10002", NodeType = NodeType.UF20, QueryRequestNum = 50, Api = new PTradeApi() };
                 var data = new CreTradeData(user);
                 typeof(CreUser).GetProperty(nameof(CreUser.TradeData)).SetValue(user, data);
-                // A sell above 600000's last price stays reported.
+                // A sell to repay of 600000, which 10002 holds, above its last price stays reported.
                 var sent = TradeDataTests.Answer(user.BatchEntrust(new List<MarginEntrustRequest>
                 {
                     new MarginEntrustRequest(user) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 12.5, EntrustBs = '2', EntrustProp = "0", EntrustType = '6' }

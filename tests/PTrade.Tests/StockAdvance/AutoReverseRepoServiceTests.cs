@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
@@ -59,6 +60,27 @@ namespace PTrade.Tests.StockAdvance
             Assert.Equal(new TimeSpan(14, 0, 0), service.RepoTime.TimeOfDay);
             // The page's dates as the job compares them with the days an order locks the funds.
             Assert.Equal(new[] { "20300102" }, service.AddDateList);
+        }
+
+        // The job's orders (ReverseRepoDetialViewModel.CommitEntrust, a WPF dialog's model followed through its code):
+        // BuyReverseRepo's split of 106789 enable (whole 100000s to 204001 when it pays at least as much, the rest in
+        // 1000s to 1B0001) sent as one batch of sells of prop "X", one unit for each 100 lent; no error is its 委托成功.
+        [Fact]
+        public void TheJobsSplitIsSentAsOneBatchOfReverseReposThatTheCounterTakes()
+        {
+            var secu = LoginTests.LogIn();
+            var repos = new[]
+            {
+                new ReverseRepoInfo { ExchangeType = "1", RepoCode = "204001", RepoName = "GC001", MPercent = 1.78, RepoBalance = 100000 },
+                new ReverseRepoInfo { ExchangeType = "0", RepoCode = "1B0001", RepoName = "R-001", MPercent = 1.75, RepoBalance = 6000 }
+            };
+            var reply = TradeDataTests.Call(() => secu.BatchEntrust(repos.Select(info => new EntrustRequest(secu)
+            {
+                ExchangeType = info.ExchangeType, EntrustBs = '2', StockCode = info.RepoCode, StockName = info.RepoName,
+                EntrustPrice = Math.Round(info.MPercent, 2), EntrustAmount = (int)(info.RepoBalance / 100), EntrustProp = "X"
+            }).ToList()));
+            Assert.False(reply.HasError, reply.ErrorInfo);
+            Assert.Equal(0, reply.Response.FailNum);
         }
     }
 }
