@@ -13,13 +13,15 @@ namespace PTrade.Tests.Margin
     public class MarginRepayTests
     {
         [Fact]
-        public void ACashRepaymentWithNothingOwedIsRefusedAndAShareReturnComesBackWithItsOrderNumberOrTheRefusal()
+        public void ACashRepaymentIsTakenAndAShareReturnComesBackWithItsOrderNumberOrTheRefusal()
         {
             var replies = TradeDataTests.Run(() =>
             {
                 var user = new CreUser { FundAccount = "200033", NodeType = NodeType.UF20, Api = new PTradeApi() };
-                // An account that owes nothing (a repayment that is taken: MarginQueriesTests).
-                var cash = new MarginCashReturnRequest(new CreUser { FundAccount = TradeDataTests.EmptyAccount, NodeType = NodeType.UF20, Api = user.Api }) { MoneyType = "0", OccurBalance = 1000, EntrustBs = '1', EntrustType = '9', CashGroupProp = '1', EntrustProp = "{EntrustPropType:CASH_RETURN}" };
+                // The repayment pays a financed buy of the credit account 10002, filled at 600000's last price.
+                var owing = new CreUser { FundAccount = "10002", NodeType = NodeType.UF20, Api = user.Api };
+                TradeDataTests.Ok(user.Api.MarginEntrust(new MarginEntrustRequest(owing) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6' }));
+                var cash = new MarginCashReturnRequest(owing) { MoneyType = "0", OccurBalance = 1000, EntrustBs = '1', EntrustType = '9', CashGroupProp = '1', EntrustProp = "{EntrustPropType:CASH_RETURN}" };
                 MarginSecuReturnRequest Shares(int amount) => new MarginSecuReturnRequest(user) { ExchangeType = "1", StockAccount = "A200033", StockCode = "600570", EntrustAmount = amount, EntrustBs = '2', EntrustType = '9', CashGroupProp = '1', WithdrawFlag = '0', EntrustProp = "{EntrustPropType:STOCK_RETURN}" };
                 return new[]
                 {
@@ -29,8 +31,8 @@ namespace PTrade.Tests.Margin
                 };
             });
 
-            Assert.True(replies[0].HasError);
-            Assert.Contains("owes nothing", replies[0].ErrorInfo);
+            Assert.False(replies[0].HasError, replies[0].ErrorInfo);
+            Assert.Matches("^[0-9]+$", replies[0].Response.EntrustNo);
             Assert.False(replies[1].HasError, replies[1].ErrorInfo);
             Assert.False(string.IsNullOrEmpty(replies[1].Response.EntrustNo));
             Assert.True(replies[2].HasError);
