@@ -195,7 +195,7 @@ namespace PTrade.Tests.OTC
         // money in the purchase mode it opens in, converts shares into the company's other fund and, by a super conversion,
         // into a fund of the other company; the screen's order tab lists each order under its business flag.
         [Fact]
-        public void ThePanelsPurchaseAndConversionsMoveTheSharesAndAreListedInTheOrderTab()
+        public void ThePanelsPurchaseAndConversionsAreListedInTheOrderTab()
         {
             string today = Infrastructure.TradeDataTests.Today.ToString();
             var (sent, orders) = Run((service, secu) =>
