@@ -26,14 +26,6 @@ namespace T2Sdk
             // FutuUFTApi.FutuLoginLogInsert (the futures login and logout log), its fund account
             // under "1206": an account the counter knows is answered, with the log's number.
             functions[370900] = r => new[] { new T2Row { { "1206", Account(r.Str("1206")).FundAccount }, { "serial_no", NextNo() } } };
-            // FutuUFTApi.ModifyPwd (the password page's futures account; its fields under numbers) and
-            // FutuPTradeApi's and OptionApi's (under plain names): checked against the old password sent;
-            // the account's next login takes the new one.
-            functions[331101] = r =>
-            {
-                Login(r.Str("1206", "fund_account"), r.Str("1208", "password")).Password = r.Str("8040", "new_password");
-                return new T2Row[0];
-            };
             // FutuUFTApi.FutuSubscribe2 (FutuUFTTradeData, after its login and each reconnection):
             // the account's order pushes are subscribed; nothing comes back.
             functions[620001] = r => NoneOf(r.Str("fund_account"));

@@ -28,15 +28,18 @@ namespace T2Sdk
                 var account = Login(r.Str("fund_account"), r.Str("password"));
                 return new[] { new T2Row { { "fund_account", account.FundAccount }, { "User_token", Guid.NewGuid().ToString("N") } } };
             };
-            // UFTApi.ModifyPwd (331131, under the lookup's names) and PTradeApi's and OptionPTradeApi's
-            // (362101, under plain names or numbers): the password page's change, checked against the
+            // UFTApi.ModifyPwd (331131, under the lookup's names), PTradeApi's and OptionPTradeApi's (362101, under
+            // plain names or numbers), FutuUFTApi's (331101, under its own numbers; FutuPTradeApi's and OptionApi's under
+            // plain names) and OTCSwapApi.OTCSwapModPassword (5621754): the password page's change, checked against the
             // old password sent; the account's next login takes the new one.
             functions[331131] = r =>
             {
-                Login(r.Str(F(1032), "fund_account", "1032"), r.Str(F(94), "password", "94")).Password = r.Str(F(8040), "new_password", "8040");
+                Login(r.Str(F(1032), "fund_account", "1032", "1206"), r.Str(F(94), "password", "94", "1208")).Password = r.Str(F(8040), "new_password", "8040");
                 return new T2Row[0];
             };
             functions[362101] = functions[331131];
+            functions[331101] = functions[331131];
+            functions[5621754] = functions[331131];
             // PTradeApi.QueryAgreementInfo (which UFTApi hands it to: the logins' agreement check, the OTC
             // account opening's): the account's agreements (its "agreement.<file code> = title, version, text"
             // lines) that it has not signed. SignAgreementInfo (362602, after the agreement dialog's OK) signs

@@ -44,8 +44,7 @@ namespace T2Sdk
             // a product of no fund company of [otc] is refused.
             functions[362939] = r =>
             {
-                if (!OTCProducts(r.Str("prodta_no"), r.Str("prod_code")).Any()) throw new T2Refusal(ErrorNoCode, $"No OTC fund {r.Str("prod_code")} of company {r.Str("prodta_no")}.");
-                var order = Subscribe(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number("entrust_balance"));
+                var order = OTCBuy(r, "entrust_balance", 44022);
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allot_no", order.No.ToString() } } };
             };
             // OTCApi.SecumRedeem (the OTC order panel's redemption): shares of the product held
@@ -59,8 +58,7 @@ namespace T2Sdk
             // subscription is (its balance sent under amount), under the purchase's flag; its number read as allotno.
             functions[362940] = r =>
             {
-                if (!OTCProducts(r.Str("prodta_no"), r.Str("prod_code")).Any()) throw new T2Refusal(ErrorNoCode, $"No OTC fund {r.Str("prod_code")} of company {r.Str("prodta_no")}.");
-                var order = Subscribe(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number("amount"), 44122);
+                var order = OTCBuy(r, "amount", 44122);
                 return new[] { new T2Row { { "init_date", Today }, { "serial_no", order.No }, { "allotno", order.No.ToString() } } };
             };
             // OTCApi.SecumExchange (the order panel's conversion) and SecumSuperTransfer (its super conversion):
@@ -255,10 +253,21 @@ namespace T2Sdk
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The subscription amount must be positive.");
             if (amount > EnableBalance(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The subscription amount exceeds the enable balance.");
             account.Balance -= amount;
-            if (!account.Shares.TryGetValue(prodCode, out var share)) account.Shares[prodCode] = share = new T2Holding { Code = prodCode, ExchangeType = prodtaNo, CostPrice = 1 };
-            share.Amount += (long)amount;
+            SharesOf(account, prodtaNo, prodCode).Amount += (long)amount;
             return OTCOrder(account, prodtaNo, prodCode, '1', amount, flag);
         }
+
+        /// <summary>The OTC order panel's money order (362939's subscription, 362940's purchase) of a fund of [otc], its balance
+        /// under the field named, under its flag; a product of no fund company of [otc] is refused.</summary>
+        private T2Order OTCBuy(T2Request r, string balance, int flag)
+        {
+            if (!OTCProducts(r.Str("prodta_no"), r.Str("prod_code")).Any()) throw new T2Refusal(ErrorNoCode, $"No OTC fund {r.Str("prod_code")} of company {r.Str("prodta_no")}.");
+            return Subscribe(Account(r.Str("fund_account")), r.Str("prodta_no"), r.Str("prod_code"), r.Number(balance), flag);
+        }
+
+        /// <summary>The account's shares of a product, kept from the first that it takes.</summary>
+        private static T2Holding SharesOf(T2Account account, string prodtaNo, string prodCode) =>
+            account.Shares.TryGetValue(prodCode, out var share) ? share : account.Shares[prodCode] = new T2Holding { Code = prodCode, ExchangeType = prodtaNo, CostPrice = 1 };
 
         /// <summary>A conversion of shares held into a fund (none when the relation names no fund) at 1.00 each, under its flag;
         /// none of no amount, nor more than is held.</summary>
@@ -268,8 +277,7 @@ namespace T2Sdk
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The conversion amount must be positive.");
             if (!account.Shares.TryGetValue(prodCode, out var share) || share.Amount < amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The conversion exceeds the shares held.");
             share.Amount -= (long)amount;
-            if (!account.Shares.TryGetValue(into.Code, out var switched)) account.Shares[into.Code] = switched = new T2Holding { Code = into.Code, ExchangeType = into.ExchangeType, CostPrice = 1 };
-            switched.Amount += (long)amount;
+            SharesOf(account, into.ExchangeType, into.Code).Amount += (long)amount;
             return OTCOrder(account, prodtaNo, prodCode, '2', amount, flag, into.Code);
         }
 

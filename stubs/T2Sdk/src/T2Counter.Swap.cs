@@ -1,5 +1,5 @@
 // Stand-in for the trading counter (see T2Counter.cs): the swap functions, under the plain names
-// their APIs write: the OTC swap login and password change, contract signature, query and stop, ask
+// their APIs write: the OTC swap login, contract signature, query and stop, ask
 // prices, fund applies and assets (OTCSwapApi, the OTC swap screens through LoginHelper.OTCSwapLogin's
 // user), and the return swap's functions (SwapApi), which name their account by the token of its login
 // alone.
@@ -85,13 +85,6 @@ namespace T2Sdk
                 var account = Login(r.Str("account_content"), r.Str("password"));
                 return new[] { new T2Row { { "init_date", Today }, { "branch_no", account.BranchNo }, { "client_id", account.ClientId }, { "client_name", account.ClientName },
                     { "fund_account", account.FundAccount }, { "account_content", account.FundAccount }, { "sys_status", '0' }, { "user_token", Guid.NewGuid().ToString("N") } } };
-            };
-            // OTCSwapApi.OTCSwapModPassword (the password page's OTC swap user): checked against the old
-            // password sent; the account's next login takes the new one.
-            functions[5621754] = r =>
-            {
-                Login(r.Str("fund_account"), r.Str("password")).Password = r.Str("new_password");
-                return new T2Row[0];
             };
             // OTCSwapApi.OTCSwapContractSign (the add-contract panel) and OTCSwapContractQry
             // (OTCSwapService.RefreshContractInfos): a contract numbered and kept, and the
