@@ -358,10 +358,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
 		private async Task InitialQuery4Async()
 		{
-			await this.QueryExchangeDateInfo();
 			await this.QueryETFCodeInfo();
 			await this.QueryRiskStockPromptInfo();
 			await this.QueryOFCodeInfo();
+			await this.QueryExchangeDateInfo();
 		}
 	}
 }

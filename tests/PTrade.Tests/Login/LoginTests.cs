@@ -198,6 +198,18 @@ namespace PTrade.Tests.Login
             Assert.Equal('0', secu.AssetProp);
             Assert.NotEmpty(login.Response.UserToken);
         }
+
+        // After the login the trade data ask the counter's ETF, risk-prompt and OF code lists
+        // (SecuTradeData.InitialQuery4Async), which the ETF order panel and the order panels' risk notices read.
+        [Fact]
+        public void AfterTheLoginTheTradeDataHoldTheCountersETFsAndRiskPrompts()
+        {
+            var data = (SecuTradeData)LogIn().TradeData;
+            TradeApi.OrderReturnsTests.Until(() => data.TradeDataInitialized, "the trade data were not loaded");
+
+            Assert.Contains("510050", data.ETFFundCodeDictionary.Keys);
+            Assert.NotNull(PTradeCore.CoreGlobal.Global.RiskStockNoticeDic);
+        }
     
         // The client's credit, option and futures accounts of the stand-in's data file, each logged
         // in once beside the securities user as the account panel's logins do.
