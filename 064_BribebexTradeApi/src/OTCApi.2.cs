@@ -331,8 +331,8 @@ namespace Bribebex.TradeApi
                     packer.AddField(Const.ClientIP, T2PackerFieldType.STR);
                     packer.AddField(Const.ClientMAC, T2PackerFieldType.STR);
 
-                    packer.AddField(Const.OptCode, T2PackerFieldType.STR);
-                    packer.AddField(Const.OpRemark, T2PackerFieldType.STR);
+                    packer.AddField(OTCApiLabelNames.OperatorNo, T2PackerFieldType.STR);
+                    packer.AddField(OTCApiLabelNames.OpPassword, T2PackerFieldType.STR);
 
                     packer.AddValue(request.OpEntrustWay);
                     packer.AddValue(request.OpStation);
@@ -345,8 +345,8 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.ClientInfo);
                     packer.AddValue(request.ClientIP);
                     packer.AddValue(request.ClientMAC);
-                    packer.AddValue(request.OptCode);
-                    packer.AddValue(request.OpRemark);
+                    packer.AddValue(request.OperatorNo);
+                    packer.AddValue(request.OpPassword);
 
 
                 },

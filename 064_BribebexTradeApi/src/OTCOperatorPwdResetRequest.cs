@@ -16,7 +16,5 @@ namespace Bribebex.TradeApi
         /// 操作员操作密码
         /// </summary>
         public string OpPassword { get; set; }
-        public string OptCode { get; set; }
-        public string OpRemark { get; set; }
     }
 }

@@ -2,8 +2,9 @@
 // the new-share screens ask of them: the lists of new shares, new bonds and the third board's issues, the
 // subscription quotas, the sign numbers of each subscription and the lucky ones. A subscription is an
 // order of the issue's code (333002, 362200), kept reported in the book; the counter checks it against
-// the issue and the quota first. Also the buyable amount of PTradeApi's order panels (362638). Each is
-// read and answered under the names the calling API uses (its hidden lookup's through F).
+// the issue and the quota first. Also the buyable amount of PTradeApi's order panels (362638, when it names
+// no operator: T2Counter.OTC.cs answers the operator's password reset). Each is read and answered under
+// the names the calling API uses (its hidden lookup's through F).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -113,7 +114,8 @@ namespace T2Sdk
             }, "standby_flag_3");
             // PTradeApi.QueryEnableBuy (the order panels' buyable amount with PTrade on; its fields are sent as
             // numbers, so a code loses its leading zeros): the lots of 100 the enable balance buys at the order's
-            // price (sent as fund_price), else at the code's last price.
+            // price (sent as fund_price), else at the code's last price. A 362638 that names an operator is the
+            // operator's password reset (T2Counter.OTC.cs).
             functions[362638] = r =>
             {
                 var account = Account(r.Str("fund_account"));

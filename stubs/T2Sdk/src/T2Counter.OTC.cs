@@ -1,10 +1,10 @@
 // Stand-in for the trading counter (see T2Counter.cs): the OTC fund functions of 022's screens beside
 // the order panel (OTCApi, and the client rights and dictionary that the securities API sends for
 // them): the fund companies and products of the data file's [otc] section, the client's rights and
-// OTC accounts, the conversion relations between the products, the agency's operators and their
-// stations, the direct orders that the operators enter, audit and execute, and the dividend ways.
-// Each is read and answered under the names its API method uses: plain, PascalCase, Chinese, or the
-// hidden lookup of the OTC API's field enumeration (A).
+// OTC accounts, the conversion relations between the products, the agency's operators, their password
+// resets and their stations, the direct orders that the operators enter, audit and execute, and the
+// dividend ways. Each is read and answered under the names its API method uses: plain, PascalCase,
+// Chinese, or the hidden lookup of the OTC API's field enumeration (A).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,6 +123,15 @@ namespace T2Sdk
             // opt_code): a normal operator is frozen, a frozen one unfrozen; a frozen one logs in and acts no more.
             functions[362639] = r => SetOperatorStatus(r, '0', '1');
             functions[362640] = r => SetOperatorStatus(r, '1', '0');
+            // OTCApi.ResetOTCOperatorPwd (OperatorSetViewModel's password reset, the operator under operator_no): the
+            // operator takes the password sent at its next login; an empty one is refused. 362638 is also PTradeApi's
+            // buyable amount (T2Counter.NewShares.cs), which names no operator.
+            Shared(362638, r => r.Str("operator_no") != "", r =>
+            {
+                if (r.Str("op_password") == "") throw new T2Refusal(ErrorNoAccount, "An operator needs a password.");
+                OperatorOf(r).Password = r.Str("op_password");
+                return new T2Row[0];
+            });
             // OTCApi.QueryOTCOperatorStation and SetOTCOperatorStation (OperatorStationConfigViewModel): the
             // stations bound to an operator, which a set replaces with the list it sends.
             functions[362628] = r => Page(OperatorOf(r).Stations, r, "position_str", "query_request_num", (s, position) => new T2Row

@@ -263,5 +263,21 @@ namespace PTrade.Tests.OTC
             Assert.Equal("示例基金公司", company);
             Assert.Equal('0', share.DividendWay);
         }
+
+        // 操作员管理's 口令重置 (OperatorSetViewModel, a WPF plug-in: its call as it makes it, on OTCFundService.Instance) gives an
+        // operator a new password, which the operator's next login takes.
+        [Fact]
+        public void ThePasswordResetIsThePasswordTheOperatorsNextLoginTakes()
+        {
+            var (reset, login) = Run((service, secu) =>
+            {
+                var no = Infrastructure.TradeDataTests.Ok(service.Api.AddOTCOperator(new OTCOperatorAddRequest(secu) { OperatorName = "重置员", OpPassword = "246810", OperatorKind = '0' })).Response.OperatorNo;
+                var r = Infrastructure.TradeDataTests.Answer(OTCFundService.Instance.Api.ResetOTCOperatorPwd(new OTCOperatorPwdResetRequest(secu) { OperatorNo = no, OpPassword = "Ef135790" }));
+                return (r, Infrastructure.TradeDataTests.Answer(new OTCApi().OTCOperatorLogin(new OTCOperatorLoginRequest(null) { OperatorNo = no, OpPassword = "Ef135790" })));
+            });
+
+            Assert.False(reset.HasError, reset.ErrorInfo);
+            Assert.False(login.HasError, login.ErrorInfo);
+        }
     }
 }
