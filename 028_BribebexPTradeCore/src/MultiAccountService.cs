@@ -270,7 +270,7 @@ namespace Bribebex.PTrade.Core
                     return Instance.MultiOptionUsers;
                 case UserType.Credit:
                     return Instance.MultiCreUsers;
-                case UserType.Swap:
+                case UserType.OTCSwap:
                     return Instance.MultiOTCSwapUsers;
                 default:
                     return null;

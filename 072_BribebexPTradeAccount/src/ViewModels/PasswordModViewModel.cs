@@ -137,7 +137,7 @@ namespace Bribebex.PTrade.Account.ViewModels
             // user up again.
             if (!_isFutuUser)
             {
-                var user = MultiAccountService.GetUser(AccountInfo.AccountType, AccountInfo.Account);
+                var user = AccountInfo.AccountType == UserType.Futu ? FutuUser : MultiAccountService.GetUser(AccountInfo.AccountType, AccountInfo.Account);
                 _password = user.Password;
             }
         }

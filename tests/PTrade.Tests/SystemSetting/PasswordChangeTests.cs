@@ -1,5 +1,6 @@
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using PTrade.Tests.Login;
@@ -84,6 +85,30 @@ namespace PTrade.Tests.SystemSetting
             });
 
             Assert.All(results, r => Assert.Equal((false, false, true), r));
+        }
+
+        // The page's OTC swap row (ModifySwapOTCPassword) finds its user among the accounts by the row's account, where
+        // the OTC swap login (LoginHelper.OTCSwapLogin) lists it; the change it sends is what the next login takes.
+        [Fact]
+        public void ThePagesOTCSwapRowFindsTheLoggedInUserAndItsChangeIsTheOneTheNextLoginTakes()
+        {
+            var reply = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
+            {
+                var user = MultiAccountService.GetUser(UserType.OTCSwap, "10005") as OTCSwapUser;
+                Assert.Same(PTradeCore.CoreGlobal.Global.OTCSwapUser, user);
+                Reply Change(string old, string now) => TradeDataTests.Answer(user.Api.OTCSwapModPassword(new OTCSwapModPasswordRequest(user) { Password = old, PasswordType = '2', NewPassword = now }));
+                try
+                {
+                    Assert.False(Change("111111", "Cd654321").HasError);
+                    return TradeDataTests.Answer(new OTCSwapApi().OTCSwapLogin(new OTCSwapLoginRequest { AccountContent = "10005", Password = "Cd654321", PasswordType = '2', InputContent = '0' }));
+                }
+                finally
+                {
+                    Change("Cd654321", "111111");
+                }
+            });
+
+            Assert.False(reply.HasError, reply.ErrorInfo);
         }
     }
 }
