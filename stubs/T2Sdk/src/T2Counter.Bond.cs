@@ -331,6 +331,8 @@ namespace T2Sdk
                 if (r.Char(F(32996)) == '1')
                 {
                     bondOrders[renewal].Kind = "sz repo";
+                    // Dealt as a reverse repo: the funds it lends are its principal, not its rate taken as a price.
+                    renewal.Business = ReverseRepo;
                     Fill(account, renewal, renewal.Price);
                 }
                 else Withdraw(account, renewal.No);

@@ -1,6 +1,6 @@
 // Stand-in for the trading counter (see T2Counter.cs): the credit (margin) functions that UFTApi
-// sends for a credit account (CreUser, CreTradeData, the margin order and repay panels), under the
-// plain names it writes and reads.
+// sends for a credit account (CreUser, CreTradeData, the margin order and repay panels), and PTradeApi's
+// credit funds (362819) and enable amount (362827) queries, each under the names its API writes and reads.
 using System.Linq;
 
 namespace T2Sdk

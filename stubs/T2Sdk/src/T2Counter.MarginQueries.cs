@@ -86,7 +86,7 @@ namespace T2Sdk
                 }).ToList();
             changes?.AddRange(compacts.Select(c => new T2DebtChange { Compact = c, No = c.Deal.SerialNo, Date = c.Deal.Order.Date, Time = c.Deal.Time, Name = c.Type == '0' ? "融资开仓" : "融券开仓", Amount = c.Balance, Owed = c.Balance }));
             var repays = Flows(account).Where(f => f.Kind == "repay").Select(f => (f.No, f.Date, f.Time, f.Name, Paid: -f.Amount))
-                .Concat(account.Deals.Where(d => d.Order.Business == "credit" && d.Order.Flag == '6' && d.Order.Bs == '2').Select(d => (No: d.SerialNo, d.Order.Date, d.Time, Name: "卖券还款", Paid: d.Amount * d.Price)))
+                .Concat(account.Deals.Where(d => d.Order.Business == "credit" && d.Order.Flag == '6' && d.Order.Bs == '2').Select(d => (No: d.SerialNo, d.Order.Date, d.Time, Name: "卖券还款", Paid: -d.Debt)))
                 .OrderBy(p => p.Date).ThenBy(p => p.Time);
             foreach (var repay in repays)
             {

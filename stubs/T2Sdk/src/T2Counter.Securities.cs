@@ -1,6 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the securities functions that UFTApi sends,
-// and the menu-rights query that it sends as PTradeApi does. Plain field names are those the API
-// writes; the others are asked of its hidden lookup (F).
+// the menu-rights query that it sends as PTradeApi does, and its password change as FutuUFTApi (331101)
+// and OTCSwapApi (5621754) send it too. Plain field names are those the API writes; the others are
+// asked of its hidden lookup (F).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -429,7 +429,8 @@ namespace T2Sdk
             }
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             if (signed > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * signed) / (holding.Amount + signed);
-            holding.Amount += signed;
+            // A short sale ('7') sells borrowed shares: the own holding stays (its compact: T2Counter.MarginQueries.cs).
+            if (!ShortSale(order)) holding.Amount += signed;
             // A futures open ('1', a basket's 'O') takes its margin from the funds and a close gives it back, not the contract's value.
             account.Balance -= order.Business == "futures" ? (order.Flag == '1' || order.Flag == 'O' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
             // A financing buy ('6') pays with borrowed money: the debt grows instead of the funds falling. A sell to repay
