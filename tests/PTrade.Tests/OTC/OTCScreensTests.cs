@@ -87,10 +87,13 @@ namespace PTrade.Tests.OTC
         // QueryOTCAccountViewModel lists the account's OTC account at each fund company; QueryOTCProdCodeViewModel
         // the funds, and QueryOTCUnitValueViewModel their unit values of the day; the order panel's conversions of
         // a fund (QueryOTCTransRelaViewModel's list) are the other funds of its company, and
-        // QueryOTCSuperTransRelaViewModel's those of the other company.
+        // QueryOTCSuperTransRelaViewModel's those of the other company. OTCFundViewModel finds every tab it asks the
+        // container for (QueryOTCTransRelaViewModel among them) but the two behind its direct-connection setting.
         [Fact]
         public void TheAccountsFundsAndConversionsAreTheCounters()
         {
+            var asked = Menu.Exports.AskedFor.Where(a => a.Value.Contains("Bribebex.PTrade.OTCFund.ViewModels.OTCFundViewModel")).Select(a => a.Key);
+            Assert.Equal(new[] { "OTCAdjustQueryPlugin", "OTCMaxTranDetailQryPlugin" }, asked.Where(n => !Menu.Exports.Has(n)).OrderBy(n => n));
             var (accounts, funds, relations, super) = Run((service, secu) => (
                 Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumAcct(new SecumAcctQryRequest(secu))),
                 Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu), null)),
@@ -168,27 +171,6 @@ namespace PTrade.Tests.OTC
 
             var order = Assert.Single(orders.Result, o => o.AllotNo == subscribed.Response.AllotNo);
             Assert.Equal(("470001", 250d, 44022), (order.ProdCode, order.EntrustBalance, order.BusinessFlag));
-        }
-
-        // OTCFundViewModel, which asks for every tab but the two behind its direct-connection setting, gives a plain cash
-        // account the order panel (OTCEntrustPanelViewModel): a subscription there looks the fund up by its code and
-        // passes the panel's checks of the account at the fund company, the risk check's contracts and the fund found again.
-        [Fact]
-        public void TheOTCScreensPanelFindsTheFundItsAccountAndContracts()
-        {
-            var asked = Menu.Exports.AskedFor.Where(a => a.Value.Contains("Bribebex.PTrade.OTCFund.ViewModels.OTCFundViewModel")).Select(a => a.Key);
-            Assert.Equal(new[] { "OTCAdjustQueryPlugin", "OTCMaxTranDetailQryPlugin" }, asked.Where(n => !Menu.Exports.Has(n)).OrderBy(n => n));
-            Run((service, secu) =>
-            {
-                var fund = Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu)
-                {
-                    ProdtaNo = string.Empty, ProdCode = "519002", EnProdcodeKind = SettingService.Read<string>("SettingKeys.EnProdCodeKind")
-                }, null)).Result.Single();
-                Assert.NotEmpty(Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumAcct(new SecumAcctQryRequest(secu) { ProdtaNo = fund.ProdtaNo })).Result);
-                Infrastructure.TradeDataTests.Ok(service.Api.QryOfEcontract(new OfEcontractQryRequest(secu) { FundCode = fund.ProdCode, FundCompany = fund.ProdtaNo, ProdType = fund.ProdType }));
-                Assert.Single(Infrastructure.TradeDataTests.Ok(service.Api.QuerySecumProCode(new SecumProCodeQryRequest(secu) { ProdtaNo = fund.ProdtaNo, ProdCode = fund.ProdCode }, null)).Result);
-                return 0;
-            });
         }
 
         // The order panel (OTCEntrustPanelViewModel, a WPF plug-in: its calls of each mode as it makes them) buys a fund by

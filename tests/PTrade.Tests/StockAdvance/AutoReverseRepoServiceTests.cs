@@ -62,9 +62,11 @@ namespace PTrade.Tests.StockAdvance
             Assert.Equal(new[] { "20300102" }, service.AddDateList);
         }
 
-        // The job's orders (ReverseRepoDetialViewModel.CommitEntrust, a WPF dialog's model followed through its code):
-        // BuyReverseRepo's split of 106789 enable (whole 100000s to 204001 when it pays at least as much, the rest in
-        // 1000s to 1B0001) sent as one batch of sells of prop "X", one unit for each 100 lent; no error is its 委托成功.
+        // The job's orders. BuyReverseRepo does not run here: it makes ReverseRepoDetialViewModel, a WPF plug-in that Mono
+        // cannot load. The test types the split it makes of 106789 enable (whole 100000s to 204001 when it pays at least
+        // as much, the rest in 1000s to 1B0001), builds the orders as that model's CommitEntrust does (sells of prop "X",
+        // one unit for each 100 lent; its PtEntrustSrc left out) and sends them as its one batch through the logged-in
+        // user's BatchEntrust; the counter takes all (no error is its 委托成功).
         [Fact]
         public void TheJobsSplitIsSentAsOneBatchOfReverseReposThatTheCounterTakes()
         {

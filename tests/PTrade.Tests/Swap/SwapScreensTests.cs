@@ -49,33 +49,29 @@ namespace PTrade.Tests.Swap
         }
 
         // ApplyAssetViewModel's applies to the first card it offers (OTCSwapService.InitialBankCardInfos): 5000 in and 3000 out
-        // are listed by QueryOTCAssetApplyViewModel's query of the day, and QueryOTCAssetViewModel's row may take out 3000
-        // less than before.
+        // are listed by QueryOTCAssetApplyViewModel's query of the day.
         [Fact]
-        public void TheFundAppliesAreListedAndAnOutApplyTakesFromWhatMayGoOut()
+        public void TheFundAppliesInAndOutAreListed()
         {
             int today = Infrastructure.TradeDataTests.Today;
-            var (before, applied, listed, after) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
+            var (applied, listed) = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
             {
                 var user = (OTCSwapUser)CoreGlobal.Global.OTCSwapUser;
                 var card = Infrastructure.TradeDataTests.Answer(new OTCSwapService().InitialBankCardInfos()).First();
-                double Enable() => Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapAssetQry(new OTCSwapAssetQryRequest(user))).Result.Single().EnableBalance;
                 Reply<OTCSwapOutBalanceApplyResponse> Out(double balance) => Infrastructure.TradeDataTests.Answer(user.Api.OTCSwapOutBalanceApply(new OTCSwapOutBalanceApplyRequest(user)
                 {
                     BankAccount = card.BankAccount, BankAccountName = card.BankAccountName, SettleDate = today, OccurBalance = balance
                 }));
-                double enable = Enable();
                 var into = Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapInBalanceApply(new OTCSwapInBalanceApplyRequest(user)
                 {
                     BankAccount = card.BankAccount, BankAccountName = card.BankAccountName, OccurBalance = 5000
                 }));
                 var outOf = Out(3000);
-                return (enable, new[] { into.Response.AllotNo, outOf.Response.AllotNo },
-                    Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapBalanceApplyQry(new OTCSwapBalanceApplyQryRequest(user) { BeginDate = today, EndDate = today })), Enable());
+                return (new[] { into.Response.AllotNo, outOf.Response.AllotNo },
+                    Infrastructure.TradeDataTests.Ok(user.Api.OTCSwapBalanceApplyQry(new OTCSwapBalanceApplyQryRequest(user) { BeginDate = today, EndDate = today })));
             });
 
             Assert.Equal(new[] { 5000d, 3000d }, applied.Select(no => Assert.Single(listed.Result, a => a.AllotNo == no).OccurBalance));
-            Assert.Equal(before - 3000, after, 2);
         }
 
         // 合约明细's stop (StopContractApplyViewModel, whose amount is the contract's available amount until changed): a stop

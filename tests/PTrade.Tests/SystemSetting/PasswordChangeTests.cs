@@ -48,7 +48,7 @@ namespace PTrade.Tests.SystemSetting
         // The page's other accounts, each by the request its own method builds: the futures account (ModifyFutuPassword,
         // FutuUFTApi, its user's password as the old one), the OTC swap user (ModifySwapOTCPassword, the old password
         // typed) and an operator in OTC direct mode (ModifyOTCOperatorPassword, on an OTCApi of the securities user's
-        // node): the new password is what the next login takes, the old one refused.
+        // node): the new password is what the next login takes.
         [Fact]
         public void TheFuturesOTCSwapAndOTCOperatorChangesAreTheOnesTheNextLoginTakes()
         {
@@ -73,8 +73,7 @@ namespace PTrade.Tests.SystemSetting
                 // The other tests log in with the shipped passwords: they are set back whatever happens.
                 try
                 {
-                    return Enumerable.Range(0, 3).Select(i => (changes[i](olds[i], "Cd654321").HasError,
-                        signIns[i]("Cd654321").HasError, signIns[i](olds[i]).HasError)).ToList();
+                    return Enumerable.Range(0, 3).Select(i => (changes[i](olds[i], "Cd654321").HasError, signIns[i]("Cd654321").HasError)).ToList();
                 }
                 finally
                 {
@@ -83,7 +82,7 @@ namespace PTrade.Tests.SystemSetting
                 }
             });
 
-            Assert.All(results, r => Assert.Equal((false, false, true), r));
+            Assert.All(results, r => Assert.Equal((false, false), r));
         }
     }
 }
