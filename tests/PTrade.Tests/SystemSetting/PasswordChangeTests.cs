@@ -47,15 +47,16 @@ namespace PTrade.Tests.SystemSetting
         }
 
         // The page's other accounts, each by the request its own method builds: the futures account (ModifyFutuPassword,
-        // FutuUFTApi, its user's password as the old one), the OTC swap user (ModifySwapOTCPassword, the old password
-        // typed) and an operator in OTC direct mode (ModifyOTCOperatorPassword, on an OTCApi of the securities user's
-        // node): the new password is what the next login takes.
+        // FutuUFTApi, its user's password as the old one), the OTC swap user (ModifySwapOTCPassword, the user found
+        // among the accounts where its login lists it, the old password typed) and an operator in OTC direct mode
+        // (ModifyOTCOperatorPassword, on an OTCApi of the securities user's node): the new password is what the next
+        // login takes.
         [Fact]
         public void TheFuturesOTCSwapAndOTCOperatorChangesAreTheOnesTheNextLoginTakes()
         {
             var futures = LoginTests.FuturesLogIn();
             var secu = LoginTests.LogIn();
-            var swap = OTC.OTCSwapServiceTests.AsOTCSwapUser(() => (OTCSwapUser)PTradeCore.CoreGlobal.Global.OTCSwapUser);
+            var swap = OTC.OTCSwapServiceTests.AsOTCSwapUser(() => (OTCSwapUser)MultiAccountService.GetUser(UserType.OTCSwap, "10005"));
             var results = TradeDataTests.Run(() =>
             {
                 var api = new OTCApi { SysNodeId = secu.SysnodeId };
@@ -84,30 +85,6 @@ namespace PTrade.Tests.SystemSetting
             });
 
             Assert.All(results, r => Assert.Equal((false, false), r));
-        }
-
-        // The page's OTC swap row (ModifySwapOTCPassword) finds its user among the accounts by the row's account, where
-        // the OTC swap login (LoginHelper.OTCSwapLogin) lists it; the change it sends is what the next login takes.
-        [Fact]
-        public void ThePagesOTCSwapRowFindsTheLoggedInUserAndItsChangeIsTheOneTheNextLoginTakes()
-        {
-            var reply = OTC.OTCSwapServiceTests.AsOTCSwapUser(() =>
-            {
-                var user = MultiAccountService.GetUser(UserType.OTCSwap, "10005") as OTCSwapUser;
-                Assert.Same(PTradeCore.CoreGlobal.Global.OTCSwapUser, user);
-                Reply Change(string old, string now) => TradeDataTests.Answer(user.Api.OTCSwapModPassword(new OTCSwapModPasswordRequest(user) { Password = old, PasswordType = '2', NewPassword = now }));
-                try
-                {
-                    Assert.False(Change("111111", "Cd654321").HasError);
-                    return TradeDataTests.Answer(new OTCSwapApi().OTCSwapLogin(new OTCSwapLoginRequest { AccountContent = "10005", Password = "Cd654321", PasswordType = '2', InputContent = '0' }));
-                }
-                finally
-                {
-                    Change("Cd654321", "111111");
-                }
-            });
-
-            Assert.False(reply.HasError, reply.ErrorInfo);
         }
     }
 }
