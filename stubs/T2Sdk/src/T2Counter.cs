@@ -419,7 +419,7 @@ namespace T2Sdk
             account.Deals.Add(deal);
             if (order.Business == ReverseRepo)
             {
-                account.Balance -= order.Amount * Code(order.Code).Unit;
+                account.Balance -= Turnover(order, price, order.Amount);
                 PushReturns(account, order, deal);
                 return;
             }
