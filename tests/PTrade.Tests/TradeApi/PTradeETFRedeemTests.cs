@@ -18,14 +18,14 @@ namespace PTrade.Tests.TradeApi
             var api = new DataApi { SecuUser = secu };
             var market = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1");
             var (created, redeemed) = TradeDataTests.Run(() => (api.ETFApply(new SELLAFEN.ETFApplyRequest { StockCode = "510050", Market = market, EntrustAmount = 60000, BatchNo = 2 }),
-                api.ETFRedeem(new SELLAFEN.ETFRedeemRequest { StockCode = "510050", Market = market, EntrustAmount = 900000, EntrustPrice = 2.8, BatchNo = 1 })));
+                api.ETFRedeem(new SELLAFEN.ETFRedeemRequest { StockCode = "510050", Market = market, EntrustAmount = 60000, EntrustPrice = 2.8, BatchNo = 1 })));
 
             Assert.False(created.IsError, created.ErrorInfo);
             Assert.False(redeemed.IsError, redeemed.ErrorInfo);
             Assert.False(TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo())).HasError);
             var (creation, redemption) = (data.EntrustDictionary[created.EntrustNo + "&1"], data.EntrustDictionary[redeemed.EntrustNo + "&1"]);
             Assert.Equal(("510050", 60000, '1'), (creation.StockCode, creation.EntrustAmount, creation.EntrustBS));
-            Assert.Equal(("510050", 900000, '2'), (redemption.StockCode, redemption.EntrustAmount, redemption.EntrustBS));
+            Assert.Equal(("510050", 60000, '2'), (redemption.StockCode, redemption.EntrustAmount, redemption.EntrustBS));
         }
     }
 }

@@ -83,12 +83,12 @@ namespace PTrade.Tests.TradeApi
             {
                 ExchangeType = "1", StockCode = "510050", EntrustAmount = amount, EntrustBs = '2', EntrustProp = "0"
             }));
-            var (one, two) = (Redeem(900000), Redeem(1800000));
+            var (one, two) = (Redeem(60000), Redeem(120000));
 
             Assert.True(Redeem(0).HasError);
             Assert.False(Trade(secu => data.QueryEntrustInfo()).HasError);
-            Assert.Equal(900000, data.EntrustDictionary[one.Response.EntrustNo].EntrustAmount);
-            Assert.Equal(1800000, data.EntrustDictionary[two.Response.EntrustNo].EntrustAmount);
+            Assert.Equal(60000, data.EntrustDictionary[one.Response.EntrustNo].EntrustAmount);
+            Assert.Equal(120000, data.EntrustDictionary[two.Response.EntrustNo].EntrustAmount);
         }
 
         [Fact]
