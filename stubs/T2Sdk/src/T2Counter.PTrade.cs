@@ -181,8 +181,18 @@ namespace T2Sdk
             // the fund account stands under sfp5_account_num): the counter keeps no monitored
             // stock, so none is listed.
             functions[362642] = r => NoneOf(r.Str("sfp5_account_num"));
+            // RiskStockPromptInfoQry (the trade data's risk prompts after each login; UFTApi hands it on):
+            // the data file's prompts, each its risk type, force and enable flags and text.
+            functions[362652] = r =>
+            {
+                Account(r.Str(F(1032)));
+                return riskPrompts.Select(p => new T2Row { { F(44314), p[0][0] }, { F(44348), p[1][0] }, { F(14062), p[2][0] }, { F(44386), p[3] } });
+            };
             AddPTradeServiceFunctions();
         }
+
+        /// <summary>The risk prompts of the data file ([codes] prompt lines): risk type, force flag, enable flag and text.</summary>
+        private readonly List<string[]> riskPrompts = new List<string[]>();
 
         /// <summary>The multi-strategy data each account saved last (362648), which the load (362649) answers.</summary>
         private readonly Dictionary<string, string> strategyData = new Dictionary<string, string>();

@@ -183,7 +183,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends),
+        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -211,6 +211,7 @@ namespace T2Sdk
                 else if (CodeSections.Contains(section) && key.StartsWith("type.")) Code(key.Substring(5)).StockType = value;
                 else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
                 else if (section == "codes" && key.StartsWith("intention.")) intentionRates[key.Substring(10)] = Standards(value);
+                else if (section == "codes" && key.StartsWith("prompt.")) riskPrompts.Add(new[] { key.Substring(7) }.Concat(value.Split(new[] { ',' }, 3).Select(p => p.Trim())).ToArray());
                 else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();

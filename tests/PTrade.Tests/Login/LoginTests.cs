@@ -208,7 +208,10 @@ namespace PTrade.Tests.Login
             TradeApi.OrderReturnsTests.Until(() => data.TradeDataInitialized, "the trade data were not loaded");
 
             Assert.Contains("510050", data.ETFFundCodeDictionary.Keys);
-            Assert.NotNull(PTradeCore.CoreGlobal.Global.RiskStockNoticeDic);
+            // The data file's one prompt, of risk type 'e'.
+            var prompt = Assert.Single(PTradeCore.CoreGlobal.Global.RiskStockNoticeDic.Values);
+            Assert.Equal(('e', '1', '1'), (prompt.RiskStockType, prompt.ForceNoticeFlag, prompt.EnableFlag));
+            Assert.Contains("退出整理期", prompt.RiskNoticeInfo);
         }
     
         // The client's credit, option and futures accounts of the stand-in's data file, each logged
