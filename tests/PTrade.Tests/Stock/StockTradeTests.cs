@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using Xunit;
@@ -74,6 +75,22 @@ namespace PTrade.Tests.Stock
 
             Assert.Contains("names no fund account", reply.ErrorInfo);
             Assert.Equal(5, data.CapitalInfo.EnableBalance);
+        }
+
+        // The order panels check each code they are given (028 EntrustPanel.OnQuoteCodeSelected: CheckStockCode
+        // through the account's company, then RiskStockNoticeCheck, a plug-in Mono cannot load, which looks the
+        // code's risk up among the login's risk prompts): 900901 of the data file is of stock type e, whose
+        // prompt is of risk type 'e'.
+        [Fact]
+        public void TheCodeCheckOfARiskWarnedCodeFindsItsRiskNotice()
+        {
+            var secu = Login.LoginTests.LogIn();
+            TradeApi.OrderReturnsTests.Until(() => secu.TradeData.TradeDataInitialized, "the trade data were not loaded");
+            var check = TradeDataTests.Call(() => CompanyService.Instance.GetCompany(secu).GetStockInfo(new InputConfirmRequest(secu) { ExchangeType = "1", StockCode = "900901", EntrustProp = "0" }));
+
+            Assert.False(check.HasError, check.ErrorInfo);
+            Assert.Equal("e", check.Response.StockType);
+            Assert.True(PTradeCore.CoreGlobal.Global.RiskStockNoticeDic.ContainsKey('e'));
         }
     }
 }
