@@ -590,12 +590,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 }
                 else
                 {
-                    // Other node types use the reply's one row: its Result where the API lists
-                    // it there (UFTApi), else its single Response object.
-                    CreditAssetInfo = creditAssetInfos.Result.FirstOrDefault() ?? creditAssetInfos.Response;
+                    // Other node types use the reply's single Response object directly.
+                    CreditAssetInfo = creditAssetInfos.Response;
 
                     //未返回担保品可买金额时，取可用金额
-                    if (!CreditAssetInfo.HasAssureEnbuyBalance)
+                    if (!creditAssetInfos.Response.HasAssureEnbuyBalance)
                     {
                         // When the counter does not report the collateral buying amount, the
                         // available cash from the last capital query stands in. CapitalInfo must

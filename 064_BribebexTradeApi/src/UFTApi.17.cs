@@ -61,9 +61,9 @@ namespace Bribebex.TradeApi {
 			return reply;
 		}
 		/// <summary>
-		/// Sends function 335504, which adds money_type after the login fields, and maps each row
-		/// to the financing quota, securities-lending quota, debit and bail balances, all read as
-		/// doubles.
+		/// Sends function 335504, which adds money_type after the login fields, and maps the row,
+		/// as the reply's Response (where PTradeApi's query gives it), to the financing quota,
+		/// securities-lending quota, debit and bail balances, all read as doubles.
 		/// </summary>
 		public async Task<Reply<CreditAssetQryResponse>> CreditAssetQry(CreditAssetQryRequest request) {
 			var reply = new Reply<CreditAssetQryResponse>();
@@ -88,7 +88,6 @@ namespace Bribebex.TradeApi {
 					packer.AddValue(request.MoneyType);
 				},
 				UnPackerHandler = (unpacker) => {
-					var result = reply.Result;
 					while (!unpacker.IsEOF) {
 						var item = new CreditAssetQryResponse {
 							FinMaxQuota = unpacker.GetDouble("fin_max_quota"),
@@ -107,7 +106,7 @@ namespace Bribebex.TradeApi {
 							FinCompactInterest = unpacker.GetDouble("fin_compact_interest"),
 
 						};
-						result.Add(item);
+						reply.Response = item;
 						unpacker.Next();
 					}
 				},

@@ -1,11 +1,13 @@
 using Bribebex.PBOXFAST.Infrastructure;
+using Bribebex.PTrade.Core;
 using PTrade.Tests.Infrastructure;
 using Xunit;
 
 namespace PTrade.Tests.Margin
 {
     // The margin panels show the credit account's assets that CreTradeData.QueryCreditAssetInfo
-    // reads (after the funds, as the margin refresh does) through the trade API and the T2 stand-in.
+    // reads (after the funds, as the margin refresh does) through the trade API and the T2 stand-in;
+    // 033's credit asset screen lists the rows of HSCompany.GetCreditAssetInfos: that one row alone.
     public class CreditAssetTests
     {
         // The stand-in's credit account 10002 has a financing quota of 1,000,000. The trade data is
@@ -25,6 +27,8 @@ namespace PTrade.Tests.Margin
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Equal(1000000, data.CreditAssetInfo.FinMaxQuota, 6);
             Assert.Equal(data.CapitalInfo.EnableBalance, data.CreditAssetInfo.AssureEnbuyBalance, 6);
+            var screen = TradeDataTests.Call(() => CompanyService.Instance.GetCompany(credit).GetCreditAssetInfos(""));
+            Assert.Equal(1000000, Assert.Single(screen.Result).FinMaxQuota, 6);
         }
     }
 }
