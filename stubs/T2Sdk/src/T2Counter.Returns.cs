@@ -39,7 +39,7 @@ namespace T2Sdk
                     if (deal == null && !cancel) return;
                     Pushed?.Invoke(account.Kind == "cash" ? SecuDealTopic : CreditDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row, new T2Row
                     {
-                        { F(550), cancel ? order.WithdrawAmount : deal.Amount }, { F(1516), cancel ? 0d : deal.Price }, { F(1204), cancel ? 0d : deal.Amount * deal.Price * Code(order.Code).Unit },
+                        { F(550), cancel ? order.WithdrawAmount : deal.Amount }, { F(1516), cancel ? 0d : deal.Price }, { F(1204), cancel ? 0d : Turnover(order, deal.Price, deal.Amount) },
                         { F(740), cancel ? "" : deal.SerialNo.ToString() }, { F(808), cancel ? Now : deal.Time }, { F(1378), cancel ? '2' : '0' }, { F(1400), '0' }, { "withdraw_no", order.No.ToString() }
                     }) }));
                     return;
