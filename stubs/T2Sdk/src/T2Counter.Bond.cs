@@ -296,11 +296,13 @@ namespace T2Sdk
             }));
             functions[362884] = r => Page(BondOrders(Account(r.Str(F(1032))), k => k == "sz repo"), r, F(3536), F(6116), (o, position) => RepoRow(r.Str(F(1032)), o, position, new T2Row()));
             // ExtfinBprEntrust (a contract's repurchase) and ExtfinCbsBprBpuEntrust (its new rate):
-            // the running contract the original report id names.
+            // the running contract the original report id names. The repurchase closes it: its principal comes back to the funds.
             functions[362223] = r =>
             {
-                var contract = RepoContract(Account(r.Str(F(1032))), r.Str(F(32916)));
+                var account = Account(r.Str(F(1032)));
+                var contract = RepoContract(account, r.Str(F(32916)));
                 bondOrders[contract].Contract = '2';
+                account.Balance += Turnover(contract, contract.Price, contract.Amount);
                 return BondAnswer(contract);
             };
             functions[362229] = r =>
@@ -311,7 +313,7 @@ namespace T2Sdk
             };
             // ExtfinCbsEntrust (the renewal list's renewal): a renewal of the running contract named, a
             // trade report kept reported until ExtfinCbsConfirm (the transaction list, PTradeApi's)
-            // confirms it ('1': it becomes a running contract) or refuses it ('2': it is cancelled).
+            // confirms it ('1': it is dealt and becomes a running contract) or refuses it ('2': it is cancelled).
             functions[362227] = r =>
             {
                 var account = Account(r.Str(F(1032)));
@@ -321,7 +323,10 @@ namespace T2Sdk
                 renewal.Names = contract.No.ToString();
                 renewal.Rate = r.Number(F(31704));
                 renewal.DateBack = r.Int(F(28978));
-                return BondAnswer(BondEntrust(account, contract.ExchangeType, contract.Code, r.Char(F(394)), contract.Amount, renewal.Rate, contract.Prop, renewal));
+                var order = BondEntrust(account, contract.ExchangeType, contract.Code, r.Char(F(394)), contract.Amount, renewal.Rate, contract.Prop, renewal);
+                // A reverse repo, as the contract it renews: the funds it lends are its principal, not its rate taken as a price.
+                order.Business = ReverseRepo;
+                return BondAnswer(order);
             };
             functions[362232] = r =>
             {
@@ -331,8 +336,6 @@ namespace T2Sdk
                 if (r.Char(F(32996)) == '1')
                 {
                     bondOrders[renewal].Kind = "sz repo";
-                    // Dealt as a reverse repo: the funds it lends are its principal, not its rate taken as a price.
-                    renewal.Business = ReverseRepo;
                     Fill(account, renewal, renewal.Price);
                 }
                 else Withdraw(account, renewal.No);
@@ -347,7 +350,7 @@ namespace T2Sdk
                 {
                     { F(1356), o.Date }, { F(1032), account.FundAccount }, { F(1002), o.ExchangeType }, { F(4210), StockAccount(account.FundAccount, o) },
                     { F(31796), bondOrders[o].OppoAgency }, { F(31822), bondOrders[o].OppoTraderId }, { F(31904), bondOrders[o].OppoInvestorId }, { F(11972), bondOrders[o].AgencyNo },
-                    { F(32794), bondOrders[o].InvestorId }, { F(28978), bondOrders[o].DateBack }, { F(9556), o.Price * o.Amount }, { F(31704), bondOrders[o].Rate },
+                    { F(32794), bondOrders[o].InvestorId }, { F(28978), bondOrders[o].DateBack }, { F(9556), Turnover(o, o.Price, o.Amount) }, { F(31704), bondOrders[o].Rate },
                     { F(32830), bondOrders[o].TraderId }, { F(3536), position }, { F(3222), o.Date }, { F(32916), bondOrders[o].Names }, { F(1328), o.Prop },
                     { F(32996), o.Status == '8' ? '1' : o.Status == '6' ? '2' : '0' }, { F(33562), o.No.ToString() }, { F(32978), o.No.ToString() }
                 });
@@ -520,7 +523,7 @@ namespace T2Sdk
         {
             { "init_date", o.Date }, { "serial_no", o.No }, { "fund_account", fundAccount }, { "stock_account", StockAccount(fundAccount, o) }, { "entrust_no", o.No.ToString() },
             { "exchange_type", o.ExchangeType }, { "stock_code", o.Code }, { "stock_name", o.Name }, { "entrust_bs", o.Bs }, { "entrust_date", o.Date }, { "entrust_amount", o.Amount },
-            { "entrust_balance", o.Price * o.Amount }, { "expire_year_rate", bondOrders[o].Rate }, { "back_balance", o.Price * o.Amount }, { "date_back", bondOrders[o].DateBack },
+            { "entrust_balance", Turnover(o, o.Price, o.Amount) }, { "expire_year_rate", bondOrders[o].Rate }, { "back_balance", Turnover(o, o.Price, o.Amount) }, { "date_back", bondOrders[o].DateBack },
             { "orig_report_id", o.No.ToString() }, { "position_str", position }
         }, more);
 

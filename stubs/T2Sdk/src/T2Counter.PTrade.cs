@@ -280,10 +280,13 @@ namespace T2Sdk
             };
             // ExtfinBpnEntrust (074's Shenzhen bond-repo panel, 019's repo rows) and SecuBprBpnEntrust
             // (074's Shanghai one): an order of the book at its rate, with its serial number, kept as a
-            // repo contract with its counterparty (T2Counter.Bond.cs).
+            // repo contract with its counterparty (T2Counter.Bond.cs). The Shenzhen one is a reverse repo,
+            // dealt at once as its confirmed renewal is: its principal is taken from the funds.
             functions[362222] = r =>
             {
-                var order = Entrust(Account(r.Str(F(1032))), r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(31704)), "0", booked: o => bondOrders[o] = SZRepo(r));
+                var account = Account(r.Str(F(1032)));
+                var order = Entrust(account, r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(31704)), "0", ReverseRepo, booked: o => bondOrders[o] = SZRepo(r));
+                if (order.Status == '2') Fill(account, order, order.Price);
                 return new[] { new T2Row { { "entrust_no", order.No }, { F(6678), order.No.ToString() }, { F(1356), order.Date } } };
             };
             functions[362225] = r =>

@@ -232,7 +232,7 @@ namespace PTrade.Tests.Stock
             var secu = Login.LoginTests.LogInOnPTrade();
             var sent = TradeDataTests.Call(() => ((PTradeApi)secu.Api).ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
             {
-                ExchangeType = "2", StockCode = "131810", EntrustAmount = 1000, EntrustBs = '1', ExpireYearRate = 1.5, OppoTraderId = "T901", OppoAgency = "B001", TraderId = "T001"
+                ExchangeType = "2", StockCode = "131810", EntrustAmount = 100, EntrustBs = '1', ExpireYearRate = 1.5, OppoTraderId = "T901", OppoAgency = "B001", TraderId = "T001"
             }));
             Assert.False(sent.HasError, sent.ErrorInfo);
             return (secu, Contract(secu, sent.Response.EntrustNo.Split('&')[0]));
@@ -273,15 +273,20 @@ namespace PTrade.Tests.Stock
             Assert.Equal(('1', 1.6), (renewed.BrpContractStatus, renewed.ExpireYearRate));
         }
 
-        // The contract list's repurchase ends the contract.
+        // The repo order lends its principal (100 units of 100 of funds), which the funds give and the contract list
+        // shows; the contract list's repurchase ends the contract and gives it back.
         [Fact]
         public void AShenzhenRepoContractIsRepurchased()
         {
+            double Funds(SecuUser user) => TradeDataTests.Call(() => user.Api.QueryCapital(new CapitalQryRequest(user))).Result[0].CurrentBalance;
+            var before = Funds(Login.LoginTests.LogInOnPTrade());
             var (secu, contract) = Repo();
+            var lent = Funds(secu);
             var repurchase = TradeDataTests.Call(() => secu.Api.ExtfinBprEntrust(new ExtfinBprEntrustRequest(secu) { OrigReportId = contract.OrigReportID, OriginalDate = contract.InitDate }));
 
             Assert.False(repurchase.HasError, repurchase.ErrorInfo);
-            Assert.Equal('2', Contract(secu, contract.OrigReportID).BrpContractStatus);
+            Assert.Equal((10000d, before - 10000), (contract.EntrustBalance, lent));
+            Assert.Equal(('2', before), (Contract(secu, contract.OrigReportID).BrpContractStatus, Funds(secu)));
         }
 
         // The Shanghai repo panel's order is listed by the Query group's repo order screen

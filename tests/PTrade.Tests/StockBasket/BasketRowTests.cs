@@ -115,7 +115,7 @@ namespace PTrade.Tests.StockBasket
         }
 
         // The repo cancel rows: a Shanghai repo order of the repo panel is cancelled by SecuBprWithdraw, a
-        // Shenzhen one by ExtfinWithdraw (PTradeApi's).
+        // Shenzhen one, which deals at once, by ExtfinWithdraw (PTradeApi's) while its renewal awaits its confirm.
         [Fact]
         public void TheRepoCancelRowsCancelTheirMarketsRepoOrders()
         {
@@ -125,10 +125,11 @@ namespace PTrade.Tests.StockBasket
             {
                 ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
             })).Response.EntrustNo;
-            var shenzhen = TradeDataTests.Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
+            var contract = TradeDataTests.Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
             {
-                ExchangeType = "2", StockCode = "131810", EntrustAmount = 1000, EntrustBs = '1', ExpireYearRate = 1.5, OppoTraderId = "T901", OppoAgency = "B001", TraderId = "T001"
-            })).Response.EntrustNo;
+                ExchangeType = "2", StockCode = "131810", EntrustAmount = 100, EntrustBs = '1', ExpireYearRate = 1.5, OppoTraderId = "T901", OppoAgency = "B001", TraderId = "T001"
+            })).Response.EntrustNo.Split('&')[0];
+            var shenzhen = TradeDataTests.Call(() => secu.Api.ExtfinCbsEntrust(new ExtfinCbsEntrustRequest(secu) { OrigReportId = contract, EntrustBs = '1' })).Response.EntrustNo;
             Reply<SecuBprWithdrawResponse> CancelShanghai() => TradeDataTests.Call(() => secu.Api.SecuBprWithdraw(new SecuBprWithdrawRequest(secu) { EntrustNo = shanghai, ExchangeType = "1" }));
             Reply<ExtfinWithdrawResponse> CancelShenzhen() => TradeDataTests.Call(() => secu.Api.ExtfinWithdraw(new ExtfinWithdrawRequest(secu) { EntrustNo = shenzhen, ExchangeType = "2" }));
 

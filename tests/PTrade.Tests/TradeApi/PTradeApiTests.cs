@@ -277,7 +277,7 @@ namespace PTrade.Tests.TradeApi
             var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SecuBprBpnEntrust(
                 new SecuBprEntrustRequest(secu) { ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustProp = "0", RepurchaseDate = 20261215 })));
             var shenzhen = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).ExtfinBpnEntrust(
-                new ExtfinBpnEntrustRequest(secu) { ExchangeType = "2", StockCode = "131810", EntrustAmount = 1000, EntrustBs = '1' })));
+                new ExtfinBpnEntrustRequest(secu) { ExchangeType = "2", StockCode = "131810", EntrustAmount = 100, EntrustBs = '1' })));
 
             Assert.False(reply.HasError, reply.ErrorInfo);
             Assert.Matches("^[0-9]+", reply.Response.EntrustNo);
