@@ -1,7 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the margin account's queries (033's compact,
 // flow, debt, history, delivery, collateral, target-stock, indicator, quota-adjustment and online-vote
 // screens) and the compact extension, answered from the credit book: a compact for each financed buy and short sale
-// filled, paid off by the cash repayments and the sells to repay in order; the funds' flows (T2Counter.Account.cs); and the
+// filled, paid off by the cash repayments, the sells to repay and the buys to return in order; the funds' flows (T2Counter.Account.cs); and the
 // account's credit lists, compact rules and meetings, its "collateral.", "target.", "compact_rule." and
 // "meeting." lines of the data file. Each is read and answered under the names its API uses.
 using System;
@@ -16,7 +16,7 @@ namespace T2Sdk
     {
         public T2Deal Deal;
         public char Type;
-        /// <summary>What of a financed buy's debt the repayments paid off.</summary>
+        /// <summary>What of its debt the repayments paid off (of a short sale, the shares returned at its price).</summary>
         public double Repaid;
         /// <summary>The last day of its term, and how often it was extended.</summary>
         public int EndDate, Extensions;
@@ -24,6 +24,8 @@ namespace T2Sdk
         public string Id => Deal.Order.No.ToString(CultureInfo.InvariantCulture);
         public double Balance => Deal.Amount * Deal.Price;
         public double Owed => Balance - Repaid;
+        /// <summary>The shares a short sale still owes.</summary>
+        public long OwedAmount => Type == '1' ? (long)Math.Round(Owed / Deal.Price) : 0;
         /// <summary>'0' open, '1' partly repaid, '3' repaid.</summary>
         public char Status => Owed <= 0.005 ? '3' : Repaid > 0 ? '1' : '0';
     }
@@ -73,8 +75,8 @@ namespace T2Sdk
 
         /// <summary>
         /// The account's compacts, in the order they were dealt, with the cash repayments (its "repay" flows) and the sells
-        /// to repay (credit type '6') paid to the open financed buys in that order, oldest first; each part paid is a change
-        /// of its debt, after the compact's opening.
+        /// to repay (credit type '6') paid to the open financed buys in that order, oldest first, and the shares of the buys to
+        /// return (T2Deal.Returned) to the open short sales of their code; each part paid is a change of its debt, after the compact's opening.
         /// </summary>
         private List<T2Compact> Compacts(T2Account account, List<T2DebtChange> changes = null)
         {
@@ -85,19 +87,22 @@ namespace T2Sdk
                     return new T2Compact { Deal = d, Type = d.Order.Flag == '6' ? '0' : '1', EndDate = AddDays(d.Order.Date, Rule(account, 103, 180) + extended.Days), Extensions = extended.Times };
                 }).ToList();
             changes?.AddRange(compacts.Select(c => new T2DebtChange { Compact = c, No = c.Deal.SerialNo, Date = c.Deal.Order.Date, Time = c.Deal.Time, Name = c.Type == '0' ? "融资开仓" : "融券开仓", Amount = c.Balance, Owed = c.Balance }));
-            var repays = Flows(account).Where(f => f.Kind == "repay").Select(f => (f.No, f.Date, f.Time, f.Name, Paid: -f.Amount))
-                .Concat(account.Deals.Where(d => d.Order.Business == "credit" && d.Order.Flag == '6' && d.Order.Bs == '2').Select(d => (No: d.SerialNo, d.Order.Date, d.Time, Name: "卖券还款", Paid: -d.Debt)))
+            var repays = Flows(account).Where(f => f.Kind == "repay").Select(f => (f.No, f.Date, f.Time, f.Name, Paid: -f.Amount, Code: (string)null))
+                .Concat(account.Deals.Where(d => d.Order.Business == "credit" && d.Order.Flag == '6' && d.Order.Bs == '2').Select(d => (No: d.SerialNo, d.Order.Date, d.Time, Name: "卖券还款", Paid: -d.Debt, Code: (string)null)))
+                .Concat(account.Deals.Where(d => d.Returned > 0).Select(d => (No: d.SerialNo, d.Order.Date, d.Time, Name: "买券还券", Paid: (double)d.Returned, d.Order.Code)))
                 .OrderBy(p => p.Date).ThenBy(p => p.Time);
             foreach (var repay in repays)
             {
                 double left = repay.Paid;
-                foreach (var compact in compacts.Where(c => c.Type == '0' && c.Owed > 0.005 && c.Deal.Order.Date * 1000000L + c.Deal.Time <= repay.Date * 1000000L + repay.Time))
+                foreach (var compact in compacts.Where(c => c.Type == (repay.Code == null ? '0' : '1') && Match(repay.Code, c.Deal.Order.Code) && c.Owed > 0.005
+                    && c.Deal.Order.Date * 1000000L + c.Deal.Time <= repay.Date * 1000000L + repay.Time))
                 {
                     if (left <= 0) break;
-                    double part = Math.Min(left, compact.Owed);
-                    compact.Repaid += part;
+                    // Shares returned are each worth the short sale's price.
+                    double part = Math.Min(left, repay.Code == null ? compact.Owed : compact.OwedAmount), unit = repay.Code == null ? 1 : compact.Deal.Price;
+                    compact.Repaid += part * unit;
                     left -= part;
-                    changes?.Add(new T2DebtChange { Compact = compact, No = repay.No, Date = repay.Date, Time = repay.Time, Name = repay.Name, Amount = -part, Owed = compact.Owed });
+                    changes?.Add(new T2DebtChange { Compact = compact, No = repay.No, Date = repay.Date, Time = repay.Time, Name = repay.Name, Amount = -part * unit, Owed = compact.Owed });
                 }
             }
             return compacts;
@@ -173,7 +178,7 @@ namespace T2Sdk
                 {
                     { "13256", c.Deal.Order.Date }, { "10052", c.Id }, { "1032", account.FundAccount }, { "3650", "0" }, { "1002", c.Deal.Order.ExchangeType }, { "4210", StockAccount(account.FundAccount, c.Deal.Order) },
                     { "1712", c.Deal.Order.Code }, { "1736", c.Deal.Order.Name }, { "346", c.Id }, { "488", c.Deal.Order.Price }, { "456", c.Deal.Order.Amount }, { "550", c.Deal.Amount },
-                    { "1204", c.Balance }, { "38454", c.Type }, { "38506", c.Status }, { "38538", c.Deal.Amount }, { "38582", c.Balance }, { "38668", c.Owed }, { "38712", c.Type == '1' ? c.Deal.Amount : 0 },
+                    { "1204", c.Balance }, { "38454", c.Type }, { "38506", c.Status }, { "38538", c.Deal.Amount }, { "38582", c.Balance }, { "38668", c.Owed }, { "38712", c.OwedAmount },
                     { "38902", c.Repaid }, { "38956", c.EndDate }, { "39012", '0' }, { "35484", c.Owed }, { "39044", c.EndDate }, { "39082", c.Extensions }, { "39130", c.Extensions > 0 ? '1' : '0' }, { "3536", position }
                 });
             };
@@ -182,9 +187,9 @@ namespace T2Sdk
                 var account = Account(r.Str("fund_account"));
                 return Page(Compacts(account).Where(c => Match(r.Str("stock_code"), c.Deal.Order.Code)), r, "position_str", "query_request_num", (c, position) => With(CompactRow(account, c, position), new T2Row
                 {
-                    { "occur_balance", c.Balance }, { "post_balance", c.Owed }, { "occur_amount", c.Deal.Amount }, { "post_amount", c.Type == '1' ? c.Deal.Amount : 0 }, { "postpone_end_date", c.EndDate },
+                    { "occur_balance", c.Balance }, { "post_balance", c.Owed }, { "occur_amount", c.Deal.Amount }, { "post_amount", c.OwedAmount }, { "postpone_end_date", c.EndDate },
                     { "init_date", c.Deal.Order.Date }, { "business_name", c.Type == '0' ? "融资开仓" : "融券开仓" }, { "fund_account", account.FundAccount }, { "business_amount", c.Deal.Amount },
-                    { "business_balance", c.Balance }, { "real_compact_balance", c.Owed }, { "real_compact_amount", c.Type == '1' ? c.Deal.Amount : 0 }, { "total_debit", c.Owed },
+                    { "business_balance", c.Balance }, { "real_compact_balance", c.Owed }, { "real_compact_amount", c.OwedAmount }, { "total_debit", c.Owed },
                     { "ret_end_date", c.EndDate }, { "compact_postpone_status", c.Extensions > 0 ? '1' : '0' }
                 }), "pageFlag");
             };

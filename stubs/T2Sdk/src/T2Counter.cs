@@ -59,6 +59,8 @@ namespace T2Sdk
         public int Time;
         /// <summary>What of the deal the debt took instead of the funds: a financed buy's cost, a sell to repay's part repaid (negative).</summary>
         public double Debt;
+        /// <summary>The shares of a buy to return ('7') that returned what the short sales owed.</summary>
+        public long Returned;
     }
 
     /// <summary>A T+0 scheme: its strategy and a detail per stock, each with the amount it reports and its status.</summary>
@@ -428,9 +430,12 @@ namespace T2Sdk
                 account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
             }
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
-            if (signed > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * signed) / (holding.Amount + signed);
-            // A short sale ('7') sells borrowed shares: the own holding stays (its compact: T2Counter.MarginQueries.cs).
-            if (!ShortSale(order)) holding.Amount += signed;
+            // A buy to return ('7') first returns what the short sales owe of the code, oldest first, and holds only the rest; a short
+            // sale ('7') sells borrowed shares: the own holding stays (their compacts: T2Counter.MarginQueries.cs).
+            if (order.Business == "credit" && order.Flag == '7' && order.Bs == '1') deal.Returned = Math.Min(signed, Compacts(account).Where(c => c.Deal.Order.Code == order.Code).Sum(c => c.OwedAmount));
+            long held = ShortSale(order) ? 0 : signed - deal.Returned;
+            if (held > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * held) / (holding.Amount + held);
+            holding.Amount += held;
             // A futures open ('1', a basket's 'O') takes its margin from the funds and a close gives it back, not the contract's value.
             account.Balance -= order.Business == "futures" ? (order.Flag == '1' || order.Flag == 'O' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
             // A financing buy ('6') pays with borrowed money: the debt grows instead of the funds falling. A sell to repay

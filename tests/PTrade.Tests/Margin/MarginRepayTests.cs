@@ -40,29 +40,34 @@ namespace PTrade.Tests.Margin
         }
 
         // The panel's direct return of shares (MarginEntrustPanel.QueryMaxUnEntransAmount, a sell of STOCK_RETURN) asks what
-        // is held and what the short sales owe: after a short sale of 300, 300 more is owed. Through HSCompany on the credit
+        // is held and what the short sales owe: after a short sale of 300, 300 more is owed. The panel's buy to return (a credit
+        // '7' buy) of all that is owed and 100 more returns what is owed, and only the 100 is held. Through HSCompany on the credit
         // account that LoginHelper.CreditLogin logs in on the shipped settings (UFTApi, 335512).
         [Fact]
-        public void TheReturnOfSharesAsksWhatIsHeldAndWhatTheShortSalesOwe()
+        public void TheReturnOfSharesAsksWhatIsHeldAndWhatTheShortSalesOweWhichABuyToReturnPaysFirst()
         {
             var credit = Login.LoginTests.CreditLogIn();
-            var (before, shorted) = TradeDataTests.Run(() =>
+            var (before, shorted, returned) = TradeDataTests.Run(() =>
             {
                 Reply<MarginEntransAmountQryResponse> Ask() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(credit).QueryMarginEntransAmount(new MarginEntransAmountQryRequest(credit)
                 {
                     FundAccount = credit.FundAccount, ExchangeType = "1", StockCode = "600000", EntrustBs = '2', EntrustProp = "{EntrustPropType:STOCK_RETURN}", EntrustType = '9', CashGroupProp = '1'
                 }));
-                var first = Ask();
-                TradeDataTests.Ok(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+                MarginEntrustRequest Order(int amount, char bs) => new MarginEntrustRequest(credit)
                 {
-                    ExchangeType = "1", StockCode = "600000", EntrustAmount = 300, EntrustPrice = 10.5, EntrustBs = '2', EntrustProp = "0", EntrustType = '7'
-                }));
-                return (first, Ask());
+                    ExchangeType = "1", StockCode = "600000", EntrustAmount = amount, EntrustPrice = 10.5, EntrustBs = bs, EntrustProp = "0", EntrustType = '7'
+                };
+                var first = Ask();
+                TradeDataTests.Ok(credit.Api.MarginEntrust(Order(300, '2')));
+                var second = Ask();
+                TradeDataTests.Ok(credit.Api.MarginEntrust(Order(second.Response.EnableReturnAmount + 100, '1')));
+                return (first, second, Ask());
             });
 
             Assert.False(before.HasError, before.ErrorInfo);
             Assert.Equal(before.Response.EnableReturnAmount + 300, shorted.Response.EnableReturnAmount);
             Assert.True(shorted.Response.EnableAmount > 0);
+            Assert.Equal((0, shorted.Response.EnableAmount + 100), (returned.Response.EnableReturnAmount, returned.Response.EnableAmount));
         }
     }
 }
