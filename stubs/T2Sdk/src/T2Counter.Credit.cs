@@ -82,9 +82,10 @@ namespace T2Sdk
             functions[335504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
+                double slo = ShortDebt(account);
                 return new[] { new T2Row { { "fin_max_quota", account.Quota }, { "fin_enable_quota", account.Quota - account.Debt }, { "fin_used_quota", account.Debt },
-                    { "fin_compact_balance", account.Debt }, { "total_debit", account.Debt }, { "assure_asset", account.Balance + account.MarketValue(this) },
-                    { "enable_bail_balance", EnableBalance(account) }, { "assure_enbuy_balance", EnableBalance(account) }, { "slo_enable_quota", 0d }, { "slo_used_quota", 0d } } };
+                    { "fin_compact_balance", account.Debt }, { "total_debit", account.Debt + slo }, { "assure_asset", account.Balance + account.MarketValue(this) },
+                    { "enable_bail_balance", EnableBalance(account) }, { "assure_enbuy_balance", EnableBalance(account) }, { "slo_enable_quota", 0d }, { "slo_used_quota", slo } } };
             };
             // UFTApi.MarginEntransAmountQry (335512, its fields under numbers) and PTradeApi.QueryMarginEntransAmount (362827, plain
             // names): what the repay panel's return of shares and the collateral transfer's move out, each a sell ('2'), may take of a

@@ -158,6 +158,9 @@ namespace T2Sdk
         private static long Lendable(T2Account account, string code, double lendable) =>
             (long)lendable - account.Deals.Where(d => ShortSale(d.Order) && d.Order.Code == code).Sum(d => d.Amount);
 
+        /// <summary>What the account's short sales still owe (their open compacts).</summary>
+        private double ShortDebt(T2Account account) => Compacts(account).Where(c => c.Type == '1').Sum(c => c.Owed);
+
         /// <summary>A meeting of the account's "meeting.&lt;seq&gt; = company code, exchange type, meeting name, vote code, motions" lines (motions "no name", '|' between them).</summary>
         private static IEnumerable<(string Seq, string Company, string ExchangeType, string Name, string VoteCode, (string No, string Name)[] Motions)> Meetings(T2Account account) =>
             account.LinesOf("meeting").Select(l =>

@@ -156,13 +156,14 @@ namespace T2Sdk
                 { "stock_account", StockAccount(r.Str("fund_account"), d.Order) }
             }, "more");
             // QueryCreditAsset (the credit trade data with PTrade on): the quota and what is owed on
-            // it, under the names of the hidden lookup, as UFTApi's (335504) are answered.
+            // it and by the short sales, under the names of the hidden lookup, as UFTApi's (335504) are answered.
             functions[362825] = r =>
             {
                 var account = Account(r.Str(F(1032)));
+                double slo = ShortDebt(account);
                 return new[] { new T2Row { { F(35726), account.Quota }, { F(35756), account.Quota - account.Debt }, { F(35792), account.Debt }, { F(35234), account.Debt },
-                    { F(35484), account.Debt }, { F(35456), account.Balance + account.MarketValue(this) }, { F(15822), EnableBalance(account) }, { F(35556), EnableBalance(account) },
-                    { F(13360), account.MarketValue(this) } } };
+                    { F(35484), account.Debt + slo }, { F(35456), account.Balance + account.MarketValue(this) }, { F(15822), EnableBalance(account) }, { F(35556), EnableBalance(account) },
+                    { F(13360), account.MarketValue(this) }, { F(35276), slo }, { F(36118), slo } } };
             };
             // The financing funds query: the account's funds (its fund account stands under currency_value).
             functions[362826] = r => new[] { new T2Row { { F(5818), EnableBalance(Account(r.Str("currency_value", "fund_account"))) }, { F(27312), 0d }, { F(7332), 0d } } };
