@@ -121,14 +121,15 @@ namespace T2Sdk
                 }, "p_flag");
             };
             // UFTApi's credit maximum buy (335001): a financing buy ('6') takes the lots of 100 that the quota left buys at the
-            // price, another buy those the enable balance buys; a short sell ('7') finds no securities to lend, another sell
-            // takes the holding's enable amount. A code the data file does not list is refused.
+            // price, another buy those the enable balance buys; a short sell ('7') the shares the counter still lends of a target
+            // stock (T2Counter.MarginQueries.cs), another sell the holding's enable amount. A code the data file does not list is refused.
             functions[335001] = r =>
             {
                 var account = Account(r.Str("fund_account"));
                 var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
                 double price = r.Number("entrust_price"), money = r.Char("entrust_type") == '6' ? account.Quota - account.Debt : EnableBalance(account);
-                long amount = r.Char("entrust_bs") == '2' ? (r.Char("entrust_type") == '7' ? 0 : Sellable(account, code.Code))
+                long amount = r.Char("entrust_bs") == '2' ? (r.Char("entrust_type") == '7' ? CreditList(account, "target").Where(t => t.Code == code.Code).Sum(t => Lendable(account, t.Code, t.Values[2]))
+                    : Sellable(account, code.Code))
                     : Lots(money, price);
                 return new[] { new T2Row { { "enable_amount", amount }, { "enable_buy_amount", amount } } };
             };

@@ -28,6 +28,8 @@ namespace PTrade.Tests.StockAdvance
             Assert.False(financing.HasError, financing.ErrorInfo);
             Assert.True(financing.Response.EnableBuyAmount > 0);
             Assert.False(shortSell.HasError, shortSell.ErrorInfo);
+            // What the counter still lends of the target stock 600000 (100000 less the short sales filled).
+            Assert.InRange(shortSell.Response.EnableBuyAmount, 1, 100000);
         }
     }
 }
