@@ -300,10 +300,7 @@ namespace T2Sdk
             functions[362223] = r =>
             {
                 var account = Account(r.Str(F(1032)));
-                var contract = RepoContract(account, r.Str(F(32916)));
-                bondOrders[contract].Contract = '2';
-                account.Balance += Turnover(contract, contract.Price, contract.Amount);
-                return BondAnswer(contract);
+                return BondAnswer(Repurchase(account, RepoContract(account, r.Str(F(32916)))));
             };
             functions[362229] = r =>
             {
@@ -313,7 +310,8 @@ namespace T2Sdk
             };
             // ExtfinCbsEntrust (the renewal list's renewal): a renewal of the running contract named, a
             // trade report kept reported until ExtfinCbsConfirm (the transaction list, PTradeApi's)
-            // confirms it ('1': it is dealt and becomes a running contract) or refuses it ('2': it is cancelled).
+            // confirms it ('1': it is dealt and becomes a running contract in place of the one it renews, which
+            // is repurchased) or refuses it ('2': it is cancelled).
             functions[362227] = r =>
             {
                 var account = Account(r.Str(F(1032)));
@@ -336,6 +334,7 @@ namespace T2Sdk
                 if (r.Char(F(32996)) == '1')
                 {
                     bondOrders[renewal].Kind = "sz repo";
+                    Repurchase(account, RepoContract(account, bondOrders[renewal].Names));
                     Fill(account, renewal, renewal.Price);
                 }
                 else Withdraw(account, renewal.No);
@@ -512,6 +511,14 @@ namespace T2Sdk
         private T2BondParty BondTrader(string id) => bondTraders.FirstOrDefault(t => t.Id == id) ?? new T2BondParty { Id = id, AgencyNo = "", Name = id };
 
         private T2BondParty BondInvestor(string id) => bondInvestors.FirstOrDefault(i => i.Id == id) ?? new T2BondParty { Id = id, AgencyNo = "", Name = id };
+
+        /// <summary>A running Shenzhen repo contract's end: its principal comes back to the funds.</summary>
+        private T2Order Repurchase(T2Account account, T2Order contract)
+        {
+            bondOrders[contract].Contract = '2';
+            account.Balance += Turnover(contract, contract.Price, contract.Amount);
+            return contract;
+        }
 
         /// <summary>A running Shenzhen repo contract of the account, by its original report id; another is refused.</summary>
         private T2Order RepoContract(T2Account account, string id) =>

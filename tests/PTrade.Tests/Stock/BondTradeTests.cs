@@ -253,7 +253,7 @@ namespace PTrade.Tests.Stock
         }
 
         // The renewal list renews a contract, and the transaction list confirms the renewal, which then runs as a
-        // contract.
+        // contract in place of the one it renews.
         [Fact]
         public void AShenzhenRepoContractsConfirmedRenewalRunsAsAContract()
         {
@@ -270,7 +270,7 @@ namespace PTrade.Tests.Stock
 
             Assert.False(confirm.HasError, confirm.ErrorInfo);
             var renewed = Contract(secu, renewal.Response.EntrustNo);
-            Assert.Equal(('1', 1.6), (renewed.BrpContractStatus, renewed.ExpireYearRate));
+            Assert.Equal(('1', 1.6, '2'), (renewed.BrpContractStatus, renewed.ExpireYearRate, Contract(secu, contract.OrigReportID).BrpContractStatus));
         }
 
         // The repo order lends its principal (100 units of 100 of funds), which the funds give and the contract list
