@@ -98,7 +98,7 @@ namespace T2Sdk
                     : throw new T2Refusal(ErrorNoAccount, $"No credit account {r.Str("1032", "fund_account")}.");
                 var code = Listed(r.Str("1712", "stock_code"), r.Str("1002", "exchange_type"));
                 long enable = r.Char("394", "entrust_bs") == '2' ? Sellable(account, code.Code) : 0;
-                long owed = Compacts(account).Where(c => c.Type == '1' && c.Deal.Order.Code == code.Code).Sum(c => c.OwedAmount);
+                long owed = ShortOwed(account, code.Code);
                 return new[] { new T2Row { { "6768", enable }, { "38410", owed }, { "enable_amount", enable }, { "CN13", owed } } };
             };
             functions[362827] = functions[335512];

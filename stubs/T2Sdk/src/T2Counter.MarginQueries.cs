@@ -161,6 +161,9 @@ namespace T2Sdk
         /// <summary>What the account's short sales still owe (their open compacts).</summary>
         private double ShortDebt(T2Account account) => Compacts(account).Where(c => c.Type == '1').Sum(c => c.Owed);
 
+        /// <summary>The shares of a code that the account's short sales still owe.</summary>
+        private long ShortOwed(T2Account account, string code) => Compacts(account).Where(c => c.Type == '1' && c.Deal.Order.Code == code).Sum(c => c.OwedAmount);
+
         /// <summary>A meeting of the account's "meeting.&lt;seq&gt; = company code, exchange type, meeting name, vote code, motions" lines (motions "no name", '|' between them).</summary>
         private static IEnumerable<(string Seq, string Company, string ExchangeType, string Name, string VoteCode, (string No, string Name)[] Motions)> Meetings(T2Account account) =>
             account.LinesOf("meeting").Select(l =>

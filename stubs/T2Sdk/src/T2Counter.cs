@@ -433,7 +433,7 @@ namespace T2Sdk
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             // A buy to return ('7') first returns what the short sales owe of the code, oldest first, and holds only the rest; a short
             // sale ('7') sells borrowed shares: the own holding stays (their compacts: T2Counter.MarginQueries.cs).
-            if (order.Business == "credit" && order.Flag == '7' && order.Bs == '1') deal.Returned = Math.Min(signed, Compacts(account).Where(c => c.Deal.Order.Code == order.Code).Sum(c => c.OwedAmount));
+            if (order.Business == "credit" && order.Flag == '7' && order.Bs == '1') deal.Returned = Math.Min(signed, ShortOwed(account, order.Code));
             long held = ShortSale(order) ? 0 : signed - deal.Returned;
             if (held > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * held) / (holding.Amount + held);
             holding.Amount += held;
