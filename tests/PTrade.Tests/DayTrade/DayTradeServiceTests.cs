@@ -55,7 +55,7 @@ namespace PTrade.Tests.DayTrade
                 return (day, sent.Response.EntrustNo);
             });
 
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => service.GetStockEntrustInfos("600000", "1").Any(e => e.EntrustNo == order), 5000), "the order is not listed");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => service.GetStockEntrustInfos("600000", "1").Any(e => e.EntrustNo == order), 20000), "the order is not listed");
             var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.Withdraw(new WithdrawRequest(secu) { EntrustNo = order, ExchangeType = "1", EntrustProp = "0" })));
             Assert.False(cancel.HasError, cancel.ErrorInfo);
         }

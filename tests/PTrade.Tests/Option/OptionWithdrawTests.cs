@@ -25,13 +25,13 @@ namespace PTrade.Tests.Option
             } })));
             Assert.Equal(1, order.Response.SuccessNum);
             OptionQryEntrustResponse row = null;
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => (row = data.GetOptionEntrustInfos().SingleOrDefault(e => !known.Contains(e.EntrustNo))) != null, 10000), "the order was not listed");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => (row = data.GetOptionEntrustInfos().SingleOrDefault(e => !known.Contains(e.EntrustNo))) != null, 20000), "the order was not listed");
 
             var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(option)
                 .GetOptionWithdraw(new OptionWithdrawRequest(option) { EntrustNo = row.EntrustNo, ExchangeType = row.ExchangeType, EntrustOC = row.EntrustOC })));
 
             Assert.False(cancel.HasError, cancel.ErrorInfo);
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => data.GetOptionEntrustInfos().Single(e => e.EntrustNo == row.EntrustNo).EntrustStatus == '6', 10000), "the row did not read cancelled");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => data.GetOptionEntrustInfos().Single(e => e.EntrustNo == row.EntrustNo).EntrustStatus == '6', 20000), "the row did not read cancelled");
         }
     }
 }

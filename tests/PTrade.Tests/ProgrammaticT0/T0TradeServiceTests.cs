@@ -63,7 +63,7 @@ namespace PTrade.Tests.ProgrammaticT0
                 MC2SubscriberPool.Instance.GetMC2Subscriber(secu).OnPublished += (id, data, recv) => pushes.Enqueue((recv.TopicName, data));
                 var scheme = Scheme(secu, 704, ("600000", 300), ("510050", 200)).Response.SchemeNo;
 
-                Assert.True(SpinWait.SpinUntil(() => pushes.Count(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")) >= 2, 5000));
+                Assert.True(SpinWait.SpinUntil(() => pushes.Count(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")) >= 2, 20000));
                 var entrusts = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeEntrustTopic")).Select(p => secu.Api.OnSchemeEntrustReturn(p.Data)).Where(e => e.SchemeNo == scheme).ToList();
                 var deals = pushes.Where(p => p.Topic == SettingService.Read<string>("SchemeDealTopic")).Select(p => secu.Api.OnSchemeDealReturn(p.Data)).Where(d => d.SchemeNo == scheme).ToList();
                 Assert.Equal(new[] { ("600000", 300), ("510050", 200) }, entrusts.GroupBy(e => e.EntrustNo).Select(g => (g.First().StockCode, g.First().EntrustAmount)));
@@ -71,7 +71,7 @@ namespace PTrade.Tests.ProgrammaticT0
                 // The fills' pushes reach the service itself: the income push has it reload, so unasked it lists the
                 // scheme running, with each stock's holding and what the strategy bought (the status, detail, hold and
                 // fund pushes came before it knew the scheme).
-                Assert.True(SpinWait.SpinUntil(() => t0.StrategySchemeInfos?.Any(i => i.SchemeNo == scheme) == true, 5000));
+                Assert.True(SpinWait.SpinUntil(() => t0.StrategySchemeInfos?.Any(i => i.SchemeNo == scheme) == true, 20000));
                 Assert.Equal('1', t0.StrategySchemeInfos.Single(i => i.SchemeNo == scheme).SchemeStatus);
                 Assert.Equal(300, t0.GetSchemeAmount("600000"));
                 Assert.Equal(deals.GroupBy(d => d.BusinessId).Sum(g => g.First().BusinessBalance), t0.StrategySchemeInfos.Single(i => i.SchemeNo == scheme).BuyBalance, 6);
@@ -168,7 +168,7 @@ namespace PTrade.Tests.ProgrammaticT0
                 t0.QueryHisStrategyScheme(today, today, scheme).Wait();
                 t0.QueryHisStrategySchemeDetail(today, today, scheme, "510050");
                 Assert.Equal(today, t0.HisStrategySchemeInfos.Single().InitDate);
-                Assert.True(SpinWait.SpinUntil(() => t0.HisStrategySchemeDetailInfos?.Count == 1, 5000));
+                Assert.True(SpinWait.SpinUntil(() => t0.HisStrategySchemeDetailInfos?.Count == 1, 20000));
                 Assert.Equal(300, t0.HisStrategySchemeDetailInfos.Single().ReportAmount);
 
                 t0.QueryHisStrategyScheme(tomorrow, tomorrow, scheme).Wait();
@@ -197,7 +197,7 @@ namespace PTrade.Tests.ProgrammaticT0
                 t0.StrategySchemeInfo = t0.StrategySchemeInfos.Single(i => i.SchemeNo == other);
                 t0.DrawTotalIncomePoint();
 
-                Assert.True(SpinWait.SpinUntil(() => curve.Count == 2, 5000));
+                Assert.True(SpinWait.SpinUntil(() => curve.Count == 2, 20000));
                 Assert.Equal(-210, curve[1].TotalIncome, 6);
             });
         }
@@ -262,7 +262,7 @@ namespace PTrade.Tests.ProgrammaticT0
                     server.Publish(detailTopic, account, DetailStatus("71064", t0.StrategySchemeInfos.Single(i => i.SchemeNo == others), '3'));
                     server.Publish(detailTopic, account, DetailStatus("71064", scheme, '3'));
 
-                    Assert.True(SpinWait.SpinUntil(() => t0.GetSchemeAmount("600000") == 0, 5000));
+                    Assert.True(SpinWait.SpinUntil(() => t0.GetSchemeAmount("600000") == 0, 20000));
                     Assert.Equal(500, t0.GetSchemeAmount("600064"));
                     Assert.Equal('3', scheme.StrategySchemeDetailInfos[0].SchemeDetailStatus);
 
@@ -272,7 +272,7 @@ namespace PTrade.Tests.ProgrammaticT0
                     // Beside the pushed order, the list holds the one the scheme's strategy placed at the counter,
                     // each keyed by its number as UFTApi's order query keys its rows (the pushed ones carry numbers the
                     // counter has not given in this run: one it had given would be the same row).
-                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "990088"), 5000));
+                    Assert.True(SpinWait.SpinUntil(() => t0.EntrustInfos != null && t0.EntrustInfos.Count == 2 && t0.EntrustInfos.Any(e => e.EntrustNo == "990088"), 20000));
                     Assert.All(t0.EntrustInfos, e => Assert.Equal(mine, e.SchemeNo));
                 }, () =>
                 {

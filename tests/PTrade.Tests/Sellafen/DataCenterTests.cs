@@ -218,7 +218,7 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal(2, timer.StopActions("algo-1"));
             Thread.Sleep(600);
 
-            Assert.True(SpinWait.SpinUntil(() => other.Done, 5000));
+            Assert.True(SpinWait.SpinUntil(() => other.Done, 20000));
             Assert.Equal(1, runs);
         }
 

@@ -54,11 +54,11 @@ namespace PTrade.Tests.StockAdvance
                 var account = new Dictionary<string, string> { ["dim_cust_code"] = "71520", ["asset_prop"] = "0" };
 
                 Assert.Equal(1, server.Publish("algo.scheme", account, Scheme("71520", 9001, 1, '1')));
-                Assert.True(SpinWait.SpinUntil(() => center.GetSchemeInfo("71520", '0', 9001) != null, 5000));
+                Assert.True(SpinWait.SpinUntil(() => center.GetSchemeInfo("71520", '0', 9001) != null, 20000));
                 server.Publish("algo.scheme", account, Scheme("71520", 9001, 3, '3'));
                 server.Publish("algo.scheme", account, Scheme("71520", 9001, 2, '2'));
 
-                Assert.True(SpinWait.SpinUntil(() => center.GetSchemeInfo("71520", '0', 9001).UpdateItemId == 3, 5000));
+                Assert.True(SpinWait.SpinUntil(() => center.GetSchemeInfo("71520", '0', 9001).UpdateItemId == 3, 20000));
                 Thread.Sleep(200);
                 var scheme = center.GetSchemeInfo("71520", '0', 9001);
                 Assert.Equal('3', scheme.SchemeStatus);

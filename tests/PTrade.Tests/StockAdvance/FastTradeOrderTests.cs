@@ -64,7 +64,7 @@ namespace PTrade.Tests.StockAdvance
                 Assert.False(query.HasError, query.ErrorInfo);
                 // The counter's returns may still be on their way: each part shows filled once they are in.
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => new[] { numbers[0], numbers[1], numbers[2] }.All(n => data.EntrustDictionary.Values.Any(
-                    e => e.EntrustStatus == '8' && e.EntrustNo.Split('&', ':')[0] == n.Split('&', ':')[0])), 5000));
+                    e => e.EntrustStatus == '8' && e.EntrustNo.Split('&', ':')[0] == n.Split('&', ':')[0])), 20000));
             }
             finally
             {

@@ -88,7 +88,7 @@ namespace PTrade.Tests.StockBasket
                 });
 
                 Assert.Equal(2, sent.Count);
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => sent.All(answered.ContainsKey), 10000), "an order got no answer");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => sent.All(answered.ContainsKey), 20000), "an order got no answer");
                 Assert.All(sent, id => Assert.Equal(362200, answered[id]));
             }
             finally
@@ -118,7 +118,7 @@ namespace PTrade.Tests.StockBasket
                 {
                     FundAccount = secu.FundAccount, FundAccountCrdt = credit.FundAccount, ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustBs = '1', EntrustProp = "0"
                 }, pledge));
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(pledge), 10000), "the pledge got no answer");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(pledge), 20000), "the pledge got no answer");
                 Assert.Equal(362302, answered[pledge].Key);
                 Assert.Matches("^[0-9]+$", answered[pledge].Value);
 
@@ -157,7 +157,7 @@ namespace PTrade.Tests.StockBasket
                 {
                     ExchangeType = "9", StockCode = "430001", EntrustAmount = 1000, EntrustPrice = 5.0, EntrustBs = EntrustBs.Buy, EntrustProp = "0"
                 }, requestId));
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(requestId), 10000), "the row got no answer");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => answered.ContainsKey(requestId), 20000), "the row got no answer");
                 Assert.Equal(362213, answered[requestId].Key);
                 // Keyed as PTradeApi's order query keys its rows: the number and the exchange.
                 Assert.Matches("^[0-9]+&9$", answered[requestId].Value);

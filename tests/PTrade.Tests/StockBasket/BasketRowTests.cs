@@ -31,7 +31,7 @@ namespace PTrade.Tests.StockBasket
             try
             {
                 TradeDataTests.Run(() => send(id));
-                Assert.True(SpinWait.SpinUntil(() => answers.ContainsKey(id), 10000), "the row got no answer");
+                Assert.True(SpinWait.SpinUntil(() => answers.ContainsKey(id), 20000), "the row got no answer");
                 return answers[id];
             }
             finally

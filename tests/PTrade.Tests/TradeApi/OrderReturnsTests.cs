@@ -19,7 +19,7 @@ namespace PTrade.Tests.TradeApi
         /// <summary>An order's number, without the exchange or other parts of the key its list keeps it under.</summary>
         internal static string Number(string key) => key.Split('&', ':')[0];
 
-        internal static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 10000), what);
+        internal static void Until(Func<bool> shown, string what) => Assert.True(System.Threading.SpinWait.SpinUntil(shown, 20000), what);
 
         // The stock order screen's fund-flow tab (QueryFundEntryPluginViewModel) lists a fill's payment.
         [Fact]

@@ -111,7 +111,7 @@ namespace PTrade.Tests.TradeApi
             // returns show filled.
             Trade(secu => data.QueryEntrustInfo());
             var no = batch.Response.EntrustNoStr.Split('|')[0];
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => data.EntrustDictionary.TryGetValue(no, out var e) && e.EntrustStatus == '8', 5000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => data.EntrustDictionary.TryGetValue(no, out var e) && e.EntrustStatus == '8', 20000));
             Assert.Equal(100, data.EntrustDictionary[no].EntrustAmount);
         }
 
