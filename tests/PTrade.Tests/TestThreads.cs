@@ -19,6 +19,10 @@ namespace PTrade.Tests
         internal static void Init()
         {
             ThreadPool.SetMinThreads(200, 200);
+            // The shared settings install the container that the bootstrapper would, before any test runs: a
+            // test that hands out its own and puts the one before it back then never leaves the placeholder
+            // that throws, which the background work of earlier tests (timers, refreshes, pushes) would meet.
+            _ = PTradeCore.CoreGlobal.Global;
         }
     }
 }
