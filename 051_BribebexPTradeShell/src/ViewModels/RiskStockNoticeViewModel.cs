@@ -61,11 +61,11 @@ namespace Bribebex.PTrade.Shell.ViewModels
 
         private void OKCommandExecute()
         {
-            // Muting is stored per client and risk-stock type, e.g. key "C1_X_FlashTip" for client
-            // C1 and type X, with the type as its value.
+            // Muting is stored per client and risk-stock type, e.g. item "C1/RiskStockNotice/X" for
+            // client C1 and type X, with the type as its value; the order panels skip the types listed there.
             if(IsCheckNotAgainNotice)
             {
-               var key= string.Format("{0}_{1}_FlashTip", RiskInfo.ClientId, RiskInfo.RiskStockType.ToString());
+               var key= string.Format("{0}/{1}/{2}", RiskInfo.ClientId, Constant.RISK_STOCK_NOTICE, RiskInfo.RiskStockType.ToString());
                 Global.UserConfig.SetItem(key, RiskInfo.RiskStockType.ToString());
             }
             // Closes with a true result whether or not the mute box was checked.

@@ -82,6 +82,8 @@ namespace PTrade.Tests.TradeApi
             EntrustQryResponse Row(string order) => data.EntrustDictionary.Values.SingleOrDefault(e => Number(e.EntrustNo) == Number(order));
             Until(() => Row(filled)?.EntrustStatus == '8' && Row(open)?.EntrustStatus == '6', "the orders' rows did not follow the counter");
             Assert.False(Row(filled).CanCancel);
+            // The filled row's average price is its deals' balance over the shares filled.
+            Assert.Equal(10.5, Row(filled).BusinessPrice, 2);
             var deal = Assert.Single(data.GetDealInfos(d => Number(d.EntrustNo) == Number(filled)));
             Until(() => Math.Abs(Enable() - (balance - deal.BusinessBalance)) < 0.01 && deal.BusinessBalance > 0 && data.GetPositionInfos(p => p.StockCode == "600000").Sum(p => p.CurrentAmount) == held + 100,
                 "the funds and holdings did not refresh");
