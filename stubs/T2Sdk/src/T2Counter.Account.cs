@@ -12,13 +12,13 @@ namespace T2Sdk
 {
     /// <summary>
     /// A movement of an account's funds that no deal makes (a bank transfer, funds into or out of the fast
-    /// system or an exchange's allocation, a cash repayment), or a bank balance query, which the transfer
+    /// system or an exchange's allocation, a cash repayment, a repo contract's repurchase), or a bank balance query, which the transfer
     /// result query answers by its number.
     /// </summary>
     public sealed class T2Flow
     {
         public int No, Date, Time;
-        /// <summary>"bank", "balance" (a balance query, which moves nothing), "system", "exchange" or "repay".</summary>
+        /// <summary>"bank", "balance" (a balance query, which moves nothing), "system", "exchange", "repay" or "repo" (a Shenzhen repo contract's repurchase).</summary>
         public string Kind, Name, BankNo = "", ExchangeType = "";
         /// <summary>The change of the funds (into the account positive); a balance query's bank balance.</summary>
         public double Amount;

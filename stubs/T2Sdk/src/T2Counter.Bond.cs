@@ -294,7 +294,7 @@ namespace T2Sdk
                 { "oppo_agency", bondOrders[o].OppoAgency }, { "oppo_trader_id", bondOrders[o].OppoTraderId }, { "oppo_bond_investor_id", bondOrders[o].OppoInvestorId },
                 { "agency_no", bondOrders[o].AgencyNo }, { "bond_investor_id", bondOrders[o].InvestorId }, { "trader_id", bondOrders[o].TraderId }, { "brp_contract_status", bondOrders[o].Contract }
             }));
-            functions[362884] = r => Page(BondOrders(Account(r.Str(F(1032))), k => k == "sz repo"), r, F(3536), F(6116), (o, position) => RepoRow(r.Str(F(1032)), o, position, new T2Row()));
+            functions[362884] = r => Page(BondOrders(Account(r.Str(F(1032))), k => k == "sz repo").Where(o => bondOrders[o].Contract == '1'), r, F(3536), F(6116), (o, position) => RepoRow(r.Str(F(1032)), o, position, new T2Row()));
             // ExtfinBprEntrust (a contract's repurchase) and ExtfinCbsBprBpuEntrust (its new rate):
             // the running contract the original report id names. The repurchase closes it: its principal comes back to the funds.
             functions[362223] = r =>
@@ -512,11 +512,11 @@ namespace T2Sdk
 
         private T2BondParty BondInvestor(string id) => bondInvestors.FirstOrDefault(i => i.Id == id) ?? new T2BondParty { Id = id, AgencyNo = "", Name = id };
 
-        /// <summary>A running Shenzhen repo contract's end: its principal comes back to the funds.</summary>
+        /// <summary>A running Shenzhen repo contract's end: its principal comes back to the funds, as a flow.</summary>
         private T2Order Repurchase(T2Account account, T2Order contract)
         {
             bondOrders[contract].Contract = '2';
-            account.Balance += Turnover(contract, contract.Price, contract.Amount);
+            Flow(account, "repo", "购回", Turnover(contract, contract.Price, contract.Amount), "", contract.ExchangeType);
             return contract;
         }
 

@@ -200,7 +200,7 @@ namespace T2Sdk
                 }), "pageFlag");
             };
             // QueryMarginCompactFlow (UFTApi's 335506 and PTradeApi's 362830, plain names): QueryMarginCompactViewModel's
-            // flow, a row for each compact's opening and for each repayment's part of it.
+            // flow, a row for each compact's opening and for each repayment's part of it; a short sale's with its shares lent or returned and still owed.
             Func<T2Request, IEnumerable<T2Row>> compactFlow = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -208,7 +208,8 @@ namespace T2Sdk
                 return Page(changes.Where(c => Match(r.Str("stock_code"), c.Compact.Deal.Order.Code)), r, "position_str", Named(r, "request_num", "query_request_num"),
                     (c, position) => With(CompactRow(account, c.Compact, position), new T2Row
                     {
-                        { "init_date", c.Date }, { "occur_balance", c.Amount }, { "post_balance", c.Owed }, { "occur_amount", c.Amount > 0 ? c.Compact.Deal.Amount : 0 }, { "post_amount", 0 },
+                        { "init_date", c.Date }, { "occur_balance", c.Amount }, { "post_balance", c.Owed }, { "occur_amount", c.Compact.Type == '1' ? (long)Math.Round(c.Amount / c.Compact.Deal.Price) : c.Amount > 0 ? c.Compact.Deal.Amount : 0 },
+                        { "post_amount", c.Compact.Type == '1' ? (long)Math.Round(c.Owed / c.Compact.Deal.Price) : 0 },
                         { "serial_no", c.No }, { "business_name", c.Name }, { "curr_date", c.Date }, { "curr_time", c.Time }, { "remark", c.Name }
                     }), "pageFlag");
             };
@@ -394,13 +395,13 @@ namespace T2Sdk
             functions[351017] = targets;
             functions[362833] = targets;
             // QueryMarginIndicator (MarginIndicatorRequest.FunctionNo; UFTApi's fund account under "1032", PTradeApi's under
-            // zjzh): QueryMarginIndicatorViewModel's row of the credit account's indicators.
+            // zjzh): QueryMarginIndicatorViewModel's row of the credit account's indicators; the total debt counts the short sales' open compacts, as the credit assets do.
             functions[413272369] = r =>
             {
                 var account = Account(r.Str("1032", "zjzh"));
-                double assets = account.Balance + account.MarketValue(this), debt = account.Debt;
+                double assets = account.Balance + account.MarketValue(this), debt = account.Debt + ShortDebt(account);
                 return new[] { new T2Row { { "fund_account", account.FundAccount }, { "assure_asset", assets }, { "total_debit", debt }, { "per_assurescale_value", debt > 0 ? assets / debt : 0d },
-                    { "fin_max_quota", account.Quota }, { "fin_enable_quota", account.Quota - debt } } };
+                    { "fin_max_quota", account.Quota }, { "fin_enable_quota", account.Quota - account.Debt } } };
             };
             // MarginQuoteViewModel's quota adjustment (PTradeApi's, which UFTApi hands it to): an apply (362710) is kept
             // pending under its number, none of no quota; the list (362711) lists the account's applies, paged while

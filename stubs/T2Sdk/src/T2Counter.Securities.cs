@@ -217,9 +217,9 @@ namespace T2Sdk
 
         private string StockAccount(string fundAccount, T2Order order) => Account(fundAccount).StockAccounts.TryGetValue(order.ExchangeType, out var holder) ? holder : "";
 
-        /// <summary>The funds less what the reported buys and reverse repos hold back.</summary>
-        private double EnableBalance(T2Account account) => account.Balance - account.Orders.Where(o => o.Status == '2' && (o.Bs == '1' || o.Business == ReverseRepo))
-            .Sum(o => Turnover(o, o.Price, o.Amount));
+        /// <summary>The funds less what the reported buys and reverse repos hold back (not a Shenzhen renewal, which lends again what its contract lends).</summary>
+        private double EnableBalance(T2Account account) => account.Balance - account.Orders.Where(o => o.Status == '2' && (o.Bs == '1' || o.Business == ReverseRepo)
+            && !(bondOrders.TryGetValue(o, out var bond) && bond.Kind == "sz renewal")).Sum(o => Turnover(o, o.Price, o.Amount));
 
         /// <summary>The shares, in whole lots, that the money buys at a price; none at no price.</summary>
         private static long Lots(double money, double price, long lot = 100) => price > 0 ? Math.Max(0, (long)(money / price / lot) * lot) : 0;
