@@ -37,9 +37,10 @@ namespace PTrade.Tests.Option
                 option.QueryRequestNum = pageSize;
             }
 
-            Assert.Contains(data.EntrustDictionary.Values, o => o.EntrustAmount == 5 && o.EntrustStatus == '8');
-            Assert.Contains(data.EntrustDictionary.Values, o => o.EntrustAmount == 7 && o.EntrustStatus == '2');
-            Assert.Contains(data.DealDictionary.Values, d => d.BusinessAmount == 5);
+            // The account's own refresh (its init's queries) may be rebuilding the lists at this moment, so they are awaited.
+            TradeApi.OrderReturnsTests.Until(() => data.EntrustDictionary.Values.Any(o => o.EntrustAmount == 5 && o.EntrustStatus == '8')
+                && data.EntrustDictionary.Values.Any(o => o.EntrustAmount == 7 && o.EntrustStatus == '2') && data.DealDictionary.Values.Any(d => d.BusinessAmount == 5),
+                "the orders and the fill were not listed");
         }
     }
 }
