@@ -333,9 +333,11 @@ namespace T2Sdk
                     ?? throw new T2Refusal(ErrorNoOrder, $"No renewal {r.Str(F(32978))} of account {account.FundAccount} awaits a confirm.");
                 if (r.Char(F(32996)) == '1')
                 {
+                    var renewed = RepoContract(account, bondOrders[renewal].Names);
                     bondOrders[renewal].Kind = "sz repo";
-                    Repurchase(account, RepoContract(account, bondOrders[renewal].Names));
+                    // Dealt before the contract it renews gives its principal back, as the fund flows list the two (deals first within a second).
                     Fill(account, renewal, renewal.Price);
+                    Repurchase(account, renewed);
                 }
                 else Withdraw(account, renewal.No);
                 return BondAnswer(renewal);
