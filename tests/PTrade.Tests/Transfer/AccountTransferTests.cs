@@ -136,7 +136,8 @@ namespace PTrade.Tests.Transfer
             var secu = ptrade ? Login.LoginTests.LogInOnPTrade() : Login.LoginTests.LogIn();
             var rows = TradeDataTests.Run(() =>
             {
-                TradeDataTests.Ok(secu.TradeData.QueryCapitalInfo());
+                // Asked again while it only joins the account's own refresh, which has not yet set the rows.
+                Assert.False(TradeDataTests.Query(() => secu.TradeData.QueryCapitalInfo()).HasError);
                 return secu.TradeData.CapitalInfos;
             });
 
