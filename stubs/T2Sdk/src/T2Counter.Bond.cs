@@ -294,7 +294,7 @@ namespace T2Sdk
                 { "oppo_agency", bondOrders[o].OppoAgency }, { "oppo_trader_id", bondOrders[o].OppoTraderId }, { "oppo_bond_investor_id", bondOrders[o].OppoInvestorId },
                 { "agency_no", bondOrders[o].AgencyNo }, { "bond_investor_id", bondOrders[o].InvestorId }, { "trader_id", bondOrders[o].TraderId }, { "brp_contract_status", bondOrders[o].Contract }
             }));
-            functions[362884] = r => Page(BondOrders(Account(r.Str(F(1032))), k => k == "sz repo").Where(o => bondOrders[o].Contract == '1'), r, F(3536), F(6116), (o, position) => RepoRow(r.Str(F(1032)), o, position, new T2Row()));
+            functions[362884] = r => Page(RepoContracts(Account(r.Str(F(1032)))), r, F(3536), F(6116), (o, position) => RepoRow(r.Str(F(1032)), o, position, new T2Row()));
             // ExtfinBprEntrust (a contract's repurchase) and ExtfinCbsBprBpuEntrust (its new rate):
             // the running contract the original report id names. The repurchase closes it: its principal comes back to the funds.
             functions[362223] = r =>
@@ -522,9 +522,11 @@ namespace T2Sdk
             return contract;
         }
 
+        /// <summary>The account's running Shenzhen repo contracts, in the book's order.</summary>
+        private IEnumerable<T2Order> RepoContracts(T2Account account) => BondOrders(account, k => k == "sz repo").Where(o => bondOrders[o].Contract == '1');
+
         /// <summary>A running Shenzhen repo contract of the account, by its original report id; another is refused.</summary>
-        private T2Order RepoContract(T2Account account, string id) =>
-            account.Orders.FirstOrDefault(o => o.No == OrderNo(id) && bondOrders.TryGetValue(o, out var b) && b.Kind == "sz repo" && b.Contract == '1')
+        private T2Order RepoContract(T2Account account, string id) => RepoContracts(account).FirstOrDefault(o => o.No == OrderNo(id))
             ?? throw new T2Refusal(ErrorNoOrder, $"No running repo contract {id} of account {account.FundAccount}.");
 
         /// <summary>A row of the Shenzhen repo's contract and renewal lists, with the fields only one of them reads.</summary>

@@ -25,7 +25,9 @@ namespace T2Sdk
         public double Balance => Deal.Amount * Deal.Price;
         public double Owed => Balance - Repaid;
         /// <summary>The shares a short sale still owes.</summary>
-        public long OwedAmount => Type == '1' ? (long)Math.Round(Owed / Deal.Price) : 0;
+        public long OwedAmount => Shares(Owed);
+        /// <summary>The shares a part of a short sale's debt stands for, at its price; none of a financed buy's.</summary>
+        public long Shares(double debt) => Type == '1' ? (long)Math.Round(debt / Deal.Price) : 0;
         /// <summary>'0' open, '1' partly repaid, '3' repaid.</summary>
         public char Status => Owed <= 0.005 ? '3' : Repaid > 0 ? '1' : '0';
     }
@@ -208,8 +210,8 @@ namespace T2Sdk
                 return Page(changes.Where(c => Match(r.Str("stock_code"), c.Compact.Deal.Order.Code)), r, "position_str", Named(r, "request_num", "query_request_num"),
                     (c, position) => With(CompactRow(account, c.Compact, position), new T2Row
                     {
-                        { "init_date", c.Date }, { "occur_balance", c.Amount }, { "post_balance", c.Owed }, { "occur_amount", c.Compact.Type == '1' ? (long)Math.Round(c.Amount / c.Compact.Deal.Price) : c.Amount > 0 ? c.Compact.Deal.Amount : 0 },
-                        { "post_amount", c.Compact.Type == '1' ? (long)Math.Round(c.Owed / c.Compact.Deal.Price) : 0 },
+                        { "init_date", c.Date }, { "occur_balance", c.Amount }, { "post_balance", c.Owed }, { "occur_amount", c.Compact.Type == '1' ? c.Compact.Shares(c.Amount) : c.Amount > 0 ? c.Compact.Deal.Amount : 0 },
+                        { "post_amount", c.Compact.Shares(c.Owed) },
                         { "serial_no", c.No }, { "business_name", c.Name }, { "curr_date", c.Date }, { "curr_time", c.Time }, { "remark", c.Name }
                     }), "pageFlag");
             };
