@@ -89,17 +89,17 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // must use the same key for the value to round-trip.
             TimeOut = SettingService.Read<uint>("Overtime");
             LockingTime = SettingService.Read<uint>("LockingMinute");
-            IsMonitorQuote = SettingService.Read<bool>("IsMonitorQuote");
-            MaxQuoteLaterTime = SettingService.Read<int>("MaxQuoteLaterMinute");
+            IsMonitorQuote = SettingService.Read<bool>(Constant.IS_MONITOR_QUOTE);
+            MaxQuoteLaterTime = SettingService.Read<int>(Constant.MAX_QUOTE_LATER_TIME);
             LockTradeShortcut = ShortcutService.ShortcutRead("LockTradeShortcuts");
             IsReLogin=SettingService.Read<bool>("IsReLogin");
             // The stored value is a time-of-day string; only its time part matters, because saving
             // writes "HH:mm:ss" and drops the date.
             ReLoginTime = Convert.ToDateTime(SettingService.Read<string>("ReLoginTime"));
-            ReQueryTime = SettingService.Read<int>("ReQueryTime");
+            ReQueryTime = SettingService.Read<int>(Constant.REQUERY_TIME);
             // The window scale lives in ConfigHelper, not SettingService, and falls back to 1.0
             // when no value is stored.
-            WindowScale = ConfigHelper.Read<double>("WindowScale", 1.0,false);
+            WindowScale = ConfigHelper.Read<double>(Constant.WINDOW_SCALE, 1.0,false);
             IsEnableReQuery = SettingService.Read<bool>("IsEnableReQuery");
         }
 
@@ -129,15 +129,15 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // becomes 30000. The uint product wraps if the value is above about 4.29 million
             // seconds.
             UfxFunction.Timeout = TimeOut * 1000U;
-            SettingService.Save("IsMonitorQuote", IsMonitorQuote);
-            SettingService.Save("MaxQuoteLaterMinute", MaxQuoteLaterTime);
+            SettingService.Save(Constant.IS_MONITOR_QUOTE, IsMonitorQuote);
+            SettingService.Save(Constant.MAX_QUOTE_LATER_TIME, MaxQuoteLaterTime);
             SettingService.Save("IsReLogin", IsReLogin);
             // Saved as "HH:mm:ss" so that Convert.ToDateTime on the next open reads it back as
             // today's date at that time.
             SettingService.Save("ReLoginTime", ReLoginTime.ToString("HH:mm:ss"));
-            SettingService.Save("ReQueryTime", ReQueryTime);
+            SettingService.Save(Constant.REQUERY_TIME, ReQueryTime);
 
-            ConfigHelper.Save("WindowScale", WindowScale,false);
+            ConfigHelper.Save(Constant.WINDOW_SCALE, WindowScale,false);
             ShortcutService.ShortcutsSave("LockTradeShortcuts",null);  //临时处理快捷键为NULL
             // The scale is published after saving so that open windows rescale at once.
             EventAggregator.GetEvent<PubSubEvent<ScaleMessage>>().Publish(new ScaleMessage

@@ -15,6 +15,41 @@ namespace PTrade.Tests.SystemSetting
         {
             var global = PTradeCore.CoreGlobal.Global;
             global.SystemConfig.SetItem(Constant.DAYTRADE_DEFAULT_AMOUNT, 100);
+            var announced = Announced(() =>
+            {
+                SettingService.Save(Constant.DAYTRADE_DEFAULT_AMOUNT, 300);
+                SettingService.Save(Constant.DAYTRADE_DEFAULT_AMOUNT, 300);
+                Assert.Equal(300, SettingService.Read<int>(Constant.DAYTRADE_DEFAULT_AMOUNT));
+            });
+            Assert.Equal("100", global.SystemConfig.GetItem(Constant.DAYTRADE_DEFAULT_AMOUNT).Value);
+            Assert.Equal(new[] { Constant.DAYTRADE_DEFAULT_AMOUNT }, announced);
+        }
+
+        // The parameter page (017 ParameterSettingViewModel.SaveConfig) saves the quote-late monitor's switch and
+        // limit and the query screens' re-query seconds where 028's QuoteMonitorService (StartMonitor, and again on
+        // the name announced) and QueryPlugin.StartReQueryTimer read them, off until saved.
+        [Fact]
+        public void TheParameterPagesQuoteMonitorAndReQuerySettingsReachTheirReaders()
+        {
+            var announced = Announced(() =>
+            {
+                Assert.False(SettingService.Read<bool>("SystemSetting/IsMonitorQuote"));
+                Assert.Equal(0, SettingService.Read<int>(Constant.REQUERY_TIME));
+                SettingService.Save(Constant.IS_MONITOR_QUOTE, true);
+                SettingService.Save(Constant.MAX_QUOTE_LATER_TIME, 3000);
+                SettingService.Save(Constant.REQUERY_TIME, 10);
+                Assert.True(SettingService.Read<bool>("SystemSetting/IsMonitorQuote"));
+                Assert.Equal(3000, SettingService.Read<int>("SystemSetting/MaxQuoteLaterTime"));
+                Assert.Equal(10, SettingService.Read<int>(Constant.REQUERY_TIME));
+            }, Constant.IS_MONITOR_QUOTE, Constant.MAX_QUOTE_LATER_TIME, Constant.REQUERY_TIME);
+            Assert.Equal(new[] { "SystemSetting/IsMonitorQuote", "SystemSetting/MaxQuoteLaterTime", Constant.REQUERY_TIME }, announced);
+        }
+
+        /// <summary>Runs saves under the program's settings and its events and gives the names they announced; the
+        /// user settings written at the given paths are removed after.</summary>
+        private static List<string> Announced(System.Action saves, params string[] written)
+        {
+            var global = PTradeCore.CoreGlobal.Global;
             var events = new EventAggregator();
             var announced = new List<string>();
             events.GetEvent<PubSubEvent<ConfigChangedMessage>>().Subscribe(m => announced.Add(m.ConfigName));
@@ -22,21 +57,19 @@ namespace PTrade.Tests.SystemSetting
             IoC.GetInstance = (service, key) => service == typeof(IEventAggregator) ? events : before(service, key);
             try
             {
-                PTradeCore.CoreGlobal.Run(() =>
-                {
-                    SettingService.Save(Constant.DAYTRADE_DEFAULT_AMOUNT, 300);
-                    SettingService.Save(Constant.DAYTRADE_DEFAULT_AMOUNT, 300);
-                    Assert.Equal(300, SettingService.Read<int>(Constant.DAYTRADE_DEFAULT_AMOUNT));
-                    return 0;
-                });
+                PTradeCore.CoreGlobal.Run(() => { saves(); return 0; });
             }
             finally
             {
                 IoC.GetInstance = before;
+                foreach (var path in written)
+                {
+                    var sep = path.LastIndexOf('/');
+                    if (sep < 0) global.UserConfig.Modules.RemoveAll(m => m.Key == path);
+                    else global.UserConfig.GetItem(path.Substring(0, sep))?.Items.RemoveAll(i => i.Key == path.Substring(sep + 1));
+                }
             }
-
-            Assert.Equal("100", global.SystemConfig.GetItem(Constant.DAYTRADE_DEFAULT_AMOUNT).Value);
-            Assert.Equal(new[] { Constant.DAYTRADE_DEFAULT_AMOUNT }, announced);
+            return announced;
         }
     }
 }
