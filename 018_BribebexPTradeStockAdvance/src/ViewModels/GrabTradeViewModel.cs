@@ -353,16 +353,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (Parameter is GrabTradeParameter para)
             {
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "IsUsed", para.IsUsed);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "UpDownPercent", para.UpDownPercent);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "GEMUpDownPercent", para.GEMUpDownPercent);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "EntrustBalance", para.EntrustBalance);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "EntrustHandicap", para.EntrustHandicap);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "HandicapOffset", para.HandicapOffset);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "CrdtBuyEntrustType", para.CrdtBuyEntrustType);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "CrdtSellEntrustType", para.CrdtSellEntrustType);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "EntrustConfirm", para.EntrustConfirm);
-                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "ReEntrustConfirm", para.ReEntrustConfirm);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "IsUsed", value: para.IsUsed);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "UpDownPercent", para.UpDownPercent, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "GEMUpDownPercent", para.GEMUpDownPercent, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "EntrustBalance", para.EntrustBalance, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "EntrustHandicap", para.EntrustHandicap, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "HandicapOffset", para.HandicapOffset, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "CrdtBuyEntrustType", para.CrdtBuyEntrustType, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "CrdtSellEntrustType", para.CrdtSellEntrustType, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "EntrustConfirm", para.EntrustConfirm, true);
+                ConfigHelper.Save(Constant.CONFIG_TOOL_GRABTRADE, "ReEntrustConfirm", para.ReEntrustConfirm, true);
             }
         }
 
