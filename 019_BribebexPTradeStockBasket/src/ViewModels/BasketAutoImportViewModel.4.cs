@@ -201,15 +201,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
 
             var conf = base.Global.UserConfig;
-            var keyName = string.Format("{0}_{1}_", ((User)base.SecuUser).ClientId, viewId);
+            var keyName = string.Format("{0}_{1}_/", ((User)base.SecuUser).ClientId, viewId);
 
-            // Each value is stored under the shared key prefix plus its own name.
+            // Each value is stored under the shared key, as an item of its own name.
             conf.SetItem(keyName + "IsAutoRun", this.IsAutoRun.ToString());
             conf.SetItem(keyName + "BasketFilePath", this.BasketFilePath);
-
-            // The export path is stored as "FileExportPath" but loaded as
-            // "BasketFileExportFolder", so the two must be kept in step when either changes.
-            conf.SetItem(keyName + "FileExportPath", this.FileExportPath);
+            conf.SetItem(keyName + "BasketFileExportFolder", this.FileExportPath);
 
             conf.SetItem(keyName + "FastEntrust", this.FastEntrust.ToString());
             conf.SetItem(keyName + "IsClearData", this.IsClearData.ToString());
