@@ -901,7 +901,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		public const string MODULE_LEVEL2_STATION = "Level2Station";
 		public const string MODULE_LEVEL2_CONFIG = "Level2Config";
 		public const string MODULE_AGW_ACCOUNT_CONFIG = "AGWAccountConfig";
-		public const string MODULE_FUTURE_STATION = "FutureStation";
+		public const string MODULE_FUTURE_STATION = "141.期货开户服务器";
 		public const string MODULE_SWAP_STATION = "SwapStation";
 		public const string MODULE_SKIN_THEME_STYLE = "System/SkinThemeStyle";
 		public const string MODULE_TRADE_STYLE = "System/TradeStyle";

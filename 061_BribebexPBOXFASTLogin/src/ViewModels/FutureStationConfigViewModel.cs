@@ -106,10 +106,10 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                 {
                     var station = new FutuStation
                     {
-                        ApiType = (ApiType)Enum.Parse(typeof(ApiType), item.GetAttribute("ApiType")),
+                        ApiType = (ApiType)Enum.Parse(typeof(ApiType), item.GetAttribute("api_type")),
                         Name = item.Name,
-                        Address = item.GetAttribute("Address"),
-                        Port = ushort.Parse(item.GetAttribute("Port")),
+                        Address = item.GetAttribute("address"),
+                        Port = ushort.Parse(item.GetAttribute("port")),
                         IsSystem = isSystem
                     };
                     // Only QSAPI entries carry BrokerId, and only HTAPI entries carry license,
@@ -160,12 +160,12 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             if (Stations.Count == 0)
                 return null;
 
-            var item = Global.UserConfig.GetItem("DefaultStation");
+            var item = Global.UserConfig.GetItem("交易分站配置.当前期货分站");
             if (item == null)
             {
                 // A missing or stale default falls back to the first entry and is written back, so
                 // the next load finds a valid name.
-                Global.UserConfig.SetItem("DefaultStation", Stations[0].Name);
+                Global.UserConfig.SetItem("交易分站配置.当前期货分站", Stations[0].Name);
                 return Stations[0];
             }
 
@@ -173,7 +173,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             {
                 return Stations.First(s => s.Name == item.Value);
             }
-            Global.UserConfig.SetItem("DefaultStation", Stations[0].Name);
+            Global.UserConfig.SetItem("交易分站配置.当前期货分站", Stations[0].Name);
             return Stations[0];
         }
         /// <summary>
@@ -197,9 +197,9 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                     ConfigItem item = new ConfigItem();
                     item.Key = station.Name;
                     item.Name = station.Name;
-                    item.SetAttribute("Address", station.Address);
-                    item.SetAttribute("Port", station.Port.ToString());
-                    item.SetAttribute("ApiType", station.ApiType.ToString());
+                    item.SetAttribute("address", station.Address);
+                    item.SetAttribute("port", station.Port.ToString());
+                    item.SetAttribute("api_type", station.ApiType.ToString());
                     if (station.ApiType == ApiType.QSAPI)
                     {
                         item.SetAttribute("BrokerId", station.BrokerId);
@@ -232,7 +232,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             var station = Stations.FirstOrDefault(s => s.IsDefault);
             if (station != null)
             {
-                Global.UserConfig.SetItem("DefaultStation", station.Name);
+                Global.UserConfig.SetItem("交易分站配置.当前期货分站", station.Name);
             }
         }
         /// <summary>

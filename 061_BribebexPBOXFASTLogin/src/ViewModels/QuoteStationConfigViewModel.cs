@@ -53,10 +53,10 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             // System stations are added before the user's own entries, so they come first in
             // Stations.
-            var group = Global.SystemConfig.GetItem("QuoteStationConfig");
+            var group = Global.SystemConfig.GetItem("150.行情分站配置");
             AddStations(group, true);
 
-            group = Global.UserConfig.GetItem("QuoteStationConfig");
+            group = Global.UserConfig.GetItem("150.行情分站配置");
             AddStations(group, false);
         }
 
@@ -65,17 +65,17 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             // Requires at least one station. With no saved choice, or a saved name that no longer
             // matches any station, the first station becomes the default and is written back to
             // user config.
-            var item = Global.UserConfig.GetItem("QuoteStation");
+            var item = Global.UserConfig.GetItem("交易分站配置.当前行情分站");
             if (item == null)
             {
-                Global.UserConfig.SetItem("QuoteStation", Stations[0].Name);
+                Global.UserConfig.SetItem("交易分站配置.当前行情分站", Stations[0].Name);
                 return Stations[0];
             }
 
             if (Stations.Any(s => s.Name == item.Value))
                 return Stations.First(s => s.Name == item.Value);
 
-            Global.UserConfig.SetItem("QuoteStation", Stations[0].Name);
+            Global.UserConfig.SetItem("交易分站配置.当前行情分站", Stations[0].Name);
             return Stations[0];
         }
 
@@ -85,8 +85,8 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
 
             // User entries are rebuilt from scratch on each save. If no custom stations remain,
             // the group is left empty.
-            if (Global.UserConfig.HasItem("QuoteStationConfig"))
-                Global.UserConfig["QuoteStationConfig"].Items.Clear();
+            if (Global.UserConfig.HasItem("150.行情分站配置"))
+                Global.UserConfig["150.行情分站配置"].Items.Clear();
 
             // System stations come from system config, so only user-added entries are persisted
             // here.
@@ -98,10 +98,10 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                 var cfg = new ConfigItem();
                 cfg.Key = item.Name;
                 cfg.Name = item.Name;
-                cfg.SetAttribute("IP", item.Address);
-                cfg.SetAttribute("Port", item.Port.ToString());
+                cfg.SetAttribute("address", item.Address);
+                cfg.SetAttribute("port", item.Port.ToString());
 
-                Global.UserConfig["QuoteStationConfig"].Items.Add(cfg);
+                Global.UserConfig["150.行情分站配置"].Items.Add(cfg);
             }
         }
 
@@ -109,7 +109,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             var station = Stations.FirstOrDefault(s => s.IsDefault);
             if (station != null)
-                Global.UserConfig.SetItem("QuoteStation", station.Name);
+                Global.UserConfig.SetItem("交易分站配置.当前行情分站", station.Name);
         }
 
         protected override void ConnectTest(Station station)

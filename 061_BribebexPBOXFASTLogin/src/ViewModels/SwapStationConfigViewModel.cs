@@ -16,7 +16,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             this.Title = "上交所席位";
             this.CanSpeedTest = true;
-            this.IsMulSwapStation = ConfigHelper.Read<bool>("SwapStation", "IsMulSwapStation", true, false);
+            this.IsMulSwapStation = ConfigHelper.Read<bool>("Default", "IsMulSwapStation", true, false);
         }
 
 
@@ -44,8 +44,8 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             // System entries load before user entries, so shared groups list system stations first
             // and those stay marked IsSystem, which keeps them out of the saved user list.
-            this.AddStations(this.Global.SystemConfig.GetItem("SwapStations"), true);
-            this.AddStations(this.Global.UserConfig.GetItem("SwapStations"), false);
+            this.AddStations(Config.Open("系统.主界面及交易设置").GetItem("现货交易分组设置"), true);
+            this.AddStations(this.Global.UserConfig.GetItem("现货交易分组设置"), false);
         }
 
         /// <summary>
@@ -58,13 +58,13 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             if (module == null) return;
             foreach (var item in module.Items)
             {
-                var name = item.GetAttribute("GroupName");
+                var name = item.GetAttribute("标签");
                 StationGroup group = null;
                 ///查找分组
                 group = StationGroups.ToList().Find(e => e.GroupName == name);
                 if (group == null)
                 {
-                    group = new StationGroup() { GroupName = item.GetAttribute("GroupName") };
+                    group = new StationGroup() { GroupName = item.GetAttribute("标签") };
                     StationGroups.Add(group);
                 }
                 foreach (var st in item.Items)
@@ -72,7 +72,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                     group.Stations.Add(new Station()
                     {
                         Name = st.Name,
-                        Address = st.GetAttribute("ip"),
+                        Address = st.GetAttribute("address"),
                         Port = ushort.Parse(st.GetAttribute("port")),
                         IsSystem = isSystem
                     });
@@ -90,9 +90,9 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         protected override Station LoadDefaultStation()
         {
             ///组
-            var group = this.Global.UserConfig.GetItem("DefGroup");
+            var group = this.Global.UserConfig.GetItem("交易分站配置.当前现货交易组");
             ///默认项
-            var item = this.Global.UserConfig.GetItem("DefSwapStation");
+            var item = this.Global.UserConfig.GetItem("Default/SwapStation");
             if (group == null)
             {
                 // With no saved group, the first group is used.
@@ -126,12 +126,12 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         /// </summary>
         protected override void SaveStations()
         {
-            ConfigHelper.Save("SwapStation", "IsMulSwapStation", this.IsMulSwapStation, false);
-            if (this.Global.UserConfig.HasItem("SwapStations"))
+            ConfigHelper.Save("Default", "IsMulSwapStation", this.IsMulSwapStation, false);
+            if (this.Global.UserConfig.HasItem("现货交易分组设置"))
             {
                 // The user section is cleared and rebuilt so that removed user stations do not
                 // persist; system stations are never written here.
-                this.Global.UserConfig["SwapStations"].Items.Clear();
+                this.Global.UserConfig["现货交易分组设置"].Items.Clear();
             }
 
             foreach (var group in StationGroups)
@@ -143,18 +143,18 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                 if (sts.Count() > 0)
                 {
                     var name = new ConfigItem();
-                    name.SetAttribute("GroupName", group.GroupName);
+                    name.SetAttribute("标签", group.GroupName);
                     foreach (var st in sts)
                     {
                         var item = new ConfigItem();
                         item.Key = st.Name;
                         item.Name = st.Name;
-                        item.SetAttribute("ip", st.Address);
+                        item.SetAttribute("address", st.Address);
                         item.SetAttribute("port", st.Port.ToString());
                         name.Items.Add(item);
                     }
-                    // Assumes the user config has a "SwapStations" item by this point.
-                    this.Global.UserConfig["SwapStations"].Items.Add(name);
+                    // Assumes the user config has a "现货交易分组设置" item by this point.
+                    this.Global.UserConfig["现货交易分组设置"].Items.Add(name);
                 }
             }
         }
@@ -167,9 +167,9 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             var station = Stations?.FirstOrDefault(s => s.IsDefault);
             if (station != null)
             {
-                this.Global.UserConfig.SetItem("DefSwapStation", station.Name);
+                this.Global.UserConfig.SetItem("Default/SwapStation", station.Name);
                 // CurrGroup must be set whenever Stations is non-null, or this throws.
-                this.Global.UserConfig.SetItem("DefGroup", CurrGroup.GroupName);
+                this.Global.UserConfig.SetItem("交易分站配置.当前现货交易组", CurrGroup.GroupName);
             }
             else
             {
@@ -177,8 +177,8 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                 station = Stations?.FirstOrDefault();
                 if (station != null)
                 {
-                    this.Global.UserConfig.SetItem("DefSwapStation", station.Name);
-                    this.Global.UserConfig.SetItem("DefGroup", CurrGroup.GroupName);
+                    this.Global.UserConfig.SetItem("Default/SwapStation", station.Name);
+                    this.Global.UserConfig.SetItem("交易分站配置.当前现货交易组", CurrGroup.GroupName);
                 }
             }
         }

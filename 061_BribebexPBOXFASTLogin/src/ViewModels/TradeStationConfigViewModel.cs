@@ -92,11 +92,11 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             {
                 foreach (ConfigItem item in module.Items)
                 {
-                    var name = item.GetAttribute("Name");
+                    var name = item.GetAttribute("标签");
                     StationGroup group = this.StationGroups.ToList().Find(e => { return e.GroupName == name; });
                     if (group == null)
                     {
-                        group = new StationGroup() { GroupName = item.GetAttribute("Name") };
+                        group = new StationGroup() { GroupName = item.GetAttribute("标签") };
                         this.StationGroups.Add(group);
                     }
                     foreach (ConfigItem station in item.Items)
@@ -104,8 +104,8 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                         Station model = new Station()
                         {
                             Name = station.Name,
-                            Address = station.GetAttribute("Address"),
-                            Port = ushort.Parse(station.GetAttribute("Port")),
+                            Address = station.GetAttribute("address"),
+                            Port = ushort.Parse(station.GetAttribute("port")),
                             IsSystem = isSystem
                         };
                         group.Stations.Add(model);
@@ -152,15 +152,15 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         protected override void LoadStations()
         {
             //加载系统通道
-            AddStations(this.Global.SystemConfig.GetItem("Band"), true);
+            AddStations(Config.Open("系统.主界面及交易设置").GetItem("普通交易分组配置"), true);
             //加载自定义通道
-            AddStations(this.Global.UserConfig.GetItem("Band"), false);
+            AddStations(this.Global.UserConfig.GetItem("普通交易分组配置"), false);
         }
 
         protected override Station LoadDefaultStation()
         {
-            var group = this.Global.UserConfig.GetItem("DefaultGroup");
-            var item = this.Global.UserConfig.GetItem("DefaultSetting");
+            var group = this.Global.UserConfig.GetItem("交易分站配置.当前交易组");
+            var item = this.Global.UserConfig.GetItem("Default/TradeStation");
             if (group == null)
             {
                 // Without a saved group the first group becomes current; Stations stays null when
@@ -200,11 +200,11 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             ConfigHelper.Save("Global", "IsMulStation", this.IsMulStation);
 
             //清空上次保存的交易通道
-            if (this.Global.UserConfig.HasItem("Band"))
+            if (this.Global.UserConfig.HasItem("普通交易分组配置"))
             {
                 // Existing user entries are cleared so deleted or renamed channels do not survive
                 // the rewrite.
-                this.Global.UserConfig["Band"].Items.Clear();
+                this.Global.UserConfig["普通交易分组配置"].Items.Clear();
             }
 
             foreach (var g in StationGroups)
@@ -214,19 +214,20 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
                 if (bands.Count() > 0)
                 {
                     ConfigItem groupItem = new ConfigItem();
-                    groupItem.SetAttribute("Name", g.GroupName);
+                    groupItem.SetAttribute("标签", g.GroupName);
                     foreach (Station s in bands)
                     {
                         ConfigItem item = new ConfigItem();
                         item.Key = s.Name;
                         item.Name = s.Name;
-                        item.SetAttribute("Address", s.Address);
-                        item.SetAttribute("Port", s.Port.ToString());
+                        item.SetAttribute("address", s.Address);
+                        item.SetAttribute("ip", s.Address);
+                        item.SetAttribute("port", s.Port.ToString());
                         groupItem.Items.Add(item);
                     }
-                    // Indexing Band assumes the item exists; the clear above only runs when it
+                    // Indexing the groups assumes the item exists; the clear above only runs when it
                     // does.
-                    this.Global.UserConfig["Band"].Items.Add(groupItem);
+                    this.Global.UserConfig["普通交易分组配置"].Items.Add(groupItem);
                 }
             }
         }
@@ -238,16 +239,16 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
             var station = this.Stations.FirstOrDefault(s => s.IsDefault);
             if (station != null)
             {
-                this.Global.UserConfig.SetItem("DefaultSetting", station.Name);
-                this.Global.UserConfig.SetItem("DefaultGroup", this.CurrGroup.GroupName);
+                this.Global.UserConfig.SetItem("Default/TradeStation", station.Name);
+                this.Global.UserConfig.SetItem("交易分站配置.当前交易组", this.CurrGroup.GroupName);
             }
             else
             {
                 station = this.Stations.FirstOrDefault();
                 if (station != null)
                 {
-                    this.Global.UserConfig.SetItem("DefaultSetting", station.Name);
-                    this.Global.UserConfig.SetItem("DefaultGroup", this.CurrGroup.GroupName);
+                    this.Global.UserConfig.SetItem("Default/TradeStation", station.Name);
+                    this.Global.UserConfig.SetItem("交易分站配置.当前交易组", this.CurrGroup.GroupName);
                 }
             }
         }

@@ -41,17 +41,52 @@ namespace PTrade.Tests.Login
         }
 
         // The panel's trade-channel page (061 TradeStationConfigViewModel, built as the panel opens)
-        // lists the shipped Band: groups by Name, stations by Address and Port; with no saved choice the
-        // first group's first station is the default, and each station is speed-tested over T2 as the
-        // page opens. The shipped one is the T2 stand-in of the shipped trade group.
+        // lists the trade groups that the login connects to: groups by 标签, stations by address and port;
+        // with no saved choice the first group's first station is the default, and each station is
+        // speed-tested over T2 as the page opens. The shipped one is the T2 stand-in.
         [Fact]
         public void TheTradeChannelPageListsTheShippedChannelAndItAnswersTheSpeedTest()
         {
             Infrastructure.TradeDataTests.Connect();
-            var group = PTradeCore.CoreGlobal.Global.SystemConfig.GetItem("Band").Items.Single();
-            Assert.False(string.IsNullOrEmpty(group.GetAttribute("Name")));
+            var group = Bribebex.Core.Config.Open("系统.主界面及交易设置").GetItem("普通交易分组配置").Items.Single();
+            Assert.False(string.IsNullOrEmpty(group.GetAttribute("标签")));
             var station = group.Items.Single();
-            Assert.NotNull(T2DataHandler.GetNetWorkSpeed(station.GetAttribute("Address"), ushort.Parse(station.GetAttribute("Port")), null));
+            Assert.NotNull(T2DataHandler.GetNetWorkSpeed(station.GetAttribute("address"), ushort.Parse(station.GetAttribute("port")), null));
+        }
+
+        // The swap station page (061 SwapStationConfigViewModel, a WPF plug-in) lists the shipped swap group; its save
+        // keeps a station the user adds to the group, the one picked and the single-station choice where a later swap
+        // login (LoginHelper.SwapLogin) reads them: it connects to the current group's picked station alone.
+        [Fact]
+        public void AStationAddedAndPickedOnTheSwapPageIsTheOneALaterSwapLoginConnectsTo()
+        {
+            var user = PTradeCore.CoreGlobal.Global.UserConfig;
+            var t2 = new T2DataHandler();
+            try
+            {
+                Infrastructure.TradeDataTests.Run(() =>
+                {
+                    var shipped = SettingService.ReadCurrentSwapGroup();
+                    // SaveStations and SaveDefaultStation: a station at a port where nothing listens.
+                    var group = new Bribebex.Core.ConfigItem();
+                    group.SetAttribute("标签", shipped.GetAttribute("标签"));
+                    var mine = new Bribebex.Core.ConfigItem { Key = "Mine", Name = "Mine" };
+                    mine.SetAttribute("address", "127.0.0.1");
+                    mine.SetAttribute("port", "9");
+                    group.Items.Add(mine);
+                    user["现货交易分组设置"].Items.Add(group);
+                    user.SetItem("Default/SwapStation", "Mine");
+                    ConfigHelper.Save("Default", "IsMulSwapStation", false, false);
+                    Assert.Equal(2, SettingService.ReadCurrentSwapGroup().Items.Count);
+                    return Assert.Throws<T2CommunicationException>(() => LoginHelper.CreateConnect(SettingService.ReadCurrentSwapGroup(), t2, true));
+                });
+                Assert.Equal("127.0.0.1:9;", t2.Configuration.Servers);
+            }
+            finally
+            {
+                user.Modules.RemoveAll(m => m.Key == "现货交易分组设置");
+                user["Default"].Items.RemoveAll(i => i.Key == "SwapStation" || i.Key == "IsMulSwapStation");
+            }
         }
 
         private static SecuUser user;

@@ -54,6 +54,8 @@ namespace PTrade.Tests.Start
             {
                 var station = SettingService.ReadCurrentFutureStation();
                 Assert.Equal("127.0.0.1", station.GetAttribute("address"));
+                // The login's futures station page (FutureStationConfigViewModel) lists it.
+                Assert.Equal(station.Name, Global.SystemConfig.GetItem(Constant.MODULE_FUTURE_STATION).Items[0].Name);
                 Assert.Equal(SettingService.ReadCurrentTradeGroup().Items[0].GetAttribute("port"), station.GetAttribute("port"));
                 return TradeDataTests.Answer(LoginHelper.FutuLogin("30001", "111111"));
             });
