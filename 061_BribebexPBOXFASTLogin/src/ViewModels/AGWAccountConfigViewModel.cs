@@ -29,29 +29,29 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         }
 
         /// <summary>
-        /// Nothing is loaded when no AccountInfo item exists, so both fields keep their current
+        /// Nothing is loaded when no AGWAccountConfig item exists, so both fields keep their current
         /// values.
         /// </summary>
         public override void ReadConfig()
         {
-            var item = Global.UserConfig.GetItem("AccountInfo");
+            var item = Global.UserConfig.GetItem("AGWAccountConfig");
             if (item != null)
             {
-                Account = item.GetAttribute("Account");
+                Account = item.GetAttribute("account");
                 // The password is stored encrypted and decrypted only into this view model.
-                Password = LicenseHelper.Decrypt(item.GetAttribute("Password"));
+                Password = LicenseHelper.Decrypt(item.GetAttribute("password"));
             }
         }
 
         public override void SaveConfig()
         {
             // The indexer is used here, unlike GetItem in ReadConfig, so saving works even when no
-            // AccountInfo item exists yet.
-            var item = Global.UserConfig["AccountInfo"];
+            // AGWAccountConfig item exists yet.
+            var item = Global.UserConfig["AGWAccountConfig"];
 
-            item.SetAttribute("Account", Account);
+            item.SetAttribute("account", Account);
             // A null password is stored as null rather than encrypted.
-            item.SetAttribute("Password", Password == null ? null : LicenseHelper.Encrypt(Password));
+            item.SetAttribute("password", Password == null ? null : LicenseHelper.Encrypt(Password));
         }
     }
 }
