@@ -361,7 +361,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 {
                     if (windowState != null)
                     {
-                        windowState.WindowState = SettingService.Read<WindowState>("WindowState");
+                        windowState.WindowState = SettingService.Read<WindowState>(Constant.SYSTEM_SHELL_WINDOW_STATE);
                     }
                 });
                 // Set last, after the shell is shown and the login panel closed.

@@ -65,6 +65,29 @@ namespace PTrade.Tests.Start
             Assert.NotEqual("请先配置期货交易站点。", reply.ErrorInfo);
         }
 
+        // The shell (051 ShellView) opens maximized until its close saves its state and bounds
+        // (028 WindowPositionHelper, which needs a WPF window); the login sets the shown shell to the saved state.
+        [Fact]
+        public void TheShellsSavedWindowStateIsTheOneTheLoginSetsAtTheNextStart()
+        {
+            var user = PTradeCore.CoreGlobal.Global.UserConfig;
+            try
+            {
+                PTradeCore.CoreGlobal.Run(() =>
+                {
+                    Assert.Equal("Maximized", SettingService.Read<string>(Constant.SYSTEM_SHELL_WINDOW_STATE));
+                    SettingService.Save("System/ShellWindowSetting/WindowState", "Normal");
+                    SettingService.Save("System/ShellWindowSetting/WindowBounds", "100,50,1280,720");
+                    Assert.Equal("Normal", SettingService.Read<string>(Constant.SYSTEM_SHELL_WINDOW_STATE));
+                    return 0;
+                });
+            }
+            finally
+            {
+                user["System"].Items.RemoveAll(i => i.Key == "ShellWindowSetting");
+            }
+        }
+
         [Fact]
         public void TheETFAutoArbitrageAndItsSettingsWindowReadTheirShippedMonitorWindow()
         {
