@@ -36,7 +36,7 @@ namespace Bribebex.PTrade.Menu.DayTrade.ViewModels
                     return;
                 }
 
-                SettingService.Save(nameof(EnableCredit), EnableCredit);
+                SettingService.Save(Constant.DAYTRADE_ENABLE_CREDIT, EnableCredit);
                 DayTradeHelper.HandleEnableCreditChanged(EnableCredit);
                 InitDayTradeService();
             });

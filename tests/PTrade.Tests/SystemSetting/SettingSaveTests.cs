@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
 using Xunit;
@@ -43,6 +45,27 @@ namespace PTrade.Tests.SystemSetting
                 Assert.Equal(10, SettingService.Read<int>(Constant.REQUERY_TIME));
             }, Constant.IS_MONITOR_QUOTE, Constant.MAX_QUOTE_LATER_TIME, Constant.REQUERY_TIME);
             Assert.Equal(new[] { "SystemSetting/IsMonitorQuote", "SystemSetting/MaxQuoteLaterTime", Constant.REQUERY_TIME }, announced);
+        }
+
+        // The switches that screens save as they change: 019's auto-import basket's auto-run, 018's ETF trend
+        // dialog's withdraw time, the login panel's auto-login box; and the day-trade screen's credit switch (059
+        // DayTradeViewModel), which the day-trade order panels follow (028 ConfigBindableData).
+        [Fact]
+        public void TheSwitchesThatScreensSaveAsTheyChangeAreKeptAndTheDayTradeCreditSwitchReachesItsPanels()
+        {
+            var announced = Announced(() =>
+            {
+                var panels = new ConfigBindableData();
+                SettingService.Save("Constant_SaveIsAutoRun", true);
+                SettingService.Save("AutoWithdrawTime", 30);
+                SettingService.Save(Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN, true);
+                SettingService.Save(Constant.DAYTRADE_ENABLE_CREDIT, true);
+                Assert.Equal(new[] { "True", "30", "True" }, new[] { "Constant_SaveIsAutoRun", "AutoWithdrawTime", Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN }.Select(SettingService.Read<string>));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => panels.DayTradeEnbaleCredit, 5000));
+                // As the panels set it at each start.
+                SettingService.Save(Constant.DAYTRADE_ENABLE_CREDIT, false);
+            }, "Constant_SaveIsAutoRun", "AutoWithdrawTime", Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN);
+            Assert.Contains(Constant.DAYTRADE_ENABLE_CREDIT, announced);
         }
 
         /// <summary>Runs saves under the program's settings and its events and gives the names they announced; the
