@@ -6,13 +6,15 @@
 // it lists, reads and deletes them, each read built from the fields that the save sent. It keeps the stock
 // models (model_id numbered at their add or import; changed, listed by the collect and the export, read and
 // deleted; a back test's model is its factor's first), the back tests that a check numbers (dates yyyyMMdd in
-// order and a positive balance, else refused), starts and ends (each a line of its log), lists, renames and
-// deletes, with the factor, dates and entrust settings they were given, the strategy trades it starts and stops
-// (one running a user; the info gives the newest; their factors, settings and log) and the stock-picking
-// results that are added. It holds no market data, so a back test or trade has no result rows, orders, fills,
-// positions or fund, a withdraw finds no order, the new-stock and IPO lists are empty and an IPO order finds no
-// new stock; no call adds a custom sell-cycle strategy, so their list is empty. Replies are the
-// envelope that the client reads (errno, negative for a refusal; errmsg; data); other requests answer 404.
+// order and a positive balance, else refused), starts and ends (each a line of its log), lists (one started has
+// run through, progress 1), renames and deletes, with the factor, dates and entrust settings they were given,
+// the strategy trades it starts and stops (one running a user; the info gives the newest; their factors, the
+// strategy named by the id it was started with, settings and log) and the stock-picking results that are added
+// (each a stock added by hand: model "Default", its time yyyyMMddHHmmss). It holds no market data, so a back
+// test or trade has no result rows, orders, fills, positions or fund, a withdraw finds no order, the new-stock
+// and IPO lists are empty and an IPO order finds no new stock; no call adds a custom sell-cycle strategy, so
+// their list is empty. Replies are the envelope that the client reads (errno, negative for a refusal; errmsg;
+// data); other requests answer 404.
 using BackTestServer;
 using Newtonsoft.Json.Linq;
 using System;
@@ -183,7 +185,8 @@ namespace SmartInvestServer
                     if (!int.TryParse(form["position"], out page) || page < 1) return Envelope(-2, "bad page: " + form["position"], null);
                     var mine = backtests.Where(b => (string)b["user_id"] == user).ToList();
                     var rows = mine.Skip((page - 1) * 50).Take(50).Select(b => new JObject { { "backtest_id", b["backtest_id"] }, { "name", b["name"] }, { "frequency", b["frequency"] },
-                        { "baseCapital", b["start_balance"] }, { "startTime", b["date"][0] }, { "endTime", b["date"][1] }, { "time", b["time"] } });
+                        { "baseCapital", b["start_balance"] }, { "startTime", b["date"][0] }, { "endTime", b["date"][1] }, { "time", b["time"] },
+                        { "speed_of_progress", (string)b["state"] == "checked" ? 0 : 1 } });
                     return Envelope(0, "", new JObject { { "backtest_list", new JArray(rows) }, { "total_bars", mine.Count }, { "total_page", (mine.Count + 49) / 50 } });
                 case "pbBroker/ai/factor/backtest/result/query.do":
                     if (noBacktest != null) return noBacktest;
@@ -252,7 +255,7 @@ namespace SmartInvestServer
                     if (refused != null) return refused;
                     var ids = ((string)trade["trade_name"] ?? "").Split(';');
                     var names = ids.Select(i => (string)factors.FirstOrDefault(f => (string)f["user_id"] == user && (string)f["factor_id"] == i)?["factor_name"]);
-                    return Envelope(0, "", new JObject { { "factor_id_list", trade["trade_name"] }, { "factor_name_list", string.Join(";", names) },
+                    return Envelope(0, "", new JObject { { "factor_id_list", trade["trade_name"] }, { "factor_name_list", string.Join(";", names) }, { "strategy_name", trade["strategy_id"] },
                         { "factor_type", trade["factor_type"] }, { "risk", trade["risk"] }, { "entrust", trade["entrust"] } });
                 case "tool/ai/strategy/trade/entrust.action":
                     if (refused != null) return refused;
@@ -262,8 +265,8 @@ namespace SmartInvestServer
                     return refused ?? Envelope(0, "", null);
                 case "pbBroker/ai/strategy/trade/filter/add.do":
                     if (string.IsNullOrEmpty(form["stock_code"])) return Envelope(-2, "stock_code is required", null);
-                    filtered.Add(new JObject { { "user_id", user }, { "create_time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) },
-                        { "stock_code", form["stock_code"] }, { "stock_name", form["stock_name"] } });
+                    filtered.Add(new JObject { { "user_id", user }, { "create_time", DateTime.Now.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) },
+                        { "stock_code", form["stock_code"] }, { "stock_name", form["stock_name"] }, { "model_id", "Default" } });
                     return Envelope(0, "", null);
                 case "pbBroker/ai/strategy/trade/filter/query.do":
                     return Envelope(0, "", new JObject { { "filter_result", new JArray(filtered.Where(f => (string)f["user_id"] == user)) } });

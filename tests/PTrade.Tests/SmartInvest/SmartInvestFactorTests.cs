@@ -67,6 +67,9 @@ namespace PTrade.Tests.SmartInvest
                     Assert.Equal(0, AIRobotStatic.Api.FilterStockResultAdd("600570.SH", "示例科技").ErrorNo);
                     var picked = AIRobotStatic.Api.FilterStockResultQry().Result.filter_result.Single();
                     Assert.Equal(("600570.SH", "示例科技"), (picked.stock_code, picked.stock_name));
+                    // As the table reads the row: its time as yyyyMMddHHmmss, a stock added by hand as the model "Default" (listed first as 股票池).
+                    Assert.Equal(DateTime.Today, DateTime.ParseExact(picked.create_time, "yyyyMMddHHmmss", null).Date);
+                    Assert.Equal("Default", picked.model_id);
                     Assert.Equal(0, AIRobotStatic.Api.FilterStockResultDel(picked.stock_code, picked.create_time).ErrorNo);
                     Assert.Empty(AIRobotStatic.Api.FilterStockResultQry().Result.filter_result);
                 }
