@@ -4,9 +4,9 @@
 // resources (QuantTrades.cs) and trade runs (QuantTradeRuns.cs), strategies (QuantStrategies.cs), session
 // resources (QuantSession.cs), trade-template parameters (TradeTemplates.cs), strategy-mall resources
 // (StrategyMall.cs) and quote download (QuoteDownload.cs, from the quote data beside it): listens on this
-// machine, keeps the strategies, categories, trades and template rows that clients create, and lists,
-// reads, updates and deletes them; it runs no strategy code or trade, and other resources answer 404. A
-// request that fails ends only itself.
+// machine, keeps the strategies (a SELDERIA strategy's English name and memo in its factor info), categories,
+// trades and template rows that clients create, and lists, reads, updates and deletes them; it runs no
+// strategy code or trade, and other resources answer 404. A request that fails ends only itself.
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -107,6 +107,13 @@ namespace BackTestServer
             var badDate = fields.Properties().FirstOrDefault(p => p.Name.EndsWith("_date") && !DateTime.TryParse((string)p.Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out _));
             if ((method == "POST" || method == "PUT") && badDate != null)
                 return Error(2, badDate.Name + " is not a date: " + badDate.Value);
+            // A SELDERIA strategy's English name and memo are kept in its factor info, where the client reads them.
+            if (resource == SelderiaResource && fields["strategy_english_name"] != null)
+            {
+                fields["factor_info"] = new JObject { { "factor_eng_name", fields["strategy_english_name"] }, { "memo", fields["memo"] } };
+                fields.Remove("strategy_english_name");
+                fields.Remove("memo");
+            }
             switch (method)
             {
                 case "GET":
