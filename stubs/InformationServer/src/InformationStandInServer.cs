@@ -1,7 +1,7 @@
 // Stand-in for the information server: listens on this machine, hands out a hash key and a token to the
 // clients it knows (the token code is checked as HMAC-SHA256 of "id:secret" under the hash value), keeps
-// the news, reports, announcements and flash items that are published to it, and answers each query from
-// them: by product code, newest first, page by page. It keeps too the fund flows published to it, a code's
+// the news, reports, announcements and flash items (each with its link) that are published to it, and
+// answers each query from them: by product code, newest first, page by page. It keeps too the fund flows published to it, a code's
 // day at a time (each day's super, large, medium and little order groups, their money in and out), and
 // answers the fund-flow chart's tick snapshot (/uniquex/v1/fundFlow/tickSnapshot) with the code's newest
 // days, as many as dataCount asks, in date order. Also a program:
@@ -118,12 +118,12 @@ namespace InformationServer
             });
         }
 
-        /// <summary>A flash item of the given feed type, for the latest-reports query.</summary>
-        public void PublishFlash(string type, string title, string source, DateTime published)
+        /// <summary>A flash item of the given feed type, for the latest-reports query, with the link that a click on it opens.</summary>
+        public void PublishFlash(string type, string title, string source, DateTime published, string url)
         {
             Add("latestReports", type, published, id => new Dictionary<string, object>
             {
-                { "id", id }, { "title", title }, { "source_name", source }, { "publish_date", published.ToString("yyyy-MM-dd HH:mm:ss") }
+                { "id", id }, { "title", title }, { "source_name", source }, { "publish_date", published.ToString("yyyy-MM-dd HH:mm:ss") }, { "url", url }
             });
         }
 

@@ -98,13 +98,15 @@ namespace PTrade.Tests.Information
         public void TheFlashFeedIsReadIntoTheMarquee()
         {
             DateTime published = DateTime.Now;
-            server.PublishFlash("gw_flash_cn", "快讯", "财经", published);
-            server.PublishFlash("other", "x", "y", published);
+            server.PublishFlash("gw_flash_cn", "快讯", "财经", published, "http://127.0.0.1/flash/1.html");
+            server.PublishFlash("other", "x", "y", published, "http://127.0.0.1/flash/2.html");
 
             var marquee = Assert.Single(Adapter().GetMarqueeList(10).Data);
 
             Assert.Equal("快讯", marquee.Title);
             Assert.Equal(published.ToString("HH:mm"), marquee.PublishDate);
+            // The link that a click on the marquee's line opens (065 QuaberixInfoNewsMarquee).
+            Assert.Equal("http://127.0.0.1/flash/1.html", marquee.Url);
         }
 
         [Fact]
