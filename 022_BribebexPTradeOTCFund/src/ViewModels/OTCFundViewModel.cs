@@ -270,6 +270,12 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
             }
         }
 
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<OTCEntrustModeChangedMessage>(EntrustModeChangeHandler, FilterMessage);
+        }
+
         /// <summary>
         /// 模式切换
         /// </summary>

@@ -185,6 +185,12 @@ namespace Bribebex.PTrade.Option.Models
                 ClearAuxiliary();
             }
         }
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<OptionCoveredMessage>(OnOptionCoveredMessage, FilterMessage);
+        }
+
         private void OnOptionCoveredMessage(OptionCoveredMessage msg)
         {
             if (msg.CoveredInfo == null)

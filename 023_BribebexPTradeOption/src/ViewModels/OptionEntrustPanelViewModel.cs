@@ -649,6 +649,12 @@ namespace Bribebex.PTrade.Option.ViewModels
         }
         #endregion
 
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<OptionPositionClickMessage>(OnOptionRPAMouseDoubleClic, FilterMessage);
+        }
+
         public OptionEntrustPanelViewModel()
         {
             // A single confirmation view model is shared by every automated basket order shown in

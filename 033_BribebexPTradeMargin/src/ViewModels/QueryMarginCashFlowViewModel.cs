@@ -83,6 +83,12 @@ namespace Bribebex.PTrade.Margin.ViewModels
             }
         }
 
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<MarginBeltModeMessage>(HandleFlowMessage, FilterMessage);
+        }
+
         /// <summary>
         /// Reloads with the current dates when the trading mode changes.
         /// </summary>

@@ -575,6 +575,13 @@ namespace Bribebex.PTrade.Margin.ViewModels
             // their contract lists to match this mode.
             EventAggregator.GetEvent<PubSubEvent<MarginBeltModeMessage>>().Publish(bill);
         }
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<MarginQuoteMessage>(CompactCodeChanged, FilterMessage);
+            SubscribeMessage<MarginCompactDebitMessage>(CompactDebitChanged, FilterMessage);
+        }
+
         /// <summary>
         /// 合约变更处理
         /// </summary>

@@ -36,6 +36,12 @@ namespace Bribebex.PTrade.Margin.ViewModels
             QueryGroupPanel = settingMenuPlugin.QueryGroupPanel;
         }
 
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<MarginBeltModeMessage>(UpdateParams, FilterMessage);
+        }
+
         private void UpdateParams(MarginBeltModeMessage obj)
         {
             // Only the first tab is updated. With no tabs, nothing happens.

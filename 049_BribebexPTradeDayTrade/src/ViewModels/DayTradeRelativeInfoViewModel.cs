@@ -170,6 +170,12 @@ namespace Bribebex.PTrade.DayTrade.ViewModels
             }
         }
 
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<DayTradeRelitiveMessage>(OnDayTradeInfoMessageFilter, FilterMessage);
+        }
+
         /// <summary>
         /// 指定信息
         /// </summary>

@@ -837,6 +837,12 @@ namespace Bribebex.PTrade.Swap.ViewModels
             return ret;
         }
 
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<SwapCodeInputMessage>(OnSwapCodeInput, FilterMessage);
+        }
+
         /// <summary>
         /// 代码输入.
         /// </summary>

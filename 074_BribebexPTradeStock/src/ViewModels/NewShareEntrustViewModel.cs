@@ -178,6 +178,12 @@ namespace Bribebex.PTrade.Stock.ViewModels
         #endregion
 
         #region Event
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<NewStockDoubleClickMessage>(HandleNewStockDoubleClickMessage, FilterMessage);
+        }
+
         protected virtual void HandleNewStockDoubleClickMessage(NewStockDoubleClickMessage message)
         {
             // Double-clicking a new stock loads its quote code, which drives the default price
