@@ -406,12 +406,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                // Without stored credentials the embedded login dialog is shown in grid-trade
-                // mode. Its success is reported through UserLoginMessage, so the credit load below
+                // Without stored credentials the embedded login dialog is shown for a credit
+                // account. Its success is reported through UserLoginMessage, so the credit load below
                 // covers both paths.
                 var loginModel = IoC.Get<IBoot>(SettingService.Read<string>("Login.EmbeddedId"));
                 loginModel.IsFirst = false;
-                loginModel.SetOption(UserType.GridTrade);
+                loginModel.SetOption(UserType.Credit);
                 var b = WindowManager.ShowDialog(loginModel, null, true);
                 if (b == true)
                 {
@@ -503,7 +503,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         protected override void RegisterMessages()
         {
-            SubscribeMessage<UserLoginMessage>(OnUserLogin, msg => msg.UserType == UserType.GridTrade);
+            SubscribeMessage<UserLoginMessage>(OnUserLogin, msg => msg.UserType == UserType.Credit);
             SubscribeMessage<PreInitMessage>(OnPreInit);
             SubscribeMessage<PostInitMessage>(OnPostInit);
             SubscribeMessage<TimingUpdateMessage>(OnTimingUpdate, HandleTimingUpdate);
