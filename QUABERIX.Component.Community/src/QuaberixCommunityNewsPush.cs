@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Threading;
+using QUABERIX.Common.Models;
 using QUABERIX.Component.Community.Common;
+using QUABERIX.Core;
 
 namespace QUABERIX.Component.Community
 {
@@ -13,7 +18,8 @@ namespace QUABERIX.Component.Community
     }
 
     /// <summary>
-    /// 资讯推送栏：列出收到的资讯，点击一条时以该资讯为源引发 MouseLeftClick
+    /// 资讯推送栏：列出收到的资讯，点击一条时以该资讯为源引发 MouseLeftClick。资讯取自资讯适配器的快讯：
+    /// 显示时以 HistoryNewsLoaded 给出已有的，此后每分钟以 NewsPublished 给出新到的（旧的在前）
     /// </summary>
     public class QuaberixCommunityNewsPush : ItemsControl
     {
@@ -31,6 +37,25 @@ namespace QUABERIX.Component.Community
 
         /// <summary>历史资讯载入</summary>
         public event EventHandler<QuaberixCommunityNewsRefreshedEventArgs> HistoryNewsLoaded;
+
+        private readonly HashSet<string> _listed = new HashSet<string>();
+        private readonly DispatcherTimer _timer = new DispatcherTimer { Interval = TimeSpan.FromMinutes(1) };
+
+        public QuaberixCommunityNewsPush()
+        {
+            Loaded += async (s, e) => { HistoryNewsLoaded?.Invoke(this, await ReadNews()); _timer.Start(); };
+            _timer.Tick += async (s, e) => NewsPublished?.Invoke(this, await ReadNews());
+        }
+
+        /// <summary>资讯适配器快讯中尚未列出的各条，标题与链接</summary>
+        private async Task<QuaberixCommunityNewsRefreshedEventArgs> ReadNews()
+        {
+            var adapter = QuaberixContext.InformationAdapter;
+            var list = adapter == null ? null : await Task.Run(() => adapter.GetMarqueeList(50));
+            var news = (list?.Data ?? new List<IMarqueeItem>()).Where(i => _listed.Add(i.PublishDate + i.Title + i.Url)).Reverse()
+                .Select(i => new News { Title = i.Title, Content = i.Url }).ToList();
+            return new QuaberixCommunityNewsRefreshedEventArgs { NewsList = news };
+        }
 
         public void AddNewsList(List<News> newsList)
         {
