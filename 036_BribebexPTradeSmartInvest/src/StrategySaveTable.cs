@@ -103,8 +103,8 @@ namespace Bribebex.PTrade.SmartInvest
         /// <param name="dueTime"></param>
         public void LoopTimer(int dueTime = 30000)
         {
-            // Change only reschedules an existing timer. While _timer is null, which is always the
-            // case in the shown code, calling this does nothing.
+            // Change only reschedules the timer that OnApplyTemplate creates; before that, or after
+            // Dispose, calling this does nothing.
             if (_timer != null)
             {
                 // A period of -1 makes the timer one-shot, so every tick has to reschedule the
@@ -269,6 +269,9 @@ namespace Bribebex.PTrade.SmartInvest
             //交易是否在执行
             AIRobotContext.AddObserver(AIRobotPanel.AIRobotTrade, TradeNotification);
 
+            //全部策略回测
+            AIRobotContext.AddObserver(AIRobotPanel.BackTest, BackTestNotification);
+
             //初始化 清空
             DataSource.Clear();
             // The shared context holds this same collection instance, so later Clear and Add calls
@@ -277,6 +280,10 @@ namespace Bribebex.PTrade.SmartInvest
 
             //页面初始化
             LoadStrategyTable();
+
+            //9:15 自动筛选的定时器
+            _timer?.Dispose();
+            _timer = new Timer(LoopTimerMethod, null, 0, Timeout.Infinite);
 
             //命令
             StockChooseCommand = new RelayCommand<object>(StockChoose);
