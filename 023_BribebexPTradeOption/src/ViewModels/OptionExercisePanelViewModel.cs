@@ -145,6 +145,12 @@ namespace Bribebex.PTrade.Option.ViewModels
 
         #region Message
 
+        protected override void RegisterMessages()
+        {
+            base.RegisterMessages();
+            SubscribeMessage<Bribebex.PBOXFAST.Infrastructure.OptionPositionClickMessage>(OnReceivedOptionPositionClickMessage, FilterMessage);
+        }
+
         private async void OnReceivedOptionPositionClickMessage(Bribebex.PBOXFAST.Infrastructure.OptionPositionClickMessage message)
         {
             // A null position or any hold type other than '0' is ignored, leaving the panel

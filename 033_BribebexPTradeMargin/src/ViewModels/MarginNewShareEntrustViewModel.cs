@@ -116,6 +116,12 @@ namespace Bribebex.PTrade.Margin.ViewModels
 			});
 		}
 
+		protected override void RegisterMessages()
+		{
+			base.RegisterMessages();
+			SubscribeMessage<NewStockDoubleClickMessage>(HandleNewStockDoubleClickMessage, FilterMessage);
+		}
+
 		protected virtual void HandleNewStockDoubleClickMessage(NewStockDoubleClickMessage message)
 		{
 			UpdateQuoteCode(message.QuoteCode);
