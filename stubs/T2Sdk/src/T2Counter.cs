@@ -244,6 +244,7 @@ namespace T2Sdk
             AddOptionCombFunctions();
             AddRefinancingFunctions();
             AddBasketFunctions();
+            AddShareholderFunctions();
         }
 
         /// <summary>Whether the counter answers a function number.</summary>
