@@ -143,8 +143,8 @@ namespace Bribebex.TradeApi
             clobPacker.BeginPack();
             clobPacker.AddField(DRETFieldDefine.f_scheme_code, T2PackerFieldType.String);
             clobPacker.AddField(DRETFieldDefine.f_exchange_type, T2PackerFieldType.String);
-            clobPacker.AddField(DRETFieldDefine.f_stamp, T2PackerFieldType.Int);
-            clobPacker.AddField(DRETFieldDefine.f_report_amount, T2PackerFieldType.Char);
+            clobPacker.AddField(DRETFieldDefine.f_report_amount, T2PackerFieldType.Int);
+            clobPacker.AddField(DRETFieldDefine.f_stamp, T2PackerFieldType.Char);
             clobPacker.AddField(DRETFieldDefine.f_scheme_detail_status, T2PackerFieldType.Char);
             // Each item becomes one row of the clob. An empty SchemeCodeInfos list sends a clob
             // with field headers and no rows.

@@ -120,7 +120,7 @@ namespace T2Sdk
                 foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 account.Schemes.Add(scheme);
                 // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.
-                Push(SchemeStatusTopic, account, new T2Row { { "fund_account", account.FundAccount }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo }, { "scheme_status", '1' } });
+                PushStatus(account, scheme);
                 foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
@@ -132,7 +132,7 @@ namespace T2Sdk
                 var traded = Traded(s, null);
                 return new T2Row
                 {
-                    { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", '1' }, { "strategy_no", s.StrategyNo }, { "buy_balance", traded.BuyBalance },
+                    { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", s.Status }, { "strategy_no", s.StrategyNo }, { "buy_balance", traded.BuyBalance },
                     { "sell_balance", traded.SellBalance }, { "today_income", traded.Income }, { "position_str", position }
                 };
             });
@@ -156,7 +156,7 @@ namespace T2Sdk
                     var traded = Traded(s, null);
                     return new T2Row
                     {
-                        { "FundAccount", r.Str("FundAccount") }, { "InitDate", s.Date }, { "SchemeNo", s.No }, { "SchemeName", s.Name }, { "SchemeStatus", '1' }, { "BuyBalance", traded.BuyBalance },
+                        { "FundAccount", r.Str("FundAccount") }, { "InitDate", s.Date }, { "SchemeNo", s.No }, { "SchemeName", s.Name }, { "SchemeStatus", s.Status }, { "BuyBalance", traded.BuyBalance },
                         { "SellBalance", traded.SellBalance }, { "TodayIncome", traded.Income }, { "TodayFare", 0d }, { "ReportAmount", (double)s.Details.Sum(d => d.Amount) },
                         { "DealAmount", (double)(traded.Bought + traded.Sold) }, { "PositionStr", position }
                     };

@@ -1,8 +1,9 @@
 // Stand-in for the trading counter (see T2Counter.cs): the strategies it offers (the data file's
 // [strategies]), which the day-trade strategy list (362500, T2Counter.Option.cs), the algo strategy
 // list and the T+0 scheme dialog's strategy list answer, that dialog's stock pool, the strategy mall's
-// list, and the day-trade screen's actions on a T+0 scheme's details (pause, build, withdraw), each
-// read under the names PTradeApi sends it.
+// list, the day-trade screen's actions on a T+0 scheme's details (pause, build, withdraw), and the
+// scheme screens' pause, resume, delete, modify and holdings check of a T+0 scheme, each read under the
+// names PTradeApi sends it.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -106,7 +107,72 @@ namespace T2Sdk
                 Detail(r.Str("fund_account"), r.Str("scheme_detail_no"), "12", '6');
                 return new T2Row[0];
             };
+            // StrategySchemePause, StrategySchemeBuild and StrategySchemeDelete (018's smart algo scheme list,
+            // 063's scheme tab): a running T+0 scheme ('1') of the account pauses ('3'), and a paused one runs
+            // again or is deleted ('8'), each change pushed on the status topic as a new scheme's is; a scheme
+            // in another status, or of no scheme of the account, is refused.
+            functions[362535] = r => SchemeStatus(r, "1", '3');
+            functions[362536] = r => SchemeStatus(r, "3", '1');
+            functions[362537] = r => SchemeStatus(r, "3", '8');
+            // StrategySchemeUpdate (063's scheme dialog on a scheme not running): a paused scheme of the account
+            // takes the name, valid date and total quota sent, and each stock of its list the amount sent, a
+            // stock it lacks becoming a running detail (its strategy places no order for it); answered with its
+            // details, as the scheme's entrust is. A stock of no amount, or of a code the counter does not list,
+            // is refused before the scheme changes.
+            functions[362544] = r =>
+            {
+                var scheme = T0Scheme(Account(r.Str("fund_account")), r.Str("pt_scheme_no"), "3");
+                var stocks = r.Rows("message_clob").ToList();
+                if (stocks.Any(d => d.Int("report_amount") <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
+                stocks.ForEach(d => Listed(d.Str("scheme_code"), d.Str("exchange_type"), ""));
+                scheme.Name = r.Str("pt_scheme_name");
+                scheme.ValidDate = (int)r.Int("valid_date");
+                scheme.TotalQuota = r.Number("total_quota");
+                foreach (var stock in stocks)
+                {
+                    var detail = scheme.Details.FirstOrDefault(d => d.Code == stock.Str("scheme_code"));
+                    if (detail == null) scheme.Details.Add(detail = new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Status = '1', Date = Today });
+                    detail.Amount = stock.Int("report_amount");
+                }
+                var details = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "pt_scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } });
+                return new[] { new T2Row { { "message_clob", T2StandInServer.Pack(details.ToList()) } } };
+            };
+            // StrategyStockCheck (063's holdings check): each running or paused detail of the account's schemes
+            // not deleted whose code the account holds fewer shares of than the detail reports.
+            functions[362547] = r =>
+            {
+                var account = Account(r.Str("fund_account"));
+                return account.Schemes.Where(s => s.Status != '8').SelectMany(s => s.Details.Where(d => "12".IndexOf(d.Status) >= 0
+                    && (account.Holdings.TryGetValue(d.Code, out var held) ? held.Amount : 0) < d.Amount).Select(d => new T2Row
+                {
+                    { "pt_scheme_no", s.No }, { "scheme_code", d.Code }, { "pt_strategy_name", strategies.FirstOrDefault(t => t.No == s.StrategyNo)?.Name ?? "" }
+                })).ToList();
+            };
         }
+
+        /// <summary>A T+0 scheme of the account in one of the statuses given; refused otherwise.</summary>
+        private static T2Scheme T0Scheme(T2Account account, string no, string statuses)
+        {
+            var scheme = account.Schemes.FirstOrDefault(s => s.No == no) ?? throw new T2Refusal(ErrorNoOrder, $"No scheme {no} of account {account.FundAccount}.");
+            if (statuses.IndexOf(scheme.Status) < 0) throw new T2Refusal(ErrorNoOrder, $"The scheme {no} is in status {scheme.Status}.");
+            return scheme;
+        }
+
+        /// <summary>Moves the T+0 scheme a request names from one of the statuses given to another, and pushes it; a serial number answers.</summary>
+        private IEnumerable<T2Row> SchemeStatus(T2Request r, string from, char to)
+        {
+            var account = Account(r.Str("fund_account", "FundAccount"));
+            var scheme = T0Scheme(account, r.Str("scheme_no", "SchemeNo"), from);
+            scheme.Status = to;
+            PushStatus(account, scheme);
+            return new[] { new T2Row { { "serial_no", NextNo() } } };
+        }
+
+        /// <summary>T0TradeService.HandleStrategySchemeStatusReturn: a scheme's status, pushed on the status topic.</summary>
+        private void PushStatus(T2Account account, T2Scheme scheme) => Push(SchemeStatusTopic, account, new T2Row
+        {
+            { "fund_account", account.FundAccount }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo }, { "scheme_status", scheme.Status }
+        });
 
         /// <summary>Moves a detail of the account's schemes from one of the statuses given to another, and pushes it; the number answers.</summary>
         private int Detail(string fundAccount, string detailNo, string from, char to)

@@ -67,7 +67,10 @@ namespace T2Sdk
     public sealed class T2Scheme
     {
         public string No, Name;
-        public int StrategyNo, Date;
+        public int StrategyNo, Date, ValidDate;
+        /// <summary>Running '1', paused '3' or deleted '8'; and the plan's total quota.</summary>
+        public char Status = '1';
+        public double TotalQuota;
         public readonly List<T2Order> Details = new List<T2Order>();
         /// <summary>The orders its strategy placed for the details.</summary>
         public readonly List<T2Order> Orders = new List<T2Order>();

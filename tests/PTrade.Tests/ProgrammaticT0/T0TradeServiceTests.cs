@@ -95,6 +95,57 @@ namespace PTrade.Tests.ProgrammaticT0
             Assert.Contains(pool.Result, p => p.StockCode == "600000");
         }
 
+        // 063's scheme tab and 018's smart algo list pause a running scheme, and resume or delete a paused one, as
+        // their commands send it (each screen sends it only in that status); the service's list shows each status.
+        [Fact]
+        public void ASchemeIsPausedResumedAndDeletedAsTheScreensSendThem()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var no = Scheme(601, ("600000", 100)).Response.SchemeNo;
+            char Status<T>(Func<Task<T>> send) where T : Reply
+            {
+                char status = ' ';
+                WithUser(new Box(), t0 =>
+                {
+                    Infrastructure.TradeDataTests.Ok(send());
+                    t0.QueryStrategyScheme().Wait();
+                    status = t0.StrategySchemeInfos.Single(i => i.SchemeNo == no).SchemeStatus;
+                });
+                return status;
+            }
+
+            Assert.Equal('3', Status(() => secu.Api.StrategySchemePause(new StrategySchemePauseRequest(secu) { SchemeNo = no, StrategyNo = 601 })));
+            Assert.Equal('1', Status(() => secu.Api.StrategySchemeBuild(new StrategySchemeBuildRequest(secu) { SchemeNo = no, StrategyNo = 601 })));
+            Assert.Equal('3', Status(() => secu.Api.StrategySchemePause(new StrategySchemePauseRequest(secu) { SchemeNo = no, StrategyNo = 601 })));
+            Assert.Equal('8', Status(() => secu.Api.StrategySchemeDelete(new StrategySchemeDeleteRequest(secu) { SchemeNo = no, StrategyNo = 601 })));
+        }
+
+        // 063's scheme dialog modifies a paused scheme (its name, end date, total quota and stocks' amounts), and
+        // its holdings check lists each scheme detail whose stock the account holds less of than it reports: the
+        // scheme's own buy of 300 covers it until its amount is raised to 500.
+        [Fact]
+        public void AModifiedSchemeIsListedSoAndTheHoldingsCheckFindsWhatItLacks()
+        {
+            Infrastructure.TradeDataTests.Fund("71362", 300 * 10.5);
+            SecuUser secu = null;
+            WithUser(new Box(), t0 =>
+            {
+                var no = Scheme(secu, 601, ("600000", 300)).Response.SchemeNo;
+                IEnumerable<(string, string)> Lacking() => Infrastructure.TradeDataTests.Ok(secu.Api.StrategyStockCheck(new StrategyStockCheckRequest(secu))).Result.Select(c => (c.SchemeNo, c.SchemeCode));
+                Assert.Empty(Lacking());
+
+                Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemePause(new StrategySchemePauseRequest(secu) { SchemeNo = no, StrategyNo = 601 }));
+                Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemeUpdate(new StrategySchemeUpdateRequest(secu)
+                {
+                    SchemeNo = no, StrategyNo = 601, SchemeName = "T0b", ValidDate = 20261216, TotalQuota = 100000,
+                    SchemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo> { new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 500 } }
+                }));
+                t0.QueryStrategyScheme().Wait();
+                Assert.Equal(500, t0.StrategySchemeInfos.Single(i => i.SchemeNo == no).StrategySchemeDetailInfos.Single().ReportAmount);
+                Assert.Equal(new[] { (no, "600000") }, Lacking());
+            }, () => secu = new SecuUser { FundAccount = "71362", ClientId = "71362", QueryRequestNum = 50, Api = new UFTApi() });
+        }
+
         // A buy-first scheme of the logged-in account, as the scheme dialog sends it: the counter's
         // strategy buys each stock's reported amount at once at its last price.
         private static Reply<StrategySchemeEntrustResponse> Scheme(int strategyNo, params (string Code, int Amount)[] stocks) => Scheme(Login.LoginTests.LogIn(), strategyNo, stocks);
