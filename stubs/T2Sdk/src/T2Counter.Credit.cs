@@ -102,6 +102,9 @@ namespace T2Sdk
                 return new[] { new T2Row { { "6768", enable }, { "38410", owed }, { "enable_amount", enable }, { "CN13", owed } } };
             };
             functions[362827] = functions[335512];
+            // PTradeApi.QueryCrdtAssureEnable (the collateral transfer's move in, the window message's; its fields under the lookup's
+            // names): what the cash account named holds of a listed code and may move into the credit account, its enable amount.
+            functions[362920] = r => new[] { new T2Row { { F(6768), Sellable(Account(r.Str(F(1032))), Listed(r.Str(F(1712)), r.Str(F(1002))).Code) } } };
         }
     }
 }
