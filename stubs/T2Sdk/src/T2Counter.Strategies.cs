@@ -10,11 +10,13 @@ using System.Linq;
 
 namespace T2Sdk
 {
-    /// <summary>A strategy the counter offers: its number, algo type, name, provider and strategy class.</summary>
+    /// <summary>A strategy the counter offers: its number, algo type, name, provider and strategy class, and its
+    /// parameters (each its name, display name, control and default value).</summary>
     public sealed class T2Strategy
     {
         public int No, ProviderId, Class;
         public string AlgoType, Name, ProviderName;
+        public readonly List<string[]> Parameters = new List<string[]>();
     }
 
     /// <summary>A strategy of the strategy mall: its id, name, status, pay flag and mark strategy type ('1' a follow one, '0' an ordinary one).</summary>
@@ -36,10 +38,17 @@ namespace T2Sdk
         private readonly List<T2MallStrategy> mallStrategies = new List<T2MallStrategy>();
 
         /// <summary>A line of [strategies]: "number = algo type, name, provider id, provider name, strategy class",
-        /// or a mall strategy's "mall.id = name, status, pay flag, mark strategy type".</summary>
+        /// a mall strategy's "mall.id = name, status, pay flag, mark strategy type", or a parameter of a strategy
+        /// above it, "param.number.name = display name, control, default value".</summary>
         private void Offer(string key, string value)
         {
             var parts = value.Split(',').Select(p => p.Trim()).ToArray();
+            if (key.StartsWith("param."))
+            {
+                var name = key.Split(new[] { '.' }, 3);
+                strategies.First(s => s.No.ToString() == name[1]).Parameters.Add(new[] { name[2] }.Concat(parts).ToArray());
+                return;
+            }
             if (key.StartsWith("mall."))
             {
                 mallStrategies.Add(new T2MallStrategy { Id = key.Substring(5), Name = parts[0], Status = parts[1], PayFlag = parts[2], Mark = parts[3].FirstOrDefault() });
@@ -64,6 +73,20 @@ namespace T2Sdk
                     { "strategy_provider_id", s.ProviderId }, { "strategy_provider_name", s.ProviderName }, { "strategy_id", s.No }, { "strategy_name", s.Name }, { "algo_tca_strategy_class", s.Class }
                 }).ToList();
                 return new[] { new T2Row { { "algo_scene_code", r.Str("algo_scene_code") }, { "strategy_list", T2StandInServer.Pack(list) } } };
+            };
+            // QueryStrategyParameters (018's algo T0 bar order panel and algo scheme dialogs, on a strategy's
+            // pick): the parameters of a strategy offered, in their order, each shown and edited, none offering
+            // a choice or linking another; a strategy not offered is refused.
+            functions[5180333] = r =>
+            {
+                Account(r.Str("fund_account"));
+                var strategy = strategies.FirstOrDefault(s => s.No == r.Int("strategy_id")) ?? throw new T2Refusal(ErrorNoCode, $"The counter offers no strategy {r.Str("strategy_id")}.");
+                var list = strategy.Parameters.Select((p, i) => new T2Row
+                {
+                    { "param_name", p[0] }, { "display_name", p[1] }, { "control_define", p[2] }, { "default_value", p[3] }, { "mandatory_flag", '1' }, { "visible_flag", '1' },
+                    { "editor_flag", '1' }, { "display_order", (double)i }
+                }).ToList();
+                return new[] { new T2Row { { "strategy_param_list", T2StandInServer.Pack(list) } } };
             };
             // QueryStrategyMallMenu (025's mall trade screen and purchases list, the mall screens; the
             // fund account stands under accno): the mall strategies of the mark strategy type asked, the
