@@ -425,7 +425,8 @@ namespace Bribebex.TradeApi
                     packer.AddField("OperateType", UfxField.Integer, 16000000, 1);
 
                     packer.AddValue(Signature.FunctionSignature);
-                    packer.AddValue(request.SchemeId);
+                    // The modify dialogs name the scheme by its code.
+                    packer.AddValue(request.SchemeId ?? request.SchemeCode.ToString());
                     packer.AddValue(request.AlgoOrdid);
                     packer.AddValue(request.OperateType);
                 }

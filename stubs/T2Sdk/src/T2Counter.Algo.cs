@@ -1,10 +1,11 @@
 // Stand-in for the trading counter (see T2Counter.cs): the algo schemes of PTradeApi's algo functions
 // (018's algo tools, their scheme lists and group services). The scheme order numbers and keeps a
-// scheme with a detail per stock; the scheme list, the detail list, the entrust list (a detail's algo
-// order) and the history lists (the schemes made within the dates asked) answer the kept schemes; it
-// fills no detail, so it keeps no algo deal; the force cancel, the stop, the pause and recover, and
-// the detail and entrust cancels change a kept scheme's or detail's status. One of a scheme or detail
-// it does not keep, or one its status forbids, is refused. The statuses are the codes the scheme lists
+// scheme with its parameters and a detail per stock; the scheme list (with the strategy's provider and
+// the parameters), the detail list, the entrust list (a detail's algo order) and the history lists (the
+// schemes made within the dates asked) answer the kept schemes; it fills no detail, so it keeps no algo
+// deal; the force cancel, the stop, the pause and recover, and the detail and entrust cancels change a
+// kept scheme's or detail's status; the modify dialogs' send answers a running one. One of a scheme
+// or detail it does not keep, or one its status forbids, is refused. The statuses are the codes the scheme lists
 // read: a scheme runs ('1'), is force-cancelled ('4') or stopped ('5'), both of them ended, and is
 // paused by its pause flag ('1', else '0'); a detail runs ('1') or is cancelled ('6'), its algo order
 // then reported ('2') or cancelled ('5'), the codes the entrust lists read. Fields are read and
@@ -14,11 +15,11 @@ using System.Linq;
 
 namespace T2Sdk
 {
-    /// <summary>An algo scheme: its account, strategy, status, pause flag and a detail per stock.</summary>
+    /// <summary>An algo scheme: its account, strategy and its parameters, status, pause flag and a detail per stock.</summary>
     public sealed class T2AlgoScheme
     {
         public long No;
-        public string FundAccount;
+        public string FundAccount, Params;
         public char AssetProp, Status = '1', StopFlag = '0';
         public int StrategyId, Date, Time;
         public readonly List<T2AlgoDetail> Details = new List<T2AlgoDetail>();
@@ -49,7 +50,7 @@ namespace T2Sdk
                 var account = Account(r.Str("1032"));
                 var stocks = r.Rows("50988").ToList();
                 if (stocks.Count == 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme names no stock.");
-                var scheme = new T2AlgoScheme { No = NextNo(), FundAccount = account.FundAccount, AssetProp = r.Char("2732"), StrategyId = (int)r.Int("2558"), Date = Today, Time = Now };
+                var scheme = new T2AlgoScheme { No = NextNo(), FundAccount = account.FundAccount, AssetProp = r.Char("2732"), StrategyId = (int)r.Int("2558"), Params = r.Str("48504"), Date = Today, Time = Now };
                 scheme.Details.AddRange(stocks.Select(s => new T2AlgoDetail
                 {
                     No = NextNo(), Code = s.Str("report_code"), MarketNo = s.Str("market_no"), Direction = s.Str("entrust_direction"), Amount = s.Number("entrust_amount"), Price = s.Number("entrust_price")
@@ -71,7 +72,8 @@ namespace T2Sdk
                 {
                     { "生效批号", s.No }, { "源申请批号", s.No }, { "策略代码", s.StrategyId }, { "策略名称", StrategyName(s) },
                     { "委托日期", s.Date }, { "委托时间", s.Time }, { "方案状态", s.Status }, { "异常方案标志", '0' }, { "方案暂停标志", s.StopFlag },
-                    { "方案总金额", s.Details.Sum(d => d.Amount * d.Price) }, { "已执行方案总金额", 0.0 }, { "定位串", "" }
+                    { "方案总金额", s.Details.Sum(d => d.Amount * d.Price) }, { "已执行方案总金额", 0.0 }, { "策略提供方", Strategy(s)?.ProviderId ?? 0 }, { "方案参数", s.Params },
+                    { "定位串", "" }
                 }).ToList();
             };
             // QuerySchemeInsInfos (the scheme lists' details, the algo bar's holdings and schedule):
@@ -129,6 +131,13 @@ namespace T2Sdk
                 if (wrong != null) throw new T2Refusal(ErrorNoOrder, $"The algo scheme {wrong.No} is {(from == '0' ? "already paused" : "not paused")}.");
                 schemes.ForEach(s => s.StopFlag = status == '2' ? '1' : '0');
                 return schemes.Select(s => new T2Row { { "CrossMarketStran", s.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "TimeLimitIns", status - '0' }, { "VarifyCode", Now }, { "RetCode", 0 }, { "RetMsg", "" } }).ToList();
+            };
+            // SchemeUpdate (the algo scheme modify dialogs' send, of no stocks or parameters): a running scheme
+            // named under SchemeId, answered under the names its reader takes.
+            functions[5180997] = r =>
+            {
+                var scheme = AlgoScheme(null, r.Str("SchemeId"), "1");
+                return new[] { new T2Row { { "CrossMarketStran", scheme.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "RetCode", 0 }, { "RetMsg", "" } } };
             };
             // SchemeDetailCancel and SchemeDetailCancelH5 (018's scheme detail screens): the running
             // details listed of a kept scheme are cancelled.
@@ -192,7 +201,9 @@ namespace T2Sdk
         private IEnumerable<T2AlgoScheme> HisSchemes(T2Request r) => AlgoSchemes(Account(r.Str("fund_account")))
             .Where(s => Match(r.Str("scheme_code"), s.No.ToString()) && Between(s.Date, r.Int("begin_date"), r.Int("end_date")));
 
-        private string StrategyName(T2AlgoScheme scheme) => strategies.FirstOrDefault(t => t.No == scheme.StrategyId)?.Name ?? "";
+        private T2Strategy Strategy(T2AlgoScheme scheme) => strategies.FirstOrDefault(t => t.No == scheme.StrategyId);
+
+        private string StrategyName(T2AlgoScheme scheme) => Strategy(scheme)?.Name ?? "";
 
         /// <summary>A kept scheme (of the account, when one is named) in one of the statuses given; refused otherwise.</summary>
         private T2AlgoScheme AlgoScheme(T2Account account, string no, string statuses)

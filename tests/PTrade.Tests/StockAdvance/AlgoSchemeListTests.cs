@@ -101,12 +101,40 @@ namespace PTrade.Tests.StockAdvance
             });
         }
 
-        /// <summary>A scheme of two stocks ordered through the algo tool's service; its code.</summary>
+        // The scheme list's modify (AlgoQuerySchemeViewModel's, which opens AlgoEntrustViewModel, a WPF dialog) finds
+        // the listed scheme's strategy under its provider and the parameters it was ordered with, and the dialog's
+        // send of the change names that scheme.
+        [Fact]
+        public void AListedSchemeIsEditedUnderItsProviderWithItsParameters()
+        {
+            var secu = LoginTests.LogInOnPTrade();
+            AlgoToolSettingsTests.Run(secu, () =>
+            {
+                var service = AlgoBarService.GetAlgoBarServiceInstance(202);
+                long code = Order(service, secu);
+                TradeDataTests.Answer(service.RefreshSchemeInfos());
+                var scheme = service.SchemeInfos.Single(s => s.SchemeCode == code);
+                Assert.Equal((7, "<MaxRatio>20</MaxRatio>"), (scheme.StrategyProviderId, scheme.AlgostrategyParams.Trim()));
+
+                // As AlgoEntrustViewModel's SchemeUpdate sends it.
+                var update = TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeUpdate(new SchemeUpdateRequest(secu)
+                {
+                    ExchangeType = service.ExchangeType, SchemeCode = scheme.SchemeCode, OriginNo = scheme.OriginNo, StrategyId = scheme.StrategyId,
+                    StrategyParams = new Dictionary<string, string> { ["MaxRatio"] = "30" }, SchemeStocks = new List<AlgoSchemeStock>(),
+                    OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu)
+                }));
+                Assert.False(update.HasError, update.ErrorInfo);
+                Assert.Equal(code, Assert.Single(update.Response.OperationErrorInfoOBJ).SchemeId);
+                return 0;
+            });
+        }
+
+        /// <summary>A scheme of two stocks ordered through the algo tool's service, with a parameter; its code.</summary>
         internal static long Order(AlgoBarService service, SecuUser secu)
         {
             var order = new SchemeOrderRequest(secu)
             {
-                ExchangeType = service.ExchangeType, StrategyId = 701, StrategyParams = new Dictionary<string, string>(),
+                ExchangeType = service.ExchangeType, StrategyId = 701, StrategyParams = new Dictionary<string, string> { ["MaxRatio"] = "20" },
                 SchemeStocks = new List<AlgoSchemeStock>
                 {
                     new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", InsAmount = 300 },
