@@ -148,8 +148,9 @@ namespace T2Sdk
                 };
             });
             // PTradeApi.QueryDayTradeStrategyHisFloatIncome and QueryDayTradeStrategyFloatIncome
-            // (T0TradeService's history screen): each scheme, and each of its details, with what
-            // its strategy traded, on the scheme's date when that lies between the dates asked.
+            // (T0TradeService's history screen, 018's income statistics of a detail): each scheme, and
+            // each of its details (the one asked), with what its strategy traded, on the scheme's date
+            // when that lies between the dates asked.
             functions[362540] = r => Page(Account(r.Str("FundAccount")).Schemes.Where(s => Match(r.Str("SchemeNo"), s.No) && Between(s.Date, r.Int("BeginDate"), r.Int("EndDate"))),
                 r, "PositionStr", "QueryRequestNum", (s, position) =>
                 {
@@ -161,7 +162,7 @@ namespace T2Sdk
                         { "DealAmount", (double)(traded.Bought + traded.Sold) }, { "PositionStr", position }
                     };
                 });
-            functions[362525] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")).Where(p => Match(r.Str("scheme_code"), p.Value.Code) && Between(p.Value.Date, r.Int("begin_date"), r.Int("end_date"))),
+            functions[362525] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")).Where(p => Match(r.Str("scheme_code"), p.Value.Code) && Match(r.Str("scheme_detail_no"), p.Value.No.ToString()) && Between(p.Value.Date, r.Int("begin_date"), r.Int("end_date"))),
                 r, "position_str", "query_request_num", (p, position) =>
                 {
                     var traded = Traded(p.Key, p.Value.Code);

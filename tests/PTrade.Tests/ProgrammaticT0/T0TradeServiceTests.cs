@@ -146,6 +146,22 @@ namespace PTrade.Tests.ProgrammaticT0
             }, () => secu = new SecuUser { FundAccount = "71362", ClientId = "71362", QueryRequestNum = 50, Api = new UFTApi() });
         }
 
+        // 018's income statistics of a scheme detail (DayTradeStrategySchemeIncomeViewModel) ask the counter for
+        // that detail alone between two dates: its stock and what its strategy bought of it.
+        [Fact]
+        public void TheIncomeStatisticsOfADetailListThatDetailAlone()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var detail = Scheme(601, ("600000", 100), ("510050", 200)).Response.SchemeDetailInfos.Single(d => d.SchemeCode == "510050");
+            var rows = Infrastructure.TradeDataTests.Call(() => secu.Api.QueryDayTradeStrategyFloatIncome(new DayTradeStrategyFloatIncomeQryRequest(secu)
+            {
+                StrategyNo = 601, SchemeDetailNo = detail.SchemeDetailNo, BeginDate = Infrastructure.TradeDataTests.Today, EndDate = Infrastructure.TradeDataTests.Today
+            })).Result;
+
+            var row = Assert.Single(rows);
+            Assert.Equal(("510050", 200, 560d), (row.SchemeCode, row.BuyAmount, row.BuyBalance));
+        }
+
         // A buy-first scheme of the logged-in account, as the scheme dialog sends it: the counter's
         // strategy buys each stock's reported amount at once at its last price.
         private static Reply<StrategySchemeEntrustResponse> Scheme(int strategyNo, params (string Code, int Amount)[] stocks) => Scheme(Login.LoginTests.LogIn(), strategyNo, stocks);
