@@ -105,7 +105,7 @@ namespace T2Sdk
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                var scheme = new T2Scheme { No = NextNo().ToString(), Name = r.Str("scheme_name"), StrategyNo = (int)r.Int("strategy_no"), Date = Today };
+                var scheme = new T2Scheme { No = NextNo().ToString(), Name = r.Str("scheme_name"), StrategyNo = (int)r.Int("strategy_no"), Date = Today, ValidDate = (int)r.Int("valid_date"), TotalQuota = r.Number("total_quota") };
                 foreach (var stock in r.Rows("scheme_stock_list"))
                 {
                     scheme.Details.Add(new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Amount = stock.Int("report_amount"), Bs = stock.Char("entrust_bs"), Status = '1', Date = Today });
@@ -126,14 +126,17 @@ namespace T2Sdk
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
             };
             // PTradeApi.QueryStrategySchemeInfo and QueryStrategySchemeDetail (T0TradeService): the
-            // account's schemes of a strategy, with what each traded, and their details.
+            // account's schemes of a strategy, with their plan, what each traded (its net buy, and the shares reported
+            // and dealt of its details) and their details, each with the shares it dealt.
             functions[362502] = r => Page(Account(r.Str("fund_account")).Schemes.Where(s => r.Int("strategy_no") == 0 || s.StrategyNo == r.Int("strategy_no")), r, "position_str", "request_num", (s, position) =>
             {
                 var traded = Traded(s, null);
                 return new T2Row
                 {
                     { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", s.Status }, { "strategy_no", s.StrategyNo }, { "buy_balance", traded.BuyBalance },
-                    { "sell_balance", traded.SellBalance }, { "today_income", traded.Income }, { "position_str", position }
+                    { "sell_balance", traded.SellBalance }, { "today_income", traded.Income }, { "valid_date", s.ValidDate }, { "total_quota", s.TotalQuota },
+                    { "net_buy_shock", traded.BuyBalance - traded.SellBalance }, { "report_amount", (double)s.Details.Sum(d => d.Amount) }, { "deal_amount", (double)(traded.Bought + traded.Sold) },
+                    { "position_str", position }
                 };
             });
             functions[362503] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")), r, "position_str", "request_num", (p, position) =>
@@ -144,7 +147,7 @@ namespace T2Sdk
                     { "init_date", p.Value.Date }, { "scheme_no", p.Key.No }, { "strategy_no", p.Key.StrategyNo }, { "exchange_type", p.Value.ExchangeType }, { "scheme_code", p.Value.Code },
                     { "scheme_detail_no", p.Value.No.ToString() }, { "scheme_detail_status", p.Value.Status }, { "report_amount", p.Value.Amount }, { "buy_amount", traded.Bought },
                     { "buy_balance", traded.BuyBalance }, { "sell_amount", traded.Sold }, { "sell_balance", traded.SellBalance }, { "income_balance", traded.Income }, { "today_fare", 0d },
-                    { "entrust_bs", p.Value.Bs }, { "position_str", position }
+                    { "entrust_bs", p.Value.Bs }, { "business_amount", (double)(traded.Bought + traded.Sold) }, { "position_str", position }
                 };
             });
             // PTradeApi.QueryDayTradeStrategyHisFloatIncome and QueryDayTradeStrategyFloatIncome

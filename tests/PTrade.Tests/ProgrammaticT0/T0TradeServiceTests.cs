@@ -162,6 +162,29 @@ namespace PTrade.Tests.ProgrammaticT0
             Assert.Equal(("510050", 200, 560d), (row.SchemeCode, row.BuyAmount, row.BuyBalance));
         }
 
+        // 063's scheme tab lists a scheme with the end date and total quota it was sent with and its net buy, and
+        // 018's smart algo lists its progress and each detail's: the shares reported and dealt.
+        [Fact]
+        public void ASchemeIsListedWithItsPlanNetBuyAndProgress()
+        {
+            Infrastructure.TradeDataTests.Fund("71364", 1000 * 10.5);
+            SecuUser secu = null;
+            WithUser(new Box(), t0 =>
+            {
+                var no = Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
+                {
+                    StrategyNo = 601, SchemeName = "T0", ValidDate = 20261216, TotalQuota = 100000,
+                    SchemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo> { new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 1000, EntrustBS = '1' } }
+                })).Response.SchemeNo;
+                t0.QueryStrategyScheme().Wait();
+                var scheme = t0.StrategySchemeInfos.Single(i => i.SchemeNo == no);
+                Assert.Equal((20261216, 100000d, 10500d, 1000d), (scheme.ValidDate, scheme.TotalQuota, scheme.NetBuyBalance, scheme.StrategySchemeDetailInfos.Single().BusinessAmount));
+                // As SmartAlgoService's scheme query asks it.
+                var listed = Infrastructure.TradeDataTests.Ok(secu.Api.QueryStrategySchemeInfo(new StrategySchemeInfoQryRequest(secu) { StrategyNo = 601 })).Result.Single();
+                Assert.Equal((1000d, 1000d), (listed.ReportAmount, listed.DealAmount));
+            }, () => secu = new SecuUser { FundAccount = "71364", ClientId = "71364", QueryRequestNum = 50, Api = new UFTApi() });
+        }
+
         // A buy-first scheme of the logged-in account, as the scheme dialog sends it: the counter's
         // strategy buys each stock's reported amount at once at its last price.
         private static Reply<StrategySchemeEntrustResponse> Scheme(int strategyNo, params (string Code, int Amount)[] stocks) => Scheme(Login.LoginTests.LogIn(), strategyNo, stocks);
