@@ -107,11 +107,8 @@ namespace PTrade.Tests.StockAdvance
         [Fact]
         public void AListedSchemeIsEditedUnderItsProviderWithItsParameters()
         {
-            var secu = LoginTests.LogInOnPTrade();
-            AlgoToolSettingsTests.Run(secu, () =>
+            AlgoSchemeRecordsTests.Run((service, secu, code) =>
             {
-                var service = AlgoBarService.GetAlgoBarServiceInstance(202);
-                long code = Order(service, secu);
                 TradeDataTests.Answer(service.RefreshSchemeInfos());
                 var scheme = service.SchemeInfos.Single(s => s.SchemeCode == code);
                 Assert.Equal((7, "<MaxRatio>20</MaxRatio>"), (scheme.StrategyProviderId, scheme.AlgostrategyParams.Trim()));
@@ -125,7 +122,6 @@ namespace PTrade.Tests.StockAdvance
                 }));
                 Assert.False(update.HasError, update.ErrorInfo);
                 Assert.Equal(code, Assert.Single(update.Response.OperationErrorInfoOBJ).SchemeId);
-                return 0;
             });
         }
 

@@ -72,7 +72,7 @@ namespace PTrade.Tests.StockAdvance
 
         /// <summary>Runs a job on the algo tool's service of the logged-in PTrade user, with a scheme
         /// ordered through it (its code).</summary>
-        private static void Run(Action<AlgoBarService, SecuUser, long> job)
+        internal static void Run(Action<AlgoBarService, SecuUser, long> job)
         {
             var secu = LoginTests.LogInOnPTrade();
             AlgoToolSettingsTests.Run(secu, () =>
