@@ -105,7 +105,7 @@ namespace T2Sdk
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                var scheme = new T2Scheme { No = NextNo().ToString(), Name = r.Str("scheme_name"), StrategyNo = (int)r.Int("strategy_no"), Date = Today };
+                var scheme = new T2Scheme { No = NextNo().ToString(), Name = r.Str("scheme_name"), StrategyNo = (int)r.Int("strategy_no"), Date = Today, ValidDate = (int)r.Int("valid_date"), TotalQuota = r.Number("total_quota") };
                 foreach (var stock in r.Rows("scheme_stock_list"))
                 {
                     scheme.Details.Add(new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Amount = stock.Int("report_amount"), Bs = stock.Char("entrust_bs"), Status = '1', Date = Today });
@@ -120,20 +120,23 @@ namespace T2Sdk
                 foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 account.Schemes.Add(scheme);
                 // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.
-                Push(SchemeStatusTopic, account, new T2Row { { "fund_account", account.FundAccount }, { "scheme_no", scheme.No }, { "strategy_no", scheme.StrategyNo }, { "scheme_status", '1' } });
+                PushStatus(account, scheme);
                 foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
             };
             // PTradeApi.QueryStrategySchemeInfo and QueryStrategySchemeDetail (T0TradeService): the
-            // account's schemes of a strategy, with what each traded, and their details.
+            // account's schemes of a strategy, with their plan, what each traded (its net buy, and the shares reported
+            // and dealt of its details) and their details, each with the shares it dealt.
             functions[362502] = r => Page(Account(r.Str("fund_account")).Schemes.Where(s => r.Int("strategy_no") == 0 || s.StrategyNo == r.Int("strategy_no")), r, "position_str", "request_num", (s, position) =>
             {
                 var traded = Traded(s, null);
                 return new T2Row
                 {
-                    { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", '1' }, { "strategy_no", s.StrategyNo }, { "buy_balance", traded.BuyBalance },
-                    { "sell_balance", traded.SellBalance }, { "today_income", traded.Income }, { "position_str", position }
+                    { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", s.Status }, { "strategy_no", s.StrategyNo }, { "buy_balance", traded.BuyBalance },
+                    { "sell_balance", traded.SellBalance }, { "today_income", traded.Income }, { "valid_date", s.ValidDate }, { "total_quota", s.TotalQuota },
+                    { "net_buy_shock", traded.BuyBalance - traded.SellBalance }, { "report_amount", (double)s.Details.Sum(d => d.Amount) }, { "deal_amount", (double)(traded.Bought + traded.Sold) },
+                    { "position_str", position }
                 };
             });
             functions[362503] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")), r, "position_str", "request_num", (p, position) =>
@@ -144,24 +147,25 @@ namespace T2Sdk
                     { "init_date", p.Value.Date }, { "scheme_no", p.Key.No }, { "strategy_no", p.Key.StrategyNo }, { "exchange_type", p.Value.ExchangeType }, { "scheme_code", p.Value.Code },
                     { "scheme_detail_no", p.Value.No.ToString() }, { "scheme_detail_status", p.Value.Status }, { "report_amount", p.Value.Amount }, { "buy_amount", traded.Bought },
                     { "buy_balance", traded.BuyBalance }, { "sell_amount", traded.Sold }, { "sell_balance", traded.SellBalance }, { "income_balance", traded.Income }, { "today_fare", 0d },
-                    { "entrust_bs", p.Value.Bs }, { "position_str", position }
+                    { "entrust_bs", p.Value.Bs }, { "business_amount", (double)(traded.Bought + traded.Sold) }, { "position_str", position }
                 };
             });
             // PTradeApi.QueryDayTradeStrategyHisFloatIncome and QueryDayTradeStrategyFloatIncome
-            // (T0TradeService's history screen): each scheme, and each of its details, with what
-            // its strategy traded, on the scheme's date when that lies between the dates asked.
+            // (T0TradeService's history screen, 018's income statistics of a detail): each scheme, and
+            // each of its details (the one asked), with what its strategy traded, on the scheme's date
+            // when that lies between the dates asked.
             functions[362540] = r => Page(Account(r.Str("FundAccount")).Schemes.Where(s => Match(r.Str("SchemeNo"), s.No) && Between(s.Date, r.Int("BeginDate"), r.Int("EndDate"))),
                 r, "PositionStr", "QueryRequestNum", (s, position) =>
                 {
                     var traded = Traded(s, null);
                     return new T2Row
                     {
-                        { "FundAccount", r.Str("FundAccount") }, { "InitDate", s.Date }, { "SchemeNo", s.No }, { "SchemeName", s.Name }, { "SchemeStatus", '1' }, { "BuyBalance", traded.BuyBalance },
+                        { "FundAccount", r.Str("FundAccount") }, { "InitDate", s.Date }, { "SchemeNo", s.No }, { "SchemeName", s.Name }, { "SchemeStatus", s.Status }, { "BuyBalance", traded.BuyBalance },
                         { "SellBalance", traded.SellBalance }, { "TodayIncome", traded.Income }, { "TodayFare", 0d }, { "ReportAmount", (double)s.Details.Sum(d => d.Amount) },
                         { "DealAmount", (double)(traded.Bought + traded.Sold) }, { "PositionStr", position }
                     };
                 });
-            functions[362525] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")).Where(p => Match(r.Str("scheme_code"), p.Value.Code) && Between(p.Value.Date, r.Int("begin_date"), r.Int("end_date"))),
+            functions[362525] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")).Where(p => Match(r.Str("scheme_code"), p.Value.Code) && Match(r.Str("scheme_detail_no"), p.Value.No.ToString()) && Between(p.Value.Date, r.Int("begin_date"), r.Int("end_date"))),
                 r, "position_str", "query_request_num", (p, position) =>
                 {
                     var traded = Traded(p.Key, p.Value.Code);
