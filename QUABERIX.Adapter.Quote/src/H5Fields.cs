@@ -26,7 +26,7 @@ namespace QUABERIX.Adapter.Quote
             PreSettlementPrice = 28, IOPV = 29, TotalAmount = 387, TotalBalance = 8504, SharesPerHand = 72, TickSize = 20112,
             TimeStamp = 10178, MarketDate = 230, TradeMinutes = 20059, Position = 95, Underlying = 20101, CallPut = 20107,
             ExpireDate = 20110, LevelPrice = 20067, LevelAmount = 39, ExercisePrice = 20103, ExerciseDate = 20102, CurrentAmount = 30,
-            TradeStatus = 10135;
+            TradeStatus = 10135, ChangePctMin5 = 47, TurnoverRatio = 34;
         internal const int RightMode = 20044, Period = 20061, Direction = 23005, BeginDate = 20048, EndDate = 20049, KLineDate = 20041;
 
         /// <summary>周期：0 日线、1 周线</summary>

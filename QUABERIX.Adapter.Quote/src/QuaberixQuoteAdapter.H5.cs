@@ -255,7 +255,8 @@ namespace QUABERIX.Adapter.Quote
                         DownPrice = Price(k, H5Fields.DownPrice),
                         SettlePrice = Price(k, H5Fields.SettlementPrice),
                         Amount = (long)(k.GetItem(H5Fields.TotalAmount).GetDouble(0) / 100),
-                        Balance = k.GetItem(H5Fields.TotalBalance).GetDouble(0)
+                        Balance = k.GetItem(H5Fields.TotalBalance).GetDouble(0),
+                        TurnoverRatio = Price(k, H5Fields.TurnoverRatio)
                     };
                 }).ToList();
             }
@@ -285,7 +286,7 @@ namespace QUABERIX.Adapter.Quote
                 var time = (int)t.GetItem(H5Fields.TimeStamp).GetInt32(0);
                 return new TickInfo
                 {
-                    DateTime = ToDate((int)t.GetItem(H5Fields.MarketDate).GetInt32(0)).AddMilliseconds(time / 10000000 * 3600000 + time / 100000 % 100 * 60000 + time % 100000),
+                    DateTime = ToDateTime((int)t.GetItem(H5Fields.MarketDate).GetInt32(0), time),
                     Time = time,
                     Price = Price(t, H5Fields.LastPrice),
                     Amount = (long)(t.GetItem(H5Fields.CurrentAmount).GetDouble(0) / 100)
@@ -320,6 +321,12 @@ namespace QUABERIX.Adapter.Quote
             return DateTime.TryParseExact(date.ToString(), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out day) ? day : DateTime.MinValue;
         }
 
+        /// <summary>yyyyMMdd 的日期加上 HHmmssfff 的时刻</summary>
+        private static DateTime ToDateTime(int date, int time)
+        {
+            return ToDate(date).AddMilliseconds(time / 10000000 * 3600000 + time / 100000 % 100 * 60000 + time % 100000);
+        }
+
         /// <summary>H5 快照记录到行情快照：价格照收到的值，成交量与盘口数量按两位小数缩放（与 050 读法相同）。</summary>
         private static QuoteSnapshot ToSnapshot(IRecord record)
         {
@@ -338,6 +345,7 @@ namespace QUABERIX.Adapter.Quote
                 AvgPrice = Price(record, H5Fields.AvgPrice),
                 Change = Price(record, H5Fields.Change),
                 ChangePct = Price(record, H5Fields.ChangePct) / 100,
+                ChangePctMin5 = Price(record, H5Fields.ChangePctMin5) / 100,
                 SettlementPrice = Price(record, H5Fields.SettlementPrice),
                 PreSettlementPrice = Price(record, H5Fields.PreSettlementPrice),
                 IOPV = Price(record, H5Fields.IOPV),
@@ -359,7 +367,7 @@ namespace QUABERIX.Adapter.Quote
             TradeStatus status;
             Enum.TryParse(record.GetItem(H5Fields.TradeStatus).GetString(0), true, out status);
             snapshot.TradeStatus = status;
-            snapshot.DataTime = ToDate(snapshot.MarketDate);
+            snapshot.DataTime = ToDateTime(snapshot.MarketDate, (int)snapshot.TimeStamp);
             snapshot.BidInfos = Levels(record, H5Fields.Bids);
             snapshot.OfferInfos = Levels(record, H5Fields.Offers);
             return snapshot;

@@ -23,6 +23,14 @@ namespace QUABERIX.Adapter.Quote
         private readonly ConcurrentDictionary<object, Func<QuoteSnapshot, Task>> _callbacks
             = new ConcurrentDictionary<object, Func<QuoteSnapshot, Task>>();
         private readonly QuoteDataCache _cache = new QuoteDataCache();
+        private static readonly string[] ShanghaiMain = { "XSHG", "600", "601", "603", "605" }, ShenzhenMain = { "XSHE", "000", "001", "003" },
+            SmallMedium = { "XSHE", "002" }, ChiNext = { "XSHE", "300", "301" }, Star = { "XSHG", "688", "689" };
+        /// <summary>调用方所问的板块（不分大小写）：沪深主板、中小板、创业板、科创板，各为交易所与其代码段</summary>
+        private static readonly Dictionary<string, string[]> Boards = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "SH", ShanghaiMain }, { "XSHG.ESA.M", ShanghaiMain }, { "SZ", ShenzhenMain }, { "XSHE.ESA.M", ShenzhenMain },
+            { "ZX", SmallMedium }, { "XSHE.ESA.SMSE", SmallMedium }, { "CY", ChiNext }, { "XSHE.ESA.GEM", ChiNext }, { "KC", Star }, { "XSHG.KSH", Star }
+        };
         private AdapterConfig _config;
         private Adapter _adapter;
 
@@ -436,9 +444,15 @@ namespace QUABERIX.Adapter.Quote
             return result;
         }
 
+        /// <summary>一个市场的代码表；板块名（Boards）取其交易所代码表里板块代码段的代码。</summary>
         public IList<QuoteSnapshot> GetProductList(QuoteCode market)
         {
             var snap = market == null ? null : _cache.GetMarket(market.MarketCode);
+            string[] board;
+            if (snap == null && market != null && market.MarketCode != null && Boards.TryGetValue(market.MarketCode, out board))
+            {
+                return GetProductList(new QuoteCode(null, board[0])).Where(p => p.ProdCode != null && board.Skip(1).Any(p.ProdCode.StartsWith)).ToList();
+            }
             return snap == null ? new List<QuoteSnapshot>() : snap.ProductGrp.ToList();
         }
 

@@ -76,7 +76,7 @@ public partial class ChaseLimitUpTwoViewModel : ToolPlugin
     /// <summary>
     /// 支持市场代码
     /// </summary>
-    public string SupportedMarket => "sz/sh";
+    public string SupportedMarket => "sz;sh";
     
     /// <summary>
     /// 股票行情信息

@@ -17,7 +17,8 @@ namespace h5sdkCSharp
         internal const int TagCode = 48, TagMarket = 167, TagName = 55, TagPrice = 31, TagPreClose = 140, TagDate = 230,
             TagVolume = 387, TagBalance = 8504, TagSubscribeType = 13, TagMic = 20018, TagBars = 20050, TagBarDate = 20041,
             TagOpen = 10018, TagHigh = 332, TagLow = 333, TagClose = 10204, TagPeriod = 20061, TagBegin = 20048, TagEnd = 20049,
-            TagMics = 20052, TagMarketList = 30065, TagMarketTypes = 20022, TagMarketName = 20023, TagPriceScale = 20024, TagPrecision = 71;
+            TagMics = 20052, TagMarketList = 30065, TagMarketTypes = 20022, TagMarketName = 20023, TagPriceScale = 20024, TagPrecision = 71,
+            TagTime = 10178, TagChangeMin5 = 47, TagTurnover = 34, TagCirculation = 110;
 
         private readonly object sync = new object();
         private readonly Dictionary<string, CH5IRecord> latest = new Dictionary<string, CH5IRecord>();
@@ -41,7 +42,10 @@ namespace h5sdkCSharp
 
         /// <summary>
         /// Keeps a quote: its fields replace those held for its code (a quote with no market date, 230, keeps the one
-        /// held, else today's), and the whole is added to the code's history. Returns a copy of what is now held.
+        /// held, else today's; one with no time, 10178, HHmmssfff, takes the time it is kept; one with no five-minute
+        /// change, 47, takes the change in hundredths of a percent from the code's price five minutes before on its day,
+        /// or from its first quote that day when none is so old), and the whole is added to the code's history. Returns
+        /// a copy of what is now held.
         /// </summary>
         internal CH5IRecord Keep(CH5IRecord quote)
         {
@@ -55,9 +59,26 @@ namespace h5sdkCSharp
                 }
                 held.Merge(quote);
                 if (Number(held, TagDate) == 0) held.GetItem(TagDate).SetInt32(uint.Parse(DateTime.Today.ToString("yyyyMMdd")), 0);
+                if (!quote.IsExistPure(TagTime)) held.GetItem(TagTime).SetInt32(uint.Parse(DateTime.Now.ToString("HHmmssfff")), 0);
+                if (!quote.IsExistPure(TagChangeMin5)) held.GetItem(TagChangeMin5).SetDouble(FiveMinuteChange(held, history[key]), 0);
                 history[key].Add(CH5IRecord.Copy(held));
                 return CH5IRecord.Copy(held);
             }
+        }
+
+        private static double FiveMinuteChange(CH5IRecord held, List<CH5IRecord> kept)
+        {
+            var day = kept.Where(q => Number(q, TagDate) == Number(held, TagDate)).ToList();
+            var before = day.LastOrDefault(q => Millis(q) <= Millis(held) - 300000) ?? day.FirstOrDefault();
+            double from = before == null ? 0 : Value(before, TagPrice);
+            return from == 0 ? 0 : (Value(held, TagPrice) - from) / from * 10000;
+        }
+
+        /// <summary>The milliseconds into its day of a quote's time (10178, HHmmssfff).</summary>
+        private static long Millis(CH5IRecord quote)
+        {
+            uint time = Number(quote, TagTime);
+            return time / 10000000 * 3600000 + time / 100000 % 100 * 60000 + time % 100000;
         }
 
         /// <summary>
@@ -67,7 +88,8 @@ namespace h5sdkCSharp
         /// request (3001) keeps only the held codes of its 20030 group, so a code never published comes back as none; a
         /// market-code request (2003) lists the codes held in the market asked (167) with all their fields, each under the
         /// market's block (167), with the market's MIC as its 20018; a K-line request (6003) takes the code's bars (20050) of the period asked (20061:
-        /// 0 day, 1 week, 2 month) between its begin and end dates (20048, 20049; 0 leaves either open). The markets are those of the codes held, a
+        /// 0 day, 1 week, 2 month) between its begin and end dates (20048, 20049; 0 leaves either open), each
+        /// with its turnover ratio in percent (34) of the circulating shares (110) that the code's latest quote gives. The markets are those of the codes held, a
         /// market "mic@block" (or a market with no '@', its own MIC and an empty block): a server-information request
         /// (1004) lists their MICs (20018 of group 20052); a market request (2002) gives each MIC record of its 30065
         /// group the MIC's markets (group 20022: name 20023, block 167), each with price scale 1 (20024: prices are
@@ -183,6 +205,7 @@ namespace h5sdkCSharp
             var bars = body.SetGroup(TagBars);
             if (period > 2) return;
             var days = quotes.GroupBy(q => Number(q, TagDate)).OrderBy(d => d.Key);
+            double shares = Value(quotes.Last(), TagCirculation);
             foreach (var bar in days.GroupBy(d => PeriodOf(d.Key, period)))
             {
                 uint date = bar.Last().Key;
@@ -196,6 +219,7 @@ namespace h5sdkCSharp
                 record.GetItem(TagClose).SetDouble(prices.Last(), 0);
                 record.GetItem(TagPreClose).SetDouble(Value(bar.First().First(), TagPreClose), 0);
                 record.GetItem(TagVolume).SetDouble(bar.Sum(d => Value(d.Last(), TagVolume)), 0);
+                record.GetItem(TagTurnover).SetDouble(shares > 0 ? Value(record, TagVolume) / shares : 0, 0);
                 record.GetItem(TagBalance).SetDouble(bar.Sum(d => Value(d.Last(), TagBalance)), 0);
             }
         }
