@@ -39,7 +39,8 @@ namespace QUABERIX.Adapter.Quote
         }
 
         /// <summary>
-        /// 打开到一台服务器的会话：主地址在前、备用地址随后，以服务器的应用 key 登录 SDK、以其用户登录；超时或失败时关闭会话，返回 null。
+        /// 打开到一台服务器的会话：主地址在前、备用地址随后，以服务器的应用 key 登录 SDK、以其用户登录（经 OnUserAuthChanged 告知其鉴权号）；
+        /// 超时或失败时关闭会话，返回 null。二级行情服务器的会话断开时（本端关闭除外）经 OnL2LoginOut 告知：未授权为服务器登出，其余为异常。
         /// </summary>
         private H5Connection Open(Server server, ServerInfo info, int timeoutSeconds)
         {
@@ -66,8 +67,16 @@ namespace QUABERIX.Adapter.Quote
                     info.PeerIP = session.PeerIP;
                     info.PeerPort = session.PeerPort;
                     var connection = new H5Connection { Sdk = sdk, Session = session, Info = info };
-                    session.OnCloseEvent += (s, e) => SessionChanged(connection, SessionStatus.Disconnected);
+                    session.OnCloseEvent += (s, e) =>
+                    {
+                        SessionChanged(connection, SessionStatus.Disconnected);
+                        if (info.QuoteLevel == QuoteLevel.Level2 && e != H5SDK.ErrorCode.Successed)
+                        {
+                            OnL2LoginOut?.Invoke(this, info, e == H5SDK.ErrorCode.Unauthorized ? L2LoginOutType.Server : L2LoginOutType.Exception, e.ToString());
+                        }
+                    };
                     session.OnStartEvent += s => SessionChanged(connection, SessionStatus.Connected);
+                    OnUserAuthChanged?.Invoke(this, info.Name + ":" + options.AuthId);
                     return connection;
                 }
             }
@@ -85,13 +94,13 @@ namespace QUABERIX.Adapter.Quote
         }
 
         /// <summary>
-        /// 会话断开或重新登录：更新服务器状态并通知；重新登录后把订阅的代码再告诉服务器。
+        /// 会话断开或重新登录：更新服务器状态并通知（OnSessionStatusChanged 对该服务器的每个市场各一次）；重新登录后把订阅的代码再告诉服务器。
         /// </summary>
         private void SessionChanged(H5Connection connection, SessionStatus status)
         {
             connection.Info.Status = status;
             connection.Info.IsConnected = status == SessionStatus.Connected;
-            OnSessionStatusChanged?.Invoke(this, connection.Info, null, status);
+            connection.Info.Exchanges.ForEach(m => OnSessionStatusChanged?.Invoke(this, connection.Info, m, status));
             OnServerStatusChanged?.Invoke(this, connection.Info, status);
             if (status == SessionStatus.Connected && connection.Info == CurrentServer)
             {
@@ -194,6 +203,53 @@ namespace QUABERIX.Adapter.Quote
             }
         }
 
+        /// <summary>服务器所列的交易所（1004 的 20052 组，各为 20018）；未连接或出错时为空。</summary>
+        private List<string> ServerMarkets()
+        {
+            try
+            {
+                using (var answer = Call(H5Fields.FunctionServerInfo, r => { }))
+                {
+                    return Records(null, answer, H5Fields.Mics).Select(m => m.GetItem(H5Fields.Mic).GetString(0)).ToList();
+                }
+            }
+            catch (Exception ex) when (ex is H5Exception || ex is QuoteAdapterException)
+            {
+                return new List<string>();
+            }
+        }
+
+        /// <summary>
+        /// 交易所的各市场（2002，与 050 读法相同）：应答 30065 组里的交易所记录带市场日期（230），其 20022 组每条是一个市场：名称 20023、
+        /// 板块 167、价格精度 71 与交易时段组（开、收为 HHmm）。市场代码为“交易所@板块”，无板块的一条即交易所自身的市场信息。
+        /// </summary>
+        private void QueryMarketInfo(MarketInfo exchange)
+        {
+            using (var answer = Call(H5Fields.FunctionMarkets, r => r.SetGroup(H5Fields.MarketList).AddRecord().GetItem(H5Fields.Mic).SetString(exchange.Mic)))
+            {
+                foreach (var record in Records(null, answer, H5Fields.MarketList))
+                {
+                    foreach (var type in Records(record, null, H5Fields.MarketTypes))
+                    {
+                        var block = type.GetItem(H5Fields.MarketCode).GetString(0);
+                        var info = string.IsNullOrEmpty(block) ? exchange : new MarketInfo { MarketCode = exchange.Mic + "@" + block, Mic = exchange.Mic };
+                        info.Name = type.GetItem(H5Fields.MarketName).GetString(0);
+                        info.PricePrecision = (int)type.GetItem(H5Fields.PricePrecision).GetInt32(0);
+                        info.InitDate = (int)record.GetItem(H5Fields.MarketDate).GetInt32(0);
+                        info.QuoteLevel = CurrentServer.QuoteLevel;
+                        info.TradeSections = Records(type, null, H5Fields.TradeSections).Select(t => Section((int)t.GetItem(H5Fields.OpenTime).GetInt32(0),
+                            (int)t.GetItem(H5Fields.CloseTime).GetInt32(0))).ToList();
+                        _marketTypes[info.MarketCode] = info;
+                    }
+                }
+            }
+        }
+
+        private static TradeSection Section(int open, int close)
+        {
+            return new TradeSection { OpenTime = open, CloseTime = close, OpenMinutes = open / 100 * 60 + open % 100, CloseMinutes = close / 100 * 60 + close % 100 };
+        }
+
         /// <summary>服务器推来的快照（4001 的多品种组）：逐条发布给订阅者。</summary>
         private void Session_OnReceived(ISession sender, IHsCommMessage message)
         {
@@ -204,9 +260,10 @@ namespace QUABERIX.Adapter.Quote
             }
         }
 
-        /// <summary>市场的代码表（2003）：应答的 20018 为交易所，组里每条是一个代码，其 167 为板块（与 050 读法相同）：代码的市场为“交易所@板块”，无板块时为交易所。</summary>
+        /// <summary>市场的代码表（2003）：应答的 20018 为交易所，组里每条是一个代码，其 167 为板块（与 050 读法相同）：代码的市场为“交易所@板块”，无板块时为交易所。先取交易所的各市场信息。</summary>
         private void QueryMarket(MarketSnap market)
         {
+            QueryMarketInfo(market.Market);
             using (var answer = Call(H5Fields.FunctionMarketCodes, r => r.GetItem(H5Fields.MarketCode).SetString(market.Market.MarketCode)))
             {
                 var mic = answer.GetItem(H5Fields.Mic).GetString(0);
@@ -215,7 +272,7 @@ namespace QUABERIX.Adapter.Quote
                     market.Market.Mic = mic;
                 }
                 market.ProductGrp = Records(null, answer, H5Fields.Codes).Select(ToSnapshot).ToList();
-                market.ProductGrp.ForEach(p => p.MarketCode = string.IsNullOrEmpty(p.MarketCode) ? market.Market.Mic : market.Market.Mic + "@" + p.MarketCode);
+                market.ProductGrp.ForEach(p => Join(p, string.IsNullOrEmpty(p.MarketCode) ? market.Market.Mic : market.Market.Mic + "@" + p.MarketCode));
             }
         }
 
@@ -225,13 +282,14 @@ namespace QUABERIX.Adapter.Quote
         private List<KLineInfo> QueryKLines(string prodCode, string marketCode, uint begin, uint end, KLinePeriod period, RightRecoveryMode mode)
         {
             if (CurrentSession == null) return new List<KLineInfo>();
+            var code = Resolve(prodCode, marketCode);
             uint periodCode = period == KLinePeriod.Day ? H5Fields.PeriodDay
                 : period == KLinePeriod.Weekly ? H5Fields.PeriodWeek
                 : (uint)H5Fields.Token("KLinePeriod." + period);
             using (var answer = Call(H5Fields.FunctionKLineByRange, r =>
             {
-                r.GetItem(H5Fields.ProdCode).SetString(prodCode);
-                r.GetItem(H5Fields.MarketCode).SetString(marketCode);
+                r.GetItem(H5Fields.ProdCode).SetString(code.ProdCode);
+                r.GetItem(H5Fields.MarketCode).SetString(code.MarketCode);
                 r.GetItem(H5Fields.RightMode).SetInt32((uint)mode);
                 r.GetItem(H5Fields.Period).SetInt32(periodCode);
                 r.GetItem(H5Fields.Direction).SetInt8(0);
@@ -298,10 +356,11 @@ namespace QUABERIX.Adapter.Quote
         private List<T> QueryHistory<T>(int functionId, int groupTag, string prodCode, string marketCode, int date, Func<IRecord, T> read)
         {
             if (CurrentSession == null) return new List<T>();
+            var code = Resolve(prodCode, marketCode);
             using (var answer = Call(functionId, r =>
             {
-                r.GetItem(H5Fields.ProdCode).SetString(prodCode);
-                r.GetItem(H5Fields.MarketCode).SetString(marketCode);
+                r.GetItem(H5Fields.ProdCode).SetString(code.ProdCode);
+                r.GetItem(H5Fields.MarketCode).SetString(code.MarketCode);
                 r.GetItem(H5Fields.MarketDate).SetInt32((uint)date);
                 r.SetGroup(groupTag);
             }))
@@ -327,8 +386,11 @@ namespace QUABERIX.Adapter.Quote
             return ToDate(date).AddMilliseconds(time / 10000000 * 3600000 + time / 100000 % 100 * 60000 + time % 100000);
         }
 
-        /// <summary>H5 快照记录到行情快照：价格照收到的值，成交量与盘口数量按两位小数缩放（与 050 读法相同）。</summary>
-        private static QuoteSnapshot ToSnapshot(IRecord record)
+        /// <summary>
+        /// H5 快照记录到行情快照：价格照收到的值，成交量与盘口数量按两位小数缩放（与 050 读法相同）；特殊标记为服务器所给的标记，
+        /// 加上涨幅超过 5%、涨跌幅达 3% 两位（GetSortGroup 按之筛选）；注册制标志记下供 GetStaticSnapshot。
+        /// </summary>
+        private QuoteSnapshot ToSnapshot(IRecord record)
         {
             var snapshot = new QuoteSnapshot
             {
@@ -361,8 +423,20 @@ namespace QUABERIX.Adapter.Quote
                 CallPut = record.GetItem(H5Fields.CallPut).GetString(0),
                 ExpireDate = (int)record.GetItem(H5Fields.ExpireDate).GetInt32(0),
                 ExercisePrice = Price(record, H5Fields.ExercisePrice),
-                ExerciseDate = (int)record.GetItem(H5Fields.ExerciseDate).GetInt32(0)
+                ExerciseDate = (int)record.GetItem(H5Fields.ExerciseDate).GetInt32(0),
+                WAvgPrice = Price(record, H5Fields.WAvgPrice),
+                CirculationShares = Price(record, H5Fields.CirculationShares),
+                TotalBid = Price(record, H5Fields.TotalBid),
+                TotalOffer = Price(record, H5Fields.TotalOffer),
+                TurnoverRatio = Price(record, H5Fields.TurnoverRatio),
+                ContractUnit = (int)record.GetItem(H5Fields.ContractUnit).GetInt32(0),
+                PledgeMortgageRate = record.GetItem(H5Fields.PledgeMortgageRate).GetDouble(0),
+                StockStatus = record.GetItem(H5Fields.StockStatus).GetString(0).FirstOrDefault(),
+                SecurityType = record.GetItem(H5Fields.SecurityType).GetString(0)
             };
+            snapshot.SpecialMarker = ((long)record.GetItem(H5Fields.SpecialMarker).GetInt64(0) | (snapshot.ChangePct > 5 ? (long)SpecialMarker.PriceUpOver5 : 0)
+                | (Math.Abs(snapshot.ChangePct) >= 3 ? (long)SpecialMarker.PriceUpDown3 : 0)).ToString();
+            _regFlags[Key(snapshot.ProdCode, snapshot.MarketCode)] = record.GetItem(H5Fields.RegFlag).GetInt32(0) != 0;
             // 交易状态：快照所带的状态名或状态号，没有或不认得时为未开盘
             TradeStatus status;
             Enum.TryParse(record.GetItem(H5Fields.TradeStatus).GetString(0), true, out status);
@@ -370,6 +444,19 @@ namespace QUABERIX.Adapter.Quote
             snapshot.DataTime = ToDateTime(snapshot.MarketDate, (int)snapshot.TimeStamp);
             snapshot.BidInfos = Levels(record, H5Fields.Bids);
             snapshot.OfferInfos = Levels(record, H5Fields.Offers);
+            return Join(snapshot, snapshot.MarketCode);
+        }
+
+        /// <summary>快照所在的市场：市场代码、其交易所（Mic）与市场信息（无其市场时取交易所的），以及其他版本读的最新价与昨收。</summary>
+        private QuoteSnapshot Join(QuoteSnapshot snapshot, string marketCode)
+        {
+            MarketInfo info;
+            snapshot.MarketCode = marketCode;
+            snapshot.Mic = (marketCode ?? string.Empty).Split('@')[0];
+            var exchange = _cache.GetMarket(snapshot.Mic);
+            snapshot.MarketInfo = _marketTypes.TryGetValue((marketCode ?? string.Empty).TrimEnd('@'), out info) ? info : exchange == null ? null : exchange.Market;
+            ((QuoteCode)snapshot).Last = (double)snapshot.LastPrice;
+            ((QuoteCode)snapshot).LastClose = (double)snapshot.PreClose;
             return snapshot;
         }
 

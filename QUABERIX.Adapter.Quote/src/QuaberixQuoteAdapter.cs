@@ -31,6 +31,17 @@ namespace QUABERIX.Adapter.Quote
             { "SH", ShanghaiMain }, { "XSHG.ESA.M", ShanghaiMain }, { "SZ", ShenzhenMain }, { "XSHE.ESA.M", ShenzhenMain },
             { "ZX", SmallMedium }, { "XSHE.ESA.SMSE", SmallMedium }, { "CY", ChiNext }, { "XSHE.ESA.GEM", ChiNext }, { "KC", Star }, { "XSHG.KSH", Star }
         };
+        /// <summary>各市场（“交易所@板块”，无板块时为交易所）的市场信息</summary>
+        private readonly ConcurrentDictionary<string, MarketInfo> _marketTypes = new ConcurrentDictionary<string, MarketInfo>();
+        /// <summary>各代码的注册制标志</summary>
+        private readonly ConcurrentDictionary<string, bool> _regFlags = new ConcurrentDictionary<string, bool>();
+        /// <summary>调用方以其他名字所问的交易所（不分大小写）：沪深的简称与交易所类别、北交所、期货交易所的简称</summary>
+        private static readonly Dictionary<string, string> MarketNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "SH", "XSHG" }, { "SSE", "XSHG" }, { "Market_SH", "XSHG" }, { "1", "XSHG" }, { "SZ", "XSHE" }, { "SZA", "XSHE" }, { "Market_SZ", "XSHE" },
+            { "2", "XSHE" }, { "BJ", "BJSE" }, { "BSE", "BJSE" }, { "SF", "CCFX" }, { "CFFE", "CCFX" }, { "CFFEX", "CCFX" }, { "DCE", "XDCE" },
+            { "CZCE", "XZCE" }, { "SHFE", "XSGE" }, { "INE", "XINE" }
+        };
         private AdapterConfig _config;
         private Adapter _adapter;
 
@@ -84,7 +95,8 @@ namespace QUABERIX.Adapter.Quote
                     IP = server.Ip,
                     Port = server.Port,
                     QuoteLevel = server.QuoteLevel,
-                    Status = SessionStatus.Connecting
+                    Status = SessionStatus.Connecting,
+                    Exchanges = new List<MarketInfo>()
                 };
                 var connection = Open(server, info, timeoutSeconds);
                 server.ServerStatus = info.Status;
@@ -139,11 +151,12 @@ namespace QUABERIX.Adapter.Quote
         }
 
         /// <summary>
-        /// 各市场的代码表：连接时向服务器查询（键盘精灵与代码表由此而来），未连接或出错时保留已有的。
+        /// 各市场（所给的与服务器所列的交易所）的市场信息与代码表：连接时向服务器查询（键盘精灵与代码表由此而来），未连接或出错时保留已有的；
+        /// 载入的市场记入当前服务器的 Exchanges。
         /// </summary>
         public void InitData(IList<string> marketCodes, int exchangeType)
         {
-            var codes = marketCodes ?? new List<string>();
+            var codes = (marketCodes ?? new List<string>()).Union(CurrentSession == null ? new List<string>() : ServerMarkets()).ToList();
             foreach (var marketCode in codes)
             {
                 var market = _cache.GetMarket(marketCode);
@@ -162,6 +175,10 @@ namespace QUABERIX.Adapter.Quote
                     {
                         QuoteAdapterLogger.Logger.LogException(ex, "市场代码表" + marketCode);
                     }
+                }
+                if (CurrentServer != null && !CurrentServer.Exchanges.Contains(market.Market))
+                {
+                    CurrentServer.Exchanges.Add(market.Market);
                 }
                 OnMarketInitialized?.Invoke(this, CurrentServer, market.Market);
             }
@@ -339,7 +356,7 @@ namespace QUABERIX.Adapter.Quote
 
         #region 查询
 
-        /// <summary>向服务器查询快照（写入缓存）；未连接时取缓存，出错时交给 errorHandler 后取缓存，没有 errorHandler 则抛出。</summary>
+        /// <summary>向服务器查询快照（以其他名字所问的市场为其所指的市场，写入缓存）；未连接时照所问取缓存，出错时交给 errorHandler 后取缓存，没有 errorHandler 则抛出。</summary>
         public QuoteSnapshot GetSnapshot(string prodCode, string marketCode, IList<string> fields = null, Action<Exception> errorHandler = null)
         {
             return GetSnapshot(new[] { new QuoteCode(prodCode, marketCode) }, fields, errorHandler).FirstOrDefault();
@@ -352,7 +369,7 @@ namespace QUABERIX.Adapter.Quote
             {
                 try
                 {
-                    return QuerySnapshots(asked);
+                    return QuerySnapshots(asked.Select(c => Resolve(c.ProdCode, c.MarketCode)).ToList());
                 }
                 catch (Exception ex) when (errorHandler != null && (ex is H5Exception || ex is QuoteAdapterException))
                 {
@@ -369,19 +386,23 @@ namespace QUABERIX.Adapter.Quote
 
         public StaticSnapshot GetStaticSnapshot(string prodCode, string marketCode)
         {
-            var snapshot = _cache.GetSnapshot(prodCode, marketCode);
-            return snapshot == null ? null : new StaticSnapshot { ProdCode = snapshot.ProdCode, MarketCode = snapshot.MarketCode };
+            bool regFlag;
+            var snapshot = GetSnapshot(prodCode, marketCode, null, ex => { });
+            return snapshot == null ? null : new StaticSnapshot { ProdCode = snapshot.ProdCode, MarketCode = snapshot.MarketCode,
+                RegFlag = _regFlags.TryGetValue(Key(snapshot.ProdCode, snapshot.MarketCode), out regFlag) && regFlag };
         }
 
         /// <summary>
-        /// 键盘精灵：按代码前缀或名称查代码表，可限定市场。
+        /// 键盘精灵：按代码前缀或名称查代码表，可限定市场（其他名字指其交易所）与证券类别。
         /// </summary>
         public List<QuoteSnapshot> GetKeyboradWizard(string code, int count, IList<string> marketCodes = null, IList<string> securityTypes = null)
         {
             if (string.IsNullOrEmpty(code)) return new List<QuoteSnapshot>();
+            var markets = (marketCodes ?? new List<string>()).Select(m => Resolve(null, m).MarketCode).ToList();
             return _cache.GetAllMaketSnaps()
-                .Where(m => marketCodes == null || marketCodes.Count == 0 || marketCodes.Contains(m.Market.MarketCode) || marketCodes.Contains(m.Market.Mic))
+                .Where(m => markets.Count == 0 || markets.Contains(m.Market.MarketCode) || markets.Contains(m.Market.Mic))
                 .SelectMany(m => m.ProductGrp)
+                .Where(p => securityTypes == null || securityTypes.Count == 0 || securityTypes.Contains(p.SecurityType))
                 .Where(p => (p.ProdCode != null && p.ProdCode.StartsWith(code, StringComparison.OrdinalIgnoreCase))
                     || (p.Name != null && p.Name.Contains(code)))
                 .OrderBy(p => p.ProdCode != null && p.ProdCode.Equals(code, StringComparison.OrdinalIgnoreCase) ? 0 : 1)
@@ -390,24 +411,33 @@ namespace QUABERIX.Adapter.Quote
         }
 
         /// <summary>
-        /// 从 date（0 为最新）起向前（Backward）或向后取 count 根 K 线（0 为全部），由服务器按日期范围的应答截取。
+        /// 从 date（0 为最新）time（HHmm，不大于 0 为全日）起向前（Backward）或向后取 count 根 K 线（0 为全部），由服务器按日期范围的应答截取。
         /// </summary>
         public IList<KLineInfo> GetKLineByOffset(string prodCode, string marketCode, KLinePeriod period, int date, int time, int count = 0,
             SearchDirection direction = SearchDirection.Backward, RightRecoveryMode mode = RightRecoveryMode.None, IList<string> fields = null)
         {
             uint from = (uint)Math.Max(date, 0);
+            long at = time > 0 && date > 0 ? date * 10000L + time : 0;
             var lines = direction == SearchDirection.Forward
-                ? QueryKLines(prodCode, marketCode, from, 0, period, mode)
-                : QueryKLines(prodCode, marketCode, 0, from, period, mode);
+                ? Within(QueryKLines(prodCode, marketCode, from, 0, period, mode), at, 0)
+                : Within(QueryKLines(prodCode, marketCode, 0, from, period, mode), 0, at);
             if (count <= 0) return lines;
             return direction == SearchDirection.Forward ? lines.Take(count).ToList() : lines.Skip(Math.Max(0, lines.Count - count)).ToList();
         }
 
-        /// <summary>begin 至 end 的 K 线（yyyyMMdd，0 为不限）。</summary>
+        /// <summary>begin 至 end 的 K 线（yyyyMMdd 或 yyyyMMddHHmm，0 为不限）：按日期问服务器，带时刻的一端再按 K 线的日期时刻截取。</summary>
         public IList<KLineInfo> GetKLineByRange(string prodCode, string marketCode, long begin, long end, KLinePeriod period,
             RightRecoveryMode mode = RightRecoveryMode.None, IList<string> fields = null)
         {
-            return QueryKLines(prodCode, marketCode, (uint)Math.Max(begin, 0), (uint)Math.Max(end, 0), period, mode);
+            Func<long, long> day = t => t > 99999999 ? t / 10000 : Math.Max(t, 0);
+            return Within(QueryKLines(prodCode, marketCode, (uint)day(begin), (uint)day(end), period, mode),
+                begin > 99999999 ? begin : 0, end > 99999999 ? end : 0);
+        }
+
+        /// <summary>日期时刻（yyyyMMddHHmm）在 from 与 to 之间的 K 线，0 为不限。</summary>
+        private static List<KLineInfo> Within(List<KLineInfo> lines, long from, long to)
+        {
+            return lines.Where(k => k.Date * 10000L + k.Time >= from && (to == 0 || k.Date * 10000L + k.Time <= to)).ToList();
         }
 
         /// <summary>date（0 为全部）的分时，从第 startIndex 点起、时间不早于 minTime。</summary>
@@ -431,7 +461,7 @@ namespace QUABERIX.Adapter.Quote
         public IList<MarketInfo> GetMarketList(string marketCode)
         {
             return _cache.GetAllMaketSnaps().Select(m => m.Market)
-                .Where(m => string.IsNullOrEmpty(marketCode) || m.MarketCode == marketCode).ToList();
+                .Where(m => string.IsNullOrEmpty(marketCode) || m.MarketCode == Resolve(null, marketCode).MarketCode).ToList();
         }
 
         public IList<QuoteSnapshot> GetProductList(IEnumerable<QuoteCode> markets)
@@ -444,7 +474,7 @@ namespace QUABERIX.Adapter.Quote
             return result;
         }
 
-        /// <summary>一个市场的代码表；板块名（Boards）取其交易所代码表里板块代码段的代码。</summary>
+        /// <summary>一个市场的代码表；板块名（Boards）取其交易所代码表里板块代码段的代码，其他名字指其交易所。</summary>
         public IList<QuoteSnapshot> GetProductList(QuoteCode market)
         {
             var snap = market == null ? null : _cache.GetMarket(market.MarketCode);
@@ -453,6 +483,7 @@ namespace QUABERIX.Adapter.Quote
             {
                 return GetProductList(new QuoteCode(null, board[0])).Where(p => p.ProdCode != null && board.Skip(1).Any(p.ProdCode.StartsWith)).ToList();
             }
+            snap = snap ?? (market == null ? null : _cache.GetMarket(Resolve(null, market.MarketCode).MarketCode));
             return snap == null ? new List<QuoteSnapshot>() : snap.ProductGrp.ToList();
         }
 
@@ -555,17 +586,35 @@ namespace QUABERIX.Adapter.Quote
         }
 
         /// <summary>
-        /// 按快照的一个数值字段排序后取一段。
+        /// 按快照的一个数值字段（或其他名字，如 PriceChange 为涨幅）排序后取一段；ByProdCodeName 按代码、名称。
         /// </summary>
         private static IList<QuoteSnapshot> SortSnapshots(IEnumerable<QuoteSnapshot> snapshots, string fieldName, SortType sortType, int start, int count)
         {
-            var property = string.IsNullOrEmpty(fieldName) ? null : typeof(QuoteSnapshot).GetProperty(fieldName);
+            var property = string.IsNullOrEmpty(fieldName) ? null : typeof(QuoteSnapshot).GetProperty(fieldName == "PriceChange" ? nameof(QuoteSnapshot.ChangePct) : fieldName);
             Func<QuoteSnapshot, decimal> value = s => property == null ? 0M : Convert.ToDecimal(property.GetValue(s) ?? 0M);
-            var sorted = sortType == SortType.ASC ? snapshots.OrderBy(value) : snapshots.OrderByDescending(value);
+            var sorted = sortType == SortType.ByProdCodeName ? snapshots.OrderBy(s => s.ProdCode).ThenBy(s => s.Name)
+                : sortType == SortType.ASC ? snapshots.OrderBy(value) : snapshots.OrderByDescending(value);
             return sorted.Skip(Math.Max(start, 0)).Take(count > 0 ? count : int.MaxValue).ToList();
         }
 
         #endregion
+
+        /// <summary>
+        /// 调用方所问的代码与市场：已载入的市场或“交易所@板块”照问；MarketNames 里的名字为其交易所，名字后接代码（如 sh000001）为该交易所的该代码；
+        /// 其余为已载入的代码表里该代码所在的市场（如交易所类别 0）。
+        /// </summary>
+        private QuoteCode Resolve(string prodCode, string marketCode)
+        {
+            string mic;
+            if (string.IsNullOrEmpty(marketCode) || marketCode.Contains("@") || _cache.GetMarket(marketCode) != null) return new QuoteCode(prodCode, marketCode);
+            if (MarketNames.TryGetValue(marketCode, out mic)) return new QuoteCode(prodCode, mic);
+            if (marketCode.Length > 2 && marketCode.Skip(2).All(char.IsDigit) && MarketNames.TryGetValue(marketCode.Substring(0, 2), out mic))
+            {
+                return new QuoteCode(marketCode.Substring(2), mic);
+            }
+            var listed = prodCode == null ? null : _cache.GetAllMaketSnaps().SelectMany(m => m.ProductGrp).FirstOrDefault(p => p.ProdCode == prodCode);
+            return new QuoteCode(prodCode, listed == null ? marketCode : listed.MarketCode);
+        }
 
         private static string Key(string prodCode, string marketCode)
         {

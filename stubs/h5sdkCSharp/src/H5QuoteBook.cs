@@ -18,7 +18,10 @@ namespace h5sdkCSharp
             TagVolume = 387, TagBalance = 8504, TagSubscribeType = 13, TagMic = 20018, TagBars = 20050, TagBarDate = 20041,
             TagOpen = 10018, TagHigh = 332, TagLow = 333, TagClose = 10204, TagPeriod = 20061, TagBegin = 20048, TagEnd = 20049,
             TagMics = 20052, TagMarketList = 30065, TagMarketTypes = 20022, TagMarketName = 20023, TagPriceScale = 20024, TagPrecision = 71,
-            TagTime = 10178, TagChangeMin5 = 47, TagTurnover = 34, TagCirculation = 110;
+            TagTime = 10178, TagChangeMin5 = 47, TagTurnover = 34, TagCirculation = 110, TagAveragePrice = 50, TagChange = 20037, TagChangePct = 20038;
+        /// <summary>A market's trading sessions and their open and close times (HHmm), under the numbers the adapter reads them.</summary>
+        internal static readonly int TagSessions = Token("H5Fields.TradeSections"), TagOpenTime = Token("H5Fields.OpenTime"), TagCloseTime = Token("H5Fields.CloseTime");
+        private static readonly string[] CommodityMics = { "XSGE", "XDCE", "XZCE", "XINE" };
 
         private readonly object sync = new object();
         private readonly Dictionary<string, CH5IRecord> latest = new Dictionary<string, CH5IRecord>();
@@ -44,8 +47,10 @@ namespace h5sdkCSharp
         /// Keeps a quote: its fields replace those held for its code (a quote with no market date, 230, keeps the one
         /// held, else today's; one with no time, 10178, HHmmssfff, takes the time it is kept; one with no five-minute
         /// change, 47, takes the change in hundredths of a percent from the code's price five minutes before on its day,
-        /// or from its first quote that day when none is so old), and the whole is added to the code's history. Returns
-        /// a copy of what is now held.
+        /// or from its first quote that day when none is so old; one with no weighted average price, 50, or turnover ratio,
+        /// 34, takes its balance over its volume and its volume's percent of its circulating shares, 110; one with no change,
+        /// 20037, or change ratio, 20038, in hundredths of a percent, takes them from its previous close, 140), and the
+        /// whole is added to the code's history. Returns a copy of what is now held.
         /// </summary>
         internal CH5IRecord Keep(CH5IRecord quote)
         {
@@ -61,6 +66,10 @@ namespace h5sdkCSharp
                 if (Number(held, TagDate) == 0) held.GetItem(TagDate).SetInt32(uint.Parse(DateTime.Today.ToString("yyyyMMdd")), 0);
                 if (!quote.IsExistPure(TagTime)) held.GetItem(TagTime).SetInt32(uint.Parse(DateTime.Now.ToString("HHmmssfff")), 0);
                 if (!quote.IsExistPure(TagChangeMin5)) held.GetItem(TagChangeMin5).SetDouble(FiveMinuteChange(held, history[key]), 0);
+                if (!quote.IsExistPure(TagAveragePrice) && Value(held, TagVolume) > 0) held.GetItem(TagAveragePrice).SetDouble(Value(held, TagBalance) / Value(held, TagVolume) * 100, 0);
+                if (!quote.IsExistPure(TagTurnover) && Value(held, TagCirculation) > 0) held.GetItem(TagTurnover).SetDouble(Value(held, TagVolume) / Value(held, TagCirculation), 0);
+                if (!quote.IsExistPure(TagChange) && Value(held, TagPreClose) > 0) held.GetItem(TagChange).SetDouble(Value(held, TagPrice) - Value(held, TagPreClose), 0);
+                if (!quote.IsExistPure(TagChangePct) && Value(held, TagPreClose) > 0) held.GetItem(TagChangePct).SetDouble(Value(held, TagChange) / Value(held, TagPreClose) * 10000, 0);
                 history[key].Add(CH5IRecord.Copy(held));
                 return CH5IRecord.Copy(held);
             }
@@ -73,6 +82,9 @@ namespace h5sdkCSharp
             double from = before == null ? 0 : Value(before, TagPrice);
             return from == 0 ? 0 : (Value(held, TagPrice) - from) / from * 10000;
         }
+
+        /// <summary>The number that the quote adapter gives a field that no file numbers (its H5Fields.Token): 32768 on, from the name.</summary>
+        private static int Token(string name) => 0x8000 + (int)(name.Aggregate(2166136261u, (hash, c) => unchecked((hash ^ c) * 16777619)) & 0x3FFF);
 
         /// <summary>The milliseconds into its day of a quote's time (10178, HHmmssfff).</summary>
         private static long Millis(CH5IRecord quote)
@@ -92,8 +104,10 @@ namespace h5sdkCSharp
         /// with its turnover ratio in percent (34) of the circulating shares (110) that the code's latest quote gives. The markets are those of the codes held, a
         /// market "mic@block" (or a market with no '@', its own MIC and an empty block): a server-information request
         /// (1004) lists their MICs (20018 of group 20052); a market request (2002) gives each MIC record of its 30065
-        /// group the MIC's markets (group 20022: name 20023, block 167), each with price scale 1 (20024: prices are
-        /// kept as published) and as many decimals (71) as its published prices (31) carry. A subscription (4001) of
+        /// group the latest date (230) of its quotes and the MIC's markets (group 20022: name 20023, block 167), each with
+        /// price scale 1 (20024: prices are kept as published), as many decimals (71) as its published prices (31) carry
+        /// and the exchange's trading sessions (TagSessions: the commodity futures exchanges' day and night sessions, the
+        /// others' 09:30-11:30 and 13:00-15:00). A subscription (4001) of
         /// type 1 (13) adds the codes of its 20030 group to the session's subscriptions, each with its market (167) as
         /// asked; any other type takes them out.
         /// </summary>
@@ -151,6 +165,7 @@ namespace h5sdkCSharp
                         {
                             var mic = Text(asked.GetRecord(i), TagMic);
                             var types = asked.GetRecord(i).SetGroup(TagMarketTypes);
+                            asked.GetRecord(i).GetItem(TagDate).SetInt32(latest.Values.Where(q => Mic(Market(q)) == mic).Select(q => Number(q, TagDate)).DefaultIfEmpty().Max(), 0);
                             foreach (var inMic in Markets().Where(m => Mic(m.Key) == mic))
                             {
                                 var type = types.AddRecord();
@@ -158,6 +173,14 @@ namespace h5sdkCSharp
                                 type.GetItem(TagMarket).SetString(Block(inMic.Key), 0);
                                 type.GetItem(TagPriceScale).SetInt32(1, 0);
                                 type.GetItem(TagPrecision).SetInt32((uint)inMic.Max(q => Decimals(Value(q, TagPrice))), 0);
+                                var sessions = type.SetGroup(TagSessions);
+                                var times = CommodityMics.Contains(mic) ? new uint[] { 900, 1015, 1030, 1130, 1330, 1500, 2100, 2300 } : new uint[] { 930, 1130, 1300, 1500 };
+                                for (int t = 0; t < times.Length; t += 2)
+                                {
+                                    var session = sessions.AddRecord();
+                                    session.GetItem(TagOpenTime).SetInt32(times[t], 0);
+                                    session.GetItem(TagCloseTime).SetInt32(times[t + 1], 0);
+                                }
                             }
                         }
                         break;
