@@ -415,6 +415,8 @@ namespace Bribebex.PTrade.Margin.ViewModels
                 ExchangeType = voteInfoData.ExchangeType,
                 StockCode = VoteCode,
                 EntrustPrice = secuVoteItem.VoteMotion,
+                // The price the PriceStr call below sends: the motion voted on.
+                EntrustPriceStr = secuVoteItem.VoteMotionStr,
                 EntrustAmount = secuVoteItem.EntrustAmount,
                 EntrustBS = '1',
                 EntrustProp = OQT7GZWcFRZ5vOGXLU.yaBllfZE1BRrbKOYHM.GDRWvhVx6y(14768)

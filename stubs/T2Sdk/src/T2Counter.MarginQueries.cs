@@ -174,6 +174,26 @@ namespace T2Sdk
                 return (l.Key, p[0], p[1], p[2], p[3], p[4].Split('|').Select(m => m.Trim().Split(new[] { ' ' }, 2)).Select(m => (m[0], m.Length > 1 ? m[1] : "")).ToArray());
             });
 
+        /// <summary>
+        /// An online vote on a motion (the price) of the account's meeting of a seq and vote code, with as many votes (the amount)
+        /// as the company's shares held: kept with the votes, and an order of the account's book under the business of the
+        /// function that sent it (the credit vote's, or the Shanghai vote's Secuprt one), which the vote lists show, confirmed at
+        /// once as it trades nothing. An unknown meeting or motion, no votes or more than the shares are refused.
+        /// </summary>
+        private T2Order Vote(T2Account account, string seq, string voteCode, double motionNo, long amount, string prop, string exchangeType, string business)
+        {
+            var meeting = Meetings(account).FirstOrDefault(m => m.Seq == seq && m.VoteCode == voteCode);
+            var motion = meeting.Motions?.FirstOrDefault(m => (double)T2Packer.Convert(m.No, 'D') == motionNo) ?? default;
+            if (motion.No == null) throw new T2Refusal(ErrorNoOrder, $"No motion {motionNo} of meeting {seq} to vote on with {voteCode}.");
+            if (amount <= 0 || amount > Sellable(account, meeting.Company)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, $"The votes must be positive and no more than the shares of {meeting.Company}.");
+            var order = new T2Order { No = NextNo(), Code = voteCode, ExchangeType = exchangeType, Name = meeting.Name, Bs = '1', Amount = amount, BusinessAmount = amount, Price = motionNo, Prop = prop,
+                Status = '8', Date = Today, Time = Now, Business = business };
+            votes.Add(new T2Vote { No = order.No, Date = order.Date, Time = order.Time, FundAccount = account.FundAccount, MeetingSeq = meeting.Seq, Motion = motion.No, MotionName = motion.Name, Amount = amount });
+            account.Orders.Add(order);
+            PushReturns(account, order);
+            return order;
+        }
+
         private void AddMarginQueryFunctions()
         {
             // UFTApi.QueryMarginCompact (335505, its fields under numbers) and PTradeApi's (362829, plain names, paged
@@ -465,14 +485,7 @@ namespace T2Sdk
             };
             Shared(362300, r => r.Str("meeting_seq") != "", r =>
             {
-                var account = Account(r.Str("fund_account"));
-                var meeting = Meetings(account).FirstOrDefault(m => m.Seq == r.Str("meeting_seq") && m.VoteCode == r.Str("stock_code"));
-                var motion = meeting.Motions?.FirstOrDefault(m => (double)T2Packer.Convert(m.No, 'D') == r.Number("entrust_price")) ?? default;
-                if (motion.No == null) throw new T2Refusal(ErrorNoOrder, $"No motion {r.Str("entrust_price")} of meeting {r.Str("meeting_seq")} to vote on with {r.Str("stock_code")}.");
-                long amount = r.Int("entrust_amount");
-                if (amount <= 0 || amount > Sellable(account, meeting.Company)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, $"The votes must be positive and no more than the shares of {meeting.Company}.");
-                var vote = new T2Vote { No = NextNo(), Date = Today, Time = Now, FundAccount = account.FundAccount, MeetingSeq = meeting.Seq, Motion = motion.No, MotionName = motion.Name, Amount = amount };
-                votes.Add(vote);
+                var vote = Vote(Account(r.Str("fund_account")), r.Str("meeting_seq"), r.Str("stock_code"), r.Number("entrust_price"), r.Int("entrust_amount"), r.Str("entrust_prop"), r.Str("exchange_type"), "credit");
                 return new[] { new T2Row { { "entrust_no", vote.No }, { "init_date", vote.Date }, { "entrust_time", vote.Time } } };
             });
             Shared(362899, r => r.Int("request_num") > 0, r =>

@@ -22,15 +22,16 @@ namespace T2Sdk
         private void AddSecuprtFunctions()
         {
             // SecuprtEntrust, UFTApi's (332702, plain names) and PTradeApi's (362209, the lookup's): an
-            // order of the book, checked as any other, which the Secuprt lists show.
+            // order of the book, checked as any other, which the Secuprt lists show; one that names a meeting
+            // of the account (its conference id) is the Shanghai online vote.
             functions[332702] = r =>
             {
-                var order = Secuprt(r.Str("FundAccount"), r.Str("ExchangeType"), r.Str("StockCode"), r.Char("EntrustBS"), r.Int("EntrustAmount"), r.Number("EntrustPrice"), r.Str("EntrustProp"));
+                var order = Secuprt(r.Str("FundAccount"), r.Str("ExchangeType"), r.Str("StockCode"), r.Char("EntrustBS"), r.Int("EntrustAmount"), r.Number("EntrustPrice"), r.Str("EntrustProp"), r.Str("CbpconferId"));
                 return new[] { new T2Row { { "EntrustNo", order.No.ToString() } } };
             };
             functions[362209] = r =>
             {
-                var order = Secuprt(r.Str(F(1032)), r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(488)), r.Str(F(1328)));
+                var order = Secuprt(r.Str(F(1032)), r.Str(F(1002)), r.Str(F(1712)), r.Char(F(394)), r.Int(F(456)), r.Number(F(488)), r.Str(F(1328)), r.Str("cbpconfer_id", F(11486)));
                 return new[] { new T2Row { { "entrust_no", order.No.ToString() }, { F(346), order.No.ToString() }, { F(1356), order.Date } } };
             };
             // SecuprtWithdraw, UFTApi's (332703) and PTradeApi's (362210): the cancel of an open Secuprt order.
@@ -129,9 +130,10 @@ namespace T2Sdk
         }
 
         /// <summary>An order of the Secuprt order function: booked as any other (checked, filled at the last price),
-        /// under the Secuprt business its lists and cancel take.</summary>
-        private T2Order Secuprt(string fundAccount, string exchangeType, string code, char bs, long amount, double price, string prop) =>
-            Entrust(Account(fundAccount), exchangeType, code, bs, amount, price, prop, booked: o => o.Business = SecuprtBusiness);
+        /// under the Secuprt business its lists and cancel take; one naming a meeting of the account is its vote (Vote).</summary>
+        private T2Order Secuprt(string fundAccount, string exchangeType, string code, char bs, long amount, double price, string prop, string meeting) =>
+            Meetings(Account(fundAccount)).Any(m => m.Seq == meeting) ? Vote(Account(fundAccount), meeting, code, price, amount, prop, exchangeType, SecuprtBusiness)
+            : Entrust(Account(fundAccount), exchangeType, code, bs, amount, price, prop, booked: o => o.Business = SecuprtBusiness);
 
         /// <summary>The Secuprt orders of an account made within the dates (0: no bound).</summary>
         private IEnumerable<T2Order> Secuprts(string fundAccount, long start, long end) =>

@@ -152,15 +152,18 @@ namespace PTrade.Tests.Margin
         }
 
         // MarginOnlineVoteViewModel lists the meetings and a meeting's motions, and votes as
-        // MarginOnlineVoteListViewModel does (a credit order of the meeting, the motion as its price);
-        // the vote results and their history list it.
+        // MarginOnlineVoteListViewModel does (on the Shenzhen meeting a credit order of the meeting, on the
+        // Shanghai one, the data file's M0002, a Secuprt order naming it; the motion as its price); the vote
+        // results and their history list it, and so do the Shenzhen and Shanghai vote lists
+        // (QueryMarginSZVoteEntrustViewModel, QueryMarginSHVoteEntrustViewModel).
         [Fact]
         public void AnOnlineVoteIsKeptAndListedAmongTheResults()
         {
             var credit = Login.LoginTests.CreditLogIn();
             TradeDataTests.Run(() =>
             {
-                var meeting = Assert.Single(TradeDataTests.Answer(credit.Api.QueryOnlineVoteInfo(new SecuVoteInfoRequest(credit))).Result);
+                var meetings = TradeDataTests.Answer(credit.Api.QueryOnlineVoteInfo(new SecuVoteInfoRequest(credit))).Result;
+                var meeting = meetings.Single(m => m.MeetingSeq == "M0001");
                 var motions = TradeDataTests.Answer(credit.Api.QuerySecuVoteList(new SecuVoteListRequest(credit) { MeetingSeq = meeting.MeetingSeq })).Result;
                 Assert.Equal(2, motions.Count);
                 Reply<EntrustResponse> Vote(int votes) => TradeDataTests.Answer(credit.Api.MarginEntrustPriceStr(new MarginEntrustRequest(credit)
@@ -175,6 +178,19 @@ namespace PTrade.Tests.Margin
                 Assert.Contains(results.Result, v => v.VoteInfo == motions[1].VoteInfo && v.BusinessAmount == motions[1].EntrustAmount);
                 var history = TradeDataTests.Answer(credit.Api.QueryHisOnlineVoteResult(new SecuHisVoteResultRequest(credit) { BeginDate = TradeDataTests.Today, EndDate = TradeDataTests.Today }));
                 Assert.Equal(results.Result.Count, history.Result.Count);
+                var listed = TradeDataTests.Answer(credit.Api.QueryMarginEntrust(new MarginEntrustQryRequest(credit) { EnEntrustProp = "2", EntrustProp = "2" })).Result;
+                Assert.Contains(listed, e => e.EntrustNo == vote.Response.EntrustNo && e.EntrustAmount == motions[1].EntrustAmount);
+
+                var shanghai = meetings.Single(m => m.MeetingSeq == "M0002");
+                var motion = TradeDataTests.Answer(credit.Api.QuerySecuVoteList(new SecuVoteListRequest(credit) { MeetingSeq = shanghai.MeetingSeq })).Result[0];
+                var secuprt = TradeDataTests.Answer(credit.Api.SecuprtEntrustPriceStr(new SecuprtEntrustRequest(credit)
+                {
+                    ExchangeType = shanghai.ExchangeType, StockCode = motion.EnRefcode.Split('|')[0], EntrustPrice = motion.VoteMotion, EntrustPriceStr = motion.VoteMotionStr,
+                    EntrustAmount = motion.EntrustAmount, EntrustBS = '1', CbpconferId = shanghai.MeetingSeq
+                }));
+                Assert.False(secuprt.HasError, secuprt.ErrorInfo);
+                var shanghaiListed = TradeDataTests.Answer(credit.Api.QuerySecuprtEntrust(new SecuprtEntrustQryRequest(credit) { EnEntrustProp = "", EntrustProp = "" })).Result;
+                Assert.Contains(shanghaiListed, e => e.EntrustNo.Split('&')[0] == secuprt.Response.EntrustNo.Split('&')[0] && e.EntrustAmount == motion.EntrustAmount);
                 return 0;
             });
         }
