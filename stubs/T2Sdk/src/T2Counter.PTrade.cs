@@ -223,15 +223,15 @@ namespace T2Sdk
             // UFTApi's ETF creation and redemption (332630 and 332631, the awaited ones read under
             // the lookup's names, the request-numbered ones as 362202 and 362203) and PTradeApi's
             // (362202 and 362203, the awaited redemption 362204, their fields under their numbers),
-            // which 018's ETF screens send: an order kept reported at no price (a creation trades no
-            // shares at a price), buying ('1') or redeeming ('2') the ETF; none of no amount, of a code that is no
-            // ETF the counter lists (as 330401), of an ETF on the ban list (status '1'), or a redemption of more
-            // of the ETF than the account may sell.
+            // which 018's ETF screens send: a creation ('1') or redemption ('2') of the ETF, dealt at once from
+            // its basket (CreateOrRedeem, T2Counter.Tools.cs); none of no amount, of a code that is no
+            // ETF the counter lists (as 330401), of an ETF on the ban list (status '1'), a redemption of more
+            // of the ETF than the account may sell, or a creation whose cash is more than the enable balance.
             functions[332630] = r =>
             {
                 if (Etf(Field(r, 1712)).Status == '1') throw new T2Refusal(ErrorNoCode, $"The ETF {Field(r, 1712)} is on the creation and redemption ban list.");
                 if (r.Char(F(394), "394") == '2' && r.Int(F(456), "456") > Sellable(Account(Field(r, 1032)), Field(r, 1712))) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption is more than the ETF's enable amount.");
-                var order = Reported(Account(Field(r, 1032)), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), Field(r, 1328), "ETF");
+                var order = CreateOrRedeem(Account(Field(r, 1032)), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), Field(r, 1328));
                 return new[] { new T2Row { { F(346), order.No.ToString() }, { "entrust_no", order.No }, { "init_date", order.Date }, { "1356", order.Date }, { F(584), order.Time } } };
             };
             functions[362202] = functions[332630];

@@ -1,6 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the functions that 018's instrument tools send
 // beside their orders, and what the counter keeps for them in the data file's [tools] section: the ETF
-// list and each ETF's components (the ETF arbitrage and ETF trend tools), the credit maximum buy (the
+// list and each ETF's components (the ETF arbitrage and ETF trend tools), which its creations and
+// redemptions are dealt from (T2Counter.PTrade.cs), the credit maximum buy (the
 // quick order, fast trade, swerve, time momentum and grab tools), the abnormal-behaviour risk triggers,
 // the day's strategy signals, the day-trade strategy's risk setting, the algo pages' addresses (the KPA
 // and TCA pages), the account's net value (PTradeApi's net value analysis) and the algo bar's strategy
@@ -82,6 +83,38 @@ namespace T2Sdk
 
         /// <summary>The ETF of a fund or creation code; another is refused.</summary>
         private T2Etf Etf(string code) => etfs.FirstOrDefault(e => e.FundCode == code || e.StockCode == code) ?? throw new T2Refusal(ErrorNoCode, $"No ETF {code}.");
+
+        /// <summary>
+        /// An ETF creation ('1') or redemption ('2'), dealt at once as the exchange confirms it: a deal of the order at the ETF's
+        /// last price, pushed and listed as the others are. Each component moves as many of its shares as the baskets (report units)
+        /// of the amount hold: a creation takes what the account may sell of them, the rest replaced by cash at the component's last
+        /// price and replace ratio, with the baskets' cash component, and gives the ETF shares; a redemption takes the ETF shares and
+        /// gives the components and the cash component. A creation whose cash is more than the enable balance is refused.
+        /// </summary>
+        private T2Order CreateOrRedeem(T2Account account, string code, char bs, long amount, string prop)
+        {
+            var etf = Etf(code);
+            double baskets = (double)amount / etf.ReportUnit, cash = etf.CashBalance * baskets;
+            var shares = new Dictionary<string, long>();
+            foreach (var c in etf.Components)
+            {
+                long basket = (long)(c.Amount * baskets);
+                shares[c.Code] = bs == '1' ? Math.Min(basket, Sellable(account, c.Code)) : basket;
+                cash += (basket - shares[c.Code]) * LastPrice(c.Code) * (1 + c.ReplaceRatio);
+            }
+            if (bs == '1' && cash > EnableBalance(account)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The creation's cash is more than the enable balance.");
+            var order = Reported(account, code, bs, amount, prop, "ETF");
+            foreach (var moved in shares)
+            {
+                if (!account.Holdings.TryGetValue(moved.Key, out var held)) account.Holdings[moved.Key] = held = new T2Holding { Code = moved.Key, ExchangeType = Code(moved.Key).ExchangeType };
+                if (bs == '2' && moved.Value > 0) held.CostPrice = (held.CostPrice * held.Amount + LastPrice(moved.Key) * moved.Value) / (held.Amount + moved.Value);
+                held.Amount += bs == '1' ? -moved.Value : moved.Value;
+            }
+            // Fill moves the ETF shares at its last price, which the basket paid instead of the funds.
+            account.Balance += (bs == '1' ? 1 : -1) * (amount * LastPrice(code) - cash);
+            Fill(account, order, LastPrice(code));
+            return order;
+        }
 
         private void AddToolFunctions()
         {

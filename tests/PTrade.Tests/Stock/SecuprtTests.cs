@@ -94,23 +94,32 @@ namespace PTrade.Tests.Stock
             Assert.Equal('6', Listed().EntrustStatus);
         }
 
-        // The ETF and money-market order lists' cancel (QueryETFEntrustViewModel.EntrustWithdrawETF) of a
-        // creation that the ETF panel sent (ETFEntrustPanelViewModel, SecuApiService.ETFApply).
+        // A creation that the ETF panel sends (ETFEntrustPanelViewModel, SecuApiService.ETFApply) is dealt at once from
+        // the basket: the account holds its ETF shares, and the ETF and money-market order lists' cancel
+        // (QueryETFEntrustViewModel.EntrustWithdrawETF) of it is refused. The panel's redemption gives the basket back.
         [Fact]
-        public void TheETFListCancelsAnOpenCreation()
+        public void AnETFCreationIsDealtAtOnceAndTheETFListNoLongerCancelsIt()
         {
             var secu = Login.LoginTests.LogIn();
             var company = CompanyService.Instance.GetCompany(secu);
             var prop = company.GetETFRedemptionEntrustProp(EntrustMode.Purchase);
+            long Held() => Run(secu.Api.QueryPosition(new PositionQryRequest(secu) { ExchangeType = "1", StockCode = "510050" })).Result.Sum(p => (long)p.CurrentAmount);
+            long before = Held();
             var created = TradeDataTests.Run(() => TradeDataTests.Answer(secu.SecuApiService.ETFApply(new ETFApplyRequest(secu)
             {
-                ExchangeType = "1", StockCode = "510050", EntrustAmount = 900000, EntrustPrice = 2.8, EntrustBs = EntrustBs.Buy, EntrustProp = prop
+                ExchangeType = "1", StockCode = "510050", EntrustAmount = 60000, EntrustPrice = 2.8, EntrustBs = EntrustBs.Buy, EntrustProp = prop
             })));
             Assert.False(created.HasError, created.ErrorInfo);
             Reply Cancel() => TradeDataTests.Run(() => TradeDataTests.Answer(company.MoneyMarketFundWithdraw(created.Response.EntrustNo, "510050", "1", prop)));
 
-            var cancel = Cancel();
-            Assert.False(cancel.HasError, cancel.ErrorInfo);
+            Assert.Equal(before + 60000, Held());
+            Assert.True(Cancel().HasError);
+            var redeemed = TradeDataTests.Run(() => TradeDataTests.Answer(secu.SecuApiService.ETFRedeem(new ETFRedeemRequest(secu)
+            {
+                ExchangeType = "1", StockCode = "510050", EntrustAmount = 60000, EntrustPrice = 2.8, EntrustBs = EntrustBs.Sell, EntrustProp = company.GetETFRedemptionEntrustProp(EntrustMode.Redeem)
+            })));
+            Assert.False(redeemed.HasError, redeemed.ErrorInfo);
+            Assert.Equal(before, Held());
         }
 
         // With PTrade on: the Secuprt panel's buyable amount (EnableBuyQuery, PTradeApi.QueryEnableBuy), its
