@@ -293,8 +293,8 @@ namespace T2Sdk
             };
             // ExtfinBpnEntrust (074's Shenzhen bond-repo panel, 019's repo rows) and SecuBprBpnEntrust
             // (074's Shanghai one): an order of the book at its rate, with its serial number, kept as a
-            // repo contract with its counterparty (T2Counter.Bond.cs). The Shenzhen one is a reverse repo,
-            // dealt at once as its confirmed renewal is: its principal is taken from the funds.
+            // repo contract with its counterparty (T2Counter.Bond.cs). Each is a reverse repo,
+            // dealt at once as the Shenzhen one's confirmed renewal is: its principal is taken from the funds.
             functions[362222] = r =>
             {
                 var account = Account(r.Str(F(1032)));
@@ -304,8 +304,10 @@ namespace T2Sdk
             };
             functions[362225] = r =>
             {
-                var order = Entrust(Account(r.Str("fund_account")), r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"),
-                    booked: o => bondOrders[o] = SHRepo(r));
+                var account = Account(r.Str("fund_account"));
+                var order = Entrust(account, r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"),
+                    ReverseRepo, booked: o => bondOrders[o] = SHRepo(r));
+                if (order.Status == '2') Fill(account, order, order.Price);
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // RefStkLendAsync (040's lending screen): a lending order kept reported, under its business

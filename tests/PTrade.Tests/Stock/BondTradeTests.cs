@@ -290,7 +290,7 @@ namespace PTrade.Tests.Stock
         }
 
         // The Shanghai repo panel's order is listed by the Query group's repo order screen
-        // (QuerySecuBprEntrustViewModel) with its counterparty and rate.
+        // (QuerySecuBprEntrustViewModel) with its counterparty and rate, dealt at once as a reverse repo.
         [Fact]
         public void AShanghaiRepoOrderIsListedWithItsCounterparty()
         {
@@ -303,7 +303,7 @@ namespace PTrade.Tests.Stock
 
             var listed = TradeDataTests.Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == sent.Response.EntrustNo);
 
-            Assert.Equal(("204001", "T901", 0.02m, 20261215), (listed.StockCode, listed.OppoTraderId, listed.ExpireYearRate, listed.RepurchaseDate));
+            Assert.Equal(("204001", "T901", 0.02m, 20261215, '8'), (listed.StockCode, listed.OppoTraderId, listed.ExpireYearRate, listed.RepurchaseDate, listed.BprsrcStatus));
         }
 
         // The Query group's bond and holding screens list the account's holdings: a bond bought (by

@@ -114,10 +114,11 @@ namespace PTrade.Tests.StockBasket
             Assert.Equal(('8', 100.2), (dealt.EntrustStatus, dealt.BusinessPrice));
         }
 
-        // The repo cancel rows: a Shanghai repo order of the repo panel is cancelled by SecuBprWithdraw, a
-        // Shenzhen one, which deals at once, by ExtfinWithdraw (PTradeApi's) while its renewal awaits its confirm.
+        // The repo cancel rows: a Shanghai repo order of the repo panel, which deals at once as a Shenzhen one does,
+        // is no longer cancelled by SecuBprWithdraw; a Shenzhen one is, by ExtfinWithdraw (PTradeApi's), while its
+        // renewal awaits its confirm.
         [Fact]
-        public void TheRepoCancelRowsCancelTheirMarketsRepoOrders()
+        public void TheRepoCancelRowsCancelARenewalAwaitingItsConfirmAndNoDealtRepo()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var api = (PTradeApi)secu.Api;
@@ -133,9 +134,9 @@ namespace PTrade.Tests.StockBasket
             Reply<SecuBprWithdrawResponse> CancelShanghai() => TradeDataTests.Call(() => secu.Api.SecuBprWithdraw(new SecuBprWithdrawRequest(secu) { EntrustNo = shanghai, ExchangeType = "1" }));
             Reply<ExtfinWithdrawResponse> CancelShenzhen() => TradeDataTests.Call(() => secu.Api.ExtfinWithdraw(new ExtfinWithdrawRequest(secu) { EntrustNo = shenzhen, ExchangeType = "2" }));
 
-            Assert.False(CancelShanghai().HasError);
+            Assert.True(CancelShanghai().HasError);
             Assert.False(CancelShenzhen().HasError);
-            Assert.Equal('6', TradeDataTests.Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == shanghai).BprsrcStatus);
+            Assert.Equal('8', TradeDataTests.Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == shanghai).BprsrcStatus);
         }
 
         // A third-board cancel row (ThirdBoardWithdraw, OnThirdTradeWithdraw; PTradeApi's) cancels a
