@@ -378,14 +378,14 @@ namespace T2Sdk
         /// <summary>The simple basket's stock-account option order and its cancel (BasketSimpleFunctionNo).</summary>
         private const int BasketStockOptionOrder = 1941035020, BasketStockOptionWithdraw = 1346985643;
 
-        /// <summary>An order kept in the book at no price: reported, never filled; none of no amount. Its
+        /// <summary>An order kept in the book at no price (or the price given): reported, never filled; none of no amount. Its
         /// return is pushed as Entrust pushes one, when it is an order the order lists show (InOrderList).</summary>
         private T2Order Reported(T2Account account, string code, char bs, long amount, string prop, string business) => Reported(account, Code(code), bs, amount, prop, business);
 
-        private T2Order Reported(T2Account account, T2Code known, char bs, long amount, string prop, string business)
+        private T2Order Reported(T2Account account, T2Code known, char bs, long amount, string prop, string business, double price = 0)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-            var order = new T2Order { No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Prop = prop, Date = Today, Time = Now, Business = business };
+            var order = new T2Order { No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Price = price, Prop = prop, Date = Today, Time = Now, Business = business };
             account.Orders.Add(order);
             if (InOrderList(order)) PushReturns(account, order);
             return order;
@@ -394,10 +394,11 @@ namespace T2Sdk
         /// <summary>Whether the order lists (the credit one, 335103) show an order: all but a refinancing apply, which its own query lists.</summary>
         private static bool InOrderList(T2Order order) => order.Business != "refinancing apply";
 
-        /// <summary>An income-bond order kept in the book: reported, never filled.</summary>
+        /// <summary>An income-bond order kept in the book: reported at the code's price, which a subscription's money is held back at, never filled.</summary>
         private IEnumerable<T2Row> IncomeBond(T2Request r, char bs, string business)
         {
-            var order = Reported(Account(r.Str("FUND_ACCOUNT")), Listed(r.Str("STOCK_CODE"), "", ""), bs, r.Int("ENTRUST_AMOUNT"), r.Str("ENTRUST_PROP"), business);
+            var code = Listed(r.Str("STOCK_CODE"), "", "");
+            var order = Reported(Account(r.Str("FUND_ACCOUNT")), code, bs, r.Int("ENTRUST_AMOUNT"), r.Str("ENTRUST_PROP"), business, code.LastPrice);
             return new[] { new T2Row { { "ENTRUST_NO", order.No.ToString() }, { "INIT_DATE", order.Date } } };
         }
 
