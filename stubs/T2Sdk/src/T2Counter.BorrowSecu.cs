@@ -52,8 +52,8 @@ namespace T2Sdk
             });
         }
 
-        /// <summary>What the channel still lends of a code to an account (its high amount less what the account's borrowings dealt), and what the account may lend of it (what it may sell less what its lends dealt).</summary>
-        private (long Borrow, long Lend) IntentionEnable(T2Account account, string code) => (IntentionHighAmount - IntentionDealt(account, code, '1'), Sellable(account, code) - IntentionDealt(account, code, '2'));
+        /// <summary>What the channel still lends of a code to an account (its high amount less what the account's borrowings dealt), and what the account may lend of it (what it may sell, its dealt lends kept out).</summary>
+        private (long Borrow, long Lend) IntentionEnable(T2Account account, string code) => (IntentionHighAmount - IntentionDealt(account, code, '1'), Sellable(account, code));
 
         /// <summary>What the account's deals of a side (1 borrow, 2 lend) of a code came to.</summary>
         private long IntentionDealt(T2Account account, string code, char side) => intentionDeals.Where(d => d.FundAccount == account.FundAccount && d.Code == code && d.Side == side).Sum(d => d.Amount);

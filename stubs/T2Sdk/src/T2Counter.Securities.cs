@@ -224,9 +224,10 @@ namespace T2Sdk
         /// <summary>The shares, in whole lots, that the money buys at a price; none at no price.</summary>
         private static long Lots(double money, double price, long lot = 100) => price > 0 ? Math.Max(0, (long)(money / price / lot) * lot) : 0;
 
-        /// <summary>The holding less what the reported sells hold back (not the reverse repos, which lend cash, nor the short sales, which sell borrowed shares).</summary>
-        private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => o.Status == '2' && o.Bs == '2' && o.Code == holding.Code
-            && o.Business != ReverseRepo && !ShortSale(o)).Sum(o => o.Amount);
+        /// <summary>The holding less what the reported sells and fund merges hold back (not the reverse repos, which lend cash, nor the short sales, which sell borrowed shares),
+        /// and what the dealt borrowing-channel lends lent.</summary>
+        private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => (o.Status == '2' || o.Status == '8' && o.Business == "intention")
+            && (o.Bs == '2' || o.Business == FundBusiness) && o.Code == holding.Code && o.Business != ReverseRepo && !ShortSale(o)).Sum(o => o.Amount);
 
         /// <summary>What a deal of an order moves: its price times its amount; a reverse repo's, the funds it lends (its amount times the code's units).</summary>
         private double Turnover(T2Order order, double price, long amount) => order.Business == ReverseRepo ? amount * Code(order.Code).Unit : price * amount;
