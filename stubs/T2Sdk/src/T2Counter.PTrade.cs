@@ -329,10 +329,10 @@ namespace T2Sdk
                 var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '1', r.Int("entrust_amount"), r.Str("refpreapply_mode"), "refinancing apply");
                 return new[] { new T2Row { { "refpreapply_id", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
-            // QueryRefLendCompact (040's lending contract query): a contract per lending order kept,
-            // with its term and whether its extension was confirmed and its early end reported
+            // QueryRefLendCompact (040's lending contract query): a contract per lending order kept and
+            // running (not cancelled), with its term and whether its extension was confirmed and its early end reported
             // (T2Counter.Refinancing.cs), under the lookup's names, paged by its position string.
-            functions[362981] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "refinancing lending" && Match(r.Str(F(1002)), o.ExchangeType)), r, F(3536), F(6116),
+            functions[362981] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "refinancing lending" && o.Status == '2' && Match(r.Str(F(1002)), o.ExchangeType)), r, F(3536), F(6116),
                 (o, position) => new T2Row
                 {
                     { F(1002), o.ExchangeType }, { F(1032), r.Str(F(1032)) }, { F(4210), StockAccount(r.Str(F(1032)), o) }, { F(1712), o.Code }, { F(1736), o.Name },
