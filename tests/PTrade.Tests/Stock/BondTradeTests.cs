@@ -297,7 +297,7 @@ namespace PTrade.Tests.Stock
             var secu = Login.LoginTests.LogInOnPTrade();
             var sent = TradeDataTests.Call(() => ((PTradeApi)secu.Api).SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
             {
-                ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
+                ExchangeType = "1", StockCode = "204001", EntrustAmount = 100, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
             }));
             Assert.False(sent.HasError, sent.ErrorInfo);
 

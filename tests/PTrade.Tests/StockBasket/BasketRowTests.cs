@@ -124,7 +124,7 @@ namespace PTrade.Tests.StockBasket
             var api = (PTradeApi)secu.Api;
             var shanghai = TradeDataTests.Call(() => api.SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
             {
-                ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
+                ExchangeType = "1", StockCode = "204001", EntrustAmount = 100, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
             })).Response.EntrustNo;
             var contract = TradeDataTests.Call(() => api.ExtfinBpnEntrust(new ExtfinBpnEntrustRequest(secu)
             {

@@ -275,7 +275,7 @@ namespace PTrade.Tests.TradeApi
             // send them for the user that the login gives with PTrade on.
             var secu = Login.LoginTests.LogInOnPTrade();
             var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).SecuBprBpnEntrust(
-                new SecuBprEntrustRequest(secu) { ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustProp = "0", RepurchaseDate = 20261215 })));
+                new SecuBprEntrustRequest(secu) { ExchangeType = "1", StockCode = "204001", EntrustAmount = 100, EntrustProp = "0", RepurchaseDate = 20261215 })));
             var shenzhen = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(((PTradeApi)secu.Api).ExtfinBpnEntrust(
                 new ExtfinBpnEntrustRequest(secu) { ExchangeType = "2", StockCode = "131810", EntrustAmount = 100, EntrustBs = '1' })));
 
