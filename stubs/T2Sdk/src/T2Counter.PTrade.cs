@@ -223,15 +223,15 @@ namespace T2Sdk
             // UFTApi's ETF creation and redemption (332630 and 332631, the awaited ones read under
             // the lookup's names, the request-numbered ones as 362202 and 362203) and PTradeApi's
             // (362202 and 362203, the awaited redemption 362204, their fields under their numbers),
-            // which 018's ETF screens send: an order kept reported at no price (a creation trades no
-            // shares at a price), buying ('1') or redeeming ('2') the ETF; none of no amount, of a code that is no
-            // ETF the counter lists (as 330401), of an ETF on the ban list (status '1'), or a redemption of more
-            // of the ETF than the account may sell.
+            // which 018's ETF screens send: a creation ('1') or redemption ('2') of the ETF, dealt at once from
+            // its basket (CreateOrRedeem, T2Counter.Tools.cs); none of no amount, of a code that is no
+            // ETF the counter lists (as 330401), of an ETF on the ban list (status '1'), a redemption of more
+            // of the ETF than the account may sell, or a creation whose cash is more than the enable balance.
             functions[332630] = r =>
             {
                 if (Etf(Field(r, 1712)).Status == '1') throw new T2Refusal(ErrorNoCode, $"The ETF {Field(r, 1712)} is on the creation and redemption ban list.");
                 if (r.Char(F(394), "394") == '2' && r.Int(F(456), "456") > Sellable(Account(Field(r, 1032)), Field(r, 1712))) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption is more than the ETF's enable amount.");
-                var order = Reported(Account(Field(r, 1032)), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), Field(r, 1328), "ETF");
+                var order = CreateOrRedeem(Account(Field(r, 1032)), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), Field(r, 1328));
                 return new[] { new T2Row { { F(346), order.No.ToString() }, { "entrust_no", order.No }, { "init_date", order.Date }, { "1356", order.Date }, { F(584), order.Time } } };
             };
             functions[362202] = functions[332630];
@@ -293,8 +293,8 @@ namespace T2Sdk
             };
             // ExtfinBpnEntrust (074's Shenzhen bond-repo panel, 019's repo rows) and SecuBprBpnEntrust
             // (074's Shanghai one): an order of the book at its rate, with its serial number, kept as a
-            // repo contract with its counterparty (T2Counter.Bond.cs). The Shenzhen one is a reverse repo,
-            // dealt at once as its confirmed renewal is: its principal is taken from the funds.
+            // repo contract with its counterparty (T2Counter.Bond.cs). Each is a reverse repo,
+            // dealt at once as the Shenzhen one's confirmed renewal is: its principal is taken from the funds.
             functions[362222] = r =>
             {
                 var account = Account(r.Str(F(1032)));
@@ -304,8 +304,10 @@ namespace T2Sdk
             };
             functions[362225] = r =>
             {
-                var order = Entrust(Account(r.Str("fund_account")), r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"),
-                    booked: o => bondOrders[o] = SHRepo(r));
+                var account = Account(r.Str("fund_account"));
+                var order = Entrust(account, r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"),
+                    ReverseRepo, booked: o => bondOrders[o] = SHRepo(r));
+                if (order.Status == '2') Fill(account, order, order.Price);
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // RefStkLendAsync (040's lending screen): a lending order kept reported, under its business
@@ -327,10 +329,10 @@ namespace T2Sdk
                 var order = Reported(Account(r.Str("fund_account")), r.Str("stock_code"), '1', r.Int("entrust_amount"), r.Str("refpreapply_mode"), "refinancing apply");
                 return new[] { new T2Row { { "refpreapply_id", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
-            // QueryRefLendCompact (040's lending contract query): a contract per lending order kept,
-            // with its term and whether its extension was confirmed and its early end reported
+            // QueryRefLendCompact (040's lending contract query): a contract per lending order kept and
+            // running (not cancelled), with its term and whether its extension was confirmed and its early end reported
             // (T2Counter.Refinancing.cs), under the lookup's names, paged by its position string.
-            functions[362981] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "refinancing lending" && Match(r.Str(F(1002)), o.ExchangeType)), r, F(3536), F(6116),
+            functions[362981] = r => Page(Account(r.Str(F(1032))).Orders.Where(o => o.Business == "refinancing lending" && o.Status == '2' && Match(r.Str(F(1002)), o.ExchangeType)), r, F(3536), F(6116),
                 (o, position) => new T2Row
                 {
                     { F(1002), o.ExchangeType }, { F(1032), r.Str(F(1032)) }, { F(4210), StockAccount(r.Str(F(1032)), o) }, { F(1712), o.Code }, { F(1736), o.Name },
@@ -376,14 +378,14 @@ namespace T2Sdk
         /// <summary>The simple basket's stock-account option order and its cancel (BasketSimpleFunctionNo).</summary>
         private const int BasketStockOptionOrder = 1941035020, BasketStockOptionWithdraw = 1346985643;
 
-        /// <summary>An order kept in the book at no price: reported, never filled; none of no amount. Its
+        /// <summary>An order kept in the book at no price (or the price given): reported, never filled; none of no amount. Its
         /// return is pushed as Entrust pushes one, when it is an order the order lists show (InOrderList).</summary>
         private T2Order Reported(T2Account account, string code, char bs, long amount, string prop, string business) => Reported(account, Code(code), bs, amount, prop, business);
 
-        private T2Order Reported(T2Account account, T2Code known, char bs, long amount, string prop, string business)
+        private T2Order Reported(T2Account account, T2Code known, char bs, long amount, string prop, string business, double price = 0)
         {
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
-            var order = new T2Order { No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Prop = prop, Date = Today, Time = Now, Business = business };
+            var order = new T2Order { No = NextNo(), Code = known.Code, ExchangeType = known.ExchangeType, Name = known.Name, Bs = bs, Amount = amount, Price = price, Prop = prop, Date = Today, Time = Now, Business = business };
             account.Orders.Add(order);
             if (InOrderList(order)) PushReturns(account, order);
             return order;
@@ -392,10 +394,11 @@ namespace T2Sdk
         /// <summary>Whether the order lists (the credit one, 335103) show an order: all but a refinancing apply, which its own query lists.</summary>
         private static bool InOrderList(T2Order order) => order.Business != "refinancing apply";
 
-        /// <summary>An income-bond order kept in the book: reported, never filled.</summary>
+        /// <summary>An income-bond order kept in the book: reported at the code's price, which a subscription's money is held back at, never filled.</summary>
         private IEnumerable<T2Row> IncomeBond(T2Request r, char bs, string business)
         {
-            var order = Reported(Account(r.Str("FUND_ACCOUNT")), Listed(r.Str("STOCK_CODE"), "", ""), bs, r.Int("ENTRUST_AMOUNT"), r.Str("ENTRUST_PROP"), business);
+            var code = Listed(r.Str("STOCK_CODE"), "", "");
+            var order = Reported(Account(r.Str("FUND_ACCOUNT")), code, bs, r.Int("ENTRUST_AMOUNT"), r.Str("ENTRUST_PROP"), business, code.LastPrice);
             return new[] { new T2Row { { "ENTRUST_NO", order.No.ToString() }, { "INIT_DATE", order.Date } } };
         }
 

@@ -290,20 +290,20 @@ namespace PTrade.Tests.Stock
         }
 
         // The Shanghai repo panel's order is listed by the Query group's repo order screen
-        // (QuerySecuBprEntrustViewModel) with its counterparty and rate.
+        // (QuerySecuBprEntrustViewModel) with its counterparty and rate, dealt at once as a reverse repo.
         [Fact]
         public void AShanghaiRepoOrderIsListedWithItsCounterparty()
         {
             var secu = Login.LoginTests.LogInOnPTrade();
             var sent = TradeDataTests.Call(() => ((PTradeApi)secu.Api).SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
             {
-                ExchangeType = "1", StockCode = "204001", EntrustAmount = 1000, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
+                ExchangeType = "1", StockCode = "204001", EntrustAmount = 100, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
             }));
             Assert.False(sent.HasError, sent.ErrorInfo);
 
             var listed = TradeDataTests.Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == sent.Response.EntrustNo);
 
-            Assert.Equal(("204001", "T901", 0.02m, 20261215), (listed.StockCode, listed.OppoTraderId, listed.ExpireYearRate, listed.RepurchaseDate));
+            Assert.Equal(("204001", "T901", 0.02m, 20261215, '8'), (listed.StockCode, listed.OppoTraderId, listed.ExpireYearRate, listed.RepurchaseDate, listed.BprsrcStatus));
         }
 
         // The Query group's bond and holding screens list the account's holdings: a bond bought (by
