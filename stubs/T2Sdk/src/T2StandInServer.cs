@@ -25,6 +25,10 @@ namespace T2Sdk
         private int lastSubscribeId;
         /// <summary>The pushes of the request that this thread is answering, sent once it is answered.</summary>
         [ThreadStatic] private static List<Action> held;
+        /// <summary>The pushes of the requests answered, in order, each sent a moment after its answer: a counter answers
+        /// an order at once, and its report and fill come back from the exchange later, once the caller holds the answer.</summary>
+        private readonly BlockingCollection<(DateTime Due, List<Action> Pushes)> answered = new BlockingCollection<(DateTime, List<Action>)>();
+        private static readonly TimeSpan ExchangeTime = TimeSpan.FromMilliseconds(100);
 
         private sealed class Subscription
         {
@@ -48,6 +52,14 @@ namespace T2Sdk
                 if (held != null) held.Add(() => Publish(topic, fields, body));
                 else Publish(topic, fields, body);
             };
+            new Thread(() =>
+            {
+                foreach (var (due, pushes) in answered.GetConsumingEnumerable())
+                {
+                    if (due > DateTime.UtcNow) Thread.Sleep(due - DateTime.UtcNow);
+                    pushes.ForEach(push => push());
+                }
+            }) { IsBackground = true, Name = "T2 stand-in pushes" }.Start();
         }
 
         /// <summary>The counter's book: its accounts, orders, deals and holdings.</summary>
@@ -110,7 +122,7 @@ namespace T2Sdk
                         held = null;
                     }
                     T2Message.WriteFrame(stream, answer);
-                    pushes.ForEach(push => push());
+                    if (pushes.Count > 0) answered.Add((DateTime.UtcNow + ExchangeTime, pushes));
                 }
             }
             catch (Exception)
@@ -234,7 +246,7 @@ namespace T2Sdk
                     T2Message.WriteFrame(sub.Stream, push);
                     sent++;
                 }
-                catch (IOException)
+                catch (Exception)
                 {
                 }
             }
@@ -244,6 +256,7 @@ namespace T2Sdk
         public void Dispose()
         {
             listener.Stop();
+            answered.CompleteAdding();
             foreach (var client in clients.Keys) client.Close();
         }
     }
