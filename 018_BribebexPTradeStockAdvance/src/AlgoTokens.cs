@@ -144,7 +144,8 @@ namespace Bribebex.PTrade.Stock.Advance
     {
         /// <summary>Its order service's and dynamic premium rate's key (own name).</summary>
         internal const string PLUGIN_ENTRUST_NODE_CONVERTIBLE = "PLUGIN_ENTRUST_NODE_CONVERTIBLE";
-        /// <summary>Stock type of the convertible bonds (token: no trade-parameter row or deal return matches it).</summary>
+        /// <summary>Stock type of the convertible bonds (token: the T2 stand-in's data file gives its convertible bonds this type,
+        /// which their code check and deal returns carry; no trade-parameter row matches it).</summary>
         internal const string STOCK_TYPE_B = "{ConstHelper:STOCK_TYPE_B}";
         /// <summary>064's ExchangeType.Sse.</summary>
         internal const string EXCHANGE_TYPE_SH = Bribebex.TradeApi.ExchangeType.Sse;

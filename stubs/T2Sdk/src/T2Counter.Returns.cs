@@ -31,7 +31,7 @@ namespace T2Sdk
                     var row = new T2Row
                     {
                         { F(1356), order.Date }, { F(1690), account.BranchNo }, { F(1032), account.FundAccount }, { F(1002), order.ExchangeType }, { F(1712), order.Code },
-                        { F(1736), order.Name }, { F(394), order.Bs }, { F(456), order.Amount }, { F(488), order.Price }, { F(1328), order.Prop },
+                        { F(1736), order.Name }, { F(1760), Code(order.Code).StockType }, { F(394), order.Bs }, { F(456), order.Amount }, { F(488), order.Price }, { F(1328), order.Prop },
                         { F(1176), account.Kind == "credit" ? order.Flag : '0' }, { F(518), order.Status }, { F(2732), account.AssetProp }, { "entrust_no", order.No.ToString() }
                     };
                     Pushed?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
