@@ -385,7 +385,9 @@ namespace T2Sdk
         /// sells more than the holding's enable amount or buys more than the enable balance is too, and so is a sell to repay (credit type '6') beyond that amount.
         /// A reverse repo (a stock order's sell of entrust property "100" or "X", as the reverse-repo panel and the auto reverse repo send it)
         /// lends cash: it holds no shares, and its amount, each unit worth the code's units of a lot, is taken
-        /// from the funds as a buy's cost is. What the caller keeps of a booked order (booked) is kept before its first push.
+        /// from the funds as a buy's cost is. A conversion (a sell of entrust property "W" of a convertible bond, at price 1 as
+        /// 018's convertible tools send it) fills at that price, giving the bonds for their stock's shares.
+        /// What the caller keeps of a booked order (booked) is kept before its first push.
         /// </summary>
         public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0', Action<T2Order> booked = null)
         {
@@ -413,7 +415,8 @@ namespace T2Sdk
             booked?.Invoke(order);
             PushReturns(account, order);
             double last = known.LastPrice;
-            if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);
+            if (Conversion(order)) Fill(account, order, price);
+            else if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);
             return order;
         }
 
@@ -433,6 +436,19 @@ namespace T2Sdk
             if (!account.Holdings.TryGetValue(order.Code, out var holding))
             {
                 account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
+            }
+            // A conversion gives the bonds for the shares of their stock, each bond's 100 of face value over the conversion
+            // price (whole shares), at the bonds' cost, and moves no funds.
+            if (Conversion(order))
+            {
+                var bond = Code(order.Code);
+                if (!account.Holdings.TryGetValue(bond.ConvertCode, out var stock)) account.Holdings[bond.ConvertCode] = stock = new T2Holding { Code = bond.ConvertCode, ExchangeType = Code(bond.ConvertCode).ExchangeType };
+                long shares = (long)Math.Round(order.Amount * 100 / bond.ConvertPrice, 6);
+                stock.CostPrice = (stock.CostPrice * stock.Amount + holding.CostPrice * order.Amount) / (stock.Amount + shares);
+                stock.Amount += shares;
+                holding.Amount -= order.Amount;
+                PushReturns(account, order, deal);
+                return;
             }
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             // A buy to return ('7') first returns what the short sales owe of the code, oldest first, and holds only the rest; a short
@@ -454,6 +470,9 @@ namespace T2Sdk
             }
             PushReturns(account, order, deal);
         }
+
+        /// <summary>Whether an order is a conversion: a sell of entrust property "W" (018's convertible tools') of a convertible bond.</summary>
+        private bool Conversion(T2Order order) => order.Bs == '2' && order.Prop == "W" && Code(order.Code).ConvertCode != null;
 
         /// <summary>Cancels a reported order; a filled, cancelled or unknown one is refused.</summary>
         public T2Order Withdraw(T2Account account, long no)
