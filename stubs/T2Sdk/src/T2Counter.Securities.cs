@@ -142,8 +142,8 @@ namespace T2Sdk
                     r, "position_str", "request_num", (h, position) => new T2Row
                     {
                         { F(1032), account.FundAccount }, { F(1002), h.ExchangeType }, { F(4210), account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
-                        { F(1712), h.Code }, { F(1736), Code(h.Code).Name }, { F(16054), h.Amount }, { F(7028), h.Amount }, { F(6768), EnableAmount(account, h) },
-                        { F(13388), LastPrice(h.Code) }, { F(13336), h.CostPrice }, { F(13360), h.Amount * LastPrice(h.Code) },
+                        { F(1712), h.Code }, { F(1736), Code(h.Code).Name }, { F(1760), Code(h.Code).StockType }, { F(16054), h.Amount }, { F(7028), h.Amount }, { F(6768), EnableAmount(account, h) },
+                        { F(13388), LastPrice(h.Code) }, { F(13336), h.CostPrice }, { F(26324), h.CostPrice }, { F(13360), h.Amount * LastPrice(h.Code) },
                         { F(16112), h.Amount * h.CostPrice }, { F(13464), h.Amount * (LastPrice(h.Code) - h.CostPrice) }, { F(3536), position }
                     });
             };
