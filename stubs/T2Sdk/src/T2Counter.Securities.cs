@@ -109,12 +109,12 @@ namespace T2Sdk
             };
             // UFTApi.InputConfirmAsync (028 HSCompany.GetStockInfo: the order panels' confirm of a
             // code, and the screens that look a code up before they order): a stock of the data
-            // file, its stock type ("type.<code>" lines, else '0'), its limits a tenth either side of its
+            // file, its stock type ("type.<code>" lines, else '0'), a reverse repo's days ("days.<code>"), its limits a tenth either side of its
             // last price, and what of it the account may sell.
             functions[333000] = r =>
             {
                 var c = Confirm(r);
-                return new[] { new T2Row { { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "stock_name", c.Code.Name }, { "stock_type", c.Code.StockType },
+                return new[] { new T2Row { { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "stock_name", c.Code.Name }, { "stock_type", c.Code.StockType }, { "fund_used_days", c.Code.Days },
                     { "last_price", c.Code.LastPrice }, { "up_price", c.Up }, { "down_price", c.Down }, { "enable_amount", c.Enable } } };
             };
             // UFTApi.EntrustQryAsync, DealQryAsync, FundPositionQry and FundAvailablQry: the trade
