@@ -155,15 +155,18 @@ namespace T2Sdk
                 { "entrust_time", d.Order.Time }, { "entrust_amount", d.Order.Amount }, { "entrust_price", d.Order.Price }, { "entrust_prop", d.Order.Prop },
                 { "stock_account", StockAccount(r.Str("fund_account"), d.Order) }
             }, "more");
-            // QueryCreditAsset (the credit trade data with PTrade on): the quota and what is owed on
-            // it and by the short sales, under the names of the hidden lookup, as UFTApi's (335504) are answered.
+            // QueryCreditAsset (the credit trade data with PTrade on), CreditAssetQry and QueryCYLENOCreditAsset: the quota and what is
+            // owed on it and by the short sales, the funds and the assets, under the names of the hidden lookup, as UFTApi's (335504) are
+            // answered (the funds that may repay the financing: the enable balance, up to what is owed).
             functions[362825] = r =>
             {
                 var account = Account(r.Str(F(1032)));
-                double slo = ShortDebt(account);
+                double slo = ShortDebt(account), market = account.MarketValue(this), assets = account.Balance + market, enable = EnableBalance(account);
                 return new[] { new T2Row { { F(35726), account.Quota }, { F(35756), account.Quota - account.Debt }, { F(35792), account.Debt }, { F(35234), account.Debt },
-                    { F(35484), account.Debt + slo }, { F(35456), account.Balance + account.MarketValue(this) }, { F(15822), EnableBalance(account) }, { F(35556), EnableBalance(account) },
-                    { F(13360), account.MarketValue(this) }, { F(35276), slo }, { F(36118), slo } } };
+                    { F(35484), account.Debt + slo }, { F(35456), assets }, { F(15822), enable }, { F(35556), enable }, { F(13360), market }, { F(37704), market }, { F(35276), slo }, { F(36118), slo },
+                    { F(37434), account.Debt }, { F(37728), account.Debt }, { F(37750), slo }, { F(37466), slo }, { F(35682), Math.Min(enable, account.Debt) }, { F(35994), account.Quota },
+                    { F(35510), account.Debt + slo > 0 ? assets / (account.Debt + slo) : 0d }, { F(28202), account.Balance }, { F(28132), account.Balance }, { F(5784), account.Balance },
+                    { F(5818), enable }, { F(15996), enable }, { F(13934), assets }, { F(37024), assets }, { F(5880), assets - account.Debt - slo } } };
             };
             // The financing funds query: the account's funds (its fund account stands under currency_value).
             functions[362826] = r => new[] { new T2Row { { F(5818), EnableBalance(Account(r.Str("currency_value", "fund_account"))) }, { F(27312), 0d }, { F(7332), 0d } } };
