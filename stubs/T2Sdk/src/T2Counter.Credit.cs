@@ -44,7 +44,8 @@ namespace T2Sdk
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", Today } } };
             };
             // UFTApi.PositionQryAsync, MarginEntrustQryAsync, MarginDealQry and CreditAssetQry: the
-            // credit trade data's holdings, orders (not the refinancing applies; of the cash group asked, all when none is), deals and credit assets.
+            // credit trade data's holdings, orders (not the refinancing applies; of the cash group asked, all when none is; an order's
+            // report number its number, as its returns carry it), deals and credit assets.
             functions[335102] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -59,7 +60,7 @@ namespace T2Sdk
             functions[335103] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => InOrderList(o) && Match(r.Str("cash_group_prop"), o.CashGroup.ToString())), r, "position_str", "request_num", (o, position) => new T2Row
             {
                 { "exchange_type", o.ExchangeType }, { "fund_account", r.Str("fund_account") }, { "stock_account", StockAccount(r.Str("fund_account"), o) }, { "stock_code", o.Code },
-                { "stock_name", o.Name }, { "entrust_bs", o.Bs }, { "entrust_prop", o.Prop }, { "entrust_type", o.Flag }, { "entrust_no", o.No.ToString() }, { "entrust_amount", o.Amount },
+                { "stock_name", o.Name }, { "entrust_bs", o.Bs }, { "entrust_prop", o.Prop }, { "entrust_type", o.Flag }, { "entrust_no", o.No.ToString() }, { "report_no", o.No }, { "entrust_amount", o.Amount },
                 { "entrust_price", o.Price }, { "entrust_status", o.Status }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
                 { "init_date", o.Date }, { "entrust_time", o.Time }, { "report_time", o.Time }, { "cash_group_prop", o.CashGroup }, { "position_str", position }
             });

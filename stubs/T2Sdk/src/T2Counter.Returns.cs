@@ -32,7 +32,7 @@ namespace T2Sdk
                     {
                         { F(1356), order.Date }, { F(1690), account.BranchNo }, { F(1032), account.FundAccount }, { F(1002), order.ExchangeType }, { F(1712), order.Code },
                         { F(1736), order.Name }, { F(1760), Code(order.Code).StockType }, { F(394), order.Bs }, { F(456), order.Amount }, { F(488), order.Price }, { F(1328), order.Prop },
-                        { F(1176), account.Kind == "credit" ? order.Flag : '0' }, { F(518), order.Status }, { F(2732), account.AssetProp }, { "entrust_no", order.No.ToString() }
+                        { F(1176), account.Kind == "credit" ? order.Flag : '0' }, { F(518), order.Status }, { F(2732), account.AssetProp }, { F(1426), order.No }, { "entrust_no", order.No.ToString() }
                     };
                     Pushed?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
                         new T2Row { { F(550), order.BusinessAmount }, { F(1516), order.BusinessPrice }, { F(2756), order.WithdrawAmount }, { F(584), order.Time }, { F(1280), order.Time * 1000 } }) }));
