@@ -40,8 +40,8 @@ namespace T2Sdk
             functions[332700] = r => new[] { new T2Row { { "Typed", "0" }, { "EnableBalance", EnableBalance(Account(r.Str("FundAccount"))) } } };
             functions[362851] = r => new[] { new T2Row { { "money_type", "0" }, { "enable_balance", EnableBalance(Account(r.Str("fund_account"))) } } };
             // QuerySecuprtEntrust, UFTApi's (332704, plain names) and PTradeApi's (362812, paged while page_flag
-            // is '1'): the Secuprt orders of the account. Their en_entrust_prop filters (tokens, or props no
-            // Secuprt panel books) narrow nothing.
+            // is '1'): the Secuprt orders of the account, and its money-market fund purchases and redemptions (074's
+            // money-market lists ask these). Their en_entrust_prop filters (tokens, or props no Secuprt panel books) narrow nothing.
             functions[332704] = r => Page(Secuprts(r.Str("FundAccount"), 0, 0), r, "PositionStr", "RequestNum", (o, position) => new T2Row
             {
                 { "BusinessAmount", o.BusinessAmount }, { "EntrustAmount", o.Amount }, { "EntrustBS", o.Bs }, { "EntrustNo", o.No.ToString() }, { "EntrustPrice", o.Price },
@@ -133,9 +133,9 @@ namespace T2Sdk
         private T2Order Secuprt(string fundAccount, string exchangeType, string code, char bs, long amount, double price, string prop) =>
             Entrust(Account(fundAccount), exchangeType, code, bs, amount, price, prop, booked: o => o.Business = SecuprtBusiness);
 
-        /// <summary>The Secuprt orders of an account made within the dates (0: no bound).</summary>
+        /// <summary>The Secuprt orders (and money-market fund orders) of an account made within the dates (0: no bound).</summary>
         private IEnumerable<T2Order> Secuprts(string fundAccount, long start, long end) =>
-            Account(fundAccount).Orders.Where(o => o.Business == SecuprtBusiness && Between(o.Date, start, end));
+            Account(fundAccount).Orders.Where(o => (o.Business == SecuprtBusiness || MoneyMarketProps.Contains(o.Prop)) && Between(o.Date, start, end));
 
         /// <summary>A row of the Secuprt order lists under their plain names.</summary>
         private T2Row SecuprtRow(string fundAccount, T2Order o, string position) => new T2Row
@@ -146,7 +146,7 @@ namespace T2Sdk
             { "stock_name", o.Name }, { "position_str", position }, { "withdraw_amount", o.WithdrawAmount }, { "branch_no", Account(fundAccount).BranchNo }, { "report_time", o.Time }
         };
 
-        private IEnumerable<T2Row> SecuprtDeals(T2Request r) => Page(Account(r.Str("fund_account")).Deals.Where(d => d.Order.Business == SecuprtBusiness), r, "position_str", "request_num",
+        private IEnumerable<T2Row> SecuprtDeals(T2Request r) => Page(Account(r.Str("fund_account")).Deals.Where(d => Secuprts(r.Str("fund_account"), 0, 0).Contains(d.Order)), r, "position_str", "request_num",
             (d, position) => new T2Row
             {
                 { "init_date", d.Order.Date }, { "business_id", d.SerialNo.ToString() }, { "entrust_no", d.Order.No.ToString() }, { "fund_account", r.Str("fund_account") },

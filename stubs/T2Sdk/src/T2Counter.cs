@@ -179,6 +179,8 @@ namespace T2Sdk
         /// <summary>The entrust properties of a reverse repo (the reverse-repo panel's, the auto reverse repo's), and the business its orders are booked under.</summary>
         private static readonly string[] ReverseRepoProps = { "100", "X" };
         private const string ReverseRepo = "reverse repo";
+        /// <summary>The entrust properties of a money-market fund's purchase and redemption (074's money-market panel's).</summary>
+        private static readonly string[] MoneyMarketProps = { "0I", "0V" };
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
         private static readonly string[] CodeSections = { "codes", "options", "futures", "otc" };
@@ -389,7 +391,8 @@ namespace T2Sdk
         /// A reverse repo (a stock order's sell of entrust property "100" or "X", as the reverse-repo panel and the auto reverse repo send it)
         /// lends cash: it holds no shares, and its amount, each unit worth the code's units of a lot, is taken
         /// from the funds as a buy's cost is. A conversion (a sell of entrust property "W" of a convertible bond, at price 1 as
-        /// 018's convertible tools send it) fills at that price, giving the bonds for their stock's shares.
+        /// 018's convertible tools send it) fills at that price, giving the bonds for their stock's shares; so does a money-market
+        /// fund's purchase or redemption (entrust property "0I" or "0V", at 0.01 as 074's money-market panel sends them).
         /// What the caller keeps of a booked order (booked) is kept before its first push.
         /// </summary>
         public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0', Action<T2Order> booked = null)
@@ -418,7 +421,7 @@ namespace T2Sdk
             booked?.Invoke(order);
             PushReturns(account, order);
             double last = known.LastPrice;
-            if (Conversion(order)) Fill(account, order, price);
+            if (Conversion(order) || MoneyMarketProps.Contains(order.Prop)) Fill(account, order, price);
             else if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);
             return order;
         }
@@ -433,6 +436,15 @@ namespace T2Sdk
             if (order.Business == ReverseRepo)
             {
                 account.Balance -= Turnover(order, price, order.Amount);
+                PushReturns(account, order, deal);
+                return;
+            }
+            // A money-market fund's purchase takes its money from the funds, a redemption its shares from the holding (the
+            // shares and the money come at the counter's clearing, which the stand-in never reaches).
+            if (MoneyMarketProps.Contains(order.Prop))
+            {
+                if (order.Bs == '1') account.Balance -= Turnover(order, price, order.Amount);
+                else account.Holdings[order.Code].Amount -= order.Amount;
                 PushReturns(account, order, deal);
                 return;
             }
