@@ -1,6 +1,7 @@
 // Stand-in for the trading counter (see T2Counter.cs): the order and deal returns that it pushes as
 // it books, fills and cancels an order, on the topics of the account's kind (server.registry names
 // them), with the filter fields that kind's trade data subscribes with and the fields its parser reads.
+using System;
 using System.Collections.Generic;
 
 namespace T2Sdk
@@ -12,6 +13,9 @@ namespace T2Sdk
         /// (SystemSetting/Topic/OptionEntrustPush, OptionDealPush) and swap (SwapEntrustReturnTopicName, SwapDealerReturnTopicName).</summary>
         private const string SecuEntrustTopic = "secu.entrust", SecuDealTopic = "secu.deal", CreditEntrustTopic = "credit.entrust", CreditDealTopic = "credit.deal",
             OptionEntrustTopic = "option.entrust", OptionDealTopic = "option.deal", SwapEntrustTopic = "swap.entrust", SwapDealTopic = "swap.deal";
+
+        /// <summary>An order's or deal's return (the server sends it a moment after its answer): its topic, the fields its subscribers filter by, and its packet.</summary>
+        public event Action<string, IDictionary<string, string>, byte[]> Returned;
 
         /// <summary>
         /// Pushes an order as it now stands, and a deal (a fill, or with a cancel its cancel, real type '2'),
@@ -34,10 +38,10 @@ namespace T2Sdk
                         { F(1736), order.Name }, { F(1760), Code(order.Code).StockType }, { F(394), order.Bs }, { F(456), order.Amount }, { F(488), order.Price }, { F(1328), order.Prop },
                         { F(1176), account.Kind == "credit" ? order.Flag : '0' }, { F(518), order.Status }, { F(2732), account.AssetProp }, { F(1426), order.No }, { "entrust_no", order.No.ToString() }
                     };
-                    Pushed?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
+                    Returned?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
                         new T2Row { { F(550), order.BusinessAmount }, { F(1516), order.BusinessPrice }, { F(2756), order.WithdrawAmount }, { F(584), order.Time }, { F(1280), order.Time * 1000 } }) }));
                     if (deal == null && !cancel) return;
-                    Pushed?.Invoke(account.Kind == "cash" ? SecuDealTopic : CreditDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row, new T2Row
+                    Returned?.Invoke(account.Kind == "cash" ? SecuDealTopic : CreditDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row, new T2Row
                     {
                         { F(550), cancel ? order.WithdrawAmount : deal.Amount }, { F(1516), cancel ? 0d : deal.Price }, { F(1204), cancel ? 0d : Turnover(order, deal.Price, deal.Amount) },
                         { F(740), cancel ? "" : deal.SerialNo.ToString() }, { F(808), cancel ? Now : deal.Time }, { F(1378), cancel ? '2' : '0' }, { F(1400), '0' }, { "withdraw_no", order.No.ToString() }
@@ -54,10 +58,10 @@ namespace T2Sdk
                         { "entrust_prop", order.Prop }, { "entrust_status", order.Status }, { "entrust_type", '0' }, { "entrust_no", order.No.ToString() }, { "title_status", order.No.ToString() },
                         { "report_no", order.No }, { "report_time", order.Time }
                     };
-                    Pushed?.Invoke(OptionEntrustTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option,
+                    Returned?.Invoke(OptionEntrustTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option,
                         new T2Row { { "business_amount", order.BusinessAmount }, { "business_price", order.BusinessPrice }, { "business_balance", order.BusinessAmount * order.BusinessPrice * Code(order.Code).Unit } }) }));
                     if (deal == null && !cancel) return;
-                    Pushed?.Invoke(OptionDealTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option, new T2Row
+                    Returned?.Invoke(OptionDealTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option, new T2Row
                     {
                         { "real_date", order.Date }, { "real_type", cancel ? '2' : '0' }, { "real_status", '0' }, { "business_id", cancel ? "" : deal.SerialNo.ToString() },
                         { "business_amount", cancel ? order.WithdrawAmount : deal.Amount }, { "business_price", cancel ? 0d : deal.Price }, { "business_time", cancel ? Now : deal.Time }
@@ -67,7 +71,7 @@ namespace T2Sdk
                     // SwapApi.OnEntrustReturn and OnDealReturn, filtered by the account as UfxAccountID.
                     var swapAccount = new Dictionary<string, string> { { "UfxAccountID", account.FundAccount } };
                     swapOrders.TryGetValue(order, out var contract);
-                    Pushed?.Invoke(SwapEntrustTopic, swapAccount, T2StandInServer.Pack(new List<T2Row> { new T2Row
+                    Returned?.Invoke(SwapEntrustTopic, swapAccount, T2StandInServer.Pack(new List<T2Row> { new T2Row
                     {
                         { "fund_account", account.FundAccount }, { "vc_contract_id", contract ?? "" }, { "vc_order_id", order.No.ToString() }, { "n_entrust_date", order.Date },
                         { "n_entrust_time", order.Time }, { "n_order_side", order.Bs == '1' ? 1 : 2 }, { "n_order_type", (long)T2Packer.Convert(order.Prop, 'I') }, { "vc_exchange_type", order.ExchangeType },
@@ -76,7 +80,7 @@ namespace T2Sdk
                         { "n_business_price", order.BusinessPrice }, { "n_business_balance", order.BusinessAmount * order.BusinessPrice }
                     } }));
                     if (deal == null && !cancel) return;
-                    Pushed?.Invoke(SwapDealTopic, swapAccount, T2StandInServer.Pack(new List<T2Row> { new T2Row
+                    Returned?.Invoke(SwapDealTopic, swapAccount, T2StandInServer.Pack(new List<T2Row> { new T2Row
                     {
                         { "fund_account", account.FundAccount }, { "contract_id", contract ?? "" }, { "init_date", order.Date }, { "real_type", cancel ? '2' : '0' }, { "real_status", '0' },
                         { "exchange_type", order.ExchangeType }, { "stock_code", order.Code }, { "stock_name", order.Name }, { "entrust_bs", order.Bs == '1' ? 1 : 2 },

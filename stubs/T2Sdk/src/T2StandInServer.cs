@@ -23,10 +23,10 @@ namespace T2Sdk
         private readonly ConcurrentDictionary<int, Subscription> subscriptions = new ConcurrentDictionary<int, Subscription>();
         private readonly ConcurrentDictionary<TcpClient, bool> clients = new ConcurrentDictionary<TcpClient, bool>();
         private int lastSubscribeId;
-        /// <summary>The pushes of the request that this thread is answering, sent once it is answered.</summary>
-        [ThreadStatic] private static List<Action> held;
-        /// <summary>The pushes of the requests answered, in order, each sent a moment after its answer: a counter answers
-        /// an order at once, and its report and fill come back from the exchange later, once the caller holds the answer.</summary>
+        /// <summary>The pushes of the request that this thread is answering, sent once it is answered, and its order and deal returns.</summary>
+        [ThreadStatic] private static List<Action> held, returned;
+        /// <summary>The order and deal returns of the requests answered, in order, each sent a moment after its answer: a counter
+        /// answers an order at once, and its report and fill come back from the exchange later, once the caller holds the answer.</summary>
         private readonly BlockingCollection<(DateTime Due, List<Action> Pushes)> answered = new BlockingCollection<(DateTime, List<Action>)>();
         private static readonly TimeSpan ExchangeTime = TimeSpan.FromMilliseconds(100);
 
@@ -46,12 +46,10 @@ namespace T2Sdk
             listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             Counter = new T2Counter(dataFile ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(T2StandInServer).Assembly.CodeBase).LocalPath), T2Counter.DataFile));
             // What the counter pushes (a T+0 scheme's orders and fills, an order's returns) goes to the subscribers of
-            // its topic; what it pushes as it answers a request goes after the answer, as a counter answers first.
-            Counter.Pushed += (topic, fields, body) =>
-            {
-                if (held != null) held.Add(() => Publish(topic, fields, body));
-                else Publish(topic, fields, body);
-            };
+            // its topic; what it pushes as it answers a request goes after the answer, as a counter answers first, an order's
+            // and its deal's returns a moment later.
+            Counter.Pushed += (topic, fields, body) => Hold(held, topic, fields, body);
+            Counter.Returned += (topic, fields, body) => Hold(returned, topic, fields, body);
             new Thread(() =>
             {
                 foreach (var (due, pushes) in answered.GetConsumingEnumerable())
@@ -60,6 +58,12 @@ namespace T2Sdk
                     pushes.ForEach(push => push());
                 }
             }) { IsBackground = true, Name = "T2 stand-in pushes" }.Start();
+        }
+
+        private void Hold(List<Action> pushes, string topic, IDictionary<string, string> fields, byte[] body)
+        {
+            if (pushes != null) pushes.Add(() => Publish(topic, fields, body));
+            else Publish(topic, fields, body);
         }
 
         /// <summary>The counter's book: its accounts, orders, deals and holdings.</summary>
@@ -112,6 +116,7 @@ namespace T2Sdk
                 while ((request = T2Message.ReadFrame(stream)) != null)
                 {
                     var pushes = held = new List<Action>();
+                    var returns = returned = new List<Action>();
                     T2Message answer;
                     try
                     {
@@ -119,10 +124,11 @@ namespace T2Sdk
                     }
                     finally
                     {
-                        held = null;
+                        held = returned = null;
                     }
                     T2Message.WriteFrame(stream, answer);
-                    if (pushes.Count > 0) answered.Add((DateTime.UtcNow + ExchangeTime, pushes));
+                    pushes.ForEach(push => push());
+                    if (returns.Count > 0) answered.Add((DateTime.UtcNow + ExchangeTime, returns));
                 }
             }
             catch (Exception)
