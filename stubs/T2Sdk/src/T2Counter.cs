@@ -23,6 +23,11 @@ namespace T2Sdk
         public double Margin = 1;
         /// <summary>The stock type the code lookup answers ("204" a reverse repo's).</summary>
         public string StockType = "0";
+        /// <summary>The days a reverse repo uses the funds it lends.</summary>
+        public int Days;
+        /// <summary>A convertible bond's stock and conversion price.</summary>
+        public string ConvertCode;
+        public double ConvertPrice;
     }
 
     public sealed class T2Holding
@@ -177,6 +182,8 @@ namespace T2Sdk
         /// <summary>The entrust properties of a reverse repo (the reverse-repo panel's, the auto reverse repo's), and the business its orders are booked under.</summary>
         private static readonly string[] ReverseRepoProps = { "100", "X" };
         private const string ReverseRepo = "reverse repo";
+        /// <summary>The entrust properties of a money-market fund's purchase and redemption (074's money-market panel's).</summary>
+        private static readonly string[] MoneyMarketProps = { "0I", "0V" };
         /// <summary>The data file that ships beside the stand-in.</summary>
         public const string DataFile = "T2StandIn.ini";
         private static readonly string[] CodeSections = { "codes", "options", "futures", "otc" };
@@ -188,7 +195,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
+        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type", "days.code = days" and "convert.code = stock code, conversion price" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -214,7 +221,9 @@ namespace T2Sdk
                 string key = line.Substring(0, equals).Trim(), value = line.Substring(equals + 1).Trim();
                 if (CodeSections.Contains(section) && key.StartsWith("margin.")) Code(key.Substring(7)).Margin = Number(value);
                 else if (CodeSections.Contains(section) && key.StartsWith("type.")) Code(key.Substring(5)).StockType = value;
+                else if (section == "codes" && key.StartsWith("days.")) Code(key.Substring(5)).Days = int.Parse(value, CultureInfo.InvariantCulture);
                 else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
+                else if (section == "codes" && key.StartsWith("convert.")) (Code(key.Substring(8)).ConvertCode, Code(key.Substring(8)).ConvertPrice) = (value.Split(',')[0].Trim(), Number(value.Split(',')[1]));
                 else if (section == "codes" && key.StartsWith("intention.")) intentionRates[key.Substring(10)] = Standards(value);
                 else if (section == "codes" && key.StartsWith("prompt.")) riskPrompts.Add(new[] { key.Substring(7) }.Concat(value.Split(new[] { ',' }, 3).Select(p => p.Trim())).ToArray());
                 else if (CodeSections.Contains(section))
@@ -385,7 +394,10 @@ namespace T2Sdk
         /// sells more than the holding's enable amount or buys more than the enable balance is too, and so is a sell to repay (credit type '6') beyond that amount.
         /// A reverse repo (a stock order's sell of entrust property "100" or "X", as the reverse-repo panel and the auto reverse repo send it)
         /// lends cash: it holds no shares, and its amount, each unit worth the code's units of a lot, is taken
-        /// from the funds as a buy's cost is. What the caller keeps of a booked order (booked) is kept before its first push.
+        /// from the funds as a buy's cost is. A conversion (a sell of entrust property "W" of a convertible bond, at price 1 as
+        /// 018's convertible tools send it) fills at that price, giving the bonds for their stock's shares; so does a money-market
+        /// fund's purchase or redemption (entrust property "0I" or "0V", at 0.01 as 074's money-market panel sends them).
+        /// What the caller keeps of a booked order (booked) is kept before its first push.
         /// </summary>
         public T2Order Entrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, string business = "", char flag = '\0', Action<T2Order> booked = null)
         {
@@ -413,7 +425,8 @@ namespace T2Sdk
             booked?.Invoke(order);
             PushReturns(account, order);
             double last = known.LastPrice;
-            if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);
+            if (Conversion(order) || MoneyMarketProps.Contains(order.Prop)) Fill(account, order, price);
+            else if (last > 0 && (bs == '1' ? price >= last : price <= last)) Fill(account, order, last);
             return order;
         }
 
@@ -430,9 +443,31 @@ namespace T2Sdk
                 PushReturns(account, order, deal);
                 return;
             }
+            // A money-market fund's purchase takes its money from the funds, a redemption its shares from the holding (the
+            // shares and the money come at the counter's clearing, which the stand-in never reaches).
+            if (MoneyMarketProps.Contains(order.Prop))
+            {
+                if (order.Bs == '1') account.Balance -= Turnover(order, price, order.Amount);
+                else account.Holdings[order.Code].Amount -= order.Amount;
+                PushReturns(account, order, deal);
+                return;
+            }
             if (!account.Holdings.TryGetValue(order.Code, out var holding))
             {
                 account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
+            }
+            // A conversion gives the bonds for the shares of their stock, each bond's 100 of face value over the conversion
+            // price (whole shares), at the bonds' cost, and moves no funds.
+            if (Conversion(order))
+            {
+                var bond = Code(order.Code);
+                if (!account.Holdings.TryGetValue(bond.ConvertCode, out var stock)) account.Holdings[bond.ConvertCode] = stock = new T2Holding { Code = bond.ConvertCode, ExchangeType = Code(bond.ConvertCode).ExchangeType };
+                long shares = (long)Math.Round(order.Amount * 100 / bond.ConvertPrice, 6);
+                stock.CostPrice = (stock.CostPrice * stock.Amount + holding.CostPrice * order.Amount) / (stock.Amount + shares);
+                stock.Amount += shares;
+                holding.Amount -= order.Amount;
+                PushReturns(account, order, deal);
+                return;
             }
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             // A buy to return ('7') first returns what the short sales owe of the code, oldest first, and holds only the rest; a short
@@ -454,6 +489,9 @@ namespace T2Sdk
             }
             PushReturns(account, order, deal);
         }
+
+        /// <summary>Whether an order is a conversion: a sell of entrust property "W" (018's convertible tools') of a convertible bond.</summary>
+        private bool Conversion(T2Order order) => order.Bs == '2' && order.Prop == "W" && Code(order.Code).ConvertCode != null;
 
         /// <summary>Cancels a reported order; a filled, cancelled or unknown one is refused.</summary>
         public T2Order Withdraw(T2Account account, long no)
