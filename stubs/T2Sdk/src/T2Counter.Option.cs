@@ -24,12 +24,14 @@ namespace T2Sdk
             functions[362817] = r => Account(r.Str(F(1032))).StockAccounts.Where(a => Match(r.Str(F(1002)), a.Key))
                 .Select(a => new T2Row { { F(1002), a.Key }, { F(4210), a.Value } });
             // OptionPTradeApi.OptionQryOptionCode (OptionTradeData.QueryOptionCodes): the option
-            // contracts of the data file, paged by the last row's entrustNo.
+            // contracts of the data file with the terms of their lines (underlying, type, mode, exercise
+            // price, price tick, expiry and exercise dates), paged by the last row's entrustNo.
             functions[362843] = r => Page(codes.Values.Where(c => c.Kind == "options" && Match(r.Str("exchangeType"), c.ExchangeType) && Match(r.Str("optionCode"), c.Code)),
                 r, "entrustNo", "moduleClass", (c, position) => new T2Row
                 {
                     { "exchangeType", c.ExchangeType }, { "optionCode", c.Code }, { "contractCode", c.Code }, { "optionName", c.Name }, { "amountPerHand", c.Unit },
-                    { "beginDate", Today }, { "endDate", Today }, { "entrustNo", position }
+                    { "optionType", c.OptionType }, { "stockCode", c.Underlying }, { "optionMode", c.OptionMode }, { "exercisePrice", c.ExercisePrice }, { "priceStep", c.PriceTick },
+                    { "beginDate", Today }, { "endDate", c.ExpireDate }, { "exeBeginDate", c.ExerciseDate }, { "exeEndDate", c.ExpireDate }, { "entrustNo", position }
                 }, "pageflag");
             // OptionPTradeApi.OptionEntrust (camelCase) and EntrustAsync (362400 too, naming the
             // account by its holder account): an option order, opened or closed, or an exercise

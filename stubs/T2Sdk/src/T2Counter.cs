@@ -17,6 +17,11 @@ namespace T2Sdk
         public double LastPrice;
         /// <summary>An option's exercise price.</summary>
         public double ExercisePrice;
+        /// <summary>An option's or a futures contract's price tick and expiry date (yyyyMMdd).</summary>
+        public double PriceTick;
+        public string ExpireDate = "";
+        /// <summary>An option's underlying, type (C a call, P a put), mode (E European, A American) and first exercise date (its last is its expiry).</summary>
+        public string Underlying = "", OptionType = "", OptionMode = "", ExerciseDate = "";
         /// <summary>The units of one lot (an option's or a futures contract's multiplier).</summary>
         public int Unit = 1;
         /// <summary>A futures contract's margin rate: the share of its value that an open takes from the funds.</summary>
@@ -185,7 +190,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
+        /// "code = exchange type, last price, name[, units of a lot[, price tick, expiry date[, an option's exercise price, underlying, type, mode, first exercise date]]]" (and "margin.code = rate" and "type.code = stock type" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -217,8 +222,10 @@ namespace T2Sdk
                 else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
+                    string Part(int i) => i < parts.Length ? parts[i] : "";
                     codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section,
-                        ExercisePrice = parts.Length > 4 ? Number(parts[4]) : 0 };
+                        PriceTick = parts.Length > 4 ? Number(parts[4]) : 0, ExpireDate = Part(5), ExercisePrice = parts.Length > 6 ? Number(parts[6]) : 0, Underlying = Part(7), OptionType = Part(8),
+                        OptionMode = Part(9), ExerciseDate = Part(10) };
                 }
                 else if (readers.TryGetValue(section, out var read)) read(key, value);
                 else Set(accounts[section], key, value);
