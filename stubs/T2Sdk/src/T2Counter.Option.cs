@@ -174,9 +174,11 @@ namespace T2Sdk
             // and the arbitrage tool): a lock ('1') takes the shares out of the stock account's
             // holding for the option account's covered calls, an unlock gives them back; more than
             // is held, or an unlock of more than is locked, is refused. The number comes back under
-            // title_status, as the awaited option order's does.
+            // title_status, as the awaited option order's does. 362850 is also OptionPTradeApi.OptionQryAssign
+            // (023's assignment list), told apart by the fund account that only it sends under "1032".
             functions[362850] = r =>
             {
+                if (r.Str("1032") != "") return Assignments(r);
                 var account = Account(r.Str("fund_account"));
                 long amount = r.Int("entrust_amount") * (r.Char("lock_direction") == '1' ? 1 : -1);
                 account.Holdings.TryGetValue(r.Str("stock_code"), out var holding);
@@ -241,6 +243,20 @@ namespace T2Sdk
         private IEnumerable<T2Row> Strategies(T2Request r) => strategies.Where(s => Match(r.Str(F(47576)), s.AlgoType)).Select(s => (s.No, s.Name))
             .Concat(Account(r.Str(F(1032))).Schemes.Select(s => (s.StrategyNo, s.StrategyNo.ToString()))).GroupBy(s => s.Item1)
             .Select(g => new T2Row { { F(1664), g.Key }, { F(47444), g.First().Item2 }, { F(47576), r.Char(F(47576)) } });
+
+        /// <summary>OptionPTradeApi.OptionQryAssign: the account's exercises not cancelled, as the clearing assigns them (the stand-in
+        /// never reaches it): each of the long side, with its amount and what it settles, the underlying's shares (amount × units) at the exercise price.</summary>
+        private IEnumerable<T2Row> Assignments(T2Request r)
+        {
+            var account = Account(r.Str("1032"));
+            return Page(account.Orders.Where(o => o.Business == "exercise" && o.Status != '6' && Match(r.Str("1002"), o.ExchangeType) && Match(r.Str("1060"), o.Code)), r, "3536", "6116", (o, position) => new T2Row
+            {
+                { "1032", account.FundAccount }, { "1002", o.ExchangeType }, { "15640", account.StockAccounts.TryGetValue(o.ExchangeType, out var holder) ? holder : "" }, { "16026", '0' },
+                { "1060", o.Code }, { "1712", Code(o.Code).Underlying }, { "15464", o.Name }, { "15374", Code(o.Code).OptionType }, { "15516", Code(o.Code).ExercisePrice },
+                { "16414", o.Amount }, { "16486", o.Amount * Code(o.Code).Unit }, { "16516", o.Amount * Code(o.Code).Unit * Code(o.Code).ExercisePrice }, { "394", o.Bs }, { "1086", o.Flag },
+                { "1110", '0' }, { "3536", position }
+            }, "17582");
+        }
 
         private IEnumerable<T2Row> Kept(T2Request r, string business) =>
             Page(Account(r.Str("fund_account"), r.Str("stock_account")).Orders.Where(o => o.Business == business && Match(r.Str("stock_code"), o.Code)), r, "position_str", "request_num", (o, position) => new T2Row
