@@ -8,6 +8,10 @@ namespace T2Sdk
 {
     public sealed partial class T2Counter
     {
+        /// <summary>The key of the holding an order fills: its code, but a futures short's (opened by a sell, closed by a buy) apart
+        /// from the long, so that a contract's long and short are two holdings (the short's amount negative).</summary>
+        private static string HoldingKey(string code, string business, char bs, char flag) => business == "futures" && (bs == '2') == (flag == '1' || flag == 'O') ? code + " short" : code;
+
         private void AddFuturesFunctions()
         {
             // FutuUFTApi.Entrust: a futures order, opened or closed (futures_direction).

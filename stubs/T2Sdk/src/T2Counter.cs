@@ -403,7 +403,7 @@ namespace T2Sdk
             if (business == ReverseRepo && OverBalance(account, new[] { (known, amount, 1d) })) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The reverse repo is more than the enable balance.");
             // A futures close (any direction but an open, '1' or a basket's 'O') takes no more than the holding on the other
             // side: a sell closes the long one, a buy the short one.
-            if (business == "futures" && flag != '1' && flag != 'O' && amount > (account.Holdings.TryGetValue(known.Code, out var position) ? (bs == '2' ? position.Amount : -position.Amount) : 0))
+            if (business == "futures" && flag != '1' && flag != 'O' && amount > (account.Holdings.TryGetValue(HoldingKey(known.Code, business, bs, flag), out var position) ? (bs == '2' ? position.Amount : -position.Amount) : 0))
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The close is more than the holding.");
             }
@@ -433,16 +433,17 @@ namespace T2Sdk
                 PushReturns(account, order, deal);
                 return;
             }
-            if (!account.Holdings.TryGetValue(order.Code, out var holding))
+            if (!account.Holdings.TryGetValue(HoldingKey(order.Code, order.Business, order.Bs, order.Flag), out var holding))
             {
-                account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
+                account.Holdings[HoldingKey(order.Code, order.Business, order.Bs, order.Flag)] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
             }
             long signed = order.Bs == '1' ? order.Amount : -order.Amount;
             // A buy to return ('7') first returns what the short sales owe of the code, oldest first, and holds only the rest; a short
             // sale ('7') sells borrowed shares: the own holding stays (their compacts: T2Counter.MarginQueries.cs).
             if (order.Business == "credit" && order.Flag == '7' && order.Bs == '1') deal.Returned = Math.Min(signed, ShortOwed(account, order.Code));
             long held = ShortSale(order) ? 0 : signed - deal.Returned;
-            if (held > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * held) / (holding.Amount + held);
+            // A fill that adds to the holding's side (a buy to a long, a sell to a short) averages its price into the cost price.
+            if (held != 0 && held * holding.Amount >= 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * held) / (holding.Amount + held);
             holding.Amount += held;
             // A futures open ('1', a basket's 'O') takes its margin from the funds and a close gives it back, not the contract's value.
             account.Balance -= order.Business == "futures" ? (order.Flag == '1' || order.Flag == 'O' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
