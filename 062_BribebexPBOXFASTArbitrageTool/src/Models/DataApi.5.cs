@@ -91,6 +91,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 {
                     response.InitDate = reply.Response.InitDate;
                     response.EntrustTime = reply.Response.EntrustTime;
+                    // OptionPTradeApi hands the number back as "number&exchange type" (as its order
+                    // lists key an order), OptionApi as the plain number: the number is what stands before '&'.
+                    reply.Response.EntrustNo = reply.Response.EntrustNo.Split('&')[0];
                     // Only a successful reply is parsed. An exception from the call or from this
                     // parse skips the Set below and leaves the waiter blocked.
                     response.EntrustNo = int.Parse(reply.Response.EntrustNo);

@@ -457,9 +457,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
         {
             var response = new OptionAssetItem();
             var reply = Wait(() => OptionUser.Api.QueryAsset(new OptionQryAssetRequest(OptionUser)));
-            if (!reply.HasError && reply.Response != null)
+            if (!reply.HasError && reply.Result.Count > 0)
             {
-                var asset = reply.Response;
+                var asset = reply.Result[0];
                 response.TotalAsset = asset.TotalAsset;
                 response.FundAsset = asset.FundAsset;
                 response.EnableBalance = asset.EnableBalance;
