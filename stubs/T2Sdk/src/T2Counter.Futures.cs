@@ -99,7 +99,8 @@ namespace T2Sdk
             functions[330851] = r => Page(codes.Values.Where(c => c.Kind == "futures" && Match(r.Str("exchange_type"), c.ExchangeType) && Match(r.Str("v_contract_code"), c.Code)),
                 r, "position_str", "query_request_num", (c, position) => new T2Row
                 {
-                    { "contractcode", c.Code }, { "contractcodename", c.Name }, { "exchangetype", c.ExchangeType }, { "multiplier", c.Unit }, { "position_str", position }
+                    { "contractcode", c.Code }, { "contractcodename", c.Name }, { "exchangetype", c.ExchangeType }, { "multiplier", c.Unit }, { "pricetick", c.PriceTick },
+                    { "expiredate", c.ExpireDate }, { "position_str", position }
                 });
         }
     }

@@ -143,7 +143,7 @@ namespace T2Sdk
                 var account = Account(r.Str("1032"));
                 return Page(account.Holdings.Values.Where(h => h.Amount != 0), r, "3536", "6116", (h, position) => new T2Row
                 {
-                    { "1032", account.FundAccount }, { "1002", h.ExchangeType }, { "1060", h.Code }, { "16026", h.Amount > 0 ? '0' : '1' }, { "394", h.Amount > 0 ? '1' : '2' },
+                    { "1032", account.FundAccount }, { "1002", h.ExchangeType }, { "1060", h.Code }, { "1712", Code(h.Code).Underlying }, { "16026", h.Amount > 0 ? '0' : '1' }, { "394", h.Amount > 0 ? '1' : '2' },
                     { "1110", '0' }, { "21378", (double)System.Math.Abs(h.Amount) }, { "21412", (double)System.Math.Abs(h.Amount) }, { "21762", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "15516", Code(h.Code).ExercisePrice },
                     { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "3536", position }
                 }, "17582");

@@ -369,7 +369,7 @@ namespace T2Sdk
                     && Match(r.Str("deal_order_id"), d.Order.No.ToString())), r, "position_str", "query_request_num", (d, position) => new T2Row
                 {
                     { "fund_account", account.FundAccount }, { "deal_contract_id", swapOrders[d.Order] }, { "init_date", d.Order.Date }, { "exchange_type", d.Order.ExchangeType },
-                    { "deal_security_code", d.Order.Code }, { "security_name", d.Order.Name }, { "deal_order_side", d.Order.Bs == '1' ? 1 : 2 }, { "business_price", d.Price },
+                    { "real_type", '0' }, { "real_status", '0' }, { "deal_security_code", d.Order.Code }, { "security_name", d.Order.Name }, { "deal_order_side", d.Order.Bs == '1' ? 1 : 2 }, { "business_price", d.Price },
                     { "business_amount", d.Amount }, { "business_time", d.Time }, { "business_id", d.SerialNo.ToString() }, { "business_balance", d.Amount * d.Price },
                     { "deal_order_id", d.Order.No.ToString() }, { "deal_order_status", d.Order.Status }, { "entrust_date", d.Order.Date }, { "position_str", position }
                 });
