@@ -12,6 +12,12 @@ namespace T2Sdk
         /// from the long, so that a contract's long and short are two holdings (the short's amount negative).</summary>
         private static string HoldingKey(string code, string business, char bs, char flag) => business == "futures" && (bs == '2') == (flag == '1' || flag == 'O') ? code + " short" : code;
 
+        /// <summary>The margin a holding stands for at the last price: its value times its code's margin rate (the data file's margin line, 1 without one).</summary>
+        private double HeldMargin(T2Holding h) => System.Math.Abs(h.Amount) * LastPrice(h.Code) * Code(h.Code).Unit * Code(h.Code).Margin;
+
+        /// <summary>A holding's profit at the last price against its cost price (a short's grows as the price falls).</summary>
+        private double Profit(T2Holding h) => h.Amount * (LastPrice(h.Code) - h.CostPrice) * Code(h.Code).Unit;
+
         private void AddFuturesFunctions()
         {
             // FutuUFTApi.Entrust: a futures order, opened or closed (futures_direction).
@@ -38,7 +44,7 @@ namespace T2Sdk
             {
                 // What the holdings hold of margin at the last price.
                 var account = Account(r.Str("fund_account"));
-                double margin = account.Holdings.Values.Sum(h => System.Math.Abs(h.Amount) * LastPrice(h.Code) * Code(h.Code).Unit * Code(h.Code).Margin);
+                double margin = account.Holdings.Values.Sum(HeldMargin);
                 return new[] { new T2Row { { "v_money_type", "0" }, { "fund_balance", account.Balance }, { "fund_asset", account.Balance + margin },
                     { "hold_banlance", margin }, { "fund_in", 0d }, { "fund_out", 0d }, { "hold_profit", 0d }, { "drop_profit", 0d } } };
             };
@@ -58,7 +64,8 @@ namespace T2Sdk
             {
                 { "exchange_type", h.ExchangeType }, { "futu_code", h.Code }, { "entrust_bs", h.Amount > 0 ? '1' : '2' }, { "enable_amount", System.Math.Abs(h.Amount) },
                 { "prize_enable_amount", 0L }, { "today_enable_amount", 0L }, { "bid_enable_amount", System.Math.Abs(h.Amount) }, { "hedge_type", '0' },
-                { "basic_price", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "hedge_profit_ratio1", LastPrice(h.Code) }, { "position_str", position }
+                { "basic_price", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "hedge_profit_ratio1", LastPrice(h.Code) }, { "xyy1", HeldMargin(h) },
+                { "hiss_assure_income", Profit(h) }, { "position_str", position }
             });
             // FutuUFTApi.QryMarginRate (FutuUFTTradeData's contracts): each futures contract's margin
             // rate (the data file's margin line), a row for its long side ('1') and one for its short

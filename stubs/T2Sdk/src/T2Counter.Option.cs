@@ -115,7 +115,7 @@ namespace T2Sdk
                         { "hold_type", h.Amount > 0 ? '0' : '1' }, { "option_code", h.Code }, { "contract_code", h.Code }, { "option_name", Code(h.Code).Name },
                         { "current_amount", System.Math.Abs(h.Amount) }, { "hold_amount", System.Math.Abs(h.Amount) }, { "enable_amount", System.Math.Abs(h.Amount) },
                         { "cost_price", h.CostPrice }, { "market_value", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "cost_balance", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit },
-                        { "income_balance", h.Amount * (LastPrice(h.Code) - h.CostPrice) * Code(h.Code).Unit }, { "amount_per_hand", Code(h.Code).Unit }, { "position_str", position }
+                        { "income_balance", Profit(h) }, { "amount_per_hand", Code(h.Code).Unit }, { "position_str", position }
                     });
             };
             // OptionPTradeApi.OptionQryEntrust, ReqOptionQryDeal, ReqOptionQryAsset and
@@ -132,11 +132,16 @@ namespace T2Sdk
                 { "EntrustBS", d.Order.Bs }, { "EntrustOC", d.Order.Flag }, { "CoveredFlag", '0' }, { "EntrustNo", d.Order.No.ToString() }, { "BusinessId", d.SerialNo.ToString() },
                 { "BusinessAmount", d.Amount }, { "BusinessPrice", d.Price }, { "BusinessTime", d.Time }, { "position_str", position }
             });
+            // The funds: the shorts' margin at the last price, the day's premium (received less paid), the
+            // positions' profit against their cost and the risk degree (margin over equity); no commission is charged.
             functions[362846] = r =>
             {
                 var account = Account(r.Str("FundAccount", F(1032)));
+                double margin = account.Holdings.Values.Where(h => h.Amount < 0).Sum(HeldMargin), equity = account.Balance + account.MarketValue(this);
                 return new[] { new T2Row { { "FundAccount", account.FundAccount }, { "MoneyType", "0" }, { "FundEquity", account.Balance }, { "EnableBalance", EnableBalance(account) },
-                    { "WithdrawBalance", EnableBalance(account) }, { "OptionsMarketValue", account.MarketValue(this) }, { "Equity", account.Balance + account.MarketValue(this) } } };
+                    { "WithdrawBalance", EnableBalance(account) }, { "OptionsMarketValue", account.MarketValue(this) }, { "Equity", equity }, { "Margin", margin },
+                    { "Premium", account.Deals.Where(d => d.Order.Business == "option").Sum(d => (d.Order.Bs == '2' ? 1 : -1) * d.Amount * d.Price * Code(d.Order.Code).Unit) },
+                    { "PositionProfit", account.Holdings.Values.Sum(Profit) }, { "RiskDegree", equity > 0 ? margin / equity : 0 } } };
             };
             functions[362847] = r =>
             {
@@ -145,7 +150,7 @@ namespace T2Sdk
                 {
                     { "1032", account.FundAccount }, { "1002", h.ExchangeType }, { "1060", h.Code }, { "1712", Code(h.Code).Underlying }, { "16026", h.Amount > 0 ? '0' : '1' }, { "394", h.Amount > 0 ? '1' : '2' },
                     { "1110", '0' }, { "21378", (double)System.Math.Abs(h.Amount) }, { "21412", (double)System.Math.Abs(h.Amount) }, { "21762", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "15516", Code(h.Code).ExercisePrice },
-                    { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "3536", position }
+                    { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "21466", h.Amount < 0 ? HeldMargin(h) : 0 }, { "21068", Profit(h) }, { "3536", position }
                 }, "17582");
             };
             // OptionPTradeApi.QryCovered (the covered-lock panel's available amount, the covered

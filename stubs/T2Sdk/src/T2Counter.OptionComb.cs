@@ -149,7 +149,7 @@ namespace T2Sdk
                 return positions.Skip((int)((System.Math.Max(1, r.Int("PageNo")) - 1) * size)).Take((int)size).Select(h => new T2Row
                 {
                     { "OptionCode", h.Code }, { "OptionName", Code(h.Code).Name }, { "SettlePrice", LastPrice(h.Code) }, { "ExpireDate", Today }, { "ExchangeType", h.ExchangeType },
-                    { "CommentPrice", h.Amount * (LastPrice(h.Code) - h.CostPrice) * Code(h.Code).Unit }, { "TotalPnlValue", h.Amount * (LastPrice(h.Code) - h.CostPrice) * Code(h.Code).Unit },
+                    { "CommentPrice", Profit(h) }, { "TotalPnlValue", Profit(h) },
                     { "EntrustNo", account.Deals.Last(d => d.Order.Code == h.Code).Order.No.ToString() }, { "OpenAvgPrice", h.CostPrice }, { "PositionQty", (double)System.Math.Abs(h.Amount) },
                     { "EntrustBs", h.Amount > 0 ? '1' : '2' }, { "FinalPosition", (double)System.Math.Abs(h.Amount) }, { "MoneyCurrency", "0" }
                 });
