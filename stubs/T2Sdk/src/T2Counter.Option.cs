@@ -40,9 +40,9 @@ namespace T2Sdk
             functions[362400] = r =>
             {
                 var account = Account(r.Str("fundAccount", "fund_account"), r.Str("shareholderID", "stock_account"));
-                var order = r.Char("entrustOC", "entrust_oc") == 'X' ? Keep(account, r, "exercise") : Entrust(account, r.Str("exchangeType", "exchange_type"),
+                var order = r.Char("entrustOC", "entrust_oc") == 'X' ? Keep(account, r, "exercise") : OptionEntrust(account, r.Str("exchangeType", "exchange_type"),
                     r.Str("optionCode", "stock_code"), r.Char("entrustBS", "entrust_bs"), r.Int("entrustAmount", "entrust_amount"), r.Number("entrustPrice", "entrust_price"),
-                    r.Str("entrustProp", "entrust_prop"), "option", r.Char("entrustOC", "entrust_oc"));
+                    r.Str("entrustProp", "entrust_prop"), r.Char("entrustOC", "entrust_oc"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "title_status", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // OptionApi.Entrust and EntrustAsync (the UFT option order panels and the option
@@ -50,8 +50,8 @@ namespace T2Sdk
             // direction.
             functions[338011] = r =>
             {
-                var order = Entrust(Account(r.Str("fund_account"), r.Str("stock_account")), r.Str("exchange_type"), r.Str("option_code"), r.Char("entrust_bs", "direction"),
-                    r.Int("entrust_amount"), r.Number("entrust_price"), r.Str("entrust_prop"), "option", r.Char("entrust_oc"));
+                var order = OptionEntrust(Account(r.Str("fund_account"), r.Str("stock_account")), r.Str("exchange_type"), r.Str("option_code"), r.Char("entrust_bs", "direction"),
+                    r.Int("entrust_amount"), r.Number("entrust_price"), r.Str("entrust_prop"), r.Char("entrust_oc"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time }, { "batch_no", 0 }, { "report_no", order.No } } };
             };
             // OptionApi.Withdraw and WithdrawAsync, and OptionPTradeApi.Withdraw (362401, 023's order list
@@ -64,15 +64,15 @@ namespace T2Sdk
             };
             functions[362401] = functions[338012];
             // OptionApi.QueryEnAmount (the UFT option order panel's max amount): a buy as many lots
-            // as the funds pay for at the price, a sell what the account holds, an exercise ('X') what
-            // of the right is left to exercise.
+            // as the funds pay for at the price, a sell what the account holds, an exercise ('X') or a
+            // sell to close ('C') what of the right is left free (no reported exercise takes it).
             // OptionPTradeApi.QueryEnAmount (362848, the option order panel's enable amount through
             // OptionApiService) the same, the account named by its fund account.
             functions[338010] = r =>
             {
                 var account = Account(r.Str("fund_account"), r.Str("option_account"));
                 double lot = r.Number("entrust_price") * Code(r.Str("option_code")).Unit;
-                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0) : r.Char("entrust_oc") == 'X' ? LegEnable(account, r.Str("option_code"), '0')
+                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0) : "XC".Contains(r.Char("entrust_oc")) ? LegEnable(account, r.Str("option_code"), '0')
                     : account.Holdings.TryGetValue(r.Str("option_code"), out var holding) ? System.Math.Abs(holding.Amount) : 0;
                 return new[] { new T2Row { { "enable_amount", enable }, { "max_entrust_amount", enable } } };
             };
@@ -222,6 +222,14 @@ namespace T2Sdk
             // exercises and covered locks.
             functions[338503] = r => Kept(r, "exercise");
             functions[339528] = r => Kept(r, "covered");
+        }
+
+        /// <summary>An option order, opened or closed, booked as Entrust books it; a sell to close ('C') of more than the long holds free
+        /// (held less what combinations and reported exercises take, as they freeze it) is refused.</summary>
+        private T2Order OptionEntrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, char oc)
+        {
+            if (bs == '2' && oc == 'C' && amount > LegEnable(account, code, '0')) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The close is more than the position holds free.");
+            return Entrust(account, exchangeType, code, bs, amount, price, prop, "option", oc);
         }
 
         /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept in the account,
