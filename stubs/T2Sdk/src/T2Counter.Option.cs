@@ -24,12 +24,14 @@ namespace T2Sdk
             functions[362817] = r => Account(r.Str(F(1032))).StockAccounts.Where(a => Match(r.Str(F(1002)), a.Key))
                 .Select(a => new T2Row { { F(1002), a.Key }, { F(4210), a.Value } });
             // OptionPTradeApi.OptionQryOptionCode (OptionTradeData.QueryOptionCodes): the option
-            // contracts of the data file, paged by the last row's entrustNo.
+            // contracts of the data file with the terms of their lines (underlying, type, mode, exercise
+            // price, price tick, expiry and exercise dates), paged by the last row's entrustNo.
             functions[362843] = r => Page(codes.Values.Where(c => c.Kind == "options" && Match(r.Str("exchangeType"), c.ExchangeType) && Match(r.Str("optionCode"), c.Code)),
                 r, "entrustNo", "moduleClass", (c, position) => new T2Row
                 {
                     { "exchangeType", c.ExchangeType }, { "optionCode", c.Code }, { "contractCode", c.Code }, { "optionName", c.Name }, { "amountPerHand", c.Unit },
-                    { "beginDate", Today }, { "endDate", Today }, { "entrustNo", position }
+                    { "optionType", c.OptionType }, { "stockCode", c.Underlying }, { "optionMode", c.OptionMode }, { "exercisePrice", c.ExercisePrice }, { "priceStep", c.PriceTick },
+                    { "beginDate", Today }, { "endDate", c.ExpireDate }, { "exeBeginDate", c.ExerciseDate }, { "exeEndDate", c.ExpireDate }, { "entrustNo", position }
                 }, "pageflag");
             // OptionPTradeApi.OptionEntrust (camelCase) and EntrustAsync (362400 too, naming the
             // account by its holder account): an option order, opened or closed, or an exercise
@@ -38,9 +40,9 @@ namespace T2Sdk
             functions[362400] = r =>
             {
                 var account = Account(r.Str("fundAccount", "fund_account"), r.Str("shareholderID", "stock_account"));
-                var order = r.Char("entrustOC", "entrust_oc") == 'X' ? Keep(account, r, "exercise") : Entrust(account, r.Str("exchangeType", "exchange_type"),
+                var order = r.Char("entrustOC", "entrust_oc") == 'X' ? Keep(account, r, "exercise") : OptionEntrust(account, r.Str("exchangeType", "exchange_type"),
                     r.Str("optionCode", "stock_code"), r.Char("entrustBS", "entrust_bs"), r.Int("entrustAmount", "entrust_amount"), r.Number("entrustPrice", "entrust_price"),
-                    r.Str("entrustProp", "entrust_prop"), "option", r.Char("entrustOC", "entrust_oc"));
+                    r.Str("entrustProp", "entrust_prop"), r.Char("entrustOC", "entrust_oc"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "title_status", order.No.ToString() }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
             // OptionApi.Entrust and EntrustAsync (the UFT option order panels and the option
@@ -48,8 +50,8 @@ namespace T2Sdk
             // direction.
             functions[338011] = r =>
             {
-                var order = Entrust(Account(r.Str("fund_account"), r.Str("stock_account")), r.Str("exchange_type"), r.Str("option_code"), r.Char("entrust_bs", "direction"),
-                    r.Int("entrust_amount"), r.Number("entrust_price"), r.Str("entrust_prop"), "option", r.Char("entrust_oc"));
+                var order = OptionEntrust(Account(r.Str("fund_account"), r.Str("stock_account")), r.Str("exchange_type"), r.Str("option_code"), r.Char("entrust_bs", "direction"),
+                    r.Int("entrust_amount"), r.Number("entrust_price"), r.Str("entrust_prop"), r.Char("entrust_oc"));
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time }, { "batch_no", 0 }, { "report_no", order.No } } };
             };
             // OptionApi.Withdraw and WithdrawAsync, and OptionPTradeApi.Withdraw (362401, 023's order list
@@ -62,15 +64,15 @@ namespace T2Sdk
             };
             functions[362401] = functions[338012];
             // OptionApi.QueryEnAmount (the UFT option order panel's max amount): a buy as many lots
-            // as the funds pay for at the price, a sell what the account holds, an exercise ('X') what
-            // of the right is left to exercise.
+            // as the funds pay for at the price, a sell what the account holds, an exercise ('X') or a
+            // sell to close ('C') what of the right is left free (no reported exercise takes it).
             // OptionPTradeApi.QueryEnAmount (362848, the option order panel's enable amount through
             // OptionApiService) the same, the account named by its fund account.
             functions[338010] = r =>
             {
                 var account = Account(r.Str("fund_account"), r.Str("option_account"));
                 double lot = r.Number("entrust_price") * Code(r.Str("option_code")).Unit;
-                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0) : r.Char("entrust_oc") == 'X' ? LegEnable(account, r.Str("option_code"), '0')
+                long enable = r.Char("entrust_bs") == '1' ? (lot > 0 ? (long)(EnableBalance(account) / lot) : 0) : "XC".Contains(r.Char("entrust_oc")) ? LegEnable(account, r.Str("option_code"), '0')
                     : account.Holdings.TryGetValue(r.Str("option_code"), out var holding) ? System.Math.Abs(holding.Amount) : 0;
                 return new[] { new T2Row { { "enable_amount", enable }, { "max_entrust_amount", enable } } };
             };
@@ -113,7 +115,7 @@ namespace T2Sdk
                         { "hold_type", h.Amount > 0 ? '0' : '1' }, { "option_code", h.Code }, { "contract_code", h.Code }, { "option_name", Code(h.Code).Name },
                         { "current_amount", System.Math.Abs(h.Amount) }, { "hold_amount", System.Math.Abs(h.Amount) }, { "enable_amount", System.Math.Abs(h.Amount) },
                         { "cost_price", h.CostPrice }, { "market_value", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "cost_balance", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit },
-                        { "income_balance", h.Amount * (LastPrice(h.Code) - h.CostPrice) * Code(h.Code).Unit }, { "amount_per_hand", Code(h.Code).Unit }, { "position_str", position }
+                        { "income_balance", Profit(h) }, { "amount_per_hand", Code(h.Code).Unit }, { "position_str", position }
                     });
             };
             // OptionPTradeApi.OptionQryEntrust, ReqOptionQryDeal, ReqOptionQryAsset and
@@ -130,20 +132,25 @@ namespace T2Sdk
                 { "EntrustBS", d.Order.Bs }, { "EntrustOC", d.Order.Flag }, { "CoveredFlag", '0' }, { "EntrustNo", d.Order.No.ToString() }, { "BusinessId", d.SerialNo.ToString() },
                 { "BusinessAmount", d.Amount }, { "BusinessPrice", d.Price }, { "BusinessTime", d.Time }, { "position_str", position }
             });
+            // The funds: the shorts' margin at the last price, the day's premium (received less paid), the
+            // positions' profit against their cost and the risk degree (margin over equity); no commission is charged.
             functions[362846] = r =>
             {
                 var account = Account(r.Str("FundAccount", F(1032)));
+                double margin = account.Holdings.Values.Where(h => h.Amount < 0).Sum(HeldMargin), equity = account.Balance + account.MarketValue(this);
                 return new[] { new T2Row { { "FundAccount", account.FundAccount }, { "MoneyType", "0" }, { "FundEquity", account.Balance }, { "EnableBalance", EnableBalance(account) },
-                    { "WithdrawBalance", EnableBalance(account) }, { "OptionsMarketValue", account.MarketValue(this) }, { "Equity", account.Balance + account.MarketValue(this) } } };
+                    { "WithdrawBalance", EnableBalance(account) }, { "OptionsMarketValue", account.MarketValue(this) }, { "Equity", equity }, { "Margin", margin },
+                    { "Premium", account.Deals.Where(d => d.Order.Business == "option").Sum(d => (d.Order.Bs == '2' ? 1 : -1) * d.Amount * d.Price * Code(d.Order.Code).Unit) },
+                    { "PositionProfit", account.Holdings.Values.Sum(Profit) }, { "RiskDegree", equity > 0 ? margin / equity : 0 } } };
             };
             functions[362847] = r =>
             {
                 var account = Account(r.Str("1032"));
                 return Page(account.Holdings.Values.Where(h => h.Amount != 0), r, "3536", "6116", (h, position) => new T2Row
                 {
-                    { "1032", account.FundAccount }, { "1002", h.ExchangeType }, { "1060", h.Code }, { "16026", h.Amount > 0 ? '0' : '1' }, { "394", h.Amount > 0 ? '1' : '2' },
+                    { "1032", account.FundAccount }, { "1002", h.ExchangeType }, { "1060", h.Code }, { "1712", Code(h.Code).Underlying }, { "16026", h.Amount > 0 ? '0' : '1' }, { "394", h.Amount > 0 ? '1' : '2' },
                     { "1110", '0' }, { "21378", (double)System.Math.Abs(h.Amount) }, { "21412", (double)System.Math.Abs(h.Amount) }, { "21762", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "15516", Code(h.Code).ExercisePrice },
-                    { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "3536", position }
+                    { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "21466", h.Amount < 0 ? HeldMargin(h) : 0 }, { "21068", Profit(h) }, { "3536", position }
                 }, "17582");
             };
             // OptionPTradeApi.QryCovered (the covered-lock panel's available amount, the covered
@@ -172,9 +179,11 @@ namespace T2Sdk
             // and the arbitrage tool): a lock ('1') takes the shares out of the stock account's
             // holding for the option account's covered calls, an unlock gives them back; more than
             // is held, or an unlock of more than is locked, is refused. The number comes back under
-            // title_status, as the awaited option order's does.
+            // title_status, as the awaited option order's does. 362850 is also OptionPTradeApi.OptionQryAssign
+            // (023's assignment list), told apart by the fund account that only it sends under "1032".
             functions[362850] = r =>
             {
+                if (r.Str("1032") != "") return Assignments(r);
                 var account = Account(r.Str("fund_account"));
                 long amount = r.Int("entrust_amount") * (r.Char("lock_direction") == '1' ? 1 : -1);
                 account.Holdings.TryGetValue(r.Str("stock_code"), out var holding);
@@ -215,6 +224,14 @@ namespace T2Sdk
             functions[339528] = r => Kept(r, "covered");
         }
 
+        /// <summary>An option order, opened or closed, booked as Entrust books it; a sell to close ('C') of more than the long holds free
+        /// (held less what combinations and reported exercises take, as they freeze it) is refused.</summary>
+        private T2Order OptionEntrust(T2Account account, string exchangeType, string code, char bs, long amount, double price, string prop, char oc)
+        {
+            if (bs == '2' && oc == 'C' && amount > LegEnable(account, code, '0')) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The close is more than the position holds free.");
+            return Entrust(account, exchangeType, code, bs, amount, price, prop, "option", oc);
+        }
+
         /// <summary>An option order of another kind than a trade (an exercise, a covered lock): numbered and kept in the account,
         /// never filled; an exercise of no positive amount, or of more than is left to exercise of the right, is refused. Read under the names of the UST
         /// requests or of OptionEntrust.</summary>
@@ -239,6 +256,20 @@ namespace T2Sdk
         private IEnumerable<T2Row> Strategies(T2Request r) => strategies.Where(s => Match(r.Str(F(47576)), s.AlgoType)).Select(s => (s.No, s.Name))
             .Concat(Account(r.Str(F(1032))).Schemes.Select(s => (s.StrategyNo, s.StrategyNo.ToString()))).GroupBy(s => s.Item1)
             .Select(g => new T2Row { { F(1664), g.Key }, { F(47444), g.First().Item2 }, { F(47576), r.Char(F(47576)) } });
+
+        /// <summary>OptionPTradeApi.OptionQryAssign: the account's exercises not cancelled, as the clearing assigns them (the stand-in
+        /// never reaches it): each of the long side, with its amount and what it settles, the underlying's shares (amount × units) at the exercise price.</summary>
+        private IEnumerable<T2Row> Assignments(T2Request r)
+        {
+            var account = Account(r.Str("1032"));
+            return Page(account.Orders.Where(o => o.Business == "exercise" && o.Status != '6' && Match(r.Str("1002"), o.ExchangeType) && Match(r.Str("1060"), o.Code)), r, "3536", "6116", (o, position) => new T2Row
+            {
+                { "1032", account.FundAccount }, { "1002", o.ExchangeType }, { "15640", account.StockAccounts.TryGetValue(o.ExchangeType, out var holder) ? holder : "" }, { "16026", '0' },
+                { "1060", o.Code }, { "1712", Code(o.Code).Underlying }, { "15464", o.Name }, { "15374", Code(o.Code).OptionType }, { "15516", Code(o.Code).ExercisePrice },
+                { "16414", o.Amount }, { "16486", o.Amount * Code(o.Code).Unit }, { "16516", o.Amount * Code(o.Code).Unit * Code(o.Code).ExercisePrice }, { "394", o.Bs }, { "1086", o.Flag },
+                { "1110", '0' }, { "3536", position }
+            }, "17582");
+        }
 
         private IEnumerable<T2Row> Kept(T2Request r, string business) =>
             Page(Account(r.Str("fund_account"), r.Str("stock_account")).Orders.Where(o => o.Business == business && Match(r.Str("stock_code"), o.Code)), r, "position_str", "request_num", (o, position) => new T2Row

@@ -17,6 +17,11 @@ namespace T2Sdk
         public double LastPrice;
         /// <summary>An option's exercise price.</summary>
         public double ExercisePrice;
+        /// <summary>An option's or a futures contract's price tick and expiry date (yyyyMMdd).</summary>
+        public double PriceTick;
+        public string ExpireDate = "";
+        /// <summary>An option's underlying, type (C a call, P a put), mode (E European, A American) and first exercise date (its last is its expiry).</summary>
+        public string Underlying = "", OptionType = "", OptionMode = "", ExerciseDate = "";
         /// <summary>The units of one lot (an option's or a futures contract's multiplier).</summary>
         public int Unit = 1;
         /// <summary>A futures contract's margin rate: the share of its value that an open takes from the funds.</summary>
@@ -195,7 +200,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type", "days.code = days" and "convert.code = stock code, conversion price" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
+        /// "code = exchange type, last price, name[, units of a lot[, price tick, expiry date[, an option's exercise price, underlying, type, mode, first exercise date]]]" (and "margin.code = rate" and "type.code = stock type", "days.code = days" and "convert.code = stock code, conversion price" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -229,8 +234,10 @@ namespace T2Sdk
                 else if (CodeSections.Contains(section))
                 {
                     var parts = value.Split(',').Select(p => p.Trim()).ToArray();
+                    string Part(int i) => i < parts.Length ? parts[i] : "";
                     codes[key] = new T2Code { Code = key, ExchangeType = parts[0], LastPrice = Number(parts[1]), Name = parts[2], Unit = parts.Length > 3 ? int.Parse(parts[3], CultureInfo.InvariantCulture) : 1, Kind = section,
-                        ExercisePrice = parts.Length > 4 ? Number(parts[4]) : 0 };
+                        PriceTick = parts.Length > 4 ? Number(parts[4]) : 0, ExpireDate = Part(5), ExercisePrice = parts.Length > 6 ? Number(parts[6]) : 0, Underlying = Part(7), OptionType = Part(8),
+                        OptionMode = Part(9), ExerciseDate = Part(10) };
                 }
                 else if (readers.TryGetValue(section, out var read)) read(key, value);
                 else Set(accounts[section], key, value);
@@ -412,7 +419,7 @@ namespace T2Sdk
             if (business == ReverseRepo && OverBalance(account, new[] { (known, amount, 1d) })) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The reverse repo is more than the enable balance.");
             // A futures close (any direction but an open, '1' or a basket's 'O') takes no more than the holding on the other
             // side: a sell closes the long one, a buy the short one.
-            if (business == "futures" && flag != '1' && flag != 'O' && amount > (account.Holdings.TryGetValue(known.Code, out var position) ? (bs == '2' ? position.Amount : -position.Amount) : 0))
+            if (business == "futures" && flag != '1' && flag != 'O' && amount > (account.Holdings.TryGetValue(HoldingKey(known.Code, business, bs, flag), out var position) ? (bs == '2' ? position.Amount : -position.Amount) : 0))
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The close is more than the holding.");
             }
@@ -452,9 +459,9 @@ namespace T2Sdk
                 PushReturns(account, order, deal);
                 return;
             }
-            if (!account.Holdings.TryGetValue(order.Code, out var holding))
+            if (!account.Holdings.TryGetValue(HoldingKey(order.Code, order.Business, order.Bs, order.Flag), out var holding))
             {
-                account.Holdings[order.Code] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
+                account.Holdings[HoldingKey(order.Code, order.Business, order.Bs, order.Flag)] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
             }
             // A conversion gives the bonds for the shares of their stock, each bond's 100 of face value over the conversion
             // price (whole shares), at the bonds' cost, and moves no funds.
@@ -474,7 +481,8 @@ namespace T2Sdk
             // sale ('7') sells borrowed shares: the own holding stays (their compacts: T2Counter.MarginQueries.cs).
             if (order.Business == "credit" && order.Flag == '7' && order.Bs == '1') deal.Returned = Math.Min(signed, ShortOwed(account, order.Code));
             long held = ShortSale(order) ? 0 : signed - deal.Returned;
-            if (held > 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * held) / (holding.Amount + held);
+            // A fill that adds to the holding's side (a buy to a long, a sell to a short) averages its price into the cost price.
+            if (held != 0 && held * holding.Amount >= 0) holding.CostPrice = (holding.CostPrice * holding.Amount + price * held) / (holding.Amount + held);
             holding.Amount += held;
             // A futures open ('1', a basket's 'O') takes its margin from the funds and a close gives it back, not the contract's value.
             account.Balance -= order.Business == "futures" ? (order.Flag == '1' || order.Flag == 'O' ? 1 : -1) * Math.Abs(signed) * price * Code(order.Code).Unit * Code(order.Code).Margin : signed * price * Code(order.Code).Unit;
