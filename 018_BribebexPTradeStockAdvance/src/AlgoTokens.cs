@@ -149,7 +149,7 @@ namespace Bribebex.PTrade.Stock.Advance
         internal const string STOCK_TYPE_B = "{ConstHelper:STOCK_TYPE_B}";
         /// <summary>064's ExchangeType.Sse.</summary>
         internal const string EXCHANGE_TYPE_SH = Bribebex.TradeApi.ExchangeType.Sse;
-        /// <summary>Order property of its reverse-repo order (token).</summary>
+        /// <summary>Order property of its conversion order (token: the T2 stand-in's data file books a sell of a bond under it as a conversion).</summary>
         internal const string ENTRUST_PROP_HZRQHGXJHG = "{ConstHelper:ENTRUST_PROP_HZRQHGXJHG}";
     }
 

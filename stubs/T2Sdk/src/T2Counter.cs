@@ -200,7 +200,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot[, price tick, expiry date[, an option's exercise price, underlying, type, mode, first exercise date]]]" (and "margin.code = rate" and "type.code = stock type", "days.code = days" and "convert.code = stock code, conversion price" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
+        /// "code = exchange type, last price, name[, units of a lot[, price tick, expiry date[, an option's exercise price, underlying, type, mode, first exercise date]]]" (and "margin.code = rate" and "type.code = stock type", "days.code = days" and "convert.code = stock code, conversion price" after its code, "conversion_props = property, …" of a conversion, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -228,6 +228,7 @@ namespace T2Sdk
                 else if (CodeSections.Contains(section) && key.StartsWith("type.")) Code(key.Substring(5)).StockType = value;
                 else if (section == "codes" && key.StartsWith("days.")) Code(key.Substring(5)).Days = int.Parse(value, CultureInfo.InvariantCulture);
                 else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
+                else if (section == "codes" && key == "conversion_props") conversionProps.UnionWith(value.Split(',').Select(p => p.Trim()));
                 else if (section == "codes" && key.StartsWith("convert.")) (Code(key.Substring(8)).ConvertCode, Code(key.Substring(8)).ConvertPrice) = (value.Split(',')[0].Trim(), Number(value.Split(',')[1]));
                 else if (section == "codes" && key.StartsWith("intention.")) intentionRates[key.Substring(10)] = Standards(value);
                 else if (section == "codes" && key.StartsWith("prompt.")) riskPrompts.Add(new[] { key.Substring(7) }.Concat(value.Split(new[] { ',' }, 3).Select(p => p.Trim())).ToArray());
@@ -499,7 +500,10 @@ namespace T2Sdk
         }
 
         /// <summary>Whether an order is a conversion: a sell of entrust property "W" (018's convertible tools') of a convertible bond.</summary>
-        private bool Conversion(T2Order order) => order.Bs == '2' && order.Prop == "W" && Code(order.Code).ConvertCode != null;
+        private bool Conversion(T2Order order) => order.Bs == '2' && conversionProps.Contains(order.Prop) && Code(order.Code).ConvertCode != null;
+
+        /// <summary>The order properties of a conversion ([codes] "conversion_props").</summary>
+        private readonly HashSet<string> conversionProps = new HashSet<string>();
 
         /// <summary>Cancels a reported order; a filled, cancelled or unknown one is refused.</summary>
         public T2Order Withdraw(T2Account account, long no)
