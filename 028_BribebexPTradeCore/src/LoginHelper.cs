@@ -1173,7 +1173,7 @@ namespace Bribebex.PTrade.Core
 					//获取地址
 					t2.Configuration.Servers = "";
 					var defaultTradeStation = isSwapConnect ? Global.UserConfig.GetItem("Default/SwapStation") : Global.UserConfig.GetItem("Default/TradeStation");
-					if (isSwapConnect ? ConfigHelper.Read<bool>("Default", "IsMulSwapStation", true) : ConfigHelper.Read<bool>("Default", "IsMulStation", true))
+					if (isSwapConnect ? ConfigHelper.Read<bool>("Default", "IsMulSwapStation", value: true) : ConfigHelper.Read<bool>("Default", "IsMulStation", value: true))
 					{
 						stations.Items.ForEach(e =>
 						{

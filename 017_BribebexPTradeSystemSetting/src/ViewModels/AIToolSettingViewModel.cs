@@ -71,7 +71,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 ConfigHelper.Save("AIToolSettingViewModel", "NoticeDays", NoticeDays);
                 ConfigHelper.Save("AIToolSettingViewModel", "EnableTimes", EnableTimes);
                 ConfigHelper.Save("AIToolSettingViewModel", "EnableTokens", EnableTokens);
-                ConfigHelper.Save("AIToolSettingViewModel", "IsNeverDontNotice", IsNeverDontNotice);
+                ConfigHelper.Save("AIToolSettingViewModel", "IsNeverDontNotice", value: IsNeverDontNotice);
             }
             catch (Exception ex)
             {

@@ -34,7 +34,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var parameter = Parameter as ChaseLimitUpTwoParameter;
             if (parameter != null)
             {
-                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "IsUsed", parameter.IsUsed);
+                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "IsUsed", value: parameter.IsUsed);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "BalanceType", parameter.BalanceType);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "EntrustBalance", parameter.EntrustBalance);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "EntrustType", parameter.EntrustType);
@@ -50,10 +50,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "OfferOneAmountTime", parameter.OfferOneAmountTime);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "BeginTime", parameter.BeginTime);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "EndTime", parameter.EndTime);
-                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "EnableCallAuction", parameter.EnableCallAuction);
-                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "CancelReachedUpPrice", parameter.CancelReachedUpPrice);
-                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "EnableRestart", parameter.EnableRestart);
-                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "InitializedAutoRestart", parameter.InitializedAutoRestart);
+                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "EnableCallAuction", value: parameter.EnableCallAuction);
+                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "CancelReachedUpPrice", value: parameter.CancelReachedUpPrice);
+                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "EnableRestart", value: parameter.EnableRestart);
+                ConfigHelper.Save("ChaseLimitUpTwoViewModel", "InitializedAutoRestart", value: parameter.InitializedAutoRestart);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "TotalAmountTime", parameter.TotalAmountTime);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "TailAmountTime", parameter.TailAmountTime);
                 ConfigHelper.Save("ChaseLimitUpTwoViewModel", "AmountRate", parameter.AmountRate);

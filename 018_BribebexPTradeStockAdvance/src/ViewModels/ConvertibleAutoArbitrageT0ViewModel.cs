@@ -217,7 +217,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (Parameter is ConvertibleAutoArbitrageT0Parameter config)
             {
-                ConfigHelper.Save(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_IS_USED, config.IsUsed);
+                ConfigHelper.Save(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_IS_USED, value: config.IsUsed);
                 ConfigHelper.Save(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_PREMIUM_RATE, config.PremiumRate);
                 ConfigHelper.Save(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_MIN_PREMIUM_RATE, config.MinPremiumRate);
                 ConfigHelper.Save(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_ENTRUST_AMOUNT, config.EntrustAmount);

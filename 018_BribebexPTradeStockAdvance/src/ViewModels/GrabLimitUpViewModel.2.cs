@@ -88,18 +88,18 @@ protected override void SaveParameter()
             {
                 // Each key name must match the name used when the settings are loaded back.
                 // Renaming a key here leaves the old stored value unread.
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsUsed", parameter.IsUsed);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsUsed", value: parameter.IsUsed);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "UpDownPercent", parameter.UpDownPercent);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "GEMUpDownPercent", parameter.GEMUpDownPercent);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustBalance", parameter.EntrustBalance);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustHandicap", parameter.EntrustHandicap);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "HandicapOffset", parameter.HandicapOffset);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "SplitType", parameter.SplitType);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustConfirm", parameter.EntrustConfirm);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ReEntrustConfirm", parameter.ReEntrustConfirm);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustConfirm", value: parameter.EntrustConfirm);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ReEntrustConfirm", value: parameter.ReEntrustConfirm);
 
                 //自动下单配置
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsAutoEntrust", parameter.IsAutoEntrust);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsAutoEntrust", value: parameter.IsAutoEntrust);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "BeginTime", parameter.BeginTime);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EndTime", parameter.EndTime);
                 ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "AutoEntrustTriggerType", parameter.AutoEntrustTriggerType);

@@ -118,7 +118,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Unlike the other settings, which are saved only by SaveCommand, this flag is
                 // written to configuration on every change.
-                SetValue(() => IsMultiplex, value, () => ConfigHelper.Save(SystemGridKey, JsonKey, value));
+                SetValue(() => IsMultiplex, value, () => ConfigHelper.Save(SystemGridKey, JsonKey, value: value));
             }
         }
 
@@ -530,11 +530,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     ConfigHelper.Save(SystemGridKey, MaxHoldAmountKey, MaxHoldAmount);
                     ConfigHelper.Save(SystemGridKey, MinHoldBalanceKey, MinHoldBalance);
                     ConfigHelper.Save(SystemGridKey, MaxHoldBalanceKey, MaxHoldBalance);
-                    ConfigHelper.Save(SystemGridKey, AutoWithdrawKey, AutoWithdraw);
-                    ConfigHelper.Save(SystemGridKey, OnlyAutoWithdrawBuyKey, OnlyAutoWithdrawBuy);
-                    ConfigHelper.Save(SystemGridKey, ContinousTradeKey, ContinousTrade);
+                    ConfigHelper.Save(SystemGridKey, AutoWithdrawKey, value: AutoWithdraw);
+                    ConfigHelper.Save(SystemGridKey, OnlyAutoWithdrawBuyKey, value: OnlyAutoWithdrawBuy);
+                    ConfigHelper.Save(SystemGridKey, ContinousTradeKey, value: ContinousTrade);
                     ConfigHelper.Save(SystemGridKey, PriceCageKey, PriceCage);
-                    ConfigHelper.Save(SystemGridKey, SleepWhenDRKey, SleepWhenDR);
+                    ConfigHelper.Save(SystemGridKey, SleepWhenDRKey, value: SleepWhenDR);
                     // The success or failure message depends only on the result of SaveUserConfig.
                     if (Global.SaveUserConfig(true))
                     {

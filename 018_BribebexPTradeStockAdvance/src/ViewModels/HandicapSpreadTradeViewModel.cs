@@ -224,7 +224,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (base.Parameter is HandicapSpreadTradeParameter parameter)
             {
-                ConfigHelper.Save(PluginGroupName, "IsUsed", parameter.IsUsed);
+                ConfigHelper.Save(PluginGroupName, "IsUsed", value: parameter.IsUsed);
                 ConfigHelper.Save(PluginGroupName, "TimeInterval", parameter.TimeInterval);
                 ConfigHelper.Save(PluginGroupName, "WithdrawRate", parameter.WithdrawRate);
                 ConfigHelper.Save(PluginGroupName, "WithdrawBuyTime", parameter.WithdrawBuyTime);

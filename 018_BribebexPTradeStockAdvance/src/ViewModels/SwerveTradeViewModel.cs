@@ -1032,9 +1032,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override void SaveData(bool isTimeSave = false)
         {
             base.SaveData(isTimeSave);
-            ConfigHelper.Save("SwerveSetting", "IsTimer", IsTimer);
-            ConfigHelper.Save("SwerveSetting", "IsCallAuctionSkip", this.IsCallAuctionSkip);
-            ConfigHelper.Save("SwerveSetting", "IsAllIgnorePriceOne", this.IsAllIgnorePriceOne);
+            ConfigHelper.Save("SwerveSetting", "IsTimer", value: IsTimer);
+            ConfigHelper.Save("SwerveSetting", "IsCallAuctionSkip", value: this.IsCallAuctionSkip);
+            ConfigHelper.Save("SwerveSetting", "IsAllIgnorePriceOne", value: this.IsAllIgnorePriceOne);
             ConfigHelper.Save("SwerveSetting", "StartTime", StartTime.ToString("yyyy-MM-dd HH:mm:ss"));
             ConfigHelper.Save("SwerveSetting", "StopTime", StopTime.ToString("yyyy-MM-dd HH:mm:ss"));
             SaveSwerveTradeData();

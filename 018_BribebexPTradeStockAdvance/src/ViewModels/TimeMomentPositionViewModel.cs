@@ -394,10 +394,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void SaveConfig()
         {
             //保存
-            ConfigHelper.Save("TimeMomentPositionViewModel", "IsRun", IsRun);
-            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUseProfitPct", IsUseProfitPct);
-            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUseLossPct", IsUseLossPct);
-            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUseWithPct", IsUseWithPct);
+            ConfigHelper.Save("TimeMomentPositionViewModel", "IsRun", value: IsRun);
+            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUseProfitPct", value: IsUseProfitPct);
+            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUseLossPct", value: IsUseLossPct);
+            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUseWithPct", value: IsUseWithPct);
             ConfigHelper.Save("TimeMomentPositionViewModel", "MinProfitChangePct", MinProfitChangePct);
             ConfigHelper.Save("TimeMomentPositionViewModel", "MaxProfitChangePct", MaxProfitChangePct);
             ConfigHelper.Save("TimeMomentPositionViewModel", "MinLossChangePct", MinLossChangePct);
@@ -409,7 +409,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ConfigHelper.Save("TimeMomentPositionViewModel", "StartTime", this.StartTime);
             ConfigHelper.Save("TimeMomentPositionViewModel", "StopTime", this.StopTime);
    
-            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUpPriceSell", this.IsUpPriceSell);
+            ConfigHelper.Save("TimeMomentPositionViewModel", "IsUpPriceSell", value: this.IsUpPriceSell);
             ConfigHelper.Save("TimeMomentPositionViewModel", "PriceProp", this.PriceProp);
             ConfigHelper.Save("TimeMomentPositionViewModel", "PriceOffset", this.PriceOffset);
         }

@@ -81,7 +81,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
 
         protected override void SaveStations()
         {
-            ConfigHelper.Save("QuoteStation", "AutoSwitch", IsAutoSwitchQuoteStation);
+            ConfigHelper.Save("QuoteStation", "AutoSwitch", value: IsAutoSwitchQuoteStation);
 
             // User entries are rebuilt from scratch on each save. If no custom stations remain,
             // the group is left empty.

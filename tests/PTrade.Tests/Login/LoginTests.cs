@@ -54,6 +54,34 @@ namespace PTrade.Tests.Login
             Assert.NotNull(T2DataHandler.GetNetWorkSpeed(station.GetAttribute("Address"), ushort.Parse(station.GetAttribute("Port")), null));
         }
 
+        // A trade group of several stations (LoginHelper.CreateConnect, as the panel's PingRun calls it): with no
+        // multi-station choice saved (Default/IsMulStation, on by default), T2 is given them all and takes the first
+        // that answers, here the stand-in behind a station where nothing listens.
+        [Fact]
+        public void ALoginToAGroupOfSeveralStationsConnectsToTheOneThatAnswers()
+        {
+            var server = Infrastructure.TradeDataTests.Connect();
+            var group = new Bribebex.Core.ConfigItem { Key = "Two" };
+            foreach (var port in new[] { "1", server.Port.ToString() })
+            {
+                var station = new Bribebex.Core.ConfigItem { Key = "Port" + port };
+                station.SetAttribute("address", "127.0.0.1");
+                station.SetAttribute("port", port);
+                group.Items.Add(station);
+            }
+            var t2 = new T2DataHandler();
+            try
+            {
+                PTradeCore.CoreGlobal.Run(() => LoginHelper.CreateConnect(group, t2, false));
+                Assert.True(t2.Connected);
+                Assert.Equal(server.Address, t2.ServerAddress);
+            }
+            finally
+            {
+                t2.ReleaseT2DataHandler(t2);
+            }
+        }
+
         private static SecuUser user;
         private static Reply<LoginResponse> login;
 
