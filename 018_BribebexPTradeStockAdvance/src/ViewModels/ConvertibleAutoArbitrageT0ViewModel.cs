@@ -333,8 +333,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void InitializeBlackList()
         {
             // Each saved item becomes a snapshot holding the product code, market code and name.
-            // The same attributes are written back by SaveBlackList.
-            var items = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_BLACK_LIST, true);
+            // The same attributes are written back by SaveBlackList, in the same (user) layer.
+            var items = ConfigHelper.Read(MODULE_TOOL_CONVERTIBLE_AUTO_ARBITRAGE, KEY_BLACK_LIST);
 
             BlackList = items.Select(item => new QuoteSnapshot
             {
