@@ -103,7 +103,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 foreach (var monitorInfo in runMonitorInfos)
                 {
                     // A cancelled monitor that allows restart is stopped first, so that the
-                    // Monitoring check below can pick it up in the same pass.
+                    // NoMonitoring check below can pick it up in the same pass.
                     if (monitorInfo.MonitorStatus == ChaseLimitUpTwoMonitorStatus.Cancelled)
                     {
                         // A monitor with no parameter of its own uses the shared default
@@ -114,7 +114,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                     }
 
-                    if (monitorInfo.MonitorStatus == ChaseLimitUpTwoMonitorStatus.Monitoring)
+                    if (monitorInfo.MonitorStatus == ChaseLimitUpTwoMonitorStatus.NoMonitoring)
                     {
                         // Entrust type '0' can run without a credit account; any other type needs
                         // CreUser, and without it the monitor is marked Cancelled instead of
