@@ -1323,14 +1323,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     };
 
                     // The credit order type is chosen from the instance's credit trade direction:
-                    // Long sends '9', every other direction sends '6'.
+                    // MarginTrade (financing buy, sell to repay) sends '6', Collateral sends '9'.
                     if (param.CreditTradeDirection == CreditTradeDirection.MarginTrade)
                     {
-                        pEntrustRequest.EntrustType = '9';
+                        pEntrustRequest.EntrustType = '6';
                     }
                     else
                     {
-                        pEntrustRequest.EntrustType = '6';
+                        pEntrustRequest.EntrustType = '9';
                     }
 
                     // The request is recorded against the instance and grid index before it is
