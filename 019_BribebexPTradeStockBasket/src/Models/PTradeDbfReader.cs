@@ -116,7 +116,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
             CDMappingDict.Add(Tuple.Create<string, string>("ZH", "FundAccount"), "");
             CDMappingDict.Add(Tuple.Create<string, string>("QSBBH", "QuoteNo"), "");
             CDMappingDict.Add(Tuple.Create<string, string>("WTLSH", "EntrustNo"), "");
-            CDMappingDict.Add(Tuple.Create<string, string>("CJRQ", "InitDate"), "");
+            CDMappingDict.Add(Tuple.Create<string, string>("CJRQ", "BusinessDate"), "");
             CDMappingDict.Add(Tuple.Create<string, string>("CJJG", "BusinessPrice"), "");
             CDMappingDict.Add(Tuple.Create<string, string>("CJSL", "BusinessAmount"), "");
             CDMappingDict.Add(Tuple.Create<string, string>("CJJE", "BusinessBalance"), "");

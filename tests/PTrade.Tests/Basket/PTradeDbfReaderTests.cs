@@ -42,6 +42,26 @@ namespace PTrade.Tests.Basket
             Assert.Equal(500d, orders.Sum(o => o.EntrustAmount));
         }
 
+        // The cancel file's table (CD_yyyyMMdd.dbf) as the file auto-import reads it (LoadCDDBFFile), one row per
+        // cancel naming its order; its deal date (CJRQ) is the row's business date.
+        [Fact]
+        public void EachRowOfTheCancelFileIsReadIntoACancelOfItsOrder()
+        {
+            var reader = new PTradeDbfReader();
+            var table = new DataTable();
+            foreach (var column in new[] { "ZQDM", "BZ", "WTFX", "ZH", "QSBBH", "WTLSH", "CJRQ", "CJJG", "CJSL", "CJJE", "CJBH", "CJSJ" })
+            {
+                table.Columns.Add(column);
+            }
+            table.Rows.Add("600000", "1", "1", "F001", "Q1", "L1", "20241213", "10.5", "100", "1050", "B1", "93005");
+
+            var cancel = reader.GetRecord(table.Rows[0], reader.CDMappingDict);
+
+            Assert.Equal("L1", cancel.EntrustNo);
+            Assert.Equal("600000", cancel.ComponentCode);
+            Assert.Equal(20241213, cancel.BusinessDate);
+        }
+
         [Fact]
         public void AValueThatDoesNotFitItsFieldIsRefusedNamingTheField()
         {
