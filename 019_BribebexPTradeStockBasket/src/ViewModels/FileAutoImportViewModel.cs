@@ -1475,9 +1475,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected async void LoadTradeData()
         {
-            // The settings group under "clientId/AutoFileEntrust/" holds LastTradeDataTime;
+            // The settings group under "clientId/AutoFileEntrust" holds LastTradeDataTime;
             // without it the data is treated as current.
-            var queryTime = Global.UserConfig.GetItem(string.Format("{0}/{1}/", ((User)SecuUser).ClientId, "AutoFileEntrust"));
+            var queryTime = Global.UserConfig.GetItem(string.Format("{0}/{1}", ((User)SecuUser).ClientId, "AutoFileEntrust"));
 
             if (queryTime != null)
             {
