@@ -23,6 +23,9 @@ namespace T2Sdk
         public double Margin = 1;
         /// <summary>The stock type the code lookup answers ("204" a reverse repo's).</summary>
         public string StockType = "0";
+        /// <summary>A convertible bond's stock and conversion price.</summary>
+        public string ConvertCode;
+        public double ConvertPrice;
     }
 
     public sealed class T2Holding
@@ -185,7 +188,7 @@ namespace T2Sdk
         private int lastSerialNo;
 
         /// <summary>Reads the accounts and codes of an ini file: sections [codes], [options], [futures] and [otc] of
-        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
+        /// "code = exchange type, last price, name[, units of a lot[, an option's exercise price]]" (and "margin.code = rate" and "type.code = stock type" and "convert.code = stock code, conversion price" after its code, "ta.no = name" of a fund company, "intention.code = term rate; …" of a code the borrowing channel lends, "prompt.risk type = force flag, enable flag, text" of a risk prompt),
         /// [strategies] (T2Counter.Strategies.cs), [newshares] (T2Counter.NewShares.cs), [tools] (T2Counter.Tools.cs), [hkconnect] (T2Counter.HK.cs), [bond] (T2Counter.Bond.cs), and one section per fund account (password, kind, client_id, client_name, branch_no, balance,
         /// stock_accounts "exchange account; …", holdings "code amount cost price; …", notice lines, bank_cards "account name branch big-payment number; …",
         /// and menu.&lt;group&gt; = ids).</summary>
@@ -212,6 +215,7 @@ namespace T2Sdk
                 if (CodeSections.Contains(section) && key.StartsWith("margin.")) Code(key.Substring(7)).Margin = Number(value);
                 else if (CodeSections.Contains(section) && key.StartsWith("type.")) Code(key.Substring(5)).StockType = value;
                 else if (section == "otc" && key.StartsWith("ta.")) fundCompanies[key.Substring(3)] = value;
+                else if (section == "codes" && key.StartsWith("convert.")) (Code(key.Substring(8)).ConvertCode, Code(key.Substring(8)).ConvertPrice) = (value.Split(',')[0].Trim(), Number(value.Split(',')[1]));
                 else if (section == "codes" && key.StartsWith("intention.")) intentionRates[key.Substring(10)] = Standards(value);
                 else if (section == "codes" && key.StartsWith("prompt.")) riskPrompts.Add(new[] { key.Substring(7) }.Concat(value.Split(new[] { ',' }, 3).Select(p => p.Trim())).ToArray());
                 else if (CodeSections.Contains(section))
