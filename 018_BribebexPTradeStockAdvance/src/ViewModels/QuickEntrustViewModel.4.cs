@@ -692,7 +692,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Limit = previous close × (1 + ratio). For example, 10.00 × 1.10 = 11.00. Only
                 // buy prices above the up limit are rejected; sell is checked only against the
                 // down limit.
-                var upLimitPrice = (double)snap.PreClose * (1d + GetUpLimitRatio());
+                var upLimitPrice = (double)snap.PreClose * (1d + GetUpLimitRatio(snap));
                 //买入价 大于涨停价
                 if (DoubleHelper.DoubleGreaterThan(EntrustPriceBuy ?? 0, upLimitPrice))
                 {
@@ -701,7 +701,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                var downLimitPrice = (double)snap.PreClose * (1d - GetDownLimitRatio());
+                var downLimitPrice = (double)snap.PreClose * (1d - GetDownLimitRatio(snap));
                 //卖出价 小于跌停价
                 if (DoubleHelper.DoubleLessThan(EntrustPriceSell ?? 0, downLimitPrice))
                 {

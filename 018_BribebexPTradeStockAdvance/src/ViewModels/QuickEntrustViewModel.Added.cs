@@ -352,15 +352,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			return item => item.Key == entrustConfirmName || item.Key == entrustMode || item.Key == TORREBEXEnums.ConfigItemKey.EntrustSucceedSound;
 		}
 
-		/// <summary>The daily price limit of a stock, above or below the previous close (the main boards' 10%).</summary>
-		private double GetUpLimitRatio()
+		/// <summary>The daily price limit of a stock, above or below the previous close: its quote's up and down prices over that close.</summary>
+		private double GetUpLimitRatio(QuoteSnapshot snap)
 		{
-			return 0.1;
+			return (double)(snap.UpPrice / snap.PreClose) - 1d;
 		}
 
-		private double GetDownLimitRatio()
+		private double GetDownLimitRatio(QuoteSnapshot snap)
 		{
-			return 0.1;
+			return 1d - (double)(snap.DownPrice / snap.PreClose);
 		}
 
 		/// <summary>What the sell side may sell.</summary>
