@@ -271,12 +271,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		}
 
 		/// <summary>
-		/// The price of an order with no price in its box, and of a market order: 0 (the counter
-		/// prices a market order itself).
+		/// The price of an order with no price in its box, and of a market order: 1.0, as the grab
+		/// trade panel's GetDefaultFactor (the counter prices a market order itself).
 		/// </summary>
 		private double GetDefaultPrice()
 		{
-			return 0d;
+			return 1d;
 		}
 
 		/// <summary>A refused order property (error 101015) takes the side's property list again.</summary>
