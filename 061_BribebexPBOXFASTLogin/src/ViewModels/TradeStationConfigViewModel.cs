@@ -32,7 +32,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         {
             this.Title = "交易通道";
             // The multi-channel flag defaults to true when the Global section has no saved value.
-            IsMulStation = ConfigHelper.Read<bool>("Global", "IsMulStation", value: true);
+            IsMulStation = ConfigHelper.Read<bool>("Default", "IsMulStation", value: true);
         }
 
         protected override void OnAdd()
@@ -197,7 +197,7 @@ namespace Bribebex.PBOXFAST.Login.ViewModels
         protected override void SaveStations()
         {
             //保存是否多通道标识
-            ConfigHelper.Save("Global", "IsMulStation", value: this.IsMulStation);
+            ConfigHelper.Save("Default", "IsMulStation", value: this.IsMulStation);
 
             //清空上次保存的交易通道
             if (this.Global.UserConfig.HasItem("普通交易分组配置"))
