@@ -18,14 +18,15 @@ namespace PTrade.Tests.Option
         {
             var option = Login.LoginTests.OptionLogIn();
             var data = (OptionTradeData)option.TradeData;
-            var known = data.EntrustDictionary.Keys.ToList();
             var order = TradeDataTests.Run(() => TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
             {
                 ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = 1, EntrustPrice = 0.10, EntrustProp = "0"
             } })));
             Assert.Equal(1, order.Response.SuccessNum);
+            // The row of this order, by the number its answer gave (the list keys it "number&exchange type"; other tests order on the same account meanwhile).
+            var no = Assert.Single(order.Response.OptionResponses).EntrustNo;
             OptionQryEntrustResponse row = null;
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => (row = data.GetOptionEntrustInfos().SingleOrDefault(e => !known.Contains(e.EntrustNo))) != null, 20000), "the order was not listed");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => (row = data.GetOptionEntrustInfos().SingleOrDefault(e => e.EntrustNo.Split('&')[0] == no)) != null, 20000), "the order was not listed");
 
             var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(option)
                 .GetOptionWithdraw(new OptionWithdrawRequest(option) { EntrustNo = row.EntrustNo, ExchangeType = row.ExchangeType, EntrustOC = row.EntrustOC })));
