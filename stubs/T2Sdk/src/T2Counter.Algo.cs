@@ -72,7 +72,7 @@ namespace T2Sdk
                 {
                     { "生效批号", s.No }, { "源申请批号", s.No }, { "策略代码", s.StrategyId }, { "策略名称", StrategyName(s) },
                     { "委托日期", s.Date }, { "委托时间", s.Time }, { "方案状态", s.Status }, { "异常方案标志", '0' }, { "方案暂停标志", s.StopFlag },
-                    { "方案总金额", s.Details.Sum(d => d.Amount * d.Price) }, { "已执行方案总金额", 0.0 }, { "策略提供方", Strategy(s)?.ProviderId ?? 0 }, { "方案参数", s.Params },
+                    { "方案总金额", s.Details.Sum(d => d.Amount * d.Price) }, { "已执行方案总金额", 0.0 }, { "策略提供方", Strategy(s.StrategyId)?.ProviderId ?? 0 }, { "方案参数", s.Params },
                     { "定位串", "" }
                 }).ToList();
             };
@@ -201,9 +201,10 @@ namespace T2Sdk
         private IEnumerable<T2AlgoScheme> HisSchemes(T2Request r) => AlgoSchemes(Account(r.Str("fund_account")))
             .Where(s => Match(r.Str("scheme_code"), s.No.ToString()) && Between(s.Date, r.Int("begin_date"), r.Int("end_date")));
 
-        private T2Strategy Strategy(T2AlgoScheme scheme) => strategies.FirstOrDefault(t => t.No == scheme.StrategyId);
+        /// <summary>The strategy the counter offers under a number; none when it offers none.</summary>
+        private T2Strategy Strategy(long no) => strategies.FirstOrDefault(t => t.No == no);
 
-        private string StrategyName(T2AlgoScheme scheme) => Strategy(scheme)?.Name ?? "";
+        private string StrategyName(T2AlgoScheme scheme) => Strategy(scheme.StrategyId)?.Name ?? "";
 
         /// <summary>A kept scheme (of the account, when one is named) in one of the statuses given; refused otherwise.</summary>
         private T2AlgoScheme AlgoScheme(T2Account account, string no, string statuses)

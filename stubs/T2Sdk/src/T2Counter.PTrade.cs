@@ -233,11 +233,14 @@ namespace T2Sdk
             functions[332630] = r =>
             {
                 // A money-market fund's purchase or redemption (074's money-market panel's props) is an order of the book (T2Counter.cs).
-                bool fund = MoneyMarketProps.Contains(Field(r, 1328));
-                if (!fund && Etf(Field(r, 1712)).Status == '1') throw new T2Refusal(ErrorNoCode, $"The ETF {Field(r, 1712)} is on the creation and redemption ban list.");
-                if (!fund && r.Char(F(394), "394") == '2' && r.Int(F(456), "456") > Sellable(Account(Field(r, 1032)), Field(r, 1712))) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption is more than the ETF's enable amount.");
-                var order = fund ? Entrust(Account(Field(r, 1032)), Field(r, 1002), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), r.Number(F(488), "488"), Field(r, 1328))
-                    : CreateOrRedeem(Account(Field(r, 1032)), Field(r, 1712), r.Char(F(394), "394"), r.Int(F(456), "456"), Field(r, 1328));
+                string code = Field(r, 1712), prop = Field(r, 1328);
+                char bs = r.Char(F(394), "394");
+                long amount = r.Int(F(456), "456");
+                bool fund = MoneyMarketProps.Contains(prop);
+                if (!fund && Etf(code).Status == '1') throw new T2Refusal(ErrorNoCode, $"The ETF {code} is on the creation and redemption ban list.");
+                var account = Account(Field(r, 1032));
+                if (!fund && bs == '2' && amount > Sellable(account, code)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The redemption is more than the ETF's enable amount.");
+                var order = fund ? Entrust(account, Field(r, 1002), code, bs, amount, r.Number(F(488), "488"), prop) : CreateOrRedeem(account, code, bs, amount, prop);
                 return new[] { new T2Row { { F(346), order.No.ToString() }, { "entrust_no", order.No }, { "init_date", order.Date }, { "1356", order.Date }, { F(584), order.Time } } };
             };
             functions[362202] = functions[332630];

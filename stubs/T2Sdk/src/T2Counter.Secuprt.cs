@@ -137,7 +137,10 @@ namespace T2Sdk
 
         /// <summary>The Secuprt orders (and money-market fund orders) of an account made within the dates (0: no bound).</summary>
         private IEnumerable<T2Order> Secuprts(string fundAccount, long start, long end) =>
-            Account(fundAccount).Orders.Where(o => (o.Business == SecuprtBusiness || MoneyMarketProps.Contains(o.Prop)) && Between(o.Date, start, end));
+            Account(fundAccount).Orders.Where(o => InSecuprtLists(o) && Between(o.Date, start, end));
+
+        /// <summary>Whether the Secuprt lists show an order: a Secuprt one or a money-market fund's.</summary>
+        private static bool InSecuprtLists(T2Order o) => o.Business == SecuprtBusiness || MoneyMarketProps.Contains(o.Prop);
 
         /// <summary>A row of the Secuprt order lists under their plain names.</summary>
         private T2Row SecuprtRow(string fundAccount, T2Order o, string position) => new T2Row
@@ -148,7 +151,7 @@ namespace T2Sdk
             { "stock_name", o.Name }, { "position_str", position }, { "withdraw_amount", o.WithdrawAmount }, { "branch_no", Account(fundAccount).BranchNo }, { "report_time", o.Time }
         };
 
-        private IEnumerable<T2Row> SecuprtDeals(T2Request r) => Page(Account(r.Str("fund_account")).Deals.Where(d => Secuprts(r.Str("fund_account"), 0, 0).Contains(d.Order)), r, "position_str", "request_num",
+        private IEnumerable<T2Row> SecuprtDeals(T2Request r) => Page(Account(r.Str("fund_account")).Deals.Where(d => InSecuprtLists(d.Order)), r, "position_str", "request_num",
             (d, position) => new T2Row
             {
                 { "init_date", d.Order.Date }, { "business_id", d.SerialNo.ToString() }, { "entrust_no", d.Order.No.ToString() }, { "fund_account", r.Str("fund_account") },

@@ -80,7 +80,7 @@ namespace T2Sdk
             functions[5180333] = r =>
             {
                 Account(r.Str("fund_account"));
-                var strategy = strategies.FirstOrDefault(s => s.No == r.Int("strategy_id")) ?? throw new T2Refusal(ErrorNoCode, $"The counter offers no strategy {r.Str("strategy_id")}.");
+                var strategy = Strategy(r.Int("strategy_id")) ?? throw new T2Refusal(ErrorNoCode, $"The counter offers no strategy {r.Str("strategy_id")}.");
                 var list = strategy.Parameters.Select((p, i) => new T2Row
                 {
                     { "param_name", p[0] }, { "display_name", p[1] }, { "control_define", p[2] }, { "default_value", p[3] }, { "mandatory_flag", '1' }, { "visible_flag", '1' },
@@ -168,7 +168,7 @@ namespace T2Sdk
                 return account.Schemes.Where(s => s.Status != '8').SelectMany(s => s.Details.Where(d => "12".IndexOf(d.Status) >= 0
                     && (account.Holdings.TryGetValue(d.Code, out var held) ? held.Amount : 0) < d.Amount).Select(d => new T2Row
                 {
-                    { "pt_scheme_no", s.No }, { "scheme_code", d.Code }, { "pt_strategy_name", strategies.FirstOrDefault(t => t.No == s.StrategyNo)?.Name ?? "" }
+                    { "pt_scheme_no", s.No }, { "scheme_code", d.Code }, { "pt_strategy_name", Strategy(s.StrategyNo)?.Name ?? "" }
                 })).ToList();
             };
         }

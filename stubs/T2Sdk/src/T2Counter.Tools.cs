@@ -106,7 +106,7 @@ namespace T2Sdk
             var order = Reported(account, code, bs, amount, prop, "ETF");
             foreach (var moved in shares)
             {
-                if (!account.Holdings.TryGetValue(moved.Key, out var held)) account.Holdings[moved.Key] = held = new T2Holding { Code = moved.Key, ExchangeType = Code(moved.Key).ExchangeType };
+                var held = Holding(account, moved.Key, moved.Key, Code(moved.Key).ExchangeType);
                 if (bs == '2' && moved.Value > 0) held.CostPrice = (held.CostPrice * held.Amount + LastPrice(moved.Key) * moved.Value) / (held.Amount + moved.Value);
                 held.Amount += bs == '1' ? -moved.Value : moved.Value;
             }

@@ -460,16 +460,13 @@ namespace T2Sdk
                 PushReturns(account, order, deal);
                 return;
             }
-            if (!account.Holdings.TryGetValue(HoldingKey(order.Code, order.Business, order.Bs, order.Flag), out var holding))
-            {
-                account.Holdings[HoldingKey(order.Code, order.Business, order.Bs, order.Flag)] = holding = new T2Holding { Code = order.Code, ExchangeType = order.ExchangeType };
-            }
+            var holding = Holding(account, HoldingKey(order.Code, order.Business, order.Bs, order.Flag), order.Code, order.ExchangeType);
             // A conversion gives the bonds for the shares of their stock, each bond's 100 of face value over the conversion
             // price (whole shares), at the bonds' cost, and moves no funds.
             if (Conversion(order))
             {
                 var bond = Code(order.Code);
-                if (!account.Holdings.TryGetValue(bond.ConvertCode, out var stock)) account.Holdings[bond.ConvertCode] = stock = new T2Holding { Code = bond.ConvertCode, ExchangeType = Code(bond.ConvertCode).ExchangeType };
+                var stock = Holding(account, bond.ConvertCode, bond.ConvertCode, Code(bond.ConvertCode).ExchangeType);
                 long shares = (long)Math.Round(order.Amount * 100 / bond.ConvertPrice, 6);
                 stock.CostPrice = (stock.CostPrice * stock.Amount + holding.CostPrice * order.Amount) / (stock.Amount + shares);
                 stock.Amount += shares;
@@ -498,6 +495,10 @@ namespace T2Sdk
             }
             PushReturns(account, order, deal);
         }
+
+        /// <summary>The account's holding under a key, made (of no shares, of the code and exchange given) when it has none.</summary>
+        private static T2Holding Holding(T2Account account, string key, string code, string exchangeType) =>
+            account.Holdings.TryGetValue(key, out var holding) ? holding : account.Holdings[key] = new T2Holding { Code = code, ExchangeType = exchangeType };
 
         /// <summary>Whether an order is a conversion: a sell of entrust property "W" (018's convertible tools') of a convertible bond.</summary>
         private bool Conversion(T2Order order) => order.Bs == '2' && conversionProps.Contains(order.Prop) && Code(order.Code).ConvertCode != null;
