@@ -21,12 +21,17 @@ namespace PTrade.Tests.Option
             {
                 ExchangeType = "1", OptionCode = "10004001", EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '0', EntrustAmount = amount, EntrustPrice = price, EntrustProp = "0"
             };
+            bool Listed() => data.EntrustDictionary.Values.Any(o => o.EntrustAmount == 5 && o.EntrustStatus == '8')
+                && data.EntrustDictionary.Values.Any(o => o.EntrustAmount == 7 && o.EntrustStatus == '2') && data.DealDictionary.Values.Any(d => d.BusinessAmount == 5);
             int pageSize = option.QueryRequestNum;
             try
             {
                 Infrastructure.TradeDataTests.Run(() =>
                 {
                     Assert.Equal(2, Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { Order(5, 0.12), Order(7, 0.10) })).Response.SuccessNum);
+                    // The orders' and the fill's pushes come a moment after the answer, and the trade data sets a row's fields
+                    // with no lock from the push's thread as from the query's (OptionTradeData.EntrustCopy): the queries wait for them.
+                    TradeApi.OrderReturnsTests.Until(Listed, "the orders and the fill were not pushed");
                     option.QueryRequestNum = 1;
                     Assert.False(Infrastructure.TradeDataTests.Query(data.QueryEntrustInfos).HasError);
                     return Infrastructure.TradeDataTests.Query(data.QueryDealInfos);
@@ -38,9 +43,7 @@ namespace PTrade.Tests.Option
             }
 
             // The account's own refresh (its init's queries) may be rebuilding the lists at this moment, so they are awaited.
-            TradeApi.OrderReturnsTests.Until(() => data.EntrustDictionary.Values.Any(o => o.EntrustAmount == 5 && o.EntrustStatus == '8')
-                && data.EntrustDictionary.Values.Any(o => o.EntrustAmount == 7 && o.EntrustStatus == '2') && data.DealDictionary.Values.Any(d => d.BusinessAmount == 5),
-                "the orders and the fill were not listed");
+            TradeApi.OrderReturnsTests.Until(Listed, "the orders and the fill were not listed");
         }
     }
 }
