@@ -56,12 +56,16 @@ namespace PTrade.Tests.SystemSetting
             var announced = Announced(() =>
             {
                 var panels = new ConfigBindableData();
+                // The panels take the change on a background thread: it is awaited by its notice, not by reading the
+                // value while that thread writes it (BindableBase keeps its values in a plain dictionary).
+                var changed = new System.Threading.ManualResetEventSlim();
+                panels.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(panels.DayTradeEnbaleCredit)) changed.Set(); };
                 SettingService.Save("Constant_SaveIsAutoRun", true);
                 SettingService.Save("AutoWithdrawTime", 30);
                 SettingService.Save(Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN, true);
                 SettingService.Save(Constant.DAYTRADE_ENABLE_CREDIT, true);
                 Assert.Equal(new[] { "True", "30", "True" }, new[] { "Constant_SaveIsAutoRun", "AutoWithdrawTime", Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN }.Select(SettingService.Read<string>));
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => panels.DayTradeEnbaleCredit, 5000));
+                Assert.True(changed.Wait(5000) && panels.DayTradeEnbaleCredit);
                 // As the panels set it at each start.
                 SettingService.Save(Constant.DAYTRADE_ENABLE_CREDIT, false);
             }, "Constant_SaveIsAutoRun", "AutoWithdrawTime", Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN);
