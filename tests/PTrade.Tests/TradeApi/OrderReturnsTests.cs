@@ -80,7 +80,8 @@ namespace PTrade.Tests.TradeApi
             });
 
             EntrustQryResponse Row(string order) => data.EntrustDictionary.Values.SingleOrDefault(e => Number(e.EntrustNo) == Number(order));
-            Until(() => Row(filled)?.EntrustStatus == '8' && Row(open)?.EntrustStatus == '6', "the orders' rows did not follow the counter");
+            // The order return sets the status and the deal return, on a queue and thread of its own, the filled row's price: both are awaited.
+            Until(() => Row(filled)?.EntrustStatus == '8' && Row(filled).BusinessPrice > 0 && Row(open)?.EntrustStatus == '6', "the orders' rows did not follow the counter");
             Assert.False(Row(filled).CanCancel);
             // The filled row's average price is its deals' balance over the shares filled.
             Assert.Equal(10.5, Row(filled).BusinessPrice, 2);
