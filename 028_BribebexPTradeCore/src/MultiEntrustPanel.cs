@@ -2200,11 +2200,8 @@ namespace Bribebex.PTrade.Core
         private void GetSupportMarketCodes()
         {
             supportmarketCodes = new List<string>();
-            supportmarketCodes.Add("XSHG.ESA.M");
-            supportmarketCodes.Add("XSHE.ESA.M");
-            supportmarketCodes.Add("XSHG.KSH");
-            supportmarketCodes.Add("XSHE.ESA.SMSE");
-            supportmarketCodes.Add("XSHE.ESA.GEM");
+            supportmarketCodes.Add("XSHG");
+            supportmarketCodes.Add("XSHE");
         }
         #endregion
 

@@ -21,8 +21,8 @@ namespace Bribebex.PBOXFAST.MarketDetail
         /// </summary>
         private static Global _global = IoC.Get<IGlobal>(null) as Global;
         private static WindowManager _windowManager = new WindowManager();
-        private static string[] _equityMics = { "BPSE", "XSZE", "NEEQ", "BSSE" };
-        private static string[] _futureMics = { "PFE", "PCE", "PSE", "PFFE", "XCFE" };
+        private static string[] _equityMics = { "XSHG", "XSHE", "NEEQ", "BJSE" };
+        private static string[] _futureMics = { "CCFX", "XSGE", "XDCE", "XZCE", "XINE" };
 
         /// <summary>
         /// 显示快速交易窗口

@@ -930,7 +930,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <returns></returns>
         string GetExchangeType(QuoteSnapshot snapshot)
         {
-            // Any venue other than XSHG, XSHE or XBSE falls back to ZZHY.
+            // Any venue other than XSHG, XSHE or BJSE falls back to ZZHY.
             string exchangeType = StockExchangeType.ZZHY;
             if (SelectedStock.Mic.Equals("XSHG"))
             {
@@ -940,7 +940,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 exchangeType = StockExchangeType.SZ;
             }
-            else if (SelectedStock.Mic.Equals("XBSE"))
+            else if (SelectedStock.Mic.Equals("BJSE"))
             {
                 exchangeType = StockExchangeType.BJ;
             }
@@ -954,15 +954,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         bool IsAShareAOrWs(QuoteSnapshot snapshot)
         {
             bool isAShareAOrWs = false;
-            if (snapshot.MarketCode == "SH" || snapshot.MarketCode == "SZ")
+            if (snapshot.MarketCode == "XSHG" || snapshot.MarketCode == "XSHE")
             {
                 isAShareAOrWs = true;
             }
-            else if (snapshot.MarketCode == "XBSE")
+            else if (snapshot.MarketCode == "BJSE")
             {
                 isAShareAOrWs = true;
             }
-            else if (snapshot.MarketCode == "BJ")
+            else if (snapshot.MarketCode == "BJSE")
             {
                 isAShareAOrWs = true;
             }

@@ -747,7 +747,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 selectCodeExchangeType = "SSE";
             }
-            else if (SelectedStock.Mic.Equals("CFE"))
+            else if (SelectedStock.Mic.Equals("CCFX"))
             {
                 selectCodeExchangeType = "SZSE";
             }

@@ -19,8 +19,8 @@ namespace PortfolioElementDialogs
         public PortfolioElementDialog()
         {
             // Validation compares the first four characters of the snapshot's MarketCode against
-            // these prefixes, so each entry must be exactly four characters including the dash.
-            MarketFilter = new List<string>() { "INE-", "CFE-", "DCE-", "CZC-" };
+            // these exchange MICs, so each entry must be exactly four characters.
+            MarketFilter = new List<string>() { "XINE", "CCFX", "XDCE", "XZCE" };
         }
 
         public List<string> MarketFilter

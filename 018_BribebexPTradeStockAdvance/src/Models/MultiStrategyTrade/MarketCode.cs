@@ -6,8 +6,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
     public static class MarketCode
     {
         public const string CodeHK = "HK";
-        public const string CodeSH = "SH";
-        public const string CodeSZ = "SZ";
+        public const string CodeSH = "XSHG";
+        public const string CodeSZ = "XSHE";
         public const string CodeU = "U";
         public const string CodeZ = "Z";
     }
