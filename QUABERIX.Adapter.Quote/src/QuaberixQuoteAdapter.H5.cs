@@ -277,7 +277,7 @@ namespace QUABERIX.Adapter.Quote
         }
 
         /// <summary>
-        /// 按日期范围取 K 线（6003）：日线、周线照发周期号，其余周期发记号值；未连接时为空。
+        /// 按日期范围取 K 线（6003）：日线、周线照发周期号，其余周期发以分钟数做成的记号值，分钟线带其起始时刻（HHmmssfff）；未连接时为空。
         /// </summary>
         private List<KLineInfo> QueryKLines(string prodCode, string marketCode, uint begin, uint end, KLinePeriod period, RightRecoveryMode mode)
         {
@@ -285,7 +285,7 @@ namespace QUABERIX.Adapter.Quote
             var code = Resolve(prodCode, marketCode);
             uint periodCode = period == KLinePeriod.Day ? H5Fields.PeriodDay
                 : period == KLinePeriod.Weekly ? H5Fields.PeriodWeek
-                : (uint)H5Fields.Token("KLinePeriod." + period);
+                : (uint)H5Fields.Token("KLinePeriod." + (int)period);
             using (var answer = Call(H5Fields.FunctionKLineByRange, r =>
             {
                 r.GetItem(H5Fields.ProdCode).SetString(code.ProdCode);
@@ -299,11 +299,12 @@ namespace QUABERIX.Adapter.Quote
             {
                 return Records(null, answer, H5Fields.KLines).Select(k =>
                 {
-                    var date = (int)k.GetItem(H5Fields.KLineDate).GetInt32(0);
+                    int date = (int)k.GetItem(H5Fields.KLineDate).GetInt32(0), time = (int)k.GetItem(H5Fields.TimeStamp).GetInt32(0);
                     return new KLineInfo
                     {
                         Date = date,
-                        DateTime = ToDate(date),
+                        Time = time / 100000,
+                        DateTime = ToDateTime(date, time),
                         OpenPrice = Price(k, H5Fields.OpenPrice),
                         HighPrice = Price(k, H5Fields.HighPrice),
                         LowPrice = Price(k, H5Fields.LowPrice),

@@ -22,6 +22,8 @@ namespace h5sdkCSharp
         /// <summary>A market's trading sessions and their open and close times (HHmm), under the numbers the adapter reads them.</summary>
         internal static readonly int TagSessions = Token("H5Fields.TradeSections"), TagOpenTime = Token("H5Fields.OpenTime"), TagCloseTime = Token("H5Fields.CloseTime");
         private static readonly string[] CommodityMics = { "XSGE", "XDCE", "XZCE", "XINE" };
+        /// <summary>The minutes of each minute K-line period, by the number that the adapter asks it under (20061).</summary>
+        private static readonly Dictionary<uint, int> MinutePeriods = new[] { 1, 5, 30 }.ToDictionary(m => (uint)Token("KLinePeriod." + m), m => m);
 
         private readonly object sync = new object();
         private readonly Dictionary<string, CH5IRecord> latest = new Dictionary<string, CH5IRecord>();
@@ -100,7 +102,7 @@ namespace h5sdkCSharp
         /// request (3001) keeps only the held codes of its 20030 group, so a code never published comes back as none; a
         /// market-code request (2003) lists the codes held in the market asked (167) with all their fields, each under the
         /// market's block (167), with the market's MIC as its 20018; a K-line request (6003) takes the code's bars (20050) of the period asked (20061:
-        /// 0 day, 1 week, 2 month) between its begin and end dates (20048, 20049; 0 leaves either open), each
+        /// 0 day, 1 week, 2 month, or a minute period's token) between its begin and end dates (20048, 20049; 0 leaves either open), each
         /// with its turnover ratio in percent (34) of the circulating shares (110) that the code's latest quote gives. The markets are those of the codes held, a
         /// market "mic@block" (or a market with no '@', its own MIC and an empty block): a server-information request
         /// (1004) lists their MICs (20018 of group 20052); a market request (2002) gives each MIC record of its 30065
@@ -221,29 +223,46 @@ namespace h5sdkCSharp
             return places;
         }
 
-        /// <summary>Bars of the code's history: the day's last quote holds the day's volume and balance.</summary>
+        /// <summary>
+        /// Bars of the code's history: a day, a week, a month, or a span of 1, 5 or 30 minutes of a day (the periods that
+        /// the adapter asks under its tokens "KLinePeriod.1", ".5", ".30") by its quotes' times (10178), such a bar giving
+        /// its span's first minute as its time (10178); a bar's volume and balance are what its quotes add to their day's.
+        /// </summary>
         private static void Bars(CH5IRecord body, List<CH5IRecord> quotes)
         {
             uint period = Number(body, TagPeriod), begin = Number(body, TagBegin), end = Number(body, TagEnd);
             var bars = body.SetGroup(TagBars);
-            if (period > 2) return;
-            var days = quotes.GroupBy(q => Number(q, TagDate)).OrderBy(d => d.Key);
-            double shares = Value(quotes.Last(), TagCirculation);
-            foreach (var bar in days.GroupBy(d => PeriodOf(d.Key, period)))
+            MinutePeriods.TryGetValue(period, out var minutes);
+            if (period > 2 && minutes == 0) return;
+            var parts = new List<(long Span, uint Date, CH5IRecord Quote, double Volume, double Balance)>();
+            foreach (var day in quotes.GroupBy(q => Number(q, TagDate)).OrderBy(d => d.Key))
             {
-                uint date = bar.Last().Key;
+                double volume = 0, balance = 0;
+                foreach (var q in day)
+                {
+                    long span = minutes == 0 ? PeriodOf(day.Key, period) : day.Key * 10000L + Millis(q) / 60000 / minutes * minutes;
+                    parts.Add((span, day.Key, q, Value(q, TagVolume) - volume, Value(q, TagBalance) - balance));
+                    volume = Value(q, TagVolume);
+                    balance = Value(q, TagBalance);
+                }
+            }
+            double shares = Value(quotes.Last(), TagCirculation);
+            foreach (var bar in parts.GroupBy(p => p.Span).OrderBy(b => b.Key))
+            {
+                uint date = bar.Last().Date;
                 if (date < begin || (end != 0 && date > end)) continue;
-                var prices = bar.SelectMany(d => d).Select(q => Value(q, TagPrice)).ToList();
+                var prices = bar.Select(p => Value(p.Quote, TagPrice)).ToList();
                 var record = bars.AddRecord();
                 record.GetItem(TagBarDate).SetInt32(date, 0);
+                if (minutes > 0) record.GetItem(TagTime).SetInt32((uint)(bar.Key % 10000 / 60 * 100 + bar.Key % 10000 % 60) * 100000, 0);
                 record.GetItem(TagOpen).SetDouble(prices.First(), 0);
                 record.GetItem(TagHigh).SetDouble(prices.Max(), 0);
                 record.GetItem(TagLow).SetDouble(prices.Min(), 0);
                 record.GetItem(TagClose).SetDouble(prices.Last(), 0);
-                record.GetItem(TagPreClose).SetDouble(Value(bar.First().First(), TagPreClose), 0);
-                record.GetItem(TagVolume).SetDouble(bar.Sum(d => Value(d.Last(), TagVolume)), 0);
+                record.GetItem(TagPreClose).SetDouble(Value(bar.First().Quote, TagPreClose), 0);
+                record.GetItem(TagVolume).SetDouble(bar.Sum(p => p.Volume), 0);
                 record.GetItem(TagTurnover).SetDouble(shares > 0 ? Value(record, TagVolume) / shares : 0, 0);
-                record.GetItem(TagBalance).SetDouble(bar.Sum(d => Value(d.Last(), TagBalance)), 0);
+                record.GetItem(TagBalance).SetDouble(bar.Sum(p => p.Balance), 0);
             }
         }
 

@@ -122,12 +122,34 @@ namespace PTrade.Tests.Login
                 Assert.Equal((30.0m, 31.5m, 29.8m, 29.8m), (days[0].OpenPrice, days[0].HighPrice, days[0].LowPrice, days[0].ClosePrice));
                 var last = adapter.GetKLineByOffset("600036", "XSHG", KLinePeriod.Day, 0, -1, 1);
                 Assert.Equal(20240103, last.Single().Date);
-                // Both days fall in one week; no file gives a minute period, so the stand-in has no such bars.
+                // Both days fall in one week.
                 Assert.Equal(30.2m, adapter.GetKLineByRange("600036", "XSHG", 0, 0, KLinePeriod.Weekly).Single().ClosePrice);
-                Assert.Empty(adapter.GetKLineByRange("600036", "XSHG", 0, 0, KLinePeriod.Min1));
 
                 var trend = adapter.GetTrend("600036", "XSHG", 20240102, 0, 1000);
                 Assert.Equal(new[] { (1000, 31.5m), (1030, 29.8m) }, trend.Select(t => (t.Time, t.Price)));
+            });
+        }
+
+        // 031's chart asks a day's one- and five-minute bars (QuaberixQuoteKLineChart under Added031's ToPeriod): each bar
+        // is built from the code's quotes of its span, at the span's first minute, its volume what they add to the day's.
+        [Fact]
+        public void MinuteKLinesAreBuiltFromTheQuotesOfTheirSpan()
+        {
+            WithStartedQuotes(adapter =>
+            {
+                foreach (var (time, price, volume) in new[] { (93000000u, 10.0, 10000.0), (93040000u, 10.4, 30000.0), (93100000u, 10.2, 60000.0), (93500000u, 10.6, 100000.0) })
+                {
+                    var quote = Quote("600038", "XSHG", price, 20240105, time);
+                    quote.GetItem(387).SetDouble(volume, 0);
+                    server.Publish(quote);
+                }
+
+                var ones = adapter.GetKLineByRange("600038", "XSHG", 20240105, 20240105, KLinePeriod.Min1);
+                Assert.Equal(new[] { (930, 10.0m, 10.4m, 10.0m, 10.4m, 300L), (931, 10.2m, 10.2m, 10.2m, 10.2m, 300L), (935, 10.6m, 10.6m, 10.6m, 10.6m, 400L) },
+                    ones.Select(k => (k.Time, k.OpenPrice, k.HighPrice, k.LowPrice, k.ClosePrice, k.Amount)));
+                Assert.Equal(new DateTime(2024, 1, 5, 9, 31, 0), ones[1].DateTime);
+                var fives = adapter.GetKLineByRange("600038", "XSHG", 20240105, 20240105, KLinePeriod.CK5);
+                Assert.Equal(new[] { (930, 10.0m, 10.2m, 600L), (935, 10.6m, 10.6m, 400L) }, fives.Select(k => (k.Time, k.OpenPrice, k.ClosePrice, k.Amount)));
             });
         }
 
