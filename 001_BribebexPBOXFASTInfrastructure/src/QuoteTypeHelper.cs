@@ -12,8 +12,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         ///为了是所有事情都在配置文件里面配置好，目前这个类中的方法已废除，做到装配，而且这个方法可能根本用不到
         public static object[] GetTransferPramByQuoteCode(QuoteCode quoteCode)
         {
-            string[] ssmics = new string[] { "SS", "SHSE", "SZSE", "HK" };
-            string[] zzmics = new string[] { "DLCE", "SFE", "CZCE", "CFFEX" };
+            string[] ssmics = new string[] { "XSHG", "XSHE", "HK" };
+            string[] zzmics = new string[] { "XDCE", "XSGE", "XZCE", "CCFX" };
             UserType userType = UserType.None;
             string pcClientName = string.Format("{0}.{1}", Constant.PC_SECU_TRADE, Constant.CAOCANG);
             // Markets in neither list keep UserType.None and the securities client name.

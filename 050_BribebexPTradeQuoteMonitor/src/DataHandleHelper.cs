@@ -629,9 +629,9 @@ namespace Bribebex.PTrade.QuoteMonitor
             snapshot.TotalOffer = record.GetItem(20179).GetDouble(0);
             snapshot.TotalOfferBalance = record.GetItem(20181).GetDouble(0);
             snapshot.IOPV = record.GetItem(29).GetDouble(0) / snapshot.MarketInfo.PriceScale;
-            if (!string.IsNullOrEmpty(snapshot.MarketInfo.MarketCode) && snapshot.MarketInfo.MarketCode.Equals("SHSE@30"))
+            if (!string.IsNullOrEmpty(snapshot.MarketInfo.MarketCode) && snapshot.MarketInfo.MarketCode.Equals("XSHG@30"))
             {
-                // For the "SHSE@30" market only, IOPV is divided by 100 on top of the PriceScale
+                // For the "XSHG@30" market only, IOPV is divided by 100 on top of the PriceScale
                 // division. Other markets keep just the PriceScale division.
                 snapshot.IOPV = snapshot.IOPV / 100;
             }

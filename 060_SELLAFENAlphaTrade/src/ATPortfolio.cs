@@ -865,7 +865,7 @@ namespace SELLAFEN.AlphaTrade
                     else
                     {
                         tempQuoteSnapshot = QuaberixContext.QuoteAdapter.GetKeyboradWizard(tempPortfolioDetail.StockCode, 20, null, null)
-                        .Where(s => s.MarketCode == "SH" || s.MarketCode == "SZ" || s.MarketCode == "HK" || s.MarketCode == "BJ").FirstOrDefault();
+                        .Where(s => s.MarketCode == "XSHG" || s.MarketCode == "XSHE" || s.MarketCode == "HK" || s.MarketCode == "BJSE").FirstOrDefault();
                     }
 
                     if (tempQuoteSnapshot != null)

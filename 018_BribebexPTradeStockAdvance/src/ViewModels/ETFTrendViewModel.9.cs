@@ -100,8 +100,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return 0.01;
             }
 
-            // The SH market maps to "SSE"; every other market code is treated as "SZSE".
-            return TradeHelper.GetPriceStep((quoteSummary.MarketCode == "SH") ? "SSE" : "SZSE",
+            // The XSHG market maps to "SSE"; every other market code is treated as "SZSE".
+            return TradeHelper.GetPriceStep((quoteSummary.MarketCode == "XSHG") ? "SSE" : "SZSE",
                 MarketExchangeTypeHelper.MarketCodeToExchangeType(quoteSummary.MarketCode), this.SecuUser.NodeType);
         }
 
@@ -117,7 +117,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var qt = this.FastQuotes.FirstOrDefault(t => t.ProdCode == stockCode);
             if (qt != null)
             {
-                amouStep = TradeHelper.GetAmountStep((qt.MarketCode == "SH") ? "SSE" : "SZSE",
+                amouStep = TradeHelper.GetAmountStep((qt.MarketCode == "XSHG") ? "SSE" : "SZSE",
                         MarketExchangeTypeHelper.MarketCodeToExchangeType(qt.MarketCode), this.SecuUser.NodeType, "", ' ');
             }
 

@@ -1138,10 +1138,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private bool IsReached(QuoteSnapshot snapshot)
         {
-            // The two Shenzhen boards use GEMUpDownPercent (default 0.18); all other markets use
-            // UpDownPercent (default 0.08), and TriggerOperator.GreatEqual counts the threshold
-            // itself as reached.
-            if (snapshot.MarketCode == MarketCode.深圳中小企业 || snapshot.MarketCode == MarketCode.深圳创业企业)
+            // The two Shenzhen boards (told by the code's segment, as the quote adapter's boards are) use
+            // GEMUpDownPercent (default 0.18); all other markets use UpDownPercent (default 0.08), and
+            // TriggerOperator.GreatEqual counts the threshold itself as reached.
+            if (snapshot.MarketCode == "XSHE" && new[] { "002", "300", "301" }.Any(snapshot.ProdCode.StartsWith))
             {
                 return snapshot.IsReachedLimit((decimal)_parameter.GEMUpDownPercent, TriggerOperator.GreatEqual);
             }

@@ -47,11 +47,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 
         /// <summary>
-        /// Only market codes that start with SH or SZ are supported.
+        /// Only market codes that start with XSHG or XSHE are supported.
         /// </summary>
         private static Dictionary<string, GridTradeClass> SupportedMarket = new Dictionary<string, GridTradeClass>
         {
-            {"SH", GridTradeClass.Stock},{"SZ", GridTradeClass.Stock},
+            {"XSHG", GridTradeClass.Stock},{"XSHE", GridTradeClass.Stock},
         };
 
         private static Dictionary<string, GridTradeClass> SecurityClassIdx = new Dictionary<string, GridTradeClass>

@@ -440,9 +440,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var stockTypeCode = "218001";
             if (null != etfTrendComponentCodeInfo.Snapshot)
             {
-               if(etfTrendComponentCodeInfo.Snapshot.MarketCode == "SH")
+               if(etfTrendComponentCodeInfo.Snapshot.MarketCode == "XSHG")
                 {
-                    // An SH snapshot switches the stock type code used to look up the step.
+                    // An XSHG snapshot switches the stock type code used to look up the step.
                     // Without a snapshot the default code is used.
                     stockTypeCode = "385402"; 
                 }
@@ -530,7 +530,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var stockTypeCode = "218001";
             if (null != etfTrendComponentCodeInfo.Snapshot)
             {
-                if (etfTrendComponentCodeInfo.Snapshot.MarketCode == "SH")
+                if (etfTrendComponentCodeInfo.Snapshot.MarketCode == "XSHG")
                 {
                     stockTypeCode = "385402";
                 }

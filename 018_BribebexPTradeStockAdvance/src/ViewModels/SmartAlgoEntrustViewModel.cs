@@ -859,16 +859,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool IsIndex(QuoteSnapshot o)
         {
             bool result = false;
-            if (o.MarketCode == "INE" ||
-                o.MarketCode == "DCE")
+            if (o.MarketCode == "XINE" ||
+                o.MarketCode == "XDCE")
             {
                 result = true;
             }
-            else if (o.MarketCode == "SSE")
+            else if (o.MarketCode == "XSHG")
             {
                 result = true;
             }
-            else if (o.MarketCode == "SZSE")
+            else if (o.MarketCode == "XSHE")
             {
                 result = true;
             }

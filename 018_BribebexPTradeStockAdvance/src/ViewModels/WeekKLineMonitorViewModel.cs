@@ -670,7 +670,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // OpenFlag is recomputed on every run, so a code that no longer matches the
                 // pattern stops being a buy candidate.
-                monitorInfo.OpenFlag = IsPowerList_K_line(kLines, kLines1, quoteCode.MarketCode);
+                monitorInfo.OpenFlag = IsPowerList_K_line(kLines, kLines1, quoteCode);
                 if (monitorInfo.OpenFlag)
                 {
                     // These reference prices are what OnTick compares the live price against,
@@ -703,10 +703,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
         }
 
+        /// <summary>创业板（"CY"）的代码：行情把它列在深交所下，按代码段分出（同行情适配器的板块表）</summary>
+        private static bool IsGEM(QuoteCode quoteCode) => quoteCode.MarketCode == "XSHE" && (quoteCode.ProdCode.StartsWith("300") || quoteCode.ProdCode.StartsWith("301"));
+
         /// <summary>
         /// 开仓条件 一/二/三根男
         /// </summary>
-        private bool IsPowerList_K_line(IList<KLineInfo> kLines, IList<KLineInfo> kLines1, string marketCode)
+        private bool IsPowerList_K_line(IList<KLineInfo> kLines, IList<KLineInfo> kLines1, QuoteCode quoteCode)
         {
             var isMale = true;
             var max1 = 0;//第一个条件元素获取区间最大索引
@@ -763,8 +766,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             //日
-            var tdaySingleCount = marketCode == "CY" ? _parameter.GEMDaySingleCount : _parameter.DaySingleCount;
-            var tdaySingleUpPercent = marketCode == "CY" ? _parameter.GEMDaySingleUpPercent : _parameter.DaySingleUpPercent;
+            var tdaySingleCount = IsGEM(quoteCode) ? _parameter.GEMDaySingleCount : _parameter.DaySingleCount;
+            var tdaySingleUpPercent = IsGEM(quoteCode) ? _parameter.GEMDaySingleUpPercent : _parameter.DaySingleUpPercent;
 
             var maleDayKLineCount = 0;//K线数量
 
@@ -1183,14 +1186,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // This is today's high against the previous close. For example, a previous
                         // close of 10.00 and a high of 11.00 give 0.1.
                         var percent1 = snapshot.PreClose == 0 ? 0.0 : (double)((snapshot.HighPrice - snapshot.PreClose) / snapshot.PreClose);
-                        var maxUp = monitorInfo.QuoteCode.MarketCode == "CY" ? _parameter.GEMMaxUpPercent : _parameter.MaxUpPercent;
+                        var maxUp = IsGEM(monitorInfo.QuoteCode) ? _parameter.GEMMaxUpPercent : _parameter.MaxUpPercent;
                         if (percent1.DoubleGreaterThan(maxUp))
                         {
                             // ChangePct is read as a percent, so /100 makes it a fraction. This
                             // gives the give-back from the day's high. For example, 0.1 at the
                             // high minus 0.03 now gives 0.07.
                             var percent2 = percent1 - (double)(snapshot.ChangePct / 100);
-                            var maxUpReturn = monitorInfo.QuoteCode.MarketCode == "CY" ? _parameter.GEMMaxUpPercentReturn : _parameter.MaxUpPercentReturn;
+                            var maxUpReturn = IsGEM(monitorInfo.QuoteCode) ? _parameter.GEMMaxUpPercentReturn : _parameter.MaxUpPercentReturn;
                             if (percent2.DoubleGreaterThanEquals(maxUpReturn))
                             {
                                 var message2 = string.Format("涨幅({0})>大涨幅({1})，跌幅({2})>大涨后跌幅({3})。", percent1, maxUp, percent2, maxUpReturn);

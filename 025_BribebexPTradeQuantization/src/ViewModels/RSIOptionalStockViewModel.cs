@@ -232,7 +232,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             if (QuoteCode != null)
             {
-                if (QuoteCode.Mic == "1")
+                if (QuoteCode.Mic == "XSHG")
                 {
                     // Mic "1" is shown as ".SH", and any other value as ".SZ".
                     StockCodeEx = QuoteCode.ProdCode + ".SH";
@@ -255,7 +255,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // Otherwise it is cleared, which makes Add refuse.
             if (QuoteCode != null && QuoteCode.ProdCode == StockCode)
             {
-                if (QuoteCode.Mic == "1")
+                if (QuoteCode.Mic == "XSHG")
                 {
                     StockCodeEx = QuoteCode.ProdCode + ".SH";
                 }
@@ -601,7 +601,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             foreach (var item in newAddIndividuals)
             {
                 targetUri += item.ProdCode;
-                if (item.Mic == "1")
+                if (item.Mic == "XSHG")
                 {
                     targetUri += ".SH" + ";";
                 }
@@ -649,7 +649,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     if (OptionalStockSource.FirstOrDefault(s => s.StockCode == item.ProdCode && s.StockMic == item.Mic) == null)
                     {
                         targetUri += item.ProdCode;
-                        if (item.Mic == "1")
+                        if (item.Mic == "XSHG")
                         {
                             targetUri += ".SH" + ";";
                         }
@@ -695,7 +695,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 foreach (var item in newAddIndividual)
                 {
                     targetUri += item.ProdCode;
-                    if (item.Mic == "1")
+                    if (item.Mic == "XSHG")
                     {
                         targetUri += ".SH" + ";";
                     }

@@ -1041,7 +1041,7 @@ namespace Bribebex.PBOXFAST.MarketDetail.ViewModels
         private void GetBseOldMarket(QuoteCode quoteCode)
         {
             IsBSEOldCode = false;
-            if (quoteCode.MarketCode == "BSE")
+            if (quoteCode.MarketCode == "BJSE")
             {
                 QuoteHelper.GetSnapshot(quoteCode.ProdCode, quoteCode.MarketCode, snapshot =>
                 {

@@ -303,14 +303,14 @@ namespace Bribebex.PTrade.Margin.ViewModels
                         // MarginCount is not reset per contract, so an exchange-specific term set
                         // for one contract carries over to later contracts whose market matches
                         // neither branch or has no snapshot.
-                        if (quoteSnapshot.MarketCode == @"SH-A")
+                        if (quoteSnapshot.MarketCode == @"XSHG")
                         {
                             if (_MarginCompactRuleQryResponseDictionary.ContainsKey(118) && _MarginCompactRuleQryResponseDictionary[118].ChkValue > 0)
                             {
                                 MarginCount = _MarginCompactRuleQryResponseDictionary[118].ChkValue;
                             }
                         }
-                        else if (quoteSnapshot.MarketCode == @"SZ-A")
+                        else if (quoteSnapshot.MarketCode == @"XSHE")
                         {
                             if (_MarginCompactRuleQryResponseDictionary.ContainsKey(122) && _MarginCompactRuleQryResponseDictionary[122].ChkValue > 0)
                             {
