@@ -64,7 +64,7 @@ namespace T2Sdk
             {
                 { "exchange_type", h.ExchangeType }, { "futu_code", h.Code }, { "entrust_bs", h.Amount > 0 ? '1' : '2' }, { "enable_amount", System.Math.Abs(h.Amount) },
                 { "prize_enable_amount", 0L }, { "today_enable_amount", 0L }, { "bid_enable_amount", System.Math.Abs(h.Amount) }, { "hedge_type", '0' },
-                { "basic_price", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "hedge_profit_ratio1", LastPrice(h.Code) }, { "xyy1", HeldMargin(h) },
+                { "basic_price", h.CostPrice }, { "hedge_profit_ratio1", LastPrice(h.Code) }, { "xyy1", HeldMargin(h) },
                 { "hiss_assure_income", Profit(h) }, { "position_str", position }
             });
             // FutuUFTApi.QryMarginRate (FutuUFTTradeData's contracts): each futures contract's margin

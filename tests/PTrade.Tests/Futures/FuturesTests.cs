@@ -11,7 +11,8 @@ namespace PTrade.Tests.Futures
     {
         // Through the futures account that LoginHelper.FutuLogin logs in at the shipped futures
         // station (FutuUFTApi), against the stand-in's account 10004: a buy to open at the
-        // contract's last price fills, and the hold query shows the long lots grown by it.
+        // contract's last price fills, and the hold query shows the long lots grown by it, at their
+        // average price (持仓均价: each fill's 3800), not their cost.
         [Fact]
         public void AFuturesOrderGetsItsNumberAndItsFillShowsInTheHolds()
         {
@@ -31,6 +32,7 @@ namespace PTrade.Tests.Futures
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.Matches("^[0-9]+$", order.Response.EntrustNo);
             Assert.Equal(before + 2, Held());
+            Assert.Equal(3800, data.HoldInfos.Single(h => h.ContractCode == "IF2512" && h.EntrustBS == '1').OpenPrice, 2);
         }
 
         // The capital tab reads the funds from the account's trade data: each buy to open that
