@@ -229,8 +229,9 @@ namespace T2Sdk
         private static long EnableAmount(T2Account account, T2Holding holding) => holding.Amount - account.Orders.Where(o => (o.Status == '2' || o.Status == '8' && o.Business == "intention")
             && (o.Bs == '2' || o.Business == FundBusiness) && o.Code == holding.Code && o.Business != ReverseRepo && !ShortSale(o)).Sum(o => o.Amount);
 
-        /// <summary>What a deal of an order moves: its price times its amount; a reverse repo's, the funds it lends (its amount times the code's units).</summary>
-        private double Turnover(T2Order order, double price, long amount) => order.Business == ReverseRepo ? amount * Code(order.Code).Unit : price * amount;
+        /// <summary>What a deal of an order moves: its price times its amount times the code's units (an option's contract unit), as the fill moves it;
+        /// a reverse repo's, the funds it lends (its amount times the code's units).</summary>
+        private double Turnover(T2Order order, double price, long amount) => (order.Business == ReverseRepo ? 1 : price) * amount * Code(order.Code).Unit;
 
         /// <summary>The account's funds in other currencies, each a capital row of its own: its "balance.&lt;money type&gt; = funds" lines.</summary>
         private static IEnumerable<(string MoneyType, double Balance)> Currencies(T2Account account) =>
