@@ -19,7 +19,7 @@ namespace PTrade.Tests.Option
 
         // Through the option account that LoginHelper.OptionLogin logs in, against the stand-in's
         // account 10003 (holder account A000010003): an exercise of rights bought is numbered and listed as
-        // reported, and the query screen's cancel takes it back.
+        // reported, freezing its rights out of the positions tab's available amount, and the query screen's cancel takes it back.
         [Fact]
         public void AnExerciseIsListedReportedAndItsCancelShowsInTheExerciseQuery()
         {
@@ -27,6 +27,9 @@ namespace PTrade.Tests.Option
             Open(option, 2);
             OptionQryEntrustResponse Listed(string no) => Infrastructure.TradeDataTests.Run(() =>
                 Infrastructure.TradeDataTests.Answer(option.Api.QueryUstExerciseEntrust(new OptionQryEntrustRequest(option))).Result.Single(e => e.EntrustNo == no));
+            int Free() => Infrastructure.TradeDataTests.Run(() => ((Reply<OptionQryPositionResponse>)Infrastructure.TradeDataTests.Query(() => option.TradeData.QueryPositions()))
+                .Result.Single(p => p.OptionCode == "10004001" && p.HoldType == '0').EnableAmount);
+            int free = Free();
 
             var exercise = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.Api.UstExercise(new OptionEntrustRequest(option)
             {
@@ -35,6 +38,7 @@ namespace PTrade.Tests.Option
             Assert.False(exercise.HasError, exercise.ErrorInfo);
             var no = exercise.Response.EntrustNo;
             Assert.Equal(('2', 2), (Listed(no).EntrustStatus, Listed(no).EntrustAmount));
+            Assert.Equal(free - 2, Free());
 
             var cancel = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.Api.UstExerciseWithdraw(new OptionWithdrawRequest(option) { EntrustNo = no, ExchangeType = "1" })));
 

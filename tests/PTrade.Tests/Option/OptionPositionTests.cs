@@ -13,7 +13,8 @@ namespace PTrade.Tests.Option
         // Through the option account that LoginHelper.OptionLogin logs in (OptionPTradeApi), against
         // the stand-in's account 10003 (named by its holder account): a buy to open at the
         // contract's last price fills, and the position query shows the long position with the
-        // contract's unit, its current and available amounts up by the fill.
+        // contract's unit, its current and available amounts up by the fill, and its premium (权利金) what
+        // it cost: each lot bought at the contract's last price (0.12) of 10000 units.
         [Fact]
         public void AnOptionOrderGetsItsNumberAndItsFillShowsInThePositions()
         {
@@ -21,7 +22,7 @@ namespace PTrade.Tests.Option
             var data = option.TradeData;
             // The rows that QueryPositions puts in Positions (a timed refresh that joins the query may empty those again).
             System.Collections.Generic.List<OptionQryPositionResponse> Positions() => ((Reply<OptionQryPositionResponse>)Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() => data.QueryPositions()))).Result;
-            int before = Positions().Where(p => p.OptionCode == "10004001").Sum(p => p.CurrentAmount);
+            var before = Positions().Where(p => p.OptionCode == "10004001").Select(p => (p.CurrentAmount, p.EnableAmount)).DefaultIfEmpty().Single();
             // As the option order panel sends it (OptionUser.BatchEntrust, numbered through the callbacks).
             var order = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Answer(option.BatchEntrust(new[] { new OptionEntrustRequest(option)
             {
@@ -34,7 +35,8 @@ namespace PTrade.Tests.Option
             var held = Assert.Single(positions, p => p.OptionCode == "10004001");
             Assert.Equal('0', held.HoldType);
             Assert.Equal(10000, held.AmountPerHand);
-            Assert.Equal((before + 3, before + 3), (held.CurrentAmount, held.EnableAmount));
+            Assert.Equal((before.CurrentAmount + 3, before.EnableAmount + 3), (held.CurrentAmount, held.EnableAmount));
+            Assert.Equal(held.CurrentAmount * 0.12 * 10000, held.Premium, 2);
         }
 
         // A position query that names no account is refused by the counter (the stand-in).
