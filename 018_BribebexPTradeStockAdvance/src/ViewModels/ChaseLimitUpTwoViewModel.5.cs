@@ -39,8 +39,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="msg">The MSG.</param>
         private void OnSecuEntrustUpdate(SecuEntrustUpdateMessage msg)
         {
-            // The asset property comes from the message wrapper and is copied onto the order so
-            // HandleEntrust can match it to this plugin's orders.
+            // The fund account and asset property come from the message wrapper and are copied onto
+            // the order so HandleEntrust can match it to this plugin's orders.
+            msg.EntrustInfo.FundAccount = msg.FundAccount;
             msg.EntrustInfo.AssetProp = msg.AssetProp;
 
             _entrustResponseBag.Add(msg.EntrustInfo);
@@ -52,6 +53,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="msg">The MSG.</param>
         private void OnMarginEntrustUpdate(MarginEntrustUpdateMessage msg)
         {
+            msg.EntrustInfo.FundAccount = msg.FundAccount;
             msg.EntrustInfo.AssetProp = msg.AssetProp;
 
             _entrustResponseBag.Add(msg.EntrustInfo);
