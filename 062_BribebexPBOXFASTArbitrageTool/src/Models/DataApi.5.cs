@@ -21,9 +21,9 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                     {
                         var item = new OptionEntrustItem();
                         item.BatchNo = entrust.BatchNo;
-                        // The reply carries the order number as text. A value that is not an
-                        // integer throws here and ends the loop before the event is set.
-                        item.EntrustNo = int.Parse(entrust.EntrustNo);
+                        // The reply keys an order "number&exchange type" (as the order's answer
+                        // below): the number is what stands before '&'.
+                        item.EntrustNo = int.Parse(entrust.EntrustNo.Split('&')[0]);
                         // Exchange codes are turned back into the screen's market codes, the
                         // reverse of the mapping used when placing orders.
                         item.ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode(entrust.ExchangeType);
@@ -51,7 +51,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
                 }
                 // The event is set whether or not the query failed. On error the list is left as
                 // it was, so the waiter cannot tell a failed query from an empty day. An exception
-                // from the query or from int.Parse skips this line.
+                // from the query skips this line.
                 are.Set();
             }
         }

@@ -79,9 +79,12 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             var request = new OptionQryEntrustRequest(OptionUser);
             request.EntrustNo = entrustNo.ToString();
             var reply = await OptionUser.Api.QueryEntrust(request);
-            // On error only HasError and ErrorInfo are filled; every other field keeps the value
-            // the caller gave it.
-            if (reply.HasError)
+            // The counter lists the orders in Result, each keyed "number&exchange type": the answer
+            // is the row of this number.
+            reply.Response = reply.Result.FirstOrDefault(e => e.EntrustNo.Split('&')[0] == request.EntrustNo);
+            // On error, or with no row of this number, only HasError and ErrorInfo are filled;
+            // every other field keeps the value the caller gave it.
+            if (reply.HasError || reply.Response == null)
             {
                 response.HasError = true;
                 response.ErrorInfo = reply.ErrorInfo;
@@ -90,9 +93,7 @@ namespace Bribebex.PBOXFAST.ArbitrageTool.Models
             {
                 response.InitDate = reply.Response.InitDate;
                 response.EntrustTime = reply.Response.EntrustTime;
-                // The broker returns the contract number as text. int.Parse throws if it is not a
-                // plain Int32, and then the event below is not set.
-                response.EntrustNo = int.Parse(reply.Response.EntrustNo);
+                response.EntrustNo = entrustNo;
                 response.BatchNo = reply.Response.BatchNo;
                 response.BusinessAmount = reply.Response.BusinessAmount;
                 response.BusinessBalance = reply.Response.BusinessBalance;

@@ -25,16 +25,26 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal(listed.EnableBalance, asset.EnableBalance);
         }
 
-        // A buy to open of 10004001 at its last price comes back, filled, with the number the counter gave it.
+        // A buy to open of 10004001 at its last price comes back, filled, with the number the counter gave it;
+        // the order list (076's option monitor) and the query by that number (its refresh) then find it,
+        // though the option API keys an order "number&exchange type".
         [Fact]
-        public void AnOptionOrderComesBackWithItsNumber()
+        public void AnOptionOrderComesBackWithItsNumberAndIsFoundInTheListAndByItsNumber()
         {
             var option = Login.LoginTests.OptionLogIn();
-            var response = Infrastructure.TradeDataTests.Answer(System.Threading.Tasks.Task.Run(() => Infrastructure.TradeDataTests.Run(() => new DataApi { OptionUser = option }.StockOptionEntrust(
-                new StockOptionEntrustRequest { ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1"), OptionCode = "10004001", EntrustBS = EntrustBS.Buy, EntrustOC = FuturesDirection.FuturesDirection_nt_opening, EntrustAmount = 1, EntrustPrice = 0.12, EntrustProp = "0" }))));
+            var api = new DataApi { OptionUser = option };
+            var (response, listed, asked) = Infrastructure.TradeDataTests.Answer(System.Threading.Tasks.Task.Run(() => Infrastructure.TradeDataTests.Run(() =>
+            {
+                var placed = api.StockOptionEntrust(new StockOptionEntrustRequest { ExchangeType = MarketExchangeTypeHelper.ExchangeTypeToMarketCode("1"), OptionCode = "10004001", EntrustBS = EntrustBS.Buy, EntrustOC = FuturesDirection.FuturesDirection_nt_opening, EntrustAmount = 1, EntrustPrice = 0.12, EntrustProp = "0" });
+                return (placed, api.QueryOptionEntrusts(option.FundAccount), api.QueryOptioneEntrustByEntrustNo(placed.EntrustNo));
+            })));
 
             Assert.False(response.HasError, response.ErrorInfo);
             Assert.True(response.EntrustNo > 0);
+            Assert.Contains(listed, e => e.EntrustNo == response.EntrustNo && e.OptionCode == "10004001");
+            Assert.False(asked.HasError, asked.ErrorInfo);
+            Assert.Equal(response.EntrustNo, asked.EntrustNo);
+            Assert.Equal(0.12, asked.EntrustPrice);
         }
     }
 }
