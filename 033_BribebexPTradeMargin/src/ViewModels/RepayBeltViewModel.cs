@@ -44,13 +44,13 @@ namespace Bribebex.PTrade.Margin.ViewModels
 
         private void UpdateParams(MarginBeltModeMessage obj)
         {
-            // Only the first tab is updated. With no tabs, nothing happens.
-            IQueryPlugin queryPlugin = QueryGroupPanel.Panels.FirstOrDefault();
+            // Only the contract tab, which reads the mode, is updated. Without it, nothing happens.
+            IQueryPlugin queryPlugin = QueryGroupPanel.Panels.FirstOrDefault(p => p is QueryMarginContractViewModel);
             if (queryPlugin != null)
             {
                 ((IPlugin)queryPlugin).Title = obj.Title;
                 ((IPlugin)queryPlugin).UpdateParam(obj);
-                // The first tab is brought to the front only when IsPointCompact is set.
+                // The contract tab is brought to the front only when IsPointCompact is set.
                 if (obj.IsPointCompact)
                 {
                     QueryGroupPanel.Select(queryPlugin);
