@@ -788,7 +788,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             vm.EntrustBS = entrustBs;
             vm.EntrustProp = entrustBs == '1' ? EntrustPropBuy.Key : EntrustPropSell.Key;
             // A null price falls back to the default price, and a null amount becomes 0.
-            vm.EntrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? GetDefaultPrice();
+            vm.EntrustPrice = (entrustBs == '1' ? EntrustPriceBuy : EntrustPriceSell) ?? GetDefaultPrice(entrustBs);
             vm.EntrustAmount = (entrustBs == '1' ? entrustAmount : EntrustAmountSell) ?? 0;
             vm.StockType = entrustBs == '1' ? StockTypeBuy : StockTypeSell;
             vm.EntrustType = entrustBs == '1' ? EntrustTypeBuy.EntrustType : EntrustTypeSell.EntrustType;

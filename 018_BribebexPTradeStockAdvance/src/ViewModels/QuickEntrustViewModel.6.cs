@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Buy side passes the code and exchange type to GetBuyEnableAmount, while the sell side
             // passes the stored confirm reply instead. When no entrust price is set, GetDefaultPrice
             // supplies the price.
-            await this.GetBuyEnableAmount(this.ExchangeTypeBuy, this.StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultPrice(), this.EntrustPropBuy.Key, false);
+            await this.GetBuyEnableAmount(this.ExchangeTypeBuy, this.StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultPrice('1'), this.EntrustPropBuy.Key, false);
 
             this.CheckEntrust('1');
 
@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // still runs afterwards.
             if (this.EntrustTypeSell.EntrustType != '0')
             {
-                await this.GetSellEnableAmount(this._sellConfirmResponse, this.EntrustPriceSell ?? this.GetDefaultPrice(), this.EntrustPropSell.Key, false);
+                await this.GetSellEnableAmount(this._sellConfirmResponse, this.EntrustPriceSell ?? this.GetDefaultPrice('2'), this.EntrustPropSell.Key, false);
             }
             this.CheckEntrust('2');
         }
@@ -159,14 +159,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // The exchange-time initialisation is marshalled to the UI thread and waited for
                 // synchronously.
                 Application.Current.Dispatcher.Invoke(() => this.InitCurrentExchangTimeBuy());
-                await this.GetBuyEnableAmount(this.ExchangeTypeBuy, this.StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultPrice(), this.EntrustPropBuy.Key, true);
+                await this.GetBuyEnableAmount(this.ExchangeTypeBuy, this.StockCodeBuy, this.EntrustPriceBuy ?? this.GetDefaultPrice('1'), this.EntrustPropBuy.Key, true);
                 this.EntrustAmountBuy = this.GetEntrustAmount(entrustBs);
             }
             else
             {
                 this.EntrustPriceSell = this.GetEntrustPrice(entrustBs);
                 Application.Current.Dispatcher.Invoke(() => this.InitCurrentExchangTimeSell());
-                await this.GetSellEnableAmount(this._sellConfirmResponse, this.EntrustPriceSell ?? this.GetDefaultPrice(), this.EntrustPropSell.Key, true);
+                await this.GetSellEnableAmount(this._sellConfirmResponse, this.EntrustPriceSell ?? this.GetDefaultPrice('2'), this.EntrustPropSell.Key, true);
                 this.EntrustAmountSell = this.GetEntrustAmount(entrustBs);
             }
 
@@ -191,7 +191,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // Price is captured before the confirm request, so the range uses the price as it
                 // was when the call began.
-                double price = entrustBs == '1' ? this.EntrustPriceBuy ?? this.GetDefaultPrice() : this.EntrustPriceSell ?? this.GetDefaultPrice();
+                double price = entrustBs == '1' ? this.EntrustPriceBuy ?? this.GetDefaultPrice('1') : this.EntrustPriceSell ?? this.GetDefaultPrice('2');
                 var request3 = new InputConfirmRequest(this.SecuUser) { ExchangeType = exchangeType, StockCode = stockCode, EntrustProp = entrustProp };
                 request3.PtEntrustSrc = this.TradeMenuId; //委托来源，委托录入界面
                 var confirmReply = await this.InputConfirm(request3);

@@ -196,7 +196,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     // The margin query uses the entered price, falling back to the limit price,
                     // and a fixed order property rather than the selected one.
-                    var result = await GetEnableQueryMax(ExchangeTypeBuy, StockCodeBuy, (EntrustPriceBuy ?? GetDefaultPrice()), EntrustTypeBuy.EntrustBS, "0", EntrustTypeBuy.EntrustType);
+                    var result = await GetEnableQueryMax(ExchangeTypeBuy, StockCodeBuy, (EntrustPriceBuy ?? GetDefaultPrice('1')), EntrustTypeBuy.EntrustBS, "0", EntrustTypeBuy.EntrustType);
                     if (!result.HasError)
                         value = Math.Min(result.Response.EnableBuyAmount, (EntrustAmountBuy ?? 0));
                     else

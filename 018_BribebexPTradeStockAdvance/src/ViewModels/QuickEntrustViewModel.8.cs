@@ -25,7 +25,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var price = entrustBs == '1' ? this.EntrustPriceBuy : this.EntrustPriceSell;
             // A null typed price falls back to the default price, so entrustPrice is always set
             // before the market-property override below.
-            var entrustPrice = price ?? this.GetDefaultPrice();
+            var entrustPrice = price ?? this.GetDefaultPrice(entrustBs);
             var entrustProp = entrustBs == '1' ? this.EntrustPropBuy.Key : this.EntrustPropSell.Key;
             // A buy takes its amount from the caller, while a sell reads the bound sell amount. A
             // caller passing a buy amount for a sell has it ignored.
@@ -40,7 +40,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     if ("<market-entrust-props>".Contains(entrustProp))
                     {
-                        entrustPrice = this.GetDefaultPrice();
+                        entrustPrice = this.GetDefaultPrice(entrustBs);
                     }
                 }
             }

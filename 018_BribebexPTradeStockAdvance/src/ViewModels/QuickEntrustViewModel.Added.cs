@@ -261,22 +261,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			{
 				if (HasQuoteCode('1') && _buyConfirmResponse != null)
 				{
-					await GetBuyEnableAmount(ExchangeTypeBuy, StockCodeBuy, EntrustPriceBuy ?? GetDefaultPrice(), EntrustPropBuy.Key, false);
+					await GetBuyEnableAmount(ExchangeTypeBuy, StockCodeBuy, EntrustPriceBuy ?? GetDefaultPrice('1'), EntrustPropBuy.Key, false);
 				}
 			}
 			else if (HasQuoteCode('2') && _sellConfirmResponse != null)
 			{
-				await GetSellEnableAmount(_sellConfirmResponse, EntrustPriceSell ?? GetDefaultPrice(), EntrustPropSell.Key, false);
+				await GetSellEnableAmount(_sellConfirmResponse, EntrustPriceSell ?? GetDefaultPrice('2'), EntrustPropSell.Key, false);
 			}
 		}
 
 		/// <summary>
-		/// The price of an order with no price in its box, and of a market order: 1.0, as the grab
-		/// trade panel's GetDefaultFactor (the counter prices a market order itself).
+		/// The price of an order with no price in its box, and of a market order (which the counter
+		/// prices itself): the last price of the side's quote that the panel holds; 1.0 without one,
+		/// as the grab trade panel's GetDefaultFactor.
 		/// </summary>
-		private double GetDefaultPrice()
+		private double GetDefaultPrice(char entrustBs)
 		{
-			return 1d;
+			var quoteCode = entrustBs == '1' ? QuoteCodeBuy : QuoteCodeSell;
+			var snap = quoteCode == null ? null : QuoteHelper.GetSnapshot(quoteCode.ProdCode, quoteCode.MarketCode, null);
+			return snap != null && snap.Latest > 0 ? (double)snap.Latest : 1d;
 		}
 
 		/// <summary>A refused order property (error 101015) takes the side's property list again.</summary>
@@ -352,10 +355,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			return item => item.Key == entrustConfirmName || item.Key == entrustMode || item.Key == TORREBEXEnums.ConfigItemKey.EntrustSucceedSound;
 		}
 
-		/// <summary>The daily price limit of a stock, above or below the previous close: its quote's up and down prices over that close.</summary>
+		/// <summary>The daily price limit of a stock, above or below the previous close: its quote's up and down prices over that close (none above for a code without an up price).</summary>
 		private double GetUpLimitRatio(QuoteSnapshot snap)
 		{
-			return (double)(snap.UpPrice / snap.PreClose) - 1d;
+			return snap.UpPrice == 0 ? double.PositiveInfinity : (double)(snap.UpPrice / snap.PreClose) - 1d;
 		}
 
 		private double GetDownLimitRatio(QuoteSnapshot snap)
@@ -456,15 +459,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			}
 		}
 
-		/// <summary>The checks and the confirm dialog of an order (own-name settings, but the confirm, which is 001's order-confirm setting).</summary>
+		/// <summary>The checks and the confirm dialog of an order: 001's price-limit, amount-limit and order-confirm settings.</summary>
 		private bool IsPriceCheckEnabled()
 		{
-			return SettingService.Read<bool>("QuickEntrustPriceCheck");
+			return SettingService.Read<bool>(Constant.IS_PRICE_LIMIT);
 		}
 
 		private bool IsAmountCheckEnabled()
 		{
-			return SettingService.Read<bool>("QuickEntrustAmountCheck");
+			return SettingService.Read<bool>(Constant.IS_AMOUNT_LIMIT);
 		}
 
 		private bool IsConfirmEnabled()
