@@ -99,9 +99,9 @@ namespace T2Sdk
             // of the account for the reported amount at the code's last price (a buy-first detail
             // buys, a sell-first one sells), each order and fill pushed on the scheme topics; it
             // trades nothing back. A scheme with a stock of no amount, or of a code the counter does
-            // not list, or whose sells of a code exceed what the account may sell of it or whose
-            // buys together exceed its funds, is refused whole before any order enters the book; a
-            // kept one is pushed running on the status topic.
+            // not list, is refused whole; one whose sells of a code exceed what the account may sell
+            // of it or whose buys together exceed its funds is kept failed to start ('4', its details
+            // too), with no orders. A kept one is pushed on the status topic.
             functions[362504] = r =>
             {
                 var account = Account(r.Str("fund_account"));
@@ -115,25 +115,28 @@ namespace T2Sdk
                 if (scheme.Details.Where(d => d.Bs == '2').GroupBy(d => d.Code).Any(g => g.Sum(d => d.Amount) > Sellable(account, g.Key))
                     || OverBalance(account, scheme.Details.Where(d => d.Bs == '1').Select(d => (Code(d.Code), d.Amount, LastPrice(d.Code)))))
                 {
-                    throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme's sells are more than the enable amount or its buys more than the enable balance.");
+                    scheme.Status = '4';
+                    scheme.Details.ForEach(d => d.Status = '4');
                 }
-                foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
+                else foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 account.Schemes.Add(scheme);
                 // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.
                 PushStatus(account, scheme);
                 foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
-                return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", '1' }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
+                return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", scheme.Status }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
             };
             // PTradeApi.QueryStrategySchemeInfo and QueryStrategySchemeDetail (T0TradeService): the
-            // account's schemes of a strategy, with their plan, what each traded (its net buy, and the shares reported
-            // and dealt of its details) and their details, each with the shares it dealt.
+            // account's schemes of a strategy, with their strategy's name, plan, what each traded (its net buy, and the shares
+            // reported and dealt of its details) and their details, each with the shares it dealt, the account's holding of its
+            // stock (and what of it may be sold) and the shares it has still to deal.
             functions[362502] = r => Page(Account(r.Str("fund_account")).Schemes.Where(s => r.Int("strategy_no") == 0 || s.StrategyNo == r.Int("strategy_no")), r, "position_str", "request_num", (s, position) =>
             {
                 var traded = Traded(s, null);
                 return new T2Row
                 {
-                    { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", s.Status }, { "strategy_no", s.StrategyNo }, { "buy_balance", traded.BuyBalance },
+                    { "init_date", s.Date }, { "scheme_no", s.No }, { "scheme_name", s.Name }, { "scheme_status", s.Status }, { "strategy_no", s.StrategyNo }, { "strategy_name", Strategy(s.StrategyNo)?.Name ?? "" },
+                    { "buy_balance", traded.BuyBalance },
                     { "sell_balance", traded.SellBalance }, { "today_income", traded.Income }, { "valid_date", s.ValidDate }, { "total_quota", s.TotalQuota },
                     { "net_buy_shock", traded.BuyBalance - traded.SellBalance }, { "report_amount", (double)s.Details.Sum(d => d.Amount) }, { "deal_amount", (double)(traded.Bought + traded.Sold) },
                     { "position_str", position }
@@ -142,9 +145,12 @@ namespace T2Sdk
             functions[362503] = r => Page(Details(r.Str("fund_account"), r.Str("scheme_no")), r, "position_str", "request_num", (p, position) =>
             {
                 var traded = Traded(p.Key, p.Value.Code);
+                var account = Account(r.Str("fund_account"));
                 return new T2Row
                 {
                     { "init_date", p.Value.Date }, { "scheme_no", p.Key.No }, { "strategy_no", p.Key.StrategyNo }, { "exchange_type", p.Value.ExchangeType }, { "scheme_code", p.Value.Code },
+                    { "current_amount", account.Holdings.TryGetValue(p.Value.Code, out var held) ? held.Amount : 0 }, { "enable_amount", Sellable(account, p.Value.Code) },
+                    { "leave_amount", p.Value.Amount - traded.Bought - traded.Sold },
                     { "scheme_detail_no", p.Value.No.ToString() }, { "scheme_detail_status", p.Value.Status }, { "report_amount", p.Value.Amount }, { "buy_amount", traded.Bought },
                     { "buy_balance", traded.BuyBalance }, { "sell_amount", traded.Sold }, { "sell_balance", traded.SellBalance }, { "income_balance", traded.Income }, { "today_fare", 0d },
                     { "entrust_bs", p.Value.Bs }, { "business_amount", (double)(traded.Bought + traded.Sold) }, { "position_str", position }
@@ -152,7 +158,7 @@ namespace T2Sdk
             });
             // PTradeApi.QueryDayTradeStrategyHisFloatIncome and QueryDayTradeStrategyFloatIncome
             // (T0TradeService's history screen, 018's income statistics of a detail): each scheme, and
-            // each of its details (the one asked), with what its strategy traded, on the scheme's date
+            // each of its details (the one asked), with its strategy's name and what it traded, on the scheme's date
             // when that lies between the dates asked.
             functions[362540] = r => Page(Account(r.Str("FundAccount")).Schemes.Where(s => Match(r.Str("SchemeNo"), s.No) && Between(s.Date, r.Int("BeginDate"), r.Int("EndDate"))),
                 r, "PositionStr", "QueryRequestNum", (s, position) =>
@@ -160,7 +166,8 @@ namespace T2Sdk
                     var traded = Traded(s, null);
                     return new T2Row
                     {
-                        { "FundAccount", r.Str("FundAccount") }, { "InitDate", s.Date }, { "SchemeNo", s.No }, { "SchemeName", s.Name }, { "SchemeStatus", s.Status }, { "BuyBalance", traded.BuyBalance },
+                        { "FundAccount", r.Str("FundAccount") }, { "InitDate", s.Date }, { "SchemeNo", s.No }, { "SchemeName", s.Name }, { "SchemeStatus", s.Status }, { "StrategyName", Strategy(s.StrategyNo)?.Name ?? "" },
+                        { "BuyBalance", traded.BuyBalance },
                         { "SellBalance", traded.SellBalance }, { "TodayIncome", traded.Income }, { "TodayFare", 0d }, { "ReportAmount", (double)s.Details.Sum(d => d.Amount) },
                         { "DealAmount", (double)(traded.Bought + traded.Sold) }, { "PositionStr", position }
                     };

@@ -2,7 +2,7 @@
 // [strategies]), which the day-trade strategy list (362500, T2Counter.Option.cs), the algo strategy
 // list and the T+0 scheme dialog's strategy list answer, that dialog's stock pool, the strategy mall's
 // list, the day-trade screen's actions on a T+0 scheme's details (pause, build, withdraw), and the
-// scheme screens' pause, resume, delete, modify and holdings check of a T+0 scheme, each read under the
+// scheme screens' pause, resume, delete, modify (of one not started) and holdings check of a T+0 scheme, each read under the
 // names PTradeApi sends it.
 using System.Collections.Generic;
 using System.Globalization;
@@ -137,16 +137,16 @@ namespace T2Sdk
             functions[362535] = r => SchemeStatus(r, "1", '3');
             functions[362536] = r => SchemeStatus(r, "3", '1');
             functions[362537] = r => SchemeStatus(r, "3", '8');
-            // StrategySchemeUpdate (063's scheme dialog on a scheme not running): a paused scheme of the account
-            // takes the name, valid date and total quota sent, and each stock of its list the amount sent, a
-            // stock it lacks becoming a running detail (its strategy places no order for it); answered with its
-            // details, as the scheme's entrust is. A stock of no amount, or of a code the counter does not list,
-            // is refused before the scheme changes.
+            // StrategySchemeUpdate (063's scheme dialog on a scheme not started or failed to start, '0' or '4', as its
+            // 设置 sends it): the scheme takes the name, valid date and total quota sent, and each stock of its list the
+            // amount sent (one sent hidden, 'h', is hidden), a stock it lacks becoming a detail in the scheme's status
+            // (its strategy places no order for it); answered with its details, as the scheme's entrust is. A stock of no
+            // amount not hidden, or of a code the counter does not list, is refused before the scheme changes.
             functions[362544] = r =>
             {
-                var scheme = T0Scheme(Account(r.Str("fund_account")), r.Str("pt_scheme_no"), "3");
+                var scheme = T0Scheme(Account(r.Str("fund_account")), r.Str("pt_scheme_no"), "04");
                 var stocks = r.Rows("message_clob").ToList();
-                if (stocks.Any(d => d.Int("report_amount") <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
+                if (stocks.Any(d => d.Char("scheme_detail_status") != 'h' && d.Int("report_amount") <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
                 stocks.ForEach(d => Listed(d.Str("scheme_code"), d.Str("exchange_type"), ""));
                 scheme.Name = r.Str("pt_scheme_name");
                 scheme.ValidDate = (int)r.Int("valid_date");
@@ -154,8 +154,9 @@ namespace T2Sdk
                 foreach (var stock in stocks)
                 {
                     var detail = scheme.Details.FirstOrDefault(d => d.Code == stock.Str("scheme_code"));
-                    if (detail == null) scheme.Details.Add(detail = new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Status = '1', Date = Today });
-                    detail.Amount = stock.Int("report_amount");
+                    if (detail == null) scheme.Details.Add(detail = new T2Order { No = NextNo(), Code = stock.Str("scheme_code"), ExchangeType = stock.Str("exchange_type"), Status = scheme.Status, Date = Today });
+                    if (stock.Char("scheme_detail_status") == 'h') detail.Status = 'h';
+                    else detail.Amount = stock.Int("report_amount");
                 }
                 var details = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "pt_scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } });
                 return new[] { new T2Row { { "message_clob", T2StandInServer.Pack(details.ToList()) } } };

@@ -120,11 +120,12 @@ namespace PTrade.Tests.ProgrammaticT0
             Assert.Equal('8', Status(() => secu.Api.StrategySchemeDelete(new StrategySchemeDeleteRequest(secu) { SchemeNo = no, StrategyNo = 601 })));
         }
 
-        // 063's scheme dialog modifies a paused scheme (its name, end date, total quota and stocks' amounts), and
-        // its holdings check lists each scheme detail whose stock the account holds less of than it reports: the
-        // scheme's own buy of 300 covers it until its amount is raised to 500.
+        // A scheme whose buys pass the funds is kept failed to start ('4'), with no orders, and listed under its strategy's
+        // name; 063's 设置 (offered for such a scheme) modifies it as its dialog sends it: its name, end date, total quota,
+        // a stock's amount and a stock taken out ('h'). The holdings check lists each running detail whose stock the account
+        // holds less of than it reports: the first scheme's own buy of 300 covers it until a sell-first scheme sells those.
         [Fact]
-        public void AModifiedSchemeIsListedSoAndTheHoldingsCheckFindsWhatItLacks()
+        public void ASchemeThatCannotStartIsModifiedAndTheHoldingsCheckFindsWhatARunningOneLacks()
         {
             Infrastructure.TradeDataTests.Fund("71362", 300 * 10.5);
             SecuUser secu = null;
@@ -134,15 +135,29 @@ namespace PTrade.Tests.ProgrammaticT0
                 IEnumerable<(string, string)> Lacking() => Infrastructure.TradeDataTests.Ok(secu.Api.StrategyStockCheck(new StrategyStockCheckRequest(secu))).Result.Select(c => (c.SchemeNo, c.SchemeCode));
                 Assert.Empty(Lacking());
 
-                Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemePause(new StrategySchemePauseRequest(secu) { SchemeNo = no, StrategyNo = 601 }));
+                var failed = Scheme(secu, 601, ("600000", 1000), ("510050", 100)).Response;
+                Assert.Equal('4', failed.SchemeStatus);
+                t0.QueryStrategyScheme().Wait();
+                Assert.Equal(('4', "日内T0示例"), (t0.StrategySchemeInfos.Single(i => i.SchemeNo == failed.SchemeNo).SchemeStatus, t0.StrategySchemeInfos.Single(i => i.SchemeNo == failed.SchemeNo).StrategyName));
+                Assert.Equal(300, t0.GetSchemeAmount("600000"));
                 Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemeUpdate(new StrategySchemeUpdateRequest(secu)
                 {
-                    SchemeNo = no, StrategyNo = 601, SchemeName = "T0b", ValidDate = 20261216, TotalQuota = 100000,
-                    SchemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo> { new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 500 } }
+                    SchemeNo = failed.SchemeNo, StrategyNo = 601, SchemeName = "T0b", ValidDate = 20261216, TotalQuota = 100000,
+                    SchemeCodeInfos = new List<DayTradeStrategySchemeCodeInfo>
+                    {
+                        new DayTradeStrategySchemeCodeInfo { SchemeCode = "510050", ExchangeType = "1", SchemeDetailStatus = 'h' },
+                        new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 200 }
+                    }
                 }));
                 t0.QueryStrategyScheme().Wait();
-                Assert.Equal(500, t0.StrategySchemeInfos.Single(i => i.SchemeNo == no).StrategySchemeDetailInfos.Single().ReportAmount);
-                Assert.Equal(new[] { (no, "600000") }, Lacking());
+                var modified = t0.StrategySchemeInfos.Single(i => i.SchemeNo == failed.SchemeNo);
+                Assert.Equal(("T0b", 20261216, "600000", 200), (modified.SchemeName, modified.ValidDate, modified.StrategySchemeDetailInfos.Single().SchemeCode, modified.StrategySchemeDetailInfos.Single().ReportAmount));
+
+                var sell = Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
+                {
+                    StrategyNo = 601, SchemeName = "T0s", SchemeCodeInfos = { new DayTradeStrategySchemeCodeInfo { SchemeCode = "600000", ExchangeType = "1", ReportAmount = 300, EntrustBS = '2' } }
+                })).Response.SchemeNo;
+                Assert.Equal(new[] { (no, "600000"), (sell, "600000") }, Lacking().OrderBy(l => l.Item1 == sell));
             }, () => secu = new SecuUser { FundAccount = "71362", ClientId = "71362", QueryRequestNum = 50, Api = new UFTApi() });
         }
 
