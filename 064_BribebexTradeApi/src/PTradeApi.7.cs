@@ -423,12 +423,17 @@ namespace Bribebex.TradeApi
                     packer.AddField("SchemeId", UfxField.Integer, 16000000, 1);
                     packer.AddField("AlgoOrdid", UfxField.Integer, 16000000, 1);
                     packer.AddField("OperateType", UfxField.Integer, 16000000, 1);
+                    // The changed parameters and stocks, under the names SchemeOrder packs them by.
+                    packer.AddField("48504", UfxField.String, 16000000, 1);
+                    packer.AddField("50988", UfxField.Dataset, 16000000, 1);
 
                     packer.AddValue(Signature.FunctionSignature);
                     // The modify dialogs name the scheme by its code.
                     packer.AddValue(request.SchemeId ?? request.SchemeCode.ToString());
                     packer.AddValue(request.AlgoOrdid);
                     packer.AddValue(request.OperateType);
+                    packer.AddValue(BuildParamString(request.StrategyParams));
+                    packer.AddValue(PackSchemeStocks(request.SchemeStocks));
                 }
             };
 

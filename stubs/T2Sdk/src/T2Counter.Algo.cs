@@ -4,7 +4,7 @@
 // the parameters), the detail list, the entrust list (a detail's algo order) and the history lists (the
 // schemes made within the dates asked) answer the kept schemes; it fills no detail, so it keeps no algo
 // deal; the force cancel, the stop, the pause and recover, and the detail and entrust cancels change a
-// kept scheme's or detail's status; the modify dialogs' send answers a running one. One of a scheme
+// kept scheme's or detail's status; the modify dialogs' send gives a running one the stocks and parameters it sends. One of a scheme
 // or detail it does not keep, or one its status forbids, is refused. The statuses are the codes the scheme lists
 // read: a scheme runs ('1'), is force-cancelled ('4') or stopped ('5'), both of them ended, and is
 // paused by its pause flag ('1', else '0'); a detail runs ('1') or is cancelled ('6'), its algo order
@@ -15,10 +15,10 @@ using System.Linq;
 
 namespace T2Sdk
 {
-    /// <summary>An algo scheme: its account, strategy and its parameters, status, pause flag and a detail per stock.</summary>
+    /// <summary>An algo scheme: its account, strategy and its parameters, status, pause flag, a detail per stock and how often it was modified.</summary>
     public sealed class T2AlgoScheme
     {
-        public long No;
+        public long No, UpdateItemId;
         public string FundAccount, Params;
         public char AssetProp, Status = '1', StopFlag = '0';
         public int StrategyId, Date, Time;
@@ -51,10 +51,7 @@ namespace T2Sdk
                 var stocks = r.Rows("50988").ToList();
                 if (stocks.Count == 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The scheme names no stock.");
                 var scheme = new T2AlgoScheme { No = NextNo(), FundAccount = account.FundAccount, AssetProp = r.Char("2732"), StrategyId = (int)r.Int("2558"), Params = r.Str("48504"), Date = Today, Time = Now };
-                scheme.Details.AddRange(stocks.Select(s => new T2AlgoDetail
-                {
-                    No = NextNo(), Code = s.Str("report_code"), MarketNo = s.Str("market_no"), Direction = s.Str("entrust_direction"), Amount = s.Number("entrust_amount"), Price = s.Number("entrust_price")
-                }));
+                scheme.Details.AddRange(stocks.Select(AlgoDetail));
                 algoSchemes[scheme.No] = scheme;
                 var details = T2StandInServer.Pack(scheme.Details.Select(d => new T2Row { { "n_scheme_no", scheme.No }, { "scheme_details_no", d.Code } }).ToList());
                 var codes = T2StandInServer.Pack(scheme.Details.Select(d => new T2Row { { "batch_stock_code", d.Code } }).ToList());
@@ -73,7 +70,7 @@ namespace T2Sdk
                     { "生效批号", s.No }, { "源申请批号", s.No }, { "策略代码", s.StrategyId }, { "策略名称", StrategyName(s) },
                     { "委托日期", s.Date }, { "委托时间", s.Time }, { "方案状态", s.Status }, { "异常方案标志", '0' }, { "方案暂停标志", s.StopFlag },
                     { "方案总金额", s.Details.Sum(d => d.Amount * d.Price) }, { "已执行方案总金额", 0.0 }, { "策略提供方", Strategy(s.StrategyId)?.ProviderId ?? 0 }, { "方案参数", s.Params },
-                    { "定位串", "" }
+                    { "更新项编号", s.UpdateItemId }, { "定位串", "" }
                 }).ToList();
             };
             // QuerySchemeInsInfos (the scheme lists' details, the algo bar's holdings and schedule):
@@ -132,11 +129,20 @@ namespace T2Sdk
                 schemes.ForEach(s => s.StopFlag = status == '2' ? '1' : '0');
                 return schemes.Select(s => new T2Row { { "CrossMarketStran", s.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "TimeLimitIns", status - '0' }, { "VarifyCode", Now }, { "RetCode", 0 }, { "RetMsg", "" } }).ToList();
             };
-            // SchemeUpdate (the algo scheme modify dialogs' send, of no stocks or parameters): a running scheme
-            // named under SchemeId, answered under the names its reader takes.
+            // SchemeUpdate (the algo scheme modify dialogs' send): a running scheme named under SchemeId takes the
+            // parameters and the stocks (its whole list, each a new detail) sent as the scheme order sends them,
+            // and counts the update; answered under the names its reader takes.
             functions[5180997] = r =>
             {
                 var scheme = AlgoScheme(null, r.Str("SchemeId"), "1");
+                var stocks = r.Rows("50988").ToList();
+                if (stocks.Count > 0)
+                {
+                    scheme.Details.Clear();
+                    scheme.Details.AddRange(stocks.Select(AlgoDetail));
+                }
+                scheme.Params = r.Str("48504");
+                scheme.UpdateItemId++;
                 return new[] { new T2Row { { "CrossMarketStran", scheme.No }, { "StockAccount", r.Int("AlgoOrdid") }, { "RetCode", 0 }, { "RetMsg", "" } } };
             };
             // SchemeDetailCancel and SchemeDetailCancelH5 (018's scheme detail screens): the running
@@ -194,6 +200,12 @@ namespace T2Sdk
                 }).ToList();
             };
         }
+
+        /// <summary>A running detail of a stock as the scheme order and the modify send it, numbered.</summary>
+        private T2AlgoDetail AlgoDetail(T2Request s) => new T2AlgoDetail
+        {
+            No = NextNo(), Code = s.Str("report_code"), MarketNo = s.Str("market_no"), Direction = s.Str("entrust_direction"), Amount = s.Number("entrust_amount"), Price = s.Number("entrust_price")
+        };
 
         private IEnumerable<T2AlgoScheme> AlgoSchemes(T2Account account) => algoSchemes.Values.Where(s => s.FundAccount == account.FundAccount);
 

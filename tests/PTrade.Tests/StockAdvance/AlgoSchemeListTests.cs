@@ -103,7 +103,7 @@ namespace PTrade.Tests.StockAdvance
 
         // The scheme list's modify (AlgoQuerySchemeViewModel's, which opens AlgoEntrustViewModel, a WPF dialog) finds
         // the listed scheme's strategy under its provider and the parameters it was ordered with, and the dialog's
-        // send of the change names that scheme.
+        // send of the change names that scheme, which the list then shows with the stocks and parameters sent.
         [Fact]
         public void AListedSchemeIsEditedUnderItsProviderWithItsParameters()
         {
@@ -117,11 +117,18 @@ namespace PTrade.Tests.StockAdvance
                 var update = TradeDataTests.Answer(((PTradeApi)secu.Api).SchemeUpdate(new SchemeUpdateRequest(secu)
                 {
                     ExchangeType = service.ExchangeType, SchemeCode = scheme.SchemeCode, OriginNo = scheme.OriginNo, StrategyId = scheme.StrategyId,
-                    StrategyParams = new Dictionary<string, string> { ["MaxRatio"] = "30" }, SchemeStocks = new List<AlgoSchemeStock>(),
+                    StrategyParams = new Dictionary<string, string> { ["MaxRatio"] = "30" },
+                    SchemeStocks = new List<AlgoSchemeStock> { new AlgoSchemeStock { ReportCode = "600000", MarketNo = "1", EntrustDirection = "1", StockTargetType = '2', InsAmount = 500, InsPrice = 10.4, BusinClass = '1' } },
                     OpStation = TradeHelper.GetOpStationWithEntrustExtra(service.ToolMenuId, secu)
                 }));
                 Assert.False(update.HasError, update.ErrorInfo);
                 Assert.Equal(code, Assert.Single(update.Response.OperationErrorInfoOBJ).SchemeId);
+                TradeDataTests.Answer(service.RefreshSchemeInfos());
+                service.CurrSchemeInfo = service.SchemeInfos.Single(s => s.SchemeCode == code);
+                Assert.Equal(("<MaxRatio>30</MaxRatio>", 1), (service.CurrSchemeInfo.AlgostrategyParams.Trim(), service.CurrSchemeInfo.UpdateItemId));
+                TradeDataTests.Answer(service.AlgoDetailInfoQuery());
+                var stock = Assert.Single(service.SchemeDetailInfos);
+                Assert.Equal(("600000", 500d, 10.4), (stock.ReportCode, stock.InsAmount, stock.InsPrice));
             });
         }
 
