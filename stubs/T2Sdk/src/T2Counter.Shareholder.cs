@@ -46,7 +46,7 @@ namespace T2Sdk
                 var account = Account(r.Str(F(1032)));
                 return shareholderPlans.Where(p => p.FundAccount == account.FundAccount).Select(p =>
                 {
-                    var orders = account.Orders.Where(o => o.Business == "" && o.Code == p.Code && o.Bs == p.Bs && Between(o.Date, p.BeginDate, p.EndDate)).ToList();
+                    var orders = PlanOrders(account, p).ToList();
                     return new T2Row
                     {
                         { F(1032), p.FundAccount }, { F(1712), p.Code }, { F(1002), p.ExchangeType }, { F(394), p.Bs }, { F(44422), p.Amount },
@@ -65,13 +65,14 @@ namespace T2Sdk
                 return new T2Row[0];
             };
             // QuerySHReduction and QuerySZReduction (the tool's Shanghai and Shenzhen reduction tabs): the account's
-            // quotas of the codes of that exchange, with its holder account there, paged by position_str.
+            // quotas of the codes of that exchange (the shares each controls), with its holder account there, paged by position_str.
             functions[362972] = r => Reductions(r, "1");
             functions[362973] = r => Reductions(r, "2");
         }
 
         /// <summary>The reduction quotas of an account's lines of the codes of an exchange: what its sells of a code
-        /// dealt use of the centralised-bidding quota, and what is left of each quota.</summary>
+        /// dealt use of the centralised-bidding quota, what its sell plans' orders of the code reported and not yet
+        /// dealt hold of it in advance, and what is left of each quota.</summary>
         private IEnumerable<T2Row> Reductions(T2Request r, string exchangeType)
         {
             var account = Account(r.Str("fund_account"));
@@ -79,14 +80,21 @@ namespace T2Sdk
             {
                 var quota = l.Value.Split(',').Select(Number).ToArray();
                 long used = account.Orders.Where(o => o.Business == "" && o.Code == l.Key && o.Bs == '2').Sum(o => o.BusinessAmount);
+                long preUsed = shareholderPlans.Where(p => p.FundAccount == account.FundAccount && p.Code == l.Key && p.Bs == '2').SelectMany(p => PlanOrders(account, p)).Distinct()
+                    .Sum(o => o.Amount - o.WithdrawAmount - o.BusinessAmount);
                 account.StockAccounts.TryGetValue(exchangeType, out var holder);
                 return new T2Row
                 {
                     { "init_date", Today }, { "exchange_type", exchangeType }, { "stock_account", holder ?? "" }, { "stock_code", l.Key }, { "begin_enable_quota", quota[0] },
-                    { "block_enable_quota", quota[1] }, { "used_quota", (double)used }, { "block_used_quota", 0d }, { "real_quota", (long)quota[0] - used },
+                    { "block_enable_quota", quota[1] }, { "reducectrl_amount", quota[0] }, { "blockreducectrl_amount", quota[1] },
+                    { "pre_used_quota", (double)preUsed }, { "preblock_used_quota", 0d }, { "used_quota", (double)used }, { "block_used_quota", 0d }, { "real_quota", (long)quota[0] - used },
                     { "block_real_quota", (long)quota[1] }, { "position_str", position }
                 };
             });
         }
+
+        /// <summary>The account's orders of a plan's code and side within its dates.</summary>
+        private static IEnumerable<T2Order> PlanOrders(T2Account account, T2ShareholderPlan plan) =>
+            account.Orders.Where(o => o.Business == "" && o.Code == plan.Code && o.Bs == plan.Bs && Between(o.Date, plan.BeginDate, plan.EndDate));
     }
 }

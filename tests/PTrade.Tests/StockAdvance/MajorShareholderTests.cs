@@ -45,7 +45,8 @@ namespace PTrade.Tests.StockAdvance
                 TradeDataTests.Ok(secu.Api.QuerySZReduction(new SZReductionQryRequest(secu))).Result));
 
             var row = Assert.Single(sh);
-            Assert.Equal(("600000", "A000010001", 5000d, 20000d, 20000), (row.StockCode, row.StockAccount, row.BeginEnableQuota, row.BlockEnableQuota, row.BlockRealQuota));
+            Assert.Equal(("600000", "A000010001", 5000d, 20000d, 20000, 5000d, 20000d), (row.StockCode, row.StockAccount, row.BeginEnableQuota, row.BlockEnableQuota, row.BlockRealQuota,
+                row.ReducectrlAmount, row.BlockreducectrlAmount));
             Assert.Equal(row.BeginEnableQuota - row.UsedQuota, row.RealQuota);
             Assert.Equal("000001", Assert.Single(sz).StockCode);
         }
