@@ -5,8 +5,8 @@
 // (factors): a save without a known factor id adds one under a new id, with one it changes that factor;
 // it lists, reads and deletes them, each read built from the fields that the save sent. It keeps the stock
 // models (model_id numbered at their add or import; changed, listed by the collect and the export, read and
-// deleted; a back test's model is its factor's first), the back tests that a check numbers (dates yyyyMMdd in
-// order and a positive balance, else refused), starts and ends (each a line of its log), lists (one started has
+// deleted; a back test's model is its factor's first), the back tests that a check numbers (dates yyyy-MM-dd, as
+// 036 sends them and its list reads them back, in order and a positive balance, else refused), starts and ends (each a line of its log), lists (one started has
 // run through, progress 1), renames and deletes, with the factor, dates and entrust settings they were given,
 // the strategy trades it starts and stops (one running a user; the info gives the newest; their factors, the
 // strategy named by the id it was started with, settings and log) and the stock-picking results that are added
@@ -149,8 +149,8 @@ namespace SmartInvestServer
                 case "tool/ai/factor/backtest/check.action":
                     DateTime start, end;
                     decimal balance;
-                    if (!DateTime.TryParseExact(form["start_date"], "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out start)
-                        || !DateTime.TryParseExact(form["end_date"], "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out end) || end < start)
+                    if (!DateTime.TryParseExact(form["start_date"], "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out start)
+                        || !DateTime.TryParseExact(form["end_date"], "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out end) || end < start)
                         return Envelope(-2, "bad back-test dates: " + form["start_date"] + "-" + form["end_date"], null);
                     if (!decimal.TryParse(form["start_balance"], NumberStyles.Number, CultureInfo.InvariantCulture, out balance) || balance <= 0)
                         return Envelope(-2, "bad start balance: " + form["start_balance"], null);
@@ -253,9 +253,10 @@ namespace SmartInvestServer
                         : Envelope(0, "", new JObject { { "stat", Series("sharpe", "max_drawdown") }, { "count", 0 } });
                 case "pbBroker/ai/factor/trade/backtest/query.do":
                     if (refused != null) return refused;
-                    var ids = ((string)trade["trade_name"] ?? "").Split(';');
+                    // The ids as the trade sent them (";4;,5;"), joined by ';' as the reader splits them.
+                    var ids = ((string)trade["trade_name"] ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries);
                     var names = ids.Select(i => (string)factors.FirstOrDefault(f => (string)f["user_id"] == user && (string)f["factor_id"] == i)?["factor_name"]);
-                    return Envelope(0, "", new JObject { { "factor_id_list", trade["trade_name"] }, { "factor_name_list", string.Join(";", names) }, { "strategy_name", trade["strategy_id"] },
+                    return Envelope(0, "", new JObject { { "factor_id_list", string.Join(";", ids) }, { "factor_name_list", string.Join(";", names) }, { "strategy_name", trade["strategy_id"] },
                         { "factor_type", trade["factor_type"] }, { "risk", trade["risk"] }, { "entrust", trade["entrust"] } });
                 case "tool/ai/strategy/trade/entrust.action":
                     if (refused != null) return refused;

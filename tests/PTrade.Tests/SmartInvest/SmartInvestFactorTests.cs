@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
@@ -15,7 +16,7 @@ namespace PTrade.Tests.SmartInvest
 {
     // The smart-invest screen (036's SmartInvestComponentViewModel, a WPF view model), past its permission
     // check: it logs in to the smart-invest server that the shipped settings name, the smart-invest stand-in,
-    // and its scheme table (StrategySaveTable) saves a stock-picking scheme there and reads it back.
+    // and its scheme table (StrategySaveTable) saves a stock-picking scheme there and reads it back, back-tests it and trades it.
     [Collection("SmartInvest")]
     public class SmartInvestFactorTests
     {
@@ -62,6 +63,23 @@ namespace PTrade.Tests.SmartInvest
                     Assert.Equal(40m, read.Result.entrust.capital_use_ratio);
                     Assert.Equal(5m, read.Result.entrust.hold_days);
                     Assert.Equal(saved.Result.factor_id, AIRobotStatic.Api.QueryFactorInfoList().Result.factor_list.Single().factor_id);
+
+                    // A back test of the scheme as the back-test screen (BacktestingDetail) sends it to the engine's check, its
+                    // dates yyyy-MM-dd; the list gives them as the detail reads them back (Convert.ToDateTime).
+                    var info = new BackTestInfo { factor_id = saved.Result.factor_id, start_date = new DateTime(2021, 1, 4).ToString("yyyy-MM-dd"), end_date = new DateTime(2021, 12, 31).ToString("yyyy-MM-dd"), start_balance = "1000000", testType = "0", frequency = "1d" };
+                    var check = AIRobotStatic.Api.FactorBackTestCheck(info);
+                    Assert.True(0 == check.ErrorNo, check.ErrorInfo);
+                    var test = AIRobotStatic.Api.GetBackTestListInfo(1).Result.backtest_list.Single(b => b.backtest_id == check.Result.backtest_id);
+                    Assert.Equal((new DateTime(2021, 1, 4), new DateTime(2021, 12, 31)), (Convert.ToDateTime(test.startTime), Convert.ToDateTime(test.endTime)));
+
+                    // A strategy trade of two schemes as AIRobotTrade starts it (";id;,id;"): its factors give each id as the
+                    // trade's factor grid (TradeFactorGrid) splits them, on ';', and their names.
+                    var other = AIRobotStatic.Api.SaveFactorInfo(new StrategyFactorDetailInfo { factor_name = "高成长" }).Result.factor_id;
+                    var trade = AIRobotStatic.Api.StrategyTradeStart(AIRobotStatic.frequency_zero, null, new List<TradeFactorKeyValue>(), ";" + saved.Result.factor_id + ";," + other + ";", AIRobotStatic.default_strategy_id);
+                    Assert.True(0 == trade.ErrorNo, trade.ErrorInfo);
+                    var traded = AIRobotStatic.Api.QueryTradeFactorInfo(trade.Result.trade_id).Result;
+                    Assert.Equal(new[] { saved.Result.factor_id, other }, traded.factor_id_list.Split(';'));
+                    Assert.Equal("低估值;高成长", traded.factor_name_list);
 
                     // The stock-picking result table (StockChooseResultTable): a result added is listed, and deleted by the code and time listed.
                     Assert.Equal(0, AIRobotStatic.Api.FilterStockResultAdd("600570.SH", "示例科技").ErrorNo);
