@@ -1961,17 +1961,18 @@ namespace Bribebex.PBOXFAST.Infrastructure
 		/// <summary>The setting that, when set, limits the length of a broker password (read as 018's multi-account login reads it).</summary>
 		public const string BROKER_PWD_LEN_KEY = "MaxPasswordLength";
 
-		/// <summary>The user-config item of an account's linked accounts, formatted with LOCAL and the fund account; the page that writes it reads it.</summary>
-		public const string USERTYPE_ACCOUNT = "USERTYPE_ACCOUNT_{0}_{1}";
-		public const string LOCAL = "LOCAL";
-		public const string FUTU_FUND_ACCOUNT_KEY = "FUTU_FUND_ACCOUNT_KEY";
-		public const string FUTU_PASSWORD_KEY = "FUTU_PASSWORD_KEY";
-		public const string OPTION_FUND_ACCOUNT_KEY = "OPTION_FUND_ACCOUNT_KEY";
-		public const string OPTION_PASSWORD_KEY = "OPTION_PASSWORD_KEY";
-		public const string CREDIT_FUND_ACCOUNT_KEY = "CREDIT_FUND_ACCOUNT_KEY";
-		public const string CREDIT_PASSWORD_KEY = "CREDIT_PASSWORD_KEY";
-		public const string SWAP_FUND_ACCOUNT_KEY = "SWAP_FUND_ACCOUNT_KEY";
-		public const string SWAP_PASSWORD_KEY = "SWAP_PASSWORD_KEY";
+		/// <summary>The user-config item of an account's linked accounts, formatted with LOCAL and the fund account, and its attributes:
+		/// where 028 LoginHelper saves a linked login and its auto-login (HandleAutoLogin) reads it.</summary>
+		public const string USERTYPE_ACCOUNT = "{0}/{1}";
+		public const string LOCAL = DEFAULT_ACCOUNT_GROUP;
+		public const string FUTU_FUND_ACCOUNT_KEY = "futu_fund_account";
+		public const string FUTU_PASSWORD_KEY = "futu_password";
+		public const string OPTION_FUND_ACCOUNT_KEY = "option_fund_account";
+		public const string OPTION_PASSWORD_KEY = "option_password";
+		public const string CREDIT_FUND_ACCOUNT_KEY = "credit_fund_account";
+		public const string CREDIT_PASSWORD_KEY = "credit_password";
+		public const string SWAP_FUND_ACCOUNT_KEY = "swap_fund_account";
+		public const string SWAP_PASSWORD_KEY = "swap_password";
 
 		/// <summary>The WindowSign of the main window (051's status bar finds it by "MainWindow").</summary>
 		public const string MENU_MAIN = "MainWindow";

@@ -51,10 +51,10 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             try
             {
                 // Defaults apply when a key is absent: 7 days, 100 uses, 100 tokens, notice flag
-                // off.
-                NoticeDays = ConfigHelper.Read("AIToolSettingViewModel", "NoticeDays", 7);
-                EnableTimes = ConfigHelper.Read("AIToolSettingViewModel", "EnableTimes", 100);
-                EnableTokens = ConfigHelper.Read("AIToolSettingViewModel", "EnableTokens", 100);
+                // off. The three limits are the account's, where 051's AI tool notice reads them.
+                NoticeDays = ConfigHelper.Read("CloseAIToolNoticeWindow", "OffLine", 7, true);
+                EnableTimes = ConfigHelper.Read("CloseAIToolNoticeWindow", "LimitUsableTokens", 100, true);
+                EnableTokens = ConfigHelper.Read("CloseAIToolNoticeWindow", "LimitUsageAmount", 100, true);
                 IsNeverDontNotice = ConfigHelper.Read<bool>("AIToolSettingViewModel", "IsNeverDontNotice", false, false);
             }
             catch(Exception ex)
@@ -68,9 +68,9 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // Save failures are logged and swallowed, so the window still closes.
             try
             {
-                ConfigHelper.Save("AIToolSettingViewModel", "NoticeDays", NoticeDays);
-                ConfigHelper.Save("AIToolSettingViewModel", "EnableTimes", EnableTimes);
-                ConfigHelper.Save("AIToolSettingViewModel", "EnableTokens", EnableTokens);
+                ConfigHelper.Save("CloseAIToolNoticeWindow", "OffLine", NoticeDays, true);
+                ConfigHelper.Save("CloseAIToolNoticeWindow", "LimitUsableTokens", EnableTimes, true);
+                ConfigHelper.Save("CloseAIToolNoticeWindow", "LimitUsageAmount", EnableTokens, true);
                 ConfigHelper.Save("AIToolSettingViewModel", "IsNeverDontNotice", value: IsNeverDontNotice);
             }
             catch (Exception ex)

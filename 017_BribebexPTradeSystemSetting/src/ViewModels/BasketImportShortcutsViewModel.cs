@@ -52,15 +52,15 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 
         private void getValue()
         {
-            ImportShortcut = ShortcutService.ShortcutRead("Shortcuts_Import");
+            ImportShortcut = ShortcutService.ShortcutRead("BasketAutoImportView_Upload");
 
-            EntrustShortcut = ShortcutService.ShortcutRead("Shortcuts_Entrust");
+            EntrustShortcut = ShortcutService.ShortcutRead("BasketAutoImportView_AutoRun");
 
         }
 
         private void saveValue()
         {
-            ShortcutService.ShortcutsSave("Shortcuts_Import", null);
+            ShortcutService.ShortcutsSave("BasketAutoImportView", null);
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // The string keys here must match the names used by the shortcut service; a misspelt
             // key reads a different entry.
             SwitchBuySellShortcut = ShortcutService.ShortcutRead("SwitchBuySellShortcut");
-            SwitchTradeViewShortcut = ShortcutService.ShortcutRead("SwitchTradeViewShortcut");
+            SwitchTradeViewShortcut = ShortcutService.ShortcutRead(Constant.SHORTCUT_DT_SWITCH_TRADE_VIEW);
             ExpandShortcut = ShortcutService.ShortcutRead("ExpandShortcut");
             EntrustBuyShortcut = ShortcutService.ShortcutRead("EntrustBuyShortcut");
             EntrustSellShortcut = ShortcutService.ShortcutRead("EntrustSellShortcut");
@@ -91,9 +91,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void ViewDidUnLoad()
         {
-            // The group name DayTradeShortcut differs from the per-shortcut keys used when
-            // reading, so saving and loading do not use the same names.
-            ShortcutService.ShortcutsSave("DayTradeShortcut", null);
+            ShortcutService.ShortcutsSave(Constant.SHORTCUT_TYPE_DAY_TRADE, null);
         }
 
         #endregion Private Methods

@@ -91,11 +91,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             LockingTime = SettingService.Read<uint>("LockingMinute");
             IsMonitorQuote = SettingService.Read<bool>(Constant.IS_MONITOR_QUOTE);
             MaxQuoteLaterTime = SettingService.Read<int>(Constant.MAX_QUOTE_LATER_TIME);
-            LockTradeShortcut = ShortcutService.ShortcutRead("LockTradeShortcuts");
-            IsReLogin=SettingService.Read<bool>("IsReLogin");
+            LockTradeShortcut = ShortcutService.ShortcutRead("Lock");
+            IsReLogin=SettingService.Read<bool>("DailyRestart");
             // The stored value is a time-of-day string; only its time part matters, because saving
             // writes "HH:mm:ss" and drops the date.
-            ReLoginTime = Convert.ToDateTime(SettingService.Read<string>("ReLoginTime"));
+            ReLoginTime = Convert.ToDateTime(SettingService.Read<string>("DailyRestartTime"));
             ReQueryTime = SettingService.Read<int>(Constant.REQUERY_TIME);
             // The window scale lives in ConfigHelper, not SettingService, and falls back to 1.0
             // when no value is stored.
@@ -131,10 +131,10 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             UfxFunction.Timeout = TimeOut * 1000U;
             SettingService.Save(Constant.IS_MONITOR_QUOTE, IsMonitorQuote);
             SettingService.Save(Constant.MAX_QUOTE_LATER_TIME, MaxQuoteLaterTime);
-            SettingService.Save("IsReLogin", IsReLogin);
+            SettingService.Save("DailyRestart", IsReLogin);
             // Saved as "HH:mm:ss" so that Convert.ToDateTime on the next open reads it back as
             // today's date at that time.
-            SettingService.Save("ReLoginTime", ReLoginTime.ToString("HH:mm:ss"));
+            SettingService.Save("DailyRestartTime", ReLoginTime.ToString("HH:mm:ss"));
             SettingService.Save(Constant.REQUERY_TIME, ReQueryTime);
 
             ConfigHelper.Save(Constant.WINDOW_SCALE, WindowScale,false);

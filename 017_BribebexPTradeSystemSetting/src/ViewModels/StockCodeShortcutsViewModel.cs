@@ -150,7 +150,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                     // the row is saved under another group.
                     var model = new StockCodeShortcut
                     {
-                        Type = "股票辅助配置设置",
+                        Type = Constant.SHORTCUT_TYPE_STOCK_CODE,
                         Id = id,
                         Value = string.Empty,
                         QuoteCode = null,
@@ -213,7 +213,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // Rows are rebuilt from stored copies each time, so unsaved edits made on the page
             // before are dropped.
             StockCodeShortcuts.Clear();
-            foreach (var v in ShortcutService.ShortcutListRead("股票辅助配置设置"))
+            foreach (var v in ShortcutService.ShortcutListRead(Constant.SHORTCUT_TYPE_STOCK_CODE))
             {
                 // Working on a copy keeps edits here from touching the stored shortcut until
                 // SaveConfig.
@@ -266,7 +266,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             {
                 shortcut.Add(s.Copy());
             }
-            ShortcutService.ShortcutsSave("股票辅助配置设置", shortcut);
+            ShortcutService.ShortcutsSave(Constant.SHORTCUT_TYPE_STOCK_CODE, shortcut);
         }
 
         /// <summary>

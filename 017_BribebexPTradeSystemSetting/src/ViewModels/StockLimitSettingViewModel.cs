@@ -330,17 +330,17 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void InitBaseConfig()
         {
-            // Each value comes from SettingService under a fixed "StockLimitSetting." key. The
-            // keys here and in the save methods must match exactly, or values will not round-trip.
-            this.IsTradeRelation = SettingService.Read<bool>("StockLimitSetting.Is_Trade_Relation");
-            this.DefaultPrice = SettingService.Read<Handicap>("StockLimitSetting.Default_Price");
-            this.DefaultAmountIndex = SettingService.Read<int>("StockLimitSetting.Default_Amount");
-            this.FixedAmountDefault = SettingService.Read<int>("StockLimitSetting.Default_Fixed_Amount");
+            // Each value comes from SettingService under the key the order panels read it by (028
+            // EntrustPanel, 001 Constant). The keys here and in the save methods must match exactly.
+            this.IsTradeRelation = SettingService.Read<bool>(Constant.IS_TRADE_RELATION);
+            this.DefaultPrice = SettingService.Read<Handicap>(Constant.DEFAULT_PRICE);
+            this.DefaultAmountIndex = SettingService.Read<int>(Constant.DEFAULT_AMOUNT_TYPE);
+            this.FixedAmountDefault = SettingService.Read<int>(Constant.DEFAULT_FIXED_AMOUNT);
             // Ratios are stored as fractions and shown as percentages, so a stored 0.25 appears
             // here as 25. The matching save divides by 100.0, and the two scales must stay paired
             // or each open and save cycle shifts the value by a factor of 100.
-            this.PositionRatioDefault = SettingService.Read<double>("StockLimitSetting.Default_Position_Ratio") * 100.0;
-            this.FixedMoneyDefault = SettingService.Read<double>("StockLimitSetting.Default_Fixed_Money");
+            this.PositionRatioDefault = SettingService.Read<double>(Constant.DEFAULT_POSITION_RATIO) * 100.0;
+            this.FixedMoneyDefault = SettingService.Read<double>(Constant.DEFAULT_FIXED_MONEY);
         }
 
         /// <summary>
@@ -348,13 +348,13 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void InitBuyConfig()
         {
-            this.BuyPrice = SettingService.Read<Handicap>("StockLimitSetting.Buy_Price");
+            this.BuyPrice = SettingService.Read<Handicap>(Constant.DEFAULT_BUY_PRICE);
             // The amount mode index chooses among fixed amount, position ratio and fixed money.
             // All three parameters are loaded so switching modes keeps each one's stored value.
-            this.AmountBuyIndex = SettingService.Read<int>("StockLimitSetting.Amount_Buy_Index");
-            this.FixedAmountBuy = SettingService.Read<int>("StockLimitSetting.Fixed_Amount_Buy");
-            this.PositionRatioBuy = SettingService.Read<double>("StockLimitSetting.Position_Ratio_Buy") * 100.0;
-            this.FixedMoneyBuy = SettingService.Read<double>("StockLimitSetting.Fixed_Money_Buy");
+            this.AmountBuyIndex = SettingService.Read<int>(Constant.DEFAULT_BUY_AMOUNT_TYPE);
+            this.FixedAmountBuy = SettingService.Read<int>(Constant.DEFAULT_BUY_FIXED_AMOUNT);
+            this.PositionRatioBuy = SettingService.Read<double>(Constant.DEFAULT_BUY_POSITION_RATIO) * 100.0;
+            this.FixedMoneyBuy = SettingService.Read<double>(Constant.DEFAULT_BUY_FIXED_MONEY);
         }
 
         /// <summary>
@@ -362,11 +362,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void InitSellConfig()
         {
-            this.SellPrice = SettingService.Read<Handicap>("StockLimitSetting.Sell_Price");
-            this.AmountSellIndex = SettingService.Read<int>("StockLimitSetting.Amount_Sell_Index");
-            this.FixedAmountSell = SettingService.Read<int>("StockLimitSetting.Fixed_Amount_Sell");
-            this.PositionRatioSell = SettingService.Read<double>("StockLimitSetting.Position_Ratio_Sell") * 100.0;
-            this.FixedMoneySell = SettingService.Read<double>("StockLimitSetting.Fixed_Money_Sell");
+            this.SellPrice = SettingService.Read<Handicap>(Constant.DEFAULT_SELL_PRICE);
+            this.AmountSellIndex = SettingService.Read<int>(Constant.DEFAULT_SELL_AMOUNT_TYPE);
+            this.FixedAmountSell = SettingService.Read<int>(Constant.DEFAULT_SELL_FIXED_AMOUNT);
+            this.PositionRatioSell = SettingService.Read<double>(Constant.DEFAULT_SELL_POSITION_RATIO) * 100.0;
+            this.FixedMoneySell = SettingService.Read<double>(Constant.DEFAULT_SELL_FIXED_MONEY);
         }
 
         /// <summary>
@@ -376,19 +376,19 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // The switches and their thresholds are stored separately, so a limit keeps its value
             // while its switch is off.
-            this.IsPriceLimit = SettingService.Read<bool>("StockLimitSetting.Is_Price_Limit");
+            this.IsPriceLimit = SettingService.Read<bool>(Constant.IS_PRICE_LIMIT);
             // Price limits use the same percentage scaling as the position ratios. A stored 0.05
             // shows as 5, and SavePriceConfig writes PriceBuyLimit / 100.0 back.
-            this.PriceBuyLimit = SettingService.Read<double>("StockLimitSetting.Price_Buy_Limit") * 100.0;
-            this.PriceSellLimit = SettingService.Read<double>("StockLimitSetting.Price_Sell_Limit") * 100.0;
-            this.IsAmountLimit = SettingService.Read<bool>("StockLimitSetting.Is_Amount_Limit");
-            this.AmountLimit = SettingService.Read<int>("StockLimitSetting.Amount_Limit");
+            this.PriceBuyLimit = SettingService.Read<double>(Constant.PRICE_BUY_LIMIT) * 100.0;
+            this.PriceSellLimit = SettingService.Read<double>(Constant.PRICE_SELL_LIMIT) * 100.0;
+            this.IsAmountLimit = SettingService.Read<bool>(Constant.IS_AMOUNT_LIMIT);
+            this.AmountLimit = SettingService.Read<int>(Constant.AMOUNT_LIMIT);
             // This reads an int into a double property, so any fractional part of the stored value
             // is lost on load. The save then writes the double's text, so a typed 1.5 is saved but
             // comes back as an int read on the next open.
-            this.PriceStepRatio = SettingService.Read<int>("StockLimitSetting.Price_Step_Limit");
-            this.AmountStepRatio = SettingService.Read<int>("StockLimitSetting.Amount_Step_Limit");
-            this.ClearPositionPrice = SettingService.Read<Handicap>("StockLimitSetting.Clear_Position_Price");
+            this.PriceStepRatio = SettingService.Read<int>(Constant.PRICE_STEP_LENGTH);
+            this.AmountStepRatio = SettingService.Read<int>(Constant.AMOUNT_STEP_LENGTH);
+            this.ClearPositionPrice = SettingService.Read<Handicap>("ClearPositionPrice");
         }
 
         /// <summary>
@@ -398,13 +398,13 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Enums and numbers are saved through ToString, so a Handicap is stored by its member
             // name. The ratio saves pass a double instead of a string.
-            SettingService.Save("StockLimitSetting.Default_Price", this.DefaultPrice.ToString());
-            SettingService.Save("StockLimitSetting.Default_Amount", this.DefaultAmountIndex.ToString());
-            SettingService.Save("StockLimitSetting.Default_Fixed_Amount", this.FixedAmountDefault.ToString());
+            SettingService.Save(Constant.DEFAULT_PRICE, this.DefaultPrice.ToString());
+            SettingService.Save(Constant.DEFAULT_AMOUNT_TYPE, this.DefaultAmountIndex.ToString());
+            SettingService.Save(Constant.DEFAULT_FIXED_AMOUNT, this.FixedAmountDefault.ToString());
             // This stores the fraction, so 25 entered here is written as 0.25. InitBaseConfig
             // multiplies by 100.0 on the way back in.
-            SettingService.Save("StockLimitSetting.Default_Position_Ratio", (this.PositionRatioDefault / 100.0));
-            SettingService.Save("StockLimitSetting.Default_Fixed_Money", this.FixedMoneyDefault.ToString());
+            SettingService.Save(Constant.DEFAULT_POSITION_RATIO, (this.PositionRatioDefault / 100.0));
+            SettingService.Save(Constant.DEFAULT_FIXED_MONEY, this.FixedMoneyDefault.ToString());
         }
 
         /// <summary>
@@ -412,13 +412,13 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void SaveBuyConfig()
         {
-            SettingService.Save("StockLimitSetting.Buy_Price", this.BuyPrice.ToString());
-            SettingService.Save("StockLimitSetting.Amount_Buy_Index", this.AmountBuyIndex.ToString());
-            SettingService.Save("StockLimitSetting.Fixed_Amount_Buy", this.FixedAmountBuy.ToString());
+            SettingService.Save(Constant.DEFAULT_BUY_PRICE, this.BuyPrice.ToString());
+            SettingService.Save(Constant.DEFAULT_BUY_AMOUNT_TYPE, this.AmountBuyIndex.ToString());
+            SettingService.Save(Constant.DEFAULT_BUY_FIXED_AMOUNT, this.FixedAmountBuy.ToString());
             // This uses the same percentage-to-fraction rule as the default ratio, so 10 on screen
             // is stored as 0.1.
-            SettingService.Save("StockLimitSetting.Position_Ratio_Buy", (this.PositionRatioBuy / 100.0));
-            SettingService.Save("StockLimitSetting.Fixed_Money_Buy", this.FixedMoneyBuy.ToString());
+            SettingService.Save(Constant.DEFAULT_BUY_POSITION_RATIO, (this.PositionRatioBuy / 100.0));
+            SettingService.Save(Constant.DEFAULT_BUY_FIXED_MONEY, this.FixedMoneyBuy.ToString());
         }
 
         /// <summary>
@@ -426,12 +426,12 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void SaveSellConfig()
         {
-            SettingService.Save("StockLimitSetting.Sell_Price", this.SellPrice.ToString());
-            SettingService.Save("StockLimitSetting.Amount_Sell_Index", this.AmountSellIndex.ToString());
-            SettingService.Save("StockLimitSetting.Fixed_Amount_Sell", this.FixedAmountSell.ToString());
+            SettingService.Save(Constant.DEFAULT_SELL_PRICE, this.SellPrice.ToString());
+            SettingService.Save(Constant.DEFAULT_SELL_AMOUNT_TYPE, this.AmountSellIndex.ToString());
+            SettingService.Save(Constant.DEFAULT_SELL_FIXED_AMOUNT, this.FixedAmountSell.ToString());
             // This uses the same percentage-to-fraction rule as the buy ratio.
-            SettingService.Save("StockLimitSetting.Position_Ratio_Sell",(this.PositionRatioSell / 100.0));
-            SettingService.Save("StockLimitSetting.Fixed_Money_Sell", this.FixedMoneySell.ToString());
+            SettingService.Save(Constant.DEFAULT_SELL_POSITION_RATIO,(this.PositionRatioSell / 100.0));
+            SettingService.Save(Constant.DEFAULT_SELL_FIXED_MONEY, this.FixedMoneySell.ToString());
         }
 
         /// <summary>
@@ -439,17 +439,17 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void SavePriceConfig()
         {
-            SettingService.Save("StockLimitSetting.Is_Trade_Relation", this.IsTradeRelation.ToString());
-            SettingService.Save("StockLimitSetting.Is_Price_Limit", this.IsPriceLimit.ToString());
+            SettingService.Save(Constant.IS_TRADE_RELATION, this.IsTradeRelation.ToString());
+            SettingService.Save(Constant.IS_PRICE_LIMIT, this.IsPriceLimit.ToString());
             // The buy and sell price limits are written as fractions to match the *100.0 applied
             // in InitPriceConfig.
-            SettingService.Save("StockLimitSetting.Price_Buy_Limit", (this.PriceBuyLimit / 100.0));
-            SettingService.Save("StockLimitSetting.Price_Sell_Limit", (this.PriceSellLimit / 100.0));
-            SettingService.Save("StockLimitSetting.Is_Amount_Limit", this.IsAmountLimit.ToString());
-            SettingService.Save("StockLimitSetting.Amount_Limit", this.AmountLimit.ToString());
-            SettingService.Save("StockLimitSetting.Price_Step_Limit", this.PriceStepRatio.ToString());
-            SettingService.Save("StockLimitSetting.Amount_Step_Limit", this.AmountStepRatio.ToString());
-            SettingService.Save("StockLimitSetting.Clear_Position_Price",this.ClearPositionPrice.ToString());
+            SettingService.Save(Constant.PRICE_BUY_LIMIT, (this.PriceBuyLimit / 100.0));
+            SettingService.Save(Constant.PRICE_SELL_LIMIT, (this.PriceSellLimit / 100.0));
+            SettingService.Save(Constant.IS_AMOUNT_LIMIT, this.IsAmountLimit.ToString());
+            SettingService.Save(Constant.AMOUNT_LIMIT, this.AmountLimit.ToString());
+            SettingService.Save(Constant.PRICE_STEP_LENGTH, this.PriceStepRatio.ToString());
+            SettingService.Save(Constant.AMOUNT_STEP_LENGTH, this.AmountStepRatio.ToString());
+            SettingService.Save("ClearPositionPrice",this.ClearPositionPrice.ToString());
         }
 
         #endregion Private Function

@@ -170,12 +170,12 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             // Each key here must match the one written in SaveConfig, or a saved choice will not
             // come back when the page is reopened.
-            this.EntrustSuccessPath = SettingService.Read<string>("StockSoundSetting_EntrustSuccessPath");
-            this.EntrustFailPath = SettingService.Read<string>("StockSoundSetting_EntrustFailPath");
-            this.CancelOrderSuccessPath = SettingService.Read<string>("StockSoundSetting_CancelOrderSuccessPath");
-            this.CancelOrderFailPath = SettingService.Read<string>("StockSoundSetting_CancelOrderFailPath");
-            this.EntrustPushPath = SettingService.Read<string>("StockSoundSetting_EntrustPushPath");
-            this.DealPushPath = SettingService.Read<string>("StockSoundSetting_DealPushPath");
+            this.EntrustSuccessPath = SettingService.Read<string>(Constant.ENTRUST_SUCCESS_SOUND);
+            this.EntrustFailPath = SettingService.Read<string>(Constant.ENTRUST_FAIL_SOUND);
+            this.CancelOrderSuccessPath = SettingService.Read<string>(Constant.CANCEL_ORDER_SUCCESS_SOUND);
+            this.CancelOrderFailPath = SettingService.Read<string>(Constant.CANCEL_ORDER_FAIL_SOUND);
+            this.EntrustPushPath = SettingService.Read<string>(Constant.ENTRUST_PUSH_SOUND);
+            this.DealPushPath = SettingService.Read<string>(Constant.DEAL_PUSH_SOUND);
         }
 
         /// <summary>
@@ -184,12 +184,12 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         public override void SaveConfig()
         {
-            SettingService.Save("StockSoundSetting_EntrustSuccessPath", this.EntrustSuccessPath);
-            SettingService.Save("StockSoundSetting_EntrustFailPath", this.EntrustFailPath);
-            SettingService.Save("StockSoundSetting_CancelOrderSuccessPath", this.CancelOrderSuccessPath);
-            SettingService.Save("StockSoundSetting_CancelOrderFailPath", this.CancelOrderFailPath);
-            SettingService.Save("StockSoundSetting_EntrustPushPath", this.EntrustPushPath);
-            SettingService.Save("StockSoundSetting_DealPushPath", this.DealPushPath);
+            SettingService.Save(Constant.ENTRUST_SUCCESS_SOUND, this.EntrustSuccessPath);
+            SettingService.Save(Constant.ENTRUST_FAIL_SOUND, this.EntrustFailPath);
+            SettingService.Save(Constant.CANCEL_ORDER_SUCCESS_SOUND, this.CancelOrderSuccessPath);
+            SettingService.Save(Constant.CANCEL_ORDER_FAIL_SOUND, this.CancelOrderFailPath);
+            SettingService.Save(Constant.ENTRUST_PUSH_SOUND, this.EntrustPushPath);
+            SettingService.Save(Constant.DEAL_PUSH_SOUND, this.DealPushPath);
         }
         #endregion
     }

@@ -178,32 +178,30 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void ReadConfig()
         {
-            IsClearStockInfo = SettingService.Read<bool>("51A95C6B-41DE-4B46-B295-BFFE004F4C20");
-            IsClearStockCode = SettingService.Read<bool>("1119D363-BE85-4A32-9483-6D60EF9BB408");
-            IsAddOptionalStock = SettingService.Read<bool>("5E6B1C1A-C073-42F6-94EE-E4DF4D1965BE");
+            IsClearStockInfo = SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_INFO);
+            IsClearStockCode = SettingService.Read<bool>(Constant.IS_CLEAR_STOCK_CODE);
+            IsAddOptionalStock = SettingService.Read<bool>(Constant.IS_ADD_OPTIONAL_STOCK);
 
-            IsClickPositionToSell = SettingService.Read<bool>("7EA5530A-5B4F-4877-8DFE-F7445E274A71");
+            IsClickPositionToSell = SettingService.Read<bool>(Constant.IS_CLICK_POSITION_TO_SELL);
 
-            IsEntrustConfirm = SettingService.Read<bool>("84E6D327-8B65-4566-9A7F-E5DB15E9F235");
-            IsEntrustSuccess = SettingService.Read<bool>("8FA1168E-A057-4C4F-8AFE-0EAD8AAC710C");
+            IsEntrustConfirm = SettingService.Read<bool>(Constant.IS_ENTRUST_CONFIRM);
+            IsEntrustSuccess = SettingService.Read<bool>(Constant.IS_ENTRUST_SUCCESS);
 
-            IsCancelOrderConfirm = SettingService.Read<bool>("E64F8F46-7D19-4DD6-801C-894A76F5F965");
-            IsCancelOrderSuccess = SettingService.Read<bool>("148333D2-3F46-4740-B54A-17C04BF6F804");
+            IsCancelOrderConfirm = SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_CONFIRM);
+            IsCancelOrderSuccess = SettingService.Read<bool>(Constant.IS_CANCEL_ORDER_SUCCESS);
 
             IsDealReturn = SettingService.Read<bool>("B70F4C39-0FE7-409F-AC9D-65C4D2D29D30");
 
-            IsTradeMarker = SettingService.Read<bool>("A4C7ABC9-E95B-4F40-B3B8-0B455AC0807A");
-            IsNewStockPopup = SettingService.Read<bool>("3533F558-56FB-4CF2-919D-1FA7E0D145C3");
+            IsTradeMarker = SettingService.Read<bool>(Constant.IS_TRADE_MARKER);
+            IsNewStockPopup = SettingService.Read<bool>("PopupWindow");
             // Separate key and property from IsSupportUpdateFundHold, though both concern updating
             // funds; keep the two apart when editing.
-            IsUpdateFundHold = SettingService.Read<bool>("CAF0A60B-94F1-4D95-8F72-1EFA8A837267");
+            IsUpdateFundHold = SettingService.Read<bool>("DefaultConfig/HoldFundCalculateEnabled");
 
-            IsGoToLatest = SettingService.Read<bool>("56B2899E-F805-422F-B3E5-F3ECDE1553CF");
+            IsGoToLatest = SettingService.Read<bool>(Constant.IS_GO_TO_LATEST);
 
-            IsQuaberixQuoteKeyboardWizard = SettingService.Read<bool>("E71AF95D-F581-416C-8E4E-25663865514C");
-            // This key is lower-case while the others are upper-case; reads and saves must use the
-            // same spelling, so copy it exactly.
-            IsAutoFillEntrustAmount = SettingService.Read<bool>("0b4b127a-7e29-4067-8643-52803119cf18");
+            IsQuaberixQuoteKeyboardWizard = SettingService.Read<bool>(Constant.IS_QUABERIX_QUOTE_KEYBOARD_WIZARD);
+            IsAutoFillEntrustAmount = SettingService.Read<bool>(Constant.IS_AUTO_FILL_ENTRUSTAMOUNT);
         }
 
         /// <summary>
@@ -212,27 +210,27 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         /// </summary>
         private void SaveConfigValue()
         {
-            SettingService.Save("51A95C6B-41DE-4B46-B295-BFFE004F4C20", IsClearStockInfo.ToString());
-            SettingService.Save("1119D363-BE85-4A32-9483-6D60EF9BB408", IsClearStockCode.ToString());
-            SettingService.Save("5E6B1C1A-C073-42F6-94EE-E4DF4D1965BE", IsAddOptionalStock.ToString());
+            SettingService.Save(Constant.IS_CLEAR_STOCK_INFO, IsClearStockInfo.ToString());
+            SettingService.Save(Constant.IS_CLEAR_STOCK_CODE, IsClearStockCode.ToString());
+            SettingService.Save(Constant.IS_ADD_OPTIONAL_STOCK, IsAddOptionalStock.ToString());
 
-            SettingService.Save("7EA5530A-5B4F-4877-8DFE-F7445E274A71", IsClickPositionToSell.ToString());
+            SettingService.Save(Constant.IS_CLICK_POSITION_TO_SELL, IsClickPositionToSell.ToString());
 
-            SettingService.Save("84E6D327-8B65-4566-9A7F-E5DB15E9F235", IsEntrustConfirm.ToString());
-            SettingService.Save("8FA1168E-A057-4C4F-8AFE-0EAD8AAC710C", IsEntrustSuccess.ToString());
+            SettingService.Save(Constant.IS_ENTRUST_CONFIRM, IsEntrustConfirm.ToString());
+            SettingService.Save(Constant.IS_ENTRUST_SUCCESS, IsEntrustSuccess.ToString());
 
-            SettingService.Save("E64F8F46-7D19-4DD6-801C-894A76F5F965", IsCancelOrderConfirm.ToString());
-            SettingService.Save("148333D2-3F46-4740-B54A-17C04BF6F804", IsCancelOrderSuccess.ToString());
+            SettingService.Save(Constant.IS_CANCEL_ORDER_CONFIRM, IsCancelOrderConfirm.ToString());
+            SettingService.Save(Constant.IS_CANCEL_ORDER_SUCCESS, IsCancelOrderSuccess.ToString());
 
             SettingService.Save("B70F4C39-0FE7-409F-AC9D-65C4D2D29D30", IsDealReturn.ToString());
 
-            SettingService.Save("A4C7ABC9-E95B-4F40-B3B8-0B455AC0807A", IsTradeMarker.ToString());
-            SettingService.Save("3533F558-56FB-4CF2-919D-1FA7E0D145C3", IsNewStockPopup.ToString());
-            SettingService.Save("CAF0A60B-94F1-4D95-8F72-1EFA8A837267", IsUpdateFundHold.ToString());
+            SettingService.Save(Constant.IS_TRADE_MARKER, IsTradeMarker.ToString());
+            SettingService.Save("PopupWindow", IsNewStockPopup.ToString());
+            SettingService.Save("DefaultConfig/HoldFundCalculateEnabled", IsUpdateFundHold.ToString());
 
-            SettingService.Save("56B2899E-F805-422F-B3E5-F3ECDE1553CF", IsGoToLatest.ToString());
-            SettingService.Save("E71AF95D-F581-416C-8E4E-25663865514C", IsQuaberixQuoteKeyboardWizard.ToString());
-            SettingService.Save("0b4b127a-7e29-4067-8643-52803119cf18", IsAutoFillEntrustAmount.ToString());
+            SettingService.Save(Constant.IS_GO_TO_LATEST, IsGoToLatest.ToString());
+            SettingService.Save(Constant.IS_QUABERIX_QUOTE_KEYBOARD_WIZARD, IsQuaberixQuoteKeyboardWizard.ToString());
+            SettingService.Save(Constant.IS_AUTO_FILL_ENTRUSTAMOUNT, IsAutoFillEntrustAmount.ToString());
         }
     }
 }

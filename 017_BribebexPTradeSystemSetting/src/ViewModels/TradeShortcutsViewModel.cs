@@ -312,11 +312,9 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
 
 		private void SaveShortcutSetting()
 		{
-			// The list is written to the fixed path "shortcut/shortcutlist.json", which has no
-			// fund account in it, unlike the trader list on the other page. The second argument is
-			// passed as null. Unlike the trader page, this save publishes no ConfigChangedMessage,
-			// so other views are not told of the change from here.
-			ShortcutService.ShortcutsSave("shortcut/shortcutlist.json", null);
+			// The pending edits are written as the trade shortcuts, the type the order panels read
+			// them from (028 ConfigBindableData); the second argument is passed as null.
+			ShortcutService.ShortcutsSave(Bribebex.PBOXFAST.Infrastructure.Constant.SHORTCUT_TYPE_TRADE, null);
 		}
 	}
 }

@@ -75,7 +75,9 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 {
                     AssetProp = assetProp,
                     AccountCode = tradeUnit,
-                    CapitalAccount= this.SecuUser.FundAccount
+                    CapitalAccount= this.SecuUser.FundAccount,
+                    // The securities trade data restores at its start only the units of this trade day.
+                    Date = Bribebex.PBOXFAST.Infrastructure.TradeHelperBase.GetNextOrToday()
                 };
                 AmAssetInfos.Add(assetInfo);
             }
@@ -116,12 +118,13 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         public override void SaveConfig()
         {
             // Units are split back by their flag; a unit whose flag is neither '0' nor '7' goes to
-            // neither account but is still written to the file below.
+            // neither account.
             SecuUser.TradeData.AmAssetInfos = new ObservableCollection<AmAssetQryResponse>(AmAssetInfos.Where(e=>e.AssetProp=='0'));
             CreUser.TradeData.AmAssetInfos = new ObservableCollection<AmAssetQryResponse>(AmAssetInfos.Where(e => e.AssetProp == '7'));
-            // The whole combined list is stored in one file named after the securities fund
-            // account.
-            DataHelper.SaveUserJsonData($"{SecuUser.FundAccount}.assetUnit", AmAssetInfos);
+            // Each account's units are stored in the file its trade data loads them from at the next
+            // start (001 SecuTradeData.InitAmAssetInfos, CreTradeData.InitAmAssetInfos).
+            DataHelper.SaveUserJsonData($"{SecuUser.FundAccount}\\AmAssetInfos.json", SecuUser.TradeData.AmAssetInfos);
+            DataHelper.SaveUserJsonData($"Margin_{CreUser.FundAccount}.json", CreUser.TradeData.AmAssetInfos);
         }
 
     }

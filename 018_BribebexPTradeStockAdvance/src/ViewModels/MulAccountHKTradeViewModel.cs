@@ -558,9 +558,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void OnConfigChanged(ConfigChangedMessage msg)
         {
-            if (msg.ConfigName == "IsQuaberixQuoteKeyboardWizard")
+            if (msg.ConfigName == Constant.IS_QUABERIX_QUOTE_KEYBOARD_WIZARD)
             {
-                IsQuaberixQuoteKeyboardWizard = SettingService.Read<bool>("IsQuaberixQuoteKeyboardWizard");
+                IsQuaberixQuoteKeyboardWizard = SettingService.Read<bool>(Constant.IS_QUABERIX_QUOTE_KEYBOARD_WIZARD);
             }
         }
 

@@ -138,7 +138,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>("StockSoundSetting_EntrustSuccessPath");
+                return SettingService.Read<string>(Constant.ENTRUST_SUCCESS_SOUND);
             }
         }
 
@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>("StockSoundSetting_EntrustFailPath");
+                return SettingService.Read<string>(Constant.ENTRUST_FAIL_SOUND);
             }
         }
 
@@ -154,7 +154,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>("StockSoundSetting_CancelOrderSuccessPath");
+                return SettingService.Read<string>(Constant.CANCEL_ORDER_SUCCESS_SOUND);
             }
         }
 
@@ -162,7 +162,7 @@ namespace Bribebex.PTrade.DayTrade.Models
         {
             get
             {
-                return SettingService.Read<string>("StockSoundSetting_CancelOrderFailPath");
+                return SettingService.Read<string>(Constant.CANCEL_ORDER_FAIL_SOUND);
             }
         }
 

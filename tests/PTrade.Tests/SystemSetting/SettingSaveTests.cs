@@ -72,8 +72,69 @@ namespace PTrade.Tests.SystemSetting
             Assert.Contains(Constant.DAYTRADE_ENABLE_CREDIT, announced);
         }
 
+        // The settings pages (WPF plug-ins, which Mono cannot make: their saves are followed here) save each choice
+        // under the key that the program reads it by, and the save announces that key: 017's stock limit page the
+        // order panels' linked default price and price step (028 EntrustPanel.SetDefaultEntrustPrice,
+        // ConfigBindableData), its stock trade page the order confirm (EntrustPanel.NeedConfirmEntrust), the
+        // new-share popup (074 NewSharePopupViewModel) and the fund refresh after fills (001 TradeData), its sound page
+        // the fill-push sound (TradeData), its parameter page the shell's daily restart (051 ShellViewModel) and lock
+        // hotkey, its AI tool page the notice's days (051 AIToolNoticeViewModel.IsAITrial), and 072's account page the
+        // linked futures account that the auto-login uses (028 LoginHelper.HandleAutoLogin).
+        [Fact]
+        public void EachPagesChoiceIsSavedWhereTheProgramReadsIt()
+        {
+            var global = PTradeCore.CoreGlobal.Global;
+            ConfigBindableData panels = null;
+            var announced = Announced(() =>
+            {
+                // StockLimitSettingViewModel.SaveBaseConfig and SavePriceConfig; StockTradeSettingViewModel.SaveConfigValue;
+                // StockSoundSettingViewModel.SaveConfig; ParameterSettingViewModel.SaveConfig.
+                SettingService.Save(Constant.IS_TRADE_RELATION, true.ToString());
+                SettingService.Save(Constant.DEFAULT_PRICE, Handicap.BidPrice1.ToString());
+                SettingService.Save(Constant.PRICE_STEP_LENGTH, 2.0.ToString());
+                SettingService.Save(Constant.IS_ENTRUST_CONFIRM, true.ToString());
+                SettingService.Save("PopupWindow", true.ToString());
+                SettingService.Save("DefaultConfig/HoldFundCalculateEnabled", false.ToString());
+                SettingService.Save(Constant.DEAL_PUSH_SOUND, "deal.wav");
+                SettingService.Save("DailyRestart", true);
+                SettingService.Save("DailyRestartTime", System.DateTime.Today.AddHours(8.5).ToString("HH:mm:ss"));
+                var lockTrade = ShortcutService.ShortcutRead("Lock");
+                lockTrade.Value = "Ctrl+Shift+L";
+                Assert.False(ShortcutService.ShortcutCheck(lockTrade));
+                ShortcutService.ShortcutsSave("LockTradeShortcuts", null);
+                // AIToolSettingViewModel.SaveConfig; AccountSettingViewModel.SaveConfig.
+                ConfigHelper.Save("CloseAIToolNoticeWindow", "OffLine", 3, true);
+                var accountKey = string.Format(Constant.USERTYPE_ACCOUNT, Constant.LOCAL, "10001");
+                global.UserConfig.SetItem(accountKey, "10001");
+                global.UserConfig.GetItem(accountKey).SetAttribute(Constant.FUTU_FUND_ACCOUNT_KEY, "20001");
+                panels = new ConfigBindableData();
+
+                Assert.True(SettingService.Read<bool>("SystemSetting/IsTradeRelation"));
+                Assert.Equal(Handicap.BidPrice1, SettingService.Read<Handicap>("SystemSetting/DefaultPrice"));
+                Assert.True(SettingService.Read<bool>("SystemSetting/IsEntrustConfirm") && SettingService.Read<bool>("PopupWindow"));
+                Assert.False(SettingService.Read<bool>("DefaultConfig/HoldFundCalculateEnabled"));
+                Assert.Equal("deal.wav", SettingService.Read<string>("SystemSetting/DealPushSound"));
+                Assert.True(SettingService.Read<bool>("DailyRestart"));
+                Assert.Equal(System.DateTime.Today.AddHours(8.5), System.Convert.ToDateTime(SettingService.Read<string>("DailyRestartTime")));
+                Assert.Equal("Ctrl+Shift+L", ShortcutService.ShortcutRead("Lock").Value);
+                Assert.Equal(3, ConfigHelper.Read<int>("CloseAIToolNoticeWindow", "OffLine", 7, true));
+                Assert.Equal("20001", global.UserConfig.GetItem("Default/AccountGroup/10001").GetAttribute("futu_fund_account"));
+
+                lockTrade.Value = "";
+                ShortcutService.ShortcutCheck(lockTrade);
+                ShortcutService.ShortcutsSave("LockTradeShortcuts", null);
+                global.UserConfig.GetItem(accountKey).SetAttribute(Constant.FUTU_FUND_ACCOUNT_KEY, null);
+            });
+            global.UserConfig.GetItem("ShortcutsSetting")?.Items.RemoveAll(i => i.Key == "LockTradeShortcuts");
+            global.AccountConfig.GetItem("CloseAIToolNoticeWindow")?.Items.RemoveAll(i => i.Key == "OffLine");
+            Assert.Equal(2d, panels.PriceIntervalMultiple);
+            Assert.Contains(Constant.PRICE_STEP_LENGTH, announced);
+            Assert.Contains("DefaultConfig/HoldFundCalculateEnabled", announced);
+            Assert.Contains("DailyRestart", announced);
+        }
+
         /// <summary>Runs saves under the program's settings and its events and gives the names they announced; the
-        /// user settings written at the given paths are removed after.</summary>
+        /// user settings written at the given paths and at those announced are removed after.</summary>
         private static List<string> Announced(System.Action saves, params string[] written)
         {
             var global = PTradeCore.CoreGlobal.Global;
@@ -89,7 +150,7 @@ namespace PTrade.Tests.SystemSetting
             finally
             {
                 IoC.GetInstance = before;
-                foreach (var path in written)
+                foreach (var path in written.Concat(announced))
                 {
                     var sep = path.LastIndexOf('/');
                     if (sep < 0) global.UserConfig.Modules.RemoveAll(m => m.Key == path);

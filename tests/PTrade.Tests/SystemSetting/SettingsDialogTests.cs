@@ -44,7 +44,7 @@ namespace PTrade.Tests.SystemSetting
                     Assert.Equal("", SettingService.Read<string>("EntrustExportPath"));
                     SettingService.Save("EntrustExportPath", SettingService.Read<string>("EntrustExportPath"));
                     SettingService.Save("EntrustPrefix", "wt");
-                    SettingService.Save("StockSoundSetting_EntrustSuccessPath", "ok.wav");
+                    SettingService.Save(Constant.ENTRUST_SUCCESS_SOUND, "ok.wav");
                     // BasketParmSettingViewModel saves its price, markup and order types and its Hong Kong quotes
                     // and levels as it read them, or as chosen: a price type the basket order screen prices by.
                     foreach (var key in new[] { "EntrustPriceType", "AboutSwitch", "ControlTypeWithMoney", Constant.BASKET_HKBUY_DEFAULT_ENTRUST_RPOP,
@@ -57,11 +57,12 @@ namespace PTrade.Tests.SystemSetting
                     return (opened, restart);
                 });
                 Assert.Equal(start, Convert.ToDateTime(next.UserConfig.GetItem("StartTime").Value));
-                Assert.Equal(new[] { "wt", "ok.wav", "BuyOnePrice" }, new[] { "EntrustPrefix", "StockSoundSetting_EntrustSuccessPath", "EntrustPriceType" }.Select(k => next.UserConfig.GetItem(k).Value));
+                Assert.Equal(new[] { "wt", "ok.wav", "BuyOnePrice" }, new[] { "EntrustPrefix", Constant.ENTRUST_SUCCESS_SOUND, "EntrustPriceType" }.Select(k => next.UserConfig.GetItem(k).Value));
             }
             finally
             {
-                global.UserConfig.Modules.RemoveAll(m => m.Key == "StartTime" || m.Key == "EntrustPrefix" || m.Key == "StockSoundSetting_EntrustSuccessPath" || m.Key == "EntrustPriceType");
+                global.UserConfig.Modules.RemoveAll(m => m.Key == "StartTime" || m.Key == "EntrustPrefix" || m.Key == "EntrustPriceType");
+                global.UserConfig.GetItem("SystemSetting")?.Items.RemoveAll(i => i.Key == "EntrustSuccessSound");
                 for (int i = 0; i < files.Length; i++)
                 {
                     if (before[i] != null) File.WriteAllBytes(files[i], before[i]);
