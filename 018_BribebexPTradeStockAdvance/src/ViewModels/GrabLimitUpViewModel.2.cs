@@ -86,32 +86,31 @@ protected override void SaveParameter()
             // raises no error.
             if (Parameter is GrabLimitUpParameter parameter)
             {
-                // Each key name must match the name used when the settings are loaded back.
-                // Renaming a key here leaves the old stored value unread.
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsUsed", value: parameter.IsUsed);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "UpDownPercent", parameter.UpDownPercent);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "GEMUpDownPercent", parameter.GEMUpDownPercent);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustBalance", parameter.EntrustBalance);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustHandicap", parameter.EntrustHandicap);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "HandicapOffset", parameter.HandicapOffset);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "SplitType", parameter.SplitType);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EntrustConfirm", value: parameter.EntrustConfirm);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ReEntrustConfirm", value: parameter.ReEntrustConfirm);
+                // Each key is read back by InitParameter under the same lookup, from the account layer.
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(44644), parameter.IsUsed, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63172), parameter.UpDownPercent, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63202), parameter.GEMUpDownPercent, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63238), parameter.EntrustBalance, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63270), parameter.EntrustHandicap, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63304), parameter.HandicapOffset, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63336), parameter.SplitType, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63358), parameter.EntrustConfirm, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63390), parameter.ReEntrustConfirm, true);
 
                 //自动下单配置
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "IsAutoEntrust", value: parameter.IsAutoEntrust);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "BeginTime", parameter.BeginTime);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "EndTime", parameter.EndTime);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "AutoEntrustTriggerType", parameter.AutoEntrustTriggerType);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "BidOneBalance", parameter.BidOneBalance);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "BidOneAmount", parameter.BidOneAmount);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "AutoWithdrawWaitTime", parameter.AutoWithdrawWaitTime);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ClosureValueType", parameter.ClosureValueType);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ClosureAmount", parameter.ClosureAmount);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "ClosureBalance", parameter.ClosureBalance);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63426), parameter.IsAutoEntrust, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63456), parameter.BeginTime, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63478), parameter.EndTime, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63496), parameter.AutoEntrustTriggerType, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63544), parameter.BidOneBalance, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63574), parameter.BidOneAmount, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63602), parameter.AutoWithdrawWaitTime, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63646), parameter.ClosureValueType, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63682), parameter.ClosureAmount, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(63712), parameter.ClosureBalance, true);
 
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "CrdtBuyEntrustType", parameter.CrdtBuyEntrustType);
-                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, "CrdtSellEntrustType", parameter.CrdtSellEntrustType);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62922), parameter.CrdtBuyEntrustType, true);
+                ConfigHelper.Save(FIELD_INI_SECTION_PARAM, dYbRdGlvEJfuD2uOgG.TDSIYJX1a216IwJMwC.Y8ltIpb4hCU(62962), parameter.CrdtSellEntrustType, true);
             }
         }
         #endregion
