@@ -21,6 +21,9 @@ using System.Windows;
 // 则将该类型上的 ComVisible 特性设置为 true。
 [assembly: ComVisible(false)]
 
+// 017's parameter page saves the lock minutes under the lock service's own lookup.
+[assembly: InternalsVisibleTo("Bribebex.PTrade.SystemSetting")]
+
 [assembly: NeutralResourcesLanguage("zh-CN", UltimateResourceFallbackLocation.Satellite)]
 
 

@@ -88,7 +88,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // The stored key is "Overtime" while the property is TimeOut, and both load and save
             // must use the same key for the value to round-trip.
             TimeOut = SettingService.Read<uint>("Overtime");
-            LockingTime = SettingService.Read<uint>("LockingMinute");
+            LockingTime = SettingService.Read<uint>(lqLGtbWMX1pQtnETtF.nyfZndRw0De21B2hDP.QBiW2L5BQx(8716));
             IsMonitorQuote = SettingService.Read<bool>(Constant.IS_MONITOR_QUOTE);
             MaxQuoteLaterTime = SettingService.Read<int>(Constant.MAX_QUOTE_LATER_TIME);
             LockTradeShortcut = ShortcutService.ShortcutRead("LockTradeShortcuts");
@@ -124,7 +124,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
         {
             SettingService.Save("IsLocking", IsLocking);
             SettingService.Save("Overtime", TimeOut);
-            SettingService.Save("LockingMinute", LockingTime);
+            SettingService.Save(lqLGtbWMX1pQtnETtF.nyfZndRw0De21B2hDP.QBiW2L5BQx(8716), LockingTime);
             // Seconds become milliseconds and take effect at once without a restart, e.g. 30
             // becomes 30000. The uint product wraps if the value is above about 4.29 million
             // seconds.

@@ -28,7 +28,7 @@ namespace PTrade.Tests.SystemSetting
                 {
                     // ParameterSettingViewModel: a time-out of at least 5 seconds, an auto-lock of at least a minute.
                     Assert.True(SettingService.Read<uint>("Overtime") >= 5U);
-                    Assert.True(SettingService.Read<uint>("LockingMinute") >= 1U);
+                    Assert.True(SettingService.Read<uint>("{lqLGtbWMX1pQtnETtF:8716}") >= 1U);
                     // StockSplitSettingViewModel: each random minimum under its maximum (the balanced ones are
                     // checked only with balanced splitting, which ships off).
                     Assert.True(SettingService.Read<int>(Constant.RANDOM_MIN_AMOUNT) < SettingService.Read<int>(Constant.RANDOM_MAX_AMOUNT));
