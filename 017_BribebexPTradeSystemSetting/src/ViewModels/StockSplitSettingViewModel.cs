@@ -323,6 +323,8 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             SettingService.Save(Constant.OPTION_FIXEDQUANTITY_MAX_AMOUNT, OptionFixedQuantityMaxAmount.ToString());
 
             SettingService.Save(Constant.SPLIT_TOP_LIMIT, SplitTopLimit.ToString());
+            // The option order panel reads the same limit under its own lookup.
+            SettingService.Save(EiuahPciMpXesN1IY2.nbYuh82S9yqgZngcP9.aX7VyJWgQi(6454), SplitTopLimit.ToString());
 
             SettingService.Save(Constant.DEFAULT_SPLIT_TYPE, (int)DefaultSplitType);
             SettingService.Save(Constant.DEFAULT_OPTION_SPLIT_TYPE, (int)DefaultOptionSplitType);
