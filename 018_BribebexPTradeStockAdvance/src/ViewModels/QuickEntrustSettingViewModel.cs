@@ -725,9 +725,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 委托卖出价格设置
             this.QuickEntrustSellPrice = SettingService.Read<Handicap>("QuickEntrustSellPrice");
 
-            // Unlike the import path there is no fallback to "0" here, so a setting that was never
-            // saved can leave the mode selector without a match.
-            this.QuickEntrustPriceSelectMode = SettingService.Read<String>("QuickEntrustPriceSelectMode");
+            // Read and saved under the key the quick order reads the mode by (QuickEntrustViewModel.GetSelectMode).
+            this.QuickEntrustPriceSelectMode = SettingService.Read<String>(QuickEntrustViewModel.StringTable.Get(93930));
 
             // 改单减仓最大量
             this.QuantityDeclineMaxAmount = SettingService.Read<Int32>("QuantityDeclineMaxAmount");
@@ -803,7 +802,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // 委托卖出价格设置
             SettingService.Save("QuickEntrustSellPrice", this.QuickEntrustSellPrice);
 
-            SettingService.Save("QuickEntrustPriceSelectMode", this.QuickEntrustPriceSelectMode);
+            SettingService.Save(QuickEntrustViewModel.StringTable.Get(93930), this.QuickEntrustPriceSelectMode);
 
 
             // 改单减仓最大量

@@ -539,7 +539,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 		/// Stand-in for the hidden string table of the quick order: nothing is decoded; Get gives an
 		/// opaque token made from the key, the same one each time.
 		/// </summary>
-		private static class StringTable
+		internal static class StringTable
 		{
 			internal static string Get(int key)
 			{
