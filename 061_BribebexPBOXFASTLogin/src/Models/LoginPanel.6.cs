@@ -349,7 +349,7 @@ namespace Bribebex.PBOXFAST.Login.Models
                 dataValid = true;
 
                 //缓存帐户类型
-                Global.UserConfig.SetItem("LastTradeStyle", TradeStyle.Key);
+                Global.UserConfig.SetItem(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(10348), TradeStyle.Key);
                 //激活主界面
                 var shell = IoC.Get<IShell>(TradeStyle.GetAttribute("shell"));
                 // The shell is opened before the login panel closes; its saved window state is

@@ -159,11 +159,13 @@ namespace Bribebex.PBOXFAST.Login.Models
         }
 
         /// <summary>
-        /// Keeps the auto-login choice.
+        /// Keeps the auto-login choice: under the key the login's account saves read, and under the one the
+        /// panel reads it back by as it opens again.
         /// </summary>
         private void AutoLogin()
         {
             SettingService.Save(Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN, IsAutoLogin);
+            SettingService.Save(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(7446), IsAutoLogin);
         }
 
         /// <summary>
