@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Bribebex.PTrade.Core;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.WPF.Core;
@@ -70,6 +72,46 @@ namespace PTrade.Tests.SystemSetting
                 SettingService.Save(Constant.DAYTRADE_ENABLE_CREDIT, false);
             }, "Constant_SaveIsAutoRun", "AutoWithdrawTime", Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN);
             Assert.Contains(Constant.DAYTRADE_ENABLE_CREDIT, announced);
+        }
+
+        // Readers that read under a hidden lookup, and the pages that save for them under the same lookup: the lock
+        // service (001 LockService, restarted at each unlock) takes its minutes from the shipped settings and again as
+        // the parameter page saves them (ParameterSettingViewModel); the option order panel's split limit
+        // (OptionEntrustPanelViewModel.Entrust) ships as the split page's (which saves both); the login panel keeps its
+        // auto-login box (LoginPanel.AutoLogin) where it reads it back as it opens; the quick order parses the price
+        // mode that its settings dialog saves (QuickEntrustSettingViewModel; QuickEntrustViewModel.GetSelectMode, a
+        // plug-in Mono cannot load).
+        [Fact]
+        public void TheSettingsSavedUnderTheirReadersLookupsReachTheirReaders()
+        {
+            string Lookup(string assembly, string type, string method, int key) =>
+                (string)Assembly.Load(assembly).GetType(type).GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { key });
+            object Call(object on, string method, params object[] args) =>
+                on.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(on, args);
+            var lockMinutes = Lookup("Bribebex.PBOXFAST.Infrastructure", "Bribebex.PBOXFAST.Infrastructure.lqLGtbWMX1pQtnETtF+nyfZndRw0De21B2hDP", "QBiW2L5BQx", 8716);
+            var splitLimit = Lookup("Bribebex.PTrade.Option", "EiuahPciMpXesN1IY2.nbYuh82S9yqgZngcP9", "aX7VyJWgQi", 6454);
+            var autoLogin = Lookup("Bribebex.PBOXFAST.Login", "EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn", "hhgT7hyC1k", 7446);
+            var priceMode = Lookup("Bribebex.PTrade.Stock.Advance", "Bribebex.PTrade.Stock.Advance.ViewModels.QuickEntrustViewModel+StringTable", "Get", 93930);
+            var service = (LockService)FormatterServices.GetUninitializedObject(typeof(LockService));
+            var timeout = typeof(LockService).GetField("timeout", BindingFlags.Instance | BindingFlags.NonPublic);
+            Announced(() =>
+            {
+                Call(service, "LoadConfig");
+                Assert.Equal(30, timeout.GetValue(service));
+                SettingService.Save(lockMinutes, 5U);
+                Call(service, "OnConfigChanged", new ConfigChangedMessage { ConfigName = lockMinutes });
+                Assert.Equal(5, timeout.GetValue(service));
+
+                Assert.Equal(SettingService.Read<int>(Constant.SPLIT_TOP_LIMIT), SettingService.Read<int>(splitLimit));
+
+                SettingService.Save(Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN, true);
+                SettingService.Save(autoLogin, true);
+                Assert.True(SettingService.Read<bool>(autoLogin));
+
+                Assert.Equal(0, int.Parse(SettingService.Read<string>(priceMode)));
+                SettingService.Save(priceMode, "2");
+                Assert.Equal(2, int.Parse(SettingService.Read<string>(priceMode)));
+            }, lockMinutes, Constant.SYSTEM_LOGINSETTING_IS_AUTO_LOGIN, autoLogin, priceMode);
         }
 
         /// <summary>Runs saves under the program's settings and its events and gives the names they announced; the
