@@ -55,12 +55,13 @@ namespace Bribebex.TradeApi
                     packer.AddValue(request.ClientIP);
                     packer.AddValue(request.ClientMAC);
                     packer.AddValue(request.CompactId);
-                    packer.AddValue(request.PreendDate);
+                    // The extension ends its term's days from today.
+                    packer.AddValue(int.Parse(DateTime.Today.AddDays(request.RefTerm).ToString("yyyyMMdd")));
                     packer.AddValue(request.RefbaseRate);
                     packer.AddValue(request.CbpconferId);
                     packer.AddValue(request.ExchangeType);
                     packer.AddValue(stockAccount);
-                    packer.AddValue(request.CompactAmount);
+                    packer.AddValue(request.EntrustAmount);
                     packer.AddValue(request.OpenDate);
                 },
                 UnPackerHandler = (unpacker) =>{

@@ -114,6 +114,4 @@ public class RefExtConfirmRequest : Request
 		: base(user)
 	{
 	}
-	public int CompactAmount { get; set; }
-	public int PreendDate { get; set; }
 }

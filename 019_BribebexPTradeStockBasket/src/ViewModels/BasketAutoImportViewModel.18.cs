@@ -161,6 +161,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 request.OppcsfcCompactId = basketComponent.OppReportID;
                 request.RefbaseRate = basketComponent.ExpireYearRate;
                 request.RefTerm = basketComponent.RefTerm;
+                request.EntrustAmount = (int)basketComponent.EntrustAmount;
                 Reply<RefExtConfirmResponse> reply = await ((PTradeApi)secuUser.Api).RefExtConfirm(request);
                 if (reply.HasError)
                 {

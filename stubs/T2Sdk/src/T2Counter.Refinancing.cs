@@ -34,10 +34,13 @@ namespace T2Sdk
             };
             // RefExtConfirm and RefAdvanceReport (QueryRefLendCompactViewModel's extension and early end of a
             // lending contract, named by CompactId): each once per open contract, which the lending contract
-            // list then shows (its postpone and pre-end status '1').
+            // list then shows (its postpone and pre-end status '1'); an extension names an amount of the
+            // contract and an end date after today.
             functions[362246] = r =>
             {
                 var lending = Contract(Account(r.Str("fund_account")), r.Str("CompactId"), "refinancing lending");
+                if (r.Int("CompactAmount") <= 0 || r.Int("CompactAmount") > lending.Amount) throw new T2Refusal(T2StandInServer.ErrorBadAmount, $"The extension's amount is not of the contract {lending.No}.");
+                if (r.Int("PreendDate") <= Today) throw new T2Refusal(ErrorNoOrder, $"The extension of the contract {lending.No} names no end date after today.");
                 if (!lendExtended.Add(lending.No)) throw new T2Refusal(ErrorNoOrder, $"The contract {lending.No} is extended already.");
                 return new[] { new T2Row { { "entrust_no", NextNo().ToString() } } };
             };

@@ -53,7 +53,8 @@ namespace PTrade.Tests.Refinancing
         }
 
         // QueryRefLendCompactViewModel: a lending contract's extension confirm and early-end report each show in
-        // the contract list.
+        // the contract list. The extension reaches the counter with the contract's amount and an end date its
+        // term away, so one of more than the contract, or of no term, is refused.
         [Fact]
         public void ALendingContractsExtensionAndEarlyEndShowInTheContractList()
         {
@@ -63,8 +64,10 @@ namespace PTrade.Tests.Refinancing
                 var lent = TradeDataTests.Answer(((PTradeApi)secu.Api).RefStkLendAsync(new RefStkLendRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, RefTerm = 7, RefbusiCode = "1" }));
                 RefLendCompactQryResponse Listed() => TradeDataTests.Answer(secu.Api.QueryRefLendCompact(new RefLendCompactQryRequest(secu) { ExchangeType = "1" })).Result.Single(c => c.EntrustNo == lent.Response.EntrustNo);
                 var row = Listed();
-                RefExtConfirmRequest Extend() => new RefExtConfirmRequest(secu) { CompactId = row.CompactId, ExchangeType = row.ExchangeType, EntrustAmount = row.CompactAmount, RefTerm = row.RefTerm };
-                Assert.False(TradeDataTests.Answer(secu.Api.RefExtConfirm(Extend())).HasError);
+                RefExtConfirmRequest Extend(int amount, int term) => new RefExtConfirmRequest(secu) { CompactId = row.CompactId, ExchangeType = row.ExchangeType, EntrustAmount = amount, RefTerm = term, OpenDate = row.OpenDate };
+                Assert.True(TradeDataTests.Answer(secu.Api.RefExtConfirm(Extend(row.CompactAmount + 1, row.RefTerm))).HasError);
+                Assert.True(TradeDataTests.Answer(secu.Api.RefExtConfirm(Extend(row.CompactAmount, 0))).HasError);
+                Assert.False(TradeDataTests.Answer(secu.Api.RefExtConfirm(Extend(row.CompactAmount, row.RefTerm))).HasError);
                 Assert.False(TradeDataTests.Answer(secu.Api.RefAdvanceReport(new RefAdvanceReportRequest(secu) { CompactId = row.CompactId, PreendDate = 20991231, ExchangeType = row.ExchangeType })).HasError);
                 return Listed();
             });
