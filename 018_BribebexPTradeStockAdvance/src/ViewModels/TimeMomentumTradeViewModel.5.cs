@@ -101,8 +101,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var userConfig = Global.UserConfig.GetItem(string.Format("{0}@{1}", SecuUser.ClientId, "TimeMomentumTrade"));
             if (userConfig != null)
             {
-                // The settings are read under Chinese item names, while SaveParamData writes keys
-                // like "@startTime", so saved values may not be found here again.
                 if (userConfig.HasItem("控制刷单总天数"))
                 {
                     LifeCycle = Convert.ToInt32(userConfig["控制刷单总天数"].Value);
@@ -209,9 +207,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var param = string.Format("{0}@{1}", SecuUser.ClientId, "TimeMomentumTrade");
             // controlDate always records today's date, not the LifeCycle value.
             config.SetItem(param + "@controlDate", DateTime.Today.ToString("yyyyMMdd"));
-            config.SetItem(param + "@startTime", StartTime.ToString("HH:mm:ss"));
-            config.SetItem(param + "@stopTime", StopTime.ToString("HH:mm:ss"));
-            config.SetItem(param + "@isTimer", IsTimer);
+            config.SetItem(param + "/程序定时运行时间", StartTime.ToString("HH:mm:ss"));
+            config.SetItem(param + "/程序定时停止时间", StopTime.ToString("HH:mm:ss"));
+            config.SetItem(param + "/是否定时运行", IsTimer);
             DataHelper.SaveUserToolJsonData(string.Format(TimeMomentumKeys.TimeMomentumTradeParam,
                 SecuUser.FundAccount), TimeMomentumFactors);
         }
