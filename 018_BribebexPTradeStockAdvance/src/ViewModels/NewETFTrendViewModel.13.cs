@@ -392,7 +392,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
 
                 //文件路径
-                string filePath = string.Format("{0}/{1}/ETFTradeInfo.info",
+                string filePath = string.Format("NewTrenddoneinfo{0}-{1}",
                                                 ((User)SecuUser).FundAccount,
                                                 initDate);
 

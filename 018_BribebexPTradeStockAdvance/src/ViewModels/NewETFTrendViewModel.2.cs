@@ -158,13 +158,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override void SaveData(bool isTimeSave = false)
         {
             //保存配置
-            DataHelper.SaveUserToolJsonData($"ETFTrend_TradeSettingInfo_{SecuUser.FundAccount}", ETF_TradeSettingInfo, TypeNameHandling.None);
+            DataHelper.SaveUserToolJsonData($"NewETFTrendsettinginfo{SecuUser.FundAccount}", ETF_TradeSettingInfo, TypeNameHandling.None);
             DataHelper.SaveUserToolJsonData($"ETFTrend_OptionDictionary_{SecuUser.FundAccount}", ETFOptionDictionary, TypeNameHandling.None);
             // Monitor data is saved only when the auto-refresh setting read in the constructor is
             // on; otherwise the last saved monitor file is left unchanged.
             if (pPsYHVS0RP)
             {
-                DataHelper.SaveUserToolJsonData($"ETFTrend_MonitorData_{SecuUser.FundAccount}", TradeNoETFProcessInfosDictionary, TypeNameHandling.None);
+                DataHelper.SaveUserToolJsonData($"NewETFTrendMonitorlist{SecuUser.FundAccount}", TradeNoETFProcessInfosDictionary, TypeNameHandling.None);
             }
             SaveTradeInfo(true);
         }
