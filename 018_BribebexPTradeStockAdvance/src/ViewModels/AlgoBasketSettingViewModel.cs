@@ -749,16 +749,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         void LoadAlgoBasket()
         {
-            // Group 201 and group 202 use separate files for each fund account. For any other
-            // group the file name stays empty.
-            string fileName = "";
+            // Group 201 and group 202 read the files their scheme order saves for each fund account;
+            // the integrated order names no group and reads its own.
+            string fileName = $"Algo/AlgoBasket_{this.SecuUser.FundAccount}";
             if (this.GroupId == 201)
             {
-                fileName = string.Format("AlgoBasket_{0}.json", this.SecuUser.FundAccount);
+                fileName = string.Format("AlgoBasketStockList_Advance_{0}", this.SecuUser.FundAccount);
             }
             if (this.GroupId == 202)
             {
-                fileName = string.Format("AlgoNewBasket_{0}.json", this.SecuUser.FundAccount);
+                fileName = string.Format("AlgoBasketStockList_Original_{0}", this.SecuUser.FundAccount);
             }
 
             var basketDic = DataHelper.LoadUserToolJsonData<Dictionary<AlgoBasketInfo, List<AlgoStockInfo>>>(fileName);

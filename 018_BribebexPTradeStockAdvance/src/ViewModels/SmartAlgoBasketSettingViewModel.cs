@@ -622,7 +622,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var cusdict =
                 DataHelper.LoadUserToolJsonData<Dictionary<AlgoBasketInfo, List<SmartAlgoBasketComponentInfo>>>(
-                    string.Format("{0}篮子委托记录.json", SecuUser.FundAccount), false);
+                    string.Format("{0}_算法交易_组合", SecuUser.FundAccount), false);
 
             if (cusdict != null)
             {
