@@ -247,9 +247,9 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 return;
             }
-            // The container must be a QCControl, or the cast throws. The file lives under that
-            // control's root path.
-            string filePath = Path.Combine(((QCControl)this.Container).GetRootPath(), "FutureSpot.Setting.json");
+            // The container must be a QCControl, or the cast throws. The file lives where that
+            // control loads it (FirstLoadFutureSpotSettingFromFile).
+            string filePath = Path.Combine(((QCControl)this.Container).GetRootPath(), @"ArbitrageSettings\FutureSpotSetting.json");
             JsonHelper.Save(this, filePath);
             DialogResult = true;
             // Closed is reached only after a successful write.

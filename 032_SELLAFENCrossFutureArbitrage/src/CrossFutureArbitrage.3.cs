@@ -16,9 +16,9 @@ namespace SELLAFEN.CrossFutureArbitrage
         /// Together with the account ID and a file name, this mark keys the saved data, so changing
         /// it orphans existing saves.
         /// </summary>
-        private const string MODULE_MARK = "SELLAFEN._01._517IQKJBZ08TL_CFAModule";
+        internal const string MODULE_MARK = "SELLAFEN._01._517IQKJBZ08TL_CFAModule";
         private const string FILE_NAME_Schemes = "Schemes";
-        private const string FILE_NAME_SETTING = "CrossFutureSetting";
+        internal const string FILE_NAME_SETTING = "CrossFutureSetting";
         private const string FILE_NAME_OrderManager = "OrderMana";
         #region 按钮响应
         /// <summary>

@@ -189,9 +189,9 @@ namespace SELLAFEN.CrossFutureArbitrage
         {
             //保存或验证参数
             if (!Validate()) return;
-            // Stored under the entrust account's ID with the key "Entrust.CrossFutureSetting";
-            // properties marked JsonIgnore are not persisted.
-            Action save = () => SELLAFENContext.EntrustData.Save(((QCControl)(object)Container).GetAccount(OptionGroupAccountType.Entrust).AccountID, "Entrust.CrossFutureSetting", "", this);
+            // Stored where the module loads it (CrossFutureArbitrage.Load); properties marked
+            // JsonIgnore are not persisted.
+            Action save = () => SELLAFENContext.EntrustData.Save(((QCControl)(object)Container).GetAccount(OptionGroupAccountType.Futures).AccountID, CrossFutureArbitrage.MODULE_MARK, CrossFutureArbitrage.FILE_NAME_SETTING, this);
             save();
         }
 
