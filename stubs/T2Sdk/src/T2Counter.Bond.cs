@@ -481,14 +481,13 @@ namespace T2Sdk
             return bond;
         }
 
-        /// <summary>A Shanghai bond-repo order's contract (SecuBprBpnEntrust): its parties, rate, repurchase date and conference id.</summary>
+        /// <summary>A Shanghai bond-repo order's contract (SecuBprBpnEntrust): its parties, rate and repurchase date (its id, its number, is given as it is booked).</summary>
         private static T2BondOrder SHRepo(T2Request r)
         {
             var bond = BondParty(r, "trader_id", "agency_no", null, null, "oppo_trader_id", "oppo_agency_id", null);
             bond.Kind = "sh repo";
             bond.Rate = r.Number("expire_year_rate");
             bond.DateBack = r.Int("repurchase_date");
-            bond.CbpConferId = r.Str("cbpconfer_id");
             return bond;
         }
 
@@ -514,7 +513,7 @@ namespace T2Sdk
 
         private T2BondParty BondInvestor(string id) => bondInvestors.FirstOrDefault(i => i.Id == id) ?? new T2BondParty { Id = id, AgencyNo = "", Name = id };
 
-        /// <summary>A running Shenzhen repo contract's end: its principal comes back to the funds, as a flow.</summary>
+        /// <summary>A running repo contract's end (Shenzhen or Shanghai): its principal comes back to the funds, as a flow.</summary>
         private T2Order Repurchase(T2Account account, T2Order contract)
         {
             bondOrders[contract].Contract = '2';

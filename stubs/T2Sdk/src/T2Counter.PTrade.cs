@@ -304,6 +304,9 @@ namespace T2Sdk
             // (074's Shanghai one): an order of the book at its rate, with its serial number, kept as a
             // repo contract with its counterparty (T2Counter.Bond.cs). Each is a reverse repo,
             // dealt at once as the Shenzhen one's confirmed renewal is: its principal is taken from the funds.
+            // A Shanghai contract's id is its number; an action of 074's repo list names it (cbpconfer_id) and acts on it:
+            // 购回 ("3") ends a running one, giving its principal back, its cancel ("4") takes an ended one up again, and
+            // 出库 and 入库 ("0", "1") move its pledged bonds, which the book does not keep apart from it.
             functions[362222] = r =>
             {
                 var account = Account(r.Str(F(1032)));
@@ -314,8 +317,21 @@ namespace T2Sdk
             functions[362225] = r =>
             {
                 var account = Account(r.Str("fund_account"));
+                var contract = BondOrders(account, k => k == "sh repo").FirstOrDefault(o => bondOrders[o].CbpConferId == r.Str("cbpconfer_id"));
+                if (contract != null)
+                {
+                    string prop = r.Str("entrust_prop");
+                    if ((prop == "3" || prop == "4") && bondOrders[contract].Contract != (prop == "3" ? '1' : '2')) throw new T2Refusal(ErrorNoOrder, $"The repo contract {contract.No} is not {(prop == "3" ? "running" : "repurchased")}.");
+                    if (prop == "3") Repurchase(account, contract);
+                    if (prop == "4")
+                    {
+                        bondOrders[contract].Contract = '1';
+                        Flow(account, "repo", "购回撤销", -Turnover(contract, contract.Price, contract.Amount), "", contract.ExchangeType);
+                    }
+                    return new[] { new T2Row { { "entrust_no", contract.No }, { "init_date", Today }, { "entrust_time", Now } } };
+                }
                 var order = Entrust(account, r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"),
-                    ReverseRepo, booked: o => bondOrders[o] = SHRepo(r));
+                    ReverseRepo, booked: o => (bondOrders[o] = SHRepo(r)).CbpConferId = o.No.ToString());
                 if (order.Status == '2') Fill(account, order, order.Price);
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };

@@ -290,20 +290,32 @@ namespace PTrade.Tests.Stock
         }
 
         // The Shanghai repo panel's order is listed by the Query group's repo order screen
-        // (QuerySecuBprEntrustViewModel) with its counterparty and rate, dealt at once as a reverse repo.
+        // (QuerySecuBprEntrustViewModel) with its counterparty, rate and contract id, dealt at once as a reverse repo that
+        // lends its principal; the list's buy-back (CbsBprBpf: property "3" and the listed contract's fields) gives it back.
         [Fact]
-        public void AShanghaiRepoOrderIsListedWithItsCounterparty()
+        public void AShanghaiRepoOrderIsListedWithItsCounterpartyAndBoughtBack()
         {
+            double Funds(SecuUser user) => TradeDataTests.Call(() => user.Api.QueryCapital(new CapitalQryRequest(user))).Result[0].CurrentBalance;
             var secu = Login.LoginTests.LogInOnPTrade();
+            var before = Funds(secu);
             var sent = TradeDataTests.Call(() => ((PTradeApi)secu.Api).SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
             {
                 ExchangeType = "1", StockCode = "204001", EntrustAmount = 100, EntrustBs = '1', EntrustProp = "0", ExpireYearRate = 0.02m, OppoTraderId = "T901", TraderId = "T001", RepurchaseDate = 20261215
             }));
             Assert.False(sent.HasError, sent.ErrorInfo);
+            var lent = Funds(secu);
 
             var listed = TradeDataTests.Call(() => secu.Api.QuerySecuBprEntrust(new SecuBprEntrustQyrRequest(secu))).Result.Single(e => e.EntrustNo == sent.Response.EntrustNo);
+            var back = TradeDataTests.Call(() => secu.Api.SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
+            {
+                ExchangeType = listed.ExchangeType, StockCode = listed.StockCode, RepurchaseDate = listed.RepurchaseDate, EntrustBalance = listed.ImpawnBalance, ExpireYearRate = listed.ExpireYearRate,
+                EntrustBs = listed.EntrustBS, CbpconferId = listed.CbpconferID, OrigEntrustDate = listed.FirstExchdate, EntrustAmount = listed.ImpawnAmount, EntrustProp = "3",
+                OppoAgency = listed.OppoAgency, OppoTraderId = listed.OppoTraderId, TraderId = listed.TraderId, AgencyNo = listed.AgencyNo, OrigCbpconferId = listed.OrigCbpconferID
+            }));
 
             Assert.Equal(("204001", "T901", 0.02m, 20261215, '8'), (listed.StockCode, listed.OppoTraderId, listed.ExpireYearRate, listed.RepurchaseDate, listed.BprsrcStatus));
+            Assert.False(back.HasError, back.ErrorInfo);
+            Assert.Equal((before - 10000, before), (lent, Funds(secu)));
         }
 
         // The Query group's bond and holding screens list the account's holdings: a bond bought (by
