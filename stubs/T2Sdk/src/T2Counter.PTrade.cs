@@ -71,7 +71,7 @@ namespace T2Sdk
             functions[362821] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("stock_code"), o.Code) && Match(r.Str("locate_entrust_no"), o.No.ToString())
                 && Match(r.Str("entrust_bs"), o.Bs.ToString()) && Match(r.Str("exchange_type"), o.ExchangeType) && Match(r.Str("cash_group_prop"), o.CashGroup.ToString())), r, "position_str", "request_num", (o, position) => new T2Row
             {
-                { "init_date", o.Date }, { "sreport_no", o.No.ToString() }, { "sexchange_type", o.ExchangeType }, { "sfund_account", r.Str("fund_account") },
+                { "init_date", o.Date }, { "sreport_no", o.No.ToString() }, { "report_no", o.No }, { "sexchange_type", o.ExchangeType }, { "sfund_account", r.Str("fund_account") },
                 { "sholder_account", StockAccount(r.Str("fund_account"), o) }, { "sstock_code", o.Code }, { "sstock_name", o.Name }, { "sbuy_sell", o.Bs },
                 { "entrust_price", o.Price }, { "entrust_amount", o.Amount }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
                 { "business_balance", o.BusinessAmount * o.BusinessPrice }, { "sreport_type", o.Flag }, { "sreport_status", o.Status }, { "entrust_time", o.Time },
@@ -82,7 +82,7 @@ namespace T2Sdk
                 {
                     { "serial_no", d.SerialNo }, { "init_date", d.Order.Date }, { "sexchange_type", d.Order.ExchangeType }, { "sholder_account", StockAccount(r.Str("sfund_account"), d.Order) },
                     { "sstock_code", d.Order.Code }, { "sstock_name", d.Order.Name }, { "sbuy_sell", d.Order.Bs }, { "business_price", d.Price }, { "business_amount", d.Amount },
-                    { "business_balance", d.Price * d.Amount }, { "business_time", d.Time }, { "sreal_type", '0' }, { "sreal_status", '0' }, { "sreport_no", d.Order.No.ToString() },
+                    { "business_balance", d.Price * d.Amount }, { "business_time", d.Time }, { "sreal_type", '0' }, { "sreal_status", '0' }, { "sreport_no", d.Order.No.ToString() }, { "report_no", d.Order.No },
                     { "sreport_type", d.Order.Flag }, { "sentrust_prop", d.Order.Prop }, { "sbusiness_id", d.SerialNo.ToString() }, { "sposition_str", position }
                 }, "spage_flag");
             // QueryMarginPosition (the credit holdings with PTrade on), paged by poststr: each value
@@ -115,7 +115,7 @@ namespace T2Sdk
                     r, "position_str", "request_num", (h, position) => new T2Row
                     {
                         { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "stk_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
-                        { "stock_name", Code(h.Code).Name }, { "stock_code", h.Code }, { "stock_type", "0" }, { "hold_amount", h.Amount }, { "current_amount", h.Amount }, { "business_price", h.CostPrice },
+                        { "stock_name", Code(h.Code).Name }, { "stock_code", h.Code }, { "stock_type", "0" }, { "hold_amount", h.Amount }, { "current_amount", h.Amount }, { "business_price", h.CostPrice }, { "av_buy_price", h.CostPrice },
                         { "market_value", h.Amount * LastPrice(h.Code) }, { "enable_amount", EnableAmount(account, h) }, { "position_str", position }, { "account_code", "" }
                     }, "last_flag");
             };
@@ -129,11 +129,11 @@ namespace T2Sdk
                     .Concat(Currencies(account).Select(c => new T2Row { { "farval0", c.Balance }, { "fetch_balance", c.Balance }, { "current_balance", c.Balance }, { "market_value", 0d }, { "money_type", c.MoneyType }, { "33001", "0" } }));
             };
             // InputConfirm (the order panels' confirm of a code with PTrade on): a stock of the data
-            // file, its stock type, its limits a tenth either side of its last price, and what of it the account may sell.
+            // file, its stock type, a reverse repo's days (as 333000), its limits a tenth either side of its last price, and what of it the account may sell.
             functions[362805] = r =>
             {
                 var c = Confirm(r);
-                return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", c.Code.StockType }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
+                return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", c.Code.StockType }, { "fund_used_days", c.Code.Days }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
                     { "pre_close_price", c.Code.LastPrice }, { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "enable_amount", c.Enable } } };
             };
             // SecuCodeEnter (the margin order panels' confirm of a code with PTrade on): answered as UFTApi's
