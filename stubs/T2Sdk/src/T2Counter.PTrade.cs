@@ -162,11 +162,16 @@ namespace T2Sdk
             {
                 var account = Account(r.Str(F(1032)));
                 double slo = ShortDebt(account), market = account.MarketValue(this), assets = account.Balance + market, enable = EnableBalance(account);
+                // The financed shares the debt still stands for and the shares the short sales still owe, at the last prices, and their incomes against what is owed.
+                var open = Compacts(account).Where(c => c.Owed > 0.005).ToList();
+                double fin = open.Where(c => c.Type == '0').Sum(c => c.Owed), finValue = open.Where(c => c.Type == '0').Sum(c => c.Owed / c.Deal.Price * LastPrice(c.Deal.Order.Code)),
+                    sloValue = open.Where(c => c.Type == '1').Sum(c => c.OwedAmount * LastPrice(c.Deal.Order.Code));
                 return new[] { new T2Row { { F(35726), account.Quota }, { F(35756), account.Quota - account.Debt }, { F(35792), account.Debt }, { F(35234), account.Debt },
                     { F(35484), account.Debt + slo }, { F(35456), assets }, { F(15822), enable }, { F(35556), enable }, { F(13360), market }, { F(37704), market }, { F(35276), slo }, { F(36118), slo },
                     { F(37434), account.Debt }, { F(37728), account.Debt }, { F(37750), slo }, { F(37466), slo }, { F(35682), Math.Min(enable, account.Debt) }, { F(35994), account.Quota },
                     { F(35510), account.Debt + slo > 0 ? assets / (account.Debt + slo) : 0d }, { F(28202), account.Balance }, { F(28132), account.Balance }, { F(5784), account.Balance },
-                    { F(5818), enable }, { F(15996), enable }, { F(13934), assets }, { F(37024), assets }, { F(5880), assets - account.Debt - slo } } };
+                    { F(5818), enable }, { F(15996), enable }, { F(13934), assets }, { F(37024), assets }, { F(5880), assets - account.Debt - slo },
+                    { F(35934), finValue }, { F(35970), finValue - fin }, { F(36260), sloValue }, { F(36296), slo - sloValue } } };
             };
             // The financing funds query: the account's funds (its fund account stands under currency_value).
             functions[362826] = r => new[] { new T2Row { { F(5818), EnableBalance(Account(r.Str("currency_value", "fund_account"))) }, { F(27312), 0d }, { F(7332), 0d } } };

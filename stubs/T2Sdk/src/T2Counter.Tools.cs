@@ -155,11 +155,12 @@ namespace T2Sdk
             };
             // UFTApi's credit maximum buy (335001): a financing buy ('6') takes the lots of 100 that the quota left buys at the
             // price, another buy those the enable balance buys; a short sell ('7') the shares the counter still lends of a target
-            // stock (T2Counter.MarginQueries.cs), another sell the holding's enable amount. A code the data file does not list is refused.
+            // stock (T2Counter.MarginQueries.cs), another sell the holding's enable amount. A code the data file does not list is refused;
+            // a new issue's ([newshares]) is taken as 335000 takes it, and its buy answered as the cash account's (333001).
             functions[335001] = r =>
             {
                 var account = Account(r.Str("fund_account"));
-                var code = Listed(r.Str("stock_code"), r.Str("exchange_type"));
+                var code = Listed(r.Str("stock_code"), r.Str("exchange_type"), IssueOf(r.Str("stock_code")) != null ? NewShareSection : "codes");
                 double price = r.Number("entrust_price"), money = r.Char("entrust_type") == '6' ? account.Quota - account.Debt : EnableBalance(account);
                 long amount = r.Char("entrust_bs") == '2' ? (r.Char("entrust_type") == '7' ? CreditList(account, "target").Where(t => t.Code == code.Code).Sum(t => Lendable(account, t.Code, t.Values[2]))
                     : Sellable(account, code.Code))

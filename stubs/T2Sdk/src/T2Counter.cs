@@ -398,7 +398,7 @@ namespace T2Sdk
         /// Numbers and keeps an order. One whose price reaches the code's last price (a buy at or
         /// above it, a sell at or below it) fills at once at that price: a deal, and the holding and
         /// the funds change; any other stays reported. A code the data file does not list is refused,
-        /// as the code lookup refuses it; a stock order (a cash one, or a credit one of type '0') that
+        /// as the code lookup refuses it; a stock order (a cash one, or a credit one of type '0' or '9', a collateral one) that
         /// sells more than the holding's enable amount or buys more than the enable balance is too, and so is a sell to repay (credit type '6') beyond that amount.
         /// A reverse repo (a stock order's sell of entrust property "100" or "X", as the reverse-repo panel and the auto reverse repo send it)
         /// lends cash: it holds no shares, and its amount, each unit worth the code's units of a lot, is taken
@@ -412,7 +412,7 @@ namespace T2Sdk
             if (amount <= 0) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The order amount must be positive.");
             var known = Listed(code, exchangeType, "");
             if (business == "" && bs == '2' && ReverseRepoProps.Contains(prop)) business = ReverseRepo;
-            if ((business == "" || business == "credit" && (flag == '0' || flag == '6' && bs == '2')) && (bs == '2' ? amount > Sellable(account, known.Code)
+            if ((business == "" || business == "credit" && (flag == '0' || flag == '9' || flag == '6' && bs == '2')) && (bs == '2' ? amount > Sellable(account, known.Code)
                 : bs == '1' && OverBalance(account, new[] { (known, amount, price) })))
             {
                 throw new T2Refusal(T2StandInServer.ErrorBadAmount, bs == '2' ? "The sell is more than the enable amount." : "The buy is more than the enable balance.");
