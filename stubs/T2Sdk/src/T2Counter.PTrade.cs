@@ -221,11 +221,12 @@ namespace T2Sdk
                     { "branch_name", account.BranchNo.ToString() }, { "client_id", account.ClientId }, { "orgid", account.BranchNo.ToString() } } }
                 : new T2Row[0];
             // UFTApi.EnableBuyQryAsync (the multi-account and swerve panels): the lots of 100 that
-            // the funds buy at the price.
+            // the funds buy at the price; of a money-market fund's purchase (074's money-market panel, whose amount is
+            // sent times 100 at 0.01), the funds themselves, whole.
             functions[333001] = r =>
             {
-                double price = r.Number("entrust_price");
-                long amount = Lots(EnableBalance(Account(r.Str("fund_account"))), price);
+                double price = r.Number("entrust_price"), funds = EnableBalance(Account(r.Str("fund_account")));
+                long amount = r.Str("entrust_prop") == MoneyMarketProps[0] ? (long)funds : Lots(funds, price);
                 return new[] { new T2Row { { "enable_buy_amount", amount }, { "enable_amount", amount } } };
             };
             // UFTApi's ETF creation and redemption (332630 and 332631, the awaited ones read under

@@ -92,5 +92,25 @@ namespace PTrade.Tests.Stock
             Assert.Equal("e", check.Response.StockType);
             Assert.True(PTradeCore.CoreGlobal.Global.RiskStockNoticeDic.ContainsKey('e'));
         }
+
+        // The money-market panel's purchase (StockEntrustViewModel.MoneyMarketFund): its enable balance is the enable buy at
+        // 0.01 (QueryEnableBuy, entrust property "0I"), a ratio button fills a share of it, and the order sends the amount
+        // times 100 at 0.01 (SecuUser.BatchETFApply), which the funds must pay.
+        [Fact]
+        public void AMoneyMarketPurchaseAtHalfTheEnableBalanceIsTaken()
+        {
+            var secu = Login.LoginTests.LogIn();
+            var enable = TradeDataTests.Call(() => secu.Api.QueryEnableBuy(new EnableBuyQryRequest(secu) { ExchangeType = "1", StockCode = "511880", EntrustPrice = 0.01, EntrustProp = "0I", EntrustBs = '1' }));
+            Assert.False(enable.HasError, enable.ErrorInfo);
+            int half = enable.Response.EnableBuyAmount / 2 / 100 * 100;
+
+            var sent = TradeDataTests.Run(() => TradeDataTests.Answer(secu.BatchETFApply(new List<ETFApplyRequest>
+            {
+                new ETFApplyRequest(secu) { ExchangeType = "1", EntrustBs = '1', StockCode = "511880", EntrustPrice = 0.01, EntrustAmount = half * 100, EntrustProp = "0I" }
+            })));
+
+            Assert.True(half > 0);
+            Assert.Equal((1, ""), (sent.Response.SuccessNum, sent.ErrorInfo ?? ""));
+        }
     }
 }
