@@ -95,21 +95,22 @@ namespace PTrade.Tests.Stock
 
         // The money-market panel's purchase (StockEntrustViewModel.MoneyMarketFund): its enable balance is the enable buy at
         // 0.01 (QueryEnableBuy, entrust property "0I"), a ratio button fills a share of it, and the order sends the amount
-        // times 100 at 0.01 (SecuUser.BatchETFApply), which the funds must pay.
+        // times 100 at 0.01 (SecuUser.BatchETFApply), which the funds must pay (given back after, for the other tests of 10001).
         [Fact]
-        public void AMoneyMarketPurchaseAtHalfTheEnableBalanceIsTaken()
+        public void AMoneyMarketPurchaseAtAQuarterOfTheEnableBalanceIsTaken()
         {
             var secu = Login.LoginTests.LogIn();
             var enable = TradeDataTests.Call(() => secu.Api.QueryEnableBuy(new EnableBuyQryRequest(secu) { ExchangeType = "1", StockCode = "511880", EntrustPrice = 0.01, EntrustProp = "0I", EntrustBs = '1' }));
             Assert.False(enable.HasError, enable.ErrorInfo);
-            int half = enable.Response.EnableBuyAmount / 2 / 100 * 100;
+            int quarter = enable.Response.EnableBuyAmount / 4 / 100 * 100;
 
             var sent = TradeDataTests.Run(() => TradeDataTests.Answer(secu.BatchETFApply(new List<ETFApplyRequest>
             {
-                new ETFApplyRequest(secu) { ExchangeType = "1", EntrustBs = '1', StockCode = "511880", EntrustPrice = 0.01, EntrustAmount = half * 100, EntrustProp = "0I" }
+                new ETFApplyRequest(secu) { ExchangeType = "1", EntrustBs = '1', StockCode = "511880", EntrustPrice = 0.01, EntrustAmount = quarter * 100, EntrustProp = "0I" }
             })));
+            if (!sent.HasError) TradeDataTests.Fund(secu.FundAccount, quarter);
 
-            Assert.True(half > 0);
+            Assert.True(quarter > 0);
             Assert.Equal((1, ""), (sent.Response.SuccessNum, sent.ErrorInfo ?? ""));
         }
     }
