@@ -30,5 +30,23 @@ namespace PTrade.Tests.Margin
             var screen = TradeDataTests.Call(() => CompanyService.Instance.GetCompany(credit).GetCreditAssetInfos(""));
             Assert.Equal(1000000, Assert.Single(screen.Result).FinMaxQuota, 6);
         }
+
+        // With PTrade on (362825), the financed market value that 033's asset panel and 051's window message show: a
+        // financed buy of 100 at 600000's last price (10.50) adds its shares at that price.
+        [Fact]
+        public void WithPTradeOnAFinancedBuyAddsItsSharesToTheFinancedMarketValue()
+        {
+            var credit = Login.LoginTests.CreditLogInOnPTrade();
+            var data = TradeDataTests.Run(() => new CreTradeData(credit));
+            double Financed() => TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryCreditAssetInfo())).HasError ? double.NaN : data.CreditAssetInfo.FinMarketValue;
+            double before = Financed();
+            var buy = TradeDataTests.Call(() => credit.Api.MarginEntrust(new Bribebex.TradeApi.MarginEntrustRequest(credit)
+            {
+                ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = '1', EntrustProp = "0", EntrustType = '6', CashGroupProp = '1'
+            }));
+
+            Assert.False(buy.HasError, buy.ErrorInfo);
+            Assert.Equal(before + 1050, Financed(), 6);
+        }
     }
 }
