@@ -71,7 +71,7 @@ namespace T2Sdk
             functions[362821] = r => Page(Account(r.Str("fund_account")).Orders.Where(o => Match(r.Str("stock_code"), o.Code) && Match(r.Str("locate_entrust_no"), o.No.ToString())
                 && Match(r.Str("entrust_bs"), o.Bs.ToString()) && Match(r.Str("exchange_type"), o.ExchangeType) && Match(r.Str("cash_group_prop"), o.CashGroup.ToString())), r, "position_str", "request_num", (o, position) => new T2Row
             {
-                { "init_date", o.Date }, { "sreport_no", o.No.ToString() }, { "sexchange_type", o.ExchangeType }, { "sfund_account", r.Str("fund_account") },
+                { "init_date", o.Date }, { "sreport_no", o.No.ToString() }, { "report_no", o.No }, { "sexchange_type", o.ExchangeType }, { "sfund_account", r.Str("fund_account") },
                 { "sholder_account", StockAccount(r.Str("fund_account"), o) }, { "sstock_code", o.Code }, { "sstock_name", o.Name }, { "sbuy_sell", o.Bs },
                 { "entrust_price", o.Price }, { "entrust_amount", o.Amount }, { "business_amount", o.BusinessAmount }, { "business_price", o.BusinessPrice },
                 { "business_balance", o.BusinessAmount * o.BusinessPrice }, { "sreport_type", o.Flag }, { "sreport_status", o.Status }, { "entrust_time", o.Time },
@@ -82,7 +82,7 @@ namespace T2Sdk
                 {
                     { "serial_no", d.SerialNo }, { "init_date", d.Order.Date }, { "sexchange_type", d.Order.ExchangeType }, { "sholder_account", StockAccount(r.Str("sfund_account"), d.Order) },
                     { "sstock_code", d.Order.Code }, { "sstock_name", d.Order.Name }, { "sbuy_sell", d.Order.Bs }, { "business_price", d.Price }, { "business_amount", d.Amount },
-                    { "business_balance", d.Price * d.Amount }, { "business_time", d.Time }, { "sreal_type", '0' }, { "sreal_status", '0' }, { "sreport_no", d.Order.No.ToString() },
+                    { "business_balance", d.Price * d.Amount }, { "business_time", d.Time }, { "sreal_type", '0' }, { "sreal_status", '0' }, { "sreport_no", d.Order.No.ToString() }, { "report_no", d.Order.No },
                     { "sreport_type", d.Order.Flag }, { "sentrust_prop", d.Order.Prop }, { "sbusiness_id", d.SerialNo.ToString() }, { "sposition_str", position }
                 }, "spage_flag");
             // QueryMarginPosition (the credit holdings with PTrade on), paged by poststr: each value
@@ -115,7 +115,7 @@ namespace T2Sdk
                     r, "position_str", "request_num", (h, position) => new T2Row
                     {
                         { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "stk_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
-                        { "stock_name", Code(h.Code).Name }, { "stock_code", h.Code }, { "stock_type", "0" }, { "hold_amount", h.Amount }, { "current_amount", h.Amount }, { "business_price", h.CostPrice },
+                        { "stock_name", Code(h.Code).Name }, { "stock_code", h.Code }, { "stock_type", "0" }, { "hold_amount", h.Amount }, { "current_amount", h.Amount }, { "business_price", h.CostPrice }, { "av_buy_price", h.CostPrice },
                         { "market_value", h.Amount * LastPrice(h.Code) }, { "enable_amount", EnableAmount(account, h) }, { "position_str", position }, { "account_code", "" }
                     }, "last_flag");
             };
@@ -129,11 +129,11 @@ namespace T2Sdk
                     .Concat(Currencies(account).Select(c => new T2Row { { "farval0", c.Balance }, { "fetch_balance", c.Balance }, { "current_balance", c.Balance }, { "market_value", 0d }, { "money_type", c.MoneyType }, { "33001", "0" } }));
             };
             // InputConfirm (the order panels' confirm of a code with PTrade on): a stock of the data
-            // file, its stock type, its limits a tenth either side of its last price, and what of it the account may sell.
+            // file, its stock type, a reverse repo's days (as 333000), its limits a tenth either side of its last price, and what of it the account may sell.
             functions[362805] = r =>
             {
                 var c = Confirm(r);
-                return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", c.Code.StockType }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
+                return new[] { new T2Row { { "secu_name", c.Code.Name }, { "stock_type", c.Code.StockType }, { "fund_used_days", c.Code.Days }, { "rise_limit_price", c.Up }, { "fall_limit_price", c.Down },
                     { "pre_close_price", c.Code.LastPrice }, { "stock_code", c.Code.Code }, { "exchange_type", c.Code.ExchangeType }, { "enable_amount", c.Enable } } };
             };
             // SecuCodeEnter (the margin order panels' confirm of a code with PTrade on): answered as UFTApi's
@@ -162,11 +162,16 @@ namespace T2Sdk
             {
                 var account = Account(r.Str(F(1032)));
                 double slo = ShortDebt(account), market = account.MarketValue(this), assets = account.Balance + market, enable = EnableBalance(account);
+                // The financed shares the debt still stands for and the shares the short sales still owe, at the last prices, and their incomes against what is owed.
+                var open = Compacts(account).Where(c => c.Owed > 0.005).ToList();
+                double fin = open.Where(c => c.Type == '0').Sum(c => c.Owed), finValue = open.Where(c => c.Type == '0').Sum(c => c.Owed / c.Deal.Price * LastPrice(c.Deal.Order.Code)),
+                    sloValue = open.Where(c => c.Type == '1').Sum(c => c.OwedAmount * LastPrice(c.Deal.Order.Code));
                 return new[] { new T2Row { { F(35726), account.Quota }, { F(35756), account.Quota - account.Debt }, { F(35792), account.Debt }, { F(35234), account.Debt },
                     { F(35484), account.Debt + slo }, { F(35456), assets }, { F(15822), enable }, { F(35556), enable }, { F(13360), market }, { F(37704), market }, { F(35276), slo }, { F(36118), slo },
                     { F(37434), account.Debt }, { F(37728), account.Debt }, { F(37750), slo }, { F(37466), slo }, { F(35682), Math.Min(enable, account.Debt) }, { F(35994), account.Quota },
                     { F(35510), account.Debt + slo > 0 ? assets / (account.Debt + slo) : 0d }, { F(28202), account.Balance }, { F(28132), account.Balance }, { F(5784), account.Balance },
-                    { F(5818), enable }, { F(15996), enable }, { F(13934), assets }, { F(37024), assets }, { F(5880), assets - account.Debt - slo } } };
+                    { F(5818), enable }, { F(15996), enable }, { F(13934), assets }, { F(37024), assets }, { F(5880), assets - account.Debt - slo },
+                    { F(35934), finValue }, { F(35970), finValue - fin }, { F(36260), sloValue }, { F(36296), slo - sloValue } } };
             };
             // The financing funds query: the account's funds (its fund account stands under currency_value).
             functions[362826] = r => new[] { new T2Row { { F(5818), EnableBalance(Account(r.Str("currency_value", "fund_account"))) }, { F(27312), 0d }, { F(7332), 0d } } };
@@ -216,11 +221,12 @@ namespace T2Sdk
                     { "branch_name", account.BranchNo.ToString() }, { "client_id", account.ClientId }, { "orgid", account.BranchNo.ToString() } } }
                 : new T2Row[0];
             // UFTApi.EnableBuyQryAsync (the multi-account and swerve panels): the lots of 100 that
-            // the funds buy at the price.
+            // the funds buy at the price; of a money-market fund's purchase (074's money-market panel, whose amount is
+            // sent times 100 at 0.01), the funds themselves, whole.
             functions[333001] = r =>
             {
-                double price = r.Number("entrust_price");
-                long amount = Lots(EnableBalance(Account(r.Str("fund_account"))), price);
+                double price = r.Number("entrust_price"), funds = EnableBalance(Account(r.Str("fund_account")));
+                long amount = r.Str("entrust_prop") == MoneyMarketProps[0] ? (long)funds : Lots(funds, price);
                 return new[] { new T2Row { { "enable_buy_amount", amount }, { "enable_amount", amount } } };
             };
             // UFTApi's ETF creation and redemption (332630 and 332631, the awaited ones read under
@@ -304,6 +310,9 @@ namespace T2Sdk
             // (074's Shanghai one): an order of the book at its rate, with its serial number, kept as a
             // repo contract with its counterparty (T2Counter.Bond.cs). Each is a reverse repo,
             // dealt at once as the Shenzhen one's confirmed renewal is: its principal is taken from the funds.
+            // A Shanghai contract's id is its number; an action of 074's repo list names it (cbpconfer_id) and acts on it:
+            // 购回 ("3") ends a running one, giving its principal back, its cancel ("4") takes an ended one up again, and
+            // 出库 and 入库 ("0", "1") move its pledged bonds, which the book does not keep apart from it.
             functions[362222] = r =>
             {
                 var account = Account(r.Str(F(1032)));
@@ -314,8 +323,21 @@ namespace T2Sdk
             functions[362225] = r =>
             {
                 var account = Account(r.Str("fund_account"));
+                var contract = BondOrders(account, k => k == "sh repo").FirstOrDefault(o => bondOrders[o].CbpConferId == r.Str("cbpconfer_id"));
+                if (contract != null)
+                {
+                    string prop = r.Str("entrust_prop");
+                    if ((prop == "3" || prop == "4") && bondOrders[contract].Contract != (prop == "3" ? '1' : '2')) throw new T2Refusal(ErrorNoOrder, $"The repo contract {contract.No} is not {(prop == "3" ? "running" : "repurchased")}.");
+                    if (prop == "3") Repurchase(account, contract);
+                    if (prop == "4")
+                    {
+                        bondOrders[contract].Contract = '1';
+                        Flow(account, "repo", "购回撤销", -Turnover(contract, contract.Price, contract.Amount), "", contract.ExchangeType);
+                    }
+                    return new[] { new T2Row { { "entrust_no", contract.No }, { "init_date", Today }, { "entrust_time", Now } } };
+                }
                 var order = Entrust(account, r.Str("exchange_type"), r.Str("stock_code"), r.Char("entrust_bs"), r.Int("entrust_amount"), r.Number("expire_year_rate"), r.Str("entrust_prop"),
-                    ReverseRepo, booked: o => bondOrders[o] = SHRepo(r));
+                    ReverseRepo, booked: o => (bondOrders[o] = SHRepo(r)).CbpConferId = o.No.ToString());
                 if (order.Status == '2') Fill(account, order, order.Price);
                 return new[] { new T2Row { { "entrust_no", order.No }, { "init_date", order.Date }, { "entrust_time", order.Time } } };
             };
