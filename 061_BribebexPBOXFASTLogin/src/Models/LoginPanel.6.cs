@@ -350,10 +350,15 @@ namespace Bribebex.PBOXFAST.Login.Models
 
                 //缓存帐户类型
                 Global.UserConfig.SetItem(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(10348), TradeStyle.Key);
-                //缓存上一个登录的用户 (the account that LoginHelper saved, under the key that the panel reads it back by)
+                //缓存上一个登录的用户 (the account that LoginHelper saved, under the keys that the panel reads it back by)
                 var currentUser = Global.UserConfig.GetItem(Constant.DEFAULT_USER);
                 if (currentUser != null)
-                    Global.UserConfig.SetItem(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(6492), currentUser.Value);
+                {
+                    var lastUser = Global.UserConfig.SetItem(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(6492), currentUser.Value);
+                    lastUser.SetAttribute(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(9694), currentUser.GetAttribute("nodetype"));
+                    lastUser.SetAttribute(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(6798), currentUser.GetAttribute("organno"));
+                    lastUser.SetAttribute(EQAI4TC6TFCDVSD5m6.RfH6OsQpJPwP9MHOYn.hhgT7hyC1k(6816), currentUser.GetAttribute("sectionno"));
+                }
                 //激活主界面
                 var shell = IoC.Get<IShell>(TradeStyle.GetAttribute("shell"));
                 // The shell is opened before the login panel closes; its saved window state is
