@@ -18,6 +18,9 @@ namespace T2Sdk
         /// <summary>A holding's profit at the last price against its cost price (a short's grows as the price falls).</summary>
         private double Profit(T2Holding h) => h.Amount * (LastPrice(h.Code) - h.CostPrice) * Code(h.Code).Unit;
 
+        /// <summary>What a holding cost: its cost price times its amount (a short's unsigned) times its code's units.</summary>
+        private double Cost(T2Holding h) => h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit;
+
         private void AddFuturesFunctions()
         {
             // FutuUFTApi.Entrust: a futures order, opened or closed (futures_direction).

@@ -114,7 +114,7 @@ namespace T2Sdk
                         { "fund_account", account.FundAccount }, { "exchange_type", h.ExchangeType }, { "option_account", account.StockAccounts.TryGetValue(h.ExchangeType, out var holder) ? holder : "" },
                         { "hold_type", h.Amount > 0 ? '0' : '1' }, { "option_code", h.Code }, { "contract_code", h.Code }, { "option_name", Code(h.Code).Name },
                         { "current_amount", System.Math.Abs(h.Amount) }, { "hold_amount", System.Math.Abs(h.Amount) }, { "enable_amount", LegEnable(account, h.Code, h.Amount > 0 ? '0' : '1') },
-                        { "cost_price", h.CostPrice }, { "market_value", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "cost_balance", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit },
+                        { "cost_price", h.CostPrice }, { "market_value", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "cost_balance", Cost(h) },
                         { "income_balance", Profit(h) }, { "amount_per_hand", Code(h.Code).Unit }, { "position_str", position }
                     });
             };
@@ -149,8 +149,8 @@ namespace T2Sdk
                 return Page(account.Holdings.Values.Where(h => h.Amount != 0), r, "3536", "6116", (h, position) => new T2Row
                 {
                     { "1032", account.FundAccount }, { "1002", h.ExchangeType }, { "1060", h.Code }, { "1712", Code(h.Code).Underlying }, { "16026", h.Amount > 0 ? '0' : '1' }, { "394", h.Amount > 0 ? '1' : '2' },
-                    { "1110", '0' }, { "21378", (double)System.Math.Abs(h.Amount) }, { "21412", (double)LegEnable(account, h.Code, h.Amount > 0 ? '0' : '1') }, { "21762", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit },
-                    { "20928", h.CostPrice * System.Math.Abs(h.Amount) * Code(h.Code).Unit }, { "15516", Code(h.Code).ExercisePrice },
+                    { "1110", '0' }, { "21378", (double)System.Math.Abs(h.Amount) }, { "21412", (double)LegEnable(account, h.Code, h.Amount > 0 ? '0' : '1') }, { "21762", Cost(h) },
+                    { "20928", Cost(h) }, { "15516", Code(h.Code).ExercisePrice },
                     { "20700", h.Amount * LastPrice(h.Code) * Code(h.Code).Unit }, { "21466", h.Amount < 0 ? HeldMargin(h) : 0 }, { "21068", Profit(h) }, { "3536", position }
                 }, "17582");
             };
