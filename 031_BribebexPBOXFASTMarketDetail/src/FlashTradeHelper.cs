@@ -10,7 +10,7 @@ using Bribebex.WPF.Core;
 namespace Bribebex.PBOXFAST.MarketDetail
 {
     /// <summary>
-    /// Chooses the quick-trade dialog from the quote's MIC: the equity list, the futures list,
+    /// Chooses the quick-trade dialog from the quote's MIC: the futures list, the option list,
     /// otherwise the plugin handler.
     /// </summary>
     public static class FlashTradeHelper
@@ -21,8 +21,8 @@ namespace Bribebex.PBOXFAST.MarketDetail
         /// </summary>
         private static Global _global = IoC.Get<IGlobal>(null) as Global;
         private static WindowManager _windowManager = new WindowManager();
-        private static string[] _equityMics = { "XSHG", "XSHE", "NEEQ", "BJSE" };
         private static string[] _futureMics = { "CCFX", "XSGE", "XDCE", "XZCE", "XINE" };
+        private static string[] _optionMics = { "XSHO", "XSZO" };
 
         /// <summary>
         /// 显示快速交易窗口
@@ -50,7 +50,7 @@ namespace Bribebex.PBOXFAST.MarketDetail
                 EntrustPrice = entrustPrice
             };
 
-            if (_equityMics.Contains(quoteCode.Mic))  //股票
+            if (_futureMics.Contains(quoteCode.Mic))  //期货
             {
                 if (_global.FutuUser == null)
                 {
@@ -60,18 +60,18 @@ namespace Bribebex.PBOXFAST.MarketDetail
                     boot.IsFirst = false;
                     boot.SetOption(UserType.Futu);
                     var result = _windowManager.ShowDialog(boot, null, true);
-                    // A null result counts as success here, unlike the futures branch, which needs
+                    // A null result counts as success here, unlike the option branch, which needs
                     // true.
                     if (result == false)
                     {
                         return;
                     }
                 }
-                var flashTrade = IoC.Get<IFlashTrade>("SecurityFlashTradeViewModel");
+                var flashTrade = IoC.Get<IFlashTrade>("FutuFlashTradeView");
                 flashTrade.GetParam(data);
                 _windowManager.ShowDialog(flashTrade, null, true);
             }
-            else if (_futureMics.Contains(quoteCode.Mic))  //期货
+            else if (_optionMics.Contains(quoteCode.Mic))  //期权
             {
                 if (_global.OptionUser == null)
                 {
@@ -84,7 +84,7 @@ namespace Bribebex.PBOXFAST.MarketDetail
                         return;
                     }
                 }
-                // Futures use a view model built directly instead of the FlashTradeData passed to
+                // Options use a view model built directly instead of the FlashTradeData passed to
                 // the other branches.
                 var model = new FlashTradeViewModel(quoteCode.ProdCode, entrustBS, quoteCode.MarketCode, entrustPrice);
                 _windowManager.ShowDialog(model, null, true);
