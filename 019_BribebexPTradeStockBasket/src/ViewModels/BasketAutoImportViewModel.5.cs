@@ -932,6 +932,9 @@ b.AccountCode = accountInfo.CombiNo;
 						case EntrustBsEnum.RefStkWithdraw:
 							RefStkWithdrawEntrust(user, eif);
 							break;
+						case EntrustBsEnum.RefStkApply:
+							RefExtConfirmEntrust(user, eif);
+							break;
 						case EntrustBsEnum.SmartAlgoEntrust:
 							StrategySchemeEntrust(user, eif);
 							break;
