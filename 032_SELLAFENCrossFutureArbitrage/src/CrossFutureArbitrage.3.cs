@@ -17,7 +17,7 @@ namespace SELLAFEN.CrossFutureArbitrage
         /// it orphans existing saves.
         /// </summary>
         internal const string MODULE_MARK = "SELLAFEN._01._517IQKJBZ08TL_CFAModule";
-        private const string FILE_NAME_Schemes = "Schemes";
+        internal const string FILE_NAME_Schemes = "Schemes";
         internal const string FILE_NAME_SETTING = "CrossFutureSetting";
         private const string FILE_NAME_OrderManager = "OrderMana";
         #region 按钮响应

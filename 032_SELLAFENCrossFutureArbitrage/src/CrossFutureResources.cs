@@ -36,15 +36,4 @@ namespace SELLAFEN.CrossFutureArbitrage
         public const string ProjectName = "CrossFutureArbitrage";
         public const string Path = "CF_ArbitrageData.json";
     }
-
-    /// <summary>Names the module's saved regions are stored under.</summary>
-    internal static class RegionKeys
-    {
-        public const string CrossFutureRegionKey = "CrossFutureArbitrage";
-    }
-
-    internal static class SchemesKeys
-    {
-        public const string SchemesRegionKey = "Schemes";
-    }
 }

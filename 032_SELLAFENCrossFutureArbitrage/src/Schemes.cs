@@ -272,13 +272,13 @@ namespace SELLAFEN.CrossFutureArbitrage
         #endregion
         /// <summary>
         /// The container has to be set before the account lookup, because the saved data is keyed
-        /// by the cross-future account ID together with the region and schemes keys.
+        /// by the futures account ID with the module mark and file name CrossFutureArbitrage.Save uses.
         /// </summary>
         public override void SetContainer(IContainer container)
         {
             base.SetContainer(container);
 
-            ObservableCollection<SchemeItem> schemeItems = SELLAFENContext.EntrustData.Load<ObservableCollection<SchemeItem>>(((CrossFutureArbitrage)this.Container).GetAccount(OptionGroupAccountType.cross_future).AccountID, RegionKeys.CrossFutureRegionKey, SchemesKeys.SchemesRegionKey);
+            ObservableCollection<SchemeItem> schemeItems = SELLAFENContext.EntrustData.Load<ObservableCollection<SchemeItem>>(((CrossFutureArbitrage)this.Container).GetAccount(OptionGroupAccountType.Futures).AccountID, CrossFutureArbitrage.MODULE_MARK, CrossFutureArbitrage.FILE_NAME_Schemes);
 
             // With no saved data the default list is built; otherwise the saved schemes are used.
             if (schemeItems == null)
