@@ -470,6 +470,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 			return SettingService.Read<bool>(Constant.IS_AMOUNT_LIMIT);
 		}
 
+		/// <summary>The side's amount (a buy's as computed, a sell's as typed) against the limit page's amount limit.</summary>
+		private bool VerifyEntrustAmount(char entrustBs, int entrustAmount)
+		{
+			if ((entrustBs == '1' ? entrustAmount : EntrustAmountSell) > SettingService.Read<int>(Constant.AMOUNT_LIMIT))
+			{
+				Bribebex.WPF.Core.MessageBox.Error("委托数量超过数量限制，请重新输入！", "错误提示");
+				this.FocusedElement = entrustBs == '1' ? FocusedElement.EntrustAmountBuy : FocusedElement.EntrustAmountSell;
+				return false;
+			}
+			return true;
+		}
+
 		private bool IsConfirmEnabled()
 		{
 			return SettingService.Read<bool>(Constant.IS_ENTRUST_CONFIRM);

@@ -207,7 +207,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return;
             }
-            if (IsAmountCheckEnabled() && !Entrust_Submit_MissingDataValidate(entrustBs, count))
+            if (IsAmountCheckEnabled() && !VerifyEntrustAmount(entrustBs, count))
             {
                 return;
             }
