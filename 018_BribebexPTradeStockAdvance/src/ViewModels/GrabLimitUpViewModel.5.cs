@@ -554,9 +554,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool IsReachedLimit(QuoteSnapshot snapshot)
         {
             bool result;
-            // Market codes "3" and "1" use GEMUpDownPercent, and every other market uses
-            // UpDownPercent. The comparison is greater-or-equal.
-            if (snapshot.MarketCode == "3" || snapshot.MarketCode == "1")
+            // The growth and science-and-technology boards (told by the code's segment, as the quote
+            // adapter's boards are) use GEMUpDownPercent, and every other market uses UpDownPercent.
+            // The comparison is greater-or-equal.
+            if ((snapshot.MarketCode == "XSHE" && new[] { "300", "301" }.Any(snapshot.ProdCode.StartsWith)) || (snapshot.MarketCode == "XSHG" && new[] { "688", "689" }.Any(snapshot.ProdCode.StartsWith)))
             {
                 result = QuoteHelper.IsReachedLimit(snapshot, (decimal)_parameter.GEMUpDownPercent, TriggerOperator.GreatEqual);
             }

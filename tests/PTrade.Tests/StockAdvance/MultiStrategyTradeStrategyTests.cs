@@ -74,6 +74,18 @@ namespace PTrade.Tests.StockAdvance
         }
 
         [Fact]
+        public void BuyAtLimitUpRaisesTheGrowthAndStarBoardsByTenPoints()
+        {
+            var strategy = new BuyAtLimitUpStrategy { EnableStrategy2 = true, BusinessBalance = 0 };
+            QuoteSnapshot Board(string code, string market, decimal last, decimal total) =>
+                new QuoteSnapshot { ProdCode = code, MarketCode = market, PreClose = 100, OpenPrice = 105, UpPrice = 120, LastPrice = last, TotalBalance = total };
+
+            // 115 passes the main board's 109.5% of the previous close, not the 20% boards' 119.5%.
+            Assert.Equal(new[] { false, false, true },
+                Feed(strategy, Board("300750", "XSHE", 115, 1000), Board("688981", "XSHG", 115, 2000), Board("300750", "XSHE", 119.6m, 3000)));
+        }
+
+        [Fact]
         public void ResetStartsTheWatchAgain()
         {
             var strategy = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using System.Linq.Expressions;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
@@ -196,9 +197,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 
                 if (PreClosePercentAdaptBlock)
                 {
-                    // Only market codes 21 and 25 get the 10-point increase, and only when
+                    // Only the growth and science-and-technology boards (told by the code's segment, as the
+                    // quote adapter's boards are) get the 10-point increase, and only when
                     // PreClosePercentAdaptBlock is set.
-                    if (snapshot.MarketCode == "21" || snapshot.MarketCode == "25")
+                    if ((snapshot.MarketCode == "XSHE" && new[] { "300", "301" }.Any(snapshot.ProdCode.StartsWith)) || (snapshot.MarketCode == "XSHG" && new[] { "688", "689" }.Any(snapshot.ProdCode.StartsWith)))
                     {
                         preClosePercentToLastPrice += 10;
                         preClosePercentToOpenPrice += 10;
