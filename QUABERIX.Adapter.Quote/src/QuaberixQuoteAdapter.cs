@@ -603,7 +603,7 @@ namespace QUABERIX.Adapter.Quote
         /// 调用方所问的代码与市场：已载入的市场或“交易所@板块”照问；MarketNames 里的名字为其交易所，名字后接代码（如 sh000001）为该交易所的该代码；
         /// 其余为已载入的代码表里该代码所在的市场（如交易所类别 0）。
         /// </summary>
-        private QuoteCode Resolve(string prodCode, string marketCode)
+        public QuoteCode Resolve(string prodCode, string marketCode)
         {
             string mic;
             if (string.IsNullOrEmpty(marketCode) || marketCode.Contains("@") || _cache.GetMarket(marketCode) != null) return new QuoteCode(prodCode, marketCode);

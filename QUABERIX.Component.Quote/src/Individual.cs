@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
+using QUABERIX.Core;
 
 namespace QUABERIX.Component.Quote
 {
@@ -134,7 +136,7 @@ namespace QUABERIX.Component.Quote
                 {
                     var codes = item.GetAttribute("QuoteCodes").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
                         .Select(c => c.Trim().Split(new[] { '.' }, 2))
-                        .Select(p => new QuoteCode(p[0], p.Length > 1 ? p[1] : string.Empty)).ToList();
+                        .Select(p => WithMic(new QuoteCode(p[0], p.Length > 1 ? p[1] : string.Empty))).ToList();
                     _groups.Add(new KeyValuePair<string, List<QuoteCode>>(item.GetAttribute("Title"), codes));
                 }
             }
@@ -181,7 +183,7 @@ namespace QUABERIX.Component.Quote
             {
                 var group = Group(groupName, true);
                 added = codes.Where(c => c != null && !group.Any(g => SameCode(g, c.ProdCode, c.MarketCode)))
-                    .GroupBy(c => c.ProdCode + "." + c.MarketCode).Select(g => g.First()).ToList();
+                    .GroupBy(c => c.ProdCode + "." + c.MarketCode).Select(g => WithMic(g.First())).ToList();
                 if (_addMode == IndividualAddMode.AddToButtomList)
                 {
                     group.AddRange(added);
@@ -233,6 +235,16 @@ namespace QUABERIX.Component.Quote
                 Save();
             }
             OnMoveIndividualStock?.Invoke(groupName, direction, moved);
+        }
+
+        /// <summary>代码带上行情适配器给它的交易所（Mic）：适配器认作的市场（QuaberixQuoteAdapter.Resolve），到“@”为止</summary>
+        private static QuoteCode WithMic(QuoteCode code)
+        {
+            if (string.IsNullOrEmpty(code.Mic))
+            {
+                code.Mic = (((QuaberixQuoteAdapter)QuaberixContext.QuoteAdapter).Resolve(code.ProdCode, code.MarketCode).MarketCode ?? string.Empty).Split('@')[0];
+            }
+            return code;
         }
 
         internal static bool SameCode(QuoteCode code, string prodCode, string marketCode)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
+using PTrade.Tests.Login;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using Xunit;
@@ -45,6 +46,35 @@ namespace PTrade.Tests.Infrastructure
             {
                 Directory.SetCurrentDirectory(old);
             }
+        }
+
+        // 025's RSI optional stocks (".SH" for XSHG) and WQuant pool (its snapshot's market) read a group code's Mic.
+        [Fact]
+        public void AGroupsLoadedAndAddedCodesCarryTheMicTheQuoteAdapterGives()
+        {
+            LoginQuoteTests.WithStartedQuotes(adapter =>
+            {
+                LoginQuoteTests.StandIn(0).Publish(LoginQuoteTests.Quote("600570", "XSHG", 30.5));
+                adapter.InitData(MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(null), -1);
+                string old = Directory.GetCurrentDirectory();
+                string dir = Path.Combine(Path.GetTempPath(), "optional-" + System.Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Path.Combine(dir, "Settings"));
+                try
+                {
+                    Directory.SetCurrentDirectory(dir);
+                    File.WriteAllText("Settings/OptionalStock.xml", "<Settings><Alias Title=\"RSI可选股\" QuoteCodes=\"600570.XSHG.ESA.M\" DataType=\"CODELIST\" /></Settings>");
+                    OptionalService.Instance.LoadOptionalStockData();
+                    // RSI's file import names the market "2" (RSIOptionalStockViewModel.ImportOptionalStock).
+                    UserContext.IndividualManager.AddIndividualStock(new List<QuoteCode> { new QuoteCode("000001", "2") }, "RSI可选股");
+                    var codes = UserContext.IndividualManager.GetIndividualStock("RSI可选股");
+                    Assert.Equal("XSHG", codes.Single(c => c.ProdCode == "600570").Mic);
+                    Assert.Equal("XSHE", codes.Single(c => c.ProdCode == "000001").Mic);
+                }
+                finally
+                {
+                    Directory.SetCurrentDirectory(old);
+                }
+            });
         }
     }
 }
