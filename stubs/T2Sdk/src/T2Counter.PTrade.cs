@@ -312,7 +312,8 @@ namespace T2Sdk
             // dealt at once as the Shenzhen one's confirmed renewal is: its principal is taken from the funds.
             // A Shanghai contract's id is its number; an action of 074's repo list names it (cbpconfer_id) and acts on it:
             // 购回 ("3") ends a running one, giving its principal back, its cancel ("4") takes an ended one up again, and
-            // 出库 and 入库 ("0", "1") move its pledged bonds, which the book does not keep apart from it.
+            // 出库 and 入库 ("0", "1") move its pledged bonds, which the book does not keep apart from it. An action naming no
+            // contract of the account is refused.
             functions[362222] = r =>
             {
                 var account = Account(r.Str(F(1032)));
@@ -324,6 +325,7 @@ namespace T2Sdk
             {
                 var account = Account(r.Str("fund_account"));
                 var contract = BondOrders(account, k => k == "sh repo").FirstOrDefault(o => bondOrders[o].CbpConferId == r.Str("cbpconfer_id"));
+                if (contract == null && r.Str("cbpconfer_id") != "") throw new T2Refusal(ErrorNoOrder, $"No repo contract {r.Str("cbpconfer_id")} of account {account.FundAccount}.");
                 if (contract != null)
                 {
                     string prop = r.Str("entrust_prop");

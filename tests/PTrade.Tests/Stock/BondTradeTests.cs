@@ -291,7 +291,8 @@ namespace PTrade.Tests.Stock
 
         // The Shanghai repo panel's order is listed by the Query group's repo order screen
         // (QuerySecuBprEntrustViewModel) with its counterparty, rate and contract id, dealt at once as a reverse repo that
-        // lends its principal; the list's buy-back (CbsBprBpf: property "3" and the listed contract's fields) gives it back.
+        // lends its principal; the list's buy-back (CbsBprBpf: property "3" and the listed contract's fields) gives it back,
+        // and one naming a contract the account does not have is refused, lending nothing.
         [Fact]
         public void AShanghaiRepoOrderIsListedWithItsCounterpartyAndBoughtBack()
         {
@@ -312,9 +313,14 @@ namespace PTrade.Tests.Stock
                 EntrustBs = listed.EntrustBS, CbpconferId = listed.CbpconferID, OrigEntrustDate = listed.FirstExchdate, EntrustAmount = listed.ImpawnAmount, EntrustProp = "3",
                 OppoAgency = listed.OppoAgency, OppoTraderId = listed.OppoTraderId, TraderId = listed.TraderId, AgencyNo = listed.AgencyNo, OrigCbpconferId = listed.OrigCbpconferID
             }));
+            var unknown = TradeDataTests.Call(() => secu.Api.SecuBprBpnEntrust(new SecuBprEntrustRequest(secu)
+            {
+                ExchangeType = listed.ExchangeType, StockCode = listed.StockCode, EntrustBs = listed.EntrustBS, CbpconferId = "999999", EntrustAmount = listed.ImpawnAmount, EntrustProp = "3"
+            }));
 
             Assert.Equal(("204001", "T901", 0.02m, 20261215, '8'), (listed.StockCode, listed.OppoTraderId, listed.ExpireYearRate, listed.RepurchaseDate, listed.BprsrcStatus));
             Assert.False(back.HasError, back.ErrorInfo);
+            Assert.True(unknown.HasError);
             Assert.Equal((before - 10000, before), (lent, Funds(secu)));
         }
 
