@@ -112,17 +112,8 @@ namespace T2Sdk
                 }
                 if (scheme.Details.Any(d => d.Amount <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
                 foreach (var detail in scheme.Details) Listed(detail.Code, detail.ExchangeType, "");
-                if (scheme.Details.Where(d => d.Bs == '2').GroupBy(d => d.Code).Any(g => g.Sum(d => d.Amount) > Sellable(account, g.Key))
-                    || OverBalance(account, scheme.Details.Where(d => d.Bs == '1').Select(d => (Code(d.Code), d.Amount, LastPrice(d.Code)))))
-                {
-                    scheme.Status = '4';
-                    scheme.Details.ForEach(d => d.Status = '4');
-                }
-                else foreach (var detail in scheme.Details) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
                 account.Schemes.Add(scheme);
-                // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.
-                PushStatus(account, scheme);
-                foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
+                TakeUp(account, scheme);
                 var result = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } }).ToList();
                 return new[] { new T2Row { { "scheme_no", scheme.No }, { "scheme_status", scheme.Status }, { "scheme_stock_result", result.Count > 0 ? T2StandInServer.Pack(result) : new byte[0] } } };
             };
@@ -312,6 +303,25 @@ namespace T2Sdk
 
         /// <summary>A push of the counter: its topic, the fields its subscribers filter by, and its packet (the server sends it).</summary>
         public event Action<string, IDictionary<string, string>, byte[]> Pushed;
+
+        /// <summary>
+        /// Starts a T+0 scheme (362504's new one, 362544's changed one that failed to start) or keeps it failed to start ('4'):
+        /// its details not hidden take its status, and a started one's with a side (one 362544 adds has none) each place their
+        /// first leg. The details that place one come first, as the orders follow them.
+        /// </summary>
+        private void TakeUp(T2Account account, T2Scheme scheme)
+        {
+            var legs = scheme.Details.Where(d => d.Status != 'h' && d.Bs != '\0').ToList();
+            scheme.Details.RemoveAll(legs.Contains);
+            scheme.Details.InsertRange(0, legs);
+            scheme.Status = legs.Where(d => d.Bs == '2').GroupBy(d => d.Code).Any(g => g.Sum(d => d.Amount) > Sellable(account, g.Key))
+                || OverBalance(account, legs.Where(d => d.Bs == '1').Select(d => (Code(d.Code), d.Amount, LastPrice(d.Code)))) ? '4' : '1';
+            foreach (var detail in scheme.Details.Where(d => d.Status != 'h')) detail.Status = scheme.Status;
+            if (scheme.Status == '1') foreach (var detail in legs) scheme.Orders.Add(Entrust(account, detail.ExchangeType, detail.Code, detail.Bs, detail.Amount, LastPrice(detail.Code), "0"));
+            // T0TradeService.HandleStrategySchemeStatusReturn: the scheme's status.
+            PushStatus(account, scheme);
+            foreach (var order in scheme.Orders) PushScheme(account, scheme, order);
+        }
 
         /// <summary>
         /// Pushes a scheme's order, under the names the trade API reads it by (OnSchemeEntrustReturn: its hidden

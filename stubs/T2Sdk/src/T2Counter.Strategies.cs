@@ -141,10 +141,12 @@ namespace T2Sdk
             // 设置 sends it): the scheme takes the name, valid date and total quota sent, and each stock of its list the
             // amount sent (one sent hidden, 'h', is hidden), a stock it lacks becoming a detail in the scheme's status
             // (its strategy places no order for it); answered with its details, as the scheme's entrust is. A stock of no
-            // amount not hidden, or of a code the counter does not list, is refused before the scheme changes.
+            // amount not hidden, or of a code the counter does not list, is refused before the scheme changes. One that failed
+            // to start is then taken up again as a new one is (TakeUp): started, or kept failed to start.
             functions[362544] = r =>
             {
-                var scheme = T0Scheme(Account(r.Str("fund_account")), r.Str("pt_scheme_no"), "04");
+                var account = Account(r.Str("fund_account"));
+                var scheme = T0Scheme(account, r.Str("pt_scheme_no"), "04");
                 var stocks = r.Rows("message_clob").ToList();
                 if (stocks.Any(d => d.Char("scheme_detail_status") != 'h' && d.Int("report_amount") <= 0)) throw new T2Refusal(T2StandInServer.ErrorBadAmount, "The report amount of each stock must be positive.");
                 stocks.ForEach(d => Listed(d.Str("scheme_code"), d.Str("exchange_type"), ""));
@@ -158,6 +160,7 @@ namespace T2Sdk
                     if (stock.Char("scheme_detail_status") == 'h') detail.Status = 'h';
                     else detail.Amount = stock.Int("report_amount");
                 }
+                if (scheme.Status == '4') TakeUp(account, scheme);
                 var details = scheme.Details.Select(d => new T2Row { { "scheme_code", d.Code }, { "exchange_type", d.ExchangeType }, { "pt_scheme_detail_no", d.No.ToString() }, { "scheme_detail_status", d.Status } });
                 return new[] { new T2Row { { "message_clob", T2StandInServer.Pack(details.ToList()) } } };
             };

@@ -120,14 +120,16 @@ namespace PTrade.Tests.ProgrammaticT0
             Assert.Equal('8', Status(() => secu.Api.StrategySchemeDelete(new StrategySchemeDeleteRequest(secu) { SchemeNo = no, StrategyNo = 601 })));
         }
 
-        // A scheme whose buys pass the funds is kept failed to start ('4'), with no orders, and listed under its strategy's
-        // name; 063's 设置 (offered for such a scheme) modifies it as its dialog sends it: its name, end date, total quota,
-        // a stock's amount and a stock taken out ('h'). The holdings check lists each running detail whose stock the account
-        // holds less of than it reports: the first scheme's own buy of 300 covers it until a sell-first scheme sells those.
+        // A scheme whose buys pass the funds is kept failed to start ('4'), with no orders; 063's 设置 (offered for such a
+        // scheme) modifies it as its dialog sends it: its name, end date, total quota, a stock's amount and a stock taken out
+        // ('h'), and so corrected to what the funds allow it starts, buying its 200, and is listed under its strategy's name
+        // (the service lists it only then: a fill's fund push of a scheme it lists reads its quote and the UI thread, which tests lack).
+        // The holdings check lists each running detail whose stock the account holds less of than it reports: the buys of
+        // 500 cover both until a sell-first scheme sells 300 of them.
         [Fact]
         public void ASchemeThatCannotStartIsModifiedAndTheHoldingsCheckFindsWhatARunningOneLacks()
         {
-            Infrastructure.TradeDataTests.Fund("71362", 300 * 10.5);
+            Infrastructure.TradeDataTests.Fund("71362", 500 * 10.5);
             SecuUser secu = null;
             WithUser(new Box(), t0 =>
             {
@@ -137,9 +139,6 @@ namespace PTrade.Tests.ProgrammaticT0
 
                 var failed = Scheme(secu, 601, ("600000", 1000), ("510050", 100)).Response;
                 Assert.Equal('4', failed.SchemeStatus);
-                t0.QueryStrategyScheme().Wait();
-                Assert.Equal(('4', "日内T0示例"), (t0.StrategySchemeInfos.Single(i => i.SchemeNo == failed.SchemeNo).SchemeStatus, t0.StrategySchemeInfos.Single(i => i.SchemeNo == failed.SchemeNo).StrategyName));
-                Assert.Equal(300, t0.GetSchemeAmount("600000"));
                 Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemeUpdate(new StrategySchemeUpdateRequest(secu)
                 {
                     SchemeNo = failed.SchemeNo, StrategyNo = 601, SchemeName = "T0b", ValidDate = 20261216, TotalQuota = 100000,
@@ -152,6 +151,8 @@ namespace PTrade.Tests.ProgrammaticT0
                 t0.QueryStrategyScheme().Wait();
                 var modified = t0.StrategySchemeInfos.Single(i => i.SchemeNo == failed.SchemeNo);
                 Assert.Equal(("T0b", 20261216, "600000", 200), (modified.SchemeName, modified.ValidDate, modified.StrategySchemeDetailInfos.Single().SchemeCode, modified.StrategySchemeDetailInfos.Single().ReportAmount));
+                Assert.Equal(('1', "日内T0示例"), (modified.SchemeStatus, modified.StrategyName));
+                Assert.Equal(500, t0.GetSchemeAmount("600000"));
 
                 var sell = Infrastructure.TradeDataTests.Ok(secu.Api.StrategySchemeEntrust(new StrategySchemeEntrustRequest(secu)
                 {
