@@ -1,4 +1,5 @@
-// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it.
+// Keys into the program's own settings; each value is the key's own name, and the shipped settings hold no value under it
+// but the order types' (ConfigType/ConfigKey.EntrustProp).
 namespace Bribebex.PTrade
 {
     /// <summary>
@@ -34,9 +35,8 @@ namespace Bribebex.PBOXFAST.MarketDetail
     }
 
     /// <summary>
-    /// Contract of the quote panel beside the options quick-trade dialog (the member's own name: no
-    /// part of this version exports it, as none exports the other quote-panel contracts that the
-    /// tree names).
+    /// Contract of the quote panel beside the options quick-trade dialog (the member's own name, under
+    /// which 056's quote panel is exported).
     /// </summary>
     internal static class IPluginName
     {

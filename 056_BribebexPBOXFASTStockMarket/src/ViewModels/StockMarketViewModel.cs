@@ -21,6 +21,8 @@ namespace Bribebex.PBOXFAST.StockMarket.ViewModels
     [Export("StockMarketViewModel", typeof(IPlugin))]
     // The quote panel that 018, 025 and 026 trade screens ask for under this name (the only IQuotationPanel).
     [Export("QuotationPanelViewModel", typeof(IPlugin))]
+    // The same panel beside 031's option flash order (FlashTradeViewModel), asked for under its own-name token.
+    [Export("QuoteForOption", typeof(IPlugin))]
     public class StockMarketViewModel : Plugin, IQuotationPanel
     {
         #region 属性

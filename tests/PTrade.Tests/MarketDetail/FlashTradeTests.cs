@@ -37,5 +37,29 @@ namespace PTrade.Tests.MarketDetail
             Assert.False(order.HasError, order.ErrorInfo);
             Assert.Matches("^[0-9]+$", order.Response.EntrustNo);
         }
+
+        // An option quote (XSHO) opens 031's FlashTradeViewModel: as it opens (OnOpened) it takes the contract's
+        // exchange from the option trade data and its order types from the shipped list (FetchEntrustPropInfo: each
+        // key of either exchange's filter, the first chosen); its buy-open of one sends the chosen type on the
+        // option account.
+        [Fact]
+        public void TheOptionFlashOrderListsItsOrderTypesAndBuysToOpenOnTheOptionAccount()
+        {
+            var option = Login.LoginTests.OptionLogIn();
+            var types = PTradeCore.CoreGlobal.Global.SystemConfig["ConfigType/EntrustProp"]["ConfigKey/EntrustProp"].Items;
+            Assert.All(new[] { "0", "Y", "I", "G", "C", "E", "J", "D", "Q", "N" }, key => Assert.Contains(types, i => i.Key == key));
+            var order = TradeDataTests.Run(() =>
+            {
+                var code = option.TradeData.AllOptionCodeDic["10004001"];
+                Assert.Equal(ExchangeType.Sse, code.ExchangeType);
+                return TradeDataTests.Answer(option.OptionApiService.Entrust(new OptionEntrustRequest(option)
+                {
+                    ExchangeType = code.ExchangeType, OptionCode = code.OptionCode, EntrustPrice = 0.12, EntrustAmount = 1,
+                    EntrustBS = '1', EntrustOC = 'O', CoveredFlag = '\0', EntrustProp = "0"
+                }));
+            });
+
+            Assert.False(order.HasError, order.ErrorInfo);
+        }
     }
 }
