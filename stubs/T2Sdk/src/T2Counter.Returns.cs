@@ -14,12 +14,15 @@ namespace T2Sdk
         private const string SecuEntrustTopic = "secu.entrust", SecuDealTopic = "secu.deal", CreditEntrustTopic = "credit.entrust", CreditDealTopic = "credit.deal",
             OptionEntrustTopic = "option.entrust", OptionDealTopic = "option.deal", SwapEntrustTopic = "swap.entrust", SwapDealTopic = "swap.deal";
 
-        /// <summary>An order's or deal's return (the server sends it a moment after its answer): its topic, the fields its subscribers filter by, and its packet.</summary>
-        public event Action<string, IDictionary<string, string>, byte[]> Returned;
+        /// <summary>An order's or deal's return (the server sends it a moment after its answer, a fill's deal a moment after the
+        /// order's booking): its topic, the fields its subscribers filter by, its packet, and whether it is a fill's deal.</summary>
+        public event Action<string, IDictionary<string, string>, byte[], bool> Returned;
 
         /// <summary>
-        /// Pushes an order as it now stands, and a deal (a fill, or with a cancel its cancel, real type '2'),
-        /// to the account's trade data. A futures account's trade data refresh on their own timers: nothing is pushed to them.
+        /// Pushes an order as it now stands (at its booking and its cancel), or a fill by its deal alone as the trade data
+        /// take a fill's amount and status from it (a swap's order too, which its trade data take them from), and with a
+        /// cancel its cancel deal (real type '2'), to the account's trade data. A futures account's trade data refresh on
+        /// their own timers: nothing is pushed to them.
         /// </summary>
         private void PushReturns(T2Account account, T2Order order, T2Deal deal = null)
         {
@@ -38,14 +41,14 @@ namespace T2Sdk
                         { F(1736), order.Name }, { F(1760), Code(order.Code).StockType }, { F(394), order.Bs }, { F(456), order.Amount }, { F(488), order.Price }, { F(1328), order.Prop },
                         { F(1176), account.Kind == "credit" ? order.Flag : '0' }, { F(518), order.Status }, { F(2732), account.AssetProp }, { F(1426), order.No }, { "entrust_no", order.No.ToString() }
                     };
-                    Returned?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
-                        new T2Row { { F(550), order.BusinessAmount }, { F(1516), order.BusinessPrice }, { F(2756), order.WithdrawAmount }, { F(584), order.Time }, { F(1280), order.Time * 1000 } }) }));
+                    if (deal == null) Returned?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
+                        new T2Row { { F(550), order.BusinessAmount }, { F(1516), order.BusinessPrice }, { F(2756), order.WithdrawAmount }, { F(584), order.Time }, { F(1280), order.Time * 1000 } }) }), false);
                     if (deal == null && !cancel) return;
                     Returned?.Invoke(account.Kind == "cash" ? SecuDealTopic : CreditDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row, new T2Row
                     {
                         { F(550), cancel ? order.WithdrawAmount : deal.Amount }, { F(1516), cancel ? 0d : deal.Price }, { F(1204), cancel ? 0d : Turnover(order, deal.Price, deal.Amount) },
                         { F(740), cancel ? "" : deal.SerialNo.ToString() }, { F(808), cancel ? Now : deal.Time }, { F(1378), cancel ? '2' : '0' }, { F(1400), '0' }, { "withdraw_no", order.No.ToString() }
-                    }) }));
+                    }) }), !cancel);
                     return;
                 case "option":
                     // OptionApi.OnEntrustReturn and OnDealReturn (plain names), and OptionPTradeApi's, which reads the number
@@ -58,14 +61,14 @@ namespace T2Sdk
                         { "entrust_prop", order.Prop }, { "entrust_status", order.Status }, { "entrust_type", '0' }, { "entrust_no", order.No.ToString() }, { "title_status", order.No.ToString() },
                         { "report_no", order.No }, { "report_time", order.Time }
                     };
-                    Returned?.Invoke(OptionEntrustTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option,
-                        new T2Row { { "business_amount", order.BusinessAmount }, { "business_price", order.BusinessPrice }, { "business_balance", order.BusinessAmount * order.BusinessPrice * Code(order.Code).Unit } }) }));
+                    if (deal == null) Returned?.Invoke(OptionEntrustTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option,
+                        new T2Row { { "business_amount", order.BusinessAmount }, { "business_price", order.BusinessPrice }, { "business_balance", order.BusinessAmount * order.BusinessPrice * Code(order.Code).Unit } }) }), false);
                     if (deal == null && !cancel) return;
                     Returned?.Invoke(OptionDealTopic, fundAccount, T2StandInServer.Pack(new List<T2Row> { With(option, new T2Row
                     {
                         { "real_date", order.Date }, { "real_type", cancel ? '2' : '0' }, { "real_status", '0' }, { "business_id", cancel ? "" : deal.SerialNo.ToString() },
                         { "business_amount", cancel ? order.WithdrawAmount : deal.Amount }, { "business_price", cancel ? 0d : deal.Price }, { "business_time", cancel ? Now : deal.Time }
-                    }) }));
+                    }) }), !cancel);
                     return;
                 case "swap":
                     // SwapApi.OnEntrustReturn and OnDealReturn, filtered by the account as UfxAccountID.
@@ -78,7 +81,7 @@ namespace T2Sdk
                         { "c_order_status", order.Status }, { "vc_security_code", order.Code }, { "vc_security_name", order.Name }, { "n_entrust_amount", order.Amount },
                         { "n_entrust_price", order.Price }, { "n_withdraw_amount", order.WithdrawAmount }, { "n_business_amount", order.BusinessAmount },
                         { "n_business_price", order.BusinessPrice }, { "n_business_balance", order.BusinessAmount * order.BusinessPrice }
-                    } }));
+                    } }), false);
                     if (deal == null && !cancel) return;
                     Returned?.Invoke(SwapDealTopic, swapAccount, T2StandInServer.Pack(new List<T2Row> { new T2Row
                     {
@@ -87,7 +90,7 @@ namespace T2Sdk
                         { "business_price", cancel ? 0d : deal.Price }, { "business_amount", cancel ? order.WithdrawAmount : deal.Amount }, { "business_time", cancel ? Now : deal.Time },
                         { "business_no", cancel ? "" : deal.SerialNo.ToString() }, { "business_balance", cancel ? 0d : deal.Amount * deal.Price }, { "order_id", order.No.ToString() },
                         { "withdraw_no", order.No.ToString() }, { "entrust_status", order.Status }, { "entrust_date", order.Date }
-                    } }));
+                    } }), !cancel);
                     return;
             }
         }

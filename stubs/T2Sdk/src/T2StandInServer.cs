@@ -23,11 +23,13 @@ namespace T2Sdk
         private readonly ConcurrentDictionary<int, Subscription> subscriptions = new ConcurrentDictionary<int, Subscription>();
         private readonly ConcurrentDictionary<TcpClient, bool> clients = new ConcurrentDictionary<TcpClient, bool>();
         private int lastSubscribeId;
-        /// <summary>The pushes of the request that this thread is answering, sent once it is answered, and its order and deal returns.</summary>
-        [ThreadStatic] private static List<Action> held, returned;
+        /// <summary>The pushes of the request that this thread is answering, sent once it is answered, its order and deal returns, and its fills' deals.</summary>
+        [ThreadStatic] private static List<Action> held, returned, dealt;
         /// <summary>The order and deal returns of the requests answered, in order, each sent a moment after its answer: a counter
-        /// answers an order at once, and its report and fill come back from the exchange later, once the caller holds the answer.</summary>
-        private readonly BlockingCollection<(DateTime Due, List<Action> Pushes)> answered = new BlockingCollection<(DateTime, List<Action>)>();
+        /// answers an order at once, and its report and fill come back from the exchange later, once the caller holds the answer;
+        /// then, on a queue of their own (dealing), the fills' deals, each a moment after its request's returns were sent.</summary>
+        private readonly BlockingCollection<(DateTime Due, List<Action> Pushes, List<Action> Deals)> answered = new BlockingCollection<(DateTime, List<Action>, List<Action>)>(),
+            dealing = new BlockingCollection<(DateTime, List<Action>, List<Action>)>();
         private static readonly TimeSpan ExchangeTime = TimeSpan.FromMilliseconds(100);
 
         private sealed class Subscription
@@ -47,17 +49,22 @@ namespace T2Sdk
             Counter = new T2Counter(dataFile ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(T2StandInServer).Assembly.CodeBase).LocalPath), T2Counter.DataFile));
             // What the counter pushes (a T+0 scheme's orders and fills, an order's returns) goes to the subscribers of
             // its topic; what it pushes as it answers a request goes after the answer, as a counter answers first, an order's
-            // and its deal's returns a moment later.
+            // and its deal's returns a moment later, a fill's deal a moment after its order's booking.
             Counter.Pushed += (topic, fields, body) => Hold(held, topic, fields, body);
-            Counter.Returned += (topic, fields, body) => Hold(returned, topic, fields, body);
-            new Thread(() =>
+            Counter.Returned += (topic, fields, body, fill) => Hold(fill ? dealt : returned, topic, fields, body);
+            foreach (var queue in new[] { answered, dealing })
             {
-                foreach (var (due, pushes) in answered.GetConsumingEnumerable())
+                new Thread(() =>
                 {
-                    if (due > DateTime.UtcNow) Thread.Sleep(due - DateTime.UtcNow);
-                    pushes.ForEach(push => push());
-                }
-            }) { IsBackground = true, Name = "T2 stand-in pushes" }.Start();
+                    foreach (var (due, pushes, deals) in queue.GetConsumingEnumerable())
+                    {
+                        if (due > DateTime.UtcNow) Thread.Sleep(due - DateTime.UtcNow);
+                        pushes.ForEach(push => push());
+                        if (deals.Count > 0) dealing.Add((DateTime.UtcNow + ExchangeTime, deals, new List<Action>()));
+                    }
+                    if (queue == answered) dealing.CompleteAdding();
+                }) { IsBackground = true, Name = "T2 stand-in pushes" }.Start();
+            }
         }
 
         private void Hold(List<Action> pushes, string topic, IDictionary<string, string> fields, byte[] body)
@@ -117,6 +124,7 @@ namespace T2Sdk
                 {
                     var pushes = held = new List<Action>();
                     var returns = returned = new List<Action>();
+                    var deals = dealt = new List<Action>();
                     T2Message answer;
                     try
                     {
@@ -124,11 +132,11 @@ namespace T2Sdk
                     }
                     finally
                     {
-                        held = returned = null;
+                        held = returned = dealt = null;
                     }
                     T2Message.WriteFrame(stream, answer);
                     pushes.ForEach(push => push());
-                    if (returns.Count > 0) answered.Add((DateTime.UtcNow + ExchangeTime, returns));
+                    if (returns.Count + deals.Count > 0) answered.Add((DateTime.UtcNow + ExchangeTime, returns, deals));
                 }
             }
             catch (Exception)

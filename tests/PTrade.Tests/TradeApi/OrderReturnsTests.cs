@@ -4,6 +4,7 @@ using System.Linq;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
+using Bribebex.WPF.Core;
 using PTrade.Tests.Infrastructure;
 using PTrade.Tests.Login;
 using PTrade.Tests.PTradeCore;
@@ -35,6 +36,38 @@ namespace PTrade.Tests.TradeApi
 
             Assert.False(flows.HasError, flows.ErrorInfo);
             Assert.Contains(flows.Result, f => Math.Abs(f.OccurBalance + 1050) < 0.01);
+        }
+
+        // Each order that the counter fills at once reaches the order subscribers (018's grid tool, the chase
+        // limit-up monitors) once as filled, with its amount.
+        [Fact]
+        public void EachFillReachesTheOrderSubscribersOnceAsFilledWithItsAmount()
+        {
+            var secu = LoginTests.LogIn();
+            var data = (SecuTradeData)secu.TradeData;
+            TradeDataTests.Fund(secu.FundAccount, 3 * 1050);
+            var filled = new List<(string, int)>();
+            // Those of this user's trade data (other tests' users of the account publish theirs too).
+            Action<SecuEntrustUpdateMessage> update = m =>
+            {
+                lock (filled) if (m.EntrustInfo.EntrustStatus == '8' && data.EntrustDictionary.Values.Contains(m.EntrustInfo)) filled.Add((Number(m.EntrustInfo.EntrustNo), m.EntrustInfo.BusinessAmount));
+            };
+            var hub = TradeDataTests.events.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>();
+            hub.Subscribe(update);
+            try
+            {
+                var orders = TradeDataTests.Run(() => Enumerable.Range(0, 3).Select(i => Number(TradeDataTests.Answer(secu.Api.Entrust(new EntrustRequest(secu)
+                {
+                    ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0"
+                })).Response.EntrustNo)).ToList());
+                Until(() => { lock (filled) return orders.All(o => filled.Any(f => f.Item1 == o)); }, "the fills did not reach the order subscribers");
+                System.Threading.Thread.Sleep(1000);
+                lock (filled) Assert.Equal(orders.Select(o => (o, 100)), filled.Where(f => orders.Contains(f.Item1)));
+            }
+            finally
+            {
+                hub.Unsubscribe(update);
+            }
         }
 
         // A booked buy holds its cost back from the funds; a buy that fills shows filled and not

@@ -55,7 +55,9 @@ namespace PTrade.Tests.TradeApi
             var creditOrders = creditFilled.Concat(creditOpen).ToList();
             // The cash order list (GetEntrustInfos), which the order query screen lists and cancels from.
             List<List<EntrustQryResponse>> Listed() => orders.Select(o => data.GetEntrustInfos(e => Number(e.EntrustNo) == Number(o))).ToList();
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Listed().All(r => r.Count == 1 && "28".Contains(r[0].EntrustStatus)), 20000), "the orders' returns did not make one reported or filled row each");
+            // A fill comes with its deal return, a moment after the order's booking.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Listed().Select((r, i) => r.Count == 1 && r[0].EntrustStatus == (i < filled.Length ? '8' : '2')).All(shown => shown)
+                && Rows(creditData.EntrustDictionary, creditFilled).All(r => r.Count == 1 && r[0].EntrustStatus == '8'), 20000), "the orders' returns did not make one reported or filled row each");
             TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
             TradeDataTests.Run(() => TradeDataTests.Query(() => creditData.QueryEntrustInfo()));
 

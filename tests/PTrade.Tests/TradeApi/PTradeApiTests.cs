@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -261,7 +262,8 @@ namespace PTrade.Tests.TradeApi
             Assert.All(replies, r => Assert.False(r.HasError, r.ErrorInfo));
             var no = Assert.Single(bought.Response.Responses).EntrustNo.Split('&')[0];
             var data = (Bribebex.PBOXFAST.Infrastructure.SecuTradeData)secu.TradeData;
-            Assert.Contains(data.EntrustDictionary.Values, e => e.EntrustNo.StartsWith(no + "&") && e.BusinessAmount == 100);
+            // The fill's amount comes with its deal return, a moment after the order's booking.
+            OrderReturnsTests.Until(() => data.EntrustDictionary.Values.Any(e => e.EntrustNo.StartsWith(no + "&") && e.BusinessAmount == 100), "the fill did not reach the order's row");
             Assert.Contains(data.GetDealInfos(d => d.StockCode == "600000"), d => d.BusinessAmount == 100 && d.BusinessPrice == 10.5);
             Assert.Contains(data.PositionInfos, p => p.StockCode == "600000" && p.CurrentAmount > 0);
             // PTradeApi's fund rows carry the funds of all exchanges under exchange type "0".

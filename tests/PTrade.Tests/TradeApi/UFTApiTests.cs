@@ -141,7 +141,8 @@ namespace PTrade.Tests.TradeApi
                 r => Assert.False(r.HasError, r.ErrorInfo));
 
             var entrust = data.EntrustDictionary[order.Response.EntrustNo];
-            Assert.Equal('8', entrust.EntrustStatus);
+            // The fill comes with its deal return, a moment after the order's booking.
+            OrderReturnsTests.Until(() => entrust.EntrustStatus == '8', "the fill did not reach the order's row");
             Assert.Equal(300, entrust.EntrustAmount);
             Assert.Equal(300, entrust.BusinessAmount);
             var deal = Assert.Single(data.GetDealInfos(d => d.EntrustNo == order.Response.EntrustNo));
