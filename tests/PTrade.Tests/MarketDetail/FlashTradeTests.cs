@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.TradeApi;
@@ -25,7 +24,9 @@ namespace PTrade.Tests.MarketDetail
                 var hedge = SettingService.Read<char>("FutuFlashTradeView_HedgeFlag");
                 Assert.Equal(Handicap.LastPrice, Enum.Parse(typeof(Handicap), SettingService.Read<string>("FutuFlashTradeView_Handicap")));
                 Assert.Equal((0, false), (SettingService.Read<int>("FutuFlashTradeView_PriceOffset"), SettingService.Read<bool>("FutuFlashTradeView_TodayPositionFirst")));
-                Assert.True(SpinWait.SpinUntil(() => FutuTradeData.ContractCodes.Any(c => c.ContractCode == "IF2512"), 20000), "no contract");
+                // The contracts as the login queries them (the list is shared: other tests' logins leave theirs).
+                FutuTradeData.ContractCodes = new System.Collections.Generic.List<FutuQryContractCodeResponse>();
+                Assert.True(futures.TradeData.QueryContractCode().Wait(20000), "no answer");
                 var contract = FutuTradeData.ContractCodes.First(c => string.Equals(c.ContractCode, "IF2512", StringComparison.OrdinalIgnoreCase));
                 return TradeDataTests.Answer(futures.Api.Entrust(new FutuEntrustRequest(futures)
                 {
