@@ -962,7 +962,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 isAShareAOrWs = true;
             }
-            else if (snapshot.MarketCode == "BJSE")
+            else if (snapshot.MarketCode == "BJ")
             {
                 isAShareAOrWs = true;
             }
