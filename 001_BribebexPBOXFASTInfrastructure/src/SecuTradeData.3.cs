@@ -273,13 +273,18 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     {
                         entrust.EntrustStatus = ret.EntrustStatus;
                     }
+                    EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Publish(new SecuEntrustUpdateMessage
+                    {
+                        FundAccount = User.FundAccount,
+                        AssetProp = User.AssetProp,
+                        EntrustInfo = entrust,
+                        EntrustStatus = entrust.EntrustStatus,
+                        BusinessAmount = entrust.BusinessAmount,
+                        BusinessPrice = entrust.BusinessPrice,
+                        BusinessBalance = entrust.BusinessBalance,
+                        WithdrawAmount = entrust.WithdrawAmount,
+                    });
                 }
-                EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Publish(new SecuEntrustUpdateMessage
-                {
-                    FundAccount = User.FundAccount,
-                    AssetProp = User.AssetProp,
-                    EntrustInfo = entrust,
-                });
                 EventAggregator.GetEvent<PubSubEvent<EntrustReturnMessage>>().Publish(
                     new EntrustReturnMessage { EntrustReturn = entrust, EntrustReturnType = NotificationType.Secu, });
                 NeedUpdate = IsUpdateFundHold;
@@ -309,12 +314,20 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         {
                             entrust.EntrustStatus = '4';//部分成交撤单
                         }
-                        EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Publish(new SecuEntrustUpdateMessage
+                        lock (EntrustLocker)
                         {
-                            FundAccount = User.FundAccount,
-                            AssetProp = User.AssetProp,
-                            EntrustInfo = entrust,
-                        });
+                            EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Publish(new SecuEntrustUpdateMessage
+                            {
+                                FundAccount = User.FundAccount,
+                                AssetProp = User.AssetProp,
+                                EntrustInfo = entrust,
+                                EntrustStatus = entrust.EntrustStatus,
+                                BusinessAmount = entrust.BusinessAmount,
+                                BusinessPrice = entrust.BusinessPrice,
+                                BusinessBalance = entrust.BusinessBalance,
+                                WithdrawAmount = entrust.WithdrawAmount,
+                            });
+                        }
                         EventAggregator.GetEvent<PubSubEvent<EntrustReturnMessage>>().Publish(
                             new EntrustReturnMessage { EntrustReturn = entrust, EntrustReturnType = NotificationType.Secu, });
                     }
@@ -511,6 +524,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 FundAccount = User.FundAccount,
                 AssetProp = User.AssetProp,
                 EntrustInfo = entrust,
+                EntrustStatus = entrust.EntrustStatus,
+                BusinessAmount = entrust.BusinessAmount,
+                BusinessPrice = entrust.BusinessPrice,
+                BusinessBalance = entrust.BusinessBalance,
+                WithdrawAmount = entrust.WithdrawAmount,
             });
         }
 

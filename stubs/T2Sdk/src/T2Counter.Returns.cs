@@ -15,7 +15,9 @@ namespace T2Sdk
             OptionEntrustTopic = "option.entrust", OptionDealTopic = "option.deal", SwapEntrustTopic = "swap.entrust", SwapDealTopic = "swap.deal";
 
         /// <summary>An order's or deal's return (the server sends it a moment after its answer, a fill's deal a moment after the
-        /// order's booking): its topic, the fields its subscribers filter by, its packet, and whether it is a fill's deal.</summary>
+        /// order's booking, a cash or credit cancel's order return a moment after its cancel deal, as the trade data take the
+        /// withdrawn amount from the deal): its topic, the fields its subscribers filter by, its packet, and whether it goes
+        /// a moment after the others.</summary>
         public event Action<string, IDictionary<string, string>, byte[], bool> Returned;
 
         /// <summary>
@@ -42,7 +44,7 @@ namespace T2Sdk
                         { F(1176), account.Kind == "credit" ? order.Flag : '0' }, { F(518), order.Status }, { F(2732), account.AssetProp }, { F(1426), order.No }, { "entrust_no", order.No.ToString() }
                     };
                     if (deal == null) Returned?.Invoke(account.Kind == "cash" ? SecuEntrustTopic : CreditEntrustTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row,
-                        new T2Row { { F(550), order.BusinessAmount }, { F(1516), order.BusinessPrice }, { F(2756), order.WithdrawAmount }, { F(584), order.Time }, { F(1280), order.Time * 1000 } }) }), false);
+                        new T2Row { { F(550), order.BusinessAmount }, { F(1516), order.BusinessPrice }, { F(2756), order.WithdrawAmount }, { F(584), order.Time }, { F(1280), order.Time * 1000 } }) }),cancel);
                     if (deal == null && !cancel) return;
                     Returned?.Invoke(account.Kind == "cash" ? SecuDealTopic : CreditDealTopic, filter, T2StandInServer.Pack(new List<T2Row> { With(row, new T2Row
                     {

@@ -27,7 +27,8 @@ namespace T2Sdk
         [ThreadStatic] private static List<Action> held, returned, dealt;
         /// <summary>The order and deal returns of the requests answered, in order, each sent a moment after its answer: a counter
         /// answers an order at once, and its report and fill come back from the exchange later, once the caller holds the answer;
-        /// then, on a queue of their own (dealing), the fills' deals, each a moment after its request's returns were sent.</summary>
+        /// then, on a queue of their own (dealing), the fills' deals and the cancels' order returns, each a moment after its request's
+        /// other returns were sent.</summary>
         private readonly BlockingCollection<(DateTime Due, List<Action> Pushes, List<Action> Deals)> answered = new BlockingCollection<(DateTime, List<Action>, List<Action>)>(),
             dealing = new BlockingCollection<(DateTime, List<Action>, List<Action>)>();
         private static readonly TimeSpan ExchangeTime = TimeSpan.FromMilliseconds(100);
@@ -49,9 +50,10 @@ namespace T2Sdk
             Counter = new T2Counter(dataFile ?? Path.Combine(Path.GetDirectoryName(new Uri(typeof(T2StandInServer).Assembly.CodeBase).LocalPath), T2Counter.DataFile));
             // What the counter pushes (a T+0 scheme's orders and fills, an order's returns) goes to the subscribers of
             // its topic; what it pushes as it answers a request goes after the answer, as a counter answers first, an order's
-            // and its deal's returns a moment later, a fill's deal a moment after its order's booking.
+            // and its deal's returns a moment later, a fill's deal a moment after its order's booking, a cancel's order return
+            // a moment after its cancel deal.
             Counter.Pushed += (topic, fields, body) => Hold(held, topic, fields, body);
-            Counter.Returned += (topic, fields, body, fill) => Hold(fill ? dealt : returned, topic, fields, body);
+            Counter.Returned += (topic, fields, body, later) => Hold(later ? dealt : returned, topic, fields, body);
             foreach (var queue in new[] { answered, dealing })
             {
                 new Thread(() =>
