@@ -255,6 +255,7 @@ namespace Bribebex.TradeApi
 			// The stock account comes from the exchange type, so EntrustNo and ExchangeType on the
 			// request must refer to the same market.
 			var stockAccount = GetStockAccount(request.ExchangeType);
+			request.EntrustNo = GetFirstSegment(request.EntrustNo);
 
 			var reply = new Reply<WithdrawResponse>();
 			// The cancel does not update the tracking table that MarginEntrust writes to, so

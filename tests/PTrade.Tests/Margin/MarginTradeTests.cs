@@ -161,6 +161,37 @@ namespace PTrade.Tests.Margin
             Assert.Equal('2', cancel.EntrustBS);
         }
 
+        // 033's order list cancels a row (QueryMarginEntrustViewModel.WithdrawCompany, WPF) through HSCompany.MarginWithdraw;
+        // with PTrade on (PTradeApi's 362311), whose rows are keyed "number&exchange": the open collateral buy is cancelled,
+        // its row once, '6' with its 100 withdrawn, and a second cancel of it is refused.
+        [Fact]
+        public void WithPTradeOnTheOrderListsCancelWithdrawsTheOpenCreditRowOnce()
+        {
+            var credit = Login.LoginTests.CreditLogInOnPTrade();
+            var data = (CreTradeData)credit.TradeData;
+            var (no, first, second) = TradeDataTests.Run(() =>
+            {
+                var order = TradeDataTests.Ok(credit.Api.MarginEntrust(new MarginEntrustRequest(credit)
+                {
+                    ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.0, EntrustBs = '1', EntrustProp = "0", EntrustType = '0'
+                })).Response.EntrustNo;
+                TradeDataTests.Query(() => data.QueryEntrustInfo());
+                var row = data.EntrustDictionary[order];
+                Reply Cancel() => TradeDataTests.Answer(CompanyService.Instance.GetCompany(credit).MarginWithdraw(new MarginWithdrawRequest(credit)
+                {
+                    EntrustNo = row.EntrustNo, AssetProp = credit.AssetProp, ExchangeType = row.ExchangeType, EntrustProp = row.EntrustProp, EntrustType = row.EntrustType, EntrustBS = row.EntrustBS
+                }));
+                var cancelled = Cancel();
+                TradeDataTests.Query(() => data.QueryEntrustInfo());
+                return (order, cancelled, Cancel());
+            });
+
+            Assert.False(first.HasError, first.ErrorInfo);
+            var shown = Assert.Single(data.GetEntrustInfos(e => e.EntrustNo.Split('&')[0] == no.Split('&')[0]));
+            Assert.Equal((no, '6', 100), (shown.EntrustNo, shown.EntrustStatus, shown.WithdrawAmount));
+            Assert.Contains("no longer open", second.ErrorInfo);
+        }
+
         [Fact]
         public void ACreditOrderQueryUpdatesTheShownRowsInPlaceAndTheCancellableFilterFollowsTheStatus()
         {
