@@ -228,9 +228,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 //通过委托编号匹配
                 if (KucckaKyQ3.TryGetValue(kk, out var item))
                 {
-                    // An entry whose stored status is 'C', 'F' or '0' is treated as final and
-                    // ignores every later update, whatever its order or content.
-                    if ("CF0".Contains(item.EntrustStatus))
+                    // An entry whose stored status is 'C' or 'F' is treated as final and ignores
+                    // every later update; the answer's '0' (not yet reported) is not final.
+                    if ("CF".Contains(item.EntrustStatus))
                     //已经成交、失败、废单的不进行后续操作
                     {
                         return;
@@ -289,7 +289,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         return;
                     }
 
-                    if ("CF0".Contains(cl.EntrustStatus))
+                    if ("CF".Contains(cl.EntrustStatus))
                     //已经成交、失败、废单的不进行后续操作
                     {
                         return;
@@ -344,7 +344,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             //通过委托编号匹配
             if (xBLcO4k3Ra.TryGetValue(kk, out var item))
             {
-                if ("CF0".Contains(item.EntrustStatus))
+                if ("CF".Contains(item.EntrustStatus))
                 //已经成交、失败、废单的不进行后续操作
                 {
                     return;
@@ -419,7 +419,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var kv = entrust.FundAccount + "┋" + entrust.EntrustNo;
             if (JvHcQ6n21T.TryGetValue(kv, out var item))
             {
-                if ("CF0".Contains(item.EntrustStatus))
+                if ("CF".Contains(item.EntrustStatus))
                 //已经成交、失败、废单的不进行后续操作
                 {
                     return;
@@ -489,7 +489,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var kk = response.FundAccount + "┋" + response.EntrustNo;
             if (I5ScYoncxk.TryGetValue(kk, out var item))
             {
-                if ("CF0".Contains(item.EntrustStatus))
+                if ("CF".Contains(item.EntrustStatus))
                 //已经成交、失败、废单的不进行后续操作
                 {
                     return;
