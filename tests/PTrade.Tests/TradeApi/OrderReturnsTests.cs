@@ -70,6 +70,46 @@ namespace PTrade.Tests.TradeApi
             }
         }
 
+        // The basket screens (019's file and basket auto-import) read an order's update from the message's own status
+        // and amounts: a fill's reaches them as filled with its amount, a cancel's, from its first, as cancelled with the
+        // amount withdrawn.
+        [Fact]
+        public void TheUpdatesCarryTheOrdersStatusAndAmounts()
+        {
+            var secu = LoginTests.LogIn();
+            var data = (SecuTradeData)secu.TradeData;
+            TradeDataTests.Fund(secu.FundAccount, 1050 + 1000);
+            var updates = new List<(string, char, int, int)>();
+            Action<SecuEntrustUpdateMessage> update = m =>
+            {
+                lock (updates) if (data.EntrustDictionary.Values.Contains(m.EntrustInfo)) updates.Add((Number(m.EntrustInfo.EntrustNo), m.EntrustStatus, m.BusinessAmount, m.WithdrawAmount));
+            };
+            var hub = TradeDataTests.events.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>();
+            hub.Subscribe(update);
+            try
+            {
+                EntrustRequest Buy(double price) => new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = price, EntrustBs = EntrustBs.Buy, EntrustProp = "0" };
+                var (filled, cancelled) = TradeDataTests.Run(() =>
+                {
+                    string rest = TradeDataTests.Answer(secu.Api.Entrust(Buy(10.0))).Response.EntrustNo;
+                    string fill = TradeDataTests.Answer(secu.Api.Entrust(Buy(10.5))).Response.EntrustNo;
+                    Assert.False(TradeDataTests.Answer(secu.Api.Withdraw(new WithdrawRequest(secu) { EntrustNo = rest, ExchangeType = "1", EntrustProp = "0" })).HasError);
+                    return (Number(fill), Number(rest));
+                });
+                Until(() => { lock (updates) return updates.Any(u => u.Item1 == filled && u.Item2 == '8') && updates.Any(u => u.Item1 == cancelled && u.Item2 == '6'); },
+                    "the fill and the cancel did not reach the order subscribers with their status");
+                lock (updates)
+                {
+                    Assert.Equal(100, updates.First(u => u.Item1 == filled && u.Item2 == '8').Item3);
+                    Assert.Equal((0, 100), updates.Where(u => u.Item1 == cancelled && u.Item2 == '6').Select(u => (u.Item3, u.Item4)).First());
+                }
+            }
+            finally
+            {
+                hub.Unsubscribe(update);
+            }
+        }
+
         // A booked buy holds its cost back from the funds; a buy that fills shows filled and not
         // cancellable, with its deal, and the funds and holdings refresh; a cancelled open buy shows
         // cancelled: with no query. The same for a credit financing
