@@ -474,6 +474,12 @@ namespace QUABERIX.Adapter.Quote
             return result;
         }
 
+        /// <summary>代码是否在板块（Boards 的名字）里：在板块的交易所，以其代码段开头</summary>
+        public static bool OnBoard(string board, string marketCode, string prodCode)
+        {
+            return Boards.TryGetValue(board, out var segments) && marketCode == segments[0] && segments.Skip(1).Any(prodCode.StartsWith);
+        }
+
         /// <summary>一个市场的代码表；板块名（Boards）取其交易所代码表里板块代码段的代码，其他名字指其交易所。</summary>
         public IList<QuoteSnapshot> GetProductList(QuoteCode market)
         {

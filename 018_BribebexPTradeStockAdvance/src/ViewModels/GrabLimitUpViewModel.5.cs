@@ -1,4 +1,5 @@
 using TORREBEX.Log;
+using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using QUABERIX.Component.Quote;
 using System;
@@ -554,10 +555,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private bool IsReachedLimit(QuoteSnapshot snapshot)
         {
             bool result;
-            // The growth and science-and-technology boards (told by the code's segment, as the quote
-            // adapter's boards are) use GEMUpDownPercent, and every other market uses UpDownPercent.
+            // The growth and science-and-technology boards (the quote adapter's CY and KC, told by the
+            // code's segment) use GEMUpDownPercent, and every other market uses UpDownPercent.
             // The comparison is greater-or-equal.
-            if ((snapshot.MarketCode == "XSHE" && new[] { "300", "301" }.Any(snapshot.ProdCode.StartsWith)) || (snapshot.MarketCode == "XSHG" && new[] { "688", "689" }.Any(snapshot.ProdCode.StartsWith)))
+            if (QuaberixQuoteAdapter.OnBoard("CY", snapshot.MarketCode, snapshot.ProdCode) || QuaberixQuoteAdapter.OnBoard("KC", snapshot.MarketCode, snapshot.ProdCode))
             {
                 result = QuoteHelper.IsReachedLimit(snapshot, (decimal)_parameter.GEMUpDownPercent, TriggerOperator.GreatEqual);
             }

@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using System.Linq;
 using System.Linq.Expressions;
+using QUABERIX.Adapter.Quote;
 using QUABERIX.Common.Models;
 using Newtonsoft.Json;
 using Bribebex.Core;
@@ -197,10 +197,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 
                 if (PreClosePercentAdaptBlock)
                 {
-                    // Only the growth and science-and-technology boards (told by the code's segment, as the
-                    // quote adapter's boards are) get the 10-point increase, and only when
+                    // Only the growth and science-and-technology boards (the quote adapter's CY and KC, told by
+                    // the code's segment) get the 10-point increase, and only when
                     // PreClosePercentAdaptBlock is set.
-                    if ((snapshot.MarketCode == "XSHE" && new[] { "300", "301" }.Any(snapshot.ProdCode.StartsWith)) || (snapshot.MarketCode == "XSHG" && new[] { "688", "689" }.Any(snapshot.ProdCode.StartsWith)))
+                    if (QuaberixQuoteAdapter.OnBoard("CY", snapshot.MarketCode, snapshot.ProdCode) || QuaberixQuoteAdapter.OnBoard("KC", snapshot.MarketCode, snapshot.ProdCode))
                     {
                         preClosePercentToLastPrice += 10;
                         preClosePercentToOpenPrice += 10;
