@@ -23,7 +23,7 @@ namespace T2Sdk
         private readonly ConcurrentDictionary<int, Subscription> subscriptions = new ConcurrentDictionary<int, Subscription>();
         private readonly ConcurrentDictionary<TcpClient, bool> clients = new ConcurrentDictionary<TcpClient, bool>();
         private int lastSubscribeId;
-        /// <summary>The pushes of the request that this thread is answering, sent once it is answered, its order and deal returns, and its fills' deals.</summary>
+        /// <summary>The pushes of the request that this thread is answering, sent once it is answered, its order and deal returns, and those sent a moment later (its fills' deals, its cancels' order returns).</summary>
         [ThreadStatic] private static List<Action> held, returned, dealt;
         /// <summary>The order and deal returns of the requests answered, in order, each sent a moment after its answer: a counter
         /// answers an order at once, and its report and fill come back from the exchange later, once the caller holds the answer;
