@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 
 namespace System.Runtime.CompilerServices
@@ -23,6 +24,11 @@ namespace PTrade.Tests
             // test that hands out its own and puts the one before it back then never leaves the placeholder
             // that throws, which the background work of earlier tests (timers, refreshes, pushes) would meet.
             _ = PTradeCore.CoreGlobal.Global;
+            // xunit unloads the tests' domain at the end of the run, and Mono's unload aborts the domain's threads and
+            // waits for each to leave it: at times it waits for ever, all tests passed (seen in CI, and here on two cores
+            // with only the debug tool's queue reader and idle pool threads left). A handler that throws makes Mono keep
+            // the domain, which then ends with the process.
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => throw new CannotUnloadAppDomainException("the tests' domain ends with the process");
         }
     }
 }

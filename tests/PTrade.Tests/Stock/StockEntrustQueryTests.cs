@@ -29,8 +29,9 @@ namespace PTrade.Tests.Stock
                 return data.GetEntrustInfos(e => numbers.Contains(e.EntrustNo));
             }
 
-            // The fill comes with its deal return, a moment after the order's booking return (which shows it reported).
-            TradeApi.OrderReturnsTests.Until(() => data.GetDealInfos(d => d.EntrustNo == numbers[2]).Any(), "the fill did not reach the list");
+            // The fill comes with its deal return, a moment after the order's booking return (which shows it reported):
+            // the row is filled once the deal return has updated it, after the deal is listed.
+            TradeApi.OrderReturnsTests.Until(() => data.GetEntrustInfos(e => e.EntrustNo == numbers[2]).Any(e => e.EntrustStatus == '8'), "the fill did not reach the list");
             var chosen = Listed().Where(e => e.CanCancel).ToList();
             Assert.Equal(numbers.Take(2).OrderBy(n => n), chosen.Select(e => e.EntrustNo).OrderBy(n => n));
             var cancel = TradeDataTests.Run(() => TradeDataTests.Answer(secu.BatchWithdraw(chosen.ConvertAll(e => new WithdrawRequest(secu) { EntrustNo = e.EntrustNo, EntrustProp = e.EntrustProp, ExchangeType = e.ExchangeType }))));

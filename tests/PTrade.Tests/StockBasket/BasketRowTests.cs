@@ -196,6 +196,8 @@ namespace PTrade.Tests.StockBasket
             {
                 var company = CompanyService.Instance.GetCompany(secu);
                 var sent = TradeDataTests.Answer(secu.Api.SecuprtEntrust(new SecuprtEntrustRequest(secu) { ExchangeType = "1", StockCode = "501001", EntrustPrice = 1.2, EntrustAmount = 1000, EntrustBS = '1', EntrustProp = "2", AssetProp = secu.AssetProp }));
+                // The tabs read the cached rows: the fill's deal return, a moment after the booking's, sets the row filled.
+                TradeApi.OrderReturnsTests.Until(() => secu.TradeData.GetEntrustInfos(e => e.EntrustNo == sent.Response.EntrustNo).Any(e => e.EntrustStatus == '8'), "the fill did not reach the order's row");
                 TradeDataTests.Answer(secu.TradeData.QueryEntrustInfo());
                 TradeDataTests.Answer(secu.TradeData.QueryDealInfo());
                 return (sent.Response.EntrustNo,

@@ -167,7 +167,8 @@ namespace PTrade.Tests.TradeApi
             Assert.False(cancel.HasError, cancel.ErrorInfo);
             Assert.Equal(1, cancel.Response.SuccessNum);
             Trade(secu => data.QueryEntrustInfo());
-            Assert.Equal('6', data.EntrustDictionary[order.Response.EntrustNo].EntrustStatus);
+            // The order's returns may be handled after the query's answer; the last, the cancel's, shows it cancelled.
+            OrderReturnsTests.Until(() => data.EntrustDictionary[order.Response.EntrustNo].EntrustStatus == '6', "the cancel did not reach the order's row");
             // A cancelled order is no longer open.
             Assert.Equal(1, Cancel().Response.FailNum);
         }
