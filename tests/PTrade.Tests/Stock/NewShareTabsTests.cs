@@ -39,9 +39,11 @@ namespace PTrade.Tests.Stock
             Assert.False(cancel.HasError, cancel.ErrorInfo);
 
             TradeDataTests.Run(() => TradeDataTests.Query(() => data.QueryEntrustInfo()));
-            var listed = data.GetEntrustInfos(e => e.EntrustNo == open || e.EntrustNo == cancelled).OrderBy(e => e.EntrustNo != open);
-            Assert.Equal(new[] { (Constant.PURCHASE_ENTRUST_PROP, true, 0), (Constant.PURCHASE_ENTRUST_PROP, false, 500) },
-                listed.Select(e => (e.EntrustProp, e.CanCancel, e.WithdrawAmount)));
+            // The orders' returns may be handled after the query's answer: the rows follow them to the counter's state.
+            (string, bool, int)[] Listed() => data.GetEntrustInfos(e => e.EntrustNo == open || e.EntrustNo == cancelled).OrderBy(e => e.EntrustNo != open)
+                .Select(e => (e.EntrustProp, e.CanCancel, e.WithdrawAmount)).ToArray();
+            var expected = new[] { (Constant.PURCHASE_ENTRUST_PROP, true, 0), (Constant.PURCHASE_ENTRUST_PROP, false, 500) };
+            TradeApi.OrderReturnsTests.Until(() => Listed().SequenceEqual(expected), "the rows did not follow the counter");
         }
     }
 }
