@@ -637,12 +637,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 // AddOrUpdate keeps the cached instance when the number already exists (a return may
                 // come before the answer), so later returns mutate the same object the screens hold;
-                // the kept row is marked answered. isExist records that the number was already there.
+                // the kept row is marked answered and takes the answer's request id, by which the screens
+                // find their order. isExist records that the number was already there.
                 entrust = HKEntrustDictionary.AddOrUpdate(entrust.EntrustNo,
                     entrust, (key, val) =>
                     {
                         isExist = true;
                         val.IsGetResponse = true;
+                        val.RequestId = entrust.RequestId;
                         return val;
                     });
             }
@@ -653,6 +655,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 {
                     isExist = true;
                     val.IsGetResponse = true;
+                    val.RequestId = entrust.RequestId;
                     return val;
                 });
             }

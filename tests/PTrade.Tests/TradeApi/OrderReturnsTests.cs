@@ -110,6 +110,46 @@ namespace PTrade.Tests.TradeApi
             }
         }
 
+        // The basket, file-import and fast-trade screens find their new order by the request id of its answer's
+        // message: an order whose return comes before its answer (as a counter may send them; its answer is held
+        // back here until the return has put the order in the list) keeps the answer's request id.
+        [Fact]
+        public void AnOrderWhoseReturnComesBeforeItsAnswerTakesTheAnswersRequestId()
+        {
+            var secu = LoginTests.LogIn();
+            var data = (SecuTradeData)secu.TradeData;
+            Until(() => data.TradeDataInitialized, "the trade data were not loaded");
+            TradeDataTests.Fund(secu.FundAccount, 1050);
+            int requestId = RequestId.New();
+            string number = null;
+            bool returnedFirst = false;
+            var answers = new List<SecuEntrustUpdateMessage>();
+            Action<SecuEntrustUpdateMessage> update = m => { lock (answers) if (m.IsByEntrustResponse && data.EntrustDictionary.Values.Contains(m.EntrustInfo)) answers.Add(m); };
+            OnEntrustResponse hold = (response, functionNo, id) =>
+            {
+                if (id == requestId) returnedFirst = System.Threading.SpinWait.SpinUntil(() => data.EntrustDictionary.ContainsKey(number = response.EntrustNo), 20000);
+            };
+            // The user's own handler of the answers runs after the hold.
+            var own = (OnEntrustResponse)typeof(SecuTradeData).GetMethod("ParseEntrustReply", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).CreateDelegate(typeof(OnEntrustResponse), data);
+            var hub = TradeDataTests.events.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>();
+            hub.Subscribe(update);
+            UfxCallback.OnEntrustResponse -= own;
+            UfxCallback.OnEntrustResponse += hold;
+            UfxCallback.OnEntrustResponse += own;
+            try
+            {
+                TradeDataTests.Run(() => secu.Api.EntrustAsync(new EntrustRequest(secu) { ExchangeType = "1", StockCode = "600000", EntrustAmount = 100, EntrustPrice = 10.5, EntrustBs = EntrustBs.Buy, EntrustProp = "0" }, requestId));
+                Until(() => { lock (answers) return answers.Any(m => m.EntrustInfo.EntrustNo == number); }, "the answer did not reach the order subscribers");
+                Assert.True(returnedFirst, "the order's return did not come");
+                lock (answers) Assert.Equal(requestId, answers.First(m => m.EntrustInfo.EntrustNo == number).EntrustInfo.RequestId);
+            }
+            finally
+            {
+                UfxCallback.OnEntrustResponse -= hold;
+                hub.Unsubscribe(update);
+            }
+        }
+
         // A booked buy holds its cost back from the funds; a buy that fills shows filled and not
         // cancellable, with its deal, and the funds and holdings refresh; a cancelled open buy shows
         // cancelled: with no query. The same for a credit financing
