@@ -80,7 +80,7 @@ namespace TORREBEX.Communication
         /// <summary>Raised when the connection is lost or closed.</summary>
         public event EventHandler OnClose;
 
-        /// <summary>Raised for every answer that comes, before its own callback.</summary>
+        /// <summary>Raised for every answer that comes, before its own callback, and for each pushed business message.</summary>
         public event OnReceivedEventHandler OnReceived;
 
         /// <summary>Remembers the settings file; with loadFile its settings are read now.</summary>
@@ -111,6 +111,9 @@ namespace TORREBEX.Communication
                 throw new T2CommunicationException(0, -1, -1, ex.Message);
             }
             next.Closed += () => OnClose?.Invoke(this, EventArgs.Empty);
+            // A pushed business message (a business subscription's, which names no topic) goes to OnReceived, as a T2
+            // connection hands on a subscribed push; a topic's pushes go to its subscribers.
+            next.Pushed += push => { if (push.GetCount(T2Sdk.T2Message.TagTopic) == 0) OnReceived?.Invoke(this, new T2ESBMessage(push)); };
             var before = connection;
             connection = next;
             if (before != null) Reconnected?.Invoke(next);

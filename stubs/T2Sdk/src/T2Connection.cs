@@ -28,7 +28,7 @@ namespace T2Sdk
         public int PeerPort { get; private set; }
         public string LocalAddress { get; private set; } = "";
 
-        /// <summary>Raised on the reader thread for each push of a subscribed topic.</summary>
+        /// <summary>Raised on the reader thread for each push of a subscribed topic, and each business message of a business subscription (no topic).</summary>
         public event Action<T2Message> Pushed;
         public event Action Closed;
 

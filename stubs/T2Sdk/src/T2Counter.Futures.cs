@@ -23,11 +23,13 @@ namespace T2Sdk
 
         private void AddFuturesFunctions()
         {
-            // FutuUFTApi.Entrust: a futures order, opened or closed (futures_direction).
+            // FutuUFTApi.Entrust: a futures order, opened or closed (futures_direction), answered as booked: its fill
+            // comes after the answer, pushed (PushReturns).
             functions[338202] = r =>
             {
-                var order = Entrust(Account(r.Str(F(1032))), r.Str(F(292)), r.Str(F(324)), r.Char(F(394)), r.Int(F(456)), r.Number(F(4306)), r.Str(F(1328)), "futures", r.Char(F(418)));
-                return new[] { new T2Row { { F(346), order.No.ToString() }, { F(584), order.Time.ToString() }, { F(518), order.Status } } };
+                char booked = '\0';
+                var order = Entrust(Account(r.Str(F(1032))), r.Str(F(292)), r.Str(F(324)), r.Char(F(394)), r.Int(F(456)), r.Number(F(4306)), r.Str(F(1328)), "futures", r.Char(F(418)), o => booked = o.Status);
+                return new[] { new T2Row { { F(346), order.No.ToString() }, { F(584), order.Time.ToString() }, { F(518), booked } } };
             };
             // FutuUFTApi.FutuWithdraw (Withdraw, and WithdrawAsync for the baskets): the cancelled
             // order's status and the amount taken back.
@@ -39,8 +41,9 @@ namespace T2Sdk
             // FutuUFTApi.FutuLoginLogInsert (the futures login and logout log), its fund account
             // under "1206": an account the counter knows is answered, with the log's number.
             functions[370900] = r => new[] { new T2Row { { "1206", Account(r.Str("1206")).FundAccount }, { "serial_no", NextNo() } } };
-            // FutuUFTApi.FutuSubscribe2 (FutuUFTTradeData, after its login and each reconnection):
-            // the account's order pushes are subscribed; nothing comes back.
+            // FutuUFTApi.FutuSubscribe2 (FutuUFTTradeData, after its login, each reconnection and while no
+            // heartbeat comes): the account's pushes of the issue type in item 53 (PushReturns), which the
+            // server keeps for the connection, once; nothing comes back.
             functions[620001] = r => NoneOf(r.Str("fund_account"));
             // FutuUFTApi.QryBalance, QryEntrust, QryDeal, QryHold and QryContractCode.
             functions[338300] = r =>

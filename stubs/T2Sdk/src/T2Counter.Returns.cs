@@ -1,8 +1,10 @@
 // Stand-in for the trading counter (see T2Counter.cs): the order and deal returns that it pushes as
 // it books, fills and cancels an order, on the topics of the account's kind (server.registry names
-// them), with the filter fields that kind's trade data subscribes with and the fields its parser reads.
+// them), with the filter fields that kind's trade data subscribes with and the fields its parser reads; a futures
+// account's as business messages of the issue type its trade data subscribe (620001).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace T2Sdk
 {
@@ -14,6 +16,10 @@ namespace T2Sdk
         private const string SecuEntrustTopic = "secu.entrust", SecuDealTopic = "secu.deal", CreditEntrustTopic = "credit.entrust", CreditDealTopic = "credit.deal",
             OptionEntrustTopic = "option.entrust", OptionDealTopic = "option.deal", SwapEntrustTopic = "swap.entrust", SwapDealTopic = "swap.deal";
 
+        /// <summary>The issue type of a futures account's order and fill pushes (FutuUFTTradeData's 620001), under which the server
+        /// keeps a connection's subscription and sends them to it as business messages (T2StandInServer.Publish).</summary>
+        private const string FutuOrderIssueType = "33101";
+
         /// <summary>An order's or deal's return (the server sends it a moment after its answer, a fill's deal a moment after the
         /// order's booking, a cash or credit cancel's order return a moment after its cancel deal, as the trade data take the
         /// withdrawn amount from the deal): its topic, the fields its subscribers filter by, its packet, and whether it goes
@@ -23,8 +29,8 @@ namespace T2Sdk
         /// <summary>
         /// Pushes an order as it now stands (at its booking and its cancel), or a fill by its deal alone as the trade data
         /// take a fill's amount and status from it (a swap's order too, which its trade data take them from), and with a
-        /// cancel its cancel deal (real type '2'), to the account's trade data. A futures account's trade data refresh on
-        /// their own timers: nothing is pushed to them.
+        /// cancel its cancel deal (real type '2'), to the account's trade data; a futures order at its booking and its cancel,
+        /// and a fill by its deal a moment after the booking.
         /// </summary>
         private void PushReturns(T2Account account, T2Order order, T2Deal deal = null)
         {
@@ -94,7 +100,27 @@ namespace T2Sdk
                         { "withdraw_no", order.No.ToString() }, { "entrust_status", order.Status }, { "entrust_date", order.Date }
                     } }), !cancel);
                     return;
+                case "futures":
+                    // FutuUFTApi.OnReceivedBizMessage: the flag (a fill's 'B', an order's any other) and the fields joined by
+                    // '\u0001' at the places ParseEntrustPush and ParseDealPush read, as the order and deal queries (338301,
+                    // 338302) give them; a place the reader skips stays empty.
+                    var content = deal == null
+                        ? Joined(31, (0, order.No), (2, order.ExchangeType), (3, order.Code), (4, order.Bs), (5, order.Flag), (6, '0'), (12, order.Amount),
+                            (13, order.BusinessAmount), (15, order.Price), (16, order.Status), (23, order.Time))
+                        : Joined(27, (0, order.No), (2, order.ExchangeType), (3, deal.SerialNo), (4, order.Code), (5, order.Bs), (6, order.Flag), (7, deal.Price),
+                            (8, deal.Amount), (9, '0'), (19, order.Status), (26, deal.Time));
+                    Returned?.Invoke(FutuOrderIssueType, new Dictionary<string, string> { { "fund_account", account.FundAccount } },
+                        T2StandInServer.Pack(new List<T2Row> { new T2Row { { F(882), deal == null ? 'A' : 'B' }, { F(890), content } } }), deal != null);
+                    return;
             }
+        }
+
+        /// <summary>Values joined by '\u0001', each at its place of the number of places given, the others empty.</summary>
+        private static string Joined(int places, params (int At, object Value)[] values)
+        {
+            var all = new string[places];
+            foreach (var (at, value) in values) all[at] = Convert.ToString(value, CultureInfo.InvariantCulture);
+            return string.Join("\u0001", all);
         }
 
         /// <summary>A row's fields followed by more.</summary>

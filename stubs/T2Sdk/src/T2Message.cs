@@ -23,6 +23,8 @@ namespace T2Sdk
         public const int TagTopic = 22;
         public const int TagFilter = 23;
         public const int TagSubscribeId = 24;
+        /// <summary>The issue type of a business subscription (620001) and of the business messages pushed for it.</summary>
+        public const int TagIssueType = 53;
         public const int TagInternalRoute = 100;
         public const int TagSystemNo = 140;
         public const int TagSubSystemNo = 141;

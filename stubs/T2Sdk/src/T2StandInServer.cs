@@ -38,6 +38,8 @@ namespace T2Sdk
             public NetworkStream Stream;
             public string Topic;
             public Dictionary<string, string> Filter;
+            /// <summary>A business subscription's issue type (a request's item 53, its topic): its pushes are business messages of that issue type.</summary>
+            public int IssueType;
         }
 
         /// <summary>Listens on the loopback address; port 0 takes a free port. Its accounts come from the data
@@ -180,6 +182,14 @@ namespace T2Sdk
             try
             {
                 answer.Body = Pack(Counter.Answer(request.FunctionId, fields));
+                // A business subscription (FutuUFTApi.FutuSubscribe2's 620001) gets the connection the pushes of its issue
+                // type for the fund account it names, once however often it is asked.
+                int issueType = request.GetInt(T2Message.TagIssueType, 0);
+                var account = new Dictionary<string, string> { { "fund_account", new T2Request(fields).Str("fund_account") } };
+                if (issueType != 0 && !subscriptions.Values.Any(s => s.Stream == stream && s.IssueType == issueType && s.Filter.SequenceEqual(account)))
+                {
+                    subscriptions[Interlocked.Increment(ref lastSubscribeId)] = new Subscription { Stream = stream, Topic = issueType.ToString(), Filter = account, IssueType = issueType };
+                }
                 return answer;
             }
             catch (T2Refusal refusal)
@@ -245,7 +255,7 @@ namespace T2Sdk
                 .ToDictionary(g => g.Key, g => g.Last().Length > 1 ? g.Last()[1] : "");
         }
 
-        /// <summary>Pushes a message to every subscription of the topic whose filter the fields match; returns how many got it.</summary>
+        /// <summary>Pushes a message to every subscription of the topic (or issue type) whose filter the fields match; returns how many got it.</summary>
         public int Publish(string topic, IDictionary<string, string> fields, byte[] body)
         {
             int sent = 0;
@@ -254,9 +264,14 @@ namespace T2Sdk
                 var sub = pair.Value;
                 if (sub.Topic != topic || sub.Filter.Any(f => !fields.TryGetValue(f.Key, out var v) || v != f.Value)) continue;
                 var push = new T2Message { Kind = T2MessageKind.Push, Body = body };
-                push.SetString(T2Message.TagTopic, topic);
-                push.SetString(T2Message.TagFilter, string.Join(";", fields.Select(f => f.Key + "=" + f.Value)));
-                push.SetInt(T2Message.TagSubscribeId, pair.Key);
+                // A business subscription's push is a business message of its issue type, which names no topic.
+                if (sub.IssueType != 0) push.SetInt(T2Message.TagIssueType, sub.IssueType);
+                else
+                {
+                    push.SetString(T2Message.TagTopic, topic);
+                    push.SetString(T2Message.TagFilter, string.Join(";", fields.Select(f => f.Key + "=" + f.Value)));
+                    push.SetInt(T2Message.TagSubscribeId, pair.Key);
+                }
                 try
                 {
                     T2Message.WriteFrame(sub.Stream, push);
