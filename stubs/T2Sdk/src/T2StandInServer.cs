@@ -185,10 +185,13 @@ namespace T2Sdk
                 // A business subscription (FutuUFTApi.FutuSubscribe2's 620001) gets the connection the pushes of its issue
                 // type for the fund account it names, once however often it is asked.
                 int issueType = request.GetInt(T2Message.TagIssueType, 0);
-                var account = new Dictionary<string, string> { { "fund_account", new T2Request(fields).Str("fund_account") } };
-                if (issueType != 0 && !subscriptions.Values.Any(s => s.Stream == stream && s.IssueType == issueType && s.Filter.SequenceEqual(account)))
+                if (issueType != 0)
                 {
-                    subscriptions[Interlocked.Increment(ref lastSubscribeId)] = new Subscription { Stream = stream, Topic = issueType.ToString(), Filter = account, IssueType = issueType };
+                    var account = new Dictionary<string, string> { { "fund_account", new T2Request(fields).Str("fund_account") } };
+                    if (!subscriptions.Values.Any(s => s.Stream == stream && s.IssueType == issueType && s.Filter.SequenceEqual(account)))
+                    {
+                        subscriptions[Interlocked.Increment(ref lastSubscribeId)] = new Subscription { Stream = stream, Topic = issueType.ToString(), Filter = account, IssueType = issueType };
+                    }
                 }
                 return answer;
             }
