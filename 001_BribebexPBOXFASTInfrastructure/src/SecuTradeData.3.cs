@@ -277,6 +277,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     {
                         FundAccount = User.FundAccount,
                         AssetProp = User.AssetProp,
+                        IsHKEntrust = entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS,
                         EntrustInfo = entrust,
                         EntrustStatus = entrust.EntrustStatus,
                         BusinessAmount = entrust.BusinessAmount,
@@ -320,6 +321,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                             {
                                 FundAccount = User.FundAccount,
                                 AssetProp = User.AssetProp,
+                                IsHKEntrust = entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS,
                                 EntrustInfo = entrust,
                                 EntrustStatus = entrust.EntrustStatus,
                                 BusinessAmount = entrust.BusinessAmount,
@@ -523,6 +525,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 FundAccount = User.FundAccount,
                 AssetProp = User.AssetProp,
+                IsHKEntrust = entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || entrust.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS,
                 EntrustInfo = entrust,
                 EntrustStatus = entrust.EntrustStatus,
                 BusinessAmount = entrust.BusinessAmount,

@@ -150,6 +150,52 @@ namespace PTrade.Tests.TradeApi
             }
         }
 
+        // The basket screens (019) follow a Hong Kong connect order, sent as they send it (HKEntrustAsync under a request
+        // id), in their Hong Kong rows only: each of its updates says so, and the last carry its fill and its cancel.
+        [Fact]
+        public void AHongKongOrdersUpdatesAreEachMarkedHongKong()
+        {
+            var secu = LoginTests.LogIn();
+            var data = (SecuTradeData)secu.TradeData;
+            Until(() => data.TradeDataInitialized, "the trade data were not loaded");
+            var config = CoreGlobal.Global.SystemConfig;
+            int levels = int.Parse(config["entrustProp"]["EntrustAttribute"].Items[0].Key);
+            int bought = RequestId.New(), sold = RequestId.New();
+            var updates = new List<(EntrustQryResponse Row, bool HK, char Status, int Filled, int Withdrawn)>();
+            Action<SecuEntrustUpdateMessage> update = m =>
+            {
+                lock (updates) if (data.HKEntrustDictionary.Values.Contains(m.EntrustInfo) || data.EntrustDictionary.Values.Contains(m.EntrustInfo))
+                    updates.Add((m.EntrustInfo, m.IsHKEntrust, m.EntrustStatus, m.BusinessAmount, m.WithdrawAmount));
+            };
+            List<(EntrustQryResponse Row, bool HK, char Status, int Filled, int Withdrawn)> Of(int request) { lock (updates) return updates.Where(u => u.Row.RequestId == request).ToList(); }
+            void Send(char bs, double price, string prop, int request) => TradeDataTests.Run(() => secu.Api.HKEntrustAsync(new EntrustRequest(secu)
+            {
+                ExchangeType = "G", StockCode = "00700", EntrustPrice = price, EntrustAmount = 100, EntrustBs = bs, EntrustProp = prop, MaxPriceLevels = levels
+            }, request));
+            var hub = TradeDataTests.events.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>();
+            hub.Subscribe(update);
+            try
+            {
+                // 00700's last price at the stand-in is 320.00: the buy fills, the sell above it stays open.
+                Send('1', 320, config["hkEntrustProp"]["1"].Value, bought);
+                Until(() => Of(bought).Any(u => u.Status == '8'), "the buy's fill did not reach the order subscribers");
+                Send('2', 330, config["hkEntrustProp"]["2"].Value, sold);
+                Until(() => Of(sold).Any(u => u.Status == '2'), "the sell was not booked");
+                var row = Of(sold)[0].Row;
+                var cancel = TradeDataTests.Call(() => secu.BatchWithdraw(new List<WithdrawRequest> { new WithdrawRequest(secu) { EntrustNo = row.EntrustNo, EntrustProp = row.EntrustProp, ExchangeType = row.ExchangeType } }));
+                Assert.Equal(1, cancel.Response.SuccessNum);
+                Until(() => Of(sold).Any(u => u.Status == '6'), "the sell's cancel did not reach the order subscribers");
+                System.Threading.Thread.Sleep(500);
+                Assert.All(Of(bought).Concat(Of(sold)), u => Assert.True(u.HK, $"an update '{u.Status}' was not marked Hong Kong"));
+                Assert.Equal(('8', 100), Of(bought).Select(u => (u.Status, u.Filled)).Last());
+                Assert.Equal(('6', 0, 100), Of(sold).Select(u => (u.Status, u.Filled, u.Withdrawn)).Last());
+            }
+            finally
+            {
+                hub.Unsubscribe(update);
+            }
+        }
+
         // A booked buy holds its cost back from the funds; a buy that fills shows filled and not
         // cancellable, with its deal, and the funds and holdings refresh; a cancelled open buy shows
         // cancelled: with no query. The same for a credit financing
