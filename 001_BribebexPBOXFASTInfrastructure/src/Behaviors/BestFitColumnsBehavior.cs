@@ -21,6 +21,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
         private long lastTimerCalledTimestamp;
         private int bestFitCounter;
         private DispatcherOperation bestFitCallerOperation;
+        private DataControlBase _grid;
+        private INotifyCollectionChanged _observedCollection;
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnAttached()
         {
@@ -34,6 +36,15 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
         protected override void OnDetaching()
         {
             _associatedObject.IsVisibleChanged -= AssociatedObject_IsVisibleChanged;
+            var desc = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(DataControlBase.ItemsSourceProperty, typeof(GridControl));
+            desc.RemoveValueChanged(_grid, OnItemsSourceChanged);
+            desc = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, typeof(GridControl));
+            desc.RemoveValueChanged(_grid, DataContext_Changed);
+            if (_observedCollection != null)
+            {
+                _observedCollection.CollectionChanged -= OnCollectionChanged;
+                _observedCollection = null;
+            }
             base.OnDetaching();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -49,6 +60,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AttachItemSourceChangesHandler()
         {
+            _grid = _associatedObject.Grid;
             var desc = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(DataControlBase.ItemsSourceProperty, typeof(GridControl));
             // The grid, not the view, owns ItemsSource and DataContext, so changes are watched on
             // the grid.
@@ -65,6 +77,11 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
         private void AttachCollectionChangedHandler()
         {
             var collectionView = _associatedObject.Grid.ItemsSource as INotifyCollectionChanged;
+            if (_observedCollection != null)
+            {
+                _observedCollection.CollectionChanged -= OnCollectionChanged;
+            }
+            _observedCollection = collectionView;
             if (collectionView != null)
             {
                 // Only sources that raise change events are watched; a plain list refits only when
