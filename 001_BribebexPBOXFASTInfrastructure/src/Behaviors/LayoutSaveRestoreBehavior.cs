@@ -33,7 +33,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
         {
             try
             {
-                GridControl grid = d as GridControl;
+                GridControl grid = (d as LayoutSaveRestoreBehavior)?.AssociatedObject;
                 if (grid != null)
                 {
                     // The layout file name is taken relative to the data store folder.
