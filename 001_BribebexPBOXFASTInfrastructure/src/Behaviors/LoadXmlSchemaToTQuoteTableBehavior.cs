@@ -27,6 +27,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnDetaching()
         {
+            AssociatedObject.ComponentInitialized -= OnAssociatedContentLoaded;
+            DependencyPropertyDescriptor.FromProperty(ReloadProperty, typeof(LoadXmlSchemaToTQuoteTableBehavior)).RemoveValueChanged(this, OnAssociatedObjectValueChanged);
             base.OnDetaching();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -36,7 +38,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
             QuaberixQuoteBoardHelper.LoadXmlSchemaToQuoteTable(_layoutXmlPath, AssociatedObject,true);
             // Each change of TReload reloads the layout; the value itself is ignored.
             DependencyPropertyDescriptor.FromProperty(ReloadProperty, typeof(LoadXmlSchemaToTQuoteTableBehavior)).AddValueChanged(this, OnAssociatedObjectValueChanged);
-            AssociatedObject.Loaded -= OnAssociatedContentLoaded;
+            AssociatedObject.ComponentInitialized -= OnAssociatedContentLoaded;
         }
         /// <summary>
         /// 重载属性改变时刷新T型报价表布局
