@@ -56,11 +56,12 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
             #endregion
 
             DependencyPropertyDescriptor.FromProperty(ReloadProperty, typeof(LoadXmlSchemaToQuoteTableBehavior)).AddValueChanged(this, delegate { });
-            AssociatedObject.Loaded -= OnAssociatedContentLoaded;
+            AssociatedObject.ComponentContentInitialized -= OnAssociatedContentLoaded;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnDetaching()
         {
+            AssociatedObject.ComponentContentInitialized -= OnAssociatedContentLoaded;
             base.OnDetaching();
         }
         /// <summary>

@@ -22,7 +22,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
 
 
         public static readonly DependencyProperty CommandParameterProperty =
-            DependencyProperty.Register(nameof(CommandParameter), typeof(bool), typeof(LoadXmlSchemaToQuoteTableBehavior));
+            DependencyProperty.Register(nameof(CommandParameter), typeof(bool), typeof(QuoteTableComponentInitializedBehavior));
 
 
 
@@ -69,11 +69,12 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
             {
               ComponentInitializedCommand.Execute(new ExCommandParameter() { Parameter=CommandParameter});
             }
-            AssociatedObject.Loaded -= AssociatedObject_ComponentContentInitialized;
+            AssociatedObject.ComponentContentInitialized -= AssociatedObject_ComponentContentInitialized;
         }
 
         protected override void OnDetaching()
         {
+            AssociatedObject.ComponentContentInitialized -= AssociatedObject_ComponentContentInitialized;
             base.OnDetaching();
         }
 
