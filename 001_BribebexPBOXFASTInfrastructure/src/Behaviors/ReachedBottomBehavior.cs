@@ -56,6 +56,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
 
         protected override void OnDetaching()
         {
+            if (viewer != null) DependencyPropertyDescriptor.FromProperty(ScrollViewer.VerticalOffsetProperty, viewer.GetType()).RemoveValueChanged(viewer, ViewerVerticalOffsetChanged);
             base.OnDetaching();
         }
 
