@@ -28,9 +28,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 return 1;
             }
-            // Padding to 8 makes numeric strings compare by value as text. For example, "12" vs
-            // "9" becomes "00000012" vs "00000009", so 12 sorts after 9. Values longer than 8
-            // characters are compared as plain text.
+            // Values that parse as numbers are compared by value, so 12 sorts after 9 and
+            // 100000000 after 99999999; other values are padded to 8 and compared as plain text.
+            decimal d1, d2;
+            if (decimal.TryParse(value1.ToString(), out d1) && decimal.TryParse(value2.ToString(), out d2))
+            {
+                return d1.CompareTo(d2);
+            }
             string v1 = value1.ToString().PadLeft(8, '0');
             string v2 = value2.ToString().PadLeft(8, '0');
             return v1.CompareTo(v2.ToString());

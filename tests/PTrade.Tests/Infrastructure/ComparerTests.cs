@@ -16,6 +16,7 @@ namespace PTrade.Tests.Infrastructure
             Assert.Equal(new[] { null, "9", "12", "100" }, sorted);
             Assert.Equal(0, Comparer.IntComparer(null, null));
             Assert.True(Comparer.IntComparer("7", null) > 0);
+            Assert.True(Comparer.IntComparer("100000000", "99999999") > 0);
         }
 
         [Fact]
