@@ -53,6 +53,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
                     // text appears.
                     chineseNumber = chineseNumber.Replace("一万", "万");
                     chineseNumber = chineseNumber.Replace("零零", "零");
+                    // A high group ending in 零, as in 壹十零万 for 100000, drops it before its unit.
+                    chineseNumber = chineseNumber.Replace("零万", "万");
                 }
                 else if (lth <= 12) //12位数
                 {
@@ -69,6 +71,10 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
                     chineseNumber = chineseNumber.Replace("一亿", "亿");
                     // Unlike the 8-digit branch, this replaces "一万" with "零" and not with "万".
                     chineseNumber = chineseNumber.Replace("一万", "零");
+                    // A group ending in 零 drops it before its unit; an all-zero 万 group leaves one 零.
+                    chineseNumber = chineseNumber.Replace("亿零万", "亿零");
+                    chineseNumber = chineseNumber.Replace("零万", "万");
+                    chineseNumber = chineseNumber.Replace("零亿", "亿");
                     // Each Replace pass collapses one pair of 零, so it runs twice to shrink longer
                     // runs of zeros.
                     chineseNumber = chineseNumber.Replace("零零", "零");
@@ -82,16 +88,18 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
                     switch (chineseNumber.Substring(lth - 2, 2)) //去除尾部的零
                     {
                         case "零零":
-                            chineseNumber = chineseNumber.Substring(0, lth - 2) + "百";
+                            chineseNumber = chineseNumber.Substring(0, lth - 2);
                             break;
-                        case "壹零":
-                            chineseNumber = chineseNumber.Substring(0, lth - 2) + "千";
+                        case "十零":
+                        case "百零":
+                            chineseNumber = chineseNumber.Substring(0, lth - 1);
                             break;
-                        case "壹万":
-                            chineseNumber = chineseNumber.Substring(0, lth - 2) + "万";
+                        case "千零":
+                        case "万零":
+                            chineseNumber = chineseNumber.Substring(0, lth - 1);
                             break;
-                        case "壹亿":
-                            chineseNumber = chineseNumber.Substring(0, lth - 2) + "亿";
+                        case "亿零":
+                            chineseNumber = chineseNumber.Substring(0, lth - 1);
                             break;
                     }
                 }
@@ -147,11 +155,11 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
             string s3 = str.Substring(2, 1);
             string s4 = str.Substring(3, 1);
             // Every position gets its unit even when the digit is zero. "1005" first becomes
-            // 壹千零百零十伍, and then the 零零 passes below shrink it.
+            // 壹千零百零十伍, and then the passes below drop the units after 零 and shrink runs of 零.
             string strDigit = "" + Converter1(s1) + "千" + Converter1(s2) + "百" + Converter1(s3) + "十" + Converter1(s4);
-            strDigit = strDigit.Replace("壹忆", "零");
-            strDigit = strDigit.Replace("贰忆", "零");
-            strDigit = strDigit.Replace("叁忆", "零");
+            strDigit = strDigit.Replace("零千", "零");
+            strDigit = strDigit.Replace("零百", "零");
+            strDigit = strDigit.Replace("零十", "零");
             // The Replace passes run in order, and each one collapses one pair of adjacent 零.
             strDigit = strDigit.Replace("零零", "零");
             strDigit = strDigit.Replace("零零", "零");
@@ -168,8 +176,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
             string s2 = str.Substring(1, 1);
             string s3 = str.Substring(2, 1);
             string strDigit = "" + Converter1(s1) + "百" + Converter1(s2) + "十" + Converter1(s3);
-            strDigit = strDigit.Replace("贰忆", "零");
-            strDigit = strDigit.Replace("叁忆", "零");
+            strDigit = strDigit.Replace("零百", "零");
+            strDigit = strDigit.Replace("零十", "零");
             strDigit = strDigit.Replace("零零", "零");
             strDigit = strDigit.Replace("零零", "零");
             return strDigit;
