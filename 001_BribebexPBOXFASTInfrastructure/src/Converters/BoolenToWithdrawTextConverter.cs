@@ -29,19 +29,18 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
                 if (value == null)
                 { 
                     
-                    return 60;
+                    return 60d;
                 }
                 else
                 {
                     if((bool)value==false)
                     {
-                        return 60;
+                        return 60d;
                     }
                     else
                     {
-                        // True expands to 100; callers binding a Height get an int, which WPF
-                        // converts to double.
-                        return 100;
+                        // True expands to 100; callers binding a Height get a double.
+                        return 100d;
                     }
                 }
             }
