@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 using Bribebex.WPF.Core.MarkupExtensions;
 
@@ -11,6 +12,10 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
         {
             // The first value is the starting height and every later value is subtracted from it,
             // so values 300, 40 and 20 give 240.
+            if (Array.IndexOf(values, DependencyProperty.UnsetValue) >= 0)
+            {
+                return DependencyProperty.UnsetValue;
+            }
             double origin = double.Parse(values[0].ToString());
             // If there is only one value, it is returned unchanged. Every value must parse as a
             // double, and a null value throws.
