@@ -23,8 +23,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
                 case SplitTypeEnum.FixedAmountSplit:
                     return "固定数量拆单";
                 default:
-                    // Unlisted values return the enum NoSplit itself, not its label string.
-                    return SplitTypeEnum.NoSplit;
+                    // Other values return their own Description label.
+                    return Bribebex.Core.EnumHelper.GetDescription((SplitTypeEnum)value);
             }
         }
 
