@@ -16,12 +16,12 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
             // parameter throws.
             if (parameter.ToString() == "快捷菜单")
             {
-                // The format adds a second '/' after the base path, which already ends in one.
-                return new BitmapImage(new Uri(string.Format("{0}/{1}{2}", "pack://application:,,/MELLATIX.Resources;component/Image/Widget/", value.ToString(), ".bmp"), UriKind.RelativeOrAbsolute));
+                // The format joins the base path, which already ends in '/', directly to the file name.
+                return new BitmapImage(new Uri(string.Format("{0}{1}{2}", "pack://application:,,,/MELLATIX.Resources;component/Image/Widget/", value.ToString(), ".bmp"), UriKind.RelativeOrAbsolute));
             }
             else
             {
-                return new BitmapImage(new Uri(string.Format("{0}/{1}{2}", "pack://application:,,/MELLATIX.Resources;component/Image/Widget/", value.ToString(), ".png"), UriKind.RelativeOrAbsolute));
+                return new BitmapImage(new Uri(string.Format("{0}{1}{2}", "pack://application:,,,/MELLATIX.Resources;component/Image/Widget/", value.ToString(), ".png"), UriKind.RelativeOrAbsolute));
             }
         }
 
