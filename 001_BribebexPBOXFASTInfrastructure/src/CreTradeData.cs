@@ -238,9 +238,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         entrustReply.InitDate = User.InitDate == 0 ? Convert.ToInt32(DateTime.Now.ToString("yyyyMMdd")) : User.InitDate;
                     }
 
-                    // A char converted to a string is never empty, so this branch is never taken
-                    // and CashGroupProp keeps whatever the reply held.
-                    if (string.IsNullOrEmpty(entrustReply.CashGroupProp.ToString()))
+                    // When the reply carries no cash group property, '1' is used.
+                    if (entrustReply.CashGroupProp == (char)0)
                     {
                         entrustReply.CashGroupProp = '1';
                     }
@@ -594,11 +593,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     CreditAssetInfo = creditAssetInfos.Response;
 
                     //未返回担保品可买金额时，取可用金额
-                    if (!creditAssetInfos.Response.HasAssureEnbuyBalance)
+                    if (!creditAssetInfos.Response.HasAssureEnbuyBalance && CapitalInfo != null)
                     {
                         // When the counter does not report the collateral buying amount, the
-                        // available cash from the last capital query stands in. CapitalInfo must
-                        // already be set, or this throws.
+                        // available cash from the last capital query stands in, if one is loaded.
                         CreditAssetInfo.AssureEnbuyBalance = CapitalInfo.EnableBalance;
                     }
                 }
@@ -1718,9 +1716,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             EntrustDictionary.Clear();
             DealDictionary.Clear();
-            // The set is not thread-safe and is also written by the push thread in IsNewDeal.
+            // The set is also written by the push thread in IsNewDeal, so both take its lock.
             // Clearing it lets earlier deals be accepted again.
-            dealReturnDetailSet.Clear();
+            lock (dealReturnDetailSet)
+            {
+                dealReturnDetailSet.Clear();
+            }
         }
 
         /// <summary>
@@ -1789,7 +1790,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             }
             // The key matches DealDictionary's key: order number, business id and stock code.
             var key = new DealDictionaryKey(ret.EntrustNo, ret.BusinessId, ret.StockCode);
-            isNew = dealReturnDetailSet.Add(key);
+            lock (dealReturnDetailSet)
+            {
+                isNew = dealReturnDetailSet.Add(key);
+            }
             return isNew;
         }
 
