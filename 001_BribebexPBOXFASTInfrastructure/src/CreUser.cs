@@ -36,6 +36,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // TradeData and the polls run against this user.
             TradeData.InitData();
 
+            UfxCallback.OnEntrustResponse -= new OnEntrustResponse(HandleEntrustResponse);
+            UfxCallback.OnWithdrawResponse -= new OnWithdrawResponse(HandleWithdrawResponse);
+            UfxCallback.OnErrorResponse -= new OnErrorResponse(HandleErrorResponse);
+            UfxCallback.OnEntrustResponse += new OnEntrustResponse(HandleEntrustResponse);
+            UfxCallback.OnWithdrawResponse += new OnWithdrawResponse(HandleWithdrawResponse);
+            UfxCallback.OnErrorResponse += new OnErrorResponse(HandleErrorResponse);
+
             InitMVCs();
             PositionBankMVCs();
         }
@@ -144,6 +151,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 _bizHeartTimer.Stop();
             }
 
+            UfxCallback.OnEntrustResponse -= new OnEntrustResponse(HandleEntrustResponse);
+            UfxCallback.OnWithdrawResponse -= new OnWithdrawResponse(HandleWithdrawResponse);
+            UfxCallback.OnErrorResponse -= new OnErrorResponse(HandleErrorResponse);
+
         }
 
         /// <summary>
@@ -172,7 +183,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             Reply<LoginResponse> reply = await Api.Login(request);
 
             if (reply.HasError)
-                Notification.Error(string.Format("RELOGIN-ERROR", reply.ErrorInfo, FundAccount));
+                Notification.Error(string.Format("RELOGIN-ERROR:{0},{1}", reply.ErrorInfo, FundAccount));
             else
             {
                 ClientGuid = request.ClientGuid;
@@ -208,8 +219,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         protected override void ClearBatchModels()
         {
-            BatchEntrustModels.Clear();
-            BatchWithdrawModels.Clear();
+            lock (_batchLock)
+            {
+                BatchEntrustModels.Clear();
+                BatchWithdrawModels.Clear();
+            }
         }
 
         #endregion
@@ -267,6 +281,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         protected Dictionary<int, BatchRequestModel<EntrustResponse>> BatchEntrustModels;
         protected Dictionary<int, BatchRequestModel<WithdrawResponse>> BatchWithdrawModels;
+        private readonly object _batchLock = new object();
 
         #region 构造函数
 
@@ -340,7 +355,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         // Ids are registered before the async call so a reply that arrives at once
                         // can still find its model; Add throws if RequestId.New repeats an id
                         // still in the dictionary.
-                        BatchEntrustModels.Add(requestId, model);
+                        lock (_batchLock) BatchEntrustModels.Add(requestId, model);
                         // list keeps request order, so list[i] pairs with requests[i] when results
                         // are read below.
                         list.Add(requestId);
@@ -365,7 +380,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 try
                 {
                     //获取异步返回结果
-                    var r = BatchEntrustModels[list[i]].Reply;
+                    BatchRequestModel<EntrustResponse> batchModel;
+                    lock (_batchLock) batchModel = BatchEntrustModels[list[i]];
+                    var r = batchModel.Reply;
 
                     reply.Response.Responses.Add(r.Response);
                     if (r.HasError)
@@ -434,7 +451,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         var model = new BatchRequestModel<WithdrawResponse>() { Event = batchEvent };
                         int requestId = RequestId.New();
 
-                        BatchWithdrawModels.Add(requestId, model);
+                        lock (_batchLock) BatchWithdrawModels.Add(requestId, model);
                         list.Add(requestId);
 
                         //异步发起委托
@@ -454,7 +471,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 try
                 {
                     //获取异步返回结果
-                    var r = BatchWithdrawModels[list[i]].Reply;
+                    BatchRequestModel<WithdrawResponse> batchModel;
+                    lock (_batchLock) batchModel = BatchWithdrawModels[list[i]];
+                    var r = batchModel.Reply;
 
                     reply.Response.Responses.Add(r.Response);
                     if (r.HasError)
@@ -514,6 +533,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             if (funcid != 362300) return;
 
             //批量委托应答
+            lock (_batchLock)
             if (BatchEntrustModels.ContainsKey(requestId))
             {
                 var r = BatchEntrustModels[requestId].Reply;
@@ -543,6 +563,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             if (funcid != 362301) return;
 
             //批量委托应答
+            lock (_batchLock)
             if (BatchWithdrawModels.ContainsKey(requestId))
             {
                 var r = BatchWithdrawModels[requestId].Reply;
@@ -567,6 +588,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             // An error reply counts toward the batch just like a normal answer, so a failed
             // request does not hold the waiter until the timeout.
+            lock (_batchLock)
             if (funcid == 362300)
             {
                 if (!BatchEntrustModels.ContainsKey(requestId)) return;
