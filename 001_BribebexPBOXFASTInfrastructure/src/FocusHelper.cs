@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 
@@ -9,10 +10,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         #region [Private Fileds]
 
         /// <summary>
-        /// Strong references keep every element that ever used IsFocused alive and never
-        /// unsubscribe.
+        /// Weak references, so elements that used IsFocused can still be collected.
         /// </summary>
-        private static Dictionary<UIElement, RoutedEventHandler> _focusHandlers = new Dictionary<UIElement, RoutedEventHandler>();
+        private static ConditionalWeakTable<UIElement, RoutedEventHandler> _focusHandlers = new ConditionalWeakTable<UIElement, RoutedEventHandler>();
 
         #endregion [Private Fileds]
 
@@ -58,8 +58,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 _focusHandlers.Add(uiElement, focusHandler);
             }
 
-            // Update on set
-            if ((bool)e.NewValue && !uiElement.IsFocused)
+            // Update on set; an element whose child already has focus keeps it there.
+            if ((bool)e.NewValue && !uiElement.IsKeyboardFocusWithin)
             {
                 try
                 {
