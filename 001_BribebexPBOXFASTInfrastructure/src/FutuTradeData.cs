@@ -100,9 +100,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public FutuTradeData()
         {
             EntrustDictionary = new ConcurrentDictionary<string, FutuQryEntrustResponse>();
-            // ContractCodes is static, so each new instance clears the list that other accounts
-            // share.
-            ContractCodes = new List<FutuQryContractCodeResponse>();
+            // ContractCodes is static and shared by all accounts, so it is only created when no
+            // instance has set it yet.
+            if (ContractCodes == null) ContractCodes = new List<FutuQryContractCodeResponse>();
             BalanceInfos = new ObservableCollection<FutuQryBalanceResponse>();
             HoldInfos = new ObservableCollection<FutuQryHoldResponse>();
             EntrustInfos = new ObservableCollection<FutuQryEntrustResponse>();
@@ -601,22 +601,29 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     ContractInitialized = true;
                 }
 
-                //资金
-                await QueryBalanceInfo();
+                try
+                {
+                    //资金
+                    await QueryBalanceInfo();
 
-                //持仓
-                await QueryHoldInfo();
+                    //持仓
+                    await QueryHoldInfo();
 
-                //委托
-                await QueryEntrustInfo();
+                    //委托
+                    await QueryEntrustInfo();
 
-                //成交
-                await QueryDealInfo();
+                    //成交
+                    await QueryDealInfo();
 
-                await p_QueryConfirm();
+                    await p_QueryConfirm();
+                }
+                catch (Exception ex)
+                {
+                    UcfContext.LogException(ex);
+                }
 
-                // Periodic refresh starts only after the initial load and settlement check have
-                // completed.
+                // Periodic refresh starts once the initial load and settlement check have
+                // finished, even if one of them threw.
                 StartRefreshTimer();
             });
         }
