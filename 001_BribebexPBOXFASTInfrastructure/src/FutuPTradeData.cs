@@ -429,7 +429,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             else
             {
                 //更新本地委托信息
-                UpdateEntrust(entrust, ret);
+                lock (EntrustLocker)
+                {
+                    UpdateEntrust(entrust, ret);
+                }
             }
 
             //替换
@@ -550,16 +553,19 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // Fills add to the local filled amount but are capped at the entrusted amount. For
                 // example, 6 filled plus a fill of 5 on an entrust of 10 gives 10 and status '8'.
                 // Anything less leaves the entrust at '7'.
-                var totalAmount = entrust.BusinessAmount + ret.BusinessAmount;
-                if (totalAmount >= entrust.EntrustAmount)
+                lock (EntrustLocker)
                 {
-                    entrust.BusinessAmount = entrust.EntrustAmount;
-                    entrust.EntrustStatus = '8';
-                }
-                else
-                {
-                    entrust.BusinessAmount = totalAmount;
-                    entrust.EntrustStatus = '7';
+                    var totalAmount = entrust.BusinessAmount + ret.BusinessAmount;
+                    if (totalAmount >= entrust.EntrustAmount)
+                    {
+                        entrust.BusinessAmount = entrust.EntrustAmount;
+                        entrust.EntrustStatus = '8';
+                    }
+                    else
+                    {
+                        entrust.BusinessAmount = totalAmount;
+                        entrust.EntrustStatus = '7';
+                    }
                 }
 
                 EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Publish(new FutuEntrustUpdateMessage { EntrustInfo = entrust, AssetProp = User.AssetProp });

@@ -55,19 +55,26 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             Task.Run(async () =>
             {
-                var req = new FutuSubscribeRequest(User);
-                // The order push is requested with issue type 33101.
-                req.IssueType = 33101;
-                var ret = await ((FutuUFTApi)User.Api).Subscribe(req);
-                if (ret.HasError)
+                try
                 {
-                    UcfContext.LogError(ret.ErrorInfo);
-                    // Errors containing this marker are only logged, and no notification is shown
-                    // to the user.
-                    if (!ret.ErrorInfo.Contains("[图片识别码]"))
+                    var req = new FutuSubscribeRequest(User);
+                    // The order push is requested with issue type 33101.
+                    req.IssueType = 33101;
+                    var ret = await ((FutuUFTApi)User.Api).Subscribe(req);
+                    if (ret.HasError)
                     {
-                        Notification.Error($"您已退出程序然后再次登陆，重新订阅订单返回时出现异常:{ret.ErrorInfo}");
+                        UcfContext.LogError(ret.ErrorInfo);
+                        // Errors containing this marker are only logged, and no notification is shown
+                        // to the user.
+                        if (!ret.ErrorInfo.Contains("[图片识别码]"))
+                        {
+                            Notification.Error($"您已退出程序然后再次登陆，重新订阅订单返回时出现异常:{ret.ErrorInfo}");
+                        }
                     }
+                }
+                catch (Exception ex)
+                {
+                    UcfContext.LogException(ex);
                 }
 
             });
@@ -166,7 +173,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             }
             else
             {
-                MergeEntrust(entrust, ret);
+                lock (EntrustLocker)
+                {
+                    MergeEntrust(entrust, ret);
+                }
             }
 
             EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Publish(new FutuEntrustUpdateMessage
@@ -227,29 +237,32 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
             lock (EntrustLocker)
             {
-                // The order is only looked up under the lock. The fill is then applied outside the
-                // lock, to the same object that is held in EntrustInfos.
+                // The order is looked up under the lock. The fill is then applied under the lock
+                // as well, to the same object that is held in EntrustInfos.
                 entrust = EntrustInfos.FirstOrDefault(e => e.EntrustNo == ret.EntrustNo);
             }
 
             if (entrust != null)
             {
-                int amount = entrust.BusinessAmount + ret.BusinessAmount;
-                if (amount >= entrust.EntrustAmount)
+                lock (EntrustLocker)
                 {
-                    entrust.BusinessAmount = entrust.EntrustAmount;
-                    // Once the accumulated fill reaches the order amount, the order is marked '8'
-                    // and the filled amount is capped at the order amount. For example, an order
-                    // of 10 with 7 already filled and a new fill of 5 gives 12, which is stored as
-                    // 10.
-                    entrust.EntrustStatus = '8';
-                }
-                else
-                {
-                    entrust.BusinessAmount = amount;
-                    // A partial fill leaves the order at '7', which is not in MergeEntrust's final
-                    // set, so later order reports can still change it.
-                    entrust.EntrustStatus = '7';
+                    int amount = entrust.BusinessAmount + ret.BusinessAmount;
+                    if (amount >= entrust.EntrustAmount)
+                    {
+                        entrust.BusinessAmount = entrust.EntrustAmount;
+                        // Once the accumulated fill reaches the order amount, the order is marked '8'
+                        // and the filled amount is capped at the order amount. For example, an order
+                        // of 10 with 7 already filled and a new fill of 5 gives 12, which is stored as
+                        // 10.
+                        entrust.EntrustStatus = '8';
+                    }
+                    else
+                    {
+                        entrust.BusinessAmount = amount;
+                        // A partial fill leaves the order at '7', which is not in MergeEntrust's final
+                        // set, so later order reports can still change it.
+                        entrust.EntrustStatus = '7';
+                    }
                 }
 
                 EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Publish(new FutuEntrustUpdateMessage
