@@ -40,7 +40,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 foreach (LogData log in LogCollection.GetConsumingEnumerable())
                 {
                     //打印信息
-                    UcfContext.BizLogger.WriteLog(log.level, log.Location, log.Msg);
+                    try
+                    {
+                        UcfContext.BizLogger.WriteLog(log.level, log.Location, log.Msg);
+                    }
+                    catch (Exception)
+                    {
+                        // A failed write drops only this entry; the loop keeps serving the queue.
+                    }
                 }
             });
         }

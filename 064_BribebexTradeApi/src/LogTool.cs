@@ -32,9 +32,14 @@ namespace Bribebex.TradeApi
                 foreach (var log in logQueue.GetConsumingEnumerable())
                 {
 
-                    // An exception thrown here escapes the loop and ends the task, so nothing more
-                    // gets drained.
-                    UcfContext.BizLogger.WriteLog(log.GetLevel(), log.Location, log.GetMessage());    //Level、Msg
+                    try
+                    {
+                        UcfContext.BizLogger.WriteLog(log.GetLevel(), log.Location, log.GetMessage());    //Level、Msg
+                    }
+                    catch (Exception)
+                    {
+                        // A failed write drops only this entry; the loop keeps draining the queue.
+                    }
                 }
             });
         }
