@@ -23,6 +23,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// 此为临时做法，如果不同fa下，有用户是同一个p_user，应该优先使用该池
         /// </summary>
         private Dictionary<string, MC2Subscriber> mc2SubscriberDi;
+        private readonly object syncRoot = new object();
+        private DateTime lastTick = DateTime.Now;
         private IGlobal global;
         /// <summary>
         /// Reconnect times are loaded before the timer starts, so the first tick already sees the
@@ -55,6 +57,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             MC2Subscriber sub;
             // If all three attempts throw, nothing is cached and the method returns null, so
             // callers must handle a null subscriber.
+            lock (syncRoot)
             if (!mc2SubscriberDi.TryGetValue(key, out sub))
             {
                 //如果订阅器中，没有以FundAccount为key的话，则创建一个新的MC2Subscriber作为key的
@@ -99,6 +102,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // with no explicit wait.
             string key = string.Format("{0}_{1}", user.FundAccount, user.AssetProp);
             MC2Subscriber sub;
+            lock (syncRoot)
             if (!mc2SubscriberDi.TryGetValue(key, out sub))
             {
                 //如果订阅器中，没有以FundAccount为key的话，则创建一个新的MC2Subscriber作为key的
@@ -140,6 +144,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // with no explicit wait.
             string key = string.Format("{0}_{1}", user.FundAccount, user.AssetProp);
             MC2Subscriber sub;
+            lock (syncRoot)
             if (!mc2SubscriberDi.TryGetValue(key, out sub))
             {
                 //如果订阅器中，没有以FundAccount为key的话，则创建一个新的MC2Subscriber作为key的
@@ -177,11 +182,17 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             string key = string.Format("{0}_{1}", user.FundAccount, user.AssetProp);
             MC2Subscriber mc2;
-            if (mc2SubscriberDi.TryGetValue(key, out mc2))
+            bool found;
+            lock (syncRoot)
             {
-                // The entry is removed before cancelling, so the reconnect pass can no longer
+                found = mc2SubscriberDi.TryGetValue(key, out mc2);
+                if (found)
+                    mc2SubscriberDi.Remove(key);
+            }
+            if (found)
+            {
+                // The entry is removed before cancelling, so later reconnect passes no longer
                 // reach a subscriber that is being disposed.
-                mc2SubscriberDi.Remove(key);
                 mc2.CancelSubscribe();
                 mc2.Dispose();
             }
@@ -217,16 +228,19 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
         /// <summary>
-        /// Fires every second; a reconnect time matches when the clock is 0 to 999 ms past it, e.g.
-        /// 09:15:00.400 against 09:15:00. The break stops two equal times from re-subscribing twice
+        /// Fires every second; a reconnect time matches when it falls after the previous tick and up
+        /// to this one, e.g. 09:15:00.400 against 09:15:00. The break stops two equal times from re-subscribing twice
         /// in one tick.
         /// </summary>
         void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            DateTime now = DateTime.Now;
+            double gap = (now - lastTick).TotalMilliseconds;
+            lastTick = now;
             foreach (var item in tradeTimes)
             {
-                double ms = (DateTime.Now.TimeOfDay - item.TimeOfDay).TotalMilliseconds;
-                if (ms >= 0 && ms < 1000)
+                double ms = (now.TimeOfDay - item.TimeOfDay).TotalMilliseconds;
+                if (ms >= 0 && ms < gap)
                 {
                     SubscribeReconnect(0);
                     break;
@@ -245,7 +259,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
             try
             {
                 LogHelper.LogInfo(string.Format("重新订阅MC2,重试次数{0}次", tryTimes), "MC2SubscriberPool");
-                foreach (var val in mc2SubscriberDi.Values)
+                List<MC2Subscriber> subscribers;
+                lock (syncRoot)
+                {
+                    subscribers = new List<MC2Subscriber>(mc2SubscriberDi.Values);
+                }
+                foreach (var val in subscribers)
                 {
                     List<MC2SubscribeParameter> paras = new List<MC2SubscribeParameter>(); //用于存储主题、参数的列表
                     foreach (var info in val.SubscribedTopics)
@@ -275,7 +294,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         {
                             hasError = true;
                             UcfContext.LogException(ex);
-                            Notification.Error(string.Format("主题{0}重新订阅失败，重试第{1}次:{2}", e.TopicName, 0, ex.Message));
+                            Notification.Error(string.Format("主题{0}重新订阅失败，重试第{1}次:{2}", e.TopicName, tryTimes, ex.Message));
                         }
                     });
                 }
