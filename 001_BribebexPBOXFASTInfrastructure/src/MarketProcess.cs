@@ -68,6 +68,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
             // Clearing the reply makes later waiters block until this attempt finishes.
             _openCompleteReply = null;
+            _waitOpenCompleteProcess.Reset();
             Task.Run(() => DoConnectionDeal());
         }
 
@@ -94,11 +95,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 return;
             }
 
-            // The event is set before the reply is assigned, so a waiter woken here can read a
-            // null reply.
-            _waitOpenCompleteProcess.Set();
+            // The reply is assigned before the event is set, so a waiter woken here reads it.
             _processStatus = MarketStatus.Success;
             _openCompleteReply = new Reply();
+            _waitOpenCompleteProcess.Set();
         }
 
         /// <summary>
@@ -122,6 +122,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         public void Kill()
         {
+            _notifyCts?.Cancel();
+            _processStatus = MarketStatus.Failed;
             TerminateSelf();
             NotifyKill();
         }
@@ -311,6 +313,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private void StartNotify()
         {
             var cts = new CancellationTokenSource();
+            _notifyCts = cts;
 
             // Polls the process handle every 10 seconds; a return value of 0 means the process
             // exited, which starts a restart.
@@ -319,8 +322,18 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 bool isRunning = true;
                 while (isRunning)
                 {
+                    if (cts.IsCancellationRequested)
+                    {
+                        return;
+                    }
+
                     if (Win32.WaitForSingleObject(_cTmqMonitorProcessHandle, 10000) == 0)
                     {
+                        if (cts.IsCancellationRequested)
+                        {
+                            return;
+                        }
+
                         isRunning = false;
                         cts.Cancel();
                         PublishMarketDisconnected("监控的进程挂了");
@@ -357,13 +370,19 @@ namespace Bribebex.PBOXFAST.Infrastructure
             PROCESS_INFORMATION pi = new PROCESS_INFORMATION();
 
             string commandLineArgs = string.Format("input {0}", NotifyHandle);
-            // The relative path depends on the current working directory. The notify handle lets
+            // The path is resolved from the application folder. The notify handle lets
             // the helper reply.
-            string path = string.Format(@"..\{0}\EmbeddingCTmq.exe {1}", "BribebexBinaries", commandLineArgs);
+            string path = string.Format(@"""{0}..\{1}\EmbeddingCTmq.exe"" {2}", AppDomain.CurrentDomain.BaseDirectory, "BribebexBinaries", commandLineArgs);
 
             bool result = Win32.CreateProcess(null, path, null, null, false, 0, null, null, ref si, ref pi);
             if (result)
             {
+                CloseHandle(pi.hThread);
+                if (_cTmqMonitorProcessHandle != IntPtr.Zero)
+                {
+                    CloseHandle(_cTmqMonitorProcessHandle);
+                }
+
                 _cTmqMonitorId = pi.dwProcessId;
                 _cTmqMonitorProcessHandle = pi.hProcess;
             }
@@ -381,6 +400,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
             process?.Kill();
             _cTmqMonitorId = 0;
         }
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr hObject);
 
         /// <summary>
         /// 根据 PID 获取进程
@@ -436,6 +458,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         private AutoResetEvent _waitOpenCompleteProcess;
         private IScreen _notifyScreen;
         private Reply _openCompleteReply;
+        private CancellationTokenSource _notifyCts;
 
         private int _cTmqMonitorId;
         private IntPtr _cTmqMonitorProcessHandle;
