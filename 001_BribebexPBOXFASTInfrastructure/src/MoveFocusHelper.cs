@@ -67,7 +67,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         f = VisualHelper.FindVisualParent<HsNumericUpDown>(f);
                     }
                 }
-                f.MoveFocus(request);
+                if (f != null)
+                {
+                    f.MoveFocus(request);
+                }
             }
         }
 
