@@ -78,12 +78,15 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 request.AssetNo = item.AssetNo;
                 Bribebex.TradeApi.Reply<OptionQryAssetResponse> reply =
                      await ((OptionUser)User).Api.QueryAsset(request);
-                // A failed product query is skipped rather than returned, so the merged reply
-                // never carries an error. With no product accounts, or with every query failing,
-                // the caller receives an empty result.
+                // A failed product query stops the loop and its reply is returned, so the caller
+                // sees the error. With no product accounts the caller receives an empty result.
                 if (!reply.HasError)
                 {
                     allReply.Result.AddRange(reply.Result);
+                }
+                else
+                {
+                    return reply;
                 }
             }
 

@@ -43,9 +43,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         /// <summary>
         /// Queries each asset unit of the securities user separately, always with the option user's
-        /// request fields plus that unit's account code and asset number. Replies with an error are
-        /// skipped, so the merged reply only holds deals from units that answered, and carries no
-        /// error even if every unit failed.
+        /// request fields plus that unit's account code and asset number. A reply with an error stops
+        /// the loop and is returned, so the caller sees the error instead of a partial result.
         /// </summary>
         private async Task<Reply> QueryO32Deal()
         {
@@ -61,6 +60,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 Reply<OptionQryDealResponse> reply = await user.Api.QueryDeal(request);
                 if (!reply.HasError)
                     replyAll.Result.AddRange(reply.Result);
+                else
+                    return reply;
             }
             return replyAll;
         }

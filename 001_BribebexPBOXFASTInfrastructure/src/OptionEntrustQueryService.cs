@@ -81,11 +81,15 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     AssetNo = assetInfo.AssetNo
                 };
                 var reply = await user.Api.QueryEntrust(request);
-                // An account whose query fails is skipped and its error is not passed on, so the
-                // merged reply never reports an error and may be partial or empty.
+                // An account whose query fails stops the loop and its failed reply is returned,
+                // so the caller sees the error instead of a partial result.
                 if (!reply.HasError)
                 {
                     qryReply.Result.AddRange(reply.Result);
+                }
+                else
+                {
+                    return reply;
                 }
             }
             // With no asset accounts this returns an empty reply without calling the API.

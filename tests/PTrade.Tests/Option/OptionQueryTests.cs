@@ -45,5 +45,27 @@ namespace PTrade.Tests.Option
             // The account's own refresh (its init's queries) may be rebuilding the lists at this moment, so they are awaited.
             TradeApi.OrderReturnsTests.Until(Listed, "the orders and the fill were not listed");
         }
+
+        // On an O32 node the orders are queried per asset unit of the securities user
+        // (OptionEntrustQueryService): a unit whose query the counter refuses (it names no
+        // account) makes the whole query an error, not an empty success.
+        [Fact]
+        public void ARefusedO32OrderQueryIsAnError()
+        {
+            var assets = Login.LoginTests.LogIn().TradeData.AmAssetInfos;
+            var unit = new AmAssetQryResponse { AccountCode = "1", AssetNo = "1" };
+            assets.Add(unit);
+            try
+            {
+                var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() =>
+                    new OptionTradeData(new OptionUser { FundAccount = "", NodeType = NodeType.O32, QueryRequestNum = 50, Api = new OptionPTradeApi(TORREBEX.WPF.Core.UcfContext.T2) }).QueryEntrustInfos()));
+
+                Assert.True(reply.HasError);
+            }
+            finally
+            {
+                assets.Remove(unit);
+            }
+        }
     }
 }
