@@ -77,11 +77,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 request.AccountCode = asset.AccountCode;
                 request.AssetNo = asset.AssetNo;
                 var tmp = await user.Api.QueryPosition(request);
-                // A failed unit is skipped and its error is not passed on, so the merged reply has
-                // no error flag even when every unit fails.
+                // A failed unit stops the loop and its reply, which carries the error, is returned.
                 if (!tmp.HasError)
                 {
                     reply.Result.AddRange(tmp.Result);
+                }
+                else
+                {
+                    return tmp;
                 }
             }
 
