@@ -439,8 +439,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
             Reply<OptionQryOptionCodeResponse> reply = await User.Api.QueryOptionCode(request);
 
             // An empty or failed result clears both contract maps. A successful one adds to the
-            // existing maps without clearing them, so a reload appends duplicates to the per-stock
-            // lists.
+            // existing maps without clearing them, and a contract already in a per-stock list is
+            // not added again.
             if (!reply.HasError && reply.Result.Count > 0)
             {
                 foreach (OptionQryOptionCodeResponse x in reply.Result)
@@ -457,7 +457,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         lstTmp.Add(x);
                         AllOptionStockCodeDic.Add(x.StockCode, lstTmp);
                     }
-                    else
+                    else if (!AllOptionStockCodeDic[x.StockCode].Any(o => o.OptionCode == x.OptionCode))
                     {
                         AllOptionStockCodeDic[x.StockCode].Add(x);
                     }
@@ -631,15 +631,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 {
                     CurrentAsset = Asset.FirstOrDefault();
                     // O32 nodes prefer the asset whose account code matches the default account of
-                    // the securities user. When no asset matches, the FirstOrDefault result is
-                    // null.
+                    // the securities user. When no asset matches, the first asset is kept.
                     if (User.NodeType == NodeType.O32)
                     {
                         SecuUser user = (SecuUser)Bribebex.WPF.Core.IoC.Get<IGlobal>().SecuUser;
                         var defaultAsset = user.TradeData.AmAssetInfos.FirstOrDefault(a => a.IsDefault);
                         if (defaultAsset != null)
                         {
-                            CurrentAsset = asset.FirstOrDefault(c => c.AccountCode == defaultAsset.AccountCode);
+                            CurrentAsset = asset.FirstOrDefault(c => c.AccountCode == defaultAsset.AccountCode) ?? CurrentAsset;
                         }
                     }
                 }
@@ -820,6 +819,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             MC2Subscriber subscriber = MC2SubscriberPool.Instance.GetMC2Subscriber(User);
             subscriber.OnPublished -= SecuritiesTradeSubscriber_OnPublished;
+            UfxCallback.OnEntrustResponse -= OnEntrustResponse;
+            UfxCallback.OnEntrustReply -= OnEntrustReply;
         }
 
         private void SubscribeEntrustPush(IMC2Subscriber subscriber)
@@ -1331,7 +1332,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             await QueryOptionCodes();
             // Reloading contracts also resets duplicate detection for fill pushes.
-            _checkQueue.Clear();
+            lock (_checkQueue)
+            {
+                _checkQueue.Clear();
+            }
         }
 
         /// <summary>
@@ -1763,7 +1767,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // HashSet.Add returns false for a key already seen, so a repeated fill push for the
             // same order, fill ID and contract is dropped. The set is cleared only when contracts
             // are reloaded in InitOptionAndActiveCharge.
-            isQualified = _checkQueue.Add(key);
+            lock (_checkQueue)
+            {
+                isQualified = _checkQueue.Add(key);
+            }
             return isQualified;
         }
         #endregion

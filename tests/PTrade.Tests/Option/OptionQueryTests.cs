@@ -46,6 +46,22 @@ namespace PTrade.Tests.Option
             TradeApi.OrderReturnsTests.Until(Listed, "the orders and the fill were not listed");
         }
 
+        // An init message queries the contracts again (OptionTradeData.InitOptionAndActiveCharge):
+        // each contract stays listed once under its underlying.
+        [Fact]
+        public void ContractsQueriedAgainStayListedOnceUnderTheirUnderlying()
+        {
+            var data = Login.LoginTests.OptionLogIn().TradeData;
+            var listed = Infrastructure.TradeDataTests.Run(() =>
+            {
+                Assert.False(Infrastructure.TradeDataTests.Answer(data.QueryOptionCodes()).HasError);
+                return data.AllOptionStockCodeDic["510050"].Select(o => o.OptionCode).ToList();
+            });
+
+            Assert.Contains("10004001", listed);
+            Assert.Equal(listed.Distinct(), listed);
+        }
+
         // On an O32 node the orders are queried per asset unit of the securities user
         // (OptionEntrustQueryService): a unit whose query the counter refuses (it names no
         // account) makes the whole query an error, not an empty success.
