@@ -70,9 +70,16 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         public override async void Logout()
         {
-            // Subscriptions are dropped even when logout is configured to be skipped. When it is
-            // skipped, the method returns early and the heartbeat timer is not stopped either.
+            // Subscriptions are dropped and the heartbeat timer is stopped even when logout is
+            // configured to be skipped. When it is skipped, the method returns early.
             TradeData.UnSubscribe();
+            Bribebex.TradeApi.UfxCallback.OnEntrustResponse -= OnEntrust;
+            Bribebex.TradeApi.UfxCallback.OnErrorResponse -= OnError;
+
+            if (timer != null)
+            {
+                timer.Stop();
+            }
 
             if (SettingService.Read<bool>(AppaConfigSettings.SKIP_LOGOUT))
                 return;
@@ -83,11 +90,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
             var resp = await Api.Logout(request);
             if (resp.HasError)
                 UcfContext.LogError(resp.ErrorInfo);
-
-            if (timer != null)
-            {
-                timer.Stop();
-            }
         }
 
         private void HeartBeat()
@@ -152,19 +154,22 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 if (b != 362400 && b != 338011)//排除PBOXFAST已处理的请求号
                     return;
-                BatchRequestModel<OptionEntrustResponse> model;
-                BatchEntrustModels.TryGetValue(c, out model);
-                if (model != null)
+                lock (BatchEntrustModels)
                 {
-                    var reply = model.Reply;
-                    reply.Response.EntrustNo = a.EntrustNo;
-                    reply.Response.EntrustTime = a.EntrustTime;
-                    reply.Response.BatchNo = a.BatchNo;
-                    var handle = model.Event;
-                    //判断条件相等
-                    if (Interlocked.Decrement(ref handle.WaitCount) <= 0)
+                    BatchRequestModel<OptionEntrustResponse> model;
+                    BatchEntrustModels.TryGetValue(c, out model);
+                    if (model != null)
                     {
-                        handle.EventHandle.Set();
+                        var reply = model.Reply;
+                        reply.Response.EntrustNo = a.EntrustNo;
+                        reply.Response.EntrustTime = a.EntrustTime;
+                        reply.Response.BatchNo = a.BatchNo;
+                        var handle = model.Event;
+                        //判断条件相等
+                        if (Interlocked.Decrement(ref handle.WaitCount) <= 0)
+                        {
+                            handle.EventHandle.Set();
+                        }
                     }
                 }
             };
@@ -172,16 +177,19 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 if (c != 362400 && c != 338011)//排除PBOXFAST已处理的请求号
                     return;
-                BatchRequestModel<OptionEntrustResponse> model;
-                BatchEntrustModels.TryGetValue(d, out model);
-                if (model != null)
+                lock (BatchEntrustModels)
                 {
-                    model.Reply.SetError(a, b);
-                    var handle = model.Event;
-                    //判断条件相等
-                    if (Interlocked.Decrement(ref handle.WaitCount) <= 0)
+                    BatchRequestModel<OptionEntrustResponse> model;
+                    BatchEntrustModels.TryGetValue(d, out model);
+                    if (model != null)
                     {
-                        handle.EventHandle.Set();
+                        model.Reply.SetError(a, b);
+                        var handle = model.Event;
+                        //判断条件相等
+                        if (Interlocked.Decrement(ref handle.WaitCount) <= 0)
+                        {
+                            handle.EventHandle.Set();
+                        }
                     }
                 }
             };
@@ -194,11 +202,12 @@ namespace Bribebex.PBOXFAST.Infrastructure
         public async Task<Reply<BatchEntrustResponse>> BatchEntrust(IList<OptionEntrustRequest> requests)
         {
             List<int> list = new List<int>();
+            AutoResetEvent handle = null;
             await Task.Run(() =>
             {
                 if (requests.Count > 0)
                 {
-                    AutoResetEvent handle = new AutoResetEvent(false);
+                    handle = new AutoResetEvent(false);
                     BatchEvent each = new BatchEvent()
                     {
                         EventHandle = handle,
@@ -215,7 +224,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         // results are collected.
                         int requestId = RequestId.New();
                         list.Add(requestId);
-                        BatchEntrustModels.Add(requestId, model);
+                        lock (BatchEntrustModels)
+                            BatchEntrustModels.Add(requestId, model);
                         OptionApiService.EntrustAsync(request, requestId);
                     }
                     // The wait ends after 30 seconds even if some responses never arrive; those
@@ -232,7 +242,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 try
                 {
-                    var resp = BatchEntrustModels[list[i]].Reply;
+                    BatchRequestModel<OptionEntrustResponse> model;
+                    lock (BatchEntrustModels)
+                    {
+                        model = BatchEntrustModels[list[i]];
+                        BatchEntrustModels.Remove(list[i]);
+                    }
+                    var resp = model.Reply;
                     reply.Response.OptionResponses.Add(resp.Response);
                     if (resp.HasError)
                     {
@@ -256,6 +272,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     text.AppendLine(string.Format("代码：{0}, 数量：{1}, 原因：未确定原因，请于成交查询明细委托", requests[i].OptionCode, requests[i].EntrustAmount));
                 }
             }
+            if (handle != null)
+                handle.Dispose();
             if (reply.Response.FailNum > 0)
             {
                 // The summary line is put before the per-order failure lines. For example, 5
