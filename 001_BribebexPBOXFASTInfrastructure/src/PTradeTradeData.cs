@@ -136,7 +136,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             //报价单、一键下单造成的委托
             if (ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && ret.ExchangeType == "H" &&
                 (ret.EntrustProp == "6" || ret.EntrustProp == "E" || ret.EntrustProp == "W" || ret.EntrustProp == "U") ||
-                 "1}[]".Contains(ret.EntrustProp) ||
+                 (!string.IsNullOrEmpty(ret.EntrustProp) && "1}[]".Contains(ret.EntrustProp)) ||
                  (ret.EntrustBS == ' ' && ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && ret.ExchangeType == "@") ||
                  (ret.ExchangeType == "@" && ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && @"!,""#$%".Contains(ret.EntrustProp)) ||
                  ret.EntrustProp == "4" || ret.EntrustProp == "8" ||
@@ -227,7 +227,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <param name="ret"></param>
         protected override void HandleDealReturn(DealReturn ret)
         {
-            if (ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && ret.ExchangeType == "H" && (ret.EntrustProp == "6" || ret.EntrustProp == "E" || ret.EntrustProp == "W" || ret.EntrustProp == "U") || "1}[]".Contains(ret.EntrustProp) || (ret.EntrustBS == ' ' && ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && ret.ExchangeType == "@") || (ret.ExchangeType == "@" && ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && @"!,""#$%".Contains(ret.EntrustProp)) || ret.EntrustProp == "4" || ret.EntrustProp == "/" || ret.EntrustProp == "8" || ret.EntrustProp == ":" || ret.EntrustProp == ";" || (ret.ExchangeType == "H" && ret.EntrustProp == "6"))
+            if (ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && ret.ExchangeType == "H" && (ret.EntrustProp == "6" || ret.EntrustProp == "E" || ret.EntrustProp == "W" || ret.EntrustProp == "U") || (!string.IsNullOrEmpty(ret.EntrustProp) && "1}[]".Contains(ret.EntrustProp)) || (ret.EntrustBS == ' ' && ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && ret.ExchangeType == "@") || (ret.ExchangeType == "@" && ret.StockType == TradeHelperBase.STOCKBUSITYPE_REPOSITORY && @"!,""#$%".Contains(ret.EntrustProp)) || ret.EntrustProp == "4" || ret.EntrustProp == "/" || ret.EntrustProp == "8" || ret.EntrustProp == ":" || ret.EntrustProp == ";" || (ret.ExchangeType == "H" && ret.EntrustProp == "6"))
             {
                 NeedUpdate = IsUpdateFundHold;
                 return;
@@ -355,8 +355,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // The previous traded value has to be taken before the amount is increased below,
                 // or the old amount would be counted twice in the average.
                 var sum = entrust.BusinessPrice * entrust.BusinessAmount * stockAmountunitStep;
-                // Once the order is marked '5', amounts and balance stop growing, but the average
-                // price and the status checks below still run.
+                // Once the order is marked '5', amounts, balance and the average price stop
+                // changing, but the status checks below still run.
                 if (entrust.EntrustStatus != '5')
                 {
                     entrust.BusinessAmount += ret.BusinessAmount;
@@ -368,7 +368,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     // unit step) plus this fill's value, divided by the new total amount. Example
                     // with unit step 1: 100 traded at 10.00 plus a fill of 50 at 10.30 gives (1000
                     // + 515) / 150 = 10.10.
-                    entrust.BusinessPrice = (sum + ret.BusinessPrice * ret.BusinessAmount * stockAmountunitStep) / (entrust.BusinessAmount * stockAmountunitStep);
+                    if (entrust.EntrustStatus != '5')
+                    {
+                        entrust.BusinessPrice = (sum + ret.BusinessPrice * ret.BusinessAmount * stockAmountunitStep) / (entrust.BusinessAmount * stockAmountunitStep);
+                    }
                     // A total at or above the ordered amount is capped to the ordered amount and
                     // marks the order '8' with nothing left working. An overshoot from repeated
                     // fills therefore never shows more traded than ordered.
