@@ -39,10 +39,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 return false;
             }
-            // Accepts 6 to 18 characters from word characters and the listed symbols; "abc123"
-            // passes, "abc12" is too short. In .NET \w also matches Unicode letters, so Chinese
-            // characters match too.
-            return Regex.IsMatch(password, @"^[~!@#$%^&*\-+=`\.(){}[\]:;""'<>,.?/\w]{6,18}$");
+            // Accepts 6 to 18 characters from ASCII letters, digits, underscore and the listed symbols; "abc123"
+            // passes, "abc12" is too short. Only ASCII letters are listed, so Chinese
+            // characters do not match.
+            return Regex.IsMatch(password, @"^[~!@#$%^&*\-+=`\.(){}[\]:;""'<>,.?/a-zA-Z0-9_]{6,18}$");
         }
 
         private string _AlphanumericErrorMessage;

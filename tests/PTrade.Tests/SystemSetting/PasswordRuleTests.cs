@@ -18,6 +18,7 @@ namespace PTrade.Tests.SystemSetting
             Assert.False(rule.IsValidAlphanumeric("abc12"));
             Assert.False(rule.IsValidAlphanumeric(new string('7', 19)));
             Assert.False(rule.IsValidAlphanumeric("abc 123"));
+            Assert.False(rule.IsValidAlphanumeric("密码密码密码"));
             Assert.False(rule.IsValidAlphanumeric(null));
         }
     }
