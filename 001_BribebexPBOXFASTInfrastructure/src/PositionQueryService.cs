@@ -46,6 +46,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
             if (user.AssetProp == '0')
             {
                 reply = await user.Api.QueryPosition(request);
+                if (reply.HasError)
+                    return reply;
                 // Backends in this list get only the plain position query; every other backend
                 // also gets its Hong Kong cross-border holdings appended.
                 if (!(user.NodeType == NodeType.UST
@@ -73,8 +75,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     };
                     //查询港股通持仓
                     var reply2 = await user.Api.QueryHKPosition(request);
-                    // The HK result is appended without checking its error state, and the returned
-                    // error code stays that of the first query.
+                    // A failed HK query is returned as is; otherwise its result is appended.
+                    if (reply2.HasError)
+                        return reply2;
                     reply.Result.AddRange(reply2.Result);
                 }
             }
@@ -99,10 +102,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     AssetNo = info.AssetNo,
                 };
                 var reply2 = await user.Api.QueryPosition(request);
-                // Failed units are skipped, so partial holdings come back without any error being
-                // reported.
-                if (!reply2.HasError)
-                    reply.Result.AddRange(reply2.Result);
+                // A failed unit ends the loop and its error reply is returned.
+                if (reply2.HasError)
+                    return reply2;
+                reply.Result.AddRange(reply2.Result);
                 // Only O32 merges HK cross-border holdings per asset unit.
                 if (user.NodeType == NodeType.O32)
                 {
