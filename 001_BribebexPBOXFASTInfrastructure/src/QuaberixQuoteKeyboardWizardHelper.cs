@@ -77,7 +77,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // filter and the next segment the outside-market filter, so "A|B" gives "A" and
                 // "B", and "A|B|C" still gives "B". Without '|', the whole value is the code
                 // filter and the market filter stays empty.
-                string stockSetFilterType = e.NewValue.ToString();
+                string stockSetFilterType = e.NewValue?.ToString() ?? string.Empty;
                 string codeSetFilterType = string.Empty;
                 string marketSetFilterType = string.Empty;
                 if (!stockSetFilterType.Contains("|"))

@@ -39,9 +39,8 @@ namespace Bribebex.PTrade.SmartInvest
             QuaberixQuoteKeyboardWizard quaberixQuoteKeyboardWizard = d as QuaberixQuoteKeyboardWizard;
             if (quaberixQuoteKeyboardWizard != null)
             {
-                // NewValue is dereferenced unchecked, so clearing the property to null on a wizard
-                // throws.
-                string text = e.NewValue.ToString();
+                // Clearing the property to null on a wizard is read as an empty value.
+                string text = e.NewValue?.ToString() ?? string.Empty;
                 string filter = string.Empty;
                 // Format is "markets|outside", e.g. "1;2|7" gives markets [1, 2] and outside [7];
                 // text after a second '|' is dropped.

@@ -71,9 +71,8 @@ namespace Bribebex.WPF.Controls
             // but has no effect.
             if (sender is QuaberixQuoteKeyboardWizard quoteKeyboardWizard)
             {
-                // NewValue is null when the property is cleared, so ToString throws here. Callers
-                // should always set a string.
-                var filterType = e.NewValue.ToString();
+                // NewValue is null when the property is cleared; that is read as an empty value.
+                var filterType = e.NewValue?.ToString() ?? string.Empty;
                 string InMarketFilterType = string.Empty;
                 string OutMarketFilterType = string.Empty;
                 // Format is "inside|outside". For example "GT;TS|SG" gives inside "GT;TS" and
