@@ -37,8 +37,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     var user = (SwapUser)User;
 
                     var req = new SwapContractQryRequest(user);
-                    // Unlike the deal and order services, this returns the API reply directly,
-                    // errors included.
+                    // Like the deal and order services, this returns an error reply as it is;
+                    // here the API reply is returned directly.
                     var rsp = await user.Api.QuerySwapContract(req);
                     return rsp;
                 };
@@ -93,12 +93,16 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         if (user.SwapNodeType == SwapNodeType.ZX)
                         {
                             // ZX nodes query deals through the product-trade endpoint. A contract
-                            // whose reply has an error is skipped without notice, so the result
-                            // can be partial while still reporting no error.
+                            // whose reply has an error ends the query and that error reply is
+                            // returned.
                             var rsp = await user.Api.QueryPTradeSwapDeal(req);
                             if (!rsp.HasError)
                             {
                                 response.Result.AddRange(rsp.Result);
+                            }
+                            else
+                            {
+                                return rsp;
                             }
                         }
                         else
@@ -110,6 +114,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                             if (!rsp.HasError)
                             {
                                 response.Result.AddRange(rsp.Result);
+                            }
+                            else
+                            {
+                                return rsp;
                             }
                         }
                     }
@@ -166,12 +174,16 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         req.ContractId = contract.ContractId;
                         if (user.SwapNodeType == SwapNodeType.ZX)
                         {
-                            // ZX nodes use the product-trade order endpoint; replies with errors
-                            // are dropped, so missing orders for a contract go unreported.
+                            // ZX nodes use the product-trade order endpoint; a reply with an error
+                            // ends the query and is returned as is.
                             var rsp = await user.Api.QueryPTradeSwapEntrust(req);
                             if (!rsp.HasError)
                             {
                                 response.Result.AddRange(rsp.Result);
+                            }
+                            else
+                            {
+                                return rsp;
                             }
                         }
                         else
@@ -180,6 +192,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                             if (!rsp.HasError)
                             {
                                 response.Result.AddRange(rsp.Result);
+                            }
+                            else
+                            {
+                                return rsp;
                             }
                         }
                     }
