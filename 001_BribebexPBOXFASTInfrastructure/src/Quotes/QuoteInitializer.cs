@@ -49,9 +49,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Quotes
                 {
                     return;
                 }
-                // The flag is set before the set-up steps, so if one of them throws, later calls
-                // return at once and the set-up is not retried.
-                _initialized = true;
+                // The flag is set after the set-up steps, so if one of them throws, a later call
+                // runs the set-up again.
 
                 string configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration");
 
@@ -64,6 +63,7 @@ namespace Bribebex.PBOXFAST.Infrastructure.Quotes
                 // configuration loads.
                 Quotes.QuoteInitializer.InitShortcut();
                 Quotes.QuoteInitializer.InitConfig();
+                _initialized = true;
 
             }
         }
@@ -169,21 +169,25 @@ namespace Bribebex.PBOXFAST.Infrastructure.Quotes
             // The same base folder as Initialize; every later path is relative to it.
             string configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration");
 
-            //初始化默认配置
-            XmlFileConfigurationProvider defaultConfig = new XmlFileConfigurationProvider();
-            defaultConfig.FilePath = Path.Combine(configPath, @"ConfigurationFile\DefaultConfiguration.xml");
-            // The provider loads its file before it is handed to the configuration manager.
-            defaultConfig.Initialize();
-            QuaberixContext.ConfigurationManager.InitializeConfigurationProvider<DefaultConfigurationType>(defaultConfig);
-
-            //初始化组件配置
-            QuaberixContext.ConfigurationManager.InitializeConfigurationProvider<ComponentConfigurationType>(new ComponentFileConfigurationProvider(configPath));
-
-            //初始化插件配置
-            QuaberixContext.ConfigurationManager.InitializeConfigurationProvider<PluginConfigurationType>(new PluginConfigurationProvider()
+            // A retry after a failed set-up keeps the providers already registered.
+            if (QuaberixContext.ConfigurationManager.GetDefaultConfigurationProvider() == null)
             {
-                ConfigPath = Path.Combine(configPath, @"Config\PluginConfig.xml")
-            });
+                //初始化默认配置
+                XmlFileConfigurationProvider defaultConfig = new XmlFileConfigurationProvider();
+                defaultConfig.FilePath = Path.Combine(configPath, @"ConfigurationFile\DefaultConfiguration.xml");
+                // The provider loads its file before it is handed to the configuration manager.
+                defaultConfig.Initialize();
+                QuaberixContext.ConfigurationManager.InitializeConfigurationProvider<DefaultConfigurationType>(defaultConfig);
+
+                //初始化组件配置
+                QuaberixContext.ConfigurationManager.InitializeConfigurationProvider<ComponentConfigurationType>(new ComponentFileConfigurationProvider(configPath));
+
+                //初始化插件配置
+                QuaberixContext.ConfigurationManager.InitializeConfigurationProvider<PluginConfigurationType>(new PluginConfigurationProvider()
+                {
+                    ConfigPath = Path.Combine(configPath, @"Config\PluginConfig.xml")
+                });
+            }
 
             // The information adapter is set up before the individual and formula paths.
             InitInfoConfig(configPath);
@@ -258,9 +262,12 @@ namespace Bribebex.PBOXFAST.Infrastructure.Quotes
             timer.Start();
 
             var exchangeCodes = MarketExchangeTypeHelper.ExchangeTypeToMarketCodes(exchangeType);
-            // Takes the first of up to 20 matches; with no match quoteCode is null and the next
-            // line throws.
+            // Takes the first of up to 20 matches; with no match an empty result is returned.
             var quoteCode = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetKeyboradWizard(code, 20, exchangeCodes).FirstOrDefault();
+            if (quoteCode == null)
+            {
+                return new Dictionary<string, double[]>();
+            }
             var kLine = ((IQuoteBase)QuaberixContext.QuoteAdapter).GetKLineByOffset(quoteCode.ProdCode,
                 quoteCode.MarketCode,
                 period,
