@@ -410,17 +410,19 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     // EntrustDictionary; the lookup must use the same split the order query used,
                     // or a known order would be treated as unknown and parked.
                     var dict = (response.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || response.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
-                    // The parked-list path is not atomic: ContainsKey followed by TryAdd can race
-                    // with another handler for the same EntrustNo, and TryAdd then returns false
-                    // without adding this return. The List added to is not synchronised either.
+                    // The parked-list path runs under a lock on UnknowSelfEntrustReturns, so
+                    // handlers for the same EntrustNo check, create and append one at a time.
                     if (dict.ContainsKey(response.EntrustNo))
                         ProcessEntrustReturn(response);
-                    else if (UnknowSelfEntrustReturns.ContainsKey(response.EntrustNo)) 
-                        UnknowSelfEntrustReturns[response.EntrustNo].Add(response);
-                    else {
-                        List<EntrustReturn> nu = new List<EntrustReturn>();
-                        nu.Add(response);
-                        UnknowSelfEntrustReturns.TryAdd(response.EntrustNo, nu);
+                    else lock (UnknowSelfEntrustReturns)
+                    {
+                        if (UnknowSelfEntrustReturns.ContainsKey(response.EntrustNo)) 
+                            UnknowSelfEntrustReturns[response.EntrustNo].Add(response);
+                        else {
+                            List<EntrustReturn> nu = new List<EntrustReturn>();
+                            nu.Add(response);
+                            UnknowSelfEntrustReturns.TryAdd(response.EntrustNo, nu);
+                        }
                     }
                 }
                 else
@@ -448,13 +450,16 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     var dict = (response.ExchangeType == AssetEnum.EXCHANGE_TYPE_TH || response.ExchangeType == AssetEnum.EXCHANGE_TYPE_YS) ? HKEntrustDictionary : EntrustDictionary;
                     if (dict.ContainsKey(response.EntrustNo))
                         ProcessDealReturn(response);
-                    else if (UnknowSelfDealReturns.ContainsKey(response.EntrustNo))
-                        UnknowSelfDealReturns[response.EntrustNo].Add(response);
-                    else
+                    else lock (UnknowSelfDealReturns)
                     {
-                        List<DealReturn> nu = new List<DealReturn>();
-                        nu.Add(response);
-                        UnknowSelfDealReturns.TryAdd(response.EntrustNo, nu);
+                        if (UnknowSelfDealReturns.ContainsKey(response.EntrustNo))
+                            UnknowSelfDealReturns[response.EntrustNo].Add(response);
+                        else
+                        {
+                            List<DealReturn> nu = new List<DealReturn>();
+                            nu.Add(response);
+                            UnknowSelfDealReturns.TryAdd(response.EntrustNo, nu);
+                        }
                     }
                 }
                 else
