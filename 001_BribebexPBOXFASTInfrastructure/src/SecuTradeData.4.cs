@@ -243,9 +243,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
             if (dealData.ExchangeType == "G" || dealData.ExchangeType == "H")
             {
-                // Trim is called on the prop first, so a null prop throws here rather than taking
-                // the default.
-                if (string.IsNullOrEmpty(dealData.EntrustProp.Trim()))
+                // A null or blank prop takes the default.
+                if (string.IsNullOrEmpty(dealData.EntrustProp?.Trim()))
                 {
                     dealData.EntrustProp = "4"; //沪港通默认为限价
                 }
