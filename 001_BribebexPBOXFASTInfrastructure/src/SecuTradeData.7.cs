@@ -59,7 +59,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 				// On failure the list is replaced with an empty collection, so stale accounts are
 				// not kept.
 				this.AmAssetInfos = new ObservableCollection<AmAssetQryResponse>();
-				LogHelper.LogError(string.Format("FormatQueryAmAssetFailed", reply.ErrorInfo), null);
+				LogHelper.LogError(string.Format("FormatQueryAmAssetFailed: {0}", reply.ErrorInfo), null);
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			Reply reply = await this.QueryCapitalInfo();
 			if (reply.HasError)
 			{
-				LogHelper.LogError(string.Format("FormatQueryCapitalInfoFailed", reply.ErrorInfo), null);
+				LogHelper.LogError(string.Format("FormatQueryCapitalInfoFailed: {0}", reply.ErrorInfo), null);
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 			Reply reply = await this.QueryPositionInfo();
 			if (reply.HasError)
 			{
-				TORREBEX.WPF.Core.UcfContext.LogError(string.Format("FormatQueryPositionInfoFailed", reply.ErrorInfo), (string) null);
+				TORREBEX.WPF.Core.UcfContext.LogError(string.Format("FormatQueryPositionInfoFailed: {0}", reply.ErrorInfo), (string) null);
 			}
 		}
 	}
