@@ -192,7 +192,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                                 //校验是否为二级菜单
                                 if (int.Parse(item.MenuId.Substring(5, 3).ToString()) > 0)
                                 {
-                                    parentMenuSite = item.MenuId.Substring(0, 6).PadRight(8, '0');
+                                    parentMenuSite = item.MenuId.Substring(0, 5).PadRight(8, '0');
                                 }
                                 else if (int.Parse(item.MenuId.Substring(2, 3).ToString()) > 0)
                                 {
@@ -351,8 +351,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
         protected override void ClearBatchModels()
         {
-            BatchEntrustModels.Clear();
-            BatchWithdrawModels.Clear();
+            lock (BatchEntrustModels) BatchEntrustModels.Clear();
+            lock (BatchWithdrawModels) BatchWithdrawModels.Clear();
         }
 
         #region 普通用户现在定时器及登入
@@ -499,7 +499,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         // The model is registered before the request is sent, so a reply that
                         // arrives at once still finds it. Entries are only removed by
                         // ClearBatchModels.
-                        BatchEntrustModels.Add(requestId, model);
+                        lock (BatchEntrustModels) BatchEntrustModels.Add(requestId, model);
 
                         // Exchange types "H" and "G" go through the HK entrust call, and "HB"
                         // through the third-board call.
@@ -594,7 +594,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
                         int requestId = TORREBEX.Communication.RequestId.New();
                         list.Add(requestId);
-                        BatchEntrustModels.Add(requestId, model);
+                        lock (BatchEntrustModels) BatchEntrustModels.Add(requestId, model);
                         // ETF creation replies come back through the same entrust callback as
                         // normal orders, so they share BatchEntrustModels.
                         SecuApiService.ETFApplyAsync(request, requestId);
@@ -669,7 +669,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
                         int requestId = TORREBEX.Communication.RequestId.New();
                         list.Add(requestId);
-                        BatchEntrustModels.Add(requestId, model);
+                        lock (BatchEntrustModels) BatchEntrustModels.Add(requestId, model);
                         // ETF redemption replies also come back through the entrust callback and
                         // share BatchEntrustModels.
                         SecuApiService.ETFRedeemAsync(request, requestId);
@@ -746,7 +746,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
                         int requestId = TORREBEX.Communication.RequestId.New();
                         list.Add(requestId);
-                        BatchWithdrawModels.Add(requestId, model);
+                        lock (BatchWithdrawModels) BatchWithdrawModels.Add(requestId, model);
 
                         // Exchange types "H" and "G" use the HK withdraw call; all others use the
                         // normal withdraw.
@@ -824,7 +824,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
                         // A request id that is not in the dictionary, such as one from a single
                         // non-batch order, leaves model null and is ignored.
-                        BatchEntrustModels.TryGetValue(requestId, out model);
+                        lock (BatchEntrustModels) BatchEntrustModels.TryGetValue(requestId, out model);
 
                         if (model != null)
                         {
@@ -860,7 +860,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     {
                         BatchRequestModel<WithdrawResponse> model;
 
-                        BatchWithdrawModels.TryGetValue(requestId, out model);
+                        lock (BatchWithdrawModels) BatchWithdrawModels.TryGetValue(requestId, out model);
 
                         if (model != null)
                         {
@@ -898,7 +898,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     {
                         BatchRequestModel<EntrustResponse> model;
 
-                        BatchEntrustModels.TryGetValue(requestId, out model);
+                        lock (BatchEntrustModels) BatchEntrustModels.TryGetValue(requestId, out model);
 
                         if (model != null)
                         {
@@ -921,7 +921,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     {
                         BatchRequestModel<WithdrawResponse> model;
 
-                        BatchWithdrawModels.TryGetValue(requestId, out model);
+                        lock (BatchWithdrawModels) BatchWithdrawModels.TryGetValue(requestId, out model);
 
                         if (model != null)
                         {

@@ -173,11 +173,11 @@ namespace Bribebex.PBOXFAST.Login.Models
                         var parentNoStr = string.Empty;
 
                         // Ids longer than 7 characters with a non-zero group at positions 5 to 7
-                        // hang under the first 6 characters padded to 8 with zeros. For example,
+                        // hang under the first 5 characters padded to 8 with zeros. For example,
                         // 01002003 has parent 01002000.
                         if (menuStr.MenuId.Length > 7 && int.Parse(menuStr.MenuId.Substring(5, 3).ToString()) > 0)
                         {
-                            parentNoStr = menuStr.MenuId.Substring(0, 6).PadRight(8, '0');
+                            parentNoStr = menuStr.MenuId.Substring(0, 5).PadRight(8, '0');
                         }
                         else if (menuStr.MenuId.Length > 4 && int.Parse(menuStr.MenuId.Substring(2, 3).ToString()) > 0)
                         {
