@@ -116,7 +116,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     bs == '1' ? "系统.快速委托设置.买入交易界面.百分比" : "系统.快速委托设置.卖出交易界面.百分比");
                 // Floors to whole lots of 100 before applying: enableAmount 2550 at 50% gives
                 // floor(12.75)*100 = 1200, so the result is always a multiple of 100.
-                buyAmount = ((int)Math.Floor(enableAmount * amountPercent / 100.0 ) ) * 100;
+                buyAmount = ((int)Math.Floor(enableAmount * amountPercent / 100.0 / 100) ) * 100;
             }
             else //按照固定金额
             {
