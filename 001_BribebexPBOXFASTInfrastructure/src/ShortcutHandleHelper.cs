@@ -28,7 +28,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 if (e.OriginalSource is HsTextBox //这是三态框
                     && (e.OriginalSource as HsTextBox).Name == "PART_TextBox"
-                    && ((e.OriginalSource as HsTextBox).Parent as Grid).TemplatedParent is TORREBEX.WPF.Controls.HsComboBox
+                    && ((e.OriginalSource as HsTextBox).Parent as Grid)?.TemplatedParent is TORREBEX.WPF.Controls.HsComboBox
                      && (((e.OriginalSource as HsTextBox).Parent as Grid).TemplatedParent as TORREBEX.WPF.Controls.HsComboBox).IsDropDownOpen)
                 {
                     return true;
@@ -36,7 +36,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
 
                 if (e.OriginalSource is HsTextBox //匹配下拉框为键盘精灵
                     && (e.OriginalSource as HsTextBox).Name == "TextBox"
-                    && ((e.OriginalSource as HsTextBox).Parent as Grid).TemplatedParent is QuaberixQuoteKeyboardWizard
+                    && ((e.OriginalSource as HsTextBox).Parent as Grid)?.TemplatedParent is QuaberixQuoteKeyboardWizard
                     && (((e.OriginalSource as HsTextBox).Parent as Grid).TemplatedParent as QuaberixQuoteKeyboardWizard).IsExpanded)
                 {
                     return true;
