@@ -32,6 +32,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                             {
                                 fundReply.Result.AddRange(contractReply.Result);
                             }
+                            else
+                            {
+                                return contractReply;
+                            }
                         }
                     }
                     return fundReply;
