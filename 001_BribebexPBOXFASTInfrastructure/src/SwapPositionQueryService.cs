@@ -31,6 +31,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                             {
                                 positionReply.Result.AddRange(contractReply.Result);
                             }
+                            else
+                            {
+                                return contractReply;
+                            }
                         }
                     }
                     return positionReply;
