@@ -708,8 +708,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             EntrustDictionary.Clear();
             DealDictionary.Clear();
-            DealReturnHashSet.Clear();
-            EntrustReturnHashSet.Clear();
+            lock (DealReturnHashSet)
+            {
+                DealReturnHashSet.Clear();
+            }
+            lock (EntrustReturnHashSet)
+            {
+                EntrustReturnHashSet.Clear();
+            }
             completedEntrustDictionary.Clear();
         }
 
@@ -992,7 +998,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 return pass;
             }
-            pass = DealReturnHashSet.Add(new DealDictionaryKey(deal.OrderId, deal.BusinessId, deal.SecurityCode));
+            lock (DealReturnHashSet)
+            {
+                pass = DealReturnHashSet.Add(new DealDictionaryKey(deal.OrderId, deal.BusinessId, deal.SecurityCode));
+            }
             return pass;
         }
 
@@ -1004,7 +1013,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             // fields is dropped.
             var key = new SwapEntrustDictionaryKey(entrust.OrderId, entrust.OrderStatus, entrust.SecurityCode,
                     entrust.ExchangeType, entrust.BusinessAmount);
-            return EntrustReturnHashSet.Add(key);
+            lock (EntrustReturnHashSet)
+            {
+                return EntrustReturnHashSet.Add(key);
+            }
         }
         #endregion 过滤重复下注
 
