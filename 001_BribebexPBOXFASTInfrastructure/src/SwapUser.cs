@@ -30,6 +30,8 @@ namespace Bribebex.PBOXFAST.Infrastructure
             UfxCallback.OnErrorResponse += HandleErrorResponse;
         }
 
+        private volatile bool _loggedOut;
+
         /// <summary>
         ///     下单API
         /// </summary>
@@ -68,6 +70,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override async void Logout()
         {
+            _loggedOut = true;
+            UfxCallback.OnWithdrawResponse -= HandleWithdrawResponse;
+            UfxCallback.OnErrorResponse -= HandleErrorResponse;
             SwapLogoutRequest request = new SwapLogoutRequest(this)
             {
                 UserToken = UserToken
@@ -115,63 +120,74 @@ namespace Bribebex.PBOXFAST.Infrastructure
         {
             Task.Run(async () =>
             {
-                while (true)
+                while (!_loggedOut)
                 {
-                    // The first beat comes one minute after LoadData. The loop has no exit
-                    // condition, so it runs as long as the process does.
+                    // The first beat comes one minute after LoadData. The loop runs until the
+                    // account logs out.
                     Thread.Sleep(60000);
-                    Reply<SwapHeartBeatResponse> result = await Api.SwapHeartBeat(new SwapHeartBeatRequest(this));
-                    if (result.HasError)
+                    if (_loggedOut)
                     {
-                        // Only a lost connection triggers a new login. Any other heartbeat error
-                        // is just logged.
-                        if (result.ErrorNo == ConnectApiFail)
-                        {
-                            await ReLogin();
-                        }
-                        UcfContext.LogError($"{result.ErrorInfo},{result.ErrorNo}");
+                        break;
                     }
-                    else
+                    try
                     {
-                        UserToken = result.Response.UserToken;
-                    }
-                    // Each cycle also touches the node with a data request. A ZX node reloads the
-                    // contract id relation, and other nodes query funds for the first contract.
-                    if (SwapNodeType == SwapNodeType.ZX)
-                    {
-                        Reply reply = await TradeData.InitContractIdRelation();
-                        if (reply.HasError)
+                        Reply<SwapHeartBeatResponse> result = await Api.SwapHeartBeat(new SwapHeartBeatRequest(this));
+                        if (result.HasError)
                         {
-                            if (reply.ErrorNo == ConnectApiFail)
+                            // Only a lost connection triggers a new login. Any other heartbeat error
+                            // is just logged.
+                            if (result.ErrorNo == ConnectApiFail)
                             {
-                                UcfContext.LogError($"{reply.ErrorInfo},{reply.ErrorNo}");
                                 await ReLogin();
                             }
+                            UcfContext.LogError($"{result.ErrorInfo},{result.ErrorNo}");
                         }
-                        else if (!string.IsNullOrEmpty(result.Response.UserToken))
+                        else
                         {
                             UserToken = result.Response.UserToken;
                         }
-                    }
-                    else
-                    {
-                        // ContractId is null when no contract infos are loaded.
-                        Reply fundResult = await Api.SwapFundQry(new SwapFundQryRequest(this)
+                        // Each cycle also touches the node with a data request. A ZX node reloads the
+                        // contract id relation, and other nodes query funds for the first contract.
+                        if (SwapNodeType == SwapNodeType.ZX)
                         {
-                            ContractId = TradeData.ContractInfos?.FirstOrDefault()?.ContractId
-                        });
-                        if (fundResult.HasError)
-                        {
-                            if (fundResult.ErrorNo == ConnectApiFail)
+                            Reply reply = await TradeData.InitContractIdRelation();
+                            if (reply.HasError)
                             {
-                                UcfContext.LogError($"{fundResult.ErrorInfo},{fundResult.ErrorNo}");
-                                await ReLogin();
+                                if (reply.ErrorNo == ConnectApiFail)
+                                {
+                                    UcfContext.LogError($"{reply.ErrorInfo},{reply.ErrorNo}");
+                                    await ReLogin();
+                                }
+                            }
+                            else if (!string.IsNullOrEmpty(result.Response.UserToken))
+                            {
+                                UserToken = result.Response.UserToken;
                             }
                         }
-                        else if (!string.IsNullOrEmpty(result.Response.UserToken))
+                        else
                         {
-                            UserToken = result.Response.UserToken;
+                            // ContractId is null when no contract infos are loaded.
+                            Reply fundResult = await Api.SwapFundQry(new SwapFundQryRequest(this)
+                            {
+                                ContractId = TradeData.ContractInfos?.FirstOrDefault()?.ContractId
+                            });
+                            if (fundResult.HasError)
+                            {
+                                if (fundResult.ErrorNo == ConnectApiFail)
+                                {
+                                    UcfContext.LogError($"{fundResult.ErrorInfo},{fundResult.ErrorNo}");
+                                    await ReLogin();
+                                }
+                            }
+                            else if (!string.IsNullOrEmpty(result.Response.UserToken))
+                            {
+                                UserToken = result.Response.UserToken;
+                            }
                         }
+                    }
+                    catch (System.Exception ex)
+                    {
+                        UcfContext.LogException(ex);
                     }
                 };
             });
@@ -203,7 +219,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         list.Add(requestId);
                         // The model is registered before the request is sent, so a callback that
                         // arrives at once can still find it.
-                        this._withdrawRequests.Add(requestId, model);
+                        lock (_withdrawLock)
+                        {
+                            this._withdrawRequests.Add(requestId, model);
+                        }
                         ((SwapApi)this.Api).SwapSecuWithdrawAsync(request, requestId);
                     }
                     // Waits at most 30 seconds. A request still without a reply is judged below on
@@ -219,7 +238,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 try
                 {
-                    Reply<SwapSecuWithdrawResponse> itemResult = _withdrawRequests[list[i]].Reply;
+                    Reply<SwapSecuWithdrawResponse> itemResult;
+                    lock (_withdrawLock)
+                    {
+                        itemResult = _withdrawRequests[list[i]].Reply;
+                    }
                     result.Response.Responses.Add(itemResult.Response);
                     if (itemResult.HasError)
                     {
@@ -249,6 +272,13 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     builder.AppendLine($"用户申请编号：{requests[i].OrderId}下单失败");
                 }
             }
+            lock (_withdrawLock)
+            {
+                foreach (int requestId in list)
+                {
+                    _withdrawRequests.Remove(requestId);
+                }
+            }
             if (result.Response.FailNum > 0)
             {
                 // Example: for 3 orders with 1 failure, the prefix reads 3 in total, 2 succeeded,
@@ -268,7 +298,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 BatchRequestModel<SwapSecuWithdrawResponse> sec;
                 // Request ids not in the map, such as ones from other batches or users, are
                 // ignored.
-                this._withdrawRequests.TryGetValue(requestId, out sec);
+                lock (_withdrawLock)
+                {
+                    this._withdrawRequests.TryGetValue(requestId, out sec);
+                }
                 if (sec != null)
                 {
                     sec.Reply.Response.OrderId = response.EntrustNo;
@@ -290,7 +323,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
             if (functionId == 363018)
             {
                 BatchRequestModel<SwapSecuWithdrawResponse> sec;
-                this._withdrawRequests.TryGetValue(requestId, out sec);
+                lock (_withdrawLock)
+                {
+                    this._withdrawRequests.TryGetValue(requestId, out sec);
+                }
                 if (sec != null)
                 {
                     // An error reply counts toward the batch like a success, so failing orders
@@ -306,5 +342,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
         Dictionary<int, BatchRequestModel<SwapSecuWithdrawResponse>> _withdrawRequests;
+
+        private readonly object _withdrawLock = new object();
     }
 }
