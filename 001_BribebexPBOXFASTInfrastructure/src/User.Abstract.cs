@@ -34,6 +34,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// </summary>
         private bool _reconnecting;
 
+        /// <summary>
+        /// 重连锁
+        /// </summary>
+        private readonly object _reconnectLock = new object();
+
         protected ITradeApi TradeApi { get; set; }
 
         /// <summary>
@@ -270,12 +275,17 @@ namespace Bribebex.PBOXFAST.Infrastructure
         /// <param name="message"></param>
         private async void User_ConnectionChanged(ReconnectMessage message)
         {
-            // The flag is checked and set without a lock, so two messages arriving together on
-            // background threads can both pass.
-            if (!this._reconnecting)
+            // The flag is checked and set under a lock, so only one of several messages arriving
+            // together on background threads can pass.
+            bool acquired;
+            lock (this._reconnectLock)
             {
+                acquired = !this._reconnecting;
                 this._reconnecting = true;
-                bool success;
+            }
+            if (acquired)
+            {
+                bool success = false;
 
                 // Cached models are cleared before the login attempts so stale data is not shown
                 // after reconnecting.
@@ -293,9 +303,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         break;
                 }
 
-                // Queries are re-run even if all three logins failed, because success is never
-                // checked after the loop.
-                this.ReQuery();
+                // Queries are re-run only if a login succeeded; each failed login has already told
+                // the user.
+                if (success)
+                    this.ReQuery();
 
                 this._reconnecting = false;
             }
