@@ -59,7 +59,7 @@ namespace QUABERIX.Adapter.Quote
                 options.Password = server.Password;
                 var session = sdk.CreateSession(options);
                 session.OnReceivedEvent += Session_OnReceived;
-                var start = Task.Run(() => sdk.StartAllSessions(false));
+                var start = Task.Run(() => sdk.StartAllSessions(true));
                 if (start.Wait(Math.Max(timeoutSeconds, 1) * 1000) && start.Result == 1)
                 {
                     info.IsConnected = true;

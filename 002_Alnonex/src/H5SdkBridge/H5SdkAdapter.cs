@@ -76,11 +76,11 @@ namespace H5SdkBridge
                 return -1;
             }
 
-            // When waitConnected is true the count is returned with no login check, so it only
+            // When waitConnected is false the count is returned with no login check, so it only
             // counts the sessions in the list.
             int count = SessionList.Count;
 
-            if (waitConnected == false)
+            if (waitConnected)
             {
                 foreach (var session in SessionList)
                 {

@@ -80,8 +80,8 @@ namespace SessionAdapters
 				return -1;
 
 			iRet = sessions.Count;
-			// Waiting, and the logon count, happen only when the flag is false, despite its name.
-			if (!bRequiredSynchronized)
+			// Waiting, and the logon count, happen only when the flag is true.
+			if (bRequiredSynchronized)
 			{
 				foreach (SessionWrapper objSession in sessions)
 				{

@@ -47,7 +47,7 @@ namespace PTrade.Tests.H5
                 var session = CreateSession(adapter, server.Port);
                 try
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
                     Assert.True(session.Connected);
                     Assert.NotEmpty(session.Options.UserToken);
 
@@ -96,7 +96,7 @@ namespace PTrade.Tests.H5
                 };
                 try
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
                     var push = new CH5IHsCommMessage();
                     push.SetFunction(4001);
                     push.SetGroup(20030).AddRecord().GetItem(48).SetString("600570", 0);
@@ -132,7 +132,7 @@ namespace PTrade.Tests.H5
                 var session = CreateSession(adapter, server.Port);
                 try
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
                     var reply = session.SyncCall(session.CreateMessage(3, 0, 0), 5000);
 
                     Assert.NotEqual(0u, reply.ErrorNo);
@@ -160,7 +160,7 @@ namespace PTrade.Tests.H5
                 session.OnErrorEvent += (sender, code) => error = code;
                 try
                 {
-                    Assert.Equal(0, adapter.StartAllSessions(false));
+                    Assert.Equal(0, adapter.StartAllSessions(true));
                     Assert.Equal(H5SDK.ErrorCode.Unauthorized, error);
                 }
                 finally
@@ -184,7 +184,7 @@ namespace PTrade.Tests.H5
             };
             try
             {
-                Assert.Equal(0, adapter.StartAllSessions(false));
+                Assert.Equal(0, adapter.StartAllSessions(true));
                 Assert.True(closed.Wait(5000));
                 Assert.Equal(H5SDK.ErrorCode.Disconnected, reason);
                 var error = Assert.Throws<H5SessionException>(() => session.SyncCall(session.CreateMessage(3, 3001, 0), 1000));

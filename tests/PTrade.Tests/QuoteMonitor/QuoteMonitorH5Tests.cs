@@ -46,7 +46,7 @@ namespace PTrade.Tests.QuoteMonitor
             {
                 WithSession(server.Port, (adapter, session) =>
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
                     foreach (var code in Codes)
                     {
                         var quote = new CH5IRecord();
@@ -81,7 +81,7 @@ namespace PTrade.Tests.QuoteMonitor
             {
                 WithSession(server.Port, (adapter, session) =>
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
 
                     var response = DataHandleHelper.SubCodesHandle(session, Codes, 1);
 
@@ -98,7 +98,7 @@ namespace PTrade.Tests.QuoteMonitor
             {
                 WithSession(server.Port, (adapter, session) =>
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
                     var held = new[] { ("600570", "XSHG", 35.48), ("600036", "XSHG", 30.12), ("000001", "XSHE", 11.52) };
                     Func<(string, string, double), CH5IRecord> quote = q =>
                     {
@@ -133,7 +133,7 @@ namespace PTrade.Tests.QuoteMonitor
             {
                 WithSession(server.Port, (adapter, session) =>
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
 
                     var response = DataHandleHelper.SubMarketHandle(session, "XSHG.ESA.M", 1);
 

@@ -53,7 +53,7 @@ namespace PTrade.Tests.QuoteMonitor
                 };
                 try
                 {
-                    Assert.Equal(1, adapter.StartAllSessions(false));
+                    Assert.Equal(1, adapter.StartAllSessions(true));
                     Assert.Equal(0, DataHandleHelper.QueryAllMarketInfo(session).error_no);
                     var codes = new List<H5SdkQuoteCode> { new H5SdkQuoteCode("600570", "XSHG@"), new H5SdkQuoteCode("000001", "XSHE@ESA.M") };
                     Assert.Equal(0, DataHandleHelper.SubCodesHandle(session, codes, 1).error_no);
