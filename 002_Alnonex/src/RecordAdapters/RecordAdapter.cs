@@ -134,9 +134,12 @@ namespace RecordAdapters
 
         public void RemoveGroup(int lTag)
         {
-            // Unlike RemoveTag, any native result here is ignored and never raised as an
-            // exception.
-            mgrIRecord.RemoveGroup(lTag);
+            // Like RemoveTag, a nonzero native result is raised as an exception.
+            int nRetVal = mgrIRecord.RemoveGroup(lTag);
+            if (0 != nRetVal)
+            {
+                throw new Alnonex.H5.SDK.H5MessageException(nRetVal, hsCommMessageProxy.GetLastErrInfo(), hsCommMessageProxy.BizID, hsCommMessageProxy.FunctionID, 0);
+            }
         }
 
         public bool IsDouble(int lTag)
