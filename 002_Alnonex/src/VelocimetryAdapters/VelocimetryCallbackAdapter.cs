@@ -68,13 +68,13 @@ namespace VelocimetryAdapters
         /// </summary>
         public override int OnVelocimetrySucceed(h5sdkCSharp.CH5Endpoint endpoint, int useTime, int index)
         {
-            // The field is read twice without being copied to a local, so a removal on another
-            // thread between the check and the call could leave it null.
-            if (this.OnSucceedEvent != null)
+            // The field is copied to a local, so a removal on another thread cannot leave it null.
+            var handler = this.OnSucceedEvent;
+            if (handler != null)
             {
                 // A fresh managed Endpoint is made on each call from the native endpoint's fields.
                 Alnonex.H5.SDK.Endpoint tmpEndpoint = new Alnonex.H5.SDK.Endpoint(endpoint);
-                return OnSucceedEvent(tmpEndpoint, useTime, index);
+                return handler(tmpEndpoint, useTime, index);
             }
             return 0;
         }

@@ -115,7 +115,8 @@ namespace Velocimetry.Callbacks
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int OnVelocimetrySucceed(h5sdkCSharp.CH5Endpoint rawEndpoint, int firstMetric, int secondMetric)
 		{
-			bool flag = succeedHandler != null;
+			Alnonex.H5.SDK.OnVelocimetrySucceedEventHandler handler = succeedHandler;
+			bool flag = handler != null;
 			int result;
 			if (flag)
 			{
@@ -123,7 +124,7 @@ namespace Velocimetry.Callbacks
 				Alnonex.H5.SDK.Endpoint endpoint = new Alnonex.H5.SDK.Endpoint(rawEndpoint);
 				// With several handlers attached, each runs in order and only the last one's
 				// return value goes back to the SDK. If one throws, those after it do not run.
-				result = succeedHandler(endpoint, firstMetric, secondMetric);
+				result = handler(endpoint, firstMetric, secondMetric);
 			}
 			else
 			{

@@ -60,9 +60,10 @@ namespace Alnonex.H5.SDK
         /// </summary>
         private int mgrCallBackProxy_OnSucceedEvent(Endpoint endpoint, int useTime, int index)
         {
-            if (OnSucceedEvent != null)
+            var handler = OnSucceedEvent;
+            if (handler != null)
             {
-                return OnSucceedEvent(endpoint, useTime, index);
+                return handler(endpoint, useTime, index);
             }
             return 0;
         }
