@@ -135,6 +135,6 @@ namespace QUABERIX.Component.Alpha
         /// <summary>
         /// 实时回测停止失败时异步发出的事件。
         /// </summary>
-        private event EventHandler<string> BackTestStopFailedEventHandler;
+        public event EventHandler<string> BackTestStopFailedEventHandler;
     }
 }
