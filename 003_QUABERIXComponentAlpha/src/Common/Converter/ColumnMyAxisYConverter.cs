@@ -68,7 +68,10 @@ namespace QUABERIX.Component.Alpha.Common.Converter
                     {
                         // For bar series, takes the last date in the same month and shows its Y
                         // times 100; for example 0.0123 becomes "1.23".
-                        result.Add(new TrackerModel() { Name = item.Title.Substring(0, SymbolTitleIndex), Value = (item.Points.Find(a=>a.X== dateTimesource.LastOrDefault(f => f.Value.Year == date.Year && f.Value.Month == date.Month).Key).Y * 100).ToString("0.00") });
+                        var monthEntries = dateTimesource.Where(f => f.Value.Year == date.Year && f.Value.Month == date.Month).ToList();
+                        var pointIndex = monthEntries.Count > 0 ? item.Points.FindIndex(a => a.X == monthEntries.Last().Key) : -1;
+                        if (pointIndex >= 0)
+                            result.Add(new TrackerModel() { Name = item.Title.Substring(0, SymbolTitleIndex), Value = (item.Points[pointIndex].Y * 100).ToString("0.00") });
 
                     }
                     else if (dateTimesource.ContainsValue(date))
