@@ -11,10 +11,10 @@ namespace QUABERIX.Component.Alpha.Common.Helper
         private static DateTime startMonth = DateTime.Now.AddDays(1 - DateTime.Now.Day);
         private static DateTime endMonth = startMonth.AddMonths(1).AddDays(-1);
         /// <summary>
-        /// (Month - 1) % 3 counts the months since the quarter began: 20 May gives 20 April, then 1
+        /// (Month - 1) % 3 counts the months since the quarter began: 20 May gives 1 May, then 1
         /// April.
         /// </summary>
-        private static DateTime startQuarter = DateTime.Now.AddMonths(0 - (DateTime.Now.Month - 1) % 3).AddDays(1 - DateTime.Now.Day);
+        private static DateTime startQuarter = DateTime.Now.AddDays(1 - DateTime.Now.Day).AddMonths(0 - (DateTime.Now.Month - 1) % 3);
         private static DateTime startYear = new DateTime(DateTime.Now.Year, 1, 1);
         private static DateTime lasttlveMonth = DateTime.Now.AddMonths(-12);
         /// <summary>
