@@ -12,7 +12,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
     /// </summary>
     public class DelayTask
     {
-        private readonly TaskScheduler _syncContextTaskScheduler = TaskScheduler.FromCurrentSynchronizationContext();
+        private readonly TaskScheduler _syncContextTaskScheduler = SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default;
 
         public DelayTask(int excuteDelay = 150)
         {
