@@ -167,6 +167,14 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             //焦点
             _plotView.CaptureMouse();
             _plotView.Focus();
+            // The previous manipulator's key handlers are removed so that only the newest instance
+            // stays subscribed.
+            var previous = OxyPlotCommand.alphaTrackerManipulator;
+            if (previous != null && previous != this && previous._plotView != null)
+            {
+                previous._plotView.PreviewKeyDown -= new KeyEventHandler(previous._plotView_PreviewKeyDown);
+                previous._plotView.PreviewKeyUp -= new KeyEventHandler(previous._plotView_PreviewKeyUp);
+            }
             // Removing before adding keeps this instance from holding two subscriptions to the
             // same event.
             _plotView.PreviewKeyDown -= new KeyEventHandler(_plotView_PreviewKeyDown);
@@ -192,8 +200,8 @@ namespace QUABERIX.Component.Alpha.Common.Helper
         /// <param name="e">The <see cref="KeyEventArgs" /> containing the event data.</param>
         private void _plotView_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Each hover creates a new manipulator that subscribes to the same view, and earlier
-            // instances still receive key events. Only the instance whose hash code was last
+            // Each hover creates a new manipulator that subscribes to the same view. Only the
+            // instance whose hash code was last
             // stored in OxyPlotCommand acts.
             if (this.GetHashCode() != OxyPlotCommand.alphaTrackerManipulatorHasgCode)
             {
