@@ -59,7 +59,7 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             for (int i = 0; i < itemCount; i++)
             {
                 //由于从左至右递增
-                ThermoDynamics.Add(new ThermoDynamicModel() { Number = (i - extremeVal).ToString(), ColorValue = GetRGBString(itemCount + 2, ThermoDynamics.Count) });
+                ThermoDynamics.Add(new ThermoDynamicModel() { Number = (i * interval - extremeVal).ToString(), ColorValue = GetRGBString(itemCount + 2, ThermoDynamics.Count) });
             }
             //最后一个值  为正无穷值也只有一个数值所以+1
             ThermoDynamics.Add(new ThermoDynamicModel() { Number = string.Format(">{0}", extremeVal), ColorValue = GetRGBString(itemCount + 2, ThermoDynamics.Count) });
