@@ -81,5 +81,35 @@ namespace PTrade.Tests.Alpha
             var stop = Reply<Dictionary<string, string>>(session.Stop(Model("missing")));
             Assert.True(stop.HasError);
         }
+
+        [Fact]
+        public void AServerErrorStatusComesBackWithItsBody()
+        {
+            // A listener of its own on a free port (the unstarted stand-in picks one) answers 500.
+            var listener = new HttpListener();
+            string root = new AlphaServer.AlphaStandInServer().Host;
+            listener.Prefixes.Add(root);
+            listener.Start();
+            try
+            {
+                listener.BeginGetContext(r =>
+                {
+                    var context = listener.EndGetContext(r);
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes("busy");
+                    context.Response.StatusCode = 500;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }, null);
+
+                var response = new Request { Domain = root, Resource = "factor/start" }.GetResponse();
+
+                Assert.Equal(HttpStatusCode.InternalServerError, response.Status);
+                Assert.Equal("busy", response.Content);
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
     }
 }

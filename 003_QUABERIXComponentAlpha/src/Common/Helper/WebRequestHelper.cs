@@ -117,7 +117,6 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                 // status code is reported instead of BadRequest.
                 response = ex.Response as HttpWebResponse;
                 AlphaStatic.Logger.LogException(ex);
-                if (response != null) response.Close();
             }
 
             // No response at all, for example a timeout or a connection failure.
@@ -149,9 +148,12 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             catch (Exception)
             {
                 // If the body can't be read, the status and address are still returned.
-                return new Response(response.StatusCode, "", request.CookieContainer, response.ResponseUri.ToString());
+                Response errorResponse = new Response(response.StatusCode, "", request.CookieContainer, response.ResponseUri.ToString());
+                response.Close();
+                return errorResponse;
             }
 
+            response.Close();
             return new Response(HttpStatusCode.NotFound, "", null, null);
         }
     }
