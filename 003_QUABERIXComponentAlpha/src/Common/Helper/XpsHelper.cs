@@ -33,30 +33,36 @@ namespace QUABERIX.Component.Alpha.Common.Helper
                 {
                     if (File.Exists(path)) File.Delete(path);
                     var xpsDocument = new XpsDocument(path, FileAccess.ReadWrite);
-                    var writer = XpsDocument.CreateXpsDocumentWriter(xpsDocument);
-                    var document = new FixedDocument();
                     var page = new FixedPage();
-                    // All elements share one page, and each one overwrites the page size, so the
-                    // last element sets the final size. An element that already has a parent
-                    // throws here, and the result is false.
-                    foreach (FrameworkElement J in visuals)
+                    try
                     {
-                        page.Width = J.ActualWidth;
-                        page.Height = J.ActualHeight;
-                        page.Children.Add(J);
+                        var writer = XpsDocument.CreateXpsDocumentWriter(xpsDocument);
+                        var document = new FixedDocument();
+                        // All elements share one page, and each one overwrites the page size, so the
+                        // last element sets the final size. An element that already has a parent
+                        // throws here, and the result is false.
+                        foreach (FrameworkElement J in visuals)
+                        {
+                            page.Width = J.ActualWidth;
+                            page.Height = J.ActualHeight;
+                            page.Children.Add(J);
+                        }
+                        var content = new PageContent { Child = page };
+                        document.Pages.Add(content);
+                        writer.Write(document);
                     }
-                    var content = new PageContent { Child = page };
-                    document.Pages.Add(content);
-                    writer.Write(document);
-                    // The package must be closed before the job is added, so the printer reads a
-                    // complete file.
-                    xpsDocument.Close();
-
-                    // Detaching lets the elements be placed in another parent again. This runs
-                    // only when writing succeeded.
-                    foreach (FrameworkElement J in visuals)
+                    finally
                     {
-                        page.Children.Remove(J);
+                        // The package must be closed before the job is added, so the printer reads a
+                        // complete file.
+                        xpsDocument.Close();
+
+                        // Detaching lets the elements be placed in another parent again. This runs
+                        // whether or not writing succeeded.
+                        foreach (FrameworkElement J in visuals)
+                        {
+                            if (J.Parent == page) page.Children.Remove(J);
+                        }
                     }
                     var queue = new PrintQueue(printServer, pdf[0]);
                     queue.Commit();
