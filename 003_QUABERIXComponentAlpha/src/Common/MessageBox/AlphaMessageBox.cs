@@ -35,16 +35,22 @@ namespace QUABERIX.Component.Alpha.Common.MessageBox
             // Held while the dialog is open and set again after ShowDialog returns. owner must not
             // be null.
             ModuleMutexHelper.Reset();
-            var msgInfo = new AlphaMsgWindow();
-            msgInfo.MessageType = type;
-            msgInfo.Topmost = false;
-            msgInfo.tbMessage.Text = message;
-            msgInfo.Owner = owner;
-            msgInfo.tbCaption.Text = caption;
-            msgInfo.AlphaMsgButton = MessageBoxButton.OK;
-            var res = msgInfo.ShowDialog();
-            ModuleMutexHelper.Set();
-            return res;
+            try
+            {
+                var msgInfo = new AlphaMsgWindow();
+                msgInfo.MessageType = type;
+                msgInfo.Topmost = false;
+                msgInfo.tbMessage.Text = message;
+                msgInfo.Owner = owner;
+                msgInfo.tbCaption.Text = caption;
+                msgInfo.AlphaMsgButton = MessageBoxButton.OK;
+                var res = msgInfo.ShowDialog();
+                return res;
+            }
+            finally
+            {
+                ModuleMutexHelper.Set();
+            }
         }
 
         public bool? Show(string message)
@@ -91,16 +97,22 @@ namespace QUABERIX.Component.Alpha.Common.MessageBox
                 return false;
             }
             ModuleMutexHelper.Reset();
-            var msgInfo = new AlphaMsgWindow();
-            msgInfo.MessageType = type;
-            msgInfo.Topmost = false;
-            msgInfo.tbMessage.Text = message;
-            msgInfo.Owner = owner;
-            msgInfo.tbCaption.Text = caption;
-            msgInfo.AlphaMsgButton = messageBoxButton;
-            var res = msgInfo.ShowDialog();
-            ModuleMutexHelper.Set();
-            return res;
+            try
+            {
+                var msgInfo = new AlphaMsgWindow();
+                msgInfo.MessageType = type;
+                msgInfo.Topmost = false;
+                msgInfo.tbMessage.Text = message;
+                msgInfo.Owner = owner;
+                msgInfo.tbCaption.Text = caption;
+                msgInfo.AlphaMsgButton = messageBoxButton;
+                var res = msgInfo.ShowDialog();
+                return res;
+            }
+            finally
+            {
+                ModuleMutexHelper.Set();
+            }
         }
     }
 }
