@@ -160,8 +160,8 @@ namespace Bribebex.Core {
             // Stitching parameter
             for (var i = 0; i < Parameters.Count; i++) {
                 // For a key added more than once, Get(i) returns its values joined with a comma.
-                // Keys and values are inserted exactly as stored.
-                sb.Append($"{Parameters.GetKey( i )}={Parameters.Get( i )}&");
+                // Keys are inserted exactly as stored; values are URL-encoded.
+                sb.Append($"{Parameters.GetKey( i )}={Uri.EscapeDataString(Parameters.Get( i ) ?? string.Empty)}&");
             }
             // Drops the trailing "&". With no parameters the result is the URL followed by a bare
             // "?".

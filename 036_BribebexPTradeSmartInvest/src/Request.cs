@@ -95,7 +95,7 @@ namespace Bribebex.PTrade.SmartInvest
             var query = new System.Text.StringBuilder();
             for (var i = 0; i < this.Parameters.Count; i++)
             {
-                query.Append("{0}={1}&".Fill(this.Parameters.GetKey(i), this.Parameters.Get(i)));
+                query.Append("{0}={1}&".Fill(this.Parameters.GetKey(i), Uri.EscapeDataString(this.Parameters.Get(i) ?? string.Empty)));
             }
             if (query.Length > 0)
             {

@@ -87,8 +87,8 @@ namespace QUABERIX.Component.Alpha.Common
             var sb = new StringBuilder();
             for (int i = 0; i < Parameters.Count; i++)
             {
-                // Values are appended without URL encoding.
-                sb.Append($"{Parameters.GetKey(i)}={Parameters.Get(i)}&");
+                // Values are URL-encoded before being appended.
+                sb.Append($"{Parameters.GetKey(i)}={Uri.EscapeDataString(Parameters.Get(i) ?? string.Empty)}&");
             }
             if (sb.Length > 0)
             {

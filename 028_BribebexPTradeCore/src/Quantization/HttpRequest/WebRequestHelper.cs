@@ -331,9 +331,9 @@ namespace Bribebex.PTrade.Core.Quantization.HttpRequest
             var stringBuilder = new StringBuilder();
             for (var i = 0; i < Parameters.Count; i++)
             {
-                // Unlike Read, this neither URL-encodes values nor skips empty ones, so the result
+                // Values are URL-encoded, but unlike Read empty ones are not skipped, so the result
                 // can differ from the URI that is actually sent.
-                stringBuilder.Append("{0}={1}&".Fill(Parameters.GetKey(i), Parameters.Get(i)));
+                stringBuilder.Append("{0}={1}&".Fill(Parameters.GetKey(i), Uri.EscapeDataString(Parameters.Get(i) ?? string.Empty)));
             }
             if (stringBuilder.Length > 0)
             {
