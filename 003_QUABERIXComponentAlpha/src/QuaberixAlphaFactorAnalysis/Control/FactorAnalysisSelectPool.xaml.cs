@@ -159,7 +159,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             {
                 var btn = btnOk as HsButton;
                 if (btn == null || btn.CommandParameter == null) return;
-                ClickOk(btn);
+                HsButton_Click(btn, null);
             }
 
             //取消
