@@ -34,6 +34,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private IPlotController unbindingController;
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>
         /// Heat map of average IC for the selected test run. It is static, so all mouse and
@@ -122,12 +123,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// </summary>
         public async void ReLoadChart(string batchId)
         {
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewAvg);
             if (string.IsNullOrEmpty(batchId))
                 return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion) return;
                 // Checked before any Data access. A null result throws and is reported by the
                 // catch block.
                 if (icInfos.HasError)

@@ -165,17 +165,20 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         #region Load
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>重新加载图表</summary>
         public async void ReLoadChart(string batchId)
         {
             // The styled blank model goes in first, so a failed request, an error reply or an
             // empty id never leaves the previous run's curve on screen.
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewLine);
             if (string.IsNullOrEmpty(batchId)) return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion) return;
 
                 // HasError is checked before Data is dereferenced; a null Data in a reply without
                 // an error throws and is reported by the catch.

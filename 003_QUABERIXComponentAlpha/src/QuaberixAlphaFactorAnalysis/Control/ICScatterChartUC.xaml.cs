@@ -30,6 +30,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         private bool _isLoaded = false;
 
+        private int _loadVersion = 0;
+
         /// <summary>
         /// IC distribution drawn as columns with a line for the selected test run. It uses the same
         /// load and reset flow as the time chart, but reads Data.ICDis.
@@ -105,12 +107,15 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// </summary>
         public async void ReLoadChart(string batchId)
         {
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewDis);
             if (string.IsNullOrEmpty(batchId))
                 return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion)
+                    return;
                 // A null result throws here, and the catch block turns it into an error message.
                 if (icInfos.HasError)
                 {

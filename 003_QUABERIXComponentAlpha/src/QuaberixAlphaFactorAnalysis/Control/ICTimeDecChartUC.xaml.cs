@@ -28,6 +28,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private IPlotController defaultController;
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>
         /// Column chart of IC over time for the selected test run. On first Loaded it draws an
@@ -103,12 +104,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// </summary>
         public async void ReLoadChart(string batchId)
         {
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewTime);
             if (string.IsNullOrEmpty(batchId))
                 return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion) return;
                 if (icInfos.HasError)
                 {
                     Context.MessageBox.Show(Common.MessageBox.AlphaMessageType.Error, "错误", icInfos.ErrorInfo);
