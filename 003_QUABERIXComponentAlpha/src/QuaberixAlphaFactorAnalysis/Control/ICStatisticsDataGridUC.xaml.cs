@@ -91,16 +91,19 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         #endregion
         #region  Load Data
+        private int _reloadVersion = 0;
         /// <summary>重新加载图表</summary>
         public async void ReLoadChart(string batchId)
         {
             // Clearing comes before the empty-id check, so selecting no test run leaves an empty
             // table instead of the previous run's rows.
             ICCountSource?.Clear();
+            var version = ++_reloadVersion;
             if (string.IsNullOrEmpty(batchId)) return;
             try
             {
                 var icCounts = await Context.FactorAnalysisService.GetICCountInfo(batchId);
+                if (version != _reloadVersion) return;
                 // HasError is read before the null check below, so a null result throws here and
                 // lands in the catch, which shows the exception message.
                 if (icCounts.HasError)
