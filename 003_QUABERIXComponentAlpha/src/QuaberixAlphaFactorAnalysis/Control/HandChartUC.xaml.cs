@@ -165,13 +165,17 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             o.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
-            // Every non-null Context assignment adds a subscription and none is removed, so
-            // setting Context again makes each batch event reload more than once.
+            // Every non-null Context assignment adds a subscription and none is removed; only
+            // the latest one reloads the chart.
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<Entity.FactorAnalysisTestModel>>()
              .Subscribe(c =>
              {
+                 if (version != _contextVersion) return;
                  this.ReLoadChart(c.Id);
              });
         }

@@ -105,15 +105,19 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             var control = d as ICAverageChartUC;
             // A null context is ignored. Every non-null one adds a subscription that is never
-            // removed.
+            // removed; only the latest one reloads.
             if (e.NewValue == null) return;
             control.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<ProviderEvent<FactorAnalysisTestModel>>().Subscribe(c =>
             {
+                if (version != _contextVersion) return;
                 ReLoadChart(c.Id);
             });
         }

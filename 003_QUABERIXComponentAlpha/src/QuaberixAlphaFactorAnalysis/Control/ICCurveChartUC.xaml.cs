@@ -138,7 +138,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         /// <summary>
         /// Each non-null Context assignment adds another subscription to the provider event, and
-        /// none is ever removed, so reassigning Context doubles the reloads.
+        /// none is ever removed, but only the latest one reloads the chart.
         /// </summary>
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -148,15 +148,18 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
             hs.RegisterContext();
         }
+        private int _contextVersion = 0;
         /// <summary>
         /// The payload's Id is the batch id passed to the service; choosing a test run redraws the
         /// curve for that run.
         /// </summary>
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<FactorAnalysisTestModel>>()
                 .Subscribe((c) =>
                 {
+                    if (version != _contextVersion) return;
                     ReLoadChart(c.Id);
                 });
         }

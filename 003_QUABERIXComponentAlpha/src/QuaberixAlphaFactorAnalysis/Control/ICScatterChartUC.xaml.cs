@@ -88,16 +88,20 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = d as ICScatterChartUC;
-            // Each non-null context assignment subscribes again, so reloads multiply if the
-            // context is replaced.
+            // Each non-null context assignment subscribes again; only the latest subscription
+            // reloads.
             if (e.NewValue == null) return;
             control.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<ProviderEvent<FactorAnalysisTestModel>>().Subscribe(c =>
             {
+                if (version != _contextVersion) return;
                 ReLoadChart(c.Id);
             });
         }

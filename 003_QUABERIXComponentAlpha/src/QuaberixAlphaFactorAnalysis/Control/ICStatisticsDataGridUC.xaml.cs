@@ -68,8 +68,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         /// <summary>
         /// Each non-null Context assignment adds another subscription to the provider event; the
-        /// old context's subscription is never removed, so setting Context twice means two reloads
-        /// per selection.
+        /// old context's subscription is never removed, but only the latest one reloads the
+        /// table.
         /// </summary>
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -79,11 +79,15 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
             hs.RegisterContext();
         }
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<FactorAnalysisTestModel>>()
                 .Subscribe((c) =>
                 {
+                    if (version != _contextVersion) return;
                     ReLoadChart(c.Id);
                 });
         }

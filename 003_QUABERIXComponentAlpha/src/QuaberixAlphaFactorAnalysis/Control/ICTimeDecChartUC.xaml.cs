@@ -86,15 +86,19 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = d as ICTimeDecChartUC;
-            // Each non-null context adds a subscription, and earlier ones are never removed.
+            // Each non-null context adds a subscription; earlier ones stay but no longer reload.
             if (e.NewValue == null) return;
             control.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<ProviderEvent<FactorAnalysisTestModel>>().Subscribe(c =>
             {
+                if (version != _contextVersion) return;
                 ReLoadChart(c.Id);
             });
         }

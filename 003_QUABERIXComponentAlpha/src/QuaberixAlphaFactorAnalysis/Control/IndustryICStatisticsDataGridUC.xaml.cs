@@ -17,6 +17,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             DependencyProperty.Register("ICIndSource", typeof(ObservableCollection<ICIndViewModel>), typeof(IndustryICStatisticsDataGridUC), new PropertyMetadata(null));
 
         private bool _isLoaded = false;
+        private int _contextVersion = 0;
+        private int _loadVersion = 0;
 
         /// <summary>
         /// Table of per-industry IC statistics for the selected test run. The grid is bound to
@@ -57,15 +59,17 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = d as IndustryICStatisticsDataGridUC;
-            // A null context is ignored. Each non-null assignment adds another subscription, so a
-            // later reselection reloads once per context that was ever set.
+            // A null context is ignored. Each non-null assignment adds a subscription, and only the
+            // one from the latest assignment reloads the table.
             if (e.NewValue == null) return;
             control.RegisterContext();
         }
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<ProviderEvent<FactorAnalysisTestModel>>().Subscribe(c =>
             {
+                if (version != _contextVersion) return;
                 ReLoadChart(c.Id);
             });
         }
@@ -76,12 +80,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// </summary>
         public async void ReLoadChart(string batchId)
         {
+            var loadVersion = ++_loadVersion;
             ICIndSource?.Clear();
             if (string.IsNullOrEmpty(batchId))
                 return;
             try
             {
                 var icCounts = await Context.FactorAnalysisService.GetICCountInfo(batchId);
+                if (loadVersion != _loadVersion) return;
                 // HasError is read before the null check below, so a null result throws here and
                 // is reported by the catch block.
                 if (icCounts.HasError)

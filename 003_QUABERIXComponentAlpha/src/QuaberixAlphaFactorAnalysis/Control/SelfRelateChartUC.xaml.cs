@@ -152,13 +152,17 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             o.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
-            // Each non-null Context assignment adds a subscription that is never removed, so
-            // repeated assignment causes repeated reloads per event.
+            // Each non-null Context assignment adds a subscription that is never removed; only
+            // the latest one reloads the chart.
+            var version = ++_contextVersion;
             this.Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<Entity.FactorAnalysisTestModel>>()
              .Subscribe(c =>
              {
+                 if (version != _contextVersion) return;
                  ReLoadChart(c.Id);
              });
         }
