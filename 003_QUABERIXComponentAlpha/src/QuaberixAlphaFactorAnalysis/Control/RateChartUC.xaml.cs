@@ -315,8 +315,16 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 }
                 if (icInfos.HasError)
                 {
-                    Context.MessageBox.Show(Common.MessageBox.AlphaMessageType.Error, "错误", icInfos.ErrorInfo);
-                    Clear();
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
+                       new Action(() =>
+                       {
+                           if (token.IsCancellationRequested)
+                           {
+                               return;
+                           }
+                           Context.MessageBox.Show(Common.MessageBox.AlphaMessageType.Error, "错误", icInfos.ErrorInfo);
+                           Clear();
+                       }));
                     return;
                 }
                 if (icInfos != null && icInfos.Data != null && icInfos.Data.RatesGroups != null)
@@ -326,6 +334,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
                        new Action(() =>
                        {
+                           if (token.IsCancellationRequested)
+                           {
+                               return;
+                           }
                            List<AlphaChartSeries> _alphaRateSeries = new List<AlphaChartSeries>();
 
                            // Keys are sorted so the lines and check boxes appear in group order;
