@@ -143,13 +143,17 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             o.RegisterContext();
         }
 
+        private int _contextVersion;
+
         private void RegisterContext()
         {
-            // Each non-null Context assignment adds another subscription and none is removed, so
-            // setting Context twice reloads the chart twice per event.
+            // Each non-null Context assignment adds another subscription; only the latest one
+            // reloads the chart, earlier ones do nothing.
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<Entity.FactorAnalysisTestModel>>()
              .Subscribe(c =>
              {
+                 if (version != _contextVersion) { return; }
                  this.ReLoadChart(c.Id);
              });
         }
