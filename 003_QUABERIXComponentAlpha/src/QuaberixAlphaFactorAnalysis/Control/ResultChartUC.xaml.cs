@@ -242,6 +242,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                         // Background priority.
                         Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                         {
+                            if (token.IsCancellationRequested) return;
                             #region [绑定折线图的数据]
 
                             if (PART_PlotViewLine != null && icInfos.Data.ICLine != null)
@@ -328,6 +329,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                     {
                         Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                         {
+                            if (token.IsCancellationRequested) return;
                             // Orders rows by numeric year, newest first. For example, "2019",
                             // "2021", "2020" becomes 2021, 2020, 2019.
                             var list = icCounts.Data.ICCount.OrderByDescending(p => p.DateTime, new YearComparer()).ToList();
@@ -362,6 +364,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                     {
                         Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                         {
+                            if (token.IsCancellationRequested) return;
                             foreach (var item in icCounts.Data.ICIndustry)
                             {
                                 var viewModel = new ICIndViewModel();
@@ -401,6 +404,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                         Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                         {
 
+                            if (token.IsCancellationRequested) return;
                             //因子相关性  ---线性图
                             if (PART_PlotViewSRelate != null && faRelate.Data.CorrelationInfos != null)
                             {
@@ -473,6 +477,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                         {
                             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
                             {
+                                if (token.IsCancellationRequested) return;
                                 this.PART_PlotViewHand.Model = OxyPlotHelper.Instance.GetHeatMapModel(turnovers.Data.TurnOverInfos
                                     , ChartBackground, ChartForeground, ChartGridLineBrush,
                                     HeatMapUpBrush, HeatMapDownBrush);
@@ -519,6 +524,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             // Signal throws InvalidOperationException if the count is already zero. That can
             // happen if more than four calls arrive before a Reset.
+            lock (countdownEvent)
+            {
             countdownEvent.Signal();
             if (countdownEvent.IsSet)
             {
@@ -528,6 +535,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 GC.WaitForPendingFinalizers();
                 GC.Collect();
                 countdownEvent.Reset();
+            }
             }
         }
 
