@@ -145,7 +145,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             {
                 var btn = btnOk as HsButton;
                 if (btn == null || btn.CommandParameter == null) return;
-                ClickOk(btn);
+                HsButton_Click(btn, null);
             }
 
             //取消
@@ -246,7 +246,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                     // The status lookup may first fetch the config, so the name is set only after
                     // it returns. The text reads "name（status）", with empty brackets when the
                     // status is unknown.
-                    DecName.Text = _selectApiGeneData?.FactorChiName + "（" + await GetStatusName(_selectApiGeneData.FactorStatus) + "）";
+                    var statusItem = selectTreeItem;
+                    var statusName = await GetStatusName(_selectApiGeneData.FactorStatus);
+                    if (statusItem != selectTreeItem) return;
+                    DecName.Text = _selectApiGeneData?.FactorChiName + "（" + statusName + "）";
                     Dec.Text = _selectApiGeneData?.FactorMemo;
                     enableTimeLable.Text = "可用时间段：";
 
