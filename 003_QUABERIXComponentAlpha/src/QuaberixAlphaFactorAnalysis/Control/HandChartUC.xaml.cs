@@ -55,6 +55,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 new PropertyMetadata(null, OnContextChanged));
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
         /// <summary>
         /// 构造
         /// </summary>
@@ -186,12 +187,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             // The chart is cleared before the id check, so a call with an empty id, including the
             // first Loaded, shows only an empty styled chart.
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(this.PART_PlotViewHand);
 
             if (string.IsNullOrEmpty(batchId)) { return; }
             try
             {
                 var turnovers = await Context.FactorAnalysisService.GetTurnOverInfo(batchId);
+                if (version != _loadVersion) return;
                 // A service-side failure returns early with the blank chart already in place.
                 if (turnovers.HasError)
                 {

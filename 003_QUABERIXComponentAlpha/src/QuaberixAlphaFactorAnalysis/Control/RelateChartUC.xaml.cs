@@ -51,6 +51,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// Set by the first Loaded event only.
         /// </summary>
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>
         /// 构造
@@ -181,6 +182,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             // The chart is cleared to an empty styled model first, so an empty id, a service error
             // or missing data leaves a blank chart rather than the previous batch's chart.
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(this.PART_PlotViewRelate);
 
             if (string.IsNullOrEmpty(batchId)) { return; }
@@ -189,6 +191,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 // Both this panel and the autocorrelation panel call GetFactorInfo for the same
                 // batch; this one draws only StatisticInfos.
                 var faRelate = await Context.FactorAnalysisService.GetFactorInfo(batchId);
+                if (version != _loadVersion) return;
                 // HasError is read before the null check below, so a null result throws here and
                 // is shown through the catch.
                 if (faRelate.HasError)

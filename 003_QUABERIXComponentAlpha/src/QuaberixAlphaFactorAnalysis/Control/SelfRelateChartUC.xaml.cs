@@ -51,6 +51,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 new PropertyMetadata(null, OnContextChanged));
 
         private bool _isLoaded = false;
+
+        private int _reloadVersion = 0;
         
         /// <summary>
         /// 构造
@@ -174,12 +176,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             // The chart is cleared first, so an empty id or missing CorrelationInfos leaves a
             // blank chart instead of the previous batch's line.
+            var version = ++_reloadVersion;
             SetDefaultOxyStyle(this.PART_PlotViewSRelate);
 
             if (string.IsNullOrEmpty(batchId)) { return; }
             try
             {
                 var faRelate = await Context.FactorAnalysisService.GetFactorInfo(batchId);
+                if (version != _reloadVersion) { return; }
                 // HasError is read before the null check below, so a null result throws here and
                 // is reported by the catch.
                 if (faRelate.HasError)
