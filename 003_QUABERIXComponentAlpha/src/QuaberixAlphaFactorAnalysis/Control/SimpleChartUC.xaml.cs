@@ -19,7 +19,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
     {
         /// <summary>
         /// This hides the base SimplePlugin.ChartPluginType. Code holding a SimplePlugin reference
-        /// reads the base value, which this constructor never sets.
+        /// reads the base value, which this constructor sets to the same chart type.
         /// </summary>
         public new QUABERIX.Component.Alpha.Common.Enums.ChartPluginType ChartPluginType { get; set; }
         public OxyPlot.Wpf.PlotView plotView;
@@ -28,6 +28,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             InitializeComponent();
             this.ChartPluginType = chartPluginType;
+            base.ChartPluginType = chartPluginType;
             // For any type not listed here, plotView stays null and both views keep their XAML
             // visibility.
             switch (ChartPluginType)
