@@ -13,10 +13,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
     public partial class SimpleDataGridUC : SimplePlugin
     {
         /// <summary>
-        /// This hides the base SimplePlugin.ChartPluginType. Reads through a SimplePlugin reference
-        /// get the base value, not this one.
+        /// This hides the base SimplePlugin.ChartPluginType and forwards to it, so reads through a
+        /// SimplePlugin reference get the same value.
         /// </summary>
-        public new QUABERIX.Component.Alpha.Common.Enums.ChartPluginType ChartPluginType { get; set; }
+        public new QUABERIX.Component.Alpha.Common.Enums.ChartPluginType ChartPluginType { get { return base.ChartPluginType; } set { base.ChartPluginType = value; } }
         public SimpleDataGridUC(QUABERIX.Component.Alpha.Common.Enums.ChartPluginType chartPluginType)
         {
             InitializeComponent();
