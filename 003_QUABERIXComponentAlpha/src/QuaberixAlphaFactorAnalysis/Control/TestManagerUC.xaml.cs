@@ -79,7 +79,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             }
             if (e.Key == Key.Escape)
             {
-                this.ClickOk(this.btnOk);
+                var btn = this.btnOk;
+                if (btn == null || btn.CommandParameter == null) return;
+                this.ClickCancel(btn);
             }
         }
 
@@ -318,6 +320,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             grd2.Tag = true;
             var testModel = textBox.DataContext as TestMgrMode;
             if (this.test == null || testModel == null) return;
+            testModel.Name = testModel.Name?.Trim();
+            if (string.IsNullOrEmpty(testModel.Name))
+            {
+                _alphaContext.MessageBox.Show(Common.MessageBox.AlphaMessageType.Error, "错误", "名称不能为空！");
+                testModel.Name = testModel.OldName;
+                return;
+            }
+            if (testModel.Name == testModel.OldName) return;
             var result = this._alphaContext.MessageBox.Show(Common.MessageBox.AlphaMessageType.Warn, "提问", "请确认是否需要修改名称？", MainWindow: Window.GetWindow(this), MessageBoxButton: MessageBoxButton.OKCancel);
             if (result == false)
             {
