@@ -69,12 +69,11 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
                 context = new AlphaCanvasRenderContext(new Canvas());
 
                 // Width and height are clamped to at least _threshold (10). For example, width 45
-                // with right 40 and top 20 gives -15, which becomes 10, so an empty or negative
-                // rect never reaches RenderAxis. The width subtracts axisTop, not axisLeft; both
-                // are 10/20 here.
+                // with right 40 and left 10 gives -5, which becomes 10, so an empty or negative
+                // rect never reaches RenderAxis. The width subtracts axisLeft and axisRight.
                 rect = new OxyRect(linearColorAxis1.axisLeft,
                     linearColorAxis1.axisTop,
-                        e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisTop < _threshold ? _threshold : e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisTop,
+                        e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisLeft < _threshold ? _threshold : e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisLeft,
                         e.NewSize.Height - linearColorAxis1.axisBottom - linearColorAxis1.axisTop < _threshold ? _threshold : e.NewSize.Height - linearColorAxis1.axisBottom - linearColorAxis1.axisTop
                        );
                 linearColorAxis1.RenderAxis(rect, context);
@@ -108,7 +107,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Controls
 
                 rect = new OxyRect(linearColorAxis1.axisLeft,
                     linearColorAxis1.axisTop,
-                        e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisTop < _threshold ? _threshold :  e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisTop,
+                        e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisLeft < _threshold ? _threshold :  e.NewSize.Width - linearColorAxis1.axisRight - linearColorAxis1.axisLeft,
                         e.NewSize.Height - linearColorAxis1.axisBottom - linearColorAxis1.axisTop < _threshold ? _threshold :  e.NewSize.Height - linearColorAxis1.axisBottom - linearColorAxis1.axisTop
                        );
                 linearColorAxis1.RenderAxis(rect, context);
