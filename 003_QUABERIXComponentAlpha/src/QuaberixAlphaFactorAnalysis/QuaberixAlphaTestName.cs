@@ -332,7 +332,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
                             }
 
                             //将需要收藏的项弄成副本后再收藏，以便标记为已收藏（避免级联变化）
-                            FactorAnalysisTestModel cloneData = this.HistorySelectedItem.ClonePropertyInfo();
+                            FactorAnalysisTestModel selectedHis = this.HistorySelectedItem;
+                            FactorAnalysisTestModel cloneData = selectedHis.ClonePropertyInfo();
                             if (cloneData == null) return;
 
                             // Already-favourited rows are rejected before calling the service, so
@@ -349,7 +350,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
                             if (this.NeedShowErrorInfo(fav))
                                 return;
 
-                            this.HistorySelectedItem.IsFavorites = true;
+                            selectedHis.IsFavorites = true;
 
                             // The favourites list is fetched again rather than adding the returned
                             // item, so FavoriteTestSource reflects what the service holds; a fetch
@@ -562,10 +563,16 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
                 return;
 
             // The whole history is sent in one call; the local list is cleared only when the call
-            // reports no error.
+            // reports no error and no failed item, otherwise it is reloaded from the service.
             Result<DeleteTestModelResult> delete = await Context.FactorAnalysisService.DeleteHistoryTest(HistoryTestSource.ToList());
             if (NeedShowErrorInfo(delete))
                 return;
+            if (delete.Data.Failed != null && delete.Data.Failed.Count > 0)
+            {
+                Context.MessageBox.Show(AlphaMessageType.Error, "错误", "删除失败，请重新删除！");
+                ReLoadHistory();
+                return;
+            }
 
             HistoryTestSource.Clear();
 
