@@ -264,15 +264,23 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
             // Stored so the radio-button handlers can load the selection later.
             _currentMode = model;
             // Only the currently checked tab is fetched. The other loads through its Checked
-            // handler, which sees the cleared or stale list and the stored selection.
+            // handler, which sees the cleared list and the stored selection.
             if (_groupRB != null && _groupRB.IsChecked == true)
             {
                 ReloadGroup(model);
+            }
+            else
+            {
+                TestForGroupSource.Clear();
             }
             if (_industryRB != null && _industryRB.IsChecked == true)
             {
                 ReloadIndustry(model);
 
+            }
+            else
+            {
+                TestForBusinessSource.Clear();
             }
 
         }
