@@ -324,7 +324,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
                 Task.Run(() =>
                 {
                     if (!_isInit)
+                    {
                         _autoResetEvent.WaitOne();
+                        _autoResetEvent.Set();
+                    }
                     _isInit = true;
                     // UpdateView sets bound properties and reads the lists, so it is marshalled
                     // back to the UI thread after the wait.
@@ -479,7 +482,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
                 //风格因子
                 if (model.StyleFactors != null && model.StyleFactors.Count > 0)
                 {
-                    foreach (var style in StyleItemsSource)
+                    foreach (var style in StyleItemsSource ?? Enumerable.Empty<StyleFactorModel>())
                     {
                         if (model.StyleFactors.Contains(style.ID))
                             style.IsChecked = true;
@@ -554,7 +557,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
                 Context.MessageBox.Show(AlphaMessageType.Error, "错误", "请选择中性化处理！");
                 return false;
             }
-            else if (!IsSingleFork && !StyleItemsSource.Any(a=>a.IsChecked))
+            else if (!IsSingleFork && !(StyleItemsSource?.Any(a=>a.IsChecked) ?? false))
             {
                 Context.MessageBox.Show(AlphaMessageType.Error, "错误", "请选择风格因子！");
                 return false;
@@ -901,10 +904,16 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
             // The panel is detached from its parent Grid while it is printed and added back
             // afterwards, which places it at the end of the Grid's children.
             var p = this.Parent as System.Windows.Controls.Grid;
-            p.Children.Remove(this);
+            p?.Children.Remove(this);
             // The PDF is produced from this panel alone, passed as a one-element list.
-            XpsHelper.PrintPdf(ueview, null);
-            p.Children.Add(this);
+            try
+            {
+                XpsHelper.PrintPdf(ueview, null);
+            }
+            finally
+            {
+                p?.Children.Add(this);
+            }
         }
     }
 }
