@@ -246,6 +246,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
         /// </summary>
         public async void ReLoadChart(string batchId, CancellationToken token)
         {
+            try
+            {
 
             // Every view is blanked first, so charts from the previous run are gone even if the
             // new run returns nothing for them.
@@ -456,6 +458,11 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis
                 GC.WaitForPendingFinalizers();
                 GC.Collect();
             }), DispatcherPriority.Background);
+            }
+            catch (Exception)
+            {
+                TORREBEX.WPF.Core.UcfContext.LogError("更新页面视图失败", null);
+            }
 
         }
         private void UpdateUI(PlotView plotView)
