@@ -93,6 +93,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
             }
 
             _cacheTestResult = new List<TestResultModel>();
+            var rnd = new Random();
             for (var i = 0; i < 40; i++)
             {
                 var item = new TestResultModel();
@@ -101,30 +102,30 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
 
                 // NextDouble is in [0, 1), and rounding to two places gives 0.00 to 1.00. For
                 // example, 0.996 becomes 1.00.
-                item.YearRate = Math.Round(new Random().NextDouble(),2);
-                item.Q5ForYear = Math.Round(new Random().NextDouble(), 2);
-                item.Q5ForRate = Math.Round(new Random().NextDouble(), 2);
-                item.Q5ForBack = Math.Round(new Random().NextDouble(), 2);
+                item.YearRate = Math.Round(rnd.NextDouble(),2);
+                item.Q5ForYear = Math.Round(rnd.NextDouble(), 2);
+                item.Q5ForRate = Math.Round(rnd.NextDouble(), 2);
+                item.Q5ForBack = Math.Round(rnd.NextDouble(), 2);
 
-                item.Q4ForYear = Math.Round(new Random().NextDouble(), 2);
-                item.Q4ForRate = Math.Round(new Random().NextDouble(), 2);
-                item.Q4ForBack = Math.Round(new Random().NextDouble(), 2);
+                item.Q4ForYear = Math.Round(rnd.NextDouble(), 2);
+                item.Q4ForRate = Math.Round(rnd.NextDouble(), 2);
+                item.Q4ForBack = Math.Round(rnd.NextDouble(), 2);
 
-                item.Q3ForYear = Math.Round(new Random().NextDouble(), 2);
-                item.Q3ForRate = Math.Round(new Random().NextDouble(), 2);
-                item.Q3ForBack = Math.Round(new Random().NextDouble(), 2);
+                item.Q3ForYear = Math.Round(rnd.NextDouble(), 2);
+                item.Q3ForRate = Math.Round(rnd.NextDouble(), 2);
+                item.Q3ForBack = Math.Round(rnd.NextDouble(), 2);
 
-                item.Q2ForYear = Math.Round(new Random().NextDouble(), 2);
-                item.Q2ForRate = Math.Round(new Random().NextDouble(), 2);
-                item.Q2ForBack = Math.Round(new Random().NextDouble(), 2);
+                item.Q2ForYear = Math.Round(rnd.NextDouble(), 2);
+                item.Q2ForRate = Math.Round(rnd.NextDouble(), 2);
+                item.Q2ForBack = Math.Round(rnd.NextDouble(), 2);
 
-                item.Q1ForYear = Math.Round(new Random().NextDouble(), 2);
-                item.Q1ForRate = Math.Round(new Random().NextDouble(), 2);
-                item.Q1ForBack = Math.Round(new Random().NextDouble(), 2);
+                item.Q1ForYear = Math.Round(rnd.NextDouble(), 2);
+                item.Q1ForRate = Math.Round(rnd.NextDouble(), 2);
+                item.Q1ForBack = Math.Round(rnd.NextDouble(), 2);
 
-                item.MaxBack = Math.Round(new Random().NextDouble(), 2);
-                item.IR = Math.Round(new Random().NextDouble(), 2);
-                item.GroupSort = new Random().Next().ToString();
+                item.MaxBack = Math.Round(rnd.NextDouble(), 2);
+                item.IR = Math.Round(rnd.NextDouble(), 2);
+                item.GroupSort = rnd.Next().ToString();
                 _cacheTestResult.Add(item);
             }
 
