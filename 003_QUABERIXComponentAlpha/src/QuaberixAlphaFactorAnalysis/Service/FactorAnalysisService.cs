@@ -938,7 +938,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
                 }
                 else
                 {
-                    Result.Data = new BackTestProgress() { SpeedOfProgress = (result.Data?.progress).Value };
+                    Result.Data = new BackTestProgress() { SpeedOfProgress = (result.Data?.progress).GetValueOrDefault() };
                     return Result;
                 }
             });
@@ -965,7 +965,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
                 }
                 else
                 {
-                    Result.Data = new BackTestProgress() { SpeedOfProgress = (result.Data?.progress).Value };
+                    Result.Data = new BackTestProgress() { SpeedOfProgress = (result.Data?.progress).GetValueOrDefault() };
                     return Result;
                 }
             });

@@ -418,8 +418,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
             //开始统计时间，记录纯因子分析流程执行时间，用于性能监控
 
             FactorAnalysisStartEventHandler?.Invoke(this, model);
-            var startResult = await StartExecute(model);
             var begin = DateTime.Now;
+            var startResult = await StartExecute(model);
             try
             {
                 if (startResult.HasError)
@@ -926,7 +926,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Service
                 {
                     BackTestProgress progress = new BackTestProgress();
                     var SpeedOfProgress = res.Data?.progress;
-                    progress.SpeedOfProgress = SpeedOfProgress.Value;
+                    progress.SpeedOfProgress = SpeedOfProgress.GetValueOrDefault();
                     result.Data = progress;
                     return result;
                 }
