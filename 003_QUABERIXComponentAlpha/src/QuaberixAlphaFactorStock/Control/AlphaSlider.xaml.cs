@@ -117,8 +117,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Control
             Canvas.SetTop(bor, ((ThumbHeight - bor.Height) / 2));//bor按钮top
             Canvas.SetTop(rect, ((ThumbHeight - bor.Height) / 2));//矩形按钮top
 
-            rect.Width = SliderWidth - (ThumbWidth * 2)+10;               //矩形的宽度
-            Canvas.SetLeft(rect, ThumbHeight);                  //矩形left
+            rect.Width = (nLeft2 - nLeft) - ThumbWidth;               //矩形的宽度
+            Canvas.SetLeft(rect, nLeft + ThumbWidth);                  //矩形left
 
             tickBar.Maximum = Maximum;
             tickBar.Minimum = Minimum;
@@ -227,10 +227,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Control
                 {
                     end = 1.0;
                 }
-                // BeginInvoke runs the handler on a thread-pool thread, so a handler must marshal
-                // to the dispatcher before touching UI. It throws for a delegate with more than
-                // one target, so only one subscriber is supported.
-                this.ValueChanged.BeginInvoke(start, end, null, null);
+                // The handlers run on the UI thread, one after another, in subscription order.
+                this.ValueChanged(start, end);
             }
         }
         private void Rightthumb_DragCompleted(object sender, DragCompletedEventArgs e)
