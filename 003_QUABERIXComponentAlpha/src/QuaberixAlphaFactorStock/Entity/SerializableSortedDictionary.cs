@@ -49,7 +49,12 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity
         {
             // Steps past the start tag of the outer element so that the loop begins at the first
             // entry.
+            bool wasEmpty = reader.IsEmptyElement;
             reader.Read();
+            if (wasEmpty)
+            {
+                return;
+            }
             XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
             System.Xml.Serialization.XmlSerializer valueSerializer = new XmlSerializer(typeof(TValue));
             // Keeps reading entries until the closing tag of the outer element is reached.
