@@ -44,6 +44,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         public QuaberixAlphaChart()
         {
             Loaded += QuaberixAlphaChart_Loaded;
+            SetCurrentValue(RadioButtonGroupNameProperty, System.Guid.NewGuid().ToString());
+            SetCurrentValue(DateRadioButtonGroupNameProperty, System.Guid.NewGuid().ToString());
         }
 
         public AlphaContext Context { get; set; } = new AlphaContext();
@@ -78,9 +80,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         private static void OnSelectedDateTimeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var chart = d as QuaberixAlphaChart;
-            // _chart is only assigned in Initialize; a date changed before Loaded would reach
-            // DisplayTimeSlice with no chart.
-            chart.DisplayTimeSlice(chart._symbol, chart._chartSeriesCache, chart.StartTime, chart.EndTime);
+            // _chart is only assigned in Initialize; a date changed before Loaded skips the
+            // redraw.
+            if (chart._chart != null)
+                chart.DisplayTimeSlice(chart._symbol, chart._chartSeriesCache, chart.StartTime, chart.EndTime);
             chart.IsCheckTime = "0";
         }
 
