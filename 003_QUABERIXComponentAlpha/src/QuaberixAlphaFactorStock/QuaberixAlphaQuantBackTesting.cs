@@ -78,6 +78,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         private ColorTableHelper _colorTable = new ColorTableHelper();
         private bool _isRunning = false;
         private int _currentPosition = -1;
+        private int _stockPoolRequest = 0;
         public bool IsRunning
         {
             get
@@ -216,6 +217,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                             }
                         }
                     }
+                }
+                else
+                {
+                    ModelType = 0;
                 }
             }
 
@@ -553,7 +558,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                     this.SelectedStockPoolItem = StockPoolCollection.FirstOrDefault(); ;
                     this.StartTime = DateTime.Now.AddYears(-1);
                     this.EndTime = DateTime.Now;
-                    this.PeriodSelectedItem = PeriodSource.FirstOrDefault();
+                    this.PeriodSelectedItem = PeriodSource.FirstOrDefault(p => p.Key == 2);
                 });
             }
         }
@@ -975,9 +980,12 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             if (resultStrategyAsync.Item1)
             {
                 var data = resultStrategyAsync.Item2;
-                // The collections are replaced with new ones, not refilled, and the first item of
-                // each is selected.
-                this.ModelInfoCollection = new ObservableCollection<ApiStrategyModel>(data);
+                // The collections are refilled in place, and the first item of each is selected.
+                this.ModelInfoCollection.Clear();
+                foreach (var item in data)
+                {
+                    this.ModelInfoCollection.Add(item);
+                }
                 this.SelectedModelItem = ModelInfoCollection.FirstOrDefault();
             }
             else
@@ -995,7 +1003,11 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             {
                 var dataStock = resultStockAsync.Item2;
                 // If the query fails, the existing pool list is kept.
-                this.StockPoolCollection = new ObservableCollection<AlphaStockPoolModel>(dataStock.Select(s => AlphaStockPoolHelper.GetModelItem(s)));
+                this.StockPoolCollection.Clear();
+                foreach (var s in dataStock)
+                {
+                    this.StockPoolCollection.Add(AlphaStockPoolHelper.GetModelItem(s));
+                }
                 this.SelectedStockPoolItem = StockPoolCollection.FirstOrDefault();
 
             }
@@ -1047,8 +1059,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             if (backTestStockModel == null) return;
             // The holdings are cleared before the await, so the table is empty until the new data
             // arrives.
+            var request = ++_stockPoolRequest;
             this.BackTestModelRateSource.Clear();
             var ls = await Context.BackTestService.GetStockPoolComponentByPosition(backTestStockModel.BackTestResult, position);
+            if (request != _stockPoolRequest) return;
 
             foreach (var item in ls)
             {
@@ -1096,21 +1110,22 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             try
             {
                 // FileMode.Create overwrites an existing file with the same name.
-                FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
-
+                using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
                 // Encoding.UTF8 writes a byte order mark, which helps spreadsheet programs read
                 // the Chinese headers.
-                StreamWriter sw = new StreamWriter(fileStream, Encoding.UTF8);
-                string firstLine = string.Format("{0},{1},{2}", "证券代码", "证券名称", "比例");
-                // The header comes first, then one line per holding: code, name, weight.
-                sw.WriteLine(firstLine);
-                foreach (StockPoolComponent item in dtSource)
+                using (StreamWriter sw = new StreamWriter(fileStream, Encoding.UTF8))
                 {
-                    string tempStr = string.Format("{0},{1},{2}",item.ProCode,item.Name,item.Weight);
-                    sw.WriteLine(tempStr);
+                    string firstLine = string.Format("{0},{1},{2}", "证券代码", "证券名称", "比例");
+                    // The header comes first, then one line per holding: code, name, weight.
+                    sw.WriteLine(firstLine);
+                    foreach (StockPoolComponent item in dtSource)
+                    {
+                        string tempStr = string.Format("{0},{1},{2}",item.ProCode,item.Name,item.Weight);
+                        sw.WriteLine(tempStr);
+                    }
+                    sw.Close();
+                    fileStream.Close();
                 }
-                sw.Close();
-                fileStream.Close();
                 Context.MessageBox.Show(MessageBox.AlphaMessageType.Info, "提示", "导出成功！");
 
             }
