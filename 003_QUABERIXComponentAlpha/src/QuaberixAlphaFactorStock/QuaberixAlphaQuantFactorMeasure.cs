@@ -441,9 +441,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                 marketDown.Q3 = fallModel.Q3;
                 marketDown.Q4 = fallModel.Q4;
                 marketDown.Q5 = fallModel.Q5;
-                // The falling row's YearRate is not copied on update, so an existing falling row
-                // keeps the rate it got when first added.
+                // The falling row's YearRate is copied on update as well, like the rising row.
                 marketDown.Q1ANDQ5 = fallModel.Q1ANDQ5;
+                marketDown.YearRate = fallModel.YearRate;
             }
             else
             {
@@ -472,9 +472,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             ProfitSources.Clear();
 
             // With no configured return sources, all five groups Q1 to Q5 are offered with keys 0
-            // to 4. Otherwise only the configured labels are kept, keyed by their order in the
-            // list. A key then equals the group position only when no earlier group was filtered
-            // out.
+            // to 4. Otherwise only the configured labels are kept, each keyed by its group
+            // position.
             if (Context.ConfigService.ApiImpConfig.ProfitSouce.Count <= 0)
             {
                 KeyValueModel model;
@@ -496,7 +495,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                     {
                         model = new QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity.KeyValueModel();
                         model = new QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Entity.KeyValueModel();
-                        model.Key = ProfitSources.Count;
+                        model.Key = i;
                         model.Value = val;
                         ProfitSources.Add(model);
                     }
@@ -530,11 +529,11 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             // The grid is cleared before the per-model loads start. Those loads are async void, so
             // rows are added back in whatever order the service answers.
             HistoryStatisticsSource?.Clear();
-            if (CheckModelItems == null) return;
+            if (CheckModelItems == null || ProfitPosition == null) return;
             foreach (var item in this.CheckModelItems)
             {
-                // ProfitPosition is null when ProfitSources is empty (see InitProfitScource), and
-                // reading Key would then throw.
+                // ProfitPosition is null when ProfitSources is empty (see InitProfitScource); that
+                // case returns above.
                 LoadThermodynamicChart(item.BackTestResult, ProfitPosition.Key, period);
             }
 
@@ -724,9 +723,10 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
 
             // Steps back one row before the first date in the window. The window then begins with
             // the last value before the period, so last minus first covers the whole period's
-            // return. When no row reaches the start date, FindIndex gives -1, and -2 is clamped to
-            // 0.
+            // return. When no row reaches the start date, FindIndex gives -1 and the window is
+            // empty.
             var source2 = source.FindIndex(c => c.DateTime.Date >= start.Date)-1;
+            if (source2 < -1) return new List<BackTestDetails>();
 
             if (source2 < 0) source2 = 0;
             // If no row is on or before end, end1 is -1. Take then gets zero or a negative count
