@@ -139,8 +139,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         }
         
         /// <summary>
-        /// Starts set, so the first refresh is allowed. The load started by the constructor sets it
-        /// again when it finishes.
+        /// Cleared while the load started by the constructor runs. That load sets it again when it
+        /// finishes.
         /// </summary>
         public ManualResetEventSlim ret = new ManualResetEventSlim(true);
         public QuaberixAlphaQuantModel() {
@@ -153,6 +153,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         }
 
         private void InitializeData() {
+            ret.Reset();
             LoadDataAsync();
         }
 
@@ -375,9 +376,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             }
             var addUc = new AddStockPoolUC(AlphaModelLstSource.ToList(), alphaContext, _selectItem);
             addUc.tbStockName.Text = _selectItem.Name;
-            // AppendText works on the new dialog's empty RichTextBox, so the box holds exactly the
-            // current description.
-            addUc.tbDescription.AppendText(_selectItem.Description);
+            // AppendText works on the new dialog's empty RichTextBox, so the box holds the current
+            // description without its trailing line break.
+            addUc.tbDescription.AppendText(_selectItem.Description?.TrimEnd('\r', '\n'));
             var dialog = QUABERIX.Component.Alpha.Common.Helper.WindowHelper.ShowDialog(alphaContext.Window, addUc, "编辑股票池", "", Visibility.Collapsed);
             if (dialog == true) {
                 // The full record is fetched from the service first, so the update sends every
@@ -421,7 +422,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
             } else {
                 var addUc = new AddModelUC(AlphaModelTVSource.ToList(), alphaContext, selectTreeItem);
                 addUc.tbModelName.Text = selectTreeItem.TreeItemName;
-                addUc.tbDescription.AppendText(selectTreeItem.Description);
+                addUc.tbDescription.AppendText(selectTreeItem.Description?.TrimEnd('\r', '\n'));
                 var dialog = QUABERIX.Component.Alpha.Common.Helper.WindowHelper.ShowDialog(alphaContext.Window, addUc, "编辑模型", "", Visibility.Collapsed);
                 if (dialog == true) {
 
@@ -519,10 +520,11 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                                 AlphaModelTVSource.Remove(t);
                                 if (AlphaModelTVSource.Count > 0) {
                                 // The first top-level item becomes the new selection. When the
-                                // tree becomes empty, selectTreeItem still points to the removed
-                                // item.
+                                // tree becomes empty, the selection is cleared.
                                 selectTreeItem = AlphaModelTVSource.First();
                                     selectTreeItem.IsSelected = true;
+                                } else {
+                                    selectTreeItem = null;
                                 }
                             } else {
                                 System.Windows.Application.Current.Dispatcher?.BeginInvoke(new Action(() => {
