@@ -426,7 +426,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         {
             if (SelectedModelItem == null ||
                 SelectedModelItem.BackTestResult == null ||
-                ProfitPosition.Key >= 5)
+                ProfitPosition.Key >= 5 ||
+                SelectedModelItem.BackTestResult.BackTestInfo.Count <= ProfitPosition.Key)
                 return;
             var backtestInfo = SelectedModelItem.BackTestResult.BackTestInfo[ProfitPosition.Key] as BackTestInfo;
             var backtestDetails = (await Context.BackTestService.GetBackTestResult(backtestInfo.BackTestID, ProfitPosition.Key + 1, ProfitPeriod, SelectedModelItem.BackTestResult.BackTestParameter.StartDate, SelectedModelItem.BackTestResult.BackTestParameter.EndDate, 0));
@@ -655,8 +656,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
         #region 业务
         /// <summary>
         /// Builds up to five profit sources named Q1 to Q5. With no configured list all five are
-        /// added with keys 0 to 4; otherwise only configured names are added and their keys are
-        /// renumbered densely, so a key may not match the Q number in the name.
+        /// added with keys 0 to 4; otherwise only configured names are added, each keyed by its
+        /// group position.
         /// </summary>
         private void InitProfitScource()
         {
@@ -683,9 +684,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                     if (Context.ConfigService.ApiImpConfig.ProfitSouce.Exists(p => p == val))
                     {
                         psm = new KeyValueModel();
-                        // Keys follow insertion order so that they stay valid indexes into
-                        // ProfitSources and BackTestInfo.
-                        psm.Key = ProfitSources.Count;
+                        // Each key is the group position, the index into BackTestInfo.
+                        psm.Key = i;
                         psm.Value = val;
                         ProfitSources.Add(psm);
                     }
