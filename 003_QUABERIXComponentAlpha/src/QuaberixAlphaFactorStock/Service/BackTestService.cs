@@ -147,7 +147,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
                             // 这里不要用int类型存Key，有可能会出现非数字字符串作为Key
                             BackTestID = s.Value,
                             GearNo = (int.Parse(s.Key) + 1).ToString()
-                        })).OrderBy(a => a.GearNo).ToList();
+                        })).OrderBy(a => int.Parse(a.GearNo)).ToList();
 
 
                     // The batch ID is the handle for progress, stop and holdings requests. The
@@ -336,8 +336,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
                    //解析回测详情  传递过来的风险数据
                    var backtestRiskInfo = new JsonRiskResult();
                    #region 获取风险
-                   // A failure inside this block is reported but does not abort. The rows are then
-                   // built with an all-default risk object.
+                   // A failure inside this block is reported and aborts the request, so no rows are
+                   // built or cached.
                    try
                    {
                        var response1 = WebResponseHelper.GetBacktestRisk(backtestID, startTime, endTime,
@@ -358,9 +358,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
                            return null;
                        }
                        var jsonroot1 = JsonConvert.DeserializeObject<JsonBacktestRiskRoot>(json1);
-                       if (jsonroot.error_no != 0)
+                       if (jsonroot1 != null && jsonroot1.error_no != 0)
                        {
-                           var error = jsonroot.error_info;
+                           var error = jsonroot1.error_info;
                            BackTestErrorEventHandler?.Invoke(backtestID, error);
                            _context.Log.LogError(json1);
                            return null;
@@ -375,6 +375,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
                        var error = ex.Message;
                        BackTestErrorEventHandler?.Invoke(backtestID, error);
                        _context.Log.LogException(ex);
+                       return null;
                    }
 
 
