@@ -60,5 +60,14 @@ namespace PTrade.Tests.Alpha
             Assert.Equal("沪深300", model.StockPool);
             Assert.Equal("0.00", service.GetSceneEvaluationModel(Result, 2, new List<BackTestDetails>()).YearRate);
         }
+
+        [Fact]
+        public void ExcessReturnOverAFlatBenchmarkIsTheWholeStrategyReturn()
+        {
+            var details = Series(0, 0);
+            details.Last().AlgorithmPeriodReturn = 5;
+
+            Assert.Equal("5.00", new CalculateService(null).GetSceneEvaluationModel(Result, 2, details).OutRate);
+        }
     }
 }

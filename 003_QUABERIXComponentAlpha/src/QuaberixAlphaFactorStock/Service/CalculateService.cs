@@ -46,9 +46,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Service
             model.InfoRate = last.Information.DoubleToString();
             model.AllRate = last.Returns.ToReal().DoubleToString();
             model.BaseRate = last.BenchmarkPeriodReturn.ToReal().DoubleToString();
-            // Excess return is reported as zero whenever the benchmark return is exactly zero,
-            // even if the strategy return is not.
-            model.OutRate = last.BenchmarkPeriodReturn == 0 ? 0D.DoubleToString() : (last.AlgorithmPeriodReturn - last.BenchmarkPeriodReturn).ToReal().DoubleToString();
+            // Excess return is the strategy return minus the benchmark return.
+            model.OutRate = (last.AlgorithmPeriodReturn - last.BenchmarkPeriodReturn).ToReal().DoubleToString();
             model.WinRate = last.Alpha.ToReal().DoubleToString();
             model.ProfitRate = last.Beta.ToReal().DoubleToString();
             model.SharpRate = last.Sharpe.ToReal().DoubleToString();
