@@ -249,7 +249,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
             req.AddParameters("start_date", param.StartDate.ToString("yyyyMMdd"));
             req.AddParameters("end_date", param.EndDate.ToString("yyyyMMdd"));
             req.AddParameters("frequency", param.Frequency);
-            req.AddParameters("start_balance", param.StartBalance.ToString());
+            req.AddParameters("start_balance", param.StartBalance.ToString(System.Globalization.CultureInfo.InvariantCulture));
             req.AddParameters("business_type", param.BusinessType.ToString());
             req.AddParameters("model_id", param.ModelID);
             req.AddParameters("code_list", param.CodeList);
@@ -269,7 +269,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
         /// <returns></returns>
         internal Common.Response GetBacktestProgressQuery(string batchId, int offset)
         {
-            // The offset argument is not used. Every call asks for the first 50 progress rows.
+            // Every call asks for up to 50 progress rows starting at the given offset.
             var req = new Common.Request();
             req.Domain = Host;
             req.Resource = BacktestProgressQuery;
@@ -278,7 +278,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
             req.TimeOut = TimeOut;
             req.AddParameters("user_id", LoginInfo?.operator_no);
             req.AddParameters("batch_id", batchId);
-            req.AddParameters("offset", "0");
+            req.AddParameters("offset", offset.ToString());
             req.AddParameters("row_count", "50");
             return req.GetResponse();
         }
@@ -317,9 +317,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
             req.AddParameters("benchmark_code", model.Index);
             req.AddParameters("factor_calc_type", model.FactorMethod.ToString());
             req.AddParameters("factor_calc_gear", model.Gear.ToString());
-            // The ratio uses ToString() with the current culture, so a machine that uses a comma
-            // as the decimal separator sends something like "0,003".
-            req.AddParameters("position_cost_ratio", model.TWareHouseRate.ToString());
+            // The ratio is formatted with the invariant culture, so it always uses a dot as the
+            // decimal separator.
+            req.AddParameters("position_cost_ratio", model.TWareHouseRate.ToString(System.Globalization.CultureInfo.InvariantCulture));
             return req.GetResponse();
         }
 
