@@ -34,8 +34,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
                     return null;
 
                 // The fields are read in this order. If a node is missing or a number fails to
-                // parse, the exception is swallowed, and only the fields set before that point are
-                // kept. The partly filled session is still returned.
+                // parse, null is returned so that the caller does not cache a partly filled
+                // session.
                 session.BacktestDetailQuery = xmlnode.SelectSingleNode("BacktestDetailQuery").InnerText;
                 session.Host = xmlnode.SelectSingleNode("Host").InnerText;
                 session.HomePage = xmlnode.SelectSingleNode("HomePage").InnerText;
@@ -64,7 +64,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
             }
             catch (Exception)
             {
-
+                return null;
             }
             finally { }
 

@@ -49,8 +49,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
         /// </summary>
         internal static int ProgressTimeOut
         {
-            // Both progress values come from the XML. They are zero if parsing stopped before
-            // those nodes were read.
+            // Both progress values come from the XML.
             get { return Session.GetProgressTimeOut; }
         }
         /// <summary>
