@@ -339,6 +339,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.Session
                         {
                             AlphaStatic.Logger.LogError("响应信息：" + r.Content);
                             AlphaStatic.Logger.LogError("错误信息：" + ex.Message);
+                            isSuccess = false;
+                            message.ErrorNo = "-1";
+                            message.ErrorInfo = ex.Message.ToString();
                         }
 
 
