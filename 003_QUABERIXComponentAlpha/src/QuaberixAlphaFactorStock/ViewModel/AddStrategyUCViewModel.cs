@@ -396,7 +396,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
         private void SetCompareSymbol()
         {
             // Each branch keeps only the fields its symbol uses. Noselect clears all values.
-            // Between keeps the start and end values. Every other symbol keeps the single number.
+            // Between and Custom keep the start and end values. Every other symbol keeps the single number.
             // Only the Noselect branch keeps the weight.
             foreach (var item in StrategysSource)
             {
@@ -406,7 +406,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
                     item.EndNum = string.Empty;
                     item.Num = string.Empty;
                 }
-                else if (item.SelectedSymbol == (int)CompareSymbolType.Between)
+                else if (item.SelectedSymbol == (int)CompareSymbolType.Between || item.SelectedSymbol == (int)CompareSymbolType.Custom)
                 {
                     item.Num = string.Empty;
                     item.Weight = 0;
