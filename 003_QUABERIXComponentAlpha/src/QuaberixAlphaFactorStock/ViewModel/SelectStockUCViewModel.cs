@@ -63,6 +63,11 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
         /// 缓存行情API获取字典数据
         /// </summary>
         List<ProductInfo> _cacheQuoteCodes;
+
+        /// <summary>
+        /// 最近一次候选加载请求序号
+        /// </summary>
+        private int _loadProductsVersion;
         #endregion
 
         #region 属性
@@ -150,10 +155,9 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
                 if (eventArgs.AddedItems == null || eventArgs.AddedItems.Count <= 0) return;
                 TSearchData search = eventArgs.AddedItems[0] as TSearchData;
                 if (search == null) return;
-                // Duplicates are detected here by code and name, whereas import and insert compare
-                // market code plus stock code. The same code listed under two markets may
-                // therefore be added twice from search.
-                if (SelectedStocks.Any(c => c.StockCode == search.ID && c.Name == search.Name)) return;
+                // Duplicates are detected here by market code plus stock code, as in import and
+                // insert.
+                if (SelectedStocks.Any(c => c.StockCode == search.ID && c.MarketCode == search.MarketCode)) return;
                 // New search hits go to the top of the list, while import and insert append at the
                 // end.
                 SelectedStocks.Insert(0, new AlphaStockPoolModel()
@@ -536,6 +540,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
                 else
                     blockKeyList.Add(new QuoteCode("", hqTypeCode));
             }
+            int version = ++_loadProductsVersion;
             IList<ProductInfo> lsQuote = await Task.Run(() =>
             {
                 IList<ProductInfo> result = null;
@@ -551,6 +556,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
                 return result;
             }
             );
+            if (version != _loadProductsVersion) return;
 
             // A failed or empty query clears the candidates. The worker swallows exceptions, logs
             // them and returns null, so a quote service failure shows up here as an empty list
@@ -642,6 +648,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
 
                     treeItem.Children.Add(chlTree);
                 }
+                AlphaModelTVSource.Clear();
                 AlphaModelTVSource.Add(treeItem);
 
 
@@ -658,6 +665,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock.ViewModel
                 if (result != null)
                 {
                     _stockName = result.Name;
+                    SelectedStocks.Clear();
 
                     // Names are resolved one by one from the quote service using code and market.
                     // An unknown pair gets an empty name rather than failing the load.
