@@ -579,7 +579,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                     reply = await this.FutuUser.Api.Entrust(req);
                     if (reply.HasError)
                     {
-                        MessageBox.Error($"平仓失败！委托数量：{restAmount}，请统一处理平仓，错误信息：{reply.ErrorInfo}", "错误");
+                        MessageBox.Error($"平仓失败！委托数量：{remainAmount}，请统一处理平仓，错误信息：{reply.ErrorInfo}", "错误");
                         return;
                     }
                 }
@@ -915,6 +915,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
             FutuQryContractCodeResponse item = FutuTradeData.ContractCodes.FirstOrDefault(e => String.Equals(e.ContractCode, this.CurrentCode.ProdCode, StringComparison.OrdinalIgnoreCase));
             if (item == null)
             {
+                this.CurrentCode = null;
                 throw new Exception("合约代码不存在！");
             }
             this._ContractCode = item;
