@@ -272,7 +272,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
             {
                 // A double click on a position converts its hedge flag into the form HedgeFlag
                 // holds for the current API before the contract is selected.
-                HedgeFlag = FutuUser.Api.ApiType == ApiType.CTP ? msg.HedgeFlag : FutuDictionaryHelper.HS2CTP<char>("TG_HedgeFlag_CTP", msg.HedgeFlag);
+                HedgeFlag = (FutuUser.Api.ApiType == ApiType.CTPSimNow || FutuUser.Api.ApiType == ApiType.CTPLive) ? FutuDictionaryHelper.HS2CTP<char>("TG_HedgeFlag_CTP", msg.HedgeFlag) : msg.HedgeFlag;
                 QuoteCode = msg.ContractCode;
                 StockCode = QuoteCode.ProdCode;
                 await OnQuoteCodeSelected();
@@ -963,8 +963,9 @@ namespace Bribebex.PTrade.Futures.ViewModels
                     SessionId = FutuUser.SessionId,
                     ExchangeType = selectcontractCode.ExchangeType,
                     ContractCode = selectcontractCode.ContractCode,
+                    ContractName = selectcontractCode.ContractCodeName,
                     HedgeType = HedgeFlag,
-                    EntrustBS = FFRequest.EntrustBS
+                    EntrustBS = EntrustBS
                 };
                 // The second order takes the opposite close direction from the first: today-first
                 // means the remainder closes older lots, otherwise it closes today's lots.
