@@ -21,9 +21,11 @@ namespace Bribebex.PTrade.Futures.ViewModels
     [Export("FutuEntrustViewModel", typeof (IPlugin))]
     public class FutuEntrustViewModel : TradePlugin
     {
+        private object _childPanelOwner;
+
         /// <summary>
-        /// Each instance subscribes for its own lifetime, so the two extra tabs are added on every
-        /// futures login message this instance receives.
+        /// Each instance subscribes for its own lifetime; the two extra tabs are added once per
+        /// query group panel on the futures login messages this instance receives.
         /// </summary>
         public FutuEntrustViewModel()
         {
@@ -57,8 +59,10 @@ namespace Bribebex.PTrade.Futures.ViewModels
         /// </summary>
         private void AddPageV7ChildPanel()
         {
+            if (ReferenceEquals(_childPanelOwner, QueryGroupPanel)) return;
             if (FutuUser.Api is FutuUFTApi || FutuUser.Api is FutuPTradeApi)
             {
+                _childPanelOwner = QueryGroupPanel;
                 var p1 = (IQueryPlugin)IoC.Get<IPlugin>("FutuClosePosition");
                 p1.Title = "平仓";
                 p1.ShowRefresh = false;
@@ -166,7 +170,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
 
         #region 各类消息处理及订阅方法
         /// <summary>
-        /// Runs on each login message, so repeated logins append the two tabs again.
+        /// Runs on each login message; the two tabs are appended only once per query group panel.
         /// </summary>
         void FutureLoginMessagePublish(FutureLoginMessage msg)
         {
