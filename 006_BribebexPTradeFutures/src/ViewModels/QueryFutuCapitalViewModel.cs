@@ -40,10 +40,10 @@ namespace Bribebex.PTrade.Futures.ViewModels
         private void SubscribeMessage()
         {
 
-            // Errors from this reload are not shown, unlike the ones from Refresh.
+            // Errors from this reload are shown the same way as the ones from Refresh.
             EventAggregator
                  .GetEvent<PubSubEvent<InitDataMessage>>()
-                 .Subscribe(async s => await FutuUser.TradeData.QueryBalanceInfo(), null, ThreadOption.UIThread);
+                 .Subscribe(async s => await Refresh(), null, ThreadOption.UIThread);
         }
 
         public QueryFutuCapitalViewModel()
