@@ -62,9 +62,12 @@ namespace Bribebex.PTrade.Futures.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void OnRefreshing(InitDataMessage msg)
         {
-            // The reply is not checked here, so a query error on an initial-data message is never
-            // shown to the user.
+            // A query error on an initial-data message is shown to the user.
             var reply = await this.FutuUser.TradeData.QueryDealInfo();
+            if(reply.HasError)
+            {
+                Bribebex.WPF.Core.MessageBox.Error(reply.ErrorInfo, "提示");
+            }
         }
 
         #endregion
