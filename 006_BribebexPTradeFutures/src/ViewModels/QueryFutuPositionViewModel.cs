@@ -50,12 +50,15 @@ namespace Bribebex.PTrade.Futures.ViewModels
                 return;
             }
 
-            // With no positions the previous value is kept rather than cleared, so the panel can
-            // show a position that has since closed.
+            // With no positions the previous value is cleared, so a closed position is not shown.
             if (FutuUser.TradeData.HoldInfos.Count > 0)
             {
                 // Only the first open position is shown; any others are ignored.
                 FutuPositionInfo = FutuUser.TradeData.HoldInfos.FirstOrDefault();
+            }
+            else
+            {
+                FutuPositionInfo = null;
             }
         }
 
@@ -73,6 +76,10 @@ namespace Bribebex.PTrade.Futures.ViewModels
                     if (FutuUser.TradeData.HoldInfos.Count > 0)
                     {
                         FutuPositionInfo = FutuUser.TradeData.HoldInfos.FirstOrDefault();
+                    }
+                    else
+                    {
+                        FutuPositionInfo = null;
                     }
                 }
             }, ThreadOption.BackgroundThread);
