@@ -24,6 +24,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
     public class BorrowSecuChannelViewModel : global::Bribebex.PTrade.Core.Plugin
     {
         private Timer timer;
+        private readonly object loadLock = new object();
 
         public BorrowSecuChannelViewModel() : base()
         {
@@ -312,7 +313,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                 this.NoticeText = "初始化完成，正在加载数据，请稍候...";
                 // On success the first load also fetches the catalogue data, because it passes
                 // false. The timer starts only after that load returns.
-                this.LoadData(false);
+                await Task.Run(() => this.LoadData(false));
                 this.NoticeText = string.Empty;
                 // Periodic refresh begins only after a successful Init, so a failed init never
                 // polls.
@@ -326,11 +327,14 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             // This IsIdle gate drops a call outright, without queueing it, while another load is
             // running. A timer tick that lands during a manual refresh is therefore skipped, not
             // run twice.
-            if (!base.IsIdle)
+            lock (this.loadLock)
             {
-                return;
+                if (!base.IsIdle)
+                {
+                    return;
+                }
+                base.IsIdle = false;
             }
-            base.IsIdle = false;
             try
             {
                 if (!(isNeedSyncTime || this.Service.IsIPTS))
