@@ -310,9 +310,9 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                     // (lend).
                     this.TradeType = this.OrderSide == 401 ? '6' : '1';
                     
-                    // Only fixed-rate securities depend on the side for their rate table.
-                    // Free-rate securities keep their data when the side changes.
-                    if (this.IntentionCodeInfo != null && this.IsFixed)
+                    // The rate table and the declarable quantity both depend on the side, so
+                    // they are rebuilt for the selected security whenever the side changes.
+                    if (this.QuoteCode != null && this.QuoteCode.ProdCode == this.StockCode && (this.IntentionCodeInfo != null || this.Service.IsIPTS))
                     {
                         this.UpdateTradeData();
                     }
