@@ -36,6 +36,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             new IntentionCodeRateGetResponse {EntrustTerm = 128},
         };
         IntentionEntrustInfo intentionEntrustInfo;
+        int actualTermQueryVersion;
 
         public IntentionEntrustViewModel()
         {
@@ -549,11 +550,12 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
 
         /// <summary>
         /// async void, so callers such as the EntrustTerm setter do not wait for it. ActualTerm and
-        /// FactExpireDate are filled in later. A failed query is only logged, and the previous
-        /// values stay on screen.
+        /// FactExpireDate are filled in later, from the latest query only. A failed query is
+        /// logged and clears them.
         /// </summary>
         public async void UpdateIntentionActualTerm()
         {
+            var version = ++this.actualTermQueryVersion;
             if (!this.Service.IsIPTS)
             {
                 return;
@@ -570,6 +572,10 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             }
 
             var reply = await this.IntentionActualTermQry(this.ExchangeType, this.StockCode, this.StartDate, this.EntrustTerm);
+            if (version != this.actualTermQueryVersion)
+            {
+                return;
+            }
             if (!reply.HasError)
             {
                 this.ActualTerm = reply.Response.ActualTerm;
@@ -577,6 +583,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             }
             else
             {
+                this.ActualTerm = null;
+                this.FactExpireDate = null;
                 UcfContext.LogError(reply.ErrorInfo);
             }
         }

@@ -57,6 +57,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
 
         private IntentionExtendEntrustInfo _IntentionExtendEntrustInfo;
 
+        private int _actualTermQueryVersion;
+
         public IntentionExtendEntrustViewModel()
         {
             // The recover date defaults to tomorrow in yyyyMMdd form. For example, if today is 31
@@ -175,6 +177,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
         /// </summary>
         public async void UpdateIntentionActualTerm()
         {
+            var version = ++_actualTermQueryVersion;
             if (!Service.IsIPTS)
             {
                 return;
@@ -193,6 +196,10 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                 return;
             }
             var result = await GetIntentionExtendActualTerm(CompactEndDate, EntrustTerm);
+            if (version != _actualTermQueryVersion)
+            {
+                return;
+            }
             if (!result.HasError)
             {
                 ActualTerm = result.Response.ActualTerm;
@@ -200,6 +207,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
             }
             else
             {
+                ActualTerm = null;
+                FactExpireDate = null;
                 UcfContext.LogError(result.ErrorInfo);
             }
         }
