@@ -52,9 +52,8 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                 return;
             }
 
-            // The format string reuses {0} where other text might be expected, so the order id
-            // appears twice in the prompt.
-            if (MessageBox.Confirm(string.Format(@"订单号：{0}，成交编号：{1}。{0}Do you want to continue?", info.OrderId, info.BusinessId), "Confirmation") != MessageBoxResult.Yes) return;
+            // The question starts on its own line after the order id and deal number.
+            if (MessageBox.Confirm(string.Format(@"订单号：{0}，成交编号：{1}。{2}Do you want to continue?", info.OrderId, info.BusinessId, Environment.NewLine), "Confirmation") != MessageBoxResult.Yes) return;
             var reply = await ConfirmOfferAsync(info, '0');
             if (reply.HasError)
             {
@@ -77,7 +76,7 @@ namespace Bribebex.PTrade.BorrowSecuChannel.ViewModels
                 return;
             }
 
-            if (MessageBox.Confirm(string.Format(@"订单号：{0}，成交编号：{1}。{0}是否同意确认？", info.OrderId, info.BusinessId), "Confirmation") != MessageBoxResult.Yes) return;
+            if (MessageBox.Confirm(string.Format(@"订单号：{0}，成交编号：{1}。{2}是否同意确认？", info.OrderId, info.BusinessId, Environment.NewLine), "Confirmation") != MessageBoxResult.Yes) return;
             var reply = await ConfirmOfferAsync(info, '1');
             if (reply.HasError)
             {
