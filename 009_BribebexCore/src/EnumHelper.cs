@@ -18,8 +18,9 @@ namespace Bribebex.Core
         {
             Type type = value.GetType();
             // Enum.GetName returns null for a value with no named member, such as a combined flags
-            // value; GetField then throws on the null name rather than falling back to ToString.
-            FieldInfo fieldInfo = type.GetField(Enum.GetName(type, value));
+            // value; such a value falls back to ToString.
+            string name = Enum.GetName(type, value);
+            FieldInfo fieldInfo = name == null ? null : type.GetField(name);
             if (fieldInfo != null && Attribute.GetCustomAttribute(fieldInfo, typeof(DescriptionAttribute)) is DescriptionAttribute attribute)
             {
                 return attribute.Description;

@@ -262,10 +262,10 @@ namespace Bribebex.PTrade.Stock.Advance.Converters
         private string GetDescription(Enum value)
         {
             // GetField returns null for a value that is not a single named member, such as a
-            // combined flags value, and the chain then throws.
+            // combined flags value; such a value falls back to ToString.
             var desc = value.GetType()
                             .GetField(value.ToString())
-                            .GetCustomAttributes(false)
+                            ?.GetCustomAttributes(false)
                             .OfType<DescriptionAttribute>()
                             .Cast<DescriptionAttribute>()
                             .SingleOrDefault();
