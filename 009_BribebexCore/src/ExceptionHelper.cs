@@ -27,7 +27,7 @@ namespace Bribebex.Core
                 for (int i = 0; i < typeLoadException.LoaderExceptions.Length; i++)
                 {
                     message += string.Format("\nLoaderExceptions {0}", i);
-                    message += ToFullString(typeLoadException.LoaderExceptions[i]);
+                    message += typeLoadException.LoaderExceptions[i]?.ToFullString();
                 }
             }
             else if (exception is CompositionException compositionException)
@@ -37,7 +37,7 @@ namespace Bribebex.Core
                     message += string.Format("\nComposition {0}", i);
                     // Each composition error's own exception is expanded in full, with the error
                     // index as a header.
-                    message += ToFullString(compositionException.Errors[i].Exception);
+                    message += compositionException.Errors[i].Exception?.ToFullString();
                 }
             }
 
