@@ -83,9 +83,11 @@ namespace Bribebex.Core
                 // ContentLength must be set before the request stream is opened; with no
                 // parameters no body is written at all.
                 httpRequest.ContentLength = data.Length;
-                var writer = httpRequest.GetRequestStream();
-                writer.Write(data, 0, data.Length);
-                writer.Close();
+                using (var writer = httpRequest.GetRequestStream())
+                {
+                    writer.Write(data, 0, data.Length);
+                    writer.Close();
+                }
             }
         }
 
@@ -146,7 +148,7 @@ namespace Bribebex.Core
         {
             // Matches name=value followed by up to seven attribute pieces; a comma ends one cookie
             // and starts the next.
-            const string ValueReg = @"(?:[\s]*([\w]+)=([^;,]+)){1}(?:(?:;[\s]?expires=([^;,\+]+))|(?:;[\s]*Path=([/\w.:]+))|(?:;[\s]?domain=([-_.:\w]+;?))|(?:;[\s]*(HttpOnly))|(?:;[\s]*Version=(\d);?)|(?:,[\s\S]*)|(?:[\s;]*)){1,7}";
+            const string ValueReg = @"(?:[\s]*([\w]+)=([^;,]+)){1}(?:(?:;[\s]?expires=((?:\w+,)?[^;,\+]+))|(?:;[\s]*Path=([/\w.:]+))|(?:;[\s]?domain=([-_.:\w]+;?))|(?:;[\s]*(HttpOnly))|(?:;[\s]*Version=(\d);?)|(?:(?=,))|(?:[\s;]*)){1,7}";
             var cookies = new CookieCollection();
             // A trailing comma is appended so the last cookie ends the same way as the others.
             MatchCollection matchs = new Regex(ValueReg).Matches(cookieHeader + ",");
