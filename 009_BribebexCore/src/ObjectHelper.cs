@@ -33,7 +33,7 @@ namespace Bribebex.Core
                 else
                 {
                     if (value == null || Convert.IsDBNull(value))
-                        return default;
+                        return defaultValue;
                     else
                         return (T)Convert.ChangeType(value, type);
                 }
