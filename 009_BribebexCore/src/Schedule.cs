@@ -51,10 +51,16 @@ namespace Bribebex.Core
                     // its time runs on the next tick.
                     if (Int32.Parse(DateTime.Now.ToString("HHmm")) >= task.Time)
                     {
-                        // Actions run inside the lock, so a slow action delays every other task,
-                        // and one that throws stops the rest of this tick.
-                        task.Action.Invoke();
+                        // Actions run inside the lock, so a slow action delays every other task;
+                        // one that throws is still removed and the rest of this tick goes on.
                         tasks.Add(task);
+                        try
+                        {
+                            task.Action.Invoke();
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
                 foreach (var task in tasks)

@@ -63,6 +63,19 @@ namespace PTrade.Tests.Core
         }
 
         [Fact]
+        public void AScheduledTaskThatThrowsRunsOnceAndTheNextTaskStillRuns()
+        {
+            var ran = new ManualResetEventSlim();
+            var runs = 0;
+            Schedule.Run(() => { runs++; throw new InvalidOperationException(); }, 0);
+            Schedule.Run(ran.Set, 0);
+
+            Assert.True(ran.Wait(20000));
+            Thread.Sleep(2500);
+            Assert.Equal(1, runs);
+        }
+
+        [Fact]
         public void HashRemoveByConditionAndFullExceptionText()
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", "abc".GetMd5Hash());
