@@ -49,14 +49,15 @@ namespace Bribebex.Core {
         /// <param name="input">The input.</param>
         /// <returns>MD5 hash.</returns>
         public static string GetMd5Hash(this string input) {
-            var md5     = new MD5CryptoServiceProvider();
-            // Hashes the UTF-8 bytes, so the same text always gives the same hash across machines.
-            // A null input throws.
-            var bytes   = Encoding.UTF8.GetBytes(input);
-            var hash    = md5.ComputeHash(bytes);
-            // Produces 32 lowercase hex characters: 16 bytes, each written as two digits, with the
-            // dashes removed.
-            return BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
+            using (var md5 = new MD5CryptoServiceProvider()) {
+                // Hashes the UTF-8 bytes, so the same text always gives the same hash across machines.
+                // A null input throws.
+                var bytes   = Encoding.UTF8.GetBytes(input);
+                var hash    = md5.ComputeHash(bytes);
+                // Produces 32 lowercase hex characters: 16 bytes, each written as two digits, with the
+                // dashes removed.
+                return BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
+            }
         }
     }
 }

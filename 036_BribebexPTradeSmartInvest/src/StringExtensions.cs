@@ -31,10 +31,12 @@ namespace Bribebex.PTrade.SmartInvest
         /// </summary>
         public static string GetMd5Hash(this string input)
         {
-            var md5Hasher = new MD5CryptoServiceProvider();
-            byte[] textToHash = System.Text.Encoding.UTF8.GetBytes(input);
-            textToHash = md5Hasher.ComputeHash(textToHash);
-            return BitConverter.ToString(textToHash).Replace("-", "").ToLowerInvariant();
+            using (var md5Hasher = new MD5CryptoServiceProvider())
+            {
+                byte[] textToHash = System.Text.Encoding.UTF8.GetBytes(input);
+                textToHash = md5Hasher.ComputeHash(textToHash);
+                return BitConverter.ToString(textToHash).Replace("-", "").ToLowerInvariant();
+            }
         }
     }
 }
