@@ -497,6 +497,12 @@ namespace Bribebex.PTrade.Menu.AIRobot.ViewModels
             AIRobotContext.Publish(AIRobotPanel.AIRobot, AIRobotOperation.ExecuteClose, null);
             AIRobotStatic.Config.AIRobotUserConfig.Save(ResourceLocator.PageUriTable.vBLVsjOlq(238));
             AIRobotContext.ClearPopWindow(true);
+            var aggregator = IoC.Get<IEventAggregator>();
+            aggregator.GetEvent<PubSubEvent<QuantizationLoginMessage>>().Unsubscribe(OnQuantizationLogin);
+            aggregator.GetEvent<PubSubEvent<QuantizationReLoginMessage>>().Unsubscribe(OnQuantizationReLogin);
+            var timer = m_timer;
+            m_timer = null;
+            timer?.Dispose();
             base.OnClosed();
         }
 
