@@ -18,11 +18,18 @@ namespace Bribebex.PTrade.Menu.Trade.ViewModels
             // sits outside the try, so the constructor fails. The result is unused.
             var ignore1 = (Global)IoC.Get<IGlobal>();
 
-            // Both are resolved in a single try, so if the market plugin fails to resolve,
-            // TradePlugin is never attempted and stays null.
+            // Each is resolved in its own try, so a failure of one does not prevent the other.
             try
             {
                 MarketPlugin = IoC.Get<IPlugin>("Bribebex.PTrade.Menu.Trade.Plugins.RationalMarket.TianJiDaTongPlugin");
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex);
+            }
+
+            try
+            {
                 TradePlugin = IoC.Get<IPlugin>("TradePluginV2");
             }
             catch (Exception ex)

@@ -19,9 +19,9 @@ namespace PTrade.Tests.Menu
         private const string Market = "Bribebex.PTrade.Menu.Trade.Plugins.RationalMarket.TianJiDaTongPlugin";
 
         // The page's view model asks the container for its market plug-in and then for its trade
-        // plug-in, the trade tree, in one try. As the bootstrapper resolves a name: an exported
+        // plug-in, the trade tree, each in its own try. As the bootstrapper resolves a name: an exported
         // contract gives its export (both are WPF plug-ins, which Mono cannot make), another falls back
-        // to creating the asked type, which for an interface throws and leaves the rest unasked.
+        // to creating the asked type, which for an interface throws.
         [Fact]
         public void ThePageAsksForItsMarketAndThenItsTradeTreeAndBothAreExported()
         {
