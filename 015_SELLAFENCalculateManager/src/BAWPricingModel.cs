@@ -51,7 +51,7 @@ namespace SELLAFEN.CalculateManager
             double m = 2 * b / ss;
             double n = 8 * r / ss;
             double mn1 = (m - 1) * (m - 1);           
-            double q2u = 0.5 * (1 - m + Math.Sqrt(mn1 + n / (1 - Math.Exp(-r * t))));
+            double q2u = 0.5 * (1 - m + Math.Sqrt(mn1 + (r == 0 ? 8 / (ss * t) : n / (1 - Math.Exp(-r * t)))));
 
             // res_x is the exponent for infinite maturity; su and si form the starting guess for
             // the critical price.
@@ -144,7 +144,7 @@ namespace SELLAFEN.CalculateManager
             double mn1 = (m - 1) * (m - 1);
             // q1u takes the negative root, so it is negative and the put premium adv comes out
             // positive.
-            double q1u = 0.5 * (1 - m - Math.Sqrt(mn1 + n / (1 - Math.Exp(-r * t))));
+            double q1u = 0.5 * (1 - m - Math.Sqrt(mn1 + (r == 0 ? 8 / (ss * t) : n / (1 - Math.Exp(-r * t)))));
             double res_x = 0.5 * (1 - m - Math.Sqrt(mn1 + n));
             double su = X / (1 - 1 / res_x);
             double h = (b * t - 2 * sigma * st) * (X / (X - su));

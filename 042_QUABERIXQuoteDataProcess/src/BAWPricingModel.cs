@@ -69,8 +69,8 @@ namespace QUABERIX.QuoteDataProcess
             double n = 8 * r / vol2;
             double k = (m - 1) * (m - 1);
             // q2 is the positive root of the quadratic; the factor 1 - exp(-r*t) puts r*t in the
-            // denominator, so r = 0 or t = 0 divides by zero.
-            double q2 = 0.5 * (1 - m + Math.Sqrt(k + n / (1 - Math.Exp(-r * t))));
+            // denominator, so r = 0 takes its limit 8/(sigma^2*t) and t = 0 divides by zero.
+            double q2 = 0.5 * (1 - m + Math.Sqrt(k + (r == 0 ? 8 / (vol2 * t) : n / (1 - Math.Exp(-r * t)))));
             double q2u = 0.5 * (1 - m + Math.Sqrt(k + n)); //计量临界时间        
             // su is the critical price at infinite maturity with K subtracted; for example q2u = 2
             // gives K/(1 - 0.5) - K = K.
@@ -178,7 +178,7 @@ namespace QUABERIX.QuoteDataProcess
             double k = (m - 1) * (m - 1);
             // q1 is the negative root of the quadratic, so (S/SK)^q1 becomes smaller as S rises
             // above SK.
-            double q1 = 0.5 * (1 - m - Math.Sqrt(k + n / (1 - Math.Exp(-r * t))));
+            double q1 = 0.5 * (1 - m - Math.Sqrt(k + (r == 0 ? 8 / (v2 * t) : n / (1 - Math.Exp(-r * t)))));
             double q1u = 0.5 * (1 - m - Math.Sqrt(k + n)); //计量临界时间            
 
             // su is the put's critical price at infinite maturity; because q1u is negative, su

@@ -32,6 +32,16 @@ namespace PTrade.Tests.Analysis
         }
 
         [Fact]
+        public void AmericanPutAtZeroInterestIsWorthAtLeastTheEuropeanPut()
+        {
+            double american = Calculator(PricingModel.BAW).GetTheroeticalPrice(100, 105, 0, 0, 0.25, 0.5, OptionType.PUT);
+            double european = Calculator(PricingModel.BSM).GetTheroeticalPrice(100, 105, 0, 0, 0.25, 0.5, OptionType.PUT);
+
+            Assert.True(american >= european, american + " < " + european);
+            Assert.Equal(european, american, 1);
+        }
+
+        [Fact]
         public void BadInputIsRefusedWithItsErrorType()
         {
             var calc = Calculator(PricingModel.BSM);
