@@ -18,9 +18,9 @@ namespace SELLAFEN.CalculateManager
             double sigma_p_Tmp = 3;
             double sigma = 0.0, lastprice;
             double sfor = S * Math.Exp((r - d) * t);
-            // Forward-based intrinsic value; a price at or below it has no volatility solution, so
+            // Discounted forward intrinsic value; a price at or below it has no volatility solution, so
             // NaN is returned.
-            double mArbitrage = type == OptionType.CALL ? sfor - K : K - sfor;
+            double mArbitrage = Math.Exp(-r * t) * (type == OptionType.CALL ? sfor - K : K - sfor);
 
             if (optionPrice - mArbitrage <= 0)
             {

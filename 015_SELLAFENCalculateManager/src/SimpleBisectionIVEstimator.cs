@@ -10,11 +10,11 @@ namespace SELLAFEN.CalculateManager {
             double maxSigma = 10; //max vol 
             double deltaDiscount = Math.Exp((r - d) * t);
             double maxfuturePrice = S * deltaDiscount;
-            double temp = type == OptionType.CALL ? maxfuturePrice - K : K - maxfuturePrice;
+            double temp = Math.Exp(-r * t) * (type == OptionType.CALL ? maxfuturePrice - K : K - maxfuturePrice);
 
             double vegaIniValue1 = double.NaN, SigmaResult = double.NaN, vegaIniValue = double.NaN;
-            // The price must exceed the forward intrinsic value S*exp((r-d)t) - K for a call (K
-            // minus that for a put). Otherwise no volatility fits and the result is NaN.
+            // The price must exceed the discounted forward intrinsic value exp(-rt)(S*exp((r-d)t) - K)
+            // for a call (K minus the forward for a put). Otherwise no volatility fits and the result is NaN.
             if (optionPrice - temp <= 0) return double.NaN;
 
             int twentyTimes = 0;

@@ -31,7 +31,7 @@ namespace QUABERIX.QuoteDataProcess
             double modelPrice = 0;
 
             double forward = S * Math.Exp((r - d) * t);
-            double ieBound = type == OptionType.CALL ? (forward - K) : (K - forward);
+            double ieBound = Math.Exp(-r * t) * (type == OptionType.CALL ? (forward - K) : (K - forward));
             // A price at or below the discounted-forward intrinsic value cannot be matched by any
             // volatility, so NaN is returned.
             if ((optionPrice - ieBound) <= 0) return double.NaN;

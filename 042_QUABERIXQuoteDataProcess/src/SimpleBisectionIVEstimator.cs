@@ -15,10 +15,10 @@ namespace QUABERIX.QuoteDataProcess
             double preSigma = double.NaN;
             double refSigma = double.NaN;
             double refPrice = double.NaN;
-            // Uses the forward price for the lower bound; a price at or below forward intrinsic
-            // value has no solution.
+            // Uses the forward price for the lower bound; a price at or below the discounted
+            // forward intrinsic value has no solution.
             double parity = S * Math.Exp((r - d) * t);
-            double innerValue = type == OptionType.CALL ? parity - K : K - parity;
+            double innerValue = Math.Exp(-r * t) * (type == OptionType.CALL ? parity - K : K - parity);
             if ((optionPrice - innerValue) <= 0) {
                 return double.NaN;
             }

@@ -32,6 +32,16 @@ namespace PTrade.Tests.Analysis
         }
 
         [Fact]
+        public void ImpliedVolatilityOfADeepCallAboveItsDiscountedForwardValueIsFound()
+        {
+            var calc = Calculator(PricingModel.BSM);
+            // About 11.46: above S - K*exp(-rt) = 11.34, below the undiscounted S*exp(rt) - K = 11.51.
+            double price = calc.GetTheroeticalPrice(100, 90, 0.03, 0, 0.1, 0.5, OptionType.CALL);
+
+            Assert.Equal(0.1, calc.GetIV(price, 100, 90, 0.03, 0, 0.5, OptionType.CALL, 1e-7), 3);
+        }
+
+        [Fact]
         public void AmericanPutAtZeroInterestIsWorthAtLeastTheEuropeanPut()
         {
             double american = Calculator(PricingModel.BAW).GetTheroeticalPrice(100, 105, 0, 0, 0.25, 0.5, OptionType.PUT);
