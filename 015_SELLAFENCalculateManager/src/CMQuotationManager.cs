@@ -12,9 +12,9 @@ namespace SELLAFEN.CalculateManager
     {
         private readonly object lockObj = new object();
 
-        private Dictionary<string, QuoteSnapshot> MemCache = null;
+        private Dictionary<string, QuoteSnapshot> MemCache = new Dictionary<string, QuoteSnapshot>();
 
-        private Dictionary<string, QuoteSnapshot> RefCache = null;
+        private Dictionary<string, QuoteSnapshot> RefCache = new Dictionary<string, QuoteSnapshot>();
 
         private Dictionary<object, HashSet<string>> subscribe_record = null;
 
@@ -125,21 +125,24 @@ namespace SELLAFEN.CalculateManager
 
             // Codes are added to an existing subscriber's set. The HashSet ignores duplicates, so
             // a repeated code is stored once.
-            if (subscribe_record.ContainsKey(obj))
+            lock (subscribe_record)
             {
-                foreach (var op in optionCodes)
+                if (subscribe_record.ContainsKey(obj))
                 {
-                    subscribe_record[obj].Add(op);
+                    foreach (var op in optionCodes)
+                    {
+                        subscribe_record[obj].Add(op);
+                    }
                 }
-            }
-            else
-            {
-                HashSet<string> op_set = new HashSet<string>();
-                foreach (var op in optionCodes)
+                else
                 {
-                    op_set.Add(op);
+                    HashSet<string> op_set = new HashSet<string>();
+                    foreach (var op in optionCodes)
+                    {
+                        op_set.Add(op);
+                    }
+                    subscribe_record.Add(obj, op_set);
                 }
-                subscribe_record.Add(obj, op_set);
             }
             //Calc start
             OptionParamsCalc.CalcMethod();
@@ -147,7 +150,7 @@ namespace SELLAFEN.CalculateManager
 
             //Publish start (Single)
             var pub_option = OptionBaseCalRes(optionCodes);
-            OnOptionPublishEvent(this, pub_option);
+            PublishToTarget(obj, pub_option);
             //Publish end
 
             return true;
@@ -161,29 +164,32 @@ namespace SELLAFEN.CalculateManager
                 subscribe_record = new Dictionary<object, HashSet<string>>();
             }
 
-            if (subscribe_record.ContainsKey(obj))
+            lock (subscribe_record)
             {
-                // Only the options loaded at this moment are added. Options loaded later are not
-                // covered unless this is called again.
-                foreach (var kvp in CMOptionBaseDataCache.OptionBaseDict)
+                if (subscribe_record.ContainsKey(obj))
                 {
-                    subscribe_record[obj].Add(kvp.Value.OptionCode);
+                    // Only the options loaded at this moment are added. Options loaded later are not
+                    // covered unless this is called again.
+                    foreach (var kvp in CMOptionBaseDataCache.OptionBaseDict)
+                    {
+                        subscribe_record[obj].Add(kvp.Value.OptionCode);
+                    }
                 }
-            }
-            else
-            {
-                HashSet<string> op_set = new HashSet<string>();
-                foreach (var kvp in CMOptionBaseDataCache.OptionBaseDict)
+                else
                 {
-                    op_set.Add(kvp.Value.OptionCode);
+                    HashSet<string> op_set = new HashSet<string>();
+                    foreach (var kvp in CMOptionBaseDataCache.OptionBaseDict)
+                    {
+                        op_set.Add(kvp.Value.OptionCode);
+                    }
+                    subscribe_record.Add(obj, op_set);
                 }
-                subscribe_record.Add(obj, op_set);
             }
 
             OptionParamsCalc.CalcMethod();
 
             var pub_option = OptionBaseCalRes();
-            OnOptionPublishEvent(this, pub_option);
+            PublishToTarget(obj, pub_option);
 
             return true;
         }
@@ -237,7 +243,7 @@ namespace SELLAFEN.CalculateManager
             {
                 var op_set = new HashSet<string>();
                 // The key is kept with an empty set rather than removed, so the listener still
-                // counts as registered in OnOptionPublishEvent and keeps receiving published
+                // counts as registered when ticks are published and keeps receiving (empty)
                 // batches.
                 subscribe_record[obj] = op_set;
             }
@@ -385,6 +391,20 @@ namespace SELLAFEN.CalculateManager
             }
         }
 
+        private void PublishToTarget(object target, CMOptionEventArgs args)
+        {
+            var handlers = OptionPublishEvent?.GetInvocationList();
+            if (handlers == null)
+                return;
+            foreach (EventHandler<CMOptionEventArgs> handler in handlers)
+            {
+                if (Equals(handler.Target, target))
+                {
+                    handler.BeginInvoke(this, args, null, null);
+                }
+            }
+        }
+
         private void QuoteManagerToDataManager(IList<QuoteSnapshot> snapshots, bool needPub=true)
         {
             // With no underlyings or options loaded, the ticks are discarded and nothing is
@@ -502,9 +522,9 @@ namespace SELLAFEN.CalculateManager
                             }
                         }
                         CMOptionEventArgs pub_option = OptionBaseCalRes(op_cur_subscribe);
-                        // The args built for one target go to every registered handler through
-                        // OnOptionPublishEvent, not only to the target whose codes were collected.
-                        OnOptionPublishEvent(this, pub_option);
+                        // The args built for one target go only to the handler whose codes were
+                        // collected.
+                        ((EventHandler<CMOptionEventArgs>)proxy).BeginInvoke(this, pub_option, null, null);
                     }
                 }
             }
