@@ -67,12 +67,13 @@ namespace SELLAFEN.CalculateManager
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static double Round(double value, int decimals)
         {
-            // Negative values get 5 * 10^-(decimals+1) added before rounding, so halves round
-            // toward positive: Round(-2.345, 2) becomes Math.Round(-2.340) = -2.34 rather than
+            // Negative values round to the nearest step with halves going toward positive:
+            // Round(-2.345, 2) gives -2.34 rather than -2.35, while Round(-2.346, 2) gives
             // -2.35.
             if (value < 0)
             {
-                return Math.Round(value + 5 / (Math.Pow(10, decimals + 1)), decimals, MidpointRounding.AwayFromZero);
+                double scale = Math.Pow(10, decimals);
+                return Math.Floor(value * scale + 0.5) / scale;
             }
             else
             {

@@ -67,9 +67,10 @@ namespace QUABERIX.QuoteDataProcess
         {
             if (value < 0)
             {
-                // For negative values, half a unit in the next digit is added first; for example
-                // -1.25 at one decimal becomes -1.2 instead of -1.3.
-                return Math.Round(value + 5 / Math.Pow(10, decimals + 1), decimals, MidpointRounding.AwayFromZero);
+                // Negative values round to the nearest step with halves going toward positive; for
+                // example -1.25 at one decimal becomes -1.2 instead of -1.3.
+                double scale = Math.Pow(10, decimals);
+                return Math.Floor(value * scale + 0.5) / scale;
             }
             else
             {
