@@ -27,9 +27,10 @@ namespace SELLAFEN.CalculateManager {
             double sqrtT = Math.Sqrt(t);
             double deltaS = Math.Exp(-d * t);
             double logSK = Math.Log(S / K);
-            // Starting guess sqrt(2|ln(S/K) + r*t| / t). At the money with r = 0 the guess is 0,
-            // which makes d1 divide by zero.
+            // Starting guess sqrt(2|ln(S/K) + r*t| / t). At the money with r = 0 that guess is 0,
+            // so the at-the-money approximation sqrt(2*pi/t) * price / S is used instead.
             sigmaresult = Math.Sqrt(Math.Abs(Math.Log(S / K) + r * t) * 2 / t);                 //initial value
+            if (sigmaresult == 0) { sigmaresult = Math.Sqrt(2 * Math.PI / t) * optionPrice / S; }
             optionResult = pricingModel.CalcOptionPrice(S, K, r, d, sigmaresult, t, type, epsilon, maxIteration);
             // d1 is recomputed here rather than taken from the pricer, so this vega is the
             // Black-Scholes vega with dividend discount exp(-d*t).
@@ -51,7 +52,7 @@ namespace SELLAFEN.CalculateManager {
             // A result counts only if the loop stopped by converging with budget left and a
             // positive sigma. Otherwise -1 is the failure signal that callers test with result <
             // 0.
-            if (maxIteration > 0 && sigmaresult > 0) { return sigmaresult; }
+            if (maxIteration >= 0 && sigmaresult > 0) { return sigmaresult; }
             return -1;
         }
     }

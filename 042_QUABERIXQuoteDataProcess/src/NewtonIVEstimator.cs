@@ -34,6 +34,7 @@ namespace QUABERIX.QuoteDataProcess
 
             //初始波动率估计值
             sigma = Math.Sqrt(Math.Abs(Math.Log(S / K) + r * t) * 2 / t); 
+            if (sigma == 0) { sigma = Math.Sqrt(2 * Math.PI / t) * optionPrice / S; }
             fx = pricingModel.CalcOptionPrice(S, K, r, d, sigma, t, type, epsilon, maxIteration);
 
             //对σ求导  
@@ -59,8 +60,8 @@ namespace QUABERIX.QuoteDataProcess
             }
 
 
-            // An iteration count that runs out, or a non-positive sigma, both give -1.
-            if ((maxIteration > 0) && (sigma > 0))
+            // An iteration count that runs out (-1), or a non-positive sigma, both give -1.
+            if ((maxIteration >= 0) && (sigma > 0))
             {
                 return sigma;
             }
