@@ -148,11 +148,13 @@ namespace SELLAFEN.CalculateManager {
                 return 0;
             } else {
 
-                // A missing pricer only triggers solver creation. The pricer itself is set only
-                // through SetPricingModel.
+                // A missing pricer triggers solver creation and the price fails with
+                // CALCULATION_ERR. The pricer itself is set only through SetPricingModel.
                 if (pricer == null) {
 
                     ActiveSolver();
+                    Error = ErrorType.CALCULATION_ERR;
+                    return 0;
                 }
 
                 double optionPrice = pricer.CalcOptionPrice(S, K, r, d, sigma, t, type, epsilon, 500);

@@ -90,9 +90,11 @@ namespace QUABERIX.QuoteDataProcess
             }
 
             if (mPricingEngine == null) {
-                // IntialModel only creates the IV estimator; if no engine was set through
-                // SetPricingModel, the next call still meets a null mPricingEngine.
+                // IntialModel only creates the IV estimator; with no engine set through
+                // SetPricingModel the price fails with CALCULATION_ERR.
                 IntialModel();
+                Error = ErrorType.CALCULATION_ERR;
+                return 0;
             }
 
             double result = mPricingEngine.CalcOptionPrice(S, K, r, d, sigma, t, type, epsilon, 500);
