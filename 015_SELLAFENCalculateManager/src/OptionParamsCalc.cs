@@ -95,11 +95,11 @@ namespace SELLAFEN.CalculateManager
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 // Any exception is swallowed and the responses collected up to that point are
                 // still returned, possibly an empty list.
-                Debug.Print(DateTime.Now + "~OptionCalc~Error~");
+                Debug.Print(DateTime.Now + "~OptionCalc~Error~" + ex);
             }
             return result;
         }
