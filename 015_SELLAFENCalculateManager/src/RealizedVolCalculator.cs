@@ -87,11 +87,11 @@ namespace SELLAFEN.CalculateManager
             {
                 int p = Periods[i];
                 // Windows of length 1 or less are rejected because coef1 = 1/(p−1) would divide by
-                // zero. LastPrice stays 0, so GetVols treats its first price as a starting point
-                // only.
+                // zero. Without prices LastPrice stays 0, so GetVols treats its first price as a
+                // starting point only.
                 if (prices == null || prices.Count < 1 || p <= 1)
                 {
-                    LastPrice = 0;
+                    LastPrice = (prices == null || prices.Count < 1) ? 0 : prices.Last();
                     SumList.Add(0);
                     SquareSumList.Add(0);
                     Caches.Add(new Queue<double>());
@@ -214,6 +214,8 @@ namespace SELLAFEN.CalculateManager
                     // The result is an annualized standard deviation of raw log returns. The
                     // online update below works in percent and is not annualized.
                     RealizedHighFreqVol = Math.Sqrt(c1 * SquareSum - c2 * Sum * Sum) * annual;
+                    Sum *= 100;
+                    SquareSum *= 100 * 100;
                     LastPrice = prices[Period - 1];
                 }
             }
@@ -283,6 +285,10 @@ namespace SELLAFEN.CalculateManager
                 // and no volatility is produced.
                 if (Period <= 1)
                 {
+                    if (Period == 0)
+                    {
+                        FirstNumber = price;
+                    }
                     Period++;
                     LastPrice = price;
                     return 0;
@@ -305,6 +311,9 @@ namespace SELLAFEN.CalculateManager
                               + (r2 - mean) * (r2 - mean)
                             );
                         RealizedHighFreqVol *= antl;
+                        Sum = r1 + r2;
+                        SquareSum = r1 * r1 + r2 * r2;
+                        Period++;
                         LastPrice = price;
                         return RealizedHighFreqVol;
                     }
@@ -321,7 +330,7 @@ namespace SELLAFEN.CalculateManager
                         double annual = 1;
 
                         // The return is in percent (100 × log), the same scale as the two-return
-                        // branch. Sum and SquareSum from the list constructor are in raw units.
+                        // branch. Sum and SquareSum from the list constructor are rescaled to percent.
                         d = 100 * Math.Log(price / LastPrice);
                         Sum += d;
                         SquareSum += d * d;
@@ -371,17 +380,22 @@ namespace SELLAFEN.CalculateManager
                     // 累加新的数据
                     SumList[i] += d;
                     SquareSumList[i] += d * d;
+                    Caches[i].Enqueue(d);
 
-                    // 如果窗口已超过，需要减去最早的数据
+                    // 如果窗口已超过，移除最早的数据
                     if (Caches[i].Count > Periods[i])
                     {
-                        double dq = Caches[i].Dequeue();
-                        SumList[i] -= dq;
-                        SquareSumList[i] -= dq * dq;
+                        Caches[i].Dequeue();
+                    }
+                    if (Periods[i] > 1 && Caches[i].Count == Periods[i])
+                    {
                         // 计算并记录本周期的波动率
                         Vols[i].Add(Math.Sqrt(c1 * SquareSumList[i]
                                              - c2 * SumList[i] * SumList[i])
                                     * annual);
+                        double dq = Caches[i].Peek();
+                        SumList[i] -= dq;
+                        SquareSumList[i] -= dq * dq;
                     }
                 }
                 // The price is updated after all windows are processed. Every window must see the

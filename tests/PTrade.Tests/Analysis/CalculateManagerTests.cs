@@ -97,5 +97,21 @@ namespace PTrade.Tests.Analysis
             // A window longer than the series gives no values.
             Assert.Empty(RealizedVolCalculator.GetLowFreqHisVol(close, close, close, close, 10));
         }
+
+        [Fact]
+        public void EachNewPriceAddsTheRollingWindowVolatility()
+        {
+            var close = new List<double> { 100, 102, 101, 104, 103 };
+            var calc = new RealizedVolCalculator(close, new List<int> { 3 });
+
+            var vols = calc.GetVols(107);
+            calc.GetVols(106);
+
+            close.AddRange(new double[] { 107, 106 });
+            var expected = RealizedVolCalculator.GetLowFreqHisVol(close, close, close, close, 3);
+            Assert.Equal(expected.Count, vols[0].Count);
+            for (int i = 0; i < expected.Count; i++)
+                Assert.Equal(expected[i], vols[0][i], 10);
+        }
     }
 }
