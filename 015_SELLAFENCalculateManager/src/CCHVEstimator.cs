@@ -47,7 +47,7 @@ namespace SELLAFEN.CalculateManager
                 ss++;
                 if (ss >= period)
                 {
-                    res.Add(Math.Sqrt(tran2 * rate2 - tran * sigma * sigma) * sqrt);
+                    res.Add(Math.Sqrt(Math.Max(0, tran2 * rate2 - tran * sigma * sigma)) * sqrt);
                     // Removes the oldest return so the sums keep covering exactly period returns.
                     rate = Math.Log(close[i - period + 1] / close[i - period]); ;
                     sigma -= rate;

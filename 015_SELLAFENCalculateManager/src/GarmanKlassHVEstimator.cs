@@ -41,7 +41,7 @@ namespace SELLAFEN.CalculateManager
                 ss++;
                 if (ss >= period)
                 {
-                    res.Add(Math.Sqrt(rate / period) * sqrt);
+                    res.Add(Math.Sqrt(Math.Max(0, rate / period)) * sqrt);
 
                     // Subtracts the oldest day's term so the running sum covers exactly period
                     // days.

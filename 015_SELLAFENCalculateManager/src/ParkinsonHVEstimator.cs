@@ -37,7 +37,7 @@ namespace SELLAFEN.CalculateManager {
                 if (count >= period) {
                     // Annualized by sqrt(tradingDays). For example, the default 365 gives a factor
                     // of about 19.1.
-                    list.Add(Math.Sqrt(Const * sumLog) * tradingDaySquread);
+                    list.Add(Math.Sqrt(Math.Max(0, Const * sumLog)) * tradingDaySquread);
                     tempLog = Math.Log(high[n - period + 1] / low[n - period + 1]);
                     sumLog -= tempLog * tempLog;
                     count--;

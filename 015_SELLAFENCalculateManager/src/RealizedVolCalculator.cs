@@ -147,7 +147,7 @@ namespace SELLAFEN.CalculateManager
                             // oldest return in the window is recomputed from prices and
                             // subtracted, so the sums carry p−1 returns into the next step and
                             // count drops back to p−1.
-                            localVols.Add(Math.Sqrt(coef1 * sSq - coef2 * s * s) * annual);
+                            localVols.Add(Math.Sqrt(Math.Max(0, coef1 * sSq - coef2 * s * s)) * annual);
                             // 从累计值中移出最左端窗口的一个数据
                             d = Math.Log(prices[j - p + 1] / prices[j - p]);
                             s -= d;
@@ -390,8 +390,8 @@ namespace SELLAFEN.CalculateManager
                     if (Periods[i] > 1 && Caches[i].Count == Periods[i])
                     {
                         // 计算并记录本周期的波动率
-                        Vols[i].Add(Math.Sqrt(c1 * SquareSumList[i]
-                                             - c2 * SumList[i] * SumList[i])
+                        Vols[i].Add(Math.Sqrt(Math.Max(0, c1 * SquareSumList[i]
+                                             - c2 * SumList[i] * SumList[i]))
                                     * annual);
                         double dq = Caches[i].Peek();
                         SumList[i] -= dq;

@@ -35,7 +35,7 @@ namespace SELLAFEN.CalculateManager {
                 if (count >= period) {
                     // Mean of the window's terms, square-rooted and annualized by
                     // sqrt(tradingDays).
-                    list.Add(Math.Sqrt(sumLog / period) * tradingDaySquread);
+                    list.Add(Math.Sqrt(Math.Max(0, sumLog / period)) * tradingDaySquread);
                     // Index of the oldest bar in the window. Its term is subtracted so the running
                     // sum keeps exactly period bars.
                     last = n - period + 1;

@@ -60,13 +60,13 @@ namespace SELLAFEN.CalculateManager {
                     // Annualized sqrt of overnight variance, plus k times open-to-close variance,
                     // plus (1-k) times the mean Rogers-Satchell term.
                     list.Add(tradingDaySquread *
-                        Math.Sqrt(
+                        Math.Sqrt(Math.Max(0,
                         ivStep2 * logoverCSum2
                         - ivStep3 * logoverCSum * logoverCSum
                         + k * (ivStep2 * logCoverOSum2
                         - ivStep3 * logCoverOSum * logCoverOSum)
                         + ivStep0 * logrogersSum
-                        ));
+                        )));
 
                     last = n - period + 1;
 

@@ -39,7 +39,7 @@ namespace VolatilityEstimators
                 ss++;
                 if (ss >= period)
                 {
-                    res.Add(Math.Sqrt(rate / period) * sqrt);
+                    res.Add(Math.Sqrt(Math.Max(0, rate / period)) * sqrt);
 
                     // start is at least 1 here, so start−1 always indexes a valid previous close.
                     int start = i - period + 1;
