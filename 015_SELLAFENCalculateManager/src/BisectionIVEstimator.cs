@@ -130,7 +130,7 @@ namespace SELLAFEN.CalculateManager
             }
             while (Math.Abs(optionPrice - lastprice) >= epsilon && maxIteration >= 0);
 
-            if (maxIteration > 0)
+            if (maxIteration >= 0)
             {
                 return sigma;
             }

@@ -79,7 +79,7 @@ namespace SELLAFEN.CalculateManager {
             } while (condition);
             // Returns NaN when the budget is used up. Note that GetIV tests result < 0, and NaN <
             // 0 is false.
-            if (maxIteration > 0) { return Low; } else return double.NaN;
+            if (maxIteration >= 0) { return Low; } else return double.NaN;
         }
     }
 }

@@ -164,9 +164,8 @@ namespace QUABERIX.QuoteDataProcess
 
             } while ((Math.Abs(optionPrice - modelPrice) >= epsilon) && maxIteration >= 0);
 
-            // maxIteration can reach -1 before the loop exits, and it must stay above zero for
-            // sigma to be returned.
-            if (maxIteration > 0)
+            // maxIteration reaches -1 only when the budget runs out, so zero still returns sigma.
+            if (maxIteration >= 0)
             {
                 return sigma;
             }

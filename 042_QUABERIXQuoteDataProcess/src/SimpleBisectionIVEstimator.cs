@@ -87,9 +87,9 @@ namespace QUABERIX.QuoteDataProcess
                 }
             } while (Math.Abs(optionPrice - refSigma) >= epsilon && maxIteration >= 0);
 
-            // Only a loop that ended with iterations left counts as converged; running out returns
-            // NaN.
-            if (maxIteration > 0) {
+            // Only a loop that ended before the count went below zero counts as converged; running
+            // out returns NaN.
+            if (maxIteration >= 0) {
                 return preSigma;
             } else {
                 return double.NaN;
