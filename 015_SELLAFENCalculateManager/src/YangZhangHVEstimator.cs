@@ -27,10 +27,10 @@ namespace SELLAFEN.CalculateManager {
             double logCoverOSum = 0, logCoverOSum2 = 0;
 
             double ivStep0 = (1 - k) / period;
-            double ivStep2 = 1.0 / period;
-            // 1/(n(n-1)). Together with ivStep2 this gives sample variance as sum(x^2)/n - (sum
+            double ivStep2 = 1.0 / (period - 1);
+            // 1/(n(n-1)). Together with ivStep2 this gives sample variance as sum(x^2)/(n-1) - (sum
             // x)^2/(n(n-1)).
-            double ivStep3 = ivStep2 / (period - 1);
+            double ivStep3 = ivStep2 / period;
 
             double tradingDaySquread = Math.Sqrt(tradingDays);
 

@@ -113,5 +113,29 @@ namespace PTrade.Tests.Analysis
             for (int i = 0; i < expected.Count; i++)
                 Assert.Equal(expected[i], vols[0][i], 10);
         }
+
+        [Fact]
+        public void YangZhangVolatilityUsesSampleVariances()
+        {
+            var open = new List<double> { 100, 101, 103, 102, 105, 104 };
+            var close = new List<double> { 101, 102, 102, 104, 104, 106 };
+            var high = new List<double> { 102, 104, 104, 105, 106, 107 };
+            var low = new List<double> { 99, 100, 101, 101, 103, 103 };
+            int n = 3;
+            Func<List<double>, double> variance = x => x.Sum(v => (v - x.Average()) * (v - x.Average())) / (x.Count - 1);
+            double k = 0.34 / (1.34 + (n + 1.0) / (n - 1));
+
+            var vols = RealizedVolCalculator.GetLowFreqHisVol(open, close, high, low, n, LFHVEstimator.YANG_ZHANG, 252);
+
+            Assert.Equal(open.Count - n, vols.Count);
+            for (int j = 0; j < vols.Count; j++)
+            {
+                var bars = Enumerable.Range(j + 1, n).ToList();
+                double overnight = variance(bars.Select(i => Math.Log(open[i] / close[i - 1])).ToList());
+                double openClose = variance(bars.Select(i => Math.Log(close[i] / open[i])).ToList());
+                double rogersSatchell = bars.Average(i => Math.Log(high[i] / close[i]) * Math.Log(high[i] / open[i]) + Math.Log(low[i] / close[i]) * Math.Log(low[i] / open[i]));
+                Assert.Equal(Math.Sqrt((overnight + k * openClose + (1 - k) * rogersSatchell) * 252), vols[j], 10);
+            }
+        }
     }
 }
