@@ -77,8 +77,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                 if (StockAccount==null|| FutureAccount == null)
                     return;
                 StockQryBalanceResponse stock = SELLAFENContext.EntrustData.QueryStockBalance(parent.GetAccount(OptionGroupAccountType.经济账户));
-                stockFundBalance = stock.FundBalance;
                 FutureQryBalanceResponse future = SELLAFENContext.EntrustData.QueryFutureBalance(parent.GetAccount(OptionGroupAccountType.期货资金账户));
+                stockFundBalance = stock.FundBalance;
                 futureTotalBalance = future.TotalBalance;
                 // TotalAssets is stock fund balance plus futures total balance; the push handlers
                 // keep this sum by replacing one side at a time.
@@ -173,6 +173,8 @@ namespace SELLAFEN.FutureSpotArbitrage
         {
             // Stops the periodic refresh when the window closes.
             refreshTask?.Expired();
+            SELLAFENContext.EntrustData.StockBalanceUpdate -= OnStockBalanceUpdate;
+            SELLAFENContext.EntrustData.FutuBalanceUpdate -= OnFutureBalanceUpdate;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
