@@ -337,9 +337,9 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         public void TryEnqueue(object response)
         {
-            // Enqueues without signalling ThreadEvent. The item is handled only when the worker is
-            // awake, or after some later Set.
+            // Set comes after Enqueue so a waiting worker wakes to handle this item.
             QueryResponseQueue.Enqueue(response);
+            ThreadEvent.Set();
         }
         
         /// <summary>
