@@ -27,10 +27,10 @@ namespace SELLAFEN.CalculateManager {
             double logCoverOSum = 0, logCoverOSum2 = 0;
 
             double ivStep0 = (1 - k) / period;
-            double ivStep2 = 1.0 / period;
-            // 1/(n(n-1)). Together with ivStep2 this gives sample variance as sum(x^2)/n - (sum
+            double ivStep2 = 1.0 / (period - 1);
+            // 1/(n(n-1)). Together with ivStep2 this gives sample variance as sum(x^2)/(n-1) - (sum
             // x)^2/(n(n-1)).
-            double ivStep3 = ivStep2 / (period - 1);
+            double ivStep3 = ivStep2 / period;
 
             double tradingDaySquread = Math.Sqrt(tradingDays);
 
@@ -60,13 +60,13 @@ namespace SELLAFEN.CalculateManager {
                     // Annualized sqrt of overnight variance, plus k times open-to-close variance,
                     // plus (1-k) times the mean Rogers-Satchell term.
                     list.Add(tradingDaySquread *
-                        Math.Sqrt(
+                        Math.Sqrt(Math.Max(0,
                         ivStep2 * logoverCSum2
                         - ivStep3 * logoverCSum * logoverCSum
                         + k * (ivStep2 * logCoverOSum2
                         - ivStep3 * logCoverOSum * logCoverOSum)
                         + ivStep0 * logrogersSum
-                        ));
+                        )));
 
                     last = n - period + 1;
 

@@ -31,7 +31,7 @@ namespace QUABERIX.QuoteDataProcess
             double modelPrice = 0;
 
             double forward = S * Math.Exp((r - d) * t);
-            double ieBound = type == OptionType.CALL ? (forward - K) : (K - forward);
+            double ieBound = Math.Exp(-r * t) * (type == OptionType.CALL ? (forward - K) : (K - forward));
             // A price at or below the discounted-forward intrinsic value cannot be matched by any
             // volatility, so NaN is returned.
             if ((optionPrice - ieBound) <= 0) return double.NaN;
@@ -164,9 +164,8 @@ namespace QUABERIX.QuoteDataProcess
 
             } while ((Math.Abs(optionPrice - modelPrice) >= epsilon) && maxIteration >= 0);
 
-            // maxIteration can reach -1 before the loop exits, and it must stay above zero for
-            // sigma to be returned.
-            if (maxIteration > 0)
+            // maxIteration reaches -1 only when the budget runs out, so zero still returns sigma.
+            if (maxIteration >= 0)
             {
                 return sigma;
             }

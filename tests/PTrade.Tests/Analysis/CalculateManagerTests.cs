@@ -32,6 +32,26 @@ namespace PTrade.Tests.Analysis
         }
 
         [Fact]
+        public void ImpliedVolatilityOfADeepCallAboveItsDiscountedForwardValueIsFound()
+        {
+            var calc = Calculator(PricingModel.BSM);
+            // About 11.46: above S - K*exp(-rt) = 11.34, below the undiscounted S*exp(rt) - K = 11.51.
+            double price = calc.GetTheroeticalPrice(100, 90, 0.03, 0, 0.1, 0.5, OptionType.CALL);
+
+            Assert.Equal(0.1, calc.GetIV(price, 100, 90, 0.03, 0, 0.5, OptionType.CALL, 1e-7), 3);
+        }
+
+        [Fact]
+        public void AmericanPutAtZeroInterestIsWorthAtLeastTheEuropeanPut()
+        {
+            double american = Calculator(PricingModel.BAW).GetTheroeticalPrice(100, 105, 0, 0, 0.25, 0.5, OptionType.PUT);
+            double european = Calculator(PricingModel.BSM).GetTheroeticalPrice(100, 105, 0, 0, 0.25, 0.5, OptionType.PUT);
+
+            Assert.True(american >= european, american + " < " + european);
+            Assert.Equal(european, american, 1);
+        }
+
+        [Fact]
         public void BadInputIsRefusedWithItsErrorType()
         {
             var calc = Calculator(PricingModel.BSM);
@@ -76,6 +96,46 @@ namespace PTrade.Tests.Analysis
                 Assert.Equal(deviation(returns.GetRange(i, 3)) * Math.Sqrt(252), vols[i], 10);
             // A window longer than the series gives no values.
             Assert.Empty(RealizedVolCalculator.GetLowFreqHisVol(close, close, close, close, 10));
+        }
+
+        [Fact]
+        public void EachNewPriceAddsTheRollingWindowVolatility()
+        {
+            var close = new List<double> { 100, 102, 101, 104, 103 };
+            var calc = new RealizedVolCalculator(close, new List<int> { 3 });
+
+            var vols = calc.GetVols(107);
+            calc.GetVols(106);
+
+            close.AddRange(new double[] { 107, 106 });
+            var expected = RealizedVolCalculator.GetLowFreqHisVol(close, close, close, close, 3);
+            Assert.Equal(expected.Count, vols[0].Count);
+            for (int i = 0; i < expected.Count; i++)
+                Assert.Equal(expected[i], vols[0][i], 10);
+        }
+
+        [Fact]
+        public void YangZhangVolatilityUsesSampleVariances()
+        {
+            var open = new List<double> { 100, 101, 103, 102, 105, 104 };
+            var close = new List<double> { 101, 102, 102, 104, 104, 106 };
+            var high = new List<double> { 102, 104, 104, 105, 106, 107 };
+            var low = new List<double> { 99, 100, 101, 101, 103, 103 };
+            int n = 3;
+            Func<List<double>, double> variance = x => x.Sum(v => (v - x.Average()) * (v - x.Average())) / (x.Count - 1);
+            double k = 0.34 / (1.34 + (n + 1.0) / (n - 1));
+
+            var vols = RealizedVolCalculator.GetLowFreqHisVol(open, close, high, low, n, LFHVEstimator.YANG_ZHANG, 252);
+
+            Assert.Equal(open.Count - n, vols.Count);
+            for (int j = 0; j < vols.Count; j++)
+            {
+                var bars = Enumerable.Range(j + 1, n).ToList();
+                double overnight = variance(bars.Select(i => Math.Log(open[i] / close[i - 1])).ToList());
+                double openClose = variance(bars.Select(i => Math.Log(close[i] / open[i])).ToList());
+                double rogersSatchell = bars.Average(i => Math.Log(high[i] / close[i]) * Math.Log(high[i] / open[i]) + Math.Log(low[i] / close[i]) * Math.Log(low[i] / open[i]));
+                Assert.Equal(Math.Sqrt((overnight + k * openClose + (1 - k) * rogersSatchell) * 252), vols[j], 10);
+            }
         }
     }
 }

@@ -45,5 +45,43 @@ namespace PTrade.Tests.Option
             // The account's own refresh (its init's queries) may be rebuilding the lists at this moment, so they are awaited.
             TradeApi.OrderReturnsTests.Until(Listed, "the orders and the fill were not listed");
         }
+
+        // An init message queries the contracts again (OptionTradeData.InitOptionAndActiveCharge):
+        // each contract stays listed once under its underlying.
+        [Fact]
+        public void ContractsQueriedAgainStayListedOnceUnderTheirUnderlying()
+        {
+            var data = Login.LoginTests.OptionLogIn().TradeData;
+            var listed = Infrastructure.TradeDataTests.Run(() =>
+            {
+                Assert.False(Infrastructure.TradeDataTests.Answer(data.QueryOptionCodes()).HasError);
+                return data.AllOptionStockCodeDic["510050"].Select(o => o.OptionCode).ToList();
+            });
+
+            Assert.Contains("10004001", listed);
+            Assert.Equal(listed.Distinct(), listed);
+        }
+
+        // On an O32 node the orders are queried per asset unit of the securities user
+        // (OptionEntrustQueryService): a unit whose query the counter refuses (it names no
+        // account) makes the whole query an error, not an empty success.
+        [Fact]
+        public void ARefusedO32OrderQueryIsAnError()
+        {
+            var assets = Login.LoginTests.LogIn().TradeData.AmAssetInfos;
+            var unit = new AmAssetQryResponse { AccountCode = "1", AssetNo = "1" };
+            assets.Add(unit);
+            try
+            {
+                var reply = Infrastructure.TradeDataTests.Run(() => Infrastructure.TradeDataTests.Query(() =>
+                    new OptionTradeData(new OptionUser { FundAccount = "", NodeType = NodeType.O32, QueryRequestNum = 50, Api = new OptionPTradeApi(TORREBEX.WPF.Core.UcfContext.T2) }).QueryEntrustInfos()));
+
+                Assert.True(reply.HasError);
+            }
+            finally
+            {
+                assets.Remove(unit);
+            }
+        }
     }
 }

@@ -55,6 +55,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 new PropertyMetadata(null, OnContextChanged));
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
         /// <summary>
         /// 构造
         /// </summary>
@@ -165,13 +166,17 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             o.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
-            // Every non-null Context assignment adds a subscription and none is removed, so
-            // setting Context again makes each batch event reload more than once.
+            // Every non-null Context assignment adds a subscription and none is removed; only
+            // the latest one reloads the chart.
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<Entity.FactorAnalysisTestModel>>()
              .Subscribe(c =>
              {
+                 if (version != _contextVersion) return;
                  this.ReLoadChart(c.Id);
              });
         }
@@ -182,12 +187,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             // The chart is cleared before the id check, so a call with an empty id, including the
             // first Loaded, shows only an empty styled chart.
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(this.PART_PlotViewHand);
 
             if (string.IsNullOrEmpty(batchId)) { return; }
             try
             {
                 var turnovers = await Context.FactorAnalysisService.GetTurnOverInfo(batchId);
+                if (version != _loadVersion) return;
                 // A service-side failure returns early with the blank chart already in place.
                 if (turnovers.HasError)
                 {

@@ -34,6 +34,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private IPlotController unbindingController;
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>
         /// Heat map of average IC for the selected test run. It is static, so all mouse and
@@ -104,15 +105,19 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             var control = d as ICAverageChartUC;
             // A null context is ignored. Every non-null one adds a subscription that is never
-            // removed.
+            // removed; only the latest one reloads.
             if (e.NewValue == null) return;
             control.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<ProviderEvent<FactorAnalysisTestModel>>().Subscribe(c =>
             {
+                if (version != _contextVersion) return;
                 ReLoadChart(c.Id);
             });
         }
@@ -122,12 +127,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// </summary>
         public async void ReLoadChart(string batchId)
         {
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewAvg);
             if (string.IsNullOrEmpty(batchId))
                 return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion) return;
                 // Checked before any Data access. A null result throws and is reported by the
                 // catch block.
                 if (icInfos.HasError)

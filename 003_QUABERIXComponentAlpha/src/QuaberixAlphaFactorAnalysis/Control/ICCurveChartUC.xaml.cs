@@ -138,7 +138,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         /// <summary>
         /// Each non-null Context assignment adds another subscription to the provider event, and
-        /// none is ever removed, so reassigning Context doubles the reloads.
+        /// none is ever removed, but only the latest one reloads the chart.
         /// </summary>
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -148,15 +148,18 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
             hs.RegisterContext();
         }
+        private int _contextVersion = 0;
         /// <summary>
         /// The payload's Id is the batch id passed to the service; choosing a test run redraws the
         /// curve for that run.
         /// </summary>
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<FactorAnalysisTestModel>>()
                 .Subscribe((c) =>
                 {
+                    if (version != _contextVersion) return;
                     ReLoadChart(c.Id);
                 });
         }
@@ -165,17 +168,20 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         #region Load
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>重新加载图表</summary>
         public async void ReLoadChart(string batchId)
         {
             // The styled blank model goes in first, so a failed request, an error reply or an
             // empty id never leaves the previous run's curve on screen.
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewLine);
             if (string.IsNullOrEmpty(batchId)) return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion) return;
 
                 // HasError is checked before Data is dereferenced; a null Data in a reply without
                 // an error throws and is reported by the catch.

@@ -30,6 +30,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         private bool _isLoaded = false;
 
+        private int _loadVersion = 0;
+
         /// <summary>
         /// IC distribution drawn as columns with a line for the selected test run. It uses the same
         /// load and reset flow as the time chart, but reads Data.ICDis.
@@ -86,16 +88,20 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = d as ICScatterChartUC;
-            // Each non-null context assignment subscribes again, so reloads multiply if the
-            // context is replaced.
+            // Each non-null context assignment subscribes again; only the latest subscription
+            // reloads.
             if (e.NewValue == null) return;
             control.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<ProviderEvent<FactorAnalysisTestModel>>().Subscribe(c =>
             {
+                if (version != _contextVersion) return;
                 ReLoadChart(c.Id);
             });
         }
@@ -105,12 +111,15 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// </summary>
         public async void ReLoadChart(string batchId)
         {
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewDis);
             if (string.IsNullOrEmpty(batchId))
                 return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion)
+                    return;
                 // A null result throws here, and the catch block turns it into an error message.
                 if (icInfos.HasError)
                 {

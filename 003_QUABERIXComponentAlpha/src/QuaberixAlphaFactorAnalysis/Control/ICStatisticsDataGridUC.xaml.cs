@@ -68,8 +68,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         /// <summary>
         /// Each non-null Context assignment adds another subscription to the provider event; the
-        /// old context's subscription is never removed, so setting Context twice means two reloads
-        /// per selection.
+        /// old context's subscription is never removed, but only the latest one reloads the
+        /// table.
         /// </summary>
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -79,11 +79,15 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
             hs.RegisterContext();
         }
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<FactorAnalysisTestModel>>()
                 .Subscribe((c) =>
                 {
+                    if (version != _contextVersion) return;
                     ReLoadChart(c.Id);
                 });
         }
@@ -91,16 +95,19 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
 
         #endregion
         #region  Load Data
+        private int _reloadVersion = 0;
         /// <summary>重新加载图表</summary>
         public async void ReLoadChart(string batchId)
         {
             // Clearing comes before the empty-id check, so selecting no test run leaves an empty
             // table instead of the previous run's rows.
             ICCountSource?.Clear();
+            var version = ++_reloadVersion;
             if (string.IsNullOrEmpty(batchId)) return;
             try
             {
                 var icCounts = await Context.FactorAnalysisService.GetICCountInfo(batchId);
+                if (version != _reloadVersion) return;
                 // HasError is read before the null check below, so a null result throws here and
                 // lands in the catch, which shows the exception message.
                 if (icCounts.HasError)

@@ -28,6 +28,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private IPlotController defaultController;
 
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>
         /// Column chart of IC over time for the selected test run. On first Loaded it draws an
@@ -85,15 +86,19 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         private static void OnContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = d as ICTimeDecChartUC;
-            // Each non-null context adds a subscription, and earlier ones are never removed.
+            // Each non-null context adds a subscription; earlier ones stay but no longer reload.
             if (e.NewValue == null) return;
             control.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<ProviderEvent<FactorAnalysisTestModel>>().Subscribe(c =>
             {
+                if (version != _contextVersion) return;
                 ReLoadChart(c.Id);
             });
         }
@@ -103,12 +108,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// </summary>
         public async void ReLoadChart(string batchId)
         {
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(PART_PlotViewTime);
             if (string.IsNullOrEmpty(batchId))
                 return;
             try
             {
                 var icInfos = await Context.FactorAnalysisService.GetICInfos(batchId);
+                if (version != _loadVersion) return;
                 if (icInfos.HasError)
                 {
                     Context.MessageBox.Show(Common.MessageBox.AlphaMessageType.Error, "错误", icInfos.ErrorInfo);

@@ -51,6 +51,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         /// Set by the first Loaded event only.
         /// </summary>
         private bool _isLoaded = false;
+        private int _loadVersion = 0;
 
         /// <summary>
         /// 构造
@@ -143,13 +144,17 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             o.RegisterContext();
         }
 
+        private int _contextVersion;
+
         private void RegisterContext()
         {
-            // Each non-null Context assignment adds another subscription and none is removed, so
-            // setting Context twice reloads the chart twice per event.
+            // Each non-null Context assignment adds another subscription; only the latest one
+            // reloads the chart, earlier ones do nothing.
+            var version = ++_contextVersion;
             Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<Entity.FactorAnalysisTestModel>>()
              .Subscribe(c =>
              {
+                 if (version != _contextVersion) { return; }
                  this.ReLoadChart(c.Id);
              });
         }
@@ -177,6 +182,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             // The chart is cleared to an empty styled model first, so an empty id, a service error
             // or missing data leaves a blank chart rather than the previous batch's chart.
+            var version = ++_loadVersion;
             SetDefaultOxyStyle(this.PART_PlotViewRelate);
 
             if (string.IsNullOrEmpty(batchId)) { return; }
@@ -185,6 +191,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 // Both this panel and the autocorrelation panel call GetFactorInfo for the same
                 // batch; this one draws only StatisticInfos.
                 var faRelate = await Context.FactorAnalysisService.GetFactorInfo(batchId);
+                if (version != _loadVersion) return;
                 // HasError is read before the null check below, so a null result throws here and
                 // is shown through the catch.
                 if (faRelate.HasError)

@@ -51,6 +51,8 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
                 new PropertyMetadata(null, OnContextChanged));
 
         private bool _isLoaded = false;
+
+        private int _reloadVersion = 0;
         
         /// <summary>
         /// 构造
@@ -152,13 +154,17 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             o.RegisterContext();
         }
 
+        private int _contextVersion = 0;
+
         private void RegisterContext()
         {
-            // Each non-null Context assignment adds a subscription that is never removed, so
-            // repeated assignment causes repeated reloads per event.
+            // Each non-null Context assignment adds a subscription that is never removed; only
+            // the latest one reloads the chart.
+            var version = ++_contextVersion;
             this.Context.EventAggregatorService.GetEvent<Common.EventAggregatorService.Event.ProviderEvent<Entity.FactorAnalysisTestModel>>()
              .Subscribe(c =>
              {
+                 if (version != _contextVersion) return;
                  ReLoadChart(c.Id);
              });
         }
@@ -170,12 +176,14 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
         {
             // The chart is cleared first, so an empty id or missing CorrelationInfos leaves a
             // blank chart instead of the previous batch's line.
+            var version = ++_reloadVersion;
             SetDefaultOxyStyle(this.PART_PlotViewSRelate);
 
             if (string.IsNullOrEmpty(batchId)) { return; }
             try
             {
                 var faRelate = await Context.FactorAnalysisService.GetFactorInfo(batchId);
+                if (version != _reloadVersion) { return; }
                 // HasError is read before the null check below, so a null result throws here and
                 // is reported by the catch.
                 if (faRelate.HasError)
