@@ -1123,8 +1123,6 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorStock
                         string tempStr = string.Format("{0},{1},{2}",item.ProCode,item.Name,item.Weight);
                         sw.WriteLine(tempStr);
                     }
-                    sw.Close();
-                    fileStream.Close();
                 }
                 Context.MessageBox.Show(MessageBox.AlphaMessageType.Info, "提示", "导出成功！");
 

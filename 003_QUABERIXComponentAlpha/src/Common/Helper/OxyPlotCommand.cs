@@ -34,11 +34,6 @@ namespace QUABERIX.Component.Alpha.Common.Helper
         public static AlphaTrackerManipulator alphaTrackerManipulator;
 
         /// <summary>
-        /// Track Manipulator
-        /// </summary>
-        public static int alphaTrackerManipulatorHasgCode;
-
-        /// <summary>
         /// Initializes static members of the <see cref="OxyPlotCommand" /> class.
         /// </summary>
         static OxyPlotCommand()
@@ -68,9 +63,6 @@ namespace QUABERIX.Component.Alpha.Common.Helper
             try
             {
                 alphaTrackerManipulator = new AlphaTrackerManipulator(view) { Snap = false, PointsOnly = true, LockToInitialSeries = false };
-
-                // The hash code identifies the current instance for the key handler.
-                OxyPlotCommand.alphaTrackerManipulatorHasgCode = alphaTrackerManipulator.GetHashCode();
 
                 controller.AddHoverManipulator(view, alphaTrackerManipulator, args);
 
@@ -200,13 +192,6 @@ namespace QUABERIX.Component.Alpha.Common.Helper
         /// <param name="e">The <see cref="KeyEventArgs" /> containing the event data.</param>
         private void _plotView_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Each hover creates a new manipulator that subscribes to the same view. Only the
-            // instance whose hash code was last
-            // stored in OxyPlotCommand acts.
-            if (this.GetHashCode() != OxyPlotCommand.alphaTrackerManipulatorHasgCode)
-            {
-                return;
-            }
             // ret is set on entry and only cleared by the delayed task in the finally block. This
             // means a held arrow key moves the tracker at most one point per 100 ms or so.
             if (ret.IsSet) { return; }

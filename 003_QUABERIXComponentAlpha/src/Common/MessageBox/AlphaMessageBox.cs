@@ -18,39 +18,7 @@ namespace QUABERIX.Component.Alpha.Common.MessageBox
         ManualResetEventSlim ret = new ManualResetEventSlim(true);
         public bool? Show(AlphaMessageType type, string caption, string message, Window owner)
         {
-
-            // Messages containing this text are never shown.
-            if (message.Contains("服务器连接异常"))
-            {
-                return null;
-            }
-            if (owner.Visibility == Visibility.Hidden)
-            {
-                return null;
-            }
-            if (!ModuleMutexHelper.IsSet)
-            {
-                return false;
-            }
-            // Held while the dialog is open and set again after ShowDialog returns. owner must not
-            // be null.
-            ModuleMutexHelper.Reset();
-            try
-            {
-                var msgInfo = new AlphaMsgWindow();
-                msgInfo.MessageType = type;
-                msgInfo.Topmost = false;
-                msgInfo.tbMessage.Text = message;
-                msgInfo.Owner = owner;
-                msgInfo.tbCaption.Text = caption;
-                msgInfo.AlphaMsgButton = MessageBoxButton.OK;
-                var res = msgInfo.ShowDialog();
-                return res;
-            }
-            finally
-            {
-                ModuleMutexHelper.Set();
-            }
+            return Show(type, caption, message, owner, MessageBoxButton.OK);
         }
 
         public bool? Show(string message)
@@ -79,11 +47,11 @@ namespace QUABERIX.Component.Alpha.Common.MessageBox
         }
 
         /// <summary>
-        /// Same rules as the four-argument Show, but the caller chooses the buttons instead of OK
-        /// only.
+        /// The four-argument Show with the buttons of the caller's choice instead of OK only.
         /// </summary>
         public bool? Show(AlphaMessageType type, string caption, string message, Window owner, MessageBoxButton messageBoxButton)
         {
+            // Messages containing this text are never shown.
             if (message.Contains("服务器连接异常"))
             {
                 return null;
@@ -96,6 +64,8 @@ namespace QUABERIX.Component.Alpha.Common.MessageBox
             {
                 return false;
             }
+            // Held while the dialog is open and set again after ShowDialog returns. owner must not
+            // be null.
             ModuleMutexHelper.Reset();
             try
             {

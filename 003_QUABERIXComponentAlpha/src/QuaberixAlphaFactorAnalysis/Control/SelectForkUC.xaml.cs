@@ -143,9 +143,7 @@ namespace QUABERIX.Component.Alpha.QuaberixAlphaFactorAnalysis.Control
             //确定
             if (e.Key == Key.Enter)
             {
-                var btn = btnOk as HsButton;
-                if (btn == null || btn.CommandParameter == null) return;
-                HsButton_Click(btn, null);
+                HsButton_Click(btnOk, null);
             }
 
             //取消
