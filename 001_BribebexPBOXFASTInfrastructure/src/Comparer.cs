@@ -30,14 +30,14 @@ namespace Bribebex.PBOXFAST.Infrastructure
             }
             // Values that parse as numbers are compared by value, so 12 sorts after 9 and
             // 100000000 after 99999999; other values are padded to 8 and compared as plain text.
+            string v1 = value1.ToString();
+            string v2 = value2.ToString();
             decimal d1, d2;
-            if (decimal.TryParse(value1.ToString(), out d1) && decimal.TryParse(value2.ToString(), out d2))
+            if (decimal.TryParse(v1, out d1) && decimal.TryParse(v2, out d2))
             {
                 return d1.CompareTo(d2);
             }
-            string v1 = value1.ToString().PadLeft(8, '0');
-            string v2 = value2.ToString().PadLeft(8, '0');
-            return v1.CompareTo(v2.ToString());
+            return v1.PadLeft(8, '0').CompareTo(v2.PadLeft(8, '0'));
         };
     }
 }

@@ -418,6 +418,11 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     // released.
                     Execute.OnUIThread(() => EntrustInfos.Insert(0, ret));
                 }
+                else
+                {
+                    //更新本地委托信息
+                    UpdateEntrust(entrust, ret);
+                }
             }
 
             if (entrust == null)
@@ -425,14 +430,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // A return with no local entrust becomes the local entrust itself. Otherwise the
                 // existing object is updated in place so that bound views see the change.
                 entrust = ret;
-            }
-            else
-            {
-                //更新本地委托信息
-                lock (EntrustLocker)
-                {
-                    UpdateEntrust(entrust, ret);
-                }
             }
 
             //替换
@@ -480,7 +477,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
             });
 
             //处理关联的委托
-            UpdateEntrustByDeal(ret);
+            HandleEntrustDealMessage(ret);
             NeedUpdate = true;
         }
 
@@ -533,44 +530,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 //委托价格
                 oldEntrust.EntrustPrice = newEntrust.EntrustPrice;
             }
-        }
-
-        /// <summary>
-        /// 更新委托
-        /// </summary>
-        /// <param name="ret"></param>
-        private void UpdateEntrustByDeal(FutuQryDealResponse ret)
-        {
-            //查找本地委托信息
-            FutuQryEntrustResponse entrust = null;
-            lock (EntrustLocker)
-            {
-                entrust = EntrustInfos.FirstOrDefault(e => e.EntrustNo == ret.EntrustNo);
-            }
-
-            if (entrust != null)
-            {
-                // Fills add to the local filled amount but are capped at the entrusted amount. For
-                // example, 6 filled plus a fill of 5 on an entrust of 10 gives 10 and status '8'.
-                // Anything less leaves the entrust at '7'.
-                lock (EntrustLocker)
-                {
-                    var totalAmount = entrust.BusinessAmount + ret.BusinessAmount;
-                    if (totalAmount >= entrust.EntrustAmount)
-                    {
-                        entrust.BusinessAmount = entrust.EntrustAmount;
-                        entrust.EntrustStatus = '8';
-                    }
-                    else
-                    {
-                        entrust.BusinessAmount = totalAmount;
-                        entrust.EntrustStatus = '7';
-                    }
-                }
-
-                EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Publish(new FutuEntrustUpdateMessage { EntrustInfo = entrust, AssetProp = User.AssetProp });
-            }
-           
         }
 
         /// <summary>

@@ -163,6 +163,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     // may also find nothing.
                     Execute.OnUIThread(() => EntrustInfos.Insert(0, ret));
                 }
+                else
+                {
+                    MergeEntrust(entrust, ret);
+                }
             }
 
             if (entrust == null)
@@ -170,13 +174,6 @@ namespace Bribebex.PBOXFAST.Infrastructure
                 // A new order is published as it arrived. An existing one is merged first, and the
                 // merged object is what gets published.
                 entrust = ret;
-            }
-            else
-            {
-                lock (EntrustLocker)
-                {
-                    MergeEntrust(entrust, ret);
-                }
             }
 
             EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Publish(new FutuEntrustUpdateMessage
@@ -231,20 +228,16 @@ namespace Bribebex.PBOXFAST.Infrastructure
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleEntrustDealMessage(FutuQryDealResponse ret)
+        protected void HandleEntrustDealMessage(FutuQryDealResponse ret)
         {
             FutuQryEntrustResponse entrust;
 
             lock (EntrustLocker)
             {
-                // The order is looked up under the lock. The fill is then applied under the lock
-                // as well, to the same object that is held in EntrustInfos.
+                // The order is looked up and the fill applied under the lock, to the same object
+                // that is held in EntrustInfos.
                 entrust = EntrustInfos.FirstOrDefault(e => e.EntrustNo == ret.EntrustNo);
-            }
-
-            if (entrust != null)
-            {
-                lock (EntrustLocker)
+                if (entrust != null)
                 {
                     int amount = entrust.BusinessAmount + ret.BusinessAmount;
                     if (amount >= entrust.EntrustAmount)
@@ -264,7 +257,10 @@ namespace Bribebex.PBOXFAST.Infrastructure
                         entrust.EntrustStatus = '7';
                     }
                 }
+            }
 
+            if (entrust != null)
+            {
                 EventAggregator.GetEvent<PubSubEvent<FutuEntrustUpdateMessage>>().Publish(new FutuEntrustUpdateMessage
                 {
                     EntrustInfo = entrust,

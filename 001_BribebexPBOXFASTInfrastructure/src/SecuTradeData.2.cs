@@ -415,15 +415,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     if (dict.ContainsKey(response.EntrustNo))
                         ProcessEntrustReturn(response);
                     else lock (UnknowSelfEntrustReturns)
-                    {
-                        if (UnknowSelfEntrustReturns.ContainsKey(response.EntrustNo)) 
-                            UnknowSelfEntrustReturns[response.EntrustNo].Add(response);
-                        else {
-                            List<EntrustReturn> nu = new List<EntrustReturn>();
-                            nu.Add(response);
-                            UnknowSelfEntrustReturns.TryAdd(response.EntrustNo, nu);
-                        }
-                    }
+                        UnknowSelfEntrustReturns.GetOrAdd(response.EntrustNo, no => new List<EntrustReturn>()).Add(response);
                 }
                 else
                     ProcessEntrustReturn(response);
@@ -451,16 +443,7 @@ namespace Bribebex.PBOXFAST.Infrastructure
                     if (dict.ContainsKey(response.EntrustNo))
                         ProcessDealReturn(response);
                     else lock (UnknowSelfDealReturns)
-                    {
-                        if (UnknowSelfDealReturns.ContainsKey(response.EntrustNo))
-                            UnknowSelfDealReturns[response.EntrustNo].Add(response);
-                        else
-                        {
-                            List<DealReturn> nu = new List<DealReturn>();
-                            nu.Add(response);
-                            UnknowSelfDealReturns.TryAdd(response.EntrustNo, nu);
-                        }
-                    }
+                        UnknowSelfDealReturns.GetOrAdd(response.EntrustNo, no => new List<DealReturn>()).Add(response);
                 }
                 else
                     ProcessDealReturn(response);

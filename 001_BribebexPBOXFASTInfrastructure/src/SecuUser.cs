@@ -533,7 +533,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 try
                 {
-                    var entrustReply = this.BatchEntrustModels[list[i]].Reply;
+                    BatchRequestModel<EntrustResponse> batchModel;
+                    lock (BatchEntrustModels) batchModel = this.BatchEntrustModels[list[i]];
+                    var entrustReply = batchModel.Reply;
 
                     // 批量返回单个的返回值是一些的
                     reply.Response.Responses.Add(entrustReply.Response);
@@ -612,7 +614,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 try
                 {
-                    var entrustReply = this.BatchEntrustModels[list[i]].Reply;
+                    BatchRequestModel<EntrustResponse> batchModel;
+                    lock (BatchEntrustModels) batchModel = this.BatchEntrustModels[list[i]];
+                    var entrustReply = batchModel.Reply;
 
                     // 批量返回单个的返回值是一些的
                     reply.Response.Responses.Add(entrustReply.Response);
@@ -687,7 +691,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 try
                 {
-                    var entrustReply = this.BatchEntrustModels[list[i]].Reply;
+                    BatchRequestModel<EntrustResponse> batchModel;
+                    lock (BatchEntrustModels) batchModel = this.BatchEntrustModels[list[i]];
+                    var entrustReply = batchModel.Reply;
 
                     // 批量返回单个的返回值是一些的
                     reply.Response.Responses.Add(entrustReply.Response);
@@ -772,7 +778,9 @@ namespace Bribebex.PBOXFAST.Infrastructure
             {
                 try
                 {
-                    var entrustReply = this.BatchWithdrawModels[list[i]].Reply;
+                    BatchRequestModel<WithdrawResponse> batchModel;
+                    lock (BatchWithdrawModels) batchModel = this.BatchWithdrawModels[list[i]];
+                    var entrustReply = batchModel.Reply;
 
                     // 批量返回单个的返回值是一些的
                     reply.Response.Responses.Add(entrustReply.Response);

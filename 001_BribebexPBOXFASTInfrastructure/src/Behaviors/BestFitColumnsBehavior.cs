@@ -64,9 +64,9 @@ namespace Bribebex.PBOXFAST.Infrastructure.Behaviors
             var desc = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(DataControlBase.ItemsSourceProperty, typeof(GridControl));
             // The grid, not the view, owns ItemsSource and DataContext, so changes are watched on
             // the grid.
-            desc.AddValueChanged(_associatedObject.Grid, OnItemsSourceChanged);
+            desc.AddValueChanged(_grid, OnItemsSourceChanged);
             desc = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(FrameworkElement.DataContextProperty, typeof(GridControl));
-            desc.AddValueChanged(_associatedObject.Grid, DataContext_Changed);
+            desc.AddValueChanged(_grid, DataContext_Changed);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -92,12 +92,8 @@ namespace Bribebex.PBOXFAST.Infrastructure.Converters
                             break;
                         case "十零":
                         case "百零":
-                            chineseNumber = chineseNumber.Substring(0, lth - 1);
-                            break;
                         case "千零":
                         case "万零":
-                            chineseNumber = chineseNumber.Substring(0, lth - 1);
-                            break;
                         case "亿零":
                             chineseNumber = chineseNumber.Substring(0, lth - 1);
                             break;
