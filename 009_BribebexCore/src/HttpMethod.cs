@@ -86,7 +86,6 @@ namespace Bribebex.Core
                 using (var writer = httpRequest.GetRequestStream())
                 {
                     writer.Write(data, 0, data.Length);
-                    writer.Close();
                 }
             }
         }

@@ -306,8 +306,9 @@ namespace SELLAFEN.CalculateManager
             // Counts the digits after the decimal point of TickSize for rounding, e.g. "0.005"
             // gives 3. With no "." in the string, IndexOf returns -1 and the whole string length
             // is used.
-            int all = TickSize.ToString(CultureInfo.InvariantCulture).IndexOf(".");
-            int count = TickSize.ToString(CultureInfo.InvariantCulture).Substring(all + 1).Length;
+            string tick = TickSize.ToString(CultureInfo.InvariantCulture);
+            int all = tick.IndexOf(".");
+            int count = tick.Substring(all + 1).Length;
 
             double underlyingPrice = (double)Underlying?.LastPrice;
             double theoreticalPrice = 0;

@@ -71,28 +71,20 @@ namespace SELLAFEN.CalculateManager
             if (!CMOptionBaseDataCache.QuoteCodes.ContainsKey(snapshot.ProdCode))
                 return;
 
-            if (MemCache == null)
-            {
-                MemCache = new Dictionary<string, QuoteSnapshot>();
-            }
-
             // The adapter's snapshot is cloned before it is stored, so later changes made by the
             // adapter cannot alter the cached value.
             var copy = QuoteSnapshot.Clone(snapshot);
             lock (lockObj)
             {
-                if (MemCache != null)
+                // A later tick for the same product replaces the earlier one, so each batch
+                // holds at most one snapshot per product, the latest.
+                if (MemCache.ContainsKey(snapshot.ProdCode))
                 {
-                    // A later tick for the same product replaces the earlier one, so each batch
-                    // holds at most one snapshot per product, the latest.
-                    if (MemCache.ContainsKey(snapshot.ProdCode))
-                    {
-                        MemCache[snapshot.ProdCode] = copy;
-                    }
-                    else
-                    {
-                        MemCache.Add(snapshot.ProdCode, copy);
-                    }
+                    MemCache[snapshot.ProdCode] = copy;
+                }
+                else
+                {
+                    MemCache.Add(snapshot.ProdCode, copy);
                 }
             }
 
@@ -372,23 +364,6 @@ namespace SELLAFEN.CalculateManager
                 }
             }
             return eventBag;
-        }
-
-        void OnOptionPublishEvent(Object obj, CMOptionEventArgs args)
-        {
-            var invokeObProxyHandlers = OptionPublishEvent?.GetInvocationList()?.ToList();
-            if (invokeObProxyHandlers == null)
-                return;
-            foreach (EventHandler<CMOptionEventArgs> invokeObProxyHandler in invokeObProxyHandlers)
-            {
-                // The delegate Target is the listener object used as the key in subscribe_record.
-                if (subscribe_record.ContainsKey(invokeObProxyHandler.Target))
-                {
-                    // BeginInvoke runs each handler asynchronously, so a slow listener does not
-                    // hold up the event queue. Exceptions from a handler do not reach this method.
-                    invokeObProxyHandler.BeginInvoke(this, args, null, null);
-                }
-            }
         }
 
         private void PublishToTarget(object target, CMOptionEventArgs args)

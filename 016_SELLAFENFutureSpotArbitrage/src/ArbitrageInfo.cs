@@ -554,10 +554,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         public void DataApi_FutuEntrustReturn(FutureEntrustQueryResponse entrust)
         {
-            FutureEntrustQueryResponse entrustCopy = new FutureEntrustQueryResponse();
-            entrustCopy = entrust;
-            QueryResponseQueue.Enqueue(entrustCopy);
-            ThreadEvent.Set();
+            TryEnqueue(entrust);
         }
 
         /// <summary>

@@ -272,7 +272,8 @@ namespace QUABERIX.QuoteDataProcess
             }
             // The number of decimals comes from the tick's string form. Example: "0.0001" gives 4.
             // A tick of 0.5 gives 1.
-            int indexdec = TickSize.ToString(System.Globalization.CultureInfo.InvariantCulture).IndexOf("."); int dec = TickSize.ToString(System.Globalization.CultureInfo.InvariantCulture).Substring(indexdec + 1).Length;
+            string tick = TickSize.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            int indexdec = tick.IndexOf("."); int dec = tick.Substring(indexdec + 1).Length;
             if (iv != 0 && !double.IsNaN(iv))
             {
                 OptionIndexSnapshot.TheoreticPrice = Math.Round(optionCalc.GetTheroeticalPrice(underlyingPrice, (double)Snapshot.ExercisePrice, RiskFreeRate, ImpliedDividend, iv, MaturityTime, CallPutType,TickSize), dec, MidpointRounding.AwayFromZero);

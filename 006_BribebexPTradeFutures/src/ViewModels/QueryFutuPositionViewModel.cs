@@ -50,16 +50,9 @@ namespace Bribebex.PTrade.Futures.ViewModels
                 return;
             }
 
-            // With no positions the previous value is cleared, so a closed position is not shown.
-            if (FutuUser.TradeData.HoldInfos.Count > 0)
-            {
-                // Only the first open position is shown; any others are ignored.
-                FutuPositionInfo = FutuUser.TradeData.HoldInfos.FirstOrDefault();
-            }
-            else
-            {
-                FutuPositionInfo = null;
-            }
+            // Only the first open position is shown; any others are ignored. With no positions the
+            // previous value is cleared, so a closed position is not shown.
+            FutuPositionInfo = FutuUser.TradeData.HoldInfos.FirstOrDefault();
         }
 
 
@@ -73,14 +66,7 @@ namespace Bribebex.PTrade.Futures.ViewModels
                 Reply reply = await FutuUser.TradeData.QueryHoldInfo();
                 if (!reply.HasError)
                 {
-                    if (FutuUser.TradeData.HoldInfos.Count > 0)
-                    {
-                        FutuPositionInfo = FutuUser.TradeData.HoldInfos.FirstOrDefault();
-                    }
-                    else
-                    {
-                        FutuPositionInfo = null;
-                    }
+                    FutuPositionInfo = FutuUser.TradeData.HoldInfos.FirstOrDefault();
                 }
             }, ThreadOption.BackgroundThread);
         }

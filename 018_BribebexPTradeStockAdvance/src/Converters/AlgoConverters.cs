@@ -251,25 +251,12 @@ namespace Bribebex.PTrade.Stock.Advance.Converters
             // by its name.
             var enumValue = (Enum)value;
 
-            return GetDescription(enumValue);
+            return enumValue.GetDescription();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             throw new NotImplementedException();
-        }
-
-        private string GetDescription(Enum value)
-        {
-            // GetField returns null for a value that is not a single named member, such as a
-            // combined flags value; such a value falls back to ToString.
-            var desc = value.GetType()
-                            .GetField(value.ToString())
-                            ?.GetCustomAttributes(false)
-                            .OfType<DescriptionAttribute>()
-                            .Cast<DescriptionAttribute>()
-                            .SingleOrDefault();
-            return desc == null ? value.ToString() : desc.Description;
         }
     }
 
