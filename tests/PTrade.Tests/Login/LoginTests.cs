@@ -170,26 +170,29 @@ namespace PTrade.Tests.Login
         /// PTrade turned on in the user settings, as a user turns it on, beside the other tests'
         /// (Unlisted).
         /// </summary>
-        internal static SecuUser LogInOnPTrade()
+        internal static SecuUser LogInOnPTrade() =>
+            ptradeUser ?? (ptradeUser = LogInWith("System/EnablePTrade", () => PTradeCore.CoreGlobal.Global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade")));
+
+        /// <summary>
+        /// The securities user as the login panel logs it in (LoginHelper.SecuLogin) with a user
+        /// setting turned on for the login (removed by <paramref name="remove"/>), beside the other
+        /// tests' (Unlisted).
+        /// </summary>
+        internal static SecuUser LogInWith(string setting, System.Action remove) => Infrastructure.TradeDataTests.Run(() => Unlisted(MultiAccountService.Instance.MultiSecuUsers, () =>
         {
-            if (ptradeUser != null) return ptradeUser;
-            return Infrastructure.TradeDataTests.Run(() => Unlisted(MultiAccountService.Instance.MultiSecuUsers, () =>
+            var global = PTradeCore.CoreGlobal.Global;
+            global.UserConfig.SetItem(setting, true);
+            try
             {
-                var global = PTradeCore.CoreGlobal.Global;
-                global.UserConfig.SetItem("System/EnablePTrade", true);
-                try
-                {
-                    global.SecuUser = null;
-                    var reply = Infrastructure.TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
-                    Assert.False(reply.HasError, reply.ErrorInfo);
-                    return ptradeUser = (SecuUser)global.SecuUser;
-                }
-                finally
-                {
-                    global.UserConfig["System"].Items.RemoveAll(i => i.Key == "EnablePTrade");
-                }
-            }));
-        }
+                global.SecuUser = null;
+                Infrastructure.TradeDataTests.Ok(LoginHelper.SecuLogin("10001", "111111", string.Empty));
+                return (SecuUser)global.SecuUser;
+            }
+            finally
+            {
+                remove();
+            }
+        }));
 
         private static CreUser ptradeCredit;
 

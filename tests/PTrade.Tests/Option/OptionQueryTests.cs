@@ -54,7 +54,7 @@ namespace PTrade.Tests.Option
             var data = Login.LoginTests.OptionLogIn().TradeData;
             var listed = Infrastructure.TradeDataTests.Run(() =>
             {
-                Assert.False(Infrastructure.TradeDataTests.Answer(data.QueryOptionCodes()).HasError);
+                Infrastructure.TradeDataTests.Ok(data.QueryOptionCodes());
                 return data.AllOptionStockCodeDic["510050"].Select(o => o.OptionCode).ToList();
             });
 

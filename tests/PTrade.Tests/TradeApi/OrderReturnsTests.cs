@@ -201,31 +201,15 @@ namespace PTrade.Tests.TradeApi
         [Fact]
         public void AHongKongOrderWithNoPropertyReachesTheUnitedEntrustOrderList()
         {
-            var global = CoreGlobal.Global;
-            var secu = TradeDataTests.Run(() => LoginTests.Unlisted(MultiAccountService.Instance.MultiSecuUsers, () =>
-            {
-                global.UserConfig.SetItem("UseUnitedEntrust", true);
-                try
-                {
-                    global.SecuUser = null;
-                    var reply = TradeDataTests.Answer(LoginHelper.SecuLogin("10001", "111111", string.Empty));
-                    Assert.False(reply.HasError, reply.ErrorInfo);
-                    return (SecuUser)global.SecuUser;
-                }
-                finally
-                {
-                    global.UserConfig.Modules.RemoveAll(m => m.Key == "UseUnitedEntrust");
-                }
-            }));
+            var secu = LoginTests.LogInWith("UseUnitedEntrust", () => CoreGlobal.Global.UserConfig.Modules.RemoveAll(m => m.Key == "UseUnitedEntrust"));
             var data = Assert.IsType<PTradeTradeData>(secu.TradeData);
             Until(() => data.TradeDataInitialized, "the trade data were not loaded");
             // A buy below 00700's last price at the stand-in (320.00) stays open.
             TradeDataTests.Fund(secu.FundAccount, 310 * 100);
-            var sent = TradeDataTests.Run(() => TradeDataTests.Answer(secu.Api.HKEntrust(new EntrustRequest(secu)
+            var sent = TradeDataTests.Run(() => TradeDataTests.Ok(secu.Api.HKEntrust(new EntrustRequest(secu)
             {
                 ExchangeType = "G", StockCode = "00700", EntrustPrice = 310, EntrustAmount = 100, EntrustBs = '1', EntrustProp = ""
             })));
-            Assert.False(sent.HasError, sent.ErrorInfo);
             Until(() => data.HKEntrustDictionary.Values.Any(e => Number(e.EntrustNo) == Number(sent.Response.EntrustNo) && e.EntrustStatus == '2'), "the order did not reach the order list");
         }
 
