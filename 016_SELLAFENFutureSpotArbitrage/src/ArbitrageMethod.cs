@@ -34,7 +34,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             int tLimitUpStockCount = 0;
             //跌停股票支数
             int tLimitDownStockCount = 0;
-            arbitrageData.ArbitrageCombinationName = TempCalcResult.calcBuildCloseSetting.BuildSpotCode.Name;
+            arbitrageData.ArbitrageCombinationName = arbitrageData.ArbitrageDirection == ArbitrageDirectionEnum.正向 ? TempCalcResult.calcBuildCloseSetting.BuildSpotCode.Name : TempCalcResult.calcBuildCloseSetting.CloseSpot.Name;
             if (arbitrageData.ArbitrageDirection == ArbitrageDirectionEnum.正向)
             {
                 //买入股票卖出股指
