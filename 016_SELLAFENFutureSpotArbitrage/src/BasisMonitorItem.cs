@@ -290,8 +290,8 @@ namespace SELLAFEN.FutureSpotArbitrage
         }
         /// <summary>
         /// CalcResult is created once and then reused, so later calls ignore a different
-        /// templateItem argument. Any failure inside the refresh is swallowed, and the previous
-        /// results are left in place.
+        /// templateItem argument. Any failure inside the refresh is logged and passed on to the
+        /// caller.
         /// </summary>
         public void BasisMonitorCalcResult(TemplateItem templateItem)
         {
@@ -316,9 +316,10 @@ namespace SELLAFEN.FutureSpotArbitrage
                     CalcResult.StocksState();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                SELLAFENUserContext.Logger.LogError(ex.ToString());
+                throw;
             }
         }
         public void InitChart()
@@ -484,7 +485,10 @@ namespace SELLAFEN.FutureSpotArbitrage
                         if ((isTradeTime == true) && (isOpenLimitSet == false))
                         {
                             isOpenLimitSet = true;
-                            InitCharData.Clear();
+                            lock (InitCharData)
+                            {
+                                InitCharData.Clear();
+                            }
                             MonitorSubscribe();
                             BasisMonitorCalcResult(templateItem);
                         }
@@ -637,10 +641,11 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         private void InQuote(QuoteSnapshot i)
         {
-            if (quoteSnapshot == null) return;
-            lock (quoteSnapshot)
+            var q = quoteSnapshot;
+            if (q == null) return;
+            lock (q)
             {
-                if (quoteSnapshot != null) quoteSnapshot.Enqueue(i);
+                if (quoteSnapshot != null) q.Enqueue(i);
             }
         }
         /// <summary>
