@@ -295,9 +295,8 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         public override bool Validate()
         {
-            // Starts from a new instance, not null, so the null check below never returns early.
-            // When no template matches, the message shows the Name of this blank instance.
-            DetailTemplateSetting selectedTempalte = new DetailTemplateSetting();
+            // Starts from null, so the null check below returns early when no template matches.
+            DetailTemplateSetting selectedTempalte = null;
             foreach (var item in ((FutureSpotSetting)Container).TemplateSet.TemplateList)
             {
                 if (item.TemplateID == TemplateID)
