@@ -280,11 +280,11 @@ namespace SELLAFEN.FutureSpotArbitrage
             sw.WriteLine(title);
             foreach (DetailComTemplateInfoList cpl in ComTemplateList)
             {
-                // The header labels column one as market and column two as code, but the data rows
-                // write Code first and Market second. LoadToCSV finds the code column by header
-                // text, so reloading picks the market column as the code, and a saved file does
-                // not round-trip through LoadToCSV.
-                string txt = string.Format("{0},{1},{2},{3},{4},{5},{6}", cpl.Code, cpl.Market, cpl.Name, cpl.WeightPercent, cpl.Amount, cpl.LastPrice, cpl.status);
+                // The header labels column one as market and column two as code, and the data rows
+                // write Market first and Code second. LoadToCSV finds the code column by header
+                // text, so reloading picks the code column as the code, and a saved file
+                // round-trips through LoadToCSV.
+                string txt = string.Format("{0},{1},{2},{3},{4},{5},{6}", cpl.Market, cpl.Code, cpl.Name, cpl.WeightPercent, cpl.Amount, cpl.LastPrice, cpl.status);
                 sw.WriteLine(txt);
             }
             sw.Close();
