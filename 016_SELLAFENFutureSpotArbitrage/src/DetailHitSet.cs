@@ -141,9 +141,10 @@ namespace SELLAFEN.FutureSpotArbitrage
         public override void SetContainer(IContainer container)
         {
             // The base call runs first so Container is set before the typed copy is taken; a
-            // container that is not a FutureSpotArbitrage throws here.
+            // container that is not a FutureSpotSetting held by a FutureSpotArbitrage throws here,
+            // and the null container from DetailTemplateSetting's constructor leaves it null.
             base.SetContainer(container);
-            _pWindow = (FutureSpotArbitrage)container;
+            _pWindow = (FutureSpotArbitrage)((FutureSpotSetting)container)?.Container;
         }
 
 
