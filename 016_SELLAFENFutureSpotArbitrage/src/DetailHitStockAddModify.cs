@@ -126,6 +126,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 var stocks = QuaberixContext.QuoteAdapter.GetKeyboradWizard(this.StockCode, 20, null, null);
                 if (stocks.Count == 0)
                 {
+                    this.StockName = "";
                     this._FA.MessageBox.Show("找不到此股票，请确认输入信息是否正确!", "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                     return;
 
@@ -133,8 +134,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                 this.perDetailHit.StockCode = stocks[0].ProdCode;
                 this.perDetailHit.Market = stocks[0].MarketCode;
                 this.perDetailHit.StockName = stocks[0].Name;
-                // StockName is copied only after a successful lookup; a failed lookup leaves the
-                // earlier name, so Confirm can still add the previous stock.
+                // StockName is copied only after a successful lookup; a failed lookup clears it,
+                // so Confirm rejects the entry.
                 this.StockName = this.perDetailHit.StockName;
             }
             catch (Exception ex)
