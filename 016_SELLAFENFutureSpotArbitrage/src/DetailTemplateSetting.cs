@@ -130,8 +130,8 @@ namespace SELLAFEN.FutureSpotArbitrage
         public override void SetContainer(IContainer container)
         {
             base.SetContainer(container);
-            // DetailHitSetting gets no container here; only the limit and build/close settings are
-            // rewired.
+            // The hit, limit and build/close settings are rewired.
+            DetailHitSetting.SetContainer((FutureSpotSetting)Container);
             DetailLimitSetting.SetContainer(container);
 
             BuildCloseSetting.SetContainer(container);
