@@ -109,6 +109,10 @@ namespace SELLAFEN.FutureSpotArbitrage
             if (etf != null)
             {
                 EtfTemplateList.Remove(etf);
+                if (Container != null)
+                {
+                    ((FutureSpotSetting)Container).PortfolioSetting.UpdateEtfList(this);
+                }
             }
         }
 
