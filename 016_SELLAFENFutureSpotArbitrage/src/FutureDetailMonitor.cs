@@ -115,7 +115,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                         LastDealAmount += obj.BusinessAmount;
                         needRemovList.Add(kv.Key);
                     }
-                    else if (ArbitrageHelper.IsFutuEntrustFinished(kv.Value))
+                    else if (!ArbitrageHelper.IsFutuEntrustFinished(kv.Value))
                     {
                         // Open quantity is ordered minus filled, e.g. 10 lots ordered with 4
                         // filled adds 6.
@@ -128,8 +128,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     FutureDic.Remove(k);
                 }
                 TradingAmount = tradingAmount;
-                // LastDealAmount is added again here after dealAmount already started from it.
-                DealAmount = dealAmount + LastDealAmount;
+                // dealAmount already holds the carried total plus every fill counted in the loop.
+                DealAmount = dealAmount;
             }            
         }
 

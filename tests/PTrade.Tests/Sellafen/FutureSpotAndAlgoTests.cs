@@ -46,6 +46,21 @@ namespace PTrade.Tests.Sellafen
             Assert.Equal(9.0, calc.GetFutureLastPriceByBuySellHandicap(Book(9.01m, 9.02m, 9m, 11m), FutureHandicap.BuyPrice, calc.GetFutureOffsetPrice(FutureDirections.kd, 3, 0.01)), 6);
             Assert.Equal(0, calc.GetStockLastPriceByBuySellHandicap(spot, Handicap.Sell2, 0.03));
         }
+
+        [Fact]
+        public void AFuturesLegCountsEachFillOnceAndOnlyLiveOrdersAsOpen()
+        {
+            var leg = new FutureDetailMonitor();
+            int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+
+            leg.UpdateDic(new FutureEntrustQueryResponse { OrderRef = "1", EntrustDate = today - 1, EntrustAmount = 3, BusinessAmount = 3, EntrustStatus = EntrustStatus.EntrustState_nt_success });
+            leg.UpdateDic(new FutureEntrustQueryResponse { OrderRef = "2", EntrustDate = today, EntrustAmount = 5, BusinessAmount = 2, EntrustPrice = 4000.2, EntrustStatus = EntrustStatus.EntrustState_nt_partsuccess });
+            leg.UpdateDic(new FutureEntrustQueryResponse { OrderRef = "3", EntrustDate = today, EntrustAmount = 4, BusinessAmount = 4, EntrustPrice = 4001.0, EntrustStatus = EntrustStatus.EntrustState_nt_success });
+
+            Assert.Equal(9, leg.DealAmount);
+            Assert.Equal(3, leg.TradingAmount);
+            Assert.Equal(4000.2, leg.LastEntrustPrice);
+        }
     }
 
     public class AlgoTradeTests
