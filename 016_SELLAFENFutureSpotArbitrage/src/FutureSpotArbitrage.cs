@@ -339,9 +339,18 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 // OnOpened runs on a worker thread because it blocks with sleeps while waiting for
                 // contract codes. The lock inside OnOpened serialises overlapping starts.
-                System.Threading.Tasks.Task.Factory.StartNew(OnOpened);
+                StartOnOpened();
             }
             return new Response();
+        }
+
+        private void StartOnOpened()
+        {
+            System.Threading.Tasks.Task.Factory.StartNew(OnOpened).ContinueWith(t =>
+            {
+                SELLAFENUserContext.Logger.LogError(t.Exception.ToString());
+                this.IsBusy = false;
+            }, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
         }
 
         protected override void ManualRefreshed()
@@ -474,7 +483,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 ContractCodes = SELLAFEN.DataCenter.SELLAFENContext.EntrustData.QueryAllContractCode();
                 Thread.Sleep(500);
                 trycount++;
-                if (trycount > 5)
+                if (trycount > 5 && (ContractCodes == null || ContractCodes.Count == 0))
                 {
                     this.LogRegion.AddLog("查询所有合约列表失败，请检查交易通道或轧差模块", TORREBEX.Log.HSLogLevel.Exception);
                     return;
@@ -537,43 +546,64 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 return;
             }
-            // Re-initialisation runs on the UI thread, so it blocks the UI for its full duration,
-            // including the contract-code wait.
+            // Re-initialisation runs on a worker thread, like the start from AccountChanged.
             this.Dispatcher.Invoke((Action)(() =>
             {
                 this.BusyText = "正在重新初始化，请稍后...";
-                OnOpened();
             }));
+            StartOnOpened();
         }
 
+
+        private bool CloseRegion(Action close)
+        {
+            try
+            {
+                close();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                SELLAFENUserContext.Logger.LogError(ex.ToString());
+                return false;
+            }
+        }
 
         protected override void OnClosed()
         {
             // State is saved before the regions are shut down, so their data is still intact when
             // it is written.
             this.Save();
+            bool closed = true;
             try
             {
+                QuaberixContext.QuoteAdapter.OnSessionStatusChanged -= QuoteAdapter_OnSessionStatusChanged;
+                QuaberixContext.QuoteAdapter.OnMarketInitialized -= QuoteAdapter_OnMarketInitialized;
                 // The 15:30 save is cancelled because the close has already saved.
                 if (_timeout != null)
                 {
                     _timeout.Cancel();
                 }
-                BasisMonitorRegion.OnClosed();
-                SolutionsRegion.OnClosed();
-                ArbitrageMonitorRegion.OnClosed();
-                TradeMonitorRegion.OnClosed();
-                AccountRegion.OnClosed();
-                OrderActionRegion.OnClosed();
-                ManualSolutionsRegion.OnClosed();
-                FsGeneral.OnClosed();
+                closed &= CloseRegion(() => BasisMonitorRegion.OnClosed());
+                closed &= CloseRegion(() => SolutionsRegion.OnClosed());
+                closed &= CloseRegion(() => ArbitrageMonitorRegion.OnClosed());
+                closed &= CloseRegion(() => TradeMonitorRegion.OnClosed());
+                closed &= CloseRegion(() => AccountRegion.OnClosed());
+                closed &= CloseRegion(() => OrderActionRegion.OnClosed());
+                closed &= CloseRegion(() => ManualSolutionsRegion.OnClosed());
+                closed &= CloseRegion(() => FsGeneral.OnClosed());
             }
-            catch
+            catch (Exception ex)
             {
+                closed = false;
+                SELLAFENUserContext.Logger.LogError(ex.ToString());
             }
             finally
             {
-                SELLAFENUserContext.Logger.LogWarn("套利监控模块关闭层序成功。");
+                if (closed)
+                {
+                    SELLAFENUserContext.Logger.LogWarn("套利监控模块关闭层序成功。");
+                }
             }
         }
 
