@@ -283,6 +283,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 List<ETFCodeQueryResponse> list = SELLAFENContext.EntrustData.QueryETFCode();
                 lock (ETFCodes)
                 {
+                    ETFCodes.Clear();
                     foreach (var item in list)
                     {
                         // Only the first of up to 20 lookup results is kept. A fund code with no
@@ -294,7 +295,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                         }
                     }
                 }
-            });
+            }).ContinueWith(t => SELLAFENUserContext.Logger.LogException(t.Exception, null), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         /// <summary>
@@ -328,7 +329,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     ContractType = "IH",
                     IndexCode = "IH0000",
                     IndexName = "上证50",
-                    MarketCode = "000300",
+                    MarketCode = "000016",
                     ContractMarket = "SF",
                     Multiplier = 300,
                     PriceTick = 0.2
@@ -339,7 +340,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     ContractType = "IC",
                     IndexCode = "IC0000",
                     IndexName = "中证500",
-                    MarketCode = "000300",
+                    MarketCode = "000905",
                     ContractMarket = "SF",
                     Multiplier = 200,
                     PriceTick = 0.2
@@ -355,6 +356,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             try
             {
                 List<ContractCodeQueryResponse> oldCodes = ((FutureSpotArbitrage)this.Container).ContractCodes;
+                this.ContractCodes.Clear();
                 foreach (ContractCodeQueryResponse item in oldCodes)
                 {
                     // Only SF futures whose contract type starts with "IF" are kept.
@@ -436,6 +438,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             }
             // Selecting the item that is already charted does not clear or redraw the chart.
             if (chartItem == this.ChartedItem) return;
+            if (this.ChartedItem != null) this.ChartedItem.ChartDataUpdated -= this.Item_ItemChanged;
             //变更图表绑定对象
             this.ChartedItem = chartItem;
             // Incoming data is filtered by this id, so it must be set before the handler is
