@@ -199,6 +199,8 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         private void ItemRefresh()
         {
+            // With an empty template list there is no template to weigh the items by.
+            if (SelectedTemplate == null) return;
             Dictionary<string, DetailComTemplateInfoList> templates = new Dictionary<string, DetailComTemplateInfoList>();
             int FuturesWeight = 0;//期货单比例设置
             string Futucode = "";//期货代码
@@ -227,10 +229,9 @@ namespace SELLAFEN.FutureSpotArbitrage
                 // method.
                 if (templates.ContainsKey(item.Code))
                 {
-                    // Unlike ItemBuild, the cast here truncates the per-unit amount before
-                    // multiplying: with Amount 150.5 and Num 3 this gives 450, where ItemBuild
-                    // gives (int)451.5 = 451.
-                    item.WeightAmount = Num * (int)templates[item.Code].Amount;
+                    // As in ItemBuild, the amount is multiplied by Num before truncation: with
+                    // Amount 150.5 and Num 3 this gives (int)451.5 = 451.
+                    item.WeightAmount = (int)(Num * templates[item.Code].Amount);
                 }
                 if (item.Code == Futucode)
                 {
@@ -248,8 +249,8 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// </summary>
         private void Loaded()
         {
-            // With an empty template list SelectedTemplate stays unset and ItemBuild dereferences
-            // it.
+            // With an empty template list SelectedTemplate stays unset and the list is not
+            // built.
             if (TemplateList.Count > 0)
             {
                 SelectedTemplate = TemplateList[0];
@@ -257,7 +258,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             this.StockHoldInfoRefresh();
             this.FutuHoldInfoRefresh();
             Num = 1;
-            this.ItemBuild();
+            if (SelectedTemplate != null) this.ItemBuild();
         }
 
         private void Comfirm()
@@ -290,6 +291,8 @@ namespace SELLAFEN.FutureSpotArbitrage
 
         private void ToComfirm()
         {
+            // With an empty template list nothing is recorded and the dialog stays open.
+            if (SelectedTemplate == null) return;
             bool tempinfohave = false;
             foreach (DetailTemplate dt in importWindow.CheckedTemplateList)
             {
@@ -313,8 +316,8 @@ namespace SELLAFEN.FutureSpotArbitrage
 
                 }
             }
-            // A new entry always takes FuturesAvailable from the close futures amount, whatever
-            // the directions.
+            // A new entry takes FuturesAvailable from the build futures amount when only the
+            // build direction is sell-type, otherwise from the close futures amount.
             if (!tempinfohave)
             {
                 // TemplateID "0" marks the blank template: it is never added, and DialogResult
@@ -325,7 +328,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     TemplateID = SelectedTemplate.TemplateID,
                     TemplateName = SelectedTemplate.Name,
                     StockAvailable = Num,
-                    FuturesAvailable = Num * SelectedTemplate.BuildCloseSetting.CloseFutureAmount,
+                    FuturesAvailable = Num * ((SelectedTemplate.BuildCloseSetting.BuildFutureDirection == FutureDirections.卖开 || SelectedTemplate.BuildCloseSetting.BuildFutureDirection == FutureDirections.卖出) && SelectedTemplate.BuildCloseSetting.CloseFutureEntrustDirection != FutureDirections.卖开 && SelectedTemplate.BuildCloseSetting.CloseFutureEntrustDirection != FutureDirections.卖出 ? SelectedTemplate.BuildCloseSetting.BuildFutureAmount : SelectedTemplate.BuildCloseSetting.CloseFutureAmount),
                 });
             }
             DialogResult = true;
