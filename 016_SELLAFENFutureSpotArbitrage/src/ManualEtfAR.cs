@@ -151,7 +151,10 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
 
                 EtfCodeAddModify etf = new EtfCodeAddModify();
-                etf.SetETFList(ETFAllList.ToList());
+                lock (ETFAllList)
+                {
+                    etf.SetETFList(ETFAllList.ToList());
+                }
                 if (obj != null)
                 {
                     etf.SetModifyObject((DetailEtf)obj);
@@ -174,7 +177,11 @@ namespace SELLAFEN.FutureSpotArbitrage
                         // This lookup needs the full code list to hold the chosen product; if it
                         // is still loading or the product is absent, j is null and the catch below
                         // reports a login failure.
-                        var j = ETFAllList.FirstOrDefault(e => e.ProdCode == etft.Code.ProdCode);
+                        FullCode j;
+                        lock (ETFAllList)
+                        {
+                            j = ETFAllList.FirstOrDefault(e => e.ProdCode == etft.Code.ProdCode);
+                        }
                         etft.Name = QuaberixContext.QuoteAdapter.GetSnapshot(j.ProdCode, j.Market, null, null).Name;
                         // The duplicate check runs after the dialog is confirmed and the name is
                         // fetched, so a repeated code still costs one snapshot call before it is
