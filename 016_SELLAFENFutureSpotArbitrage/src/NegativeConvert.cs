@@ -20,10 +20,9 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// <returns></returns>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A null binding source yields a bool, not a number, so the target receives false
-            // instead of zero.
+            // A null binding source yields zero.
             if (value == null)
-                return false;
+                return 0;
 
             // The cast only succeeds for a boxed int; a long, double or string value throws
             // InvalidCastException rather than converting.
@@ -42,8 +41,9 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// <returns></returns>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            // A null target value yields zero, as in Convert.
             if (value == null)
-                return true;
+                return 0;
 
             // Unboxing only accepts int, and in an unchecked context int.MinValue negates to
             // itself.
