@@ -413,7 +413,10 @@ namespace SELLAFEN.FutureSpotArbitrage
 			info.ErrorAction = new Action<WithdrawInfo, QueryResponse>(OnWithdrawError);
 			info.UpdateObject = this;
 			SELLAFENContext.WithdrawManager.AddWithdraw(info);
-			withdrawDic.Add(info, batchNo);
+			lock (lockForweVar)
+			{
+				withdrawDic.Add(info, batchNo);
+			}
 		}
 		/// <summary>
 		/// 是否能执行撤单，需要分开查询。
@@ -542,6 +545,11 @@ namespace SELLAFEN.FutureSpotArbitrage
 		}
 		public Request GetStockEntrust(WithdrawInfo info)
 		{
+			int batchNo;
+			lock (lockForweVar)
+			{
+				batchNo = withdrawDic[info];
+			}
 			double stockPrice = ArbitrageHelper.GetEntrustPrice(QuoteHelper.GetSnapshot(info.Code, info.Market),info.EntrustBS, info.Handicap, (int)info.Offset);
 			StockEntrustRequest request = new StockEntrustRequest()
 			{
@@ -550,7 +558,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 				EntrustPrice = stockPrice,
 				ExchangeType = info.Market,
 				StockCode = info.Code,
-				BatchNo = withdrawDic[info]
+				BatchNo = batchNo
 			};
 			return request;
 		}
@@ -564,9 +572,14 @@ namespace SELLAFEN.FutureSpotArbitrage
 			// Only responses whose entrust key was registered through AddWithdrawInfo are handled;
 			// anything else returns without effect. The lookup scans all keys, so its cost grows
 			// with the number of registered orders.
-			WithdrawInfo info = withdrawDic.Keys.FirstOrDefault(e => e.EntrustNos.ContainsKey(response.GetEntrustKey()));
-			if ((object)info == null) return;
-			int batchNo = withdrawDic[info];
+			WithdrawInfo info;
+			int batchNo;
+			lock (lockForweVar)
+			{
+				info = withdrawDic.Keys.FirstOrDefault(e => e.EntrustNos.ContainsKey(response.GetEntrustKey()));
+				if ((object)info == null) return;
+				batchNo = withdrawDic[info];
+			}
 
 			if (response is StockEntrustQueryResponse)
 			{
