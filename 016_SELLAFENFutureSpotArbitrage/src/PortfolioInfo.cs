@@ -173,11 +173,11 @@ namespace SELLAFEN.FutureSpotArbitrage
                     }
                 }
 
-                // Both sides of this comparison read the same object, so the cached futures state
-                // is always copied, whatever contract it was saved for.
-                if (BuildFuture.futureObject.Code.Equals(BuildFuture.futureObject.Code))
+                // Cached futures state is copied only when it was saved for the same contract as
+                // today's.
+                if (BuildFuture.futureObject.Code.Equals(oldInfo.BuildFuture?.futureObject?.Code))
                     BuildFuture.Copy(oldInfo.BuildFuture);
-                if (ClosedFuture.futureObject.Code.Equals(ClosedFuture.futureObject.Code))
+                if (ClosedFuture.futureObject.Code.Equals(oldInfo.ClosedFuture?.futureObject?.Code))
                     ClosedFuture.Copy(oldInfo.ClosedFuture);
 
                 // The cached dedup keys replace the set that ResetTemplate just cleared, so
@@ -256,7 +256,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// 新增成交数据
         /// </summary>
         /// <param name="entrust"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public void AddData(OrderAction entrust, OrderTypeEnum ordertype)
         {
             // Each batch claims two dedup keys: BatchNo*10 for the spot leg and BatchNo*10+1 for
@@ -320,11 +320,14 @@ namespace SELLAFEN.FutureSpotArbitrage
                 }
             }
 
-            // Save runs off the calling thread, so it can overlap with later AddData calls that
-            // are changing the dictionaries and OrderActionSet.
+            // Save runs off the calling thread and takes the instance lock held by AddData and
+            // EntrustDeal, so it does not overlap with their changes to the dictionaries and OrderActionSet.
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                Save();
+                lock (this)
+                {
+                    Save();
+                }
             });
         }
 
@@ -343,7 +346,7 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// 成交回报处理,刷新资金账户
         /// </summary>
         /// <param name="response"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public void EntrustDeal(object response)
         {
             if (response is StockEntrustQueryResponse)
@@ -537,6 +540,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 if (disposing)
                 {
+                    resetOrCurrentValueUpdateEvent?.Dispose();
                 }
 
                 disposedValue = true;
