@@ -194,7 +194,17 @@ namespace SELLAFEN.FutureSpotArbitrage
                     {
                         // Each matching basket is rebuilt on a background task, because the
                         // rebuild makes quote and ETF queries.
-                        Task.Factory.StartNew(() => { this.PortfolioSetUpdate(detail); });
+                        Task.Factory.StartNew(() =>
+                        {
+                            try
+                            {
+                                this.PortfolioSetUpdate(detail);
+                            }
+                            catch (Exception ex)
+                            {
+                                (Container.Container as FutureSpotArbitrage).MessageBox.Show(ex.Message, Think.DataLocalizer.Tip.ToString(), MessageBoxButton.OK, MessageBoxImage.Hand);
+                            }
+                        });
                     }
                 }
 
