@@ -505,7 +505,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 if (item.template != null)
                 {
                     // Slots on the placeholder are skipped when templates are disposed.
-                    if (item.template.templateSetting.Name != "NULLTemplate")
+                    if (item.template.templateSetting.TemplateID != "NULLTemplate")
                     {
                         item.template.Dispose();
                     }
@@ -515,7 +515,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 if (item.template != null)
                 {
-                    if (item.template.templateSetting.Name != "NULLTemplate")
+                    if (item.template.templateSetting.TemplateID != "NULLTemplate")
                     {
                         item.template.Dispose();
                     }
