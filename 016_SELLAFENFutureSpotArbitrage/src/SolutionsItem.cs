@@ -852,10 +852,11 @@ namespace SELLAFEN.FutureSpotArbitrage
                                 if (template.SolutionsList.Count == 0)
                                     futureSpotArbitrage.TradeMonitorRegion.PortfolioMonitorRegion.IsEnabled = true;
                             }
+                            futureSpotArbitrage.IsSetEnabled = true;
                             foreach (BasisMonitorItem basisItem in futureSpotArbitrage.BasisMonitorRegion.BasisMonitorItems)
                             {
                                 if (basisItem.templateItem.SolutionsList.Count > 0)
-                                    futureSpotArbitrage.IsSetEnabled = true;
+                                    futureSpotArbitrage.IsSetEnabled = false;
                             }
                         }
 
@@ -949,9 +950,9 @@ namespace SELLAFEN.FutureSpotArbitrage
                        }
                        catch
                        {
-                           // After a double-build failure ManualIsState stays false, while the
-                           // other branches restore it to true.
-                           ManualIsState = false;
+                           // After a double-build failure ManualIsState is restored to true, as in
+                           // the other branches.
+                           ManualIsState = true;
                        }
                    }
                    else
@@ -1221,7 +1222,7 @@ namespace SELLAFEN.FutureSpotArbitrage
 
                         // This runs after the teardown above, so template may already be null
                         // here. The try block guards the Add against a duplicate key.
-                        if (twoCount[1] == 0)
+                        if (twoCount[1] == 0 && futureSpotArbitrage.TemplateRegion.ContainsKey(obj.TemplateID) == false)
                         {
                             template = new TemplateItem();
                             SolutionItemID = obj.TemplateID;
@@ -1752,11 +1753,12 @@ namespace SELLAFEN.FutureSpotArbitrage
             arbitrageMethod.CalcEntureNumber(OrderNormalStocks, arbitrageData);
             FutureEntrustRequest futureEntrust = null;
 
-            // With an empty stock list, nothing is sent and ManualIsState is never set back to
-            // true.
+            // With an empty stock list, nothing is sent and ManualIsState is set back to
+            // true at once.
             if (OrderNormalStocks.Count == 0)
             {
                 LogInfo(template.templateSetting.Name, "该合约没有持仓", HSLogLevel.Warn);
+                ManualIsState = true;
             }
             else
             {
@@ -1826,8 +1828,8 @@ namespace SELLAFEN.FutureSpotArbitrage
 
             arbitrageData.ArbitrageEntrustNumber++;
 
-            // With a zero future amount, nothing is sent and ManualIsState is never set back to
-            // true.
+            // With a zero future amount, nothing is sent and ManualIsState is set back to
+            // true at once.
             if (futureEntrust.EntrustAmount != 0)
             {
                 Task.Factory.StartNew(() =>
@@ -1860,6 +1862,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             else
             {
                 LogInfo(template.templateSetting.Name, "期货空单没有委托", HSLogLevel.Warn);
+                ManualIsState = true;
             }
 
         }
@@ -1914,6 +1917,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             if (OrderNormalStocks.Count == 0)
             {
                 LogInfo(template.templateSetting.Name, "该合约没有持仓", HSLogLevel.Warn);
+                ManualIsState = true;
             }
             else
             {
@@ -2020,6 +2024,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             else
             {
                 LogInfo(template.templateSetting.Name, "期货空单没有委托", HSLogLevel.Warn);
+                ManualIsState = true;
             }
         }
         #endregion
