@@ -211,10 +211,15 @@ namespace SELLAFEN.FutureSpotArbitrage
                     return false;
                 }
                 // Rounds the share count to a whole lot of 100: a remainder above 50 rounds up,
-                // e.g. 1260 becomes 1300; 1 to 50 becomes 0; a remainder of exactly 50 or below 50
+                // e.g. 1260 becomes 1300; 1 to 50 becomes 0 and is refused; a remainder of exactly 50 or below 50
                 // above the first lot is left as entered, e.g. 1230 stays 1230.
                 if (WeightAmount % 100 > 50) WeightAmount = WeightAmount / 100 * 100 + 100;
                 else if (WeightAmount > 0 && WeightAmount <= 50) WeightAmount = WeightAmount / 100 * 100;
+                if (WeightAmount == 0)
+                {
+                    (parentInfo.Container as FutureSpotSetting).Container.MessageBox.Show("成份股手数必须修改", "提示", MessageBoxButton.OK, MessageBoxImage.Error);
+                    return false;
+                }
                 return true;
             }
             catch
