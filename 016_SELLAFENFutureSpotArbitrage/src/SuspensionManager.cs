@@ -567,11 +567,11 @@ namespace SELLAFEN.FutureSpotArbitrage
         /// <returns>委托响应</returns>
         private StockEntrustResponse StockEntrust(SuspensionStock suspension, EntrustBS dest)
         {
-            // Returned as is when no order is sent, so callers receive a new, empty response
-            // rather than null.
-            StockEntrustResponse entrustResult = new StockEntrustResponse();
+            // Returned as is when no order is sent, so callers receive null.
+            StockEntrustResponse entrustResult = null;
             QUABERIX.Common.Models.QuoteSnapshot snapshot = new QUABERIX.Common.Models.QuoteSnapshot();
             var quotes = QuaberixContext.QuoteAdapter.GetKeyboradWizard(suspension.StockCode, 20, null, null);
+            isQuoteOnline = false;
             // Every non-"HG" market is visited. Market and snapshot end up holding the last one
             // seen, and that market is the one used for ExchangeType below.
             foreach (var quote in quotes)
@@ -584,7 +584,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                 snapshot = GetSnapshot(suspension.StockCode, suspension.Market);
             }
 
-            // isQuoteOnline is whatever the last GetSnapshot call left it as.
+            // isQuoteOnline is whatever the last GetSnapshot call above left it as, or false if none ran.
             if (!isQuoteOnline)
             {
                 return entrustResult;
