@@ -256,15 +256,11 @@ namespace SELLAFEN.FutureSpotArbitrage
                         ApproximateExpensesWithMul += temp;
                         continue;
                     }
-                    // For buy-direction close stocks, the book value is added only when the best
-                    // bid is 0 and the last price equals the up price. Otherwise, that stock
-                    // contributes nothing to the total.
-                    if(TempCalcResult.closeStockValue[item].LastQuote.BidInfos[0].Price == (decimal)0.00 && TempCalcResult.closeStockValue[item].LastQuote.LastPrice == TempCalcResult.closeStockValue[item].LastQuote.UpPrice)
-                    {
-                        temp = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, (Int32)TempAmount, TempCalcResult.buildStockValue[item].LastQuote, TempCalcResult.handicapRatioList, TempCalcResult.otherHandicapOffset, 100);
+                    // As on the build side, every tradable buy-direction close stock adds its book
+                    // value.
+                    temp = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Sell, (Int32)TempAmount, TempCalcResult.closeStockValue[item].LastQuote, TempCalcResult.handicapRatioList, TempCalcResult.otherHandicapOffset, 100);
 
-                        ApproximateExpensesWithMul += temp;
-                    }
+                    ApproximateExpensesWithMul += temp;
                 }
                 else//平仓方向为卖出
                 {
@@ -274,7 +270,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                         ApproximateExpensesWithMul += temp;
                         continue;
                     }
-                    temp = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, (int)TempAmount, TempCalcResult.buildStockValue[item].LastQuote, TempCalcResult.handicapRatioList, TempCalcResult.otherHandicapOffset, 100);
+                    temp = ArbitrageHelper.GetBalanceByHandicap(EntrustBS.Buy, (int)TempAmount, TempCalcResult.closeStockValue[item].LastQuote, TempCalcResult.handicapRatioList, TempCalcResult.otherHandicapOffset, 100);
 
                     ApproximateExpensesWithMul += temp;
                 }
@@ -1151,11 +1147,15 @@ namespace SELLAFEN.FutureSpotArbitrage
                         Request.ExchangeType = CalcResult.buildStockValue[StockKey].Market;
                         Request.EntrustProp = '0'.ToString();
                         Request.EntrustAmount = CalcResult.buildStockValue[StockKey].OrderStockTotalAmount * multiple;
-                        // When the total is an exact multiple of 1,000,000, this remainder request
-                        // carries an amount of 0.
+                        // When the total is an exact multiple of 1,000,000, this zero remainder
+                        // request is dropped.
                         if (i == TempN)
                         {
                             Request.EntrustAmount = TotleNum % 1000000;
+                            if (Request.EntrustAmount == 0)
+                            {
+                                continue;
+                            }
                         }
                         else
                         {
@@ -1446,6 +1446,13 @@ namespace SELLAFEN.FutureSpotArbitrage
             BuySellSuspensionSingle BuySellSuspensionObject = new BuySellSuspensionSingle();
             BuySellSuspensionObject.SuspensionStocks = new ObservableCollection<SuspensionStock>();
             BuySellSuspensionObject.TriggerDate = DateTime.Now.Date;
+            try
+            {
+                BuySellSuspensionObject = BuySellSuspensionObj.BuySellSuspensions[DateTime.Now.ToString("yyyyMMdd")];
+            }
+            catch
+            {
+            }
             SuspensionStock SuspensionObj;
             foreach (var item in CalcResult.BuildSuspendedStocks)
             {
@@ -1472,8 +1479,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                     BuySellSuspensionObject.SuspensionStocks.Add(Suspension);
                     try
                     {
-                        // Add throws if today's key already exists, and the catch then overwrites
-                        // the day entry with this call's collection.
+                        // Add throws if today's key already exists, and the catch then stores
+                        // the same day entry again.
                         BuySellSuspensionObj.BuySellSuspensions.Add(DateTime.Now.ToString("yyyyMMdd"), BuySellSuspensionObject);
                     }
                     catch
@@ -1486,8 +1493,8 @@ namespace SELLAFEN.FutureSpotArbitrage
                 {
 
 
-                    // The existing stock's position is reused, so the new record is inserted at
-                    // that index in this call's collection.
+                    // The existing stock's position is reused, so the new record replaces it at
+                    // that index in the day's collection.
                     int index = BuySellSuspensionObj.BuySellSuspensions[DateTime.Now.ToString("yyyyMMdd")].SuspensionStocks.IndexOf(SuspensionObj);
                     SuspensionStock Suspension = new SuspensionStock();
                     Suspension.StockCode = item.Code;
@@ -1496,7 +1503,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     Suspension.LastPrice = (double)item.LastQuote.PreClose;
                     Suspension.SuspensionPrice = (double)item.LastQuote.PreClose;
                     SuspensionObj = Suspension;
-                    BuySellSuspensionObject.SuspensionStocks.Insert(index, Suspension);
+                    BuySellSuspensionObject.SuspensionStocks[index] = Suspension;
                     BuySellSuspensionObj.BuySellSuspensions[DateTime.Now.ToString("yyyyMMdd")] = BuySellSuspensionObject;
                 }
 
@@ -1513,6 +1520,13 @@ namespace SELLAFEN.FutureSpotArbitrage
             BasisMonitorCalc CalcResult = BasisMonitorItem.CalcResult;
             BuySellSuspensionSingle BuySellSuspensionObject = new BuySellSuspensionSingle();
             BuySellSuspensionObject.SuspensionStocks = new ObservableCollection<SuspensionStock>();
+            try
+            {
+                BuySellSuspensionObject = BuySellSuspensionObj.BuySellSuspensions[DateTime.Now.ToString("yyyyMMdd")];
+            }
+            catch
+            {
+            }
             SuspensionStock SuspensionObj;
 
             foreach (var item in CalcResult.CloseSuspendedStocks)
@@ -1563,7 +1577,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     Suspension.LastPrice = (double)item.LastQuote.PreClose;
                     Suspension.SuspensionPrice = (double)item.LastQuote.PreClose;
                     SuspensionObj = Suspension;
-                    BuySellSuspensionObject.SuspensionStocks.Insert(index, Suspension);
+                    BuySellSuspensionObject.SuspensionStocks[index] = Suspension;
                     BuySellSuspensionObj.BuySellSuspensions[DateTime.Now.ToString("yyyyMMdd")] = BuySellSuspensionObject;
                 }
 
