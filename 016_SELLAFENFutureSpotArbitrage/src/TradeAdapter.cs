@@ -134,7 +134,7 @@ namespace SELLAFEN.FutureSpotArbitrage
             {
                 return value;
             }
-            return value;
+            return "";
 
         }
 
