@@ -83,8 +83,11 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
             // is checked.
             var qryblockThread = new AutoResetEvent(false);
             Reply<TransferCapitalUpdateResponse> reply = new Reply<TransferCapitalUpdateResponse>();
+            Exception updateError = null;
             Task.Run(async () =>
              {
+                 try
+                 {
                  var response = new TransferCapitalUpdateRequest(SecuUser)
                  {
                      NodeID1= this.SHFTNodeId,
@@ -93,9 +96,22 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                      Rate2 = this.SZCapitalRatio
                  };
                  reply = await SecuUser.Api.UpdateTransferCapital(response);
-                 qryblockThread.Set();
+                 }
+                 catch (Exception ex)
+                 {
+                     updateError = ex;
+                 }
+                 finally
+                 {
+                     qryblockThread.Set();
+                 }
              });
             qryblockThread.WaitOne();
+            if (updateError != null)
+            {
+                MessageBox.Error(updateError.Message, "提示");
+                return false;
+            }
             // Returning false keeps the settings open after a failed update.
             if (reply.HasError)
             {
