@@ -171,12 +171,14 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 // entry is selected in ExportInfo when the dialog closes.
                 return new DelegateCommand(() =>
                 {
-                    FolderBrowserDialog dialog = new FolderBrowserDialog();
+                    using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+                    {
                     dialog.Description = "请选择路径";
                     // If the dialog is cancelled, the existing path stays as it was.
                     if (dialog.ShowDialog() == DialogResult.OK)
                     {
                         ExportInfo.ExportPath = dialog.SelectedPath;
+                    }
                     }
                 });
             }
