@@ -131,7 +131,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 Global global = IoC.Get<IGlobal>() as Global;
 
                 Config menuConfig = global.MenuConfig;
-                List<ConfigItem> copyMenus = menuConfig.Modules.Find(m => m.Key == Constant.MENU_SYSTEM_SETTING).Items;
+                List<ConfigItem> copyMenus = menuConfig.Modules.Find(m => m.Key == Constant.MENU_SYSTEM_SETTING).Items.ToList();
                 #region 针对不同产品的菜单过滤
                 if (IsPasswordForceUpdateMode)
                 {
