@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.SystemSetting.ViewModels
                 {
                     AssetProp = assetProp,
                     AccountCode = tradeUnit,
-                    CapitalAccount= this.SecuUser.FundAccount,
+                    CapitalAccount= assetProp == '7' ? this.CreUser.FundAccount : this.SecuUser.FundAccount,
                     // The securities trade data restores at its start only the units of this trade day.
                     Date = Bribebex.PBOXFAST.Infrastructure.TradeHelperBase.GetNextOrToday()
                 };
