@@ -32,7 +32,7 @@ namespace Bribebex.PTrade.Stock.Advance
                 return new APData { Sign = sign };
             }
 
-            // The seed value comes from the first bar after the first one that moved off its
+            // The seed value comes from the first bar that moved off its
             // previous close. If every bar closed flat, there is no value and only the default
             // sign is returned.
             var firstPowerLine = GetFirstPowerLine(datas);
@@ -53,9 +53,9 @@ namespace Bribebex.PTrade.Stock.Advance
             // Low, high and close all start at the first close. The power value stays unset until
             // a bar that is not flat is found.
             var powerLineData = new PowerLineData(datas[0].Time, (double)datas[0].ClosePrice, (double)datas[0].ClosePrice, (double)datas[0].ClosePrice);
-            for (var i = 1; i < datas.Count; i++)
+            for (var i = 0; i < datas.Count; i++)
             {
-                // Bar 0 is never scored for direction; the scan starts at index 1.
+                // Bar 0 is scored for direction too; the scan starts at index 0.
                 var powerValue = GetPowerValue(datas[i].ClosePrice, datas[i].PreClosePrice);
                 if (powerValue.HasValue)
                 {
