@@ -422,8 +422,8 @@ namespace Bribebex.PTrade.Stock.Advance
             if (old != null)
             {
                 // The previous selection is kept only if it still appears in the new details and
-                // its scheme code matches the current scheme. Otherwise, when there was a previous
-                // selection, CurrSchemeInsInfo is left untouched.
+                // its scheme code matches the current scheme. Otherwise the first detail becomes
+                // the current one.
                 var oldSchemeInsInfo10 = data.FirstOrDefault(a => a.SchemeCode == old.SchemeCode);
                 if (oldSchemeInsInfo10 != null && oldSchemeInsInfo10.SchemeCode == CurrSchemeInfo?.SchemeCode)
                 {
@@ -431,6 +431,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     this.CurrSchemeInsInfo = oldSchemeInsInfo10;
                     return;
                 }
+                this.CurrSchemeInsInfo = data.FirstOrDefault();
             }
             else
             {
