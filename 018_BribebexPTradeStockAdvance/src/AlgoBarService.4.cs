@@ -93,6 +93,8 @@ namespace Bribebex.PTrade.Stock.Advance
                         string reportcode = string.Empty;
                         string marketno = string.Empty;
                         var unpack = UcfContext.T2.GetT2UnPacker(data.Item2);
+                        try
+                        {
                         if (!unpack.IsEmpty)
                         {
                             schemecode = unpack.GetInt64(Field.FIELD_SCHEME_CODE);
@@ -146,9 +148,12 @@ namespace Bribebex.PTrade.Stock.Advance
                             }
                         }
 
-                        // If any call above throws, this release is skipped, because the catch
-                        // only logs.
-                        UcfContext.T2.ReleaseT2UnPacker(unpack);
+                        }
+                        finally
+                        {
+                            // The packer is released whether or not a call above throws.
+                            UcfContext.T2.ReleaseT2UnPacker(unpack);
+                        }
                     }
                     else if (funcNo == SettingService.Read<string>(ReqNo.QUERY_ALGO_FUND_DEAL_INFO_PUSH))
                     {
@@ -158,6 +163,8 @@ namespace Bribebex.PTrade.Stock.Advance
                         string reportcode = string.Empty;
                         string marketno = string.Empty;
                         var unpack = UcfContext.T2.GetT2UnPacker(data.Item2);
+                        try
+                        {
                         if (!unpack.IsEmpty)
                         {
                             schemecode = unpack.GetInt64(Field.FIELD_SCHEME_CODE);
@@ -208,9 +215,12 @@ namespace Bribebex.PTrade.Stock.Advance
                                 }
                             }
                         }
-                        // The same rule applies as above: the release runs only when nothing above
-                        // has thrown.
-                        UcfContext.T2.ReleaseT2UnPacker(unpack);
+                        }
+                        finally
+                        {
+                            // As above, the packer is released whether or not a call above throws.
+                            UcfContext.T2.ReleaseT2UnPacker(unpack);
+                        }
                     }
 
                 }
