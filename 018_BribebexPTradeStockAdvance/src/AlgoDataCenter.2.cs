@@ -51,7 +51,7 @@ namespace Bribebex.PTrade.Stock.Advance
                     }
 
                     var result = new List<QuerySchemeInsInfoResponse>();
-                    if (schemes.Count > 0)
+                    if (schemes != null && schemes.Count > 0)
                     {
                         // Each scheme's rows are returned as one block, newest UpdateItemId first.
                         // For example, rows with ids 3, 9 and 5 come back as 9, 5, 3. The filter
