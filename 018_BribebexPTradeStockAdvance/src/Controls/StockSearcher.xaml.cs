@@ -58,6 +58,8 @@ namespace Bribebex.PTrade.Stock.Advance.Controls
                    if (obj == null)
                        return;
 
+                   if (args.OldValue is INotifyCollectionChanged)
+                       ((INotifyCollectionChanged)args.OldValue).CollectionChanged -= (obj as StockSearcher).OnSourceInfosChanged;
                    (obj as StockSearcher).InitMajorShareholderStockInfos();
                }));
 
@@ -73,6 +75,8 @@ namespace Bribebex.PTrade.Stock.Advance.Controls
                   if (obj == null)
                       return;
 
+                  if (args.OldValue is INotifyCollectionChanged)
+                      ((INotifyCollectionChanged)args.OldValue).CollectionChanged -= (obj as StockSearcher).OnSourceInfosChanged;
                   (obj as StockSearcher).InitETFCodeInfos();
               }));
 
@@ -165,20 +169,10 @@ namespace Bribebex.PTrade.Stock.Advance.Controls
             // not merged.
             SearchDataSource = new ObservableCollection<StockSearchInfo>();
             // Only Add actions are mirrored. Removed, replaced or reset items stay in the
-            // suggestions. Each call also subscribes one more handler.
-            this.MajorShareholderStockInfos.CollectionChanged += (m, n) =>
-            {
-                switch (n.Action)
-                {
-                    case NotifyCollectionChangedAction.Add:
-                        foreach (var item in n.NewItems)
-                        {
-                            AddSearchDataSourse(item);
-                        }
-
-                        break;
-                }
-            };
+            // suggestions. The property callback unsubscribes the replaced collection.
+            if (this.MajorShareholderStockInfos == null)
+                return;
+            this.MajorShareholderStockInfos.CollectionChanged += OnSourceInfosChanged;
 
             // Items already present are copied after subscribing, so later additions are not lost.
             foreach (var item in this.MajorShareholderStockInfos)
@@ -193,24 +187,29 @@ namespace Bribebex.PTrade.Stock.Advance.Controls
         {
             // A fresh list replaces any earlier one, including holding-plan suggestions.
             SearchDataSource = new ObservableCollection<StockSearchInfo>();
-            // Only Add actions are mirrored, and each call subscribes one more handler.
-            this.ETFCodeInfos.CollectionChanged += (m, n) =>
-            {
-                switch (n.Action)
-                {
-                    case NotifyCollectionChangedAction.Add:
-                        foreach (var item in n.NewItems)
-                        {
-                            AddSearchDataSourse(item);
-                        }
-
-                        break;
-                }
-            };
+            // Only Add actions are mirrored; the property callback unsubscribes the replaced
+            // collection.
+            if (this.ETFCodeInfos == null)
+                return;
+            this.ETFCodeInfos.CollectionChanged += OnSourceInfosChanged;
 
             foreach (var item in this.ETFCodeInfos)
             {
                 AddSearchDataSourse(item);
+            }
+        }
+
+        private void OnSourceInfosChanged(object m, NotifyCollectionChangedEventArgs n)
+        {
+            switch (n.Action)
+            {
+                case NotifyCollectionChangedAction.Add:
+                    foreach (var item in n.NewItems)
+                    {
+                        AddSearchDataSourse(item);
+                    }
+
+                    break;
             }
         }
 
