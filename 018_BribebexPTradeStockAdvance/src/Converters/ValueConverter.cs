@@ -13,8 +13,8 @@ namespace Bribebex.PTrade.Stock.Advance.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Passes every value through unchanged. The int and double branches only re-box the
-            // same value. A null value throws at GetType.
-            Type t = value.GetType();
+            // same value. A null value is returned as is.
+            Type t = value == null ? null : value.GetType();
             if (t == typeof(int))
             {
                 return (int)value;
