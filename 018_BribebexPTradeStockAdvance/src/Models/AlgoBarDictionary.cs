@@ -32,9 +32,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                                 // The resource name must match the XML file's default namespace
                                 // plus folder path exactly, or the stream is null and
                                 // deserialization throws.
-                                Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream($"Bribebex.PTrade.Stock.Advance.Models.Settings.AlgoBarDictionary.xml");
-                                var ser = new XmlSerializer(typeof(Config));
-                                instance = ser.Deserialize(stream) as Config;
+                                using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream($"Bribebex.PTrade.Stock.Advance.Models.Settings.AlgoBarDictionary.xml"))
+                                {
+                                    var ser = new XmlSerializer(typeof(Config));
+                                    instance = ser.Deserialize(stream) as Config;
+                                }
                             }
                             catch (System.Exception e)
                             {
