@@ -545,7 +545,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                 }
 
                 IsWaiting = true;
-                // If Entrust throws, IsWaiting stays true and further submissions are blocked.
+                // IsWaiting is reset in the finally block, even if Entrust throws.
+                try
+                {
                 var result = await Entrust();
                 if (result.HasError)
                 {
@@ -583,7 +585,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                         await UpdateInputConfirmResult();
                     }
                 }
-                IsWaiting = false;
+                }
+                finally
+                {
+                    IsWaiting = false;
+                }
             }
         }
 
@@ -1509,9 +1515,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                 Monitor.Enter(QuoteCodeLocker);
                 this.QuoteCode = code;
                 this.StockCode = code.ProdCode;
-                // Blocking with Wait can deadlock if this runs on the UI thread while an awaited
-                // continuation needs that thread.
-                this.OnQuoteCodeSelected().Wait();
+                // On the UI thread the wait keeps processing dispatcher messages, so awaited
+                // continuations that need that thread can still run.
+                WaitWithDispatcher(this.OnQuoteCodeSelected());
             }
             catch (Exception ex)
             {
@@ -1522,6 +1528,20 @@ namespace Bribebex.PTrade.Stock.Advance.Models.ETFTrend
                 Monitor.Exit(QuoteCodeLocker);
             }
 
+        }
+
+        private static void WaitWithDispatcher(Task task)
+        {
+            var dispatcher = Application.Current?.Dispatcher;
+            if (dispatcher == null || !dispatcher.CheckAccess())
+            {
+                task.Wait();
+                return;
+            }
+            var frame = new System.Windows.Threading.DispatcherFrame();
+            task.ContinueWith(_ => frame.Continue = false, TaskScheduler.Default);
+            System.Windows.Threading.Dispatcher.PushFrame(frame);
+            task.GetAwaiter().GetResult();
         }
 
         private async void OnSecuEntrustUpdate(object message)
