@@ -153,24 +153,38 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     return;
                 }
                 var gridTradeEntrust = GridTradeEntrust.CopyFrom(response);
-                if (!GridEntrusts.ContainsKey(removeResult.TradeId))
+                m_Locker.EnterWriteLock();
+                try
                 {
-                    GridEntrusts.Add(removeResult.TradeId, new Dictionary<string, GridTradeEntrust>());
+                    if (!GridEntrusts.ContainsKey(removeResult.TradeId))
+                    {
+                        GridEntrusts.Add(removeResult.TradeId, new Dictionary<string, GridTradeEntrust>());
+                    }
+                    // Dictionary.Add throws if the order number is already present. The consumer loop
+                    // catches and logs the exception.
+                    GridEntrusts[removeResult.TradeId].Add(response.EntrustNo, gridTradeEntrust);
                 }
-                // Dictionary.Add throws if the order number is already present. The consumer loop
-                // catches and logs the exception.
-                GridEntrusts[removeResult.TradeId].Add(response.EntrustNo, gridTradeEntrust);
+                finally
+                {
+                    m_Locker.ExitWriteLock();
+                }
                 Entrusts.TryAdd(response.EntrustNo, removeResult.TradeId);
                 var tradeInfo = GetTradeInfo(removeResult.TradeId);
                 tradeInfo?.HandleEntrustUpdate(null, gridTradeEntrust);
                 // The read lock pairs with the write lock in UpdateCurrentTrade, so the comparison
                 // sees a settled CurrentTradeId.
                 m_Locker.EnterReadLock();
-                if (removeResult.TradeId == CurrentTradeId)
+                try
                 {
-                    ShownEntrustInfos.Insert(0, gridTradeEntrust);
+                    if (removeResult.TradeId == CurrentTradeId)
+                    {
+                        ShownEntrustInfos.Insert(0, gridTradeEntrust);
+                    }
                 }
-                m_Locker.ExitReadLock();
+                finally
+                {
+                    m_Locker.ExitReadLock();
+                }
             }
             else
             {
@@ -200,36 +214,44 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 {
                     return;
                 }
-                foreach (var trade in list)
+                m_Locker.EnterReadLock();
+                try
                 {
-                    foreach (var tradeId in GridEntrusts.Keys)
+                    foreach (var trade in list)
                     {
-                        if (tradeId == trade)
+                        foreach (var tradeId in GridEntrusts.Keys)
                         {
-                            var gridStrategyEntrusts = new GridStrategyEntrusts();
-                            // Order numbers are saved split by progress stage so Reload can
-                            // restore each with its stage.
-                            gridStrategyEntrusts.BuildEntrusts = GridEntrusts[tradeId].Values.Where(delegate(GridTradeEntrust e)
+                            if (tradeId == trade)
                             {
-                                var tradeProgress = e.TradeProgress;
-                                return tradeProgress == GridTradeProgress.Build;
-                            }).Select(delegate(GridTradeEntrust e)
-                            {
-                                return e.EntrustNo;
-                            })
-                                .ToList();
-                            gridStrategyEntrusts.TradeEntrusts = GridEntrusts[tradeId].Values.Where(delegate(GridTradeEntrust e)
-                            {
-                                var tradeProgress = e.TradeProgress;
-                                return tradeProgress == GridTradeProgress.Trade;
-                            }).Select(delegate(GridTradeEntrust e)
-                            {
-                                return e.EntrustNo;
-                            })
-                                .ToList();
-                            val.Add(tradeId, gridStrategyEntrusts);
+                                var gridStrategyEntrusts = new GridStrategyEntrusts();
+                                // Order numbers are saved split by progress stage so Reload can
+                                // restore each with its stage.
+                                gridStrategyEntrusts.BuildEntrusts = GridEntrusts[tradeId].Values.Where(delegate(GridTradeEntrust e)
+                                {
+                                    var tradeProgress = e.TradeProgress;
+                                    return tradeProgress == GridTradeProgress.Build;
+                                }).Select(delegate(GridTradeEntrust e)
+                                {
+                                    return e.EntrustNo;
+                                })
+                                    .ToList();
+                                gridStrategyEntrusts.TradeEntrusts = GridEntrusts[tradeId].Values.Where(delegate(GridTradeEntrust e)
+                                {
+                                    var tradeProgress = e.TradeProgress;
+                                    return tradeProgress == GridTradeProgress.Trade;
+                                }).Select(delegate(GridTradeEntrust e)
+                                {
+                                    return e.EntrustNo;
+                                })
+                                    .ToList();
+                                val.Add(tradeId, gridStrategyEntrusts);
+                            }
                         }
                     }
+                }
+                finally
+                {
+                    m_Locker.ExitReadLock();
                 }
             }
             DataHelper.SaveUserToolJsonData($"{user.FundAccount}_AlgoHis.json", val, TypeNameHandling.None, InitDate);
