@@ -303,10 +303,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             // Dates and times are compared as integers in the configured format, so BeginTime and
             // EndTime must use the same format.
             int nowDate = int.Parse(DateTime.Now.ToString(FormatHelper.EightDigitDateFormat));
-            // Only logs; trading carries on past EndDate.
+            // No new orders are placed or moved past EndDate.
             if (nowDate > this.Parameter.EndDate)
             {
                 this.WriteLog("当前交易日期大于结束日期 -> 停止交易!", HSLogLevel.Debug);
+                return;
             }
 
             int nowTime = int.Parse(DateTime.Now.ToString(StringConstants.TimeFormat));
@@ -352,9 +353,14 @@ namespace Bribebex.PTrade.Stock.Advance.Models
 
             if (this.Parameter.SleepWhenDR)
             {
-                // The callback can switch the status to Sleeping, but the status is set to Running
-                // below regardless.
-                QuoteHelper.GetSnapshot(this.TradeCode, this.MarketCode, eh_Snapshot);
+                // The callback can switch the status to Sleeping, in which case the start stops
+                // here.
+                bool drSleep = false;
+                QuoteHelper.GetSnapshot(this.TradeCode, this.MarketCode, a => { eh_Snapshot(a); drSleep = QuoteHelper.IsDR(a.Name); });
+                if (drSleep)
+                {
+                    return;
+                }
             }
 
             if (this.Parameter.StartMode == StartMode.ATLastPrice)
@@ -514,9 +520,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             {
                 // 委托被撤单
                 bs = oldEntrust.EntrustBS;
-                // When an order disappears, the old entrust's full amounts are passed as deltas
-                // unchanged. The callee adds them, so the sign convention here decides whether the
-                // grid totals grow or shrink.
+                // The only caller with no new report is GridTradePlusDataService's reload, which
+                // restores a saved entrust into totals that start at zero, so its full amounts are
+                // added.
                 orderAmount = oldEntrust.OrderAmount;
                 businessAmount = oldEntrust.BusinessAmount;
                 busineSballance = oldEntrust.BusinessBalance;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Bribebex.PTrade.Stock.Advance.Models;
+using Bribebex.TradeApi;
 using Xunit;
 
 namespace PTrade.Tests.StockAdvance
@@ -50,6 +51,23 @@ namespace PTrade.Tests.StockAdvance
             info.Parameter.InitPrice = 9.5;
             info.InitCurrentGrid();
             Assert.Equal(9.9, info.GetBasePrice());
+        }
+
+        [Fact]
+        public void AReloadedEntrustAddsItsAmountsToTheGridAndPlanTotals()
+        {
+            var info = new GridTradeInfo("000001")
+            {
+                Parameter = new GridTradeParameter(),
+                TradeGrids = new List<GridTradeGrid> { new GridTradeGrid() },
+            };
+
+            // The reload restores a saved buy with 200 filled for 2000 into empty totals.
+            var saved = new EntrustQryResponse { EntrustNo = "9", EntrustBS = '1', EntrustAmount = 500, BusinessAmount = 200, BusinessBalance = 2000 };
+            info.UpdateTradeProgress(1, GridTradeEntrust.CopyFrom(saved), null);
+
+            Assert.Equal(new[] { 200, 200 }, new[] { info.BuyBusinessAmount, info.TradeGrids[0].BuyBusinessAmount });
+            Assert.Equal(2000, info.BuyBusinessBalance);
         }
     }
 }
