@@ -30,7 +30,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             this.Map((GridTradeInfoProxy a) => a.OrderAmountMode, useExistingMap: true).Name("下单数取值").TypeConverter<GridTradeInfoMap.EnumConverter<OrderAmountMode>>();
             this.Map((GridTradeInfoProxy a) => a.OrderAmountValue, useExistingMap: true).Name("下单数值").Default(ConfigHelper.Read<int>("GridTradeInfo", "OrderAmountValue", true));
             this.Map((GridTradeInfoProxy a) => a.OrderAmountStrategy, useExistingMap: true).Name("下单数策略").TypeConverter<GridTradeInfoMap.EnumConverter<OrderAmountStrategy>>();
-            this.Map((GridTradeInfoProxy a) => a.OrderAmountFactor, useExistingMap: true).Name("下单数策略系数").Default(ConfigHelper.Read<double>("GridTradeInfo", "OrderAmountFactora", true));
+            this.Map((GridTradeInfoProxy a) => a.OrderAmountFactor, useExistingMap: true).Name("下单数策略系数").Default(ConfigHelper.Read<double>("GridTradeInfo", "OrderAmountFactor", true));
             this.Map((GridTradeInfoProxy a) => a.OrderMode, useExistingMap: true).Name("下单方式").TypeConverter<GridTradeInfoMap.EnumConverter<OrderMode>>();
             this.Map((GridTradeInfoProxy a) => a.OrderGridCount, useExistingMap: true).Name("单次下单档数").Default(ConfigHelper.Read<int>("GridTradeInfo", "OrderGridCount", true));
             this.Map((GridTradeInfoProxy a) => a.SlippageLimit, useExistingMap: true).Name("滑点限制").Default(ConfigHelper.Read<int?>("GridTradeInfo", "SlippageLimit", true));
