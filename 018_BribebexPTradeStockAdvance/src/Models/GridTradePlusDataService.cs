@@ -157,11 +157,19 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <returns></returns>
         public List<GridTradeEntrust> GetSecuOrder(string tradeId)
         {
-            return GridEntrusts.Where(g => g.Key.TradeId == tradeId)
-                .Select(g => g.Value)
-                .SelectMany(i => i.Values)
-                .Where(e => EntrustStatuses.HandingPhaseStatuses.Contains(e.EntrustStatus))
-                .ToList();
+            _rwLock.EnterReadLock();
+            try
+            {
+                return GridEntrusts.Where(g => g.Key.TradeId == tradeId)
+                    .Select(g => g.Value)
+                    .SelectMany(i => i.Values)
+                    .Where(e => EntrustStatuses.HandingPhaseStatuses.Contains(e.EntrustStatus))
+                    .ToList();
+            }
+            finally
+            {
+                _rwLock.ExitReadLock();
+            }
         }
 
         /// <summary>
@@ -172,11 +180,19 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <returns></returns>
         public List<GridTradeEntrust> GetSecuOrder(GridId gridId, char bs)
         {
-            if (GridEntrusts.TryGetValue(gridId, out Dictionary<string, GridTradeEntrust> orders))
+            _rwLock.EnterReadLock();
+            try
             {
-                return orders.Values.Where(e => e.EntrustBS == bs && EntrustStatuses.HandingPhaseStatuses.Contains(e.EntrustStatus)).ToList();
+                if (GridEntrusts.TryGetValue(gridId, out Dictionary<string, GridTradeEntrust> orders))
+                {
+                    return orders.Values.Where(e => e.EntrustBS == bs && EntrustStatuses.HandingPhaseStatuses.Contains(e.EntrustStatus)).ToList();
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                _rwLock.ExitReadLock();
+            }
         }
 
         /// <summary>
@@ -298,7 +314,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <param name="requestId"></param>
         public void AddRequestForWithdraw(int requestId)
         {
-            NeedWithdrawRequest.Add(requestId);
+            lock (NeedWithdrawRequest)
+            {
+                NeedWithdrawRequest.Add(requestId);
+            }
         }
 
         /// <summary>
@@ -331,16 +350,24 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     return;
                 }
 
-                foreach (var tradeId in tradeIds)
+                _rwLock.EnterReadLock();
+                try
                 {
-                    foreach (var gridId in GridEntrusts.Keys)
+                    foreach (var tradeId in tradeIds)
                     {
-                        if (gridId.TradeId == tradeId)
+                        foreach (var gridId in GridEntrusts.Keys)
                         {
-                            var ordersOfGrid = GridEntrusts[gridId].Values.Select(e => e.EntrustNo).ToList();
-                            orders.Add(gridId, ordersOfGrid);
+                            if (gridId.TradeId == tradeId)
+                            {
+                                var ordersOfGrid = GridEntrusts[gridId].Values.Select(e => e.EntrustNo).ToList();
+                                orders.Add(gridId, ordersOfGrid);
+                            }
                         }
                     }
+                }
+                finally
+                {
+                    _rwLock.ExitReadLock();
                 }
             }
             try
@@ -363,7 +390,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public void ClearCache()
         {
             Requests?.Clear();
+            _rwLock.EnterWriteLock();
             GridEntrusts?.Clear();
+            _rwLock.ExitWriteLock();
             Entrusts?.Clear();
             ShownEntrustInfos?.Clear();
         }
@@ -439,7 +468,15 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                                 var entrustId = new Tuple<string, char, string>(user.FundAccount, user.AssetProp, entrustNo);
                                 Entrusts.TryAdd(entrustId, trade.Key);
                             }
-                            GridEntrusts.Add(trade.Key, tmpEntrusts);
+                            _rwLock.EnterWriteLock();
+                            try
+                            {
+                                GridEntrusts.Add(trade.Key, tmpEntrusts);
+                            }
+                            finally
+                            {
+                                _rwLock.ExitWriteLock();
+                            }
                         }
                     }
                 }
@@ -583,10 +620,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 {
                     Requests.TryRemove(request.Key, out GridTradeRequest _);
                 }
+                _rwLock.EnterWriteLock();
                 foreach (var gridId in GridEntrusts.Where(i => i.Key.TradeId == tradeId).ToList())
                 {
                     GridEntrusts.Remove(gridId.Key);
                 }
+                _rwLock.ExitWriteLock();
                 foreach (var entrust in Entrusts.Where(i => i.Value.TradeId == tradeId).ToList())
                 {
                     Entrusts.TryRemove(entrust.Key, out GridId _);
@@ -661,19 +700,32 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 {
                     // A cancel was asked for before the entrust number was known. It is carried
                     // out now that the reply has arrived.
-                    if (NeedWithdrawRequest.Contains(response.RequestId))
+                    bool needWithdraw;
+                    lock (NeedWithdrawRequest)
+                    {
+                        needWithdraw = NeedWithdrawRequest.Contains(response.RequestId);
+                    }
+                    if (needWithdraw)
                     {
                         tradeInfo.WithdrawWhenReply(request.GridId.GridIndex, entrust);
                     }
                     tradeInfo.UpdateTradeProgress(request.GridId.GridIndex, null, entrust);
                 }
-                if (!GridEntrusts.ContainsKey(request.GridId))
+                _rwLock.EnterWriteLock();
+                try
                 {
-                    GridEntrusts.Add(request.GridId, new Dictionary<string, GridTradeEntrust>());
+                    if (!GridEntrusts.ContainsKey(request.GridId))
+                    {
+                        GridEntrusts.Add(request.GridId, new Dictionary<string, GridTradeEntrust>());
+                    }
+                    // Dictionary.Add throws if the same entrust number is added twice. HandleEntrust
+                    // catches and logs that, so one bad reply never stops the loop.
+                    GridEntrusts[request.GridId].Add(response.EntrustNo, entrust);
                 }
-                // Dictionary.Add throws if the same entrust number is added twice. HandleEntrust
-                // catches and logs that, so one bad reply never stops the loop.
-                GridEntrusts[request.GridId].Add(response.EntrustNo, entrust);
+                finally
+                {
+                    _rwLock.ExitWriteLock();
+                }
                 Requests.TryRemove(response.RequestId, out GridTradeRequest _);
                 Entrusts.TryAdd(entrustId, request.GridId);
                 // Reading CurrentTradeId under the lock keeps the shown list and the current plan
@@ -698,7 +750,16 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 // This index assumes that whenever Entrusts has the key, GridEntrusts also has the
                 // matching grid and entrust. RemoveWhenRebuild clears all three maps together to
                 // keep that true.
-                var entrust = GridEntrusts[gridId][response.EntrustNo];
+                GridTradeEntrust entrust;
+                _rwLock.EnterReadLock();
+                try
+                {
+                    entrust = GridEntrusts[gridId][response.EntrustNo];
+                }
+                finally
+                {
+                    _rwLock.ExitReadLock();
+                }
                 var tradeInfo = GetTradeInfo.Invoke(gridId.TradeId);
                 // The stored entrust is updated only when the plan accepts the progress change.
                 if (tradeInfo != null && tradeInfo.UpdateTradeProgress(gridId.GridIndex, entrust, GridTradeEntrust.CopyFrom(response)))
@@ -847,9 +908,9 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 return false;
             }
             var klineFirst = klineData.FirstOrDefault();
-            // An empty kline list means there was no trading day in the range. This returns true,
-            // so the caller still resets the plan's counters even though no CSV row is written.
-            if (klineFirst == null) return true; // 无交易日
+            // An empty kline list means there was no trading day in the range. This returns false,
+            // so the caller keeps the plan's history and counters and no CSV row is written.
+            if (klineFirst == null) return false; // 无交易日
             // The first bar must be the day the orders were saved. Any other date means the code
             // had no trading that day, and returning false leaves the plan's history untouched.
             if (klineFirst.Date != record.InitDate)
