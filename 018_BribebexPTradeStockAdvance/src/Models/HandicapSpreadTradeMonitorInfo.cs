@@ -336,7 +336,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                     // The timer is stopped while a tick runs so a slow callback cannot overlap the
                     // next tick; every path inside the IsMonitoring branch restarts it below.
                     _timer.Stop();
-
+                    try
+                    {
                     var currentQuote = _currentMonitorQuote;
                     if (currentQuote != null)
                     {
@@ -370,8 +371,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                             _handleMonitorAction?.Invoke(this, currentQuote);
                         }
                     }
-
-                    _timer.Start();
+                    }
+                    finally
+                    {
+                        _timer.Start();
+                    }
                 }
             }
         }
