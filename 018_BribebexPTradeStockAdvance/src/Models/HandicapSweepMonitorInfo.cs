@@ -328,7 +328,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 finally
                 {
                     // 完成扫盘后开启定时器（继续监控）
-                    this.Timer.Start();
+                    if (!this.IsCompleted) this.Timer.Start();
                 }
             }
         }
@@ -351,6 +351,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
                 if (this.Parameter.TargetAmount - this.BusinessAmount < 100)
                 {
                     this.MonitorStatus = HandicapSweepMonitorStatus.Completed;
+                    this.Timer?.Stop();
                 }
             }
 
@@ -496,12 +497,27 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         /// <param name="entrustType"></param>
         private async void SweepProcess(string stockCode, string exchangeType, double entrustPrice, List<int> splitAmountList, char entrustBS, char entrustType)
         {
-            // isTrading is not reset if BatchEntrust throws, because the exception is lost in
-            // async void. In that case later ticks keep returning early.
+            // isTrading is reset when BatchEntrust throws or returns no response body, so later
+            // ticks can place orders again.
             this.isTrading = true;
 
             // 批量指令常规股票下单
-            var batchEntrustReply = await this.BatchEntrust(stockCode, exchangeType, entrustPrice, splitAmountList, entrustBS, entrustType);
+            Reply<BatchEntrustResponse> batchEntrustReply;
+            try
+            {
+                batchEntrustReply = await this.BatchEntrust(stockCode, exchangeType, entrustPrice, splitAmountList, entrustBS, entrustType);
+            }
+            catch (Exception ex)
+            {
+                UcfContext.LogException(ex, "SweepProcess");
+                this.isTrading = false;
+                return;
+            }
+            if (batchEntrustReply?.Response?.Responses == null)
+            {
+                this.isTrading = false;
+                return;
+            }
 
             // 触发编号
             var triggerNo = ViewModels.HandicapSweepViewModel.GetTriggerNo();
