@@ -35,10 +35,10 @@ namespace Bribebex.PTrade.Stock.Advance.Models
         public string EntrustProp { get { return GetValue(() => EntrustProp); } set { SetValue(() => EntrustProp, value); } }
 
         /// <summary>
-        /// Setting the price recomputes the balance without AmountUnitStep, so the result depends
-        /// on which setter ran last: amount 3, price 10.5 gives 31.5 here.
+        /// Setting the price recomputes the balance including AmountUnitStep, matching the amount
+        /// setter.
         /// </summary>
-        public double EntrustPrice { get { return GetValue(() => EntrustPrice); } set { SetValue(() => EntrustPrice, value, () => { EntrustBalance = EntrustAmount * EntrustPrice; }); } }
+        public double EntrustPrice { get { return GetValue(() => EntrustPrice); } set { SetValue(() => EntrustPrice, value, () => { EntrustBalance = EntrustAmount * EntrustPrice * AmountUnitStep; }); } }
 
         public SecuUser SecuUser { get { return GetValue(() => SecuUser); } set { SetValue(() => SecuUser, value); } }
 
@@ -59,6 +59,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models
             this.SortKey = accountInfo.SortKey;
             this.IsChecked = accountInfo.IsChecked;
             this.EnableAmount = accountInfo.EnableAmount;
+            this.AmountUnitStep = accountInfo.AmountUnitStep;
             // Copying the amount and price fires their balance recalculations in between.
             this.EntrustAmount = accountInfo.EntrustAmount;
             this.StockCode = accountInfo.StockCode;   
