@@ -41,6 +41,17 @@ namespace PTrade.Tests.StockAdvance
         }
 
         [Fact]
+        public void TheFixedPriceStrategiesIgnoreAQuoteWithNoLastPrice()
+        {
+            var buy = new BuyAtFixedPriceStrategy { FixedPrice = 10, SwerveFloatingPercent = 1 };
+            var sell = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };
+
+            // A zero price, as before the first trade, is no low to turn up from nor a fall from the high.
+            Assert.Equal(new[] { false, false }, Feed(buy, Quote(9.8m), Quote(0m)));
+            Assert.Equal(new[] { false, false }, Feed(sell, Quote(10.5m), Quote(0m)));
+        }
+
+        [Fact]
         public void SellAtPercentageFiresOnTheTurnAfterTheRiseReachesThePercentage()
         {
             var strategy = new SellAtPercentageStrategy { Percentage = 7, SwerveDecliningPercent = 1 };

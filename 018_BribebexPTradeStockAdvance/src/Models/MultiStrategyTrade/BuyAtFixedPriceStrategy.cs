@@ -68,6 +68,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
         public override bool Verify(QuoteSnapshot snapshot)
         {
             double lastPrice = ObjectHelper.CastTo(snapshot.LastPrice, 0d);
+            if (DoubleHelper.DoubleEquals(lastPrice, 0))
+            {
+                LogAction?.Invoke(string.Format("BuyAtFixedPriceStrategy:{0}-最新价{1}，不满足", StrategyKey, lastPrice));
+                return false;
+            }
             // The first nonzero price after Reset becomes the reference price for the rest of the
             // run. A zero price leaves it unset, so the next call tries again.
             if (DoubleHelper.DoubleEquals(WatchPrice, 0))

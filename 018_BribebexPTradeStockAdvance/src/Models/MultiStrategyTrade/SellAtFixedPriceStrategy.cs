@@ -104,6 +104,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
         public override bool Verify(QUABERIX.Common.Models.QuoteSnapshot snapshot)
         {
             double curPrice = ObjectHelper.CastTo(snapshot.LastPrice, 0d);
+            if (DoubleHelper.DoubleEquals(curPrice, 0))
+            {
+                LogAction?.Invoke($"{StrategyKey}:最新价{curPrice}，不满足");
+                return false;
+            }
 
             // The first LastPrice is latched as _openPrice; a zero price is retaken on the next
             // snapshot.
