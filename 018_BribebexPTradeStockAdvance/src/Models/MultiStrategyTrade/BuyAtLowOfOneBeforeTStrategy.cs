@@ -138,6 +138,12 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
         public override bool Verify(QuoteSnapshot snapshot)
         {
             double nowPriceOld = ObjectHelper.CastTo<double>(snapshot.LastPrice);
+            // A zero last price means no trade yet or a halt; it is not a usable quote.
+            if (!DoubleHelper.DoubleGreaterThan(nowPriceOld, 0.0))
+            {
+                return false;
+            }
+
             // Zero marks "no low seen yet" after Reset, so the first snapshot seeds the running
             // low; later snapshots only lower it.
             if (DoubleHelper.DoubleEquals(PreLowPrice, 0.0) || DoubleHelper.DoubleLessThan(nowPriceOld, PreLowPrice))
