@@ -97,6 +97,15 @@ namespace PTrade.Tests.StockAdvance
         }
 
         [Fact]
+        public void BuyAtMA10StrategyTwoTakesNoZeroPriceAsItsLow()
+        {
+            var strategy = new BuyAtMA10Strategy { CheckStrategy2 = true, CheckStrategy2ReboundPercent = 1 };
+
+            // A quote without a price yet is no buy; the low is 10, and 10.1 is the 1% rebound.
+            Assert.Equal(new[] { false, false, true }, Feed(strategy, Quote(0m), Quote(10m), Quote(10.1m)));
+        }
+
+        [Fact]
         public void ResetStartsTheWatchAgain()
         {
             var strategy = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };

@@ -350,6 +350,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
                     this.lastDate = snapshot.MarketDate;
                 }
                 ma10value = QuoteHelper.GetMAAvgPrice(snapshot, (int)MACount);
+                if (DoubleHelper.DoubleEquals(lastPrice, 0))
+                {
+                    LogAction?.Invoke($"【盘中策略RT1监控价格计算】策略key：{StrategyKey}，最新价{lastPrice}为0，不符合条件");
+                    return false;
+                }
                 // minValue 0 means no low has been seen since the last Reset, so the first price
                 // always becomes the low. The MA captured here is frozen with the low: startMa10
                 // and maxMa10 change only when a new low appears, not on every snapshot. Example:
@@ -469,6 +474,11 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 
                         hasCallAution = true;
                     }
+                }
+                if (DoubleHelper.DoubleEquals(lastPrice, 0))
+                {
+                    LogAction?.Invoke($"【盘中策略RT1监控价格计算】策略key：{StrategyKey}，最新价{lastPrice}为0，不符合条件");
+                    return false;
                 }
                 // In strategy two the low is tracked only after the call-auction gate has passed,
                 // when that gate is enabled. Prices on snapshots that returned early never lower
