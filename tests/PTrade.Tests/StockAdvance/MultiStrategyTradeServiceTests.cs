@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using Bribebex.PTrade.Stock.Advance;
+using Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade;
 using Bribebex.TradeApi;
 using PTrade.Tests.Infrastructure;
 using PTrade.Tests.Login;
@@ -26,6 +28,22 @@ namespace PTrade.Tests.StockAdvance
             Assert.False(saved.HasError, saved.ErrorInfo);
             Assert.False(loaded.HasError, loaded.ErrorInfo);
             Assert.Equal(sheet, loaded.Response.MultiStrategyData);
+        }
+
+        [Fact]
+        public void TheSheetsFillPriceIsWeightedByTheFilledAmount()
+        {
+            var info = new MultiStrategyTradeInfo();
+            info.UpdateBusinessData(new List<EntrustQryResponse>
+            {
+                new EntrustQryResponse { BusinessAmount = 100, BusinessPrice = 10.1 },
+                new EntrustQryResponse { BusinessAmount = 300, BusinessPrice = 10.2 },
+                new EntrustQryResponse(),
+            });
+
+            // 100 at 10.1 and 300 at 10.2; the unfilled order adds nothing.
+            Assert.Equal(400, info.BusinessAmount);
+            Assert.Equal(10.175, info.BusinessPrice);
         }
     }
 }

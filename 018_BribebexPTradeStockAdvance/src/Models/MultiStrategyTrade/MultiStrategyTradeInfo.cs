@@ -65,14 +65,14 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
         public int EntrustAmountInterval { get => this.GetValue(() => this.EntrustAmountInterval); set => this.SetValue(() => this.EntrustAmountInterval, value); }
 
         /// <summary>
-        /// Filled amount is the sum over all entrust records. Fill price is the plain mean of each
-        /// record's BusinessPrice, rounded to 3 decimals. For example, prices 10.1 and 10.2 give
-        /// 10.15. An empty list gives amount 0 and price 0 instead of dividing by zero.
+        /// Filled amount is the sum over all entrust records. Fill price is the mean of each
+        /// record's BusinessPrice weighted by its BusinessAmount, rounded to 3 decimals. For example,
+        /// 100 at 10.1 and 300 at 10.2 give 10.175. No fills give amount 0 and price 0 instead of dividing by zero.
         /// </summary>
         public void UpdateBusinessData(List<EntrustQryResponse> entrustInfoList)
         {
             this.BusinessAmount = entrustInfoList.Sum(a => a.BusinessAmount);
-            this.BusinessPrice = entrustInfoList.Count == 0 ? 0 : System.Math.Round(entrustInfoList.Sum(a => a.BusinessPrice) / entrustInfoList.Count, 3);
+            this.BusinessPrice = this.BusinessAmount == 0 ? 0 : System.Math.Round(entrustInfoList.Sum(a => a.BusinessPrice * a.BusinessAmount) / this.BusinessAmount, 3);
         }
 
         /// <summary>
