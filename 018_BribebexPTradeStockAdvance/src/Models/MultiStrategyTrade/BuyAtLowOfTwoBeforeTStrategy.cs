@@ -154,6 +154,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             // non-zero fetch, so a failed fetch is retried on the next snapshot.
             if (snapshot.MarketDate != PriceDateOld)
             {
+                PreLowPrice = nowPriceOld;
                 // Passing the snapshot's MarketDate keeps the reference tied to the quote's
                 // trading day rather than the machine clock.
                 LowPriceByDownInflectionPoint = GetPreReferPrice(snapshot, snapshot.MarketDate);

@@ -125,6 +125,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             // fetch succeeds, Verify never reaches the sell checks.
             if (snapshot.MarketDate != SnapshotDate)//判断是否第二天初始
             {
+                MaxPrice = lastPrice;
                 PreHighPrice = GetHighOfPreDays(snapshot, snapshot.MarketDate);
                 if (PreHighPrice.DoubleEquals(0))
                 {

@@ -125,6 +125,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
                 // The earlier high is fetched once per market date. If the fetch returns 0,
                 // SnapshotDate is left unchanged, so every later snapshot retries the fetch and
                 // returns false until data arrives.
+                MaxPrice = lastPrice;
                 PreMaxPrice = GetHighOfPreDays(snapshot, snapshot.MarketDate);
                 if (PreMaxPrice.DoubleEquals(0))
                 {
