@@ -146,7 +146,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
             {
                 // Not reached yet: today's running high is still below the observation price. For
                 // example, an earlier high of 10.00 at 0.02% gives 10.00 * (1 - 0.0002) = 9.998.
-                LogAction?.Invoke(string.Format("多策略({0})-监控日数据,最高价{1} < 买点价{2}（ 买入日前一日最高价({2}) * 下浮比例{3}% ），卖出失败",
+                LogAction?.Invoke(string.Format("多策略({0})-监控日数据,最高价{1} < 买点价{4}（ 买入日前一日最高价({2}) * 下浮比例{3}% ），卖出失败",
                                this.StrategyKey, MaxPrice, PreHighPrice, PreHighPriceFloatingPercent, ObservationPrice));
                 return false;
             }
@@ -188,7 +188,7 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
                                             "需求： 最高价大于等于买点价:  ({3}  * （100 - {4} / 100） = {5} \r\n" +
                                             "满足： {6}",
                         this.StrategyKey,
-                        snapshot.DataTime,
+                        lastPrice,
                         MaxPrice,
                         PreHighPrice, this.PreHighPriceFloatingPercent, ObservationPrice, log));
             return true;
