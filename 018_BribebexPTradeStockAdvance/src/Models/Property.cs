@@ -41,8 +41,8 @@ namespace Bribebex.PTrade.Stock.Advance.Models.MultiStrategyTrade
 
             this.property = property;
 
-            // The handler is registered on the instance as passed in, not on the resolved owner.
-            this.property.AddValueChanged(instance, Parameter_PropertyChanged);
+            // The handler is registered on the resolved owner, the same object Dispose removes it from.
+            this.property.AddValueChanged(this.instance, Parameter_PropertyChanged);
         }
 
         /// <summary>
