@@ -21,8 +21,8 @@ namespace Bribebex.PTrade.Stock.Advance
         /// </summary>
         private static Dictionary<StrategyType, IStrategy> TemplateStrategyDics = new Dictionary<StrategyType, IStrategy>();
         /// <summary>
-        /// Cached signs are keyed only by product code, so the same code on different markets
-        /// shares one entry.
+        /// Cached signs are keyed by market code and product code, so the same code on different
+        /// markets has its own entry.
         /// </summary>
         private static ConcurrentDictionary<string, APSign> SignDic = new ConcurrentDictionary<string, APSign>();
 
@@ -112,9 +112,10 @@ namespace Bribebex.PTrade.Stock.Advance
         public static APSign GetApLineSign(QuoteSnapshot snapshot,SignParam param = null)
         {
             var prodCode = snapshot.ProdCode;
+            var signKey = snapshot.MarketCode + "|" + prodCode;
             // A blank sign is placed in the cache the first time a product is seen, so the lock
             // below always has an object to lock on.
-            var sign = SignDic.GetOrAdd(prodCode, new APSign());
+            var sign = SignDic.GetOrAdd(signKey, new APSign());
             var curTime = snapshot.DataTime.ToString(FormatHelper.HourMinuteFormat).CastTo<int>();
             if (param == null)
             {
@@ -133,14 +134,14 @@ namespace Bribebex.PTrade.Stock.Advance
             // different instance.
             lock (sign)
             {
-                var tempSign = SignDic[prodCode];
+                var tempSign = SignDic[signKey];
                 if (sign.IsEffective(curTime, param))
                 {
                     return sign;
                 }
                 var date = snapshot.DataTime.ToString(FormatHelper.EightDigitDateFormat).CastTo<int>();
                 tempSign = APService.GetAPData(prodCode, snapshot.MarketCode, date, curTime, param).Sign;
-                SignDic[prodCode] = tempSign;
+                SignDic[signKey] = tempSign;
                 return tempSign;
             }
         }
