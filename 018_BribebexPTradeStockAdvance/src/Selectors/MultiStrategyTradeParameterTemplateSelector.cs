@@ -36,8 +36,8 @@ namespace Bribebex.PTrade.Stock.Advance.Selectors
         private DataTemplate SelectTemplate(MultiStrategyTrade.Property para, FrameworkElement view)
         {
             var type = para.PropertyType;
-            // This tests the type object itself, not the type it describes.
-            if(type is IEnumerable)
+            // Collection types other than string share the List template.
+            if(type != typeof(string) && typeof(IEnumerable).IsAssignableFrom(type))
             {
                 type = typeof(List<object>);
             }
