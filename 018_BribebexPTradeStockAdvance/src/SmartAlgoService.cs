@@ -396,6 +396,9 @@ namespace Bribebex.PTrade.Stock.Advance
 			LogHelper.LogInfo(JsonConvert.SerializeObject(schemeEntrustReturn), "book-maker");
 			if (CurrSchemeInfo?.SchemeNo == schemeEntrustReturn.SchemeNo)
 			{
+				ObservableCollection<StrategySchemeEntrustQryResponse> entrustInfos;
+				lock (entrustsTableLock)
+				{
 				if (entrustsTable.ContainsKey(schemeEntrustReturn.EntrustNo))
 				{
 					lock (entrustsTableLock)
@@ -446,9 +449,11 @@ namespace Bribebex.PTrade.Stock.Advance
 						entrustsTable.Add(strategySchemeEntrustQryResponse.EntrustNo, strategySchemeEntrustQryResponse);
 					}
 				}
+				entrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
+				}
 				// A new collection is assigned so the property setter raises change notification
 				// for bound views.
-				EntrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
+				EntrustInfos = entrustInfos;
 			}
 		}
 
@@ -512,6 +517,9 @@ namespace Bribebex.PTrade.Stock.Advance
 				{
 					text = string.Format("{0}&{1}", schemeDealReturn.WithdrawNo, schemeDealReturn.ExchangeType);
 				}
+				ObservableCollection<StrategySchemeEntrustQryResponse> entrustInfos;
+				lock (entrustsTableLock)
+				{
 				if (entrustsTable.ContainsKey(text))
 				{
 					lock (entrustsTableLock)
@@ -547,13 +555,15 @@ namespace Bribebex.PTrade.Stock.Advance
 					}
 					lock (entrustsTableLock)
 					{
-						// This adds under the plain EntrustNo, while the lookup above used the
-						// composite key. A row added here is found again later only if the same
-						// plain number is used as the key.
-						entrustsTable.Add(strategySchemeEntrustQryResponse.EntrustNo, strategySchemeEntrustQryResponse);
+						// This stores under the plain EntrustNo, replacing any row already there,
+						// while the lookup above used the composite key. A row stored here is found
+						// again later only if the same plain number is used as the key.
+						entrustsTable[strategySchemeEntrustQryResponse.EntrustNo] = strategySchemeEntrustQryResponse;
 					}
 				}
-				EntrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
+				entrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
+				}
+				EntrustInfos = entrustInfos;
 			}
 		}
 
@@ -605,6 +615,7 @@ namespace Bribebex.PTrade.Stock.Advance
 					}
 				}
 			}
+			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
 			// A push is applied only for this account and the strategy loaded in StrategyInfo. A
 			// new scheme is only added; an existing SchemeNo is left untouched by this topic.
 			if (text == SecuUser.FundAccount && strategySchemeInfoQryResponse != null && strategySchemeInfoQryResponse.StrategyNo == StrategyInfo.StrategyNo)
@@ -709,6 +720,7 @@ namespace Bribebex.PTrade.Stock.Advance
 				// 500 give "0/500".
 				strategySchemeDetailQryResponse.Progress = $"{strategySchemeDetailQryResponse.BusinessAmount}/{strategySchemeDetailQryResponse.ReportAmount}";
 			}
+			UcfContext.T2.ReleaseT2UnPacker(t2UnPacker);
 			if (text == SecuUser.FundAccount && strategySchemeDetailQryResponse != null && strategySchemeDetailQryResponse.StrategyNo == StrategyInfo.StrategyNo)
 			{
 				LogHelper.LogInfo(JsonConvert.SerializeObject(strategySchemeDetailQryResponse), "book-making");
@@ -890,13 +902,21 @@ namespace Bribebex.PTrade.Stock.Advance
 					{
 						await SecuUser.TradeData.QueryEntrustInfo();
 					}
-					if (!entrustsTable.ContainsKey(strategySchemeEntrustQryResponse.EntrustNo))
+					lock (entrustsTableLock)
 					{
-						entrustsTable.Add(strategySchemeEntrustQryResponse.EntrustNo, GetCompleteStrategySchemeEntrustInfo(strategySchemeEntrustQryResponse));
+						if (!entrustsTable.ContainsKey(strategySchemeEntrustQryResponse.EntrustNo))
+						{
+							entrustsTable.Add(strategySchemeEntrustQryResponse.EntrustNo, GetCompleteStrategySchemeEntrustInfo(strategySchemeEntrustQryResponse));
+						}
 					}
 				}
 			}
-			EntrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
+			ObservableCollection<StrategySchemeEntrustQryResponse> entrustInfos;
+			lock (entrustsTableLock)
+			{
+				entrustInfos = new ObservableCollection<StrategySchemeEntrustQryResponse>(entrustsTable.Values);
+			}
+			EntrustInfos = entrustInfos;
 			return reply3;
 		}
 
@@ -1163,9 +1183,9 @@ namespace Bribebex.PTrade.Stock.Advance
 			string entrustNo = mesg.EntrustInfo.EntrustNo;
 			// This refreshes only orders already in the table, from the account's order
 			// dictionary. The shown collection is not rebuilt here.
-			if (entrustsTable.ContainsKey(entrustNo))
+			lock (entrustsTableLock)
 			{
-				lock (entrustsTableLock)
+				if (entrustsTable.ContainsKey(entrustNo))
 				{
 					entrustsTable[entrustNo] = GetCompleteStrategySchemeEntrustInfo(entrustsTable[entrustNo]);
 				}
