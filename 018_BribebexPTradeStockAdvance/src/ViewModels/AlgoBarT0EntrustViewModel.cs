@@ -399,6 +399,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             base.OnClosed();
             AlgoBarServiceHelper.ServiceSwitch -= OnServiceSwitch;
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoSchemeModifyMessage>>().Unsubscribe(OnSchemeModify);
         }
 
         #endregion
@@ -670,10 +671,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     // The local remaining amounts are reduced by what was just submitted, so a
                     // second save before refreshing is checked against what is left. Codes are
-                    // matched without the market.
+                    // matched together with the market.
                     foreach (var item in this.StockInfos)
                     {
-                        var reqItem = checkedItems.FirstOrDefault(i => i.StockCode == item.StockCode);
+                        var reqItem = checkedItems.FirstOrDefault(i => i.StockCode == item.StockCode && i.ExchangeType == item.ExchangeType);
                         if (reqItem != null)
                         {
                             item.SchemeEnableAmount -= reqItem.EntrustAmount;
@@ -936,8 +937,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 if (quoteCodes.Count > 0)
                 {
-                    // The callback may run after this task has already finished, so the suggestion
-                    // can be computed while some previous-close prices are still 0.
+                    // GetSnapshotList calls back before it returns, so the prices are set before
+                    // the suggestion is computed.
                     QuoteHelper.GetSnapshotList(quoteCodes, snapshotList =>
                     {
                         foreach (var item in infos)
@@ -949,11 +950,6 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         }
                     });
                 }
-
-                // This flag is cleared before the continuation reads the recalc flag. A request
-                // arriving in between starts its own calculation, which can run alongside the
-                // rerun.
-                this.isCalculatingAuthBalance = false;
             }).ContinueWith(t =>
             {
                 // A rerun replaces this pass and does not write a value, so only the last pass
@@ -965,9 +961,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     return;
                 }
 
+                this.isCalculatingAuthBalance = false;
                 this.SetAdviceAuthBalance(infos, adviceSchemeAuthBalance);
                 this.isAuthBalancePending = false;
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
@@ -1514,15 +1511,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void Subscribe()
         {
             #region 修改日内T+0策略推送到我的日内T+0交易策略列表
-            // Every call to Subscribe adds another handler, so each reopening of the screen would
-            // edit the same scheme once more.
+            // The handler is removed again in OnClosed, so each open adds only one handler.
             IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoSchemeModifyMessage>>().Subscribe(
-                a =>
-                {
-                    this.EditScheme(a.SchemeInfo);
-                }
+                OnSchemeModify
                 );
             #endregion
+        }
+
+        private void OnSchemeModify(AlgoSchemeModifyMessage a)
+        {
+            this.EditScheme(a.SchemeInfo);
         }
         #endregion
 
