@@ -390,9 +390,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             stockInfo.ExchangeType = marketCode;
                             stockInfo.StockName = dataTable.Rows[i][1].ToString();
                             // Only the first character of the side column is matched against '1'
-                            // or '2'. Any other value leaves BasketEntrustBsInfo null, and
-                            // EntrustBS is not set here.
+                            // or '2'. Any other value leaves BasketEntrustBsInfo null, and the
+                            // next line then throws, which is caught as a format error.
                             stockInfo.BasketEntrustBsInfo = BasketEntrustBsInfos.FirstOrDefault(a => a.EntrustBS == dataTable.Rows[i][3].ToString()[0]);
+                            stockInfo.EntrustBS = stockInfo.BasketEntrustBsInfo.EntrustBS;
                             stockInfo.EntrustAmount = int.Parse(dataTable.Rows[i][4].ToString());
                             basketComponents.Add(stockInfo);
                         }
@@ -700,10 +701,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             dataTable.Columns.Add("委托量（股）", Type.GetType("System.Int32"));
 
             Exception exception=null;
+            if (BasketComponentInfos.Any(a => a.BasketEntrustBsInfo == null))
+            {
+                Notification.Error("篮子中存在买卖方向无效的证券");
+                return;
+            }
             foreach (var item in BasketComponentInfos)
             {
-                // Any row whose BasketEntrustBsInfo is null makes this line throw.
-                dataTable.Rows.Add(new object[] { item.StockCode, item.StockName, item.ExchangeType,item.BasketEntrustBsInfo.EntrustBS, item.EntrustAmount });
+                // Every row has a side here. The side character is written as its digit value.
+                dataTable.Rows.Add(new object[] { item.StockCode, item.StockName, item.ExchangeType,item.BasketEntrustBsInfo.EntrustBS - '0', item.EntrustAmount });
             }
             if (FileHelper.ExportCSVFile(dataTable, BasketInfo.BasketName, out exception, false, true))
             {
@@ -915,6 +921,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             catch
             {
+                streamReader.Close();
+                fileStream.Close();
                 MessageBox.Error("数据格式错误", "格式错误");
                 return null;
             }
