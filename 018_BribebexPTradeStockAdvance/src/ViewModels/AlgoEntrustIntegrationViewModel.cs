@@ -279,14 +279,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             // The front id is fetched once and cached on the shared Service. If the query reports
-            // an error, the id stays empty and the URL is built with it empty.
+            // an error, the error is shown and the page is not opened.
             if (string.IsNullOrEmpty(Service.AlgobusFrontId))
             {
                 var reply = await ((PTradeApi)SecuUser.Api).QueryAlgobusFrontId(new QueryAlgobusFrontIdRequest(Service.CurrUser));
-                if (!reply.HasError)
+                if (reply.HasError)
                 {
-                    Service.AlgobusFrontId = reply.Response.AlgobusFrontId;
+                    MessageBox.Error(reply.ErrorInfo, "提示");
+                    return;
                 }
+                Service.AlgobusFrontId = reply.Response.AlgobusFrontId;
 
             }
             #endregion
