@@ -35,6 +35,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// kpakey从参数读取
         /// </summary>
         private string _kpaKeyParam;
+        /// <summary>
+        /// 页面已关闭
+        /// </summary>
+        private bool _closed;
 
         /// <summary>
         /// 构造函数
@@ -99,7 +103,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Addresses must be loaded before OnSearch builds the URL; if the query fails or
             // returns nothing, HomePage and SZHomePage stay unset and the URL carries only the
             // query suffix.
+            _closed = false;
             await UfxAlgoBusIpAddressQry();
+            if (_closed)
+            {
+                return;
+            }
             _kpaKeyParam = Global.SystemConfig.GetItem(Y8ltIpb4hCU(127134)).Value.CastTo<string>();
             EnableExchangeType = Global.SecuUser.IsTwoHub;
             // This page is replaced by OnSearch below, which disposes it first.
@@ -125,6 +134,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The page may hold browser resources; null when the screen closes before OnOpened
             // reaches the page creation.
+            _closed = true;
             WebPagePlugin?.Dispose();
         }
         /// <summary>
