@@ -23,8 +23,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private string OrdinarySchemeInsText = "普通策略明细";
         private string T0SchemeText = "算法策略";
         private string T0SchemeInsText = "算法策略明细";
-        private string AccountProfitText = "策略证券费用查询";
-        private string AccountStockProfitText = "策略费用查询";
+        private string AccountProfitText = "策略费用查询";
+        private string AccountStockProfitText = "策略证券费用查询";
 
         private int _initDay;
         private int _today;
@@ -415,9 +415,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // the async method started from OnOpened.
             dayTradeStrategyList = config.Items.Select(i => int.Parse(i.Key)).ToList();
             var result = await ((PTradeApi)SecuUser.Api).QueryH5StrategyInfos(new QueryH5StrategyInfoRequest(SecuUser));
-            // When the query fails, CurrDayStrategyList keeps its previous value and no error is
+            // When the query fails, CurrDayStrategyList keeps its previous value and an error is
             // shown.
-            if (!result.HasError)
+            if (result.HasError)
+            {
+                MessageBox.Error(result.ErrorInfo, caption: "委托查询");
+            }
+            else
             {
                 // Strategies with class 5 or 6 take priority. The DayTradeStrategy config list is
                 // only used when the reply holds none of those classes.
