@@ -238,10 +238,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 Reply<Bribebex.TradeApi.AlgoEntrustWithdrawResponse> reply = await SecuUser.Api.AlgoEntrustWithdraw(request);
                 string msg = string.Empty;
-                // Unlike the batch path, this path does not refresh the list after a reply.
+                // As in the batch path, the list is refreshed only when the cancel succeeds.
                 if (reply.HasError)
                 {
                     MessageBox.Error(reply.ErrorInfo + "\n\n" + msg, "错误");
+                }
+                else
+                {
+                    await this.OnRefresh();
                 }
             }
         }
