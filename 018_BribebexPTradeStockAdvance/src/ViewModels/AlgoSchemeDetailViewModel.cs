@@ -80,6 +80,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
+        /// 页面关闭
+        /// </summary>
+        public override void OnClosed()
+        {
+            base.OnClosed();
+            // The timer stops with the view; OnOpened starts a new one.
+            this.timer?.Stop();
+        }
+
+        /// <summary>
         /// T0配置，是否隐藏T0列
         /// </summary>
         public bool IsHideT0ProfitColumn
@@ -397,6 +407,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The timer runs on a thread-pool thread, not the UI thread. Its interval is fixed at
             // 1000 ms when the view opens.
+            if (this.timer != null)
+            {
+                this.timer.Elapsed -= Timer_Elapsed;
+                this.timer.Dispose();
+            }
             this.timer = new System.Timers.Timer((double)this.timerinterval);
             this.timer.AutoReset = true;
 
@@ -437,11 +452,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // The earlier selection is found again by instruction code in the new
                             // data. If it is gone, the first row becomes the fallback, and with an
                             // empty list OldSchemeInsInfo stays null.
-                            if (schemedetailinfos.Count > 0 && CurrSchemeInsInfo != null)
-                            {
-                                OldSchemeInsInfo = schemedetailinfos.FirstOrDefault(l =>
-                                    l.SchemeInsCode == CurrSchemeInsInfo.SchemeInsCode);
-                            }
+                            OldSchemeInsInfo = CurrSchemeInsInfo != null
+                                ? schemedetailinfos.FirstOrDefault(l => l.SchemeInsCode == CurrSchemeInsInfo.SchemeInsCode)
+                                : null;
                             if (OldSchemeInsInfo == null)
                             {
                                 OldSchemeInsInfo = schemedetailinfos.FirstOrDefault();
@@ -475,11 +488,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                             if (detailinfoslists != null)
                             {
-                                if (detailinfoslists.Count > 0 && CurrSchemeInsInfo != null)
-                                {
-                                    OldSchemeInsInfo = detailinfoslists.FirstOrDefault(l =>
-                                        l.SchemeInsCode == CurrSchemeInsInfo.SchemeInsCode);
-                                }
+                                OldSchemeInsInfo = CurrSchemeInsInfo != null
+                                    ? detailinfoslists.FirstOrDefault(l => l.SchemeInsCode == CurrSchemeInsInfo.SchemeInsCode)
+                                    : null;
                                 if (OldSchemeInsInfo == null)
                                 {
                                     OldSchemeInsInfo = detailinfoslists.FirstOrDefault();
