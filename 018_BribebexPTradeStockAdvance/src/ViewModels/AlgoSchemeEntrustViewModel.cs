@@ -334,15 +334,25 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (canRefreshSchemeEntrust)
             {
                 canRefreshSchemeEntrust = false;
-                if (needRefreshSchemeEntrust)
+                try
                 {
-                    // The flag is cleared before loading, so a change message that arrives while a
-                    // load is running sets it again and is picked up on a later tick rather than
-                    // lost.
-                    needRefreshSchemeEntrust = false;
-                    await LoadSchemeEntrustInfos();
+                    if (needRefreshSchemeEntrust)
+                    {
+                        // The flag is cleared before loading, so a change message that arrives while a
+                        // load is running sets it again and is picked up on a later tick rather than
+                        // lost.
+                        needRefreshSchemeEntrust = false;
+                        await LoadSchemeEntrustInfos();
+                    }
                 }
-                canRefreshSchemeEntrust = true;
+                catch (Exception ex)
+                {
+                    TORREBEX.WPF.Core.UcfContext.LogException(ex);
+                }
+                finally
+                {
+                    canRefreshSchemeEntrust = true;
+                }
             }
         }
 
@@ -394,7 +404,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void RefreshSchemeEntrust_Elapsed(
             object sender, System.Timers.ElapsedEventArgs e)
         {
-            RefreshSchemeEntrust();
+            System.Windows.Application.Current?.Dispatcher.BeginInvoke(new Action(RefreshSchemeEntrust));
         }
 
         #endregion
