@@ -45,7 +45,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// Either name marks the authorization upper-limit parameter. The first match in parameter
         /// order is used.
         /// </summary>
-        private string[] _limitParamNames = new string[] { "总委托金额上限", "成交排除条件" };
+        private string[] _limitParamNames = new string[] { "总委托金额上限", "方案权益校验上限" };
 
         ObservableCollection<PositionQryResponse> _positionInfos = new ObservableCollection<PositionQryResponse>();
         List<QueryStrategyStockCodeResponse> _whiteList;
@@ -659,10 +659,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // The allowance left is the upper-limit parameter minus the authorization
                     // already used by schemes that are not in an end status. For the JinNA
                     // configuration the used part is not subtracted.
-                    double sumAuth = double.Parse(item.Value) - usedAuthBalance;
+                    double sumAuth = Bribebex.Core.ObjectHelper.CastTo<double>(item.Value, 0d) - usedAuthBalance;
                     if (_isJinNAStrategy)
                     {
-                        sumAuth = double.Parse(item.Value);
+                        sumAuth = Bribebex.Core.ObjectHelper.CastTo<double>(item.Value, 0d);
                     }
                     // authBalance and the upper-limit parameter may be the same parameter, so the
                     // limit is mainly the used authorization. Example: a limit of 100000 with
@@ -1141,9 +1141,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     string strategyParamsName = item.ParamName;
                     // Extracts <Name>value</Name> from the saved parameter string. The name goes
-                    // into the pattern unescaped, and the greedy (.*) spans up to the last closing
+                    // into the pattern escaped, and the greedy (.*) spans up to the last closing
                     // tag of that name on the line.
-                    var strategyParams1 = new System.Text.RegularExpressions.Regex(string.Format("<" + strategyParamsName + ">(.*)</" + strategyParamsName + ">"), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    var strategyParams1 = new System.Text.RegularExpressions.Regex("<" + System.Text.RegularExpressions.Regex.Escape(strategyParamsName) + ">(.*)</" + System.Text.RegularExpressions.Regex.Escape(strategyParamsName) + ">", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     System.Text.RegularExpressions.Match m1 = strategyParams1.Match(_schemeInfo.AlgostrategyParams);
                     if (m1.Success)
                     {
