@@ -780,8 +780,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             List<int> list = this.Service.GetT0StrategyInfo(this.SecuUser);
             if (list != null)
             {
-                this.CurrDayStrategyList.Clear();
-                this.CurrDayStrategyList.AddRange(list);
+                lock (this._lock)
+                {
+                    this.CurrDayStrategyList.Clear();
+                    this.CurrDayStrategyList.AddRange(list);
+                }
             }
         }
         #endregion // 订阅消息 & 取消订阅
@@ -870,6 +873,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             // matching OriginNo, falling back to the first row. If the filtered
                             // list comes back empty, the old collection and selection are left in
                             // place.
+                            this.OldSchemeInfo = null;
                             if (this.CurrSchemeInfo != null)
                             {
                                 this.OldSchemeInfo = list.FirstOrDefault(a => a.OriginNo == this.CurrSchemeInfo.OriginNo);
@@ -886,6 +890,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         var list = schemeInfos.Where(a => this.CurrDayStrategyList.Contains(a.StrategyId)).ToList();
                         if (list != null && list.Count > 0)
                         {
+                            this.OldSchemeInfo = null;
                             if (this.CurrSchemeInfo != null)
                             {
                                 this.OldSchemeInfo = list.FirstOrDefault(a => a.OriginNo == this.CurrSchemeInfo.OriginNo);
