@@ -134,10 +134,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (MessageBox.Confirm(StockResources.TORREBEX_WPF_Trader_ID_34, StockResources.TORREBEX_WPF_Trader_ID_7) != MessageBoxResult.OK)
                     return;
 
-                // isWithdrawIdle stays false from here until the reply has been handled. An
-                // exception thrown by the awaited calls below would skip the reset at the end and
-                // leave it false.
+                // isWithdrawIdle stays false from here until the reply has been handled. The
+                // reset at the end runs even when the awaited calls below throw.
                 isWithdrawIdle = false;
+                try
+                {
                 List<AlgoEntrustWithdrawInfo> temp = new List<AlgoEntrustWithdrawInfo>();
 
                 foreach (var item in selecteds)
@@ -170,8 +171,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 }
                 else
                     MessageBox.Error(reply.ErrorInfo + StockResources.TORREBEX_WPF_Trader_ID_27 + msg, StockResources.TORREBEX_WPF_Trader_ID_15);
-
-                isWithdrawIdle = true;
+                }
+                finally
+                {
+                    isWithdrawIdle = true;
+                }
             }); }
         }
 
