@@ -20,6 +20,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         #region 字段
         readonly object QuerySchemeLockObj = new object();
         private List<int> autoDropStrategyIds = new List<int>();
+        private SubscriptionToken schemeModifyToken, accountChangedToken;
         #endregion
 
         #region 属性
@@ -109,8 +110,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             AlgoBarServiceHelper.ServiceSwitch += AlgoBarServiceHelper_ServiceSwitch;//账户切换
             // Publishing a modify message from ModStrategyCommandAction also reaches this
             // subscription, so opening a scheme for editing refreshes this list as well.
-            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoSchemeModifyMessage>>().Subscribe(m => ChangedSchemeDetail(m));//策略状态修改通知
-            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoAccountChangedMessage>>().Subscribe(m => AlgoAccountChangedHandler(m));//账户变换通知
+            schemeModifyToken = IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoSchemeModifyMessage>>().Subscribe(m => ChangedSchemeDetail(m));//策略状态修改通知
+            accountChangedToken = IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoAccountChangedMessage>>().Subscribe(m => AlgoAccountChangedHandler(m));//账户变换通知
         }
 
         private void AlgoBarServiceHelper_ServiceSwitch()
@@ -121,9 +122,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnClosed()
         {
             base.OnClosed();
-            // Only the service switch handler is removed here; the two event aggregator
-            // subscriptions made in OnOpened are not undone in this method.
+            // The service switch handler and the two event aggregator subscriptions made in
+            // OnOpened are removed here.
             AlgoBarServiceHelper.ServiceSwitch -= AlgoBarServiceHelper_ServiceSwitch;
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoSchemeModifyMessage>>().Unsubscribe(schemeModifyToken);
+            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<AlgoAccountChangedMessage>>().Unsubscribe(accountChangedToken);
         }
 
         protected override async Task Refresh()
