@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private CookieCollection GetCookies(string url)
         {
-            var reg = new Regex(@"(?i)(?<=http:\/\/)[^\/?]+", RegexOptions.IgnoreCase);
+            var reg = new Regex(@"(?i)(?<=https?:\/\/)[^\/?]+", RegexOptions.IgnoreCase);
             var domain = reg.Match(url).Groups[0].Value;
             var cookieContainer = new CookieCollection();
             var cookieClient = new Cookie
