@@ -317,7 +317,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("逆回购时间错误，请重新选择！", "验证错误");
                 return _AddDateList;
             }
-            else if (YearCha * 365 + MonthCha * 30 + DayCha < 2)
+            else if ((dateTime1 - dateTime2.Date).TotalDays < 2)
             {
                 MessageBox.Error("逆回购时间必须大于2天，请重新选择！", "验证错误");
                 return _AddDateList;
