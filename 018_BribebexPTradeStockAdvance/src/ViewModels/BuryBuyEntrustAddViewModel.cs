@@ -66,7 +66,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (SelectedStock == null)
+            if (SelectedStock == null || entrustInfo == null)
             {
                 MessageBox.Info("无效的股票代码", "提示");
                 FocusedElement = Bribebex.PBOXFAST.Infrastructure.FocusedElement.StockCode;
@@ -110,7 +110,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            if (SelectedStock == null)
+            if (SelectedStock == null || entrustInfo == null)
             {
                 MessageBox.Info("无效的股票代码", "提示");
                 FocusedElement = Bribebex.PBOXFAST.Infrastructure.FocusedElement.StockCode;
@@ -152,12 +152,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Fires after a stock is picked and assumes SelectedStock is set; this lookup is what
             // fills entrustInfo, which CreateEntrustInfo later reads.
+            entrustInfo = null;
             var reply = await GetStockOrder(SelectedStock.ProdCode, MarketExchangeTypeHelper.MarketCodeToExchangeType(SelectedStock.MarketCode));
             if (reply.HasError)
             {
                 // Error 101015 clears both the text and the selection, so the add commands then
-                // stop at the empty-code check; other errors show the message and clear only the
-                // text.
+                // stop at the empty-code check; other errors show the message and clear both as
+                // well.
                 if (reply.ErrorNo == 101015)
                 {
                     ClearText();
@@ -165,13 +166,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 else
                 {
                     MessageBox.Error(reply.ErrorInfo, "提示");
-                    Text = string.Empty;
+                    ClearText();
                 }
                 FocusedElement = Bribebex.PBOXFAST.Infrastructure.FocusedElement.StockCode;
                 return;
             }
-            // entrustInfo is replaced only on a successful lookup, so a failed lookup leaves the
-            // previous stock's details in place for CreateEntrustInfo.
+            // entrustInfo is cleared when a lookup starts and set only on success, so a failed or
+            // pending lookup leaves it null and the add commands reject the order.
             entrustInfo = new BuryBuyEntrustInfo
             {
                 StockCode = reply.Response.StockCode,
