@@ -159,6 +159,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The quote handler is removed first so no order can fire while the list is being
             // saved.
             UnQuoteSubscribe();
+            UfxCallback.OnErrorResponse -= UfxCallback_OnErrorResponse;
+            this.EventAggregator.GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Unsubscribe(OnSecuEntrustUpdateMessage);
+            this.EventAggregator.GetEvent<PubSubEvent<BuryBuyEntrustMessage>>().Unsubscribe(OnBuryBuyEntrustMessage);
             foreach (BuryBuyEntrustInfo info in this.BuryBuyEntrustInfos)
             {
                 // Running entries are saved as paused, because quotes are no longer received once
@@ -373,7 +376,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                     QuoteHelper.SubscribeSnapshot(new QuoteCode(info.StockCode, info.MarketCode), this);
                                     Execute.OnUIThread(() =>
                                     {
-                                        this.BuryBuyEntrustInfos.Add(info);
+                                        lock (this._locker)
+                                        {
+                                            this.BuryBuyEntrustInfos.Add(info);
+                                        }
                                     });
                                 }
                             }
@@ -471,12 +477,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// <param name="response">委托查询响应信息</param>
         private void OnOrderUpdateInfo(EntrustQryResponse response)
         {
-            this._buyEntrustInfoDic.TryGetValue(response.RequestId, out BuryBuyEntrustInfo buyEntrustInfo);
+            BuryBuyEntrustInfo buyEntrustInfo;
+            lock (this._locker)
+            {
+                this._buyEntrustInfoDic.TryGetValue(response.RequestId, out buyEntrustInfo);
+            }
             if (buyEntrustInfo != null)
             {
                 // Each order has one row in the reply list; later updates only change the status
                 // of that row.
-                EntrustQryResponse entrustQryResponse = this.EntrustQryResponses.ToList().Find(e => e.RequestId == buyEntrustInfo.RequestId);
+                EntrustQryResponse entrustQryResponse = this.EntrustQryResponses.ToList().Find(e => e.RequestId == response.RequestId);
                 if (entrustQryResponse == null)
                 {
                     Execute.OnUIThread(() =>
@@ -501,7 +511,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void UfxCallback_OnErrorResponse(int errorCode, string errorInfo, int nodeId, int requestId)
         {
             // Errors with request ids that this tool did not send are ignored.
-            this._buyEntrustInfoDic.TryGetValue(requestId, out BuryBuyEntrustInfo buyEntrustInfo);
+            BuryBuyEntrustInfo buyEntrustInfo;
+            lock (this._locker)
+            {
+                this._buyEntrustInfoDic.TryGetValue(requestId, out buyEntrustInfo);
+            }
             if (buyEntrustInfo != null)
             {
                 EntrustQryResponse entrustQryResponse = new EntrustQryResponse()
@@ -575,19 +589,22 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // start place at most one order.
                     e.Status = '2';
                     this.SetEntrustPriceInterval(MarketExchangeTypeHelper.MarketCodeToStockType(e.MarketCode), e.ExchangeType);
-                    // This assignment replaces the step set on the line above, so the step
-                    // actually used here is the one looked up by stock code.
-                    this.EntrustPriceInterval = TradeHelper.GetPriceStep(MarketExchangeTypeHelper.MarketCodeToStockType(e.MarketCode), e.StockCode, this.SecuUser.NodeType);
+                    // This assignment looks the step up again by exchange type, giving the same
+                    // step as the line above.
+                    this.EntrustPriceInterval = TradeHelper.GetPriceStep(MarketExchangeTypeHelper.MarketCodeToStockType(e.MarketCode), e.ExchangeType, this.SecuUser.NodeType);
                     // The order price is the chosen quote level plus a number of price steps. For
                     // example, with a bid-one price of 10.00, an offset of 2 and a step of 0.01,
                     // the order price is 10.02; a negative offset prices below the quote.
                     e.EntrustPrice = (double)this.GetEntrustPrice(snapshot, e.PriceProp) + e.PriceOffset * this.EntrustPriceInterval;
                     e.RequestId = RequestId.New();
-                    this.BuryEntrust(e, e.RequestId);
                     // The entry is stored under its request id so that order updates and error
                     // replies carrying that id can be matched back to it; the id is new for each
                     // order, so the key is not added twice.
-                    this._buyEntrustInfoDic.Add(e.RequestId, e);
+                    lock (this._locker)
+                    {
+                        this._buyEntrustInfoDic.Add(e.RequestId, e);
+                    }
+                    this.BuryEntrust(e, e.RequestId);
                     // The list is saved right after an order so the '2' status is kept and a
                     // reload does not place the same order again.
                     this.SaveBuryTradeData();
@@ -722,14 +739,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("csv文件格式不正确！", "失败");
                 return null;
             }
+            streamReader.Close();
+            fileStream.Close();
             // The sort only changes DefaultView. The rows read by the import loop stay in file
             // order.
             if (strRow != null && strRow.Length > 0)
             {
                 dataTable.DefaultView.Sort = tableHead[0] + " asc";
             }
-            streamReader.Close();
-            fileStream.Close();
             return dataTable;
         }
 
@@ -851,7 +868,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (message.BuryBuyEntrustInfo != null)
             {
-                this.BuryBuyEntrustInfos.Add(message.BuryBuyEntrustInfo);
+                lock (this._locker)
+                {
+                    this.BuryBuyEntrustInfos.Add(message.BuryBuyEntrustInfo);
+                }
                 QuoteHelper.SubscribeSnapshot(new QuoteCode(message.BuryBuyEntrustInfo.StockCode, message.BuryBuyEntrustInfo.MarketCode), this);
             }
             // The same message also reports when the add window closes, so that a new one can be
