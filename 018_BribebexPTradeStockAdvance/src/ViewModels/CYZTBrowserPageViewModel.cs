@@ -164,7 +164,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             if (this.IsLoginError)
                 return;
-            string request = string.Format("accessToken={0}&operatorNo={1}&investunitId={2}&businessDate={3}&companyId={4}&br_opId={5}", _accessToken, ((User)SecuUser).FundAccount, _operatorNo, _investunitId, _businessDate, _companyId, ((User)SecuUser).OpStation);
+            string request = string.Format("accessToken={0}&operatorNo={1}&investunitId={2}&businessDate={3}&companyId={4}&br_opId={5}", _accessToken, _operatorNo, _investunitId, _businessDate, _companyId, ((User)SecuUser).OpStation);
             string encryptStr = this.AESEncrypt(request);
             _browser.StartUrl = string.Format("{0}?r={1}", _jsUrlItem.GetAttribute("Url"), encryptStr);
         }
