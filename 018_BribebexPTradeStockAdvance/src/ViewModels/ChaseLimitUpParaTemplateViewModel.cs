@@ -221,14 +221,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Pads the flag to three digits before it is checked, e.g. "7" becomes "007".
             ParaTemplate.NumberFlag = ParaTemplate.NumberFlag.PadLeft(3, '0');
-            int numberFlag = Convert.ToInt32(ParaTemplate.NumberFlag);
+            bool isNumber = int.TryParse(ParaTemplate.NumberFlag, out int numberFlag);
             if (ParaTemplate.NumberFlag == "000")
             {
                 MessageBox.Warn("标志号不能为000, 请重新输入", "提示");
                 return;
             }
 
-            if (numberFlag < 100)
+            if (!isNumber || numberFlag > 99)
             {
                 MessageBox.Warn("标志号必须3位数字且范围为000~099,请重新输入", "提示");
                 return;
