@@ -123,9 +123,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 if (filePath == null)
                     return;
 
-                // The extension is compared case-sensitively. A file named "X.CSV" goes to the
-                // text branch below and is parsed through GetJsonData instead of as a table.
-                if (filePath.Substring(filePath.LastIndexOf(".") + 1, (filePath.Length - filePath.LastIndexOf(".")) - 1).Equals("csv"))
+                // The extension is compared case-insensitively, so a file named "X.CSV" is read
+                // as a table.
+                if (filePath.Substring(filePath.LastIndexOf(".") + 1, (filePath.Length - filePath.LastIndexOf(".")) - 1).Equals("csv", StringComparison.OrdinalIgnoreCase))
                 {
                     int errCodeNumber = 0;
                     var validList = new List<string>();
@@ -202,7 +202,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 var quote = quotes.FirstOrDefault(item => item.StockCode == code);
                                 if (quote == null)
+                                {
+                                    errCodeNumber++;
                                     continue;
+                                }
 
                                 var info = new ChaseLimitUpTwoMonitorInfo();
                                 info.SetBaseInfo(quote);
@@ -231,7 +234,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     {
                         SaveMonitorInfo(infos);
                         // The error count covers non-numeric text, duplicates and codes with no
-                        // valid price. Codes that are missing from the quote list are not counted.
+                        // valid price. Codes that are missing from the quote list are counted too.
                         var prompt = $"一键添加成功{infos.Count}只标的！其中,{errCodeNumber}只代码错误或重复.";
                         this.LogPlugin.AddLog(prompt, TORREBEX.Log.HSLogLevel.Normal);
                         MessageBox.Info(prompt, "处理完成");
