@@ -326,7 +326,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     var monitorEntrustInfo = new MonitorEntrustInfo()
                     {
                         StockCode = item.Key,
-                        StockName = item[$"{"股票名称"}"].Value,
+                        StockName = monitor.StockName,
                         EntrustAmountFront = Convert.ToInt64(item[$"{"封板前一档金额"}"].Value ?? $"{0}"),
                         EntrustAmountBehind = Convert.ToInt64(item[$"{"封板当前一档金额"}"].Value ?? $"{0}"),
                     };
@@ -339,7 +339,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             {
                                 EntrustNo = entrustNo,
                                 StockCode = item.Key,
-                                StockName = item[$"{"股票名称"}"].Value,
+                                StockName = monitor.StockName,
                             };
                             monitorEntrustInfo.Details.Add(detail);
                         }
@@ -385,18 +385,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var userName = ((User)this.SecuUser).ClientId;
             this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板"}", $"{"配置表"}");
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-委托金额方式"}", this.DefaultParaTemplate.BeginEntrustAmountType);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-额度方式"}", this.DefaultParaTemplate.EntrustAmountType);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-委托金额"}", this.DefaultParaTemplate.BeginEntrustAmount);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-额度"}", this.DefaultParaTemplate.EntrustAmount);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-数量标记"}", this.DefaultParaTemplate.NumberFlag);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-自动撤单延时"}", this.DefaultParaTemplate.AutoDrawDelay);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-委托前确认"}", this.DefaultParaTemplate.EntrustConfirm);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-撤单前确认"}", this.DefaultParaTemplate.DrawConfirm);
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-开始时间"}", DefaultParaTemplate.BeginTime.ToLongTimeString());
-            this.Global.UserConfig.SetItem($"{userName}{"涨停买入模板[配置表]-默认参数模板-结束时间"}", this.DefaultParaTemplate.EndTime.ToLongTimeString());
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/BEGIN_ENTRUST_AMOUNT_TYPE"}", this.DefaultParaTemplate.BeginEntrustAmountType);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_AMOUNT_TYPE"}", this.DefaultParaTemplate.EntrustAmountType);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/BEGIN_ENTRUST_AMOUNT"}", this.DefaultParaTemplate.BeginEntrustAmount);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_AMOUNT"}", this.DefaultParaTemplate.EntrustAmount);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_NUMBER_FLAG"}", this.DefaultParaTemplate.NumberFlag);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/AUTO_DRAW_DELAY"}", this.DefaultParaTemplate.AutoDrawDelay);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_CONFIRM"}", this.DefaultParaTemplate.EntrustConfirm);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/DRAW_CONFIRM"}", this.DefaultParaTemplate.DrawConfirm);
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/BEGIN_TIME"}", DefaultParaTemplate.BeginTime.ToLongTimeString());
+            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/END_TIME"}", this.DefaultParaTemplate.EndTime.ToLongTimeString());
             // Stale monitor entries are cleared first so removed stocks are not written back.
-            var table = this.Global.UserConfig.GetItem($"{userName}{"涨停买入模板[配置表]-配置表"}");
+            var table = this.Global.UserConfig.GetItem($"{userName}{"-涨停买入模板/配置表"}");
             if (table != null)
             {
                 table.Items.Clear();
@@ -406,32 +406,32 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // The stock code is part of the key, so each monitor's settings and entrust
                 // numbers are stored under their own table row.
-                var monitorKey = $"{userName}{"涨停买入模板[配置表]-配置表["}{monitor.StockCode}{"]-配置表"}";
-                this.Global.UserConfig.SetItem($"{monitorKey}{"-交易所类型"}", monitor.ExchangeType);
-                this.Global.UserConfig.SetItem($"{monitorKey}{"-股票名称"}", monitor.StockName);
-                this.Global.UserConfig.SetItem($"{monitorKey}{"-方案总额度"}", monitor.PlanAmount);
-                var paraTemplateKey = $"{monitorKey}{"-"}{$"{"默认参数模板"}"}";
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-委托金额方式"}", monitor.ParaTemplate.BeginEntrustAmountType);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-额度方式"}", monitor.ParaTemplate.EntrustAmountType);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-委托金额"}", monitor.ParaTemplate.BeginEntrustAmount);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-额度"}", monitor.ParaTemplate.EntrustAmount);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-数量标记"}", monitor.ParaTemplate.NumberFlag);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-自动撤单延时"}", monitor.ParaTemplate.AutoDrawDelay);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-委托前确认"}", monitor.ParaTemplate.EntrustConfirm);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-撤单前确认"}", monitor.ParaTemplate.DrawConfirm);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-开始时间"}", monitor.ParaTemplate.BeginTime.ToLongTimeString());
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"-结束时间"}", monitor.ParaTemplate.EndTime.ToLongTimeString());
+                var monitorKey = $"{userName}{"-涨停买入模板/配置表/"}{monitor.StockCode}";
+                this.Global.UserConfig.SetItem($"{monitorKey}{"/ExchangeType"}", monitor.ExchangeType);
+                this.Global.UserConfig.SetItem($"{monitorKey}{"/StockName"}", monitor.StockName);
+                this.Global.UserConfig.SetItem($"{monitorKey}{"/PlanAmount"}", monitor.PlanAmount);
+                var paraTemplateKey = $"{monitorKey}{"/ParaTemplate"}";
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/BEGIN_ENTRUST_AMOUNT_TYPE"}", monitor.ParaTemplate.BeginEntrustAmountType);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_AMOUNT_TYPE"}", monitor.ParaTemplate.EntrustAmountType);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/BEGIN_ENTRUST_AMOUNT"}", monitor.ParaTemplate.BeginEntrustAmount);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_AMOUNT"}", monitor.ParaTemplate.EntrustAmount);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_NUMBER_FLAG"}", monitor.ParaTemplate.NumberFlag);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/AUTO_DRAW_DELAY"}", monitor.ParaTemplate.AutoDrawDelay);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_CONFIRM"}", monitor.ParaTemplate.EntrustConfirm);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/DRAW_CONFIRM"}", monitor.ParaTemplate.DrawConfirm);
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/BEGIN_TIME"}", monitor.ParaTemplate.BeginTime.ToLongTimeString());
+                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/END_TIME"}", monitor.ParaTemplate.EndTime.ToLongTimeString());
 
                 var existInfo = MonitorEntrustInfos.FirstOrDefault(i => i.StockCode == monitor.StockCode);
                 if (existInfo != null)
                 {
-                    this.Global.UserConfig.SetItem($"{monitorKey}{"-封板前一档金额"}", existInfo.EntrustAmountFront);
-                    this.Global.UserConfig.SetItem($"{monitorKey}{"-封板当前一档金额"}", existInfo.EntrustAmountBehind);
+                    this.Global.UserConfig.SetItem($"{monitorKey}{"/封板前一档金额"}", existInfo.EntrustAmountFront);
+                    this.Global.UserConfig.SetItem($"{monitorKey}{"/封板当前一档金额"}", existInfo.EntrustAmountBehind);
                     foreach (var detail in existInfo.Details)
                     {
                         // Only the entrust numbers are stored as keys. Their states are queried
                         // again on load.
-                        this.Global.UserConfig.SetItem($"{monitorKey}{"-委托列表-"}{detail.EntrustNo}", "");
+                        this.Global.UserConfig.SetItem($"{monitorKey}{"/委托列表/"}{detail.EntrustNo}", "");
                     }
                 }
             }
@@ -620,9 +620,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             monitor.State = MonitorState.Prepare;
             UpdateWorkState(monitor);
             this.UpdateMonitorState(monitor);
-            // Returns early only when the state is not Start and is both Dealing and LimitUp.
+            // Returns early unless the state is Start, Dealing or LimitUp.
             // Otherwise the plan amount is computed and quotes are subscribed.
-            if (monitor.State != MonitorState.Start && monitor.State == MonitorState.Dealing & monitor.State == MonitorState.LimitUp)
+            if (monitor.State != MonitorState.Start && monitor.State != MonitorState.Dealing && monitor.State != MonitorState.LimitUp)
             {
                 return;
             }
@@ -960,7 +960,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 // If no user configuration table exists, the user is asked to set the default
                 // parameters first.
-                var existsUserTemplate = this.Global.UserConfig.GetItem($"{((User)this.SecuUser).ClientId}-涨停买入模板-配置表");
+                var existsUserTemplate = this.Global.UserConfig.GetItem($"{((User)this.SecuUser).ClientId}-涨停买入模板/配置表");
 
                 if (existsUserTemplate == null)
                 {
@@ -1065,10 +1065,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (lastDeal == null) return;
             var currTime = Convert.ToInt32(DateTime.Now.ToString("HHmmssfff"));
             // EntrustTime is stored as HHmmss, while currTime is HHmmssfff, so values below
-            // 1000000 are scaled by 1000 before subtracting. Example: an order at 93015 becomes
+            // 1000000 are scaled by 1000, and both are converted to milliseconds of the day
+            // before subtracting. Example: an order at 93015 becomes
             // 93015000, and currTime 93015123 gives a diff of 123.
             var entrustTime = entrustInfo.EntrustTime < 1000000 ? entrustInfo.EntrustTime * 1000 : entrustInfo.EntrustTime;
-            var diff = currTime - entrustTime;
+            var diff = ToMillisecondsOfDay(currTime) - ToMillisecondsOfDay(entrustTime);
             //自动撤单时间，按照毫秒计算
             if (diff <= autoDrawDelay * 1000 && autoDrawDelay > 0 && diff > 0)
             {
@@ -1103,6 +1104,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.UpdateMonitorState(monitor);
         }
 
+        private static long ToMillisecondsOfDay(long hhmmssfff)
+        {
+            var hours = hhmmssfff / 10000000;
+            var minutes = hhmmssfff / 100000 % 100;
+            var seconds = hhmmssfff / 1000 % 100;
+            return ((hours * 60 + minutes) * 60 + seconds) * 1000 + hhmmssfff % 1000;
+        }
+
         private void QuoteAdapter_OnPublished(object sender, QUABERIX.Common.Models.QuoteSnapshot snapshot)
         {
             // Snapshots are matched to monitors by product code only. Snapshots for stocks not
@@ -1123,6 +1132,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Settings are saved before the base close so monitors and entrust numbers survive a
             // reopen.
             this.SaveConfig();
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
             base.OnClosed();
         }
 
