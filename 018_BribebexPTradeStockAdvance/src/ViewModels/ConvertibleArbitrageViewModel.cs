@@ -473,10 +473,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private void LoadEntrustProps()
         {
             var isMarketEntrust = TradeHelper.GetIsMarketEntrust(_stockType, _exchangeType, this.SecuUser.NodeType);
-            // Limit-price only ("0") unless market orders are allowed; then "SH" offers "1,2" and
-            // others "2,6". The match uses Contains on the filter string, so a single-character
+            // Limit-price only ("0") unless market orders are allowed; then Shanghai offers "1,2"
+            // and others "2,6". The match uses Contains on the filter string, so a single-character
             // key is matched against it as text.
-            var filter = !isMarketEntrust ? "0" : (_exchangeType == "SH" ? "1,2" : "2,6");
+            var filter = !isMarketEntrust ? "0" : (_exchangeType == Bribebex.TradeApi.ExchangeType.Sse ? "1,2" : "2,6");
             var items = this.Global.SystemConfig[""]["EntrustProps"].Items;
             var list = new List<ConfigItem>();
             foreach (var p in items.Where(i => filter.Contains(i.Key)).Select(c => new ConfigItem
@@ -570,10 +570,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 {
                                     var stockCode = entrustInfo.StockCode;
                                     var exchangeType = entrustInfo.ExchangeType;
-                                    // For "HK" the conversion is placed on the convert code from
+                                    // For Shanghai ("1") the conversion goes on the convert code from
                                     // the convertible data; if no data is found it falls back to
                                     // the bond code after logging.
-                                    if (exchangeType == "HK")
+                                    if (exchangeType == Bribebex.TradeApi.ExchangeType.Sse)
                                     {
                                         var info = this.ConvertibleService.GetConvertibleInfo(stockCode, exchangeType);
                                         if (null != info)

@@ -625,10 +625,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var bondPrice = dealReturn.BusinessPrice;
             var stockName = MarketExchangeTypeHelper.GetStockName(stockCode, exchangeType);
             string entrustStockCode = stockCode;
-            // On exchange type "S" the conversion order must use the bond's conversion code
+            // On Shanghai ("1") the conversion order must use the bond's conversion code
             // instead of its own code. A bond that ConvertibleService does not know is only logged
             // and skipped.
-            if(exchangeType == "S")
+            if(exchangeType == Bribebex.TradeApi.ExchangeType.Sse)
             {
                 ConvertibleInfo c = ConvertibleService.GetConvertibleInfo(stockCode, exchangeType);
                 if(c == null)
