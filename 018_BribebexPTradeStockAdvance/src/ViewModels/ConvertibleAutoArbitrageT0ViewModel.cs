@@ -139,6 +139,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             FinalizeMonitoring();
 
+            _convertibleQueue.CompleteAdding();
+
             SaveBlackList();
 
             // The task table is saved to disk per fund account, so half-finished pairs are picked
@@ -931,7 +933,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                 if (reply.HasError)
                 {
-                    throw new Exception($"持仓信息查询失败{reply.ErrorInfo}");
+                    LogPlugin.AddLog($"持仓信息查询失败{reply.ErrorInfo}", HSLogLevel.ERROR);
+                    FinalizeMonitoring();
+                    return;
                 }
             }
 
@@ -1053,6 +1057,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             string name = null;
             if (dealReturn.StockType == ConstHelper.STOCK_TYPE_B && PluginEntrustService.IsPluginEntrustNo(dealReturn.EntrustNo))
             {
+                var dealEntrust = SecuUser.TradeData.GetEntrustInfos(s => s.EntrustNo == dealReturn.EntrustNo).FirstOrDefault();
+                if (dealEntrust != null && dealEntrust.EntrustBS != '1')
+                {
+                    return;
+                }
+
                 name = $"{dealReturn.StockCode}-{MarketExchangeTypeHelper.GetStockName(dealReturn.StockCode, dealReturn.ExchangeType)}";
 
                 var entrustStockCode = dealReturn.StockCode;
@@ -1135,11 +1145,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         private void FinalizeEntrustTask()
         {
-            DataHelper.SaveUserToolJsonData<Dictionary<string, EntrustTask>>(
-                $"ConvertibleAutoArbitrageT0_EntrustTask_{SecuUser.FundAccount}.json",
-                _entrustTasks,
-                TypeNameHandling.None
-            );
+            lock (_taskLock)
+            {
+                DataHelper.SaveUserToolJsonData<Dictionary<string, EntrustTask>>(
+                    $"ConvertibleAutoArbitrageT0_EntrustTask_{SecuUser.FundAccount}.json",
+                    _entrustTasks,
+                    TypeNameHandling.None
+                );
+            }
         }
 
         /// <summary>
