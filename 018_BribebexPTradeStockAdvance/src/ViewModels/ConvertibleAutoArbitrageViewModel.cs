@@ -160,6 +160,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     this.IsMonitoring = false;
                 }
             }
+            this.infoQueue.CompleteAdding();
             // Settings are saved even if monitoring never started. SaveParaTemplateInfo skips
             // saving when the template is null.
             this.SaveParaTemplateInfo();
@@ -390,6 +391,18 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     var stockPrice = rate.StockPrice;
 
                     var entrustInfo = this.GetEntrustInfo(bondCode, marketCode);
+                    var pendingKey = bondCode + "|" + marketCode;
+                    bool buyPending;
+                    lock(this.triggeredLock)
+                    {
+                        // A buy stays pending until its own order shows up in the local entrust data.
+                        string pendingNo;
+                        if(entrustInfo != null && this.pendingBuys.TryGetValue(pendingKey, out pendingNo) && pendingNo == entrustInfo.EntrustNo)
+                        {
+                            this.pendingBuys.Remove(pendingKey);
+                        }
+                        buyPending = this.pendingBuys.ContainsKey(pendingKey);
+                    }
 
                     // The premium rate and the threshold are compared as fractions. For example,
                     // 0.015 shows as "1.50%" in the log, and any rate at or below the template
@@ -400,11 +413,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         // the last one has reached one of the statuses in EntrustStatus.wtzt. This
                         // stops repeated quote ticks below the threshold from stacking duplicate
                         // orders on one bond.
-                        if((entrustInfo == null || EntrustStatus.wtzt.Contains(entrustInfo.EntrustStatus)) &&
+                        if(!buyPending && (entrustInfo == null || EntrustStatus.wtzt.Contains(entrustInfo.EntrustStatus)) &&
                             this.IsInMonitorTime(DateTime.Now))
                         {
                             var msg = $"触发溢价卖出:{bondPrice},{pr.ToString("0.00%")},{stockPrice}";
                             this.AddLog(msg, bondCode, bondName);
+                            lock(this.triggeredLock)
+                            {
+                                this.pendingBuys[pendingKey] = null;
+                            }
                             this.TriggerBuy(bondCode, bondName, marketCode, exchangeType, bondPrice);
                         }
                     }
@@ -510,8 +527,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
         /// <summary>
         /// This is async void, so it runs on past its first await after the monitor lock is
-        /// released. A second tick can therefore pass the null-order check before this call records
-        /// its entrust number.
+        /// released. ProcessConvertibleInfo therefore keeps the bond pending until this order
+        /// appears in the local entrust data.
         /// </summary>
         private async void TriggerBuy(string stockCode, string stockName, string marketCode, string exchangeType, double entrustPrice)
         {
@@ -542,6 +559,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 var entrustMsg = $"委托失败:{entrustPrice},{amount},{reply1.ErrorInfo}";
                 this.AddLog(entrustMsg, stockCode, stockName);
+                lock(this.triggeredLock)
+                {
+                    this.pendingBuys.Remove(stockCode + "|" + marketCode);
+                }
                 return;
             }
             else
@@ -559,6 +580,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Dictionary.Add throws if the same entrust number is already a key, so each
                     // entrust number may be recorded only once.
                     this.TriggeredInfos.Add(entrustNo, quoteCode);
+                    this.pendingBuys[stockCode + "|" + marketCode] = entrustNo;
                 }
             }
         }
@@ -857,5 +879,7 @@ private WithdrawRequest CreateWithdrawRequest(EntrustQryResponse v)
 
         private readonly BlockingCollection<ConvertibleInfo> infoQueue =
             new BlockingCollection<ConvertibleInfo>();
+
+        private readonly Dictionary<string, string> pendingBuys = new Dictionary<string, string>();
     }
 }
