@@ -130,9 +130,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 // Rows are grouped by the first character of column 3 with quotes stripped; an
-                // empty value there makes Substring throw and stops the whole run on the
-                // background task.
-                string type = dt.Rows[i][3].ToString().Replace("\"", "").Substring(0, 1);
+                // empty value there forms its own group and is logged as an error row later.
+                string type = dt.Rows[i][3].ToString().Replace("\"", "");
+                type = type.Length > 0 ? type.Substring(0, 1) : type;
                 if (typeInfoDic.ContainsKey(type))
                 {
                     typeInfoDic[type].Add(dt.Rows[i]);
@@ -171,9 +171,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             foreach (var item in OrderByDicInfo)
             {
                 // Within a group, rows are ordered by column 3 parsed as an integer, largest
-                // first, so a non-numeric value there throws before any of that group's rows are
-                // written.
-                List<DataRow> four = item.Value.OrderByDescending(o => int.Parse(o[3].ToString().Replace("\"", ""))).ToList();
+                // first; a non-numeric value there sorts as zero.
+                List<DataRow> four = item.Value.OrderByDescending(o => { int v; int.TryParse(o[3].ToString().Replace("\"", ""), out v); return v; }).ToList();
                 for (int i = 0; i < four.Count; i++)
                 {
                     // The index logged here is the row's position after sorting within its group,
