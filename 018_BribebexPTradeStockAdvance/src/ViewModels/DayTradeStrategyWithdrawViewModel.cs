@@ -130,7 +130,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // Header reads total / succeeded / failed, e.g. "5 / 3 / 2", placed above one line
                 // per failed scheme detail.
-                errorBuilder.Insert(0, string.Format("{0} / {1} / {2}", successCount + failCount, successCount, failCount));
+                errorBuilder.Insert(0, string.Format("{0} / {1} / {2}", successCount + failCount, successCount, failCount) + Environment.NewLine);
             }
 
             return errorBuilder.ToString();
