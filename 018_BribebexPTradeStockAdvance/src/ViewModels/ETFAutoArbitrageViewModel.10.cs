@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
 using Bribebex.PTrade.Stock.Advance.Models;
@@ -81,12 +82,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             // Since every code increments loadedCount, this holds once the loop finishes.
-            // Thread.Sleep holds the calling thread, keeping "Loaded" visible for one second
+            // The awaited delay keeps "Loaded" visible for one second
             // before it is cleared.
             if (loadedCount == totalCount)
             {
                 MonitorTip = "Loaded";
-                Thread.Sleep(1000);
+                await Task.Delay(1000);
                 MonitorTip = string.Empty;
                 IsDataLoaded = true;
             }
