@@ -175,7 +175,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 etfAutoWithdrawTimer.Stop();
                 isAutoWithdrawing = false;
 
-                string tip = string.Format("委托{0}，委托数量：{1}股，不符合撤单要求被交易所自动撤单了。", entrustInfo.EntrustRequest.EntrustAmount, errorInfo);
+                string tip = string.Format("委托{0}，委托数量：{1}股，不符合撤单要求被交易所自动撤单了。", entrustNo, entrustInfo.EntrustRequest.EntrustAmount);
                 addAutoArbitrageLog(entrustInfo.ProcessNo, false, entrustInfo.EntrustRequest.StockCode, tip);
 
                 ETFComponentInfo componentInfo;
