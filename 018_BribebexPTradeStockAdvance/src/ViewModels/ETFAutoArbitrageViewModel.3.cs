@@ -125,13 +125,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             if (monitorInfo == null) return;
 
-            // This dialog is not wrapped in using, unlike the one in Export.
-            System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
-            dialog.Description = EtfAuxiliaryResource.Current.ChooseExportFolder;
-
-            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            // This dialog is wrapped in using, like the one in Export.
+            using (System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog())
             {
-                SaveCurrentComponentInfo(dialog.SelectedPath, monitorInfo);
+                dialog.Description = EtfAuxiliaryResource.Current.ChooseExportFolder;
+
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    SaveCurrentComponentInfo(dialog.SelectedPath, monitorInfo);
+                }
             }
         }
 
