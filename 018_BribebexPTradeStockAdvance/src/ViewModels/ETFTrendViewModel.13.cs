@@ -57,9 +57,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private int CalculateEntrustCount()
         {
-            // Only "-1" is handled here, so a "-2" key goes on to int.Parse and the indexer like
-            // any numeric key.
-            if (this.TradeNoInfo.TradeNoKey == "-1")
+            // Both sentinel keys count the on-screen components. Only numeric keys go on to
+            // int.Parse and the indexer.
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
             {
                 // Blank or whitespace component codes are not counted. With three rows of which
                 // one has an empty code, this gives 2.
@@ -91,7 +91,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private int CalculateActualCount()
         {
-            if (this.TradeNoInfo.TradeNoKey == "-1")
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
             {
                 return 1;
             }
@@ -215,12 +215,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             return successCount;
         }
         /// <summary>
-        /// The fail count is CompleteCount only while status is "0". Every other status, and the
-        /// "-1" key, gives 0.
+        /// The fail count is CompleteCount only while status is "0". Every other status, and both
+        /// sentinel keys, give 0.
         /// </summary>
         private int CalculateFailCount()
         {
-            if (this.TradeNoInfo.TradeNoKey == "-1")
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
             {
                 return 0;
             }
@@ -249,7 +249,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private int CalculateUnFinishCount()
         {
-            if (this.TradeNoInfo.TradeNoKey == "-1")
+            if (this.TradeNoInfo.TradeNoKey == "-1" || this.TradeNoInfo.TradeNoKey == "-2")
             {
                 return 0;
             }
