@@ -206,6 +206,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ErrorInfo = "创蚁客户端编号未添加";
                 return isOk;
             }
+            if (string.IsNullOrEmpty(loginNoValue) || string.IsNullOrEmpty(passwordValue))
+            {
+                isOk = false;
+                IsError = true;
+                ErrorInfo = "登录信息加密失败，请检查创蚁客户端编号";
+                return isOk;
+            }
             return isOk;
         }
 
