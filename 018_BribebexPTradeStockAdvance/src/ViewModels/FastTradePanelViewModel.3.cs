@@ -206,13 +206,12 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             var sellAmountAdvanced = SettingService.Read<int>(SystemFeature.SellAmountAdvanced);
 
             // Priority order: the use-max switch (buy side only), then the preset cash amount,
-            // then the per-side advanced default. The preset cash branch applies to sells as well
-            // as buys.
+            // then the per-side advanced default. The preset cash branch applies to buys only.
             if (entrustBs == '1' && useMax)
             {
                 entrustAmount = EnableAmountBuy;
             }
-            else if (presetBuyAmount > 0)
+            else if (entrustBs == '1' && presetBuyAmount > 0)
             {
                 // The preset cash amount is divided by the current price and truncated toward
                 // zero. Example: 10000 / 12.34 = 810.37, which becomes 810. A null price makes the
