@@ -19,16 +19,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             SecuHandicaps = new Dictionary<Handicap, string>
             {
                 { Handicap.Buy1 , "买一"},
-                { Handicap.Sell1, "买五"},
-                { Handicap.Sell2 , "买四"},
-                { Handicap.Sell3, "买三"},
-                { Handicap.Sell4 , "买二"},
-                { Handicap.Sell5, "买一"},
-                { Handicap.Buy2 , "卖一"},
-                { Handicap.Buy3, "卖二"},
-                { Handicap.Buy4 , "卖三"},
-                { Handicap.Buy5, "卖四"},
-                { Handicap.Sell6 , "卖五"}
+                { Handicap.Sell1, "卖一"},
+                { Handicap.Sell2 , "卖二"},
+                { Handicap.Sell3, "卖三"},
+                { Handicap.Sell4 , "卖四"},
+                { Handicap.Sell5, "卖五"},
+                { Handicap.Buy2 , "买二"},
+                { Handicap.Buy3, "买三"},
+                { Handicap.Buy4 , "买四"},
+                { Handicap.Buy5, "买五"},
+                { Handicap.Sell6 , "卖六"}
             };
         }
 
@@ -462,9 +462,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The cast truncates the fractional part before the step rounding.
             var amount = (int)(balance / (double)snapshot.LastPrice);
             amount = Utility.Round(amount, AmountStep, RoundType.Floor);
-            // An amount equal to MinAmount is also zeroed. A zero here then fails the
+            // An amount below MinAmount is zeroed. A zero here then fails the
             // AutoBuildPosition check in IsValid.
-            if (amount <= MinAmount)
+            if (amount < MinAmount)
             {
                 amount = 0;
             }
