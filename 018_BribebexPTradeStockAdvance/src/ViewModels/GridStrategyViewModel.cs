@@ -306,7 +306,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 DataService?.SaveData();
             }
-            base.SaveData();
+            base.SaveData(isTimeSave);
         }
 
         public override void OnClosed()
@@ -317,6 +317,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 info.Stop();
             }
+            QuaberixContext.QuoteAdapter.OnPublished -= OnSnapshotReceived;
             base.OnClosed();
         }
 
@@ -440,7 +441,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             LogPlugin.AddLog("正在停止网格交易");
             // Strategies that were running when re-initialisation began are kept here so that
             // OnPostInit can start them again once the data has been reloaded.
-            runningTradeInfos = TradeDictionary.Values.Where(i => i.TradeStatus == GridTradeStatus.Running);
+            runningTradeInfos = TradeDictionary.Values.Where(i => i.TradeStatus == GridTradeStatus.Running).ToList();
             if (runningTradeInfos != null)
             {
                 foreach (var info in runningTradeInfos)
