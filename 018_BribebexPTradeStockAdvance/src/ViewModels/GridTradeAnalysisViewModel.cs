@@ -313,11 +313,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                           (record.DayReturn - dayReturnAver);
 
                 // Sortino
-                if (record.DayReturn < 0.03)
+                if (record.DayReturn < 0.03/250)
                 {
-                    // Only days below the 0.03 threshold count towards the downside deviation;
-                    // 0.03 is the same rate used as the risk-free rate below.
-                    sumBelow += (record.DayReturn - 0.03)*(record.DayReturn - 0.03);
+                    // Only days below the daily share of 0.03 count towards the downside deviation;
+                    // 0.03 is the same annual rate used as the risk-free rate below.
+                    sumBelow += (record.DayReturn - 0.03/250)*(record.DayReturn - 0.03/250);
                 }
             }
 
