@@ -867,8 +867,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             ExchangeType = info.ExchangeType;
             TradeName = MarketExchangeTypeHelper.GetStockName(TradeCode, ExchangeType);
             QuoteCode = MarketExchangeTypeHelper.StockInfoToQuoteCode(TradeCode, ExchangeType);
+            if (QuoteCode == null)
+            {
+                info.Remark = "无法识别该证券代码";
+                return;
+            }
 
-            // QuoteCode comes from StockInfoToQuoteCode here and is used directly.
+            // QuoteCode comes from StockInfoToQuoteCode here and is used once it is not null.
             TradeClass = SupportedMarket.FirstOrDefault(m => QuoteCode.MarketCode.StartsWith(m.Key)).Value;
             if (TradeClass == GridTradeClass.Stock)
             {
@@ -890,6 +895,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             SetStockValue();
+
+            double gridValue;
+            if (info.GridValueType != GridValueType.AP && !double.TryParse(info.GridValue, out gridValue))
+            {
+                info.Remark = "网格参数格式不正确";
+                return;
+            }
 
             //设置参数
             SetStockValue(info);
@@ -966,8 +978,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                // The grid value text must parse as a double, otherwise the parse exception
-                // propagates out of the import.
+                // The grid value text has already been checked by the caller to parse as a
+                // double.
                 GridValue = double.Parse(info.GridValue);
             }
             OrderAmountMode = info.OrderAmountMode;
@@ -1108,8 +1120,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 msg = "初始参考价必须在价格上下限之间";
                 return false;
             }
-            // Only exactly 0 is rejected here.
-            if (OrderAmountValue == 0)
+            // Zero and negative values are rejected here.
+            if (OrderAmountValue <= 0)
             {
                 msg = "单次交易数量必须大于0";
                 return false;
