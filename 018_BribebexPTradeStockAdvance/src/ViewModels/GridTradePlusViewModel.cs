@@ -489,6 +489,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 info.Stop();
             }
 
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+            SnapshotQueue.CompleteAdding();
             RemindDarvasProfit();
             base.OnClosed();
         }
@@ -1120,13 +1122,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             IsReady = false;
             LogPlugin.Clear();
             LogPlugin.AddLog("正在准备切换账户数据，请稍后……", HSLogLevel.Info);
-            // The running set is captured on each call. On a second PreInit the instances are
-            // already stopped, so this list replaces the earlier one with an empty list, and
-            // PostInit then restarts nothing.
-            _pausedTradeInfos = TradeDictionary.Values.Where(t => t.TradeStatus == GridTradeStatus.Running).ToList();
-            if (_pausedTradeInfos != null)
+            // The running set is captured on each call and added to the instances already paused
+            // by an earlier PreInit, so PostInit restarts all of them.
+            var running = TradeDictionary.Values.Where(t => t.TradeStatus == GridTradeStatus.Running).ToList();
+            _pausedTradeInfos = _preInitMessageCount == 1 || _pausedTradeInfos == null ? running : _pausedTradeInfos.Union(running).ToList();
+            if (running != null)
             {
-                foreach (var info in _pausedTradeInfos)
+                foreach (var info in running)
                 {
                     info.Stop(true);
                     LogPlugin.AddLog($"标的{info.TradeCode}已停止正在运行的网格交易。", HSLogLevel.Important);
