@@ -47,8 +47,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return new DelegateCommand(
                    () =>
                    {
-                       // A name of only spaces is not empty, so it passes this check.
-                       if (string.IsNullOrEmpty(GroupName))
+                       // A name that is empty or of only spaces fails this check.
+                       if (string.IsNullOrWhiteSpace(GroupName))
                        {
                            MessageBox.Info("买卖组名称无效", "交易客户端");
                            FocusedElement = FocusedElement.FirstInput;
