@@ -56,9 +56,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             lock (KhNng0Gx1o)
             {
 
-                // There is no ToList, so the filter runs inside the background task rather than
-                // under the lock. Status is checked again per monitor there.
-                var monitors = CurrentGroup.MonitorInfos.Where(x => x.TradingStatus == HandicapSpreadTradeStatusEnum.NotStarted);
+                // ToList takes the snapshot under the lock, before the background task runs.
+                // Status is checked again per monitor there.
+                var monitors = CurrentGroup.MonitorInfos.Where(x => x.TradingStatus == HandicapSpreadTradeStatusEnum.NotStarted).ToList();
                 var groupName = CurrentGroup.Title;
 
                 // IsReady is cleared before the batch is queued. The lock covers only the
@@ -387,19 +387,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         {
                             try
                             {
-                                // Order matters here, since the lines below read from
-                                // item["Parameter"] and it must hold the group's value first. A
-                                // monitor missing any field is skipped by the inner catch, and the
-                                // rest are still converted.
-                                item["Parameter"] = group["Parameter"];
-                                item["TradingStatus"] = item["StandardBaseInfo"]["TradingStatus"];
-                                item["OrderId"] = item["BuyOrderInfo"]["OrderId"];
+                                // Every field is read before any is written, and item["Parameter"]
+                                // must hold the group's value before SaleOrderInfo copies it. A
+                                // monitor missing any field is skipped whole by the inner catch,
+                                // and the rest are still converted.
+                                var parameter = group["Parameter"];
+                                var tradingStatus = item["StandardBaseInfo"]["TradingStatus"];
+                                var orderId = item["BuyOrderInfo"]["OrderId"];
+                                var reason = parameter["OrderInfo"]["OrderId"];
+                                item["Parameter"] = parameter;
+                                item["TradingStatus"] = tradingStatus;
+                                item["OrderId"] = orderId;
                                 item["SaleOrderInfo"] = item["Parameter"];
-                                item["SaleOrderInfo"]["Reason"] = item["Parameter"]["OrderInfo"]["OrderId"];
+                                item["SaleOrderInfo"]["Reason"] = reason;
                             }
-                            catch
+                            catch (Exception ex)
                             {
-
+                                LogPlugin.AddLog("转换历史监控数据失败:" + ex.Message, HSLogLevel.Warn);
                             }
                         }
                     }
@@ -429,7 +433,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         //用委托查询并检测状态(即查询后回调后续处理)
         private async void _checkStatusTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            var monitorInfos = eynnrn3xbt.Values.Where(x => x.TradingStatus == HandicapSpreadTradeStatusEnum.WaitBuy);
+            var now = int.Parse(DateTime.Now.ToString("HHmmss"));
+            List<HandicapSpreadTradeMonitorInfo> allMonitorInfos;
+            lock (KhNng0Gx1o)
+                allMonitorInfos = eynnrn3xbt.Values.ToList();
+            var monitorInfos = allMonitorInfos.Where(x => x.TradingStatus == HandicapSpreadTradeStatusEnum.WaitBuy);
             var buyStockCodes = monitorInfos.Select(m => m.BuyOrderInfo.StockCode).Distinct();
             var exBuyTimeInfos = new List<HandicapSpreadTradeMonitorInfo>();
             // 查询买入情况，如果当前时间大于规定的时间，没有完全成交，则在10点钟，撤掉买单
@@ -441,14 +449,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                     monitorInfos.Where(m => m.BuyOrderInfo.StockCode == c).ToList().ForEach(m => m.ParseEntrustStatus(response));
 
-                    // monitorInfos is a deferred query over eynnrn3xbt, so these lists are rebuilt
+                    // monitorInfos is a deferred query over a snapshot of eynnrn3xbt, so these lists are rebuilt
                     // on each pass and cover every waiting buy, not only stock code c.
                     var exInfos = monitorInfos.Where(x => x.Reason == HandicapSpreadTradeMonitorStatusReasonEnum.InsufficientFunds.GetDescription()).ToList();//场内撤单：资金可用不足以支持买入（节点有问题）原因
                     var exFIFOInfos = monitorInfos.Where(x => x.Reason == HandicapSpreadTradeMonitorStatusReasonEnum.FifoRule.GetDescription()).ToList();//场内撤单：FIFO规则，盘口积压的多，成交量不达标等原因
-                    // The padded string makes a time such as 93000 read as "093000" to match the
-                    // HHmmss clock text. The match is exact to the second, so FIFO-rejected buys
-                    // are added to the cancel lists only on the tick that falls in that second.
-                    if (exFIFOInfos.Count() > 0&&DateTime.Now.ToString("HHmmss") == SJbnw6sugJ.WithdrawBuyTime.ToString().PadLeft(6, '0'))//超过限定时间&&未完全成交
+                    // The clock is read once per tick as an HHmmss integer, so FIFO-rejected buys
+                    // are added to the cancel lists on the first tick at or after that time, the
+                    // same tick that stops the timer.
+                    if (exFIFOInfos.Count() > 0&&now >= SJbnw6sugJ.WithdrawBuyTime)//超过限定时间&&未完全成交
                     {
                         exInfos.AddRange(exFIFOInfos);
                         // exBuyTimeInfos collects across all codes and is handed over once after
@@ -461,11 +469,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             catch (Exception ex)
             {
-                LogPlugin.AddLog(string.Format($"自动监测定交异常{ex.Message}"));
+                LogPlugin.AddLog($"自动监测定交异常{ex.Message}");
             }
 
             //停止10点钟检测
-            if (int.Parse(DateTime.Now.ToString("HHmmss")) >= SJbnw6sugJ.WithdrawBuyTime)
+            if (now >= SJbnw6sugJ.WithdrawBuyTime)
                 _checkStatusTimer.Stop();
         }
 
