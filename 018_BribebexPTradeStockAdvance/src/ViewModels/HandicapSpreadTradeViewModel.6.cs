@@ -273,7 +273,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         await WithdrawAsync(entrustInfo, monitorInfo);
                     }
                 }
-                else if ((targetPrice1 - entrustInfo.EntrustPrice).DoubleGreaterThanEquals(monitorInfo.MonitorParameter.SpreadPitfall))
+                else if (monitorInfo.MonitorParameter.SpreadPitfall != 0 && (targetPrice1 - entrustInfo.EntrustPrice).DoubleGreaterThanEquals(monitorInfo.MonitorParameter.SpreadPitfall))
                 {
                     LogPlugin.AddLog(string.Format(LanguageHelper.GetString("HandicapSpreadHandicapSpreadTradeViewModel_TrySellAsync_00017"),
                         monitorInfo.StockCode, monitorInfo.StockName, entrustInfo.EntrustPrice, targetPrice1), HSLogLevel.Log);
