@@ -28,7 +28,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             lock (_lockTriggerNo)
             {
-                TriggerNo = no;
+                TriggerNo = Math.Max(TriggerNo, no);
             }
         }
 
@@ -323,7 +323,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Seeds the shared counter one past the highest entrust number found in any
                     // saved monitor, so numbers handed out after a reload do not collide with ones
                     // already stored. Example: saved values {3, 7} and {12} give a next number of
-                    // 13; with no saved numbers it restarts at 1.
+                    // at least 13; the counter is never moved lower than its current value.
                     SetTriggerNo(maxEntrustNo + 1);
                 }
             }
