@@ -156,10 +156,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnOpened()
         {
             base.OnOpened();
-            // The query plugins are added each time the panel opens, so a second open adds
+            // The query plugins are added only when not yet present, so a second open adds no
             // duplicate tabs.
-            Plugins.Add(QueryEntrust);
-            Plugins.Add(QueryDeal);
+            if (!Plugins.Contains(QueryEntrust)) Plugins.Add(QueryEntrust);
+            if (!Plugins.Contains(QueryDeal)) Plugins.Add(QueryDeal);
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 ExchangeType = ExchangeType,  // 交易所类型
                 StockCode = StockCode,  // 合约代码
                 StockName = StockName,  // 合约名称
-                EntrustPrice = EntrustPrice ?? 1.0,   // 委托价格
+                EntrustPrice = EntrustPrice ?? DefaultEntrustPrice,   // 委托价格
                 EntrustProp = EntrustProp,   // 委托属性
                 EntrustAmount = EntrustAmount.Value,   // 委托数量
                 EnableAmount = EnableAmount ?? 0,  // 可用数量

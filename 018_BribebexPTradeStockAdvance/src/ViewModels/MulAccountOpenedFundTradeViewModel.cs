@@ -288,10 +288,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnOpened()
         {
             base.OnOpened();            
-            // The two query panels are added on every open, so opening the panel twice would add
-            // them twice.
-            Plugins.Add(QueryEntrust);
-            Plugins.Add(QueryDeal);
+            // The two query panels are added only when not yet present, so opening the panel
+            // twice adds no duplicate tabs.
+            if (!Plugins.Contains(QueryEntrust)) Plugins.Add(QueryEntrust);
+            if (!Plugins.Contains(QueryDeal)) Plugins.Add(QueryDeal);
         }
 
         protected override bool ConfirmEntrust()

@@ -41,7 +41,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             base.OnOpened();
             // Plugins starts empty and is filled only here, so the order of these Add calls is the
-            // order of the panels. A second call to OnOpened would add the same panels again.
+            // order of the panels. A second call to OnOpened adds nothing, as the panels are there.
+            if (this.Plugins.Contains(this.QueryPosition)) return;
             this.Plugins.Add(this.QueryPosition);
             this.Plugins.Add(this.QueryCapital);
             this.Plugins.Add(this.QueryCapitalFlow);
