@@ -278,9 +278,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					    return;
 				    }
 
-				    // This query is lazy, so the count and the loop below both read the current
-				    // ticks, and the loop sees any change made while an order is pending.
-				    var checkedInfos = NewShareInfos.Where(e => e.IsChecked);
+				    // The ticked rows and the group's accounts are copied once, so the loop below is
+				    // not affected by a group switch or grid change while an order is pending.
+				    var checkedInfos = NewShareInfos.Where(e => e.IsChecked).ToList();
+				    var accountInfos = AccountInfos;
 				    if (checkedInfos == null || checkedInfos.Count() == 0)
 				    {
 					    MessageBox.Warn("请先查询新股", "提示");
@@ -296,7 +297,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 						    // Rows are matched to accounts by fund account. If no account in the
 						    // group has that fund account, FirstOrDefault returns null and reading
 						    // SecuUser throws.
-						    var user = AccountInfos.Where(e => e.SecuUser.FundAccount == checkedItem.FundAccount).ToList().FirstOrDefault()
+						    var user = accountInfos.Where(e => e.SecuUser.FundAccount == checkedItem.FundAccount).ToList().FirstOrDefault()
 							    .SecuUser;
 						    // Orders are sent one at a time, and a failure does not stop the rest.
 						    // Each row's result is added to a single summary message.
@@ -332,7 +333,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 					    return;
 				    }
 
-				    var checkedInfos = NewShareInfos.Where(e => e.IsChecked);
+				    var checkedInfos = NewShareInfos.Where(e => e.IsChecked).ToList();
+				    var accountInfos = AccountInfos;
 				    if (checkedInfos == null || checkedInfos.Count() == 0)
 				    {
 					    MessageBox.Warn("请先查询新股", "提示");
@@ -347,7 +349,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
 					    foreach (var checkedItem in checkedInfos)
 					    {
-						    var user = AccountInfos.Where(e => e.SecuUser.FundAccount == checkedItem.FundAccount).ToList().FirstOrDefault()
+						    var user = accountInfos.Where(e => e.SecuUser.FundAccount == checkedItem.FundAccount).ToList().FirstOrDefault()
 							    .SecuUser;
 						    var reply = await Order(checkedItem, user);
 						    if (reply.HasError)
