@@ -61,7 +61,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // A new list is assigned rather than cleared, so the setter raises a change and any
             // refresh still enumerating the old list is unaffected.
-            AccountInfos = new List<MulAccountInfo>();
+            List<MulAccountInfo> accountInfos = new List<MulAccountInfo>();
             foreach (User item in MultiAccountService.Instance.MultiSecuUsers)
             {
                 MulAccountInfo mulAccount = new MulAccountInfo()
@@ -69,8 +69,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     Account = item.FundAccount,
                     SecuUser = item as SecuUser,
                 };
-                AccountInfos.Add(mulAccount);
+                accountInfos.Add(mulAccount);
             }
+            AccountInfos = accountInfos;
 
             // Null when there are no accounts.
             CurrAccountInfo = AccountInfos.FirstOrDefault();
