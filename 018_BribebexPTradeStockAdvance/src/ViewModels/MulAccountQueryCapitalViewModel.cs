@@ -40,10 +40,19 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             await OnRefresh();
         }
 
+        public override void OnClosed()
+        {
+            base.OnClosed();
+            // Removed on close and added again by the next open, so a closed view stops
+            // refreshing.
+            this.EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Unsubscribe(OnTimingReceived);
+        }
+
         private void Subscribe()
         {
             // The filter passes only timing updates whose FundAccount is one of this group's
             // accounts; the handler runs on a background thread.
+            this.EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Unsubscribe(OnTimingReceived);
             this.EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe(OnTimingReceived, a => AccountInfos.Select(b => b.Account).Contains(a.FundAccount), ThreadOption.BackgroundThread);
         }
 

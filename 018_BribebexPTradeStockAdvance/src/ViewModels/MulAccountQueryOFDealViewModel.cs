@@ -18,6 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private List<DealQryResponse> allData;
 
         private bool isRefreshed = false;
+        private SubscriptionToken timingToken;
 
         public ObservableCollection<DealQryResponse> DealInfos { get => GetValue(() => DealInfos); set => SetValue(() => DealInfos, value); }
         public bool IsShowGroup { get => GetValue(() => IsShowGroup); set => SetValue(() => IsShowGroup, value); }
@@ -44,6 +45,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnOpened()
         {
             SubscribeEvent();
+        }
+
+        public override void OnClosed()
+        {
+            base.OnClosed();
+            // Removed on close and added again by the next open, so a closed view stops
+            // refreshing.
+            EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Unsubscribe(timingToken);
         }
         protected override async Task Refresh()
         {
@@ -101,7 +110,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Timed updates run on a background thread and reload only when the message's fund
             // account belongs to one of this view's accounts.
-            EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe(async (msg) => { await Refresh(); }, (msg) => this.AccountInfos.Select(a => a.Account).Contains(msg.FundAccount), ThreadOption.BackgroundThread);
+            timingToken = EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe(async (msg) => { await Refresh(); }, (msg) => this.AccountInfos.Select(a => a.Account).Contains(msg.FundAccount), ThreadOption.BackgroundThread);
         }
 
     }

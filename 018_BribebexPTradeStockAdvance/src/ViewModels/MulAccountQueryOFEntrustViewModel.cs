@@ -116,6 +116,15 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
+        /// 窗口关闭: the timing subscription is removed and added again by the next open.
+        /// </summary>
+        public override void OnClosed()
+        {
+            base.OnClosed();
+            EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Unsubscribe(TimingUpdateMessageSubscriber);
+        }
+
+        /// <summary>
         /// 刷新委托
         /// </summary>
         /// <returns></returns>
