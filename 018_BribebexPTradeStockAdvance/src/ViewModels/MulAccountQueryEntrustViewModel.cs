@@ -46,8 +46,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             base.UpdateParam(param);
             var codes = param.ToString();
             // Each parameter change builds a new data service from the parameter's string form.
-            // The current filter is not carried over to it.
+            // The current filter is carried over to it.
             this.DataService = PluginDataService.Create(codes);
+            if (OnlyShowCanCancel)
+                this.DataService.Filter = CanCancelFilter;
         }
 
         public PluginDataService DataService
