@@ -57,15 +57,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         protected override async Task Refresh()
         {
             // isRefreshed drops a call that arrives while another refresh is still running; the
-            // flag is set again only after a run finishes, so an exception mid-run would leave it
-            // set and block later refreshes.
-            if (!isRefreshed && (AccountInfos != null || CurrAccount != null))
+            // flag is cleared when a run ends, even by an exception, so later refreshes still run.
+            if (!isRefreshed && (IsShowGroup ? AccountInfos != null : CurrAccount != null))
             {
 
                 // The current account is read once, so a selection change during the awaits does
                 // not switch accounts partway through.
                 var curAccount = CurrAccount;
                 isRefreshed = true;
+                try
+                {
                 allData.Clear();
                 if (!IsShowGroup)
                 {
@@ -102,7 +103,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // strings. A fresh collection is assigned rather than cleared and refilled, so the
                 // view gets one property change.
                 DealInfos = new ObservableCollection<DealQryResponse>(allData.OrderByDescending(d => d.BusinessId, new IntComparer()));
-                isRefreshed = false;
+                }
+                finally
+                {
+                    isRefreshed = false;
+                }
 
             }
         }
