@@ -139,9 +139,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // below does not switch the user halfway through a single-account query.
             var selectAccount = CurrAccount;
             isQuery = true;
-            // The buffer is cleared before any await, so the list shown stays the previous
+            try
+            {
+            // Results are collected in a local buffer, so the list shown stays the previous
             // snapshot until AdjustEntrustInfos swaps in the new one.
-            tempEntrustInfos.Clear();
+            var buffer = new List<EntrustQryResponse>();
             if (!IsShowGroup)
             {
                 var reply = await selectAccount.SecuUser.TradeData.QueryEntrustInfo();
@@ -152,8 +154,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 };
                 var list = await CompanyService.Instance.GetCompany(selectAccount.SecuUser).QuerySecuSecuprtCombEntrust(filter, request);
                 // The single-account path replaces the buffer with the returned list instead of
-                // appending to the cleared one.
-                tempEntrustInfos = list;
+                // appending to the new one.
+                buffer = list;
             }
             else
             {
@@ -170,17 +172,20 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // number of accounts; empty results are skipped.
                     if (list.Count > 0)
                     {
-                        tempEntrustInfos.AddRange(list);
+                        buffer.AddRange(list);
                     }
                 }
             }
+            lock (_lock) tempEntrustInfos = buffer;
             // The filter is reapplied to the fresh buffer so the "cancellable only" choice
             // survives each refresh.
             AdjustEntrustInfos(OnlyShowCanCancel);
-
-            // If any query above throws, this line is never reached and isQuery stays true, so
-            // every later refresh returns at once.
+            }
+            finally
+            {
+            // Reset even when a query above throws, so later refreshes still run.
             isQuery = false;
+            }
         }
 
         #endregion
