@@ -85,8 +85,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 AccountInfos = new List<MulAccountInfo>(accountInfos);
 
                 // If no account matches the fund account text, the current account becomes null,
-                // and Refresh then leaves the list as it was.
+                // and the orders list is cleared.
                 CurrAccountInfo = AccountInfos.Where(e => e.Account == fundaccount).FirstOrDefault();
+                if (CurrAccountInfo == null)
+                    EntrustInfos = new ObservableCollection<RefApplyEntrustQryResponse>();
             }
             else
             {
