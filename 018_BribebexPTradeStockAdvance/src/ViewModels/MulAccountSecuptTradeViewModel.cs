@@ -304,7 +304,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             EnableAmount = CurrAccountInfo.EnableAmount
                         };
                         // Uses a null-coalesced price, so a null price gives a value of 0.
-                        confirmInfo.EntrustBalance = (EntrustAmount.Value * EntrustPrice) ?? 0;
+                        confirmInfo.EntrustBalance = ((double)EntrustAmount.Value * TradeHelperBase.GetAmountUnitStep(StockType, ExchangeType, CurrAccountInfo.SecuUser.NodeType) * EntrustPrice) ?? 0;
                         vm.ConfirmInfos.Add(confirmInfo);
                     }
 
@@ -870,8 +870,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
        
         private void SetBalance()
         {
-            // Runs on every amount or price change and reads CurrAccountInfo.SecuUser, so it needs
-            // a current account before either field is set.
+            // Runs on every amount or price change and reads CurrAccountInfo.SecuUser. Without a
+            // current account the balance is left empty.
+            if (CurrAccountInfo == null)
+            {
+                EntrustBalance = null;
+                return;
+            }
             int unitStep = TradeHelperBase.GetAmountUnitStep(StockType, ExchangeType, CurrAccountInfo.SecuUser.NodeType);
             double? result;
             // Amount times the unit step gives shares, and shares times price gives the order
