@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.Threading.Tasks;
 using Bribebex.PBOXFAST.Infrastructure;
 using Bribebex.PTrade.Core;
@@ -105,8 +106,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             else
             {
-                DateTime endDate = System.DateTime.ParseExact(this.EndDate, "yyyyMMdd", null);
-                DateTime startDate = System.DateTime.ParseExact(this.StartDate, "yyyyMMdd", null);
+                DateTime endDate;
+                DateTime startDate;
+                if (!System.DateTime.TryParseExact(this.EndDate, "yyyyMMdd", null, DateTimeStyles.None, out endDate)
+                    || !System.DateTime.TryParseExact(this.StartDate, "yyyyMMdd", null, DateTimeStyles.None, out startDate))
+                {
+                    MessageBox.Warn("日期格式不正确！");
+                    return;
+                }
                 // A limit of zero or less turns off the range check entirely.
                 int querylimits = SettingService.Read<int>("QueryLimits");
                 if (querylimits > 0)
@@ -146,9 +153,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         foreach (var item in result.Result)
                         {
                             HisLuckyInfoQryResponse response = item as HisLuckyInfoQryResponse;
-                            // The holder account comes from this view's own SecuUser, not from the
-                            // account being iterated.
-                            response.StockAccount = await SecuUser.TradeData.GetStockAccountInfo(item.ExchangeType);
+                            // The holder account comes from the account being iterated.
+                            response.StockAccount = await accountInfo.SecuUser.TradeData.GetStockAccountInfo(item.ExchangeType);
                             var res = await RequestStockHolder(item.StockCode, item.ExchangeType);
                             // A failed stock lookup leaves the name empty rather than dropping the
                             // row.
