@@ -1969,7 +1969,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             int enableAmount = 0;
             foreach (var accountInfo in this.AccountInfos)
             {
-                var nodeType = this.SecuUser.NodeType;
+                var nodeType = accountInfo.SecuUser.NodeType;
                 if (this.StockType == StockTypeConstants.SecurityType_Fund &&
                     nodeType != NodeType.HJ && nodeType != NodeType.SG_GTA && nodeType != NodeType.SZ_HK && nodeType != NodeType.YX && nodeType != NodeType.XK)
                 {
@@ -1989,8 +1989,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     if (enableBuyResult.HasError)
                     {
                         // When the query fails, YX accounts fall back to funds divided by price.
-                        // Any other node type stops the loop, so later accounts keep their old
-                        // amounts and the total covers only those handled before.
+                        // Any other node type logs the error and gets an amount of 0, and the
+                        // loop goes on to the remaining accounts.
                         if (accountInfo.SecuUser.NodeType == NodeType.YX)
                         {
                             // 接口无可买数量时，按可用资金/委托价计算
@@ -1999,7 +1999,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         else
                         {
                             LogHelper.LogError(enableBuyResult.ErrorInfo, null);
-                            break;
+                            accountInfo.EnableAmount = 0;
                         }
                     }
                     else if (accountInfo.SecuUser.NodeType == NodeType.YX &&
