@@ -234,11 +234,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 PublistQuoteCodeMessage(code);
 
                 // Validation runs against the currently selected account's own API; if it fails,
-                // only the typed amount is cleared and the code stays so the user can correct it.
+                // the typed amount and the previous check result are cleared and the code stays so
+                // the user can correct it.
                 var result = await CheckStockCode(ExchangeType, code.ProdCode);
                 if (result.HasError)
                 {
                     ClearInput();
+                    ClearAuxiliary();
                     MessageBox.Error(result.ErrorInfo, ConstAppResource.Error);
                     FocusedElement = FocusedElement.StockCode;
                     return;
