@@ -93,8 +93,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         return;
 
                     // The withdraw goes to the company of the account currently selected, not the
-                    // one that placed the order. It relies on CurrAccountInfo being set whenever
-                    // an order is listed.
+                    // one that placed the order. Nothing is sent when no account is selected.
+                    if (CurrAccountInfo == null)
+                        return;
                     var reply = await CompanyService.Instance.GetCompany(CurrAccountInfo.SecuUser)
                                                       .SecuprtWithdraw(entrustInfo.EntrustNo, entrustInfo.EntrustProp, entrustInfo.ExchangeType);
                     if (reply.HasError)
