@@ -258,7 +258,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // A yyyyMMdd string compared as an integer keeps date order, because the year, month
             // and day run from most to least significant. The deadline may equal InitDate but not
             // fall before it.
-            if (int.Parse(DeadLine) < ((User)SecuUser).InitDate)
+            int deadLine;
+            if (!int.TryParse(DeadLine, out deadLine) || deadLine < ((User)SecuUser).InitDate)
             {
                 MessageBox.Info("截至日志不能小于今天", "提示");
                 return false;
