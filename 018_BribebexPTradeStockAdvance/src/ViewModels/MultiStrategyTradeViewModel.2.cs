@@ -231,7 +231,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // Clearing IsLimitUp on every strategy resets their state before the sheet is
                 // stopped.
                 t.StrategyList.ForEach(p => p.Reset());
-                if (TradeInfos.Where(p => p.StockCode == t.StockCode).Count() == 0)
+                if (TradeInfos.Where(p => p.StockCode == t.StockCode && p.ConditionSheetStatus == ConditionSheetStatus.Running).Count() == 0)
                 {
                     QuoteUnSubscribe(t.StockCode, t.ExchangeType);
                 }
@@ -291,7 +291,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     LogPlugin.AddLog($"策略:{apSignStrategy.StrategyKey} 暂停运行", TORREBEX.Log.HSLogLevel.Information);
                     // 2 * 60 * 1000 = 120000 ms, which is two minutes; System.Timers.Timer raises
                     // Elapsed on a thread-pool thread, not the UI thread.
+                    apSignStrategy.APStrategyTimer?.Dispose();
                     apSignStrategy.APStrategyTimer = new System.Timers.Timer(2 * 60 * 1000);
+                    apSignStrategy.APStrategyTimer.AutoReset = false;
                     apSignStrategy.APStrategyTimer.Elapsed += (obj, args) =>
                     {
                         apSignStrategy.IsPausing = false;
