@@ -281,7 +281,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void AssignValue(IEnumerable<NetValueQryResponse> value)
         {
-            Data = new List<AnalysisData>();
+            var data = new List<AnalysisData>();
             var highestValue = 1.0;
             var dayNetValue = 1.0;
             foreach (var item in value)
@@ -305,8 +305,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     analysisItem.DrawDown = (highestValue - dayNetValue) / highestValue;
                 }
 
-                Data.Add(analysisItem);
+                data.Add(analysisItem);
             }
+            Data = data;
         }
 
         #region Locals
