@@ -497,16 +497,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetComponentCodeReplace(bool isReplace, ETFTrendCodeKey componentCodeKey)
         {
-			ETFComponentCodesDictionary[componentCodeKey].IsReplace = isReplace;
+			ETFComponentCodesDictionary[componentCodeKey].IsReplace = false;
 			if (isReplace)
             {
                 ETFComponentCodesDictionary[componentCodeKey].EntrustAmount = 0;
                 // Replacing sets the order quantity to zero and turns the computed quantity into
                 // cash at last price plus ReplaceRatio. The quantity is read before IsReplace
-                // takes effect only in the sense that IsReplace is already set, so under simulated
-                // replacement this quantity is 0.
+                // is set, so it reflects the unreplaced order quantity.
                 double replaceBalance = CalculateComponentCodeEntrustAmount(ETFComponentCodesDictionary[componentCodeKey]) * (1 + ETFComponentCodesDictionary[componentCodeKey].ReplaceRatio) * ETFComponentCodesDictionary[componentCodeKey].ComponentLastPrice;
                 ETFComponentCodesDictionary[componentCodeKey].ReplaceBalance = replaceBalance;
+                ETFComponentCodesDictionary[componentCodeKey].IsReplace = true;
             }
             else
             {
