@@ -283,13 +283,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 var handicapPrice = GetCodeHandicap(componentInfo.Snapshot, SellComponentPriceType).HandicapPrice;
 
-                // For a sale, a positive offset is subtracted so the price goes below the quote;
-                // e.g. quote 10.00 with 3 ticks of 0.01 gives 9.97. A zero or negative offset is
-                // added instead.
-                priceWithOffset = SellPriceOffsetValue.DoubleGreaterThan(0) ? (SellPriceOffsetType == "跳" ? handicapPrice - (SellPriceOffsetValue * priceStep) : 
-                                                                                                             handicapPrice - (handicapPrice * SellPriceOffsetValue / 100)) : 
-                                                                              (SellPriceOffsetType == "跳" ? handicapPrice + (SellPriceOffsetValue * priceStep) :
-                                                                                                             handicapPrice + (handicapPrice * SellPriceOffsetValue / 100));
+                // For a sale, the offset is subtracted so a positive offset puts the price below the
+                // quote; e.g. quote 10.00 with 3 ticks of 0.01 gives 9.97, and a negative offset
+                // raises the price above the quote.
+                priceWithOffset = SellPriceOffsetType == "跳" ? handicapPrice - (SellPriceOffsetValue * priceStep) : 
+                                                               handicapPrice - (handicapPrice * SellPriceOffsetValue / 100);
 
                 // The sell price is raised to the day's lower limit when it falls below it, again
                 // only when the snapshot reports a positive limit.
