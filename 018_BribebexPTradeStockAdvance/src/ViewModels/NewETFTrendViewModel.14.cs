@@ -168,13 +168,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
                         var basketTradePramInfo = DataHelper.DeepCopy(etfTrendTradeInfo.TradePramInfo);
 
-                        // The redeemable amount is fetched before the background task starts and
+                        // The redeemable amount is fetched at the start of the background task and
                         // assigned inside it together with the other fields.
-                        var etfRedeemAmount = await CompanyService.Instance.GetCompany(this.SecuUser).GetETFRedeemAmount(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
-                        await Task.Run(() =>
+                        await Task.Run(async () =>
                         {
                             try
                             {
+                                var etfRedeemAmount = await CompanyService.Instance.GetCompany(this.SecuUser).GetETFRedeemAmount(etfCodeInfo.StockCode, etfCodeInfo.ExchangeType);
                                 var etfComponentCodesDictionary = new Dictionary<ETFTrendCodeKey, ETFTrendComponentCodeInfo>();//成分股字典
 
                                 // The keys are copied into an array and each component is
