@@ -163,6 +163,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 MessageBox.Error("已启动自动撤单，请先关闭自动撤单。", "温馨提示");
                 return;
             }
+            if (BuyETFAndRedeemButtonContent == "关闭")
+            {
+                MessageBox.Error("已启动买ETF副赎回进程，请先关闭副赎回进程。", "温馨提示");
+                return;
+            }
             if (!IsTradeChannelConnected())
             {
                 MessageBox.Error("当前未与YT通道建立连接，请联系您的客户经理。", "温馨提示");
