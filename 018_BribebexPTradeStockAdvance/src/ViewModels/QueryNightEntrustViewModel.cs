@@ -112,7 +112,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // cancellations.
                 var reply = await SecuUser.Api.NightEntrustDelete(item);
                 if (reply.HasError)
-                    info = reply.ErrorInfo;
+                    info += reply.ErrorInfo + "\r\n";
             }
             MessageBox.Info(info, "全部撤单提示");
             // Refreshing after the message shows which orders were actually withdrawn.
