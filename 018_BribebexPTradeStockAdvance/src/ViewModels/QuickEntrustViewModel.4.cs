@@ -303,8 +303,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             await this.ThreadSwitcher.ResumeForegroundAsync();
             TradeProcessor.HandleInputConfirmResponse(inputConfirmResult, result =>
             {
-                // The async callback is not awaited, so its exceptions do not reach this method.
-                InputConfirm_Callback(isTip,(InputConfirmResponse)result,entrustPrice,entrustProp);
+                // The async callback is not awaited, so its exceptions do not reach this method; a
+                // fault of its task is logged.
+                InputConfirm_Callback(isTip,(InputConfirmResponse)result,entrustPrice,entrustProp)
+                    .ContinueWith(t => Logger.Error("快速委托下单确认发生错误" + t.Exception.ToString()),
+                        TaskContinuationOptions.OnlyOnFaulted);
             }, exception =>
             {
                 Logger.Error("快速委托下单确认发生错误" + exception.ToString());
