@@ -190,10 +190,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 return;
             }
 
-            // The buy amount is recalculated from the price, so the buy-side input field value is
+            // The buy amount is recalculated from the price, so the sell-side input field value is
             // only kept for sells. A buy needs EntrustPriceBuy to have a value here, or .Value
             // throws.
-            int count = EntrustAmountBuy ?? 0;
+            int count = EntrustAmountSell ?? 0;
             if (entrustBs == '1')
             {
                 count = await GetEntrustAmountBuy(EntrustPriceBuy.Value);
