@@ -813,6 +813,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             catch
             {
+                sr.Close();
+                fs.Close();
                 MessageBox.Error("导入失败，请核对CSV文档格式是否符合要求！", "提示");
                 return null;
             }
