@@ -17,6 +17,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             if (TotalAssetRatio < BeginTotalAssetRatio || BeginTotalAssetRatio == 0 || TotalAssetRatio == 0)
             {
                 BasketComponentInfos.ToList().ForEach(p => p.EntrustAmount = 0);
+                RefreshEstimateBuyAndSellBalance();
             }
             else
             {
