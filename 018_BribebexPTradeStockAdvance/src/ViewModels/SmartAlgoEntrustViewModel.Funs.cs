@@ -224,9 +224,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (item.Equals(a))
                 {
-                    // Rows marked suspended are never updated from quotes, so they stay suspended
-                    // until rebuilt.
-                    if (item.Status == "停牌")
+                    // Rows marked suspended are updated from quotes once trading resumes.
+                    if (item.Status == "停牌" && item.Snapshot != null && QuoteHelper.IsStopt(snapshot))
                         continue;
                     item.Snapshot = snapshot;
                     item.Status = GetStatus(snapshot);
