@@ -155,7 +155,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     foreach (var item in allComponentInfoList)
                     {
                         SmartAlgoComponentCodeKey componentCodeKey = new SmartAlgoComponentCodeKey(item.ComponentCode, item.ComponentMarket);
-                        item.Snapshot = quoteSnapshotDict[componentCodeKey];
+                        QuoteSnapshot snapshot;
+                        if (!quoteSnapshotDict.TryGetValue(componentCodeKey, out snapshot)) { continue; }
+                        item.Snapshot = snapshot;
                         item.Status = GetStatus(item.Snapshot);
                         if (IsIndex(item.Snapshot))
                         {

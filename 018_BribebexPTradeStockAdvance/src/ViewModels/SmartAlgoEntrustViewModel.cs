@@ -284,6 +284,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private readonly object holdLocker;
         private Timer timer;
+        private bool isClosed;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public SmartAlgoEntrustViewModel()
@@ -302,6 +303,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public async override void OnOpened()
         {
+            isClosed = false;
             IsIdle = false;
             base.OnOpened();
 
@@ -351,6 +353,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             GetFutureBreedListAboutOutside();
 
             // One second tick; the handler only acts inside the pre-open and midday windows.
+            if (isClosed) { return; }
             timer = new Timer(1000);
             await TaskHelper.Run(() =>
             {
@@ -365,6 +368,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void OnClosed()
         {
+            isClosed = true;
             // Every snapshot key was subscribed when added, so this releases all subscriptions.
             foreach (var item in quoteSnapshotDict.Values)
             {
@@ -441,7 +445,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                             foreach (var item in exportInfoList)
                             {
                                 SmartAlgoComponentCodeKey codeKey = new SmartAlgoComponentCodeKey(item.ComponentCode, item.ComponentMarket);
-                                item.Snapshot = quoteSnapshotDict[codeKey];
+                                QuoteSnapshot snapshot;
+                                if (!quoteSnapshotDict.TryGetValue(codeKey, out snapshot)) { continue; }
+                                item.Snapshot = snapshot;
                                 item.Status = GetStatus(item.Snapshot);
                                 // Only rows whose market passes IsIndex join the master store.
                                 if (IsIndex(item.Snapshot))
@@ -482,8 +488,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new AsyncCommand(async () =>
                 {
-                    // IsIdle is checked here but not set to false, so it only blocks while another
-                    // operation holds it.
+                    // IsIdle is checked here and set to false just before the send, so it blocks
+                    // while the send or another operation is running.
                     if (!IsIdle) { return; }
                     if (DateTime.Compare(StartTime, EndTime) > 0)
                     {
@@ -536,6 +542,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         StrategyParam = string.Format("Order_StartTime={0},Order_EndTime={1},PriceLimit_Operation={2},After_Order_Operation={3}",
                         StartTime.ToString("HH:mm:ss"), EndTime.ToString("HH:mm:ss"), PriceLimitHandleMethod, AfterOrderOperation)
                     };
+                    IsIdle = false;
                     var reply = await SendStrategySchemeEntrust(request);
 
                     if (reply.HasError)
@@ -841,9 +848,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 {
                     OutsideFutures.Add(item.Key);
                 }
-                // Added once per config item, so the entry repeats for each item.
-                OutsideFutures.Add("股指合约");
             }
+            // Added once after the config items.
+            OutsideFutures.Add("股指合约");
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
