@@ -131,12 +131,12 @@ namespace T2Sdk
                 return new T2Row[0];
             };
             // StrategySchemePause, StrategySchemeBuild and StrategySchemeDelete (018's smart algo scheme list,
-            // 063's scheme tab): a running T+0 scheme ('1') of the account pauses ('3'), and a paused one runs
-            // again or is deleted ('8'), each change pushed on the status topic as a new scheme's is; a scheme
-            // in another status, or of no scheme of the account, is refused.
+            // 063's scheme tab): a running T+0 scheme ('1') of the account pauses ('3'), a paused one runs
+            // again, and a running (018's 终结) or paused one is deleted ('8'), each change pushed on the status
+            // topic as a new scheme's is; a scheme in another status, or of no scheme of the account, is refused.
             functions[362535] = r => SchemeStatus(r, "1", '3');
             functions[362536] = r => SchemeStatus(r, "3", '1');
-            functions[362537] = r => SchemeStatus(r, "3", '8');
+            functions[362537] = r => SchemeStatus(r, "13", '8');
             // StrategySchemeUpdate (063's scheme dialog on a scheme not started or failed to start, '0' or '4', as its
             // 设置 sends it): the scheme takes the name, valid date and total quota sent, and each stock of its list the
             // amount sent (one sent hidden, 'h', is hidden), a stock it lacks becoming a detail in the scheme's status
