@@ -18,6 +18,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         private List<DealQryResponse> allData;
 
         private bool isRefreshed = false;
+        private SubscriptionToken timingToken;
 
         public ObservableCollection<DealQryResponse> DealInfos { get => GetValue(() => DealInfos); set => SetValue(() => DealInfos, value); }
         public bool IsShowGroup { get => GetValue(() => IsShowGroup); set => SetValue(() => IsShowGroup, value); }
@@ -45,18 +46,27 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             SubscribeEvent();
         }
+
+        public override void OnClosed()
+        {
+            base.OnClosed();
+            // Removed on close and added again by the next open, so a closed view stops
+            // refreshing.
+            EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Unsubscribe(timingToken);
+        }
         protected override async Task Refresh()
         {
             // isRefreshed drops a call that arrives while another refresh is still running; the
-            // flag is set again only after a run finishes, so an exception mid-run would leave it
-            // set and block later refreshes.
-            if (!isRefreshed && (AccountInfos != null || CurrAccount != null))
+            // flag is cleared when a run ends, even by an exception, so later refreshes still run.
+            if (!isRefreshed && (IsShowGroup ? AccountInfos != null : CurrAccount != null))
             {
 
                 // The current account is read once, so a selection change during the awaits does
                 // not switch accounts partway through.
                 var curAccount = CurrAccount;
                 isRefreshed = true;
+                try
+                {
                 allData.Clear();
                 if (!IsShowGroup)
                 {
@@ -93,7 +103,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 // strings. A fresh collection is assigned rather than cleared and refilled, so the
                 // view gets one property change.
                 DealInfos = new ObservableCollection<DealQryResponse>(allData.OrderByDescending(d => d.BusinessId, new IntComparer()));
-                isRefreshed = false;
+                }
+                finally
+                {
+                    isRefreshed = false;
+                }
 
             }
         }
@@ -101,7 +115,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Timed updates run on a background thread and reload only when the message's fund
             // account belongs to one of this view's accounts.
-            EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe(async (msg) => { await Refresh(); }, (msg) => this.AccountInfos.Select(a => a.Account).Contains(msg.FundAccount), ThreadOption.BackgroundThread);
+            timingToken = EventAggregator.GetEvent<PubSubEvent<TimingUpdateMessage>>().Subscribe(async (msg) => { await Refresh(); }, (msg) => this.AccountInfos.Select(a => a.Account).Contains(msg.FundAccount), ThreadOption.BackgroundThread);
         }
 
     }

@@ -155,7 +155,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     foreach (var item in allComponentInfoList)
                     {
                         SmartAlgoComponentCodeKey componentCodeKey = new SmartAlgoComponentCodeKey(item.ComponentCode, item.ComponentMarket);
-                        item.Snapshot = quoteSnapshotDict[componentCodeKey];
+                        QuoteSnapshot snapshot;
+                        if (!quoteSnapshotDict.TryGetValue(componentCodeKey, out snapshot)) { continue; }
+                        item.Snapshot = snapshot;
                         item.Status = GetStatus(item.Snapshot);
                         if (IsIndex(item.Snapshot))
                         {
@@ -224,9 +226,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 if (item.Equals(a))
                 {
-                    // Rows marked suspended are never updated from quotes, so they stay suspended
-                    // until rebuilt.
-                    if (item.Status == "停牌")
+                    // Rows marked suspended are updated from quotes once trading resumes.
+                    if (item.Status == "停牌" && item.Snapshot != null && QuoteHelper.IsStopt(snapshot))
                         continue;
                     item.Snapshot = snapshot;
                     item.Status = GetStatus(snapshot);

@@ -41,6 +41,17 @@ namespace PTrade.Tests.StockAdvance
         }
 
         [Fact]
+        public void TheFixedPriceStrategiesIgnoreAQuoteWithNoLastPrice()
+        {
+            var buy = new BuyAtFixedPriceStrategy { FixedPrice = 10, SwerveFloatingPercent = 1 };
+            var sell = new SellAtFixedPriceStrategy { FixedPrice = 10, SwerveDecliningPercent = 1 };
+
+            // A zero price, as before the first trade, is no low to turn up from nor a fall from the high.
+            Assert.Equal(new[] { false, false }, Feed(buy, Quote(9.8m), Quote(0m)));
+            Assert.Equal(new[] { false, false }, Feed(sell, Quote(10.5m), Quote(0m)));
+        }
+
+        [Fact]
         public void SellAtPercentageFiresOnTheTurnAfterTheRiseReachesThePercentage()
         {
             var strategy = new SellAtPercentageStrategy { Percentage = 7, SwerveDecliningPercent = 1 };
@@ -83,6 +94,15 @@ namespace PTrade.Tests.StockAdvance
             // 115 passes the main board's 109.5% of the previous close, not the 20% boards' 119.5%.
             Assert.Equal(new[] { false, false, true },
                 Feed(strategy, Board("300750", "XSHE", 115, 1000), Board("688981", "XSHG", 115, 2000), Board("300750", "XSHE", 119.6m, 3000)));
+        }
+
+        [Fact]
+        public void BuyAtMA10StrategyTwoTakesNoZeroPriceAsItsLow()
+        {
+            var strategy = new BuyAtMA10Strategy { CheckStrategy2 = true, CheckStrategy2ReboundPercent = 1 };
+
+            // A quote without a price yet is no buy; the low is 10, and 10.1 is the 1% rebound.
+            Assert.Equal(new[] { false, false, true }, Feed(strategy, Quote(0m), Quote(10m), Quote(10.1m)));
         }
 
         [Fact]
