@@ -294,6 +294,9 @@ namespace SELLAFEN.FutureSpotArbitrage
             // With an empty template list nothing is recorded and the dialog stays open.
             if (SelectedTemplate == null) return;
             bool tempinfohave = false;
+            var buildCloseSetting = SelectedTemplate.BuildCloseSetting;
+            bool buildSells = buildCloseSetting.BuildFutureDirection == FutureDirections.卖开 || buildCloseSetting.BuildFutureDirection == FutureDirections.卖出;
+            bool closeSells = buildCloseSetting.CloseFutureEntrustDirection == FutureDirections.卖开 || buildCloseSetting.CloseFutureEntrustDirection == FutureDirections.卖出;
             foreach (DetailTemplate dt in importWindow.CheckedTemplateList)
             {
                 if (SelectedTemplate.TemplateID == dt.TemplateID)
@@ -303,13 +306,13 @@ namespace SELLAFEN.FutureSpotArbitrage
                     dt.TemplateName = SelectedTemplate.Name;
                     // When both the build and close futures directions are sell-type, the close
                     // leg assignment comes second and its amount wins.
-                    if (SelectedTemplate.BuildCloseSetting.BuildFutureDirection == FutureDirections.卖开 || SelectedTemplate.BuildCloseSetting.BuildFutureDirection == FutureDirections.卖出)
+                    if (buildSells)
                     {
                         dt.FuturesAvailable = Num * SelectedTemplate.BuildCloseSetting.BuildFutureAmount;
                     }
                     // If neither direction is sell-type, FuturesAvailable keeps whatever value the
                     // existing entry already had.
-                    if (SelectedTemplate.BuildCloseSetting.CloseFutureEntrustDirection == FutureDirections.卖开 || SelectedTemplate.BuildCloseSetting.CloseFutureEntrustDirection == FutureDirections.卖出)
+                    if (closeSells)
                     {
                         dt.FuturesAvailable = Num * SelectedTemplate.BuildCloseSetting.CloseFutureAmount;
                     }
@@ -328,7 +331,7 @@ namespace SELLAFEN.FutureSpotArbitrage
                     TemplateID = SelectedTemplate.TemplateID,
                     TemplateName = SelectedTemplate.Name,
                     StockAvailable = Num,
-                    FuturesAvailable = Num * ((SelectedTemplate.BuildCloseSetting.BuildFutureDirection == FutureDirections.卖开 || SelectedTemplate.BuildCloseSetting.BuildFutureDirection == FutureDirections.卖出) && SelectedTemplate.BuildCloseSetting.CloseFutureEntrustDirection != FutureDirections.卖开 && SelectedTemplate.BuildCloseSetting.CloseFutureEntrustDirection != FutureDirections.卖出 ? SelectedTemplate.BuildCloseSetting.BuildFutureAmount : SelectedTemplate.BuildCloseSetting.CloseFutureAmount),
+                    FuturesAvailable = Num * (buildSells && !closeSells ? buildCloseSetting.BuildFutureAmount : buildCloseSetting.CloseFutureAmount),
                 });
             }
             DialogResult = true;

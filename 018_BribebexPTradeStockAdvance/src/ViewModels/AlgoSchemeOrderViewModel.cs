@@ -1143,7 +1143,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                     // Extracts <Name>value</Name> from the saved parameter string. The name goes
                     // into the pattern escaped, and the greedy (.*) spans up to the last closing
                     // tag of that name on the line.
-                    var strategyParams1 = new System.Text.RegularExpressions.Regex("<" + System.Text.RegularExpressions.Regex.Escape(strategyParamsName) + ">(.*)</" + System.Text.RegularExpressions.Regex.Escape(strategyParamsName) + ">", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    var escapedName = System.Text.RegularExpressions.Regex.Escape(strategyParamsName);
+                    var strategyParams1 = new System.Text.RegularExpressions.Regex("<" + escapedName + ">(.*)</" + escapedName + ">", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     System.Text.RegularExpressions.Match m1 = strategyParams1.Match(_schemeInfo.AlgostrategyParams);
                     if (m1.Success)
                     {

@@ -385,16 +385,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var userName = ((User)this.SecuUser).ClientId;
             this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板"}", $"{"配置表"}");
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/BEGIN_ENTRUST_AMOUNT_TYPE"}", this.DefaultParaTemplate.BeginEntrustAmountType);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_AMOUNT_TYPE"}", this.DefaultParaTemplate.EntrustAmountType);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/BEGIN_ENTRUST_AMOUNT"}", this.DefaultParaTemplate.BeginEntrustAmount);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_AMOUNT"}", this.DefaultParaTemplate.EntrustAmount);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_NUMBER_FLAG"}", this.DefaultParaTemplate.NumberFlag);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/AUTO_DRAW_DELAY"}", this.DefaultParaTemplate.AutoDrawDelay);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/ENTRUST_CONFIRM"}", this.DefaultParaTemplate.EntrustConfirm);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/DRAW_CONFIRM"}", this.DefaultParaTemplate.DrawConfirm);
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/BEGIN_TIME"}", DefaultParaTemplate.BeginTime.ToLongTimeString());
-            this.Global.UserConfig.SetItem($"{userName}{"-涨停买入模板/END_TIME"}", this.DefaultParaTemplate.EndTime.ToLongTimeString());
+            this.SaveParaTemplate($"{userName}{"-涨停买入模板"}", this.DefaultParaTemplate);
             // Stale monitor entries are cleared first so removed stocks are not written back.
             var table = this.Global.UserConfig.GetItem($"{userName}{"-涨停买入模板/配置表"}");
             if (table != null)
@@ -410,17 +401,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                 this.Global.UserConfig.SetItem($"{monitorKey}{"/ExchangeType"}", monitor.ExchangeType);
                 this.Global.UserConfig.SetItem($"{monitorKey}{"/StockName"}", monitor.StockName);
                 this.Global.UserConfig.SetItem($"{monitorKey}{"/PlanAmount"}", monitor.PlanAmount);
-                var paraTemplateKey = $"{monitorKey}{"/ParaTemplate"}";
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/BEGIN_ENTRUST_AMOUNT_TYPE"}", monitor.ParaTemplate.BeginEntrustAmountType);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_AMOUNT_TYPE"}", monitor.ParaTemplate.EntrustAmountType);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/BEGIN_ENTRUST_AMOUNT"}", monitor.ParaTemplate.BeginEntrustAmount);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_AMOUNT"}", monitor.ParaTemplate.EntrustAmount);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_NUMBER_FLAG"}", monitor.ParaTemplate.NumberFlag);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/AUTO_DRAW_DELAY"}", monitor.ParaTemplate.AutoDrawDelay);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/ENTRUST_CONFIRM"}", monitor.ParaTemplate.EntrustConfirm);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/DRAW_CONFIRM"}", monitor.ParaTemplate.DrawConfirm);
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/BEGIN_TIME"}", monitor.ParaTemplate.BeginTime.ToLongTimeString());
-                this.Global.UserConfig.SetItem($"{paraTemplateKey}{"/END_TIME"}", monitor.ParaTemplate.EndTime.ToLongTimeString());
+                this.SaveParaTemplate($"{monitorKey}{"/ParaTemplate"}", monitor.ParaTemplate);
 
                 var existInfo = MonitorEntrustInfos.FirstOrDefault(i => i.StockCode == monitor.StockCode);
                 if (existInfo != null)
@@ -538,6 +519,23 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                         break;
                     }
             }
+        }
+
+        /// <summary>
+        /// Writes a template under key with the names ChaseLimitUpParaTemplateInfo reads it by.
+        /// </summary>
+        private void SaveParaTemplate(string key, ChaseLimitUpParaTemplateInfo template)
+        {
+            this.Global.UserConfig.SetItem($"{key}{"/BEGIN_ENTRUST_AMOUNT_TYPE"}", template.BeginEntrustAmountType);
+            this.Global.UserConfig.SetItem($"{key}{"/ENTRUST_AMOUNT_TYPE"}", template.EntrustAmountType);
+            this.Global.UserConfig.SetItem($"{key}{"/BEGIN_ENTRUST_AMOUNT"}", template.BeginEntrustAmount);
+            this.Global.UserConfig.SetItem($"{key}{"/ENTRUST_AMOUNT"}", template.EntrustAmount);
+            this.Global.UserConfig.SetItem($"{key}{"/ENTRUST_NUMBER_FLAG"}", template.NumberFlag);
+            this.Global.UserConfig.SetItem($"{key}{"/AUTO_DRAW_DELAY"}", template.AutoDrawDelay);
+            this.Global.UserConfig.SetItem($"{key}{"/ENTRUST_CONFIRM"}", template.EntrustConfirm);
+            this.Global.UserConfig.SetItem($"{key}{"/DRAW_CONFIRM"}", template.DrawConfirm);
+            this.Global.UserConfig.SetItem($"{key}{"/BEGIN_TIME"}", template.BeginTime.ToLongTimeString());
+            this.Global.UserConfig.SetItem($"{key}{"/END_TIME"}", template.EndTime.ToLongTimeString());
         }
 
         /// <summary>

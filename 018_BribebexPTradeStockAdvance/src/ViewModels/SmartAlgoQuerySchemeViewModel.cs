@@ -284,11 +284,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 // A row whose status is one of '0', '3', '6', '7' or '8' is reported and skipped.
                 // Any other status gets a stop request.
-                if (!(info.SchemeStatus != '0' &&
-             info.SchemeStatus != '3' &&
-             info.SchemeStatus != '6' &&
-             info.SchemeStatus != '7' &&
-             info.SchemeStatus != '8'))
+                if (info.SchemeStatus == '0' ||
+             info.SchemeStatus == '3' ||
+             info.SchemeStatus == '6' ||
+             info.SchemeStatus == '7' ||
+             info.SchemeStatus == '8')
                 {
                     errorstr.AppendLine(string.Format("方案编号{0}方案状态处于初始化、暂停/修改后暂停、已终结、已删除状态，不能终结", info.SchemeNo));
                     continue;
