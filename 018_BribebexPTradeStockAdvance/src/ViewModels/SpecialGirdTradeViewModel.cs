@@ -16,6 +16,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Bribebex.Core;
@@ -47,6 +48,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// 交易代码集合
         /// </summary>
         private ConcurrentDictionary<string, SpecialGridInfo> _infoDictionary = new ConcurrentDictionary<string, SpecialGridInfo>();
+        /// <summary>
+        /// 处理线程取消
+        /// </summary>
+        private CancellationTokenSource _procCts;
 
         public SpecialGirdTradeViewModel()
         {
@@ -539,6 +544,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // Registered before the awaited load so the close service knows about this plugin even
             // while loading waits for login.
             Bribebex.PBOXFAST.Infrastructure.PluginCloseService.RegisterCloseService(this);
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             if (CreUser != null)
             {
                 this.IsCreditLogin = true;
@@ -556,6 +563,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnClosed()
         {
             // The JSON save runs before unsubscribing and the CSV export.
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+            _procCts?.Cancel();
             this.SaveTradeData();
             this.MonitorInfos.ForEach(item => CancelSubscribeSnapshot(new QuoteCode(item.TradeCode, item.MarketCode)));
             this.SaveTradeDataToCsv();
@@ -635,7 +644,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             string filePath = @"StatisticalData/PTrade.Stock.Advance.SpecialGirdTrade/{0}/{1}.csv";
             var items = _infoDictionary.Values.ToList();
             // FileMode.Create overwrites the day's file, so only the last close of a day is kept.
-            using (FileStream fs = File.Open(string.Format(filePath, this.SecuUser.FundAccount, DateTime.Now.ToString("yyyyMMdd")), FileMode.Create))
+            var fileName = string.Format(filePath, this.SecuUser.FundAccount, DateTime.Now.ToString("yyyyMMdd"));
+            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+            using (FileStream fs = File.Open(fileName, FileMode.Create))
             using (StreamWriter sw = new StreamWriter(fs, Encoding.GetEncoding("GB2312")))
             {
                 var config = new CsvConfiguration(CultureInfo.InvariantCulture);
@@ -747,8 +758,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             info.SellTimes += times;
             // With BasePrice 10.00, offset 0.20 and times 2, the trigger becomes 10.40 and the
             // limit 10.60. The next sell needs the last price at or above the limit.
-            info.SellTriggerPrice = info.BasePrice + (triggerOffset * times);
-            info.SellLimitPrice = info.BasePrice + (triggerOffset * (times + 1));
+            info.SellTriggerPrice = info.BasePrice + (triggerOffset * info.SellTimes);
+            info.SellLimitPrice = info.BasePrice + (triggerOffset * (info.SellTimes + 1));
             await this.Entrust(snapshot, info, '2', times);
         }
         /// <summary>
@@ -784,8 +795,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             info.BuyTimes += times;
             // With BasePrice 10.00, offset 0.20 and times 2, the trigger becomes 9.60 and the
             // limit 9.40. Further buys need the price at or below 9.40.
-            info.BuyTriggerPrice = info.BasePrice - (triggerOffset * times);
-            info.BuyLimitPrice = info.BasePrice - (triggerOffset * (times + 1));
+            info.BuyTriggerPrice = info.BasePrice - (triggerOffset * info.BuyTimes);
+            info.BuyLimitPrice = info.BasePrice - (triggerOffset * (info.BuyTimes + 1));
             await this.Entrust(snapshot, info, '1', times);
         }
 
@@ -1037,22 +1048,31 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void StartProcTask()
         {
+            _procCts?.Cancel();
+            _procCts = new CancellationTokenSource();
+            var token = _procCts.Token;
             //处理行情
             Task.Factory.StartNew(async () =>
             {
                 // A single consumer handles snapshots in order. The await keeps one quote's orders
                 // finished before the next quote is read, so step counters are not raced.
-                foreach (var snapshot in this._snapshots.GetConsumingEnumerable())
+                try
                 {
-                    try
+                    foreach (var snapshot in this._snapshots.GetConsumingEnumerable(token))
                     {
-                        await this.ProcessQuote(snapshot);
+                        try
+                        {
+                            await this.ProcessQuote(snapshot);
+                        }
+                        catch (Exception e)
+                        {
+                            UcfContext.LogException(e);
+                            LogPlugin.AddLog($"{e.Message}", HSLogLevel.Error);
+                        }
                     }
-                    catch (Exception e)
-                    {
-                        UcfContext.LogException(e);
-                        LogPlugin.AddLog($"{e.Message}", HSLogLevel.Error);
-                    }
+                }
+                catch (OperationCanceledException)
+                {
                 }
             });
             //处理撤单
@@ -1103,19 +1123,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Runs on its own task, so stopping returns at once while withdrawals are sent in the
             // background.
-            foreach (var item in _stopOrders.GetConsumingEnumerable())
+            var token = _procCts.Token;
+            try
             {
-                try
+                foreach (var item in _stopOrders.GetConsumingEnumerable(token))
                 {
-                    // Only orders the trade data still marks cancellable are withdrawn. Withdraw
-                    // calls are fired without awaiting their replies.
-                    this.EntrustOrOrCancel(item);
+                    try
+                    {
+                        // Only orders the trade data still marks cancellable are withdrawn. Withdraw
+                        // calls are fired without awaiting their replies.
+                        this.EntrustOrOrCancel(item);
+                    }
+                    catch (Exception ex)
+                    {
+                        UcfContext.LogException(ex);
+                        LogPlugin.AddLog($"撤单异常+{ex.Message}", HSLogLevel.Error);
+                    }
                 }
-                catch (Exception ex)
-                {
-                    UcfContext.LogException(ex);
-                    LogPlugin.AddLog($"撤单异常+{ex.Message}", HSLogLevel.Error);
-                }
+            }
+            catch (OperationCanceledException)
+            {
             }
         }
 
@@ -1248,9 +1275,9 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
 
             //判断是否可以融资、担保品交易
-            if ((await this.GetMarglorneVexInfo(item.ExchangeType, item.TradeCode, MarketCodeConstant.StockType.SELF, '1', '6')).HasError)
+            if (this.CreUser == null || (await this.GetMarglorneVexInfo(item.ExchangeType, item.TradeCode, MarketCodeConstant.StockType.SELF, '1', '6')).HasError)
             {
-                if ((await this.GetMarglorneVexInfo(item.ExchangeType, item.TradeCode, MarketCodeConstant.StockType.SELF, '1', '9')).HasError)
+                if (this.CreUser == null || (await this.GetMarglorneVexInfo(item.ExchangeType, item.TradeCode, MarketCodeConstant.StockType.SELF, '1', '9')).HasError)
                 {
                     item.IsOnlySecu = true;
                 }
