@@ -29,6 +29,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private readonly object obj = new object();
 
+        private MC2Subscriber subscriber;
+
         public ObservableCollection<StratetgySignalResponse> StrategySignals
         {
             get { return GetValue(() => StrategySignals); }
@@ -39,18 +41,28 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // Subscribes once at construction with the current user; the handler is registered
             // before the subscribe call so no early publication is missed.
+            StrategySignals = new ObservableCollection<StratetgySignalResponse>();
             SecuUser_PropertyChanged(SecuUser);
         }
 
         public override void OnOpened()
         {
             base.OnOpened();
+            if (subscriber != null)
+            {
+                subscriber.OnPublished -= OnSubscribeRecvData;
+                subscriber.OnPublished += OnSubscribeRecvData;
+            }
             Refresh();
         }
 
         public override void OnClosed()
         {
             base.OnClosed();
+            if (subscriber != null)
+            {
+                subscriber.OnPublished -= OnSubscribeRecvData;
+            }
         }
 
         #region 命令
@@ -60,11 +72,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    // Refresh is async void and returns at its first await, so IsIdle is set back
-                    // to true before the query has finished.
+                    // Refresh is async void and returns at its first await, so it sets IsIdle back
+                    // to true itself once the query has finished.
                     IsIdle = false;
                     Refresh();
-                    IsIdle = true;
                 });
             }
         }
@@ -78,6 +89,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 MC2Subscriber sub = MC2SubscriberPool.Instance.GetMC2Subscriber((User)u); //获取订阅器
                 sub.OnPublished += OnSubscribeRecvData;//注册回调
+                subscriber = sub;
 
                 string topic = SettingService.Read<string>("StrategySingalTopic");//读取订阅主题信道
 
@@ -133,33 +145,38 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
 
             // One message may hold many rows; each row becomes one signal, and absent fields fall
             // back to the defaults given.
-            while (!reader.IsEOF)
+            try
             {
-                StratetgySignalResponse response = new StratetgySignalResponse();
-                response.CreateDate = reader.GetInt("CreateDate", 0);
-                response.SignalProviderId = reader.GetInt("SignalProviderId", 0);
-                response.SignalProviderName = reader.GetStr("SignalProviderName");
-                response.SignalNo = reader.GetStr("SignalNo", "");
-                response.StrategyCode = reader.GetStr("StrategyCode", "");
-                response.ExchangeType = reader.GetStr("ExchangeType", "");
-                response.StockCode = reader.GetStr("StockCode", "");
-                response.EntrustBS = reader.GetChar("EntrustBS", '0');
-                response.EntrustOC = reader.GetChar("EntrustOC", '0');
-                response.EntrustPrice = reader.GetDouble("EntrustPrice", 0);
-                response.LimitPrice = reader.GetDouble("LimitPrice", 0);
-                response.StopProfitPrice = reader.GetDouble("StopProfitPrice", 0);
-                response.StopLossPrice = reader.GetDouble("StopLossPrice", 0);
-                response.CreateTime = reader.GetInt("CreateTime", 0);
-                response.ExpireTime = reader.GetInt("ExpireTime", 0);
-                response.Remark = reader.GetStr("Remark", "");
-                response.PositionStr = reader.GetStr("PositionStr", "");
+                while (!reader.IsEOF)
+                {
+                    StratetgySignalResponse response = new StratetgySignalResponse();
+                    response.CreateDate = reader.GetInt("CreateDate", 0);
+                    response.SignalProviderId = reader.GetInt("SignalProviderId", 0);
+                    response.SignalProviderName = reader.GetStr("SignalProviderName");
+                    response.SignalNo = reader.GetStr("SignalNo", "");
+                    response.StrategyCode = reader.GetStr("StrategyCode", "");
+                    response.ExchangeType = reader.GetStr("ExchangeType", "");
+                    response.StockCode = reader.GetStr("StockCode", "");
+                    response.EntrustBS = reader.GetChar("EntrustBS", '0');
+                    response.EntrustOC = reader.GetChar("EntrustOC", '0');
+                    response.EntrustPrice = reader.GetDouble("EntrustPrice", 0);
+                    response.LimitPrice = reader.GetDouble("LimitPrice", 0);
+                    response.StopProfitPrice = reader.GetDouble("StopProfitPrice", 0);
+                    response.StopLossPrice = reader.GetDouble("StopLossPrice", 0);
+                    response.CreateTime = reader.GetInt("CreateTime", 0);
+                    response.ExpireTime = reader.GetInt("ExpireTime", 0);
+                    response.Remark = reader.GetStr("Remark", "");
+                    response.PositionStr = reader.GetStr("PositionStr", "");
 
-                UpdateStrategySignals(response);
+                    UpdateStrategySignals(response);
 
-                reader.Next();
+                    reader.Next();
+                }
             }
-
-            UcfContext.T2.ReleaseT2UnPacker(reader);
+            finally
+            {
+                UcfContext.T2.ReleaseT2UnPacker(reader);
+            }
         }
 
         private void UpdateStrategySignals(StratetgySignalResponse response)
@@ -198,19 +215,26 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // live signals; 0 if the cast fails.
             int createDate = ObjectHelper.CastTo<int>(DateTime.Today.ToString("yyyyMMdd"), 0);
 
-            var reply = await QueryStrategySignal(createDate);
-
-            if (reply.HasError)
+            try
             {
-                MessageBox.Error(reply.ErrorInfo, "消息");
+                var reply = await QueryStrategySignal(createDate);
+
+                if (reply.HasError)
+                {
+                    MessageBox.Error(reply.ErrorInfo, "消息");
+                }
+                else
+                {
+                    List<StratetgySignalResponse> strats = new List<StratetgySignalResponse>(reply.Result);
+
+                    // A whole new collection replaces the old one, so live updates that arrived before
+                    // this point are dropped unless the query returns them too.
+                    StrategySignals = new ObservableCollection<StratetgySignalResponse>(strats);
+                }
             }
-            else
+            finally
             {
-                List<StratetgySignalResponse> strats = new List<StratetgySignalResponse>(reply.Result);
-
-                // A whole new collection replaces the old one, so live updates that arrived before
-                // this point are dropped unless the query returns them too.
-                StrategySignals = new ObservableCollection<StratetgySignalResponse>(strats);
+                IsIdle = true;
             }
         }
         #endregion
