@@ -433,7 +433,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             var request = new InputConfirmRequest((IUser)SecuUser)
             {
-                EntrustProp = "ENTRUST_PROP",
+                EntrustProp = EntrustPropConst.Normal,
                 StockCode = stockCode,
                 ExchangeType = exchangeType
             };
