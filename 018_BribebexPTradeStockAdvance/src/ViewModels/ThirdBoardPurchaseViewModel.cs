@@ -112,6 +112,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             {
                 _cts.Cancel();
             }
+            MultiAccountService.Instance.OnMultiAccountChange -= OnMultiAccountChange;
             DataService?.Close();
             base.OnClosed();
         }
