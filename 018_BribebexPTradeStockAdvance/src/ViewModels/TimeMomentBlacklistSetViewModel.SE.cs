@@ -244,7 +244,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
                                 continue;
                             StockCode = stockCodeWithMarket[0];//不带上市场编码的股票代码
                             //转换成上交所代码  .ss => .sh
-                            var EXChangeType = stockCodeWithMarket[1] == "ss" ? "sh" : "sz";
+                            var EXChangeType = string.Equals(stockCodeWithMarket[1], "ss", StringComparison.OrdinalIgnoreCase) ? "sh" : "sz";
                             if (string.IsNullOrEmpty(StockCode))//跳过空行
                                 continue;
                             //对股票代码进行自动裁剪长度和补位
