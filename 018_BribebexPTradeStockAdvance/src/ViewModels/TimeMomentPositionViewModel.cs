@@ -19,6 +19,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
     {
         private Timer tradeTimer;
         private Timer queryTimer;
+        private int isQuerying;
 
         public event OnEntrustDelegate OnEntrustEvent;
         public delegate void OnEntrustDelegate(SwerveTradeMessage msg);
@@ -92,11 +93,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnOpened()
         {
             base.OnOpened();
+            if (IsRun)
+                queryTimer.Start();
         }
 
         public override void OnClosed()
         {
             SaveConfig();
+            tradeTimer.Stop();
+            queryTimer.Stop();
+            RunStatus = false;
             base.OnClosed();
         }
 
@@ -207,12 +213,16 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// async void: each 2 s tick starts a new scan without waiting for the previous one, and
+        /// async void: a tick that arrives while a previous scan is still running is skipped, and
         /// exceptions are not observed by the timer. The scan runs on a timer thread, not the UI
         /// thread.
         /// </summary>
         private async void QueryPositionInfo()
         {
+            if (System.Threading.Interlocked.Exchange(ref isQuerying, 1) == 1)
+                return;
+            try
+            {
             var secuUsers = MultiAccountService.Instance.MultiSecuUsers.ToList();
             var rets = new List<PositionQryResponse>();
             foreach (var user in secuUsers)
@@ -340,6 +350,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // The whole collection is replaced rather than mutated, so no cross-thread edits hit a
             // collection already bound to the view.
             PositionInfos = new ObservableCollection<PositionQryResponse>(rets);
+            }
+            finally
+            {
+                System.Threading.Interlocked.Exchange(ref isQuerying, 0);
+            }
         }
 
         /// <summary>
