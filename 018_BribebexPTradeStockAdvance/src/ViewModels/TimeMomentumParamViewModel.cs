@@ -261,9 +261,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             if (IsLimitChangePct)
             {
-                // If either bound is null, the lifted >= comparison yields false, so this check
-                // passes and the null bound is later stored as 0.
-                if (LimitChangePctDown >= LimitChangePctUp)
+                // A null bound counts as 0 here, the same value it is later stored as.
+                if ((LimitChangePctDown ?? 0) >= (LimitChangePctUp ?? 0))
                 {
                     MessageBox.Info("实时涨跌幅涨幅上限必须大于涨幅下限", "提示信息");
                     return;
