@@ -73,12 +73,14 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         }
 
         /// <summary>
-        /// The load after opening: the order, error and quote subscriptions, then the accounts and
-        /// the query tabs.
+        /// The load after opening: the order and order-error subscriptions (OnOpened attaches the
+        /// quote ones), then the accounts and the query tabs.
         /// </summary>
         private Task LoadDataAsync()
         {
-            SubscribeMessage();
+            EntrustReturnMsgHandle();
+            QueryPosition.OnEntrustEvent += new TimeMomentPositionViewModel.OnEntrustDelegate(optionSingle_EntrustMessage);
+            EntrustErrorMsgHandle();
             OnRefresh();
             return Task.CompletedTask;
         }

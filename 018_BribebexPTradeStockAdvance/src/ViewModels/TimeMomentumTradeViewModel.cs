@@ -272,6 +272,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             }
             // Quote handlers are attached before Subscribe so that no pushed quote or error
             // arrives without a handler.
+            QuoteError -= this.HandleQuoteError;
+            QuoteChanged -= this.HandleQuoteChanged;
             QuoteError += this.HandleQuoteError;
             QuoteChanged += this.HandleQuoteChanged;
             ((IQuoteBase)QuaberixContext.QuoteAdapter).Subscribe((object)this, new int[]
@@ -311,6 +313,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             this.DataService.Close();
 
             ((IQuoteBase)QuaberixContext.QuoteAdapter).CancelSubscribe((object)this);
+            QuoteError -= this.HandleQuoteError;
+            QuoteChanged -= this.HandleQuoteChanged;
             // These handlers must be detached, because MultiAccountService is a singleton that
             // would otherwise keep this non-shared instance alive and keep calling it after close.
             MultiAccountService.Instance.OnMultiAccountChange -= OnMultiAccountChanged;
