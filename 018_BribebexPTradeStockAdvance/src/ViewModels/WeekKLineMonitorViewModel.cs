@@ -149,6 +149,7 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         public override void OnClosed()
         {
             UnSubscribe();
+            _snapshotQueue.CompleteAdding();
             base.OnClosed();
         }
 
@@ -552,8 +553,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             InitializedCount = PreviousTakesTime = 0;
             // Both collections are rebuilt from scratch on every initialisation. Any code that no
             // longer qualifies simply drops out.
-            _productItems.Clear();
-            _monitorInfos.Clear();
+            lock (_entrustBuyLock)
+            {
+                _productItems.Clear();
+                _monitorInfos.Clear();
+            }
             foreach (var quoteCode in quoteCodes)
             {
                 var beginTime = DateTime.Now;
@@ -698,8 +702,11 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
             // make Dictionary.Add throw, which is logged by InitSnapshot's catch.
             if (monitorInfo.OpenFlag || monitorInfo.CloseFlag)
             {
-                _monitorInfos.Add(key, monitorInfo);
-                _productItems.Add(quoteCode);
+                lock (_entrustBuyLock)
+                {
+                    _monitorInfos.Add(key, monitorInfo);
+                    _productItems.Add(quoteCode);
+                }
             }
         }
 
@@ -1021,6 +1028,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void Subscribe()
         {
+            QuaberixContext.QuoteAdapter.OnPublished -= QuoteAdapter_OnPublished;
+            QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
             QuoteHelper.SubscribeSnapshot(_productItems, this);
         }
 
@@ -1038,7 +1047,10 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         /// </summary>
         private void QuoteAdapter_OnPublished(object sender, QuoteSnapshot snapshot)
         {
-            _snapshotQueue.Add(snapshot);
+            if (!_snapshotQueue.IsAddingCompleted)
+            {
+                _snapshotQueue.Add(snapshot);
+            }
         }
 
         /// <summary>
@@ -1056,6 +1068,8 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             // The consumer runs for the plugin's lifetime. Stopping only makes OnTick return
             // early.
+            if (_snapshotQueue.IsAddingCompleted)
+                _snapshotQueue = new BlockingCollection<QuoteSnapshot>();
             Task.Factory.StartNew(Consume);
         }
 
@@ -1562,13 +1576,13 @@ namespace Bribebex.PTrade.Stock.Advance.ViewModels
         {
             lock (_entrustAmountLock)
             {
-                foreach (var entrustInfo in entrustInfos)
+                foreach (var group in entrustInfos.GroupBy(o => o.StockCode + o.ExchangeType))
                 {
-                    var key = entrustInfo.StockCode + entrustInfo.ExchangeType;
+                    var key = group.Key;
                     // An order's committed money is its unfilled amount times its price plus the
                     // filled balance. For example, 300 unfilled at 10.00 plus 2000 filled gives
                     // 5000.
-                    var entrustAmount = entrustInfo.EntrustingAmount * entrustInfo.EntrustPrice + entrustInfo.BusinessBalance;
+                    var entrustAmount = group.Sum(entrustInfo => entrustInfo.EntrustingAmount * entrustInfo.EntrustPrice + entrustInfo.BusinessBalance);
                     if (_fundEntrustAmount.ContainsKey(key))
                     {
                         // An order with nothing open and nothing filled frees its reservation.
