@@ -103,6 +103,16 @@ namespace Bribebex.PTrade.Stock.Basket.Models
                     SubscribeAlgoMessages(acct);
             }
 
+            //取消已移除账户的消息处理
+            foreach (var acct in _MultiSecuMultiCreUserSet)
+            {
+                if (!multiAccts.Contains(acct))
+                {
+                    var mc2Subscriber = MC2SubscriberPool.Instance.GetMC2Subscriber((User)acct);
+                    mc2Subscriber.OnPublished -= new OnReceivedPubMsgEventHandler(OnAlgoMessagesPublished);
+                }
+            }
+
             // The set is replaced by exactly the current account list, so the next call compares
             // against today's accounts. Dispose also detaches only from the accounts in this set.
             _MultiSecuMultiCreUserSet = new ConcurrentBag<IUser>(multiAccts);
@@ -140,39 +150,46 @@ namespace Bribebex.PTrade.Stock.Basket.Models
         /// <param name="sumReturn"></param>
         private async void HandleSchemeSumReturn(AlgoBarSchemSumReturn sumReturn)
         {
-            // 1. 查询推送的算法方案实例内的合约代码四个字段，代码，市场，方向，现价
-            if (_AlgoInstanceInfoDic.TryGetValue(sumReturn.SchemeInsCode, out QuerySchemeInsInfoResponse schemeInfoResp))
+            try
             {
-                // A cache hit avoids a counter query. Cached entries are never removed, so later
-                // changes to an instance are not seen here.
-                sumReturn.StockCode = schemeInfoResp.ReportCode;
-                sumReturn.ExchangeType = schemeInfoResp.MarketNo;
-                sumReturn.EntrustBs = schemeInfoResp.EntrustDirection;
-            }
-            else
-            {
-                // The account is matched by FundAccount only. Only a SecuUser can run the query;
-                // for any other account, or no match, the summary is published without code,
-                // market and direction.
-                var user = _MultiSecuMultiCreUserSet.FirstOrDefault(e => e.FundAccount == sumReturn.FundAccount);
-                if (user is SecuUser)
+                // 1. 查询推送的算法方案实例内的合约代码四个字段，代码，市场，方向，现价
+                if (_AlgoInstanceInfoDic.TryGetValue(sumReturn.SchemeInsCode, out QuerySchemeInsInfoResponse schemeInfoResp))
                 {
-                    // This is the first await in an async void method. The consumer loop regains
-                    // control here and takes the next queued item, so summaries needing a query
-                    // can be published after later ones. Exceptions thrown after this point are
-                    // not caught by the loop's try/catch.
-                    var schemeInsInfoResps = await QuerySchemeInsInfos(user as SecuUser, sumReturn.SchemeCode);
-                    var schemeInfo = schemeInsInfoResps.FirstOrDefault(e => e.SchemeInsCode == sumReturn.SchemeInsCode);
-                    if (schemeInfo != null)
-                    {
-                        sumReturn.StockCode = schemeInfo.ReportCode;
-                        sumReturn.ExchangeType = schemeInfo.MarketNo;
-                        sumReturn.EntrustBs = schemeInfo.EntrustDirection;
-                    }
-
-                    //加入cache，以后不用再查询
-                    schemeInsInfoResps.ForEach(e => _AlgoInstanceInfoDic.TryAdd(e.SchemeInsCode, e));
+                    // A cache hit avoids a counter query. Cached entries are never removed, so later
+                    // changes to an instance are not seen here.
+                    sumReturn.StockCode = schemeInfoResp.ReportCode;
+                    sumReturn.ExchangeType = schemeInfoResp.MarketNo;
+                    sumReturn.EntrustBs = schemeInfoResp.EntrustDirection;
                 }
+                else
+                {
+                    // The account is matched by FundAccount only. Only a SecuUser can run the query;
+                    // for any other account, or no match, the summary is published without code,
+                    // market and direction.
+                    var user = _MultiSecuMultiCreUserSet.FirstOrDefault(e => e.FundAccount == sumReturn.FundAccount);
+                    if (user is SecuUser)
+                    {
+                        // This is the first await in an async void method. The consumer loop regains
+                        // control here and takes the next queued item, so summaries needing a query
+                        // can be published after later ones. Exceptions are caught and logged inside
+                        // this method.
+                        var schemeInsInfoResps = await QuerySchemeInsInfos(user as SecuUser, sumReturn.SchemeCode);
+                        var schemeInfo = schemeInsInfoResps.FirstOrDefault(e => e.SchemeInsCode == sumReturn.SchemeInsCode);
+                        if (schemeInfo != null)
+                        {
+                            sumReturn.StockCode = schemeInfo.ReportCode;
+                            sumReturn.ExchangeType = schemeInfo.MarketNo;
+                            sumReturn.EntrustBs = schemeInfo.EntrustDirection;
+                        }
+
+                        //加入cache，以后不用再查询
+                        schemeInsInfoResps.ForEach(e => _AlgoInstanceInfoDic.TryAdd(e.SchemeInsCode, e));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.LogException(ex);
             }
 
             // The summary is published whether or not instance details were found.
@@ -394,6 +411,7 @@ namespace Bribebex.PTrade.Stock.Basket.Models
                         FundAccount = entrustInfo.FundAccount
                     });
                 }
+                UcfContext.T2.ReleaseT2UnPacker(unpacker);
             }
             //成交统计
             else if (topicName == SettingService.Read<string>(AlgoBarConstant.SettingKeys.MC2_TOPICNAME_ALGO_DEALINFO))
