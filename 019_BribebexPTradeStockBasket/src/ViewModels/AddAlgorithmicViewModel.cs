@@ -137,10 +137,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // SelectedStock is dereferenced without a null check, so this command must only fire
             // after a stock has been chosen.
+            var stock = SelectedStock;
             var request = new InputConfirmRequest(SecuUser)
             {
-                ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(SelectedStock.MarketCode),
-                StockCode = SelectedStock.ProdCode,
+                ExchangeType = MarketExchangeTypeHelper.MarketCodeToExchangeType(stock.MarketCode),
+                StockCode = stock.ProdCode,
                 EntrustProp = "0"
             };
 
@@ -149,6 +150,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // async void: exceptions from GetStockInfo are not observed by the caller, and the
             // dialog stays open while the lookup is pending.
             var reply = await company.GetStockInfo(request);
+            if (!ReferenceEquals(stock, SelectedStock))
+            {
+                return;
+            }
             if (reply.HasError)
             {
                 // Error 101015 clears the code and selection silently; every other error is shown
