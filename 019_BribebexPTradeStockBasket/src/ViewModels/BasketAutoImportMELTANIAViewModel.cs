@@ -48,9 +48,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 //涓撻棬澶勭悊濮旀墭鎴愬姛涔嬪悗鎺ュ彈鐨勬秷鎭?
                 EntrustReturnMsgHandle();
             }
-            catch
+            catch (Exception ex)
             {
                 isOpened = false;
+                LogHelper.LogInfo("", ex.Message);
             }
         }
 
