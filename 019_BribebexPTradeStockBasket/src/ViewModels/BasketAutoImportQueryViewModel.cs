@@ -360,6 +360,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         /// <param name="info"></param>
         public async Task OnAlgoEntrustQuery(QuerySchemeInsInfoResponse info)
         {
+            if (!(user is SecuUser))
+            {
+                return;
+            }
             QueryAlgoEntrustRequest request = new QueryAlgoEntrustRequest(user)
             {
                 ExchangeType=info.MarketNo,
@@ -386,6 +390,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         public async Task OnAlgoDealQuery(QuerySchemeInsInfoResponse info)
         {
+            if (!(user is SecuUser))
+            {
+                return;
+            }
             QueryAlgoDealRequest request = new QueryAlgoDealRequest(user)
             {
                 ExchangeType = info.MarketNo,
@@ -394,9 +402,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var schemeDealInfoResult = await (user as SecuUser).Api.QueryAlgoDeals(request);
             if (!schemeDealInfoResult.HasError)
             {
-                // Here an error leaves the previous scheme fills in place, unlike the entrust
-                // query, which clears them.
+                // On error an empty collection is bound, as in the entrust query, so old scheme
+                // fills are not left on screen.
                 this.SchemeDealInfos = new ObservableCollection<QueryAlgoDealResponse>(schemeDealInfoResult.Result);
+            }
+            else
+            {
+                this.SchemeDealInfos = new ObservableCollection<QueryAlgoDealResponse>();
             }
             this.IsShowSchemeDealInfo = true;
         }
