@@ -129,7 +129,11 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 // ToList takes a snapshot, so changing DealFlag inside the loop does not disturb
                 // the enumeration of basketEntrustListImport.
-                var list = this.basketEntrustListImport.Where(s => s.AlgoType == AlgoTypeEnum.TWAP && s.DealFlag.Equals(BasketImportEntrustInfo.DEAL_ING) && s.CheckExpire).ToList();
+                List<BasketImportEntrustInfo> list;
+                lock (oneTimeObjLock)
+                {
+                    list = this.basketEntrustListImport.Where(s => s.AlgoType == AlgoTypeEnum.TWAP && s.DealFlag.Equals(BasketImportEntrustInfo.DEAL_ING) && s.CheckExpire).ToList();
+                }
                 foreach (BasketImportEntrustInfo b in list)
                 {
                     // A TWAP item is stopped only when its algorithm is still Running and it has
@@ -316,7 +320,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // This waits until timeCircleSpan has passed since lastEntrustTime, spaced
                     // from the last send. SpinUntil is capped at timeCircleSpan, so the wait never
                     // exceeds one span even if the condition stays false.
-                    SpinWait.SpinUntil(() => Environment.TickCount - this.lastEntrustTime >= this.timeCircleSpan, this.timeCircleSpan);
+                    SpinWait.SpinUntil(() => (System.Diagnostics.Stopwatch.GetTimestamp() - this.lastEntrustTime) * 1000 / System.Diagnostics.Stopwatch.Frequency >= this.timeCircleSpan, this.timeCircleSpan);
 
                     DealEntrusts(new List<BasketImportEntrustInfo> { entrustDetail });
                     // The send time is recorded after the send so that the next item is spaced
@@ -395,7 +399,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             b.DealFlag = BasketImportEntrustInfo.DEAL_ING;
             // 开启算法
             (b.AlgoInfo as Algorithm.Algorithm).Init();
-            basketEntrustListImport.Add(b);
+            lock (oneTimeObjLock)
+            {
+                basketEntrustListImport.Add(b);
+            }
         }
 
         private bool IsAccountManualEntrust(BasketImportEntrustInfo x)

@@ -215,7 +215,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // The algorithm is attached before the item is added to any list, so every listed
                 // item already carries its algorithm.
                 InitBizAlgorithm(item);
-                basketEntrustListImport.Add(item);
+                lock (oneTimeObjLock)
+                {
+                    basketEntrustListImport.Add(item);
+                }
                 BasketComponentInfos.Add(item);
                 //篮子正常执行时加载到正在执行里面
                 basketAutoImportQueryViewModel.basketImportEntrustBag.Add(item);
