@@ -274,12 +274,6 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // is never null.
                     if (!assets.Exists(e => e.AccountCode == item.FundAccount))
                     {
-                        item.DealFlag = DealFlag.Failed;
-                        item.EntrustErrInfo = "录入账户不存在";
-                        EntrustInfos.Add(item);
-                    }
-                    else
-                    {
                         await UtilServices.SwapContract(SecuUser, item);
                         // A component that resolves to a swap contract is handed to
                         // SwapContractChange and is not added to EntrustInfos here.
@@ -669,8 +663,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     /// 当所有子篮子，都已经被删除的话
                     if (this.EntrustInfos.Count(m => m.CreateFlag == 2) > 0)
                     {
-                        // This call is not awaited, so a failure in it is not observed here.
-                        this.SecuUser.ReportClient.ReportRequestAsync(Bribebex.PBOXFAST.Infrastructure.Protocol.REPORT_BASKET_OPT, json);
+                        // This call is awaited, so a failure in it is observed here.
+                        await this.SecuUser.ReportClient.ReportRequestAsync(Bribebex.PBOXFAST.Infrastructure.Protocol.REPORT_BASKET_OPT, json);
                     }
                 }
             }
@@ -747,9 +741,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 item.EntrustBatchId = json[index++].ToString();
                                 item.PackageBasketId = json[index++].ToString();
                                 item.BasketId = json[index++].ToString();
-                                // This branch sets CreateFlag to 1, unlike the ToBasketImportDel
-                                // branch, which sets 2.
-                                item.CreateFlag = 1;
+                                // This branch sets CreateFlag to 2, like the ToBasketImportDel
+                                // branch.
+                                item.CreateFlag = 2;
                             }
                         }
                         else
