@@ -45,6 +45,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 return;
             }
 
+            if (secuUser.TradeData.StockAccountInfos.All(e => e.ExchangeType != basketComponent.ExchangeType) ||
+                creUser.TradeData.StockAccountInfos.All(e => e.ExchangeType != basketComponent.ExchangeType))
+            {
+                basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
+                basketComponent.EntrustErrInfo = "无对应市场的股东账户";
+                _resultEntrustBlockEntr.Add(basketComponent);
+                return;
+            }
             // For EntrustBS '1', shares are first frozen in the related securities account and
             // then committed into the credit account. Any other value skips the freeze and commits
             // straight away, without a serial number.
@@ -217,9 +225,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 SerialNo = entrustInfo.SerialNo,
                 PtEntrustSrc = TradeMenuId
             };
-            // The unfreeze reply is not inspected, and the entry is added to neither the pending
-            // nor the finished list here.
-            await CompanyService.Instance.GetCompany(creUser).SetCollateralUnfroze(cRequest);
+            // On an unfreeze error the broker's text is appended and the entry is finished;
+            // otherwise it is added to neither the pending nor the finished list here.
+            var reply = await CompanyService.Instance.GetCompany(creUser).SetCollateralUnfroze(cRequest);
+            if (reply.HasError)
+            {
+                entrustInfo.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
+                entrustInfo.EntrustErrInfo += reply.ErrorInfo;
+                _resultEntrustBlockEntr.Add(entrustInfo);
+            }
         }
 
         private async void DoOle(BasketImportEntrustInfo basketComponent, User user)
@@ -235,6 +249,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
 
             var creUser = user as CreUser;
+
+            if (creUser.TradeData.StockAccountInfos.All(e => e.ExchangeType != basketComponent.ExchangeType))
+            {
+                basketComponent.DealFlag = wDlnoncxKmE6kfdJvf.eN2vXpDCtS(7004);
+                basketComponent.EntrustErrInfo = "无对应市场的股东账户";
+                _resultEntrustBlockEntr.Add(basketComponent);
+                return;
+            }
 
             var request = new MarginSecuReturnRequest(creUser)
             {
