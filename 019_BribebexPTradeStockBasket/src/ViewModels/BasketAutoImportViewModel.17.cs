@@ -199,15 +199,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
                 else
                 {
+                    var waiting = infos.ToList();
                     foreach (var response in result.Result)
                     {
 
                         // Each response is matched back to a row by fund account alone, taking the
-                        // first row with that ContractId, so the reply carries no other key tying
+                        // first row with that ContractId not yet matched, as the reply carries no other key tying
                         // it to a row.
-                        var info = infos.FirstOrDefault(e => e.FundAccount == response.ContractId);
+                        var info = waiting.FirstOrDefault(e => e.FundAccount == response.ContractId);
                         if (info != null)
                         {
+                            waiting.Remove(info);
                             info.EntrustNo = response.EntrustNo;
                             info.DealFlag = "已处理";
                             info.EntrustErrInfo = "";
