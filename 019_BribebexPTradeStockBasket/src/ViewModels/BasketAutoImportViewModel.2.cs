@@ -304,7 +304,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             else
             {
                 dt.Columns.Add("算法交易", typeof(string));
-                dt.Rows.Add(Guid.NewGuid().ToString().Substring(0, 12), "", "", "HS_A", "", "", "", "", "0", "1", ((User)SecuUser).FundAccount, "TWAP");
+                dt.Rows.Add(Guid.NewGuid().ToString().Substring(0, 12), "", "", "HS_A", "", "", "", "", "0", "1", "", "", ((User)SecuUser).FundAccount, "TWAP");
             }
             Exception ex;
             if (FileHelper.ExportCSVFile(dt, "委托股票导入模板", out ex, false, true))
@@ -344,10 +344,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             dt.Columns.Add("交易账户", typeof(string));
             dt.Columns.Add("投机套保", typeof(string));
             dt.Columns.Add("开平仓", typeof(string));
-            // Fourteen values fill the first fourteen of sixteen columns, so the last two, "投机"
-            // and "开", land in the trading account and hedge-flag columns, and the open-close
-            // column is left empty.
-            dt.Rows.Add(Guid.NewGuid().ToString().Substring(0, 12), "", "", "HS_A", "0", "", "", "0", "1", "", SwapUser.TradeData.ContractInfo.ContractId, "", "投机", "开");
+            // Sixteen values fill all sixteen columns: the contract ID goes to the fund account
+            // column, and "投机" and "开" land in the hedge-flag and open-close columns.
+            dt.Rows.Add(Guid.NewGuid().ToString().Substring(0, 12), "", "", "HS_A", "0", "", "", "0", "1", "", "", "", SwapUser.TradeData.ContractInfo.ContractId, "", "投机", "开");
             Exception ex;
             if (FileHelper.ExportCSVFile(dt, "委托期权导入模板", out ex, false, true))
             {
