@@ -203,7 +203,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     FundAccount = ((User)SecuUser).FundAccount,
                     DealFlag = "未处理",
                     IsChecked = prsEG3LaWP,
-                    CreateTime = Convert.ToInt32(DateTime.Now.ToString("yyyyMMddHHmmss")),
+                    CreateTime = Convert.ToInt32(DateTime.Now.ToString(Constant.DateTimeFormatter)),
                     ExchangeType = run.InputConfirmResponse.ExchangeType,
                     EntrustBs = (EntrustBsEnum)Convert.ToInt32(run.EntrustBS.ToString()),
                     ComponentCode = run.InputConfirmResponse.StockCode,

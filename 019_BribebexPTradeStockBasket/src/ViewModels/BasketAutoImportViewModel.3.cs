@@ -308,9 +308,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     // The file id is the name between the last backslash and the first dot, e.g.
                     // "C:\\in\\b001.v2.csv" gives "b001".
                     record.FileId = e.FullPath.Split('\\').Last().Split('.')[0];
-                    // yyyyMMddHHmmssfff is 17 digits, for example 20240101093000123, far above
-                    // Int32.MaxValue, so this Parse throws OverflowException.
-                    record.DiscoveryTime = Int32.Parse(DateTime.Now.ToString("yyyyMMddHHmmssfff")); // 主推发现时间
+                    // The time is written in the format BasketRecordService reads back,
+                    // MMddHHmmss, which stays below Int32.MaxValue.
+                    record.DiscoveryTime = Int32.Parse(DateTime.Now.ToString(Constant.DateTimeFormatter)); // 主推发现时间
                     basketRecordService.AddRecord(record);
                 }
 
