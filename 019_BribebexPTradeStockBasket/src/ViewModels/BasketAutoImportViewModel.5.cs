@@ -63,12 +63,17 @@ if (accountInfo == null)
 accountInfo = CreUser.TradeData.AmAssetInfos.FirstOrDefault(c => c.CapitalAccount == temp.FundAccount);
 if(accountInfo != null)//Obtain corresponding user
 {
-// An AssetProp other than '0' or '7' leaves user null. The batch still gets its AccountCode and
-// goes on, and the later reads of user.AssetProp and user.NodeType then throw.
+// An AssetProp other than '0' or '7' leaves user null, and the whole batch then fails as an
+// invalid asset unit.
 if (accountInfo.AssetProp == '0') //Spot funds
 user = SecuUser;
 else if(accountInfo.AssetProp == '7') //Credit fund
 user = CreUser;
+if (user == null)
+{
+basket.ForEach(b => { b.DealFlag = UploadState.Faild; b.EntrustErrInfo = "无效的资产单元"; });
+return;
+}
 // The combination number replaces the account code on every entry, not just the first, so the
 // whole batch is sent under the resolved unit.
 basket.ForEach(b =>
