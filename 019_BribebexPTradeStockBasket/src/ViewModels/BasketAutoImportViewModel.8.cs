@@ -385,10 +385,15 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             // The method is async void, so its caller does not wait for it, and an exception
             // raised after this await is not passed back to the caller.
             var response = await creUser.Api.MarginCompactApply(request);
-            // On a non-zero ErrorNo the method returns without changing the line, so the failure
-            // is not shown on it.
+            // On a non-zero ErrorNo the line is marked "J" with an error text and queued in
+            // _resultEntrustBlockEntr for update, and the method returns.
             if (response.ErrorNo != 0)
+            {
+                basketComponent.DealFlag = "J";
+                basketComponent.EntrustErrInfo = "合约申请失败:" + response.ErrorNo;
+                _resultEntrustBlockEntr.Add(basketComponent);
                 return;
+            }
             // ReportSeq is read from the request object after the call, not from the response.
             basketComponent.ReportSeq = request.ReportSeq.ToString();
             // The line update runs through CallWithOverride, and false is passed to UpdateProcess.
