@@ -267,12 +267,14 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
             // Picks the default size for the chosen mode: a number of basket units for "Amount", a
             // money value otherwise.
-            this.BasketAmount = EntrustType == "Amount" ? amount : balance;
+            double newBasketAmount = EntrustType == "Amount" ? amount : balance;
+            bool isSameAmount = this.BasketAmount == newBasketAmount;
+            this.BasketAmount = newBasketAmount;
 
-            // When both defaults are equal the BasketAmount setter sees no change and would not
-            // fire BasketAmountChanged, so it is called directly to recompute sizes for the new
-            // mode.
-            if (amount == balance)
+            // When the new default equals the current size the BasketAmount setter sees no change
+            // and would not fire BasketAmountChanged, so it is called directly to recompute sizes
+            // for the new mode.
+            if (isSameAmount)
                 BasketAmountChanged();
         }
 
@@ -441,8 +443,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             AutoResetEvent positionQryblockThread = new AutoResetEvent(false);
             Task.Run(async () =>
             {
-                await this.SecuUser.TradeData.QueryPositionInfo();
-                positionQryblockThread.Set();
+                try
+                {
+                    await this.SecuUser.TradeData.QueryPositionInfo();
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.LogError(string.Format("InitCurrentPositionInfos->QueryPositionInfo：{0}", ex.Message));
+                }
+                finally
+                {
+                    positionQryblockThread.Set();
+                }
             });
             positionQryblockThread.WaitOne();
 

@@ -69,10 +69,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             var interestAmount = SettingService.Read<double>(LocalConfigKeyConst.InterestAmount);
             // RightGet sizes by the stored basket amount and every other entrust type by the
             // interest amount.
-            BasketAmount = EntrustType == EntrustTypeConst.RightGet ? newBasketAmount : interestAmount;
-            // When both stored values are equal, the selected amount is the same whichever entrust
-            // type applies, so the amount-change handling is started explicitly here.
-            if (newBasketAmount == interestAmount)
+            var amount = EntrustType == EntrustTypeConst.RightGet ? newBasketAmount : interestAmount;
+            var isSameAmount = BasketAmount == amount;
+            BasketAmount = amount;
+            // When the selected amount equals the current one the setter sees no change, so the
+            // amount-change handling is started explicitly here.
+            if (isSameAmount)
             {
                 CalculatePlanBalance();
             }
