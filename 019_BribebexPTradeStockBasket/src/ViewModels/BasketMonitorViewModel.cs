@@ -89,6 +89,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             await InitializeAsync();
         }
 
+        public override void OnClosed()
+        {
+            clock?.Dispose();
+            clock = null;
+            base.OnClosed();
+        }
+
         private async Task InitializeAsync()
         {
             // When the service already exists, monitoring starts immediately without installing.
@@ -134,11 +141,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
         }
 
+        private Timer clock;
+
         private void InitTimer()
         {
+            if (clock != null)
+            {
+                clock.Stop();
+                clock.Dispose();
+            }
             // System.Timers.Timer raises Elapsed on a thread-pool thread, and AutoReset repeats it
             // every 1000 ms.
-            Timer clock = new Timer(1000) { AutoReset = true };
+            clock = new Timer(1000) { AutoReset = true };
             clock.Elapsed += OnTimedEvent;
             clock.Start();
         }
