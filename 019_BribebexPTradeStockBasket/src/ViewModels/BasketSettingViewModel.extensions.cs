@@ -201,6 +201,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             catch
             {
+                sr.Close();
                 MessageBox.Error(Strings.FileTypeError, Strings.MessageBoxTitle);
                 return null;
             }
