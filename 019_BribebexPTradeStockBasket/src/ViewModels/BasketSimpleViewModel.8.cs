@@ -112,6 +112,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 
                 return;
             }
+            if (secuUser.TradeData.StockAccountInfos.FirstOrDefault(e => e.ExchangeType == basketComponent.ExchangeType) == null
+                || creUser.TradeData.StockAccountInfos.FirstOrDefault(e => e.ExchangeType == basketComponent.ExchangeType) == null)
+            {
+                basketComponent.DealFlag = Resources.Common.DealFlagReject;
+                _delayedCompleteInfoCol.Add(basketComponent);
+                
+                ImportLog(string.Format(Resources.Common.FreezeFailedMsg, basketComponent.FundAccount,
+                    basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                
+                return;
+            }
             //基础担保品冻结
             if (basketComponent.EntrustBS == '1')
             {
@@ -258,7 +269,16 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 SerialNo = entrustInfo.SerialNo,
                 PtEntrustSrc = TradeMenuId
             };
-            await CompanyService.Instance.GetCompany(createUser).SetCollateralUnfroze(request);
+            var reply = await CompanyService.Instance.GetCompany(createUser).SetCollateralUnfroze(request);
+            if (reply.HasError)
+            {
+                entrustInfo.DealFlag=Resources.Common.DealFlagReject;
+                entrustInfo.EntrustErrInfo += reply.ErrorInfo;
+                _delayedCompleteInfoCol.Add(entrustInfo);
+                
+                ImportLog(string.Format(Resources.Common.UnFreezeFailedMsg, entrustInfo.FundAccount,
+                    entrustInfo.ComponentCode, entrustInfo.EntrustErrInfo));
+            }
         }
     }
 }
