@@ -32,9 +32,17 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 request.StockCode = basketComponent.ComponentCode;
                 request.ExchangeType = basketComponent.ExchangeType;
                 // Uses the first stock account whose exchange matches the line's exchange type; if
-                // the credit user has none for that exchange, FirstOrDefault yields null and
-                // reading StockAccount throws.
-                request.StockAccount = cre.TradeData.StockAccountInfos.FirstOrDefault(x => x.ExchangeType == basketComponent.ExchangeType).StockAccount;
+                // the credit user has none for that exchange, the line is recorded as failed.
+                var stockAccountInfo = cre.TradeData.StockAccountInfos.FirstOrDefault(x => x.ExchangeType == basketComponent.ExchangeType);
+                if (stockAccountInfo == null)
+                {
+                    basketComponent.DealFlag = "F";
+                    basketComponent.EntrustErrInfo = "该信用账户无对应市场的股东账户";
+                    _delayedCompleteInfoCol.Add(basketComponent);
+                    ImportLog(string.Format("篮子【基金-{0}】【{1}】【{2}】委托失败！！！", basketComponent.FundAccount, basketComponent.ComponentCode, basketComponent.EntrustErrInfo));
+                    return;
+                }
+                request.StockAccount = stockAccountInfo.StockAccount;
                 // The basket amount is truncated to an int, so a fractional amount such as 100.7
                 // is sent as 100.
                 request.EntrustAmount = (int)basketComponent.EntrustAmount;
