@@ -425,7 +425,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             // The new-batch view keeps no numbered batch entry, so only the grid copies are
             // updated there.
-            if (TradeNoInfo.TradeNoKey != SettingKeys.CurrentBasketTradeInit)
+            if (TradeNoInfo.TradeNoKey != SettingKeys.CurrentBasketTradeInit && BasketComponentInfo != null)
             {
                 BasketTradeInfo tradeInfo;
                 // The check state is mirrored into the stored batch so it survives switching
