@@ -220,7 +220,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                                 stockType = MarketExchangeTypeHelper.MarketCodeToStockType(component.Snapshot.MarketCode);
                             }
                             amount_min = TradeHelper.GetAmountMin(stockType, component.ComponentMarket, accountType);
-                            amount_step = TradeHelper.GetAmountStep(stockType, component.ComponentMarket, SecuUser.NodeType);
+                            amount_step = TradeHelper.GetAmountStep(stockType, component.ComponentMarket, accountType);
                         }
                         // Below the minimum, nothing is sent. The whole total is parked as an odd
                         // lot and kept for the next round.
