@@ -339,9 +339,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 }
 
                 AmountMin = TradeHelper.GetAmountMin(stockType, value.ComponentMarket, nodeType);
-                // The step is always looked up with the ordinary account's node type, while the
-                // minimum uses the nodeType passed in, which may be the credit account's.
-                AmountStep = TradeHelper.GetAmountStep(stockType, value.ComponentMarket, ((User)this.SecuUser).NodeType);
+                // The step and the minimum both use the nodeType passed in, which may be the
+                // credit account's.
+                AmountStep = TradeHelper.GetAmountStep(stockType, value.ComponentMarket, nodeType);
             }
 
             //按交易单位向下取整
