@@ -75,7 +75,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         // This runs after the sizing above and works on its result, so for buys
                         // ('1') with IsPosition set, the quantity already held is subtracted; e.g.
                         // target 1000 with 300 held gives 700, and holding 1200 gives 0.
-                        if (componentInfo.BasketEntrustType.EntrustBS == '1' && IsPosition)
+                        if (componentInfo.BasketEntrustType.EntrustType != '0' && componentInfo.BasketEntrustType.EntrustBS == '1' && IsPosition)
                         {
                             int count = componentInfo.EntrustAmount;
                             count = count > componentInfo.HoldAmount ? count - componentInfo.HoldAmount : 0;
