@@ -343,6 +343,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             isClosed = true;
             //终止篮子的行情推送
             ((IQuoteBase)QuaberixContext.QuoteAdapter).OnPublished -= basketDirect_OnPublished;
+            UfxCallback.OnErrorResponse -= UfxCallback_OnErrorResponse;
             //终止定时器
             if (bufferTimer != null)
             {
@@ -377,7 +378,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             SubscribeMessage<PostInitMessage>(PostInitCallBack);
             SubscribeMessage<SecuEntrustUpdateMessage>(SecuEntrustUpdateCallBack);
             SubscribeMessage<MarginEntrustUpdateMessage>(MarginEntrustUpdateCallBack);
-            // This is a plain event on a shared callback object, so it is not detached when the
+            // This is a plain event on a shared callback object, so it is detached when the
             // panel closes.
             UfxCallback.OnErrorResponse += UfxCallback_OnErrorResponse;
             SubscribeMessage<UserLoginMessage>(UserLoginCallBack, null, ThreadOption.BackgroundThread);
