@@ -100,6 +100,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
 
         private DateTime LastTradeDataTime = DateTime.MinValue;
 
+        private System.Threading.CancellationTokenSource consumerCancellation;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FileAutoImportViewModel()
         {
@@ -146,8 +148,12 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void OnClosed()
         {
-            // Connections are closed before saving; the consumer tasks are not stopped, so a
-            // queued write after this point fails and is logged.
+            // Connections are closed before saving; the callback, the watcher and the consumer
+            // tasks are stopped first, so queued items wait for the next open.
+            UfxCallback.OnErrorResponse -= OnErrorResponse;
+            fileSystemWatcher.EnableRaisingEvents = false;
+            WatchStatus = "监视未开启";
+            consumerCancellation?.Cancel();
             CloseInitDbfFile();
             
             SaveUserPara();
@@ -353,11 +359,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             List<BasketImportEntrustInfo> entrustInfos = new List<BasketImportEntrustInfo>();
 
             // Checked rows are taken out of the bag before sending so they are not sent twice.
-            // TryTake(out x) removes an arbitrary element of the ConcurrentBag, not necessarily x,
-            // and overwrites the loop variable.
             entrustInfos = fileEntrustData.Where(x => x.IsChecked).ToList();
 
-            entrustInfos.ForEach(x => fileEntrustData.TryTake(out x));
+            RemoveFromEntrustData(entrustInfos);
 
             DoEntrustAll(entrustInfos);
         }
@@ -387,6 +391,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                         return;
                     }
                     BasketFilePath = folderBrowserDialog.SelectedPath;
+                    CloseInitDbfFile();
+                    InitDbfFile();
                   
                 }
             }
@@ -416,7 +422,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 // stay where they are.
                 entrustInfos = fileEntrustData.Where(x => x.DealFlag == EntrustFlag.EntrustDataDefault).ToList();
 
-                entrustInfos.ForEach(x => fileEntrustData.TryTake(out x));
+                RemoveFromEntrustData(entrustInfos);
 
                 DoEntrustAll(entrustInfos);
             }
@@ -436,7 +442,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                 {
                     BasketImportEntrustInfo basketComponent = BasketComponentInfos[i];
                     BasketComponentInfos.Remove(basketComponent);
-                    fileEntrustData.TryTake(out basketComponent);
+                    RemoveFromEntrustData(new[] { basketComponent });
                     i--;
                 }
             }
@@ -491,12 +497,13 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void HandleReturnCocurrent()
         {
-            Task.Run(ConcurrentInsertEntrustError);
-            Task.Run(ConcurrentEntrustWithdrawError);
-            Task.Run(ConcurrentUpdateWTCXDBF);
-            Task.Run(ConcurrentUpdateCJCXDBF);
-            Task.Run(ConcurrentHandlerReturn);
-            Task.Run(ConcurrentHandlerFileWatch);
+            consumerCancellation = new System.Threading.CancellationTokenSource();
+            Task.Run(ConcurrentInsertEntrustError, consumerCancellation.Token);
+            Task.Run(ConcurrentEntrustWithdrawError, consumerCancellation.Token);
+            Task.Run(ConcurrentUpdateWTCXDBF, consumerCancellation.Token);
+            Task.Run(ConcurrentUpdateCJCXDBF, consumerCancellation.Token);
+            Task.Run(ConcurrentHandlerReturn, consumerCancellation.Token);
+            Task.Run(ConcurrentHandlerFileWatch, consumerCancellation.Token);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -507,8 +514,9 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 return;
             }
-            // Rows are split into cancels and new orders; each group goes to its own sender.
-            foreach (var property in entrustInfos.GroupBy(x => x.IsWithdraw))
+            // Rows are split into cancels and new orders per fund account; each group goes to its
+            // own sender.
+            foreach (var property in entrustInfos.GroupBy(x => new { x.IsWithdraw, x.FundAccount }))
             {
                 if (property.Count() > 0)
                 {
@@ -552,8 +560,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             }
             else
             {
-                // Outside swap mode the whole batch uses the account of its first row, so a batch
-                // mixing accounts sends every row under that one user.
+                // Outside swap mode the whole batch uses the account of its first row;
+                // DoEntrustAll groups rows by account, so a batch holds a single account.
                 user = MultiAccountService.GetUser(entrustInfos.FirstOrDefault().FundAccount);
                 if (user == null)
                 {
@@ -831,7 +839,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     SetEntrustText(basketComponentInfo);
 
                     temp.Add(basketComponentInfo);
-                    BasketComponentInfos.Add(basketComponentInfo);
+                    Execute.OnUIThread(() => BasketComponentInfos.Add(basketComponentInfo));
                 }
             }
             if (FastEntrust)
@@ -870,7 +878,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     basketComponentInfo.IsChecked = true;
                     basketComponentInfo.DealFlag = EntrustFlag.EntrustDataDefault;
 
-                    BasketComponentInfos.Add(basketComponentInfo);
+                    Execute.OnUIThread(() => BasketComponentInfos.Add(basketComponentInfo));
                 }
             }
             if (FastEntrust)
@@ -1167,6 +1175,18 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             return JsonConvert.DeserializeObject<BasketImportEntrustInfo>(JsonConvert.SerializeObject(info));
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RemoveFromEntrustData(ICollection<BasketImportEntrustInfo> items)
+        {
+            var kept = new List<BasketImportEntrustInfo>();
+            while (fileEntrustData.TryTake(out BasketImportEntrustInfo item))
+            {
+                if (!items.Contains(item))
+                    kept.Add(item);
+            }
+            kept.ForEach(x => fileEntrustData.Add(x));
+        }
+
         #endregion
 
         #region Setting
@@ -1256,7 +1276,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
             {
                 // In swap mode, data saved before 15:00 counts as expired once the clock passes
                 // 15:00, so a trading day is treated as ending at 15:00; before 15:00 saved data
-                // is never treated as expired in swap mode, even from an earlier date. Example:
+                // is kept only from today before 15:00 or the previous day after 15:00. Example:
                 // saved at 14:00, now 15:30 same day: expired; saved at 15:10, now 15:30 same day:
                 // kept.
                 if (DateTime.Now.TimeOfDay > Convert.ToDateTime("15:00:00").TimeOfDay)
@@ -1269,6 +1289,10 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
                     {
                         isOvertime = nowTime.Date != LastTradeDataTime.Date;
                     }
+                }
+                else
+                {
+                    isOvertime = LastTradeDataTime.TimeOfDay < Convert.ToDateTime("15:00:00").TimeOfDay ? nowTime.Date != LastTradeDataTime.Date : nowTime.Date != LastTradeDataTime.Date.AddDays(1);
                 }
             }
             else
@@ -1544,8 +1568,8 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateTradeDataforDBF()
         {
-            // Only rows of the logged-in fund account that are in a final status are reconciled.
-            foreach (var item in BasketComponentInfos.Where(x => x.FundAccount == ((User)SecuUser).FundAccount && EntrustStatus.FinalEntrustStatus.Contains(x.EntrustStatus)).ToList())
+            // Only sent rows of the logged-in fund account are reconciled.
+            foreach (var item in BasketComponentInfos.Where(x => x.FundAccount == ((User)SecuUser).FundAccount && !string.IsNullOrEmpty(x.EntrustNo)).ToList())
             {
                 // The check is a substring test on "1|2", so any exchange type that is contained
                 // in "1|2" ("1", "2", "|", "1|2", or an empty string) passes.
@@ -1633,7 +1657,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConcurrentInsertEntrustError()
         {
-            foreach (var item in entrustErrorBuffer.GetConsumingEnumerable())
+            foreach (var item in entrustErrorBuffer.GetConsumingEnumerable(consumerCancellation.Token))
             {
                 try
                 {
@@ -1657,7 +1681,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConcurrentEntrustWithdrawError()
         {
-            foreach (var item in withdrawErrorBuffer.GetConsumingEnumerable())
+            foreach (var item in withdrawErrorBuffer.GetConsumingEnumerable(consumerCancellation.Token))
             {
                 try
                 {
@@ -1683,7 +1707,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConcurrentUpdateWTCXDBF()
         {
-            foreach (var item in tradeReturnBuffer.GetConsumingEnumerable())
+            foreach (var item in tradeReturnBuffer.GetConsumingEnumerable(consumerCancellation.Token))
             {
                 try
                 {
@@ -1720,7 +1744,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConcurrentUpdateCJCXDBF()
         {
-            foreach (var item in dealReturnBuffer.GetConsumingEnumerable())
+            foreach (var item in dealReturnBuffer.GetConsumingEnumerable(consumerCancellation.Token))
             {
                 try
                 {
@@ -1758,7 +1782,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // All push and error messages go through this one task, so they are handled in arrival
             // order and the dictionaries are changed from one thread here.
-            foreach (var item in returnMessagebuffer.GetConsumingEnumerable())
+            foreach (var item in returnMessagebuffer.GetConsumingEnumerable(consumerCancellation.Token))
             {
                 try
                 {
@@ -1795,7 +1819,7 @@ namespace Bribebex.PTrade.Stock.Basket.ViewModels
         {
             // File events are handled one at a time, so the two tables are never loaded at the
             // same time.
-            foreach (var msg in fileWatchBuffer.GetConsumingEnumerable())
+            foreach (var msg in fileWatchBuffer.GetConsumingEnumerable(consumerCancellation.Token))
             {
                 try
                 {
