@@ -92,9 +92,12 @@ namespace Bribebex.PTrade
         {
             ProgressBar.IsIndeterminate = false;
 
-            // Target offset is three quarters of the bar width, e.g. 400 px gives 300.
-            _doubleAnimation.To = this.ProgressBar.ActualWidth - this.ProgressBar.ActualWidth / 4;
-            _storyBoard.Begin();
+            if (_doubleAnimation != null && _storyBoard != null)
+            {
+                // Target offset is three quarters of the bar width, e.g. 400 px gives 300.
+                _doubleAnimation.To = this.ProgressBar.ActualWidth - this.ProgressBar.ActualWidth / 4;
+                _storyBoard.Begin();
+            }
             ProgressBar.IsIndeterminate = true;
         }
 
@@ -135,7 +138,7 @@ namespace Bribebex.PTrade
         }
 
         /// <summary>
-        /// Leaves _storyBoard and _doubleAnimation null, so SetProgressState throws on this window.
+        /// Leaves _storyBoard and _doubleAnimation null, so SetProgressState skips the animation on this window.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
