@@ -56,8 +56,11 @@ namespace Bribebex.PTrade
             ProgressBar.IsIndeterminate = false;
 
             // Target offset is three quarters of the bar width, e.g. 600 px gives 450.
-            _doubleAnimation.To = this.ProgressBar.ActualWidth - this.ProgressBar.ActualWidth / 4;
-            _storyBoard.Begin();
+            if (_doubleAnimation != null && _storyBoard != null)
+            {
+                _doubleAnimation.To = this.ProgressBar.ActualWidth - this.ProgressBar.ActualWidth / 4;
+                _storyBoard.Begin();
+            }
             ProgressBar.IsIndeterminate = true;
         }
 
