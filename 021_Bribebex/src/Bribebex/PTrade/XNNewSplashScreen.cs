@@ -40,6 +40,7 @@ namespace Bribebex.PTrade
         {
             progressStep = 20.0;
             this.InitializeComponent();
+            this.InitializeTips();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
