@@ -36,9 +36,11 @@ namespace Bribebex.PTrade.OTCFund.Models
                                 // The name must match the manifest name of the embedded XML
                                 // exactly; if nothing is found the stream is null and
                                 // deserializing throws.
-                                var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Dict/OTCFundDictionary.xml");
-                                var xmlSerializer = new XmlSerializer(typeof(Config));
-                                _fieldmapDict = xmlSerializer.Deserialize(stream) as Config;
+                                using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Dict/OTCFundDictionary.xml"))
+                                {
+                                    var xmlSerializer = new XmlSerializer(typeof(Config));
+                                    _fieldmapDict = xmlSerializer.Deserialize(stream) as Config;
+                                }
                             }
                             catch (System.Exception e)
                             {
