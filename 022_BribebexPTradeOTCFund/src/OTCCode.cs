@@ -27,9 +27,9 @@ namespace Bribebex.PTrade.OTCFund
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // Throws NullReferenceException if either ProdtaNo or ProdCode is null. Kept
+            // A null ProdtaNo or ProdCode hashes as 0. Kept
             // consistent with Equals by hashing the same two fields.
-            return ProdtaNo.GetHashCode() + ProdCode.GetHashCode();
+            return (ProdtaNo == null ? 0 : ProdtaNo.GetHashCode()) + (ProdCode == null ? 0 : ProdCode.GetHashCode());
         }
 
         /// <summary>
@@ -54,8 +54,8 @@ namespace Bribebex.PTrade.OTCFund
             OTCCode code = obj as OTCCode;
 
             // ProdName is ignored: two codes with the same ProdtaNo and ProdCode are equal even if
-            // named differently. A null ProdtaNo on this instance throws.
-            return this.ProdtaNo.Equals(code.ProdtaNo) && this.ProdCode.Equals(code.ProdCode);
+            // named differently. Null fields compare equal only to null.
+            return string.Equals(this.ProdtaNo, code.ProdtaNo) && string.Equals(this.ProdCode, code.ProdCode);
         }
     }
 }

@@ -201,6 +201,15 @@ namespace PTrade.Tests.OTC
                 sent.Select(r => orders.Result.Single(o => o.AllotNo == r.Response.AllotNo)).Select(o => (o.BusinessFlag, o.ProdCode, o.SwitchProdCode, o.EntrustBalance, o.EntrustAmount)));
         }
 
+        // The order panel's fund and conversion codes (OTCCode) built from a reply that leaves the fund company out
+        // are kept and compared as any other: two alike are one in a set.
+        [Fact]
+        public void ACodeWithoutItsCompanyEqualsOneAlike()
+        {
+            OTCCode Code() => new OTCCode { ProdCode = "519001" };
+            Assert.Single(new System.Collections.Generic.HashSet<OTCCode> { Code(), Code() });
+        }
+
         // OTCFundDirectViewModel's custody-transfer tabs (QueryOTCDirectTranViewModel of the day,
         // QueryOTCHisTransferViewModel of the dates asked, WPF plug-ins) list the direct orders that name the other
         // fund company they move shares to (the order panel's transfer in and out): both queries name it on the
