@@ -364,8 +364,15 @@ namespace Bribebex.PTrade.OTCFund
                 // slow query cannot overlap the next tick. Elapsed runs on a thread-pool thread,
                 // not the UI thread.
                 timer.Stop();
-                var reply = await this.RefreshShareInfos();
-                // If RefreshShareInfos throws, Start is never reached and periodic refresh ends.
+                try
+                {
+                    var reply = await this.RefreshShareInfos();
+                }
+                catch (Exception ex)
+                {
+                    // If RefreshShareInfos throws, the error is logged and periodic refresh continues.
+                    UcfContext.LogError(string.Format("份额信息刷新失败:{0}", ex.Message), "OTCFundService-SetShareTimer");
+                }
                 timer.Start();
             };
             timer.Start();
