@@ -160,7 +160,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 }
                 else
                 {
-                    var crReply = await Service.SignAgreement('9', string.Format("您于{0}对基金{1}的协议确认", prodCode, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), "场外基金交易", prodtaNo, prodCode);
+                    var crReply = await Service.SignAgreement('9', string.Format("您于{0}对基金{1}的协议确认", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), prodCode), "场外基金交易", prodtaNo, prodCode);
                     if (crReply.HasError)
                     {
                         MessageBox.Error(string.Format("获取基金交易协议出现错误：[{0}]", crReply.ErrorInfo), "错误");
