@@ -315,7 +315,7 @@ namespace Bribebex.PTrade.OTCFund.ViewModels
                 if (EntrustAmount == 0)
                 {
                     MessageBox.Info("交易份额不能输入为0。", "提示");
-                    FocusedElement = FocusedElement.EntrustBalance;
+                    FocusedElement = FocusedElement.EntrustAmount;
                     return false;
                 }
             }
