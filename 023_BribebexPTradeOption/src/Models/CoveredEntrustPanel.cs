@@ -169,6 +169,7 @@ namespace Bribebex.PTrade.Option.Models
             }
             else
             {
+                _optionInfo = null;
                 // An unknown code is reported and focus goes back to the code field.
                 MessageBox.Error(string.Format("合同代码 {0} 无效", TargetQuoteCode.ProdCode), "错误信息");
                 FocusedElement = FocusedElement.OptionCode;
