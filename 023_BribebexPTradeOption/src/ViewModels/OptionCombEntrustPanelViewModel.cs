@@ -256,9 +256,9 @@ namespace Bribebex.PTrade.Option.ViewModels
         }
         private void OnOptionCombMessageReceived(OptionCombMessage message)
         {
-            // ClearData resets codes and amounts but not FirstOptHoldType or SecondOptHoldType. A
-            // branch below that does not set a hold type keeps the value from an earlier message,
-            // and that value goes into later requests.
+            // ClearData resets codes, amounts, FirstOptHoldType and SecondOptHoldType. A branch
+            // below that does not set a hold type leaves it at its default value in later
+            // requests.
             ClearData();
             var combBS = message.CombBS;
             var combCode = message.OptionCombCode;
@@ -319,6 +319,8 @@ namespace Bribebex.PTrade.Option.ViewModels
             SecondOptionCode = string.Empty;
             OptionCombCode = string.Empty;
             OptionCombId = string.Empty;
+            FirstOptHoldType = default(char);
+            SecondOptHoldType = default(char);
             EnableAmount = null;
             EntrustAmount = null;
         }
