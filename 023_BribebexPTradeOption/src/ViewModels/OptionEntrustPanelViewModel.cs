@@ -364,6 +364,7 @@ namespace Bribebex.PTrade.Option.ViewModels
             }
             else
             {
+                this.ClearAuxiliary();
                 MessageBox.Error(string.Format(EiuahPciMpXesN1IY2.nbYuh82S9yqgZngcP9.aX7VyJWgQi(4426), TargetQuoteCode.ProdCode), EiuahPciMpXesN1IY2.nbYuh82S9yqgZngcP9.aX7VyJWgQi(4462));
                 this.FocusedElement = FocusedElement.EntrustBS;
             }
@@ -386,11 +387,11 @@ namespace Bribebex.PTrade.Option.ViewModels
             var optionSelectedWnd = new OptionSelectedWnd(new List<string>(){EiuahPciMpXesN1IY2.nbYuh82S9yqgZngcP9.aX7VyJWgQi(4470), EiuahPciMpXesN1IY2.nbYuh82S9yqgZngcP9.aX7VyJWgQi(4482)});
             optionSelectedWnd.ShowDialog();
             // An empty selection means the dialog was cancelled, and nothing else changes.
-            StockCode = optionSelectedWnd.SelectedCode;
-            if (string.IsNullOrEmpty(StockCode))
+            if (string.IsNullOrEmpty(optionSelectedWnd.SelectedCode))
             {
                 return;
             }
+            StockCode = optionSelectedWnd.SelectedCode;
             
             //更新品种
             if (OptionUser.TradeData.AllOptionCodeDic.TryGetValue(StockCode, out var optionItem))
