@@ -274,28 +274,28 @@ namespace Bribebex.PTrade.Option.ViewModels
 
                 }
                 //看跌第二个
-                if (pos.OptionType == 'P' && pos.HoldType == '0' && tag.OptionType == 'P' && tag.HoldType == '1')
+                if (pos.OptionType == 'P' && pos.HoldType == '1' && tag.OptionType == 'P' && tag.HoldType == '0')
                 {
                     OptionQryOptionCodeResponse firstOptionCode = OptionUser.TradeData.AllOptionCodeDic[pos.OptionCode];
                     OptionQryOptionCodeResponse secondOptionCode = OptionUser.TradeData.AllOptionCodeDic[tag.OptionCode];
                     if (firstOptionCode.StockCode == secondOptionCode.StockCode && firstOptionCode.EndDate == secondOptionCode.EndDate && firstOptionCode.AmountPerHand == secondOptionCode.AmountPerHand && firstOptionCode.ExercisePrice < secondOptionCode.ExercisePrice)
                     {
 
-                        var optionCombInfo = GetOptionCombInfo(pos, tag, Constants.BearSpread);
+                        var optionCombInfo = GetOptionCombInfo(tag, pos, Constants.BearSpread);
 
                         optionCombInfos.Add(optionCombInfo);
                     }
 
                 }
                 //看涨第二个
-                if (pos.OptionType == 'C' && pos.HoldType == '0' && tag.OptionType == 'C' && tag.HoldType == '1')
+                if (pos.OptionType == 'C' && pos.HoldType == '1' && tag.OptionType == 'C' && tag.HoldType == '0')
                 {
                     OptionQryOptionCodeResponse firstOptionCode = OptionUser.TradeData.AllOptionCodeDic[pos.OptionCode];
                     OptionQryOptionCodeResponse secondOptionCode = OptionUser.TradeData.AllOptionCodeDic[tag.OptionCode];
                     if (firstOptionCode.StockCode == secondOptionCode.StockCode && firstOptionCode.EndDate == secondOptionCode.EndDate && firstOptionCode.AmountPerHand == secondOptionCode.AmountPerHand && firstOptionCode.ExercisePrice > secondOptionCode.ExercisePrice)
                     {
 
-                        var optionCombInfo = GetOptionCombInfo(pos, tag, Constants.BullSpread);
+                        var optionCombInfo = GetOptionCombInfo(tag, pos, Constants.BullSpread);
 
                         optionCombInfos.Add(optionCombInfo);
                     }
