@@ -118,6 +118,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 && !parameters.TypeFlags.HasFlag(ContextMenuType.Editable))
             {
                 model.Clear();
+                callback.Cancel();
                 return true;
             }
 
