@@ -93,17 +93,22 @@ namespace BrowserDialogs
 			string progId = AppCore.Definition._progIdDefaultExtension.TrimEnd('|', '*', '.');
 			try
 			{
-				RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(extension);
-				if (registryKey == null)
-					return progId;
+				object classesRoot;
+				using (RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(extension))
+				{
+					if (registryKey == null)
+						return progId;
 
-				// The default value of the extension key names the class key whose default value
-				// holds the description.
-				object classesRoot = registryKey.GetValue(null);
-				RegistryKey openSubKey = Registry.ClassesRoot.OpenSubKey((string)classesRoot);
-				if (openSubKey == null)
-					return progId;
-				progId = (string)openSubKey.GetValue(null);
+					// The default value of the extension key names the class key whose default value
+					// holds the description.
+					classesRoot = registryKey.GetValue(null);
+				}
+				using (RegistryKey openSubKey = Registry.ClassesRoot.OpenSubKey((string)classesRoot))
+				{
+					if (openSubKey == null)
+						return progId;
+					progId = (string)openSubKey.GetValue(null);
+				}
 			}
 			catch
 			{
@@ -164,16 +169,18 @@ namespace BrowserDialogs
 				else if (mode.HasFlag(CefFileDialogMode.OpenFolder))
 				{
 					List<string> files = new List<string>();
-					WF.FolderBrowserDialog folderBrowserDialog = new WF.FolderBrowserDialog();
-					WF.IWin32Window myWindow =
-						new WindowWrapper(Window.GetWindow(chromiumWeb));
-					if (folderBrowserDialog.ShowDialog(myWindow) == WF.DialogResult.OK)
+					using (WF.FolderBrowserDialog folderBrowserDialog = new WF.FolderBrowserDialog())
 					{
-						// The folder itself plus all nested entries are sent back as the
-						// selection.
-						files = GetFilesFromDir(folderBrowserDialog.SelectedPath);
-						callback.Continue(selectedAcceptFilter, files);
-						return true;
+						WF.IWin32Window myWindow =
+							new WindowWrapper(Window.GetWindow(chromiumWeb));
+						if (folderBrowserDialog.ShowDialog(myWindow) == WF.DialogResult.OK)
+						{
+							// The folder itself plus all nested entries are sent back as the
+							// selection.
+							files = GetFilesFromDir(folderBrowserDialog.SelectedPath);
+							callback.Continue(selectedAcceptFilter, files);
+							return true;
+						}
 					}
 				}
 

@@ -77,15 +77,20 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             string type = "All suported Websites|*.htm*;*.xml;*.gif|";
             try
             {
-                RegistryKey rk = Registry.ClassesRoot.OpenSubKey(fileExtension);
-                if (null == rk)
-                    return type.TrimEnd(new char[] { '|', '*', '.' });
-                string fileKey = (string)rk.GetValue(null);
+                string fileKey;
+                using (RegistryKey rk = Registry.ClassesRoot.OpenSubKey(fileExtension))
+                {
+                    if (null == rk)
+                        return type.TrimEnd(new char[] { '|', '*', '.' });
+                    fileKey = (string)rk.GetValue(null);
+                }
 
-                RegistryKey fileExtKey = Registry.ClassesRoot.OpenSubKey(fileKey);
-                if (null == fileExtKey)
-                    return type.TrimEnd(new char[] { '|', '*', '.' });
-                type = (string)fileExtKey.GetValue(null);
+                using (RegistryKey fileExtKey = Registry.ClassesRoot.OpenSubKey(fileKey))
+                {
+                    if (null == fileExtKey)
+                        return type.TrimEnd(new char[] { '|', '*', '.' });
+                    type = (string)fileExtKey.GetValue(null);
+                }
             }
             catch
             {
@@ -146,16 +151,18 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 }
                 else if (mode == CefSharp.CefFileDialogMode.OpenFolder)
                 {
-                    System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
-                    // The Windows Forms dialog needs an IWin32Window owner, so the WPF window is
-                    // wrapped by its handle.
-                    var winParentWindow = new WindowWrapper(Window.GetWindow(_owner));
-                    var dr = folderBrowserDialog.ShowDialog(winParentWindow);
-                    if (dr == System.Windows.Forms.DialogResult.OK)
+                    using (System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog())
                     {
-                        var lstFiles = GetAllFiles(folderBrowserDialog.SelectedPath);
-                        callback.Continue(lstFiles);
-                        return true;
+                        // The Windows Forms dialog needs an IWin32Window owner, so the WPF window is
+                        // wrapped by its handle.
+                        var winParentWindow = new WindowWrapper(Window.GetWindow(_owner));
+                        var dr = folderBrowserDialog.ShowDialog(winParentWindow);
+                        if (dr == System.Windows.Forms.DialogResult.OK)
+                        {
+                            var lstFiles = GetAllFiles(folderBrowserDialog.SelectedPath);
+                            callback.Continue(lstFiles);
+                            return true;
+                        }
                     }
                 }
                 return false;
