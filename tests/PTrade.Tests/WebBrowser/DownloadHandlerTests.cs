@@ -87,6 +87,21 @@ namespace PTrade.Tests.WebBrowser
             Assert.Null(disposed.Path);
         }
 
+        [Fact]
+        public void AnUpdateStillReachesItsListenersWhenTheBrowserHostCannotBeHad()
+        {
+            var handler100 = new TORREBEX.WPF.WebBrowser.CefSharp100.DownloadHandler();
+            var handler75 = new TORREBEX.WPF.WebBrowser.CefSharp75.Handlers.DownloadHandler();
+            int updates = 0;
+            handler100.DownloadUpdated += (s, e) => updates++;
+            handler75.DownloadUpdated += (s, e) => updates++;
+
+            handler100.OnDownloadUpdated(null, new FakeBrowser { HostGone = true }, Item(false, true, false), null);
+            handler75.OnDownloadUpdated(null, new FakeBrowser { HostGone = true }, Item(false, true, false), null);
+
+            Assert.Equal(2, updates);
+        }
+
         private sealed class FakeBeforeDownloadCallback : IBeforeDownloadCallback
         {
             public bool IsDisposed { get; set; }
@@ -104,7 +119,8 @@ namespace PTrade.Tests.WebBrowser
             public bool IsPopup => false;
             public bool IsDisposed => false;
             public bool HasDocument => true;
-            public IBrowserHost GetHost() => this;
+            public bool HostGone { get; set; }
+            public IBrowserHost GetHost() => HostGone ? throw new ObjectDisposedException("host") : this;
             public IntPtr GetWindowHandle() => IntPtr.Zero;
             public void CloseBrowser(bool forceClose) => throw new InvalidOperationException("A page browser is not closed.");
             public void Reload(bool ignoreCache = false) { }

@@ -76,8 +76,14 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             catch (Exception ex)
             {
                 // Errors here are logged and swallowed so the progress events below still fire.
-                EventLog eventLog = new EventLog();
-                eventLog.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                try
+                {
+                    EventLog eventLog = new EventLog();
+                    eventLog.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                }
+                catch (Exception)
+                {
+                }
             }
 
             // Assign the eventArgs

@@ -88,8 +88,14 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75.Handlers
             catch (Exception ex)
             {
                 // Errors here are logged and swallowed so that progress events still fire.
-                EventLog log = new EventLog();
-                log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                try
+                {
+                    EventLog log = new EventLog();
+                    log.WriteEntry(ex.ToString(), EventLogEntryType.Error);
+                }
+                catch (Exception)
+                {
+                }
             }
             #endregion
             // DownloadUpdated fires on every update, before any completion event.
