@@ -265,8 +265,10 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 // The value is the command registered under
                 // HKEY_CLASSES_ROOT\<protocol>\shell\open\command. Any failure, including a
                 // missing key that makes key null, leaves "", so the caller never gets null.
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(protocol + "\\shell\\open\\command");
-                file = key.GetValue("").ToString();
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(protocol + "\\shell\\open\\command"))
+                {
+                    file = key.GetValue("").ToString();
+                }
             }
             catch { }
 
