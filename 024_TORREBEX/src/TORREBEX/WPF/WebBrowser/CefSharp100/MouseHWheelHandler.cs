@@ -60,6 +60,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                         var delta = GetHiInt(wParam);
                         var args = new MouseHWheelEventArgs(Mouse.PrimaryDevice, delta);
                         _owner?.OnMouseHWheel(args);
+                        handled = args.Handled;
                         return args.Handled ? (IntPtr)1 : IntPtr.Zero;
                     }
             }
