@@ -50,15 +50,16 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                         {
                             // The timestamp is 0 and the key comes from the Windows virtual key
                             // code; the modifier flags are not passed on.
-                            this.KeyDown(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
+                            this.KeyDown?.Invoke(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
                         }
                         else if (type == KeyType.KeyUp)
                         {
-                            this.KeyUp(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
+                            this.KeyUp?.Invoke(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
                         }
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
+                        HsLogger.Instance.LogException(ex);
                     }
                 }));
             }
@@ -89,15 +90,16 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                         }
                         if (type == KeyType.KeyDown || type == KeyType.RawKeyDown)
                         {
-                            this.PreviewKeyDown(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
+                            this.PreviewKeyDown?.Invoke(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
                         }
                         else if (type == KeyType.KeyUp)
                         {
-                            this.PreviewKeyUp(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
+                            this.PreviewKeyUp?.Invoke(chromiumWebBrowser, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Keyboard.PrimaryDevice, source, 0, System.Windows.Input.KeyInterop.KeyFromVirtualKey(windowsKeyCode)));
                         }
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
+                        HsLogger.Instance.LogException(ex);
                     }
                 }));
             }
