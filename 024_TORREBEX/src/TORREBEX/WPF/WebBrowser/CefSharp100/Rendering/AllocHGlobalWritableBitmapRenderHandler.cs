@@ -46,6 +46,8 @@ public class AllocHGlobalWritableBitmapRenderHandler : IRenderHandler, IDisposab
 
         internal void SetPendingUpdate(bool value) => _pendingUpdate = value;
 
+        internal DispatcherPriority Priority { get; set; } = DispatcherPriority.Render;
+
         public FrameBuffer(double dpiX, double dpiY, bool invalidateDirtyRect)
         {
             _dpiX = dpiX;
@@ -78,9 +80,20 @@ public class AllocHGlobalWritableBitmapRenderHandler : IRenderHandler, IDisposab
                 _buffer = Marshal.AllocHGlobal(_bufferBytesCount);
                 _bufferLen = _bufferBytesCount;
             }
+            if (IsPendingUpdate() && _width == width && _height == height)
+            {
+                int x = Math.Min(_region.X, dirtyRect.X);
+                int y = Math.Min(_region.Y, dirtyRect.Y);
+                int right = Math.Max(_region.X + _region.Width, dirtyRect.X + dirtyRect.Width);
+                int bottom = Math.Max(_region.Y + _region.Height, dirtyRect.Y + dirtyRect.Height);
+                _region = new CefSharp.Structs.Rect(x, y, right - x, bottom - y);
+            }
+            else
+            {
+                _region = dirtyRect;
+            }
             _width = width;
             _height = height;
-            _region = dirtyRect;
             CefSharp.NativeMethodWrapper.MemoryCopy(_buffer, buffer, _bufferBytesCount);
             _webImage = webImage;
             SetPendingUpdate(true);
@@ -144,7 +157,7 @@ public class AllocHGlobalWritableBitmapRenderHandler : IRenderHandler, IDisposab
                         SetPendingUpdate(false);
                     }
                 }
-            });
+            }, Priority);
         }
     }
 
@@ -167,8 +180,8 @@ public class AllocHGlobalWritableBitmapRenderHandler : IRenderHandler, IDisposab
         _dpiX = dpiX;
         _dpiY = dpiY;
         _dispatcherPriority = dispatcherPriority;
-        _openChildRegionBitmap = new FrameBuffer(dpiX, dpiY, invalidateDirtyRect);
-        _openChildRegionPopuBitmap = new FrameBuffer(dpiX, dpiY, invalidateDirtyRect);
+        _openChildRegionBitmap = new FrameBuffer(dpiX, dpiY, invalidateDirtyRect) { Priority = dispatcherPriority };
+        _openChildRegionPopuBitmap = new FrameBuffer(dpiX, dpiY, invalidateDirtyRect) { Priority = dispatcherPriority };
     }
 
     /// <summary>
