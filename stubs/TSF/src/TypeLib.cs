@@ -9,6 +9,9 @@ namespace TSF.TypeLib
     {
         [PreserveSig]
         HRESULT Activate(out uint ptid);
+
+        [PreserveSig]
+        HRESULT Deactivate();
     }
 
     public interface ITfUIElementMgr

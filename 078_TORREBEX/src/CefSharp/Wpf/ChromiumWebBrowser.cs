@@ -261,6 +261,8 @@ namespace CefSharp.Wpf
 
         public void Dispose()
         {
+            if (!IsDisposed)
+                tfUIElementSink.Dispose();
             IsDisposed = true;
         }
     }

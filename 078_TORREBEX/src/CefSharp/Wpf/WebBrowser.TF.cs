@@ -28,12 +28,14 @@ namespace CefSharp.Wpf
     }
 
 
-    public class TfUIElementSink : TSF.TypeLib.ITfUIElementSink
+    public class TfUIElementSink : TSF.TypeLib.ITfUIElementSink, IDisposable
     {
         public event TfDelegate TfDelegateEvent;
 
 
         private ChromiumWebBrowser chromiumBrowser;
+
+        private TSF.TypeLib.ITfThreadMgr threadMgr;
 
         private static object syncRoot = new object();
 
@@ -50,6 +52,7 @@ namespace CefSharp.Wpf
                 var threadMgr = releaser.CreateComObject<TSF.TypeLib.ITfThreadMgr>();
                 var uiElementMgr = threadMgr as TSF.TypeLib.ITfUIElementMgr;
                 threadMgr.Activate(out uint _);
+                this.threadMgr = threadMgr;
                 var source = uiElementMgr as TSF.TypeLib.ITfSource;
                 var iid = typeof(TSF.TypeLib.ITfUIElementSink).GUID;
                 // The advise cookie is discarded, so this instance stays registered for the thread
@@ -99,6 +102,16 @@ namespace CefSharp.Wpf
                     new Range(int.MaxValue, int.MaxValue), new Range(0, 1));
             }
             catch (Exception ex) { throw ex; }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+            try
+            {
+                threadMgr?.Deactivate();
+            }
+            catch (Exception ex) { }
         }
     }
 }

@@ -27,6 +27,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 ITfUIElementMgr itfuielementMgr = ITfThreadMgr as ITfUIElementMgr;
                 uint num;
                 ITfThreadMgr.Activate(out num);
+                this.mThreadMgr = ITfThreadMgr;
                 this.mTfSource = (itfuielementMgr as ITfSource);
                 Guid riid = typeof(ITfUIElementSink).GUID;
                 // The sink only receives element notifications while this advise is active; the
@@ -105,6 +106,10 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 {
                     this.mTfSource.UnadviseSink(this.mHandle);
                 }
+                if (this.mThreadMgr != null)
+                {
+                    this.mThreadMgr.Deactivate();
+                }
                 // Released even when unadvising is skipped, so COM objects created in the
                 // constructor are not kept alive.
                 this.Releaser.Dispose();
@@ -121,5 +126,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
         private readonly uint mHandle;
 
         private readonly ITfSource mTfSource;
+
+        private readonly ITfThreadMgr mThreadMgr;
     }
 }
