@@ -191,15 +191,14 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
 
                 if (!Environment.Is64BitProcess && Environment.Is64BitOperatingSystem)
                 {
-                    // The key is opened writable under LocalMachine, so even a read needs write
+                    // The key is opened read-only under LocalMachine, so reading needs no write
                     // access to HKLM.
-                    regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", true);
+                    regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", false);
                     if (regKey != null)
                     {
-                        // If the key exists but has no value for this name, GetValue returns null
-                        // and ToString throws. The exception is then rethrown wrapped in an
-                        // ApplicationException.
-                        string value = regKey.GetValue(lowItName).ToString();
+                        // If the key exists but has no value for this name, GetValue returns null,
+                        // which converts to an empty string that does not parse, so IE7 is used.
+                        string value = Convert.ToString(regKey.GetValue(lowItName));
                         IEVersion ret = IEVersion.IE7;
 
                         if (!Enum.TryParse<IEVersion>(value, out ret))
@@ -213,10 +212,10 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                     }
                 }
 
-                regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", true);
+                regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", false);
                 if (regKey != null)
                 {
-                    string value = regKey.GetValue(lowItName).ToString();
+                    string value = Convert.ToString(regKey.GetValue(lowItName));
                     IEVersion ret = IEVersion.IE7;
 
                     if (!Enum.TryParse<IEVersion>(value, out ret))
@@ -466,10 +465,8 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
                 {
                     if (Directory.Exists(targetDir))
                     {
-                        // The non-recursive delete throws if bak is not empty. The exception is
-                        // swallowed, and the old files then make File.Copy without overwrite fail
-                        // for names that already exist.
-                        Directory.Delete(targetDir);
+                        // The recursive delete removes the old backup together with its contents.
+                        Directory.Delete(targetDir, true);
                     }
                     Directory.CreateDirectory(targetDir);
                 }
@@ -542,15 +539,10 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp100
             foreach (var subDir in source.EnumerateDirectories())
             {
                 var copySubDir = subDir.FullName.Replace(source.FullName, target.FullName);
-                // A subdirectory that already exists in the target is skipped entirely, including
-                // its contents, so a repeat copy into the same tree does not refresh nested
-                // folders.
-                if (!Directory.Exists(copySubDir))
-                {
-                    DirectoryInfo nextTargetSubDir = Directory.CreateDirectory(copySubDir);
-                    CopyAll(subDir, nextTargetSubDir);
-
-                }
+                // A subdirectory that already exists in the target is reused, and its contents
+                // are refreshed by the recursive copy.
+                DirectoryInfo nextTargetSubDir = Directory.CreateDirectory(copySubDir);
+                CopyAll(subDir, nextTargetSubDir);
             }
         }
 

@@ -212,7 +212,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
                 RegistryKey key;
                 if (!Environment.Is64BitProcess && Environment.Is64BitOperatingSystem)
                 {
-                    key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Internet Explorer\MAIN\FeatureControl\FEATURE_BROWSER_EMULATION", true);
+                    key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Internet Explorer\MAIN\FeatureControl\FEATURE_BROWSER_EMULATION", false);
                     if (key != null)
                     {
                         String value = Convert.ToString(key.GetValue(executeFileName));
@@ -226,7 +226,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
                     }
                 }
 
-                key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer\MAIN\FeatureControl\FEATURE_BROWSER_EMULATION", true);
+                key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer\MAIN\FeatureControl\FEATURE_BROWSER_EMULATION", false);
                 if (key != null)
                 {
                     String value = Convert.ToString(key.GetValue(executeFileName));
@@ -469,7 +469,7 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
                 {
                     if (Directory.Exists(destionDir))
                     {
-                        Directory.Delete(destionDir);
+                        Directory.Delete(destionDir, true);
                     }
                     Directory.CreateDirectory(destionDir);
                 }
@@ -552,11 +552,8 @@ namespace TORREBEX.WPF.WebBrowser.CefSharp75
             foreach (var directory in source.EnumerateDirectories())
             {
                 var destionDirFullName = directory.FullName.Replace(source.FullName, destionation.FullName);
-                if (!Directory.Exists(destionDirFullName))
-                {
-                    var subDir = Directory.CreateDirectory(destionDirFullName);
-                    CopyDirectory(directory, subDir);
-                }
+                var subDir = Directory.CreateDirectory(destionDirFullName);
+                CopyDirectory(directory, subDir);
             }
         }
         #endregion
