@@ -244,7 +244,7 @@ namespace TSF.OleTypes
     }
 
     [ComImport]
-    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("00000103-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("00000105-0000-0000-C000-000000000046")]
     public interface IEnumSTATDATA
     {
         [PreserveSig]
