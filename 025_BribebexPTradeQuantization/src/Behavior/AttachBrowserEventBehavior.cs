@@ -23,6 +23,12 @@ namespace Bribebex.PTrade.Quantization.Behavior {
       AssociatedObject.AfterBrowserCreated += AssociatedObject_AfterBrowserCreated;
     }
 
+    protected override void OnDetaching() {
+      AssociatedObject.AfterBrowserCreated -= AssociatedObject_AfterBrowserCreated;
+
+      base.OnDetaching();
+    }
+
     void AssociatedObject_AfterBrowserCreated(object sender, System.EventArgs e) {
       // Read when the event fires, so a handler set any time before creation is used; with none
       // set the event is ignored.
