@@ -42,6 +42,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
         /// 刷新按钮开关
         /// </summary>
         private bool _isRefresh;
+        /// <summary>
+        /// 刷新开关锁
+        /// </summary>
+        private readonly object _refreshLock = new object();
 
         /// <summary>
         /// 持仓信息列表
@@ -165,9 +169,8 @@ namespace Bribebex.PTrade.Stock.ViewModels
         protected override async Task Refresh()
         {
             // A call made while another query is running returns immediately without querying.
-            if (_isRefresh)
+            if (TryBeginRefresh())
             {
-                _isRefresh = false;
                 var position = await SecuUser.TradeData.QueryPositionInfo();
                 if (position.HasError)
                 {
@@ -332,11 +335,10 @@ namespace Bribebex.PTrade.Stock.ViewModels
             #region 执行操作
             // _isRefresh doubles as a busy flag shared with refresh, monitoring and selling. While
             // a refresh is in flight, the sell confirmation is not shown at all.
-            if (!_isRefresh)
+            if (!TryBeginRefresh())
             {
                 return;
             }
-            _isRefresh = false;
             //弹出窗口，确认是否清仓
             var result = MessageBox.Confirm("确认清空持仓吗?", "虚拟仓清仓确认");
             if (result != MessageBoxResult.Yes)
@@ -414,11 +416,11 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 var checkedPositions = PositionInfos.Where(m => m.IsChecked).ToList();
                 List<PositionQryResponse>  stockPositionInfos = new List<PositionQryResponse>();
                 List<PositionQryResponse> hkPositions = new List<PositionQryResponse>();
-                // Exchange types "1" and "F" take the Hong Kong connect path. Every checked
+                // Exchange type "F" takes the Hong Kong connect path. Every checked
                 // holding there with a positive sellable amount gets one entry whose quantity is
                 // the step-rounded figure from GetHKEntrustAmountMax; HandleOrder later splits it
                 // by the lot interval.
-                checkedPositions.Where(o => ((o.ExchangeType == "1" || o.ExchangeType == "F") && o.EnableAmount > 0)).ToList().ForEach(e =>
+                checkedPositions.Where(o => (o.ExchangeType == "F" && o.EnableAmount > 0)).ToList().ForEach(e =>
                 {
                     GetHKEntrustAmountMax(e, out int amount);
                     // 生成持仓列表
@@ -428,7 +430,7 @@ namespace Bribebex.PTrade.Stock.ViewModels
                 // Every other checked holding is a mainland order. A holding whose quantity stays
                 // within the maximum gets one entry, even when that quantity is 0; HandleOrder
                 // then lists it as below the minimum lot.
-                List<PositionQryResponse> shsex = checkedPositions.Where(o => !(o.ExchangeType == "1" || o.ExchangeType == "F")).ToList();
+                List<PositionQryResponse> shsex = checkedPositions.Where(o => o.ExchangeType != "F").ToList();
                 if (shsex.Count > 0)
                 {
                     foreach (PositionQryResponse item in shsex)
@@ -698,13 +700,27 @@ namespace Bribebex.PTrade.Stock.ViewModels
 
         #region 非界面触发自选股事件
         /// <summary>
+        /// 占用刷新开关
+        /// </summary>
+        private bool TryBeginRefresh()
+        {
+            lock (_refreshLock)
+            {
+                if (!_isRefresh)
+                {
+                    return false;
+                }
+                _isRefresh = false;
+                return true;
+            }
+        }
+        /// <summary>
         /// 刷新持仓信息
         /// </summary>
         private async void QueryPositiondata()
         {
-            if (_isRefresh)
+            if (TryBeginRefresh())
             {
-                _isRefresh = false;
                 var position = await SecuUser.TradeData.QueryPositionInfo();
                 if (!position.HasError)
                 {
