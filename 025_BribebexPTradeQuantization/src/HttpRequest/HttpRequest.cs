@@ -167,6 +167,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                                     requestStream.Write(buffer, 0, bytes);
                                 }
                             }
+                            requestStream.Write(Encoding.UTF8.GetBytes("\r\n"), 0, 2);
                         }
 
                         // 写入结束的标识
