@@ -32,6 +32,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         Dictionary<string, string> mReseachDataMD5 = new Dictionary<string, string>();
         ConfigItem mUploadConfig = null;
         bool UploadTempFlag = true;
+        readonly object mUploadLock = new object();
 
         public QuantizationHttpPolling()
         {
@@ -174,6 +175,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         /// </summary>
         private void UpLoadFile(object state)
         {
+            if (!Monitor.TryEnter(mUploadLock))
+                return;
+            try { UpLoadFileLocked(); } finally { Monitor.Exit(mUploadLock); }
+        }
+
+        private void UpLoadFileLocked()
+        {
             if(UploadTempFlag)
             {
                 if(DateTime.Now.Second > 1)
@@ -291,6 +299,12 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     {
 
                         string md52008 = GetMD5(mFilePath + "\\" + file.Name);
+                        if (md52008 == null)
+                        {
+                            strSub = string.Format("{0} 文件上传失败：文件读取失败；", file.Name);
+                            strMsg = strMsg + strSub;
+                            continue;
+                        }
                         // The cache is keyed by file name only. An entry is added only after a
                         // successful upload, so files that failed are tried again on the next run.
                         if (mReseachDataMD5.ContainsKey(file.Name))
@@ -377,8 +391,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
         /// <summary>
         /// Returns the MD5 of the file as 32 lowercase hex characters. If the file cannot be read,
-        /// the exception message is returned instead, and that text is what gets compared and
-        /// cached.
+        /// null is returned instead.
         /// </summary>
         public static string GetMD5(string fileName)
         {
@@ -398,9 +411,9 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 }
                 return sb.ToString();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.Message;
+                return null;
             }
         }
     }
