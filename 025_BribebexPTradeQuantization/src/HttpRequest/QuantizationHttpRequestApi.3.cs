@@ -28,7 +28,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 var strUrl = string.Format("{0}/Api/log.ashx?SessionName={1}&Username={2}&TradeId={3}&Date={4}",
                     this._serverAddress.TrimEnd('/'), "quantizationweb", _userName, tradeId, queryDate);
 
-                var webClient = new WebClient();
+                using (var webClient = new WebClient())
+                {
 
                 //Cookie
                 var cookies = GetCookieList(this._cookies);
@@ -42,10 +43,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 var data = webClient.DownloadData(strUrl);
 
                 errorNo = 0;
-                // Dispose is reached only on success; when DownloadData throws, the WebClient is
-                // left for the finalizer.
-                webClient.Dispose();
                 return data;
+                }
             }
             catch (Exception ex)
             {
@@ -241,7 +240,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 var strUrl = string.Format("{0}/Api/yml.ashx?SessionName={1}&Username={2}&Type={3}&FileName={4}", 
                     this._serverAddress.TrimEnd('/'), "quantizationweb", _userName, type, fileName);
 
-                var webClient = new WebClient();
+                using (var webClient = new WebClient())
+                {
 
                 //Cookie
                 var cookies = GetCookieList(this._cookies);
@@ -254,6 +254,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // The body is decoded as UTF-8. On error, the returned string is the exception
                 // message, so only errorNo separates it from YAML content.
                 return Encoding.UTF8.GetString(data);
+                }
             }
             catch (Exception ex)
             {

@@ -123,7 +123,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // slashes removed. The tenant code, trade id and date go in the POST form body,
                 // not the query string.
                 string requestUrl = string.Format("HttpUrl_ApiQueryHistoryTradeLog", this.Uy7vsTPidA.TrimEnd(new char[] { '/' }), "HttpUrl_ApiDownLoadTradeLog");
-                WebClient wc = new WebClient();
+                using (WebClient wc = new WebClient())
+                {
                 // WebClient does not use the shared CookieContainer, so the session cookies are
                 // copied into a single Cookie header joined with ";". For example, a=1 and b=2
                 // become "a=1;b=2".
@@ -149,10 +150,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // in the catch.
                 byte[] respData = wc.UploadValues(requestUrl, formData);
                 errorNo = 0;
-                // Dispose is only reached on success. On an exception the WebClient is left to be
-                // collected.
-                wc.Dispose();
                 return respData;
+                }
             }
             catch (Exception ex)
             {
@@ -322,15 +321,16 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     type,
                     fileName
                 });
-                WebClient wc = new WebClient();
+                using (WebClient wc = new WebClient())
+                {
                 List<Cookie> cookies = GetAllCookies(pW5vHXiqrb);
                 wc.Headers.Add(HttpRequestHeader.Cookie, string.Join(";", from c in cookies select c.Name + "=" + c.Value));
                 byte[] respData = wc.DownloadData(requestUrl);
                 errorNo = 0;
-                wc.Dispose();
                 // The downloaded bytes are always decoded as UTF-8, so the file is expected to be
                 // text in that encoding.
                 return Encoding.UTF8.GetString(respData);
+                }
             }
             catch (Exception ex)
             {
