@@ -235,10 +235,9 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                // Type and FileName are concatenated without encoding, like the log query; a
-                // fileName with non-ASCII or reserved characters is sent as is.
+                // Type and FileName are URL-encoded so that reserved characters stay inside their values.
                 var strUrl = string.Format("{0}/Api/yml.ashx?SessionName={1}&Username={2}&Type={3}&FileName={4}", 
-                    this._serverAddress.TrimEnd('/'), "quantizationweb", _userName, type, fileName);
+                    this._serverAddress.TrimEnd('/'), "quantizationweb", _userName, Uri.EscapeDataString(type), Uri.EscapeDataString(fileName));
 
                 using (var webClient = new WebClient())
                 {

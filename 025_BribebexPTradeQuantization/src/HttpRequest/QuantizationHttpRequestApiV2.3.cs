@@ -308,8 +308,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         {
             try
             {
-                // All parts go into the query string without URL-encoding. A type or fileName
-                // containing '&', '=', '#' or spaces will change the query the server sees.
+                // All parts go into the query string. type and fileName are URL-encoded so that
+                // '&', '=', '#' or spaces stay inside their values.
                 string requestUrl = string.Format("{0}{1}?tenantcode={2}&type={3}&filename={4}", new object[]
                 {
                     this.Uy7vsTPidA.TrimEnd(new char[]
@@ -318,8 +318,8 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                     }),
                     "HttpUrl_ApiQuantizationDownloadStrategyConfigFile",
                     this.e7QvnbxWZa,
-                    type,
-                    fileName
+                    Uri.EscapeDataString(type),
+                    Uri.EscapeDataString(fileName)
                 });
                 using (WebClient wc = new WebClient())
                 {
