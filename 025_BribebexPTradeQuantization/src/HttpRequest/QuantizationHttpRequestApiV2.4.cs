@@ -115,13 +115,15 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                 // which lands in the catch as -1024.
                 result.ErrorNo = obj.GetValue("errorNo").Value<int>();
                 result.ErrorInfo = obj.GetValue("errorInfo").Value<string>();
+                if (result.ErrorNo != 0)
+                {
+                    return result;
+                }
                 string data = obj.GetValue("data").ToString();
 
 
-                // Unlike the other queries, a non-zero ErrorNo does not return early; it falls
-                // through and returns the result with Result left null. The "data" value is still
-                // read above, so a reply without "data" throws and is caught as -1024 before
-                // ErrorNo is checked.
+                // A non-zero ErrorNo returns above, before "data" is read, so an error reply
+                // without "data" keeps its own code and message.
                 if (result.ErrorNo == 0)
                 {
                     #region  根据不同的type和module的组合 返回不同的数据实例
