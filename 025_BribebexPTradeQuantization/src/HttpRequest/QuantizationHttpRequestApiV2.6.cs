@@ -509,12 +509,13 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
         /// </summary>
         public void TemplateBackTestExport(string backTestId, string fileSavePath, out string errorInfo)
         {
+            WebClient MyWebClient = null;
             try
             {
                 // Trailing slashes are trimmed from domain so the path is not doubled. For
                 // example, "host/" becomes "host/v2/template/backtestHtmlExport".
                 string url = String.Format("{0}/v2/template/backtestHtmlExport", domain.TrimEnd(new char[] { '/' }));
-                WebClient MyWebClient = new WebClient();
+                MyWebClient = new WebClient();
                 List<Cookie> cookieList = GetAllCookies(_cookieContainer);
                 // WebClient does not use _cookieContainer. The session cookies are copied into a
                 // single Cookie header as name=value pairs joined by ';', so the export runs under
@@ -555,7 +556,7 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
                                 // file name, so any directory part it carries is dropped and the
                                 // file lands directly in fileSavePath. An empty result, "." or
                                 // ".." keeps the default name.
-                                string headerFileName = Path.GetFileName(fileParam.Trim().Substring("filename=".Length));
+                                string headerFileName = Path.GetFileName(fileParam.Trim().Substring("filename=".Length).Trim().Trim('"'));
                                 if (!string.IsNullOrEmpty(headerFileName) && headerFileName != "." && headerFileName != "..")
                                 {
                                     downFileName = headerFileName;
@@ -577,6 +578,10 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
             {
                 // Any failure, whether in the upload, the parse or the file write, is reported
                 // only through errorInfo. The method never throws.
+                if (MyWebClient != null)
+                {
+                    MyWebClient.Dispose();
+                }
                 errorInfo = e.Message;
             }
         }
