@@ -147,14 +147,14 @@ namespace Bribebex.PTrade.Quantization.HttpRequest
 
                 result.ErrorNo = clientRes.GetValue("ErrorNo").Value<int>();
                 result.ErrorInfo = clientRes.GetValue("ErrorInfo").Value<string>();
-                string statusInfo = (clientRes.GetValue("Result")).ToString();
                 // A negative ErrorNo or an ErrorNo of 2 returns at once, leaving Result unparsed
                 // and default.
                 if (result.ErrorNo < 0 || result.ErrorNo == 2)
                 {
                     return result;
                 }
-                else if (statusInfo == "{}" || statusInfo == "[]")
+                string statusInfo = (clientRes.GetValue("Result")).ToString();
+                if (statusInfo == "{}" || statusInfo == "[]")
                 {
                     result.ErrorNo = -1;
                 }
