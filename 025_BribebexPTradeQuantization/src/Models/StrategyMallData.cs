@@ -114,7 +114,9 @@ namespace Bribebex.PTrade.Quantization.Models
         public string StrategySuitFund
         {
             get { return GetValue(() => this.StrategySuitFund); }
-            set { SetValue(() => this.StrategySuitFund, value); }
+            set { SetValue(() => this.StrategySuitFund, value, () => {
+                OnPropertyChanged("SuitFundText");
+            }); }
         }
         public string SuitFundText
         {
@@ -177,7 +179,9 @@ namespace Bribebex.PTrade.Quantization.Models
         public string StrategyForbidFlag
         {
             get { return GetValue(() => this.StrategyForbidFlag); }
-            set { SetValue(() => this.StrategyForbidFlag, value); }
+            set { SetValue(() => this.StrategyForbidFlag, value, () => {
+                OnPropertyChanged("EnableCreate");
+            }); }
         }
         //策略状态
         public string NewStrategyStatus

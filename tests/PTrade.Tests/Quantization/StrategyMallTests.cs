@@ -79,5 +79,20 @@ namespace PTrade.Tests.Quantization
                 IoC.GetInstance = before;
             }
         }
+
+        // A mall row's suitable fund and forbid flag, set after the row is bound, tell the screen of the text and create
+        // button they make.
+        [Fact]
+        public void ARowsFundAndForbidFlagReachTheirShownText()
+        {
+            var row = new Bribebex.PTrade.Quantization.Models.StrategyMallData { IsSucribe = true };
+            var changed = new List<string>();
+            row.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            row.StrategySuitFund = "50";
+            row.StrategyForbidFlag = "N";
+            Assert.Contains("SuitFundText", changed);
+            Assert.Contains("EnableCreate", changed);
+            Assert.True(row.EnableCreate);
+        }
     }
 }
