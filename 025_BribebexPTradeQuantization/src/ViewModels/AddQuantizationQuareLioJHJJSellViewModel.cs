@@ -50,7 +50,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             if (configItem == null)
             {
                 SellRate = 3;
-                var item = QuantizationStatic.UserConfig?.SetItem("SopDownloadValue", "");
+                var item = QuantizationStatic.UserConfig?.SetItem("SopDownloadValue", SellRate.ToString());
                 if(item!=null)
                 {
                     item.SetAttribute("ThreeOf1", "0.01");
@@ -69,7 +69,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             // Values are parsed with the current culture, and ParamsAdd writes them with the
             // current culture. An integer attribute that holds a decimal makes int.Parse throw.
-            SellRate = double.Parse(configItem.Value);
+            SellRate = string.IsNullOrEmpty(configItem.Value) ? 3 : double.Parse(configItem.Value);
             ThreeOf1 = double.Parse(configItem.GetAttribute("ThreeOf1"));
             ThreeOf2 = double.Parse(configItem.GetAttribute("CheXiaoWTWTOf1"));
             ThreeOf3 = double.Parse(configItem.GetAttribute("CheWeiTuoOf1"));
@@ -197,7 +197,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 return false;
             }
             var configItem = QuantizationStatic.UserConfig?.GetItem("SopDownloadValue");
-            if (configItem == null)
+            if (configItem == null || configItem.Value != SellRate.ToString())
             {
                 configItem = QuantizationStatic.UserConfig?.SetItem("SopDownloadValue", SellRate.ToString());
             }
