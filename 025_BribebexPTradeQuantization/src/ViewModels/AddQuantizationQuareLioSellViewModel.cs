@@ -290,11 +290,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     var result = QuantizationStatic.GetApi().MASELLTemplateParamsAdd("华安券商",
                         item, IsProfitOneChecked ? ProfitOneValue.ToString() : "0",
                         IsProfitThreeChecked ? ProfitThreeValue.ToString() : "0",
-                        IsProfitTwoChecked ? "1" : "0", (ProfitTwoValue.Value * 0.01).ToString("F2"),
+                        IsProfitTwoChecked ? "1" : "0", (ProfitTwoValue.GetValueOrDefault() * 0.01).ToString("F2"),
                         ProfitEntrustAmount, ProfitEntrustPrice,
-                        (ProfitPriceOffset.Value * 0.01).ToString("F2"),
+                        (ProfitPriceOffset.GetValueOrDefault() * 0.01).ToString("F2"),
                         IsLossOneChecked ? LossOneValue.ToString() : "0",IsLossThreeChecked?LossThreeValue.ToString():"0",
-                        "1", LossEntrustAmount, LossEntrustPrice, (LossPriceOffset.Value * 0.01).ToString("F2"));
+                        "1", LossEntrustAmount, LossEntrustPrice, (LossPriceOffset.GetValueOrDefault() * 0.01).ToString("F2"));
                     if (result.ErrorNo != 0)
                     {
                         MessageBox.Error(".\\trade:" + result.ErrorInfo, "错误");
