@@ -152,13 +152,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 				{
 					// Always writes UTF-8 and truncates an existing file. The first line is the
 					// note, followed by one condition key per line.
-					StreamWriter StreamW = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("utf-8"));
+					using (StreamWriter StreamW = new StreamWriter(new FileStream(saveFileDialog.FileName, FileMode.Create), Encoding.GetEncoding("utf-8")))
+					{
 					StreamW.WriteLine(data.StrategyMark);
 					foreach (var it in item_2.Items)
 					{
 						StreamW.WriteLine(it.Key);
 					}
 					StreamW.Close();
+					}
 					MessageBox.Info("导出成功", "导出");
 				}
 
