@@ -26,6 +26,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
     {
         private System.Threading.Timer autoRefreshTimer = null;
         private string tradeId = null;
+        private volatile bool monitorBusy = false;
+        private readonly object refreshLock = new object();
 
         public HAStrategyMallTradeViewModel()
         {
@@ -88,14 +90,19 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 return new DelegateCommand(() =>
                 {
-                    // The state is set to "无监控" before the background call, so a second click
-                    // while a request is in flight takes the start branch rather than stopping
-                    // again; the real status comes back from the next CheckMonitor.
+                    // The state is set to "无监控" before the background call; clicks while a
+                    // request is in flight are ignored, and the real status comes back from the
+                    // next CheckMonitor.
+                    if (monitorBusy)
+                    {
+                        return;
+                    }
                     if (MonitorState == "监控中")
                     {
                         MonitorState = "无监控";
                         MonitorPrompt = "正在撤销监控……";
-                        System.Threading.Tasks.Task.Run(() => StopMonitor());
+                        monitorBusy = true;
+                        System.Threading.Tasks.Task.Run(() => { try { StopMonitor(); } finally { monitorBusy = false; } });
                     }
                     else if (MonitorState == "无监控" || MonitorState == "监控出错")
                     {
@@ -104,7 +111,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         // schedules.
                         MonitorState = "无监控";
                         MonitorPrompt = "正在发起监控……";
-                        Task.Run(() => StartMonitor());
+                        monitorBusy = true;
+                        Task.Run(() => { try { StartMonitor(); } finally { monitorBusy = false; } });
                     }
                 });
             }
@@ -112,13 +120,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private void AutoRefreshTimer(object state)
         {
-            CheckMallStrategyList();
-            CheckMonitor();
+            lock (refreshLock)
+            {
+                CheckMallStrategyList();
+                CheckMonitor();
 
-            // The timer is one-shot and only re-armed here after both checks finish, so a slow
-            // status query never overlaps the next tick; if CheckMonitor throws, this line is
-            // skipped and refreshing stops until StartMonitor or StopMonitor re-arms it.
-            AutoRefreshTimerStart(30000);
+                // The timer is one-shot and only re-armed here after both checks finish, so a slow
+                // status query never overlaps the next tick; if CheckMonitor throws, this line is
+                // skipped and refreshing stops until StartMonitor or StopMonitor re-arms it.
+                AutoRefreshTimerStart(30000);
+            }
         }
 
         /// <summary>
@@ -141,7 +152,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
 
             // Only one fixed strategy is offered, and it becomes the default selection.
-            MallStrategyList.Add(new KeyValuePair<string, string>("strategy1", "尾盘买入"));
+            MallStrategyList = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("strategy1", "尾盘买入") };
             if (MallStrategyList.Count > 0)
             {
                 MallStrategy = MallStrategyList[0];
@@ -331,7 +342,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             catch
             {
-                // 不进行处理。
+                // 查询出错时清空代码和名称。
+                StockCodeEx = "";
+                StockName = "";
             }
         }
         private void StockCodeChangedExecute()
@@ -357,7 +370,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             catch
             {
-                // 不进行处理。
+                // 查询出错时清空代码和名称。
+                StockCodeEx = "";
+                StockName = "";
             }
         }
 
