@@ -25,6 +25,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private Timer _timer = null;
         private string _tradeId;
         private bool _paramsLoaded;
+        private bool _subscribed;
+        private readonly object _timerLock = new object();
         /// <summary>
         /// 
         /// </summary>
@@ -50,10 +52,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 StartTimer(0);
             }
             // Both subscriptions are filtered by GroupId, so only messages from panels in the same
-            // group reach this instance. A new one is added on every OnOpened call, with nothing
-            // shown removing them, so reopening the panel can deliver each message more than once.
-            IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<ZALBELIXBacktestControlMessage>>().Subscribe(OnBacktestControl, FilterBacktestControl);//回测开关消息
-            this.EventAggregator.GetEvent<PubSubEvent<ZALBELIXStrategyMessage>>().Subscribe(OnStrategy, FilterStrategy);//接收策略选择消息
+            // group reach this instance. They are added only on the first OnOpened call, so
+            // reopening the panel does not deliver a message more than once.
+            if (!_subscribed)
+            {
+                _subscribed = true;
+                IoC.Get<IEventAggregator>().GetEvent<PubSubEvent<ZALBELIXBacktestControlMessage>>().Subscribe(OnBacktestControl, FilterBacktestControl);//回测开关消息
+                this.EventAggregator.GetEvent<PubSubEvent<ZALBELIXStrategyMessage>>().Subscribe(OnStrategy, FilterStrategy);//接收策略选择消息
+            }
         }
         #endregion
 
@@ -355,13 +361,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnTimer(object state)
         {
-            QueryTradeStatus();
-            LoadTradeParams();
+            lock (_timerLock)
+            {
+                QueryTradeStatus();
+                LoadTradeParams();
 
-            // The next tick is scheduled only after both queries have returned, so the 30 seconds
-            // count from the end of this tick. If QueryTradeStatus throws, this line is never
-            // reached and polling stops.
-            StartTimer(30000);
+                // The next tick is scheduled only after both queries have returned, so the 30 seconds
+                // count from the end of this tick. If QueryTradeStatus throws, this line is never
+                // reached and polling stops.
+                StartTimer(30000);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
