@@ -564,9 +564,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         this.BackTestPosition.Add(new BackTestPositionData { MarketValue = "总市值：" + market.ToString("0.00"), AccumulatedEarning = "总盈亏：" + earning.ToString("0.00") });
                     }
 
-                    // Only the latest batch is kept. When the run finishes, its last element
+                    // Only the latest non-empty batch is kept. When the run finishes, its last element
                     // supplies the summary ratios.
-                    this.backTestDetailInfo = result.Result.factor_info_list;
+                    if (result.Result.factor_info_list.Any())
+                    {
+                        this.backTestDetailInfo = result.Result.factor_info_list;
+                    }
                 }
 
                 // When the call succeeded, the next poll comes after 100 ms to drain the remaining

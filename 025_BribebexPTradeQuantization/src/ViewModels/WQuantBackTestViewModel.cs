@@ -804,9 +804,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                         });
                     }
 
-                    // Only the latest page is kept. The summary shown on completion comes from
+                    // Only the latest non-empty page is kept. The summary shown on completion comes from
                     // this page, not from everything that has been downloaded.
-                    BackTestInfo = result.Result.factor_info_list;
+                    if (result.Result.factor_info_list.Any())
+                    {
+                        BackTestInfo = result.Result.factor_info_list;
+                    }
             }
                 // Whenever a detail page arrives, the next poll is queued at 100 ms rather than
                 // the 10 s default, so the remaining pages are drained quickly until the server

@@ -714,7 +714,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             AccumulatedEarning = "总盈亏:" + AccumulatedEarning.ToString("0.000"),
                         });
                     }
-                    m_BacktestDetailInfoList = result.Result.factor_info_list;
+                    if (result.Result.factor_info_list.Any())
+                    {
+                        m_BacktestDetailInfoList = result.Result.factor_info_list;
+                    }
                 }
                 // Data is still arriving, so the next page is requested after 100 ms rather than
                 // after the default 10 seconds. The loop ends only on ErrorNo 1, or on ErrorNo 2
