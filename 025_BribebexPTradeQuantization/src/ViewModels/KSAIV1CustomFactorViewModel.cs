@@ -369,7 +369,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
             try
             {
-                Task.Run(new Action(QueryAllData));
+                Task.Run(() =>
+                {
+                    try
+                    {
+                        QueryAllData();
+                    }
+                    catch (Exception ex)
+                    {
+                        InfoPrompt = ex.Message;
+                        IsIdle = true;
+                    }
+                });
             }
             catch (Exception ex)
             {
