@@ -279,10 +279,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             try
             {
                 // The loop runs on a pool thread, so IsIdle stays false until it finishes; the
-                // catch below only sees exceptions thrown while starting the task, not those
-                // raised inside it, which leave IsIdle false.
+                // catch below only sees exceptions thrown while starting the task, and those
+                // raised inside it are caught within the task, which hands IsIdle back.
                 Task.Run(() =>
                 {
+                    try
+                    {
                     // Select-all is cleared because every loaded row starts unchecked.
                     this.IsSelectedAll = false;
                     int nIndex = 1;
@@ -343,6 +345,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     this.BackTestRecord = templateBacktestList;
                     
                     base.IsIdle = true;
+                    }
+                    catch (Exception ex)
+                    {
+                        this.InfoPrompt = ex.Message;
+                        base.IsIdle = true;
+                    }
                 });
             }
             catch (Exception e)
