@@ -51,20 +51,22 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
 
             // Starts from yesterday and steps back up to 9 days to land on the latest weekday that
-            // is also a known trading date; if none is found the last tried date is kept. Each
-            // assignment triggers the QueryDate setter, which may start a refresh.
+            // is also a known trading date; if none is found the last tried date is kept. Only the
+            // chosen date is assigned, which triggers the QueryDate setter and may start a refresh.
+            DateTime queryDate = DateTime.Now;
             for (int i = 1; i < 10; i++)
             {
-                QueryDate = DateTime.Now.AddDays(-i);
+                queryDate = DateTime.Now.AddDays(-i);
                 int date;
-                int.TryParse(QueryDate.ToString("yyyyMMdd"), out date);
+                int.TryParse(queryDate.ToString("yyyyMMdd"), out date);
                 // A null allTradeDate means the calendar query failed, so only the weekend check
                 // applies.
-                if ((allTradeDate == null || allTradeDate.Contains(date)) && QueryDate.DayOfWeek != DayOfWeek.Saturday && QueryDate.DayOfWeek != DayOfWeek.Sunday)
+                if ((allTradeDate == null || allTradeDate.Contains(date)) && queryDate.DayOfWeek != DayOfWeek.Saturday && queryDate.DayOfWeek != DayOfWeek.Sunday)
                 {
                     break;
                 }
             }
+            QueryDate = queryDate;
 
             //订阅实时行情
             QuaberixContext.QuoteAdapter.OnPublished += QuoteAdapter_OnPublished;
@@ -397,10 +399,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 var list = QuoteHelper.GetKlineByRange(prodCode, marketCode, date, date, period: KLinePeriod.Period1Day, mode: RightRecoveryMode.ForwardAdjusted);
                 if (list != null && list.Count == 1)
                 {
-                    // The value returned as the "open" is the day bar's LowPrice; any result other
+                    // The value returned as the "open" is the day bar's OpenPrice; any result other
                     // than exactly one bar for the date, or any exception, yields 0, which callers
                     // treat as "no open" and skip the percentage.
-                    return list[0].LowPrice;
+                    return list[0].OpenPrice;
                 }
                 return 0m;
             }
