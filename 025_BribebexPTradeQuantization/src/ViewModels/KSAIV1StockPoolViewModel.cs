@@ -32,6 +32,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private int timerXTNowCount;
         private List<QuoteCode> currentQuoteList;
         private bool isUpdateStockList;
+        private readonly object idleLock = new object();
 
         public KSAIV1StockPoolViewModel()
         {
@@ -370,17 +371,26 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 // The export uses the same GB2312 encoding that import reads, so a file written
                 // here can be imported again. Only the codes are written, one per line, with no
                 // header.
-                StreamWriter sw = new StreamWriter(new FileStream(dialog.FileName, FileMode.Create), Encoding.GetEncoding("gb2312"));
-                String outStr = "";
-                foreach (var item in retStockPool)
+                try
                 {
-                    outStr = item.StockCode;
+                    using (StreamWriter sw = new StreamWriter(new FileStream(dialog.FileName, FileMode.Create), Encoding.GetEncoding("gb2312")))
+                    {
+                        String outStr = "";
+                        foreach (var item in retStockPool)
+                        {
+                            outStr = item.StockCode;
 
-                    sw.WriteLine(outStr);
+                            sw.WriteLine(outStr);
+                        }
+
+                        sw.Close();
+                    }
+                    MessageBox.Info("股票池导出已经完成", "提示");
                 }
-
-                sw.Close();
-                MessageBox.Info("股票池导出已经完成", "提示");
+                catch (Exception exp)
+                {
+                    MessageBox.Error(exp.Message, "提示");
+                }
             }
         }
 
@@ -401,35 +411,49 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                 dialog.Filter = "Excel文件(*.csv)|*.csv"; //设置要选择的文件的类型
                 if (dialog.ShowDialog() == true)
                 {
-                    FileStream fs = new FileStream(dialog.FileName, FileMode.Open, FileAccess.Read);
+                    var errMsg = "";
+                    using (FileStream fs = new FileStream(dialog.FileName, FileMode.Open, FileAccess.Read))
                     //将文件以文件流的方式打开
-                    StreamReader sr = new StreamReader(fs, Encoding.GetEncoding("gb2312"));
-                    string oneLine = "";
-                    while ((oneLine = sr.ReadLine()) != null)
+                    using (StreamReader sr = new StreamReader(fs, Encoding.GetEncoding("gb2312")))
                     {
-                        // A line is accepted only if it contains .SH or .SZ and has no comma. Each
-                        // line must hold a single code, and a multi-column CSV row is skipped.
-                        if (oneLine.IndexOf(".SH") != -1 || oneLine.IndexOf(".SZ") != -1)
+                        string oneLine = "";
+                        while ((oneLine = sr.ReadLine()) != null)
                         {
-                            if (!(oneLine.IndexOf(',') != -1))
+                            // A line is accepted only if it contains .SH or .SZ and has no comma. Each
+                            // line must hold a single code, and a multi-column CSV row is skipped.
+                            if (oneLine.IndexOf(".SH") != -1 || oneLine.IndexOf(".SZ") != -1)
                             {
-                                IList<KeyValuePair<string, string>> mArraryPara = new List<KeyValuePair<string, string>>();
-                                mArraryPara.Add(new KeyValuePair<string, string>("StrategyCombo", "v1"));
-                                mArraryPara.Add(new KeyValuePair<string, string>("Stock", oneLine));
-                                // Every code is added as strategy v1 to the KSAISTOCK template.
-                                // The result of each add is not checked, so the completion message
-                                // appears even if some adds fail.
-                                QuantizationStatic.GetApi().TradeTemplateParamsAdd("zalbelix-stock", "KSAISTOCK", mArraryPara);
+                                if (!(oneLine.IndexOf(',') != -1))
+                                {
+                                    IList<KeyValuePair<string, string>> mArraryPara = new List<KeyValuePair<string, string>>();
+                                    mArraryPara.Add(new KeyValuePair<string, string>("StrategyCombo", "v1"));
+                                    mArraryPara.Add(new KeyValuePair<string, string>("Stock", oneLine));
+                                    // Every code is added as strategy v1 to the KSAISTOCK template.
+                                    // A failed add is shown after the import in place of the
+                                    // completion message.
+                                    var retResult = QuantizationStatic.GetApi().TradeTemplateParamsAdd("zalbelix-stock", "KSAISTOCK", mArraryPara);
+                                    if (retResult.ErrorNo != 0)
+                                    {
+                                        errMsg = retResult.ErrorInfo;
+                                    }
+                                }
                             }
                         }
-                    }
 
-                    // The reload starts before the file is closed. It runs in the background and
-                    // does not wait for the reader.
-                    TimerStockPool();
-                    fs.Close();
-                    sr.Close();
-                    MessageBox.Info("全部数据导入完成", "提示");
+                        // The reload starts before the file is closed. It runs in the background and
+                        // does not wait for the reader.
+                        TimerStockPool();
+                        fs.Close();
+                        sr.Close();
+                    }
+                    if (errMsg != "")
+                    {
+                        MessageBox.Error(errMsg, "提示");
+                    }
+                    else
+                    {
+                        MessageBox.Info("全部数据导入完成", "提示");
+                    }
                 }
             }
             catch (Exception exp)
@@ -551,7 +575,16 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private void TimerStockPool()
         {
-            if (!IsIdle)
+            bool wasIdle;
+            lock (idleLock)
+            {
+                wasIdle = IsIdle;
+                if (wasIdle)
+                {
+                    IsIdle = false;
+                }
+            }
+            if (!wasIdle)
             {
                 // A refresh that arrives while busy is not dropped. Setting the counter to 57
                 // makes the one-second timer reach 60 three ticks later, so the refresh runs again
@@ -560,9 +593,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             }
             else
             {
-                // The busy flag is cleared only at the end of the background task. An exception
-                // thrown inside Task.Run is not caught by the catch below. In that case IsIdle
-                // stays false and every later refresh only rearms the 57 counter.
+                // The busy flag is cleared by a continuation once the background task ends,
+                // whether it completes or throws.
                 IsIdle = false;
                 try
                 {
@@ -709,7 +741,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             StockPool = new ObservableCollection<Models.StockPoolData>(retListData);
                             ChangeSubscribeQuote();
                         }
-
+                    }).ContinueWith(t =>
+                    {
+                        if (t.IsFaulted)
+                        {
+                            InfoPrompt = t.Exception.GetBaseException().Message;
+                        }
                         IsIdle = true;
                     });
                 }
