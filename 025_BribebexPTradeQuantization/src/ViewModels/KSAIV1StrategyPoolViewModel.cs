@@ -403,9 +403,11 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 Task.Run(() =>
                 {
+                    try
+                    {
                     IsSelectedAll = false;
                     QuantizationApiResult<TradeTemplateInfo> result = QuantizationStatic.GetApi().TradeTemplateParamsQuery("zalbelix", "guest", "0030318");
-                    StrategyPool.Clear();
+                    System.Windows.Application.Current.Dispatcher.Invoke(() => StrategyPool.Clear());
                     if (result.ErrorNo == 0 && result.Result != null && result.Result.zalbelix_common_strategy_list != null)
                     {
                         foreach (var item in result.Result.zalbelix_common_strategy_list)
@@ -425,7 +427,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             }
                             if (strategyPoolData.IsCustom|| IsAddUpLoad)
                             {
-                                StrategyPool.Add(strategyPoolData);
+                                System.Windows.Application.Current.Dispatcher.Invoke(() => StrategyPool.Add(strategyPoolData));
                             }
                         }
                         InfoPrompt = "";
@@ -464,6 +466,12 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     }
                     Publish();
                     IsIdle = true;
+                    }
+                    catch (Exception ex)
+                    {
+                        InfoPrompt = ex.Message;
+                        IsIdle = true;
+                    }
                 });
             }
             catch (Exception ex)
