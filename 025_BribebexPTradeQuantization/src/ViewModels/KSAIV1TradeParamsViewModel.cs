@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using Bribebex.PBOXFAST.Infrastructure;
@@ -27,6 +28,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         private static readonly decimal InvalidValue = -999999;
 #pragma warning restore IDE0044 // 添加只读修饰符
         private string _tradeId;//所选策略 
+        private bool _reloadPending;
         #region 数据模型
         /// <summary>
         /// 参数列表
@@ -112,16 +114,29 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// </summary>
         private void LoadParams()
         {
-            // Skips a load while one is running. QueryParams sets IsIdle back to true at its end.
+            // Defers a load while one is running. IsIdle is set back to true when the running load ends.
             if (!IsIdle)
             {
+                _reloadPending = true;
                 return;
             }
             IsIdle = false;
+            _reloadPending = false;
             try
             {
                 // The two server queries run on a pool thread so the view is not blocked.
-                Task.Run(QueryParams);
+                Task.Run(QueryParams).ContinueWith(t =>
+                {
+                    t.Exception?.Handle(e => true);
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        IsIdle = true;
+                        if (_reloadPending)
+                        {
+                            LoadParams();
+                        }
+                    });
+                });
             }
             catch
             {
@@ -135,6 +150,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         /// <returns></returns>
         private void QueryParams()
         {
+            var rows = new List<ShowParamsData>();
 
             // The table name selects which parameter group the server returns. This one carries
             // the buy/sell thresholds and capital settings.
@@ -148,40 +164,40 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // is, one above the sentinel.
                     if (bs.buy_refer_ratio > InvalidValue)
                     {
-                        ShowParams.Add(new ShowParamsData("买入条件满足度:" + bs.buy_refer_ratio + "%"));
+                        rows.Add(new ShowParamsData("买入条件满足度:" + bs.buy_refer_ratio + "%"));
                     }
                     if (bs.profit_refer_ratio > InvalidValue)
                     {
-                        ShowParams.Add(new ShowParamsData("盈利卖出!盈利参考比:" + bs.profit_refer_ratio + "%"));
+                        rows.Add(new ShowParamsData("盈利卖出!盈利参考比:" + bs.profit_refer_ratio + "%"));
                     }
                     if (bs.loss_refer_ratio > InvalidValue)
                     {
-                        ShowParams.Add(new ShowParamsData("盈利卖出!盈利参考比:" + bs.loss_refer_ratio + "%"));
+                        rows.Add(new ShowParamsData("亏损卖出!亏损参考比:" + bs.loss_refer_ratio + "%"));
                     }
                     if (bs.capital_of_transaction > InvalidValue)
                     {
-                        ShowParams.Add(new ShowParamsData("交易资金:" + bs.capital_of_transaction + "元"));
+                        rows.Add(new ShowParamsData("交易资金:" + bs.capital_of_transaction + "元"));
                     }
                     if (bs.capital_use_ratio > InvalidValue)
                     {
-                        ShowParams.Add(new ShowParamsData("可用资金比:" + bs.capital_use_ratio + "%"));
+                        rows.Add(new ShowParamsData("可用资金比:" + bs.capital_use_ratio + "%"));
                     }
                     if (bs.capital_of_per_share > InvalidValue)
                     {
-                        ShowParams.Add(new ShowParamsData("每股分配资金:" + bs.capital_of_per_share + "元"));
+                        rows.Add(new ShowParamsData("每股分配资金:" + bs.capital_of_per_share + "元"));
                     }
                     if (bs.max_position > InvalidValue)
                     {
-                        ShowParams.Add(new ShowParamsData("最大持仓股票数:" + bs.max_position + "支"));
+                        rows.Add(new ShowParamsData("最大持仓股票数:" + bs.max_position + "支"));
                     }
                     // Flags are shown only when exactly 1; any other value adds nothing.
                     if (bs.IPO_flag == 1)
                     {
-                        ShowParams.Add(new ShowParamsData("新股"));
+                        rows.Add(new ShowParamsData("新股"));
                     }
                     if (bs.RR_flag == 1)
                     {
-                        ShowParams.Add(new ShowParamsData("反弹"));
+                        rows.Add(new ShowParamsData("反弹"));
                     }
                 }
 
@@ -211,11 +227,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                             strFactor = strFactor+"," + kv.model;
                         }
                     }
-                    ShowParams.Add(new ShowParamsData(strFactor));
+                    rows.Add(new ShowParamsData(strFactor));
                 }
 
             }
-            IsIdle = true;
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                ShowParams.Clear();
+                foreach (ShowParamsData row in rows)
+                {
+                    ShowParams.Add(row);
+                }
+            });
         }
         #endregion
 
