@@ -65,9 +65,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         }
         public override void OnClosed()
         {
-            // The pool and the order log are saved before unsubscribing, keyed by fund account.
+            // The pool, the order log and the strategy parameters are saved before unsubscribing,
+            // keyed by fund account.
             this.StockSource_Save();
             this.MonitorSource_Save();
+            DataHelper.SaveUserToolJsonData(string.Format(@"功能工具\监控参数\{0}", SecuUser.FundAccount), this.StrategyParams);
+            IoC.Get<IEventAggregator>(null).GetEvent<PubSubEvent<SecuEntrustUpdateMessage>>().Unsubscribe(OnEntrustEvent);
+            UfxCallback.OnErrorResponse -= A_UfxCallback_OnErrorResponse;
+            QuaberixContext.QuoteAdapter.OnPublished -= SubscribeSnapshot_OnPublished;
             try
             {
                 QuaberixContext.QuoteAdapter.CancelSubscribe(this);
@@ -280,11 +285,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     var ct = StrategyParams.TriggerTime.ToString("yyyyMMddHHmmss");
                     if (ct != flag)
                     {
-                        var dt = System.DateTime.Now.ToString("yyyyMMddHHmmss");
-                        // Equal-length yyyyMMddHHmmss strings compare in the same order as the
-                        // times they encode. A new trigger still in the future re-arms today's
-                        // run; a past one leaves the flag as it was.
-                        if (dt.CompareTo(ct) < 0)
+                        var dt = System.DateTime.Now.TimeOfDay;
+                        // Only the time of day counts. A new trigger still ahead today re-arms
+                        // today's run; a past one leaves the flag as it was.
+                        if (dt < StrategyParams.TriggerTime.TimeOfDay)
                         {
                             _isLastTraded = false;
                         }
@@ -304,8 +308,8 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             this.IsReady = false;
             try
             {
-                var dt = System.DateTime.Now.ToString("yyyyMMddHHmmss");
-                var st = StrategyParams.TriggerTime.ToString("yyyyMMddHHmmss");
+                var dt = System.DateTime.Now.TimeOfDay;
+                var st = StrategyParams.TriggerTime.TimeOfDay;
                 var msg = string.Format("启动监控策略({0})", StrategyParams.TriggerTime.ToString("yyyy-MM-dd HH:mm:ss"));
                 this.LogPlugin.AddLog(msg);
                 // Starting after the trigger time marks the run as already done, so monitoring
@@ -407,7 +411,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             var con = Global.SystemConfig["EntrustStatus"];//下单状态
             _entrustStatusConfigItem = con.Items.FirstOrDefault(x => x.Value == "EntrustStatus");
             this.IsMonitoring = false;
-            var root_path = string.Format(@"功能工具\监控下单\{0}", SecuUser.FundAccount);
+            var root_path = string.Format(@"功能工具\监控参数\{0}", SecuUser.FundAccount);
             // Saved parameters are used when present. The defaults below apply only when nothing
             // is stored for this fund account.
             StrategyParams = DataHelper.LoadUserToolJsonData<MKCStrategyParams>(root_path, false, Newtonsoft.Json.TypeNameHandling.Auto);
@@ -461,14 +465,15 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             {
                 if (this.IsMonitoring && !_isLastTraded)
                 {
-                    var dt = System.DateTime.Now.ToString("yyyyMMddHHmmss");
-                    var st = StrategyParams.TriggerTime.ToString("yyyyMMddHHmmss");
+                    var dt = System.DateTime.Now.TimeOfDay;
+                    var st = StrategyParams.TriggerTime.TimeOfDay;
                     // The flag is set before the strategy runs, so the next one-second tick cannot
                     // start a second run while this one is still sending orders.
-                    var ct = Convert.ToInt32(dt) - Convert.ToInt32(st);
+                    var ct = (dt - st).TotalSeconds;
                     if (ct >= 0 && ct <= 3)
                     {
                         _isLastTraded = true;
+                        _lastTradingDay = System.DateTime.Today;
                         this.LogPlugin.AddLog("执行监控程序...");
                         StrategyEngine();
                         var msg = string.Format("监控程序执行完成({0})", StrategyParams.TriggerTime.ToString("yyyy-MM-dd HH:mm:ss"));
@@ -664,7 +669,7 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     }
                     else
                     {
-                        foreach (var n in this.MKCStockSource)
+                        foreach (var n in this.MKCStockSource.ToList())
                         {
                             _message = "";
                             var klines = QuoteHelper.GetKlineByRange(n.StockCode, n.StockMic, start_time, end_time, KLinePeriod.Day);
