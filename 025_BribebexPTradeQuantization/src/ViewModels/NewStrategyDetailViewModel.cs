@@ -53,6 +53,9 @@ namespace Bribebex.PTrade.Quantization.ViewModels
 
         private static readonly decimal negativeConstant = -999999;
 
+        // Guards the check and set of IsIdle between the poll callback and the log load
+        private readonly object _IdleLock = new object();
+
         #endregion
 
         #region 构造函数与消息订阅事件
@@ -636,9 +639,14 @@ namespace Bribebex.PTrade.Quantization.ViewModels
         {
             // This shares the IsIdle flag with the poll callback, so a manual log load and a
             // scheduled poll never read the log offset at the same time.
-            if (IsIdle)
+            bool bAcquired;
+            lock (_IdleLock)
             {
+                bAcquired = IsIdle;
                 IsIdle = false;
+            }
+            if (bAcquired)
+            {
 
                 var resultBackTestLog = QuantizationStatic.GetApi().GetStrategyBacktestLog(MyConfig.CstrTempString, BackTestID, _backTestLogOffset);
                 if (0 == resultBackTestLog.ErrorNo && !string.IsNullOrEmpty(resultBackTestLog.Result.log_content))
@@ -826,15 +834,18 @@ namespace Bribebex.PTrade.Quantization.ViewModels
             // System.Threading.Timer calls back on a thread-pool thread, so a callback can start
             // while a log "load more" request or an earlier callback still holds IsIdle. In that
             // case the poll is simply moved 3 seconds later instead of running twice at once.
-            if (!IsIdle)
+            lock (_IdleLock)
             {
-                // 正在处理
-                DelayTimerWaitBackTest(3000);
-                return;
-            }
+                if (!IsIdle)
+                {
+                    // 正在处理
+                    DelayTimerWaitBackTest(3000);
+                    return;
+                }
 
-            // 设置一个状态，避免重复
-            IsIdle = false;
+                // 设置一个状态，避免重复
+                IsIdle = false;
+            }
 
             // 先取日志
             GettingBackTestLogInfo();
@@ -965,7 +976,10 @@ namespace Bribebex.PTrade.Quantization.ViewModels
                     // Only the latest non-empty page is kept. The final figures shown when the
                     // backtest finishes are read from its last item, which is the most recent day
                     // received.
-                    _BackTestDetailCacheList = resultBackTestDetail.Result.factor_info_list;
+                    if (resultBackTestDetail.Result.factor_info_list.Count > 0)
+                    {
+                        _BackTestDetailCacheList = resultBackTestDetail.Result.factor_info_list;
+                    }
                 }
 
                 // 延时再次查询回测结果以实现实时动态查询
